@@ -1,0 +1,73 @@
+using Prirenor.Injection.Attributes;
+using Prirenor.MD.BusinessEntities.Entities;
+using Prirenor.MD.Catalog;
+using Prirenor.MD.Services.Persistence.Relational;
+using PrireNor.DataServices;
+using System;
+using System.Collections.Generic;
+
+namespace Prirenor.MD.Services.Entities
+{
+     [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Application)]
+     internal class EntitySource : RelationalSourceBase<Entity>, IEntitySource
+     {
+          protected override List<Entity> OverrideLoad()
+          {
+               throw new NotImplementedException();
+          }
+
+          protected override Entity OverrideLoad(Guid id)
+          {
+               // The empty GUID is refused before any data access.
+               if (id == Guid.Empty)
+               {
+                    throw new ArgumentException("id");
+               }
+
+
+               PrireNor.BusinessEntities.Entities.Entity entity = DataContext.Entities.GetObjectByGuid<PrireNor.BusinessEntities.Entities.Entity>(id);
+               // The legacy lookup result is passed on unchecked; GetEntity reads its members
+               // straight away.
+               var ret = GetEntity(entity);
+               return ret;
+          }
+
+          protected override List<Entity> OverrideQuery(string defName, Operator oper, object value)
+          {
+               throw new NotImplementedException();
+          }
+
+          public override bool ExistsById(Guid id)
+          {
+               throw new NotImplementedException();
+          }
+
+          public override bool ExistsByName(string name)
+          {
+               throw new NotImplementedException();
+          }
+
+          public override bool ExistsByName(string name, Guid? parentId)
+          {
+               throw new NotImplementedException();
+          }
+
+
+
+          /// <summary>
+          /// Gets the entity.
+          /// </summary>
+          /// <param name="oldEntity">old entity.</param>
+          /// <returns></returns>
+          private Entity GetEntity(PrireNor.BusinessEntities.Entities.Entity oldEntity)
+          {
+               // Same mapping as in EntityServices, with the legacy type cast numerically.
+               var entity = new Entity(oldEntity.Guid, oldEntity.Name, oldEntity.DisplayName)
+               {
+                    EntityType = (EntityType)oldEntity.Type
+               };
+
+               return entity;
+          }
+     }
+}

@@ -1,0 +1,16 @@
+using Prirenor.Injection.Attributes;
+using Prirenor.MD.BusinessEntities.Rendering;
+using Prirenor.MD.Catalog;
+
+namespace Prirenor.MD.Services.Rendering
+{
+    /// <summary>
+    /// Adds nothing beyond the base catalog service for userfield descriptors.
+    /// </summary>
+    [DefaultInterfaceImplementation(Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+    public class UserfieldDescriptorService : ServiceBase<UserfieldDescriptor>, IUserfieldDescriptorService
+    {
+        public UserfieldDescriptorService(ICatalogServices catalogServices) : base(catalogServices)
+        { }
+    }
+}

@@ -1,0 +1,28 @@
+using Prirenor.Injection.Attributes;
+using PrireNor.BusinessEntities.Organization;
+using PrireNor.DataServices;
+
+namespace Prirenor.MD.Services.Security
+{
+    /// <summary>
+    /// Gets the guid based on id for user group object
+    /// </summary>
+    [DefaultLifetimeScope(LifetimeScopeType.Instance)]
+    public class UserGroupGuidService : IObjectGuidService
+    {
+        /// <summary>
+        /// Gets the guid for object
+        /// </summary>
+        /// <param name="objectId">object id</param>
+        /// <returns>guid of object</returns>
+        public System.Guid GetObjectGuid(int objectId)
+        {
+            var facade = DataContext.Organization;
+            // The id must be a user group id in the organization store. If the lookup returns
+            // null, reading Guid below throws a NullReferenceException instead of returning an
+            // empty guid.
+            var obj = facade.GetObjectById<UserGroup>(objectId);
+            return obj.Guid;
+        }
+    }
+}

@@ -1,0 +1,44 @@
+namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs
+{
+    using System;
+    using System.Diagnostics.CodeAnalysis;
+    using PrireNor.PL.PersistenceEngine;
+    using PrireNor.PL.Entities.Interfaces;
+    using PrireNor.PL.PersistenceEngine.Attributes;
+    using PrireNor.PL.Entities.Validations;
+    using PrireNor.PL.Entities.Validations.Advise;
+    using PrireNor.PL.Commons;
+    using PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.ManagerVO;
+
+    /// <summary>
+    /// Value Object Business Entity : LocalizationResourceValueDepSurKeyVOWrapper
+    /// </summary>
+    public class LocalizationResourceValueDepSurKeyVOWrapper :
+        ValueObjectWrapper<LocalizationResourceValue, LocalizationResourceValueDepSurKeyVO,
+                            LocalizationResourceValueDepSurKeyManagerVO, int>
+    {
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="bussinessEntity">Entity to be wrapped</param>
+        /// <param name="serializeFormat">serialize format using serialize format or override</param>
+        /// <param name="persistenceManager">Persistence manager</param>
+        public LocalizationResourceValueDepSurKeyVOWrapper(LocalizationResourceValue bussinessEntity,
+            int serializeFormat, IPersistenceManager persistenceManager) :
+            base(bussinessEntity, serializeFormat, persistenceManager)
+        {
+        }
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        /// <param name="bussinessEntity">Entity to be wrapped</param>
+        /// <param name="valueObject">Value object to overwrite</param>
+        /// <param name="persistenceManager">Persistence manager</param>
+        public LocalizationResourceValueDepSurKeyVOWrapper(LocalizationResourceValue bussinessEntity,
+            LocalizationResourceValueDepSurKeyVO valueObject, IPersistenceManager persistenceManager) :
+            base(bussinessEntity, valueObject, persistenceManager)
+        {
+        }
+    }
+}

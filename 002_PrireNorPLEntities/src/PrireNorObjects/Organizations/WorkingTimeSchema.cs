@@ -1,0 +1,72 @@
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Xml.Serialization;
+using PrireNor.Commons.Collections;
+using PrireNor.Commons.Encryption;
+using PrireNor.Commons.Reflection;
+using PrireNor.Commons.Utilities;
+using PrireNor.PL.Entities.PrireNorObjects.Organizations;
+using PrireNor.PL.PersistenceEngine.Attributes;
+using PrireNor.PL.PersistenceEngine.CacheData;
+using PrireNor.PL.PersistenceEngine.Managers;
+using PrireNor.PL.PersistenceEngine.Services;
+using PrireNor.PL.PersistenceEngine.Utils;
+using Vision.DA;
+using Vision.Defs.Utils;
+
+namespace PrireNor.PL.Entities.PrireNorObjects.Organizations
+{
+	/// <summary>
+	/// Class that represents the object WorkingTimeSchema
+	/// </summary>
+	[Table("WorkingTimeSchema", TableContentType.DataContent)]
+	public abstract class WorkingTimeSchema
+	{
+		#region ctor
+		/// <summary>
+		/// Constructor for a new WORKINGTIMESCHEMA.
+		/// </summary>
+		protected WorkingTimeSchema()
+		{
+		}
+		#endregion
+
+		#region Attributes
+
+		/// <summary>
+		/// Gets or sets Identifier for the working time schema
+		/// </summary>
+		/// <value>The id WorkingTimeSchema.</value>
+		[Column("idWorkingTimeSchema", CanBeNull = false)]
+		[TypeColumn("Id")]
+		public abstract int idWorkingTimeSchema { set; get;}
+		/// <summary>
+		/// Gets or sets Name for the working time schema
+		/// </summary>
+		/// <value>The WtsName.</value>
+		[TypeColumn("Name")]
+		[Column("wtsName", CanBeNull = false)]
+		public abstract string wtsName { set;get;}
+
+		/// <summary>
+		/// Gets or sets GUID for the working time schema
+		/// </summary>
+		/// <value>The GUID working time schema.</value>
+		[TypeColumn("Guid")]
+		[Column("guidWorkingTimeSchema", CanBeNull = false)]
+		public abstract System.Guid guidWorkingTimeSchema { set;get;}
+		/// <summary>
+		/// Gets or sets the Deployment State for the workingtimeschema
+		/// </summary>
+		/// <value>The state of the deployment.</value>
+		[Column("dplyWorkingTimeSchema", CanBeNull = false)]
+		public abstract int dplyWorkingTimeSchema { set; get; }
+		/// <summary>
+		/// Gets or sets WorkingTimeDataList
+		/// </summary>
+		[CompositionMultipleRelationParts(true, "idWorkingTimeSchema")]
+		public abstract List<WorkingTimeData> WorkingTimeDataList { set; get; }
+
+		#endregion Attributes
+	}
+}

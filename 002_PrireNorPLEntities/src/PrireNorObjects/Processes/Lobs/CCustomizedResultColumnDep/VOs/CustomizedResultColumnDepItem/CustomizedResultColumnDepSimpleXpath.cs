@@ -1,0 +1,53 @@
+using System;
+using PrireNor.PL.Entities.Commons.XPaths.XPathSimple.VOs;
+using PrireNor.PL.Entities.Commons.XPaths.XPathSimple.WebTEXT;
+using PrireNor.PL.Entities.Interfaces;
+using PrireNor.PL.PersistenceEngine;
+using PrireNor.PL.Entities.Validations;
+using PrireNor.PL.Entities.PrireNorObjects.Entities;
+using PrireNor.PL.PersistenceEngine.Attributes;
+
+namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CCustomizedResultColumnDep.VOs.CustomizedResultColumnDepItem
+{
+    /// <summary>
+    /// Result column path item backed by a simple expression wrapper; Id is its stored text.
+    /// </summary>
+    [Serializable]
+    class CustomizedResultColumnDepSimpleXpath : ICustomizedResultColumnDepItem
+    {
+        SimpleXpathWrapper _simpleXpathVo;
+        
+        [ReferencingMethod(ReferencingMethodType.BySerialization)]
+        [ReferenceRelationUsed(false)]
+        public SimpleXpathWrapper SimpleXpathVo
+		{
+			get{return _simpleXpathVo;}
+			set{_simpleXpathVo = value;}
+		}
+		public string Id
+		{
+			get
+			{ 
+				
+				// Only a successfully parsed wrapper has a tree to rebuild from; otherwise the
+				// stored text is returned unchanged.
+				if(_simpleXpathVo.IsParsedSuccesfully)
+				{
+					//Force reload object to get complete xpathTree
+					_simpleXpathVo.ValueObject = _simpleXpathVo.ValueObject;
+				}
+			
+				return (string) _simpleXpathVo.Format;
+			}
+			set
+			{
+				_simpleXpathVo.Format = value;
+			}
+		}                 
+
+		public CustomizedResultColumnDepSimpleXpath(SimpleXpathWrapper simpleXpathVo)
+        {
+            _simpleXpathVo =  simpleXpathVo;
+        }
+	}
+}

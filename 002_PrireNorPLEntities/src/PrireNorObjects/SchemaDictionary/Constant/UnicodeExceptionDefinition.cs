@@ -1,0 +1,76 @@
+namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
+{
+    /// <summary>
+    /// Each member name joins a table name and a column name with an underscore, as in
+    /// ATTRIB_attribName. The values are set by hand and do not follow the declaration order.
+    /// </summary>
+    public enum UnicodeExceptionDefinition
+    {
+        ATTRIB_attribName = 1,
+        ATTRIB_attribSrc = 2,
+        AUTHLOG_userName = 3,
+        BABIZAGITABLES_guidColumnName = 4,
+        BABIZAGITABLES_tableName = 5,
+        BABUSINESSPARAM_BusinessParamName = 6,
+        BADEFINITION_definitionName = 7,
+        BADPLDEVBASELINE_dbName = 8,
+        BADPLDEVTOPRODDELIVER_dpdName = 9,
+        BADPLENVOPTION_eoName = 10,
+        BADPLPRODBASELINE_pbName = 11,
+        BADPLPRODTODEVMERGE_pdmName = 12,
+        BADPLPRODTODEVREBASE_pdrName = 13,
+        BADPLYPACKAGE_dpkName = 14,
+        BAENTITYFORMLOG_entFrmLogKey = 15,
+        BAENTITYFORMLOG_entFrmLogValue = 16,
+        BAENVIRONMENT_envName = 17,
+        BAENVPARAMENTITYEX_paramName = 19,
+        BAENVPARAMETER_paramName = 20,
+        BAENVPARAMINT_paramName = 21,
+        BAENVPARAMPROVIDER_paramName = 24,
+        BAENVPARAMVALUEENTITYEX_paramValue = 25,
+        BAENVPARAMVALUEINT_paramValue = 26,
+        BAERRORCODE_ercdName = 30,
+        BAGENERATORTABLE_sequenceName = 32,
+        /// <summary>
+        /// This value is lower than the members declared just before it, so the values cannot be
+        /// read as a running sequence.
+        /// </summary>
+        BAIMPLEMENTATIONJS_BAImplementationText = 22,
+        BAINTERFACEPARAMS_paramName = 34,
+        BAMACROWIZARD_userName = 25,
+        BAPOLICY_policyName = 26,
+        BASTRONGDEPENDREL_tablePrimaryKey = 38,
+        BASTRONGDEPENDREL_tableForeignKey = 39,
+        BASTRONGDEPENDREL_nameForeignKey = 40,
+        BASTRONGDEPENDREL_namePrimaryKey = 41,
+        BASTRONGDEPENDREL_columnForeignKey = 42,
+        BASTRONGDEPENDREL_columnPrimaryKey = 43,
+        BASUSER_userName = 44,
+        BIZAGIINFO_BAInfo = 45,
+        BIZAGIINFO_BAValue = 46,
+        BIZAGILOGTYPE_prireNorLogTypeName = 47,
+        BIZRULE_ruleFormula = 48,
+        BIZSEQUENCE_sequenceName = 49,
+        ENTITY_entName = 51,
+        ENTITY_entSrc = 52,
+        FORM_frmJS = 43,
+        LOCATION_ancestorPath = 55,
+        ORGPOSITION_ancestorPath = 56,
+        USERAUTHHISTORY_userName = 57,
+        USERFIELD_userFieldCode = 58,
+        WFCASE_ancestorPath = 60,
+        WFCASECL_ancestorPath = 62,
+        WFUSER_userName = 63,
+        RENDERTYPE_rdrTypeName = 64,
+        LGRESOURCEDATA_resValue = 65,
+        BABUSINESSPARAM_BusinessParamDefaultValue = 66,
+        LGENTITYDATA_resValue = 67,
+        BAENVPARAMETERVALUE_paramValue = 68,
+        BAENVPARAMETER_paramDefaultValue = 69,
+        LGMDDATA_resValue = 70,
+        BABUSINESSPARAMVALUE_BusinessParamValue = 71,
+        BAUNICODEEXCEPTION_tableName = 72,
+        BAUNICODEEXCEPTION_columnName = 73,
+        BAUNICODEEXCEPTION_fixedDataType = 74,
+    }
+}

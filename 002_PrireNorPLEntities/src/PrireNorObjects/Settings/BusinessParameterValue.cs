@@ -1,0 +1,40 @@
+using System;
+using PrireNor.PL.PersistenceEngine;
+using PrireNor.PL.PersistenceEngine.Attributes;
+using PrireNor.Commons.Utilities;
+using PrireNor.PL.Entities.Validations.AdviseErrors;
+
+using PrireNor.PL.Entities.PrireNorObjects;
+using PrireNor.PL.Entities.PrireNorObjects.Attributes;
+//AddedUsingFlag=
+// defining the namespace.
+namespace PrireNor.PL.Entities.PrireNorObjects.Settings
+{
+	/// <summary>
+	/// One stored value of a business parameter, owned by that parameter.
+	/// </summary>
+	[Table( "BABusinessParamValue", ConstantStorageTable.PrireNor)]
+	public abstract class BusinessParameterValue
+	{
+        //AddedConstructorCodeFlag=
+        
+		[TypeColumn("Id")]
+		[Column( "idBABusinessParamValue",CanBeNull = false)]
+		public abstract int idBABusinessParamValue {get; set;}
+		[Column("idBABusinessParam", CanBeNull = false)]
+		[CompositionMultipleRelationOwner(true)]
+		public abstract PrireNor.PL.Entities.PrireNorObjects.Settings.BusinessParameter idBABusinessParam {get; set;}
+		/// <summary>
+		/// Getter only; the wrapper turns the column text into a form, message template, user group
+		/// or plain string, by parameter Id.
+		/// </summary>
+		[Column("BusinessParamValue")]
+		public abstract PrireNor.PL.Entities.PrireNorObjects.Settings.Lobs.VOs.BusinessParameterValueParamValueVoWrapper BusinessParamValue {get;}
+		[Column("guidBABusinessParamValue",CanBeNull = false)]
+		[TypeColumn("Guid")]
+		public abstract Guid guidBABusinessParamValue {get; set;}
+		[Column("dplyBABusinessParamValue",CanBeNull = false)]
+		public abstract int dplyBABusinessParamValue {get; set;}
+        //AddedCodeFlag=
+	}
+}

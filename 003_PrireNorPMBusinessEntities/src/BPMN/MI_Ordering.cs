@@ -1,0 +1,17 @@
+namespace PrireNor.PM.BusinessEntities.BPMN
+{
+	/// <summary>
+	/// Contains the possible values of the Multiple Instance Ordering.
+	/// </summary>
+    public enum MI_Ordering
+    {
+		/// <summary>
+		/// Sequential ordering.
+		/// </summary>
+        Sequential,
+        /// <summary>
+        /// Parallel ordering.
+        /// </summary>
+        Parallel
+    }
+}

@@ -1,0 +1,25 @@
+namespace PrireNor.PM.BusinessEntities.BPMN20
+{
+    /// <summary>
+    /// Contains the types of connecting objects.
+    /// </summary>
+    public enum ConnectingObjectType
+    {
+        /// <summary>
+        /// Sequence flow.
+        /// </summary>
+        SequenceFlow,
+        /// <summary>
+        /// Message flow.
+        /// </summary>
+        MessageFlow,
+        /// <summary>
+        /// Association.
+        /// </summary>
+        Association,
+        /// <summary>
+        /// Data association.
+        /// </summary>
+        DataAssociation
+    }
+}

@@ -1,0 +1,17 @@
+namespace PrireNor.PM.BusinessEntities.BPMN20
+{
+    /// <summary>
+    /// Contains the possible languages
+    /// </summary>
+    public enum Language
+    {
+        /// <summary>
+        /// English language.
+        /// </summary>
+        English,
+        /// <summary>
+        /// Spanish language.
+        /// </summary>
+        Spanish
+    }
+}

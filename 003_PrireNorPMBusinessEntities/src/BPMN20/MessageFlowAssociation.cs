@@ -1,0 +1,45 @@
+using System;
+using System.ComponentModel;
+using System.Xml.Serialization;
+using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.Common;
+
+namespace PrireNor.PM.BusinessEntities.BPMN20
+{
+    ///<remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(TypeName = "tMessageFlowAssociation", Namespace = "http://www.omg.org/spec/BPMN/20100524/MODEL")]
+    [System.Xml.Serialization.XmlRootAttribute("messageFlowAssociation", Namespace = "http://www.omg.org/spec/BPMN/20100524/MODEL", IsNullable = false)]
+    public partial class MessageFlowAssociation : GraphicalElementBase
+    {
+        #region Properties
+				/// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(AttributeName="innerMessageFlowRef")]
+        public System.Xml.XmlQualifiedName InnerMessageFlowRef
+        {
+            get;
+            set;
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(AttributeName="outerMessageFlowRef")]
+        public System.Xml.XmlQualifiedName OuterMessageFlowRef
+        {
+            get;
+            set;
+        }
+
+        public override ElementType ElementType
+        {
+            get
+            {
+                return BusinessEntities.BPMN20.ElementType.MessageFlowAssociation;
+            }
+        }
+
+        #endregion
+    }
+}

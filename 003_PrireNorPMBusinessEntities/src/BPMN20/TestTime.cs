@@ -1,0 +1,17 @@
+namespace PrireNor.PM.BusinessEntities.BPMN20
+{
+    /// <summary>
+    /// Specifies the test time value.
+    /// </summary>
+    public enum TestTime
+    {
+        /// <summary>
+        /// Test before.
+        /// </summary>
+        Before,
+        /// <summary>
+        /// Test after.
+        /// </summary>
+        After
+    }
+}

@@ -1,0 +1,22 @@
+#pragma warning disable 1591
+
+namespace PrireNor.PM.BusinessEntities.BPMNDI {
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [System.SerializableAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://www.omg.org/spec/BPMN/20100524/DI")]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="http://www.omg.org/spec/BPMN/20100524/DI", IsNullable=false)]
+    public class BPMNPlane : Plane {
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute(AttributeName="bpmnElement")]
+        public System.Xml.XmlQualifiedName BPMNElement {
+            get;
+            set;
+        }
+    }
+}
+
+#pragma warning restore 1591

@@ -1,0 +1,25 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Xml.Serialization;
+
+namespace PrireNor.PM.BusinessEntities.BPMNDI
+{
+    [System.Serializable()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace = "http://www.omg.org/spec/BPMN/20100524/DI")]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    public enum ParticipantBandKind
+    {
+
+        top_initiating,
+
+        middle_initiating,
+
+        bottom_initiating,
+
+        top_non_initiating,
+
+        middle_non_initiating,
+
+        bottom_non_initiating,
+    }
+}

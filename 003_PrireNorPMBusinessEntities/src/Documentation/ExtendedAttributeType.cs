@@ -1,0 +1,57 @@
+namespace PrireNor.PM.BusinessEntities.Documentation
+{
+    /// <summary>
+    /// An enumeration that contains the possible extended attribute types.
+    /// </summary>
+    public enum ExtendedAttributeType
+    {
+        /// <summary>
+        /// Long text property.
+        /// </summary>
+        LongText,
+        /// <summary>
+        /// Text property.
+        /// </summary>
+        Text,
+        /// <summary>
+        /// Numeric property.
+        /// </summary>
+        Number,
+        /// <summary>
+        /// Date property.
+        /// </summary>
+        Date,
+        /// <summary>
+        /// Image property.
+        /// </summary>
+        Image,
+        /// <summary>
+        /// Combo box property.
+        /// </summary>
+        Combo,
+        /// <summary>
+        /// Radio button property.
+        /// </summary>
+        Radio,
+        /// <summary>
+        /// Check box property.
+        /// </summary>
+        Check,
+        /// <summary>
+        /// Embedded file property.
+        /// </summary>
+        FileEmbedded,
+        /// <summary>
+        /// Linked file property.
+        /// </summary>
+        FileLinked,
+        /// <summary>
+        /// Link property.
+        /// </summary>
+        Link,
+        /// <summary>
+        /// Table property.
+        /// </summary>
+        Table
+    }
+}

@@ -1,0 +1,12 @@
+using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+
+namespace PrireNor.PM.BusinessEntities.Interfaces
+{
+    /// <summary>
+    /// Holds the simulation level chosen by the user.
+    /// </summary>
+    public interface ISimulationPreferences
+    {
+        SimulationLevel SimulationLevel { get; set; }
+    }
+}

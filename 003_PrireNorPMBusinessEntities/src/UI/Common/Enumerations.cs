@@ -1,0 +1,34 @@
+namespace PrireNor.PM.BusinessEntities.UI.Common
+{
+    public enum ContextMenuItemType
+    {
+        ActivityType,
+        AttachEvent,
+        AttachFile,
+        EventDetail,
+        GatewayType,
+        GoToParent,
+        GoToReference,
+        LoopType,
+        TaskType,
+        ToolType
+    }
+
+    /// <summary>
+    /// Custom is last, so the predefined styles keep their values.
+    /// </summary>
+    public enum EVisualStyle
+    {
+        Blue,
+        Dark,
+        Silver,
+        VistaGlass,
+        Custom
+    }
+
+    public enum UserMode
+    {
+        Basic,
+        Advanced
+    }
+}

@@ -1,0 +1,28 @@
+namespace PrireNor.PM.BusinessEntities.XPDL {
+    using System.Xml.Serialization;
+    
+    
+    /// <remarks/>
+    [System.Xml.Serialization.XmlRoot(IsNullable=false)]
+    public partial class Assignment {
+        
+        /// <remarks/>
+        public ExpressionType Target;
+        
+        /// <remarks/>
+        public ExpressionType Expression;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAnyElementAttribute()]
+        public System.Xml.XmlElement[] Any;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        [System.ComponentModel.DefaultValueAttribute(AssignmentAssignTime.Start)]
+        public AssignmentAssignTime AssignTime;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAnyAttributeAttribute()]
+        public System.Xml.XmlAttribute[] AnyAttr;
+    }
+}

@@ -1,0 +1,21 @@
+using System.Xml.Serialization;
+
+namespace PrireNor.PM.BusinessEntities.XPDL
+{
+    [XmlRoot(IsNullable = false)]
+    public class Implementation
+    {
+        /// <summary>
+        /// Only one of these four elements is held. The element name written follows the runtime
+        /// type of Item.
+        /// </summary>
+        [XmlElement("Task", typeof(Task))]
+        [XmlElement("SubFlow", typeof(SubFlow))]
+        [XmlElement("Reference", typeof(Reference))]
+        [XmlElement("No", typeof(No))]
+        public object Item;
+
+        [XmlAnyAttribute]
+        public System.Xml.XmlAttribute[] AnyAttr;
+    }
+}

@@ -1,0 +1,29 @@
+namespace PrireNor.PM.BusinessEntities.XPDL22 {
+    using System.Diagnostics;
+    using System.Xml.Serialization;
+    using System.Xml.Schema;
+
+
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://www.wfmc.org/2009/XPDL2.2")]
+    public partial class ApplicationTypeBusinessRule {
+        
+        /// <remarks/>
+        public ApplicationTypeBusinessRuleRuleName RuleName;
+        
+        /// <remarks/>
+        public ApplicationTypeBusinessRuleLocation Location;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAnyElementAttribute()]
+        public System.Xml.XmlElement[] Any;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlAnyAttributeAttribute()]
+        public System.Xml.XmlAttribute[] AnyAttr;
+    }
+}

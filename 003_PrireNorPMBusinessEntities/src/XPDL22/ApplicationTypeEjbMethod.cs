@@ -1,0 +1,22 @@
+using System;
+using System.CodeDom.Compiler;
+using System.Xml.Serialization;
+using System.Diagnostics;
+using System.ComponentModel;
+
+namespace PrireNor.PM.BusinessEntities.XPDL22
+{
+    [SerializableAttribute]
+    [GeneratedCode("xsd", "4.0.30319.1")]
+    [DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlType(AnonymousType = true, Namespace = "http://www.wfmc.org/2009/XPDL2.2")]
+    public class ApplicationTypeEjbMethod
+    {
+        [XmlAnyAttributeAttribute()]
+        public System.Xml.XmlAttribute[] AnyAttr;
+
+        [XmlTextAttribute()]
+        public string Value;
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+
+namespace PrireNor.PM.BusinessEntities.XPDL22 {
+/// <summary>
+/// The xpdl element SchemaType.
+/// </summary>
+[System.Serializable()]
+[System.Diagnostics.DebuggerStepThroughAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlType(AnonymousType=true, Namespace="http://www.wfmc.org/2009/XPDL2.2")]
+[System.Xml.Serialization.XmlRoot(Namespace="http://www.wfmc.org/2009/XPDL2.2", IsNullable=false)]
+public class SchemaType
+{
+
+    /// <summary>
+    /// The values for this type.
+    /// </summary>
+    /// <seealso cref="PrireNor.PM.BusinessEntities.XPDL22.Any">Any</seealso>
+    [System.Xml.Serialization.XmlAnyElementAttribute()]
+    public System.Xml.XmlElement[] Any;
+
+    /// <summary>
+    /// All attributes feom namespace that are not XPDL
+    /// </summary>
+    [System.Xml.Serialization.XmlAnyAttributeAttribute()]
+    public System.Xml.XmlAttribute[] AnyAttr;
+}
+}

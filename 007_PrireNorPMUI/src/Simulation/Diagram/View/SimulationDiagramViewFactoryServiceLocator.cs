@@ -1,0 +1,10 @@
+namespace PrireNor.PM.UI.Simulation.Diagram.View
+{
+    using PrireNor.Commons.ServiceLocator;
+
+    /// <summary>
+    /// Used by the ProcessModelerServiceLocators
+    /// </summary>
+    internal class SimulationDiagramViewFactoryServiceLocator : GlobalLazyComponentForLegacyCode<ISimulationDiagramViewFactory>
+    {}
+}

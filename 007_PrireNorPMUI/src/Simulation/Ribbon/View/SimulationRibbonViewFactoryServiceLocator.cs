@@ -1,0 +1,11 @@
+using PrireNor.Commons.ServiceLocator;
+
+namespace PrireNor.PM.UI.Simulation.Ribbon.View
+{
+    /// <summary>
+    /// Responsible for bridging between (near) legacy code and our services.
+    /// </summary>
+    internal class SimulationRibbonViewFactoryServiceLocator : GlobalLazyComponentForLegacyCode<ISimulationRibbonViewFactory>
+    {
+    }
+}

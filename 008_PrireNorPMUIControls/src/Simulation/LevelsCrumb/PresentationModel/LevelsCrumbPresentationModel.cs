@@ -1,0 +1,11 @@
+using PrireNor.PM.UI.Controls.Common.MVP;
+
+namespace PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.PresentationModel
+{
+    /// <summary>
+    /// Public face of the crumb model; it exposes no members.
+    /// </summary>
+    public class LevelsCrumbPresentationModel : IPresentationModel
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using LanguageExt;
+
+namespace PrireNor.Resources.Interfaces
+{
+    public interface IGuidUtilService
+    {
+        Option<Guid> GetAttributeGuidById(int idAttribute);
+    }
+}

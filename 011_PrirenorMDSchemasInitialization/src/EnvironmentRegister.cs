@@ -1,0 +1,26 @@
+using Prirenor.Catalog;
+using Prirenor.Catalog.Tags.Entities;
+
+namespace Prirenor.MD.Schemas.Initialization
+{
+    /// <summary>
+    /// Declares Environment with an empty schema at version 0.
+    /// </summary>
+    internal class EnvironmentRegister : IRegister
+    {
+        public Objects Type
+        {
+            get { return Objects.Environment; }
+        }
+
+        public Schema Definition
+        {
+            get { return new Schema(string.Empty); }
+        }
+
+        public int Version
+        {
+            get { return 0; }
+        }
+    }
+}

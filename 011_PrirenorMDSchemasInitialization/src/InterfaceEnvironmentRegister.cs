@@ -1,0 +1,27 @@
+using Prirenor.Catalog;
+using Prirenor.Catalog.Tags.Entities;
+
+namespace Prirenor.MD.Schemas.Initialization
+{
+    /// <summary>
+    /// Declares InterfaceEnvironment with an empty schema at version 0.
+    /// </summary>
+    internal class InterfaceEnvironmentRegister : IRegister
+    {
+        public Objects Type
+        {
+            get { return Objects.InterfaceEnvironment; }
+        }
+
+        public Schema Definition
+        {
+            get { return new Schema(string.Empty); }
+        }
+
+        public int Version
+        {
+            get { return 0; }
+        }
+    }
+
+}

@@ -1,0 +1,11 @@
+using Prirenor.Injection.ServiceLocator;
+
+namespace PrireNor.DocumentTemplates
+{
+    /// <summary>
+    /// Default Service Locator
+    /// </summary>
+    public class DocumentTemplatesManagerFactoryServiceLocator : GlobalLazyComponentForLegacyCode<IDocumentTemplatesManager>
+    {
+    }
+}

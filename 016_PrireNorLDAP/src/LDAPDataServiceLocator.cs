@@ -1,0 +1,20 @@
+using Prirenor.DA;
+using Prirenor.Diagnostics.Collector;
+using Prirenor.Injection;
+using Prirenor.LDAPConnection;
+using Prirenor.Metadata.Cache;
+using Prirenor.Metadata.Configuration;
+using Prirenor.Metadata.Configuration.Data;
+using Prirenor.Metadata.Interfaces;
+using Prirenor.UtilCommon.Logger.EventLogCore;
+
+namespace Prirenor.LDAP
+{
+    /// <summary>
+    /// LDAP Data service locator
+    /// </summary>
+    
+    public class LDAPDataServiceLocator : ServiceLocator.GlobalLazyComponentForLegacyCode<ILDAPData>
+    {
+    }
+}

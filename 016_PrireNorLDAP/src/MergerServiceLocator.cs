@@ -1,0 +1,21 @@
+using Prirenor.DA;
+using Prirenor.Diagnostics.Collector;
+using Prirenor.Injection;
+using Prirenor.LDAPConnection;
+using Prirenor.Metadata.Cache;
+using Prirenor.Metadata.Configuration;
+using Prirenor.Metadata.Configuration.Data;
+using Prirenor.Metadata.Interfaces;
+using Prirenor.UtilCommon.Logger.EventLogCore;
+
+namespace Prirenor.LDAP
+{
+    
+    /// <summary>
+    /// Resolves IMerger through the global lazy service locator for code that cannot take it by
+    /// injection.
+    /// </summary>
+    public class MergerServiceLocator : ServiceLocator.GlobalLazyComponentForLegacyCode<IMerger>
+    {
+    }
+}

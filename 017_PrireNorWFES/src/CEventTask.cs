@@ -1,0 +1,23 @@
+using PrireNor.Log;
+using PrireNor.Defs;
+using PrireNor.Authentication;
+using PrireNor.EntityManager;
+using PrireNor.Rules;
+using PrireNor.EntityManager.Loader;
+using PrireNor.WFES.XmlData;
+
+namespace PrireNor.WFES
+{
+	/// <summary>
+	/// User interaction task with no behaviour of its own.
+	/// </summary>
+	public class CEventTask : CUserInteractionTask
+	{
+		#region Constructors | Constructores
+
+		public CEventTask() : base() { }
+
+		#endregion
+
+	}
+}

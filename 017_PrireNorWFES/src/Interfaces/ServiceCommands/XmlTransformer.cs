@@ -1,0 +1,45 @@
+using System.Xml;
+using PrireNor.Web.Interfaces.DataServices;
+using Prirenor.UtilCommon;
+using PrireNor.WFES.Interfaces.DataServices;
+using PrireNor.Defs;
+using PrireNor.WFES.Interfaces.Model;
+
+namespace PrireNor.WFES.Interfaces.ServiceCommands
+{
+	internal class XmlTransformer : ICommand
+	{
+		private WebServiceDataModel _model;
+		private InterfaceUtils _utils;
+
+		public XmlTransformer(WebServiceDataModel model)
+		{
+			_model = model;
+            _utils = new InterfaceUtils(model);
+		}
+
+		/// <summary>
+		/// Replaces ActualXml with the result of the configured input XSL. With no XSL configured,
+		/// ActualXml becomes null rather than keeping the untransformed reply, and later steps must
+		/// handle that.
+		/// </summary>
+		public void Execute()
+		{
+			CInterfaceInstanceParam param = _model.ActualParam;
+
+			XmlDocument xmlResponse = _model.ActualXml;
+
+            if (!UtilServer.IsEmptyDB(param.InputXSL))
+            {
+                XmlDocument xmlInputXSL = new XmlDocument();
+                xmlInputXSL.LoadXml(param.InputXSL);
+                xmlResponse = UtilCommons.TransformXml(xmlResponse, xmlInputXSL);
+            }
+            else
+			{
+				xmlResponse = null;
+			}
+			_model.ActualXml = xmlResponse;
+		}
+	}
+}

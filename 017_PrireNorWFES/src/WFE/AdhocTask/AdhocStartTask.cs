@@ -1,0 +1,26 @@
+using System;
+using PrireNor.WFES.Alerts;
+using PrireNor.WFES.DA;
+using Prirenor.Metadata.Process.AdHoc;
+
+namespace PrireNor.WFES.WFE.AdhocTask
+{
+    /// <summary>
+    /// Start task of an ad-hoc process: registers the working user on the case, then follows the
+    /// start task's successors.
+    /// </summary>
+    public class AdhocStartTask : PrireNor.WFES.WFE.CStartTask
+    {
+        public override void onEnter(PrireNor.Defs.ETaskEventType tskEvtType, CWorkItem workItem)
+        {
+            PrireNor.WFES.DA.CTorleLinagerDA torleLinagerDA = new PrireNor.WFES.DA.CTorleLinagerDA();
+            // The user is recorded on the case before any successor task is entered.
+            torleLinagerDA.addProcessUser(workItem.Process.Id, workItem.Process.WorkingCredential.UserId);
+
+            Guid idAdhocProces = workItem.Process.ProcessDefinition.IdAdhocProcess.Value;
+            AdhocTask task = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.AdhocProcesses.ILiveProcessTaskService>.Service.GetTask(idAdhocProces, IdAdhocTask.Value);
+
+            workItem.Process.DoAdhocTransitions(workItem, task.Successors);
+        }
+    }
+}

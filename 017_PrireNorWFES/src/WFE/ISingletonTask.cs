@@ -1,0 +1,7 @@
+namespace PrireNor.WFES.WFE
+{
+    /// <summary>
+    /// Decides whether a singleton task may run.
+    /// </summary>
+    internal interface ISingletonTask { bool Validate(SingletonTaskInfo task); }
+}

@@ -1,0 +1,42 @@
+using System;
+using PrireNor.Defs;
+using Prirenor.Injection;
+using PrireNor.Web.Interfaces.Entities;
+using Prirenor.EntityManager.Services.Triggers;
+using Prirenor.Metadata.Interfaces;
+using Prirenor.Metadata.ProcessTriggers;
+using Prirenor.Interfaces.MetadataManager;
+using Prirenor.Cache;
+using Prirenor.EntityManager.Services;
+using Prirenor.BusinessEntities.Entities;
+using Prirenor.DataServices.DataContext;
+using PrireNor.Rules;
+
+namespace PrireNor.WFES.WFE.Task
+{
+    /// <summary>
+    /// Event form of a process-trigger task. It registers the data-change trigger on entry and then
+    /// evaluates it at once, without waiting for the next data change.
+    /// </summary>
+    public class CConditionalEventTask : CProcessTriggerTask
+    {
+        public override void onEnter(ETaskEventType tskEvtType, CWorkItem workItem)
+        {
+            var processTrigger = GetProcessTrigger(workItem.Task.Guid);
+            if (processTrigger != null)
+            {
+                RegisterProcessTrigger(processTrigger, workItem);
+                // Entities are resolved again from the trigger rule, and only the first one is
+                // passed to the immediate evaluation.
+                var entities = GetEntitiesProcessTriggers(processTrigger, workItem);
+                var manager = ServiceLocator.GlobalLazyComponentForLegacyCode<ITriggerManager>.Service;
+                manager.EvaluateProcessTrigger(entities[0].Guid, Convert.ToInt64(entities[0].SurrogateKey));
+            }
+        }
+
+        public override void onExit(ETaskEventType tskEvtType, CWorkItem workItem)
+        {
+            checkForCancellations(workItem);
+        }
+    }
+}

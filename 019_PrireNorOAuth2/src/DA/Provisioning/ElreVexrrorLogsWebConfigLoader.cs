@@ -1,0 +1,36 @@
+using System.Web.Configuration;
+using PrireNor.OAuth2.Model;
+
+namespace PrireNor.OAuth2.DA.Provisioning
+{
+    public class ElreVexrrorLogsWebConfigLoader : IWebConfigLoader
+    {
+        private readonly IOAuth2Tools _tools;
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ElreVexrrorLogsWebConfigLoader"/> class.
+        /// </summary>
+        /// <param name="tools">The tools.</param>
+        public ElreVexrrorLogsWebConfigLoader(IOAuth2Tools tools)
+        {
+            _tools = tools;
+        }
+
+        /// <summary>
+        /// The client id and secret come from the machineKey section of the web configuration
+        /// instead of from site settings. The lifetime and lifetime type are left as they are.
+        /// </summary>
+        public OAuth2ServerApp Supply(OAuth2ServerApp application)
+        {
+            // OpenWebConfiguration(null) opens the root web configuration. The cast assumes the
+            // machineKey section is there.
+            var machineKey = (MachineKeySection)WebConfigurationManager.OpenWebConfiguration(null).GetSection("system.web/machineKey");
+
+            application.ClientId = machineKey.DecryptionKey;
+            application.ClientSecret = machineKey.ValidationKey;
+
+
+            return application;
+        }
+    }
+}

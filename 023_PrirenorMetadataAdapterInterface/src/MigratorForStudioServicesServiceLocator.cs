@@ -1,0 +1,11 @@
+using Prirenor.Injection.ServiceLocator;
+
+namespace Prirenor.Metadata.Adapter.Interfaces
+{
+    /// <summary>
+    /// Lazily resolved global access to IMigratorForStudioServices.
+    /// </summary>
+    public class MigratorForStudioServicesServiceLocator : GlobalLazyComponentForLegacyCode<IMigratorForStudioServices>
+    {
+    }
+}

@@ -1,0 +1,26 @@
+using System.Data.Odbc;
+using System.Data.OleDb;
+using System.Data.SqlClient;
+using System.Web;
+
+using Prirenor.Log;
+using Prirenor.Log.Tracing;
+using Prirenor.Trace;
+using Prirenor.Metadata.Adapter.Interfaces;
+using Prirenor.Metadata;
+
+
+namespace PrireNor.Web.Modules
+{
+    class DummyAdapterManagerForStudioConfiguration : IAdapterManagerForStudioConfiguration
+    {
+        /// <summary>
+        /// Always true, so relational process storage is reported as supported.
+        /// </summary>
+        public bool SupportRelationalProcess()
+        {
+            return true;
+        }
+    }
+
+}

@@ -1,0 +1,95 @@
+using System;
+
+namespace PrireNor.EntityManager.Interfaces.CustomSource
+{
+    public interface IEntityColumn
+    {
+        string Name { get; set; }
+        PrirenorDataType DataType { get; set; }
+    }
+
+    public enum PrirenorDataType
+    {
+        None,
+        BigInt,
+        Int,
+        SmallInt,
+        TinyInt,
+        Boolean,
+        Decimal,
+        Numeric,
+        Money,
+        /// <summary>
+        /// Explicit 10 pins Float and every later member; inserting a member above shifts those
+        /// stored numbers.
+        /// </summary>
+        Float = 10,
+        Real,
+        DateTime,
+        SmallDateTime,
+        Char,
+        VarChar,
+        Text,
+        Binary,
+        VarBinary,
+        Image,
+        Guid,
+        NChar,
+        NVarChar,
+        NText
+    }
+
+    /// <summary>
+    /// Holds only name and type; subclasses mark the column's role by their type alone.
+    /// </summary>
+    public abstract class EntityColumnBase : IEntityColumn
+    {
+        #region IEntityColumn Members
+
+        public string Name
+        {
+            get;
+            set;
+        }        
+
+        public PrirenorDataType DataType
+        {
+            get;
+            set;
+        }
+
+        #endregion
+    }
+
+    /// <summary>
+    /// A column the source fills itself, so it carries no Value.
+    /// </summary>
+    public class EntityAutoColumn : EntityColumnBase
+    {
+    }
+
+    public class EntityColumn : EntityColumnBase
+    {
+        public object Value
+        {
+            get;
+            set;
+        }
+    }
+
+    /// <summary>
+    /// Returned from add and update calls to carry values produced by the source.
+    /// </summary>
+    public class EntityOutputColumn : EntityColumn
+    {
+
+    }
+
+    /// <summary>
+    /// Identifies one record; its Value supplies the key to match.
+    /// </summary>
+    public class KeyColumn : EntityColumn
+    {
+
+    }
+}

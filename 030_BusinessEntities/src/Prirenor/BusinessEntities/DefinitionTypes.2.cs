@@ -1,0 +1,13 @@
+namespace PrireNor.BusinessEntities
+{
+    /// <summary>
+    /// Definition Types
+    /// </summary>
+    public enum DefinitionTypes
+    {
+        /// <summary>
+        /// Favorites
+        /// </summary>
+        FAVORITES = 10000,
+    }
+}

@@ -1,0 +1,13 @@
+namespace Prirenor.BusinessEntities.Entities
+{
+    /// <summary>
+    /// Values start at 1; the order does not match the names.
+    /// </summary>
+    public enum FactRelationType
+    {
+           Single_Multiple = 1,
+           Multiple_Multiple    = 2,
+           Single_Single       = 3
+    }
+
+}

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+using PrireNor.Authentication;
+using PrireNor.Render.JQuery.ExceptionManagement;
+using PrireNor.Render.JQuery.Model;
+using PrireNor.Render.JQuery.Model.Data;
+using PrireNor.Render.JQuery.Trace;
+using PrireNor.Render.JQuery.Util;
+using PrireNor.Render.JQuery.View;
+
+namespace PrireNor.Render.JQuery.Controllers
+{
+    /// <summary>
+    /// Execute SAP Cloud
+    /// </summary>
+    internal class ExecuteSapCloudController : Controller
+    {
+        #region For Tracing
+        private static RenderTrace log = new RenderTrace(typeof(RefreshControlController));
+        #endregion
+
+        #region Constructors
+
+        public ExecuteSapCloudController(CCredential credential)
+            : base(credential)
+        {
+        }
+
+        #endregion
+
+        #region Overide methods
+
+        protected override void PostProcessValues(Actions action, PrireNorRenderContext renderContext, Dictionary<string, object> contextValues, List<IValueTO> data, PageCache pageCache)
+        {
+            // Logs the incoming parameters before the page cache check, so they are traced even
+            // when the request fails.
+            log.LogParameters("PostProcessValues", action, renderContext, contextValues, data);
+            // Complete Values
+            if (pageCache == null)
+            {
+                // A cloud call needs the cached page state; without it the request stops here.
+                throw new BaseException("Invalid Page Cache");
+            }
+        }
+
+
+        #endregion
+    }
+}

@@ -1,0 +1,10 @@
+namespace PrireNor.Render.JQuery.Metadata
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class XMLUtil
+    {
+
+    }
+}

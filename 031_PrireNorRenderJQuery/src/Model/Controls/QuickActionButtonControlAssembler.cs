@@ -1,0 +1,46 @@
+using System.Web.Script.Serialization;
+using PrireNor.Defs.Validations;
+using PrireNor.EntityManager.Entities;
+using PrireNor.PAL;
+using PrireNor.Render.JQuery.ExceptionManagement;
+using PrireNor.Render.JQuery.Trace;
+using Prirenor.DA.Defs;
+using System;
+using Prirenor.BusinessEntities.Forms;
+
+namespace PrireNor.Render.JQuery.Model.Controls
+{
+    /// <summary>
+    /// Builds quick action button controls
+    /// </summary>
+    public class QuickActionButtonControlAssembler
+    {
+        private static RenderTrace _log = new RenderTrace(typeof(ComplexPropertyValueAssembler));
+
+
+        public static RenderControl GetButtonToRule(string caption, string[] actions, string idRender, Guid? guidRuleButtonRule) {
+            RenderControl control = guidRuleButtonRule != null ? new RenderControl(guidRuleButtonRule.ToString(), RenderType.QuickActions) : new RenderControl(idRender, RenderType.QuickActions);            if (caption != null)
+            {
+                control.AddProperty("caption", MetadataPropertyType.String, caption);
+            }
+            if (actions != null)
+            {
+                JavaScriptSerializer serializer = new JavaScriptSerializer();
+                control.AddProperty("actions", MetadataPropertyType.List, serializer.Serialize(actions));
+            }
+
+
+
+            if (guidRuleButtonRule != null)
+            {
+                control.AddProperty("buttonRule", MetadataPropertyType.Rule, guidRuleButtonRule.ToString(), true);
+                control.AddProperty("hasRule", MetadataPropertyType.Boolean, "true");
+            }
+
+            control.AddProperty("type", MetadataPropertyType.Hidden, "quickactions");
+            return control;
+        }
+
+    }
+
+}

@@ -1,0 +1,28 @@
+using System;
+
+namespace PrireNor.Render.JQuery.Model.Data
+{
+    /// <summary>
+    /// Transfer object for a many-to-many unidirectional relation posted without a filter; Value
+    /// holds the selected entity ids.
+    /// </summary>
+    [Serializable]
+    internal class MxMUnidirectionalRelationWithoutFilterValueTO : IValueTO
+    {
+        public System.Collections.Generic.List<int> Value
+        {
+            get { return _value; }
+            set { _value = value; }
+        }
+
+        private System.Collections.Generic.List<int> _value = new System.Collections.Generic.List<int>();
+
+        private string _xpath;
+
+        public string Xpath
+        {
+            get { return _xpath; }
+            set { _xpath = value; }
+        }
+    }
+}

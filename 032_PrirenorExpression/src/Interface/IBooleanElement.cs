@@ -1,0 +1,10 @@
+namespace Prirenor.Expression.Interface
+{
+    /// <summary>
+    /// Elements that can evaluate to true or false.
+    /// </summary>
+    public interface IBooleanElement
+    {
+        bool ResolveBoolean();
+    }
+}

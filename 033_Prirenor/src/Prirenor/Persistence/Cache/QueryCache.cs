@@ -1,0 +1,144 @@
+using System;
+using System.Collections.Generic;
+
+namespace Prirenor.Persistence.Cache
+{
+	/// <summary>
+	/// Query type constants
+	/// </summary>
+	public class EQueryType
+	{
+		/// <summary>
+		/// These values are added to the type hash to form the query cache key.
+		/// </summary>
+		public const int Load = 1;
+		public const int Create = 2;
+		public const int Update = 3;
+		public const int Delete = 4;
+		public const int LoadByGuid = 5;
+	}
+
+	internal struct QueryCacheKey
+	{
+		private int queryType;
+		private Type type;
+
+		/// <summary>
+		/// Query type
+		/// </summary>
+		public int QueryType
+		{
+			get { return queryType; }
+			set { queryType = value; }
+		}
+
+		/// <summary>
+		/// Type of the entity
+		/// </summary>
+		public Type Type
+		{
+			get { return type; }
+			set { type = value; }
+		}
+
+        /// <summary>
+        /// Creates a new instance of the query cache key
+        /// </summary>
+        /// <param name="queryType">Query type</param>
+        /// <param name="type">Type of the object</param>
+        public QueryCacheKey(int queryType, Type type)
+		{
+			this.queryType = queryType;
+			this.type = type;
+		}
+
+		public override int GetHashCode()
+		{
+			return type.GetHashCode() + queryType;
+		}
+	}
+
+	internal class QueryCacheKeyEqualityComparer :IEqualityComparer<QueryCacheKey>
+	{
+		 #region IEqualityComparer<QueryCacheKey> Members
+
+		/// <summary>
+		/// Keys count as equal whenever their hash sums match. Type and query type are not compared
+		/// on their own.
+		/// </summary>
+		public bool Equals(QueryCacheKey x, QueryCacheKey y)
+		{
+			return x.GetHashCode() == y.GetHashCode(); 
+		}
+
+		public int GetHashCode(QueryCacheKey obj)
+		{
+			return obj.GetHashCode();
+		}
+
+		#endregion
+	}
+	
+	/// <summary>
+	/// Query cache memory manager
+	/// </summary>
+	public class QueryCache
+	{
+		private Dictionary<QueryCacheKey, string> cache = new Dictionary<QueryCacheKey, string>(new QueryCacheKeyEqualityComparer());
+
+		public QueryCache()
+		{
+			
+		}
+        /// <summary>
+        /// Adds a query to the query cache
+        /// </summary>
+        /// <param name="queryType">Query type</param>
+        /// <param name="type">Type of the Entity</param>
+        /// <param name="sQuery">Query string</param>
+        public void Add(int queryType, Type type, string sQuery)
+		{
+			QueryCacheKey key = new QueryCacheKey(queryType, type);
+			// Replacing an existing entry skips the lock. Only inserts are locked, and the check
+			// is repeated inside so a concurrent add of the same key does not throw on Add.
+			if (cache.ContainsKey(key))
+			{
+				cache[key] = sQuery;
+			}
+			else
+			{
+				lock (cache)
+				{
+					//To avoid problems when puting a query to the cache in a thread 
+					//another thread already has puted
+					if (cache.ContainsKey(key))
+					{
+						cache[key] = sQuery;
+					}
+					else
+					{
+						cache.Add(key, sQuery);
+					}
+				}
+			}
+			
+		}
+
+        /// <summary>
+        /// Gets a query from the cache
+        /// </summary>
+        /// <param name="queryType">Query type</param>
+        /// <param name="type">Type of the Entity</param>
+        /// <returns>Query string</returns>
+        public string Get(int queryType, Type type)
+		{
+			string sQuery;
+			QueryCacheKey key = new QueryCacheKey(queryType, type);
+
+			// Returns null when no query was cached for this pair.
+			cache.TryGetValue(key, out sQuery);
+			return sQuery;
+		
+		}
+	}
+}

@@ -1,0 +1,27 @@
+using System.Security.Cryptography;
+using System.Web;
+using System.Xml.XPath;
+using Prirenor.EntityManager.DA.CentityDAService;
+using PrireNor.EntityManager.Entity;
+using PrireNor.EntityManager.MD;
+using PrireNor.EntityManager.SharedMD;
+using PrireNor.EntityManagerCore.ForeignDataQueries;
+using PrireNor.Log.Attributes;
+using PrireNor.Util;
+using Prirenor.BusinessEntities.Entities;
+using Prirenor.Configuration;
+using Prirenor.DA;
+using Prirenor.DA.Defs;
+using Prirenor.Injection;
+using Prirenor.Settings;
+using Prirenor.Util.Performance;
+using Prirenor.Util.Performance.Loggers;
+using  Prirenor.EntityManager.DA;
+
+namespace PrireNor.EntityManager
+{
+    /// <summary>
+    /// Selects whether cloned attribute tables are keyed by id or by name.
+    /// </summary>
+    public enum CAttributeHashTableCloneMode : int { Id, Name };
+}

@@ -1,0 +1,11 @@
+using Prirenor.Injection.ServiceLocator;
+
+namespace PrireNor.EntityManager.ContextManager.Deserializer
+{
+    /// <summary>
+    /// Service locator of <see cref="IScopeDeserializerFacade"/>
+    /// </summary>
+    public class ScopeDeserializerFacadeLocator : GlobalLazyComponentForLegacyCode<IScopeDeserializerFacade>
+    {
+    }
+}

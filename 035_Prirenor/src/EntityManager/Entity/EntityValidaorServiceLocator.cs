@@ -1,0 +1,17 @@
+using Prirenor.Injection;
+
+namespace PrireNor.EntityManager.Entity
+{
+    /// <summary>
+    /// Service locator
+    /// </summary>
+    public class EntityValidaorServiceLocator : ServiceLocator.GlobalLazyComponentForLegacyCode<IEntityValidaor>
+    {
+        /// <summary>
+        /// Instance of service locator
+        /// </summary>
+        public EntityValidaorServiceLocator()
+        {
+        }
+    }
+}

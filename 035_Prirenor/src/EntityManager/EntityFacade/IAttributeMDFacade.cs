@@ -1,0 +1,35 @@
+using System;
+using System.Collections.Generic;
+
+using Prirenor.DA.Tasks.Schema.Generation;
+using PrireNor.EntityManager.SharedMD;
+using PrireNor.EntityManager.DA.SQL;
+using PrireNor.EntityManager.MD;
+using PrireNor.Log.Attributes;
+using Prirenor.DA;
+using Prirenor.Expression.Variables;
+using Prirenor.Injection;
+using Prirenor.DA.Defs;
+using Prirenor.Configuration;
+using Prirenor.MD.Services.Core.Services.AttributeMD;
+using Prirenor.BusinessEntities.ProcessElementModel;
+
+namespace PrireNor.EntityManager.EntityFacade
+{
+    /// <summary>
+    /// Reads and removes attribute metadata of entities.
+    /// </summary>
+    public interface IAttributeMDFacade
+    {
+        /// <summary>
+        /// Business attributes only, against all attributes of the entity.
+        /// </summary>
+        List<Attribute> GetBusinessAttributes(int idEnt);
+        List<Attribute> GetAllAttributes(int idEnt);
+        bool DeleteAttribute(string entityName, int idAttrib);
+        /// <summary>
+        /// Looks up attribute metadata by its guid.
+        /// </summary>
+        CAttributeMD GetAttributeMD(Guid guidAttrib);
+    }
+}

@@ -1,0 +1,13 @@
+namespace PrireNor.EntityManager
+{
+    /// <summary>
+    /// Exposes the public business-key service.
+    /// </summary>
+    public interface IBusinessKeyServiceLocatorWrapper
+    {
+        IPublicBusinessKey PublicBusinessKey
+        {
+            get;
+        }
+    }
+}

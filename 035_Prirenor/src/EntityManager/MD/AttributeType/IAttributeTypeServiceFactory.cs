@@ -1,0 +1,15 @@
+using System;
+using Prirenor.MD.Services;
+using Prirenor.BusinessEntities.Entities;
+using Prirenor.DA.Defs;
+
+namespace PrireNor.EntityManager.MD.AttributeType
+{
+    /// <summary>
+    /// Factory of attribute type descriptors; it must be disposed after use.
+    /// </summary>
+    public interface IAttributeTypeServiceFactory : IDisposable
+    {
+        IAttributeTypeMD GetAttributeType(EAttributeType attributeType);
+    }
+}

@@ -1,0 +1,12 @@
+using Prirenor.Injection;
+
+namespace PrireNor.EntityManager.Replication
+{
+    /// <summary>
+    /// Gives legacy code that cannot take constructor injection a lazy global way to get
+    /// IReplicationServices.
+    /// </summary>
+    public class ReplicationServicesServiceLocator : ServiceLocator.GlobalLazyComponentForLegacyCode<IReplicationServices>
+    {
+    }
+}

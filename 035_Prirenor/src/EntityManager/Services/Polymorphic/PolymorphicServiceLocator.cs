@@ -1,0 +1,12 @@
+using Prirenor.Injection;
+using Prirenor.Web.Interfaces.Entities;
+
+namespace Prirenor.EntityManager.Services.Polymorphic
+{
+    /// <summary>
+    /// Gives legacy code lazy access to the registered IPolymorphicService.
+    /// </summary>
+    public class PolymorphicServiceLocator : ServiceLocator.GlobalLazyComponentForLegacyCode<IPolymorphicService>
+    {
+    }
+}

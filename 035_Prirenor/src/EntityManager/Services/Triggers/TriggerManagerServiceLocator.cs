@@ -1,0 +1,11 @@
+using Prirenor.Injection;
+
+namespace Prirenor.EntityManager.Services.Triggers
+{
+    /// <summary>
+    /// Exposes the ServiceLocator for the TriggerManager
+    /// </summary>
+    public class TriggerManagerServiceLocator : ServiceLocator.GlobalLazyComponentForLegacyCode<ITriggerManager>
+    {
+    }
+}

@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace Prirenor.UtilCommon.Logger.CloudLog.Util
+{
+    public class RequestHandlerResponse
+    {
+        public string Status;
+        public string Content;
+        public bool IsSuccessStatusCode;
+        public HttpResponseMessage Response;
+        
+        public RequestHandlerResponse()
+        {
+        }
+    }
+
+    /// <summary>
+    /// One instance per request. Each one makes its own HttpClient, and headers passed in go on
+    /// that client's defaults.
+    /// </summary>
+    class RequestHandler
+    {
+        private string url;
+        private HttpClient client;
+        private HttpRequestMessage request;
+        private Dictionary<string, string> headers;
+
+        public RequestHandler(string url, HttpMethod method, Dictionary<string, string> headers = null)
+        {
+            this.url = url;
+            client = new HttpClient();
+            this.headers = headers;
+            this.PrepareBuildRequest(method);
+        }
+
+        private void PrepareBuildRequest(HttpMethod method)
+        {
+            this.request = new HttpRequestMessage(method, url);
+
+            if (this.headers != null)
+            {
+                foreach (var header in this.headers)
+                {
+                    this.client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                }
+            }
+            else
+            {
+                this.headers = new Dictionary<string, string>();
+            }
+        }
+
+        public void AddAuthorization(string scheme)
+        {
+            this.request.Headers.Add("Authorization", scheme);
+        }
+
+        public void SetAcceptHeader(string value)
+        {
+            this.client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(value));
+        }
+
+        public void SetRequestContent(string content, string contentType)
+        {
+            this.request.Content = new StringContent(content, Encoding.UTF8, contentType);
+        }
+
+        /// <summary>
+        /// Status holds the enum name, for example "NotFound" and not "404", which is what the
+        /// string comparisons in the consumer rely on. A non-success response does not throw here.
+        /// </summary>
+        public async Task<RequestHandlerResponse> Execute()
+        {
+            HttpResponseMessage message = await this.client.SendAsync(this.request);
+
+            return new RequestHandlerResponse()
+            {
+                Status = message.StatusCode.ToString(),
+                Content = await message.Content.ReadAsStringAsync(),
+                IsSuccessStatusCode = message.IsSuccessStatusCode,
+                Response = message
+            };
+        }
+    }
+}

@@ -1,0 +1,33 @@
+namespace Prirenor.UtilCommon.Scheduler.Enum
+{
+    /// <summary>
+    /// Describe the possible status of the Execution
+    /// </summary>
+    public enum EAsynchWorkitemState : int
+    {
+        /// <summary>
+        /// The proccessed
+        /// </summary>
+        Proccessed = 0,
+
+        /// <summary>
+        /// The inmediate processing
+        /// </summary>
+        ImmediateProcessing = 1,
+
+        /// <summary>
+        /// The batch processing
+        /// </summary>
+        BatchProcessing = 2,
+
+        /// <summary>
+        /// The queued for inmediate processing
+        /// </summary>
+        QueuedForInmediateProcessing = 3,
+
+        /// <summary>
+        /// The created
+        /// </summary>
+        Created = 4,
+    }
+}

@@ -1,0 +1,25 @@
+namespace Prirenor.UtilCommon.Scheduler.Enum
+{
+    /// <summary>
+    /// Describe the types of jobs
+    /// </summary>
+    public enum JobType: int
+    {
+        /// <summary>
+        /// The user
+        /// </summary>
+        User = 1, 
+        /// <summary>
+        /// The system
+        /// </summary>
+        System = 2, 
+        /// <summary>
+        /// The wait
+        /// </summary>
+        Wait = 3, 
+        /// <summary>
+        /// The alarm
+        /// </summary>
+        Alarm = 4,
+    }
+}

@@ -1,0 +1,11 @@
+using Prirenor.Injection.ServiceLocator;
+
+namespace Prirenor.UtilCommon.Scheduler.Interfaces
+{
+    /// <summary>
+    /// Created to allow Unit testing
+    /// </summary>
+    public class RecurrentJobProcessorExecutionServiceLocator : GlobalLazyComponentForLegacyCode<IRecurrentJobProcessorExecution>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Prirenor.Injection;
+
+namespace PrireNor.Interop.PushNotifications.Contracts
+{
+    /// <summary>
+    /// Gives legacy code lazy global access to the push notification facade.
+    /// </summary>
+    public class PushNotificationFacadeServiceLocator: ServiceLocator.GlobalLazyComponentForLegacyCode<IPushNotificationFacade>
+    {
+    }
+}

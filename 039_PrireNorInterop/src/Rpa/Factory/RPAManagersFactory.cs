@@ -1,0 +1,39 @@
+using Prirenor.Catalog;
+using Prirenor.Injection;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.Factories;
+using Prirenor.Injection.Factories.Bind;
+using PrireNor.Interop.Rpa.AutomationAnywhere;
+using PrireNor.Interop.Rpa.BluePrism;
+using System.Collections.Generic;
+
+namespace PrireNor.Interop.Rpa.Factory
+{
+    /// <summary>
+    /// Maps catalog object keys to RPA manager implementations. A key that is not listed here has
+    /// no manager.
+    /// </summary>
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
+    internal class RpaManagersFactory : FactoryBase<Objects, IRpaManager>, IRpaManagersFactory
+    {
+        public RpaManagersFactory(IDependencyInjector injector) : base(injector)
+        {
+        }
+
+        protected override Dictionary<Objects, TypeBinding<IRpaManager>> Types
+        {
+            // A new dictionary is built on every access, so frequent reads allocate each time.
+            get
+            {
+                return new Dictionary<Objects, TypeBinding<IRpaManager>>
+                {
+                    { Objects.RPA_UIPATH_MANAGER, Bind.To<UIPathRpaManager>() },
+                    { Objects.RPA_BLUEPRISM_MANAGER, Bind.To<RpaBluePrismManager>() },
+                    { Objects.RPA_AUTOMATIONANYWHERE_MANAGER, Bind.To<RpaAutomationAnywhereManager>() }
+                };
+            }
+        }
+    }
+
+
+}

@@ -1,0 +1,21 @@
+namespace PrireNor.Scheduler.AsynchExecution
+{
+    /// <summary>
+    /// The hosting model the scheduler runs under.
+    /// </summary>
+    public enum InstantiationMode
+    {
+        RestService,
+        WindowsService,
+        WebAppService
+    }
+    /// <summary>
+    /// Selects how scheduled tasks are dispatched for execution.
+    /// </summary>
+    public enum ESchedulerExecutionConfiguration
+    {
+        SingleThreadExecution,
+        MultipleThreadExecution,
+        ActorControlledExecution
+    }
+}

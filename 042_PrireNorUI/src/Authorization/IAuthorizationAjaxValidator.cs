@@ -1,0 +1,16 @@
+using PrireNor.Authorization.Services;
+using PrireNor.Defs;
+using Prirenor.Metadata;
+using System;
+
+namespace PrireNor.UI.Authorization
+{
+    public interface IAuthorizationAjaxValidator
+    {
+        /// <summary>
+        /// Returns normally when access is granted; otherwise sets status 403 and throws, so there
+        /// is no result to check.
+        /// </summary>
+        void CheckUserAuthorization(IHttpResponse response, Func<AuthorizationPageLogInfo> authorizationLogInfoProvider, params AuthorizationPages[] pages);
+    }
+}

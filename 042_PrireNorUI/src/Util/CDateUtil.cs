@@ -1,0 +1,7 @@
+using System.Resources; 
+using PrireNor.Defs;
+using PrireNor.UI.WFBase;
+
+namespace PrireNor.UI.Util
+{
+}

@@ -1,0 +1,9 @@
+using Prirenor.Injection.ServiceLocator;
+
+namespace Prirenor.Scheduler.Framework.Hangfire
+{
+    public class HangfireInitiatorServiceLocator : GlobalLazyComponentForLegacyCode<IHangfireInitiator>
+    {
+        
+    }
+}

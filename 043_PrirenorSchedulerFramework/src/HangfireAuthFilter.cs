@@ -1,0 +1,12 @@
+using Hangfire.Dashboard;
+
+namespace Prirenor.Scheduler.Framework
+{
+    public class HangfireAuthFilter : IDashboardAuthorizationFilter
+    {
+        public bool Authorize(DashboardContext context)
+        {
+            return true;
+        }
+    }
+}

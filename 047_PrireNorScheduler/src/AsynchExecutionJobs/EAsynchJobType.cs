@@ -1,0 +1,15 @@
+namespace PrireNor.Scheduler.AsynchExecutionJobs
+{
+    /// <summary>
+    /// The numeric values are explicit, so existing members must keep them and new types need
+    /// unused numbers.
+    /// </summary>
+    public enum EAsynchJobType
+    {
+        WFEAsyncClose = 1,
+        UploadOfflineForms = 2,
+        DataStore = 3,
+        DeleteCaseResources = 4,
+        DataTrigger = 5
+    }
+}

@@ -1,0 +1,38 @@
+using System;
+using System.Runtime.Serialization;
+
+using PrireNor.Defs;
+
+namespace PrireNor.Scheduler
+{
+	/// <summary>
+	/// Every constructor sets the scheduler prefix, including the one used for deserialization, so
+	/// every instance carries it.
+	/// </summary>
+	public class CSchedulerException:BaseApplicationException
+	{
+
+		public CSchedulerException()
+		{
+			Prefix = EPrefix.eSchedulerPrefix;
+		}
+
+		public CSchedulerException(ENumberError idError,string sMessage):base(idError, sMessage)
+		{
+			Prefix= EPrefix.eSchedulerPrefix;
+
+		}
+
+		public CSchedulerException(ENumberError idError,string sMessage, Exception inner):
+			base(idError, sMessage, inner)
+		{
+			Prefix= EPrefix.eSchedulerPrefix;
+		}
+
+		protected CSchedulerException( SerializationInfo info, StreamingContext context) :
+			base(info, context)
+		{
+			Prefix= EPrefix.eSchedulerPrefix;
+		}
+	}
+}

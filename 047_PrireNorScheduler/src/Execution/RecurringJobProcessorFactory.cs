@@ -1,0 +1,72 @@
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.Factories;
+using Prirenor.Injection.Factories.Bind;
+using Prirenor.UtilCommon.Scheduler.Enum;
+
+namespace PrireNor.Scheduler.Execution
+{
+    /// <summary>
+    /// Maps each maintenance task type to the recurring job class that runs it. A new
+    /// MaintenanceTaskType needs an entry here, or GetInstance has no binding to resolve for it.
+    /// </summary>
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    internal class RecurringJobProcessorFactory : FactoryBase<MaintenanceTaskType, IRecurringJob>,
+        IRecurrentJobProcessorFactory
+    {
+        public RecurringJobProcessorFactory(Prirenor.Injection.IDependencyInjector injector) : base(injector)
+        {
+        }
+
+        protected override System.Collections.Generic.Dictionary<MaintenanceTaskType, TypeBinding<IRecurringJob>> Types
+        {
+            get
+            {
+                // A new dictionary is built on every read of Types. Keys must be unique, because a
+                // duplicate key makes the Dictionary initializer throw when the map is built.
+                return new System.Collections.Generic.Dictionary<MaintenanceTaskType, TypeBinding<IRecurringJob>>
+                    {
+                        {
+                            MaintenanceTaskType.ReplicationRecurrentService,
+                            To<PrireNor.Scheduler.RecurringJobs.ReplicationRecurringService>()
+                        },
+                        {
+                            MaintenanceTaskType.TimeStartEventsJobWorker,
+                            To<PrireNor.Scheduler.RecurringJobs.TimerStartEventRecurringService>()
+                        },
+                        {
+                            MaintenanceTaskType.LdapSynchRecurrentService,
+                            To<PrireNor.Scheduler.RecurringJobs.LDAPSynchRecurringService>()
+                        },
+                        {
+                            MaintenanceTaskType.DeleteCaseResourcesRecurrentService,
+                            To<PrireNor.Scheduler.RecurringJobs.DeleteCaseResourcesRecurringService>()
+                        },
+                        {
+                            MaintenanceTaskType.CleanOperRecurrentService,
+                            To<PrireNor.Scheduler.RecurringJobs.CleanOperationalTablesRecurringService>()
+                        },
+                        {
+                            MaintenanceTaskType.ProcessDataStoreService,
+                            To<PrireNor.Scheduler.RecurringJobs.DataStoreRecurringService>()
+                        },
+                        {
+                            MaintenanceTaskType.EmailBrowserRecurringService,
+                            To<PrireNor.Scheduler.RecurringJobs.EmailBrowserRecurringService>()
+                        },
+                        {
+                            MaintenanceTaskType.MoveCasesRecurringService,
+                            To<PrireNor.Scheduler.RecurringJobs.MoveClosedCasesRecurringService>()
+                        },
+                        {
+                            MaintenanceTaskType.CleanCasesDataRecurrentService,
+                            To<PrireNor.Scheduler.RecurringJobs.CleanCasesDataRecurringService>()
+                        },
+                        {
+                            MaintenanceTaskType.CleanCatalogTablesRecurrentService,
+                            To<PrireNor.Scheduler.RecurringJobs.CleanCatalogTablesRecurringService>()
+                        }
+                    };
+            }
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using PrireNor.Scheduler;
+
+namespace PrireNor.Scheduler
+{
+    /// <summary>
+    /// A single unit of asynchronous work run by the workflow engine.
+    /// </summary>
+    public interface IWFEAsyncCommand
+    {
+        void Execute();
+    }
+}

@@ -1,0 +1,11 @@
+using Prirenor.Injection;
+
+namespace PrireNor.Scheduler
+{
+    /// <summary>
+    /// ServiceLocator to instantiate the ICJobProcessor
+    /// </summary>
+    public class PrirenorGenericJobProcessorServiceLocator : ServiceLocator.GlobalLazyComponentForLegacyCode<ICJobProcessor>
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Prirenor.Injection;
+
+namespace PrireNor.Scheduler
+{
+    /// <summary>
+    /// ServiceLocator to instantiate the IJobProcessorBuilder
+    /// </summary>
+    public class PrirenorJobProcessorBuilderServiceLocator : ServiceLocator.GlobalLazyComponentForLegacyCode<IJobProcessorBuilder>
+    {
+    }
+}

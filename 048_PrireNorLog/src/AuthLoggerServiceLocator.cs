@@ -1,0 +1,13 @@
+namespace PrireNor.Log
+{
+    using Prirenor.Injection.ServiceLocator;
+
+    /// <summary>
+    /// Static instance of the AuthenticationLogger service
+    /// </summary>
+    /// <remarks>The service is statically resolved by using the ServiceLocator so
+    /// it can be resolved outside the scope of an ASP.NET request (like outside the scope of a job</remarks>
+    public class AuthLoggerServiceLocator : GlobalLazyComponentForLegacyCode<AuthLogService>
+    {
+    }
+}

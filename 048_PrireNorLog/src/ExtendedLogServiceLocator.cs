@@ -1,0 +1,16 @@
+namespace PrireNor.Log
+{
+    using PrireNor.Log.Loggers.Extended;
+
+	
+	using Prirenor.Injection.ServiceLocator;
+
+    /// <summary>
+    /// Static instance of the ExtentedLogger service
+    /// </summary>
+    /// <remarks>The service is statically resolved by using the ServiceLocator so
+    /// it can be resolved outside the scope of an ASP.NET request (like outside the scope of a job</remarks>
+    public  class ExtendedLogServiceLocator : GlobalLazyComponentForLegacyCode<ExtendedLogService>
+    {
+    }
+}

@@ -1,0 +1,8 @@
+namespace PrireNor.Render.Old.Metadata {
+    public enum ControlPropertyType {
+        CONST,
+        XPATH,
+        RULE,
+        LIST
+    }
+}

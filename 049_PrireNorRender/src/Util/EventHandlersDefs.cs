@@ -1,0 +1,6 @@
+using System;
+
+namespace PrireNor.Render.Util
+{
+    public delegate void ExportToExcelEvent(object sender, EventArgs e);
+}

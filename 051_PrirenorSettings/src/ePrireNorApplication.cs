@@ -1,0 +1,21 @@
+namespace Prirenor.Settings
+{
+    /// <summary>
+    /// Emurator that define the Prirenor aplication for settings
+    /// </summary>
+    public enum ePrireNorApplication
+    {
+        /// <summary>
+        /// Numbers are explicit, so reordering members keeps stored values stable.
+        /// </summary>
+        Web = 1,
+        Scheduler = 2,
+        Studio = 3,
+        ManagementConsole = 4,
+        ServerOperationsService = 5,
+        /// <summary>
+        /// Unknown sits apart at 99, leaving room for new applications.
+        /// </summary>
+        Unknown = 99
+    }
+}

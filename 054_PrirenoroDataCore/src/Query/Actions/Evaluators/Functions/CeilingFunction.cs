@@ -1,0 +1,12 @@
+using System;
+
+namespace Prirenor.oData.Core.Query.Actions.Evaluators.Functions
+{
+    internal class CeilingFunction : BasicMathFunction
+    {
+        internal override object Eval()
+        {
+            return Math.Ceiling(Argument);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Prirenor.oData.Core.Query.Actions.Evaluators.Functions
+{
+    internal abstract class LambdaFunction : Function
+    {
+        internal List<bool> Argument { get; set; }
+    }
+}

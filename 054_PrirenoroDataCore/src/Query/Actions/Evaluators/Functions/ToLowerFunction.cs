@@ -1,0 +1,10 @@
+namespace Prirenor.oData.Core.Query.Actions.Evaluators.Functions
+{
+    internal class ToLowerFunction : BasicStringFunction
+    {
+        internal override object Eval()
+        {
+            return Variable.ToLower();
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using Prirenor.Metadata.Authorization;
+using PrireNor.Cache;
+using PrireNor.Defs;
+
+namespace PrireNor.Authorization
+{
+	public class CCaseNoteAuthorizationManager : CObjectAuthorizationManager
+	{
+		public CCaseNoteAuthorizationManager(int idCaseNote) : base(AuthorizationObjectType.CaseNote, idCaseNote)
+		{
+		}
+
+		/// <summary>
+		/// Asks for FullControl directly; IsPermissionGranted never falls back to HasFullControl
+		/// for FullControl itself, so there is no recursion.
+		/// </summary>
+		public override bool HasFullControl(ICredential oCredential)
+		{
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.FullControl);
+		}
+
+		public bool CanCreateRecords(ICredential oCredential)
+		{
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.CreateRecords);
+		}
+		
+		public bool CanModifyRecords(ICredential oCredential)
+		{
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.ModifyRecords);
+		}
+		
+		public bool CanViewRecords(ICredential oCredential)
+		{
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.ViewRecords);
+		}
+
+		public bool CanDeleteRecords(ICredential oCredential)
+		{
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.DeleteRecords);
+		}
+		
+		/// <summary>
+		/// Each flag is a separate permission check, so building this struct makes four service
+		/// calls.
+		/// </summary>
+		public CaseNotePermissions GetCaseNotePermissions(ICredential oCredential)
+		{
+			CaseNotePermissions oCaseNotePermissions;
+			oCaseNotePermissions.bCanCreateRecords = CanCreateRecords(oCredential);
+			oCaseNotePermissions.bCanModifyRecords = CanModifyRecords(oCredential);
+			// The view flag is taken from ViewRecords.
+			oCaseNotePermissions.bCanViewData = CanViewRecords(oCredential);
+			oCaseNotePermissions.bCanDeleteRecords = CanDeleteRecords(oCredential);
+			return oCaseNotePermissions;
+		}
+		
+	}
+}

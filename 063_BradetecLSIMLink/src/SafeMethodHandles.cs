@@ -1,0 +1,100 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace Bradetec.LSIM.Link
+{
+    #region Callback delegates
+
+    // typedef void (LSIM_CALL *LSIM_MODEL_CALLBACK_FUNCTION)
+    //                            (LSIM_EVENT_ARGS eventArgs);
+    /// <summary>
+    /// Represents the method that will handle a token movement on the native
+    /// side.
+    /// </summary>
+    /// 
+    /// <param name="eventArgs">
+    /// <see cref="T:Bradetec.LSIM.Link.TokenMovementEventArgs"/>
+    /// </param>
+    [UnmanagedFunctionPointer(CallingConvention.StdCall,
+                              CharSet = CharSet.Unicode)]
+    internal delegate void TokenMovementEventHandler(
+                                    IntPtr element,
+                                    IntPtr previous,
+                                    double time,
+                                    uint tokenId);
+
+    // typedef void (LSIM_CALL *LSIM_MODEL_ELEMENT_STATISTICS_CHANGED_FUNCTION)
+    //                            (LSIM_EVENT_ARGS eventArgs);
+    [UnmanagedFunctionPointer(CallingConvention.StdCall,
+                              CharSet = CharSet.Unicode)]
+    internal delegate void StatisticsChangedEventHandler(
+                                    IntPtr model,
+                                    IntPtr element,
+                                    double time,
+                                    uint tokenId);
+
+    // typedef void (LSIM_CALL *LSIM_MODEL_ELEMENT_STATISTICS_CHANGED_FUNCTION)
+    //                            (LSIM_EVENT_ARGS eventArgs);
+    [UnmanagedFunctionPointer(CallingConvention.StdCall,
+                              CharSet = CharSet.Unicode)]
+    internal delegate void TimeChangedEventHandler(
+                                    IntPtr model,
+                                    double workTime);
+
+    // typedef void (LSIM_CALL *LSIM_LOGGER_APPENDER)(INT32 messageId,
+    //                                        LPCWSTR level,
+    //                                        LPCWSTR message,
+    //                                        LPCWSTR elementName,
+    //                                        LPCWSTR elementFriendlyName,
+    //                                        LPCWSTR elementType,
+    //                                        DOUBLE time);
+    [UnmanagedFunctionPointer(CallingConvention.StdCall,
+                              CharSet = CharSet.Unicode)]
+    internal delegate void LoggerAppenderProc(Int32 messageId,
+                                              [MarshalAs(UnmanagedType.LPWStr)] string level,
+                                              [MarshalAs(UnmanagedType.LPWStr)] string message,
+                                              [MarshalAs(UnmanagedType.LPWStr)] string elementName,
+                                              [MarshalAs(UnmanagedType.LPWStr)] string friendlyName,
+                                              [MarshalAs(UnmanagedType.LPWStr)] string elementType,
+                                              double time);
+
+    /// <summary>
+    /// Delegate method for the logger delete callback
+    /// </summary>
+    /// 
+    /// <param name="sender">The object raising the event.</param>
+    /// <param name="ea">Contains the Logger instance being deleted.</param>
+    internal delegate void LoggerDeleteHandler(object sender,
+                                                    LoggerDeleteEventArgs ea);
+
+    // typedef void (LSIM_CALL *LSIM_ExperimentManagerListener_ScenarioStarted)
+    //             (LPCWSTR scenarioName);
+    [UnmanagedFunctionPointer(CallingConvention.StdCall,
+                              CharSet = CharSet.Unicode)]
+    internal delegate void ExperimentManagerScenarioStartedProc(
+                   [MarshalAs(UnmanagedType.LPWStr)] string scenarioName);
+
+    // typedef void (LSIM_CALL *LSIM_ExperimentManagerListener_ScenarioCompleted)
+    //             (LPCWSTR scenarioName);
+    [UnmanagedFunctionPointer(CallingConvention.StdCall,
+                              CharSet = CharSet.Unicode)]
+    internal delegate void ExperimentManagerScenarioCompletedProc(
+                   [MarshalAs(UnmanagedType.LPWStr)] string scenarioName);
+
+    // typedef void (LSIM_CALL *LSIM_ExperimentManagerListener_ReplicationStarted)
+    //             (LPCWSTR scenarioName, INT32 replicationNumber);
+    [UnmanagedFunctionPointer(CallingConvention.StdCall,
+                              CharSet = CharSet.Unicode)]
+    internal delegate void ExperimentManagerReplicationStartedProc(
+                   [MarshalAs(UnmanagedType.LPWStr)] string scenarioName,
+                   Int32 replicationNumber);
+
+    // typedef void (LSIM_CALL *LSIM_ExperimentManagerListener_ReplicationCompleted)
+    //             (LPCWSTR scenarioName, INT32 replicationNumber);
+    [UnmanagedFunctionPointer(CallingConvention.StdCall,
+                              CharSet = CharSet.Unicode)]
+    internal delegate void ExperimentManagerReplicationCompletedProc(
+                   [MarshalAs(UnmanagedType.LPWStr)] string scenarioName,
+                   Int32 replicationNumber);
+    #endregion
+}

@@ -1,0 +1,11 @@
+namespace Prirenor.MD.BusinessEntities.ProcessExecution
+{
+    public enum PhaseType
+    {
+        /// <summary>
+        /// Numbering starts at 1, so a default zero matches no phase.
+        /// </summary>
+        Radication = 1,
+        Flow = 2
+    }
+}

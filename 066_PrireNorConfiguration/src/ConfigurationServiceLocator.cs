@@ -1,0 +1,11 @@
+using Prirenor.Injection.ServiceLocator;
+
+namespace PrireNor.Configuration
+{
+    /// <summary>
+    /// Provides access to the server configuration Manager
+    /// </summary>
+    public class ConfigurationServiceLocator : GlobalLazyComponentForLegacyCode<IConfigurationManager>
+    {   
+    }
+}

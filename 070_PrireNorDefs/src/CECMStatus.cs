@@ -1,0 +1,18 @@
+namespace PrireNor.Defs
+{
+    public class CECMStatus
+    {
+        public enum ECMStatus
+        {
+            /// <summary>
+            /// Starts at 1; 0 is not a member, and UNDEFINED is an explicit 6, not the default.
+            /// </summary>
+            LOCAL = 1,
+            PERSISTED = 2,
+            DELETED = 3,
+            READONLY = 4,
+            CHECKEDOUT = 5,
+            UNDEFINED = 6
+        }
+    }
+}

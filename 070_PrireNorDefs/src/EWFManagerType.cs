@@ -1,0 +1,12 @@
+namespace PrireNor.Defs
+{
+    /// <summary>
+    /// Starts at one, so a default zero value is not a defined manager type.
+    /// </summary>
+    public enum EWFManagerType
+    {
+        PrireNor = 1,
+		WFSQLServer = 2,
+		WFExchangeServer = 3,
+    }
+}

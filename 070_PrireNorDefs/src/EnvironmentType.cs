@@ -1,0 +1,14 @@
+namespace PrireNor.Defs
+{
+    /// <summary>
+    /// Values are not consecutive, so any check that treats them as an ordered scale has to compare
+    /// the numbers.
+    /// </summary>
+    public enum EnvironmentType
+    {
+        DEVELOPMENT = 1, 
+        TEST = 3,
+        STAGING = 5,
+        PRODUCTION = 8
+    }
+}

@@ -1,0 +1,14 @@
+using System.IO;
+
+using Prirenor.Trace.ServiceLocatorDiagnostics;
+namespace PrireNor.Defs {
+    /// <summary>
+    /// Wsdl Util
+    /// </summary>
+    public interface IWsdlUtil{
+    /// <summary>
+    /// Gets or Creates the WSDL Executable File
+    /// </summary>
+    string GetOrCreateWsdlExecutablePath();
+    }
+}

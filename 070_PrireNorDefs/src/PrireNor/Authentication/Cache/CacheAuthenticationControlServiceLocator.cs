@@ -1,0 +1,9 @@
+using Prirenor.Injection.ServiceLocator;
+
+namespace PrireNor.Authentication.Cache
+{
+    public class CacheAuthenticationControlServiceLocator : GlobalLazyComponentForLegacyCode<ICacheAuthenticationControl>
+    {
+        
+    }
+}

@@ -1,0 +1,9 @@
+using Prirenor.Injection.ServiceLocator;
+
+namespace PrireNor.Authentication.Service
+{
+    public class AuthenticationServiceLocator : GlobalLazyComponentForLegacyCode<IAuthenticationService>
+    {
+        
+    }
+}

@@ -1,0 +1,9 @@
+using Prirenor.Defs.Shared;
+using Prirenor.Injection.ServiceLocator;
+
+namespace PrireNor.Authentication.Service
+{
+    public class IdentityProviderServiceLocator : GlobalLazyComponentForLegacyCode<PrireNor.Defs.Authentication.IIdentityProviderService>
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace PrireNor.WFES.Query{
+    /// <summary>
+    /// Kind of query; the values are implicit and depend on member order.
+    /// </summary>
+    public enum EQueryClass {
+        CASES,
+        ENTITIES,
+        WPCASES,
+        ANALYSISCASES,
+        NEWENTITIES,
+        WORKITEMS,
+    }
+
+}

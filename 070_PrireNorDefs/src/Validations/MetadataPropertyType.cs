@@ -1,0 +1,47 @@
+namespace PrireNor.Defs.Validations {
+
+    /// <summary>
+    /// Metadata property types
+    /// </summary>
+    public enum MetadataPropertyType {
+        /// <summary>
+        /// Member order sets the underlying numeric values, so add new members at the end.
+        /// </summary>
+        BOOLEAN,
+        STRING,
+        DATE,
+        INT,
+        DOUBLE,
+        XPATH,
+        XPATHVALUE,
+        XPATHLIST,
+        RULE,
+        RULE90,
+        LIST,
+        JSONLIST,
+        INTERFACE,
+        POLICY,
+        LSTRING,
+        JSON,
+        USERFIELDCODE,
+        WORKITEM_ID,
+        COLOR,
+        ORIENTATION,
+        XPATHMULTIPLE,
+        CASE_ID,
+        DISABLED,
+        QUERYXPATHVALUE,
+        MULTIPLEQUERYXPATHVALUE,
+        INCLUDEDVALUE,
+        QUERYLIST,
+        BOOLEANDISABLED,
+        LOCALIZEDFIXEDVALUE,
+        LOCALIZEDLIST,
+        LAYOUTCSS,
+        FILTERTYPEVALUE,
+        PIPELINE,
+        SAP,
+        SAPCLOUD,
+        RPABOT
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace PrireNor.Web.Services
+{
+    public class FileId
+    {
+        public Guid IdEnvironment;
+        public string IdFile;
+    }
+}

@@ -1,0 +1,13 @@
+using PrireNor.Web.Services.Rest.CatalogQLHandler.ValueObjects;
+using Prirenor.Catalog.ValueObjects;
+
+namespace PrireNor.Web.Services.Rest.CatalogQLHandler.Util 
+{
+    /// <summary>
+    /// Has no members; the using directives refer to value-object namespaces it does not yet use.
+    /// </summary>
+    public class HandlerVOAssembler
+    {
+        
+    }
+}

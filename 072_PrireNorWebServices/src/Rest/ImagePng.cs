@@ -1,0 +1,11 @@
+using Prirenor.Web.RestServices.Framework.ValueObjects;
+
+namespace PrireNor.Web.Services.Rest
+{
+    /// <summary>
+    /// Marker type: it adds no members and only selects image handling.
+    /// </summary>
+    public class ImagePng : AbstractBinaryStream, ImageStream
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using Prirenor.Catalog;
+
+namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process
+{
+    public interface IRelationalTypes
+    {
+        /// <summary>
+        /// Resolves the relational Type for a catalog object kind and its id.
+        /// </summary>
+        Type GetType(Catalog.Objects typeObject, string id);
+    }
+}

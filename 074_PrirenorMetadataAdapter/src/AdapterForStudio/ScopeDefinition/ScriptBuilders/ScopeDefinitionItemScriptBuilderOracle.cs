@@ -1,0 +1,53 @@
+using System;
+using System.Text;
+using Prirenor.Metadata.Adapter.AdapterForStudio.Base;
+using Prirenor.Metadata.Adapter.AdapterForStudio.Base.Interfaces;
+using Prirenor.Metadata.Adapter.AdapterForStudio.ScopeDefinition.Mappers;
+using Prirenor.Metadata.Adapter.Common.ScopeDefinition.Entities;
+using Prirenor.Metadata.Adapter.Interfaces.Model.Base;
+
+namespace Prirenor.Metadata.Adapter.AdapterForStudio.ScopeDefinition.ScriptBuilders
+{
+    class ScopeDefinitionItemScriptBuilderOracle : IScriptBuilderStudio
+    {
+        /// <summary>
+        /// Builds the Oracle script for one scope definition item; any action type other than
+        /// Persist or Delete yields an empty string.
+        /// </summary>
+        public string GetScript(AdapterAction relationalObject)
+        {
+            StringBuilder re = new StringBuilder();
+            switch (relationalObject.ScriptActionType)
+            {
+                case (ScriptActionType.Persist):
+                    {
+                        var relational = (ScopeDefinitionItemRelational)relationalObject.RelationalObject;
+
+                        // Text fields have single quotes doubled before formatting because the
+                        // template wraps them in quotes; a null MetadataState is written as 0.
+                        re.AppendLine(string.Format(ScopeDefinitionAdapterResource.MergeScopeDefinitionItemOracle, relational.GuidScopeItemDef, relational.GuidScopeDef, relational.GuidEnt, EscapeSqlText(relational.SidName), relational.SidItemType, relational.SidDataType, EscapeSqlText(relational.SidDisplayName), EscapeSqlText(relational.SidDescription), EscapeSqlText(relational.SidHelpText), relational.DplyScopeItemDef ?? 0));
+
+                        break;
+                    }
+                case (ScriptActionType.Delete):
+                    {
+                        RelationalObjectForDelete relational = (RelationalObjectForDelete)relationalObject.RelationalObject;
+
+                        re.AppendLine(string.Format(ScopeDefinitionAdapterResource.DeleteScopeDefinitionItemOracle, relational.Id));
+                        break;
+                    }
+            }
+           
+            
+            return re.ToString(); ;
+        }
+
+        /// <summary>
+        /// Returns null for null input, which string.Format renders as empty text.
+        /// </summary>
+        private static string EscapeSqlText(object value)
+        {
+            return value == null ? null : value.ToString().Replace("'", "''");
+        }
+    }
+}

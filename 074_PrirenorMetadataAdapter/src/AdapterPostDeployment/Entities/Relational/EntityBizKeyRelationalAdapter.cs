@@ -1,0 +1,33 @@
+using System;
+using Prirenor.Catalog;
+using Prirenor.Metadata.Adapter.Interfaces;
+
+namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
+{
+    /// <summary>
+    /// Business-key row linking an entity id to one of its attribute ids.
+    /// </summary>
+    public class EntityBizKeyRelationalAdapter : IRelationalEntityBizKey
+    {
+        #region Public Properties
+
+        public bool? IsSystem { get; set; }
+
+        public int IdEntityBizKey { get; set; }
+
+        public int IdEnt { get; set; }
+
+        public int IdAttrib { get; set; }
+
+        public Guid GuidEntityBizKey { get; set; }
+
+        /// <summary>
+        /// Deployment state, as with the other Dply fields.
+        /// </summary>
+        public short DplyEntityBizKey { get; set; }
+
+        public bool Deleted { get; set; }
+
+        #endregion Public Properties
+    }
+}

@@ -1,0 +1,7 @@
+namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables
+{
+    interface IEntitiesSchemaBuilder
+    {
+        string GetScript(EntitiesCatalogContext entitiesCatalogContext);
+    }
+}

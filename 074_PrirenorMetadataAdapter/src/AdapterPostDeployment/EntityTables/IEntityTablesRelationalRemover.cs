@@ -1,0 +1,11 @@
+using Prirenor.MD.Metadata.CatalogRelational.Entities;
+using System.Collections.Generic;
+using Prirenor.DA;
+
+namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables
+{
+    internal interface IEntityTablesRelationalRemover
+    {
+        List<string> GetScripts(CatalogObjectsSet catalogObjectsSet, IDataProvider dataProvider);
+    }
+}

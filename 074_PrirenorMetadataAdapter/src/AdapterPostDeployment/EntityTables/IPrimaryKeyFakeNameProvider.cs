@@ -1,0 +1,7 @@
+namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables
+{
+    internal interface IPrimaryKeyFakeNameProvider
+    {
+        string GiveFakeNameForPrimaryKey();
+    }
+}

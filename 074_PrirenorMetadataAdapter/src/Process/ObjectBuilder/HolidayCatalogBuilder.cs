@@ -1,0 +1,28 @@
+using Prirenor.Metadata.ProcessEngine.Calendar;
+using Prirenor.Interfaces.MetadataManager;
+using Prirenor.Metadata.Interfaces;
+
+namespace Prirenor.Metadata.Adapter.Process.ObjectBuilder
+{
+    /// <summary>
+    /// Builds a holidays catalog object by deserializing the change-set content with the
+    /// serializer.
+    /// </summary>
+    internal class HolidayCatalogBuilder : ICatalogObjectBuilder
+    {
+        private readonly IMetadataSerializer _metadataSerializer;
+
+        public HolidayCatalogBuilder(IMetadataSerializer metadataSerializer)
+        {
+            _metadataSerializer = metadataSerializer;
+        }
+
+        /// <summary>
+        /// Any serializer failure reaches the caller unchanged.
+        /// </summary>
+        public MetadataObjectAdapter MapChangeSetToCatalogObject(string content)
+        {
+            return _metadataSerializer.Deserialize<Holidays>(content);
+        }
+    }
+}

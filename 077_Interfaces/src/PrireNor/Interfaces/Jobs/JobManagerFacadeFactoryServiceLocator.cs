@@ -1,0 +1,6 @@
+using Prirenor.Injection.ServiceLocator;
+
+namespace Prirenor.Interfaces.Jobs
+{
+	public class JobManagerFacadeFactoryServiceLocator : GlobalLazyComponentForLegacyCode<IJobManagerFacadeFactory> {}
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Collections.Generic;
+
+namespace Prirenor.Interfaces.Multilanguage.Model
+{
+    /// <summary>
+    /// One localizable property of an object; GuidObject links it to its owner.
+    /// </summary>
+    public class LocalizePropertyObjects
+    {
+        public string Name { get; set; }
+        public string FiledName { get; set; }
+        public string DefaultValue { get; set; }
+        public Guid GuidObject { get; set; }
+    }
+
+    /// <summary>
+    /// Resources is not initialised, so it stays null until assigned.
+    /// </summary>
+    public class ParameterEntityLocalization
+    {
+        public int IdEntity { get; set; }
+        public string Name { get; set; }
+        public List<EntityResource> Resources{ get; set; }
+        public Guid GuidEntity { get; set; }
+    }
+
+    /// <summary>
+    /// One localized attribute value of an entity row, keyed by the surrogate key and the attribute
+    /// id.
+    /// </summary>
+    public class EntityResource
+    {
+        public int IdSurrogateKey { get; set; }
+        public int IdAttrib { get; set; }
+        public string Attrib { get; set; }
+        public string Value { get; set; }
+    }
+}

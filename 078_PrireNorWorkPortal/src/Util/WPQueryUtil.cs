@@ -1,0 +1,14 @@
+using System.Xml.XPath;
+
+namespace PrireNor.WorkPortal.Util
+{
+  /// <summary>
+  /// Common functions
+  /// </summary>
+  public class WPQueryUtil
+  {
+    public WPQueryUtil()
+    {
+    }
+  }
+}

@@ -1,0 +1,7 @@
+namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Interface
+{
+    public interface IBooleanElement
+    {
+        bool ResolveBoolean();
+    }
+}

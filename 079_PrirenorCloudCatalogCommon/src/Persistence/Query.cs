@@ -1,0 +1,17 @@
+namespace Prirenor.Cloud.Catalog.Common.Persistence
+{
+    /// <summary>
+    /// This object represents a Query that is composed by its text
+    /// </summary>
+    public class Query
+    {
+        #region Properties
+
+        /// <summary>
+        /// Sql statement to be executed according to the query type
+        /// </summary>
+        public string Sql { get; set; }
+
+        #endregion
+    }
+}

@@ -1,0 +1,7 @@
+namespace Prirenor.Cloud.Catalog.Common.Processor
+{
+    public interface ITagProcessor
+    {
+        void Process(CatalogObject catalogObject);
+    }
+}

@@ -1,0 +1,14 @@
+using PrireNor.BusinessEntities.Rules.Policies;
+using System.Text;namespace PrireNor.DataServices.Rules.Policies
+{
+    /// <summary>
+    /// Write-only contract: preconditions are turned into XML with no matching loader.
+    /// </summary>
+    public interface IPreconditionCodeSerializer
+    {
+        /// <summary>
+        /// Recovers the xml code for the precondition (the one marked as true by default)
+        /// </summary>
+        string GetXmlCode(PreconditionCodeVO preconditionCode);
+    }
+}

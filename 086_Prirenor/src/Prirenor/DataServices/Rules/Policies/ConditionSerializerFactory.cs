@@ -1,0 +1,86 @@
+using System.Xml;
+using System.Collections;
+using PrireNor.BusinessEntities.Rules.Policies;
+using PrireNor.BusinessEntities.Rules.Policies.Exceptions;
+using PrireNor.BusinessEntities.Rules.Policies.Interfaces;
+using Vision.Defs;
+
+namespace PrireNor.DataServices.Rules.Policies
+{
+	/// <summary>
+	/// Picks the condition serializer from the conditionType value. Any type other than
+	/// ONE_PARAMETER_CONDITION is treated as a normal condition.
+	/// </summary>
+	public class ConditionSerializerFactory : IConditionSerializer
+	{
+		private ISerializerFactory _factory;
+		public ConditionSerializerFactory(ISerializerFactory factory)
+		{
+			_factory = factory;
+		}
+
+		public string GetXmlCode(IConditionVO condition)
+		{
+			switch(condition.ConditionType)
+			{
+				case EConditionType.ONE_PARAMETER_CONDITION:
+					IOneParameterConditionSerializer oneParameterConditionSerializer = new OneParameterConditionSerializer(_factory);
+					// If the condition is not a OneParameterConditionVO, the "as" cast passes null
+					// on.
+					return oneParameterConditionSerializer.GetXmlCode(condition as OneParameterConditionVO);
+				case EConditionType.NORMAL_CONDITION:
+				default:
+					INormalConditionSerializer normalConditionSerializer = new NormalConditionSerializer(_factory);
+					return normalConditionSerializer.GetXmlCode(condition as NormalConditionVO);
+			}
+		}
+
+		public IConditionVO loadCondition(XmlNode conditionNode)
+		{
+			switch(getConditionType(conditionNode))
+			{
+				case EConditionType.ONE_PARAMETER_CONDITION:
+					return new OneParameterConditionSerializer(_factory).loadCondition(conditionNode);
+				case EConditionType.NORMAL_CONDITION:
+				default:
+					return new NormalConditionSerializer(_factory).loadCondition(conditionNode);
+			}
+		}
+
+		public ArrayList loadConditions(XmlNode conditionsNode)
+		{
+			ArrayList conditions = new ArrayList();
+			// Every child node is tried. BusinessPolicyCantLoadException, such as a missing
+			// library function, is rethrown, but any other failure silently drops that node, so
+			// the list can be shorter than the XML.
+			foreach(XmlNode node in conditionsNode.ChildNodes)
+			{
+				try
+				{
+					IConditionVO condition = loadCondition(node);
+					conditions.Add(condition);
+				}
+				catch(BusinessPolicyCantLoadException)
+				{
+					throw;
+				}
+				catch
+				{
+				}
+			}
+			return conditions;
+		}
+
+		private static EConditionType getConditionType(XmlNode conditionNode)
+		{
+			// A missing conditionType means a normal condition. Otherwise the attribute holds the
+			// enum's integer value, for example "2" gives the value written by the one-parameter
+			// serializer.
+			XmlAttribute xat = conditionNode.Attributes["conditionType"];
+			if(xat==null)
+				return EConditionType.NORMAL_CONDITION;
+			else
+				return(EConditionType) System.Convert.ToInt32(xat.Value);
+		}
+	}
+}

@@ -1,0 +1,36 @@
+using PrireNor.BusinessEntities.Rules.Policies;
+using PrireNor.BusinessEntities.Rules.Policies.Interfaces;
+using Vision.Defs;
+
+namespace PrireNor.DataServices.Rules.Policies
+{
+	/// <summary>
+	/// Serializes execution statements by type. Any type other than SET, including unknown ones,
+	/// goes to the action serializer.
+	/// </summary>
+	public class ExecutionStatementSerializerFactory : IExecutionStatementSerializer
+	{
+		private ISerializerFactory _factory;
+		public ExecutionStatementSerializerFactory(ISerializerFactory factory)
+		{
+			_factory = factory;
+		}
+
+		#region IExecutionStatementSerializer Members
+
+		public string GetXmlCode(IExecutionStatementVO statement)
+		{
+			switch(statement.StatementType)
+			{
+				case EExecutionStatementType.SET :
+					IExecutionStatementSerializer setStatement = new SetExecutionStatementSerializer(_factory);
+					return setStatement.GetXmlCode(statement);
+				case EExecutionStatementType.ACTION :
+				default:
+					IExecutionStatementSerializer actionStatement = new ActionExecutionStatementSerializer(_factory);
+					return actionStatement.GetXmlCode(statement);
+			}
+		}
+		#endregion
+	}
+}

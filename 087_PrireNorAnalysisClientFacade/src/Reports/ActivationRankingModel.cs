@@ -1,0 +1,41 @@
+using Newtonsoft.Json;
+using System.Dynamic;
+using System.Collections.Generic;
+
+namespace PrireNor.Analysis.ClientFacade.Reports
+{
+	/// <summary>
+	/// The list is serialized under "processes".
+	/// </summary>
+	internal class ActivationRankingModel : IModel
+	{
+        private List<ProcessRankModel> _rows;
+
+        [JsonProperty(PropertyName = "processes")]
+		public List<ProcessRankModel> Rows
+		{
+            // A null list reads as a new empty list that is not stored, so items added to it are
+            // lost.
+            get { return _rows ?? new List<ProcessRankModel>(); }
+            set { _rows = value; }
+        }
+	}
+
+    internal class ProcessRankModel
+    {
+        [JsonProperty(PropertyName = "name")]
+        public string Name { get; set; }
+
+        [JsonProperty(PropertyName = "id")]
+        public int Id { get; set; }
+
+        [JsonProperty(PropertyName = "guid")]
+        public string Guid { get; set; }
+
+        [JsonProperty(PropertyName = "cases")]
+        public int Cases { get; set; }
+
+        [JsonProperty(PropertyName = "embedded")]
+        public EmbeddedInfo Embedded { get; set; }
+    }
+}

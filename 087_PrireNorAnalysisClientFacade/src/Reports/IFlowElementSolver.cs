@@ -1,0 +1,12 @@
+using PrireNor.Metadata.Workportal.WorkflowDefinitions;
+
+namespace PrireNor.Analysis.ClientFacade.Reports
+{
+    /// <summary>
+    /// Chooses the flow element type for a task.
+    /// </summary>
+    internal interface IFlowElementSolver
+    {
+        IFlowElement GetFlowElement(Prirenor.BusinessEntities.Processes.Task task);
+    }
+}

@@ -1,0 +1,10 @@
+namespace PrireNor.Analysis.ClientFacade.Reports
+{
+    /// <summary>
+    /// Builds the source table query for the given table.
+    /// </summary>
+    internal interface ISourceTableGenerator
+    {
+        string GetSourceTableQuery(string pvTable);
+    }
+}

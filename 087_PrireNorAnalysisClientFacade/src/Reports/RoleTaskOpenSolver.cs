@@ -1,0 +1,54 @@
+using System;
+
+namespace PrireNor.Analysis.ClientFacade.Reports
+{
+    class RoleTaskOpenSolver : DimensionFilterBase, IDimensionFilterSolver
+    {
+        protected override string GetFilterWithValues(FilterMD filterMD, string template)
+        {
+            string parameterValues = GetValues(filterMD.DimensionParam.Values);
+            string condition = String.Format(" AND EXISTS ( " +
+                    " SELECT idWorkItem " +
+                    " FROM CURRENTASSIGNEE cassig " +
+                    " INNER JOIN USERROLE usrRole ON usrRole.IdUser = cassig.idUser" +
+                    " WHERE cassig.deleted = 0" +
+                    " AND cassig.idWorkItem = wi.idWorkItem " +
+                    " AND usrRole.idRole IN ({0}) ) ", parameterValues);
+
+            return template.Replace("{DIMENSION_CONDITION}", "{DIMENSION_CONDITION}" + condition);
+        }
+
+        protected override string GetFilterWithNullValues(FilterMD filterMD, string template)
+        {
+            string condition;
+            string notExists = " NOT EXISTS ( " +
+                    " SELECT idWorkItem " +
+                    " FROM CURRENTASSIGNEE cassig " +
+                    " INNER JOIN USERROLE usrRole ON usrRole.IdUser = cassig.idUser" +
+                    " WHERE cassig.deleted = 0" +
+                    " AND cassig.idWorkItem = wi.idWorkItem ) ";
+
+            string exits = " EXISTS ( " +
+                    " SELECT idWorkItem " +
+                    " FROM CURRENTASSIGNEE cassig " +
+                    " INNER JOIN USERROLE usrRole ON usrRole.IdUser = cassig.idUser" +
+                    " WHERE cassig.deleted = 0" +
+                    " AND cassig.idWorkItem = wi.idWorkItem " +
+                    " AND usrRole.idRole IN ({0}) ) ";
+
+            if (filterMD.DimensionParam.Values.Count == 0)
+            {
+                condition = String.Format(" AND ({0}) ", notExists);
+            }
+            else
+            {
+                string parameterValues = GetValues(filterMD.DimensionParam.Values);
+                exits = String.Format(exits, parameterValues);
+                condition = String.Format(" AND ({0} OR {1}) ", exits, notExists);
+            }
+
+            return template.Replace("{DIMENSION_CONDITION}", "{DIMENSION_CONDITION}" + condition);
+        }
+
+    }
+}

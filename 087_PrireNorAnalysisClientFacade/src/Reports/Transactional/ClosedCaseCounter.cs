@@ -1,0 +1,115 @@
+using System;
+using System.Data;
+using System.Globalization;
+using PrireNor.Defs;
+using Prirenor.DA;
+using Prirenor.DA.Defs;
+using PrireNor.Analysis.ClientFacade.ReportsKeyFacade;
+using PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses;
+
+namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
+{
+    //Total closed cases
+
+    class ClosedCaseCounter : QueryResolverBase, IQueryResolver
+    {
+        private readonly ICaseIdentifierService _caseIdentifierService;
+
+        internal const string Query = "  SELECT COUNT(*) closedCases " +
+                                      "   FROM WFCASECL c " +
+                                      "   {DIMENSION_JOIN} " +
+                                      "   WHERE idWorkflow = @processId " +
+                                      "   {DIMENSION_CONDITION} " +
+                                      "   AND casCreationDate >= @dateFrom " +
+                                      "   AND casCreationDate <= @dateTo";
+
+        internal const string QueryEmbedded = "  SELECT COUNT(*) closedCases " +
+                                                 "   FROM (" +
+                                                 "           SELECT wfc.* " +
+                                                 "           FROM VWBA_WFE_WORKITEMCL wi " +
+                                                 "           LEFT OUTER JOIN VWBA_WFE_WFCASECL wfc ON wfc.idCase = wi.idCase " +
+                                                 "           WHERE wi.idTask IN (@taskId)) c " +
+                                                 "   {DIMENSION_JOIN} " +
+                                                 "   WHERE 1=1 " +
+                                                 "   {DIMENSION_CONDITION} " +
+                                                 "   AND casCreationDate >= @dateFrom " +
+                                                 "   AND casCreationDate <= @dateTo";
+
+        public ClosedCaseCounter(IDatabaseFacadeHelperFactory factory,
+                                 ILocalizationManager manager,
+                                 IAuthorizationManager authManager, 
+                                 IFilterDimensionManager dimensionSolver, IDetailListFactory detailListFactory, IConfigurationService configurationService, ICustomizedColumnService customizedColumnService, 
+                                 ICaseIdentifierService caseIdentifierService)
+            : base(factory, manager, authManager, dimensionSolver, detailListFactory, customizedColumnService)
+        {
+            _caseIdentifierService = caseIdentifierService;
+        }
+
+        private QuerySentence GetProcessSentence(FilterParameter filters)
+        {
+            string sqlTemplate = Query;            
+
+            sqlTemplate = this.ApplyFilters(filters, sqlTemplate, "process");
+
+            var sentence = new QuerySentence(sqlTemplate)
+            {
+                Params =
+                    {
+                        new QueryParam("@processId", EDataType.Integer, 4, filters.ReportFilters.Process.Id),
+                    }
+            };
+
+            var trueDateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, trueDateFrom));
+
+            var trueDateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, trueDateTo));
+
+            return sentence;
+        }
+
+        private QuerySentence GetEmbeddedSentence(FilterParameter filters, EmbeddedProcessesItem embedded)
+        {
+            string sqlTemplate = QueryEmbedded;
+
+            sqlTemplate = this.ApplyFilters(filters, sqlTemplate, "process");
+
+            var sentence = new QuerySentence(sqlTemplate)
+            {
+                Params =
+                    {
+                        new QueryParam("@taskId", EDataType.Integer, 4, embedded.TaskId)
+                    }
+            };
+
+            var trueDateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, trueDateFrom));
+
+            var trueDateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, trueDateTo));
+
+            return sentence;
+        }
+
+        protected override QuerySentence GetQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
+        {
+            var filters = (FilterParameter)parameters;
+            ReportsKeyLogic rLogic = ReportsKeyLogicSelector.GetEmbeddedProcessKeyLogic();
+            if (rLogic != ReportsKeyLogic.EmbeddedProcessesAnalysis) return this.GetProcessSentence(filters);
+            var embedded = _caseIdentifierService.GetEmbeddedProcess(credential, filters.ReportFilters.Process);
+            return embedded == null ? this.GetProcessSentence(filters) : this.GetEmbeddedSentence(filters, embedded);
+        }
+
+        protected override IModel BuildModel(DataTable data)
+        {
+            var model = new CountCasesModel();
+            model.Cases = Convert.ToDouble(data.Rows[0]["closedCases"], CultureInfo.InvariantCulture);
+            return model;
+        }
+
+        protected override DataSet GetDetailsQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
+        {
+            throw new NotImplementedException();
+        }
+    }
+}

@@ -1,0 +1,75 @@
+#region
+
+using System.Collections.Generic;
+using PrireNor.Web.Interfaces.QueryEngine.Model;
+
+#endregion
+
+namespace PrireNor.Analysis.ClientFacade.Reports
+{
+    using Prirenor.Injection.Attributes;
+
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
+    internal class WorkflowHelper : IWorkflowHelper
+    {
+        private readonly IMetadataHelper _metadataHelper;
+
+        public WorkflowHelper(IMetadataHelper metadataHelper)
+        {
+            _metadataHelper = metadataHelper;
+        }
+
+        /// <summary>
+        ///     Gets the workflows clause.
+        /// </summary>
+        /// <param name="allowedProcess">The allowed process.</param>
+        /// <returns></returns>
+        public string GetWorkflowsClause(List<int> allowedProcess)
+        {
+            // An empty list gives no filter at all, which leaves the query unrestricted rather
+            // than producing an empty IN list. A null list throws here.
+            if (allowedProcess.Count == 0)
+            {
+                return string.Empty;
+            }
+
+            // For ids 3 and 7 this gives " AND wfc.idWfClass in (3, 7) ", so the caller's query
+            // must alias the workflow class table as wfc.
+            return string.Format(" AND wfc.idWfClass in ({0}) ", string.Join(", ", allowedProcess));
+        }
+
+        public string GetWorkflowsClause(List<int> allowedProcess, string tableAlias)
+        {
+            if (allowedProcess.Count == 0)
+            {
+                return string.Empty;
+            }
+
+            return string.Format(" AND {0}.idWfClass in ({1}) ", tableAlias, string.Join(", ", allowedProcess));
+        }
+
+
+        public string GetAuthorizedWorkflowGuidClause(List<int> allowedProcess)
+        {
+            var guids = _metadataHelper.GetGuidsFromAuthorizedWorkflows(allowedProcess);
+            if (allowedProcess.Count == 0)
+            {
+                return string.Empty;
+            }
+
+            // GUIDs are joined exactly as the helper returns them; no quoting is added here.
+            return string.Format(" AND wfc.guidWfClass in ({0}) ", string.Join(", ", guids));
+        }
+
+        public string GetAuthorizedWorkflowGuidClause(List<int> allowedProcess, string tableAlias)
+        {
+            var guids = _metadataHelper.GetGuidsFromAuthorizedWorkflows(allowedProcess);
+            if (allowedProcess.Count == 0)
+            {
+                return string.Empty;
+            }
+
+            return string.Format(" AND {0}.guidWfClass in ({1}) ", tableAlias, string.Join(", ", guids));
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using Prirenor.DA;
+using Prirenor.DA.Query;
+using Prirenor.DA.Services;
+using Prirenor.DataStore.WorkingTimeSchema;
+using Newtonsoft.Json;
+
+namespace Prirenor.DataStore.DataMartServices
+{
+}

@@ -1,0 +1,7 @@
+using Prirenor.DA;
+using Prirenor.DataStore.WorkingTimeSchema;
+using Newtonsoft.Json;
+
+namespace Prirenor.DataStore.DataMartServices
+{
+}

@@ -1,0 +1,3 @@
+namespace Prirenor.DataStore.DataMartServices
+{
+}

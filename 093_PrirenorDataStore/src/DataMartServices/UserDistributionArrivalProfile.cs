@@ -1,0 +1,5 @@
+using Prirenor.DA;
+
+namespace Prirenor.DataStore.DataMartServices
+{
+}

@@ -1,0 +1,16 @@
+using System;
+
+namespace Prirenor.DataStore.DataMartServices
+{
+    internal partial class WeekSolver : ITimeRangeSolver
+    {
+        /// <summary>
+        /// Fractional count of seven-day spans, using the time of day as well; 14 days gives 2.0
+        /// and 10 days gives about 1.43.
+        /// </summary>
+        public double GetTimeRangeOcurrences(DateTime dateFrom, DateTime dateTo)
+        {
+            return (dateTo - dateFrom).TotalDays / 7d;
+        }
+    }
+}

@@ -1,0 +1,94 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+
+namespace Prirenor.DataStore.ExtendData
+{
+    class OldEntityExtend : IEntityExtend
+    {
+        public void CreateEntity(TableContract contract)
+        {
+            var configurationService = new ConfigurationService();
+            var target = configurationService.BuildProvider(contract.Configuration.Target);
+            using (target)
+            {
+                for (int i = 0; i < contract.Tables.Count; i++)
+                {
+                    string createQuery = " CREATE TABLE dbo.{TABLE_NAME} ({COLUMNS}) ".Replace("{TABLE_NAME}", contract.Tables[i].Table.Target.Name);
+                    List<string> columns = new List<string>();
+                    for (int j = 0; j < contract.Tables[i].Table.Target.Columns.Count; j++)
+                    {
+                        string column = contract.Tables[i].Table.Target.Columns[j].Name
+                                        + " " + contract.Tables[i].Table.Target.Columns[j].Type
+                                        + (contract.Tables[i].Table.Target.Columns[j].Type.Equals("int", StringComparison.InvariantCultureIgnoreCase)
+                                        ? " "
+                                        : $"({contract.Tables[i].Table.Target.Columns[j].Length}) ")
+                                        + (contract.Tables[i].Table.Target.Columns[j].Nullable
+                                        ? "NULL"
+                                        : "NOT NULL");
+
+                        columns.Add(column);
+                    }
+
+                    createQuery = createQuery.Replace("{COLUMNS}", string.Join(", ", columns));
+                    target.RunQuery(createQuery);
+
+                    for (int j = 0; j < contract.Tables[i].Table.Target.Constraints.Count; j++)
+                    {
+                        string addColumn = " ALTER TABLE dbo.{TABLE_NAME} ADD CONSTRAINT {NAME} {TYPE} ( {COLUMN} )".Replace("{TABLE_NAME}", contract.Tables[i].Table.Target.Name);
+                        addColumn = addColumn.Replace("{NAME}", contract.Tables[i].Table.Target.Constraints[j].Name);
+                        addColumn = addColumn.Replace("{TYPE}", contract.Tables[i].Table.Target.Constraints[j].Type);
+                        addColumn = addColumn.Replace("{COLUMN}", contract.Tables[i].Table.Target.Constraints[j].TargetColumn);
+                        target.RunQuery(addColumn);
+                    }
+                }
+            }
+        }
+
+        public void AddData(TableContract contract)
+        {
+            var configurationService = new ConfigurationService();
+            var target = configurationService.BuildProvider(contract.Configuration.Target);
+            var source = configurationService.BuildProvider(contract.Configuration.Source);
+
+            string selectQuery = " SELECT {COLUMNS} FROM {TABLE} ";
+            string insertQuery = " INSERT INTO {TABLE} ({COLUMNS}) VALUES ({VALUES}) ";
+            for (int i = 0; i < contract.Tables.Count; i++)
+            {
+                string columns = string.Join(", ", contract.Tables[i].Table.Source.Columns.Select(p => p.Name));
+
+                string currentSelectQuery = selectQuery.Replace("{TABLE}", contract.Tables[i].Table.Source.Name);
+                currentSelectQuery = currentSelectQuery.Replace("{COLUMNS}", columns);
+
+                DataTable data;
+                using (source)
+                {
+                    data = source.RunQuery(currentSelectQuery, "DATA").Tables["DATA"];
+                }
+                using (target)
+                {
+                    for (int j = 0; j < data.Rows.Count; j++)
+                    {
+                        string currentQuery = insertQuery;
+                        currentQuery = currentQuery.Replace("{TABLE}", contract.Tables[i].Table.Target.Name);
+                        string currentColumns = string.Join(", ", contract.Tables[i].Table.Target.Columns.Select(p => p.Name));
+                        currentQuery = currentQuery.Replace("{COLUMNS}", currentColumns);
+
+                        var parameters = contract.Tables[i].Table.Target.Columns.Select(p => "@" + p.Name).ToList();
+                        string values = string.Join(", ", parameters);
+                        currentQuery = currentQuery.Replace("{VALUES}", values);
+                        target.ClearParameters();
+                        for (int columnIndex = 0; columnIndex < data.Columns.Count; columnIndex++)
+                        {
+                            var column = data.Columns[columnIndex];
+                            target.AddParameter(parameters[columnIndex], data.Rows[j][column.ColumnName]);
+                        }
+                        target.RunQuery(currentQuery);
+                    }
+                }
+            }
+        }
+    }
+}

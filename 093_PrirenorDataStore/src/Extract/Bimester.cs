@@ -1,0 +1,6 @@
+using Prirenor.DA;
+using Prirenor.DataStore.WorkingTimeSchema;
+
+namespace Prirenor.DataStore.Extract
+{
+}

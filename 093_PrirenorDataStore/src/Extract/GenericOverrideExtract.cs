@@ -1,0 +1,6 @@
+using Prirenor.DA;
+using Prirenor.DA.Query;
+
+namespace Prirenor.DataStore.Extract
+{
+}

@@ -1,0 +1,7 @@
+using Prirenor.DA;
+using Prirenor.DA.Query;
+
+
+namespace Prirenor.DataStore.Extract
+{
+}

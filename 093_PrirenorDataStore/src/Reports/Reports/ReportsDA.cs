@@ -1,0 +1,7 @@
+using Prirenor.DA;
+using Prirenor.DataStore.Reports.Filters;
+using Prirenor.DA.Query;
+
+namespace Prirenor.DataStore.Reports.Reports
+{
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Globalization;
+
+namespace PrireNor.Web.Interfaces.BL
+{
+    /// <summary>
+    /// Interface IGlobalization
+    /// </summary>
+    public interface IGlobalization
+    {
+        /// <summary>
+        /// Convert the date specified to the client culture by the specified timezone and format.
+        /// </summary>
+        /// <param name="datetime">The datetime.</param>
+        /// <param name="timezone">The timezone.</param>
+        /// <param name="culture">The culture.</param>
+        /// <param name="format">The format.</param>
+        /// <returns></returns>
+        string ServerDateToClientStringDateWithCulture(DateTime datetime, string timezone, CultureInfo culture, string format = null);
+        /// <summary>
+        /// Converts a server date into the client's time zone and returns it as a DateTime rather
+        /// than a formatted string.
+        /// </summary>
+        DateTime ServerDateToClientDateWithCulture(DateTime datetime, string timezone);
+    }
+}

@@ -1,0 +1,11 @@
+using Prirenor.Injection.ServiceLocator;
+
+namespace PrireNor.Web.Interfaces.Entities
+{
+    /// <summary>
+    /// Lazy lookup of IEntityDataNavigation for code that cannot take it by constructor injection.
+    /// </summary>
+    public class EntityDataNavigationServiceLocator : GlobalLazyComponentForLegacyCode<IEntityDataNavigation>
+    {
+    }
+}

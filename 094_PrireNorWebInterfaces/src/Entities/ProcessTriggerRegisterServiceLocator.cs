@@ -1,0 +1,12 @@
+using Prirenor.Injection.ServiceLocator;
+
+namespace PrireNor.Web.Interfaces.Entities
+{
+    /// <summary>
+    /// Lazy lookup of IProcessTriggerRegister for code that cannot take it by constructor
+    /// injection.
+    /// </summary>
+    public class ProcessTriggerRegisterServiceLocator : GlobalLazyComponentForLegacyCode<IProcessTriggerRegister>
+    {
+    }
+}

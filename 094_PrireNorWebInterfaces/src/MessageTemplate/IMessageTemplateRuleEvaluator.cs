@@ -1,0 +1,38 @@
+using Prirenor.Metadata.MessageTemplate;
+using System.Collections.Generic;
+using Prirenor.MD.BusinessLogic;
+using PrireNor.PAL;
+using PrireNor.Web.Interfaces.Integration.Messaging;
+using PrireNor.WFES.Process;
+using Task = Prirenor.MD.BusinessLogic.Integration.Task;
+
+namespace PrireNor.Web.Interfaces.MessageTemplate
+{
+    /// <summary>
+    /// The message template rule evaluator. 
+    /// </summary>
+    public interface IMessageTemplateRuleEvaluator
+    {
+        /// <summary>
+        /// Processes the message template.
+        /// </summary>
+        /// <param name="message">The message template.</param>
+        /// <param name="apiWorkItem">The work item context.</param>
+        /// <param name="mailAssigne">The assignee of the template.</param>
+        /// <param name="caseId">The case identifier.</param>
+        /// <param name="baseEntityId">The entity identifier.</param>
+        void ProcessMessage(Prirenor.Metadata.MessageTemplate.MessageTemplate message, IXPathable apiWorkItem, string mailAssigne, int caseId, int baseEntityId);
+        
+        /// <summary>
+        /// Processes the message template.
+        /// </summary>
+        /// <param name="message">The message template.</param>
+        /// <param name="apiWorkItem">The work item context.</param>
+        /// <param name="mailAssigne">The assignee of the template.</param>
+        /// <param name="caseId">The case identifier.</param>
+        /// <param name="baseEntityId">The entity identifier.</param>
+        /// <param name="toAccount">To account.</param>
+        /// <param name="bodyFormaters">The body formaters.</param>
+        void ProcessMessage(Prirenor.Metadata.MessageTemplate.MessageTemplate message, IXPathable apiWorkItem, string mailAssigne, int caseId, int baseEntityId, string toAccount, List<IBodyFormater> bodyFormaters);
+    }
+}

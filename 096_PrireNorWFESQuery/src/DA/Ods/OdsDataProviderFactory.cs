@@ -1,0 +1,41 @@
+using Prirenor.DA.Defs;
+using System;
+using System.Collections.Generic;
+
+namespace PrireNor.WFES.Query.DA.Ods
+{
+    /// <summary>
+    /// Data Provider Factory.
+    /// </summary>
+    internal class OdsDataProviderFactory : IOdsDataProviderFactory
+    {
+        /// <summary>
+        /// Static field shared by all factories. Concurrent calls can overwrite it before the
+        /// mapped lambda reads it.
+        /// </summary>
+        private static Prirenor.DA.CConfiguration _configuration;
+
+        /// <summary>
+        /// Gets the data provider.
+        /// </summary>
+        /// <param name="odsType">Type of the ods.</param>
+        /// <param name="configuration">Default configuration.</param>
+        /// <returns></returns>
+        public IOdsDataProviderBase GetDataProvider(EOdsType odsType, Prirenor.DA.CConfiguration configuration)
+        {
+            _configuration = configuration;
+            // An EOdsType with no entry in the map throws KeyNotFoundException.
+            return this._dataProviderMapper[odsType]();
+        }
+
+        /// <summary>
+        /// Each lambda reads the static configuration when it is called, not when the map is built.
+        /// </summary>
+        private readonly Dictionary<EOdsType, Func<OdsDataProviderBase>> _dataProviderMapper =
+            new Dictionary<EOdsType, Func<OdsDataProviderBase>>
+            {
+                {EOdsType.Analysis, () => new OdsDataProviderAnalysis(_configuration)},
+                {EOdsType.Query, () => new OdsDataProviderQuery(_configuration)}
+            };
+    }
+}

@@ -1,0 +1,9 @@
+namespace PrireNor.WFES.Query
+{
+	internal enum EQuerySearchType
+	{
+		Cases,
+		Workitems,
+		Other
+	}
+}

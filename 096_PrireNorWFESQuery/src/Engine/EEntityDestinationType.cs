@@ -1,0 +1,9 @@
+namespace PrireNor.WFES.Query.Engine
+{
+    internal enum EEntityDestinationType
+    {
+        Ods,
+        External,
+        CaseQueryAdapter
+    }
+}

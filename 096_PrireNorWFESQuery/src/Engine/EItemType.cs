@@ -1,0 +1,19 @@
+using System;
+
+namespace PrireNor.WFES.Query.Engine
+{
+	internal enum EItemType
+	{
+		PrimaryKey,
+		Attribute,
+		Relation,
+		Fact1xN,
+		FactNxM,
+        Guid,
+        FinalEnt,
+        SHDisabled,
+        CreatedTime,
+        ModifiedTime,
+        None
+	}
+}

@@ -1,0 +1,9 @@
+namespace PrireNor.WFES.Query.Engine
+{
+	internal enum EOutputRelationType
+	{
+		Column,
+		BusinessKey,
+		BusinessKeyColumn
+	}
+}

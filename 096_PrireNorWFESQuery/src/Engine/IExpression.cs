@@ -1,0 +1,7 @@
+namespace PrireNor.WFES.Query.Engine
+{
+	internal interface IExpression : IArgument
+	{
+		Operator Operator { get; }
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace PrireNor.WFES.Query.Engine
+{
+	internal interface IOutputRelation
+	{
+        EOutputRelationType Type { get; }
+		
+	}
+}

@@ -1,0 +1,28 @@
+using Prirenor.DA;
+using Prirenor.DA.Defs;
+using PrireNor.EntityManager;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.Services;
+using PrireNor.EntityManager.MD;
+
+namespace PrireNor.WFES.Query.Engine
+{
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Scoped)]
+    internal class OdsDestinationResolver : LocalDestinationResolver
+    {
+        private readonly CConfiguration _originalConfiguration;
+        
+        public OdsDestinationResolver(IAttributeTypeManager typeManager,
+            CConfiguration configuration,
+            IQueryDecryptor decryptorService)
+            : base(typeManager, configuration, decryptorService)
+        {
+            _originalConfiguration = configuration;
+        }
+
+        public override IQueryRunner GetQueryRunner()
+        {
+            return GetOdsQueryRunner(EOdsType.RE, _originalConfiguration);
+        }
+    }
+}

@@ -1,0 +1,8 @@
+using Prirenor.Injection.ServiceLocator;
+
+namespace PrireNor.WFES.Query.Facade
+{
+    public class CustomColumnFacadeServiceLocator : GlobalLazyComponentForLegacyCode<ICustomColumnFacade>
+    {
+    }
+}

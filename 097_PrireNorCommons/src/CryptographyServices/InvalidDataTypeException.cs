@@ -1,0 +1,11 @@
+using System;
+
+namespace PrireNor.Commons.CryptographyServices
+{
+    class InvalidDataTypeException : Exception
+    {
+        public InvalidDataTypeException()
+        {
+        }
+    }
+}

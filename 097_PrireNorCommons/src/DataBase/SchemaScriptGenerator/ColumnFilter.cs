@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using PrireNor.Commons.DataBase.Model.SchemaScriptGenerator;
+using Prirenor.DA.Defs;
+using PrireNor.Commons.DataBase.SchemaScriptGenerator.Model;
+using Newtonsoft.Json;
+
+namespace PrireNor.Commons.DataBase.SchemaScriptGenerator
+{
+    public static class ColumnFilter
+    {
+        public static string Getsqlserverdbtype(SColumn input)
+        {
+            return Getbtype(input, EProviderType.MsSql);
+        }
+
+        public static string Getoracledbtype(SColumn input)
+        {
+            return Getbtype(input, EProviderType.Oracle);
+        }
+
+        private static string Getbtype(SColumn input, EProviderType providerType)
+        {
+            var definitions = SColumnDbType.GetDefinitions();
+
+
+            if (!definitions.ContainsKey(input.DBType))
+            {
+                throw new Exception($"scolumn dbType {input.DBType} has not in sColumnDefintions!");
+            }
+
+            var sColumnDefintion = definitions[input.DBType];
+
+            string resultDbType = null;
+            var dbTypeResult = (providerType == EProviderType.Oracle) ? sColumnDefintion.Oracle : sColumnDefintion.SqlServer;
+            if (sColumnDefintion.HasDynamicSize)
+            {
+                resultDbType = $"{dbTypeResult}({input.Size})";
+            }
+            else
+            {
+                resultDbType = dbTypeResult;
+            }
+
+            return resultDbType;
+        }
+    }
+
+    public class SColumnDbType
+    {
+        private static Dictionary<string, SColumnDbType> _definitions;
+
+        public string SqlServer { get; set; }
+        public string Oracle { get; set; }
+        public bool HasDynamicSize { get; set; }
+
+        public static Dictionary<string, SColumnDbType> GetDefinitions()
+        {
+            if (_definitions == null)
+            {
+                _definitions = JsonConvert.DeserializeObject<Dictionary<string, SColumnDbType>>(ResourcesDefinition.SColumnDbType);
+            }
+
+            return _definitions;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace PrireNor.Commons.DataBase.ScriptGenerator.Model
+{
+    public class Where
+    {
+        public List<Column> AndConditions { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+using Prirenor.Injection.ServiceLocator;
+
+namespace PrireNor.Commons.Encrypt
+{
+    public class EncryptionServiceLocator : GlobalLazyComponentForLegacyCode<IEncryptionService> { }
+}

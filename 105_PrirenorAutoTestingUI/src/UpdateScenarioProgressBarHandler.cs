@@ -1,0 +1,4 @@
+/// <summary>
+///     Handles updates of the scenario progress bar
+/// </summary>
+public delegate void UpdateScenarioProgressBarHandler();

@@ -1,0 +1,26 @@
+namespace Vision.Defs
+{
+    /// <summary>
+    /// Specifies the different possibilitys to connect to a database.
+    /// </summary>
+    public enum EDBAuthenticationType
+    {
+        /// <summary>
+        /// Zero means no login method has been chosen; the SqlServer values are 1 and 2 and the
+        /// Oracle value is 3.
+        /// </summary>
+        Undefined = 0,
+        /// <summary>
+        /// SqlServer Win authentication
+        /// </summary>
+        SqlServer_WinAuth = 1,
+        /// <summary>
+        /// SqlServer authentication 
+        /// </summary>
+        SqlServer_DBAuth = 2,
+        /// <summary>
+        /// Oracle authentication 
+        /// </summary>
+        Oracle_DBAuth = 3,
+    }   // End of EDBAuthenticationType enumeration
+} // End of Vision.Defs namespace
