@@ -15,9 +15,5 @@ namespace Bradetec.LSIM.Link
     [UnmanagedFunctionPointer(CallingConvention.StdCall, CharSet = CharSet.Unicode)]
     internal delegate void TimeChangedEventHandler(double time);
 
-    /// <summary>
-    /// Plain managed event delegate; it never crosses into native code, so it has no marshalling
-    /// attribute.
-    /// </summary>
-    internal delegate void ReplicationDeleteHandler(object sender, ReplicationDeleteEventArgs ea);
+    // ReplicationDeleteHandler, a plain managed event delegate, is declared in Replication.cs.
 }

@@ -5,41 +5,8 @@ namespace Bradetec.LSIM.Link
 {
     #region Callback delegates
 
-    // typedef void (LSIM_CALL *LSIM_MODEL_CALLBACK_FUNCTION)
-    //                            (LSIM_EVENT_ARGS eventArgs);
-    /// <summary>
-    /// Represents the method that will handle a token movement on the native
-    /// side.
-    /// </summary>
-    /// 
-    /// <param name="eventArgs">
-    /// <see cref="T:Bradetec.LSIM.Link.TokenMovementEventArgs"/>
-    /// </param>
-    [UnmanagedFunctionPointer(CallingConvention.StdCall,
-                              CharSet = CharSet.Unicode)]
-    internal delegate void TokenMovementEventHandler(
-                                    IntPtr element,
-                                    IntPtr previous,
-                                    double time,
-                                    uint tokenId);
-
-    // typedef void (LSIM_CALL *LSIM_MODEL_ELEMENT_STATISTICS_CHANGED_FUNCTION)
-    //                            (LSIM_EVENT_ARGS eventArgs);
-    [UnmanagedFunctionPointer(CallingConvention.StdCall,
-                              CharSet = CharSet.Unicode)]
-    internal delegate void StatisticsChangedEventHandler(
-                                    IntPtr model,
-                                    IntPtr element,
-                                    double time,
-                                    uint tokenId);
-
-    // typedef void (LSIM_CALL *LSIM_MODEL_ELEMENT_STATISTICS_CHANGED_FUNCTION)
-    //                            (LSIM_EVENT_ARGS eventArgs);
-    [UnmanagedFunctionPointer(CallingConvention.StdCall,
-                              CharSet = CharSet.Unicode)]
-    internal delegate void TimeChangedEventHandler(
-                                    IntPtr model,
-                                    double workTime);
+    // The token movement, statistics changed and time changed callbacks are declared in
+    // Delegates.cs, in the form Model's handlers take.
 
     // typedef void (LSIM_CALL *LSIM_LOGGER_APPENDER)(INT32 messageId,
     //                                        LPCWSTR level,

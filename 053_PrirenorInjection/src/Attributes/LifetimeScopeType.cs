@@ -26,6 +26,21 @@ namespace Prirenor.Injection.Attributes
         /// This key word allows the object to be manually controlled by the developer through
         /// the use of a manual provider.
         /// </summary>
-        ExternallyControlled
+        ExternallyControlled,
+
+        /// <summary>
+        /// This key word delivers one instance for each lifetime scope.
+        /// </summary>
+        LifetimeScoped,
+
+        /// <summary>
+        /// Same as <see cref="InstancePerDependency"/>.
+        /// </summary>
+        Transient = InstancePerDependency,
+
+        /// <summary>
+        /// Same as <see cref="SingleInstance"/>.
+        /// </summary>
+        Singleton = SingleInstance
     }
 }

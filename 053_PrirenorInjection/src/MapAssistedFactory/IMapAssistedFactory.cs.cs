@@ -6,6 +6,13 @@ using System.Collections.Generic;
 namespace Prirenor.Injection.MapAssistedFactory
 {
     /// <summary>
+    /// Non generic base of every map of assisted factories
+    /// </summary>
+    public interface IMapAssistedFactory
+    {
+    }
+
+    /// <summary>
     /// Interface to define how to get a key value to build the Object
     /// </summary>
     /// <typeparam name="TKey"></typeparam>

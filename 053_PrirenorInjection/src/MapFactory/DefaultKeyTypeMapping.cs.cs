@@ -61,7 +61,7 @@ namespace Prirenor.Injection.MapFactory
             // Computed once and cached; bindings added to the map afterwards are not reflected in
             // this list.
             if (_typesWithoutDuplicates == null)
-                _typesWithoutDuplicates = UtilCommons.RemoveDuplicates(_map.Mappings.Values);
+                _typesWithoutDuplicates = CollectionUtilCommons.RemoveDuplicates(_map.Mappings.Values);
 
             return _typesWithoutDuplicates;
         }

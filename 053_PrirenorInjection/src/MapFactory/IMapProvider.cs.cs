@@ -5,6 +5,13 @@ using System.Collections.Generic;
 namespace Prirenor.Injection.MapFactory
 {
     /// <summary>
+    /// Non generic base of every map provider
+    /// </summary>
+    public interface IMapProvider
+    {
+    }
+
+    /// <summary>
     /// Interface to define how to get an object instance
     /// </summary>
     /// <typeparam name="TKey"></typeparam>

@@ -29,7 +29,7 @@ namespace Prirenor.Injection.MapFactory
             {
                 // Builds a new dictionary on every read, so repeated access costs a full copy each
                 // time.
-                return UtilCommons.EnumerableToDictionary(_mappings,
+                return CollectionUtilCommons.EnumerableToDictionary(_mappings,
                     keyType => (object)keyType.Key,
                     keyType => keyType.Value);
             }

@@ -6,6 +6,13 @@ using Prirenor.UtilCommon;
 namespace Prirenor.Injection.MapKeys
 {
     /// <summary>
+    /// Non generic base of every key value mapping
+    /// </summary>
+    public interface IKeyTypeMapping
+    {
+    }
+
+    /// <summary>
     /// Interface for key value mapping
     /// </summary>
     /// <typeparam name="TKey"></typeparam>

@@ -1,6 +1,6 @@
 using System.Diagnostics;
 using Prirenor.Injection.Factories;
-using Castle.Core.Interceptor;
+using Castle.DynamicProxy;
 
 namespace Prirenor.Injection.ServiceLocator
 {

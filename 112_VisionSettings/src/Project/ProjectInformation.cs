@@ -1,6 +1,5 @@
 namespace Vision.Settings.Project
 {
-    using PrireNor.Commons.Settings;
     using System;
     using System.CodeDom.Compiler;
     using System.ComponentModel;

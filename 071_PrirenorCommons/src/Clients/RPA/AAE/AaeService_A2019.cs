@@ -6,7 +6,6 @@ using Prirenor.Commons.Clients.RPA.AAE.Model;
 using Newtonsoft.Json;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
-using Prirenor.Commons.Clients.RPA.BASE;
 using System.Threading.Tasks;
 
 namespace Prirenor.Commons.Clients.RPA.AAE
@@ -102,6 +101,28 @@ namespace Prirenor.Commons.Clients.RPA.AAE
             var result = Task.Run(() => GetFileContentAsync(token, file)).GetAwaiter().GetResult();
             ValidateResponse(result);
             return JsonConvert.DeserializeObject<FileContent>(result.Content);
+        }
+
+        // The 11.3 directory and file browsing calls have no A2019 counterpart here; as with the
+        // 11.3 client's unsupported members, callers must handle NotSupportedException.
+        public override Directory[] GetDirectories(string token, int directory = -1)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override Directory GetDirectory(string token, int directory)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override File[] GetFiles(string token, int directory)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override File GetFile(string token, int file)
+        {
+            throw new NotSupportedException();
         }
 
         /// <summary>
@@ -268,6 +289,48 @@ namespace Prirenor.Commons.Clients.RPA.AAE
                 type = "BOOLEAN";
             }
             return type;
+        }
+
+        /// <summary>
+        /// Reads one bot output variable, {"type":"STRING","string":"x"}: a scalar gives its
+        /// value as text, a LIST the list of its values, a DICTIONARY a map of its entries; a
+        /// value that is not a typed object gives null, so it is left out.
+        /// </summary>
+        private object ProcessOutputAA(KeyValuePair<string, object> item)
+        {
+            var variable = item.Value as JObject;
+            if (variable == null)
+                return null;
+            var type = (string)variable["type"];
+            switch (type)
+            {
+                case "LIST":
+                    return variable["list"]?["values"]?.Select((value) => ProcessOutputAA(new KeyValuePair<string, object>(item.Key, value))).ToList();
+                case "DICTIONARY":
+                    return variable["dictionary"]?.ToDictionary((entry) => (string)entry["key"], (entry) => ProcessOutputAA(new KeyValuePair<string, object>((string)entry["key"], entry["value"])));
+                default:
+                    return type == null ? null : (string)(variable[type.ToLower()] ?? variable["string"]);
+            }
+        }
+
+        /// <summary>
+        /// Wraps one input value in the bot's typed form, {"type":"NUMBER","number":"12"}; list
+        /// items take the subtype, and list items without one and dictionary values take the type
+        /// their text parses as.
+        /// </summary>
+        private object FormtaInputAA(string type, string subtype, object value)
+        {
+            switch (type)
+            {
+                case "LIST":
+                    var values = value is JArray array ? array.Cast<object>() : value as IEnumerable<object> ?? new[] { value };
+                    return new Dictionary<string, object> { { "type", type }, { "list", new Dictionary<string, object> { { "values", values.Select((item) => FormtaInputAA(subtype ?? ValidateTypeByValue(item), null, item)).ToList() } } } };
+                case "DICTIONARY":
+                    var entries = value is JObject jObject ? jObject.ToObject<Dictionary<string, object>>() : (Dictionary<string, object>)value;
+                    return new Dictionary<string, object> { { "type", type }, { "dictionary", entries.Select((entry) => new Dictionary<string, object> { { "key", entry.Key }, { "value", FormtaInputAA(ValidateTypeByValue(entry.Value), null, entry.Value) } }).ToList() } };
+                default:
+                    return new Dictionary<string, object> { { "type", type }, { type.ToLower(), value?.ToString() } };
+            }
         }
 
         public override UserDetail[] GetUserDetails(string token, LicenseFeature license)

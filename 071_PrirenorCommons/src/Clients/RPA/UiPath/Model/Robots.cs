@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using Prirenor.Commons.Clients.RPA.BASE;
 using Newtonsoft.Json;
 
 namespace Prirenor.Commons.Clients.RPA.UiPath.Model

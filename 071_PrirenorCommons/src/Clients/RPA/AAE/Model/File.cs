@@ -1,0 +1,13 @@
+using Newtonsoft.Json;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Prirenor.Commons.Clients.RPA.AAE.Model
+{
+	/// <summary>
+	/// A repository file (11.3 API); no member is read by the clients.
+	/// </summary>
+	[ExcludeFromCodeCoverage]
+	public class File
+	{
+	}
+}
