@@ -22,5 +22,9 @@ namespace Vision.Defs
         /// Oracle authentication 
         /// </summary>
         Oracle_DBAuth = 3,
+
+        // Other names the Vision callers use for the same methods.
+        Integrated = SqlServer_WinAuth,
+        Specific = SqlServer_DBAuth,
     }   // End of EDBAuthenticationType enumeration
 } // End of Vision.Defs namespace

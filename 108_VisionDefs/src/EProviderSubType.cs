@@ -40,6 +40,16 @@ namespace Vision.Defs
         /// <summary>
         /// SubType Undefined
         /// </summary>
-        UNDEFINED = -1
+        UNDEFINED = -1,
+
+        // Other names the Vision callers use for the same subtypes.
+        SqlServer2000 = MSSqlClient_2000,
+        SqlServer2005 = MSSqlClient_2005,
+        SqlServer2008 = MSSqlClient_2008,
+        SqlServer2012 = MSSqlClient_2012,
+        SqlServer2014 = MSSqlClient_2014,
+        Oracle_9 = Oracle_9i,
+        Oracle_10 = Oracle_10g,
+        Oracle_11 = Oracle_11g,
     }   // End of EProviderSubType enumeration
 }   // End of Vision.Defs namespace

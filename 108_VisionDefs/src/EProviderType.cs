@@ -11,6 +11,10 @@ namespace Vision.Defs
         /// </summary>
         MSSqlClient = 1,
         /// <summary>
+        /// Other name of MSSqlClient, declared just after it so that Enum.GetName still gives MSSqlClient.
+        /// </summary>
+        SqlServer   = MSSqlClient,
+        /// <summary>
         /// Microsoft OleDB
         /// </summary>
         MSOleDb     = 2,

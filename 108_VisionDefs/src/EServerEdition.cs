@@ -29,6 +29,19 @@ namespace Vision.Defs
         /// The editions are numbered 1 to 14 with no gaps, with BusinessIntelligence as the last
         /// one.
         /// </summary>
-        BusinessIntelligence = 14
+        BusinessIntelligence = 14,
+
+        // Other names the Vision callers use for the same editions.
+        Not_Prirenor_Supported = None,
+        SqlServerExpressEdition = Express,
+        SqlServerStandard = Standard,
+        SqlServerEnterprise = Enterprise,
+        SqlServerEnterpriseEvaluation = EnterpriseEvaluation,
+        SqlServerEvaluation = EnterpriseEvaluation,
+        SqlServerEmbededEdition = WindowsEmbeddedSQL,
+        SqlServerWorkGroup = Workgroup,
+        SqlServerDeveloper = Developer,
+        SqlServerWebEdition = Web,
+        SqlServerBusinessIntelligence = BusinessIntelligence,
     }   // End of EServerEdition enumeration
 }   // End of Vision.Defs namespace

@@ -61,5 +61,11 @@ namespace Vision.Defs
         /// Released 2 (R2)
         /// </summary>
         R2 = 50,
+
+        // Other names the Vision callers use for the same levels.
+        Not_Prirenor_Supported = None,
+        Release = RTM,
+        Release1 = R1,
+        Release2 = R2,
     }   // End of EServerLevel enumeration
 }   // End of Vision.Defs namespace

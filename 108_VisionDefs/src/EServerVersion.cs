@@ -58,5 +58,20 @@ namespace Vision.Defs
         /// Oracle 11G
         /// </summary>
         Oracle_11g = 1100,
+
+        // Other names the Vision callers use for the same versions.
+        Invalid = None,
+        Not_Prirenor_Supported = None,
+        SqlServer6 = SqlServer_6,
+        SqlServer7 = SqlServer_7,
+        SqlServer2000 = SqlServer_2000,
+        SqlServer2005 = SqlServer_2005,
+        SqlServer2008 = SqlServer_2008,
+        SqlServer2012 = SqlServer_2012,
+        SqlServer2014 = SqlServer_2014,
+        Oracle_8 = Oracle_8i,
+        Oracle_9 = Oracle_9i,
+        Oracle_10 = Oracle_10g,
+        Oracle_11 = Oracle_11g,
     }   // End of EServerVersion enumeration
 }   // End of Vision.Defs namespace

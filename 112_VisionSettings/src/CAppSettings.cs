@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Specialized;
+using Prirenor.Crypto;
 
 namespace Vision.Settings
 {
@@ -19,12 +20,6 @@ namespace Vision.Settings
         /// looked for first.
         /// </summary>
         public static readonly string APP_BASE_PATH = AppDomain.CurrentDomain.BaseDirectory;
-
-        /// <summary>
-        /// Prefix that marks an encrypted value, followed by the algorithm number: CRYPT.4:...
-        /// </summary>
-        private const string ENCRYPTED_PREFIX = "CRYPT";
-        private const int ENCRYPTED_PREFIX_LENGTH = 7;
 
         /// <summary>
         /// Source the settings were read from
@@ -89,11 +84,7 @@ namespace Vision.Settings
         /// </summary>
         public static bool IsEncrypted(string sValue)
         {
-            if (string.IsNullOrEmpty(sValue) || !sValue.StartsWith(ENCRYPTED_PREFIX) || sValue.Length <= ENCRYPTED_PREFIX_LENGTH)
-                return false;
-
-            string prefix = sValue.Substring(0, ENCRYPTED_PREFIX_LENGTH);
-            return prefix == "CRYPT.1" || prefix == "CRYPT.2" || prefix == "CRYPT.3" || prefix == "CRYPT.4";
+            return Encryption.IsEncrypted(sValue);
         }
 
         /// <summary>
@@ -105,15 +96,20 @@ namespace Vision.Settings
         }
 
         /// <summary>
-        /// Returns a plain value as it is. Encrypted values are decrypted by the Prirenor.Crypto
-        /// engine, which this assembly does not reference yet.
+        /// Returns a plain value as it is and decrypts a CRYPT.n: value with Prirenor.Crypto.
         /// </summary>
         public static string DecryptString(string sValue)
         {
-            if (!IsEncrypted(sValue))
-                return sValue;
+            return Encryption.DecryptString(sValue);
+        }
 
-            throw new NotSupportedException("Encrypted setting values need the Prirenor.Crypto engine.");
+        /// <summary>
+        /// Encrypts a value with the default algorithm of Prirenor.Crypto; an encrypted value is
+        /// returned as it is.
+        /// </summary>
+        public static string EncryptString(string sValue)
+        {
+            return Encryption.EncryptString(sValue);
         }
 
         #endregion Methods

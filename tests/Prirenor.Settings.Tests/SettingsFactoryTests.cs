@@ -65,6 +65,16 @@ namespace Prirenor.Settings.Tests
             Assert.Null(CSettingsFactory.Settings["Timeout"]);
         }
 
+        [Fact]
+        public void Initialize_EncryptedParameter_IsReadDecrypted()
+        {
+            string encrypted = CAppSettings.EncryptString("s3cret");
+            CSettingsFactory.Initialize(new Hashtable { { "DbPassword", encrypted } });
+
+            Assert.StartsWith("CRYPT.4:", encrypted);
+            Assert.Equal("s3cret", CSettingsFactory.Settings["DbPassword"]);
+        }
+
         [Theory]
         [InlineData("true", true)]
         [InlineData("0", false)]

@@ -9,7 +9,8 @@ namespace Prirenor.oData.Core.Metadata
     {
         Root,
         Entity,
-        Function
+        Function,
+        Collection
     }
 
     /// <summary>

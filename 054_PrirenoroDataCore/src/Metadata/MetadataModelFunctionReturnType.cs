@@ -10,6 +10,7 @@ namespace Prirenor.oData.Core.Metadata
     {
         Simple,
         Entity,
-        Collection
+        Collection,
+        Other
     }
 }

@@ -4,6 +4,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Action = Prirenor.oData.Core.Query.Actions.Action;
 
 namespace Prirenor.oData.Core.Routing
 {

@@ -11,7 +11,6 @@ using Newtonsoft.Json.Bson;
 using Newtonsoft.Json.Linq;
 using Prirenor.oData.Controllers;
 using System.ComponentModel;
-using Prirenor.oData.Core.Cache;
 using Prirenor.oData.Core.Metadata;
 using System.Collections;
 using System.Net.Http;

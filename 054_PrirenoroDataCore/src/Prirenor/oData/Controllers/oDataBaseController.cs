@@ -43,7 +43,7 @@ namespace Prirenor.oData.Controllers
         public abstract void CallBackResponse(string url, JObject querystring, JObject body, JToken data);
 
         /* call back to the inherited instance, when an error occurs */
-        public abstract void CallBackError(string message, string status);
+        public abstract void CallBackError(string message, string status = null);
 
         /* action event handlers */
         public delegate void RegisterCacheHandler();

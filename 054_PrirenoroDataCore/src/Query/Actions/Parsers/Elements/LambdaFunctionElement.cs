@@ -1,4 +1,3 @@
-using Prirenor.oData.Core.Query.Actions.Enums;
 using Prirenor.oData.Core.Query.Actions.Evaluators;
 using Prirenor.oData.Core.Query.Actions.Evaluators.Functions;
 using System;
