@@ -71,7 +71,7 @@ namespace Prirenor.Cloud.Catalog.Common {
         /// </summary>
         public static bool CalculatePropertyValidMetadataState(int metadataState)
         {
-            return Enum.IsDefined(typeof(MetadataState), metadataState) ? true : false;
+            return System.Enum.IsDefined(typeof(MetadataState), metadataState) ? true : false;
         }
 
         /// <summary>

@@ -95,7 +95,7 @@ namespace Prirenor.RulesAnalysis
                     {
                         with = isBooleanRule ? EncodeXml(xpaths[refPos]) : xpaths[refPos];
                     }
-                    else if (refType == "xpath")
+                    else if (refType == "ref")
                     {
                         with = GetReplacement(solvedReferences[references[refPos]], isBooleanRule);
                     }

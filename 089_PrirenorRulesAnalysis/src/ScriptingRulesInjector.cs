@@ -50,7 +50,7 @@ namespace Prirenor.RulesAnalysis
 
             var jsCode = ReplaceTagsXpath(rawCode);
 
-            if (parser.Parse(jsCode, preserveComments: true).Succeed)
+            if (parser.Parse(jsCode, trim: true).Succeed)
             {
                 try
                 {

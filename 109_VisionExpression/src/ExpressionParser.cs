@@ -175,10 +175,11 @@ namespace Vision.Expression
 			}
 			GenericOperator currentOperator = stOperators.Peek();
 			// Shunting-yard reduction: a higher Precedence number means the operator binds more
-			// loosely, so pending operators with smaller numbers are reduced first. An open
+			// loosely, so pending operators with smaller numbers, or the same number before a binary
+			// operator (equal precedence groups from the left), are reduced first. An open
 			// parenthesis stops the reduction so that its group stays open until the closing
 			// parenthesis.
-			while (newOperator.Precedence > currentOperator.Precedence)
+			while (newOperator.Precedence > currentOperator.Precedence || (newOperator.Precedence == currentOperator.Precedence && newOperator is Elements.BinaryOperator))
 			{
 				if (currentOperator.Token.GetTokenHashCode() == OperatorTokenHashTable.OPEN_PARENTHESIS.GetTokenHashCode())
 				{

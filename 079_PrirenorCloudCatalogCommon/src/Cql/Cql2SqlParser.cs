@@ -588,7 +588,7 @@ namespace Prirenor.Cloud.Catalog.Common.Cql
 
         private string GetTagDataClause()
         {
-            if (_configuration != null && _configuration.Provider == DatabaseProvider.Prirenor)
+            if (_configuration != null && _configuration.Provider == DatabaseProvider.SqlServer)
             {
                 return DATA_TAG_CLAUSE_SERVER_SQL;
             }

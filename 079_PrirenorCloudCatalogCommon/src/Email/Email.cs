@@ -1,4 +1,3 @@
-using Prirenor.Cloud.Catalog.Common.AppCustomConfiguration;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -167,7 +167,8 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator
 
 		/// <summary>
 		/// Lower Precedence numbers bind tighter: "*" is 10 and "+" is 20. Operators on the stack
-		/// with a smaller number than the incoming one are reduced first.
+		/// with a smaller number than the incoming one are reduced first, and before a binary operator
+		/// those with the same number too, so equal precedence groups from the left ("10 - 4 - 3" is 3).
 		/// </summary>
 		private void addOperatorStack(GenericOperator newOperator)
 		{
@@ -177,7 +178,7 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator
 				return;
 			}
 			GenericOperator go = stOperators.Peek();
-			while (newOperator.Precedence > go.Precedence)
+			while (newOperator.Precedence > go.Precedence || (newOperator.Precedence == go.Precedence && newOperator is BinaryOperator))
 			{
 				// An open parenthesis stops the reduction so operators inside the group stay
 				// separate from those outside it.

@@ -48,9 +48,10 @@ namespace Prirenor.RulesAnalysis.Cache
             switch (cacheStrategy)
             {
                 case ReferenceCacheStrategy.None:
-                    // The None strategy returns null and discards any instance cache, so callers
-                    // must handle a null cache.
+                    // The None strategy discards any instance cache and gives a cache that sends
+                    // every lookup to the solver.
                     instanceCache = null;
+                    cache = new ReferenceCache(referenceSolver, cacheStrategy);
                     break;
                 case ReferenceCacheStrategy.PerRuleAnalysis:
                     // PerRuleAnalysis builds a new cache for each call. The xpath reset is still

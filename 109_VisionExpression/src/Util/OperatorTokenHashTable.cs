@@ -1,8 +1,5 @@
 using System;
 using Vision.Expression.Tokens;
-using Vision.Expression.Operators;
-using Vision.Expression.Operands;
-using Vision.Expression.Functions;
 
 namespace Vision.Expression.Util
 {

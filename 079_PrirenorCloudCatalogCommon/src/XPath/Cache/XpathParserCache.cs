@@ -1,5 +1,4 @@
 using Prirenor.Cloud.Catalog.Common.XPath.Elements;
-using Prirenor.Cloud.Catalog.Common.XPath.Visitor;
 using System.Collections.Generic;
 
 namespace Prirenor.Cloud.Catalog.Common.XPath.Cache

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Prirenor.Cloud.Catalog.Common.XPath.Visitor;
 
 namespace Prirenor.Cloud.Catalog.Common.XPath.Elements
 {

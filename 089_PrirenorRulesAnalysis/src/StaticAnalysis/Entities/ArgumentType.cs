@@ -10,6 +10,7 @@ namespace Prirenor.RulesAnalysis.StaticAnalysis.Entities
         Variable,
         String,
         Number,
-        Additive
+        Additive,
+        List
     }
 }

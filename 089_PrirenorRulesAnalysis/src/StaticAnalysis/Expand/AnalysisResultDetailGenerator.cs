@@ -73,7 +73,7 @@ namespace Prirenor.RulesAnalysis.StaticAnalysis.Expand
         /// <param name="reference">The reference.</param>
         /// <param name="originalCode">The original reference code.</param>
         /// <param name="isLegacyId">The is legacy identifier.</param>
-        internal Replacement AddSucess(ReferenceType detailType, Position position, string originalCode, System.Guid reference, bool isLegacyId)
+        internal Replacement AddSucess(ReferenceType detailType, Position position, string originalCode, System.Guid reference, bool isLegacyId = false)
         {
             // The Type string must be "xpath" or "ref", because ExpressionReplacer branches on
             // these literals. Every ReferenceType other than XPath becomes "ref", AdditiveXPath
@@ -99,7 +99,7 @@ namespace Prirenor.RulesAnalysis.StaticAnalysis.Expand
         /// <param name="detailType">Type of the detail.</param>
         /// <param name="replacement">The replacement.</param>
         /// <param name="isLegacyId">The is legacy identifier.</param>
-        internal void AddSucess(ReferenceType detailType, Replacement replacement, bool isLegacyId)
+        internal void AddSucess(ReferenceType detailType, Replacement replacement, bool isLegacyId = false)
         {
             Replacements.Add(replacement);
 

@@ -323,7 +323,7 @@ namespace Prirenor.RulesAnalysis.StaticAnalysis.Expand
          {
             ruleContext = this.GetRuleContext(contextEntity);
          }
-         else if (callExp.Style == MethodCallStyle.Direct)
+         else if (callExp.Style == MethodCallStyle.Variable)
          {
             ruleContext = this.GetRuleContext(callExp.VarName);
          }
@@ -681,7 +681,7 @@ namespace Prirenor.RulesAnalysis.StaticAnalysis.Expand
          // returns.
          var methodCallToMe = noVarResultReference && -1000 == method.ResultReferenceParameter.Value;
 
-         if (methodCallToMe && callExp.Style == MethodCallStyle.Direct)
+         if (methodCallToMe && callExp.Style == MethodCallStyle.Variable)
          {
             callExp.Reference = this.varMap.ContainsKey(callExp.VarName) ? this.varMap[callExp.VarName].Reference : null;
          }

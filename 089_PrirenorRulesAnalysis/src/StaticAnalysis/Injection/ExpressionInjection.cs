@@ -35,7 +35,7 @@ namespace Prirenor.RulesAnalysis.StaticAnalysis.Injection
             // are built; the builder was already made from the original text.
             List<int> lineIndexes = LoadLineIndexes(ref rawCode);
 
-            foreach (StatementInfo position in expInjectionLoader.Result.Statements.Reverse())
+            foreach (StatementInfo position in Enumerable.Reverse(expInjectionLoader.Result.Statements))
             {
                 int startPoint = GetStartPoint(lineIndexes, position);
                 InjectionInterruption(result, expInjectionLoader.Result.Variables, startPoint, position.Line);

@@ -26,7 +26,7 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Elements.Binary
         }
 
         /// <summary>
-        /// Renders with the provider's GreaterThanOrEquals text.
+        /// Renders with the provider's GreaterThan text.
         /// </summary>
         protected override string GetAlias()
         {
@@ -34,7 +34,7 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Elements.Binary
             {
                 return base.GetAlias();
             }
-            return context.AliasProvider.GreaterThanOrEquals;
+            return context.AliasProvider.GreaterThan;
         }
     }
 }
