@@ -78,7 +78,7 @@ namespace Prirenor.Cloud.Catalog.Server.Common
         /// </summary>
         /// <param name="rootObject">Root guid (of a catalog)</param>
         /// <param name="queryDefinition">Relational model parameters</param>
-        Dictionary<Guid, CatalogObject> Query(string rootObject, ParameterizedQuery queryDefinition, CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Xml);
+        Dictionary<Guid, CatalogObject> Query(string rootObject, ParameterizedQuery queryDefinition, CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Text);
 
         /// <summary>
         /// Queries the relational model as local (without rootguid or cataloginfo) based upon the specified definition
@@ -87,13 +87,13 @@ namespace Prirenor.Cloud.Catalog.Server.Common
         /// <param name="queryDefinition">Relational model parameters</param>
         /// <param name="serializer"></param>
         /// <returns>List of the objects that meet the query conditions beeing partof the local object set</returns>
-        Dictionary<Guid, CatalogObject> QueryAsLocal(string rootObject, ParameterizedQuery queryDefinition, CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Xml);
+        Dictionary<Guid, CatalogObject> QueryAsLocal(string rootObject, ParameterizedQuery queryDefinition, CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Text);
 
         /// <summary>
         /// Returns objects that reference parentId. When indexedBy is null, no index filter is
         /// passed.
         /// </summary>
-        Dictionary<Guid, CatalogObject> QueryReferences(string rootObject, string parentId, List<Guid> indexedBy = null, CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Xml);
+        Dictionary<Guid, CatalogObject> QueryReferences(string rootObject, string parentId, List<Guid> indexedBy = null, CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Text);
 
         /// <summary>
         /// Deletes the objects and IDs that do not exists in the project database
