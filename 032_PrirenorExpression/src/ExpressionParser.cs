@@ -204,8 +204,7 @@ namespace Prirenor.Expression
 		/// <returns>The full expression as a string</returns>
 		public string GetExpression(bool useAlias)
 		{
-			// useAlias is not passed on; the root always prints in its default form.
-			return root.GetExpression();
+			return root.GetExpression(useAlias);
 		}
 
 		/// <summary>
@@ -364,7 +363,11 @@ namespace Prirenor.Expression
 			}
 
 			GenericOperator operatorTop = this.stOperators.Peek();
-			while (newOperator.Precedence > operatorTop.Precedence)
+			// Before a binary operator other than AND/OR, pending operators of the same precedence
+			// are reduced too, so equal precedence groups from the left ("10 - 4 - 3" is 3). AND/OR
+			// keep grouping from the right, which BETWEEN needs for its "AND" bound.
+			while (newOperator.Precedence > operatorTop.Precedence || (newOperator.Precedence == operatorTop.Precedence && newOperator is BinaryOperator
+				&& !(newOperator is Elements.Binary.AndOperator || newOperator is Elements.Binary.OrOperator)))
 			{
 				// An open parenthesis acts as a floor: nothing below it is reduced until its
 				// matching ')' arrives.
