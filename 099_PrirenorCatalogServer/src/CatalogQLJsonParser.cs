@@ -1,7 +1,6 @@
 using Prirenor.Catalog.BackwardCompatibility.Interfaces;
 using Prirenor.Catalog.Entities;
 using Prirenor.Catalog.Exceptions;
-using Prirenor.Catalog.Hints;
 using Prirenor.Catalog.Interfaces;
 using Prirenor.Catalog.Serialization.Entities;
 using Prirenor.Catalog.Serialization.Interfaces;
@@ -15,7 +14,7 @@ using System.Linq;
 
 namespace Prirenor.Catalog.Server
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class CatalogQLJsonParser : ICatalogQLParser
     {
         private IFileRepository _repository;
@@ -210,7 +209,7 @@ namespace Prirenor.Catalog.Server
             {
                 if (requiresReferenceParser)
                 {
-                    parsers.Add(_parsersFactory.GetInstance(JsonParserType.Refference));
+                    parsers.Add(_parsersFactory.GetInstance(JsonParserType.Reference));
                 }
             }
 
@@ -223,7 +222,7 @@ namespace Prirenor.Catalog.Server
             {
                 if (requiresMultilanguageParser)
                 {
-                    parsers.Add(_parsersFactory.GetInstance(JsonParserType.Multilanguage));
+                    parsers.Add(_parsersFactory.GetInstance(JsonParserType.MultiLanguage));
                 }
             }
 

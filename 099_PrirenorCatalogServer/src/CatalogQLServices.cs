@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 namespace Prirenor.Catalog.Server
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class CatalogQLServices : ICatalogQLServices
     {
         private Lazy<IQLDataStore> _dataStore;

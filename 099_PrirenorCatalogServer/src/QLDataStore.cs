@@ -8,12 +8,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
-using Prirenor.Catalog.Providers;
 using System;
 
 namespace Prirenor.Catalog.Server
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class QLDataStore : IQLDataStore
     {
         private IQLPersister _persister;

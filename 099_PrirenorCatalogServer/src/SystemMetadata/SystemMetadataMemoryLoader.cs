@@ -7,7 +7,7 @@ using Prirenor.Catalog.Server.SystemMetadata.Resources;
 
 namespace Prirenor.Catalog.Server.SystemMetadata
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     public class SystemMetadataMemoryLoader : ISystemMetadataMemoryLoader
     {
         /// <summary>

@@ -1,0 +1,5 @@
+using System.Runtime.CompilerServices;
+
+// The catalog server implements this assembly's internal store and response builder interfaces
+// (IQLDataStore, IJsonResponseBuilder).
+[assembly: InternalsVisibleTo("Prirenor.Catalog.Server")]
