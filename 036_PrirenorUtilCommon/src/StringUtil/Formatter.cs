@@ -26,12 +26,12 @@ namespace Prirenor.UtilCommon.StringUtil
         /// </summary>
         private static readonly Tuple<string, string>[] SpecialHtmlCharacters =
             {
-                new Tuple<string, string>("&", "&amp;"),      
                 new Tuple<string, string>("#", "&#35;"),
 				new Tuple<string, string>("$", "&#36;"),				
 				new Tuple<string, string>("<", "&lt;"),             
 				new Tuple<string, string>(">", "&gt;"),              
-				new Tuple<string, string>("'", "&#39;")                  
+				new Tuple<string, string>("'", "&#39;"),
+                new Tuple<string, string>("&", "&amp;")
             };
     }
 }

@@ -84,7 +84,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog
                 await Task.Run(IsValidConfiguration);
 
                 // Thread.Sleep blocks the thread running the continuation instead of yielding it.
-                Thread.Sleep(1000);
+                System.Threading.Thread.Sleep(1000);
 
                 int count = 1;
                 int relationDelay = 20;
@@ -95,7 +95,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog
                 // countProcessBlock (100) are waiting.
                 for (;;)
                 {
-                    Thread.Sleep(500);
+                    System.Threading.Thread.Sleep(500);
                     if (count == relationDelay)
                     {
                         // ProcessAllQueues is async void and is not awaited, so the loop keeps

@@ -3,6 +3,7 @@ using Prirenor.UtilCommon.Logger.CloudLog.Models;
 using Prirenor.UtilCommon.Logger.CloudLog.Providers;
 using System.Threading;
 using Prirenor.Settings;
+using Prirenor.UtilCommon.Logger.CloudTrace;
 
 namespace Prirenor.UtilCommon.Logger.CloudLog
 {
@@ -13,7 +14,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog
     internal class CloudLogService : ICloudLogService
     {
         private bool isEnabledConsumer;
-        private Thread consumerThread;
+        private System.Threading.Thread consumerThread;
         private CloudLogConsumer consumer;
         /// <summary>
         /// Built from settings during construction, before the constructor body runs.
@@ -34,7 +35,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog
             CheckIsEnabledConsumer();
             if (isEnabledConsumer)
             {
-                consumerThread = new Thread(consumer.Run);
+                consumerThread = new System.Threading.Thread(consumer.Run);
                 consumerThread.Start();
             }
 

@@ -1,4 +1,5 @@
 using Prirenor.Injection.ServiceLocator;
+using Prirenor.UtilCommon.Logger.CloudTrace;
 
 namespace Prirenor.UtilCommon.Logger.CloudLog
 {

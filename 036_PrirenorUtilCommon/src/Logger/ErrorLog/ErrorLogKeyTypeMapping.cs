@@ -1,7 +1,7 @@
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.UtilCommon.Logger.ErrorLogCore;
 using System.Collections.Generic;
 
@@ -22,8 +22,8 @@ namespace Prirenor.UtilCommon.Logger.ErrorLog
         /// </summary>
         protected override Dictionary<ErrorLogType, TypeBinding<IErrorLogFacade>> Types => new Dictionary<ErrorLogType, TypeBinding<IErrorLogFacade>>
         {
-            {ErrorLogType.OnPremise, Injection.Factories.Bind.Bind.To<ErrorLogFacadeOnPremise>()},
-            {ErrorLogType.Cloud, Injection.Factories.Bind.Bind.To<ErrorLogFacadeCloud>()}
+            {ErrorLogType.OnPremise, Injection.Factories.Bind.To<ErrorLogFacadeOnPremise>()},
+            {ErrorLogType.Cloud, Injection.Factories.Bind.To<ErrorLogFacadeCloud>()}
         };
     }
 }

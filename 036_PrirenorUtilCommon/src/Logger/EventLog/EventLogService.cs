@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace Prirenor.UtilCommon.Logger.EventLog
 {
