@@ -42,7 +42,7 @@ namespace Prirenor.MD.Schemas.Initialization
                 // Indexes the object type so that authorizations can be filtered by the kind of
                 // object they guard.
                 TagDefinition index = new TagIndex(new Guid("1F851A1F-C468-4D1C-8E9B-D3D5603C1920"), "AuthorizationTypeIndex",
-                    "Authorization/AuthorizationObjectType");
+                    "Authorization/AuthorizationObjectType", IndexDataType.String);
                 tags.Add(index);
 
                 // Left empty: lookups for this type rely on the tags above.

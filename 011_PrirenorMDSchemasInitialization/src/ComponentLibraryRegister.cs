@@ -13,7 +13,7 @@ namespace Prirenor.MD.Schemas.Initialization
     {
         public Objects Type
         {
-            get { return Objects.ComponentLibrary; }
+            get { return Objects.BR_ComponentLibrary; }
         }
 
         public Schema Definition

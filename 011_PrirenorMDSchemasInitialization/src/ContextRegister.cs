@@ -27,7 +27,7 @@ namespace Prirenor.MD.Schemas.Initialization
                 TagDefinition contextEntityReference = new TagReference(new Guid("9F54BB76-E0BF-4108-BBAE-0B6853212939"),
                     "ContextEntityReferenceTag", "Context/Entity/Id");
                 TagDefinition contextIndex = new TagIndex(new Guid("64ED24E2-88BF-40B8-B11E-A4F550F8F05F"), "ContextNameIndex",
-                    "Context/Name");
+                    "Context/Name", IndexDataType.String);
                 TagDefinition contextXpath = new TagXPath(new Guid("59B9F6A6-E2AF-4B95-A809-15ABD9636DBD"), "xpathContext",
                     "Context/XPath");
                 // A dynamic reference whose target is read from Context/IdVocabulary in each

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Prirenor.Catalog.Services.Objects;
 using ER = Prirenor.Catalog.Tags.Entities;
 using Prirenor.Catalog;
 using Prirenor.MD.Schemas.Schemas;

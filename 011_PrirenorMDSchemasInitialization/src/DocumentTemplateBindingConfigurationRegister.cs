@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ER = Prirenor.Catalog.Tags.Entities;
-using Prirenor.Catalog.Services.Objects;
 
 using Prirenor.Catalog;
 using Prirenor.MD.Schemas.Schemas;

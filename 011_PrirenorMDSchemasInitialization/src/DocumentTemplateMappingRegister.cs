@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ER = Prirenor.Catalog.Tags.Entities;
 using Prirenor.Catalog;
 using Prirenor.Catalog.Tags.Entities;
-using Prirenor.Catalog.Services.Objects;
 using Prirenor.MD.Schemas.Schemas;
 
 namespace Prirenor.MD.Schemas.Initialization

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Prirenor.Catalog;
-using Prirenor.Catalog.Services.Objects;
 using ER = Prirenor.Catalog.Tags.Entities;
 using Prirenor.Catalog.Tags.Entities;
 

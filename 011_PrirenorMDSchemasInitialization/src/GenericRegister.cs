@@ -32,6 +32,13 @@ namespace Prirenor.MD.Schemas.Initialization
         }
 
         /// <summary>
+        /// Generic register of a type at version 0, as the initializer builds it from the type alone
+        /// </summary>
+        public GenericRegister(Objects objectType) : this(objectType, 0)
+        {
+        }
+
+        /// <summary>
         /// Type of a generic entity
         /// </summary>
         public Objects Type

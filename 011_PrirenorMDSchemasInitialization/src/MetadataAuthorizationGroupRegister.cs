@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Prirenor.Catalog;
-using Prirenor.Catalog.Services.Objects;
 using ER = Prirenor.Catalog.Tags.Entities;
 using Prirenor.Catalog.Tags.Entities;
 
@@ -21,7 +20,7 @@ namespace Prirenor.MD.Schemas.Initialization
         public Objects Type
         {
             // Ties this register to authorization group items.
-            get { return Objects.AuthorizationGroup; }
+            get { return Objects.MetadataAuthorizationGroup; }
         }
 
         /// <summary>

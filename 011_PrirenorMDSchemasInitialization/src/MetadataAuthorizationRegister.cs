@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Prirenor.Catalog;
-using Prirenor.Catalog.Services.Objects;
 using ER = Prirenor.Catalog.Tags.Entities;
 using Prirenor.Catalog.Tags.Entities;
 
@@ -21,7 +20,7 @@ namespace Prirenor.MD.Schemas.Initialization
         public Objects Type
         {
             // Authorization items are registered under the AuthorizationRole kind.
-            get { return Objects.AuthorizationRole; }
+            get { return Objects.MetadataAuthorization; }
         }
 
         /// <summary>

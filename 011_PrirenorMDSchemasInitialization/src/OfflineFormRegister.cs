@@ -25,7 +25,7 @@ namespace Prirenor.MD.Schemas.Initialization
 
                 // Pulls the top-level version field from the stored JSON as an integer, so the
                 // catalog can filter and compare it by number.
-                TagDefinition version = new TagProperty(new Guid("EF85A571-938F-4702-82DB-0BC2CF0F8A8B"),"Version", "$.version", IndexDataType.Integer);
+                TagDefinition version = new TagProperty(new Guid("EF85A571-938F-4702-82DB-0BC2CF0F8A8B"),"Version", "$.version", IndexDataType.Numeric);
                 tags.Add(version);
 
                 // Takes the default-language display name, so lookups by display name do not
@@ -33,7 +33,7 @@ namespace Prirenor.MD.Schemas.Initialization
                 TagDefinition displayNameValue = new TagProperty(
                     new Guid("FC6F0081-866F-4D25-BD31-ADDC8D38CE6E"),"DisplayNameValue",
                     "$.properties.displayName.i18n.default", 
-                    IndexDataType.Text);
+                    IndexDataType.String);
                 tags.Add(displayNameValue);
 
                 List<IndexDefinition> indexes = new List<IndexDefinition>();

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Prirenor.Catalog;
 using ER = Prirenor.Catalog.Tags.Entities;
-using Prirenor.Catalog.Services.Objects;
 
 using Prirenor.MD.Schemas.Schemas;
 

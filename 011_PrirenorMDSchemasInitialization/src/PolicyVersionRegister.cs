@@ -29,7 +29,7 @@ namespace Prirenor.MD.Schemas.Initialization
                 //Add definition index elements
 
                 //Current version tag
-                TagDefinition version = new TagIndex(new Guid("FFD28040-8985-4931-8B98-2B5D0DB0B32A"), "PolicyNumVersion", @"PolicyVersion/Version", IndexDataType.TypeVarchar60);
+                TagDefinition version = new TagIndex(new Guid("FFD28040-8985-4931-8B98-2B5D0DB0B32A"), "PolicyNumVersion", @"PolicyVersion/Version", IndexDataType.String);
                 // The index is typed varchar 60, so the indexed version string is limited by that
                 // type.
                 tags.Add(version);

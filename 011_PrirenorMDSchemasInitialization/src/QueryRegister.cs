@@ -25,13 +25,13 @@ namespace Prirenor.MD.Schemas.Initialization
 
                 // Uses a different Guid from the offline form's Version tag, so the two tags are
                 // kept apart even though they share a name and a path.
-                TagDefinition version = new TagProperty(new Guid("E5A336F3-7171-4F6B-B5E5-DD2F756A5144"),"Version", "$.version", IndexDataType.Integer);
+                TagDefinition version = new TagProperty(new Guid("E5A336F3-7171-4F6B-B5E5-DD2F756A5144"),"Version", "$.version", IndexDataType.Numeric);
                 tags.Add(version);
 
                 TagDefinition displayNameValue = new TagProperty(
                     new Guid("FB6BA8A3-5C9B-4EB2-90A6-718A9BBF0253"),"DisplayNameValue",
                     "$.properties.displayName.i18n.default", 
-                    IndexDataType.Text);
+                    IndexDataType.String);
                 tags.Add(displayNameValue);
 
                 List<IndexDefinition> indexes = new List<IndexDefinition>();

@@ -12,7 +12,7 @@ namespace Prirenor.MD.Schemas.Initialization
     {
         public Objects Type
         {
-            get { return Objects.RuleFamily; }
+            get { return Objects.BR_RuleFamily; }
         }
 
         public Schema Definition

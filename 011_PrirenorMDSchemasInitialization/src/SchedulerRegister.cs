@@ -10,7 +10,7 @@ namespace Prirenor.MD.Schemas.Initialization
     {
         public Objects Type
         {
-            get { return Objects.Schedule; }
+            get { return Objects.JobScheduler; }
         }
 
         public Schema Definition

@@ -15,7 +15,7 @@ namespace Prirenor.MD.DescriptorServices
     /// One manager is created per execution scope, so the registry built in the constructor is
     /// rebuilt for each execution and is not shared between executions.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Execution)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class DescriptorValidatorManager : IValidatorServices
     {
         /// <summary>

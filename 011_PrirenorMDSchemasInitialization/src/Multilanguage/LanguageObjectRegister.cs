@@ -13,7 +13,7 @@ namespace Prirenor.MD.Schemas.Initialization.Multilanguage
     {
         public Objects Type
         {
-            get { return Objects.LanguageObject; }
+            get { return Objects.Language; }
         }
 
         public Schema Definition

@@ -13,7 +13,7 @@ namespace Prirenor.MD.Schemas.Initialization.Multilanguage
     {
         public Objects Type
         {
-            get { return Objects.ModuleObject; }
+            get { return Objects.Module; }
         }
 
         public Schema Definition

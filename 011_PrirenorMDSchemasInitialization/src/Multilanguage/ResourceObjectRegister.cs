@@ -13,7 +13,7 @@ namespace Prirenor.MD.Schemas.Initialization.Multilanguage
     {
         public Objects Type
         {
-            get { return Objects.ResourceObject; }
+            get { return Objects.Resource; }
         }
 
         public Schema Definition

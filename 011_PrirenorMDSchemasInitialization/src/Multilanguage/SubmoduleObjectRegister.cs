@@ -13,7 +13,7 @@ namespace Prirenor.MD.Schemas.Initialization.Multilanguage
     {
         public Objects Type
         {
-            get { return Objects.SubmoduleObject; }
+            get { return Objects.SubModule; }
         }
 
         public Schema Definition
