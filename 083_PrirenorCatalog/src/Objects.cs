@@ -505,5 +505,21 @@ namespace Prirenor.Catalog
         InitialFilter = 10190,
         AdvancedFilter = 10191,
         SetError = 10192,
+        /// <summary>
+        /// Kinds named by the multilanguage metadata (077 LocalizableMetadata; also 074, 065, 010) whose
+        /// numbers are not in the tree: numbered on from 10193, clear of every number above.
+        /// </summary>
+        FunctionalArea = 10193,
+        Phase = 10194,
+        ColumnClassification = 10195,
+        EntityTrigger = 10196,
+        EntityVirtualCollection = 10197,
+        Attrib = 10198,
+        ScopeDef = 10199,
+        ScopeItemDef = 10200,
+        CustomizedResultColumn = 10201,
+        OrgPosition = 10202,
+        WfClass = 10203,
+        MessageTemplates = 10204,
     }
 }

@@ -3,7 +3,6 @@
 using Prirenor.Interfaces.Multilanguage;
 using Prirenor.Interfaces.Multilanguage.Model;
 using Prirenor.UtilCommon;
-using Prirenor.UtilCommon.DataAccessLayer;
 using System;
 using System.Collections.Generic;
 using System.Data;

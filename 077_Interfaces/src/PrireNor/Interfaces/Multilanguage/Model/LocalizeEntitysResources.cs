@@ -23,6 +23,10 @@ namespace Prirenor.Interfaces.Multilanguage.Model
         public string Name { get; set; }
         public List<EntityResource> Resources{ get; set; }
         public Guid GuidEntity { get; set; }
+        /// <summary>
+        /// Kept as a separate count; nothing here ties it to the length of Resources.
+        /// </summary>
+        public int LocalizedRecordCount { get; set; }
     }
 
     /// <summary>
@@ -33,7 +37,16 @@ namespace Prirenor.Interfaces.Multilanguage.Model
     {
         public int IdSurrogateKey { get; set; }
         public int IdAttrib { get; set; }
+        public Guid GuidResource { get; set; }
+        public Guid GuidAttrib { get; set; }
+        public Guid GuidEntityValue { get; set; }
         public string Attrib { get; set; }
+        public string AttribCatalogName { get; set; }
         public string Value { get; set; }
+        public string Category { get; set; }
+        public string Uri { get; set; }
+        public string DefaultValue { get; set; }
+        public string Field { get; set; }
+        public string Key { get; set; }
     }
 }
