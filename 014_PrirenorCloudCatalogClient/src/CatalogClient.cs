@@ -228,11 +228,11 @@ namespace Prirenor.Cloud.Catalog.Client
                 {
                     // The sync path deserializes the changes here, so malformed JSON fails before
                     // the provider is called. The async path hands the raw string to the provider.
-                    ExecuteChangesetSync(root, changes, setContentAsJson ? CatalogObjectBuilder.ContentTypeDeserializer.Json : CatalogObjectBuilder.ContentTypeDeserializer.Base64, validateXpaths, false);
+                    ExecuteChangesetSync(root, changes, setContentAsJson ? CatalogObjectBuilder.ContentTypeDeserializer.Json : CatalogObjectBuilder.ContentTypeDeserializer.Text, validateXpaths, false);
                 }
                 else
                 {
-                    ExecuteChangesetAsync(root, changes, setContentAsJson ? CatalogObjectBuilder.ContentTypeDeserializer.Json : CatalogObjectBuilder.ContentTypeDeserializer.Base64);
+                    ExecuteChangesetAsync(root, changes, setContentAsJson ? CatalogObjectBuilder.ContentTypeDeserializer.Json : CatalogObjectBuilder.ContentTypeDeserializer.Text);
                 }
             }
             catch (Exception ex)
@@ -274,7 +274,7 @@ namespace Prirenor.Cloud.Catalog.Client
                 _configuration.CustomRequestHeaders.Add("transactionGuid", transactionGuid.ToString());
             }
 
-            ExecuteChangesetSync(root, changes, setContentAsJson ? CatalogObjectBuilder.ContentTypeDeserializer.Json : CatalogObjectBuilder.ContentTypeDeserializer.Base64, validateXpaths, true);
+            ExecuteChangesetSync(root, changes, setContentAsJson ? CatalogObjectBuilder.ContentTypeDeserializer.Json : CatalogObjectBuilder.ContentTypeDeserializer.Text, validateXpaths, true);
         }
 
         public void MarkMetadata(IList<Guid> guidObjects, Guid root, int metadataState, bool unMark = false)
@@ -618,7 +618,7 @@ namespace Prirenor.Cloud.Catalog.Client
             }
         }
 
-        public CloneObjectsResponse CloneObjects(Guid rootObject, IList<Guid> objectIdList, bool executeChangeSet, ResponseType responseType = ResponseType.Entity, CloneLevel cloneLevel = CloneLevel.FormsLevel)
+        public CloneObjectsResponse CloneObjects(Guid rootObject, IList<Guid> objectIdList, bool executeChangeSet, ResponseType responseType = ResponseType.ObjectList, CloneLevel cloneLevel = CloneLevel.Children)
         {
             try
             {
@@ -819,7 +819,7 @@ namespace Prirenor.Cloud.Catalog.Client
                     continue;
                 }
                 //If the client has custom Hydrators/ Serializers the user must be able to specify if the client wants to validate catalogjson
-                var catalogObject = _objectBuilder.FromJsonObject(obj, CatalogObjectBuilder.ContentTypeSerializer.Base64, true, contentType, _configuration.ValidateObjType);
+                var catalogObject = _objectBuilder.FromJsonObject(obj, CatalogObjectBuilder.ContentTypeSerializer.Text, true, contentType, _configuration.ValidateObjType);
                 // The root is stamped on every built object, so a root value inside the payload is
                 // overridden by the root argument.
                 catalogObject.RootObject = root;

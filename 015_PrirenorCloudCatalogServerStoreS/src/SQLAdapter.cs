@@ -3,7 +3,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Prirenor.Cloud.Catalog.Common.Configuration.Interface;
 using Prirenor.Cloud.Catalog.Common.Exceptions;
-using Prirenor.Cloud.Catalog.Common.Objects;
 using Prirenor.Cloud.Catalog.Common.Persistence;
 using Prirenor.Cloud.Catalog.Server.Common.ErrorDetectionStrategy;
 using Microsoft.Practices.EnterpriseLibrary.TransientFaultHandling;

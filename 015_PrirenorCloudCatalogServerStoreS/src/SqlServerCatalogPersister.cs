@@ -74,7 +74,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Sql
                 });
             // The CQL parser is always created for the Development environment, whatever
             // environment is configured.
-            this._cqlParser = new Cql2SqlParser(Prirenor.Cloud.Catalog.Common.Environment.Development, configuration);
+            this._cqlParser = new Cql2SqlParser(Prirenor.Cloud.Catalog.Common.Environment.SERVER, configuration);
             // The query text set is chosen once from the 11.2 types flag.
             this._queryFacade = new QueryFacade(this._configuration.UseTypesFromVersion_11_2);
             this._objectBuilder = objectBuilder;
@@ -881,7 +881,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Sql
                 60);
         }
 
-        public Dictionary<Guid, CatalogObject> Query(string rootObject, ParameterizedQuery queryDefinition, CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Binary)
+        public Dictionary<Guid, CatalogObject> Query(string rootObject, ParameterizedQuery queryDefinition, CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Text)
         {
             try
             {
@@ -901,7 +901,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Sql
             }
         }
 
-        public Dictionary<Guid, CatalogObject> QueryAsLocal(string rootObject, ParameterizedQuery queryDefinition, CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Binary)
+        public Dictionary<Guid, CatalogObject> QueryAsLocal(string rootObject, ParameterizedQuery queryDefinition, CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Text)
         {
             try
             {
@@ -935,7 +935,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Sql
             }
         }
 
-        public Dictionary<Guid, CatalogObject> QueryReferences(string rootObject, string parentId, List<Guid> indexedBy = null, CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Binary)
+        public Dictionary<Guid, CatalogObject> QueryReferences(string rootObject, string parentId, List<Guid> indexedBy = null, CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Text)
         {
             // The first SELECT returns the parent row itself. The UNION ALL part returns every
             // object the parent references, with the parent reported as guidObjectParent. Only one

@@ -57,11 +57,12 @@ namespace Prirenor.DA.Defs
         /// </summary>
         MxMUnidirectionalRelationshipWithoutFilter = 28,
         /// <summary>
-        /// An Oracle array (user-defined collection) parameter.
+        /// A value of no fixed column type (the render helpers format it as given).
         /// </summary>
         Object = 30,
         /// <summary>
-        /// A SQL Server table-valued parameter.
+        /// A table parameter (ParameterFactory): a SQL Server table-valued parameter, or on Oracle
+        /// an array parameter bound to a user-defined collection.
         /// </summary>
         Table = 31,
     }   // End of EDataType enumeration

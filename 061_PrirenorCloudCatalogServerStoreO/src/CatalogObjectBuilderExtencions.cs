@@ -664,7 +664,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle
                 Name = reader.GetString(nameColumn),
                 Type = types,
                 TypeId = Convert.ToInt32(reader.GetDecimal(typeColumn)),
-                Content = serializer == CatalogObjectBuilder.ContentTypeSerializer.String ? content : null,
+                Content = serializer == CatalogObjectBuilder.ContentTypeSerializer.Text ? content : null,
                 ContentAsJson = serializer == CatalogObjectBuilder.ContentTypeSerializer.Json ? ServiceStack.Text.JsonSerializer.DeserializeFromString<ServiceStack.Text.JsonObject>(content) : null,
                 ContentWithReferences = contentWithReferences,
                 Format = CatalogObject.ContentFormat.Json,

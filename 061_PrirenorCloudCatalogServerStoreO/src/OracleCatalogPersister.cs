@@ -14,7 +14,6 @@ using Prirenor.Cloud.Catalog.Server.Common;
 using Prirenor.Cloud.Catalog.Server.Store.Oracle.UDTtypes;
 using Oracle.DataAccess.Client;
 using Prirenor.Cloud.Catalog.Common.Enum;
-using Prirenor.Cloud.Catalog.Common.Persistence.Adapters;
 using ServiceStack.Text;
 using StringBuilder=System.Text.StringBuilder;
 
@@ -61,7 +60,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle
             _configuration = configuration;
             // The adapter is created on first use, so making the persister opens no connection.
             _dataAdapter = new Lazy<IOracleAdapter>(() => new OracleAdapter(_configuration));
-            _cqlParser = new Cql2SqlParser(Prirenor.Cloud.Catalog.Common.Environment.Development, configuration);
+            _cqlParser = new Cql2SqlParser(Prirenor.Cloud.Catalog.Common.Environment.SERVER, configuration);
             _objectBuilder = objectBuilder;
             _builder = new Lazy<OracleConnectionStringBuilder>(() => new OracleConnectionStringBuilder(_configuration.GetConnectionString()));
             // Reading Value here builds the connection string builder at once, so the deferred
@@ -486,7 +485,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle
                             // Only entries before the current index are checked for clashes, so
                             // two "?" markers with the same name become distinct bind names, for
                             // example "id" then "id1".
-                            var cqlParamName = getValidParamName(alParams[iParam].Name, alParams, iParam - 1);
+                            var cqlParamName = getValidParamName(alParams[iParam].Name, alParams, iParam);
                             // The entry is renamed in place so the bind name written into the SQL
                             // and the parameter that is later bound stay the same.
                             alParams[iParam].Name = cqlParamName;
@@ -537,7 +536,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle
 
         /// <summary>
         /// Returns a bind name of at most IMAXDBIDLENGTH characters that differs from every
-        /// parameter name before position iMaxParamIndex + 1.
+        /// parameter name before position iMaxParamIndex.
         /// </summary>
         private static string getValidParamName(string sParamName, List<OracleQueryParameter> alParams, int iMaxParamIndex)
         {
@@ -1127,7 +1126,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle
 
         public Dictionary<Guid, CatalogObject> QueryReferences(string rootObject, string parentId, 
             List<Guid> indexedBy = null,
-            CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.String)
+            CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Text)
         {
             var catalogObjectsDictionary = new Dictionary<Guid, CatalogObject>();
 
@@ -1162,7 +1161,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle
         }
 
         public Dictionary<Guid, CatalogObject> Query(string rootObject, ParameterizedQuery queryDefinition,
-            CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.String)
+            CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Text)
         {
             return Query(rootObject, queryDefinition,
                 (dataReader, catalogObjects) => _objectBuilder.FromOracleDataReaderToDictionary(catalogObjects, dataReader, serializer, _configuration.Provider),
@@ -1170,7 +1169,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle
         }
 
         public Dictionary<Guid, CatalogObject> QueryAsLocal(string rootObject, ParameterizedQuery queryDefinition,
-            CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.String)
+            CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Text)
         {
             return Query(rootObject, queryDefinition,
                 (dataReader, catalogObjects) => _objectBuilder.FromOracleDataReaderToDictionaryAsLocal(catalogObjects, dataReader, serializer, _configuration.Provider, _configuration.Environment == EnvironmentType.Development),
@@ -1758,7 +1757,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle
         /// OracleException is mapped to CatalogCQLException; other exceptions pass through
         /// unchanged.
         /// </summary>
-        private Dictionary<Guid, CatalogObject> Query(string rootObject, ParameterizedQuery queryDefinition, Action<IDataReader, Dictionary<Guid, CatalogObject>> buildOperation,CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.String)
+        private Dictionary<Guid, CatalogObject> Query(string rootObject, ParameterizedQuery queryDefinition, Action<IDataReader, Dictionary<Guid, CatalogObject>> buildOperation,CatalogObjectBuilder.ContentTypeSerializer serializer = CatalogObjectBuilder.ContentTypeSerializer.Text)
         {
             try
             {
@@ -1965,7 +1964,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle
                     registro.GuidObjectParent = dr.ParentId==null ? null : dr.ParentId.Value.ToString();
                     // An object with no name is stored as "deleted".
                     registro.ObjName = dr.Name ?? "deleted";
-                    registro.ObjType = dr.TypeId ?? Guid.Empty;
+                    registro.ObjType = dr.TypeId ?? 0;
                     registro.ObjTypeName = dr.Type;
                     // A null DeployOnParent is stored as 0.
                     registro.DeployOnParent = (short)(dr.DeployOnParent.HasValue ? dr.DeployOnParent.Value ? 1 : 0 : 0);

@@ -194,6 +194,15 @@ namespace Prirenor.Cloud.Catalog.Common
         public string HashCode { get; set; }
 
         /// <summary>
+        /// Size of Content in UTF-8 bytes; 0 when there is no content.
+        /// </summary>
+        [IgnoreDataMember]
+        public int ContentSize
+        {
+            get { return Content == null ? 0 : System.Text.Encoding.UTF8.GetByteCount(Content); }
+        }
+
+        /// <summary>
         /// Creates the tag list on first use so callers need not check for null. Duplicate tags are
         /// not rejected.
         /// </summary>

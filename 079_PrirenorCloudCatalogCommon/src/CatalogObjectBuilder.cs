@@ -23,6 +23,10 @@ namespace Prirenor.Cloud.Catalog.Common
         {
             Text,
             Json,
+            /// <summary>
+            /// The content stays in its resolved-references form only: neither Content nor ContentAsJson is filled.
+            /// </summary>
+            ByteArray,
         }
 
         public enum ContentTypeDeserializer
@@ -227,6 +231,20 @@ namespace Prirenor.Cloud.Catalog.Common
             };
         }
         
+        /// <summary>
+        /// As FromJsonObject; with validateObjType the object's type must be one of the object
+        /// definitions (GetDefinitionId throws for an unknown name).
+        /// </summary>
+        internal CatalogObject FromJsonObject(JsonObject o, ContentTypeSerializer serializerType, bool deserializingClientChangeset, ContentTypeDeserializer contentType, bool validateObjType)
+        {
+            var catalogObject = FromJsonObject(o, serializerType, deserializingClientChangeset, contentType);
+            if (validateObjType && this.objectDefinitionManager != null)
+            {
+                this.objectDefinitionManager.GetDefinitionId(catalogObject.Type);
+            }
+            return catalogObject;
+        }
+
         /// <summary>
         /// Client changesets put the content string in "content" and are always treated as Text.
         /// Otherwise the content comes from "contentAsString" and its contentFormat.

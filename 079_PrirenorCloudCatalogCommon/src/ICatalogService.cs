@@ -87,5 +87,40 @@ namespace Prirenor.Cloud.Catalog.Common
         ExternalObjectReferencesResponse GetExternalObjectReferences(string objectIdList, Guid rootObject);
 
         ValidateReferencesResponse ValidateReferences(string guids, Guid rootObject);
+    
+        // Operations of the in-process service that the catalog client's local server calls
+        // (014 Proxy/CatalogLocalServer).
+
+        void ResolveContent(string rootObject, string objects, Dictionary<Guid, CatalogObject> systemObjects);
+
+        ExecuteChangesetResponse ExecuteChangeSet(string rootObject,
+            List<CatalogObject> objectsToSave,
+            int clientChangeSetId,
+            bool processReferences,
+            bool enableCascadeDelete);
+
+        QueryResponse Query(string rootObject, string select, bool deserializeContent, List<CatalogObject> systemMetadata);
+
+        ExternalObjectReferencesResponse GetObjectReferences(string objectIdList, Guid rootObject);
+
+        ExportImportPackage GetPackage(Guid rootObject, int lastChangeSet, bool includeDeletedObjects, int? page, List<int> includeObjectTypes = null, List<int> excludeObjectTypes = null, int? objectByPackage = null);
+
+        int GetLastChangeSetId(Guid rootObject);
+
+        List<CatalogObject> GetObjectsByTypes(Guid rootObject, List<string> types);
+
+        List<CatalogObject> GetTreeByRoot(Guid rootObject);
+
+        List<CatalogObject> GetObjectsByIds(Guid rootObject, List<Guid> objects);
+
+        ChildrenTreeResponse GetChildrenTree(IList<Guid> guidObject, Guid rootObject, bool full = false, bool filterByDeployOnParent = false);
+
+        ChildrenTreeResponse GetDirectChildrenByType(Guid rootObject, Guid parent, List<string> types);
+
+        List<CatalogObject> GetParentsList(IList<Guid> guidObjects, Guid rootObject, string objTypeName);
+
+        dynamic LoadCatalogDependencies(IList<CatalogObject> tree, Guid rootObject);
+
+        List<CatalogObject.Tag> GetObjectTags(IEnumerable<CatalogObject> tree, Guid rootObject);
     }
 }

@@ -21,6 +21,26 @@ namespace Prirenor.Cloud.Catalog.Common {
         /// <param name="text"> 
         /// The text.
         /// </param>
+        private static readonly HashSet<string> _fileLogs = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// Also writes every trace entry to the file "&lt;fileName&gt;.log" in the application folder.
+        /// Asking again for the same file adds nothing.
+        /// </summary>
+        public static void UseFileLog(string fileName)
+        {
+            lock (_fileLogs)
+            {
+                if (!_fileLogs.Add(fileName))
+                {
+                    return;
+                }
+                var path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, fileName + ".log");
+                Trace.Listeners.Add(new TextWriterTraceListener(path, fileName));
+                Trace.AutoFlush = true;
+            }
+        }
+
         public static void WriteInformation(string text)
         {
             Trace.TraceInformation(text);

@@ -91,7 +91,7 @@ namespace Prirenor.Cloud.Catalog.Server.References
                         });
 
 
-                        obj.ContentAsJson = serializer == CatalogObjectBuilder.ContentTypeSerializer.JsonObject ? JsonSerializer.DeserializeFromString<JsonObject>(obj.Content) : null;
+                        obj.ContentAsJson = serializer == CatalogObjectBuilder.ContentTypeSerializer.Json ? JsonSerializer.DeserializeFromString<JsonObject>(obj.Content) : null;
                     }
                 }
             }
@@ -103,7 +103,7 @@ namespace Prirenor.Cloud.Catalog.Server.References
 
             // For the JSON serializer, callers read ContentAsJson, so the string content is
             // cleared on every object after saving.
-            if(serializer == CatalogObjectBuilder.ContentTypeSerializer.JsonObject)
+            if(serializer == CatalogObjectBuilder.ContentTypeSerializer.Json)
                 objects.All(c =>
                 {
                     c.Content = null;

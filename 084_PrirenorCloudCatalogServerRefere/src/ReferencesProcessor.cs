@@ -8,7 +8,6 @@ using System.Threading;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;
 using Prirenor.Cloud.Catalog.Common;
-using Prirenor.Cloud.Catalog.Common.Base.Cache.Interface;
 using Prirenor.Cloud.Catalog.Common.Compression;
 using Prirenor.Cloud.Catalog.Common.Configuration.Interface;
 using Microsoft.Practices.EnterpriseLibrary.TransientFaultHandling;
@@ -192,15 +191,16 @@ namespace Prirenor.Cloud.Catalog.Server.References
             byte[] bytesToSave = null;
 
             // Compresses only when the format is compressed and the resolved length reaches the
-            // threshold; MsSql always stores UTF-16 big-endian text whatever the format.
+            // threshold; Oracle always stores UTF-16 big-endian text whatever the format,
+            // as CatalogObjectBuilder writes and reads it back.
             if (IsTextPersistenceFormat(currentPersistenceFormat) || (resolvedLength < CatalogConfiguration.CompressionThreshold))
             {
-                bytesToSave = CatalogConfiguration.Provider == DatabaseProvider.MsSql ? System.Text.Encoding.BigEndianUnicode.GetBytes(content) : ContentEncoder.Encode(content, GetContentEncodingFromPersistenceFormat(currentPersistenceFormat));
+                bytesToSave = CatalogConfiguration.Provider == DatabaseProvider.Oracle ? System.Text.Encoding.BigEndianUnicode.GetBytes(content) : ContentEncoder.Encode(content, GetContentEncodingFromPersistenceFormat(currentPersistenceFormat));
                 return bytesToSave;
             }
             else
             {
-                byte[] content2 = CatalogConfiguration.Provider == DatabaseProvider.MsSql ? System.Text.Encoding.BigEndianUnicode.GetBytes(content) : ContentEncoder.Encode(content, GetContentEncodingFromPersistenceFormat(currentPersistenceFormat));
+                byte[] content2 = CatalogConfiguration.Provider == DatabaseProvider.Oracle ? System.Text.Encoding.BigEndianUnicode.GetBytes(content) : ContentEncoder.Encode(content, GetContentEncodingFromPersistenceFormat(currentPersistenceFormat));
 
                 return Compressor.Compress(content2);
             }
@@ -211,22 +211,22 @@ namespace Prirenor.Cloud.Catalog.Server.References
             var currentEncoding = CatalogConfiguration.UseUTF8OnPersistence ? ContentEncoding.UTF8 : ContentEncoding.Unicode;
             if (CatalogConfiguration.UseCompressionOnPersistence)
             {
-                return currentEncoding == ContentEncoding.UTF8 ? CatalogObjectBuilder.ContentPersistenceFormat.CompressedUTF8 : CatalogObjectBuilder.ContentPersistenceFormat.CompressedUnicode;
+                return currentEncoding == ContentEncoding.UTF8 ? CatalogObjectBuilder.ContentPersistenceFormat.UTF8Lz4 : CatalogObjectBuilder.ContentPersistenceFormat.UnicodeLz4;
             }
             else
             {
-                return currentEncoding == ContentEncoding.UTF8 ? CatalogObjectBuilder.ContentPersistenceFormat.TextUTF8 : CatalogObjectBuilder.ContentPersistenceFormat.TextUnicode;
+                return currentEncoding == ContentEncoding.UTF8 ? CatalogObjectBuilder.ContentPersistenceFormat.UTF8Text : CatalogObjectBuilder.ContentPersistenceFormat.UnicodeText;
             }
         }
 
         private bool IsTextPersistenceFormat(CatalogObjectBuilder.ContentPersistenceFormat format)
         {
-            return format == CatalogObjectBuilder.ContentPersistenceFormat.TextUTF8 || format == CatalogObjectBuilder.ContentPersistenceFormat.TextUnicode;
+            return format == CatalogObjectBuilder.ContentPersistenceFormat.UTF8Text || format == CatalogObjectBuilder.ContentPersistenceFormat.UnicodeText;
         }
 
         public ContentEncoding GetContentEncodingFromPersistenceFormat(CatalogObjectBuilder.ContentPersistenceFormat format)
         {
-            if (format == CatalogObjectBuilder.ContentPersistenceFormat.TextUTF8 || format == CatalogObjectBuilder.ContentPersistenceFormat.CompressedUTF8)
+            if (format == CatalogObjectBuilder.ContentPersistenceFormat.UTF8Text || format == CatalogObjectBuilder.ContentPersistenceFormat.UTF8Lz4)
             {
                 return ContentEncoding.UTF8;
             }

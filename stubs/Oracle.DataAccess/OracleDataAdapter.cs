@@ -140,6 +140,13 @@ namespace Oracle.DataAccess.Client
             set { this["Pooling"] = value; }
         }
 
+        /// <summary>Seconds to wait for a pooled connection; 15 when the string does not set it.</summary>
+        public int ConnectionTimeout
+        {
+            get { string s = Get("Connection Timeout"); return s.Length == 0 ? 15 : int.Parse(s); }
+            set { this["Connection Timeout"] = value; }
+        }
+
         private string Get(string key)
         {
             object o;
@@ -155,6 +162,8 @@ namespace Oracle.DataAccess.Client
         public abstract OracleDecimal GetOracleDecimal(int i);
 
         public abstract OracleString GetOracleString(int i);
+
+        public abstract Oracle.DataAccess.Types.OracleBlob GetOracleBlob(int i);
     }
 
     [Serializable]

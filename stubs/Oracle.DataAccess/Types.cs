@@ -36,6 +36,33 @@ namespace Oracle.DataAccess.Types
             }
         }
 
+        /// <summary>
+        /// The value in Oracle's NUMBER byte form: an exponent byte (base 100), then the base-100
+        /// digits, each plus 1 (negative: 101 minus the digit, closed by 102). Zero is 0x80.
+        /// </summary>
+        public byte[] BinData
+        {
+            get
+            {
+                decimal d = Value;
+                if (d == 0) return new byte[] { 0x80 };
+                string[] parts = Math.Abs(d).ToString(System.Globalization.CultureInfo.InvariantCulture).Split('.');
+                string sInt = parts[0].Length % 2 == 1 ? "0" + parts[0] : parts[0];
+                string sFrac = parts.Length > 1 ? (parts[1].Length % 2 == 1 ? parts[1] + "0" : parts[1]) : string.Empty;
+                var digits = new System.Collections.Generic.List<int>();
+                for (int i = 0; i < sInt.Length + sFrac.Length; i += 2)
+                    digits.Add(int.Parse((sInt + sFrac).Substring(i, 2)));
+                int exponent = sInt.Length / 2 - 1;
+                while (digits[0] == 0) { digits.RemoveAt(0); exponent--; }
+                while (digits[digits.Count - 1] == 0) digits.RemoveAt(digits.Count - 1);
+                var bytes = new System.Collections.Generic.List<byte>();
+                bytes.Add((byte)(d > 0 ? 193 + exponent : 62 - exponent));
+                foreach (int digit in digits) bytes.Add((byte)(d > 0 ? digit + 1 : 101 - digit));
+                if (d < 0 && digits.Count < 20) bytes.Add(102);
+                return bytes.ToArray();
+            }
+        }
+
         public int ToInt32() { return decimal.ToInt32(Value); }
         public long ToInt64() { return decimal.ToInt64(Value); }
         public double ToDouble() { return decimal.ToDouble(Value); }

@@ -128,6 +128,14 @@ namespace Prirenor.Cloud.Catalog.Client.Cache
             }
         }
 
+        /// <summary>
+        /// Sets the specified In Memory structure object in the local cache.
+        /// </summary>
+        public void Set(RootCacheObject rootCacheObject)
+        {
+            tree[rootCacheObject.Id] = rootCacheObject;
+        }
+
         public void UpdateObjectsInCache(List<CatalogObject> objects)
         {
             foreach (CatalogObject catalogObject in objects)

@@ -1,7 +1,6 @@
 using Prirenor.Cloud.Catalog.Common;
 using Prirenor.Cloud.Catalog.Common.Deployment;
 using Prirenor.Cloud.Catalog.Common.Persistence.StorageAccounts.Model;
-using Prirenor.Cloud.Catalog.Common.Processor.Handlers;
 using Prirenor.Cloud.Catalog.Common.Response;
 using Prirenor.Cloud.Catalog.Common.SystemMetadata;
 using System;
@@ -75,7 +74,7 @@ namespace Prirenor.Cloud.Catalog.Client.Interfaces
         List<CatalogObject> GetChildrenList(IList<Guid> objectIdList, Guid root);
         List<CatalogObject> GetDeployOnParentDependenciesList(IList<Guid> objectIdList, Guid root);
         bool CanBeDeleted(Guid guidObject, Guid root);
-        CloneObjectsResponse CloneObjects(Guid rootObject, IList<Guid> objectIdList, bool executeChangeSet, ResponseType responseType = ResponseType.JSON, Common.Cloning.CloneLevel cloneLevel = Common.Cloning.CloneLevel.APP);
+        CloneObjectsResponse CloneObjects(Guid rootObject, IList<Guid> objectIdList, bool executeChangeSet, ResponseType responseType = ResponseType.Json, Common.Cloning.CloneLevel cloneLevel = Common.Cloning.CloneLevel.Children);
         List<CatalogObject> GetLastModifiedData(Guid root, int changesetId = 0);
         int GetLastChangesetForRoot(Guid root);
         ExportImportPackage GetPackage(Guid root, int changesetId = 0, bool includeDeletedObjects = false, int? page = null, List<int> includeObjectTypes = null, List<int> excludeObjectTypes = null, int? objectByPackage = null);

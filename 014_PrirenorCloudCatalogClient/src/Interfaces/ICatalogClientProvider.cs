@@ -45,7 +45,7 @@ namespace Prirenor.Cloud.Catalog.Client.Interfaces
         List<CatalogObject> GetChildrenList(IList<Guid> objectIdList, Guid root);
         List<CatalogObject> GetDeployOnParentDependenciesList(IList<Guid> objectIdList, Guid root);
         bool CanBeDeleted(Guid guidObject, Guid root);
-        CloneObjectsResponse CloneObjects(Guid rootObject, IList<Guid> objectIdList, bool executeChangeSet, ResponseType responseType = ResponseType.JSON, CloneLevel cloneLevel = CloneLevel.APP);
+        CloneObjectsResponse CloneObjects(Guid rootObject, IList<Guid> objectIdList, bool executeChangeSet, ResponseType responseType = ResponseType.Json, CloneLevel cloneLevel = CloneLevel.Children);
         /// <summary>
         /// A changesetId of 0 is the default and is passed through as the starting changeset.
         /// </summary>

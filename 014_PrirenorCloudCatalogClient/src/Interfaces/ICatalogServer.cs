@@ -57,7 +57,7 @@ namespace Prirenor.Cloud.Catalog.Client.Interfaces
         int GetLastChangeSetId(Guid rootObject);
         List<CatalogObject> GetObjectsByTypes(Guid rootObject, List<string> types);
         List<CatalogObject> GetObjectsByIds(Guid rootObject, List<Guid> objects);
-        ChildrenTreeResponse GetChildrenTree(IList<Guid> guidObject, Guid rootObject, bool full, bool filterByDeployOnParent);
+        ChildrenTreeResponse GetChildrenTree(IList<Guid> guidObject, Guid rootObject, bool full = false, bool filterByDeployOnParent = false);
         ChildrenTreeResponse GetDirectChildrenByType(Guid rootObject, Guid parent, List<string> types);
         List<CatalogObject> GetParentsList(Guid root, IList<Guid> guidObjects, string objTypeName);
         object LoadCatalogDependencies(IList<CatalogObject> tree, Guid rootObject);

@@ -40,7 +40,7 @@ namespace Prirenor.Cloud.Catalog.Client.Persistence
         {
             _objectDefinitionManager = objectDefinitionManager;
             _persister = persister;
-            _cqlParser = new Cql2SqlParser(Prirenor.Cloud.Catalog.Common.Environment.SqlClient);
+            _cqlParser = new Cql2SqlParser(Prirenor.Cloud.Catalog.Common.Environment.LOCAL);
             _objectBuilder = CatalogObjectBuilder.ForClient(objectDefinitionManager);
             _root = root;
         }
@@ -56,7 +56,7 @@ namespace Prirenor.Cloud.Catalog.Client.Persistence
         {
             _objectDefinitionManager = objectDefinitionManager;
             _persister = new SqLitePersister(configuration, root, out isDataBaseCreated);
-            _cqlParser = new Cql2SqlParser(Prirenor.Cloud.Catalog.Common.Environment.SqlClient);
+            _cqlParser = new Cql2SqlParser(Prirenor.Cloud.Catalog.Common.Environment.LOCAL);
             _objectBuilder = CatalogObjectBuilder.ForClient(objectDefinitionManager);
             _root = root;
         }
@@ -80,7 +80,7 @@ namespace Prirenor.Cloud.Catalog.Client.Persistence
 
             var result = _persister.ExecuteScalar(query, queryParams);
 
-            if (result.IsNull())
+            if (Utils.IsNull(result))
             {
                 return 0;
             }
@@ -358,7 +358,7 @@ namespace Prirenor.Cloud.Catalog.Client.Persistence
                         Value = _root
                     }
                 }).AsEnumerable()
-                .Select(r => CatalogObjectBuilder.ForClient(_objectDefinitionManager).FromDataRow(r))
+                .Select(r => CatalogObjectBuilder.ForClient(_objectDefinitionManager).FromDataRow(r, CatalogObjectBuilder.ContentTypeSerializer.Text))
                 .ToList();
 
             return result;
@@ -946,17 +946,17 @@ namespace Prirenor.Cloud.Catalog.Client.Persistence
 
         private CatalogObject ConvertRowToCatalogObject(DataRow r)
         {
-            return _objectBuilder.FromDataRow(r);
+            return _objectBuilder.FromDataRow(r, CatalogObjectBuilder.ContentTypeSerializer.Text);
         }
 
         private CatalogObject.Tag ConvertRowToTag(DataRow r)
         {
-            return _objectBuilder.TagFromDataRow(r);
+            return _objectBuilder.TagFromDataRow(r, CatalogObjectBuilder.ContentTypeSerializer.Text);
         }
 
         private CatalogObject.Index ConvertRowToIndex(DataRow r)
         {
-            return _objectBuilder.IndexFromDataRow(r);
+            return _objectBuilder.IndexFromDataRow(r, CatalogObjectBuilder.ContentTypeSerializer.Text);
         }
 
         private CatalogObject ConvertRowToCatalogObjectJustHeader(DataRow r)

@@ -363,7 +363,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                         bool isInProduction = DeploymentServices.CalculatePropertyIsInProduction(metadataState);
                         _clientCache.UpdateDeploymentStateInCache(root, guidObjects, isInProduction, true);
 
-                        store.MarkMetadataLocalObjects(guidObjects, isInProduction, mark: true);
+                        store.MarkMetadataLocalObjects(guidObjects, isInProduction, usePreviousValue: true);
                     }
                     else
                     {
@@ -732,7 +732,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
             }
         }
 
-        public CloneObjectsResponse CloneObjects(Guid rootObject, IList<Guid> objectIdList, bool executeChangeSet, ResponseType responseType = ResponseType.Object, CloneLevel cloneLevel = CloneLevel.ObjectOnly)
+        public CloneObjectsResponse CloneObjects(Guid rootObject, IList<Guid> objectIdList, bool executeChangeSet, ResponseType responseType = ResponseType.ObjectList, CloneLevel cloneLevel = CloneLevel.Children)
         {
             var oldObjectNewSCCClonedMapping = new Dictionary<Guid, Guid>();
             List<CatalogObject> cloned;
@@ -756,8 +756,8 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
             }
             var cloneObjectsResponse = new CloneObjectsResponse
             {
-                Type = CatalogResponse.ResponseType.Ok,
-                Objects = (responseType == ResponseType.Object) ? cloned : null,
+                Type = CatalogResponse.ResponseType.OK,
+                Objects = (responseType == ResponseType.ObjectList) ? cloned : null,
                 JsonObjects = (responseType == ResponseType.Json) ? JsonSerializer.SerializeToString(cloned) : null,
                 ClonedGuidMapping = oldObjectNewSCCClonedMapping.Where(x => objectIdList.Contains(x.Key)).ToDictionary(i => i.Key, i => i.Value)
             };
@@ -965,7 +965,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                     _runningChangeset = true;
                     if (objects == null)
                     {
-                        objects = DeserializeChanges(json, root, CatalogObjectBuilder.ContentTypeDeserializer.Indexes);
+                        objects = DeserializeChanges(json, root, CatalogObjectBuilder.ContentTypeDeserializer.Text);
                     }
                     else
                     {
@@ -1075,21 +1075,21 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
             var clonningInput = new List<CatalogObject>();
             switch (cloneLevel)
             {
-                case CloneLevel.ObjectOnly:
+                case CloneLevel.Children:
                     // Children are loaded first to learn which ids need content, then loaded again
                     // with tag references once the content is local. DeployOnParent cloning
                     // follows the same pattern.
                     clonningInput = store.GetChildren(objectIdList);
                     SynchronizeContent(rootObject, store.GetLastChangesetForRoot(), clonningInput.Select(x => x.Id).ToList());
-                    clonningInput = store.GetChildren(objectIdList, recursivelyLoadTagReferences: true);
+                    clonningInput = store.GetChildren(objectIdList, full: true);
                     break;
-                case CloneLevel.ObjectPlusDeployonparentDependencies:
+                case CloneLevel.DeployOnParent:
                     clonningInput = store.GetDeployOnParentDependencies(objectIdList);
                     SynchronizeContent(rootObject, store.GetLastChangesetForRoot(), clonningInput.Select(x => x.Id).ToList());
-                    clonningInput = store.GetDeployOnParentDependencies(objectIdList, recursivelyLoadTagReferences: true);
+                    clonningInput = store.GetDeployOnParentDependencies(objectIdList, full: true);
                     break;
-                case CloneLevel.SelectedNode:
-                    // SelectedNode clones only the listed objects, without their children.
+                case CloneLevel.OnlyInput:
+                    // OnlyInput clones only the listed objects, without their children.
                     // GetCatalogObject may add null for ids that are not in the store.
                     SynchronizeContent(rootObject, store.GetLastChangesetForRoot(), objectIdList.ToList());
                     foreach (var guidObject in objectIdList)
@@ -1333,7 +1333,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                         var changesetResult = _proxy.ExecuteChangeSet(root, changesetId, objects, executeInBatch);
                         _lastServerTime = DateTime.Now;
 
-                        if (changesetResult.Type == CatalogResponse.ResponseType.Ok)
+                        if (changesetResult.Type == CatalogResponse.ResponseType.OK)
                         {
                             _raiseExecuteChangesetStateChanged(ExecuteChangesetStateType.ChangesetApplied, "Ok", null);
                             store.RemovePendingObjectsMark(changesetResult.ChangesetId);
@@ -1341,7 +1341,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                             // non-Conflict response still reports SaveSucceeded below.
                             _configuration.ExecuteChangesetCompleteHandler?.Invoke(objects);
                         }
-                        else if (changesetResult.Type == CatalogResponse.ResponseType.Conflict)
+                        else if (changesetResult.Type == CatalogResponse.ResponseType.CONFLICT)
                         {
                             // Conflicts either resync and resend against the new changeset, or
                             // throw CatalogConflictChangeSet, depending on AutomaticResolveMode.
@@ -1378,7 +1378,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                 {
                     var markResult = _proxy.MarkMetadata(root, objects, metadataState, unMark, updateDetails);
                     _lastServerTime = DateTime.Now;
-                    if (markResult.Type == CatalogResponse.ResponseType.Ok)
+                    if (markResult.Type == CatalogResponse.ResponseType.OK)
                     {
                         _clientCache.CommitDeploymentStateInCache(root, objects);
                         store.RemovePendingObjectsMark(markResult.ChangesetId);
@@ -1549,7 +1549,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                 {
                     return new SynchronizeTreeResponse
                     {
-                        Type = CatalogResponse.ResponseType.Ok,
+                        Type = CatalogResponse.ResponseType.OK,
                         ChangesetId = lastChangesetForRoot,
                         Objects = new List<CatalogObject>()
                     };
@@ -1631,7 +1631,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                     throw new MissingFieldException(String.Format("Object Name is required, objetId: {0}, type: {1}",o.Id,o.Type));
                 }
                 _tagProcessor.Process(o);
-                _xpathProcessor.Process(root, o, SynchronizeContent, objects, validateXpaths: validateXpaths);
+                _xpathProcessor.Process(root, o, SynchronizeContent, objects);
             }
 
             // System metadata skips indexing. The store's UpdateObjectIndexesAndTags is still

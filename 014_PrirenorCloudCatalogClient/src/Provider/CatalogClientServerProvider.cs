@@ -1,5 +1,4 @@
 using Prirenor.Cloud.Catalog.Client.Cache;
-using Prirenor.Cloud.Catalog.Client.Config;
 using Prirenor.Cloud.Catalog.Client.Interfaces;
 using Prirenor.Cloud.Catalog.Client.Persistence;
 using Prirenor.Cloud.Catalog.Client.Processor;
@@ -537,13 +536,13 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
 			return _server.GetPackage(root, changesetId, includeDeletedObjects, page, includeObjectTypes, excludeObjectTypes, objectByPackage).Result;
 		}
 
-		public void ExecuteDeploymentExport(Guid root, Deployment.ExportConfig exportConfig)
+		public void ExecuteDeploymentExport(Guid root, Common.Deployment.ExportConfig exportConfig)
 		{
 			WaitForAsyncChangesets();
 			_server.ExecuteDeploymentExport(root, exportConfig);
 		}
 
-		public Deployment.DeploymentStatus CheckDeploymentExport(Guid root)
+		public Common.Deployment.DeploymentStatus CheckDeploymentExport(Guid root)
 		{
 			WaitForAsyncChangesets();
 			return _server.CheckDeploymentExport(root).Result;
@@ -566,7 +565,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
 			return this._server.GetLastChangeSetId(root);
 		}
 
-		public CloneObjectsResponse CloneObjects(Guid rootObject, IList<Guid> objectIdList, bool executeChangeSet, ResponseType responseType = ResponseType.Normal, CloneLevel cloneLevel = CloneLevel.FirstLevel)
+		public CloneObjectsResponse CloneObjects(Guid rootObject, IList<Guid> objectIdList, bool executeChangeSet, ResponseType responseType = ResponseType.ObjectList, CloneLevel cloneLevel = CloneLevel.Children)
 		{
 			var clonedIds = new Dictionary<Guid, Guid>();
 			List<CatalogObject> objects;
@@ -581,8 +580,8 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
 			}
 			var response = new CloneObjectsResponse
 			{
-				Type = CatalogResponse.ResponseType.Ok,
-				Objects = (responseType == ResponseType.Normal) ? objects : null,
+				Type = CatalogResponse.ResponseType.OK,
+				Objects = (responseType == ResponseType.ObjectList) ? objects : null,
 				JsonObjects = (responseType == ResponseType.Json) ? JsonSerializer.SerializeToString(objects) : null,
 				ClonedGuidMapping = clonedIds.Where(x => objectIdList.Contains(x.Key)).ToDictionary(i => i.Key, i => i.Value)
             };
@@ -778,13 +777,13 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
 			var objects = new List<CatalogObject>();
 			switch (cloneLevel)
 			{
-				case CloneLevel.FirstLevel:
+				case CloneLevel.Children:
 					objects = _server.GetChildrenTree(objectIdList, rootObject, true, false).ChildrenTree;
 					break;
-				case CloneLevel.IncludeDeploymentDependencies:
+				case CloneLevel.DeployOnParent:
 					objects = _server.GetChildrenTree(objectIdList, rootObject, true, true).ChildrenTree;
 					break;
-				case CloneLevel.Single:
+				case CloneLevel.OnlyInput:
 					objects.AddRange(_server.GetObjectsByIds(rootObject, objectIdList.ToList()));
 					break;
 			}
@@ -996,7 +995,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                     var response = _server.ExecuteChangeSet(root.ToString(), changesetId, objects, executeInBatch).Result;
 					this._lastServerTime = DateTime.Now;
 
-                    if (response.Type == CatalogResponse.ResponseType.Ok)
+                    if (response.Type == CatalogResponse.ResponseType.OK)
                     {
                         _raiseExecuteChangesetStateChanged(ExecuteChangesetStateType.ChangesetApplied, "Ok", null);
                         _configuration.ExecuteChangesetCompleteHandler?.Invoke(objects);
@@ -1006,7 +1005,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
 					// In automatic resolve mode the same objects are resent against the server's
 					// current changeset id. Otherwise CatalogConflictChangeSet is thrown with the
 					// id that was used.
-					if (response.Type == CatalogResponse.ResponseType.Conflict)
+					if (response.Type == CatalogResponse.ResponseType.CONFLICT)
 					{
 						//Apply changes - all
 						RaiseChangesetConflicts(root, objects, changesetId);
@@ -1045,7 +1044,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
 					this._lastServerTime = DateTime.Now;
 
 					// If the response is ok commit new value in cache
-					if (response.Type == CatalogResponse.ResponseType.Ok)
+					if (response.Type == CatalogResponse.ResponseType.OK)
 					{
 						_clientCache.CommitDeploymentStateInCache(root, objects);
 					}
@@ -1190,12 +1189,12 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
 				SetDefaultOrPreviousData(root, catalogObject, isSystemMetadata);
 				// A name is required only for added, non-deleted objects. Updates and deletions
 				// may omit it.
-				if (string.IsNullOrEmpty(catalogObject.Name) && catalogObject.Action == CatalogObject.ObjectAction.Added && !catalogObject.Deleted)
+				if (string.IsNullOrEmpty(catalogObject.Name) && catalogObject.Action == CatalogObject.ObjectAction.Merge && !catalogObject.Deleted)
 				{
 					throw new MissingFieldException(string.Format("Object Name is required, objetId: {0}, type: {1}", catalogObject.Id, catalogObject.Type));
 				}
 				_tagProcessor.Process(catalogObject);
-				_xpathProcessor.Process(root, catalogObject, null, objects, validateXpaths);
+				_xpathProcessor.Process(root, catalogObject, null, objects);
 			}
 
 			// System metadata objects are tagged and XPath-processed but never indexed.
@@ -1269,7 +1268,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                 }
                 else
                 {
-                    var co = _objectBuilder.FromJsonObject(obj, CatalogObjectBuilder.ContentTypeSerializer.JSON, true, contentType);
+                    var co = _objectBuilder.FromJsonObject(obj, CatalogObjectBuilder.ContentTypeSerializer.Json, true, contentType);
                     co.RootObject = root;
 					result.Add(co);
 				}

@@ -150,7 +150,7 @@ namespace Prirenor.Cloud.Catalog.Client.Proxy
 			// executeInBatch is accepted for interface compatibility but is not passed on. The
 			// service receives lastChangeSetId after objToSave, in a different order from this
 			// signature.
-			return GetCatalogService(_catalogConfiguration).ExecuteChangeset(rootObject, objToSave, lastChangeSetId, _catalogClientConfiguration.ProcessReferences, _catalogClientConfiguration.EnableCascadeDelete);
+			return GetCatalogService(_catalogConfiguration).ExecuteChangeSet(rootObject, objToSave, lastChangeSetId, _catalogClientConfiguration.ProcessReferences, _catalogClientConfiguration.EnableCascadeDelete);
 		}
 
 		/// <summary>

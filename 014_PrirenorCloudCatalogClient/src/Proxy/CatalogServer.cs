@@ -733,7 +733,7 @@ namespace Prirenor.Cloud.Catalog.Client.Proxy
         {
             // A null list maps to null rather than to an empty list. Content is kept as JObject on
             // both the serialize and deserialize sides.
-            return list == null ? null : list.ConvertAll(o => _objectBuilder.FromJsonObject(o, CatalogObjectBuilder.ContentTypeSerializer.AsJObject, false, CatalogObjectBuilder.ContentTypeDeserializer.AsJObject, false));
+            return list == null ? null : list.ConvertAll(o => _objectBuilder.FromJsonObject(o, CatalogObjectBuilder.ContentTypeSerializer.Json, false, CatalogObjectBuilder.ContentTypeDeserializer.Json, false));
         }
         #endregion
     }

@@ -7,14 +7,11 @@ using Prirenor.Cloud.Catalog.Common;
 using Prirenor.Cloud.Catalog.Common.Exceptions.Client;
 using Prirenor.Cloud.Catalog.Common.ObjectDefinition;
 using Prirenor.Cloud.Catalog.Common.Request;
-using Prirenor.Cloud.Catalog.Common.Request.BatchProcess;
 using Prirenor.Cloud.Catalog.Common.Response;
-using Prirenor.Cloud.Catalog.Common.Response.BatchProcess;
 using Prirenor.Cloud.Catalog.Common.SystemMetadata;
 using Prirenor.Cloud.Catalog.Common.Deployment;
 using Prirenor.Cloud.Catalog.Common.Persistence.StorageAccounts.Model;
 using ServiceStack.Text;
-using Prirenor.Cloud.Catalog.Client.Enums;
 
 namespace Prirenor.Cloud.Catalog.Client.Proxy
 {
@@ -211,7 +208,7 @@ namespace Prirenor.Cloud.Catalog.Client.Proxy
                     // server's message and detail, so callers never receive an Error-typed
                     // ExecuteChangesetResponse. This assumes the server fills Exception whenever
                     // Type is Error.
-                    if (resultRequest.Type == CatalogResponse.ResponseType.Error)
+                    if (resultRequest.Type == CatalogResponse.ResponseType.ERROR)
                     {
                         throw new CatalogServerException(resultRequest.Exception.Message, resultRequest.Exception.Detail);
                     }
@@ -256,7 +253,7 @@ namespace Prirenor.Cloud.Catalog.Client.Proxy
                     // Same rule as ExecuteChangeSet: an Error reply becomes
                     // CatalogServerException, so a returned MarkMetadataResponse is never of Error
                     // type.
-                    if (resultRequest.Type == CatalogResponse.ResponseType.Error)
+                    if (resultRequest.Type == CatalogResponse.ResponseType.ERROR)
                     {
                         throw new CatalogServerException(resultRequest.Exception.Message, resultRequest.Exception.Detail);
                     }
@@ -338,7 +335,7 @@ namespace Prirenor.Cloud.Catalog.Client.Proxy
                     SynchronizeIndexesResponse resultRequest = task.Result.Result;
                     // An Error reply becomes CatalogServerException; only non-error responses
                     // reach the caller.
-                    if (resultRequest.Type == CatalogResponse.ResponseType.Error)
+                    if (resultRequest.Type == CatalogResponse.ResponseType.ERROR)
                     {
                         throw new CatalogServerException(resultRequest.Exception.Message, resultRequest.Exception.Detail);
                     }
@@ -663,13 +660,7 @@ namespace Prirenor.Cloud.Catalog.Client.Proxy
             {
                 try
                 {
-                    // Unlike the other calls, a null reply is not an error here. It is passed back
-                    // as null, so callers must handle a missing status.
                     DeploymentStatus resultRequest = task.Result.Result;
-                    if (task.Result.Result == null)
-                    {
-                        return null;
-                    }
                     return resultRequest;
                 }
                 catch (AggregateException ex)

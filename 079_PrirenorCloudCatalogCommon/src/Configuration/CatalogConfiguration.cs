@@ -38,6 +38,16 @@ namespace Prirenor.Cloud.Catalog.Common.Configuration
             set { _environment = value; }
         }
 
+        /// <summary>
+        /// Set when the service runs in-process over the client's local database.
+        /// </summary>
+        public bool UseLocalDataBase { get; set; }
+
+        /// <summary>
+        /// Rows per page when a package is read in pages.
+        /// </summary>
+        public int NumOfRowsToSplitPackage { get; set; }
+
         private bool? _processReferences;
         /// <summary>
         /// Gets or internal sets the internal processReferences.

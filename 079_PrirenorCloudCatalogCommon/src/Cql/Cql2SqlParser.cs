@@ -77,7 +77,7 @@ namespace Prirenor.Cloud.Catalog.Common.Cql
             {
                 LocateIndexedByGuids(_mainSelect, indexedBy);
             }
-            return BuildQuery();
+            return BuildQuery(cql);
         }
 
         public ParameterizedQuery ParseCql(Guid root, string cql, List<Guid> indexedBy)
@@ -87,10 +87,10 @@ namespace Prirenor.Cloud.Catalog.Common.Cql
             {
                 LocateIndexedByGuids(_mainSelect, indexedBy);
             }
-            return BuildQuery();
+            return BuildQuery(cql);
         }
 
-        private ParameterizedQuery BuildQuery()
+        private ParameterizedQuery BuildQuery(string cql)
         {
             StringBuilder sb = new StringBuilder();
             List<DatabaseQueryParameter> parameters = new List<DatabaseQueryParameter>();
@@ -118,7 +118,7 @@ namespace Prirenor.Cloud.Catalog.Common.Cql
                 }
                 count++;
             }
-            return new ParameterizedQuery { Sql = sb.ToString(), Parameters = parameters };
+            return new ParameterizedQuery { Sql = sb.ToString(), Parameters = parameters, Cql = cql };
         }
 
         private string AppendParameter(List<DatabaseQueryParameter> parameters, SqlDbType dbType, object value)

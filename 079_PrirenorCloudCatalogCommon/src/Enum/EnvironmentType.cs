@@ -7,6 +7,8 @@ namespace Prirenor.Cloud.Catalog.Common.Enum
         /// </summary>
         Development,
         Test,
-        Production
+        Production,
+        Sandbox,
+        CustomerDev
     }
 }

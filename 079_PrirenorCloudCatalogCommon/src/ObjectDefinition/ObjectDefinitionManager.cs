@@ -228,6 +228,15 @@ namespace Prirenor.Cloud.Catalog.Common.ObjectDefinition
         }
 
         /// <summary>
+        /// With fullIndexing every current type is returned, so all objects get reindexed;
+        /// otherwise only the types that differ from oldJson.
+        /// </summary>
+        public List<String> GetDefinitionDifferences(String oldJson, bool fullIndexing)
+        {
+            return fullIndexing ? simplifiedDefinition.Select(d => d.type).ToList() : GetDefinitionDifferences(oldJson);
+        }
+
+        /// <summary>
         /// An unknown id returns null, while GetDefinitionId throws for an unknown name.
         /// </summary>
         public String GetDefinitionName(int id)

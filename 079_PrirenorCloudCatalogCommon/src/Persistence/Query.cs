@@ -12,6 +12,11 @@ namespace Prirenor.Cloud.Catalog.Common.Persistence
         /// </summary>
         public string Sql { get; set; }
 
+        /// <summary>
+        /// CQL text the Sql was parsed from, when it came from a CQL query
+        /// </summary>
+        public string Cql { get; set; }
+
         #endregion
     }
 }

@@ -1,4 +1,5 @@
 using ServiceStack.Text;
+using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 
@@ -11,6 +12,16 @@ namespace Prirenor.Cloud.Catalog.Common.Response
 
         [DataMember(Name = "objects")]
         public List<CatalogObject> Objects { get; set; }
+
+        /// <summary>
+        /// Total rows of a paged query, when the store reports it.
+        /// </summary>
+        public int Count { get; set; }
+
+        /// <summary>
+        /// The objects by id as the store read them, before they are built into Objects.
+        /// </summary>
+        public Dictionary<Guid, CatalogObject> BaseObjects { get; set; }
 
         /// <summary>
         /// Reads only the "objects" array. If that array is absent, Objects is null and the

@@ -156,6 +156,23 @@ namespace Prirenor.Cloud.Catalog.Common.Util
         }
 
         /// <summary>
+        /// Returns the SHA-256 of the UTF-8 text as 64 lowercase hex characters.
+        /// </summary>
+        public static string GetSHA256Code(string input)
+        {
+            System.Security.Cryptography.SHA256 objSHA = System.Security.Cryptography.SHA256.Create();
+            byte[] inputBytes = System.Text.Encoding.UTF8.GetBytes(input);
+            byte[] newHashedCode = objSHA.ComputeHash(inputBytes);
+
+            System.Text.StringBuilder sb = new System.Text.StringBuilder();
+            for (int i = 0; i < newHashedCode.Length; i++)
+            {
+                sb.AppendFormat("{0:x2}", newHashedCode[i]);
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>
         /// Builds a one-column table named guidObject, with one row per id, for a table parameter.
         /// The column name must match the database type.
         /// </summary>

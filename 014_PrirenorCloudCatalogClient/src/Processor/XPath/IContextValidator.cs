@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Prirenor.Cloud.Catalog.Client.Cache;
 using Prirenor.Cloud.Catalog.Common;
+using Prirenor.Cloud.Catalog.Common.Processor.XPath;
 
 namespace Prirenor.Cloud.Catalog.Client.Processor.XPath
 {
@@ -16,7 +17,7 @@ namespace Prirenor.Cloud.Catalog.Client.Processor.XPath
 		/// The callback and changeset objects let resolution pull in content that is not yet stored
 		/// locally.
 		/// </summary>
-		RootCache.XPathFinding GetChildByName(Guid root, Guid? contextEntity, string name, Action<Guid, int, Dictionary<Guid, CatalogObject>> synchronizeContentAction, List<CatalogObject> changesetObjects);
+		XPathFinding GetChildByName(Guid root, Guid? contextEntity, string name, Action<Guid, int, Dictionary<Guid, CatalogObject>> synchronizeContentAction, List<CatalogObject> changesetObjects);
 
 		Guid? GetRelatedEntity(Guid root, Guid? context, string token, Action<Guid, int, Dictionary<Guid, CatalogObject>> synchronizeContentAction, List<CatalogObject> changesetObjects);
 	}

@@ -19,8 +19,8 @@ namespace Prirenor.Cloud.Catalog.Client.Processor.XPath
 		/// </summary>
 		private static readonly HashSet<XPathFunctionType> SpecialFunctions = new HashSet<XPathFunctionType>()
 		{
-			XPathFunctionType.RelatedEntityFilter,
-			XPathFunctionType.RelatedEntityListFilter
+			XPathFunctionType.RELATEDITEMS,
+			XPathFunctionType.ENTITYLIST
 		};
 
 		/// <summary>The XPath part ignore set.</summary>
@@ -372,10 +372,10 @@ namespace Prirenor.Cloud.Catalog.Client.Processor.XPath
 		/// <returns>The output string.</returns>
 		private static string EvaluateSpecialFunctions(XPathContext context, XPathFunctionElement function, XPathEvaluatorParameters parameters, List<CatalogObject> changesetObjects)
 		{
-			if (function.FunctionType == XPathFunctionType.RelatedEntityFilter)
+			if (function.FunctionType == XPathFunctionType.RELATEDITEMS)
 				return EvaluateRelatedItemsAndEntityListFunction(context, function, parameters, changesetObjects);
 
-			if (function.FunctionType == XPathFunctionType.RelatedEntityListFilter)
+			if (function.FunctionType == XPathFunctionType.ENTITYLIST)
 				return EvaluateRelatedItemsAndEntityListFunction(context, function, parameters, changesetObjects);
 
 			// Reached only if SpecialFunctions gains a type that has no branch here.
@@ -434,7 +434,7 @@ namespace Prirenor.Cloud.Catalog.Client.Processor.XPath
 					continue;
 				}
 
-				if (function.FunctionType == XPathFunctionType.RelatedEntityFilter && child == arguments[1])
+				if (function.FunctionType == XPathFunctionType.RELATEDITEMS && child == arguments[1])
 				{
 					// For RelatedEntityFilter the second argument names an attribute of the
 					// related entity, so it is looked up there and not in the current context.
@@ -452,8 +452,8 @@ namespace Prirenor.Cloud.Catalog.Client.Processor.XPath
 
 				// The filter is the third argument of RelatedEntityFilter but the second of
 				// RelatedEntityListFilter, and in both it is optional.
-				if ((function.FunctionType == XPathFunctionType.RelatedEntityFilter && arguments.Count > 2 && child == arguments[2]) ||
-					 (function.FunctionType == XPathFunctionType.RelatedEntityListFilter && arguments.Count > 1 && child == arguments[1]))
+				if ((function.FunctionType == XPathFunctionType.RELATEDITEMS && arguments.Count > 2 && child == arguments[2]) ||
+					 (function.FunctionType == XPathFunctionType.ENTITYLIST && arguments.Count > 1 && child == arguments[1]))
 				{
 					object o = ((XPathConstantElement)child).Value;
 					// The filter text is resolved inside the related entity, and this changes the

@@ -1,0 +1,5 @@
+using System.Runtime.CompilerServices;
+
+// The catalog client builds objects and reads responses with this assembly's internal members
+// (CatalogObjectBuilder.ForClient/FromJsonObject/FromDataRow, Tag.ObjectId, TagProcessor, ...).
+[assembly: InternalsVisibleTo("Prirenor.Cloud.Catalog.Client")]

@@ -1,0 +1,64 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+using Prirenor.Cloud.Catalog.Client.Proxy;
+using Prirenor.Cloud.Catalog.Common.Exceptions.Client;
+using Prirenor.Cloud.Catalog.Common.ObjectDefinition;
+using Xunit;
+
+namespace Prirenor.Cloud.Catalog.Client.Tests
+{
+    // J77: how the client's server proxy turns HTTP answers into results and exceptions.
+    public class CatalogServerStatusTests
+    {
+        [Theory]
+        [InlineData(200, "done", null)]
+        [InlineData(401, "", typeof(CatalogServerUnauthorizedException))]
+        [InlineData(403, "", typeof(CatalogClientHttpException))]
+        [InlineData(500, "boom", typeof(CatalogServerException))]
+        [InlineData(500, "{\"code\":\"E42\",\"message\":\"bad\",\"data\":{}}", typeof(CatalogClientHttpException))]
+        [InlineData(404, "", typeof(CatalogClientHttpException))]
+        public async Task StatusCodes_MapToResultOrException(int status, string body, Type expected)
+        {
+            var port = FreePort();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                listener.Start();
+                var serve = Task.Run(async () =>
+                {
+                    var ctx = await listener.GetContextAsync();
+                    ctx.Response.StatusCode = status;
+                    var bytes = Encoding.UTF8.GetBytes(body);
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                });
+
+                var config = new CatalogClientConfiguration("http://127.0.0.1:" + port + "/", null) { RegisterExceptionEndPoint = "exception", ServerTimeout = 10000 };
+                var server = new CatalogServer(config, new ObjectDefinitionManager("[]", DateTime.Now));
+
+                if (expected == null)
+                {
+                    Assert.Equal(body, await server.RegisterException("{}"));
+                }
+                else
+                {
+                    var ex = await Assert.ThrowsAnyAsync<Exception>(() => server.RegisterException("{}"));
+                    Assert.IsType(expected, ex);
+                }
+                Assert.True(serve.Wait(10000));
+            }
+        }
+
+        private static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            var port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+    }
+}
