@@ -429,7 +429,7 @@ namespace Prirenor.DA
             // encrypting it twice.
             return CAppSettings.IsEncrypted(sDSNPassword)
                 ? sConnStr
-                : sConnStr.Replace(sProperty + "=" + sDSNPassword, sProperty + "=" + CAppSettings.EncryptString(sDSNPassword, ECryptType.AES));
+                : sConnStr.Replace(sProperty + "=" + sDSNPassword, sProperty + "=" + CAppSettings.EncryptString(sDSNPassword, ECryptType.CRYPT_4));
         }
 
         private void InitDBConfigurationAttribs()

@@ -5,15 +5,12 @@ using System.IO;
 using System.Text;
 using System.Data;
 using Prirenor.DA.Defs;
-using Prirenor.DA.OLEDB;
 using System.Data.Common;
 using Prirenor.DA.Exceptions;
 using Prirenor.Diagnostics;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.Thread;
 using Prirenor.DA.MySQL;
-using Prirenor.DA.PRIRENOR;
-using Prirenor.DA.SQLServer;
 using Prirenor.Diagnostics.Collector;
 using Prirenor.Settings;
 using System.Diagnostics;
@@ -26,6 +23,11 @@ namespace Prirenor.DA
     /// </summary>
     public class CDAUtil
     {
+        /// <summary>
+        /// Line end between generated SQL statements.
+        /// </summary>
+        public const string CRLF = "\r\n";
+
         /// <summary>
         /// The provider is created on first access of DefaultDP, and that creation happens at most
         /// once for each lazy instance.
@@ -134,13 +136,13 @@ namespace Prirenor.DA
         /// <returns></returns>
         public static bool TypeHasLength(EDataType eType)
         {
-            return eType == EDataType.AlphaNumeric
+            return eType == EDataType.VarChar
                 || eType == EDataType.Binary
-                || eType == EDataType.BLOB
-                || eType == EDataType.SmallBLOB
-                || eType == EDataType.Clob
-                || eType == EDataType.Nchar
-                || eType == EDataType.Nvarchar;
+                || eType == EDataType.Image
+                || eType == EDataType.VarBinary
+                || eType == EDataType.Text
+                || eType == EDataType.NChar
+                || eType == EDataType.NVarChar;
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace Prirenor.DA
         /// </summary>
         /// <param name="sConnectionString">Connection string</param>
         public COracleDataProvider(string sConnectionString)
-            : this(new CConfiguration(Defs.EProviderType.ORACLE, sConnectionString))
+            : this(new CConfiguration(Defs.EProviderType.Oracle, sConnectionString))
         {
         }
 

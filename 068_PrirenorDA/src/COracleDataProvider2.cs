@@ -33,7 +33,7 @@ namespace Prirenor.DA
         /// </summary>
         /// <param name="sConnectionString">Connection string</param>
         public COracleDataProvider2(string sConnectionString)
-            : this(new CConfiguration(Defs.EProviderType.ORACLE, sConnectionString))
+            : this(new CConfiguration(Defs.EProviderType.Oracle, sConnectionString))
         {
         }
 

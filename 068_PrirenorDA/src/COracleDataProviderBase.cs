@@ -588,7 +588,7 @@ namespace Prirenor.DA
                                 blobUpdateContainer.Length,
                                 blobUpdateContainer.Value);
 
-                this.AddParameter("@blobUpdateContainerId", EDataType.XString, blobUpdateContainer.Id.Length, blobUpdateContainer.Id);
+                this.AddParameter("@blobUpdateContainerId", EDataType.NVarChar, blobUpdateContainer.Id.Length, blobUpdateContainer.Id);
 
                 var script = string.Format(blobUpdateScript, dataTable.TableName, blobUpdateContainer.ValueColumnName, tableIdColumn, blobUpdateContainer.Id);
                 this.RunQuery(script);
@@ -1591,7 +1591,7 @@ namespace Prirenor.DA
             // The id is bound as one parameter of size 4001 and reused by all three statements on
             // this command.
             List<IParameter> oParameters = new List<IParameter>();
-            oParameters.Add(new COracleParameter("@criteria", EDataType.XString, 4001, sId));
+            oParameters.Add(new COracleParameter("@criteria", EDataType.NVarChar, 4001, sId));
             oCmd.Parameters.Add(ConvertParameterToOracleParameter((COracleParameter)oParameters[0]));
             oCmd.CommandText = ReplaceQueryParameters(sSql, oParameters);
             int nCount = Convert.ToInt32(oCmd.ExecuteScalar());
@@ -1689,7 +1689,7 @@ namespace Prirenor.DA
             // Verifico existencia del registro
             sSql = "select count(*) from " + sTableName + @" where " + sPKColumnName + @" = @criteria";
             List<IParameter> oParameters = new List<IParameter>();
-            oParameters.Add(new COracleParameter("@criteria", EDataType.XString, 4001, sId));
+            oParameters.Add(new COracleParameter("@criteria", EDataType.NVarChar, 4001, sId));
             oCmd.Parameters.Add(ConvertParameterToOracleParameter((COracleParameter)oParameters[0]));
             oCmd.CommandText = ReplaceQueryParameters(sSql, oParameters);
             int nCount = Convert.ToInt32(oCmd.ExecuteScalar());
@@ -2411,7 +2411,7 @@ namespace Prirenor.DA
                         // user's tables, or loading fails.
                         if (!CTablesIdentitiesCache.CacheContainsTable(DatabaseConfiguration, oDataTable.TableName))
                         {
-                            AddParameter("@sTableName", EDataType.String, 100, oDataTable.TableName);
+                            AddParameter("@sTableName", EDataType.VarChar, 100, oDataTable.TableName);
                             if (Convert.ToInt32(RunQueryScalar("select count(*) from user_tables where table_name = upper(@sTableName)")) == 0)
                                 throw new ProviderException(string.Format("Unable to found identity seed for table {0}", oDataTable.TableName));
                         }
@@ -2753,7 +2753,7 @@ namespace Prirenor.DA
             // last. Worked: "INSERT INTO T (A) VALUES (1)" with column ID runs as "... VALUES (1)
             // RETURNING ID INTO :Out_Scope_Identity".
             string sAux = string.Format("{0} RETURNING {1} INTO ? ", sQuery, oIdentityColumn.ColumnName);
-            AddParameter("Out_Scope_Identity", EDataType.Integer, 4, 0, EParamDirection.Output);
+            AddParameter("Out_Scope_Identity", EDataType.Int, 4, 0, EParamDirection.Output);
             ExecuteQuery(sAux, true);
 
             // ExecuteQuery with true has just refilled ldOutParams.
@@ -3182,7 +3182,7 @@ namespace Prirenor.DA
             // The type is inferred: bool, short and int bind as Integer, long as Long, and a
             // string as String sized to its length. Any other type keeps String with size 0.
             // Worked: "abc" gives a String of size 3.
-            EDataType eType = EDataType.String;
+            EDataType eType = EDataType.VarChar;
             int iSize = 0;
             if (oValue != null)
             {
@@ -3191,13 +3191,13 @@ namespace Prirenor.DA
                     case TypeCode.Boolean:
                     case TypeCode.Int16:
                     case TypeCode.Int32:
-                        eType = EDataType.Integer;
+                        eType = EDataType.Int;
                         break;
                     case TypeCode.Int64:
-                        eType = EDataType.Long;
+                        eType = EDataType.BigInt;
                         break;
                     case TypeCode.String:
-                        eType = EDataType.String;
+                        eType = EDataType.VarChar;
                         iSize = ((string)oValue).Length;
                         break;
                 }
@@ -3206,7 +3206,7 @@ namespace Prirenor.DA
             else
             {
                 // Null binds as an empty String, not as DBNull.
-                m_alParams.Add(new COracleParameter(sParameterName, EDataType.String, 0, string.Empty));
+                m_alParams.Add(new COracleParameter(sParameterName, EDataType.VarChar, 0, string.Empty));
             }
         }
 
@@ -3426,7 +3426,7 @@ namespace Prirenor.DA
             // Ref cursor parameters carry only name, type and direction.
             if (oP is COracleRefCursorParameter)
             {
-                return new OracleParameter(oP.ParameterName, oP.DataType, oP.Direction);
+                return new OracleParameter(oP.ParameterName, oP.DataType, (ParameterDirection)oP.Direction);
             }
 
             OracleParameter oOP = new OracleParameter(oP.ParameterName, oOracleParamType, oP.Size);
@@ -3454,7 +3454,7 @@ namespace Prirenor.DA
                 // "app" and type "X" give "APP.X".
                 oOP.UdtTypeName = m_sUsername.ToUpper() + "." + oP.TypeName;
 
-                oOP.Direction = oP.Direction;
+                oOP.Direction = (ParameterDirection)oP.Direction;
                 oOP.Precision = oP.Precision;
                 oOP.Scale = oP.Scale;
                 oOP.SourceColumn = oP.SourceColumn;
@@ -3503,12 +3503,12 @@ namespace Prirenor.DA
             }
             else
             {
-                // An OracleNumber for an Xml parameter binds its own parameter value and returns
+                // An OracleNumber value of an OracleNumber parameter binds its own parameter value and returns
                 // without setting Precision and Scale.
-                if (oP.Type == EDataType.Xml && oP.Value is OracleNumber)
+                if (oP.Type == EDataType.OracleNumber && oP.Value is OracleNumber)
                 {
                     oOP.Value = ((OracleNumber)oP.Value).AsOracleParameter();
-                    oOP.Direction = oP.Direction;
+                    oOP.Direction = (ParameterDirection)oP.Direction;
                     oOP.SourceColumn = oP.SourceColumn;
                     oOP.SourceVersion = oP.UseCurrentSourceColumnValue ? DataRowVersion.Current : DataRowVersion.Original;
 
@@ -3519,7 +3519,7 @@ namespace Prirenor.DA
                     oOP.Value = oP.Value;
                 }
             }
-            oOP.Direction = oP.Direction;
+            oOP.Direction = (ParameterDirection)oP.Direction;
             oOP.Precision = oP.Precision;
             oOP.Scale = oP.Scale;
             oOP.SourceColumn = oP.SourceColumn;
@@ -4475,21 +4475,21 @@ namespace Prirenor.DA
             // value. Types without an entry stay null, and GetDBType reports them as unknown.
             return new ArrayList(new object[Convert.ToInt32(values.GetValue(values.Length - 1)) + 1]) {
                 [(int) EDataType.Char] = "NCHAR",
-                [(int) EDataType.String] = "NVARCHAR2",
+                [(int) EDataType.VarChar] = "NVARCHAR2",
                 [(int) EDataType.Text] = "CLOB",
 
-                [(int) EDataType.ShortInt] = "NUMBER(3)",
-                [(int) EDataType.MediumInt] = "NUMBER(6)",
-                [(int) EDataType.Integer] = "NUMBER(10)",
-                [(int) EDataType.Long] = "NUMBER(19)",
+                [(int) EDataType.TinyInt] = "NUMBER(3)",
+                [(int) EDataType.SmallInt] = "NUMBER(6)",
+                [(int) EDataType.Int] = "NUMBER(10)",
+                [(int) EDataType.BigInt] = "NUMBER(19)",
 
                 [(int) EDataType.Float] = "NUMBER(18,4)",
-                [(int) EDataType.Double] = "NUMBER(17,4)",
+                [(int) EDataType.Numeric] = "NUMBER(17,4)",
                 [(int) EDataType.Decimal] = "FLOAT",
                 [(int) EDataType.Real] = "REAL",
 
-                [(int) EDataType.Date] = "DATE",
-                [(int) EDataType.Time] = "DATE",
+                [(int) EDataType.DateTime] = "DATE",
+                [(int) EDataType.SmallDateTime] = "DATE",
                 [(int) EDataType.Boolean] = "NUMBER(1)",
                 [(int) EDataType.Money] = "NUMBER(19,4)",
 
@@ -4497,10 +4497,10 @@ namespace Prirenor.DA
                 [(int) EDataType.VarBinary] = "RAW",
                 [(int) EDataType.Image] = "BLOB",
                 [(int) EDataType.Guid] = "CHAR(36)",
-                [(int) EDataType.XChar] = "NCHAR",
-                [(int) EDataType.XString] = "NVARCHAR2",
-                [(int) EDataType.XText] = "NCLOB",
-                [(int) EDataType.Xml] = "NUMBER",
+                [(int) EDataType.NChar] = "NCHAR",
+                [(int) EDataType.NVarChar] = "NVARCHAR2",
+                [(int) EDataType.NText] = "NCLOB",
+                [(int) EDataType.OracleNumber] = "NUMBER",
             };
         }
 
@@ -5391,7 +5391,7 @@ namespace Prirenor.DA
 
             // @bIsNewRow_RIUPar in the template becomes :bIsNewRow_RIUPar and receives 1 after an
             // insert and 0 after an update.
-            AddParameter("bIsNewRow_RIUPar", EDataType.Integer, 4, 0, EParamDirection.Output);
+            AddParameter("bIsNewRow_RIUPar", EDataType.Int, 4, 0, EParamDirection.Output);
             ExecuteQuery(sSql, true);
             object oIsNewRow = ldOutParams["bIsNewRow_RIUPar"];
             if (Prirenor.UtilCommon.UtilCommons.IsNull(oIsNewRow))

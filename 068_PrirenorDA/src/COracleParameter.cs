@@ -275,20 +275,20 @@ namespace Prirenor.DA
         /// <returns>OracleDbType with the desired database column type</returns>
         private static OracleDbType getOracleDataType(EDataType eDataType)
         {
-            // Any type that has no case below, Nothing among them, ends up as Int32.
+            // Any type that has no case below, None among them, ends up as Int32.
             OracleDbType dbDataType = OracleDbType.Int32;
             switch (eDataType)
             {
-                case EDataType.Int64:
+                case EDataType.BigInt:
                     dbDataType = OracleDbType.Int64;
                     break;
-                case EDataType.Int32:
+                case EDataType.Int:
                     dbDataType = OracleDbType.Int32;
                     break;
-                case EDataType.Int16:
+                case EDataType.SmallInt:
                     dbDataType = OracleDbType.Int16;
                     break;
-                case EDataType.Byte:
+                case EDataType.TinyInt:
                     // Byte and Boolean are both bound as Int16 because the database has no
                     // narrower integer type.
                     dbDataType = OracleDbType.Int16;
@@ -299,7 +299,7 @@ namespace Prirenor.DA
                 case EDataType.Decimal:
                     dbDataType = OracleDbType.Decimal;
                     break;
-                case EDataType.Currency:
+                case EDataType.Money:
                     // Currency is bound as Int32, although GetColumnParameters gives it a scale of
                     // 4.
                     dbDataType = OracleDbType.Int32;
@@ -310,13 +310,13 @@ namespace Prirenor.DA
                 case EDataType.Float:
                     dbDataType = OracleDbType.Double;
                     break;
-                case EDataType.Double:
+                case EDataType.Real:
                     dbDataType = OracleDbType.Double;
                     break;
                 case EDataType.DateTime:
                     dbDataType = OracleDbType.Date;
                     break;
-                case EDataType.Date:
+                case EDataType.SmallDateTime:
                     dbDataType = OracleDbType.Date;
                     break;
                 case EDataType.Char:
@@ -345,16 +345,16 @@ namespace Prirenor.DA
                 case EDataType.NChar:
                     dbDataType = OracleDbType.NChar;
                     break;
-                case EDataType.NString:
+                case EDataType.NVarChar:
                     dbDataType = OracleDbType.NVarchar2;
                     break;
                 case EDataType.NText:
                     dbDataType = OracleDbType.NClob;
                     break;
-                case EDataType.Number:
+                case EDataType.OracleNumber:
                     dbDataType = OracleDbType.Decimal;
                     break;
-                case EDataType.Object:
+                case EDataType.Table:
                     dbDataType = OracleDbType.Array;
                     break;
             }
@@ -379,7 +379,7 @@ namespace Prirenor.DA
 
             switch (eType)
             {
-                case EDataType.Int64:
+                case EDataType.BigInt:
                     precision = 19;
                     scale = 0;
                     break;
@@ -392,7 +392,7 @@ namespace Prirenor.DA
                     precision = 18;
                     scale = 4;
                     break;
-                case EDataType.Int32:
+                case EDataType.Int:
                     precision = 10;
                     scale = 0;
                     break;
@@ -400,23 +400,23 @@ namespace Prirenor.DA
                     precision = 19;
                     scale = 4;
                     break;
-                case EDataType.Currency:
+                case EDataType.Money:
                     precision = 17;
                     scale = 4;
                     break;
-                case EDataType.Int16:
+                case EDataType.SmallInt:
                     precision = 6;
                     // Int16 is given scale 4 even though it is an integer type.
                     scale = 4;
                     break;
-                case EDataType.Byte:
+                case EDataType.TinyInt:
                     precision = 3;
                     scale = 0;
                     break;
                 case EDataType.Guid:
                     size = 36;
                     break;
-                case EDataType.Number:
+                case EDataType.OracleNumber:
                     // Number leaves its scale at 0 and sets only the precision, 38 digits.
                     precision = 38;
                     break;
@@ -431,11 +431,11 @@ namespace Prirenor.DA
     class COracleRefCursorParameter : COracleParameter, IParameter
     {
         /// <summary>
-        /// The base class maps EDataType.Nothing to Int32, so the type is replaced with RefCursor
+        /// The base class maps EDataType.None to Int32, so the type is replaced with RefCursor
         /// after construction.
         /// </summary>
         internal COracleRefCursorParameter(string sParameterName, EParamDirection eDirection)
-            : base(sParameterName, EDataType.Nothing, 0, null, eDirection)
+            : base(sParameterName, EDataType.None, 0, null, eDirection)
         {
             // Set the specific data type for Oracle
             DataType = OracleDbType.RefCursor;

@@ -183,7 +183,7 @@ namespace Prirenor.DA
 		}
 
         public CSqlDataProvider(string sConnectionString)
-            : this(new CConfiguration(EProviderType.Sql, sConnectionString))
+            : this(new CConfiguration(EProviderType.MSSqlClient, sConnectionString))
         {
         }
 
@@ -334,7 +334,7 @@ namespace Prirenor.DA
         {
             get
             {
-                return EProviderType.Sql;
+                return EProviderType.MSSqlClient;
             }
         }
 
@@ -544,7 +544,7 @@ namespace Prirenor.DA
             {
                 if (_dataProviderReservedWords == null)
                 {
-                    _dataProviderReservedWords = Defs.ReservedWords.GetReservedWords(EProviderType.Sql);
+                    _dataProviderReservedWords = Defs.ReservedWords.GetReservedWords(EProviderType.MSSqlClient);
                 }
                 return _dataProviderReservedWords;
             }
@@ -2652,7 +2652,7 @@ namespace Prirenor.DA
 
             SqlParameter oParam = new SqlParameter(oP.ParameterName, eDbType, oP.Size);
             oParam.Value = oP.Value;
-            oParam.Direction = oP.Direction;
+            oParam.Direction = (ParameterDirection)oP.Direction;
             oParam.Precision = oP.Precision;
             oParam.Scale = oP.Scale;
             oParam.SourceColumn = oP.SourceColumn;
@@ -3449,12 +3449,12 @@ namespace Prirenor.DA
             dataTypesNames[(int)EDataType.Real] = "REAL";
             dataTypesNames[(int)EDataType.DateTime] = "DATETIME";
             dataTypesNames[(int)EDataType.SmallDateTime] = "SMALLDATETIME";
-            dataTypesNames[(int)EDataType.Bit] = "BIT";
+            dataTypesNames[(int)EDataType.Boolean] = "BIT";
             dataTypesNames[(int)EDataType.Money] = "MONEY";
             dataTypesNames[(int)EDataType.Binary] = "BINARY";
             dataTypesNames[(int)EDataType.VarBinary] = "VARBINARY";
             dataTypesNames[(int)EDataType.Image] = "IMAGE";
-			dataTypesNames[(int)EDataType.UniqueIdentifier] = "UNIQUEIDENTIFIER";
+			dataTypesNames[(int)EDataType.Guid] = "UNIQUEIDENTIFIER";
 			dataTypesNames[(int)EDataType.NChar] = "NCHAR";
 			dataTypesNames[(int)EDataType.NVarChar] = "NVARCHAR";
 			dataTypesNames[(int)EDataType.NText] = "NTEXT";

@@ -7,7 +7,7 @@ namespace Prirenor.DA
     ///</summary>
     public class CSqlParameter : IParameter
     {
-        private Defs.EDataType dataType = Defs.EDataType.Integer;
+        private Defs.EDataType dataType = Defs.EDataType.Int;
         private System.Data.SqlDbType dbDataType = System.Data.SqlDbType.Int;
         private System.Data.ParameterDirection direction = System.Data.ParameterDirection.Input;
         private string paramName;
@@ -248,7 +248,7 @@ namespace Prirenor.DA
                 case Defs.EDataType.BigInt:
                     oSqlDbType = System.Data.SqlDbType.BigInt;
                     break;
-                case Defs.EDataType.Integer:
+                case Defs.EDataType.Int:
                     oSqlDbType = System.Data.SqlDbType.Int;
                     break;
                 case Defs.EDataType.SmallInt:
@@ -298,11 +298,11 @@ namespace Prirenor.DA
                 case Defs.EDataType.VarBinary:
                     oSqlDbType = System.Data.SqlDbType.VarBinary;
                     break;
-                case Defs.EDataType.Blob:
+                case Defs.EDataType.Image:
                     // Blob is mapped to the legacy Image type rather than VarBinary.
                     oSqlDbType = System.Data.SqlDbType.Image;
                     break;
-                case Defs.EDataType.Uuid:
+                case Defs.EDataType.Guid:
                     oSqlDbType = System.Data.SqlDbType.UniqueIdentifier;
                     break;
                 case Defs.EDataType.NChar:

@@ -40,14 +40,14 @@ namespace Prirenor.DA
             // TypeCode.Object and would otherwise land in the default branch and throw.
             if (dcParameterCol.DataType.Equals(typeof(Guid)))
             {
-                oParamResult.eType = Defs.EDataType.GUID;
+                oParamResult.eType = Defs.EDataType.Guid;
                 // 36 is the length of a Guid in its hyphenated text form, e.g. 8-4-4-4-12 hex
                 // digits plus four hyphens.
                 oParamResult.iLength = GuidSize;
             }
             else if (dcParameterCol.DataType.Equals(typeof(byte[])))
             {
-                oParamResult.eType = Defs.EDataType.BLOB;
+                oParamResult.eType = Defs.EDataType.Image;
                 oParamResult.iLength = 0;
             }
             else
@@ -56,7 +56,7 @@ namespace Prirenor.DA
                 switch (typeCode)
                 {
                     case TypeCode.String:
-                        oParamResult.eType = Defs.EDataType.String;
+                        oParamResult.eType = Defs.EDataType.VarChar;
                         // DataColumn.MaxLength is -1 when unset. Example: an unset MaxLength gives
                         // 36 for the Guid column and 100 for any other string column; a MaxLength
                         // of 50 gives 50.
@@ -64,22 +64,22 @@ namespace Prirenor.DA
                         break;
 
                     case TypeCode.Byte:
-                        oParamResult.eType = Defs.EDataType.Byte;
+                        oParamResult.eType = Defs.EDataType.TinyInt;
                         oParamResult.iLength = 1;
                         break;
 
                     case TypeCode.Int16:
-                        oParamResult.eType = Defs.EDataType.Int16;
+                        oParamResult.eType = Defs.EDataType.SmallInt;
                         oParamResult.iLength = 2;
                         break;
 
                     case TypeCode.Int32:
-                        oParamResult.eType = Defs.EDataType.Int32;
+                        oParamResult.eType = Defs.EDataType.Int;
                         oParamResult.iLength = 4;
                         break;
 
                     case TypeCode.Int64:
-                        oParamResult.eType = Defs.EDataType.Int64;
+                        oParamResult.eType = Defs.EDataType.BigInt;
                         oParamResult.iLength = 8;
                         break;
 
@@ -94,7 +94,7 @@ namespace Prirenor.DA
                         break;
 
                     case TypeCode.DateTime:
-                        oParamResult.eType = Defs.EDataType.Date;
+                        oParamResult.eType = Defs.EDataType.DateTime;
                         oParamResult.iLength = 8;
                         break;
 
@@ -104,7 +104,7 @@ namespace Prirenor.DA
                         break;
 
                     case TypeCode.Decimal:
-                        oParamResult.eType = Defs.EDataType.Currency;
+                        oParamResult.eType = Defs.EDataType.Money;
                         oParamResult.iLength = 8;
                         break;
 
@@ -301,7 +301,7 @@ namespace Prirenor.DA
                         if (!CDAUtil.DatabaseProperties.EnabledSelectAfterChange)
                         {
                             sSql = string.Format("{0} RETURNING {1} INTO ? ", sSql, configurationTable.sIdColumn);
-                            commandParams.Add(CDAUtil.DefaultDP.CreateParameterObject(m_sScopeIdentityOuputParam, Defs.EDataType.Int32, 4, 0, 0, System.DBNull.Value, Defs.EParamDirection.Output));
+                            commandParams.Add(CDAUtil.DefaultDP.CreateParameterObject(m_sScopeIdentityOuputParam, Defs.EDataType.Int, 4, 0, 0, System.DBNull.Value, Defs.EParamDirection.Output));
                         }
 
                         break;
@@ -325,11 +325,11 @@ namespace Prirenor.DA
 
                 if (filter == enumFilterType.ByGuid)
                 {
-                    commandParams.Add(CDAUtil.DefaultDP.CreateParameterObject(string.Format("@{0}{1}", sPrefix, configurationTable.sGuidColumn), Defs.EDataType.String, GuidSize, 0, 0, configurationTable.sGuidColumn, incondition));
+                    commandParams.Add(CDAUtil.DefaultDP.CreateParameterObject(string.Format("@{0}{1}", sPrefix, configurationTable.sGuidColumn), Defs.EDataType.VarChar, GuidSize, 0, 0, configurationTable.sGuidColumn, incondition));
                 }
                 else if (filter == enumFilterType.ById)
                 {
-                    commandParams.Add(CDAUtil.DefaultDP.CreateParameterObject(string.Format("@{0}{1}", sPrefix, configurationTable.sIdColumn), Defs.EDataType.Int32, 4, 0, 0, configurationTable.sIdColumn, incondition));
+                    commandParams.Add(CDAUtil.DefaultDP.CreateParameterObject(string.Format("@{0}{1}", sPrefix, configurationTable.sIdColumn), Defs.EDataType.Int, 4, 0, 0, configurationTable.sIdColumn, incondition));
                 }
             }
 

@@ -1,5 +1,4 @@
 using Prirenor.DA.Defs;
-using Prirenor.DA.FtsSecurity;
 
 namespace Prirenor.DA
 {
@@ -21,7 +20,7 @@ namespace Prirenor.DA
             // The provider is read from the default configuration on every call, so parameters
             // follow the configured database.
             var parameter = (CConfiguration.DefaultConfiguration.ProviderType == EProviderType.Oracle) ? new COracleParameter(name, type, size, value) as IParameter : new CSqlParameter(name, type, size, value) as IParameter;
-            if (type == EDataType.TableTypeParam)
+            if (type == EDataType.Table)
             {
                 // Table-valued parameters always get the integer-list table type name.
                 parameter.TypeName = TableParameter.GetTableValuedIntegerListTypeName();

@@ -118,9 +118,9 @@ namespace Prirenor.DA
         {
             foreach (IParameter param in paramList)
             {
-                // Only object parameters whose type name matches the integer list type for the
+                // Only table parameters whose type name matches the integer list type for the
                 // active provider are rewritten.
-                if(param.Type == Defs.EDataType.Object && param.TypeName == TableParameter.GetTableValuedIntegerListTypeName())
+                if(param.Type == Defs.EDataType.Table && param.TypeName == TableParameter.GetTableValuedIntegerListTypeName())
                 {
                     string replace = string.Format(GetTableValuedIntegerQueryFilter(), GetNameWithAt(param));
                     // Skips the rewrite when the query already holds the filter text, so a second

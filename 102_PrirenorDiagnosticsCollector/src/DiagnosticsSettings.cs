@@ -208,7 +208,7 @@ namespace Prirenor.Diagnostics.Collector
             get
             {
                 // Identify the source type prefix to be used
-                if (SourceType == SourceType.Web)
+                if (SourceType == SourceType.WebApplication)
                 {
                     return "WEB";
                 }
@@ -546,7 +546,7 @@ namespace Prirenor.Diagnostics.Collector
 
             FileSystemPath = CSettingsFactory.GetValue("FileSystemPath", string.Empty);
 
-            string diagnosticsPath = Path.Combine(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.eUploadsFolder), "Diagnostics");
+            string diagnosticsPath = Path.Combine(ErrorLogsFolderPath, "Diagnostics");
             string warningsPath = Path.Combine(diagnosticsPath, "Warnings");
 
             if (string.IsNullOrEmpty(FileSystemPath))

@@ -202,7 +202,7 @@ namespace Prirenor.DA.OracleUtil
 				// For ENTITYINSTANCES the per-column base table is checked, since the result may
 				// join several tables.
 				object sourceTableName = (tableName.Equals("ENTITYINSTANCES", StringComparison.InvariantCultureIgnoreCase)) ? row["BaseTableName"] : tableName;
-				provider.AddParameter("@sTableName", Prirenor.DA.Defs.EDataType.Alfanumeric, 100, sourceTableName.ToString());
+				provider.AddParameter("@sTableName", Prirenor.DA.Defs.EDataType.VarChar, 100, sourceTableName.ToString());
 				string strQuery = " SELECT COLUMN_NAME,DATA_TYPE ,CHAR_LENGTH, DATA_PRECISION, DATA_SCALE FROM ALL_TAB_COLUMNS WHERE TABLE_NAME = UPPER(@sTableName)";
 				// One metadata query per result column.
 				DataTable metadata = provider.RunQuery(strQuery, "VIRTUALSCHEMA").Tables[0];

@@ -131,7 +131,7 @@ namespace Prirenor.DA.OracleUtil
             List<string> primaryKeys = new List<string>();
             IDataProvider dataProvider = CDAUtil.CreateDataProvider(databaseConfiguration);
             // The name is upper-cased in the query, so mixed-case table names are found.
-            dataProvider.AddParameter("@sTableName", EDataType.Alfanumeric, 100, sTableName);
+            dataProvider.AddParameter("@sTableName", EDataType.VarChar, 100, sTableName);
             string sQuery = string.Join(
                                     " \n", new string[] {
                                         "select TABLE_NAME, COLUMN_NAME, ORDINAL",
@@ -296,7 +296,7 @@ namespace Prirenor.DA.OracleUtil
             // Only load the defaults for the table passed
             List<CTableDefaultDataVO> defaults = new List<CTableDefaultDataVO>();
             IDataProvider dataProvider = CDAUtil.CreateDataProvider(databaseConfiguration);
-            dataProvider.AddParameter("@sTableName", EDataType.Alfanumeric, 100, sTableName);
+            dataProvider.AddParameter("@sTableName", EDataType.VarChar, 100, sTableName);
             string sQuery = string.Join(
                                     " \n", new string[] {
                                         "select TABLE_NAME, COLUMN_NAME, data_default COLUMN_DEFAULT ",
@@ -417,7 +417,7 @@ namespace Prirenor.DA.OracleUtil
             else
             {
                 IDataProvider dataProvider = CDAUtil.CreateDataProvider(databaseConfiguration);
-                dataProvider.AddParameter("@sTableName", EDataType.Alfanumeric, 100, sTableName);
+                dataProvider.AddParameter("@sTableName", EDataType.VarChar, 100, sTableName);
                 result = !UtilCommons.IsNull(dataProvider.RunQueryScalar(
                                                     string.Format(dataProvider.DatabaseProperties.ConstantQueryTemplate, "fnBA_DB_IdentitySeed(@sTableName)")));
             }

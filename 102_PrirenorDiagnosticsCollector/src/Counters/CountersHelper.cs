@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Text;
 using Microsoft.Win32;
-using Prirenor.Diagnostics.Counters;
 using System.Runtime.InteropServices;
 
 namespace Prirenor.Diagnostics.Collector.Counters

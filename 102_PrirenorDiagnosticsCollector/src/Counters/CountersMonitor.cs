@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
-using Prirenor.Diagnostics.Counters;
 using System.Web.Hosting;
 
 namespace Prirenor.Diagnostics.Collector.Counters

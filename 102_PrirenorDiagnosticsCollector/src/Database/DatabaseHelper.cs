@@ -149,7 +149,7 @@ namespace Prirenor.Diagnostics.Collector.Database
             // Each insert gets a fresh OwnerId, so calling this twice adds a second
             // DiagnosticsSettings row instead of replacing the first.
             dataProvider.AddParameter("OwnerId", Prirenor.DA.Defs.EDataType.Guid, 0, Guid.NewGuid());
-            dataProvider.AddParameter("SettingContent", Prirenor.DA.Defs.EDataType.Blob, settingsJson.Length, settingsJson);
+            dataProvider.AddParameter("SettingContent", Prirenor.DA.Defs.EDataType.Image, settingsJson.Length, settingsJson);
             dataProvider.RunQuery("INSERT INTO BADATACATALOG(OwnerId,SettingName,SettingContent)VALUES(@OwnerId,'DiagnosticsSettings',@SettingContent)");
 
             if (settingsJson == null)
@@ -169,7 +169,7 @@ namespace Prirenor.Diagnostics.Collector.Database
 
             byte[] settingsJson = Encoding.Unicode.GetBytes(diagnosticsSettingsJson);
             dynamic dataProvider = GetDataProvider();
-            dataProvider.AddParameter("SettingContent", Prirenor.DA.Defs.EDataType.Blob, settingsJson.Length, settingsJson);
+            dataProvider.AddParameter("SettingContent", Prirenor.DA.Defs.EDataType.Image, settingsJson.Length, settingsJson);
             // The update has no existence check; if no settings row exists yet, no row is changed.
             dataProvider.RunQuery("UPDATE BADATACATALOG SET SettingContent = @SettingContent WHERE SettingName ='DiagnosticsSettings'");
 

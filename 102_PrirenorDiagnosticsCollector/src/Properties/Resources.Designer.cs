@@ -45,5 +45,13 @@ namespace Prirenor.Diagnostics.Collector.Properties
                 return ResourceManager.GetString("DefaultDiagnosticsSettings", resourceCulture);
             }
         }
+
+        internal static string OnErrorDiagSettings
+        {
+            get
+            {
+                return ResourceManager.GetString("OnErrorDiagSettings", resourceCulture);
+            }
+        }
     }
 }

@@ -35,7 +35,7 @@ namespace Prirenor.DA.HighAvailability.Retry
                     if (oEx != null)
                     {
                         // Any other exception type is never retried.
-                        result = retryErrors.Contains(oEx.ErrorCode);
+                        result = retryErrors.Contains(oEx.Number);
                     }
                     return result;
                 };

@@ -1,6 +1,6 @@
 using Prirenor.UtilCommon.Logger.EventLogCore;
-using Prirenor.UtilCommon.Logger.EventLogCore.Args;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Polly;
 using System;
 using System.Collections.Generic;
