@@ -11,19 +11,27 @@ runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tool
 mapfile -t dlls < <(ls tests/*/bin/Debug/*.Tests.dll 2>/dev/null)
 if [ ${#dlls[@]} -eq 0 ]; then echo "0 passed, 0 failed"; exit 0; fi
 mkdir -p TestResults
-rm -f TestResults/results.xml
+rm -f TestResults/*.xml
 x=""; command -v xvfb-run >/dev/null && x="xvfb-run -a"
-$x mono "$runner" "${dlls[@]}" -noappdomain -xml TestResults/results.xml
-rc=$?
-python3 - <<'PY' || rc=1
+# One process per test assembly: the parts keep static state, so assemblies don't share a domain.
+rc=0
+for dll in "${dlls[@]}"; do
+  name=$(basename "$dll" .dll)
+  $x mono "$runner" "$dll" -noappdomain -xml "TestResults/$name.xml" || rc=1
+done
+TEST_DLLS="$(printf '%s\n' "${dlls[@]}")" python3 - <<'PY' || rc=1
 import sys, xml.etree.ElementTree as ET
-try:
-    r = ET.parse('TestResults/results.xml').getroot()
-except Exception:
-    print("0 passed, 1 failed"); sys.exit(1)
-p = sum(int(a.get('passed', 0)) for a in r.iter('assembly'))
-f = sum(int(a.get('failed', 0)) + int(a.get('errors', 0)) for a in r.iter('assembly'))
-s = sum(int(a.get('skipped', 0)) for a in r.iter('assembly'))
+import glob, os
+dlls = [l for l in os.environ['TEST_DLLS'].split('\n') if l]
+p = f = s = 0
+for dll in dlls:
+    try:
+        r = ET.parse('TestResults/%s.xml' % os.path.basename(dll)[:-4]).getroot()
+    except Exception:
+        f += 1; continue  # the runner died before writing its results
+    p += sum(int(a.get('passed', 0)) for a in r.iter('assembly'))
+    f += sum(int(a.get('failed', 0)) + int(a.get('errors', 0)) for a in r.iter('assembly'))
+    s += sum(int(a.get('skipped', 0)) for a in r.iter('assembly'))
 print(f"{p} passed, {f} failed" + (f", {s} skipped" if s else ""))
 sys.exit(1 if f else 0)
 PY

@@ -23,6 +23,7 @@ namespace Prirenor.Cloud.Catalog.Proxy
     using System.Linq;
 
     using CatalogObject = Prirenor.Cloud.Catalog.Common.CatalogObject;
+    using ContextValidator = Prirenor.Cloud.Catalog.Proxy.Processor.ContextValidator;
     
 
     /// <summary>
@@ -417,9 +418,9 @@ namespace Prirenor.Cloud.Catalog.Proxy
             {
                 return rawResult;
             }
-            // The raw result is parsed with the String content serializer, so object contents stay
+            // The raw result is parsed with the Text content serializer, so object contents stay
             // as strings before merging.
-            var mergeObjects = this._systemMetadata.MergeObjects(QueryResponse.FromJson(rawResult, CatalogObjectBuilder.ContentTypeSerializer.String).Objects, systemObjects);
+            var mergeObjects = this._systemMetadata.MergeObjects(QueryResponse.FromJson(rawResult, CatalogObjectBuilder.ContentTypeSerializer.Text).Objects, systemObjects);
             
             return Newtonsoft.Json.JsonConvert.SerializeObject(mergeObjects);
         }
@@ -1095,7 +1096,7 @@ namespace Prirenor.Cloud.Catalog.Proxy
             {
                 // Each object is given the whole change list, so paths can be resolved against
                 // other objects in the same change set, not only against stored ones.
-                this._xpathProcessor.Process(root, @object, null, changeset.Changes, true);
+                this._xpathProcessor.Process(root, @object, null, changeset.Changes);
             }
              
             return JsonConvert.SerializeObject(changeset);

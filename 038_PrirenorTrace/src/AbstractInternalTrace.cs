@@ -63,7 +63,7 @@ namespace Prirenor.Trace
         protected InternalTraceResponse ListenerWrite(TraceListener listener, object message)
         {
             // The date check runs before the write, so the first message after midnight goes to
-            // the old listener while the response carries the new one for the caller to install.
+            // the new day's listener, which the response carries for the caller to install.
             var itResponse = CheckListenerTraceFileByDate(listener);
             itResponse.ResponseListener().Write(message);
             return itResponse;

@@ -81,13 +81,13 @@ namespace Prirenor.Trace
         /// <param name="value">An msg to write.</param>
         public override void Write(object value)
         {
-            // The listener is captured once; the flush below runs on this captured listener even
-            // when a replacement has been returned.
+            // The flush goes to the listener that was written to, which is the new day's one when a
+            // replacement has been returned.
             var configListener = TraceManager.ConfiguredListener;
             var response = ListenerWrite(configListener, value);
             if (AutoFlush)
             {
-                configListener.Flush();
+                response.ResponseListener().Flush();
             }
             // The new day's listener becomes the configured one only after the current write and
             // flush have finished.
@@ -107,7 +107,7 @@ namespace Prirenor.Trace
             var response = ListenerWriteLine(configListener, value);
             if (AutoFlush)
             {
-                configListener.Flush();
+                response.ResponseListener().Flush();
             }
             if (response.Replacement())
             {

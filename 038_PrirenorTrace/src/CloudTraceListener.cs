@@ -2,6 +2,7 @@ using Prirenor.UtilCommon.Logger.CloudLog;
 using Prirenor.UtilCommon.Logger.CloudLog.Models;
 using Prirenor.UtilCommon.Logger.CloudTrace;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using System;
 using System.Diagnostics;
 using System.IO;

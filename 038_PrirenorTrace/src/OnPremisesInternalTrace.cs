@@ -105,7 +105,7 @@ namespace Prirenor.Trace
                     var response = ListenerWrite(configListener, value);
                     if (AutoFlush)
                     {
-                        configListener.Flush();
+                        response.ResponseListener().Flush();
                     }
                     if (response.Replacement())
                     {
@@ -127,7 +127,7 @@ namespace Prirenor.Trace
                         var response = ListenerWrite(listener1, value);
                         if (AutoFlush)
                         {
-                            listener1.Flush();
+                            response.ResponseListener().Flush();
                         }
                         if (response.Replacement())
                         {
@@ -140,7 +140,7 @@ namespace Prirenor.Trace
                     var response = ListenerWrite(listener1, value);
                     if (AutoFlush)
                     {
-                        listener1.Flush();
+                        response.ResponseListener().Flush();
                     }
                     if (response.Replacement())
                     {
@@ -177,7 +177,7 @@ namespace Prirenor.Trace
                     var response = ListenerWriteLine(configListener, value);
                     if (AutoFlush)
                     {
-                        configListener.Flush();
+                        response.ResponseListener().Flush();
                     }
                     if (response.Replacement())
                     {
@@ -195,7 +195,7 @@ namespace Prirenor.Trace
                         var response = ListenerWriteLine(listener1, value);
                         if (AutoFlush)
                         {
-                            listener1.Flush();
+                            response.ResponseListener().Flush();
                         }
                         if (response.Replacement())
                         {
@@ -208,7 +208,7 @@ namespace Prirenor.Trace
                     var response = ListenerWriteLine(listener1, value);
                     if (AutoFlush)
                     {
-                        listener1.Flush();
+                        response.ResponseListener().Flush();
                     }
                     if (response.Replacement())
                     {

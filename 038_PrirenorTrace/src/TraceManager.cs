@@ -30,7 +30,7 @@ namespace Prirenor.Trace
 
         private ITraceSourceManager _traceSourceManager;
 
-        public static ePrireNorApplication ApplicationContext { get; private set; } = ePrireNorApplication.UNDEFINED;
+        public static ePrireNorApplication ApplicationContext { get; private set; } = ePrireNorApplication.Unknown;
 
         // Lower and upper boundaries of the traces in the enum that belong to the Configuration Panel traces.
         private const PrireNorTraces LowerBoundary = PrireNorTraces.EntityManager;
@@ -68,7 +68,7 @@ namespace Prirenor.Trace
             Traces = HashMap<String, Tracer>();
             // If ChangeApplicationContext has already set the context, it is kept and is not
             // overwritten from settings.
-            if (ApplicationContext == ePrireNorApplication.UNDEFINED)
+            if (ApplicationContext == ePrireNorApplication.Unknown)
             {
                 ApplicationContext = CAppSettings.PrireNorApplicationContext;
             }
@@ -367,14 +367,13 @@ namespace Prirenor.Trace
         {
             switch (ApplicationContext)
             {
-                case ePrireNorApplication.dnWorkflowScriptServices:
-                case ePrireNorApplication.WORKFLOWENGINEREST:
+                case ePrireNorApplication.Web:
+                case ePrireNorApplication.Scheduler:
                     return CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Trace);
-                case ePrireNorApplication.dnWorkflowAPI:
-                case ePrireNorApplication.dnWorkflow:
-                case ePrireNorApplication.dnOAuthMiddleware:
-                case ePrireNorApplication.dnGridStore:
-                case ePrireNorApplication.UNDEFINED:
+                case ePrireNorApplication.Studio:
+                case ePrireNorApplication.ManagementConsole:
+                case ePrireNorApplication.ServerOperationsService:
+                case ePrireNorApplication.Unknown:
                     return CPathManager.PrireNorPaths.HomeTrace;
             }
 
@@ -389,17 +388,16 @@ namespace Prirenor.Trace
         {
             switch (ApplicationContext)
             {
-                case ePrireNorApplication.dnWorkflowScriptServices:
-                case ePrireNorApplication.WORKFLOWENGINEREST:
+                case ePrireNorApplication.Web:
+                case ePrireNorApplication.Scheduler:
                     {
                         return new TraceDAManager(new CConfiguration());
                     }
 
-                case ePrireNorApplication.dnWorkflowAPI:
-                case ePrireNorApplication.dnWorkflow:
-                case ePrireNorApplication.dnOAuthMiddleware:
-                case ePrireNorApplication.dnGridStore:
-                case ePrireNorApplication.UNDEFINED:
+                case ePrireNorApplication.Studio:
+                case ePrireNorApplication.ManagementConsole:
+                case ePrireNorApplication.ServerOperationsService:
+                case ePrireNorApplication.Unknown:
                     {
                         return new TraceFileManager();
                     }

@@ -49,6 +49,11 @@ using System.ComponentModel;
         /// The tags.
         /// </value>
         public List<ExportImportTag> Tags { get; set; }
+
+        /// <summary>
+        /// Page number carried with the package so a paged export can request the next page.
+        /// </summary>
+        public int nextPage { get; set; }
   }
 
 /// <summary>

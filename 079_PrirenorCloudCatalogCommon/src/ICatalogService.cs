@@ -119,6 +119,19 @@ namespace Prirenor.Cloud.Catalog.Common
 
         List<CatalogObject> GetParentsList(IList<Guid> guidObjects, Guid rootObject, string objTypeName);
 
+        // Operations the catalog proxy's local server calls (024 Server/CatalogLocalServer).
+
+        ExecuteChangesetResponse ExecuteChangeSet(string rootObject,
+            string changeSet,
+            int clientChangeSetId,
+            bool processReferences,
+            Action<List<CatalogObject>, string, int, string> addTraces,
+            bool enableCascadeDelete);
+
+        Response.ParentsListResponse GetParentsListV2(IList<Guid> guidObjects, Guid rootObject, string objTypeName);
+
+        Guid? GetEntityGuidByName(Guid rootObject, string name);
+
         dynamic LoadCatalogDependencies(IList<CatalogObject> tree, Guid rootObject);
 
         List<CatalogObject.Tag> GetObjectTags(IEnumerable<CatalogObject> tree, Guid rootObject);

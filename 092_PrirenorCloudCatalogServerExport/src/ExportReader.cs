@@ -137,7 +137,7 @@ namespace Prirenor.Cloud.Catalog.Server.Exporter
         {
             var format = (CatalogObjectBuilder.ContentPersistenceFormat) formatByte;
 
-            return CatalogObjectBuilder.ForServer(new CatalogObjectBuilder.Options()).GetContentFromBytes(bytes, format, DatabaseProvider.Sql, dontUseBase64);
+            return CatalogObjectBuilder.ForServer(new CatalogObjectBuilder.Options()).GetContentFromBytes(bytes, format, DatabaseProvider.SqlServer, dontUseBase64);
         }
     }
 }

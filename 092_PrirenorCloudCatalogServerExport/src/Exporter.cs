@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using Prirenor.Cloud.Catalog.Common;
 using Prirenor.Cloud.Catalog.Common.Configuration.Interface;
 using Prirenor.Cloud.Catalog.Common.Persistence;
@@ -17,9 +19,11 @@ namespace Prirenor.Cloud.Catalog.Server.Exporter
         private Guid _rootObject;
         private ExportImportPackage _package;
         private readonly Lazy<ISQLAdapter> _dataAdapter;
+        private readonly ICatalogConfiguration _configuration;
 
         public Exporter(ICatalogConfiguration configuration)
         {
+            _configuration = configuration;
             // The SQL adapter is created only when the first query runs, so constructing an
             // exporter does not touch the store.
             _dataAdapter = new Lazy<ISQLAdapter>(() => new SQLAdapter(configuration));
@@ -42,6 +46,48 @@ namespace Prirenor.Cloud.Catalog.Server.Exporter
             ExportReferences();
 
             return _package;
+        }
+
+        /// <summary>
+        /// The export above, narrowed to one page of objects. Deleted objects are left out unless
+        /// includeDeletedObjects; includeObjectTypes keeps only those object types and
+        /// excludeObjectTypes drops them. Pages are numbered from 1 and hold objectByPackage objects
+        /// (NumOfRowsToSplitPackage when null); a null page returns every object. Tags, index
+        /// entries and references travel whole with the first page only, so the pages together
+        /// carry them once.
+        /// </summary>
+        public ExportImportPackage Export(Guid rootObject, int lastChangeSet, bool includeDeletedObjects, int? page, List<int> includeObjectTypes = null, List<int> excludeObjectTypes = null, int? objectByPackage = null)
+        {
+            var package = Export(rootObject, lastChangeSet);
+
+            IEnumerable<ExportImportObject> objects = package.Objects;
+            if (!includeDeletedObjects)
+            {
+                objects = objects.Where(o => o.Deleted != true);
+            }
+            if (includeObjectTypes != null)
+            {
+                objects = objects.Where(o => o.ObjectType.HasValue && includeObjectTypes.Contains(o.ObjectType.Value));
+            }
+            if (excludeObjectTypes != null)
+            {
+                objects = objects.Where(o => !o.ObjectType.HasValue || !excludeObjectTypes.Contains(o.ObjectType.Value));
+            }
+
+            if (page.HasValue)
+            {
+                var pageSize = objectByPackage ?? _configuration.NumOfRowsToSplitPackage;
+                objects = objects.Skip((page.Value - 1) * pageSize).Take(pageSize);
+                if (page.Value > 1)
+                {
+                    package.Tags = new List<ExportImportTag>();
+                    package.Indices = new List<ExportImportIndex>();
+                    package.References = new List<ExportImportReference>();
+                }
+            }
+
+            package.Objects = objects.ToList();
+            return package;
         }
 
 

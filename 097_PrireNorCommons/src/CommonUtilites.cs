@@ -3,7 +3,7 @@ using Prirenor.UtilCommon;
 
 namespace PrireNor.Commons
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class CommonUtilites : ICommonUtilities
     {
 

@@ -18,58 +18,58 @@ namespace PrireNor.Commons
 
         public static string DecryptString(string sKey, string sValue)
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.DecryptData(sKey);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.DecryptData(sKey);
         }
 
         public static string DecryptString(string sValue)
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.DecryptData(sValue);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.DecryptData(sValue);
         }   
 
         public static byte[] DecryptBytes(byte[] value)
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.DecryptData(value);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.DecryptData(value);
         }
 
         [Obsolete]
         public static string EncryptString(string sValue)
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.EncryptData(sValue, ECryptType.CRYPT_4_PRIRENOR);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.EncryptData(sValue, ECryptType.CRYPT_4_PRIRENOR);
         }
 
         public static byte[] EncryptBytes(byte[] value)
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.EncryptData(value, ECryptType.CRYPT_4_PRIRENOR);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.EncryptData(value, ECryptType.CRYPT_4_PRIRENOR);
         }
 
         public static string EncryptString(string sValue, ECryptType _crypType)
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.EncryptData(sValue, _crypType);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.EncryptData(sValue, _crypType);
         }
 
         public static bool IsEncrypted(string sValue)
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.IsEncrypted(sValue);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.IsEncrypted(sValue);
         }
 
         public static bool IsEncrypted(byte[] data)
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.IsEncrypted(data);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.IsEncrypted(data);
         }
 
         public static string GenerateRandomPassword(int iMinLength, int iMaxLength)
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.GenerateRandomPassword(iMinLength, iMaxLength);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.GenerateRandomPassword(iMinLength, iMaxLength);
         }
 
         public static ECryptType GetEncryptionPrefix(string sValue)
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.GetEncryptionPrefix(sValue);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.GetEncryptionPrefix(sValue);
         }
 
         public static ECryptType GetEncryptionPrefix(byte[] data)
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.GetEncryptionPrefix(data);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service.GetEncryptionPrefix(data);
         }
 		
     }

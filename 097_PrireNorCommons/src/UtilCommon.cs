@@ -1,4 +1,5 @@
 using System;
+using Prirenor.UtilCommon;
 using System.Xml;
 using System.Net;
 using System.Data;
@@ -1214,7 +1215,7 @@ namespace PrireNor.Commons
             // get the prefix in total
             if (sValue.IndexOf(".PRIRENOR:") > 0)
             {
-                string sPrefix = sValue.Substring(0, sValue.IndexOf(".PRIRENOR:") + 7);
+                string sPrefix = sValue.Substring(0, sValue.IndexOf(".PRIRENOR:") + ".PRIRENOR".Length);
 
                 // just in case the string would be all spaces
                 if (sPrefix.Length > 0)

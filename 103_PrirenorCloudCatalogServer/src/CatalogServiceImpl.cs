@@ -1,10 +1,8 @@
 using Prirenor.Cloud.Catalog.Common;
-using Prirenor.Cloud.Catalog.Common.Cache;
 using Prirenor.Cloud.Catalog.Common.Cloning;
 using Prirenor.Cloud.Catalog.Common.Configuration.Interface;
 using Prirenor.Cloud.Catalog.Common.Cql;
 using Prirenor.Cloud.Catalog.Common.Exceptions;
-using Prirenor.Cloud.Catalog.Common.Extensions;
 using Prirenor.Cloud.Catalog.Common.Hasher;
 using Prirenor.Cloud.Catalog.Common.Interfaces;
 using Prirenor.Cloud.Catalog.Common.Persistence;
@@ -67,12 +65,12 @@ namespace Prirenor.Cloud.Catalog.Server
             this._configuration = configuration;
             this._objectBuilder = CatalogObjectBuilder.ForServer(new CatalogObjectBuilder.Options()
 			{
-				DefaultEncoding = this._configuration.UseUTF8OnPersistence ? ContentEncoding.UTF8WithBOM : ContentEncoding.Default,
+				DefaultEncoding = this._configuration.UseUTF8OnPersistence ? ContentEncoding.UTF8 : ContentEncoding.Unicode,
 				UseBase64ForDecoding = this._configuration.UseCompressionOnTransport,
 				UseCompression = this._configuration.UseCompressionOnPersistence,
 				Threshold = this._configuration.CompressionThreshold
 			});
-            this._cqlParser = new Cql2SqlParser(Prirenor.Cloud.Catalog.Common.Environment.Server, configuration);
+            this._cqlParser = new Cql2SqlParser(Prirenor.Cloud.Catalog.Common.Environment.SERVER, configuration);
             this._persister = CatalogPersisterFactory.BuildCatalogPersister(this._configuration, this._objectBuilder);
             this._contentProcessor = new Lazy<IContentProcessor>(() => new ContentProcessor());
             this._cloneObjects = new Lazy<ICloneObjects>(() => new CloneObjects());
@@ -128,7 +126,7 @@ namespace Prirenor.Cloud.Catalog.Server
             {
                 var observableObjects = this._persister.GetObjectTree(rootObject, lastChangeSetId, numOfChanges);
 
-                result.Type = CatalogResponse.ResponseType.Sucess;
+                result.Type = CatalogResponse.ResponseType.OK;
                 result.Objects = observableObjects.Values.ToList();
 
                 CatalogObject rootWorspace;
@@ -173,9 +171,9 @@ namespace Prirenor.Cloud.Catalog.Server
             var jsonObj = JsonSerializer.DeserializeFromString<JsonObject>(objects);
             List<Guid> guidObjects = JsonSerializer.DeserializeFromString<List<Guid>>(jsonObj.Child("catalogObjects"));
             response.Objects = this._persister.GetObjectContent(rootObject, guidObjects);
-            response.Type = CatalogResponse.ResponseType.Sucess;
+            response.Type = CatalogResponse.ResponseType.OK;
 
-            _contentProcessor.Value.ResolveContent(rootObject, response.Objects, _persister);
+            _contentProcessor.Value.ResolveContent(rootObject, response.Objects, _persister, CatalogObjectBuilder.ContentTypeSerializer.Text, null);
 
             return response;
         }
@@ -186,7 +184,12 @@ namespace Prirenor.Cloud.Catalog.Server
             List<Guid> guidObjects = JsonSerializer.DeserializeFromString<List<Guid>>(jsonObj.Child("catalogObjects"));
             var objectsToResolve = this._persister.GetObjectContent(rootObject, guidObjects, true);
 
-            _contentProcessor.Value.ResolveContent(rootObject, objectsToResolve, _persister, CatalogObjectBuilder.ContentTypeSerializer.DoNotSerialize, systemObjects);
+            _contentProcessor.Value.ResolveContent(rootObject, objectsToResolve, _persister, CatalogObjectBuilder.ContentTypeSerializer.Text, systemObjects);
+        }
+
+        public void ResolveContent(string rootObject, string objects, Dictionary<Guid, CatalogObject> systemObjects)
+        {
+            this.ResolveContent(rootObject, objects, systemObjects == null ? null : new SystemObjects(systemObjects));
         }
 
         public SynchronizeIndexesResponse SyncIndexesAndTags(string root, string hash, string objects)
@@ -201,7 +204,7 @@ namespace Prirenor.Cloud.Catalog.Server
             // Only on-premises servers keep object definitions, so only they check that the hash
             // exists.
             if (this._configuration.IsOnPremises &&
-                string.IsNullOrWhiteSpace(this._persister.GetObjectDefinition(hash)))
+                string.IsNullOrWhiteSpace(this._persister.GetObjectDefinition(hash, null)))
             {
                 throw new CatalogServiceException($"[CatalogService / SyncIndexesAndTags] The object definition hash does not exists in the database. Hash: {hash}.");
             }
@@ -237,7 +240,7 @@ namespace Prirenor.Cloud.Catalog.Server
             var persistFormat = (int)this._objectBuilder.GetContentPersistenceFormatForContent(resultwrk);
 
             var jsonarray = JsonSerializer.DeserializeFromString<JsonObject>(objects).Get<JsonArrayObjects>("objectsToSync");
-            var changesetId = this._persister.SyncIndexes(jsonarray.ConvertAll(o => this._objectBuilder.FromJsonObject(o, CatalogObjectBuilder.ContentTypeSerializer.DoNotSerialize)),
+            var changesetId = this._persister.SyncIndexes(jsonarray.ConvertAll(o => this._objectBuilder.FromJsonObject(o, CatalogObjectBuilder.ContentTypeSerializer.Text)),
                                                             root, contentBytes, persistFormat);
 
             // Same cache update as after ExecuteChangeSet, so clients see the changeset id
@@ -251,7 +254,7 @@ namespace Prirenor.Cloud.Catalog.Server
             }
 
             var result = new SynchronizeIndexesResponse();
-            result.Type = CatalogResponse.ResponseType.Sucess;
+            result.Type = CatalogResponse.ResponseType.OK;
             result.ChangesetId = changesetId;
 
             return result;
@@ -303,8 +306,13 @@ namespace Prirenor.Cloud.Catalog.Server
 
         public ExecuteChangesetResponse ExecuteChangeSet(string rootObject, string changeSet, int clientChangeSetId, bool processReferences = false, Action<List<CatalogObject>, string, int, string> addTraces = null)
         {
+            return this.ExecuteChangeSet(rootObject, changeSet, clientChangeSetId, processReferences, addTraces, false);
+        }
+
+        public ExecuteChangesetResponse ExecuteChangeSet(string rootObject, string changeSet, int clientChangeSetId, bool processReferences, Action<List<CatalogObject>, string, int, string> addTraces, bool enableCascadeDelete)
+        {
             var objectsToSave = this.DeserializeChanges(changeSet);
-            var result = this.ExecuteChangeSet(rootObject, objectsToSave, clientChangeSetId, processReferences);
+            var result = this.ExecuteChangeSet(rootObject, objectsToSave, clientChangeSetId, processReferences, enableCascadeDelete);
 
             if (addTraces != null)
             {
@@ -333,6 +341,15 @@ namespace Prirenor.Cloud.Catalog.Server
         /// the cache update of the new changeset id.
         /// </summary>
         public ExecuteChangesetResponse ExecuteChangeSet(string rootObject, List<CatalogObject> objectsToSave, int clientChangeSetId, bool processReferences = false)
+        {
+            return this.ExecuteChangeSet(rootObject, objectsToSave, clientChangeSetId, processReferences, false);
+        }
+
+        /// <summary>
+        /// With enableCascadeDelete, deleted objects take their children with them even when
+        /// references are not processed (reference processing always does so).
+        /// </summary>
+        public ExecuteChangesetResponse ExecuteChangeSet(string rootObject, List<CatalogObject> objectsToSave, int clientChangeSetId, bool processReferences, bool enableCascadeDelete)
         {
             var result = new ExecuteChangesetResponse();
             if (objectsToSave == null)
@@ -375,6 +392,14 @@ namespace Prirenor.Cloud.Catalog.Server
                 // and those are what get saved and passed to reference processing.
                 objectsToSave = validationObject.ChangeSetObjects;
             }
+            else if (enableCascadeDelete)
+            {
+                var guidObjectsToDelete = objectsToSave.Where(r => r.Deleted == true && r.HasOverride != true).Select(r => r.Id).ToList();
+                if (guidObjectsToDelete.Any())
+                {
+                    objectsToSave = GetObjectsToDelete(objectsToSave, this._persister.GetChildrenHeaders(guidObjectsToDelete, Guid.Parse(rootObject), false));
+                }
+            }
             currentChangesetId = this._persister.SaveChangeSet(objectsToSave, rootObject);
 
             if (this._configuration.ProcessReferences || processReferences)
@@ -384,7 +409,7 @@ namespace Prirenor.Cloud.Catalog.Server
                 ReferencesProcessor.ProcessReferences(Guid.Parse(rootObject), objectsToSave, this._configuration, this._persister).Wait();
             }
 
-            result.Type = CatalogResponse.ResponseType.Sucess;
+            result.Type = CatalogResponse.ResponseType.OK;
             result.ChangesetId = currentChangesetId;
 
             var changesetCacheKey = "CHANGESETID_" + rootObject;
@@ -417,7 +442,7 @@ namespace Prirenor.Cloud.Catalog.Server
             }
 
             int changesetId = this._persister.MarkMetadata(objectsToMark, rootObject, metadataState, unMark, updateDetails);
-            result.Type = CatalogResponse.ResponseType.Sucess;
+            result.Type = CatalogResponse.ResponseType.OK;
             result.ChangesetId = changesetId;
             var changesetCacheKey = "CHANGESETID_" + rootObject;
             Cache.Put(changesetCacheKey, Convert.ToString(changesetId), false, 60);
@@ -440,7 +465,7 @@ namespace Prirenor.Cloud.Catalog.Server
 
             var contents = this._persister.GetMetadataState(rootObject, objects);
 
-            result.Type = CatalogResponse.ResponseType.Sucess;
+            result.Type = CatalogResponse.ResponseType.OK;
             result.Objects = contents;
             return result;
         }
@@ -448,11 +473,11 @@ namespace Prirenor.Cloud.Catalog.Server
         public QueryResponse Query(string rootObject, string select, bool deserializeContent = true, List<CatalogObject> systemMetadata = null)
         {
             var guidObjects = new List<Guid>();
-            var serializationStrategy = deserializeContent ? CatalogObjectBuilder.ContentTypeSerializer.Serialize : CatalogObjectBuilder.ContentTypeSerializer.DoNotSerialize;
+            var serializationStrategy = deserializeContent ? CatalogObjectBuilder.ContentTypeSerializer.Json : CatalogObjectBuilder.ContentTypeSerializer.Text;
 
             //The persister makes a special filter when the database is Local and Catalog version is OnPremises. So we need this flag.
             //Because we cannot create views in local database for querying.        
-            var queryWithParams = this._cqlParser.ParseCql(Guid.Parse(rootObject), select, guidObjects, systemMetadata);
+            var queryWithParams = this._cqlParser.ParseCql(Guid.Parse(rootObject), select, guidObjects);
             // Only an on-premises server without a local database uses the local query path; a
             // local database takes the normal path.
             var queryResults = !this._configuration.UseLocalDataBase && this._configuration.IsOnPremises ?
@@ -462,14 +487,14 @@ namespace Prirenor.Cloud.Catalog.Server
 
             // Content is resolved before the hierarchic result is built, so nested objects already
             // carry their resolved content.
-            this._contentProcessor.Value.ResolveContent(rootObject, queryResults.Select(x => x.Value).ToList(), _persister, serializationStrategy);
+            this._contentProcessor.Value.ResolveContent(rootObject, queryResults.Select(x => x.Value).ToList(), _persister, serializationStrategy, systemMetadata == null ? null : new SystemObjects(systemMetadata.ToDictionary(o => o.Id)));
 
             var result = new QueryResponse()
             {
                 Objects = Utils.BuildHierarchicResult(queryResults, guidObjects, deserializeContent)
             };
 
-            result.Type = CatalogResponse.ResponseType.Sucess;
+            result.Type = CatalogResponse.ResponseType.OK;
             return result;
         }
 
@@ -483,7 +508,7 @@ namespace Prirenor.Cloud.Catalog.Server
                 ChildrenTree = results
             };
 
-            result.Type = CatalogResponse.ResponseType.Sucess;
+            result.Type = CatalogResponse.ResponseType.OK;
             return result;
         }
 
@@ -496,7 +521,7 @@ namespace Prirenor.Cloud.Catalog.Server
                 ChildrenTree = results
             };
 
-            result.Type = CatalogResponse.ResponseType.Sucess;
+            result.Type = CatalogResponse.ResponseType.OK;
             return result;
         }
 
@@ -509,7 +534,7 @@ namespace Prirenor.Cloud.Catalog.Server
                 ParentsList = results
             };
 
-            result.Type = CatalogResponse.ResponseType.Sucess;
+            result.Type = CatalogResponse.ResponseType.OK;
             return result;
         }
 
@@ -526,7 +551,7 @@ namespace Prirenor.Cloud.Catalog.Server
 
             // Clone maps each original id to its new id, including descendants; only the mappings
             // of the requested objects are returned.
-            dynamic result = this._cloneObjects.Value.Clone(builtObjectTree, out clonedGuidMapping);
+            dynamic result = this._cloneObjects.Value.Clone(builtObjectTree, ref clonedGuidMapping);
 
             if (executeChangeSet)
             {
@@ -537,7 +562,7 @@ namespace Prirenor.Cloud.Catalog.Server
             }
 
             CloneObjectsResponse response = new CloneObjectsResponse();
-            response.Type = CatalogResponse.ResponseType.Sucess;
+            response.Type = CatalogResponse.ResponseType.OK;
             response.Objects = result;
             response.ClonedGuidMapping = clonedGuidMapping.Where(x => objectIdList.Contains(x.Key)).ToDictionary(i => i.Key, i => i.Value);
 
@@ -558,7 +583,7 @@ namespace Prirenor.Cloud.Catalog.Server
         {
             var guidListObject = JsonSerializer.DeserializeFromString<List<Guid>>(objectIdList);
             var response = new ExternalObjectReferencesResponse();
-            response.Type = CatalogResponse.ResponseType.Sucess;
+            response.Type = CatalogResponse.ResponseType.OK;
             response.Objects = this._persister.GetExternalObjectReferences(guidListObject, rootObject);
             return response;
         }
@@ -567,7 +592,7 @@ namespace Prirenor.Cloud.Catalog.Server
         {
             var guidListObject = JsonSerializer.DeserializeFromString<List<Guid>>(objectIdList);
             var response = new ExternalObjectReferencesResponse();
-            response.Type = CatalogResponse.ResponseType.Sucess;
+            response.Type = CatalogResponse.ResponseType.OK;
             response.Objects = this._persister.GetObjectReferences(guidListObject, rootObject);
             return response;
         }
@@ -576,7 +601,7 @@ namespace Prirenor.Cloud.Catalog.Server
         {
             var guidListObject = JsonSerializer.DeserializeFromString<List<Guid>>(guidListString);
             var response = new CanBeDeletedResponse();
-            response.Type = CatalogResponse.ResponseType.Sucess;
+            response.Type = CatalogResponse.ResponseType.OK;
             response.CanBeDeleted = this._persister.CanBeDeleted(guidListObject, rootObject);
             return response;
         }
@@ -585,7 +610,7 @@ namespace Prirenor.Cloud.Catalog.Server
         {
             var guidListObject = JsonSerializer.DeserializeFromString<Dictionary<Guid, List<Guid>>>(guids);
             var response = new ValidateReferencesResponse();
-            response.Type = CatalogResponse.ResponseType.Sucess;
+            response.Type = CatalogResponse.ResponseType.OK;
             response.ReferencesDictionary = this._persister.ValidateReferences(guidListObject, rootObject);
             return response;
         }
@@ -665,6 +690,51 @@ namespace Prirenor.Cloud.Catalog.Server
         }
 
         /// <summary>
+        /// Id of the entity or virtual entity with this exact name in the root, or null.
+        /// </summary>
+        public Guid? GetEntityGuidByName(Guid rootObject, string name)
+        {
+            return this._persister.GetObjectsByTypes(new List<string>() { "Entity", "VirtualEntity" }, rootObject).FirstOrDefault(o => o.Name == name)?.Id;
+        }
+
+        // Single-object and string forms of ICatalogService's older operations, handed on to the ones above.
+
+        void ICatalogService.ResolveContent(string rootObject, string objects)
+        {
+            this.ResolveContent(rootObject, objects, (SystemObjects)null);
+        }
+
+        QueryResponse ICatalogService.Query(string rootObject, string select, bool deserializeContent)
+        {
+            return this.Query(rootObject, select, deserializeContent, null);
+        }
+
+        ExportImportPackage ICatalogService.GetPackage(Guid rootObject, int lastChangeSet)
+        {
+            return new Exporter.Exporter(this._configuration).Export(rootObject, lastChangeSet);
+        }
+
+        ChildrenTreeResponse ICatalogService.GetChildrenTree(Guid guidObject, Guid rootObject)
+        {
+            return this.GetChildrenTree(new List<Guid>() { guidObject }, rootObject);
+        }
+
+        List<CatalogObject> ICatalogService.GetParentsList(Guid guidObject, Guid rootObject, string objTypeName)
+        {
+            return this.GetParentsList(new List<Guid>() { guidObject }, rootObject, objTypeName);
+        }
+
+        ParentsListResponse ICatalogService.GetParentsListV2(Guid guidObject, Guid rootObject, string objTypeName)
+        {
+            return this.GetParentsListV2(new List<Guid>() { guidObject }, rootObject, objTypeName);
+        }
+
+        List<CatalogObject> ICatalogService.GetObjectsByTypes(Guid rootObject, string types)
+        {
+            return this.GetObjectsByTypes(rootObject, JsonSerializer.DeserializeFromString<List<string>>(types));
+        }
+
+        /// <summary>
         /// The import runs on a background task, so the caller gets the file back before it ends.
         /// The outcome is seen only through the file state, Completed or Error, in its stored
         /// metadata.
@@ -698,7 +768,7 @@ namespace Prirenor.Cloud.Catalog.Server
             var changeSetList = JsonSerializer.DeserializeFromString<JsonObject>(changeSet).Get<JsonArrayObjects>("changeSet");
             if (changeSetList != null)
             {
-                return changeSetList.ConvertAll(o => this._objectBuilder.FromJsonObject(o, CatalogObjectBuilder.ContentTypeSerializer.DoNotSerialize));
+                return changeSetList.ConvertAll(o => this._objectBuilder.FromJsonObject(o, CatalogObjectBuilder.ContentTypeSerializer.Text));
             }
             return null;
         }
@@ -789,7 +859,7 @@ namespace Prirenor.Cloud.Catalog.Server
                     return false;
                 }
                 responseVo.Objects = catalogConflicts;
-                responseVo.Type = CatalogResponse.ResponseType.Conflict;
+                responseVo.Type = CatalogResponse.ResponseType.CONFLICT;
                 return true;
             }
             return false;
@@ -858,7 +928,7 @@ namespace Prirenor.Cloud.Catalog.Server
                 return validationObject;
             }
 
-            var childrenOfObjectsToDelete = this._persister.GetChildrenHeaders(guidObjectsToDelete, rootObjectGuid);
+            var childrenOfObjectsToDelete = this._persister.GetChildrenHeaders(guidObjectsToDelete, rootObjectGuid, false);
             var referencedObjects = this._persister.GetExternalReferences(childrenOfObjectsToDelete.Select(x => x.Id).ToList(), Guid.Parse(rootObject));
 
             // A sent object that refers to an object being deleted, with its new content in this

@@ -166,7 +166,8 @@ namespace Microsoft.Practices.ObjectBuilder2
                 var publics = ctors.Where(c => c.IsPublic).OrderByDescending(c => c.GetParameters().Length).ToList();
                 if (publics.Count > 1 && publics[0].GetParameters().Length == publics[1].GetParameters().Length)
                     throw new InvalidOperationException(string.Format("The type {0} has multiple constructors of length {1}. Unable to disambiguate.", type, publics[0].GetParameters().Length));
-                ctor = publics.FirstOrDefault();
+                ctor = publics.FirstOrDefault()
+                    ?? ctors.OrderByDescending(c => c.GetParameters().Length).FirstOrDefault();
             }
             if (ctor == null) return null;
             var result = new SelectedConstructor(ctor);

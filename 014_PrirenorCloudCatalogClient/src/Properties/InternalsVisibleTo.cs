@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Prirenor.Cloud.Catalog.Client.Tests")]
+[assembly: InternalsVisibleTo("Prirenor.Cloud.Catalog.Proxy")]

@@ -2,7 +2,6 @@ using Prirenor.Cloud.Catalog.Common;
 using Prirenor.Cloud.Catalog.Common.Deployment;
 using Prirenor.Cloud.Catalog.Common.ObjectDefinition;
 using Prirenor.Cloud.Catalog.Common.Response;
-using Prirenor.Cloud.Catalog.Proxy.Interfaces.Http;
 using Prirenor.Cloud.Catalog.Proxy.Server;
 
 namespace Prirenor.Cloud.Catalog.Proxy.Interfaces

@@ -7,6 +7,7 @@ using Prirenor.Cloud.Catalog.Common;
 using Prirenor.Cloud.Catalog.Common.Processor;
 using Prirenor.Cloud.Catalog.Common.Processor.XPath;
 using Prirenor.Cloud.Catalog.Common.SystemMetadata;
+using Prirenor.Cloud.Catalog.Client.Processor.XPath;
 using Prirenor.Cloud.Catalog.Proxy.Interfaces;
 
 namespace Prirenor.Cloud.Catalog.Proxy.Processor

@@ -78,7 +78,7 @@ namespace Prirenor.Cloud.Catalog.Proxy.Server
         /// </summary>
         public string ExecuteChangeSet(Guid root, int changesetId, string changeSet, Guid transactionGuid)
         {
-            return GetCatalogService(_catalogConfiguration).ExecuteChangeset(root.ToString(), changeSet, changesetId, _catalogProxyConfiguration.ProcessReferences, null, _catalogProxyConfiguration.EnableCascadeDelete).SerializeResponse();
+            return GetCatalogService(_catalogConfiguration).ExecuteChangeSet(root.ToString(), changeSet, changesetId, _catalogProxyConfiguration.ProcessReferences, null, _catalogProxyConfiguration.EnableCascadeDelete).SerializeResponse();
         }
 
         /// <summary>
@@ -249,7 +249,7 @@ namespace Prirenor.Cloud.Catalog.Proxy.Server
         [Obsolete("This method is deprecated, it is only for modeler gateway use.")]
         public string ExecuteChangeSet(Guid root, int changesetId, string changeSet, Guid transactionGuid, bool processReferences)
         {
-            return GetCatalogService(_catalogConfiguration).ExecuteChangeset(root.ToString(), changeSet, changesetId, processReferences, null, false).SerializeResponse();
+            return GetCatalogService(_catalogConfiguration).ExecuteChangeSet(root.ToString(), changeSet, changesetId, processReferences, null, false).SerializeResponse();
         }
 
         /// <summary>

@@ -22,6 +22,8 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using RestSharp;
 using ServiceStack.Text;
+using JsonObject = ServiceStack.Text.JsonObject;
+using JsonSerializer = ServiceStack.Text.JsonSerializer;
 
 namespace Prirenor.Cloud.Catalog.Proxy.Server
 {
@@ -164,7 +166,7 @@ namespace Prirenor.Cloud.Catalog.Proxy.Server
             return QueryResponse.FromJson(response,
                 deserializeContent
                     ? CatalogObjectBuilder.ContentTypeSerializer.Json
-                    : CatalogObjectBuilder.ContentTypeSerializer.String);
+                    : CatalogObjectBuilder.ContentTypeSerializer.Text);
         }
 
         public string RegisterShardlet(string shardletInfo)
@@ -437,6 +439,46 @@ namespace Prirenor.Cloud.Catalog.Proxy.Server
 
             }, root);
         }
+
+        #region Not implemented in remote mode
+
+        // These methods work only for on-premises execution (CatalogLocalServer), as in the catalog client's CatalogServer.
+        public Guid? GetEntityGuidByName(Guid rootObject, string name)
+        {
+            throw new NotImplementedException("This method can be used only for on-premise projects");
+        }
+
+        public void RemoveDeletedRecords()
+        {
+            throw new NotImplementedException("This method can be used only for on-premise projects");
+        }
+
+        public ChildrenTreeResponse GetDirectChildrenByType(Guid root, Guid parent, List<string> lists)
+        {
+            throw new NotImplementedException("This method can be used only for on-premise projects");
+        }
+
+        public List<CatalogObject> GetSourceObjectReferences(IList<Guid> guidObjects, Guid root)
+        {
+            throw new NotImplementedException("This method can be used only for on-premise projects");
+        }
+
+        public List<CatalogObject> GetTargetObjectReferences(IList<Guid> guidObjects, Guid root)
+        {
+            throw new NotImplementedException("This method can be used only for on-premise projects");
+        }
+
+        public List<CatalogObject> GetObjectsByIds(Guid rootObject, List<Guid> objects)
+        {
+            throw new NotImplementedException("This method can be used only for on-premise projects");
+        }
+
+        public int GetLastChangeSetId(Guid root)
+        {
+            throw new NotImplementedException("This method can be used only for on-premise projects");
+        }
+
+        #endregion
 
         #region Private Methods
 
@@ -915,10 +957,9 @@ namespace Prirenor.Cloud.Catalog.Proxy.Server
             }
 
             return list.ConvertAll(o => _objectBuilder.FromJsonObject(o,
-                CatalogObjectBuilder.ContentTypeSerializer.String,
-                jsonAsString: false,
-                deserializeContent: CatalogObjectBuilder.ContentTypeDeserializer.Json, 
-                convertEpochToDate: false));
+                CatalogObjectBuilder.ContentTypeSerializer.Text,
+                deserializingClientChangeset: false,
+                contentType: CatalogObjectBuilder.ContentTypeDeserializer.Json));
         }
 
         #endregion

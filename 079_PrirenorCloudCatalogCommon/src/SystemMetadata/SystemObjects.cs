@@ -21,6 +21,7 @@ namespace Prirenor.Cloud.Catalog.Common.SystemMetadata
     {
         private readonly BasicCqlParser _cqlParser = new BasicCqlParser();
         private readonly CatalogObjectBuilder _objectBuilder;
+        private readonly ObjectDefinitionManager _objectDefinitionManager;
         private readonly ITagProcessor _tagProcessor;
         private readonly CatalogObjectUniqueIndex _objectsById = new CatalogObjectUniqueIndex();
         private readonly CatalogObjectResultIndex<Guid> _objectsByParentId = new CatalogObjectResultIndex<Guid>();
@@ -31,7 +32,7 @@ namespace Prirenor.Cloud.Catalog.Common.SystemMetadata
         /// <summary>
         /// System metadata given as a changeset JSON document ({"changeSet": [...]}); every object is put under the root.
         /// </summary>
-        public SystemObjects(ITagProcessor tagProcessor, string systemMetadata, string objectDefinition, DateTime objectDefinitionDataVersion, Guid root)
+        public SystemObjects(ITagProcessor tagProcessor, string systemMetadata, string objectDefinition, DateTime objectDefinitionDataVersion, Guid? root)
             : this(tagProcessor, objectDefinition, objectDefinitionDataVersion)
         {
             var objects = DeserializeObjects(systemMetadata);
@@ -51,10 +52,31 @@ namespace Prirenor.Cloud.Catalog.Common.SystemMetadata
             LoadObjects(systemObjects);
         }
 
+        /// <summary>
+        /// System objects already indexed by id (as the catalog client's local server holds them);
+        /// only the id index is filled.
+        /// </summary>
+        public SystemObjects(Dictionary<Guid, CatalogObject> objectsById)
+        {
+            foreach (var pair in objectsById)
+            {
+                _objectsById.Add(pair.Key, pair.Value);
+            }
+        }
+
         private SystemObjects(ITagProcessor tagProcessor, string objectDefinition, DateTime objectDefinitionDataVersion)
         {
             _tagProcessor = tagProcessor;
-            _objectBuilder = CatalogObjectBuilder.ForClient(new ObjectDefinitionManager(objectDefinition, objectDefinitionDataVersion));
+            _objectDefinitionManager = new ObjectDefinitionManager(objectDefinition, objectDefinitionDataVersion);
+            _objectBuilder = CatalogObjectBuilder.ForClient(_objectDefinitionManager);
+        }
+
+        /// <summary>
+        /// The definition manager the system objects were built with (024's ContextValidator builds its server with it).
+        /// </summary>
+        public ObjectDefinitionManager GetObjectDefinitionManager()
+        {
+            return _objectDefinitionManager;
         }
 
         /// <summary>
@@ -63,6 +85,14 @@ namespace Prirenor.Cloud.Catalog.Common.SystemMetadata
         public Dictionary<Guid, CatalogObject> ObjectsById
         {
             get { return _objectsById; }
+        }
+
+        /// <summary>
+        /// The system objects by parent id (024's ContextValidator looks up an entity's members here).
+        /// </summary>
+        public Dictionary<Guid, List<CatalogObject>> ObjectsByParentId
+        {
+            get { return _objectsByParentId; }
         }
 
         /// <summary>

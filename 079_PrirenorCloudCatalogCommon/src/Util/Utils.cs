@@ -14,7 +14,7 @@ namespace Prirenor.Cloud.Catalog.Common.Util
         /// Uses ServiceStack's JSON serializer, so the DataMember names may not be the names
         /// written.
         /// </summary>
-        public static string SerializeResponse(CatalogResponse response)
+        public static string SerializeResponse(this CatalogResponse response)
         {
             return JsonSerializer.SerializeToString(response);
         }

@@ -6,7 +6,7 @@ using Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Commons.CryptographyServices
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal sealed class AttributeConverterFactory : IAttributeConverterFactory
     {
         /// <summary>
@@ -168,7 +168,7 @@ namespace PrireNor.Commons.CryptographyServices
         }
     }
 
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class AttributeCryptographyService : IAttributeCryptographyService
     {
 

@@ -5,7 +5,7 @@ using Prirenor.Injection.Attributes;
 
 namespace PrireNor.Commons.CryptographyServices
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class CryptographySymetricManager : ICryptographyProviderFactory
     {
         #region Fields

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using PrireNor.Commons.CryptographyServices.Converters;
 
 namespace PrireNor.Commons.CryptographyServices
 {

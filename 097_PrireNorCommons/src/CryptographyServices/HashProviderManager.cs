@@ -8,7 +8,7 @@ namespace PrireNor.Commons.CryptographyServices
     /// <summary>
     /// Administrador de Hash Providers
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class HashProviderManager : IHashProviderFactory
     {
         #region Fields

@@ -12,7 +12,7 @@ namespace PrireNor.Commons.DataBase
     {
         public static string Getsqlserverdbtype(SColumn input)
         {
-            return Getbtype(input, EProviderType.SQLServer);
+            return Getbtype(input, EProviderType.SqlServer);
         }
         public static string Getoracledbtype(SColumn input)
         {

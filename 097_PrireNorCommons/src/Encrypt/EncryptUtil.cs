@@ -50,7 +50,7 @@ namespace PrireNor.Commons.Encrypt
         {
             if (!string.IsNullOrEmpty(sValue) && sValue.IndexOf(PRIRENOR_PREFIX) > 0)
             {
-                var sPrefix = sValue.Substring(0, sValue.IndexOf(PRIRENOR_PREFIX) + 7);
+                var sPrefix = sValue.Substring(0, sValue.IndexOf(PRIRENOR_PREFIX) + PRIRENOR_PREFIX.Length - 1);
                 if (sPrefix.Length > 0)
                 {
                     try

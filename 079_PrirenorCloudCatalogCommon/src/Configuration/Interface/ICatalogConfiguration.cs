@@ -69,5 +69,7 @@ namespace Prirenor.Cloud.Catalog.Common.Configuration.Interface
         /// </summary>
         bool UseTypesFromVersion_11_2 { get; set; }
         bool InvokedFromCatalogClient { get; set; }
+        bool UseLocalDataBase { get; }
+        int NumOfRowsToSplitPackage { get; }
     }
 }

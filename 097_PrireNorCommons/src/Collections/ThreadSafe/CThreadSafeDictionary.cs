@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using PrireNor.Commons.Locks;
+using Prirenor.UtilCommon.Locks;
 
 namespace PrireNor.Commons.Collections.ThreadSafe
 {

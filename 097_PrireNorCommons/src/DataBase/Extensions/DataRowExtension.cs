@@ -73,7 +73,7 @@ namespace PrireNor.Commons.DataBase.Extensions
             if (value == System.DBNull.Value)
                 throw new ApplicationException("Get Boolean value in column " + columnName + " is not possible when value is null");
 
-            return ConvertType.To<bool>(value);
+            return (bool)ConvertType.To<bool>(value);
         }
 
         public static int GetIntValue(this DataRow row, Enum columnName)

@@ -4,7 +4,6 @@ using System.Data;
 using System.Linq;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using PrireNor.Commons.DataBase.Generic;
 
 namespace PrireNor.Commons.DataBase.Extensions
 {

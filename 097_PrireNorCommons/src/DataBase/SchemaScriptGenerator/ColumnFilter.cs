@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PrireNor.Commons.DataBase.Model.SchemaScriptGenerator;
 using Prirenor.DA.Defs;
-using PrireNor.Commons.DataBase.SchemaScriptGenerator.Model;
 using Newtonsoft.Json;
 
 namespace PrireNor.Commons.DataBase.SchemaScriptGenerator
@@ -11,7 +10,7 @@ namespace PrireNor.Commons.DataBase.SchemaScriptGenerator
     {
         public static string Getsqlserverdbtype(SColumn input)
         {
-            return Getbtype(input, EProviderType.MsSql);
+            return Getbtype(input, EProviderType.SqlServer);
         }
 
         public static string Getoracledbtype(SColumn input)

@@ -1,5 +1,4 @@
 using System.Text;
-using PrireNor.Commons.DataBase.Generic;
 using PrireNor.Commons.DataBase.Model.SchemaScriptGenerator;
 using PrireNor.Commons.DataBase.SchemaScriptGenerator.DBSqlServer;
 using DotLiquid;
@@ -198,7 +197,7 @@ namespace PrireNor.Commons.DataBase.SchemaScriptGenerator
         /// </summary>
         private string GenerateScriptForIndex(STable schemaTable, SIndex sIndex)
         {
-            if (sIndex.IndexType == IndexType.PrimaryKey)
+            if (sIndex.IndexType == SIndexType.Pk)
             {
                 // The primary key templates read the key from schemaTable, so the table's
                 // Primarykey is overwritten with this index as a side effect before rendering.

@@ -48,7 +48,7 @@ namespace PrireNor.Commons.DataBase.ScriptGenerator
         {
             StringBuilder builder = new StringBuilder();
 
-            if (providerType == EProviderType.MsSql)
+            if (providerType == EProviderType.SqlServer)
             {
                 UpdateForSqlServer(updates, builder);
             }
@@ -85,7 +85,7 @@ namespace PrireNor.Commons.DataBase.ScriptGenerator
                     }
                 }
 
-                builder.Append(GenerateUpdate(EProviderType.MsSql, update).Replace("'" + variableName + "'", variableName));
+                builder.Append(GenerateUpdate(EProviderType.SqlServer, update).Replace("'" + variableName + "'", variableName));
                 builder.Append(";\r\n");
             }
 
@@ -96,7 +96,7 @@ namespace PrireNor.Commons.DataBase.ScriptGenerator
         {
             foreach (Update update in updates)
             {
-                builder.Append(GenerateUpdate(EProviderType.MsSql, update));
+                builder.Append(GenerateUpdate(EProviderType.SqlServer, update));
                 builder.Append(";\r\n");
             }
         }

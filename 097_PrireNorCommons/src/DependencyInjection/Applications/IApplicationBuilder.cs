@@ -1,3 +1,4 @@
+using Prirenor.Injection.Registration;
 namespace PrireNor.Commons.DependencyInjection.Applications
 {
     using System.Collections.Generic;

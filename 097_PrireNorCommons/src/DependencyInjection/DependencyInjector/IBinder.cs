@@ -1,3 +1,7 @@
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
+using Prirenor.Injection.MapFactory;
+using Prirenor.Injection.MapKeys;
 namespace PrireNor.Commons.DependencyInjection.DependencyInjector
 {
     using AssistedInjection.ByConstructor;

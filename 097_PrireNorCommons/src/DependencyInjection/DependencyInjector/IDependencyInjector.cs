@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Registration;
+using PrireNor.Commons.DependencyInjection.Modules;
 
 namespace PrireNor.Commons.DependencyInjection.DependencyInjector
 {

@@ -192,10 +192,10 @@ namespace PrireNor.Commons.Logger.EventLog
 
             // continueOnCapturedContext false keeps the retries off the caller's synchronization
             // context.
-            return policy.ExecuteAndCaptureAsync(() =>
+            return policy.ExecuteAndCaptureAsync(cancellationToken =>
              {
                  return Task.Run(() => EventLogUtilCommons.Write(current, logEntry, EventLogEntryType.Error));
-             }, continueOnCapturedContext: false);
+             }, System.Threading.CancellationToken.None, continueOnCapturedContext: false);
 
         }
 
@@ -230,10 +230,10 @@ namespace PrireNor.Commons.Logger.EventLog
                         currentType = entryTypes[attempt]();
                     });
 
-            return policy.ExecuteAndCaptureAsync(() =>
+            return policy.ExecuteAndCaptureAsync(cancellationToken =>
             {
                 return Task.Run(() => EventLogUtilCommons.Write(currentevent, logEntry, currentType));
-            }, continueOnCapturedContext: false);
+            }, System.Threading.CancellationToken.None, continueOnCapturedContext: false);
         }
 
         public Task WriteEntryServiceInEventLogAsync(string serviceName, string logEntry, EventLogEntryType entryType)
@@ -267,10 +267,10 @@ namespace PrireNor.Commons.Logger.EventLog
                         currentType = entryTypes[attempt]();
                     });
 
-            return policy.ExecuteAndCaptureAsync(() =>
+            return policy.ExecuteAndCaptureAsync(cancellationToken =>
             {
                 return Task.Run(() => EventLogUtilCommons.Write(currentevent, logEntry, currentType));
-            }, continueOnCapturedContext: false);
+            }, System.Threading.CancellationToken.None, continueOnCapturedContext: false);
         }
     }
 }

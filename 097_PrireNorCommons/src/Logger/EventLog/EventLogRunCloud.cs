@@ -1,5 +1,5 @@
-using Prirenor.Trace.CloudLog;
-using Prirenor.Trace.CloudLog.Models;
+using Prirenor.UtilCommon.Logger.CloudTrace;
+using Prirenor.UtilCommon.Logger.CloudLog.Models;
 using PrireNor.Commons.Logger.EventLogCore;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;

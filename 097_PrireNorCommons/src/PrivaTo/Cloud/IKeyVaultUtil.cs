@@ -10,6 +10,6 @@ namespace PrivaTo.Cloud
         /// <summary>
         /// The readSettings argument controls whether settings are read while looking up the key.
         /// </summary>
-        Task<string> GetKey(string vaultUrl, string vaultKey, bool readSettings);
+        Task<string> GetKey(string vaultUrl, string vaultKey, bool readSettings = true);
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Registration;
+using PrireNor.Commons.DependencyInjection.Modules;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByConstructor;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByMethod;
 
@@ -44,7 +44,7 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.Implementation
         /// Registers an initializer type with its provider; TInitializer must be a class
         /// implementing IAssistedInjectionInitializer.
         /// </summary>
-        IDependencyInjectorInternal RegisterAssistedInjectionInitializer<TInitializer>(AssistedInitializerProvider initializerProvider) where TInitializer : class, Prirenor.Injection.AssistedFactory.IAssistedInjectionInitializer;
+        IDependencyInjectorInternal RegisterAssistedInjectionInitializer<TInitializer>(AssistedInitializerProvider initializerProvider) where TInitializer : class, IAssistedInjectionInitializer;
         IDependencyInjectorInternal RegisterAssistedInjectionInitializer(Type initializerType, AssistedInitializerProvider initializerProvider);
 
         T Resolve<T>();

@@ -9,11 +9,10 @@ using PrireNor.Commons.DependencyInjection.DependencyInjector.Attributes;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.MapAssistedFactories;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.MapProviders;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.AssistedFactory;
 using Prirenor.Injection.MapAssistedFactory;
 using Prirenor.Injection.MapFactory;
 using Prirenor.Injection.MapKeys;
-using Prirenor.Injection.Registration;
+using PrireNor.Commons.DependencyInjection.Modules;
 using Prirenor.UtilCommon;
 
 namespace PrireNor.Commons.DependencyInjection.DependencyInjector.Implementation

@@ -7,7 +7,6 @@ using System.Collections.Generic;
 
 using Prirenor.UtilCommon;
 
-using Castle.Core.Interceptor;
 using Castle.DynamicProxy;
 
 using Prirenor.Injection.MapFactory;

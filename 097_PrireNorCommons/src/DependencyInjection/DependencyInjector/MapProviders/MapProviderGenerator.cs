@@ -7,7 +7,6 @@ using System.Reflection;
 using PrireNor.Commons.Collections;
 using Prirenor.Injection.Attributes;
 using Prirenor.UtilCommon;
-using Castle.Core.Interceptor;
 using Castle.DynamicProxy;
 
 namespace PrireNor.Commons.DependencyInjection.DependencyInjector.MapProviders

@@ -17,7 +17,7 @@ namespace PrireNor.Commons.Encrypt.Implementation.CryptographyOptions
         }     
         public override string DecryptData(string data)
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IPasswordCryptographyService>.Service.Decrypt(data);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IPasswordCryptographyService>.Service.Decrypt(data);
         }
         public override byte[] DecryptData(byte[] data)
         {
@@ -26,7 +26,7 @@ namespace PrireNor.Commons.Encrypt.Implementation.CryptographyOptions
 
         public override string EncryptData(string data)
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IPasswordCryptographyService>.Service.Encrypt(data);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IPasswordCryptographyService>.Service.Encrypt(data);
         }
 
         public override byte[] EncryptData(byte[] data)

@@ -7,7 +7,6 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Injection.MapAssistedFactory;
 using PrireNor.Commons.Collections;
 using Prirenor.UtilCommon;
-using Castle.Core.Interceptor;
 using Castle.DynamicProxy;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.Utils;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.Implementation;

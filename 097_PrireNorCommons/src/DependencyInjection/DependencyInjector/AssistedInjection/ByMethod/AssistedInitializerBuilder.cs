@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Prirenor.Injection.AssistedFactory;
+using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByMethod;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.Utils;
 using Prirenor.UtilCommon;
 

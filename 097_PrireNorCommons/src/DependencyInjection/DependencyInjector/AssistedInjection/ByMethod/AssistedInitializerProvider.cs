@@ -5,10 +5,9 @@ using System.Reflection;
 using PrireNor.Commons.Collections;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.Utils;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.Implementation;
-using Castle.Core.Interceptor;
 using Castle.DynamicProxy;
 using Prirenor.Injection;
-using Prirenor.Injection.AssistedFactory;
+using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByMethod;
 using Prirenor.Injection.Attributes;
 using Prirenor.UtilCommon;
 

@@ -149,15 +149,15 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInject
         {
             switch (attribute.FactoryType)
             {
-                case AssistedFactoryType.Concrete:
+                case AssistedFactoryType.ConcreteFactory:
                     return Create(attribute.ConcreteFactoryInfo.ImplementationType);
-                case AssistedFactoryType.Base:
+                case AssistedFactoryType.BaseFactoryData:
                     return Create(attribute.BaseFactoryInfo.BaseType);
-                case AssistedFactoryType.AnnotatedClass:
+                case AssistedFactoryType.AnnotatedClassInterfaceFactoryData:
                     return Create(
                         attribute.AnnotatedClassInterfaceFactoryInfo.BaseType,
                         attribute.AnnotatedClassInterfaceFactoryInfo.AnnotationType);
-                case AssistedFactoryType.AnnotatedInstance:
+                case AssistedFactoryType.AnnotatedInstanceInterfaceFactoryData:
                     return Create(
                         attribute.AnnotatedInstanceInterfaceFactoryInfo.BaseType,
                         attribute.AnnotatedInstanceInterfaceFactoryInfo.AnnotationInstance);
@@ -174,15 +174,15 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInject
         {
             switch (attribute.FactoryType)
             {
-                case AssistedFactoryType.Concrete:
+                case AssistedFactoryType.ConcreteFactory:
                     return Create(attribute.ConcreteFactoryInfo.ImplementationType);
-                case AssistedFactoryType.Base:
+                case AssistedFactoryType.BaseFactoryData:
                     return Create(attribute.BaseFactoryInfo.BaseType);
-                case AssistedFactoryType.AnnotatedClass:
+                case AssistedFactoryType.AnnotatedClassInterfaceFactoryData:
                     return Create(
                         attribute.AnnotatedClassInterfaceFactoryInfo.BaseType,
                         attribute.AnnotatedClassInterfaceFactoryInfo.AnnotationType);
-                case AssistedFactoryType.AnnotatedInstance:
+                case AssistedFactoryType.AnnotatedInstanceInterfaceFactoryData:
                     return Create(
                         attribute.AnnotatedInstanceInterfaceFactoryInfo.BaseType,
                         attribute.AnnotatedInstanceInterfaceFactoryInfo.AnnotationInstance);
@@ -199,13 +199,13 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInject
         {
             switch (attribute.FactoryType)
             {
-                case AssistedFactoryType.Concrete:
+                case AssistedFactoryType.ConcreteFactory:
                     return attribute.ConcreteFactoryInfo.ImplementationType;
-                case AssistedFactoryType.Base:
+                case AssistedFactoryType.BaseFactoryData:
                     return attribute.BaseFactoryInfo.ImplementationType;
-                case AssistedFactoryType.AnnotatedClass:
+                case AssistedFactoryType.AnnotatedClassInterfaceFactoryData:
                     return attribute.AnnotatedClassInterfaceFactoryInfo.ImplementationType;
-                case AssistedFactoryType.AnnotatedInstance:
+                case AssistedFactoryType.AnnotatedInstanceInterfaceFactoryData:
                     return attribute.AnnotatedInstanceInterfaceFactoryInfo.ImplementationType;
             }
 
@@ -216,13 +216,13 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInject
         {
             switch (attribute.FactoryType)
             {
-                case AssistedFactoryType.Concrete:
+                case AssistedFactoryType.ConcreteFactory:
                     return attribute.ConcreteFactoryInfo.ImplementationType;
-                case AssistedFactoryType.Base:
+                case AssistedFactoryType.BaseFactoryData:
                     return attribute.BaseFactoryInfo.ImplementationType;
-                case AssistedFactoryType.AnnotatedClass:
+                case AssistedFactoryType.AnnotatedClassInterfaceFactoryData:
                     return attribute.AnnotatedClassInterfaceFactoryInfo.ImplementationType;
-                case AssistedFactoryType.AnnotatedInstance:
+                case AssistedFactoryType.AnnotatedInstanceInterfaceFactoryData:
                     return attribute.AnnotatedInstanceInterfaceFactoryInfo.ImplementationType;
             }
 

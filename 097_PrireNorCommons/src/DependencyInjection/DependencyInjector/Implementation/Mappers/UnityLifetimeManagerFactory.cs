@@ -45,7 +45,7 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.Implementation
                                                          {
                                                              new ConcreteType() {EnumType = LifetimeScopeType.Transient, ClassType = typeof(TransientLifetimeManager)},
                                                              new ConcreteType() {EnumType = LifetimeScopeType.Singleton, ClassType = typeof(ContainerControlledLifetimeManager)},
-                                                             new ConcreteType() {EnumType = LifetimeScopeType.Available, ClassType = typeof(ExternallyControlledLifetimeManager)}
+                                                             new ConcreteType() {EnumType = LifetimeScopeType.ExternallyControlled, ClassType = typeof(ExternallyControlledLifetimeManager)}
                                                          };
             // Checked at construction so a wrong mapping fails at once, not at the first resolve.
             if (!types.TrueForAll(concreteType => typeof(LifetimeManager).IsAssignableFrom(concreteType.ClassType))) throw new InvalidCastException("All lifetime managers types must extends LifetimeManager");

@@ -1,4 +1,3 @@
-using PrireNor.Commons.SecurityServices.Client;
 using PrireNor.Commons.CryptographyServices;
 using System.Security.Cryptography;
 

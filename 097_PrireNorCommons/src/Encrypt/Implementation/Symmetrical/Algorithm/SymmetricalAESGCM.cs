@@ -2,7 +2,6 @@ using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Crypto.Engines;
 using Org.BouncyCastle.Security;
-using PrireNor.Commons.SecurityServices.Client;
 using PrireNor.Commons.CryptographyServices;
 using Prirenor.Catalog.Interfaces;
 using System;

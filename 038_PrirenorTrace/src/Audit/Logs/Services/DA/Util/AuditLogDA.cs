@@ -33,15 +33,15 @@ VALUES     (Newid(),
             // The using block disposes the provider even if RunQuery throws.
             using (IDataProvider provider = CDatabaseFactory.getDatabaseFactory().createDataProvider())
             {
-                AddStringParameter(provider, CLIENT_PARAM, EDataType.typeString, 100, log.Client);
+                AddStringParameter(provider, CLIENT_PARAM, EDataType.VarChar, 100, log.Client);
 
-                provider.AddParameter(ID_EVENT_TYPE_PARAM, EDataType.typeInt, 0, log.EventType);
-                provider.AddParameter(ID_EVENT_SUBTYPE_PARAM, EDataType.typeInt, 0, log.EventSubType);
+                provider.AddParameter(ID_EVENT_TYPE_PARAM, EDataType.Int, 0, log.EventType);
+                provider.AddParameter(ID_EVENT_SUBTYPE_PARAM, EDataType.Int, 0, log.EventSubType);
 
-                AddStringParameter(provider, CONTENT_PARAM, EDataType.typeString, 4000, log.EventContent);
-                AddStringParameter(provider, USERNAME_PARAM, EDataType.typeText, 100, log.Username);
-                AddStringParameter(provider, DOMAIN_PARAM, EDataType.typeText, 25, log.Domain);
-                provider.AddParameter(CREATION_DATE_PARAM, EDataType.typeDatetime, 0, log.Date);
+                AddStringParameter(provider, CONTENT_PARAM, EDataType.VarChar, 4000, log.EventContent);
+                AddStringParameter(provider, USERNAME_PARAM, EDataType.Text, 100, log.Username);
+                AddStringParameter(provider, DOMAIN_PARAM, EDataType.Text, 25, log.Domain);
+                provider.AddParameter(CREATION_DATE_PARAM, EDataType.DateTime, 0, log.Date);
 
                 provider.RunQuery(INSERT_QUERY);
             }
