@@ -3,6 +3,7 @@ using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.ServiceLocator;
 using Hangfire;
+using Prirenor.Scheduler.Framework.Hangfire;
 
 namespace Prirenor.Scheduler.Framework
 {

@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Hangfire;
+using Prirenor.Scheduler.Framework.Hangfire;
 
 namespace Prirenor.Scheduler.Framework
 {

@@ -24,10 +24,9 @@ namespace Prirenor.Scheduler.Framework
             var cron = "";
             switch (schedule.SchType)
             {
-                case SchType.MINUTES: //MINUTES
-                case SchType.HOURS: //HOURS				
+                case SchType.None: //MINUTES, HOURS: no cron
                     break;
-                case SchType.DAYS: //DAY
+                case SchType.Daily: //DAY
                     if (schedule.Ocurrs.HasValue && schedule.Ocurrs > 0)
                     {
                         cron = schedule.StartDate.HasValue
@@ -39,7 +38,7 @@ namespace Prirenor.Scheduler.Framework
                         cron = Cron.Daily(schedule.SynchUnit.Value);
                     }
                     break;
-                case SchType.WEEKS: //WEEK
+                case SchType.Weekly: //WEEK
                     if (schedule.StartDate.HasValue)
                     {
                         cron = $"{ schedule.StartDate.Value.Minute} { schedule.StartDate.Value.Hour } */{schedule.Ocurrs * 7} * *";
@@ -49,7 +48,7 @@ namespace Prirenor.Scheduler.Framework
                         cron = $"0 0 */{schedule.Ocurrs * 7} * *";
                     }
                     break;
-                case SchType.MONTHS://MONTH
+                case SchType.Monthly://MONTH
                     if (schedule.StartDate.HasValue)
                     {
                         cron = $"{ schedule.StartDate.Value.Minute} { schedule.StartDate.Value.Hour } { schedule.StartDate.Value.Day} */{schedule.Ocurrs} *";
@@ -59,12 +58,12 @@ namespace Prirenor.Scheduler.Framework
                         cron = $"0 0 1 */{schedule.Ocurrs} *";
                     }
                     break;
-                case SchType.YEARS: //YEAR
+                case SchType.Hourly: //HOUR
                     cron = schedule.StartDate.HasValue
                         ? $"{ schedule.StartDate.Value.Minute} */{schedule.Ocurrs} * * *"
                         : $"0 */{schedule.Ocurrs} * * *";
                     break;
-                case SchType.SECONDS: //SECOND
+                case SchType.Minutely: //MINUTE
                     cron = $"*/{schedule.Ocurrs} * * * *";
                     break;
             }

@@ -26,15 +26,15 @@ namespace Prirenor.Scheduler.Framework
         {
             switch (priority)
             {
-                case TaskPriority.HIGH:
+                case TaskPriority.High:
                     return Queues[0];
-                case TaskPriority.ABOVE_NORMAL:
+                case TaskPriority.AboveNormal:
                     return Queues[1];
-                case TaskPriority.NORMAL:
+                case TaskPriority.Normal:
                     return Queues[2];
-                case TaskPriority.BELOW_NORMAL:
+                case TaskPriority.BelowNormal:
                     return Queues[3];
-                case TaskPriority.LOW:
+                case TaskPriority.Low:
                     return Queues[4];
                 default:
                     return Queues[5];

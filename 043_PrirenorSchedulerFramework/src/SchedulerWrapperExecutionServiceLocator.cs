@@ -1,4 +1,5 @@
 using Prirenor.Injection.ServiceLocator;
+using Prirenor.Scheduler.Framework.Hangfire;
 
 namespace Prirenor.Scheduler.Framework
 {

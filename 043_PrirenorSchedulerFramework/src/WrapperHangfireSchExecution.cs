@@ -6,6 +6,7 @@ using Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata.Configuration;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using Hangfire;
+using Prirenor.Scheduler.Framework.Hangfire;
 
 namespace Prirenor.Scheduler.Framework
 {

@@ -156,7 +156,7 @@ namespace Prirenor.Scheduler.Framework.Hangfire
         /// <returns>true if the database type is Oracle</returns>
         private static bool IsOracle()
         {
-            return CDatabaseFactory.getDatabaseFactory().createDataProvider().ProviderType == Prirenor.DA.Defs.EProviderType.eOracle;
+            return CDatabaseFactory.getDatabaseFactory().createDataProvider().ProviderType == Prirenor.DA.Defs.EProviderType.Oracle;
         }
 
         /// <summary>
@@ -170,7 +170,7 @@ namespace Prirenor.Scheduler.Framework.Hangfire
             {
                 const string getSqlRetryCount = @"select ""Value"" from ""Hangfire_JobParameter"" where ""JobId"" = @jobId and ""Name"" = 'RetryCount' ORDER BY ""Id"" DESC ";
 
-                dp.AddParameter("@jobId", Prirenor.DA.Defs.EDataType.eInt, 0, jobId);
+                dp.AddParameter("@jobId", Prirenor.DA.Defs.EDataType.Int, 0, jobId);
                 var result = dp.RunQueryScalar(getSqlRetryCount);
 
                 if (result == null || result == DBNull.Value)
@@ -200,15 +200,15 @@ namespace Prirenor.Scheduler.Framework.Hangfire
                 string insertQuery = $@" INSERT INTO ""Hangfire_JobParameter"" (""Id"", ""Name"", ""Value"", ""JobId"") VALUES (hibernate_sequence.nextval, '{name}', '{value}', {jobId}) ";
 
 
-                dp.AddParameter("mvalue", Prirenor.DA.Defs.EDataType.eString, value.Length, value);
-                dp.AddParameter("mjobId", Prirenor.DA.Defs.EDataType.eInt, 0, jobId);
-                dp.AddParameter("mname", Prirenor.DA.Defs.EDataType.eString, name.Length, name);
+                dp.AddParameter("mvalue", Prirenor.DA.Defs.EDataType.VarChar, value.Length, value);
+                dp.AddParameter("mjobId", Prirenor.DA.Defs.EDataType.Int, 0, jobId);
+                dp.AddParameter("mname", Prirenor.DA.Defs.EDataType.VarChar, name.Length, name);
 
                 if (dp.ExecuteQuery(updateQuery) <= 0)
                 {
-                    dp.AddParameter("mvalue", Prirenor.DA.Defs.EDataType.eString, value.Length, value);
-                    dp.AddParameter("mjobId", Prirenor.DA.Defs.EDataType.eInt, 0, jobId);
-                    dp.AddParameter("mname", Prirenor.DA.Defs.EDataType.eString, name.Length, name);
+                    dp.AddParameter("mvalue", Prirenor.DA.Defs.EDataType.VarChar, value.Length, value);
+                    dp.AddParameter("mjobId", Prirenor.DA.Defs.EDataType.Int, 0, jobId);
+                    dp.AddParameter("mname", Prirenor.DA.Defs.EDataType.VarChar, name.Length, name);
                     dp.ExecuteQuery(insertQuery);
                 }
             }

@@ -1,6 +1,7 @@
 using Prirenor.DA;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using Hangfire;
+using Hangfire.Storage;
 using System;
 
 namespace Prirenor.Scheduler.Framework.Hangfire

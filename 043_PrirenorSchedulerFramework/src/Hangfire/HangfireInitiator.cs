@@ -23,7 +23,7 @@ namespace Prirenor.Scheduler.Framework.Hangfire
                 {
                     schedulerDBConnection = CConfiguration.DefaultConfiguration.GetSpecialDBConfForSchedulerQueue().ConnectionString;
                 }
-                if (CConfiguration.DefaultConfiguration.ProviderType == Prirenor.DA.Defs.EProviderType.eOracle)
+                if (CConfiguration.DefaultConfiguration.ProviderType == Prirenor.DA.Defs.EProviderType.Oracle)
                 {
                     var storageOptions = new FluentNHibernateStorageOptions
                     {

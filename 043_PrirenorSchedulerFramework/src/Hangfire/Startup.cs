@@ -1,11 +1,11 @@
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata.Configuration;
 using Prirenor.Settings;
-using Hangfire;
+using DashboardOptions = Hangfire.DashboardOptions; // only this: Hangfire's UseHangfireDashboard takes the real (unserved) Owin's IAppBuilder; stubs/Owin mounts it
 using Hangfire.Dashboard;
-using Microsoft.Owin;
 using Owin;
 
 namespace Prirenor.Scheduler.Framework.Hangfire

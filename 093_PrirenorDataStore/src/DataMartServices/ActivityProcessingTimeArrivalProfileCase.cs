@@ -65,7 +65,7 @@ namespace Prirenor.DataStore.DataMartServices
             // the range, e.g. a To of 2 March gives a bound of 3 March 00:00.
             var dateTo = Convert.ToDateTime(parameters.TimeLapse.To, CultureInfo.InvariantCulture).AddDays(1);
 
-            sentence.Params.Add(new QueryParam("@processGuid", EDataType.Long, 36, processUUID));
+            sentence.Params.Add(new QueryParam("@processGuid", EDataType.Guid, 36, processUUID));
             sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
             sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 

@@ -60,7 +60,7 @@ namespace Prirenor.DataStore.DataMartServices
             // Adding one day makes the chosen To date count as a whole day.
             var dateTo = Convert.ToDateTime(parameters.TimeLapse.To, CultureInfo.InvariantCulture).AddDays(1);
 
-            sentence.Params.Add(new QueryParam("@taskGuid", EDataType.Long, 36, taskGuid));
+            sentence.Params.Add(new QueryParam("@taskGuid", EDataType.Guid, 36, taskGuid));
             sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
             sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 

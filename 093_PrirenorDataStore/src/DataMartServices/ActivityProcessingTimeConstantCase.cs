@@ -1,4 +1,3 @@
-using Prirenor.DataStore.Calculations.Processing.Common;
 using System;
 using System.Data;
 using System.Globalization;
@@ -45,9 +44,9 @@ namespace Prirenor.DataStore.DataMartServices
             DateTime dateFrom = Convert.ToDateTime(filter.TimeLapse.From, CultureInfo.InvariantCulture);
             DateTime dateTo = Convert.ToDateTime(filter.TimeLapse.To, CultureInfo.InvariantCulture).AddDays(1);
 
-            query.Params.Add(new QueryParam("@processGuid", Prirenor.DA.Defs.EDataType.GuidStringType, 36, processGuid));
-            query.Params.Add(new QueryParam("@dateFrom", Prirenor.DA.Defs.EDataType.DateTimeType, 8, dateFrom));
-            query.Params.Add(new QueryParam("@dateTo", Prirenor.DA.Defs.EDataType.DateTimeType, 8, dateTo));
+            query.Params.Add(new QueryParam("@processGuid", Prirenor.DA.Defs.EDataType.Guid, 36, processGuid));
+            query.Params.Add(new QueryParam("@dateFrom", Prirenor.DA.Defs.EDataType.DateTime, 8, dateFrom));
+            query.Params.Add(new QueryParam("@dateTo", Prirenor.DA.Defs.EDataType.DateTime, 8, dateTo));
 
             return query;
         }

@@ -56,7 +56,7 @@ namespace Prirenor.DataStore.DataMartServices
             var dateFrom = Convert.ToDateTime(parameters.TimeLapse.From, CultureInfo.InvariantCulture);
             var dateTo = Convert.ToDateTime(parameters.TimeLapse.To, CultureInfo.InvariantCulture).AddDays(1);
 
-            sentence.Params.Add(new QueryParam("@taskGuid", EDataType.Long, 36, taskGuid));
+            sentence.Params.Add(new QueryParam("@taskGuid", EDataType.Guid, 36, taskGuid));
             sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
             sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 

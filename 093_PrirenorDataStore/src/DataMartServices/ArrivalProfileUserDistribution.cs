@@ -37,9 +37,9 @@ internal class ArrivalProfileUserDistribution : ParameterBase, IParameterSolver
         var dateFrom = Convert.ToDateTime(userDistribution.TimeLapse.From, CultureInfo.InvariantCulture);
         // One day is added so a "to" date covers its whole day under the strict less-than filter.
         var dateTo = Convert.ToDateTime(userDistribution.TimeLapse.To, CultureInfo.InvariantCulture).AddDays(1);
-        query.Params.Add(new QueryParam("@processGuid", Prirenor.DA.Defs.EDataType.UniqueIdentifier, 36, idProcess));
-        query.Params.Add(new QueryParam("@dateFrom", Prirenor.DA.Defs.EDataType.Datetime, 8, dateFrom));
-        query.Params.Add(new QueryParam("@dateTo", Prirenor.DA.Defs.EDataType.Datetime, 8, dateTo));
+        query.Params.Add(new QueryParam("@processGuid", Prirenor.DA.Defs.EDataType.Guid, 36, idProcess));
+        query.Params.Add(new QueryParam("@dateFrom", Prirenor.DA.Defs.EDataType.DateTime, 8, dateFrom));
+        query.Params.Add(new QueryParam("@dateTo", Prirenor.DA.Defs.EDataType.DateTime, 8, dateTo));
         return query;
     }
 

@@ -1,6 +1,4 @@
 using Prirenor.DA;
-using Prirenor.DA.Query;
-using Prirenor.DA.Services;
 using Prirenor.DataStore.WorkingTimeSchema;
 using Newtonsoft.Json;
 

@@ -1,6 +1,4 @@
 using Prirenor.DA;
-using Prirenor.DA.Query;
-using Prirenor.DA.Services;
 
 namespace Prirenor.DataStore.DataMartServices
 {

@@ -39,9 +39,9 @@ internal class SampleArrivalProfileUserDistribution : ParameterBase, IParameterS
         // Adding one day makes the end date inclusive: a "to" of 2020-01-31 becomes midnight of
         // 2020-02-01, matched with a strict less-than.
         var dateTo = Convert.ToDateTime(userDistribution.TimeLapse.To, CultureInfo.InvariantCulture).AddDays(1);
-        query.Params.Add(new QueryParam("@processGuid", Prirenor.DA.Defs.EDataType.UniqueIdentifier, 36, idProcess));
-        query.Params.Add(new QueryParam("@dateFrom", Prirenor.DA.Defs.EDataType.Datetime, 8, dateFrom));
-        query.Params.Add(new QueryParam("@dateTo", Prirenor.DA.Defs.EDataType.Datetime, 8, dateTo));
+        query.Params.Add(new QueryParam("@processGuid", Prirenor.DA.Defs.EDataType.Guid, 36, idProcess));
+        query.Params.Add(new QueryParam("@dateFrom", Prirenor.DA.Defs.EDataType.DateTime, 8, dateFrom));
+        query.Params.Add(new QueryParam("@dateTo", Prirenor.DA.Defs.EDataType.DateTime, 8, dateTo));
         return query;
     }
 

@@ -58,7 +58,7 @@ namespace Prirenor.DataStore.DataMartServices
             // One day is added so records ending during the chosen last day are included.
             var dateTo = Convert.ToDateTime(parameters.TimeLapse.To, CultureInfo.InvariantCulture).AddDays(1);
 
-            sentence.Params.Add(new QueryParam("@userGuid", EDataType.Long, 36, userGuid));
+            sentence.Params.Add(new QueryParam("@userGuid", EDataType.Guid, 36, userGuid));
             sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
             sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 

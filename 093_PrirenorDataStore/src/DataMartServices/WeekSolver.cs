@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Data;
 
 namespace Prirenor.DataStore.DataMartServices
 {
@@ -11,6 +13,16 @@ namespace Prirenor.DataStore.DataMartServices
         public double GetTimeRangeOcurrences(DateTime dateFrom, DateTime dateTo)
         {
             return (dateTo - dateFrom).TotalDays / 7d;
+        }
+
+        public List<GroupModel> GetGroupedDataCount(DataTable data, DateTime dateFrom, DateTime dateTo, string dateColumnName)
+        {
+            throw new NotImplementedException();
+        }
+
+        public List<GroupModel> GetGroupedDataAverage(DataTable data, DateTime dateFrom, DateTime dateTo, string columnName, string avgTargetColumn)
+        {
+            throw new NotImplementedException();
         }
     }
 }

@@ -22,10 +22,10 @@ namespace Prirenor.DataStore.ExtendData
                 StringComparison.
                 InvariantCultureIgnoreCase))
             {
-                return EProviderType.ptSQLLatest;
+                return EProviderType.MSSqlClient;
             }
 
-            return EProviderType.ptOracle;
+            return EProviderType.Oracle;
         }
 
         private DA.CConfiguration BuildConfiguration(ConfigurationSet configurationSet)

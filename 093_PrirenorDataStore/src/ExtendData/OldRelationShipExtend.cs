@@ -103,7 +103,7 @@ namespace Prirenor.DataStore.ExtendData
                             var column = data.Columns[columnIndex];
                             if(UtilCommons.IsNull(data.Rows[i][column.ColumnName]))
                             {
-                                target.AddParameter(parameters[columnIndex], Prirenor.DA.Defs.EDataType.dtString, 0, System.DBNull.Value);
+                                target.AddParameter(parameters[columnIndex], Prirenor.DA.Defs.EDataType.VarChar, 0, System.DBNull.Value);
                                 continue;
                             }
                             target.AddParameter(parameters[columnIndex], data.Rows[i][column.ColumnName]);

@@ -144,7 +144,7 @@ namespace Prirenor.DataStore.ExtendData
                         var column = data.Columns[columnIndex];
                         if (UtilCommons.IsNull(data.Rows[i][column.ColumnName]))
                         {
-                            target.AddParameter(parameters[columnIndex], EDataType.dtString, 0, DBNull.Value);
+                            target.AddParameter(parameters[columnIndex], EDataType.VarChar, 0, DBNull.Value);
                             continue;
                         }
                         target.AddParameter(parameters[columnIndex], data.Rows[i][column.ColumnName]);

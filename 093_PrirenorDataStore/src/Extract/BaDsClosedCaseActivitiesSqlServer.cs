@@ -1,5 +1,4 @@
 using Prirenor.DA;
-using Prirenor.DA.Queries.StoreProcedures;
 using System.Globalization;
 using Prirenor.DataStore.WorkingTimeSchema;
 using System;

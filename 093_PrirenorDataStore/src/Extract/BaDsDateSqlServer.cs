@@ -1,5 +1,4 @@
 using Prirenor.DA;
-using Prirenor.DA.Queries.StoreProcedures;
 
 
 namespace Prirenor.DataStore.Extract

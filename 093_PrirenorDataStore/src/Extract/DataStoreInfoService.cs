@@ -27,7 +27,7 @@ namespace Prirenor.DataStore.Extract
 		{
 			// Updates every row of DataStoreInfo and stamps it with the server time from GETDATE.
 			IDataProvider provider = CDatabaseFactory.getDatabaseFactory().createDataProvider(configuration);
-			provider.AddParameter("@isFullExtraction", EDataType.Bool, 0, isFullExtract);
+			provider.AddParameter("@isFullExtraction", EDataType.Boolean, 0, isFullExtract);
 			provider.RunQuery("UPDATE DataStoreInfo SET isFullExtraction = @isFullExtraction, lastExtractionDate = GETDATE()");
 		}
 	}

@@ -2,7 +2,7 @@ using Prirenor.Injection.Attributes;
 
 namespace Prirenor.DataStore.Extract
 {
-	[DefaultLifetimeScope(LifetimeScopeType.PerGraph)]
+	[DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
 	public class DatamartExtractKey
 	{
 		

@@ -1,5 +1,4 @@
 using Prirenor.DA;
-using Prirenor.DA.Query;
 
 namespace Prirenor.DataStore.Extract
 {

@@ -6,7 +6,7 @@ using Prirenor.Injection.Factories;
 
 namespace Prirenor.DataStore.Extract
 {
-	[DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerGraph)]
+	[DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
 	internal class ExtractFacadeFactoryKeyTypeMapping : FactoryBase<EProviderType, IExtractFacade>, IExtractFacadeFactory
 	{
 		public ExtractFacadeFactoryKeyTypeMapping(IDependencyInjector injector) : base(injector)

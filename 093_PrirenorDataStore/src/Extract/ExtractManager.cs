@@ -5,7 +5,7 @@ using Prirenor.Injection.Factories;
 
 namespace Prirenor.DataStore.Extract
 {
-	[DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerGraph)]
+	[DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
 	public class ExtractManager : IExtractManager
 	{
 		readonly IExtractFacadeFactory _extractFacadeFactory;

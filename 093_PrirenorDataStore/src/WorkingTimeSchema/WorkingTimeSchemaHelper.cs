@@ -66,7 +66,7 @@ namespace Prirenor.DataStore.WorkingTimeSchema
                     CDataServiceFactory.getDatabaseFactory().createDataProvider(dbConfig))
             {
                 // Search options from database
-                dataProvider.AddParameter("@id", EDataType.Integer, 4, id);
+                dataProvider.AddParameter("@id", EDataType.Int, 4, id);
                 return dataProvider.RunQuery("SELECT idWorkingTimeData,       idWorkingTimeSchema,       weekDay,       isWorking,       fromDate,       toDate,       guidWorkingTimeData,       dplyWorkingTimeData,       fromTime1,       toTime1,       fromTime2,       toTime2,       fromTime3,       toTime3,       fromTime4,       toTime4,       fromTime5,       toTime5 FROM WORKINGTIMEDATA WHERE idWorkingTimeSchema = @id ORDER BY SIGN(weekday) desc, weekday", "TABLE").Tables["TABLE"];
             }
         }
@@ -83,7 +83,7 @@ namespace Prirenor.DataStore.WorkingTimeSchema
 
             using (dataProvider)
             {
-                dataProvider.AddParameter("@id", EDataType.Integer, 4, id); // Search options from database
+                dataProvider.AddParameter("@id", EDataType.Int, 4, id); // Search options from database
                 dtHolidaySchema = dataProvider.RunQuery("SELECT idHoliday, holidayDate, idHolidaySchema FROM HOLIDAYSET WHERE HOLIDAYSET.idHolidaySchema = @id", "TABLE").Tables["TABLE"];
             }
 

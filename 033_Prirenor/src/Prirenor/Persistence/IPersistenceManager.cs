@@ -5,7 +5,6 @@ using System.Linq;
 
 
 using Prirenor.Expression.Util;
-using Prirenor.Expression.Runtime;
 
 using Prirenor.Persistence.Parameter;
 using Prirenor.DA;

@@ -7,6 +7,7 @@ using Prirenor.DA.Defs;
 using Prirenor.DA.Exceptions;
 using Prirenor.Expression.Exceptions;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.Persistence;
 using Prirenor.Persistence.Cache;
@@ -205,7 +206,7 @@ namespace Prirenor.Persistence
                 connection = CDatabaseFactory.getDatabaseFactory().createDataProvider(DatabaseConfiguration);
 
                 // Create Query
-                string sql = this._queryCache.Get(QueryCache.LOAD_QUERY_KEY, type);
+                string sql = this._queryCache.Get(EQueryType.Load, type);
                 if (sql == null)
                 {
                     string sTableName = ReflectionUtil.Instance.GetTableName(type);
@@ -222,7 +223,7 @@ namespace Prirenor.Persistence
                     }
 
                     sql = string.Format("SELECT {0} FROM {1} WHERE {2} = @key", selectColumns, sTableName, keyColumn);
-                    this._queryCache.Add(QueryCache.LOAD_QUERY_KEY, type, sql);
+                    this._queryCache.Add(EQueryType.Load, type, sql);
                 }
 
                 // The parameter's data type is suggested from the runtime type of id, so an int
@@ -306,7 +307,7 @@ namespace Prirenor.Persistence
                 connection = CDatabaseFactory.getDatabaseFactory().createDataProvider(DatabaseConfiguration);
 
                 // Create Query
-                string sql = _queryCache.Get(QueryCache.GUID_LOAD_QUERY_KEY, type);
+                string sql = _queryCache.Get(EQueryType.LoadByGuid, type);
                 if (sql == null)
                 {
                     string sTableName = ReflectionUtil.Instance.GetTableName(type);
@@ -314,7 +315,7 @@ namespace Prirenor.Persistence
                     string columns = ReflectionUtil.Instance.GetAllColumns(type, false, false);
 
                     sql = string.Format("SELECT {0} FROM {1} WHERE {2} = @guid", columns, sTableName, keyColumn);
-                    _queryCache.Add(QueryCache.GUID_LOAD_QUERY_KEY, type, sql);
+                    _queryCache.Add(EQueryType.LoadByGuid, type, sql);
                 }
 
                 // The guid is always bound as EDataType.Guid, whatever the column type is.
@@ -509,7 +510,7 @@ namespace Prirenor.Persistence
                 bool isIdentity = ReflectionUtil.Instance.IsIdentity(type);
                 string sKeyColumn = ReflectionUtil.Instance.GetKeyColumn(type);
 
-                string sql = _queryCache.Get(QueryCache.INSERT_QUERY_KEY, type);
+                string sql = _queryCache.Get(EQueryType.Create, type);
                 if (sql == null)
                 {
 
@@ -519,7 +520,7 @@ namespace Prirenor.Persistence
                     string sParameterNames = ReflectionUtil.Instance.GetParameterNames(type, isIdentity);
 
                     sql = string.Format("INSERT INTO {0} ({1}) VALUES({2})", sTableName, sColumnNames, sParameterNames);
-                    _queryCache.Add(QueryCache.INSERT_QUERY_KEY, type, sql);
+                    _queryCache.Add(EQueryType.Create, type, sql);
                 }
 
                 object key = ReflectionUtil.Instance.GetSurrogateKey(obj);                
@@ -621,7 +622,7 @@ namespace Prirenor.Persistence
         {
             switch (keyType)
             {
-                case EDataType.Integer:
+                case EDataType.Int:
                     return this.KeyGenerator.GetKey(tableName);
                 case EDataType.Guid:
                     return this.KeyGenerator.GetKey();
@@ -652,7 +653,7 @@ namespace Prirenor.Persistence
                 string sTableName = ReflectionUtil.Instance.GetTableName(type);
                 string sKeyColumn = ReflectionUtil.Instance.GetKeyColumn(type);
 
-                string sql = _queryCache.Get(QueryCache.UPDATE_QUERY_KEY, type);
+                string sql = _queryCache.Get(EQueryType.Update, type);
                 if (sql == null)
                 {
                     // The SET list comes from the update parameter names. The key is not in it and
@@ -660,7 +661,7 @@ namespace Prirenor.Persistence
                     string sColumnNames = ReflectionUtil.Instance.GetParameterNamesForUpdate(type, isIdentity);
                     
                     sql = string.Format("UPDATE {0} SET {1} WHERE {2} = @key", sTableName, sColumnNames, sKeyColumn);
-                    _queryCache.Add(QueryCache.UPDATE_QUERY_KEY, type, sql);
+                    _queryCache.Add(EQueryType.Update, type, sql);
                 }
 
                 // The trailing true asks for the update form of the parameters. It must stay
@@ -1010,7 +1011,7 @@ namespace Prirenor.Persistence
                 connection = CDatabaseFactory.getDatabaseFactory().createDataProvider(DatabaseConfiguration);
 
                 // Create Query
-                string sql = this._queryCache.Get(QueryCache.DELETE_QUERY_KEY, type);
+                string sql = this._queryCache.Get(EQueryType.Delete, type);
                 if (sql == null)
                 {
                     string sTableName = ReflectionUtil.Instance.GetTableName(type);
@@ -1018,7 +1019,7 @@ namespace Prirenor.Persistence
 
                     // The DELETE text is cached per type. Only @key changes between calls.
                     sql = string.Format("DELETE {0} WHERE {1} = @key", sTableName, keyColumn);
-                    this._queryCache.Add(QueryCache.DELETE_QUERY_KEY, type, sql);
+                    this._queryCache.Add(EQueryType.Delete, type, sql);
                 }
 
                 connection.AddParameter("@key", FormatUtil.SuggestDataType(id.GetType()), 0, id);

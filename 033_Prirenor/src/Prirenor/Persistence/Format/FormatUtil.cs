@@ -7,7 +7,6 @@ using System.Data;
 
 using Prirenor.Expression.Elements;
 using Prirenor.Expression.Elements.Literals;
-using Prirenor.Expression.Elements.Operators;
 
 using Prirenor.Persistence.Exceptions;
 using System.Data.Linq.Mapping;
@@ -207,7 +206,7 @@ namespace Prirenor.Persistence.Format
                     }
                 }
             }
-            else if (dataType == EDataType.Picture && value is string)
+            else if (dataType == EDataType.Image && value is string)
             {
                 //Text convert to binary
                 return Encoding.UTF8.GetBytes((string)value);
@@ -320,10 +319,10 @@ namespace Prirenor.Persistence.Format
             var dbTypes = Enum.GetNames(typeof(SqlDbType));
             // A name that matches nothing stays VarChar.
             SqlDbType dbType = SqlDbType.VarChar;
-            // GetNames lists members in value order, and the first name containing the text wins,
-            // ignoring case. The match is by substring rather than equality, so overlapping names
-            // decide the result. Example: nvarchar(50) matches NVarChar.
-            foreach (string s in dbTypes)
+            // A member of the same name (ignoring case) wins, so int is Int and varchar is VarChar.
+            // Otherwise the first name in value order that contains the text wins.
+            string exactName = Array.Find(dbTypes, s => String.Equals(s, sDataType, StringComparison.OrdinalIgnoreCase));
+            foreach (string s in exactName != null ? new[] { exactName } : dbTypes)
             {
                 if (s.ToUpperInvariant().Contains(sDataType.ToUpperInvariant()))
                 {
@@ -335,7 +334,7 @@ namespace Prirenor.Persistence.Format
             switch (dbType)
             {
                 case SqlDbType.BigInt:
-                    return EDataType.Number64;
+                    return EDataType.BigInt;
 
                 case SqlDbType.Binary:
                     return EDataType.Binary;
@@ -362,10 +361,10 @@ namespace Prirenor.Persistence.Format
                     return EDataType.Real;
 
                 case SqlDbType.Image:
-                    return EDataType.Picture;
+                    return EDataType.Image;
 
                 case SqlDbType.Int:
-                    return EDataType.Number;
+                    return EDataType.Int;
 
                 case SqlDbType.NChar:
                     return EDataType.NChar;
@@ -374,45 +373,45 @@ namespace Prirenor.Persistence.Format
                     return EDataType.NText;
 
                 case SqlDbType.NVarChar:
-                    return EDataType.NVarchar;
+                    return EDataType.NVarChar;
 
                 case SqlDbType.SmallDateTime:
                     return EDataType.SmallDateTime;
 
                 case SqlDbType.SmallInt:
-                    return EDataType.Number16;
+                    return EDataType.SmallInt;
 
                 case SqlDbType.Text:
                     return EDataType.Text;
 
                 case SqlDbType.TinyInt:
-                    return EDataType.Number8;
+                    return EDataType.TinyInt;
 
                 case SqlDbType.VarBinary:
-                    return EDataType.BlobBinary;
+                    return EDataType.VarBinary;
 
                 case SqlDbType.VarChar:
-                    return EDataType.Varchar;
+                    return EDataType.VarChar;
 
             }
 
             // SqlDbType members without a case above also end up as Varchar.
-            return EDataType.Varchar;
+            return EDataType.VarChar;
         }
 
         /// <summary>
-        /// Maps a CLR type to a storage type by exact type match. short and enums share Number, and
+        /// Maps a CLR type to a storage type by exact type match. short and enums share Int, and
         /// Bitmap and byte[] share Binary. Unlisted types throw ReflectionOperationException.
         /// </summary>
         public static EDataType SuggestDataType(Type type)
         {
             if (type == typeof(int) || type == typeof(short))
             {
-                return EDataType.Number;
+                return EDataType.Int;
             }
             else if (type == typeof(long))
             {
-                return EDataType.Number64;
+                return EDataType.BigInt;
             }
             else if (type == typeof(decimal))
             {
@@ -424,7 +423,7 @@ namespace Prirenor.Persistence.Format
             }
             else if (type == typeof(string))
             {
-                return EDataType.Varchar;
+                return EDataType.VarChar;
             }
             else if (type == typeof(DateTime))
             {
@@ -436,7 +435,7 @@ namespace Prirenor.Persistence.Format
             }
             else if (type == typeof(Guid))
             {
-                return EDataType.UniqueIdentifier;
+                return EDataType.Guid;
             }
             else if (type == typeof(byte[]))
             {
@@ -448,7 +447,7 @@ namespace Prirenor.Persistence.Format
             }
             else if (type.IsEnum)
             {
-                return EDataType.Number;
+                return EDataType.Int;
             }
             else if (underlyingTypes.ContainsKey(type) || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>)))
             {
@@ -460,7 +459,7 @@ namespace Prirenor.Persistence.Format
                     underlyingTypes.Add(type, underlyingType);
                 }
                 
-                // Nullable<T> gets the same data type as T, e.g. int? gives Number.
+                // Nullable<T> gets the same data type as T, e.g. int? gives Int.
                 return SuggestDataType(underlyingType);
             }
             else
@@ -488,7 +487,7 @@ namespace Prirenor.Persistence.Format
                 }
                 else
                 {
-                    return EDataType.Number;
+                    return EDataType.Int;
                 }
             }
             else if (literal as StringLiteral != null)
@@ -500,12 +499,12 @@ namespace Prirenor.Persistence.Format
                 }
                 else
                 {
-                    return EDataType.Varchar;
+                    return EDataType.VarChar;
                 }
             }
             else
             {
-                return EDataType.Varchar;
+                return EDataType.VarChar;
             }
         }
 

@@ -1,6 +1,5 @@
 using Prirenor.Expression.Util;
 using Prirenor.Expression.Elements;
-using Prirenor.Expression.Elements.Operators;
 using Prirenor.Expression.Interface;
 
 using Prirenor.Persistence.Exceptions;

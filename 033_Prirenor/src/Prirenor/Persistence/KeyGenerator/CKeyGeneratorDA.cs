@@ -75,7 +75,7 @@ namespace Prirenor.Persistence.KeyGenerator
         public int GetEntitySourceType(string sEntityName, out bool bIsNull)
         {
             IDataProvider loDataProvider = CreateKeysGenerationDataProvider();
-            loDataProvider.AddParameter("sEntityName", EDataType.STRING, 100, sEntityName.ToUpper());
+            loDataProvider.AddParameter("sEntityName", EDataType.VarChar, 100, sEntityName.ToUpper());
             string sQuery = "SELECT entSrcType FROM ENTITY WHERE upper(entName) = @sEntityName";
             object result = loDataProvider.RunQueryScalar(sQuery);
             // A missing entity reports bIsNull and returns 0.
@@ -98,7 +98,7 @@ namespace Prirenor.Persistence.KeyGenerator
         public long GetSequenceValue(string sSequenceName, out bool bIsNull)
         {
             IDataProvider loDataProvider = CreateKeysGenerationDataProvider();
-            loDataProvider.AddParameter("sSequenceName", EDataType.STRING, 100, sSequenceName);
+            loDataProvider.AddParameter("sSequenceName", EDataType.VarChar, 100, sSequenceName);
             string sQuery = "SELECT SequenceValue FROM BAGeneratorTable WHERE SequenceName = @sSequenceName";
             object result = loDataProvider.RunQueryScalar(sQuery);
             bIsNull = Prirenor.UtilCommon.UtilCommons.IsNull(result);
@@ -113,8 +113,8 @@ namespace Prirenor.Persistence.KeyGenerator
         public void UpdateSequenceValue(string sSequenceName, long iSequenceValue)
         {
             IDataProvider loDataProvider = CreateKeysGenerationDataProvider();
-            loDataProvider.AddParameter("iSequenceValue", EDataType.LONG, 8, iSequenceValue);
-            loDataProvider.AddParameter("sSequenceName", EDataType.STRING, 100, sSequenceName);
+            loDataProvider.AddParameter("iSequenceValue", EDataType.BigInt, 8, iSequenceValue);
+            loDataProvider.AddParameter("sSequenceName", EDataType.VarChar, 100, sSequenceName);
             string sQuery = "UPDATE BAGeneratorTable SET SequenceValue = @iSequenceValue WHERE SequenceName = @sSequenceName";
             loDataProvider.ExecuteQuery(sQuery);
         }
@@ -145,11 +145,11 @@ namespace Prirenor.Persistence.KeyGenerator
                 );
 
             IDataProvider dataProvider = CreateKeysGenerationDataProvider();
-            dataProvider.AddParameter("sSequenceName", EDataType.STRING, 100, sSequenceName);
-            dataProvider.AddParameter("iStackSize", EDataType.INT, 4, iStackSize);
-            dataProvider.AddParameter("iMaxValue", EDataType.LONG, 8, iMaxValue);
-            dataProvider.AddParameter("iMinValue", EDataType.LONG, 8, iMinValue);
-            dataProvider.AddParameter("iDefaultValue", EDataType.LONG, 8, iDefaultValue);
+            dataProvider.AddParameter("sSequenceName", EDataType.VarChar, 100, sSequenceName);
+            dataProvider.AddParameter("iStackSize", EDataType.Int, 4, iStackSize);
+            dataProvider.AddParameter("iMaxValue", EDataType.BigInt, 8, iMaxValue);
+            dataProvider.AddParameter("iMinValue", EDataType.BigInt, 8, iMinValue);
+            dataProvider.AddParameter("iDefaultValue", EDataType.BigInt, 8, iDefaultValue);
 
             return dataProvider.RunInsertOrUpdateConcurrentSafe("BAGeneratorTable", sWhereCondition, sInsertQuery, sUpdateQuery, cacheKey);
         }
@@ -157,8 +157,8 @@ namespace Prirenor.Persistence.KeyGenerator
         public void InsertSequenceValue(string sSequenceName, long iSequenceValue)
         {
             IDataProvider loDataProvider = CreateKeysGenerationDataProvider();
-            loDataProvider.AddParameter("iSequenceValue", EDataType.LONG, 8, iSequenceValue);
-            loDataProvider.AddParameter("sSequenceName", EDataType.STRING, 100, sSequenceName);
+            loDataProvider.AddParameter("iSequenceValue", EDataType.BigInt, 8, iSequenceValue);
+            loDataProvider.AddParameter("sSequenceName", EDataType.VarChar, 100, sSequenceName);
             string sQuery = "INSERT INTO BAGeneratorTable (SequenceName, SequenceValue) VALUES (@sSequenceName, @iSequenceValue)";
             loDataProvider.ExecuteQuery(sQuery);
         }
@@ -166,7 +166,7 @@ namespace Prirenor.Persistence.KeyGenerator
         internal bool TryGetEntityMetadata(string sEntityName, out EntityMetadata metadata)
         {
             IDataProvider dataProvider = CreateKeysGenerationDataProvider();
-            dataProvider.AddParameter("sEntityName", EDataType.STRING, 100, sEntityName.ToUpper());
+            dataProvider.AddParameter("sEntityName", EDataType.VarChar, 100, sEntityName.ToUpper());
             // Source type 3 takes its table from entEKSrc. All other types use entSrc.
             string sQuery = "SELECT entSrcType ENTITYTYPE, case entSrcType when 3 then entEKSrc else entSrc end TABLENAME, entSurrogatekey PKCOLUMNNAME FROM ENTITY WHERE upper(entName) = @sEntityName";
 
@@ -197,7 +197,7 @@ namespace Prirenor.Persistence.KeyGenerator
         public string GetEntitySource(string sEntityName)
         {
             IDataProvider loDataProvider = CreateKeysGenerationDataProvider();
-            loDataProvider.AddParameter("sEntityName", EDataType.STRING, 100, sEntityName.ToUpper());
+            loDataProvider.AddParameter("sEntityName", EDataType.VarChar, 100, sEntityName.ToUpper());
             string sQuery = "SELECT entSrc FROM ENTITY WHERE upper(entName) = @sEntityName";
             Object result = loDataProvider.RunQueryScalar(sQuery);
             String sEntitySrc = string.Empty;
@@ -215,7 +215,7 @@ namespace Prirenor.Persistence.KeyGenerator
             IDataProvider loDataProvider = CreateKeysGenerationDataProvider();
             string sQuery;
             // Any provider other than SQL Server is queried through the Oracle dictionary views.
-            if (loDataProvider.ProviderType == EProviderType.SQLSERVER)
+            if (loDataProvider.ProviderType == EProviderType.MSSqlClient)
             {
                 sQuery = "SELECT Col.Column_Name from " +
                     " INFORMATION_SCHEMA.TABLE_CONSTRAINTS Tab," +
@@ -236,7 +236,7 @@ namespace Prirenor.Persistence.KeyGenerator
             }
             // The table name is upper-cased, so matching depends on the name being stored in upper
             // case.
-            loDataProvider.AddParameter("sTableName", EDataType.STRING, 100, sTableName.ToUpper());
+            loDataProvider.AddParameter("sTableName", EDataType.VarChar, 100, sTableName.ToUpper());
             object loResult = loDataProvider.RunQueryScalar(sQuery);
             // An empty string means no primary key was found. The caller then uses a fixed start
             // value rather than the table maximum.

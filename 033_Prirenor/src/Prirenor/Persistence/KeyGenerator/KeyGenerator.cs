@@ -20,7 +20,7 @@ namespace Prirenor.Persistence.KeyGenerator
     /// counter.
     /// </summary>
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
-    public class KeyGenerator : IKeyGenerator
+    public class KeyGenerator : Prirenor.Interfaces.Persistence.IKeyGenerator
     {
         private HashMap<string, KeyObject> _keyGenerators;  
         private readonly int _stackSize;
@@ -172,7 +172,7 @@ namespace Prirenor.Persistence.KeyGenerator
             /// <summary>
             ///  a link to the key generator instance
             /// </summary>
-            private readonly IKeyGenerator _keyGenerator;
+            private readonly Prirenor.Interfaces.Persistence.IKeyGenerator _keyGenerator;
 
 
             readonly ReaderWriterLockSlim _lock;
@@ -201,7 +201,7 @@ namespace Prirenor.Persistence.KeyGenerator
             /// <param name="sTableName">Table whose maximum primary key seeds the sequence</param>
             /// <param name="stackSize">Amount of ids reserved on each request</param>
             /// <param name="keyGenerator">link to the key generator instance</param>
-            internal KeyObject(string generatorName, long currentId, int stackSize, string sTableName, string sTablePK, IKeyGenerator keyGenerator)
+            internal KeyObject(string generatorName, long currentId, int stackSize, string sTableName, string sTablePK, Prirenor.Interfaces.Persistence.IKeyGenerator keyGenerator)
             {
                 _currentId = currentId;
                 _generatorName = generatorName;

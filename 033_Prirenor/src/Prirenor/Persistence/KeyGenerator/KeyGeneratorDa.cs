@@ -2,6 +2,7 @@ using System;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 
@@ -107,7 +108,7 @@ namespace Prirenor.Persistence.KeyGenerator
         public void UpdateSequenceValue(String sequenceName, long sequenceValue)
         {
             var dataProvider = CreateKeysGenerationDataProvider();
-            dataProvider.AddParameter("iSequenceValue", EDataType.Integer, 8, sequenceValue);
+            dataProvider.AddParameter("iSequenceValue", EDataType.BigInt, 8, sequenceValue);
             dataProvider.AddParameter("sSequenceName", EDataType.Text, 100, sequenceName);
 
             const string sQuery = "UPDATE BAGeneratorTable SET SequenceValue = @iSequenceValue WHERE SequenceName = @sSequenceName";
@@ -141,10 +142,10 @@ namespace Prirenor.Persistence.KeyGenerator
             dataProvider.AddParameter("sSequenceName", EDataType.Text, 100, sequenceName);
 
             //The rest are used in the the updateQuery and/or insertClause
-            dataProvider.AddParameter("iStackSize", EDataType.Number, 4, stackSize);
-            dataProvider.AddParameter("iMaxValue", EDataType.Integer, 8, maxValue);
-            dataProvider.AddParameter("iMinValue", EDataType.Integer, 8, minValue);
-            dataProvider.AddParameter("iDefaultValue", EDataType.Integer, 8, defaultValue);
+            dataProvider.AddParameter("iStackSize", EDataType.Int, 4, stackSize);
+            dataProvider.AddParameter("iMaxValue", EDataType.BigInt, 8, maxValue);
+            dataProvider.AddParameter("iMinValue", EDataType.BigInt, 8, minValue);
+            dataProvider.AddParameter("iDefaultValue", EDataType.BigInt, 8, defaultValue);
 
             // Returns true only when the row was inserted with defaultValue. In that case the
             // value has not been advanced by stackSize.
@@ -154,7 +155,7 @@ namespace Prirenor.Persistence.KeyGenerator
         public void InsertSequenceValue(String sequenceName, long sequenceValue)
         {
             var dataProvider = CreateKeysGenerationDataProvider();
-            dataProvider.AddParameter("iSequenceValue", EDataType.Integer, 8, sequenceValue);
+            dataProvider.AddParameter("iSequenceValue", EDataType.BigInt, 8, sequenceValue);
             dataProvider.AddParameter("sSequenceName", EDataType.Text, 100, sequenceName);
 
             const string sQuery = "INSERT INTO BAGeneratorTable (SequenceName, SequenceValue) VALUES (@sSequenceName, @iSequenceValue)";
@@ -216,7 +217,7 @@ namespace Prirenor.Persistence.KeyGenerator
             // The query depends on the provider type. Any provider other than MsSql gets the
             // Oracle-style catalog query. Only the first key column is returned.
             var sQuery =
-                dataProvider.ProviderType == EProviderType.MsSql
+                dataProvider.ProviderType == EProviderType.MSSqlClient
                 ? @"SELECT Col.Column_Name from  INFORMATION_SCHEMA.TABLE_CONSTRAINTS Tab, INFORMATION_SCHEMA.CONSTRAINT_COLUMN_USAGE Col WHERE Col.Constraint_Name = Tab.Constraint_Name AND Col.Table_Name = Tab.Table_Name AND Constraint_Type = 'PRIMARY KEY' AND Col.Table_Name = @tableName"
                 : "SELECT cols.column_name FROM all_constraints cons, all_cons_columns cols WHERE cols.table_name = @tableName AND cons.constraint_type = 'P' AND cons.constraint_name = cols.constraint_name AND cons.owner = cols.owner ORDER BY cols.table_name, cols.position";
 

@@ -24,9 +24,9 @@ namespace Prirenor.Persistence.KeyGenerator
         {
             switch (keyType)
             {
-                case EDataType.INT:
+                case EDataType.Int:
                     return new IntKeyGenerator();
-                case EDataType.GUID:
+                case EDataType.Guid:
                     return new GuidKeyGenerator();
                 default:
                     // Only INT and GUID keys are supported. Any other type throws.

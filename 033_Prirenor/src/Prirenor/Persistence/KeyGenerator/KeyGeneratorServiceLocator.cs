@@ -6,7 +6,7 @@ namespace Prirenor.Persistence.KeyGenerator
     /// <summary>
     /// Gives access to the registered IKeyGenerator through the service locator base class.
     /// </summary>
-    public class KeyGeneratorServiceLocator : GlobalLazyComponentForLegacyCode<IKeyGenerator>
+    public class KeyGeneratorServiceLocator : GlobalLazyComponentForLegacyCode<Prirenor.Interfaces.Persistence.IKeyGenerator>
     {
 
     }

@@ -17,6 +17,7 @@ using System.Data.Linq.Mapping;
 using System.Reflection;
 using System.Linq;
 using System.Globalization;
+using Prirenor.Persistence.Mapping;
 
 namespace Prirenor.Persistence.Reflection
 {
@@ -426,7 +427,7 @@ namespace Prirenor.Persistence.Reflection
                     string name = columnInfo.Name;
                     variable.ReplaceToken(sAlias + "." + name);
 
-                    if ((columnInfo.DataType == EDataType.DateType) || (columnInfo.DataType == EDataType.DateTimeType))
+                    if ((columnInfo.DataType == EDataType.SmallDateTime) || (columnInfo.DataType == EDataType.DateTime))
                         variable.IsDateType = true;
 
                     Literal literal = variable.GetVariableLiteralValue();
@@ -476,21 +477,20 @@ namespace Prirenor.Persistence.Reflection
             EDataType dataType = tableInfo.Columns[propertyName].DataType;
 
             // COUNT is allowed on any column. Other aggregates need a numeric or date type.
-            if (function == EAggregateFunction.COUNT)
+            if (function == EAggregateFunction.Count)
                 return true;
 
             switch (dataType)
             {
                 case EDataType.Decimal:
-                case EDataType.DateType:
+                case EDataType.SmallDateTime:
                 case EDataType.Float:
-                case EDataType.Integer:
-                case EDataType.Currency:
-                case EDataType.Long:
-                case EDataType.DateTimeType:
-                case EDataType.Short:
-                case EDataType.Byte:
-                case EDataType.Double:
+                case EDataType.Int:
+                case EDataType.Money:
+                case EDataType.BigInt:
+                case EDataType.DateTime:
+                case EDataType.SmallInt:
+                case EDataType.TinyInt:
                 case EDataType.Real:
                     return true;
 
@@ -531,7 +531,7 @@ namespace Prirenor.Persistence.Reflection
 
             switch (keyDataType)
             {
-                case EDataType.Integer:
+                case EDataType.Int:
                     if (Convert.ToInt32(keyValue) <= 0)
                         return true;
                     else
@@ -541,12 +541,12 @@ namespace Prirenor.Persistence.Reflection
                         return true;
                     else
                         return false;
-                case EDataType.String:
+                case EDataType.VarChar:
                     if (((string)keyValue).Length <= 0)
                         return true;
                     else
                         return false;
-                case EDataType.Long:
+                case EDataType.BigInt:
                     if (Convert.ToInt64(keyValue) <= 0)
                         return true;
                     else
@@ -615,7 +615,7 @@ namespace Prirenor.Persistence.Reflection
                 // A Guid property counts as the row guid when its name starts with "guid" and ends
                 // with the table name, ignoring case. It also counts when its name after the first
                 // 4 characters equals the table name after the first 5. For example column
-                // "GuidOrder" matches table "tblxOrder".
+                // "GuidOrder" matches table "tblx_Order".
                 if ((columnInfo.PropertyDescriptor.PropertyType == typeof(Guid)) && (columnInfo.Name.ToLower().StartsWith("guid")))
                 {
                     if ((columnInfo.Name.ToLower().EndsWith(tableInfo.Name.ToLower())) || ((tableInfo.Name.Length > 5) && (columnInfo.Name.Substring(4).ToLower() == tableInfo.Name.Substring(5).ToLower())))
@@ -758,13 +758,10 @@ namespace Prirenor.Persistence.Reflection
             switch (mappedDataType)
             {
                 
-                case EDataType.String:
-                case EDataType.Varchar:
-                case EDataType.Blob:
-                case EDataType.Clob:
-                case EDataType.Base64:
+                case EDataType.VarChar:
+                case EDataType.VarBinary:
+                case EDataType.Text:
                 case EDataType.Image:
-                case EDataType.Xml:
                 case EDataType.Binary:
                 case EDataType.Char:
                     if (!String.IsNullOrEmpty(sType))
@@ -790,11 +787,11 @@ namespace Prirenor.Persistence.Reflection
         }
 
         /// <summary>
-        /// Only Blob and Binary count as blobs. Image and Clob columns are read and written inline.
+        /// Only VarBinary and Binary count as blobs. Image and Text columns are read and written inline.
         /// </summary>
         private static bool isBlobColumn(ColumnInfo columnInfo)
         {
-            return (columnInfo.DataType == EDataType.Blob || columnInfo.DataType == EDataType.Binary);
+            return (columnInfo.DataType == EDataType.VarBinary || columnInfo.DataType == EDataType.Binary);
         }
 
         /// <summary>

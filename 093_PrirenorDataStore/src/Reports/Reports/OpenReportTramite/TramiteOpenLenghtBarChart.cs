@@ -1,5 +1,4 @@
 using System.Data.Common;
-using Prirenor.DA.App;
 
 namespace Prirenor.DataStore.Reports.Reports.OpenReportTramite
 {
