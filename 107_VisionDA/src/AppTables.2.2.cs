@@ -144,8 +144,8 @@ namespace Vision.DA
 				/// number the catalogue records for the table.
 				/// </summary>
 				internal AlarmDbSchema()
-					: base(tableId: 1, tableName: "ALARM", description: "Alarm",
-						tableType: TableContentType.Data, identityColumnName: "idAlarm")
+					: base(id: 1, name: "ALARM", displayName: "Alarm",
+						contentType: TableContentType.Data, primaryKeyColumnName: "idAlarm")
 				{ }
 
 				/// <summary>
@@ -177,8 +177,8 @@ namespace Vision.DA
 				/// by role, skill, position, area, location or rule.
 				/// </summary>
 				internal AlarmRecipientDbSchema()
-					: base(tableId: 2, tableName: "ALARMRECIPIENT", description: "AlarmRecipient",
-						tableType: TableContentType.Data, identityColumnName: "idAlarmRecipient")
+					: base(id: 2, name: "ALARMRECIPIENT", displayName: "AlarmRecipient",
+						contentType: TableContentType.Data, primaryKeyColumnName: "idAlarmRecipient")
 				{ }
 
 				public class TableColumns
@@ -208,8 +208,8 @@ namespace Vision.DA
 				/// here, so ids do not follow declaration order.
 				/// </summary>
 				internal BAFarmNodeDbSchema()
-					: base(tableId: 421, tableName: "BAFARMNODE", description: "BAFarmNode",
-						tableType: TableContentType.Data, identityColumnName: "IdBAFarmNode")
+					: base(id: 421, name: "BAFARMNODE", displayName: "BAFarmNode",
+						contentType: TableContentType.Data, primaryKeyColumnName: "IdBAFarmNode")
 				{ }
 
 				public class TableColumns
@@ -236,8 +236,8 @@ namespace Vision.DA
 				/// idCaseManRule taking the place of idAlarm.
 				/// </summary>
 				internal CaseManagerDbSchema()
-					: base(tableId: 75, tableName: "CASEMANAGER", description: "CaseManager",
-						tableType: TableContentType.Data, identityColumnName: "idCaseManager")
+					: base(id: 75, name: "CASEMANAGER", displayName: "CaseManager",
+						contentType: TableContentType.Data, primaryKeyColumnName: "idCaseManager")
 				{ }
 
 				public class TableColumns
@@ -289,8 +289,8 @@ namespace Vision.DA
 				public readonly TableColumns Columns = new TableColumns();
 
 				internal JobDbSchema()
-					: base(tableId: 77, tableName: "JOB", description: "Job",
-						tableType: TableContentType.Data, identityColumnName: "idJob")
+					: base(id: 77, name: "JOB", displayName: "Job",
+						contentType: TableContentType.Data, primaryKeyColumnName: "idJob")
 				{ }
 
 				public class TableColumns
@@ -323,8 +323,8 @@ namespace Vision.DA
 				/// Table id 78; schedule rows refer back to their job through idJob.
 				/// </summary>
 				internal JobScheduleDbSchema()
-					: base(tableId: 78, tableName: "JOBSCHEDULE", description: "JobSchedule",
-						tableType: TableContentType.Data, identityColumnName: "idJobSchedule")
+					: base(id: 78, name: "JOBSCHEDULE", displayName: "JobSchedule",
+						contentType: TableContentType.Data, primaryKeyColumnName: "idJobSchedule")
 				{ }
 
 				public class TableColumns
@@ -355,8 +355,8 @@ namespace Vision.DA
 				/// step's position within it.
 				/// </summary>
 				internal JobStepDbSchema()
-					: base(tableId: 79, tableName: "JOBSTEP", description: "JobStep",
-						tableType: TableContentType.Data, identityColumnName: "idJobStep")
+					: base(id: 79, name: "JOBSTEP", displayName: "JobStep",
+						contentType: TableContentType.Data, primaryKeyColumnName: "idJobStep")
 				{ }
 
 				public class TableColumns
@@ -387,8 +387,8 @@ namespace Vision.DA
 				/// below.
 				/// </summary>
 				internal SplitExitCounterDbSchema()
-					: base(tableId: 80, tableName: "SPLITEXITCOUNTER", description: "SplitExitCounter",
-						tableType: TableContentType.Data, pkColumnName: "idWorkItem")
+					: base(id: 80, name: "SPLITEXITCOUNTER", displayName: "SplitExitCounter",
+						contentType: TableContentType.Data, primaryKeyColumnName: "idWorkItem")
 				{ }
 
 				public class TableColumns
@@ -403,8 +403,8 @@ namespace Vision.DA
 				public readonly TableColumns Columns = new TableColumns();
 
 				internal StoredQueryDbSchema()
-					: base(tableId: 81, tableName: "STOREDQUERY", description: "StoredQuery",
-						tableType: TableContentType.Data, identityColumnName: "idStoredQuery")
+					: base(id: 81, name: "STOREDQUERY", displayName: "StoredQuery",
+						contentType: TableContentType.Data, primaryKeyColumnName: "idStoredQuery")
 				{ }
 
 				public class TableColumns
@@ -427,8 +427,8 @@ namespace Vision.DA
 				/// Table id 82; values belong to a stored query through idStoredQuery.
 				/// </summary>
 				internal StoredQueryValueDbSchema()
-					: base(tableId: 82, tableName: "STOREDQUERYVALUE", description: "StoredQueryValue",
-						tableType: TableContentType.Data, identityColumnName: "idStoredQueryValue")
+					: base(id: 82, name: "STOREDQUERYVALUE", displayName: "StoredQueryValue",
+						contentType: TableContentType.Data, primaryKeyColumnName: "idStoredQueryValue")
 				{ }
 
 				public class TableColumns
@@ -452,8 +452,8 @@ namespace Vision.DA
 				/// Table id 83; table ids 84 and 87 are not used by any table in this group.
 				/// </summary>
 				internal UserCacheDbSchema()
-					: base(tableId: 83, tableName: "USERCACHE", description: "UserCache",
-						tableType: TableContentType.Data, identityColumnName: "idUserCache")
+					: base(id: 83, name: "USERCACHE", displayName: "UserCache",
+						contentType: TableContentType.Data, primaryKeyColumnName: "idUserCache")
 				{ }
 
 				public class TableColumns
@@ -482,8 +482,8 @@ namespace Vision.DA
 				/// positional ones come first in declared order.
 				/// </summary>
 				internal UserRoleDbSchema()
-					: base(85, "USERROLE", description: "UserRole",
-						tableType: TableContentType.Data)
+					: base(85, "USERROLE", displayName: "UserRole",
+						contentType: TableContentType.Data)
 				{ }
 
 				public class TableColumns
@@ -521,8 +521,8 @@ namespace Vision.DA
 				/// for a role, skill, position, area, location or rule.
 				/// </summary>
 				internal VisualAccessDbSchema()
-					: base(tableId: 88, tableName: "VISUALACCESS", description: "VisualAccess",
-						tableType: TableContentType.Data, identityColumnName: "idVisualAccess")
+					: base(id: 88, name: "VISUALACCESS", displayName: "VisualAccess",
+						contentType: TableContentType.Data, primaryKeyColumnName: "idVisualAccess")
 				{ }
 
 				public class TableColumns

@@ -2,9 +2,7 @@ namespace Vision.DA
 {
     using System;
     using Vision.Settings;
-    using Vision.DA.DataFilters;
     
-    using Prirenor.Util.Common;
 
     using TableTypes = Vision.DA.AppTablesSchema.TableContentType;
 

@@ -1,8 +1,4 @@
-using Prirenor.Commons.Base;
-using Prirenor.Commons.Data;
 using Vision.DA.AppTablesSchema;
-using Prirenor.Commons.Utilities;
-using Prirenor.Commons.DynamicMetadata;
 
 namespace Vision.DA
 {

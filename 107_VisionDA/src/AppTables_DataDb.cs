@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlClient;
 
-using Prirenor.Common;
 
 using Nexus = Vision.DA.AppTablesSchema;
 

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using Vision.Defs;
 using Vision.Settings;
 using PrireNor.Commons.Collections;
-using PrireNor.Commons.Locks;
+using Prirenor.UtilCommon.Locks;
 
 namespace Vision.DA
 {

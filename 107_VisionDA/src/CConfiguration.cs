@@ -8,8 +8,7 @@ using Vision.DA.Exceptions;
 using Vision.Settings;
 using PrireNor.Commons;
 using PrireNor.Commons.Collections.ThreadSafe;
-using PrireNor.Commons.Locks;
-using Prirenor.Util.Common;
+using Prirenor.UtilCommon.Locks;
 
 namespace Vision.DA
 {
@@ -245,7 +244,7 @@ namespace Vision.DA
 
                 if (m_eProviderType == EProviderType.Oracle) //Oracle
                 {
-                    eAuthenticationType = EDBAuthenticationType.OledbProvider;
+                    eAuthenticationType = EDBAuthenticationType.Oracle_DBAuth;
                 }
                 else if (m_eProviderType == EProviderType.SqlServer) //SQL 
                 {
@@ -253,9 +252,9 @@ namespace Vision.DA
                     // that value is.
                     string sIntegratedSecurityDsn = GetDSNProperty(m_sConnectionString, "Integrated Security");
                     if (sIntegratedSecurityDsn.Length == 0)
-                        eAuthenticationType = EDBAuthenticationType.SqlDSNProvider;
+                        eAuthenticationType = EDBAuthenticationType.SqlServer_DBAuth;
                     else
-                        eAuthenticationType = EDBAuthenticationType.NativeSqlProvider;
+                        eAuthenticationType = EDBAuthenticationType.SqlServer_WinAuth;
                 }
 
                 return eAuthenticationType;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PrireNor.Commons.Collections;
-using PrireNor.Commons.Locks;
+using Prirenor.UtilCommon.Locks;
 
 namespace Vision.DA
 {

@@ -150,13 +150,13 @@ namespace Vision.DA
         public static bool TypeHasLength(EDataType eType)
         {
             return (
-                (eType == EDataType.AlfaNumeric) ||
-                (eType == EDataType.Blob) ||
+                (eType == EDataType.VarChar) ||
+                (eType == EDataType.Image) ||
                 (eType == EDataType.Char) ||
                 (eType == EDataType.VarBinary) ||
                 (eType == EDataType.VarChar) ||
-                (eType == EDataType.VarString) ||
-                (eType == EDataType.VarXMLString)
+                (eType == EDataType.NVarChar) ||
+                (eType == EDataType.NVarChar)
                 );
         }
 

@@ -2,7 +2,7 @@ using System;
 
 using Vision.Defs;
 using PrireNor.Commons.Collections;
-using PrireNor.Commons.Locks;
+using Prirenor.UtilCommon.Locks;
 
 namespace Vision.DA
 {

@@ -1,7 +1,7 @@
 using System;
 
 
-using PrireNor.Commons.Locks;
+using Prirenor.UtilCommon.Locks;
 using PrireNor.Commons.Collections;
 
 using Vision.Settings;

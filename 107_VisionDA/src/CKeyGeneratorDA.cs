@@ -58,7 +58,7 @@ namespace Vision.DA
         public int GetEntitySourceType(string sEntityName, out bool bIsNull)
         {          
             IDataProvider dp = CreateKeysGenerationDataProvider();
-            dp.AddParameter("sEntityName", EDataType.adVarChar, 100, sEntityName.ToUpper());
+            dp.AddParameter("sEntityName", EDataType.VarChar, 100, sEntityName.ToUpper());
 
             object objSourceType =  dp.RunQueryScalar("SELECT entSrcType FROM ENTITY WHERE upper(entName) = @sEntityName");
             bIsNull = Prirenor.UtilCommon.UtilCommons.IsNull(objSourceType);
@@ -101,7 +101,7 @@ namespace Vision.DA
         public int GetSequenceValue(string sSequenceName, out bool bIsNull)
         {
             IDataProvider dp = CreateKeysGenerationDataProvider();
-            dp.AddParameter("sSequenceName", EDataType.adVarChar, 100, sSequenceName);
+            dp.AddParameter("sSequenceName", EDataType.VarChar, 100, sSequenceName);
          
             object objSequenceValue = dp.RunQueryScalar("SELECT SequenceValue FROM BAGeneratorTable WHERE SequenceName = @sSequenceName");
 
@@ -125,8 +125,8 @@ namespace Vision.DA
         public void UpdateSequenceValue(string sSequenceName, int iSequenceValue)
         {
             IDataProvider dp = CreateKeysGenerationDataProvider();
-            dp.AddParameter("iSequenceValue", EDataType.adInteger, 4, iSequenceValue);
-            dp.AddParameter("sSequenceName", EDataType.adVarChar, 100, sSequenceName);
+            dp.AddParameter("iSequenceValue", EDataType.Int, 4, iSequenceValue);
+            dp.AddParameter("sSequenceName", EDataType.VarChar, 100, sSequenceName);
 
             dp.ExecuteQuery("UPDATE BAGeneratorTable SET SequenceValue = @iSequenceValue WHERE SequenceName = @sSequenceName");
         }
@@ -150,11 +150,11 @@ namespace Vision.DA
                 , "WHERE SequenceName = @sSequenceName");
 
             IDataProvider dp = CreateKeysGenerationDataProvider();
-            dp.AddParameter("sSequenceName", EDataType.adVarChar, 100, sSequenceName);
-            dp.AddParameter("iStackSize", EDataType.adInteger, 4, iStackSize);
-            dp.AddParameter("iMaxValue", EDataType.adInteger, 4, iMaxValue);
-            dp.AddParameter("iMinValue", EDataType.adInteger, 4, iMinValue);
-            dp.AddParameter("iDefaultValue", EDataType.adInteger, 4, iDefaultValue);
+            dp.AddParameter("sSequenceName", EDataType.VarChar, 100, sSequenceName);
+            dp.AddParameter("iStackSize", EDataType.Int, 4, iStackSize);
+            dp.AddParameter("iMaxValue", EDataType.Int, 4, iMaxValue);
+            dp.AddParameter("iMinValue", EDataType.Int, 4, iMinValue);
+            dp.AddParameter("iDefaultValue", EDataType.Int, 4, iDefaultValue);
 
             return dp.RunInsertOrUpdateConcurrentSafe("BAGeneratorTable", whereClause, insertQuery, updateQuery, lockerName);
         }
@@ -162,8 +162,8 @@ namespace Vision.DA
         public void InsertSequenceValue(string sSequenceName, int iSequenceValue)
         {
             IDataProvider dp = CreateKeysGenerationDataProvider();
-            dp.AddParameter("iSequenceValue", EDataType.adInteger, 4, iSequenceValue);
-            dp.AddParameter("sSequenceName", EDataType.adVarChar, 100, sSequenceName);
+            dp.AddParameter("iSequenceValue", EDataType.Int, 4, iSequenceValue);
+            dp.AddParameter("sSequenceName", EDataType.VarChar, 100, sSequenceName);
 
             int iReturnValue = dp.ExecuteQuery("INSERT INTO BAGeneratorTable (SequenceName, SequenceValue) VALUES (@sSequenceName, @iSequenceValue)");
         }
@@ -178,7 +178,7 @@ namespace Vision.DA
         {
             IDataProvider dp = CreateKeysGenerationDataProvider();          
             
-            dp.AddParameter("sEntityName", EDataType.adVarChar, 100
+            dp.AddParameter("sEntityName", EDataType.VarChar, 100
                     , sEntityName.ToUpper());
 
             // entSrcType 3 takes its table from entEKSrc; every other type takes it from entSrc.
@@ -214,7 +214,7 @@ namespace Vision.DA
         public string GetEntitySource(string sEntityName)
         {
             IDataProvider dp = CreateKeysGenerationDataProvider();
-            dp.AddParameter("sEntityName", EDataType.adVarChar, 100, sEntityName.ToUpper());
+            dp.AddParameter("sEntityName", EDataType.VarChar, 100, sEntityName.ToUpper());
 
             object objSequenceValue = dp.RunQueryScalar("SELECT entSrc FROM ENTITY WHERE upper(entName) = @sEntityName");
             string sRetSour = string.Empty;
@@ -234,7 +234,7 @@ namespace Vision.DA
         public string GetTablePK(string sTableName)
         {
             IDataProvider dp = CreateKeysGenerationDataProvider();
-            dp.AddParameter("sTableName", EDataType.adVarChar, 100, sTableName.ToUpper());
+            dp.AddParameter("sTableName", EDataType.VarChar, 100, sTableName.ToUpper());
 
             object objValue = dp.RunQueryScalar("SELECT PKCOLUMNNAME FROM BABIZAGITABLES where TABLENAME = @sTableName ");
             if (!Prirenor.UtilCommon.UtilCommons.IsNull(objValue))

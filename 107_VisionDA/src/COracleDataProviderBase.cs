@@ -127,30 +127,30 @@ namespace Vision.DA
 			// Char and VarChar follow CConfiguration.UnicodeSupportEnabled as read when the list
 			// is first built. A later change of that setting is not reflected.
 			alReturn[Convert.ToInt32(EDataType.VarChar)] = CConfiguration.UnicodeSupportEnabled ? "NVARCHAR2" : "VARCHAR2";
-			alReturn[Convert.ToInt32(EDataType.Memo)] = "CLOB";
+			alReturn[Convert.ToInt32(EDataType.Text)] = "CLOB";
 			alReturn[Convert.ToInt32(EDataType.TinyInt)] = "NUMBER(3)";
 			alReturn[Convert.ToInt32(EDataType.SmallInt)] = "NUMBER(6)";
 			alReturn[Convert.ToInt32(EDataType.Int)] = "NUMBER(10)";
 			alReturn[Convert.ToInt32(EDataType.BigInt)] = "NUMBER(19)";
 			alReturn[Convert.ToInt32(EDataType.Decimal)] = "NUMBER(18,4)";
 			alReturn[Convert.ToInt32(EDataType.Money)] = "NUMBER(17,4)";
-			alReturn[Convert.ToInt32(EDataType.Double)] = "FLOAT";
+			alReturn[Convert.ToInt32(EDataType.Real)] = "FLOAT";
 			alReturn[Convert.ToInt32(EDataType.Float)] = "REAL";
 			// DATE, RAW and NCHAR each appear under two entries. GetProviderType uses IndexOf, so
 			// reading such a name back yields the entry with the lower enum value.
 			alReturn[Convert.ToInt32(EDataType.SmallDateTime)] = "DATE";
 			alReturn[Convert.ToInt32(EDataType.DateTime)] = "DATE";
-			alReturn[Convert.ToInt32(EDataType.Bit)] = "NUMBER(1)";
-			alReturn[Convert.ToInt32(EDataType.SmallMoney)] = "NUMBER(19,4)";
+			alReturn[Convert.ToInt32(EDataType.Boolean)] = "NUMBER(1)";
+			alReturn[Convert.ToInt32(EDataType.Numeric)] = "NUMBER(19,4)";
 			alReturn[Convert.ToInt32(EDataType.Binary)] = "RAW";
 			alReturn[Convert.ToInt32(EDataType.VarBinary)] = "RAW";
 			alReturn[Convert.ToInt32(EDataType.Image)] = "BLOB";
 			alReturn[Convert.ToInt32(EDataType.Guid)] = "CHAR(36)";
-			alReturn[Convert.ToInt32(EDataType.UnicodeChar)] = "NCHAR";
- 			alReturn[Convert.ToInt32(EDataType.UnicodeVarChar)] = "NVARCHAR2";
-			alReturn[Convert.ToInt32(EDataType.UnicodeClob)] = "NCLOB";
+			alReturn[Convert.ToInt32(EDataType.NChar)] = "NCHAR";
+ 			alReturn[Convert.ToInt32(EDataType.NVarChar)] = "NVARCHAR2";
+			alReturn[Convert.ToInt32(EDataType.NText)] = "NCLOB";
 
-			alReturn[Convert.ToInt32(EDataType.Number)] = "NUMBER";
+			alReturn[Convert.ToInt32(EDataType.OracleNumber)] = "NUMBER";
 
 			return alReturn;
 		}
@@ -493,7 +493,7 @@ namespace Vision.DA
 			{
 				if (_dataProviderReservedWords == null)
 				{
-					_dataProviderReservedWords = vCommons.ReservedWords.GetReservedWords(EProviderType.Oracle);
+					_dataProviderReservedWords = new CSingleSortedList<string>(Prirenor.DA.Defs.ReservedWords.GetReservedWords(Prirenor.DA.Defs.EProviderType.Oracle), StringComparer.OrdinalIgnoreCase);
 				}
 				return _dataProviderReservedWords;
 			}
@@ -3041,12 +3041,12 @@ namespace Vision.DA
 			}
 			else if (oP.DataType == OracleDbType.Decimal)
 			{
-				if (oP.Type == EDataType.Number && oP.Value is OracleNumber)
+				if (oP.Type == EDataType.OracleNumber && oP.Value is OracleNumber)
 				{
 					// OracleNumber values supply their own parameter value. This path returns
 					// before Precision and Scale are copied.
 					oOracleParameter.Value = ((OracleNumber)oP.Value).AsOracleParameter();
-					oOracleParameter.Direction = oP.Direction;
+					oOracleParameter.Direction = (ParameterDirection)oP.Direction;
 					oOracleParameter.SourceColumn = oP.SourceColumn;
 					oOracleParameter.SourceVersion = oP.UseCurrentSourceColumnValue ? DataRowVersion.Current : DataRowVersion.Original;
 					return oOracleParameter;
@@ -3059,7 +3059,7 @@ namespace Vision.DA
 				// Guids are sent as text, matching the CHAR(36) column type.
 				oOracleParameter.Value = oP.Type == EDataType.Guid ? Convert.ToString(oP.Value) : oP.Value;
 			}
-			oOracleParameter.Direction = oP.Direction;
+			oOracleParameter.Direction = (ParameterDirection)oP.Direction;
 			oOracleParameter.Precision = oP.Precision;
 			oOracleParameter.Scale = oP.Scale;
 			oOracleParameter.SourceColumn = oP.SourceColumn;
@@ -4172,9 +4172,9 @@ namespace Vision.DA
 				int iPrecision = (oNumPrecision != null && oNumPrecision != System.DBNull.Value) ? Convert.ToInt32(oNumPrecision) : -1;
 				int iScale = (oNumScale != null && oNumScale != System.DBNull.Value) ? Convert.ToInt32(oNumScale) : -1;
 
-				// NUMBER without a scale maps to FLOAT (Double). With a scale, "NUMBER(p)" or
+				// NUMBER without a scale maps to FLOAT (Real). With a scale, "NUMBER(p)" or
 				// "NUMBER(p,s)" is built, using 36 when the precision is missing. NUMBER(10,0)
-				// gives NUMBER(10), which is Int; NUMBER(18,4) is Decimal; NUMBER(1,0) is Bit.
+				// gives NUMBER(10), which is Int; NUMBER(18,4) is Decimal; NUMBER(1,0) is Boolean.
 				if (iScale == -1)
 				{
 					sReturn = "FLOAT";
@@ -4199,7 +4199,7 @@ namespace Vision.DA
 				// Change type of binary data to be different than REAL
 				int iPrecision = (oNumPrecision != null && oNumPrecision != System.DBNull.Value) ? Convert.ToInt32(oNumPrecision) : -1;
 				// FLOAT with precision 63 is read back as REAL (Float); any other precision stays
-				// FLOAT (Double).
+				// FLOAT (Real).
 				sReturn = iPrecision == 63 ? "REAL" : sDbType;
 			}
 			else

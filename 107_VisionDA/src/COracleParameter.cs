@@ -133,16 +133,16 @@ namespace Vision.DA
 
             switch (eDataType)
             {
-                case EDataType.Int64:
+                case EDataType.BigInt:
                     oOracleDataType = OracleDbType.Int64;
                     break;
-                case EDataType.Int32:
+                case EDataType.Int:
                     oOracleDataType = OracleDbType.Int32;
                     break;
                 case EDataType.Float:
                     oOracleDataType = OracleDbType.Int16;
                     break;
-                case EDataType.Int16:
+                case EDataType.SmallInt:
                     oOracleDataType = OracleDbType.Int16;
                     break;
                 case EDataType.Boolean:
@@ -154,13 +154,10 @@ namespace Vision.DA
                 case EDataType.Decimal:
                     oOracleDataType = OracleDbType.Int32;
                     break;
-                case EDataType.Double:
+                case EDataType.Numeric:
                     oOracleDataType = OracleDbType.Double;
                     break;
                 case EDataType.Real:
-                    oOracleDataType = OracleDbType.Double;
-                    break;
-                case EDataType.SmallMoney:
                     oOracleDataType = OracleDbType.Double;
                     break;
                 case EDataType.DateTime:
@@ -199,7 +196,7 @@ namespace Vision.DA
                 case EDataType.NText:
                     oOracleDataType = OracleDbType.NClob;
                     break;
-                case EDataType.Timestamp:
+                case EDataType.OracleNumber:
                     oOracleDataType = OracleDbType.Decimal;
                     break;
             }
@@ -226,7 +223,7 @@ namespace Vision.DA
 
             switch (eType)
             {
-                case EDataType.Int64:
+                case EDataType.BigInt:
                     precision = 19;
                     scale = 0;
                     break;
@@ -238,11 +235,11 @@ namespace Vision.DA
                     precision = 18;
                     scale = 4;
                     break;
-                case EDataType.Int32:
+                case EDataType.Int:
                     precision = 10;
                     scale = 0;
                     break;
-                case EDataType.Double:
+                case EDataType.Numeric:
                     precision = 19;
                     scale = 4;
                     break;
@@ -254,7 +251,7 @@ namespace Vision.DA
                     precision = 6;
                     scale = 4;
                     break;
-                case EDataType.Int16:
+                case EDataType.SmallInt:
                     precision = 3;
                     scale = 0;
                     break;
@@ -263,7 +260,7 @@ namespace Vision.DA
                     // Char.
                     size = 36;
                     break;
-                case EDataType.Timestamp:
+                case EDataType.OracleNumber:
                     precision = 38;
                     break;
             };

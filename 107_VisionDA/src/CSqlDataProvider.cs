@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Collections;
 using AppTablesSchema = Vision.DA.AppTablesSchema;
 using System.Collections.Generic;
-using Vision.DA.DataProvider;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Text;
@@ -1928,7 +1927,7 @@ namespace Vision.DA
             // The type is inferred from the value. Int16, Int32 and Int64 become Int, a string
             // becomes Nvarchar sized to its length ("abcd" gives size 4), and every other type
             // keeps Nvarchar with size 0.
-            EDataType eType = EDataType.Nvarchar;
+            EDataType eType = EDataType.NVarChar;
             int iSize = 0;
 
             // A null value is sent as an empty string, not as DBNull.
@@ -1944,7 +1943,7 @@ namespace Vision.DA
                         break;
                     // String
                     case TypeCode.String: //DataType.String;
-                        eType = EDataType.Nvarchar;
+                        eType = EDataType.NVarChar;
                         iSize = ((string)oValue).Length;
                         break;
                     // Unsigned
@@ -1959,7 +1958,7 @@ namespace Vision.DA
 
             // Se utiliza nvarchar como tipo por defecto porque el tipo no es gatillado y 
             // facilita que se adapte al unicode support en tiempo de ejecucion
-            m_alParams.Add(new CSqlParameter(sParameterName, EDataType.Nvarchar, 0, ""));
+            m_alParams.Add(new CSqlParameter(sParameterName, EDataType.NVarChar, 0, ""));
         }
 
         /// <summary>
@@ -2108,7 +2107,7 @@ namespace Vision.DA
             return new SqlParameter(oP.ParameterName, eDbType, oP.Size)
             {
                 Value = oP.Value,
-                Direction = oP.Direction,
+                Direction = (ParameterDirection)oP.Direction,
                 Precision = oP.Precision,
                 Scale = oP.Scale,
                 SourceColumn = oP.SourceColumn,
@@ -2694,17 +2693,17 @@ namespace Vision.DA
                 Convert.ToInt32(oArrTypeValues.GetValue(oArrTypeValues.Length - 1)) + 1]);
 
             // String and binary types
-            alNames[Convert.ToInt32(EDataType.Nchar)] = CConfiguration.UnicodeSupportEnabled ? "NCHAR" : "CHAR";
-            // Nchar and Nvarchar follow the Unicode setting read when the list is first built. The
+            alNames[Convert.ToInt32(EDataType.Char)] = CConfiguration.UnicodeSupportEnabled ? "NCHAR" : "CHAR";
+            // Char and VarChar follow the Unicode setting read when the list is first built. The
             // list is cached for the process, so a later change of the setting is not picked up.
-            // The Uni types always map to Unicode names.
-            alNames[Convert.ToInt32(EDataType.Nvarchar)] = CConfiguration.UnicodeSupportEnabled ? "NVARCHAR" : "VARCHAR";
+            // NChar, NVarChar and NText always map to Unicode names.
+            alNames[Convert.ToInt32(EDataType.VarChar)] = CConfiguration.UnicodeSupportEnabled ? "NVARCHAR" : "VARCHAR";
             alNames[Convert.ToInt32(EDataType.Text)] = "TEXT";
             // Integer types
             alNames[Convert.ToInt32(EDataType.TinyInt)] = "TINYINT";
             alNames[Convert.ToInt32(EDataType.SmallInt)] = "SMALLINT";
             alNames[Convert.ToInt32(EDataType.Int)] = "INT";
-            alNames[Convert.ToInt32(EDataType.Long)] = "BIGINT";
+            alNames[Convert.ToInt32(EDataType.BigInt)] = "BIGINT";
             // Decimal types
             alNames[Convert.ToInt32(EDataType.Decimal)] = "DECIMAL";
             alNames[Convert.ToInt32(EDataType.Numeric)] = "NUMERIC";
@@ -2713,18 +2712,18 @@ namespace Vision.DA
             alNames[Convert.ToInt32(EDataType.DateTime)] = "DATETIME";
             alNames[Convert.ToInt32(EDataType.SmallDateTime)] = "SMALLDATETIME";
             // Other types
-            alNames[Convert.ToInt32(EDataType.Bit)] = "BIT";
+            alNames[Convert.ToInt32(EDataType.Boolean)] = "BIT";
             alNames[Convert.ToInt32(EDataType.Money)] = "MONEY";
             // Binary and LOGSBs
             alNames[Convert.ToInt32(EDataType.Binary)] = "BINARY";
             alNames[Convert.ToInt32(EDataType.VarBinary)] = "VARBINARY";
             alNames[Convert.ToInt32(EDataType.Image)] = "IMAGE";
             // Sequences and collections,
-            alNames[Convert.ToInt32(EDataType.UniqueIdentifier)] = "UNIQUEIDENTIFIER";
+            alNames[Convert.ToInt32(EDataType.Guid)] = "UNIQUEIDENTIFIER";
             // Unicode types 1.0 not defined types
-            alNames[Convert.ToInt32(EDataType.UniNchar)] = "NCHAR";
-            alNames[Convert.ToInt32(EDataType.UniNvarchar)] = "NVARCHAR";
-            alNames[Convert.ToInt32(EDataType.UniNtext)] = "NTEXT";
+            alNames[Convert.ToInt32(EDataType.NChar)] = "NCHAR";
+            alNames[Convert.ToInt32(EDataType.NVarChar)] = "NVARCHAR";
+            alNames[Convert.ToInt32(EDataType.NText)] = "NTEXT";
 
             return alNames;
         }
@@ -2745,7 +2744,7 @@ namespace Vision.DA
         {
             EDataType eRes;
             // The name is upper-cased, so the lookup ignores case. With Unicode on, "NVARCHAR" is
-            // listed for both Nvarchar and UniNvarchar, and likewise "NCHAR". IndexOf returns
+            // listed for both VarChar and NVarChar, and likewise "NCHAR". IndexOf returns
             // whichever of them has the lower enum value.
             int iType = DataTypesNames.IndexOf(sDbType.ToUpper());
 
@@ -2872,7 +2871,7 @@ namespace Vision.DA
             {
                 if (_dataProviderReservedWords == null)
                 {
-                    _dataProviderReservedWords = PrireNor.Commons.ReservedWords.GetReservedWords(EProviderType.SqlServer);
+                    _dataProviderReservedWords = new CSingleSortedList<string>(Prirenor.DA.Defs.ReservedWords.GetReservedWords(Prirenor.DA.Defs.EProviderType.MSSqlClient), StringComparer.OrdinalIgnoreCase);
                 }
 
                 return _dataProviderReservedWords;
@@ -3049,7 +3048,7 @@ namespace Vision.DA
             if (oTable != null)
             {
                 // Set as parameter the table name to get defaults.
-                AddParameter("@table_name", EDataType.Nvarchar, 100, oTable.TableName);
+                AddParameter("@table_name", EDataType.NVarChar, 100, oTable.TableName);
 
                 // Obtain defaults and identities
                 DataTable oDefaultsAndIdentitiesTable =

@@ -291,7 +291,7 @@ namespace Vision.DA
                 case EDataType.BigInt:
                     returnValue = System.Data.SqlDbType.BigInt;
                     break;
-                case EDataType.Integer:
+                case EDataType.Int:
                     returnValue = System.Data.SqlDbType.Int;
                     break;
                 case EDataType.SmallInt:
@@ -306,11 +306,11 @@ namespace Vision.DA
                 case EDataType.Decimal:
                     returnValue = System.Data.SqlDbType.Decimal;
                     break;
-                case EDataType.Double:
-                    // Double maps to FLOAT, and Float maps to REAL, the single-precision type.
+                case EDataType.Real:
+                    // Real (the old Double) maps to FLOAT, and Float maps to REAL, the single-precision type.
                     returnValue = System.Data.SqlDbType.Float;
                     break;
-                case EDataType.Currency:
+                case EDataType.Money:
                     returnValue = System.Data.SqlDbType.Money;
                     break;
                 case EDataType.Numeric:
@@ -345,7 +345,7 @@ namespace Vision.DA
                 case EDataType.Image:
                     returnValue = System.Data.SqlDbType.Image;
                     break;
-                case EDataType.UniqueIdentifier:
+                case EDataType.Guid:
                     returnValue = System.Data.SqlDbType.UniqueIdentifier;
                     break;
                 case EDataType.NChar:

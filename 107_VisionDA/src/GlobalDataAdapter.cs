@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Data;
-using Prirenor.Util.Common;
 using Vision.Defs;
 
 namespace Vision.DA
@@ -269,7 +268,7 @@ namespace Vision.DA
             }
             else if (dcParameterCol.DataType.Equals(typeof(byte[])))
             {
-                returnValue.eType = EDataType.Blob;
+                returnValue.eType = EDataType.Image;
                 returnValue.iLength = 0;
             }
             else {
@@ -282,11 +281,11 @@ namespace Vision.DA
                         returnValue.iLength = dcParameterCol.MaxLength > 0 ? dcParameterCol.MaxLength : dcParameterCol.ColumnName == sGuidColumn ? GuidSize : 100;
                         break;
                     case System.TypeCode.Byte:
-                        returnValue.eType = EDataType.Byte;
+                        returnValue.eType = EDataType.TinyInt;
                         returnValue.iLength = 1;
                         break;
                     case System.TypeCode.Int16:
-                        returnValue.eType = EDataType.Short;
+                        returnValue.eType = EDataType.SmallInt;
                         returnValue.iLength = 2;
                         break;
                     case System.TypeCode.Int32:
@@ -294,7 +293,7 @@ namespace Vision.DA
                         returnValue.iLength = 4;
                         break;
                     case System.TypeCode.Int64:
-                        returnValue.eType = EDataType.Long;
+                        returnValue.eType = EDataType.BigInt;
                         returnValue.iLength = 8;
                         break;
                     case System.TypeCode.Single:

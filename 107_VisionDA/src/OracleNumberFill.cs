@@ -212,7 +212,7 @@ namespace Vision.DA
 	                                                        StringComparison.InvariantCultureIgnoreCase)
 	                                           ? row["BaseTableName"]
 	                                           : tableName;
-	            dtp.AddParameter("@sTableName", EDataType.String, 100, tableNameForQuery);
+	            dtp.AddParameter("@sTableName", EDataType.VarChar, 100, tableNameForQuery);
 	            DataTable dtCols = dtp.RunQuery(
 	                sqlTemplate,
 	                "VIRTUALSCHEMA").Tables[0];

@@ -13,5 +13,11 @@ namespace Vision.Defs
 		InOut  = 3,
 		Out    = 2,
 		Return = 6,
+
+		// Other names the Vision callers use for the same directions (System.Data.ParameterDirection's names).
+		Input       = In,
+		InputOutput = InOut,
+		Output      = Out,
+		ReturnValue = Return,
 	}   // End of EParamDirection enumeration
 }   // End of Vision.Defs namespace

@@ -30,6 +30,9 @@ namespace Vision.Defs
         /// one.
         /// </summary>
         BusinessIntelligence = 14,
+        // Editions the SQL Server provider of Vision.DA recognises by EditionID.
+        SqlServerManagementStudio = 15,
+        SqlServerStandardEvaluationVersion = 16,
 
         // Other names the Vision callers use for the same editions.
         Not_Prirenor_Supported = None,

@@ -67,5 +67,7 @@ namespace Vision.Defs
         Release = RTM,
         Release1 = R1,
         Release2 = R2,
+        // The RTM build of SQL Server 2012 (11.0.2100) and 2014 (12.0.2000); the support check needs it below SP1.
+        NinetyBuild = RTM,
     }   // End of EServerLevel enumeration
 }   // End of Vision.Defs namespace

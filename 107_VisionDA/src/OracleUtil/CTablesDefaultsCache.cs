@@ -139,7 +139,7 @@ namespace Vision.DA.OracleUtil
             IDataProvider dataProvider = CDAUtil.CreateDataProvider(databaseConfiguration);
 
             //params
-            dataProvider.AddParameter("@sTableName", EDataType.String, 100, sTableName);
+            dataProvider.AddParameter("@sTableName", EDataType.VarChar, 100, sTableName);
 
             //run query
             System.Data.DataTable dataTable = dataProvider.RunQuery(

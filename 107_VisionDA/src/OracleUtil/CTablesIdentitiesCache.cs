@@ -47,7 +47,7 @@ namespace Vision.DA.OracleUtil
                 // table has an identity.
                 IDataProvider dataProvider = CDAUtil.CreateDataProvider(databaseConfiguration);
 
-                dataProvider.AddParameter("@sTableName", EDataType.String, 100, sTableName);
+                dataProvider.AddParameter("@sTableName", EDataType.VarChar, 100, sTableName);
                 object dbResult = dataProvider.RunQueryScalar(
                     string.Format(dataProvider.DatabaseProperties.ConstantQueryTemplate, "fnBA_DB_IdentitySeed(@sTableName)"));
 
