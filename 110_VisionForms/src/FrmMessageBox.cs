@@ -6,6 +6,7 @@ using System;
 namespace Vision.Forms
 {
     using Vision.Util.String;
+    using Prirenor.UtilCommon;
     using Infragistics.Win;
     using Infragistics.Win.UltraWinEditors;
     using Vision.Forms.Controls;
@@ -523,9 +524,9 @@ namespace Vision.Forms
 
         private void ShowIconHelp(string sPathHelp)
         {
-            // The help icon is shown only for a non-empty path, but a null path also makes it
-            // visible. Tag keeps the path for the click handler.
-            this.pboxHelp.Visible = sPathHelp != String.Empty;
+            // The help icon is shown only for a non-empty path. Tag keeps the path for the click
+            // handler.
+            this.pboxHelp.Visible = !String.IsNullOrEmpty(sPathHelp);
             this.pboxHelp.BringToFront();
             this.pboxHelp.Tag = sPathHelp;
         }

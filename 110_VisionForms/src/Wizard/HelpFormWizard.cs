@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Vision.Forms.Wizard.View;
 using Vision.Forms.Wizard.Controller;
 using Vision.Util.String;
+using Prirenor.UtilCommon;
 
 namespace Vision.Forms.Wizard
 {

@@ -28,9 +28,9 @@ namespace Vision.Forms.Wizard.WizardMVP.Wizard.Presenter.Internal
         protected bool _useSummaryPage = false;
         
         public WizardInternalPresenter(
-            [PrireNor.Commons.DependencyInjection.DependencyInjector.Assisted] IWizardInternalView view,
-            [PrireNor.Commons.DependencyInjection.DependencyInjector.Assisted] IWizardPresenter publicPresenter,
-            [PrireNor.Commons.DependencyInjection.DependencyInjector.Assisted] IWizardStepView defaultResultSummaryView)
+            [Prirenor.Injection.Attributes.Assisted] IWizardInternalView view,
+            [Prirenor.Injection.Attributes.Assisted] IWizardPresenter publicPresenter,
+            [Prirenor.Injection.Attributes.Assisted] IWizardStepView defaultResultSummaryView)
         {
             this._wizardPresentationModel = new WizardInternalPresentationModel();
             this._wizardPresentationModel.PublicWizardPresentationModel = publicPresenter.GetWizardPresentationModel();
@@ -74,6 +74,7 @@ namespace Vision.Forms.Wizard.WizardMVP.Wizard.Presenter.Internal
         public IWizardStepPresenter GetPreviousStackStep()
         {
             IWizardStepPresenter stepPresenter;
+            // With an empty history and a current step, the current step is returned.
             if (_stepsPresenterHistory.Count == 0 && _currentStepPresenter != null)
             {
                 stepPresenter = _currentStepPresenter;
@@ -81,11 +82,8 @@ namespace Vision.Forms.Wizard.WizardMVP.Wizard.Presenter.Internal
             else
                 if (_stepsPresenterHistory.Count == 0)
                     throw new System.InvalidOperationException("No history step to restore");
-
-            // Whatever the branch above chose is overwritten here, so a non-empty history is
-            // always popped. With an empty history and a current step, Pop throws the stack's own
-            // InvalidOperationException instead of returning the current step.
-            stepPresenter = _stepsPresenterHistory.Pop();
+                else
+                    stepPresenter = _stepsPresenterHistory.Pop();
 
             // DoNext pushes the current step before moving on, so the top of the stack can be the
             // step being shown. Popping once more skips it; with history A, B and B current, B is

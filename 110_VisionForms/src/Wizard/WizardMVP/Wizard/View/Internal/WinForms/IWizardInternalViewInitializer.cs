@@ -1,4 +1,5 @@
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByMethod;
+using Prirenor.Injection.Attributes;
 using Vision.Forms.Wizard.WizardMVP.Wizard.Presenter;
 
 namespace Vision.Forms.Wizard.WizardMVP.Wizard.View.Internal.WinForms

@@ -1,4 +1,6 @@
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByConstructor;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 using Vision.Forms.Wizard.WizardMVP.Wizard.Presenter;
 
 namespace Vision.Forms.Wizard.WizardMVP.Wizard.View.Internal.WinForms

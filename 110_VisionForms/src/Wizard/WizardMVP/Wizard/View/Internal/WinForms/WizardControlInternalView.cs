@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using PrireNor.Commons.DependencyInjection.DependencyInjector;
+using Prirenor.Injection.Attributes;
 using PrireNor.Commons.MVP;
 using Infragistics.Win.UltraWinEditors;
 using Vision.Forms.Controls;

@@ -1,0 +1,9 @@
+namespace Vision.Forms.Wizard
+{
+    /// <summary>
+    /// Marker for the business facade a wizard shares with its steps.
+    /// </summary>
+    public interface IBusinessFacade
+    {
+    }
+}
