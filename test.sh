@@ -12,12 +12,18 @@ mapfile -t dlls < <(ls tests/*/bin/Debug/*.Tests.dll 2>/dev/null)
 if [ ${#dlls[@]} -eq 0 ]; then echo "0 passed, 0 failed"; exit 0; fi
 mkdir -p TestResults
 rm -f TestResults/*.xml
-x=""; command -v xvfb-run >/dev/null && x="xvfb-run -a"
+# WinForms needs a display: one Xvfb for the whole run when there is none.
+if [ -z "${DISPLAY:-}" ] && command -v Xvfb >/dev/null; then
+  Xvfb :87 -nolisten tcp >/dev/null 2>&1 & xvfb=$!
+  export DISPLAY=:87
+  trap 'kill $xvfb 2>/dev/null' EXIT
+  sleep 1
+fi
 # One process per test assembly: the parts keep static state, so assemblies don't share a domain.
 rc=0
 for dll in "${dlls[@]}"; do
   name=$(basename "$dll" .dll)
-  $x mono "$runner" "$dll" -noappdomain -xml "TestResults/$name.xml" || rc=1
+  mono "$runner" "$dll" -noappdomain -xml "TestResults/$name.xml" || rc=1
 done
 TEST_DLLS="$(printf '%s\n' "${dlls[@]}")" python3 - <<'PY' || rc=1
 import sys, xml.etree.ElementTree as ET

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using Prirenor.Catalog.Client.CatalogQL.ProxyFactory;
 using Prirenor.Catalog.Entities;
 using Prirenor.Catalog.Exceptions;
 using Prirenor.Catalog.Interfaces;
@@ -83,7 +82,7 @@ namespace Prirenor.Catalog.Client.CatalogQL
             _catalogProfiler.ToggleEnableRecordingProfiler(enabled);
         }
 
-        public KeyValuePair<Dictionary<Guid, Guid>, List<CatalogObject>> CloneObjects(List<Guid> listObjects, bool executeChangeSet, CloneLevel cloneLevel = CloneLevel.Full)
+        public KeyValuePair<Dictionary<Guid, Guid>, List<CatalogObject>> CloneObjects(List<Guid> listObjects, bool executeChangeSet, CloneLevel cloneLevel = CloneLevel.Children)
         {
             return GetProxy().CloneObjects(listObjects, executeChangeSet, cloneLevel);
         }
@@ -211,10 +210,10 @@ namespace Prirenor.Catalog.Client.CatalogQL
             return ExecuteQuery(query);
         }
 
-        public void Save(CatalogObject obj)
+        public void Save(CatalogObject obj, bool noUseCache = false)
         {
             var changeset = GetCurrentChangeset();
-            SaveOrUpdateObject(obj, changeset);
+            SaveOrUpdateObject(obj, changeset, noUseCache);
         }
 
         public List<CatalogObject> ShallowLoad(Objects type, string[] fields = null)
@@ -392,18 +391,18 @@ namespace Prirenor.Catalog.Client.CatalogQL
         /// <summary>
         /// setContentAsJson is never passed on; the proxy always receives false.
         /// </summary>
-        public bool ExecuteChangeSet(string jsonChangeSet, bool setContentAsJson = false)
+        public bool ExecuteChangeSet(string jsonChangeSet, bool setContentAsJson = false, bool validateXpaths = true)
         {
             // When any PreChangeset handler is attached, execution goes through a local connection
             // transaction so that the handler's work and the change set are committed or rolled
             // back together.
             if(PreChangeset != null)
             {
-                return ExecuteChangeSetWithPrechangeSetEvent(jsonChangeSet);
+                return ExecuteChangeSetWithPrechangeSetEvent(jsonChangeSet, validateXpaths);
             }
             else
             {
-                return GetProxy().ExecuteChangeSet(jsonChangeSet, false);
+                return GetProxy().ExecuteChangeSet(jsonChangeSet, false, validateXpaths);
             }
         }
 
@@ -511,9 +510,9 @@ namespace Prirenor.Catalog.Client.CatalogQL
             GetProxy().SendPendingChanges();
         }
 
-        public void Synchronize(bool syncContent = false)
+        public void Synchronize(bool syncContent = false, bool forceSync = false)
         {
-            GetProxy().Synchronize(syncContent);
+            GetProxy().Synchronize(syncContent, forceSync);
         }
 
         public IChangeSet CreateChangeSet()
@@ -539,6 +538,76 @@ namespace Prirenor.Catalog.Client.CatalogQL
         public List<CatalogObject> GetLastModifiedData(int lastChangesetId = 0)
         {
             return GetProxy().GetLastModifiedData(lastChangesetId);
+        }
+
+        public List<CatalogObject> GetTargetObjectReferences(Guid guidObject)
+        {
+            return GetProxy().GetTargetObjectReferences(guidObject);
+        }
+
+        public List<CatalogObject> GetTargetObjectReferences(List<Guid> guidObjects)
+        {
+            return GetProxy().GetTargetObjectReferences(guidObjects);
+        }
+
+        public List<CatalogObject> GetSourceObjectReferences(Guid guidObject)
+        {
+            return GetProxy().GetSourceObjectReferences(guidObject);
+        }
+
+        public List<CatalogObject> GetSourceObjectReferences(List<Guid> guidObjects)
+        {
+            return GetProxy().GetSourceObjectReferences(guidObjects);
+        }
+
+        public void ValidateIndexesAndTags()
+        {
+            GetProxy().ValidateIndexesAndTags();
+        }
+
+        public System.Data.DataTable ExecuteCustomQueryOnLocalDb(string query)
+        {
+            return GetProxy().ExecuteCustomQueryOnLocalDb(query);
+        }
+
+        public ExportImportPackage GetPackageByTypes(List<Objects> objTypes)
+        {
+            return GetProxy().GetPackageByTypes(objTypes);
+        }
+
+        /// <summary>
+        /// Reads the objects of one type from the system metadata bundled with the client instead
+        /// of the backend.
+        /// </summary>
+        public List<CatalogObject> QueryJsonFromFile(Objects metadataObjectType)
+        {
+            var objects = _queryDeserializer.Deserialize(Resources.SystemMetadata.SystemMetadataJson) ?? new List<CatalogObject>();
+            return objects.Where(catalogObject => catalogObject.Type == metadataObjectType).ToList();
+        }
+
+        /// <summary>
+        /// Same query as Load by name, always sent to the backend; the id lookup variant filters on
+        /// the type as well.
+        /// </summary>
+        public CatalogObject LoadWithoutCache(Objects type, string name, Guid? parentId, bool loadIndexes = true)
+        {
+            name = EscapeJsonValue(name);
+            string query = parentId.HasValue
+                ? $"{{\"select\":[{{\"data\":\"*\",\"type\":\"{type}\",\"where\":{{\"name\":\"{name}\",\"parentId\":[\"{parentId}\"]}}}}]}}"
+                : $"{{\"select\":[{{\"data\":\"*\",\"type\":\"{type}\",\"where\":{{\"name\":\"{name}\"}}}}]}}";
+
+            return ExecuteQuery(query, loadIndexes).FirstOrDefault();
+        }
+
+        public CatalogObject LoadType(Objects type, Guid id, bool loadIndexes = true)
+        {
+            if (id.Equals(Guid.Empty))
+            {
+                throw new ArgumentException("guid");
+            }
+
+            var query = $"{{\"select\":[{{\"data\":\"*\",\"type\":\"{type}\",\"where\":{{\"id\":[\"{id}\"]}}}}]}}";
+            return ExecuteQuery(query, loadIndexes).FirstOrDefault();
         }
 
         /// <summary>
@@ -570,7 +639,7 @@ namespace Prirenor.Catalog.Client.CatalogQL
 
                 // The CloudV1Stream backend takes a different change set shape, so the JSON is
                 // converted before it is sent.
-                if (_catalogQLSettingsManager.CatalogUsageType == CatalogType.CloudV1Stream)
+                if (_catalogQLSettingsManager.CatalogUsageType == CatalogType.Catalog3WebCloud)
                 {
                     jsonChangeSet = Catalog3AdapterHelper.AdaptToCatalog3ChangeSet(jsonChangeSet);
                 }
@@ -697,7 +766,7 @@ namespace Prirenor.Catalog.Client.CatalogQL
             }
             else
             {
-                if (_catalogQLSettingsManager.CatalogUsageType == CatalogType.CloudV1Stream)
+                if (_catalogQLSettingsManager.CatalogUsageType == CatalogType.Catalog3WebCloud)
                 {
                     changeSet.AddAction(ChangesetConverter.CreateDeleteActionForWeb(id, hasOverride));
                 }
@@ -765,7 +834,7 @@ namespace Prirenor.Catalog.Client.CatalogQL
                 // Holds the raw JSON only so its length can be reported; it stays empty on
                 // CloudV1Stream, so the profiler records size 0 there.
                 var sizeInBytes = "";
-                if (_catalogQLSettingsManager.CatalogUsageType == CatalogType.CloudV1Stream)
+                if (_catalogQLSettingsManager.CatalogUsageType == CatalogType.Catalog3WebCloud)
                 {
                     var catalogResult = (List<object>)GetProxy().QueryAsObject(jsonQuery, loadIndexes);
                     result = Catalog3AdapterHelper.AdaptToCatalog3Response(catalogResult);
@@ -913,7 +982,7 @@ namespace Prirenor.Catalog.Client.CatalogQL
             }
         }
 
-        private void SaveOrUpdateObject(CatalogObject obj, IChangeSet changeSet)
+        private void SaveOrUpdateObject(CatalogObject obj, IChangeSet changeSet, bool noUseCache = false)
         {
             if (obj == null)
             {
@@ -929,7 +998,7 @@ namespace Prirenor.Catalog.Client.CatalogQL
 
             // An object equal to its cached copy on the compared fields produces no action, so
             // unchanged saves cost no round trip.
-            if (_cache.Exists(obj.Id))
+            if (!noUseCache && _cache.Exists(obj.Id))
             {
                 CatalogObject objInCache = _cache.Get(obj.Id);
                 if (!AreEqual(objInCache, obj))
@@ -959,7 +1028,7 @@ namespace Prirenor.Catalog.Client.CatalogQL
             }
         }
 
-        private bool ExecuteChangeSetWithPrechangeSetEvent(string jsonChangeSet)
+        private bool ExecuteChangeSetWithPrechangeSetEvent(string jsonChangeSet, bool validateXpaths)
         {
             var executeResult = false;
             // When a transaction is already open, the caller owns it and this method neither
@@ -974,8 +1043,8 @@ namespace Prirenor.Catalog.Client.CatalogQL
                 var changeSet = JsonConvert.DeserializeObject<ChangeSet>(jsonChangeSet);
                 // The handler runs inside the transaction before the backend call; an exception
                 // from it rolls back and is rethrown.
-                PreChangeset(this, new CatalogEventArgs(changeSet));
-                executeResult = GetProxy().ExecuteChangeSet(jsonChangeSet, false);
+                PreChangeset(this, new CatalogEventArgs(changeSet, _connectionProvider.GetConnectionString(), _connectionProvider.IsOracleDb()));
+                executeResult = GetProxy().ExecuteChangeSet(jsonChangeSet, false, validateXpaths);
                 if (!alreadyInTransaction)
                 {
                     _connectionProvider.Commit();

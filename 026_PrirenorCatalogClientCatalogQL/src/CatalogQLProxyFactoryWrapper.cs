@@ -4,7 +4,7 @@ using Prirenor.Injection.Attributes;
 
 namespace Prirenor.Catalog.Client.CatalogQL
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class CatalogQLProxyFactoryWrapper : ICatalogQLProxyFactoryWrapper
     {
         private ICatalogQLProxyFactory _factory;

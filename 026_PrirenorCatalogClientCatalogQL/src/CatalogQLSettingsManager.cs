@@ -12,10 +12,11 @@ namespace Prirenor.Catalog.Client.CatalogQL
     /// Settings that decide whether the catalog is reached over REST in the cloud or through a
     /// local database on premise.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class CatalogQLSettingsManager : ICatalogQLSettingsManager
     {
         internal const string REST_SERVICE_URL_KEY = "RestServiceUrl";
+        internal const string CHANGESET_MAX_LENGTH_KEY = "ChangesetMaxLength";
 
         private ISystemMetadataPersister _systemMetadataPersister;
 
@@ -29,6 +30,16 @@ namespace Prirenor.Catalog.Client.CatalogQL
         public bool IsWorkingOffLine { get; set; }
         public string StringConnection { get; set; }
         public bool IsOracle { get; set; }
+        public bool UseLocalDatabaseOnPremisesForStudio { get; set; }
+        public int ServerTimeOut { get; set; }
+        public string ProxyUsername { get; set; }
+        public string ProxyPassword { get; set; }
+        public string ProxyHost { get; set; }
+        public int ProxyPort { get; set; }
+        public string ProxyType { get; set; }
+        public long ChangesetMaxLength { get; private set; }
+        public bool EnableTraces { get; set; }
+        public bool EnableServerTraces { get; set; }
         public CatalogClientType CatalogClientType { get; set; }
         public CatalogType CatalogUsageType { get; set; }
         public CatalogEnvironment CatalogEnvironment { get; set; }
@@ -78,12 +89,14 @@ namespace Prirenor.Catalog.Client.CatalogQL
             // Read once at construction, so later changes to the setting are not seen by this
             // instance.
             ServiceUrl = GetServiceUrlFromSettings();
+            long changesetMaxLength;
+            ChangesetMaxLength = long.TryParse(_settingsReader.GetSetting(CHANGESET_MAX_LENGTH_KEY), out changesetMaxLength) ? changesetMaxLength : 0;
 
-            // Defaults until one of the Set methods is called: a web client in the definition
+            // Defaults until one of the Set methods is called: a studio client in the development
             // environment.
-            CatalogUsageType = CatalogType.CatalogDB;
-            CatalogEnvironment = CatalogEnvironment.Definition;
-            CatalogClientType = CatalogClientType.Web;
+            CatalogUsageType = CatalogType.Catalog2Local;
+            CatalogEnvironment = CatalogEnvironment.Development;
+            CatalogClientType = CatalogClientType.Studio;
         }
 
         public bool IsCloud()
@@ -95,11 +108,11 @@ namespace Prirenor.Catalog.Client.CatalogQL
                 case CatalogClientType.Cloud:
                     return true;
                 case CatalogClientType.Engine:
-                case CatalogClientType.Deployment:
+                case CatalogClientType.ManagementConsole:
                     return false;
-                case CatalogClientType.Web:
-                case CatalogClientType.ViewPublisher:
-                    return (CatalogUsageType == CatalogType.Cloud);
+                case CatalogClientType.Studio:
+                case CatalogClientType.CollaborationTools:
+                    return (CatalogUsageType == CatalogType.Catalog3DesktopCloud);
                 default:
                     return false;
             }
@@ -107,9 +120,9 @@ namespace Prirenor.Catalog.Client.CatalogQL
 
         public void SetStudioOnPremiseCatalog3Settings(bool isInProduction, string serverName = null, string projectName = null, string databaseName = null, string clientVersion = null)
         {
-            CatalogUsageType = CatalogType.OnPremise;
-            CatalogClientType = CatalogClientType.Web;
-            CatalogEnvironment = isInProduction ? CatalogEnvironment.Production : CatalogEnvironment.Definition;
+            CatalogUsageType = CatalogType.Catalog3DesktopOnPremise;
+            CatalogClientType = CatalogClientType.Studio;
+            CatalogEnvironment = isInProduction ? CatalogEnvironment.Production : CatalogEnvironment.Development;
             Root = _systemMetadataPersister.GetWorkSpaceGuid();
             StringConnection = _connectionProvider.GetConnectionString();
             IsOracle = _connectionProvider.IsOracleDb();
@@ -119,9 +132,9 @@ namespace Prirenor.Catalog.Client.CatalogQL
 
         public void SetStudioOnPremiseCatalog3Settings(bool isInProduction, string stringConnection, bool isOracle, Guid root, string serverName = null, string projectName = null, string databaseName = null, string clientVersion = null)
         {
-            CatalogUsageType = CatalogType.OnPremise;
-            CatalogClientType = CatalogClientType.Web;
-            CatalogEnvironment = isInProduction ? CatalogEnvironment.Production : CatalogEnvironment.Definition;
+            CatalogUsageType = CatalogType.Catalog3DesktopOnPremise;
+            CatalogClientType = CatalogClientType.Studio;
+            CatalogEnvironment = isInProduction ? CatalogEnvironment.Production : CatalogEnvironment.Development;
             Root = root;
             StringConnection = stringConnection;
             IsOracle = isOracle;
@@ -131,9 +144,9 @@ namespace Prirenor.Catalog.Client.CatalogQL
 
         public void SetEngineOnPremiseCatalog3Settings(bool isInProduction)
         {
-            CatalogUsageType = CatalogType.OnPremiseEngine;
+            CatalogUsageType = CatalogType.Catalog3WebOnPremise;
             CatalogClientType = CatalogClientType.Engine;
-            CatalogEnvironment = isInProduction ? CatalogEnvironment.Production : CatalogEnvironment.Definition;
+            CatalogEnvironment = isInProduction ? CatalogEnvironment.Production : CatalogEnvironment.Development;
 
             // Engine and deployment modes use the catalog-config workspace, while the studio mode
             // uses the workspace GUID.
@@ -148,8 +161,8 @@ namespace Prirenor.Catalog.Client.CatalogQL
         /// </summary>
         public void SetStudioCloudCatalog3Settings(bool isInProduction, Guid root, string cloudUrl, TokenInfo token = null)
         {
-            CatalogUsageType = CatalogType.Cloud;
-            CatalogClientType = CatalogClientType.Web;
+            CatalogUsageType = CatalogType.Catalog3DesktopCloud;
+            CatalogClientType = CatalogClientType.Studio;
             Root = root;
             BaseUrl = cloudUrl;
             if (token != null)
@@ -160,22 +173,57 @@ namespace Prirenor.Catalog.Client.CatalogQL
 
         public void SetDeploymentOnPremiseCatalog3Settings(string stringConnection, bool isOracle, Guid root)
         {
-            CatalogUsageType = CatalogType.OnPremise;
-            CatalogClientType = CatalogClientType.Deployment;
-            CatalogEnvironment = CatalogEnvironment.Definition;
+            CatalogUsageType = CatalogType.Catalog3DesktopOnPremise;
+            CatalogClientType = CatalogClientType.ManagementConsole;
+            CatalogEnvironment = CatalogEnvironment.Development;
             Root = root;
             StringConnection = stringConnection;
             IsOracle = isOracle;
         }
 
-        public void SetDeploymentOnPremiseCatalog3Settings()
+        public void SetDeploymentOnPremiseCatalog3Settings(CatalogEnvironment environment = CatalogEnvironment.Development)
         {
-            CatalogUsageType = CatalogType.OnPremise;
-            CatalogClientType = CatalogClientType.Deployment;
-            CatalogEnvironment = CatalogEnvironment.Definition;
+            CatalogUsageType = CatalogType.Catalog3DesktopOnPremise;
+            CatalogClientType = CatalogClientType.ManagementConsole;
+            CatalogEnvironment = environment;
             Root = _systemMetadataPersister.GetWorkSpaceForCatalogConfig();
             StringConnection = _connectionProvider.GetConnectionString();
             IsOracle = _connectionProvider.IsOracleDb();
+        }
+
+        public void SetMigratorCatalog2Settings()
+        {
+            CatalogUsageType = CatalogType.Catalog2Local;
+            CatalogClientType = CatalogClientType.ManagementConsole;
+            CatalogEnvironment = CatalogEnvironment.Development;
+            Root = _systemMetadataPersister.GetWorkSpaceGuid();
+            StringConnection = _connectionProvider.GetConnectionString();
+            IsOracle = _connectionProvider.IsOracleDb();
+        }
+
+        /// <summary>
+        /// Studio without a project: on-premise takes the given connection, cloud the given url.
+        /// </summary>
+        public void SetStudioNoProjectCatalog3Settings(bool IsOnPremise, bool isInProduction, string provider = null, Guid? root = null, string connectionString = null, string cloudUrl = null)
+        {
+            CatalogUsageType = IsOnPremise ? CatalogType.Catalog3DesktopOnPremise : CatalogType.Catalog3DesktopCloud;
+            CatalogClientType = CatalogClientType.Studio;
+            CatalogEnvironment = isInProduction ? CatalogEnvironment.Production : CatalogEnvironment.Development;
+            Root = root;
+            if (IsOnPremise)
+            {
+                StringConnection = connectionString;
+                IsOracle = !string.IsNullOrEmpty(provider) && provider.IndexOf("Oracle", StringComparison.OrdinalIgnoreCase) >= 0;
+            }
+            else
+            {
+                BaseUrl = cloudUrl;
+            }
+        }
+
+        public void SetClientVersion(string clientVersion = null)
+        {
+            ClientVersion = clientVersion;
         }
 
         private string GetServiceUrlFromSettings()

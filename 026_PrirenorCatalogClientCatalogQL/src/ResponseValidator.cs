@@ -12,7 +12,7 @@ namespace Prirenor.Catalog.Client.CatalogQL
     // HACK: until the API of the Client returns the correct HTTP codes in the REST API methods, we detect an error when
     //       the response is JSON and the status code is "error".
 
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Transient)]
     internal class ResponseValidator : IResponseValidator
     {
         /// <summary>

@@ -21,7 +21,7 @@ namespace Prirenor.Catalog.Client.CatalogQL
     }
 
 
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class WebRequestUtil : IWebRequestUtil
     {
         private readonly ICatalogQLSettingsManager _catalogQLSettingsManager;
@@ -45,7 +45,7 @@ namespace Prirenor.Catalog.Client.CatalogQL
                 bool retry = false;
                 // Web clients use the exception wrapper and all other client types the exception
                 // handler.
-                if (_catalogQLSettingsManager.CatalogClientType == CatalogClientType.Web)
+                if (_catalogQLSettingsManager.CatalogClientType == CatalogClientType.Studio)
                 {
                     retry = GlobalLazyComponentForLegacyCode<ICatalogQLRestProxyExceptionWrapper>.Service.HandleUnauthorizedException(ref requestParameters);
                 }

@@ -521,5 +521,6 @@ namespace Prirenor.Catalog
         OrgPosition = 10202,
         WfClass = 10203,
         MessageTemplates = 10204,
+        COMMON = 10205,
     }
 }

@@ -1,4 +1,3 @@
-using Prirenor.Catalog.Client.CatalogQL.Restore;
 using Prirenor.Catalog.Entities;
 using Prirenor.Catalog.Interfaces;
 using System;
@@ -25,7 +24,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             return _catalogQLServices.QueryAsObject(jsonQuery, loadIndexes);
         }
 
-        public bool ExecuteChangeSet(string jsonChangeSet, bool setContentAsJson = false)
+        public bool ExecuteChangeSet(string jsonChangeSet, bool setContentAsJson = false, bool validateXpaths = true)
         {
             return _catalogQLServices.ExecuteChangeSet(jsonChangeSet);
         }
@@ -41,7 +40,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             
         }
 
-        public void Synchronize(bool syncContent = false)
+        public void Synchronize(bool syncContent = false, bool forceSync = false)
         { 
             
         }
@@ -116,6 +115,41 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             throw new NotImplementedException();
         }
         #endregion
+
+        public List<CatalogObject> GetTargetObjectReferences(Guid guidObject)
+        {
+            throw new NotImplementedException();
+        }
+
+        public List<CatalogObject> GetTargetObjectReferences(List<Guid> guidObjects)
+        {
+            throw new NotImplementedException();
+        }
+
+        public List<CatalogObject> GetSourceObjectReferences(Guid guidObject)
+        {
+            throw new NotImplementedException();
+        }
+
+        public List<CatalogObject> GetSourceObjectReferences(List<Guid> guidObjects)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ValidateIndexesAndTags()
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Data.DataTable ExecuteCustomQueryOnLocalDb(string query)
+        {
+            throw new NotImplementedException();
+        }
+
+        public ExportImportPackage GetPackageByTypes(List<Objects> objTypes)
+        {
+            throw new NotImplementedException();
+        }
 
         public void MoveOnPremiseToCloud(Guid onPremiseRoot, Guid cloudRoot)
         {

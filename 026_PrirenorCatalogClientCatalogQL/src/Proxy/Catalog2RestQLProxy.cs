@@ -33,7 +33,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             throw new NotImplementedException();
         }
         
-        public bool ExecuteChangeSet(string jsonChangeSet, bool setContentAsJson = false)
+        public bool ExecuteChangeSet(string jsonChangeSet, bool setContentAsJson = false, bool validateXpaths = true)
         {
             try
             {
@@ -60,7 +60,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
 
         }
 
-        public void Synchronize(bool syncContent = false)
+        public void Synchronize(bool syncContent = false, bool forceSync = false)
         {
 
         }
@@ -135,6 +135,41 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             throw new NotImplementedException();
         }
         #endregion
+
+        public List<CatalogObject> GetTargetObjectReferences(Guid guidObject)
+        {
+            throw new NotImplementedException();
+        }
+
+        public List<CatalogObject> GetTargetObjectReferences(List<Guid> guidObjects)
+        {
+            throw new NotImplementedException();
+        }
+
+        public List<CatalogObject> GetSourceObjectReferences(Guid guidObject)
+        {
+            throw new NotImplementedException();
+        }
+
+        public List<CatalogObject> GetSourceObjectReferences(List<Guid> guidObjects)
+        {
+            throw new NotImplementedException();
+        }
+
+        public void ValidateIndexesAndTags()
+        {
+            throw new NotImplementedException();
+        }
+
+        public System.Data.DataTable ExecuteCustomQueryOnLocalDb(string query)
+        {
+            throw new NotImplementedException();
+        }
+
+        public ExportImportPackage GetPackageByTypes(List<Objects> objTypes)
+        {
+            throw new NotImplementedException();
+        }
 
         public void MoveOnPremiseToCloud(Guid onPremiseRoot, Guid cloudRoot)
         {

@@ -64,7 +64,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             _catalogClientInstances = new Dictionary<Guid?, Dictionary<bool, Lazy<ICatalogClient>>>();
         }
 
-        public bool ExecuteChangeSet(string jsonChangeSet, bool setContentAsJson = false)
+        public bool ExecuteChangeSet(string jsonChangeSet, bool setContentAsJson = false, bool validateXpaths = true)
         {
             Func<bool> execution = () =>
             {
@@ -75,7 +75,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
                     // the client and throws if it is still null.
                     SaveRootAndUrlFromCatalogSettings();
                     _catalogClient.Value.IsWorkingOffLine = _catalogSettingsManager.IsWorkingOffLine;
-                    _catalogClient.Value.ExecuteChangeset(_lastRoot.Value, jsonChangeSet, true, setContentAsJson);
+                    _catalogClient.Value.ExecuteChangeset(_lastRoot.Value, jsonChangeSet, true, setContentAsJson, validateXpaths);
                     return true;
                 }
                 catch (CatalogClientException exception)
@@ -175,12 +175,12 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             return _exceptionSafeExecutor.ServerHttpExceptionSafeExecutor(execution);
         }
 
-        public void Synchronize(bool syncContent = false)
+        public void Synchronize(bool syncContent = false, bool forceSync = false)
         {
             Action execution = () =>
             {
                 InitializeNewClientIfRootOrEnvironmentAreDifferent();
-                SynchronizeRoot(syncContent);
+                SynchronizeRoot(syncContent, forceSync);
             };
             _exceptionSafeExecutor.ServerHttpExceptionSafeExecutor(execution);
         }
@@ -196,7 +196,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
                     SaveRootAndUrlFromCatalogSettings();
                     _catalogClient.Value.IsWorkingOffLine = _catalogSettingsManager.IsWorkingOffLine;
                     var cloneResponse = _catalogClient.Value.CloneObjects(
-                        _lastRoot.Value, listObjects, executeChangeSet, ResponseType.Objects,
+                        _lastRoot.Value, listObjects, executeChangeSet, ResponseType.ObjectList,
                         (Cloud.Catalog.Common.Cloning.CloneLevel)Enum.Parse(typeof(Cloud.Catalog.Common.Cloning.CloneLevel), cloneLevel.ToString()));
                     // An unsuccessful clone returns the default pair, whose key and value are both
                     // null.
@@ -237,7 +237,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             {
                 // This and the following read methods use the current client and _lastRoot as they
                 // are; _lastRoot must already be set by an earlier call.
-                List<Cloud.Catalog.Common.CatalogObject> objects = _catalogClient.Value.GetReferences(guidObject, _lastRoot.Value);
+                List<Cloud.Catalog.Common.CatalogObject> objects = _catalogClient.Value.GetSourceObjectReferences(guidObject, _lastRoot.Value);
                 return ConvertToCommonCatalogObjects(objects);
             };
 
@@ -248,7 +248,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
         {
             Func<List<CatalogObject>> execution = () =>
             {
-                List<Cloud.Catalog.Common.CatalogObject> objects = _catalogClient.Value.GetReferencesForGuidList(guidObjects, _lastRoot.Value);
+                List<Cloud.Catalog.Common.CatalogObject> objects = _catalogClient.Value.GetTargetObjectReferences(guidObjects, _lastRoot.Value);
                 return ConvertToCommonCatalogObjects(objects);
             };
 
@@ -466,6 +466,78 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             return _exceptionSafeExecutor.ServerHttpExceptionSafeExecutor(execution);
         }
 
+        public List<CatalogObject> GetTargetObjectReferences(Guid guidObject)
+        {
+            return GetTargetObjectReferences(new List<Guid> { guidObject });
+        }
+
+        public List<CatalogObject> GetTargetObjectReferences(List<Guid> guidObjects)
+        {
+            Func<List<CatalogObject>> execution = () =>
+            {
+                List<Cloud.Catalog.Common.CatalogObject> objects = _catalogClient.Value.GetTargetObjectReferences(guidObjects, _lastRoot.Value);
+                return ConvertToCommonCatalogObjects(objects);
+            };
+
+            return _exceptionSafeExecutor.ServerHttpExceptionSafeExecutor(execution);
+        }
+
+        public List<CatalogObject> GetSourceObjectReferences(Guid guidObject)
+        {
+            return GetSourceObjectReferences(new List<Guid> { guidObject });
+        }
+
+        public List<CatalogObject> GetSourceObjectReferences(List<Guid> guidObjects)
+        {
+            Func<List<CatalogObject>> execution = () =>
+            {
+                List<Cloud.Catalog.Common.CatalogObject> objects = _catalogClient.Value.GetSourceObjectReferences(guidObjects, _lastRoot.Value);
+                return ConvertToCommonCatalogObjects(objects);
+            };
+
+            return _exceptionSafeExecutor.ServerHttpExceptionSafeExecutor(execution);
+        }
+
+        public void ValidateIndexesAndTags()
+        {
+            Action execution = () =>
+            {
+                InitializeNewClientIfRootOrEnvironmentAreDifferent();
+                SaveRootAndUrlFromCatalogSettings();
+                _catalogClient.Value.ValidateIndexesAndTags(_lastRoot.Value);
+            };
+
+            _exceptionSafeExecutor.ServerHttpExceptionSafeExecutor(execution);
+        }
+
+        public System.Data.DataTable ExecuteCustomQueryOnLocalDb(string query)
+        {
+            Func<System.Data.DataTable> execution = () =>
+            {
+                InitializeNewClientIfRootOrEnvironmentAreDifferent();
+                SaveRootAndUrlFromCatalogSettings();
+                return _catalogClient.Value.ExecuteSqliteQuery(_lastRoot.Value, query);
+            };
+
+            return _exceptionSafeExecutor.ServerHttpExceptionSafeExecutor(execution);
+        }
+
+        public ExportImportPackage GetPackageByTypes(List<Objects> objTypes)
+        {
+            Func<ExportImportPackage> execution = () =>
+            {
+                InitializeNewClientIfRootOrEnvironmentAreDifferent();
+                SaveRootAndUrlFromCatalogSettings();
+                _catalogClient.Value.IsWorkingOffLine = _catalogSettingsManager.IsWorkingOffLine;
+                var package = _catalogClient.Value.GetPackage(_lastRoot.Value, includeObjectTypes: objTypes.Select(type => (int)type).ToList());
+                // Same JSON round trip as CatalogQLCloudServices.GetPackage: both package types
+                // share property names.
+                return JsonConvert.DeserializeObject<ExportImportPackage>(JsonConvert.SerializeObject(package));
+            };
+
+            return _exceptionSafeExecutor.ServerHttpExceptionSafeExecutor(execution);
+        }
+
         private ICatalogClient CreateCatalogClient()
         {
             // Runs inside the client on first database setup and seeds it with the bundled system
@@ -509,7 +581,6 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
 
         private void DisposeCatalogClient()
         {
-            _catalogClient.Value.Dispose();
             _catalogClient = null;
             // Removes the entry for the settings root, both environments, not just the disposed
             // client's root.
@@ -609,11 +680,11 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             InitializeNewClientIfRootOrEnvironmentAreDifferent();
         }
 
-        private void SynchronizeRoot(bool syncContent = false)
+        private void SynchronizeRoot(bool syncContent = false, bool forceSync = false)
         {
             SaveRootAndUrlFromCatalogSettings();
             _catalogClient.Value.IsWorkingOffLine = _catalogSettingsManager.IsWorkingOffLine;
-            _catalogClient.Value.Synchronize(_lastRoot.Value, syncContent);
+            _catalogClient.Value.Synchronize(_lastRoot.Value, syncContent, forceSync);
         }
 
         private List<CatalogObject> ConvertToCommonCatalogObjects(List<Cloud.Catalog.Common.CatalogObject> objects)

@@ -51,7 +51,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             throw new NotImplementedException();
         }
 
-        public bool ExecuteChangeSet(string jsonChangeSet, bool setContentAsJson = false)
+        public bool ExecuteChangeSet(string jsonChangeSet, bool setContentAsJson = false, bool validateXpaths = true)
         {
             try
             {
@@ -87,7 +87,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
 
         public List<dynamic> QueryAsObject(string jsonQuery, bool loadIndexes = true)
         {
-            return _catalogProxy.Value.QueryAsObject(_workSpace.Value, jsonQuery, false).ToList();
+            return _catalogProxy.Value.QueryAsObject(_workSpace.Value, jsonQuery, false).ToList<object>();
         }
 
         public string QueryJsonContent(string jsonQuery)
@@ -102,7 +102,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             throw new NotImplementedException();
         }
 
-        public void Synchronize(bool syncContent = false)
+        public void Synchronize(bool syncContent = false, bool forceSync = false)
         {
             throw new NotImplementedException();
         }
@@ -148,6 +148,50 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
         }
         #endregion
 
+        public List<CatalogObject> GetTargetObjectReferences(Guid guidObject)
+        {
+            return GetTargetObjectReferences(new List<Guid> { guidObject });
+        }
+
+        public List<CatalogObject> GetTargetObjectReferences(List<Guid> guidObjects)
+        {
+            return JsonConvertObjects(_catalogProxy.Value.GetTargetObjectReferences(guidObjects, _workSpace.Value));
+        }
+
+        public List<CatalogObject> GetSourceObjectReferences(Guid guidObject)
+        {
+            return GetSourceObjectReferences(new List<Guid> { guidObject });
+        }
+
+        public List<CatalogObject> GetSourceObjectReferences(List<Guid> guidObjects)
+        {
+            return JsonConvertObjects(_catalogProxy.Value.GetSourceObjectReferences(guidObjects, _workSpace.Value));
+        }
+
+        public void ValidateIndexesAndTags()
+        {
+            _catalogProxy.Value.ValidateIndexesAndTags(_workSpace.Value);
+        }
+
+        public System.Data.DataTable ExecuteCustomQueryOnLocalDb(string query)
+        {
+            throw new NotImplementedException();
+        }
+
+        public ExportImportPackage GetPackageByTypes(List<Objects> objTypes)
+        {
+            throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// The proxy's objects and this module's share property names, so a JSON round trip carries
+        /// the values over (as CatalogQLCloudServices does for packages).
+        /// </summary>
+        private static List<CatalogObject> JsonConvertObjects(List<Cloud.Catalog.Common.CatalogObject> objects)
+        {
+            return Newtonsoft.Json.JsonConvert.DeserializeObject<List<CatalogObject>>(Newtonsoft.Json.JsonConvert.SerializeObject(objects));
+        }
+
         public void MoveOnPremiseToCloud(Guid onPremiseRoot, Guid cloudRoot)
         {
             throw new NotImplementedException();
@@ -182,8 +226,8 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
                 ProcessReferences = true,
                 ProcessTagsForExecuteChangeset = true,
                 UseTypesFromVersion_11_2 = true,
-                Environment = _catalogSettingsManager.CatalogEnvironment == Entities.CatalogEnvironment.Design ? Cloud.Catalog.Common.Enum.EnvironmentType.Design 
-                              : _catalogSettingsManager.CatalogEnvironment == Entities.CatalogEnvironment.Execution ? Cloud.Catalog.Common.Enum.EnvironmentType.Execution 
+                Environment = _catalogSettingsManager.CatalogEnvironment == Entities.CatalogEnvironment.Development ? Cloud.Catalog.Common.Enum.EnvironmentType.Development 
+                              : _catalogSettingsManager.CatalogEnvironment == Entities.CatalogEnvironment.Production ? Cloud.Catalog.Common.Enum.EnvironmentType.Production 
                               : Cloud.Catalog.Common.Enum.EnvironmentType.All
             };
            

@@ -4,13 +4,12 @@ using Prirenor.Catalog.BackwardCompatibility.Interfaces;
 using Prirenor.Catalog.Exceptions;
 using Prirenor.Catalog.Interfaces;
 using Prirenor.Catalog.Tags.Entities;
-using Prirenor.Cloud.Catalog.Tags.Entities;
 using Prirenor.Injection.Attributes;
 using Newtonsoft.Json;
 
 namespace Prirenor.Catalog.Client.CatalogQL.Serialization
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]
     internal class CatalogQLSerializer : ICatalogQLSerializer
     {
         private IFileRepository _repository;

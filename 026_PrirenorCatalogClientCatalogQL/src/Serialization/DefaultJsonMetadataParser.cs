@@ -1,6 +1,4 @@
-using Prirenor.Catalog.Common;
 using Prirenor.Catalog.Entities;
-using Prirenor.Catalog.Enums;
 using Prirenor.Catalog.Interfaces;
 using Prirenor.Injection.Attributes;
 using Newtonsoft.Json;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Prirenor.Catalog.Client.Exceptions;
 using Prirenor.Catalog.Entities;
 using Prirenor.Catalog.Interfaces;
 using Prirenor.Injection.Attributes;
@@ -14,6 +13,71 @@ namespace Prirenor.Catalog.Client.CatalogQL.Serialization
     [DefaultInterfaceImplementation(Type = typeof(IJsonQueryResultDeserializer), LifetimeScope = Injection.Attributes.LifetimeScopeType.Transient)]
     public class JsonQueryResultDeserializer : IJsonQueryResultDeserializer
     {
+        /// <summary>
+        /// Reads a query reply: an array of objects, or an object holding them under "objects".
+        /// Children and catalog references are read the same way; unknown properties become tags.
+        /// </summary>
+        public List<CatalogObject> Deserialize(string json)
+        {
+            var token = JToken.Parse(json);
+            var items = token is JObject && token["objects"] != null ? token["objects"] : token;
+            return ReadObjects(items as JArray);
+        }
+
+        private List<CatalogObject> ReadObjects(JArray items)
+        {
+            var result = new List<CatalogObject>();
+            if (items == null)
+            {
+                return result;
+            }
+
+            foreach (var item in items)
+            {
+                var catalogObject = item.ToObject<CatalogObject>(JsonSerializer.CreateDefault(new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore, Converters = { new ContentAsTextConverter() } }));
+                catalogObject.Children.Clear();
+                catalogObject.Children.AddRange(ReadObjects(item["children"] as JArray));
+                catalogObject.CatalogReferences.Clear();
+                catalogObject.CatalogReferences.AddRange(ReadObjects(item["catalogReferences"] as JArray));
+                var tags = LoadTagValues(item);
+                if (tags != null && tags.Count > 0)
+                {
+                    catalogObject.Tags = tags;
+                }
+
+                result.Add(catalogObject);
+            }
+
+            return result;
+        }
+
+        /// <summary>
+        /// Content may come as JSON rather than as a string; it is kept as its JSON text.
+        /// </summary>
+        private class ContentAsTextConverter : JsonConverter
+        {
+            public override bool CanConvert(System.Type objectType)
+            {
+                return objectType == typeof(string);
+            }
+
+            public override object ReadJson(JsonReader reader, System.Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                var value = JToken.Load(reader);
+                return value.Type == JTokenType.String || value.Type == JTokenType.Null ? (string)value : value.ToString(Formatting.None);
+            }
+
+            public override bool CanWrite
+            {
+                get { return false; }
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                throw new System.NotSupportedException();
+            }
+        }
+
         /// <summary>
         /// Returns null for anything but a JSON object; an object with no extra properties gives an
         /// empty list.

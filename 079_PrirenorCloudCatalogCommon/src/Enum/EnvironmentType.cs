@@ -9,6 +9,7 @@ namespace Prirenor.Cloud.Catalog.Common.Enum
         Test,
         Production,
         Sandbox,
-        CustomerDev
+        CustomerDev,
+        All
     }
 }

@@ -10,6 +10,9 @@ namespace Prirenor.Catalog.Entities
         Engine = 3,
         CollaborationTools = 4,
         ManagementConsole = 5,
+        Cloud = 6,
+        FileCatalog = 7,
+        Client = 8,
     }
 
     public enum CatalogEnvironment

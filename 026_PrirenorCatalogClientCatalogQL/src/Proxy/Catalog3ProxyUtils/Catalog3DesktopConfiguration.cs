@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Prirenor.Catalog.Entities;
 using Prirenor.Catalog.Interfaces;
+using Prirenor.Catalog.EntityConverters;
 using Prirenor.Cloud.Catalog.Common.Enum;
 
 namespace Prirenor.Catalog.Client.CatalogQL.Proxy.Catalog3ProxyUtils
@@ -47,7 +48,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy.Catalog3ProxyUtils
                 UseInMemoryDB = false,
                 UseDatabasePerRoot = true,
                 ObjectDefinitionDataVersion = DateTime.Now,
-                Environment = _catalogSettingsManager.CatalogEnvironment
+                Environment = (EnvironmentType)Enum.Parse(typeof(EnvironmentType), _catalogSettingsManager.CatalogEnvironment.ToString())
             };
 
             if (!string.IsNullOrWhiteSpace(_catalogSettingsManager.ClientVersion))
@@ -58,7 +59,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy.Catalog3ProxyUtils
             if (!isCloud)
             {
                 catalogConfiguration.DatabaseConnectionString = _catalogSettingsManager.StringConnection;
-                catalogConfiguration.Provider = _catalogSettingsManager.IsOracle ? DatabaseProvider.Oracle : DatabaseProvider.SQLServer;                
+                catalogConfiguration.Provider = _catalogSettingsManager.IsOracle ? DatabaseProvider.Oracle : DatabaseProvider.SqlServer;                
                 catalogConfiguration.IsOnPremises = true;
                 catalogConfiguration.UseTypesFromVersion_11_2 = true;
             }
@@ -69,7 +70,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy.Catalog3ProxyUtils
                 catalogConfiguration.ProcessReferences = true;
             }
 
-            if (_catalogSettingsManager.CatalogClientType == CatalogClientType.StudioOnPremise)
+            if (_catalogSettingsManager.CatalogClientType == CatalogClientType.Studio)
             {
                 catalogConfiguration.ExecuteChangesetCompleteHandler += objects => SyncData.Invoke(objects);
                 catalogConfiguration.OnSyncObjectsTree += objects => SyncData.Invoke(objects);
@@ -155,14 +156,14 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy.Catalog3ProxyUtils
         {
             var path = string.Empty;
 
-            if (_catalogSettingsManager.CatalogClientType == CatalogClientType.DesignerIntegration)
+            if (_catalogSettingsManager.CatalogClientType == CatalogClientType.Modeler)
             {
                 var assemblyPath = Assembly.GetExecutingAssembly().Location;
                 path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PrirenorCatalog");
             }
             else
             {
-                path = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), Application.CompanyName), GetApplicationName());
+                path = Path.Combine(Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData), Application.CompanyName), GetApplicationName());
             }
 
             if (!Directory.Exists(path))
@@ -187,7 +188,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy.Catalog3ProxyUtils
 
         private string GetCatalogDbFileName(bool isCloud)
         {
-            if (_catalogSettingsManager.CatalogClientType == CatalogClientType.StudioOnPremise)
+            if (_catalogSettingsManager.CatalogClientType == CatalogClientType.Studio)
             {
                 var DbFileName = _catalogSettingsManager.SQLLiteDatabaseName + CatalogDbFileName;
                 return $"{(isCloud ? CloudPrefix : OnPremisePrefix)}-{DbFileName}";

@@ -2,6 +2,7 @@ using Prirenor.Catalog.Entities;
 using Prirenor.Catalog.Interfaces;
 using Prirenor.Cloud.Catalog.Client;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Injection.Attributes;
 
 namespace Prirenor.Catalog.Client.CatalogQL.Proxy.Catalog3ProxyUtils
@@ -24,7 +25,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy.Catalog3ProxyUtils
 
             bool handled = false;
 
-            if (_catalogQLSettingsManager.CatalogClientType == CatalogClientType.StudioOnPremise)
+            if (_catalogQLSettingsManager.CatalogClientType == CatalogClientType.Studio)
             {
                 handled = _studioExceptionHandler.HandleUnauthorizedException(ref parameters);
             }

@@ -62,10 +62,10 @@ namespace Prirenor.Catalog.Client
                 {
                     { CatalogType.Catalog2Local, Bind.To<Catalog2LocalQLProxy>() },
                     { CatalogType.Catalog2Rest,  Bind.To<Catalog2RestQLProxy>() },
-                    { CatalogType.Catalog3Desktop,  Bind.To<Catalog3DesktopQLProxy>() },
-                    { CatalogType.Catalog3Mobile,  Bind.To<Catalog3DesktopQLProxy>() },
-                    { CatalogType.Catalog3Web,  Bind.To<Catalog3WebQLProxy>() },
-                    { CatalogType.Cloud3,  Bind.To<Catalog3WebQLProxy>() },
+                    { CatalogType.Catalog3DesktopOnPremise,  Bind.To<Catalog3DesktopQLProxy>() },
+                    { CatalogType.Catalog3DesktopCloud,  Bind.To<Catalog3DesktopQLProxy>() },
+                    { CatalogType.Catalog3WebOnPremise,  Bind.To<Catalog3WebQLProxy>() },
+                    { CatalogType.Catalog3WebCloud,  Bind.To<Catalog3WebQLProxy>() },
                 };
             }
         }
@@ -119,6 +119,111 @@ namespace Prirenor.Catalog.Client.CatalogQL
             };
 
             return Executor<ExportImportPackage>(action);
+        }
+
+        public ExportImportPackage GetPackagePage(Guid root, string catalogUrl, string token, int page, int lastChangesetId = 0)
+        {
+            return Executor(() =>
+            {
+                SetConnection(catalogUrl, token);
+                return ToPackage(_catalogProxy.GetPackage(root, lastChangesetId, page));
+            });
+        }
+
+        public void ExecuteDeploymentExport(Guid root, string catalogUrl, string token, ExportOptions exportOptions)
+        {
+            Executor(() =>
+            {
+                SetConnection(catalogUrl, token);
+                // The export options and the proxy's export configuration share property names.
+                _catalogProxy.ExecuteDeploymentExport(root, JsonConvert.DeserializeObject<Cloud.Catalog.Common.Deployment.ExportConfig>(JsonConvert.SerializeObject(exportOptions)));
+                return true;
+            });
+        }
+
+        public CloudDeploymentStatus CheckDeploymentExport(Guid root, string catalogUrl, string token)
+        {
+            return Executor(() =>
+            {
+                SetConnection(catalogUrl, token);
+                return (CloudDeploymentStatus)(int)_catalogProxy.CheckDeploymentExport(root);
+            });
+        }
+
+        public CloudDeploymentStatus CheckDeploymentImport(Guid root, string catalogUrl, string token)
+        {
+            return Executor(() =>
+            {
+                SetConnection(catalogUrl, token);
+                return (CloudDeploymentStatus)(int)_catalogProxy.CheckDeploymentImport(root);
+            });
+        }
+
+        public ExportImportPackage QueryDeploymentExport(Guid root, string catalogUrl, string token, bool includeDeletedObjects, int page)
+        {
+            return Executor(() =>
+            {
+                SetConnection(catalogUrl, token);
+                return ToPackage(_catalogProxy.QueryDeploymentExport(root, includeDeletedObjects, page));
+            });
+        }
+
+        public ExportImportPackage QueryDeploymentExportByStream(Guid root, string catalogUrl, string token, bool includeDeletedObjects)
+        {
+            return Executor(() =>
+            {
+                SetConnection(catalogUrl, token);
+                return ToPackage(_catalogProxy.QueryDeploymentExportByStream(root, includeDeletedObjects));
+            });
+        }
+
+        public void UploadDeploymentImportPackage(Guid root, string catalogUrl, string token, ExportImportPackage package, bool isFirstPackage)
+        {
+            Executor(() =>
+            {
+                SetConnection(catalogUrl, token);
+                _catalogProxy.UploadDeploymentImportPackage(root, ToProxyPackage(package), isFirstPackage);
+                return true;
+            });
+        }
+
+        public void ExecuteDeploymentImport(Guid root, string catalogUrl, string token, string userName)
+        {
+            Executor(() =>
+            {
+                SetConnection(catalogUrl, token);
+                _catalogProxy.ExecuteDeploymentImport(root, userName);
+                return true;
+            });
+        }
+
+        public void ExecuteDeploymentImportByStream(Guid root, string catalogUrl, string token, string userName, ExportImportPackage package)
+        {
+            Executor(() =>
+            {
+                SetConnection(catalogUrl, token);
+                _catalogProxy.ExecuteDeploymentImportByStream(root, userName, ToProxyPackage(package));
+                return true;
+            });
+        }
+
+        /// <summary>
+        /// Sets url and token on the proxy's configuration before a call, as GetPackage does.
+        /// </summary>
+        private void SetConnection(string catalogUrl, string token)
+        {
+            _configuration.BaseUrl = catalogUrl;
+            _configuration.AuthorizationToken = token;
+        }
+
+        private static ExportImportPackage ToPackage(Cloud.Catalog.Common.ExportImportPackage package)
+        {
+            return JsonConvert.DeserializeObject<ExportImportPackage>(JsonConvert.SerializeObject(package));
+        }
+
+        private static Cloud.Catalog.Common.ExportImportPackage ToProxyPackage(ExportImportPackage package)
+        {
+            return JsonConvert.DeserializeObject<Cloud.Catalog.Common.ExportImportPackage>(JsonConvert.SerializeObject(package));
         }
 
         /// <summary>
@@ -186,6 +291,8 @@ namespace Prirenor.Catalog.Client.CatalogQL
         /// </summary>
         private System.Runtime.Caching.ObjectCache _cache;
 
+        private const string CatalogListPrefix = "CatalogList_";
+
         /// <summary>
         /// Final dictiontionary
         /// Key - Object Type_Name
@@ -225,6 +332,20 @@ namespace Prirenor.Catalog.Client.CatalogQL
             // A copy is stored so that later changes to the caller's object do not reach the
             // cached entry. Get also returns a copy for the same reason.
             AddCatalogObjectToCache(this.CopyCatalogObject(obj));
+        }
+
+        /// <summary>
+        /// Keeps a named list apart from the single objects; the key is the list name.
+        /// </summary>
+        public void AddCatalogList(string cacheName, List<CatalogObject> obj)
+        {
+            _cache[CatalogListPrefix + cacheName] = obj.Select(this.CopyCatalogObject).ToList();
+        }
+
+        public List<CatalogObject> GetCatalogList(string cacheName)
+        {
+            var list = _cache[CatalogListPrefix + cacheName] as List<CatalogObject>;
+            return list?.Select(this.CopyCatalogObject).ToList();
         }
 
         /// <summary>

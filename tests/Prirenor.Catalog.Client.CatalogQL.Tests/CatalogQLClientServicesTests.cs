@@ -1,0 +1,96 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json;
+using Prirenor.Catalog.Client.CatalogQL.Proxy;
+using Prirenor.Catalog.Client.CatalogQL.Serialization;
+using Prirenor.Catalog.Entities;
+using Prirenor.Catalog.Interfaces;
+using Prirenor.Settings;
+using Xunit;
+
+namespace Prirenor.Catalog.Client.CatalogQL.Tests
+{
+    public class CatalogQLClientServicesTests
+    {
+        private class Settings : ISettingsReader
+        {
+            private readonly string _url;
+            public Settings(string url) { _url = url; }
+            public string GetSetting(string key) => key == "RestServiceUrl" ? _url : null;
+        }
+
+        private class ProxyFactory : ICatalogQLProxyFactoryWrapper
+        {
+            private readonly ICatalogQLProxy _rest;
+            public ProxyFactory(ICatalogQLProxy rest) { _rest = rest; }
+            public ICatalogQLProxy GetCatalogQLProxy(CatalogType key) => key == CatalogType.Catalog2Rest ? _rest : throw new ArgumentException(key.ToString());
+        }
+
+        // The services as the module wires them for a REST catalog: settings read from the settings reader.
+        private static CatalogQLClientServices Services(FakeCatalogService server, out CatalogQLSettingsManager settings)
+        {
+            var reader = new Settings(server.BaseUrl);
+            settings = new CatalogQLSettingsManager(reader, null, null) { CatalogUsageType = CatalogType.Catalog2Rest };
+            var proxy = new Catalog2RestQLProxy(new WebRequestUtil(settings), settings, new ResponseValidator());
+            return new CatalogQLClientServices(new CatalogClientCache(), null, new JsonQueryResultDeserializer(),
+                new ProxyFactory(proxy), settings, reader, null, new CatalogProfiler());
+        }
+
+        // J80 (client side): a CatalogQL query is posted to the catalog service with the token and
+        // notification headers, and the reply is read back as catalog objects.
+        [Fact]
+        public void QueryIsPostedToTheCatalogServiceAndTheReplyIsReadBack()
+        {
+            var id = Guid.NewGuid();
+            using (var server = new FakeCatalogService(200, "[{\"id\":\"" + id + "\",\"type\":\"Entity\",\"name\":\"Invoice\"}]"))
+            {
+                var services = Services(server, out var settings);
+                settings.TokenInformation = new TokenInfo { TokenType = "Bearer", AccessToken = "tok" };
+                settings.Notification = "n1";
+                var query = "{\"select\":[{\"data\":\"*\",\"type\":\"Entity\"}]}";
+
+                var found = services.Query(query).Single();
+
+                Assert.Equal(id, found.Id);
+                Assert.Equal(Objects.Entity, found.Type);
+                Assert.Equal("Invoice", found.Name);
+                var request = server.Requests.Single();
+                Assert.Equal("POST", request.Method);
+                Assert.EndsWith("/query", request.Path);
+                Assert.Equal(query, request.Body);
+                Assert.Equal("application/json", request.ContentType);
+                Assert.Equal("Bearer tok", request.Authorization);
+                Assert.Equal("n1", request.Notify);
+            }
+        }
+
+        // A server error carrying a serialized exception is rethrown as that exception; any other
+        // failure reply becomes an "Unknown error".
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void ServerErrorBecomesAnException(bool carriesException)
+        {
+            var body = carriesException
+                ? JsonConvert.SerializeObject(new { message = JsonConvert.SerializeObject(new InvalidOperationException("boom"), new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.All }) })
+                : "<html>failure</html>";
+            using (var server = new FakeCatalogService(500, body))
+            {
+                var services = Services(server, out _);
+
+                var ex = Assert.ThrowsAny<Exception>(() => services.Query("{\"select\":[]}"));
+
+                if (carriesException)
+                {
+                    Assert.IsType<InvalidOperationException>(ex);
+                    Assert.Equal("boom", ex.Message);
+                }
+                else
+                {
+                    Assert.Equal(typeof(Exception), ex.GetType());
+                    Assert.StartsWith("Unknown error", ex.Message);
+                }
+            }
+        }
+    }
+}
