@@ -173,7 +173,7 @@ namespace Vision.Trace
                     sInsertCommand = "INSERT INTO " + TraceDA.TraceTable + "( " + "BaTraceFile" + ") VALUES ( ? )";
                     // An empty payload still declares a size of 1, so the parameter size is never
                     // zero.
-                    provider.AddParameter("@BaTraceFile", EDataType.ImageType, oCodeTrace.Length == 0 ? 1 : oCodeTrace.Length, oCodeTrace);
+                    provider.AddParameter("@BaTraceFile", EDataType.Image, oCodeTrace.Length == 0 ? 1 : oCodeTrace.Length, oCodeTrace);
 
 					// The identity column name comes from the shared table metadata, and the new
 					// id is returned by the provider.
@@ -214,7 +214,7 @@ namespace Vision.Trace
                     // same content.
                     sUpdateCommand = "UPDATE " + TraceDA.TraceTable + " SET BaTraceFile = @BaTraceFile";
                     // The same zero-length rule as AddTrace applies, so the size is at least 1.
-                    provider.AddParameter("@BaTraceFile", EDataType.ImageType, oCodeTrace.Length == 0 ? 1 : oCodeTrace.Length, oCodeTrace);
+                    provider.AddParameter("@BaTraceFile", EDataType.Image, oCodeTrace.Length == 0 ? 1 : oCodeTrace.Length, oCodeTrace);
 
 					provider.RunQuery(sUpdateCommand);
 					return true;

@@ -33,7 +33,7 @@ namespace Vision.Trace
         /// This lock guards only the lazy creation of listeners.
         /// </summary>
         internal static readonly object critSec = new object();
-        private static ePrireNorApplication m_eApplicationContext = ePrireNorApplication.None;
+        private static ePrireNorApplication m_eApplicationContext = ePrireNorApplication.Unknown;
         /// <summary>
         /// Static field initialisers run in textual order, so this list is built before any
         /// instance is created.
@@ -106,9 +106,9 @@ namespace Vision.Trace
                             m_aoListeners = new List<TraceListener>();
                             string sPath = "";
 
-                            // Desktop contexts and None write to the home trace folder. Web and
+                            // Desktop contexts and Unknown write to the home trace folder. Web and
                             // Scheduler write to the project trace folder.
-                            if (m_eApplicationContext == ePrireNorApplication.Studio || m_eApplicationContext == ePrireNorApplication.ManagementConsole || m_eApplicationContext == ePrireNorApplication.ServicesConsole || m_eApplicationContext == ePrireNorApplication.None)
+                            if (m_eApplicationContext == ePrireNorApplication.Studio || m_eApplicationContext == ePrireNorApplication.ManagementConsole || m_eApplicationContext == ePrireNorApplication.ServerOperationsService || m_eApplicationContext == ePrireNorApplication.Unknown)
                             {
                                 sPath = CPathManager.PrireNorPaths.HomeTrace;
                             }
@@ -164,7 +164,7 @@ namespace Vision.Trace
 
             // An explicit ChangeApplicationContext made before first use takes precedence over the
             // setting.
-            if (m_eApplicationContext == ePrireNorApplication.None)
+            if (m_eApplicationContext == ePrireNorApplication.Unknown)
             {
                 m_eApplicationContext = CAppSettings.PrireNorApplicationContext;
             }
@@ -251,7 +251,7 @@ namespace Vision.Trace
 
         private static ITraceSourceManager GetTraceSourceManager()
         {
-            if (m_eApplicationContext == ePrireNorApplication.Studio || m_eApplicationContext == ePrireNorApplication.ManagementConsole || m_eApplicationContext == ePrireNorApplication.ServicesConsole || m_eApplicationContext == ePrireNorApplication.None)
+            if (m_eApplicationContext == ePrireNorApplication.Studio || m_eApplicationContext == ePrireNorApplication.ManagementConsole || m_eApplicationContext == ePrireNorApplication.ServerOperationsService || m_eApplicationContext == ePrireNorApplication.Unknown)
             {
                 return new TraceFileManager();
             }
