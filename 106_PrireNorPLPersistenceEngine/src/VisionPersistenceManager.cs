@@ -16,6 +16,7 @@ using PrireNor.PL.PersistenceEngine.Format;
 using PrireNor.PL.PersistenceEngine.Join;
 using PrireNor.PL.PersistenceEngine.Parameter;
 using PrireNor.PL.PersistenceEngine.Reflection;
+using Vision.Expression.Elements.Functions;
 
 namespace PrireNor.PL.PersistenceEngine
 {
@@ -207,7 +208,7 @@ namespace PrireNor.PL.PersistenceEngine
                 return default(T);
             }
 
-            return internalLoad<T, int?>(id, throwException, EDataType.Integer);
+            return internalLoad<T, int?>(id, throwException, EDataType.Int);
         }
 
         /// <summary>
@@ -218,7 +219,7 @@ namespace PrireNor.PL.PersistenceEngine
         /// <returns>A instance of entity of T type</returns>
         public T Load<T>(int id, bool throwException)
         {
-            return internalLoad<T, int>(id, throwException, EDataType.Integer);
+            return internalLoad<T, int>(id, throwException, EDataType.Int);
         }
 
         /// <summary>
@@ -502,9 +503,10 @@ namespace PrireNor.PL.PersistenceEngine
                     List<VisionJoinInfo> links;
 
                     // No cache, as the clauses (where, from, etc.) will vary from
-                    // one query to another.
+                    // one query to another. The mapping attributes sit on the abstract entity
+                    // (the implementation overrides its members), so the filter is parsed on it.
 
-                    ReflectionHelper.ParseWhereFilter(concreteType, filter, _culture, out sqlWhere, out links, ref parameters);
+                    ReflectionUtil.Instance.ParseWhereFilter(type, filter, _culture, out sqlWhere, out links, ref parameters);
 
                     // The join result is already a string, so the ToString call has no effect.
                     string sqlSelectColumns = String.Join(", ", selectColumns).ToString();
@@ -690,7 +692,7 @@ namespace PrireNor.PL.PersistenceEngine
         /// <returns>An instance of <typeparamref name="T"/> that contains the information's specified object.</returns>
         public T LoadDataObject<T>(int id)
         {
-            return internalLoadDataObject<T, int>(id, EDataType.Integer);
+            return internalLoadDataObject<T, int>(id, EDataType.Int);
         }
 
         /// <summary>

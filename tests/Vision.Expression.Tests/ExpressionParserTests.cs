@@ -65,9 +65,9 @@ namespace Vision.Expression.Tests
         {
             var parser = new ExpressionParser();
             parser.Context.AliasProvider = new SqlAliases();
-            parser.ParseExpression("Name = 'abc' && Amount != null");
+            parser.ParseExpression("Name = 'abc' && Amount != null && Amount > 10");
 
-            Assert.Equal("( ( Name = 'abc' ) AND ( Amount IS NOT NULL ) )", parser.GetExpression(true));
+            Assert.Equal("( ( ( Name = 'abc' ) AND ( Amount IS NOT NULL ) ) AND ( Amount > 10 ) )", parser.GetExpression(true));
         }
 
         [Theory]

@@ -279,13 +279,15 @@ namespace PrireNor.PL.PersistenceEngine.Format
                 sPrimitiveStringDataType = "Binary";
             }
 
-            // Names are tried in SqlDbType declaration order, and the first one whose name
-            // contains the base name wins, so order matters. With no hit the result stays VarChar.
+            // A member of the same name (ignoring case) wins, so "int" is Int and "varchar" is
+            // VarChar. Otherwise names are tried in SqlDbType declaration order, and the first one
+            // whose name contains the base name wins. With no hit the result stays VarChar.
             string[] names = Enum.GetNames(typeof(SqlDbType));
             SqlDbType eTargetType = SqlDbType.VarChar;
+            string exactName = Array.Find(names, n => string.Equals(n, sPrimitiveStringDataType, StringComparison.OrdinalIgnoreCase));
 
             // Find a enum field case-insensitive wise to contain sPrimitiveStringDataType
-            foreach (string name in names)
+            foreach (string name in exactName != null ? new[] { exactName } : names)
             {
                 if (name.ToUpperInvariant().Contains(sPrimitiveStringDataType.ToUpperInvariant()))
                 {
@@ -298,7 +300,7 @@ namespace PrireNor.PL.PersistenceEngine.Format
             switch (eTargetType)
             {
                 case SqlDbType.BigInt:
-                    return EDataType.Long;
+                    return EDataType.BigInt;
                 case SqlDbType.Binary:
                     return EDataType.Binary;
                 case SqlDbType.Char:
@@ -310,7 +312,7 @@ namespace PrireNor.PL.PersistenceEngine.Format
                 case SqlDbType.Decimal:
                     return EDataType.Decimal;
                 case SqlDbType.Float:
-                    return EDataType.Double;
+                    return EDataType.Real;
                 case SqlDbType.Image:
                     return EDataType.Image;
                 case SqlDbType.Int:
@@ -324,7 +326,7 @@ namespace PrireNor.PL.PersistenceEngine.Format
                 case SqlDbType.NVarChar:
                     return EDataType.NVarChar;
                 case SqlDbType.Real:
-                    return EDataType.Single;
+                    return EDataType.Float;
                 case SqlDbType.SmallDateTime:
                     return EDataType.SmallDateTime;
                 case SqlDbType.SmallInt:
@@ -362,7 +364,7 @@ namespace PrireNor.PL.PersistenceEngine.Format
 
             if (type == typeof(float) || type == typeof(double))
             {
-                return EDataType.Double;
+                return EDataType.Real;
             }
 
             if (type == typeof(string))
@@ -382,7 +384,7 @@ namespace PrireNor.PL.PersistenceEngine.Format
 
             if (type == typeof(Guid))
             {
-                return EDataType.UniqueIdentifier;
+                return EDataType.Guid;
             }
 
             if (type == typeof(byte[]))
@@ -438,7 +440,7 @@ namespace PrireNor.PL.PersistenceEngine.Format
             {
                 if ((literal as NumericLiteral).ContainsDecimals())
                 {
-                    return EDataType.Double;
+                    return EDataType.Real;
                 }
                 else
                 {

@@ -93,7 +93,7 @@ namespace PrireNor.PL.PersistenceEngine.Parameter
 
                 switch (dataType)
                 {
-                    case EDataType.Long:
+                    case EDataType.BigInt:
                     case EDataType.Int:
                     case EDataType.SmallInt:
                     case EDataType.TinyInt:
@@ -103,12 +103,11 @@ namespace PrireNor.PL.PersistenceEngine.Parameter
                         return this.value.ToString();
 
                     case EDataType.Decimal:
-                    case EDataType.Currency:
-                    case EDataType.Double:
+                    case EDataType.Real:
                         return this.value.ToString();
 
                     case EDataType.Money:
-                    case EDataType.Single:
+                    case EDataType.Float:
                         return this.value.ToString();
 
                     case EDataType.DateTime:
@@ -132,7 +131,7 @@ namespace PrireNor.PL.PersistenceEngine.Parameter
                     case EDataType.Image:
                         return null;
 
-                    case EDataType.UniqueIdentifier:
+                    case EDataType.Guid:
                         return string.Format("'{0}'", this.value);
 
                     default:

@@ -7,9 +7,10 @@ using PrireNor.PL.PersistenceEngine.Attributes;
 using System.Reflection;
 using System.ComponentModel;
 using PrireNor.PL.PersistenceEngine.Exceptions;
-using PrireNor.Commons.Locks;
+using Prirenor.UtilCommon.Locks;
 using PrireNor.PL.PersistenceEngine.Format;
 using System.Data;
+using Vision.Expression.Elements.Functions;
 
 namespace PrireNor.PL.PersistenceEngine.Reflection
 {

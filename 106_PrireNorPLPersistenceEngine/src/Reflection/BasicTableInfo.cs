@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
-using PrireNor.Commons.Locks;
+using Prirenor.UtilCommon.Locks;
+using Vision.Expression.Elements.Functions;
 
 namespace PrireNor.PL.PersistenceEngine.Reflection
 {

@@ -16,6 +16,7 @@ using PrireNor.PL.PersistenceEngine.Parameter;
 using PrireNor.PL.PersistenceEngine.Format;
 using System.ComponentModel;
 using PrireNor.PL.PersistenceEngine.Join;
+using Vision.Expression.Elements.Functions;
 
 namespace PrireNor.PL.PersistenceEngine.Reflection {
 	public class ReflectionUtil {
@@ -309,7 +310,7 @@ namespace PrireNor.PL.PersistenceEngine.Reflection {
 					String columnName = columnInfo.Name;
 					variableLiteral.ReplaceToken(sMainAlias + "." + columnName);
 
-					if (columnInfo.DataType == EDataType.Date || columnInfo.DataType == EDataType.Time) {
+					if (columnInfo.DataType == EDataType.DateTime || columnInfo.DataType == EDataType.SmallDateTime) {
 						variableLiteral.IsDateType = true;
 					}
 
@@ -362,13 +363,10 @@ namespace PrireNor.PL.PersistenceEngine.Reflection {
 
 			// Only numeric, money, date and time columns accept an aggregate function.
 			if (dataType == EDataType.BigInt ||
-				dataType == EDataType.Time ||
-				dataType == EDataType.Currency ||
-				dataType == EDataType.Double ||
-				dataType == EDataType.Integer ||
-				dataType == EDataType.LongInt ||
-				dataType == EDataType.Date ||
-				dataType == EDataType.SmallMoney ||
+				dataType == EDataType.SmallDateTime ||
+				dataType == EDataType.Real ||
+				dataType == EDataType.Int ||
+				dataType == EDataType.DateTime ||
 				dataType == EDataType.Money ||
 				dataType == EDataType.SmallInt ||
 				dataType == EDataType.TinyInt)
@@ -555,7 +553,7 @@ namespace PrireNor.PL.PersistenceEngine.Reflection {
 				|| dataType == EDataType.NVarChar
 				|| dataType == EDataType.VarChar
 				|| dataType == EDataType.Image
-				|| dataType == EDataType.VarBin
+				|| dataType == EDataType.VarBinary
 				|| dataType == EDataType.Binary
 				) {
 				if (!String.IsNullOrEmpty(sType)) {
@@ -587,7 +585,7 @@ namespace PrireNor.PL.PersistenceEngine.Reflection {
 				|| dataType == EDataType.NVarChar
 				|| dataType == EDataType.VarChar
 				|| dataType == EDataType.Image
-				|| dataType == EDataType.VarBin
+				|| dataType == EDataType.VarBinary
 				|| dataType == EDataType.Binary
 				) {
 				if (!String.IsNullOrEmpty(sType)) {

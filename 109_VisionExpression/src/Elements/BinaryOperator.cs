@@ -299,8 +299,7 @@ namespace Vision.Expression.Elements.Binary {
             if( context.AliasProvider == null )
                 return base.GetAlias();
 
-            // Prints with the GreaterThanOrEquals word, the same as GreaterOrEqualsThanOperator.
-            return context.AliasProvider.GreaterThanOrEquals;
+            return context.AliasProvider.GreaterThan;
         }
 
     }

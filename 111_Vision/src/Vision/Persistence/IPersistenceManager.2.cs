@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Vision.Defs.Presentation.WebPortal.Requests.PrirenorQueryModel;
-using Vision.Defs.Presentation.WebPortal.Requests.PrirenorQueryModel.ExpressionModel;
 using Vision.Persistence.Parameter;
 using System.Globalization;
 using PrireNor.Commons;

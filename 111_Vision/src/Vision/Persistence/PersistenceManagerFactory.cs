@@ -1,8 +1,5 @@
 using Vision.Persistence.Format;
 using Vision.DA;
-using Prirenor.Commons.IKernel;
-using Prirenor.Commons.Resources;
-using Prirenor.Commons.Application.Injection;
 
 namespace Vision.Persistence
 {

@@ -141,10 +141,10 @@ namespace Vision.Persistence
 
 			// Dispatches on the key kind held by the id; any kind other than INTEGER or GUID
 			// throws NotSupportedException.
-			if(id.IdType == PrirenorIdType.INTEGER)
+			if(id.IdType == PrirenorIdType.Int)
 				return Load<T>(id.IntId, bThrowException);
 
-			if(id.IdType == PrirenorIdType.GUID)
+			if(id.IdType == PrirenorIdType.Guid)
 				return Load<T>(id.GuidId, bThrowException);
 
 			throw new NotSupportedException();
@@ -204,7 +204,7 @@ namespace Vision.Persistence
 
 				// Get query from cache.
 				// If query isn't in cache, querybuilder creates it and stores it in the cache for future calls
-				string query = string.IsNullOrEmpty(selectionColumns) ? _queryCache.Get(QueryTypeKeys.LoadByKey, type) : null;
+				string query = string.IsNullOrEmpty(selectionColumns) ? _queryCache.Get(EQueryType.Load, type) : null;
 				if(query == null)
 				{
 					string table = ReflectionUtil.Instance.GetTableName(type);
@@ -226,7 +226,7 @@ namespace Vision.Persistence
 					// Set query
 					query = string.Format("SELECT {0} FROM {1} WHERE {2} = @key", columns, table, keyColumn);
 					if(string.IsNullOrEmpty(selectionColumns))
-						_queryCache.Add(QueryTypeKeys.LoadByKey, type, query);
+						_queryCache.Add(EQueryType.Load, type, query);
 				}
 
 				// The parameter type is derived from the runtime type of the key, so an int key
@@ -309,7 +309,7 @@ namespace Vision.Persistence
 
 				// Get query from cache.
 				// If query isn't in cache, querybuilder creates it and stores it in the cache for future calls
-				string query = _queryCache.Get(QueryTypeKeys.LoadByGuid, type);
+				string query = _queryCache.Get(EQueryType.LoadByGuid, type);
 				if (query == null)
 				{
 					string table = ReflectionUtil.Instance.GetTableName(type);
@@ -317,10 +317,10 @@ namespace Vision.Persistence
 					string columns = ReflectionUtil.Instance.GetAllColumns(type, false, false);
 					query = string.Format("SELECT {0} FROM {1} WHERE {2} = @guid", columns, table, keyColumn);
 					
-					_queryCache.Add(QueryTypeKeys.LoadByGuid, type, query);
+					_queryCache.Add(EQueryType.LoadByGuid, type, query);
 				}
 
-				databaseProvider.AddParameter("@guid", EDataType.GUID, 0, guid);
+				databaseProvider.AddParameter("@guid", EDataType.Guid, 0, guid);
 
 				DataTable table1 = databaseProvider.RunQuery(query, "VALUES").Tables[0];
 
@@ -484,7 +484,7 @@ namespace Vision.Persistence
 
 				// The cached insert text is keyed only by type, so the identity flag and columns
 				// must not vary per call for the same type.
-				string query = _queryCache.Get(QueryTypeKeys.Create, type);
+				string query = _queryCache.Get(EQueryType.Create, type);
 				if(query == null)
 				{
 					// Get columns
@@ -495,7 +495,7 @@ namespace Vision.Persistence
 
 					// Set query
 					query = string.Format("INSERT INTO {0} ({1}) VALUES({2})", tableName, columns, paramNames);
-					_queryCache.Add(QueryTypeKeys.Create, type, query);
+					_queryCache.Add(EQueryType.Create, type, query);
 				}
 
 				// Get key value
@@ -607,7 +607,7 @@ namespace Vision.Persistence
 
 				// The update text is cached by type only; the same column set is assumed for every
 				// instance of that type.
-				string query = _queryCache.Get(QueryTypeKeys.Update, type);
+				string query = _queryCache.Get(EQueryType.Update, type);
 				if(query == null)
 				{
 					// Get param values
@@ -615,7 +615,7 @@ namespace Vision.Persistence
 
 					// Set query
 					query = string.Format("UPDATE {0} SET {1} WHERE {2} = @key", table, paramNames, keyColumn);
-					_queryCache.Add(QueryTypeKeys.Update, type, query);
+					_queryCache.Add(EQueryType.Update, type, query);
 				}
 
 				// The trailing true selects the update flavour of parameters, matching the SET
@@ -906,7 +906,7 @@ namespace Vision.Persistence
 
 				// Get query from cache.
 				// If query isn't in cache, querybuilder creates it and stores it in the cache for future calls
-				string query = _queryCache.Get(QueryTypeKeys.Delete, type);
+				string query = _queryCache.Get(EQueryType.Delete, type);
 				if(query == null)
 				{
 					string table = ReflectionUtil.Instance.GetTableName(type);
@@ -914,7 +914,7 @@ namespace Vision.Persistence
 
 					// Set query
 					query = string.Format("DELETE {0} WHERE {1} = @key", table, keyColumn);
-					_queryCache.Add(QueryTypeKeys.Delete, type, query);
+					_queryCache.Add(EQueryType.Delete, type, query);
 				}
 
 				databaseProvider.AddParameter("@key", FormatUtil.SuggestDataType(id.GetType()), 0, id);
@@ -961,7 +961,7 @@ namespace Vision.Persistence
 
 				string query = null;
 				// If database type = Oracle
-				if(databaseProvider.ProviderType == Vision.Defs.EProviderType.ORACLE)
+				if(databaseProvider.ProviderType == Vision.Defs.EProviderType.Oracle)
 				{
 					// If multi tables query
 					if(tablesInvolved.Count>1)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using Prirenor.Commons.Application.Injection;
 
 namespace Vision.Persistence.Cache
 {

@@ -9,8 +9,6 @@ using System.Data;
 using Vision.Persistence.Join;
 using Vision.Persistence.Exceptions;
 using Prirenor.Commons;
-using Prirenor.Commons.IKernel;
-using Prirenor.Commons.Application.Injection;
 using Vision.Expression.Elements;
 using Vision.Expression.Elements.Literals;
 using Vision.Defs;
@@ -308,11 +306,12 @@ namespace Vision.Persistence.Format
             string[] typeNames = Enum.GetNames(typeof(SqlDbType));
 
             SqlDbType sqlDbType = SqlDbType.VarChar;
-            foreach (string s in typeNames)
+            // A member of the same name (ignoring case) wins, so "int" is Int and "varchar" is VarChar;
+            // otherwise the first SqlDbType name containing the text wins, and a name matching none
+            // stays VarChar.
+            string exactName = Array.Find(typeNames, n => string.Equals(n, sTypeName, StringComparison.OrdinalIgnoreCase));
+            foreach (string s in exactName != null ? new[] { exactName } : typeNames)
             {
-                // Matching is by substring, so the first SqlDbType name containing the text wins;
-                // for example "char" is found inside an earlier name before Char, and a name
-                // matching none stays VarChar.
                 if (s.ToUpperInvariant().Contains(sTypeName.ToUpperInvariant()))
                 {
                     sqlDbType = (SqlDbType)Enum.Parse(typeof(SqlDbType), s, true);
@@ -321,25 +320,25 @@ namespace Vision.Persistence.Format
             }        
             switch (sqlDbType) {
                 case SqlDbType.BigInt:
-                    return EDataType.Long;
+                    return EDataType.BigInt;
                 case SqlDbType.Binary:
                     return EDataType.Binary;
                 case SqlDbType.Char:
                     return EDataType.Char;
                 case SqlDbType.Date:
-                    return EDataType.Date;
+                    return EDataType.DateTime;
                 case SqlDbType.DateTime:
-                    return EDataType.Date;
+                    return EDataType.DateTime;
                 case SqlDbType.Decimal:
                     return EDataType.Decimal;
                 case SqlDbType.Float:
-                    return EDataType.Double;
+                    return EDataType.Real;
                 case SqlDbType.Image:
                     return EDataType.Image;
                 case SqlDbType.Int:
-                    return EDataType.Integer;
+                    return EDataType.Int;
                 case SqlDbType.Money:
-                    return EDataType.Currency;
+                    return EDataType.Money;
                 case SqlDbType.NChar:
                     return EDataType.NChar;
                 case SqlDbType.NText:
@@ -348,15 +347,15 @@ namespace Vision.Persistence.Format
                     return EDataType.NVarChar;
                 case SqlDbType.Real:
                     return EDataType.Float;
-                // SmallDateTime maps to Time, not Date.
+                // SmallDateTime maps to SmallDateTime, not DateTime.
                 case SqlDbType.SmallDateTime:
-                    return EDataType.Time;
+                    return EDataType.SmallDateTime;
                 case SqlDbType.SmallInt:
-                    return EDataType.Short;
+                    return EDataType.SmallInt;
                 case SqlDbType.Text:
                     return EDataType.Text;
                 case SqlDbType.TinyInt:
-                    return EDataType.Byte;
+                    return EDataType.TinyInt;
                 case SqlDbType.VarBinary:
                     return EDataType.VarBinary;
                 case SqlDbType.VarChar:
@@ -376,7 +375,7 @@ namespace Vision.Persistence.Format
             // int
             if (type == typeof(Int32) || type == typeof(Int16) || type == typeof(Int64))
             {
-                return EDataType.Integer;
+                return EDataType.Int;
             }
 
             // decimal
@@ -388,7 +387,7 @@ namespace Vision.Persistence.Format
             // double
             if (type == typeof(Double) || type == typeof(Single))
             {
-                return EDataType.Double;
+                return EDataType.Real;
             }
 
             // varchar
@@ -400,7 +399,7 @@ namespace Vision.Persistence.Format
             // datetime
             if (type == typeof(DateTime))
             {
-                return EDataType.Date;
+                return EDataType.DateTime;
             }
 
             // bit
@@ -430,7 +429,7 @@ namespace Vision.Persistence.Format
             // enumerations
             if (type.IsEnum)
             {
-                return EDataType.Integer;
+                return EDataType.Int;
             }
 
             if (underlyingTypes.ContainsKey(type) || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Nullable<>)))
@@ -445,7 +444,7 @@ namespace Vision.Persistence.Format
                     underlyingTypes.Add(type, genericType);
                 }
 
-                // Recurses with the underlying type, so int? yields Integer; an unknown underlying
+                // Recurses with the underlying type, so int? yields Int; an unknown underlying
                 // type throws the same exception below.
                 return SuggestDataType(genericType);
             }            
@@ -465,18 +464,18 @@ namespace Vision.Persistence.Format
             var numLiteral = literal as NumericLiteral;
             if (numLiteral != null)
             {
-                // Numeric literals with decimals become Double, never Decimal.
+                // Numeric literals with decimals become Real (SQL float), never Decimal.
                 if (numLiteral.ContainsDecimals())
-                    return EDataType.Double;
+                    return EDataType.Real;
 
-                return EDataType.Integer;
+                return EDataType.Int;
             }
 
             var strLiteral = literal as StringLiteral;
             if (strLiteral != null)
             {
                 if (strLiteral.IsDate())
-                    return EDataType.Date;
+                    return EDataType.DateTime;
 
                 return EDataType.VarChar;
             }

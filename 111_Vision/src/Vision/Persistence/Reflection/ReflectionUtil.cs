@@ -456,7 +456,7 @@ namespace Vision.Persistence.Reflection
 				string columnName = column.Name;
 				variable.ReplaceToken( sAlias + "." + columnName );
 
-				if( column.DataType == EDataType.DateTime || column.DataType == EDataType.Date )
+				if( column.DataType == EDataType.DateTime )
 				{
 					variable.IsDateType = true;
 				}
@@ -530,17 +530,15 @@ namespace Vision.Persistence.Reflection
 
 			switch (dataType)
 			{
-				case EDataType.Int64:
-				case EDataType.Int32:
-				case EDataType.Int16:
-				case EDataType.Byte:
-				case EDataType.Double:
-				case EDataType.Single:
+				case EDataType.BigInt:
+				case EDataType.Int:
+				case EDataType.SmallInt:
+				case EDataType.TinyInt:
+				case EDataType.Real:
+				case EDataType.Float:
 				case EDataType.Decimal:
-				case EDataType.Currency:
-				case EDataType.SByte:
+				case EDataType.Money:
 				case EDataType.DateTime:
-				case EDataType.Date:
 					return true;
 			}
 			return false;
@@ -582,7 +580,7 @@ namespace Vision.Persistence.Reflection
 			EDataType keyType = FormatUtil.SuggestDataType( keyValue.GetType() );
 			switch( keyType )
 			{
-				case EDataType.Int32:
+				case EDataType.Int:
 					{
 						if( Convert.ToInt32( keyValue ) <= 0 )
 						{
@@ -600,7 +598,7 @@ namespace Vision.Persistence.Reflection
 
 						return true;
 					}
-				case EDataType.UnicodeChar:
+				case EDataType.VarChar:
 					{
 						if( keyValue.ToString().Length <= 0 )
 						{
@@ -817,15 +815,15 @@ namespace Vision.Persistence.Reflection
 
 			switch( dataType )
 			{
-				case EDataType.BinaryBigObject:
-				case EDataType.BinaryLargeObject:
+				case EDataType.Image:
+				case EDataType.VarBinary:
 				case EDataType.Binary:
-				case EDataType.UnicodeChar:
-				case EDataType.AnsiChar:
-				case EDataType.AnsiCharFixed:
-				case EDataType.UnicodeCharFixed:
-				case EDataType.UnicodeCharLargeObject:
-				case EDataType.AnsiCharLargeObject:
+				case EDataType.NVarChar:
+				case EDataType.VarChar:
+				case EDataType.Char:
+				case EDataType.NChar:
+				case EDataType.NText:
+				case EDataType.Text:
 					{
 						if( !string.IsNullOrEmpty( sType ) )
 						{
@@ -842,18 +840,13 @@ namespace Vision.Persistence.Reflection
 						return -1;
 					}
 				case EDataType.Boolean:
-				case EDataType.Byte:
+				case EDataType.TinyInt:
 				case EDataType.DateTime:
 				case EDataType.Decimal:
-				case EDataType.Double:
-				case EDataType.Int16:
-				case EDataType.Int32:
-				case EDataType.Single:
-				case EDataType.SByte:
-				case EDataType.UInt16:
-				case EDataType.UInt32:
-				case EDataType.UInt64:
-				case EDataType.Date:
+				case EDataType.Real:
+				case EDataType.SmallInt:
+				case EDataType.Int:
+				case EDataType.Float:
 					{
 						return 0;
 					}
@@ -864,8 +857,8 @@ namespace Vision.Persistence.Reflection
 
 		private static bool isBlobColumn( ColumnInfo columnInfo )
 		{
-			return columnInfo.DataType == EDataType.BinaryBigObject
-			       || columnInfo.DataType == EDataType.BinaryLargeObject;
+			return columnInfo.DataType == EDataType.Image
+			       || columnInfo.DataType == EDataType.VarBinary;
 		}
 
 		private static void parseParameterLiteral( Dictionary<string, VisionParameter> htParameters, VariableLiteral variable )
