@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
-using PrireNor.PM.BPMN;
-using Object = PrireNor.PM.BPMN.Object;
+using PrireNor.PM.BusinessEntities.BPMN;
+using Object = System.Object;
 
 
 namespace PrireNor.PM.BusinessEntities

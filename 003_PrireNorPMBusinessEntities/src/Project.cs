@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
-using PrireNor.PM.BPMN;
-using PrireNor.PM.CustomProperties;
+using PrireNor.PM.BusinessEntities.BPMN;
+using PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
 using PrireNor.PM.BusinessEntities.Actions;
+using PrireNor.PM.BusinessEntities.Documentation;
 using System.IO;
-using Object = PrireNor.PM.BPMN.Object;
+using Object = System.Object;
 
 namespace PrireNor.PM.BusinessEntities
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using PrireNor.PM.BPMN;
+using PrireNor.PM.BusinessEntities.BPMN;
 
 namespace PrireNor.PM.BusinessEntities
 {

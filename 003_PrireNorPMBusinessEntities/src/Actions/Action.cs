@@ -1,8 +1,8 @@
 namespace PrireNor.PM.BusinessEntities.Actions
 {
     using System;
-    using PrireNor.PM.BPMN;
-    using PrireNor.PM.CustomProperties;
+    using PrireNor.PM.BusinessEntities.BPMN;
+    using PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
 
 
 

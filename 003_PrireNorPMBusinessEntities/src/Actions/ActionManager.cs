@@ -4,9 +4,9 @@ using System.IO;
 using System.Text;
 using System.Xml;
 
-using PrireNor.PM.BPMN;
-using PrireNor.PM.CustomProperties;
-using Object = PrireNor.PM.BPMN.Object;
+using PrireNor.PM.BusinessEntities.BPMN;
+using PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
+using Object = System.Object;
 
 namespace PrireNor.PM.BusinessEntities.Actions
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using PrireNor.PM.BusinessEntities.Documentation;
-using PrireNor.PM.BusinessEntities.BPMN.Exceptions;
 using PrireNor.PM.BusinessEntities.Common;
 
 namespace PrireNor.PM.BusinessEntities.BPMN

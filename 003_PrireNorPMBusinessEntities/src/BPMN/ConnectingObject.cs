@@ -5,8 +5,8 @@ using System.Linq;
 using PrireNor.PM.BusinessEntities.Common;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
-using PrireNor.Commons.Serialization;
 using PrireNor.Commons;
+using ICopiable = PrireNor.PM.BusinessEntities.Common.ICopiable;
 
 namespace PrireNor.PM.BusinessEntities.BPMN
 {

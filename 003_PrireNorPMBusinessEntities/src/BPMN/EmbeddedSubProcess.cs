@@ -1,4 +1,5 @@
 using System;
+using AdHocOrdering = PrireNor.PM.BusinessEntities.BPMN20.AdHocOrdering;
 using System.Collections.Generic;
 using PrireNor.PM.BusinessEntities.Common;
 

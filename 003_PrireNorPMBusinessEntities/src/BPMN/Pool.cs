@@ -5,7 +5,6 @@ using System.Drawing;
 using PrireNor.PM.BusinessEntities.Common;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
-using PrireNor.Commons.Serialization;
 
 namespace PrireNor.PM.BusinessEntities.BPMN
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using PrireNor.PM.BusinessEntities.Common;
-using PrireNor.PM.BusinessEntities.BPMN.Exceptions;
-using PrireNor.PM.BusinessEntities.Xpdl;
 using PrireNor.PM.BusinessEntities.Util;
 
 namespace PrireNor.PM.BusinessEntities.BPMN

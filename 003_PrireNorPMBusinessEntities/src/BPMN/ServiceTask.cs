@@ -32,7 +32,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN
         /// <summary>
         /// Custom cost for task in time units (seconds)
         /// </summary>
-        [Common.Property(false, true, "General", 0, Common.ApplicationType.PrireNorStudioModeler)]
+        [Common.Property(false, true, "General", 0, ApplicationType.PrireNorStudioModeler)]
         public int? BACost
         {
             get { return _baCost; }
@@ -42,7 +42,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN
         /// <summary>
         /// Custom priority for task
         /// </summary>
-        [Common.Property(false, true, "General", 0, Common.ApplicationType.PrireNorStudioModeler)]
+        [Common.Property(false, true, "General", 0, ApplicationType.PrireNorStudioModeler)]
         public int BAPriority
         {
             get { return _baPriority; }
@@ -52,7 +52,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN
         /// <summary>
         /// Determines if the task is asynchronous
         /// </summary>
-        [Common.Property(false, true, "General", 0, Common.ApplicationType.PrireNorStudioModeler)]
+        [Common.Property(false, true, "General", 0, ApplicationType.PrireNorStudioModeler)]
         public bool? BAIsAsynchronous
         {
             get { return _baIsAsynchronous; }
@@ -64,7 +64,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN
         /// <summary>
         /// Amount of retries for connection while the task is executing
         /// </summary>
-        [Common.Property(false, true, "General", 0, Common.ApplicationType.PrireNorStudioModeler)]
+        [Common.Property(false, true, "General", 0, ApplicationType.PrireNorStudioModeler)]
         public int? BARetries
         {
             get { return _baRetries; }
@@ -74,7 +74,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN
         /// <summary>
         /// Interval between retries for connection while the task is executing
         /// </summary>
-        [Common.Property(false, true, "General", 0, Common.ApplicationType.PrireNorStudioModeler)]
+        [Common.Property(false, true, "General", 0, ApplicationType.PrireNorStudioModeler)]
         public int? BARetryInterval
         {
             get { return _baRetryInterval; }
@@ -84,7 +84,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN
         /// <summary>
         /// Determines if feedback is shown
         /// </summary>
-        [Common.Property(false, true, "General", 0, Common.ApplicationType.PrireNorStudioModeler)]
+        [Common.Property(false, true, "General", 0, ApplicationType.PrireNorStudioModeler)]
         public bool? BAShowFeedback
         {
             get { return _baShowFeedback; }
@@ -94,7 +94,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN
         /// <summary>
         /// Amount of time for the task timeout
         /// </summary>
-        [Common.Property(false, true, "General", 0, Common.ApplicationType.PrireNorStudioModeler)]
+        [Common.Property(false, true, "General", 0, ApplicationType.PrireNorStudioModeler)]
         public int? BATimeout
         {
             get { return _baTimeout; }

@@ -1,9 +1,9 @@
 using System;
+using ActivityType = PrireNor.PM.BusinessEntities.BPMN20.ActivityType;
 using System.Diagnostics;
 using System.Drawing;
 using PrireNor.PM.BusinessEntities.Common;
 using System.Xml.Serialization;
-using PrireNor.Commons.Serialization;
 using Newtonsoft.Json;
 
 namespace PrireNor.PM.BusinessEntities.BPMN

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using PrireNor.PM.BusinessEntities.Common;
 using Newtonsoft.Json;
-using PrireNor.Commons.Serialization;
 using PrireNor.Commons;
 
 namespace PrireNor.PM.BusinessEntities.BPMN

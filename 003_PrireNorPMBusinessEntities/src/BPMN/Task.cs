@@ -1,6 +1,7 @@
 namespace PrireNor.PM.BusinessEntities.BPMN
 {
     using System;
+    using ActivityType = PrireNor.PM.BusinessEntities.BPMN20.ActivityType;
 
     /// <summary>
     /// Task class

@@ -1,6 +1,5 @@
 using System;
 using System.Xml.Serialization;
-using PrireNor.PM.BusinessEntities.BPMN.Exceptions;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.Documentation;
 

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.BusinessEntities.Common;
-using PrireNor.PM.BusinessEntities.PJ;
 
 namespace PrireNor.PM.BusinessEntities.BPMN20 { 
     /// <summary>

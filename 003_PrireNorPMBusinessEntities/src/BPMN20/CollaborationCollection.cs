@@ -1,5 +1,4 @@
 using PrireNor.PM.BusinessEntities.Common;
-using PrireNor.PM.BusinessEntities.PJ;
 
 namespace PrireNor.PM.BusinessEntities.BPMN20 {
     public class CollaborationCollection : ElementCollection<Collaboration> {

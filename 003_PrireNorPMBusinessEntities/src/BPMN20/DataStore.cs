@@ -40,7 +40,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
             }
             set
             {
-                _dataState = value.EnsureNotNull();
+                _dataState = CommonUtil.EnsureNotNull(value);
             }
         }
         

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using PrireNor.PM.BusinessEntities.Documentation;
-using PrireNor.PM.BusinessEntities.BPMN.Exceptions;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.BPMN;
 using System.Xml.Serialization;

@@ -46,7 +46,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
             }
             set
             {
-                _dataInputs = value.EnsureNotNull();
+                _dataInputs = CommonUtil.EnsureNotNull(value);
             }
         }
 
@@ -60,7 +60,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
             }
             set
             {
-                _dataOutputs = value.EnsureNotNull();
+                _dataOutputs = CommonUtil.EnsureNotNull(value);
             }
         }
 		
@@ -74,7 +74,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
             }
             set
             {
-                _inputSets = value.EnsureNotNull();
+                _inputSets = CommonUtil.EnsureNotNull(value);
             }
         }
 
@@ -88,7 +88,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
             }
             set
             {
-                _outputSets = value.EnsureNotNull();
+                _outputSets = CommonUtil.EnsureNotNull(value);
             }
         }
 

@@ -85,7 +85,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// </summary>
         /// <value>The B a cost.</value>
         [XmlIgnore]
-        [Common.Property(false, true, "General", 0, Common.ApplicationType.PrireNorStudioModeler)]
+        [Common.Property(false, true, "General", 0, ApplicationType.PrireNorStudioModeler)]
         public int BACost { get; set; }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// </summary>
         /// <value>The b a help text.</value>
         [XmlIgnore]
-        [Common.Property(false, false, "General", 250, Common.ApplicationType.PrireNorStudioModeler)]
+        [Common.Property(false, false, "General", 250, ApplicationType.PrireNorStudioModeler)]
         public string BAHelpText { get; set; }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// </summary>
         /// <value><c>true</c> if [B a notify]; otherwise, <c>false</c>.</value>
         [XmlIgnore]
-        [Common.Property(false, true, "General", 0, Common.ApplicationType.PrireNorStudioModeler)]
+        [Common.Property(false, true, "General", 0, ApplicationType.PrireNorStudioModeler)]
         public bool BANotify { get; set; }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// </summary>
         /// <value>The B a priority.</value>
         [XmlIgnore]
-        [Common.Property(false, true, "General", 0, Common.ApplicationType.PrireNorStudioModeler)]
+        [Common.Property(false, true, "General", 0, ApplicationType.PrireNorStudioModeler)]
         public int BAPriority { get; set; }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// </summary>
         /// <value><c>true</c> if [B a reassign]; otherwise, <c>false</c>.</value>
         [XmlIgnore]
-        [Common.Property(false, true, "General", 0, Common.ApplicationType.PrireNorStudioModeler)]
+        [Common.Property(false, true, "General", 0, ApplicationType.PrireNorStudioModeler)]
         public bool BAReassign { get; set; }
 
         /// <summary>
@@ -125,7 +125,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// </summary>
         /// <value>The B a URL help.</value>
         [XmlIgnore]
-        [Common.Property(false, true, "General", 1000, Common.ApplicationType.PrireNorStudioModeler)]
+        [Common.Property(false, true, "General", 1000, ApplicationType.PrireNorStudioModeler)]
         public string BAUrlHelp { get; set; }
     }
 }

@@ -7,7 +7,6 @@ using System.Diagnostics;
 using System.Xml;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.BusinessEntities.Common;
-using PrireNor.PM.BusinessEntities.PJ;
 
 namespace PrireNor.PM.BusinessEntities.BPMN20 { 
     /// <remarks/>

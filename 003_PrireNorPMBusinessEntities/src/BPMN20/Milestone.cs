@@ -105,7 +105,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
                     PointF point = new PointF(element.GraphicalProperties.Right, element.GraphicalProperties.Center.Y);
 
                     // A connector is tested at its first point instead.
-                    if (element is PrireNor.PM.BusinessEntities.Common.IConnectingObject &&
+                    if (element is IConnectingObject &&
                         ((IConnectingObject)element).Points.Count > 0)
                     {
                         point = ((IConnectingObject)element).Points[0];

@@ -185,7 +185,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
             }
             set
             {
-                _process = value.EnsureNotNull();
+                _process = CommonUtil.EnsureNotNull(value);
             }
         }
 

@@ -40,7 +40,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         public Script Script
         {
             get { return _script; }
-            set { _script = value.EnsureNotNull().Clone(); }
+            set { _script = CommonUtil.EnsureNotNull(value).Clone(); }
         }
 
         [XmlAttribute(AttributeName = "scriptFormat")]

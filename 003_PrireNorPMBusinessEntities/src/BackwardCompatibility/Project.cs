@@ -89,7 +89,7 @@ namespace PrireNor.PM.BusinessEntities.BackwardCompatibility
         public Project()
         {
             this.CustomArtifactTypes = new CustomArtifactTypeCollection();
-            this.Diagrams = new BPMN.BusinessProcessDiagramCollection();
+            this.Diagrams = new PrireNor.PM.BusinessEntities.BusinessProcessDiagramCollection();
             this.OldDocumentationSettings = new List<DocumentationSettings>();
             this.Participants = new List<BPMN.Participant>();
             this.SelectedDiagramsInDocumentation = new List<string>();
@@ -168,7 +168,7 @@ namespace PrireNor.PM.BusinessEntities.BackwardCompatibility
             }
         }
 
-        public BPMN.BusinessProcessDiagramCollection Diagrams { get; private set; }
+        public PrireNor.PM.BusinessEntities.BusinessProcessDiagramCollection Diagrams { get; private set; }
 
         /// <summary>
         /// Returns project preferences.

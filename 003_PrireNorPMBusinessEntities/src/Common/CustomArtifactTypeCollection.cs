@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System;
 using PrireNor.PM.BusinessEntities.Visio;
-using PrireNor.PM.BusinessEntities.Validation.Serialization.Xpdl2;
 using System.Xml.Schema;
-using PrireNor.PM.BusinessEntities.Validation;
 
 namespace PrireNor.PM.BusinessEntities.Common
 {

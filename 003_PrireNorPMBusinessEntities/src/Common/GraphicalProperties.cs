@@ -179,7 +179,7 @@ namespace PrireNor.PM.BusinessEntities.Common
             }
             set
             {
-                _formatting = value.EnsureNotNull();
+                _formatting = CommonUtil.EnsureNotNull(value);
             }
         }
 

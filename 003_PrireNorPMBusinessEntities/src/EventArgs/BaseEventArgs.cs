@@ -1,5 +1,5 @@
 using System;
-using PrireNor.PM.Common;
+using PrireNor.PM.BusinessEntities.Common;
 
 namespace PrireNor.PM.BusinessEntities.EventArgs {	
 	/// <summary>

@@ -2,6 +2,7 @@ using System;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 
 namespace PrireNor.PM.BusinessEntities.EventArgs
 {

@@ -1,4 +1,4 @@
-using PrireNor.PM.BPMN;
+using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.EventArgs;
 
 namespace PrireNor.PM.BusinessEntities.EventArgs

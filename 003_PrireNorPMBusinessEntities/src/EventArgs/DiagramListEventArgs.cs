@@ -1,5 +1,5 @@
 using System;
-using PrireNor.PM.BPMN;
+using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities;
 using System.Collections.Generic;
 

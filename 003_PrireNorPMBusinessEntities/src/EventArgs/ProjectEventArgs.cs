@@ -1,6 +1,7 @@
 using System;
 using PrireNor.PM.BusinessEntities;
-using PrireNor.PM.CustomProperties;
+using PrireNor.PM.BusinessEntities.BackwardCompatibility;
+using PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
 
 namespace PrireNor.PM.BusinessEntities.EventArgs{
 	/// <summary>

@@ -1,3 +1,5 @@
+using PrireNor.PM.BusinessEntities.BackwardCompatibility;
+
 namespace PrireNor.PM.BusinessEntities.Interfaces
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.BPMN;
-using PrireNor.PM.BusinessEntities.BusinessRules;
 using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
 using PrireNor.Commons;
@@ -11,7 +10,7 @@ namespace PrireNor.PM.BusinessEntities.Util
     /// <summary>
     /// Contains functions related to collections.
     /// </summary>
-    public class CollectionUtil: Commons.CollectionUtil
+    public class CollectionUtil: Prirenor.UtilCommon.CollectionUtil
     {        
     }
 

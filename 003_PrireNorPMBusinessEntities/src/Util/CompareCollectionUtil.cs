@@ -6,7 +6,8 @@ using System.Reflection;
 
 using PrireNor.Commons;
 
-using PrireNor.Commons.CollectionUtil;
+using static Prirenor.UtilCommon.CollectionUtil;
+using StaticReflection = Prirenor.UtilCommon.StaticReflection;
 
 namespace PrireNor.PM.BusinessEntities.Util {
     /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using PrireNor.Commons;
 using PrireNor.Commons.ComparisonUtil;
+using StaticReflection = Prirenor.UtilCommon.StaticReflection;
 
 namespace PrireNor.PM.BusinessEntities.Util
 {
@@ -201,7 +202,7 @@ namespace PrireNor.PM.BusinessEntities.Util
 
                 // Fields marked Exclude are skipped. Fields with no attribute, or with any other
                 // ComparisonType, are compared.
-                if (attribute == null || attribute.ComparisonType != ComparisonType.Exclude)
+                if (attribute == null || attribute.ComparisonType != ComparisonType.Ignore)
                 {
                     object fieldValueA = field.GetValue(objectA);
                     object fieldValueB = field.GetValue(objectB);

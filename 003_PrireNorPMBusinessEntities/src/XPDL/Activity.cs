@@ -3,28 +3,24 @@ using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Xml;
 using System.Xml.Serialization;
+using Deadline = PrireNor.PM.BusinessEntities.XPDL22.Deadline;
+using Limit = PrireNor.PM.BusinessEntities.XPDL22.Limit;
+using Loop = PrireNor.PM.BusinessEntities.XPDL22.Loop;
+using Priority = PrireNor.PM.BusinessEntities.XPDL22.Priority;
+using TransitionRestrictions = PrireNor.PM.BusinessEntities.XPDL22.TransitionRestrictions;
+using Event = PrireNor.PM.BusinessEntities.XPDL22.Event;
+using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
+using Icon = PrireNor.PM.BusinessEntities.XPDL22.Icon;
+using InputSets = PrireNor.PM.BusinessEntities.XPDL22.InputSets;
+using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos;
+using OutputSets = PrireNor.PM.BusinessEntities.XPDL22.OutputSets;
+using Performer = PrireNor.PM.BusinessEntities.XPDL22.Performer;
+using Performers = PrireNor.PM.BusinessEntities.XPDL22.Performers;
+using SimulationInformation = PrireNor.PM.BusinessEntities.XPDL22.SimulationInformation;
+using Transaction = PrireNor.PM.BusinessEntities.XPDL22.Transaction;
 
 namespace PrireNor.PM.BusinessEntities.XPDL
 {
-    [GeneratedCodeAttribute("xsd", "4.0.30319.33440")]
-    public enum ActivityStatus
-    {
-        ORIGINAL,
-
-        ADDED,
-
-        CHANGED,
-
-        [XmlEnumAttribute("NO-CHANGE")]
-        NO_CHANGE,
-
-        DELETED,
-
-        [XmlEnumAttribute("NONE")]
-        None,
-
-    }
-
     [XmlRootAttribute(IsNullable=false)]
     public class Activity
     {

@@ -3,6 +3,15 @@ using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Xml;
 using System.Xml.Serialization;
+using ApplicationTypeBusinessRule = PrireNor.PM.BusinessEntities.XPDL22.ApplicationTypeBusinessRule;
+using ExpressionType = PrireNor.PM.BusinessEntities.XPDL22.ExpressionType;
+using FormalParameters = PrireNor.PM.BusinessEntities.XPDL22.FormalParameters;
+using WebServiceFaultCatch = PrireNor.PM.BusinessEntities.XPDL22.WebServiceFaultCatch;
+using ApplicationTypeScript = PrireNor.PM.BusinessEntities.XPDL22.ApplicationTypeScript;
+using ApplicationTypeXslt = PrireNor.PM.BusinessEntities.XPDL22.ApplicationTypeXslt;
+using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
+using ExternalReference = PrireNor.PM.BusinessEntities.XPDL22.ExternalReference;
+using WebServiceOperation = PrireNor.PM.BusinessEntities.XPDL22.WebServiceOperation;
 
 namespace PrireNor.PM.BusinessEntities.XPDL
 {

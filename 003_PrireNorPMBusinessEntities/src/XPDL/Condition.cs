@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Serialization;
+using ExpressionType = PrireNor.PM.BusinessEntities.XPDL22.ExpressionType;
 
 namespace PrireNor.PM.BusinessEntities.XPDL
 {

@@ -1,5 +1,9 @@
 using System.Xml.Serialization;
 using System.Xml;
+using ExpressionType = PrireNor.PM.BusinessEntities.XPDL22.ExpressionType;
+using DataType = PrireNor.PM.BusinessEntities.XPDL22.DataType;
+using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
+using Length = PrireNor.PM.BusinessEntities.XPDL22.Length;
 
 namespace PrireNor.PM.BusinessEntities.XPDL {
     [System.Xml.Serialization.XmlRootAttribute(IsNullable=false)]

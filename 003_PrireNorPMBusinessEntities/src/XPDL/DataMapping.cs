@@ -1,4 +1,5 @@
 using System.Xml.Serialization;
+using ExpressionType = PrireNor.PM.BusinessEntities.XPDL22.ExpressionType;
 
 namespace PrireNor.PM.BusinessEntities.XPDL
 {

@@ -1,4 +1,6 @@
 using System.Xml.Serialization;
+using No = PrireNor.PM.BusinessEntities.XPDL22.No;
+using Task = PrireNor.PM.BusinessEntities.XPDL22.Task;
 
 namespace PrireNor.PM.BusinessEntities.XPDL
 {

@@ -1,5 +1,9 @@
 using System.Xml.Serialization;
 using System.Xml;
+using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
+using TriggerRule = PrireNor.PM.BusinessEntities.XPDL22.TriggerRule;
+using TriggerConditional = PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
+using TriggerResultCompensation = PrireNor.PM.BusinessEntities.XPDL22.TriggerResultCompensation;
 
 namespace PrireNor.PM.BusinessEntities.XPDL {
     [System.Xml.Serialization.XmlRootAttribute(IsNullable = false)]

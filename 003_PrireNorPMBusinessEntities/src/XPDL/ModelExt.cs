@@ -1,3 +1,8 @@
+using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
+using TriggerRule = PrireNor.PM.BusinessEntities.XPDL22.TriggerRule;
+using TriggerConditional = PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
+using TriggerResultCompensation = PrireNor.PM.BusinessEntities.XPDL22.TriggerResultCompensation;
+using WebServiceOperation = PrireNor.PM.BusinessEntities.XPDL22.WebServiceOperation;
 #pragma warning disable 1591
 
 namespace PrireNor.PM.BusinessEntities.XPDL

@@ -2,6 +2,8 @@ using System;
 using System.CodeDom.Compiler;
 using System.Xml;
 using System.Xml.Serialization;
+using VendorExtensions = PrireNor.PM.BusinessEntities.XPDL22.VendorExtensions;
+using Created = PrireNor.PM.BusinessEntities.XPDL22.Created;
 
 namespace PrireNor.PM.BusinessEntities.XPDL
 {

@@ -1,4 +1,6 @@
 using System;  using System.Xml;  using System.Collections;  using System.ComponentModel;  using System.Xml.Serialization;  
+using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
+using ExternalReference = PrireNor.PM.BusinessEntities.XPDL22.ExternalReference;
 namespace PrireNor.PM.BusinessEntities.XPDL
 {   
   [System.Xml.Serialization.XmlRoot(IsNullable=false)]

@@ -1,4 +1,5 @@
 using System;
+using EndPoint = PrireNor.PM.BusinessEntities.XPDL22.EndPoint;
 
 namespace PrireNor.PM.BusinessEntities.XPDL {
 /// <summary>

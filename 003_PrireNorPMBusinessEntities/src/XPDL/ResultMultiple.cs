@@ -1,6 +1,8 @@
 using System.Xml.Serialization;
 using System.Xml;
 using System.CodeDom.Compiler;
+using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
+using TriggerResultCompensation = PrireNor.PM.BusinessEntities.XPDL22.TriggerResultCompensation;
 
 namespace PrireNor.PM.BusinessEntities.XPDL {
     /// <summary>

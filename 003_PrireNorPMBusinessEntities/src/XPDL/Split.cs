@@ -1,4 +1,5 @@
 using System.Xml.Serialization;
+using TransitionRefs = PrireNor.PM.BusinessEntities.XPDL22.TransitionRefs;
 
 namespace PrireNor.PM.BusinessEntities.XPDL
 {

@@ -1,5 +1,6 @@
 using System.Xml;
 using System.Xml.Serialization;
+using EndPoint = PrireNor.PM.BusinessEntities.XPDL22.EndPoint;
 
 namespace PrireNor.PM.BusinessEntities.XPDL
 {

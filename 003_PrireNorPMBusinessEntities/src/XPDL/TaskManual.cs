@@ -1,6 +1,7 @@
 using System.CodeDom.Compiler;
 using System.Xml;
 using System.Xml.Serialization;
+using Performers = PrireNor.PM.BusinessEntities.XPDL22.Performers;
 
 namespace PrireNor.PM.BusinessEntities.XPDL
 {

@@ -1,5 +1,7 @@
 using System.Xml;
 using System.Xml.Serialization;
+using TriggerRule = PrireNor.PM.BusinessEntities.XPDL22.TriggerRule;
+using TriggerConditional = PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
 
 namespace PrireNor.PM.BusinessEntities.XPDL
 {

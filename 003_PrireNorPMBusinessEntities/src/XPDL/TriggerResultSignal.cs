@@ -1,4 +1,5 @@
 using System;  using System.Xml;  using System.Collections;  using System.ComponentModel;  using System.Xml.Serialization;  
+using ExpressionType = PrireNor.PM.BusinessEntities.XPDL22.ExpressionType;
 namespace PrireNor.PM.BusinessEntities.XPDL
 {   
   [System.Xml.Serialization.XmlRoot(IsNullable=false)]

@@ -1,3 +1,4 @@
+using ExpressionType = PrireNor.PM.BusinessEntities.XPDL22.ExpressionType;
 namespace PrireNor.PM.BusinessEntities.XPDL {
 /// <summary>
 /// The xpdl element TriggerTimer.

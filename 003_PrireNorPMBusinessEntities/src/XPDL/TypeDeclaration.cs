@@ -1,3 +1,12 @@
+using ArrayType = PrireNor.PM.BusinessEntities.XPDL22.ArrayType;
+using SchemaType = PrireNor.PM.BusinessEntities.XPDL22.SchemaType;
+using UnionType = PrireNor.PM.BusinessEntities.XPDL22.UnionType;
+using DeclaredType = PrireNor.PM.BusinessEntities.XPDL22.DeclaredType;
+using EnumerationType = PrireNor.PM.BusinessEntities.XPDL22.EnumerationType;
+using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
+using ExternalReference = PrireNor.PM.BusinessEntities.XPDL22.ExternalReference;
+using ListType = PrireNor.PM.BusinessEntities.XPDL22.ListType;
+using RecordType = PrireNor.PM.BusinessEntities.XPDL22.RecordType;
 namespace PrireNor.PM.BusinessEntities.XPDL {
     using System.Xml.Serialization;
     

@@ -4,9 +4,17 @@ using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Xml.Serialization;
+using ActualParameters = PrireNor.PM.BusinessEntities.XPDL.ActualParameters;
+using Assignments = PrireNor.PM.BusinessEntities.XPDL.Assignments;
+using BlockActivity = PrireNor.PM.BusinessEntities.XPDL.BlockActivity;
+using DataFields = PrireNor.PM.BusinessEntities.XPDL.DataFields;
+using IORules = PrireNor.PM.BusinessEntities.XPDL.IORules;
+using Implementation = PrireNor.PM.BusinessEntities.XPDL.Implementation;
+using Route = PrireNor.PM.BusinessEntities.XPDL.Route;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {
+    using Documentation = PrireNor.PM.BusinessEntities.XPDL.Documentation;
     [Serializable]
     [GeneratedCodeAttribute("xsd", "4.0.30319.1")]
     [DebuggerStepThroughAttribute()]

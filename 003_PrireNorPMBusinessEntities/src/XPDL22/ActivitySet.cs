@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {
+    using Object = PrireNor.PM.BusinessEntities.XPDL.Object;
 
     /// <summary>
     /// A nested activity set inside a process. AdHoc, TriggeredByEvent and AdHocOrdering are

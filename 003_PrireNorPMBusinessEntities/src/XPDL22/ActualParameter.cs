@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Serialization;
+using Assignments = PrireNor.PM.BusinessEntities.XPDL.Assignments;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

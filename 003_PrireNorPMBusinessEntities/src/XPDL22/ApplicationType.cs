@@ -2,6 +2,8 @@ using System;
 using System.CodeDom.Compiler;
 using System.ComponentModel;
 using System.Xml.Serialization;
+using ApplicationTypeEjb = PrireNor.PM.BusinessEntities.XPDL.ApplicationTypeEjb;
+using ApplicationTypeWebService = PrireNor.PM.BusinessEntities.XPDL.ApplicationTypeWebService;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

@@ -3,6 +3,7 @@ using System.CodeDom.Compiler;
 using System.Xml.Serialization;
 using System.Diagnostics;
 using System.ComponentModel;
+using ApplicationTypeFormFormLayout = PrireNor.PM.BusinessEntities.XPDL.ApplicationTypeFormFormLayout;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

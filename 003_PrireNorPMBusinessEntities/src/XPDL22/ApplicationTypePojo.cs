@@ -1,3 +1,5 @@
+using ApplicationTypePojoClass = PrireNor.PM.BusinessEntities.XPDL.ApplicationTypePojoClass;
+using ApplicationTypePojoMethod = PrireNor.PM.BusinessEntities.XPDL.ApplicationTypePojoMethod;
 namespace PrireNor.PM.BusinessEntities.XPDL22 {
     using System.Diagnostics;
     using System.Xml.Serialization;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Application = PrireNor.PM.BusinessEntities.XPDL.Application;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22 {
 /// <summary>

@@ -1,4 +1,6 @@
 using System.Xml.Serialization;
+using BasicTypeType = PrireNor.PM.BusinessEntities.XPDL.BasicTypeType;
+using Scale = PrireNor.PM.BusinessEntities.XPDL.Scale;
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {
     [System.Serializable()]

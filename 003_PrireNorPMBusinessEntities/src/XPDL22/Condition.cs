@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Serialization;
+using ConditionType = PrireNor.PM.BusinessEntities.XPDL.ConditionType;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

@@ -1,6 +1,8 @@
 using System;
 using System.Xml.Serialization;
 using System.ComponentModel;
+using ConformanceClassBPMNModelPortabilityConformance = PrireNor.PM.BusinessEntities.XPDL.ConformanceClassBPMNModelPortabilityConformance;
+using ConformanceClassGraphConformance = PrireNor.PM.BusinessEntities.XPDL.ConformanceClassGraphConformance;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

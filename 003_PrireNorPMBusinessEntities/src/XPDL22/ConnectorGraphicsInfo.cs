@@ -1,6 +1,7 @@
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.ComponentModel;
+using Coordinates = PrireNor.PM.BusinessEntities.XPDL.Coordinates;
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {
     /// <summary>

@@ -1,4 +1,6 @@
+using Object = PrireNor.PM.BusinessEntities.XPDL.Object;
 namespace PrireNor.PM.BusinessEntities.XPDL22 {
+    using Documentation = PrireNor.PM.BusinessEntities.XPDL.Documentation;
     using System.Diagnostics;
     using System.Xml.Serialization;
     using System.Xml.Schema;

@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Serialization;
+using DeadlineExecution = PrireNor.PM.BusinessEntities.XPDL.DeadlineExecution;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

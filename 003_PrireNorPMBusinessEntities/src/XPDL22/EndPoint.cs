@@ -1,5 +1,6 @@
 using System.Xml.Serialization;
 using System.ComponentModel;
+using EndPointEndPointType = PrireNor.PM.BusinessEntities.XPDL.EndPointEndPointType;
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {
     [System.Serializable()]

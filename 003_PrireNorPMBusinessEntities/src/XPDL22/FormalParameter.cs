@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using FormalParameterMode = PrireNor.PM.BusinessEntities.XPDL.FormalParameterMode;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22 {
 /// <summary>

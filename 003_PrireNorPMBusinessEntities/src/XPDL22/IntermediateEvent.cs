@@ -4,6 +4,13 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 using PrireNor.PM.BusinessEntities.Common;
 using System.Diagnostics;
+using IntermediateEventImplementation = PrireNor.PM.BusinessEntities.XPDL.IntermediateEventImplementation;
+using IntermediateEventTrigger = PrireNor.PM.BusinessEntities.XPDL.IntermediateEventTrigger;
+using TriggerIntermediateMultiple = PrireNor.PM.BusinessEntities.XPDL.TriggerIntermediateMultiple;
+using TriggerResultLink = PrireNor.PM.BusinessEntities.XPDL.TriggerResultLink;
+using TriggerResultMessage = PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessage;
+using TriggerResultSignal = PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignal;
+using TriggerTimer = PrireNor.PM.BusinessEntities.XPDL.TriggerTimer;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

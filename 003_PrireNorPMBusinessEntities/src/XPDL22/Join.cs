@@ -1,5 +1,7 @@
 using System.Xml.Serialization;
 using System.ComponentModel;
+using JoinExclusiveType = PrireNor.PM.BusinessEntities.XPDL.JoinExclusiveType;
+using JoinType = PrireNor.PM.BusinessEntities.XPDL.JoinType;
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {
     [System.Serializable()]

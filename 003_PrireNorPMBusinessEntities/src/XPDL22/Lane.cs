@@ -3,6 +3,7 @@ using System.Xml.Serialization;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {
+    using Documentation = PrireNor.PM.BusinessEntities.XPDL.Documentation;
     [System.SerializableAttribute()]
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.ComponentModel.DesignerCategoryAttribute("code")]

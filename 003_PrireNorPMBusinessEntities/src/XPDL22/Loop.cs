@@ -1,4 +1,5 @@
 using System;
+using LoopLoopType = PrireNor.PM.BusinessEntities.XPDL.LoopLoopType;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22 {
 /// <summary>

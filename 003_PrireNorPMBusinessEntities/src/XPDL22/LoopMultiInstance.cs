@@ -1,5 +1,7 @@
 using System.Xml.Serialization;
 using System.ComponentModel;
+using LoopMultiInstanceMI_FlowCondition = PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition;
+using LoopMultiInstanceMI_Ordering = PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_Ordering;
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {
     [System.Serializable()]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using MessageType = PrireNor.PM.BusinessEntities.XPDL.MessageType;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22 {
 /// <summary>

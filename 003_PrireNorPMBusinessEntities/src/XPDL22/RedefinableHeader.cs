@@ -1,4 +1,6 @@
 using System.CodeDom.Compiler;
+using RedefinableHeaderPublicationStatus = PrireNor.PM.BusinessEntities.XPDL.RedefinableHeaderPublicationStatus;
+using Version = PrireNor.PM.BusinessEntities.XPDL.Version;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22 {
     

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Xml;
+using Responsible = PrireNor.PM.BusinessEntities.XPDL.Responsible;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

@@ -1,6 +1,8 @@
 using System;
 using System.Xml.Serialization;
 using System.Xml;
+using TriggerResultMessage = PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessage;
+using TriggerResultSignal = PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignal;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

@@ -1,4 +1,6 @@
 using System.Xml.Serialization;
+using TaskReference = PrireNor.PM.BusinessEntities.XPDL.TaskReference;
+using TaskScript = PrireNor.PM.BusinessEntities.XPDL.TaskScript;
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {
     /// <summary>

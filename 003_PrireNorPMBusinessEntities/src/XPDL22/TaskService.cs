@@ -1,5 +1,7 @@
 using System.Xml.Serialization;
 using System.Collections.Generic;
+using MessageType = PrireNor.PM.BusinessEntities.XPDL.MessageType;
+using TaskServiceImplementation = PrireNor.PM.BusinessEntities.XPDL.TaskServiceImplementation;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

@@ -2,6 +2,8 @@ using System;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Diagnostics;
+using MessageType = PrireNor.PM.BusinessEntities.XPDL.MessageType;
+using TaskUserImplementation = PrireNor.PM.BusinessEntities.XPDL.TaskUserImplementation;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

@@ -2,6 +2,8 @@ using System;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using System.Diagnostics;
+using Duration = PrireNor.PM.BusinessEntities.XPDL.Duration;
+using WaitingTime = PrireNor.PM.BusinessEntities.XPDL.WaitingTime;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Xml;
+using TypeDeclaration = PrireNor.PM.BusinessEntities.XPDL.TypeDeclaration;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

@@ -1,6 +1,8 @@
 using System.Xml.Serialization;
 using System;
 using System.Diagnostics;
+using BlockActivity = PrireNor.PM.BusinessEntities.XPDL.BlockActivity;
+using MessageType = PrireNor.PM.BusinessEntities.XPDL.MessageType;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

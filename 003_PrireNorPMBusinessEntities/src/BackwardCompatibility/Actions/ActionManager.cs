@@ -5,6 +5,7 @@ using System.Text;
 using System.Xml;
 using System.ComponentModel;
 using PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
+using PrireNor.PM.BusinessEntities.Actions;
 
 namespace PrireNor.PM.BusinessEntities.BackwardCompatibility.Actions
 {

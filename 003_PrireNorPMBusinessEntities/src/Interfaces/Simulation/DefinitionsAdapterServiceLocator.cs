@@ -1,4 +1,5 @@
 using PrireNor.Commons.ServiceLocator;
+using Prirenor.Injection.ServiceLocator;
 using PrireNor.PM.BusinessEntities.Interfaces.Simulation;
 
 namespace PrireNor.PM.BusinessEntities.Interfaces.Simulation

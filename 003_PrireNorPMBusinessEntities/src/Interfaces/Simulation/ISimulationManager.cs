@@ -3,6 +3,7 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using System;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 
 namespace PrireNor.PM.BusinessEntities.Interfaces.Simulation
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 
 namespace Prirenor.PM.BusinessEntities.Simulation.BPSim
 {

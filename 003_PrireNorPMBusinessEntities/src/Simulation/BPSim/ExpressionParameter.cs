@@ -1,6 +1,7 @@
 using System;
 using System.Xml.Serialization;
 using PrireNor.PM.BusinessEntities.Common;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 
 namespace Prirenor.PM.BusinessEntities.Simulation.BPSim {
     /// <summary>

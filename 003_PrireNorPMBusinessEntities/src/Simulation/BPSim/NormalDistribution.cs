@@ -1,5 +1,6 @@
 using System;
 using System.Xml.Serialization;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 
 namespace Prirenor.PM.BusinessEntities.Simulation.BPSim
 {

@@ -1,3 +1,4 @@
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 namespace Prirenor.PM.BusinessEntities.Simulation.BPSim {
     using PrireNor.PM.BusinessEntities.Common;
     using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 namespace Prirenor.PM.BusinessEntities.Simulation.BPSim
 {
     [System.SerializableAttribute()]

@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Xml;
+using System.Xml.Serialization;
+using PrireNor.PM.BusinessEntities.Common;
+using PrireNor.PM.BusinessEntities.Util;
+
+namespace PrireNor.PM.BusinessEntities.BPMN20
+{
+    [Serializable()]
+    [XmlType(TypeName = "tActivity", Namespace = Namespaces.BPMN20)]
+    public abstract class Activity : FlowNode
+    {
+        [XmlIgnore]
+        public override FlowNodeType FlowNodeType
+        {
+            get { return FlowNodeType.Activity; }
+        }
+
+        [XmlAttribute(AttributeName = "isForCompensation"), DefaultValue(false)]
+        public bool IsForCompensation { get; set; }
+
+        [XmlAttribute(AttributeName = "startQuantity", DataType = "integer"), DefaultValue("1")]
+        public string StartQuantity { get; set; } = "1";
+
+        [XmlAttribute(AttributeName = "completionQuantity", DataType = "integer"), DefaultValue("1")]
+        public string CompletionQuantity { get; set; } = "1";
+
+        [XmlAttribute(AttributeName = "default", DataType = "IDREF")]
+        public string Default { get; set; }
+
+        [XmlElement("ioSpecification")]
+        public InputOutputSpecification IoSpecification { get; set; }
+
+        [XmlElement("property")]
+        public ElementCollection<Property> Properties { get; set; } = new ElementCollection<Property>();
+
+        [XmlElement("dataInputAssociation")]
+        public ElementCollection<DataInputAssociation> DataInputAssociations { get; set; } = new ElementCollection<DataInputAssociation>();
+
+        [XmlElement("dataOutputAssociation")]
+        public ElementCollection<DataOutputAssociation> DataOutputAssociations { get; set; } = new ElementCollection<DataOutputAssociation>();
+
+        [XmlElement("humanPerformer", typeof(HumanPerformer))]
+        [XmlElement("performer", typeof(Performer))]
+        [XmlElement("potentialOwner", typeof(PotentialOwner))]
+        public List<ResourceRole> ResourceRoles { get; set; } = new List<ResourceRole>();
+
+        [XmlElement("multiInstanceLoopCharacteristics", typeof(MultiInstanceLoopCharacteristics))]
+        [XmlElement("standardLoopCharacteristics", typeof(StandardLoopCharacteristics))]
+        public LoopCharacteristics LoopCharacteristics { get; set; }
+
+        [XmlIgnore]
+        public abstract ActivityType ActivityType { get; }
+    }
+}

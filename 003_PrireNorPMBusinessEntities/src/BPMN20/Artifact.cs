@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Xml;
+using System.Xml.Serialization;
+using PrireNor.PM.BusinessEntities.Common;
+using PrireNor.PM.BusinessEntities.Util;
+
+namespace PrireNor.PM.BusinessEntities.BPMN20
+{
+    [Serializable()]
+    [XmlType(TypeName = "tArtifact", Namespace = Namespaces.BPMN20)]
+    public abstract class Artifact : GraphicalElementBase
+    {
+        [XmlIgnore]
+        public abstract ArtifactType ArtifactType { get; }
+    }
+}

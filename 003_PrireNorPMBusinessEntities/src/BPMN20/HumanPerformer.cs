@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Xml;
+using System.Xml.Serialization;
+using PrireNor.PM.BusinessEntities.Common;
+using PrireNor.PM.BusinessEntities.Util;
+
+namespace PrireNor.PM.BusinessEntities.BPMN20
+{
+    [Serializable()]
+    [XmlType(TypeName = "tHumanPerformer", Namespace = Namespaces.BPMN20)]
+    [XmlRoot("humanPerformer", Namespace = Namespaces.BPMN20, IsNullable = false)]
+    public class HumanPerformer : Performer
+    {
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Xml;
+using System.Xml.Serialization;
+using PrireNor.PM.BusinessEntities.Common;
+using PrireNor.PM.BusinessEntities.Util;
+
+namespace PrireNor.PM.BusinessEntities.BPMN20
+{
+    [Serializable()]
+    [XmlType(TypeName = "tPrireNorArtifact", Namespace = Namespaces.BPMN20)]
+    public abstract class PrireNorArtifact : Artifact
+    {
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Drawing;
+using System.Xml;
+using System.Xml.Serialization;
+using PrireNor.PM.BusinessEntities.Common;
+using PrireNor.PM.BusinessEntities.Util;
+
+namespace PrireNor.PM.BusinessEntities.BPMN20
+{
+    [Serializable()]
+    [XmlType(TypeName = "tUserTask", Namespace = Namespaces.BPMN20)]
+    [XmlRoot("userTask", Namespace = Namespaces.BPMN20, IsNullable = false)]
+    public class UserTask : Task
+    {
+        [XmlElement("rendering")]
+        public List<Rendering> Renderings { get; set; } = new List<Rendering>();
+
+        [XmlAttribute(AttributeName = "implementation"), DefaultValue("##unspecified")]
+        public string Implementation { get; set; } = "##unspecified";
+
+        public override TaskType TaskType
+        {
+            get { return TaskType.User; }
+        }
+
+        public override ElementType ElementType
+        {
+            get { return ElementType.UserTask; }
+        }
+    }
+}

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using Newtonsoft.Json;
+
+namespace PrireNor.PM.BusinessEntities.User
+{
+    /// <summary>
+    /// A user's comment on a model, diagram or element, with its replies.
+    /// </summary>
+    [Serializable]
+    public class Comment : ICloneable
+    {
+        public Comment()
+        {
+            Id = Guid.NewGuid();
+            Replies = new CommentCollection();
+        }
+
+        public Guid Id { get; set; }
+        public string Text { get; set; }
+        public DateTime Time { get; set; }
+        public Guid? ReplyTo { get; set; }
+        public Guid? RelatedDiagramId { get; set; }
+        public Guid? RelatedElementId { get; set; }
+        public string CategoryColor { get; set; }
+        public string Link { get; set; }
+        public string LinkText { get; set; }
+        public CommentCollection Replies { get; set; }
+
+        [JsonIgnore]
+        public UserInfo User { get; set; }
+        [JsonIgnore]
+        public Category Category { get; set; }
+        [JsonIgnore]
+        public string TimeAgo { get; set; }
+        [JsonIgnore]
+        public Image RelatedElementImage { get; set; }
+
+        public object Clone()
+        {
+            Comment clone = (Comment)MemberwiseClone();
+            clone.Replies = new CommentCollection();
+            foreach (Comment reply in Replies)
+            {
+                clone.Replies.Add((Comment)reply.Clone());
+            }
+            return clone;
+        }
+    }
+
+    /// <summary>
+    /// Comments, looked up by id.
+    /// </summary>
+    [Serializable]
+    public class CommentCollection : List<Comment>
+    {
+        public bool Contains(Guid commentId)
+        {
+            return GetComment(commentId) != null;
+        }
+
+        public Comment GetComment(Guid commentId)
+        {
+            return Find(comment => comment.Id == commentId);
+        }
+
+        public bool Remove(Guid commentId)
+        {
+            Comment comment = GetComment(commentId);
+            return comment != null && Remove(comment);
+        }
+    }
+
+    /// <summary>
+    /// The colours a comment category can have.
+    /// </summary>
+    public enum CommentCategory
+    {
+        Red,
+        Orange,
+        Yellow,
+        Green,
+        Blue,
+        Purple
+    }
+
+    /// <summary>
+    /// The users of a model.
+    /// </summary>
+    [Serializable]
+    public class UserInfoCollection : List<UserInfo>
+    {
+    }
+}

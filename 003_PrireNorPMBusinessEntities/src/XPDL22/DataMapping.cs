@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Xml;
+using System.Xml.Serialization;
+
+namespace PrireNor.PM.BusinessEntities.XPDL22
+{
+    [Serializable()]
+    [XmlType(AnonymousType = true, Namespace = "http://www.wfmc.org/2009/XPDL2.2")]
+    [XmlRoot(Namespace = "http://www.wfmc.org/2009/XPDL2.2", IsNullable = false)]
+    public class DataMapping
+    {
+        [XmlElement("Actual")]
+        public ExpressionType Actual;
+
+        [XmlElement("TestValue")]
+        public ExpressionType TestValue;
+
+        [XmlAttribute("Formal")]
+        public string Formal;
+
+        [XmlAttribute("Direction")]
+        public string Direction;
+
+        [XmlAnyElement()]
+        public XmlElement[] Any;
+
+        [XmlAnyAttribute()]
+        public XmlAttribute[] AnyAttr;
+    }
+}

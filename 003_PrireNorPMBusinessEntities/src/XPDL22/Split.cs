@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Xml;
+using System.Xml.Serialization;
+
+namespace PrireNor.PM.BusinessEntities.XPDL22
+{
+    [Serializable()]
+    [XmlType(AnonymousType = true, Namespace = "http://www.wfmc.org/2009/XPDL2.2")]
+    [XmlRoot(Namespace = "http://www.wfmc.org/2009/XPDL2.2", IsNullable = false)]
+    public class Split
+    {
+        [XmlElement("TransitionRefs")]
+        public TransitionRefs TransitionRefs;
+
+        [XmlAttribute("Type")]
+        public string Type;
+
+        [XmlAttribute("ExclusiveType")]
+        public string ExclusiveType;
+
+        [XmlAnyElement()]
+        public XmlElement[] Any;
+
+        [XmlAnyAttribute()]
+        public XmlAttribute[] AnyAttr;
+    }
+}

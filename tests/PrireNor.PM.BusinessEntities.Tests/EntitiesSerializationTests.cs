@@ -1,0 +1,111 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml;
+using System.Xml.Serialization;
+using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.Documentation;
+using Xunit;
+using Xpdl = PrireNor.PM.BusinessEntities.XPDL;
+using Xpdl22 = PrireNor.PM.BusinessEntities.XPDL22;
+
+namespace PrireNor.PM.BusinessEntities.Tests
+{
+    public class EntitiesSerializationTests
+    {
+        private static T RoundTrip<T>(T value)
+        {
+            var serializer = new XmlSerializer(typeof(T));
+            using (var writer = new StringWriter())
+            {
+                serializer.Serialize(writer, value);
+                using (var reader = new StringReader(writer.ToString()))
+                {
+                    return (T)serializer.Deserialize(reader);
+                }
+            }
+        }
+
+        // J104: a model's extended attribute definitions and their values are saved to and
+        // loaded from XML (SerializableExtendedAttributes / DiagramAttributeValues files).
+        [Fact]
+        public void J104_ExtendedAttributesAndValues_RoundTripThroughXml()
+        {
+            var attribute = new ExtendedAttribute<ElementType> { Id = Guid.NewGuid(), Name = "Owner", AttributeType = ExtendedAttributeType.Text };
+            attribute.ElementTypes.GetOrCreateItem(ElementType.UserTask);
+            var definitions = new SerializableExtendedAttributes<ElementType>
+            {
+                SerializableExtendedAttributeCollection = new ExtendedAttributeCollection<ElementType> { attribute },
+                SerializableExtendedAttributeOrder = new System.Collections.Generic.List<ExtendedAttributeOrder<ElementType>>()
+            };
+            var elementId = Guid.NewGuid();
+            var values = new DiagramAttributeValues { new ElementAttributeValues(elementId) };
+            values[elementId].Values.Add(new ExtendedAttributeValue { ExtendedAttributeId = attribute.Id, Content = "Sales" });
+
+            var loadedDefinitions = RoundTrip(definitions);
+            var loadedValues = RoundTrip(values);
+
+            var loadedAttribute = loadedDefinitions.SerializableExtendedAttributeCollection[attribute.Id];
+            Assert.Equal("Owner", loadedAttribute.Name);
+            Assert.True(loadedAttribute.ElementTypes.Contains(ElementType.UserTask));
+            Assert.Equal("Sales", loadedValues[elementId].Values[attribute.Id].Content);
+        }
+
+        // J104: a diagram exported as a BPMN 2.0 definitions document reads back with its root elements.
+        [Fact]
+        public void J104_Bpmn20Definitions_RoundTripKeepsRootElements()
+        {
+            var definitions = new Definitions { BpmnId = "_def1", TargetNamespace = "http://example.test/defs" };
+            definitions.Elements.Add(new Signal { BpmnId = "_sig1", DisplayName = "Done" });
+
+            var loaded = RoundTrip(definitions);
+
+            Assert.Equal("_def1", loaded.BpmnId);
+            var signal = Assert.IsType<Signal>(Assert.Single(loaded.Elements));
+            Assert.Equal("_sig1", signal.BpmnId);
+        }
+
+        // J105: an XPDL 2.2 package reads back with its processes.
+        [Fact]
+        public void J105_Xpdl22Package_RoundTripKeepsProcesses()
+        {
+            var package = new Xpdl22.PackageType { Id = "pkg1", Name = "Orders" };
+            package.WorkflowProcesses = new Xpdl.WorkflowProcesses
+            {
+                WorkflowProcess = new[] { new Xpdl.ProcessType { Id = "proc1", Name = "Handle order" } }
+            };
+
+            var loaded = RoundTrip(package);
+
+            Assert.Equal("Orders", loaded.Name);
+            Assert.Equal("proc1", loaded.WorkflowProcesses.WorkflowProcess.Single().Id);
+        }
+
+        // J105 error path: a file whose root is not an XPDL 2.2 Package is refused.
+        [Fact]
+        public void J105_Xpdl22Package_RejectsOtherRoot()
+        {
+            var serializer = new XmlSerializer(typeof(Xpdl22.PackageType));
+            using (var reader = new StringReader("<Package xmlns=\"http://www.wfmc.org/2002/XPDL1.0\" Id=\"x\" />"))
+            {
+                Assert.Throws<InvalidOperationException>(() => serializer.Deserialize(reader));
+            }
+        }
+
+        // Lookups the load relies on: by element type, by custom artifact type, and absent ids.
+        [Fact]
+        public void AttributeElementCollection_FindsItemsByTypeAndCustomArtifact()
+        {
+            var items = new AttributeElementCollection<ElementType>();
+            var artifactTypeId = Guid.NewGuid();
+            var task = items.GetOrCreateItem(ElementType.UserTask);
+            var custom = items.GetOrCreateItem(artifactTypeId);
+
+            Assert.Same(task, items.GetOrCreateItem(ElementType.UserTask));
+            Assert.Same(custom, items[artifactTypeId]);
+            Assert.Equal(ElementType.CustomArtifact, custom.ElementType);
+            Assert.Null(items[Guid.NewGuid()]);
+            Assert.Null(new DiagramAttributeValues()[Guid.NewGuid()]);
+        }
+    }
+}
