@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data.Linq.Mapping;
 using Prirenor.Persistence;
-using Prirenor.BusinessEntities.Persistence.DataContext;
 
 namespace Prirenor.BusinessEntities.Deployment
 {

@@ -8,8 +8,9 @@ namespace PrireNor.BusinessEntities.Deployment
 	/// <summary>
 	/// Stored through the contentType column, so these numeric values must not be renumbered.
 	/// </summary>
-	[Serializable]
-    public enum DeployContentType {NONE=0, SYSTEM=1, PORTAL=2, WORKFLOW=3, CUSTOMCODE=4, UITEMPLATES=5};
+	// Older form of DeployContentType; DeploymentEnums.cs declares it in this namespace too, and that form is built.
+	//[Serializable]
+    //public enum DeployContentType {NONE=0, SYSTEM=1, PORTAL=2, WORKFLOW=3, CUSTOMCODE=4, UITEMPLATES=5};
 
 	/// <summary>
 	/// One content part of a DeploymentPackage. ContentType keys it in the package's ContentByType

@@ -1,7 +1,6 @@
 using System;
 using System.Data.Linq.Mapping;
 using Prirenor.Persistence;
-using Prirenor.BusinessEntities.Persistence.DataContext;
 
 namespace Prirenor.BusinessEntities.Deployment
 {

@@ -3,6 +3,7 @@ using System.Data.Linq.Mapping;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using Vision.Defs;
+using Entity = Prirenor.BusinessEntities.Entities.Entity;
 
 namespace PrireNor.BusinessEntities.Entities
 {

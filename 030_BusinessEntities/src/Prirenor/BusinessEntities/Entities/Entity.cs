@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.Linq.Mapping;
 using Prirenor.BusinessEntities.Forms;
 using Prirenor.Persistence;
-using Prirenor.BusinessEntities.Persistence.DataContext;
 
 
 namespace Prirenor.BusinessEntities.Entities

@@ -4,7 +4,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-using PrireNor.BusinessEntities.Common;
 
 
 namespace PrireNor.BusinessEntities.Forms

@@ -6,6 +6,7 @@ using System.Data.Linq.Mapping;
 using PrireNor.BusinessEntities.Globalization;
 using PrireNor.BusinessEntities.Scopes;
 using Vision.Defs;
+using Form = Prirenor.BusinessEntities.Forms.Form;
 
 #endregion "Imports"
 

@@ -1,5 +1,6 @@
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
+using StoredQuery = Prirenor.BusinessEntities.Forms.StoredQuery;
 
 namespace PrireNor.BusinessEntities.Forms
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using Prirenor.BusinessEntities.Systems;
-using Prirenor.Common;
 
 namespace Prirenor.BusinessEntities.Mapping
 {
@@ -410,8 +409,8 @@ namespace Prirenor.BusinessEntities.Mapping
                         return FunctionType.Constant;
 
                     // Both date operations share the TodayDate function type.
-                    case FunctionOperation.TodayDate:
-                    case FunctionOperation.YearFromDate:
+                    case FunctionOperation.TodayDateShort:
+                    case FunctionOperation.TodayDateLong:
                         return FunctionType.TodayDate;
 
                     default:

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
+using Application = Prirenor.BusinessEntities.Processes.Application;
 
 namespace PrireNor.BusinessEntities.Processes
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Data.Linq.Mapping;
-using Prirenor.BusinessEntities.MacroProcess;
 using Prirenor.BusinessEntities.Entities;
-using Prirenor.BusinessEntities.Entities.Security;
 
 namespace Prirenor.BusinessEntities.Processes
 {

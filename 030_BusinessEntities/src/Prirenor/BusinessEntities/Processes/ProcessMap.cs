@@ -34,7 +34,7 @@ namespace Prirenor.BusinessEntities.Processes
         /// unlike the workflow entities, which generate one per instance.
         /// </summary>
         private System.Guid _guid;
-        private Prirenor.DA.Defs.MetadataState _deploymentState;
+        private MetadataState _deploymentState;
         private string _filter;
 
         /// <summary>
@@ -262,7 +262,7 @@ namespace Prirenor.BusinessEntities.Processes
         /// Estado de la CaseNote
         /// </summary>
         [System.Data.Linq.Mapping.ColumnAttribute(Name = "dplyBACaseNote")]
-        public Prirenor.DA.Defs.MetadataState DeploymentState
+        public MetadataState DeploymentState
         {
             get
             {

@@ -696,11 +696,11 @@ namespace Prirenor.BusinessEntities.Processes
 				// two lists aligned when adding a type that users work on.
 				switch (_taskType.Value)
 				{
-					case TaskType.UserInteraction:
-					case TaskType.Event:
-                    case TaskType.Singleton:
-					case TaskType.ComplexGateway:
-					case TaskType.ManualTask:
+					case Processes.TaskType.UserInteraction:
+					case Processes.TaskType.Event:
+                    case Processes.TaskType.Singleton:
+					case Processes.TaskType.ComplexGateway:
+					case Processes.TaskType.ManualTask:
 						return true;
 					default:
 						return false;
@@ -724,64 +724,64 @@ namespace Prirenor.BusinessEntities.Processes
 				switch (_taskType.Value)
 				{
 					// Start events, annotations, groups and data objects support no events.
-					case TaskType.Start:
-					case TaskType.Annotation:
-					case TaskType.Group:
-					case TaskType.StartTimer:
-					case TaskType.MessageStartEvent:
-					case TaskType.SignalStartEvent:
-					case TaskType.DataObject:
+					case Processes.TaskType.Start:
+					case Processes.TaskType.Annotation:
+					case Processes.TaskType.Group:
+					case Processes.TaskType.StartTimer:
+					case Processes.TaskType.MessageStartEvent:
+					case Processes.TaskType.SignalStartEvent:
+					case Processes.TaskType.DataObject:
 						return AllowedTaskEvents.None;
 					// End-type elements and the token collector only support the OnEnter event.
-					case TaskType.ErrorEndEvent:
-					case TaskType.SignalEndEvent:
-					case TaskType.MessageEndEvent:
-					case TaskType.CompensationEndEvent:
-					case TaskType.Terminate:
-					case TaskType.TokenCollector:
+					case Processes.TaskType.ErrorEndEvent:
+					case Processes.TaskType.SignalEndEvent:
+					case Processes.TaskType.MessageEndEvent:
+					case Processes.TaskType.CompensationEndEvent:
+					case Processes.TaskType.Terminate:
+					case Processes.TaskType.TokenCollector:
 						return AllowedTaskEvents.OnEnter;
 
 					// Intermediate events, waits, sub-processes, modules, tasks and gateways share
 					// the AutomaticEvents set. The blank lines only group the types; they all fall
 					// through to the same return.
-					case TaskType.Event:
-					case TaskType.Synchronizator:
-					case TaskType.LinkEvent:
-					case TaskType.MessageIntEvent:
-					case TaskType.SignalIntEvent:
+					case Processes.TaskType.Event:
+					case Processes.TaskType.Synchronizator:
+					case Processes.TaskType.LinkEvent:
+					case Processes.TaskType.MessageIntEvent:
+					case Processes.TaskType.SignalIntEvent:
 					
-					case TaskType.Wait:
-					case TaskType.CancellationException:
+					case Processes.TaskType.Wait:
+					case Processes.TaskType.CancellationException:
 
-					case TaskType.SubProcess:
-					case TaskType.ActivityMultiInstance:
-					case TaskType.SubProcessMultiInstance:
-					case TaskType.Module:
+					case Processes.TaskType.SubProcess:
+					case Processes.TaskType.ActivityMultiInstance:
+					case Processes.TaskType.SubProcessMultiInstance:
+					case Processes.TaskType.Module:
 
-					case TaskType.ManualTask:
-					case TaskType.ScriptTask:
-					case TaskType.SendTask:
-					case TaskType.ReceiveTask:
+					case Processes.TaskType.ManualTask:
+					case Processes.TaskType.ScriptTask:
+					case Processes.TaskType.SendTask:
+					case Processes.TaskType.ReceiveTask:
 
-					case TaskType.AndSplit:
-					case TaskType.XOrSplit:
-					case TaskType.Split:
-					case TaskType.AndJoin:
-					case TaskType.XOrJoin:
-					case TaskType.ConditionalJoin:
-					case TaskType.Option:
-					case TaskType.Decision:
-					case TaskType.ComplexGateway:
+					case Processes.TaskType.AndSplit:
+					case Processes.TaskType.XOrSplit:
+					case Processes.TaskType.Split:
+					case Processes.TaskType.AndJoin:
+					case Processes.TaskType.XOrJoin:
+					case Processes.TaskType.ConditionalJoin:
+					case Processes.TaskType.Option:
+					case Processes.TaskType.Decision:
+					case Processes.TaskType.ComplexGateway:
 						return AllowedTaskEvents.AutomaticEvents;
 					// Automatic is the only type that gets AutomaticTaskEvents.
-					case TaskType.Automatic:
+					case Processes.TaskType.Automatic:
 						return AllowedTaskEvents.AutomaticTaskEvents;
 				
 					// Compensation intermediate events, user interactions and singletons get
 					// ManualEvents.
-					case TaskType.CompensationIntEvent:
-					case TaskType.UserInteraction:
-					case TaskType.Singleton:
+					case Processes.TaskType.CompensationIntEvent:
+					case Processes.TaskType.UserInteraction:
+					case Processes.TaskType.Singleton:
 						return AllowedTaskEvents.ManualEvents;
 					default:
 						// The message includes the enum name of the unhandled type, for example
@@ -808,22 +808,22 @@ namespace Prirenor.BusinessEntities.Processes
 					// Split, Decision, XOrSplit and ConditionalJoin accept conditions, but
 					// AndSplit, AndJoin, XOrJoin, Option and ComplexGateway fall to the default
 					// and return false.
-					case TaskType.UserInteraction:
-					case TaskType.Automatic:
-					case TaskType.SubProcess:
-					case TaskType.Split:
-					case TaskType.Decision:
-					case TaskType.Module:
-					case TaskType.ConditionalJoin:
-					case TaskType.XOrSplit:
+					case Processes.TaskType.UserInteraction:
+					case Processes.TaskType.Automatic:
+					case Processes.TaskType.SubProcess:
+					case Processes.TaskType.Split:
+					case Processes.TaskType.Decision:
+					case Processes.TaskType.Module:
+					case Processes.TaskType.ConditionalJoin:
+					case Processes.TaskType.XOrSplit:
                     // The multi-instance sub-process accepts conditions, while
                     // ActivityMultiInstance does not.
-                    case TaskType.SubProcessMultiInstance:
-                    case TaskType.Singleton:
-					case TaskType.SendTask:
-					case TaskType.ReceiveTask:
-					case TaskType.ManualTask:
-					case TaskType.ScriptTask:
+                    case Processes.TaskType.SubProcessMultiInstance:
+                    case Processes.TaskType.Singleton:
+					case Processes.TaskType.SendTask:
+					case Processes.TaskType.ReceiveTask:
+					case Processes.TaskType.ManualTask:
+					case Processes.TaskType.ScriptTask:
                         return true;
 					default:
 					    return false;
@@ -845,12 +845,12 @@ namespace Prirenor.BusinessEntities.Processes
                 {
                     // Start is the only type that needs a form but is not assignable under
                     // AllowAsignation.
-                    case TaskType.Start:
-                    case TaskType.UserInteraction:
-                    case TaskType.Event:
-                    case TaskType.Singleton:
-                    case TaskType.ComplexGateway:
-                    case TaskType.ManualTask:
+                    case Processes.TaskType.Start:
+                    case Processes.TaskType.UserInteraction:
+                    case Processes.TaskType.Event:
+                    case Processes.TaskType.Singleton:
+                    case Processes.TaskType.ComplexGateway:
+                    case Processes.TaskType.ManualTask:
                         return true;
                     default:
                         return false;

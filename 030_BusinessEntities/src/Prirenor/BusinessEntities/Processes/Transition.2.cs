@@ -5,7 +5,6 @@ using System.Data.Linq.Mapping;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
 
-using Prirenor.Server.Framework;
 
 namespace PrireNor.BusinessEntities.Processes {
     /// <summary>

@@ -5,6 +5,7 @@ using System.Data.Linq.Mapping;
 using System.Drawing;
 using PrireNor.BusinessEntities.Scopes;
 using PrireNor.BusinessEntities.Forms;
+using Form = Prirenor.BusinessEntities.Forms.Form;
 
 namespace PrireNor.BusinessEntities.Processes
 {

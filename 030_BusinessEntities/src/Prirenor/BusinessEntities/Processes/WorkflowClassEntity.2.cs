@@ -1,3 +1,4 @@
+using Entity = Prirenor.BusinessEntities.Entities.Entity;
 namespace PrireNor.BusinessEntities.Processes
 {
     using System;

@@ -2,7 +2,6 @@ using System;
 using System.Data.Linq.Mapping;
 using System.Linq.Expressions;
 
-using Prirenor.Server.Framework;
 
 namespace PrireNor.BusinessEntities.Processes
 {

@@ -1,3 +1,4 @@
+using Application = Prirenor.BusinessEntities.Processes.Application;
 namespace PrireNor.BusinessEntities.Rules
 {
     using System;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data.Linq.Mapping;
 using PrireNor.BusinessEntities.Entities;
 using PrireNor.BusinessEntities.Processes;
+using Entity = Prirenor.BusinessEntities.Entities.Entity;
 
 namespace PrireNor.BusinessEntities.Rules
 {

@@ -3,6 +3,7 @@ using System.Data.Linq;
 using System.Data.Linq.Mapping;
 using PrireNor.BusinessEntities.Processes;
 using PrireNor.BusinessEntities.Rules;
+using Application = Prirenor.BusinessEntities.Processes.Application;
 
 namespace PrireNor.BusinessEntities.Rules
 {

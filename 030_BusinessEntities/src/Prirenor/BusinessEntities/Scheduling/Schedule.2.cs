@@ -2,10 +2,6 @@ using System;
 using System.Data.Linq;
 using System.Data.Linq.Mapping;
 
-using PrireNor.BusinessEntities.Cases;
-using PrireNor.BusinessEntities.Indicators;
-using PrireNor.BusinessEntities.Scheduling.Services.Generics;
-using PrireNor.BusinessEntities.Scheduling.Services.Transformations;
 using Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.BusinessEntities.Scheduling

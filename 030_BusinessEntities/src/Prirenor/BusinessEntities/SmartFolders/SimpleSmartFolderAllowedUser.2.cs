@@ -5,10 +5,6 @@ using System.Data.Linq.Mapping;
 
 using PrireNor.BusinessEntities.Processes;
 using PrireNor.BusinessEntities.Security;
-using PrireNor.BusinessEntities.Security.Roles;
-using PrireNor.BusinessEntities.Collections;
-using PrireNor.BusinessEntities.Core;
-using PrireNor.BusinessEntities.Core.DataManager;
 
 namespace PrireNor.BusinessEntities.SmartFolders
 {

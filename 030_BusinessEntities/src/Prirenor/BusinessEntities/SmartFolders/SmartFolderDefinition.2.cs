@@ -3,10 +3,6 @@ using System.Collections.Generic;
 
 using PrireNor.BusinessEntities.Processes;
 using PrireNor.BusinessEntities.Security;
-using PrireNor.BusinessEntities.Security.Roles;
-using PrireNor.BusinessEntities.Collections;
-using PrireNor.BusinessEntities.Core;
-using PrireNor.BusinessEntities.Core.DataManager;
 
 namespace PrireNor.BusinessEntities.SmartFolders
 {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UserStatisticsCreatedCase = Prirenor.BusinessEntities.Processes.UserStatisticsCreatedCase;
 
 namespace PrireNor.BusinessEntities.Processes.Comparers {
 	/// <summary>

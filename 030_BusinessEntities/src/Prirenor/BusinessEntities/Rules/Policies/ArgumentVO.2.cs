@@ -137,7 +137,7 @@ namespace PrireNor.BusinessEntities.Rules.Policies
        public ArgumentVO() : base()
         {
 			sValue = "";
-            dataType = EDataType.TYPE_STRING;
+            dataType = EDataType.VarChar;
             visibleValue = "";
             displayName = "";
             // -1 marks an argument not tied to any related entity.
@@ -236,15 +236,15 @@ namespace PrireNor.BusinessEntities.Rules.Policies
         {
             if (!String.IsNullOrEmpty(sSerializedValue))
             {
-                if (this.dataType == EDataType.TYPE_INTEGER
-                 || this.dataType == EDataType.TYPE_FLOAT
-                 || this.dataType == EDataType.TYPE_NUMERIC
-                 || this.dataType == EDataType.TYPE_DECIMAL)
+                if (this.dataType == EDataType.Int
+                 || this.dataType == EDataType.Float
+                 || this.dataType == EDataType.Numeric
+                 || this.dataType == EDataType.Decimal)
                 {
                     return BusinessRulesUtil.deserializeDecimalValue(sSerializedValue);
                 }
-                else if (this.dataType == EDataType.TYPE_DATE_TIME
-                      || this.dataType == EDataType.TYPE_DATE)
+                else if (this.dataType == EDataType.DateTime
+                      || this.dataType == EDataType.SmallDateTime)
                 {
                     // "__/__/____" is treated as an empty date and left as is.
                     if (sSerializedValue != String.Empty && sSerializedValue != "__/__/____")
@@ -266,15 +266,15 @@ namespace PrireNor.BusinessEntities.Rules.Policies
         {
             // Unlike deserializeValue, there is no null or empty guard here; an empty number
             // becomes the "int:0,dec:0" form.
-            if (this.dataType == EDataType.TYPE_INTEGER
-                || this.dataType == EDataType.TYPE_FLOAT
-                || this.dataType == EDataType.TYPE_NUMERIC
-                || this.dataType == EDataType.TYPE_DECIMAL)
+            if (this.dataType == EDataType.Int
+                || this.dataType == EDataType.Float
+                || this.dataType == EDataType.Numeric
+                || this.dataType == EDataType.Decimal)
             {
                 return BusinessRulesUtil.serializeDecimalValue(sDeserializedValue);
             }
-            else if (this.dataType == EDataType.TYPE_DATE_TIME
-                  || this.dataType == EDataType.TYPE_DATE)
+            else if (this.dataType == EDataType.DateTime
+                  || this.dataType == EDataType.SmallDateTime)
             {
                 if (sDeserializedValue != String.Empty && sDeserializedValue != "__/__/____")
                 {
@@ -294,37 +294,37 @@ namespace PrireNor.BusinessEntities.Rules.Policies
         {
             switch (this.dataType)
             {
-                case EDataType.TYPE_STRING:
-                case EDataType.TYPE_MULTILINE:
-                case EDataType.TYPE_HTML:
-                case EDataType.TYPE_TEXT_SEARCH:
-                case EDataType.TYPE_FILE:
-                case EDataType.TYPE_ENTITY:
+                case EDataType.VarChar:
+                case EDataType.Text:
+                //case EDataType.TYPE_HTML: (no such member in Vision.Defs.EDataType)
+                //case EDataType.TYPE_TEXT_SEARCH: (no such member in Vision.Defs.EDataType)
+                //case EDataType.TYPE_FILE: (no such member in Vision.Defs.EDataType)
+                //case EDataType.TYPE_ENTITY: (no such member in Vision.Defs.EDataType)
                     // Blank text becomes an empty string, never null.
                     return string.IsNullOrWhiteSpace(this.sValue) ? string.Empty : this.sValue;
-                case EDataType.TYPE_BOOLEAN:
+                case EDataType.Boolean:
                     // Convert.ToBoolean accepts only "True"/"False" in any case, and throws on
                     // other text.
                     return string.IsNullOrWhiteSpace(this.sValue) ? false : Convert.ToBoolean(sValue);
-                case EDataType.TYPE_DECIMAL:
-                case EDataType.TYPE_NUMERIC:
+                case EDataType.Decimal:
+                case EDataType.Numeric:
                     // Blank values yield 0m; the switch returns boxed values whose runtime type
                     // differs per data type.
                     return !string.IsNullOrWhiteSpace(this.sValue) ? BusinessRulesUtil.DeserializeDecimalValue(sValue) : 0m;
-                case EDataType.TYPE_INTEGER:
-                case EDataType.TYPE_FLOAT:
+                case EDataType.Int:
+                case EDataType.Float:
                     // Integer and float types both come back as double, not int.
                     return !string.IsNullOrWhiteSpace(this.sValue) ? BusinessRulesUtil.DeserializeDoubleValue(sValue) : (double)0;
-                case EDataType.TYPE_DATE:
-                case EDataType.TYPE_DATE_TIME:
+                case EDataType.SmallDateTime:
+                case EDataType.DateTime:
                     return !string.IsNullOrWhiteSpace(this.sValue) ? BusinessRulesUtil.deserializeDateTimeValue(sValue) : DateTime.MinValue;
-                case EDataType.TYPE_GRID:
-                case EDataType.TYPE_ARRAY_LONG:
-                case EDataType.TYPE_MULTI_ENTITY:
+                //case EDataType.TYPE_GRID: (no such member in Vision.Defs.EDataType)
+                //case EDataType.TYPE_ARRAY_LONG: (no such member in Vision.Defs.EDataType)
+                //case EDataType.TYPE_MULTI_ENTITY: (no such member in Vision.Defs.EDataType)
                     // These types carry a single Int32 parsed in the UI culture; blank gives 0.
-                    return !string.IsNullOrWhiteSpace(this.sValue) ? Convert.ToInt32(sValue, Thread.CurrentThread.CurrentUICulture) : 0;
-                case EDataType.TYPE_LONG_INTEGER:
-                case EDataType.TYPE_LARGE_INTEGER:
+                    //return !string.IsNullOrWhiteSpace(this.sValue) ? Convert.ToInt32(sValue, Thread.CurrentThread.CurrentUICulture) : 0;
+                case EDataType.BigInt:
+                //case EDataType.TYPE_LARGE_INTEGER: (no such member in Vision.Defs.EDataType)
                     // Blank gives 0L so the boxed type stays Int64.
                     return !string.IsNullOrWhiteSpace(this.sValue) ? Convert.ToInt64(sValue, Thread.CurrentThread.CurrentUICulture) : 0L;
                     

@@ -211,7 +211,7 @@ namespace Prirenor.BusinessEntities.Rules.Policies
             {
                 var myNewDict = new Dictionary<string, IVocabularyData>();
 
-                VirtualVocabularyData data = new VirtualVocabularyData(XPathExpression, dataType, EDestinationUse.Get);
+                VirtualVocabularyData data = new VirtualVocabularyData(XPathExpression, dataType, EDestinationUse.Get, null);
                 myNewDict.Add(data.Key, data);
                 return myNewDict;
             }
@@ -247,15 +247,15 @@ namespace Prirenor.BusinessEntities.Rules.Policies
         {
             if (!string.IsNullOrEmpty(sSerializedValue))
             {
-                if (dataType == EDataType.Float || dataType == EDataType.Double ||
-                    dataType == EDataType.Currency || dataType == EDataType.Decimal)
+                if (dataType == EDataType.Float || dataType == EDataType.Real ||
+                    dataType == EDataType.Money || dataType == EDataType.Decimal)
                 {
                     return BusinessRulesUtil.deserializeDecimalValue(sSerializedValue);
                 }
 
                 // The mask "__/__/____" stands for an unfilled date and is kept as is rather than
                 // parsed.
-                if (dataType == EDataType.DateTime || dataType == EDataType.DateTimeOffset)
+                if (dataType == EDataType.DateTime || dataType == EDataType.SmallDateTime)
                 {
                     if (sSerializedValue != string.Empty &&
                         sSerializedValue != "__/__/____")
@@ -276,15 +276,15 @@ namespace Prirenor.BusinessEntities.Rules.Policies
         public string serializeValue(string sDeserializedValue)
         {
             if (dataType == EDataType.Float ||
-                dataType == EDataType.Double ||
-                dataType == EDataType.Currency ||
+                dataType == EDataType.Real ||
+                dataType == EDataType.Money ||
                 dataType == EDataType.Decimal)
             {
                 return BusinessRulesUtil.serializeDecimalValue(sDeserializedValue);
             }
 
             if (dataType == EDataType.DateTime ||
-                dataType == EDataType.DateTimeOffset)
+                dataType == EDataType.SmallDateTime)
             {
                 if (sDeserializedValue != string.Empty && sDeserializedValue != "__/__/____")
                 {
@@ -303,9 +303,9 @@ namespace Prirenor.BusinessEntities.Rules.Policies
             {
                 case EDataType.Char:
                 case EDataType.Text:
-                case EDataType.LongText:
-                case EDataType.Entity:
-                case EDataType.Grid:
+                case EDataType.NText:
+                //case EDataType.Entity: (no such member in Prirenor.DA.Defs.EDataType)
+                //case EDataType.Grid: (no such member in Prirenor.DA.Defs.EDataType)
                 case EDataType.Image:
                     if (string.IsNullOrWhiteSpace(sValue))
                     {
@@ -320,29 +320,29 @@ namespace Prirenor.BusinessEntities.Rules.Policies
                     // other text.
                     return !string.IsNullOrWhiteSpace(sValue) ? System.Convert.ToBoolean(sValue) : false;
                 case EDataType.Decimal:
-                case EDataType.Currency:
+                case EDataType.Money:
                     if (!string.IsNullOrWhiteSpace(sValue))
                     {
                         return BusinessRulesUtil.DeserializeDecimalValue(sValue);
                     }
                     else return decimal.Zero;
                 case EDataType.Float:
-                case EDataType.Double:
+                case EDataType.Real:
                     if (!string.IsNullOrWhiteSpace(sValue))
                     {
                         return BusinessRulesUtil.DeserializeDoubleValue(sValue);
                     }
                     else return 0d;
                 case EDataType.DateTime:
-                case EDataType.DateTimeOffset:
+                case EDataType.SmallDateTime:
                     if (!string.IsNullOrWhiteSpace(sValue))
                     {
                         return BusinessRulesUtil.deserializeDateTimeValue(sValue);
                     }
                     else return System.DateTime.MinValue;
                 case EDataType.Int:
-                case EDataType.DropDown:
-                case EDataType.RadioButton:
+                //case EDataType.DropDown: (no such member in Prirenor.DA.Defs.EDataType)
+                //case EDataType.RadioButton: (no such member in Prirenor.DA.Defs.EDataType)
                     if (!string.IsNullOrWhiteSpace(sValue))
                     {
                         // Throws FormatException or OverflowException for non-integer or
@@ -350,8 +350,8 @@ namespace Prirenor.BusinessEntities.Rules.Policies
                         return System.Convert.ToInt32(sValue, System.Threading.Thread.CurrentThread.CurrentUICulture);
                     }
                     else return 0;
-                case EDataType.Long:
-                case EDataType.LogicalAction:
+                case EDataType.BigInt:
+                //case EDataType.LogicalAction: (no such member in Prirenor.DA.Defs.EDataType)
                     if (!string.IsNullOrWhiteSpace(sValue))
                     {
                         return System.Convert.ToInt64(sValue, System.Threading.Thread.CurrentThread.CurrentUICulture);

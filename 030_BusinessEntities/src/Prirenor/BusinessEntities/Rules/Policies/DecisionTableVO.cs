@@ -29,7 +29,7 @@ namespace Prirenor.BusinessEntities.Rules.Policies
             rulesCode = new List<string>();
             columns = new List<GenericColumnVO>();
             cells = new List<CellVO>();
-            usedVocabulary = new Dictionary<string, Interfaces.IVocabularyData>();
+            usedVocabulary = new Dictionary<string, IVocabularyData>();
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace Prirenor.BusinessEntities.Rules.Policies
             this.rulesCode = rulesCode;
             columns = new List<GenericColumnVO>();
             cells = new List<CellVO>();
-            usedVocabulary = new Dictionary<string, Interfaces.IVocabularyData>();
+            usedVocabulary = new Dictionary<string, IVocabularyData>();
         }
 
         public static DecisionTableVO CreateDecisionTablePartially(int id, int policyItemId, string name, string displayName, string description,
@@ -138,16 +138,16 @@ namespace Prirenor.BusinessEntities.Rules.Policies
         /// <summary>
         /// Loads the vocabulary.
         /// </summary>
-        private static Dictionary<string, Interfaces.IVocabularyData> loadVocabulary(DecisionTableVO vo)
+        private static Dictionary<string, IVocabularyData> loadVocabulary(DecisionTableVO vo)
         {
-            Dictionary<string, Interfaces.IVocabularyData> myNewDict = new Dictionary<string, Interfaces.IVocabularyData>();
+            Dictionary<string, IVocabularyData> myNewDict = new Dictionary<string, IVocabularyData>();
             // Every column is cast to ColumnVO, so any other GenericColumnVO in the list causes an
             // InvalidCastException.
             foreach (ColumnVO oColumnVO in vo.columns)
             {
                 if (oColumnVO.Definition != null)
                 {
-                    foreach (KeyValuePair<string, Interfaces.IVocabularyData> keyValue in oColumnVO.Definition.getVocabularyData())
+                    foreach (KeyValuePair<string, IVocabularyData> keyValue in oColumnVO.Definition.getVocabularyData())
                     {
                         var oVocabularyData = keyValue.Value;
                         // Keeps the first entry for a key, so columns sharing a definition add it

@@ -94,7 +94,7 @@ namespace PrireNor.BusinessEntities.Rules.Policies
             this.name = "";
             this.displayName = "";
             this.description = "";
-            this.dataType = EDataType.TYPE_STRING;
+            this.dataType = EDataType.VarChar;
             this.use = EDestinationUse.Get;
             this.idRelatedEntity = 0;
         }

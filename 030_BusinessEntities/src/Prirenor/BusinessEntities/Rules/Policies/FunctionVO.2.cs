@@ -3,7 +3,7 @@ using System.Collections;
 
 using PrireNor.BusinessEntities.Rules.Policies.Interfaces;
 using Vision.Defs;
-using Vision.Util.String;
+using Prirenor.UtilCommon;
 
 namespace PrireNor.BusinessEntities.Rules.Policies 
 {
@@ -29,7 +29,7 @@ namespace PrireNor.BusinessEntities.Rules.Policies
         {
             id = 0;
             name = "";
-            dataType = EDataType.Alphanumeric;
+            dataType = EDataType.VarChar;
             returnsVoid = false;
             arguments = new ArrayList();
             numberOfParameters = 0;

@@ -34,7 +34,7 @@ namespace Prirenor.BusinessEntities.Rules.Policies
             this.name = "";
             // The default constructor leaves dataType as VOID but returnsVoid as false, so the two
             // disagree until the other constructor is used.
-            this.dataType = EDataType.VOID;
+            this.dataType = EDataType.None;
             this.returnsVoid = false;
             this.arguments = new List<ArgumentVO>();
             this.numberOfParameters = 0;
@@ -57,7 +57,7 @@ namespace Prirenor.BusinessEntities.Rules.Policies
             this.dataType = dataType;
             // ReturnsVoid is derived once here and is not recomputed, because DataType has no
             // setter.
-            this.returnsVoid = (dataType == EDataType.VOID);
+            this.returnsVoid = (dataType == EDataType.None);
             this.arguments = arguments;
             // NumberOfParameters is fixed at construction; replacing Arguments later through its
             // setter does not update it. A null arguments list throws here.

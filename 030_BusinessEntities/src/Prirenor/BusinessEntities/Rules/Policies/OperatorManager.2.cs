@@ -1,5 +1,5 @@
 using System.Collections;
-using Vision.Util.String;
+using Prirenor.UtilCommon;
 
 namespace PrireNor.BusinessEntities.Rules.Policies 
 {

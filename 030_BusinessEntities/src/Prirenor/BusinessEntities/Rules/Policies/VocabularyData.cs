@@ -107,7 +107,7 @@ namespace Prirenor.BusinessEntities.Rules.Policies
                         return Convert.ToBoolean(value).ToString();
 
                     case EDataType.Decimal:
-                    case EDataType.Double:
+                    case EDataType.Real:
                     case EDataType.Float:
                     case EDataType.Money:
                         // All floating kinds, Decimal and Money included, are converted through
@@ -116,7 +116,7 @@ namespace Prirenor.BusinessEntities.Rules.Policies
                         // as "1,5" under a comma culture.
                         return Convert.ToDouble(value).ToString();
 
-                    case EDataType.Date:
+                    case EDataType.SmallDateTime:
                     case EDataType.DateTime:
                         return Convert.ToDateTime(value).ToString();
 
@@ -124,13 +124,13 @@ namespace Prirenor.BusinessEntities.Rules.Policies
                     // Char is rendered as an integer. A Char value of 'A' converts to 65, and a
                     // string value must parse as a number.
                     case EDataType.Char:
-                    case EDataType.Short:
+                    case EDataType.SmallInt:
                         // The Int, Char and Short kinds go through Int32, so a stored value
                         // outside the Int32 range throws an OverflowException.
                         return Convert.ToInt32(value).ToString();
 
-                    case EDataType.Long:
-                    case EDataType.LongInt:
+                    case EDataType.BigInt:
+                    //case EDataType.LongInt: (no such member in Prirenor.DA.Defs.EDataType; Long is BigInt)
                         return Convert.ToInt64(value).ToString();
 
                     default:

@@ -145,25 +145,25 @@ namespace PrireNor.BusinessEntities.Rules.Policies
                 // a comma as the decimal separator.
                 switch (dataType)
                 {
-                    case EDataType.BOOL:
+                    case EDataType.Boolean:
                         return Convert.ToBoolean(value).ToString();
-                    case EDataType.DOUBLE:
-                    case EDataType.FLOAT:
-                    case EDataType.MONEY:
-                    case EDataType.NUMERIC:
+                    case EDataType.Real:
+                    case EDataType.Float:
+                    case EDataType.Money:
+                    case EDataType.Numeric:
                         return Convert.ToDouble(value).ToString();
-                    case EDataType.DATE:
-                    case EDataType.DATETIME:
+                    case EDataType.SmallDateTime:
+                    case EDataType.DateTime:
                         return Convert.ToDateTime(value).ToString();
-                    case EDataType.INTEGER:
-                    case EDataType.SMALLINT:
-                    case EDataType.TINYINT:
+                    case EDataType.Int:
+                    case EDataType.SmallInt:
+                    case EDataType.TinyInt:
                         // Convert.ToInt32 throws OverflowException for values outside the Int32
                         // range, and rounds fractional values to the nearest even number, so 2.5
                         // gives "2".
                         return Convert.ToInt32(value).ToString(); 
-                    case EDataType.BIGINT:
-                    case EDataType.AUTOINCREMENT:
+                    case EDataType.BigInt:
+                    //case EDataType.AUTOINCREMENT: (no such member in Vision.Defs.EDataType)
                         return Convert.ToInt64(value).ToString();
                     default:
                         // Unlisted types, such as text, use the value's own ToString.

@@ -419,14 +419,14 @@ namespace PrireNor.BusinessEntities.Rules.Policies
                     // text, including "1", throws FormatException.
                     return Convert.ToBoolean(value);
 
-                case EDataType.Date:
+                case EDataType.SmallDateTime:
                 case EDataType.DateTime:
                     return BusinessRulesUtil.deserializeDateTimeValue(BusinessRulesUtil.unquoteString(value));
 
                 case EDataType.Decimal:
                 case EDataType.Float:
-                case EDataType.Integer:
-                case EDataType.Double:
+                case EDataType.Int:
+                case EDataType.Real:
                     // Every numeric kind, Integer included, is stored as a double. Integer values
                     // therefore come back boxed as double, not int.
                     value = BusinessRulesUtil.deserializeDecimalValue(value);
@@ -434,23 +434,23 @@ namespace PrireNor.BusinessEntities.Rules.Policies
                     // a comma-decimal culture but as 15 under en-US.
                     return Convert.ToDouble(value, Thread.CurrentThread.CurrentUICulture);
 
-                case EDataType.Long:
-                case EDataType.Short:
+                case EDataType.BigInt:
+                case EDataType.SmallInt:
                 case EDataType.Char:
-                case EDataType.Byte:
-                case EDataType.Aggregate:
+                case EDataType.TinyInt:
+                //case EDataType.Aggregate: (no such member in Vision.Defs.EDataType)
                     // Blank text never reaches this point because of the earlier checks, so the 0
                     // branch is unreachable. Char and Byte are stored as Int64 and must hold
                     // digits; for example "65" gives 65L, while "A" throws.
                     return(value.Trim() != string.Empty) ? Convert.ToInt64(value.Trim()) : 0;
 
                 case EDataType.Binary:
-                case EDataType.Filename:
+                //case EDataType.Filename: (no such member in Vision.Defs.EDataType)
                 case EDataType.Image:
                 case EDataType.Text:
-                case EDataType.Xml:
-                case EDataType.Address:
-                case EDataType.Attribute:
+                //case EDataType.Xml: (no such member in Vision.Defs.EDataType)
+                //case EDataType.Address: (no such member in Vision.Defs.EDataType)
+                //case EDataType.Attribute: (no such member in Vision.Defs.EDataType)
                     // Text-like kinds are stored with their surrounding quotes removed.
                     return BusinessRulesUtil.unquoteString(value);
 
@@ -476,7 +476,7 @@ namespace PrireNor.BusinessEntities.Rules.Policies
                 case EDataType.Boolean:
                     return Convert.ToBoolean(this.constantValue).ToString(Thread.CurrentThread.CurrentUICulture);
 
-                case EDataType.Date:
+                case EDataType.SmallDateTime:
                 case EDataType.DateTime:
                     // The time is shown only when hour, minute and second are all non-zero. For
                     // example, 10:30:00 has Second 0, so only the date is shown. The cast assumes
@@ -495,24 +495,24 @@ namespace PrireNor.BusinessEntities.Rules.Policies
 
                 case EDataType.Decimal:
                 case EDataType.Float:
-                case EDataType.Integer:
-                case EDataType.Double:
+                case EDataType.Int:
+                case EDataType.Real:
                     return Convert.ToDouble(this.constantValue).ToString(Thread.CurrentThread.CurrentUICulture);
 
-                case EDataType.Long:
-                case EDataType.Short:
+                case EDataType.BigInt:
+                case EDataType.SmallInt:
                 case EDataType.Char:
-                case EDataType.Byte:
-                case EDataType.Aggregate:
+                case EDataType.TinyInt:
+                //case EDataType.Aggregate: (no such member in Vision.Defs.EDataType)
                     return Convert.ToInt64(this.constantValue).ToString(Thread.CurrentThread.CurrentUICulture);
 
                 case EDataType.Binary:
-                case EDataType.Filename:
+                //case EDataType.Filename: (no such member in Vision.Defs.EDataType)
                 case EDataType.Image:
                 case EDataType.Text:
-                case EDataType.Xml:
-                case EDataType.Address:
-                case EDataType.Attribute:
+                //case EDataType.Xml: (no such member in Vision.Defs.EDataType)
+                //case EDataType.Address: (no such member in Vision.Defs.EDataType)
+                //case EDataType.Attribute: (no such member in Vision.Defs.EDataType)
                     return this.constantValue.ToString();
 
                 default:

@@ -268,7 +268,7 @@ namespace Prirenor.BusinessEntities.Rules.Policies
                 case EDataType.Boolean:
                     return Convert.ToBoolean(value);
 
-                case EDataType.Date:
+                case EDataType.SmallDateTime:
                     // Date and DateTime are parsed the same way, after the surrounding quotes are
                     // stripped.
                     return BusinessRulesUtil.deserializeDateTimeValue(BusinessRulesUtil.unquoteString(value));
@@ -277,7 +277,7 @@ namespace Prirenor.BusinessEntities.Rules.Policies
                     return BusinessRulesUtil.deserializeDateTimeValue(BusinessRulesUtil.unquoteString(value));
 
                 case EDataType.Decimal:
-                case EDataType.Double:
+                case EDataType.Real:
                 case EDataType.Float:
                 case EDataType.Money:
                     value = BusinessRulesUtil.deserializeDecimalValue(value);
@@ -287,9 +287,9 @@ namespace Prirenor.BusinessEntities.Rules.Policies
 
                 case EDataType.Char:
                 case EDataType.Int:
-                case EDataType.Long:
-                case EDataType.LongInt:
-                case EDataType.Short:
+                case EDataType.BigInt:
+                //case EDataType.LongInt: (no such member in Prirenor.DA.Defs.EDataType; Long is BigInt)
+                case EDataType.SmallInt:
                     // Every integer kind is stored as long, Char included, so the text must be
                     // numeric. Input that does not parse throws a FormatException, and the empty
                     // branch is never reached after the earlier checks.
@@ -297,9 +297,9 @@ namespace Prirenor.BusinessEntities.Rules.Policies
 
                 case EDataType.Text:
                 case EDataType.Binary:
-                case EDataType.Varbinary:
-                case EDataType.Varchar:
-                case EDataType.File:
+                case EDataType.VarBinary:
+                case EDataType.VarChar:
+                //case EDataType.File: (no such member in Prirenor.DA.Defs.EDataType)
                 case EDataType.None:
                     // Text kinds keep only the unquoted content.
                     return BusinessRulesUtil.unquoteString(value);
@@ -324,30 +324,30 @@ namespace Prirenor.BusinessEntities.Rules.Policies
                     // that culture is the same on both sides.
                     return Convert.ToBoolean(constantValue).ToString(Thread.CurrentThread.CurrentUICulture);
 
-                case EDataType.Date:
+                case EDataType.SmallDateTime:
                 case EDataType.DateTime:
                     // Always uses the fixed format DATE_FORMAT_UTC, whatever the culture, although
                     // the constant's offset comes from the stored DateTime.
                     return Convert.ToDateTime(constantValue).ToString(DATE_FORMAT_UTC);
 
                 case EDataType.Decimal:
-                case EDataType.Double:
+                case EDataType.Real:
                 case EDataType.Float:
                 case EDataType.Money:
                     return Convert.ToDouble(constantValue).ToString(Thread.CurrentThread.CurrentUICulture);
 
                 case EDataType.Char:
                 case EDataType.Int:
-                case EDataType.Long:
-                case EDataType.LongInt:
-                case EDataType.Short:
+                case EDataType.BigInt:
+                //case EDataType.LongInt: (no such member in Prirenor.DA.Defs.EDataType; Long is BigInt)
+                case EDataType.SmallInt:
                     return Convert.ToInt64(constantValue).ToString(Thread.CurrentThread.CurrentUICulture);
 
                 case EDataType.Text:
                 case EDataType.Binary:
-                case EDataType.Varbinary:
-                case EDataType.Varchar:
-                case EDataType.File:
+                case EDataType.VarBinary:
+                case EDataType.VarChar:
+                //case EDataType.File: (no such member in Prirenor.DA.Defs.EDataType)
                 case EDataType.None:
                     return constantValue.ToString();
 
