@@ -211,9 +211,9 @@ namespace PrireNor.PM.Resources
         {
             switch (eType)
             {
-                case PrireNor.PM.BusinessEntities.Documentation.ExtendedAttributeType.TextArea:
+                case PrireNor.PM.BusinessEntities.Documentation.ExtendedAttributeType.LongText:
                     return PrireNor.PM.Resources.General.EnumerationStrings.TemplateFieldType_TextArea;
-                case PrireNor.PM.BusinessEntities.Documentation.ExtendedAttributeType.TextBox:
+                case PrireNor.PM.BusinessEntities.Documentation.ExtendedAttributeType.Text:
                     return PrireNor.PM.Resources.General.EnumerationStrings.TemplateFieldType_TextBox;
                 case PrireNor.PM.BusinessEntities.Documentation.ExtendedAttributeType.Image:
                     return PrireNor.PM.Resources.General.EnumerationStrings.TemplateFieldType_Image;

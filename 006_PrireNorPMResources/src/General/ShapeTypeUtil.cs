@@ -25,15 +25,15 @@ namespace PrireNor.PM.Resources.General
 			// here, in Load16 and in LocalizeName to keep the three lookups consistent.
 			switch ( elementType.Type )
 			{
-				case ElementType.Diagram:
+				case ElementType.Collaboration:
 					return ShapeTypeImages.Diagram_16;
-				case ElementType.Pool:
+				case ElementType.Participant:
 					return ShapeTypeImages.Pool_24;
 				case ElementType.Lane:
 					return ShapeTypeImages.Lane_24;
 				case ElementType.Milestone:
 					return ShapeTypeImages.Milestone_24;
-				case ElementType.Task:
+				case ElementType.AbstractTask:
 					return ShapeTypeImages.Task_None_24;
 				case ElementType.ScriptTask:
 					return ShapeTypeImages.Task_Script_24;
@@ -64,9 +64,9 @@ namespace PrireNor.PM.Resources.General
 					return ShapeTypeImages.SubProcess_24;
 				case ElementType.CallActivity:
 					return ShapeTypeImages.Call_Activity_24;
-				case ElementType.EventNone:
+				case ElementType.NoneStart:
 					return ShapeTypeImages.Start_None_24;
-				case ElementType.EventMessage:
+				case ElementType.MessageStart:
 					// Bit 8 selects the non-interrupting event sub-process variant of this start
 					// event. Only the 8 bit matters here; other bits in Options leave the plain
 					// start icon in place. The timer, escalation, conditional, signal, multiple
@@ -74,37 +74,37 @@ namespace PrireNor.PM.Resources.General
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.message_event_subprocess_noninterrupting_24px;
 					return ShapeTypeImages.Start_Message_24;
-				case ElementType.EventTimer:
+				case ElementType.TimerStart:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.timer_event_subprocess_noninterrupting_24px;
 					return ShapeTypeImages.Start_Timer_24;
-				case ElementType.EventEscalation:
+				case ElementType.EscalationStart:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.escalation_event_subprocess_noninterrupting_24px;
 					return ShapeTypeImages.Start_Escalation_24;
-				case ElementType.EventConditional:
+				case ElementType.ConditionalStart:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.conditional_event_subprocess_noninterrupting_24px;
 					return ShapeTypeImages.Start_Conditional_24;
-				case ElementType.EventError:
+				case ElementType.ErrorStart:
 					return ShapeTypeImages.Start_Error_24;
-				case ElementType.EventCompensation:
+				case ElementType.CompensationStart:
 					return ShapeTypeImages.Start_Compensation_24;
-				case ElementType.EventSignal:
+				case ElementType.SignalStart:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.signal_event_subprocess_noninterrupting_24px;
 					return ShapeTypeImages.Start_Signal_24;
-				case ElementType.EventMultiple:
+				case ElementType.MultipleStart:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.multiple_event_subprocess_noninterrupting_24px;
 					return ShapeTypeImages.Start_Multiple_24;
-				case ElementType.EventParallelMultiple:
+				case ElementType.ParallelMultipleStart:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.parallel_event_subprocess_noninterrupting_24px;
 					return ShapeTypeImages.Start_ParallelMultiple_24;
-				case ElementType.IntermediateEventNone:
+				case ElementType.NoneIntermediate:
 					return ShapeTypeImages.Intermediate_Event_24;
-				case ElementType.IntermediateEventMessage:
+				case ElementType.MessageIntermediate:
 					// Bit 2 is tested before bit 8. An element with both set, such as Options 10
 					// (2 + 8), gets the throw icon rather than the non-interrupting boundary icon.
 					// The escalation, signal and multiple cases below follow the same precedence.
@@ -113,7 +113,7 @@ namespace PrireNor.PM.Resources.General
 					else if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.message_boundary_noninterrupting_24px;
 					return ShapeTypeImages.Intermediate_Event_Message_Catch_24;
-				case ElementType.IntermediateEventTimer:
+				case ElementType.TimerIntermediate:
 					// Bit 8 alone selects the non-interrupting boundary variant. This case never
 					// tests bit 2, so Options 2 still returns the plain timer icon. The
 					// conditional and parallel multiple intermediate cases below behave the same
@@ -121,83 +121,83 @@ namespace PrireNor.PM.Resources.General
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.timer_boundary_noninterrupting_24px;
 					return ShapeTypeImages.Intermediate_Event_Timer_24;
-				case ElementType.IntermediateEventEscalation:
+				case ElementType.EscalationIntermediate:
 					if ( ( (int)elementType.Options & 2 ) == 2 )
 						return ShapeTypeImages.Intermediate_Event_Escalation_Throw_24;
 					else if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.escalation_boundary_noninterrupting_24px;
 					return ShapeTypeImages.Intermediate_Event_Escalation_Catch_24;
-				case ElementType.IntermediateEventConditional:
+				case ElementType.ConditionalIntermediate:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.conditional_boundary_noninterrupting_24px;
 					return ShapeTypeImages.Intermediate_Event_Conditional_24;
-				case ElementType.IntermediateEventLink:
+				case ElementType.LinkIntermediate:
 					// Only bit 2 is tested, so bit 8 has no effect on link events. Any value
 					// without bit 2, including 8, returns the catch icon.
 					if ( ( (int)elementType.Options & 2 ) == 2 )
 						return ShapeTypeImages.Intermediate_Event_Link_Throw_24;
 					return ShapeTypeImages.Intermediate_Event_Link_Catch_24;
-				case ElementType.IntermediateEventError:
+				case ElementType.ErrorIntermediate:
 					return ShapeTypeImages.Intermediate_Event_Error_24;
-				case ElementType.IntermediateEventCancel:
+				case ElementType.CancelIntermediate:
 					return ShapeTypeImages.Intermediate_Event_Cancel_24;
-				case ElementType.IntermediateEventCompensation:
+				case ElementType.CompensationIntermediate:
 					// Only bit 2 distinguishes throw from catch. Compensation has no
 					// non-interrupting variant in this mapping, so bit 8 is ignored.
 					if ( ( (int)elementType.Options & 2 ) == 2 )
 						return ShapeTypeImages.Intermediate_Event_Compensate_Throw_24;
 					return ShapeTypeImages.Intermediate_Event_Compensate_Catch_24;
-				case ElementType.IntermediateEventSignal:
+				case ElementType.SignalIntermediate:
 					if ( ( (int)elementType.Options & 2 ) == 2 )
 						return ShapeTypeImages.Intermediate_Event_Signal_Throw_24;
 					else if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.signal_boundary_noninterrupting_24px;
 					return ShapeTypeImages.Intermediate_Event_Signal_Catch_24;
-				case ElementType.IntermediateEventMultiple:
+				case ElementType.MultipleIntermediate:
 					if ( ( (int)elementType.Options & 2 ) == 2 )
 						return ShapeTypeImages.Intermediate_Event_Multiple_Throw_24;
 					else if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.multiple_boundary_noninterrupting_24px;
 					return ShapeTypeImages.Intermediate_Event_Multiple_Catch_24;
-				case ElementType.IntermediateEventParallelMultiple:
+				case ElementType.ParallelMultipleIntermediate:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.parallel_boundary_noninterrupting_24px;
 					return ShapeTypeImages.Intermediate_Event_ParallelMultiple_24;
-				case ElementType.EndEventNone:
+				case ElementType.NoneEnd:
 					return ShapeTypeImages.End_24;
-				case ElementType.EndEventMessage:
+				case ElementType.MessageEnd:
 					return ShapeTypeImages.End_Message_24;
-				case ElementType.EndEventEscalation:
+				case ElementType.EscalationEnd:
 					return ShapeTypeImages.End_Escalation_24;
-				case ElementType.EndEventError:
+				case ElementType.ErrorEnd:
 					return ShapeTypeImages.End_Error_24;
-				case ElementType.EndEventCancel:
+				case ElementType.CancelEnd:
 					return ShapeTypeImages.End_Cancel_24;
-				case ElementType.EndEventCompensation:
+				case ElementType.CompensationEnd:
 					return ShapeTypeImages.End_Compensate_24;
-				case ElementType.EndEventSignal:
+				case ElementType.SignalEnd:
 					return ShapeTypeImages.End_Signal_24;
-				case ElementType.EndEventMultiple:
+				case ElementType.MultipleEnd:
 					return ShapeTypeImages.End_Multiple_24;
-				case ElementType.EndEventTerminate:
+				case ElementType.TerminateEnd:
 					return ShapeTypeImages.End_Terminate_24;
-				case ElementType.GatewayExclusive:
+				case ElementType.ExclusiveGateway:
 					return ShapeTypeImages.Gateway_Exclusive_24;
-				case ElementType.GatewayEventBased:
+				case ElementType.EventBasedGateway:
 					return ShapeTypeImages.Gateway_EventBased_24;
-				case ElementType.GatewayEventBasedExclusive:
+				case ElementType.EventBasedGatewayExclusive:
 					return ShapeTypeImages.Gateway_EventBased_Exclusive_24;
-				case ElementType.GatewayEventBasedParallel:
+				case ElementType.EventBasedGatewayParallel:
 					return ShapeTypeImages.Gateway_EventBased_Parallel_24;
-				case ElementType.GatewayComplex:
+				case ElementType.ComplexGateway:
 					return ShapeTypeImages.Gateway_Complex_24;
-				case ElementType.GatewayParallel:
+				case ElementType.ParallelGateway:
 					return ShapeTypeImages.Gateway_Parallel_24;
-				case ElementType.GatewayInclusive:
+				case ElementType.InclusiveGateway:
 					return ShapeTypeImages.Gateway_Inclusive_24;
 				case ElementType.Group:
 					return ShapeTypeImages.Group_24;
-				case ElementType.Annotation:
+				case ElementType.TextAnnotation:
 					return ShapeTypeImages.Annotation_24;
 				case ElementType.ImageArtifact:
 					return ShapeTypeImages.ImageArtifact_24;
@@ -228,7 +228,7 @@ namespace PrireNor.PM.Resources.General
 					return ShapeTypeImages.Data_Input_24;
 				case ElementType.DataOutput:
 					return ShapeTypeImages.Data_Output_24;
-				case ElementType.DataStore:
+				case ElementType.DataStoreReference:
 					return ShapeTypeImages.Data_Store_24;
 			}
 			// Reached for any type with no case above, for example an added enum member. The
@@ -247,13 +247,13 @@ namespace PrireNor.PM.Resources.General
 			// sub-processes.
 			switch ( elementType.Type )
 			{
-				case ElementType.Pool:
+				case ElementType.Participant:
 					return ShapeTypeImages.Pool_16;
 				case ElementType.Lane:
 					return ShapeTypeImages.Lane_16;
 				case ElementType.Milestone:
 					return ShapeTypeImages.Milestone_16;
-				case ElementType.Task:
+				case ElementType.AbstractTask:
 					return ShapeTypeImages.Task_None_16;
 				case ElementType.ScriptTask:
 					return ShapeTypeImages.Task_Script_16;
@@ -281,43 +281,43 @@ namespace PrireNor.PM.Resources.General
 					return ShapeTypeImages.SubProcess_16;
 				case ElementType.CallActivity:
 					return ShapeTypeImages.Call_Activity_16;
-				case ElementType.EventNone:
+				case ElementType.NoneStart:
 					return ShapeTypeImages.Start_None_16;
-				case ElementType.EventMessage:
+				case ElementType.MessageStart:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.message_event_subprocess_noninterrupting_16px;
 					return ShapeTypeImages.Start_Message_16;
-				case ElementType.EventTimer:
+				case ElementType.TimerStart:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.timer_event_subprocess_noninterrupting_16px;
 					return ShapeTypeImages.Start_Timer_16;
-				case ElementType.EventEscalation:
+				case ElementType.EscalationStart:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.escalation_event_subprocess_noninterrupting_16px;
 					return ShapeTypeImages.Start_Escalation_16;
-				case ElementType.EventConditional:
+				case ElementType.ConditionalStart:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.conditional_event_subprocess_noninterrupting_16px;
 					return ShapeTypeImages.Start_Conditional_16;
-				case ElementType.EventError:
+				case ElementType.ErrorStart:
 					return ShapeTypeImages.Start_Error_16;
-				case ElementType.EventCompensation:
+				case ElementType.CompensationStart:
 					return ShapeTypeImages.Start_Compensation_16;
-				case ElementType.EventSignal:
+				case ElementType.SignalStart:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.signal_event_subprocess_noninterrupting_16px;
 					return ShapeTypeImages.Start_Signal_16;
-				case ElementType.EventMultiple:
+				case ElementType.MultipleStart:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.multiple_event_subprocess_noninterrupting_16px;
 					return ShapeTypeImages.Start_Multiple_16;
-				case ElementType.EventParallelMultiple:
+				case ElementType.ParallelMultipleStart:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.parallel_event_subprocess_noninterrupting_16px;
 					return ShapeTypeImages.Start_ParallelMultiple_16;
-				case ElementType.IntermediateEventNone:
+				case ElementType.NoneIntermediate:
 					return ShapeTypeImages.Intermediate_Event_16;
-				case ElementType.IntermediateEventMessage:
+				case ElementType.MessageIntermediate:
 					// Throw bit 2 wins over non-interrupting bit 8 when both are set, matching the
 					// 24-pixel lookup.
 					if ( ( (int)elementType.Options & 2 ) == 2 )
@@ -325,83 +325,83 @@ namespace PrireNor.PM.Resources.General
 					else if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.message_boundary_noninterrupting_16px;
 					return ShapeTypeImages.Intermediate_Event_Message_Catch_16;
-				case ElementType.IntermediateEventTimer:
+				case ElementType.TimerIntermediate:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.timer_boundary_noninterrupting_16px;
 					return ShapeTypeImages.Intermediate_Event_Timer_16;
-				case ElementType.IntermediateEventEscalation:
+				case ElementType.EscalationIntermediate:
 					if ( ( (int)elementType.Options & 2 ) == 2 )
 						return ShapeTypeImages.Intermediate_Event_Escalation_Throw_16;
 					else if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.escalation_boundary_noninterrupting_16px;
 					return ShapeTypeImages.Intermediate_Event_Escalation_Catch_16;
-				case ElementType.IntermediateEventConditional:
+				case ElementType.ConditionalIntermediate:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.conditional_boundary_noninterrupting_24px;
 					return ShapeTypeImages.Intermediate_Event_Conditional_16;
-				case ElementType.IntermediateEventLink:
+				case ElementType.LinkIntermediate:
 					if ( ( (int)elementType.Options & 2 ) == 2 )
 						return ShapeTypeImages.Intermediate_Event_Link_Throw_16;
 					return ShapeTypeImages.Intermediate_Event_Link_Catch_16;
-				case ElementType.IntermediateEventError:
+				case ElementType.ErrorIntermediate:
 					return ShapeTypeImages.Intermediate_Event_Error_16;
-				case ElementType.IntermediateEventCancel:
+				case ElementType.CancelIntermediate:
 					return ShapeTypeImages.Intermediate_Event_Cancel_16;
-				case ElementType.IntermediateEventCompensation:
+				case ElementType.CompensationIntermediate:
 					if ( ( (int)elementType.Options & 2 ) == 2 )
 						return ShapeTypeImages.Intermediate_Event_Compensate_Throw_16;
 					return ShapeTypeImages.Intermediate_Event_Compensate_Catch_16;
-				case ElementType.IntermediateEventSignal:
+				case ElementType.SignalIntermediate:
 					if ( ( (int)elementType.Options & 2 ) == 2 )
 						return ShapeTypeImages.Intermediate_Event_Signal_Throw_16;
 					else if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.signal_boundary_noninterrupting_16px;
 					return ShapeTypeImages.Intermediate_Event_Signal_Catch_16;
-				case ElementType.IntermediateEventMultiple:
+				case ElementType.MultipleIntermediate:
 					if ( ( (int)elementType.Options & 2 ) == 2 )
 						return ShapeTypeImages.Intermediate_Event_Multiple_Throw_16;
 					else if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.multiple_boundary_noninterrupting_16px;
 					return ShapeTypeImages.Intermediate_Event_Multiple_Catch_16;
-				case ElementType.IntermediateEventParallelMultiple:
+				case ElementType.ParallelMultipleIntermediate:
 					if ( ( (int)elementType.Options & 8 ) == 8 )
 						return ShapeTypeImages.parallel_boundary_noninterrupting_16px;
 					return ShapeTypeImages.Intermediate_Event_ParallelMultiple_16;
-				case ElementType.EndEventNone:
+				case ElementType.NoneEnd:
 					return ShapeTypeImages.End_16;
-				case ElementType.EndEventMessage:
+				case ElementType.MessageEnd:
 					return ShapeTypeImages.End_Message_16;
-				case ElementType.EndEventEscalation:
+				case ElementType.EscalationEnd:
 					return ShapeTypeImages.End_Escalation_16;
-				case ElementType.EndEventError:
+				case ElementType.ErrorEnd:
 					return ShapeTypeImages.End_Error_16;
-				case ElementType.EndEventCancel:
+				case ElementType.CancelEnd:
 					return ShapeTypeImages.End_Cancel_16;
-				case ElementType.EndEventCompensation:
+				case ElementType.CompensationEnd:
 					return ShapeTypeImages.End_Compensate_16;
-				case ElementType.EndEventSignal:
+				case ElementType.SignalEnd:
 					return ShapeTypeImages.End_Signal_16;
-				case ElementType.EndEventMultiple:
+				case ElementType.MultipleEnd:
 					return ShapeTypeImages.End_Multiple_16;
-				case ElementType.EndEventTerminate:
+				case ElementType.TerminateEnd:
 					return ShapeTypeImages.End_Terminate_16;
-				case ElementType.GatewayExclusive:
+				case ElementType.ExclusiveGateway:
 					return ShapeTypeImages.Gateway_Exclusive_16;
-				case ElementType.GatewayEventBased:
+				case ElementType.EventBasedGateway:
 					return ShapeTypeImages.Gateway_EventBased_16;
-				case ElementType.GatewayEventBasedExclusive:
+				case ElementType.EventBasedGatewayExclusive:
 					return ShapeTypeImages.Gateway_EventBased_Exclusive_16;
-				case ElementType.GatewayEventBasedParallel:
+				case ElementType.EventBasedGatewayParallel:
 					return ShapeTypeImages.Gateway_EventBased_Parallel_16;
-				case ElementType.GatewayComplex:
+				case ElementType.ComplexGateway:
 					return ShapeTypeImages.Gateway_Complex_16;
-				case ElementType.GatewayParallel:
+				case ElementType.ParallelGateway:
 					return ShapeTypeImages.Gateway_Parallel_16;
-				case ElementType.GatewayInclusive:
+				case ElementType.InclusiveGateway:
 					return ShapeTypeImages.Gateway_Inclusive_16;
 				case ElementType.Group:
 					return ShapeTypeImages.Group_16;
-				case ElementType.Annotation:
+				case ElementType.TextAnnotation:
 					return ShapeTypeImages.Annotation_16;
 				case ElementType.ImageArtifact:
 					return ShapeTypeImages.ImageArtifact_16;
@@ -431,7 +431,7 @@ namespace PrireNor.PM.Resources.General
 					return ShapeTypeImages.Data_Input_16;
 				case ElementType.DataOutput:
 					return ShapeTypeImages.Data_Output_16;
-				case ElementType.DataStore:
+				case ElementType.DataStoreReference:
 					return ShapeTypeImages.Data_Store_16;
 			}
 			// Types without a case end here and always throw instead of returning null.
@@ -448,17 +448,17 @@ namespace PrireNor.PM.Resources.General
 			// type.
 			switch ( elementType.Type )
 			{
-				case ElementType.Diagram:
+				case ElementType.Collaboration:
 					return EnumerationStrings.ElementType_Diagrams;
 				case ElementType.Process:
 					return EnumerationStrings.WorkflowAccessType_Process;
-				case ElementType.Pool:
+				case ElementType.Participant:
 					return EnumerationStrings.ElementType_Pools;
 				case ElementType.Lane:
 					return EnumerationStrings.ElementType_Lane;
 				case ElementType.Milestone:
 					return ShapeTypeStrings.Milestone;
-				case ElementType.Task:
+				case ElementType.AbstractTask:
 					return ShapeTypeStrings.Task_None;
 				case ElementType.ScriptTask:
 					return ShapeTypeStrings.Task_Script;
@@ -478,88 +478,88 @@ namespace PrireNor.PM.Resources.General
 					return ShapeTypeStrings.SubProcess;
 				case ElementType.CallActivity:
 					return ShapeTypeStrings.CallActivity;
-				case ElementType.EventNone:
+				case ElementType.NoneStart:
 					return ShapeTypeStrings.Event_None;
-				case ElementType.EventMessage:
+				case ElementType.MessageStart:
 					return ShapeTypeStrings.Event_Message;
-				case ElementType.EventTimer:
+				case ElementType.TimerStart:
 					return ShapeTypeStrings.Event_Timer;
-				case ElementType.EventEscalation:
+				case ElementType.EscalationStart:
 					return ShapeTypeStrings.Event_Escalation;
-				case ElementType.EventConditional:
+				case ElementType.ConditionalStart:
 					return ShapeTypeStrings.Event_Conditional;
-				case ElementType.EventError:
+				case ElementType.ErrorStart:
 					return ShapeTypeStrings.Event_Error;
-				case ElementType.EventCompensation:
+				case ElementType.CompensationStart:
 					return ShapeTypeStrings.Event_Compensate;
-				case ElementType.EventSignal:
+				case ElementType.SignalStart:
 					return ShapeTypeStrings.Event_Signal;
-				case ElementType.EventMultiple:
+				case ElementType.MultipleStart:
 					return ShapeTypeStrings.Event_Multiple;
-				case ElementType.EventParallelMultiple:
+				case ElementType.ParallelMultipleStart:
 					return ShapeTypeStrings.Event_ParallelMultiple;
-				case ElementType.IntermediateEventNone:
+				case ElementType.NoneIntermediate:
 					// Start, intermediate and end events of the same trigger map to one shared
 					// string. EventNone, IntermediateEventNone and EndEventNone all return
 					// Event_None, so the name alone cannot tell the event's position in the flow.
 					return ShapeTypeStrings.Event_None;
-				case ElementType.IntermediateEventMessage:
+				case ElementType.MessageIntermediate:
 					return ShapeTypeStrings.Event_Message;
-				case ElementType.IntermediateEventTimer:
+				case ElementType.TimerIntermediate:
 					return ShapeTypeStrings.Event_Timer;
-				case ElementType.IntermediateEventEscalation:
+				case ElementType.EscalationIntermediate:
 					return ShapeTypeStrings.Event_Escalation;
-				case ElementType.IntermediateEventConditional:
+				case ElementType.ConditionalIntermediate:
 					return ShapeTypeStrings.Event_Conditional;
-				case ElementType.IntermediateEventLink:
+				case ElementType.LinkIntermediate:
 					return ShapeTypeStrings.Event_Link;
-				case ElementType.IntermediateEventError:
+				case ElementType.ErrorIntermediate:
 					return ShapeTypeStrings.Event_Error;
-				case ElementType.IntermediateEventCompensation:
+				case ElementType.CompensationIntermediate:
 					return ShapeTypeStrings.Event_Compensate;
-				case ElementType.IntermediateEventSignal:
+				case ElementType.SignalIntermediate:
 					return ShapeTypeStrings.Event_Signal;
-				case ElementType.IntermediateEventMultiple:
+				case ElementType.MultipleIntermediate:
 					return ShapeTypeStrings.Event_Multiple;
-				case ElementType.IntermediateEventParallelMultiple:
+				case ElementType.ParallelMultipleIntermediate:
 					return ShapeTypeStrings.Event_ParallelMultiple;
-				case ElementType.IntermediateEventCancel:
+				case ElementType.CancelIntermediate:
 					return ShapeTypeStrings.Event_Cancel;
-				case ElementType.EndEventNone:
+				case ElementType.NoneEnd:
 					return ShapeTypeStrings.Event_None;
-				case ElementType.EndEventMessage:
+				case ElementType.MessageEnd:
 					return ShapeTypeStrings.Event_Message;
-				case ElementType.EndEventEscalation:
+				case ElementType.EscalationEnd:
 					return ShapeTypeStrings.Event_Escalation;
-				case ElementType.EndEventError:
+				case ElementType.ErrorEnd:
 					return ShapeTypeStrings.Event_Error;
-				case ElementType.EndEventCancel:
+				case ElementType.CancelEnd:
 					return ShapeTypeStrings.Event_Cancel;
-				case ElementType.EndEventCompensation:
+				case ElementType.CompensationEnd:
 					return ShapeTypeStrings.Event_Compensate;
-				case ElementType.EndEventSignal:
+				case ElementType.SignalEnd:
 					return ShapeTypeStrings.Event_Signal;
-				case ElementType.EndEventMultiple:
+				case ElementType.MultipleEnd:
 					return ShapeTypeStrings.Event_Multiple;
-				case ElementType.EndEventTerminate:
+				case ElementType.TerminateEnd:
 					return ShapeTypeStrings.Event_Terminate;
-				case ElementType.GatewayExclusive:
+				case ElementType.ExclusiveGateway:
 					return ShapeTypeStrings.Gateway_Exclusive;
-				case ElementType.GatewayEventBased:
+				case ElementType.EventBasedGateway:
 					return ShapeTypeStrings.Gateway_EventBased;
-				case ElementType.GatewayEventBasedExclusive:
+				case ElementType.EventBasedGatewayExclusive:
 					return ShapeTypeStrings.Gateway_EventBasedExclusive;
-				case ElementType.GatewayEventBasedParallel:
+				case ElementType.EventBasedGatewayParallel:
 					return ShapeTypeStrings.Gateway_EventBasedParallel;
-				case ElementType.GatewayComplex:
+				case ElementType.ComplexGateway:
 					return ShapeTypeStrings.Gateway_Complex;
-				case ElementType.GatewayParallel:
+				case ElementType.ParallelGateway:
 					return ShapeTypeStrings.Gateway_Parallell;
-				case ElementType.GatewayInclusive:
+				case ElementType.InclusiveGateway:
 					return ShapeTypeStrings.Gateway_Inclusive;
 				case ElementType.Group:
 					return ShapeTypeStrings.Group;
-				case ElementType.Annotation:
+				case ElementType.TextAnnotation:
 					return ShapeTypeStrings.Annotation;
 				case ElementType.ImageArtifact:
 					// These artifact types return an empty string rather than throwing, so callers
@@ -591,7 +591,7 @@ namespace PrireNor.PM.Resources.General
 					return String.Empty;
 				case ElementType.DataOutput:
 					return String.Empty;
-				case ElementType.DataStore:
+				case ElementType.DataStoreReference:
 					return ShapeTypeStrings.DataStore;
 			}
 			// Any type without a case, including ones that have icons, throws ApplicationException
