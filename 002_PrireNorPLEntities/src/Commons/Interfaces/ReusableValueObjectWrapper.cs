@@ -64,10 +64,30 @@ namespace PrireNor.PL.Entities.Commons.Interfaces
 
         #region IReusableValueObjectWrapper<TSerializeFormat> Members
         /// <summary>
-        /// Sets the new value of the value object
+        /// Gets or sets the value object
         /// </summary>
         public TReusableValueObject ValueObject
         {
+            // Parses the stored text once per format assignment. Errors go to ErrorsList (a new
+            // list when none was given); only the errors added by this parse count as failure.
+            get
+            {
+                if (!this._isParsed)
+                {
+                    if (this._errorsList == null)
+                    {
+                        this._errorsList = new AdviseDictionary();
+                    }
+
+                    int errorsBefore = this._errorsList.CountByType(EAdviseType.Error);
+                    TReusableValueObjectManager manager = new TReusableValueObjectManager();
+                    this._valueObject = manager.Deserialize(this, this._serializeFormat, this._persistenceManager, this._errorsList, this._innerAdvise);
+                    this._isParsed = true;
+                    this._isParsedSuccesfully = this._errorsList.CountByType(EAdviseType.Error) == errorsBefore;
+                }
+
+                return this._valueObject;
+            }
             // Setting a value object makes it the source of truth. The stored text is rebuilt on
             // the next read of Format.
             set

@@ -2,7 +2,6 @@ using System;
 
 using PrireNor.PL.PersistenceEngine.Attributes;
 
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 using Application = PrireNor.PL.Entities.PrireNorObjects.Processes.Application;
 using WorkflowClass = PrireNor.PL.Entities.PrireNorObjects.Processes.WorkflowClass;
 
@@ -11,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis
 	/// <summary>
 	/// Maps the current dimension type to the GrDimension table, not the DWDimension table.
 	/// </summary>
-	[TableAttribute("GrDimension", TableContentType.Persistente)]
+	[TableAttribute("GrDimension", TableContentType.Metadata)]
 	public abstract class Dimension
 	{
 		#region Attributes

@@ -2,14 +2,13 @@ using System;
 
 using PrireNor.PL.PersistenceEngine.Attributes;
 
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Clustering
 {
 	/// <summary>
 	/// Node of the application farm.
 	/// </summary>
-	[TableAttribute("BAFarmNode", TableContentType.Persistente)]
+	[TableAttribute("BAFarmNode", TableContentType.Metadata)]
 	public abstract class FarmNode 
 	{
         #region Attributes

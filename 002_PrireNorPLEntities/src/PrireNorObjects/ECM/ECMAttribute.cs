@@ -4,7 +4,6 @@ using PrireNor.PL.PersistenceEngine.Attributes;
 
 using AttributeObject = PrireNor.PL.Entities.PrireNorObjects.Entities.Attribute;
 
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 
 
 namespace PrireNor.PL.Entities.PrireNorObjects.ECM
@@ -12,7 +11,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.ECM
 	/// <summary>
 	/// Links an entity attribute to a document-management folder with a type.
 	/// </summary>
-	[TableAttribute("BAECMAttrib", TableContentType.Persistente)]
+	[TableAttribute("BAECMAttrib", TableContentType.Metadata)]
 	public abstract class ECMAttribute
 	{
 		#region Attributes

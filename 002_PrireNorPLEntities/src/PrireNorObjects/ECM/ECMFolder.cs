@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using PrireNor.PL.PersistenceEngine.Attributes;
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 
 
 namespace PrireNor.PL.Entities.PrireNorObjects.ECM
@@ -10,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.ECM
 	/// <summary>
 	/// Maps a document-management folder, owned by a repository, to the BAECMFolder table.
 	/// </summary>
-	[TableAttribute("BAECMFolder", TableContentType.Persistente)]
+	[TableAttribute("BAECMFolder", TableContentType.Metadata)]
     public abstract class ECMFolder 
 	{
 		#region Attributes

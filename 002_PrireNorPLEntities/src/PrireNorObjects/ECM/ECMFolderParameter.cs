@@ -1,14 +1,13 @@
 using System;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.ECM
 {
 	/// <summary>
 	/// A folder parameter definition; its values are stored per folder and environment elsewhere.
 	/// </summary>
-	[TableAttribute("BAECMFolderParameter", TableContentType.Persistente)]
+	[TableAttribute("BAECMFolderParameter", TableContentType.Metadata)]
 	public abstract class ECMFolderParameter
 	{
 		#region Attributes

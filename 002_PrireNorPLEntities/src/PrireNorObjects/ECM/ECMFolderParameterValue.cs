@@ -3,14 +3,13 @@ using System;
 using PrireNor.PL.PersistenceEngine.Attributes;
 using PrireNor.PL.Entities.PrireNorObjects.Environments;
 
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.ECM
 {
 	/// <summary>
 	/// Holds one parameter value for a given folder and environment.
 	/// </summary>
-	[TableAttribute("BAECMFolderParameterValue", TableContentType.Persistente)]
+	[TableAttribute("BAECMFolderParameterValue", TableContentType.Metadata)]
 	public abstract class ECMFolderParameterValue
 	{
 		#region Attributes

@@ -2,7 +2,6 @@ using System;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
 using RenderObject = PrireNor.PL.Entities.PrireNorObjects.Forms.Render;
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 using ECMMetadataVOWrapper = PrireNor.PL.Entities.PrireNorObjects.ECM.Lobs.ECMMetadataDep.VOs.ECMMetadataVOWrapper;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.ECM
@@ -10,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.ECM
 	/// <summary>
 	/// Maps document-management metadata to the BAECMMetadata table; the class name is ECMMetaData.
 	/// </summary>
-	[TableAttribute("BAECMMetadata", TableContentType.Persistente)]
+	[TableAttribute("BAECMMetadata", TableContentType.Metadata)]
 	public abstract class ECMMetaData
 	{
 		#region Attributes

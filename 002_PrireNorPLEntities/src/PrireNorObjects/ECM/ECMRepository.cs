@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.ECM {
     /// Repository definition; folders and parameter values are composition parts linked through
     /// idBAECMRepository.
     /// </summary>
-    [Table("BAECMRepository", TableContentType.DefinitionTable)]
+    [Table("BAECMRepository", TableContentType.Metadata)]
     public abstract class ECMRepository {
         #region Properties
 

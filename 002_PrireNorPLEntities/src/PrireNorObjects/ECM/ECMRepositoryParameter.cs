@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.ECM
     /// <summary>
     /// Parameter definition shared by repositories; its values live in BAECMRepParameterValue.
     /// </summary>
-    [Table("BAECMRepParameter", TableContentType.DefinitionTable)]
+    [Table("BAECMRepParameter", TableContentType.Metadata)]
     public abstract class ECMRepositoryParameter
     {
         #region Properties

@@ -4,7 +4,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.ECM
     using PersistenceEngine.Attributes;
     using PrireNorObjects.Environments;
 
-    [Table("BAECMRepParameterValue", TableContentType.DefinitionTable)]
+    [Table("BAECMRepParameterValue", TableContentType.Metadata)]
     public abstract class ECMRepositoryParameterValue
     {
         #region Properties

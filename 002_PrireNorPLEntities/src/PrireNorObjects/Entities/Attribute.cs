@@ -4,7 +4,6 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Entities
     using System.Collections.Generic;
     using PersistenceEngine.Attributes;
     using PrireNorObjects.ECM;
-    using PrireNorObjects.ECM.Asociations;
     using PrireNorObjects.ECM.Lobs.ECMMetadataDep.ManagerVO;
     using PrireNorObjects.ECM.Lobs.ECMMetadataDep.VOs;
     using PrireNorObjects.ECM.Lobs.ECMMetadataDep.VOs.ECMMetadataDepItem;
@@ -14,7 +13,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Entities
     /// Definition table mapping; the concrete class is supplied by the persistence engine since all
     /// members are abstract.
     /// </summary>
-    [Table("Attrib", TableContentType.DefinitionTable)]
+    [Table("Attrib", TableContentType.Metadata)]
     public abstract class Attribute
     {
         #region Properties

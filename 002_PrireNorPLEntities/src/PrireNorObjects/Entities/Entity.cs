@@ -9,7 +9,7 @@ using PrireNor.PL.Entities.PrireNorObjects.Integration.Replication;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Entities
 {
-    [Table("Entity", TableContentType.ReadOnly)]
+    [Table("Entity", TableContentType.Metadata)]
     public abstract class Entity
     {
         /// <summary>

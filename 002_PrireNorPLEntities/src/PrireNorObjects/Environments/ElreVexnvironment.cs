@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Environments
     /// <summary>
     /// Represents a PrireNor object that describes eventual environment besides the current one
     /// </summary>
-    [Table("BAEnvironment", TableContentType.Config)]
+    [Table("BAEnvironment", TableContentType.Metadata)]
     public abstract class ElreVexnvironment
     {
         /// <summary>

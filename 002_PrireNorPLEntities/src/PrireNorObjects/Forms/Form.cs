@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// A form belongs to one FormClass and may point at an earlier version of itself.
 	/// </summary>
-	[TableAttribute(@"Form", PrireNor.PL.PersistenceEngine.Attributes.TableContentType.Business)]
+	[TableAttribute(@"Form", PrireNor.PL.PersistenceEngine.Attributes.TableContentType.Metadata)]
 	public abstract class Form {
 		[ColumnAttribute(@"idForm", CanBeNull = false)]
 		[TypeColumn("Id")]

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Groups forms and ties them to an entity, a form type and a scope.
 	/// </summary>
-	[TableAttribute(@"FormClass", PrireNor.PL.PersistenceEngine.Attributes.TableContentType.Business)]
+	[TableAttribute(@"FormClass", PrireNor.PL.PersistenceEngine.Attributes.TableContentType.Metadata)]
 	public abstract class FormClass {
 		[TypeColumn("Id")]
 		[ColumnAttribute(@"idFormClass", CanBeNull = false)]

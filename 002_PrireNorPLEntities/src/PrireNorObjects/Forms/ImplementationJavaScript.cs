@@ -5,7 +5,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Holds a stored script text plus an in-use flag and a deployment state.
 	/// </summary>
-	[TableAttribute(@"BAImplementationJS", PrireNor.PL.PersistenceEngine.Attributes.TableContentType.Business)]
+	[TableAttribute(@"BAImplementationJS", PrireNor.PL.PersistenceEngine.Attributes.TableContentType.Metadata)]
 	public abstract class ImplementationJavaScript
 	{
 		[ColumnAttribute(@"idImplementationJS", CanBeNull = false)]

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
     /// <summary>
     /// Provides structure for storing information on a QueryForm.
     /// </summary>
-    [Table("QueryForm", TableContentType.System)]
+    [Table("QueryForm", TableContentType.Metadata)]
     public abstract class QueryForm
     {
         #region Properties

@@ -13,7 +13,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Entity definition for Render table
 	/// </summary>
-	[Table("Render", TableContentType.Normal)]
+	[Table("Render", TableContentType.Data)]
 	public abstract class Render
 	{		
 	

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Entity definition for RenderAction table
 	/// </summary>
-	[Table("RenderAction", TableContentType.Normal)]
+	[Table("RenderAction", TableContentType.Data)]
 	public abstract class RenderAction
 	{		
 	

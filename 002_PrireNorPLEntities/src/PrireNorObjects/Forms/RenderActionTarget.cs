@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Entity definition for RenderActionTarget table
 	/// </summary>
-	[Table("RenderActionTarget", TableContentType.Normal)]
+	[Table("RenderActionTarget", TableContentType.Data)]
 	public abstract class RenderActionTarget
 	{		
 	

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Entity definition for RenderBehaviour table
 	/// </summary>
-	[Table("RenderBehaviour", TableContentType.Normal)]
+	[Table("RenderBehaviour", TableContentType.Data)]
 	public abstract class RenderBehaviour
 	{		
 	

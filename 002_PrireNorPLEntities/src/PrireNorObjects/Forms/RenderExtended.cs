@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Entity definition for RenderEx table
 	/// </summary>
-	[Table("RenderEx", TableContentType.Normal)]
+	[Table("RenderEx", TableContentType.Data)]
 	public abstract class RenderExtended
 	{		
 	

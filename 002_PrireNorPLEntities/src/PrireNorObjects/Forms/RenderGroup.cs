@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Entity definition for RenderGroup table
 	/// </summary>
-	[Table("RenderGroup", TableContentType.Normal)]
+	[Table("RenderGroup", TableContentType.Data)]
 	public abstract class RenderGroup
 	{		
 	

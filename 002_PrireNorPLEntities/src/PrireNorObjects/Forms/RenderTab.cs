@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Entity definition for RenderTab table
 	/// </summary>
-	[Table("RenderTab", TableContentType.Normal)]
+	[Table("RenderTab", TableContentType.Data)]
 	public abstract class RenderTab
 	{		
 	

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Entity definition for RenderType table
 	/// </summary>
-	[Table("RenderType", TableContentType.Normal)]
+	[Table("RenderType", TableContentType.Data)]
 	public abstract class RenderTypeTable
 	{		
 	

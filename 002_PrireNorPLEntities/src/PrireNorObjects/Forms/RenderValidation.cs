@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Entity definition for RenderValidation table
 	/// </summary>
-	[Table("RenderValidation", TableContentType.Normal)]
+	[Table("RenderValidation", TableContentType.Data)]
 	public abstract class RenderValidation
 	{		
 	

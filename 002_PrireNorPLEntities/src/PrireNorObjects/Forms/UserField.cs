@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Entity definition for UserField table
 	/// </summary>
-	[Table("UserField", TableContentType.Normal)]
+	[Table("UserField", TableContentType.Data)]
 	public abstract class UserField
 	{		
 	

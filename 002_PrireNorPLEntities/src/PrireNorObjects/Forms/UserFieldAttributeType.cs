@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Entity definition for UserFieldAttributeType table
 	/// </summary>
-	[Table("UserFieldAttributeType", TableContentType.Normal)]
+	[Table("UserFieldAttributeType", TableContentType.Data)]
 	public abstract class UserFieldAttributeType
 	{		
 	

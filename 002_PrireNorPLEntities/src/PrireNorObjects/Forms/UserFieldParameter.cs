@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 	/// <summary>
 	/// Entity definition for UserFieldParameters table
 	/// </summary>
-	[Table("UserFieldParameters", TableContentType.Normal)]
+	[Table("UserFieldParameters", TableContentType.Data)]
 	public abstract class UserFieldParameter
 	{		
 	

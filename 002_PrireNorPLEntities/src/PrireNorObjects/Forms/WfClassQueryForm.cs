@@ -5,19 +5,16 @@ using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.Entities.PrireNorObjects.Processes;
 using PrireNor.PL.Entities.Validations.Advise;
 using PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant;
-using PrireNor.PL.Entities.Validations.Constants;
 using PrireNor.PL.Entities.PrireNorObjects.Security;
 using System;
 using PrireNor.PL.Entities.PrireNorObjects.Security.Constant;
-using Vision.Defs.DataTypes;
-using PrireNor.PL.Entities.Util.Constant;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 {
     /// <summary>
     /// Defines the properties of a WfClassQueryForm table.
     /// </summary>	
-    [Table("BAWfClassQueryForm", TableContentType.Persistent)]
+    [Table("BAWfClassQueryForm", TableContentType.Data)]
     public abstract class WfClassQueryForm
     {
 

@@ -1,5 +1,4 @@
 using System;
-using PrireNor.PL.Entities.PrireNorObjects.PrireNorBase;
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
@@ -8,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization
     /// <summary>
     /// Localization Language Lob
     /// </summary>
-    [Table("LgLanguage", TableContentType.SYSTEM)]
+    [Table("LgLanguage", TableContentType.Metadata)]
     public abstract class LocalizationLanguage
     {
         /// <summary>

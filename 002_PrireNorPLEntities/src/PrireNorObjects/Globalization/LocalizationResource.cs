@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PrireNor.PL.Entities.PrireNorObjects.PrireNorBase;
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
@@ -9,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization
     /// <summary>
     /// Localization Resource Lob
     /// </summary>
-    [Table("LgResource", TableContentType.SYSTEM)]
+    [Table("LgResource", TableContentType.Metadata)]
     public abstract class LocalizationResource
     {
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using PrireNor.PL.Entities.PrireNorObjects.PrireNorBase;
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
@@ -8,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization
     /// <summary>
     /// Localization Resource Data
     /// </summary>
-    [Table("LgResourceData", TableContentType.SYSTEM)]
+    [Table("LgResourceData", TableContentType.Metadata)]
     public abstract class LocalizationResourceData
     {
         /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using PrireNor.PL.Entities.PrireNorObjects.PrireNorBase;
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
@@ -8,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization
     /// <summary>
     /// Localization Resource Entity Data
     /// </summary>
-    [Table("LgEntityData", TableContentType.SYSTEM)]
+    [Table("LgEntityData", TableContentType.Metadata)]
     public abstract class LocalizationResourceEntityData
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Organizations
     /// <summary>
     /// Description: The available holidays schemas
     /// </summary>
-    [Table("HolidaySchema", TableContentType.OnlyData)]
+    [Table("HolidaySchema", TableContentType.Data)]
     public abstract class HolidaySchema
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Organizations
     /// <summary>
     /// Description: Indicate the schemas that applies for each location 
     /// </summary>
-    [Table("HolidaySchemaLocation", TableContentType.OnlyData)]
+    [Table("HolidaySchemaLocation", TableContentType.Data)]
     public abstract class HolidaySchemaLocation
     {
 

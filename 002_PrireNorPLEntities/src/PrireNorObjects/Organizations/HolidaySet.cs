@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Organizations
     /// <summary>
     /// Description: The defined holiday records
     /// </summary>
-    [Table("HolidaySet", TableContentType.OnlyData)]
+    [Table("HolidaySet", TableContentType.Data)]
     public abstract class HolidaySet
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Organizations
     /// A node in the location tree of an organization, with its own working time schema, time zone
     /// and holiday schemas.
     /// </summary>
-    [Table("Location", TableContentType.OnlyData)]
+    [Table("Location", TableContentType.Data)]
     public abstract class Location
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Organizations
     /// <summary>
     /// Top-level organization row; locations and positions reference it through idOrg.
     /// </summary>
-    [Table("Org", TableContentType.OnlyData)]
+    [Table("Org", TableContentType.Data)]
     public abstract class Organization
     {
         /// <summary>

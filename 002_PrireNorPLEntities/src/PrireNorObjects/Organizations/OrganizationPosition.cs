@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Organizations
     /// A node in the position hierarchy of an organization, mapped to the OrgPosition table while
     /// the properties use plain names.
     /// </summary>
-    [Table("OrgPosition", TableContentType.OnlyData)]
+    [Table("OrgPosition", TableContentType.Data)]
     public abstract class OrganizationPosition
     {
         /// <summary>

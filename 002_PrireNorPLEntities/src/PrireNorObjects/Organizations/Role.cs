@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Organizations
     /// Role that can be assigned within the organization; the name and Guid are required, the
     /// display name and description are optional.
     /// </summary>
-    [Table("Role", TableContentType.OnlyData)]
+    [Table("Role", TableContentType.Data)]
     public abstract class Role
     {
         /// <summary>

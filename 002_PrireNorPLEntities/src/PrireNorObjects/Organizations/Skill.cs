@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Organizations
     /// Skill definition; the name and Guid are required, the display name and description are
     /// optional.
     /// </summary>
-    [Table("Skill", TableContentType.OnlyData)]
+    [Table("Skill", TableContentType.Data)]
     public abstract class Skill
     {
         /// <summary>

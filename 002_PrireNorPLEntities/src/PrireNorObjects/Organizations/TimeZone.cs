@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Organizations
     /// Time zone lookup stored in the BATimeZone table and referenced by organizations and
     /// locations.
     /// </summary>
-    [Table("BATimeZone", TableContentType.OnlyData)]
+    [Table("BATimeZone", TableContentType.Data)]
     public abstract class TimeZone
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Organizations
     /// Configurable user property shown on user forms, optionally bound to an attribute, entity or
     /// fact.
     /// </summary>
-    [Table("UserProperty", TableContentType.OnlyData)]
+    [Table("UserProperty", TableContentType.Data)]
     public abstract class UserProperty
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Organizations
 	/// Working hours of a schema, one row per week day with up to five from/to intervals, using the
 	/// same layout as WorkingTimeUserData.
 	/// </summary>
-	[Table("WorkingTimeData", TableContentType.OnlyData)]
+	[Table("WorkingTimeData", TableContentType.Data)]
 	public abstract class WorkingTimeData
 	{
         /// <summary>

@@ -2,24 +2,16 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using PrireNor.Commons.Collections;
-using PrireNor.Commons.Encryption;
-using PrireNor.Commons.Reflection;
-using PrireNor.Commons.Utilities;
 using PrireNor.PL.Entities.PrireNorObjects.Organizations;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.PL.PersistenceEngine.CacheData;
-using PrireNor.PL.PersistenceEngine.Managers;
-using PrireNor.PL.PersistenceEngine.Services;
-using PrireNor.PL.PersistenceEngine.Utils;
 using Vision.DA;
-using Vision.Defs.Utils;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Organizations
 {
 	/// <summary>
 	/// Class that represents the object WorkingTimeSchema
 	/// </summary>
-	[Table("WorkingTimeSchema", TableContentType.DataContent)]
+	[Table("WorkingTimeSchema", TableContentType.Data)]
 	public abstract class WorkingTimeSchema
 	{
 		#region ctor

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.ProcessTemplates
     /// Mapped abstract so the persistence engine supplies the concrete type; each property maps one
     /// column of the import log table.
     /// </summary>
-    [Table("BADplTemplateImportLog", TableContentType.Structure)]
+    [Table("BADplTemplateImportLog", TableContentType.Metadata)]
     public abstract class ProcessTemplateImportLog
     {
 

@@ -3,15 +3,7 @@ using System.ComponentModel;
 using System.Runtime.InteropServices;
 using System.Xml.Serialization;
 using PrireNor.Commons.Collections;
-using PrireNor.Commons.Constans;
-using PrireNor.Commons.Encryption;
-using PrireNor.Commons.Reflection;
-using PrireNor.Commons.Utilities;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.PL.PersistenceEngine.CacheData;
-using PrireNor.PL.PersistenceEngine.CacheEngine;
-using PrireNor.PL.PersistenceEngine.Services;
-using PrireNor.PL.PersistenceEngine.Utils;
 using Vision.DA;
 using PrireNor.PL.Entities.PrireNorObjects.Analysis;
 using PrireNor.PL.Entities.PrireNorObjects.Integration;
@@ -25,7 +17,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	/// <summary>
 	/// Class that represents the object Application
 	/// </summary>
-	[Table("Application",TableContentType.DataContent)]
+	[Table("Application",TableContentType.Data)]
 	public abstract class Application
 	{
 		#region ctor

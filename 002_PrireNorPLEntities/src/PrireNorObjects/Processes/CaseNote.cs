@@ -1,11 +1,6 @@
 using System;
 using System.ComponentModel;
-using PrireNor.Commons.Reflection;
-using PrireNor.Commons.Utilities;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.PL.PersistenceEngine.CacheData;
-using PrireNor.PL.PersistenceEngine.Managers;
-using PrireNor.PL.PersistenceEngine.Services;
 using Vision.DA;
 using PrireNor.PL.Entities.PrireNorObjects.Rules;
 using PrireNor.PL.Entities.PrireNorObjects.Forms;
@@ -18,7 +13,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	/// CaseNote class provides persistence for a 
 	/// CaseNote object
 	/// </summary>
-	[Table("BACaseNote",TableContentType.DataContent)]
+	[Table("BACaseNote",TableContentType.Data)]
 	public abstract class CaseNote
 	{
 		#region Member variables

@@ -1,17 +1,10 @@
 using System;
 using System.Xml.Serialization;
-using PrireNor.Commons.Reflection;
-using PrireNor.Commons.Utilities;
 using PrireNor.PL.Entities.PrireNorObjects;
 using PrireNor.PL.Entities.PrireNorObjects.Processes;
 using PrireNor.PL.Entities.PrireNorObjects.Rules;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.PL.PersistenceEngine.CacheData;
-using PrireNor.PL.PersistenceEngine.DataAccess.Queries;
-using PrireNor.PL.PersistenceEngine.Managers;
-using PrireNor.PL.PersistenceEngine.Services;
 using PrireNor.PL.PersistenceEngine.Exceptions;
-using PrireNor.PL.PersistenceEngine.DataAccess.Constants;
 using Vision.DA;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Processes
@@ -20,7 +13,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
     /// CasePath class provides persistence for a 
     /// CasePath object
     /// </summary>
-    [Table("CasePath", TableContentType.DataContent)]
+    [Table("CasePath", TableContentType.Data)]
     public abstract class CasePath
     {
 		/// <summary>

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
     /// Each category belongs to one application and may nest under a parent category; a null parent
     /// makes it a top-level category.
     /// </summary>
-    [Table("Category", TableContentType.Configurable)]
+    [Table("Category", TableContentType.Metadata)]
     public abstract class Category
     {
         [TypeColumn("Id")]

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
     /// <summary>
     /// A named diagram placed in a collaboration folder; the folder is optional.
     /// </summary>
-    [Table("BACollabDiagram", TableContentType.Configurable)]
+    [Table("BACollabDiagram", TableContentType.Metadata)]
     public abstract class CollaborationDiagram
     {
         [Column("idCollabDiagram", CanBeNull = false)]

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
     /// <summary>
     /// Folders form a tree through ParentFolder; null marks a root folder.
     /// </summary>
-    [Table("BACollabFolder", TableContentType.Configurable)]
+    [Table("BACollabFolder", TableContentType.Metadata)]
     public abstract class CollaborationFolder
     {
         [TypeColumn("Id")]

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
     /// <summary>
     /// Places one workflow on one diagram at a pixel position; both references are required.
     /// </summary>
-    [Table("BACollabProcess", TableContentType.Configurable)]
+    [Table("BACollabProcess", TableContentType.Metadata)]
     public abstract class CollaborationProcess
     {
         [Column("idCollabProcess", CanBeNull = false)]

@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes {
     /// Stored as a property bag and implemented by the persistence layer. It owns its correlation
     /// properties and message definitions through the idCorrelationKey column.
     /// </summary>
-    [TableAttribute("Bacorrelationkey", TableContentType.PropertyBag)]
+    [TableAttribute("Bacorrelationkey", TableContentType.Metadata)]
     public abstract class CorrelationKey {
         [ColumnAttribute("idCorrelationKey", CanBeNull = false), TypeColumnAttribute("Id")]
         public abstract int idCorrelationKey { get; set; }

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes {
     /// A part of a CorrelationKey, linked by idCorrelationKey. The owner attribute marks this side
     /// of the composition, opposite the key's parts list.
     /// </summary>
-    [TableAttribute("Bacorrelationproperty", TableContentType.PropertyBag)]
+    [TableAttribute("Bacorrelationproperty", TableContentType.Metadata)]
     public abstract class CorrelationProperty {
         [TypeColumnAttribute("Id"), ColumnAttribute("idCorrelationProperty", CanBeNull = false)]
         public abstract int Id { get; set; }

@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes {
     /// Links a correlation property to the MessageTaskDef that owns it, with a stored value and an
     /// optional context entity.
     /// </summary>
-    [TableAttribute("Bacorrelationpropbinding", TableContentType.PropertyBag)]
+    [TableAttribute("Bacorrelationpropbinding", TableContentType.Metadata)]
     public abstract class CorrelationPropertyBinding {
         [TypeColumnAttribute("Id"), ColumnAttribute("idCorrelationPropBinding", CanBeNull = false)]
         public abstract int Id { get; set; }

@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes {
     /// Result settings that can be owned by an application, a workflow class, or a subprocess of a
     /// workflow class. It owns its list of result columns.
     /// </summary>
-    [TableAttribute("CustomizedResult", TableContentType.PropertyBag)]
+    [TableAttribute("CustomizedResult", TableContentType.Metadata)]
     public abstract class CustomizedResult {
         [TypeColumnAttribute("Id"), ColumnAttribute("idCustomizedResult", CanBeNull = false)]
         public abstract int Id { get; set; }

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
     /// <summary>
     ///  Classify a CustomizedResultColumn 
     /// </summary>
-	[TableAttribute("CustomizedResultColumn", TableContentType.Core)]
+	[TableAttribute("CustomizedResultColumn", TableContentType.Metadata)]
 	public abstract class CustomizedResultColumn 
 	{
         /// <summary>

@@ -14,7 +14,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
     /// Structure table of message definitions; Id, Name and Guid are marked as the identity, name
     /// and guid columns.
     /// </summary>
-    [Table("Bamessagedefinition", TableContentType.Structure)]
+    [Table("Bamessagedefinition", TableContentType.Metadata)]
 	public abstract class MessageDefinition
 	{
         #region Columns Mapping

@@ -15,7 +15,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
     /// <summary>
     /// Structure table linking a message definition to the task or transition that uses it.
     /// </summary>
-    [Table("Bamessagetaskdef", TableContentType.Structure)]
+    [Table("Bamessagetaskdef", TableContentType.Metadata)]
 	public abstract class MessageTaskDef
 	{
         #region Columns Mapping

@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
     /// <summary>
     /// This class is the PL wrapper for the table Phase.
     /// </summary>
-    [Table("Phase", TableContentType.Structure)]
+    [Table("Phase", TableContentType.Metadata)]
     public abstract class Milestone
     {
         #region Columns Mapping

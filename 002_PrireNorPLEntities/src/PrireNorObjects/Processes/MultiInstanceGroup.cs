@@ -10,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
     /// <summary>
     /// This class is the PL wrapper for the table BAMultiInstanceGroup.
     /// </summary>
-    [Table("BAMultiInstanceGroup", TableContentType.Structure)]
+    [Table("BAMultiInstanceGroup", TableContentType.Metadata)]
     public abstract class MultiInstanceGroup			
     {
         #region Columns Mapping

@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
     /// <summary>
     /// Class that represents a multi instance property
     /// </summary>
-    [TableAttribute("BAMultiInstanceProperty")]
+    [TableAttribute("BAMultiInstanceProperty", TableContentType.Undefined)]
     public abstract class MultiInstanceProperty
     {
         /// <summary>
@@ -46,7 +46,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
         /// <summary>
         /// Determinates what collection is used to order
         /// </summary>
-        [ReferenceRelationUsed]
+        [ReferenceRelationUsed(true)]
         [Column("orderByAttrib")]
         public abstract PrireNor.PL.Entities.PrireNorObjects.Entities.Attribute OrderByAttrib { get; set; }
  
@@ -87,13 +87,13 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
         /// <summary>
         /// Represents a multi instance group each one is particular
         /// </summary>
-        [CompositionMultipleRelationParts(groupPartIdColumn: "idMultiInstanceProperty")]
+        [CompositionMultipleRelationParts(true, "idMultiInstanceProperty")]
         public abstract List<MultiInstanceGroup> MultiInstanceGroupList { get; set; }
 
         /// <summary>
         /// Represents the owner for this relation (owner)
         /// </summary>
-        [CompositionSingleRelationOwner(allowSetAnotherOwner:true,selfTableIdColumnName:"idMultiInstanceProperty")]
+        [CompositionSingleRelationOwner(true, "idMultiInstanceProperty")]
         public abstract Task TaskOwner { get; set; }
 
     }

@@ -4,17 +4,15 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	using System.IO;
 	using PrireNor.PL.PersistenceEngine;
 	using PrireNor.PL.PersistenceEngine.Attributes;
-	using PrireNor.PL.PersistenceEngine.Query;
 	using PrireNor.PL.Entities.PrireNorObjects.Rules;
 	using PrireNor.PL.Entities.Validations;
 	using PrireNor.PL.Entities.Validations.Advise;
-	using PrireNor.PL.Entities.PrireNorServices.Interfaces;
 	using PrireNor.PL.Entities.Interfaces;
 
 	/// <summary>
 	/// Class representing a ErrorCode.
 	/// </summary>
-	[Table("BAErrorCode", TableContentType.MetaData)]
+	[Table("BAErrorCode", TableContentType.Metadata)]
 	public abstract class ErrorCode
 	{
 		/// <summary>
@@ -64,17 +62,15 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	using System.IO;
 	using PrireNor.PL.PersistenceEngine;
 	using PrireNor.PL.PersistenceEngine.Attributes;
-	using PrireNor.PL.PersistenceEngine.Query;
 	using PrireNor.PL.Entities.PrireNorObjects.Rules;
 	using PrireNor.PL.Entities.Validations;
 	using PrireNor.PL.Entities.Validations.Advise;
-	using PrireNor.PL.Entities.PrireNorServices.Interfaces;
 	using PrireNor.PL.Entities.Interfaces;
 
 	/// <summary>
 	/// Class representing a ExceptionTransition.
 	/// </summary>
-	[Table("ExceptionTransition", TableContentType.MetaData)]
+	[Table("ExceptionTransition", TableContentType.Metadata)]
 	public abstract class ExceptionTransition
 	{
 		/// <summary>
@@ -151,17 +147,15 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	using System.IO;
 	using PrireNor.PL.PersistenceEngine;
 	using PrireNor.PL.PersistenceEngine.Attributes;
-	using PrireNor.PL.PersistenceEngine.Query;
 	using PrireNor.PL.Entities.PrireNorObjects.Rules;
 	using PrireNor.PL.Entities.Validations;
 	using PrireNor.PL.Entities.Validations.Advise;
-	using PrireNor.PL.Entities.PrireNorServices.Interfaces;
 	using PrireNor.PL.Entities.Interfaces;
 
 	/// <summary>
 	/// Class representing a ExtendedAttributeValue.
 	/// </summary>
-	[Table("BAExtAttValue", TableContentType.MetaData)]
+	[Table("BAExtAttValue", TableContentType.Metadata)]
 	public abstract class ExtendedAttributeValue
 	{
 		/// <summary>
@@ -226,17 +220,15 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	using System.IO;
 	using PrireNor.PL.PersistenceEngine;
 	using PrireNor.PL.PersistenceEngine.Attributes;
-	using PrireNor.PL.PersistenceEngine.Query;
 	using PrireNor.PL.Entities.PrireNorObjects.Rules;
 	using PrireNor.PL.Entities.Validations;
 	using PrireNor.PL.Entities.Validations.Advise;
-	using PrireNor.PL.Entities.PrireNorServices.Interfaces;
 	using PrireNor.PL.Entities.Interfaces;
 
 	/// <summary>
 	/// Class representing a Lane.
 	/// </summary>
-	[Table("FunctionalArea", TableContentType.MetaData)]
+	[Table("FunctionalArea", TableContentType.Metadata)]
 	public abstract class Lane
 	{
 		/// <summary>
@@ -299,17 +291,15 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	using System.IO;
 	using PrireNor.PL.PersistenceEngine;
 	using PrireNor.PL.PersistenceEngine.Attributes;
-	using PrireNor.PL.PersistenceEngine.Query;
 	using PrireNor.PL.Entities.PrireNorObjects.Rules;
 	using PrireNor.PL.Entities.Validations;
 	using PrireNor.PL.Entities.Validations.Advise;
-	using PrireNor.PL.Entities.PrireNorServices.Interfaces;
 	using PrireNor.PL.Entities.Interfaces;
 
 	/// <summary>
 	/// Class representing a LanePosition.
 	/// </summary>
-	[Table("FunctionalAreaPosition", TableContentType.MetaData)]
+	[Table("FunctionalAreaPosition", TableContentType.Metadata)]
 	public abstract class LanePosition
 	{
 		/// <summary>

@@ -11,7 +11,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
     /// In order to do this you can use another partial class cs's file versus manual code.
     /// Templates and INamingConvetion allow to change names's rule versus file phisical structure.
     /// </summary>
-    [TableAttribute("TaskEvent", TableContentType.Persistent)]
+    [TableAttribute("TaskEvent", TableContentType.Data)]
     public abstract class TaskEvent
     {
         #region Properties

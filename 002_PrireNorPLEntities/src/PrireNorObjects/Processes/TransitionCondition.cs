@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	/// Represents the TransitionCondition entity
 	/// <para>Only to be used as a base class for inheritance purpose.</para>
 	/// </summary>
-	[Table("TransitionCondition", TableContentType.Table)]
+	[Table("TransitionCondition", TableContentType.Metadata)]
 	public abstract class TransitionCondition  
 	{		
 		

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	/// Represents the TransitionPoint entity
 	/// <para>Only to be used as a base class for inheritance purpose.</para>       
 	/// </summary>
-	[Table("TransitionDiagram", TableContentType.Table)]
+	[Table("TransitionDiagram", TableContentType.Metadata)]
 	public abstract class TransitionPoint  
 	{		
 		

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
     /// Represents the WorkFlowDefinition entity
     /// <para>Only to be used as a base class for inheritance purpose.</para>       
     /// </summary>
-    [Table("WorkFlowDefinition", TableContentType.Table)]
+    [Table("WorkFlowDefinition", TableContentType.Metadata)]
     public abstract class WorkFlowDefinition
     {
         /// <summary>

@@ -15,7 +15,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	/// Represents the Workflow entity
 	/// <para>Only to be used as a base class for inheritance purpose.</para> 
 	/// </summary>
-	[Table("Workflow", TableContentType.Table)]
+	[Table("Workflow", TableContentType.Metadata)]
 	public abstract class Workflow  
 	{		
 		#region Own attributes

@@ -12,7 +12,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	/// Represents the WorkflowClass entity
 	/// <para>Only to be used as a base class for inheritance purpose.</para>  
 	/// </summary>
-	[Table("WfClass", TableContentType.Table)]
+	[Table("WfClass", TableContentType.Metadata)]
 	public abstract class WorkflowClass  
 	{		
 		#region Table atributes

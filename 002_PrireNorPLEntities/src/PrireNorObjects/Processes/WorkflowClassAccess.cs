@@ -10,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	/// Represents the wfClassAccess entity
 	/// <para>Only to be used as a base class for inheritance purpose.</para>     
 	/// </summary>
-	[Table("wfClassAccess", TableContentType.Table)]
+	[Table("wfClassAccess", TableContentType.Metadata)]
 	public abstract class WorkflowClassAccess  
 	{		
 

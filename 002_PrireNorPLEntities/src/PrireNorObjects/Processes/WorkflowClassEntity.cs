@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	/// Represents the WorkflowClassEntity entity
 	/// <para>Only to be used as a base class for inheritance purpose.</para>       
 	/// </summary>
-	[Table("BAWfClass_Entity", TableContentType.Table)]
+	[Table("BAWfClass_Entity", TableContentType.Metadata)]
 	public abstract class WorkflowClassEntity  
 	{		
 		#region Table attributes		

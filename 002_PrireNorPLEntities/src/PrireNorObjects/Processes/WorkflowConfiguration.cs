@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes
 	/// Represents the WorkflowConfiguration entity
 	/// <para>Only to be used as a base class for inheritance purpose.</para> 
 	/// </summary>
-	[Table("WfConfig", TableContentType.Table)]
+	[Table("WfConfig", TableContentType.Metadata)]
 	public abstract class WorkflowConfiguration  
 	{		
 		/// <summary>

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules
     /// Rule assembly metadata; Id, Name and Guid are flagged through TypeColumn so generic lookups
     /// can find them.
     /// </summary>
-    [Table("Assembly", TableContentType.Structure)]
+    [Table("Assembly", TableContentType.Metadata)]
     public abstract class Assembly
     {
         #region Attributes

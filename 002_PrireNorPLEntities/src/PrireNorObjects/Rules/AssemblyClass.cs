@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules
     /// <summary>
     /// A class inside a rule assembly; it must belong to an assembly and carry a class type.
     /// </summary>
-    [Table("AssemblyClass", TableContentType.Structure)]
+    [Table("AssemblyClass", TableContentType.Metadata)]
     public abstract class AssemblyClass
     {
         #region Attributes

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules
     /// <summary>
     /// Component library metadata; unlike AssemblyClass the assembly link is optional.
     /// </summary>
-    [Table("ComponentLibrary", TableContentType.Structure)]
+    [Table("ComponentLibrary", TableContentType.Metadata)]
     public abstract class ComponentLibrary
     {
         #region Atributos

@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules
     /// <summary>
     /// A decision table owned by a policy item; its rule codes are owned parts.
     /// </summary>
-    [Table("BADecisionTable", TableContentType.Structure)]
+    [Table("BADecisionTable", TableContentType.Metadata)]
     public abstract class DecisionTable
     {
         #region Attributes

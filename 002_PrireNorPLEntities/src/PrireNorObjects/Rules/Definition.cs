@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules
     /// A vocabulary definition; it belongs to one vocabulary and may also be owned by a context or
     /// an owning vocabulary.
     /// </summary>
-    [Table("BADefinition", TableContentType.Structure)]
+    [Table("BADefinition", TableContentType.Metadata)]
     public abstract class Definition
     {
         #region Attributes

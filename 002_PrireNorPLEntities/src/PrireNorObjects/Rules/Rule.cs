@@ -15,7 +15,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules
 	/// Entity representation of a rule
     /// Changes in this class WILL BE LOST.
 	/// </summary>
-	[Table("BizRule", TableContentType.Static)]
+	[Table("BizRule", TableContentType.Metadata)]
 	public abstract class Rule
 	{
 		/// <summary>

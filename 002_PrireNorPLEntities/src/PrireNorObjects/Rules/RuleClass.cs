@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules
 	/// <summary>
 	///  !Automatically generated code | Changes will be lost
 	/// </summary>
-	[Table("RuleClass", TableContentType.Structure)]
+	[Table("RuleClass", TableContentType.Metadata)]
 	public abstract class RuleClass
 	{
 	    /// <summary>

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules
 	/// <summary>
 	///  !Automatically generated code | Changes will be lost
 	/// </summary>
-	[Table("RuleFamily", TableContentType.Structure)]
+	[Table("RuleFamily", TableContentType.Metadata)]
 	public abstract class RuleFamily
 	{
 	    /// <summary>

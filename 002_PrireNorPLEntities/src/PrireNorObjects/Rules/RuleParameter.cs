@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules
 	/// <summary>
 	///  !Automatically generated code | Changes will be lost
 	/// </summary>
-	[Table("RuleParam", TableContentType.Structure)]
+	[Table("RuleParam", TableContentType.Metadata)]
 	public abstract class RuleParameter
 	{
 	    /// <summary>

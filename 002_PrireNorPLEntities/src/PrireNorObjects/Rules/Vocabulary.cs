@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules
 	/// <summary>
 	///  !Automatically generated code | Changes will be lost
 	/// </summary>
-	[Table("BAVocabulary", TableContentType.Structure)]
+	[Table("BAVocabulary", TableContentType.Metadata)]
 	public abstract class Vocabulary
 	{
 	    /// <summary>

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules
 	/// <summary>
 	///  !Automatically generated code | Changes will be lost
 	/// </summary>
-	[Table("BAVContext", TableContentType.Structure)]
+	[Table("BAVContext", TableContentType.Metadata)]
 	public abstract class VocabularyContext
 	{
 	    /// <summary>

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules
 	/// <summary>
 	///  !Automatically generated code | Changes will be lost
 	/// </summary>
-	[Table("WfManagerRule", TableContentType.Structure)]
+	[Table("WfManagerRule", TableContentType.Metadata)]
 	public abstract class WorkflowManagerRule
 	{
 	    /// <summary>

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling
 	/// <summary>
 	///  !Automatically generated code | Changes will be lost
 	/// </summary>
-	[Table("CustomJob", TableContentType.Structure)]
+	[Table("CustomJob", TableContentType.Metadata)]
 	public abstract class CustomJob
 	{
 	    /// <summary>

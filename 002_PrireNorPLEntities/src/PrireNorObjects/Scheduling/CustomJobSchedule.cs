@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling
     /// <summary>
     /// CustomJobSchedule:
     /// </summary>
-    [Table("CustomJobSchedule", TableContentType.MetaData)]
+    [Table("CustomJobSchedule", TableContentType.Metadata)]
     public abstract class CustomJobSchedule
     {
         //Persistent properties

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling
     /// <summary>
     /// CustomJobStep:
     /// </summary>
-    [Table("CustomJobStep", TableContentType.MetaData)]
+    [Table("CustomJobStep", TableContentType.Metadata)]
     public abstract class CustomJobStep
     {
         //Persistent properties

@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling
     /// Recurrence settings for one scheduled object. The object is identified by the pair ObjectId
     /// and ObjectType.
     /// </summary>
-    [Table("BASchedule", TableContentType.Normal)]
+    [Table("BASchedule", TableContentType.Data)]
     public abstract class Schedule
     {
         [Column("idSchedule", CanBeNull = false)]

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling
     /// A job with one optional range reference per weekday. Nothing here requires a weekday to be
     /// set.
     /// </summary>
-    [Table("WfeScheduledJobs", TableContentType.Normal)]
+    [Table("WfeScheduledJobs", TableContentType.Data)]
     public abstract class ScheduledJob
     {
         [Column("idWfeScheduledJobs", CanBeNull = false)]

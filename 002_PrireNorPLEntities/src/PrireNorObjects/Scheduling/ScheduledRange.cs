@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling
     /// <summary>
     /// A named set of time ranges, referred to by the weekday columns of ScheduledJob.
     /// </summary>
-    [Table("WfeScheduledRange", TableContentType.Normal)]
+    [Table("WfeScheduledRange", TableContentType.Data)]
     public abstract class ScheduledRange
     {
         [Column("idWfeScheduledRange", CanBeNull = false)]

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling
     /// <summary>
     /// One time window belonging to a ScheduledRange.
     /// </summary>
-    [Table("WfeScheduledTimeRange", TableContentType.Normal)]
+    [Table("WfeScheduledTimeRange", TableContentType.Data)]
     public abstract class ScheduledTimeRange
     {
         [Column("idWfeScheduledTimeRange", CanBeNull = false)]

@@ -10,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scopes
     /// Mapped to BAScopeDef as a non-data table, keyed by Id and identified by Name and Guid
     /// through TypeColumn markers.
     /// </summary>
-    [Table("BAScopeDef",TableContentType.NonDataTable)]
+    [Table("BAScopeDef",TableContentType.Metadata)]
     public abstract class ScopeDefinition 
     {
 

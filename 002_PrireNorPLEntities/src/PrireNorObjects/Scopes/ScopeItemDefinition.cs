@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scopes
     /// Mapped to BAScopeItemDef as a non-data table; each item belongs to one ScopeDefinition
     /// through idScopeDef.
     /// </summary>
-    [Table("BAScopeItemDef",TableContentType.NonDataTable)]
+    [Table("BAScopeItemDef",TableContentType.Metadata)]
     public abstract class ScopeItemDefinition 
     {
 

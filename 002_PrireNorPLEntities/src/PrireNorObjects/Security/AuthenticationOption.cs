@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security
     /// Mapped to AuthOption; one configurable option, typed by optionType, optionally offering
     /// choices in comboOptions.
     /// </summary>
-    [Table("AuthOption",TableContentType.NonDataTable)]
+    [Table("AuthOption",TableContentType.Metadata)]
     public abstract class AuthenticationOption 
     {
 

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security
     /// Mapped to LDAPConf as a non-data table; it stores key and value pairs grouped by
     /// ldapConfType.
     /// </summary>
-    [Table("LDAPConf", TableContentType.NonDataTable)]
+    [Table("LDAPConf", TableContentType.Metadata)]
     public  abstract class LDAPConfiguration
     {
         [Column("idLDAPConf", CanBeNull = false)]

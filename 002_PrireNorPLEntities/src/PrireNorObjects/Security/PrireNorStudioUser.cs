@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security
     /// Mapped to BasUser; userName is the Name identifier, and fullName and domain are also
     /// required.
     /// </summary>
-    [Table("BasUser",TableContentType.NonDataTable)]
+    [Table("BasUser",TableContentType.Metadata)]
     public abstract class PrireNorStudioUser 
     {
 

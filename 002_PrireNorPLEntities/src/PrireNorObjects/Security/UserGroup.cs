@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security
     /// <summary>
     /// Class that represents the PrireNor Object UserGroup
     /// </summary>
-    [TableAttribute("BAUserGroup", TableContentType.Metaobject)]
+    [TableAttribute("BAUserGroup", TableContentType.Metadata)]
     public abstract class UserGroup
     {
         /// <summary>

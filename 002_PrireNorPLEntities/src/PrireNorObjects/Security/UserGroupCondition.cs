@@ -1,11 +1,8 @@
 using System;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.Commons.Utilities;
-using PrireNor.PL.Entities.Validations.AdviseErrors;
 
 using PrireNor.PL.Entities.PrireNorObjects;
-using PrireNor.PL.Entities.PrireNorObjects.Attributes;
 //AddedUsingFlag=
 // defining the namespace.
 namespace PrireNor.PL.Entities.PrireNorObjects.Security
@@ -14,7 +11,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security
 	/// Condition row of a user-group filter; the filter that owns it decides whether matching users
 	/// are included or excluded.
 	/// </summary>
-	[Table( "BAUserGroupCondition", ConstantStorageTable.PrireNor)]
+	[Table( "BAUserGroupCondition", TableContentType.Undefined)]
 	public abstract class UserGroupCondition
 	{
         //AddedConstructorCodeFlag=

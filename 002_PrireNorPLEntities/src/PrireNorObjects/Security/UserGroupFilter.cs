@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.Commons.Utilities;
-using PrireNor.PL.Entities.Validations.AdviseErrors;
 
 using PrireNor.PL.Entities.PrireNorObjects;
-using PrireNor.PL.Entities.PrireNorObjects.Attributes;
 //AddedUsingFlag=
 // defining the namespace.
 namespace PrireNor.PL.Entities.PrireNorObjects.Security
@@ -15,7 +12,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security
 	/// Filter of a user group; userGroupFilterInclude says whether users matching its conditions
 	/// are added to the group or kept out of it.
 	/// </summary>
-	[Table( "BAUserGroupFilter", ConstantStorageTable.PrireNor)]
+	[Table( "BAUserGroupFilter", TableContentType.Undefined)]
 	public abstract class UserGroupFilter
 	{
         //AddedConstructorCodeFlag=

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.Commons.Utilities;
-using PrireNor.PL.Entities.Validations.AdviseErrors;
 
 using PrireNor.PL.Entities.PrireNorObjects;
-using PrireNor.PL.Entities.PrireNorObjects.Attributes;
 //AddedUsingFlag=
 // defining the namespace.
 namespace PrireNor.PL.Entities.PrireNorObjects.Settings
@@ -14,7 +11,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Settings
 	/// <summary>
 	/// Business setting with a default value; BusinessParameterValueList holds its stored values.
 	/// </summary>
-	[Table( "BABusinessParam", ConstantStorageTable.PrireNor)]
+	[Table( "BABusinessParam", TableContentType.Undefined)]
 	public abstract class BusinessParameter
 	{
         //AddedConstructorCodeFlag=

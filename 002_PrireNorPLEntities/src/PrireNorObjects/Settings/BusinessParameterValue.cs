@@ -1,11 +1,8 @@
 using System;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.Commons.Utilities;
-using PrireNor.PL.Entities.Validations.AdviseErrors;
 
 using PrireNor.PL.Entities.PrireNorObjects;
-using PrireNor.PL.Entities.PrireNorObjects.Attributes;
 //AddedUsingFlag=
 // defining the namespace.
 namespace PrireNor.PL.Entities.PrireNorObjects.Settings
@@ -13,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Settings
 	/// <summary>
 	/// One stored value of a business parameter, owned by that parameter.
 	/// </summary>
-	[Table( "BABusinessParamValue", ConstantStorageTable.PrireNor)]
+	[Table( "BABusinessParamValue", TableContentType.Undefined)]
 	public abstract class BusinessParameterValue
 	{
         //AddedConstructorCodeFlag=

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.Commons.Utilities;
-using PrireNor.PL.Entities.Validations.AdviseErrors;
 
 using PrireNor.PL.Entities.PrireNorObjects;
-using PrireNor.PL.Entities.PrireNorObjects.Attributes;
 //AddedUsingFlag=
 // defining the namespace.
 namespace PrireNor.PL.Entities.PrireNorObjects.Settings
@@ -15,7 +12,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Settings
 	/// Environment setting with a default value and per-environment values in
 	/// EnvironmentParameterValueList.
 	/// </summary>
-	[Table( "BAEnvParameter", ConstantStorageTable.PrireNor)]
+	[Table( "BAEnvParameter", TableContentType.Undefined)]
 	public abstract class EnvironmentParameter
 	{
         //AddedConstructorCodeFlag=

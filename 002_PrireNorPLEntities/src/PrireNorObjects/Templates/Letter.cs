@@ -1,11 +1,8 @@
 using System;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.Commons.Utilities;
-using PrireNor.PL.Entities.Validations.AdviseErrors;
 
 using PrireNor.PL.Entities.PrireNorObjects;
-using PrireNor.PL.Entities.PrireNorObjects.Attributes;
 //AddedUsingFlag=
 // defining the namespace.
 namespace PrireNor.PL.Entities.PrireNorObjects.Templates
@@ -13,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Templates
 	/// <summary>
 	/// Letter template with its file content and optional context entity.
 	/// </summary>
-	[Table( "BizLetter", ConstantStorageTable.PrireNor)]
+	[Table( "BizLetter", TableContentType.Undefined)]
 	public abstract class Letter
 	{
         //AddedConstructorCodeFlag=

@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.Commons.Utilities;
-using PrireNor.PL.Entities.Validations.AdviseErrors;
 
 using PrireNor.PL.Entities.PrireNorObjects;
-using PrireNor.PL.Entities.PrireNorObjects.Attributes;
 //AddedUsingFlag=
 // defining the namespace.
 namespace PrireNor.PL.Entities.PrireNorObjects.Templates
@@ -14,7 +11,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Templates
 	/// <summary>
 	/// Named binding of a workflow, located by a required XPath expression.
 	/// </summary>
-	[Table( "BizLetterBinding", ConstantStorageTable.PrireNor)]
+	[Table( "BizLetterBinding", TableContentType.Undefined)]
 	public abstract class LetterBinding
 	{
         //AddedConstructorCodeFlag=

@@ -1,11 +1,8 @@
 using System;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.Commons.Utilities;
-using PrireNor.PL.Entities.Validations.AdviseErrors;
 
 using PrireNor.PL.Entities.PrireNorObjects;
-using PrireNor.PL.Entities.PrireNorObjects.Attributes;
 //AddedUsingFlag=
 // defining the namespace.
 namespace PrireNor.PL.Entities.PrireNorObjects.Templates
@@ -13,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Templates
 	/// <summary>
 	/// Condition linking a letter to a binding, optionally guarded by a rule.
 	/// </summary>
-	[Table( "BizLetterCondition", ConstantStorageTable.PrireNor)]
+	[Table( "BizLetterCondition", TableContentType.Undefined)]
 	public abstract class LetterCondition
 	{
         //AddedConstructorCodeFlag=

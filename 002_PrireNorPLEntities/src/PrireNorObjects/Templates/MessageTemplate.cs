@@ -1,14 +1,12 @@
 using System;
-using Vision.DA.Persistence;
 using PrireNor.PL.PersistenceEngine.Attributes;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
-using PrireNor.PL.Entities.PrireNorObjects.Messages;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Templates {
 	/// <summary>
 	/// Message Template Definition.
 	/// </summary>
-	[Table("MessageTemplate", TableContentType.Entity)]
+	[Table("MessageTemplate", TableContentType.Metadata)]
 	public abstract class MessageTemplate{
 
 	#region Attributes

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Vision.DA.Persistence;
 using PrireNor.PL.PersistenceEngine.Attributes;
 using PrireNor.PL.Entities.PrireNorObjects.Processes;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
@@ -10,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Templates
 	/// <summary>
 	/// Message Template Binding Definition.
 	/// </summary>
-	[Table("MessageTemplateBinding", TableContentType.Entity)]
+	[Table("MessageTemplateBinding", TableContentType.Metadata)]
 	public abstract class MessageTemplateBinding{
 
 	#region Attributes

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Templates {
 	/// <summary>
 	/// Message Template Condition Definition.
 	/// </summary>
-	[Table("MessageTemplateCondition", TableContentType.Entity)]
+	[Table("MessageTemplateCondition", TableContentType.Metadata)]
 	public abstract class MessageTemplateCondition {
 		#region Attributes
 

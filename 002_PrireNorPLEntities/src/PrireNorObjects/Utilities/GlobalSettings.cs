@@ -3,7 +3,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Utilities
     /// <summary>
     /// GlobalSettings persistence class
     /// </summary>
-    [PL.PersistenceEngine.Attributes.Table("GlobalSettings", PL.PersistenceEngine.Attributes.TableContentType.Session)]
+    [PL.PersistenceEngine.Attributes.Table("GlobalSettings", PL.PersistenceEngine.Attributes.TableContentType.Data)]
     public abstract class GlobalSettings
     {
         /// <summary>

@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Utilities
     /// <summary>
     /// Sequence persistence class
     /// </summary>
-    [PL.PersistenceEngine.Attributes.Table("BizSequence", PL.PersistenceEngine.Attributes.TableContentType.Session)]
+    [PL.PersistenceEngine.Attributes.Table("BizSequence", PL.PersistenceEngine.Attributes.TableContentType.Data)]
     public abstract class Sequence
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.WorkPortal
 	/// <summary>
 	/// This is the implementation of the entity FileTheme (BAWPFileTheme, ).
 	/// </summary>
-    [Table("BAWPFileTheme", TableContentType.Model)]
+    [Table("BAWPFileTheme", TableContentType.Metadata)]
     public abstract class FileTheme
     {
         #region Calculated properties

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.WorkPortal
 	/// <summary>
 	/// This is the implementation of the entity Theme (BAWPTheme, ).
 	/// </summary>
-    [Table("BAWPTheme", TableContentType.Model)]
+    [Table("BAWPTheme", TableContentType.Metadata)]
     public abstract class Theme
     {	
 		#region Calculated properties

@@ -448,27 +448,26 @@ namespace PrireNor.PL.Entities.Util.Mapping
 			{
 				case EDataType.Boolean:
 					return preffix + "boolean";
-				case EDataType.Integer:
+				case EDataType.Int:
 				// Float is mapped to integer here, while GetEntityAttribDataType maps Float to
 				// FloatAttribute.
 				case EDataType.Float:
-				case EDataType.Long:
-				case EDataType.Counter:
+				case EDataType.BigInt:
+				case EDataType.SmallInt:
 					return preffix + "integer";
 				case EDataType.Decimal:
-				case EDataType.Percentage:
-				case EDataType.Currency:
-				case EDataType.Double:
+				case EDataType.Numeric:
+				case EDataType.Money:
+				case EDataType.Real:
                     return preffix + "decimal";
 				case EDataType.DateTime:
-				case EDataType.Date:
+				case EDataType.SmallDateTime:
 					return preffix + "dateTime";
 				case EDataType.Text:
-				case EDataType.LongText:
-				case EDataType.HtmlText:
-				case EDataType.Memo:
-				case EDataType.File:
-				// Any type not listed, including SmallText and Structured, becomes string.
+				case EDataType.NText:
+				case EDataType.NVarChar:
+				case EDataType.Image:
+				// Any type not listed, including VarChar and VarBinary, becomes string.
 				default:
 					return preffix + "string";
 			}
@@ -513,24 +512,23 @@ namespace PrireNor.PL.Entities.Util.Mapping
 		{
 			switch (dataType)
 			{
-				case EDataType.Date:
+				case EDataType.SmallDateTime:
 				case EDataType.DateTime:
 					return EntityDataType.DateAttribute;
-				case EDataType.File:
-				case EDataType.Memo:
+				case EDataType.Image:
 				case EDataType.Text:
 					return EntityDataType.StringAttribute;
 				case EDataType.Boolean:
 					return EntityDataType.BoolAttribute;
 				case EDataType.Decimal:
-				case EDataType.Double:
+				case EDataType.Real:
 				case EDataType.Float:
 					return EntityDataType.FloatAttribute;
-				case EDataType.Counter:
-				case EDataType.Integer:
-				case EDataType.Long:
-                case EDataType.SmallText:
-                case EDataType.Percentage:										
+				case EDataType.SmallInt:
+				case EDataType.Int:
+				case EDataType.BigInt:
+                case EDataType.VarChar:
+                case EDataType.Numeric:										
                     // Integer-like values are rendered as letters or uploads depending on
                     // RenderType. The one-argument overload passes RenderType.None, so it always
                     // gives NumberAttribute for these.
@@ -540,9 +538,9 @@ namespace PrireNor.PL.Entities.Util.Mapping
                         return EntityDataType.FileAttribute;
                     else
                         return EntityDataType.NumberAttribute;
-                case EDataType.Currency:
+                case EDataType.Money:
 					return EntityDataType.CurrencyAttribute;
-                case EDataType.Structured:
+                case EDataType.VarBinary:
                     return EntityDataType.FileAttribute;
 				default:
 					return EntityDataType.Attribute;
@@ -570,37 +568,36 @@ namespace PrireNor.PL.Entities.Util.Mapping
 
 		/// <summary>
 		/// This must match GetEntityAttribDataType case by case so the icon agrees with the
-		/// attribute type. The exception is Structured, which falls to the generic icon here.
+		/// attribute type. The exception is VarBinary, which falls to the generic icon here.
 		/// </summary>
 		private static string GetScopeAttributeImageName( EDataType dataType, RenderType RenderType )
 		{
 			switch (dataType)
 			{
-				case EDataType.Date:
+				case EDataType.SmallDateTime:
 				case EDataType.DateTime:
 					return IMAGE_AttributeDate;
-				case EDataType.File:
-				case EDataType.Memo:
+				case EDataType.Image:
 				case EDataType.Text:
 					return IMAGE_AttributeString;
 				case EDataType.Boolean:
 					return IMAGE_AttributeBoolean;
 				case EDataType.Decimal:
-				case EDataType.Double:
+				case EDataType.Real:
 				case EDataType.Float:
 					return IMAGE_AttributeFloat;
-				case EDataType.Counter:
-				case EDataType.Integer:
-				case EDataType.Long:
-                case EDataType.SmallText:
-                case EDataType.Percentage:
+				case EDataType.SmallInt:
+				case EDataType.Int:
+				case EDataType.BigInt:
+                case EDataType.VarChar:
+                case EDataType.Numeric:
                     if (RenderType == RenderType.Letter)
                         return IMAGE_AttributeLetter;
                     else if (RenderType == RenderType.Upload)
                         return IMAGE_AttributeAttachment;
                     else
                         return IMAGE_AttributeNumber;
-				case EDataType.Currency:
+				case EDataType.Money:
 					return IMAGE_AttributeCurrency;
 				default:
 					return IMAGE_Attribute;

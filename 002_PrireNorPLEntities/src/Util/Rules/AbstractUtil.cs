@@ -5,9 +5,7 @@ using System.Web;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.DecisionTableItem;
 using PrireNor.PL.Entities.Validations.Advise;
-using PrirenorCommon.Utilities;
 using Vision.Defs;
-using Vision.Util.String;
 using Definition = PrireNor.PL.Entities.PrireNorObjects.Rules.Definition;
 
 namespace PrireNor.PL.Entities.Util.Rules

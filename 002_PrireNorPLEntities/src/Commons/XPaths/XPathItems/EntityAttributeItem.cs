@@ -15,7 +15,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathItems
         /// The attribute reference is loaded lazily by the persistence layer.
         /// </summary>
         [ReferenceRelationUsed(true),]
-        [ReferencingMethod(ReferencingMethodType.Lazy)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Attribute Attribute
         {
             get { return _attribute; }

@@ -18,7 +18,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathItems
         /// Unlike the filter context references, this reference is marked as a used relation.
         /// </summary>
         [ReferenceRelationUsed(true)]
-        [ReferencingMethod(ReferencingMethodType.Direct)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Entity RelatedEntity
         {
             get { return _relatedEntity; }

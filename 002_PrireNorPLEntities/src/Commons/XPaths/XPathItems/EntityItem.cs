@@ -8,12 +8,12 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathItems
     /// Path step for an entity. The entity can be replaced after construction, but the position
     /// cannot.
     /// </summary>
-    public class EntityItem : ISOASimpleXPathItem
+    public class EntityItem : ISOASimpleXPathItem, ISimpleXPathWithScopeItem, ISOASimpleXPathWithScopesItem
     {
         private Entity _entity;
         private int _position;
 
-        [ReferencingMethod(ReferencingMethodType.Indirect)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(true)]
         public Entity Entity
         {

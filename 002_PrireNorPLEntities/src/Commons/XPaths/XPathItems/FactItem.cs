@@ -12,7 +12,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathItems
         private int _position;
 
         [ReferenceRelationUsed(true),]
-        [ReferencingMethod(ReferencingMethodType.Lazy)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Fact Fact
         {
             get { return _fact; }

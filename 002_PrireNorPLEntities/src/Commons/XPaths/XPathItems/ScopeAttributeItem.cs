@@ -27,7 +27,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathItems
         /// <summary>
         /// Gets or sets the scope attribute defintion
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.Complete)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(true)]
         public ScopeItemDefinition ScopeAttribute
         {

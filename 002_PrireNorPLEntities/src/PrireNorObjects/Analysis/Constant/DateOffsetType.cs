@@ -13,7 +13,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Constant
     /// here, since the constructor is private, so reference comparison against these fields holds.
     /// </summary>
     [Table("GrDate_Offset_Type"
-        , TableContentType.AllOrNone)]
+        , TableContentType.Constant)]
     public class DateOffsetType
     {
         //Predefined date offset type constants
@@ -152,7 +152,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Constant
     /// DateOffsetType with ids 1 to 5.
     /// </summary>
     [Table("GrReportSet"
-        , TableContentType.AllOrNone)]
+        , TableContentType.Constant)]
     public class ReportSet
     {
         //Predefined report set constants

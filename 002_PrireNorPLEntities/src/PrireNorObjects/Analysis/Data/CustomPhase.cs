@@ -14,7 +14,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Data
     /// end task must be set before saving.
     /// </summary>
     [Table("GrCustomPhase"
-       , TableContentType.Dynamic)]
+       , TableContentType.Data)]
     public abstract class CustomPhase
     {
         /// <summary>
@@ -47,7 +47,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Data
     /// One occurrence of a custom phase within a single case, bounded by dateFrom and dateTo.
     /// </summary>
     [Table("GrPhaseInstance"
-        , TableContentType.Dynamic)]
+        , TableContentType.Data)]
     public abstract class PhaseInstance
     {
         [Column("idPhaseInstance", CanBeNull = false)]

@@ -10,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Data
     /// Clase que define las dimensiones que tiene modeladas un usuario
     /// </summary>
     [Table("GrUserDimension"
-        , TableContentType.Dynamic)]
+        , TableContentType.Data)]
     public abstract class UserDimension
     {
         //---------------------------------------------------------------

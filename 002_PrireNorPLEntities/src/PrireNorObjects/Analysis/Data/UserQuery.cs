@@ -12,7 +12,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Data
     /// Clase que define las consultas hechas por los usuarios del sistema
     /// </summary>
     [Table("GrUserQuery"
-        , TableContentType.Dynamic)]
+        , TableContentType.Data)]
     public abstract class UserQuery
     {
         /// <summary>

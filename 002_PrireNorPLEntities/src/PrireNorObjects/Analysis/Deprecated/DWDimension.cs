@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using PrireNor.PL.PersistenceEngine.Attributes;
 
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 using EntityObject = PrireNor.PL.Entities.PrireNorObjects.Entities.Entity;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated
@@ -12,7 +11,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated
 	/// Maps this abstract class to the DWDimension table; the persistence engine reads each
 	/// property's column attribute to build the row mapping.
 	/// </summary>
-	[TableAttribute("DWDimension", TableContentType.Persistente)]
+	[TableAttribute("DWDimension", TableContentType.Metadata)]
 	public abstract class DWDimension
 	{
 		#region Properties

@@ -4,14 +4,13 @@ using EntityObject = PrireNor.PL.Entities.PrireNorObjects.Entities.Entity;
 
 using PrireNor.PL.PersistenceEngine.Attributes;
 
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated
 {
 	/// <summary>
 	/// One row per context of a dimension in the DWDimensionContext table.
 	/// </summary>
-	[TableAttribute("DWDimensionContext", TableContentType.Persistente)]
+	[TableAttribute("DWDimensionContext", TableContentType.Metadata)]
 	public abstract class DWDimensionContext
 	{
 		#region Attributes

@@ -2,7 +2,6 @@ using System;
 
 using PrireNor.PL.PersistenceEngine.Attributes;
 
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated
 {
@@ -10,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated
 	/// Maps a measure to the DWMeasure table; only the id, guid, userDefined and dply columns are
 	/// required.
 	/// </summary>
-	[TableAttribute("DWMeasure", TableContentType.Persistente)]
+	[TableAttribute("DWMeasure", TableContentType.Metadata)]
 	public abstract class DWMeasure
 	{
 		#region Attributes

@@ -3,14 +3,13 @@ using System;
 using PrireNor.PL.PersistenceEngine.Attributes;
 using PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated.Constant;
 
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated
 {
 	/// <summary>
 	/// Ties a report and a measure to an evaluation type with a goal and thresholds.
 	/// </summary>
-	[TableAttribute("DWMeasureQualifier",  TableContentType.Persistente)]
+	[TableAttribute("DWMeasureQualifier",  TableContentType.Metadata)]
 	public abstract class DWMeasureQualifier
 	{
 		#region Attributes

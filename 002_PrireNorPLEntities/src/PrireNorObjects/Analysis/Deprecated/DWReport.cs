@@ -3,14 +3,13 @@ using System.Collections.Generic;
 
 using PrireNor.PL.PersistenceEngine.Attributes;
 
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated
 {
 	/// <summary>
 	/// Maps a report to the DWReport table and owns its measures, tabs and slicers.
 	/// </summary>
-	[TableAttribute("DWReport", TableContentType.Persistente)]
+	[TableAttribute("DWReport", TableContentType.Metadata)]
 	public abstract class DWReport
 	{
 		#region Attributes

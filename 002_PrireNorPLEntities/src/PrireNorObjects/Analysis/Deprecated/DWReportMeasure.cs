@@ -2,14 +2,13 @@ using System;
 
 using PrireNor.PL.PersistenceEngine.Attributes;
 
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated
 {
 	/// <summary>
 	/// Links one measure to one report.
 	/// </summary>
-	[TableAttribute("DWReportMeasure", TableContentType.Persistente)]
+	[TableAttribute("DWReportMeasure", TableContentType.Metadata)]
 	public abstract class DWReportMeasure 
 	{
 		#region Attributes

@@ -2,14 +2,13 @@ using System;
 
 using PrireNor.PL.PersistenceEngine.Attributes;
 
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated
 {
 	/// <summary>
 	/// Links one dimension to a report as a tab.
 	/// </summary>
-	[TableAttribute("DWReportTab", TableContentType.Persistente)]
+	[TableAttribute("DWReportTab", TableContentType.Metadata)]
 	public abstract class DWReportTab
 	{
 		#region Attributes

@@ -2,14 +2,13 @@ using System;
 
 using PrireNor.PL.PersistenceEngine.Attributes;
 
-using AttributeValue = PrireNor.PL.PersistenceEngine.Attributes.ValueAttribute;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated
 {
 	/// <summary>
 	/// Pairs a tab dimension with a slicer dimension inside one report.
 	/// </summary>
-	[TableAttribute("DWTabSlicer", TableContentType.Persistente)]
+	[TableAttribute("DWTabSlicer", TableContentType.Metadata)]
 	public abstract class DWTabSlicer
 	{
 		#region Attributes

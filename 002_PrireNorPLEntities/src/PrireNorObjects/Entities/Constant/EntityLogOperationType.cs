@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Entities.Constant
     /// <summary>
     /// Defines the valid operations for Entity Log
     /// </summary>
-    [Table("EntLogOpType", TableContentType.ConstantTable)]
+    [Table("EntLogOpType", TableContentType.Constant)]
     public class EntityLogOperationType
     {
         /// <summary>

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Entities.Constant
     /// <summary>
     /// Defines the valid operations for Fact Log
     /// </summary>
-    [Table("FactLogOpType", TableContentType.ConstantTable)]
+    [Table("FactLogOpType", TableContentType.Constant)]
     public class FactLogOperationType
     {
         /// <summary>

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Entities.Constant
     /// <summary>
     /// Defines the valid relation types for facts
     /// </summary>
-    [Table("FactRelationType", TableContentType.ConstantTable)]
+    [Table("FactRelationType", TableContentType.Constant)]
     public class FactRelationType
     {
         /// <summary>

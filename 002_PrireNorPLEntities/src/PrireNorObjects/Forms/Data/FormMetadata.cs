@@ -5,7 +5,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Data
 	/// <summary>
 	/// Holds the per-entity, per-language XML and binary control data of a form.
 	/// </summary>
-	[TableAttribute(@"FormMD", PrireNor.PL.PersistenceEngine.Attributes.TableContentType.Size)]
+	[TableAttribute(@"FormMD", PrireNor.PL.PersistenceEngine.Attributes.TableContentType.Data)]
 	public abstract class FormMetadata 
 	{
 		[ColumnAttribute(@"idFormMD", CanBeNull = false)]

@@ -4,7 +4,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Data
 	/// <summary>
 	/// Stores a return address as raw bytes rather than text.
 	/// </summary>
-	[TableAttribute(@"BAReturnURL", PrireNor.PL.PersistenceEngine.Attributes.TableContentType.Size)]
+	[TableAttribute(@"BAReturnURL", PrireNor.PL.PersistenceEngine.Attributes.TableContentType.Data)]
 	public abstract class ReturnURL
 	{
 		[ColumnAttribute(@"idBAReturnURL", CanBeNull = false)]

@@ -4,7 +4,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Data
 	/// <summary>
 	/// One row ties a user, an entity and a render to an integer Cache value.
 	/// </summary>
-	[TableAttribute(@"UserCache", PrireNor.PL.PersistenceEngine.Attributes.TableContentType.Size)]
+	[TableAttribute(@"UserCache", PrireNor.PL.PersistenceEngine.Attributes.TableContentType.Data)]
 	public abstract class UserCache
 	{
 		/// <summary>

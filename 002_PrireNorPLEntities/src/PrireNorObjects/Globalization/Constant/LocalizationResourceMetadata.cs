@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Constant
     /// <summary>
     /// Localizated Metadata Information
     /// </summary>
-    [Table("LgMetadata", TableContentType.System)]
+    [Table("LgMetadata", TableContentType.Metadata)]
     public class LocalizationResourceMetadata
     {
         /// <summary>

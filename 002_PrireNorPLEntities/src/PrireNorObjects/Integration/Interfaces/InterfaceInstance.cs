@@ -4,13 +4,9 @@ using System.Data;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.MappingXml;
 using PrireNor.PL.Entities.PrireNorObjects.Processes;
-using PrireNor.PL.Entities.PrireNorObjects.Rules.Defs;
 using PrireNor.PL.Entities.Validations.Advise;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.PL.Entities.PrireNorObjects.Entities.Lobs.VOs;
-using PrireNor.PL.Entities.Commons.Vos;
 using PrireNor.PL.Entities.Interfaces;
-using PrireNor.PL.Entities.Validations.Basic;
 using PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.VOs;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces
@@ -19,7 +15,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces
     /// Abstract persistence entity mapped to the BAInterfaceInstance table; one configured call
     /// from a business process to an outside service.
     /// </summary>
-    [Table("BAInterfaceInstance")]
+    [Table("BAInterfaceInstance", TableContentType.Undefined)]
     public abstract class InterfaceInstance
     {
         [Column("idInterfaceInstance", CanBeNull = false), TypeColumn("Id")]

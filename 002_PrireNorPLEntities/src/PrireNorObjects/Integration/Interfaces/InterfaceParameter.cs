@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.MappingXml.MappingItems;
-using PrireNor.PL.Entities.NativeEngine;
 using PrireNor.PL.PersistenceEngine.Attributes;
 using PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.VOs;
 using PrireNor.PL.Entities.Validations.Advise;
@@ -13,7 +12,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces
     /// Abstract persistence entity for one parameter of an InterfaceInstance, mapped to
     /// BAInterfaceParams.
     /// </summary>
-    [Table("BAInterfaceParams")]
+    [Table("BAInterfaceParams", TableContentType.Undefined)]
     public abstract class InterfaceParameter
     {
         [Column("idInterfaceParams", CanBeNull = false), TypeColumn("Id")]

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PrireNor.PL.Entities.PrireNorObjects.Rules;
-using PrireNor.PL.Entities.PrireNorObjects.Integration.Moduleworks;
 using PrireNor.PL.Entities.PrireNorObjects.Environments;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
@@ -10,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Systems
 	/// <summary>
 	/// Provider entity
 	/// </summary>
-	[Table("Provider", TableContentType.MetaData)]
+	[Table("Provider", TableContentType.Metadata)]
 	public abstract class Provider
 	{
 		#region Properties

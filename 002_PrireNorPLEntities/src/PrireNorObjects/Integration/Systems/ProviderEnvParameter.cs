@@ -1,6 +1,5 @@
 using System;
 using PrireNor.PL.Entities.PrireNorObjects.Metadata.Deployment;
-using PrireNor.PL.Entities.PrireNorObjects.Integration.Moduleworks;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Systems
@@ -8,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Systems
 	/// <summary>
 	/// Environment parameter for each provider
 	/// </summary>
-	[Table("BAEnvParamProvider", TableContentType.MetaData)]
+	[Table("BAEnvParamProvider", TableContentType.Metadata)]
 	public abstract class ProviderEnvParameter
 	{
 		#region Properties

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Systems
 	/// <summary>
 	/// ProviderEnvParameterFlags entity
 	/// </summary>
-	[Table("BAEnvParamProviderFlags", TableContentType.MetaData)]
+	[Table("BAEnvParamProviderFlags", TableContentType.Metadata)]
 	public abstract class ProviderEnvParameterFlags
 	{
 		#region Properties

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Systems
 	/// <summary>
 	/// ProviderEnvParameterValue entity
 	/// </summary>
-	[Table("BAEnvParamValueProvider", TableContentType.MetaData)]
+	[Table("BAEnvParamValueProvider", TableContentType.Metadata)]
 	public abstract class ProviderEnvParameterValue
 	{
 		#region Properties

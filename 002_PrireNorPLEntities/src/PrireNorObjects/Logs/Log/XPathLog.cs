@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Logs.Log
     /// <summary>
     /// XPathLog entity
     /// </summary>
-    [Table("BAXPathLog", TableContentType.Work)]
+    [Table("BAXPathLog", TableContentType.Data)]
     public abstract class XPathLog
     {
         #region Properties

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Metadata.Dependencies
     /// <summary>
     /// WorkflowDependency entity
     /// </summary>
-    [Table("WorkflowDependency", TableContentType.MetaData)]
+    [Table("WorkflowDependency", TableContentType.Metadata)]
     public abstract class WorkflowDependency
     {
         #region Properties

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Organizations.Data
 	/// Metadata-only table holding one row per user and week day, with up to five working intervals
 	/// per day, overriding the schema hours for that user.
 	/// </summary>
-	[Table("WorkingTimeUserData", TableContentType.OnlyMetaData)]
+	[Table("WorkingTimeUserData", TableContentType.Metadata)]
 	public abstract class WorkingTimeUserData
 	{
         /// <summary>
@@ -28,7 +28,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Organizations.Data
         /// </summary>
         [Column("idUser", CanBeNull = false)]
         [CompositionMultipleRelationOwner(true)]
-        public abstract Organizations.User idUser
+        public abstract Organizations.Data.User idUser
         {
             set;
             get;

@@ -1,18 +1,10 @@
 using System.Collections.Generic;
 using PrireNor.Commons.Collections;
-using PrireNor.Commons.Reflection;
-using PrireNor.Commons.Utilities;
 using PrireNor.PL.Entities.PrireNorObjects.Organizations;
 using PrireNor.PL.Entities.PrireNorObjects.Processes.Alarms.Constant;
-using PrireNor.PL.Entities.PrireNorObjects.Processes.Alarms.TP;
 using PrireNor.PL.Entities.PrireNorObjects.Rules;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.PL.PersistenceEngine.CacheData;
-using PrireNor.PL.PersistenceEngine.DataAccess.Constants;
 using PrireNor.PL.PersistenceEngine.Exceptions;
-using PrireNor.PL.PersistenceEngine.Managers;
-using PrireNor.PL.PersistenceEngine.Services;
-using PrireNor.PL.PersistenceEngine.Utils;
 using Vision.DA;
 using PrireNor.PL.Entities.PrireNorObjects.Scheduling.Constant;
 using System;
@@ -22,7 +14,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Alarms
     /// <summary>
 	/// Class that represents the object Alarm
 	/// </summary>
-	[Table("Alarm", TableContentType.DataContent)]
+	[Table("Alarm", TableContentType.Data)]
 	public abstract class Alarm
 	{
 		#region Member variables

@@ -1,11 +1,7 @@
-using PrireNor.Commons.Reflection;
 using PrireNor.PL.Entities.PrireNorObjects.Processes.Alarms.Constant;
 using PrireNor.PL.Entities.PrireNorObjects.Organizations;
 using PrireNor.PL.Entities.PrireNorObjects.Rules;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.PL.PersistenceEngine.CacheData;
-using PrireNor.PL.PersistenceEngine.Managers;
-using PrireNor.PL.PersistenceEngine.Services;
 using Vision.DA;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Alarms
@@ -14,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Alarms
 	/// AlarmRecipient class provides persistence for a 
 	/// AlarmRecipient object
 	/// </summary>
-	[Table("AlarmRecipient", TableContentType.DataContent)]
+	[Table("AlarmRecipient", TableContentType.Data)]
 	public abstract class AlarmRecipient
 	{
 		#region Member variables

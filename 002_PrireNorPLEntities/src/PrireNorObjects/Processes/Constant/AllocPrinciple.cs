@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Constant
     /// Fixed lookup rows mirrored in code; each Id must match the static table row of the same
     /// name.
     /// </summary>
-    [Table("AllocPrinciple", TableContentType.Static)]
+    [Table("AllocPrinciple", TableContentType.Metadata)]
     public class AllocPrinciple
     {
         /// <summary>

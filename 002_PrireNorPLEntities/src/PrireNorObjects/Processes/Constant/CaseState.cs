@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Constant
     /// <summary>
     /// Fixed case states matching the static CaseState table row for row, Ids 1 to 8.
     /// </summary>
-    [Table("CaseState", TableContentType.Static)]
+    [Table("CaseState", TableContentType.Metadata)]
     public class CaseState
     {
         public static readonly CaseState Initiated = new CaseState(1, "Initiated", CaseStateDefinition.Initiated);

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Constant
     /// <summary>
     /// Lookup of how a multi-instance activity exits, matching the static table with Ids 1 to 4.
     /// </summary>
-    [Table("MultiInstanceExitMode", TableContentType.Static)]
+    [Table("MultiInstanceExitMode", TableContentType.Metadata)]
     public class MultiInstanceExitMode
     {
         /// <summary>

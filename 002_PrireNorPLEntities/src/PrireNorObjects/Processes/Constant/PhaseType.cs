@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Constant
     /// <summary>
     /// Only two phase types exist, Ids 1 and 2, matching the static PhaseType table.
     /// </summary>
-    [Table("PhaseType", TableContentType.Static)]
+    [Table("PhaseType", TableContentType.Metadata)]
     public class PhaseType
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Constant
     /// <summary>
     /// How a sub-process maps data, Ids 1 to 3 in line with the static table.
     /// </summary>
-    [Table("SubProcMappingType", TableContentType.Static)]
+    [Table("SubProcMappingType", TableContentType.Metadata)]
     public class SubProcMappingType
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Constant
     /// <summary>
     /// Sub-process kinds, Ids 1 to 3, mirroring the static table.
     /// </summary>
-    [Table("SubProcType", TableContentType.Static)]
+    [Table("SubProcType", TableContentType.Metadata)]
     public class SubProcType
     {
         public static readonly SubProcType Integrated = new SubProcType(1, "Integrated", SubProcTypeDefinition.Integrated);

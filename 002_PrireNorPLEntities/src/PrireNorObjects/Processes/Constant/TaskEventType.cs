@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Constant
     /// <summary>
     /// Task event kinds, Ids 1 to 10, matching the static TaskEventType table row for row.
     /// </summary>
-    [Table("TaskEventType", TableContentType.Static)]
+    [Table("TaskEventType", TableContentType.Metadata)]
     public class TaskEventType
     {
         public static readonly TaskEventType OnEnter = new TaskEventType(1, "OnEnter", TaskEventTypeDefinition.OnEnter);

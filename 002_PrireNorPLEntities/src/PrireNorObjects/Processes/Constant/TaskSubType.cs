@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Constant
     /// <summary>
     /// Task sub-types, Ids 1 to 7, matching the static TaskSubType table.
     /// </summary>
-    [Table("TaskSubType", TableContentType.Static)]
+    [Table("TaskSubType", TableContentType.Metadata)]
     public class TaskSubType
     {
         /// <summary>

@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using System.Data.Common;
 
 using PrireNor.Commons.Collections;
-using PrireNor.PL.Entities.PrireNorObjects.Enums;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Constant {

@@ -4,7 +4,6 @@ using System.Reflection;
 using System.Data.Common;
 
 using PrireNor.Commons.Collections;
-using PrireNor.PL.Entities.PrireNorObjects.Enums;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Constant {

@@ -5,7 +5,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	///  Represents the persistent object AsyncState
 	/// </summary>
-	[TableAttribute("AsyncState", TableContentType.Transactional)]
+	[TableAttribute("AsyncState", TableContentType.Data)]
 	public abstract class AsyncState
 	{
 		/// <summary>

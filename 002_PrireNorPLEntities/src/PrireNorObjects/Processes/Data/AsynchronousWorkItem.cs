@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// Each row is one queued background work item; CurrentRetries and IsProcessing hold its
 	/// progress between passes.
 	/// </summary>
-	[TableAttribute("AsynchWorkitem", TableContentType.Transactional)]
+	[TableAttribute("AsynchWorkitem", TableContentType.Data)]
 	public abstract class AsynchronousWorkItem
 	{
 		/// <summary>

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	/// One row per retry attempt, owned by its asynchronous work item.
 	/// </summary>
-	[TableAttribute("AsynchWIRetry", TableContentType.Transactional)]
+	[TableAttribute("AsynchWIRetry", TableContentType.Data)]
 	public abstract class AsynchronousWorkItemRetry
 	{
 		[TypeColumnAttribute("Id")]

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	/// Tracks a run of an asynchronous work item separately from the queued row itself.
 	/// </summary>
-	[TableAttribute("AsynchWorkitemRunning", TableContentType.Transactional)]
+	[TableAttribute("AsynchWorkitemRunning", TableContentType.Data)]
 	public abstract class AsynchronousWorkItemRunning
 	{
 		[ColumnAttribute("idAsynchWorkitemRunning", CanBeNull=false)]

@@ -5,7 +5,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	/// One abort reason per case: the case id itself is the key.
 	/// </summary>
-	[TableAttribute("WfCaseAbortReason", TableContentType.Transactional)]
+	[TableAttribute("WfCaseAbortReason", TableContentType.Data)]
 	public abstract class CaseAbortReason
 	{
 		[ColumnAttribute("idCase", CanBeNull=false)]

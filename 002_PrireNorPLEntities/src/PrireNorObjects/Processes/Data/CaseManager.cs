@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	///  Represents the persistent object CaseManager
 	/// </summary>
-	[TableAttribute("CaseManager", TableContentType.Transactional)]
+	[TableAttribute("CaseManager", TableContentType.Data)]
 	public abstract class CaseManager
 	{
 		/// <summary>

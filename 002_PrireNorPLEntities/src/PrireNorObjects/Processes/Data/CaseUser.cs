@@ -5,7 +5,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	///  Represents the persistent object CaseUser
 	/// </summary>
-	[TableAttribute("WfCaseUser", TableContentType.Transactional)]
+	[TableAttribute("WfCaseUser", TableContentType.Data)]
 	public abstract class CaseUser
 	{
 		/// <summary>

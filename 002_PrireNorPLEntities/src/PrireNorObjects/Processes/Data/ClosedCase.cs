@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	///  Represents the persistent object ClosedCase
 	/// </summary>
-	[TableAttribute("WfCaseCl", TableContentType.Transactional)]
+	[TableAttribute("WfCaseCl", TableContentType.Data)]
 	public abstract class ClosedCase
 	{
 		/// <summary>

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	///  Represents the persistent object ClosedWorkItem
 	/// </summary>
-	[TableAttribute("WorkItemCl", TableContentType.Transactional)]
+	[TableAttribute("WorkItemCl", TableContentType.Data)]
 	public abstract class ClosedWorkItem
 	{
 		/// <summary>

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	/// Links a closed work item to its parent work item.
 	/// </summary>
-	[TableAttribute("BAWIClosed", TableContentType.Transactional)]
+	[TableAttribute("BAWIClosed", TableContentType.Data)]
 	public abstract class ClosedWorkitemParent
 	{
 		/// <summary>

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	///  Represents the persistent object CorrelationRelationSubscription
 	/// </summary>
-	[TableAttribute("Bacorrelationsubscription", TableContentType.Transactional)]
+	[TableAttribute("Bacorrelationsubscription", TableContentType.Data)]
 	public abstract class CorrelationRelationSubscription
 	{
 		/// <summary>
@@ -28,7 +28,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 		/// </summary>
 		[ColumnAttribute("idWorkItem", CanBeNull=false)]
 		[CompositionMultipleRelationOwnerAttribute(true)]
-		public abstract PrireNorObjects.Processes.WorkItem idWorkItem{get;set;}
+		public abstract PrireNorObjects.Processes.Data.WorkItem idWorkItem{get;set;}
 
 		[ColumnAttribute("idCase", CanBeNull=false)]
 		public abstract int idCase{get;set;}

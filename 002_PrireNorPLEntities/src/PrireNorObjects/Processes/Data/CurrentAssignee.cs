@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	///  Represents the persistent object CurrentAssignee
 	/// </summary>
-	[TableAttribute("CurrentAssignee", TableContentType.Transactional)]
+	[TableAttribute("CurrentAssignee", TableContentType.Data)]
 	public abstract class CurrentAssignee
 	{
 		/// <summary>

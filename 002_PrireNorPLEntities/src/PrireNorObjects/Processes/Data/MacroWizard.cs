@@ -5,7 +5,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	/// Setup wizard progress per application and workflow.
 	/// </summary>
-	[TableAttribute("BAMacroWizard", TableContentType.Transactional)]
+	[TableAttribute("BAMacroWizard", TableContentType.Data)]
 	public abstract class MacroWizard
 	{
 		/// <summary>

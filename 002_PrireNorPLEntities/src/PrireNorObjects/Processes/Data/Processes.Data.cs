@@ -6,17 +6,15 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	using System.Data;
 	using PrireNor.PL.PersistenceEngine;
 	using PrireNor.PL.PersistenceEngine.Attributes;
-	using PrireNor.PL.PersistenceEngine.Query;
 	using PrireNor.PL.Entities.PrireNorObjects.Rules;
 	using PrireNor.PL.Entities.Validations;
 	using PrireNor.PL.Entities.Validations.Advise;
-	using PrireNor.PL.Entities.PrireNorServices.Interfaces;
 	using PrireNor.PL.Entities.Interfaces;
 
 	/// <summary>
 	/// Class that represents a SubProcMultiInstCount.
 	/// </summary>
-	[Table("SubProcMultiInstCount", TableContentType.Dynamic)]
+	[Table("SubProcMultiInstCount", TableContentType.Data)]
 	public abstract class SubProcMultiInstCount
 	{
 		/// <summary>
@@ -62,17 +60,15 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	using System.Data;
 	using PrireNor.PL.PersistenceEngine;
 	using PrireNor.PL.PersistenceEngine.Attributes;
-	using PrireNor.PL.PersistenceEngine.Query;
 	using PrireNor.PL.Entities.PrireNorObjects.Rules;
 	using PrireNor.PL.Entities.Validations;
 	using PrireNor.PL.Entities.Validations.Advise;
-	using PrireNor.PL.Entities.PrireNorServices.Interfaces;
 	using PrireNor.PL.Entities.Interfaces;
 
 	/// <summary>
 	/// Class representing a VisualAccess.
 	/// </summary>
-	[Table("VisualAccess", TableContentType.Dynamic)]
+	[Table("VisualAccess", TableContentType.Data)]
 	public abstract class VisualAccess
 	{
 		/// <summary>
@@ -124,7 +120,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 		/// </summary>
 		[Column("idRule")]
 		[ReferenceRelationUsed(true)]
-		public abstract Rule idRule { get; set; }
+		public abstract Rules.Rule idRule { get; set; }
 
 		/// <summary>
 		/// Include / exclude.
@@ -142,20 +138,18 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	using System.Data;
 	using PrireNor.PL.PersistenceEngine;
 	using PrireNor.PL.PersistenceEngine.Attributes;
-	using PrireNor.PL.PersistenceEngine.Query;
 	using PrireNor.PL.Entities.PrireNorObjects.Rules;
 	using PrireNor.PL.Entities.PrireNorObjects.Organizations;
 	using PrireNor.PL.Entities.PrireNorObjects.Organizations.Data;
 	using PrireNor.PL.Entities.PrireNorObjects.Processes.Constant;
 	using PrireNor.PL.Entities.Validations;
 	using PrireNor.PL.Entities.Validations.Advise;
-	using PrireNor.PL.Entities.PrireNorServices.Interfaces;
 	using PrireNor.PL.Entities.Interfaces;
 
 	/// <summary>
 	/// Class representing a WorkflowCase.
 	/// </summary>
-	[Table("WfCase", TableContentType.Dynamic)]
+	[Table("WfCase", TableContentType.Data)]
 	public abstract class WorkflowCase
 	{
 		/// <summary>
@@ -309,18 +303,16 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	using System.Data;
 	using PrireNor.PL.PersistenceEngine;
 	using PrireNor.PL.PersistenceEngine.Attributes;
-	using PrireNor.PL.PersistenceEngine.Query;
 	using PrireNor.PL.Entities.PrireNorObjects.Rules;
 	using PrireNor.PL.Entities.PrireNorObjects.Processes.Constant;
 	using PrireNor.PL.Entities.Validations;
 	using PrireNor.PL.Entities.Validations.Advise;
-	using PrireNor.PL.Entities.PrireNorServices.Interfaces;
 	using PrireNor.PL.Entities.Interfaces;
 
 	/// <summary>
 	/// Class representing a WorkItem.
 	/// </summary>
-	[Table("WorkItem", TableContentType.Dynamic)]
+	[Table("WorkItem", TableContentType.Data)]
 	public abstract class WorkItem
 	{
 		/// <summary>
@@ -452,17 +444,15 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	using System.Data;
 	using PrireNor.PL.PersistenceEngine;
 	using PrireNor.PL.PersistenceEngine.Attributes;
-	using PrireNor.PL.PersistenceEngine.Query;
 	using PrireNor.PL.Entities.PrireNorObjects.Rules;
 	using PrireNor.PL.Entities.Validations;
 	using PrireNor.PL.Entities.Validations.Advise;
-	using PrireNor.PL.Entities.PrireNorServices.Interfaces;
 	using PrireNor.PL.Entities.Interfaces;
 
 	/// <summary>
 	/// Class representing a WorkItemStack.
 	/// </summary>
-	[Table("WorkItemStack", TableContentType.Dynamic)]
+	[Table("WorkItemStack", TableContentType.Data)]
 	public abstract class WorkItemStack
 	{
 		/// <summary>

@@ -5,7 +5,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	///  Tabla para el mecanismo de reversa de actividades
 	/// </summary>
-	[TableAttribute("RollbackStack", TableContentType.Transactional)]
+	[TableAttribute("RollbackStack", TableContentType.Data)]
 	public abstract class RollbackStack
 	{
 		/// <summary>

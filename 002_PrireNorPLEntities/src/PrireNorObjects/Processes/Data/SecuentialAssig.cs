@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
     /// <summary>
     /// Stores the last user attented in a task.
     /// </summary>
-	[TableAttribute("SecuentialAssig", TableContentType.Transactional)]
+	[TableAttribute("SecuentialAssig", TableContentType.Data)]
 	public abstract class SecuentialAssig
 	{
 		/// <summary>

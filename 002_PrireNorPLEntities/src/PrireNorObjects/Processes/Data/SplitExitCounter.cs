@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Data
 	/// <summary>
 	/// Persistent class to control the execution of a split branch
 	/// </summary>
-	[TableAttribute("SplitExitCounter", TableContentType.Transactional)]
+	[TableAttribute("SplitExitCounter", TableContentType.Data)]
     public abstract class SplitExitCounter
 	{
 		/// <summary>

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Log
 	/// Tracking table of case state changes; each row records who moved a case into a state and
 	/// when.
 	/// </summary>
-	[Table("CaseStateLog", TableContentType.Tracking)]
+	[Table("CaseStateLog", TableContentType.Log)]
 	public abstract class CaseStateLog
 	{
         [TypeColumn("Id")]

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Log
 	/// <summary>
 	/// Tracking table with one row per reassignment of a work item; every id column is required.
 	/// </summary>
-	[Table("ReassignLog", TableContentType.Tracking)]
+	[Table("ReassignLog", TableContentType.Log)]
 	public abstract class ReassignLog
 	{
         [Column("idReassignLog", CanBeNull = false)]

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Log
 	/// <summary>
 	/// Tracking table of transitions taken in a case.
 	/// </summary>
-	[Table("TransitionLog", TableContentType.Tracking)]
+	[Table("TransitionLog", TableContentType.Log)]
 	public abstract class TransitionLog
 	{
         [TypeColumn("Id")]

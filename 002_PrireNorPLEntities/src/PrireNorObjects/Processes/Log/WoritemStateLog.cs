@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Log
 	/// <summary>
 	/// Tracking table of work item state changes, mapped to WIStateLog.
 	/// </summary>
-	[Table("WIStateLog", TableContentType.Tracking)]
+	[Table("WIStateLog", TableContentType.Log)]
 	public abstract class WoritemStateLog
 	{
         [TypeColumn("Id")]

@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
     ///  Asignation rules are a restriction on a activity. This restriction allows or block the access to work in the activity
     ///  with one assignee, operation, user property or other. 
     /// </summary>
-    [TableAttribute("AssignationRule")]
+    [TableAttribute("AssignationRule", TableContentType.Undefined)]
     public abstract class AssignationRule
     {
 		/// <summary>
@@ -23,7 +23,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// Gets or Sets the task where this aggregate apply
 		/// </summary>
 		[Column("idTask", CanBeNull = false)]
-        [CompositionMultipleRelationOwner]
+        [CompositionMultipleRelationOwner(true)]
 		public abstract Task Task { get; set; }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// method used to assign the work.
 		/// </value> 
 		[Column("idAssigMethod", CanBeNull = false)]
-        [ReferenceRelationUsed]
+        [ReferenceRelationUsed(true)]
 		public abstract AssignationMethod AssignationMethod { get; set; }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// An <see cref="Rules.Rule"/> that connotes the
 		/// method used to assign the work.
 		/// </value> 
-        [ReferenceRelationUsed]
+        [ReferenceRelationUsed(true)]
         [Column("idRule", CanBeNull = false)]
         public abstract Rule Rule { get; set; }
 
@@ -74,13 +74,13 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
         /// <summary>
         /// Represents the assignees list over this assignation rule
         /// </summary>
-        [CompositionMultipleRelationParts(groupPartIdColumn: "idAssigRule")]
+        [CompositionMultipleRelationParts(true, "idAssigRule")]
         public abstract List<Assignee> AssigneeList { get; set; }
 
         /// <summary>
         /// Represents the assignee list operations over this restriction
         /// </summary>
-        [CompositionMultipleRelationParts(groupPartIdColumn: "idAssigRule")]
+        [CompositionMultipleRelationParts(true, "idAssigRule")]
         public abstract List<AssigneeOperation> AssigneeOperationList { get; set; }
     }
 }

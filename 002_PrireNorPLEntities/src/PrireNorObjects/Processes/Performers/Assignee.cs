@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
     /// <summary>
     /// Represents the definition and asssociation of a organization object with a initial data in the assignation process
     /// </summary>
-    [TableAttribute("Assignee")]
+    [TableAttribute("Assignee", TableContentType.Undefined)]
     public abstract class Assignee
     {
         /// <summary>
@@ -26,7 +26,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// rule used to apply the assignation.
 		/// </value> 
 		[Column("idAssigRule", CanBeNull = false)]
-        [CompositionMultipleRelationOwner]
+        [CompositionMultipleRelationOwner(true)]
 		public abstract AssignationRule AssigRule { get; set; }
         
         /// <summary>
@@ -37,7 +37,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// role used to apply the assignation.
 		/// </value> 
         [Column("idRole")]
-        [ReferenceRelationUsed]
+        [ReferenceRelationUsed(true)]
         public abstract Role Role { get; set; }
         
         /// <summary>
@@ -48,7 +48,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// skill used to apply the assignation.
 		/// </value> 
         [Column("idSkill")]
-        [ReferenceRelationUsed]
+        [ReferenceRelationUsed(true)]
         public abstract Skill Skill { get; set; }
         
         /// <summary>
@@ -59,7 +59,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// position used to apply the assignation.
 		/// </value> 
         [Column("idPosition")]
-        [ReferenceRelationUsed]
+        [ReferenceRelationUsed(true)]
         public abstract OrganizationPosition Position { get; set; }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// area used to apply the assignation.
 		/// </value> 
         [Column("idArea")]
-        [ReferenceRelationUsed]
+        [ReferenceRelationUsed(true)]
         public abstract Area Area { get; set; }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// location used to apply the assignation.
 		/// </value> 
         [Column("idLocation")]
-        [ReferenceRelationUsed]
+        [ReferenceRelationUsed(true)]
         public abstract Location Location { get; set; }
 
         /// <summary>
@@ -91,7 +91,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// An <see cref="Rules.Rule"/> that connotes the
 		/// rule used to apply the user assignation.
 		/// </value> 
-        [ReferenceRelationUsed]
+        [ReferenceRelationUsed(true)]
         [Column("idRule")]
         public abstract Rule Rule { get; set; }
 

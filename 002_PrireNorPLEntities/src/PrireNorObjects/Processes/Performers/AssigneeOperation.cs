@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
     /// <summary>
     /// Represents a grouping of a rule for perform this rule it is possible to group a single set of rules
     /// </summary>
-    [TableAttribute("AssigneeOperation")]
+    [TableAttribute("AssigneeOperation", TableContentType.Undefined)]
     public abstract class AssigneeOperation
     {
         /// <summary>
@@ -25,7 +25,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// rule used to apply the assignation.
 		/// </value> 
 		[Column("idAssigRule", CanBeNull = false)]
-        [CompositionMultipleRelationOwner]
+        [CompositionMultipleRelationOwner(true)]
         public abstract AssignationRule AssignationRule { get; set; }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		///  Gets or Sets if exist an assignee operator parent
 		/// </summary>
         [Column("idParentAssigneeOper")]
-        [ReferenceRelationUsed]
+        [ReferenceRelationUsed(true)]
         public abstract AssigneeOperation ParentAssigneeOperation { get; set; }
 
         /// <summary>
@@ -68,7 +68,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
         /// Represents a assignee rule entry its means that represents rules in the system this rules will associate
         /// users in diferent conditions (num of assignee, or validate by a condition
         /// </summary>
-        [CompositionMultipleRelationParts(groupPartIdColumn: "idAssigneeOperation")]
+        [CompositionMultipleRelationParts(true, "idAssigneeOperation")]
         public abstract List<AssigneeRule> AssigneeRuleList { get; set; }
 
     }

@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
     /// <summary>
     /// Rules about asignees context
     /// </summary>
-    [TableAttribute("AssigneeRule")]
+    [TableAttribute("AssigneeRule", TableContentType.Undefined)]
     public abstract class AssigneeRule
     {
         /// <summary>
@@ -26,7 +26,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
         /// cannot be loaded in full.
         /// </summary>
         [Column("idUserProperty", CanBeNull = false)]
-        [ReferenceRelationUsed]
+        [ReferenceRelationUsed(true)]
         public abstract PrireNor.PL.Entities.PrireNorObjects.Organizations.UserProperty UserProperty { get; set; }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// rule used to apply the assignation.
 		/// </value> 
 		[Column("idAssigneeOperation", CanBeNull = false)]
-        [CompositionMultipleRelationOwner]
+        [CompositionMultipleRelationOwner(true)]
         public abstract AssigneeOperation AssigneeOperation { get; set; }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// operator used in the rule.
 		/// </value> 
 		[Column("idRuleOperator", CanBeNull = false)]
-        [ReferenceRelationUsed]
+        [ReferenceRelationUsed(true)]
 		public abstract RuleOperator Operator { get; set; }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers
 		/// rule used to apply the user assignation.
 		/// </value> 
         [Column("idRule")]
-        [ReferenceRelationUsed]
+        [ReferenceRelationUsed(true)]
         public abstract Rule Rule { get; set; }
 
         /// <summary>

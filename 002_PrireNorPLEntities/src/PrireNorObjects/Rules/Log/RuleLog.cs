@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Log
     /// Please note that changes in this class won't be considered
     /// Entity representation of BizRules Log and Logger
     /// </summary>
-    [Table("RuleLog", TableContentType.Referential)]
+    [Table("RuleLog", TableContentType.Constant)]
     public abstract class RuleLog
     {
         ///<summary> 

@@ -12,7 +12,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies
 	/// Entity representation of BizPolicies
     /// Changes in this class WILL BE LOST.
 	/// </summary>
-	[Table("BAPolicy", TableContentType.Static)]
+	[Table("BAPolicy", TableContentType.Metadata)]
 	public abstract class Policy
 	{
 		/// <summary>
@@ -102,7 +102,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies
 	/// Entity representation of BizPolicies Policy Documentation
     /// Changes in this class WILL BE LOST.
 	/// </summary>
-	[Table("BAPDocumentation", TableContentType.Static)]
+	[Table("BAPDocumentation", TableContentType.Metadata)]
 	public abstract class PolicyDocumentation
 	{
 		/// <summary>
@@ -163,7 +163,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies
 	/// Entity representation of BizPolicies Policy Item
     /// Changes in this class WILL BE LOST.
 	/// </summary>
-	[Table("BAPolicyItem", TableContentType.Static)]
+	[Table("BAPolicyItem", TableContentType.Metadata)]
 	public abstract class PolicyItem
 	{
 		/// <summary>
@@ -293,7 +293,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies
 	/// Entity representation of BizPolicies Policy Item Context
     /// Changes in this class WILL BE LOST.
 	/// </summary>
-	[Table("BAPolicyItemContext", TableContentType.Static)]
+	[Table("BAPolicyItemContext", TableContentType.Metadata)]
 	public abstract class PolicyItemContext
 	{
 		/// <summary>
@@ -335,7 +335,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies
 	/// Entity representation of BizPolicies Policy Rule
     /// Changes in this class WILL BE LOST.
 	/// </summary>
-	[Table("BAPolicyRule", TableContentType.Static)]
+	[Table("BAPolicyRule", TableContentType.Metadata)]
 	public abstract class PolicyRule
 	{
 		/// <summary>
@@ -377,7 +377,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies
 	/// Entity representation of BizPolicies Policy Version
     /// Changes in this class WILL BE LOST.
 	/// </summary>
-	[Table("BAPolicyVersion", TableContentType.Static)]
+	[Table("BAPolicyVersion", TableContentType.Metadata)]
 	public abstract class PolicyVersion
 	{
 		/// <summary>
@@ -424,7 +424,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies
     /// Entity representation of BizPolicies Precondition
     /// Changes in this class WILL BE LOST.
     /// </summary>
-    [Table("BAPrecondition", TableContentType.Static)]
+    [Table("BAPrecondition", TableContentType.Metadata)]
     public abstract class Precondition
     {
         /// <summary>
@@ -472,7 +472,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies
 	/// Entity representation of BizPolicies Rule Code
     /// Changes in this class WILL BE LOST.
 	/// </summary>
-	[Table("BAPRuleCode", TableContentType.Static)]
+	[Table("BAPRuleCode", TableContentType.Metadata)]
 	public abstract class RuleCode
 	{
 		/// <summary>
@@ -527,7 +527,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies
 	/// Entity representation of BizPolicies Rule Table
     /// Changes in this class WILL BE LOST.
 	/// </summary>
-	[Table("BAPRuleTable", TableContentType.Static)]
+	[Table("BAPRuleTable", TableContentType.Metadata)]
 	public abstract class RuleTable
 	{
 		/// <summary>

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling.Constant
     /// <summary>
     ///  !Automatically generated code | Changes will be lost
     /// </summary>
-	[Table("JobSchFrequency", TableContentType.Instances)]
+	[Table("JobSchFrequency", TableContentType.Constant)]
 	public class JobScheduleFrequency 
 	{
 

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling.Constant
     /// <summary>
     ///  !Automatically generated code | Changes will be lost
     /// </summary>
-	[Table("JobType", TableContentType.Instances)]
+	[Table("JobType", TableContentType.Constant)]
 	public class JobType 
 	{
 

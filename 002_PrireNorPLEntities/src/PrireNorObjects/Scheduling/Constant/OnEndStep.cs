@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling.Constant
     /// <summary>
     ///  !Automatically generated code | Changes will be lost
     /// </summary>
-	[Table("OnEndStep", TableContentType.Instances)]
+	[Table("OnEndStep", TableContentType.Constant)]
 	public class OnEndStep 
 	{
 

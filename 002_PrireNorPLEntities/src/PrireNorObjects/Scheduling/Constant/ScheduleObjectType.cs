@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling.Constant
     /// <summary>
     ///  !Automatically generated code | Changes will be lost
     /// </summary>
-	[Table("BAScheduleObjType", TableContentType.Instances)]
+	[Table("BAScheduleObjType", TableContentType.Constant)]
 	public class ScheduleObjectType 
 	{
 

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling.Constant
     /// <summary>
     ///  !Automatically generated code | Changes will be lost
     /// </summary>
-	[Table("SchedRunningState", TableContentType.Instances)]
+	[Table("SchedRunningState", TableContentType.Constant)]
 	public class ScheduleRunningState 
 	{
 

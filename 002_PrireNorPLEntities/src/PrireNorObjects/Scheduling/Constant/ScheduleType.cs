@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling.Constant
     /// <summary>
     ///  !Automatically generated code | Changes will be lost
     /// </summary>
-	[Table("SchType", TableContentType.Instances)]
+	[Table("SchType", TableContentType.Constant)]
 	public class ScheduleType 
 	{
 

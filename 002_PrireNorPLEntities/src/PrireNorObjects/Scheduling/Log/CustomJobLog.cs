@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling.Log
     /// <summary>
     /// Table to save the job execution history
     /// </summary>
-    [Table("CustomJobLog", TableContentType.HistoricalData)]
+    [Table("CustomJobLog", TableContentType.Log)]
     public abstract class CustomJobLog
     {
         //Persistent properties

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling.Log
     /// <summary>
     /// JobLog:
     /// </summary>
-    [Table("JobLog", TableContentType.HistoricalData)]
+    [Table("JobLog", TableContentType.Log)]
     public abstract class JobLog
     {
         /// <summary>

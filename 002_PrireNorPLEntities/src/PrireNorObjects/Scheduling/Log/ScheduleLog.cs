@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling.Log
     /// One row per scheduled run and its outcome. The table is marked Closed, unlike the other
     /// scheduling tables, which are Normal.
     /// </summary>
-    [Table("BAScheduleLog", TableContentType.Closed)]
+    [Table("BAScheduleLog", TableContentType.Constant)]
     public abstract class ScheduleLog
     {
         [Column("idSchedLog", CanBeNull = false)]

@@ -7,6 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
     /// <summary>
     ///  Represends a dependency path between two entities.
     /// </summary>
+    [Table("BAStrongDependRel", TableContentType.Metadata)]
     public partial class PrireNorForeignKey
     {
         /// <summary>

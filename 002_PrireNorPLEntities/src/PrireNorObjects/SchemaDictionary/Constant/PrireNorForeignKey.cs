@@ -1,7 +1,7 @@
 using PrireNor.PL.PersistenceEngine.Attributes;
 namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
 {
-    [Table("BAStrongDependRel", TableContentType.Management)]
+    [Table("BAStrongDependRel", TableContentType.Metadata)]
     public partial class PrireNorForeignKey
     {
         private int _id;

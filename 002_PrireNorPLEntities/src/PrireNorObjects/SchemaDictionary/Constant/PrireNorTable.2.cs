@@ -1,5 +1,4 @@
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.PL.PersistenceEngine.Constants.DataTypes;
 using PrireNor.Commons.Collections;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant

@@ -5,6 +5,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
     using PrireNor.PL.PersistenceEngine;
     using PrireNor.PL.PersistenceEngine.Attributes;
 
+    [Table("BAPrirenorTables", TableContentType.Data)]
     public partial class PrireNorTable
     {
         #region private fields

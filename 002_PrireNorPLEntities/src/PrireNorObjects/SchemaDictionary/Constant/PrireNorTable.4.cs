@@ -2,14 +2,10 @@ using System.Data;
 using System.Web;
 
 using PrireNor.Commons;
-using PrireNor.Commons.Extensions;
 using PrireNor.Commons.Collections;
-using PrireNor.PL.Common;
 using PrireNor.PL.Entities.PrireNorObjects.Utilities;
-using Vision.Util.Common;
 
 using PrireNor.PL.PersistenceEngine.Attributes;
-using Resources = PrireNor.PL.Entities.Properties.Resources;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
 {

@@ -5,7 +5,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
 /// <summary>
 /// Mapeador del objeto prireNor que alamcena la información de las tablas prirenor
 /// </summary>
-    [Table("BAPrirenorTables", TableContentType.BusinessEntity)]
+    [Table("BAPrirenorTables", TableContentType.Data)]
     public partial class PrireNorTable
     {
         private int _id;

@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
   /// <summary>
   /// Class that represent all Unicode Exception.
   /// </summary>
-  [Table("BAUnicodeException", TableContentType = PrireNor.PL.PersistenceEngine.Attributes.TableContentType.Constants)]
+  [Table("BAUnicodeException", TableContentType.Constant)]
   public class UnicodeException
   {
     /// <summary>

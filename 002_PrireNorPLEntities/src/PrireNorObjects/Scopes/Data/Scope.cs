@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scopes.Data
     /// Mapped to BAScope as a data table. Each row holds one serialized scope payload; idCase is
     /// nullable, so a scope may exist without a case.
     /// </summary>
-    [Table("BAScope",TableContentType.DataTable)]
+    [Table("BAScope",TableContentType.Data)]
     public abstract class Scope 
     {
 

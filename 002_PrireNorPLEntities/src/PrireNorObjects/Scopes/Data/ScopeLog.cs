@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scopes.Data
     /// Mapped to BAScopeLog as a data table; each row carries a serialized history blob tied to a
     /// scope.
     /// </summary>
-    [Table("BAScopeLog",TableContentType.DataTable)]
+    [Table("BAScopeLog",TableContentType.Data)]
     public abstract class ScopeLog 
     {
 

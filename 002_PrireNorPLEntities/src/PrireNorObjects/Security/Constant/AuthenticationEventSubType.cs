@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Constant
     /// Constant table AuthEventSubType. The instances are fixed in code with ids 1 to 7, and only
     /// Id and AuthEventSubTypeName are mapped columns.
     /// </summary>
-    [Table("AuthEventSubType",TableContentType.ConstantTable)]
+    [Table("AuthEventSubType",TableContentType.Constant)]
     public class AuthenticationEventSubType
     {
         private static CDictionary<int, AuthenticationEventSubType> _constants;

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Constant
     /// Constant table AuthEventType with nine fixed instances, ids 1 to 9. Only Id and
     /// AuthEventTypeName are persisted.
     /// </summary>
-    [Table("AuthEventType",TableContentType.ConstantTable)]
+    [Table("AuthEventType",TableContentType.Constant)]
     public class AuthenticationEventType
     {
         private static CDictionary<int, AuthenticationEventType> _constants;

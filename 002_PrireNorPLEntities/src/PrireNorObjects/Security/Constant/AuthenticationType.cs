@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Constant
     /// Constant table AuthenticationType with seven fixed kinds, ids 1 to 7, referenced by
     /// AuthenticationOption.
     /// </summary>
-    [Table("AuthenticationType",TableContentType.ConstantTable)]
+    [Table("AuthenticationType",TableContentType.Constant)]
     public class AuthenticationType
     {
         private static CDictionary<int, AuthenticationType> _constants;

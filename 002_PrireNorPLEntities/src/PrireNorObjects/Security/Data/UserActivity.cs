@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Data
     /// Mapped to BAUsersActivity; the required entryDate is marked as the Id type column, and each
     /// row's activity is stored as bytes.
     /// </summary>
-    [Table("BAUsersActivity",TableContentType.DataTable)]
+    [Table("BAUsersActivity",TableContentType.Data)]
     public abstract class UserActivity 
     {
 

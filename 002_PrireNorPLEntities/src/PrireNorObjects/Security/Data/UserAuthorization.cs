@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Data
     /// <summary>
     /// Mapped to UserAuth; holds one user's credentials, secret question and lockout state.
     /// </summary>
-    [Table("UserAuth",TableContentType.DataTable)]
+    [Table("UserAuth",TableContentType.Data)]
     public abstract class UserAuthorization 
     {
 

@@ -9,7 +9,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Data
     /// <summary>
     /// Mapped to BAUserGroupUser; each row links one user to one group.
     /// </summary>
-    [Table("BAUserGroupUser",TableContentType.DataTable)]
+    [Table("BAUserGroupUser",TableContentType.Data)]
     public abstract class UserGroupUser 
     {
 

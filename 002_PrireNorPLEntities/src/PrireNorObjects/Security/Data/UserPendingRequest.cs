@@ -10,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Data
     /// Mapped to UserPendingRequest; a request owned by a user that stays open until
     /// requestAttended is set.
     /// </summary>
-    [Table("UserPendingRequest",TableContentType.DataTable)]
+    [Table("UserPendingRequest",TableContentType.Data)]
     public abstract class UserPendingRequest 
     {
 

@@ -1,7 +1,5 @@
 using System;
-using Vision.DA.Persistence;
 using PrireNor.Commons.Collections;
-using Vision.Util.Objects;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Testing.Constant
@@ -9,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Testing.Constant
 	/// <summary>
 	/// Enumeration object
 	/// </summary>
-	[Table("BATestAssertionType", TableContentType.CatalogValues)]
+	[Table("BATestAssertionType", TableContentType.Constant)]
 	public class TestAssertionType
 	{
 		/// <summary>

@@ -3,7 +3,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Utilities.Data
     /// <summary>
     /// Trace persistence class
     /// </summary>
-    [PL.PersistenceEngine.Attributes.Table("BATrace", PL.PersistenceEngine.Attributes.TableContentType.Configuration)]
+    [PL.PersistenceEngine.Attributes.Table("BATrace", PL.PersistenceEngine.Attributes.TableContentType.Metadata)]
     public abstract class Trace
     {
         /// <summary>

@@ -52,21 +52,21 @@ namespace PrireNor.PL.Entities.Commons.XPaths.SOAXPathSimpleWithScopes.VOs
        /// Indicates the context task definition where this xpath is built
        /// </summary>
        [ReferenceRelationUsedAttribute(false)]
-       [ReferencingMethod(ReferencingMethodType.ObjectExistance)]
+       [ReferencingMethod(ReferencingMethodType.ById)]
        public Task ContextTask { get { return this._contextTask; } }
 
        /// <summary>
        /// Indicates the context work flow definition where this xpath is built
        /// </summary>
        [ReferenceRelationUsedAttribute(false)]
-       [ReferencingMethod(ReferencingMethodType.ObjectExistance)]
+       [ReferencingMethod(ReferencingMethodType.ById)]
        public Workflow ContextWorkflow { get { return this._contextWorkflow; } }
 
        /// <summary>
        /// Indicates the context entity where this xpath is built
        /// </summary>
        [ReferenceRelationUsedAttribute(false)]
-       [ReferencingMethod(ReferencingMethodType.ObjectExistance)]
+       [ReferencingMethod(ReferencingMethodType.ById)]
        public Entity ContextEntity { get { return this._contextEntity; } }
 
        /// <summary>

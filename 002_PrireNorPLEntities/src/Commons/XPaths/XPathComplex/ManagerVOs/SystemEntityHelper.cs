@@ -27,7 +27,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.ManagerVOs
             ISystemEntity returnedEntity;
             
             // Validating that entity is a metadata
-            if (entity.ContentType != EntityContentType.Metadata)
+            if (entity.ContentType != (int)PrireNorObjects.Entities.EntityContentType.Metadata)
             {
                 // Only metadata entities map to system entities; any other content type is
                 // reported before the source name is looked at.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
-using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.Environment;
 using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.Grammar;
 using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.Grammar.Nodes;
 using PrireNor.PL.Entities.Commons.XPaths.XPathItems;
@@ -13,7 +12,6 @@ using Antlr.Runtime.Tree;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.Entities.PrireNorObjects.Scopes;
 using PrireNor.PL.Entities.PrireNorObjects.Processes;
-using PrireNor.PL.Entities.Commons.XPaths.ManagerVOs;
 using PrireNor.PL.Entities.PrireNorObjects;
 using PrireNor.PL.Entities.PrireNorObjects.Rules;
 

@@ -7,7 +7,6 @@ using PrireNor.PL.Entities.Commons.Interfaces;
 using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.Grammar.Nodes;
 using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.SystemEntities;
 using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.VOs;
-using PrireNor.PL.Entities.Exceptions;
 using PrireNor.PL.Entities.Validations.Advise;
 using PrireNor.PL.PersistenceEngine;
 

@@ -40,7 +40,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.SystemEntities
         /// Gets the Area associated to this class.
         /// </summary>
         /// <value>The <see cref="Area"/> associated to the AreaItem.</value>
-        [ReferencingMethod(ReferencingMethodType.Referenced)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Area Area
         {

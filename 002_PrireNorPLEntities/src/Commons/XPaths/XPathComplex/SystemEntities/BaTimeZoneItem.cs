@@ -39,7 +39,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.SystemEntities
         /// Gets the Timezone associated to this class.
         /// </summary>
         /// <value>The <see cref="TimeZone"/> associated to the TimezoneItem.</value>
-        [ReferencingMethod(ReferencingMethodType.Referenced)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public PrireNor.PL.Entities.PrireNorObjects.Organizations.TimeZone Timezone
         {

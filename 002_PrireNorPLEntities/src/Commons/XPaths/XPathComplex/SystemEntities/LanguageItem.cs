@@ -37,7 +37,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.SystemEntities
         /// Gets the Language associated to this class.
         /// </summary>
         /// <value>The <see cref="LocalizationLanguage"/> associated to the LanguageItem.</value>
-        [ReferencingMethod(ReferencingMethodType.Referenced)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public LocalizationLanguage LocalizationLanguage
         {

@@ -40,7 +40,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.SystemEntities
         /// Gets the Location associated to this class.
         /// </summary>
         /// <value>The <see cref="Location"/> associated to the LocationItem.</value>
-        [ReferencingMethod(ReferencingMethodType.Referenced)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Location Location
         {

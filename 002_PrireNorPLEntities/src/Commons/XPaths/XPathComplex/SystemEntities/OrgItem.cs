@@ -41,7 +41,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.SystemEntities
         /// Gets the Organization associated to this class.
         /// </summary>
         /// <value>The <see cref="Organization"/> associated to the OrgItem.</value>
-        [ReferencingMethod(ReferencingMethodType.Referenced)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Organization Organization
         {

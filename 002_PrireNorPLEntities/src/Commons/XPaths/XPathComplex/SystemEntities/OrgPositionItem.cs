@@ -40,7 +40,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.SystemEntities
         /// Gets the OrganizationPosition associated to this class.
         /// </summary>
         /// <value>The <see cref="OrganizationPosition"/> associated to the OrgPositionItem.</value>
-        [ReferencingMethod(ReferencingMethodType.Referenced)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public OrganizationPosition OrganizationPosition
         {

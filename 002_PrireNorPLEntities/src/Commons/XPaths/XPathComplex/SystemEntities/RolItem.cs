@@ -41,7 +41,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.SystemEntities
         /// Gets the Role associated to this class.
         /// </summary>
         /// <value>The <see cref="Role"/> associated to the RolItem.</value>
-        [ReferencingMethod(ReferencingMethodType.Referenced)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Role Role
         {

@@ -41,7 +41,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.SystemEntities
         /// Gets the Skill associated to this class.
         /// </summary>
         /// <value>The <see cref="Skill"/> associated to the SkillItem.</value>
-        [ReferencingMethod(ReferencingMethodType.Referenced)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Skill Skill
         {

@@ -41,7 +41,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.SystemEntities
         /// Gets the User associated to this class.
         /// </summary>
         /// <value>The <see cref="User"/> associated to the WfUserItem.</value>
-        [ReferencingMethod(ReferencingMethodType.Referenced)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public User User
         {

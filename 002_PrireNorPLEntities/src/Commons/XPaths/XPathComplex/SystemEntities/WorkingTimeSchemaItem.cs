@@ -40,7 +40,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.SystemEntities
         /// Gets the working time schema associated to this class.
         /// </summary>
         /// <value>The <see cref="WorkingTimeSchema"/> associated to the WorkingTimeSchemaItem.</value>
-        [ReferencingMethod(ReferencingMethodType.Referenced)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public WorkingTimeSchema WorkingTimeSchema
         {

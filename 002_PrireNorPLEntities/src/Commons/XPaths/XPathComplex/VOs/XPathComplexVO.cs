@@ -46,7 +46,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.VOs
         /// Gets the context Entity
         /// </summary>
         /// <value>The context Entity.</value>
-        [ReferencingMethod(ReferencingMethodType.Referenced)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Entity ContextEntity
         {
@@ -107,7 +107,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.VOs
         /// Gets the xpath context task.
         /// </summary>
         /// <value>The context task.</value>
-        [ReferencingMethod(ReferencingMethodType.Referenced)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Task ContextTask
         {
@@ -118,7 +118,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.VOs
         /// Gets the xpath context workflow.
         /// </summary>
         /// <value>The context workflow.</value>
-        [ReferencingMethod(ReferencingMethodType.Referenced)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Workflow ContextWorkflow
         {

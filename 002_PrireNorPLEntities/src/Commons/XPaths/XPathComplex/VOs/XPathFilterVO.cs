@@ -21,11 +21,11 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.VOs
         private readonly FilterXPathNode _filterXPathNode;
 
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Direct)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Entity ContextEntity { get { return _contextEntity; } }
 
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Direct)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Entity GlobalContextEntity { get { return _globalContextEntity; } }
 
         public string UnparsedXpathText
@@ -46,14 +46,14 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.VOs
             get { return _isParsedWithErrors; }
         }
 
-        [ReferencingMethod(ReferencingMethodType.Direct)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Task ContextTask
         {
             get { return _contextTask; }
         }
 
-        [ReferencingMethod(ReferencingMethodType.Direct)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Workflow ContextWorkflow
         {

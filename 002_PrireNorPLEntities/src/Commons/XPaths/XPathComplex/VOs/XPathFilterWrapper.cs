@@ -2,7 +2,6 @@ using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.PrireNorObjects.Processes;
 using PrireNor.PL.Entities.Commons.Interfaces;
 using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.ManagerVOs;
-using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.Parser;
 using PrireNor.PL.Entities.Validations.Advise;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.PersistenceEngine.Attributes;

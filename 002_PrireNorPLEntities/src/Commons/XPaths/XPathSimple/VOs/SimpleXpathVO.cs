@@ -25,7 +25,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathSimple.VOs
         /// entity context instance. In further versions this property will be 
         /// establish
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.OnlyByID)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Entity ContextEntity
         {

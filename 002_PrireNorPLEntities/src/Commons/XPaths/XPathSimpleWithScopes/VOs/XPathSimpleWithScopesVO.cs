@@ -33,7 +33,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathSimpleWithScopes.VOs
         /// establish
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.OnlyByID)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Entity ContextEntity
         {
             get { return _contextEntity; }
@@ -136,7 +136,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathSimpleWithScopes.VOs
         /// <summary>
         /// Gets the context task value
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.OnlyByID)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Task ContextTask
         {
@@ -147,7 +147,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathSimpleWithScopes.VOs
         /// Gets the context workflow value
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.OnlyByID)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Workflow ContextWorkflow
         {
             get { return _contextWorkflow; }

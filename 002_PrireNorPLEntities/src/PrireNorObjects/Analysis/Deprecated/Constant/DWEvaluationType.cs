@@ -13,7 +13,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated.Constant
     /// its ids start at 0.
     /// </summary>
     [Table("DWEvaluationType"
-        , TableContentType.AllOrNone)]
+        , TableContentType.Constant)]
     public class DWEvaluationType
     {
         //Predefined evaluation type constants

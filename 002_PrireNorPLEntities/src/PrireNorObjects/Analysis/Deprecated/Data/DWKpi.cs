@@ -13,7 +13,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated.Data
     /// column.
     /// </summary>
     [Table("DWKpi"
-        , TableContentType.Dynamic)]
+        , TableContentType.Data)]
     public abstract class DWKpi
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated.Data
     /// One context of a KPI, owned by its DWKpi through the idKpi column.
     /// </summary>
     [Table("DWKpiContext"
-        , TableContentType.Dynamic)]
+        , TableContentType.Data)]
     public abstract class DWKpiContext
     {
         /// <summary>

@@ -10,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated.Data
     /// idEvaluationType.
     /// </summary>
     [Table("DWUserSemaphore"
-        , TableContentType.Dynamic)]
+        , TableContentType.Data)]
     public abstract class DWUserSemaphore
     {
         /// <summary>

@@ -13,7 +13,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated.Data
     /// keyed by idCube.
     /// </summary>
     [Table("BAGACube"
-        , TableContentType.Dynamic)]
+        , TableContentType.Data)]
     public abstract class GACube
     {
         /// <summary>

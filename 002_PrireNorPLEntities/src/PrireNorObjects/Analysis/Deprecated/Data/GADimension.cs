@@ -12,7 +12,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated.Data
     /// idDimension.
     /// </summary>
     [Table("BAGADimension"
-        , TableContentType.Dynamic)]
+        , TableContentType.Data)]
     public abstract class GADimension
     {
         /// <summary>

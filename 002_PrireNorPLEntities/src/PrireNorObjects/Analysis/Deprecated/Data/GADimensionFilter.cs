@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated.Data
     /// A single filter value on a dimension, owned through the idDimension column.
     /// </summary>
     [Table("BAGADimensionFilter"
-        , TableContentType.Dynamic)]
+        , TableContentType.Data)]
     public abstract class GADimensionFilter
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated.Data
     /// idMeasure.
     /// </summary>
     [Table("BAGAMeasure"
-        , TableContentType.Dynamic)]
+        , TableContentType.Data)]
     public abstract class GAMeasure
     {
         /// <summary>

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Analysis.Deprecated.Data
     /// A named aggregate function applied to one measure, owned through the idMeasure column.
     /// </summary>
     [Table("BAGAMeasureAggregate"
-        , TableContentType.Dynamic)]
+        , TableContentType.Data)]
     public abstract class GAMeasureAggregate
     {
         /// <summary>

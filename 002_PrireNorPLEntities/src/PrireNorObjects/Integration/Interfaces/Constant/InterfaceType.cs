@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Constant
     /// <summary>
     /// Final class that works as interface enumeration with entitites
     /// </summary>
-    [Table("BAInterfaceType", TableContentType.Nomenclator)]
+    [Table("BAInterfaceType", TableContentType.Constant)]
     public class InterfaceType
     {
         /// <summary>

@@ -1,5 +1,4 @@
 using PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant;
-using PrireNor.PL.Entities.PrireNorObjects.Integration.Moduleworks;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Metadata.Dependencies.Data
@@ -7,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Metadata.Dependencies.Data
 	///<summary>
 	/// To perform the task of the cache reference
 	///</summary>   
-	[Table("BADependenciesCache", TableContentType.Cached)]
+	[Table("BADependenciesCache", TableContentType.Data)]
 	public abstract class DependencyCache
 	{
 		#region Properties

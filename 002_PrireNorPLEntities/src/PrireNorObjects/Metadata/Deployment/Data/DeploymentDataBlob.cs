@@ -5,7 +5,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Metadata.Deployment.Data
 	/// <summary>
 	/// DeploymentDataBlob entity
 	/// </summary>
-	[Table("BADplyDataBlobs", TableContentType.Cached)]
+	[Table("BADplyDataBlobs", TableContentType.Data)]
 	public abstract class DeploymentDataBlob
 	{
 		#region Properties

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Metadata.Deployment.Data
 	/// <summary>
 	/// DeploymentPackageData entity
 	/// </summary>
-	[Table("BADplyPackageData", TableContentType.Cached)]
+	[Table("BADplyPackageData", TableContentType.Data)]
 	public abstract class DeploymentPackageData
 	{
 		#region Properties

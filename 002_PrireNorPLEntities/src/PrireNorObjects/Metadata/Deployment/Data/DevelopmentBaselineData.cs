@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Metadata.Deployment.Data
 	/// <summary>
 	/// DevelopmentBaselineData entity
 	/// </summary>
-	[Table("BADplDevBaselineData", TableContentType.Cached)]
+	[Table("BADplDevBaselineData", TableContentType.Data)]
 	public abstract class DevelopmentBaselineData
 	{
 		#region Properties

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Metadata.Deployment.Data
 	/// <summary>
 	/// DevelopmentToProductionDeliverData entity
 	/// </summary>
-	[Table("BADplDevToProdDeliverData", TableContentType.Cached)]
+	[Table("BADplDevToProdDeliverData", TableContentType.Data)]
 	public abstract class DevelopmentToProductionDeliverData
 	{
 		#region Properties

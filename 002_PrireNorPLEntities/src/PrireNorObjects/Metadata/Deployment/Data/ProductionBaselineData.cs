@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Metadata.Deployment.Data
 	/// <summary>
 	/// ProductionBaselineData entity
 	/// </summary>
-	[Table("BADplProdBaselineData", TableContentType.Cached)]
+	[Table("BADplProdBaselineData", TableContentType.Data)]
 	public abstract class ProductionBaselineData
 	{
 		#region Properties

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Metadata.Deployment.Data
 	/// <summary>
 	/// ProductionToDevelopmentMergeData entity
 	/// </summary>
-	[Table("BADplProdToDevMergeData", TableContentType.Cached)]
+	[Table("BADplProdToDevMergeData", TableContentType.Data)]
 	public abstract class ProductionToDevelopmentMergeData
 	{
 		#region Properties

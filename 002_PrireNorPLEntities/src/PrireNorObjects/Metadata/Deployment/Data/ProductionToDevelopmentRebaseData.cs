@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Metadata.Deployment.Data
 	/// <summary>
 	/// ProductionToDevelopmentRebaseData entity
 	/// </summary>
-	[Table("BADplProdToDevRebaseData", TableContentType.Cached)]
+	[Table("BADplProdToDevRebaseData", TableContentType.Data)]
 	public abstract class ProductionToDevelopmentRebaseData
 	{
 		#region Properties

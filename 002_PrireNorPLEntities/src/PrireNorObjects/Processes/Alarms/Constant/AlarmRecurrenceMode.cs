@@ -1,9 +1,6 @@
 using System;
 using PrireNor.Commons.Collections;
-using PrireNor.Commons.Constans;
-using PrireNor.Commons.Utilities;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.PL.PersistenceEngine.CacheData;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Alarms.Constant
 {

@@ -1,24 +1,15 @@
 using System;
 using PrireNor.Commons.Collections;
-using PrireNor.Commons.Constans;
-using PrireNor.Commons.Reflection;
-using PrireNor.Commons.Utilities;
 using PrireNor.PL.Entities.PrireNorObjects.Rules;
 using PrireNor.PL.Entities.PrireNorObjects.Scheduling.Log;
-using PrireNor.PL.Entities.PrireNorObjects.TP.TP.Logging.Operation;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.PL.PersistenceEngine.CacheData;
-using PrireNor.PL.PersistenceEngine.DataAccess.Constants;
-using PrireNor.PL.PersistenceEngine.Managers;
-using PrireNor.PL.PersistenceEngine.Services;
-using Vision.Util.String;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Alarms.Log
 {
 	/// <summary>
 	/// Class that represents the object AlarmJobLog.
 	/// </summary>
-	[Table("AlarmJobLog", TableContentType.DataContentAdministrative)]
+	[Table("AlarmJobLog", TableContentType.Log)]
 	public abstract class AlarmJobLog
 	{
 		#region ctor

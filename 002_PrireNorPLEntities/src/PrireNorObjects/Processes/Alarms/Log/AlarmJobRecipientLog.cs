@@ -1,10 +1,5 @@
-using PrireNor.Commons.Reflection;
-using PrireNor.Commons.Utilities;
 using PrireNor.PL.Entities.PrireNorObjects.Scheduling.Log;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.PL.PersistenceEngine.CacheData;
-using PrireNor.PL.PersistenceEngine.Managers;
-using PrireNor.PL.PersistenceEngine.Services;
 using Vision.DA;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Alarms.Log
@@ -13,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Alarms.Log
 	/// AlarmJobRecipientLog class provides persistence for a 
 	/// AlarmJobRecipientLog object
 	/// </summary>
-	[Table("AlarmJobRecipientLog", TableContentType.DataContentAdministrative)]
+	[Table("AlarmJobRecipientLog", TableContentType.Log)]
 	public abstract class AlarmJobRecipientLog
 	{
 		#region ctor

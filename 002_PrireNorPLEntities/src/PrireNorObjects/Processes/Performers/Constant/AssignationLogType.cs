@@ -1,5 +1,4 @@
 using System;
-using PrireNor.Commons.Data;
 using PrireNor.Commons.Collections;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
@@ -11,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers.Constant
     /// <remarks>
     /// The AssignationLogType objects are read only instances
     /// </remarks>
-    [TableAttribute("BAAssignationLogType", TableContentType.Static)]
+    [TableAttribute("BAAssignationLogType", TableContentType.Metadata)]
     public class AssignationLogType
     {
         #region Constants

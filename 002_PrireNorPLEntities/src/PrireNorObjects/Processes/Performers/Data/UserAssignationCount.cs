@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers.Data
     /// <summary>
     /// Represents the count of assignations that a user has on other users in terms of assignation rules
     /// </summary>
-    [TableAttribute("UserAssignCount", TableContentType.Direct)]
+    [TableAttribute("UserAssignCount", TableContentType.Data)]
     public abstract class UserAssignationCount
     {
         /// <summary>

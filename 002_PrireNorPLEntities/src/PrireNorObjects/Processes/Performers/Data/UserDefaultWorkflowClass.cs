@@ -7,7 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers.Data
 	/// Stores the relation between an user and a workflow class as the
 	/// default workflow class that defines the user entry point in the menu.
 	/// </summary>
-	[TableAttribute("BAUserDefaultWfClass", TableContentType.Direct)]
+	[TableAttribute("BAUserDefaultWfClass", TableContentType.Data)]
 	public abstract class UserDefaultWorkflowClass
 	{
 		/// <summary>

@@ -6,7 +6,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers.Log
     /// <summary>
     /// Defines an assignation log of the workflow
     /// </summary>
-    [Table("AssignationLog", TableContentType.Transactional)]
+    [Table("AssignationLog", TableContentType.Data)]
     public abstract class AssignationLog
     {
         #region Properties

@@ -8,7 +8,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Log
     /// Entity representation of BizPolicies Log and Logger
     /// Changes in this class WILL BE LOST.
     /// </summary>
-    [Table("BAPolicyChanges", TableContentType.Referential)]
+    [Table("BAPolicyChanges", TableContentType.Constant)]
     public abstract class PolicyChange
     {
         /// <summary>

@@ -1,7 +1,6 @@
 using 
 System.Collections.Generic;
 using System.Linq;
-using PrireNor.PL.Entities.Exceptions;
 
 
 namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.Grammar.Nodes

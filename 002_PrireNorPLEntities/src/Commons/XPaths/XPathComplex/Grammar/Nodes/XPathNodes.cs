@@ -155,7 +155,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.Grammar.Nodes
         /// These attributes mark the rule as a load-time reference for the persistence engine, so
         /// the rule is loaded together with the node.
         /// </summary>
-        [PersistenceEngine.Attributes.ReferencingMethodAttribute(PersistenceEngine.Attributes.ReferencingMethodType.Load), 
+        [PersistenceEngine.Attributes.ReferencingMethodAttribute(PersistenceEngine.Attributes.ReferencingMethodType.ById), 
          PersistenceEngine.Attributes.ReferenceRelationUsedAttribute(true)]
         public Entities.PrireNorObjects.Rules.Rule Rule
         {

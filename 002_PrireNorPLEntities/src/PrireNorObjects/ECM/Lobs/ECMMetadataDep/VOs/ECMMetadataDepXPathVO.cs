@@ -5,7 +5,6 @@ namespace PrireNor.PL.Entities.PrireNorObjects.ECM.Lobs.ECMMetadataDep.VOs
     using PrireNor.PL.Entities.Commons.XPaths.XPathSimple.VOs;
     using PrireNor.PL.Entities.PrireNorObjects.ECM.Lobs.ECMMetadataDep.ManagerVO;
     using PrireNor.PL.Entities.PrireNorObjects.ECM.Lobs.ECMMetadataDep.VOs.ECMMetadataDepItem;
-    using PrireNor.PL.Entities.PrireNorObjects.ECM.Asociations;
     using PrireNor.PL.PersistenceEngine.Attributes;
 
     /// <summary>
@@ -15,14 +14,14 @@ namespace PrireNor.PL.Entities.PrireNorObjects.ECM.Lobs.ECMMetadataDep.VOs
         : IValueObject
     {
         //Xpath to generate the recipient
-        [ReferencingMethod(ReferencingMethodType.Value)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         private IECMMetadataItem _xPath;
 
         /// <summary>
         /// Stored by value with no reference relation, so the persistence engine does not follow it
         /// as an entity link.
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.Value)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public IECMMetadataItem XPath
         {

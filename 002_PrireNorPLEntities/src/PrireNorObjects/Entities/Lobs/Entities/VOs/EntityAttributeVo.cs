@@ -30,7 +30,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Entities.Lobs.Entities.VOs
         /// </summary>
         /// <value>The attribute</value>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.SurrogateKey)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Attribute Attribute
         {
             get

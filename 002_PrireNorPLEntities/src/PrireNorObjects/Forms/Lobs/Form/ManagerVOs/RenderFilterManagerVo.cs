@@ -38,7 +38,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.ManagerVOs
             Information information = new Information();
             // The advice names the render id and the raw lob so parse messages raised inside the
             // wrapper can be traced back to this control.
-            information.Name = string.Format(global::PrirenorObjectsErrorMessages.RenderFilterManager_XPathInformation, businessEntity.Id, valueLob);
+            information.Name = string.Format(PrirenorObjectsErrorMessages.RenderFilterManager_XPathInformation, businessEntity.Id, valueLob);
 
             //Is a xpath complex
             if (businessEntity.Form.FormClass.ScopeDefinition != null)
@@ -66,7 +66,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.ManagerVOs
                 {
                     // A scope definition with neither owner is recorded as an error and the filter
                     // is dropped rather than built without a scope.
-                    errorList.Add(new Error(string.Format(global::PrirenorObjectsErrorMessages.RenderFilterManager_ErrorInvalidScopeItemDefinition, businessEntity.Id, scopeDefinition.Id)));
+                    errorList.Add(new Error(string.Format(PrirenorObjectsErrorMessages.RenderFilterManager_ErrorInvalidScopeItemDefinition, businessEntity.Id, scopeDefinition.Id)));
                     return null;
                 }
             }

@@ -1,7 +1,6 @@
 using System;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs;
-using PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs.RenderXPath;
 using PrireNor.PL.Entities.PrireNorObjects.Scopes;
 using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.VOs;
 using PrireNor.PL.Entities.Interfaces;

@@ -302,7 +302,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs
         /// saving this object does not save the rule.
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Simple)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Rule ValidationRule
         {
             get
@@ -354,7 +354,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs
         /// <summary>
         /// Same referencing as ValidationRule; the form is only pointed to by this control.
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.Simple)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public PrireNorObjects.Forms.Form AllowNewForm
         {
@@ -465,7 +465,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs
         /// Referenced rather than owned, like the rules and forms above.
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Simple)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public PrireNorObjects.Entities.Attribute AdditionalDisplayAttrib
         {
             get
@@ -711,7 +711,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs
         /// Referenced, not composed; the rule's own life is managed elsewhere.
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Simple)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Rule EditFormValidRule
         {
             get
@@ -725,7 +725,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs
         }
 
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Simple)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Rule AddFormValidRule
         {
             get
@@ -1076,7 +1076,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs
         /// <summary>
         /// Referenced like AllowNewForm; the search form is not saved with this object.
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.Simple)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public PrireNorObjects.Forms.Form JoinSearchForm
         {
@@ -1105,7 +1105,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs
         /// <summary>
         /// A rule that computes the filter to be applied in a populated dropdown
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.Composition)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public PrireNorObjects.Rules.Rule FilterRule
         {

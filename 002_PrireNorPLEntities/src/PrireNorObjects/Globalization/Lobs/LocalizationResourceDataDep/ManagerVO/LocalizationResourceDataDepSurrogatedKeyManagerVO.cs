@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.Entities.Interfaces;
-using PrireNor.PL.PersistenceEngine.Filters;
 using PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceDataDep.VOs;
 using PrireNor.PL.Entities.Validations.Advise;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Diagnostics.CodeAnalysis;
 
-using PrireNor.PL.Entities.PrireNorObjects.Definitions.Constant;
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs;
 using LocalizationResourceValueDepSurKeyItem = PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs.LocalizationResourceValueDepSurKeyItem;
@@ -14,7 +13,6 @@ using PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using PrireNor.PL.Commons;
 using PrireNor.PL.Entities.Validations;
 using PrireNor.PL.Entities.Validations.Advise;
 

@@ -7,7 +7,6 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationRe
     using PrireNor.PL.PersistenceEngine.Attributes;
     using PrireNor.PL.Entities.Validations;
     using PrireNor.PL.Entities.Validations.Advise;
-    using PrireNor.PL.Commons;
     using PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.ManagerVO;
 
     /// <summary>

@@ -1,17 +1,12 @@
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
-using PrireNor.PL.Entities.PrireNorObjects.Entities.Lobs.VOs;
 using PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces;
 using PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.MappingXml;
 using PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.MappingXml.MappingItems;
 using PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.MappingXml.Parser;
 using PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.VOs;
 using PrireNor.PL.Entities.PrireNorObjects.Processes;
-using PrireNor.PL.Entities.PrireNorObjects.Rules.Defs;
-using PrireNor.PL.Entities.PrireNorObjects.WizardLabelHandler.Lobs.VOs;
-using PrireNor.PL.Entities.Commons.Vos;
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.Entities.Validations.Advise;
-using PrireNor.PL.Entities.Validations.Basic;
 using PrireNor.PL.PersistenceEngine;
 using System;
 using System.Collections.Generic;

@@ -2,11 +2,9 @@ using System;
 
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
-using PrireNor.PL.Entities.PrireNorObjects.Entities.Lobs.VOs;
 using PrireNor.PL.Entities.PrireNorObjects.Processes;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.Entities.Validations.Advise;
-using PrireNor.PL.Entities.Validations.Basic;
 using PrireNor.PL.Entities.Commons.XPaths.SOAXPathSimpleWithScopes.VOs;
 using Vision.DA;
 

@@ -13,7 +13,7 @@ using PrireNor.PL.Entities.Validations.Advise;
 using PrireNor.PL.PersistenceEngine;
 
 using Attribute = PrireNor.PL.Entities.PrireNorObjects.Entities.Attribute;
-using Task = PrireNor.PL.Entities.PrireNorObjects.Entities.Dynamic.Task;
+using Task = PrireNor.PL.Entities.PrireNorObjects.Processes.Task;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.ManagerVOs
 {

@@ -600,7 +600,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.Mappi
 
             try
             {
-                provider.AddParameter("@guidObjectTarget", EDataType.UUID, 0, interfaceInstance.Guid);
+                provider.AddParameter("@guidObjectTarget", EDataType.Guid, 0, interfaceInstance.Guid);
                 provider.RunQuery(Query, "REFERENCES", false, dataset);
                 provider.ClearParameters();
 
@@ -656,7 +656,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.Mappi
             "INNER JOIN APPLICATION A ON C.idApplication = A.idApplication \n" +
             "WHERE guidWorkflow = @guidWorkflow \n";
 
-            provider.AddParameter("@guidWorkflow", EDataType.UUID, 0, parent);
+            provider.AddParameter("@guidWorkflow", EDataType.Guid, 0, parent);
             int idEntityPv = Convert.ToInt32(provider.RunQueryScalar(Query));
             provider.ClearParameters();
 
@@ -673,7 +673,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.Mappi
             "INNER JOIN APPLICATION A ON C.idApplication = A.idApplication \n" +
             "WHERE guidTask = @guidTask";
 
-            provider.AddParameter("@guidTask", EDataType.UUID, 0, parent);
+            provider.AddParameter("@guidTask", EDataType.Guid, 0, parent);
             int idEntityPv = Convert.ToInt32(provider.RunQueryScalar(Query));
             provider.ClearParameters();
 
@@ -683,7 +683,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.Mappi
         private static int SearchByFormClass(Guid parent, IDataProvider provider)
         {
             const string Query = "SELECT idEnt FROM ENTITY WHERE guidEnt = @guidEnt";
-            provider.AddParameter("@guidEnt", EDataType.UUID, 0, parent);
+            provider.AddParameter("@guidEnt", EDataType.Guid, 0, parent);
             int idEnt = Convert.ToInt32(provider.RunQueryScalar(Query));
             provider.ClearParameters();
 
@@ -701,7 +701,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.Mappi
             {
                 const string Query = "SELECT guidObjectParent FROM BABIZAGICATALOG where guidObject = @guidObject";
 
-                provider.AddParameter("@guidObject", EDataType.UUID, 0, guid);
+                provider.AddParameter("@guidObject", EDataType.Guid, 0, guid);
                 provider.RunQuery(Query, "CATALOG", false, dataset);
                 provider.ClearParameters();
 

@@ -7,9 +7,8 @@ using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.Validations.Advise;
 using PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.ManagerVOs;
 
-using PrireNor.PL.Entities.Validations.ObjectsValidator.Visitors;
 
-using AttributeVO = PrireNor.PL.Entities.PrireNorObjects.Entities.Dynamic.Attribute;
+using AttributeVO = PrireNor.PL.Entities.PrireNorObjects.Entities.Attribute;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.VOs
 {

@@ -5,7 +5,7 @@ using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
 using Attribute = PrireNor.PL.Entities.PrireNorObjects.Entities.Attribute;
-using Task = PrireNor.PL.Entities.PrireNorObjects.Entities.Dynamic.Task;
+using Task = PrireNor.PL.Entities.PrireNorObjects.Processes.Task;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.VOs
 {
@@ -108,7 +108,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.VOs
         /// <summary>
         /// Entity that this node represent
         /// </summary> 
-        [ReferencingMethod(ReferencingMethodType.Weak)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Entity Entity
         {
@@ -125,7 +125,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.VOs
         /// <summary>
         /// Fact that this node represent
         /// </summary> 
-        [ReferencingMethod(ReferencingMethodType.Weak)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Fact Fact
         {
@@ -142,7 +142,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.VOs
         /// <summary>
         /// Attrib that this node represent
         /// </summary> 
-        [ReferencingMethod(ReferencingMethodType.Weak)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Attribute Attrib
         {

@@ -3,8 +3,6 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CApplicationEntity
     using System;
     using System.Collections.Generic;
 	using PrireNor.PL.PersistenceEngine;
-	using PrireNor.PL.PersistenceEngine.Query;
-	using PrireNor.PL.PersistenceEngine.ExceptionHandling;
 	using PrireNor.PL.Entities.Validations;
 	using PrireNor.PL.Entities.Validations.Advise;
 	using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CApplicationEntityDep.VOs;
@@ -109,7 +107,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CApplicationEntity
 		/// <summary>
 		/// Gets or Sets EntityRelated
 		/// </summary>
-		[ReferencingMethod(ReferencingMethodType.Query)]
+		[ReferencingMethod(ReferencingMethodType.ById)]
 		[ReferenceRelationUsed(false)]
 		public Entity EntityRelated
 		{
@@ -127,8 +125,6 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CApplicationEntity
 	using System.Collections.Generic;
 	using PrireNor.PL.PersistenceEngine;
 	using PrireNor.PL.PersistenceEngine.Attributes;
-	using PrireNor.PL.PersistenceEngine.ExceptionHandling;
-	using PrireNor.PL.PersistenceEngine.Query;
 	using PrireNor.PL.Entities.Validations;
 	using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CApplicationEntityDep.ManagerVO;
 	using PrireNor.PL.Entities.Validations.Advise;

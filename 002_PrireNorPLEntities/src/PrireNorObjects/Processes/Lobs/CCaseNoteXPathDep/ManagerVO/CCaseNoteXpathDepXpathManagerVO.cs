@@ -4,8 +4,6 @@ using PrireNor.PL.Entities.Commons.XPaths.Commons;
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.Entities.Validations.Advise;
 using PrireNor.PL.PersistenceEngine;
-using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.ManagerVO;
-using PrireNor.PL.Entities.Commons.XPaths.XPathSimple.ManagerVO;
 using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.VOs;
 using PrireNor.PL.Entities.Commons.XPaths.XPathSimple.VOs;
 using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CCaseNoteXPathDep.VOs.CCaseNoteXpathDepItem;

@@ -2,8 +2,6 @@ using System;
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CCustomizedResultColumnDep.ManagerVO;
 using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CCustomizedResultColumnDep.VOs.CustomizedResultColumnDepItem;
-using PrireNor.PL.Entities.Commons.XPaths.XPathSimple.WebTEXT;
-using PrireNor.PL.Entities.Commons.XPaths.XPathComplex.WebTEXT;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CCustomizedResultColumnDep.VOs
 {

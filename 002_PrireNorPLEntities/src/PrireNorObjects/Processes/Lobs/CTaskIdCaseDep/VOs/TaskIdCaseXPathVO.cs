@@ -13,7 +13,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CTaskIdCaseDep.VOs
     {
         private SimpleXpathVO _idCaseXPath;
 
-        [ReferencingMethod(ReferencingMethodType.GetSave)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public SimpleXpathVO IdCaseXPath
         {
             get { return _idCaseXPath; }

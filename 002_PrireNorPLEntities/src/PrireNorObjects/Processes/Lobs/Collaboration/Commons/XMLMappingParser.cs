@@ -1,4 +1,5 @@
 using System;
+using Prirenor.UtilCommon;
 using System.Collections.Generic;
 using System.Text;
 using System.Xml;
@@ -12,7 +13,6 @@ using PrireNor.PL.Entities.Commons.XPaths.SOAXPathSimpleWithScopes.VOs;
 
 using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.VOs.XMLMapping;
 using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.VOs.XSDDefinition;
-using Vision.Util.String;
 using System.Xml.XPath;
 using PrireNor.PL.Entities.Validations.Advise;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;

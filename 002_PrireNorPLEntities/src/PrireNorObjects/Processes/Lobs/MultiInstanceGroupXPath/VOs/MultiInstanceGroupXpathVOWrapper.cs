@@ -1,6 +1,5 @@
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.MultiInstanceGroupXPath.VOs;
-using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.MultiInstanceGroupXPath.VOs.XML;
 using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.MultiInstanceGroupXPath.ManagerVO;
 using PrireNor.PL.PersistenceEngine;
 

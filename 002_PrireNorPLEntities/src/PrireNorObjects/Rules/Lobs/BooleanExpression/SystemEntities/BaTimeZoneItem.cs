@@ -13,7 +13,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.Syst
 	{
 		private PrireNor.PL.Entities.PrireNorObjects.Organizations.TimeZone _timezone;
 
-		[ReferencingMethod(ReferencingMethodType.PrireNorObject)]
+		[ReferencingMethod(ReferencingMethodType.ById)]
 		[ReferenceRelationUsed(false)]
 		public PrireNor.PL.Entities.PrireNorObjects.Organizations.TimeZone Timezone
 		{

@@ -13,7 +13,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.Syst
 		private LocalizationLanguage _localizationLanguage;
 
 		[ReferenceRelationUsed(false)]
-		[ReferencingMethod(ReferencingMethodType.PrireNorObject)]
+		[ReferencingMethod(ReferencingMethodType.ById)]
 		public LocalizationLanguage LocalizationLanguage
 		{
 			get { return _localizationLanguage; }

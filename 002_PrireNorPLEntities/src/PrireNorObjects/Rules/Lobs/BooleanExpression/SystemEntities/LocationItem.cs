@@ -11,7 +11,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.Syst
 	/// </summary>
 	public class LocationItem : IPrireNorSystemEntityInstance
 	{
-		[ReferencingMethod(ReferencingMethodType.SimpleProperty)]
+		[ReferencingMethod(ReferencingMethodType.ById)]
 		private Location _location;
 
 		public int Id
@@ -20,7 +20,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.Syst
 			set { _location.idLocation = value; }
 		}
 
-		[ReferencingMethod(ReferencingMethodType.PrireNorObject)]
+		[ReferencingMethod(ReferencingMethodType.ById)]
 		[ReferenceRelationUsed(false)]
 		public Location Location
 		{

@@ -13,7 +13,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.Syst
 	{
 		private Organization _organization;
 
-		[ReferencingMethod(ReferencingMethodType.PrireNorObject)]
+		[ReferencingMethod(ReferencingMethodType.ById)]
 		[ReferenceRelationUsed(false)]
 		public Organization Organization
 		{

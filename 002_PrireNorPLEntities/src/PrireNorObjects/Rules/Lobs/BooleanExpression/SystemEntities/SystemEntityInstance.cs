@@ -1,5 +1,4 @@
 using System;
-using PrireNor.PL.Entities.PrireNorObjects.Rules.Instances;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.SystemEntities
 {

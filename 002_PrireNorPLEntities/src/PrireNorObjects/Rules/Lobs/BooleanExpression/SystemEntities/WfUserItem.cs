@@ -14,7 +14,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.Syst
 	{
 		private User _user;
 
-		[ReferencingMethod(ReferencingMethodType.PrireNorObject)]
+		[ReferencingMethod(ReferencingMethodType.ById)]
 		[ReferenceRelationUsed(false)]
 		public User User
 		{

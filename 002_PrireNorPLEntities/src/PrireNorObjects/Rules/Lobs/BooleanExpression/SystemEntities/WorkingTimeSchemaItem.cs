@@ -12,7 +12,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.Syst
     {
         private WorkingTimeSchema _workingTimeSchema;
 
-        [ReferencingMethod(ReferencingMethodType.Get)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public WorkingTimeSchema WorkingTimeSchema 
         { 

@@ -10,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.VOs
         /// Hides the string value with the referenced rule, so the reference to the rule is read
         /// through this property.
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.Default), ReferenceRelationUsed(false)]
+        [ReferencingMethod(ReferencingMethodType.ById), ReferenceRelationUsed(false)]
         public new Rule AttributeValue
         {
             get { return _rule; }

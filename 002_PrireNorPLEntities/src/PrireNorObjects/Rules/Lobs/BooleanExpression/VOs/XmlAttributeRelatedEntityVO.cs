@@ -11,7 +11,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.VOs
     {
         private Entity _entity;
 
-        [ReferencingMethod(ReferencingMethodType.Get)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Entity AttributeValue { get { return _entity; } }
 

@@ -54,7 +54,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
 
         public int IdRelatedEntityValue { get { return _idRelatedEntityValue; } set { _idRelatedEntityValue = value; } }
 
-        [ReferencingMethod(ReferencingMethodType.Get)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Entity RelatedEntity { get { return relatedEntity; } set { relatedEntity = value; } }
 

@@ -1,7 +1,7 @@
 using System;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.PersistenceEngine.Attributes;
-using Definition = PrireNor.PL.Entities.PrireNorObjects.Processes.Definition;
+using Definition = PrireNor.PL.Entities.PrireNorObjects.Rules.Definition;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.DecisionTableItem
 {
@@ -72,15 +72,15 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
             get { return use; }
         }
 
-        [ReferencingMethod(ReferencingMethodType.Get)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Entity IdRelatedEntity { get { return _idRelatedEntity; } }
 
         /// <summary>
         /// Declared with both GetSave and Get referencing methods.
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.GetSave)]
-        [ReferencingMethod(ReferencingMethodType.Get)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Definition Definition
         {

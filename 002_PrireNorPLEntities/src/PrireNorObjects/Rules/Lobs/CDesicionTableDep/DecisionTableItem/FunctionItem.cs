@@ -26,7 +26,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
         public FunctionItem()
         {
             this._rule = null;
-            this.dataType = EDataType.TypeInvalid;
+            this.dataType = EDataType.None;
             this.returnsVoid = false;
             this.arguments = new List<ArgumentItem>();
             this.numberOfParameters = 0;
@@ -46,7 +46,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
             this.dataType = dataType;
             // ReturnsVoid is derived once from the data type and has no setter, so it stays in
             // step only because DataType is also read-only.
-            this.returnsVoid = dataType == EDataType.TypeVoid;
+            this.returnsVoid = dataType == EDataType.None;
             this.arguments = arguments;
             this.numberOfParameters = arguments.Count;
             this.displayName = displayName;
@@ -63,7 +63,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
         {
             this._rule = rule;
             this.dataType = dataType;
-            this.returnsVoid = dataType == EDataType.TypeVoid;
+            this.returnsVoid = dataType == EDataType.None;
             this.arguments = arguments;
             this.numberOfParameters = arguments.Count;
             this.displayName = displayName;
@@ -73,9 +73,9 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
         }
 
         #region Properties
-        [ReferencingMethod(ReferencingMethodType.SimpleObject)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Unspecified)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Rule Rule
         {
             get

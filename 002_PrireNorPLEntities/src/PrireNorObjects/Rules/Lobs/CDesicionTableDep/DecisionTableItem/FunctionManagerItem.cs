@@ -124,52 +124,52 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
             // entries share mutable state.
             List<ArgumentItem> arguments = new List<ArgumentItem>();
             SimpleTypeValue tempValue = new SimpleTypeValue();
-            argument = new ArgumentItem("argument1", "", EDataType.TypeInteger, tempValue);
+            argument = new ArgumentItem("argument1", "", EDataType.Int, tempValue);
             arguments.Add(argument);
             SimpleTypeValue tempValue2 = new SimpleTypeValue();
-            element = new ArgumentItem("argument2", "", EDataType.TypeInteger, tempValue2);
+            element = new ArgumentItem("argument2", "", EDataType.Int, tempValue2);
             arguments.Add(element);
-            function = new FunctionItem(1, "sum", "", EDataType.TypeInteger, arguments, false);
+            function = new FunctionItem(1, "sum", "", EDataType.Int, arguments, false);
             functions.Add(function);
 
             arguments = new List<ArgumentItem>();
             SimpleTypeValue tempValue3 = new SimpleTypeValue();
-            argument = new ArgumentItem("argument1", "", EDataType.TypeInteger, tempValue3);
+            argument = new ArgumentItem("argument1", "", EDataType.Int, tempValue3);
             arguments.Add(argument);
             SimpleTypeValue tempValue4 = new SimpleTypeValue();
-            element = new ArgumentItem("argument2", "", EDataType.TypeInteger, tempValue4);
+            element = new ArgumentItem("argument2", "", EDataType.Int, tempValue4);
             arguments.Add(element);
-            function = new FunctionItem(2, "multiply", "", EDataType.TypeInteger, arguments, false);
+            function = new FunctionItem(2, "multiply", "", EDataType.Int, arguments, false);
             functions.Add(function);
 
             arguments = new List<ArgumentItem>();
             SimpleTypeValue tempValue5 = new SimpleTypeValue();
-            argument = new ArgumentItem("argument1", "", EDataType.TypeInteger, tempValue5);
+            argument = new ArgumentItem("argument1", "", EDataType.Int, tempValue5);
             arguments.Add(argument);
             SimpleTypeValue tempValue6 = new SimpleTypeValue();
-            element = new ArgumentItem("argument2", "", EDataType.TypeInteger, tempValue6);
+            element = new ArgumentItem("argument2", "", EDataType.Int, tempValue6);
             arguments.Add(element);
-            function = new FunctionItem(3, "substract", "", EDataType.TypeInteger, arguments, false);
+            function = new FunctionItem(3, "substract", "", EDataType.Int, arguments, false);
             functions.Add(function);
 
             arguments = new List<ArgumentItem>();
             SimpleTypeValue tempValue7 = new SimpleTypeValue();
-            argument = new ArgumentItem("argument1", "", EDataType.TypeInteger, tempValue7);
+            argument = new ArgumentItem("argument1", "", EDataType.Int, tempValue7);
             arguments.Add(argument);
             SimpleTypeValue tempValue8 = new SimpleTypeValue();
-            element = new ArgumentItem("argument2", "", EDataType.TypeInteger, tempValue8);
+            element = new ArgumentItem("argument2", "", EDataType.Int, tempValue8);
             arguments.Add(element);
-            function = new FunctionItem(4, "divide", "", EDataType.TypeInteger, arguments, false);
+            function = new FunctionItem(4, "divide", "", EDataType.Int, arguments, false);
             functions.Add(function);
 
             arguments = new List<ArgumentItem>();
             // Functions with no arguments take an empty list, not null, because the constructor
             // reads Count.
-            function = new FunctionItem(5, "currentDate", "", EDataType.TypeDate, arguments, false);
+            function = new FunctionItem(5, "currentDate", "", EDataType.DateTime, arguments, false);
             functions.Add(function);
 
             arguments = new List<ArgumentItem>();
-            function = new FunctionItem(6, "currentDateTime", "", EDataType.TypeDate, arguments, false);
+            function = new FunctionItem(6, "currentDateTime", "", EDataType.DateTime, arguments, false);
             functions.Add(function);
         }
     }

@@ -109,7 +109,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
                 // as a small int, as its value.
                 nodeLiteral.DataType = (EDataType)Convert.ToInt32(elementNode.Attributes["dataType"].Value);
                 SimpleTypeValue tempValue = new SimpleTypeValue();
-                tempValue.DataType = EDataType.TypeSmallInt;
+                tempValue.DataType = EDataType.SmallInt;
                 tempValue.Value = Convert.ToInt32(elementNode.Attributes["dataType"].Value);
                 nodeLiteral.Value = tempValue;                
                 nodeLiteral.VisibleValue = nodeVisibleValue;

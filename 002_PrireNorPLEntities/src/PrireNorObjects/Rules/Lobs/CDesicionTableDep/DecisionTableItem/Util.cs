@@ -1,9 +1,7 @@
 using PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.DecisionTableItem;
-using PrireNor.PL.Entities.PrireNorObjects.Rules.Util;
 using PrireNor.PL.Entities.Validations.Advise;
 using PrireNor.PL.PersistenceEngine;
 using Vision.Defs;
-using Vision.DA.Db;
 using PrireNor.PL.Entities.Util.Rules;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.DecisionTableItem

@@ -49,7 +49,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Lobs.CBAUserGroupConditi
                             {
                                 // Check that the right entity is a metaobject
                                 if (businessEntity.idUserProperty.idFact.RightEntity.Id < 10000
-                                    && businessEntity.idUserProperty.idFact.RightEntity.ContentType == TableContentType.Metaobject)
+                                    && businessEntity.idUserProperty.idFact.RightEntity.ContentType == (int)EntityContentType.Metadata)
                                 {
                                     // The stored ID is resolved against the right entity of the
                                     // fact, so the right entity's Source decides which table is
@@ -91,7 +91,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Lobs.CBAUserGroupConditi
                     }
                     // Check attribute
                     else if (businessEntity.idUserProperty.idAttrib != null
-                        && businessEntity.idUserProperty.idAttrib.RelatedEntity.ContentType == TableContentType.Metaobject)
+                        && businessEntity.idUserProperty.idAttrib.RelatedEntity.ContentType == (int)EntityContentType.Metadata)
                     {
                         // Without a fact, the attribute's related entity is used as the lookup
                         // target instead; the fact check always takes precedence when both are
@@ -146,7 +146,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Lobs.CBAUserGroupConditi
         {
             // This check repeats the callers' own metaobject check, so a caller that skips it
             // still gets an error rather than a lookup.
-            if (entity.ContentType != TableContentType.Metaobject)
+            if (entity.ContentType != (int)EntityContentType.Metadata)
             {
                 errorList.Add(new Error(string.Format(PrirenorObjectsErrorMessages.BAUserGroupConditionDepIdUserProperty_EntityNotMetadata, entity.Source, valueLob)));
                 return null;

@@ -20,7 +20,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Settings.Lobs.VOs.BusinessParamet
         /// Held in memory only; the persistence engine should not treat it as a stored relation.
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.None)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Form Form
         {
             get

@@ -20,7 +20,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Settings.Lobs.VOs.BusinessParamet
         /// Held in memory only, not persisted as a relation.
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.None)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public MessageTemplate MessageTemplate
         {
             get

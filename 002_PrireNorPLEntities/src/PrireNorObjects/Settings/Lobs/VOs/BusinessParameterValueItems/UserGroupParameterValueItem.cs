@@ -16,7 +16,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Settings.Lobs.VOs.BusinessParamet
         }
 
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.None)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public UserGroup UserGroup
         {
             get

@@ -12,14 +12,14 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Entities.Lobs.Entities.VOs.FactAt
         /// <summary>
         /// Left attribute, aka attribute of the "source" entity
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.SurrogateKey)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         private Attribute _leftAttribute;
 
         /// <summary>
         /// Right attribute, aka attribute of the "target" entity
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.SurrogateKey)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         private Attribute _rightAttribute;
 
@@ -38,7 +38,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Entities.Lobs.Entities.VOs.FactAt
         /// The attributes make the persistence layer store this reference by the attribute's
         /// surrogate key, matching the field attributes; they should change together.
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.SurrogateKey)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Attribute LeftAttribute
         {
@@ -52,7 +52,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Entities.Lobs.Entities.VOs.FactAt
         /// Same referencing rules as LeftAttribute; the pair has no setters, so it is fixed after
         /// construction.
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.SurrogateKey)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Attribute RightAttribute
         {

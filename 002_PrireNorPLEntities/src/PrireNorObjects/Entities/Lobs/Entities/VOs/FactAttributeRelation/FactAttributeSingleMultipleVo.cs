@@ -12,7 +12,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Entities.Lobs.Entities.VOs.FactAt
         /// <summary>
         /// Source attribute
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.SurrogateKey)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         private Attribute _attribute;
 
@@ -32,7 +32,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Entities.Lobs.Entities.VOs.FactAt
         /// </summary>
         /// <value>The attribute</value>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.SurrogateKey)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Attribute Attribute
         {
             // Persisted by surrogate key, as the field attributes declare; keep both sets of

@@ -11,7 +11,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs.RenderDisplay
         /// Form
         /// </summary>
         [CompositionSingleRelationPart(false)]
-        [ReferencingMethod(ReferencingMethodType.NoReferencing)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         private PrireNor.PL.Entities.PrireNorObjects.Forms.Form _form;
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs.RenderDisplay
         /// Form
         /// </summary>
         [CompositionSingleRelationPart(false)]
-        [ReferencingMethod(ReferencingMethodType.NoReferencing)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public PrireNor.PL.Entities.PrireNorObjects.Forms.Form Form
         {
             get { return this._form; }

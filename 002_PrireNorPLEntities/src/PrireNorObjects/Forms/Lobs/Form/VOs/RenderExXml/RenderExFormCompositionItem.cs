@@ -23,7 +23,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs.RenderExXml
         /// CompositionSingleRelationPart(false) is what tells the persistence engine this is a
         /// composed form.
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.Simple), CompositionSingleRelationPart(false)]
+        [ReferencingMethod(ReferencingMethodType.ById), CompositionSingleRelationPart(false)]
         public PrireNorObjects.Forms.Form Form
         {
             get { return _form; }

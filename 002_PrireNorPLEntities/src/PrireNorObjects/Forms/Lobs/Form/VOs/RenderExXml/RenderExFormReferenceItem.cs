@@ -25,7 +25,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs.RenderExXml
         /// <summary>
         /// ReferenceRelationUsed(false) marks a plain reference, unlike the composition item.
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.Simple), ReferenceRelationUsed(false)]
+        [ReferencingMethod(ReferencingMethodType.ById), ReferenceRelationUsed(false)]
         public PrireNorObjects.Forms.Form Form
         {
             get { return _form; }

@@ -37,7 +37,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.VOs.RenderExXml
             get { return Rule.Name; }
         }
 
-        [ReferenceRelationUsed(false), ReferencingMethod(ReferencingMethodType.Composition)]
+        [ReferenceRelationUsed(false), ReferencingMethod(ReferencingMethodType.ById)]
         public Rule Rule
         {
             get { return _value; }

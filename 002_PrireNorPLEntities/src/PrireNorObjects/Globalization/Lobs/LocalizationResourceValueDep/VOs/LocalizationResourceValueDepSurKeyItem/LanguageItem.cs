@@ -1,7 +1,6 @@
 namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs.LocalizationResourceValueDepSurKeyItem
 {
     using System.Diagnostics.CodeAnalysis;
-    using PrireNor.PL.Commons;
     using PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs.LocalizationResourceValueDepSurKeyItem;
 
     using PrireNor.PL.Entities.PrireNorObjects.Organizations;
@@ -21,7 +20,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationRe
         /// Gets or sets Localization Language.
         /// </summary>
         [ReferenceRelationUsedAttribute(false)]
-        [ReferencingMethodAttribute(ReferencingMethodType.METADATA)]
+        [ReferencingMethodAttribute(ReferencingMethodType.ById)]
         public LocalizationLanguage LocalizationLanguage { get { return _localizationLanguage; } set { _localizationLanguage = value; } }
 
         /// <summary>

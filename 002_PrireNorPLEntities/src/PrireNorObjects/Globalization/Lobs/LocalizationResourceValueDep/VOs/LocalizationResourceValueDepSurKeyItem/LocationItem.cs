@@ -1,7 +1,6 @@
 namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs.LocalizationResourceValueDepSurKeyItem
 {
     using System.Diagnostics.CodeAnalysis;
-    using PrireNor.PL.Commons;
     using PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs.LocalizationResourceValueDepSurKeyItem;
 
     using PrireNor.PL.Entities.PrireNorObjects.Organizations;
@@ -21,7 +20,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationRe
         /// <summary>
         /// Gets or sets Location.
         /// </summary>
-        [ReferencingMethodAttribute(ReferencingMethodType.METADATA)]
+        [ReferencingMethodAttribute(ReferencingMethodType.ById)]
         [ReferenceRelationUsedAttribute(false)]
         public Location Location { get { return _location; } set { _location = value; } }
 

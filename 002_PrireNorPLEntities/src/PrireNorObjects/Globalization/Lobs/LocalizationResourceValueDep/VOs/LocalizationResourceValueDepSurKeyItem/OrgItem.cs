@@ -1,7 +1,6 @@
 namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs.LocalizationResourceValueDepSurKeyItem
 {
     using System.Diagnostics.CodeAnalysis;
-    using PrireNor.PL.Commons;
     using PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs.LocalizationResourceValueDepSurKeyItem;
 
     using PrireNor.PL.Entities.PrireNorObjects.Organizations;
@@ -20,14 +19,14 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationRe
         /// <summary>
         /// Gets or sets Organization.
         /// </summary>
-        [ReferencingMethodAttribute(ReferencingMethodType.METADATA)]
+        [ReferencingMethodAttribute(ReferencingMethodType.ById)]
         [ReferenceRelationUsedAttribute(false)]
         public Organization Organization { get { return _organization; } set { _organization = value; } }
 
         /// <summary>
         /// Value Property
         /// </summary>
-        [ReferencingMethodAttribute(ReferencingMethodType.METADATA)]
+        [ReferencingMethodAttribute(ReferencingMethodType.ById)]
         public int Value
         {
             // Reads the key from the wrapped organization each time, so this throws if the item

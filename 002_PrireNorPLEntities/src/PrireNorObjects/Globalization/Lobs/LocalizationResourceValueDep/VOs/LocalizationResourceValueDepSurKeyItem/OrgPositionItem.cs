@@ -1,7 +1,6 @@
 namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs.LocalizationResourceValueDepSurKeyItem
 {
     using System.Diagnostics.CodeAnalysis;
-    using PrireNor.PL.Commons;
     using PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs.LocalizationResourceValueDepSurKeyItem;
 
     using PrireNor.PL.Entities.PrireNorObjects.Organizations;
@@ -20,7 +19,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationRe
         /// <summary>
         /// Gets or sets Organization Position.
         /// </summary>
-        [ReferencingMethodAttribute(ReferencingMethodType.METADATA)]
+        [ReferencingMethodAttribute(ReferencingMethodType.ById)]
         [ReferenceRelationUsedAttribute(false)]
         public OrganizationPosition OrganizationPosition { get { return _organizationPosition; } set { _organizationPosition = value; } }
 

@@ -2,7 +2,6 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationRe
 {
     using System;
     using System.Diagnostics.CodeAnalysis;
-    using PrireNor.PL.Commons;
     using PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs.LocalizationResourceValueDepSurKeyItem;
 
     using PrireNor.PL.Entities.PrireNorObjects.Organizations;

@@ -1,7 +1,6 @@
 namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs.LocalizationResourceValueDepSurKeyItem
 {
     using System.Diagnostics.CodeAnalysis;
-    using PrireNor.PL.Commons;
     using PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationResourceValueDep.VOs.LocalizationResourceValueDepSurKeyItem;
     using PrireNor.PL.Entities.PrireNorObjects.Organizations;
     using PrireNor.PL.Entities.PrireNorObjects.Organizations.Data;
@@ -20,7 +19,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Globalization.Lobs.LocalizationRe
         /// Gets or sets Working time schema.
         /// </summary>
         [ReferenceRelationUsedAttribute(false)]
-        [ReferencingMethodAttribute(ReferencingMethodType.METADATA)]
+        [ReferencingMethodAttribute(ReferencingMethodType.ById)]
         public WorkingTimeSchema WorkingTimeSchema { get { return _workingTimeSchema; } set { _workingTimeSchema = value; } }
 
         /// <summary>

@@ -4,9 +4,6 @@ using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.PrireNorObjects.Processes;
 using PrireNor.PL.Entities.Validations.Advise;
-using PrireNor.PL.PersistenceEngine.Memento;
-using PrireNor.PL.PersistenceEngine.SerializationApi;
-using Prirenor.UtilCommon.Utilities.PrireNorXPathMapParse;
 using PrireNor.PL.PersistenceEngine.Attributes;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.MappingXml.Parser {

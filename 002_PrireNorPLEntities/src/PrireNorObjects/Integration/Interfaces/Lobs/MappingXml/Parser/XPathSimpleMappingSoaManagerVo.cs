@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.PrireNorObjects.Processes;
-using PrireNor.PL.Entities.PrireNorObjects.Workflows;
 using PrireNor.PL.Entities.Commons.Interfaces;
 using PrireNor.PL.Entities.Commons.XPaths;
 using PrireNor.PL.Entities.Commons.XPaths.XPathItems;

@@ -18,7 +18,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.Mappi
         private Workflow _contextWorkflow;
 
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Direct)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Entity ContextEntity {
             get { return _contextEntity; }
         }
@@ -50,13 +50,13 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.Mappi
         }
 
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Direct)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Task ContextTask {
             get { return _contextTask; }
         }
 
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Direct)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Workflow ContextWorkflow {
             get { return _contextWorkflow; }
         }

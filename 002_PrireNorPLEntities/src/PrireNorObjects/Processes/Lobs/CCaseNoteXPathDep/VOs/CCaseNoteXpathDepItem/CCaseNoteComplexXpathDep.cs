@@ -17,7 +17,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CCaseNoteXPathDep.
         /// <summary>
         /// Complex Xpath Wrapper
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.BySerialization)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public XPathComplexWrapper ComplexXPath
         {

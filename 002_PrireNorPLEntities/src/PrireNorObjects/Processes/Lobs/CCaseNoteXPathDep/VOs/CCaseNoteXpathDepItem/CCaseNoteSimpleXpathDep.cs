@@ -2,7 +2,6 @@ using System;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.Commons.XPaths.Commons;
 using PrireNor.PL.Entities.Commons.XPaths.XPathSimple.VOs;
-using PrireNor.PL.Entities.Commons.XPaths.XPathSimple.WebTEXT;
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.Entities.Validations;
 using PrireNor.PL.PersistenceEngine;
@@ -18,7 +17,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CCaseNoteXPathDep.
     {
         SimpleXpathWrapper _simpleXpathVo;
         
-        [ReferencingMethod(ReferencingMethodType.BySerialization)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public SimpleXpathWrapper SimpleXpathVo
         {

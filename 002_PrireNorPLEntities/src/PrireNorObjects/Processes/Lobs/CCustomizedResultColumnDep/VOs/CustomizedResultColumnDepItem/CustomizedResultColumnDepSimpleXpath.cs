@@ -1,6 +1,5 @@
 using System;
 using PrireNor.PL.Entities.Commons.XPaths.XPathSimple.VOs;
-using PrireNor.PL.Entities.Commons.XPaths.XPathSimple.WebTEXT;
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.Entities.Validations;
@@ -17,7 +16,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.CCustomizedResultC
     {
         SimpleXpathWrapper _simpleXpathVo;
         
-        [ReferencingMethod(ReferencingMethodType.BySerialization)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public SimpleXpathWrapper SimpleXpathVo
 		{

@@ -1,4 +1,5 @@
 using System;
+using Prirenor.UtilCommon;
 using System.Collections.Generic;
 using System.Text;
 using System.Xml.Schema;
@@ -10,7 +11,6 @@ using System.IO;
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.Validations.Advise;
-using Vision.Util.String;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.ManagerVOs.XSDDefinition
 {

@@ -5,7 +5,6 @@ using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.VOs.XSDT
 using PrireNor.PL.PersistenceEngine;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.Validations.Advise;
-using Vision.Util.String;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.ManagerVOs.XSDTaskDefinition
 {

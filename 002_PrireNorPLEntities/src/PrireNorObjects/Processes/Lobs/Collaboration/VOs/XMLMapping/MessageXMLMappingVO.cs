@@ -77,7 +77,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.VOs.
         /// Represents the context entity based in the app entity def
         /// It's used only to create the xsl
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.Type1)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Entities.Entity ContextEntity
         {
@@ -85,7 +85,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.VOs.
             set { _contextEntity = value; }
         }
 
-        [ReferencingMethod(ReferencingMethodType.Type1)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public MessageDefinition MessageDefinitions
         {

@@ -16,9 +16,9 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.VOs.
         /// <summary>
         /// Gets or sets Entity Definition
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.Type0)]       
+        [ReferencingMethod(ReferencingMethodType.ById)]       
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Type1)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Entities.Entity EntityDef
         {
             get { return _entityDef; }

@@ -21,7 +21,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.VOs.
         /// Gets or sets MessageDefinition
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Type1)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public MessageDefinition MessageDef
         {
             get { return _messageDef; }

@@ -29,8 +29,8 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.VOs.
         /// <summary>
         /// Gets or sets scope attribute def
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.Type0)]
-        [ReferencingMethod(ReferencingMethodType.Type1)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public ScopeItemDefinition ScopeAttributeDef
         {

@@ -39,8 +39,8 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.VOs.
         /// Gets or sets the attribute def.
         /// </summary>
         /// <value>The attribute def.</value>
-        [ReferencingMethod(ReferencingMethodType.Type0)]
-        [ReferencingMethod(ReferencingMethodType.Type1)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Attribute AttributeDef
         {

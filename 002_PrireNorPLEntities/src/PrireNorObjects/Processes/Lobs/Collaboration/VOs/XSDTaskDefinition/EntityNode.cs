@@ -37,9 +37,9 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.VOs.
         /// Gets or sets the entity def.
         /// </summary>
         /// <value>The entity def.</value>
-        [ReferencingMethod(ReferencingMethodType.Type1)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Type0)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Entity EntityDef
         {
             get

@@ -42,8 +42,8 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.VOs.
         /// </summary>
         /// <value>The fact def.</value>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Type1)]
-        [ReferencingMethod(ReferencingMethodType.Type0)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Fact FactDef
         {
             get

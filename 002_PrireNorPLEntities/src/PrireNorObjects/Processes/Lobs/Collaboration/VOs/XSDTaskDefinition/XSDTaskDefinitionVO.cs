@@ -27,8 +27,8 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.VOs.
         /// </summary>
         /// <value>The app entity def.</value>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Type0)]
-        [ReferencingMethod(ReferencingMethodType.Type1)]        
+        [ReferencingMethod(ReferencingMethodType.ById)]
+        [ReferencingMethod(ReferencingMethodType.ById)]        
         public Entity AppEntityDef
         {
             get { return _appEntityDef; }

@@ -1,6 +1,4 @@
 using System.Xml.Serialization;
-using PrireNor.Commons.Complex.XPath.VOs;
-using PrireNor.PL.Entities.Commons.XPaths.ClassicXPathOld.VOs;
 using PrireNor.PL.Entities.Commons.XPaths.XPathSimple.VOs;
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.PersistenceEngine.Attributes;
@@ -14,10 +12,10 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.MultiInstancePrope
     {
         #region Properties
 
-		[ReferencingMethod(ReferencingMethodType.Composition)]
+		[ReferencingMethod(ReferencingMethodType.ById)]
         private SimpleXpathVO _loopCardinalityXPath;
 
-		[ReferencingMethod(ReferencingMethodType.Composition)]
+		[ReferencingMethod(ReferencingMethodType.ById)]
         public SimpleXpathVO LoopCardinalityXPath
         {
             get { return _loopCardinalityXPath; }

@@ -1,6 +1,5 @@
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.MultiInstanceProperty.MultiInstanceLoopCardinality.ManagerVO;
-using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.MultiInstanceProperty.MultiInstanceLoopCardinality.VOs.XML;
 using PrireNor.PL.PersistenceEngine;
 
 namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.MultiInstanceProperty.MultiInstanceLoopCardinality.VOs

@@ -1,8 +1,6 @@
-using PrireNor.PL.Entities.Validations.Validator;
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.MultiInstanceProperty.MultiInstanceTargetXPath.VOs;
 using PrireNor.PL.Entities.Validations.Advise;
-using PrireNor.Commons.Complex.XPath;
 using PrireNor.PL.Entities.Commons.XPaths.XPathSimple.VOs;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.PersistenceEngine;

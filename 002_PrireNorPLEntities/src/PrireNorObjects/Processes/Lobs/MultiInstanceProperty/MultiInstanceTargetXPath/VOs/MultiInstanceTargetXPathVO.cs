@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 
-using PrireNor.PL.Entities.Commons.XPaths.ClassicXPathOld.VOs;
 using PrireNor.PL.Entities.Commons.XPaths.XPathSimple.VOs;
 using PrireNor.PL.Entities.Interfaces;
 using PrireNor.PL.PersistenceEngine.Attributes;
@@ -14,10 +13,10 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.MultiInstancePrope
     {
         #region Properties
 
-		[ReferencingMethod(ReferencingMethodType.Composition)]
+		[ReferencingMethod(ReferencingMethodType.ById)]
         private SimpleXpathVO _targetXPath;
 
-		[ReferencingMethod(ReferencingMethodType.Composition)]
+		[ReferencingMethod(ReferencingMethodType.ById)]
         public SimpleXpathVO TargetXPath
         {
             get { return _targetXPath; }

@@ -1,7 +1,6 @@
 using System;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.PrireNorObjects.Entities.Constant;
-using PrireNor.PL.Entities.PrireNorObjects.Entities.Fact;
 using PrireNor.PL.Entities.PrireNorObjects.Globalization;
 using PrireNor.PL.Entities.PrireNorObjects.Organizations;
 using PrireNor.PL.Entities.PrireNorObjects.Organizations.Data;

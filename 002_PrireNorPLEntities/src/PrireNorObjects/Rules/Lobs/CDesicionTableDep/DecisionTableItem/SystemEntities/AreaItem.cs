@@ -19,7 +19,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
         /// Area.
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Value)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public PrireNor.PL.Entities.PrireNorObjects.Organizations.Area Area
         {
             get

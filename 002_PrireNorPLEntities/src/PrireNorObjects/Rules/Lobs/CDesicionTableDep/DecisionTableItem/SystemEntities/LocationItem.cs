@@ -16,7 +16,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
         /// <summary>
         /// Stored location item.
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.Class)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         private Location _location;
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
         /// location property.
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Value)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Location Location
         {
             get

@@ -22,7 +22,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
         /// organization property.
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Value)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Organization Organization
         {
             get

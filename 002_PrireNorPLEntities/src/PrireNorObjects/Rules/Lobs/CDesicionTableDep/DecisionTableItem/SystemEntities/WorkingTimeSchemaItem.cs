@@ -22,7 +22,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
         /// working time schema property.
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.Value)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public WorkingTimeSchema WorkingTimeSchema
         {
             get

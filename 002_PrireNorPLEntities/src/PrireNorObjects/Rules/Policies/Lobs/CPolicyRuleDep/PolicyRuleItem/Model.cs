@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using PrireNor.PL.Entities.PrireNorObjects.Activities;
-using PrireNor.PL.Entities.PrireNorObjects.Definitions;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
 using PrireNor.PL.Entities.PrireNorObjects.Organizations;
 using PrireNor.PL.Entities.PrireNorObjects.Processes;
@@ -174,7 +172,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPolicyRuleDe
                 // entity; in that case the raw value is swapped for a resolved instance.
                 int idRelatedEntity = conditionVO.Argument2.RelatedEntity.Id;
                 //Validation: Is is a Old Behavior or a System Entity
-                if (idRelatedEntity >0 && idRelatedEntity < 10000 && conditionVO.Argument2.RelatedEntity.ContentType == (int) ERelatedEntityType.Metadata)
+                if (idRelatedEntity >0 && idRelatedEntity < 10000 && conditionVO.Argument2.RelatedEntity.ContentType == (int)EntityContentType.Metadata)
                 {
                     // The stored value must parse as an integer, otherwise this throws.
                     int valueLob = Convert.ToInt32(conditionVO.Argument2.Value.Value);
@@ -200,7 +198,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPolicyRuleDe
         private static IPrireNorSystemEntityInstance ReturnCorrespondentSystemEntity(Entity entity, IPersistenceManager persistenceManager, string valueLob, AdviseDictionary errorList)
         {
             //Is it a Metadata Entity?
-            if (entity.ContentType != (int) ERelatedEntityType.Metadata)
+            if (entity.ContentType != (int)EntityContentType.Metadata)
             {
                 errorList.Add(new Error(string.Format(PrirenorObjectsErrorMessages.PolicyRuleItemDep_EntityNotMetadata, entity.Source, valueLob)));
                 return null;
@@ -316,7 +314,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPolicyRuleDe
                 int idRelatedEntity = executionStatementItem.Argument.RelatedEntity.Id;
                 //Validation: Is is a Old Behavior or a System Entity
                 if (idRelatedEntity > 0 && idRelatedEntity < 10000 &&
-                    executionStatementItem.Argument.RelatedEntity.ContentType == (int)ERelatedEntityType.Metadata)
+                    executionStatementItem.Argument.RelatedEntity.ContentType == (int)EntityContentType.Metadata)
                 {
                     int valueLob = Convert.ToInt32(executionStatementItem.Argument.Value.Value);
                     // Errors go to the static list, not to the errors parameter used for the

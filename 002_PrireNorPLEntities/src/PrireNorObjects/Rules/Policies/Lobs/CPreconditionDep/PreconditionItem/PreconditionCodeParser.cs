@@ -9,7 +9,6 @@ using PrireNor.PL.Entities.PrireNorObjects.Organizations;
 using PrireNor.PL.Entities.PrireNorObjects.Organizations.Data;
 using PrireNor.PL.Entities.PrireNorObjects.Globalization;
 using PrireNor.PL.Entities.PrireNorObjects.Entities;
-using PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.DataTypes;
 using PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.DecisionTableItem;
 using PrireNor.PL.Entities.Util.Rules;
 using PrireNor.PL.Entities.Validations.Advise;
@@ -158,7 +157,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPrecondition
 
 				// Entity ids 1 through 9999 with metadata content are resolved to a stored record;
 				// others keep their raw value.
-				if ((idEntity > 0) && (idEntity < 10000) && (conditionVO.Argument2.RelatedEntity.ContentType == (int)AttribContentType.Metadata))
+				if ((idEntity > 0) && (idEntity < 10000) && (conditionVO.Argument2.RelatedEntity.ContentType == (int)EntityContentType.Metadata))
 				{
 					// The stored value must be an integer id; Convert throws otherwise.
 					int Id_ = Convert.ToInt32(conditionVO.Argument2.Value.Value);
@@ -218,7 +217,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPrecondition
 		private static IPrireNorSystemEntityInstance ReturnCorrespondentSystemEntity(Entity entity, IPersistenceManager persistenceManager, string valueLob, AdviseDictionary errorList)
 		{
 			// Non-metadata entities are reported as errors and resolve to null.
-			if (entity.ContentType != (int)AttribContentType.Metadata)
+			if (entity.ContentType != (int)EntityContentType.Metadata)
 			{
 				errorList.Add(new Error(string.Format(PrirenorObjectsErrorMessages.PreconditionDep_EntityNotMetadata, entity.Source, valueLob)));
 				return null;

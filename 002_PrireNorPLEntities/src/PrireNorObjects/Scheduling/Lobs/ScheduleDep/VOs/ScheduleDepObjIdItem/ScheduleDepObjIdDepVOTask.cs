@@ -16,7 +16,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Scheduling.Lobs.ScheduleDep.VOs.S
         /// The Task is referenced by value, so only its id goes into the stored form.
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.ValueType)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Task TaskRelatedStrongDependence
         {
             get { return _taskRelatedStrongDependence; } 

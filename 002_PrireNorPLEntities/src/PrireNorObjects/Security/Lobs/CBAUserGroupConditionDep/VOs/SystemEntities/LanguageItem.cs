@@ -16,7 +16,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Lobs.CBAUserGroupConditi
         /// Gets or sets the value of LocalizationLanguage
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.ConnectDisconnect)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public LocalizationLanguage LocalizationLanguage
         {
             get { return _localizationLanguage; }

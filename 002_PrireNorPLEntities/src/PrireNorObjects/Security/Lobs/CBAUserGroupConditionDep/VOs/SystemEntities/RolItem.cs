@@ -15,7 +15,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Lobs.CBAUserGroupConditi
         /// <summary>
         /// Gets or sets the value of Role
         /// </summary>
-        [ReferencingMethod(ReferencingMethodType.ConnectDisconnect)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public Role Role
         {

@@ -16,7 +16,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Lobs.CBAUserGroupConditi
         /// Gets or sets the value of Skill
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.ConnectDisconnect)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Skill Skill
         {
             get { return _skill; }

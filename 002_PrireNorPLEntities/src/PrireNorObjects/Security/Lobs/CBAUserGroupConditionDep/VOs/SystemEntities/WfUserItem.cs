@@ -16,7 +16,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Security.Lobs.CBAUserGroupConditi
         /// Gets or sets the value of WFUser
         /// </summary>
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.ConnectDisconnect)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public User User
         {
             get { return _user; }

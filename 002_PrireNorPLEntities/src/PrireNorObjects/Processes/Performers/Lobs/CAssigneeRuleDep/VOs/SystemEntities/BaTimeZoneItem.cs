@@ -12,7 +12,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers.Lobs.CAssign
     {
         private TimeZone _timezone;
 
-        [ReferencingMethod(ReferencingMethodType.ID)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public TimeZone Timezone
         {

@@ -11,7 +11,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers.Lobs.CAssign
     {
         private LocalizationLanguage _localizationLanguage;
 
-        [ReferencingMethod(ReferencingMethodType.ID)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public LocalizationLanguage LocalizationLanguage
         {

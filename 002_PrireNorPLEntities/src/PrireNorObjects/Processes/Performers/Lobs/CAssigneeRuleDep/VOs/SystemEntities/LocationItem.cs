@@ -19,7 +19,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers.Lobs.CAssign
         }
 
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.ID)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Location Location
         {
             get { return _location; }

@@ -11,7 +11,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers.Lobs.CAssign
         private Organization _organization;
 
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.ID)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Organization Organization
         {
             get { return _organization; }

@@ -10,7 +10,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers.Lobs.CAssign
     {
         private OrganizationPosition _organizationPosition;
 
-        [ReferencingMethod(ReferencingMethodType.ID)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public OrganizationPosition OrganizationPosition
         {

@@ -11,7 +11,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers.Lobs.CAssign
         private Role _role;
 
         [ReferenceRelationUsed(false)]
-        [ReferencingMethod(ReferencingMethodType.ID)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         public Role Role
         {
             get { return _role; }

@@ -8,10 +8,10 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers.Lobs.CAssign
     /// </summary>
     public class WfUserItem : ISystemEntity
     {
-        [ReferencingMethod(ReferencingMethodType.GUID)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         private User _user;
 
-        [ReferencingMethod(ReferencingMethodType.ID)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public User User
         {

@@ -11,7 +11,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Performers.Lobs.CAssign
     {
         private WorkingTimeSchema _workingTimeSchema;
 
-        [ReferencingMethod(ReferencingMethodType.GUID)]
+        [ReferencingMethod(ReferencingMethodType.ById)]
         [ReferenceRelationUsed(false)]
         public WorkingTimeSchema WorkingTimeSchema
         {
