@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using PrireNor.Commons;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using Microsoft.Practices.Unity;
 using System;
 

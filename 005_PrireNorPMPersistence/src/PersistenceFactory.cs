@@ -1,6 +1,5 @@
 using System;
 using PrireNor.PM.BusinessEntities.Interfaces;
-using PrireNor.PM.Persistence.XPDL;
 
 namespace PrireNor.PM.Persistence
 {

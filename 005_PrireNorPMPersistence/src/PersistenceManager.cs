@@ -1,4 +1,5 @@
 using PrireNor.PM.BusinessEntities;
+using PrireNor.PM.BusinessEntities.BackwardCompatibility;
 using PrireNor.PM.BusinessEntities.Interfaces;
 
 

@@ -186,7 +186,8 @@ namespace PrireNor.PM.BusinessEntities.XPDL
         Signal,
         Terminate,
         Multiple,
-        Link
+        Link,
+        Escalation
     }
 
     public enum EndPointEndPointType

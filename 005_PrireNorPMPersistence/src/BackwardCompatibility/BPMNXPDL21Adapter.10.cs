@@ -8,14 +8,13 @@ using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.XPDL;
 using PrireNor.PM.Resources;
-using PrireNor.PM.Utilities;
 
 using Activity = PrireNor.PM.BusinessEntities.BPMN.Activity;
 
 using Message = PrireNor.PM.BusinessEntities.BPMN.Message;
 using Participant = PrireNor.PM.BusinessEntities.BPMN.Participant;
 using Process = PrireNor.PM.BusinessEntities.BPMN.Process;
-using XPDLExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL.ExtendedAttribute;
+using ExpressionType = PrireNor.PM.BusinessEntities.XPDL22.ExpressionType;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility {
     /// <summary>
@@ -30,7 +29,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility {
         /// <param name="xpdlExtAttrib">The xpdl extended attrib.</param>
         /// <param name="foElem">The fo elem.</param>
         /// <returns></returns>
-        private ExtendedAttribute<ElementType> GetExistingImportedAttribute(PrireNor.PM.BusinessEntities.XPDL.ExtendedAttribute xpdlExtAttrib, BPMNElement foElem) {
+        private ExtendedAttribute<ElementType> GetExistingImportedAttribute(PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute xpdlExtAttrib, BPMNElement foElem) {
             ExtendedAttribute<ElementType> ret;
 
             // First pass needs an exact match: an imported definition with the same name that
@@ -73,15 +72,15 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility {
         /// <param name="extendedAttributes">The extended attributes.</param>
         /// <param name="name">The name.</param>
         /// <returns></returns>
-        private PrireNor.PM.BusinessEntities.XPDL.ExtendedAttribute GetExtendedAttribute(
-            PrireNor.PM.BusinessEntities.XPDL.ExtendedAttribute[] extendedAttributes,
+        private PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute GetExtendedAttribute(
+            PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute[] extendedAttributes,
             string name) {
-            PrireNor.PM.BusinessEntities.XPDL.ExtendedAttribute ret = null;
+            PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute ret = null;
 
             // A null or empty array gives null, the same as when no name matches.
             if (extendedAttributes != null && extendedAttributes.Length > 0) {
                 foreach (
-                    PrireNor.PM.BusinessEntities.XPDL.ExtendedAttribute extAttrib in extendedAttributes) {
+                    PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute extAttrib in extendedAttributes) {
                     // The comparison is ordinal and case-sensitive, and the first match wins, so
                     // duplicate names after the first are ignored.
                     if (string.Compare(extAttrib.Name, name) == 0) {

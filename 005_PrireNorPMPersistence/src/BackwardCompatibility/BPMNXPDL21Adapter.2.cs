@@ -8,16 +8,13 @@ using XPDL = PrireNor.PM.BusinessEntities.XPDL;
 using Activity = PrireNor.PM.BusinessEntities.XPDL.Activity;
 using Association = PrireNor.PM.BusinessEntities.XPDL.Association;
 using BlockActivity = PrireNor.PM.BusinessEntities.XPDL.BlockActivity;
-using CatchEvent = PrireNor.PM.BusinessEntities.BPMN.CatchEvent;
 using ConditionalEventDetail = PrireNor.PM.BusinessEntities.BPMN.ConditionalEventDetail;
 using ConditionType = PrireNor.PM.BusinessEntities.BPMN.ConditionType;
 using EndEvent = PrireNor.PM.BusinessEntities.BPMN.EndEvent;
 using ErrorEventDetail = PrireNor.PM.BusinessEntities.BPMN.ErrorEventDetail;
 using Expression = PrireNor.PM.BusinessEntities.BPMN.Expression;
-using ExpressionType = PrireNor.PM.BusinessEntities.XPDL.ExpressionType;
-using Gateway = PrireNor.PM.BusinessEntities.XPDL.Gateway;
+using ExpressionType = PrireNor.PM.BusinessEntities.XPDL22.ExpressionType;
 using Implementation = PrireNor.PM.BusinessEntities.BPMN.Implementation;
-using ImplementationType = PrireNor.PM.BusinessEntities.XPDL.ImplementationType;
 using IntermediateEvent = PrireNor.PM.BusinessEntities.BPMN.IntermediateEvent;
 using LinkEventDetail = PrireNor.PM.BusinessEntities.BPMN.LinkEventDetail;
 using MessageFlow = PrireNor.PM.BusinessEntities.BPMN.MessageFlow;
@@ -25,7 +22,14 @@ using SignalEventDetail = PrireNor.PM.BusinessEntities.BPMN.SignalEventDetail;
 using StartEvent = PrireNor.PM.BusinessEntities.BPMN.StartEvent;
 using SubProcess = PrireNor.PM.BusinessEntities.BPMN.SubProcess;
 using TimerEventDetail = PrireNor.PM.BusinessEntities.BPMN.TimerEventDetail;
-using Transition = PrireNor.PM.BusinessEntities.XPDL.Transition;
+using Transition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
+using ActivitySet = PrireNor.PM.BusinessEntities.XPDL22.ActivitySet;
+using ConnectorGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfos;
+using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos;
+using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
+using Transitions = PrireNor.PM.BusinessEntities.XPDL22.Transitions;
+using TriggerConditional = PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
+using TriggerResultCompensation = PrireNor.PM.BusinessEntities.XPDL22.TriggerResultCompensation;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {
@@ -94,7 +98,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 			else if (connectingObject is MessageFlow)
 			{
 				MessageFlow messageFlow = connectingObject as MessageFlow;
-				var xpdlMessageFlow = new XPDL.MessageFlow
+				var xpdlMessageFlow = new PrireNor.PM.BusinessEntities.XPDL22.MessageFlow
 				                      	{
 				                      		Id = messageFlow.Id.ToString(),
 				                      		Name = messageFlow.Name
@@ -233,7 +237,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 				}
 				xpdlAssociations.Add(xpdlAssociation);
 			}
-			foreach (XPDL.Artifact artifact in localArtifacts)
+			foreach (PrireNor.PM.BusinessEntities.XPDL22.Artifact artifact in localArtifacts)
 			{
 				if (String.IsNullOrEmpty(artifact.ActivitySetId))
 				{

@@ -7,7 +7,6 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
     using PrireNor.PM.BusinessEntities.BPMN;
     using PrireNor.PM.BusinessEntities.XPDL;
 
-    using PrireNor.Commons.MultiTenantConfig;
 
     using XPDL = PrireNor.PM.BusinessEntities.XPDL;
     using Activity = PrireNor.PM.BusinessEntities.XPDL.Activity;
@@ -20,6 +19,16 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
     using EndEvent = PrireNor.PM.BusinessEntities.BPMN.EndEvent;
     using Artifact = PrireNor.PM.BusinessEntities.BPMN.Artifact;
     using Group = PrireNor.PM.BusinessEntities.BPMN.Group;
+    using ConnectorGraphicsInfo = PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfo;
+    using NodeGraphicsInfo = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo;
+    using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos;
+    using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
+    using TaskReceive = PrireNor.PM.BusinessEntities.XPDL22.TaskReceive;
+    using TaskSend = PrireNor.PM.BusinessEntities.XPDL22.TaskSend;
+    using TaskUser = PrireNor.PM.BusinessEntities.XPDL22.TaskUser;
+    using TriggerConditional = PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
+    using TriggerResultCompensation = PrireNor.PM.BusinessEntities.XPDL22.TriggerResultCompensation;
+    using TriggerRule = PrireNor.PM.BusinessEntities.XPDL22.TriggerRule;
 
     /// <summary>
     /// Clase de utilidades para convertir de BPMN a XPDL 2.1
@@ -44,7 +53,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                 Implementation taskImplementation = new Implementation();
 
-                XPDL.Task taskXpdl = new XPDL.Task();
+                PrireNor.PM.BusinessEntities.XPDL22.Task taskXpdl = new PrireNor.PM.BusinessEntities.XPDL22.Task();
 
                 if (bpmnTask.IsForCompensation)
                 {
@@ -109,7 +118,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 Event evtBpmn = element as Event;
 
                 // Create the XPDL event element
-                XPDL.Event eventXpdl = new XPDL.Event();
+                PrireNor.PM.BusinessEntities.XPDL22.Event eventXpdl = new PrireNor.PM.BusinessEntities.XPDL22.Event();
 
                 switch (evtBpmn.EventType)
                 {
@@ -311,7 +320,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                         break;
 
                     case BusinessEntities.BPMN.EventType.End:
-                        XPDL.EndEvent endEventXpdl = new XPDL.EndEvent();
+                        PrireNor.PM.BusinessEntities.XPDL22.EndEvent endEventXpdl = new PrireNor.PM.BusinessEntities.XPDL22.EndEvent();
 
                         // The "as" cast assumes an event of type End is always an EndEvent; end
                         // events read from Result rather than Trigger.
@@ -482,7 +491,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                     ArrayList xpdlArtifacts)
         {
             // Common attributes to all artifact types
-            XPDL.Artifact xpdlArtifact = new XPDL.Artifact();
+            PrireNor.PM.BusinessEntities.XPDL22.Artifact xpdlArtifact = new PrireNor.PM.BusinessEntities.XPDL22.Artifact();
 
             // The group, data object and artifact all reuse the BPMN Id text, so other elements
             // that reference this Id by string still resolve after conversion.
@@ -509,7 +518,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                 // The XPDL group takes its Id from the artifact, so the artifact and its group
                 // share one Id.
-                xpdlArtifact.Group = new XPDL.Group();
+                xpdlArtifact.Group = new PrireNor.PM.BusinessEntities.XPDL22.Group();
                 xpdlArtifact.Group.Id = xpdlArtifact.Id;
 
                 xpdlArtifact.Group.Name = group.Name;
@@ -547,7 +556,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                 // The data object's Id, Name and State are copied as they are; State may be null,
                 // and then it is simply not written.
-                xpdlArtifact.DataObject = new XPDL.DataObject();
+                xpdlArtifact.DataObject = new PrireNor.PM.BusinessEntities.XPDL22.DataObject();
                 xpdlArtifact.DataObject.Id = dataObject.Id.ToString();
                 xpdlArtifact.DataObject.Name = dataObject.Name;
                 xpdlArtifact.DataObject.State = dataObject.State;

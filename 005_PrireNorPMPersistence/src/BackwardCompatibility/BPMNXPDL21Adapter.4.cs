@@ -8,20 +8,28 @@ using System.Xml.Serialization;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.Common;
-using PrireNor.PM.BusinessEntities.Diagram;
 using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.XPDL;
-using PrireNor.PM.Persistence.Exceptions;
-using Transition = PrireNor.PM.BusinessEntities.XPDL.Transition;
+using Transition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
 using Activity = PrireNor.PM.BusinessEntities.XPDL.Activity;
 using BPMN = PrireNor.PM.BusinessEntities.BPMN;
 using Common = PrireNor.PM.BusinessEntities.Common;
-using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL.ExtendedAttribute;
+using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
 using Implementation = PrireNor.PM.BusinessEntities.XPDL.Implementation;
-using InputSet = PrireNor.PM.BusinessEntities.XPDL.InputSet;
+using InputSet = PrireNor.PM.BusinessEntities.XPDL22.InputSet;
 using Modification = PrireNor.PM.BusinessEntities.XPDL.Modification;
-using OutputSet = PrireNor.PM.BusinessEntities.XPDL.OutputSet;
-using Task = PrireNor.PM.BusinessEntities.XPDL.Task;
+using OutputSet = PrireNor.PM.BusinessEntities.XPDL22.OutputSet;
+using Task = PrireNor.PM.BusinessEntities.XPDL22.Task;
+using ExpressionType = PrireNor.PM.BusinessEntities.XPDL22.ExpressionType;
+using Input = PrireNor.PM.BusinessEntities.XPDL22.Input;
+using InputSets = PrireNor.PM.BusinessEntities.XPDL22.InputSets;
+using Loop = PrireNor.PM.BusinessEntities.XPDL22.Loop;
+using LoopMultiInstance = PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance;
+using LoopStandard = PrireNor.PM.BusinessEntities.XPDL22.LoopStandard;
+using Output = PrireNor.PM.BusinessEntities.XPDL22.Output;
+using OutputSets = PrireNor.PM.BusinessEntities.XPDL22.OutputSets;
+using TaskReceive = PrireNor.PM.BusinessEntities.XPDL22.TaskReceive;
+using TaskSend = PrireNor.PM.BusinessEntities.XPDL22.TaskSend;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

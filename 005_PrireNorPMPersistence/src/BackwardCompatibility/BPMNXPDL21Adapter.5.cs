@@ -12,6 +12,14 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
     using BPMN = PrireNor.PM.BusinessEntities.BPMN;
     using XPDL = PrireNor.PM.BusinessEntities.XPDL;
     using Common = PrireNor.PM.BusinessEntities.Common;
+    using ProcessType = PrireNor.PM.BusinessEntities.XPDL.ProcessType;
+    using Implementation = PrireNor.PM.BusinessEntities.XPDL.Implementation;
+    using No = PrireNor.PM.BusinessEntities.XPDL22.No;
+    using Performer = PrireNor.PM.BusinessEntities.XPDL22.Performer;
+    using TaskApplication = PrireNor.PM.BusinessEntities.XPDL22.TaskApplication;
+    using TaskReceive = PrireNor.PM.BusinessEntities.XPDL22.TaskReceive;
+    using TaskSend = PrireNor.PM.BusinessEntities.XPDL22.TaskSend;
+    using TaskUser = PrireNor.PM.BusinessEntities.XPDL22.TaskUser;
 
     #endregion Using Statements
 
@@ -153,7 +161,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 // Lanes are stacked from the top of the pool with no gaps, and each lane starts
                 // where the previous one ended.
                 float? nextY = 0;
-                foreach (XPDL.Lane lane in xpdlPool.Lanes.Lane)
+                foreach (PrireNor.PM.BusinessEntities.XPDL22.Lane lane in xpdlPool.Lanes.Lane)
                 {
                     BPMN.Lane bpmnLane = new BPMN.Lane
                                         {
@@ -356,7 +364,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             {
                 for (int i = 0; i < packageType.Artifacts.Artifact.Length; i++)
                 {
-                    XPDL.Artifact artifact = packageType.Artifacts.Artifact[i];
+                    PrireNor.PM.BusinessEntities.XPDL22.Artifact artifact = packageType.Artifacts.Artifact[i];
                     if (artifact.ArtifactType == ArtifactType.Group)
                     {
                         BPMN.Group group = new BPMN.Group
@@ -497,7 +505,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     sub.IsATransaction = activity.IsATransaction;
                     bpmnElement = sub;
                 }
-                else if (x.Item is XPDL.Task)
+                else if (x.Item is PrireNor.PM.BusinessEntities.XPDL22.Task)
                 {
                     bpmnElement = this.processTask(x);
                 }
@@ -512,9 +520,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 }
                
             }
-            else if (activity.ActivityItem is XPDL.Event)
+            else if (activity.ActivityItem is PrireNor.PM.BusinessEntities.XPDL22.Event)
             {
-                var x = activity.ActivityItem as XPDL.Event;
+                var x = activity.ActivityItem as PrireNor.PM.BusinessEntities.XPDL22.Event;
                 if (x.Item is XPDL.StartEvent)
                 {
                     bpmnElement = this.processStartEvent(x);
@@ -523,7 +531,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 {
                     bpmnElement = this.processIntermediateEvent(x);
                 }
-                else if (x.Item is XPDL.EndEvent)
+                else if (x.Item is PrireNor.PM.BusinessEntities.XPDL22.EndEvent)
                 {
                     bpmnElement = this.processEndEvent(x);
                 }
@@ -536,7 +544,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             {
                 // An activity with an unknown or missing item is imported as a plain task, so
                 // every activity still yields an element.
-                Implementation impl = new Implementation { Item = new XPDL.Task() };
+                Implementation impl = new Implementation { Item = new PrireNor.PM.BusinessEntities.XPDL22.Task() };
                 bpmnElement = this.processTask(impl);
             }
 
@@ -755,16 +763,16 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         {
             FlowObject bpmnElement = null;
 
-            XPDL.Task xpdlTask = null;
-            if (implActivity.Item is XPDL.Task)
+            PrireNor.PM.BusinessEntities.XPDL22.Task xpdlTask = null;
+            if (implActivity.Item is PrireNor.PM.BusinessEntities.XPDL22.Task)
             {
-                xpdlTask = implActivity.Item as XPDL.Task;
+                xpdlTask = implActivity.Item as PrireNor.PM.BusinessEntities.XPDL22.Task;
             }
             else if (implActivity.Item is No)
             {
                 // A No implementation is treated as a task with no item, so it follows the default
                 // mapping below.
-                xpdlTask = new XPDL.Task();
+                xpdlTask = new PrireNor.PM.BusinessEntities.XPDL22.Task();
             }
 
             if (xpdlTask.Item == null)

@@ -3,6 +3,9 @@ using System;
 using PrireNor.PM.BusinessEntities.XPDL;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN;
+using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
+using TriggerConditional = PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
+using TriggerRule = PrireNor.PM.BusinessEntities.XPDL22.TriggerRule;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {
@@ -12,7 +15,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// Builds a BPMN start event from an XPDL start event. The None and Link triggers, and any
         /// trigger not listed, return an event whose Trigger list stays empty.
         /// </summary>
-        private PrireNor.PM.BusinessEntities.BPMN.FlowObject processStartEvent(PrireNor.PM.BusinessEntities.XPDL.Event eventActivity)
+        private PrireNor.PM.BusinessEntities.BPMN.FlowObject processStartEvent(PrireNor.PM.BusinessEntities.XPDL22.Event eventActivity)
         {
             PrireNor.PM.BusinessEntities.BPMN.StartEvent sev = new PrireNor.PM.BusinessEntities.BPMN.StartEvent();
             PrireNor.PM.BusinessEntities.XPDL.StartEvent xev = eventActivity.Item as PrireNor.PM.BusinessEntities.XPDL.StartEvent;
@@ -58,7 +61,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                         {
                             ced.ConditionRef = new Condition();
                             ced.ConditionRef.Name = tc.ConditionName;
-                            PrireNor.PM.BusinessEntities.XPDL.ExpressionType xet = tc.Expression;
+                            PrireNor.PM.BusinessEntities.XPDL22.ExpressionType xet = tc.Expression;
                             if (xet != null)
                             {
                                 // Only the first text line of the condition expression is kept,
@@ -158,7 +161,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                 ConditionalEventDetail tce = new ConditionalEventDetail();
                                 tce.ConditionRef = new Condition();
                                 tce.ConditionRef.Name = trm.TriggerConditional.ConditionName;
-                                PrireNor.PM.BusinessEntities.XPDL.ExpressionType xet = trm.TriggerConditional.Expression;
+                                PrireNor.PM.BusinessEntities.XPDL22.ExpressionType xet = trm.TriggerConditional.Expression;
                                 if (xet != null)
                                 {
                                     if (xet.Text != null && xet.Text.Length > 0)
@@ -215,7 +218,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// Builds a BPMN intermediate event from an XPDL intermediate event. The attachment flag is
         /// applied after the trigger switch, whatever the trigger is.
         /// </summary>
-        private PrireNor.PM.BusinessEntities.BPMN.FlowObject processIntermediateEvent(PrireNor.PM.BusinessEntities.XPDL.Event eventActivity)
+        private PrireNor.PM.BusinessEntities.BPMN.FlowObject processIntermediateEvent(PrireNor.PM.BusinessEntities.XPDL22.Event eventActivity)
         {
             PrireNor.PM.BusinessEntities.XPDL.IntermediateEvent xev = eventActivity.Item as PrireNor.PM.BusinessEntities.XPDL.IntermediateEvent;
             PrireNor.PM.BusinessEntities.BPMN.IntermediateEvent bev = new PrireNor.PM.BusinessEntities.BPMN.IntermediateEvent();
@@ -285,7 +288,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                         {
                             tced.ConditionRef = new Condition();
                             tced.ConditionRef.Name = tc.ConditionName;
-                            PrireNor.PM.BusinessEntities.XPDL.ExpressionType xet = tc.Expression;
+                            PrireNor.PM.BusinessEntities.XPDL22.ExpressionType xet = tc.Expression;
                             if (xet != null)
                             {
                                 // Only the first expression line is used here. The Rule case below
@@ -466,7 +469,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                 {
                                     tce.ConditionRef = new Condition();
                                     tce.ConditionRef.Name = tm.TriggerConditional.ConditionName;
-                                    PrireNor.PM.BusinessEntities.XPDL.ExpressionType xet = tm.TriggerConditional.Expression;
+                                    PrireNor.PM.BusinessEntities.XPDL22.ExpressionType xet = tm.TriggerConditional.Expression;
                                     if (xet != null)
                                     {
                                         if (xet.Text != null && xet.Text.Length > 0)

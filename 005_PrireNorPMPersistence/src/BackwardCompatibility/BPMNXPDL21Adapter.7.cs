@@ -3,6 +3,11 @@ using System.Collections.Generic;
 
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.XPDL;
+using Transition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
+using ProcessType = PrireNor.PM.BusinessEntities.XPDL.ProcessType;
+using Implementation = PrireNor.PM.BusinessEntities.BPMN.Implementation;
+using ActivitySet = PrireNor.PM.BusinessEntities.XPDL22.ActivitySet;
+using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {
@@ -16,9 +21,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 		/// </summary>
 		/// <param name="eventActivity"> The event activity</param>
 		/// <returns>The event activity</returns>
-		private FlowObject processEndEvent(BusinessEntities.XPDL.Event eventActivity)
+		private FlowObject processEndEvent(BusinessEntities.XPDL22.Event eventActivity)
 		{
-			BusinessEntities.XPDL.EndEvent endEvent = eventActivity.Item as BusinessEntities.XPDL.EndEvent;
+			PrireNor.PM.BusinessEntities.XPDL22.EndEvent endEvent = eventActivity.Item as PrireNor.PM.BusinessEntities.XPDL22.EndEvent;
 
 			BusinessEntities.BPMN.EndEvent endEventActivity = new BusinessEntities.BPMN.EndEvent();
 			switch (endEvent.Result)
@@ -427,7 +432,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 			{
 				for (int i = 0; i < packageType.MessageFlows.MessageFlow.Length; i++)
 				{
-					BusinessEntities.XPDL.MessageFlow xpdlMsgFlow = packageType.MessageFlows.MessageFlow[i];
+					PrireNor.PM.BusinessEntities.XPDL22.MessageFlow xpdlMsgFlow = packageType.MessageFlows.MessageFlow[i];
 					PrireNor.PM.BusinessEntities.BPMN.ConnectingObject bpmnMsgFlow = new BusinessEntities.BPMN.MessageFlow();
 
 					bpmnMsgFlow.Id = getId(xpdlMsgFlow.Id);

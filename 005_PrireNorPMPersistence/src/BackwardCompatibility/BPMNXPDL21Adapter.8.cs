@@ -21,7 +21,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         {
             if (packageType.Artifacts != null && packageType.Artifacts.Artifact != null)
             {
-                foreach (PrireNor.PM.BusinessEntities.XPDL.Artifact artifact in packageType.Artifacts.Artifact)
+                foreach (PrireNor.PM.BusinessEntities.XPDL22.Artifact artifact in packageType.Artifacts.Artifact)
                 {
                     PrireNor.PM.BusinessEntities.BPMN.Artifact bpmnElement = null;
                     if (artifact.PrireNorArtifactTypeSpecified)
@@ -196,7 +196,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 if (packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets != null
                     && packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet != null)
                 {
-                    foreach (PrireNor.PM.BusinessEntities.XPDL.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
+                    foreach (PrireNor.PM.BusinessEntities.XPDL22.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
                     {
                         if (activitySet.Activities != null && activitySet.Activities.Activity != null)
                         {
@@ -221,9 +221,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 {
                     //PM-834: Validar si es de tipo XPDL.Task.
                     PrireNor.PM.BusinessEntities.XPDL.Implementation implementation = activity.ActivityItem as PrireNor.PM.BusinessEntities.XPDL.Implementation;
-                    if (implementation.Item is PrireNor.PM.BusinessEntities.XPDL.Task)
+                    if (implementation.Item is PrireNor.PM.BusinessEntities.XPDL22.Task)
                     {
-                        var xpdlTask = implementation.Item as PrireNor.PM.BusinessEntities.XPDL.Task;
+                        var xpdlTask = implementation.Item as PrireNor.PM.BusinessEntities.XPDL22.Task;
                         if (xpdlTask.Item is PrireNor.PM.BusinessEntities.XPDL.TaskReference)
                         {
                             string taskRef = (xpdlTask.Item as PrireNor.PM.BusinessEntities.XPDL.TaskReference).TaskRef;
@@ -289,7 +289,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 if (packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets != null
                     && packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet != null)
                 {
-                    foreach (PrireNor.PM.BusinessEntities.XPDL.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
+                    foreach (PrireNor.PM.BusinessEntities.XPDL22.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
                     {
                         if (activitySet.Activities != null && activitySet.Activities.Activity != null)
                         {
@@ -370,7 +370,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 if (packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets != null
                     && packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet != null)
                 {
-                    foreach (PrireNor.PM.BusinessEntities.XPDL.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
+                    foreach (PrireNor.PM.BusinessEntities.XPDL22.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
                     {
                         if(activitySet.Activities != null && activitySet.Activities.Activity != null)
                         {
@@ -390,9 +390,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         {
             foreach (PrireNor.PM.BusinessEntities.XPDL.Activity activity in activities)
             {
-                if (activity.ActivityItem is PrireNor.PM.BusinessEntities.XPDL.Event)
+                if (activity.ActivityItem is PrireNor.PM.BusinessEntities.XPDL22.Event)
                 {
-                    PrireNor.PM.BusinessEntities.XPDL.Event xpdlEvent = (PrireNor.PM.BusinessEntities.XPDL.Event)activity.ActivityItem;
+                    PrireNor.PM.BusinessEntities.XPDL22.Event xpdlEvent = (PrireNor.PM.BusinessEntities.XPDL22.Event)activity.ActivityItem;
                     if (xpdlEvent.Item is PrireNor.PM.BusinessEntities.XPDL.IntermediateEvent)
                     {
                         PrireNor.PM.BusinessEntities.XPDL.IntermediateEvent xpdlIntermediateEvent = (PrireNor.PM.BusinessEntities.XPDL.IntermediateEvent)xpdlEvent.Item;
@@ -520,13 +520,13 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// the break at the end of the loop. Returns the same instance it was given.
         /// </summary>
         private PrireNor.PM.BusinessEntities.Common.GraphicalProperties setElementGraphicsInfo(PrireNor.PM.BusinessEntities.Common.GraphicalProperties graphicalProperties,
-            PrireNor.PM.BusinessEntities.XPDL.NodeGraphicsInfos graphicsInfos,
+            PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos graphicsInfos,
             PrireNor.PM.BusinessEntities.Common.GraphicalProperties defaultGraphicalProperties,
             bool viewExpanded)
         {
             if (graphicsInfos != null && graphicsInfos.NodeGraphicsInfo != null)
             {
-                foreach (PrireNor.PM.BusinessEntities.XPDL.NodeGraphicsInfo graphicInfo in graphicsInfos.NodeGraphicsInfo)
+                foreach (PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo graphicInfo in graphicsInfos.NodeGraphicsInfo)
                 {
                     graphicalProperties.BorderVisible = graphicInfo.BorderVisible;
                     // A size of 0 by 0 means no size was saved, so the defaults are used. When
@@ -607,7 +607,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             return graphicalProperties;
         }
 
-        private void setFormatting(PrireNor.PM.BusinessEntities.Common.GraphicalProperties graphicalProperties, PrireNor.PM.BusinessEntities.XPDL.Font formatting)
+        private void setFormatting(PrireNor.PM.BusinessEntities.Common.GraphicalProperties graphicalProperties, PrireNor.PM.BusinessEntities.XPDL22.Font formatting)
         {
             // Alignment is matched against the enum names Center, Far and Near; any other text
             // leaves the current alignment unchanged.
@@ -638,13 +638,13 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// Always replaces the connector's graphical properties, so earlier values are lost. As
         /// with nodes, only the first ConnectorGraphicsInfo entry is used.
         /// </summary>
-        private void setConnectingObjectGraphicInfo(PrireNor.PM.BusinessEntities.BPMN.ConnectingObject connObj, PrireNor.PM.BusinessEntities.XPDL.ConnectorGraphicsInfos graphicInfos)
+        private void setConnectingObjectGraphicInfo(PrireNor.PM.BusinessEntities.BPMN.ConnectingObject connObj, PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfos graphicInfos)
         {
 
             connObj.GraphicalProperties = new PrireNor.PM.BusinessEntities.Common.GraphicalProperties();
             if (graphicInfos != null && graphicInfos.ConnectorGraphicsInfo != null)
             {
-                foreach (PrireNor.PM.BusinessEntities.XPDL.ConnectorGraphicsInfo graphicInfo in graphicInfos.ConnectorGraphicsInfo)
+                foreach (PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfo graphicInfo in graphicInfos.ConnectorGraphicsInfo)
                 {
                     connObj.GraphicalProperties.BorderColor = this.GetColor(graphicInfo.BorderColor, false);
                     connObj.SourcePort = graphicInfo.FromPort;
@@ -741,14 +741,14 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         {
             if (bpmnActivity.LoopType == PrireNor.PM.BusinessEntities.BPMN.LoopType.Standard)
             {
-                xpdlActivity.Loop = new PrireNor.PM.BusinessEntities.XPDL.Loop();
-                xpdlActivity.Loop.Item = new PrireNor.PM.BusinessEntities.XPDL.LoopStandard();
+                xpdlActivity.Loop = new PrireNor.PM.BusinessEntities.XPDL22.Loop();
+                xpdlActivity.Loop.Item = new PrireNor.PM.BusinessEntities.XPDL22.LoopStandard();
                 xpdlActivity.Loop.LoopType = PrireNor.PM.BusinessEntities.XPDL.LoopLoopType.Standard;
             }
             else if (bpmnActivity.LoopType == PrireNor.PM.BusinessEntities.BPMN.LoopType.MultiInstance)
             {
-                xpdlActivity.Loop = new PrireNor.PM.BusinessEntities.XPDL.Loop();
-                xpdlActivity.Loop.Item = new PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstance();
+                xpdlActivity.Loop = new PrireNor.PM.BusinessEntities.XPDL22.Loop();
+                xpdlActivity.Loop.Item = new PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance();
                 xpdlActivity.Loop.LoopType = PrireNor.PM.BusinessEntities.XPDL.LoopLoopType.MultiInstance;
             }
         }

@@ -76,10 +76,10 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 				{
 					bpmnActivity.LoopType = LoopType.Standard;
 					bpmnActivity.StandardLoop = new StandardLoop();
-					if (xpdlActivity.Loop.Item != null && xpdlActivity.Loop.Item is XPDL.LoopStandard)
+					if (xpdlActivity.Loop.Item != null && xpdlActivity.Loop.Item is PrireNor.PM.BusinessEntities.XPDL22.LoopStandard)
 					{
 						//Loop configuration
-						var standard = (XPDL.LoopStandard)xpdlActivity.Loop.Item;
+						var standard = (PrireNor.PM.BusinessEntities.XPDL22.LoopStandard)xpdlActivity.Loop.Item;
 						// A counter or maximum that cannot be converted to an integer falls back
 						// to 0 instead of stopping the import.
 						try { bpmnActivity.StandardLoop.LoopCounter = Convert.ToInt32(standard.LoopCounter); }
@@ -105,9 +105,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
 					//Multi instance object we will need it for sure (for MI_FlowCondition,MI_Ordering and MI_Condition)
 					bpmnActivity.MultiInstanceLoop = new MultiInstanceLoop();
-					if (xpdlActivity.Loop.Item != null && xpdlActivity.Loop.Item is XPDL.LoopMultiInstance)
+					if (xpdlActivity.Loop.Item != null && xpdlActivity.Loop.Item is PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance)
 					{
-						var multiInstance = (XPDL.LoopMultiInstance)xpdlActivity.Loop.Item;
+						var multiInstance = (PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance)xpdlActivity.Loop.Item;
 						try { bpmnActivity.MultiInstanceLoop.LoopCounter = Convert.ToInt32(multiInstance.LoopCounter); }
 						catch { bpmnActivity.MultiInstanceLoop.LoopCounter = 0; }
 						//Order 
@@ -219,28 +219,28 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 				if (xpdlActivity.ActivityItem is XPDL.Implementation)
 				{
 					var implementation = (XPDL.Implementation)xpdlActivity.ActivityItem;
-					if (implementation != null && implementation.Item is XPDL.Task)
+					if (implementation != null && implementation.Item is PrireNor.PM.BusinessEntities.XPDL22.Task)
 					{
 						//Validating the bpmn task type
-						if (bpmnObject is ServiceTask && ((XPDL.Task)implementation.Item).Item is XPDL.TaskService)
+						if (bpmnObject is ServiceTask && ((PrireNor.PM.BusinessEntities.XPDL22.Task)implementation.Item).Item is XPDL.TaskService)
 						{
-							var task = (XPDL.TaskService)((XPDL.Task)implementation.Item).Item;
+							var task = (XPDL.TaskService)((PrireNor.PM.BusinessEntities.XPDL22.Task)implementation.Item).Item;
 							((ServiceTask)bpmnObject).Implementation = SetImplementation(task.Implementation.ToString(), bpmnObject);
 						}
-						else if (bpmnObject is ReceiveTask && ((XPDL.Task)implementation.Item).Item is XPDL.TaskReceive)
+						else if (bpmnObject is ReceiveTask && ((PrireNor.PM.BusinessEntities.XPDL22.Task)implementation.Item).Item is PrireNor.PM.BusinessEntities.XPDL22.TaskReceive)
 						{
-							var task = (XPDL.TaskReceive)((XPDL.Task)implementation.Item).Item;
+							var task = (PrireNor.PM.BusinessEntities.XPDL22.TaskReceive)((PrireNor.PM.BusinessEntities.XPDL22.Task)implementation.Item).Item;
 							((ReceiveTask)bpmnObject).Implementation = SetImplementation(task.Implementation.ToString(), bpmnObject);
 							((ReceiveTask)bpmnObject).Instantiate = task.Instantiate;
 						}
-						else if (bpmnObject is SendTask && ((XPDL.Task)implementation.Item).Item is XPDL.TaskSend)
+						else if (bpmnObject is SendTask && ((PrireNor.PM.BusinessEntities.XPDL22.Task)implementation.Item).Item is PrireNor.PM.BusinessEntities.XPDL22.TaskSend)
 						{
-							var task = (XPDL.TaskSend)((XPDL.Task)implementation.Item).Item;
+							var task = (PrireNor.PM.BusinessEntities.XPDL22.TaskSend)((PrireNor.PM.BusinessEntities.XPDL22.Task)implementation.Item).Item;
 							((SendTask)bpmnObject).Implementation = SetImplementation(task.Implementation.ToString(), bpmnObject);
 						}
-						else if (bpmnObject is ScriptTask && ((XPDL.Task)implementation.Item).Item is XPDL.TaskScript)
+						else if (bpmnObject is ScriptTask && ((PrireNor.PM.BusinessEntities.XPDL22.Task)implementation.Item).Item is XPDL.TaskScript)
 						{
-							var task = (XPDL.TaskScript)((XPDL.Task)implementation.Item).Item;
+							var task = (XPDL.TaskScript)((PrireNor.PM.BusinessEntities.XPDL22.Task)implementation.Item).Item;
 							// Only the first script text fragment is used.
 							if (task.Script != null && task.Script.Text != null)
 							{
@@ -294,7 +294,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
 				if (workflowProcess.ActivitySets != null && workflowProcess.ActivitySets.ActivitySet != null)
 				{
-					foreach (XPDL.ActivitySet activitySet in workflowProcess.ActivitySets.ActivitySet)
+					foreach (PrireNor.PM.BusinessEntities.XPDL22.ActivitySet activitySet in workflowProcess.ActivitySets.ActivitySet)
 					{
 						if (activitySet.Activities != null && activitySet.Activities.Activity != null)
 						{
@@ -444,7 +444,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 			}
 
 			//Gets the extended attributes of the object depending on its type
-			XPDL.ExtendedAttribute[] extendedAttributes = null;
+			PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute[] extendedAttributes = null;
 			if (xpdlObject is XPDL.Activity)
 			{
 				extendedAttributes = ((XPDL.Activity)xpdlObject).ExtendedAttributes;
@@ -453,21 +453,21 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 			{
 				extendedAttributes = ((XPDL.ProcessType)xpdlObject).ExtendedAttributes;
 			}
-			else if (xpdlObject is XPDL.Lane)
+			else if (xpdlObject is PrireNor.PM.BusinessEntities.XPDL22.Lane)
 			{
-				extendedAttributes = ((XPDL.Lane)xpdlObject).ExtendedAttributes;
+				extendedAttributes = ((PrireNor.PM.BusinessEntities.XPDL22.Lane)xpdlObject).ExtendedAttributes;
 			}
 			else if (xpdlObject is XPDL.PackageType)
 			{
 				extendedAttributes = ((XPDL.PackageType)xpdlObject).ExtendedAttributes;
 			}
-			else if (xpdlObject is XPDL.Transition)
+			else if (xpdlObject is PrireNor.PM.BusinessEntities.XPDL22.Transition)
 			{
-				extendedAttributes = ((XPDL.Transition)xpdlObject).ExtendedAttributes;
+				extendedAttributes = ((PrireNor.PM.BusinessEntities.XPDL22.Transition)xpdlObject).ExtendedAttributes;
 			}
-			else if (xpdlObject is XPDL.MessageFlow)
+			else if (xpdlObject is PrireNor.PM.BusinessEntities.XPDL22.MessageFlow)
 			{
-				extendedAttributes = ((XPDL.MessageFlow)xpdlObject).ExtendedAttributes;
+				extendedAttributes = ((PrireNor.PM.BusinessEntities.XPDL22.MessageFlow)xpdlObject).ExtendedAttributes;
 			}
 			else if (xpdlObject is XPDL.Association)
 			{

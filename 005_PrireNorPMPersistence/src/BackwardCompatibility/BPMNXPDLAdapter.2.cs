@@ -20,7 +20,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             if (connectingObject is SequenceFlow) //Transition
             {
                 BPMN.SequenceFlow element = connectingObject as BPMN.SequenceFlow;
-                XPDL.Transition transition = new XPDL.Transition();
+                PrireNor.PM.BusinessEntities.XPDL22.Transition transition = new PrireNor.PM.BusinessEntities.XPDL22.Transition();
                 transition.Id = element.Id.ToString();
                 transition.Name = (string)element.Name;
                 transition.Description = new XPDL.Description();
@@ -61,9 +61,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 if (element.TargetRef != null)
                     transition.To = ((BPMNElement)element.TargetRef).Id.ToString();
 
-                transition.ConnectorGraphicsInfos = new XPDL.ConnectorGraphicsInfos();
+                transition.ConnectorGraphicsInfos = new PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfos();
                 // Each connector gets exactly one graphics entry, built from the BPMN element.
-                transition.ConnectorGraphicsInfos.ConnectorGraphicsInfo = new XPDL.ConnectorGraphicsInfo[] { getConnectingObjectGraphicInfo(element) };
+                transition.ConnectorGraphicsInfos.ConnectorGraphicsInfo = new PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfo[] { getConnectingObjectGraphicInfo(element) };
 
                 transition.ExtendedAttributes = SaveExtendedAttributes(connectingObject);
                 // Transitions go to the caller's list, which belongs either to the process or to
@@ -74,7 +74,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             else if (connectingObject is MessageFlow) // XPDL.MessageFlow
             {
                 BPMN.MessageFlow element = connectingObject as BPMN.MessageFlow;
-                XPDL.MessageFlow messageFlow = new XPDL.MessageFlow();
+                PrireNor.PM.BusinessEntities.XPDL22.MessageFlow messageFlow = new PrireNor.PM.BusinessEntities.XPDL22.MessageFlow();
                 messageFlow.Id = element.Id.ToString();
                 messageFlow.Name = element.Name;
 
@@ -85,8 +85,8 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     messageFlow.Target = ((BPMNElement)element.TargetRef).Id.ToString();
 
                 //+ Assign graphic info
-                messageFlow.ConnectorGraphicsInfos = new XPDL.ConnectorGraphicsInfos();
-                messageFlow.ConnectorGraphicsInfos.ConnectorGraphicsInfo = new XPDL.ConnectorGraphicsInfo[] { getConnectingObjectGraphicInfo(element) };
+                messageFlow.ConnectorGraphicsInfos = new PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfos();
+                messageFlow.ConnectorGraphicsInfos.ConnectorGraphicsInfo = new PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfo[] { getConnectingObjectGraphicInfo(element) };
 
                 messageFlow.ExtendedAttributes = SaveExtendedAttributes(element);
 
@@ -109,8 +109,8 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     association.Target = ((BPMNElement)element.TargetRef).Id.ToString();
 
 
-                association.ConnectorGraphicsInfos = new XPDL.ConnectorGraphicsInfos();
-                association.ConnectorGraphicsInfos.ConnectorGraphicsInfo = new XPDL.ConnectorGraphicsInfo[] { getConnectingObjectGraphicInfo(element) };
+                association.ConnectorGraphicsInfos = new PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfos();
+                association.ConnectorGraphicsInfos.ConnectorGraphicsInfo = new PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfo[] { getConnectingObjectGraphicInfo(element) };
 
                 association.ExtendedAttributes = SaveExtendedAttributes(element);
 
@@ -147,9 +147,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             activity.IsATransaction = element.IsATransaction;
 
             //+ Assign graphic info
-            activity.NodeGraphicsInfos = new XPDL.NodeGraphicsInfos();
+            activity.NodeGraphicsInfos = new PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos();
             // There is one node graphics entry per activity.
-            activity.NodeGraphicsInfos.NodeGraphicsInfo = new XPDL.NodeGraphicsInfo[] { getElementGraphicsInfo(element) };
+            activity.NodeGraphicsInfos.NodeGraphicsInfo = new PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo[] { getElementGraphicsInfo(element) };
 
             return activity;
         }
@@ -161,11 +161,11 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         private XPDL.BlockActivity createBlockActivity(BPMN.EmbeddedSubProcess element, ArrayList activitySets, ArrayList xpdlMessageFlows, ArrayList xpdlAssociations, ArrayList xpdlArtifacts)
         {
             //+ Create ActivitySet
-            XPDL.ActivitySet activityset = new XPDL.ActivitySet();
+            PrireNor.PM.BusinessEntities.XPDL22.ActivitySet activityset = new PrireNor.PM.BusinessEntities.XPDL22.ActivitySet();
             activityset.Id = element.Id.ToString();
             activityset.Name = (string)element.Name;
             activityset.Activities = new XPDL.Activities();
-            activityset.Transitions = new XPDL.Transitions();
+            activityset.Transitions = new PrireNor.PM.BusinessEntities.XPDL22.Transitions();
 
             //+Assign ad-hoc properties
             activityset.AdHoc = element.AdHoc;
@@ -214,7 +214,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             }
 
             //+ Set artifacts in the choreography activitySet
-            foreach (XPDL.Artifact artifact in xpdlEmbeddedArtifacts)
+            foreach (PrireNor.PM.BusinessEntities.XPDL22.Artifact artifact in xpdlEmbeddedArtifacts)
             {
                 // The same rule applies to artifacts. An existing ActivitySetId is preserved, an
                 // empty one takes this set's id, and every artifact is added to the caller's list.
@@ -227,7 +227,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
             //+ Set activities and transitions in the choreography activitySet
             activityset.Activities.Activity = (XPDL.Activity[])xpdlActivities.ToArray(typeof(XPDL.Activity));
-            activityset.Transitions.Transition = (XPDL.Transition[])xpdlTransitions.ToArray(typeof(XPDL.Transition));
+            activityset.Transitions.Transition = (PrireNor.PM.BusinessEntities.XPDL22.Transition[])xpdlTransitions.ToArray(typeof(PrireNor.PM.BusinessEntities.XPDL22.Transition));
 
             //+ Add activitySet to the xpdl process
             activitySets.Add(activityset);
@@ -327,7 +327,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 case EventDetailType.Conditional:
                     {
                         BPMN.ConditionalEventDetail conditional = (BPMN.ConditionalEventDetail)eventDetail;
-                        XPDL.TriggerConditional resultConditional = new XPDL.TriggerConditional();
+                        PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional resultConditional = new PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional();
                         // Without a condition reference, the conditional trigger is returned
                         // empty. The expression is added only when the referenced condition has
                         // one.
@@ -336,7 +336,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                             resultConditional.ConditionName = conditional.ConditionRef.Name;
                             if (conditional.ConditionRef.ConditionExpression != null)
                             {
-                                resultConditional.Expression = new XPDL.ExpressionType();
+                                resultConditional.Expression = new PrireNor.PM.BusinessEntities.XPDL22.ExpressionType();
                                 // The expression body is stored as the single text element of the
                                 // expression.
                                 resultConditional.Expression.Text = new string[] { conditional.ConditionRef.ConditionExpression.ExpressionBody };
@@ -386,12 +386,12 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 case EventDetailType.Compensation:
                     {
                         // A compensation trigger carries no data from the event detail.
-                        XPDL.TriggerResultCompensation resultCompensation = new XPDL.TriggerResultCompensation();
+                        PrireNor.PM.BusinessEntities.XPDL22.TriggerResultCompensation resultCompensation = new PrireNor.PM.BusinessEntities.XPDL22.TriggerResultCompensation();
                         return resultCompensation;
                     }
                 case EventDetailType.Error:
                     {
-                        XPDL.ResultError resultError = new XPDL.ResultError()
+                        PrireNor.PM.BusinessEntities.XPDL22.ResultError resultError = new PrireNor.PM.BusinessEntities.XPDL22.ResultError()
                         {
                             ErrorCode = ((BPMN.ErrorEventDetail)eventDetail).ErrorCode
                         };

@@ -19,7 +19,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             {
                 bpmnx.Task task = element as bpmnx.Task;
                 xpdl.Implementation implementation = new xpdl.Implementation();
-                xpdl.Task t=new xpdl.Task();
+                PrireNor.PM.BusinessEntities.XPDL22.Task t=new PrireNor.PM.BusinessEntities.XPDL22.Task();
                 // The compensation flag and its Specified companion are only set when true, so a
                 // non-compensating task writes no IsForCompensation attribute at all rather than
                 // an explicit false.
@@ -44,9 +44,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                         }
                         break;
                     case bpmnx.TaskType.ScriptTask: t.Item = new xpdl.TaskScript(); break;
-                    case bpmnx.TaskType.ReceiveTask: t.Item = new xpdl.TaskReceive(); break;
-                    case bpmnx.TaskType.UserTask: t.Item = new xpdl.TaskUser(); break;
-                    case bpmnx.TaskType.SendTask: t.Item = new xpdl.TaskSend(); break;
+                    case bpmnx.TaskType.ReceiveTask: t.Item = new PrireNor.PM.BusinessEntities.XPDL22.TaskReceive(); break;
+                    case bpmnx.TaskType.UserTask: t.Item = new PrireNor.PM.BusinessEntities.XPDL22.TaskUser(); break;
+                    case bpmnx.TaskType.SendTask: t.Item = new PrireNor.PM.BusinessEntities.XPDL22.TaskSend(); break;
                     case bpmnx.TaskType.ServiceTask: t.Item = new xpdl.TaskService(); break;
                     // An unmatched task type leaves t.Item null, so the activity still gets an
                     // Implementation wrapping an empty XPDL Task.
@@ -58,7 +58,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             else if (element is bpmnx.Event)
             {
                 bpmnx.Event eventActivity = element as bpmnx.Event;
-                xpdl.Event ev = new xpdl.Event();
+                PrireNor.PM.BusinessEntities.XPDL22.Event ev = new PrireNor.PM.BusinessEntities.XPDL22.Event();
                 switch (eventActivity.EventType)
                 {
                     case bpmnx.EventType.StartEvent:
@@ -114,7 +114,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                     }
                                     if (detail is bpmnx.ConditionalEventDetail)
                                     {
-                                        multiple.TriggerRule = getTrigger(detail) as xpdl.TriggerRule;
+                                        multiple.TriggerRule = getTrigger(detail) as PrireNor.PM.BusinessEntities.XPDL22.TriggerRule;
                                     }
                                     if (detail is bpmnx.SignalEventDetail)
                                     {
@@ -199,15 +199,15 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                     }
                                     else if (detail is bpmnx.ErrorEventDetail)
                                     {
-                                        multiple.ResultError = getTrigger(detail) as xpdl.ResultError;
+                                        multiple.ResultError = getTrigger(detail) as PrireNor.PM.BusinessEntities.XPDL22.ResultError;
                                     }
                                     else if (detail is bpmnx.CompensateEventDetail)
                                     {
-                                        multiple.TriggerResultCompensation = getTrigger(detail) as xpdl.TriggerResultCompensation;
+                                        multiple.TriggerResultCompensation = getTrigger(detail) as PrireNor.PM.BusinessEntities.XPDL22.TriggerResultCompensation;
                                     }
                                     else if (detail is bpmnx.ConditionalEventDetail)
                                     {
-                                        multiple.TriggerConditional = getTrigger(detail) as xpdl.TriggerConditional;
+                                        multiple.TriggerConditional = getTrigger(detail) as PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
                                     }
                                     else if (detail is bpmnx.SignalEventDetail)
                                     {
@@ -224,7 +224,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                         ev.Item = intermediate;
                         break;
                     case bpmnx.EventType.EndEvent:
-                        xpdl.EndEvent endEvent = new xpdl.EndEvent();
+                        PrireNor.PM.BusinessEntities.XPDL22.EndEvent endEvent = new PrireNor.PM.BusinessEntities.XPDL22.EndEvent();
                         bpmnx.EndEvent end = eventActivity as bpmnx.EndEvent;
                         switch (end.Result.EventDetailType)
                         {
@@ -274,11 +274,11 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                     }
                                     else if (detail is bpmnx.ErrorEventDetail)
                                     {
-                                        multiple.ResultError = getTrigger(detail) as xpdl.ResultError;
+                                        multiple.ResultError = getTrigger(detail) as PrireNor.PM.BusinessEntities.XPDL22.ResultError;
                                     }
                                     else if (detail is bpmnx.CompensateEventDetail)
                                     {
-                                        multiple.TriggerResultCompensation = getTrigger(detail) as xpdl.TriggerResultCompensation;
+                                        multiple.TriggerResultCompensation = getTrigger(detail) as PrireNor.PM.BusinessEntities.XPDL22.TriggerResultCompensation;
                                     }
                                     else if (detail is bpmnx.SignalEventDetail)
                                     {
@@ -344,10 +344,10 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 activity.ActivityItem = route;
             }
             //Graphical properties are mandatory
-            activity.NodeGraphicsInfos = new xpdl.NodeGraphicsInfos();
+            activity.NodeGraphicsInfos = new PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos();
             // Exactly one NodeGraphicsInfo is written, describing this tool's layout; for an
             // unmatched element type this is the only content set here.
-            activity.NodeGraphicsInfos.NodeGraphicsInfo = new xpdl.NodeGraphicsInfo[1] { getElementGraphicsInfo(element) };
+            activity.NodeGraphicsInfos.NodeGraphicsInfo = new PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo[1] { getElementGraphicsInfo(element) };
         }
 
         /// <summary>
@@ -361,11 +361,11 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             ArrayList activitySets, ArrayList transitions, ArrayList xpdlMessageFlows, ArrayList xpdlAssociations, ArrayList xpdlArtifacts)
         {
 
-            xpdl.Artifact arte = new xpdl.Artifact();
+            PrireNor.PM.BusinessEntities.XPDL22.Artifact arte = new PrireNor.PM.BusinessEntities.XPDL22.Artifact();
 
             arte.Id = artifact.Id.ToString();
-            arte.NodeGraphicsInfos = new xpdl.NodeGraphicsInfos(); ;
-            arte.NodeGraphicsInfos.NodeGraphicsInfo = new xpdl.NodeGraphicsInfo[1] { getElementGraphicsInfo(artifact) };
+            arte.NodeGraphicsInfos = new PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos(); ;
+            arte.NodeGraphicsInfos.NodeGraphicsInfo = new PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo[1] { getElementGraphicsInfo(artifact) };
             // This overwrites the Formatting already set inside getElementGraphicsInfo, using the
             // same source properties.
             arte.NodeGraphicsInfos.NodeGraphicsInfo[0].Formatting = createFormatting(((bpmnx.GraphicalElement)artifact).GraphicalProperties.Formatting);
@@ -380,7 +380,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             {
                 bpmnx.Group group = artifact as bpmnx.Group;
                 arte.Name = group.Name;
-                arte.Group = new xpdl.Group();
+                arte.Group = new PrireNor.PM.BusinessEntities.XPDL22.Group();
                 // The nested XPDL Group reuses the artifact's Id, so the group and the artifact
                 // that carries it share one identifier.
                 arte.Group.Id = arte.Id;
@@ -398,7 +398,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             else if (artifact is bpmnx.DataObject)
             {
                 bpmnx.DataObject dataObject = artifact as bpmnx.DataObject;
-                arte.DataObject = new xpdl.DataObject();
+                arte.DataObject = new PrireNor.PM.BusinessEntities.XPDL22.DataObject();
                 // The nested DataObject takes the BPMN data object's own Id; with a single source
                 // object this matches arte.Id.
                 arte.DataObject.Id = dataObject.Id.ToString();
@@ -448,9 +448,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// </summary>
         /// <param name="element">The element to get its GraphicalInfo</param>
         /// <returns>XPDL NodeGraphicsInfo</returns>
-        private xpdl.NodeGraphicsInfo getElementGraphicsInfo(bpmnx.GraphicalElement element)
+        private PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo getElementGraphicsInfo(bpmnx.GraphicalElement element)
         {
-            xpdl.NodeGraphicsInfo graphicsInfo = new xpdl.NodeGraphicsInfo();
+            PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo graphicsInfo = new PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo();
             graphicsInfo.ToolId = PrireNorToolId;
             graphicsInfo.IsVisible = true;
             graphicsInfo.Width = element.GraphicalProperties.Width;
@@ -494,9 +494,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// </summary>
         /// <param name="connObject">The connecting object</param>
         /// <returns>XPDL ConnectorGraphicsInfo</returns>
-        private xpdl.ConnectorGraphicsInfo getConnectingObjectGraphicInfo(bpmnx.ConnectingObject connObject)
+        private PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfo getConnectingObjectGraphicInfo(bpmnx.ConnectingObject connObject)
         {
-            xpdl.ConnectorGraphicsInfo graphicsInfo = new xpdl.ConnectorGraphicsInfo();
+            PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfo graphicsInfo = new PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfo();
             graphicsInfo.ToolId = PrireNorToolId;
             graphicsInfo.BorderColor = connObject.GraphicalProperties.BorderColor.ToArgb().ToString();
             // The ports are copied unchanged so a reader can reattach the connector to the same

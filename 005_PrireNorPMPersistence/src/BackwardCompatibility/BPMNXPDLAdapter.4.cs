@@ -4,29 +4,22 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using PrireNor.PM.BusinessEntities.BPMN;
-using BaseExtendedAttribute = PrireNor.PM.BusinessEntities.BPMN.ExtendedAttribute;
-using XPDLExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL.ExtendedAttribute;
+using XPDLExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
 using Status = PrireNor.PM.BusinessEntities.XPDL.ActivityStatus;
 using ImplementationReceiveType = PrireNor.PM.BusinessEntities.XPDL.TaskReceiveImplementation;
 using ImplementationServiceType = PrireNor.PM.BusinessEntities.XPDL.TaskServiceImplementation;
 using ImplementationSendType = PrireNor.PM.BusinessEntities.XPDL.TaskSendImplementation;
-using LoopMultiInstanceData = PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstance;
+using LoopMultiInstanceData = PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance;
 using MI_FlowCondition = PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition;
 using MI_Ordering = PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_Ordering;
 using PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
-using PrireNor.PM.BusinessEntities.BPMN.Properties;
 using PrireNor.PM.Resources;
-using PrireNor.Commons.Configuration;
 using System.Xml.Serialization;
 using PrireNor.PM.BusinessEntities.BackwardCompatibility;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities;
 using XPDLStartEvent = PrireNor.PM.BusinessEntities.XPDL.StartEvent;
 using XPDLIntermediateEvent = PrireNor.PM.BusinessEntities.XPDL.IntermediateEvent;
-using XPDLTimerEventDefinition = PrireNor.PM.BusinessEntities.XPDL.TimerEventDetail;
-using XPDLTimeDefinitionType = PrireNor.PM.BusinessEntities.XPDL.TimerEventDetailTimeDeffinition;
-using XPDLNamespace = PrireNor.PM.BusinessEntities.XPDL.NamespaceType;
-using PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties.Persistence;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {	
@@ -82,62 +75,62 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 			// has at least one set. With no sets they stay as they were.
 			if (bpmnActivity.InputSets.Count > 0)
 			{
-				List<PrireNor.PM.BusinessEntities.XPDL.InputSet> inputSetColection = new List<PrireNor.PM.BusinessEntities.XPDL.InputSet>();
+				List<PrireNor.PM.BusinessEntities.XPDL22.InputSet> inputSetColection = new List<PrireNor.PM.BusinessEntities.XPDL22.InputSet>();
 
 				foreach (InputSet inputSet in bpmnActivity.InputSets)
 				{
-					List<PrireNor.PM.BusinessEntities.XPDL.Input> inputCollection = new List<PrireNor.PM.BusinessEntities.XPDL.Input>();
+					List<PrireNor.PM.BusinessEntities.XPDL22.Input> inputCollection = new List<PrireNor.PM.BusinessEntities.XPDL22.Input>();
 					foreach (ArtifactInput artifactInput in inputSet.ArtifactInputs)
 					{
 						// Inputs without an artifact reference are skipped, so a set can end up
 						// with an empty Input array while still being emitted.
 						if (artifactInput.ArtifactRef != null)
 						{
-							PrireNor.PM.BusinessEntities.XPDL.Input prireNorInput = new PrireNor.PM.BusinessEntities.XPDL.Input();
+							PrireNor.PM.BusinessEntities.XPDL22.Input prireNorInput = new PrireNor.PM.BusinessEntities.XPDL22.Input();
 							prireNorInput.ArtifactId = artifactInput.ArtifactRef.Id.ToString(); ;
 							inputCollection.Add(prireNorInput);
 						}
 						
 					}
-					PrireNor.PM.BusinessEntities.XPDL.InputSet prireNorInputSet = new PrireNor.PM.BusinessEntities.XPDL.InputSet();
+					PrireNor.PM.BusinessEntities.XPDL22.InputSet prireNorInputSet = new PrireNor.PM.BusinessEntities.XPDL22.InputSet();
 					prireNorInputSet.Input = inputCollection.ToArray();
 					inputSetColection.Add(prireNorInputSet);
 				}
-				xpdlActivity.InputSets = new PrireNor.PM.BusinessEntities.XPDL.InputSets();
+				xpdlActivity.InputSets = new PrireNor.PM.BusinessEntities.XPDL22.InputSets();
 				xpdlActivity.InputSets.InputSet = inputSetColection.ToArray();
 			}
 
 			if (bpmnActivity.OutputSets.Count > 0)
 			{
-				List<PrireNor.PM.BusinessEntities.XPDL.OutputSet> outputSetColection = new List<PrireNor.PM.BusinessEntities.XPDL.OutputSet>();
+				List<PrireNor.PM.BusinessEntities.XPDL22.OutputSet> outputSetColection = new List<PrireNor.PM.BusinessEntities.XPDL22.OutputSet>();
 
 				foreach (OutputSet outputSet in bpmnActivity.OutputSets)
 				{
-					List<PrireNor.PM.BusinessEntities.XPDL.Output> OutputCollection = new List<PrireNor.PM.BusinessEntities.XPDL.Output>();
+					List<PrireNor.PM.BusinessEntities.XPDL22.Output> OutputCollection = new List<PrireNor.PM.BusinessEntities.XPDL22.Output>();
 					foreach (ArtifactOutput artifactOutput in outputSet.ArtifactOutputs)
 					{
 						if (artifactOutput.ArtifactRef != null)
 						{
-							PrireNor.PM.BusinessEntities.XPDL.Output prireNorOutput = new PrireNor.PM.BusinessEntities.XPDL.Output();
+							PrireNor.PM.BusinessEntities.XPDL22.Output prireNorOutput = new PrireNor.PM.BusinessEntities.XPDL22.Output();
 							prireNorOutput.ArtifactId = artifactOutput.ArtifactRef.Id.ToString(); ;
 							OutputCollection.Add(prireNorOutput);
 						}
 						
 					}
-					PrireNor.PM.BusinessEntities.XPDL.OutputSet prireNorOutputSet = new PrireNor.PM.BusinessEntities.XPDL.OutputSet();
+					PrireNor.PM.BusinessEntities.XPDL22.OutputSet prireNorOutputSet = new PrireNor.PM.BusinessEntities.XPDL22.OutputSet();
 					prireNorOutputSet.Output = OutputCollection.ToArray();
 					outputSetColection.Add(prireNorOutputSet);
 				}
-				xpdlActivity.OutputSets = new PrireNor.PM.BusinessEntities.XPDL.OutputSets();
+				xpdlActivity.OutputSets = new PrireNor.PM.BusinessEntities.XPDL22.OutputSets();
 				xpdlActivity.OutputSets.OutputSet = outputSetColection.ToArray();
 			}
 			
 		}
 		
 		//BPMN -> XPDL
-		private PrireNor.PM.BusinessEntities.XPDL.ExtendedAttribute[] SaveExtendedAttributes(BPMNElement bpmnElement)
+		private PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute[] SaveExtendedAttributes(BPMNElement bpmnElement)
 		{
-			List<PrireNor.PM.BusinessEntities.XPDL.ExtendedAttribute> extendedAttributeList = new List<PrireNor.PM.BusinessEntities.XPDL.ExtendedAttribute>();
+			List<PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute> extendedAttributeList = new List<PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute>();
 			
             // Only the PrireNor and I_Process application types yield attributes. Any other type,
             // or I_Process without custom properties, returns an empty array, never null.
@@ -423,44 +416,44 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 					{
 						// This assumes ActivityItem is an Implementation whose Task item matches
 						// the BPMN task kind. Otherwise the casts throw.
-						if (((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item is PrireNor.PM.BusinessEntities.XPDL.Task)
+						if (((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item is PrireNor.PM.BusinessEntities.XPDL22.Task)
 						{
-							PrireNor.PM.BusinessEntities.XPDL.Task task = (PrireNor.PM.BusinessEntities.XPDL.Task)((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item;
+							PrireNor.PM.BusinessEntities.XPDL22.Task task = (PrireNor.PM.BusinessEntities.XPDL22.Task)((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item;
 							PrireNor.PM.BusinessEntities.XPDL.TaskService taskService = (PrireNor.PM.BusinessEntities.XPDL.TaskService)task.Item;
                             taskService.Implementation = (PrireNor.PM.BusinessEntities.XPDL.TaskServiceImplementation)GetImplementation(((BPMN.ServiceTask)bpmnActivity).Implementation.ToString(), bpmnActivity);
 						}
 					}
 					else if (bpmnActivity is BPMN.ReceiveTask)
 					{
-						if (((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item is PrireNor.PM.BusinessEntities.XPDL.Task)
+						if (((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item is PrireNor.PM.BusinessEntities.XPDL22.Task)
 						{
-							PrireNor.PM.BusinessEntities.XPDL.Task task = (PrireNor.PM.BusinessEntities.XPDL.Task)((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item;
-							PrireNor.PM.BusinessEntities.XPDL.TaskReceive taskReceive = (PrireNor.PM.BusinessEntities.XPDL.TaskReceive)task.Item;
+							PrireNor.PM.BusinessEntities.XPDL22.Task task = (PrireNor.PM.BusinessEntities.XPDL22.Task)((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item;
+							PrireNor.PM.BusinessEntities.XPDL22.TaskReceive taskReceive = (PrireNor.PM.BusinessEntities.XPDL22.TaskReceive)task.Item;
                             taskReceive.Implementation = (PrireNor.PM.BusinessEntities.XPDL.TaskReceiveImplementation)GetImplementation(((BPMN.ReceiveTask)bpmnActivity).Implementation.ToString(), bpmnActivity);
 							taskReceive.Instantiate = ((BPMN.ReceiveTask)bpmnActivity).Instantiate;
 						}
 					}
 					else if (bpmnActivity is BPMN.SendTask)
 					{
-						if (((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item is PrireNor.PM.BusinessEntities.XPDL.Task)
+						if (((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item is PrireNor.PM.BusinessEntities.XPDL22.Task)
 						{
-							PrireNor.PM.BusinessEntities.XPDL.Task task = (PrireNor.PM.BusinessEntities.XPDL.Task)((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item;
-							PrireNor.PM.BusinessEntities.XPDL.TaskSend taskSend = (PrireNor.PM.BusinessEntities.XPDL.TaskSend)task.Item;
+							PrireNor.PM.BusinessEntities.XPDL22.Task task = (PrireNor.PM.BusinessEntities.XPDL22.Task)((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item;
+							PrireNor.PM.BusinessEntities.XPDL22.TaskSend taskSend = (PrireNor.PM.BusinessEntities.XPDL22.TaskSend)task.Item;
                             taskSend.Implementation = (PrireNor.PM.BusinessEntities.XPDL.TaskSendImplementation)GetImplementation(((BPMN.SendTask)bpmnActivity).Implementation.ToString(), bpmnActivity);
 						}
 					}
 					else if (bpmnActivity is BPMN.ScriptTask)
 					{
-						if (((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item is PrireNor.PM.BusinessEntities.XPDL.Task)
+						if (((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item is PrireNor.PM.BusinessEntities.XPDL22.Task)
 						{
-							PrireNor.PM.BusinessEntities.XPDL.Task task = (PrireNor.PM.BusinessEntities.XPDL.Task)((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item;
+							PrireNor.PM.BusinessEntities.XPDL22.Task task = (PrireNor.PM.BusinessEntities.XPDL22.Task)((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivity.ActivityItem).Item;
 							PrireNor.PM.BusinessEntities.XPDL.TaskScript taskScript = (PrireNor.PM.BusinessEntities.XPDL.TaskScript)task.Item;
 
 							// The script is copied only when the XPDL task has no Script yet, so
 							// an existing script is never overwritten.
 							if (taskScript.Script == null)
 							{
-								taskScript.Script = new PrireNor.PM.BusinessEntities.XPDL.ExpressionType();
+								taskScript.Script = new PrireNor.PM.BusinessEntities.XPDL22.ExpressionType();
 								if (taskScript.Script.Text == null)
 									taskScript.Script.Text = new string[] { ((BPMN.ScriptTask)bpmnActivity).Script };
 							}
@@ -474,15 +467,15 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 						// other kind fails the type check below and is left untouched.
 						if (xpdlActivity.Loop == null)
 						{
-							xpdlActivity.Loop = new PrireNor.PM.BusinessEntities.XPDL.Loop();
+							xpdlActivity.Loop = new PrireNor.PM.BusinessEntities.XPDL22.Loop();
 							xpdlActivity.Loop.LoopType = PrireNor.PM.BusinessEntities.XPDL.LoopLoopType.Standard;
-							xpdlActivity.Loop.Item = new PrireNor.PM.BusinessEntities.XPDL.LoopStandard();
+							xpdlActivity.Loop.Item = new PrireNor.PM.BusinessEntities.XPDL22.LoopStandard();
 						}
 						if (xpdlActivity.Loop.Item != null)
 						{
-							if (xpdlActivity.Loop.Item is PrireNor.PM.BusinessEntities.XPDL.LoopStandard)
+							if (xpdlActivity.Loop.Item is PrireNor.PM.BusinessEntities.XPDL22.LoopStandard)
 							{
-								PrireNor.PM.BusinessEntities.XPDL.LoopStandard loopType = (PrireNor.PM.BusinessEntities.XPDL.LoopStandard)xpdlActivity.Loop.Item;
+								PrireNor.PM.BusinessEntities.XPDL22.LoopStandard loopType = (PrireNor.PM.BusinessEntities.XPDL22.LoopStandard)xpdlActivity.Loop.Item;
 								if (bpmnActivity.StandardLoop != null)
 								{
                                     loopType.LoopCounter = bpmnActivity.StandardLoop.LoopCounter.ToString();
@@ -491,7 +484,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 								} 
 								if (loopType.LoopCondition == null)
 								{
-									loopType.LoopCondition = new PrireNor.PM.BusinessEntities.XPDL.ExpressionType();
+									loopType.LoopCondition = new PrireNor.PM.BusinessEntities.XPDL22.ExpressionType();
 								}
 								if (loopType.LoopCondition.Text == null)
 								{
@@ -512,15 +505,15 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 					{
 						if (xpdlActivity.Loop == null)
 						{
-							xpdlActivity.Loop = new PrireNor.PM.BusinessEntities.XPDL.Loop();
+							xpdlActivity.Loop = new PrireNor.PM.BusinessEntities.XPDL22.Loop();
 							xpdlActivity.Loop.LoopType = PrireNor.PM.BusinessEntities.XPDL.LoopLoopType.MultiInstance;
 							xpdlActivity.Loop.Item = new LoopMultiInstanceData();
 						}
 						if (xpdlActivity.Loop.Item != null)
 						{
-							if (xpdlActivity.Loop.Item is PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstance)
+							if (xpdlActivity.Loop.Item is PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance)
 							{
-								PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstance loopMultiInstance = (PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstance)xpdlActivity.Loop.Item;
+								PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance loopMultiInstance = (PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance)xpdlActivity.Loop.Item;
 								if (bpmnActivity.MultiInstanceLoop != null)
 								{
                                     loopMultiInstance.LoopCounter = bpmnActivity.MultiInstanceLoop.LoopCounter.ToString();
@@ -528,7 +521,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 								}
 								if (loopMultiInstance.MI_Condition == null)
 								{
-									loopMultiInstance.MI_Condition = new PrireNor.PM.BusinessEntities.XPDL.ExpressionType();
+									loopMultiInstance.MI_Condition = new PrireNor.PM.BusinessEntities.XPDL22.ExpressionType();
 								}
 								if (loopMultiInstance.MI_Condition.Text == null)
 								{
@@ -550,7 +543,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 									}
 									if (loopMultiInstance.MI_FlowCondition == PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition.COMPLEX)
 									{
-										loopMultiInstance.ComplexMI_FlowCondition = new PrireNor.PM.BusinessEntities.XPDL.ExpressionType();
+										loopMultiInstance.ComplexMI_FlowCondition = new PrireNor.PM.BusinessEntities.XPDL22.ExpressionType();
 										loopMultiInstance.ComplexMI_FlowCondition.Text = new string[1];
 										if (bpmnActivity.MultiInstanceLoop != null)
 										{
@@ -566,9 +559,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 		}
 		
 		//BPMN -> XPDL
-		private PrireNor.PM.BusinessEntities.XPDL.ExpressionType createXpdlExpression(Expression bpmnExpression)
+		private PrireNor.PM.BusinessEntities.XPDL22.ExpressionType createXpdlExpression(Expression bpmnExpression)
 		{
-			PrireNor.PM.BusinessEntities.XPDL.ExpressionType xpdlExpression = new PrireNor.PM.BusinessEntities.XPDL.ExpressionType();
+			PrireNor.PM.BusinessEntities.XPDL22.ExpressionType xpdlExpression = new PrireNor.PM.BusinessEntities.XPDL22.ExpressionType();
 			if (bpmnExpression != null)
 			{
 

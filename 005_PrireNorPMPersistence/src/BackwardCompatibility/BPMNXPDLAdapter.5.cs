@@ -4,7 +4,6 @@ using PrireNor.PM.Resources;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.Common;
-using PrireNor.PM.Persistence.Renders;
 using Xpdl = PrireNor.PM.BusinessEntities.XPDL;
 using BusinessDiagram = PrireNor.PM.BusinessEntities.BPMN.BusinessProcessDiagram;
 using Diagram = PrireNor.PM.BusinessEntities.BPMN.BusinessProcessDiagram;
@@ -110,7 +109,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             if (xpdlPool.Lanes != null && xpdlPool.Lanes.Lane != null)
             {
                 float lanesY = 0;
-                foreach (Xpdl.Lane xpdlLane in xpdlPool.Lanes.Lane)
+                foreach (PrireNor.PM.BusinessEntities.XPDL22.Lane xpdlLane in xpdlPool.Lanes.Lane)
                 {
                     Lane bpmnLane = new Lane();
                     bpmnLane.Id = getId(xpdlLane.Id);
@@ -261,7 +260,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
             for (int i = 0; i < packageType.Artifacts.Artifact.Length; i++)
             {
-                Xpdl.Artifact art = packageType.Artifacts.Artifact[i];
+                PrireNor.PM.BusinessEntities.XPDL22.Artifact art = packageType.Artifacts.Artifact[i];
                 if (art.ArtifactType == Xpdl.ArtifactType.Group)
                 {
                     PrireNor.PM.BusinessEntities.BPMN.Group group = new PrireNor.PM.BusinessEntities.BPMN.Group();
@@ -381,11 +380,11 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     result.IsATransaction = activity.IsATransaction;
                     bpmnFlowObject = result;
                 }
-                else if (implActivity.Item is Xpdl.Task)
+                else if (implActivity.Item is PrireNor.PM.BusinessEntities.XPDL22.Task)
                 {
                     bpmnFlowObject = processTask(implActivity);
                 }
-                else if (implActivity.Item is Xpdl.No)
+                else if (implActivity.Item is PrireNor.PM.BusinessEntities.XPDL22.No)
                 {
                     bpmnFlowObject = processTask(implActivity);
                 }
@@ -395,9 +394,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     setLoopPropertiesToBPMN(bpmnFlowObject as Activity, activity);
                 }
             }
-            else if (activity.ActivityItem is Xpdl.Event)
+            else if (activity.ActivityItem is PrireNor.PM.BusinessEntities.XPDL22.Event)
             {
-                var implActivity = activity.ActivityItem as Xpdl.Event;
+                var implActivity = activity.ActivityItem as PrireNor.PM.BusinessEntities.XPDL22.Event;
                 if (implActivity.Item is Xpdl.StartEvent)
                 {
                     bpmnFlowObject = processStartEvent(implActivity);
@@ -406,7 +405,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 {
                     bpmnFlowObject = processIntermediateEvent(implActivity);
                 }
-                else if (implActivity.Item is Xpdl.EndEvent)
+                else if (implActivity.Item is PrireNor.PM.BusinessEntities.XPDL22.EndEvent)
                 {
                     bpmnFlowObject = processEndEvent(implActivity);
                 }
@@ -418,7 +417,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             else
             {
                 Xpdl.Implementation impl = new Xpdl.Implementation();
-                impl.Item = new Xpdl.Task();
+                impl.Item = new PrireNor.PM.BusinessEntities.XPDL22.Task();
                 bpmnFlowObject = (processTask(impl));
             }
 
@@ -457,7 +456,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                 if (activity.Performers != null && activity.Performers.Performer != null)
                 {
-                    foreach (Xpdl.Performer performer in activity.Performers.Performer)
+                    foreach (PrireNor.PM.BusinessEntities.XPDL22.Performer performer in activity.Performers.Performer)
                     {
                         // Performers are copied as the raw text values from the source, with no
                         // lookup against the participant list.
@@ -611,14 +610,14 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         private FlowObject processTask(Xpdl.Implementation implActivity)
         {
             FlowObject bpmnTask = null;
-            Xpdl.Task xpdlTask = null;
-            if (implActivity.Item is Xpdl.Task)
+            PrireNor.PM.BusinessEntities.XPDL22.Task xpdlTask = null;
+            if (implActivity.Item is PrireNor.PM.BusinessEntities.XPDL22.Task)
             {
-                xpdlTask = implActivity.Item as Xpdl.Task;
+                xpdlTask = implActivity.Item as PrireNor.PM.BusinessEntities.XPDL22.Task;
             }
-            else if (implActivity.Item is Xpdl.No)
+            else if (implActivity.Item is PrireNor.PM.BusinessEntities.XPDL22.No)
             {
-                xpdlTask = new Xpdl.Task();
+                xpdlTask = new PrireNor.PM.BusinessEntities.XPDL22.Task();
             }
 
             // xpdlTask is null if the item is neither Task nor No. This includes the item being
@@ -656,7 +655,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     bpmnTask = new ReferenceTask();
                 }
             }
-            else if (xpdlTask.Item is Xpdl.TaskApplication)
+            else if (xpdlTask.Item is PrireNor.PM.BusinessEntities.XPDL22.TaskApplication)
             {
                 if (ApplicationType == ApplicationType.MicrosoftVisio)
                 {
@@ -669,7 +668,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     bpmnTask = new NoneTask();
                 }
             }
-            else if (xpdlTask.Item is Xpdl.TaskUser)
+            else if (xpdlTask.Item is PrireNor.PM.BusinessEntities.XPDL22.TaskUser)
             {
                 bpmnTask = new UserTask();
             }
@@ -677,11 +676,11 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             {
                 bpmnTask = new ManualTask();
             }
-            else if (xpdlTask.Item is Xpdl.TaskReceive)
+            else if (xpdlTask.Item is PrireNor.PM.BusinessEntities.XPDL22.TaskReceive)
             {
                 bpmnTask = new ReceiveTask();
             }
-            else if (xpdlTask.Item is Xpdl.TaskSend)
+            else if (xpdlTask.Item is PrireNor.PM.BusinessEntities.XPDL22.TaskSend)
             {
                 bpmnTask = new SendTask();
             }

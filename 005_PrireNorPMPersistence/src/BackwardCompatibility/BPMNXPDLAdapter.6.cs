@@ -12,7 +12,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// Process event object
         /// </summary>
         /// <param name="eventActivity">activity xml tag</param>
-        private FlowObject processStartEvent(XPDL.Event eventActivity)
+        private FlowObject processStartEvent(PrireNor.PM.BusinessEntities.XPDL22.Event eventActivity)
         {
             StartEvent startEvent = new StartEvent();
 
@@ -61,12 +61,12 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     if (this.ApplicationType == ApplicationType.BPM)
                     {
                         ConditionalEventDetail conditionalEvent = new ConditionalEventDetail();
-                        XPDL.TriggerConditional conditionalTrigger = startEvent_xpdl.Item as XPDL.TriggerConditional;
+                        PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional conditionalTrigger = startEvent_xpdl.Item as PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
                         if (conditionalTrigger != null)
                         {
                             conditionalEvent.ConditionRef = new Condition();
                             conditionalEvent.ConditionRef.Name = conditionalTrigger.ConditionName;
-                            XPDL.ExpressionType expr = conditionalTrigger.Expression;
+                            PrireNor.PM.BusinessEntities.XPDL22.ExpressionType expr = conditionalTrigger.Expression;
                             // Only the first line of the expression is kept. With no text,
                             // ConditionRef has a name but no ConditionExpression.
                             if ((expr != null) && (expr.Text != null) && (expr.Text.Length > 0))
@@ -83,7 +83,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 // conditional details that carry the rule name and body.
                 case XPDL.StartEventTrigger.Rule:
                     ConditionalEventDetail ruleEvent = new ConditionalEventDetail();
-                    XPDL.TriggerRule ruleTrigger = startEvent_xpdl.Item as XPDL.TriggerRule;
+                    PrireNor.PM.BusinessEntities.XPDL22.TriggerRule ruleTrigger = startEvent_xpdl.Item as PrireNor.PM.BusinessEntities.XPDL22.TriggerRule;
                     // Without a TriggerRule item the detail is still added, with no ConditionRef.
                     if (ruleTrigger != null)
                     {
@@ -162,7 +162,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                 ConditionalEventDetail conditionalEvent = new ConditionalEventDetail();
                                 conditionalEvent.ConditionRef = new Condition();
                                 conditionalEvent.ConditionRef.Name = multipleTrigger.TriggerConditional.ConditionName;
-                                XPDL.ExpressionType expr = multipleTrigger.TriggerConditional.Expression;
+                                PrireNor.PM.BusinessEntities.XPDL22.ExpressionType expr = multipleTrigger.TriggerConditional.Expression;
                                 if ((expr != null) && (expr.Text != null) && (expr.Text.Length > 0))
                                 {
                                     conditionalEvent.ConditionRef.ConditionExpression = new Expression();
@@ -211,7 +211,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// Process the intermediate event
         /// </summary>
         /// <param name="eventActivity">event activity xml tag</param>
-        private FlowObject processIntermediateEvent(XPDL.Event eventActivity)
+        private FlowObject processIntermediateEvent(PrireNor.PM.BusinessEntities.XPDL22.Event eventActivity)
         {
             // eventActivity.Item is assumed to be an IntermediateEvent; any other type leaves
             // activityEvent null.
@@ -261,7 +261,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                         if (activityEvent.Item != null)
                         {
                             // The item is cast directly, so a non-null item must be a ResultError.
-                            errorEvent.ErrorCode = ((XPDL.ResultError)activityEvent.Item).ErrorCode;
+                            errorEvent.ErrorCode = ((PrireNor.PM.BusinessEntities.XPDL22.ResultError)activityEvent.Item).ErrorCode;
                         }
 
                     intermediateEvent.Trigger.Add(errorEvent);
@@ -282,13 +282,13 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     // trigger is added.
                     if (this.ApplicationType == ApplicationType.BPM)
                     {
-                        XPDL.TriggerConditional condTrigger = activityEvent.Item as XPDL.TriggerConditional;
+                        PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional condTrigger = activityEvent.Item as PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
                         ConditionalEventDetail conditionalEvent = new ConditionalEventDetail();
                         if (condTrigger != null)
                         {
                             conditionalEvent.ConditionRef = new Condition();
                             conditionalEvent.ConditionRef.Name = condTrigger.ConditionName;
-                            XPDL.ExpressionType expr = condTrigger.Expression;
+                            PrireNor.PM.BusinessEntities.XPDL22.ExpressionType expr = condTrigger.Expression;
                             if ((expr != null) && (expr.Text != null) && (expr.Text.Length > 0))
                             {
                                 conditionalEvent.ConditionRef.ConditionExpression = new Expression();
@@ -304,18 +304,18 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     // events.
                     if (this.ApplicationType == ApplicationType.BPM)
                     {
-                        XPDL.TriggerRule rule = null;
-                        XPDL.TriggerConditional cond = null;
+                        PrireNor.PM.BusinessEntities.XPDL22.TriggerRule rule = null;
+                        PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional cond = null;
                         // A Rule intermediate event may carry either a TriggerRule or a
                         // TriggerConditional. A TriggerRule wins. Any other item type leaves
                         // ConditionRef unset, but the detail is still added.
-                        if (activityEvent.Item is XPDL.TriggerRule)
+                        if (activityEvent.Item is PrireNor.PM.BusinessEntities.XPDL22.TriggerRule)
                         {
-                            rule = activityEvent.Item as XPDL.TriggerRule;
+                            rule = activityEvent.Item as PrireNor.PM.BusinessEntities.XPDL22.TriggerRule;
                         }
-                        else if (activityEvent.Item is XPDL.TriggerConditional)
+                        else if (activityEvent.Item is PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional)
                         {
-                            cond = activityEvent.Item as XPDL.TriggerConditional;
+                            cond = activityEvent.Item as PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
                         }
                         ConditionalEventDetail ruleEvent = new ConditionalEventDetail();
                         if (rule != null)
@@ -471,7 +471,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                 {
                                     conditionalEvent.ConditionRef = new Condition();
                                     conditionalEvent.ConditionRef.Name = multipleTrigger.TriggerConditional.ConditionName;
-                                    XPDL.ExpressionType expr = multipleTrigger.TriggerConditional.Expression;
+                                    PrireNor.PM.BusinessEntities.XPDL22.ExpressionType expr = multipleTrigger.TriggerConditional.Expression;
                                     if ((expr != null) && (expr.Text != null) && (expr.Text.Length > 0))
                                     {
                                         conditionalEvent.ConditionRef.ConditionExpression = new Expression();

@@ -4,7 +4,10 @@ using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.XPDL;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.Common;
-using PrireNor.PM.Persistence.Helper;
+using Transition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
+using ProcessType = PrireNor.PM.BusinessEntities.XPDL.ProcessType;
+using ActivitySet = PrireNor.PM.BusinessEntities.XPDL22.ActivitySet;
+using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {
@@ -18,10 +21,10 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// detail to Result, except Multiple, which can add several. None, and any unlisted value,
         /// return an end event with no results.
         /// </summary>
-        private FlowObject processEndEvent(PrireNor.PM.BusinessEntities.XPDL.Event eventActivity)
+        private FlowObject processEndEvent(PrireNor.PM.BusinessEntities.XPDL22.Event eventActivity)
         {
             BusinessEntities.BPMN.EndEvent result = new BusinessEntities.BPMN.EndEvent();
-            BusinessEntities.XPDL.EndEvent endEvent = eventActivity.Item as BusinessEntities.XPDL.EndEvent;
+            PrireNor.PM.BusinessEntities.XPDL22.EndEvent endEvent = eventActivity.Item as PrireNor.PM.BusinessEntities.XPDL22.EndEvent;
             switch (endEvent.Result)
             {
                 case EndEventResult.Message:
@@ -399,7 +402,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             {
                 for (int i = 0; i < packageType.MessageFlows.MessageFlow.Length; i++)
                 {
-                    PrireNor.PM.BusinessEntities.XPDL.MessageFlow xpdlMF = packageType.MessageFlows.MessageFlow[i];
+                    PrireNor.PM.BusinessEntities.XPDL22.MessageFlow xpdlMF = packageType.MessageFlows.MessageFlow[i];
                     // Message flows are placed on the diagram as a whole. Their endpoints are
                     // looked up across the entire diagram, so a flow can join elements in
                     // different pools.

@@ -4,10 +4,19 @@ using PrireNor.PM.BusinessEntities.XPDL;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.Common;
 using Activity = PrireNor.PM.BusinessEntities.XPDL.Activity;
-using Artifact = PrireNor.PM.BusinessEntities.XPDL.Artifact;
+using Artifact = PrireNor.PM.BusinessEntities.XPDL22.Artifact;
 using DataObject = PrireNor.PM.BusinessEntities.BPMN.DataObject;
 using Pool = PrireNor.PM.BusinessEntities.BPMN.Pool;
 using Task = PrireNor.PM.BusinessEntities.BPMN.Task;
+using ConnectorGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfos;
+using Font = PrireNor.PM.BusinessEntities.XPDL22.Font;
+using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos;
+using ActivitySet = PrireNor.PM.BusinessEntities.XPDL22.ActivitySet;
+using ConnectorGraphicsInfo = PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfo;
+using Loop = PrireNor.PM.BusinessEntities.XPDL22.Loop;
+using LoopMultiInstance = PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance;
+using LoopStandard = PrireNor.PM.BusinessEntities.XPDL22.LoopStandard;
+using NodeGraphicsInfo = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {
@@ -267,9 +276,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 if (activity.ActivityItem is Implementation)
                 {
                     Implementation impl = activity.ActivityItem as Implementation;
-                    if (impl.Item is BusinessEntities.XPDL.Task)
+                    if (impl.Item is PrireNor.PM.BusinessEntities.XPDL22.Task)
                     {
-                        BusinessEntities.XPDL.Task task = impl.Item as BusinessEntities.XPDL.Task;
+                        PrireNor.PM.BusinessEntities.XPDL22.Task task = impl.Item as PrireNor.PM.BusinessEntities.XPDL22.Task;
                         if (task.Item is TaskReference)
                         {
                             String taskrefGUID = ((TaskReference)task.Item).TaskRef;
@@ -434,9 +443,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         {
             foreach (Activity activity in activities)
             {
-                if (activity.ActivityItem is BusinessEntities.XPDL.Event)
+                if (activity.ActivityItem is PrireNor.PM.BusinessEntities.XPDL22.Event)
                 {
-                    BusinessEntities.XPDL.Event aEvent = (BusinessEntities.XPDL.Event)activity.ActivityItem;
+                    PrireNor.PM.BusinessEntities.XPDL22.Event aEvent = (PrireNor.PM.BusinessEntities.XPDL22.Event)activity.ActivityItem;
                     if (aEvent.Item is BusinessEntities.XPDL.IntermediateEvent)
                     {
                         BusinessEntities.XPDL.IntermediateEvent aIntEvent =

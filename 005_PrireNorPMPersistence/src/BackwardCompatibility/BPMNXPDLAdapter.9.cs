@@ -5,32 +5,19 @@ using PrireNor.PM.BusinessEntities.BPMN;
 
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.XPDL;
-using PrireNor.PM.Persistence.Reader.BPMN;
-using PrireNor.PM.Persistence.Writer.XPDL;
-using PrireNor.PM.Persistence.Reader.DocumentReaders;
-using PrireNor.PM.Persistence.Reader.ModelReaders;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.Util;
 
-using PrireNor.PM.BusinessEntities.BPMN.Calls;
-using PrireNor.PM.BusinessEntities.BPMN.Collaboration;
-using PrireNor.PM.BusinessEntities.BPMN.Supports;
-using PrireNor.PM.BusinessEntities.BPMN.Infrastructure;
-using PrireNor.PM.BusinessEntities.BPMN.Processes.Artifacts;
-using PrireNor.PM.BusinessEntities.BPMN.Processes.Events;
-using PrireNor.PM.BusinessEntities.BPMN.Processes.Tasks;
-using PrireNor.PM.BusinessEntities.BPMN.Processes.Gateways;
-using PrireNor.PM.BusinessEntities.BPMN.Processes.Data;
-using PrireNor.PM.BusinessEntities.BPMN.DI;
-using PrireNor.PM.BusinessEntities.BPMN.ProcessExecution;
-using PrireNor.PM.BusinessEntities.BPMN.ProcessCollaborations;
 
-using PrireNor.PM.BusinessEntities.Common.DI;
-using PrireNor.PM.BusinessEntities.Common.Geometry;
 using PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
 using System.Drawing;
 using BPMN = PrireNor.PM.BusinessEntities.BPMN;
 using XPDL = PrireNor.PM.BusinessEntities.XPDL;
+using ExpressionType = PrireNor.PM.BusinessEntities.XPDL22.ExpressionType;
+using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
+using TaskReceive = PrireNor.PM.BusinessEntities.XPDL22.TaskReceive;
+using TaskSend = PrireNor.PM.BusinessEntities.XPDL22.TaskSend;
+using Transition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {
@@ -70,9 +57,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 {
                     bpmnActivity.LoopType = BPMN.LoopType.Standard;
                     bpmnActivity.StandardLoop = new StandardLoop();
-                    if (xpdlActivity.Loop.Item != null && xpdlActivity.Loop.Item is XPDL.LoopStandard)
+                    if (xpdlActivity.Loop.Item != null && xpdlActivity.Loop.Item is PrireNor.PM.BusinessEntities.XPDL22.LoopStandard)
                     {
-                        XPDL.LoopStandard loopStandard = (XPDL.LoopStandard)xpdlActivity.Loop.Item;
+                        PrireNor.PM.BusinessEntities.XPDL22.LoopStandard loopStandard = (PrireNor.PM.BusinessEntities.XPDL22.LoopStandard)xpdlActivity.Loop.Item;
 
                         // A counter that cannot be converted becomes 0 instead of stopping the
                         // whole import.
@@ -109,9 +96,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 {
                     bpmnActivity.LoopType = BPMN.LoopType.MultiInstance;
                     bpmnActivity.MultiInstanceLoop = new MultiInstanceLoop();
-                    if (xpdlActivity.Loop.Item != null && xpdlActivity.Loop.Item is XPDL.LoopMultiInstance)
+                    if (xpdlActivity.Loop.Item != null && xpdlActivity.Loop.Item is PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance)
                     {
-                        XPDL.LoopMultiInstance loopMultiInstance = (XPDL.LoopMultiInstance)xpdlActivity.Loop.Item;
+                        PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance loopMultiInstance = (PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance)xpdlActivity.Loop.Item;
 
                         try
                         {
@@ -240,27 +227,27 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 if (xpdlActivity.ActivityItem is XPDL.Implementation)
                 {
                     XPDL.Implementation impl = (XPDL.Implementation)xpdlActivity.ActivityItem;
-                    if (impl != null && impl.Item is XPDL.Task)
+                    if (impl != null && impl.Item is PrireNor.PM.BusinessEntities.XPDL22.Task)
                     {
-                        if (bpmnObject is BusinessEntities.BPMN.ServiceTask && ((XPDL.Task)impl.Item).Item is TaskService)
+                        if (bpmnObject is BusinessEntities.BPMN.ServiceTask && ((PrireNor.PM.BusinessEntities.XPDL22.Task)impl.Item).Item is TaskService)
                         {
-                            TaskService ts = (TaskService)((XPDL.Task)impl.Item).Item;
+                            TaskService ts = (TaskService)((PrireNor.PM.BusinessEntities.XPDL22.Task)impl.Item).Item;
                             ((BusinessEntities.BPMN.ServiceTask)bpmnObject).Implementation = SetImplementation(ts.Implementation.ToString(), bpmnObject);
                         }
-                        else if (bpmnObject is BusinessEntities.BPMN.ReceiveTask && ((XPDL.Task)impl.Item).Item is TaskReceive)
+                        else if (bpmnObject is BusinessEntities.BPMN.ReceiveTask && ((PrireNor.PM.BusinessEntities.XPDL22.Task)impl.Item).Item is TaskReceive)
                         {
-                            TaskReceive tr = (TaskReceive)((XPDL.Task)impl.Item).Item;
+                            TaskReceive tr = (TaskReceive)((PrireNor.PM.BusinessEntities.XPDL22.Task)impl.Item).Item;
                             ((BusinessEntities.BPMN.ReceiveTask)bpmnObject).Implementation = SetImplementation(tr.Implementation.ToString(), bpmnObject);
                             ((BusinessEntities.BPMN.ReceiveTask)bpmnObject).Instantiate = tr.Instantiate;
                         }
-                        else if (bpmnObject is BusinessEntities.BPMN.SendTask && ((XPDL.Task)impl.Item).Item is TaskSend)
+                        else if (bpmnObject is BusinessEntities.BPMN.SendTask && ((PrireNor.PM.BusinessEntities.XPDL22.Task)impl.Item).Item is TaskSend)
                         {
-                            TaskSend ts = (TaskSend)((XPDL.Task)impl.Item).Item;
+                            TaskSend ts = (TaskSend)((PrireNor.PM.BusinessEntities.XPDL22.Task)impl.Item).Item;
                             ((BusinessEntities.BPMN.SendTask)bpmnObject).Implementation = SetImplementation(ts.Implementation.ToString(), bpmnObject);
                         }
-                        else if (bpmnObject is BusinessEntities.BPMN.ScriptTask && ((XPDL.Task)impl.Item).Item is TaskScript)
+                        else if (bpmnObject is BusinessEntities.BPMN.ScriptTask && ((PrireNor.PM.BusinessEntities.XPDL22.Task)impl.Item).Item is TaskScript)
                         {
-                            TaskScript script = (TaskScript)((XPDL.Task)impl.Item).Item;
+                            TaskScript script = (TaskScript)((PrireNor.PM.BusinessEntities.XPDL22.Task)impl.Item).Item;
                             if (script.Script != null && script.Script.Text != null)
                             {
                                 ((BusinessEntities.BPMN.ScriptTask)bpmnObject).Script = script.Script.Text[0];
@@ -290,7 +277,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 if (packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets != null &&
                         packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet != null)
                 {
-                    foreach (BusinessEntities.XPDL.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
+                    foreach (PrireNor.PM.BusinessEntities.XPDL22.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
                     {
                         if (activitySet.Activities != null && activitySet.Activities.Activity != null)
                         {
@@ -313,13 +300,13 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 {
                     if (xpdlActivity.InputSets != null && xpdlActivity.InputSets.InputSet != null)
                     {
-                        foreach (XPDL.InputSet xpdlInputSet in xpdlActivity.InputSets.InputSet)
+                        foreach (PrireNor.PM.BusinessEntities.XPDL22.InputSet xpdlInputSet in xpdlActivity.InputSets.InputSet)
                         {
                             if (xpdlInputSet.Input != null)
                             {
                                 BPMN.InputSet bpmnInputSet = new BPMN.InputSet();
 
-                                foreach (XPDL.Input xpdlInput in xpdlInputSet.Input)
+                                foreach (PrireNor.PM.BusinessEntities.XPDL22.Input xpdlInput in xpdlInputSet.Input)
                                 {
                                     BPMN.ArtifactInput bpmnArtifactInput = new BPMN.ArtifactInput();
                                     // An input whose artifact does not resolve is dropped. The set
@@ -338,13 +325,13 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                     if (xpdlActivity.OutputSets != null && xpdlActivity.OutputSets.OutputSet != null)
                     {
-                        foreach (XPDL.OutputSet xpdlOutputSet in xpdlActivity.OutputSets.OutputSet)
+                        foreach (PrireNor.PM.BusinessEntities.XPDL22.OutputSet xpdlOutputSet in xpdlActivity.OutputSets.OutputSet)
                         {
                             if (xpdlOutputSet.Output != null)
                             {
                                 BPMN.OutputSet bpmnOutputSet = new BPMN.OutputSet();
 
-                                foreach (XPDL.Output xpdlOutput in xpdlOutputSet.Output)
+                                foreach (PrireNor.PM.BusinessEntities.XPDL22.Output xpdlOutput in xpdlOutputSet.Output)
                                 {
                                     BPMN.ArtifactOutput bpmnArtifactOutput = new BPMN.ArtifactOutput();
                                     // Same rule as for inputs: unresolved artifacts are dropped,
@@ -458,9 +445,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             {
                 extendedAttributes = ((ProcessType)xpdlObject).ExtendedAttributes;
             }
-            else if (xpdlObject is XPDL.Lane)
+            else if (xpdlObject is PrireNor.PM.BusinessEntities.XPDL22.Lane)
             {
-                extendedAttributes = ((XPDL.Lane)xpdlObject).ExtendedAttributes;
+                extendedAttributes = ((PrireNor.PM.BusinessEntities.XPDL22.Lane)xpdlObject).ExtendedAttributes;
             }
             else if (xpdlObject is PackageType)
             {
@@ -470,9 +457,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             {
                 extendedAttributes = ((Transition)xpdlObject).ExtendedAttributes;
             }
-            else if (xpdlObject is XPDL.MessageFlow)
+            else if (xpdlObject is PrireNor.PM.BusinessEntities.XPDL22.MessageFlow)
             {
-                extendedAttributes = ((XPDL.MessageFlow)xpdlObject).ExtendedAttributes;
+                extendedAttributes = ((PrireNor.PM.BusinessEntities.XPDL22.MessageFlow)xpdlObject).ExtendedAttributes;
             }
             else if (xpdlObject is XPDL.Association)
             {

@@ -8,14 +8,27 @@ using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.Exceptions;
 using PrireNor.PM.BusinessEntities.XPDL;
-using PrireNor.PM.Persistence.BackwardCompatibility.CandidateProcessing;
-using PrireNor.PM.Persistence.BackwardCompatibility.CustomProperties;
 using PrireNor.PM.Resources;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {
     using BPMN = PrireNor.PM.BusinessEntities.BPMN;
     using XPDL = PrireNor.PM.BusinessEntities.XPDL;
+    using ApplicationType = PrireNor.PM.BusinessEntities.ApplicationType;
+    using ProcessType = PrireNor.PM.BusinessEntities.XPDL.ProcessType;
+    using ActivitySet = PrireNor.PM.BusinessEntities.XPDL22.ActivitySet;
+    using ActivitySets = PrireNor.PM.BusinessEntities.XPDL22.ActivitySets;
+    using Artifacts = PrireNor.PM.BusinessEntities.XPDL22.Artifacts;
+    using Created = PrireNor.PM.BusinessEntities.XPDL22.Created;
+    using Lanes = PrireNor.PM.BusinessEntities.XPDL22.Lanes;
+    using MessageFlows = PrireNor.PM.BusinessEntities.XPDL22.MessageFlows;
+    using NodeGraphicsInfo = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo;
+    using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos;
+    using Participants = PrireNor.PM.BusinessEntities.XPDL22.Participants;
+    using Performer = PrireNor.PM.BusinessEntities.XPDL22.Performer;
+    using Performers = PrireNor.PM.BusinessEntities.XPDL22.Performers;
+    using Transition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
+    using Transitions = PrireNor.PM.BusinessEntities.XPDL22.Transitions;
 
     public partial class BPMNXPDLAdapter
     {
@@ -191,7 +204,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 xpdlPackage.MessageFlows = new MessageFlows();
                 // Each ArrayList is converted with an explicit element type to get a typed array.
                 // An empty buffer gives an empty array, not null.
-                xpdlPackage.MessageFlows.MessageFlow = (XPDL.MessageFlow[])messageFlows.ToArray(typeof(XPDL.MessageFlow));
+                xpdlPackage.MessageFlows.MessageFlow = (PrireNor.PM.BusinessEntities.XPDL22.MessageFlow[])messageFlows.ToArray(typeof(PrireNor.PM.BusinessEntities.XPDL22.MessageFlow));
 
                 //XPDL Associations
                 xpdlPackage.Associations = new Associations();
@@ -199,7 +212,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                 //XPDL Artifacts
                 xpdlPackage.Artifacts = new Artifacts();
-                xpdlPackage.Artifacts.Artifact = (XPDL.Artifact[])artifacts.ToArray(typeof(XPDL.Artifact));
+                xpdlPackage.Artifacts.Artifact = (PrireNor.PM.BusinessEntities.XPDL22.Artifact[])artifacts.ToArray(typeof(PrireNor.PM.BusinessEntities.XPDL22.Artifact));
 
                 //XPDL Participants
                 xpdlPackage.Participants = new Participants();
@@ -456,13 +469,13 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// </summary>
         /// <param name="bpmnFormatting">The element formatting.</param>
         /// <returns>A XPDL font, or null when the XPDL must be compliant.</returns>
-        private XPDL.Font createFormatting(Formatting bpmnFormatting)
+        private PrireNor.PM.BusinessEntities.XPDL22.Font createFormatting(Formatting bpmnFormatting)
         {
             // In compliant mode this returns null, so graphics infos carry no Formatting element.
             // Every caller assigns the result without checking it.
             if (!this._xpdlCompliant)
             {
-                XPDL.Font font = new XPDL.Font();
+                PrireNor.PM.BusinessEntities.XPDL22.Font font = new PrireNor.PM.BusinessEntities.XPDL22.Font();
                 font.Alignment = bpmnFormatting.Alignment.ToString();
                 font.Bold = bpmnFormatting.Bold;
                 font.ColorFont = bpmnFormatting.ColorFont.ToArgb();
@@ -484,7 +497,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// </summary>
         /// <param name="pool">The pool.</param>
         /// <returns>A XPDL Lanes array for pool.</returns>
-        private XPDL.Lane[] createLanes(BPMN.Pool pool)
+        private PrireNor.PM.BusinessEntities.XPDL22.Lane[] createLanes(BPMN.Pool pool)
         {
             ArrayList xpdlLanes = new ArrayList();
 
@@ -493,7 +506,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 createLanes(pool, lane, null, xpdlLanes);
             }
 
-            return (XPDL.Lane[])xpdlLanes.ToArray(typeof(XPDL.Lane));
+            return (PrireNor.PM.BusinessEntities.XPDL22.Lane[])xpdlLanes.ToArray(typeof(PrireNor.PM.BusinessEntities.XPDL22.Lane));
         }
 
         /// <summary>
@@ -520,7 +533,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             {
                 // Each lane, nested or top-level, gets one XPDL entry and its own extended
                 // attributes.
-                XPDL.Lane xpdlLane = createLane(pool, lane, parentLane);
+                PrireNor.PM.BusinessEntities.XPDL22.Lane xpdlLane = createLane(pool, lane, parentLane);
                 xpdlLane.ExtendedAttributes = this.SaveExtendedAttributes(lane);
                 xpdlLaneCollection.Add(xpdlLane);
             }
@@ -533,9 +546,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// <param name="lane">The lane.</param>
         /// <param name="parentLane">The parent lane.</param>
         /// <returns>A Lane from XPDL.</returns>
-        private XPDL.Lane createLane(BPMN.Pool pool, BPMN.Lane lane, BPMN.Lane parentLane)
+        private PrireNor.PM.BusinessEntities.XPDL22.Lane createLane(BPMN.Pool pool, BPMN.Lane lane, BPMN.Lane parentLane)
         {
-            XPDL.Lane xpdlLane = new XPDL.Lane();
+            PrireNor.PM.BusinessEntities.XPDL22.Lane xpdlLane = new PrireNor.PM.BusinessEntities.XPDL22.Lane();
 
             xpdlLane.Id = lane.Id.ToString();
             xpdlLane.Name = lane.Name;

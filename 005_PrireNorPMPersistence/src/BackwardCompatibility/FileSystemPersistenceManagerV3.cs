@@ -24,6 +24,8 @@ using System.Text;
 using System.Xml;
 using CustomProps = PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
 using OldActions = PrireNor.PM.BusinessEntities.BackwardCompatibility.Actions;
+using Participant = PrireNor.PM.BusinessEntities.BPMN.Participant;
+using Participants = PrireNor.PM.BusinessEntities.XPDL22.Participants;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

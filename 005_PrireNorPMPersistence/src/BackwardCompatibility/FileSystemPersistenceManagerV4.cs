@@ -5,7 +5,6 @@ using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BackwardCompatibility;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.BusinessEntities.BPMN20.Events;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.Interfaces;
@@ -24,6 +23,8 @@ using System.Drawing;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping;
 using ElementType = PrireNor.PM.BusinessEntities.BPMN20.ElementType;
+using Category = PrireNor.PM.BusinessEntities.User.Category;
+using LockInfo = PrireNor.PM.BusinessEntities.BPMN20.LockInfo;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

@@ -6,7 +6,6 @@ using System.IO;
 using System.Xml.Schema;
 using PrireNor.PM.Resources;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
-using PrireNor.PM.BusinessEntities.DesignProperties;
 
 namespace PrireNor.PM.Persistence.DiagramInterchange
 {

@@ -4,12 +4,12 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Serialization;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Interfaces.Simulation;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
-using PrireNor.PM.Persistence.BPSim;
 using PrireNor.PM.BusinessEntities.Util;
 
 namespace PrireNor.PM.Persistence.DiagramInterchange
@@ -17,7 +17,7 @@ namespace PrireNor.PM.Persistence.DiagramInterchange
     /// <summary>
     /// A transient lifetime gives every resolve a new adapter instance.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Transient)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class DefinitionsAdapter : IDefinitionsAdapter 
     {
         private ISignalEventsInitializer _signalEventsInitializer;

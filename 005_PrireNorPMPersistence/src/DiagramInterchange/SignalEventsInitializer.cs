@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities;
 using System.Xml;
@@ -10,7 +11,7 @@ namespace PrireNor.PM.Persistence.DiagramInterchange
     /// A new instance per request; the dictionary of signals is local to DefineSignals, so nothing
     /// is shared between calls.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class SignalEventsInitializer : ISignalEventsInitializer
     {
         /// <summary>

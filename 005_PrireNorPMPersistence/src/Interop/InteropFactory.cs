@@ -1,6 +1,5 @@
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.Interfaces;
-using PrireNor.PM.BusinessEntities.InteropAdapters;
 using PrireNor.PM.Persistence.Interop.XPDL;
 
 namespace PrireNor.PM.Persistence.Interop

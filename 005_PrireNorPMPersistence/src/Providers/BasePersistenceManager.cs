@@ -13,11 +13,11 @@ using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessEntities.User;
-using PrireNor.PM.BusinessEntities.Utils;
-using PrireNor.PM.BusinessEntities.XPDL20;
 using FontStyle = System.Drawing.FontStyle;
 using PackageType = PrireNor.PM.BusinessEntities.XPDL22.PackageType;
 using ElementType = PrireNor.PM.BusinessEntities.BPMN20.ElementType;
+using Category = PrireNor.PM.BusinessEntities.User.Category;
+using LockInfo = PrireNor.PM.BusinessEntities.BPMN20.LockInfo;
 
 namespace PrireNor.PM.Persistence.Providers
 {

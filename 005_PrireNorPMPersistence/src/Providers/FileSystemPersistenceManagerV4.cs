@@ -28,6 +28,7 @@ namespace PrireNor.PM.Persistence.Providers
     using DiagramModelV3 = PrireNor.PM.BusinessEntities.BackwardCompatibility.DiagramModelV3;
     using BusinessProcessDiagram = PrireNor.PM.BusinessEntities.BPMN.BusinessProcessDiagram;
     using ElementType = PrireNor.PM.BusinessEntities.BPMN20.ElementType;
+    using Category = PrireNor.PM.BusinessEntities.User.Category;
 
     /// <summary>
     /// Persistence manager required to persist in files system

@@ -4,11 +4,8 @@ using System.Xml;
 using System.Xml.Serialization;
 using PrireNor.PM.Persistence.BackwardCompatibility;
 using PrireNor.PM.Persistence.DiagramInterchange;
-using PrireNor.PM.Resources.Properties;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities;
-using PrireNor.PM.Persistence.Indexers;
-using PrireNor.PM.Persistence.Exceptions;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 
 namespace PrireNor.PM.Persistence.Providers

@@ -1,6 +1,5 @@
 namespace PrireNor.PM.Persistence.Interop.XPDL
 {
-    using PrireNor.Commons.UtilCommon;
     using PrireNor.PM.BusinessEntities.BPMN20;
 
     /// <summary>

@@ -7,18 +7,17 @@ using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
-using PrireNor.PM.Utilities;
 using Microsoft.Practices.Unity;
 
 using Activity = PrireNor.PM.BusinessEntities.BPMN20.Activity;
 using Artifact = PrireNor.PM.BusinessEntities.BPMN20.Artifact;
 using ArtifactAssociation = PrireNor.PM.BusinessEntities.BPMN20.Association;
-using Association = PrireNor.PM.BusinessEntities.XPDL22.Association;
-using AssociationType = PrireNor.PM.BusinessEntities.BPMN20.AssociationType;
+using Association = PrireNor.PM.BusinessEntities.XPDL.Association;
 using Event = PrireNor.PM.BusinessEntities.BPMN20.Event;
 using Gateway = PrireNor.PM.BusinessEntities.BPMN20.Gateway;
 using SequenceFlow = PrireNor.PM.BusinessEntities.BPMN20.SequenceFlow;
 using Task = PrireNor.PM.BusinessEntities.BPMN20.Task;
+using ApplicationType = PrireNor.PM.BusinessEntities.ApplicationType;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL
 {

@@ -17,6 +17,7 @@ using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.CommonElements;
 using BPMN = PrireNor.PM.BusinessEntities.BPMN;
 using BPMN20 = PrireNor.PM.BusinessEntities.BPMN20;
+using ApplicationType = PrireNor.PM.BusinessEntities.ApplicationType;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL
 {

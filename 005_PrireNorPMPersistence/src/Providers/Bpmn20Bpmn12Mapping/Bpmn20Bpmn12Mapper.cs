@@ -10,8 +10,6 @@ using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Activities.Tasks;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Events;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Gateways;
-using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.SubProcesses;
-using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Sequences;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping
 {

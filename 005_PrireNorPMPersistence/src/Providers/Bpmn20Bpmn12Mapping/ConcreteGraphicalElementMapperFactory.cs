@@ -7,6 +7,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping
 
     using PrireNor.Commons;
     using PrireNor.Commons.DependencyInjection;
+    using Prirenor.Injection.Attributes;
     using PrireNor.PM.BusinessEntities.BPMN;
     using PrireNor.PM.BusinessEntities.BPMN20;
     using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.BusinessEntities.Common;
 

@@ -1,5 +1,6 @@
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using System.Collections.Generic;
 using Artifact = PrireNor.PM.BusinessEntities.BPMN20.Artifact;
 using Group = PrireNor.PM.BusinessEntities.BPMN.Group;

@@ -5,6 +5,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping
 	using BusinessEntities.BPMN;
 	using BusinessEntities.BPMN20;
 	using BusinessEntities.Common;
+	using MessageFlow = PrireNor.PM.BusinessEntities.BPMN20.MessageFlow;
 
 
 

@@ -4,10 +4,12 @@ using System;
 using System.Collections.Generic;
 using PrireNor.Commons;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;
 using Lane = PrireNor.PM.BusinessEntities.BPMN.Lane;
+using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
 
 #endregion
 

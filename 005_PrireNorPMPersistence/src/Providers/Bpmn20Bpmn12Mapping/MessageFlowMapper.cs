@@ -3,7 +3,6 @@ using PrireNor.PM.BusinessEntities.BPMN;
 using bp2 = PrireNor.PM.BusinessEntities.BPMN20;
 using System.Collections.Generic;
 using PrireNor.PM.BusinessEntities.Common;
-using PrireNor.PM.BusinessEntities.PoolsConfiguration;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.CommonElements;
 using MessageFlow = PrireNor.PM.BusinessEntities.BPMN.MessageFlow;
 

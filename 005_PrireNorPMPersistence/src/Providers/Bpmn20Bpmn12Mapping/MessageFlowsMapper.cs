@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;
+using MessageFlow = PrireNor.PM.BusinessEntities.BPMN20.MessageFlow;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping
 {

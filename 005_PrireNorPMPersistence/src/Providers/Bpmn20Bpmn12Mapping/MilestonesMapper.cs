@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using PrireNor.Commons;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using Milestone = PrireNor.PM.BusinessEntities.BPMN.Milestone;
 using Milestone20 = PrireNor.PM.BusinessEntities.BPMN20.Milestone;
+using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping
 {

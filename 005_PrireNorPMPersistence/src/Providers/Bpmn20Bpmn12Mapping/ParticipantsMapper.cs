@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;

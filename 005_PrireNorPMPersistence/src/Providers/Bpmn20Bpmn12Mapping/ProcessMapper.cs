@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PrireNor.Commons;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.Artifacts;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.CommonElements;
 using BpmArtifact = PrireNor.PM.BusinessEntities.BPMN20.Artifact;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.BusinessEntities.BPMN20.Collections;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.Exceptions;
 using PrireNor.PM.BusinessEntities.Util;
@@ -12,8 +11,12 @@ using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
 using XpdlActivity = PrireNor.PM.BusinessEntities.XPDL22.Activity;
 using XpdlArtifact = PrireNor.PM.BusinessEntities.XPDL22.Artifact;
 using XpdlEvent = PrireNor.PM.BusinessEntities.XPDL22.Event;
-using XpdlValueEntity = PrireNor.PM.BusinessEntities.XPDL22.ValueEntity;
 using XPDL = PrireNor.PM.BusinessEntities.XPDL22;
+using PackageHeader = PrireNor.PM.BusinessEntities.XPDL.PackageHeader;
+using Associations = PrireNor.PM.BusinessEntities.XPDL.Associations;
+using ExternalPackages = PrireNor.PM.BusinessEntities.XPDL.ExternalPackages;
+using Pools = PrireNor.PM.BusinessEntities.XPDL.Pools;
+using WorkflowProcesses = PrireNor.PM.BusinessEntities.XPDL.WorkflowProcesses;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {
@@ -109,8 +112,8 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
                 packageType.Pools.Pool = _participantAdapter.PersistList(diagram.Participants, resources);
 
                 // Do the processes
-                List<PrireNor.PM.BusinessEntities.XPDL22.Association> xpdlAssociations =
-                    new List<PrireNor.PM.BusinessEntities.XPDL22.Association>();
+                List<PrireNor.PM.BusinessEntities.XPDL.Association> xpdlAssociations =
+                    new List<PrireNor.PM.BusinessEntities.XPDL.Association>();
                 // These two lists are filled by the process adapter while it walks each process,
                 // then by the artifact adapter, so both must exist before either call.
                 List<XpdlArtifact> xpdlArtifacts = new List<XpdlArtifact>();

@@ -5,6 +5,7 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
 using PrireNor.PM.BusinessEntities.Util;
+using Coordinates = PrireNor.PM.BusinessEntities.XPDL.Coordinates;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {

@@ -29,7 +29,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
                     Id = dataInput.Id.ToString(),
                     Name = dataInput.DisplayName,
                     IsCollection = dataInput.IsCollection,
-                    Documentation = new BusinessEntities.XPDL22.Documentation { Value = dataInput.Documentation },
+                    Documentation = new PrireNor.PM.BusinessEntities.XPDL.Documentation { Value = dataInput.Documentation },
                 };
 
                 // State is set only when a data state exists; otherwise it is left at its default.
@@ -56,7 +56,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
                     Id = dataOutput.Id.ToString(),
                     Name = dataOutput.DisplayName,
                     IsCollection = dataOutput.IsCollection,
-                    Documentation = new BusinessEntities.XPDL22.Documentation { Value = dataOutput.Documentation },
+                    Documentation = new PrireNor.PM.BusinessEntities.XPDL.Documentation { Value = dataOutput.Documentation },
                 };
 
                 if (dataOutput.DataState != null)

@@ -34,8 +34,8 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
             xpdlDataStore.Name = bpmnDataStore.DisplayName;
             
             // Documentation is always wrapped in an Object element, even when it is empty.
-            xpdlDataStore.Object = new BusinessEntities.XPDL22.Object();
-            xpdlDataStore.Object.Documentation = new BusinessEntities.XPDL22.Documentation()
+            xpdlDataStore.Object = new PrireNor.PM.BusinessEntities.XPDL.Object();
+            xpdlDataStore.Object.Documentation = new PrireNor.PM.BusinessEntities.XPDL.Documentation()
             {
                 Value = bpmnDataStore.Documentation
             };

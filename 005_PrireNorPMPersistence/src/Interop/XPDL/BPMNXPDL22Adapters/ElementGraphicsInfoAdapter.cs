@@ -5,6 +5,7 @@ using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
 using CommonUtil = PrireNor.PM.BusinessEntities.Util.CommonUtil;
+using Coordinates = PrireNor.PM.BusinessEntities.XPDL.Coordinates;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {

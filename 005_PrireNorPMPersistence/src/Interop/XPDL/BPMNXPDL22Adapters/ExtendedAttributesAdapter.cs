@@ -9,6 +9,7 @@ using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.BusinessEntities.XPDL22;
 
 using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
+using ApplicationType = PrireNor.PM.BusinessEntities.ApplicationType;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {

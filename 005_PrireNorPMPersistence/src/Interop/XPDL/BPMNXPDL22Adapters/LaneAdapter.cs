@@ -59,7 +59,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 			if (!_xpdlCompliant)
 			{
 				// Non XPDL-2.2 information
-				xpdlLane.Documentation = new BusinessEntities.XPDL22.Documentation();
+				xpdlLane.Documentation = new PrireNor.PM.BusinessEntities.XPDL.Documentation();
 				xpdlLane.Documentation.Value = lane.Documentation;
 				xpdlLane.ExtendedAttributes = _extendedAttributesAdapter.Persist(lane);
 			}

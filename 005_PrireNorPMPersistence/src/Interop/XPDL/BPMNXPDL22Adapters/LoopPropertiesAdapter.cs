@@ -22,7 +22,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
             xpdlActivity.Loop = new BusinessEntities.XPDL22.Loop();
             if (bpmnActivity.LoopType == BPMN20.LoopType.Standard)
             {
-                xpdlActivity.Loop.LoopType = BusinessEntities.XPDL22.LoopLoopType.STANDARD;
+                xpdlActivity.Loop.LoopType = PrireNor.PM.BusinessEntities.XPDL.LoopLoopType.STANDARD;
                 // With no StandardLoop data the type is still STANDARD but Implementation stays
                 // unset, and Load then leaves StandardLoop unset too.
                 if (bpmnActivity.StandardLoop != null)
@@ -32,8 +32,8 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
                     // int.TryParse and leaves the default when parsing fails.
                     loopStandard.LoopMaximum = bpmnActivity.StandardLoop.LoopMaximum.ToString();
                     loopStandard.TestTime = bpmnActivity.StandardLoop.TestBefore ?
-                        BusinessEntities.XPDL22.LoopStandardTestTime.BEFORE :
-                        BusinessEntities.XPDL22.LoopStandardTestTime.AFTER;
+                        PrireNor.PM.BusinessEntities.XPDL.LoopStandardTestTime.BEFORE :
+                        PrireNor.PM.BusinessEntities.XPDL.LoopStandardTestTime.AFTER;
                     loopStandard.LoopCounter = Convert.ToString(bpmnActivity.StandardLoop.LoopCounter);
                     if (bpmnActivity.StandardLoop.LoopCondition != null)
                     {
@@ -45,7 +45,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
             }
             else if (bpmnActivity.LoopType == BPMN20.LoopType.MultiInstance)
             {
-                xpdlActivity.Loop.LoopType = BusinessEntities.XPDL22.LoopLoopType.MULTIINSTANCE;
+                xpdlActivity.Loop.LoopType = PrireNor.PM.BusinessEntities.XPDL.LoopLoopType.MULTIINSTANCE;
                 // With no MultiInstanceLoop data the type is still MULTIINSTANCE but
                 // Implementation stays unset.
                 if (bpmnActivity.MultiInstanceLoop != null)
@@ -53,8 +53,8 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
                     BusinessEntities.XPDL22.LoopMultiInstance loopMultiInstance = new PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance();
                     loopMultiInstance.LoopCounter = Convert.ToString(bpmnActivity.MultiInstanceLoop.LoopCounter);
                     loopMultiInstance.MI_Ordering = bpmnActivity.MultiInstanceLoop.IsSequential ?
-                        BusinessEntities.XPDL22.LoopMultiInstanceMI_Ordering.SEQUENTIAL :
-                        BusinessEntities.XPDL22.LoopMultiInstanceMI_Ordering.PARALLEL;
+                        PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_Ordering.SEQUENTIAL :
+                        PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_Ordering.PARALLEL;
                     if (bpmnActivity.MultiInstanceLoop.CompletionCondition != null)
                     {
                         loopMultiInstance.MI_Condition = new PrireNor.PM.BusinessEntities.XPDL22.ExpressionType();
@@ -81,7 +81,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
                 }
             }
             else
-                xpdlActivity.Loop.LoopType = PrireNor.PM.BusinessEntities.XPDL22.LoopLoopType.NONE;
+                xpdlActivity.Loop.LoopType = PrireNor.PM.BusinessEntities.XPDL.LoopLoopType.NONE;
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
         {
             if (xpdlActivity.Loop != null)
             {
-                if (xpdlActivity.Loop.LoopType == PrireNor.PM.BusinessEntities.XPDL22.LoopLoopType.STANDARD)
+                if (xpdlActivity.Loop.LoopType == PrireNor.PM.BusinessEntities.XPDL.LoopLoopType.STANDARD)
                 {
                     bpmnActivity.LoopType = BPMN20.LoopType.Standard;
                     PrireNor.PM.BusinessEntities.XPDL22.LoopStandard loopStandard = xpdlActivity.Loop.Implementation as PrireNor.PM.BusinessEntities.XPDL22.LoopStandard;
@@ -106,7 +106,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
                             stdCharacteristics.LoopMaximum = loopMaximum;
                         // Any TestTime other than BEFORE, including AFTER, loads as TestBefore
                         // false.
-                        stdCharacteristics.TestBefore = (loopStandard.TestTime == PrireNor.PM.BusinessEntities.XPDL22.LoopStandardTestTime.BEFORE);
+                        stdCharacteristics.TestBefore = (loopStandard.TestTime == PrireNor.PM.BusinessEntities.XPDL.LoopStandardTestTime.BEFORE);
                         int loopCounter = 0;
                         if (int.TryParse(loopStandard.LoopCounter, out loopCounter))
                             stdCharacteristics.LoopCounter = loopCounter;
@@ -120,7 +120,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
                         bpmnActivity.StandardLoop = stdCharacteristics;
                     }
                 }
-                else if (xpdlActivity.Loop.LoopType == BusinessEntities.XPDL22.LoopLoopType.MULTIINSTANCE)
+                else if (xpdlActivity.Loop.LoopType == PrireNor.PM.BusinessEntities.XPDL.LoopLoopType.MULTIINSTANCE)
                 {
                     bpmnActivity.LoopType = BPMN20.LoopType.MultiInstance;
                     BusinessEntities.XPDL22.LoopMultiInstance multInstance = xpdlActivity.Loop.Implementation as BusinessEntities.XPDL22.LoopMultiInstance;
@@ -128,7 +128,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
                     if (multInstance != null)
                     {
                         BPMN20.MultiInstanceLoopCharacteristics multCharacteristics = new BPMN20.MultiInstanceLoopCharacteristics();
-                        multCharacteristics.IsSequential = (multInstance.MI_Ordering == BusinessEntities.XPDL22.LoopMultiInstanceMI_Ordering.SEQUENTIAL);
+                        multCharacteristics.IsSequential = (multInstance.MI_Ordering == PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_Ordering.SEQUENTIAL);
                         int loopCounter = 0;
                         if (int.TryParse(multInstance.LoopCounter, out loopCounter))
                             multCharacteristics.LoopCounter = loopCounter;
@@ -162,37 +162,37 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
         /// <summary>
         /// Unknown values fall back to ONE.
         /// </summary>
-        private BusinessEntities.XPDL22.LoopMultiInstanceMI_FlowCondition GetXpdlBehavior(BPMN20.MultiInstanceFlowCondition condition)
+        private BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition GetXpdlBehavior(BPMN20.MultiInstanceFlowCondition condition)
         {
             switch (condition)
             {
                 case PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition.One:
-                    return PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstanceMI_FlowCondition.ONE;
+                    return PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition.ONE;
                 case PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition.Complex:
-                    return PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstanceMI_FlowCondition.COMPLEX;
+                    return PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition.COMPLEX;
                 case PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition.All:
-                    return PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstanceMI_FlowCondition.ALL;
+                    return PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition.ALL;
                 case PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition.None:
-                    return PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstanceMI_FlowCondition.NONE;
+                    return PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition.NONE;
                 default:
-                    return PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstanceMI_FlowCondition.ONE;
+                    return PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition.ONE;
             }
         }
 
         /// <summary>
         /// Unknown values fall back to One, matching GetXpdlBehavior.
         /// </summary>
-        private PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition GetBpmnBehavior(PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstanceMI_FlowCondition xpdlCondition)
+        private PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition GetBpmnBehavior(PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition xpdlCondition)
         {
             switch (xpdlCondition)
             {
-                case PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstanceMI_FlowCondition.ONE:
+                case PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition.ONE:
                     return PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition.One;
-                case PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstanceMI_FlowCondition.COMPLEX:
+                case PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition.COMPLEX:
                     return PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition.Complex;
-                case PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstanceMI_FlowCondition.ALL:
+                case PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition.ALL:
                     return PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition.All;
-                case PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstanceMI_FlowCondition.NONE:
+                case PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_FlowCondition.NONE:
                     return PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition.None;
                 default:
                     return PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition.One;

@@ -3,7 +3,7 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.Resources;
 using BPMN20 = PrireNor.PM.BusinessEntities.BPMN20;
-using Milestone = PrireNor.PM.BusinessEntities.XPDL22.Milestone;
+using Milestone = PrireNor.PM.BusinessEntities.XPDL.Milestone;
 using XpdlPool = PrireNor.PM.BusinessEntities.XPDL22.Pool;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters

@@ -6,6 +6,9 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;
 
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
+using Coordinates = PrireNor.PM.BusinessEntities.XPDL.Coordinates;
+using Milestones = PrireNor.PM.BusinessEntities.XPDL.Milestones;
+using Pools = PrireNor.PM.BusinessEntities.XPDL.Pools;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {

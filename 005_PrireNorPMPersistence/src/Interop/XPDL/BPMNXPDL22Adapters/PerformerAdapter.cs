@@ -3,7 +3,7 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.BusinessEntities.XPDL22;
 
-using Participant = PrireNor.PM.BusinessEntities.XPDL22.Participant;
+using Participant = PrireNor.PM.BusinessEntities.XPDL.Participant;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {

@@ -1,4 +1,5 @@
 using PrireNor.PM.BusinessEntities.XPDL22;
+using Version = PrireNor.PM.BusinessEntities.XPDL.Version;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {

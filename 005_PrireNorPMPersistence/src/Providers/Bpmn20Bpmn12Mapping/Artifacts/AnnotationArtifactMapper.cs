@@ -4,6 +4,7 @@ using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.Commons;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.CommonElements;
+using Artifact = PrireNor.PM.BusinessEntities.BPMN20.Artifact;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.Artifacts
 {

@@ -2,11 +2,9 @@ using System;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;
-using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Artifacts;
 using PrireNor.Commons;
 using System.Collections.Generic;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Activities.Tasks;
-using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.IDManagement;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.Artifacts
 {

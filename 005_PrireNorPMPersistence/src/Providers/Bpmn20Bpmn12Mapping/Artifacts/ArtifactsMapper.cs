@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using PrireNor.Commons;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.Common;
 using A4 = PrireNor.PM.BusinessEntities.BPMN20.Artifact;
 using A3 = PrireNor.PM.BusinessEntities.BPMN.Artifact;
 using G4 = PrireNor.PM.BusinessEntities.BPMN20.GraphicalElementBase;
 using G3 = PrireNor.PM.BusinessEntities.BPMN.GraphicalElement;
-using ConnectingObject = PrireNor.PM.BusinessEntities.BPMN20.ConnectingObject;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.Artifacts
 {

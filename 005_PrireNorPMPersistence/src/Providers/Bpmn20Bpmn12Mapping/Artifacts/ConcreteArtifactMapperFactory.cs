@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using PrireNor.Commons;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
+using ElementType = PrireNor.PM.BusinessEntities.BPMN.ElementType;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.Artifacts
 {

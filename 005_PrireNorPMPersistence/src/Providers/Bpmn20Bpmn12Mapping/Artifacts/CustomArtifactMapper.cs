@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using CustomArtifact = PrireNor.PM.BusinessEntities.BPMN20.CustomArtifact;
+using Artifact = PrireNor.PM.BusinessEntities.BPMN20.Artifact;
 
 #endregion
 

@@ -2,6 +2,7 @@
 
 using System;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using Message = PrireNor.PM.BusinessEntities.BPMN.Message;

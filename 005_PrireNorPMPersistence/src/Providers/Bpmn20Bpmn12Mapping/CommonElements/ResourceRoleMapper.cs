@@ -7,7 +7,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.CommonElements
     using Bpmn20ResourceRoleType = PrireNor.PM.BusinessEntities.BPMN20.ResourceRoleType;
 
     using PrireNor.Commons.DependencyInjection;
-    using PrireNor.Commons.UtilCommon;
+    using Prirenor.Injection.Attributes;
     using PrireNor.PM.BusinessEntities.BPMN;
     using PrireNor.PM.BusinessEntities.BPMN20;
     using PrireNor.PM.BusinessEntities.Util;

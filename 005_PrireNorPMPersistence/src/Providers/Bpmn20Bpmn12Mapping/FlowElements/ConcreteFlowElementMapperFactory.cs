@@ -5,6 +5,7 @@ using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using UtilCommon = PrireNor.Commons.UtilCommon;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes;
 

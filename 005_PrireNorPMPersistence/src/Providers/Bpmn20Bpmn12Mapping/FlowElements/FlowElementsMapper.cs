@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PrireNor.Commons;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.BPMN;

@@ -49,7 +49,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements
             }
             // Documentation is always written, even when empty, so the loader finds an Object with
             // Documentation on round trips.
-            xpdlDataObject.Object = new PrireNor.PM.BusinessEntities.XPDL22.Object();
+            xpdlDataObject.Object = new PrireNor.PM.BusinessEntities.XPDL.Object();
             xpdlDataObject.Object.Documentation = new Documentation
                 {
                     Value = bpmnDataObject.Documentation,

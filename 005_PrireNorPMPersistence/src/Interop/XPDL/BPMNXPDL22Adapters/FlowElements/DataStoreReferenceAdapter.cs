@@ -8,9 +8,7 @@ using BPMN20 = PrireNor.PM.BusinessEntities.BPMN20;
 using DataStoreReference = PrireNor.PM.BusinessEntities.XPDL22.DataStoreReference;
 using BpmnCollaboration = PrireNor.PM.BusinessEntities.BPMN20.Collaboration;
 using BpsProcess = PrireNor.PM.BusinessEntities.BPMN20.Process;
-using XpdlPackage = PrireNor.PM.BusinessEntities.XPDL22.Package;
 using XpdlPool = PrireNor.PM.BusinessEntities.XPDL22.Pool;
-using XpdlProcess = PrireNor.PM.BusinessEntities.XPDL22.Process;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.Interfaces;
 using PrireNor.Commons;
 

@@ -6,6 +6,7 @@ using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Interfaces;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.Interfaces;
 using Activity = PrireNor.PM.BusinessEntities.XPDL22.Activity;
+using BlockActivity = PrireNor.PM.BusinessEntities.XPDL.BlockActivity;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements
 {

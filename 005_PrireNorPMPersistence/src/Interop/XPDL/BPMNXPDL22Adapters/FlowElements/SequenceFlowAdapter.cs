@@ -9,7 +9,7 @@ using FlowNode = PrireNor.PM.BusinessEntities.BPMN20.FlowNode;
 using BPMNSequenceFlow = PrireNor.PM.BusinessEntities.BPMN20.SequenceFlow;
 using BPMNActivity = PrireNor.PM.BusinessEntities.BPMN20.Activity;
 using XPDLTransition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
-using XPDLConditionType = PrireNor.PM.BusinessEntities.XPDL22.ConditionType;
+using XPDLConditionType = PrireNor.PM.BusinessEntities.XPDL.ConditionType;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements
 {

@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 
-using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Interfaces;
-using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Interfaces;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes
 {

@@ -8,6 +8,10 @@ using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowN
 using XPDL22 = PrireNor.PM.BusinessEntities.XPDL22;
 using Event = PrireNor.PM.BusinessEntities.BPMN20.Event;
 using Activity = PrireNor.PM.BusinessEntities.BPMN20.Activity;
+using TriggerIntermediateMultiple = PrireNor.PM.BusinessEntities.XPDL.TriggerIntermediateMultiple;
+using TriggerResultLink = PrireNor.PM.BusinessEntities.XPDL.TriggerResultLink;
+using TriggerResultMessage = PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessage;
+using TriggerResultSignal = PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignal;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes
 {

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using BPMN20 = PrireNor.PM.BusinessEntities.BPMN20;
 using XPDL22 = PrireNor.PM.BusinessEntities.XPDL22;
+using Route = PrireNor.PM.BusinessEntities.XPDL.Route;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.Commons;
 using Bpmn12 = PrireNor.PM.BusinessEntities.BPMN;
 using Bpmn20 = PrireNor.PM.BusinessEntities.BPMN20;
@@ -17,7 +18,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Flo
     internal class ConcreteActivityMapperFactory : IConcreteActivityMapperFactory
     {
         private readonly DependencyInjectionContainer _injectionContainer;
-        private Dictionary<Bpmn12.ActivityType, ConcreteType> _concreteBpmn12Types;
+        private Dictionary<Bpmn20.ActivityType, ConcreteType> _concreteBpmn12Types;
         private Dictionary<Bpmn20.ActivityType, ConcreteType> _concreteBpmn20Types;
         private List<IConcreteActivityMapper> _allMappers;
 
@@ -38,13 +39,13 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Flo
                 {
                     new ConcreteType
                         {
-                            Bpmn12Type = Bpmn12.ActivityType.SubProcess,
+                            Bpmn12Type = Bpmn20.ActivityType.SubProcess,
                             ConcreteActivityAdapterType = typeof (SubProcessMapper),
                             Bpmn20Type = Bpmn20.ActivityType.SubProcess,
                         },
                     new ConcreteType
                         {
-                            Bpmn12Type = Bpmn12.ActivityType.Task,
+                            Bpmn12Type = Bpmn20.ActivityType.Task,
                             ConcreteActivityAdapterType = typeof (TaskMapper),
                             Bpmn20Type = Bpmn20.ActivityType.Task,
                         },
@@ -54,25 +55,25 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Flo
                     new ConcreteType
                         {
                             Bpmn20Type = Bpmn20.ActivityType.SubProcess,
-                            Bpmn12Type = Bpmn12.ActivityType.SubProcess,
+                            Bpmn12Type = Bpmn20.ActivityType.SubProcess,
                             ConcreteActivityAdapterType = typeof(SubProcessMapper),
                         },
                     new ConcreteType
                         {
                             Bpmn20Type = Bpmn20.ActivityType.Task,
-                            Bpmn12Type = Bpmn12.ActivityType.Task,
+                            Bpmn12Type = Bpmn20.ActivityType.Task,
                             ConcreteActivityAdapterType = typeof(TaskMapper),
                         },
                     new ConcreteType
                         {
                             Bpmn20Type = Bpmn20.ActivityType.CallChoreography,
-                            Bpmn12Type = Bpmn12.ActivityType.SubProcess,
+                            Bpmn12Type = Bpmn20.ActivityType.SubProcess,
                             ConcreteActivityAdapterType = typeof(SubProcessMapper),
                         }
                 };
             // These checks run only on the BPMN 1.2 list. The BPMN 2.0 list is not validated, so
             // its mapper types must be kept in line with it by hand.
-            if (!bpmn12Types.TrueForAll(concreteType => Enum.IsDefined(typeof (Bpmn12.ActivityType), concreteType.Bpmn12Type)))
+            if (!bpmn12Types.TrueForAll(concreteType => Enum.IsDefined(typeof (Bpmn20.ActivityType), concreteType.Bpmn12Type)))
             {
                 throw new InvalidCastException("Invalid Activity Type");
             }
@@ -89,7 +90,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Flo
 
         private class ConcreteType
         {
-            public Bpmn12.ActivityType Bpmn12Type { get; set; }
+            public Bpmn20.ActivityType Bpmn12Type { get; set; }
             public Bpmn20.ActivityType Bpmn20Type { get; set; }
             public Type ConcreteActivityAdapterType { get; set; }
             public IConcreteActivityMapper ConcreteActivityMapper { get; set; }
@@ -116,9 +117,9 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Flo
         }
 
 
-        public IConcreteActivityMapper GetMapperFromBpmn12(Bpmn12.ActivityType activityType)
+        public IConcreteActivityMapper GetMapperFromBpmn12(Bpmn20.ActivityType activityType)
         {
-            if (!Enum.IsDefined(typeof(Bpmn12.ActivityType), activityType))
+            if (!Enum.IsDefined(typeof(Bpmn20.ActivityType), activityType))
             {
                 throw new ArgumentException("Invalid type", "activityType");
             }

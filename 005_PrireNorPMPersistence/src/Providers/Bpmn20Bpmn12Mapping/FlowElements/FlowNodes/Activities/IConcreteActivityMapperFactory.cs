@@ -24,7 +24,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Flo
 		/// Gets the mapper from bpmn12.
 		/// </summary>
 		/// <param name="bpmn12Key">The bpmn12 key.</param>
-		IConcreteActivityMapper GetMapperFromBpmn12(BusinessEntities.BPMN.ActivityType bpmn12Key);
+		IConcreteActivityMapper GetMapperFromBpmn12(BusinessEntities.BPMN20.ActivityType bpmn12Key);
 
 		/// <summary>
 		/// Gets the mapper from bpmn20.

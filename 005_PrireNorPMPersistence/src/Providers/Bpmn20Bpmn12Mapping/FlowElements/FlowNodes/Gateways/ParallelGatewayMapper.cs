@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.CommonElements;
-using PrireNor.PM.Persistence.Serialization.XpdlBpmn20.FlowElements.FlowNodes.Gateways;
 using PrireNor.PM.BusinessEntities.BPMN20;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Gateways

@@ -22,7 +22,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             FlowElementAdapter flowElementAdapter)
         {
             PrireNor.PM.BusinessEntities.BPMN20.CallActivity callActivity = UtilCommon.CastTo<PrireNor.PM.BusinessEntities.BPMN20.CallActivity>(bpmnActivity);
-            BusinessEntities.XPDL22.SubFlow xpdlSubflow = new BusinessEntities.XPDL22.SubFlow();
+            PrireNor.PM.BusinessEntities.XPDL.SubFlow xpdlSubflow = new PrireNor.PM.BusinessEntities.XPDL.SubFlow();
 
             // With no called element, the SubFlow is written with an unset Id.
             if (callActivity.CalledElementRef != null)
@@ -30,7 +30,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                 xpdlSubflow.Id = callActivity.CalledElementRef.Id.ToString();
             }
 
-            BusinessEntities.XPDL22.Implementation implementation = new BusinessEntities.XPDL22.Implementation()
+            PrireNor.PM.BusinessEntities.XPDL.Implementation implementation = new PrireNor.PM.BusinessEntities.XPDL.Implementation()
             {
                 Type = xpdlSubflow
             };
@@ -43,7 +43,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
         /// Returns null for a null implementation. A non-SubFlow type or empty Id still yields a
         /// CallActivity, with CalledElement unset.
         /// </summary>
-        public Activity Load(BusinessEntities.XPDL22.Implementation implementation)
+        public Activity Load(BusinessEntities.XPDL.Implementation implementation)
         {
             if (implementation == null)
             {
@@ -51,7 +51,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             }
 
             PrireNor.PM.BusinessEntities.BPMN20.CallActivity callActivity = new PrireNor.PM.BusinessEntities.BPMN20.CallActivity();
-            BusinessEntities.XPDL22.SubFlow subFlow = implementation.Type as PrireNor.PM.BusinessEntities.XPDL22.SubFlow;
+            PrireNor.PM.BusinessEntities.XPDL.SubFlow subFlow = implementation.Type as PrireNor.PM.BusinessEntities.XPDL.SubFlow;
             if (subFlow != null && !String.IsNullOrEmpty(subFlow.Id))
             {
                 // The Id becomes an unqualified name with no namespace.
@@ -68,7 +68,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
         {
             // Returns null when the activity item is not an Implementation, so callers must handle
             // a null activity.
-            BusinessEntities.XPDL22.Implementation implementation = persistedActivity.XpdlActivity.ActivityItem as BusinessEntities.XPDL22.Implementation;
+            PrireNor.PM.BusinessEntities.XPDL.Implementation implementation = persistedActivity.XpdlActivity.ActivityItem as PrireNor.PM.BusinessEntities.XPDL.Implementation;
             if (implementation != null)
             {
                 return Load(implementation);

@@ -4,7 +4,7 @@ using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowN
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Interfaces;
 using Task = PrireNor.PM.BusinessEntities.BPMN20.Task;
 using XpdlTask = PrireNor.PM.BusinessEntities.XPDL22.Task;
-using XpdlImplementation = PrireNor.PM.BusinessEntities.XPDL22.Implementation;
+using XpdlImplementation = PrireNor.PM.BusinessEntities.XPDL.Implementation;
 using BpmnImplementation = PrireNor.PM.BusinessEntities.BPMN20.Implementation;
 using System.Collections.Generic;
 using System;

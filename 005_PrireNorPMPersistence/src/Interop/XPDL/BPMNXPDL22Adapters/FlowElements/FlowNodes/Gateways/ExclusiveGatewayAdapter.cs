@@ -5,6 +5,7 @@ using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Gateways.Interfaces;
 using Gateway = PrireNor.PM.BusinessEntities.BPMN20.Gateway;
 using PrireNor.PM.BusinessEntities.Common;
+using Route = PrireNor.PM.BusinessEntities.XPDL.Route;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Gateways
 {

@@ -64,7 +64,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                 {
                     BpmnType = typeof(Gateway),
                     ConcreteFlowNodeAdapterType = typeof(GatewayAdapter),
-                    XpdlType = typeof(XPDL22.Route)
+                    XpdlType = typeof(PrireNor.PM.BusinessEntities.XPDL.Route)
                 }
             };
 
@@ -138,7 +138,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             // Events and routes are carried as the activity item of an interchange activity, so
             // the item's type selects the adapter; any other activity keys on the activity type
             // itself.
-            if (xpdlActivity.ActivityItem is XPDL22.Event || xpdlActivity.ActivityItem is XPDL22.Route)
+            if (xpdlActivity.ActivityItem is XPDL22.Event || xpdlActivity.ActivityItem is PrireNor.PM.BusinessEntities.XPDL.Route)
             {
                 xpdlConcreteType = xpdlActivity.ActivityItem.GetType();
             }

@@ -10,6 +10,7 @@ using MI_FlowCondition = PrireNor.PM.BusinessEntities.BPMN.MI_FlowCondition;
 using ComplexBehaviorDefinition = PrireNor.PM.BusinessEntities.BPMN20.ComplexBehaviorDefinition;
 using PrireNor.Commons;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Activities.LoopCharacteristics
 {

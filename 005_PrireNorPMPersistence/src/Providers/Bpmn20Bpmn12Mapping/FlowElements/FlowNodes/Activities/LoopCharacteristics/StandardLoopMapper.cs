@@ -1,5 +1,6 @@
 using System;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.CommonElements;

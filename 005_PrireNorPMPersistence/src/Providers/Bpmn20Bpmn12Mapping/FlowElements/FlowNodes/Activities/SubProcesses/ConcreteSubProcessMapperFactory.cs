@@ -1,10 +1,11 @@
 using System;
 using System.Collections.Generic;
 using PrireNor.Commons.DependencyInjection;
-using PrireNor.Commons.UtilCommon;
+using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
+using SubProcessType = PrireNor.PM.BusinessEntities.BPMN.SubProcessType;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Activities.SubProcesses
 {

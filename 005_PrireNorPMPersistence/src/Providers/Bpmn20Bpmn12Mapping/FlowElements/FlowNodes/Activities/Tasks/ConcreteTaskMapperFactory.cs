@@ -7,7 +7,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Flo
     using BPMN20 = PrireNor.PM.BusinessEntities.BPMN20;
 
     using PrireNor.Commons.DependencyInjection;
-    using PrireNor.Commons.UtilCommon;
+    using Prirenor.Injection.Attributes;
     using PrireNor.PM.BusinessEntities.BPMN;
     using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Bpmn12 = PrireNor.PM.BusinessEntities.BPMN;
 using Bpmn20 = PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Events.EventDefinitions
 {

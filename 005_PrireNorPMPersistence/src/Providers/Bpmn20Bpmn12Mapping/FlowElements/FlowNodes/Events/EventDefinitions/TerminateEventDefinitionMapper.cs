@@ -1,7 +1,6 @@
 using System;
 using PrireNor.Commons;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Events;
-using PrireNor.PM.Persistence.Serialization.XpdlBpmn20.Faults;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Events.EventDefinitions
 {

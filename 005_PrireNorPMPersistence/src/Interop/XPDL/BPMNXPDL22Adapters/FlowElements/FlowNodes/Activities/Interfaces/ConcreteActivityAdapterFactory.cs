@@ -43,8 +43,8 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             // makes construction fail.
             var availableTypes = new List<ConcreteType>()
             {
-                new ConcreteType(){BpmnType = ActivityType.CallActivity,ConcreteActivityAdapterType=typeof(CallActivityAdapter), XpdlType= typeof(XPDL22.SubFlow)},
-                new ConcreteType(){BpmnType = ActivityType.SubProcess,ConcreteActivityAdapterType=typeof(SubProcessAdapter), XpdlType=typeof(XPDL22.BlockActivity)},
+                new ConcreteType(){BpmnType = ActivityType.CallActivity,ConcreteActivityAdapterType=typeof(CallActivityAdapter), XpdlType= typeof(PrireNor.PM.BusinessEntities.XPDL.SubFlow)},
+                new ConcreteType(){BpmnType = ActivityType.SubProcess,ConcreteActivityAdapterType=typeof(SubProcessAdapter), XpdlType=typeof(PrireNor.PM.BusinessEntities.XPDL.BlockActivity)},
                 new ConcreteType(){BpmnType = ActivityType.Task,ConcreteActivityAdapterType=typeof(TaskAdapter), XpdlType= typeof(XPDL22.Task)}
             };
 
@@ -95,8 +95,8 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
 
             // Task implementations are wrapped in an Implementation element, so the lookup uses
             // the type of the inner implementation rather than the wrapper.
-            if (xpdlActivityItem is XPDL22.Implementation)
-                xpdltype = ((XPDL22.Implementation)xpdlActivityItem).Type.GetType();
+            if (xpdlActivityItem is PrireNor.PM.BusinessEntities.XPDL.Implementation)
+                xpdltype = ((PrireNor.PM.BusinessEntities.XPDL.Implementation)xpdlActivityItem).Type.GetType();
 
 
             ConcreteType concreteType;

@@ -7,6 +7,7 @@ using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.BusinessEntities.Util;
 
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Activities.Tasks.Interfaces;
+using Task = PrireNor.PM.BusinessEntities.BPMN20.Task;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Activities.Tasks
 {

@@ -2,6 +2,7 @@ using PrireNor.Commons;
 using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Activities.Tasks.Interfaces;
+using Task = PrireNor.PM.BusinessEntities.BPMN20.Task;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Activities.Tasks
 {

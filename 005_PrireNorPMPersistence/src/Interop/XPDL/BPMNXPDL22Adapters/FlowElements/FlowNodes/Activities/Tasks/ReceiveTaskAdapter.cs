@@ -4,6 +4,8 @@ using PrireNor.Commons;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Activities.Tasks.Interfaces;
+using TaskReceiveImplementation = PrireNor.PM.BusinessEntities.XPDL.TaskReceiveImplementation;
+using Task = PrireNor.PM.BusinessEntities.BPMN20.Task;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Activities.Tasks
 {

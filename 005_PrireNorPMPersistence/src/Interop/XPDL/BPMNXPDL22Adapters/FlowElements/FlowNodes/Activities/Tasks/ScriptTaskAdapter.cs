@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using PrireNor.Commons;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using XpdlTaskScript = PrireNor.PM.BusinessEntities.XPDL22.TaskScript;
+using XpdlTaskScript = PrireNor.PM.BusinessEntities.XPDL.TaskScript;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Activities.Tasks
 {

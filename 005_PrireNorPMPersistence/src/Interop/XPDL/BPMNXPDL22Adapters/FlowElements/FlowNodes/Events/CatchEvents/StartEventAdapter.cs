@@ -5,6 +5,8 @@ using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowN
 using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.Commons;
+using StartEventTrigger = PrireNor.PM.BusinessEntities.XPDL.StartEventTrigger;
+using TriggerMultiple = PrireNor.PM.BusinessEntities.XPDL.TriggerMultiple;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Events.CatchEvents
 {
@@ -96,17 +98,17 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
         /// and the "as" cast leaves the field null when the item type does not match.
         /// </summary>
         private void SetPersistedEventDefinitionToXpdlTrigger
-            (EventDefinition bpmnEventDefinition, PrireNor.PM.BusinessEntities.XPDL22.TriggerMultiple triggerMultiple, object eventItem)
+            (EventDefinition bpmnEventDefinition, PrireNor.PM.BusinessEntities.XPDL.TriggerMultiple triggerMultiple, object eventItem)
         {
             if (bpmnEventDefinition.EventDefinitionType == PrireNor.PM.BusinessEntities.BPMN20.EventDefinitionType.Message)
             {
-                triggerMultiple.TriggerResultMessage = eventItem as PrireNor.PM.BusinessEntities.XPDL22.TriggerResultMessage;
+                triggerMultiple.TriggerResultMessage = eventItem as PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessage;
                 return;
             }
 
             if (bpmnEventDefinition.EventDefinitionType == PrireNor.PM.BusinessEntities.BPMN20.EventDefinitionType.Timer)
             {
-                triggerMultiple.TriggerTimer = eventItem as PrireNor.PM.BusinessEntities.XPDL22.TriggerTimer;
+                triggerMultiple.TriggerTimer = eventItem as PrireNor.PM.BusinessEntities.XPDL.TriggerTimer;
                 return;
             }
 
@@ -118,7 +120,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
 
             if (bpmnEventDefinition.EventDefinitionType == PrireNor.PM.BusinessEntities.BPMN20.EventDefinitionType.Signal)
             {
-                triggerMultiple.TriggerResultSignal = eventItem as PrireNor.PM.BusinessEntities.XPDL22.TriggerResultSignal;
+                triggerMultiple.TriggerResultSignal = eventItem as PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignal;
                 return;
             }
 
@@ -149,8 +151,8 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             bpmnStartEvent.IsInterrupting = xpdlStartEvent.Interrupting;
             // Every trigger except Multiple and ParallelMultiple carries a single definition in
             // Item; a null result from Load adds nothing.
-            if (xpdlStartEvent.Trigger != PrireNor.PM.BusinessEntities.XPDL22.StartEventTrigger.Multiple
-                && xpdlStartEvent.Trigger != PrireNor.PM.BusinessEntities.XPDL22.StartEventTrigger.ParallelMultiple)
+            if (xpdlStartEvent.Trigger != PrireNor.PM.BusinessEntities.XPDL.StartEventTrigger.Multiple
+                && xpdlStartEvent.Trigger != PrireNor.PM.BusinessEntities.XPDL.StartEventTrigger.ParallelMultiple)
             {
                 EventDefinition bpmnEventDefinition = this._eventDefinitionAdapter.Load(xpdlStartEvent.Item);
                 if (bpmnEventDefinition != null)
@@ -161,7 +163,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                 
                 // Item may not be a TriggerMultiple; then no definitions are loaded and the event
                 // stays without triggers.
-                var triggerMultiple = xpdlStartEvent.Item as PrireNor.PM.BusinessEntities.XPDL22.TriggerMultiple;
+                var triggerMultiple = xpdlStartEvent.Item as PrireNor.PM.BusinessEntities.XPDL.TriggerMultiple;
                     
                 if (triggerMultiple != null)
                     this.LoadEventDefinitionsFromXpdlTrigger(bpmnStartEvent.EventDefinitions, triggerMultiple);
@@ -169,7 +171,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
 
             // ParallelMultiple is the only source of the parallel flag on load, which mirrors the
             // override made on persist.
-            if (xpdlStartEvent.Trigger == PrireNor.PM.BusinessEntities.XPDL22.StartEventTrigger.ParallelMultiple)
+            if (xpdlStartEvent.Trigger == PrireNor.PM.BusinessEntities.XPDL.StartEventTrigger.ParallelMultiple)
                 bpmnStartEvent.IsParallelMultiple = true;
 
             return bpmnStartEvent;

@@ -38,25 +38,25 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             switch (bpmnEventDefinition.EventDefinitionType)
             {
                 case EventDefinitionType.Message:
-                    XPDLModel.TriggerResultMessage xpdlEventDefanitionMessage = new XPDLModel.TriggerResultMessage();
+                    PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessage xpdlEventDefanitionMessage = new PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessage();
                     MessageEventDefinition bpmnMessageEventDefinition = (MessageEventDefinition)bpmnEventDefinition;
-                    xpdlEventDefanitionMessage.Message = new XPDLModel.MessageType();
+                    xpdlEventDefanitionMessage.Message = new PrireNor.PM.BusinessEntities.XPDL.MessageType();
                     // The message element reuses the event definition's own id and name.
                     xpdlEventDefanitionMessage.Message.Id = bpmnMessageEventDefinition.Id.ToString();
                     xpdlEventDefanitionMessage.Message.Name = bpmnMessageEventDefinition.DisplayName;
 
                     if (isThrow)
                     {
-                        xpdlEventDefanitionMessage.CatchThrow = XPDLModel.TriggerResultMessageCatchThrow.THROW;
+                        xpdlEventDefanitionMessage.CatchThrow = PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessageCatchThrow.THROW;
                     }
                     else
                     {
-                        xpdlEventDefanitionMessage.CatchThrow = XPDLModel.TriggerResultMessageCatchThrow.CATCH;
+                        xpdlEventDefanitionMessage.CatchThrow = PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessageCatchThrow.CATCH;
                     }
 
                     return xpdlEventDefanitionMessage;
                 case EventDefinitionType.Timer:
-                    XPDLModel.TriggerTimer xpdlEventDefanitionTimer = new XPDLModel.TriggerTimer();
+                    PrireNor.PM.BusinessEntities.XPDL.TriggerTimer xpdlEventDefanitionTimer = new PrireNor.PM.BusinessEntities.XPDL.TriggerTimer();
                     var bpmnTimerEventDefinition = (TimerEventDefinition)bpmnEventDefinition;
                     // A timer with no definition text is written as an empty trigger with neither
                     // cycle nor date.
@@ -102,29 +102,29 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                     return xpdlEventDefanitionConditional;
                 case EventDefinitionType.Link:
                     LinkEventDefinition bpmnLinkEventDefinition = (LinkEventDefinition)bpmnEventDefinition;
-                    XPDLModel.TriggerResultLink xpdlEventDefanitionLink = new XPDLModel.TriggerResultLink();
+                    PrireNor.PM.BusinessEntities.XPDL.TriggerResultLink xpdlEventDefanitionLink = new PrireNor.PM.BusinessEntities.XPDL.TriggerResultLink();
                     // An empty link name is written as null so that no empty name is emitted.
                     xpdlEventDefanitionLink.Name = string.IsNullOrEmpty(bpmnLinkEventDefinition.DisplayName) ? null : bpmnLinkEventDefinition.DisplayName;
 
                     if (isThrow)
                     {
-                        xpdlEventDefanitionLink.CatchThrow = XPDLModel.TriggerResultLinkCatchThrow.THROW;
+                        xpdlEventDefanitionLink.CatchThrow = PrireNor.PM.BusinessEntities.XPDL.TriggerResultLinkCatchThrow.THROW;
                     }
                     else
                     {
-                        xpdlEventDefanitionLink.CatchThrow = XPDLModel.TriggerResultLinkCatchThrow.CATCH;
+                        xpdlEventDefanitionLink.CatchThrow = PrireNor.PM.BusinessEntities.XPDL.TriggerResultLinkCatchThrow.CATCH;
                     }
 
                     return xpdlEventDefanitionLink;
                 case EventDefinitionType.Signal:
                     SignalEventDefinition bpmnSignalEventDefinition = (SignalEventDefinition)bpmnEventDefinition;
-                    XPDLModel.TriggerResultSignal xpdlEventDefanitionSignal = new XPDLModel.TriggerResultSignal();
+                    PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignal xpdlEventDefanitionSignal = new PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignal();
                     xpdlEventDefanitionSignal.Name = bpmnSignalEventDefinition.DisplayName;
                     // Only the throw side is set explicitly; for a catch, CatchThrow keeps
                     // whatever default the XPDL type has.
                     if (isThrow)
                     {
-                        xpdlEventDefanitionSignal.CatchThrow = XPDLModel.TriggerResultSignalCatchThrow.THROW;
+                        xpdlEventDefanitionSignal.CatchThrow = PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignalCatchThrow.THROW;
                     }
 
                     return xpdlEventDefanitionSignal;
@@ -185,9 +185,9 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             string[] time;
             string timeCount;
             string timeCountPeriod;
-            if (xpdlEventDefinition is XPDLModel.TriggerResultMessage)
+            if (xpdlEventDefinition is PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessage)
             {
-                XPDLModel.TriggerResultMessage xpdlEventDefanitionMessage = (XPDLModel.TriggerResultMessage)xpdlEventDefinition;
+                PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessage xpdlEventDefanitionMessage = (PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessage)xpdlEventDefinition;
                 if (xpdlEventDefanitionMessage.Message != null)
                 {
                     MessageEventDefinition bpmnEventDefanitionMessage = new MessageEventDefinition();
@@ -197,9 +197,9 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                     return bpmnEventDefanitionMessage;
                 }
             }
-            else if (xpdlEventDefinition is XPDLModel.TriggerTimer)
+            else if (xpdlEventDefinition is PrireNor.PM.BusinessEntities.XPDL.TriggerTimer)
             {
-                XPDLModel.TriggerTimer xpdlEventDefanitionTimer = (XPDLModel.TriggerTimer)xpdlEventDefinition;
+                PrireNor.PM.BusinessEntities.XPDL.TriggerTimer xpdlEventDefanitionTimer = (PrireNor.PM.BusinessEntities.XPDL.TriggerTimer)xpdlEventDefinition;
                 TimerEventDefinition bpmnEventDefanitionTimer = new TimerEventDefinition();
                 bpmnEventDefanitionTimer.TimerDefinition = new Expression();
                 if (!string.IsNullOrEmpty(xpdlEventDefanitionTimer.TimeCycle))
@@ -243,18 +243,18 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
 
                 return bpmnEventDefanitionConditional;
             }
-            else if (xpdlEventDefinition is XPDLModel.TriggerResultLink)
+            else if (xpdlEventDefinition is PrireNor.PM.BusinessEntities.XPDL.TriggerResultLink)
             {
-                XPDLModel.TriggerResultLink xpdlEventDefanitionLink = (XPDLModel.TriggerResultLink)xpdlEventDefinition;
+                PrireNor.PM.BusinessEntities.XPDL.TriggerResultLink xpdlEventDefanitionLink = (PrireNor.PM.BusinessEntities.XPDL.TriggerResultLink)xpdlEventDefinition;
                 LinkEventDefinition bpmnEventDefanitionLink = new LinkEventDefinition();
                 // A missing link name loads as an empty string, which persists back as null.
                 bpmnEventDefanitionLink.DisplayName = string.IsNullOrEmpty(xpdlEventDefanitionLink.Name) ? string.Empty : xpdlEventDefanitionLink.Name;
 
                 return bpmnEventDefanitionLink;
             }
-            else if (xpdlEventDefinition is XPDLModel.TriggerResultSignal)
+            else if (xpdlEventDefinition is PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignal)
             {
-                XPDLModel.TriggerResultSignal xpdlEventDefanitionSignal = (XPDLModel.TriggerResultSignal)xpdlEventDefinition;
+                PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignal xpdlEventDefanitionSignal = (PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignal)xpdlEventDefinition;
                 SignalEventDefinition bpmnEventDefanitionSignal = new SignalEventDefinition();
                 bpmnEventDefanitionSignal.DisplayName = xpdlEventDefanitionSignal.Name;
 

@@ -6,6 +6,10 @@ using Class = PrireNor.PM.BusinessEntities;
 using Event = PrireNor.PM.BusinessEntities.XPDL22.Event;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Events.EventDefinitions;
 using PrireNor.Commons;
+using EndEventResult = PrireNor.PM.BusinessEntities.XPDL.EndEventResult;
+using TriggerMultiple = PrireNor.PM.BusinessEntities.XPDL.TriggerMultiple;
+using TriggerResultMessage = PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessage;
+using TriggerResultSignal = PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignal;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Events.ThrowEvents
 {

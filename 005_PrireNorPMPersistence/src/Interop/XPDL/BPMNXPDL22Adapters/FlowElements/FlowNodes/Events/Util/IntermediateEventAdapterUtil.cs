@@ -3,7 +3,13 @@ using System.Collections.Generic;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Events.EventDefinitions;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.XPDL22;
-using PrireNor.Commons.UtilCommon;
+using IntermediateEventTrigger = PrireNor.PM.BusinessEntities.XPDL.IntermediateEventTrigger;
+using TriggerIntermediateMultiple = PrireNor.PM.BusinessEntities.XPDL.TriggerIntermediateMultiple;
+using Event = PrireNor.PM.BusinessEntities.BPMN20.Event;
+using TriggerResultLink = PrireNor.PM.BusinessEntities.XPDL.TriggerResultLink;
+using TriggerResultMessage = PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessage;
+using TriggerResultSignal = PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignal;
+using TriggerTimer = PrireNor.PM.BusinessEntities.XPDL.TriggerTimer;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Events.Util
 {

@@ -2,6 +2,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
 {
 	using BusinessEntities.BPMN20;
 	using BusinessEntities.XPDL22;
+	using Route = PrireNor.PM.BusinessEntities.XPDL.Route;
 
 	/// <summary>
 	/// Interface defines the methods used to convert the concrete gateway objects 

@@ -3,7 +3,6 @@ using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Activities.SubProcesses.EmbeddedSubProcesses;
 using PrireNor.Commons;
-using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Artifacts;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Activities.SubProcesses.EmbeddedSubProcesses
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 using PrireNor.Commons;
 using Bpmn12 = PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;

@@ -44,7 +44,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                 new ConcreteType{TaskType = TaskType.BusinessRule, ConcreteTaskAdapterType = typeof(BusinessRuleTaskAdapter), XpdlTaskType = typeof(BusinessEntities.XPDL22.TaskBusinessRule)},
                 new ConcreteType{TaskType = TaskType.Manual, ConcreteTaskAdapterType = typeof(ManualTaskAdapter), XpdlTaskType = typeof(BusinessEntities.XPDL22.TaskManual)},
                 new ConcreteType{TaskType = TaskType.Receive, ConcreteTaskAdapterType = typeof(ReceiveTaskAdapter), XpdlTaskType = typeof(BusinessEntities.XPDL22.TaskReceive)},
-                new ConcreteType{TaskType = TaskType.Script, ConcreteTaskAdapterType = typeof(ScriptTaskAdapter), XpdlTaskType = typeof(BusinessEntities.XPDL22.TaskScript)},
+                new ConcreteType{TaskType = TaskType.Script, ConcreteTaskAdapterType = typeof(ScriptTaskAdapter), XpdlTaskType = typeof(PrireNor.PM.BusinessEntities.XPDL.TaskScript)},
                 new ConcreteType{TaskType = TaskType.Send, ConcreteTaskAdapterType = typeof(SendTaskAdapter), XpdlTaskType = typeof(BusinessEntities.XPDL22.TaskSend)},
                 new ConcreteType{TaskType = TaskType.Service, ConcreteTaskAdapterType = typeof(ServiceTaskAdapter), XpdlTaskType = typeof(BusinessEntities.XPDL22.TaskService)},
                 new ConcreteType{TaskType = TaskType.User, ConcreteTaskAdapterType = typeof(UserTaskAdapter), XpdlTaskType = typeof(BusinessEntities.XPDL22.TaskUser)},

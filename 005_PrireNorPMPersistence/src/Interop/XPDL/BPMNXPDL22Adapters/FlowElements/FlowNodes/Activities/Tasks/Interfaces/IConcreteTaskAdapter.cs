@@ -1,5 +1,6 @@
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.XPDL22;
+using Task = PrireNor.PM.BusinessEntities.BPMN20.Task;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Activities.Tasks.Interfaces
 {
