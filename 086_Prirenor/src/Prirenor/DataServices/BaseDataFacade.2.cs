@@ -46,7 +46,7 @@ namespace PrireNor.DataServices
 		{
 			// The guid travels as a typed parameter, so no quoting or escaping is needed here.
 			List<VisionParameter> parameters = new List<VisionParameter>();
-			parameters.Add(new VisionParameter("@Guid", EDataType.TpGuid, 0, guid));
+			parameters.Add(new VisionParameter("@Guid", EDataType.Guid, 0, guid));
 			// typeof(T).Name is passed to the format but the text has no placeholder, so the
 			// filter is always "Guid = @Guid" against the table mapped for T; only the first match
 			// is returned.
@@ -98,7 +98,7 @@ namespace PrireNor.DataServices
 		{
 			// The name is bound as a text parameter, so quotes in it need no escaping.
 			List<VisionParameter> parameters = new List<VisionParameter>();
-			parameters.Add(new VisionParameter("@Name", EDataType.TpText, 0, name));
+			parameters.Add(new VisionParameter("@Name", EDataType.Text, 0, name));
 			// As with the guid lookup, the type name is ignored by the format; if several rows
 			// share a name, only the first one loaded is returned.
 			return _persistenceManager.LoadFirst<T>(string.Format("Name = @Name", typeof(T).Name), parameters);

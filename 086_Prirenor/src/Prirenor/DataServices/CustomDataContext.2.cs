@@ -2,7 +2,6 @@ using PrireNor.DataServices.Analysis;
 using PrireNor.DataServices.Catalog;
 using PrireNor.DataServices.CaseMessages;
 using PrireNor.DataServices.Clustering;
-using PrireNor.DataServices.Custom;
 using PrireNor.DataServices.DatabaseDictionary;
 using PrireNor.DataServices.Deployment;
 using PrireNor.DataServices.Entities;
@@ -27,7 +26,6 @@ using PrireNor.DataServices.Integration;
 using Vision.DA;
 using Vision.Persistence;
 using PrireNor.DataServices.Jobs;
-using PrireNor.DataServices.Miscellaneous;
 using PrireNor.DataServices.Authentication;
 
 namespace PrireNor.DataServices

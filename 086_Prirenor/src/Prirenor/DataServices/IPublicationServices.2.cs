@@ -1,11 +1,9 @@
 using System;
 using System.Data.SqlClient;
 using Vision.DA;
-using PrireNor.BusinessEntities.Metadata;
 using PrireNor.Commons;
 using Vision.Persistence;
 using PrireNor.BusinessEntities.Processes;
-using PrireNor.BusinessEntities.Dictionary;
 
 namespace PrireNor.DataServices
 {

@@ -26,7 +26,7 @@ namespace PrireNor.DataServices.Catalog
         public bool ExistObject(Guid objectGuid)
         {            
             List<Vision.Persistence.Parameter.VisionParameter> args = new List<Vision.Persistence.Parameter.VisionParameter>();
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("GuidObject", Vision.Defs.EDataType.UniqueIdentifier, 16, false, objectGuid));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("GuidObject", Vision.Defs.EDataType.Guid, 16, false, objectGuid));
             // A count of matching GuidObject rows is taken. Any value above zero means the object
             // exists. Convert.ToInt32 turns the aggregate's boxed result into an int.
             return Convert.ToInt32(_persistenceManager.Aggregate<CatalogEntry>(EAggregateFunction.Count, "GuidObject",
@@ -78,7 +78,7 @@ namespace PrireNor.DataServices.Catalog
         public CatalogEntryContent GetObjectContent(System.Guid objectGuid)
         {
             List<Vision.Persistence.Parameter.VisionParameter> args = new List<Vision.Persistence.Parameter.VisionParameter>();
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("ObjectGuid", Vision.Defs.EDataType.UniqueIdentifier, 16, objectGuid));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("ObjectGuid", Vision.Defs.EDataType.Guid, 16, objectGuid));
 
             // The parameter is named ObjectGuid but filters the GuidObject column. Only the first
             // match is used if several rows exist.
@@ -104,7 +104,7 @@ namespace PrireNor.DataServices.Catalog
         public CatalogEntry GetObject(System.Guid objectGuid)
         {
             List<Vision.Persistence.Parameter.VisionParameter> args = new List<Vision.Persistence.Parameter.VisionParameter>();
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("GuidObject", Vision.Defs.EDataType.UniqueIdentifier, 16, objectGuid));            
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("GuidObject", Vision.Defs.EDataType.Guid, 16, objectGuid));            
             // Only the first matching row is returned. Duplicate GuidObject rows would be silently
             // ignored.
             List<CatalogEntry> objects = _persistenceManager.Query<CatalogEntry>("GuidObject = @GuidObject", args);            
@@ -162,8 +162,8 @@ namespace PrireNor.DataServices.Catalog
         public bool ExistReference(System.Guid referer, System.Guid referenced)
         {            
             List<Vision.Persistence.Parameter.VisionParameter> args = new List<Vision.Persistence.Parameter.VisionParameter>();
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("RefererObjectGuid", Vision.Defs.EDataType.UniqueIdentifier, 16, referer));
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("ReferencedObjectGuid", Vision.Defs.EDataType.UniqueIdentifier, 16, referenced));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("RefererObjectGuid", Vision.Defs.EDataType.Guid, 16, referer));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("ReferencedObjectGuid", Vision.Defs.EDataType.Guid, 16, referenced));
 
             // The count is taken over rows matching both guids, so direction matters. A to B and B
             // to A are different references.
@@ -196,9 +196,9 @@ namespace PrireNor.DataServices.Catalog
                 string sqlText = "INSERT INTO BACATALOGREFERENCE (guidPointer, guidObjectRef, guidObjectTarget ) " +
                     "VALUES(@guidPointer, @guidObjectRef, @guidObjectTarget )";
 
-                dataProvider.AddParameter("@guidPointer", Vision.Defs.EDataType.UniqueIdentifier, 0, false, newReference.ReferencePointerGuid);
-                dataProvider.AddParameter("@guidObjectRef", Vision.Defs.EDataType.UniqueIdentifier, 0, false, newReference.RefererObjectGuid);
-                dataProvider.AddParameter("@guidObjectTarget", Vision.Defs.EDataType.UniqueIdentifier, 0, false, newReference.ReferencedObjectGuid);
+                dataProvider.AddParameter("@guidPointer", Vision.Defs.EDataType.Guid, 0, false, newReference.ReferencePointerGuid);
+                dataProvider.AddParameter("@guidObjectRef", Vision.Defs.EDataType.Guid, 0, false, newReference.RefererObjectGuid);
+                dataProvider.AddParameter("@guidObjectTarget", Vision.Defs.EDataType.Guid, 0, false, newReference.ReferencedObjectGuid);
 
                 try
                 {
@@ -245,8 +245,8 @@ namespace PrireNor.DataServices.Catalog
         public CatalogReference GetReferenceByPointer(Guid referer, Guid referencePointer)
         {
             List<Vision.Persistence.Parameter.VisionParameter> args = new List<Vision.Persistence.Parameter.VisionParameter>();
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("RefererObjectGuid", Vision.Defs.EDataType.UniqueIdentifier, 16, referer));
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("ReferencePointerGuid", Vision.Defs.EDataType.UniqueIdentifier, 16, referencePointer));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("RefererObjectGuid", Vision.Defs.EDataType.Guid, 16, referer));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("ReferencePointerGuid", Vision.Defs.EDataType.Guid, 16, referencePointer));
 
             List<CatalogReference> references = _persistenceManager.Query<CatalogReference>(
                 "RefererObjectGuid = @RefererObjectGuid AND ReferencePointerGuid = @ReferencePointerGuid", args);
@@ -265,8 +265,8 @@ namespace PrireNor.DataServices.Catalog
         public CatalogReference GetReference(System.Guid referer, System.Guid referenced)
         {
             List<Vision.Persistence.Parameter.VisionParameter> args = new List<Vision.Persistence.Parameter.VisionParameter>();
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("RefererObjectGuid", Vision.Defs.EDataType.UniqueIdentifier, 16, referer));
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("ReferencedObjectGuid", Vision.Defs.EDataType.UniqueIdentifier, 16, referenced));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("RefererObjectGuid", Vision.Defs.EDataType.Guid, 16, referer));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("ReferencedObjectGuid", Vision.Defs.EDataType.Guid, 16, referenced));
 
             List<CatalogReference> references = _persistenceManager.Query<CatalogReference>(
                 "RefererObjectGuid = @RefererObjectGuid and ReferencedObjectGuid = @ReferencedObjectGuid", args);
@@ -294,8 +294,8 @@ namespace PrireNor.DataServices.Catalog
         public void RemoveReference(System.Guid refererObject, System.Guid referencedObject)
         {
             List<Vision.Persistence.Parameter.VisionParameter> args = new List<Vision.Persistence.Parameter.VisionParameter>();
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("RefererObjectGuid", Vision.Defs.EDataType.UniqueIdentifier, 16, refererObject));
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("ReferencedObjectGuid", Vision.Defs.EDataType.UniqueIdentifier, 16, referencedObject));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("RefererObjectGuid", Vision.Defs.EDataType.Guid, 16, refererObject));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("ReferencedObjectGuid", Vision.Defs.EDataType.Guid, 16, referencedObject));
 
             // Deleting a pair that does not exist is not guarded against here.
             _persistenceManager.Delete<CatalogReference>(
@@ -310,7 +310,7 @@ namespace PrireNor.DataServices.Catalog
         public List<CatalogReference> GetObjectReferences(System.Guid objectIdentifier)
         {
             List<Vision.Persistence.Parameter.VisionParameter> args = new List<Vision.Persistence.Parameter.VisionParameter>();
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("RefererObjectGuid", Vision.Defs.EDataType.UniqueIdentifier, 16, objectIdentifier));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("RefererObjectGuid", Vision.Defs.EDataType.Guid, 16, objectIdentifier));
 
             List<CatalogReference> references = _persistenceManager.Query<CatalogReference>(
                 "RefererObjectGuid = @RefererObjectGuid", args);
@@ -354,7 +354,7 @@ namespace PrireNor.DataServices.Catalog
         public void RemoveObjectReferences(System.Guid catalogObjectId)
         {
             List<Vision.Persistence.Parameter.VisionParameter> args = new List<Vision.Persistence.Parameter.VisionParameter>();
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("RefererObjectGuid", Vision.Defs.EDataType.UniqueIdentifier, 16, catalogObjectId));            
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("RefererObjectGuid", Vision.Defs.EDataType.Guid, 16, catalogObjectId));            
 
             _persistenceManager.Delete<CatalogReference>("RefererObjectGuid = @RefererObjectGuid", args);
             // The cached copy of this object's references is cleared too. Without this,
@@ -394,7 +394,7 @@ namespace PrireNor.DataServices.Catalog
             // objectGuid. List.Contains makes this quadratic in the number of matches.
             List<Guid> result = new List<Guid>();
             List<Vision.Persistence.Parameter.VisionParameter> args = new List<Vision.Persistence.Parameter.VisionParameter>();
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("ReferencedObjectGuid", Vision.Defs.EDataType.UniqueIdentifier, 16, objectGuid));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("ReferencedObjectGuid", Vision.Defs.EDataType.Guid, 16, objectGuid));
 
             List<CatalogReference> references = _persistenceManager.Query<CatalogReference>(
                 "ReferencedObjectGuid = @ReferencedObjectGuid", args);
@@ -432,16 +432,16 @@ namespace PrireNor.DataServices.Catalog
             {
                 // Parameter types follow the runtime type of the value: int maps to Integer with
                 // size 4, and Guid maps to UniqueIdentifier with size 16.
-                return new Vision.Persistence.Parameter.VisionParameter(parameterName, Vision.Defs.EDataType.Integer, 4, objectValue);
+                return new Vision.Persistence.Parameter.VisionParameter(parameterName, Vision.Defs.EDataType.Int, 4, objectValue);
             }
             if (objectValue is string)
             {
                 // The string size is the value's own length. For example, "abc" gives size 3.
-                return new Vision.Persistence.Parameter.VisionParameter(parameterName, Vision.Defs.EDataType.String, objectValue.ToString().Length, objectValue);
+                return new Vision.Persistence.Parameter.VisionParameter(parameterName, Vision.Defs.EDataType.VarChar, objectValue.ToString().Length, objectValue);
             }
             if (objectValue is Guid)
             {
-                return new Vision.Persistence.Parameter.VisionParameter(parameterName, Vision.Defs.EDataType.UniqueIdentifier, 16, objectValue);
+                return new Vision.Persistence.Parameter.VisionParameter(parameterName, Vision.Defs.EDataType.Guid, 16, objectValue);
             }
             // Any other type, and a null value, throws. A null value matches none of the "is"
             // checks.
@@ -477,7 +477,7 @@ namespace PrireNor.DataServices.Catalog
         public List<CatalogEntry> GetChildObjects(System.Guid parentGuid)
         {
             List<Vision.Persistence.Parameter.VisionParameter> args = new List<Vision.Persistence.Parameter.VisionParameter>();
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("ParentGuid", Vision.Defs.EDataType.UniqueIdentifier, 16, parentGuid));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("ParentGuid", Vision.Defs.EDataType.Guid, 16, parentGuid));
             // Only direct children are returned, matched on GuidParentObject.
             List<CatalogEntry> list = _persistenceManager.Query<CatalogEntry>
                 ("GuidParentObject = @ParentGuid", args);
@@ -497,14 +497,14 @@ namespace PrireNor.DataServices.Catalog
         {
             List<Vision.Persistence.Parameter.VisionParameter> args = new List<Vision.Persistence.Parameter.VisionParameter>();
             // Unlike the other queries, the parameter name here carries the leading @.
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("@GuidTaggedObject", Vision.Defs.EDataType.UniqueIdentifier, 16, entry.GuidObject));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("@GuidTaggedObject", Vision.Defs.EDataType.Guid, 16, entry.GuidObject));
             return _persistenceManager.Query<CatalogEntryTag>("GuidTaggedObject = @GuidTaggedObject", args );
         }
 
         public void DeleteObjectTags(CatalogEntry obj)
         {
             List<Vision.Persistence.Parameter.VisionParameter> args = new List<Vision.Persistence.Parameter.VisionParameter>();
-            args.Add(new Vision.Persistence.Parameter.VisionParameter("GuidTaggedObject", Vision.Defs.EDataType.UniqueIdentifier, 16, obj.GuidObject));
+            args.Add(new Vision.Persistence.Parameter.VisionParameter("GuidTaggedObject", Vision.Defs.EDataType.Guid, 16, obj.GuidObject));
 
             // Every tag row of the entry is deleted in one statement.
             _persistenceManager.Delete<CatalogEntryTag>("GuidTaggedObject = @GuidTaggedObject", args);

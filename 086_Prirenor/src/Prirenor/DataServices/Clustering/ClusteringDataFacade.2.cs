@@ -55,7 +55,7 @@ namespace PrireNor.DataServices.Clustering {
         {
             FarmNode result = null;
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@nodeIdentifier", EDataType.String, 100, nodeIdentifier));
+            parameters.Add(new VisionParameter("@nodeIdentifier", EDataType.VarChar, 100, nodeIdentifier));
 
             List<FarmNode> farmNodes = _persistenceManager.Query<FarmNode>(
                 "NodeIdentifier = @nodeIdentifier", parameters);

@@ -49,7 +49,7 @@ namespace Prirenor.DataServices.Clustering
         public Boolean AreThereFarmNodes()
         {
             // Counts idBaFarmNode over all rows; an empty filter means no restriction.
-            return Convert.ToInt32(_persistenceManager.Aggregate<FarmNode>(EAggregateFunction.COUNT, "idBaFarmNode", "")) > 0;
+            return Convert.ToInt32(_persistenceManager.Aggregate<FarmNode>(EAggregateFunction.Count, "idBaFarmNode", "")) > 0;
         }
 
         /// <summary>
@@ -62,7 +62,7 @@ namespace Prirenor.DataServices.Clustering
             FarmNode result = null;
 
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@nodeIdentifier", EDataType.CharacterVarying, 100, nodeIdentifier));
+            parameters.Add(new VisionParameter("@nodeIdentifier", EDataType.VarChar, 100, nodeIdentifier));
 
             List<FarmNode> lResult = _persistenceManager.Query<FarmNode>("NodeIdentifier = @nodeIdentifier", parameters);
             // Returns null when no node matches and throws when several share the identifier.
@@ -145,7 +145,7 @@ namespace Prirenor.DataServices.Clustering
         public FarmNode GetMasterNode()
         {
             // Returns null when there are no nodes or when no node's identifier matches the key.
-            List<FarmNode> farmnodes = this.DataContext.Clustering.GetFarmNodes();
+            List<FarmNode> farmnodes = this._parentDataContext.Clustering.GetFarmNodes();
             FarmNode result = null;
 
             if (farmnodes.Count > 0)

@@ -37,7 +37,7 @@ namespace PrireNor.DataServices.Deployment
 
             List<VisionParameter> parameters = new List<VisionParameter>();
             // Size 0 is passed for an integer parameter, where a length has no meaning.
-            parameters.Add(new VisionParameter("@idParent", EDataType.Integer, 0, idDeploymentPackage));
+            parameters.Add(new VisionParameter("@idParent", EDataType.Int, 0, idDeploymentPackage));
 
             List<DeployContentType> contentTypeList = new List<DeployContentType>();
             // Every data row of the package is fetched at once, so callers get fully loaded
@@ -83,7 +83,7 @@ namespace PrireNor.DataServices.Deployment
             bool exists = false;
             // Goes through the shared DataContext, not the parent context, so when this facade
             // belongs to a custom context this check still reads the default database.
-            List<PrireNor.BusinessEntities.Processes.Application> apps = DataContext.Processes.GetAllApplications();
+            List<Prirenor.BusinessEntities.Processes.Application> apps = DataContext.Processes.GetAllApplications();
             foreach (var app in apps)
             {
                 // DeploymentState is a flag set, so one state can carry several flags. Any one of
@@ -133,7 +133,7 @@ namespace PrireNor.DataServices.Deployment
         {
             ProductionBaseline prodBaseline = _persistenceManager.Load<ProductionBaseline>(idProductionBaseline);
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idParent", EDataType.Integer, 0, idProductionBaseline));
+            parameters.Add(new VisionParameter("@idParent", EDataType.Int, 0, idProductionBaseline));
 
             // A baseline has at most one content row. With zero rows, Content is simply left
             // unset. With more than one row, the load throws.
@@ -170,7 +170,7 @@ namespace PrireNor.DataServices.Deployment
             // unset, and more than one row throws.
             DevelopmentBaseline developmentBaseline = _persistenceManager.Load<DevelopmentBaseline>(idDevelopmentBaseline);
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idParent", EDataType.Integer, 0, idDevelopmentBaseline));
+            parameters.Add(new VisionParameter("@idParent", EDataType.Int, 0, idDevelopmentBaseline));
 
             List<DevelopmentBaselineData> developmentBaselineDataData = _persistenceManager.Query<DevelopmentBaselineData>("IdDevelopmentBaseline = @idParent", parameters);
             if (developmentBaselineDataData.Count == 1)
@@ -196,7 +196,7 @@ namespace PrireNor.DataServices.Deployment
             // treated as an error.
             DevelopmentToProductionDeliver developmentToProductionDeliver = _persistenceManager.Load<DevelopmentToProductionDeliver>(idDevelopmentToProductionDeliver);
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idParent", EDataType.Integer, 0, idDevelopmentToProductionDeliver));
+            parameters.Add(new VisionParameter("@idParent", EDataType.Int, 0, idDevelopmentToProductionDeliver));
 
             List<DevelopmentToProductionDeliverData> devToProdData = _persistenceManager.Query<DevelopmentToProductionDeliverData>("IdDevelopmentToProductionDeliver = @idParent", parameters);
             if (devToProdData.Count == 1)
@@ -221,7 +221,7 @@ namespace PrireNor.DataServices.Deployment
             // Uses the same at-most-one content rule as the other deployment records.
             ProductionToDevelopmentRebase productionToDevelopmentRebase = _persistenceManager.Load<ProductionToDevelopmentRebase>(idProductionToDevelopmentRebase);
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idParent", EDataType.Integer, 0, idProductionToDevelopmentRebase));
+            parameters.Add(new VisionParameter("@idParent", EDataType.Int, 0, idProductionToDevelopmentRebase));
 
             List<ProductionToDevelopmentRebaseData> prodToDevData = _persistenceManager.Query<ProductionToDevelopmentRebaseData>("IdProductionToDevelopmentRebase = @idParent", parameters);
             if (prodToDevData.Count == 1)
@@ -246,7 +246,7 @@ namespace PrireNor.DataServices.Deployment
             // Uses the same at-most-one content rule. Content stays unset when no data row exists.
             ProductionToDevelopmentMerge productionToDevelopmentMerge = _persistenceManager.Load<ProductionToDevelopmentMerge>(idProductionToDevelopmentMerge);
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idParent", EDataType.Integer, 0, idProductionToDevelopmentMerge));
+            parameters.Add(new VisionParameter("@idParent", EDataType.Int, 0, idProductionToDevelopmentMerge));
 
             List<ProductionToDevelopmentMergeData> prodToDevMergeData = _persistenceManager.Query<ProductionToDevelopmentMergeData>("IdProductionToDevelopmentMerge = @idParent", parameters);
             if (prodToDevMergeData.Count == 1)
@@ -328,7 +328,7 @@ namespace PrireNor.DataServices.Deployment
             bool exists = false;
             // Also reads applications through the shared DataContext, whichever context this
             // facade belongs to.
-            List<PrireNor.BusinessEntities.Processes.Application> apps = DataContext.Processes.GetAllApplications();
+            List<Prirenor.BusinessEntities.Processes.Application> apps = DataContext.Processes.GetAllApplications();
             foreach (var app in apps)
             {
                 // Only InstalledForProduction counts here. Applications that are only installed

@@ -37,7 +37,7 @@ namespace Prirenor.DataServices.Deployment
             DeploymentPackage p = _persistenceManager.Load<DeploymentPackage>(idDeploymentPackage);
 
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idParent", EDataType.Integer, 0, idDeploymentPackage));
+            parameters.Add(new VisionParameter("@idParent", EDataType.Int, 0, idDeploymentPackage));
 
             List<DeployContentType> types = new List<DeployContentType>();
             List<DeploymentPackageData> items = _persistenceManager.Query<DeploymentPackageData>("IdDeploymentPackage = @idParent", parameters);
@@ -79,7 +79,7 @@ namespace Prirenor.DataServices.Deployment
             // True if any application's state has the Applied, AppliedWithErrors or Downgraded
             // flag set. These are bit flags, so each is tested by mask.
             bool result = false;
-            List<BusinessEntities.Processes.Application> apps = this.DataContext.Processes.GetAllApplications();
+            List<BusinessEntities.Processes.Application> apps = this._parentDataContext.Processes.GetAllApplications();
             foreach (var app in apps)
             {
                 if ((app.DeploymentState & AppDeploymentState.Applied) == AppDeploymentState.Applied ||
@@ -122,7 +122,7 @@ namespace Prirenor.DataServices.Deployment
         public bool ExistsDeploymentInProd()
         {
             bool result = false;
-            List<BusinessEntities.Processes.Application> apps = this.DataContext.Processes.GetAllApplications();
+            List<BusinessEntities.Processes.Application> apps = this._parentDataContext.Processes.GetAllApplications();
             foreach (var app in apps)
             {
                 // Narrower than ExistsAnyAppliedPackage: only the Applied flag counts.

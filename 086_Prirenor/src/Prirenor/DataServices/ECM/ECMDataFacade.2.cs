@@ -4,7 +4,7 @@ namespace PrireNor.DataServices.ECM
     using System.Collections.Generic;
     using System.Linq;
     using PrireNor.BusinessEntities.ECM;
-    using PrireNor.BusinessEntities.Environments;
+    using Prirenor.BusinessEntities.Environments;
     using Vision.Persistence;
     using PrireNor.Commons;
 

@@ -50,7 +50,7 @@ namespace Prirenor.DataServices.ECM
         public ECMMetaData GetECMMetaData(int idRender, string metadataAttributeIdentifier)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@metadataId", EDataType.CharacterVarying, 0, metadataAttributeIdentifier));
+            parameters.Add(new VisionParameter("@metadataId", EDataType.VarChar, 0, metadataAttributeIdentifier));
 
             List<ECMMetaData> eCMMetaData = _persistenceManager.Query<ECMMetaData>(string.Format("MetadataId = @metadataId AND IdRender ={0}", 
                                                                                                                                     idRender), parameters);

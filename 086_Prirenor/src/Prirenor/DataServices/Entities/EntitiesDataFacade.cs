@@ -10,7 +10,6 @@ using Prirenor.Persistence;
 using Prirenor.Persistence.Parameter;
 
 using Prirenor.UtilCommon;
-using Prirenor.BusinessEntities.Processes.Constants;
 
 namespace Prirenor.DataServices.Entities
 {
@@ -65,7 +64,7 @@ namespace Prirenor.DataServices.Entities
         public BusinessEntities.Entities.Attribute GetAttributesByEntityByName(int idEntity, string attribName)
         {
             var parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@attribName", EDataType.CharacterVarying, 0, attribName));
+            parameters.Add(new VisionParameter("@attribName", EDataType.VarChar, 0, attribName));
 
             // Unlike GetAttributesByEntity, this filter does not exclude deleted attributes, and
             // only the first match is kept when several share the name. Returns null when none
@@ -81,7 +80,7 @@ namespace Prirenor.DataServices.Entities
         public BusinessEntities.Entities.Attribute GetEntityAttribute(int idEntity, string attribName)
         {
             var parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@attribName", EDataType.CharacterVarying, 0, attribName));
+            parameters.Add(new VisionParameter("@attribName", EDataType.VarChar, 0, attribName));
 
             // Same filter as GetAttributesByEntityByName: deleted attributes are not excluded, and
             // null is returned when nothing matches.
@@ -207,7 +206,7 @@ namespace Prirenor.DataServices.Entities
                                     " LEFT OUTER JOIN TASK ON WORKFLOW.idWorkflow = TASK.idWorkflow " +
                                     " WHERE WORKFLOW.idWorkflow = @idWorkflow OR TASK.idWorkflow = @idWorkflow";
 
-            dataProvider.AddParameter("@idWorkflow", EDataType.Integer, 0, idWorkflow);
+            dataProvider.AddParameter("@idWorkflow", EDataType.Int, 0, idWorkflow);
             DataTable ds = dataProvider.RunQuery(sqlSentence, "RESULT").Tables[0];
 
             if (ds.Rows.Count > 0)
@@ -234,7 +233,7 @@ namespace Prirenor.DataServices.Entities
                                     " LEFT OUTER JOIN TASK ON WORKFLOW.idWorkflow = TASK.idWorkflow " +
                                     " WHERE WORKFLOW.idScopeDef = @idScopeDef OR TASK.idScopeDef = @idScopeDef";
 
-            dataProvider.AddParameter("@idScopeDef", EDataType.Integer, 0, idScopeDef);
+            dataProvider.AddParameter("@idScopeDef", EDataType.Int, 0, idScopeDef);
             DataTable ds = dataProvider.RunQuery(sqlSentence, "RESULT").Tables[0];
 
             if (ds.Rows.Count > 0)
@@ -254,7 +253,7 @@ namespace Prirenor.DataServices.Entities
         public BusinessEntities.Entities.Entity GetEntityByName(string name)
         {
             var parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@name", EDataType.CharacterVarying, 0, name));
+            parameters.Add(new VisionParameter("@name", EDataType.VarChar, 0, name));
 
             // Returns null when no entity has this name. If several do, the first one returned is
             // used.
@@ -264,7 +263,7 @@ namespace Prirenor.DataServices.Entities
         public BusinessEntities.Entities.Entity GetEntityBySource(string source)
         {
             var parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@source", EDataType.CharacterVarying, 0, source));
+            parameters.Add(new VisionParameter("@source", EDataType.VarChar, 0, source));
 
             // Matches on the Source column rather than Name. Returns null when there is no match.
             return _persistenceManager.Query<BusinessEntities.Entities.Entity>("Source = @source", parameters).FirstOrDefault();
@@ -281,7 +280,7 @@ namespace Prirenor.DataServices.Entities
         {
             // Create parameters for the filter
             var parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@GUID", EDataType.UniqueIdentifier, 0, guidEnt));
+            parameters.Add(new VisionParameter("@GUID", EDataType.Guid, 0, guidEnt));
 
             // Query the entity
             return _persistenceManager.Query<BusinessEntities.Entities.Entity>("GUID = @GUID", parameters).First();
@@ -391,7 +390,7 @@ namespace Prirenor.DataServices.Entities
             using (IDataProvider dataProvider = Prirenor.DA.CDataServiceFactory.getDatabaseFactory().createDataProvider())
             {
                 string sqlText = "SELECT idEnt FROM ENTITYSCHEMA where guidEntitySchema = @guidEntitySchema";
-                dataProvider.AddParameter("@guidEntitySchema", EDataType.UniqueIdentifier, 0, guidEntitySchema);
+                dataProvider.AddParameter("@guidEntitySchema", EDataType.Guid, 0, guidEntitySchema);
 
                 // Returns 0 when no schema has this Guid.
                 return Convert.ToInt32(dataProvider.RunQueryScalar(sqlText)); ;

@@ -2,7 +2,6 @@ using System;
 
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.BusinessEntities.Processes.Constants;
 
 namespace Prirenor.DataServices.Entities
 {

@@ -13,6 +13,8 @@ using Vision.Persistence.Parameter;
 using Prirenor.UtilCommon;
 
 using Attribute = PrireNor.BusinessEntities.Entities.Attribute;
+using Entity = Prirenor.BusinessEntities.Entities.Entity;
+using Fact = Prirenor.BusinessEntities.Entities.Fact;
 
 namespace PrireNor.DataServices.Entities
 {
@@ -46,14 +48,14 @@ namespace PrireNor.DataServices.Entities
 		{
 			List<VisionParameter> parameters = new List<VisionParameter>();
 			// A null name is sent as an empty string so the parameter always carries a value.
-			parameters.Add(new VisionParameter("@attribName", EDataType.STRING, 0, attribName ?? string.Empty));
+			parameters.Add(new VisionParameter("@attribName", EDataType.VarChar, 0, attribName ?? string.Empty));
 			return _persistenceManager.Query<Attribute>(String.Format("IdEntity = {0} and name = @attribName", idEntity), parameters).FirstOrDefault();
 		}
 		
 		public Attribute GetEntityAttribute(int idEntity, string attribName)
 		{
 			List<VisionParameter> parameters = new List<VisionParameter>();
-			parameters.Add(new VisionParameter("@attribName", EDataType.STRING, 0, attribName ?? string.Empty));
+			parameters.Add(new VisionParameter("@attribName", EDataType.VarChar, 0, attribName ?? string.Empty));
 			// Same lookup as GetAttributesByEntityByName with a different keyword case; both
 			// return the first match or null.
 			return _persistenceManager.Query<Attribute>(String.Format("IdEntity = {0} And Name = @attribName", idEntity), parameters).FirstOrDefault();
@@ -122,7 +124,7 @@ namespace PrireNor.DataServices.Entities
 				+ " INNER JOIN BAWFCLASS_ENTITY ON BAWFCLASS_ENTITY.idWfclass = WFCLASS.idWfclass "
 				+ " LEFT OUTER JOIN TASK ON WORKFLOW.idWorkflow = TASK.idWorkflow "
 				+ " WHERE WORKFLOW.idScopeDef = @idScopeDef OR TASK.idScopeDef = @idScopeDef";
-			dataProvider.AddParameter("@idScopeDef", EDataType.INTEGER, 0, idScopeDef);
+			dataProvider.AddParameter("@idScopeDef", EDataType.Int, 0, idScopeDef);
 			DataTable dataTable = dataProvider.RunQuery(queryRowNumber, "RESULT").Tables[0];
 			// Only the first row is used even when several entities match; no match yields 0.
 			if (dataTable.Rows.Count > 0)
@@ -136,7 +138,7 @@ namespace PrireNor.DataServices.Entities
 		public Entity GetEntityByName(string name)
 		{
 			List<VisionParameter> parameters = new List<VisionParameter>();
-			parameters.Add(new VisionParameter("@name", EDataType.STRING, 0, name ?? string.Empty));
+			parameters.Add(new VisionParameter("@name", EDataType.VarChar, 0, name ?? string.Empty));
 			return _persistenceManager.Query<Entity>("Name = @name", parameters).FirstOrDefault();
 		}
 
@@ -191,10 +193,10 @@ namespace PrireNor.DataServices.Entities
 		/// </summary>
 		/// <param name="idEntity"></param>
 		/// <returns></returns>
-		public PrireNor.BusinessEntities.Processes.Application GetApplicationByEntity(int idEntity)
+		public Prirenor.BusinessEntities.Processes.Application GetApplicationByEntity(int idEntity)
 		{
 			// Indexing [0] throws when no application points at the entity.
-			PrireNor.BusinessEntities.Processes.Application application = _persistenceManager.Query<PrireNor.BusinessEntities.Processes.Application>(String.Format("IdEntityPV = {0}", idEntity))[0];
+			Prirenor.BusinessEntities.Processes.Application application = _persistenceManager.Query<Prirenor.BusinessEntities.Processes.Application>(String.Format("IdEntityPV = {0}", idEntity))[0];
 			return application;
 		}
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PrireNor.BusinessEntities.Environments;
+using Prirenor.BusinessEntities.Environments;
 using Vision.Persistence;
 
 namespace PrireNor.DataServices.Environments

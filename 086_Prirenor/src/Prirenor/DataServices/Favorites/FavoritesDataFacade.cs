@@ -4,7 +4,6 @@ using System.Text;
 using System.IO;
 using System.Xml;
 using System.Data;
-using Prirenor.Common;
 using Prirenor.BusinessEntities;
 using Prirenor.BusinessEntities.Favorites;
 using Prirenor.DA;
@@ -12,12 +11,10 @@ using Prirenor.DA.Defs;
 using Prirenor.Persistence.Parameter;
 using Prirenor.Persistence;
 using Prirenor.BusinessEntities.Processes;
-using Prirenor.BusinessEntities.Cases;
 using Prirenor.BusinessEntities.Catalog;
-using Prirenor.Persistence.Mapping.Xml;
 using Prirenor.Interfaces.Persistence;
 using Prirenor.Injection;
-using Prirenor.BusinessEntities.Tasks;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace Prirenor.DataServices.Favorites
 {
@@ -177,11 +174,11 @@ namespace Prirenor.DataServices.Favorites
             {
                 // Parameters are added to this provider instance just before the query runs. Each
                 // call creates a new provider, so parameters do not carry over between calls.
-                dataProvide.AddParameter("@idtagdefinition", EDataType.Integer, 0, type);
+                dataProvide.AddParameter("@idtagdefinition", EDataType.Int, 0, type);
                 dataProvide.AddParameter("@tagvalue", EDataType.NText, 4500, tagValue);
                 if (tagsType != TagsTypes.Undefined)
                 {
-                    dataProvide.AddParameter("@idtagdef", EDataType.Integer, 0, Convert.ToInt32(tagsType));
+                    dataProvide.AddParameter("@idtagdef", EDataType.Int, 0, Convert.ToInt32(tagsType));
                 }
                 // The tag query is nested as an IN subquery, so each favorite is returned once
                 // even when several tag rows point at it. If the query is flattened into a join, a
@@ -460,9 +457,9 @@ namespace Prirenor.DataServices.Favorites
                                         where b.idtagdefinition = @idtagdefinition and b.tagvalue = @tagvalue
                                         and b.guidtaggedobject in (select b1.guidtaggedobject from batags b1 
                                                                     where b1.idtagdefinition = @idtagdef)";
-                dataProvider.AddParameter("@idtagdefinition", EDataType.Integer, 0, type);
+                dataProvider.AddParameter("@idtagdefinition", EDataType.Int, 0, type);
                 dataProvider.AddParameter("@tagvalue", EDataType.NText, 4500, tagValue);
-                dataProvider.AddParameter("@idtagdef", EDataType.Integer, 0, Convert.ToInt32(tagsType));
+                dataProvider.AddParameter("@idtagdef", EDataType.Int, 0, Convert.ToInt32(tagsType));
 
                 DataSet ds = dataProvider.RunQuery(query1, "BATAGS");
                 // The first table of the result set is read; the name "BATAGS" passed to RunQuery

@@ -7,7 +7,7 @@ using Vision.Persistence;
 using Vision.Persistence.Parameter;
 using PrireNor.BusinessEntities;
 using PrireNor.BusinessEntities.Catalog;
-using PrireNor.BusinessEntities.Favorites;
+using Prirenor.BusinessEntities.Favorites;
 using System.Text;
 using System.IO;
 using System.Xml;
@@ -16,7 +16,7 @@ using Vision.DA;
 
 namespace PrireNor.DataServices.Favorites
 {
-	using Favorites = PrireNor.BusinessEntities.Favorites.Favorites;
+	using Favorites = Prirenor.BusinessEntities.Favorites.Favorites;
 
 	/// <summary>
 	/// Class in charge of the Favorites Data operations
@@ -46,7 +46,7 @@ namespace PrireNor.DataServices.Favorites
 			//Build parameters
 			List<VisionParameter> parameters = new List<VisionParameter>();
 			// new Guid throws FormatException for null or badly formed text.
-			parameters.Add(new VisionParameter("@guidFavorite", EDataType.GUID, 0, new Guid(guidFavorite)));
+			parameters.Add(new VisionParameter("@guidFavorite", EDataType.Guid, 0, new Guid(guidFavorite)));
 
 			//Create query and return resultVariable
 			List<Favorites> storedLists = _persistenceManager.Query<Favorites>("guidFavorite = @guidFavorite", parameters);
@@ -85,7 +85,7 @@ namespace PrireNor.DataServices.Favorites
 			foreach (CatalogEntryTag item in tagsList)
 			{
 				string paramName = "@guidFavorite" + i;
-				parameters.Add(new VisionParameter(paramName, EDataType.GUID, 16, item.GuidTaggedObject));
+				parameters.Add(new VisionParameter(paramName, EDataType.Guid, 16, item.GuidTaggedObject));
 				listParams += paramName + ",";
 				i++;
 				ListstringGuids += "'" + item.GuidTaggedObject + "',";
@@ -158,11 +158,11 @@ namespace PrireNor.DataServices.Favorites
 			DataSet Favs = null;
 			try
 			{
-				dataProvider.AddParameter("@idtagdefinition", EDataType.INTEGER, 0, tagDef);
-				dataProvider.AddParameter("@tagvalue", EDataType.STRING, 150, tagValue);
+				dataProvider.AddParameter("@idtagdefinition", EDataType.Int, 0, tagDef);
+				dataProvider.AddParameter("@tagvalue", EDataType.VarChar, 150, tagValue);
 				if (tagsType != 0)
 				{
-					dataProvider.AddParameter("@idtagdef", EDataType.INTEGER, 0, Convert.ToInt32(tagsType));
+					dataProvider.AddParameter("@idtagdef", EDataType.Int, 0, Convert.ToInt32(tagsType));
 				}
 
 				// The tag query is nested as a subquery, so its parameters are bound on this same
@@ -257,7 +257,7 @@ namespace PrireNor.DataServices.Favorites
 		{
 			//Build parameters
 			List<VisionParameter> parameters = new List<VisionParameter>();
-			parameters.Add(new VisionParameter("@GuidTaggedObject", EDataType.GUID, 0, guidFavorite));
+			parameters.Add(new VisionParameter("@GuidTaggedObject", EDataType.Guid, 0, guidFavorite));
 
 			// Tags are removed before the favorite, using the same guid parameter for both
 			// deletes.
@@ -296,14 +296,14 @@ namespace PrireNor.DataServices.Favorites
 					tagDefinition.Name = "FAVORITE_CASES";
 					tagDefinition.ObjectType = (int)DefinitionTypes.Workflows;
 					tagDefinition.SourceXPath = "favorite/case/idCase";
-					tagDefinition.TagDataType = (int)EDataType.INTEGER;
+					tagDefinition.TagDataType = (int)EDataType.Int;
 				}
 				else if (type == "WFCLASS")
 				{
 					tagDefinition.Name = "FAVORITE_WFCLASS";
 					tagDefinition.ObjectType = (int)DefinitionTypes.WorkflowClass;
 					tagDefinition.SourceXPath = "favorite/Workflow/guidWorkflowClass";
-					tagDefinition.TagDataType = (int)EDataType.GUID;
+					tagDefinition.TagDataType = (int)EDataType.Guid;
 				}
 				else
 				{
@@ -333,7 +333,7 @@ namespace PrireNor.DataServices.Favorites
 				tagDefinition.Name = "FAVORITE_USER";
 				tagDefinition.ObjectType = (int)DefinitionTypes.PortalCases;
 				tagDefinition.SourceXPath = "favorite/idUser";
-				tagDefinition.TagDataType = (int)EDataType.INTEGER;
+				tagDefinition.TagDataType = (int)EDataType.Int;
 
 				int tagID = _persistenceManager.Create(tagDefinition);
 
@@ -383,9 +383,9 @@ namespace PrireNor.DataServices.Favorites
 			// defType is ignored; the same three definitions, with ids 10001 to 10003, are always
 			// returned.
 			return new List<CatalogTagDefinition>() { 
-				BuildTagDefinition(10001, (int)EDataType.INTEGER, "CASES", "Favorite/case/idCase"),
-				BuildTagDefinition(10002, (int)EDataType.GUID, "WFCLASS" , "Favorite/Workflow/guidWorkflowClass"),
-				BuildTagDefinition(10003, (int)EDataType.INTEGER, "IDUSER" , "Favorite/idUser"),
+				BuildTagDefinition(10001, (int)EDataType.Int, "CASES", "Favorite/case/idCase"),
+				BuildTagDefinition(10002, (int)EDataType.Guid, "WFCLASS" , "Favorite/Workflow/guidWorkflowClass"),
+				BuildTagDefinition(10003, (int)EDataType.Int, "IDUSER" , "Favorite/idUser"),
 			};
 		}
 
@@ -426,7 +426,7 @@ namespace PrireNor.DataServices.Favorites
                                         where b.idtagdefinition = {0} and b.tagvalue = @tagvalue
                                         and b.guidtaggedobject in (select b1.guidtaggedobject from batags b1 
                                                                     where b1.idtagdefinition = {1})", tagDef, Convert.ToInt32(tagsType));
-				dataProvider.AddParameter("@tagvalue", EDataType.STRING, 150, tagValue ?? string.Empty);
+				dataProvider.AddParameter("@tagvalue", EDataType.VarChar, 150, tagValue ?? string.Empty);
 				DataTable Favs = dataProvider.RunQuery(query, "BATAGS").Tables[0];
 
 				if (Favs.Rows.Count > 0)
@@ -448,7 +448,7 @@ namespace PrireNor.DataServices.Favorites
 				}
 			}
 			List<VisionParameter> parameters = new List<VisionParameter>();
-			parameters.Add(new VisionParameter("@tagValue", EDataType.STRING, 150, tagValue ?? string.Empty));
+			parameters.Add(new VisionParameter("@tagValue", EDataType.VarChar, 150, tagValue ?? string.Empty));
 			return _persistenceManager.Query<CatalogEntryTag>(String.Format("IdTagDefinition = {0} and TagValue = @tagValue", tagDef), parameters);
 		}
 
@@ -470,7 +470,7 @@ namespace PrireNor.DataServices.Favorites
 		public Int32 GetIdWfClassByGuid(string guidWFClass)
 		{
 			List<VisionParameter> parameters = new List<VisionParameter>();
-			parameters.Add(new VisionParameter("@guidWFClass", EDataType.GUID, 0, new Guid(guidWFClass)));
+			parameters.Add(new VisionParameter("@guidWFClass", EDataType.Guid, 0, new Guid(guidWFClass)));
 
 			List<PrireNor.BusinessEntities.Processes.WorkflowClass> wfClasses = _persistenceManager.Query<PrireNor.BusinessEntities.Processes.WorkflowClass>("Guid = @guidWFClass", parameters);
 

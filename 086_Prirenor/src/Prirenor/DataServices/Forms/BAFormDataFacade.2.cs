@@ -2,12 +2,16 @@ using System;
 using System.Collections.Generic;
 using Vision.Defs;
 using Vision.Persistence;
-using PrireNor.BusinessEntities.Forms.Comparers;
+using Prirenor.BusinessEntities.Forms.Comparers;
 using PrireNor.BusinessEntities.Forms;
 using Vision.Persistence.Parameter;
-using Vision.Persistence.Sql.SqlServer;
-using Vision.Persistence.Sql;
 using PrireNor.Commons;
+using BAForm = Prirenor.BusinessEntities.Forms.BAForm;
+using BARender = Prirenor.BusinessEntities.Forms.BARender;
+using BASearchForm = Prirenor.BusinessEntities.Forms.BASearchForm;
+using BASearchRender = Prirenor.BusinessEntities.Forms.BASearchRender;
+using BASearchRenderResult = Prirenor.BusinessEntities.Forms.BASearchRenderResult;
+using RenderTypeTable = Prirenor.BusinessEntities.Forms.RenderTypeTable;
 
 namespace PrireNor.DataServices.Forms
 {
@@ -88,7 +92,7 @@ namespace PrireNor.DataServices.Forms
         public List<BARender> GetBARendersInForm(int idForm)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idBAForm", EDataType.Integer, 0, idForm));
+            parameters.Add(new VisionParameter("@idBAForm", EDataType.Int, 0, idForm));
             List<BARender> theRenders = _persistenceManager.Query<BARender>("idBAForm = @idBAForm", parameters);
             // The query result is sorted in memory with BARenderComparer, so callers get renders
             // in display order whatever order the database returns.
@@ -112,7 +116,7 @@ namespace PrireNor.DataServices.Forms
         public List<BARender> GetBARendersInContainer(int idParentRender)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idParentRender", EDataType.Integer, 0, idParentRender));
+            parameters.Add(new VisionParameter("@idParentRender", EDataType.Int, 0, idParentRender));
             List<BARender> theRenders = _persistenceManager.Query<BARender>("IdParentRender = @idParentRender", parameters);
             theRenders.Sort(new BARenderComparer());
             return theRenders;
@@ -134,11 +138,11 @@ namespace PrireNor.DataServices.Forms
         public List<BARender> GetBARendersInContainer(int idForm, int? idParentRender, int idRenderType)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idBAForm", EDataType.Integer, 0, idForm));
+            parameters.Add(new VisionParameter("@idBAForm", EDataType.Int, 0, idForm));
             // The fourth argument marks the parameter as null when idParentRender has no value. A
             // missing parent is sent as a database null rather than as zero.
-            parameters.Add(new VisionParameter("@idParentRender", EDataType.Integer, 0, !idParentRender.HasValue, idParentRender));
-            parameters.Add(new VisionParameter("@RenderType", EDataType.Integer, 0, idRenderType));
+            parameters.Add(new VisionParameter("@idParentRender", EDataType.Int, 0, !idParentRender.HasValue, idParentRender));
+            parameters.Add(new VisionParameter("@RenderType", EDataType.Int, 0, idRenderType));
 
             List<BARender> theRenders = _persistenceManager.Query<BARender>("idBAForm = @idBAForm AND IdParentRender = @idParentRender AND RenderType = @RenderType", parameters);
             theRenders.Sort(new BARenderComparer());
@@ -152,7 +156,7 @@ namespace PrireNor.DataServices.Forms
             // Both a null and an empty guidParentRender are sent as a database null, so the two
             // cases are treated the same.
             parameters.Add(new VisionParameter("@guidParentRender", EDataType.Text, 0, String.IsNullOrEmpty(guidParentRender), guidParentRender));
-            parameters.Add(new VisionParameter("@RenderType", EDataType.Integer, 0, idRenderType));
+            parameters.Add(new VisionParameter("@RenderType", EDataType.Int, 0, idRenderType));
 
             List<BARender> theRenders = _persistenceManager.Query<BARender>("GuidForm = @guidForm AND GuidParent = @guidParentRender AND RenderType = @RenderType", parameters);
             theRenders.Sort(new BARenderComparer());
@@ -223,7 +227,7 @@ namespace PrireNor.DataServices.Forms
         public void DeleteAllRendersInForm(int idForm)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idBAForm", EDataType.Integer, 0, idForm));
+            parameters.Add(new VisionParameter("@idBAForm", EDataType.Int, 0, idForm));
             // Each render's parent link is cleared and saved before anything is deleted. After
             // that, no render of this form still points at another as its container, so the bulk
             // delete does not depend on the order in which rows go.
@@ -245,7 +249,7 @@ namespace PrireNor.DataServices.Forms
         public void DeleteAllConditionRendersInSearchForm(int idForm)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idBAForm", EDataType.Integer, 0, idForm));
+            parameters.Add(new VisionParameter("@idBAForm", EDataType.Int, 0, idForm));
             this._persistenceManager.Delete<BASearchRender>("idBASearchForm = @IdBAForm", parameters);
         }
 
@@ -256,7 +260,7 @@ namespace PrireNor.DataServices.Forms
         public void DeleteAllResultRendersInSearchForm(int idForm)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idBAForm", EDataType.Integer, 0, idForm));
+            parameters.Add(new VisionParameter("@idBAForm", EDataType.Int, 0, idForm));
             this._persistenceManager.Delete<BASearchRenderResult>("idBASearchForm = @IdBAForm", parameters);
         }
         #endregion
@@ -319,7 +323,7 @@ namespace PrireNor.DataServices.Forms
         public List<BASearchForm> GetBASearchFormByEntity(int idEntity, bool loadRenders)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@IdEnt", EDataType.Integer, 0, idEntity));
+            parameters.Add(new VisionParameter("@IdEnt", EDataType.Int, 0, idEntity));
             List<BASearchForm> searchForms = _persistenceManager.Query<BASearchForm>("IdEnt = @IdEnt", parameters);
 
             if (loadRenders)
@@ -337,7 +341,7 @@ namespace PrireNor.DataServices.Forms
         public List<BASearchForm> GetBASearchFormByEntity(string guidEntity, bool loadRenders)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@guidEnt", EDataType.Integer, 0, guidEntity));
+            parameters.Add(new VisionParameter("@guidEnt", EDataType.Int, 0, guidEntity));
             List<BASearchForm> searchForms = _persistenceManager.Query<BASearchForm>("GuidEnt = @guidEnt", parameters);
 
             if (loadRenders)
@@ -371,7 +375,7 @@ namespace PrireNor.DataServices.Forms
         public List<BASearchRender> GetBASearchRendersInForm(int idSearchForm)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idBASearchForm", EDataType.Integer, 0, idSearchForm));
+            parameters.Add(new VisionParameter("@idBASearchForm", EDataType.Int, 0, idSearchForm));
             List<BASearchRender> theRenders = _persistenceManager.Query<BASearchRender>("idBASearchForm = @idBASearchForm", parameters);
             // Condition renders use BASearchRenderComparer, and result renders use
             // BASearchRenderResultComparer. The two lists are ordered independently.
@@ -382,7 +386,7 @@ namespace PrireNor.DataServices.Forms
         public List<BASearchRenderResult> GetBASearchRendersResultInForm(int idSearchForm)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idBASearchForm", EDataType.Integer, 0, idSearchForm));
+            parameters.Add(new VisionParameter("@idBASearchForm", EDataType.Int, 0, idSearchForm));
             List<BASearchRenderResult> theRenders = _persistenceManager.Query<BASearchRenderResult>("idBASearchForm = @idBASearchForm", parameters);
             theRenders.Sort(new BASearchRenderResultComparer());
             return theRenders;

@@ -72,7 +72,7 @@ namespace Prirenor.DataServices.Forms
         public BAForm GetBAFormByGuid(Guid formGuid)
         {
             var pars = new List<VisionParameter>();
-            pars.Add(new VisionParameter("@guid", EDataType.UniqueIdentifier, 0, formGuid));
+            pars.Add(new VisionParameter("@guid", EDataType.Guid, 0, formGuid));
             BAForm form = _persistenceManager.LoadFirst<BAForm>("guid = @guid", pars);
             return form;
         }
@@ -107,7 +107,7 @@ namespace Prirenor.DataServices.Forms
         public List<BARender> GetBARendersInForm(int idForm)
         {
             var pars = new List<VisionParameter>();
-            pars.Add(new VisionParameter("@idBAForm", EDataType.Integer, 0, idForm));
+            pars.Add(new VisionParameter("@idBAForm", EDataType.Int, 0, idForm));
             List<BARender> renders = _persistenceManager.Query<BARender>("idBAForm = @idBAForm", pars);
             // The comparer puts the controls in display order, so callers receive a list that is
             // already ordered.
@@ -134,7 +134,7 @@ namespace Prirenor.DataServices.Forms
         public List<BARender> GetBARendersInContainer(int idParentRender)
         {
             var pars = new List<VisionParameter>();
-            pars.Add(new VisionParameter("@idParentRender", EDataType.Integer, 0, idParentRender));
+            pars.Add(new VisionParameter("@idParentRender", EDataType.Int, 0, idParentRender));
             // Only direct children of the container are returned, not deeper descendants.
             List<BARender> renders = _persistenceManager.Query<BARender>("IdParentRender = @idParentRender", pars);
             renders.Sort(new BARenderComparer());
@@ -162,11 +162,11 @@ namespace Prirenor.DataServices.Forms
         public List<BARender> GetBARendersInContainer(int idForm, int? idParentRender, int idRenderType)
         {
             var pars = new List<VisionParameter>();
-            pars.Add(new VisionParameter("@idBAForm", EDataType.Integer, 0, idForm));
+            pars.Add(new VisionParameter("@idBAForm", EDataType.Int, 0, idForm));
             // A form-level render has no parent, so when idParentRender has no value the parameter
             // is flagged as null instead of carrying a number.
-            pars.Add(new VisionParameter("@idParentRender", EDataType.Integer, 0, !idParentRender.HasValue, idParentRender));
-            pars.Add(new VisionParameter("@RenderType", EDataType.Integer, 0, idRenderType));
+            pars.Add(new VisionParameter("@idParentRender", EDataType.Int, 0, !idParentRender.HasValue, idParentRender));
+            pars.Add(new VisionParameter("@RenderType", EDataType.Int, 0, idRenderType));
             // All three conditions must match: same form, same parent and same render type.
             List<BARender> renders = _persistenceManager.Query<BARender>("idBAForm = @idBAForm AND IdParentRender = @idParentRender AND RenderType = @RenderType", pars);
             renders.Sort(new BARenderComparer());
@@ -186,7 +186,7 @@ namespace Prirenor.DataServices.Forms
             // is sent flagged as null in either case.
             bool nullGuidParent = String.IsNullOrEmpty(guidParentRender);
             pars.Add(new VisionParameter("@guidParentRender", EDataType.Text, 0, nullGuidParent, guidParentRender));
-            pars.Add(new VisionParameter("@RenderType", EDataType.Integer, 0, idRenderType));
+            pars.Add(new VisionParameter("@RenderType", EDataType.Int, 0, idRenderType));
             List<BARender> renders = _persistenceManager.Query<BARender>("GuidForm = @guidForm AND GuidParent = @guidParentRender AND RenderType = @RenderType", pars);
             renders.Sort(new BARenderComparer());
 
@@ -265,7 +265,7 @@ namespace Prirenor.DataServices.Forms
         public void DeleteAllRendersInForm(int idForm)
         {
             var pars = new List<VisionParameter>();
-            pars.Add(new VisionParameter("@idBAForm", EDataType.Integer, 0, idForm));
+            pars.Add(new VisionParameter("@idBAForm", EDataType.Int, 0, idForm));
 
             // Every render's parent link is cleared and saved before the bulk delete below. That
             // way no render in the form still points at another render when the rows go, whatever
@@ -289,7 +289,7 @@ namespace Prirenor.DataServices.Forms
         public void DeleteAllConditionRendersInSearchForm(int idForm)
         {
             var pars = new List<VisionParameter>();
-            pars.Add(new VisionParameter("@idBAForm", EDataType.Integer, 0, idForm));
+            pars.Add(new VisionParameter("@idBAForm", EDataType.Int, 0, idForm));
             _persistenceManager.Delete<BASearchRender>("idBASearchForm = @IdBAForm", pars);   //Delete renders
         }
 
@@ -301,7 +301,7 @@ namespace Prirenor.DataServices.Forms
         public void DeleteAllResultRendersInSearchForm(int idForm)
         {
             var pars = new List<VisionParameter>();
-            pars.Add(new VisionParameter("@idBAForm", EDataType.Integer, 0, idForm));
+            pars.Add(new VisionParameter("@idBAForm", EDataType.Int, 0, idForm));
             _persistenceManager.Delete<BASearchRenderResult>("idBASearchForm = @IdBAForm", pars);   //Delete renders
         }
 
@@ -365,7 +365,7 @@ namespace Prirenor.DataServices.Forms
         public List<BASearchForm> GetBASearchFormByEntity(int idEntity, bool loadRenders)
         {
             var pars = new List<VisionParameter>();
-            pars.Add(new VisionParameter("@IdEnt", EDataType.Integer, 0, idEntity));
+            pars.Add(new VisionParameter("@IdEnt", EDataType.Int, 0, idEntity));
             List<BASearchForm> lForm = _persistenceManager.Query<BASearchForm>("IdEnt = @IdEnt", pars);
             if (loadRenders)
             {
@@ -383,7 +383,7 @@ namespace Prirenor.DataServices.Forms
         public List<BASearchForm> GetBASearchFormByEntity(string guidEntity, bool loadRenders)
         {
             var pars = new List<VisionParameter>();
-            pars.Add(new VisionParameter("@guidEnt", EDataType.Integer, 0, guidEntity));
+            pars.Add(new VisionParameter("@guidEnt", EDataType.Int, 0, guidEntity));
             List<BASearchForm> lForm = _persistenceManager.Query<BASearchForm>("GuidEnt = @guidEnt", pars);
             if (loadRenders)
             {
@@ -423,7 +423,7 @@ namespace Prirenor.DataServices.Forms
         public List<BASearchRender> GetBASearchRendersInForm(int idSearchForm)
         {
             var pars = new List<VisionParameter>();
-            pars.Add(new VisionParameter("@idBASearchForm", EDataType.Integer, 0, idSearchForm));
+            pars.Add(new VisionParameter("@idBASearchForm", EDataType.Int, 0, idSearchForm));
             List<BASearchRender> renders = _persistenceManager.Query<BASearchRender>("idBASearchForm = @idBASearchForm", pars);
             // Condition renders come back in display order set by their own comparer.
             renders.Sort(new BASearchRenderComparer());
@@ -438,7 +438,7 @@ namespace Prirenor.DataServices.Forms
         public List<BASearchRenderResult> GetBASearchRendersResultInForm(int idSearchForm)
         {
             var pars = new List<VisionParameter>();
-            pars.Add(new VisionParameter("@idBASearchForm", EDataType.Integer, 0, idSearchForm));
+            pars.Add(new VisionParameter("@idBASearchForm", EDataType.Int, 0, idSearchForm));
             List<BASearchRenderResult> renders = _persistenceManager.Query<BASearchRenderResult>("idBASearchForm = @idBASearchForm", pars);
             // Result renders use a separate comparer from the condition renders.
             renders.Sort(new BASearchRenderResultComparer());

@@ -7,6 +7,11 @@ using Vision.DA;
 using Vision.Defs;
 using Vision.Persistence;
 using Vision.Persistence.Parameter;
+using BAOffAccess = Prirenor.BusinessEntities.Forms.BAOffAccess;
+using BAOffRender = Prirenor.BusinessEntities.Forms.BAOffRender;
+using BAOfflineChangeSet = Prirenor.BusinessEntities.Forms.BAOfflineChangeSet;
+using BARenderCache = Prirenor.BusinessEntities.Forms.BARenderCache;
+using BARenderData = Prirenor.BusinessEntities.Forms.BARenderData;
 
 namespace PrireNor.DataServices.Forms
 {
@@ -36,11 +41,11 @@ namespace PrireNor.DataServices.Forms
 			BARenderCache entity = null;
 
 			var parameters = new List<VisionParameter>();
-			parameters.Add(new VisionParameter("@guidForm", EDataType.DT_GUID, 0, guidForm));
+			parameters.Add(new VisionParameter("@guidForm", EDataType.Guid, 0, guidForm));
             // The flag is true when no language is given, so the parameter goes to the database as
             // null. With "idLanguage = @idLanguage" a null value matches no row in standard SQL,
             // so a call without a language may find nothing.
-            parameters.Add(new VisionParameter("@idLanguage", EDataType.DT_INT, 0, (idLanguage == null), idLanguage));
+            parameters.Add(new VisionParameter("@idLanguage", EDataType.Int, 0, (idLanguage == null), idLanguage));
 
 			entity = _persistenceManager.LoadFirst<BARenderCache>("GuidForm = @guidForm AND idLanguage = @idLanguage", parameters);
 
@@ -73,7 +78,7 @@ namespace PrireNor.DataServices.Forms
 		public void DeleteRenderCache(System.Guid guidForm)
 		{
 			var parameters = new List<VisionParameter>();
-			parameters.Add(new VisionParameter("@guidForm", EDataType.DT_GUID, 0, guidForm));
+			parameters.Add(new VisionParameter("@guidForm", EDataType.Guid, 0, guidForm));
 
 			// Removes the cached renders of this form in every language.
 			_persistenceManager.Delete<BARenderCache>("GuidForm = @guidForm", parameters);
@@ -108,7 +113,7 @@ namespace PrireNor.DataServices.Forms
                 filterLanguage = "idLanguage = @idlanguage";
                 // The parameter is added only when a language is given, so the query text and the
                 // parameter list must stay in step.
-                dataProvider.AddParameter("@idLanguage", EDataType.DT_INT, 0, (idLanguage == null), idLanguage);
+                dataProvider.AddParameter("@idLanguage", EDataType.Int, 0, (idLanguage == null), idLanguage);
             }
 
             // Only active shared rows are read; rows with an idUser belong to the per-user offline
@@ -178,13 +183,13 @@ namespace PrireNor.DataServices.Forms
             BARenderData entity = null;
 
             var parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idChangeSet", EDataType.DT_INT, 0, idChangeSet));
-            parameters.Add(new VisionParameter("@idUser", EDataType.DT_INT, 0, idUser));
+            parameters.Add(new VisionParameter("@idChangeSet", EDataType.Int, 0, idChangeSet));
+            parameters.Add(new VisionParameter("@idUser", EDataType.Int, 0, idUser));
             // The trailing semicolon sits in the "is null" branch only; the other branch has none.
             string filterLang = "AND idLanguage is null;";
             if (idLanguage.HasValue)
             {
-                parameters.Add(new VisionParameter("@idLanguage", EDataType.DT_INT, 0, (idLanguage == null), idLanguage));
+                parameters.Add(new VisionParameter("@idLanguage", EDataType.Int, 0, (idLanguage == null), idLanguage));
                 filterLang = "AND idLanguage = @idLanguage";
             }            
             // Returns null when no row has this change set number, user and language.
@@ -214,7 +219,7 @@ namespace PrireNor.DataServices.Forms
             string filterLanguage = "idLanguage is null";
             if (idLanguage.HasValue)
             {
-                dataProvider.AddParameter("@idLanguage", EDataType.DT_INT, 0, (idLanguage == null), idLanguage);
+                dataProvider.AddParameter("@idLanguage", EDataType.Int, 0, (idLanguage == null), idLanguage);
                 filterLanguage = "idLanguage = @idlanguage";
             }
             // Unlike the shared query, this one has no ORDER BY, so row order depends on the
@@ -231,7 +236,7 @@ namespace PrireNor.DataServices.Forms
             {
                 // @idUser is added inside the try block, after the optional @idLanguage, so the
                 // two are not in the order they appear in the query text.
-                dataProvider.AddParameter("@idUser", EDataType.DT_INT, 0, idUser);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
                 dataProvider.RunQuery(queryWorkflowsByActivityAdd, "BARENDERCACHEOFFUSR", false, ds);
                 dataProvider.ClearParameters();
 
@@ -301,7 +306,7 @@ namespace PrireNor.DataServices.Forms
 
             try
             {
-                dataProvider.AddParameter("@idUser", EDataType.DT_INT, 0, idUser);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
                 dataProvider.RunQuery(queryWorkflowsByActivityAdd, "BAOFFLINECHANGESET", false, ds);
                 dataProvider.ClearParameters();
                 // A user with no change sets starts at 1; otherwise it is the highest number plus
@@ -334,7 +339,7 @@ namespace PrireNor.DataServices.Forms
             string filterLanguage = "idLanguage is null";
             if (idLanguage.HasValue)
             {
-                dataProvider.AddParameter("@idLanguage", EDataType.DT_INT, 0, (idLanguage == null), idLanguage);
+                dataProvider.AddParameter("@idLanguage", EDataType.Int, 0, (idLanguage == null), idLanguage);
                 filterLanguage = "idLanguage = @idlanguage";
             }
             // The BAOFFLINECHANGESET filters in the WHERE clause drop rows that found no change
@@ -352,7 +357,7 @@ namespace PrireNor.DataServices.Forms
 
             try
             {
-                dataProvider.AddParameter("@idUser", EDataType.DT_INT, 0, idUser);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
                 dataProvider.RunQuery(queryWorkflowsByActivityAdd, "BARENDERDATA", false, ds);
                 dataProvider.ClearParameters();
 
@@ -417,8 +422,8 @@ namespace PrireNor.DataServices.Forms
 
             try
             {
-                dataProvider.AddParameter("@idUser", EDataType.DT_INT, 0, idUser);
-                dataProvider.AddParameter("@idBaRenderData", EDataType.DT_INT, 0, idBaRenderData);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
+                dataProvider.AddParameter("@idBaRenderData", EDataType.Int, 0, idBaRenderData);
                 dataProvider.RunQuery(queryWorkflowsByActivityAdd, "BAOFFLINECHANGESET", false, ds);
                 dataProvider.ClearParameters();
 
@@ -469,8 +474,8 @@ namespace PrireNor.DataServices.Forms
 
             try
             {
-                dataProvider.AddParameter("@idUser", EDataType.DT_INT, 0, idUser);
-                dataProvider.AddParameter("@idChangeSet", EDataType.DT_INT, 0, idChangeSet);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
+                dataProvider.AddParameter("@idChangeSet", EDataType.Int, 0, idChangeSet);
                 dataProvider.RunQuery(queryWorkflowsByActivityAdd, "BARENDERDATA", false, ds);
                 dataProvider.ClearParameters();
 
@@ -531,8 +536,8 @@ namespace PrireNor.DataServices.Forms
 
             try
             {
-                dataProvider.AddParameter("@idUser", EDataType.DT_INT, 0, idUser);
-                dataProvider.AddParameter("@changeSet", EDataType.DT_INT, 0, idChangeSet);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
+                dataProvider.AddParameter("@changeSet", EDataType.Int, 0, idChangeSet);
                 dataProvider.RunQuery(queryWorkflowsByActivityAdd, "BAOFFLINECHANGESET", false, ds);
                 dataProvider.ClearParameters();
                 // Returns null when the user has no active change set after the given number.
@@ -574,7 +579,7 @@ namespace PrireNor.DataServices.Forms
 
             try
             {
-                dataProvider.AddParameter("@idBaRenderData", EDataType.DT_INT, 0, idBaRenderData);
+                dataProvider.AddParameter("@idBaRenderData", EDataType.Int, 0, idBaRenderData);
                 // An update is sent through RunQuery; the DataSet only takes what the provider
                 // returns and is not read.
                 dataProvider.RunQuery(queryWorkflowsByActivityAdd, "BAOFFLINECHANGESET", false, ds);
@@ -596,7 +601,7 @@ namespace PrireNor.DataServices.Forms
             BAOfflineChangeSet entity = null;
 
             var parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idBaOfflineChangeSet", EDataType.DT_INT, 0, idBaOfflineChangeSet));
+            parameters.Add(new VisionParameter("@idBaOfflineChangeSet", EDataType.Int, 0, idBaOfflineChangeSet));
 
             entity = _persistenceManager.LoadFirst<BAOfflineChangeSet>(" idBaOfflineChangeSet = @idBaOfflineChangeSet", parameters);
 
@@ -641,9 +646,9 @@ namespace PrireNor.DataServices.Forms
 
             try
             {
-                dataProvider.AddParameter("@idUser", EDataType.DT_INT, 0, idUser);
-                dataProvider.AddParameter("@idWorkFlow", EDataType.DT_INT, 0, idWorkFlow);
-                dataProvider.AddParameter("@idWFClass", EDataType.DT_INT, 0, idWFClass);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
+                dataProvider.AddParameter("@idWorkFlow", EDataType.Int, 0, idWorkFlow);
+                dataProvider.AddParameter("@idWFClass", EDataType.Int, 0, idWFClass);
                 dataProvider.RunQuery(queryWorkflowsByActivityAdd, "BAOFFACCESS", false, ds);
                 dataProvider.ClearParameters();
 
@@ -678,7 +683,7 @@ namespace PrireNor.DataServices.Forms
             BAOffAccess entity = null;
 
             var parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idBaOfflineChangeSet", EDataType.DT_INT, 0, idBaOfflineChangeSet));
+            parameters.Add(new VisionParameter("@idBaOfflineChangeSet", EDataType.Int, 0, idBaOfflineChangeSet));
 
             entity = _persistenceManager.LoadFirst<BAOffAccess>(" idBaOfflineChangeSet = @idBaOfflineChangeSet", parameters);
 

@@ -24,7 +24,7 @@ namespace Prirenor.DataServices.Forms
         {
             var vp = new List<VisionParameter>();
             vp.Add(new VisionParameter("@guidForm", EDataType.Guid, 0, guidForm));
-            vp.Add(new VisionParameter("@idLanguage", EDataType.Integer, 0, !idLanguage.HasValue, idLanguage));
+            vp.Add(new VisionParameter("@idLanguage", EDataType.Int, 0, !idLanguage.HasValue, idLanguage));
 
             return _persistenceManager.LoadFirst<BARenderCache>("GuidForm = @guidForm AND idLanguage = @idLanguage", vp);
         }
@@ -68,7 +68,7 @@ namespace Prirenor.DataServices.Forms
             if (idLanguage.HasValue)
             {
                 parLanguage = "idLanguage = @idlanguage";
-                dialect.AddParameter("@idLanguage", EDataType.Integer, 0, !idLanguage.HasValue, idLanguage);
+                dialect.AddParameter("@idLanguage", EDataType.Int, 0, !idLanguage.HasValue, idLanguage);
             }
 
             // Rows come newest first by idBaRenderData. Because Dictionary.Add throws on a
@@ -132,12 +132,12 @@ namespace Prirenor.DataServices.Forms
         public BARenderData GetBARenderCacheOfflineUserByVersion(int idChangeSet, int idUser, int? idLanguage)
         {
             var vp = new List<VisionParameter>();
-            vp.Add(new VisionParameter("@idChangeSet", EDataType.Integer, 0, idChangeSet));
-            vp.Add(new VisionParameter("@idUser", EDataType.Integer, 0, idUser));
+            vp.Add(new VisionParameter("@idChangeSet", EDataType.Int, 0, idChangeSet));
+            vp.Add(new VisionParameter("@idUser", EDataType.Int, 0, idUser));
             var parLanguage = "AND idLanguage is null;";
             if(idLanguage.HasValue)
             {
-                vp.Add(new VisionParameter("@idLanguage", EDataType.Integer, 0, !idLanguage.HasValue, idLanguage));
+                vp.Add(new VisionParameter("@idLanguage", EDataType.Int, 0, !idLanguage.HasValue, idLanguage));
                 parLanguage = "AND idLanguage = @idLanguage";
             }
             
@@ -162,7 +162,7 @@ namespace Prirenor.DataServices.Forms
 
             if (idLanguage.HasValue)
             {
-                dialect.AddParameter("@idLanguage", EDataType.Integer, 0, !idLanguage.HasValue, idLanguage);
+                dialect.AddParameter("@idLanguage", EDataType.Int, 0, !idLanguage.HasValue, idLanguage);
                 parLanguage = "idLanguage = @idlanguage";
             }
 
@@ -177,7 +177,7 @@ namespace Prirenor.DataServices.Forms
             {
                 // @idUser is added inside the try, after the optional language parameter, and both
                 // are cleared together after the query.
-                dialect.AddParameter("@idUser", EDataType.Integer, 0, idUser);
+                dialect.AddParameter("@idUser", EDataType.Int, 0, idUser);
                 dialect.RunQuery(strQuery, "BARENDERCACHEOFFUSR", false, dsBARenderCacheOffUsr);
                 dialect.ClearParameters();
 
@@ -242,7 +242,7 @@ namespace Prirenor.DataServices.Forms
                                             );
             try
             {                
-                dialect.AddParameter("@idUser", EDataType.Integer, 0, idUser);
+                dialect.AddParameter("@idUser", EDataType.Int, 0, idUser);
                 dialect.RunQuery(strQuery, "BAOFFLINECHANGESET", false, dsBAOfflineChangeSet);
                 dialect.ClearParameters();
                 // Starts at 1 so a user with no change sets, or only a NULL maximum, gets 1.
@@ -279,7 +279,7 @@ namespace Prirenor.DataServices.Forms
 
             if (idLanguage.HasValue)
             {
-                dialect.AddParameter("@idLanguage", EDataType.Integer, 0, !idLanguage.HasValue, idLanguage);
+                dialect.AddParameter("@idLanguage", EDataType.Int, 0, !idLanguage.HasValue, idLanguage);
                 parLanguage = "idLanguage = @idlanguage";
             }
 
@@ -295,7 +295,7 @@ namespace Prirenor.DataServices.Forms
                                             );
             try
             {
-                dialect.AddParameter("@idUser", EDataType.Integer, 0, idUser);
+                dialect.AddParameter("@idUser", EDataType.Int, 0, idUser);
                 dialect.RunQuery(strQuery, "BARENDERDATA", false, dsBARenderData);
                 dialect.ClearParameters();
 
@@ -364,8 +364,8 @@ namespace Prirenor.DataServices.Forms
                                             );
             try
             {                
-                dialect.AddParameter("@idUser", EDataType.Integer, 0, idUser);
-                dialect.AddParameter("@idBaRenderData", EDataType.Integer, 0, idBaRenderData);
+                dialect.AddParameter("@idUser", EDataType.Int, 0, idUser);
+                dialect.AddParameter("@idBaRenderData", EDataType.Int, 0, idBaRenderData);
                 dialect.RunQuery(strQuery, "BAOFFLINECHANGESET", false, dsBAOfflineChangeSet);
                 dialect.ClearParameters();
                 var baOfflineChangeSet = new BAOfflineChangeSet();
@@ -411,8 +411,8 @@ namespace Prirenor.DataServices.Forms
                                             );
             try
             {
-                dialect.AddParameter("@idUser", EDataType.Integer, 0, idUser);
-                dialect.AddParameter("@idChangeSet", EDataType.Integer, 0, idChangeSet);
+                dialect.AddParameter("@idUser", EDataType.Int, 0, idUser);
+                dialect.AddParameter("@idChangeSet", EDataType.Int, 0, idChangeSet);
                 dialect.RunQuery(strQuery, "BARENDERDATA", false, dsBARenderData);
                 dialect.ClearParameters();
                 var barenderData = new BARenderData();
@@ -469,8 +469,8 @@ namespace Prirenor.DataServices.Forms
                                             );
             try
             {
-                dialect.AddParameter("@idUser", EDataType.Integer, 0, idUser);
-                dialect.AddParameter("@changeSet", EDataType.Integer, 0, idChangeSet);
+                dialect.AddParameter("@idUser", EDataType.Int, 0, idUser);
+                dialect.AddParameter("@changeSet", EDataType.Int, 0, idChangeSet);
                 dialect.RunQuery(strQuery, "BAOFFLINECHANGESET", false, dsBAOfflineChangeSet);
                 dialect.ClearParameters();
                 BAOfflineChangeSet baOfflineChangeSet = null;
@@ -514,7 +514,7 @@ namespace Prirenor.DataServices.Forms
                                             );
             try
             {
-                dialect.AddParameter("@idBaRenderData", EDataType.Integer, 0, idBaRenderData);
+                dialect.AddParameter("@idBaRenderData", EDataType.Int, 0, idBaRenderData);
                 dialect.RunQuery(strQuery, "BAOFFLINECHANGESET", false, dsBAOfflineChangeSet);
                 dialect.ClearParameters();
             }
@@ -527,7 +527,7 @@ namespace Prirenor.DataServices.Forms
         public BAOfflineChangeSet GetBAOfflineChangeSetById(int idBaOfflineChangeSet)
         {
             var vp = new List<VisionParameter>();
-            vp.Add(new VisionParameter("@idBaOfflineChangeSet", EDataType.Integer, 0, idBaOfflineChangeSet));
+            vp.Add(new VisionParameter("@idBaOfflineChangeSet", EDataType.Int, 0, idBaOfflineChangeSet));
             return _persistenceManager.LoadFirst<BAOfflineChangeSet>(" idBaOfflineChangeSet = @idBaOfflineChangeSet", vp);
         }
 
@@ -557,9 +557,9 @@ namespace Prirenor.DataServices.Forms
                                             );
             try
             {
-                dialect.AddParameter("@idUser", EDataType.Integer, 0, idUser);
-                dialect.AddParameter("@idWorkFlow", EDataType.Integer, 0, idWorkFlow);
-                dialect.AddParameter("@idWFClass", EDataType.Integer, 0, idWFClass);
+                dialect.AddParameter("@idUser", EDataType.Int, 0, idUser);
+                dialect.AddParameter("@idWorkFlow", EDataType.Int, 0, idWorkFlow);
+                dialect.AddParameter("@idWFClass", EDataType.Int, 0, idWFClass);
                 dialect.RunQuery(strQuery, "BAOFFACCESS", false, dsBAOfflineChangeSet);
                 dialect.ClearParameters();
                 BAOffAccess baOfflineAccess = null;
@@ -587,7 +587,7 @@ namespace Prirenor.DataServices.Forms
         public BAOffAccess GetBAOfflineAccessByChangeSet(int idBaOfflineChangeSet)
         {
             var vp = new List<VisionParameter>();
-            vp.Add(new VisionParameter("@idBaOfflineChangeSet", EDataType.Integer, 0, idBaOfflineChangeSet));
+            vp.Add(new VisionParameter("@idBaOfflineChangeSet", EDataType.Int, 0, idBaOfflineChangeSet));
             return _persistenceManager.LoadFirst<BAOffAccess>(" idBaOfflineChangeSet = @idBaOfflineChangeSet", vp);
         }
 

@@ -1,15 +1,15 @@
 using System;
 using System.Collections.Generic;
 using PrireNor.BusinessEntities;
-using PrireNor.BusinessEntities.Forms.Runtime;
+using Prirenor.BusinessEntities.Forms.Runtime;
 using PrireNor.PL.Entities;
 using Vision.Defs;
 using Vision.Persistence;
 using Vision.Persistence.Parameter;
 using Vision.Trace;
-using Vision.Trace.Exceptions;
 
 using PrireNor.Commons;
+using FormMD = Prirenor.BusinessEntities.Forms.Runtime.FormMD;
 
 namespace PrireNor.DataServices.Forms
 {
@@ -55,10 +55,10 @@ namespace PrireNor.DataServices.Forms
         public FormMD GetFormMetadata(int idForm, int idLanguage)
         {
             var parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idForm", EDataType.DT_INT, 0, idForm));
+            parameters.Add(new VisionParameter("@idForm", EDataType.Int, 0, idForm));
             // Language 0 is sent as a database null. An "=" comparison with null matches no row in
             // standard SQL, so language 0 may find no metadata.
-            parameters.Add(new VisionParameter("@IdLocalizationLanguage", EDataType.DT_INT, 0, (idLanguage == 0), idLanguage));
+            parameters.Add(new VisionParameter("@IdLocalizationLanguage", EDataType.Int, 0, (idLanguage == 0), idLanguage));
 
             // Returns null when no metadata row matches.
             return this._persistenceManager.LoadFirst<FormMD>("idForm = @idForm AND IdLocalizationLanguage = @IdLocalizationLanguage", parameters);
@@ -74,9 +74,9 @@ namespace PrireNor.DataServices.Forms
         public FormMD GetFormMetadata(Guid idForm, int idLanguage)
         {
             var parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@guidForm", EDataType.DT_GUID, 0, idForm));
+            parameters.Add(new VisionParameter("@guidForm", EDataType.Guid, 0, idForm));
             // Language 0 is sent as null, as in the int overload.
-            parameters.Add(new VisionParameter("@IdLocalizationLanguage", EDataType.DT_INT, 0, (idLanguage == 0), idLanguage));
+            parameters.Add(new VisionParameter("@IdLocalizationLanguage", EDataType.Int, 0, (idLanguage == 0), idLanguage));
 
             return this._persistenceManager.LoadFirst<FormMD>("guidForm = @guidForm AND IdLocalizationLanguage = @IdLocalizationLanguage", parameters);
         }
@@ -90,9 +90,9 @@ namespace PrireNor.DataServices.Forms
 		public FormMD GetFormMetadataByEntity(int idEntity, int idLanguage)
 		{
 			var parameters = new List<VisionParameter>();
-			parameters.Add(new VisionParameter("@idEntity", EDataType.DT_INT, 0, idEntity));
+			parameters.Add(new VisionParameter("@idEntity", EDataType.Int, 0, idEntity));
 			// Language 0 is sent as null, as in the lookups by form id.
-			parameters.Add(new VisionParameter("@IdLocalizationLanguage", EDataType.DT_INT, 0, (idLanguage == 0), idLanguage));
+			parameters.Add(new VisionParameter("@IdLocalizationLanguage", EDataType.Int, 0, (idLanguage == 0), idLanguage));
 
 			return this._persistenceManager.LoadFirst<FormMD>("idEntity = @idEntity AND IdLocalizationLanguage = @IdLocalizationLanguage", parameters);
 		}

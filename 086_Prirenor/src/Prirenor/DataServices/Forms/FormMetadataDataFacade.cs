@@ -45,8 +45,8 @@ namespace Prirenor.DataServices.Forms
         public FormMD GetFormMetadata(int idForm, int idLanguage)
         {
             var vp = new List<VisionParameter>();
-            vp.Add(new VisionParameter("@idForm", EDataType.Integer, 0, idForm));
-            vp.Add(new VisionParameter("@IdLocalizationLanguage", EDataType.Integer, 0, idLanguage == 0, idLanguage));
+            vp.Add(new VisionParameter("@idForm", EDataType.Int, 0, idForm));
+            vp.Add(new VisionParameter("@IdLocalizationLanguage", EDataType.Int, 0, idLanguage == 0, idLanguage));
 
             return _persistenceManager.LoadFirst<FormMD>("idForm = @idForm AND IdLocalizationLanguage = @IdLocalizationLanguage", vp);
         }
@@ -55,7 +55,7 @@ namespace Prirenor.DataServices.Forms
         {
             var vp = new List<VisionParameter>();
             vp.Add(new VisionParameter("@guidForm", EDataType.Guid, 0, idForm));
-            vp.Add(new VisionParameter("@IdLocalizationLanguage", EDataType.Integer, 0, idLanguage == 0, idLanguage));
+            vp.Add(new VisionParameter("@IdLocalizationLanguage", EDataType.Int, 0, idLanguage == 0, idLanguage));
 
             return _persistenceManager.LoadFirst<FormMD>("guidForm = @guidForm AND IdLocalizationLanguage = @IdLocalizationLanguage", vp);
         }
@@ -63,8 +63,8 @@ namespace Prirenor.DataServices.Forms
         public FormMD GetFormMetadataByEntity(int idEntity, int idLanguage)
         {
             var vp = new List<VisionParameter>();
-            vp.Add(new VisionParameter("@idEntity", EDataType.Integer, 0, idEntity));
-            vp.Add(new VisionParameter("@IdLocalizationLanguage", EDataType.Integer, 0, idLanguage == 0, idLanguage));
+            vp.Add(new VisionParameter("@idEntity", EDataType.Int, 0, idEntity));
+            vp.Add(new VisionParameter("@IdLocalizationLanguage", EDataType.Int, 0, idLanguage == 0, idLanguage));
 
             return _persistenceManager.LoadFirst<FormMD>("idEntity = @idEntity AND IdLocalizationLanguage = @IdLocalizationLanguage", vp);
         }

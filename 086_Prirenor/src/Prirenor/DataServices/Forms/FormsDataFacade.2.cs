@@ -2,23 +2,24 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using PrireNor.BusinessEntities.Forms;
-using PrireNor.BusinessEntities.Forms.Comparers;
-using PrireNor.BusinessEntities.Forms.Runtime;
+using Prirenor.BusinessEntities.Forms.Comparers;
+using Prirenor.BusinessEntities.Forms.Runtime;
 using PrireNor.BusinessEntities.Scopes;
 using PrireNor.Commons;
-using PrireNor.PL.Actions;
 using Vision.Persistence;
 using Vision.Persistence.Parameter;
 using Vision.Persistence.Exceptions;
-using Vision.Persistence.Criteria;
 using Vision.Settings;
 using Vision.Trace;
 using Vision.Defs;
 using PrireNor.DataServices.Globalization;
 using System.Web;
-using PrireNor.Commons.Resources;
 using PrireNor.BusinessEntities.Globalization;
 using PrireNor.BusinessEntities.ECM;
+using Form = Prirenor.BusinessEntities.Forms.Form;
+using FormClass = Prirenor.BusinessEntities.Forms.FormClass;
+using QueryForm = Prirenor.BusinessEntities.Forms.QueryForm;
+using RenderTypeTable = Prirenor.BusinessEntities.Forms.RenderTypeTable;
 
 namespace PrireNor.DataServices.Forms
 {
@@ -407,7 +408,7 @@ namespace PrireNor.DataServices.Forms
 		{
 			// Goes through DataContext.Forms rather than calling GetForm directly, so the lookup
 			// uses the context's form facade.
-			form = this.DataContext.Forms.GetForm(idForm, loadAllRelations, loadFormClass);
+			form = this._parentDataContext.Forms.GetForm(idForm, loadAllRelations, loadFormClass);
 			return form != null;
 		}
 
@@ -777,7 +778,7 @@ namespace PrireNor.DataServices.Forms
 		{
 			//Parameter declaration
 			List<VisionParameter> lstParameters = new List<VisionParameter>();
-			lstParameters.Add(new VisionParameter("@guid", EDataType.UniqueIdentifier, 0, guidUserField));
+			lstParameters.Add(new VisionParameter("@guid", EDataType.Guid, 0, guidUserField));
 
 			List<UserField> lstUserFields = this._persistenceManager.Query<UserField>("Guid = @guid", lstParameters);
 			// Returns the first match only; if more than one user field shares the Guid, the rest
@@ -900,7 +901,7 @@ namespace PrireNor.DataServices.Forms
 
                     //Parameter declaration
                     List<VisionParameter> lstParameters = new List<VisionParameter>();
-                    lstParameters.Add(new VisionParameter("@guid", EDataType.UniqueIdentifier, 0, render.Guid));
+                    lstParameters.Add(new VisionParameter("@guid", EDataType.Guid, 0, render.Guid));
 
                     Render currentRender = this._persistenceManager.LoadFirst<Render>("guid = @guid", lstParameters);
                     // If no render with this Guid is found, the exception is swallowed and the
@@ -1142,7 +1143,7 @@ namespace PrireNor.DataServices.Forms
 			// was set.
 			if (deletedRender.IdButtonInterface != null)
 			{
-				this.DataContext.Integration.DeleteInterfaceInstance(deletedRender.IdButtonInterface.Value, false);
+				this._parentDataContext.Integration.DeleteInterfaceInstance(deletedRender.IdButtonInterface.Value, false);
 			}
 		}
 

@@ -437,16 +437,16 @@ namespace Prirenor.DataServices.Forms
 		public List<Render> GetRendersByTabAndGroup(int idForm, int idTab, int idGroup, bool bIgnoreTabs)
 		{
 			List<VisionParameter> parameters = new List<VisionParameter>();
-			parameters.Add(new VisionParameter("@idForm", EDataType.Integer, 0, idForm));
+			parameters.Add(new VisionParameter("@idForm", EDataType.Int, 0, idForm));
 			// When the group id is 0 the parameter is flagged through its boolean argument instead
 			// of being passed as the value 0.
-			parameters.Add(new VisionParameter("@idGroup", EDataType.Integer, 0, (idGroup == 0), idGroup));
+			parameters.Add(new VisionParameter("@idGroup", EDataType.Int, 0, (idGroup == 0), idGroup));
 			List<Render> list;
 
 			if (!bIgnoreTabs)
 			{
 				// The tab parameter uses the same zero flag as the group parameter.
-				parameters.Add(new VisionParameter("@idTab", EDataType.Integer, 0, idTab == 0, idTab));
+				parameters.Add(new VisionParameter("@idTab", EDataType.Int, 0, idTab == 0, idTab));
 				list = _persistenceManager.Query<Render>("IdForm = @idForm AND IdRenderTab = @idTab AND IdRenderGroup = @idGroup", parameters);
 			}
 			else
@@ -592,8 +592,8 @@ namespace Prirenor.DataServices.Forms
 			List<RenderGroup> list = new List<RenderGroup>();
 			List<int> ids = new List<int>();
 			List<VisionParameter> parameters = new List<VisionParameter>();
-			parameters.Add(new VisionParameter("@idForm", EDataType.Integer, 0, idForm));
-			parameters.Add(new VisionParameter("@idTab", EDataType.Integer, 0, idTab == 0, idTab));
+			parameters.Add(new VisionParameter("@idForm", EDataType.Int, 0, idForm));
+			parameters.Add(new VisionParameter("@idTab", EDataType.Int, 0, idTab == 0, idTab));
 			// Only renders on the given tab are considered, with idTab 0 handled through the
 			// parameter's flag.
 			List<Render> renders = _persistenceManager.Query<Render>("IdForm = @idForm AND IdRenderTab = @idTab", parameters);

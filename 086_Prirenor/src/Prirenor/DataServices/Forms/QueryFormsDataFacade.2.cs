@@ -9,6 +9,10 @@ using Vision.Defs;
 using Vision.Persistence;
 using Vision.Persistence.Parameter;
 using PrireNor.BusinessEntities.Forms;
+using QueryForm = Prirenor.BusinessEntities.Forms.QueryForm;
+using StoredQueryForm = Prirenor.BusinessEntities.Forms.StoredQueryForm;
+using StoredQueryFormGroup = Prirenor.BusinessEntities.Forms.StoredQueryFormGroup;
+using StoredQueryFormUser = Prirenor.BusinessEntities.Forms.StoredQueryFormUser;
 
 namespace PrireNor.DataServices.Forms
 {
@@ -278,7 +282,7 @@ namespace PrireNor.DataServices.Forms
             List<VisionParameter> parameters = new List<VisionParameter>();
             // The guid is bound as a string parameter declared with size 16 rather than formatted
             // into the filter text.
-            parameters.Add(new VisionParameter("queryFormGuid", EDataType.String, 16, queryFormGuid));
+            parameters.Add(new VisionParameter("queryFormGuid", EDataType.VarChar, 16, queryFormGuid));
 
             string filter = "Guid = @queryFormGuid";
             return _persistenceManager.Query<StoredQueryForm>(filter, parameters).ToList();

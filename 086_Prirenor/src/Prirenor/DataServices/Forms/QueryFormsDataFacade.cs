@@ -67,7 +67,7 @@ namespace Prirenor.DataServices.Forms
 		public bool ExistsQueryForm(int idQueryForm)
 		{
 			// True when at least one QueryForm row has this id.
-			return Convert.ToInt32(_persistenceManager.Aggregate<QueryForm>(EAggregateFunction.COUNT, "id", "id = " + idQueryForm)) > 0;
+			return Convert.ToInt32(_persistenceManager.Aggregate<QueryForm>(EAggregateFunction.Count, "id", "id = " + idQueryForm)) > 0;
 		}
 
 		/// <summary>
@@ -79,7 +79,7 @@ namespace Prirenor.DataServices.Forms
 			// Only rows with a positive Id are counted, so rows with an Id of zero or below are
 			// left out.
 			string filter = string.Format("Id > 0");
-			return Convert.ToInt32(_persistenceManager.Aggregate<StoredQueryForm>(EAggregateFunction.COUNT, "Id", filter));
+			return Convert.ToInt32(_persistenceManager.Aggregate<StoredQueryForm>(EAggregateFunction.Count, "Id", filter));
 		}
 
 		/// <summary>

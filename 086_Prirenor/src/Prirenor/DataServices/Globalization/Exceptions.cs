@@ -1,10 +1,7 @@
 using System.Runtime.CompilerServices;
 using Prirenor.BusinessEntities;
-using Prirenor.BusinessEntities.Exceptions;
-using Prirenor.BusinessEntities.Expressions;
 using Prirenor.BusinessEntities.Processes;
 using Prirenor.DataServices;
-using Prirenor.DataServices.Expressions;
 using Prirenor.DataServices.Processes;
 using Prirenor.Persistence;
 using Newtonsoft.Json;

@@ -11,6 +11,8 @@ using Vision.Persistence;
 using Vision.DA;
 using System.Text;
 using Prirenor.Interfaces;
+using Entity = Prirenor.BusinessEntities.Entities.Entity;
+using Attribute = PrireNor.BusinessEntities.Entities.Attribute;
 
 namespace PrireNor.DataServices.Globalization
 {

@@ -11,6 +11,7 @@ using Prirenor.DA.Defs;
 using Prirenor.Interfaces.Multilanguage.Model;
 using Prirenor.Persistence;
 using Attribute = Prirenor.BusinessEntities.Entities.Attribute;
+using EEnvironmentType = Prirenor.DA.MySQL.EEnvironmentType;
 
 namespace Prirenor.DataServices.Globalization
 {
@@ -68,7 +69,7 @@ namespace Prirenor.DataServices.Globalization
             {
                 EEnvironmentType environmentType = GetEnvironmentType(provider);
                 string query = @"SELECT DISTINCT ENTITY.guidEnt,ENTITY.idEnt, entName FROM ENTITY INNER JOIN ATTRIB ON ENTITY.idEnt = ATTRIB.idEnt INNER JOIN LGENTITYMETADATA ON ATTRIB.idAttrib = LGENTITYMETADATA.idAttrib ";
-                if (environmentType == EEnvironmentType.Runtime)
+                if (environmentType == EEnvironmentType.Production)
                 {
                     query += "WHERE ENTITY.entContentType = 2";
                 }
@@ -378,7 +379,7 @@ namespace Prirenor.DataServices.Globalization
             {
                 return (EEnvironmentType)Enum.Parse(typeof(EEnvironmentType), environment.ToString(), true);
             }
-            return EEnvironmentType.Studio;
+            return EEnvironmentType.Development;
         }
 
         private static string EscapeLiteral(string value)

@@ -1,20 +1,12 @@
-using PrireNor.BusinessEntities.ProcessTemplates;
-using PrireNor.PL.Entities.PrireNorObjects.PrireNorProcesses;
+using Prirenor.BusinessEntities.ProcessTemplates;
 using PrireNor.PL.Entities.PrireNorObjects.Forms;
 using PrireNor.PL.Entities.PrireNorObjects.Organizations;
-using PrireNor.PL.Entities.PrireNorObjects.Workflow;
-using PrireNor.PL.Entities.PrireNorObjectSchema;
-using PrireNor.PL.Entities.Common;
 using Vision.DA;
 using Vision.Defs;
 using Vision.Persistence;
 using Vision.Persistence.Parameter;
-using Vision.Persistence.Query;
 using Vision.Trace;
-using Vision.Persistence.Query.SqlProvider;
-using Vision.Persistence.Parameter.Evaluator;
 using PrireNor.BusinessEntities.Organization;
-using PrireNor.BusinessEntities.Managers;
 
 namespace PrireNor.DataServices.ImportTemplates
 {

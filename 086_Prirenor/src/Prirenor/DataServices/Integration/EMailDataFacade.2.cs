@@ -2,15 +2,11 @@ using System.Collections.Generic;
 using System.Data;
 using PrireNor.BusinessEntities.Integration;
 using PrireNor.Commons;
-using PrireNor.PL.Entities.Common;
 using Vision.DA;
 using Vision.Defs;
 using Vision.Persistence;
 using Vision.Trace;
 using Vision.Persistence.Parameter;
-using Vision.Persistence.Current.Data;
-using Vision.Persistence.Parameter.Evaluator;
-using Vision.Persistence.Expression;
 
 namespace PrireNor.DataServices.Integration
 {
@@ -50,7 +46,7 @@ namespace PrireNor.DataServices.Integration
             List<VisionParameter> parameters = new List<VisionParameter>();
             // The id is passed as a parameter rather than formatted into the clause, so quotes in
             // a Message-ID cannot change the query.
-            parameters.Add(new VisionParameter("@mailId", EDataType.NVARCHAR, 0, id));
+            parameters.Add(new VisionParameter("@mailId", EDataType.NVarChar, 0, id));
 
             // Any number of matches counts as existing, so duplicate rows for one Message-ID still
             // return true.

@@ -39,7 +39,7 @@ namespace Prirenor.DataServices.Integration
         /// <returns>Wether email exists or not</returns>
         public bool MailExistsOnDB(string id)
         {
-            List<VisionParameter> parameters = new List<VisionParameter> { new VisionParameter("@mailId", EDataType.String, 0, id) };
+            List<VisionParameter> parameters = new List<VisionParameter> { new VisionParameter("@mailId", EDataType.VarChar, 0, id) };
             return (this._persistenceManager.Query<EMailIntegrationData>("mailId = @mailId", parameters).Count > 0);
         }
 
@@ -101,7 +101,7 @@ namespace Prirenor.DataServices.Integration
             {
                 const string sql = "SELECT * FROM BAEMAILINTEGRATIONDATA WHERE idEmail = @id";
 
-                dataAccessProvider.AddParameter("@id", EDataType.Integer, 0, id);
+                dataAccessProvider.AddParameter("@id", EDataType.Int, 0, id);
                 DataSet dataSet = dataAccessProvider.RunQuery(sql, "DATA");
 
                 if (UtilCommons.IsNull(dataSet))

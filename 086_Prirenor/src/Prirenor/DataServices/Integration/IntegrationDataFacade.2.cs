@@ -2,31 +2,25 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using PrireNor.BusinessEntities.Forms;
-using PrireNor.BusinessEntities.Integration.ServiceDesigner.ProcessWSDL.Resources;
 using PrireNor.BusinessEntities.Organization;
 using PrireNor.BusinessEntities.Rules;
 using PrireNor.Commons;
-using PrireNor.Commons.Resources;
-using PrireNor.PL.Entities.PrireNorObjects.PrireNorProcesses;
-using PrireNor.PL.Entities.PrireNorObjects.Documents;
 using PrireNor.PL.Entities.PrireNorObjects.Forms;
 using PrireNor.PL.Entities.PrireNorObjects.Organizations;
-using PrireNor.PL.Entities.PrireNorObjects.Workflow;
-using PrireNor.PL.Entities.PrireNorObjectSchema;
-using PrireNor.PL.Entities.Common;
-using PrireNor.PL.Entities.ElementOwner;
-using PrireNor.PL.Entities.ElementOwnerSchema;
 using Vision.DA;
 using Vision.Defs;
 using Vision.Persistence;
 using Vision.Persistence.Parameter;
-using Vision.Persistence.Query;
 using Vision.Settings;
-using Vision.Settings.Enum;
 using Vision.Trace;
-using Vision.Persistence.Query.SqlProvider;
-using Vision.Persistence.Parameter.Evaluator;
 using PrireNor.BusinessEntities.Integration;
+using InterfaceInstance = Prirenor.BusinessEntities.Integration.InterfaceInstance;
+using InterfaceParameter = Prirenor.BusinessEntities.Integration.InterfaceParameter;
+using Rule = PrireNor.BusinessEntities.Rules.Rule;
+using Render = PrireNor.BusinessEntities.Forms.Render;
+using InterfaceError = Prirenor.BusinessEntities.Integration.InterfaceError;
+using EntitySchemaXSL = Prirenor.BusinessEntities.Integration.EntitySchemaXSL;
+using EntitySchema = Prirenor.BusinessEntities.Integration.EntitySchema;
 
 namespace PrireNor.DataServices.Integration
 {

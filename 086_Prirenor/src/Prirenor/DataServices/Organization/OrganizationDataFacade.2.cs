@@ -3,31 +3,17 @@ using System.Collections.Generic;
 using System.Data;
 using PrireNor.BusinessEntities.Organization;
 using PrireNor.Commons;
-using PrireNor.PL.Entities.PrireNorObjects.PrireNorProcesses;
-using PrireNor.PL.Entities.PrireNorObjects.Documents;
-using PrireNor.PL.Entities.PrireNorObjects.Managers;
 using PrireNor.PL.Entities.PrireNorObjects.Organizations;
-using PrireNor.PL.Entities.PrireNorObjects.Project;
-using PrireNor.PL.Entities.PrireNorObjects.References;
 using PrireNor.PL.Entities.PrireNorObjects.Rules;
-using PrireNor.PL.Entities.PrireNorObjects.States;
-using PrireNor.PL.Entities.PrireNorObjects.Tasks;
-using PrireNor.PL.Entities.PrireNorObjects.Workflow;
-using PrireNor.PL.Entities.PrireNorObjectSchema;
-using PrireNor.PL.Entities.Common;
-using PrireNor.PL.Entities.ElementOwner;
-using PrireNor.PL.Entities.ElementOwnerSchema;
-using PrireNor.PL.Entities.OrganizationComposition;
-using PrireNor.PL.Entities.WorkflowComposition;
 using Vision.DA;
 using Vision.Defs;
 using Vision.Persistence;
 using Vision.Persistence.Parameter;
-using Vision.Persistence.Query;
 using Vision.Settings;
 using Vision.Trace;
-using Vision.Persistence.Query.SqlProvider;
-using Vision.Persistence.Parameter.Evaluator;
+using UserProperty = PrireNor.BusinessEntities.Organization.UserProperty;
+using Skill = PrireNor.BusinessEntities.Organization.Skill;
+using Role = PrireNor.BusinessEntities.Organization.Role;
 
 namespace PrireNor.DataServices.Organization
 {
@@ -68,10 +54,10 @@ namespace PrireNor.DataServices.Organization
         public List<OrganizationPosition> GetChildPositions(int idOrg, int idParentPosition)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idOrg", EDataType.INTEGER, 0, idOrg));
+            parameters.Add(new VisionParameter("@idOrg", EDataType.Int, 0, idOrg));
             // When idParentPosition is 0, the extra argument flags the value, most likely so it is
             // sent as NULL and 0 selects top-level positions.
-            parameters.Add(new VisionParameter("@idParentPosition", EDataType.INTEGER, 0, idParentPosition == 0, idParentPosition));
+            parameters.Add(new VisionParameter("@idParentPosition", EDataType.Int, 0, idParentPosition == 0, idParentPosition));
 
             // A parameterized query with both values bound, so the organization and parent ids
             // cannot alter the clause.
@@ -95,7 +81,7 @@ namespace PrireNor.DataServices.Organization
         public List<OrganizationPosition> GetPositionsByOrganizationId(int idOrg)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idOrg", EDataType.INTEGER, 0, idOrg));
+            parameters.Add(new VisionParameter("@idOrg", EDataType.Int, 0, idOrg));
 
             return _persistenceManager.Query<OrganizationPosition>("idOrganization = @idOrg", parameters);
         }
@@ -146,7 +132,7 @@ namespace PrireNor.DataServices.Organization
         public List<UserGroupFilter> GetUserGroupFiltersByUserGroup(int idUserGroup)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idUserGroup", EDataType.INTEGER, 0, idUserGroup));
+            parameters.Add(new VisionParameter("@idUserGroup", EDataType.Int, 0, idUserGroup));
 
             return _persistenceManager.Query<UserGroupFilter>("idUserGroup = @idUserGroup", parameters);
         }
@@ -157,7 +143,7 @@ namespace PrireNor.DataServices.Organization
         public List<UserGroupUser> GetUserGroupUsersByUserGroup(int idUserGroup)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idUserGroup", EDataType.INTEGER, 0, idUserGroup));
+            parameters.Add(new VisionParameter("@idUserGroup", EDataType.Int, 0, idUserGroup));
 
             return _persistenceManager.Query<UserGroupUser>("idUserGroup = @idUserGroup", parameters);
         }
@@ -169,9 +155,9 @@ namespace PrireNor.DataServices.Organization
                                                                                                    int idUserGroupFilter)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idUserGroup", EDataType.INTEGER, 0, idUserGroup));
-            parameters.Add(new VisionParameter("@idUserGroupFilter", EDataType.INTEGER, 0, idUserGroupFilter));
-            parameters.Add(new VisionParameter("@enabled", EDataType.BOOLEAN, 0, true));
+            parameters.Add(new VisionParameter("@idUserGroup", EDataType.Int, 0, idUserGroup));
+            parameters.Add(new VisionParameter("@idUserGroupFilter", EDataType.Int, 0, idUserGroupFilter));
+            parameters.Add(new VisionParameter("@enabled", EDataType.Boolean, 0, true));
 
             return
                 _persistenceManager.Query<UserGroupCondition>(
@@ -227,7 +213,7 @@ namespace PrireNor.DataServices.Organization
                 "AND LGMDDATA.idLgMetadata=LGMETADATA.idLgMetadata AND LGLANGUAGE.idLgLanguage=LGMDDATA.idLgLanguage " +
                 "AND LGLANGUAGE.cultureName=@languageName ORDER BY 1";
 
-            provider.AddParameter("@languageName", EDataType.NVARCHAR, 0, languageName);
+            provider.AddParameter("@languageName", EDataType.NVarChar, 0, languageName);
 
             DataTable table = provider.RunQuery(sql, "RESULT").Tables[0];
 

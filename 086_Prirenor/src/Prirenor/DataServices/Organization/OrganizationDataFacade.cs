@@ -31,10 +31,10 @@ namespace Prirenor.DataServices.Organization
             List<VisionParameter> Parameters;
 
             Parameters = new List<VisionParameter>();
-            Parameters.Add(new VisionParameter("@idOrg", EDataType.Integer, 0, idOrg));
+            Parameters.Add(new VisionParameter("@idOrg", EDataType.Int, 0, idOrg));
             // The extra argument is true when idParentPosition is 0. This marks top-level
             // positions, which are matched by a 0 parent id.
-            Parameters.Add(new VisionParameter("@idParentPosition", EDataType.Integer, 0, (idParentPosition == 0), idParentPosition));
+            Parameters.Add(new VisionParameter("@idParentPosition", EDataType.Int, 0, (idParentPosition == 0), idParentPosition));
 
             return this._persistenceManager.Query<OrganizationPosition>("idOrganization = @idOrg AND idParentPosition = @idParentPosition", Parameters);
         }
@@ -57,7 +57,7 @@ namespace Prirenor.DataServices.Organization
         public List<OrganizationPosition> GetPositionsByOrganizationId(int idOrg)
         {
             List<VisionParameter> Parameters = new List<VisionParameter>();
-            Parameters.Add(new VisionParameter("@idOrg", EDataType.Integer, 0, idOrg));
+            Parameters.Add(new VisionParameter("@idOrg", EDataType.Int, 0, idOrg));
             return this._persistenceManager.Query<OrganizationPosition>("idOrganization = @idOrg", Parameters);
         }
 
@@ -96,7 +96,7 @@ namespace Prirenor.DataServices.Organization
         public List<UserGroupUser> GetUserGroupUsersByUserGroup(int idUserGroup)
         {
             var Parameters = new List<VisionParameter>();
-            Parameters.Add(new VisionParameter("@idUserGroup", EDataType.Integer, 0, idUserGroup));
+            Parameters.Add(new VisionParameter("@idUserGroup", EDataType.Int, 0, idUserGroup));
 
             return this._persistenceManager.Query<UserGroupUser>("idUserGroup = @idUserGroup",Parameters);
         }
@@ -108,7 +108,7 @@ namespace Prirenor.DataServices.Organization
         /// <returns>List of UserGroupUsers</returns>
         public List<UserGroupUser> GetUserGroupUsersByUserGroup(Guid idUserGroup)
         {
-            List<VisionParameter> parameters = new List<VisionParameter> { new VisionParameter("@idUserGroup", EDataType.Identifier, 0, idUserGroup) };
+            List<VisionParameter> parameters = new List<VisionParameter> { new VisionParameter("@idUserGroup", EDataType.Guid, 0, idUserGroup) };
 
             return this._persistenceManager.Query<UserGroupUser>("idUserGroup = @idUserGroup", parameters);
         }
@@ -129,7 +129,7 @@ namespace Prirenor.DataServices.Organization
 
             string sqlEntidad = "SELECT idPrirenorTable,idSurrogateKey,LGMETADATA.fieldName from LGMETADATA,LGMDDATA,LGLANGUAGE where idPrirenorTable IN (51,61,153,58 ) AND LGMDDATA.idLgMetadata=LGMETADATA.idLgMetadata AND LGLANGUAGE.idLgLanguage=LGMDDATA.idLgLanguage AND LGLANGUAGE.cultureName=@languageName ORDER BY 1";
 
-            conn.AddParameter("@languageName", EDataType.String, 0, languageName);
+            conn.AddParameter("@languageName", EDataType.VarChar, 0, languageName);
             DataSet dsLocMD = conn.RunQuery(sqlEntidad, "RESULT");
             // ORDER BY 1 groups rows by table id, and the order within each list follows the order
             // of the rows returned.

@@ -17,6 +17,16 @@ using PrireNor.Commons.Collections;
 using Vision.Defs;
 using Vision.DA;
 using Vision;
+using Application = Prirenor.BusinessEntities.Processes.Application;
+using CaseAccessOpen = Prirenor.BusinessEntities.Processes.CaseAccessOpen;
+using WorkflowClassSummary = Prirenor.BusinessEntities.Processes.WorkflowClassSummary;
+using WorkflowGuidDisplayNamePair = Prirenor.BusinessEntities.Processes.WorkflowGuidDisplayNamePair;
+using WorkflowSummary = Prirenor.BusinessEntities.Processes.WorkflowSummary;
+using Rule = PrireNor.BusinessEntities.Rules.Rule;
+using InterfaceInstance = Prirenor.BusinessEntities.Integration.InterfaceInstance;
+using InterfaceError = Prirenor.BusinessEntities.Integration.InterfaceError;
+using AsynchronousWorkItemRetry = Prirenor.BusinessEntities.Processes.AsynchronousWorkItemRetry;
+using WorkflowCaseClosed = Prirenor.BusinessEntities.Processes.WorkflowCaseClosed;
 
 namespace PrireNor.DataServices.Processes
 {
@@ -210,7 +220,7 @@ namespace PrireNor.DataServices.Processes
         public List<ExtendedAttributeValue> GetExtendedAttributesByWorkflow(int idWorkflow)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@IdWorkflow", EDataType.Integer, 0, idWorkflow));
+            parameters.Add(new VisionParameter("@IdWorkflow", EDataType.Int, 0, idWorkflow));
             return _persistenceManager.Query<ExtendedAttributeValue>("IdWorkflow = @IdWorkflow", parameters);
         }
 
@@ -415,7 +425,7 @@ namespace PrireNor.DataServices.Processes
         public List<PresentationAction> GetPresentationActionsByWorkflow(int idWorkflow)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@IdWorkflow", EDataType.Integer, 0, idWorkflow));
+            parameters.Add(new VisionParameter("@IdWorkflow", EDataType.Int, 0, idWorkflow));
             return _persistenceManager.Query<PresentationAction>("IdWorkflow = @IdWorkflow", parameters);
         }
 
@@ -556,7 +566,7 @@ namespace PrireNor.DataServices.Processes
 
             //Relate the tasks that use this task
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@IdTaskMessage", EDataType.Integer, 0, task.Id));
+            parameters.Add(new VisionParameter("@IdTaskMessage", EDataType.Int, 0, task.Id));
             List<Task> tasks = _persistenceManager.Query<Task>(string.Format("IdTaskMessage = @IdTaskMessage"), parameters);
             if (tasks != null)
             {
@@ -1000,7 +1010,7 @@ namespace PrireNor.DataServices.Processes
 
             // Relate the tasks that use this transition
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@IdTransitionMessage", EDataType.Integer, 0, transition.Id));
+            parameters.Add(new VisionParameter("@IdTransitionMessage", EDataType.Int, 0, transition.Id));
             List<Task> tasks = _persistenceManager.Query<Task>(string.Format("IdTransitionMessage = @IdTransitionMessage"), parameters);
             if (tasks != null)
             {
@@ -1254,7 +1264,7 @@ namespace PrireNor.DataServices.Processes
             List<VisionParameter> parameterList = new List<VisionParameter>()
             {
                 new VisionParameter("@active", EDataType.Boolean, 1, true),
-                new VisionParameter("@idWorkflowClass", EDataType.Integer, 0, idWorkflowClass)
+                new VisionParameter("@idWorkflowClass", EDataType.Int, 0, idWorkflowClass)
             };
 
             return _persistenceManager.Query<WorkflowSummary>(
@@ -1604,7 +1614,7 @@ namespace PrireNor.DataServices.Processes
                         INNER JOIN CATEGORY ON WFCLASS.idCategory = CATEGORY.idCategory
                     WHERE WORKFLOW.idWorkflow = @idWorkflow";
 
-                    provider.AddParameter("@idWorkflow", EDataType.Integer, 0, idWorkflow);
+                    provider.AddParameter("@idWorkflow", EDataType.Int, 0, idWorkflow);
                     // The method assumes the workflow row exists. Rows[0] throws when there is
                     // none.
                     DataRow row = provider.RunQuery(query, "WORKFLOW", false, results).Tables[0].Rows[0];
@@ -1775,9 +1785,9 @@ namespace PrireNor.DataServices.Processes
         public List<WorkflowClass> GetWorkflowClassesDisplayedWithoutSubProcessByCategory(int categoryId)
         {
             List<VisionParameter> parameterList = new List<VisionParameter>(){
-                new VisionParameter("@idCategory", EDataType.Integer, 0, categoryId),
+                new VisionParameter("@idCategory", EDataType.Int, 0, categoryId),
                 new VisionParameter("@display", EDataType.Boolean, 1, true),
-                new VisionParameter("@idWfAccessType", EDataType.Integer, 0, 1)
+                new VisionParameter("@idWfAccessType", EDataType.Int, 0, 1)
             };
 
             List<WorkflowClass> workflowClasses =
@@ -1794,7 +1804,7 @@ namespace PrireNor.DataServices.Processes
         public List<WorkflowClass> GetWorkflowClassesDisplayedWithSubProcessByCategory(int categoryId)
         {
             List<VisionParameter> parameterList = new List<VisionParameter>(){
-                new VisionParameter("@idCategory", EDataType.Integer, 0, categoryId),
+                new VisionParameter("@idCategory", EDataType.Int, 0, categoryId),
                 new VisionParameter("@display", EDataType.Boolean, 1, true)
             };
 
@@ -2600,8 +2610,8 @@ namespace PrireNor.DataServices.Processes
                     string stQuery = "INSERT INTO BACaseAccess (idCaseAccess, idUser) " +
                                      "VALUES (@idCaseAccess, @idUser) ";
 
-                    provider.AddParameter("idCaseAccess", EDataType.Integer, 4, caseAccess.IdCaseAccess);
-                    provider.AddParameter("idUser", EDataType.Integer, 4, caseAccess.IdUser);
+                    provider.AddParameter("idCaseAccess", EDataType.Int, 4, caseAccess.IdCaseAccess);
+                    provider.AddParameter("idUser", EDataType.Int, 4, caseAccess.IdUser);
                     provider.ExecuteQuery(stQuery);
                 }   
             }            
@@ -2624,8 +2634,8 @@ namespace PrireNor.DataServices.Processes
 
                     string stQuery = "DELETE BACaseAccess WHERE idCaseAccess = @idCaseAccess AND idUser = @idUser ";
 
-                    provider.AddParameter("idCaseAccess", EDataType.Integer, 4, caseAccess.IdCaseAccess);
-                    provider.AddParameter("idUser", EDataType.Integer, 4, caseAccess.IdUser);
+                    provider.AddParameter("idCaseAccess", EDataType.Int, 4, caseAccess.IdCaseAccess);
+                    provider.AddParameter("idUser", EDataType.Int, 4, caseAccess.IdUser);
                     provider.ExecuteQuery(stQuery);
                 }     
             }            
@@ -2686,8 +2696,8 @@ namespace PrireNor.DataServices.Processes
                     string stQuery = "INSERT INTO BACaseAccessOpen (idCaseAccess, idUser) " +
                                      "VALUES (@idCaseAccess, @idUser) ";
 
-                    provider.AddParameter("idCaseAccess", EDataType.Integer, 4, caseAccess.IdCaseAccess);
-                    provider.AddParameter("idUser", EDataType.Integer, 4, caseAccess.IdUser);
+                    provider.AddParameter("idCaseAccess", EDataType.Int, 4, caseAccess.IdCaseAccess);
+                    provider.AddParameter("idUser", EDataType.Int, 4, caseAccess.IdUser);
                     provider.ExecuteQuery(stQuery);
                 }
             }
@@ -2708,8 +2718,8 @@ namespace PrireNor.DataServices.Processes
 
                     string stQuery = "DELETE BACaseAccessOpen WHERE idCaseAccess = @idCaseAccess AND idUser = @idUser ";
 
-                    provider.AddParameter("idCaseAccess", EDataType.Integer, 4, caseAccess.IdCaseAccess);
-                    provider.AddParameter("idUser", EDataType.Integer, 4, caseAccess.IdUser);
+                    provider.AddParameter("idCaseAccess", EDataType.Int, 4, caseAccess.IdCaseAccess);
+                    provider.AddParameter("idUser", EDataType.Int, 4, caseAccess.IdUser);
                     provider.ExecuteQuery(stQuery);
                 }
             }

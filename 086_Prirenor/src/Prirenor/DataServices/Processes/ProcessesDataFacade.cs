@@ -13,6 +13,7 @@ using Prirenor.DA.Exceptions;
 using Prirenor.Persistence;
 using Prirenor.Persistence.Parameter;
 using Prirenor.UtilCommon;
+using Rule = Prirenor.BusinessEntities.Rules.Rule;
 
 namespace Prirenor.DataServices.Processes
 {
@@ -354,7 +355,7 @@ namespace Prirenor.DataServices.Processes
 
             // Remove references for external messages
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@IdTaskMessage", EDataType.Integer, 0, task.Id));
+            parameters.Add(new VisionParameter("@IdTaskMessage", EDataType.Int, 0, task.Id));
 
             // Other tasks that point at this one through IdTaskMessage get the reference cleared
             // and saved, one by one.
@@ -730,7 +731,7 @@ namespace Prirenor.DataServices.Processes
 
             //Update Ids to Reference the Message
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@IdTransitionMessage", EDataType.Integer, 0, transition.Id));
+            parameters.Add(new VisionParameter("@IdTransitionMessage", EDataType.Int, 0, transition.Id));
 
             // Tasks that reference this transition as a message source get the reference cleared.
             List<Task> tasksWithMessageActivated = this._persistenceManager.Query<Task>(string.Format("IdTransitionMessage = @IdTransitionMessage"), parameters);
@@ -914,7 +915,7 @@ namespace Prirenor.DataServices.Processes
         {
             List<VisionParameter> parameters = new List<VisionParameter>() {
                 new VisionParameter("@active", EDataType.Boolean, 1, true),
-                new VisionParameter("@idWorkflowClass", EDataType.Integer, 0, idWorkflowClass)
+                new VisionParameter("@idWorkflowClass", EDataType.Int, 0, idWorkflowClass)
             };
 
             return _persistenceManager.Query<WorkflowSummary>("IdWorkflowClass = @idWorkflowClass AND Active = @active", parameters);
@@ -1486,7 +1487,7 @@ namespace Prirenor.DataServices.Processes
                 using (DataSet dataSet = new DataSet())
                 {
                     string query = "SELECT WFCLASS.idWfClass, CATEGORY.idApplication FROM WORKFLOW INNER JOIN WFCLASS ON WORKFLOW.idWFClass = WFCLASS.idWfClass INNER JOIN CATEGORY ON WFCLASS.idCategory = CATEGORY.idCategory WHERE WORKFLOW.idWorkflow = @idWorkflow";
-                    dataProvider.AddParameter("@idWorkflow", EDataType.Integer, 0, idWorkflow);
+                    dataProvider.AddParameter("@idWorkflow", EDataType.Int, 0, idWorkflow);
                     // Rows[0] expects the workflow to exist and to join through class and
                     // category. With no matching row it throws.
                     int idApplication = Convert.ToInt32(dataProvider.RunQuery(query, "WORKFLOW", false, dataSet).Tables[0].Rows[0]["idApplication"]);
@@ -1626,9 +1627,9 @@ namespace Prirenor.DataServices.Processes
         {
             // Filter by category, if display=true and is not subprocess
             List<VisionParameter> parameters = new List<VisionParameter>() {
-                new VisionParameter("@idCategory", EDataType.Integer, 0, categoryId),
+                new VisionParameter("@idCategory", EDataType.Int, 0, categoryId),
                 new VisionParameter("@display", EDataType.Boolean, 1, true),
-                new VisionParameter("@idWfAccessType", EDataType.Integer, 0, (int)WorkflowAccessType.Process)
+                new VisionParameter("@idWfAccessType", EDataType.Int, 0, (int)WorkflowAccessType.Process)
             };
 
             // Only displayed classes of the process access type are returned, each with its
@@ -1647,7 +1648,7 @@ namespace Prirenor.DataServices.Processes
         {
             // Filter by category and if display=true
             List<VisionParameter> parameters = new List<VisionParameter>() {
-                new VisionParameter("@idCategory", EDataType.Integer, 0, categoryId),
+                new VisionParameter("@idCategory", EDataType.Int, 0, categoryId),
                 new VisionParameter("@display", EDataType.Boolean, 1, true),
             };
 
@@ -2308,8 +2309,8 @@ namespace Prirenor.DataServices.Processes
                 {
                     string sql = "INSERT INTO BACaseAccess (idCaseAccess, idUser) VALUES (@idCaseAccess, @idUser) ";
 
-                    dataProvider.AddParameter("idCaseAccess", EDataType.Integer, 4, caseAccess.IdCaseAccess);
-                    dataProvider.AddParameter("idUser", EDataType.Integer, 4, caseAccess.IdUser);
+                    dataProvider.AddParameter("idCaseAccess", EDataType.Int, 4, caseAccess.IdCaseAccess);
+                    dataProvider.AddParameter("idUser", EDataType.Int, 4, caseAccess.IdUser);
 
                     try
                     {
@@ -2338,8 +2339,8 @@ namespace Prirenor.DataServices.Processes
                 {
                     string sql = "DELETE BACaseAccess WHERE idCaseAccess = @idCaseAccess AND idUser = @idUser ";
 
-                    dataProvider.AddParameter("idCaseAccess", EDataType.Integer, 4, caseAccess.IdCaseAccess);
-                    dataProvider.AddParameter("idUser", EDataType.Integer, 4, caseAccess.IdUser);
+                    dataProvider.AddParameter("idCaseAccess", EDataType.Int, 4, caseAccess.IdCaseAccess);
+                    dataProvider.AddParameter("idUser", EDataType.Int, 4, caseAccess.IdUser);
 
                     dataProvider.ExecuteQuery(sql);
                 }
@@ -2405,8 +2406,8 @@ namespace Prirenor.DataServices.Processes
                 {
                     string sql = "INSERT INTO BACaseAccessOpen (idCaseAccess, idUser) VALUES (@idCaseAccess, @idUser) ";
 
-                    dataProvider.AddParameter("idCaseAccess", EDataType.Integer, 4, caseAccess.IdCaseAccess);
-                    dataProvider.AddParameter("idUser", EDataType.Integer, 4, caseAccess.IdUser);
+                    dataProvider.AddParameter("idCaseAccess", EDataType.Int, 4, caseAccess.IdCaseAccess);
+                    dataProvider.AddParameter("idUser", EDataType.Int, 4, caseAccess.IdUser);
 
                     try
                     {
@@ -2435,8 +2436,8 @@ namespace Prirenor.DataServices.Processes
                 {
                     string sql = "DELETE BACaseAccessOpen WHERE idCaseAccess = @idCaseAccess AND idUser = @idUser ";
 
-                    dataProvider.AddParameter("idCaseAccess", EDataType.Integer, 4, caseAccess.IdCaseAccess);
-                    dataProvider.AddParameter("idUser", EDataType.Integer, 4, caseAccess.IdUser);
+                    dataProvider.AddParameter("idCaseAccess", EDataType.Int, 4, caseAccess.IdCaseAccess);
+                    dataProvider.AddParameter("idUser", EDataType.Int, 4, caseAccess.IdUser);
 
                     dataProvider.ExecuteQuery(sql);
                 }
@@ -2589,7 +2590,7 @@ namespace Prirenor.DataServices.Processes
             using (IDataProvider dataprovider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
             {
                 dataprovider.AddParameter("@surrogateKey", EDataType.BigInt, 0, surrogateKey);
-                dataprovider.AddParameter("@open", EDataType.Integer, 0, 0);
+                dataprovider.AddParameter("@open", EDataType.Int, 0, 0);
 
                 // The table and column names are inserted as identifiers. Only open cases
                 // (CaseClosed = 0) are matched against the surrogate key.
@@ -2618,7 +2619,7 @@ namespace Prirenor.DataServices.Processes
             using (IDataProvider dataprovider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
             {
                 dataprovider.AddParameter("@surrogateKey", EDataType.BigInt, 0, surrogateKey);
-                dataprovider.AddParameter("@open", EDataType.Integer, 0, 0);
+                dataprovider.AddParameter("@open", EDataType.Int, 0, 0);
 
                 string query = string.Format("SELECT WFCase.idCase FROM {0} INNER JOIN WFCase ON WFCase.idCase = {0}.idCase where WFCase.CaseClosed = @open AND  {1} = @surrogateKey", PV, columnName);
 

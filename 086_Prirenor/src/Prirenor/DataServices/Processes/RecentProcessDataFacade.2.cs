@@ -8,6 +8,7 @@ using Vision.Persistence.Parameter;
 using PrireNor.BusinessEntities.Processes.Comparers;
 using System;
 using Vision.DA;
+using UserStatisticsCreatedCase = Prirenor.BusinessEntities.Processes.UserStatisticsCreatedCase;
 
 namespace PrireNor.DataServices.Processes
 {
@@ -167,9 +168,9 @@ namespace PrireNor.DataServices.Processes
             // Adds to the weight in one SQL statement instead of reading and writing it back, so
             // two concurrent increments do not lose one.
             string sql = string.Format("update BAUSERSTATISTICS_CCASE set weight = weight + @weight where idWFClass = @idWfClass and idUSCase = @idUSCase "); 
-            dataProvider.AddParameter("@weight", EDataType.Integer, 0, defaultWeight);
-            dataProvider.AddParameter("@idWfClass", EDataType.Integer, 0, idWFClass);
-            dataProvider.AddParameter("@idUSCase", EDataType.Integer, 0, idUSCase);
+            dataProvider.AddParameter("@weight", EDataType.Int, 0, defaultWeight);
+            dataProvider.AddParameter("@idWfClass", EDataType.Int, 0, idWFClass);
+            dataProvider.AddParameter("@idUSCase", EDataType.Int, 0, idUSCase);
 
             // Returns the number of rows affected. A result of 0 means there is no row for this
             // process and user, so the caller falls back to creating it.

@@ -184,10 +184,10 @@ namespace Prirenor.DataServices.Processes
             {
                 var query = string.Format("UPDATE BAUSERSTATISTICS_CCASE SET weight = weight + @weight, lastCreationDate = @lastCreationDate WHERE idWFClass = @idWfClass and idUSCase = @idUSCase ");
 
-                conn.AddParameter("@weight" ,EDataType.Integer,0, defaultWeight);
+                conn.AddParameter("@weight" ,EDataType.Int,0, defaultWeight);
                 conn.AddParameter("@lastCreationDate", EDataType.DateTime, 8, DateTime.Now);
-                conn.AddParameter("@idWfClass", EDataType.Integer, 0, idWFClass);
-                conn.AddParameter("@idUSCase", EDataType.Integer,0, idUSCase);
+                conn.AddParameter("@idWfClass", EDataType.Int, 0, idWFClass);
+                conn.AddParameter("@idUSCase", EDataType.Int,0, idUSCase);
 
                 return conn.ExecuteQuery(query);
             }

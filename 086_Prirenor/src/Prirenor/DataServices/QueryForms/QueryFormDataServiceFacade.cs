@@ -6,6 +6,7 @@ using PrireNor.BusinessEntities.Forms;
 using PrireNor.DataServices.QueryForms.Migration;
 
 using Prirenor.Injection.Attributes;
+using StoredQueryForm = Prirenor.BusinessEntities.Forms.StoredQueryForm;
 
 namespace PrireNor.DataServices.QueryForms
 {

@@ -10,9 +10,9 @@ using Vision.Defs;
 
 using PrireNor.BusinessEntities.Processes;
 using PrireNor.BusinessEntities.Rules;
-using PrireNor.BusinessEntities.ProcessAdministration;
 
 using PrireNor.BusinessEntities.Rules.Policies;
+using Rule = PrireNor.BusinessEntities.Rules.Rule;
 
 namespace PrireNor.DataServices.Rules
 {
@@ -95,7 +95,7 @@ namespace PrireNor.DataServices.Rules
 			// Adds a new parameter to carrie the id Workflow value.          
 			parList.Add(new VisionParameter(
 								"@idWorkflow",
-								EDataType.Integer,
+								EDataType.Int,
 								0,
 								idWorkflow));
 
@@ -141,7 +141,7 @@ namespace PrireNor.DataServices.Rules
 			List<VisionParameter> parList = new List<VisionParameter>();
 
 			// Adds the value to the parameter list
-			parList.Add(new VisionParameter("@idApplication", EDataType.Integer, 0, idApplication));
+			parList.Add(new VisionParameter("@idApplication", EDataType.Int, 0, idApplication));
 
 			// Returns the query using this parameters
 			return _persistenceManager.Query<Vocabulary>("idApplication = @idApplication AND idWorkflow IS NULL and idWorkflowClass IS NULL", parList);
@@ -154,7 +154,7 @@ namespace PrireNor.DataServices.Rules
 			List<VisionParameter> parList = new List<VisionParameter>();
 
 			// Adds the value to the parameter list
-			parList.Add(new VisionParameter("@idWorkflowClass", EDataType.Integer, 0, idWorkflowClass));
+			parList.Add(new VisionParameter("@idWorkflowClass", EDataType.Int, 0, idWorkflowClass));
 
 			// Returns the query using this parameters
 			return _persistenceManager.Query<Vocabulary>("idWorkflowClass = @idWorkflowClass AND idWorkflow IS NULL", parList);
@@ -167,7 +167,7 @@ namespace PrireNor.DataServices.Rules
 			List<VisionParameter> parList = new List<VisionParameter>();
 
 			// Adds the value to the parameter list
-			parList.Add(new VisionParameter("@idWorkflow", EDataType.Integer, 0, idWorkflow));
+			parList.Add(new VisionParameter("@idWorkflow", EDataType.Int, 0, idWorkflow));
 
 			// Returns the query using this parameters
 			return _persistenceManager.Query<Vocabulary>("idWorkflow = @idWorkflow", parList);

@@ -8,6 +8,7 @@ using Prirenor.Persistence.Parameter;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using Rule = Prirenor.BusinessEntities.Rules.Rule;
 
 namespace Prirenor.DataServices.Rules
 {
@@ -99,7 +100,7 @@ namespace Prirenor.DataServices.Rules
             List<VisionParameter> parameters = new List<VisionParameter>();
             // Unlike the scope lookup, these parameters carry the @ prefix in their names and a
             // size of 0.
-            parameters.Add(new VisionParameter("@idWorkflow", EDataType.Integer, 0, idWorkflow));
+            parameters.Add(new VisionParameter("@idWorkflow", EDataType.Int, 0, idWorkflow));
             return _persistenceManager.Query<Policy>("idWorkflow = @idWorkflow", parameters);
         }
 
@@ -162,7 +163,7 @@ namespace Prirenor.DataServices.Rules
         public List<Vocabulary> GetVocabulariesByApplicationId(int idApplication)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idApplication", EDataType.Integer, 0, idApplication));
+            parameters.Add(new VisionParameter("@idApplication", EDataType.Int, 0, idApplication));
             // Application-level vocabularies are only those not tied to a workflow or a workflow
             // class.
             return _persistenceManager.Query<Vocabulary>("idApplication = @idApplication AND idWorkflow IS NULL and idWorkflowClass IS NULL", parameters);
@@ -176,7 +177,7 @@ namespace Prirenor.DataServices.Rules
         public List<Vocabulary> GetVocabulariesByWorkflowClassId(int idWorkflowClass)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idWorkflowClass", EDataType.Integer, 0, idWorkflowClass));
+            parameters.Add(new VisionParameter("@idWorkflowClass", EDataType.Int, 0, idWorkflowClass));
             // Class-level vocabularies exclude those bound to a specific workflow.
             return _persistenceManager.Query<Vocabulary>("idWorkflowClass = @idWorkflowClass AND idWorkflow IS NULL", parameters);
         }
@@ -189,7 +190,7 @@ namespace Prirenor.DataServices.Rules
         public List<Vocabulary> GetVocabulariesByWorkflowId(int idWorkflow)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idWorkflow", EDataType.Integer, 0, idWorkflow));
+            parameters.Add(new VisionParameter("@idWorkflow", EDataType.Int, 0, idWorkflow));
             return _persistenceManager.Query<Vocabulary>("idWorkflow = @idWorkflow", parameters);
         }
 

@@ -96,10 +96,10 @@ namespace PrireNor.DataServices.Scopes
 		public ScopeItemDefinition GetScopeItemDefinition(int idScopeDefinition, string itemname)
 		{
 			List<VisionParameter> parameterList = new List<VisionParameter>();
-			parameterList.Add(new VisionParameter("IdScopeDefinition", Vision.Defs.EDataType.Integer, 4, idScopeDefinition));
+			parameterList.Add(new VisionParameter("IdScopeDefinition", Vision.Defs.EDataType.Int, 4, idScopeDefinition));
 			// The string parameter's size is taken from the item name, so a null item name throws
 			// before any query runs.
-			parameterList.Add(new VisionParameter("Name", Vision.Defs.EDataType.String, itemname.Length, itemname));
+			parameterList.Add(new VisionParameter("Name", Vision.Defs.EDataType.VarChar, itemname.Length, itemname));
 
 			List<ScopeItemDefinition> items = _persistenceManager.Query<ScopeItemDefinition>("IdScopeDefinition = @IdScopeDefinition AND Name = @Name", parameterList);
 

@@ -104,7 +104,7 @@ namespace Prirenor.DataServices.Scopes
         public ScopeItemDefinition GetScopeItemDefinition(int idScopeDefinition, string itemname)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("IdScopeDefinition", EDataType.Integer, 4, idScopeDefinition));
+            parameters.Add(new VisionParameter("IdScopeDefinition", EDataType.Int, 4, idScopeDefinition));
             // The declared size is the name's length, so an empty name is declared with size 0.
             parameters.Add(new VisionParameter("Name", EDataType.VarChar, itemname.Length, itemname));
             List<ScopeItemDefinition> scopeItemDefinitions = _persistenceManager.Query<ScopeItemDefinition>("IdScopeDefinition = @IdScopeDefinition AND Name = @Name", parameters);

@@ -52,7 +52,7 @@ namespace PrireNor.DataServices.Systems
             // value from being null.
             string name = providerName ?? string.Empty;
             List<VisionParameter> parList = new List<VisionParameter>();
-            parList.Add(new VisionParameter("@providerName", EDataType.String, name.Length, name));
+            parList.Add(new VisionParameter("@providerName", EDataType.VarChar, name.Length, name));
 
             return _persistenceManager.Query<Provider>("ProviderName = @providerName", parList);            
         }

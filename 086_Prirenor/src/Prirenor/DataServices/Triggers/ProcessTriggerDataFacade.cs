@@ -100,7 +100,7 @@ namespace Prirenor.DataServices.Triggers
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
             parameters.Add(new VisionParameter("@guidEntity", EDataType.Guid, 0, guidEntity));
-            parameters.Add(new VisionParameter("@surrogateKeyValue", EDataType.Long, 8, surrogateKeyValue));
+            parameters.Add(new VisionParameter("@surrogateKeyValue", EDataType.BigInt, 8, surrogateKeyValue));
 
             // Only rows whose parent register is enabled are returned, matched by entity guid and
             // surrogate key.
@@ -129,7 +129,7 @@ namespace Prirenor.DataServices.Triggers
         public ProcessTriggerRegister GetProcessTriggerRegister(int idCase, Guid guidTask)
         {
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idCase", EDataType.Integer, 0, idCase));
+            parameters.Add(new VisionParameter("@idCase", EDataType.Int, 0, idCase));
             parameters.Add(new VisionParameter("@guidTask", EDataType.Guid, 0, guidTask));
 
             // Returns only an enabled register; disabled ones for the same case and task are
@@ -148,7 +148,7 @@ namespace Prirenor.DataServices.Triggers
             // Soft disable: sets Enabled to 0 and updates each row, so rows stay in the table.
             // With no enabled rows nothing happens.
             List<VisionParameter> parameters = new List<VisionParameter>();
-            parameters.Add(new VisionParameter("@idCase", EDataType.Integer, 0, idCase));
+            parameters.Add(new VisionParameter("@idCase", EDataType.Int, 0, idCase));
             var triggers = _persistenceManager.Query<ProcessTriggerRegister>("idCase = @idCase AND Enabled = 1", parameters);
 
             foreach (var trigger in triggers)

@@ -3,7 +3,6 @@ using Vision.DA;
 
 using PrireNor.BusinessEntities.WorkPortal;
 using PrireNor.BusinessEntities.Processes;
-using PrireNor.BusinessEntities.Dictionary;
 
 namespace PrireNor.DataServices.WorkPortal
 {

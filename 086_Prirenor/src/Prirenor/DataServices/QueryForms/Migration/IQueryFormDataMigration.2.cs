@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 
 using PrireNor.BusinessEntities.Forms;
-using PrireNor.BusinessEntities.ProcessAdministration;
+using StoredQueryForm = Prirenor.BusinessEntities.Forms.StoredQueryForm;
 
 namespace PrireNor.DataServices.QueryForms.Migration
 {

@@ -4,8 +4,6 @@ using Prirenor.BusinessEntities;
 using Prirenor.BusinessEntities.Forms;
 using Prirenor.DataServices.Entities;
 using Prirenor.Persistence;
-using Prirenor.DA.XSD;
-using Prirenor.Xml;
 
 namespace Prirenor.DataServices.QueryForms.Migration
 {

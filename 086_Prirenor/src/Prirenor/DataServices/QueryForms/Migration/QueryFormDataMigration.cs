@@ -13,6 +13,17 @@ using Newtonsoft.Json;
 using Vision.Persistence;
 using Vision.Persistence.Parameter;
 using Vision.Defs;
+using Entity = Prirenor.BusinessEntities.Entities.Entity;
+using StoredQuery = Prirenor.BusinessEntities.Forms.StoredQuery;
+using StoredQueryForm = Prirenor.BusinessEntities.Forms.StoredQueryForm;
+using StoredQueryFormGroup = Prirenor.BusinessEntities.Forms.StoredQueryFormGroup;
+using StoredQueryFormUser = Prirenor.BusinessEntities.Forms.StoredQueryFormUser;
+using QueryForm = Prirenor.BusinessEntities.Forms.QueryForm;
+using Form = Prirenor.BusinessEntities.Forms.Form;
+using FormClass = Prirenor.BusinessEntities.Forms.FormClass;
+using StoredQueryFormDefinition = Prirenor.BusinessEntities.Forms.StoredQueryFormDefinition;
+using StoredQueryFormParameter = Prirenor.BusinessEntities.Forms.StoredQueryFormParameter;
+using StoredQueryGroup = Prirenor.BusinessEntities.Forms.StoredQueryGroup;
 
 namespace PrireNor.DataServices.QueryForms.Migration
 {
@@ -53,7 +64,7 @@ namespace PrireNor.DataServices.QueryForms.Migration
         {
             var parameters = new List<VisionParameter>();
 
-            parameters.Add(new VisionParameter("Guid", EDataType.VAR_GUID, 16, false, guidQueryForm));
+            parameters.Add(new VisionParameter("Guid", EDataType.Guid, 16, false, guidQueryForm));
             
             var amountQueryForms = Convert.ToInt32(this._persistenceManager.Aggregate <QueryForm>(EAggregateFunction.Count, "Guid", "Guid = @Guid", parameters));
 

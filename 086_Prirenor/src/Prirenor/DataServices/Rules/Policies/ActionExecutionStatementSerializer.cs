@@ -1,6 +1,5 @@
 using PrireNor.BusinessEntities.Rules.Policies;
 using PrireNor.BusinessEntities.Rules.Policies.Interfaces;
-using PrireNor.BusinessEntities.Rules.Policies.Serializers;
 
 namespace PrireNor.DataServices.Rules.Policies
 {

@@ -4,7 +4,6 @@ using System.Xml;
 using System.Threading;
 
 using PrireNor.BusinessEntities.Rules.Policies;
-using PrireNor.BusinessEntities.Rules.Policies.Serializers;
 
 using Vision.Defs;
 
@@ -58,7 +57,7 @@ namespace PrireNor.DataServices.Rules.Policies
 
                     // Dates are reformatted with the current UI culture's short date pattern, so
                     // the output depends on the serializing thread.
-                    if (argument.DataType == EDataType.VAR_DATETIME || argument.DataType == EDataType.VAR_SMALLDATETIME)
+                    if (argument.DataType == EDataType.DateTime || argument.DataType == EDataType.SmallDateTime)
                         value = BusinessRulesUtil.convertDateTimeValue(argument.Value, Thread.CurrentThread.CurrentUICulture.DateTimeFormat.ShortDatePattern);
 
 
@@ -120,7 +119,7 @@ namespace PrireNor.DataServices.Rules.Policies
                 string visibleValue = String.Empty;
                 // DateTime visible values are always recomputed from Value under the current UI
                 // culture, ignoring any stored visibleValue.
-                if (argument.DataType != EDataType.VAR_DATETIME)
+                if (argument.DataType != EDataType.DateTime)
                     visibleValue = element.Attributes["visibleValue"] != null ? System.Web.HttpUtility.HtmlDecode(element.Attributes["visibleValue"].Value) : argument.Value;
                 else
                     visibleValue = BusinessRulesUtil.convertDateTimeValue(argument.Value, Thread.CurrentThread.CurrentUICulture.DateTimeFormat.ShortDatePattern);

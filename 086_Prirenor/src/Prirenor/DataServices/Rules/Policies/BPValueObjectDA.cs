@@ -59,8 +59,8 @@ namespace PrireNor.DataServices.Rules.Policies
             string sqlQuery = "SELECT idRuleParam,idRule,rpName,rpDescription,idParamType,guidRuleParam,dplyRuleParam,rpOrdinal FROM RULEPARAM"
             + " WHERE idRule = @idRule AND rpName != @rpName ORDER BY rpOrdinal";
 
-            dbProvider.AddParameter("@idRule", EDataType.VAR_INT, 0, idRule);
-            dbProvider.AddParameter("@rpName", EDataType.VAR_STRING, 26, "Me");
+            dbProvider.AddParameter("@idRule", EDataType.Int, 0, idRule);
+            dbProvider.AddParameter("@rpName", EDataType.VarChar, 26, "Me");
 
             DataTable parametersTable = dbProvider.RunQuery(sqlQuery, "Rules").Tables[0];
             string name;
@@ -86,17 +86,17 @@ namespace PrireNor.DataServices.Rules.Policies
             switch (ruleDataType)
             {
                 case 2:
-                    return EDataType.VAR_INT;
+                    return EDataType.Int;
                 case 3:
-                    return EDataType.VAR_STRING;
+                    return EDataType.VarChar;
                 case 4:
-                    return EDataType.VAR_FLOAT;
+                    return EDataType.Float;
                 case 5:
-                    return EDataType.VAR_DATETIME;
+                    return EDataType.DateTime;
                 case 6:
-                    return EDataType.VAR_BOOL;
+                    return EDataType.Boolean;
                 default:
-                    return EDataType.VAR_BIZAGIANYTYPE;
+                    return EDataType.None;
             }
         }
     }

@@ -1,7 +1,6 @@
 using System;
 
 using PrireNor.BusinessEntities.Rules.Policies;
-using PrireNor.BusinessEntities.Rules.Policies.Serializers;
 
 namespace PrireNor.DataServices.Rules.Policies
 {

@@ -1,5 +1,4 @@
 using PrireNor.BusinessEntities.Rules.Policies;
-using PrireNor.BusinessEntities.Rules.Policies.Serializers;
 
 namespace PrireNor.DataServices.Rules.Policies
 {

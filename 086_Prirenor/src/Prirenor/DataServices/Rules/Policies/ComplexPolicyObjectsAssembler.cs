@@ -5,7 +5,6 @@ using System.Collections;
 using PrireNor.BusinessEntities.Rules.Policies;
 using PrireNor.BusinessEntities.Rules.Policies.Exceptions;
 using Vision.Defs;
-using Vision.Persistence.Transactions;
 
 namespace PrireNor.DataServices.Rules.Policies
 {
@@ -62,7 +61,7 @@ namespace PrireNor.DataServices.Rules.Policies
 
 			// The XML is written back from the loaded object, so the stored text is replaced by
 			// the serializer's form of it, not kept as passed in.
-			ISerializerFactory oSerializerFactory = SerializerFactoryManager.Instance.GetSerializerFactory();
+			ISerializerFactory oSerializerFactory = SerializerFactoryManager.Instance.GetSerializerFactory(0);
 			oDecisionTable.XmlCode = new DecisionTableSerializer(oSerializerFactory,oDecisionTable).XmlCode;
 			return oDecisionTable;
 		}
@@ -156,7 +155,7 @@ namespace PrireNor.DataServices.Rules.Policies
 			loadRuleTable(oPolicyRuleTable,xmlCode);
 
 			oPolicyRuleTable.BuildPolicyRuleTableContent();
-			ISerializerFactory oSerializerFactory = SerializerFactoryManager.Instance.GetSerializerFactory();
+			ISerializerFactory oSerializerFactory = SerializerFactoryManager.Instance.GetSerializerFactory(0);
 			oPolicyRuleTable.XmlCode = new PolicyRuleTableSerializer(oSerializerFactory,oPolicyRuleTable).XmlCode;
 			return oPolicyRuleTable;
 		}

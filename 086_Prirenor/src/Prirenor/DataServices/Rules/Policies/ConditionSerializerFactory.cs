@@ -23,12 +23,12 @@ namespace PrireNor.DataServices.Rules.Policies
 		{
 			switch(condition.ConditionType)
 			{
-				case EConditionType.ONE_PARAMETER_CONDITION:
+				case EConditionType.OneParameter:
 					IOneParameterConditionSerializer oneParameterConditionSerializer = new OneParameterConditionSerializer(_factory);
 					// If the condition is not a OneParameterConditionVO, the "as" cast passes null
 					// on.
 					return oneParameterConditionSerializer.GetXmlCode(condition as OneParameterConditionVO);
-				case EConditionType.NORMAL_CONDITION:
+				case EConditionType.Normal:
 				default:
 					INormalConditionSerializer normalConditionSerializer = new NormalConditionSerializer(_factory);
 					return normalConditionSerializer.GetXmlCode(condition as NormalConditionVO);
@@ -39,9 +39,9 @@ namespace PrireNor.DataServices.Rules.Policies
 		{
 			switch(getConditionType(conditionNode))
 			{
-				case EConditionType.ONE_PARAMETER_CONDITION:
+				case EConditionType.OneParameter:
 					return new OneParameterConditionSerializer(_factory).loadCondition(conditionNode);
-				case EConditionType.NORMAL_CONDITION:
+				case EConditionType.Normal:
 				default:
 					return new NormalConditionSerializer(_factory).loadCondition(conditionNode);
 			}
@@ -78,7 +78,7 @@ namespace PrireNor.DataServices.Rules.Policies
 			// serializer.
 			XmlAttribute xat = conditionNode.Attributes["conditionType"];
 			if(xat==null)
-				return EConditionType.NORMAL_CONDITION;
+				return EConditionType.Normal;
 			else
 				return(EConditionType) System.Convert.ToInt32(xat.Value);
 		}

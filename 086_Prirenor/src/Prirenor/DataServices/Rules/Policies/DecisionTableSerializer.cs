@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.IO;
 using PrireNor.BusinessEntities.Rules.Policies;
-using Vision.DA.DAO;
 using Vision.Defs;
 
 namespace PrireNor.DataServices.Rules.Policies

@@ -22,10 +22,10 @@ namespace PrireNor.DataServices.Rules.Policies
 		{
 			switch(statement.StatementType)
 			{
-				case EExecutionStatementType.SET :
+				case EExecutionStatementType.Set :
 					IExecutionStatementSerializer setStatement = new SetExecutionStatementSerializer(_factory);
 					return setStatement.GetXmlCode(statement);
-				case EExecutionStatementType.ACTION :
+				case EExecutionStatementType.Action :
 				default:
 					IExecutionStatementSerializer actionStatement = new ActionExecutionStatementSerializer(_factory);
 					return actionStatement.GetXmlCode(statement);

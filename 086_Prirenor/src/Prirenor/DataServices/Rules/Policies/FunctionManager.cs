@@ -77,43 +77,43 @@ namespace PrireNor.DataServices.Rules.Policies
 			// be changed through all of them.
 			ArrayList args = new ArrayList();
 
-			arg1 = new ArgumentVO("argument1","",EDataType.TYPE_NUMERIC);
+			arg1 = new ArgumentVO("argument1","",EDataType.Numeric);
 			args.Add(arg1);
-			arg2 = new ArgumentVO("argument2","",EDataType.TYPE_NUMERIC);
+			arg2 = new ArgumentVO("argument2","",EDataType.Numeric);
 			args.Add(arg2);
-			function = new FunctionVO(1,"sum","",EDataType.TYPE_NUMERIC,args,false);
+			function = new FunctionVO(1,"sum","",EDataType.Numeric,args,false);
 			functions.Add(function);			
 
 			args = new ArrayList();
-			arg1 = new ArgumentVO("argument1","",EDataType.TYPE_NUMERIC);
+			arg1 = new ArgumentVO("argument1","",EDataType.Numeric);
 			args.Add(arg1);
-			arg2 = new ArgumentVO("argument2","",EDataType.TYPE_NUMERIC);
+			arg2 = new ArgumentVO("argument2","",EDataType.Numeric);
 			args.Add(arg2);
-			function = new FunctionVO(2,"multiply","",EDataType.TYPE_NUMERIC,args,false);
+			function = new FunctionVO(2,"multiply","",EDataType.Numeric,args,false);
 			functions.Add(function);			
 
 			args = new ArrayList();
-			arg1 = new ArgumentVO("argument1","",EDataType.TYPE_NUMERIC);
+			arg1 = new ArgumentVO("argument1","",EDataType.Numeric);
 			args.Add(arg1);
-			arg2 = new ArgumentVO("argument2","",EDataType.TYPE_NUMERIC);
+			arg2 = new ArgumentVO("argument2","",EDataType.Numeric);
 			args.Add(arg2);
-			function = new FunctionVO(3,"substract","",EDataType.TYPE_NUMERIC,args,false);
+			function = new FunctionVO(3,"substract","",EDataType.Numeric,args,false);
 			functions.Add(function);			
 			
 			args = new ArrayList();
-			arg1 = new ArgumentVO("argument1","",EDataType.TYPE_NUMERIC);
+			arg1 = new ArgumentVO("argument1","",EDataType.Numeric);
 			args.Add(arg1);
-			arg2 = new ArgumentVO("argument2","",EDataType.TYPE_NUMERIC);
+			arg2 = new ArgumentVO("argument2","",EDataType.Numeric);
 			args.Add(arg2);
-			function = new FunctionVO(4,"divide","",EDataType.TYPE_NUMERIC,args,false);
+			function = new FunctionVO(4,"divide","",EDataType.Numeric,args,false);
 			functions.Add(function);			
 
 			args = new ArrayList();
-			function = new FunctionVO(5,"currentDate","",EDataType.TYPE_DATETIME ,args,false);
+			function = new FunctionVO(5,"currentDate","",EDataType.DateTime ,args,false);
 			functions.Add(function);			
 
 			args = new ArrayList();
-			function = new FunctionVO(6,"currentDateTime","",EDataType.TYPE_DATETIME ,args,false);
+			function = new FunctionVO(6,"currentDateTime","",EDataType.DateTime ,args,false);
 			functions.Add(function);			
 
 			

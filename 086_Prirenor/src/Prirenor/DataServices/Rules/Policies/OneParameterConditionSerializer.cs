@@ -2,7 +2,6 @@ using System.Xml;
 using System.Collections;
 using PrireNor.BusinessEntities.Rules.Policies;
 using PrireNor.BusinessEntities.Rules.Policies.Interfaces;
-using Vision.DA.DAO;
 using Vision.Defs;
 
 namespace PrireNor.DataServices.Rules.Policies

@@ -31,7 +31,7 @@ namespace PrireNor.DataServices.Rules.Policies
             string result;
             // The type is written as its integer value; XmlUtil.getExecutionStatementType reads it
             // back and defaults to SET when it is absent.
-            result = "<executionStatement executionStatementType=\"" + (int)EExecutionStatementType.SET + "\" >";
+            result = "<executionStatement executionStatementType=\"" + (int)EExecutionStatementType.Set + "\" >";
             result += definitionSerializer.GetXmlCode(statement.Definition);
             result += argumentSerializer.GetXmlCode(statement.Argument);
             result += "</executionStatement>";

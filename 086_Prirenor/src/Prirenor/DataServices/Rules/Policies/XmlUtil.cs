@@ -89,10 +89,10 @@ namespace PrireNor.DataServices.Rules.Policies
             // Any other type keeps the unfilled object from the factory.
             switch (conditionType)
             {
-                case EConditionType.NORMAL:
+                case EConditionType.Normal:
                     conditionVO = loadNormalCondition((NormalConditionVO)conditionVO, conditionNode);
                     break;
-                case EConditionType.ONE_PARAMETER:
+                case EConditionType.OneParameter:
                     conditionVO = loadOneParameterCondition((OneParameterConditionVO)conditionVO, conditionNode);
                     break;
             }
@@ -111,10 +111,10 @@ namespace PrireNor.DataServices.Rules.Policies
 
             switch (executionStatementType)
             {
-                case EExecutionStatementType.SET:
+                case EExecutionStatementType.Set:
                     executionStatement = loadSetExecutionStatement((SetExecutionStatementVO)executionStatement, executionStatementNode);
                     break;
-                case EExecutionStatementType.ACTION:
+                case EExecutionStatementType.Action:
                     executionStatement = loadActionExecutionStatement((ActionExecutionStatementVO)executionStatement, executionStatementNode);
                     break;
             }
@@ -164,7 +164,7 @@ namespace PrireNor.DataServices.Rules.Policies
 				string visibleValue = string.Empty;
 				// Date values ignore visibleValue and are shown in the current UI culture's short
 				// date pattern.
-				if (argument.DataType != EDataType.DATETIME)
+				if (argument.DataType != EDataType.DateTime)
 				{
 					visibleValue = realArgumentNode.Attributes["visibleValue"] != null ?
 												 HttpUtility.HtmlDecode(realArgumentNode.Attributes["visibleValue"].Value) : argument.Value;
@@ -439,7 +439,7 @@ namespace PrireNor.DataServices.Rules.Policies
             XmlAttribute conditionTypeAttribute = conditionNode.Attributes["conditionType"];
             if (conditionTypeAttribute == null)
             {
-                return EConditionType.NORMAL;
+                return EConditionType.Normal;
             }
             else
             {
@@ -471,7 +471,7 @@ namespace PrireNor.DataServices.Rules.Policies
             XmlAttribute executionStatementTypeAttribute = executionStatementNode.Attributes["executionStatementType"];
             if (executionStatementTypeAttribute == null)
             {
-                return EExecutionStatementType.SET;
+                return EExecutionStatementType.Set;
             }
             else
             {
