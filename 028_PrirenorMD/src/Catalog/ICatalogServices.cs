@@ -56,14 +56,16 @@ namespace Prirenor.MD.Catalog
     }
 
     /// <summary>
-    /// Bit flags: All is ObjectMetadata | Indexes, 1 | 2 = 3. A new member needs the next free
-    /// power of two, 4, and All must be widened to include it.
+    /// Bit flags: All is every member together. A new member needs the next free power of two,
+    /// and All must be widened to include it.
     /// </summary>
     [Flags]
     public enum EMetadataItem
     {
         ObjectMetadata = 1,
         Indexes = 2,
-        All = 3
+        Content = 4,
+        Kpis = 8,
+        All = ObjectMetadata | Indexes | Content | Kpis
     }
 }

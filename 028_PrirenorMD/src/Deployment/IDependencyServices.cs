@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PrireNor.Commons.ProgressStatus;
+using Prirenor.Catalog.API.V2.metadataSchema;
 using PrireNor.PL.Entities.Validations.Advise;
 
 namespace Prirenor.MD.Deployment

@@ -3,9 +3,9 @@ namespace Prirenor.MD.Catalog
     public class NumericOperator
     {
         /// <summary>
-        /// SameValue maps to Operator.Equal, so the names differ here.
+        /// SameValue maps to Operator.Equals, so the names differ here.
         /// </summary>
-        public Operator SameValue { get { return Operator.Equal; } }
+        public Operator SameValue { get { return Operator.Equals; } }
         public Operator GreaterThan { get { return Operator.GreaterThan; } }
         public Operator LessThan { get { return Operator.LessThan; } }
         public Operator GreaterThanOrEqualTo { get { return Operator.GreaterThanOrEqualTo; } }
@@ -55,7 +55,7 @@ namespace Prirenor.MD.Catalog
     /// </summary>
     public class StringOperator
     {
-        public Operator SameValue { get { return Operator.Equal; } }
+        public Operator SameValue { get { return Operator.Equals; } }
         public Operator Contains { get { return Operator.Contains; } }
     }
 }

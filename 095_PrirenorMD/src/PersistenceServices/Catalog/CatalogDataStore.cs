@@ -281,7 +281,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 
                 // Only incremental types merge base objects under the overrides. For any other
                 // style the override store alone defines the result, even when it is empty.
-                if (objecType.OverrideStyle == OverrideStyle.Incremental)
+                if (objecType.OverrideStyle == OverrideStyle.Merge)
                 {
                     var originalObjects = _catalogPersister.ShallowLoadByParentId(objecType.Type, parentId);
                     foreach (var origObject in originalObjects)
@@ -322,7 +322,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             {
                 catalogObjects = _overridePersister.LoadByParentIdFull(objecType.Type, parentId);
 
-                if (objecType.OverrideStyle == OverrideStyle.Incremental)
+                if (objecType.OverrideStyle == OverrideStyle.Merge)
                 {
                     var originalObjects = _catalogPersister.LoadByParentIdFull(objecType.Type, parentId);
                     foreach (var origObject in originalObjects)
@@ -378,7 +378,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             // result replaces the base result entirely.
             if (IsDevelopmentEnvironment() || 
                 catalogObjectsFromOverride.Count == 0 || 
-                objectType.OverrideStyle == OverrideStyle.Incremental)
+                objectType.OverrideStyle == OverrideStyle.Merge)
                 catalogObjects.AddRange(catalogObjectsFromOriginal);
 
             // Override entries come before base entries in the list, so the first object kept for

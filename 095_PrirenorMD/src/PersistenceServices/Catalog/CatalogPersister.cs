@@ -55,7 +55,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 //Write Sql for oracle
                 //Built Sql Script
                 string sqlScript;
-                if (dataProvider.ProviderType == EProviderType.Orc)
+                if (dataProvider.ProviderType == EProviderType.Oracle)
                 {
                     sqlScript = "INSERT INTO BABIZAGICATALOG(guidObject, guidObjectParent, objName, objType, objTypeName, deployOnParent, modifiedByUser, mtdVersion,objContentResolved,rootObject, changeSetId) VALUES (@guidObject, @guidObjectParent, @objName, @objType, @objTypeName, @deployOnParent, @modifiedByUser, @mtdVersion, NULL, @rootObject, 1)";
                 }
@@ -78,7 +78,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 // them. Leftovers would otherwise be bound to the next statement.
                 dataProvider.ClearParameters();
 
-                if (dataProvider.ProviderType == EProviderType.Orc)
+                if (dataProvider.ProviderType == EProviderType.Oracle)
                 {
                     // On Oracle the insert leaves objContent out and the content is written here
                     // as a separate blob update keyed by the lower-case id string, encoded as
@@ -189,7 +189,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 
                     string sqlScript = "DELETE FROM BABIZAGICATALOG WHERE guidObject = @guidObject and objType = @objType";
                     dataProvider.AddParameter("@guidObject", EDataType.Guid, 0, guid);
-                    dataProvider.AddParameter("@objType", EDataType.Integer, 4, Convert.ToInt32(type));
+                    dataProvider.AddParameter("@objType", EDataType.Int, 4, Convert.ToInt32(type));
 
                     // Execute with transaction
                     dataProvider.RunQueryScalar(sqlScript);
@@ -231,7 +231,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 string sqlScript;
 
                 //Built Sql Script
-                if (dataProvider.ProviderType == EProviderType.Orc)
+                if (dataProvider.ProviderType == EProviderType.Oracle)
                 {
                     // The Oracle update leaves objContent out. The blob is rewritten below after
                     // the row update.
@@ -253,7 +253,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 dataProvider.RunQueryScalar(sqlScript);
                 dataProvider.ClearParameters();
 
-                if (dataProvider.ProviderType == EProviderType.Orc)
+                if (dataProvider.ProviderType == EProviderType.Oracle)
                 {
                     dataProvider.ExecuteBlobUpdateQuery("BABIZAGICATALOG", "GUIDOBJECT", "OBJCONTENT", "'" + catalogObject.Id.ToString().ToLower() + "'", new System.IO.MemoryStream(Encoding.BigEndianUnicode.GetBytes(catalogObject.Content)));
                 }
@@ -346,7 +346,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             IDataProvider dataProvider = GetDataProvider();
 
             string sqlScript = "SELECT guidObject, guidObjectParent, objName, objType, objContent, deployOnParent, modifiedDate, modifiedByUser, mtdVersion FROM BABIZAGICATALOG WHERE objType = @objType";
-            dataProvider.AddParameter("@objType", EDataType.Integer, 0, Convert.ToInt32(objects));
+            dataProvider.AddParameter("@objType", EDataType.Int, 0, Convert.ToInt32(objects));
 
             var catalogObjects = new List<CatalogObject>();
             var dataSet = new DataSet();
@@ -461,7 +461,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             // A null parentId binds a null parameter, and "= NULL" matches no row.
             // ShallowLoadByParentId handles null with IS NULL instead.
             dataProvider.AddParameter("@guidObjectParent", EDataType.Guid, 0, parentId);
-            dataProvider.AddParameter("@objType", EDataType.Integer, 0, Convert.ToInt32(objects));
+            dataProvider.AddParameter("@objType", EDataType.Int, 0, Convert.ToInt32(objects));
 
             var catalogObjects = new List<CatalogObject>();
             var dataSet = new DataSet();
@@ -544,7 +544,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             IDataProvider dataProvider = GetDataProvider();
 
             string sqlScript = "SELECT guidObject, guidObjectParent, objName, objType, deployOnParent, modifiedDate, modifiedByUser, mtdVersion FROM BABIZAGICATALOG WHERE objType = @objType";
-            dataProvider.AddParameter("@objType", EDataType.Integer, 0, Convert.ToInt32(objects));
+            dataProvider.AddParameter("@objType", EDataType.Int, 0, Convert.ToInt32(objects));
 
             var catalogObjects = new List<CatalogObject>();
             var dataSet = new DataSet();
@@ -587,7 +587,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             IDataProvider dataProvider = GetDataProvider();
 
             string sqlScript = "SELECT tagType, taggedObject, value FROM vwBA_Catalog_BATAGVALUE WHERE taggedObject IN (SELECT guidObject FROM BABIZAGICATALOG WHERE objType = @objType)";
-            dataProvider.AddParameter("@objType", EDataType.Integer, 0, Convert.ToInt32(objectType));
+            dataProvider.AddParameter("@objType", EDataType.Int, 0, Convert.ToInt32(objectType));
 
             var indexes = new Dictionary<Guid, List<IndexValue>>();
             var dataSet = new DataSet();
@@ -669,7 +669,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             {
                 sqlScript = "SELECT guidObject, guidObjectParent, objName, objType, deployOnParent, modifiedDate, modifiedByUser, mtdVersion FROM BABIZAGICATALOG WHERE guidObjectParent IS NULL AND objType = @objType";
             }
-            dataProvider.AddParameter("@objType", EDataType.Integer, 0, Convert.ToInt32(objects));
+            dataProvider.AddParameter("@objType", EDataType.Int, 0, Convert.ToInt32(objects));
 
             var catalogObjects = new List<CatalogObject>();
             var dataSet = new DataSet();
@@ -762,7 +762,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             const string sqlScript = "SELECT COUNT(guidObject) FROM BABIZAGICATALOG WHERE guidObject = @guidObject and objType = @objType";
             IDataProvider dataProvider = GetDataProvider();
             dataProvider.AddParameter("@guidObject", EDataType.Guid, 0, id);
-            dataProvider.AddParameter("@objType", EDataType.Integer, 4, Convert.ToInt32(type));
+            dataProvider.AddParameter("@objType", EDataType.Int, 4, Convert.ToInt32(type));
             try
             {
                 return Convert.ToBoolean(dataProvider.RunQueryScalar(sqlScript));
@@ -779,7 +779,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             IDataProvider dataProvider = GetDataProvider();
             // name.Length is used as the parameter size, so a null name throws here.
             dataProvider.AddParameter("@objName", EDataType.Text, name.Length, name);
-            dataProvider.AddParameter("@objType", EDataType.Integer, 4, Convert.ToInt32(type));
+            dataProvider.AddParameter("@objType", EDataType.Int, 4, Convert.ToInt32(type));
             try
             {
                 return Convert.ToBoolean(dataProvider.RunQueryScalar(sqlScript));
@@ -800,7 +800,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 
             IDataProvider dataProvider = GetDataProvider();
             dataProvider.AddParameter("@objName", EDataType.Text, name.Length, name);
-            dataProvider.AddParameter("@objType", EDataType.Integer, 4, Convert.ToInt32(type));
+            dataProvider.AddParameter("@objType", EDataType.Int, 4, Convert.ToInt32(type));
             if (parentId.HasValue)
             {
                 dataProvider.AddParameter("@guidObjectParent", EDataType.Guid, 0, parentId);
@@ -937,7 +937,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             {
                 throw new DataException("Content of catalog object cannot be null");
             }
-            if (dataProvider.ProviderType != EProviderType.Orc)
+            if (dataProvider.ProviderType != EProviderType.Oracle)
             {
                 // On SQL Server the content goes in as little-endian UTF-16 bytes, matching
                 // Encoding.Unicode in BuildCatalogInstance.
@@ -947,7 +947,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 
             dataProvider.AddParameter("@guidObjectParent", EDataType.Guid, 0, catalogObject.ParentId != null ? (object)catalogObject.ParentId : (Object)DBNull.Value);
             dataProvider.AddParameter("@objName", EDataType.Text, 256, catalogObject.Name);
-            dataProvider.AddParameter("@objType", EDataType.Integer, 4, catalogObject.Type);
+            dataProvider.AddParameter("@objType", EDataType.Int, 4, catalogObject.Type);
             // The numeric Type value is also bound to objTypeName, as a text parameter of length
             // 50.
             dataProvider.AddParameter("@objTypeName", EDataType.Text, 50, catalogObject.Type);
@@ -956,7 +956,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             // application-level user.
             dataProvider.AddParameter("@modifiedByUser", EDataType.Text, 100, Environment.UserName);
             dataProvider.AddParameter("@guidObject", EDataType.Guid, 0, catalogObject.Id);
-            dataProvider.AddParameter("@mtdVersion", EDataType.Integer, 4, catalogObject.Version);
+            dataProvider.AddParameter("@mtdVersion", EDataType.Int, 4, catalogObject.Version);
             dataProvider.AddParameter("@rootObject", EDataType.Guid, 0, idWorkspace);
         }
 
@@ -1021,7 +1021,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             {
                 // A separate provider is taken from the factory only to read the provider type.
                 // The factory decides whether this instance must be disposed.
-                if (_dataProviderFactory.GetDataProvider().ProviderType == EProviderType.Orc)
+                if (_dataProviderFactory.GetDataProvider().ProviderType == EProviderType.Oracle)
                 {
                     catalogObject.Content = Encoding.BigEndianUnicode.GetString((byte[])catalogRow["objContent"]);
                 }
@@ -1084,7 +1084,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 // a value but no comparison sign.
                 switch (operatorType)
                 {
-                    case Operator.Equal:
+                    case Operator.Equals:
                         operatorString = "=";
                         break;
                     case Operator.GreaterThan:
@@ -1093,13 +1093,13 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                     case Operator.LessThan:
                         operatorString = "<";
                         break;
-                    case Operator.GreaterOrEqual:
+                    case Operator.GreaterThanOrEqualTo:
                         operatorString = ">=";
                         break;
-                    case Operator.LesserOrEqual:
+                    case Operator.LessThanOrEqualTo:
                         operatorString = "<=";
                         break;
-                    case Operator.Distinct:
+                    case Operator.NotEqualTo:
                         operatorString = "<>";
                         break;
                 }
@@ -1109,7 +1109,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 // Tag values are stored as text, so numeric comparisons cast them first. A stored
                 // value that does not convert to a number makes the whole query fail on either
                 // provider.
-                string valueCastType = dataProvider.ProviderType == EProviderType.Orc ? "TO_NUMBER(value)" : "CAST(value AS NUMERIC(18,4))";
+                string valueCastType = dataProvider.ProviderType == EProviderType.Oracle ? "TO_NUMBER(value)" : "CAST(value AS NUMERIC(18,4))";
                 // The numeric filter runs over a derived table restricted to one tag type. The
                 // cast is then applied to that tag's values. The format string built earlier for
                 // the text path is discarded here.
@@ -1135,7 +1135,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             var sqlScriptEqual = "value LIKE '{0}'";
             var sqlScriptLike = "value LIKE '%{0}%'";
 
-            if (providerType == EProviderType.Orc)
+            if (providerType == EProviderType.Oracle)
             {
                 // On Oracle both sides are upper-cased, which makes the match case-insensitive
                 // there. On other providers the column collation decides case sensitivity.
@@ -1152,10 +1152,10 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             // it was given, which leaves the "{1}" slot in the WHERE clause empty.
             switch (operatorType)
             {
-                case Operator.Like:
+                case Operator.Contains:
                     operatorWithValue = string.Format(sqlScriptLike, escapedValue);
                     break;
-                case Operator.Equal:
+                case Operator.Equals:
                     operatorWithValue = string.Format(sqlScriptEqual, escapedValue);
                     break;
             }
@@ -1194,7 +1194,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             if (type != default(Objects))
             {
                 sqlScript = (sqlScript + " and objType = @objType");
-                dataProvider.AddParameter("@objType", EDataType.Integer, 4, Convert.ToInt32(type));
+                dataProvider.AddParameter("@objType", EDataType.Int, 4, Convert.ToInt32(type));
             }
             DataSet dataSet = new DataSet();
             CatalogObject catalogObject = null;
@@ -1226,7 +1226,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 sqlScript = "SELECT guidObject, guidObjectParent, objName, objType, deployOnParent, modifiedDate, modifiedByUser, mtdVersion FROM BABIZAGICATALOG WHERE objName = @objName and objType = @objType";
             }
             dataProvider.AddParameter("@objName", EDataType.Text, name.Length, name);
-            dataProvider.AddParameter("@objType", EDataType.Integer, 4, type);
+            dataProvider.AddParameter("@objType", EDataType.Int, 4, type);
             var dataSet = new DataSet();
             CatalogObject catalogObject = null;
             try
@@ -1263,7 +1263,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                         : string.Format(sqlScript, "and guidObjectParent IS NULL");
 
             dataProvider.AddParameter("@objName", EDataType.Text, name.Length, name);
-            dataProvider.AddParameter("@objType", EDataType.Integer, 4, type);
+            dataProvider.AddParameter("@objType", EDataType.Int, 4, type);
             if (parentId.HasValue)
             {
                 dataProvider.AddParameter("@guidObjectParent", EDataType.Guid, 0, parentId);

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.MD.Persistence;
 
 
@@ -26,8 +26,8 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 // not listed here has no binding.
                 return new Dictionary<CatalogPersisterType, TypeBinding<ICatalogPersister>>
                         {
-                            { CatalogPersisterType.Catalog, Bind.To<CatalogPersister>() },
-                            { CatalogPersisterType.Override, Bind.To<OverridePersister>() }
+                            { CatalogPersisterType.Catalog, To<CatalogPersister>() },
+                            { CatalogPersisterType.Override, To<OverridePersister>() }
                         };
             }
         }

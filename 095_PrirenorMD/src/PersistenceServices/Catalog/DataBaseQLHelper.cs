@@ -17,7 +17,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
     /// Loads tags, tag names and references for catalog objects that a query has already fetched,
     /// using one new data provider per database call.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Hierarchical)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class DataBaseQLHelper : IDataBaseQLHelper
     {
         private IFileRepository _repository;

@@ -295,8 +295,8 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 // Outside an upgrade, a single query reads the catalog view when it is supported,
                 // or else the combined catalog and override source.
                 var persisterType = Prirenor.Catalog.PrirenorCatalogApplicationType.IsBasCatalogViewSupported
-                    ? CatalogPersisterType.Catalog_CatalogAPIView
-                    : CatalogPersisterType.Catalog_Override;
+                    ? CatalogPersisterType.ViewBasCatalog
+                    : CatalogPersisterType.ViewCatalog;
 
                 IQueryBuilder queryBuilder2 = _queryBuilderFactory.GetInstance(persisterType);
                 result = ExecuteSelect(select, queryBuilder2, loadIndexes);
@@ -517,7 +517,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 
             // SQL Server returns objects, references and tags as three tables of one result set;
             // other providers run three separate statements in that order.
-            if (dataProvider.ProviderType == EProviderType.MSSQL)
+            if (dataProvider.ProviderType == EProviderType.MSSqlClient)
             {
                 string sql = queryBuilder.BuildSelectIndexesSql(select, dataProvider, _repository);
 

@@ -731,7 +731,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 			var references = new List<Reference>();
 
 			var catalogReferences = DeserializeFromXml<CatalogReferences>(GetReferencesFilePath(type, id));
-			foreach (CatalogReference catalogReference in catalogReferences.References)
+			foreach (FileCatalog.CatalogReference catalogReference in catalogReferences.References)
 				references.Add( new Reference { Pointer = new Guid(catalogReference.Pointer), Target = new Guid(catalogReference.Target), Referrer = id });
 
 			return references;
@@ -789,7 +789,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 		{
 			var catalogReferences = new CatalogReferences(catalogObject.Id.ToString());
 			foreach (Reference reference in catalogObject.References)
-				catalogReferences.References.Add( new CatalogReference { Pointer = reference.Pointer.ToString(), Target = reference.Target.ToString() } );
+				catalogReferences.References.Add( new FileCatalog.CatalogReference { Pointer = reference.Pointer.ToString(), Target = reference.Target.ToString() } );
 
 			SerializeToXml( catalogReferences, Path.Combine(objectFolder, ReferenceFileName));
 		}

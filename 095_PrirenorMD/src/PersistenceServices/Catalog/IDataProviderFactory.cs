@@ -1,4 +1,4 @@
-using Vision.DA;
+using Prirenor.DA;
 
 namespace Prirenor.MD.PersistenceServices.Catalog
 {

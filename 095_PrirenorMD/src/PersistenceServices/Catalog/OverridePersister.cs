@@ -113,7 +113,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                     // Remove object
                     string deleteQuery = "DELETE FROM BAOVERRIDE WHERE guidObject = @guidObject";
 
-                    dataProvider.AddParameter("@guidObject", EDataType.String, 0, guid);
+                    dataProvider.AddParameter("@guidObject", EDataType.VarChar, 0, guid);
 
                     dataProvider.RunQueryScalar(deleteQuery);
                     dataProvider.ClearParameters();
@@ -343,7 +343,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 // A null parentId is passed as a parameter value here instead of switching to IS
                 // NULL. An equality test against NULL matches no rows in SQL, so root objects are
                 // not returned by this method.
-                dataProvider.AddParameter("@guidObjectParent", EDataType.String, 0, parentId);
+                dataProvider.AddParameter("@guidObjectParent", EDataType.VarChar, 0, parentId);
                 dataProvider.AddParameter("@objType", EDataType.Int, 0, Convert.ToInt32(objects));
 
                 var catalogObjectList = new List<CatalogObject>();
@@ -379,7 +379,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 // IS NULL query with no parent parameter.
                 if (parentId.HasValue)
                 {
-                    dataProvider.AddParameter("@guidObjectParent", EDataType.String, 0, parentId);
+                    dataProvider.AddParameter("@guidObjectParent", EDataType.VarChar, 0, parentId);
                 }
                 else
                 {
@@ -488,7 +488,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             {
                 string query = "SELECT COUNT(guidObject) FROM BAOVERRIDE WHERE guidObject = @guidObject and objType = @objType";
 
-                dataProvider.AddParameter("@guidObject", EDataType.String, 0, id);
+                dataProvider.AddParameter("@guidObject", EDataType.VarChar, 0, id);
                 dataProvider.AddParameter("@objType", EDataType.Int, sizeof(int), Convert.ToInt32(type));
 
                 // COUNT returns the number of matching rows, and Convert.ToBoolean turns any
@@ -503,7 +503,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             {
                 string query = "SELECT COUNT(guidObject) FROM BAOVERRIDE WHERE guidObject = @guidObject";
 
-                dataProvider.AddParameter("@guidObject", EDataType.String, 0, id);
+                dataProvider.AddParameter("@guidObject", EDataType.VarChar, 0, id);
 
                 return Convert.ToBoolean(dataProvider.RunQueryScalar(query));
             }
@@ -517,7 +517,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 
                 // The name is passed as is, so a null name throws here on name.Length before any
                 // query runs.
-                dataProvider.AddParameter("@objName", EDataType.Memo, name.Length, name);
+                dataProvider.AddParameter("@objName", EDataType.NText, name.Length, name);
                 dataProvider.AddParameter("@objType", EDataType.Int, sizeof(int), Convert.ToInt32(type));
 
                 return Convert.ToBoolean(dataProvider.RunQueryScalar(query));
@@ -537,12 +537,12 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                     query = "SELECT COUNT(guidObject) FROM BAOVERRIDE WHERE objName = @objName AND objType = @objType AND guidObjectParent IS NULL";
                 }
 
-                dataProvider.AddParameter("@objName", EDataType.Memo, name.Length, name);
+                dataProvider.AddParameter("@objName", EDataType.NText, name.Length, name);
                 dataProvider.AddParameter("@objType", EDataType.Int, sizeof(int), Convert.ToInt32(type));
 
                 if (parentId.HasValue)
                 {
-                    dataProvider.AddParameter("@guidObjectParent", EDataType.String, 0, parentId);
+                    dataProvider.AddParameter("@guidObjectParent", EDataType.VarChar, 0, parentId);
                 }
 
                 return Convert.ToBoolean(dataProvider.RunQueryScalar(query));
@@ -558,7 +558,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 
                 if (parentId.HasValue)
                 {
-                    dataProvider.AddParameter("@guidObjectParent", EDataType.String, 0, parentId);
+                    dataProvider.AddParameter("@guidObjectParent", EDataType.VarChar, 0, parentId);
                 }
                 else
                 {
@@ -610,13 +610,38 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             }
         }
 
+        public bool ExistsTargetReferencesFirstLevel(Guid guid)
+        {
+            using (IDataProvider dataProvider = GetDataProvider())
+            {
+                string query = "SELECT COUNT(guidPointer) FROM BAOVERRIDEREFERENCE WHERE guidObjectTarget = @guidObjectTarget";
+
+                dataProvider.AddParameter("@guidObjectTarget", EDataType.Guid, 0, guid);
+
+                return Convert.ToBoolean(dataProvider.RunQueryScalar(query));
+            }
+        }
+
+        public DataSet GetCatalogData()
+        {
+            using (IDataProvider dataProvider = GetDataProvider())
+            {
+                DataSet dataset = new DataSet();
+
+                dataProvider.RunQuery("SELECT * FROM BAMETADATASTATE", "BAMETADATASTATE", false, dataset);
+                dataProvider.RunQuery("SELECT * FROM BAMETADATAVERSION", "BAMETADATAVERSION", false, dataset);
+
+                return dataset;
+            }
+        }
+
         public string LoadContent(Guid id)
         {
             using (IDataProvider dataProvider = GetDataProvider())
             {
                 var query = "SELECT objContent FROM BACATALOGOVERRIDE WHERE guidObject = @guidObject";
 
-                dataProvider.AddParameter("@guidObject", EDataType.String, 0, id);
+                dataProvider.AddParameter("@guidObject", EDataType.VarChar, 0, id);
 
                 // ToString is called directly on the scalar, so a missing row makes
                 // RunQueryScalar's result decide the outcome. The method returns the stored
@@ -695,7 +720,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             {
                 string query = "SELECT guidPointer, guidObjectRef, guidObjectTarget FROM BAOVERRIDEREFERENCE WHERE guidObjectRef = @guidObjectRef";
 
-                dataProvider.AddParameter("@guidObjectRef", EDataType.String, 0, guid);
+                dataProvider.AddParameter("@guidObjectRef", EDataType.VarChar, 0, guid);
 
                 var referenceList = new List<Reference>();
 
@@ -797,23 +822,23 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                         numberOperator = "=";
                         break;
 
-                    case Operator.HasMoreThan:
+                    case Operator.GreaterThan:
                         numberOperator = ">";
                         break;
 
-                    case Operator.HasLessThan:
+                    case Operator.LessThan:
                         numberOperator = "<";
                         break;
 
-                    case Operator.HasMoreThanOrEqualTo:
+                    case Operator.GreaterThanOrEqualTo:
                         numberOperator = ">=";
                         break;
 
-                    case Operator.HasLessThanOrEqualTo:
+                    case Operator.LessThanOrEqualTo:
                         numberOperator = "<=";
                         break;
 
-                    case Operator.IsDistinctThan:
+                    case Operator.NotEqualTo:
                         numberOperator = "<>";
                         break;
                 }
@@ -887,7 +912,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 // provider decides what happens to it.
                 dataProvider.BeginTransaction();
 
-                dataProvider.AddParameter("@guidObject", EDataType.String, 0, id);
+                dataProvider.AddParameter("@guidObject", EDataType.VarChar, 0, id);
 
                 return Convert.ToBoolean(dataProvider.RunQueryScalar("select count(*) from BAOVERRIDE where guidObject = @guidObject"));
             }
@@ -911,16 +936,16 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 dataProvider.AddParameter("@objContent", EDataType.Image, bytes.Length, bytes);
             }
 
-            dataProvider.AddParameter("@guidObject", EDataType.String, 0, catalogObject.Id);
+            dataProvider.AddParameter("@guidObject", EDataType.VarChar, 0, catalogObject.Id);
             // A missing parent is sent as DBNull so the column stores NULL, which the IS NULL root
             // queries then match.
-            dataProvider.AddParameter("@guidObjectParent", EDataType.String, 0, catalogObject.ParentId.HasValue ? (object)catalogObject.ParentId : DBNull.Value);
-            dataProvider.AddParameter("@objName", EDataType.Memo, 256, catalogObject.Name);
+            dataProvider.AddParameter("@guidObjectParent", EDataType.VarChar, 0, catalogObject.ParentId.HasValue ? (object)catalogObject.ParentId : DBNull.Value);
+            dataProvider.AddParameter("@objName", EDataType.NText, 256, catalogObject.Name);
             dataProvider.AddParameter("@objType", EDataType.Int, sizeof(int), catalogObject.Type);
-            dataProvider.AddParameter("@deployOnParent", EDataType.Bool, 0, catalogObject.DeployOnParent);
+            dataProvider.AddParameter("@deployOnParent", EDataType.Boolean, 0, catalogObject.DeployOnParent);
             // The modifying user is the Windows account of the running process, not a value taken
             // from the object.
-            dataProvider.AddParameter("@modifiedByUser", EDataType.Memo, 100, Environment.UserName);
+            dataProvider.AddParameter("@modifiedByUser", EDataType.NText, 100, Environment.UserName);
             dataProvider.AddParameter("@mtdVersion", EDataType.Int, sizeof(int), catalogObject.Version);
         }
 
@@ -945,8 +970,8 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 
             foreach (IndexValue indexValue in indexes)
             {
-                dataProvider.AddParameter("@tagType", EDataType.String, 0, indexValue.TagType);
-                dataProvider.AddParameter("@taggedObject", EDataType.String, 0, indexValue.ObjectId);
+                dataProvider.AddParameter("@tagType", EDataType.VarChar, 0, indexValue.TagType);
+                dataProvider.AddParameter("@taggedObject", EDataType.VarChar, 0, indexValue.ObjectId);
 
                 // The declared parameter size is at least 1, so an empty value still gets a valid
                 // size. A null Value throws on Length.
@@ -1036,9 +1061,9 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 
             foreach (Reference reference in references)
             {
-                dataProvider.AddParameter("@guidPointer", EDataType.String, 0, reference.Pointer);
-                dataProvider.AddParameter("@guidObjectRef", EDataType.String, 0, reference.Referrer);
-                dataProvider.AddParameter("@guidObjectTarget", EDataType.String, 0, reference.Target);
+                dataProvider.AddParameter("@guidPointer", EDataType.VarChar, 0, reference.Pointer);
+                dataProvider.AddParameter("@guidObjectRef", EDataType.VarChar, 0, reference.Referrer);
+                dataProvider.AddParameter("@guidObjectTarget", EDataType.VarChar, 0, reference.Target);
 
                 dataProvider.RunQueryScalar(insertReferenceQuery);
                 dataProvider.ClearParameters();
@@ -1049,7 +1074,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
         {
             string deleteReferencesQuery = "DELETE FROM BAOVERRIDEREFERENCE WHERE guidObjectRef = @guidObjectRef";
 
-            dataProvider.AddParameter("@guidObjectRef", EDataType.String, 0, guid);
+            dataProvider.AddParameter("@guidObjectRef", EDataType.VarChar, 0, guid);
 
             dataProvider.RunQueryScalar(deleteReferencesQuery);
             dataProvider.ClearParameters();
@@ -1059,7 +1084,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
         {
             string deleteIndexesQuery = String.Format(@"DELETE FROM BAOVERRIDETAGVALUE WHERE taggedObject = @taggedObject");
 
-            dataProvider.AddParameter("@taggedObject", EDataType.String, 0, guid);
+            dataProvider.AddParameter("@taggedObject", EDataType.VarChar, 0, guid);
 
             dataProvider.RunQueryScalar(deleteIndexesQuery);
             dataProvider.ClearParameters();
@@ -1074,8 +1099,8 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 
         private CatalogObject LoadCatalogObject(Guid guid, bool loadContent)
         {
-            // Objects.Invalid means no type filter is added to the query.
-            return LoadCatalogObject(guid, loadContent, Objects.Invalid);
+            // Objects.All means no type filter is added to the query.
+            return LoadCatalogObject(guid, loadContent, Objects.All);
         }
 
         private CatalogObject LoadCatalogObject(Guid guid, bool loadContent, Objects type)
@@ -1098,9 +1123,9 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                             + "FROM BAOVERRIDE WHERE guidObject = @guidObject";
                 }
 
-                dataProvider.AddParameter("@guidObject", EDataType.String, 0, guid);
+                dataProvider.AddParameter("@guidObject", EDataType.VarChar, 0, guid);
 
-                if (type != Objects.Invalid)
+                if (type != Objects.All)
                 {
                     query += " and objType = @objType";
                     dataProvider.AddParameter("@objType", EDataType.Int, sizeof(int), Convert.ToInt32(type));
@@ -1138,7 +1163,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
             {
                 string indexValueQuery = "SELECT tagType, taggedObject, value FROM BAOVERRIDETAGVALUE WHERE taggedObject = @taggedObject";
 
-                dataProvider.AddParameter("@taggedObject", EDataType.String, 0, guid);
+                dataProvider.AddParameter("@taggedObject", EDataType.VarChar, 0, guid);
 
                 var indexValueList = new List<IndexValue>();
 
@@ -1174,7 +1199,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                             + "FROM BAOVERRIDE WHERE objName = @objName and objType = @objType";
                 }
 
-                dataProvider.AddParameter("@objName", EDataType.Memo, name.Length, name);
+                dataProvider.AddParameter("@objName", EDataType.NText, name.Length, name);
                 dataProvider.AddParameter("@objType", EDataType.Int, sizeof(int), type);
 
                 using (var dataSet = new DataSet())
@@ -1212,12 +1237,12 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 // test against NULL never matches.
                 query = parentId.HasValue ? string.Format(query, "and guidObjectParent = @guidObjectParent") : string.Format(query, "and guidObjectParent IS NULL");
 
-                dataProvider.AddParameter("@objName", EDataType.Memo, name.Length, name);
+                dataProvider.AddParameter("@objName", EDataType.NText, name.Length, name);
                 dataProvider.AddParameter("@objType", EDataType.Int, sizeof(int), type);
 
                 if (parentId.HasValue)
                 {
-                    dataProvider.AddParameter("@guidObjectParent", EDataType.String, 0, parentId);
+                    dataProvider.AddParameter("@guidObjectParent", EDataType.VarChar, 0, parentId);
                 }
 
                 using (var dataSet = new DataSet())

@@ -1,9 +1,6 @@
-using Prirenor.Catalog.Remote.Managers;
 using Prirenor.Injection.Attributes;
 using Prirenor.MD.Deployment;
 using Prirenor.MD.Persistence;
-using Prirenor.MD.Catalog.FeatureManagers;
-using Prirenor.MD.Persistence.Catalog;
 
 namespace Prirenor.MD.PersistenceServices.Catalog
 {
@@ -11,7 +8,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
     /// A single instance is shared per hierarchical lifetime scope, so every consumer in that scope
     /// sees the same IsUpgrading flag.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Hierarchical)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class ResolvePersistence : IResolvePersistence
     {
         /// <summary>

@@ -3,8 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Vision.DA;
-using Vision.Defs;
+using Prirenor.DA;
+using Prirenor.DA.Defs;
 
 namespace Prirenor.MD.PersistenceServices.Catalog.Localization
 {
@@ -40,8 +40,8 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
 
                     // The existence checks run before any transaction is begun, so the counts and
                     // the later write are not isolated from concurrent writers.
-                    dataProvider.AddParameter("@idObject", EDataType.LargeInt, 0, localization.ObjectId);
-                    dataProvider.AddParameter("@uri", EDataType.String, localization.URI.Length, localization.URI);
+                    dataProvider.AddParameter("@idObject", EDataType.BigInt, 0, localization.ObjectId);
+                    dataProvider.AddParameter("@uri", EDataType.VarChar, localization.URI.Length, localization.URI);
 
                     bool exists = Convert.ToInt32(dataProvider.RunQueryScalar(query)) > 0;
 
@@ -49,8 +49,8 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
                     // provider replacing or tolerating same-named parameters after a scalar query.
                     query = "SELECT COUNT(*) FROM BALOCALIZATIONOVERRIDE where idObject = @idObject AND uri = @uri";
 
-                    dataProvider.AddParameter("@idObject", EDataType.LargeInt, 0, localization.ObjectId);
-                    dataProvider.AddParameter("@uri", EDataType.String, localization.URI.Length, localization.URI);
+                    dataProvider.AddParameter("@idObject", EDataType.BigInt, 0, localization.ObjectId);
+                    dataProvider.AddParameter("@uri", EDataType.VarChar, localization.URI.Length, localization.URI);
 
                     bool existsOverride = Convert.ToInt32(dataProvider.RunQueryScalar(query)) > 0;
 
@@ -65,8 +65,8 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
                         query = @"UPDATE BALOCALIZATION SET objContent = @objContent WHERE idObject = @idObject AND uri = @uri";
                     }
 
-                    dataProvider.AddParameter("@idObject", EDataType.LargeInt, 0, localization.ObjectId);
-                    dataProvider.AddParameter("@uri", EDataType.String, localization.URI.Length, localization.URI);
+                    dataProvider.AddParameter("@idObject", EDataType.BigInt, 0, localization.ObjectId);
+                    dataProvider.AddParameter("@uri", EDataType.VarChar, localization.URI.Length, localization.URI);
                     // Blank or whitespace-only content is rejected here, after the existence
                     // checks but before any write, so nothing is changed.
                     if (string.IsNullOrWhiteSpace(localization.Content))
@@ -106,8 +106,8 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
                     // an earlier override stays in place.
                     if (!string.IsNullOrWhiteSpace(localization.OverrideContent))
                     {
-                        dataProvider.AddParameter("@idObject", EDataType.LargeInt, 0, localization.ObjectId);
-                        dataProvider.AddParameter("@uri", EDataType.String, localization.URI.Length, localization.URI);
+                        dataProvider.AddParameter("@idObject", EDataType.BigInt, 0, localization.ObjectId);
+                        dataProvider.AddParameter("@uri", EDataType.VarChar, localization.URI.Length, localization.URI);
                         if (string.IsNullOrWhiteSpace(localization.OverrideContent))
                         {
                             throw new Exception("Invalid content overridelocalization exception");
@@ -163,8 +163,8 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
                 try
                 {
                     string query = "UPDATE BALOCALIZATION SET objContent = @objContent WHERE idObject = @idObject AND uri = @uri";
-                    dataProvider.AddParameter("@idObject", EDataType.LargeInt, 0, localization.ObjectId);
-                    dataProvider.AddParameter("@uri", EDataType.String, localization.URI.Length, localization.URI);
+                    dataProvider.AddParameter("@idObject", EDataType.BigInt, 0, localization.ObjectId);
+                    dataProvider.AddParameter("@uri", EDataType.VarChar, localization.URI.Length, localization.URI);
                     if (string.IsNullOrWhiteSpace(localization.Content))
                     {
                         throw new Exception("Invalid content localization exception");
@@ -188,8 +188,8 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
 
                     if (!string.IsNullOrWhiteSpace(localization.OverrideContent))
                     {
-                        dataProvider.AddParameter("@idObject", EDataType.LargeInt, 0, localization.ObjectId);
-                        dataProvider.AddParameter("@uri", EDataType.String, localization.URI.Length, localization.URI);
+                        dataProvider.AddParameter("@idObject", EDataType.BigInt, 0, localization.ObjectId);
+                        dataProvider.AddParameter("@uri", EDataType.VarChar, localization.URI.Length, localization.URI);
                         size = 1;
                         if (localization.OverrideContent.Length > 0)
                         {
@@ -244,10 +244,10 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
             try
             {
                 const string queryGet = "select BL.idObject, BL.uri, BL.objContent, objOverride from BALOCALIZATION BL LEFT join BALOCALIZATIONOVERRIDE LO ON  BL.idObject = LO.idObject  and BL.uri = LO.uri WHERE BL.idObject = @idObject and BL.uri = @uri";
-                dataProvider.AddParameter("@idObject", EDataType.LargeInt, 0, idObject);
+                dataProvider.AddParameter("@idObject", EDataType.BigInt, 0, idObject);
                 // The URI parameter is declared with size 500, so longer values may be truncated
                 // or rejected by the provider.
-                dataProvider.AddParameter("@uri", EDataType.String, 500, uri);
+                dataProvider.AddParameter("@uri", EDataType.VarChar, 500, uri);
                 DataTable result = dataProvider.RunQuery(queryGet, "BALOCALIZATION", false, resultSet).Tables["BALOCALIZATION"];
                 if (result != null && result.Rows.Count > 0)
                 {
@@ -280,7 +280,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
 
             try
             {
-                dataProvider.AddParameter("@idObject", EDataType.LargeInt, 0, idObject);
+                dataProvider.AddParameter("@idObject", EDataType.BigInt, 0, idObject);
                 DataTable result = dataProvider.RunQuery("select BL.idObject, BL.uri, BL.objContent, objOverride from BALOCALIZATION BL LEFT join BALOCALIZATIONOVERRIDE LO ON  BL.idObject = LO.idObject  and BL.uri = LO.uri WHERE BL.idObject = @idObject", "BALOCALIZATION", false, resultSet).Tables["BALOCALIZATION"];
 
                 if (result != null && result.Rows.Count > 0)
@@ -318,16 +318,16 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
             using (IDataProvider dataProvider = dataProviderAux)
             {
                 string query = "DELETE FROM BALOCALIZATION WHERE idObject = @idObject and uri = @uri";
-                dataProvider.AddParameter("@idObject", EDataType.LargeInt, 0, idObject);
-                dataProvider.AddParameter("@uri", EDataType.String, 500, uri);
+                dataProvider.AddParameter("@idObject", EDataType.BigInt, 0, idObject);
+                dataProvider.AddParameter("@uri", EDataType.VarChar, 500, uri);
                 dataProvider.ExecuteQuery(query);
 
                 // Cleared so the second delete binds a fresh pair of parameters.
                 dataProvider.ClearParameters();
 
                 query = "DELETE FROM BALOCALIZATIONOVERRIDE WHERE idObject = @idObject and uri = @uri";
-                dataProvider.AddParameter("@idObject", EDataType.LargeInt, 0, idObject);
-                dataProvider.AddParameter("@uri", EDataType.String, 500, uri);
+                dataProvider.AddParameter("@idObject", EDataType.BigInt, 0, idObject);
+                dataProvider.AddParameter("@uri", EDataType.VarChar, 500, uri);
                 dataProvider.ExecuteQuery(query);
             }
         }
@@ -347,13 +347,13 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
             using (IDataProvider dataProvider = dataProviderAux)
             {
                 string query = "DELETE FROM BALOCALIZATION WHERE idObject = @idObject";
-                dataProvider.AddParameter("@idObject", EDataType.LargeInt, 0, idObject);
+                dataProvider.AddParameter("@idObject", EDataType.BigInt, 0, idObject);
                 dataProvider.ExecuteQuery(query);
 
                 dataProvider.ClearParameters();
 
                 query = "DELETE FROM BALOCALIZATIONOVERRIDE WHERE idObject = @idObject";
-                dataProvider.AddParameter("@idObject", EDataType.LargeInt, 0, idObject);
+                dataProvider.AddParameter("@idObject", EDataType.BigInt, 0, idObject);
                 dataProvider.ExecuteQuery(query);
             }
         }

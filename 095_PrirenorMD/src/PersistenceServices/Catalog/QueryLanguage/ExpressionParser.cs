@@ -112,27 +112,27 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
             // "<".
             if (expression.Contains("<="))
             {
-                return ExpressionOperator.LessOrEqual;
+                return ExpressionOperator.LessOrEqualThan;
             }
             else if (expression.Contains(">="))
             {
-                return ExpressionOperator.MoreOrEqual;
+                return ExpressionOperator.GreatherOrEqualThan;
             }
             else if (expression.Contains("<>"))
             {
-                return ExpressionOperator.NotEqual;
+                return ExpressionOperator.NotEquals;
             }
             else if (expression.Contains("="))
             {
-                return ExpressionOperator.Equal;
+                return ExpressionOperator.Equals;
             }
             else if (expression.Contains("<"))
             {
-                return ExpressionOperator.Less;
+                return ExpressionOperator.LessThan;
             }
             else if (expression.Contains(">"))
             {
-                return ExpressionOperator.More;
+                return ExpressionOperator.GreaterThan;
             }
             else if (expression.ToUpper().Contains(" IN "))
             {
@@ -157,6 +157,15 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
 
         private ExpressionNode ParseExpression(string expression, Dictionary<string, string> subExpressions)
         {
+            // A whole quoted constant is a value, even when it holds " OR " or " AND ".
+            if (this.IsStringConstant(expression))
+            {
+                return new ExpressionNode
+                    {
+                        Operator = ExpressionOperator.None,
+                        Value = expression
+                    };
+            }
             ExpressionNode expressionAndOr = this.ParseExpressionAndOr(expression, subExpressions);
             if (expressionAndOr != null)
             {
@@ -169,14 +178,6 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                 return this.ParseExpression(subExpressions[expression], subExpressions);
             }
 
-            if (this.IsStringConstant(expression))
-            {
-                return new ExpressionNode
-                    {
-                        Operator = ExpressionOperator.None,
-                        Value = expression
-                    };
-            }
             else
             {
                 return ParseExpressionComparisonOperators(expression, subExpressions);

@@ -10,7 +10,6 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
     using Prirenor.Catalog.Entities;
     using Prirenor.MD.Catalog.QueryLanguage;
     using Prirenor.MD.Deployment;
-    using Prirenor.MD.Logging;
     using Prirenor.MD.Persistence;
     using Prirenor.MD.PersistenceServices.Properties;
     using Prirenor.MD.PersistenceServices.Util;
@@ -271,7 +270,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
 
             try
             {
-                if (((metadataState) & (MetadataState.PublishedDirty)) == (MetadataState.PublishedDirty) || ((metadataState) & (MetadataState.Published)) == (MetadataState.Published))
+                if (((metadataState) & (MetadataState.IsInDeploy)) == (MetadataState.IsInDeploy) || ((metadataState) & (MetadataState.ExistsInProd)) == (MetadataState.ExistsInProd))
                 {
                     result = true;
                 }

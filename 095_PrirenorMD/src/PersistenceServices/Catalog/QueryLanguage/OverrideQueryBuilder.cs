@@ -4,7 +4,6 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
     using Prirenor.Catalog.Interfaces;
     using Prirenor.MD.Catalog.QueryLanguage;
     using Prirenor.MD.Deployment;
-    using Prirenor.MD.Logging;
     using Prirenor.MD.Persistence;
     using Prirenor.MD.PersistenceServices.Util;
 

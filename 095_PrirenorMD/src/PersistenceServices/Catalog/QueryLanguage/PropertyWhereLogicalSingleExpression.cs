@@ -6,7 +6,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
     /// <summary>
     /// Default implementation for IPropertyWhereLogicalSingleExpression
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerAppDomain)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
     public class PropertyWhereLogicalSingleExpression : IPropertyWhereLogicalSingleExpression
     {
         public enum LogicalOperator

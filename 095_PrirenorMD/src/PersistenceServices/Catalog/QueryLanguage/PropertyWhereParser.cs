@@ -24,7 +24,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                 // In and Like are not handled numerically and return false.
                 switch (expressionOperator)
                 {
-                    case ExpressionOperator.Equal:
+                    case ExpressionOperator.Equals:
                         {
                             if (Convert.ToDouble(indexValue.Value) == Convert.ToDouble(expressionValue))
                             {
@@ -35,7 +35,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                                 return false;
                             }
                         }
-                    case ExpressionOperator.NotEqual:
+                    case ExpressionOperator.NotEquals:
                         {
                             if (Convert.ToDouble(indexValue.Value) != Convert.ToDouble(expressionValue))
                             {
@@ -46,7 +46,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                                 return false;
                             }
                         }
-                    case ExpressionOperator.Less:
+                    case ExpressionOperator.LessThan:
                         {
                             if (Convert.ToDouble(indexValue.Value) < Convert.ToDouble(expressionValue))
                             {
@@ -57,7 +57,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                                 return false;
                             }
                         }
-                    case ExpressionOperator.More:
+                    case ExpressionOperator.GreaterThan:
                         {
                             if (Convert.ToDouble(indexValue.Value) > Convert.ToDouble(expressionValue))
                             {
@@ -68,7 +68,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                                 return false;
                             }
                         }
-                    case ExpressionOperator.LessOrEqual:
+                    case ExpressionOperator.LessOrEqualThan:
                         {
                             if (Convert.ToDouble(indexValue.Value) <= Convert.ToDouble(expressionValue))
                             {
@@ -79,7 +79,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                                 return false;
                             }
                         }
-                    case ExpressionOperator.MoreOrEqual:
+                    case ExpressionOperator.GreatherOrEqualThan:
                         {
                             if (Convert.ToDouble(indexValue.Value) >= Convert.ToDouble(expressionValue))
                             {
@@ -102,7 +102,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                 // string matches; other operators always yield false.
                 switch (expressionOperator)
                 {
-                    case ExpressionOperator.Equal:
+                    case ExpressionOperator.Equals:
                         {
                             if (indexValue.Value.Equals(expressionValue))
                             {
@@ -110,7 +110,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                             }
                             break;
                         }
-                    case ExpressionOperator.NotEqual:
+                    case ExpressionOperator.NotEquals:
                         {
                             if (!indexValue.Value.Equals(expressionValue))
                             {

@@ -10,7 +10,6 @@ using Prirenor.Catalog.Interfaces;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.MD.Catalog.QueryLanguage;
-using Prirenor.MD.Entities;
 using Prirenor.MD.PersistenceServices.Properties;
 using Prirenor.MD.PersistenceServices.Util;
 using DataTable = System.Data.DataTable;
@@ -535,11 +534,11 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
             bool cond = false;
 
             // Object type
-            if (selItem.Type != Objects.None && (int)selItem.Type != -1)
+            if (selItem.Type != Objects.NONE && (int)selItem.Type != -1)
             {
                 string paramName = _queryUtil.GetParamName(ref numParams);
                 itemWhere.Append("objType = ").Append(paramName);
-                dataProvider.AddParameter(paramName, EDataType.Int32, 0, (int)selItem.Type);
+                dataProvider.AddParameter(paramName, EDataType.Int, 0, (int)selItem.Type);
                 cond = true;
             }
 
@@ -670,16 +669,16 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
             bool cond = false;
 
             // Object type
-            if (selectItem.Type == Objects.None)
+            if (selectItem.Type == Objects.NONE)
             {
-                // A reference must name a type or use -1 for any type. Objects.None is rejected.
+                // A reference must name a type or use -1 for any type. Objects.NONE is rejected.
                 throw new ArithmeticException("Invalid object type.");
             }
             else if ((int)selectItem.Type != -1)
             {
                 string paramName = _queryUtil.GetParamName(ref numParams);
                 itemWhere.Append(" objType = ").Append(paramName);
-                dataProvider.AddParameter(paramName, EDataType.Int32, 0, (int)selectItem.Type);
+                dataProvider.AddParameter(paramName, EDataType.Int, 0, (int)selectItem.Type);
                 cond = true;
             }
 
@@ -862,7 +861,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
             IDataProvider dataProvider, ref int numParams, IFileRepository repository)
         {
             // Decide into which handler we can send the procesing
-            if (expNode.Operator == ExpressionOperator.AND || expNode.Operator == ExpressionOperator.OR)
+            if (expNode.Operator == ExpressionOperator.And || expNode.Operator == ExpressionOperator.Or)
             {
                 // Left node
                 AddWhereTags(objType, itemWhere, expNode.LeftNode, dataProvider, ref numParams, repository);
@@ -870,7 +869,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                 // Right node
                 AddWhereTags(objType, itemWhere, expNode.RightNode, dataProvider, ref numParams, repository);
             }
-            else if (expNode.Operator == ExpressionOperator.CI)
+            else if (expNode.Operator == ExpressionOperator.Like)
             {
                 AddWhereTagsContains(objType, itemWhere, expNode, dataProvider, ref numParams, repository);
             }
@@ -1002,7 +1001,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                 {
                     double paramValue = 0;
                     Double.TryParse(_queryUtil.GetTrimmedValueWithoutSingleQuotes(compareValue), out paramValue);
-                    dataProvider.AddParameter(paramName, EDataType.Double, 0, paramValue);
+                    dataProvider.AddParameter(paramName, EDataType.Float, 0, paramValue);
                 }
                 else if (tagDataType == typeof(bool))
                 {
@@ -1083,7 +1082,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                 {
                     double paramValue = 0;
                     Double.TryParse(_queryUtil.GetTrimmedValueWithoutSingleQuotes(compareValue), out paramValue);
-                    dataProvider2.AddParameter(paramName, EDataType.Double, 0, paramValue);
+                    dataProvider2.AddParameter(paramName, EDataType.Float, 0, paramValue);
                 }
                 else if (tagDataType == typeof(bool))
                 {
@@ -1182,7 +1181,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                 {
                     double paramValue = 0;
                     Double.TryParse(_queryUtil.GetTrimmedValueWithoutSingleQuotes(values[i]), out paramValue);
-                    dataProvider.AddParameter(paramName, EDataType.Double, 0, paramValue);
+                    dataProvider.AddParameter(paramName, EDataType.Float, 0, paramValue);
                 }
                 else if (tagDataType == typeof(bool))
                 {

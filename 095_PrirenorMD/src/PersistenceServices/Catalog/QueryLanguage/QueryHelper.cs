@@ -10,7 +10,7 @@ using System.Collections.Generic;
 
 namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
 {
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class QueryHelper : IQueryHelper
     {
         #region Variables
@@ -36,9 +36,9 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
 
         public bool EvalWhere(CatalogObject catalogObject, SelectItem item, Guid? parentGuid, IFileRepository repository)
         {
-            // Void and WebQuery items match any object type; every other item type must equal the
+            // All-type items match any object type; every other item type must equal the
             // object's type exactly.
-            if (item.Type != Objects.Void && item.Type != Objects.WebQuery && catalogObject.Type != item.Type)
+            if (item.Type != Objects.All && catalogObject.Type != item.Type)
             {
                 return false;
             }
@@ -168,7 +168,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                 // so And nodes combine with the same rule as Or.
                 return EvalWhereTags(catalogObject, expNode.LeftNode, repository) | EvalWhereTags(catalogObject, expNode.RightNode, repository);
             }
-            else if (expNode.Operator != ExpressionOperator.Null)
+            else if (expNode.Operator != ExpressionOperator.None)
             {
                 string compareValue = null;
                 // GetTagId decides which side names the tag and returns the other side through

@@ -12,7 +12,7 @@ using System.Collections.Generic;
 
 namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
 {
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class QueryUtil : IQueryUtil
     {
         #region Variables
@@ -38,20 +38,20 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                     return "AND";
                 case ExpressionOperator.Or:
                     return "OR";
-                case ExpressionOperator.Equal:
+                case ExpressionOperator.Equals:
                     return "=";
-                case ExpressionOperator.NotEqual:
+                case ExpressionOperator.NotEquals:
                     return "<>";
                 // Greater maps to "<" and Less to ">", and likewise the EqualGreater and EqualLess
                 // pairs; callers building SQL from this get the operand sides reversed relative to
                 // the operator name.
-                case ExpressionOperator.Greater:
+                case ExpressionOperator.GreaterThan:
                     return "<";
-                case ExpressionOperator.Less:
+                case ExpressionOperator.LessThan:
                     return ">";
-                case ExpressionOperator.EqualGreater:
+                case ExpressionOperator.GreatherOrEqualThan:
                     return "<=";
-                case ExpressionOperator.EqualLess:
+                case ExpressionOperator.LessOrEqualThan:
                     return ">=";
                 case ExpressionOperator.In:
                     return "IN";

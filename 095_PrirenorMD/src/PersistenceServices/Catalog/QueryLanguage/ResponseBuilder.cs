@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
 {
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class ResponseBuilder : IResponseBuilder
     {
         #region Variables

@@ -539,12 +539,12 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                         paramNameContentResolved));
 
                 // Add content as a parameter
-                ScriptParameters.Add(new QLParameter(paramName, EDataType.Blob, p_objConent.Length, p_objConent));
+                ScriptParameters.Add(new QLParameter(paramName, EDataType.Image, p_objConent.Length, p_objConent));
 
                 // Add content resolved as a parameter if needed
                 if (p_objContentResolved != null)
                 {
-                    ScriptParameters.Add(new QLParameter(paramNameContentResolved, EDataType.Blob, p_objContentResolved.Length, p_objContentResolved));
+                    ScriptParameters.Add(new QLParameter(paramNameContentResolved, EDataType.Image, p_objContentResolved.Length, p_objContentResolved));
                 }
             }
 
@@ -800,7 +800,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                     script.Append("objContent = ").Append(contentParam);
 
                     // Add content as a parameter
-                    ScriptParameters.Add(new QLParameter(contentParam, EDataType.Blob, contentBytes.Length, contentBytes));
+                    ScriptParameters.Add(new QLParameter(contentParam, EDataType.Image, contentBytes.Length, contentBytes));
 
                     if (contentResolvedBytes != null)
                     {
@@ -809,7 +809,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                         script.Append("objContentResolved = ").Append(contentResolvedParam);
 
                         // Add content resolved as a parameter if needed
-                        ScriptParameters.Add(new QLParameter(contentResolvedParam, EDataType.Blob, contentResolvedBytes.Length, contentResolvedBytes));
+                        ScriptParameters.Add(new QLParameter(contentResolvedParam, EDataType.Image, contentResolvedBytes.Length, contentResolvedBytes));
                     }
                 }
 

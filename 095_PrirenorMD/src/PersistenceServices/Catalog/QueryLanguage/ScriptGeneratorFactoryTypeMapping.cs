@@ -5,7 +5,6 @@ using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
 using Prirenor.MD.Catalog.QueryLanguage;
-using Prirenor.MD.Logging;
 using Prirenor.MD.Persistence;
 
 namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage

@@ -1,5 +1,7 @@
 namespace Prirenor.MD.PersistenceServices.Catalog.Serialization
 {
+    using XpathContext = Prirenor.MD.Persistence.XpathContext;
+    using XPathContext = Prirenor.MD.Persistence.XPathContext;
     using System.IO;
     using System.Xml;
 
@@ -43,7 +45,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Serialization
             foreach (var tag in this.Tags)
             {
                 //// Validates tag type
-                if (tag.Type == TagType.Xpath)
+                if (tag.Type == TagType.XPath)
                 {
                     // Only tags of type Xpath are used, and tag.Source is itself an XPath
                     // evaluated against the document with its declared namespaces.
@@ -89,7 +91,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Serialization
             foreach (var tag in this.Tags)
             {
                 //// Validates tag type
-                if (tag.Type == TagType.Xpath)
+                if (tag.Type == TagType.XPath)
                 {
                     // Each matched node becomes plain text holding the stored form of the XPath,
                     // and any pointers it produces are added to obj.References.

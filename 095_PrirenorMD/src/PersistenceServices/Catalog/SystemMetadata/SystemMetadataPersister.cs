@@ -21,7 +21,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.SystemMetadata
     /// provider is reused for every call on this instance, so all statements share the transaction
     /// opened by BeginTransaction.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Hierarchical)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class SystemMetadataPersister : ISystemMetadataPersister
     {
         private readonly IDataProviderFactory _dataProviderFactory;
@@ -192,22 +192,22 @@ namespace Prirenor.MD.PersistenceServices.Catalog.SystemMetadata
             var ido = GetGuidDplyConfig();
             // A new random Guid is used only when the deployment config has no id.
             return ido != null
-                ? ConvertType.To<Guid>(ido + ARBITRARY_CHAR)
+                ? (Guid)ConvertType.To<Guid>(ido + ARBITRARY_CHAR)
                 : Guid.NewGuid();
         }
 
         private void CreateWorkSpaceObject(Guid idCatalog)
         {
             // The workspace is its own root object.
-            DataProvider.AddParameter("@guidObject", EDataType.UniqueIdentifier, 15, idCatalog);
+            DataProvider.AddParameter("@guidObject", EDataType.Guid, 15, idCatalog);
             DataProvider.AddParameter("@objName", EDataType.Text, 50, "Workspace_" + idCatalog.ToString());
-            DataProvider.AddParameter("@objType", EDataType.Integer, 5, (int)Objects.Workspace);
+            DataProvider.AddParameter("@objType", EDataType.Int, 5, (int)Objects.Workspace);
             DataProvider.AddParameter("@objTypeName", EDataType.Text, 50, Objects.Workspace);
             DataProvider.AddParameter("@deployOnParent", EDataType.Boolean, 5, false);
             DataProvider.AddParameter("@modifiedDate", EDataType.DateTime, 10, DateTime.Now);
             DataProvider.AddParameter("@modifiedByUser", EDataType.Text, 20, "SystemMetadata");
-            DataProvider.AddParameter("@mtdVersion", EDataType.Integer, 0, 0);
-            DataProvider.AddParameter("@rootObject", EDataType.UniqueIdentifier, 15, idCatalog);
+            DataProvider.AddParameter("@mtdVersion", EDataType.Int, 0, 0);
+            DataProvider.AddParameter("@rootObject", EDataType.Guid, 15, idCatalog);
             // "{}" is stored as UTF-16: big-endian on Oracle, matching how the Oracle converter
             // encodes content, and little-endian otherwise. Either way it is 4 bytes, passed as
             // the parameter size.

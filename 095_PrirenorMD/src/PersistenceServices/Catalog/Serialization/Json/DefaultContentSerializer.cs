@@ -153,7 +153,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Serialization.Json
             if (propInfo != null)
             {
                 Dictionary<string, string> customProperties = new Dictionary<string, string>();
-                foreach (IndexValue indexValue in obj.Tags)
+                foreach (Prirenor.Catalog.Entities.IndexValue indexValue in obj.Tags)
                 {
                     // Only tags whose type id matches an Index tag in the schema are copied, and a
                     // repeated IndexName makes Dictionary.Add throw.

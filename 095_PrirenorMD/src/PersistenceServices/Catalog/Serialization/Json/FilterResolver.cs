@@ -1,5 +1,7 @@
 namespace Prirenor.MD.PersistenceServices.Catalog.Serialization.Json
 {
+    using XpathContext = Prirenor.MD.Persistence.XpathContext;
+    using XPathContext = Prirenor.MD.Persistence.XPathContext;
     using Prirenor.Catalog;
     using Prirenor.Catalog.Entities;
     using Prirenor.MD.Catalog;

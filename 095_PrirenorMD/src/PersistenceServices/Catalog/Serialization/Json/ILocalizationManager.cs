@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using Prirenor.Catalog;
 using Prirenor.Catalog.Entities;
 using Prirenor.DA;
-using Prirenor.MD.PersistenceServices.Catalog.SQL;
 using Prirenor.MD.Persistence;
 using Prirenor.MD.Catalog;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Prirenor.Catalog.FileRepository;
 
 namespace Prirenor.MD.PersistenceServices.Catalog.Serialization.Json
 {

@@ -14,6 +14,7 @@ using Prirenor.MD.Persistence;
 
 namespace Prirenor.MD.PersistenceServices.Catalog.Serialization.Json
 {
+    using IParser = Prirenor.Catalog.Serialization.Interfaces.IParser;
     /// <summary>
     /// Runs every parser over a catalog object's JSON content. Parsers always run in the order
     /// returned by GetParsers.
@@ -110,7 +111,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Serialization.Json
 
             foreach (var tag in schema.Tags)
             {
-                if (tag.Type == TagType.Custom)
+                if (tag.Type == TagType.Property)
                 {
                     propertiesDefinition.Add(tag);
                 }

@@ -18,7 +18,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Serialization.Json
     /// Finds "baref", "baxpath" and "filter"-style resolver nodes anywhere in the JSON and
     /// delegates each to its resolver.
     /// </summary>
-    internal class ReferenceParser : IParser
+    internal class ReferenceParser : Prirenor.Catalog.Serialization.Interfaces.IParser
     {
         private SortedList<string, IPointerResolver> _referenceResolver;
         private IGlobalXPathParser _xpathParser;

@@ -8,6 +8,8 @@ using Newtonsoft.Json.Linq;
 
 namespace Prirenor.MD.PersistenceServices.Catalog.Serialization.Json
 {
+    using XpathContext = Prirenor.MD.Persistence.XpathContext;
+    using XPathContext = Prirenor.MD.Persistence.XPathContext;
     /// <summary>
     /// Resolves a "baxpath" node: its XPath text and optional context and scope GUIDs are swapped
     /// for pointer ids on save and back on load.

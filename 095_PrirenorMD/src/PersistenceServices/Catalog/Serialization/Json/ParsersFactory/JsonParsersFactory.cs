@@ -4,7 +4,7 @@ using Prirenor.Catalog.Serialization.Interfaces;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace Prirenor.MD.PersistenceServices.Catalog.Serialization.Json.ParsersFactory
 {
@@ -16,7 +16,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Serialization.Json.ParsersFact
     using Prirenor.Injection;
     using Prirenor.Injection.Attributes;
     using Prirenor.Injection.Factories;
-    using Prirenor.Injection.Factories.Bind;
+    using static Prirenor.Injection.Factories.Bind;
 
     /// <summary>
     ///     Parser factory implementation

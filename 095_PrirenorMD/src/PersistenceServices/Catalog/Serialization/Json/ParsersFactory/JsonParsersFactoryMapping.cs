@@ -7,6 +7,7 @@ using Prirenor.Injection.Attributes;
 
 namespace Prirenor.MD.PersistenceServices.Catalog.Serialization.Json.ParsersFactory
 {
+    using IParser = Prirenor.Catalog.Serialization.Interfaces.IParser;
     /// <summary>
     /// Json de-serialize factory mapping
     /// </summary>
@@ -25,7 +26,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Serialization.Json.ParsersFact
             //internal classes
             dictionary.Add<ReferenceParser>(JsonParserType.Reference, Bind.To<ReferenceParser>());
             dictionary.Add<IndexParser>(JsonParserType.Index, Bind.To<IndexParser>());
-            dictionary.Add<MultiLanguageParser>(JsonParserType.MultilanguageParser, Bind.To<MultiLanguageParser>());
+            dictionary.Add<MultiLanguageParser>(JsonParserType.MultiLanguage, Bind.To<MultiLanguageParser>());
 
             return dictionary;
         }
