@@ -26,13 +26,13 @@ namespace PrireNor.PM.Resources
                 // either spelling maps to the same resource. A new value needs both labels.
                 case "##OTHER":
                 case "OTHER":
-                    return Resources.General.EnumerationStrings.Implementation_Other;
+                    return General.EnumerationStrings.Implementation_Other;
                 case "##UNSPECIFIED":
                 case "UNSPECIFIED":
-                    return Resources.General.EnumerationStrings.Implementation_Unspecified;
+                    return General.EnumerationStrings.Implementation_Unspecified;
                 case "##WEBSERVICE":
                 case "WEBSERVICE":
-                    return Resources.General.EnumerationStrings.Implementation_WebService;
+                    return General.EnumerationStrings.Implementation_WebService;
             }
             // Unrecognized text is returned exactly as passed in, with its original casing and any
             // "##" prefix kept, not the upper-cased form.
@@ -53,11 +53,11 @@ namespace PrireNor.PM.Resources
             switch (type)
             {
                 case PrireNor.PM.BusinessEntities.BPMN20.ConditionType.Default:
-                    return( Resources.General.EnumerationStrings.ConditionType_Default);
+                    return( General.EnumerationStrings.ConditionType_Default);
                 case PrireNor.PM.BusinessEntities.BPMN20.ConditionType.Expression:
-                    return (Resources.General.EnumerationStrings.ConditionType_Expression);
+                    return (General.EnumerationStrings.ConditionType_Expression);
                 case PrireNor.PM.BusinessEntities.BPMN20.ConditionType.None:
-                    return (Resources.General.EnumerationStrings.ConditionType_None);
+                    return (General.EnumerationStrings.ConditionType_None);
             }
             return type.ToString();
         }
@@ -74,9 +74,9 @@ namespace PrireNor.PM.Resources
             switch(testTime)
             {
                 case PrireNor.PM.BusinessEntities.BPMN20.TestTime.After:
-                    return (Resources.General.EnumerationStrings.TestTime_After);
+                    return (General.EnumerationStrings.TestTime_After);
                 case PrireNor.PM.BusinessEntities.BPMN20.TestTime.Before:
-                    return (Resources.General.EnumerationStrings.TestTime_Before);
+                    return (General.EnumerationStrings.TestTime_Before);
             }
             return testTime.ToString();
         }
@@ -93,13 +93,13 @@ namespace PrireNor.PM.Resources
             switch(condition)
             {
                 case PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition.None:
-                    return Resources.General.EnumerationStrings.MIFlowCondition_None;
+                    return General.EnumerationStrings.MIFlowCondition_None;
                 case PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition.One:
-                    return Resources.General.EnumerationStrings.MIFlowCondition_One;
+                    return General.EnumerationStrings.MIFlowCondition_One;
                 case PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition.All:
-                    return Resources.General.EnumerationStrings.MIFlowCondition_All;
+                    return General.EnumerationStrings.MIFlowCondition_All;
                 case PrireNor.PM.BusinessEntities.BPMN20.MultiInstanceFlowCondition.Complex:
-                    return Resources.General.EnumerationStrings.MIFlowCondition_Complex;
+                    return General.EnumerationStrings.MIFlowCondition_Complex;
             }
             return condition.ToString();
         }
@@ -116,9 +116,9 @@ namespace PrireNor.PM.Resources
             switch(ordering)
             {
                 case  PrireNor.PM.BusinessEntities.BPMN20.MI_Ordering.Parallel:
-                    return Resources.General.EnumerationStrings.MIOrdering_Parallel;
+                    return General.EnumerationStrings.MIOrdering_Parallel;
                 case PrireNor.PM.BusinessEntities.BPMN20.MI_Ordering.Sequential:
-                    return Resources.General.EnumerationStrings.AdHocOrdering_Sequential;
+                    return General.EnumerationStrings.AdHocOrdering_Sequential;
             }
             return ordering.ToString();
         }
@@ -133,9 +133,9 @@ namespace PrireNor.PM.Resources
             switch(ordering)
             {
                 case PrireNor.PM.BusinessEntities.BPMN20.AdHocOrdering.Parallel:
-                    return Resources.General.EnumerationStrings.AdHocOrdering_Parallel;
+                    return General.EnumerationStrings.AdHocOrdering_Parallel;
                 case PrireNor.PM.BusinessEntities.BPMN20.AdHocOrdering.Sequential:
-                    return Resources.General.EnumerationStrings.AdHocOrdering_Sequential;
+                    return General.EnumerationStrings.AdHocOrdering_Sequential;
             }
             return ordering.ToString();
         }

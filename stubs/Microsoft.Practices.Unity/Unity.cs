@@ -1,6 +1,7 @@
 // Stand-in for Unity 2's container (Microsoft.Practices.Unity): type and instance registrations
 // with lifetime managers, child containers, extensions adding strategies and policies, and
-// constructor/method injection. Only what PrireNor.Commons calls.
+// constructor/method injection, Unity 1.2's InjectedMembers/InjectionConstructor. Only what PrireNor.Commons and
+// PrireNor.PM.Persistence call.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -95,6 +96,34 @@ namespace Microsoft.Practices.Unity
         public static object Resolve(this IUnityContainer container, Type t) { return container.Resolve(t, null); }
         public static T Resolve<T>(this IUnityContainer container) { return (T)container.Resolve(typeof(T), null); }
         public static object BuildUp(this IUnityContainer container, Type t, object existing) { return container.BuildUp(t, existing, null); }
+
+        // Unity 1.2: the extension's configuration interface, adding the extension when the container lacks it.
+        public static TConfigurator Configure<TConfigurator>(this IUnityContainer container) where TConfigurator : UnityContainerExtension, new()
+        {
+            var found = ((UnityContainer)container).FindExtension<TConfigurator>();
+            if (found != null) return found;
+            var extension = new TConfigurator();
+            container.AddExtension(extension);
+            return extension;
+        }
+    }
+
+    // Unity 1.2's constructor injection configuration: the values to hand to the constructor of a type.
+    public class InjectionConstructor
+    {
+        public InjectionConstructor(params object[] parameterValues) { ParameterValues = parameterValues ?? new object[0]; }
+        public object[] ParameterValues { get; private set; }
+    }
+
+    public class InjectedMembers : UnityContainerExtension
+    {
+        protected override void Initialize() { }
+
+        public InjectedMembers ConfigureInjectionFor<TTypeToInject>(InjectionConstructor injectionConstructor)
+        {
+            ((UnityContainer)Container).InjectedConstructors[typeof(TTypeToInject)] = injectionConstructor;
+            return this;
+        }
     }
 
     public class ExtensionContext
@@ -128,6 +157,17 @@ namespace Microsoft.Practices.Unity
         private readonly Dictionary<NamedTypeBuildKey, Registration> _registrations = new Dictionary<NamedTypeBuildKey, Registration>();
         private readonly List<UnityContainerExtension> _extensions = new List<UnityContainerExtension>();
         private readonly List<LifetimeManager> _lifetimes = new List<LifetimeManager>();
+        internal readonly Dictionary<Type, InjectionConstructor> InjectedConstructors = new Dictionary<Type, InjectionConstructor>();
+
+        internal T FindExtension<T>() where T : UnityContainerExtension { return _extensions.OfType<T>().FirstOrDefault(); }
+
+        private InjectionConstructor FindInjectedConstructor(Type type)
+        {
+            InjectionConstructor found;
+            for (var c = this; c != null; c = c._parent)
+                if (c.InjectedConstructors.TryGetValue(type, out found)) return found;
+            return null;
+        }
         internal readonly StagedStrategyChain<UnityBuildStage> StrategiesInternal;
         internal readonly PolicyList PoliciesInternal;
 
@@ -235,6 +275,15 @@ namespace Microsoft.Practices.Unity
             Type type = context.BuildKey.Type;
             if (type.IsInterface || type.IsAbstract || type.IsGenericTypeDefinition)
                 throw new InvalidOperationException(string.Format("The type {0} cannot be constructed. You must configure the container to supply this value.", type));
+            InjectionConstructor injected = FindInjectedConstructor(type);
+            if (injected != null)
+            {
+                object[] values = injected.ParameterValues;
+                ConstructorInfo match = type.GetConstructors().FirstOrDefault(c => c.GetParameters().Length == values.Length &&
+                    c.GetParameters().Select((p, i) => values[i] == null ? !p.ParameterType.IsValueType : p.ParameterType.IsInstanceOfType(values[i])).All(ok => ok));
+                if (match == null) throw new InvalidOperationException(string.Format("The type {0} has no constructor taking the configured values.", type));
+                return match.Invoke(values);
+            }
             SelectedConstructor ctor = PoliciesInternal.Get<IConstructorSelectorPolicy>().SelectConstructor(context);
             if (ctor == null) throw new InvalidOperationException(string.Format("The type {0} has no constructor that can be used.", type));
             object[] args = ctor.GetParameterResolvers().Select(r => r.Resolve(context)).ToArray();

@@ -16,6 +16,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN
 		/// <summary>
 		/// Association.
 		/// </summary>
-		Association
+		Association,
+		None,
 	}
 }

@@ -233,6 +233,16 @@ namespace PrireNor.PM.BusinessEntities.BPMN
         /// <summary>
         /// BPMN Custom Artifact.
         /// </summary>
-        CustomArtifact
+        CustomArtifact,
+        EndEvent,
+        FormattedTextAnnotation,
+        Gateway,
+        Image,
+        IntermediateEvent,
+        Link,
+        None,
+        Process,
+        Swimlane,
+        TextAnnotation,
     }
 }

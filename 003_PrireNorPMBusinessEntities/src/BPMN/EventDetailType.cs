@@ -48,6 +48,21 @@ namespace PrireNor.PM.BusinessEntities.BPMN
 		/// <summary>
 		/// Multiple.
 		/// </summary>
-		Multiple
+		Multiple,
+		CancelEvent,
+		CompensateEvent,
+		Compensation,
+		Condition,
+		ConditionalEvent,
+		ErrorEvent,
+		LinkEvent,
+		MessageEvent,
+		MultipleEvent,
+		MultipleEventBased,
+		NoneEvent,
+		Rule,
+		SignalEvent,
+		TerminateEvent,
+		TimerEvent,
 	}
 }

@@ -16,6 +16,9 @@ namespace PrireNor.PM.BusinessEntities.BPMN
 		/// <summary>
 		/// Intermediate event.
 		/// </summary>
-		Intermediate
+		Intermediate,
+		EndEvent,
+		IntermediateEvent,
+		StartEvent,
 	}
 }

@@ -12,6 +12,8 @@ namespace PrireNor.PM.BusinessEntities.BPMN
 		/// <summary>
 		/// Event based.
 		/// </summary>
-		Event
+		Event,
+		DataBased,
+		EventBased,
 	}
 }

@@ -20,6 +20,11 @@ namespace PrireNor.PM.BusinessEntities.BPMN
 		/// <summary>
 		/// Parallel gateway.
 		/// </summary>
-		Parallel
+		Parallel,
+		ComplexGateway,
+		Data,
+		ExclusiveGateway,
+		InclusiveGateway,
+		ParallelGateway,
 	}
 }

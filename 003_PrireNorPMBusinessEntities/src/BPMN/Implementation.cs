@@ -16,6 +16,10 @@ namespace PrireNor.PM.BusinessEntities.BPMN
 		/// <summary>
 		/// Unspecified implementation.
 		/// </summary>
-		Unspecified
+		Unspecified,
+		Call,
+		None,
+		Task,
+		Web,
 	}
 }

@@ -20,6 +20,11 @@ namespace PrireNor.PM.BusinessEntities.BPMN
         /// <summary>
         /// Allows to specify a custom conditional expression.
         /// </summary>
-        Complex
+        Complex,
+        ALL,
+        COMPLEX,
+        NONE,
+        ONE,
+        Some,
     }
 }

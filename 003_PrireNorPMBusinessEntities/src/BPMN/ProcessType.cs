@@ -20,6 +20,8 @@ namespace PrireNor.PM.BusinessEntities.BPMN
         /// <summary>
         /// The root process always has this value
         /// </summary>
-        Collaboration
+        Collaboration,
+        Nonexecutable,
+        Public,
     }
 }

@@ -36,6 +36,15 @@ namespace PrireNor.PM.BusinessEntities.BPMN
 		/// <summary>
 		/// Completed.
 		/// </summary>
-		Completed
+		Completed,
+		Closed,
+		Open,
+		Pending,
+		Return,
+		Skipped,
+		Suspend,
+		Suspended,
+		Terminated,
+		Undefinied,
 	}
 }

@@ -16,6 +16,10 @@ namespace PrireNor.PM.BusinessEntities.BPMN
 		/// <summary>
 		/// Reference (Call Activity) Sub-Process
 		/// </summary>
-        Reference
+        Reference,
+        Abstract,
+        EmbeddedSubProcess,
+        Transaction,
+        ReusableSubProcess,
     }
 }

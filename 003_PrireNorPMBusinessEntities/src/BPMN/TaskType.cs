@@ -40,6 +40,14 @@ namespace PrireNor.PM.BusinessEntities.BPMN
         /// <summary>
         /// None Task.
         /// </summary>
-        None
+        None,
+        CallActivity,
+        PhysicalTask,
+        ReceiveTask,
+        ReferenceTask,
+        ScriptTask,
+        SendTask,
+        ServiceTask,
+        UserTask,
     }
 }

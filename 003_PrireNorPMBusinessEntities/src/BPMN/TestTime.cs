@@ -12,6 +12,8 @@ namespace PrireNor.PM.BusinessEntities.BPMN
 		/// <summary>
 		/// Test after.
 		/// </summary>
-		After
+		After,
+		POSTTEST,
+		PRETEST,
 	}
 }

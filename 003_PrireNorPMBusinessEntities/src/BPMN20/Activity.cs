@@ -54,5 +54,52 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
 
         [XmlIgnore]
         public abstract ActivityType ActivityType { get; }
+
+        /// <summary>
+        /// The activity's state (as the XPDL activity status name).
+        /// </summary>
+        [XmlIgnore]
+        public string State { get; set; }
+
+        /// <summary>
+        /// The loop characteristics when they are standard ones.
+        /// </summary>
+        [XmlIgnore]
+        public StandardLoopCharacteristics StandardLoop
+        {
+            get { return this.LoopCharacteristics as StandardLoopCharacteristics; }
+            set { this.LoopCharacteristics = value; }
+        }
+
+        /// <summary>
+        /// The loop characteristics when they are multi-instance ones.
+        /// </summary>
+        [XmlIgnore]
+        public MultiInstanceLoopCharacteristics MultiInstanceLoop
+        {
+            get { return this.LoopCharacteristics as MultiInstanceLoopCharacteristics; }
+            set { this.LoopCharacteristics = value; }
+        }
+
+        /// <summary>
+        /// The kind of loop, read from the loop characteristics; setting another kind replaces them.
+        /// </summary>
+        [XmlIgnore]
+        public LoopType LoopType
+        {
+            get
+            {
+                if (this.LoopCharacteristics is StandardLoopCharacteristics) return LoopType.Standard;
+                if (this.LoopCharacteristics is MultiInstanceLoopCharacteristics) return LoopType.MultiInstance;
+                return LoopType.None;
+            }
+            set
+            {
+                if (value == this.LoopType) return;
+                if (value == LoopType.Standard) this.LoopCharacteristics = new StandardLoopCharacteristics();
+                else if (value == LoopType.MultiInstance) this.LoopCharacteristics = new MultiInstanceLoopCharacteristics();
+                else this.LoopCharacteristics = null;
+            }
+        }
     }
 }

@@ -17,6 +17,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// <summary>
         /// CallActivity.
         /// </summary>
-        CallActivity
+        CallActivity,
+        CallChoreography,
 	}
 }

@@ -103,5 +103,15 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         {
             return this.DisplayName ?? base.ToString();
         }
+
+        /// <summary>
+        /// The element's name (same as DisplayName).
+        /// </summary>
+        [XmlIgnore]
+        public virtual string Name
+        {
+            get { return this.DisplayName; }
+            set { this.DisplayName = value; }
+        }
     }
 }

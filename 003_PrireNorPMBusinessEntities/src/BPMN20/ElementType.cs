@@ -391,6 +391,17 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// <summary>
         /// Other.
         /// </summary>
-        Other
+        Other,
+        BoundaryEvent,
+        Collapsed,
+        CustomArtifactType,
+        DataStorereference,
+        EndEvent,
+        ExpandedSubprocess,
+        FormattedTextAnnotation,
+        Header,
+        IntermediateEvent,
+        LinkIntermediateEvent,
+        StartEvent,
     }
 }

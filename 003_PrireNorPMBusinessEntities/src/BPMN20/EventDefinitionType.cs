@@ -53,6 +53,19 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// <summary>
         /// Multiple.
         /// </summary>
-        Multiple
+        Multiple,
+        Blank,
+        CancelEventDefinition,
+        Compensate,
+        CompensateEventDefinition,
+        Condition,
+        ConditionalEventDefinition,
+        ErrorEventDefinition,
+        EscalationEventDefinition,
+        LinkEventDefinition,
+        MessageEventDefinition,
+        MultipleEventDefinition,
+        SignalEventDefinition,
+        TimerEventDefinition,
     }
 }

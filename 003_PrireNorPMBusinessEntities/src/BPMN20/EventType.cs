@@ -28,6 +28,13 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// <summary>
         /// Implicit.
         /// </summary>
-        Implicit
+        Implicit,
+        BoundaryEvent,
+        EndEvent,
+        Intermediate,
+        IntermediateCatchEvent,
+        IntermediateThrowEvent,
+        StartEvent,
+        Undefined,
     }
 }

@@ -16,6 +16,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// <summary>
         /// Event.
         /// </summary>
-        Event
+        Event,
+        Task,
     }
 }

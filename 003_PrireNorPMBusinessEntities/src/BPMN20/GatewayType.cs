@@ -32,6 +32,12 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// <summary>
         /// Parallel gateway.
         /// </summary>
-        Parallel
+        Parallel,
+        EventBasedExclusiveInstantiate,
+        EventBasedExclusiveNonInstantiate,
+        ExclusiveDataBased,
+        ExclusiveEventBased,
+        ExclusiveMerge,
+        Unspecified,
     }
 }

@@ -26,6 +26,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// <summary>
         /// Indicates that the Process is internal to the Organization.
         /// </summary>
-        Private
+        Private,
+        Abstract,
     }
 }

@@ -12,6 +12,9 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// <summary>
         /// Entity participant type.
         /// </summary>
-        Entity
+        Entity,
+        Organizational,
+        Person,
+        QuantitativeRequired,
     }
 }

@@ -117,5 +117,77 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         {
             get { return ElementType.SubProcess; }
         }
+
+        /// <summary>
+        /// SubWorkflowGuid (BA)
+        /// </summary>
+        [XmlIgnore]
+        public Guid BASubWorkflowGuid { get; set; }
+
+        /// <summary>
+        /// SubProcessType (BA)
+        /// </summary>
+        [XmlIgnore]
+        public int? BASubProcessType { get; set; }
+
+        /// <summary>
+        /// Version (BA)
+        /// </summary>
+        [XmlIgnore]
+        public string BAVersion { get; set; }
+
+        /// <summary>
+        /// XPath (BA)
+        /// </summary>
+        [XmlIgnore]
+        public string BAXPath { get; set; }
+
+        /// <summary>
+        /// GroupByAttribId (BA)
+        /// </summary>
+        [XmlIgnore]
+        public int? BAGroupByAttribId { get; set; }
+
+        /// <summary>
+        /// InMappingType (BA)
+        /// </summary>
+        [XmlIgnore]
+        public int BAInMappingType { get; set; }
+
+        /// <summary>
+        /// OutMappingType (BA)
+        /// </summary>
+        [XmlIgnore]
+        public int BAOutMappingType { get; set; }
+
+        /// <summary>
+        /// ExitMode (BA)
+        /// </summary>
+        [XmlIgnore]
+        public int? BAExitMode { get; set; }
+
+        /// <summary>
+        /// ExitRuleId (BA)
+        /// </summary>
+        [XmlIgnore]
+        public int? BAExitRuleId { get; set; }
+
+        /// <summary>
+        /// Duration (BA)
+        /// </summary>
+        [XmlIgnore]
+        public int? BADuration { get; set; }
+
+        /// <summary>
+        /// Cost (BA)
+        /// </summary>
+        [XmlIgnore]
+        public int BACost { get; set; }
+
+        /// <summary>
+        /// Priority (BA)
+        /// </summary>
+        [XmlIgnore]
+        public int BAPriority { get; set; }
     }
 }

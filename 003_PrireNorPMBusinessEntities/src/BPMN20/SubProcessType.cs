@@ -16,6 +16,10 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// <summary>
         /// Transaction Sub-Process
         /// </summary>
-        Transaction
+        Transaction,
+        AdHocSubProcess,
+        Expanded,
+        None,
+        TransactionSubProcess,
     }
 }

@@ -36,6 +36,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// <summary>
         /// Business rule task.
         /// </summary>
-        BusinessRule
+        BusinessRule,
+        None,
     }
 }

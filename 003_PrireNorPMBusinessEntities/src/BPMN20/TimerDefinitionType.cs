@@ -19,5 +19,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         timeDate,
 
         timeDuration,
+        TimeCycle,
+        TimeDate,
     }
 }

@@ -29,5 +29,59 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         {
             get { return ElementType.UserTask; }
         }
+
+        /// <summary>
+        /// Cost (BA)
+        /// </summary>
+        [XmlIgnore]
+        public int BACost { get; set; }
+
+        /// <summary>
+        /// Priority (BA)
+        /// </summary>
+        [XmlIgnore]
+        public int BAPriority { get; set; }
+
+        /// <summary>
+        /// HelpText (BA)
+        /// </summary>
+        [XmlIgnore]
+        public string BAHelpText { get; set; }
+
+        /// <summary>
+        /// UrlHelp (BA)
+        /// </summary>
+        [XmlIgnore]
+        public string BAUrlHelp { get; set; }
+
+        /// <summary>
+        /// Reassign (BA)
+        /// </summary>
+        [XmlIgnore]
+        public bool BAReassign { get; set; }
+
+        /// <summary>
+        /// Notify (BA)
+        /// </summary>
+        [XmlIgnore]
+        public bool BANotify { get; set; }
+
+        /// <summary>
+        /// Duration (BA)
+        /// </summary>
+        [XmlIgnore]
+        public int? BADuration { get; set; }
+
+        /// <summary>
+        /// IsSingleton (BA)
+        /// </summary>
+        [XmlIgnore]
+        public bool BAIsSingleton { get; set; }
+
+        /// <summary>
+        /// TimerEventDuration (BA)
+        /// </summary>
+        [XmlIgnore]
+        public int? BATimerEventDuration { get; set; }
     }
 }

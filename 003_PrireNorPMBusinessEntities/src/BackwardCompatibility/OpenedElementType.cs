@@ -12,6 +12,7 @@ namespace PrireNor.PM.BusinessEntities.BackwardCompatibility
 		/// <summary>
 		/// Subprocess element.
 		/// </summary>
-		Subprocess
+		Subprocess,
+		SubProcess,
 	}
 }

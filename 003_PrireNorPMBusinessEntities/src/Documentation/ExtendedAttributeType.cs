@@ -52,6 +52,13 @@ namespace PrireNor.PM.BusinessEntities.Documentation
         /// <summary>
         /// Table property.
         /// </summary>
-        Table
+        Table,
+        ExternalFile,
+        File,
+        ImagePath,
+        Imported,
+        ShortText,
+        Simple,
+        UploadFile,
     }
 }

@@ -15,7 +15,8 @@ namespace PrireNor.PM.BusinessEntities.XPDL
     {
         Sequential,
 
-        Parallel
+        Parallel,
+        Prallel,
     }
 
     public enum ActivityStartMode
@@ -40,7 +41,16 @@ namespace PrireNor.PM.BusinessEntities.XPDL
 
         Completing,
 
-        Completed
+        Completed,
+        Closed,
+        Open,
+        Pending,
+        Return,
+        Skipped,
+        Suspend,
+        Suspended,
+        Terminated,
+        Undefinied,
     }
 
     public enum ArtifactType
@@ -49,7 +59,8 @@ namespace PrireNor.PM.BusinessEntities.XPDL
 
         Group,
 
-        Annotation
+        Annotation,
+        TextAnnotation,
     }
 
     public enum AssignmentAssignTime
@@ -105,14 +116,26 @@ namespace PrireNor.PM.BusinessEntities.XPDL
 
         Header,
 
-        Image
+        Image,
+        CUSTOMARTIFACT,
+        CustomArtifact,
+        FORMATTEDTEXTARTIFACT,
+        FormattedTextArtifact,
+        HEADERARTIFACT,
+        HeaderArtifact,
+        IMAGE,
+        ImageArtifact,
     }
 
     public enum BlockActivityView
     {
         COLLAPSED,
 
-        EXPANDED
+        EXPANDED,
+        Embedded,
+        Collapsed,
+        Expanded,
+        HORIZONTAL,
     }
 
     public enum ConditionType
@@ -123,7 +146,10 @@ namespace PrireNor.PM.BusinessEntities.XPDL
 
         EXCEPTION,
 
-        DEFAULTEXCEPTION
+        DEFAULTEXCEPTION,
+        Default,
+        Expression,
+        Otherwise,
     }
 
     public enum ConformanceClassBPMNModelPortabilityConformance
@@ -173,7 +199,10 @@ namespace PrireNor.PM.BusinessEntities.XPDL
 
         Other,
 
-        Unspecified
+        Unspecified,
+        Assignment,
+        Call,
+        Web,
     }
 
     public enum EndEventResult
@@ -225,7 +254,10 @@ namespace PrireNor.PM.BusinessEntities.XPDL
 
         Other,
 
-        Unspecified
+        Unspecified,
+        Assignment,
+        Call,
+        Web,
     }
 
     public enum IntermediateEventTrigger
@@ -250,7 +282,11 @@ namespace PrireNor.PM.BusinessEntities.XPDL
 
         Multiple,
 
-        Rule
+        Rule,
+        Escalation,
+        PARALLELMULTIPLE,
+        Parallel,
+        UndefinedTrigger,
     }
 
     public enum ItemChoiceType
@@ -295,6 +331,9 @@ namespace PrireNor.PM.BusinessEntities.XPDL
         Standard,
 
         MultiInstance,
+        MULTIINSTANCE,
+        NONE,
+        STANDARD,
     }
 
     public enum LoopMultiInstanceMI_FlowCondition
@@ -306,6 +345,11 @@ namespace PrireNor.PM.BusinessEntities.XPDL
         All,
 
         Complex,
+        ALL,
+        COMPLEX,
+        NONE,
+        ONE,
+        Some,
     }
 
     public enum LoopMultiInstanceMI_Ordering
@@ -313,13 +357,19 @@ namespace PrireNor.PM.BusinessEntities.XPDL
         Sequential,
 
         Parallel,
+        PARALLEL,
+        SEQUENTIAL,
     }
 
     public enum LoopStandardTestTime
     {
         Before,
 
-        After
+        After,
+        AFTER,
+        BEFORE,
+        after,
+        before,
     }
 
     public enum ParticipantTypeType
@@ -335,13 +385,17 @@ namespace PrireNor.PM.BusinessEntities.XPDL
         HUMAN,
 
         SYSTEM,
+        ORGANIZATIONALUNIT,
+        Organization,
+        USER,
     }
 
     public enum PoolOrientation
     {
         HORIZONTAL,
 
-        VERTICAL
+        VERTICAL,
+        Horizontal,
     }
 
     /// <summary>
@@ -420,7 +474,9 @@ namespace PrireNor.PM.BusinessEntities.XPDL
     {
         Data,
 
-        Event
+        Event,
+        DataBased,
+        EventBased,
     }
 
     /// <summary>
@@ -443,7 +499,12 @@ namespace PrireNor.PM.BusinessEntities.XPDL
 
         Parallel,
 
-        EventBasedXOR
+        EventBasedXOR,
+        DataBased,
+        Event,
+        EventBased,
+        Exclusive_Data,
+        INCLUSIVE,
     }
 
     public enum RouteXORType
@@ -492,7 +553,10 @@ namespace PrireNor.PM.BusinessEntities.XPDL
 
         Other,
 
-        Unspecified
+        Unspecified,
+        Assignment,
+        Call,
+        Web,
     }
 
     /// <summary>
@@ -515,7 +579,14 @@ namespace PrireNor.PM.BusinessEntities.XPDL
 
         Rule,
 
-        Link
+        Link,
+        Auxiliar,
+        Compensation,
+        Error,
+        Escalation,
+        ParallelMultiple,
+        ResultSignal,
+        UndefinedTrigger,
     }
 
     public enum SubFlowExecution
@@ -538,7 +609,10 @@ namespace PrireNor.PM.BusinessEntities.XPDL
 
         Other,
 
-        Unspecified
+        Unspecified,
+        NOT_SPECIFIED,
+        OTHER,
+        WEB_SERVICE,
     }
 
     public enum TaskSendImplementation
@@ -581,21 +655,26 @@ namespace PrireNor.PM.BusinessEntities.XPDL
     {
         CATCH,
 
-        THROW
+        THROW,
+        Catch,
+        Throw,
     }
 
     public enum TriggerResultMessageCatchThrow
     {
         CATCH,
 
-        THROW
+        THROW,
+        Catch,
+        Throw,
     }
 
     public enum TriggerResultSignalCatchThrow
     {
         CATCH,
 
-        THROW
+        THROW,
+        Throw,
     }
 
     public enum WebServiceOperationPartnerRoleType

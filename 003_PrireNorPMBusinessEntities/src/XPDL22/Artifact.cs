@@ -44,5 +44,20 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlAnyAttribute()]
         public XmlAttribute[] AnyAttr;
+
+        [XmlAttribute("ActivitySetId")]
+        public string ActivitySetId;
+
+        [XmlAttribute("GroupName")]
+        public string GroupName;
+
+        [XmlAttribute("CustomArtifactTypeId")]
+        public string CustomArtifactTypeId;
+
+        [XmlAttribute("PrireNorArtifactType")]
+        public PrireNor.PM.BusinessEntities.XPDL.PrireNorArtifactType PrireNorArtifactType;
+
+        [XmlIgnore()]
+        public bool PrireNorArtifactTypeSpecified;
     }
 }

@@ -40,5 +40,12 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlAnyAttribute()]
         public XmlAttribute[] AnyAttr;
+
+        [XmlElement("Description")]
+        public Description Description;
+
+        [XmlArray("ExtendedAttributes")]
+        [XmlArrayItem("ExtendedAttribute", IsNullable = false)]
+        public List<ExtendedAttribute> ExtendedAttributes;
     }
 }

@@ -34,5 +34,18 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlAnyAttribute()]
         public XmlAttribute[] AnyAttr;
+
+        [XmlElement("Object")]
+        public PrireNor.PM.BusinessEntities.XPDL.Object Object;
+
+        [XmlElement("DataField")]
+        public DataField DataField;
+
+        [XmlElement("NodeGraphicsInfos")]
+        public NodeGraphicsInfos NodeGraphicsInfos;
+
+        [XmlArray("ExtendedAttributes")]
+        [XmlArrayItem("ExtendedAttribute", IsNullable = false)]
+        public List<ExtendedAttribute> ExtendedAttributes;
     }
 }

@@ -31,5 +31,18 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlAnyAttribute()]
         public XmlAttribute[] AnyAttr;
+
+        [XmlElement("Object")]
+        public PrireNor.PM.BusinessEntities.XPDL.Object Object;
+
+        /// <summary>
+        /// Same as Unlimited.
+        /// </summary>
+        [XmlIgnore()]
+        public bool IsUnlimited
+        {
+            get { return this.Unlimited; }
+            set { this.Unlimited = value; }
+        }
     }
 }

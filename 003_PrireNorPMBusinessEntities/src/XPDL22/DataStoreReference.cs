@@ -25,5 +25,15 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlAnyAttribute()]
         public XmlAttribute[] AnyAttr;
+
+        [XmlAttribute("State")]
+        public string State;
+
+        [XmlElement("NodeGraphicsInfos")]
+        public NodeGraphicsInfos NodeGraphicsInfos;
+
+        [XmlArray("ExtendedAttributes")]
+        [XmlArrayItem("ExtendedAttribute", IsNullable = false)]
+        public List<ExtendedAttribute> ExtendedAttributes;
     }
 }

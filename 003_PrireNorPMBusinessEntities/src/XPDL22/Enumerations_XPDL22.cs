@@ -52,6 +52,13 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
         Completing,
         
         Completed,
+        ABORTED,
+        ABORTING,
+        ACTIVE,
+        COMPLETED,
+        COMPLETING,
+        NOT_STATED,
+        READY,
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]
@@ -64,6 +71,7 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
         Group,
         
         Annotation,
+        TextAnnotation,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.0.30319.1")]

@@ -25,5 +25,30 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlAnyAttribute()]
         public XmlAttribute[] AnyAttr;
+
+        /// <summary>
+        /// The event's one element (StartEvent, IntermediateEvent or EndEvent).
+        /// </summary>
+        [XmlIgnore()]
+        public object Item
+        {
+            get { return (object)this.StartEvent ?? (object)this.IntermediateEvent ?? this.EndEvent; }
+            set
+            {
+                this.StartEvent = value as StartEvent;
+                this.IntermediateEvent = value as IntermediateEvent;
+                this.EndEvent = value as EndEvent;
+            }
+        }
+
+        /// <summary>
+        /// The same element as <see cref="Item"/>.
+        /// </summary>
+        [XmlIgnore()]
+        public object Type
+        {
+            get { return this.Item; }
+            set { this.Item = value; }
+        }
     }
 }

@@ -91,5 +91,15 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
         private List<ArtifactInput> _artifactInput;
         private List<PropertyInput> _propertyInput;
         #endregion
+
+        /// <summary>
+        /// The Inputs as an array.
+        /// </summary>
+        [XmlIgnore()]
+        public Input[] Input
+        {
+            get { return this.Inputs.ToArray(); }
+            set { this.Inputs = value == null ? null : new List<Input>(value); }
+        }
     }
 }

@@ -19,5 +19,15 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlAnyAttribute()]
         public XmlAttribute[] AnyAttr;
+
+        /// <summary>
+        /// Same list as InputSet.
+        /// </summary>
+        [XmlIgnore()]
+        public List<InputSet> Items
+        {
+            get { return this.InputSet; }
+            set { this.InputSet = value; }
+        }
     }
 }

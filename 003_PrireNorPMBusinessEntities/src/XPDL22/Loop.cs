@@ -33,5 +33,15 @@ public class Loop {
     /// </summary>
     [System.Xml.Serialization.XmlAnyAttributeAttribute()]
     public System.Xml.XmlAttribute[] AnyAttr;
+
+        /// <summary>
+        /// The loop's LoopStandard or LoopMultiInstance element (same as Implementation).
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore()]
+        public object Item
+        {
+            get { return this.Implementation; }
+            set { this.Implementation = value; }
+        }
 }
 }

@@ -25,5 +25,8 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlAnyAttribute()]
         public XmlAttribute[] AnyAttr;
+
+        [XmlAttribute("LoopCounter")]
+        public string LoopCounter;
     }
 }

@@ -53,6 +53,51 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
         [XmlAttribute("Shape")]
         public string Shape;
 
+        [XmlElement("Formatting")]
+        public Font Formatting;
+
+        [XmlIgnore()]
+        public bool HeightSpecified;
+
+        [XmlIgnore()]
+        public bool WidthSpecified;
+
+        [XmlAttribute("BorderVisible")]
+        public bool BorderVisible;
+
+        [XmlIgnore()]
+        public bool BorderVisibleSpecified;
+
+        [XmlAttribute("Expanded")]
+        public bool Expanded;
+
+        [XmlIgnore()]
+        public bool ExpandedSpecified;
+
+        [XmlAttribute("ExpandedWidth")]
+        public double ExpandedWidth;
+
+        [XmlIgnore()]
+        public bool ExpandedWidthSpecified;
+
+        [XmlAttribute("ExpandedHeight")]
+        public double ExpandedHeight;
+
+        [XmlIgnore()]
+        public bool ExpandedHeightSpecified;
+
+        [XmlAttribute("TextX")]
+        public string TextX;
+
+        [XmlAttribute("TextY")]
+        public string TextY;
+
+        [XmlAttribute("TextWidth")]
+        public string TextWidth;
+
+        [XmlAttribute("TextHeight")]
+        public string TextHeight;
+
         [XmlAnyElement()]
         public XmlElement[] Any;
 

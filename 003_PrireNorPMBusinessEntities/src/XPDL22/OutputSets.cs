@@ -19,5 +19,15 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlAnyAttribute()]
         public XmlAttribute[] AnyAttr;
+
+        /// <summary>
+        /// Same list as OutputSet.
+        /// </summary>
+        [XmlIgnore()]
+        public List<OutputSet> Items
+        {
+            get { return this.OutputSet; }
+            set { this.OutputSet = value; }
+        }
     }
 }

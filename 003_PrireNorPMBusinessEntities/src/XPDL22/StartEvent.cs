@@ -25,5 +25,15 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlAnyAttribute()]
         public XmlAttribute[] AnyAttr;
+
+        /// <summary>
+        /// Same as IsInterrupting.
+        /// </summary>
+        [XmlIgnore()]
+        public bool Interrupting
+        {
+            get { return this.IsInterrupting; }
+            set { this.IsInterrupting = value; }
+        }
     }
 }

@@ -40,5 +40,9 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlAnyAttribute()]
         public XmlAttribute[] AnyAttr;
+
+        [XmlArray("ExtendedAttributes")]
+        [XmlArrayItem("ExtendedAttribute", IsNullable = false)]
+        public ExtendedAttribute[] ExtendedAttributes;
     }
 }

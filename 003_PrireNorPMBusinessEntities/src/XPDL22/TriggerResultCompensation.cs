@@ -22,5 +22,8 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlAnyAttribute()]
         public XmlAttribute[] AnyAttr;
+
+        [XmlAttribute("WaitForCompletion")]
+        public bool WaitForCompletion;
     }
 }

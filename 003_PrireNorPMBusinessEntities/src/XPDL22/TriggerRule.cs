@@ -23,5 +23,8 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlAnyAttribute]
         public System.Xml.XmlAttribute[] AnyAttr;
+
+        [XmlAttribute]
+        public string RuleBody;
     }
 }

@@ -30,6 +30,7 @@ using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
 using Transitions = PrireNor.PM.BusinessEntities.XPDL22.Transitions;
 using TriggerConditional = PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
 using TriggerResultCompensation = PrireNor.PM.BusinessEntities.XPDL22.TriggerResultCompensation;
+using Condition = PrireNor.PM.BusinessEntities.XPDL22.Condition;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

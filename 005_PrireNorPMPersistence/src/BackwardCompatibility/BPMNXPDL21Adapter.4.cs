@@ -30,6 +30,8 @@ using Output = PrireNor.PM.BusinessEntities.XPDL22.Output;
 using OutputSets = PrireNor.PM.BusinessEntities.XPDL22.OutputSets;
 using TaskReceive = PrireNor.PM.BusinessEntities.XPDL22.TaskReceive;
 using TaskSend = PrireNor.PM.BusinessEntities.XPDL22.TaskSend;
+using StartEvent = PrireNor.PM.BusinessEntities.BPMN.StartEvent;
+using IntermediateEvent = PrireNor.PM.BusinessEntities.BPMN.IntermediateEvent;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

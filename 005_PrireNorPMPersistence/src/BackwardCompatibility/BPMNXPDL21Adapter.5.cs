@@ -20,6 +20,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
     using TaskReceive = PrireNor.PM.BusinessEntities.XPDL22.TaskReceive;
     using TaskSend = PrireNor.PM.BusinessEntities.XPDL22.TaskSend;
     using TaskUser = PrireNor.PM.BusinessEntities.XPDL22.TaskUser;
+    using ArtifactType = PrireNor.PM.BusinessEntities.XPDL.ArtifactType;
 
     #endregion Using Statements
 

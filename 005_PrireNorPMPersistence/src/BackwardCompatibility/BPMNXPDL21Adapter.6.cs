@@ -6,6 +6,7 @@ using PrireNor.PM.BusinessEntities.BPMN;
 using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
 using TriggerConditional = PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
 using TriggerRule = PrireNor.PM.BusinessEntities.XPDL22.TriggerRule;
+using Condition = PrireNor.PM.BusinessEntities.BPMN.Condition;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

@@ -17,6 +17,8 @@ using Loop = PrireNor.PM.BusinessEntities.XPDL22.Loop;
 using LoopMultiInstance = PrireNor.PM.BusinessEntities.XPDL22.LoopMultiInstance;
 using LoopStandard = PrireNor.PM.BusinessEntities.XPDL22.LoopStandard;
 using NodeGraphicsInfo = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo;
+using ArtifactType = PrireNor.PM.BusinessEntities.XPDL.ArtifactType;
+using Implementation = PrireNor.PM.BusinessEntities.XPDL.Implementation;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

@@ -18,6 +18,8 @@ using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
 using TaskReceive = PrireNor.PM.BusinessEntities.XPDL22.TaskReceive;
 using TaskSend = PrireNor.PM.BusinessEntities.XPDL22.TaskSend;
 using Transition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
+using ProcessType = PrireNor.PM.BusinessEntities.XPDL.ProcessType;
+using Milestone = PrireNor.PM.BusinessEntities.XPDL.Milestone;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

@@ -10,6 +10,7 @@ using PrireNor.PM.BusinessEntities.XPDL;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.Actions;
 using PrireNor.PM.BusinessEntities.Common;
+using PrireNor.Commons;
 using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using System.Xml.Serialization;
@@ -26,6 +27,9 @@ using CustomProps = PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomPro
 using OldActions = PrireNor.PM.BusinessEntities.BackwardCompatibility.Actions;
 using Participant = PrireNor.PM.BusinessEntities.BPMN.Participant;
 using Participants = PrireNor.PM.BusinessEntities.XPDL22.Participants;
+using Modification = PrireNor.PM.BusinessEntities.Common.Modification;
+using Pool = PrireNor.PM.BusinessEntities.BPMN.Pool;
+using OpenedElementType = PrireNor.PM.BusinessEntities.BackwardCompatibility.OpenedElementType;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

@@ -6,6 +6,7 @@ using PrireNor.PM.BusinessEntities.BackwardCompatibility;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;
+using PrireNor.Commons;
 using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessEntities.User;
@@ -25,6 +26,10 @@ using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping;
 using ElementType = PrireNor.PM.BusinessEntities.BPMN20.ElementType;
 using Category = PrireNor.PM.BusinessEntities.User.Category;
 using LockInfo = PrireNor.PM.BusinessEntities.BPMN20.LockInfo;
+using Modification = PrireNor.PM.BusinessEntities.Common.Modification;
+using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
+using SubProcess = PrireNor.PM.BusinessEntities.BPMN20.SubProcess;
+using ImageArtifact = PrireNor.PM.BusinessEntities.BPMN20.ImageArtifact;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

@@ -51,6 +51,7 @@ namespace PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties
 		/// <summary>
 		/// Table.
 		/// </summary>
-		Table
+		Table,
+		FilePath,
 	}
 }

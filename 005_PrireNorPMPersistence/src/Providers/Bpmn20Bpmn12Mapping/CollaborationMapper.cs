@@ -7,6 +7,8 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping
     using PrireNor.PM.BusinessEntities.BPMN20;
     using PrireNor.PM.Resources.General;
     using PrireNor.PM.BusinessEntities.Common;
+    using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
+    using Process = PrireNor.PM.BusinessEntities.BPMN20.Process;
 
     /// <summary>
     /// Converts a diagram between the 2.0 collaboration model and the 1.2 business process diagram,

@@ -11,6 +11,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping
     using PrireNor.PM.BusinessEntities.BPMN;
     using PrireNor.PM.BusinessEntities.BPMN20;
     using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
+    using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
 
     /// <summary>
     /// Picks one mapper per diagram element type, keyed by both notation versions; each mapper is

@@ -14,6 +14,7 @@ using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.CommonElements;
 
 using ElementType = PrireNor.PM.BusinessEntities.BPMN.ElementType;
 using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
+using SubProcess = PrireNor.PM.BusinessEntities.BPMN20.SubProcess;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping
 {

@@ -11,6 +11,7 @@ using BPMNAssociation = PrireNor.PM.BusinessEntities.BPMN20.Association;
 using Group = PrireNor.PM.BusinessEntities.XPDL22.Group;
 using XPDL22 = PrireNor.PM.BusinessEntities.XPDL22;
 using BPMN20 = PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNorArtifactType = PrireNor.PM.BusinessEntities.XPDL.PrireNorArtifactType;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {

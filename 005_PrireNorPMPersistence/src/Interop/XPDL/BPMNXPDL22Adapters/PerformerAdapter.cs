@@ -4,6 +4,7 @@ using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.BusinessEntities.XPDL22;
 
 using Participant = PrireNor.PM.BusinessEntities.XPDL.Participant;
+using ParticipantTypeType = PrireNor.PM.BusinessEntities.XPDL.ParticipantTypeType;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {

@@ -6,6 +6,7 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Util;
 using Association = PrireNor.PM.BusinessEntities.BPMN.Association;
 using Association20 = PrireNor.PM.BusinessEntities.BPMN20.Association;
+using ElementType = PrireNor.PM.BusinessEntities.BPMN20.ElementType;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.Artifacts
 {

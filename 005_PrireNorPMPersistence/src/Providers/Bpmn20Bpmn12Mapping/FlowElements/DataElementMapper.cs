@@ -6,6 +6,7 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;
 
 using DataObject = PrireNor.PM.BusinessEntities.BPMN.DataObject;
+using ElementType = PrireNor.PM.BusinessEntities.BPMN20.ElementType;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements
 {

@@ -7,6 +7,7 @@ using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowN
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.Interfaces;
 using Activity = PrireNor.PM.BusinessEntities.XPDL22.Activity;
 using BlockActivity = PrireNor.PM.BusinessEntities.XPDL.BlockActivity;
+using BlockActivityView = PrireNor.PM.BusinessEntities.XPDL.BlockActivityView;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements
 {

@@ -14,6 +14,7 @@ using Activity = PrireNor.PM.BusinessEntities.BPMN20.Activity;
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes
 {
     using Resources = PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util.Resources;
+    using Performer = PrireNor.PM.BusinessEntities.XPDL22.Performer;
     /// <summary>
     /// Handles the properties common to all activities, then delegates type-specific work to the
     /// adapter chosen by activity type.

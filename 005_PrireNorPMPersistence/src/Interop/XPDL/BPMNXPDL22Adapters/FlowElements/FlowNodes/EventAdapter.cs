@@ -12,6 +12,10 @@ using TriggerIntermediateMultiple = PrireNor.PM.BusinessEntities.XPDL.TriggerInt
 using TriggerResultLink = PrireNor.PM.BusinessEntities.XPDL.TriggerResultLink;
 using TriggerResultMessage = PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessage;
 using TriggerResultSignal = PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignal;
+using IntermediateEventTrigger = PrireNor.PM.BusinessEntities.XPDL.IntermediateEventTrigger;
+using TriggerResultLinkCatchThrow = PrireNor.PM.BusinessEntities.XPDL.TriggerResultLinkCatchThrow;
+using TriggerResultMessageCatchThrow = PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessageCatchThrow;
+using TriggerResultSignalCatchThrow = PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignalCatchThrow;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes
 {

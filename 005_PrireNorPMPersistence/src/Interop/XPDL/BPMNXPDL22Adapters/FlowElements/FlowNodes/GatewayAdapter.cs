@@ -8,6 +8,8 @@ using System.Collections.Generic;
 using BPMN20 = PrireNor.PM.BusinessEntities.BPMN20;
 using XPDL22 = PrireNor.PM.BusinessEntities.XPDL22;
 using Route = PrireNor.PM.BusinessEntities.XPDL.Route;
+using RouteExclusiveType = PrireNor.PM.BusinessEntities.XPDL.RouteExclusiveType;
+using RouteGatewayType = PrireNor.PM.BusinessEntities.XPDL.RouteGatewayType;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes
 {

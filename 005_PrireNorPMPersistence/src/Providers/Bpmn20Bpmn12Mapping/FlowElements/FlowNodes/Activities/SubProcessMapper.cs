@@ -13,6 +13,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Flo
 
     using Activity = PrireNor.PM.BusinessEntities.BPMN20.Activity;
     using SubProcess = PrireNor.PM.BusinessEntities.BPMN20.SubProcess;
+    using SubProcessType = PrireNor.PM.BusinessEntities.BPMN.SubProcessType;
 
     /// <summary>
     /// Maps sub-processes by passing each one to a mapper picked by its concrete kind, and

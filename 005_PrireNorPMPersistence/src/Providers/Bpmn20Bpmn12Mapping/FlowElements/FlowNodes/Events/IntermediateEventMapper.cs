@@ -5,6 +5,7 @@ using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using Class = PrireNor.PM.BusinessEntities;
 using PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Events.EventDefinitions;
+using EventType = PrireNor.PM.BusinessEntities.BPMN20.EventType;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Events
 {

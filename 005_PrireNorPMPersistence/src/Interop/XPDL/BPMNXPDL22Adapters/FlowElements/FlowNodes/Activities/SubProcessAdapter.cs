@@ -11,6 +11,7 @@ using BPMN20 = PrireNor.PM.BusinessEntities.BPMN20;
 using XPDL22 = PrireNor.PM.BusinessEntities.XPDL22;
 using BlockActivity = PrireNor.PM.BusinessEntities.XPDL.BlockActivity;
 using Associations = PrireNor.PM.BusinessEntities.XPDL.Associations;
+using BlockActivityView = PrireNor.PM.BusinessEntities.XPDL.BlockActivityView;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Activities
 {

@@ -3,6 +3,8 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Gateways.Interfaces;
 using Route = PrireNor.PM.BusinessEntities.XPDL.Route;
+using RouteExclusiveType = PrireNor.PM.BusinessEntities.XPDL.RouteExclusiveType;
+using RouteGatewayType = PrireNor.PM.BusinessEntities.XPDL.RouteGatewayType;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Gateways
 {

@@ -6,6 +6,8 @@ using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowN
 using Gateway = PrireNor.PM.BusinessEntities.BPMN20.Gateway;
 using PrireNor.PM.BusinessEntities.Common;
 using Route = PrireNor.PM.BusinessEntities.XPDL.Route;
+using RouteExclusiveType = PrireNor.PM.BusinessEntities.XPDL.RouteExclusiveType;
+using RouteGatewayType = PrireNor.PM.BusinessEntities.XPDL.RouteGatewayType;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Gateways
 {

@@ -6,6 +6,8 @@ using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
 using SubProcessType = PrireNor.PM.BusinessEntities.BPMN.SubProcessType;
+using SubProcess = PrireNor.PM.BusinessEntities.BPMN20.SubProcess;
+using Transaction = PrireNor.PM.BusinessEntities.BPMN20.Transaction;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Activities.SubProcesses
 {

@@ -2,6 +2,8 @@ using System;
 using PrireNor.Commons;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BPMN20;
+using SubProcessType = PrireNor.PM.BusinessEntities.BPMN.SubProcessType;
+using Transaction = PrireNor.PM.BusinessEntities.BPMN20.Transaction;
 
 namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.FlowNodes.Activities.SubProcesses.EmbeddedSubProcesses
 {
