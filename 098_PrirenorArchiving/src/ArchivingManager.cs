@@ -23,7 +23,7 @@ namespace Prirenor.Archiving
     /// Registered per dependency, so every resolve gets a fresh manager; it keeps no state between
     /// calls.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerDependency)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class ArchivingManager : IArchivingManager
     {
         /// <summary>

@@ -37,10 +37,10 @@ namespace Prirenor.MD.BusinessEntities.Common
         /// <summary>
         /// Define the control object in Catalog
         /// </summary>
-        public override Catalog.Objects Type
+        public override global::Prirenor.Catalog.Objects Type
         {
             // Every instance reports the same catalog type.
-            get { return Catalog.Objects.Collaboration; }
+            get { return global::Prirenor.Catalog.Objects.Collaboration; }
         }
 
         public String Json { get; set; }

@@ -96,7 +96,7 @@ namespace Prirenor.MD.BusinessEntities.DocumentTemplates
         /// </summary>
         public override Prirenor.Catalog.Objects Type
         {
-            get { return Prirenor.Catalog.Objects.DocumentBinding; }
+            get { return Prirenor.Catalog.Objects.DocumentTemplateBinding; }
         }
 
         public override Prirenor.Catalog.BackwardCompatibility.Entities.OverrideStyle OverrideStyle

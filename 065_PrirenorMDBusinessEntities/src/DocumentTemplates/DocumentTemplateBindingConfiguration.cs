@@ -64,7 +64,7 @@ namespace Prirenor.MD.BusinessEntities.DocumentTemplates
         /// </summary>
         public override Prirenor.Catalog.Objects Type
         {
-            get { return Prirenor.Catalog.Objects.DocumentBindingConfiguration; }
+            get { return Prirenor.Catalog.Objects.DocumentTemplateBindingConfiguration; }
         }
 
         public override Prirenor.Catalog.BackwardCompatibility.Entities.OverrideStyle OverrideStyle

@@ -61,7 +61,7 @@ namespace Prirenor.MD.BusinessEntities.DocumentTemplates
         /// </summary>
         public override Prirenor.Catalog.Objects Type
         {
-            get { return Prirenor.Catalog.Objects.DocumentMapping; }
+            get { return Prirenor.Catalog.Objects.DocumentTemplateMapping; }
         }
 
         public override Prirenor.Catalog.BackwardCompatibility.Entities.OverrideStyle OverrideStyle

@@ -49,7 +49,7 @@ namespace Prirenor.MD.BusinessEntities.Entities
         /// </summary>
         public override Prirenor.Catalog.Objects Type
         {
-            get { return Prirenor.Catalog.Objects.BusinessEntityAttribute; }
+            get { return Prirenor.Catalog.Objects.Attribute; }
         }
 
         public EAttributeType AttributeType { get; set; }
@@ -120,7 +120,7 @@ namespace Prirenor.MD.BusinessEntities.Entities
         /// </summary>
         public override Prirenor.Catalog.Objects Type
         {
-            get { return Prirenor.Catalog.Objects.BusinessEntityAttribute; }
+            get { return Prirenor.Catalog.Objects.Entity; }
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace Prirenor.MD.BusinessEntities.Multilanguage
 
         public override Prirenor.Catalog.Objects Type
         {
-            get { return Prirenor.Catalog.Objects.Submodule; }
+            get { return Prirenor.Catalog.Objects.SubModule; }
         }
 
         public string Json { get; set; }

@@ -14,9 +14,9 @@ namespace Prirenor.MD.BusinessEntities.Processes
         /// </summary>
         public override global::Prirenor.Catalog.Objects Type
         {
-            // This class only fixes the catalog type, Objects.CustomizedDataColumn; its id and
+            // This class only fixes the catalog type, Objects.CustomizedColumn; its id and
             // name come from the base class.
-            get { return global::Prirenor.Catalog.Objects.CustomizedDataColumn; }
+            get { return global::Prirenor.Catalog.Objects.CustomizedColumn; }
         }
     }
 }

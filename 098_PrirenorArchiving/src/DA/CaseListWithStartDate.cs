@@ -29,7 +29,7 @@ namespace Prirenor.Archiving.DA
         {
             return "SELECT C.idCase,CaseGuid,casSolutionDate, count(*) numWorkitems " +
                    "FROM WFCASECL C INNER JOIN WORKITEMCL W ON C.idCase = W.idCase " +
-                   "WHERE casSolutionDate >= @fromDate AND casSolutionDate < @toDate AND caseArchived != 1" +
+                   "WHERE casSolutionDate >= @fromDate AND casSolutionDate < @toDate AND caseArchived != 1 " +
                    "GROUP BY C.idCase, CaseGuid, casSolutionDate " +
                    "ORDER BY C.idCase ";
         }
@@ -39,8 +39,8 @@ namespace Prirenor.Archiving.DA
             using (var db = GetDataProvider(Configuration))
             {
                 // Both bounds are cut to the date, so times of day in the settings are ignored.
-                db.AddParameter("@fromDate", EDataType.DataTime, 0, _fromDate.Date);
-                db.AddParameter("@toDate", EDataType.DataTime, 0, _toDate.Date);
+                db.AddParameter("@fromDate", EDataType.DateTime, 0, _fromDate.Date);
+                db.AddParameter("@toDate", EDataType.DateTime, 0, _toDate.Date);
                 return db.RunQuery(GetQuery(), TableName);
             }
         }

@@ -27,7 +27,7 @@ namespace Prirenor.Archiving.DA
         {
             return "SELECT C.idCase,CaseGuid,casSolutionDate, count(*) numWorkitems " +
                 "FROM WFCASECL C INNER JOIN WORKITEMCL W ON C.idCase = W.idCase " +
-                "WHERE casSolutionDate < @toDate AND caseArchived != 1" +
+                "WHERE casSolutionDate < @toDate AND caseArchived != 1 " +
                 "GROUP BY C.idCase, CaseGuid, casSolutionDate " +
                 "ORDER BY C.idCase ";
         }
@@ -38,7 +38,7 @@ namespace Prirenor.Archiving.DA
             {
                 // Only the date part is passed, so the end day itself is excluded: toDate 2 March
                 // includes cases up to the end of 1 March.
-                db.AddParameter("@toDate", EDataType.DataTime, 0, _toDate.Date);
+                db.AddParameter("@toDate", EDataType.DateTime, 0, _toDate.Date);
                 return db.RunQuery(GetQuery(), TableName);
             }
         }

@@ -22,7 +22,7 @@ namespace Prirenor.Archiving.DA
             {
                 // An empty case list produces an empty IN clause.
                 var updateSentence = string.Format("UPDATE WFCASECL SET caseArchived = 1 WHERE idCase IN ({0})",
-                    ids.ToIntStringSeparatedWithCommas());
+                    ExtractionServiceHelper.ToIntStringSeparatedWithCommas(ids));
 
                 db.ExecuteQuery(updateSentence);
             }

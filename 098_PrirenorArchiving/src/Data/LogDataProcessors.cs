@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.Linq;
-using Prirenor.Util.Diagnostic;
 using Prirenor.DA;
 using Prirenor.Archiving.Helpers;
 

@@ -1,5 +1,4 @@
 using Prirenor.Archiving.DateService;
-using Prirenor.Archiving.Jobs.Expiration;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -7,10 +7,7 @@ using System.Data;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.MD.PersistenceServices;
-using Prirenor.Util.Common;
-using Prirenor.Util.Diagnostic;
 
-using PrireNor.Commons.Extensions;
 namespace Prirenor.Archiving.Helpers
 {
 	/// <summary>

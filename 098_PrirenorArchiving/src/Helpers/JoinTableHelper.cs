@@ -1,5 +1,3 @@
-using Prirenor.Util.Common.Extensions;
-using Prirenor.Util.Common;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 

@@ -1,4 +1,3 @@
-using Prirenor.UtilCommon.Util;
 
 namespace Prirenor.Archiving.Notifications
 {

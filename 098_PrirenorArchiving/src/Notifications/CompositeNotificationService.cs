@@ -1,4 +1,4 @@
-using PrireNor.Commons.Locks;
+using Prirenor.UtilCommon.Locks;
 using System.Collections.Generic;
 
 namespace Prirenor.Archiving.Notifications

@@ -8,5 +8,12 @@ namespace Prirenor.Catalog.BackwardCompatibility.Entities
     {
         Simple = 0,
         Merge = 1,
+        /// <summary>
+        /// Kinds named by the metadata business entities (065) whose numbers are not in the tree:
+        /// numbered on from 2. NotSupported is the default of objects that take no override.
+        /// </summary>
+        NotSupported = 2,
+        Override = 3,
+        Customizable = 4,
     }
 }

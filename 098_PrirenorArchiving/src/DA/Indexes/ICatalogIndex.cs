@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.UtilCommon.DataTable;
 
 namespace Prirenor.Archiving.DA.Indexes
 {

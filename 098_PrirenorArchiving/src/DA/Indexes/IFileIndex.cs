@@ -3,8 +3,6 @@ using System.Collections.Concurrent;
 using Prirenor.Archiving.Util;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.UtilCommon.DataTable;
-using Prirenor.UtilCommon.Util;
 
 namespace Prirenor.Archiving.DA.Indexes
 {

@@ -65,7 +65,7 @@ namespace Prirenor.Archiving.DA.Indexes
         {
             // These parameters are never cleared here, so they stay on the provider for the next
             // call.
-            catalogProvider.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+            catalogProvider.AddParameter("@idUser", EDataType.Int, 4, idUser);
             catalogProvider.AddParameter("@catalogId", EDataType.Guid, 16, catalogId);
 
             catalogProvider.RunQueryScalar("INSERT INTO UserCatalogIndex (idUser, catalogId) VALUES (@idUser, @catalogId)");
@@ -73,7 +73,7 @@ namespace Prirenor.Archiving.DA.Indexes
 
         private static List<Guid> GetUserCatalogReferences(IDataProvider catalogProvider, int idUser)
         {          
-            catalogProvider.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+            catalogProvider.AddParameter("@idUser", EDataType.Int, 4, idUser);
             using (var result = new DataSet())
             {
                 catalogProvider.RunQuery("SELECT catalogId FROM UserCatalogIndex WHERE idUser = @idUser", "CATALOGIDLIST", false, result);

@@ -74,7 +74,7 @@ namespace Prirenor.Archiving.DA.Indexes
 
         private void SaveCatalogEntry(IDataProvider dataProvider, long idWorkitem, Guid idCase, Guid catalogId)
         {            
-            dataProvider.AddParameter("@idWorkitem", EDataType.Long, 0, idWorkitem);
+            dataProvider.AddParameter("@idWorkitem", EDataType.BigInt, 0, idWorkitem);
             dataProvider.AddParameter("@idCase", EDataType.Guid, 16, idCase);
             dataProvider.AddParameter("@catalogId", EDataType.Guid, 16, catalogId);
 

@@ -181,7 +181,7 @@ namespace Prirenor.Archiving.DA.PersistenceServiceImpl
                 // The parameter is added again before the insert, so the provider's parameter list
                 // is expected to be empty after ExecuteQuery.
                 archivingProvider.AddParameter("@catalogId", EDataType.Guid, 0, catalogId);
-                archivingProvider.AddParameter("@catalogData", EDataType.Blob, data.Size, data.IsNull(), data.Value);
+                archivingProvider.AddParameter("@catalogData", EDataType.Image, data.Size, data.IsNull(), data.Value);
                 archivingProvider.ExecuteQuery("INSERT INTO CatalogData (catalogId, catalogData) VALUES (@catalogId, @catalogData)");
                 archivingProvider.ClearParameters();
             }

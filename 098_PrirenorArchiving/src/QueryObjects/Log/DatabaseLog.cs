@@ -60,13 +60,13 @@ namespace Prirenor.Archiving.QueryObjects.Log
 
             using (var dataProvider = GetDataProvider())
             {
-                dataProvider.AddParameter("@idPackage", EDataType.GUID, 16, packageId);
-                dataProvider.AddParameter("@success", EDataType.BOOL, 0, success);
+                dataProvider.AddParameter("@idPackage", EDataType.Guid, 16, packageId);
+                dataProvider.AddParameter("@success", EDataType.Boolean, 0, success);
                 // A package-level entry has no case, so idCase is passed as a null parameter.
-                dataProvider.AddParameter("@idCase", EDataType.GUID, 16, !caseId.HasValue, caseId);
+                dataProvider.AddParameter("@idCase", EDataType.Guid, 16, !caseId.HasValue, caseId);
                 // An empty message goes in as a null parameter with length 1, because a
                 // zero-length VARCHAR parameter would not be valid.
-                dataProvider.AddParameter("@message", EDataType.VARCHAR, String.IsNullOrEmpty(message) ? 1 : message.Length, String.IsNullOrEmpty(message), message);
+                dataProvider.AddParameter("@message", EDataType.VarChar, String.IsNullOrEmpty(message) ? 1 : message.Length, String.IsNullOrEmpty(message), message);
 
                 dataProvider.ExecuteQuery(QUERY);
 

@@ -1,4 +1,4 @@
-using PrireNor.Commons.Locks;
+using Prirenor.UtilCommon.Locks;
 using System;
 using System.Collections.Generic;
 using System.Threading;
