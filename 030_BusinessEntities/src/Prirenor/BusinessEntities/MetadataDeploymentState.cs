@@ -49,5 +49,9 @@ namespace PrireNor.BusinessEntities
         /// Metadatos del ambiente actual son en stagging.
         /// </summary>
         CurrEnvIsStag = 256,
+        /// <summary>
+        /// Publicado (recursos de localización grabados para una cultura).
+        /// </summary>
+        Published = 512,
     }
 }

@@ -34,6 +34,18 @@ namespace PrireNor.BusinessEntities.Deployment
 	/// Members are implicitly numbered from 0, so NotValid is also the default value of a new
 	/// field.
 	/// </summary>
+	/// <summary>
+	/// Deployment flags of an application (its dplyApplication column).
+	/// </summary>
+	[System.Flags]
+	public enum DeploymentState
+	{
+		None = 0,
+		InstalledForProduction = 1,
+		InstalledForDesign = 2,
+		Rebased = 4
+	}
+
 	public enum CacheState
 	{
 		NotValid,

@@ -26,6 +26,7 @@ namespace Prirenor.BusinessEntities.Processes
         /// Messages carries no mapping attribute, so LINQ to SQL neither loads nor saves this list.
         /// </summary>
         private List<CollaborationMessage> _messages;
+        private List<PrireNor.BusinessEntities.Processes.CollaborationProcess> _processes;
         private CollaborationFolder _containingFolder;
         #endregion
 
@@ -79,6 +80,24 @@ namespace Prirenor.BusinessEntities.Processes
         {
             get { return _containingFolder; }
             set { _containingFolder = value; }
+        }
+
+        /// <summary>
+        /// Processes (pools) of the diagram; never null, as in the older form of this class (the only
+        /// CollaborationProcess class is the older one).
+        /// </summary>
+        [Association(OtherKey = "IdDiagram")]
+        public List<PrireNor.BusinessEntities.Processes.CollaborationProcess> Processes
+        {
+            get
+            {
+                if (_processes == null)
+                {
+                    _processes = new List<PrireNor.BusinessEntities.Processes.CollaborationProcess>();
+                }
+                return _processes;
+            }
+            set { _processes = value; }
         }
 
         #endregion

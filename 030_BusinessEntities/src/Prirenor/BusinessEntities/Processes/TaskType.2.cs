@@ -67,6 +67,13 @@ namespace PrireNor.BusinessEntities.Processes
           ReceiveTask = 38,
           ManualTask = 39,
           ScriptTask = 40,
-          DataObject = 41
+          DataObject = 41,
+
+          // Task kinds the data services query by number. 42, 43 (newer enum) and 50 (PlanActivity) are taken.
+          BusinessRule = 44,
+          UserFormExecution = 45,
+          WebService = 46,
+          BusinessRuleEntity = 47,
+          StartProcess = 48
      }
 }

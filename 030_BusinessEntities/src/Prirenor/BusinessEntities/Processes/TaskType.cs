@@ -206,6 +206,15 @@ namespace Prirenor.BusinessEntities.Processes
         /// <summary>
         /// Conditional task, wait until condition is true
         /// </summary>
-        ConditionalTask = 43
+        ConditionalTask = 43,
+
+        // Task kinds the data services query by number. 44 to 48 (older enum) and 50 (PlanActivity) are taken.
+        AnyActivity = 51,
+        GateXor = 52,
+        TimerEvent = 53,
+        ExternalWebService = 54,
+        Task = 55,
+        ExternalStartEvent = 56,
+        EventOnlyReceive = 57
     }
 }

@@ -88,9 +88,9 @@ namespace PrireNor.DataServices.Deployment
             {
                 // DeploymentState is a flag set, so one state can carry several flags. Any one of
                 // the three flags is enough for a match.
-                if (app.DeploymentState.HasFlag(DeploymentState.InstalledForProduction) ||
-                    app.DeploymentState.HasFlag(DeploymentState.InstalledForDesign) ||
-                    app.DeploymentState.HasFlag(DeploymentState.Rebased))
+                if (((DeploymentState)app.DeploymentState).HasFlag(DeploymentState.InstalledForProduction) ||
+                    ((DeploymentState)app.DeploymentState).HasFlag(DeploymentState.InstalledForDesign) ||
+                    ((DeploymentState)app.DeploymentState).HasFlag(DeploymentState.Rebased))
                 {
                     exists = true;
                     break;
@@ -333,7 +333,7 @@ namespace PrireNor.DataServices.Deployment
             {
                 // Only InstalledForProduction counts here. Applications that are only installed
                 // for design or rebased do not, unlike in ExistsAnyAppliedPackage.
-                if (app.DeploymentState.HasFlag(DeploymentState.InstalledForProduction))
+                if (((DeploymentState)app.DeploymentState).HasFlag(DeploymentState.InstalledForProduction))
                 {
                     exists = true;
                     break;

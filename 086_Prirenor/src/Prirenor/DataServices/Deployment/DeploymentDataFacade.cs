@@ -82,9 +82,9 @@ namespace Prirenor.DataServices.Deployment
             List<BusinessEntities.Processes.Application> apps = this._parentDataContext.Processes.GetAllApplications();
             foreach (var app in apps)
             {
-                if ((app.DeploymentState & AppDeploymentState.Applied) == AppDeploymentState.Applied ||
-                    (app.DeploymentState & AppDeploymentState.AppliedWithErrors) == AppDeploymentState.AppliedWithErrors ||
-                    (app.DeploymentState & AppDeploymentState.Downgraded) == AppDeploymentState.Downgraded)
+                if (((AppDeploymentState)app.DeploymentState & AppDeploymentState.Applied) == AppDeploymentState.Applied ||
+                    ((AppDeploymentState)app.DeploymentState & AppDeploymentState.AppliedWithErrors) == AppDeploymentState.AppliedWithErrors ||
+                    ((AppDeploymentState)app.DeploymentState & AppDeploymentState.Downgraded) == AppDeploymentState.Downgraded)
                 {
                     result = true;
                     break;
@@ -126,7 +126,7 @@ namespace Prirenor.DataServices.Deployment
             foreach (var app in apps)
             {
                 // Narrower than ExistsAnyAppliedPackage: only the Applied flag counts.
-                if ((app.DeploymentState & AppDeploymentState.Applied) == AppDeploymentState.Applied)
+                if (((AppDeploymentState)app.DeploymentState & AppDeploymentState.Applied) == AppDeploymentState.Applied)
                 {
                     result = true;
                     break;

@@ -10,6 +10,7 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Persistence.Parameter;
 using Prirenor.Persistence;
+using Prirenor.Persistence.Mapping.Xml;
 using Prirenor.BusinessEntities.Processes;
 using Prirenor.BusinessEntities.Catalog;
 using Prirenor.Interfaces.Persistence;
@@ -151,7 +152,7 @@ namespace Prirenor.DataServices.Favorites
             // carry the same numeric values as the rows in batags.
             int @type = Convert.ToInt32(tagDefinition);
             string query = string.Empty;
-            if (tagsType != TagsTypes.Undefined)
+            if (tagsType != TagsTypes.NONE)
             {
                 // The self-join keeps only tagged objects that also carry a tag of definition
                 // tagsType. The first tag row must match both tagDefinition and tagValue.
@@ -176,7 +177,7 @@ namespace Prirenor.DataServices.Favorites
                 // call creates a new provider, so parameters do not carry over between calls.
                 dataProvide.AddParameter("@idtagdefinition", EDataType.Int, 0, type);
                 dataProvide.AddParameter("@tagvalue", EDataType.NText, 4500, tagValue);
-                if (tagsType != TagsTypes.Undefined)
+                if (tagsType != TagsTypes.NONE)
                 {
                     dataProvide.AddParameter("@idtagdef", EDataType.Int, 0, Convert.ToInt32(tagsType));
                 }
@@ -223,7 +224,7 @@ namespace Prirenor.DataServices.Favorites
         /// <returns></returns>
         public List<Prirenor.BusinessEntities.Favorites.Favorite> GetFavoritesTags(string tagValue, TagsTypes tagDefinition)
         {
-            return GetFavoritesTags(tagValue, tagDefinition, TagsTypes.Undefined);
+            return GetFavoritesTags(tagValue, tagDefinition, TagsTypes.NONE);
         }
 
 
@@ -305,7 +306,7 @@ namespace Prirenor.DataServices.Favorites
             this._persistenceManager.Create(favorite);
             // Tags are indexed only after the favorite row exists. If the XML does not parse,
             // LoadXml throws after the favorite has already been created.
-            SaveTagsForXML(favorite.XmlFavoriteDefinition, favorite.GuidFavorite, DefinitionTypes.Favorites);
+            SaveTagsForXML(favorite.XmlFavoriteDefinition, favorite.GuidFavorite, DefinitionTypes.FAVORITES);
         }
 
         private long SaveTagDefinition(string type)
@@ -401,7 +402,7 @@ namespace Prirenor.DataServices.Favorites
             // TagsTypes. Note that XPath matching is case-sensitive against the XML element names.
             return new List<CatalogTagDefinition>()
                             {
-                                //10000 - DefinitionTypes.Favorites
+                                //10000 - DefinitionTypes.FAVORITES
                                 //10001 - Definicion de campos desde el Favoritos
                                 //10003 - Se añade el tipo de tag que indica el usuario que ha adicionado a favoritos cada caso
                                 BuildTagDefinition(10001, (int)DataTypes.Integer, "CASES", "Favorite/case/idCase"),
@@ -448,7 +449,7 @@ namespace Prirenor.DataServices.Favorites
         public List<CatalogEntryTag> GetTags(string tagValue, TagsTypes tagDefinition, TagsTypes tagsType)
         {
             int type = Convert.ToInt32(tagDefinition);
-            if (tagsType != TagsTypes.Undefined)
+            if (tagsType != TagsTypes.NONE)
             {
                 List<CatalogEntryTag> response = new List<CatalogEntryTag>();
                 IDataProvider dataProvider = Prirenor.DA.CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
@@ -531,9 +532,9 @@ namespace Prirenor.DataServices.Favorites
             Prirenor.BusinessEntities.Catalog.CatalogTagDefinition cTagDefinition = new Prirenor.BusinessEntities.Catalog.CatalogTagDefinition();
             cTagDefinition.IdTagDefinition = idTagDefinition;
             cTagDefinition.Name = nameTagDefinition;
-            // Every definition built here is stamped with DefinitionTypes.Favorites, whatever tag
+            // Every definition built here is stamped with DefinitionTypes.FAVORITES, whatever tag
             // it describes.
-            cTagDefinition.ObjectType = (int)DefinitionTypes.Favorites;
+            cTagDefinition.ObjectType = (int)DefinitionTypes.FAVORITES;
             cTagDefinition.SourceXPath = sourceXpath;
             cTagDefinition.TagDataType = tagDataType;
 

@@ -273,7 +273,7 @@ namespace PrireNor.DataServices.Favorites
 			this._persistenceManager.Create(favorite);
 
 			// Save Tags
-			this.SaveTagsForXML(favorite.XmlFavoriteDefinition, favorite.GuidFavorite, DefinitionTypes.General);
+			this.SaveTagsForXML(favorite.XmlFavoriteDefinition, favorite.GuidFavorite, DefinitionTypes.FAVORITES);
 		}
 
 		private int SaveTagDefinition(string type)
@@ -486,7 +486,7 @@ namespace PrireNor.DataServices.Favorites
 			{
 				IdTagDefinition = idTagDefinition,
 				Name = nameTagDefinition,
-				ObjectType = (int)DefinitionTypes.General,
+				ObjectType = (int)DefinitionTypes.FAVORITES,
 				SourceXPath = sourceXpath,
 				TagDataType = tagDataType
 			};

@@ -12,6 +12,7 @@ using BAOffRender = Prirenor.BusinessEntities.Forms.BAOffRender;
 using BAOfflineChangeSet = Prirenor.BusinessEntities.Forms.BAOfflineChangeSet;
 using BARenderCache = Prirenor.BusinessEntities.Forms.BARenderCache;
 using BARenderData = Prirenor.BusinessEntities.Forms.BARenderData;
+using ChangeSetType = Prirenor.BusinessEntities.Forms.ChangeSetType;
 
 namespace PrireNor.DataServices.Forms
 {

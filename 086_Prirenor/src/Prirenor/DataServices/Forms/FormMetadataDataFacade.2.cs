@@ -36,10 +36,10 @@ namespace PrireNor.DataServices.Forms
         {
             // Dispatches on the stored id kind, so each kind of PrirenorId is looked up by its
             // matching column.
-            if (idForm.IdType == PrirenorIdType.IntId)
+            if (idForm.IdType == PrirenorIdType.Int)
                 return this.GetFormMetadata(idForm.IntId, idLanguage);
             
-            if (idForm.IdType == PrirenorIdType.GuidId)
+            if (idForm.IdType == PrirenorIdType.Guid)
                 return this.GetFormMetadata(idForm.GuidId, idLanguage);
 
             // Thrown for any id kind other than int or guid.

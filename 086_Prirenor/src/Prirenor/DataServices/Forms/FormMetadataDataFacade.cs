@@ -24,7 +24,7 @@ namespace Prirenor.DataServices.Forms
         /// </summary>
         public FormMD GetFormMetadata(PrirenorId idForm, int idLanguage)
         {
-            if(idForm.IdType == PrirenorIdType.Integer)
+            if(idForm.IdType == PrirenorIdType.Int)
             {
                 return GetFormMetadata(idForm.IntId, idLanguage);
             }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlTypes;
 using PrireNor.BusinessEntities.Forms;
-using Prirenor.BusinessEntities.Forms.Comparers;
+using PrireNor.BusinessEntities.Forms.Comparers;
 using Prirenor.BusinessEntities.Forms.Runtime;
 using PrireNor.BusinessEntities.Scopes;
 using PrireNor.Commons;
@@ -20,6 +20,7 @@ using Form = Prirenor.BusinessEntities.Forms.Form;
 using FormClass = Prirenor.BusinessEntities.Forms.FormClass;
 using QueryForm = Prirenor.BusinessEntities.Forms.QueryForm;
 using RenderTypeTable = Prirenor.BusinessEntities.Forms.RenderTypeTable;
+using PrirenorForms = Prirenor.BusinessEntities.Forms;
 
 namespace PrireNor.DataServices.Forms
 {
@@ -137,23 +138,23 @@ namespace PrireNor.DataServices.Forms
                 // Each render gets its group, tab, validations, behaviours, actions, extra data
                 // and a back reference to this form; this costs several queries per render, and
                 // one more per action for its targets.
-                form.Renders = this._persistenceManager.Query<Render>("idForm = " + form.Id);
+                form.Renders = this._persistenceManager.Query<PrirenorForms.Render>("idForm = " + form.Id);
 
-                foreach (Render render in form.Renders)
+                foreach (PrirenorForms.Render render in form.Renders)
                 {
-                    render.Group = _persistenceManager.Load<RenderGroup>(render.IdRenderGroup);
-                    render.Tab = _persistenceManager.Load<RenderTab>(render.IdRenderTab);
-                    render.Validations = this._persistenceManager.Query<RenderValidation>("idRender = " + render.Id);
-                    render.Behaviours = this._persistenceManager.Query<RenderBehaviour>("idRender = " + render.Id);
-                    render.Actions = this._persistenceManager.Query<RenderAction>("idRender = " + render.Id);
-                    render.RenderEx = this._persistenceManager.LoadFirst<RenderEx>("idRender = " + render.Id);
+                    render.Group = _persistenceManager.Load<PrirenorForms.RenderGroup>(render.IdRenderGroup);
+                    render.Tab = _persistenceManager.Load<PrirenorForms.RenderTab>(render.IdRenderTab);
+                    render.Validations = this._persistenceManager.Query<PrirenorForms.RenderValidation>("idRender = " + render.Id);
+                    render.Behaviours = this._persistenceManager.Query<PrirenorForms.RenderBehaviour>("idRender = " + render.Id);
+                    render.Actions = this._persistenceManager.Query<PrirenorForms.RenderAction>("idRender = " + render.Id);
+                    render.RenderEx = this._persistenceManager.LoadFirst<PrirenorForms.RenderEx>("idRender = " + render.Id);
                     // Back reference to the owning form, so code holding only a render can reach
                     // its form.
                     render.Form = form;
 
-                    foreach (RenderAction action in render.Actions)
+                    foreach (PrirenorForms.RenderAction action in render.Actions)
                     {
-                        action.Targets = this._persistenceManager.Query<RenderActionTarget>("idRenderAction = " + action.Id);
+                        action.Targets = this._persistenceManager.Query<PrirenorForms.RenderActionTarget>("idRenderAction = " + action.Id);
                     }
                 }                
             }

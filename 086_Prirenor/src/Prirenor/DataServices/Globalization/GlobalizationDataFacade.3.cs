@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 
+using PrireNor.BusinessEntities;
 using PrireNor.BusinessEntities.Entities;
 using PrireNor.BusinessEntities.Globalization;
 using Prirenor.Interfaces.Multilanguage.Model;
@@ -341,10 +342,10 @@ namespace PrireNor.DataServices.Globalization
                     var newResource = actualResourceData;
                     newResource.Id = 0;
                     newResource.Guid = Guid.NewGuid();
-                    // Cloned rows are marked NotDeployed, while
+                    // Cloned rows are marked None (not deployed), while
                     // SaveLocalizationReourseDataForCulture marks the resources it creates as
                     // Published.
-                    newResource.DeploymentState = MetadataDeploymentState.NotDeployed;
+                    newResource.DeploymentState = MetadataDeploymentState.None;
                     newResource.IdLocalizationLanguage = language.Id;
                     newResource.LocalizationLanguage = language;
                     actualLocalizationResourceData.Add(newResource);
@@ -391,7 +392,7 @@ namespace PrireNor.DataServices.Globalization
                                         INNER JOIN LGENTITYMETADATA ON ATTRIB.idAttrib = LGENTITYMETADATA.idAttrib ";
 
                 //only get base entities
-                if (environment == EEnvironmentType.ProcessVersion)
+                if (environment == EEnvironmentType.Production)
                 {
                     sql += "WHERE ENTITY.entContentType = 2";
                 }
@@ -956,7 +957,7 @@ namespace PrireNor.DataServices.Globalization
                     // Unlike CloneResourceData, a new object is built here, so the source rows are
                     // left unchanged.
                     LocalizationResourceMDData newResource = new LocalizationResourceMDData();
-                    newResource.DeploymentState = MetadataDeploymentState.NotDeployed;
+                    newResource.DeploymentState = MetadataDeploymentState.None;
                     newResource.Guid = Guid.NewGuid();
                     newResource.Id = 0;
                     newResource.IdLgLanguage = language.Id;
@@ -1004,7 +1005,7 @@ namespace PrireNor.DataServices.Globalization
                     LocalizationResourceEntityData newResource = new LocalizationResourceEntityData();
                     newResource.Id = 0;
                     newResource.Guid = Guid.NewGuid();
-                    newResource.DeploymentState = MetadataDeploymentState.NotDeployed;
+                    newResource.DeploymentState = MetadataDeploymentState.None;
                     newResource.IdLgEntityMetadata = actualResourceData.IdLgEntityMetadata;
                     newResource.IdLgLanguage = language.Id;
                     newResource.IdSurrogateKey = actualResourceData.IdSurrogateKey;
@@ -1025,14 +1026,14 @@ namespace PrireNor.DataServices.Globalization
             var result = provider.RunQueryScalar(sql);
 
             // If the stored value is not a defined member, or the row is missing, the environment
-            // falls back to Studio. This check runs on the raw scalar, so a numeric string is only
-            // accepted if IsDefined accepts its type. Otherwise it also falls back to Studio.
+            // falls back to Development. This check runs on the raw scalar, so a numeric string is only
+            // accepted if IsDefined accepts its type. Otherwise it also falls back to Development.
             if (Enum.IsDefined(typeof(EEnvironmentType), result))
             {
                 return (EEnvironmentType)Enum.Parse(typeof(EEnvironmentType), result.ToString(), true);
             }
 
-            return EEnvironmentType.Studio;
+            return EEnvironmentType.Development;
         }
         #endregion
     }

@@ -315,7 +315,7 @@ namespace Prirenor.DataServices.Globalization
                 if (!found)
                 {
                     LocalizationResourceMDData lg = new LocalizationResourceMDData();
-                    lg.DeploymentState = MetadataState.Local;
+                    lg.DeploymentState = MetadataState.None;
                     lg.Guid = Guid.NewGuid();
                     lg.Id = 0;
                     lg.IdLgLanguage = lgLanguage.Id;
@@ -356,7 +356,7 @@ namespace Prirenor.DataServices.Globalization
                     LocalizationResourceEntityData lg = new LocalizationResourceEntityData();
                     lg.Id = 0;
                     lg.Guid = Guid.NewGuid();
-                    lg.DeploymentState = MetadataState.Local;
+                    lg.DeploymentState = MetadataState.None;
                     lg.IdLgEntityMetadata = md.IdLgEntityMetadata;
                     lg.IdLgLanguage = lgLanguage.Id;
                     lg.IdSurrogateKey = md.IdSurrogateKey;

@@ -633,13 +633,13 @@ namespace PrireNor.DataServices.Processes
             return _persistenceManager.Query<Task>(
                 string.Format("IdWorkflow = {0} AND (TaskType IN ({1},{2},{3},{4},{5},{6}) OR (TaskType = {7} AND IsAsynchronousTask = 1)) ",
                 idWorkflow,
-                (int)TaskType.UserForm,
+                (int)TaskType.UserInteraction,
                 (int)TaskType.BusinessRule,
                 (int)TaskType.UserFormExecution,
                 (int)TaskType.WebService,
                 (int)TaskType.BusinessRuleEntity,
                 (int)TaskType.StartProcess,
-                (int)TaskType.End
+                (int)TaskType.Terminate
                 ));
         }
 
@@ -652,7 +652,7 @@ namespace PrireNor.DataServices.Processes
         {
             string stQuery = String.Format("IdWorkflow = {0} AND (TaskType IN ({1},{2},{3},{4},{5},{6}) ",
                 idWorkflow,
-                (int)TaskType.UserForm,
+                (int)TaskType.UserInteraction,
                 (int)TaskType.BusinessRule,
                 (int)TaskType.UserFormExecution,
                 (int)TaskType.WebService,
@@ -662,7 +662,7 @@ namespace PrireNor.DataServices.Processes
             // Without the flag the query keeps only the six visible types. The closing parenthesis
             // is appended last so the optional OR clause sits inside the group.
             if (bIncludeAsynchronousTask)
-                stQuery += string.Format("OR (TaskType = {0} AND IsAsynchronousTask = 1) ", (int)TaskType.End);
+                stQuery += string.Format("OR (TaskType = {0} AND IsAsynchronousTask = 1) ", (int)TaskType.Terminate);
             stQuery += ") ";
 
             return _persistenceManager.Query<Task>(stQuery);
@@ -1873,9 +1873,9 @@ namespace PrireNor.DataServices.Processes
             // when there is none.
             return tasks.FirstOrDefault(
                 task => task.TaskType.Equals(TaskType.Start) ||
-                        task.TaskType.Equals(TaskType.StartMessage) ||
+                        task.TaskType.Equals(TaskType.MessageStartEvent) ||
                         task.TaskType.Equals(TaskType.StartTimer) ||
-                        task.TaskType.Equals(TaskType.StartSignal)
+                        task.TaskType.Equals(TaskType.SignalStartEvent)
                     );
         }
 
@@ -2422,12 +2422,12 @@ namespace PrireNor.DataServices.Processes
                 // scope
                 if (workflow.SupportsScopes)
                 {
-                    if (!task.IsScopeEnabled && (task.TaskType == TaskType.UserForm || task.TaskType == TaskType.StartProcess || task.TaskType == TaskType.BusinessRuleEntity || task.TaskType == TaskType.ServiceTask))
+                    if (!task.IsScopeEnabled && (task.TaskType == TaskType.UserInteraction || task.TaskType == TaskType.StartProcess || task.TaskType == TaskType.BusinessRuleEntity || task.TaskType == TaskType.Automatic))
                     {
                         task.IsScopeEnabled = true;
                     }
                     // IdScopeDefinition is nullable; both 0 and null count as unassigned.
-                    if ((task.IdScopeDefinition == 0 || task.IdScopeDefinition == null) && (task.IsScopeEnabled) && (task.TaskType == TaskType.UserForm || task.TaskType == TaskType.StartProcess || task.TaskType == TaskType.BusinessRuleEntity || task.TaskType == TaskType.ServiceTask))
+                    if ((task.IdScopeDefinition == 0 || task.IdScopeDefinition == null) && (task.IsScopeEnabled) && (task.TaskType == TaskType.UserInteraction || task.TaskType == TaskType.StartProcess || task.TaskType == TaskType.BusinessRuleEntity || task.TaskType == TaskType.Automatic))
                     {
                         task.IdScopeDefinition = _parentDataContext.Scopes.GetNewIdScopeDefinition();
                     }

@@ -445,7 +445,7 @@ namespace Prirenor.DataServices.Processes
                 (int)TaskType.AnyActivity,
                 (int)TaskType.GateXor,
                 (int)TaskType.TimerEvent,
-                (int)TaskType.EmbeddedSubProcess,
+                (int)TaskType.SubProcess,
                 (int)TaskType.ScriptTask,
                 (int)TaskType.ExternalWebService,
                 (int)TaskType.Task));
@@ -464,7 +464,7 @@ namespace Prirenor.DataServices.Processes
                 (int)TaskType.AnyActivity,
                 (int)TaskType.GateXor,
                 (int)TaskType.TimerEvent,
-                (int)TaskType.EmbeddedSubProcess,
+                (int)TaskType.SubProcess,
                 (int)TaskType.ScriptTask,
                 (int)TaskType.ExternalWebService);
 
@@ -1721,7 +1721,7 @@ namespace Prirenor.DataServices.Processes
             if (task == null)
             {
                 // Get the first start task 
-                task = tasks.FirstOrDefault((Task tsk) => { return (tsk.TaskType.Equals(TaskType.StartEvent) || tsk.TaskType.Equals(TaskType.ExternalStartEvent) || tsk.TaskType.Equals(TaskType.EventOnlyReceive) || tsk.TaskType.Equals(TaskType.TimerStartEvent)); });
+                task = tasks.FirstOrDefault((Task tsk) => { return (tsk.TaskType.Equals(TaskType.Start) || tsk.TaskType.Equals(TaskType.ExternalStartEvent) || tsk.TaskType.Equals(TaskType.EventOnlyReceive) || tsk.TaskType.Equals(TaskType.StartTimer)); });
             }
             return task;
         }
@@ -1742,12 +1742,12 @@ namespace Prirenor.DataServices.Processes
                 {
                     // The task type is sent as text and the deleted flag as a SmallInt 0, so only
                     // non-deleted start-event tasks of active workflows are returned.
-                    taskParameter = new COracleParameter("@TaskType", EDataType.Text, 1, ((int)TaskType.StartEvent).ToString("d"));
+                    taskParameter = new COracleParameter("@TaskType", EDataType.Text, 1, ((int)TaskType.Start).ToString("d"));
                     noDeletedTasks = new COracleParameter("@deleted", EDataType.SmallInt, 1, 0);
                 }
                 else
                 {
-                    taskParameter = new CSqlParameter("@TaskType", EDataType.Text, 1, ((int)TaskType.StartEvent).ToString("d"));
+                    taskParameter = new CSqlParameter("@TaskType", EDataType.Text, 1, ((int)TaskType.Start).ToString("d"));
                     noDeletedTasks = new CSqlParameter("@deleted", EDataType.SmallInt, 1, 0);
                 }
                 provider.Parameters.Add(taskParameter);
@@ -2135,7 +2135,7 @@ namespace Prirenor.DataServices.Processes
                         && (task.TaskType == TaskType.AnyActivity
                         || task.TaskType == TaskType.ExternalWebService
                         || task.TaskType == TaskType.ScriptTask
-                        || task.TaskType == TaskType.UserTask))
+                        || task.TaskType == TaskType.UserInteraction))
                     {
                         task.IsScopeEnabled = true;
                     }
@@ -2144,7 +2144,7 @@ namespace Prirenor.DataServices.Processes
                     if ((task.IdScopeDefinition == null || task.IdScopeDefinition == 0) && task.IsScopeEnabled && (task.TaskType == TaskType.AnyActivity
                                                           || task.TaskType == TaskType.ExternalWebService
                                                           || task.TaskType == TaskType.ScriptTask
-                                                          || task.TaskType == TaskType.UserTask))
+                                                          || task.TaskType == TaskType.UserInteraction))
                     {
                         // A scope definition is created only for those types when they have none,
                         // where 0 counts the same as null.

@@ -73,7 +73,7 @@ namespace PrireNor.DataServices.Processes
             foreach (int id in AuthorizedWFClass)
             {
                 WorkflowClass wf = base._persistenceManager.Load<WorkflowClass>(id);
-                if (wf.WorkflowAccessType == WorkflowAccessType.Created)
+                if (wf.WorkflowAccessType == WorkflowAccessType.Process)
                 {
                     listWFClass = listWFClass + id.ToString() + ",";
                     // Despite its name, this list holds the authorized processes that do have
@@ -141,7 +141,7 @@ namespace PrireNor.DataServices.Processes
             {
                 // Workflow classes are loaded only for the rows that are returned, not for every
                 // row.
-                item.WFClass = base._persistenceManager.Load<WorkflowClass>(item.IdWFClass);
+                item.WFClass = base._persistenceManager.Load<Prirenor.BusinessEntities.Processes.WorkflowClass>(item.IdWFClass);
             }
 
             return NCaseResult;
@@ -202,7 +202,7 @@ namespace PrireNor.DataServices.Processes
 
             foreach (UserStatisticsCreatedCase item in caseResult)
             {
-                item.StatisticsCase = base._persistenceManager.Load<UserStatisticsCase>(item.IdUSCase);
+                item.StatisticsCase = base._persistenceManager.Load<Prirenor.BusinessEntities.Processes.UserStatisticsCase>(item.IdUSCase);
                 if (idUser == item.StatisticsCase.IdUser)
                 {
                     ucc = item;
@@ -288,7 +288,7 @@ namespace PrireNor.DataServices.Processes
                 var wf = base._persistenceManager.Load<WorkflowClass>(id);
                 // Only processes that cases can be started from (Created access) get rows. Other
                 // authorized ids are skipped.
-                if (wf.WorkflowAccessType == WorkflowAccessType.Created)
+                if (wf.WorkflowAccessType == WorkflowAccessType.Process)
                 {
                     int idUsCaseUser = CKeyGenerator.GetKey("BAUSERSTATISTICS_CCASE");
 
@@ -303,7 +303,7 @@ namespace PrireNor.DataServices.Processes
                     UserStatisticsCreatedCase userStat = new UserStatisticsCreatedCase(idUsCaseUser,
                                                                                         idUsCase,
                                                                                         id,
-                                                                                        weight);
+                                                                                        weight, DateTime.Now);
 
                     base._persistenceManager.Create(userStat);
                 }
@@ -334,13 +334,13 @@ namespace PrireNor.DataServices.Processes
                 if (!IsInitialized(id, caseResult))
                 {
                     var wf = base._persistenceManager.Load<WorkflowClass>(id);
-                    if (wf.WorkflowAccessType == WorkflowAccessType.Created)
+                    if (wf.WorkflowAccessType == WorkflowAccessType.Process)
                     {
                         sw = true;
                         int idUsCaseUser = CKeyGenerator.GetKey("BAUSERSTATISTICS_CCASE");
                         UserStatisticsCreatedCase userStat = new UserStatisticsCreatedCase(idUsCaseUser,
                                                                                             usCase.IdUSCase,
-                                                                                            id, 0);
+                                                                                            id, 0, DateTime.Now);
 
                         base._persistenceManager.Create(userStat);
                     }

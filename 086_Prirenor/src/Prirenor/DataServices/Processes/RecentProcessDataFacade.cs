@@ -248,7 +248,7 @@ namespace Prirenor.DataServices.Processes
                 WorkflowClass wfclass = _persistenceManager.Load<WorkflowClass>(item);
 
                 //exclude wen forms with no start rendered
-                if (wfclass.WorkflowAccessType == WorkflowAccessType.WebService)
+                if (wfclass.WorkflowAccessType == WorkflowAccessType.Process)
                 {
                     ids = ids + item.ToString() + ",";
                     AuthorizedWFClassProccesses.Add(item);
@@ -299,7 +299,7 @@ namespace Prirenor.DataServices.Processes
                 WorkflowClass wfclass = this._persistenceManager.Load<WorkflowClass>(idWFClass);
 
                 //exlude wen forms with no start rendered
-                if(wfclass.WorkflowAccessType == WorkflowAccessType.WebService)
+                if(wfclass.WorkflowAccessType == WorkflowAccessType.Process)
                 {
                     int ID = Convert.ToInt32(this.KeyGenerator.GetKey("BAUSERSTATISTICS_CCASE"));
                     int weight = 0;
@@ -330,7 +330,7 @@ namespace Prirenor.DataServices.Processes
                     WorkflowClass wfclass = _persistenceManager.Load<WorkflowClass>(idWFClass);
 
                     //exclude wen forms with no start rendered
-                    if(wfclass.WorkflowAccessType == WorkflowAccessType.WebService)
+                    if(wfclass.WorkflowAccessType == WorkflowAccessType.Process)
                     {
                         sorted = true;
                         UserStatisticsCreatedCase userStatisticsCase = new UserStatisticsCreatedCase(Convert.ToInt32(this.KeyGenerator.GetKey("BAUSERSTATISTICS_CCASE")), usCase.IdUSCase, idWFClass, 0, DateTime.Now);

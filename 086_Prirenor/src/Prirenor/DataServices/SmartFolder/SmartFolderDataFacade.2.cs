@@ -41,7 +41,7 @@ namespace PrireNor.DataServices.SmartFolder
             {
                 List<SimpleSmartFolderFilter> filters = _persistenceManager.Query<SimpleSmartFolderFilter>(System.String.Format("IdSimpleSmartFolder = {0}", simpleSmartFolder.IdSimpleSmartFolder));
                 // This value is not used in the rest of the loop.
-                WorkflowsProcessesData processData = DataContext.GetCustomDataContext().Processes;                
+                Processes.ProcessesDataFacade processData = DataContext.GetCustomDataContext().Processes;                
                 // Load is dereferenced without a null check, so the folder's workflow class must
                 // exist.
                 simpleSmartFolder.ProcessName = _persistenceManager.Load<PrireNor.BusinessEntities.Processes.WorkflowClass>(simpleSmartFolder.IdWFClass).DisplayName;

@@ -131,14 +131,14 @@ namespace PrireNor.DataServices.QueryForms.Migration
         }
 
         /// <summary>
-        /// Renders with a known type keep their own XPath; only UNKNOWN renders are mapped through
+        /// Renders with a known type keep their own XPath; only untyped (None) renders are mapped through
         /// the InternalName tag of their extension XML.
         /// </summary>
         private string GetRenderXPath(int IdRender)
         {
             var render = GetRender(IdRender);
 
-            if (render.RenderType != RenderType.UNKNOWN)
+            if (render.RenderType != RenderType.None)
             {
                 return render.XPath;
             }
@@ -334,7 +334,7 @@ namespace PrireNor.DataServices.QueryForms.Migration
 
             var guidEntity = entity.Guid;
 
-            var type = entity.Type == EEntityType.CASE ? "CASES" : "ENTITIES";
+            var type = entity.Type == (int)EEntityType.CASE ? "CASES" : "ENTITIES";
 
             var storedQueryForms = storedQueries.Select(storedQuery => new StoredQueryForm
             {

@@ -41,7 +41,7 @@ namespace PrireNor.DataServices.Rules.Policies
 			if(wFunction == null)
 			{
 				throw new BusinessPolicyCantLoadException(
-					PoliciesBaseApplicationException.ENumberError.BusinessPolicyFunctionNotFound ,
+					PoliciesBaseApplicationException.ENumberError.e877 ,
 					"Business Library Rule (" + id + ") does not exist");
 			}
 			ArrayList newArgs = new ArrayList();

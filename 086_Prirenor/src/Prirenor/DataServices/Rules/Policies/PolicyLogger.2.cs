@@ -131,7 +131,7 @@ namespace PrireNor.DataServices.Rules.Policies
         {
             try
             {
-                m_oPolicyTrace = TraceManager.GetTrace(PrireNorTraces.POLICY);
+                m_oPolicyTrace = TraceManager.GetTrace(PrireNorTraces.Rules);
 
                 TraceLevel tmpLevel = bSuceeded ? TraceLevel.Info : TraceLevel.Error;
                 if (!m_oPolicyTrace.IsLevelEnabled(tmpLevel))

@@ -146,7 +146,7 @@ namespace Prirenor.DataServices.Rules.Policies
             {
                 lock (_fileLock)
                 {
-                    m_oPolicyTrace = TraceManager.GetTrace(PrireNorTraces.RULES_POLICY_EJECUTION);
+                    m_oPolicyTrace = TraceManager.GetTrace(PrireNorTraces.Rules);
                     TraceLevel eLevel = bSuceeded ? TraceLevel.Info : TraceLevel.Error;
                     
                     if (!m_oPolicyTrace.IsLevelEnabled(eLevel))

@@ -257,7 +257,7 @@ namespace PrireNor.DataServices.Rules.Policies
             FunctionVO function = FunctionManager.getInstance().getFunction(functionId);
             if (function == null)
             {
-                throw new BusinessPolicyCantLoadException(PoliciesBaseApplicationException.ENumberError.EVENT_WITHOUT_ACTIONS, "Business Library Rule (" + functionId + ") does not exist");
+                throw new BusinessPolicyCantLoadException(PoliciesBaseApplicationException.ENumberError.e877, "Business Library Rule (" + functionId + ") does not exist");
             }
 
             ArrayList arguments = new ArrayList();

@@ -2158,6 +2158,14 @@ namespace PrireNor.BusinessEntities.Rules.Policies.Exceptions
             /// No prirenor class type founded for a given ILNET type	
             ///</summary>
             e1127 = 1127,
+
+            ///<summary>
+            /// A policy part (rule table, rule, boolean expression, precondition) can not be loaded	
+            ///</summary>
+            BusinessPolicyRuleTableCantLoad = 1128,
+            BusinessPolicyRuleCantLoad = 1129,
+            BusinessPolicyBooleanExpressionCantLoad = 1130,
+            BusinessPolicyPreconditionCantLoad = 1131,
             #endregion
             #endregion
         }
