@@ -5,7 +5,6 @@ using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.User;
 using PrireNor.PM.BusinessEntities.Actions;
-using PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
 using System.IO;
 
 namespace PrireNor.PM.BusinessEntities

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
+using DocumentationSettings = PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties.DocumentationSettings;
 using PrireNor.PM.BusinessEntities.Actions;
 using PrireNor.PM.BusinessEntities.Documentation;
 using System.IO;

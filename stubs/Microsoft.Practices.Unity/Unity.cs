@@ -83,7 +83,7 @@ namespace Microsoft.Practices.Unity
         IUnityContainer Parent { get; }
         IUnityContainer RegisterType(Type from, Type to, string name, LifetimeManager lifetimeManager);
         IUnityContainer RegisterInstance(Type t, string name, object instance, LifetimeManager lifetime);
-        object Resolve(Type t, string name);
+        object Resolve(Type t, string name = null); // Unity 1.2 has Resolve(Type) on the interface itself
         IEnumerable<object> ResolveAll(Type t);
         object BuildUp(Type t, object existing, string name);
         void Teardown(object o);
@@ -96,6 +96,8 @@ namespace Microsoft.Practices.Unity
         public static object Resolve(this IUnityContainer container, Type t) { return container.Resolve(t, null); }
         public static T Resolve<T>(this IUnityContainer container) { return (T)container.Resolve(typeof(T), null); }
         public static object BuildUp(this IUnityContainer container, Type t, object existing) { return container.BuildUp(t, existing, null); }
+        public static IUnityContainer RegisterType(this IUnityContainer container, Type from, Type to) { return container.RegisterType(from, to, null, null); }
+        public static IUnityContainer RegisterType<T>(this IUnityContainer container, LifetimeManager lifetimeManager) { return container.RegisterType(null, typeof(T), null, lifetimeManager); }
 
         // Unity 1.2: the extension's configuration interface, adding the extension when the container lacks it.
         public static TConfigurator Configure<TConfigurator>(this IUnityContainer container) where TConfigurator : UnityContainerExtension, new()
@@ -220,7 +222,7 @@ namespace Microsoft.Practices.Unity
             return null;
         }
 
-        public object Resolve(Type t, string name) { return BuildUp(new NamedTypeBuildKey(t, name), null); }
+        public object Resolve(Type t, string name = null) { return BuildUp(new NamedTypeBuildKey(t, name), null); }
 
         public IEnumerable<object> ResolveAll(Type t)
         {

@@ -27,7 +27,8 @@ namespace PrireNor.PM.BusinessEntities.BPMN
         Annotation,
         FormattedText,
         Header,
-        Image
+        Image,
+        Custom
     }
 
     [Serializable]

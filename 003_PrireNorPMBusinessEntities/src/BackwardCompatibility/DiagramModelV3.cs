@@ -8,7 +8,6 @@ using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.Documentation;
 using System.Drawing;
 using PrireNor.PM.BusinessEntities.User;
-using PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
 using Category = PrireNor.PM.BusinessEntities.User.Category;
 using PrireNor.PM.BusinessEntities.Util;
 using Newtonsoft.Json.Linq;

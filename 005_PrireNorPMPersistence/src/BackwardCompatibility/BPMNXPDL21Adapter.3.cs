@@ -502,7 +502,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             // Sets the default formatting
             xpdlArtifact.NodeGraphicsInfos.NodeGraphicsInfo[0].Formatting = this.createFormatting(artifact.GraphicalProperties.Formatting);
 
-            xpdlArtifact.Documentation = new Documentation();
+            xpdlArtifact.Documentation = new();
             xpdlArtifact.Documentation.Value = artifact.Documentation;
 
             xpdlArtifact.GroupName = artifact.BAName;

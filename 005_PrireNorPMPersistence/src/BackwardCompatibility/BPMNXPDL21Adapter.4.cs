@@ -32,6 +32,7 @@ using TaskReceive = PrireNor.PM.BusinessEntities.XPDL22.TaskReceive;
 using TaskSend = PrireNor.PM.BusinessEntities.XPDL22.TaskSend;
 using StartEvent = PrireNor.PM.BusinessEntities.BPMN.StartEvent;
 using IntermediateEvent = PrireNor.PM.BusinessEntities.BPMN.IntermediateEvent;
+using ApplicationType = PrireNor.PM.BusinessEntities.ApplicationType;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

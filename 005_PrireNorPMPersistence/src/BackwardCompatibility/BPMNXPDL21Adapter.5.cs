@@ -21,6 +21,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
     using TaskSend = PrireNor.PM.BusinessEntities.XPDL22.TaskSend;
     using TaskUser = PrireNor.PM.BusinessEntities.XPDL22.TaskUser;
     using ArtifactType = PrireNor.PM.BusinessEntities.XPDL.ArtifactType;
+    using ApplicationType = PrireNor.PM.BusinessEntities.ApplicationType;
 
     #endregion Using Statements
 

@@ -7,6 +7,7 @@ using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
 using TriggerConditional = PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
 using TriggerRule = PrireNor.PM.BusinessEntities.XPDL22.TriggerRule;
 using Condition = PrireNor.PM.BusinessEntities.BPMN.Condition;
+using ApplicationType = PrireNor.PM.BusinessEntities.ApplicationType;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

@@ -436,7 +436,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             packageHeader.Description = new Description();
             packageHeader.Description.Value = diagram.Name;
 
-            packageHeader.Documentation = new Documentation();
+            packageHeader.Documentation = new();
             packageHeader.Documentation.Value = diagram.Documentation;
 
             // The creation version and the tool's own version string are written only in
@@ -647,7 +647,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             // ParentLane.
             xpdlLane.ParentPool = pool.Id.ToString();
 
-            xpdlLane.Documentation = new Documentation();
+            xpdlLane.Documentation = new();
             xpdlLane.Documentation.Value = lane.Documentation;
 
             if (parentLane != null)
@@ -693,7 +693,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             xpdlMilestone.Name = milestone.Name;
             xpdlMilestone.ParentPool = pool.Id.ToString();
             
-            xpdlMilestone.Documentation = new Documentation();
+            xpdlMilestone.Documentation = new();
             xpdlMilestone.Documentation.Value = milestone.Documentation;
 
             xpdlMilestone.NodeGraphicsInfos = new NodeGraphicsInfos();
@@ -816,7 +816,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     xpdlActivity.Name = flowObject.Name == null ? string.Empty : flowObject.Name;
 
                     //set documentation to activity from element description
-                    xpdlActivity.Documentation = new Documentation();
+                    xpdlActivity.Documentation = new();
                     xpdlActivity.Documentation.Value = graphicalElement.Documentation;
 
                     xpdlActivity.Description = new Description();

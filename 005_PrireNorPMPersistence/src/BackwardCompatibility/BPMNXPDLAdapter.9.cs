@@ -20,6 +20,7 @@ using TaskSend = PrireNor.PM.BusinessEntities.XPDL22.TaskSend;
 using Transition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
 using ProcessType = PrireNor.PM.BusinessEntities.XPDL.ProcessType;
 using Milestone = PrireNor.PM.BusinessEntities.XPDL.Milestone;
+using ApplicationType = PrireNor.PM.BusinessEntities.ApplicationType;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

@@ -330,7 +330,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             packageHeader.Description = new Description();
             packageHeader.Description.Value = diagram.Name;
 
-            packageHeader.Documentation = new Documentation();
+            packageHeader.Documentation = new();
             packageHeader.Documentation.Value = diagram.Documentation;
 
             // CreationVersion and this fixed Version string are tool-specific header fields. They
@@ -555,7 +555,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             // ParentPool is always the outer pool, even for nested lanes. ParentLane is set only
             // for lanes below the top level.
             xpdlLane.ParentPool = pool.Id.ToString();
-            xpdlLane.Documentation = new Documentation();
+            xpdlLane.Documentation = new();
             xpdlLane.Documentation.Value = lane.Documentation;
             if (parentLane != null)
             {
@@ -601,7 +601,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
             // Milestones reference their pool by id, the same way lanes do.
             xpdlMilestone.ParentPool = pool.Id.ToString();
-            xpdlMilestone.Documentation = new Documentation();
+            xpdlMilestone.Documentation = new();
             xpdlMilestone.Documentation.Value = milestone.Documentation;
 
             xpdlMilestone.NodeGraphicsInfos = new NodeGraphicsInfos();
@@ -719,7 +719,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     // A null name becomes an empty string so the activity always has a Name
                     // attribute.
                     xpdlActivity.Name = ((BPMNElement)flowObject).Name == null ? string.Empty : ((BPMNElement)flowObject).Name;
-                    xpdlActivity.Documentation = new Documentation();
+                    xpdlActivity.Documentation = new();
                     xpdlActivity.Documentation.Value = ((BPMNElement)graphicalElement).Documentation;
 
                     // Description and Documentation both take the element's documentation.

@@ -107,7 +107,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             ExtendedAttributesHolder<ElementType> extendedAttributes = new ExtendedAttributesHolder<ElementType>();
             BPMNXPDL22Adapter bpmnxpdlAdapter = new BPMNXPDL22Adapter(ApplicationType, extendedAttributes, model.CustomArtifactTypes, model.Resources);
 
-            string diagramTempFolder = PersistenceUtil.GetFolderPath(model, diagram.Id, ModelerSpecialFolder.Diagram);
+            string diagramTempFolder = Persistence.PersistenceUtil.GetFolderPath(model, diagram.Id, Providers.ModelerSpecialFolder.Diagram);
             string diagramFileName = Path.Combine(diagramTempFolder, "Diagram.xml");
 
             if (!Directory.Exists(diagramTempFolder))
@@ -159,7 +159,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         {
             string customArtifactFileName = string.Format("{0}.xml", customArtifactTypeId.ToString());
             string customArtifactTempFileName = Path.Combine(
-				PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Artifacts),
+				Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Artifacts),
                 customArtifactFileName);
 
             string customArtifactTempFolderPath;
@@ -169,7 +169,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             if (model.ModelInfo.IsInCollaboration)
             {
                 customArtifactTempFolderPath = Path.Combine(
-					PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Artifacts),
+					Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Artifacts),
                     customArtifactFileName);
 
                 if (File.Exists(customArtifactTempFileName))
@@ -227,14 +227,14 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         private void LoadCustomArtifactsTypesDefinitions(DiagramModel model)
         {
             //Local files
-            string localFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Artifacts);
+            string localFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Artifacts);
 
             //Determine where they're actually located
             string remoteFolder = localFolder;
 
             if (model.ModelInfo.IsInCollaboration)
             {
-				remoteFolder = PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Artifacts);
+				remoteFolder = Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Artifacts);
             }
 
             if (!Directory.Exists(localFolder))
@@ -300,7 +300,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         private void LoadDocumentationSettings(DiagramModel model)
         {
             //Now load all settings common to every user
-            string commonFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.DefaultUser);
+            string commonFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.DefaultUser);
             DocumentationSettings documentationSettings = new DocumentationSettings();
 
             //DocumentationSettings.xml
@@ -462,7 +462,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         private void LoadExtendedAttributesOrder(DiagramModel model)
         {
             //Local .order files
-            string localFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Documentation);
+            string localFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Documentation);
 
             //If the file is part of a collaboration, copy it to the model's temp folder
             DirectoryInfo din = null;
@@ -470,7 +470,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
             if (model.ModelInfo.IsInCollaboration)
             {
-                string remoteFolder = PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Documentation);
+                string remoteFolder = Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Documentation);
                 din = new DirectoryInfo(remoteFolder);
                 if (din.Exists)
                 {
@@ -608,13 +608,13 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             }
             // Called after the actions are in the model, because it works on the model's entry for
             // this diagram id.
-            PersistenceUtil.ChangePresentationActionsContent(model, diagram.Id);
+            Persistence.PersistenceUtil.ChangePresentationActionsContent(model, diagram.Id);
         }
 
         private void LoadPrintingPreferences(DiagramModel model)
         {
             //Now load all settings common to every user
-            string commonFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.DefaultUser);
+            string commonFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.DefaultUser);
             string printingPreferencesFile;
 
             printingPreferencesFile = Path.Combine(commonFolder, "PrintingPreferences.xml");
@@ -635,7 +635,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         private void LoadUserPreferences(DiagramModel model)
         {
             //Now load all settings common to every user
-            string commonFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.DefaultUser);
+            string commonFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.DefaultUser);
             string userPreferencesFile;
 
             userPreferencesFile = Path.Combine(commonFolder, "UserPreferences.xml");
@@ -651,7 +651,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// </summary>
         private void PackageDiagramFolder(DiagramModel model, Collaboration diagram)
         {
-            string diagramTempFolder = PersistenceUtil.GetFolderPath(model, diagram.Id, ModelerSpecialFolder.Diagram);
+            string diagramTempFolder = Persistence.PersistenceUtil.GetFolderPath(model, diagram.Id, Providers.ModelerSpecialFolder.Diagram);
 
             if (!Directory.Exists(diagramTempFolder))
             {
@@ -668,8 +668,8 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
         private void PersistActions(DiagramModel model, Collaboration diagram)
         {
-            string diagramFolderBasedInId = PersistenceUtil.GetFolderPath(model, diagram.Id, ModelerSpecialFolder.Diagram);
-            string diagramActionsFolderBasedInId = PersistenceUtil.GetFolderPath(model, diagram.Id, ModelerSpecialFolder.Actions);
+            string diagramFolderBasedInId = Persistence.PersistenceUtil.GetFolderPath(model, diagram.Id, Providers.ModelerSpecialFolder.Diagram);
+            string diagramActionsFolderBasedInId = Persistence.PersistenceUtil.GetFolderPath(model, diagram.Id, Providers.ModelerSpecialFolder.Actions);
 
             string diagramActionsFile = Path.Combine(diagramFolderBasedInId, "Actions.xml");
 
@@ -715,7 +715,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
         private void PersistCustomArtifactsDefinitions(DiagramModel model)
         {
-            string customArtifactsTypesFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Artifacts);
+            string customArtifactsTypesFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Artifacts);
 
             //Create the original
             if (!Directory.Exists(customArtifactsTypesFolder))
@@ -726,7 +726,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             //Create the destination folder
             if (model.ModelInfo.IsInCollaboration && !IsLoadingFromOrPersistingToPreviousVersion)
             {
-                string destinationArtifactsFolder = PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Artifacts);
+                string destinationArtifactsFolder = Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Artifacts);
 
                 if (!Directory.Exists(destinationArtifactsFolder))
                 {
@@ -748,9 +748,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 return;
             }
 
-            string diagramAttachmentsFolder = PersistenceUtil.GetFolderPath(model, diagram.Id, ModelerSpecialFolder.Attachments);
+            string diagramAttachmentsFolder = Persistence.PersistenceUtil.GetFolderPath(model, diagram.Id, Providers.ModelerSpecialFolder.Attachments);
 
-            string diagramFolderBasedInId = PersistenceUtil.GetFolderPath(model, diagram.Id, ModelerSpecialFolder.Diagram);
+            string diagramFolderBasedInId = Persistence.PersistenceUtil.GetFolderPath(model, diagram.Id, Providers.ModelerSpecialFolder.Diagram);
 
 		    string extendedAttributeValuesFileName = Path.Combine(
 			    diagramFolderBasedInId, 
@@ -779,7 +779,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
         private void PersistImageArtifactImages(DiagramModel model, Collaboration diagram)
         {
-            string imageArtifactImagesFolder = PersistenceUtil.GetFolderPath(model, diagram.Id, ModelerSpecialFolder.ImageArtifactImages);
+            string imageArtifactImagesFolder = Persistence.PersistenceUtil.GetFolderPath(model, diagram.Id, Providers.ModelerSpecialFolder.ImageArtifactImages);
             if (!Directory.Exists(imageArtifactImagesFolder))
             {
                 Directory.CreateDirectory(imageArtifactImagesFolder);
@@ -1017,12 +1017,12 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             }
 
             // Load Users information and preferences
-            string usersFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Users, true);
-            string userPreferencesFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.DefaultUser, true);
+            string usersFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Users, true);
+            string userPreferencesFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.DefaultUser, true);
             if (model.ModelInfo.IsInCollaboration)
             {
-                string remoteFolder = PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Users);
-                string currentUserFolder = PersistenceUtil.GetUserCollaborationFolderPath(model, UserInfo.CurrentUserName, true);
+                string remoteFolder = Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Users);
+                string currentUserFolder = Persistence.PersistenceUtil.GetUserCollaborationFolderPath(model, UserInfo.CurrentUserName, true);
                 string currentUserInfoFile = Path.Combine(currentUserFolder, "UserInfo.xml");
 
                 // Every user folder in the shared Users folder is mirrored into the local temp
@@ -1030,7 +1030,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 foreach (string folder in Directory.GetDirectories(remoteFolder))
                 {
                     string userName = Path.GetFileName(folder);
-                    string localFolder = PersistenceUtil.GetUserFolderPath(model, userName, true);
+                    string localFolder = Persistence.PersistenceUtil.GetUserFolderPath(model, userName, true);
 
                     PersistenceUtil.CopyFolder(folder, localFolder);
                 }
@@ -1040,7 +1040,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             }
             // The current user's saved preferences, when present, are copied over the Default
             // preferences before those are read below.
-            string modelParticipantsFolder = PersistenceUtil.GetUserFolderPath(model, UserInfo.CurrentUserName, false);
+            string modelParticipantsFolder = Persistence.PersistenceUtil.GetUserFolderPath(model, UserInfo.CurrentUserName, false);
             // Copy user preferences files
             if (Directory.Exists(modelParticipantsFolder))
             {
@@ -1167,14 +1167,14 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                 //Copy users information
                 string userInfoFolder = PersistenceUtil.GetFolderPath(modelInPreviousVersion, ModelerSpecialFolder.Users);
-                string users = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Users);
+                string users = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Users);
                 // User folders and temp files are copied wholesale from the old temp layout to the
                 // new one.
                 PersistenceUtil.CopyFolder(userInfoFolder, users);
 
                 //Copy data required to use by diagram presentation (images, attributes)
                 string oldTempFolder = PersistenceUtil.GetFolderPath(modelInPreviousVersion, ModelerSpecialFolder.TempModelFiles);
-                string newTempFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.TempModelFiles);
+                string newTempFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.TempModelFiles);
                 PersistenceUtil.CopyFolder(oldTempFolder, newTempFolder);
                 foreach (UserInfo user in model.Users)
                 {
@@ -1245,7 +1245,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     this.PersistUserPreferences(model);
 
                     //Copy needed information in a manner similar to the one back in version 3
-                    string oldUsersFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Users);
+                    string oldUsersFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Users);
                     string prevUsersFolder = PersistenceUtil.GetFolderPath(prevModel, ModelerSpecialFolder.Users);
                     PersistenceUtil.CopyFolder(oldUsersFolder, prevUsersFolder);
 
@@ -1291,7 +1291,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         private void LoadDiagramFilesToTemp(DiagramModel model, Collaboration collaboration, DiagramModelV3 oldModel)
         {
             //Create folders
-            string diagramFolder = PersistenceUtil.GetFolderPath(model, collaboration.Id, ModelerSpecialFolder.Diagram);
+            string diagramFolder = Persistence.PersistenceUtil.GetFolderPath(model, collaboration.Id, Providers.ModelerSpecialFolder.Diagram);
 
             if (!Directory.Exists(diagramFolder))
             {
@@ -1309,20 +1309,20 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             }
 
             //Copy image artifacts
-            string newImageArtifactImagesFolder = PersistenceUtil.GetFolderPath(model, collaboration.Id, ModelerSpecialFolder.ImageArtifactImages);
+            string newImageArtifactImagesFolder = Persistence.PersistenceUtil.GetFolderPath(model, collaboration.Id, Providers.ModelerSpecialFolder.ImageArtifactImages);
             string oldImageArtifactImagesFolder = PersistenceUtil.GetFolderPath(oldModel, collaboration.Id, ModelerSpecialFolder.ImageArtifactImages);
             PersistenceUtil.CopyFolder(oldImageArtifactImagesFolder, newImageArtifactImagesFolder);
 
             //Copy extended attributes' attachments
-            string newExtendedAttributeValuesFolderName = PersistenceUtil.GetFolderPath(model, collaboration.Id, ModelerSpecialFolder.Attachments);
+            string newExtendedAttributeValuesFolderName = Persistence.PersistenceUtil.GetFolderPath(model, collaboration.Id, Providers.ModelerSpecialFolder.Attachments);
             string oldExtendedAttributeValuesFolderName = PersistenceUtil.GetFolderPath(oldModel, collaboration.Id, ModelerSpecialFolder.Attachments);
             PersistenceUtil.CopyFolder(oldExtendedAttributeValuesFolderName, newExtendedAttributeValuesFolderName);
             // Attachment paths in the attribute values are rewritten to the new folder after the
             // files are copied there.
-            PersistenceUtil.ChangeAttributeValuesContent(model, collaboration, diagramFolder);
+            Persistence.PersistenceUtil.ChangeAttributeValuesContent(model, collaboration, diagramFolder);
 
             //Copy the presentation actions
-            string newActionsFolder = PersistenceUtil.GetFolderPath(model, collaboration.Id, ModelerSpecialFolder.Actions);
+            string newActionsFolder = Persistence.PersistenceUtil.GetFolderPath(model, collaboration.Id, Providers.ModelerSpecialFolder.Actions);
             string oldActionsFolder = PersistenceUtil.GetFolderPath(oldModel, collaboration.Id, ModelerSpecialFolder.Actions);
             PersistenceUtil.CopyFolder(oldActionsFolder, newActionsFolder);
 
@@ -1452,7 +1452,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             }
 
             //Copy the thumbnail to the image
-            string diagramFolder = PersistenceUtil.GetFolderPath(model, businessProcessDiagram.Id, ModelerSpecialFolder.Diagram);
+            string diagramFolder = Persistence.PersistenceUtil.GetFolderPath(model, businessProcessDiagram.Id, Providers.ModelerSpecialFolder.Diagram);
             string thumbFile = Path.Combine(diagramFolder, "Thumbnail.png");
             if (File.Exists(thumbFile))
             {
@@ -1464,13 +1464,13 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             //Copy image artifacts
             string oldImageArtifactImagesFolder = PersistenceUtil.GetFolderPath(modelInPreviousVersion, businessProcessDiagram.Id, ModelerSpecialFolder.ImageArtifactImages);
 
-            string newImageArtifactImagesFolder = PersistenceUtil.GetFolderPath(model, businessProcessDiagram.Id, ModelerSpecialFolder.ImageArtifactImages);
+            string newImageArtifactImagesFolder = Persistence.PersistenceUtil.GetFolderPath(model, businessProcessDiagram.Id, Providers.ModelerSpecialFolder.ImageArtifactImages);
             PersistenceUtil.CopyFolder(newImageArtifactImagesFolder, oldImageArtifactImagesFolder);
 
             //Copy extended attributes' attachments
             string oldExtendedAttributeValuesFolderName = PersistenceUtil.GetFolderPath(modelInPreviousVersion, businessProcessDiagram.Id, ModelerSpecialFolder.Attachments);
 
-            string newExtendedAttributeValuesFolderName = PersistenceUtil.GetFolderPath(model, businessProcessDiagram.Id, ModelerSpecialFolder.Attachments);
+            string newExtendedAttributeValuesFolderName = Persistence.PersistenceUtil.GetFolderPath(model, businessProcessDiagram.Id, Providers.ModelerSpecialFolder.Attachments);
             PersistenceUtil.CopyFolder(newExtendedAttributeValuesFolderName, oldExtendedAttributeValuesFolderName);
             // Attribute value paths are rewritten to the old diagram folder after the attachments
             // are copied there.
@@ -1479,7 +1479,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             //Copy the presentation actions
             string oldActionsFolder = PersistenceUtil.GetFolderPath(modelInPreviousVersion, businessProcessDiagram.Id, ModelerSpecialFolder.Actions);
 
-            string newActionsFolder = PersistenceUtil.GetFolderPath(model, businessProcessDiagram.Id, ModelerSpecialFolder.Actions);
+            string newActionsFolder = Persistence.PersistenceUtil.GetFolderPath(model, businessProcessDiagram.Id, Providers.ModelerSpecialFolder.Actions);
             PersistenceUtil.CopyFolder(newActionsFolder, oldActionsFolder);
 
             //Finally, copy extended attributes' values to the new version, to be used later on, upon deserialization
@@ -1504,7 +1504,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
             foreach (BusinessProcessDiagram diagram in oldModel.Diagrams)
             {
-                newActionsFolder = PersistenceUtil.GetFolderPath(model, diagram.Id, ModelerSpecialFolder.Actions);
+                newActionsFolder = Persistence.PersistenceUtil.GetFolderPath(model, diagram.Id, Providers.ModelerSpecialFolder.Actions);
                 oldActionsFolder = PersistenceUtil.GetFolderPath(oldModel, diagram.Id, ModelerSpecialFolder.Actions);
 
                 // In the v3, some diagrams don't have actions.
@@ -1533,7 +1533,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         {
             foreach (Collaboration diagram in model.Diagrams)
             {
-                PersistenceUtil.ChangePresentationActionsContent(model, diagram.Id);
+                Persistence.PersistenceUtil.ChangePresentationActionsContent(model, diagram.Id);
             }
         }
 
@@ -1587,7 +1587,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             if (model != null)
             {
                 // Each folder under the shared Users folder is treated as a user name.
-                string usersFolder = PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Users, true);
+                string usersFolder = Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Users, true);
                 DirectoryInfo din = new DirectoryInfo(usersFolder);
                 DirectoryInfo[] fols = din.GetDirectories();
                 foreach (DirectoryInfo folder in fols)
@@ -1607,13 +1607,13 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             //UserName's always handled as lower case
             userName = userName.ToLower();
 
-            string userCommentFolder = PersistenceUtil.GetUserFolderPath(model, userName, true);
+            string userCommentFolder = Persistence.PersistenceUtil.GetUserFolderPath(model, userName, true);
             string commentsFile = Path.Combine(userCommentFolder, "Comments.xml");
             string tempCommentsFile;
             if (model.ModelInfo.IsInCollaboration)
             {
                 //Destination folder
-                string localUserCollaborationFolder = PersistenceUtil.GetUserCollaborationFolderPath(model, userName, true);
+                string localUserCollaborationFolder = Persistence.PersistenceUtil.GetUserCollaborationFolderPath(model, userName, true);
                 tempCommentsFile = Path.Combine(localUserCollaborationFolder, "Comments.xml");
                 //If it doesn't exist, there's nothing to load
                 if (!File.Exists(tempCommentsFile))
@@ -1659,7 +1659,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         public override Collaboration LoadDiagram(DiagramModel model, Guid diagramId)
         {
         	string tempDiagramFileName = Path.Combine(model.GetTempPath(), diagramId.ToString() + ".diag");
-			string newDiagramTempFolderPath = PersistenceUtil.GetFolderPath(model, diagramId, ModelerSpecialFolder.Diagram);
+			string newDiagramTempFolderPath = Persistence.PersistenceUtil.GetFolderPath(model, diagramId, Providers.ModelerSpecialFolder.Diagram);
 
             try
             {
@@ -1673,7 +1673,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 //If the diagram is part of a collaboration, copy its file to the models's temp folder
                 if (model.ModelInfo.IsInCollaboration)
                 {
-                    string remoteDiagramFileName = PersistenceUtil.GetCollaborationDiagramFilePath(model, diagramId);
+                    string remoteDiagramFileName = Persistence.PersistenceUtil.GetCollaborationDiagramFilePath(model, diagramId);
                     PersistenceUtil.CopyFileRetry(remoteDiagramFileName, tempDiagramFileName);
                 }
                 
@@ -1699,7 +1699,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 this.LoadExtendedAttributesValues(model, businessProcessDiagram, newDiagramTempFolderPath);
 
                 this.LoadSimulationData(model, businessProcessDiagram, newDiagramTempFolderPath);
-                PersistenceUtil.ChangeAttributeValuesContent(model, businessProcessDiagram, newDiagramTempFolderPath);
+                Persistence.PersistenceUtil.ChangeAttributeValuesContent(model, businessProcessDiagram, newDiagramTempFolderPath);
 
                 DiagramModelV4Mapper.LoadCallActivityReferences(model, businessProcessDiagram);
 
@@ -1739,7 +1739,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 				return null;
 			}
 
-			string diagramTempFolderPath = PersistenceUtil.GetNewTempFolder();
+			string diagramTempFolderPath = Persistence.PersistenceUtil.GetNewTempFolder();
 			// A fresh GUID name keeps concurrent loads from colliding in the system temp folder.
 			string tempDiagramFileName = Path.Combine(Path.GetTempPath(), string.Format("{0}.diag", Guid.NewGuid().ToString()));
 
@@ -1763,7 +1763,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                 // The GUID-named temp folder is used only for extraction. The contents are then
                 // copied under the diagram's id, which is known only after parsing.
-                string targetFolder = PersistenceUtil.GetFolderPath(model, businessProcessDiagram.Id, ModelerSpecialFolder.Diagram, true);
+                string targetFolder = Persistence.PersistenceUtil.GetFolderPath(model, businessProcessDiagram.Id, Providers.ModelerSpecialFolder.Diagram, true);
 
                 //Copy this to the proper temp folder
                 PersistenceUtil.CopyFolder(diagramTempFolderPath, targetFolder);
@@ -1776,7 +1776,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 this.LoadExtendedAttributesValues(model, businessProcessDiagram, targetFolder);
 
                 this.LoadSimulationData(model, businessProcessDiagram, targetFolder);
-                PersistenceUtil.ChangeAttributeValuesContent(model, businessProcessDiagram, targetFolder);
+                Persistence.PersistenceUtil.ChangeAttributeValuesContent(model, businessProcessDiagram, targetFolder);
 
                 //Add it to the model
                 model.Diagrams[businessProcessDiagram.Id] = businessProcessDiagram;
@@ -1815,7 +1815,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             Collaboration businessProcessDiagram = model.Diagrams[diagramId];
             if (businessProcessDiagram != null && model.ModelInfo.IsInCollaboration)
             {                
-                string remoteDiagramLockFile = PersistenceUtil.GetCollaborationDiagramLockFilePath(model, diagramId);
+                string remoteDiagramLockFile = Persistence.PersistenceUtil.GetCollaborationDiagramLockFilePath(model, diagramId);
                 
                 // A missing lock file yields null, the same as a single-file model.
                 if (File.Exists(remoteDiagramLockFile)) 
@@ -1842,7 +1842,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         {
             string extendedAttributeFileName = string.Format("{0}.xml", extendedAttributeId.ToString());
             string localExtendedAttributeFileName = Path.Combine(
-				PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Documentation),
+				Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Documentation),
                 extendedAttributeFileName);
 
             string remoteExtendedAttributeFileName;
@@ -1851,7 +1851,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             if (model.ModelInfo.IsInCollaboration)
             {
 				remoteExtendedAttributeFileName = Path.Combine(
-					PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Documentation),
+					Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Documentation),
                     extendedAttributeFileName);
 
                 if (File.Exists(localExtendedAttributeFileName))
@@ -1909,7 +1909,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 string.Format("{0}.order", elementTypeItem.ElementType.ToString());
 
             string localExtendedAttributeOrderFileName = Path.Combine(
-				PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Documentation),
+				Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Documentation),
 				extendedAttributeOrderFileName);
 
             string remoteExtendedAttributeOrderFileName;
@@ -1918,7 +1918,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             if (model.ModelInfo.IsInCollaboration) 
             {
 				remoteExtendedAttributeOrderFileName = Path.Combine(
-					PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Documentation),
+					Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Documentation),
                     extendedAttributeOrderFileName);
 
                 // In a collaboration, a missing shared order file returns null, even when a local
@@ -1951,7 +1951,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// <param name="model"></param>
         public override ExtendedAttributeCollection<ElementType> LoadExtendedAttributes(DiagramModel model)
         {
-            string documentationFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Documentation);
+            string documentationFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Documentation);
             if (!Directory.Exists(documentationFolder))
             {
                 Directory.CreateDirectory(documentationFolder);
@@ -1960,7 +1960,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             string remoteDocumentationFolder = documentationFolder;
             if (model.ModelInfo.IsInCollaboration)
             {
-                remoteDocumentationFolder = PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Documentation);
+                remoteDocumentationFolder = Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Documentation);
             }
 
             ExtendedAttributeCollection<ElementType> loadedEAs = new ExtendedAttributeCollection<ElementType>();
@@ -2017,7 +2017,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             catch { }
 
             //Decompress contents in a temporary folder sto inspect their contents
-            string tmpFolder = PersistenceUtil.GetNewTempFolder();
+            string tmpFolder = Persistence.PersistenceUtil.GetNewTempFolder();
             try
             {
                 FastZip fastZipT = new FastZip();
@@ -2063,7 +2063,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         public override List<Resource> LoadResources(DiagramModel model)
         {
 			string modelTempFolder = model.GetTempPath();
-            string performersFileName = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Participants);
+            string performersFileName = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Participants);
 
             if (!Directory.Exists(modelTempFolder))
             {
@@ -2073,7 +2073,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             //If the file is part of a collaboration, copy it to the temp folder
             if (model.ModelInfo.IsInCollaboration)
             {
-                string remotePerformersFileName = PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Participants);
+                string remotePerformersFileName = Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Participants);
                 if (File.Exists(remotePerformersFileName))
                 {
                     // In a collaboration, the shared participants file replaces the local one when
@@ -2110,7 +2110,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             if (model != null)
             {
                 string modelTempFolder = model.GetTempPath();
-                string targetFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Categories);
+                string targetFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Categories);
 
                 List<Category> CategoryList = null;
                 if (!Directory.Exists(modelTempFolder))
@@ -2122,7 +2122,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 // to the local temp directory
                 if (model.ModelInfo.IsInCollaboration)
                 {
-                    string remoteCategoriesFile = PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Categories);
+                    string remoteCategoriesFile = Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Categories);
                     if (File.Exists(remoteCategoriesFile))
                     {
                         // Categories, like participants, map to a single file path.
@@ -2163,13 +2163,13 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
 			string targetSingleUserFileName = null;
             //Copy from remote location to local temp
-			targetSingleUserFileName = Path.Combine(PersistenceUtil.GetUserFolderPath(model, userName, true), "UserInfo.xml");
+			targetSingleUserFileName = Path.Combine(Persistence.PersistenceUtil.GetUserFolderPath(model, userName, true), "UserInfo.xml");
 
             // The current user's info is never copied from the shared folder. It comes from the
             // UserManager below.
             if (!isCurrentUser && model.ModelInfo.IsInCollaboration)
             {
-				string remoteSingleUserFileName = PersistenceUtil.GetUserCollaborationFolderPath(model, userName, true);
+				string remoteSingleUserFileName = Persistence.PersistenceUtil.GetUserCollaborationFolderPath(model, userName, true);
 				remoteSingleUserFileName = Path.Combine(remoteSingleUserFileName, "UserInfo.xml");
 
 				PersistenceUtil.CopyFileRetry(remoteSingleUserFileName, targetSingleUserFileName);
@@ -2218,7 +2218,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
 			//Name the needed temporal picture
             userPicturePath = Path.Combine(
-                PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.TempModelFiles),
+                Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.TempModelFiles),
                 string.Format("{0}.png", Guid.NewGuid().ToString()));
 
 			//Check the loaded userInfo
@@ -2265,10 +2265,10 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             if (model != null)
             {
                 string tempFolder = model.GetTempPath();
-                string usersFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Users, true);
-                string userPreferencesFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.DefaultUser, true);
+                string usersFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Users, true);
+                string userPreferencesFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.DefaultUser, true);
                 string targetFolder = Path.Combine(Path.GetDirectoryName(model.Path), Path.GetFileNameWithoutExtension(model.Path));
-				string tempTargetFolder = PersistenceUtil.GetNewTempFolder();
+				string tempTargetFolder = Persistence.PersistenceUtil.GetNewTempFolder();
 
 				//Temporal target file
 				string modelInfoFile = Path.Combine(model.GetTempPath(), "ModelInfo.xml");
@@ -2415,7 +2415,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     //Copy all user preferences files
                     if (model.ModelInfo.IsInCollaboration)
                     {
-                        string[] users = Directory.GetDirectories(PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Users));
+                        string[] users = Directory.GetDirectories(Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Users));
                         if (users != null && users.Length > 0)
                         {
                             foreach (string user in users)
@@ -2426,7 +2426,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                 if (string.Compare(user, userPreferencesFolder, true) != 0)
                                 {
                                     string userFolderName = Path.GetFileName(user);
-                                    string remoteFolder = PersistenceUtil.GetUserCollaborationFolderPath(model, userFolderName, false);
+                                    string remoteFolder = Persistence.PersistenceUtil.GetUserCollaborationFolderPath(model, userFolderName, false);
                                     if (!Directory.Exists(remoteFolder))
                                     {
                                         // An existing remote user folder is never replaced here.
@@ -2443,9 +2443,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     if (!model.ModelInfo.IsInCollaboration)
                     {
                         //Copy ExtendedAttribute definitions and order files
-                        PersistenceUtil.CopyFolder(PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Documentation), Path.Combine(tempTargetFolder, "Documentation"));
+                        Persistence.PersistenceUtil.CopyFolder(Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Documentation), Path.Combine(tempTargetFolder, "Documentation"));
                         //Copy artifact defintions
-                        PersistenceUtil.CopyFolder(PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Artifacts), Path.Combine(tempTargetFolder, "PrireNorArtifacts"));
+                        Persistence.PersistenceUtil.CopyFolder(Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Artifacts), Path.Combine(tempTargetFolder, "PrireNorArtifacts"));
 
                         string modelUsersFolder = Path.Combine(tempTargetFolder, ModelerSpecialFolder.Users.ToString());
                         //Copy all users except the current one
@@ -2469,7 +2469,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                             Directory.CreateDirectory(directoryUserName); 
                         }
                         //Copy from temp folder
-                        string userInfoTempFile = Path.Combine(PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Users), UserInfo.CurrentUserName);
+                        string userInfoTempFile = Path.Combine(Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Users), UserInfo.CurrentUserName);
                         if (!Directory.Exists(userInfoTempFile))
                         { 
                             Directory.CreateDirectory(userInfoTempFile); 
@@ -2499,7 +2499,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                             Path.Combine(directoryUserPreferencesName, "ImagesHeaderFooter"));
 
                         //Copy the participants data
-                        File.Copy(PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Participants), Path.Combine(tempTargetFolder, "Participants.xml"), true);
+                        File.Copy(Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Participants), Path.Combine(tempTargetFolder, "Participants.xml"), true);
 
                         //Copy the ModelInfo
                         File.Copy(modelInfoFile, Path.Combine(tempTargetFolder, "ModelInfo.xml"), true);
@@ -2564,7 +2564,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     return;
                 }
 
-                string singleUserFolder = PersistenceUtil.GetUserFolderPath(model, userName, true);
+                string singleUserFolder = Persistence.PersistenceUtil.GetUserFolderPath(model, userName, true);
                 string commentsFile = Path.Combine(singleUserFolder, "Comments.xml");
                 CommentCollection comments = model.UserComments[userName];
 
@@ -2573,7 +2573,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                 if (model.ModelInfo.IsInCollaboration)
                 {
-                    string remoteUserCollaborationFolder = PersistenceUtil.GetUserCollaborationFolderPath(model, userName, true);
+                    string remoteUserCollaborationFolder = Persistence.PersistenceUtil.GetUserCollaborationFolderPath(model, userName, true);
                     string remoteCommentFile = Path.Combine(remoteUserCollaborationFolder, "Comments.xml");
 
                     PersistenceUtil.CopyFileRetry(commentsFile, remoteCommentFile);
@@ -2589,7 +2589,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         {
             if ((model != null) && (customArtifact != null))
             {
-                string folder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Artifacts);
+                string folder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Artifacts);
 
                 if (!Directory.Exists(folder))
                 {
@@ -2642,7 +2642,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             if ((model != null) && (diagram != null))
             {
                 //Create our workspace folder
-                string tempFolderName = PersistenceUtil.GetNewTempFolder();
+                string tempFolderName = Persistence.PersistenceUtil.GetNewTempFolder();
 
                 try
                 {
@@ -2766,12 +2766,12 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             if (model != null)
             {
                 //Save documentation settings
-                string userPreferencesFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.DefaultUser, true);
+                string userPreferencesFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.DefaultUser, true);
                 string documentationSttinsFile = Path.Combine(userPreferencesFolder, "DocumentationSettings.xml");
                 PersistenceUtil.SerializeToXml(model.DocumentationSettings, documentationSttinsFile);
 
                 //Copy to current user ModelParticipants folder
-                string modelParticipantsLocation = PersistenceUtil.GetUserFolderPath(model, UserInfo.CurrentUserName, true);
+                string modelParticipantsLocation = Persistence.PersistenceUtil.GetUserFolderPath(model, UserInfo.CurrentUserName, true);
                 // The settings are also kept in the current user's own folder, which LoadModel
                 // copies back over Default.
                 PersistenceUtil.CopyFileRetry(documentationSttinsFile, Path.Combine(modelParticipantsLocation, "DocumentationSettings.xml"));		
@@ -2779,7 +2779,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 //Copy it to the collaboration folder
                 if (model.ModelInfo.IsInCollaboration)
                 {
-                    string remoteUserCollaborationFolder = PersistenceUtil.GetUserCollaborationFolderPath(model, UserInfo.CurrentUserName, true);
+                    string remoteUserCollaborationFolder = Persistence.PersistenceUtil.GetUserCollaborationFolderPath(model, UserInfo.CurrentUserName, true);
                     string remoteDocSettingsFile = Path.Combine(remoteUserCollaborationFolder, "DocumentationSettings.xml");
 
                     PersistenceUtil.CopyFileRetry(documentationSttinsFile, remoteDocSettingsFile);
@@ -2804,14 +2804,14 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 }
 
                 //Make sure the folder exists
-                string tempDocFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Documentation);
+                string tempDocFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Documentation);
                 if (!Directory.Exists(tempDocFolder))
                 {
                     Directory.CreateDirectory(tempDocFolder);
                 }
 
                 string localExtendedAttributeFile = Path.Combine(
-					PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Documentation), 
+					Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Documentation), 
                     string.Format("{0}.xml", attribute.Id.ToString()));
 
                 //Delete the old file
@@ -2855,7 +2855,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             if (model != null)
             {
 				//Make sure the folder exists
-                string localFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Documentation);
+                string localFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Documentation);
 
                 AttributeElementTypeItem<ElementType> elementTypeItem = extendedAttributeOrder.ElementType;
 
@@ -2918,7 +2918,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         {
             if (model != null)
             {
-                string tempDocFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Documentation);
+                string tempDocFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Documentation);
                 if (!Directory.Exists(tempDocFolder))
                 {
                     Directory.CreateDirectory(tempDocFolder);
@@ -2926,7 +2926,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                 if (model.ModelInfo.IsInCollaboration && !this.IsLoadingFromOrPersistingToPreviousVersion)
                 {
-                    string remoteDocumentationFolder = PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Documentation);
+                    string remoteDocumentationFolder = Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Documentation);
                     if (!Directory.Exists(remoteDocumentationFolder))
                     {
                         Directory.CreateDirectory(remoteDocumentationFolder);
@@ -2969,7 +2969,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 					Directory.CreateDirectory(modelTempFolder);
 				}
 
-				string performersFileName = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Participants);
+				string performersFileName = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Participants);
 
                 //Always start from scratch
                 if (File.Exists(performersFileName))
@@ -2992,7 +2992,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                         Directory.CreateDirectory(remoteFolder);
                     }
 
-                    File.Copy(performersFileName, PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Participants), true);
+                    File.Copy(performersFileName, Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Participants), true);
                 }
             }
         }
@@ -3012,7 +3012,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                     Directory.CreateDirectory(modelTempFolder);
                 }
 
-                string categoriesFileName = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Categories);
+                string categoriesFileName = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Categories);
 
                 //Always start from scratch
                 if (File.Exists(categoriesFileName))
@@ -3033,7 +3033,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                         Directory.CreateDirectory(remoteFolder);
                     }
 
-                    File.Copy(categoriesFileName, PersistenceUtil.GetCollaborationFolderPath(model, ModelerSpecialFolder.Categories), true);
+                    File.Copy(categoriesFileName, Persistence.PersistenceUtil.GetCollaborationFolderPath(model, Providers.ModelerSpecialFolder.Categories), true);
                 }
             }
         }
@@ -3047,12 +3047,12 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             if (model != null)
             {
                 //Save printing Preferences
-                string userPreferencesFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.DefaultUser, true);
+                string userPreferencesFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.DefaultUser, true);
                 string printingPreferencesFile = Path.Combine(userPreferencesFolder, "PrintingPreferences.xml");
                 PersistenceUtil.SerializeToXml(model.PrintPreferences, printingPreferencesFile);
 
                 //Copy to current user ModelParticipants folder
-                string modelParticipantsLocation = PersistenceUtil.GetUserFolderPath(model, UserInfo.CurrentUserName, true);
+                string modelParticipantsLocation = Persistence.PersistenceUtil.GetUserFolderPath(model, UserInfo.CurrentUserName, true);
                 // Printing preferences and header/footer images are also kept in the current
                 // user's folder for later loads.
                 PersistenceUtil.CopyFileRetry(printingPreferencesFile, Path.Combine(modelParticipantsLocation, "PrintingPreferences.xml"));
@@ -3061,7 +3061,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 //Copy it to the collaboration folder
                 if (model.ModelInfo.IsInCollaboration)
                 {
-                    string remoteUserCollaborationFolder = PersistenceUtil.GetUserCollaborationFolderPath(model, UserInfo.CurrentUserName, true);
+                    string remoteUserCollaborationFolder = Persistence.PersistenceUtil.GetUserCollaborationFolderPath(model, UserInfo.CurrentUserName, true);
                     PersistenceUtil.CopyFileRetry(printingPreferencesFile, Path.Combine(remoteUserCollaborationFolder, "PrintingPreferences.xml"));
                     PersistenceUtil.CopyFolder(Path.Combine(userPreferencesFolder, "ImagesHeaderFooter"), Path.Combine(remoteUserCollaborationFolder, "ImagesHeaderFooter"));
                 }
@@ -3076,7 +3076,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         {
             if (model != null)
             {
-                string singleUserFolder = PersistenceUtil.GetUserFolderPath(model, UserInfo.CurrentUserName, true);
+                string singleUserFolder = Persistence.PersistenceUtil.GetUserFolderPath(model, UserInfo.CurrentUserName, true);
                 string singleUserDataFile = Path.Combine(singleUserFolder, "UserInfo.xml");
 
                 //Save the local version in the temp folder
@@ -3086,7 +3086,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 UserInfo currentUser;
                 if (model.ModelInfo.IsInCollaboration)
                 {
-                    string remoteUserCollaborationFolder = PersistenceUtil.GetUserCollaborationFolderPath(model, UserInfo.CurrentUserName, true);
+                    string remoteUserCollaborationFolder = Persistence.PersistenceUtil.GetUserCollaborationFolderPath(model, UserInfo.CurrentUserName, true);
                     string remoteUserDataFile = Path.Combine(remoteUserCollaborationFolder, "UserInfo.xml");
 
                     PersistenceUtil.CopyFileRetry(singleUserDataFile, remoteUserDataFile);
@@ -3108,7 +3108,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                 //New temporal picture path
                 this.UserManager.CurrentUser.PicturePath = Path.Combine(
-                    PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.TempModelFiles),
+                    Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.TempModelFiles),
                     string.Format("{0}.png", Guid.NewGuid().ToString())
                     );
 
@@ -3128,13 +3128,13 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         {
             if (model != null)
             {
-                string modelTempFolder = PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.DefaultUser, true);
+                string modelTempFolder = Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.DefaultUser, true);
 
                 string userPreferencesFile = Path.Combine(modelTempFolder, "UserPreferences.xml");
                 PersistenceUtil.SerializeToXml(model.UserPreferences, userPreferencesFile);
 
                 //Copy to current user ModelParticipants folder
-                string modelParticipantsFolder = PersistenceUtil.GetUserFolderPath(model, UserInfo.CurrentUserName, true);
+                string modelParticipantsFolder = Persistence.PersistenceUtil.GetUserFolderPath(model, UserInfo.CurrentUserName, true);
                 // Kept in the current user's own folder, so LoadModel can restore this user's
                 // preferences.
                 PersistenceUtil.CopyFileRetry(userPreferencesFile, Path.Combine(modelParticipantsFolder, "UserPreferences.xml"));
@@ -3142,7 +3142,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 if (model.ModelInfo.IsInCollaboration  && !this.IsLoadingFromOrPersistingToPreviousVersion)
                 {
                     //Copy it to the collaboration folder
-                    string remoteUserCollaborationFolder = PersistenceUtil.GetUserCollaborationFolderPath(model, UserInfo.CurrentUserName, true);
+                    string remoteUserCollaborationFolder = Persistence.PersistenceUtil.GetUserCollaborationFolderPath(model, UserInfo.CurrentUserName, true);
                     string modelParticipantsFile = Path.Combine(remoteUserCollaborationFolder, "UserPreferences.xml");
 
                     PersistenceUtil.CopyFileRetry(userPreferencesFile, modelParticipantsFile);
@@ -3202,14 +3202,14 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 if (model.ModelInfo.IsInCollaboration)
                 {
                     // Delete diagram in collaboration repository
-                    string remoteDiagramFilePath = PersistenceUtil.GetCollaborationDiagramFilePath(model, diagramId);
+                    string remoteDiagramFilePath = Persistence.PersistenceUtil.GetCollaborationDiagramFilePath(model, diagramId);
                     if (File.Exists(remoteDiagramFilePath))
                     {
                         File.Delete(remoteDiagramFilePath);
                     }
 
                     // Delete lock file in collaboration repository
-                    string remoteDiagramFolder = PersistenceUtil.GetCollaborationDiagramLockFilePath(model, diagramId);
+                    string remoteDiagramFolder = Persistence.PersistenceUtil.GetCollaborationDiagramLockFilePath(model, diagramId);
                     // This path points to the lock file, not a folder.
                     if (File.Exists(remoteDiagramFolder)) 
                     {
@@ -3232,7 +3232,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                 //Local file
                 string localExtendedAttributeFile = Path.Combine(
-					PersistenceUtil.GetFolderPath(model, ModelerSpecialFolder.Documentation), 
+					Persistence.PersistenceUtil.GetFolderPath(model, Providers.ModelerSpecialFolder.Documentation), 
                     fileName);
 
                 //Remove the extended attribute from the definition collections

@@ -3,6 +3,7 @@ using System;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.Util;
+using PrireNor.Commons;
 
 namespace PrireNor.PM.Persistence.DiagramInterchange
 {

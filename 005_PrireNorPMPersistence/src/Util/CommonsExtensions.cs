@@ -62,5 +62,19 @@ namespace PrireNor.Commons
         {
             return UtilCommon.EnumerableToDictionary(source, keySelector);
         }
+
+        /// <summary>
+        /// Dictionary of the values <paramref name="valueSelector"/> picks, keyed by <paramref name="keySelector"/>;
+        /// a repeated key throws, as Dictionary.Add does.
+        /// </summary>
+        public static Dictionary<TKey, TValue> EnumerableToDictionary<TSource, TKey, TValue>(this IEnumerable<TSource> source, Func<TSource, TKey> keySelector, Func<TSource, TValue> valueSelector)
+        {
+            Dictionary<TKey, TValue> result = new Dictionary<TKey, TValue>();
+            foreach (TSource item in source)
+            {
+                result.Add(keySelector(item), valueSelector(item));
+            }
+            return result;
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using PrireNor.PM.BusinessEntities.Util;
+using PrireNor.Commons;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {

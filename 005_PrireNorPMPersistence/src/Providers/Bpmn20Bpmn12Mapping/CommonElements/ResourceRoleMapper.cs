@@ -11,6 +11,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.CommonElements
     using PrireNor.PM.BusinessEntities.BPMN;
     using PrireNor.PM.BusinessEntities.BPMN20;
     using PrireNor.PM.BusinessEntities.Util;
+    using PrireNor.Commons;
 
     /// <summary>
     /// Maps between BPMN 2.0 and BPMN 1.2 Resource Roles/Participants.

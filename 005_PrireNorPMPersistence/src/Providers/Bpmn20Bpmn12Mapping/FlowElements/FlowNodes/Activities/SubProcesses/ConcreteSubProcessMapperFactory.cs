@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using PrireNor.Commons;
 using PrireNor.Commons.DependencyInjection;
 using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.BPMN;

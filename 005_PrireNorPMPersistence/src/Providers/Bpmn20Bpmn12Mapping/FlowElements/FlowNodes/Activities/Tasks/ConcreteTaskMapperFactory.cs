@@ -6,6 +6,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Flo
     using BPMN = PrireNor.PM.BusinessEntities.BPMN;
     using BPMN20 = PrireNor.PM.BusinessEntities.BPMN20;
 
+    using PrireNor.Commons;
     using PrireNor.Commons.DependencyInjection;
     using Prirenor.Injection.Attributes;
     using PrireNor.PM.BusinessEntities.BPMN;
