@@ -14,7 +14,7 @@ namespace Prirenor.MD.CatalogServices
     /// One instance per request, so the store services and tracer it holds are never shared across
     /// requests.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class CatalogServicesManager : ICatalogServices, ITransactionManager
     {
         private IMetadataStoreServices _dataStoreServices;

@@ -522,5 +522,10 @@ namespace Prirenor.Catalog
         WfClass = 10203,
         MessageTemplates = 10204,
         COMMON = 10205,
+        /// <summary>
+        /// Key of the store that runs the catalog transactions (CatalogServicesManager's
+        /// ITransactionManager calls); its value was not in the tree and is assigned here.
+        /// </summary>
+        CatalogTransactionMetadataObject = 10206,
     }
 }

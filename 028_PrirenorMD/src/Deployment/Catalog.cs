@@ -2,6 +2,7 @@ using Prirenor.Catalog;
 using Prirenor.Catalog.Entities;
 using System;
 using System.Collections.Generic;
+using PrireNor.PL.Entities.Validations.Advise;
 
 namespace Prirenor.MD.Deployment
 {
@@ -10,13 +11,14 @@ namespace Prirenor.MD.Deployment
     /// properties. Lists passed in are stored, not copied, so later changes by the caller show
     /// through. A list that was never given is created empty on first read.
     /// </summary>
-    public class Catalog : System.IDisposable
+    public class Catalog : System.IDisposable, IDependencyContent
     {
         List<CatalogObject> _objects;
         List<Reference> _references;
         List<IndexValue> _indexValues;
         List<IndexObject> _indexObjects;
         List<LocalizableProperty> _localizableProperties;
+        AdviseDictionary _advises;
 
         public Catalog()
         {
@@ -71,6 +73,7 @@ namespace Prirenor.MD.Deployment
             _localizableProperties = null;
             _indexValues = null;
             _indexObjects = null;
+            _advises = null;
         }
         #region Properties
 
@@ -138,6 +141,18 @@ namespace Prirenor.MD.Deployment
             }
         }
 
+
+        public AdviseDictionary Advises
+        {
+            get
+            {
+                if (_advises == null)
+                {
+                    _advises = new AdviseDictionary();
+                }
+                return _advises;
+            }
+        }
 
         /// <summary>
         /// XOR of the per-item hashes, so item order does not change the result, and two items that

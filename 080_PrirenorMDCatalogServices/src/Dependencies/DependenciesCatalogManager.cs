@@ -11,6 +11,7 @@ using Prirenor.UtilCommon;
 using PrireNor.Commons.ProgressStatus;
 using PrireNor.PL.Entities.Validations.Advise;
 using Prirenor.Injection.Attributes;
+using Prirenor.Catalog.API.V2.metadataSchema;
 
 namespace Prirenor.MD.CatalogServices.Dependencies
 {
@@ -19,7 +20,7 @@ namespace Prirenor.MD.CatalogServices.Dependencies
     /// Collects the catalog objects that a set of selected ids depends on, merging repeated calls
     /// into one catalog for the scope.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.PerExecutionScope)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     public class DependenciesCatalogManager : IDependencyServices, IDisposable
     {
         ILoader _loader;
@@ -124,7 +125,7 @@ namespace Prirenor.MD.CatalogServices.Dependencies
                 {
                     _catalog.Objects.Add(catalogObject);
                     _catalog.References.AddRange(catalogObject.References);
-                    _catalog.Indexes.AddRange(catalogObject.Indexes);
+                    _catalog.IndexValues.AddRange(catalogObject.Tags);
                     _catalog.LocalizableProperties.AddRange(catalogObject.LocalizableProperties);
                 }
             }
@@ -155,17 +156,17 @@ namespace Prirenor.MD.CatalogServices.Dependencies
                 }
 
                 // load global language
-                List<CatalogObject> languageList = _loader.GetByParentId(null, Objects.GlobalLanguage);
+                List<CatalogObject> languageList = _loader.GetByParentId(null, Objects.GlobalLanguageDefinition);
                 foreach (CatalogObject catalogProcess in languageList)
                 {
                     ids.Add(catalogProcess.Id);
                 }
 
                 // load global localization
-                List<CatalogObject> localizationList = _loader.GetByParentId(null, Objects.GlobalLocalization);
+                List<CatalogObject> localizationList = _loader.GetByParentId(null, Objects.PrirenorLocalization);
                 ids.AddRange(localizationList.Select(globalLanguage => globalLanguage.Id));
 
-                List<CatalogObject> globalFormList = _loader.GetByParentId(null, Objects.UiForm);
+                List<CatalogObject> globalFormList = _loader.GetByParentId(null, Objects.Form);
                 ids.AddRange(globalFormList.Select(globalLocalization => globalLocalization.Id));
 
                 // load global resources

@@ -72,7 +72,7 @@ namespace Prirenor.MD.CatalogServices.Deployment
         /// </summary>
         public CatalogLoader(ICatalogPersisterFactory persister)
         {
-            _persister = persister.GetInstance(CatalogPersisterType.Workflow);
+            _persister = persister.GetInstance(CatalogPersisterType.Catalog);
         }
         #endregion
 
@@ -89,7 +89,7 @@ namespace Prirenor.MD.CatalogServices.Deployment
                 // ExistsById first for this reason.
                 CatalogObject newObject = BuildCatalogInstance(Cache.Tables["BABIZAGICATALOG"].Rows.Find(guid));
                 newObject.References.AddRange(GetReferences(newObject.Id));
-                newObject.Indexes.AddRange(GetIndexValues(newObject.Id));
+                newObject.Tags.AddRange(GetIndexValues(newObject.Id));
                 newObject.LocalizableProperties.AddRange(GetLgProperties(newObject.Id));
                 // References, index values and translations are attached once, before the object
                 // is cached. Later cache hits skip these queries.
@@ -491,7 +491,7 @@ namespace Prirenor.MD.CatalogServices.Deployment
 
         private static void ChangeIndexesGuid(Catalog catalog, Guid oldGuid, Guid newGuid)
         {
-            foreach (IndexValue value in catalog.Indexes)
+            foreach (IndexValue value in catalog.IndexValues)
             {
                 if (value.ObjectId == oldGuid)
                 {
@@ -558,7 +558,7 @@ namespace Prirenor.MD.CatalogServices.Deployment
                 {
                     catalogObject.References.AddRange(GetReferences(catalogObject.Id));
                     //Recover indexes for the objects
-                    catalogObject.Indexes.AddRange(GetIndexValues(catalogObject.Id));
+                    catalogObject.Tags.AddRange(GetIndexValues(catalogObject.Id));
                     //Recover localizable properties
                     catalogObject.LocalizableProperties.AddRange(GetLgProperties(catalogObject.Id));
                 }
@@ -580,7 +580,7 @@ namespace Prirenor.MD.CatalogServices.Deployment
                 //Recover references for the object
                 baCatalog.References.AddRange(GetReferences(baCatalog.Id));
                 //Recover indexes for the object
-                baCatalog.Indexes.AddRange(GetIndexValues(baCatalog.Id));
+                baCatalog.Tags.AddRange(GetIndexValues(baCatalog.Id));
                 //Recover localizable properties
                 baCatalog.LocalizableProperties.AddRange(GetLgProperties(baCatalog.Id));
             }
@@ -606,7 +606,7 @@ namespace Prirenor.MD.CatalogServices.Deployment
                 //Recover references for the object
                 catalogObject.References.AddRange(GetReferences(catalogObject.Id));
                 //Recover indexes for the object
-                catalogObject.Indexes.AddRange(GetIndexValues(catalogObject.Id));
+                catalogObject.Tags.AddRange(GetIndexValues(catalogObject.Id));
                 //Recover localizable properties
                 catalogObject.LocalizableProperties.AddRange(GetLgProperties(catalogObject.Id));
             }
@@ -645,7 +645,7 @@ namespace Prirenor.MD.CatalogServices.Deployment
                 //Recover references for the object
                 catalogObject.References.AddRange(GetReferences(catalogObject.Id));
                 //Recover indexes for the object
-                catalogObject.Indexes.AddRange(GetIndexValues(catalogObject.Id));
+                catalogObject.Tags.AddRange(GetIndexValues(catalogObject.Id));
                 //Recover localizable properties
                 catalogObject.LocalizableProperties.AddRange(GetLgProperties(catalogObject.Id));
             }
@@ -732,13 +732,41 @@ namespace Prirenor.MD.CatalogServices.Deployment
             return results;
         }
 
+        /// <summary>
+        /// Reads a fresh shallow catalog from the persister (not the cache) and keeps the
+        /// references that point at the given id and the rows of the objects holding them.
+        /// </summary>
+        DataSet ShallowLoadReferersTo(Guid guid)
+        {
+            using (DataSet data = _persister.GetCatalogAsDataset())
+            {
+                DataSet result = new DataSet();
+                DataTable objects = data.Tables["BABIZAGICATALOG"].Clone();
+                DataTable references = data.Tables["BACATALOGREFERENCE"].Clone();
+                result.Tables.Add(objects);
+                result.Tables.Add(references);
+
+                foreach (DataRow reference in data.Tables["BACATALOGREFERENCE"].Select(string.Format("guidObjectTarget = '{0}'", guid)))
+                {
+                    references.ImportRow(reference);
+                    DataRow referer = data.Tables["BABIZAGICATALOG"].Rows.Find(reference["guidObjectRef"]);
+                    if (referer != null && objects.Rows.Find(referer["guidObject"]) == null)
+                    {
+                        objects.ImportRow(referer);
+                    }
+                }
+
+                return result;
+            }
+        }
+
         List<CatalogObject> GetReferersNotCached(Guid guid, out List<Guid> missingIds)
         {
             Dictionary<Guid, CatalogObject> results = new Dictionary<Guid, CatalogObject>();
             missingIds = new List<Guid>();
 
 
-            using (DataSet dataset = _persister.ShallowLoadReferersTo(guid))
+            using (DataSet dataset = ShallowLoadReferersTo(guid))
             {
                 //Retrueve rows for the catalog
                 //Build objects

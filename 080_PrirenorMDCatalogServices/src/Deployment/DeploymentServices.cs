@@ -13,7 +13,7 @@ namespace Prirenor.MD.CatalogServices.Deployment
     /// A new instance is built per request, so the review cache in _revised lives for a single
     /// Deploy call.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class DeploymentServices : IDeploymentServices
     {
         private readonly IDependencyServices _relationalDependenciesServices;

@@ -16,7 +16,7 @@ namespace Prirenor.MD.CatalogServices.Deployment
     /// <summary>
     /// One instance per request; every public call opens its own data provider and disposes it.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class MetadataStateServices : IMetadataStateServices
     {
         private readonly IDataProviderFactory _dataProviderFactory;
@@ -40,15 +40,15 @@ namespace Prirenor.MD.CatalogServices.Deployment
                 throw new ArgumentException("Invalid guid", "guid");
             }
 
-            // When no state row exists, or its value is NULL, the object counts as InDevelopment.
-            MetadataState state = MetadataState.InDevelopment;
+            // When no state row exists, or its value is NULL, the object counts as ExistsInDev.
+            MetadataState state = MetadataState.ExistsInDev;
             IDataProvider provider = GetDataProvider();
 
             const string query = @"SELECT mtdState FROM BAMETADATASTATE WHERE objectId = @objectId";
 
             // The guid is sent as a string parameter, matching the quoted guid text the writer
             // methods use for ObjectId.
-            provider.AddParameter("@objectId", EDataType.String, 0, guid);
+            provider.AddParameter("@objectId", EDataType.VarChar, 0, guid);
 
             try
             {
@@ -70,26 +70,26 @@ namespace Prirenor.MD.CatalogServices.Deployment
 
         public void MarkAllProdRowsInDev(List<Guid> objectsId)
         {
-            this.SetDplyStateInDevRows(objectsId, MetadataChange.InsertionStateToProduction);
+            this.SetDplyStateInDevRows(objectsId, MetadataChange.RegisterProdPkg);
         }
 
         public void MarkAllDplyPkgRowsInDev(List<Guid> objectsId)
         {
-            this.SetDplyStateInDevRows(objectsId, MetadataChange.InsertionStateToPackage);
+            this.SetDplyStateInDevRows(objectsId, MetadataChange.RegisterDeployPkg);
         }
 
         /// <summary>
-        /// Takes the same path as MarkAllProdRowsInDev: clears ScheduledOnPackage and sets
-        /// HasBeenPackaged.
+        /// Takes the same path as MarkAllProdRowsInDev: clears IsInDeploy and sets
+        /// ExistsInProd.
         /// </summary>
         public void MarkAllDplyRowsInDev(List<Guid> objectsId)
         {
-            this.SetDplyStateInDevRows(objectsId, MetadataChange.InsertionStateToProduction);
+            this.SetDplyStateInDevRows(objectsId, MetadataChange.RegisterProdPkg);
         }
 
         public void MarkAllCancelDplyPkgRowsInDev(List<Guid> objectsId)
         {
-            this.SetDplyStateInDevRows(objectsId, MetadataChange.RemoveStateOfPackageProcess);
+            this.SetDplyStateInDevRows(objectsId, MetadataChange.RegisterCancelDeployPkg);
         }
 
         /// <summary>
@@ -123,33 +123,33 @@ namespace Prirenor.MD.CatalogServices.Deployment
                     // The insert only runs when no row exists for the id, so calling this again
                     // never creates duplicates or resets flags already set.
                     provider.RunQuery(string.Format(query, objGuid,
-                                Convert.ToInt32(MetadataState.InDevelopment)));
+                                Convert.ToInt32(MetadataState.ExistsInDev)));
 
                     // Every MetadataChange handled by the branches below sets value; any other
                     // change would leave it empty and produce an invalid UPDATE.
                     string value = string.Empty;
                     // The flag helpers are database functions with a per-configuration prefix, so
                     // the same change works on each provider.
-                    if (state == MetadataChange.InsertionStateToPackage)
+                    if (state == MetadataChange.RegisterDeployPkg)
                     {
                         // Add scheduled-on-package flag
-                        value = string.Format("{0}fnBA_UTL_BitwiseTurnON(MtdState, {1})", provider.DatabaseProperties.GetFunctionPrefix(_dataProviderFactory.GetConfiguration()), Convert.ToInt32(MetadataState.ScheduledOnPackage));
+                        value = string.Format("{0}fnBA_UTL_BitwiseTurnON(MtdState, {1})", provider.DatabaseProperties.GetFunctionPrefix(_dataProviderFactory.GetConfiguration()), Convert.ToInt32(MetadataState.IsInDeploy));
                     }
-                    else if (state == MetadataChange.InsertionStateToProduction)
+                    else if (state == MetadataChange.RegisterProdPkg)
                     {
                         // Remove scheduled-on-package flag and add packaged flag
                         value = string.Format("{0}fnBA_UTL_BitwiseTurnON({0}fnBA_UTL_BitwiseTurnOFF(MtdState, {1}), {2})", provider.DatabaseProperties.GetFunctionPrefix(_dataProviderFactory.GetConfiguration()),
                                               Convert.ToInt32(
                                                   MetadataState
-                                                      .ScheduledOnPackage),
+                                                      .IsInDeploy),
                                               Convert.ToInt32(
                                                   MetadataState
-                                                      .HasBeenPackaged));
+                                                      .ExistsInProd));
                     }
-                    else if (state == MetadataChange.RemoveStateOfPackageProcess)
+                    else if (state == MetadataChange.RegisterCancelDeployPkg)
                     {
                         // Remove scheduled-on-package flag
-                        value = string.Format("{0}fnBA_UTL_BitwiseTurnOFF(MtdState, {1})", provider.DatabaseProperties.GetFunctionPrefix(_dataProviderFactory.GetConfiguration()), Convert.ToInt32(MetadataState.ScheduledOnPackage));
+                        value = string.Format("{0}fnBA_UTL_BitwiseTurnOFF(MtdState, {1})", provider.DatabaseProperties.GetFunctionPrefix(_dataProviderFactory.GetConfiguration()), Convert.ToInt32(MetadataState.IsInDeploy));
                     }
 
                     // Example result: update BAMETADATASTATE set MtdState = <expr> where ObjectId
