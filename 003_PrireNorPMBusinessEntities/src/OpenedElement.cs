@@ -66,6 +66,11 @@ namespace PrireNor.PM.BusinessEntities
         }
 
         /// <summary>
+        /// Get or set whether the element is the selected one
+        /// </summary>
+        public bool Selected { get; set; }
+
+        /// <summary>
         /// Get or set the type of the element
         /// </summary>
         public OpenedElementType Type

@@ -17,6 +17,12 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         [XmlAttribute(AttributeName = "calledElement")]
         public XmlQualifiedName CalledElement { get; set; }
 
+        /// <summary>
+        /// The called process (the process of another participant); CalledElement holds its reference in XML.
+        /// </summary>
+        [XmlIgnore]
+        public Process CalledElementRef { get; set; }
+
         [XmlIgnore]
         public override ActivityType ActivityType
         {

@@ -273,5 +273,30 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
             this._bpSimData = new Prirenor.PM.BusinessEntities.Simulation.BPSim.BPSimData();
 		}
         #endregion Constructores
+
+        /// <summary>
+        /// Gets the element with the given id among the diagram's elements
+        /// </summary>
+        public GraphicalElementBase GetElement(Guid elementId)
+        {
+            return Util.BPMN20ModelUtil.GetElement(this, elementId);
+        }
+
+        /// <summary>
+        /// Gets the element with the given id, looking into nested elements too
+        /// </summary>
+        public GraphicalElementBase GetElementRecursive(Guid elementId)
+        {
+            return Util.BPMN20ModelUtil.GetElementRecursive(this, elementId);
+        }
+
+        /// <summary>
+        /// Gets all the diagram's elements
+        /// </summary>
+        public List<GraphicalElementBase> GetElements()
+        {
+            return Util.BPMN20ModelUtil.GetElements(this);
+        }
+
 	}
 }

@@ -20,6 +20,18 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         [XmlElement("outMessageRef")]
         public XmlQualifiedName OutMessageRef { get; set; }
 
+        /// <summary>
+        /// The input message object (InMessageRef holds its reference in XML)
+        /// </summary>
+        [XmlIgnore]
+        public Message InMessage { get; set; }
+
+        /// <summary>
+        /// The output message object (OutMessageRef holds its reference in XML)
+        /// </summary>
+        [XmlIgnore]
+        public Message OutMessage { get; set; }
+
         [XmlElement("errorRef")]
         public XmlQualifiedName[] ErrorRef { get; set; }
 

@@ -17,6 +17,27 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         [XmlAnyElement]
         public XmlNode[] Any { get; set; }
 
+        /// <summary>
+        /// The text content
+        /// </summary>
+        [XmlIgnore]
+        public string Content
+        {
+            get
+            {
+                if (Any == null)
+                    return null;
+                string content = string.Empty;
+                foreach (XmlNode node in Any)
+                    content += node is XmlCharacterData ? node.Value : node.OuterXml;
+                return content;
+            }
+            set
+            {
+                Any = value == null ? null : new XmlNode[] { new XmlDocument().CreateTextNode(value) };
+            }
+        }
+
         public Text Clone()
         {
             return (Text)this.MemberwiseClone();

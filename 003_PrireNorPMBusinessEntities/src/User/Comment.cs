@@ -91,5 +91,12 @@ namespace PrireNor.PM.BusinessEntities.User
     [Serializable]
     public class UserInfoCollection : List<UserInfo>
     {
+        /// <summary>
+        /// Gets the user with the given name, or null
+        /// </summary>
+        public UserInfo this[string name]
+        {
+            get { return Find(user => string.Compare(user.Name, name, StringComparison.Ordinal) == 0); }
+        }
     }
 }

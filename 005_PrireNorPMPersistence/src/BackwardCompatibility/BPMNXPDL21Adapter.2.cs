@@ -24,6 +24,7 @@ using SubProcess = PrireNor.PM.BusinessEntities.BPMN.SubProcess;
 using TimerEventDetail = PrireNor.PM.BusinessEntities.BPMN.TimerEventDetail;
 using Transition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
 using ActivitySet = PrireNor.PM.BusinessEntities.XPDL22.ActivitySet;
+using AdHocOrdering = PrireNor.PM.BusinessEntities.BPMN20.AdHocOrdering;
 using ConnectorGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfos;
 using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos;
 using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;

@@ -7,6 +7,7 @@ using Transition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
 using ProcessType = PrireNor.PM.BusinessEntities.XPDL.ProcessType;
 using Implementation = PrireNor.PM.BusinessEntities.BPMN.Implementation;
 using ActivitySet = PrireNor.PM.BusinessEntities.XPDL22.ActivitySet;
+using AdHocOrdering = PrireNor.PM.BusinessEntities.BPMN20.AdHocOrdering;
 using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility

@@ -9,6 +9,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping
     using PrireNor.PM.BusinessEntities.Common;
     using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
     using Process = PrireNor.PM.BusinessEntities.BPMN20.Process;
+    using ElementType = PrireNor.PM.BusinessEntities.BPMN.ElementType;
 
     /// <summary>
     /// Converts a diagram between the 2.0 collaboration model and the 1.2 business process diagram,
