@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.Calendar;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities;
@@ -17,7 +17,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment
     /// Maps each adapter type key to its concrete binding, so callers ask for an adapter by its own
     /// type. A key missing here cannot be resolved through this factory.
     /// </summary>
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = LifetimeScopeType.Transient)]
     class AdapaterPostDeploymentFactoryKeyTypeMapping : FactoryBase<Type, IAdapter>, IAdapterFactory
     {
         public AdapaterPostDeploymentFactoryKeyTypeMapping(Injection.IDependencyInjector injector)

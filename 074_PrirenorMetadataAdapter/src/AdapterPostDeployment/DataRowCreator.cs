@@ -19,7 +19,7 @@ using Newtonsoft.Json;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment
 {
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = LifetimeScopeType.Transient)]
     class DataRowCreator : IDataRowable
     {
         /// <summary>

@@ -15,7 +15,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment
     /// Gives each GUID a numeric id per table type, continuing from the current maximum in the
     /// database. The maps load lazily and last until Reset.
     /// </summary>
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = LifetimeScopeType.Transient)]
     class RelationGuidId : IRelationGuidId
     {
         private const string UNION_ALL = " union all ";

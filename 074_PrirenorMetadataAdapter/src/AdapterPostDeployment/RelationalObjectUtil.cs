@@ -5,7 +5,6 @@ using Prirenor.Catalog;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection.Attributes;
-using Prirenor.Metadata.BusinessRules.Rules;
 using Prirenor.Metadata.Entities.Enum;
 using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Common;
@@ -18,7 +17,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment
     /// adapters share through setters and getters. The collections other than the catalog stay null
     /// until their setter or clean method runs.
     /// </summary>
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = LifetimeScopeType.Transient)]
     class RelationalObjectUtil : IRelationalObjectUtil
     {
         private readonly IRelationGuidId _relationGuidId;

@@ -7,7 +7,7 @@ using Prirenor.Metadata.Adapter.Interfaces;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Hierarchy)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class ShapeDataAccordingToForeignKeys: IShapeDataAccordingToForeignKeys
 
     {

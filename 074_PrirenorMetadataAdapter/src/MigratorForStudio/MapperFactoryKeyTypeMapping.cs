@@ -1,7 +1,7 @@
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational;
 using Prirenor.Metadata.Adapter.Interfaces.RelationalObjects;
 using Prirenor.Metadata.Adapter.MigratorForStudio.ApplicationsAndCategories.Mappers;
@@ -16,7 +16,7 @@ namespace Prirenor.Metadata.Adapter.MigratorForStudio
     /// Picks the mapper by the runtime type of the relational row. The dictionary is rebuilt on
     /// every read of Types, and a row type missing from it has no mapper.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Transient)]
     class MapperFactoryKeyTypeMapping : FactoryBase<Type, IMapper>, IMapperFactory
     {
         public MapperFactoryKeyTypeMapping(IDependencyInjector injector) : base(injector) { }

@@ -8,7 +8,7 @@ using Prirenor.Metadata.Adapter.Interfaces.RelationalObjects;
 
 namespace Prirenor.Metadata.Adapter.MigratorForStudio
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Transient)]
     class MigratorForStudio : IMigratorForStudioServices
     {
         private readonly IMetadataManager _metadataManager;

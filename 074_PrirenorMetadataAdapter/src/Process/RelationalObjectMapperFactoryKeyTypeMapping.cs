@@ -1,7 +1,7 @@
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 using System;
 using System.Collections.Generic;

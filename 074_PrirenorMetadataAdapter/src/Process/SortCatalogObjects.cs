@@ -11,7 +11,7 @@ namespace Prirenor.Metadata.Adapter.Process
     /// One instance per lifetime scope; the class keeps no state between calls, so sharing it is
     /// harmless.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class SortCatalogObjects : ISortCatalogObjects
     {
         /// <summary>

@@ -3,7 +3,7 @@ using Prirenor.Metadata.Adapter.Process.Common;
 
 namespace Prirenor.Metadata.Adapter.Process
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class XPathMapper:IXPathMapper
     {
         /// <summary>

@@ -9,7 +9,7 @@ using Prirenor.Metadata.ProcessEngine.Calendar;
 
 namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class AdapaterMapperFactoryLoaderKeyTypeMapping : FactoryBase<Type, IAdapterMapper<IRelationalObject>>,  IAdapterMapperFactory
     {
         public AdapaterMapperFactoryLoaderKeyTypeMapping(Injection.IDependencyInjector injector)

@@ -10,7 +10,7 @@ using Prirenor.Metadata.Adapter.AdapterForStudio.Base.Interfaces;
 
 namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class CompleteTypes : ICompleteTypes
     {
         private readonly IDataProviderFactory _dataProviderFactory;

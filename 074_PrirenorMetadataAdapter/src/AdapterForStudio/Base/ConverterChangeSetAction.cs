@@ -12,7 +12,7 @@ using Prirenor.Interfaces.MetadataManager;
 
 namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ConverterChangeSetAction : IConverterChangeSetAction
     {
         private readonly ICatalogObjectBuilderFactory _catalogObjectBuilderFactory;

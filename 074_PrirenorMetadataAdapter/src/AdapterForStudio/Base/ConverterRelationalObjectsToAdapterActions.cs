@@ -5,7 +5,7 @@ using Prirenor.Metadata.Adapter.Interfaces.Model.Base;
 
 namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ConverterRelationalObjectsToAdapterActions : IConverterRelationalObjectsToAdapterActions
     {
         /// <summary>

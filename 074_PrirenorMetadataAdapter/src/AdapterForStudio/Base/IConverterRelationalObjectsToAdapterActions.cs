@@ -1,7 +1,6 @@
 using Prirenor.Catalog.Entities;
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata.Adapter.Interfaces;
-using Prirenor.Metadata.Adapter.Interfaces.Entities;
 using Prirenor.Metadata.Adapter.Interfaces.Model.Base;
 using System;
 using System.Collections.Generic;

@@ -15,7 +15,7 @@ using Prirenor.Metadata.Adapter.Interfaces.Model.Base;
 
 namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class PersisterAdapter : IPersisterAdapter
     {
         private readonly IDataProviderFactory _dataProviderFactory;

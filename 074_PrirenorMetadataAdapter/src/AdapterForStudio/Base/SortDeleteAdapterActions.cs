@@ -11,7 +11,7 @@ using Prirenor.Metadata.Adapter.AdapterForStudio.ApplicationsAndCategories.Entit
 
 namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class SortDeleteAdapterActions : ISortDeleteAdapterActions
     {
         private List<Type> _types;

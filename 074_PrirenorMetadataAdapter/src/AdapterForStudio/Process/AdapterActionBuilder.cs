@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.Adapter.AdapterForStudio.Base;
-using Prirenor.Metadata.Adapter.AdapterForStudio.Mappers.Process;
 using Prirenor.Metadata.Adapter.AdapterForStudio.ScopeDefinition.Mappers;
 using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.Metadata.Adapter.Interfaces.Model.Base;
@@ -10,7 +9,7 @@ using Prirenor.Interfaces.MetadataManager;
 
 namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     class AdapterActionBuilder : IAdapterActionBuilder
     {
         private readonly IAdapterMapperFactory _adapterMapperFactory;

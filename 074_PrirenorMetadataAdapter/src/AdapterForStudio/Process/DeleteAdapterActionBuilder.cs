@@ -9,7 +9,7 @@ using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 
 namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     class DeleteAdapterActionBuilder : IDeleteAdapterActionBuilder
     {
         private readonly IRelationalTypes _relationalTypes;

@@ -11,7 +11,7 @@ using Prirenor.Metadata.Process.Catalog;
 
 namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     class ProcessActionAdapterBuilder : IProcessActionAdapterBuilder
     {
         private readonly IProcessAdapter _processAdapter;

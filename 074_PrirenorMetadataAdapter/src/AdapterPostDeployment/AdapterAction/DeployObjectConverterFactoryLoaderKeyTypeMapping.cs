@@ -3,13 +3,8 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Interface;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.AdapterAction.Converter;
-using Prirenor.Metadata.Adapter.AdapterPostDeployment.Service.Book;
 using Prirenor.Metadata.ProcessEngine.Applications;
-using Prirenor.Metadata.ProcessEngine.Deployment;
-using Prirenor.Metadata.ProcessEngine.Swimlanes;
-using Prirenor.Metadata.ProcessEngine.Xpdl;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.AdapterAction
 {
@@ -17,7 +12,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.AdapterAction
 	/// Maps the type of a deployed object to the converter that handles it. Keys are exact types,
 	/// one entry each.
 	/// </summary>
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
 	internal class DeployObjectConverterFactoryLoaderKeyTypeMapping : FactoryBase<Type, IDeployObjectConverter>, IDeployObjectConverterFactory
 	{
 		public DeployObjectConverterFactoryLoaderKeyTypeMapping(IDependencyInjector injector) : base(injector)

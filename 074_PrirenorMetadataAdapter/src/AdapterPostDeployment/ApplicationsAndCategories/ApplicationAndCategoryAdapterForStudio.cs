@@ -9,7 +9,7 @@ using Prirenor.MD.Persistence;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategories
 {
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
 	internal class ApplicationAndCategoryAdapterForStudio : IApplicationAndCategoryAdapterForStudio
 	{
 		private readonly IAdapterPostDeploymentPersister _adapterPostDeploymentPersister;

@@ -14,7 +14,7 @@ using Prirenor.MD.Persistence;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategories
 {
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
 	internal class ApplicationsAndCategoriesAdapter : IApplicationsAndCategoriesAdapter
 	{
 		private readonly IDataProviderFactory _dataProviderFactory;

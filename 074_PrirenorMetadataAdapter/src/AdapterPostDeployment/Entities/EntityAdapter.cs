@@ -13,8 +13,6 @@ using System.Linq;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.Oracle;
-using Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.ClrProceduresUtils;
-using Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.Stored;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities
 {

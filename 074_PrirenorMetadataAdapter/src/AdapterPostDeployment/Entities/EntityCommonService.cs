@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Prirenor.Catalog;
-using Prirenor.Catalog.Assemblies.Common.Entities;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Common;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational;
@@ -10,7 +9,6 @@ using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.Metadata.Entities;
 using Prirenor.Metadata.Provider;
 using Prirenor.Injection.Attributes;
-using Prirenor.MD.Entities.Constants;
 using Prirenor.MD.Persistence;
 using System;
 using System.Data;

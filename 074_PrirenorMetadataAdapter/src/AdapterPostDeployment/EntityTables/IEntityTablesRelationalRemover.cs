@@ -1,4 +1,3 @@
-using Prirenor.MD.Metadata.CatalogRelational.Entities;
 using System.Collections.Generic;
 using Prirenor.DA;
 

@@ -1,10 +1,8 @@
 using Prirenor.DA;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational;
-using Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityValues.Entities.Base.Set;
 using Prirenor.Metadata.Adapter.Interfaces;
 using System.Collections.Generic;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityValues.Entities.Relational;
-using Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityValues.Entities.Base;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityValues
 {

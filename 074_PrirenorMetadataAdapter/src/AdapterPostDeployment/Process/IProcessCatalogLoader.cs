@@ -1,5 +1,4 @@
 using Prirenor.MD.Deployment;
-using Prirenor.Metadata.Adapter.AdapterPostDeployment.Process.Catalogs;
 using Prirenor.Metadata.Process.Catalog;
 using System.Collections.Generic;
 using Prirenor.Catalog;

@@ -1,6 +1,5 @@
 using Prirenor.Metadata.Process.Catalog;
 using Prirenor.Catalog;
-using Prirenor.MD.Types;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Process
 {

@@ -6,7 +6,7 @@ using Prirenor.MD.Deployment;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Process
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.DependencyLifetime)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class ProcessCatalogLoader : IProcessCatalogLoader
     {
         /// <summary>

@@ -6,7 +6,7 @@ using System;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Process
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.DependencyLifetime)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class ProcessCatalogObjectConverter : IProcessCatalogObjectConverter
     {
         private readonly ICatalogObjectBuilderFactory _catalogObjectBuilderFactory;

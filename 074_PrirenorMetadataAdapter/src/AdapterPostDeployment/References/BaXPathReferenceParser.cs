@@ -9,7 +9,7 @@ using Prirenor.MD.Persistence;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.References
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Hierarchy)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class BaXPathReferenceParser : IBaXPathReferenceParser
     {
         private IDataProviderFactory _dataProviderFactory;

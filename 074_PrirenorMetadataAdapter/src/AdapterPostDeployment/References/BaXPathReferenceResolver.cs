@@ -7,7 +7,7 @@ using Prirenor.Injection.Attributes;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.References
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Hierarchy)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class BaXPathReferenceResolver : IBaXPathReferenceResolver
     {
         private readonly IBaXPathReferenceParser _baXPathReferenceParser;

@@ -9,7 +9,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.References
     /// <summary>
     /// Provides a mechanism to replace pointers in the content of objects with their final link.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Hierarchy)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class ReferenceResolver : IReferenceResolver
     {
         /// <summary>

@@ -1,6 +1,5 @@
 using Prirenor.Catalog;
 using Prirenor.MD.Deployment;
-using Prirenor.Metadata.Adapter.AdapterPostDeployment.Process.Catalogs;
 using Prirenor.Metadata.Adapter.Interfaces;
 using System.Collections.Generic;
 

@@ -5,11 +5,10 @@ using Prirenor.Injection.Attributes;
 using Prirenor.MD.Deployment;
 using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.Metadata.Adapter.Process.Entities.Relational;
-using Prirenor.Metadata.Objects;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ScopeDefinition
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Hierarchy)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class ScopeDefinitionUpdater : IScopeDefinitionUpdater
     {
         private readonly IRelationGuidId _relationGuidId;

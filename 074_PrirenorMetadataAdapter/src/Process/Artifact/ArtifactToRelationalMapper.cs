@@ -4,11 +4,10 @@ using Prirenor.Metadata.Adapter.Process.Common;
 using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 using Prirenor.Metadata.Process.Catalog;
 using System;
-using Prirenor.Metadata.Process.Catalog.Objects.Transitions;
 
 namespace Prirenor.Metadata.Adapter.Process.Artifact
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Transient)]
     class ArtifactToRelationalMapper : IArtifactToRelationalMapper
     {
         private readonly IRelationGuidId _relationGuidId;

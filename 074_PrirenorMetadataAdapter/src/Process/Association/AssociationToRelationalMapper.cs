@@ -3,13 +3,12 @@ using Prirenor.Metadata.Adapter.Process.BoundaryEvent;
 using Prirenor.Metadata.Adapter.Process.Common;
 using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 using Prirenor.Metadata.Process.Catalog;
-using Prirenor.Metadata.Process.Catalog.Objects.Transitions;
 
 namespace Prirenor.Metadata.Adapter.Process.Association
 {
 
     
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Transient)]
     class AssociationToRelationalMapper : IAssociationToRelationalMapper
     {
         private readonly IBoundaryEventCatalogReferenceMapper _boundaryEventCatalogReferenceMapper;

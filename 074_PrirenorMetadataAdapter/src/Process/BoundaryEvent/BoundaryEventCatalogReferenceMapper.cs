@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace Prirenor.Metadata.Adapter.Process.BoundaryEvent
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Transient)]
     class BoundaryEventCatalogReferenceMapper : IBoundaryEventCatalogReferenceMapper
     {
         private readonly IReferenceMapper _referenceMapper;

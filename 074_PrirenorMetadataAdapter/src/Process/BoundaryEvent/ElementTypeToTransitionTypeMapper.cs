@@ -6,7 +6,7 @@ namespace Prirenor.Metadata.Adapter.Process.BoundaryEvent
     using System.Collections.Generic;
 
 
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Transient)]
     class ElementTypeToTransitionTypeMapper : IElementTypeToTransitionTypeMapper
     {
         private readonly Dictionary<ElementType, TransitionType> _transitionTypesDictionary;

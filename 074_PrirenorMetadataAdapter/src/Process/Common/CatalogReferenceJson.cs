@@ -8,7 +8,7 @@ namespace Prirenor.Metadata.Adapter.Process.Common
     /// <summary>
     /// Get Data from 'ref' nodes in a catalog JSON
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Dependency)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class CatalogReferenceJson : ICatalogReferenceJson
     {
         private readonly IReferenceMapper _referenceMapper;

@@ -3,7 +3,7 @@ using System;
 
 namespace Prirenor.Metadata.Adapter.Process.Common
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Transient)]
     class ReferenceMapper : IReferenceMapper
     {
         /// <summary>

@@ -1,11 +1,10 @@
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.Adapter.Process.Entities.Relational;
-using Prirenor.Metadata.Process.Catalog.Properties;
 namespace Prirenor.Metadata.Adapter.Process.Common
 {
 
 
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Transient)]
     class ScopeDefMapper : IScopeDefMapper
     {
       /// <summary>

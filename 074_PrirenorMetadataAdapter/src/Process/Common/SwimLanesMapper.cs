@@ -1,7 +1,6 @@
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.Metadata.Adapter.Process.Entities.Relational;
-using Prirenor.Metadata.Process.Catalog.Properties;
 using System;
 
 namespace Prirenor.Metadata.Adapter.Process.Common
@@ -10,7 +9,7 @@ namespace Prirenor.Metadata.Adapter.Process.Common
     /// Resolves a diagram element's lane and milestone references to relational ids on a task
     /// record.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Transient)]
     class SwimLanesMapper : ISwimLanesMapper
     {
         private readonly IReferenceMapper _referenceMapper;

@@ -3,7 +3,7 @@ using HtmlAgilityPack;
 
 namespace Prirenor.Metadata.Adapter.Process.FlowElement
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class HtmlParser : IHtmlParser
     {
         public string GetPlainText(string html)

@@ -6,7 +6,7 @@ using Prirenor.Metadata.Process.Catalog;
 
 namespace Prirenor.Metadata.Adapter.Process.FlowElement
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class TaskBasicPropertiesJsonObjectToRelationalMapper : ITaskBasicPropertiesJsonObjectToRelationalMapper
     {
         private readonly IHtmlParser _htmlParser;

@@ -3,7 +3,7 @@ using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 
 namespace Prirenor.Metadata.Adapter.Process.FlowElement
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class TaskDefaultRuntimePropertiesToRelationalMapper : ITaskDefaultRuntimePropertiesToRelationalMapper
     {
         /// <summary>

@@ -6,7 +6,7 @@ using Prirenor.Metadata.Adapter.Process.Common;
 
 namespace Prirenor.Metadata.Adapter.Process.FlowElement
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class TaskTypeMapper : ITaskTypeMapper
     {
         /// <summary>

@@ -7,7 +7,7 @@ using Prirenor.Interfaces.MetadataManager;
 
 namespace Prirenor.Metadata.Adapter.Process.Milestone
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.WebRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class MilestoneToRelationalMapper : IMilestoneToRelationalMapper
     {
         private readonly IRelationGuidId _relationGuidId;

@@ -6,7 +6,7 @@ namespace Prirenor.Metadata.Adapter.Process.Milestone
     /// <summary>
     /// Maps milestone type names to phase type ids. Matching is exact and case-sensitive.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.WebRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class PhaseTypeMapper : IPhaseTypeMapper
     {
         private readonly Dictionary<string, int> _phaseTypesDictionary = new Dictionary<string, int>

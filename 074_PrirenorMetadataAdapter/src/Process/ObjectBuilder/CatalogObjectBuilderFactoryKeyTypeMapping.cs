@@ -9,7 +9,7 @@ namespace Prirenor.Metadata.Adapter.Process.ObjectBuilder
     /// <summary>
     /// Picks the catalog object builder for each object kind, with one instance per web request.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.WebRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class CatalogObjectBuilderFactoryKeyTypeMapping : FactoryBase<Objects, ICatalogObjectBuilder>, ICatalogObjectBuilderFactory
     {
         public CatalogObjectBuilderFactoryKeyTypeMapping(IDependencyInjector injector) : base(injector)

@@ -9,7 +9,7 @@ namespace Prirenor.Metadata.Adapter.Process.Process
     /// is absent.
     /// </summary>
     [DefaultInterfaceImplementation(
-        LifetimeScope = LifetimeScopeType.ExecutionContext)]
+        LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ProcessModelerVersionFinder : IProcessModelerVersionFinder
     {
         public string GetProcessModelerVersion()

@@ -10,7 +10,7 @@ namespace Prirenor.Metadata.Adapter.Process.Process
     /// field is left as it was.
     /// </summary>
     [DefaultInterfaceImplementation(
-        LifetimeScope = LifetimeScopeType.ExecutionContext)]
+        LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ProcessOverridablePropertiesToRelationalMapper : IProcessOverridablePropertiesToRelationalMapper
     {
         /// <summary>

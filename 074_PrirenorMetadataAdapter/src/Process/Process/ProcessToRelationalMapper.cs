@@ -13,7 +13,7 @@ namespace Prirenor.Metadata.Adapter.Process.Process
     /// nested "version" object.
     /// </summary>
     [DefaultInterfaceImplementation(
-        LifetimeScope = LifetimeScopeType.ExecutionContext)]
+        LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ProcessToRelationalMapper : IProcessToRelationalMapper
     {
         private readonly IRelationGuidId _relationGuidId;

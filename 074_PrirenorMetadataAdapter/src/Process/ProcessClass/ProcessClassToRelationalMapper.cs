@@ -14,7 +14,7 @@ namespace Prirenor.Metadata.Adapter.Process.ProcessClass
     /// every call made in that context.
     /// </summary>
     [DefaultInterfaceImplementation(
-        LifetimeScope = LifetimeScopeType.ExecutionContext)]
+        LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ProcessClassToRelationalMapper : IProcessClassToRelationalMapper
     {
         private readonly IRelationGuidId _relationGuidId;

@@ -6,7 +6,7 @@ using Prirenor.Interfaces.MetadataManager;
 
 namespace Prirenor.Metadata.Adapter.Process.ProcessClass
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.WebRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ProcessClassWfConfigToRelationalMapper : IProcessClassWfConfigToRelationalMapper
     {
         private readonly IRelationGuidId _relationGuidId;

@@ -13,7 +13,7 @@ namespace Prirenor.Metadata.Adapter.Process.ProcessEntityRelation
     /// GUIDs.
     /// </summary>
     [DefaultInterfaceImplementation(
-        LifetimeScope = LifetimeScopeType.ExecutionContext)]
+        LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ProcessEntityRelationToRelationalMapper : IProcessEntityRelationToRelationalMapper
     {
         private readonly IRelationGuidId _relationGuidId;

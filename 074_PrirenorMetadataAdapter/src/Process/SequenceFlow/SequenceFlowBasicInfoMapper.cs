@@ -6,7 +6,7 @@ using Prirenor.Metadata.Process.Catalog;
 
 namespace Prirenor.Metadata.Adapter.Process.SequenceFlow
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.DependencyScoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class SequenceFlowBasicInfoMapper : ISequenceFlowBasicInfoMapper
     {
         private readonly IRelationGuidId _relationGuidId;

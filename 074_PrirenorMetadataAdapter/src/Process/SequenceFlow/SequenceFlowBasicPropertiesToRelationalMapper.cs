@@ -4,7 +4,7 @@ using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 
 namespace Prirenor.Metadata.Adapter.Process.SequenceFlow
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.DependencyScoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class SequenceFlowBasicPropertiesToRelationalMapper : ISequenceFlowBasicPropertiesToRelationalMapper
     {
         private readonly IRelationGuidId _relationGuidId;

@@ -4,7 +4,7 @@ using Prirenor.Metadata.Adapter.Process.Common;
 
 namespace Prirenor.Metadata.Adapter.Process.SequenceFlow
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.DependencyScoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class SequenceFlowCatalogReferenceMapper : ISequenceFlowCatalogReferenceMapper
     {
         private readonly IReferenceMapper _referenceMapper;

@@ -6,7 +6,7 @@ using Prirenor.Injection.Factories;
 
 namespace Prirenor.Metadata.Adapter.Process.SequenceFlow
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.DependencyScoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class SequenceFlowConditionTypeMapperFactoryKeyTypeMapping : FactoryBase<TransitionConditionType, ISequenceFlowConditionTypeMapper>,
         ISequenceFlowConditionTypeMapperFactory, IFactory<TransitionConditionType, ISequenceFlowConditionTypeMapper>
     {

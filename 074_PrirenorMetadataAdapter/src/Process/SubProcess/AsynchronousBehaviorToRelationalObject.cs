@@ -7,7 +7,7 @@ namespace Prirenor.Metadata.Adapter.Process.SubProcess
     /// <summary>
     /// Reads runtime.asynchronousBehavior.isAsynchronous into the task.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class AsynchronousBehaviorToRelationalObject : IAsynchronousBehaviorToRelationalObject
     {
         public void Load(TaskRelational taskRelational, IJsonObject jsonObject)

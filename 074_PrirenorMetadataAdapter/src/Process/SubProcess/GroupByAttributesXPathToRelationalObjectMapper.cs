@@ -9,7 +9,7 @@ using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 
 namespace Prirenor.Metadata.Adapter.Process.SubProcess
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class GroupByAttributesXPathToRelationalObjectMapper : IGroupByAttributesXPathToRelationalObjectMapper
     {
         private readonly IGroupByXpathsContainer _groupByXpathsContainer;

@@ -8,7 +8,7 @@ namespace Prirenor.Metadata.Adapter.Process.SubProcess
     /// Collects group guids to delete across mappers that share it; an instance lifetime lets them
     /// all add to one list.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class GroupByXpathsContainer : IGroupByXpathsContainer
     {
         public List<Guid> XpathsToDelete { get; set; }

@@ -4,7 +4,7 @@ using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 
 namespace Prirenor.Metadata.Adapter.Process.SubProcess
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class MultiInstancePropertiesHandler : IMultiInstancePropertiesHandler
     {
         private readonly IMutliInstancePropertyContainer _mutliInstancePropertyContainer;

@@ -7,7 +7,7 @@ using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 
 namespace Prirenor.Metadata.Adapter.Process.SubProcess
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.DependencyScoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class MultiInstancePropertiesToRelationalObjectMapper : IMultiInstancePropertiesToRelationalObjectMapper
     {
         private readonly IRelationGuidId _relationGuidId;

@@ -8,7 +8,7 @@ namespace Prirenor.Metadata.Adapter.Process.SubProcess
     /// Gathers the guids of multi-instance properties to delete. The list starts empty and is
     /// shared for the lifetime of the dependency scope.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.DependencyScoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class MutliInstancePropertyContainer : IMutliInstancePropertyContainer
     {
         public List<Guid> PropertiesToDelete { get; set; }

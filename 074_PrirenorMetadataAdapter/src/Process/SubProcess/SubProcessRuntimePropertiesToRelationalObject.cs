@@ -6,7 +6,7 @@ using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 
 namespace Prirenor.Metadata.Adapter.Process.SubProcess
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.DependencyScoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class SubProcessRuntimePropertiesToRelationalObject : ISubProcessRuntimePropertiesToRelationalObject
     {
         private readonly IReferenceMapper _referenceMapper;

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 
 namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base.Interfaces
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     class UpdateRelationalFactoryLoaderKeyTypeMapping : FactoryBase<Type, IUpdateRelational>, IUpdateRelationalFactory
     {
         public UpdateRelationalFactoryLoaderKeyTypeMapping(IDependencyInjector injector)

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Prirenor.Metadata.Adapter.AdapterForStudio.Base;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.Calendar.Entities;
-using Prirenor.CustomExtensiones;
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata.ProcessEngine.Calendar;
 

@@ -1,7 +1,6 @@
 using System;
 using Prirenor.DA.Defs;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Defs;
 using Prirenor.MD.Persistence;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.Factories

@@ -1,6 +1,5 @@
 using Prirenor.DA.Defs;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Defs;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.Factories
 {

@@ -6,7 +6,6 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.Oracle
     using Prirenor.Metadata.Entities.Enum;
     using HtmlAgilityPack;
     using Newtonsoft.Json;
-    using PrireNor.Commons.Helpers;
 
     /// <summary>
     /// Drops the two Oracle removal procedures if they exist, so the script can run when neither is

@@ -4,7 +4,6 @@ using Prirenor.Metadata.Entities;
 using Prirenor.Metadata.Entities.Enum;
 using HtmlAgilityPack;
 using Newtonsoft.Json;
-using PrireNor.Commons.Helpers;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.Oracle
 {

@@ -7,7 +7,6 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.SqlServer
     using Prirenor.Metadata.Entities.Enum;
     using HtmlAgilityPack;
     using Newtonsoft.Json;
-    using PrireNor.Commons.Helpers;
 
     /// <summary>
     /// Builds the business key scripts for an entity. Virtual or replicated entities use their

@@ -6,7 +6,6 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.SqlServer
     using Prirenor.Metadata.Entities.Enum;
     using HtmlAgilityPack;
     using Newtonsoft.Json;
-    using PrireNor.Commons.Helpers;
 
     /// <summary>
     /// Emits the SQL Server helper procedures the other script builders call. Each procedure is

@@ -5,7 +5,6 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.SqlServer
     using Prirenor.Metadata.Entities.Enum;
     using HtmlAgilityPack;
     using Newtonsoft.Json;
-    using PrireNor.Commons.Helpers;
 
     /// <summary>
     /// Drops the same six helper procedures that CreateStoreProcedure creates, each only if it

@@ -8,7 +8,6 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.SqlServer
     using Prirenor.Metadata.Entities.Enum;
     using HtmlAgilityPack;
     using Newtonsoft.Json;
-    using PrireNor.Commons.Helpers;
 
     /// <summary>
     /// Builds the scripts that store a relationship (fact) between two entities, choosing the shape

@@ -2,7 +2,6 @@ using System;
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata.Adapter.Common.ScopeDefinition.Entities;
 using Prirenor.Metadata.Adapter.Interfaces;
-using Prirenor.Metadata.Objects;
 using Prirenor.Metadata.Scopes;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ScopeDefinition.Mappers

@@ -6,7 +6,7 @@ namespace Prirenor.Metadata.Adapter.MigratorForStudio.Entities.Mappers
 {
     using Prirenor.Injection.Attributes;
 
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Transient)]
     class AttributeDataTypeResolver : IAttributeDataTypeResolver
     {
         /// <summary>

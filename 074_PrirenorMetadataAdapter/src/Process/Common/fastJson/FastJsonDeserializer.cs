@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using fastJSON;
 namespace Prirenor.Metadata.Adapter.Process.Common.fastJson
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Transient)]
     class FastJsonDeserializer : IJsonDeserializer
     {
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.Catalog;
-using Prirenor.UtilCommon.Interfaces;
 using Prirenor.Injection;
 using Newtonsoft.Json.Linq;
 using Prirenor.Metadata.Adapter.Process.Common;

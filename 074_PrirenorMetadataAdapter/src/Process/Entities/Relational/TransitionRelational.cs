@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.Catalog;
 using Prirenor.Metadata.Process.Catalog;
-using Prirenor.UtilCommon.Interfaces;
 using Newtonsoft.Json.Linq;
 using Prirenor.Metadata.Adapter.Process.Common;
 using Prirenor.Injection;

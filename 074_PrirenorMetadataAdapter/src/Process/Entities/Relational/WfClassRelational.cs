@@ -5,7 +5,6 @@ using Prirenor.Catalog;
 using Prirenor.Metadata.Adapter.Process.Common;
 using Newtonsoft.Json.Linq;
 using Prirenor.Injection;
-using Prirenor.Metadata.Adapter.Helpers;
 
 namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
 {

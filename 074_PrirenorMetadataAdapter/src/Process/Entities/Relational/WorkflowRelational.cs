@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.Catalog;
-using Prirenor.Metadata.Adapter.Process.Catalog.DataAccessLayer.SqlServer;
-using Prirenor.Metadata.Adapter.Process.Entities.Catalog;
 using Prirenor.Metadata.Adapter.Process.Common;
 using Newtonsoft.Json.Linq;
 using Prirenor.Injection;

@@ -1,7 +1,6 @@
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.Adapter.Process.Common;
 using Prirenor.Metadata.Adapter.Process.Entities.Relational;
-using Prirenor.Metadata.Adapter.Process.Enums;
 
 namespace Prirenor.Metadata.Adapter.Process.FlowElement.Activity
 {

@@ -2,7 +2,6 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
 using Prirenor.Metadata.Adapter.Process.Common;
 using Prirenor.Metadata.Adapter.Process.Entities.Relational;
-using Prirenor.Metadata.Adapter.Process.Enums;
 using Prirenor.Metadata.Adapter.Process.Mappers.Task;
 using Prirenor.Metadata.Process.Catalog;
 using System;

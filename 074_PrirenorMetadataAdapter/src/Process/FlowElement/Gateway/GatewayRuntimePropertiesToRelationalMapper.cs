@@ -5,7 +5,7 @@ using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 
 namespace Prirenor.Metadata.Adapter.Process.FlowElement.Gateway
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class GatewayRuntimePropertiesToRelationalMapper : IGatewayRuntimePropertiesToRelationalMapper
     {
         private readonly IRelationGuidId _relationGuidId;

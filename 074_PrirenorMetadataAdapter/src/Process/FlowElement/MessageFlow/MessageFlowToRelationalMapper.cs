@@ -7,7 +7,7 @@ using Prirenor.Metadata.Process.Catalog;
 
 namespace Prirenor.Metadata.Adapter.Process.FlowElement.MessageFlow
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class MessageFlowToRelationalMapper : IMessageFlowToRelationalMapper
     {
         private readonly IRelationGuidId _relationGuidId;

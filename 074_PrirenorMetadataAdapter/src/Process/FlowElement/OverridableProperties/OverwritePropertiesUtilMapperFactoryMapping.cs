@@ -2,11 +2,11 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace Prirenor.Metadata.Adapter.Process.FlowElement.OverridableProperties
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class OverwritePropertiesUtilMapperFactoryMapping : FactoryBase<string, IOverwritePropertiesUtil>, IOverwritePropertiesUtilMapperFactory
     {
         public OverwritePropertiesUtilMapperFactoryMapping(IDependencyInjector injector)

@@ -10,7 +10,7 @@ namespace Prirenor.Metadata.Adapter.Process.Mappers.Phase
     /// <summary>
     /// Definition of the factory which will provide all <see cref="IPhaseConcreteMapper"/>
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Dependent)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class PhaseConcreteMapperFactoryKeyTypeMapping
         : FactoryBase<Objects, IPhaseConcreteMapper>, IPhaseConcreteMapperFactory
     {

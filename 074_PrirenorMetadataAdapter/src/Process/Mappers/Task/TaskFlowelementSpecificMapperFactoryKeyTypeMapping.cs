@@ -20,7 +20,7 @@ namespace Prirenor.Metadata.Adapter.Process.Mappers.Task
     /// property builds a new dictionary on every read, and a repeated key makes that construction
     /// throw. A type with no entry gets no specific mapping and no error.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Dependent)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class TaskFlowelementSpecificMapperFactoryKeyTypeMapping
         : FactoryBase<ElementType, IFlowElementToRelationalMapper>, ITaskFlowelementSpecificMapperFactory
     {

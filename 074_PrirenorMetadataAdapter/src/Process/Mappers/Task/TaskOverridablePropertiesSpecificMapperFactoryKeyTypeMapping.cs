@@ -14,7 +14,7 @@ namespace Prirenor.Metadata.Adapter.Process.Mappers.Task
     /// at all, and no exception is raised. A repeated key makes the dictionary construction throw
     /// on every read.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Dependent)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class TaskOverridablePropertiesSpecificMapperFactoryKeyTypeMapping
         : FactoryBase<TaskType, ITaskOverridablePropertiesToRelationalMapper>, ITaskOverridablePropertiesSpecificMapperFactory
     {

@@ -2,7 +2,7 @@ using Prirenor.Catalog;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using System.Collections.Generic;
 
 namespace Prirenor.Metadata.Adapter.Process.Mappers.Transition

@@ -8,7 +8,7 @@ using Prirenor.Metadata.Process.Catalog;
 
 namespace Prirenor.Metadata.Adapter.Process.GraphicsInfo.FlowElement.DiagramYPos
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class ProcessHeightFinder : IProcessHeightFinder
     {
         private readonly IMetadataManager _metadataManager;

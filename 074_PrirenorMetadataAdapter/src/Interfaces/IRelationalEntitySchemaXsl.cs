@@ -1,0 +1,9 @@
+namespace Prirenor.Metadata.Adapter.Interfaces
+{
+    /// <summary>
+    /// Relational record of a EntitySchemaXsl (the adapters' EntitySchemaXsl rows).
+    /// </summary>
+    public interface IRelationalEntitySchemaXsl : IRelationalObject
+    {
+    }
+}

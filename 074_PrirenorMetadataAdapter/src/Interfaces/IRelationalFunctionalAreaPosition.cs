@@ -1,0 +1,9 @@
+namespace Prirenor.Metadata.Adapter.Interfaces
+{
+    /// <summary>
+    /// Relational record of a FunctionalAreaPosition (the adapters' FunctionalAreaPosition rows).
+    /// </summary>
+    public interface IRelationalFunctionalAreaPosition : IRelationalObject
+    {
+    }
+}

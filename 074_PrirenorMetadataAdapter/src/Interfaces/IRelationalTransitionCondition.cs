@@ -1,0 +1,9 @@
+namespace Prirenor.Metadata.Adapter.Interfaces
+{
+    /// <summary>
+    /// Relational record of a TransitionCondition (the adapters' TransitionCondition rows).
+    /// </summary>
+    public interface IRelationalTransitionCondition : IRelationalObject
+    {
+    }
+}

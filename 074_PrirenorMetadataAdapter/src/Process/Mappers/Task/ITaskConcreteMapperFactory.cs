@@ -1,0 +1,16 @@
+using Prirenor.Catalog;
+using Prirenor.Injection;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.Factories;
+using static Prirenor.Injection.Factories.Bind;
+using System.Collections.Generic;
+
+namespace Prirenor.Metadata.Adapter.Process.Mappers.Task
+{
+    /// <summary>
+    /// Factory of the ITaskConcreteMapper instances, keyed as its key-type mapping registers them.
+    /// </summary>
+    internal interface ITaskConcreteMapperFactory : IFactory<Objects, ITaskConcreteMapper>
+    {
+    }
+}

@@ -1,0 +1,24 @@
+namespace Prirenor.Metadata.Entities.Enum
+{
+    /// <summary>
+    /// Kind of an entity. The adapter stores (short)value as entType, so the first five numbers are
+    /// the stored entType codes (Application 0, Master 1, Parameter 2, System 3, StakeHolder 4, as
+    /// 077's EntityType). The numbers of the others are not known from the tree.
+    /// </summary>
+    public enum EntityType
+    {
+        Application = 0,
+        Master = 1,
+        Parametric = 2,
+        System = 3,
+        Stackholder = 4,
+        Enum = 101,
+        User = 102,
+        SystemEntity = 103,
+        AbstractSubSetEntity = 104,
+        ExpressionalEntity = 105,
+        InternalTable = 106,
+        ParameterContent = 107,
+        ParameterTranslations = 108
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using Prirenor.Catalog;
+using Prirenor.Interfaces.MetadataManager;
+using Prirenor.Metadata.Entities.Enum;
+using Prirenor.Metadata.Process.Catalog;
+
+namespace Prirenor.Metadata.Entities.Values
+{
+    /// <summary>
+    /// The values (rows) of a parametric entity, deployed with the entity.
+    /// </summary>
+    public class EntityValue : MetaDataCatalogObject
+    {
+        [Metadata(PropertyType = PropertyType.Type)]
+        public override Objects Type
+        {
+            get { return Objects.EntityValue; }
+        }
+    }
+}

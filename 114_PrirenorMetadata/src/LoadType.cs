@@ -1,0 +1,14 @@
+namespace Prirenor.Metadata
+{
+    /// <summary>
+    /// How much of a metadata object the manager loads. The numbers are not known from the tree.
+    /// </summary>
+    public enum LoadType
+    {
+        /// <summary>The object with its related objects.</summary>
+        FullLoad,
+
+        /// <summary>The object alone.</summary>
+        NoRelations
+    }
+}

@@ -1,0 +1,20 @@
+using Prirenor.Catalog;
+using Prirenor.Interfaces.MetadataManager;
+using Prirenor.Metadata.Process.Catalog;
+
+namespace Prirenor.Metadata.Scopes
+{
+    /// <summary>
+    /// A scope item definition (the items of a process scope). The adapter keeps its JSON content as is and parses it when it maps the object.
+    /// </summary>
+    public class ScopeItemDefinition : MetaDataCatalogObject
+    {
+        public string Content { get; set; }
+
+        [Metadata(PropertyType = PropertyType.Type)]
+        public override Objects Type
+        {
+            get { return Objects.ScopeItemDefinition; }
+        }
+    }
+}
