@@ -6,7 +6,7 @@ using Prirenor.Catalog.Interfaces;
 using Prirenor.Catalog.Interfaces.ValidatorServices;
 using Prirenor.Catalog.Tags;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.MapFactory.Bind;
+using static Prirenor.Injection.MapFactory.Bind;
 using Prirenor.Injection.Registration;
 using Prirenor.MD.Catalog;
 using Prirenor.MD.Catalog.QueryLanguage;
@@ -53,7 +53,7 @@ namespace Prirenor.MD.Services
             // Configuration is registered as the given instance, so every resolve returns this
             // same object.
             binder.RegisterInstance(_configuration);
-            binder.RegisterType(typeof(IGlobalXPathParser), _globalXPathParserType.Type, LifetimeScopeType.Container);
+            binder.RegisterType(typeof(IGlobalXPathParser), _globalXPathParserType.Type, LifetimeScopeType.Singleton);
             // Only types in this module's own namespace within its assembly are scanned for
             // DefaultInterfaceImplementation attributes.
             binder.RegisterDefaultInterfaceImplementations(Assembly.GetAssembly(typeof(MetadataServicesModule)), new[]{ typeof(MetadataServicesModule).Namespace });
@@ -64,35 +64,35 @@ namespace Prirenor.MD.Services
 
         private void RegisterServicesTypes(IBinder binder)
         {
-            binder.RegisterType<IRepository, DefinitionRepository>(LifetimeScopeType.Container);
-            binder.RegisterType<IFileRepository, FileDefinitionRepository>(LifetimeScopeType.Container);
+            binder.RegisterType<IRepository, DefinitionRepository>(LifetimeScopeType.Singleton);
+            binder.RegisterType<IFileRepository, FileDefinitionRepository>(LifetimeScopeType.Singleton);
            
-            binder.RegisterType<IValidatorServices, DescriptorValidatorManager>(LifetimeScopeType.Container);
+            binder.RegisterType<IValidatorServices, DescriptorValidatorManager>(LifetimeScopeType.Singleton);
             
-            binder.RegisterType<ITracer, Tracer>(LifetimeScopeType.Container);
-            binder.RegisterType<ILocalizationPersister, LocalizationPersister>(LifetimeScopeType.Container);
-            binder.RegisterType<ILocalizationManager, LocalizationManager>(LifetimeScopeType.Container);
+            binder.RegisterType<ITracer, Tracer>(LifetimeScopeType.Singleton);
+            binder.RegisterType<ILocalizationPersister, LocalizationPersister>(LifetimeScopeType.Singleton);
+            binder.RegisterType<ILocalizationManager, LocalizationManager>(LifetimeScopeType.Singleton);
 
-            binder.RegisterType<Prirenor.MD.Catalog.Serialization.ISerializerServices, SerializerServicesManager>(LifetimeScopeType.Container);
+            binder.RegisterType<Prirenor.MD.Catalog.Serialization.ISerializerServices, SerializerServicesManager>(LifetimeScopeType.Singleton);
             
-            binder.RegisterType<IMetadataStoreServices, MetadataStoreServices>(LifetimeScopeType.Container);
+            binder.RegisterType<IMetadataStoreServices, MetadataStoreServices>(LifetimeScopeType.Singleton);
             // ICatalogServices is the dependency every ServiceBase-derived service above takes in
             // its constructor.
-            binder.RegisterType<ICatalogServices, CatalogServicesManager>(LifetimeScopeType.Container);
+            binder.RegisterType<ICatalogServices, CatalogServicesManager>(LifetimeScopeType.Singleton);
 
-            binder.RegisterType<IMigrationEnvironmentService, MigrationEnvironmentService>(LifetimeScopeType.Container);
+            binder.RegisterType<IMigrationEnvironmentService, MigrationEnvironmentService>(LifetimeScopeType.Singleton);
             // This second scan covers the namespace of CatalogServicesManager in its own assembly.
             binder.RegisterDefaultInterfaceImplementations(Assembly.GetAssembly(typeof(CatalogServicesManager)), new[] { typeof(CatalogServicesManager).Namespace });
             
-            binder.RegisterType<IEnvironmentServices, EnvironmentServices>(LifetimeScopeType.Container);
+            binder.RegisterType<IEnvironmentServices, EnvironmentServices>(LifetimeScopeType.Singleton);
 
-            binder.RegisterType<IResolvePersistence, ResolvePersistence>(LifetimeScopeType.Container);
+            binder.RegisterType<IResolvePersistence, ResolvePersistence>(LifetimeScopeType.Singleton);
 
             // This is an open generic registration, so every closed IInterfaceServices type
             // resolves to the matching InterfaceServices type.
-            binder.RegisterType(typeof(IInterfaceServices<>), typeof(InterfaceServices<>), LifetimeScopeType.Container);
+            binder.RegisterType(typeof(IInterfaceServices<>), typeof(InterfaceServices<>), LifetimeScopeType.Singleton);
 
-            binder.RegisterType<IChangeSet, ChangeSet>(LifetimeScopeType.Container);
+            binder.RegisterType<IChangeSet, ChangeSet>(LifetimeScopeType.Singleton);
 
             // These facades are registered through their own annotations, not through the
             // namespace scans above.

@@ -1,7 +1,6 @@
 using Prirenor.Catalog.Tags;
 using Prirenor.Injection.Attributes;
 using Prirenor.MD.BusinessEntities.Common;
-using Prirenor.MD.BusinessEntities.Designer;
 using Prirenor.MD.Catalog;
 namespace Prirenor.MD.Services.Common
 {

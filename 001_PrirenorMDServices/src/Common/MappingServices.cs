@@ -2,7 +2,6 @@ using Prirenor.Catalog.Tags;
 using Prirenor.Injection.Attributes;
 using Prirenor.MD.BusinessEntities;
 using Prirenor.MD.BusinessEntities.Common;
-using Prirenor.MD.BusinessEntities.Designer;
 using Prirenor.MD.Catalog;
 using Vision.Trace;
 

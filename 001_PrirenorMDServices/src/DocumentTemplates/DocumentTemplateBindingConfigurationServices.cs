@@ -4,8 +4,6 @@ using System.Linq;
 using Prirenor.Catalog.BackwardCompatibility.Interfaces;
 using Prirenor.Catalog.Tags;
 using Prirenor.Catalog.Tags.Interfaces;
-using Prirenor.Catalog.Tags.Tags;
-using Prirenor.Catalog.Tags.Tags.Serializer;
 using Prirenor.Injection.Attributes;
 using Prirenor.MD.BusinessEntities.DocumentTemplates;
 using Prirenor.MD.Catalog;

@@ -365,7 +365,7 @@ namespace Prirenor.MD.Services.DocumentTemplates
 		{
 			// Both the context entity id and the global context id are set to the id of the entity
 			// found through the data context.
-			var entity = PrireNor.DataServices.DataContext.Entities.GetObjectByGuid<PrireNor.BusinessEntities.Entities.Entity>(documentTemplateBinding.ContextEntity.Id);
+			var entity = PrireNor.DataServices.DataContext.Entities.GetObjectByGuid<Prirenor.BusinessEntities.Entities.Entity>(documentTemplateBinding.ContextEntity.Id);
 			xPathContext.IdContextEntity = xPathContext.IdGlobalContext = entity.Id;
 
 			// The mass XPath gets its own context only when it has a non-empty value and a mass
@@ -374,7 +374,7 @@ namespace Prirenor.MD.Services.DocumentTemplates
 			{
 				documentTemplateBinding.XpathMasive.Context = new XPathContext
 				{
-					IdContextEntity = PrireNor.DataServices.DataContext.Entities.GetObjectByGuid<PrireNor.BusinessEntities.Entities.Entity>(documentTemplateBinding.ContextMasive.Id).Id
+					IdContextEntity = PrireNor.DataServices.DataContext.Entities.GetObjectByGuid<Prirenor.BusinessEntities.Entities.Entity>(documentTemplateBinding.ContextMasive.Id).Id
 				};
 			}
 

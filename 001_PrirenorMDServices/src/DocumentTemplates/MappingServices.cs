@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using PrireNor.DataServices;
 using Prirenor.MD.Catalog;
-using Prirenor.MD.Catalog.DocumentManagement;
 using Prirenor.MD.BusinessEntities;
 using Prirenor.Injection.Attributes;
 using Prirenor.MD.BusinessEntities.DocumentTemplates;

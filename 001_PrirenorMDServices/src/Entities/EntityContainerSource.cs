@@ -6,7 +6,7 @@ using System;
 
 namespace Prirenor.MD.Services.Entities
 {
-     [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Application)]
+     [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
      internal class EntityContainerSource : InternalSourceBase<EntityContainer>
      {
           /// <summary>

@@ -13,7 +13,7 @@ using Fact = Prirenor.MD.BusinessEntities.Entities.Fact;
 
 namespace Prirenor.MD.Services.Entities
 {
-     [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Application)]
+     [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
      public class EntityServices : ServiceBase<Entity>, IEntityServices
      {
           public EntityServices(ICatalogServices catalogServices)
@@ -29,12 +29,12 @@ namespace Prirenor.MD.Services.Entities
           {
 
                //Call to related entity services
-               List<PrireNor.BusinessEntities.Entities.Entity> entities = PrireNor.DataServices.DataContext.Entities.GetAllParametricEntities();
+               List<Prirenor.BusinessEntities.Entities.Entity> entities = PrireNor.DataServices.DataContext.Entities.GetAllParametricEntities();
                // Each of the list methods below maps legacy entities one to one in source order;
                // an empty result gives an empty list.
                List<Entity> businessEntities = new List<Entity>();
 
-               foreach (PrireNor.BusinessEntities.Entities.Entity entity in entities)
+               foreach (Prirenor.BusinessEntities.Entities.Entity entity in entities)
                {
                     businessEntities.Add(GetEntity(entity));
                }
@@ -46,10 +46,10 @@ namespace Prirenor.MD.Services.Entities
           {
 
                //Call to related entity services
-               List<PrireNor.BusinessEntities.Entities.Entity> entities = PrireNor.DataServices.DataContext.Entities.GetAllAdministrableEntities();
+               List<Prirenor.BusinessEntities.Entities.Entity> entities = PrireNor.DataServices.DataContext.Entities.GetAllAdministrableEntities();
                List<Entity> businessEntities = new List<Entity>();
 
-               foreach (PrireNor.BusinessEntities.Entities.Entity entity in entities)
+               foreach (Prirenor.BusinessEntities.Entities.Entity entity in entities)
                {
                     businessEntities.Add(GetEntity(entity));
                }
@@ -61,10 +61,10 @@ namespace Prirenor.MD.Services.Entities
           {
 
                //Call to related entity services
-               List<PrireNor.BusinessEntities.Entities.Entity> entities = PrireNor.DataServices.DataContext.Entities.GetAllMasterEntities();
+               List<Prirenor.BusinessEntities.Entities.Entity> entities = PrireNor.DataServices.DataContext.Entities.GetAllMasterEntities();
                List<Entity> businessEntities = new List<Entity>();
 
-               foreach (PrireNor.BusinessEntities.Entities.Entity entity in entities)
+               foreach (Prirenor.BusinessEntities.Entities.Entity entity in entities)
                {
                     businessEntities.Add(GetEntity(entity));
                }
@@ -76,10 +76,10 @@ namespace Prirenor.MD.Services.Entities
           {
 
                //Call to related entity services
-               List<PrireNor.BusinessEntities.Entities.Entity> entities = PrireNor.DataServices.DataContext.Entities.GetEntitiesByIds(guids);
+               List<Prirenor.BusinessEntities.Entities.Entity> entities = PrireNor.DataServices.DataContext.Entities.GetEntitiesByIds(guids);
                List<Entity> businessEntities = new List<Entity>();
 
-               foreach (PrireNor.BusinessEntities.Entities.Entity entity in entities)
+               foreach (Prirenor.BusinessEntities.Entities.Entity entity in entities)
                {
                     businessEntities.Add(GetEntity(entity));
                }
@@ -89,7 +89,7 @@ namespace Prirenor.MD.Services.Entities
 
           public Entity GetByEntityName(string entityName)
           {
-               PrireNor.BusinessEntities.Entities.Entity entity = DataContext.Entities.GetEntityByName(entityName);
+               Prirenor.BusinessEntities.Entities.Entity entity = DataContext.Entities.GetEntityByName(entityName);
                // A missing name yields null here, not an exception.
                if (entity == null)
                {
@@ -116,7 +116,7 @@ namespace Prirenor.MD.Services.Entities
 
                // Read once because its IsReplicated flag decides replication for every attribute
                // of the loop.
-               PrireNor.BusinessEntities.Entities.Entity entity = DataContext.Entities.GetEntityById(idEntity);
+               Prirenor.BusinessEntities.Entities.Entity entity = DataContext.Entities.GetEntityById(idEntity);
 
                //bring max attrib length
                Dictionary<string, int> maxLengthAttributes = DataContext.Entities.GetMaxLengthAttributesByEntity(idEntity);
@@ -133,7 +133,7 @@ namespace Prirenor.MD.Services.Entities
                     // it unset.
                     if (oldAttribute.IdRelatedEntity != null)
                     {
-                         PrireNor.BusinessEntities.Entities.Entity relatedOldEntity = DataContext.Entities.GetObjectById<PrireNor.BusinessEntities.Entities.Entity>((int)oldAttribute.IdRelatedEntity);
+                         Prirenor.BusinessEntities.Entities.Entity relatedOldEntity = DataContext.Entities.GetObjectById<Prirenor.BusinessEntities.Entities.Entity>((int)oldAttribute.IdRelatedEntity);
 
                          attribute.RelatedEntity = new Entity(relatedOldEntity.Guid, relatedOldEntity.Name, relatedOldEntity.DisplayName);
                     }
@@ -168,8 +168,8 @@ namespace Prirenor.MD.Services.Entities
                     var fact = new Fact(oldFact.GuidFact, oldFact.Name, oldFact.DisplayName);
                     // Both ends are fetched per fact, so a fact list costs two extra lookups per
                     // item.
-                    var leftEntity = DataContext.Entities.GetObjectById<PrireNor.BusinessEntities.Entities.Entity>(oldFact.IdLeftEntity);
-                    var rightEntity = DataContext.Entities.GetObjectById<PrireNor.BusinessEntities.Entities.Entity>(oldFact.IdRightEntity);
+                    var leftEntity = DataContext.Entities.GetObjectById<Prirenor.BusinessEntities.Entities.Entity>(oldFact.IdLeftEntity);
+                    var rightEntity = DataContext.Entities.GetObjectById<Prirenor.BusinessEntities.Entities.Entity>(oldFact.IdRightEntity);
                     fact.LeftEntity = new Entity(leftEntity.Guid, leftEntity.Name, leftEntity.DisplayName);
                     fact.RightEntity = new Entity(rightEntity.Guid, rightEntity.Name, rightEntity.DisplayName);
                     facts.Add(fact);
@@ -190,8 +190,8 @@ namespace Prirenor.MD.Services.Entities
                foreach (PrireNor.BusinessEntities.Entities.Fact oldFact in oldFacts)
                {
                     var fact = new Fact(oldFact.GuidFact, oldFact.Name, oldFact.DisplayName);
-                    var leftEntity = DataContext.Entities.GetObjectById<PrireNor.BusinessEntities.Entities.Entity>(oldFact.IdLeftEntity);
-                    var rightEntity = DataContext.Entities.GetObjectById<PrireNor.BusinessEntities.Entities.Entity>(oldFact.IdRightEntity);
+                    var leftEntity = DataContext.Entities.GetObjectById<Prirenor.BusinessEntities.Entities.Entity>(oldFact.IdLeftEntity);
+                    var rightEntity = DataContext.Entities.GetObjectById<Prirenor.BusinessEntities.Entities.Entity>(oldFact.IdRightEntity);
                     fact.LeftEntity = new Entity(leftEntity.Guid, leftEntity.Name, leftEntity.DisplayName);
                     fact.RightEntity = new Entity(rightEntity.Guid, rightEntity.Name, rightEntity.DisplayName);
                     facts.Add(fact);
@@ -213,8 +213,8 @@ namespace Prirenor.MD.Services.Entities
                foreach (PrireNor.BusinessEntities.Entities.Fact oldFact in oldFacts)
                {
                     var fact = new Fact(oldFact.GuidFact, oldFact.Name, oldFact.DisplayName);
-                    var leftEntity = DataContext.Entities.GetObjectById<PrireNor.BusinessEntities.Entities.Entity>(oldFact.IdLeftEntity);
-                    var rightEntity = DataContext.Entities.GetObjectById<PrireNor.BusinessEntities.Entities.Entity>(oldFact.IdRightEntity);
+                    var leftEntity = DataContext.Entities.GetObjectById<Prirenor.BusinessEntities.Entities.Entity>(oldFact.IdLeftEntity);
+                    var rightEntity = DataContext.Entities.GetObjectById<Prirenor.BusinessEntities.Entities.Entity>(oldFact.IdRightEntity);
                     fact.LeftEntity = new Entity(leftEntity.Guid, leftEntity.Name, leftEntity.DisplayName);
                     fact.RightEntity = new Entity(rightEntity.Guid, rightEntity.Name, rightEntity.DisplayName);
                     facts.Add(fact);
@@ -242,7 +242,7 @@ namespace Prirenor.MD.Services.Entities
           /// </summary>
           /// <param name="oldEntity">old entity.</param>
           /// <returns></returns>
-          private Entity GetEntity(PrireNor.BusinessEntities.Entities.Entity oldEntity)
+          private Entity GetEntity(Prirenor.BusinessEntities.Entities.Entity oldEntity)
           {
                // The legacy type number is cast directly, so both enums must keep matching numeric
                // values.

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 
 namespace Prirenor.MD.Services.Entities
 {
-     [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Application)]
+     [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
      internal class EntitySource : RelationalSourceBase<Entity>, IEntitySource
      {
           protected override List<Entity> OverrideLoad()
@@ -25,7 +25,7 @@ namespace Prirenor.MD.Services.Entities
                }
 
 
-               PrireNor.BusinessEntities.Entities.Entity entity = DataContext.Entities.GetObjectByGuid<PrireNor.BusinessEntities.Entities.Entity>(id);
+               Prirenor.BusinessEntities.Entities.Entity entity = DataContext.Entities.GetObjectByGuid<Prirenor.BusinessEntities.Entities.Entity>(id);
                // The legacy lookup result is passed on unchecked; GetEntity reads its members
                // straight away.
                var ret = GetEntity(entity);
@@ -59,7 +59,7 @@ namespace Prirenor.MD.Services.Entities
           /// </summary>
           /// <param name="oldEntity">old entity.</param>
           /// <returns></returns>
-          private Entity GetEntity(PrireNor.BusinessEntities.Entities.Entity oldEntity)
+          private Entity GetEntity(Prirenor.BusinessEntities.Entities.Entity oldEntity)
           {
                // Same mapping as in EntityServices, with the legacy type cast numerically.
                var entity = new Entity(oldEntity.Guid, oldEntity.Name, oldEntity.DisplayName)

@@ -7,7 +7,7 @@ namespace Prirenor.MD.Services.Forms
     /// Adds no members of its own. All FormClass behaviour comes from ServiceBase, built over the
     /// catalog passed in.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.AlwaysNew)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class FormClassServices : ServiceBase<FormClass>, IFormClassServices, ICrudServices<FormClass>
     {
         #region Constructors

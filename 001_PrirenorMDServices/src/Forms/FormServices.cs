@@ -13,7 +13,7 @@ using Prirenor.UtilCommon.JSON;
 
 namespace Prirenor.MD.Services.Forms
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerResolveCall)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class FormServices : ServiceBase<Form>, IFormServices
     {
         #region Private members

@@ -9,11 +9,12 @@ using System;
 
 namespace Prirenor.MD.Services.Forms
 {
+    using QueryForm = Prirenor.MD.BusinessEntities.Forms.QueryForm;
     /// <summary>
     /// Marked obsolete; callers get a compiler warning pointing to the replacement service.
     /// </summary>
     [Obsolete("QueryFormServices is deprecated, please use Prirenor.MD.Services.QueryForms.QueryFormService instead.")]
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Container)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class QueryFormServices : ServiceBase<QueryForm>, IQueryFormServices
     {
         public QueryFormServices(ICatalogServices catalogServices)

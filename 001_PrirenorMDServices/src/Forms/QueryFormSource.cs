@@ -9,10 +9,11 @@ using Prirenor.Injection.Attributes;
 
 namespace Prirenor.MD.Services.Forms
 {
+    using QueryForm = Prirenor.MD.BusinessEntities.Forms.QueryForm;
     /// <summary>
     /// class for services related to query forms
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Container)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class QueryFormSource : RelationalSourceBase<QueryForm>, IQueryFormSource
     {
         /// <summary>
@@ -54,7 +55,7 @@ namespace Prirenor.MD.Services.Forms
 
             // The form is read through the data context by its Guid and then converted to the new
             // entity type.
-            var oldQueryForm = DataContext.Forms.GetObjectByGuid<PrireNor.BusinessEntities.Forms.QueryForm>(id);
+            var oldQueryForm = DataContext.Forms.GetObjectByGuid<Prirenor.BusinessEntities.Forms.QueryForm>(id);
             var queryForm = this.GetQueryForm(oldQueryForm);
 
             return queryForm;
@@ -65,7 +66,7 @@ namespace Prirenor.MD.Services.Forms
         /// </summary>
         /// <param name="oldQueryForm">The old query form.</param>
         /// <returns>New query form processed.</returns>
-        private QueryForm GetQueryForm(PrireNor.BusinessEntities.Forms.QueryForm oldQueryForm)
+        private QueryForm GetQueryForm(Prirenor.BusinessEntities.Forms.QueryForm oldQueryForm)
         {
             // Only the Guid, Name and DisplayName are carried over; any other data on the source
             // form is not copied.

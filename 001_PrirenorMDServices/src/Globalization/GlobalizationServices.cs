@@ -3,7 +3,6 @@ using Prirenor.Injection.Attributes;
 using Prirenor.MD.BusinessEntities.Multilanguage;
 using Prirenor.MD.Catalog;
 using Prirenor.MD.Services.Globalization;
-using Prirenor.MD.Services.Globalization.Catalog;
 using Vision.DA;
 using PrireNor.DataServices;
 using PrireNor.BusinessEntities.Globalization;

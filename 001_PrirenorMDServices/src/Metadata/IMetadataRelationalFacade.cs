@@ -5,8 +5,9 @@ using PrireNor.BusinessEntities.Entities;
 using PrireNor.BusinessEntities.Globalization;
 using PrireNor.BusinessEntities.Processes;
 using PrireNor.BusinessEntities.Organization;
-using bfo = PrireNor.BusinessEntities.Forms;
+using bfo = Prirenor.BusinessEntities.Forms;
 using Attribute = PrireNor.BusinessEntities.Entities.Attribute;
+using Entity = Prirenor.BusinessEntities.Entities.Entity;
 
 namespace Prirenor.MD.Services.Metadata
 {

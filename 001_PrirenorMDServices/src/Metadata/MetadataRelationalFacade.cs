@@ -13,14 +13,17 @@ using Vision.DA;
 using System;
 using PrireNor.BusinessEntities.Organization;
 using PrireNor.BusinessEntities.Forms;
+using OrganizationPosition = Prirenor.BusinessEntities.Organization.OrganizationPosition;
+using Entity = Prirenor.BusinessEntities.Entities.Entity;
 
 namespace Prirenor.MD.Services.Metadata
 {
+    using QueryForm = Prirenor.BusinessEntities.Forms.QueryForm;
     /// <summary>
     /// Registered as the default implementation with a transient lifetime, so each resolution gets
     /// its own instance and its own CustomDataContext.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.TRANSIENT)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class MetadataRelationalFacade : IMetadataRelationalFacade
     {
         private readonly IProcessClassServices _processClassServices;

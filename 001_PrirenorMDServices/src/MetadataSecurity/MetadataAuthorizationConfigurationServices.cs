@@ -9,7 +9,7 @@ namespace Prirenor.MD.Services.MetadataSecurity
     /// <summary>
     /// Registered with container lifetime, so one instance is shared for the life of the container.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Container)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     public class MetadataAuthorizationConfigurationServices : ServiceBase<MetadataAuthorizationConfiguration>, IMetadataAuthorizationConfigurationServices
     {
         /// <summary>

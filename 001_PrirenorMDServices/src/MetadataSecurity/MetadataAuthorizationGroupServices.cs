@@ -9,7 +9,7 @@ using Prirenor.Injection.Attributes;
 
 namespace Prirenor.MD.Services.MetadataSecurity
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Container)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     public class MetadataAuthorizationGroupServices : ServiceBase<MetadataAuthorizationGroup>, IMetadataAuthorizationGroupServices
     {
         /// <summary>

@@ -6,7 +6,7 @@ using Prirenor.Injection.Attributes;
 
 namespace Prirenor.MD.Services.MetadataSecurity
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Container)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     public class MetadataAuthorizationUserServices : ServiceBase<MetadataAuthorizationUser>, IMetadataAuthorizationUserServices
     {
         /// <summary>

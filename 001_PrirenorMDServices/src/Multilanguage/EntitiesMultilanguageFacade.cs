@@ -7,7 +7,6 @@ using PrireNor.DataServices;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using Prirenor.MD.Services.Utilities;
 
 namespace Prirenor.MD.Services.Multilanguage
 {
@@ -129,7 +128,7 @@ namespace Prirenor.MD.Services.Multilanguage
         /// entity id. Columns are read by position: surrogate key, attribute id, attribute name,
         /// then value.
         /// </summary>
-        private static ParameterEntityLocalization SetEntitiesResources(DataTable dt, int ent, PrireNor.BusinessEntities.Entities.Entity entity)
+        private static ParameterEntityLocalization SetEntitiesResources(DataTable dt, int ent, Prirenor.BusinessEntities.Entities.Entity entity)
         {
             // Select rows available in each entity
             var entityResources = dt.Select("idEnt = " + ent);

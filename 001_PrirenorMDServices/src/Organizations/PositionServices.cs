@@ -6,6 +6,7 @@ using Prirenor.Injection.Attributes;
 using Prirenor.MD.Catalog;
 using PrireNor.BusinessEntities.Organization;
 using PrireNor.DataServices;
+using OrganizationPosition = Prirenor.BusinessEntities.Organization.OrganizationPosition;
 
 namespace Prirenor.MD.Services.Organizations
 {

@@ -7,7 +7,7 @@ namespace Prirenor.MD.Services.Policies
     /// <summary>
     /// Service class for load, find data about context
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerHttpContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class ContextServices : ServiceBase<Context>, IContextServices
     {
         // Constructors

@@ -9,7 +9,7 @@ namespace Prirenor.MD.Services.Policies
     /// <summary>
     /// Service class for load, find data about decision
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerHttpContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class DecisionTableServices : ServiceBase<DecisionTable>, IDecisionTableServices
     {
         // Variables

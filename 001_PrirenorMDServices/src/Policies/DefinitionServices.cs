@@ -11,7 +11,7 @@ namespace Prirenor.MD.Services.Policies
     /// <summary>
     /// Service class for load, find data about definition
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerHttpContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class DefinitionServices : ServiceBase<Definition>, IDefinitionServices
     {
 

@@ -7,7 +7,7 @@ namespace Prirenor.MD.Services.Policies
     /// <summary>
     /// Service class for load, find data about documentation
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerHttpContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class DocumentationServices : ServiceBase<PolicyDocumentation>, IDocumentationServices
     {
 

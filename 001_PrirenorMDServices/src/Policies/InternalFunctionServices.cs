@@ -12,7 +12,7 @@ namespace Prirenor.MD.Services.Policies
     /// <summary>
     /// Serves the fixed set of arithmetic and date functions; nothing here is read from the store.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Service)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
     public class InternalFunctionServices : ServiceBase<InternalFunction>, IInternalFunctionServices
     {
 
@@ -86,7 +86,7 @@ namespace Prirenor.MD.Services.Policies
     /// <summary>
     /// The InternalFunctionSource in a relational source format
     /// </summary>
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Service)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
     class InternalFunctionSource : InternalSourceBase<InternalFunction>
     {
         /// <summary>

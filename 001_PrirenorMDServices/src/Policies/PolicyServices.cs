@@ -6,7 +6,7 @@ using Prirenor.MD.Catalog;
 
 namespace Prirenor.MD.Services.Policies
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Service)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
     public class PolicyServices : ServiceBase<Policy>, IPolicyServices
     {
         IPolicyVersionServices _versionServices;

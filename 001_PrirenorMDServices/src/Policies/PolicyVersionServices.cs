@@ -6,7 +6,7 @@ using Prirenor.MD.Services.Policies.OverrideServices;
 
 namespace Prirenor.MD.Services.Policies
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Service)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
     public class PolicyVersionServices : ServiceBase<PolicyVersion> , IPolicyVersionServices
     {
         IPolicyRuleOverrideHelper _policyRuleOverrideHelper;

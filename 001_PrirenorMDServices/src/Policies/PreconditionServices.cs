@@ -1,6 +1,5 @@
 using System;
 using Prirenor.Injection.Attributes;
-using Prirenor.MD.BusinessEntities.MetadataEntity.Policies;
 using Prirenor.MD.Catalog;
 using Prirenor.MD.Services.Policies.OverrideServices;
 
@@ -10,7 +9,7 @@ namespace Prirenor.MD.Services.Policies
     /// Created once per business object; the lookups below depend on the injected helpers and
     /// services of that scope.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerBusinessObject)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class PreconditionServices : ServiceBase<BusinessEntities.Policies.Precondition>, IPreconditionServices
     {
         private readonly IPolicyRuleOverrideHelper _policyRuleOverrideHelper;

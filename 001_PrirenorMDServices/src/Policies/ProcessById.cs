@@ -5,7 +5,7 @@ using Vision.Defs;
 
 namespace Prirenor.MD.Services.Policies
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerHttpContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class ProcessById : IProcessById
     {
         /// <summary>

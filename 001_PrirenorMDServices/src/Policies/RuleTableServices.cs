@@ -1,6 +1,5 @@
 using System;
 using Prirenor.Injection.Attributes;
-using Prirenor.MD.BusinessEntities.MetadataEntity.Policies;
 using Prirenor.MD.Catalog;
 using Prirenor.MD.Services.Policies.OverrideServices;
 
@@ -9,7 +8,7 @@ namespace Prirenor.MD.Services.Policies
     /// <summary>
     /// Created once per business object.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerBusinessObject)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class RuleTableServices : ServiceBase<BusinessEntities.Policies.RuleTable>, IRuleTableServices
     {
         private readonly IRuleTableOverrideHelper _ruleTableOverrideHelper;

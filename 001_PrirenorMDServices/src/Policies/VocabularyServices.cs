@@ -9,7 +9,7 @@ namespace Prirenor.MD.Services.Policies
     /// <summary>
     /// Created once per business object.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerBusinessObject)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class VocabularyServices : ServiceBase<BusinessEntities.Policies.Vocabulary>, IVocabularyServices
     {
         private readonly IProcessById _torleLinager;

@@ -2,7 +2,6 @@ using System;
 using Prirenor.Injection.Attributes;
 using Prirenor.MD.BusinessEntities.Processes;
 using Prirenor.MD.Catalog;
-using Prirenor.MD.Services.Messages;
 using Prirenor.MD.Services.Persistence.Internal;
 
 namespace Prirenor.MD.Services.Processes
@@ -10,7 +9,7 @@ namespace Prirenor.MD.Services.Processes
     /// <summary>
     /// Created once per business object.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerBusinessObject)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class ApplicationContainerServices : ServiceBase<ApplicationContainer>, IApplicationContainerServices
     {
         public ApplicationContainerServices(ICatalogServices catalogServices) : base(catalogServices)
@@ -21,7 +20,7 @@ namespace Prirenor.MD.Services.Processes
     /// <summary>
     /// In-memory source created once per business object.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.PerBusinessObject)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     internal class ApplicationContainerSource : InternalSourceBase<ApplicationContainer>
     {
         public override void Init()

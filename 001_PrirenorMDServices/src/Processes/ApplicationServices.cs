@@ -5,7 +5,6 @@ using Prirenor.Catalog;
 using Prirenor.Injection.Attributes;
 using Prirenor.MD.BusinessEntities.Processes;
 using Prirenor.MD.Catalog;
-using Prirenor.MD.Services.Messages;
 using Prirenor.MD.Services.Metadata;
 using Prirenor.MD.Services.Persistence.Relational;
 using Prirenor.MD.Services.Policies;
@@ -18,7 +17,7 @@ namespace Prirenor.MD.Services.Processes
     /// <summary>
     /// This class is an Application business layer, it manipulates operations made over Application
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerBusinessObject)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class ApplicationServices : ServiceBase<Application>, IApplicationServices
     {
         /// <summary>
@@ -46,7 +45,7 @@ namespace Prirenor.MD.Services.Processes
             return application;
         }
 
-        public PrireNor.BusinessEntities.Processes.Application GetApplicationByWorkflow(Guid workflowGuid)
+        public Prirenor.BusinessEntities.Processes.Application GetApplicationByWorkflow(Guid workflowGuid)
         {
             return PrireNor.DataServices.DataContext.Processes.GetApplicationByWorkflow(workflowGuid);
         }
@@ -204,7 +203,7 @@ namespace Prirenor.MD.Services.Processes
         /// </summary>
         public Application LoadApplicationByEntity(Guid guidEntity)
         {
-            var entity = PrireNor.DataServices.DataContext.Entities.GetObjectByGuid<PrireNor.BusinessEntities.Entities.Entity>(guidEntity);
+            var entity = PrireNor.DataServices.DataContext.Entities.GetObjectByGuid<Prirenor.BusinessEntities.Entities.Entity>(guidEntity);
 
             // Non-Normal entities have no application to load, so null is returned.
             if (entity.Type != PrireNor.BusinessEntities.Entities.EntityTypeEnum.Normal)
@@ -233,7 +232,7 @@ namespace Prirenor.MD.Services.Processes
             return applications;
         }
 
-        private Application GetApplication(PrireNor.BusinessEntities.Processes.Application oldApplication)
+        private Application GetApplication(Prirenor.BusinessEntities.Processes.Application oldApplication)
         {
             var application = new Application(oldApplication.Guid, oldApplication.Name, oldApplication.DisplayName);
             return application;
@@ -366,7 +365,7 @@ namespace Prirenor.MD.Services.Processes
         /// <summary>
         /// The node id is the application guid, and IdObject keeps the numeric database id.
         /// </summary>
-        private RelationalObject GetApplicationBasicObject(PrireNor.BusinessEntities.Processes.Application oldApplication)
+        private RelationalObject GetApplicationBasicObject(Prirenor.BusinessEntities.Processes.Application oldApplication)
         {
             var application = new RelationalObject
             {
@@ -382,7 +381,7 @@ namespace Prirenor.MD.Services.Processes
     /// <summary>
     /// Relational source for applications, created once per business object.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerBusinessObject)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ApplicationSource : RelationalSourceBase<Application>, IApplicationSource
     {
         private readonly IProcessClassServices _processClassServices;
@@ -424,7 +423,7 @@ namespace Prirenor.MD.Services.Processes
             if (id == Guid.Empty) throw new ArgumentException("id");
 
             // A guid with no matching application makes the next line throw.
-            var oldApplication = PrireNor.DataServices.DataContext.Processes.GetObjectByGuid<PrireNor.BusinessEntities.Processes.Application>(id);
+            var oldApplication = PrireNor.DataServices.DataContext.Processes.GetObjectByGuid<Prirenor.BusinessEntities.Processes.Application>(id);
             var application = GetApplication(oldApplication);
             application.Processes = _processClassServices.GetByApplication(oldApplication.Id);
             application.Policies = _policyServices.GetByParentId(application.Id);
@@ -441,7 +440,7 @@ namespace Prirenor.MD.Services.Processes
             return cantidadApp > 0;
         }
 
-        private Application GetApplication(PrireNor.BusinessEntities.Processes.Application oldApplication)
+        private Application GetApplication(Prirenor.BusinessEntities.Processes.Application oldApplication)
         {
             var application = new Application(oldApplication.Guid, oldApplication.Name, oldApplication.DisplayName);
             return application;

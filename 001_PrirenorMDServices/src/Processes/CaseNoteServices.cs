@@ -8,7 +8,7 @@ namespace Prirenor.MD.Services.Processes
     /// Registered as the default implementation of its interface with a new instance per
     /// dependency, so the stored catalog reference is not shared between consumers.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerDependency)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     public class CaseNoteServices : ServiceBase<CaseNote>, ICaseNoteServices
     {
         private ICatalogServices _catalogServices;

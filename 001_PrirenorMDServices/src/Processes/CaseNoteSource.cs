@@ -9,7 +9,7 @@ using Prirenor.MD.Services.Persistence.Relational;
 
 namespace Prirenor.MD.Services.Processes
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerDependency)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class CaseNoteSource : RelationalSourceBase<CaseNote>, ICaseNoteSource
     {
         #region RelationalSourceBase implementation

@@ -50,6 +50,6 @@ namespace Prirenor.MD.Services.Processes
         /// Returns the Application type from the PrireNor.BusinessEntities namespace, not the
         /// Prirenor.MD one used by the other members here.
         /// </summary>
-        PrireNor.BusinessEntities.Processes.Application GetApplicationByWorkflow(Guid workflowGuid);
+        Prirenor.BusinessEntities.Processes.Application GetApplicationByWorkflow(Guid workflowGuid);
     }
 }

@@ -7,10 +7,11 @@ using Prirenor.MD.BusinessEntities.Policies;
 using Prirenor.MD.BusinessEntities.Processes;
 using Prirenor.MD.Catalog;
 using Vision.DA;
+using Category = Prirenor.BusinessEntities.Processes.Category;
 
 namespace Prirenor.MD.Services.Processes
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerDependency)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     public class ProcessClassServices : ServiceBase<ProcessClass>, IProcessClassServices
     {
         IProcessServices _processServices;
@@ -74,7 +75,7 @@ namespace Prirenor.MD.Services.Processes
             
             // GetObjectByGuid is dereferenced immediately, so an unknown Guid fails on
             // application.Id.
-            var application = DataContext.Processes.GetObjectByGuid<PrireNor.BusinessEntities.Processes.Application>(applicationGuid);
+            var application = DataContext.Processes.GetObjectByGuid<Prirenor.BusinessEntities.Processes.Application>(applicationGuid);
             var oldCategories = PrireNor.DataServices.DataContext.Processes.GetCategoriesByApplication(application.Id);
             var oldWorkflows = new List<WorkflowClass>();
             // The list passed in is filled and also returned, so the assignment yields the same
@@ -153,7 +154,7 @@ namespace Prirenor.MD.Services.Processes
             }
 
             var application =
-                DataContext.Processes.GetObjectByGuid<PrireNor.BusinessEntities.Processes.Application>(
+                DataContext.Processes.GetObjectByGuid<Prirenor.BusinessEntities.Processes.Application>(
                     guidApplication);
             var oldCategories =
                 PrireNor.DataServices.DataContext.Processes.GetCategoriesByApplication(application.Id);

@@ -13,7 +13,7 @@ namespace Prirenor.MD.Services.Processes
     /// <summary>
     /// Loads a process class by Guid only; listing and existence checks are not supported.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerDependency)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class ProcessClassSource : RelationalSourceBase<ProcessClass>, IProcessClassSource
     {
         #region RelationalSourceBase implementation

@@ -9,11 +9,13 @@ using PrireNor.DataServices;
 using Vision.DA;
 using Vision.Defs;
 using PrireNor.BusinessEntities.Entities;
-using Util = Vision.Persistence.Util;
+using Util = Prirenor.MD.Services.Util;
+using Category = Prirenor.BusinessEntities.Processes.Category;
+using WorkflowSummary = Prirenor.BusinessEntities.Processes.WorkflowSummary;
 
 namespace Prirenor.MD.Services.Processes
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerDependency)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     public class ProcessServices : ServiceBase<Process>, IProcessServices
     {
         /// <summary>

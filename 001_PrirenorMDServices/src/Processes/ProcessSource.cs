@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
 using Prirenor.MD.BusinessEntities.Policies;
 using Prirenor.MD.BusinessEntities.Processes;
-using Prirenor.MD.BusinessEntities.Validations;
 using Prirenor.MD.Catalog;
 using Prirenor.MD.Persistence;
 using Prirenor.MD.Services.Persistence.Relational;
 using PrireNor.DataServices;
 using Prirenor.MD.Services.Policies;
 using Process = Prirenor.MD.BusinessEntities.Processes.Process;
+using Operator = Prirenor.MD.Catalog.Operator;
 
 namespace Prirenor.MD.Services.Processes
 {
-	[DefaultInterfaceImplementation(Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+	[DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
 	internal class ProcessSource : RelationalSourceBase<Process>, IProcessSource
 	{
 		private IPolicyServices _policyServices;

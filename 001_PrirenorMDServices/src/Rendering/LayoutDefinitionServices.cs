@@ -7,7 +7,7 @@ using Prirenor.Injection.Attributes;
 
 namespace Prirenor.MD.Services.Rendering
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerResolveCall)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class LayoutDefinitionServices : ServiceBase<LayoutDefinition>, ILayoutDefinitionServices
     {
         public LayoutDefinitionServices(ICatalogServices catalogServices)

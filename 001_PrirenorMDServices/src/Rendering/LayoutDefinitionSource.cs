@@ -5,7 +5,7 @@ using Prirenor.Injection.Attributes;
 
 namespace Prirenor.MD.Services.Rendering
 {
-    [DefaultLifetimeScope(LifetimeScopeType.PerResolveCall)]
+    [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     internal class LayoutDefinitionSource : InternalSourceBase<LayoutDefinition>
     {
         public override void Init()

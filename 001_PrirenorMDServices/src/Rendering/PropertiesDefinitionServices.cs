@@ -5,7 +5,7 @@ using Prirenor.Injection.Attributes;
 
 namespace Prirenor.MD.Services.Rendering
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerResolveCall)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class PropertiesDefinitionServices : ServiceBase<PropertiesDefinition>, IPropertiesDefinitionServices
     {
         public PropertiesDefinitionServices(ICatalogServices catalogServices)

@@ -8,7 +8,7 @@ namespace Prirenor.MD.Services.Rendering
     /// <summary>
     /// Properties Definition Source
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.PerResolveCall)]
+    [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     internal class PropertiesDefinitionSource : InternalSourceBase<PropertiesDefinition>
     {
         /// <summary>

@@ -17,7 +17,7 @@ namespace Prirenor.MD.Services.Rendering
     /// <summary>
     /// Services for Renders
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class RenderServices : ServiceBase<RenderDefinition>, IRenderServices
     {
         /// <summary>

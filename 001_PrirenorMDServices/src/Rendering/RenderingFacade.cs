@@ -13,7 +13,7 @@ namespace Prirenor.MD.Services.Rendering
     /// <summary>
     /// Fachada que proporciona todos los servicios principales de renderizacion
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.AlwaysNew)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     public sealed class RenderingFacade : IRenderingFacade
     {
         #region Members

@@ -7,7 +7,7 @@ namespace Prirenor.MD.Services.Rendering
     /// <summary>
     /// Adds nothing beyond the base catalog service for userfield descriptors.
     /// </summary>
-    [DefaultInterfaceImplementation(Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class UserfieldDescriptorService : ServiceBase<UserfieldDescriptor>, IUserfieldDescriptorService
     {
         public UserfieldDescriptorService(ICatalogServices catalogServices) : base(catalogServices)

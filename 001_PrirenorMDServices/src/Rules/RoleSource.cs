@@ -11,7 +11,7 @@ using Prirenor.MD.BusinessEntities;
 
 namespace Prirenor.MD.Services.Rules
 {
-	[DefaultInterfaceImplementation(Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+	[DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
 	internal class RoleSource : RelationalSourceBase<Rule>, IRuleSource
 	{
 		/// <summary>

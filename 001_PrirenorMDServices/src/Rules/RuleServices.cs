@@ -11,7 +11,7 @@ using Rule = Prirenor.MD.BusinessEntities.Rules.Rule;
 
 namespace Prirenor.MD.Services.Rules
 {
-    [DefaultInterfaceImplementation(Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class RuleServices : ServiceBase<Rule>, IRuleServices
     {
         #region Constructors

@@ -7,7 +7,7 @@ namespace Prirenor.MD.Services.Security
     /// <summary>
     /// Gets the guid based on id for alarms of workflows classes
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.Instance)]
+    [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     public class AlarmGuidService : IObjectGuidService
     {
         /// <summary>

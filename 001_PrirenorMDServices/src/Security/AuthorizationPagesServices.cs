@@ -13,7 +13,7 @@ namespace Prirenor.MD.Services.Security
     /// <remarks>
     /// IAuthorizationPagesServices is a part of Prirenor Server services that provides authorization pages services
     /// </remarks>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class AuthorizationPagesServices : ServiceBase<WebPage>, IAuthorizationPagesServices
     {
 

@@ -10,7 +10,7 @@ using Vision.Defs;
 
 namespace Prirenor.MD.Services.Security
 {
-	[DefaultInterfaceImplementation(Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+	[DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class AuthorizationServices : ServiceBase<Authorization>, IAuthorizationServices
     {
 		private ICatalogServices _catalogService;

@@ -7,7 +7,7 @@ namespace Prirenor.MD.Services.Security
     /// <summary>
     /// Gets the guid based on id for case note permission
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.Instance)]
+    [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     public class CaseNoteGuidService : IObjectGuidService
     {
         /// <summary>

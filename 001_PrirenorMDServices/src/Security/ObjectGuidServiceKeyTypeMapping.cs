@@ -47,7 +47,7 @@ namespace Prirenor.MD.Services.Security
 		#endregion
 	}
 
-	[DefaultLifetimeScopeAttribute(Injection.Attributes.LifetimeScopeType.Request)]
+	[DefaultLifetimeScopeAttribute(Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class SkillGuidService : IObjectGuidService
     {
         public Guid GetObjectGuid(int objectId)
@@ -57,7 +57,7 @@ namespace Prirenor.MD.Services.Security
         }
     }
 
-	[DefaultLifetimeScopeAttribute(Injection.Attributes.LifetimeScopeType.Request)]
+	[DefaultLifetimeScopeAttribute(Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class RoleGuidService : IObjectGuidService
     {
         public Guid GetObjectGuid(int objectId)

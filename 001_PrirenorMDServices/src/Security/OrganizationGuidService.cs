@@ -7,7 +7,7 @@ namespace Prirenor.MD.Services.Security
     /// <summary>
     /// Gets the guid based on id for organization object
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.Instance)]
+    [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     public class OrganizationGuidService : IObjectGuidService
     {
         /// <summary>

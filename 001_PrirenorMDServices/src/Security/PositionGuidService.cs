@@ -7,7 +7,7 @@ namespace Prirenor.MD.Services.Security
     /// <summary>
     /// Gets the guid based on id for position object
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.Instance)]
+    [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     public class PositionGuidService : IObjectGuidService
     {
         /// <summary>

@@ -7,7 +7,7 @@ namespace Prirenor.MD.Services.Security
     /// <summary>
     /// Gets the guid based on id for user group object
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.Instance)]
+    [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     public class UserGroupGuidService : IObjectGuidService
     {
         /// <summary>

@@ -11,7 +11,7 @@ namespace Prirenor.MD.Services.EntityForm.Services
 {
     using EntityForm = Prirenor.MD.Services.EntityForm.Entities.EntityForm;
 
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Application)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
     internal class EntityFormService : IEntityFormServiceFacade
     {
         #region Fields

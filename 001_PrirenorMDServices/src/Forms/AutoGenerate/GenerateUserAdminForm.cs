@@ -7,7 +7,6 @@ using Prirenor.MD.Services.Forms.AutoGenerate.Helpers;
 using Prirenor.MD.Services.Forms.AutoGenerate.Model;
 using Prirenor.MD.Services.Forms.AutoGenerate.Model.MDBAS;
 using Prirenor.UtilCommon.JSON;
-using Prirenor.MD.Services.Forms.AutoGenerate.Model.MDExtensions.Validations;
 using Vision.Defs;
  
 using Vision.Settings;

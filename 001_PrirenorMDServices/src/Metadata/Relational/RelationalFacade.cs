@@ -5,7 +5,6 @@ using Prirenor.Interfaces.Multilanguage;
 using Prirenor.Interfaces.Multilanguage.Model;
 using Prirenor.MD.Schemas;
 using Prirenor.MD.Services.Processes;
-using PrireNor.BusinessEntities.MicrositeServices.Common;
 using System.Collections.Generic;
 using System.Linq;
 using Vision.DA;
@@ -18,8 +17,8 @@ using PrireNor.BusinessEntities.Processes;
 using Vision.Resources.Multilanguage;
 using PrireNor.BusinessEntities.Organization;
 using Prirenor.MD.PersistenceServices.Catalog;
-using Prirenor.Interfaces.Metadata.Esquema;
 using Vision.Settings;
+using Prirenor.MD.Persistence;
 
 namespace Prirenor.MD.Services.Metadata.Relational
 {
@@ -27,7 +26,7 @@ namespace Prirenor.MD.Services.Metadata.Relational
     /// Transient like the metadata facade; the data context below is built per instance, while each
     /// data-access call takes a provider from the factory.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.TRANSIENT)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     class RelationalFacade : IRelationalFacade
     {
         const string NameSpace = "prirenorObjects.";

@@ -13,7 +13,7 @@ namespace Prirenor.MD.Services.Persistence.Internal
     /// <summary>
     /// One instance per HTTP context, shared by all callers within a request.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.PerHttpContext)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     public class InternalDataStore : IMetadataStore, ITransactionManager
     {
         IInternalInitializer _init;
@@ -57,6 +57,24 @@ namespace Prirenor.MD.Services.Persistence.Internal
         public List<T> LoadByParentId<T>(Guid? parentId) where T : IMetadataObject
         {
             throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// This store keeps no partial rows, so a full load is the plain load.
+        /// </summary>
+        public List<T> LoadFull<T>(EMetadataItem catalogItem) where T : IMetadataObject
+        {
+            return Load<T>(catalogItem);
+        }
+
+        public List<T> LoadFullMerge<T>(EMetadataItem catalogItem) where T : IMetadataObject
+        {
+            return Load<T>(catalogItem);
+        }
+
+        public List<T> LoadByParentIdFull<T>(Guid? parentId) where T : IMetadataObject
+        {
+            return LoadByParentId<T>(parentId);
         }
 
         public T ShallowLoad<T>(Guid guid) where T : IMetadataObject

@@ -5,7 +5,6 @@ using Prirenor.MD.Catalog;
 using Prirenor.MD.Persistence;
 using System.Collections.Generic;
 using Prirenor.MD.Services.Persistence.Relational.Server;
-using Prirenor.MD.Catalog.Common;
 
 namespace Prirenor.MD.Services.Persistence.Relational
 {
@@ -13,7 +12,7 @@ namespace Prirenor.MD.Services.Persistence.Relational
     /// One instance serves the whole service lifetime scope; it holds no per-call state beyond the
     /// initializer.
     /// </summary>
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Service)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
     public class RelationalDataStore : Prirenor.MD.Persistence.IMetadataStore, ITransactionManager
     {
         IRelationalInitializer _init;
@@ -55,6 +54,24 @@ namespace Prirenor.MD.Services.Persistence.Relational
             where T : IMetadataObject
         {
             throw new NotImplementedException();
+        }
+
+        /// <summary>
+        /// This store keeps no partial rows, so a full load is the plain load.
+        /// </summary>
+        public List<T> LoadFull<T>(Prirenor.MD.Catalog.EMetadataItem catalogItem) where T : IMetadataObject
+        {
+            return Load<T>(catalogItem);
+        }
+
+        public List<T> LoadFullMerge<T>(Prirenor.MD.Catalog.EMetadataItem catalogItem) where T : IMetadataObject
+        {
+            return Load<T>(catalogItem);
+        }
+
+        public List<T> LoadByParentIdFull<T>(Guid? parentId) where T : IMetadataObject
+        {
+            return LoadByParentId<T>(parentId);
         }
 
         public T ShallowLoad<T>(Guid guid) where T : IMetadataObject

@@ -6,7 +6,7 @@ namespace Prirenor.MD.Services.Persistence.Relational
     /// <summary>
     /// Initializes the relational objects from internal objects (catalogue)
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerHttpContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class RelationalMetadataSourceProvider : Initializer, IRelationalInitializer
     {
         /// <summary>

@@ -26,7 +26,10 @@ namespace Prirenor.MD.Services.Persistence.Relational
                }
           }
 
-          protected abstract List<T> OverrideLoad();
+          protected virtual List<T> OverrideLoad()
+          {
+               return null;
+          }
 
           public List<IMetadataObject> Load()
           {
@@ -68,7 +71,10 @@ namespace Prirenor.MD.Services.Persistence.Relational
                return ret;
           }
 
-          protected abstract List<T> OverrideQuery(string defName, Operator oper, object value);
+          protected virtual List<T> OverrideQuery(string defName, Operator oper, object value)
+          {
+               throw new NotImplementedException();
+          }
 
           public List<IMetadataObject> Query(string defName, Operator oper, object value)
           {
@@ -86,9 +92,19 @@ namespace Prirenor.MD.Services.Persistence.Relational
           }
 
 
-          public abstract bool ExistsById(Guid id);
-          public abstract bool ExistsByName(string name);
-          public abstract bool ExistsByName(string name, Guid? parentId);
+          // Sources that do not answer these themselves are searched through their full load.
+          public virtual bool ExistsById(Guid id)
+          {
+               return Load().Exists(o => o.Id == id);
+          }
+          public virtual bool ExistsByName(string name)
+          {
+               return Load().Exists(o => o.Name == name);
+          }
+          public virtual bool ExistsByName(string name, Guid? parentId)
+          {
+               return Load().Exists(o => o.Name == name && o.ParentId == parentId);
+          }
 
 
           /// <summary>

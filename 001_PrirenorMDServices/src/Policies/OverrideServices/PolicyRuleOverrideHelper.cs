@@ -6,7 +6,7 @@ namespace Prirenor.MD.Services.Policies.OverrideServices
     /// <summary>
     /// Override helper for policy rules; all behaviour comes from OverrideHelper.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Service)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
     public class PolicyRuleOverrideHelper :OverrideHelper<PolicyRule,IPolicyRuleServices>, IPolicyRuleOverrideHelper
     {
         

@@ -5,7 +5,7 @@ namespace Prirenor.MD.Services.Policies.OverrideServices
     /// <summary>
     /// Override helper for preconditions; all behaviour comes from OverrideHelper.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Service)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
     public class PreconditionOverrideHelper : OverrideHelper<Prirenor.MD.BusinessEntities.Policies.Precondition, IPreconditionServices>, IPreconditionOverrideHelper
     {
 

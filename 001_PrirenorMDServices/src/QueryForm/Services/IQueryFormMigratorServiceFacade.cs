@@ -12,6 +12,6 @@ namespace Prirenor.MD.Services.QueryForm.Services
         /// <summary>
         /// Takes the target query form, the stored forms to move in, and a definition Guid.
         /// </summary>
-        void MigrateQueryForm(Prirenor.MD.Services.QueryForm.Entities.QueryForm queryForm, List<PrireNor.BusinessEntities.Forms.StoredQueryForm> storedQueryForms, Guid guidQueryFormDefinition);
+        void MigrateQueryForm(Prirenor.MD.Services.QueryForm.Entities.QueryForm queryForm, List<Prirenor.BusinessEntities.Forms.StoredQueryForm> storedQueryForms, Guid guidQueryFormDefinition);
     }
 }

@@ -5,6 +5,7 @@ using Prirenor.Injection.Attributes;
 using Prirenor.MD.Services.QueryForm.Entities;
 using PrireNor.BusinessEntities.Forms;
 using PrireNor.DataServices;
+using StoredQueryForm = Prirenor.BusinessEntities.Forms.StoredQueryForm;
 
 namespace Prirenor.MD.Services.QueryForm.Services
 {

@@ -14,7 +14,7 @@ using AuthorizationObjectType = Prirenor.MD.BusinessEntities.Security.Authorizat
 
 namespace Prirenor.MD.Services.Security.Mappers
 {
-    [DefaultInterfaceImplementation(Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
 	public class AuthorizationMapper : IAuthorizationMapper
     {
         #region Dependencies

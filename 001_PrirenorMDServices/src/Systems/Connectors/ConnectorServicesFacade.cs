@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
 using Prirenor.MD.BusinessEntities.Systems.Connectors;
-using Prirenor.MD.Services.Extensions;
 
 
 namespace Prirenor.MD.Services.Systems.Connectors

@@ -68,7 +68,7 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate.Helpers
         /// <summary>
         /// Returns the wrapped metadata Attributes.OrganizationalPosition
         /// </summary>
-        PrireNor.BusinessEntities.Entities.Entity GetOrganizationPositions();
+        Prirenor.BusinessEntities.Entities.Entity GetOrganizationPositions();
 
         /// <summary>
         /// Builds the JSON for required actions. Each xpath selects a condition or command inside

@@ -7,20 +7,19 @@ using System.Threading;
 
 using PrireNor.BusinessEntities.Organization;
 using PrireNor.BusinessEntities.Entities;
-using PrireNor.BusinessEntities.Process;
-using PrireNor.BusinessEntities.Authentication;
 using PrireNor.DataServices;
 using Vision.Defs;
 using Prirenor.MD.Services.Forms.AutoGenerate.Model.MDBAS;
 using Vision.Settings;
 using Prirenor.UtilCommon.JSON;
+using Entity = Prirenor.BusinessEntities.Entities.Entity;
 
 namespace Prirenor.MD.Services.Forms.AutoGenerate.Helpers
 {
     /// <summary>
     /// A new instance is created per request, so nothing is cached between requests.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class UserPropertiesService : IUserPropertiesService
     {
         /// <summary>

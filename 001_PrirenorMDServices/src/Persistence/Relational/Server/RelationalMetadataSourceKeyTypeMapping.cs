@@ -17,8 +17,6 @@ using Prirenor.MD.Services.Globalization;
 using Prirenor.MD.BusinessEntities.Systems;
 using Prirenor.MD.Services.Systems;
 using Prirenor.MD.Services.Persistence.Util;
-using Prirenor.MD.BusinessEntities.Channels;
-using Prirenor.MD.Services.Channels;
 
 namespace Prirenor.MD.Services.Persistence.Relational.Server
 {

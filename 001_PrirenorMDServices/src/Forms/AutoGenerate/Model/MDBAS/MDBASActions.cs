@@ -3,10 +3,7 @@ using Prirenor.UtilCommon.JSON;
 using System;
 using System.Collections;
 using Newtonsoft.Json;
-using Prirenor.MD.BusinessEntities.Metadata.Events;
 using Prirenor.MD.BusinessEntities;
-using Prirenor.MD.BusinessEntities.Metadata.Actions;
-using Prirenor.MD.BusinessEntities.Metadata.Actions.Declaration;
 using Prirenor.MD.Catalog;
 
 namespace Prirenor.MD.Services.Forms.AutoGenerate.Model.MDBAS

@@ -1,0 +1,8 @@
+using Prirenor.MD.BusinessEntities.DocumentTemplates;
+
+namespace Prirenor.MD.Services.DocumentTemplates
+{
+    public interface IMappingServices : ICrudServices<Mapping>
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using Prirenor.MD.BusinessEntities.Entities;
+using Prirenor.MD.Catalog;
+using Prirenor.Injection.Attributes;
+using Prirenor.MD.Services;
+using Prirenor.MD.Services.Policies;
+using Prirenor.MD.Persistence;
+using Prirenor.Catalog.BackwardCompatibility.Interfaces;
+
+namespace Prirenor.MD.Services.Entities
+{
+    public interface IEntityContainerServices : ICrudServices<EntityContainer>
+    {
+
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Prirenor.MD.BusinessEntities.Organizations;
+using Prirenor.MD.Catalog;
+using Prirenor.MD.Services.Persistence.Relational;
+using Prirenor.Injection.Attributes;
+using PrireNor.DataServices;
+using Prirenor.MD.Services;
+using Prirenor.MD.Services.Policies;
+using Prirenor.MD.Persistence;
+using Prirenor.Catalog.BackwardCompatibility.Interfaces;
+
+namespace Prirenor.MD.Services.Organizations
+{
+    public interface IAreaSource : IMetadataSource<Area>
+    {
+
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+using PrireNor.DataServices;
+using PrireNor.BusinessEntities.Organization;
+using Prirenor.MD.BusinessEntities.Organizations;
+using Prirenor.Injection.Attributes;
+using Prirenor.MD.Services.Persistence.Relational;
+using Prirenor.MD.Services;
+using Prirenor.MD.Services.Policies;
+using Prirenor.MD.Persistence;
+using Prirenor.Catalog.BackwardCompatibility.Interfaces;
+
+namespace Prirenor.MD.Services.Organizations
+{
+    public interface IPositionSource : IMetadataSource<Position>
+    {
+
+    }
+}

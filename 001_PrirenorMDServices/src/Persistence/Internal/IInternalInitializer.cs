@@ -1,0 +1,14 @@
+using Prirenor.Injection.Attributes;
+using Prirenor.MD.Services.Persistence.Initialization;
+using Prirenor.MD.Services;
+using Prirenor.MD.Services.Policies;
+using Prirenor.MD.Persistence;
+using Prirenor.Catalog.BackwardCompatibility.Interfaces;
+
+namespace Prirenor.MD.Services.Persistence.Internal
+{
+    public interface IInternalInitializer : IInitializer
+    {
+
+    }
+}

@@ -1,0 +1,14 @@
+using Prirenor.Injection.Attributes;
+using Prirenor.MD.BusinessEntities.Policies;
+using Prirenor.MD.Catalog;
+using Prirenor.MD.Services;
+using Prirenor.MD.Persistence;
+using Prirenor.Catalog.BackwardCompatibility.Interfaces;
+
+namespace Prirenor.MD.Services.Policies
+{
+    public interface IDocumentationServices : ICrudServices<PolicyDocumentation>
+    {
+
+    }
+}

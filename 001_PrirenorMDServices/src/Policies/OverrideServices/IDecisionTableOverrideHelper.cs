@@ -1,0 +1,13 @@
+using Prirenor.Injection.Attributes;
+using Prirenor.MD.Services;
+using Prirenor.MD.Services.Policies;
+using Prirenor.MD.Persistence;
+using Prirenor.Catalog.BackwardCompatibility.Interfaces;
+
+namespace Prirenor.MD.Services.Policies.OverrideServices
+{
+    public interface IDecisionTableOverrideHelper : IOverrideHelper<Prirenor.MD.BusinessEntities.Policies.DecisionTable, IDecisionTableServices>
+    {
+
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Prirenor.Catalog;
+using Prirenor.Injection.Attributes;
+using Prirenor.MD.BusinessEntities.Processes;
+using Prirenor.MD.Catalog;
+using Prirenor.MD.Services.Metadata;
+using Prirenor.MD.Services.Persistence.Relational;
+using Prirenor.MD.Services.Policies;
+using Prirenor.MD.Persistence;
+using Prirenor.MD.Services;
+using Prirenor.Catalog.BackwardCompatibility.Interfaces;
+
+namespace Prirenor.MD.Services.Processes
+{
+    public interface IApplicationSource : IMetadataSource<Application>
+    {
+
+    }
+}

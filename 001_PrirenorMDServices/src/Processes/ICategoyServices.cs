@@ -1,0 +1,16 @@
+using Prirenor.MD.BusinessEntities.Processes;
+using Prirenor.MD.Catalog;
+using Prirenor.MD.Services.Metadata;
+using Prirenor.Injection.Attributes;
+using Prirenor.MD.Services;
+using Prirenor.MD.Services.Policies;
+using Prirenor.MD.Persistence;
+using Prirenor.Catalog.BackwardCompatibility.Interfaces;
+
+namespace Prirenor.MD.Services.Processes
+{
+    public interface ICategoyServices : ICrudServices<Category>
+    {
+
+    }
+}

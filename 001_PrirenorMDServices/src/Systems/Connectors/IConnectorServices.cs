@@ -1,0 +1,14 @@
+using Prirenor.Catalog.BackwardCompatibility.Interfaces;
+using Prirenor.Injection.Attributes;
+using Prirenor.MD.Catalog;
+using Prirenor.MD.Services;
+using Prirenor.MD.Services.Policies;
+using Prirenor.MD.Persistence;
+
+namespace Prirenor.MD.Services.Systems.Connectors
+{
+    public interface IConnectorServices<T> : ICrudServices<T> where T : IMetadataObject
+    {
+
+    }
+}
