@@ -70,9 +70,9 @@ namespace PrireNor.PM.BusinessEntities.Tests
         public void J105_Xpdl22Package_RoundTripKeepsProcesses()
         {
             var package = new Xpdl22.PackageType { Id = "pkg1", Name = "Orders" };
-            package.WorkflowProcesses = new Xpdl.WorkflowProcesses
+            package.WorkflowProcesses = new Xpdl22.WorkflowProcesses
             {
-                WorkflowProcess = new[] { new Xpdl.ProcessType { Id = "proc1", Name = "Handle order" } }
+                WorkflowProcess = { new Xpdl22.ProcessType { Id = "proc1", Name = "Handle order" } }
             };
 
             var loaded = RoundTrip(package);

@@ -17,6 +17,16 @@ namespace PrireNor.PM.BusinessEntities.XPDL
         [XmlElement("No", typeof(No))]
         public object Item;
 
+        /// <summary>
+        /// Same as Item (the 2.2 adapters name the chosen element Type).
+        /// </summary>
+        [XmlIgnore]
+        public object Type
+        {
+            get { return this.Item; }
+            set { this.Item = value; }
+        }
+
         [XmlAnyAttribute]
         public System.Xml.XmlAttribute[] AnyAttr;
     }

@@ -57,6 +57,9 @@ namespace PrireNor.PM.BusinessEntities.XPDL
         public TriggerResultSignal TriggerResultSignal;
 
         /// <remarks/>
+        public XPDL22.TriggerEscalation TriggerEscalation;
+
+        /// <remarks/>
         [System.Xml.Serialization.XmlAttributeAttribute()]
         [System.ComponentModel.DefaultValueAttribute(false)]
         public bool IsThrow;

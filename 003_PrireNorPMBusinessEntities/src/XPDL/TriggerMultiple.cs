@@ -37,5 +37,11 @@ namespace PrireNor.PM.BusinessEntities.XPDL
 
         /// <remarks/>
         public TriggerResultLink TriggerResultLink;
+
+        public XPDL22.TriggerEscalation TriggerEscalation;
+
+        public XPDL22.TriggerResultCompensation TriggerResultCompensation;
+
+        public XPDL22.ResultError ResultError;
     }
 }

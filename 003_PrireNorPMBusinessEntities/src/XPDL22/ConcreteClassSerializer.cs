@@ -136,6 +136,20 @@ namespace PrireNor.PM.BusinessEntities.XPDL
         [System.Xml.Serialization.XmlAttributeAttribute()]
         public RouteExclusiveType ExclusiveType;
 
+        /// <summary>
+        /// XPDL 2.2: whether the gateway joins, splits or both; Unspecified is left out.
+        /// </summary>
+        [System.ComponentModel.DefaultValueAttribute(RouteGatewayDirection.Unspecified)]
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public RouteGatewayDirection GatewayDirection;
+
+        /// <summary>
+        /// XPDL 2.2: a parallel gateway that instantiates on events (parallel event-based gateway).
+        /// </summary>
+        [System.ComponentModel.DefaultValueAttribute(false)]
+        [System.Xml.Serialization.XmlAttributeAttribute()]
+        public bool ParallelEventBased;
+
         [System.Xml.Serialization.XmlAnyAttributeAttribute]
         public System.Xml.XmlAttribute[] AnyAttr;
     }

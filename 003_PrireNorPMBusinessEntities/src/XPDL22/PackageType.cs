@@ -3,15 +3,11 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Associations = PrireNor.PM.BusinessEntities.XPDL.Associations;
 using DataFields = PrireNor.PM.BusinessEntities.XPDL.DataFields;
 using ExternalPackages = PrireNor.PM.BusinessEntities.XPDL.ExternalPackages;
-using PackageHeader = PrireNor.PM.BusinessEntities.XPDL.PackageHeader;
 using Pages = PrireNor.PM.BusinessEntities.XPDL.Pages;
 using PartnerLinkTypes = PrireNor.PM.BusinessEntities.XPDL.PartnerLinkTypes;
-using Pools = PrireNor.PM.BusinessEntities.XPDL.Pools;
 using Script = PrireNor.PM.BusinessEntities.XPDL.Script;
-using WorkflowProcesses = PrireNor.PM.BusinessEntities.XPDL.WorkflowProcesses;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

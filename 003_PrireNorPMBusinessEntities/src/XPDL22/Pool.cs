@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Xml;
 using System.Xml.Serialization;
-using Milestones = PrireNor.PM.BusinessEntities.XPDL.Milestones;
 using PoolOrientation = PrireNor.PM.BusinessEntities.XPDL.PoolOrientation;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22

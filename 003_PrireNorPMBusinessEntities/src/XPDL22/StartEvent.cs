@@ -11,8 +11,20 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
     [XmlRoot(Namespace = "http://www.wfmc.org/2009/XPDL2.2", IsNullable = false)]
     public class StartEvent
     {
+        /// <summary>
+        /// The trigger's detail element; the element name written follows the runtime type.
+        /// </summary>
+        [XmlElement("TriggerResultMessage", typeof(PrireNor.PM.BusinessEntities.XPDL.TriggerResultMessage))]
+        [XmlElement("TriggerTimer", typeof(PrireNor.PM.BusinessEntities.XPDL.TriggerTimer))]
+        [XmlElement("TriggerConditional", typeof(TriggerConditional))]
+        [XmlElement("TriggerResultSignal", typeof(PrireNor.PM.BusinessEntities.XPDL.TriggerResultSignal))]
+        [XmlElement("TriggerEscalation", typeof(TriggerEscalation))]
+        [XmlElement("TriggerResultCompensation", typeof(TriggerResultCompensation))]
+        [XmlElement("TriggerMultiple", typeof(PrireNor.PM.BusinessEntities.XPDL.TriggerMultiple))]
+        public object Item;
+
         [XmlAttribute("Trigger")]
-        public string Trigger;
+        public PrireNor.PM.BusinessEntities.XPDL.StartEventTrigger Trigger;
 
         [XmlAttribute("Implementation")]
         public string Implementation;

@@ -12,7 +12,6 @@ using Microsoft.Practices.Unity;
 using Activity = PrireNor.PM.BusinessEntities.BPMN20.Activity;
 using Artifact = PrireNor.PM.BusinessEntities.BPMN20.Artifact;
 using ArtifactAssociation = PrireNor.PM.BusinessEntities.BPMN20.Association;
-using Association = PrireNor.PM.BusinessEntities.XPDL.Association;
 using Event = PrireNor.PM.BusinessEntities.BPMN20.Event;
 using Gateway = PrireNor.PM.BusinessEntities.BPMN20.Gateway;
 using SequenceFlow = PrireNor.PM.BusinessEntities.BPMN20.SequenceFlow;

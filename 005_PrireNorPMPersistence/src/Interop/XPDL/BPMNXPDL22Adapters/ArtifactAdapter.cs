@@ -4,8 +4,7 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
-
-using Association = PrireNor.PM.BusinessEntities.XPDL.Association;
+using Association = PrireNor.PM.BusinessEntities.XPDL22.Association;
 using BPMNArtifact = PrireNor.PM.BusinessEntities.BPMN20.Artifact;
 using BPMNAssociation = PrireNor.PM.BusinessEntities.BPMN20.Association;
 using Group = PrireNor.PM.BusinessEntities.XPDL22.Group;
@@ -48,7 +47,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 
 		public void PersistList(List<BPMNArtifact> bpmnArtifacts,
 			List<XPDL22.Artifact> xpdlArtifacts,
-			List<BusinessEntities.XPDL.Association> xpdlAssociations)
+			List<BusinessEntities.XPDL22.Association> xpdlAssociations)
 		{
 			foreach (var artifact in bpmnArtifacts)
 			{
@@ -61,7 +60,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 		/// text annotations and, when not compliant, the product-specific types. Associations go to
 		/// xpdlAssociations instead, so the returned artifact may be in neither list.
 		/// </summary>
-		public XPDL22.Artifact Persist(BPMNArtifact bpmnArtifact, List<XPDL22.Artifact> xpdlArtifacts, List<BusinessEntities.XPDL.Association> xpdlAssociations)
+		public XPDL22.Artifact Persist(BPMNArtifact bpmnArtifact, List<XPDL22.Artifact> xpdlArtifacts, List<BusinessEntities.XPDL22.Association> xpdlAssociations)
 		{
 			var xpdlArtifact = new XPDL22.Artifact();
 			xpdlArtifact.Id = bpmnArtifact.Id.ToString();
@@ -84,7 +83,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
                     // The cast assumes ArtifactType.Association is only reported by Association
                     // instances; any other class throws InvalidCastException here.
                     var bpmnAssociation = (BPMNAssociation)bpmnArtifact;
-					var xpdlAssociation = new PrireNor.PM.BusinessEntities.XPDL.Association();
+					var xpdlAssociation = new PrireNor.PM.BusinessEntities.XPDL22.Association();
 					xpdlAssociation.Id = bpmnAssociation.Id.ToString();
 					xpdlAssociation.Name = bpmnAssociation.DisplayName;
 					// A dangling association with no source or target is still written, leaving
@@ -248,7 +247,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 			return bpmnArtifact;
 		}
 
-		private BPMNAssociation LoadAssociation(BusinessEntities.XPDL.Association association)
+		private BPMNAssociation LoadAssociation(BusinessEntities.XPDL22.Association association)
 		{
 			var bpmnAssociation = new BPMNAssociation();
 			bpmnAssociation.Id = this._elementIdAdapter.GetId(association.Id);

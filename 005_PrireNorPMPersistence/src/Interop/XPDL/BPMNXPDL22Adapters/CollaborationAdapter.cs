@@ -12,11 +12,7 @@ using XpdlActivity = PrireNor.PM.BusinessEntities.XPDL22.Activity;
 using XpdlArtifact = PrireNor.PM.BusinessEntities.XPDL22.Artifact;
 using XpdlEvent = PrireNor.PM.BusinessEntities.XPDL22.Event;
 using XPDL = PrireNor.PM.BusinessEntities.XPDL22;
-using PackageHeader = PrireNor.PM.BusinessEntities.XPDL.PackageHeader;
-using Associations = PrireNor.PM.BusinessEntities.XPDL.Associations;
 using ExternalPackages = PrireNor.PM.BusinessEntities.XPDL.ExternalPackages;
-using Pools = PrireNor.PM.BusinessEntities.XPDL.Pools;
-using WorkflowProcesses = PrireNor.PM.BusinessEntities.XPDL.WorkflowProcesses;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {
@@ -112,8 +108,8 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
                 packageType.Pools.Pool = _participantAdapter.PersistList(diagram.Participants, resources);
 
                 // Do the processes
-                List<PrireNor.PM.BusinessEntities.XPDL.Association> xpdlAssociations =
-                    new List<PrireNor.PM.BusinessEntities.XPDL.Association>();
+                List<PrireNor.PM.BusinessEntities.XPDL22.Association> xpdlAssociations =
+                    new List<PrireNor.PM.BusinessEntities.XPDL22.Association>();
                 // These two lists are filled by the process adapter while it walks each process,
                 // then by the artifact adapter, so both must exist before either call.
                 List<XpdlArtifact> xpdlArtifacts = new List<XpdlArtifact>();
@@ -208,7 +204,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
             packageHeader.Description = new Description();
             packageHeader.Description.Value = diagram.DisplayName;
 
-            packageHeader.Documentation = new XPDL.Documentation();
+            packageHeader.Documentation = new BusinessEntities.XPDL.Documentation();
             packageHeader.Documentation.Value = diagram.Documentation;
 
             // Special Use for keeping track of created version
@@ -217,7 +213,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
                 packageHeader.CreationVersion = diagram.CreationVersion;
                 // Load falls back to this same value when CreationVersion is missing or empty.
                 packageHeader.Version = "2.5.1.1";
-                packageHeader.Modifications = new XPDL.Modifications();
+                packageHeader.Modifications = new BusinessEntities.XPDL22.Modifications();
                 packageHeader.Modifications.Modification = _modificationAdapter.PersistList(diagram.Modifications);
             }
 

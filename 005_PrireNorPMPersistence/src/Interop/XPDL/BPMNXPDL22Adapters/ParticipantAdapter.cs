@@ -7,8 +7,6 @@ using PrireNor.PM.BusinessEntities.Common;
 
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
 using Coordinates = PrireNor.PM.BusinessEntities.XPDL.Coordinates;
-using Milestones = PrireNor.PM.BusinessEntities.XPDL.Milestones;
-using Pools = PrireNor.PM.BusinessEntities.XPDL.Pools;
 using PoolOrientation = PrireNor.PM.BusinessEntities.XPDL.PoolOrientation;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters

@@ -61,7 +61,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
         /// Produces one XPDL process per participant, in the same order; the association and
         /// artifact lists are shared across all participants and filled in place.
         /// </summary>
-        public List<BusinessEntities.XPDL.ProcessType> PersistList(List<Participant> participants, List<BusinessEntities.XPDL.Association> xpdlAssociations, List<XPDLModel.Artifact> xpdlArtifacts)
+        public List<BusinessEntities.XPDL22.ProcessType> PersistList(List<Participant> participants, List<BusinessEntities.XPDL22.Association> xpdlAssociations, List<XPDLModel.Artifact> xpdlArtifacts)
         {
             return participants.ConvertAll(participant => Persist(participant, xpdlAssociations, xpdlArtifacts));
         }
@@ -70,9 +70,9 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
         /// Builds the XPDL process for one participant. Artifacts are not stored on the returned
         /// process but appended to the shared package-level lists passed in.
         /// </summary>
-        public BusinessEntities.XPDL.ProcessType Persist(Participant participant, List<BusinessEntities.XPDL.Association> xpdlAssociations, List<XPDLModel.Artifact> xpdlArtifacts)
+        public BusinessEntities.XPDL22.ProcessType Persist(Participant participant, List<BusinessEntities.XPDL22.Association> xpdlAssociations, List<XPDLModel.Artifact> xpdlArtifacts)
         {
-            BusinessEntities.XPDL.ProcessType processType;
+            BusinessEntities.XPDL22.ProcessType processType;
             XPDLModel.Created created = new XPDLModel.Created();
             // The creation stamp is the current local time at save, so repeated saves of an
             // unchanged diagram differ in this field.
@@ -84,11 +84,11 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
             XPDLModel.Description description = new XPDLModel.Description();
             description.Value = participant.Process.Documentation;
 
-            PrireNor.PM.BusinessEntities.XPDL.ProcessHeader processHeader = new PrireNor.PM.BusinessEntities.XPDL.ProcessHeader();
+            XPDLModel.ProcessHeader processHeader = new XPDLModel.ProcessHeader();
             processHeader.Created = created;
             processHeader.Description = description;
 
-            processType = new BusinessEntities.XPDL.ProcessType();
+            processType = new BusinessEntities.XPDL22.ProcessType();
             processType.Id = participant.Process.Id.ToString();
             // Falls back to the participant's name when the process has none, so an unnamed
             // process is still written with a name.
@@ -133,7 +133,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
         /// </summary>
         public void Load(Collaboration diagram, XPDLModel.PackageType packageType, Participant participant)
         {
-            foreach (BusinessEntities.XPDL.ProcessType processType in packageType.WorkflowProcesses.WorkflowProcess)
+            foreach (BusinessEntities.XPDL22.ProcessType processType in packageType.WorkflowProcesses.WorkflowProcess)
             {
                 // XPDL ids are strings, so they are converted through the id adapter before
                 // comparing with the BPMN id.

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using BPMN20 = PrireNor.PM.BusinessEntities.BPMN20;
 using XPDL22 = PrireNor.PM.BusinessEntities.XPDL22;
 using BlockActivity = PrireNor.PM.BusinessEntities.XPDL.BlockActivity;
-using Associations = PrireNor.PM.BusinessEntities.XPDL.Associations;
 using BlockActivityView = PrireNor.PM.BusinessEntities.XPDL.BlockActivityView;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Activities
@@ -115,7 +114,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             flowElementAdapter.AddElementsToProcess(xpdlActivitySet, allElements, activitySets, xpdlDataInputs,
                 xpdlDataOutputs);
 
-            List<PrireNor.PM.BusinessEntities.XPDL.Association> copyOfAssociations = new List<PrireNor.PM.BusinessEntities.XPDL.Association>();
+            List<PrireNor.PM.BusinessEntities.XPDL22.Association> copyOfAssociations = new List<PrireNor.PM.BusinessEntities.XPDL22.Association>();
             List<XPDL22.Artifact> copyOfArtifacts = new List<XPDL22.Artifact>();
 
             // Artifacts and associations are gathered into fresh lists and then assigned, so the

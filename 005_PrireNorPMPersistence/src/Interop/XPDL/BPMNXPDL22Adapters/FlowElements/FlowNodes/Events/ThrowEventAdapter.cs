@@ -8,6 +8,7 @@ using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Events.ThrowEvents.Interfaces;
 using PrireNor.Commons;
 using Activity = PrireNor.PM.BusinessEntities.XPDL22.Activity;
+using XPDL22 = PrireNor.PM.BusinessEntities.XPDL22;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.FlowNodes.Events
 {
