@@ -16,5 +16,31 @@ namespace Prirenor.Metadata.Entities
         {
             get { return Objects.Attrib; }
         }
+
+        public AttribType AttribType { get; set; }
+
+        public bool Encrypted { get; set; }
+
+        public string Source { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public string Description { get; set; }
+
+        public string HelpText { get; set; }
+
+        public int? Order { get; set; }
+
+        public Guid? RelatedEntity { get; set; }
+
+        public Column Column { get; set; }
+
+        public bool Automapped { get; set; }
+
+        public AttribExternal External { get; set; }
+
+        public Guid? IdContentType { get; set; }
+
+        public bool? Localizable { get; set; }
     }
 }

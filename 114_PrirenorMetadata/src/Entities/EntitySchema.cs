@@ -16,5 +16,11 @@ namespace Prirenor.Metadata.Entities
         {
             get { return Objects.EntitySchema; }
         }
+
+        public string Description { get; set; }
+
+        public bool? Default { get; set; }
+
+        public byte[] Xml { get; set; }
     }
 }

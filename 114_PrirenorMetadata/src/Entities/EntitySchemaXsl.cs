@@ -16,5 +16,11 @@ namespace Prirenor.Metadata.Entities
         {
             get { return Objects.EntitySchemaXsl; }
         }
+
+        public string Description { get; set; }
+
+        public byte[] File { get; set; }
+
+        public short Direction { get; set; }
     }
 }

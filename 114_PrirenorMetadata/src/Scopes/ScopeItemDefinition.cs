@@ -1,3 +1,4 @@
+using System;
 using Prirenor.Catalog;
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata.Process.Catalog;
@@ -9,12 +10,18 @@ namespace Prirenor.Metadata.Scopes
     /// </summary>
     public class ScopeItemDefinition : MetaDataCatalogObject
     {
-        public string Content { get; set; }
-
         [Metadata(PropertyType = PropertyType.Type)]
         public override Objects Type
         {
             get { return Objects.ScopeItemDefinition; }
         }
+
+        public string DisplayName { get; set; }
+
+        public string Description { get; set; }
+
+        public string HelpText { get; set; }
+
+        public Guid? RelatedEntity { get; set; }
     }
 }

@@ -11,7 +11,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
 		/// <summary>
 		/// Post-deploy actions are always merges, never deletes.
 		/// </summary>
-		public static PostDeployAdapterAction CreateInstance(Catalog catalogObject, Objects type)
+		public static PostDeployAdapterAction CreateInstance(MD.Deployment.Catalog catalogObject, Objects type)
 		{
 			return new PostDeployAdapterAction
 			{
@@ -21,7 +21,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
 			};
 		}
 
-		public Catalog CatalogObject { get; set; }
+		public MD.Deployment.Catalog CatalogObject { get; set; }
 
 		/// <summary>
 		/// Two actions are equal when their RelationalType and ProviderType strings concatenate to

@@ -27,12 +27,12 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategor
 			_applicationsAndCategoriesAdapter = applicationsAndCategoriesAdapter;
 		}
 
-		public void SaveApplication(Catalog catalog)
+		public void SaveApplication(MD.Deployment.Catalog catalog)
 		{
 			SaveCatalog(catalog);
 		}
 
-		public void SaveCategory(Catalog catalog)
+		public void SaveCategory(MD.Deployment.Catalog catalog)
 		{
 			SaveCatalog(catalog);
 		}
@@ -41,7 +41,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategor
 		/// Applications and categories share this path, so the same catalog object set feeds both
 		/// row kinds in one pass.
 		/// </summary>
-		private void SaveCatalog(Catalog catalog)
+		private void SaveCatalog(MD.Deployment.Catalog catalog)
 		{
 			List<IRelationalObject> relationalObjects = null;
 			var catalogObjectsSet = new CatalogObjectsSet(catalog, _serializer);

@@ -81,7 +81,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities
         /// and could not be deleted from a lover version catalog.
         /// </summary>
         /// <param name="catalog">Metadata catalog to save.</param>
-        public void SaveEntityValue(Catalog catalog)
+        public void SaveEntityValue(MD.Deployment.Catalog catalog)
         {
             var relationalObjects = new List<IRelationalObject>();
             var catalogObjectsSet = new CatalogObjectsSet(catalog, _serializer);
@@ -111,7 +111,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities
         /// Saves the specified catalog.
         /// </summary>
         /// <param name="catalog">The catalog.</param>
-        public void Save(Catalog catalog)
+        public void Save(MD.Deployment.Catalog catalog)
         {
             // Same reset rule as SaveEntityValue: the relation map is cleared even when building
             // or running a script throws.
@@ -304,10 +304,10 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities
         }
 
 
-        private List<Provider> GetExternalProviders(CatalogObjectsSet catalogObjectsSet)
+        private List<Provider.Provider> GetExternalProviders(CatalogObjectsSet catalogObjectsSet)
         {
             bool hasExternalEntities = false;
-            List<Provider> providers = new List<Provider>();
+            List<Provider.Provider> providers = new List<Provider.Provider>();
 
             foreach (Entity entityClassTemp in catalogObjectsSet.Entities)
             {
@@ -321,7 +321,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities
 
             if (hasExternalEntities)
             {
-                providers = _metadataService.GetAll<Provider>(LoadType.NoRelations);
+                providers = _metadataService.GetAll<Provider.Provider>(LoadType.NoRelations);
             }
 
             return providers;

@@ -166,7 +166,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables
         {
             switch (attrib.AttribType)
             {
-                case AttribType.Bool:
+                case AttribType.Boolean:
                     switch (value)
                     {
                         case "False":

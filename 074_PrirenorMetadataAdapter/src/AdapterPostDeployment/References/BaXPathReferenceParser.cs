@@ -53,7 +53,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.References
         {
             var dataProvider = _dataProviderFactory.GetDataProvider();
             // Binds the id as a query parameter rather than placing it in the SQL text.
-            dataProvider.AddParameter("@guidObject", EDataType.VdtGuid, 4, targetGuid);
+            dataProvider.AddParameter("@guidObject", EDataType.Guid, 4, targetGuid);
 
             var catalogNameResult = dataProvider.RunQueryScalar(@"select objName from vwBA_Catalog_BABIZAGICATALOG where guidObject = @guidObject");
 

@@ -19,6 +19,13 @@ namespace Prirenor.Metadata.Entities.Enum
         ExpressionalEntity = 105,
         InternalTable = 106,
         ParameterContent = 107,
-        ParameterTranslations = 108
+        ParameterTranslations = 108,
+
+        // Older names the adapter's EntityMapper still reads (ETYPE001/ETYPE1ToN are stored as COLLECTION);
+        // their numbers are not known from the tree.
+        ETYPE001 = 109,
+        ETYPE1ToN = 110,
+        COLLECTION = 111,
+        FOLDER = 112
     }
 }

@@ -16,5 +16,15 @@ namespace Prirenor.Metadata.Entities.Values
         {
             get { return Objects.EntityValue; }
         }
+
+        public int IdEntityValue { get; set; }
+
+        public object Fields { get; set; }
+
+        public string FinalEntity { get; set; }
+
+        public Guid? HolidaySchema { get; set; }
+
+        public bool? Disable { get; set; }
     }
 }

@@ -18,5 +18,12 @@ namespace Prirenor.Metadata.Process.Catalog
         /// Null means the system flag was not set.
         /// </summary>
         public bool? IsSystem { get; set; }
+
+        /// <summary>
+        /// The object's JSON content, as the catalog stores it.
+        /// </summary>
+        public string Content { get; set; }
+
+        public bool? IsInProduction { get; set; }
     }
 }

@@ -9,8 +9,6 @@ namespace Prirenor.Metadata.Process.Catalog
     /// </summary>
     public class ProcessOverridablePropertiesCatalog : MetaDataCatalogObject
     {
-        public string Content { get; set; }
-
         [Metadata(PropertyType = PropertyType.Type)]
         public override Objects Type
         {

@@ -16,5 +16,7 @@ namespace Prirenor.Metadata.ProcessEngine.Calendar
         {
             get { return Objects.Holidays; }
         }
+
+        public string DisplayName { get; set; }
     }
 }

@@ -16,5 +16,7 @@ namespace Prirenor.Metadata.ProcessEngine.Calendar
         {
             get { return Objects.WorkCalendar; }
         }
+
+        public string DisplayName { get; set; }
     }
 }

@@ -150,7 +150,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
 
         private static bool IsVirtualOrReplicatedEntity(Prirenor.Metadata.Entities.Entity parenEntity)
         {
-            return (parenEntity.SourceType == EntitySourceType.VIRTUAL || parenEntity.SourceType == EntitySourceType.REPLICATED);
+            return (parenEntity.SourceType == EntitySourceType.Virtual || parenEntity.SourceType == EntitySourceType.Replicated);
         }
 
         private static int? GetIdEntRelated(Prirenor.Metadata.Entities.Attrib attributeCatalog, AttribMapperContext attribMapperContext)

@@ -159,7 +159,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
         /// </summary>
         private static short CalculateEntSrcType(Prirenor.Metadata.Entities.Entity entity)
         {
-            return (short)((entity.SourceType == EntitySourceType.INTERNAL) ? 1 : 3);
+            return (short)((entity.SourceType == EntitySourceType.Internal) ? 1 : 3);
         }
 
         private static short CalculateEntContentType(Prirenor.Metadata.Entities.Entity entity)
@@ -181,7 +181,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
 
         private static bool CalculateEntReplicated(Prirenor.Metadata.Entities.Entity entity)
         {
-            return (entity.SourceType == EntitySourceType.REPLICATED);
+            return (entity.SourceType == EntitySourceType.Replicated);
         }
 
         private static bool? CalculateHasIdentity(Prirenor.Metadata.Entities.Entity entity)

@@ -50,6 +50,12 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
         public bool DeployOnParentState { get; set; }
         public Guid? IdContentType { get; set; }
         public bool Deleted { get; set; }
+
+        // Read from the relational tables for MigratorForStudio's AttributeMapper, never mapped from the catalog.
+        public void MapFromCatalog(CatalogObject obj, IRelationalObjectUtil relationalObjectUtil)
+        {
+            throw new NotSupportedException();
+        }
         #endregion
     }
 }

@@ -28,6 +28,12 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
 
         public bool Deleted { get; set; }
 
+        // Filled by EntityRelationalAdapter and BusinessKeyMapper, never mapped from the catalog.
+        public void MapFromCatalog(CatalogObject obj, IRelationalObjectUtil relationalObjectUtil)
+        {
+            throw new NotSupportedException();
+        }
+
         #endregion Public Properties
     }
 }

@@ -26,6 +26,12 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
 
         public bool Deleted { get; set; }
 
+        // Filled by EntityRelationalAdapter and EntityKeyMapper, never mapped from the catalog.
+        public void MapFromCatalog(CatalogObject obj, IRelationalObjectUtil relationalObjectUtil)
+        {
+            throw new NotSupportedException();
+        }
+
         #endregion Public Properties
     }
 }

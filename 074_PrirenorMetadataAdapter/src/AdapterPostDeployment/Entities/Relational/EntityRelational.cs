@@ -92,6 +92,12 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
 
         public bool Deleted { get; set; }
 
+        // Read from the relational tables for MigratorForStudio's EntityMapper, never mapped from the catalog.
+        public void MapFromCatalog(CatalogObject obj, IRelationalObjectUtil relationalObjectUtil)
+        {
+            throw new NotSupportedException();
+        }
+
         #endregion
     }
 }

@@ -22,13 +22,13 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.Oracle
             // A relation type not listed below produces no scripts.
             switch (fact.RelationalType)
             {
-                case FactRelationalType.MULTIPLE_MULTIPLE:
+                case FactRelationalType.MultipleMultiple:
                     return GetScriptsMultipleMultiple(entities, fact);
 
-                case FactRelationalType.SINGLE_MULTIPLE:
+                case FactRelationalType.SingleMultiple:
                     return GetScriptsSingleMultiple(entities, fact);
 
-                case FactRelationalType.SINGLE_SINGLE:
+                case FactRelationalType.SingleSingle:
                     return GetScriptsSingleSingle(entities, fact);
 
                 default:

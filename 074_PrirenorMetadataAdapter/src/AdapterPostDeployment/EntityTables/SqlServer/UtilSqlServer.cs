@@ -22,7 +22,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.SqlServer
 
         internal static string GetDbTypeAsString(Attrib attrib) 
         {
-            var dataType = Util.FindAttributeDataType(attrib, new AdapterAttributeDataTypeResolver(), EProviderType.Sql);
+            var dataType = Util.FindAttributeDataType(attrib, new AdapterAttributeDataTypeResolver(), EProviderType.SqlServer);
             string returnValue = null;
             string ldbcType = dataType.DataType.ToLower();
             int lspe = attrib.Column.Size;

@@ -36,5 +36,11 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
         /// </summary>
         /// <value>The deleted.</value>
         public bool Deleted { get; set; }
+
+        // Read from the relational tables, never mapped from the catalog.
+        public void MapFromCatalog(CatalogObject obj, IRelationalObjectUtil relationalObjectUtil)
+        {
+            throw new NotSupportedException();
+        }
     }
 }

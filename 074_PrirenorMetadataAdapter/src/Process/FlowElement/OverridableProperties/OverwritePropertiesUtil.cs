@@ -16,7 +16,7 @@ namespace Prirenor.Metadata.Adapter.Process.FlowElement.OverridableProperties
                 string alarmsNullStatus;
                 // Oracle lacks ISNULL, so NVL is chosen to keep a single query text for both
                 // providers.
-                if (dataProvider.ProviderType == EProviderType.ORACLE)
+                if (dataProvider.ProviderType == EProviderType.Oracle)
                 {
                     alarmsNullStatus = "NVL";
                 }

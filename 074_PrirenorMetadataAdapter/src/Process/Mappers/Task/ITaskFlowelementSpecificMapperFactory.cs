@@ -11,6 +11,7 @@ namespace Prirenor.Metadata.Adapter.Process.Mappers.Task
     using FlowElement.Gateway;
     using FlowElement.OverridableProperties;
     using SubProcess;
+    using ElementType = Common.ElementType;
 
     /// <summary>
     /// Factory of the IFlowElementToRelationalMapper instances, keyed as its key-type mapping registers them.

@@ -5,6 +5,7 @@ using System.Data;
 using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.UtilCommon;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational;
+using EntityRelational = Prirenor.Metadata.Adapter.Process.Entities.Relational.EntityRelational;
 
 namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Loader
 {

@@ -5,6 +5,7 @@ using System.Data;
 using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.UtilCommon;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational;
+using FactRelational = Prirenor.Metadata.Adapter.Process.Entities.Relational.FactRelational;
 
 namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Loader
 {
