@@ -19,7 +19,7 @@ namespace Prirenor.MD.Services.Common
             var newControlledObject = new CollaborationControlObject();
             newControlledObject.Name = "collaborationControlObject_" + newControlledObject.Id;
             LockingObjectContainer objectToSave = new LockingObjectContainer();
-            objectToSave.status = ECollaborationStatus.CheckedIn.ToString();
+            objectToSave.status = ECollaborationStatus.CheckIn.ToString();
             newControlledObject.ParentId = parentId;
             newControlledObject.Json = JsonConvert.SerializeObject(objectToSave);
             return newControlledObject;
@@ -35,12 +35,12 @@ namespace Prirenor.MD.Services.Common
         public void CheckOutObject(CollaborationControlObject collaborationControlObject,Guid userGuid, string userName)
         {
             LockingObjectContainer lockingObject = JsonConvert.DeserializeObject<LockingObjectContainer>(collaborationControlObject.Json);
-            Dictionary<string, string> historyEntry = CreateNewHistoryEntry(userName,ECollaborationStatus.CheckedOut);
+            Dictionary<string, string> historyEntry = CreateNewHistoryEntry(userName,ECollaborationStatus.CheckOut);
             lockingObject.user = new user(userGuid);
             // The date is stored as local time to the minute, in the same format used by history
             // entries.
             lockingObject.date = String.Format("{0:yyyy/MM/dd HH:mm}", DateTime.Now);
-            lockingObject.status = ECollaborationStatus.CheckedOut.ToString();
+            lockingObject.status = ECollaborationStatus.CheckOut.ToString();
             // History is only ever appended to, never trimmed.
             lockingObject.historylog.Add(historyEntry);
             collaborationControlObject.Json = JsonConvert.SerializeObject(lockingObject);
@@ -48,11 +48,11 @@ namespace Prirenor.MD.Services.Common
         public void CheckInObject(CollaborationControlObject collaborationControlObject, string userName,string comment)
         {
             LockingObjectContainer lockingObject = JsonConvert.DeserializeObject<LockingObjectContainer>(collaborationControlObject.Json);
-            Dictionary<string, string> historyEntry = CreateNewHistoryEntry(userName, ECollaborationStatus.CheckedIn, comment);
+            Dictionary<string, string> historyEntry = CreateNewHistoryEntry(userName, ECollaborationStatus.CheckIn, comment);
             // Check-in clears the holder and date, so GetCheckOutUser then returns the empty Guid.
             lockingObject.user = null;
             lockingObject.date = null;
-            lockingObject.status = ECollaborationStatus.CheckedIn.ToString();
+            lockingObject.status = ECollaborationStatus.CheckIn.ToString();
             lockingObject.historylog.Add(historyEntry);
             collaborationControlObject.Json = JsonConvert.SerializeObject(lockingObject);
         }

@@ -27,7 +27,7 @@ namespace Prirenor.MD.Services.Common
                 collaborationControlObject = _collaborationControllObjectHelper.BuildModel(elementId);
             ECollaborationStatus collaborationStatus = _collaborationControllObjectHelper.GetStatus(collaborationControlObject);
             // A check-out already in place blocks everyone, including the user who holds it.
-            if (collaborationStatus == ECollaborationStatus.CheckedOut)
+            if (collaborationStatus == ECollaborationStatus.CheckOut)
                 return false;
             Guid userGuid = GetCurrentUserId();
             var userName = _userServices.GetById(userGuid).Name;
@@ -51,7 +51,7 @@ namespace Prirenor.MD.Services.Common
             MetadataAuthorizationUser user = _userServices.GetById(userGuid);
             ECollaborationStatus collaborationStatus = _collaborationControllObjectHelper.GetStatus(collaborationControlObject);
             // Status is checked before ownership, because IsSameUser needs a stored user.
-            if (!collaborationStatus.Equals(ECollaborationStatus.CheckedOut))
+            if (!collaborationStatus.Equals(ECollaborationStatus.CheckOut))
                 return false;
             // Only the user who checked the object out may check it in; ForceCheckIn skips this
             // test.
@@ -67,7 +67,7 @@ namespace Prirenor.MD.Services.Common
             if (collaborationControlObject == null)
                 return false;
             var status = _collaborationControllObjectHelper.GetStatus(collaborationControlObject);
-            return status == ECollaborationStatus.CheckedOut;
+            return status == ECollaborationStatus.CheckOut;
         }
 
         public string GetCheckOutInfo(Guid elementId)
@@ -90,7 +90,7 @@ namespace Prirenor.MD.Services.Common
             }
             MetadataAuthorizationUser user = _userServices.GetById(userGuid);
             ECollaborationStatus collaborationStatus = _collaborationControllObjectHelper.GetStatus(collaborationControlObject);
-            if (!collaborationStatus.Equals(ECollaborationStatus.CheckedOut))
+            if (!collaborationStatus.Equals(ECollaborationStatus.CheckOut))
                 return false;
             _collaborationControllObjectHelper.CheckInObject(collaborationControlObject, user.Name, comment);
             Update(collaborationControlObject);

@@ -162,8 +162,8 @@ namespace Prirenor.MD.Services.Entities
 
                int idEntity = Util.GetObjectCompatibilityID(new CConfiguration(), "ENTITY", "idEnt", "guidEnt", entityId);
 
-               List<PrireNor.BusinessEntities.Entities.Fact> oldFacts = DataContext.Entities.GetFactsByEntity(idEntity);
-               foreach (PrireNor.BusinessEntities.Entities.Fact oldFact in oldFacts)
+               List<Prirenor.BusinessEntities.Entities.Fact> oldFacts = DataContext.Entities.GetFactsByEntity(idEntity);
+               foreach (Prirenor.BusinessEntities.Entities.Fact oldFact in oldFacts)
                {
                     var fact = new Fact(oldFact.GuidFact, oldFact.Name, oldFact.DisplayName);
                     // Both ends are fetched per fact, so a fact list costs two extra lookups per
@@ -186,8 +186,8 @@ namespace Prirenor.MD.Services.Entities
                int idEntity = Util.GetObjectCompatibilityID(new CConfiguration(), "ENTITY", "idEnt", "guidEnt", entityId);
 
                // Same mapping as the overload above, narrowed by relation type in the data layer.
-               List<PrireNor.BusinessEntities.Entities.Fact> oldFacts = DataContext.Entities.GetFactsByEntity(idEntity, relationType);
-               foreach (PrireNor.BusinessEntities.Entities.Fact oldFact in oldFacts)
+               List<Prirenor.BusinessEntities.Entities.Fact> oldFacts = DataContext.Entities.GetFactsByEntity(idEntity, relationType);
+               foreach (Prirenor.BusinessEntities.Entities.Fact oldFact in oldFacts)
                {
                     var fact = new Fact(oldFact.GuidFact, oldFact.Name, oldFact.DisplayName);
                     var leftEntity = DataContext.Entities.GetObjectById<Prirenor.BusinessEntities.Entities.Entity>(oldFact.IdLeftEntity);
@@ -209,8 +209,8 @@ namespace Prirenor.MD.Services.Entities
                int leftEntityId = Util.GetObjectCompatibilityID(new CConfiguration(), "ENTITY", "idEnt", "guidEnt", idLeftEntity);
                int rightEntityId = Util.GetObjectCompatibilityID(new CConfiguration(), "ENTITY", "idEnt", "guidEnt", idRightEntity);
 
-               List<PrireNor.BusinessEntities.Entities.Fact> oldFacts = DataContext.Entities.GetFactsByEntity(leftEntityId, rightEntityId, relationType);
-               foreach (PrireNor.BusinessEntities.Entities.Fact oldFact in oldFacts)
+               List<Prirenor.BusinessEntities.Entities.Fact> oldFacts = DataContext.Entities.GetFactsByEntity(leftEntityId, rightEntityId, relationType);
+               foreach (Prirenor.BusinessEntities.Entities.Fact oldFact in oldFacts)
                {
                     var fact = new Fact(oldFact.GuidFact, oldFact.Name, oldFact.DisplayName);
                     var leftEntity = DataContext.Entities.GetObjectById<Prirenor.BusinessEntities.Entities.Entity>(oldFact.IdLeftEntity);

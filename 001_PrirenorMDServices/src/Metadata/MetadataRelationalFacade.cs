@@ -13,7 +13,7 @@ using Vision.DA;
 using System;
 using PrireNor.BusinessEntities.Organization;
 using PrireNor.BusinessEntities.Forms;
-using OrganizationPosition = Prirenor.BusinessEntities.Organization.OrganizationPosition;
+using OrganizationPosition = PrireNor.PL.Entities.PrireNorObjects.Organizations.OrganizationPosition;
 using Entity = Prirenor.BusinessEntities.Entities.Entity;
 
 namespace Prirenor.MD.Services.Metadata

@@ -6,7 +6,7 @@ using Prirenor.Injection.Attributes;
 using Prirenor.MD.Catalog;
 using PrireNor.BusinessEntities.Organization;
 using PrireNor.DataServices;
-using OrganizationPosition = Prirenor.BusinessEntities.Organization.OrganizationPosition;
+using OrganizationPosition = PrireNor.PL.Entities.PrireNorObjects.Organizations.OrganizationPosition;
 
 namespace Prirenor.MD.Services.Organizations
 {

@@ -24,7 +24,7 @@ namespace Prirenor.MD.Services.Organizations
                 throw new ArgumentException("id");
             }
 
-            var oldPosition = DataContext.Organization.GetObjectByGuid<PrireNor.BusinessEntities.Organization.OrganizationPosition>(id);
+            var oldPosition = DataContext.Organization.GetObjectByGuid<PrireNor.PL.Entities.PrireNorObjects.Organizations.OrganizationPosition>(id);
             var newPosition = new Position(oldPosition.Guid, oldPosition.Name, oldPosition.DisplayName);
 
             return newPosition;

@@ -21,7 +21,7 @@ namespace Prirenor.MD.Services.Security
             // The id must be an organization position id in the store. If the lookup returns null,
             // reading Guid below throws a NullReferenceException instead of returning an empty
             // guid.
-            var obj = facade.GetObjectById<OrganizationPosition>(objectId);
+            var obj = facade.GetObjectById<PrireNor.PL.Entities.PrireNorObjects.Organizations.OrganizationPosition>(objectId);
             return obj.Guid;
         }
     }

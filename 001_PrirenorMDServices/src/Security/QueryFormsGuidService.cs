@@ -21,7 +21,7 @@ namespace Prirenor.MD.Services.Security
             // The id is read as a query form id in the organization store. If the lookup returns
             // null, reading Guid below throws a NullReferenceException rather than returning
             // Guid.Empty.
-            var obj = facade.GetObjectById<QueryForm>(objectId);
+            var obj = facade.GetObjectById<Prirenor.BusinessEntities.Forms.QueryForm>(objectId);
             return obj.Guid;
         }
     }

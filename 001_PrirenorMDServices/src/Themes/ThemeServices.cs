@@ -74,7 +74,7 @@ namespace Prirenor.MD.Services.Themes
             List<Theme> themes = this.GetAll();
             foreach (Theme item in themes)
             {
-                Theme loadedTheme = _metadataServices.Load<Theme>(item.Id, Catalog.EMetadataItem.Full);
+                Theme loadedTheme = _metadataServices.Load<Theme>(item.Id, Catalog.EMetadataItem.All);
 
                 JObject jtheme = JObject.Parse(loadedTheme.Json);
                 JToken type = jtheme.SelectToken("type");
@@ -126,7 +126,7 @@ namespace Prirenor.MD.Services.Themes
             List<Theme> themes = this.GetAll();
             foreach (Theme item in themes)
             {
-                Theme loadedTheme = _metadataServices.Load<Theme>(item.Id, Catalog.EMetadataItem.Full);
+                Theme loadedTheme = _metadataServices.Load<Theme>(item.Id, Catalog.EMetadataItem.All);
 
                 JObject jSetting = JObject.Parse(loadedTheme.Json);
                 JToken publishedObj = jSetting.SelectToken("published");
@@ -196,7 +196,7 @@ namespace Prirenor.MD.Services.Themes
 
             foreach (Theme item in themes)
             {
-                Theme loadedTheme = _metadataServices.Load<Theme>(item.Id, Catalog.EMetadataItem.Full);
+                Theme loadedTheme = _metadataServices.Load<Theme>(item.Id, Catalog.EMetadataItem.All);
 
                 JObject jtheme = JObject.Parse(loadedTheme.Json);
                 JToken themeId = jtheme.SelectToken("id");

@@ -66,6 +66,10 @@ namespace Prirenor.MD.Catalog
         Indexes = 2,
         Content = 4,
         Kpis = 8,
-        All = ObjectMetadata | Indexes | Content | Kpis
+        All = ObjectMetadata | Indexes | Content | Kpis | Detail | ContextAndData | BackwardCompatibility,
+        None = 0,
+        Detail = 16,
+        ContextAndData = 32,
+        BackwardCompatibility = 64
     }
 }

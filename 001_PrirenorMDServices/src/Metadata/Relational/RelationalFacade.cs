@@ -50,7 +50,7 @@ namespace Prirenor.MD.Services.Metadata.Relational
         /// </summary>
         public bool ValidateIfCurrentProjectIsOldProject()
         {
-            var prirenorInfo = _dataContext.Projects.GetPrireNorInfo(PrireNorInfoKey.SystemVersion);
+            var prirenorInfo = _dataContext.Projects.GetPrireNorInfo(PrireNorInfoKey.Version);
             var version = new Version(prirenorInfo.Value);
             // Each part is compared on its own, not as an ordered tuple. For example, 10.5.0
             // counts as old, and so does 9.3.0, but 9.6.0 does not, because 6 is greater than 5.
@@ -109,9 +109,10 @@ namespace Prirenor.MD.Services.Metadata.Relational
             return true;
         }
 
-        public void SaveLanguageState(string languageCode, bool state)
+        public Guid SaveLanguageState(string languageCode, bool state)
         {
             _dataContext.Globalization.SetLanguageState(languageCode, state);
+            return _dataContext.Globalization.GetAllLanguages().First(language => language.CultureName == languageCode).Guid;
         }
 
         public List<Language> GetAllLanguages()
@@ -200,7 +201,251 @@ namespace Prirenor.MD.Services.Metadata.Relational
             dataProvider.Rollback();
         }
 
+        #region Localizable resources
+
+        /// <summary>
+        /// Localized values stored for the metadata fields, one row per field value, with the table
+        /// and field each belongs to.
+        /// </summary>
+        public DataTable GetAllDefaultResources()
+        {
+            return RunTable(LocalizedDataSelect, null);
+        }
+
+        /// <summary>
+        /// As above, restricted to the table whose name matches the object type's name.
+        /// </summary>
+        public DataTable GetAllDefaultResources(Prirenor.Catalog.Objects catalogObjectType)
+        {
+            return RunTable(LocalizedDataSelect + " WHERE UPPER(t.tableName) = UPPER(@tableName)",
+                new Dictionary<string, object> { { "@tableName", catalogObjectType.ToString() } });
+        }
+
+        public DataTable GetLocalizableObjectTypes()
+        {
+            return RunTable("SELECT DISTINCT t.idPrireNorTables, t.tableName, t.displayNameTable FROM BABIZAGITABLES t INNER JOIN LGMETADATA m ON m.idPrirenorTable = t.idPrireNorTables", null);
+        }
+
+        public DataTable GetFlowElementDefaultResourcesBySubType(LocalizableMetadataSubType subType)
+        {
+            return RunTable(LocalizedDataSelect + " WHERE UPPER(t.displayNameTable) = UPPER(@subType)",
+                new Dictionary<string, object> { { "@subType", subType.ToString() } });
+        }
+
+        /// <summary>
+        /// Finds the table of the object type, then the localized values of the given field for the
+        /// row whose guid column holds the given guid. An unknown object type gives null.
+        /// </summary>
+        public DataTable GetLocalizableDataForObjectTypeGuidAndFieldName(Prirenor.Catalog.Objects objectType, Guid guid, string fieldName)
+        {
+            var prirenorObject = GetAllCategoriesPrirenorObjects().Find(x => string.Equals(x.TableName, objectType.ToString(), StringComparison.OrdinalIgnoreCase));
+            if (prirenorObject == null)
+            {
+                return null;
+            }
+            string query = LocalizedDataSelect + string.Format(" INNER JOIN {0} o ON o.{1} = d.idSurrogateKey WHERE t.idPrireNorTables = @idTable AND m.fieldName = @fieldName AND o.{2} = @guid",
+                prirenorObject.TableName, prirenorObject.PkColumnName, prirenorObject.GuidColumnName);
+            return RunTable(query, new Dictionary<string, object> { { "@idTable", prirenorObject.IdPrirenorTable }, { "@fieldName", fieldName }, { "@guid", guid } });
+        }
+
+        #endregion
+
+        #region Convert
+
+        public string GetAttribName(Guid attribGuid)
+        {
+            return Convert.ToString(RunScalar("SELECT attribName FROM ATTRIB WHERE guidAttrib = @guidAttrib", new Dictionary<string, object> { { "@guidAttrib", attribGuid } }));
+        }
+
+        public Guid? GetGuidAttribByIdAndEntityId(int entity, int attrib)
+        {
+            return ToGuid(RunScalar("SELECT guidAttrib FROM ATTRIB WHERE idEnt = @idEnt AND idAttrib = @idAttrib",
+                new Dictionary<string, object> { { "@idEnt", entity }, { "@idAttrib", attrib } }));
+        }
+
+        public Guid? GetGuidAttribByIdAndEntityName(string entity, int attrib)
+        {
+            return ToGuid(RunScalar("SELECT a.guidAttrib FROM ATTRIB a INNER JOIN ENTITY e ON e.idEnt = a.idEnt WHERE e.entName = @entName AND a.idAttrib = @idAttrib",
+                new Dictionary<string, object> { { "@entName", entity }, { "@idAttrib", attrib } }));
+        }
+
+        public Guid? GetGuidAttribByNameAndEntityName(string entity, string attrib)
+        {
+            return ToGuid(RunScalar("SELECT a.guidAttrib FROM ATTRIB a INNER JOIN ENTITY e ON e.idEnt = a.idEnt WHERE e.entName = @entName AND a.attribName = @attribName",
+                new Dictionary<string, object> { { "@entName", entity }, { "@attribName", attrib } }));
+        }
+
+        public Guid? GetGuidAttribByNameAndEntityId(int entity, string attrib)
+        {
+            return ToGuid(RunScalar("SELECT guidAttrib FROM ATTRIB WHERE idEnt = @idEnt AND attribName = @attribName",
+                new Dictionary<string, object> { { "@idEnt", entity }, { "@attribName", attrib } }));
+        }
+
+        /// <summary>
+        /// attribLeft is a relation attribute of the entity; attribRight is an attribute of the
+        /// entity it relates to, whose guid is returned.
+        /// </summary>
+        public Guid? GetGuidAttribRelatedByEntityId(int entity, string attribLeft, string attribRight)
+        {
+            return ToGuid(RunScalar("SELECT r.guidAttrib FROM ATTRIB l INNER JOIN ATTRIB r ON r.idEnt = l.idEntRelated WHERE l.idEnt = @idEnt AND l.attribName = @attribLeft AND r.attribName = @attribRight",
+                new Dictionary<string, object> { { "@idEnt", entity }, { "@attribLeft", attribLeft }, { "@attribRight", attribRight } }));
+        }
+
+        public Guid? GetGuidAttribRelatedByEntityName(string entity, string attribLeft, string attribRight)
+        {
+            return ToGuid(RunScalar("SELECT r.guidAttrib FROM ENTITY e INNER JOIN ATTRIB l ON l.idEnt = e.idEnt INNER JOIN ATTRIB r ON r.idEnt = l.idEntRelated WHERE e.entName = @entName AND l.attribName = @attribLeft AND r.attribName = @attribRight",
+                new Dictionary<string, object> { { "@entName", entity }, { "@attribLeft", attribLeft }, { "@attribRight", attribRight } }));
+        }
+
+        public Guid? GetScopeDefinitionGuidByParentProcessGuid(Guid guidParentProces)
+        {
+            return ToGuid(RunScalar("SELECT s.guidScopeDef FROM BASCOPEDEF s INNER JOIN WORKFLOW w ON w.idScopeDef = s.idScopeDef WHERE w.guidWorkflow = @guid",
+                new Dictionary<string, object> { { "@guid", guidParentProces } }));
+        }
+
+        public Guid? GetScopeDefinitionGuidByParentTaskGuid(Guid guidParentActivity)
+        {
+            return ToGuid(RunScalar("SELECT s.guidScopeDef FROM BASCOPEDEF s INNER JOIN TASK t ON t.idScopeDef = s.idScopeDef WHERE t.guidTask = @guid",
+                new Dictionary<string, object> { { "@guid", guidParentActivity } }));
+        }
+
+        public Guid? GetScopeDefinitionGuidByParentTaskId(int parentTaskId)
+        {
+            return ToGuid(RunScalar("SELECT s.guidScopeDef FROM BASCOPEDEF s INNER JOIN TASK t ON t.idScopeDef = s.idScopeDef WHERE t.idTask = @idTask",
+                new Dictionary<string, object> { { "@idTask", parentTaskId } }));
+        }
+
+        public Guid? GetWorkflowGuidFromTaskGuid(Guid taskGuid)
+        {
+            return ToGuid(RunScalar("SELECT w.guidWorkflow FROM TASK t INNER JOIN WORKFLOW w ON w.idWorkflow = t.idWorkflow WHERE t.guidTask = @guidTask",
+                new Dictionary<string, object> { { "@guidTask", taskGuid } }));
+        }
+
+        public List<Guid> GetTaskScopeDefinitionGuidsByAssociatedRuleGuid(Guid ruleGuid)
+        {
+            var table = RunTable(TaskScopeByRuleSelect + " WHERE r.guidRule = @guidRule", new Dictionary<string, object> { { "@guidRule", ruleGuid } });
+            return table.AsEnumerable().Select(row => ToGuid(row["guidScopeDef"])).Where(g => g.HasValue).Select(g => g.Value).Distinct().ToList();
+        }
+
+        public Dictionary<Guid, List<Guid>> GetTaskScopeDefinitionGuidsByAssociatedRuleGuidInBatch()
+        {
+            var table = RunTable(TaskScopeByRuleSelect, null);
+            return table.AsEnumerable()
+                .Where(row => ToGuid(row["guidRule"]).HasValue && ToGuid(row["guidScopeDef"]).HasValue)
+                .GroupBy(row => ToGuid(row["guidRule"]).Value)
+                .ToDictionary(grp => grp.Key, grp => grp.Select(row => ToGuid(row["guidScopeDef"]).Value).Distinct().ToList());
+        }
+
+        /// <summary>
+        /// Table and column names come from the caller and are placed in the statement as given;
+        /// the key is a parameter. Guid.Empty when no row matches.
+        /// </summary>
+        public Guid GetGuidById(string table, string intColumn, string guidColumn, int key)
+        {
+            var query = string.Format("SELECT {0} FROM {1} WHERE {2} = @key", guidColumn, table, intColumn);
+            return ToGuid(RunScalar(query, new Dictionary<string, object> { { "@key", key } })) ?? Guid.Empty;
+        }
+
+        /// <summary>
+        /// 0 when no row matches.
+        /// </summary>
+        public int GetIdByGuid(string table, string intColumn, string guidColumn, Guid guid)
+        {
+            var query = string.Format("SELECT {0} FROM {1} WHERE {2} = @guid", intColumn, table, guidColumn);
+            return Convert.ToInt32(RunScalar(query, new Dictionary<string, object> { { "@guid", guid } }));
+        }
+
+        public Guid? FindParentAppEntityGuid(Guid entityGuid)
+        {
+            return ToGuid(RunScalar("SELECT p.guidEnt FROM ENTITY e INNER JOIN ENTITY p ON p.idEnt = e.idParentEnt WHERE e.guidEnt = @guidEnt",
+                new Dictionary<string, object> { { "@guidEnt", entityGuid } }));
+        }
+
+        public DataTable FindGuidWorkflowWFClassApplication()
+        {
+            return RunTable("SELECT w.guidWorkflow AS GuidWorkflow, a.guidApplication AS GuidApplication FROM WORKFLOW w INNER JOIN WFCLASS wf ON wf.idWfClass = w.idWfClass INNER JOIN CATEGORY c ON c.idCategory = wf.idCategory INNER JOIN APPLICATION a ON a.idApplication = c.idApplication", null);
+        }
+
+        /// <summary>
+        /// Looks the guid up as an attribute first, then as an entity; null when it is neither.
+        /// </summary>
+        public Tuple<int, string> GetObjName(Guid reference)
+        {
+            var parameters = new Dictionary<string, object> { { "@guid", reference } };
+            var table = RunTable("SELECT idAttrib AS id, attribName AS name FROM ATTRIB WHERE guidAttrib = @guid", parameters);
+            if (table.Rows.Count == 0)
+            {
+                table = RunTable("SELECT idEnt AS id, entName AS name FROM ENTITY WHERE guidEnt = @guid", parameters);
+            }
+            return table.Rows.Count == 0 ? null : new Tuple<int, string>(Convert.ToInt32(table.Rows[0]["id"]), Convert.ToString(table.Rows[0]["name"]));
+        }
+
+        public Guid? GetGuidTaskFromGuidWorkflowAndTaskName(Guid workflow, string taskName)
+        {
+            return ToGuid(RunScalar("SELECT t.guidTask FROM TASK t INNER JOIN WORKFLOW w ON w.idWorkflow = t.idWorkflow WHERE w.guidWorkflow = @guidWorkflow AND t.tskName = @tskName",
+                new Dictionary<string, object> { { "@guidWorkflow", workflow }, { "@tskName", taskName } }));
+        }
+
+        public Guid? GetGuidTaskFromIdTask(long idTask)
+        {
+            return ToGuid(RunScalar("SELECT guidTask FROM TASK WHERE idTask = @idTask", new Dictionary<string, object> { { "@idTask", idTask } }));
+        }
+
+        #endregion
+
         #region Helpers
+
+        const string LocalizedDataSelect = "SELECT t.tableName, t.displayNameTable, m.idLgMetadata, m.fieldName, d.idLgMDData, d.idSurrogateKey, d.resValue FROM LGMDDATA d INNER JOIN LGMETADATA m ON m.idLgMetadata = d.idLgMetadata INNER JOIN BABIZAGITABLES t ON t.idPrireNorTables = m.idPrirenorTable";
+        const string TaskScopeByRuleSelect = "SELECT r.guidRule, s.guidScopeDef FROM TASKEVENT te INNER JOIN BIZRULE r ON r.idRule = te.idRule INNER JOIN TASK t ON t.idTask = te.idTask INNER JOIN BASCOPEDEF s ON s.idScopeDef = t.idScopeDef";
+
+        private object RunScalar(string query, Dictionary<string, object> parameters)
+        {
+            var dataProvider = _dataProviderFactory.GetDataProvider();
+            AddParameters(dataProvider, parameters);
+            try
+            {
+                return dataProvider.RunQueryScalar(query);
+            }
+            finally
+            {
+                dataProvider.ClearParameters();
+            }
+        }
+
+        private DataTable RunTable(string query, Dictionary<string, object> parameters)
+        {
+            var dataProvider = _dataProviderFactory.GetDataProvider();
+            AddParameters(dataProvider, parameters);
+            try
+            {
+                return dataProvider.RunQuery(query, BABIZAGITABLES).Tables[0];
+            }
+            finally
+            {
+                dataProvider.ClearParameters();
+            }
+        }
+
+        private static void AddParameters(Prirenor.DA.IDataProvider dataProvider, Dictionary<string, object> parameters)
+        {
+            dataProvider.ClearParameters();
+            if (parameters != null)
+            {
+                foreach (var parameter in parameters)
+                {
+                    dataProvider.AddParameter(parameter.Key, parameter.Value);
+                }
+            }
+        }
+
+        private static Guid? ToGuid(object value)
+        {
+            if (value == null || value == DBNull.Value)
+            {
+                return null;
+            }
+            return value is Guid ? (Guid)value : new Guid(value.ToString());
+        }
 
 
         /// <summary>

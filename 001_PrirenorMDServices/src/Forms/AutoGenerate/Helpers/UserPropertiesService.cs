@@ -13,6 +13,7 @@ using Prirenor.MD.Services.Forms.AutoGenerate.Model.MDBAS;
 using Vision.Settings;
 using Prirenor.UtilCommon.JSON;
 using Entity = Prirenor.BusinessEntities.Entities.Entity;
+using Fact = Prirenor.BusinessEntities.Entities.Fact;
 
 namespace Prirenor.MD.Services.Forms.AutoGenerate.Helpers
 {

@@ -20,6 +20,9 @@ using Prirenor.MD.Services.Persistence.Util;
 
 namespace Prirenor.MD.Services.Persistence.Relational.Server
 {
+    using QueryForm = Prirenor.MD.BusinessEntities.Forms.QueryForm;
+    using Globalization = Prirenor.MD.BusinessEntities.Multilanguage.Globalization;
+
     /// <summary>
     /// Registers which metadata source serves each object kind for the relational store. Register
     /// pairs an object type with its source interface; each kind should be registered once, as the
