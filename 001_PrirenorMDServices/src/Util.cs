@@ -52,7 +52,7 @@ namespace Prirenor.MD.Services
                 string sqlQuery = string.Format("select {0} from {1} where {2} = @guidTable", intColumnName, tableName, guidColumnName);
                 // The parameter must be added before RunQueryScalar, because the query is built to
                 // reference it.
-                dataProvider.AddParameter("@guidTable", EDataType.TINYSTRING, 0, value);
+                dataProvider.AddParameter("@guidTable", EDataType.Guid, 0, value);
 
                 // Convert.ToInt32 turns a null scalar into 0, so 0 can come back for a missing row
                 // instead of an exception.

@@ -37,7 +37,7 @@ namespace PrireNor.PM.Persistence
             // used instead.
             if (interfaceType == null)
             {
-                var interfaces = UtilCommon.GetInterfaces(type);
+                var interfaces = UtilCommon.GetInterfaces(type, true);
                 // Zero interfaces, or two or more, make the target ambiguous, so registration
                 // fails here.
                 if (interfaces.Count != 1)

@@ -73,5 +73,21 @@ namespace Prirenor.DA.Defs
         NChar_Encrypted = 121,
         NVarChar_Encrypted = 122,
         NText_Encrypted = 123,
+
+        /// <summary>
+        /// Attribute types used by the form generation of Prirenor.MD.Services (001); their original
+        /// numbers are unknown, so they take new values after Album.
+        /// </summary>
+        Entity = 1005,
+        COMPLEX = 1006,
+        SELECT_MULTI = 1007,
+        ViewFields = 1008,
+        LargeText = 1009,
+        Html = 1010,
+        MacroText = 1011,
+        FileDB = 1012,
+        FileServer = 1013,
+        SpecialText = 1014,
+        PasswordRecover = 1015,
     }   // End of EAttributeType enumeration
 }   // End of Prirenor.DA.Defs namespace

@@ -55,7 +55,7 @@ namespace Prirenor.MD.Services.DocumentTemplates
                 }
                 if (templateConfiguration.TemplateRule != null)
                 {
-                    templateConfiguration.TemplateRule = _ruleServices.GetById(templateConfiguration.TemplateRule.Id);
+                    templateConfiguration.TemplateRule = new TemplateRule { Id = _ruleServices.GetById(templateConfiguration.TemplateRule.Id.Value).Id };
                 }
             }
             return templateConfiguration;

@@ -2,7 +2,7 @@ using Prirenor.Injection.Attributes;
 using Prirenor.MD.BusinessEntities.Entities;
 using Prirenor.MD.Catalog;
 using Vision.DA;
-using Vision.Defs;
+using Prirenor.DA.Defs;
 using System;
 using System.Collections.Generic;
 using PrireNor.BusinessEntities.Entities;
@@ -125,7 +125,7 @@ namespace Prirenor.MD.Services.Entities
                {
                     var attribute = new Attribute(oldAttribute.Guid, oldAttribute.Name, oldAttribute.DisplayName)
                     {
-                         DataType = oldAttribute.Type,
+                         DataType = (EDataType)oldAttribute.Type,
                          AttributeType = (EAttributeType)Convert.ToInt32(oldAttribute.AttributeType)
                     };
 
@@ -265,7 +265,7 @@ namespace Prirenor.MD.Services.Entities
           {
                // Only these character types carry a maximum length; other types never read the
                // length map.
-               return type == EDataType.Text || type == EDataType.LongText || type == EDataType.XML || type == EDataType.Char || type == EDataType.VarChar;
+               return type == EDataType.Text || type == EDataType.NText || type == EDataType.Char || type == EDataType.VarChar;
           }
 
      }

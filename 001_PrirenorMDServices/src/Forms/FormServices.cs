@@ -175,11 +175,11 @@ namespace Prirenor.MD.Services.Forms
             StringValue valueOp = new StringValue(patternName);
             List<Form> result = new List<Form>();
             //Query for form
-            List<Form> forms = _metadataServices.Query<Form>("DisplayNameValue", Operator.Like, valueOp);
+            List<Form> forms = _metadataServices.Query<Form>("DisplayNameValue", Operator.Contains, valueOp);
             result.AddRange(forms);
 
             //Query for search form
-            List<SearchForm> searchForms = _metadataServices.Query<SearchForm>("DisplayNameValue", Operator.Like, valueOp);
+            List<SearchForm> searchForms = _metadataServices.Query<SearchForm>("DisplayNameValue", Operator.Contains, valueOp);
             result.AddRange(searchForms);
 
             //Query by name

@@ -209,7 +209,7 @@ namespace Prirenor.MD.Services.MetadataSecurity
             // The default Create Allow permission, added together with the Modify default.
             MetadataAuthorizationPermission permission = new MetadataAuthorizationPermission();
 
-            permission.Type = MetadataAuthorizationPermissionType.Create;
+            permission.Type = MetadataAuthorizationPermissionType.Creation;
             permission.Access = MetadataAuthorizationPermissionAccess.Allow;
             permissions.Add(permission);
 

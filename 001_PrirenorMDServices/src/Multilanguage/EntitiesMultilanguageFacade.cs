@@ -7,6 +7,7 @@ using PrireNor.DataServices;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
+using Prirenor.MD.Services.Utilities;
 
 namespace Prirenor.MD.Services.Multilanguage
 {

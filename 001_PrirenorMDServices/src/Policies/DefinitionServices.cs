@@ -97,16 +97,16 @@ namespace Prirenor.MD.Services.Policies
 
             if (sValue.Length > 0)
             {
-                if (obj.ExpressionDataType == EDataType.Integer 
+                if (obj.ExpressionDataType == EDataType.Int 
                     || obj.ExpressionDataType == EDataType.Numeric
                     || obj.ExpressionDataType == EDataType.TimeSpan
-                    || obj.ExpressionDataType == EDataType.Currency)
+                    || obj.ExpressionDataType == EDataType.Money)
                 {
                     // Decimal values are saved in a 'normarized' form
                      sValue = serializeDecimalValue(sValue);
                 }
                 else if (obj.ExpressionDataType == EDataType.DateTime
-                         || obj.ExpressionDataType == EDataType.Date)
+                         || obj.ExpressionDataType == EDataType.SmallDateTime)
                  {
                      sValue = serializeDateTimeValue(sValue);
                  }

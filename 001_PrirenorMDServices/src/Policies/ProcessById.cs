@@ -29,7 +29,7 @@ namespace Prirenor.MD.Services.Policies
             using (IDataProvider dataProvider = GetDataProvider())
             {
                 // The 0 is the size argument for a UniqueIdentifier parameter.
-                dataProvider.AddParameter("@guidWorkflow", EDataType.UniqueIdentifier, 0, id);
+                dataProvider.AddParameter("@guidWorkflow", EDataType.Guid, 0, id);
 
                 // Convert.ToInt32 handles whichever numeric type the provider returns for
                 // count(*).

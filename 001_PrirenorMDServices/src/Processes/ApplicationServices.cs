@@ -206,7 +206,7 @@ namespace Prirenor.MD.Services.Processes
             var entity = PrireNor.DataServices.DataContext.Entities.GetObjectByGuid<Prirenor.BusinessEntities.Entities.Entity>(guidEntity);
 
             // Non-Normal entities have no application to load, so null is returned.
-            if (entity.Type != PrireNor.BusinessEntities.Entities.EntityTypeEnum.Normal)
+            if (entity.Type != (int)Prirenor.MD.BusinessEntities.Entities.EntityType.Master)
                 return null;
 
             var oldApplication = PrireNor.DataServices.DataContext.Entities.GetApplicationByEntity(entity.Id);
@@ -312,11 +312,11 @@ namespace Prirenor.MD.Services.Processes
             {
                 switch (task.TaskType)
                 {
-                    case TaskType.Activity:
+                    case TaskType.UserInteraction:
                     case TaskType.InBoundEvent:
                     case TaskType.CatchEvent:
                     case TaskType.ThrowEvent:
-                    case TaskType.Subprocess:
+                    case TaskType.SubProcess:
                     case TaskType.InvokeProcess:
                     case TaskType.ExpandedSubprocess:
                     case TaskType.EventSubprocess:

@@ -24,8 +24,8 @@ namespace Prirenor.MD.Services.Processes
         /// namespace, not Prirenor.MD.
         /// </summary>
         PrireNor.BusinessEntities.Processes.WorkflowClass GetWorkflowClassByWorkFlow(Guid guidWorkFlow);
-        Prirenor.BusinessEntities.Processes.Category GetCategoryByGuid(Guid guidCategory);
-        List<Prirenor.BusinessEntities.Processes.Category> GetCategoriesByApplication(int idApplication);
+        PrireNor.BusinessEntities.Processes.Category GetCategoryByGuid(Guid guidCategory);
+        List<PrireNor.BusinessEntities.Processes.Category> GetCategoriesByApplication(int idApplication);
         Guid GetWorkflowIdFromScopeDefinitionId(Guid idScopeDefinition);
         List<ScopeItemDefinition> GetScopeItems(Guid idScopeDefinition);
         /// <summary>

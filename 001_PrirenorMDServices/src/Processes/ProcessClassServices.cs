@@ -7,7 +7,7 @@ using Prirenor.MD.BusinessEntities.Policies;
 using Prirenor.MD.BusinessEntities.Processes;
 using Prirenor.MD.Catalog;
 using Vision.DA;
-using Category = Prirenor.BusinessEntities.Processes.Category;
+using Category = PrireNor.BusinessEntities.Processes.Category;
 
 namespace Prirenor.MD.Services.Processes
 {

@@ -10,7 +10,8 @@ using Vision.DA;
 using Vision.Defs;
 using PrireNor.BusinessEntities.Entities;
 using Util = Prirenor.MD.Services.Util;
-using Category = Prirenor.BusinessEntities.Processes.Category;
+using Category = PrireNor.BusinessEntities.Processes.Category;
+using Entity = Prirenor.BusinessEntities.Entities.Entity;
 using WorkflowSummary = Prirenor.BusinessEntities.Processes.WorkflowSummary;
 
 namespace Prirenor.MD.Services.Processes

@@ -211,7 +211,7 @@ namespace Prirenor.MD.Services.Processes
                     Name = oldTransition.Name,
                     DisplayName = oldTransition.DisplayName,
                     TaskTo = targetTask,
-                    TransitionType = oldTransition.TransitionType
+                    TransitionType = (Prirenor.MD.BusinessEntities.Processes.TransitionType)oldTransition.TransitionType
                 };
             }
             return transition;

@@ -1,6 +1,7 @@
 using Prirenor.Injection.Attributes;
 using PrireNor.BusinessEntities.Processes;
 using PrireNor.DataServices;
+using Application = Prirenor.BusinessEntities.Processes.Application;
 
 namespace Prirenor.MD.Services.Security
 {

@@ -138,7 +138,7 @@ namespace Prirenor.MD.Services.Security
         /// PrireNor queries web page
         /// </summary>
         private readonly WebPage _prireNorQueries = new WebPage(new Guid("f7ea844b-ae5d-454a-9da5-d44341df1429"),
-                                                              AuthorizationPages.PrireNorQueries);
+                                                              AuthorizationPages.PrirenorQueries);
 
         /// <summary>
         /// New Case Web Page
@@ -198,12 +198,12 @@ namespace Prirenor.MD.Services.Security
         /// process bam report web page
         /// </summary>
         private readonly WebPage _bamProcess = new WebPage(new Guid("28c8efeb-0005-444e-b0d8-d673d20e7dc9"),
-                                                                AuthorizationPages.BamProcess);
+                                                                AuthorizationPages.BAMProcess);
         /// <summary>
         /// task bam report web page
         /// </summary>
         private readonly WebPage _bamTask = new WebPage(new Guid("d975674e-bb00-44ea-a3c5-daa3a8228f0c"),
-                                                                AuthorizationPages.BamTask);
+                                                                AuthorizationPages.BAMTask);
 
         /// <summary>
         /// certified analytics process web page
@@ -234,7 +234,7 @@ namespace Prirenor.MD.Services.Security
         /// certified Group By Dimension Admin web page
         /// </summary>
         private readonly WebPage _grDimensionAdmin = new WebPage(new Guid("9c030dc6-a354-4c9f-97cc-717884044dd2"),
-                                                                AuthorizationPages.GrDimensionAdmin);
+                                                                AuthorizationPages.GRDimensionAdmin);
 
         /// <summary>
         /// process administration xml version web page
@@ -252,7 +252,7 @@ namespace Prirenor.MD.Services.Security
         /// Resource monitor bam report web page
         /// </summary>
         private readonly WebPage _bamResourceMonitor = new WebPage(new Guid("9ab9eefe-1ee6-4f2a-9fac-555834bb5df2"),
-                                                                AuthorizationPages.BamResourceMonitor);
+                                                                AuthorizationPages.BAMResourceMonitor);
 
         /// <summary>
         /// Document Templates
@@ -268,7 +268,7 @@ namespace Prirenor.MD.Services.Security
         /// <summary>
         /// Multilanguage
         /// </summary>
-        private readonly WebPage _multilanguage = new WebPage(new Guid("D90BA958-0C1E-4D33-94A5-E8A6EB50AF7A"), AuthorizationPages.MultiLanguage);
+        private readonly WebPage _multilanguage = new WebPage(new Guid("D90BA958-0C1E-4D33-94A5-E8A6EB50AF7A"), AuthorizationPages.Multilanguage);
 
         /// <summary>
         /// Mobile Updates

@@ -48,7 +48,7 @@ namespace Prirenor.MD.Services.Security
         public Authorization GetByParentIdAndType(Guid? parentId, AuthorizationObjectType authorizationObjectType)
         {
             // A null query result is treated as no matches.
-            var authorizations = _catalogService.Query<Authorization>("AuthorizationTypeIndex", Operator.Equals, new StringValue(authorizationObjectType.ToString()), parentId) ??
+            var authorizations = _catalogService.Query<Authorization>("AuthorizationTypeIndex", Operator.Equals, new StringValue(authorizationObjectType.ToString()), parentId, false) ??
                                 new List<Authorization>();
 			// With no match an empty Authorization is returned rather than null, so callers can
 			// read HasOverride and Id directly.
@@ -110,7 +110,7 @@ namespace Prirenor.MD.Services.Security
             foreach(AuthorizationItem item in authorization.Items)
             {
                 // Each reference is replaced by a new object that holds only the Id.
-                if(item.Type == AuthorizationItemType.Group)
+                if(item.Type == AuthorizationItemType.UserGroup)
                     item.AuthorizationGroup = new AuthorizedUserGroup(item.AuthorizationGroup.Id);
                 else
                     item.AuthorizationRole = new AuthorizedRole(item.AuthorizationRole.Id);

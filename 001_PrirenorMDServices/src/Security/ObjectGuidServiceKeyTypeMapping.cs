@@ -25,18 +25,18 @@ namespace Prirenor.MD.Services.Security
 			mapper.Add<AsyncWorkItemsGuidService>(AuthorizationObjectType.AsyncWorkItems, Bind.To<AsyncWorkItemsGuidService>());
 			mapper.Add<CaseNoteGuidService>(AuthorizationObjectType.CaseNotes, Bind.To<CaseNoteGuidService>());
 			mapper.Add<CasesGuidService>(AuthorizationObjectType.Cases, Bind.To<CasesGuidService>());
-			mapper.Add<DefaultUserGuidService>(AuthorizationObjectType.DefaultUsers, Bind.To<DefaultUserGuidService>());
-			mapper.Add<OrganizationGuidService>(AuthorizationObjectType.Organizations, Bind.To<OrganizationGuidService>());
+			mapper.Add<DefaultUserGuidService>(AuthorizationObjectType.DefaultUser, Bind.To<DefaultUserGuidService>());
+			mapper.Add<OrganizationGuidService>(AuthorizationObjectType.Organization, Bind.To<OrganizationGuidService>());
 			mapper.Add<PagesGuidService>(AuthorizationObjectType.Pages, Bind.To<PagesGuidService>());
-			mapper.Add<ParametricEntitiesGuidService>(AuthorizationObjectType.Records, Bind.To<ParametricEntitiesGuidService>());
-			mapper.Add<PolicyGuidService>(AuthorizationObjectType.Policies, Bind.To<PolicyGuidService>());
-			mapper.Add<PositionGuidService>(AuthorizationObjectType.Positions, Bind.To<PositionGuidService>());
+			mapper.Add<ParametricEntitiesGuidService>(AuthorizationObjectType.ParametricEntities, Bind.To<ParametricEntitiesGuidService>());
+			mapper.Add<PolicyGuidService>(AuthorizationObjectType.Policy, Bind.To<PolicyGuidService>());
+			mapper.Add<PositionGuidService>(AuthorizationObjectType.Position, Bind.To<PositionGuidService>());
 			mapper.Add<QueryFormsGuidService>(AuthorizationObjectType.QueryForms, Bind.To<QueryFormsGuidService>());
-			mapper.Add<RoleGuidService>(AuthorizationObjectType.Roles, Bind.To<RoleGuidService>());
-			mapper.Add<SkillGuidService>(AuthorizationObjectType.Skills, Bind.To<SkillGuidService>());
-			mapper.Add<UserGroupGuidService>(AuthorizationObjectType.UserGroups, Bind.To<UserGroupGuidService>());
-			mapper.Add<VocabularyGuidService>(AuthorizationObjectType.Vocabularies, Bind.To<VocabularyGuidService>());
-			mapper.Add<WfClassGuidService>(AuthorizationObjectType.WorkflowClasses, Bind.To<WfClassGuidService>());
+			mapper.Add<RoleGuidService>(AuthorizationObjectType.Role, Bind.To<RoleGuidService>());
+			mapper.Add<SkillGuidService>(AuthorizationObjectType.Skill, Bind.To<SkillGuidService>());
+			mapper.Add<UserGroupGuidService>(AuthorizationObjectType.UserGroup, Bind.To<UserGroupGuidService>());
+			mapper.Add<VocabularyGuidService>(AuthorizationObjectType.Vocabulary, Bind.To<VocabularyGuidService>());
+			mapper.Add<WfClassGuidService>(AuthorizationObjectType.WfClass, Bind.To<WfClassGuidService>());
 			// Modules resolve through the analysis service; AuthorizationMapper relies on this
 			// entry for module visibility.
 			mapper.Add<AnalysisGuidService>(AuthorizationObjectType.Modules, Bind.To<AnalysisGuidService>());

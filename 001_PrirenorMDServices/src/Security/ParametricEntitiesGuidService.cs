@@ -1,6 +1,7 @@
 using Prirenor.Injection.Attributes;
 using PrireNor.BusinessEntities.Entities;
 using PrireNor.DataServices;
+using Entity = Prirenor.BusinessEntities.Entities.Entity;
 
 namespace Prirenor.MD.Services.Security
 {

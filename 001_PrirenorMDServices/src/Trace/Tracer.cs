@@ -19,7 +19,7 @@ namespace Prirenor.MD.Services.Trace
             get
             {
                 // Every message goes to the persistence trace, fetched again on each access.
-                return TraceManager.GetTrace(PrireNorTraces.Persistence);
+                return TraceManager.GetTrace(PrireNorTraces.EntityManager_MD);
             }
         }
 

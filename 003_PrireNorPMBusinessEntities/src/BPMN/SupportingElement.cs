@@ -26,6 +26,16 @@ namespace PrireNor.PM.BusinessEntities.BPMN
 
         public virtual string Documentation { get; set; }
 
+        /// <summary>
+        /// Gets or sets the BA name.
+        /// </summary>
+        public virtual string BAName { get; set; }
+
+        /// <summary>
+        /// Gets the references (ids of related elements, by key).
+        /// </summary>
+        public System.Collections.Specialized.StringDictionary References { get; private set; } = new System.Collections.Specialized.StringDictionary();
+
         public virtual void CopyFrom(object obj)
         {
             SupportingElement element = obj as SupportingElement;

@@ -11,7 +11,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
 {
     [Serializable()]
     [XmlType(TypeName = "tActivity", Namespace = Namespaces.BPMN20)]
-    public abstract class Activity : FlowNode
+    public abstract class Activity : FlowNode, IFlowNodeWithDataInputs, IFlowNodeWithDataOutputs
     {
         [XmlIgnore]
         public override FlowNodeType FlowNodeType
@@ -22,11 +22,11 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         [XmlAttribute(AttributeName = "isForCompensation"), DefaultValue(false)]
         public bool IsForCompensation { get; set; }
 
-        [XmlAttribute(AttributeName = "startQuantity", DataType = "integer"), DefaultValue("1")]
-        public string StartQuantity { get; set; } = "1";
+        [XmlAttribute(AttributeName = "startQuantity"), DefaultValue(1)]
+        public int StartQuantity { get; set; } = 1;
 
-        [XmlAttribute(AttributeName = "completionQuantity", DataType = "integer"), DefaultValue("1")]
-        public string CompletionQuantity { get; set; } = "1";
+        [XmlAttribute(AttributeName = "completionQuantity"), DefaultValue(1)]
+        public int CompletionQuantity { get; set; } = 1;
 
         [XmlAttribute(AttributeName = "default", DataType = "IDREF")]
         public string Default { get; set; }
@@ -46,7 +46,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         [XmlElement("humanPerformer", typeof(HumanPerformer))]
         [XmlElement("performer", typeof(Performer))]
         [XmlElement("potentialOwner", typeof(PotentialOwner))]
-        public List<ResourceRole> ResourceRoles { get; set; } = new List<ResourceRole>();
+        public Common.ElementCollection<ResourceRole> ResourceRoles { get; set; } = new Common.ElementCollection<ResourceRole>();
 
         [XmlElement("multiInstanceLoopCharacteristics", typeof(MultiInstanceLoopCharacteristics))]
         [XmlElement("standardLoopCharacteristics", typeof(StandardLoopCharacteristics))]

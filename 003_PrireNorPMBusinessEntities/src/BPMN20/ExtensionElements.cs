@@ -10,6 +10,6 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
     public class ExtensionElements
     {
         [XmlAnyElement()]
-        public XmlElement[] Any { get; set; }
+        public XmlElement[] AnyElements { get; set; }
     }
 }

@@ -17,7 +17,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         [XmlElement("humanPerformer", typeof(HumanPerformer))]
         [XmlElement("performer", typeof(Performer))]
         [XmlElement("potentialOwner", typeof(PotentialOwner))]
-        public List<ResourceRole> ResourceRoles { get; set; } = new List<ResourceRole>();
+        public Common.ElementCollection<ResourceRole> ResourceRoles { get; set; } = new Common.ElementCollection<ResourceRole>();
 
         [XmlElement("ioSpecification")]
         public InputOutputSpecification IoSpecification { get; set; }

@@ -93,7 +93,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         [XmlElement("humanPerformer", typeof(HumanPerformer))]
         [XmlElement("performer", typeof(Performer))]
         [XmlElement("potentialOwner", typeof(PotentialOwner))]
-        public List<ResourceRole> ResourceRoles { get; set; } = new List<ResourceRole>();
+        public Common.ElementCollection<ResourceRole> ResourceRoles { get; set; } = new Common.ElementCollection<ResourceRole>();
 
         [XmlElement("property")]
         public ElementCollection<Property> Properties { get; set; } = new ElementCollection<Property>();

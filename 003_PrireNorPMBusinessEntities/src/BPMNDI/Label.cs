@@ -11,5 +11,8 @@ namespace PrireNor.PM.BusinessEntities.BPMNDI {
     [XmlTypeAttribute(Namespace="http://www.omg.org/spec/DD/20100524/DI")]
     [XmlRootAttribute(Namespace = "http://www.omg.org/spec/DD/20100524/DI", IsNullable = false)]
     public partial class Label : Node {
+        /// <remarks/>
+        [XmlElementAttribute(Namespace="http://www.omg.org/spec/DD/20100524/DC")]
+        public Bounds Bounds { get; set; }
     }
 }

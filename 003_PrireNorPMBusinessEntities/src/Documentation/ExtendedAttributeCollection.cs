@@ -30,6 +30,14 @@ namespace PrireNor.PM.BusinessEntities.Documentation
         }
 
         /// <summary>
+        /// Gets the position of the attribute with the given id, or -1.
+        /// </summary>
+        public int IndexOf(Guid extendedAttributeId)
+        {
+            return FindIndex(attribute => attribute.Id == extendedAttributeId);
+        }
+
+        /// <summary>
         /// Gets the attributes of the given type.
         /// </summary>
         public ExtendedAttribute<TElementType>[] FindByAttributeType(ExtendedAttributeType attributeType)

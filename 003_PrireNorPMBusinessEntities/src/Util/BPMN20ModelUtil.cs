@@ -1651,7 +1651,7 @@ namespace PrireNor.PM.BusinessEntities.Util
             return true;
         }
 
-        public static void SetEventDefinitionType(SubProcess subProcess)
+        public static void SetEventDefinitionType(this SubProcess subProcess)
         {
             if (!subProcess.TriggeredByEvent)
                 return;

@@ -11,7 +11,7 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
     public class ActivitySets
     {
         [System.Xml.Serialization.XmlElement("ActivitySet")]
-        public ActivitySet[] ActivitySet;
+        public System.Collections.Generic.List<ActivitySet> ActivitySet;
 
         [System.Xml.Serialization.XmlAnyElementAttribute()]
         public System.Xml.XmlElement[] Any;

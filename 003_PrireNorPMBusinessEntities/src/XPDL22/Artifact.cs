@@ -31,7 +31,7 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
         public string Id;
 
         [XmlAttribute("ArtifactType")]
-        public string ArtifactType;
+        public ArtifactArtifactType ArtifactType;
 
         [XmlAttribute("TextAnnotation")]
         public string TextAnnotation;

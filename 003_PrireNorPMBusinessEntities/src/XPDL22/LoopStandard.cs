@@ -18,7 +18,7 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
         public string LoopMaximum;
 
         [XmlAttribute("TestTime")]
-        public string TestTime;
+        public PrireNor.PM.BusinessEntities.XPDL.LoopStandardTestTime TestTime;
 
         [XmlAnyElement()]
         public XmlElement[] Any;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
-using Milestone = PrireNor.PM.BusinessEntities.XPDL.Milestone;
 
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {

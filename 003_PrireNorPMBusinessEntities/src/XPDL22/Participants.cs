@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 using System.Collections.Generic;
-using Participant = PrireNor.PM.BusinessEntities.XPDL.Participant;
 namespace PrireNor.PM.BusinessEntities.XPDL22
 {
     /// <summary>

@@ -22,7 +22,7 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
         public bool Instantiate;
 
         [XmlAttribute("Implementation")]
-        public string Implementation;
+        public PrireNor.PM.BusinessEntities.XPDL.TaskReceiveImplementation Implementation;
 
         [XmlAnyElement()]
         public XmlElement[] Any;

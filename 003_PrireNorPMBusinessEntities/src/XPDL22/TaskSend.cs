@@ -22,7 +22,7 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
         public List<WebServiceFaultCatch> WebServiceFaultCatch = new List<WebServiceFaultCatch>();
 
         [XmlAttribute("Implementation")]
-        public string Implementation;
+        public PrireNor.PM.BusinessEntities.XPDL.TaskSendImplementation Implementation;
 
         [XmlAnyElement()]
         public XmlElement[] Any;

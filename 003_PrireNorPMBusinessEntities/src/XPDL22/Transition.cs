@@ -32,8 +32,8 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
         [XmlAttribute("Name")]
         public string Name;
 
-        [XmlAttribute("Quantity")]
-        public string Quantity;
+        [XmlAttribute("Quantity"), System.ComponentModel.DefaultValue(1)]
+        public int Quantity = 1;
 
         [XmlAnyElement()]
         public XmlElement[] Any;
@@ -43,6 +43,6 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
 
         [XmlArray("ExtendedAttributes")]
         [XmlArrayItem("ExtendedAttribute", IsNullable = false)]
-        public ExtendedAttribute[] ExtendedAttributes;
+        public System.Collections.Generic.List<ExtendedAttribute> ExtendedAttributes;
     }
 }

@@ -29,7 +29,7 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN.Participant;
 using Participants = PrireNor.PM.BusinessEntities.XPDL22.Participants;
 using Modification = PrireNor.PM.BusinessEntities.Common.Modification;
 using Pool = PrireNor.PM.BusinessEntities.BPMN.Pool;
-using OpenedElementType = PrireNor.PM.BusinessEntities.BackwardCompatibility.OpenedElementType;
+using OpenedElementType = PrireNor.PM.BusinessEntities.OpenedElementType;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {
@@ -1991,7 +1991,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 }
                 else
                 {
-                    openedElement.Type = OpenedElementType.SubProcess;
+                    openedElement.Type = OpenedElementType.Subprocess;
                     openedElement.IdSubprocess = item.SubProcessId.ToString();
                 }
 

@@ -41,6 +41,10 @@ namespace Prirenor.MD.BusinessEntities.Policies
         MxMUnidirectionalRelationshipWithoutFilter = 28,
         OracleNumber = 29,
         Stakeholder = 30,
-        ActivityItems = 31
+        ActivityItems = 31,
+        /// <summary>
+        /// Time span expressions (DefinitionServices saves them as decimals); original number unknown.
+        /// </summary>
+        TimeSpan = 32
     }
 }

@@ -33,7 +33,11 @@ namespace Prirenor.MD.BusinessEntities.Security
         Analysis = 18,
         Stakeholders = 19,
         SoaServices = 20,
-        RPACallback = 21
+        RPACallback = 21,
+        /// <summary>
+        /// Added for module visibility (AuthorizationMapper); original number unknown.
+        /// </summary>
+        Modules = 22
     }
 
     /// <summary>
@@ -70,7 +74,11 @@ namespace Prirenor.MD.BusinessEntities.Security
         /// Analize and Analysis are separate values, 9 and 10.
         /// </summary>
         Analize = 9,
-        Analysis = 10
+        Analysis = 10,
+        /// <summary>
+        /// Added for module visibility on workflow classes (AuthorizationMapper); original number unknown.
+        /// </summary>
+        ModuleVisibility = 11
     }
    
 }

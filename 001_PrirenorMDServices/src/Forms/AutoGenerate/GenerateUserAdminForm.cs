@@ -7,7 +7,7 @@ using Prirenor.MD.Services.Forms.AutoGenerate.Helpers;
 using Prirenor.MD.Services.Forms.AutoGenerate.Model;
 using Prirenor.MD.Services.Forms.AutoGenerate.Model.MDBAS;
 using Prirenor.UtilCommon.JSON;
-using Vision.Defs;
+using Prirenor.DA.Defs;
  
 using Vision.Settings;
 using Attribute = Prirenor.MD.BusinessEntities.Entities.Attribute;
@@ -201,7 +201,7 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate
                             element.SetEditable(mdbasFixedValue);
                             element.SetDefaultValue(mdbasFixedValue);
                         }
-                        element.SetDataType(Convert.ToInt32(EDataType.TEXT));
+                        element.SetDataType(Convert.ToInt32(EDataType.Text));
                     }
 
                     _userPasswordContainer.elements.Add(element);
@@ -267,7 +267,7 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate
                     var attribute = new Attribute
                     {
                         AttributeType = EAttributeType.SELECT_MULTI,
-                        DataType = EDataType.TEXT,
+                        DataType = EDataType.Text,
                         DisplayName = "Positions",
                         Id = Guid.NewGuid(),
                         Name = $"Positions[idOrg={organization.Id}]",                        

@@ -137,7 +137,7 @@ namespace Prirenor.MD.Services.QueryForm.Services
 		{
 			// None means no type filter, so every query form is returned rather than searching for
 			// a "none" tag.
-			if (type == QueryFormType.None)
+			if (type == QueryFormType.All)
 			{
 				return GetAll();
 			}
@@ -156,7 +156,7 @@ namespace Prirenor.MD.Services.QueryForm.Services
 		/// <returns></returns>
 		public List<Prirenor.MD.Services.QueryForm.Entities.QueryForm> GetListByType(QueryFormType type, bool onlyNested)
 		{
-			if (type == QueryFormType.None)
+			if (type == QueryFormType.All)
 			{
 				return GetAll();
 			}
@@ -230,7 +230,7 @@ namespace Prirenor.MD.Services.QueryForm.Services
 						Json = child.Content,
 
 						Properties =
-							child.Indexes.ToDictionary(
+							child.Tags.ToDictionary(
 								x => x.IndexName,
 								y => y.Value)
 					});
@@ -268,7 +268,7 @@ namespace Prirenor.MD.Services.QueryForm.Services
 				Json = catalogObject.Content,
 
 				Properties =
-					catalogObject.Indexes.ToDictionary(
+					catalogObject.Tags.ToDictionary(
 						x => x.IndexName,
 						y => y.Value)
 			};
@@ -325,7 +325,7 @@ namespace Prirenor.MD.Services.QueryForm.Services
 				Json = catalogObject.Content,
 
 				Properties =
-					catalogObject.Indexes.ToDictionary(
+					catalogObject.Tags.ToDictionary(
 						x => x.IndexName,
 						y => y.Value)
 			}).ToList();
@@ -342,7 +342,7 @@ namespace Prirenor.MD.Services.QueryForm.Services
 		{
 			// Returns the first index with the given name; if none matches, the default is used,
 			// e.g. the object Name for the display name.
-			foreach (var indexValue in catalogObject.Indexes.Where(indexValue => indexValue.IndexName == indexName))
+			foreach (var indexValue in catalogObject.Tags.Where(indexValue => indexValue.IndexName == indexName))
 			{
 				return indexValue.Value;
 			}

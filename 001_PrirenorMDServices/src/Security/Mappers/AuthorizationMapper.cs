@@ -50,7 +50,7 @@ namespace Prirenor.MD.Services.Security.Mappers
 
                     // A module visibility permission on a workflow class is recorded against
                     // Modules, and its parent Guid is resolved with the module service.
-                    if (objectType == AuthorizationObjectType.WorkflowClasses && authorizationConfiguration.PermissionType == (int)AuthorizationPermissionType.ModuleVisibility)
+                    if (objectType == AuthorizationObjectType.WfClass && authorizationConfiguration.PermissionType == (int)AuthorizationPermissionType.ModuleVisibility)
                     {
 						objectType = AuthorizationObjectType.Modules;
                         idGuid = _objectGuidService.GetInstance(AuthorizationObjectType.Modules);
@@ -102,7 +102,7 @@ namespace Prirenor.MD.Services.Security.Mappers
 
                         if(authItem == null)
                         {
-                            authItem = GetAuthorizationItem(AuthorizationItemType.Group, null, userGroup);
+                            authItem = GetAuthorizationItem(AuthorizationItemType.UserGroup, null, userGroup);
                             authorization.Items.Add(authItem);
                         }
 
@@ -165,7 +165,7 @@ namespace Prirenor.MD.Services.Security.Mappers
 
             switch(type)
             {
-                case AuthorizationItemType.Group:
+                case AuthorizationItemType.UserGroup:
                     item.AuthorizationGroup = new AuthorizedUserGroup(userGroup.Guid);
                     break;
 

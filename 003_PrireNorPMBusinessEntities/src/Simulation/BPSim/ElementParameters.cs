@@ -91,8 +91,8 @@ namespace Prirenor.PM.BusinessEntities.Simulation.BPSim
 		/// <summary>
 		/// Refers to the id of the element in the process model that these parameters apply to.
 		/// </summary>
-		[XmlAttribute("elementId")]
-		public string ElementId
+		[XmlAttribute("elementRef")]
+		public string ElementRef
 		{
 			get;
 			set;

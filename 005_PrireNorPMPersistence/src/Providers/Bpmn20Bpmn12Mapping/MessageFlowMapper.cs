@@ -87,9 +87,8 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping
 
             if (bpmn20MessageFlow.Message != null)
             {
-                // The message is converted by the injected mapper, and its result must be a
-                // BpmsMessage or the cast throws.
-                bpmn12MessageFlow.MessageRef = (BpmsMessage)_messageMapper.ToBpmn12(bpmn20MessageFlow.Message);
+                // The message is converted by the injected mapper.
+                bpmn12MessageFlow.MessageRef = (BusinessEntities.BPMN.Message)_messageMapper.ToBpmn12(bpmn20MessageFlow.Message);
             }
             if (bpmn20MessageFlow.Source != null)
             {
@@ -122,7 +121,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping
 
             if (bpmn12MessageFlow.MessageRef != null)
             {
-                bpmn20MessageFlow.Message = (bp2.BpmsMessage)_messageMapper.ToBpmn20(bpmn12MessageFlow.MessageRef);
+                bpmn20MessageFlow.Message = (bp2.Message)_messageMapper.ToBpmn20(bpmn12MessageFlow.MessageRef);
             }
             if (bpmn12MessageFlow.SourceRef != null)
             {

@@ -8,7 +8,7 @@ using System.Threading;
 using PrireNor.BusinessEntities.Organization;
 using PrireNor.BusinessEntities.Entities;
 using PrireNor.DataServices;
-using Vision.Defs;
+using Prirenor.DA.Defs;
 using Prirenor.MD.Services.Forms.AutoGenerate.Model.MDBAS;
 using Vision.Settings;
 using Prirenor.UtilCommon.JSON;
@@ -77,7 +77,7 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate.Helpers
 
             Prirenor.MD.BusinessEntities.Entities.Attribute newAttFact = new Prirenor.MD.BusinessEntities.Entities.Attribute
             {
-                AttributeType = EAttributeType.WFEntity,
+                AttributeType = EAttributeType.Entity,
                 DataType = EDataType.Text,
                 DisplayName = Fact.DisplayName,
                 Id = Fact.GuidFact,
@@ -205,32 +205,32 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate.Helpers
                     {
                         // Each call creates fresh guids, so these ids differ between calls and
                         // must not be stored or compared across requests.
-                        AttributeType = EAttributeType.WFLarge,
-                        DataType = EDataType.Password,
+                        AttributeType = EAttributeType.LargeText,
+                        DataType = EDataType.VarChar,
                         DisplayName = "Authentication_Password",
                         Id = Guid.NewGuid(),
                         Name = "password"
                     },
                     new Prirenor.MD.BusinessEntities.Entities.Attribute()
                     {
-                        AttributeType = EAttributeType.WFBool,
-                        DataType = EDataType.Bool,
+                        AttributeType = EAttributeType.Boolean,
+                        DataType = EDataType.Boolean,
                         DisplayName = "Authentication_ExpirePassword",
                         Id = Guid.NewGuid(),
                         Name = "expiredAccount"
                     },
                     new Prirenor.MD.BusinessEntities.Entities.Attribute()
                     {
-                        AttributeType = EAttributeType.WFBool,
-                        DataType = EDataType.Bool,
+                        AttributeType = EAttributeType.Boolean,
+                        DataType = EDataType.Boolean,
                         DisplayName = "Authentication_LockAccount",
                         Id = Guid.NewGuid(),
                         Name = "lockedAccount"
                     },
                     new Prirenor.MD.BusinessEntities.Entities.Attribute()
                     {
-                        AttributeType = EAttributeType.WFBool,
-                        DataType = EDataType.Bool,
+                        AttributeType = EAttributeType.Boolean,
+                        DataType = EDataType.Boolean,
                         DisplayName = "Authentication_SendPasswordToUser",
                         Id = Guid.NewGuid(),
                         Name = "sendMail"
@@ -625,8 +625,8 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate.Helpers
         {
             Prirenor.MD.BusinessEntities.Entities.Attribute newAttribute = new Prirenor.MD.BusinessEntities.Entities.Attribute
             {
-                AttributeType = oldAttribute.AttributeType,
-                DataType = oldAttribute.Type,
+                AttributeType = (EAttributeType)oldAttribute.AttributeType,
+                DataType = (EDataType)oldAttribute.Type,
                 DisplayName = oldAttribute.DisplayName,
                 Id = oldAttribute.Guid,
                 Name = oldAttribute.Name

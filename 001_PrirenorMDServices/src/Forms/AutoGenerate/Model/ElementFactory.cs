@@ -5,7 +5,7 @@ using Prirenor.Injection.Attributes;
 using Prirenor.MD.BusinessEntities.Entities;
 using Prirenor.MD.Services.Forms.AutoGenerate.Helpers;
 using Prirenor.MD.Services.Forms.AutoGenerate.Model.MDBAS;
-using Vision.Defs;
+using Prirenor.DA.Defs;
 using Vision.Settings;
 using Attribute = Prirenor.MD.BusinessEntities.Entities.Attribute;
 
@@ -39,13 +39,13 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate.Model
 
             switch (attribute.DataType)
             {
-                case EDataType.Bit:
+                case EDataType.Boolean:
                     element = new Element("boolean", attribute.Name, guidEntity);
                     element.properties.Display = "check";
                     break;
-                case EDataType.LargeText:
-                case EDataType.Html:
-                case EDataType.MacroText:
+                case EDataType _ when attribute.AttributeType == EAttributeType.LargeText
+                    || attribute.AttributeType == EAttributeType.Html
+                    || attribute.AttributeType == EAttributeType.MacroText:
                     element = new Element("text", attribute.Name, guidEntity);
                     break;
                 case EDataType.BigInt:
@@ -66,25 +66,25 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate.Model
                 case EDataType.Decimal:
                     element = new Element("decimal", attribute.Name, guidEntity);
                     break;
-                case EDataType.Currency:
+                case EDataType.Money:
                     element = new Element("money", attribute.Name, guidEntity);
                     break;
-                case EDataType.Date:
-                case EDataType.Time:
+                case EDataType.DateTime:
+                case EDataType.SmallDateTime:
                     element = new Element("date", attribute.Name, guidEntity);
                     break;
-                case EDataType.FileDB:
-                case EDataType.FileServer:
+                case EDataType _ when attribute.AttributeType == EAttributeType.FileDB
+                    || attribute.AttributeType == EAttributeType.FileServer:
                     element = new Element("upload", attribute.Name, guidEntity);
                     break;
                 case EDataType.Image:
                     element = new Element("image", attribute.Name, guidEntity);
                     break;
-                case EDataType.SpecialText:
+                case EDataType _ when attribute.AttributeType == EAttributeType.SpecialText:
                     element = new Element("text", attribute.Name, guidEntity);
                     element.properties.Isextended = true;
                     break;
-                case EDataType.PasswordRecover:
+                case EDataType _ when attribute.AttributeType == EAttributeType.PasswordRecover:
                     // When a filter is given, this branch reads attribute.RelatedEntity.Id.
                     // Callers that pass a filter must set RelatedEntity.
                     element = (string.IsNullOrEmpty(filter)) ? new Element("userPassword", attribute.Name, guidEntity) :  new Element("comboselected", attribute.Name, guidEntity, attribute.RelatedEntity.Id, filter);
@@ -151,7 +151,7 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate.Model
             if (attribute.AttributeType == EAttributeType.ViewFields)
             {
                 element.SetXpathFunction(string.Format("userAuthInfo('{0}')", attribute.Name));
-                var dataType = attribute.DataType == EDataType.Bit ? 5 : 15;
+                var dataType = attribute.DataType == EDataType.Boolean ? 5 : 15;
                 element.SetDataType(dataType);
                 // DisplayOrder is only applied for view fields. Other user elements keep the 0 set
                 // by CreateElement.
@@ -346,9 +346,9 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate.Model
         {
             // Returns null for every other attribute type, so the data-type switch decides the
             // control.
-            Vision.Defs.EAttributeType type = attribute.AttributeType;
+            EAttributeType type = attribute.AttributeType;
 
-            if (type == EAttributeType.File)
+            if (type == EAttributeType.Upload)
             {
                 return new Element("upload", attribute.Name, guidEntity);
             }

@@ -91,7 +91,7 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate.Model
         /// </summary>
         public ElementProperties(string xpath, System.Guid guidEntity)
         {
-            Xpath = new MDBASXpath(xpath, guidEntity);
+            Xpath = new MDBASXpath(xpath, guidEntity, null, false);
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate.Model
         /// </summary>
         public ElementProperties(string xpath, System.Guid guidEntity, System.Guid relatedEntity)
         {
-            Xpath = new MDBASXpath(xpath, guidEntity);
+            Xpath = new MDBASXpath(xpath, guidEntity, null, false);
             Xpath.RelatedEntity = new MDBASObjectReference(relatedEntity);
         }
 
@@ -108,7 +108,7 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate.Model
         /// </summary>
         public ElementProperties(string xpath, System.Guid guidEntity, string filter)
         {
-            Xpath = new MDBASXpath(xpath, guidEntity);
+            Xpath = new MDBASXpath(xpath, guidEntity, null, false);
             // Data is built from guidEntity, not from a related entity.
             Data = new MDBASFilter(guidEntity, filter);
         }

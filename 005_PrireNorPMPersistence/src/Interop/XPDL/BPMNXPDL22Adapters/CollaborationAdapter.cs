@@ -14,6 +14,8 @@ using XpdlEvent = PrireNor.PM.BusinessEntities.XPDL22.Event;
 using XPDL = PrireNor.PM.BusinessEntities.XPDL22;
 using ExternalPackages = PrireNor.PM.BusinessEntities.XPDL.ExternalPackages;
 
+using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
+
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {
     /// <summary>

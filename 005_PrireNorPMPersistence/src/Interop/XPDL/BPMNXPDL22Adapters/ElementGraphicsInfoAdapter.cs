@@ -104,7 +104,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
         /// instance; when there is no graphics info it is returned unchanged.
         /// </summary>
         public GraphicalProperties Load(GraphicalProperties graphicalProperties, NodeGraphicsInfos graphicsInfos,
-            GraphicalProperties defaultGraphicalProperties, bool viewExpanded)
+            GraphicalProperties defaultGraphicalProperties, bool viewExpanded = false)
         {
             if (graphicsInfos != null && graphicsInfos.NodeGraphicsInfo != null)
             {

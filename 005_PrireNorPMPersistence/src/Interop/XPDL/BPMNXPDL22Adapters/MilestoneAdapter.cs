@@ -3,8 +3,11 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.XPDL22;
 using PrireNor.PM.Resources;
 using BPMN20 = PrireNor.PM.BusinessEntities.BPMN20;
-using Milestone = PrireNor.PM.BusinessEntities.XPDL.Milestone;
+using Milestone = PrireNor.PM.BusinessEntities.XPDL22.Milestone;
+using Documentation = PrireNor.PM.BusinessEntities.XPDL.Documentation;
 using XpdlPool = PrireNor.PM.BusinessEntities.XPDL22.Pool;
+
+using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {

@@ -9,6 +9,8 @@ using PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.Util;
 using Coordinates = PrireNor.PM.BusinessEntities.XPDL.Coordinates;
 using PoolOrientation = PrireNor.PM.BusinessEntities.XPDL.PoolOrientation;
 
+using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
+
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 {
     /// <summary>

@@ -3,7 +3,8 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.BusinessEntities.XPDL22;
 
-using Participant = PrireNor.PM.BusinessEntities.XPDL.Participant;
+using Participant = PrireNor.PM.BusinessEntities.XPDL22.Participant;
+using ParticipantType = PrireNor.PM.BusinessEntities.XPDL.ParticipantType;
 using ParticipantTypeType = PrireNor.PM.BusinessEntities.XPDL.ParticipantTypeType;
 
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters

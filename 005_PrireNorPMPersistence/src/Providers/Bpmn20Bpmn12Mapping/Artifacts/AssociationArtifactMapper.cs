@@ -83,9 +83,9 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.Artifacts
 
             // creates the BPMN12 object
             var association = new Association();
-            // The direction value is assigned directly in both directions, so the two models must
-            // use the same direction type.
-            association.Direction = association20.AssociationDirection;
+            // The direction value is cast in both directions, so the two direction enums must
+            // list the same members in the same order.
+            association.Direction = (BusinessEntities.BPMN.Direction)association20.AssociationDirection;
 
             // The names cross over between versions: the 2.0 Name becomes the 1.2 BAName, and the
             // 2.0 DisplayName becomes the 1.2 Name. ToBpmn20 applies the reverse pairing. Changing
@@ -136,7 +136,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.Artifacts
             // creates the BPMN20 object
             var association = new Association20();
             // This mirrors the direction assignment in ToBpmn12.
-            association.AssociationDirection = association12.Direction;
+            association.AssociationDirection = (AssociationDirection)association12.Direction;
             association.Name = association12.BAName;
             association.Documentation = association12.Documentation;
             association.GraphicalProperties.CopyValues(association12.GraphicalProperties);

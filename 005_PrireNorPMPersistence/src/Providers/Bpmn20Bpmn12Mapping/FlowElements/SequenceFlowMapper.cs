@@ -62,9 +62,9 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements
             bpmn12SequenceFlow.Id = bpmn20SequenceFlow.Id;
             if(bpmn20SequenceFlow.ConditionExpression != null)
                 bpmn12SequenceFlow.ConditionExpression
-                    = (PrireNor.PM.BusinessEntities.BPMN.ExpressionElement)
+                    = (PrireNor.PM.BusinessEntities.BPMN.Expression)
                     this._expressionMapper.ToBpmn12(bpmn20SequenceFlow.ConditionExpression);
-            bpmn12SequenceFlow.ConditionType = bpmn20SequenceFlow.ConditionType;
+            bpmn12SequenceFlow.ConditionType = (PrireNor.PM.BusinessEntities.BPMN.ConditionType)bpmn20SequenceFlow.ConditionType;
             bpmn12SequenceFlow.SourcePort = bpmn20SequenceFlow.SourcePort;
             bpmn12SequenceFlow.TargetPort = bpmn20SequenceFlow.TargetPort;
             bpmn12SequenceFlow.Points.AddRange(bpmn20SequenceFlow.Points);

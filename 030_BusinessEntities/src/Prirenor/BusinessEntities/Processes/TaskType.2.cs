@@ -74,6 +74,15 @@ namespace PrireNor.BusinessEntities.Processes
           UserFormExecution = 45,
           WebService = 46,
           BusinessRuleEntity = 47,
-          StartProcess = 48
+          StartProcess = 48,
+
+          // BPMN task kinds Prirenor.MD.Services (ApplicationServices) accepts as valid tasks; their numbers
+          // are unknown, so they take new values after the newer enum's 57.
+          InBoundEvent = 58,
+          CatchEvent = 59,
+          ThrowEvent = 60,
+          InvokeProcess = 61,
+          ExpandedSubprocess = 62,
+          EventSubprocess = 63
      }
 }

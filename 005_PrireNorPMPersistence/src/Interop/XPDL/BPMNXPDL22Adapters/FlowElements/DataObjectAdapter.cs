@@ -10,6 +10,8 @@ using ContainerDataObject = PrireNor.PM.BusinessEntities.BPMN20.DataObject;
 using DataObject = PrireNor.PM.BusinessEntities.XPDL22.DataObject;
 
 
+using Documentation = PrireNor.PM.BusinessEntities.XPDL.Documentation;
+
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements
 {
     /// <summary>

@@ -9,6 +9,8 @@ using Activity = PrireNor.PM.BusinessEntities.XPDL22.Activity;
 using BlockActivity = PrireNor.PM.BusinessEntities.XPDL.BlockActivity;
 using BlockActivityView = PrireNor.PM.BusinessEntities.XPDL.BlockActivityView;
 
+using Documentation = PrireNor.PM.BusinessEntities.XPDL.Documentation;
+
 namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements
 {
     /// <summary>

@@ -102,7 +102,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Flo
                 new BusinessEntities.BPMN.EmbeddedSubProcess();
 
             //now we set the information in the sub-process into the output item.
-            bpmn12SubProcess.AdHocOrdering = UtilCommon.ParseEnum<BusinessEntities.BPMN.AdHocOrdering>(bpmn20AdHocSubProcess.Ordering.ToString());
+            bpmn12SubProcess.AdHocOrdering = UtilCommon.ParseEnum<BusinessEntities.BPMN20.AdHocOrdering>(bpmn20AdHocSubProcess.Ordering.ToString());
             // AdHoc is set because the input is always ad-hoc; the transaction flag keeps its
             // default.
             bpmn12SubProcess.AdHoc = true;
