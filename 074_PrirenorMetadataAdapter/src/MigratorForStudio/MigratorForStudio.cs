@@ -92,7 +92,7 @@ namespace Prirenor.Metadata.Adapter.MigratorForStudio
 
         private System.Guid? GetParentId()
         {
-            var workspace = _metadataManager.GetAll<Metadata.Workspace.Workspace>(LoadType.Full);
+            var workspace = _metadataManager.GetAll<Metadata.Workspace.Workspace>(LoadType.FullLoad);
             var workspaceParent = workspace.FirstOrDefault();
             return workspaceParent != null ? workspaceParent.Id : null;
         }

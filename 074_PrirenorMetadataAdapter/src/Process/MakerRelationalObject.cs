@@ -50,7 +50,7 @@ namespace Prirenor.Metadata.Adapter.Process
 
                     // A message flow has no record of its own: it maps to the task named by its
                     // sourceRef, so the JSON must carry that reference or .Value throws.
-                    case Prirenor.Catalog.Objects.MESSAGEFLOW:
+                    case Prirenor.Catalog.Objects.MessageFlow:
                         {
                             relationalObject = new TaskRelational
                             {
@@ -58,7 +58,7 @@ namespace Prirenor.Metadata.Adapter.Process
                             };
                             break;
                         }
-                    case Prirenor.Catalog.Objects.TASK:
+                    case Prirenor.Catalog.Objects.Task:
                         {
                             relationalObject = new TaskRelational
                             {
@@ -74,7 +74,7 @@ namespace Prirenor.Metadata.Adapter.Process
                             };
                             break;
                         }
-                    case Prirenor.Catalog.Objects.PHASE:
+                    case Prirenor.Catalog.Objects.Phase:
                         {
                             relationalObject = new PhaseRelational
                             {
@@ -82,7 +82,7 @@ namespace Prirenor.Metadata.Adapter.Process
                             };
                             break;
                         }
-                    case Prirenor.Catalog.Objects.WORKFLOW:
+                    case Prirenor.Catalog.Objects.Workflow:
                     // Validation scripts share the workflow record type, keyed by their own id in
                     // this overload.
                     case Prirenor.Catalog.Objects.VALIDATION_SCRIPT:
@@ -151,7 +151,7 @@ namespace Prirenor.Metadata.Adapter.Process
                             break;
                         }
 
-                    case Prirenor.Catalog.Objects.MESSAGEFLOW:
+                    case Prirenor.Catalog.Objects.MessageFlow:
                         {
                             if (catalogObject.Deleted != 0)
                             {
@@ -163,7 +163,7 @@ namespace Prirenor.Metadata.Adapter.Process
                             };
                             break;
                         }
-                    case Prirenor.Catalog.Objects.TASK:
+                    case Prirenor.Catalog.Objects.Task:
                         {
                             if (catalogObject.Deleted != 0)
                             {
@@ -183,7 +183,7 @@ namespace Prirenor.Metadata.Adapter.Process
                             };
                             break;
                         }
-                    case Prirenor.Catalog.Objects.PHASE:
+                    case Prirenor.Catalog.Objects.Phase:
                         {
                             relationalObject = new PhaseRelational
                             {
@@ -191,7 +191,7 @@ namespace Prirenor.Metadata.Adapter.Process
                             };
                             break;
                         }
-                    case Prirenor.Catalog.Objects.WORKFLOW:
+                    case Prirenor.Catalog.Objects.Workflow:
                         {
                             relationalObject = new WorkflowRelational
                             {

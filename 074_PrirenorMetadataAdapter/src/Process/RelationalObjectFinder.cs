@@ -53,11 +53,11 @@ namespace Prirenor.Metadata.Adapter.Process
             // RelationalObjectGuidFinder.
             if (metadataObjectAdapter.Type == Prirenor.Catalog.Objects.ACTIVITYEXTENSION ||
                 metadataObjectAdapter.Type == Prirenor.Catalog.Objects.VALIDATION_SCRIPT ||
-                metadataObjectAdapter.Type == Prirenor.Catalog.Objects.TASK)
+                metadataObjectAdapter.Type == Prirenor.Catalog.Objects.Task)
             {
                 relationalObject = GetRelationalObject(metadataObjectAdapter.ParentId.Value, relationalObjects);
             }
-            else if (metadataObjectAdapter.Type == Prirenor.Catalog.Objects.MESSAGEFLOW)
+            else if (metadataObjectAdapter.Type == Prirenor.Catalog.Objects.MessageFlow)
             {
                 // Message flows are looked up by their sourceRef element; a missing reference
                 // throws on .Value.
@@ -90,11 +90,11 @@ namespace Prirenor.Metadata.Adapter.Process
 
             if (catalogObject.Type == Prirenor.Catalog.Objects.ACTIVITYEXTENSION ||
                 catalogObject.Type == Prirenor.Catalog.Objects.VALIDATION_SCRIPT ||
-                catalogObject.Type == Prirenor.Catalog.Objects.TASK)
+                catalogObject.Type == Prirenor.Catalog.Objects.Task)
             {
                 relationalObject = GetRelationalObject(catalogObject.ParentId.Value, relationalObjects);
             }
-            else if (catalogObject.Type == Prirenor.Catalog.Objects.MESSAGEFLOW)
+            else if (catalogObject.Type == Prirenor.Catalog.Objects.MessageFlow)
             {
                 relationalObject = GetMessageFlowRelationObject(relationalObjects, catalogObject.Content);
             }

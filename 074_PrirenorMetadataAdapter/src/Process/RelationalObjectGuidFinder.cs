@@ -32,7 +32,7 @@ namespace Prirenor.Metadata.Adapter.Process
         {
             Guid guid;
 
-            if (((MetadataObjectAdapter)catalogObject).Type == Objects.MESSAGEFLOW)
+            if (((MetadataObjectAdapter)catalogObject).Type == Objects.MessageFlow)
             {
                 var referenceGuid = _referenceMapper.GetReferenceGuid(jsonObject, "sourceRef");
                 if (referenceGuid.HasValue)
@@ -48,7 +48,7 @@ namespace Prirenor.Metadata.Adapter.Process
             }
             else if (((MetadataObjectAdapter)catalogObject).Type == Objects.ACTIVITYEXTENSION ||
                 ((MetadataObjectAdapter)catalogObject).Type == Objects.VALIDATION_SCRIPT ||
-                ((MetadataObjectAdapter)catalogObject).Type == Objects.TASK)
+                ((MetadataObjectAdapter)catalogObject).Type == Objects.Task)
             {
                 guid = ((MetadataObjectAdapter)catalogObject).ParentId.Value;
             }
@@ -69,7 +69,7 @@ namespace Prirenor.Metadata.Adapter.Process
         {
             Guid guid;
 
-            if (catalogObject.Type == Objects.MESSAGEFLOW)
+            if (catalogObject.Type == Objects.MessageFlow)
             {
                 // Unlike the finder, this indexes sourceRef and baref without null checks, so
                 // missing properties throw NullReferenceException and empty content fails in
@@ -79,7 +79,7 @@ namespace Prirenor.Metadata.Adapter.Process
             }
             else if (catalogObject.Type == Objects.ACTIVITYEXTENSION ||
                 catalogObject.Type == Objects.VALIDATION_SCRIPT ||
-                catalogObject.Type == Objects.TASK)
+                catalogObject.Type == Objects.Task)
             {
                 guid = catalogObject.ParentId.Value;
             }

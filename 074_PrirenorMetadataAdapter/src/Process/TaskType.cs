@@ -48,6 +48,12 @@ namespace Prirenor.Metadata.Adapter.Process
         ScriptTask,
         DataObject,
         ConditionalIntEvent,
-        ConditionalTask
+        ConditionalTask,
+
+        // Kinds the event and gateway mappers write whose stored numbers are not in the tree;
+        // they take the next numbers after ConditionalTask.
+        EndNone,
+        IntermediateTimer,
+        ORJOINTaskType
     }
 }

@@ -15,7 +15,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
         public List<AdapterAction> Convert(List<IRelationalObject> relationalObjects)
         {
             List<AdapterAction> adapterActions = new List<AdapterAction>();
-            relationalObjects.ForEach(relationalObject => adapterActions.Add(new AdapterAction{ScriptActionType = ScriptActionType.Insert, RelationalObject = relationalObject}));
+            relationalObjects.ForEach(relationalObject => adapterActions.Add(new AdapterAction{ScriptActionType = ScriptActionType.Merge, RelationalObject = relationalObject}));
             return adapterActions;
         }
     }

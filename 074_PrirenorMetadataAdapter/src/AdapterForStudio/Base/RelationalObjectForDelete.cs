@@ -21,9 +21,9 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
         public List<string> getParametersForQuery(ScriptActionType ScriptActionType)
         {
             List<string> parameters = new List<string>();
-            // Only DeleteById yields parameters, the object's Guid; every other action gives an
+            // Only Delete yields parameters, the object's Guid; every other action gives an
             // empty list.
-            if (ScriptActionType.Equals(ScriptActionType.DeleteById))
+            if (ScriptActionType.Equals(ScriptActionType.Delete))
             {
                 ObtainParametersForDeleteObjectByGuid(parameters);
             }

@@ -90,8 +90,8 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
             {
                 Objects.WORKFLOW_ITEM_DIAGRAM ,
                 Objects.WORKFLOW_ITEM_DIAGRAM_LINK,
-                Objects.ACTION,
-                Objects.CATEGORY
+                Objects.Action,
+                Objects.Category
             };
 
         }

@@ -41,9 +41,9 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
                 // does not implement IQueryParamsForRelationalObject, since the first condition
                 // lets it through.
                 var objectType = ((IQueryParamsForRelationalObject)adapterAction.RelationalObject).Type;
-                if (objectType.Equals(Catalog.Objects.CATEGORY) ||
+                if (objectType.Equals(Catalog.Objects.Category) ||
                     objectType.Equals(Catalog.Objects.WORKFLOW_ITEM_DIAGRAM_LINK) ||
-                    objectType.Equals(Catalog.Objects.ACTION) ||
+                    objectType.Equals(Catalog.Objects.Action) ||
                     objectType.Equals(Catalog.Objects.WORKFLOW_ITEM_DIAGRAM) ||
                     ApplyMergeToApplicationOrCategory(objectType, adapterAction.ScriptActionType))
                 {
@@ -57,7 +57,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
         {            
             // Only DELETE qualifies; other script action types on applications or aliases return
             // false here.
-            return scriptActionType.Equals(ScriptActionType.DELETE) && (catalogObject.Equals(Catalog.Objects.APPLICATION) || catalogObject.Equals(Catalog.Objects.ALIAS));
+            return scriptActionType.Equals(ScriptActionType.Delete) && (catalogObject.Equals(Catalog.Objects.Application) || catalogObject.Equals(Catalog.Objects.ALIAS));
         }
     }
 }

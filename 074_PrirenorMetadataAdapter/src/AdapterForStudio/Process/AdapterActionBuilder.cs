@@ -38,7 +38,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process
              {
                  adapterActions.Add(new AdapterAction
                                         {
-                                            ScriptActionType = ScriptActionType.Persist,
+                                            ScriptActionType = ScriptActionType.Merge,
                                             RelationalObject = mapperObjectRelational.BuildRelationalObjects(new List<MetadataObjectAdapter> {catalogObject}).FirstOrDefault()
                                         });
              }

@@ -294,7 +294,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities
             {
                 // The entity's GUID is mapped to its numeric id through the shared relation, which
                 // the callers reset afterwards.
-                int entityId = _relationGuidId.GetId(entity.Id.Value, TableType.None);
+                int entityId = _relationGuidId.GetId(entity.Id.Value, TableType.Entity);
 
                 // The resource text is a format string whose placeholder {0} takes the numeric
                 // entity id.

@@ -183,7 +183,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables
             foreach (var entity in entitiesCatalogContext.Entities)
             {
                 //Get Numerict id from Relations
-                var idEnt = entitiesCatalogContext.RelationGuidId.GetId(entity.Id.Value, Prirenor.Metadata.Adapter.Interfaces.TableType.Entities);
+                var idEnt = entitiesCatalogContext.RelationGuidId.GetId(entity.Id.Value, Prirenor.Metadata.Adapter.Interfaces.TableType.Entity);
 
                 if (Util.IsApplicationEntity(entity))
                 {

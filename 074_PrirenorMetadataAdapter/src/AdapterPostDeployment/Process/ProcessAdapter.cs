@@ -103,11 +103,11 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Process
         {
             // ToDictionary throws on a duplicate Id, so each catalog item must appear once.
             var processes = processObjects.ToDictionary(x => x.Id, x => x);
-            var wfClasses = processObjects.Where(po => po.Type == Objects.WF_CLASS).Select(p => p.Id);
-            var functionalAreaPositions = processObjects.Where(po => po.Type == Objects.FUNCTIONAL_AREA_POSITION).Select(po => po.Id);
+            var wfClasses = processObjects.Where(po => po.Type == Objects.WfClass).Select(p => p.Id);
+            var functionalAreaPositions = processObjects.Where(po => po.Type == Objects.FunctionalAreaPosition).Select(po => po.Id);
             // Transitions, task gateways and roles share one id list. Below, that list is loaded
             // twice: once as TransitionRelational rows and once as TaskRelational rows.
-            var transitions = processObjects.Where(po => po.Type == Objects.TRANSITION || po.Type == Objects.TASK_GATEWAY || po.Type == Objects.ROLE).Select(po => po.Id);
+            var transitions = processObjects.Where(po => po.Type == Objects.Transition || po.Type == Objects.TASK_GATEWAY || po.Type == Objects.Role).Select(po => po.Id);
 
             var relationalObject = new Dictionary<Guid, IRelationalObject>();
 
@@ -139,17 +139,17 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Process
             // Keyed by catalog Id. Add throws on a duplicate Id.
             var processes = new Dictionary<Guid, MetaDataCatalogObject>();
 
-            var wfClasses = processObjects.Where(po => po.Type == Objects.WF_CLASS)
+            var wfClasses = processObjects.Where(po => po.Type == Objects.WfClass)
                                             .Select(p => p.Id).ToList();
 
             // Workflow class rows form the starting dictionary. The other types are appended to
             // it, and an empty dictionary stands in when there are no classes.
             var relationalObject = wfClasses.Any() ? _relationalDataTableLoader.Load(typeof(WfClassRelational), wfClasses.ToList()) : new Dictionary<Guid, IRelationalObject>();
 
-            var functionalAreaPositions = processObjects.Where(po => po.Type == Objects.FUNCTIONAL_AREA_POSITION).Select(po => po.Id);
+            var functionalAreaPositions = processObjects.Where(po => po.Type == Objects.FunctionalAreaPosition).Select(po => po.Id);
             // Only TRANSITION items go in here. Task gateways and roles are left out, unlike in
             // the other load path.
-            var transitions = processObjects.Where(po => po.Type == Objects.TRANSITION).Select(po => po.Id);
+            var transitions = processObjects.Where(po => po.Type == Objects.Transition).Select(po => po.Id);
 
             if (functionalAreaPositions.Any())
                 relationalObject.AddRange(_relationalDataTableLoader.Load(typeof(FunctionalAreaRelational), functionalAreaPositions.ToList()));

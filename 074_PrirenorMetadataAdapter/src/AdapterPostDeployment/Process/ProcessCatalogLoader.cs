@@ -20,15 +20,15 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Process
             // into relational loading and conversion.
             var processObjectsTypes = new List<Objects>()
             {
-                Objects.WF_CLASS,
-                Objects.PROCESS,
-                Objects.FUNCTIONAL_AREA_POSITION,
-                Objects.FUNCTIONAL_AREA,
-                Objects.TRANSITION,
-                Objects.ROLE,
+                Objects.WfClass,
+                Objects.Process,
+                Objects.FunctionalAreaPosition,
+                Objects.FunctionalArea,
+                Objects.Transition,
+                Objects.Role,
                 Objects.TASK_GATEWAY,
-                Objects.ACTIVITY,
-                Objects.POSITION,
+                Objects.Activity,
+                Objects.Position,
                 Objects.DELIVERABLE,
                 Objects.CASE_DESKTOP
             };

@@ -44,9 +44,9 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ScopeDefinition
                         var taskScopeAttribute = scopeAttributes.Find(s=>s.ParentId == task.guidTask);
                         if(taskScopeAttribute != null)
                         {
-                            // Scope definitions are stored under TableType.DOMAIN, which matches
+                            // Scope definitions are stored under TableType.BaScopeDef, which matches
                             // the key used by ScopeDefinitionMapper.
-                            task.idScopeDef = _relationGuidId.GetId(taskScopeAttribute.Id, TableType.DOMAIN);
+                            task.idScopeDef = _relationGuidId.GetId(taskScopeAttribute.Id, TableType.BaScopeDef);
                         }
                         break;
 
@@ -56,7 +56,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ScopeDefinition
 
                         if(processScopeAttribute != null)
                         {
-                            process.idScopeDef = _relationGuidId.GetId(processScopeAttribute.Id, TableType.DOMAIN);
+                            process.idScopeDef = _relationGuidId.GetId(processScopeAttribute.Id, TableType.BaScopeDef);
                         }
                         break;
                 }

@@ -29,10 +29,10 @@ namespace Prirenor.Metadata.Adapter.Process.Artifact
 
             // Id and ParentId must have values, or .Value throws. The lane and phase lookups below
             // also throw when the element has no "laneRef" or "milestoneRef".
-            taskRelational.idTask = _relationGuidId.GetId(artifactCatalog.Id.Value, TableType.RelTasks);
+            taskRelational.idTask = _relationGuidId.GetId(artifactCatalog.Id.Value, TableType.Task);
             taskRelational.guidTask = artifactCatalog.Id.Value;
             taskRelational.tskName = artifactCatalog.CatalogName;
-            taskRelational.idWorkflow = _relationGuidId.GetId(artifactCatalog.ParentId.Value, TableType.Workflows);
+            taskRelational.idWorkflow = _relationGuidId.GetId(artifactCatalog.ParentId.Value, TableType.Workflow);
             _swimLanesMapper.GetIdPhase(taskRelational, jsonObject);
             _swimLanesMapper.GetIdFunctionalArea(taskRelational, jsonObject);
             taskRelational.idSubProcMappingTypeI = 1;

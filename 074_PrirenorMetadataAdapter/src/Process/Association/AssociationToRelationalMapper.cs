@@ -33,7 +33,7 @@ namespace Prirenor.Metadata.Adapter.Process.Association
             }
             else
             {
-                transitionRelational.idTransitionType = (int)TransitionType.Association;
+                transitionRelational.idTransitionType = (int)TransitionType.Relation;
             }
         }
     }

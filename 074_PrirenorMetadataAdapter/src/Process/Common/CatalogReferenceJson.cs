@@ -44,7 +44,7 @@ namespace Prirenor.Metadata.Adapter.Process.Common
             {
                 //workflowCatalog should be a flow element at least. For now, we're not getting 
                 //a different kind of flow element (pool, lane).
-                var workflowCatalog = _metadataManager.GetById<Prirenor.Metadata.Process.Catalog.FlowElementCatalog>(elementGuid.Value, LoadType.Full);
+                var workflowCatalog = _metadataManager.GetById<Prirenor.Metadata.Process.Catalog.FlowElementCatalog>(elementGuid.Value, LoadType.FullLoad);
                 jsonString = workflowCatalog.Content;
             }
 

@@ -50,7 +50,7 @@ namespace Prirenor.Metadata.Adapter.Process.Common
             {
                 throw new NullReferenceException($"{nameof(phaseGuid)} cannot be a nullable value");
             }
-            taskRelational.idPhase = _relationGuidId.GetId(phaseGuid.Value, TableType.RelTskMilestones);
+            taskRelational.idPhase = _relationGuidId.GetId(phaseGuid.Value, TableType.Phase);
         }
     }
     

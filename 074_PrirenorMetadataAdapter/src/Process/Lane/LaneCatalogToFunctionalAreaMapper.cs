@@ -35,7 +35,7 @@ namespace Prirenor.Metadata.Adapter.Process.Lane
             }
 
             functionalAreaRelational.idFunctionalArea =
-                _relationGuidId.GetId(functionalAreaRelational.guidFunctionalArea, TableType.Faarea);
+                _relationGuidId.GetId(functionalAreaRelational.guidFunctionalArea, TableType.FunctionalArea);
             functionalAreaRelational.faName = laneCatalog.CatalogName;
             functionalAreaRelational.faDisplayName = laneJsonObject.GetPropertyValue<string>("displayName");
             functionalAreaRelational.faDescription = laneJsonObject.GetPropertyValue<string>("description");

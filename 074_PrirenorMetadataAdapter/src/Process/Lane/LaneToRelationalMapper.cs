@@ -35,12 +35,12 @@ namespace Prirenor.Metadata.Adapter.Process.Lane
             functionalAreaPositionRelational.FunctionalArea =
                 _laneCatalogToFunctionalArea.BuildLaneCatalogObjectToFunctionalAreaRelational(functionalAreaPositionRelational.FunctionalArea, laneCatalog, jsonObject);
             // Id and ParentId must have values; .Value throws on null.
-            functionalAreaPositionRelational.idFunctionalAreaPosition = _relationGuidId.GetId(laneCatalog.Id.Value, TableType.Faareaposition);
+            functionalAreaPositionRelational.idFunctionalAreaPosition = _relationGuidId.GetId(laneCatalog.Id.Value, TableType.FunctionalAreaPosition);
             functionalAreaPositionRelational.guidFunctionalAreaPosition = laneCatalog.Id.Value;
             functionalAreaPositionRelational.idFunctionalArea = functionalAreaPositionRelational.FunctionalArea.idFunctionalArea;
             // The parent of a lane is the workflow, so its id is resolved against the Wfclass
             // table.
-            functionalAreaPositionRelational.idWorkflow = _relationGuidId.GetId(laneCatalog.ParentId.Value, TableType.Wfclass);
+            functionalAreaPositionRelational.idWorkflow = _relationGuidId.GetId(laneCatalog.ParentId.Value, TableType.WfClass);
             functionalAreaPositionRelational.dplyFunctionalAreaPosition = laneCatalog.MetadataState ?? 0;
         }
     }

@@ -33,13 +33,13 @@ namespace Prirenor.Metadata.Adapter.Process.Milestone
         /// Top-level JSON supplies the display name and description. The "runtime" sub-object
         /// supplies the help text and milestone type.
         /// </summary>
-        private void mapJObjectToPhaseRelational(MetadataObjectAdapter milestoneCatalog, IJsonObject jsonObject, PhaseRelational phaseRelational)
+        private void mapJObjectToPhaseRelational(MetaDataCatalogObject milestoneCatalog, IJsonObject jsonObject, PhaseRelational phaseRelational)
         {
             var milestoneJsonObject = jsonObject.GetObjectProperty("runtime");
 
             // The catalog object needs both Id and ParentId. The parent is resolved as a process
             // row, which ties the phase to its workflow.
-            phaseRelational.idPhase = _relationGuidId.GetId(milestoneCatalog.Id.Value, TableType.WFPhase);
+            phaseRelational.idPhase = _relationGuidId.GetId(milestoneCatalog.Id.Value, TableType.Phase);
             phaseRelational.phaseName = milestoneCatalog.CatalogName;
             phaseRelational.phaseDisplayName = jsonObject.GetPropertyValue<string>("displayName");
             phaseRelational.phaseDescription = jsonObject.GetPropertyValue<string>("description");
@@ -47,7 +47,7 @@ namespace Prirenor.Metadata.Adapter.Process.Milestone
             // Only known milestone types map to a phase type; any other type is stored as 0. For
             // example, "Process" gives 2 and "Other" gives 0.
             phaseRelational.idPhaseType = _phaseTypeMapper.GetPhaseTypeFromString(milestoneJsonObject.GetPropertyValue<string>("milestoneType")) ?? 0;
-            phaseRelational.idWorkflow = _relationGuidId.GetId(milestoneCatalog.ParentId.Value, TableType.WFProcess);
+            phaseRelational.idWorkflow = _relationGuidId.GetId(milestoneCatalog.ParentId.Value, TableType.Workflow);
             phaseRelational.guidPhase = milestoneCatalog.Id.Value;
             // A missing metadata state is stored as 0.
             phaseRelational.dplyPhase = milestoneCatalog.MetadataState ?? 0;

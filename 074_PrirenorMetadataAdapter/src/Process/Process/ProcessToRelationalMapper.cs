@@ -37,7 +37,7 @@ namespace Prirenor.Metadata.Adapter.Process.Process
             MapJObjectToWorkflowRelational(processCatalog, jsonObject, workflowRelational);
         }
 
-        private void MapJObjectToWorkflowRelational(MetadataObjectAdapter processCatalog, IJsonObject processJsonObject, WorkflowRelational workflowRelational)
+        private void MapJObjectToWorkflowRelational(MetaDataCatalogObject processCatalog, IJsonObject processJsonObject, WorkflowRelational workflowRelational)
         {
             // Both "runtime" and its "version" must be present, or the reads below throw
             // NullReferenceException.
@@ -46,7 +46,7 @@ namespace Prirenor.Metadata.Adapter.Process.Process
             workflowRelational.idWorkflow = _relationGuidId.GetId(processCatalog.Id.Value, TableType.Workflow);
             // The process's parent is its process class, so the WFClass id links this version to
             // the class.
-            workflowRelational.idWFClass = _relationGuidId.GetId(processCatalog.ParentId.Value, TableType.WFClass);
+            workflowRelational.idWFClass = _relationGuidId.GetId(processCatalog.ParentId.Value, TableType.WfClass);
             workflowRelational.wfActive = version.GetPropertyValue<bool>("isActive");
             workflowRelational.wfVersion = version.GetPropertyValue<string>("numberVersion");
             // DateTime.Parse throws when "versionCreationDate" is missing, and parses with the

@@ -45,9 +45,9 @@ namespace Prirenor.Metadata.Adapter.Process.ProcessClass
         /// Copies the catalog identity and the JSON fields onto the row; Id must have a value, or
         /// reading .Value throws.
         /// </summary>
-        private void MapJObjectToWfClassRelational(MetadataObjectAdapter processClassCatalog, IJsonObject processClassJsonObject, WfClassRelational wfClassRelational)
+        private void MapJObjectToWfClassRelational(MetaDataCatalogObject processClassCatalog, IJsonObject processClassJsonObject, WfClassRelational wfClassRelational)
         {
-            wfClassRelational.idWfClass = _relationGuidId.GetId(processClassCatalog.Id.Value, TableType.WFClass);
+            wfClassRelational.idWfClass = _relationGuidId.GetId(processClassCatalog.Id.Value, TableType.WfClass);
             wfClassRelational.wfClsName = processClassCatalog.CatalogName;
             wfClassRelational.wfClsDisplayName = processClassJsonObject.GetPropertyValue<string>("displayName");
             wfClassRelational.wfClsDescription = processClassJsonObject.GetPropertyValue<string>("description");

@@ -41,7 +41,7 @@ namespace Prirenor.Metadata.Adapter.Process.ProcessClass
             wfConfigRelational.enableNotifications = processClassJsonObject.GetPropertyValue<bool>("enableNotifications");
             // Links the configuration to the process class row; this needs the catalog object to
             // have an Id.
-            wfConfigRelational.idWfClass = _relationGuidId.GetId(processClassCatalog.Id.Value, TableType.WFProcessClass);
+            wfConfigRelational.idWfClass = _relationGuidId.GetId(processClassCatalog.Id.Value, TableType.WfClass);
             // A catalog object without a metadata state is stored with deployment state 0.
             wfConfigRelational.dplyWfConfig = processClassCatalog.MetadataState ?? 0;
 
@@ -53,7 +53,7 @@ namespace Prirenor.Metadata.Adapter.Process.ProcessClass
             }
             // The id must be resolved after the guid is set; with an empty guid there would be
             // nothing stable to resolve.
-            wfConfigRelational.idWfConfig = _relationGuidId.GetId(wfConfigRelational.guidWfConfig, TableType.WFConfiguration);
+            wfConfigRelational.idWfConfig = _relationGuidId.GetId(wfConfigRelational.guidWfConfig, TableType.WfConfig);
 
             return wfConfigRelational;
         }

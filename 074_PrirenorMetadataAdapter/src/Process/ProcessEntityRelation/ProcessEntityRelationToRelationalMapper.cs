@@ -39,22 +39,22 @@ namespace Prirenor.Metadata.Adapter.Process.ProcessEntityRelation
         /// Id and ParentId must have values, and the "attrib" and "entity" references must resolve,
         /// or .Value throws InvalidOperationException.
         /// </summary>
-        private void MapJObjectToWfClassRelational(MetadataObjectAdapter processEntityRelationCatalog, IJsonObject processEntityRelationJsonObject, BaWfClassEntityRelational wfClassRelational)
+        private void MapJObjectToWfClassRelational(MetaDataCatalogObject processEntityRelationCatalog, IJsonObject processEntityRelationJsonObject, BaWfClassEntityRelational wfClassRelational)
         {
-            wfClassRelational.IdWfClassEntity = _relationGuidId.GetId(processEntityRelationCatalog.Id.Value, TableType.WFClassEntity);
+            wfClassRelational.IdWfClassEntity = _relationGuidId.GetId(processEntityRelationCatalog.Id.Value, TableType.BaWfClass_Entity);
 
             Guid referencedGuid;
 
             // Each referenced GUID is turned into the table id of its own kind: the attribute
             // first, then the entity.
             referencedGuid = _referenceMapper.GetReferenceGuid(processEntityRelationJsonObject, "attrib").Value;
-            wfClassRelational.IdAttrib = _relationGuidId.GetId(referencedGuid, TableType.Attribute);
+            wfClassRelational.IdAttrib = _relationGuidId.GetId(referencedGuid, TableType.Attrib);
 
             referencedGuid = _referenceMapper.GetReferenceGuid(processEntityRelationJsonObject, "entity").Value;
             wfClassRelational.IdEnt = _relationGuidId.GetId(referencedGuid, TableType.Entity);
 
             // The parent object is the process class, so its id is looked up in the WFClass table.
-            wfClassRelational.IdWfClass = _relationGuidId.GetId(processEntityRelationCatalog.ParentId.Value, TableType.WFClass);
+            wfClassRelational.IdWfClass = _relationGuidId.GetId(processEntityRelationCatalog.ParentId.Value, TableType.WfClass);
             wfClassRelational.DplyWfClassEntity = processEntityRelationCatalog.MetadataState ?? 0;
             wfClassRelational.GuidWfClassEntity = processEntityRelationCatalog.Id.Value;
         }

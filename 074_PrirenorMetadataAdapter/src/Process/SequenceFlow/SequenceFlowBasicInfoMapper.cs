@@ -33,7 +33,7 @@ namespace Prirenor.Metadata.Adapter.Process.SequenceFlow
             transitionRelational.dplyTransition = transitionCatalog.MetadataState.GetValueOrDefault();
             // idTaskTo is null when there is no "targetRef". idTaskFrom is not set here.
             transitionRelational.idTaskTo = _sequenceFlowCatalogReferenceMapper.GetTaskId(transitionJsonObject, "targetRef");
-            transitionRelational.idWorkflow = _relationGuidId.GetId(transitionCatalog.ParentId.Value, TableType.MdWorkflow);
+            transitionRelational.idWorkflow = _relationGuidId.GetId(transitionCatalog.ParentId.Value, TableType.Workflow);
         }
     }
 }

@@ -27,7 +27,7 @@ namespace Prirenor.Metadata.Adapter.Process.SequenceFlow
                 transitionConditionRelational.guidTransitionCondition = System.Guid.NewGuid();
             }
 
-            transitionConditionRelational.idTransitionCondition = _relationGuidId.GetId(transitionConditionRelational.guidTransitionCondition, TableType.MdTransitionCondition);
+            transitionConditionRelational.idTransitionCondition = _relationGuidId.GetId(transitionConditionRelational.guidTransitionCondition, TableType.TransitionCondition);
             transitionConditionRelational.tcName = string.Empty;
             transitionConditionRelational.idTransition = transitionRelational.idTransition;
             transitionConditionRelational.dplyTransitionCondition = transitionRelational.dplyTransition;

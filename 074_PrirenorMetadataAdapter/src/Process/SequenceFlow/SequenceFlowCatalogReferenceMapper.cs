@@ -24,7 +24,7 @@ namespace Prirenor.Metadata.Adapter.Process.SequenceFlow
             var reference = _referenceMapper.GetReferenceGuid(jsonObject, referenceName);
             return reference == null
                 ? (int?)null
-                : _relationGuidId.GetId(reference.Value, TableType.MdTask);
+                : _relationGuidId.GetId(reference.Value, TableType.Task);
         }
     }
 }

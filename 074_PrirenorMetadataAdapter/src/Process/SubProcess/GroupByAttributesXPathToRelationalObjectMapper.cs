@@ -62,7 +62,7 @@ namespace Prirenor.Metadata.Adapter.Process.SubProcess
 
                             var baMultiInstanceGroupRelation = new BaMultiInstanceGroupRelational
                             {
-                                idMultiInstanceGroup = _relationGuidId.GetId(idMultiInstanceGroup, TableType.BaMultiInstanceGroups),
+                                idMultiInstanceGroup = _relationGuidId.GetId(idMultiInstanceGroup, TableType.BaMultiInstanceGroup),
                                 idMultiInstanceProperty = taskRelational.idMultiInstanceProperty.Value,
                                 GroupOrder = groupOrder,
                                 xpath = xpath,

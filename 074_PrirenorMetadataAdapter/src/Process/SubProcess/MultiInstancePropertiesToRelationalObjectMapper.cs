@@ -102,7 +102,7 @@ namespace Prirenor.Metadata.Adapter.Process.SubProcess
             int? result = null;
             if (referenceGuid != null)
             {
-                result = _relationGuidId.GetIdIfExists(referenceGuid.Value, TableType.AttTask);
+                result = _relationGuidId.GetIdIfExists(referenceGuid.Value, TableType.Attrib);
             }
 
             return result;

@@ -61,7 +61,7 @@ namespace Prirenor.Metadata.Adapter.Process.SubProcess
             {
                 // GetIdIfExists is used, so a reference to a workflow without a stored id yields
                 // no id instead of creating one.
-                taskRelational.idSubWorkflow = _relationGuidId.GetIdIfExists(subWorkflowReferenceGuid.Value, TableType.MdWorkflow);
+                taskRelational.idSubWorkflow = _relationGuidId.GetIdIfExists(subWorkflowReferenceGuid.Value, TableType.Workflow);
             }
             
             // The exit rule is always overwritten, so removing "exitRuleRef" clears a previously

@@ -17,7 +17,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Calendar.ScriptBuilders
 			var stringBuilder = new StringBuilder();
 			switch (relationalObject.ScriptActionType)
 			{
-				case ScriptActionType.InsertOrUpdate:
+				case ScriptActionType.Merge:
 					var holidayRelational = (HolidayRelationalAdapter) relationalObject.RelationalObject;
 
 					// The name is escaped because it is placed inside a quoted SQL literal.

@@ -17,7 +17,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Calendar.ScriptBuilders
 			var stringBuilder = new StringBuilder();
 			switch (relationalObject.ScriptActionType)
 			{
-				case ScriptActionType.InsertOrUpdate:
+				case ScriptActionType.Merge:
 					var holidayRelational = (HolidayRelationalAdapter) relationalObject.RelationalObject;
 					// Swapping the argument order would put the name where the template expects
 					// the guid.

@@ -17,7 +17,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Calendar.ScriptBuilders
 
 			switch (relationalObject.ScriptActionType)
 			{
-				case ScriptActionType.InsertOrUpdate:
+				case ScriptActionType.Merge:
 					var workCalendarRelational = (WorkCalendarRelationalAdapter) relationalObject.RelationalObject;
 
 					// WtsName is escaped because it is written into a quoted literal.

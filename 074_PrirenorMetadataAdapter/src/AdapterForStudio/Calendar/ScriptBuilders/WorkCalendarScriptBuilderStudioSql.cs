@@ -17,7 +17,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Calendar.ScriptBuilders
 			var stringBuilder = new StringBuilder();
 			switch (relationalObject.ScriptActionType)
 			{
-				case ScriptActionType.InsertOrUpdate:
+				case ScriptActionType.Merge:
 					var workCalendarRelational = (WorkCalendarRelationalAdapter) relationalObject.RelationalObject;
 					
 					// The argument order must match the MergeWorkCalendar template's placeholders.

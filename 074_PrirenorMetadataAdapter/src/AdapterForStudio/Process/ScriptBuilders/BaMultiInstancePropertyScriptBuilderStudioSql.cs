@@ -22,7 +22,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process.ScriptBuilders
             string scriptMerge = string.Empty;
             switch (relationalObject.ScriptActionType)
             {
-                case ScriptActionType.Save:
+                case ScriptActionType.Merge:
                     // Save requires a BaMultiInstancePropertyRelational payload; any other payload
                     // throws InvalidCastException.
                     var baMultiInstancePropertyRelational = (BaMultiInstancePropertyRelational)relationalObject.RelationalObject;

@@ -22,7 +22,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process.ScriptBuilders
             string scriptMerge = string.Empty;
             switch (relationalObject.ScriptActionType)
             {
-                case ScriptActionType.Save:
+                case ScriptActionType.Merge:
                     // Save requires a BaWfClassEntityRelational payload; any other payload throws
                     // InvalidCastException.
                     var baWfClassEntityRelational = (BaWfClassEntityRelational)relationalObject.RelationalObject;

@@ -27,7 +27,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process.ScriptBuilders
             string scriptMerge = string.Empty;
             switch (relationalObject.ScriptActionType)
             {
-                case ScriptActionType.Save:
+                case ScriptActionType.Merge:
                     // Save requires a FunctionalAreaPositionRelational payload; any other payload
                     // throws InvalidCastException.
                     var functionalAreaPositionRelational = (FunctionalAreaPositionRelational) relationalObject.RelationalObject;

@@ -28,7 +28,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process.ScriptBuilders
 			// empty string, not an error.
 			switch (relationalObject.ScriptActionType)
 			{
-				case ScriptActionType.InsertOrUpdate:
+				case ScriptActionType.Merge:
 					// The cast throws InvalidCastException if the action carries any other object
 					// type.
 					var wfClass = (WfClassRelational) relationalObject.RelationalObject;

@@ -27,7 +27,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process.ScriptBuilders
 			// Unhandled action types return an empty script rather than throwing.
 			switch (relationalObject.ScriptActionType)
 			{
-				case ScriptActionType.InsertOrUpdate:
+				case ScriptActionType.Merge:
 					var wfClass = (WfClassRelational) relationalObject.RelationalObject;
 					script = _merge.GetMergeScript(wfClass, wfClass.guidWFClass, "WFCLASS", "guidWFClass");
 					break;

@@ -28,7 +28,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process.ScriptBuilders
 			// string.
 			switch (relationalObject.ScriptActionType)
 			{
-				case ScriptActionType.InsertOrUpdate:
+				case ScriptActionType.Merge:
 					// The cast throws unless the payload is a WfConfigRelational.
 					var wfConfig = (WfConfigRelational) relationalObject.RelationalObject;
 					script = _merge.GetMergeScript(wfConfig, wfConfig.guidWfConfig, "WFCONFIG", "guidWfConfig");

@@ -27,7 +27,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process.ScriptBuilders
 			// Action types outside the two cases produce an empty script.
 			switch (relationalObject.ScriptActionType)
 			{
-				case ScriptActionType.InsertOrUpdate:
+				case ScriptActionType.Merge:
 					var wfConfig = (WfConfigRelational) relationalObject.RelationalObject;
 					script = _merge.GetMergeScript(wfConfig, wfConfig.guidWfConfig, "WFCONFIG", "guidWfConfig");
 					break;

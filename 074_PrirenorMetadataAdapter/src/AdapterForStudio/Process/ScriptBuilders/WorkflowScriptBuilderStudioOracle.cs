@@ -27,7 +27,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process.ScriptBuilders
 			// An unknown action type yields an empty string.
 			switch (relationalObject.ScriptActionType)
 			{
-				case ScriptActionType.InsertOrUpdate:
+				case ScriptActionType.Merge:
 					var workflow = (WorkflowRelational) relationalObject.RelationalObject;
 					script = _merge.GetMergeScript(workflow, workflow.guidWorkflow, "WORKFLOW", "guidWorkflow");
 					break;

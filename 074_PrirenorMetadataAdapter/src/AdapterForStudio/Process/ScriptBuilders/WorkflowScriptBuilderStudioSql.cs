@@ -27,7 +27,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process.ScriptBuilders
 			// Unhandled action types return an empty script.
 			switch (relationalObject.ScriptActionType)
 			{
-				case ScriptActionType.InsertOrUpdate:
+				case ScriptActionType.Merge:
 					var workflow = (WorkflowRelational) relationalObject.RelationalObject;
 					script = _merge.GetMergeScript(workflow, workflow.guidWorkflow, "WORKFLOW", "guidWorkflow");
 					break;

@@ -19,7 +19,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.ScopeDefinition.ScriptBuild
             StringBuilder re = new StringBuilder();
             switch (relationalObject.ScriptActionType)
             {
-                case (ScriptActionType.Persist):
+                case (ScriptActionType.Merge):
                     {
                         var relational = (ScopeDefinitionItemRelational)relationalObject.RelationalObject;
 

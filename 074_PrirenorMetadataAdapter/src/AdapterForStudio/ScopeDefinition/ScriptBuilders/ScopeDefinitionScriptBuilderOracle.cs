@@ -18,7 +18,7 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.ScopeDefinition.ScriptBuild
             StringBuilder re = new StringBuilder();
             switch (relationalObject.ScriptActionType)
             {
-                case (ScriptActionType.Persist):
+                case (ScriptActionType.Merge):
                     {
                         var relational = (ScopeDefinitionRelational)relationalObject.RelationalObject;
 

@@ -26,7 +26,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategor
             AppDescription = applicationCatalog.Description,
             GuidApplication = GetGuidApplication(applicationCatalog),
             DplyApplication = GetDplyApplication(applicationCatalog),
-            IdEntityPV = relationGuidId.GetId(applicationCatalog.Entity, TableType.EntityValue),
+            IdEntityPV = relationGuidId.GetId(applicationCatalog.Entity, TableType.Entity),
             IdApplication = relationGuidId.GetId(applicationCatalog.Id.Value, TableType.Application),
             AppCreationDate = DateTime.Now,
             IdOrg = DEFAULT_ID_ORG,

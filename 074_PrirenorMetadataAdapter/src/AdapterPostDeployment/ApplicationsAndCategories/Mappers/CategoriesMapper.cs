@@ -16,7 +16,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategor
           var categoryRelataional = new CategoryRelational
           {
               GuidCategory = categoryCatalog.Id.Value,
-              IdCategory = relationGuidId.GetId(categoryCatalog.Id.Value, TableType.SubProcess),
+              IdCategory = relationGuidId.GetId(categoryCatalog.Id.Value, TableType.Category),
 
               CatName = GetCatName(categoryCatalog),
               CatDisplayName = categoryCatalog.DisplayName,
@@ -59,7 +59,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategor
 
          if (categoryCatalog.ParentCategory.HasValue)
          {
-            IdParentCategory = relationGuidId.GetId(categoryCatalog.ParentCategory.Value, TableType.SubProcess);
+            IdParentCategory = relationGuidId.GetId(categoryCatalog.ParentCategory.Value, TableType.Category);
          }
 
          return IdParentCategory;

@@ -16,7 +16,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Calendar.Mappers
             {
                 GuidHolidaySchema = holidayCatalog.Id.Value,
                 HolidaySchemaName = holidayCatalog.DisplayName,
-                IdHolidaySchema = relationGuidId.GetId(holidayCatalog.Id.Value, TableType.Holiday),
+                IdHolidaySchema = relationGuidId.GetId(holidayCatalog.Id.Value, TableType.HolidaySchema),
                 IsSystem = holidayCatalog.IsSystem
             };
             return holidayRelationalAdapter;

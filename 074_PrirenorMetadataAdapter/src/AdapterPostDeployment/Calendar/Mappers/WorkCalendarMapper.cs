@@ -17,7 +17,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Calendar.Mappers
             {
                 GuidWorkingTimeSchema = workCalendar.Id.Value,
                 WtsName = workCalendar.DisplayName,
-                IdWorkingTimeSchema = relationGuidId.GetId(workCalendar.Id.Value, TableType.WorkCalendar),
+                IdWorkingTimeSchema = relationGuidId.GetId(workCalendar.Id.Value, TableType.WorkingTimeSchema),
                 IsSystem = workCalendar.IsSystem
             };
             return workCalendarRelationalAdapter;

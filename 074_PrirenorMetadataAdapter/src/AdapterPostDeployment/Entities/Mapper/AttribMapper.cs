@@ -23,7 +23,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
 
             return new AttribRelationalAdapter
             {
-                IdAttrib = attribMapperContext.RelationGuidId.GetId(attributeGuid, Interfaces.TableType.ADP_ATTRIB),
+                IdAttrib = attribMapperContext.RelationGuidId.GetId(attributeGuid, Interfaces.TableType.Attrib),
                 AttribName = attributeCatalog.CatalogName,
                 AttribDisplayName = attributeCatalog.DisplayName,
                 AttribSrc = attributeCatalog.Source,
@@ -159,13 +159,13 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
             if (!attributeCatalog.RelatedEntity.HasValue)
                 return null;
 
-            return attribMapperContext.RelationGuidId.GetId(attributeCatalog.RelatedEntity.Value, Interfaces.TableType.ADP_ENTITY);
+            return attribMapperContext.RelationGuidId.GetId(attributeCatalog.RelatedEntity.Value, Interfaces.TableType.Entity);
         }
 
         private static int GetIdEnt(Prirenor.Metadata.Entities.Attrib attributeCatalog, AttribMapperContext attribMapperContext)
         {
             // ParentId.Value throws InvalidOperationException if the attribute has no parent.
-            return attribMapperContext.RelationGuidId.GetId(attributeCatalog.ParentId.Value, Interfaces.TableType.ADP_ENTITY);
+            return attribMapperContext.RelationGuidId.GetId(attributeCatalog.ParentId.Value, Interfaces.TableType.Entity);
         }
     }
 }

@@ -44,21 +44,21 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
 
         private static int GetIdAttrib(Guid guidAttrib, Interfaces.IRelationGuidId relationGuidId)
         {
-            var idAttrib = relationGuidId.GetId(guidAttrib, Interfaces.TableType.ADP_ATTRIB);
+            var idAttrib = relationGuidId.GetId(guidAttrib, Interfaces.TableType.Attrib);
 
             return idAttrib;
         }
 
         private static int GetIdEnt(Guid? guidEnt, Interfaces.IRelationGuidId relationGuidId)
         {
-            var idEnt = relationGuidId.GetId(guidEnt.Value, Interfaces.TableType.ADP_ENTITY);
+            var idEnt = relationGuidId.GetId(guidEnt.Value, Interfaces.TableType.Entity);
 
             return idEnt;
         }
 
         private static int GetBusinessKeyId(Guid guidBusinessKey, Interfaces.IRelationGuidId relationGuidId)
         {
-            var guidEntityBusinessKey = relationGuidId.GetId(guidBusinessKey, Interfaces.TableType.ADP_ENTITYBIZKEY);
+            var guidEntityBusinessKey = relationGuidId.GetId(guidBusinessKey, Interfaces.TableType.Entitybizkey);
 
             return guidEntityBusinessKey;
         }
@@ -68,8 +68,8 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
         /// </summary>
         private static Guid GetBusinessKeyGuid(Guid? guid, Guid guidAttrib, Interfaces.IRelationGuidId relationGuidId, Dictionary<EntityAttribId, Guid> dictionaryBusinessKeyGuids)
         {
-            var idEnt = relationGuidId.GetId(guid.Value, Interfaces.TableType.ADP_ENTITY);
-            var idAttrib = relationGuidId.GetId(guidAttrib, Interfaces.TableType.ADP_ATTRIB);
+            var idEnt = relationGuidId.GetId(guid.Value, Interfaces.TableType.Entity);
+            var idAttrib = relationGuidId.GetId(guidAttrib, Interfaces.TableType.Attrib);
             var key = new EntityAttribId(idEnt, idAttrib);
 
             if (!dictionaryBusinessKeyGuids.ContainsKey(key))

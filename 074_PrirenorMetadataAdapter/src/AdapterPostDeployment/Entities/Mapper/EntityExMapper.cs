@@ -17,13 +17,13 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
             if (entityCatalog.External != null && entityCatalog.External.SourceFilter != null)
             {
                 entityExRelational = new EntityExRelationalAdapter();
-                entityExRelational.IdEnt = entityExMapperContext.RelationGuidId.GetId(entityCatalog.Id.Value, Interfaces.TableType.ADP_ENTITY);
+                entityExRelational.IdEnt = entityExMapperContext.RelationGuidId.GetId(entityCatalog.Id.Value, Interfaces.TableType.Entity);
                 entityExRelational.EntXml = GetEntXml(entityCatalog);
                 // IdEnt must be set first, because the GUID lookup is keyed by it.
                 entityExRelational.GuidEntityEx = GetGuidEntityEx(entityExRelational, entityExMapperContext.EntityExGuidRelativeToEntityId);
                 entityExRelational.DplyEntityEx = 0;
                 // Resolved after the GUID is chosen so the id matches a reused GUID.
-                entityExRelational.IdEntityEx = entityExMapperContext.RelationGuidId.GetId(entityExRelational.GuidEntityEx, Interfaces.TableType.ADP_ENTITYEX);
+                entityExRelational.IdEntityEx = entityExMapperContext.RelationGuidId.GetId(entityExRelational.GuidEntityEx, Interfaces.TableType.EntityEx);
             }
 
             return entityExRelational;

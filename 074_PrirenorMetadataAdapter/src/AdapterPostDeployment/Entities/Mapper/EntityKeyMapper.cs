@@ -41,19 +41,19 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
 
         private static int GetIdAttrib(Guid guidAttrib, Interfaces.IRelationGuidId relationGuidId)
         {
-            int idAttrib = relationGuidId.GetId(guidAttrib, Interfaces.TableType.ADP_ATTRIB);
+            int idAttrib = relationGuidId.GetId(guidAttrib, Interfaces.TableType.Attrib);
             return idAttrib;
         }
 
         private static int GetIdEnt(Guid? guidEnt, Interfaces.IRelationGuidId relationGuidId)
         {
-            int idEnt = relationGuidId.GetId(guidEnt.Value, Interfaces.TableType.ADP_ENTITY);
+            int idEnt = relationGuidId.GetId(guidEnt.Value, Interfaces.TableType.Entity);
             return idEnt;
         }
 
         private static int GetEntityKeyId(Guid guidBusinessKey, Interfaces.IRelationGuidId relationGuidId)
         {
-            var guidEntityBusinessKey = relationGuidId.GetId(guidBusinessKey, Interfaces.TableType.ADP_ENTITYKEY);
+            var guidEntityBusinessKey = relationGuidId.GetId(guidBusinessKey, Interfaces.TableType.EntityKey);
             return guidEntityBusinessKey;
         }
 
@@ -62,8 +62,8 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
         /// </summary>
         private static Guid GetEntityKeyGuid(Guid? guid, Guid guidAttrib, Interfaces.IRelationGuidId relationGuidId, Dictionary<EntityAttribId, Guid> dictionaryEntityKeyGuids)
         {
-            int idEnt = relationGuidId.GetId(guid.Value, Interfaces.TableType.ADP_ENTITY);
-            int idAttrib = relationGuidId.GetId(guidAttrib, Interfaces.TableType.ADP_ATTRIB);
+            int idEnt = relationGuidId.GetId(guid.Value, Interfaces.TableType.Entity);
+            int idAttrib = relationGuidId.GetId(guidAttrib, Interfaces.TableType.Attrib);
             EntityAttribId key = new EntityAttribId(idEnt, idAttrib);
             if (!dictionaryEntityKeyGuids.ContainsKey(key))
             {

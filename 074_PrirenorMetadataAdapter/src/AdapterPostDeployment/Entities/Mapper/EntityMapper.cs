@@ -18,7 +18,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
             return new EntityRelationalAdapter
             {
                 IdParentEnt = GetParentId(entityCatalog, entityMapperContext.RelationGuidId),
-                IdEnt = entityMapperContext.RelationGuidId.GetId(guidEnt, Interfaces.TableType.ADP_ENTITY),
+                IdEnt = entityMapperContext.RelationGuidId.GetId(guidEnt, Interfaces.TableType.Entity),
                 EntName = entityCatalog.CatalogName,
                 EntType = CalculateEntType(entityCatalog),
                 EntSrc = entityCatalog.Source,
@@ -195,14 +195,14 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
         {
             if (!entityCatalog.ExtendsFrom.HasValue) return null;
 
-            return relationGuidId.GetId(entityCatalog.ExtendsFrom.Value, Interfaces.TableType.ADP_ENTITY);
+            return relationGuidId.GetId(entityCatalog.ExtendsFrom.Value, Interfaces.TableType.Entity);
         }
 
         private static int? GetParentId(Prirenor.Metadata.Entities.Entity entityCatalog, Interfaces.IRelationGuidId relationGuidId)
         {
             if (!entityCatalog.ParentEntity.HasValue) return null;
 
-            return relationGuidId.GetId(entityCatalog.ParentEntity.Value, Interfaces.TableType.ADP_ENTITY);
+            return relationGuidId.GetId(entityCatalog.ParentEntity.Value, Interfaces.TableType.Entity);
         }
 
         private static string GetDisplayAttributeName(Prirenor.Metadata.Entities.Entity entityCatalog, Dictionary<Guid?, String> displayAttributeRelativeToGuid)

@@ -11,8 +11,8 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
         {
             return new EntitySchemaRelationalAdapter
             {
-                IdEntitySchema = relationGuidId.GetId(entitySchemaCatalog.Id.Value, Interfaces.TableType.ADP_ENTITYSCH),
-                IdEnt = relationGuidId.GetId(entitySchemaCatalog.ParentId.Value, Interfaces.TableType.ADP_ENTITY),
+                IdEntitySchema = relationGuidId.GetId(entitySchemaCatalog.Id.Value, Interfaces.TableType.EntitySchema),
+                IdEnt = relationGuidId.GetId(entitySchemaCatalog.ParentId.Value, Interfaces.TableType.Entity),
                 EntSchName = GetEntSchName(entitySchemaCatalog.CatalogName),
                 EntSchDescription = entitySchemaCatalog.Description,
                 EntSchXml = entitySchemaCatalog.Xml,

@@ -11,8 +11,8 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
         {
             return new EntitySchemaXslRelationalAdapter
             {
-                IdEntitySchemaXsl = entitySchemaXslMapperContext.RelationGuidId.GetId(entitySchemaXslCatalog.Id.Value, Interfaces.TableType.ADP_ENTITYSCHXSL),
-                IdEntitySchema = entitySchemaXslMapperContext.RelationGuidId.GetId(entitySchemaXslCatalog.ParentId.Value, Interfaces.TableType.ADP_ENTITYSCH),
+                IdEntitySchemaXsl = entitySchemaXslMapperContext.RelationGuidId.GetId(entitySchemaXslCatalog.Id.Value, Interfaces.TableType.EntitySchemaXsl),
+                IdEntitySchema = entitySchemaXslMapperContext.RelationGuidId.GetId(entitySchemaXslCatalog.ParentId.Value, Interfaces.TableType.EntitySchema),
                 XslName = GetEntSchXslName(entitySchemaXslCatalog.CatalogName),
                 XslDescription = entitySchemaXslCatalog.Description,
                 XslFile = entitySchemaXslCatalog.File,

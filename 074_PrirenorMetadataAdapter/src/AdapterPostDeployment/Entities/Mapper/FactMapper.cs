@@ -23,7 +23,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
 
             return new FactRelationalAdapter
             {
-                IdFact = relationGuidId.GetId(idFact, TableType.Relation),
+                IdFact = relationGuidId.GetId(idFact, TableType.Fact),
                 FactName = factCatalog.CatalogName,
                 FactDisplayName = factCatalog.DisplayName,
                 FactSrc = factCatalog.Source,
@@ -49,18 +49,18 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
         private static int? GetParentRelation(Fact factCatalog, IRelationGuidId relationGuidId)
         {
             // A fact with no parent relation stores null rather than resolving an id.
-            return factCatalog.ParentRelation.HasValue ? relationGuidId.GetId(factCatalog.ParentRelation.Value, TableType.Metadata) : (int?)null;
+            return factCatalog.ParentRelation.HasValue ? relationGuidId.GetId(factCatalog.ParentRelation.Value, TableType.Entity) : (int?)null;
         }
 
         private static int GetRigthEntity(Fact factCatalog, IRelationGuidId relationGuidId)
         {
-            return relationGuidId.GetId(factCatalog.RightEntity, TableType.Metadata);
+            return relationGuidId.GetId(factCatalog.RightEntity, TableType.Entity);
         }
 
         private static int GetLeftEntity(Fact factCatalog, IRelationGuidId relationGuidId)
         {
             // The left entity is the fact's parent, so ParentId must be set or Value throws.
-            return relationGuidId.GetId(factCatalog.ParentId.Value, TableType.Metadata);
+            return relationGuidId.GetId(factCatalog.ParentId.Value, TableType.Entity);
         }
 
         private static short GetMetadataState(short? metadataState)

@@ -79,7 +79,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
         public void MapFromCatalog(CatalogObject obj, IRelationalObjectUtil relationalObjectUtil)
         {
             GuidAttrib = obj.Id;
-            IdAttrib = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.Object);
+            IdAttrib = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.Attrib);
             AttribName = obj.Name;
             DplyAttrib = 0;
             IdCalcRule = null;
@@ -101,7 +101,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
             AttribDescription = objContent["description"]?.ToString();
             AttribHelpText = objContent["helpText"]?.ToString();
             AttribDisplayOrder = objContent["order"]?.ToObject<int>();
-            IdEnt = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.Metadata);
+            IdEnt = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.Entity);
             Automapped = objContent["automapped"]?.ToObject<bool>() ?? false;
 
             //Relationship to other entity if any
@@ -111,7 +111,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
             IdContentType = !string.IsNullOrEmpty(idcontenttype) ? new Guid(idcontenttype) : (Guid?)null;
             // Related entities are resolved to numeric ids. The content-type guid is stored as it
             // is.
-            IdEntRelated = !string.IsNullOrEmpty(relatedEntity) ? relationalObjectUtil.GetRelationGuidId(new Guid(relatedEntity), TableType.Metadata) : (int?)null;
+            IdEntRelated = !string.IsNullOrEmpty(relatedEntity) ? relationalObjectUtil.GetRelationGuidId(new Guid(relatedEntity), TableType.Entity) : (int?)null;
 
             var columnJToken = objContent["column"];
             if (columnJToken != null)

@@ -167,7 +167,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
                 {
                     foreach (var businessKey in businessKeys)
                     {
-                        var idAttrib = relationalObjectUtil.GetRelationGuidId(new Guid(businessKey["baref"]["ref"].ToString()), TableType.Attribute);
+                        var idAttrib = relationalObjectUtil.GetRelationGuidId(new Guid(businessKey["baref"]["ref"].ToString()), TableType.Attrib);
                         // An existing GUID is reused so the row keeps its identity. A new GUID is
                         // made only when nothing is stored for this entity and attribute.
                         var guidBk = dictionaryBizKeys.ContainsKey(IdEnt) ? (dictionaryBizKeys[IdEnt].ContainsKey(idAttrib) ? dictionaryBizKeys[IdEnt][idAttrib] : Guid.NewGuid()) : Guid.NewGuid();
@@ -265,7 +265,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
         private void AddBusinessKey(IRelationalObjectUtil relationalObjectUtil, int idEnt, int idAttrib, Guid guidBk, bool deleted)
         {
             var bk = new EntityBizKeyRelationalAdapter();
-            bk.IdEntityBizKey = relationalObjectUtil.GetRelationGuidId(guidBk, TableType.EntityBizKey);
+            bk.IdEntityBizKey = relationalObjectUtil.GetRelationGuidId(guidBk, TableType.Entitybizkey);
             bk.GuidEntityBizKey = guidBk;
             bk.IdAttrib = idAttrib;
             bk.IdEnt = idEnt;

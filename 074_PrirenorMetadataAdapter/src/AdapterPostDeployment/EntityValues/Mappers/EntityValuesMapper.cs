@@ -121,11 +121,11 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityValues.Mappers
             }
             else if (IsAttribIdHollydaySchema(attribRelationalAdapter))
             {
-                value = CalculateValueOfFieldWithNoRelatedEntity(keyValuePair, TableType.Holiday);                
+                value = CalculateValueOfFieldWithNoRelatedEntity(keyValuePair, TableType.HolidaySchema);                
             }
             else if (IsAttribIdWorkingTimeSchemaFromEntityLocation(attribRelationalAdapter))
             {
-                value = CalculateValueOfFieldWithNoRelatedEntity(keyValuePair, TableType.WorkCalendar);
+                value = CalculateValueOfFieldWithNoRelatedEntity(keyValuePair, TableType.WorkingTimeSchema);
             }
             else
             {
@@ -199,7 +199,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityValues.Mappers
             ValueOfFieldEntityTypeAdapter valueOfFieldEntityTypeAdapter = new ValueOfFieldEntityTypeAdapter
             {
                 IdRelatedEntity = relatedEntity.IdEnt,
-                Value = _relationGuidId.GetId(value, TableType.WorkCalendar)
+                Value = _relationGuidId.GetId(value, TableType.WorkingTimeSchema)
             };
             return valueOfFieldEntityTypeAdapter;
         }
@@ -235,7 +235,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityValues.Mappers
 
         private static int CalculateFinalEnt(EntityValue entityValueCatalog)
         {
-            int finalEntityId = _relationGuidId.GetId(new Guid(entityValueCatalog.FinalEntity));
+            int finalEntityId = _relationGuidId.GetId(new Guid(entityValueCatalog.FinalEntity), TableType.Entity);
             return finalEntityId;
         }
 

@@ -20,7 +20,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ScopeDefinition.Mapper
         {
             var scopeDefinitionItemRelational = new ScopeDefinitionItemRelational
             {
-                IdScopeItemDef = relationGuidId.GetId(scopeItemDefinition.Id.Value, TableType.SCOPE_DEFINITION_ITEM),
+                IdScopeItemDef = relationGuidId.GetId(scopeItemDefinition.Id.Value, TableType.BaScopeItemDef),
                 DplyScopeItemDef = scopeItemDefinition.MetadataState ?? 0,
                 GuidScopeItemDef = scopeItemDefinition.Id,
                 GuidScopeDef = scopeItemDefinition.ParentId,
@@ -31,8 +31,8 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ScopeDefinition.Mapper
                 SidDisplayName = scopeItemDefinition.DisplayName,
                 SidDescription = scopeItemDefinition.Description,
                 SidHelpText = scopeItemDefinition.HelpText,
-                IdEnt = scopeItemDefinition.RelatedEntity == null ? null : (int?)relationGuidId.GetId(scopeItemDefinition.RelatedEntity.Value, TableType.ENTITY),
-                IdScopeDef = relationGuidId.GetId(scopeItemDefinition.ParentId.Value, TableType.DOMAIN),
+                IdEnt = scopeItemDefinition.RelatedEntity == null ? null : (int?)relationGuidId.GetId(scopeItemDefinition.RelatedEntity.Value, TableType.Entity),
+                IdScopeDef = relationGuidId.GetId(scopeItemDefinition.ParentId.Value, TableType.BaScopeDef),
                 IsSystem = scopeItemDefinition.IsSystem
             };
 

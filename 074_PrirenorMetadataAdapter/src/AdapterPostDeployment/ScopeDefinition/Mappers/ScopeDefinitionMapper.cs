@@ -16,7 +16,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ScopeDefinition.Mapper
             {
                 GuidScopeDef = scopeAttribute.Id,
                 DplyScopeDef = scopeAttribute.MetadataState ?? 0,
-                IdScopeDef = relationGuidId.GetId(scopeAttribute.Id.Value, TableType.DOMAIN),
+                IdScopeDef = relationGuidId.GetId(scopeAttribute.Id.Value, TableType.BaScopeDef),
                 SdScopeDefName = null,
                 GuidParent = scopeAttribute.ParentId,
                 IsSystem = scopeAttribute.IsSystem

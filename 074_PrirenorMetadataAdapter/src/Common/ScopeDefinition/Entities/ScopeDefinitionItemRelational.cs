@@ -31,10 +31,10 @@ namespace Prirenor.Metadata.Adapter.Common.ScopeDefinition.Entities
 
         public void MapFromCatalog(CatalogObject obj, IRelationalObjectUtil relationalObjectUtil)
         {
-            IdScopeItemDef = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.ScopeDefinitionItem);
+            IdScopeItemDef = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.BaScopeItemDef);
             // ParentId must be set, because .Value throws on an item with no parent scope
             // definition.
-            IdScopeDef = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.ScopeDefinition);
+            IdScopeDef = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.BaScopeDef);
             DplyScopeItemDef = obj.MetadataState;
             GuidScopeItemDef = obj.Id;
             GuidScopeDef = obj.ParentId;

@@ -22,7 +22,7 @@ namespace Prirenor.Metadata.Adapter.Common.ScopeDefinition.Entities
         {
             GuidScopeDef = obj.Id;
             DplyScopeDef = obj.MetadataState;
-            IdScopeDef = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.ScopeDefinition);
+            IdScopeDef = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.BaScopeDef);
             // The name is cleared on purpose, so SdScopeDefName is never carried over from the
             // catalog.
             SdScopeDefName = null;

@@ -24,8 +24,8 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
         /// </summary>
         public void MapFromCatalog(CatalogObject obj, IRelationalObjectUtil relationalObjectUtil)
         {
-            IdWfClassEntity = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.BaWfClassEntity);
-            IdWfClass = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.BaWfClass);
+            IdWfClassEntity = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.BaWfClass_Entity);
+            IdWfClass = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.WfClass);
             GuidWfClassEntity = obj.Id;
             DplyWfClassEntity = (short)obj.MetadataState;
             Deleted = obj.Deleted == 1;
@@ -40,7 +40,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                 var guidEntString = objJsonWfClassEntity["entity"]["baref"]["ref"].ToString();
 
                 IdAttrib = relationalObjectUtil.GetRelationGuidId(new Guid(guidAttribString), TableType.Attrib);
-                IdEnt = relationalObjectUtil.GetRelationGuidId(new Guid(guidEntString), TableType.Ent);
+                IdEnt = relationalObjectUtil.GetRelationGuidId(new Guid(guidEntString), TableType.Entity);
             }
         }
     }

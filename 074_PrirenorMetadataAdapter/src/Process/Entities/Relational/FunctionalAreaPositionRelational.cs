@@ -35,7 +35,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                 FunctionalArea.MapFromCatalog(obj, relationalObjectUtil);
 
                 guidFunctionalAreaPosition = obj.Id;
-                idWorkflow = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.BaWorkflow);
+                idWorkflow = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.Workflow);
                 idFunctionalAreaPosition = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.FunctionalAreaPosition);
                 // Copied after the area has been mapped, because that mapping assigns the id.
                 idFunctionalArea = FunctionalArea.idFunctionalArea;

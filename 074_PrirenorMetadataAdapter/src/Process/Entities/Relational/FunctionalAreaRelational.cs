@@ -32,7 +32,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
             // Records which area GUID the position's catalog id maps to, before the id is
             // resolved.
             relationalObjectUtil.AddToAreaPositionToAreaDictionary(obj.Id, guidFunctionalArea);
-            idFunctionalArea = relationalObjectUtil.GetRelationGuidId(guidFunctionalArea, TableType.BaFunctionalArea);
+            idFunctionalArea = relationalObjectUtil.GetRelationGuidId(guidFunctionalArea, TableType.FunctionalArea);
             faName = obj.Name;
             // Always reset to 0 here; the position record carries the real Y value.
             DiagramYPos = 0;

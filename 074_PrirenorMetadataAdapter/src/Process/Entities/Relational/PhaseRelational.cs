@@ -90,16 +90,16 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
         {
             // A phase record is filled from two entries, the milestone for its data and the
             // graphical phase for its diagram position.
-            if (obj.Type == CatalogObjectType.Milestone)
+            if (obj.Type == Objects.Milestone)
             {
                 guidPhase = obj.Id;
-                idPhase = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.Milestone);
+                idPhase = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.Phase);
                 phaseName = obj.Name;
                 // Requires a parent id; an entry without one throws here.
-                idWorkflow = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.Version);
+                idWorkflow = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.Workflow);
                 // The metadata state is narrowed to short, so it must fit that range.
                 dplyPhase = (short)obj.MetadataState;
-                Deleted = obj.Deleted == (byte)CatalogObject.Status.Deleted;
+                Deleted = obj.Deleted == IntEntityState.DELETED;
                 // Content is parsed only for live phases, so a deleted phase keeps null text
                 // fields and type 0.
                 if (!Deleted)
@@ -115,7 +115,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                     idPhaseType = ResolveType(objRuntimeContent["milestoneType"]?.ToString());
                 }
             }
-            else if (obj.Type == CatalogObjectType.GraphicalPhase && !Deleted)
+            else if (obj.Type == Objects.Phase && !Deleted)
             {
                 var gObjContent = JObject.Parse(obj.Content);
                 // Adds the shape width to its left edge, so the stored value is the right edge: x

@@ -397,7 +397,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
             {
                 MapFromFlowElementOverridableProperties(obj, relationalObjectUtil);
             }
-            else if (obj.Type == Objects.MESSAGEFLOW && !Deleted && obj.Deleted == IntEntityState.ACTIVE)
+            else if (obj.Type == Objects.MessageFlow && !Deleted && obj.Deleted == IntEntityState.ACTIVE)
             {
                 MapFromMessageFlow(obj, relationalObjectUtil);
             }
@@ -409,7 +409,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
 
         private void MapFromArtifact(CatalogObject obj, IRelationalObjectUtil relationalObjectUtil)
         {
-            idTask = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.WfTask);
+            idTask = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.Task);
             guidTask = obj.Id;
             tskName = obj.Name;
             idWorkflow = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.Workflow);
@@ -450,12 +450,12 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
             idCaseXPath = baelement["runtime"]?["xpathRef"]?["baxpath"]?["xpath"]?.ToString();
 
             idTaskMessage = relationalObjectUtil.GetRelationGuidIdIfExists(targetRef,
-                TableType.WfTask);
+                TableType.Task);
 
             if (!idTaskMessage.HasValue)
             {
                 idTransitionMessage = relationalObjectUtil.GetRelationGuidIdIfExists(targetRef,
-                    TableType.WfTransition);
+                    TableType.Transition);
             }
         }
 
@@ -524,7 +524,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
         private void MapFromFlowElement(CatalogObject obj, IRelationalObjectUtil relationalObjectUtil)
         {
             // Using the object identifier as the element idTask
-            idTask = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.WfTask);
+            idTask = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.Task);
             idWorkflow = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.Workflow);
             tskName = obj.Name;
             guidTask = obj.Id;
@@ -721,7 +721,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                             {
                                 var idTaskToSyncRef = gatewayData["taskToSynchronize"]?["baref"]?["ref"].ToString();
                                 idTaskToSync = !string.IsNullOrEmpty(idTaskToSyncRef)
-                                    ? relationalObjectUtil.GetRelationGuidId(new Guid(idTaskToSyncRef), TableType.WfTask)
+                                    ? relationalObjectUtil.GetRelationGuidId(new Guid(idTaskToSyncRef), TableType.Task)
                                     : (int?)null;
 
                                 var idFormRef = gatewayData["mainFormRef"]?["baref"]?["ref"].ToString();
@@ -882,24 +882,24 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                         switch (eventType)
                         {
                             case "Start":
-                                return (int)TaskType.StartMessage;
+                                return (int)TaskType.MessageStartEvent;
                             case "IntermediateCatch":
                             case "IntermediateThrow":
-                                return (int)TaskType.IntermediateMessage;
+                                return (int)TaskType.MessageIntEvent;
                             case "End":
-                                return (int)TaskType.EndMessage;
+                                return (int)TaskType.MessageEndEvent;
                         }
                         break;
                     case "Signal":
                         switch (eventType)
                         {
                             case "Start":
-                                return (int)TaskType.StartSignal;
+                                return (int)TaskType.SignalStartEvent;
                             case "IntermediateCatch":
                             case "IntermediateThrow":
-                                return (int)TaskType.IntermediateSignal;
+                                return (int)TaskType.SignalIntEvent;
                             case "End":
-                                return (int)TaskType.EndSignal;
+                                return (int)TaskType.SignalEndEvent;
                         }
                         break;
                     case "Timer":
@@ -912,15 +912,15 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                         }
                         break;
                     case "Link":
-                        return (int)TaskType.LinkIntermediateEvent;
+                        return (int)TaskType.LinkEvent;
                     case "Conditional":
-                        return (int)TaskType.ConditionalIntermediateEvent;
+                        return (int)TaskType.ConditionalIntEvent;
                     case "Error":
-                        return (int)TaskType.ErrorEnd;
+                        return (int)TaskType.ErrorEndEvent;
                     case "Cancel":
-                        return (int)TaskType.CancelEnd;
+                        return (int)TaskType.CancellationException;
                     case "Terminate":
-                        return (int)TaskType.TerminateEnd;
+                        return (int)TaskType.Terminate;
                 }
                 return null;
             }
@@ -930,11 +930,11 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                 case "NoneStart":
                     return (int)TaskType.Start;
                 case "NoneIntermediate":
-                    return (int)TaskType.IntermediateNone;
+                    return (int)TaskType.Event;
                 case "NoneEnd":
                     return (int)TaskType.EndNone;
                 case "TerminateEnd":
-                    return (int)TaskType.TerminateEnd;
+                    return (int)TaskType.Terminate;
                 default:
                     return null;
             }
@@ -947,11 +947,11 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                 case ElementType.ExclusiveGateway:
                     if (gatewayDirection == GatewayDirection.Converging)
                     {
-                        return (int)TaskType.ANDJOIN;
+                        return (int)TaskType.XOrJoin;
                     }
                     else
                     {
-                        return (int)TaskType.ExclusiveSplit;
+                        return (int)TaskType.XOrSplit;
                     }
                 case ElementType.ParallelGateway:
                     if (gatewayDirection == GatewayDirection.Converging)
@@ -960,28 +960,28 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                     }
                     else
                     {
-                        return (int)TaskType.CONDITIONALITYW;
+                        return (int)TaskType.AndSplit;
                     }
                 case ElementType.ComplexGateway:
                     if (gatewayDirection == GatewayDirection.Diverging)
                     {
-                        return (int)TaskType.CONDITIONALTASK;
+                        return (int)TaskType.ComplexGateway;
                     }
                     else
                     {
-                        return (int)TaskType.CONDITIONALJOIN;
+                        return (int)TaskType.ConditionalJoin;
                     }
                 case ElementType.InclusiveGateway:
                     if (gatewayDirection == GatewayDirection.Diverging)
                     {
-                        return (int)TaskType.ORTaskType;
+                        return (int)TaskType.Split;
                     }
                     else
                     {
                         return (int)TaskType.ORJOINTaskType;
                     }
                 case ElementType.EventBasedGateway:
-                    return (int)TaskType.WAIT;
+                    return (int)TaskType.Wait;
                 default:
                     return null;
             }

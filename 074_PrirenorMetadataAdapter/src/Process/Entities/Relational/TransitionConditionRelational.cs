@@ -39,11 +39,11 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
             // its row id instead of creating a new one.
             if (this.guidTransitionCondition == Guid.Empty) this.guidTransitionCondition = Guid.NewGuid();
 
-            this.idTransitionCondition = relationalObjectUtil.GetRelationGuidId((Guid)this.guidTransitionCondition, Adapter.Interfaces.TableType.VBp_TransitionCondition);
+            this.idTransitionCondition = relationalObjectUtil.GetRelationGuidId((Guid)this.guidTransitionCondition, Adapter.Interfaces.TableType.TransitionCondition);
             this.tcName = string.Empty;
             // The condition is keyed to its transition by the catalog object's own id, the same
             // guid the transition row uses.
-            this.idTransition = relationalObjectUtil.GetRelationGuidId((Guid)obj.Id, Adapter.Interfaces.TableType.VBp_Transition);
+            this.idTransition = relationalObjectUtil.GetRelationGuidId((Guid)obj.Id, Adapter.Interfaces.TableType.Transition);
             this.dplyTransitionCondition = (short)obj.MetadataState;
             this.Deleted = (obj.Deleted == 1);
 

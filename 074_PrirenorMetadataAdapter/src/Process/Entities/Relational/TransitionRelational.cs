@@ -94,9 +94,9 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                 // Only association artifacts become transitions; other artifact kinds are skipped.
                 if (artifactType == ArtifactType.Association.ToString())
                 {
-                    // Set before mapping so the later default check keeps Association instead of
+                    // Set before mapping so the later default check keeps Relation instead of
                     // Normal.
-                    this.idTransitionType = (byte)TransitionType.Association;
+                    this.idTransitionType = (byte)TransitionType.Relation;
                     this.MapFromFlowElement(obj, relationalObjectUtil);
                 }
             }
@@ -104,12 +104,12 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
 
         private void MapFromFlowElement(CatalogObject obj, IRelationalObjectUtil relationalObjectUtil)
         {
-            this.idTransition = relationalObjectUtil.GetRelationGuidId(obj.Id, Adapter.Interfaces.TableType.VBp_Transition);
+            this.idTransition = relationalObjectUtil.GetRelationGuidId(obj.Id, Adapter.Interfaces.TableType.Transition);
             this.trName = obj.Name;
             this.guidTransition = obj.Id;
             this.dplyTransition = (short)obj.MetadataState;
             // ParentId must be set; the cast throws on a flow without a parent workflow.
-            this.idWorkflow = relationalObjectUtil.GetRelationGuidId((Guid)obj.ParentId, Adapter.Interfaces.TableType.VBp_Workflow);
+            this.idWorkflow = relationalObjectUtil.GetRelationGuidId((Guid)obj.ParentId, Adapter.Interfaces.TableType.Workflow);
             Deleted = (obj.Deleted == 1);
 
             if (!Deleted)
@@ -122,7 +122,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
 
                 this.trDisplayName = runtimeInfo["displayName"]?.ToString();
                 this.trDescription = runtimeInfo["description"]?.ToString();
-                this.idTaskTo = string.IsNullOrEmpty(targetRefId) ? null : relationalObjectUtil.GetRelationGuidId(new Guid(targetRefId), Adapter.Interfaces.TableType.VBp_Task) as int?;
+                this.idTaskTo = string.IsNullOrEmpty(targetRefId) ? null : relationalObjectUtil.GetRelationGuidId(new Guid(targetRefId), Adapter.Interfaces.TableType.Task) as int?;
 
                 if (!string.IsNullOrEmpty(sourceRefId))
                 {
@@ -150,7 +150,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                         string attachedEvent = sourceContent["attachedToRef"]?["baref"]["ref"].ToString();
                         Prirenor.Metadata.Adapter.Process.Common.ElementType elementType = (Prirenor.Metadata.Adapter.Process.Common.ElementType)Enum.Parse(typeof(Prirenor.Metadata.Adapter.Process.Common.ElementType), sourcesElementType, true);
                         this.idTransitionType = (byte)this.GetTransitionTypeByElementType(elementType);
-                        this.idTaskFrom = string.IsNullOrEmpty(attachedEvent) ? null : relationalObjectUtil.GetRelationGuidId(new Guid(attachedEvent), Adapter.Interfaces.TableType.VBp_Task) as int?;
+                        this.idTaskFrom = string.IsNullOrEmpty(attachedEvent) ? null : relationalObjectUtil.GetRelationGuidId(new Guid(attachedEvent), Adapter.Interfaces.TableType.Task) as int?;
                     }
                 }
 
@@ -164,7 +164,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                 // must not be overwritten.
                 if (!isEvent)
                 {
-                    this.idTaskFrom = string.IsNullOrEmpty(sourceRefId) ? null : relationalObjectUtil.GetRelationGuidId(new Guid(sourceRefId), Adapter.Interfaces.TableType.VBp_Task) as int?;
+                    this.idTaskFrom = string.IsNullOrEmpty(sourceRefId) ? null : relationalObjectUtil.GetRelationGuidId(new Guid(sourceRefId), Adapter.Interfaces.TableType.Task) as int?;
                 }
 
                 // id process TaskFrom must exist in order to create transition conditions
@@ -236,7 +236,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                         td = new TransitionDiagramRelational();
                         td.guidTransitionDiagram = Guid.NewGuid();
                         td.idTransition = this.idTransition;
-                        td.idTransitionDiagram = relationalObjectUtil.GetRelationGuidId(td.guidTransitionDiagram, Adapter.Interfaces.TableType.VBp_TransitionDiagram);
+                        td.idTransitionDiagram = relationalObjectUtil.GetRelationGuidId(td.guidTransitionDiagram, Adapter.Interfaces.TableType.TransitionDiagram);
                     }
 
                     td.DiagramOrder = ixCounter;

@@ -44,7 +44,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
         {
             // The config row is mapped from the same catalog object, so it shares the class's
             // deploy state and deleted flag.
-            this.idWfClass = relationalObjectUtil.GetRelationGuidId(obj.Id, Adapter.Interfaces.TableType.VBp_WFClass);
+            this.idWfClass = relationalObjectUtil.GetRelationGuidId(obj.Id, Adapter.Interfaces.TableType.WfClass);
             this.guidWFClass = obj.Id;
             this.wfClsName = obj.Name;
             this.dplyWFClass = (short)obj.MetadataState;
@@ -71,7 +71,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                 var catRef = runtimeInfo["parentCategory"]?["baref"]["ref"].ToString();
                 if (!string.IsNullOrEmpty(catRef))
                 {
-                    this.idCategory = relationalObjectUtil.GetRelationGuidId(new Guid(catRef), Adapter.Interfaces.TableType.Vbp_Category);
+                    this.idCategory = relationalObjectUtil.GetRelationGuidId(new Guid(catRef), Adapter.Interfaces.TableType.Category);
                 }
 
                 string accessType = runtimeInfo["accessType"]?.ToString();

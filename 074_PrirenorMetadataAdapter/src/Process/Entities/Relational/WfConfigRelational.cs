@@ -25,10 +25,10 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
         {
             // A generated guid is kept so remapping reuses the same config row id.
             if (this.guidWfConfig == Guid.Empty) this.guidWfConfig = Guid.NewGuid();
-            this.idWfConfig = relationalObjectUtil.GetRelationGuidId(this.guidWfConfig, Adapter.Interfaces.TableType.VBp_WFConfig); 
+            this.idWfConfig = relationalObjectUtil.GetRelationGuidId(this.guidWfConfig, Adapter.Interfaces.TableType.WfConfig); 
             // Linked to its class through the class catalog object's id, which the class row also
             // uses.
-            this.idWfClass = relationalObjectUtil.GetRelationGuidId(obj.Id, Adapter.Interfaces.TableType.VBp_WFClass);
+            this.idWfClass = relationalObjectUtil.GetRelationGuidId(obj.Id, Adapter.Interfaces.TableType.WfClass);
             this.enableTaskLogging = true;
             this.enablePropertyLogging = true;
             this.enableTaskLogging = true;

@@ -54,8 +54,8 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
             // fields to the same instance.
             if (obj.Type == Prirenor.Catalog.Objects.Process)
             {
-                this.idWorkflow = relationalObjectUtil.GetRelationGuidId(obj.Id, Adapter.Interfaces.TableType.VBp_Workflow);
-                this.idWFClass = relationalObjectUtil.GetRelationGuidId((Guid)obj.ParentId, Adapter.Interfaces.TableType.VBp_WFClass);
+                this.idWorkflow = relationalObjectUtil.GetRelationGuidId(obj.Id, Adapter.Interfaces.TableType.Workflow);
+                this.idWFClass = relationalObjectUtil.GetRelationGuidId((Guid)obj.ParentId, Adapter.Interfaces.TableType.WfClass);
                 this.guidWorkflow = obj.Id;
                 this.dplyWorkflow = (short)obj.MetadataState;
                 this.Deleted = (obj.Deleted == 1);

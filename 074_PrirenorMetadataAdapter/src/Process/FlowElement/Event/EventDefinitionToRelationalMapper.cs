@@ -26,19 +26,19 @@ namespace Prirenor.Metadata.Adapter.Process.FlowElement.Event
                     this.MapSignalType(taskRelational,jsonObject.GetPropertyValue<string>("eventType") );
                     return;
                 case "Link":
-                    taskRelational.idTaskType = (int) (Enums.TaskType.Link);
+                    taskRelational.idTaskType = (int) (TaskType.LinkEvent);
                     return;
                 case "Conditional":
-                    taskRelational.idTaskType = (int)(Enums.TaskType.Conditional);
+                    taskRelational.idTaskType = (int)(TaskType.ConditionalIntEvent);
                     return;
                 case "Error":
-                    taskRelational.idTaskType = (int)(Enums.TaskType.Error);
+                    taskRelational.idTaskType = (int)(TaskType.ErrorEndEvent);
                     return;
                 case "Cancel":
-                    taskRelational.idTaskType = (int)(TaskType.Cancel);
+                    taskRelational.idTaskType = (int)(TaskType.CancellationException);
                     return;
                 case "Terminate":
-                    taskRelational.idTaskType = (int)(Enums.TaskType.Terminate);
+                    taskRelational.idTaskType = (int)(TaskType.Terminate);
                     return;
             }
         }
@@ -52,14 +52,14 @@ namespace Prirenor.Metadata.Adapter.Process.FlowElement.Event
             switch (eventType)
             {
                 case "Start":
-                    taskRelational.idTaskType = (int)(TaskType.SignalStart);
+                    taskRelational.idTaskType = (int)(TaskType.SignalStartEvent);
                     return;
                 case "IntermediateCatch":
                 case "IntermediateThrow":
-                    taskRelational.idTaskType = (int)(TaskType.SignalIntermediate);
+                    taskRelational.idTaskType = (int)(TaskType.SignalIntEvent);
                     return;
                 case "End":
-                    taskRelational.idTaskType = (int)(TaskType.SignalEnd);
+                    taskRelational.idTaskType = (int)(TaskType.SignalEndEvent);
                     return;
             }
         }
@@ -72,14 +72,14 @@ namespace Prirenor.Metadata.Adapter.Process.FlowElement.Event
             switch (eventType)
             {
                 case "Start":
-                    taskRelational.idTaskType = (int)(TaskType.MessageStart);
+                    taskRelational.idTaskType = (int)(TaskType.MessageStartEvent);
                     return;
                 case "IntermediateCatch":
                 case "IntermediateThrow":
-                    taskRelational.idTaskType = (int)(Enums.TaskType.MessageIntermediate);
+                    taskRelational.idTaskType = (int)(TaskType.MessageIntEvent);
                     return;
                 case "End":
-                    taskRelational.idTaskType = (int)(Enums.TaskType.MessageEnd);
+                    taskRelational.idTaskType = (int)(TaskType.MessageEndEvent);
                     return;
             }
         }

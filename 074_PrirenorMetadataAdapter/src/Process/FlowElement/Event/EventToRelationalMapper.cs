@@ -86,16 +86,16 @@ namespace Prirenor.Metadata.Adapter.Process.FlowElement.Event
             switch (elementType)
             {
                 case "NoneStart":
-                    taskRelational.idTaskType = (int)(Enums.TaskType.NoneStart);
+                    taskRelational.idTaskType = (int)(TaskType.Start);
                     return;
                 case "NoneIntermediate":
-                    taskRelational.idTaskType = (int)(TaskType.NoneIntermediate);
+                    taskRelational.idTaskType = (int)(TaskType.Event);
                     return;
                 case "NoneEnd":
-                    taskRelational.idTaskType = (int)(TaskType.NoneEnd);
+                    taskRelational.idTaskType = (int)(TaskType.EndNone);
                     return;
                 case "TerminateEnd":
-                    taskRelational.idTaskType = (int)(Enums.TaskType.Terminate);
+                    taskRelational.idTaskType = (int)(TaskType.Terminate);
                     return;
                 // Other element types keep whatever idTaskType the definition mapper set, or none
                 // at all.
@@ -108,7 +108,7 @@ namespace Prirenor.Metadata.Adapter.Process.FlowElement.Event
         {
             // A none-start event takes two forms: the main form becomes the start form, and the
             // offline form fills idForm. Every other event gets the main form as idForm.
-            if ((int)taskRelational.idTaskType == (int) TaskType.NoneStart)
+            if ((int)taskRelational.idTaskType == (int) TaskType.Start)
             {
                 taskRelational.idForm = this._referenceMapper.GetReferenceGuid(jsonObject, "offlineFormRef");
                 taskRelational.idStartForm = this._referenceMapper.GetReferenceGuid(jsonObject, "mainFormRef");

@@ -32,13 +32,13 @@ namespace Prirenor.Metadata.Adapter.Process.FlowElement.Event
             var eventType = jsonObject.GetPropertyValue<string>("eventType");
             switch (eventType)
             {
-                // A timer start event maps to IntermediateTimerStart. Any eventType other than
+                // A timer start event maps to StartTimer. Any eventType other than
                 // these two leaves idTaskType unchanged.
                 case "Start":
-                    taskRelational.idTaskType = (int)(Enums.TaskType.IntermediateTimerStart);
+                    taskRelational.idTaskType = (int)(TaskType.StartTimer);
                     return;
                 case "IntermediateCatch":
-                    taskRelational.idTaskType = (int)(Enums.TaskType.Timer);
+                    taskRelational.idTaskType = (int)(TaskType.IntermediateTimer);
                     return;
                 default:
                     return;

@@ -40,7 +40,7 @@ namespace Prirenor.Metadata.Adapter.Process.FlowElement.MessageFlow
             taskRelational.idTaskMessage = _relationGuidId.GetIdIfExists(targetRef.Value, TableType.Task);
             if (!taskRelational.idTaskMessage.HasValue)
             {
-                taskRelational.idTransitionMessage = _relationGuidId.GetIdIfExists(targetRef.Value, TableType.WorkflowRule);
+                taskRelational.idTransitionMessage = _relationGuidId.GetIdIfExists(targetRef.Value, TableType.Transition);
             }
         }                
     }

@@ -50,7 +50,7 @@ namespace Prirenor.Metadata.Adapter.Process.GraphicsInfo.SequenceFlow
                 {
                     transitionDiagram = new TransitionDiagramRelational();
                     transitionDiagram.guidTransitionDiagram = Guid.NewGuid();
-                    transitionDiagram.idTransitionDiagram = _relationGuidId.GetId(transitionDiagram.guidTransitionDiagram, TableType.Trposition);
+                    transitionDiagram.idTransitionDiagram = _relationGuidId.GetId(transitionDiagram.guidTransitionDiagram, TableType.FunctionalAreaPosition);
                     transitionDiagram.idTransition = transitionRelational.idTransition;
                 }
 

@@ -29,7 +29,7 @@ namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Loader
 
         private void FillDictionary(Dictionary<Guid, IRelationalObject> objects, DataRow drBaWfClassEntity)
         {
-            var guidBaWfClassEntity = drBaWfClassEntity["guidWfClassEntity"].NullToGuid();
+            var guidBaWfClassEntity = UtilCommons.NullToGuid(drBaWfClassEntity["guidWfClassEntity"]);
             var baWfClassEntity = FillProperties(drBaWfClassEntity);
             objects.Add(guidBaWfClassEntity, baWfClassEntity);
         }

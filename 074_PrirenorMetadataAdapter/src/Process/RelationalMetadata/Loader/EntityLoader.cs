@@ -31,7 +31,7 @@ namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Loader
 
         void FillDictionary(Dictionary<Guid, IRelationalObject> entities, DataRow drEntities)
         {
-            var guidEntity = drEntities["guidEnt"].NullToGuid();
+            var guidEntity = UtilCommons.NullToGuid(drEntities["guidEnt"]);
             EntityRelational entity = null;
             if (entities.ContainsKey(guidEntity))
             {

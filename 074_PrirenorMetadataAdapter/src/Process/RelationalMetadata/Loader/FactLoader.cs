@@ -31,7 +31,7 @@ namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Loader
 
         void FillDictionary(Dictionary<Guid, IRelationalObject> facts, DataRow drFacts)
         {
-            var guidFact = drFacts["guidFact"].NullToGuid();
+            var guidFact = UtilCommons.NullToGuid(drFacts["guidFact"]);
             FactRelational fact = null;
             if (facts.ContainsKey(guidFact))
             {

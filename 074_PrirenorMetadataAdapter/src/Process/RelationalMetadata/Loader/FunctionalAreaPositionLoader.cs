@@ -29,7 +29,7 @@ namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Loader
 
         void FillDictionary(Dictionary<Guid, IRelationalObject> functionalAreasPositions, DataRow drFunctionalAreaPosition)
         {
-            var guidFunctionalAreaPosition = drFunctionalAreaPosition["guidFunctionalAreaPosition"].NullToGuid();
+            var guidFunctionalAreaPosition = UtilCommons.NullToGuid(drFunctionalAreaPosition["guidFunctionalAreaPosition"]);
             FunctionalAreaPositionRelational functionalAreaPosition;
             if (functionalAreasPositions.ContainsKey(guidFunctionalAreaPosition))
             {
@@ -54,7 +54,7 @@ namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Loader
 
         private void FillFunctionalArea(FunctionalAreaPositionRelational functionalAreaPosition, DataRow drFunctionalArea)
         {
-            if (!drFunctionalArea["idFunctionalArea"].IsNull())
+            if (!UtilCommons.IsNull(drFunctionalArea["idFunctionalArea"]))
             {
                 var idFunctionalArea = Convert.ToInt32(drFunctionalArea["idFunctionalArea"]);
                 var functionalArea = functionalAreaPosition.FunctionalArea;

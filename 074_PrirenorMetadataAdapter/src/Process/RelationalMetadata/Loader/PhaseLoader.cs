@@ -29,7 +29,7 @@ namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Loader
 
         void FillDictionary(Dictionary<Guid, IRelationalObject> phases, DataRow drPhase)
         {
-            var guidPhase = drPhase["guidPhase"].NullToGuid();
+            var guidPhase = UtilCommons.NullToGuid(drPhase["guidPhase"]);
             PhaseRelational phase = null;
             if (phases.ContainsKey(guidPhase))
             {

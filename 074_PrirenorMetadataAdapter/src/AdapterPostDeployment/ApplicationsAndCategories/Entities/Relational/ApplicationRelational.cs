@@ -117,7 +117,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategor
 				// The entity reference must be present at entity.baref.ref and must hold a GUID
 				// string, or this line throws.
 				var entityGuid = new Guid(content["entity"]["baref"]["ref"].ToString());
-				IdEntityPV = relationalObjectUtil.GetRelationGuidId(entityGuid, TableType.EntityValue);
+				IdEntityPV = relationalObjectUtil.GetRelationGuidId(entityGuid, TableType.Entity);
 			}
 		}
 	}

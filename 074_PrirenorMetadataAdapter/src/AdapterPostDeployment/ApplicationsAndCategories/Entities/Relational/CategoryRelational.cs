@@ -106,7 +106,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategor
 		public void MapFromCatalog(CatalogObject obj, IRelationalObjectUtil relationalObjectUtil)
 		{
 			GuidCategory = obj.Id;
-			IdCategory = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.SubProcess);
+			IdCategory = relationalObjectUtil.GetRelationGuidId(obj.Id, TableType.Category);
 			CatCreationDate = DateTime.Now;
 			IdApplication = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.Application);
 			IsSystem = obj.IsSystem;
@@ -130,7 +130,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategor
 				// throws.
 				var parentCategoryGuid = content["parentCategory"]?["baref"]["ref"].ToString();
 				IdParentCategory = !string.IsNullOrEmpty(parentCategoryGuid)
-					? relationalObjectUtil.GetRelationGuidId(new Guid(parentCategoryGuid), TableType.SubProcess)
+					? relationalObjectUtil.GetRelationGuidId(new Guid(parentCategoryGuid), TableType.Category)
 					: (int?)null;
 			}
 		}

@@ -45,7 +45,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityValues.Entities.
                 Disable = contentJsonObject["disable"]?.ToObject<bool>();
                 EntSRC = entityRelational.EntSrc;
                 var finalEntity = contentJsonObject["finalEntity"].ToString();
-                FinalEnt = relationalObjectUtil.GetRelationGuidId(new Guid(finalEntity));
+                FinalEnt = relationalObjectUtil.GetRelationGuidId(new Guid(finalEntity), TableType.Entity);
 
                 var fields = contentJsonObject["fields"] as JObject;
                 // With no fields object, Fields stays null rather than being set to an empty
@@ -57,7 +57,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityValues.Entities.
             }
             else
             {
-                FinalEnt = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value);
+                FinalEnt = relationalObjectUtil.GetRelationGuidId(obj.ParentId.Value, TableType.Entity);
             }
         }
 
@@ -98,7 +98,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityValues.Entities.
                     {
                         if (attribRelationalAdapter.AttribSrc.ToUpper().Equals("IDWORKINGTIMESCHEMA"))
                         {
-                            value = relationalObjectUtil.GetRelationGuidId(new Guid(fieldValue.ToString()), TableType.WorkCalendar);
+                            value = relationalObjectUtil.GetRelationGuidId(new Guid(fieldValue.ToString()), TableType.WorkingTimeSchema);
                         }
                         else if (attribRelationalAdapter.IdEntRelated.Value == 1)
                         {
@@ -115,11 +115,11 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityValues.Entities.
                     }
                     else if (attribRelationalAdapter.AttribSrc.ToUpper().Equals("IDHOLIDAYSCHEMA"))
                     {
-                        value = relationalObjectUtil.GetRelationGuidId(new Guid(fieldValue.ToString()), TableType.Holiday);
+                        value = relationalObjectUtil.GetRelationGuidId(new Guid(fieldValue.ToString()), TableType.HolidaySchema);
                     }
                     else if (attribRelationalAdapter.IdEnt == 2 && attribRelationalAdapter.AttribSrc.ToUpper().Equals("IDWORKINGTIMESCHEMA"))
                     {
-                        value = relationalObjectUtil.GetRelationGuidId(new Guid(fieldValue.ToString()), TableType.WorkCalendar);
+                        value = relationalObjectUtil.GetRelationGuidId(new Guid(fieldValue.ToString()), TableType.WorkingTimeSchema);
                     }
                     else
                     {

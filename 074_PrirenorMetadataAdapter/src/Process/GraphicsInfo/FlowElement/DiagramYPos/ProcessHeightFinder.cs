@@ -1,4 +1,5 @@
 using System;
+using Prirenor.Catalog;
 using System.Collections.Generic;
 using System.Linq;
 using Prirenor.Injection.Attributes;
@@ -27,7 +28,7 @@ namespace Prirenor.Metadata.Adapter.Process.GraphicsInfo.FlowElement.DiagramYPos
             // Looks in the catalog objects already loaded for this request first, and asks the
             // metadata manager only when none is the process diagram of this workflow. First()
             // throws if the workflow has no diagram either way.
-            var processDiagram = (ElementGraphicsInfoCatalog)catalogObjects.Values.FirstOrDefault(c => c.ParentId == guidWorkflow && c.Type == ResultType.ProcessDiagram) ?? _metadataManager.GetByParentId<ElementGraphicsInfoCatalog>(guidWorkflow).First();
+            var processDiagram = (ElementGraphicsInfoCatalog)catalogObjects.Values.FirstOrDefault(c => c.ParentId == guidWorkflow && c.Type == Objects.ProcessDiagram) ?? _metadataManager.GetByParentId<ElementGraphicsInfoCatalog>(guidWorkflow, LoadType.FullLoad).First();
             var jsonObject = _jsonDeserializer.Deserialize(processDiagram.Content).GetObjectProperty("size");
             // The height is stored as a string under "size", so it goes through the helper's
             // string-to-int conversion rather than a direct integer read.

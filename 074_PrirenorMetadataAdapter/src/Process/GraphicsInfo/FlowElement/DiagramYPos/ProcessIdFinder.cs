@@ -31,7 +31,7 @@ namespace Prirenor.Metadata.Adapter.Process.GraphicsInfo.FlowElement.DiagramYPos
             }
             else
             {
-                flowElement = _metadataManager.GetById<FlowElementCatalog>(flowElementId);
+                flowElement = _metadataManager.GetById<FlowElementCatalog>(flowElementId, LoadType.FullLoad);
             }
             // Assumes every flow element has a parent; .Value throws when ParentId is null.
             return flowElement.ParentId.Value;

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests drive the internal initializer and in-memory sources the way the metadata store uses them.
+[assembly: InternalsVisibleTo("Prirenor.MD.Services.Tests")]
