@@ -11,11 +11,7 @@ using TransitionRestrictions = PrireNor.PM.BusinessEntities.XPDL22.TransitionRes
 using Event = PrireNor.PM.BusinessEntities.XPDL22.Event;
 using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
 using Icon = PrireNor.PM.BusinessEntities.XPDL22.Icon;
-using InputSets = PrireNor.PM.BusinessEntities.XPDL22.InputSets;
-using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos;
-using OutputSets = PrireNor.PM.BusinessEntities.XPDL22.OutputSets;
 using Performer = PrireNor.PM.BusinessEntities.XPDL22.Performer;
-using Performers = PrireNor.PM.BusinessEntities.XPDL22.Performers;
 using SimulationInformation = PrireNor.PM.BusinessEntities.XPDL22.SimulationInformation;
 using Transaction = PrireNor.PM.BusinessEntities.XPDL22.Transaction;
 

@@ -1,5 +1,4 @@
 using System.Xml.Serialization;
-using ConnectorGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfos;
 using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
 
 namespace PrireNor.PM.BusinessEntities.XPDL

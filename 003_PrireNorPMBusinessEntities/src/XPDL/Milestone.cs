@@ -2,7 +2,6 @@ using System.CodeDom.Compiler;
 using System.Xml;
 using System.Xml.Serialization;
 using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
-using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos;
 
 namespace PrireNor.PM.BusinessEntities.XPDL
 {

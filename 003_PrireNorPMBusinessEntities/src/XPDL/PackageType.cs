@@ -2,9 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Xml;
 using System.Xml.Serialization;
-using MessageFlows = PrireNor.PM.BusinessEntities.XPDL22.MessageFlows;
-using Participants = PrireNor.PM.BusinessEntities.XPDL22.Participants;
-using Artifacts = PrireNor.PM.BusinessEntities.XPDL22.Artifacts;
 using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
 
 namespace PrireNor.PM.BusinessEntities.XPDL

@@ -1,5 +1,3 @@
-using Lanes = PrireNor.PM.BusinessEntities.XPDL22.Lanes;
-using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos;
 #pragma warning disable 1591
 
 namespace PrireNor.PM.BusinessEntities.XPDL

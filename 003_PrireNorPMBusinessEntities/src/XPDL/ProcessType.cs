@@ -1,10 +1,5 @@
-using ActivitySets = PrireNor.PM.BusinessEntities.XPDL22.ActivitySets;
 using FormalParameters = PrireNor.PM.BusinessEntities.XPDL22.FormalParameters;
-using Participants = PrireNor.PM.BusinessEntities.XPDL22.Participants;
 using ExtendedAttribute = PrireNor.PM.BusinessEntities.XPDL22.ExtendedAttribute;
-using InputSets = PrireNor.PM.BusinessEntities.XPDL22.InputSets;
-using OutputSets = PrireNor.PM.BusinessEntities.XPDL22.OutputSets;
-using Transitions = PrireNor.PM.BusinessEntities.XPDL22.Transitions;
 namespace PrireNor.PM.BusinessEntities.XPDL
 {
     using System.Xml.Serialization;

@@ -35,7 +35,8 @@ namespace PrireNor.PM.BusinessEntities.XPDL22
         public EndEventResult Result;
 
         [XmlAttribute("Implementation")]
-        public string Implementation;
+        [DefaultValue(PrireNor.PM.BusinessEntities.XPDL.EndEventImplementation.WebService)]
+        public PrireNor.PM.BusinessEntities.XPDL.EndEventImplementation Implementation = PrireNor.PM.BusinessEntities.XPDL.EndEventImplementation.WebService;
 
         [XmlAnyElement()]
         public XmlElement[] Any;

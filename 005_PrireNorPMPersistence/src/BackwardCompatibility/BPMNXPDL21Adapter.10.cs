@@ -128,8 +128,8 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility {
             // Custom artifacts keep their attribute order under their custom type id, not under
             // their shared element type.
             if (ca != null) {
-                elemType = ca.CustomArtifactTypeId;
-                extAttributeEntry = _extendedAttributes.ElementTypes.GetOrCreateItem(elemType);
+                elemType = ca.ElementType;
+                extAttributeEntry = _extendedAttributes.ElementTypes.GetOrCreateItem(ca.CustomArtifactTypeId);
             } else {
                 elemType = bpmnElement.ElementType;
                 extAttributeEntry =

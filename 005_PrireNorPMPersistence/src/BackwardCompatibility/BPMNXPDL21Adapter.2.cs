@@ -22,16 +22,16 @@ using SignalEventDetail = PrireNor.PM.BusinessEntities.BPMN.SignalEventDetail;
 using StartEvent = PrireNor.PM.BusinessEntities.BPMN.StartEvent;
 using SubProcess = PrireNor.PM.BusinessEntities.BPMN.SubProcess;
 using TimerEventDetail = PrireNor.PM.BusinessEntities.BPMN.TimerEventDetail;
-using Transition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
-using ActivitySet = PrireNor.PM.BusinessEntities.XPDL22.ActivitySet;
+using Transition = PrireNor.PM.BusinessEntities.XPDL.Transition;
+using ActivitySet = PrireNor.PM.BusinessEntities.XPDL.ActivitySet;
 using AdHocOrdering = PrireNor.PM.BusinessEntities.BPMN20.AdHocOrdering;
-using ConnectorGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfos;
-using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos;
+using ConnectorGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL.ConnectorGraphicsInfos;
+using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL.NodeGraphicsInfos;
 using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
-using Transitions = PrireNor.PM.BusinessEntities.XPDL22.Transitions;
+using Transitions = PrireNor.PM.BusinessEntities.XPDL.Transitions;
 using TriggerConditional = PrireNor.PM.BusinessEntities.XPDL22.TriggerConditional;
 using TriggerResultCompensation = PrireNor.PM.BusinessEntities.XPDL22.TriggerResultCompensation;
-using Condition = PrireNor.PM.BusinessEntities.XPDL22.Condition;
+using Condition = PrireNor.PM.BusinessEntities.XPDL.Condition;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {
@@ -100,7 +100,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 			else if (connectingObject is MessageFlow)
 			{
 				MessageFlow messageFlow = connectingObject as MessageFlow;
-				var xpdlMessageFlow = new PrireNor.PM.BusinessEntities.XPDL22.MessageFlow
+				var xpdlMessageFlow = new PrireNor.PM.BusinessEntities.XPDL.MessageFlow
 				                      	{
 				                      		Id = messageFlow.Id.ToString(),
 				                      		Name = messageFlow.Name
@@ -239,7 +239,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 				}
 				xpdlAssociations.Add(xpdlAssociation);
 			}
-			foreach (PrireNor.PM.BusinessEntities.XPDL22.Artifact artifact in localArtifacts)
+			foreach (PrireNor.PM.BusinessEntities.XPDL.Artifact artifact in localArtifacts)
 			{
 				if (String.IsNullOrEmpty(artifact.ActivitySetId))
 				{

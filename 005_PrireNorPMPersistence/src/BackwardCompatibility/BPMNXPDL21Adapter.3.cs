@@ -19,9 +19,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
     using EndEvent = PrireNor.PM.BusinessEntities.BPMN.EndEvent;
     using Artifact = PrireNor.PM.BusinessEntities.BPMN.Artifact;
     using Group = PrireNor.PM.BusinessEntities.BPMN.Group;
-    using ConnectorGraphicsInfo = PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfo;
-    using NodeGraphicsInfo = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo;
-    using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos;
+    using ConnectorGraphicsInfo = PrireNor.PM.BusinessEntities.XPDL.ConnectorGraphicsInfo;
+    using NodeGraphicsInfo = PrireNor.PM.BusinessEntities.XPDL.NodeGraphicsInfo;
+    using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL.NodeGraphicsInfos;
     using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
     using TaskReceive = PrireNor.PM.BusinessEntities.XPDL22.TaskReceive;
     using TaskSend = PrireNor.PM.BusinessEntities.XPDL22.TaskSend;
@@ -491,7 +491,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                     ArrayList xpdlArtifacts)
         {
             // Common attributes to all artifact types
-            PrireNor.PM.BusinessEntities.XPDL22.Artifact xpdlArtifact = new PrireNor.PM.BusinessEntities.XPDL22.Artifact();
+            PrireNor.PM.BusinessEntities.XPDL.Artifact xpdlArtifact = new PrireNor.PM.BusinessEntities.XPDL.Artifact();
 
             // The group, data object and artifact all reuse the BPMN Id text, so other elements
             // that reference this Id by string still resolve after conversion.

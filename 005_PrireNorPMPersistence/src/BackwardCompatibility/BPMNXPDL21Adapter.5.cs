@@ -163,7 +163,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 // Lanes are stacked from the top of the pool with no gaps, and each lane starts
                 // where the previous one ended.
                 float? nextY = 0;
-                foreach (PrireNor.PM.BusinessEntities.XPDL22.Lane lane in xpdlPool.Lanes.Lane)
+                foreach (PrireNor.PM.BusinessEntities.XPDL.Lane lane in xpdlPool.Lanes.Lane)
                 {
                     BPMN.Lane bpmnLane = new BPMN.Lane
                                         {
@@ -366,7 +366,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             {
                 for (int i = 0; i < packageType.Artifacts.Artifact.Length; i++)
                 {
-                    PrireNor.PM.BusinessEntities.XPDL22.Artifact artifact = packageType.Artifacts.Artifact[i];
+                    PrireNor.PM.BusinessEntities.XPDL.Artifact artifact = packageType.Artifacts.Artifact[i];
                     if (artifact.ArtifactType == ArtifactType.Group)
                     {
                         BPMN.Group group = new BPMN.Group

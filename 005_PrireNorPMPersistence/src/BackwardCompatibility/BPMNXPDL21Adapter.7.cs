@@ -3,10 +3,10 @@ using System.Collections.Generic;
 
 using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities.XPDL;
-using Transition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
+using Transition = PrireNor.PM.BusinessEntities.XPDL.Transition;
 using ProcessType = PrireNor.PM.BusinessEntities.XPDL.ProcessType;
 using Implementation = PrireNor.PM.BusinessEntities.BPMN.Implementation;
-using ActivitySet = PrireNor.PM.BusinessEntities.XPDL22.ActivitySet;
+using ActivitySet = PrireNor.PM.BusinessEntities.XPDL.ActivitySet;
 using AdHocOrdering = PrireNor.PM.BusinessEntities.BPMN20.AdHocOrdering;
 using ResultError = PrireNor.PM.BusinessEntities.XPDL22.ResultError;
 
@@ -93,9 +93,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 						{
 							if (resultMultiple.TriggerResultMessage != null)
 							{
-								BusinessEntities.BPMN.MessageEventDetail messageEventDetail = new BusinessEntities.BPMN.MessageEventDetail();
-								messageEventDetail.IsThrow = true;
-								endEventActivity.Result.Add(messageEventDetail);
+								BusinessEntities.BPMN.MessageEventDetail resultMessageDetail = new BusinessEntities.BPMN.MessageEventDetail();
+								resultMessageDetail.IsThrow = true;
+								endEventActivity.Result.Add(resultMessageDetail);
 							}
 							if (resultMultiple.ResultError != null)
 							{
@@ -433,7 +433,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 			{
 				for (int i = 0; i < packageType.MessageFlows.MessageFlow.Length; i++)
 				{
-					PrireNor.PM.BusinessEntities.XPDL22.MessageFlow xpdlMsgFlow = packageType.MessageFlows.MessageFlow[i];
+					PrireNor.PM.BusinessEntities.XPDL.MessageFlow xpdlMsgFlow = packageType.MessageFlows.MessageFlow[i];
 					PrireNor.PM.BusinessEntities.BPMN.ConnectingObject bpmnMsgFlow = new BusinessEntities.BPMN.MessageFlow();
 
 					bpmnMsgFlow.Id = getId(xpdlMsgFlow.Id);

@@ -21,7 +21,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         {
             if (packageType.Artifacts != null && packageType.Artifacts.Artifact != null)
             {
-                foreach (PrireNor.PM.BusinessEntities.XPDL22.Artifact artifact in packageType.Artifacts.Artifact)
+                foreach (PrireNor.PM.BusinessEntities.XPDL.Artifact artifact in packageType.Artifacts.Artifact)
                 {
                     PrireNor.PM.BusinessEntities.BPMN.Artifact bpmnElement = null;
                     if (artifact.PrireNorArtifactTypeSpecified)
@@ -196,7 +196,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 if (packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets != null
                     && packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet != null)
                 {
-                    foreach (PrireNor.PM.BusinessEntities.XPDL22.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
+                    foreach (PrireNor.PM.BusinessEntities.XPDL.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
                     {
                         if (activitySet.Activities != null && activitySet.Activities.Activity != null)
                         {
@@ -289,7 +289,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 if (packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets != null
                     && packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet != null)
                 {
-                    foreach (PrireNor.PM.BusinessEntities.XPDL22.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
+                    foreach (PrireNor.PM.BusinessEntities.XPDL.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
                     {
                         if (activitySet.Activities != null && activitySet.Activities.Activity != null)
                         {
@@ -370,7 +370,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 if (packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets != null
                     && packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet != null)
                 {
-                    foreach (PrireNor.PM.BusinessEntities.XPDL22.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
+                    foreach (PrireNor.PM.BusinessEntities.XPDL.ActivitySet activitySet in packageType.WorkflowProcesses.WorkflowProcess[i].ActivitySets.ActivitySet)
                     {
                         if(activitySet.Activities != null && activitySet.Activities.Activity != null)
                         {
@@ -434,7 +434,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                         if(intermediateEvent.Trigger.EventDetailType == PrireNor.PM.BusinessEntities.BPMN.EventDetailType.Link)
                         {
                             linkEvent = (PrireNor.PM.BusinessEntities.BPMN.LinkEventDetail)intermediateEvent.Trigger[0];
-                            linkEvent.IsThrow = diagram.GetElementConnectors(intermediateEvent).Count == 0;
+                            linkEvent.IsThrow = diagram.GetElementConnectors(intermediateEvent, false, true).Count == 0;
                         }
                     }
                     else
@@ -467,7 +467,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                         // Connectors are counted within the subprocess itself rather than the
                         // diagram, because elements inside a subprocess keep their connectors
                         // there.
-                        linkEvent.IsThrow = subProcess.GetElementConnectors(intermediateEvent).Count == 0;
+                        linkEvent.IsThrow = subProcess.GetElementConnectors(intermediateEvent, false, true).Count == 0;
                     }
                 }
                 else
@@ -520,13 +520,13 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// the break at the end of the loop. Returns the same instance it was given.
         /// </summary>
         private PrireNor.PM.BusinessEntities.Common.GraphicalProperties setElementGraphicsInfo(PrireNor.PM.BusinessEntities.Common.GraphicalProperties graphicalProperties,
-            PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos graphicsInfos,
+            PrireNor.PM.BusinessEntities.XPDL.NodeGraphicsInfos graphicsInfos,
             PrireNor.PM.BusinessEntities.Common.GraphicalProperties defaultGraphicalProperties,
             bool viewExpanded)
         {
             if (graphicsInfos != null && graphicsInfos.NodeGraphicsInfo != null)
             {
-                foreach (PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo graphicInfo in graphicsInfos.NodeGraphicsInfo)
+                foreach (PrireNor.PM.BusinessEntities.XPDL.NodeGraphicsInfo graphicInfo in graphicsInfos.NodeGraphicsInfo)
                 {
                     graphicalProperties.BorderVisible = graphicInfo.BorderVisible;
                     // A size of 0 by 0 means no size was saved, so the defaults are used. When
@@ -638,13 +638,13 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// Always replaces the connector's graphical properties, so earlier values are lost. As
         /// with nodes, only the first ConnectorGraphicsInfo entry is used.
         /// </summary>
-        private void setConnectingObjectGraphicInfo(PrireNor.PM.BusinessEntities.BPMN.ConnectingObject connObj, PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfos graphicInfos)
+        private void setConnectingObjectGraphicInfo(PrireNor.PM.BusinessEntities.BPMN.ConnectingObject connObj, PrireNor.PM.BusinessEntities.XPDL.ConnectorGraphicsInfos graphicInfos)
         {
 
             connObj.GraphicalProperties = new PrireNor.PM.BusinessEntities.Common.GraphicalProperties();
             if (graphicInfos != null && graphicInfos.ConnectorGraphicsInfo != null)
             {
-                foreach (PrireNor.PM.BusinessEntities.XPDL22.ConnectorGraphicsInfo graphicInfo in graphicInfos.ConnectorGraphicsInfo)
+                foreach (PrireNor.PM.BusinessEntities.XPDL.ConnectorGraphicsInfo graphicInfo in graphicInfos.ConnectorGraphicsInfo)
                 {
                     connObj.GraphicalProperties.BorderColor = this.GetColor(graphicInfo.BorderColor, false);
                     connObj.SourcePort = graphicInfo.FromPort;

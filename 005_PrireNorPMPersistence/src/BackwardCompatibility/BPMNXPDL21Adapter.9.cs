@@ -294,7 +294,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
 				if (workflowProcess.ActivitySets != null && workflowProcess.ActivitySets.ActivitySet != null)
 				{
-					foreach (PrireNor.PM.BusinessEntities.XPDL22.ActivitySet activitySet in workflowProcess.ActivitySets.ActivitySet)
+					foreach (PrireNor.PM.BusinessEntities.XPDL.ActivitySet activitySet in workflowProcess.ActivitySets.ActivitySet)
 					{
 						if (activitySet.Activities != null && activitySet.Activities.Activity != null)
 						{
@@ -453,21 +453,21 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 			{
 				extendedAttributes = ((XPDL.ProcessType)xpdlObject).ExtendedAttributes;
 			}
-			else if (xpdlObject is PrireNor.PM.BusinessEntities.XPDL22.Lane)
+			else if (xpdlObject is PrireNor.PM.BusinessEntities.XPDL.Lane)
 			{
-				extendedAttributes = ((PrireNor.PM.BusinessEntities.XPDL22.Lane)xpdlObject).ExtendedAttributes;
+				extendedAttributes = ((PrireNor.PM.BusinessEntities.XPDL.Lane)xpdlObject).ExtendedAttributes;
 			}
 			else if (xpdlObject is XPDL.PackageType)
 			{
 				extendedAttributes = ((XPDL.PackageType)xpdlObject).ExtendedAttributes;
 			}
-			else if (xpdlObject is PrireNor.PM.BusinessEntities.XPDL22.Transition)
+			else if (xpdlObject is PrireNor.PM.BusinessEntities.XPDL.Transition)
 			{
-				extendedAttributes = ((PrireNor.PM.BusinessEntities.XPDL22.Transition)xpdlObject).ExtendedAttributes;
+				extendedAttributes = ((PrireNor.PM.BusinessEntities.XPDL.Transition)xpdlObject).ExtendedAttributes;
 			}
-			else if (xpdlObject is PrireNor.PM.BusinessEntities.XPDL22.MessageFlow)
+			else if (xpdlObject is PrireNor.PM.BusinessEntities.XPDL.MessageFlow)
 			{
-				extendedAttributes = ((PrireNor.PM.BusinessEntities.XPDL22.MessageFlow)xpdlObject).ExtendedAttributes;
+				extendedAttributes = ((PrireNor.PM.BusinessEntities.XPDL.MessageFlow)xpdlObject).ExtendedAttributes;
 			}
 			else if (xpdlObject is XPDL.Association)
 			{

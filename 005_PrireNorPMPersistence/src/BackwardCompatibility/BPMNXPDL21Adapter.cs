@@ -11,23 +11,23 @@ using PrireNor.PM.BusinessEntities.XPDL;
 
 using BPMN = PrireNor.PM.BusinessEntities.BPMN;
 using XPDLFontType = PrireNor.PM.BusinessEntities.XPDL22.Font;
-using Lane = PrireNor.PM.BusinessEntities.XPDL22.Lane;
-using Participants = PrireNor.PM.BusinessEntities.XPDL22.Participants;
+using Lane = PrireNor.PM.BusinessEntities.XPDL.Lane;
+using Participants = PrireNor.PM.BusinessEntities.XPDL.Participants;
 using ApplicationType = PrireNor.PM.BusinessEntities.ApplicationType;
-using ActivitySet = PrireNor.PM.BusinessEntities.XPDL22.ActivitySet;
-using ActivitySets = PrireNor.PM.BusinessEntities.XPDL22.ActivitySets;
-using Artifact = PrireNor.PM.BusinessEntities.XPDL22.Artifact;
-using Artifacts = PrireNor.PM.BusinessEntities.XPDL22.Artifacts;
+using ActivitySet = PrireNor.PM.BusinessEntities.XPDL.ActivitySet;
+using ActivitySets = PrireNor.PM.BusinessEntities.XPDL.ActivitySets;
+using Artifact = PrireNor.PM.BusinessEntities.XPDL.Artifact;
+using Artifacts = PrireNor.PM.BusinessEntities.XPDL.Artifacts;
 using Created = PrireNor.PM.BusinessEntities.XPDL22.Created;
-using Lanes = PrireNor.PM.BusinessEntities.XPDL22.Lanes;
-using MessageFlow = PrireNor.PM.BusinessEntities.XPDL22.MessageFlow;
-using MessageFlows = PrireNor.PM.BusinessEntities.XPDL22.MessageFlows;
-using NodeGraphicsInfo = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfo;
-using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL22.NodeGraphicsInfos;
+using Lanes = PrireNor.PM.BusinessEntities.XPDL.Lanes;
+using MessageFlow = PrireNor.PM.BusinessEntities.XPDL.MessageFlow;
+using MessageFlows = PrireNor.PM.BusinessEntities.XPDL.MessageFlows;
+using NodeGraphicsInfo = PrireNor.PM.BusinessEntities.XPDL.NodeGraphicsInfo;
+using NodeGraphicsInfos = PrireNor.PM.BusinessEntities.XPDL.NodeGraphicsInfos;
 using Performer = PrireNor.PM.BusinessEntities.XPDL22.Performer;
-using Performers = PrireNor.PM.BusinessEntities.XPDL22.Performers;
-using Transition = PrireNor.PM.BusinessEntities.XPDL22.Transition;
-using Transitions = PrireNor.PM.BusinessEntities.XPDL22.Transitions;
+using Performers = PrireNor.PM.BusinessEntities.XPDL.Performers;
+using Transition = PrireNor.PM.BusinessEntities.XPDL.Transition;
+using Transitions = PrireNor.PM.BusinessEntities.XPDL.Transitions;
 
 namespace PrireNor.PM.Persistence.BackwardCompatibility
 {

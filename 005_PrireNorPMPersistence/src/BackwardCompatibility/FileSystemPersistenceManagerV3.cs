@@ -26,7 +26,7 @@ using System.Xml;
 using CustomProps = PrireNor.PM.BusinessEntities.BackwardCompatibility.CustomProperties;
 using OldActions = PrireNor.PM.BusinessEntities.BackwardCompatibility.Actions;
 using Participant = PrireNor.PM.BusinessEntities.BPMN.Participant;
-using Participants = PrireNor.PM.BusinessEntities.XPDL22.Participants;
+using Participants = PrireNor.PM.BusinessEntities.XPDL.Participants;
 using Modification = PrireNor.PM.BusinessEntities.Common.Modification;
 using Pool = PrireNor.PM.BusinessEntities.BPMN.Pool;
 using OpenedElementType = PrireNor.PM.BusinessEntities.OpenedElementType;
