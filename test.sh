@@ -27,7 +27,7 @@ for dll in "${dlls[@]}"; do
 done
 TEST_DLLS="$(printf '%s\n' "${dlls[@]}")" python3 - <<'PY' || rc=1
 import sys, xml.etree.ElementTree as ET
-import glob, os
+import os
 dlls = [l for l in os.environ['TEST_DLLS'].split('\n') if l]
 p = f = s = 0
 for dll in dlls:
