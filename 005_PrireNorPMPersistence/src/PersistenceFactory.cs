@@ -19,7 +19,7 @@ namespace PrireNor.PM.Persistence
             {
                 // A new manager is returned on every call, so callers share no state between
                 // requests.
-                return new FileSystemPersistenceManager();
+                return new BackwardCompatibility.FileSystemPersistenceManagerV2();
             }
             else if (persistence == "Repository") 
             {

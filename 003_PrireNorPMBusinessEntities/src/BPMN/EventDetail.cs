@@ -4,10 +4,11 @@ using System.Collections.Generic;
 namespace PrireNor.PM.BusinessEntities.BPMN
 {
     /// <summary>
-    /// BPMN 1.x trigger/result of an event.
+    /// BPMN 1.x trigger/result of an event. It is a BPMN element: the 2.1 adapter reads and writes a
+    /// timer trigger's extended attributes in place of its event's.
     /// </summary>
     [Serializable]
-    public abstract class EventDetail : SupportingElement
+    public abstract class EventDetail : BPMNElement
     {
         protected EventDetail()
             : base()
@@ -15,6 +16,14 @@ namespace PrireNor.PM.BusinessEntities.BPMN
         }
 
         public abstract EventDetailType EventDetailType { get; }
+
+        /// <summary>
+        /// A detail is none of the diagram's element kinds (its kind depends on the event that owns it).
+        /// </summary>
+        public override ElementType ElementType
+        {
+            get { return ElementType.Other; }
+        }
     }
 
     /// <summary>

@@ -180,6 +180,11 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment
             }
         }
 
+        private void FilterCatalogObjectsToAdapt(Prirenor.MD.Deployment.Catalog catalog)
+        {
+            catalog.Objects.RemoveAll(IsLanguage);
+        }
+
         private bool IsLanguage(CatalogObject catalog)
         {
             if (catalog.ParentId is Guid &&
@@ -188,7 +193,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment
             {
                 // Returns true only for system children of this parent that are not language
                 // resources.
-                return catalog.Type is Objects.LanguageResource == false;
+                return catalog.Type is Objects.Resource == false;
             }
             return false;
         }

@@ -7,6 +7,8 @@ using Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityValues.Entities.Rela
 using Prirenor.Metadata.Adapter.Common.ScopeDefinition.Entities;
 using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.Metadata.Adapter.Process.Entities.Relational;
+using ApplicationRelational = Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategories.Entities.Relational.ApplicationRelational;
+using CategoryRelational = Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategories.Entities.Relational.CategoryRelational;
 using Prirenor.MD.Persistence;
 using System;
 using System.Collections.Generic;

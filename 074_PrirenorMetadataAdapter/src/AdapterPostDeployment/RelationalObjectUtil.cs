@@ -9,6 +9,7 @@ using Prirenor.Metadata.Entities.Enum;
 using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Common;
 using Prirenor.Metadata.Adapter.Process.Process;
+using Prirenor.Metadata.BusinessRules.Rules;
 
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment
 {

@@ -32,7 +32,7 @@ namespace PrireNor.Commons.Converter
 		/// </summary>
 		/// <param name="source">The source.</param>
 		/// <exception cref="System.NotSupportedException"></exception>
-		public static object To<T>(object source)
+		public static object To<T>(this object source)
 		{
 			object destination = null;
 			if (source != null && source != DBNull.Value)

@@ -9,5 +9,10 @@ namespace Prirenor.Metadata.Interfaces
     public interface IMetadataSerializer
     {
         T Deserialize<T>(CatalogObject catalogObject) where T : MetadataObjectAdapter;
+
+        /// <summary>
+        /// Same, from the JSON content alone.
+        /// </summary>
+        T Deserialize<T>(string content) where T : MetadataObjectAdapter;
     }
 }

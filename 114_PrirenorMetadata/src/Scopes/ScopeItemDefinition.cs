@@ -23,5 +23,12 @@ namespace Prirenor.Metadata.Scopes
         public string HelpText { get; set; }
 
         public Guid? RelatedEntity { get; set; }
+
+        public ItemType ItemType { get; set; }
+
+        /// <summary>
+        /// Stored in sidDataType, which the runtime reads back as a Prirenor.DA.Defs.EDataType.
+        /// </summary>
+        public Prirenor.DA.Defs.EDataType DataType { get; set; }
     }
 }

@@ -12,6 +12,7 @@ using Prirenor.Metadata.Adapter.Interfaces.Model.Base;
 using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 using Prirenor.Metadata.Adapter.AdapterForStudio.ApplicationsAndCategories.Entities;
 using Prirenor.Metadata.Adapter.AdapterForStudio.ApplicationsAndCategories.ScriptBuilders;
+using CategoryRelational = Prirenor.Metadata.Adapter.AdapterForStudio.ApplicationsAndCategories.Entities.CategoryRelational;
 namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
 {
     using Prirenor.Metadata.Adapter.AdapterForStudio.ScopeDefinition.ScriptBuilders;

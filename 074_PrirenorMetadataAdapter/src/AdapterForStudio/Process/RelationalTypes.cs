@@ -8,6 +8,7 @@ using Prirenor.Metadata.Adapter.AdapterForStudio.ApplicationsAndCategories.Entit
 using Prirenor.Metadata.Adapter.AdapterPostDeployment.Calendar.Entities;
 using Prirenor.Metadata.Adapter.Common.ScopeDefinition.Entities;
 using Prirenor.Metadata.Adapter.Process.Entities.Relational;
+using CategoryRelational = Prirenor.Metadata.Adapter.AdapterForStudio.ApplicationsAndCategories.Entities.CategoryRelational;
 
 namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process
 {

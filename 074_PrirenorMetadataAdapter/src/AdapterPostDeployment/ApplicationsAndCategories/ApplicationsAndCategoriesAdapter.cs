@@ -15,7 +15,7 @@ using Prirenor.MD.Persistence;
 namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategories
 {
 	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
-	internal class ApplicationsAndCategoriesAdapter : IApplicationsAndCategoriesAdapter
+	internal class ApplicationsAndCategoriesAdapter : IApplicationsAndCategoriesAdapter, IAdapter
 	{
 		private readonly IDataProviderFactory _dataProviderFactory;
 

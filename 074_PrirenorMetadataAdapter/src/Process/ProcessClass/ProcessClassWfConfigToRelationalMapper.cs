@@ -3,6 +3,7 @@ using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.Metadata.Adapter.Process.Common;
 using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 using Prirenor.Interfaces.MetadataManager;
+using Prirenor.Metadata.Process.Catalog;
 
 namespace Prirenor.Metadata.Adapter.Process.ProcessClass
 {
@@ -16,7 +17,7 @@ namespace Prirenor.Metadata.Adapter.Process.ProcessClass
             _relationGuidId = relationGuidId;
         }
 
-        public WfConfigRelational BuildProcessClassCatalogObjectToWfConfigRelational(WfConfigRelational relationalObject, MetadataObjectAdapter metadataObjectAdapter, IJsonObject processClassJsonObject)
+        public WfConfigRelational BuildProcessClassCatalogObjectToWfConfigRelational(WfConfigRelational relationalObject, MetaDataCatalogObject metadataObjectAdapter, IJsonObject processClassJsonObject)
         {
             // When the caller passes no existing row, a new one is created, so the result is
             // always non-null.
@@ -28,7 +29,7 @@ namespace Prirenor.Metadata.Adapter.Process.ProcessClass
         /// Fills an existing or new configuration row from the process class catalog object and its
         /// JSON; the row is changed in place and also returned.
         /// </summary>
-        private WfConfigRelational MapJObjectToWfConfigRelational(MetadataObjectAdapter processClassCatalog, IJsonObject processClassJsonObject, WfConfigRelational wfConfigRelational)
+        private WfConfigRelational MapJObjectToWfConfigRelational(MetaDataCatalogObject processClassCatalog, IJsonObject processClassJsonObject, WfConfigRelational wfConfigRelational)
         {
             // Logging flags are always switched on, whatever the JSON says.
             wfConfigRelational.enableTaskLogging = true;

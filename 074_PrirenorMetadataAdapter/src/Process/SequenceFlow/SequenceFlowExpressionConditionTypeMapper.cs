@@ -2,6 +2,7 @@ using System.Linq;
 using Prirenor.Metadata.Adapter.Process.Common;
 using Prirenor.Metadata.Adapter.Process.Entities.Relational;
 using Prirenor.Metadata.Process.Catalog;
+using Prirenor.Metadata.BusinessRules.Rules;
 
 namespace Prirenor.Metadata.Adapter.Process.SequenceFlow
 {

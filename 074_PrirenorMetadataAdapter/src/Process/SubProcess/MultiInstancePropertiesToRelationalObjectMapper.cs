@@ -59,7 +59,7 @@ namespace Prirenor.Metadata.Adapter.Process.SubProcess
                 // The text "MultiInstanceProperty_" followed by the task guid always converts to
                 // the same Guid for a given task, so repeated loads agree without storing anything
                 // first.
-                multiInstancePropertyGuid = string.Format("MultiInstanceProperty_{0}", taskRelational.guidTask).To<Guid>();
+                multiInstancePropertyGuid = (Guid)string.Format("MultiInstanceProperty_{0}", taskRelational.guidTask).To<Guid>();
             }
             
             // The id is resolved from the guid before any assignment, so the task and its property

@@ -3,6 +3,7 @@ namespace Prirenor.Metadata.Adapter.Common.ScopeDefinition.Entities
     using Prirenor.Catalog;
     using Prirenor.Metadata.Adapter.Interfaces;
     using Prirenor.Metadata.Scopes;
+    using DataType = Prirenor.DA.Defs.EDataType;
     using Newtonsoft.Json.Linq;
     using System;
 

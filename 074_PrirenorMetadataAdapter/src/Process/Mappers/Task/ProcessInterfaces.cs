@@ -230,7 +230,7 @@ namespace Prirenor.Metadata.Adapter.Process.ProcessClass
         /// Both takes and returns a WfConfigRelational, so callers should use the returned instance
         /// rather than assume the argument was changed in place.
         /// </summary>
-        WfConfigRelational BuildProcessClassCatalogObjectToWfConfigRelational(WfConfigRelational relationalObject, MetadataObjectAdapter metadataObjectAdapter, Common.IJsonObject processClassJsonObject);
+        WfConfigRelational BuildProcessClassCatalogObjectToWfConfigRelational(WfConfigRelational relationalObject, MetaDataCatalogObject metadataObjectAdapter, Common.IJsonObject processClassJsonObject);
     }
 }
 

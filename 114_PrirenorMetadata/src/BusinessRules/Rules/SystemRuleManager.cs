@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+
+namespace Prirenor.Metadata.BusinessRules.Rules
+{
+    /// <summary>
+    /// Looks up the built-in rules by name. The fixed guids of the built-in rules ("True", "False",
+    /// the assignation rules) are nowhere in this tree, so the table is empty and every lookup
+    /// throws until they are filled in.
+    /// </summary>
+    public static class SystemRuleManager
+    {
+        private static readonly Dictionary<string, SystemRule> _rules = new Dictionary<string, SystemRule>(StringComparer.OrdinalIgnoreCase);
+
+        public static SystemRule Get(string name)
+        {
+            SystemRule rule;
+            if (!_rules.TryGetValue(name, out rule))
+                throw new KeyNotFoundException(string.Format("The system rule '{0}' is not known.", name));
+            return rule;
+        }
+    }
+}
