@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.Interfaces;
+using Task = PrireNor.PM.BusinessEntities.BPMN20.Task;
 using PrireNor.PM.Persistence;
 using PrireNor.PM.Persistence.Interop.XPDL;
 using Xunit;
@@ -24,6 +26,92 @@ namespace PrireNor.PM.Persistence.Tests
             diagram.Name = "Order handling";
             model.Diagrams.Add(diagram);
             return model;
+        }
+
+        // A new diagram as the modeler builds it (RefactorElementsCommand / CommandHelper.CreateMainParticipant in 004):
+        // a main participant with its own process, here holding a start event and a task.
+        private static Collaboration NewDiagram()
+        {
+            Participant mainParticipant = new Participant();
+            mainParticipant.Id = Guid.NewGuid();
+            mainParticipant.IsMainParticipant = true;
+            mainParticipant.DisplayName = "Main pool";
+            mainParticipant.Process = new Process();
+            mainParticipant.Process.Id = Guid.NewGuid();
+            mainParticipant.Process.DisplayName = "Main pool";
+            mainParticipant.Process.FlowElements.Add(new StartEvent { Id = Guid.NewGuid(), DisplayName = "Order received" });
+            mainParticipant.Process.FlowElements.Add(new Task { Id = Guid.NewGuid(), DisplayName = "Check order" });
+
+            Collaboration diagram = new Collaboration();
+            diagram.DisplayName = "Order handling";
+            diagram.Participants.Add(mainParticipant);
+            return diagram;
+        }
+
+        private static Participant MainParticipant(Collaboration diagram)
+        {
+            return diagram.Participants.Find(p => p.IsMainParticipant);
+        }
+
+        // J104: save a model and open it again with the manager the modeler uses (ModelerRuntime.CreatePersistenceManager).
+        [Fact]
+        public void SavedModelLoadsBack()
+        {
+            string file = TempFile(".bpm");
+            DiagramModel model = NewModel(file);
+            model.Diagrams.Clear();
+            Collaboration diagram = NewDiagram();
+            model.Diagrams.Add(diagram);
+
+            IPersistenceManager<DiagramModel, ElementType> manager = new DefaultPersistenceFactory().CreatePersistenceManager(ApplicationType.Modeler);
+            manager.UserManager = new TestUserManager();
+            DiagramModel loaded = null;
+            try
+            {
+                manager.Persist(model);
+                Assert.True(File.Exists(file));
+
+                DiagramModel opened = new DiagramModel();
+                opened.Path = file;
+                opened.Name = Path.GetFileNameWithoutExtension(file);
+                loaded = manager.Load(opened);
+
+                Collaboration loadedDiagram = loaded.Diagrams[diagram.Id];
+                Assert.Equal("Order handling", loadedDiagram.DisplayName);
+                Assert.Equal(new[] { "Order received", "Check order" },
+                    MainParticipant(loadedDiagram).Process.FlowElements.ConvertAll(e => e.DisplayName));
+            }
+            finally
+            {
+                manager.DeleteTempFiles(model);
+                if (loaded != null) manager.DeleteTempFiles(loaded);
+                File.Delete(file);
+            }
+        }
+
+        // J105: export a diagram to XPDL 2.2 and import it again; the process and its activities come back.
+        [Fact]
+        public void Xpdl22ExportImportKeepsProcess()
+        {
+            string file = TempFile(".xpdl");
+            DiagramModel model = NewModel(TempFile(".bpm"));
+            model.Diagrams.Clear();
+            Collaboration diagram = NewDiagram();
+            model.Diagrams.Add(diagram);
+            XPDL22InteropManager interop = new XPDL22InteropManager() { ApplicationType = ApplicationType.Modeler };
+            try
+            {
+                interop.Export(model, file, diagram);
+                Collaboration imported = interop.Import(file, NewModel(TempFile(".bpm")));
+
+                Process process = MainParticipant(imported).Process;
+                Assert.Equal(new[] { "Order received", "Check order" }, process.FlowElements.ConvertAll(e => e.DisplayName));
+                Assert.IsType<Task>(process.FlowElements[1]);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
 
         // An empty file is no XPDL package: the import fails instead of returning a diagram.

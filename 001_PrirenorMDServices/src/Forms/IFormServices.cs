@@ -22,7 +22,8 @@ namespace Prirenor.MD.Services.Forms
         IntegratedWindowsAuthentication,
         IntegratedOraclePortal,
         LDAPAuthentication,
-        FederateAuthentication
+        FederateAuthentication,
+        OAuth2
     }
 
     /// <summary>

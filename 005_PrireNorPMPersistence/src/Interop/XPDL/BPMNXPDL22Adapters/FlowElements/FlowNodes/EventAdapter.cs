@@ -220,9 +220,9 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                 throw new ArgumentNullException("xpdlEvent");
 
             if (xpdlEvent.Type is XPDL22.StartEvent)
-                return EventType.StartEvent;
+                return EventType.Start;
             if (xpdlEvent.Type is XPDL22.EndEvent)
-                return EventType.EndEvent;
+                return EventType.End;
 
             if (xpdlEvent.Type is XPDL22.IntermediateEvent)
             {
@@ -230,27 +230,27 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                 // Attached or targeted intermediate events become boundary events before the
                 // trigger is examined.
                 if (!String.IsNullOrEmpty(intermediateEvent.Target) || (intermediateEvent.IsAttachedSpecified && intermediateEvent.IsAttached))
-                    return EventType.BoundaryEvent;
+                    return EventType.Boundary;
 
                 switch (intermediateEvent.Trigger)
                 {
                     case IntermediateEventTrigger.None:
                     case IntermediateEventTrigger.Cancel:
                     case IntermediateEventTrigger.Compensation:
-                        return EventType.IntermediateThrowEvent;
+                        return EventType.IntermediateThrow;
                     case IntermediateEventTrigger.Error:
                     case IntermediateEventTrigger.Conditional:
                     case IntermediateEventTrigger.Escalation:
-                        return EventType.IntermediateCatchEvent;
+                        return EventType.IntermediateCatch;
                     case IntermediateEventTrigger.Message:
                         {
                             var trigger = intermediateEvent.Item as TriggerResultMessage;
                             if (trigger != null)
                             {
                                 if (trigger.CatchThrow == TriggerResultMessageCatchThrow.CATCH)
-                                    return EventType.IntermediateCatchEvent;
+                                    return EventType.IntermediateCatch;
                                 if (trigger.CatchThrow == TriggerResultMessageCatchThrow.THROW)
-                                    return EventType.IntermediateThrowEvent;
+                                    return EventType.IntermediateThrow;
                             }
                             break;
                         }
@@ -258,16 +258,16 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                     // here even when the event is not attached.
                     case IntermediateEventTrigger.Rule:
                     case IntermediateEventTrigger.Timer:
-                        return EventType.BoundaryEvent;
+                        return EventType.Boundary;
                     case IntermediateEventTrigger.Link:
                         {
                             var trigger = intermediateEvent.Item as TriggerResultLink;
                             if (trigger != null)
                             {
                                 if (trigger.CatchThrow == TriggerResultLinkCatchThrow.THROW)
-                                    return EventType.IntermediateThrowEvent;
+                                    return EventType.IntermediateThrow;
                                 if (trigger.CatchThrow == TriggerResultLinkCatchThrow.CATCH)
-                                    return EventType.IntermediateCatchEvent;
+                                    return EventType.IntermediateCatch;
                             }
                             break;
                         }
@@ -277,9 +277,9 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                             if (trigger != null)
                             {
                                 if (trigger.CatchThrow == TriggerResultSignalCatchThrow.THROW)
-                                    return EventType.IntermediateThrowEvent;
+                                    return EventType.IntermediateThrow;
                                 if (trigger.CatchThrow == TriggerResultSignalCatchThrow.CATCH)
-                                    return EventType.IntermediateCatchEvent;
+                                    return EventType.IntermediateCatch;
                             }
                             break;
                         }
@@ -289,9 +289,9 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                             if (trigger != null)
                             {
                                 if (trigger.IsThrow)
-                                    return EventType.IntermediateThrowEvent;
+                                    return EventType.IntermediateThrow;
 
-                                return EventType.IntermediateCatchEvent;
+                                return EventType.IntermediateCatch;
                             }
                             break;
                         }

@@ -40,7 +40,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             // Each TaskType and each XpdlTaskType must appear only once, because both become
             // dictionary keys. Adding a task kind means adding one row here.
             List<ConcreteType> types = new List<ConcreteType>{
-                new ConcreteType{TaskType = TaskType.None, ConcreteTaskAdapterType = typeof(AbstractTaskAdapter), XpdlTaskType = typeof(Task)},
+                new ConcreteType{TaskType = TaskType.Abstract, ConcreteTaskAdapterType = typeof(AbstractTaskAdapter), XpdlTaskType = typeof(Task)},
                 new ConcreteType{TaskType = TaskType.BusinessRule, ConcreteTaskAdapterType = typeof(BusinessRuleTaskAdapter), XpdlTaskType = typeof(BusinessEntities.XPDL22.TaskBusinessRule)},
                 new ConcreteType{TaskType = TaskType.Manual, ConcreteTaskAdapterType = typeof(ManualTaskAdapter), XpdlTaskType = typeof(BusinessEntities.XPDL22.TaskManual)},
                 new ConcreteType{TaskType = TaskType.Receive, ConcreteTaskAdapterType = typeof(ReceiveTaskAdapter), XpdlTaskType = typeof(BusinessEntities.XPDL22.TaskReceive)},
@@ -79,7 +79,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
 
         public IConcreteTaskAdapter GetAdapterFromXpdl(object xpdlTaskItem)
         {
-            // A null item is treated as a plain Task, so it gets the TaskType.None adapter. Lookup
+            // A null item is treated as a plain Task, so it gets the TaskType.Abstract adapter. Lookup
             // is by exact runtime type, so a subclass of a mapped XPDL class is not found.
             Type concreteXpdlType = xpdlTaskItem != null ? xpdlTaskItem.GetType() : typeof (Task);
             ConcreteType concreteType;

@@ -55,13 +55,13 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
 										new ConcreteType
 										{
 											BpmnType = typeof(ImplicitThrowEvent),
-											BpmnEventType = EventType.Undefined,
+											BpmnEventType = EventType.Implicit,
 											ConcreteThrowEventAdapterType = typeof(ImplicitThrowEventAdapter),
 										},
 										new ConcreteType
 										{
 											BpmnType = typeof(IntermediateThrowEvent),
-											BpmnEventType = EventType.Intermediate,
+											BpmnEventType = EventType.IntermediateThrow,
 											ConcreteThrowEventAdapterType = typeof(IntermediateThrowEventAdapter),
 										}
 									};
