@@ -16,7 +16,7 @@ namespace Prirenor.MD.BusinessLogic
             ISerializerFactory serializerFactory = SerializerFactoryManager.Instance.GetSerializerFactory();
 
             binder.RegisterInstance<ISerializerFactory>(serializerFactory);
-            binder.RegisterType<IFunctionManager, FunctionManager>(LifetimeScopeType.ExecutionContextScope);
+            binder.RegisterType<IFunctionManager, FunctionManager>(LifetimeScopeType.LifetimeScoped);
             binder.RegisterDefaultInterfaceImplementations(System.Reflection.Assembly.GetAssembly(typeof(MetadataBusinessLogicModule)), typeof(MetadataBusinessLogicModule).Namespace);
         }
     }

@@ -18,7 +18,7 @@ namespace PrireNor.Defs
     /// <summary>
     /// Summary description for CWsdlUtil.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerApplication)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.SingleInstance)]
     public class WsdlUtil : IWsdlUtil
     {
         private const string WsdlDirectory = "WsdlTemp";

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using PrireNor.Defs.ValueObjects;
 using System.Data;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Metadata;
 using Prirenor.BusinessEntities.Authorization;
 using Prirenor.BusinessEntities.WorkReserve;
@@ -18,7 +18,7 @@ namespace PrireNor.Defs
         /// <summary>
         /// When no object type is given the identifier is read as an entity.
         /// </summary>
-        EntityPermissions GetEntityPermissions(ICredential oCredential, int idEntity, AuthorizationObjectType objectType = AuthorizationObjectType.Entity);
+        EntityPermissions GetEntityPermissions(ICredential oCredential, int idEntity, AuthorizationObjectType objectType = AuthorizationObjectType.ParametricEntities);
 
         QueryFormPermissions GetQueryFormPermissions(ICredential oCredential, int idQueryForm);
 

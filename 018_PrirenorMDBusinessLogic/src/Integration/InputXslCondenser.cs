@@ -5,7 +5,7 @@ using System.Xml;
 
 namespace Prirenor.MD.BusinessLogic.Integration
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.ExecutionContextScope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class InputXslCondenser : IInputXslCondenser
     {
         //Integration XSL TEMPLATE + Parameter foreach's

@@ -3,7 +3,7 @@ namespace PrireNor.Defs.Authentication
     using System;
     using Prirenor.MD.Services.Forms;
     using System.Security.Cryptography.X509Certificates;
-    using Prirenor.UtilCommon.FileUtil;
+    using Prirenor.Interfaces.Util;
 
     /// <summary>
     /// Class that defines the previous steps that bring to the Saml2 redirect process

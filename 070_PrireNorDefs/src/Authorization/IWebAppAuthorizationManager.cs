@@ -1,7 +1,7 @@
 using PrireNor.Defs;
 using System;
 using System.Collections.Generic;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 
 namespace PrireNor.Defs.Authorization
 {

@@ -1,7 +1,7 @@
 namespace PrireNor.Defs.ServiceLocator
 {
     using Prirenor.Injection.ServiceLocator;
-    using Prirenor.Metadata.Forms;
+    using Prirenor.MD.Services.Forms;
 
     /// <summary>
     /// Service locator for IFormFacade

@@ -23,7 +23,7 @@ namespace PrireNor.Defs.WFES
 		/// <summary> Creation date. </summary>
 		protected DateTime dtCreationDate;
 		/// <summary> Case's principle of aplication allocation, for example assing to organization </summary>
-		protected PrireNor.Defs.WFES.EAllocationPrinciple allocationPrinciple;
+		protected PrireNor.Defs.EAllocationPrinciple allocationPrinciple;
 		/// <summary> Organization identifier </summary>
 		protected int iOrganizationId;
 		/// <summary> Flag that indicates if this object has been disposed. </summary>
@@ -71,7 +71,7 @@ namespace PrireNor.Defs.WFES
 
 		/// <summary> Aplication allocation principle </summary>
 		[XmlElement("applicationAllocationPrinciple")]
-		public virtual global::PrireNor.Defs.WFES.EAllocationPrinciple AllocationPrinciple
+		public virtual global::PrireNor.Defs.EAllocationPrinciple AllocationPrinciple
 		{
 			get { return allocationPrinciple; }
 			set { allocationPrinciple = value; }

@@ -14,7 +14,7 @@ namespace PrireNor.Defs.Authentication.Multiple
         /// </summary>
         public TargetAuthenticationType()
         {
-            Type = EAuthenticationType.Prirenor;
+            Type = EAuthenticationType.PrireNor;
             Subtype = EAuthenticationSubType.Unknown;
         }
 

@@ -7,7 +7,7 @@ using PolicyDocumentation = Prirenor.Metadata.BusinessRules.Policies.PolicyDocum
 
 namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class PolicyDocumentationMapper : IPolicyDocumentationMapper
     {
         public const string PolicyDocNamePrefix = "PolicyDocumentation";

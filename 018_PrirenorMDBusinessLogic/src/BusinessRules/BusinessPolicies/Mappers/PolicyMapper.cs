@@ -12,7 +12,7 @@ using System.Linq;
 
 namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class PolicyMapper : IPolicyMapper
     {
         private readonly IERResolver _erResolver;

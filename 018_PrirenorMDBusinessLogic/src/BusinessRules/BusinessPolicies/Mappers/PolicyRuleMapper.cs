@@ -14,7 +14,7 @@ using PolicyRuleVO = Prirenor.BusinessEntities.Rules.Policies.PolicyRuleVO;
 
 namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class PolicyRuleMapper : IPolicyRuleMapper
     {
         private readonly IERResolver _erResolver;

@@ -7,7 +7,7 @@ using Prirenor.Metadata.Catalog.Adapter.Facade;
 
 namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class PolicyVersionMapper:IPolicyVersionMapper
     {
         private readonly IMetadataAdapterService _metadataAdapter;

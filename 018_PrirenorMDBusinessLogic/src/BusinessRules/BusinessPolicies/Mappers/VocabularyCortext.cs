@@ -18,7 +18,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
         ContextVocabularyJson GetContextBE(VocabularyContext legacyContext);
     }
 
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class VocabularyContextMapper : IVocabularyContextMapper
     {
         #region Variables

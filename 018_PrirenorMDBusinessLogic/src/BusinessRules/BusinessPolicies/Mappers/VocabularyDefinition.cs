@@ -19,7 +19,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
         VocabularyDefinition GetDefinitionVO(DefinitionJson definition);
     }
 
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class VocabularyDefinitionMapper : IVocabularyDefinitionMapper
     {
         #region Variables

@@ -9,7 +9,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resol
     /// Maps numeric database ids to guids and back, one scalar query per call, with a new data
     /// provider for each call.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class PolicyERResolver : IERResolver
     {
         /// <summary>
