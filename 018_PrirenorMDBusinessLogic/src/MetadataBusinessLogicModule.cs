@@ -1,3 +1,4 @@
+using PrireNor.DataServices.Rules.Policies;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Registration;
 using Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies;

@@ -1,4 +1,3 @@
-using Prirenor.Definition;
 namespace PrireNor.Defs
 {
     public class AdminDefs

@@ -3,7 +3,6 @@ using System.Collections;
 using PrireNor.Commons;
 using Prirenor.DA.Defs;
 using System.Data;
-using Prirenor.Definition;
 using Prirenor.MD.Services;
 using Prirenor.BusinessEntities;
 using Prirenor.Settings;

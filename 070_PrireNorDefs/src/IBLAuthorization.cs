@@ -5,8 +5,6 @@ using PrireNor.Defs.ValueObjects;
 using System.Data;
 using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Metadata;
-using Prirenor.BusinessEntities.Authorization;
-using Prirenor.BusinessEntities.WorkReserve;
 
 namespace PrireNor.Defs
 {

@@ -1,5 +1,4 @@
 using System;
-using Prirenor.BusinessEntities.Rules.Rules;
 
 namespace PrireNor.Defs
 {

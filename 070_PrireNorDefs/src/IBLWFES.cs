@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Data;
 
 
-using PrireNor.DA.Defs;
+using Prirenor.DA.Defs;
 
 namespace PrireNor.Defs
 {

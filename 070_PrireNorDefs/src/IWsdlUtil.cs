@@ -1,6 +1,5 @@
 using System.IO;
 
-using Prirenor.Trace.ServiceLocatorDiagnostics;
 namespace PrireNor.Defs {
     /// <summary>
     /// Wsdl Util

@@ -1,7 +1,6 @@
 using PrireNor.Commons;
 using Prirenor.DA.Defs;
 using Prirenor.Metadata;
-using Prirenor.Definition;
 using Prirenor.MD.Services;
 using Prirenor.BusinessEntities;
 using Prirenor.Settings;

@@ -9,6 +9,9 @@ namespace Prirenor.Metadata
         FullLoad,
 
         /// <summary>The object alone.</summary>
-        NoRelations
+        NoRelations,
+
+        /// <summary>The object with its child objects.</summary>
+        Child
     }
 }

@@ -362,7 +362,7 @@ namespace Prirenor.MD.BusinessLogic.Integration
 
             foreach (XslTree childTree in tree.ChildNodes)
             {
-                if (childTree.XslWord == XslWord.Element)
+                if (childTree.XslWord == XslWord.None)
                 {
                     if (childTree.ParamNameNode != null && childTree.Parent.XmlElement == null)
                     {

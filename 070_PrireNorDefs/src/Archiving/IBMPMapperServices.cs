@@ -4,9 +4,6 @@ using System.Data;
 
 using Prirenor.Diagnostics;
 using System.Xml.Schema;
-using Prirenor.Trace.ServiceLocatorDiagnostics;
-using Prirenor.Util.BLToolkit.Mapping;
-using Prirenor.Util.BLToolkit.Metadata;
 
 
 #endregion

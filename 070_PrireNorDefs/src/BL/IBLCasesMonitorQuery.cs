@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Collections;
 
-using PrireNor.DA.Defs;  
+using Prirenor.DA.Defs;
 namespace PrireNor.Defs.BL
 {
     /// <summary>

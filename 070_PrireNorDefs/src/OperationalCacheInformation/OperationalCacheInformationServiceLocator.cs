@@ -1,4 +1,3 @@
-using PrireNor.Defs.OperationalCacheInformation.Interfaces;
 
 namespace PrireNor.Defs.OperationalCacheInformation
 {

@@ -1,7 +1,5 @@
 using System;
-using PrireNor.Defs.Commons.Interfaces;
 using Prirenor.Injection.Attributes;
-using PrireNor.Defs.Commons.Exceptions;
 using Prirenor.Catalog;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Cache;

@@ -1,4 +1,3 @@
-using PrireNor.Defs.Commons.Interfaces;
 using Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Defs.Render

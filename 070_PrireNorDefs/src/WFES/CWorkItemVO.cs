@@ -3,11 +3,9 @@ using System.Xml.Serialization;
 
 using Prirenor.Injection;
 
-using PrireNor.Commons.Extensions;
 
-using DA;
+using Prirenor.DA;
 using Prirenor.DataServices;
-using Prirenor.Encoding;
 
 namespace PrireNor.Defs.WFES
 {

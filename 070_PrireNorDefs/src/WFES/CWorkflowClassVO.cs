@@ -3,10 +3,8 @@ using System.Xml.Serialization;
 using System.ComponentModel.DataAnnotations;
 
 using Prirenor.Injection;
-using Prirenor.Encoding;
 
-using PrireNor.Commons.Extensions;
-using DA;
+using Prirenor.DA;
 using Prirenor.DataServices;
 
 namespace PrireNor.Defs.WFES

@@ -11,6 +11,10 @@ namespace Prirenor.Metadata.Interfaces
     {
         T GetById<T>(Guid id, LoadType loadType) where T : MetadataObjectAdapter;
 
+        T GetById<T>(Guid id) where T : MetadataObjectAdapter;
+
+        bool ExistsById<T>(Guid id) where T : MetadataObjectAdapter;
+
         List<T> GetByParentId<T>(Guid? parentId, LoadType loadType) where T : MetadataObjectAdapter;
 
         List<T> GetAll<T>(LoadType loadType) where T : MetadataObjectAdapter;

@@ -23,7 +23,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
     using System.Globalization;
     using System.Linq;
 
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.ExecutionScope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class PolicyManager : IPolicyManager
     {
         /// <summary>

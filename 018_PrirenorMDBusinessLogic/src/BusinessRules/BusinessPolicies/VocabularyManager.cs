@@ -10,7 +10,7 @@ using Prirenor.MD.Services.Policies;
 
 namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class VocabularyManager : IVocabularyManager
     {
         private readonly IVocabularyServices vocabularyServices;

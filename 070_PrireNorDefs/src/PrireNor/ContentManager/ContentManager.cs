@@ -1,4 +1,3 @@
-using PrireNor.Commons.Assertions;
 
 namespace PrireNor.ContentManager
 {

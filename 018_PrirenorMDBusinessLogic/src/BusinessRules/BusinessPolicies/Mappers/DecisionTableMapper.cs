@@ -1,3 +1,4 @@
+using PrireNor.DataServices.Rules.Policies;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Implementations;
 using System;
@@ -5,7 +6,6 @@ using System.Linq;
 using System.Collections.Generic;
 using Prirenor.Trace;
 using Prirenor.Interfaces;
-using Prirenor.Interfaces.Trace;
 using Prirenor.Interfaces.Rules;
 using Prirenor.Metadata.BusinessRules.Policies;
 using Prirenor.BusinessEntities.Rules.Policies;
@@ -16,7 +16,7 @@ using Prirenor.Catalog;
 
 namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerWebRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class DecisionTableMapper : IDecisionTableMapper
     {
         Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resolvers.IERResolver _erResolver;

@@ -1,3 +1,4 @@
+using PrireNor.DataServices.Rules.Policies;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using PrireNor.DataServices.Rules.Policies;
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.BusinessEntities.Rules.Policies.Interfaces;
 using Prirenor.Interfaces.Rules;

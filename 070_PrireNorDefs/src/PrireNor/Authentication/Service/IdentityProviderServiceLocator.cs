@@ -1,4 +1,3 @@
-using Prirenor.Defs.Shared;
 using Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Authentication.Service

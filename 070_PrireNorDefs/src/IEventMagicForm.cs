@@ -1,0 +1,9 @@
+namespace PrireNor.Defs
+{
+    /// <summary>
+    /// A magic form that raises events.
+    /// </summary>
+    public interface IEventMagicForm
+    {
+    }
+}

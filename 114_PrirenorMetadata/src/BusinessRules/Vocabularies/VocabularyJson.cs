@@ -1,0 +1,9 @@
+namespace Prirenor.Metadata.BusinessRules.Vocabularies
+{
+    /// <summary>
+    /// A business rules vocabulary as sent to the rules editor in JSON.
+    /// </summary>
+    public class VocabularyJson
+    {
+    }
+}

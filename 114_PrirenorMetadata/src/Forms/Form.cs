@@ -1,0 +1,16 @@
+using Prirenor.Catalog;
+using Prirenor.Interfaces.MetadataManager;
+
+namespace Prirenor.Metadata.Forms
+{
+    /// <summary>
+    /// A form of the metadata catalog.
+    /// </summary>
+    public class Form : MetadataObjectAdapter
+    {
+        public override Objects Type
+        {
+            get { return Objects.Form; }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using Prirenor.Catalog;
+
+namespace Prirenor.Metadata.Forms
+{
+    /// <summary>
+    /// Reads forms metadata from the catalog.
+    /// </summary>
+    public interface IFormsMetadataFacade
+    {
+        IList<Form> GetByParentId(Guid parentId, Objects type, LoadType loadType);
+    }
+}
