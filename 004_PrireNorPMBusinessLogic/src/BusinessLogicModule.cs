@@ -1,6 +1,7 @@
 using System.Reflection;
 using PrireNor.Commons.DependencyInjection.DependencyInjector;
 using PrireNor.Commons.DependencyInjection.Modules;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic
 {

@@ -7,10 +7,11 @@ using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.BusinessEntities.Interfaces.Simulation;
 
 using Bradetec.LSIM.Link;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic.Simulation
 {
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class SimulationEngine : ISimulationEngine
     {
         /// <summary>

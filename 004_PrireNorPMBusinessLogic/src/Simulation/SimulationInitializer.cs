@@ -3,6 +3,7 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.Commons.DependencyInjection;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic.Simulation
 {
@@ -11,7 +12,7 @@ namespace PrireNor.PM.BusinessLogic.Simulation
     /// Registered as a singleton, so the class keeps no per-call state; all data comes in through
     /// the arguments.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     public class SimulationInitializer : ISimulationInitializer
     {
 

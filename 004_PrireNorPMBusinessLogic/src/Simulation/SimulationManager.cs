@@ -13,13 +13,15 @@ using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.BusinessLogic.Simulation.Results;
 using PrireNor.PM.BusinessLogic.Util.BPSim;
 using PrireNor.PM.Persistence.DiagramInterchange;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.Factories;
 
 namespace PrireNor.PM.BusinessLogic.Simulation
 {
     /// <summary>
     /// Simulation manager
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class SimulationManager : ISimulationManager
     {
         #region Constants
@@ -67,7 +69,7 @@ namespace PrireNor.PM.BusinessLogic.Simulation
         /// <param name="statisticsGenerator"></param>
         /// <param name="definitionsAdapter"></param>
         public SimulationManager(
-            DependencyInjector.ObjectProvider<ISimulationEngine> simulationEngine,
+            ObjectProvider<ISimulationEngine> simulationEngine,
             IElementStatisticsMapper elementStatisticsMapper,
             ISimulationInitializer simulationInitializer,
             ISimulationUtilFacade simulationUtilFacade,

@@ -11,13 +11,14 @@ using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.BusinessLogic.Simulation.Results;
 using PrireNor.PM.BusinessLogic.Util.BPSim;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic.Simulation
 {
     /// <summary>
     /// Provides methods to generate statistics for related simulation scenarios.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class StatisticsGenerator : IStatisticsGenerator
     {
         #region Fields

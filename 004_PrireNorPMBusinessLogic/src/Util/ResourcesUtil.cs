@@ -8,13 +8,14 @@ using PrireNor.PM.BusinessEntities.Common;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic.Util
 {
     /// <summary>
     /// Implements Resources Util interface.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.PerResolveRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ResourcesUtil : IResourcesUtil
     {
         #region Interface implementation

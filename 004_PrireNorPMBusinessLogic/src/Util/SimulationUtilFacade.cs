@@ -3,6 +3,7 @@ using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.BusinessLogic.Runtime;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic.Util
 {
@@ -10,7 +11,7 @@ namespace PrireNor.PM.BusinessLogic.Util
     /// Registered as the default implementation of its interface with the Prototype lifetime scope.
     /// An instance holds no state beyond its four helper references.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Prototype)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class SimulationUtilFacade : PrireNor.PM.BusinessLogic.Util.BPSim.ISimulationUtilFacade
     {
         private PrireNor.PM.BusinessLogic.Util.BPSim.ISimulationResultsUtil _simulationResultsUtil;
@@ -43,7 +44,7 @@ namespace PrireNor.PM.BusinessLogic.Util
             this._costParametersUtil.CalculateCostStatistics(scenario, elementStatistics);
         }
 
-        public Scenario CloneScenario(Scenario scenario, PrireNor.PM.BusinessEntities.Simulation.BPSim.BPSimData bpsimData)
+        public Scenario CloneScenario(Scenario scenario, Prirenor.PM.BusinessEntities.Simulation.BPSim.BPSimData bpsimData)
         {
             return this._scenarioCloner.Clone(scenario, bpsimData);
         }

@@ -1,10 +1,11 @@
 using System.Xml;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic.Simulation.Results
 {
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class StatisticsMapper : IElementStatisticsMapper
     {
         private IElementStatisticsMapperFactory _elementStatisticsMapperFactory;

@@ -1,6 +1,7 @@
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 
 namespace  PrireNor.PM.BusinessLogic.Util.BPSim
 {
@@ -9,7 +10,7 @@ namespace  PrireNor.PM.BusinessLogic.Util.BPSim
     /// of a parameter, this kind of verifications is useful to remove
     /// null parameters or node parameters
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class CalendarReferencesVerifier : ICalendarReferencesVerifier
     {
         /// <summary>

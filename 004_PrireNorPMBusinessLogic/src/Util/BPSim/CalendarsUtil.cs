@@ -4,13 +4,14 @@ using System.Collections.Generic;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic.Util.BPSim
 {
     /// <summary>
     /// Provides specific utility methods for managing BPSim calendars.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class CalendarsUtil : ICalendarsUtil
     {
         #region Fields

@@ -2,13 +2,14 @@ using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.Commons.DependencyInjection;
 using System.Collections.Generic;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic.Util.BPSim
 {
     /// <summary>
     /// Implementation of utils for manipulating cost on bpsim models
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     public class CostParametersUtil : ICostParametersUtil
     {
 

@@ -1,6 +1,6 @@
 using PrireNor.PM.BusinessEntities.BPMN20;
 using DiagramModel = PrireNor.PM.BusinessEntities.DiagramModel;
-using PrireNor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.BusinessLogic.Runtime;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PrireNor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessLogic.Runtime;

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using PrireNor.Commons.DependencyInjection;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic.Util.BPSim
 {
@@ -9,7 +10,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
     /// it must hold no state between calls.
     /// </summary>
     [DefaultInterfaceImplementation(LifetimeScope =
-        DependencyInjector.LifetimeScopeType.ApplicationLifetimeScope)]
+        LifetimeScopeType.Singleton)]
     internal class NullElementParametersVerifier : INullElementParametersVerifier
     {
         /// <summary>

@@ -2,6 +2,7 @@ using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.BusinessLogic.Util.BPSim;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic.Util.BPSim
 {
@@ -11,7 +12,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
     /// to verify these, availability, selection and quantity must be null
     /// along with resources Role
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class NullResourcesResourcesParametersVerifier : INullResourcesParametersVerifier
     {
         /// <summary>

@@ -10,6 +10,7 @@ using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.BusinessLogic.Runtime;
 using DependencyInjector = PrireNor.Commons.DependencyInjection.DependencyInjector;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic.Util.BPSim
 {
@@ -17,7 +18,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
     /// One instance per lifetime scope; the level table is never modified after construction, so
     /// sharing it within the scope has no side effects.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.PerLifeTime)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class SimulationResultsUtil : ISimulationResultsUtil
     {
         // Initialize parameters levels

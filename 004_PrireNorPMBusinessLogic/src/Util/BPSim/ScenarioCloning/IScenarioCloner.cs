@@ -1,4 +1,4 @@
-using PrireNor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 
 namespace PrireNor.PM.BusinessLogic.Util.BPSim.ScenarioCloning

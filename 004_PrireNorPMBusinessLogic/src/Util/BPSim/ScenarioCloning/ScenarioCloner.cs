@@ -8,10 +8,11 @@ using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.Commons.InversionOfControl;
 using PrireNor.PM.BusinessEntities.Simulation;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic.Util.BPSim.ScenarioCloning
 {
-	[DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
 	class ScenarioCloner : IScenarioCloner
 	{
 		private const string ScenarioIdPrefix = "Scenario_";

@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.BusinessLogic.Util.BPSim.ScenarioCloning
 {
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.SingleInstance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.SingleInstance)]
     internal class ValidForUpdater : IValidForUpdater
     {
         private readonly ICalendarsUtil _calendarsUtil;
