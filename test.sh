@@ -14,10 +14,14 @@ mkdir -p TestResults
 rm -f TestResults/*.xml
 # WinForms needs a display: one Xvfb for the whole run when there is none.
 if [ -z "${DISPLAY:-}" ] && command -v Xvfb >/dev/null; then
-  Xvfb :87 -nolisten tcp >/dev/null 2>&1 & xvfb=$!
-  export DISPLAY=:87
-  trap 'kill $xvfb 2>/dev/null' EXIT
-  sleep 1
+  for d in $(seq 87 99); do
+    [ -e "/tmp/.X$d-lock" ] && continue
+    Xvfb ":$d" -nolisten tcp >/dev/null 2>&1 & xvfb=$!
+    sleep 1
+    if kill -0 "$xvfb" 2>/dev/null; then
+      export DISPLAY=":$d"; trap 'kill $xvfb 2>/dev/null' EXIT; break
+    fi
+  done
 fi
 # One process per test assembly: the parts keep static state, so assemblies don't share a domain.
 rc=0

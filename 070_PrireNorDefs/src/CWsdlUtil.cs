@@ -36,7 +36,7 @@ namespace PrireNor.Defs
         {
             // The folder path is fixed once per instance, and a per-application lifetime makes
             // that once per application.
-            _wsdlDirectoryPath = CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Temp), WsdlDirectory);
+            _wsdlDirectoryPath = CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Temporary), WsdlDirectory);
             // Lazy defers the unpacking until the first request, and its default thread-safe mode
             // runs LoadWsdlFile at most once per instance.
             _wsdlExecutablePath = new Lazy<string>(() => LoadWsdlFile(CalculateFullWsdlPath()));

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.Metadata.BusinessRules.Vocabularies;
-using Prirenor.MD.BusinessEntities.Policies;
 using PrireNor.Defs.WFES;
 
 namespace PrireNor.Defs

@@ -365,7 +365,7 @@ namespace PrireNor.Defs
         private static void IsDBVersionSupported(CConfiguration configuration, ref int _iDataBaseBuild, ref int _iDataBaseServicePack, Boolean forceSearchValueInDB = false)
         {
             /** get the service to use */
-            Prirenor.Metadata.Configuration.IPrirenorInfoManager prirenorInfoManager = ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Configuration.IPrirenorInfoManager>.Service;
+            Prirenor.Metadata.Configuration.IPrirenorInfoManager prirenorInfoManager = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Configuration.IPrirenorInfoManager>.Service;
 
             // Convert.ToInt32 throws on a non-numeric value; the caller catches that and reports
             // it as an unreadable DbBuild version.

@@ -90,7 +90,7 @@ namespace PrireNor.Defs
         {
             // Every stand-alone trace writes through the WorkflowInterface trace's listener, so
             // they all share one output.
-            return TraceManager.GetTrace(PrireNorTraces.WorkflowInterface).Manager.ConfiguredListener;
+            return TraceManager.GetTrace(PrireNorTraces.Workflow_Interfaces).Manager.ConfiguredListener;
         }
 
 

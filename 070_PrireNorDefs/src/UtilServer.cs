@@ -163,7 +163,7 @@ namespace PrireNor.Defs
                 } 
                 catch(Exception ex)
                 {
-                    ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog("Not able to get the server name, 'localhost' was used as default. Error: " + ex.Message);
+                    Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog("Not able to get the server name, 'localhost' was used as default. Error: " + ex.Message);
                     sServerName = "localhost";
                 }
             }
@@ -320,7 +320,7 @@ namespace PrireNor.Defs
             try
             {
                 string sFileName = String.Format("Trace-{0}-{1}", source, idCase);
-                using (FileStream fileStream = new FileStream(CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.log), sFileName + ".log") , FileMode.Append, FileAccess.Write, FileShare.None))
+                using (FileStream fileStream = new FileStream(CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Trace), sFileName + ".log") , FileMode.Append, FileAccess.Write, FileShare.None))
                 {
                     using (StreamWriter writer = new StreamWriter(fileStream))
                     {
@@ -344,7 +344,7 @@ namespace PrireNor.Defs
         {
             //Extracting information from the exception and formatting it
             string sInfo = ExtractException(e);
-            ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog(eventName, sInfo);
+            Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog(eventName, sInfo);
         }
         /// <summary>
         /// Gets all exception information from a give exception
@@ -385,7 +385,7 @@ namespace PrireNor.Defs
             // Adding the operational cache info to the expection message
             try
             {
-                sFullMessage += ServiceLocator.GlobalLazyComponentForLegacyCode<IOperationalCacheInformation>.Service.GetAditionalInformation();
+                sFullMessage += Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IOperationalCacheInformation>.Service.GetAditionalInformation();
             }
             catch {
                 // Don't raise any exception while getting current operational cache

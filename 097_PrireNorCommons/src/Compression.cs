@@ -9,7 +9,7 @@ namespace PrireNor.Commons
     /// Compresses text into a zip archive holding one entry, and reads it back. Callers recognise
     /// compressed data by the zip local file header ("PK\x03\x04") at its start.
     /// </summary>
-    public static class Compression
+    public static partial class Compression
     {
         private const string EntryName = "data";
 

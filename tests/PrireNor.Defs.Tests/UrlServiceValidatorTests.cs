@@ -50,5 +50,18 @@ namespace PrireNor.Defs.Tests
         {
             Assert.Equal(blocked, Validator().IsValidRequestToAvailability(url));
         }
+
+        // Legacy cache endpoint: allowed on premises with the legacy flag off, refused in the cloud
+        // unless the flag is on, and always refused under CloudFedramp.
+        [Theory]
+        [InlineData(false, false, "", true)]
+        [InlineData(true, false, "", false)]
+        [InlineData(true, true, "", true)]
+        [InlineData(false, true, "CloudFedramp", false)]
+        public void LegacyCacheEndpointFollowsCloudAndFlag(bool inCloud, bool legacyEnabled, string environment, bool allowed)
+        {
+            var v = Validator(("EngineRunningInCloud", inCloud), ("wsLegacyEnabled", legacyEnabled), ("ExecutionEnvironmentType", environment));
+            Assert.Equal(allowed, v.IsAllowedLegacyService("https://host/app/webservices/cache"));
+        }
     }
 }

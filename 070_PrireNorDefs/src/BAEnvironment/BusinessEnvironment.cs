@@ -49,18 +49,18 @@ namespace PrireNor.Defs.BAEnvironment
         /// <summary>
         /// Builds an instance of type BusinessEnvironment with the given values
         /// </summary>
-        /// <param name="iId">The id of the Business Environment being built</param>
-        /// <param name="sEnvName">The name of the Business Environment being built</param>
-        /// <param name="eEnvType">The type of the Business Environment being built</param>
-        /// <param name="bIsCurrentEnv">True: if this Business Environment is the one currently enabled in Studio for edition, false otherwise</param>
-        public BusinessEnvironment(int iId, string sEnvName, EnvironmentType eEnvType, bool bIsCurrentEnv)
+        /// <param name="id">The id of the Business Environment being built</param>
+        /// <param name="name">The name of the Business Environment being built</param>
+        /// <param name="environmentType">The type of the Business Environment being built</param>
+        /// <param name="isCurrent">True: if this Business Environment is the one currently enabled in Studio for edition, false otherwise</param>
+        public BusinessEnvironment(int id, string name, EnvironmentType environmentType, bool isCurrent)
         {
             // All fields are read-only after construction; IsCurrentEnv cannot be changed on an
             // existing instance.
-            m_iId = iId;
-            m_sEnvName = sEnvName;
-            m_eEnvType = eEnvType;
-            m_bIsCurrentEnv = bIsCurrentEnv;
+            m_iId = id;
+            m_sEnvName = name;
+            m_eEnvType = environmentType;
+            m_bIsCurrentEnv = isCurrent;
         }
     }
 }

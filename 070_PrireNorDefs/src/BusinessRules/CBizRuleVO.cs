@@ -12,12 +12,12 @@ namespace PrireNor.Defs.BusinessRules
         ///<summary>
         /// Rule usege type, default Execution
         ///</summary>
-        ERuleType eType = PrireNor.Defs.BusinessRules.ERuleType.Execution;
+        ERuleType eType = PrireNor.Defs.ERuleType.Execution;
 
         ///<summary>
         /// Rule Category type, default All
         ///</summary>
-        protected ERuleCategory eCategory = PrireNor.Defs.BusinessRules.ERuleCategory.All;        
+        protected ERuleCategory eCategory = PrireNor.Defs.ERuleCategory.All;        
                 
         ///<summary>
         /// Rule guid

@@ -20,7 +20,7 @@ namespace PrireNor.Defs.BusinessRules
         {
             // Without this line the parameterless constructor would leave the type at the base
             // default, Execution.
-            this.Type = BusinessRules.ERuleType.BooleanExpression;
+            this.Type = ERuleType.BooleanExpression;
         }
 
         /// <summary>

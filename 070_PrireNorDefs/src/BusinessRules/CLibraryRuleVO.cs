@@ -44,7 +44,7 @@ namespace PrireNor.Defs.BusinessRules
         {
             // Without this line the parameterless constructor would leave the type at the base
             // default, Execution.
-            this.Type = BusinessRules.ERuleType.Library;
+            this.Type = ERuleType.Library;
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace PrireNor.Defs.BusinessRules
         {
             // Execution is already the base default, so this line keeps the type explicit without
             // changing it.
-            this.Type = BusinessRules.ERuleType.Execution;
+            this.Type = ERuleType.Execution;
         }
         /// <summary>
         /// Constructor 

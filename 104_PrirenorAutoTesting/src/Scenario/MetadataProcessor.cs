@@ -13,7 +13,7 @@ namespace Prirenor.AutoTesting.Scenario
     /// <summary>
     /// The constructor parses the embedded metadata, so each new instance reads the resource again.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.ForDependencyIteration)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class MetadataProcessor : IMetadataProcessor
     {
         private readonly List<ActionModel> _metadata;

@@ -7,8 +7,6 @@ using Prirenor.AutoTesting.Scenario.Model.ExecutionOptions;
 using Prirenor.AutoTesting.Scenario.Model.Log;
 using Prirenor.AutoTesting.Scenario.Model.TestEventArgs;
 using Prirenor.AutoTesting.Scenario.Runner;
-using Prirenor.AutoTesting.Scenario.Spec;
-using Prirenor.AutoTesting.Utilities.Services;
 using Prirenor.Injection.Attributes;
 using System;
 using System.Collections;
@@ -27,7 +25,7 @@ namespace Prirenor.AutoTesting.Scenario
     /// Each thread gets its own instance, so counters and logs are not shared across threads that
     /// resolve this service separately.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.PerThread)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class TestPerformer : ITestPerformer
     {
         public event EventHandler<TestEventArgs> TestStarted;

@@ -201,7 +201,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         /// <inheritdoc cref="IPolicyManager"/>
         public VocabularyDefinition LoadVocabularyDefinitionByName(string definitionName, Guid? idParent = null)
         {
-            var definition = _metadataAdapter.GetByName(Catalog.Objects.VocabularyDefinition, definitionName, idParent) as DefinitionJson;
+            var definition = _metadataAdapter.GetByName(Catalog.Objects.Definition, definitionName, idParent) as DefinitionJson;
 
             var definitionVO = _vocabularyDefinitionMapper.GetDefinitionVO(definition);
 
@@ -685,7 +685,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             // vocabulary. DeployOnParent is always true here.
             var voc = new VocabularyJson { Id = guidVocabulary, CatalogName = "Vocabulary_" + guidVocabulary, ParentId = guidWorkflow, DeployOnParent = true };
 
-            _metadataAdapter.Add(voc, Catalog.Objects.VocabularyCatalog);
+            _metadataAdapter.Add(voc, Catalog.Objects.Vocabulary);
 
             return guidVocabulary;
         }
@@ -712,7 +712,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             // Create vocabulary
             var guidVocabulary = Guid.NewGuid();
             var vocabulary = new VocabularyJson { Id = guidVocabulary, CatalogName = "Vocabulary_" + guidVocabulary, ParentId = guidParent, DeployOnParent = isParentWorkflow };
-            _metadataAdapter.Add(vocabulary, Catalog.Objects.VocabularyCatalog);
+            _metadataAdapter.Add(vocabulary, Catalog.Objects.Vocabulary);
 
             return guidVocabulary;
         }
@@ -865,7 +865,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             // the adapter's default.
             if (guidContext != null)
             {
-                definitionList = _metadataAdapter.GetByParentId(guidContext.Value, Catalog.Objects.VocabularyDefinition, isCatalog3: isCatalog3).Cast<DefinitionJson>().ToList();
+                definitionList = _metadataAdapter.GetByParentId(guidContext.Value, Catalog.Objects.Definition, isCatalog3: isCatalog3).Cast<DefinitionJson>().ToList();
             }
             else
             {
@@ -874,7 +874,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                 // otherwise ignored.
                 foreach (Guid guid in alVocabularies)
                 {
-                    definitionList.AddRange(_metadataAdapter.GetByParentId(guid, Catalog.Objects.VocabularyDefinition).Cast<DefinitionJson>().ToList());
+                    definitionList.AddRange(_metadataAdapter.GetByParentId(guid, Catalog.Objects.Definition).Cast<DefinitionJson>().ToList());
                 }
             }
 
@@ -894,7 +894,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         /// <returns>The list of Definitions</returns>
         public ArrayList GetDefinitionsByVocabulary(Guid vocabulary)
         {
-            var definitionList = _metadataAdapter.GetByParentId(vocabulary, Catalog.Objects.VocabularyDefinition).Cast<DefinitionJson>().ToList();
+            var definitionList = _metadataAdapter.GetByParentId(vocabulary, Catalog.Objects.Definition).Cast<DefinitionJson>().ToList();
 
             var alDefinitions = new ArrayList();
             foreach (var def in definitionList)
@@ -907,7 +907,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 
         public ArrayList GetVocabularyContexts(Guid guidVocabulary)
         {
-            var contexts = _metadataAdapter.GetByParentId(guidVocabulary, Catalog.Objects.VocabularyContext).Cast<ContextVocabularyJson>().ToList();
+            var contexts = _metadataAdapter.GetByParentId(guidVocabulary, Catalog.Objects.Context).Cast<ContextVocabularyJson>().ToList();
 
             var alConexts = new ArrayList();
             foreach (var context in contexts)
@@ -924,13 +924,13 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 
             if (guidParentVocabularyContext != Guid.Empty)
             {
-                contexts.AddRange(_metadataAdapter.GetByParentId(guidParentVocabularyContext, Catalog.Objects.VocabularyContext, isCatalog3: isCatalog3).Cast<ContextVocabularyJson>().ToList());
+                contexts.AddRange(_metadataAdapter.GetByParentId(guidParentVocabularyContext, Catalog.Objects.Context, isCatalog3: isCatalog3).Cast<ContextVocabularyJson>().ToList());
             }
             else if (alVocabularies.Count > 0)
             {
                 foreach (Guid guid in alVocabularies)
                 {
-                    contexts.AddRange(_metadataAdapter.GetByParentId(guid, Catalog.Objects.VocabularyContext, isCatalog3: isCatalog3).Cast<ContextVocabularyJson>().ToList());
+                    contexts.AddRange(_metadataAdapter.GetByParentId(guid, Catalog.Objects.Context, isCatalog3: isCatalog3).Cast<ContextVocabularyJson>().ToList());
                 }
             }
 
@@ -977,13 +977,13 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             var definitions = new List<DefinitionJson>();
             foreach (var vocabulary in vocabulariesList)
             {
-                definitions.AddRange(_metadataAdapter.GetByParentId(vocabulary.Id.Value, Catalog.Objects.VocabularyDefinition).Cast<DefinitionJson>().ToList());
+                definitions.AddRange(_metadataAdapter.GetByParentId(vocabulary.Id.Value, Catalog.Objects.Definition).Cast<DefinitionJson>().ToList());
 
                 // Get inherited definitions
                 var childrenList = GetAllChildrenContext(vocabulary.Id.Value);
                 foreach (var child in childrenList)
                 {
-                    definitions.AddRange(_metadataAdapter.GetByParentId(child.Id.Value, Catalog.Objects.VocabularyDefinition).Cast<DefinitionJson>().ToList());
+                    definitions.AddRange(_metadataAdapter.GetByParentId(child.Id.Value, Catalog.Objects.Definition).Cast<DefinitionJson>().ToList());
                 }
             }
 
@@ -1009,7 +1009,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         private List<ContextVocabularyJson> GetAllChildrenContext(Guid guidParent)
         {
             var childrenList = new List<ContextVocabularyJson>();
-            var contexts = _metadataAdapter.GetByParentId(guidParent, Catalog.Objects.VocabularyContext).Cast<ContextVocabularyJson>().ToList();
+            var contexts = _metadataAdapter.GetByParentId(guidParent, Catalog.Objects.Context).Cast<ContextVocabularyJson>().ToList();
             childrenList.AddRange(contexts);
 
             foreach (var context in contexts)
@@ -1157,7 +1157,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         {
             var obj = _definitionMapper.GetVocabularyDefinitionBE(definition);
 
-            _metadataAdapter.Add(obj, Catalog.Objects.VocabularyDefinition);
+            _metadataAdapter.Add(obj, Catalog.Objects.Definition);
 
             return obj.Id.Value;
         }
@@ -1439,7 +1439,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             vocabulary.Id = guidVocabulary;
             vocabulary.CatalogName = "Vocabulary:" + guidVocabulary;
             vocabulary.ParentId = guidParent;
-            _metadataAdapter.Add(vocabulary, Catalog.Objects.VocabularyCatalog);
+            _metadataAdapter.Add(vocabulary, Catalog.Objects.Vocabulary);
 
             return vocabulary;
         }
@@ -1614,7 +1614,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                 throw new ArgumentNullException("vocabulary");
             }
 
-            _metadataAdapter.Add(vocabulary, Catalog.Objects.VocabularyCatalog);
+            _metadataAdapter.Add(vocabulary, Catalog.Objects.Vocabulary);
         }
 
         /// <summary>

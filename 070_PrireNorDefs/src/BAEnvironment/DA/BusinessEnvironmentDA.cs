@@ -20,7 +20,7 @@ namespace PrireNor.Defs.BAEnvironment.DA
         {
             using (var dataProvider = DatabaseFactory.createDataProvider())
             {
-                dataProvider.AddParameter("@iIdBAEnv", EDataType.Integer, size: 4, iId);
+                dataProvider.AddParameter("@iIdBAEnv", EDataType.Int, iSize: 4, iId);
                 var dataSet = dataProvider.RunQuery(
                      "SELECT idBAEnvironment,envName,idEnvType,isCurrentEnv,connString,guidBAEnvironment,dplyBAEnvironment " +
                      "FROM BAENVIRONMENT " +

@@ -146,7 +146,7 @@ namespace PrireNor.Defs.HealthCheck.Elements
             switch (scope)
             {
                 case HealthCheckScope.Engine:
-                    return context == ePrireNorApplication.Engine;
+                    return context == ePrireNorApplication.Web;
                 case HealthCheckScope.Scheduler:
                     return context == ePrireNorApplication.Scheduler;
                 case HealthCheckScope.EngineScheduler:

@@ -19,7 +19,7 @@ namespace PrireNor.Defs.HealthCheck.Implementation
         /// Read once per process; later changes to the context or cloud flag are not seen.
         /// </summary>
         private static readonly ePrireNorApplication applicationContext = CAppSettings.PrireNorApplicationContext;
-        private static readonly bool applicationRunningInCloud = KeysBranchByAbstraction.BranchByAbstraction.IsCloud();
+        private static readonly bool applicationRunningInCloud = Prirenor.Settings.KeysBranchByAbstraction.BranchByAbstraction.IsCloud();
 
         public IList<IHealthCheckCollector> Collectors { get; set; }
         public IDictionary<string, HealthCheckModuleInfo> Modules { get; set; }

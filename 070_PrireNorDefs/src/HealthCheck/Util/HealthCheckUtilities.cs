@@ -8,7 +8,7 @@ namespace PrireNor.Defs.HealthCheck.Util
         /// <summary>
         /// Null, empty or unparsable text returns the default; parsing ignores case.
         /// </summary>
-        public static TEnum ParseEnum<TEnum>(string value, TEnum defaultValue) where TEnum : struct
+        public static TEnum ParseEnum<TEnum>(this string value, TEnum defaultValue) where TEnum : struct
         {
             if (string.IsNullOrEmpty(value))
             {

@@ -41,10 +41,10 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
                 // does not implement IQueryParamsForRelationalObject, since the first condition
                 // lets it through.
                 var objectType = ((IQueryParamsForRelationalObject)adapterAction.RelationalObject).Type;
-                if (objectType.Equals(Catalog.Objects.Category) ||
-                    objectType.Equals(Catalog.Objects.WORKFLOW_ITEM_DIAGRAM_LINK) ||
-                    objectType.Equals(Catalog.Objects.Action) ||
-                    objectType.Equals(Catalog.Objects.WORKFLOW_ITEM_DIAGRAM) ||
+                if (objectType.Equals(Prirenor.Catalog.Objects.Category) ||
+                    objectType.Equals(Prirenor.Catalog.Objects.WORKFLOW_ITEM_DIAGRAM_LINK) ||
+                    objectType.Equals(Prirenor.Catalog.Objects.Action) ||
+                    objectType.Equals(Prirenor.Catalog.Objects.WORKFLOW_ITEM_DIAGRAM) ||
                     ApplyMergeToApplicationOrCategory(objectType, adapterAction.ScriptActionType))
                 {
                     return true;
@@ -53,11 +53,11 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
             return false;
         }
 
-        private static bool ApplyMergeToApplicationOrCategory(Catalog.Objects catalogObject, ScriptActionType scriptActionType)
+        private static bool ApplyMergeToApplicationOrCategory(Prirenor.Catalog.Objects catalogObject, ScriptActionType scriptActionType)
         {            
             // Only DELETE qualifies; other script action types on applications or aliases return
             // false here.
-            return scriptActionType.Equals(ScriptActionType.Delete) && (catalogObject.Equals(Catalog.Objects.Application) || catalogObject.Equals(Catalog.Objects.ALIAS));
+            return scriptActionType.Equals(ScriptActionType.Delete) && (catalogObject.Equals(Prirenor.Catalog.Objects.Application) || catalogObject.Equals(Prirenor.Catalog.Objects.ALIAS));
         }
     }
 }

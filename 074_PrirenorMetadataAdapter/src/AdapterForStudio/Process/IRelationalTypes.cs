@@ -8,6 +8,6 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Process
         /// <summary>
         /// Resolves the relational Type for a catalog object kind and its id.
         /// </summary>
-        Type GetType(Catalog.Objects typeObject, string id);
+        Type GetType(Prirenor.Catalog.Objects typeObject, string id);
     }
 }

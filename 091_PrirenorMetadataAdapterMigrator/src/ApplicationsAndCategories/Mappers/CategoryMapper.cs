@@ -24,7 +24,7 @@ namespace Prirenor.Metadata.Adapter.Migrator.ApplicationsAndCategories.Mappers
         {
             var category = new Category
             {
-                CatalogName = Enum.GetName( typeof( Catalog.Objects ), Catalog.Objects.Category ) + "_" + categoryRelational.GuidCategory,
+                CatalogName = Enum.GetName( typeof( Prirenor.Catalog.Objects ), Prirenor.Catalog.Objects.Category ) + "_" + categoryRelational.GuidCategory,
                 DisplayName = categoryRelational.CatDisplayName,
                 Description = categoryRelational.CatDescription,
                 HelpText = categoryRelational.CatHelpText,

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Prirenor.AutoTesting.Scenario.Definitions;
 using Prirenor.AutoTesting.Scenario.Model;
 using Prirenor.AutoTesting.Scenario.Model.Request;
-using Prirenor.AutoTesting.Scenario.Operations.Assert;
+using static Prirenor.AutoTesting.Scenario.Operations.Assert;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.MapFactory;
 using Newtonsoft.Json.Linq;

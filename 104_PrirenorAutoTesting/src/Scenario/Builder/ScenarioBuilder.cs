@@ -15,7 +15,7 @@ namespace Prirenor.AutoTesting.Scenario.Builder
     /// The log name is kept in a field and overwritten on each Build, so one instance builds one
     /// scenario at a time.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.ForDependency)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class ScenarioBuilder : IScenarioBuilder
     {
         private readonly Contracts.Logger.ILog _logger;
@@ -82,8 +82,8 @@ namespace Prirenor.AutoTesting.Scenario.Builder
                 else
                 {
                     builderType = recordedRequest.ServiceType == "MULTIACTION"
-                                        ? BuilderType.MultipleActionRequest
-                                        : BuilderType.UniqueRequest;
+                                        ? BuilderType.MultiActionRequest
+                                        : BuilderType.SimpleRequest;
                 }
 
                 // A summary request produces no section; it only records the current task name for

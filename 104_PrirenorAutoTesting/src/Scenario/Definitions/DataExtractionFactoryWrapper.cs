@@ -3,7 +3,7 @@ using Prirenor.Injection.Attributes;
 
 namespace Prirenor.AutoTesting.Scenario.Definitions
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.Execution)]
+    [DefaultInterfaceImplementation(LifetimeScope = Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class DataExtractionFactoryWrapper : IDataExtractionFactoryWrapper
     {
         private readonly IDataExtractionFactory _factory;

@@ -1,4 +1,3 @@
-using Prirenor.AutoTesting.Logging.Definitions;
 using Prirenor.AutoTesting.Scenario.Model;
 using Prirenor.AutoTesting.Scenario.Model.Request;
 using Prirenor.Injection.Attributes;
@@ -9,7 +8,7 @@ using System.Collections.Generic;
 
 namespace Prirenor.AutoTesting.Scenario.Definitions
 {
-    [DefaultLifetimeScope(Injection.Attributes.LifetimeScopeType.Execution)]
+    [DefaultLifetimeScope(Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class LoadDataExtractor : IDataExtraction
     {
         private readonly IControlDefinitionService _controlDefinitionService;

@@ -4,7 +4,6 @@ using Prirenor.Injection.Attributes;
 using System.Collections.Generic;
 
 using JsonPath;
-using Prirenor.AutoTesting.Logging.Definitions;
 using Prirenor.AutoTesting.Scenario.Runner;
 using Prirenor.MD.PersistenceServices.Catalog.Serialization.Json;
 using Newtonsoft.Json.Linq;
@@ -13,7 +12,7 @@ using Prirenor.AutoTesting.Resources;
 
 namespace Prirenor.AutoTesting.Scenario.Definitions
 {
-    [DefaultLifetimeScope(Injection.Attributes.LifetimeScopeType.Execution)]
+    [DefaultLifetimeScope(Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class LoadDataNoMergeExtractor : LoadDataExtractor
     {
         private readonly IControlDefinitionService _controlDefinitionService;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Prirenor.AutoTesting.Scenario.Model;
 using Prirenor.AutoTesting.Scenario.Model.Request;
-using Prirenor.AutoTesting.Scenario.Util;
 using Prirenor.Injection.Attributes;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -21,7 +21,7 @@ namespace Prirenor.AutoTesting.Scenario.Operations
                     var value = request.ScenarioRequest.InputParams[encrypt];
                     // The value is replaced in place, so running this operation twice on one
                     // request encrypts it twice.
-                    value = PrireNor.Commons.Encryption.EncryptString(value, PrireNor.Commons.ECryptType.Aes);
+                    value = PrireNor.Commons.Encryption.EncryptString(value, PrireNor.Commons.ECryptType.CRYPT_4_PRIRENOR);
                     request.ScenarioRequest.InputParams[encrypt] = value;
                 }
             }

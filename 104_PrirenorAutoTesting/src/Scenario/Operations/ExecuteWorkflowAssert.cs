@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Prirenor.AutoTesting.Scenario.Definitions.DataAssertTypes;
-using Prirenor.AutoTesting.Scenario.Definitions.DataAssertTypes.WorkflowTypes;
 using Prirenor.AutoTesting.Scenario.Model;
 using Prirenor.AutoTesting.Scenario.Model.Request;
 using Prirenor.AutoTesting.Scenario.Runner.VarContainer;
@@ -14,7 +12,7 @@ namespace Prirenor.AutoTesting.Scenario.Operations
     /// <summary>
     /// Workflow assert operation
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.ForDependencyIteration)]
+    [DefaultLifetimeScope(LifetimeScopeType.InstancePerDependency)]
     internal class ExecuteWorkflowAssert : IOperation
     {
         /// <summary>
@@ -59,7 +57,7 @@ namespace Prirenor.AutoTesting.Scenario.Operations
             // operations.
             foreach (var assert in request.ScenarioRequest.Assert)
             {
-                if (assert.Type == AssertType.Workflow)
+                if (assert.Type == Assert.AssertType.Workflow)
                 {
                     ProcessWorkFlowAssertions(assert.Elements, response);
                 }

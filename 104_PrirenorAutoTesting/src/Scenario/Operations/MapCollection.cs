@@ -14,7 +14,7 @@ namespace Prirenor.AutoTesting.Scenario.Operations
     /// One instance per dependency iteration, so the _dataExtraction field set during Execute is
     /// not shared across iterations.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.ForDependencyIteration)]
+    [DefaultLifetimeScope(LifetimeScopeType.InstancePerDependency)]
     internal class MapCollection : IOperation
     {
         private readonly IDataExtractionFactoryWrapper _dataExtractionFactory;

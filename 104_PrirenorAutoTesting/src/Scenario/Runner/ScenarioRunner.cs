@@ -17,7 +17,7 @@ namespace Prirenor.AutoTesting.Scenario.Runner
     /// <summary>
     /// Runs a test scenario and reports its progress through events
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.ResolveTime)]
+    [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     class ScenarioRunner : IScenarioRunner
     {
         #region Events

@@ -66,7 +66,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
                 // The full definition is loaded only when a non-empty definition id was mapped. It
                 // is used only by the related-entity check below.
                 if (argumentBE.Definition != null && argumentBE.Definition != System.Guid.Empty)
-                    definition = _metadataAdapter.GetById(argumentBE.Definition.Value, LoadType.Full) as DefinitionJson;
+                    definition = _metadataAdapter.GetById(argumentBE.Definition.Value, LoadType.FullLoad) as DefinitionJson;
 
                 // -1 marks an argument with no related entity.
                 if (argumentVO.IdRelatedEntity != -1)
@@ -155,7 +155,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             // reference, with no data type, value or business key.
             if (argumentBE.Definition != null && argumentBE.Definition != System.Guid.Empty)
             {
-                DefinitionJson definitionJson = _metadataAdapter.GetById(argumentBE.Definition.Value, LoadType.Full) as DefinitionJson;
+                DefinitionJson definitionJson = _metadataAdapter.GetById(argumentBE.Definition.Value, LoadType.FullLoad) as DefinitionJson;
                 argumentVO.Definition = _definitionMapper.LoadDefinitionVO((DefinitionJson)definitionJson);
                 return argumentVO;
             }

@@ -8,7 +8,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
     /// </summary>
     public class BusinessKeyMapper
     {
-        public Interfaces.BusinessKey.Model.BusinessKeyValues GetBusinessKeyValueFromVO(BusinessEntities.Rules.Policies.BusinessKeyValuesVO businessKeyVo)
+        public Interfaces.BusinessKey.Model.BusinessKeyValues GetBusinessKeyValueFromVO(Prirenor.BusinessEntities.Rules.Policies.BusinessKeyValuesVO businessKeyVo)
         {
             // Throws when businessKeyVo or its ColumnValues is null. The GetColumnValuesFromVo
             // overload is chosen by the element type of the list.
@@ -21,9 +21,9 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             };
         }
 
-        public BusinessEntities.Rules.Policies.BusinessKeyValuesVO GetVOFromBusinessKeyValue(Interfaces.BusinessKey.Model.BusinessKeyValues businessKey)
+        public Prirenor.BusinessEntities.Rules.Policies.BusinessKeyValuesVO GetVOFromBusinessKeyValue(Interfaces.BusinessKey.Model.BusinessKeyValues businessKey)
         {
-            return new BusinessEntities.Rules.Policies.BusinessKeyValuesVO
+            return new Prirenor.BusinessEntities.Rules.Policies.BusinessKeyValuesVO
             {
                 ColumnValues = GetColumnValuesFromVo(businessKey.ColumnValues),
                 ContextEntity = businessKey.ContextEntity,
@@ -35,7 +35,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
         /// <summary>
         /// Keeps the order of the columns and any duplicates; an empty list maps to an empty list.
         /// </summary>
-        private List<Interfaces.BusinessKey.Model.ColumnValue> GetColumnValuesFromVo(List<BusinessEntities.Rules.Policies.ColumnValueVO> columnValuesVo)
+        private List<Interfaces.BusinessKey.Model.ColumnValue> GetColumnValuesFromVo(List<Prirenor.BusinessEntities.Rules.Policies.ColumnValueVO> columnValuesVo)
         {
             var columnValues = new List<Interfaces.BusinessKey.Model.ColumnValue>();
 
@@ -52,13 +52,13 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             return columnValues;
         }
 
-        private List<BusinessEntities.Rules.Policies.ColumnValueVO> GetColumnValuesFromVo(List<Interfaces.BusinessKey.Model.ColumnValue> columnValues)
+        private List<Prirenor.BusinessEntities.Rules.Policies.ColumnValueVO> GetColumnValuesFromVo(List<Interfaces.BusinessKey.Model.ColumnValue> columnValues)
         {
-            var columnValuesVo = new List<BusinessEntities.Rules.Policies.ColumnValueVO>();
+            var columnValuesVo = new List<Prirenor.BusinessEntities.Rules.Policies.ColumnValueVO>();
 
             foreach (var columnValue in columnValues)
             {
-                var columnValueVo = new BusinessEntities.Rules.Policies.ColumnValueVO
+                var columnValueVo = new Prirenor.BusinessEntities.Rules.Policies.ColumnValueVO
                 {
                     Name = columnValue.Name,
                     Value = columnValue.Value,

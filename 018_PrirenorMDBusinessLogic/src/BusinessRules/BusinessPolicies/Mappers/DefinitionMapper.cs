@@ -101,7 +101,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             }
             else if (definitionVO.Guid == Guid.Empty)
             {
-                DefinitionJson tempDefinition = (DefinitionJson)_metadataAdapter.GetByName(Catalog.Objects.BRDefinition, definitionVO.Name, definitionVO.Vocabulary);
+                DefinitionJson tempDefinition = (DefinitionJson)_metadataAdapter.GetByName(Catalog.Objects.Definition, definitionVO.Name, definitionVO.Vocabulary);
                 definitionBE.Id = tempDefinition.Id;
             }
 

@@ -13,8 +13,8 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
 
         DefinitionJson GetVocabularyDefinitionBE(VocabularyDefinition legacyVocabularyDefinition);
 
-        BusinessEntities.Rules.Policies.VocabularyDefinition GetVocabularyDefinitionVO(Metadata.BusinessRules.Vocabularies.DefinitionJson vocabularyDefinition);
+        Prirenor.BusinessEntities.Rules.Policies.VocabularyDefinition GetVocabularyDefinitionVO(Metadata.BusinessRules.Vocabularies.DefinitionJson vocabularyDefinition);
 
-        BusinessEntities.Rules.Policies.DefinitionVO LoadDefinitionVO(Metadata.BusinessRules.Vocabularies.DefinitionJson definitionBE);
+        Prirenor.BusinessEntities.Rules.Policies.DefinitionVO LoadDefinitionVO(Metadata.BusinessRules.Vocabularies.DefinitionJson definitionBE);
     }
 }

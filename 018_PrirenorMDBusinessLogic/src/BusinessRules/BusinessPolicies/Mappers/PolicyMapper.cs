@@ -94,7 +94,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
         {
             // Returns the first documentation object under the given parent, or null when there is
             // none.
-            var listPolicyDocuments = _metadataAdapter.GetByParentId(guidParent, Objects.MD_POLICIESDOCUMENTATION, LoadType.Full, false).Cast<PolicyDocumentation>().ToList();
+            var listPolicyDocuments = _metadataAdapter.GetByParentId(guidParent, Objects.PolicyDocumentation, LoadType.FullLoad, false).Cast<PolicyDocumentation>().ToList();
             return listPolicyDocuments.Count() > 0 ? listPolicyDocuments[0] : null;
         }
     }

@@ -52,7 +52,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             policyRuleVO.RuleCode = _ruleCodeMapper.GetRuleCodeVO(policyRuleBE.RuleCode);
 
             // Load Policy documentation guid
-            var documentation = _metadataAdapter.GetByParentId(((PolicyItemVO)policyRuleVO).Guid, Catalog.Objects.MD_POLICIESDOCUMENTATION, LoadType.Full, false).Cast<PolicyDocumentation>().ToList();
+            var documentation = _metadataAdapter.GetByParentId(((PolicyItemVO)policyRuleVO).Guid, Catalog.Objects.PolicyDocumentation, LoadType.FullLoad, false).Cast<PolicyDocumentation>().ToList();
             // This value is overwritten later by GetPolicyDocumentationIdByParent with the same
             // lookup on the rule's Id.
             policyRuleVO.GuidPolicyDocumentation = documentation.Count > 0 ? ((MetadataObjectAdapter)documentation[0]).Id : (Guid?)null;
@@ -71,7 +71,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
                 Guid contextId = guidContext.Value;
                 // A catalog object that is not a ContextVocabularyJson becomes null before it is
                 // passed to the context mapper.
-                var contextVocabulaty = _metadataAdapter.GetById(contextId, LoadType.Full) as ContextVocabularyJson;
+                var contextVocabulaty = _metadataAdapter.GetById(contextId, LoadType.FullLoad) as ContextVocabularyJson;
                 VocabularyContext context = _contextMapper.GetContextVO(contextVocabulaty);
                 vocabularyContextEntities.Add(context);
             }
@@ -79,7 +79,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             ((PolicyItemVO)policyRuleVO).VocabularyContexts = vocabularyContextEntities;
             policyRuleVO.GuidPolicyDocumentation = GetPolicyDocumentationIdByParent(((MetadataObjectAdapter)policyRuleBE).Id.Value);
             ((PolicyItemVO)policyRuleVO).InOverride = ((MetadataObjectAdapter)policyRuleBE).HasOverride.GetValueOrDefault();
-            ((PolicyItemVO)policyRuleVO).GuidParentPrecondition = ((MetadataObjectAdapter)policyVersion).Id == ((MetadataObjectAdapter)policyRuleBE).ParentId ? (Guid?)null : _metadataAdapter.GetById(((MetadataObjectAdapter)policyRuleBE).ParentId.Value, LoadType.Full).Id;
+            ((PolicyItemVO)policyRuleVO).GuidParentPrecondition = ((MetadataObjectAdapter)policyVersion).Id == ((MetadataObjectAdapter)policyRuleBE).ParentId ? (Guid?)null : _metadataAdapter.GetById(((MetadataObjectAdapter)policyRuleBE).ParentId.Value, LoadType.FullLoad).Id;
             // Build Policy Conditions.
             
             policyRuleVO.BuildPolicyRuleContent();
@@ -151,7 +151,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
 
         public Guid? GetPolicyDocumentationIdByParent(Guid guidParent)
         {
-            var listPolicyDocuments = _metadataAdapter.GetByParentId(guidParent, Catalog.Objects.MD_POLICIESDOCUMENTATION, LoadType.Full, false).Cast<PolicyDocumentation>().ToList();
+            var listPolicyDocuments = _metadataAdapter.GetByParentId(guidParent, Catalog.Objects.PolicyDocumentation, LoadType.FullLoad, false).Cast<PolicyDocumentation>().ToList();
             // Returns the Id of the first documentation under the parent, or null when there is
             // none.
             return listPolicyDocuments.Count() > 0 ? ((MetadataObjectAdapter)listPolicyDocuments[0]).Id : (Guid?)null;

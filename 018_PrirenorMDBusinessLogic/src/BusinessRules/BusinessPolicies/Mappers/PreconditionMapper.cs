@@ -76,13 +76,13 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             List<VocabularyContext> vocabularyCollection = new List<VocabularyContext>();
             foreach (Guid idVocabulary in preconditionBE.Contexts)
             {
-                ContextVocabularyJson contextBE = metadataAdapter.GetById(idVocabulary, Prirenor.Metadata.LoadType.FullMetadata) as ContextVocabularyJson;
+                ContextVocabularyJson contextBE = metadataAdapter.GetById(idVocabulary, Prirenor.Metadata.LoadType.FullLoad) as ContextVocabularyJson;
                 VocabularyContext vocabulary = _contextMapper.GetContextVO(contextBE);
                 vocabularyCollection.Add(vocabulary);
             }
             preconditionVO.VocabularyContexts = vocabularyCollection;
             preconditionVO.GuidParent = preconditionBE.ParentId.Value;
-            var policyDocumentations = metadataAdapter.GetByParentId(preconditionBE.Id.Value, Prirenor.Catalog.Objects.PolicyDocumentation, Metadata.LoadType.FullMetadata, false)
+            var policyDocumentations = metadataAdapter.GetByParentId(preconditionBE.Id.Value, Prirenor.Catalog.Objects.PolicyDocumentation, Metadata.LoadType.FullLoad, false)
                                                       .Cast<PolicyDocumentation>().ToList();
             preconditionVO.GuidPolicyDocumentation = policyDocumentations.Count > 0 ? policyDocumentations[0].Id : (Guid?)null;
             preconditionVO.InOverride = preconditionBE.HasOverride.HasValue ? preconditionBE.HasOverride.Value : false;
@@ -93,7 +93,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
 
             PolicyVersionVO policyVersionVO = _policyVersionMapper.GetPolicyVersionVO(policyVersionBE);
             preconditionVO.PolicyVersion = policyVersionVO;
-            preconditionVO.GuidParentPrecondition = metadataAdapter.GetById((Guid)preconditionBE.ParentId, Metadata.LoadType.FullMetadata).Id;
+            preconditionVO.GuidParentPrecondition = metadataAdapter.GetById((Guid)preconditionBE.ParentId, Metadata.LoadType.FullLoad).Id;
             preconditionVO.BuildPreconditionContent();
 
             return preconditionVO;

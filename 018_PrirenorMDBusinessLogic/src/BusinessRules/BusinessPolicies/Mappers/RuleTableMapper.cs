@@ -89,12 +89,12 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             List<VocabularyContext> vocabularyCollection = new List<VocabularyContext>();
             foreach (Guid idVocabulary in policyRuleTableBE.Contexts)
             {
-                ContextVocabularyJson contextBE = _metadataAdapter.GetById(idVocabulary, Prirenor.Metadata.LoadType.FullMetadata) as ContextVocabularyJson;
+                ContextVocabularyJson contextBE = _metadataAdapter.GetById(idVocabulary, Prirenor.Metadata.LoadType.FullLoad) as ContextVocabularyJson;
                 VocabularyContext vocabulary = _contextMapper.GetContextVO(contextBE);
                 vocabularyCollection.Add(vocabulary);
             }
             policyRuleTableVO.VocabularyContexts = vocabularyCollection;
-            policyRuleTableVO.GuidParentPrecondition = _metadataAdapter.GetById((Guid)policyRuleTableBE.ParentId, Metadata.LoadType.FullMetadata).Id;
+            policyRuleTableVO.GuidParentPrecondition = _metadataAdapter.GetById((Guid)policyRuleTableBE.ParentId, Metadata.LoadType.FullLoad).Id;
             policyRuleTableVO.BuildPolicyRuleTableContent();
 
             policyRuleTableVO.XmlCode = new PolicyRuleTableSerializer(_serializerFactory, policyRuleTableVO).XmlCode;
@@ -148,7 +148,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
         /// <returns></returns>
         public Guid? GetPolicyDocumentationIdByParent(Guid guidParent )
         {
-            var policyDocumentations = _metadataAdapter.GetByParentId(guidParent, Prirenor.Catalog.Objects.PolicyDocumentation, Metadata.LoadType.FullMetadata, false)
+            var policyDocumentations = _metadataAdapter.GetByParentId(guidParent, Prirenor.Catalog.Objects.PolicyDocumentation, Metadata.LoadType.FullLoad, false)
                                                        .Cast<PolicyDocumentation>().ToList();
 
             return policyDocumentations.Count > 0 ? policyDocumentations[0].Id : (Guid?)null;

@@ -106,7 +106,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
                 return policyVersion;
             }
 
-            Prirenor.Interfaces.MetadataManager.MetadataObjectAdapter parent = metadataAdapter.GetById(id, Metadata.LoadType.FullMetadata);
+            Prirenor.Interfaces.MetadataManager.MetadataObjectAdapter parent = metadataAdapter.GetById(id, Metadata.LoadType.FullLoad);
             if (parent is PolicyVersion)
             {
                 policyVersion = parent as PolicyVersion;

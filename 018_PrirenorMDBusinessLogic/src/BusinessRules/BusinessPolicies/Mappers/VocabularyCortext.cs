@@ -59,7 +59,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             }
             // The parent is loaded only to confirm it exists in the catalog. When it is missing or
             // is not a context, the parent context guid is Guid.Empty.
-            var parentVocabContext = context.ParentId.HasValue ? _metadataAdapter.GetById(context.ParentId.Value, Metadata.LoadType.AllObject) as ContextVocabularyJson : null;
+            var parentVocabContext = context.ParentId.HasValue ? _metadataAdapter.GetById(context.ParentId.Value, Metadata.LoadType.FullLoad) as ContextVocabularyJson : null;
             legacyContext.GuidParentVocabularyContext = parentVocabContext != null ? parentVocabContext.Id.Value : Guid.Empty;
             if (context.RelatedEntity.HasValue)
             {
@@ -82,7 +82,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             // This placeholder is overwritten by the stored XPath two lines below.
             context.XPath = new Metadata.MetadataManager.BaXpath();
             
-            var metadataContext = _metadataAdapter.GetById(legacyContext.Guid, Metadata.LoadType.AllObject) as ContextVocabularyJson;
+            var metadataContext = _metadataAdapter.GetById(legacyContext.Guid, Metadata.LoadType.FullLoad) as ContextVocabularyJson;
             context.XPath = metadataContext.XPath;
             context.Description = legacyContext.Description;
             context.DisplayName = legacyContext.DisplayName;

@@ -86,7 +86,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             legacyDefinition.GuidVocabulary = definition.ParentId.Value;
             // ParentId is looked up as a context. When it is not one, GuidVocabularyContext is
             // Guid.Empty and only GuidVocabulary keeps the parent.
-            var vocabContext = _metadataAdapter.GetById(definition.ParentId.Value, Metadata.LoadType.AllObject) as ContextVocabularyJson;
+            var vocabContext = _metadataAdapter.GetById(definition.ParentId.Value, Metadata.LoadType.FullLoad) as ContextVocabularyJson;
             legacyDefinition.GuidVocabularyContext = vocabContext != null ? vocabContext.Id.Value : Guid.Empty;
 
             return legacyDefinition;

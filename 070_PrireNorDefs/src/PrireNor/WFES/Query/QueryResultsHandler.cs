@@ -633,13 +633,13 @@ namespace PrireNor.WFES.Query
 				switch (dc.DataType.Name)
 				{
 					case "Boolean":
-						column = EDataType.Bool;
+						column = EDataType.Boolean;
 						break;
 					case "Byte":
 						column = EDataType.Binary;
 						break;
 					case "Char":
-						column = EDataType.Unknown;
+						column = EDataType.None;
 						break;
 					case "DateTime":
 						column = EDataType.DateTime;
@@ -661,7 +661,7 @@ namespace PrireNor.WFES.Query
 						column = EDataType.Int;
 						break;
 					case "String":
-						column = EDataType.String;
+						column = EDataType.VarChar;
 						break;
 					case "TimeSpan":
 						column = EDataType.DateTime;

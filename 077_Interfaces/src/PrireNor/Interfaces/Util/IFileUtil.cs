@@ -45,5 +45,10 @@ namespace Prirenor.Interfaces.Util
         /// Directory.CreateDirectory
         /// </summary>
         DirectoryInfo CreateDirectory(string path);
+
+        /// <summary>
+        /// Convert.FromBase64String
+        /// </summary>
+        byte[] FromBase64String(string s);
     }
 }

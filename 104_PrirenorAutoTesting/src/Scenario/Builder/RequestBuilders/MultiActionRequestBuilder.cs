@@ -1,8 +1,6 @@
 using Prirenor.AutoTesting.Scenario.Model;
 using Prirenor.AutoTesting.Scenario.Model.Request;
-using Prirenor.AutoTesting.Scenario.Model.Result;
 using Prirenor.AutoTesting.Scenario.Operations;
-using Prirenor.AutoTesting.Scenario.Runner.Request;
 using Prirenor.Injection.Attributes;
 using Newtonsoft.Json.Linq;
 using System;

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using Prirenor.AutoTesting.Scenario.Model;
 using Prirenor.AutoTesting.Scenario.Model.Request;
-using Prirenor.AutoTesting.Scenario.Model.Result;
 using Prirenor.AutoTesting.Scenario.Operations;
-using Prirenor.AutoTesting.Scenario.Runner.Request;
 using Prirenor.Injection.Attributes;
 using Newtonsoft.Json.Linq;
-using Prirenor.AutoTesting.Scenario.Exceptions;
 using System.Text.RegularExpressions;
 
 namespace Prirenor.AutoTesting.Scenario.Builder.RequestBuilders

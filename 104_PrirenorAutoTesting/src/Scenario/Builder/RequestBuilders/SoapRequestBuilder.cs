@@ -13,7 +13,7 @@ namespace Prirenor.AutoTesting.Scenario.Builder.RequestBuilders
     /// One instance per execution scope, so the injected mapping and metadata services are shared
     /// within a run.
     /// </summary>
-    [DefaultLifetimeScope(Injection.Attributes.LifetimeScopeType.Execution)]
+    [DefaultLifetimeScope(Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class SoapRequestBuilder : IBuilder
     {
         private readonly IMapping _mapping;

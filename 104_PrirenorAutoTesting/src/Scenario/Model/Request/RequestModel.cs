@@ -3,7 +3,6 @@ namespace Prirenor.AutoTesting.Scenario.Model.Request
     using System;
     using System.Net;
 
-    using Prirenor.AutoTesting.Scenario.Model.Request.Authentication;
     using Newtonsoft.Json;
     using Newtonsoft.Json.Converters;
 

@@ -6,7 +6,7 @@ using Prirenor.Injection.Attributes;
 
 namespace Prirenor.AutoTesting.Scenario.Runner.VarContainer
 {
-    [DefaultLifetimeScope(LifetimeScopeType.ResolveTime)]
+    [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     class VarContainer : IVarContainer
     {
         /// <summary>

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using Prirenor.Interfaces.MetadataManager;
+
+namespace Prirenor.Metadata.BusinessRules.Policies
+{
+    /// <summary>
+    /// The Argument of a business policy as stored in the metadata catalog.
+    /// </summary>
+    public class Argument : MetadataObjectAdapter
+    {
+    }
+}
