@@ -14,14 +14,12 @@ mkdir -p TestResults
 rm -f TestResults/*.xml
 # WinForms needs a display: one Xvfb for the whole run when there is none.
 if [ -z "${DISPLAY:-}" ] && command -v Xvfb >/dev/null; then
-  for d in $(seq 87 99); do
-    [ -e "/tmp/.X$d-lock" ] && continue
-    Xvfb ":$d" -nolisten tcp >/dev/null 2>&1 & xvfb=$!
-    sleep 1
-    if kill -0 "$xvfb" 2>/dev/null; then
-      export DISPLAY=":$d"; trap 'kill $xvfb 2>/dev/null' EXIT; break
-    fi
-  done
+  dfile=$(mktemp)
+  # -displayfd: Xvfb picks a free display and writes its number once it accepts clients.
+  Xvfb -displayfd 9 -nolisten tcp 9>"$dfile" >/dev/null 2>&1 & xvfb=$!
+  trap 'kill $xvfb 2>/dev/null; rm -f "$dfile"' EXIT
+  for i in $(seq 1 100); do [ -s "$dfile" ] && break; sleep 0.1; done
+  export DISPLAY=":$(head -n 1 "$dfile")"
 fi
 # One process per test assembly: the parts keep static state, so assemblies don't share a domain.
 rc=0
