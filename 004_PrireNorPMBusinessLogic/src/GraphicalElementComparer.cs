@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PrireNor.PM.BPMN;
+using PrireNor.PM.BusinessEntities.BPMN;
 
 namespace PrireNor.PM.BusinessLogic
 {
@@ -20,14 +20,14 @@ namespace PrireNor.PM.BusinessLogic
             {
                 ConnectingObject con1 = (ConnectingObject)x;
                 
-                // Connectors of the ConnectedConnectingObject type are the default kind.
-                if (con1.ConnectingObjectType == ConnectingObjectType.ConnectedConnectingObject)
+                // Sequence flows are the default kind of connector.
+                if (con1.ConnectingObjectType == ConnectingObjectType.SequenceFlow)
                 {
                     if (y is ConnectingObject)
                     {
                         ConnectingObject con2 = (ConnectingObject)y;
 
-                        if (con2.ConnectingObjectType == ConnectingObjectType.ConnectedConnectingObject)
+                        if (con2.ConnectingObjectType == ConnectingObjectType.SequenceFlow)
                         {
                             return 0;
                         }
@@ -49,7 +49,7 @@ namespace PrireNor.PM.BusinessLogic
                     {
                         ConnectingObject con2 = (ConnectingObject)y;
 
-                        if (con2.ConnectingObjectType == ConnectingObjectType.ConnectedConnectingObject)
+                        if (con2.ConnectingObjectType == ConnectingObjectType.SequenceFlow)
                         {
                             // Any other connector sorts after a default connector.
                             return 1;

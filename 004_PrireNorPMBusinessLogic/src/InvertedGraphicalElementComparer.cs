@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using PrireNor.PM.BPMN;
+using PrireNor.PM.BusinessEntities.BPMN;
 
 namespace PrireNor.PM.BusinessLogic
 {

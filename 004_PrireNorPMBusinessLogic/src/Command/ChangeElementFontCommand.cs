@@ -2,7 +2,6 @@ using System;
 
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.BusinessEntities.DataStore;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.BusinessEntities.Util;

@@ -4,8 +4,6 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.Resources;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.BusinessLogic.Runtime;
-using PrireNor.PM.BusinessLogic.Validation;
-using PrireNor.PM.BusinessEntities.Validation;
 using PrireNor.PM.BusinessEntities;
 
 namespace PrireNor.PM.BusinessLogic.Command

@@ -5,11 +5,7 @@ using System.Windows.Forms;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.EventArgs;
-using PrireNor.PM.BusinessEntities.GraphicalProperties;
-using PrireNor.PM.BusinessEntities.Persistence;
 using PrireNor.PM.BusinessEntities.Util;
-using PrireNor.PM.BusinessLogic.Action.Commands.ElementManager;
-using PrireNor.Commons.Serializer;
 
 namespace PrireNor.PM.BusinessLogic.Command
 {

@@ -19,9 +19,7 @@ using PrireNor.PM.Persistence;
 using System.Windows.Forms;
 using PrireNor.PM.Resources.Documentation.Generation;
 using PrireNor.PM.Resources.UI;
-using PrireNor.PM.Habilitadores.Vinculacion;
 using PrireNor.PM.BusinessEntities.Util;
-using PrireNor.PM.BusinessEntities.Documentation.XMLGeneratorClasses;
 
 namespace PrireNor.PM.BusinessLogic.Documentation
 {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using PrireNor.PM.BusinessEntities.Interfaces;
-using PrireNor.PM.BusinessEntities.Project;
 using PrireNor.PM.BusinessEntities.User;
 using PrireNor.PM.Persistence;
 using PrireNor.PM.Persistence.Preferences.Providers;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 using PrireNor.PM.BusinessEntities.Util;
 namespace PrireNor.PM.BusinessLogic.Runtime
 {

@@ -1,6 +1,8 @@
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.BusinessLogic.Runtime;
 using Prirenor.Injection.Attributes;

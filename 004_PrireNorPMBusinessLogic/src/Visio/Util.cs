@@ -7,7 +7,6 @@ using PrireNor.PM.BusinessLogic.Util;
 using System.Threading;
 using PrireNor.PM.BusinessEntities.Visio.ValueObjects;
 using Microsoft.Office.Interop.Visio;
-using PrireNor.PM.BusinessEntities.ModelView;
 using PrireNor.PM.BusinessLogic.Runtime;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities;

@@ -16,9 +16,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
 	using PrireNor.PM.BusinessEntities.BPMN20;
 	using PrireNor.PM.BusinessEntities.Documentation;
 	using PrireNor.PM.BusinessEntities.Interfaces;
-	using PrireNor.PM.BusinessEntities.Performers;
 	using PrireNor.PM.BusinessEntities.Util;
-	using PrireNor.PM.BusinessEntities.ModelingData;
 	using PrireNor.PM.Persistence;
 
 

@@ -1,6 +1,8 @@
 using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
 using DiagramModel = PrireNor.PM.BusinessEntities.DiagramModel;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.BusinessLogic.Runtime;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;

@@ -1,7 +1,9 @@
 using System.Collections.Generic;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
 using PrireNor.PM.BusinessLogic.Runtime;
 using DiagramModel = PrireNor.PM.BusinessEntities.DiagramModel;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;

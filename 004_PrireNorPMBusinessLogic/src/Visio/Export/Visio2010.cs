@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using Microsoft.Office.Interop.Visio;
 
 //Persistence
-using PrireNor.PM.Persistence.Visio;
 
 //Bussiness Entities
 using PrireNor.PM.BusinessEntities.Visio.ValueObjects;

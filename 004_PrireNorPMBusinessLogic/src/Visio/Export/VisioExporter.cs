@@ -4,7 +4,6 @@ using Microsoft.Office.Interop.Visio;
 
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Visio;
-using PrireNor.PM.BusinessEntities.Visio.Export;
 using PrireNor.PM.BusinessEntities.Visio.ValueObjects;
 
 using PrireNor.PM.BusinessLogic.Visio.Mappers;

@@ -3,7 +3,6 @@ namespace PrireNor.PM.BusinessLogic.Visio.Import
     using PrireNor.PM.BusinessEntities.Visio.ValueObjects;
     using Microsoft.Office.Interop.Visio;
     using PrireNor.PM.BusinessEntities.BPMN20;
-    using PrireNor.PM.BusinessEntities.Visio.Stencil;
 
     /// <summary>
     /// Reads shapes and connectors from a diagram page into value objects. Measurements are in

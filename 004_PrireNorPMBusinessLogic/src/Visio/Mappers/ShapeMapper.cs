@@ -2,47 +2,30 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 
-using PrireNor.PM.Persistence.Dao;
-using PrireNor.PM.BusinessEntities.CCF;
 using PrireNor.PM.BusinessEntities.BPMN20;
 
 using System.Web.Services.Protocols;
 using PrireNor.PM.BusinessEntities;
-using PrireNor.PM.Diagnostics;
-using PrireNor.PM.BusinessLogic.Exceptions;
 using PrireNor.PM.Resources;
 using PrireNor.PM.Persistence;
 using PrireNor.PM.BusinessLogic.Util;
 using PrireNor.Commons;
-using PrireNor.Commons.PMStates;
-using PrireNor.Commons.ExpressionEngine;
-using PrireNor.PM.BusinessLogic.ExpressionEngine;
 
 
-using PrireNor.PM.BusinessEntities.Beans;
-using PrireNor.PM.BusinessEntities.Beans.HumanTask;
-using PrireNor.PM.BusinessEntities.Beans.ProcessInstance;
-using PrireNor.PM.BusinessLogic.Mapping;
 using PrireNor.PM.BusinessEntities.Visio.ValueObjects;
-using PrireNor.PM.BusinessEntities.BPMN20.Visio;
 using PrireNor.PM.BusinessEntities.Visio;
 
 using LinqToXsd.Schemas;
-using PrireNor.PM.Persistence.Exceptions;
-using PrireNor.PM.BusinessEntities.Visio.Prirenor;
 
 
 using System.Xml.Linq;
 using System.IO;
 using System.Web.Services;
-using PrireNor.PM.BusinessEntities.Beans.ProcessModeling;
 
 using System.Security;
 
-using PrireNor.PM.BusinessEntities.BPMN20.XPDL;
 
 using Microsoft.Office.Interop.Visio;
-using PrireNor.PM.BusinessEntities.Visio.Stencil;
 
 
 

@@ -6,7 +6,6 @@ using System.Text.RegularExpressions;
 using PrireNor.Commons.DependencyInjection;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.BusinessEntities.Common;
-using PrireNor.Commons.InversionOfControl;
 using PrireNor.PM.BusinessEntities.Simulation;
 using Prirenor.Injection.Attributes;
 
