@@ -3,7 +3,7 @@ namespace Prirenor.Metadata.BusinessRules.Vocabularies
     /// <summary>
     /// A business rules vocabulary as sent to the rules editor in JSON.
     /// </summary>
-    public class VocabularyJson
+    public class VocabularyJson : Prirenor.Interfaces.MetadataManager.MetadataObjectAdapter
     {
     }
 }

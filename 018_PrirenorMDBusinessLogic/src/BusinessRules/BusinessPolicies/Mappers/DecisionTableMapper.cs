@@ -1,6 +1,5 @@
 using PrireNor.DataServices.Rules.Policies;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Implementations;
 using System;
 using System.Linq;
 using System.Collections.Generic;

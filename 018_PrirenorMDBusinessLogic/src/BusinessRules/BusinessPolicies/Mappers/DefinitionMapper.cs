@@ -3,7 +3,7 @@ using Prirenor.Interfaces.MetadataManager;
 using Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resolvers;
 using Prirenor.Metadata.BusinessRules.Vocabularies;
 using Prirenor.Metadata.Catalog.Adapter.Facade;
-using Prirenor.Metadata.MetadataManager;
+using Prirenor.MD.Persistence;
 using Prirenor.Injection.Attributes;
 using System;
 

@@ -4,7 +4,7 @@ using Prirenor.BusinessEntities.Rules.Policies.Interfaces;
 using Prirenor.Interfaces.Rules;
 using Prirenor.Metadata.BusinessRules.Policies;
 using Prirenor.Metadata.Catalog.Adapter.Facade;
-using Prirenor.MD.BusinessEntities.BusinessRules.Policies.Interfaces;
+using Prirenor.BusinessEntities.Rules.Policies.Interfaces;
 using Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resolvers;
 using System;
 

@@ -6,7 +6,7 @@ using Prirenor.Interfaces.Rules;
 using Prirenor.Metadata.BusinessRules.Policies;
 using Prirenor.Metadata.BusinessRules.Vocabularies;
 using Prirenor.Metadata.Catalog.Adapter.Facade;
-using Prirenor.MD.BusinessEntities.BusinessRules.Policies.Interfaces;
+using Prirenor.BusinessEntities.Rules.Policies.Interfaces;
 using Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies;
 using Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resolvers;
 using System;

@@ -2,7 +2,6 @@ using Prirenor.DA;
 using Prirenor.Metadata.BusinessRules.Policies;
 using Prirenor.Metadata.Catalog.Adapter.Facade;
 using Prirenor.MD.BusinessEntities.Entities;
-using Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Cache;
 using System;
 using System.Collections.Concurrent;
 

@@ -80,7 +80,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             context.CatalogName = legacyContext.Name;
             context.ParentId = legacyContext.GuidParent;
             // This placeholder is overwritten by the stored XPath two lines below.
-            context.XPath = new Metadata.MetadataManager.BaXpath();
+            context.XPath = new Prirenor.MD.Persistence.BaXpath();
             
             var metadataContext = _metadataAdapter.GetById(legacyContext.Guid, Metadata.LoadType.FullLoad) as ContextVocabularyJson;
             context.XPath = metadataContext.XPath;

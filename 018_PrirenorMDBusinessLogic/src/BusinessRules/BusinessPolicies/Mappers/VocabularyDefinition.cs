@@ -160,7 +160,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             vocabularyDefinition.DataType = legacyDefinition.DataType;
             vocabularyDefinition.CatalogName = legacyDefinition.Name;
             // XPath is always created, even when the expression is null.
-            vocabularyDefinition.XPath = new Metadata.MetadataManager.BaXpath();
+            vocabularyDefinition.XPath = new Prirenor.MD.Persistence.BaXpath();
             vocabularyDefinition.XPath.Xpath = legacyDefinition.XPathExpression;
             if (legacyDefinition.ConstantValue != null)
             {
