@@ -1,4 +1,3 @@
-using PrireNor.DataServices.Rules.Policies;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Registration;
 using Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies;
@@ -14,10 +13,10 @@ namespace Prirenor.MD.BusinessLogic
         /// </summary>
         public void Configure(IBinder binder)
         {
-            ISerializerFactory serializerFactory = SerializerFactoryManager.Instance.GetSerializerFactory();
+            ISerializerFactory serializerFactory = SerializerFactoryManager.Instance.GetSerializerFactory(0);
 
             binder.RegisterInstance<ISerializerFactory>(serializerFactory);
-            binder.RegisterType<IFunctionManager, FunctionManager>(LifetimeScopeType.LifetimeScoped);
+            binder.RegisterType<IFunctionManager, BusinessRules.BusinessPolicies.FunctionManager>(LifetimeScopeType.LifetimeScoped);
             binder.RegisterDefaultInterfaceImplementations(System.Reflection.Assembly.GetAssembly(typeof(MetadataBusinessLogicModule)), typeof(MetadataBusinessLogicModule).Namespace);
         }
     }

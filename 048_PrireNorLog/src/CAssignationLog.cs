@@ -106,7 +106,7 @@ namespace PrireNor.Log
 
         public override Defs.LogType GetLogType()
         {
-            return Defs.LogType.Assignation;
+            return Defs.LogType.ASSIGNATION_LOG;
         }
 
         #endregion Methods

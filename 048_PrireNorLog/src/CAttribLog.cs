@@ -75,20 +75,20 @@ namespace PrireNor.Log
             // first; its state decides whether to reuse or create it.
             if (m_entityLog.getState() == PrireNor.Defs.LogState.Commited)
             {
-                using (DiagnosticEvent diagnosticEvent = new BATime("BusinessLog").Define("@LogType", Defs.LogType.Attribute.ToString()).Define("@LogOperation", "WRITE"))
+                using (DiagnosticEvent diagnosticEvent = new BATime("BusinessLog").Define("@LogType", Defs.LogType.ATTRIB_LOG.ToString()).Define("@LogOperation", "WRITE"))
                 {
                     // idEntityLog is cast to long, so it must hold a boxed long; another boxed
                     // type throws InvalidCastException.
                     logDA.addToAttribLog(m_idAttrib, m_newValue, (long)m_entityLog.idEntityLog);
                 }
             }
-            else if (m_entityLog.getState() == PrireNor.Defs.LogState.Writen)
+            else if (m_entityLog.getState() == PrireNor.Defs.LogState.Writed)
             {
                 // A parent that is only written is committed here so idEntityLog is filled before
                 // the attribute row is added.
                 m_entityLog.commit();
 
-                using (DiagnosticEvent diagnosticEvent = new BATime("BusinessLog").Define("@LogType", Defs.LogType.Attribute.ToString()).Define("@LogOperation", "WRITE"))
+                using (DiagnosticEvent diagnosticEvent = new BATime("BusinessLog").Define("@LogType", Defs.LogType.ATTRIB_LOG.ToString()).Define("@LogOperation", "WRITE"))
                 {
                     logDA.addToAttribLog(m_idAttrib, m_newValue, (long)m_entityLog.idEntityLog);
                 }
@@ -105,7 +105,7 @@ namespace PrireNor.Log
         /// <returns></returns>
         public override Defs.LogType GetLogType()
         {
-            return Defs.LogType.Attribute;
+            return Defs.LogType.ATTRIB_LOG;
         }
         #endregion
     }

@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using System;
 using PrireNor.Log.DA;
 using Prirenor.Injection;
@@ -86,7 +87,7 @@ namespace PrireNor.Log
         /// <returns></returns>
         public override Defs.LogType GetLogType()
         {
-            return Defs.LogType.Authentication;
+            return Defs.LogType.AUTHENTICATION_LOG;
         }
 
         #endregion Methods

@@ -24,7 +24,7 @@ namespace PrireNor.Log
         {
             // New logs start Idle and default to a write; subclasses check Operation to decide
             // between insert and delete.
-            m_state = LogState.Idle;
+            m_state = LogState.Created;
             m_operation = LogOperation.Write;
         }
 
@@ -66,7 +66,7 @@ namespace PrireNor.Log
         /// </summary>
         public virtual void write()
         {
-            m_state = LogState.Writen;
+            m_state = LogState.Writed;
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Defs = PrireNor.Defs;
 using Prirenor.Injection;
 
@@ -68,7 +69,7 @@ namespace PrireNor.Log
         /// <returns></returns>
         public override Defs.LogType GetLogType()
         {
-            return Defs.LogType.CaseState;
+            return Defs.LogType.CASE_STATE_LOG;
         }
 		#endregion
 	}

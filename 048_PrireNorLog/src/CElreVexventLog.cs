@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using System;
 using System.Diagnostics;
 using Prirenor.Injection;

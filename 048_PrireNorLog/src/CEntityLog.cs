@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 #region References
 
 using System;
@@ -149,7 +150,7 @@ namespace PrireNor.Log
         {
             // The timing event wraps both the insert and the state change, so its measured time
             // covers the whole commit.
-            using (DiagnosticEvent diagnosticEvent = new BATime("BusinessLog").Define("@LogType", Defs.LogType.Entity.ToString()).Define("@LogOperation", "WRITE"))
+            using (DiagnosticEvent diagnosticEvent = new BATime("BusinessLog").Define("@LogType", Defs.LogType.ENTITY_LOG.ToString()).Define("@LogOperation", "WRITE"))
             {
                 // The returned id must be stored before base.commit() so attribute logs that see
                 // Commited can use it.
@@ -164,7 +165,7 @@ namespace PrireNor.Log
         /// <returns></returns>
         public override LogType GetLogType()
         {
-            return Defs.LogType.Entity;
+            return Defs.LogType.ENTITY_LOG;
         }
 
         #endregion Methods

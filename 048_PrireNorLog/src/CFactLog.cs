@@ -136,7 +136,7 @@ namespace PrireNor.Log
         /// <returns></returns>
         public override LogType GetLogType()
         {
-            return Defs.LogType.Fact;
+            return Defs.LogType.FACT_LOG;
         }
 
         #endregion Methods

@@ -152,7 +152,7 @@ namespace PrireNor.Log
         /// <returns></returns>
         public override Defs.LogType GetLogType()
         {
-            return Defs.LogType.Job;
+            return Defs.LogType.JOBLOG;
         }
 
         #endregion Methods

@@ -8,11 +8,11 @@ namespace PrireNor.Log
     using System.Configuration;
 
 	using Prirenor.Diagnostics.Collector;
-	using Prirenor.UtilCommon.Interfaces.RuntimeLog;
 	using PrireNor.Defs;
 	using PrireNor.Log.DA;
 	using PrireNor.Log.ExceptionManagement;
 	using Prirenor.UtilCommon.Interfaces.AssignationLog;
+	using EAssignationLogType = Prirenor.UtilCommon.Interfaces.AssignationLog.EAssignationLogType;
 
 
     /// <summary>
@@ -94,7 +94,7 @@ namespace PrireNor.Log
             }
 
             //Write the log entry
-            if (log.getState() == LogState.eReady)
+            if (log.getState() == LogState.Created)
             {
                 // The log is kept in the list so internalCommit can commit it again if its state
                 // is still eWriten.
@@ -180,9 +180,9 @@ namespace PrireNor.Log
                 {
                     try
                     {
-                        if (log.getState() == LogState.eWriten)
+                        if (log.getState() == LogState.Writed)
                             log.commit();
-                        else if (log.getState() == LogState.eLogged)
+                        else if (log.getState() == LogState.Commited)
                             return;
                         else
                             throw new LogException(BaseApplicationException.ENumberError.CE_LOGMANAGER_LOG_NOT_WRITED, "Log has not been writted.");
@@ -250,15 +250,15 @@ namespace PrireNor.Log
             int idTask, 
             long idWorkItem)
         {
-            // Records opAdd with an assignation type of RemoveWorkItem.
-            CAssignationLog logger = (CAssignationLog)this.getLogger(LogType.eAssignation);
+            // Records opAdd with an assignation type of Activator.
+            CAssignationLog logger = (CAssignationLog)this.getLogger(LogType.ASSIGNATION_LOG);
             logger.idUser = idUser;
             logger.idCase = idCase;
             logger.idWorkflow = idWorkflow;
             logger.idWorkitem = idWorkItem;
             logger.idTask = idTask;
-            logger.Operation = LogOperation.opAdd;
-            logger.assignationLogType = EAssignationLogType.RemoveWorkItem;
+            logger.Operation = LogOperation.Write;
+            logger.assignationLogType = EAssignationLogType.Activator;
 
             this.write(logger);
         }
@@ -270,10 +270,10 @@ namespace PrireNor.Log
         /// <param name="bIsInternalJob">TRUE if the job is internal, false if the workitem is an external job</param>
         public void removeJobLog(int idJob, bool bIsInternalJob)
         {
-            CJobLog logger = (CJobLog)this.getLogger(LogType.eJobs);
+            CJobLog logger = (CJobLog)this.getLogger(LogType.JOBLOG);
             logger.idJob = idJob;
             logger.IsInternalJob = bIsInternalJob;
-            logger.Operation = LogOperation.opRemove;
+            logger.Operation = LogOperation.Delete;
 
             this.write(logger);
         }
@@ -284,9 +284,9 @@ namespace PrireNor.Log
 		/// <param name="idWorkitem">Id of the workitem</param>
 		public void removeAssignationLog(long idWorkitem)
 		{
-			CAssignationLog logger = (CAssignationLog)this.getLogger(LogType.eAssignation);
+			CAssignationLog logger = (CAssignationLog)this.getLogger(LogType.ASSIGNATION_LOG);
 			logger.idWorkitem = idWorkitem;
-			logger.Operation = LogOperation.opRemove;
+			logger.Operation = LogOperation.Delete;
 
 			this.write(logger);
 		}
@@ -297,9 +297,9 @@ namespace PrireNor.Log
 		/// <param name="idWorkitem">Id of the target workitem</param>
 		public void removeTransitionLog(long idWorkitem)
 		{
-			CTransitionLog logger = (CTransitionLog)this.getLogger(LogType.eTransition);
+			CTransitionLog logger = (CTransitionLog)this.getLogger(LogType.TRANSITION_LOG);
 			logger.idWorkitemTo = idWorkitem;
-			logger.Operation = LogOperation.opRemove;
+			logger.Operation = LogOperation.Delete;
 
 			this.write(logger);
 		}
@@ -310,9 +310,9 @@ namespace PrireNor.Log
 		/// <param name="idWorkitem">Id of the workitem</param>
 		public void removeWorkitemStateLog(long idWorkitem)
 		{
-			CWorkItemStateLog logger = (CWorkItemStateLog)this.getLogger(LogType.ePerformance);
+			CWorkItemStateLog logger = (CWorkItemStateLog)this.getLogger(LogType.WORKITEM_STATE_LOG);
 			logger.idWorkItem = idWorkitem;
-			logger.Operation = LogOperation.opRemove;
+			logger.Operation = LogOperation.Delete;
 
 			this.write(logger);
 		}

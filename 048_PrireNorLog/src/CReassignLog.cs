@@ -122,7 +122,7 @@ namespace PrireNor.Log
         /// <returns></returns>
         public override Defs.LogType GetLogType()
         {
-            return Defs.LogType.Reassignment;
+            return Defs.LogType.REASSIGN_LOG;
         }
 
         #endregion Methods

@@ -89,7 +89,7 @@ namespace PrireNor.Log
         /// <returns></returns>
         public override Defs.LogType GetLogType()
         {
-            return Defs.LogType.Replication;
+            return Defs.LogType.REPLICATION_LOG;
         }
 
         #endregion Methods

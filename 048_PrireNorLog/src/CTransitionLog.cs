@@ -29,7 +29,7 @@ namespace PrireNor.Log
 		public CTransitionLog()
 		{
             // Defaults to a plain transition; set transitionType for other kinds before commit.
-            m_transitionType = Defs.ETransitionType.Transition;
+            m_transitionType = Defs.ETransitionType.Normal;
 		}	
 
 		#endregion
@@ -94,7 +94,7 @@ namespace PrireNor.Log
         /// <returns></returns>
         public override Defs.LogType GetLogType()
         {
-            return Defs.LogType.Transition;
+            return Defs.LogType.TRANSITION_LOG;
         }
 
 		#endregion

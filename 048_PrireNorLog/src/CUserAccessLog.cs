@@ -59,7 +59,7 @@ namespace PrireNor.Log
         /// <returns></returns>
         public override Defs.LogType GetLogType()
         {
-            return Defs.LogType.UserAccess;
+            return Defs.LogType.USERACCESS_LOG;
         }
 		#endregion
 	}

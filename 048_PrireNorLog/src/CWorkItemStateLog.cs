@@ -6,7 +6,6 @@ namespace PrireNor.Log
 
 	using Prirenor.Diagnostics.Collector;
 
-	using Prirenor.UtilCommon.Interfaces.RuntimeLog;
     /// <summary>
     /// Writes log entries for workitems state transitions
     /// </summary>
@@ -95,7 +94,7 @@ namespace PrireNor.Log
             CLoggerDA loggerDA = new CLoggerDA();
             // The write is timed under a diagnostic event labelled as a performance WRITE.
             using (DiagnosticEvent trace = new BATime("BusinessLog")
-												.Define("@LogType", LogType.ePerformance.ToString())
+												.Define("@LogType", LogType.WORKITEM_STATE_LOG.ToString())
 														.Define("@LogOperation", "WRITE"))
             {
                 // The row is stored first; base.commit runs only if this call returns without
@@ -108,7 +107,7 @@ namespace PrireNor.Log
 
         public override LogType GetLogType()
         {
-            return PrireNor.Defs.LogType.ePerformance;
+            return PrireNor.Defs.LogType.WORKITEM_STATE_LOG;
         }
         #endregion
     }

@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Defs;
 using Prirenor.Injection;
 #region
@@ -39,7 +40,7 @@ namespace PrireNor.Log
 		/// <returns></returns>
 		public override LogType GetLogType()
 		{
-			return LogType.Case;
+			return LogType.CASE_LOG;
 		}
 
 		#endregion

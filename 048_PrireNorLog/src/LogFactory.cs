@@ -18,35 +18,35 @@ namespace PrireNor.Log
             // type matching this mapping.
             switch (logType)
             {
-                case LogType.eAssignation:
+                case LogType.ASSIGNATION_LOG:
                     return (IPrireNorLog)new CAssignationLog();
-                case LogType.eAttribute:
+                case LogType.ATTRIB_LOG:
                     return (IPrireNorLog)new CAttribLog();
-                case LogType.eCase:
+                case LogType.CASE_STATE_LOG:
                     return (IPrireNorLog)new CCaseStateLog();
-                case LogType.eEntity:
+                case LogType.ENTITY_LOG:
                     return (IPrireNorLog)new CEntityLog();
-                case LogType.eReassign:
+                case LogType.REASSIGN_LOG:
                     return (IPrireNorLog)new CReassignLog();
-                case LogType.eTransition:
+                case LogType.TRANSITION_LOG:
                     return (IPrireNorLog)new CTransitionLog();
-                case LogType.ePerformance:
+                case LogType.WORKITEM_STATE_LOG:
                     // ePerformance maps to the work item state log, whose GetLogType also returns
                     // ePerformance.
                     return (IPrireNorLog)new CWorkItemStateLog();
-                case LogType.eJobs:
+                case LogType.JOBLOG:
                     return (IPrireNorLog)new CJobLog();
-                case LogType.eReplication:
+                case LogType.REPLICATION_LOG:
                     return (IPrireNorLog)new CReplicationLog();
-                case LogType.eFact:
+                case LogType.FACT_LOG:
                     return (IPrireNorLog)new CFactLog();
-                case LogType.eSchedule:
+                case LogType.SCHEDULE_LOG:
                     return (IPrireNorLog)new ScheduleLog();
-                case LogType.eAccessLog:
+                case LogType.USERACCESS_LOG:
                     return (IPrireNorLog)new CUserAccessLog();
-                case LogType.eAuthentication:
+                case LogType.AUTHENTICATION_LOG:
                     return (IPrireNorLog)new CAuthenticationLog();
-                case LogType.eCaseLog:
+                case LogType.CASE_LOG:
                     return (IPrireNorLog)new CaseLog();
                 default:
                     // Any log type not listed here throws instead of returning null.

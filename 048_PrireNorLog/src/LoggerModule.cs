@@ -58,63 +58,63 @@ namespace PrireNor.Log
             // the other logs.
             var commonsPerformanceLogServiceConnectionString = Optional(CSettingsFactory.Settings["Cloud_LS_PerformanceLogConnectionString"]);
 
-            var authLogger = BuildLogger(
+            var authLogger = BuildLogger<AuthLogService>(
                 commonsLogServiceConnectionString,
                 (ct) => new AuthLogServiceAzure(ct),
                 new AuthLogServiceLocal());
 
             binder.RegisterInstance<AuthLogService>(authLogger);
 
-            var entityLogger = BuildLogger(
+            var entityLogger = BuildLogger<EntityLogService>(
                 commonsLogServiceConnectionString,
                 (ct) => new EntityLogServiceAzure(ct),
                 new EntityLogServiceLocal());
 
             binder.RegisterInstance<EntityLogService>(entityLogger);
 
-            var caseLogger = BuildLogger(
+            var caseLogger = BuildLogger<CaseLogService>(
                 commonsLogServiceConnectionString,
                 (ct) => new CaseLogServiceAzure(ct),
                 new CaseLogServiceLocal());
 
             binder.RegisterInstance<CaseLogService>(caseLogger);
 
-            var jobLogger = BuildLogger(
+            var jobLogger = BuildLogger<Loggers.Jobs.JobLogService>(
                 commonsLogServiceConnectionString,
                 (ct) => new JobLogServiceAzure(ct),
                 new JobLogServiceLocal());
 
             binder.RegisterInstance<Loggers.Jobs.JobLogService>(jobLogger);
 
-            var assignationLogger = BuildLogger(
+            var assignationLogger = BuildLogger<Loggers.Assignation.AssignationLogService>(
                 commonsLogServiceConnectionString,
                 (ct) => new AssignationLogServiceAzure(ct),
                 new AssignationLogServiceLocal());
 
             binder.RegisterInstance<Loggers.Assignation.AssignationLogService>(assignationLogger);
 
-            var reAssignLogger = BuildLogger(
+            var reAssignLogger = BuildLogger<Loggers.Assignation.ReAssignLogService>(
                 commonsLogServiceConnectionString,
                 (ct) => new ReAssignLogServiceAzure(ct),
                 new ReAssignLogServiceLocal());
 
             binder.RegisterInstance<Loggers.Assignation.ReAssignLogService>(reAssignLogger);
 
-            var transitionLogger = BuildLogger(
+            var transitionLogger = BuildLogger<Loggers.Assignation.TransitionLogService>(
                 commonsLogServiceConnectionString,
                 (ct) => new TransitionLogServiceAzure(ct),
                 new TransitionLogServiceLocal());
 
             binder.RegisterInstance<Loggers.Assignation.TransitionLogService>(transitionLogger);
 
-            var extendedLogger = BuildLogger(
+            var extendedLogger = BuildLogger<Loggers.Extended.ExtendedLogService>(
                 commonsLogServiceConnectionString,
                 (ct) => new ExtendedLogServiceAzure(ct),
                 new ExtendedLogServiceLocal());
 
             binder.RegisterInstance<Loggers.Extended.ExtendedLogService>(extendedLogger);
 
-            var performanceLogger = BuildLogger(
+            var performanceLogger = BuildLogger<Loggers.PerformanceLogService>(
                 commonsPerformanceLogServiceConnectionString,
                 (ct) => new PerformanceLogServiceAzure(ct),
                 new PerformanceLogServiceLocal());

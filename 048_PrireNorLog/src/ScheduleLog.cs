@@ -66,7 +66,7 @@ namespace PrireNor.Log
         public override void commit()
         {
             CLoggerDA logService = new CLoggerDA();            
-            if (this.m_operation != LogOperation.DELETE)
+            if (this.m_operation != LogOperation.Delete)
             {
                 logService.addToScheduleLog(this);
             }
@@ -79,7 +79,7 @@ namespace PrireNor.Log
 
         public override LogType GetLogType()
         {
-            return LogType.SCHEDULE;
+            return LogType.SCHEDULE_LOG;
         }
     }
 }

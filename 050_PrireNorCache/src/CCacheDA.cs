@@ -32,7 +32,7 @@ namespace PrireNor.Cache
 			using(IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration.GetSpecialDBConfForKeysGeneration()))
 			{
 				string queryString = "select * from BACacheSync WHERE idBACacheSync > @idBACacheSync order by idBACacheSync ASC";
-				dataProvider.AddParameter("@idBACacheSync", EDataType.Integer, 0, lastId);
+				dataProvider.AddParameter("@idBACacheSync", EDataType.Int, 0, lastId);
 				DataSet ds = dataProvider.RunQuery(queryString, "TABLE");
 				return ds.Tables[0];
 			}

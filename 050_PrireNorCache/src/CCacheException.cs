@@ -14,22 +14,22 @@ namespace PrireNor.Cache
 	{
 		public CCacheException()
 		{
-			this.Prefix = EPrefix.Caching;
+			this.Prefix = EPrefix.Cache;
 		}
 
 		public CCacheException(ENumberError idError, string sMessage) : base (idError, sMessage)
 		{
-			this.Prefix = EPrefix.Caching;
+			this.Prefix = EPrefix.Cache;
 		}
 
 		public CCacheException(ENumberError idError, string sMessage, Exception inner) : base (idError, sMessage, inner)
 		{
-			this.Prefix = EPrefix.Caching;
+			this.Prefix = EPrefix.Cache;
 		}
 
 		protected CCacheException(SerializationInfo info, StreamingContext context) : base(info, context)
 		{
-			this.Prefix = EPrefix.Caching;
+			this.Prefix = EPrefix.Cache;
 		}
 	}
 }

@@ -11,7 +11,6 @@ using System.Linq;
 using System.Linq.Expressions;
 
 using Prirenor.Injection.ServiceLocator;
-using Prirenor.Injection.Exceptions;
 
 using PrireNor.Defs;
 using PrireNor.Defs.OperationalCacheInformation;
@@ -332,8 +331,7 @@ namespace PrireNor.Cache
 				{
 					ePrireNorApplication context = CAppSettings.PrireNorApplicationContext;
 
-					if (context == ePrireNorApplication.APPLICATIONWIZARD
-						|| context == ePrireNorApplication.DEVELOPERWORKPLACE)
+					if (context == ePrireNorApplication.Studio)
 					{
 						_syncRemoteCache = true;
 					}

@@ -10,6 +10,7 @@ using Prirenor.Metadata.Configuration.Business;
 using Prirenor.Metadata.Configuration.Environment;
 using PrireNor.Commons;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Configuration;
 using Prirenor.Settings;
 
@@ -95,8 +96,7 @@ namespace PrireNor.Cache
                 {
                     switch (CAppSettings.PrireNorApplicationContext)
                     {
-                        case ePrireNorApplication.WEB:
-                        case ePrireNorApplication.WEBRULES:
+                        case ePrireNorApplication.Web:
                             string settingWebGarden = CSettingsFactory.Settings["WEBGARDEN"];
                             if (settingWebGarden != null && settingWebGarden == "0")
                             {

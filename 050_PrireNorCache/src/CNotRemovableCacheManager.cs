@@ -1,5 +1,6 @@
 using PrireNor.Cache.Storages;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 #region Imports
 using System;
 using System.Text;

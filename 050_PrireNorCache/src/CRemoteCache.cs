@@ -15,13 +15,14 @@ using Prirenor.DataServices;
 using Prirenor.DataServices.Catalog;
 using Prirenor.Diagnostics.Collector;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Interfaces.Scheduler.Management;
 using Prirenor.Interfaces.Settings;
 using Prirenor.Metadata.Configuration;
 using Prirenor.Settings;
 using PrireNor.Cache.localhost;
 using PrireNor.Commons;
-using PrireNor.Defs.BaseApplicationException;
+using static PrireNor.Defs.BaseApplicationException;
 using PrireNor.Defs.Settings.Environment;
 using PrireNor.Defs.Clustering;
 using Prirenor.BusinessEntities.Clustering;
@@ -73,18 +74,18 @@ namespace PrireNor.Cache
 		{
 			get 
 			{
-				string sync = ServiceLocator.GlobalLazyComponentForLegacyCode<ISettingsValueService>.Service.GetValidValue("REMOTE_CACHE_SYNCHRONIZATION_TYPE",RemoteCacheSynchronization.disabled.GetDescription() ).ToUpper();
-				if (sync == RemoteCacheSynchronization.udp.GetDescription())
+				string sync = ServiceLocator.GlobalLazyComponentForLegacyCode<ISettingsValueService>.Service.GetValidValue("REMOTE_CACHE_SYNCHRONIZATION_TYPE",RemoteCacheSynchronization.NONE.GetDescription() ).ToUpper();
+				if (sync == RemoteCacheSynchronization.UDP_SYNC.GetDescription())
 				{
-					_syncType = RemoteCacheSynchronization.udp;
+					_syncType = RemoteCacheSynchronization.UDP_SYNC;
 				}
-				else if(sync == RemoteCacheSynchronization.pubsub.GetDescription())
+				else if(sync == RemoteCacheSynchronization.REDIS_PUBSUB.GetDescription())
 				{
-					_syncType = RemoteCacheSynchronization.pubsub;
+					_syncType = RemoteCacheSynchronization.REDIS_PUBSUB;
 				}
-				else if (sync == RemoteCacheSynchronization.database.GetDescription() || sync == RemoteCacheSynchronization.disabled.GetDescription())
+				else if (sync == RemoteCacheSynchronization.DB_SYNC.GetDescription() || sync == RemoteCacheSynchronization.NONE.GetDescription())
 				{
-					_syncType = RemoteCacheSynchronization.database;
+					_syncType = RemoteCacheSynchronization.DB_SYNC;
 					InitDBConf();
 				}
 				return _syncType;
@@ -126,7 +127,7 @@ namespace PrireNor.Cache
 		/// </summary>
 		public static void Initialize()
 		{
-			if ( SynchronizationType == RemoteCacheSynchronization.udp )
+			if ( SynchronizationType == RemoteCacheSynchronization.UDP_SYNC )
 			{
 				__ListenerThread = new Thread(Listen);
 				__running = true;
@@ -135,7 +136,7 @@ namespace PrireNor.Cache
 				__ListenerThread.Start();
 			}
 
-			if ( SynchronizationType == RemoteCacheSynchronization.database )
+			if ( SynchronizationType == RemoteCacheSynchronization.DB_SYNC )
 			{
 				__DbSyncChacheThread = new Thread(CDBSyncCacheUtil.run);
 				__DbSyncChacheThread.IsBackground = true;
@@ -412,11 +413,11 @@ namespace PrireNor.Cache
 
 		public static void ClearRemoteFarmCache(string sPrefix, string sKey)
 		{
-			if ( SynchronizationType == RemoteCacheSynchronization.udp )
+			if ( SynchronizationType == RemoteCacheSynchronization.UDP_SYNC )
 			{
 				SendMessage(MESSAGEOPERATION.CLEANUP, sPrefix + "," + sKey);
 			}
-			else if ( SynchronizationType == RemoteCacheSynchronization.database )
+			else if ( SynchronizationType == RemoteCacheSynchronization.DB_SYNC )
 			{
 				_cacheDA.InsertCacheCommand("REMOVE", sPrefix, sKey);				
 			}
@@ -424,14 +425,14 @@ namespace PrireNor.Cache
 		
 		public static void ClearRemoteFarmCacheList(List<CachePrefixAndKey> items)
 		{
-			if ( SynchronizationType == RemoteCacheSynchronization.udp )
+			if ( SynchronizationType == RemoteCacheSynchronization.UDP_SYNC )
 			{
 				foreach (var item in items)
 				{
 					SendMessage(MESSAGEOPERATION.CLEANUP, item.Prefix + "," + item.Key);
 				}
 			}
-			else if ( SynchronizationType == RemoteCacheSynchronization.database )
+			else if ( SynchronizationType == RemoteCacheSynchronization.DB_SYNC )
 			{
 				_cacheDA.InsertCacheCommands("REMOVE", items);				
 			}
@@ -462,7 +463,7 @@ namespace PrireNor.Cache
 		public static void CheckCacheSynchronization()
 		{
 			TimeSpan timeSharp = DateTime.Now - _lastCacheSynchronizationDateTime;
-			if (SynchronizationType == RemoteCacheSynchronization.database && timeSharp.TotalSeconds >= _dbSynchCacheInterval)
+			if (SynchronizationType == RemoteCacheSynchronization.DB_SYNC && timeSharp.TotalSeconds >= _dbSynchCacheInterval)
 			{  
 				lock (checkCacheSynchronizationLock)
 				{
@@ -547,7 +548,7 @@ namespace PrireNor.Cache
 						
 						var prirenorType = ServiceLocator.GlobalLazyComponentForLegacyCode<IPrirenorInfoManager>.Service.GetValue(PrirenorInfoKeys.PrirenorType);
 						
-						if ( CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Portal && 
+						if ( CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Web && 
 							 !string.IsNullOrWhiteSpace(prirenorType) &&
 							 prirenorType == "2" && 
 							 changeProcessStructure )
@@ -681,11 +682,11 @@ namespace PrireNor.Cache
 		/// </summary>
 		public static void FlushRemoteFarmCache()
 		{
-			if ( SynchronizationType == RemoteCacheSynchronization.udp )
+			if ( SynchronizationType == RemoteCacheSynchronization.UDP_SYNC )
 			{
 				SendMessage(MESSAGEOPERATION.FLUSH, null);
 			}
-			else if ( SynchronizationType == RemoteCacheSynchronization.database)
+			else if ( SynchronizationType == RemoteCacheSynchronization.DB_SYNC)
 			{
 				_cacheDA.InsertCacheCommand("FLUSH", null, null);				
 			}
@@ -899,7 +900,7 @@ namespace PrireNor.Cache
 
 		public static bool IsPubSubSync
 		{
-			get { return _syncType == RemoteCacheSynchronization.pubsub; }
+			get { return _syncType == RemoteCacheSynchronization.REDIS_PUBSUB; }
 			private set { }
 		}
 		

@@ -7,10 +7,7 @@ using Prirenor.Metadata.Configuration;
 using Prirenor.Metadata.Configuration.Business;
 using Prirenor.Metadata.Configuration.Environment;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Metadata.Metadata;
-using Prirenor.Metadata.Repositories;
-using Prirenor.Metadata.Xml.Schemas;
-using Prirenor.Metadata.Xml.Serializer;
+using Prirenor.MD.Services.Metadata;
 using Prirenor.Settings;
 using PrireNor.Configuration.Features;
 

@@ -195,6 +195,7 @@ namespace PrireNor.Defs
             /// This prefix represents exceptions from the QueryForms extension in .QUERIES
             /// </summary>
             QueryFoms = 50,
+            BAD_REQUEST,
         }
 
         /// <summary>
@@ -738,7 +739,21 @@ namespace PrireNor.Defs
             e11551 = 11551,
 
             // USer Importer, Card #11501
-            e11501 = 11501
+            e11501 = 11501,
+
+            // Named codes the cache part (050) throws; their numbers are not known from the tree
+            CRemoteCache_WebEmpty, CRemoteCache_ProjEmpty, AUTHENTICATOR_MACHINE_NO_INTHEPOOL,
+
+            // Named codes the log part (048) throws; their numbers are not known from the tree
+            DB_QUERYNOTEXECUTED, E_MSSQL, ErrorRecordAlreadyExist, DataAccessErrorInQuery, icrr_InsertReplicationErrorDup,
+            USER_PREVIOUS_LOGIN_NOT_EXISTS, CE_LOGFACTORY_UNKNOWN_LOG, CE_LOGMANAGER_NO_LOG_TRANSACTION,
+            CE_LOGMANAGER_NO_LOG_COMMIT, CE_LOGMANAGER_LOG_NOT_WRITED, CE_LOGMANAGER_LOG_ALREADY_WRITED,
+
+            // Named codes the content manager part (090) throws; their numbers are not known from the tree
+            ecmFileOperationError, ErrorInClientLibrary, ERROR_ECM_DATA_TYPE_NOT_SUPPORTED, eDbException,
+
+            // Named codes the resources part (010) throws; their numbers are not known from the tree
+            ErrorGenerandoRecursosBD, NUMBERERRORDALANGUAGE, NUMBERERRORDAENTITY, ATTRIBUTE_NO_EXIST, LocalizedAttributeDoesntExist, ERROR_VALIDATING_CULTURE
         }
 
 

@@ -10,7 +10,9 @@ namespace PrireNor.Defs
         {
             DELETED = 1,
             CHECKOUT = 2, /* Because compatibility of CMIS v1.0 workbench Alfresco */
-            PERSISTED = 3
+            PERSISTED = 3,
+            Versioned = 4,
+            Updatable = 5
         }
     }
 }

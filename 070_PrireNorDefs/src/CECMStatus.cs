@@ -12,7 +12,10 @@ namespace PrireNor.Defs
             DELETED = 3,
             READONLY = 4,
             CHECKEDOUT = 5,
-            UNDEFINED = 6
+            UNDEFINED = 6,
+            Versioned = 7,
+            Updatable = 8,
+            PrivateWorkingCopy = 9
         }
     }
 }

@@ -9,6 +9,8 @@ namespace PrireNor.Defs
         DEVELOPMENT = 1, 
         TEST = 3,
         STAGING = 5,
-        PRODUCTION = 8
+        PRODUCTION = 8,
+        // A web-service environment, which the remote cache syncs every minute (050 CRemoteCache); number not known from the tree
+        WEB_SERVICE
     }
 }

@@ -14,7 +14,7 @@ namespace Prirenor.AutoTesting.UI
 
         internal class FakeWorkSpaceManager : IWorkSpaceManager
         {
-            public void AcceptChanges(CConfiguration configuration, ITransactionPersister tmpPersister)
+            public void AcceptChanges(Prirenor.DA.CConfiguration configuration, ITransactionPersister tmpPersister)
             {
                 throw new NotSupportedException();
             }

@@ -2,12 +2,9 @@ using System;
 using System.Configuration;
 using System.IO;
 using Prirenor.AutoTesting.UI.Tool;
-using Prirenor.Catalog.Data;
-using Prirenor.Catalog.Data.Rows;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Vision.DA;
-using Vision.DA.Entities.Catalogs;
 
 namespace Prirenor.AutoTesting.UI
 {

@@ -128,5 +128,9 @@ namespace Prirenor.MD.Services.Metadata
         /// Entity services exposed by this facade.
         /// </summary>
         Entities.IEntityServices EntityServices { get; }
+        /// <summary>
+        /// Returns the integer id of the row whose guid column holds the guid; 0 when none does.
+        /// </summary>
+        int GetIdObject(string tableName, string intColumnName, string guidColumnName, Guid value);
     }
 }

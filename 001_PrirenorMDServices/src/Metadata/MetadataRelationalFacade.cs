@@ -37,6 +37,7 @@ namespace Prirenor.MD.Services.Metadata
         /// reads through it, while the other queries go through DataContext.
         /// </summary>
         private PrireNor.DataServices.CustomDataContext _customDataContext;
+        private readonly CConfiguration _cConfiguration;
 
         public MetadataRelationalFacade(IProcessClassServices processClassServices, IApplicationServices applicationServices, IGlobalizationServices globalizationServices, IProcessServices processServices, CConfiguration cConfiguration, ITaskServices taskServices, IEntityServices entityServices)
         {
@@ -46,6 +47,7 @@ namespace Prirenor.MD.Services.Metadata
             _processServices = processServices;
             _taskServices = taskServices;
             _entityServices = entityServices;
+            _cConfiguration = cConfiguration;
             // Each facade instance builds a fresh context, so reads made here do not share state
             // with other instances.
             _customDataContext = new CustomDataContext(cConfiguration);
@@ -226,6 +228,11 @@ namespace Prirenor.MD.Services.Metadata
             };
 
             return positionRelationalObject;            
+        }
+
+        public int GetIdObject(string tableName, string intColumnName, string guidColumnName, Guid value)
+        {
+            return Util.GetObjectCompatibilityID(_cConfiguration, tableName, intColumnName, guidColumnName, value);
         }
     }
 }

@@ -17,8 +17,8 @@ namespace Prirenor.MD.BusinessLogic.DocumentTemplates
 
         public OpenCloseTagType(TagTypes DelimitedType)
         {
-            // Only ClassicDollar and DelimitedBracket are accepted.
-            if (DelimitedType != TagTypes.ClassicDollar && DelimitedType != TagTypes.DelimitedBracket)
+            // Only Default and DelimitedBracket are accepted.
+            if (DelimitedType != TagTypes.Default && DelimitedType != TagTypes.DelimitedBracket)
                 throw new ArgumentException("Parameter must be a delimited tag type", "DelimitedType");
 
             if (DelimitedType == TagTypes.DelimitedBracket)

@@ -7,6 +7,7 @@ using Prirenor.Settings;
 using Newtonsoft.Json.Linq;
 using System.Collections.Generic;
 using System.Linq;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace Prirenor.MD.BusinessLogic.DocumentTemplates
 {

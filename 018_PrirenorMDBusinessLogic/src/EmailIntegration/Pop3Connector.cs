@@ -11,6 +11,7 @@ using Prirenor.UtilCommon.Logger.EventLogCore;
 using Prirenor.MD.BusinessLogic.EmailIntegration.Models;
 using Prirenor.MD.BusinessLogic.EmailIntegration.Interfaces;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace Prirenor.MD.BusinessLogic.EmailIntegration
 {
@@ -20,7 +21,7 @@ namespace Prirenor.MD.BusinessLogic.EmailIntegration
     /// </summary>
     internal class Pop3Connector : IEmailProtocolConnector
     {
-        private Tracer Trace = TraceManager.GetTrace(PrireNorTraces.MD_EMAIL_INTEGRATION_TRACE);
+        private Tracer Trace = TraceManager.GetTrace(PrireNorTraces.Scheduler_EmailIntegration);
 
         public bool EnableSsl { get; set; }
 

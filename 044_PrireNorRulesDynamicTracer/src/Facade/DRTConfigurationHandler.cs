@@ -1,16 +1,15 @@
 using Prirenor.Debugger;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.ServiceLocator;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata.Authentication.OAuth2;
-using Prirenor.Metadata.Authentication.OAuth2.AccessTokens;
 using Prirenor.Metadata.Interfaces;
 using System;
 using System.Security.Cryptography;
 
 namespace PrireNor.Rules.DynamicTracer.Facade;
 
-[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
 public class DRTConfigurationHandler : IDRTConfigurationHandler
 {
     /// <summary>

@@ -20,7 +20,7 @@ using PrireNor.Rules.DynamicTracer.Services.Model;
 using PrireNor.Rules.DynamicTracer;
 using Newtonsoft.Json.Linq;
 using Application = Prirenor.Metadata.ProcessEngine.Applications.Application;
-using Prirenor.Injection.ServiceLocator;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Rules.DynamicTracer.Services;
 
@@ -28,7 +28,7 @@ namespace PrireNor.Rules.DynamicTracer.Services;
 /// Created per request scope. maxElements is int.MaxValue, so the count checks below never limit
 /// results unless that value changes.
 /// </summary>
-[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
 public class DynamicTracerRuleServices : IDynamicTracerRuleServices
 {
     private readonly IMetadataManager _metadataManager;
@@ -104,7 +104,7 @@ public class DynamicTracerRuleServices : IDynamicTracerRuleServices
     public List<DynamicTracerRuleTaskVO> GetTaskByProcess(Guid idProcess, string filter)
     {
         var result = new List<DynamicTracerRuleTaskVO>();
-        var processCatalog = _metadataManager.GetByParentId<ProcessCatalog>(idProcess, LoadType.FullLoadWithCache);
+        var processCatalog = _metadataManager.GetByParentId<ProcessCatalog>(idProcess, LoadType.FullLoad);
         foreach (var process in processCatalog)
         {
             var subprocess = _metadataManager.GetByParentId<FlowElementCatalog>(process.Id, LoadType.FullLoad);
@@ -202,7 +202,7 @@ public class DynamicTracerRuleServices : IDynamicTracerRuleServices
                 sqlStringBuilder.Append(" FROM WFCASE JOIN WORKFLOW ON WFCASE.idWorkflow = WORKFLOW.idWorkflow JOIN WFCLASS ON WFCLASS.idWfClass = WORKFLOW.idWFClass ");
                 sqlStringBuilder.Append(" WHERE radNumber = @radNumber");
                 // Size 0 leaves the length to the provider.
-                dataProvider.AddParameter("@radNumber", EDataType.Varchar, 0, radNumber);
+                dataProvider.AddParameter("@radNumber", EDataType.VarChar, 0, radNumber);
                 var resutQuery = dataProvider.RunQuery(sqlStringBuilder.ToString(), "INFOCASE");
                 foreach (DataRow row in resutQuery.Tables["INFOCASE"].Rows)
                 {

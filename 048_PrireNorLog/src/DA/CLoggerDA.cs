@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,6 +24,7 @@ using Prirenor.Metadata.Interfaces;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.Interfaces.AssignationLog;
+using EAssignationLogType = Prirenor.UtilCommon.Interfaces.AssignationLog.EAssignationLogType;
 
 namespace PrireNor.Log.DA
 {
@@ -57,7 +59,7 @@ namespace PrireNor.Log.DA
         public void addToTransitionLog(int iProcId, long iTransitionId, long iWorkItemFromId, long iWorkItemToId, int iUserId, DateTime dtEntryDate)
         {
             // This overload always logs the transition as Primary.
-            this.addToTransitionLog(iProcId, iTransitionId, ETransitionType.Primary, iWorkItemFromId, iWorkItemToId, iUserId, dtEntryDate);
+            this.addToTransitionLog(iProcId, iTransitionId, ETransitionType.Normal, iWorkItemFromId, iWorkItemToId, iUserId, dtEntryDate);
         }
 
         /// <summary>
@@ -233,10 +235,10 @@ namespace PrireNor.Log.DA
             try
             {
                 dp = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
-                dp.AddParameter("idWorkItem", EDataType.Number, 8, iWorkItemId);
-                dp.AddParameter("idState", EDataType.Integer, 4, (int)wiState);
-                dp.AddParameter("idUser", EDataType.Integer, 4, iUserId);
-                dp.AddParameter("duration", EDataType.Integer, 4, iDuration);
+                dp.AddParameter("idWorkItem", EDataType.Decimal, 8, iWorkItemId);
+                dp.AddParameter("idState", EDataType.Int, 4, (int)wiState);
+                dp.AddParameter("idUser", EDataType.Int, 4, iUserId);
+                dp.AddParameter("duration", EDataType.Int, 4, iDuration);
                 dp.RunProc("spBA_WFE_addtoworkitemstatelog");
             }
             catch (ProviderException pex)
@@ -310,17 +312,17 @@ namespace PrireNor.Log.DA
                 StringBuilder strQuery = new StringBuilder(" SELECT idState ");
                 strQuery.Append(" FROM WISTATELOG ");
                 strQuery.AppendFormat(" WHERE idWorkItem = {0} ", iWorkItemId);
-                strQuery.AppendFormat(" AND idState <> {0} ", (int)EWorkItemState.Notify);
+                strQuery.AppendFormat(" AND idState <> {0} ", (int)EWorkItemState.StandBy);
                 // The state comes from the latest non-Notify entry. The >= MAX subquery selects
                 // the row or rows carrying the newest date. If two rows share that date,
                 // RunQueryScalar returns only the first column of the first row.
-                strQuery.AppendFormat(" AND wislEntryDate >= (SELECT MAX(W.wislEntryDate) FROM WISTATELOG W WHERE W.idWorkItem = {0} AND W.idState <> {1}) ", iWorkItemId, (int)EWorkItemState.Notify);
+                strQuery.AppendFormat(" AND wislEntryDate >= (SELECT MAX(W.wislEntryDate) FROM WISTATELOG W WHERE W.idWorkItem = {0} AND W.idState <> {1}) ", iWorkItemId, (int)EWorkItemState.StandBy);
                 objResult = dp.RunQueryScalar(strQuery.ToString());
 
                 // A work item with no state history counts as Created.
                 if (objResult == null || objResult == DBNull.Value)
                 {
-                    wiState = EWorkItemState.Created;
+                    wiState = EWorkItemState.Inactive;
                 }
                 else
                 {
@@ -371,7 +373,7 @@ namespace PrireNor.Log.DA
                 strQuery.AppendFormat("WHERE (WFCASECL.radNumber = @radNumber )");
                 // The query reads without locks where the provider supports it, so uncommitted
                 // rows may be included.
-                dp.AddParameter("@radNumber", EDataType.String, 20, sRadNumber);
+                dp.AddParameter("@radNumber", EDataType.NVarChar, 20, sRadNumber);
                 DataSet user = dp.RunQuery(strQuery.ToString(), "WISTATELOG");
                 return user.Tables["WISTATELOG"];
             }
@@ -464,8 +466,8 @@ namespace PrireNor.Log.DA
                 // values travel through the named parameters below.
                 strQuery.AppendFormat(" WHERE idCase = @idCase", iProcId);
                 strQuery.AppendFormat(" AND counter = @iCounter", iCounter);
-                dp.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
-                dp.AddParameter("@iCounter", EDataType.Integer, 0, iCounter);
+                dp.AddParameter("@idCase", EDataType.Int, 0, iProcId);
+                dp.AddParameter("@iCounter", EDataType.Int, 0, iCounter);
                 dp.RunQuery(strQuery.ToString());
             }
             catch (ProviderException pex)
@@ -492,7 +494,7 @@ namespace PrireNor.Log.DA
                 dp = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
                 StringBuilder strQuery = new StringBuilder(" DELETE WORKITEMSTACK ");
                 strQuery.AppendFormat(" WHERE idCase = @idCase ");
-                dp.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
+                dp.AddParameter("@idCase", EDataType.Int, 0, iProcId);
                 dp.RunQuery(strQuery.ToString());
             }
             catch (ProviderException pex)
@@ -546,8 +548,8 @@ namespace PrireNor.Log.DA
             try
             {
                 dp = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
-                dp.AddParameter("@accessedPage", EDataType.String, 2000, sAccessedPage);
-                dp.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
+                dp.AddParameter("@accessedPage", EDataType.NVarChar, 2000, sAccessedPage);
+                dp.AddParameter("@idUser", EDataType.Int, 0, iUserId);
                 dp.RunProc("spBA_WFE_addtobauseraccesslog");
             }
             catch (ProviderException pex)
@@ -576,10 +578,10 @@ namespace PrireNor.Log.DA
             try
             {
                 dp = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
-                dp.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
-                dp.AddParameter("@idState", EDataType.Integer, 0, (int)procState);
-                dp.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
-                dp.AddParameter("@duration", EDataType.Integer, 0, iDuration);
+                dp.AddParameter("@idCase", EDataType.Int, 0, iProcId);
+                dp.AddParameter("@idState", EDataType.Int, 0, (int)procState);
+                dp.AddParameter("@idUser", EDataType.Int, 0, iUserId);
+                dp.AddParameter("@duration", EDataType.Int, 0, iDuration);
                 dp.RunProc("spBA_WFE_add_to_casestatelog");
             }
             catch (ProviderException pex)
@@ -610,7 +612,7 @@ namespace PrireNor.Log.DA
                 StringBuilder strQuery = new StringBuilder(" SELECT MAX(cslEntryDate) ");
                 strQuery.Append(" FROM CASESTATELOG ");
                 strQuery.Append(" WHERE idCase = @idCase");
-                dp.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
+                dp.AddParameter("@idCase", EDataType.Int, 0, iProcId);
                 objResult = dp.RunQueryScalar(strQuery.ToString());
 
                 // As above, DateTime.MinValue means the case has no state log entries.
@@ -653,11 +655,11 @@ namespace PrireNor.Log.DA
                 StringBuilder strQuery = new StringBuilder(" SELECT idState ");
                 strQuery.Append(" FROM CASESTATELOG ");
                 strQuery.AppendFormat(" WHERE idCase = {0} ", iProcId);
-                strQuery.AppendFormat(" AND idState <> {0} ", (int)EProcessState.SuspendedByUser);
+                strQuery.AppendFormat(" AND idState <> {0} ", (int)EProcessState.Suspended);
                 // SuspendedByUser entries are ignored, so the state that was in force before the
                 // suspension is reported. Ties on the newest date behave as in
                 // getLastWorkItemEntryState.
-                strQuery.AppendFormat(" AND cslEntryDate >= (SELECT MAX(C.cslEntryDate) FROM CASESTATELOG C WHERE C.idCase = {0} AND C.idState <> {1}) ", iProcId, (int)EProcessState.SuspendedByUser);
+                strQuery.AppendFormat(" AND cslEntryDate >= (SELECT MAX(C.cslEntryDate) FROM CASESTATELOG C WHERE C.idCase = {0} AND C.idState <> {1}) ", iProcId, (int)EProcessState.Suspended);
 
                 objResult = dp.RunQueryScalar(strQuery.ToString());
 
@@ -720,16 +722,16 @@ namespace PrireNor.Log.DA
             try
             {
                 dp = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
-                dp.AddParameter("@idEnt", EDataType.Integer, 0, idEnt);
-                dp.AddParameter("@idSurrogateKey", EDataType.Number, 8, oKeyValue);
-                dp.AddParameter("@idWorkitem", EDataType.Number, 8, idWorkItem);
-                dp.AddParameter("@idUser", EDataType.Integer, 0, idUser);
-                dp.AddParameter("@idEntLogOpType", EDataType.Byte, 0, (int)eEntLogType);
+                dp.AddParameter("@idEnt", EDataType.Int, 0, idEnt);
+                dp.AddParameter("@idSurrogateKey", EDataType.Decimal, 8, oKeyValue);
+                dp.AddParameter("@idWorkitem", EDataType.Decimal, 8, idWorkItem);
+                dp.AddParameter("@idUser", EDataType.Int, 0, idUser);
+                dp.AddParameter("@idEntLogOpType", EDataType.TinyInt, 0, (int)eEntLogType);
                 // The argument before the value is the null flag. When bDisabledChange is false
                 // the flag is true and the column is written as NULL; bNewDisabled is stored only
                 // when disabled actually changed.
                 dp.AddParameter("@elNewDisabled", EDataType.Boolean, 0, bDisabledChange ? false : true, bNewDisabled);
-                dp.AddParameter("RetVal", EDataType.Number, 8, 0, EParamDirection.Output);
+                dp.AddParameter("RetVal", EDataType.Decimal, 8, 0, EParamDirection.Output);
                 dp.RunProc("spBA_WFE_add_to_entitylog");
                 object objValue = dp.ldOutParams["RetVal"];
                 // A missing or DBNull RetVal yields 0, so 0 means that no identity came back.
@@ -780,7 +782,7 @@ SELECT DISTINCT ENTITYLOG.idEnt,
  WHERE ENTITYLOG.idEntLogOpType = ENTLOGOPTYPE.idEntLogOpType 
    AND ENTITYLOG.idWorkItem = WORKITEMCL.idWorkItem 
    AND WORKITEMCL.idCase = @idCase ");
-                    dp.AddParameter("@idCase", EDataType.Integer, 4, idCase);
+                    dp.AddParameter("@idCase", EDataType.Int, 4, idCase);
 
                     DataTable dt = dp.RunQuery(strQuery.ToString(), "ENTITYLOG").Tables["ENTITYLOG"];
 
@@ -866,7 +868,7 @@ SELECT DISTINCT ENTITYLOG.idEnt,
             {
                 IdEntity = dr["idEnt"] is DBNull ? 0 : Convert.ToInt32(dr["idEnt"]),
                 IdSurrogateKey = dr["idSurrogateKey"] is DBNull ? 0 : Convert.ToInt32(dr["idSurrogateKey"]),
-                IdWorkitem = dr["idWorkItem"] is DBNull ? 0 : Convert.ToInt64(dr["idWorkItem"]),
+                IdWorkitem = dr["idWorkItem"] is DBNull ? 0 : Convert.ToInt32(dr["idWorkItem"]),
                 IdUser = dr["idUser"] is DBNull ? 0 : Convert.ToInt32(dr["idUser"]),
                 IdEntLogOpType = dr["idEntLogOpType"] is DBNull ? 0 : Convert.ToInt32(dr["idEntLogOpType"]),
                 ElNewDisabled = dr["elNewDisabled"] is DBNull ? false : Convert.ToBoolean(dr["elNewDisabled"]) ,
@@ -930,7 +932,7 @@ WHERE
             attrib.IdEntityLog = row["idEntityLog"] is DBNull ? 0 : Convert.ToInt32(row["idEntityLog"]);
             attrib.IdAttrib = row["idAttrib"] is DBNull ? 0 : Convert.ToInt32(row["idAttrib"]);
             attrib.AlNewValue = row["alNewValue"] is DBNull ? "" : Convert.ToString(row["alNewValue"]);
-            attrib.IdWorkItem = row["idWorkItem"] is DBNull ? 0 : Convert.ToInt64(row["idWorkItem"]);
+            attrib.IdWorkItem = row["idWorkItem"] is DBNull ? 0 : Convert.ToInt32(row["idWorkItem"]);
             // This assignment overwrites the IdEntityLog set from idEntityLog a few lines above
             // with the idEnt value.
             attrib.IdEntityLog = row["idEnt"] is DBNull ? 0 : Convert.ToInt32(row["idEnt"]);
@@ -1033,7 +1035,7 @@ WHERE
                     strQuery.Append(this.getEmptyString());
                     strQuery.Append(") ");
 
-                    dp.AddParameter("@idWorkItemFrom", EDataType.Number, 4, idWorkItemFrom);
+                    dp.AddParameter("@idWorkItemFrom", EDataType.Decimal, 4, idWorkItemFrom);
 
                     DataTable dt = dp.RunQuery(strQuery.ToString(), "ENTITYLOG").Tables["ENTITYLOG"];
 
@@ -1106,7 +1108,7 @@ WHERE
    AND (ATTRIBLOG.alNewValue IS NOT NULL) 
    AND (ATTRIBLOG.alNewValue <> " + this.getEmptyString() + ")");
 
-                    dp.AddParameter("@idEntity", EDataType.Integer, 4, idEntity);
+                    dp.AddParameter("@idEntity", EDataType.Int, 4, idEntity);
 
                     DataTable dt = dp.RunQuery(strQuery.ToString(), "ENTITYLOG").Tables["ENTITYLOG"];
 
@@ -1186,8 +1188,8 @@ WHERE
 
                     // @idCase does not appear in the query text. The SQL filters only by user and
                     // the supplied work item ids.
-                    dp.AddParameter("@idCase", EDataType.Integer, 4, idCase);
-                    dp.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+                    dp.AddParameter("@idCase", EDataType.Int, 4, idCase);
+                    dp.AddParameter("@idUser", EDataType.Int, 4, idUser);
 
                     DataTable dt = dp.RunQuery(strQuery.ToString(), "ENTITYLOG").Tables["ENTITYLOG"];
 
@@ -1241,12 +1243,12 @@ WHERE
             try
             {
                 dp = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
-                dp.AddParameter("@idFact", EDataType.Integer, 0, idFact);
-                dp.AddParameter("@idSurrogateKey", EDataType.Number, 8, oKeyValue);
-                dp.AddParameter("@idUser", EDataType.Integer, 0, idUser);
-                dp.AddParameter("@idFactLogOpType", EDataType.Byte, 0, (int)eFactLogType);
-                dp.AddParameter("@idLeftEntityKey", EDataType.Integer, 0, idLeftEntityKey);
-                dp.AddParameter("RetVal", EDataType.Number, 8, 0, EParamDirection.Output);
+                dp.AddParameter("@idFact", EDataType.Int, 0, idFact);
+                dp.AddParameter("@idSurrogateKey", EDataType.Decimal, 8, oKeyValue);
+                dp.AddParameter("@idUser", EDataType.Int, 0, idUser);
+                dp.AddParameter("@idFactLogOpType", EDataType.TinyInt, 0, (int)eFactLogType);
+                dp.AddParameter("@idLeftEntityKey", EDataType.Int, 0, idLeftEntityKey);
+                dp.AddParameter("RetVal", EDataType.Decimal, 8, 0, EParamDirection.Output);
                 dp.RunProc("spBA_WFE_add_to_factlog");
                 object objValue = dp.ldOutParams["RetVal"];
                 // As in addToEntityLog, 0 is returned when the procedure gives no output value.
@@ -1285,17 +1287,17 @@ WHERE
                 // The domain parameter length follows the metadata column size. Note that the
                 // search filter below uses a fixed 25.
                 var domainLength = GetDomainLength();
-                var eventHasSubType = !authEventLogSubtype.Equals(AuthenticationLogEventSubType.NotApplicable);
+                var eventHasSubType = !authEventLogSubtype.Equals(AuthenticationLogEventSubType.None);
 
                 // The boolean argument passed before the value marks the parameter as null when it
                 // is true. A user id of 0 (unknown user) is stored as NULL, not 0.
-                dp.AddParameter("idUser", EDataType.Integer, 4, idUser == 0, idUser);
-                dp.AddParameter("domain", EDataType.String, domainLength, sDomain);
-                dp.AddParameter("userName", EDataType.String, 100, sUserName);
-                dp.AddParameter("ipAddress", EDataType.String, 30, sIpAddress);
-                dp.AddParameter("idAuthEventType", EDataType.Integer, 4, (int)authEventLogtype);
+                dp.AddParameter("idUser", EDataType.Int, 4, idUser == 0, idUser);
+                dp.AddParameter("domain", EDataType.NVarChar, domainLength, sDomain);
+                dp.AddParameter("userName", EDataType.NVarChar, 100, sUserName);
+                dp.AddParameter("ipAddress", EDataType.NVarChar, 30, sIpAddress);
+                dp.AddParameter("idAuthEventType", EDataType.Int, 4, (int)authEventLogtype);
                 // The NotApplicable subtype is written as NULL, the same way as idUser above.
-                dp.AddParameter("idAuthEventSubType", EDataType.Integer, 4, !eventHasSubType, (int)authEventLogSubtype);
+                dp.AddParameter("idAuthEventSubType", EDataType.Int, 4, !eventHasSubType, (int)authEventLogSubtype);
 
                 dp.RunProc("spBA_WFE_add_to_authlog");
             }
@@ -1367,22 +1369,22 @@ WHERE
             if (authLogParameters.Domain.Length > 0)
             {
                 builder.Append("domain = @domain AND ");
-                dataProvider.AddParameter("@domain", EDataType.String, 25, authLogParameters.Domain);
+                dataProvider.AddParameter("@domain", EDataType.NVarChar, 25, authLogParameters.Domain);
             }
             if (authLogParameters.UserName.Length > 0)
             {
                 builder.Append("userName = @userName AND ");
-                dataProvider.AddParameter("@userName", EDataType.String, 100, authLogParameters.UserName);
+                dataProvider.AddParameter("@userName", EDataType.NVarChar, 100, authLogParameters.UserName);
             }
-            if (!authLogParameters.EventType.Equals(AuthenticationLogEventType.NoEvent))
+            if (!authLogParameters.EventType.Equals(AuthenticationLogEventType.None))
             {
                 builder.Append("AUTHLOG.idAuthEventType = @idAuthEventType AND ");
-                dataProvider.AddParameter("@idAuthEventType", EDataType.Integer, 0, (int)authLogParameters.EventType);
+                dataProvider.AddParameter("@idAuthEventType", EDataType.Int, 0, (int)authLogParameters.EventType);
             }
-            if (!authLogParameters.EventSubType.Equals(AuthenticationLogEventSubType.NotApplicable))
+            if (!authLogParameters.EventSubType.Equals(AuthenticationLogEventSubType.None))
             {
                 builder.Append("AUTHLOG.idAuthEventSubType = @idAuthEventSubType AND ");
-                dataProvider.AddParameter("@idAuthEventSubType", EDataType.Integer, 0, (int)authLogParameters.EventSubType);
+                dataProvider.AddParameter("@idAuthEventSubType", EDataType.Int, 0, (int)authLogParameters.EventSubType);
             }
             if (authLogParameters.DtFrom != null || authLogParameters.DtTo != null)
             {
@@ -1469,9 +1471,9 @@ WHERE
                     strQuery.Append(" AND idAuthEventType = @idAuthEventType ");
                     strQuery.Append(" AND idAuthEventSubType = @idAuthEventSubType ORDER BY alEntryDate DESC");
 
-                    dp.AddParameter("@idUSer", EDataType.Integer, 4, idUser);
-                    dp.AddParameter("@idAuthEventType", EDataType.Integer, 4, AuthenticationLogEventType.UserAccountLocked);
-                    dp.AddParameter("@idAuthEventSubType", EDataType.Integer, 4, AuthenticationLogEventSubType.MaxLoginAttemptsExceeded);
+                    dp.AddParameter("@idUSer", EDataType.Int, 4, idUser);
+                    dp.AddParameter("@idAuthEventType", EDataType.Int, 4, AuthenticationLogEventType.OnLockAccount);
+                    dp.AddParameter("@idAuthEventSubType", EDataType.Int, 4, AuthenticationLogEventSubType.MaxLoginAttempts);
 
                     DataTable dt = dp.RunQuery(strQuery.ToString(), "AUTHLOG").Tables["AUTHLOG"];
 
@@ -1505,9 +1507,9 @@ WHERE
                     strQuery.Append(" AND idAuthEventType = @idAuthEventType ");
                     strQuery.Append(" AND idAuthEventSubType = @idAuthEventSubType ORDER BY alEntryDate DESC");
 
-                    dp.AddParameter("@idUSer", EDataType.Integer, 4, idUser);
-                    dp.AddParameter("@idAuthEventType", EDataType.Integer, 4, AuthenticationLogEventType.AccessDenied);
-                    dp.AddParameter("@idAuthEventSubType", EDataType.Integer, 4, AuthenticationLogEventSubType.InvalidPassword);
+                    dp.AddParameter("@idUSer", EDataType.Int, 4, idUser);
+                    dp.AddParameter("@idAuthEventType", EDataType.Int, 4, AuthenticationLogEventType.OnFailedLogin);
+                    dp.AddParameter("@idAuthEventSubType", EDataType.Int, 4, AuthenticationLogEventSubType.InvalidPassword);
                     DataTable dt = dp.RunQuery(strQuery.ToString(), "AUTHLOG").Tables["AUTHLOG"];
 
                     // Only the most recent invalid-password attempt is returned, as a list of at
@@ -1589,9 +1591,9 @@ WHERE
                 // chunks of 500, 500 and 200.
                 if (sValue.Length <= 32)
                 {
-                    dp.AddParameter("@idEntityLog", EDataType.Number, 8, idEntityLog);
-                    dp.AddParameter("@idAttrib", EDataType.Integer, 0, idAttrib);
-                    dp.AddParameter("@alNewValue", EDataType.String, 32, UtilCommons.IsNull(oKeyValue), sValue);
+                    dp.AddParameter("@idEntityLog", EDataType.Decimal, 8, idEntityLog);
+                    dp.AddParameter("@idAttrib", EDataType.Int, 0, idAttrib);
+                    dp.AddParameter("@alNewValue", EDataType.NVarChar, 32, UtilCommons.IsNull(oKeyValue), sValue);
                     dp.RunQuery("INSERT INTO ATTRIBLOG (idEntityLog, idAttrib, alNewValue) VALUES(@idEntityLog, @idAttrib, @alNewValue)");
                 }
                 else
@@ -1606,9 +1608,9 @@ WHERE
                         // The same parameter names are added again on every pass through the loop.
                         // Whether that replaces or duplicates the earlier entries depends on
                         // IDataProvider.AddParameter.
-                        dp.AddParameter("@idEntityLog", EDataType.Number, 8, idEntityLog);
-                        dp.AddParameter("@idAttrib", EDataType.Integer, 0, idAttrib);
-                        dp.AddParameter("@aclNewValue", EDataType.String, 500, sValue.Substring(i, sum));
+                        dp.AddParameter("@idEntityLog", EDataType.Decimal, 8, idEntityLog);
+                        dp.AddParameter("@idAttrib", EDataType.Int, 0, idAttrib);
+                        dp.AddParameter("@aclNewValue", EDataType.NVarChar, 500, sValue.Substring(i, sum));
                         dp.RunQuery("INSERT INTO ATTRIBCHARLOG (idEntityLog, idAttrib, aclNewValue) VALUES(@idEntityLog, @idAttrib, @aclNewValue)");
                         i += sum;
                     }
@@ -1742,7 +1744,7 @@ WHERE
                 sbQuery.Append(" FROM WFCASE ");
                 sbQuery.Append(" WHERE idParentCase = @idCase ");
                 sbQuery.Append(" OR idCase = @idCase ");
-                dp.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
+                dp.AddParameter("@idCase", EDataType.Int, 0, iProcId);
                 // Returns the case itself together with its direct children, not grandchildren.
                 return dp.RunQuery(sbQuery.ToString(), "PROCFAMILY").Tables[0];
             }
@@ -1849,10 +1851,10 @@ WHERE
                     }
 
 
-                    dp.AddParameter("@idJob", EDataType.Integer, 0, iJobId);
+                    dp.AddParameter("@idJob", EDataType.Int, 0, iJobId);
                     dp.AddParameter("@jobExecutionDate", EDataType.DateTime, 0, DateTime.Now);
                     dp.AddParameter("@jobExecutionResult", EDataType.Boolean, 0, false);
-                    dp.AddParameter("@jobExecutionMessage", EDataType.String, 4000, sErrorMessage);
+                    dp.AddParameter("@jobExecutionMessage", EDataType.NVarChar, 4000, sErrorMessage);
                     dp.RunQuery(strQuery);
                 }
             }
@@ -1896,7 +1898,7 @@ WHERE
                     dp.AddParameter("@idJob", EDataType.Guid, 0, iJobId);
                     dp.AddParameter("@jobExecutionDate", EDataType.DateTime, 0, DateTime.Now);
                     dp.AddParameter("@jobExecutionResult", EDataType.Boolean, 0, false);
-                    dp.AddParameter("@jobExecutionMessage", EDataType.String, 4000, sErrorMessage);
+                    dp.AddParameter("@jobExecutionMessage", EDataType.NVarChar, 4000, sErrorMessage);
                     dp.RunQuery(strQuery);
                 }
             }
@@ -1931,7 +1933,7 @@ WHERE
                                                          " FROM VWBA_WFE_WORKITEM WORKITEM, TASK " +
                                                          " WHERE WORKITEM.idTask = TASK.idTask " +
                                                          " AND WORKITEM.idCase = @idCase ");
-                        dp.AddParameter("@idCase", EDataType.Integer, 0, iProcessId);
+                        dp.AddParameter("@idCase", EDataType.Int, 0, iProcessId);
                         DataSet trans = dp.RunQuery(sQuery, "WORKITEM");
                         foreach (DataRow dr in trans.Tables["WORKITEM"].Rows)
                         {
@@ -1949,10 +1951,10 @@ WHERE
                         // CUSTOMJOBLOG keyed by guidJob. The parameter type below must match the
                         // table chosen.
                         sQuery = String.Format(sQuery, bIsInternalJob ? "JOBLOG" : "CUSTOMJOBLOG", bIsInternalJob ? "idJob" : "guidJob");
-                        dp.AddParameter("@idJob", bIsInternalJob ? EDataType.Integer : EDataType.Guid, 0, iJobId);
+                        dp.AddParameter("@idJob", bIsInternalJob ? EDataType.Int : EDataType.Guid, 0, iJobId);
                         dp.AddParameter("@jobExecutionDate", EDataType.DateTime, 0, DateTime.Now);
                         dp.AddParameter("@jobExecutionResult", EDataType.Boolean, 0, true);
-                        dp.AddParameter("@jobExecutionMessage", EDataType.String, 4000, (String.IsNullOrEmpty(RpaMessage) ? sActivityList : sActivityList + " - " + RpaMessage));
+                        dp.AddParameter("@jobExecutionMessage", EDataType.NVarChar, 4000, (String.IsNullOrEmpty(RpaMessage) ? sActivityList : sActivityList + " - " + RpaMessage));
                         dp.RunQuery(sQuery);
                     }
                 }
@@ -1984,7 +1986,7 @@ WHERE
                 // Internal jobs are keyed by integer and custom jobs by Guid, so iJobId must hold
                 // the matching type.
                 if (bIsInternalJob)
-                    dp.AddParameter("@idJob", EDataType.Integer, 4, idJob);
+                    dp.AddParameter("@idJob", EDataType.Int, 4, idJob);
                 else
                     dp.AddParameter("@idJob", EDataType.Guid, 0, idJob);
 
@@ -2078,8 +2080,8 @@ WHERE
                 // dtEntryDate-style input.
                 var sql = new StringBuilder(@"INSERT INTO BAWFCASELOG (idCase, radNumber, wfCaseLogEntryDate) ");
                 sql.Append("VALUES(@idCase, @radNumber, @wfCaseLogEntryDate) ");
-                dp.AddParameter("@idCase", EDataType.Integer, 0, idCase);
-                dp.AddParameter("@radNumber", EDataType.String, 40, radNumber);
+                dp.AddParameter("@idCase", EDataType.Int, 0, idCase);
+                dp.AddParameter("@radNumber", EDataType.NVarChar, 40, radNumber);
                 dp.AddParameter("@wfCaseLogEntryDate", EDataType.DateTime, 0, DateTime.Now);
                 dp.RunQuery(sql.ToString());
             }

@@ -48,11 +48,11 @@ namespace PrireNor.Log.DA
 			try {
 				// Create the cmd
 				string cmdString = "SELECT COUNT(1) FROM BAUSERSACTIVITY WHERE EntryDate BETWEEN @datebegin AND @dateend";
-				provider.AddParameter("@datebegin", EDataType.DATETIME, 0, date);
+				provider.AddParameter("@datebegin", EDataType.DateTime, 0, date);
 				// The window runs from date to one minute before the next day. For 2024-05-10
 				// 00:00 it covers 00:00 through 23:59:00, and a time part in date shifts the whole
 				// window.
-				provider.AddParameter("@dateend", EDataType.DATETIME, 0, date.AddDays(1).AddMinutes(-1));
+				provider.AddParameter("@dateend", EDataType.DateTime, 0, date.AddDays(1).AddMinutes(-1));
 				var count = Convert.ToInt32(provider.RunQueryScalar(cmdString));
 				return count > 0;
 			}
@@ -78,10 +78,10 @@ namespace PrireNor.Log.DA
 				// The insert names no columns, so the values must match the table's column order:
 				// date first, then list.
 				string cmdString = "insert into BAUSERSACTIVITY values (@todaydate, @todaylist)";
-				provider.AddParameter ("@todaydate", EDataType.DATETIME, 0, date);
+				provider.AddParameter ("@todaydate", EDataType.DateTime, 0, date);
 				// The parameter size is never zero; an empty list is sent with size 1 and zero
 				// bytes of data.
-				provider.AddParameter ("@todaylist", EDataType.IMAGE, (bytesString.Length == 0 ? 1 : bytesString.Length), bytesString);
+				provider.AddParameter ("@todaylist", EDataType.Image, (bytesString.Length == 0 ? 1 : bytesString.Length), bytesString);
 
 				// No existence check is made here; a second call for the same date adds a second
 				// row, which ExistsList is meant to catch first.
@@ -109,8 +109,8 @@ namespace PrireNor.Log.DA
 
 				string cmdString = "SELECT * FROM BAUSERSACTIVITY WHERE EntryDate BETWEEN @datebegin AND @dateend";
 				provider = CDatabaseFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
-				provider.AddParameter("@datebegin", EDataType.DATETIME, 0, dtStart);
-				provider.AddParameter("@dateend", EDataType.DATETIME, 0, dtEnd);
+				provider.AddParameter("@datebegin", EDataType.DateTime, 0, dtStart);
+				provider.AddParameter("@dateend", EDataType.DateTime, 0, dtEnd);
 
 				var dt = provider.RunQuery (cmdString, "ACTIVITYLOG").Tables ["ACTIVITYLOG"];
 
@@ -140,7 +140,7 @@ namespace PrireNor.Log.DA
 				// month at midnight. On 15 March this gives the last day of February, 00:00.
 				DateTime previousMonthLastDay = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
 				previousMonthLastDay = previousMonthLastDay.AddDays(-1);
-				provider.AddParameter("@dateend", EDataType.DATETIME, 0, previousMonthLastDay);
+				provider.AddParameter("@dateend", EDataType.DateTime, 0, previousMonthLastDay);
 				var dt = provider.RunQuery(cmdString, "ENTRYDATE").Tables ["ENTRYDATE"];
 				return dt;
 			}

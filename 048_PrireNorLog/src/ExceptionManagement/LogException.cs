@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using System;
 using System.Runtime.Serialization;
 using PrireNor.Defs;
@@ -11,21 +12,21 @@ namespace PrireNor.Log.ExceptionManagement
 	{
 		public LogException()
 		{
-			Prefix = EPrefix.Admin;
+			Prefix = EPrefix.Log;
 			registerErrorInEventLog(this);
 		}
 
 		public LogException(ENumberError idError, string message) : base(
 			idError, message)
 		{
-			Prefix = EPrefix.Admin;
+			Prefix = EPrefix.Log;
 			registerErrorInEventLog(this);
 		}
 
 		public LogException(ENumberError idError, string message, Exception inner)
 			: base(idError, message, inner)
 		{
-			Prefix = EPrefix.Admin;
+			Prefix = EPrefix.Log;
 			registerErrorInEventLog(this);
 		}
 
@@ -36,7 +37,7 @@ namespace PrireNor.Log.ExceptionManagement
 		protected LogException(SerializationInfo info, StreamingContext context)
 			: base(info, context)
 		{
-			Prefix = EPrefix.Admin;
+			Prefix = EPrefix.Log;
 			registerErrorInEventLog(this);
 		}
 
@@ -62,7 +63,7 @@ namespace PrireNor.Log.ExceptionManagement
 		/// </summary>
 		protected void registerErrorInEventLog(Exception ex)
 		{
-			ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog(ex.ExtractException());
+			ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog(UtilServer.ExtractException(ex));
 		}
 	}
 }

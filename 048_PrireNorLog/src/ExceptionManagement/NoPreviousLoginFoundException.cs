@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using System;
 using Prirenor.Injection;
 using Prirenor.UtilCommon.Logger.EventLogCore;
@@ -10,7 +11,7 @@ namespace PrireNor.Log.ExceptionManagement
 	{
 		public NoPreviousLoginFoundException()
 		{
-			Prefix = EPrefix.Admin;
+			Prefix = EPrefix.Log;
 			// Every instance, even one that is never thrown, writes itself to the event log when
 			// constructed.
 			registerErrorInEventLog(this);
@@ -19,14 +20,14 @@ namespace PrireNor.Log.ExceptionManagement
 		public NoPreviousLoginFoundException(ENumberError idError, string message) : base(
 			idError, message)
 		{
-			Prefix = EPrefix.Admin;
+			Prefix = EPrefix.Log;
 			registerErrorInEventLog(this);
 		}
 
 		public NoPreviousLoginFoundException(ENumberError idError, string message, Exception inner)
 			: base(idError, message, inner)
 		{
-			Prefix = EPrefix.Admin;
+			Prefix = EPrefix.Log;
 			registerErrorInEventLog(this);
 		}
 
@@ -34,7 +35,7 @@ namespace PrireNor.Log.ExceptionManagement
 		{
 			// ExtractException runs on the exception itself, so the entry written comes from its
 			// details.
-			ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog(ex.ExtractException());
+			ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog(UtilServer.ExtractException(ex));
 		}
 	}
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PrireNor.Log.DA.Azure;
 using PrireNor.Log.Loggers.Jobs;
-using PrireNor.Log.Model;
 using Prirenor.Interfaces.JobLog;
 using LanguageExt;
 using Microsoft.WindowsAzure.Storage.Table;
@@ -50,7 +49,7 @@ namespace PrireNor.Log.Migrators
                         batch =>
                             Prelude.Try(() => table.ExecuteBatch(batch))
                                 .Match(r => Prelude.Left<IList<TableResult>, Exception>(r), e => Prelude.Right<IList<TableResult>, Exception>(e))
-                                .RightAsEnumerable()));
+                                .RightAsEnumerable().AsEnumerable()));
         }
 
         /// <summary>

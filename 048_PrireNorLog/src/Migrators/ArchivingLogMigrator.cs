@@ -45,7 +45,7 @@ namespace PrireNor.Log.Migrators
         private static IEnumerable<IEnumerable<Exception>> TryToExecuteBatchOperations(Tuple<CloudTable, IEnumerable<TableBatchOperation>> batchOperations)
         {
             return batchOperations.Map((table, batches) => batches
-                                                           .Map(batch => Try(() => table.ExecuteBatch(batch)).Match(r => Left<IList<TableResult>, Exception>(r), e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable()));
+                                                           .Map(batch => Try(() => table.ExecuteBatch(batch)).Match(r => Left<IList<TableResult>, Exception>(r), e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable().AsEnumerable()));
         }
 
         private static List<ArchivingLogInfo> GetAllAuthRecords(ArchivingLogService baseLoggerService)

@@ -68,7 +68,7 @@ namespace PrireNor.Log.Migrators
         {
             return batchOperations.Map((table, batches) => batches.Map(batch =>
                 Try(() => table.ExecuteBatch(batch, null))
-                    .Match(r => Left<IList<TableResult>, Exception>(r), e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable()));
+                    .Match(r => Left<IList<TableResult>, Exception>(r), e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable().AsEnumerable()));
         }
 
         private static List<AssignationLogInfo> GetAlarmJobLogInfoQueryResult(AssignationLogService baseLoggerService)

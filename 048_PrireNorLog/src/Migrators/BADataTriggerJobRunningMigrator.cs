@@ -54,7 +54,7 @@ namespace PrireNor.Log.Migrators
         static IEnumerable<IEnumerable<Exception>> TryToExecuteBatchOperations(Tuple<CloudTable, IEnumerable<TableBatchOperation>> batchOperations) =>
             batchOperations.Map((table, batches) => batches.Map(batch =>
                 Try(() => table.ExecuteBatch(batch)).Match(r => Left<IList<TableResult>, Exception>(r),
-                                                           e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable()));
+                                                           e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable().AsEnumerable()));
 
         private static List<BADataTriggerJobRunningInfo> GetBADataTriggerJobRunningQueryResult(JobLogService baseLoggerService) =>
             baseLoggerService.GetBADataTriggerJobRunningQueryResult();

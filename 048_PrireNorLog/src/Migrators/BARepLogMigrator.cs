@@ -65,7 +65,7 @@ namespace PrireNor.Log.Migrators
             // exception for a batch that threw. Batches run one after another in the order
             // ToBatchInsertions produced them.
             return batchOperations.Map((table, batches) => batches.Map(batch => Try(() => table.ExecuteBatch(batch))
-                .Match(r => Left<IList<TableResult>, Exception>(r), e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable()));
+                .Match(r => Left<IList<TableResult>, Exception>(r), e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable().AsEnumerable()));
         }
 
         /// <summary>

@@ -64,7 +64,7 @@ namespace PrireNor.Log.Migrators
             // RightAsEnumerable yields nothing for a batch that succeeded and exactly one
             // exception for a batch that threw. Batches run one after another.
             return batchOperations.Map((table, batches) => batches.Map(batch => Try(() => table.ExecuteBatch(batch))
-                .Match(r => Left<IList<TableResult>, Exception>(r), e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable()));
+                .Match(r => Left<IList<TableResult>, Exception>(r), e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable().AsEnumerable()));
         }
 
         /// <summary>

@@ -79,7 +79,7 @@ namespace PrireNor.Log.Migrators
                                LanguageExt.Prelude.Try(() => table.ExecuteBatch(batch))
                                         .Match( r => LanguageExt.Prelude.Left<StorageResultsList, Exception>(r),
                                                 e => LanguageExt.Prelude.Right<StorageResultsList, Exception>(e)
-                                                ).RightAsEnumerable()
+                                                ).RightAsEnumerable().AsEnumerable()
                     )
                 );
 

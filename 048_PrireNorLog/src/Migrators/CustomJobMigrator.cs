@@ -60,7 +60,7 @@ namespace PrireNor.Log.Migrators
                         () => table.ExecuteBatch(batch)
                         ).Match(
                             r => Left<IList<TableResult>, Exception>(r),
-                            e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable()
+                            e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable().AsEnumerable()
                     )
                 );
 

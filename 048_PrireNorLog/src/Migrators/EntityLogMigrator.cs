@@ -79,7 +79,7 @@ namespace PrireNor.Log.Migrators
                             e => Either<
                                     IList<TableResult>,
                                     Exception
-                            >.Right(e)).RightAsEnumerable()
+                            >.Right(e)).RightAsEnumerable().AsEnumerable()
                     )
                 );
 

@@ -50,7 +50,7 @@ namespace PrireNor.Log.Migrators
 					.Match(
 						r => Prelude.Left<IList<TableResult>, Exception>(r),
 						e => Prelude.Right<IList<TableResult>, Exception>(e))
-					.RightAsEnumerable()));
+					.RightAsEnumerable().AsEnumerable()));
 		}
 
 		private static List<ExtendedLogInfo> GetAllJobLogRecords(ExtendedLogService baseLoggerService)

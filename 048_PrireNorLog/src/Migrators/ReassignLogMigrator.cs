@@ -54,7 +54,7 @@ namespace PrireNor.Log.Migrators
                         .Match(
                             r => Left<IList<TableResult>, Exception>(r),
                             e => Right<IList<TableResult>, Exception>(e)
-                        ).RightAsEnumerable()));
+                        ).RightAsEnumerable().AsEnumerable()));
         
         private static List<ReAssignLogInfo> GetAlarmJobLogInfoQueryResult(ReAssignLogService baseLoggerService)
             => baseLoggerService.GetReAssignLogInfoQueryResult();

@@ -50,7 +50,7 @@ namespace PrireNor.Log.Migrators
                         .Match(
                             r => Left<IList<TableResult>, Exception>(r),
                             e => Right<IList<TableResult>, Exception>(e)
-                        ).RightAsEnumerable()));
+                        ).RightAsEnumerable().AsEnumerable()));
 
         private static List<RuleAuditLogInfo> GetAllAuthRecords(RuleAuditLogService baseLoggerService) =>
             baseLoggerService.GetRuleAuditLogQueryResult();

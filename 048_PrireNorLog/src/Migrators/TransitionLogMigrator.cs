@@ -49,7 +49,7 @@ namespace PrireNor.Log.Migrators
                     .Match(
                         r => LanguageExt.Prelude.Left<IList<TableResult>, Exception>(r),
                         e => LanguageExt.Prelude.Right<IList<TableResult>, Exception>(e))
-                    .RightAsEnumerable()));
+                    .RightAsEnumerable().AsEnumerable()));
         }
 
         private static List<TransitionLogInfo> GetTransitionLogInfoQueryResult(

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
-using Prirenor.Metadata.Settings;
+using ISettingsFactory = Prirenor.Settings.ISettingsReader;
 
 namespace PrireNor.Configuration.Features
 {

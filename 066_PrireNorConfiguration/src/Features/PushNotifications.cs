@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
-using Prirenor.Metadata.Settings;
+using ISettingsFactory = Prirenor.Settings.ISettingsReader;
 
 namespace PrireNor.Configuration.Features
 {

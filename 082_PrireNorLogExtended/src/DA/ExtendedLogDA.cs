@@ -1,4 +1,5 @@
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Log.Loggers.Extended;
 
 namespace PrireNor.Log.Extended.DA

@@ -30,14 +30,14 @@ namespace PrireNor.Log.Extended.DA
 					// Form data rows are written even when the value did not change.
 					if (true == element.isFormData() || element.isChangedElement())
 					{
-						dp.AddParameter("XLBEANCLASS", EDataType.TYPE_ALPHANUM, 100, element.getBeanClass());
+						dp.AddParameter("XLBEANCLASS", EDataType.VarChar, 100, element.getBeanClass());
 						dp.AddParameter("XLBEANID", Convert.ToInt64(element.getBeanId()));
-						dp.AddParameter("XLXPATH", EDataType.TYPE_ALPHANUM, 255, Convert.ToString(element.getXPath()));
+						dp.AddParameter("XLXPATH", EDataType.VarChar, 255, Convert.ToString(element.getXPath()));
 						// Both values go through getStringValue, which sets a fixed text for
 						// arrays and lists.
-						dp.AddParameter("XLOLDVALUE", EDataType.TYPE_TEXT, 1000, getStringValue(element.getOldValue(), element.getBeanId()));
-						dp.AddParameter("XLNEWVALUE", EDataType.TYPE_TEXT, 1000, getStringValue(element.getNewValue(), element.getBeanId()));
-						dp.AddParameter("XLENTRYDATE", EDataType.TYPE_DATE, 0, element.getEntryDate());
+						dp.AddParameter("XLOLDVALUE", EDataType.Text, 1000, getStringValue(element.getOldValue(), element.getBeanId()));
+						dp.AddParameter("XLNEWVALUE", EDataType.Text, 1000, getStringValue(element.getNewValue(), element.getBeanId()));
+						dp.AddParameter("XLENTRYDATE", EDataType.SmallDateTime, 0, element.getEntryDate());
 						dp.AddParameter("IDWORKITEM", element.getIdWorkItem());
 
 						// If the parent entity is not null, refered to workitems that belongs
@@ -46,15 +46,15 @@ namespace PrireNor.Log.Extended.DA
 						{
 							// Keeps only the simple type name, the part after the last dot of the
 							// full name.
-							dp.AddParameter("XLPBEANCLASS", EDataType.TYPE_ALPHANUM, 100, Convert.ToString(element.getParentEntity().GetType().FullName.Substring(element.getParentEntity().GetType().FullName.LastIndexOf(".") + 1)));
-							dp.AddParameter("XLBEANID", Convert.ToInt64(element.getBeanId()));
-							dp.AddParameter("XLXPTARGET", EDataType.TYPE_ALPHANUM, 100, Convert.ToString(element.getXpathTargetEntity()));
+							dp.AddParameter("XLPBEANCLASS", EDataType.VarChar, 100, Convert.ToString(element.getParentEntity().GetType().FullName.Substring(element.getParentEntity().GetType().FullName.LastIndexOf(".") + 1)));
+							dp.AddParameter("XLPBEANID", Convert.ToInt64(element.getBeanId()));
+							dp.AddParameter("XLXPTARGET", EDataType.VarChar, 100, Convert.ToString(element.getXpathTargetEntity()));
 						}
 						else
 						{
-							dp.AddParameter("XLPBEANCLASS", EDataType.TYPE_ALPHANUM, 100, System.DBNull.Value);
-							dp.AddParameter("XLPBEANID", EDataType.TYPE_NUMBER, 8, System.DBNull.Value);
-							dp.AddParameter("XLXPTARGET", EDataType.TYPE_ALPHANUM, 100, System.DBNull.Value);
+							dp.AddParameter("XLPBEANCLASS", EDataType.VarChar, 100, System.DBNull.Value);
+							dp.AddParameter("XLPBEANID", EDataType.BigInt, 8, System.DBNull.Value);
+							dp.AddParameter("XLXPTARGET", EDataType.VarChar, 100, System.DBNull.Value);
 						}
 
 						// Save the form data to avoid write the form when it is empty
@@ -68,7 +68,7 @@ namespace PrireNor.Log.Extended.DA
 							blnFormData = false;
 						}
 						// Stored as a logical column; removeXPathLogDA later sets it back to 0.
-						dp.AddParameter("XLFORMDATA", EDataType.TYPE_LOGIC, 0, blnFormData);
+						dp.AddParameter("XLFORMDATA", EDataType.Boolean, 0, blnFormData);
 						
 						dp.ExecuteQuery(sql);
 					}
@@ -91,7 +91,7 @@ namespace PrireNor.Log.Extended.DA
 					"WHERE idWorkItem = ? " +
 					"AND xlxPath like ?";
 				dp.AddParameter("IDWORKITEM", idWorkitem);
-				dp.AddParameter("XLXPATH", EDataType.TYPE_ALPHANUM, 255, "%" + Path + "%");
+				dp.AddParameter("XLXPATH", EDataType.VarChar, 255, "%" + Path + "%");
 				dp.ExecuteQuery(sql);
 
 			}

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 
-using Prirenor.BusinessEntities.Factories;
 using Prirenor.DataServices;
-using Prirenor.Interfaces.Core;
 
 namespace Prirenor.Web.Interfaces.Entities
 {

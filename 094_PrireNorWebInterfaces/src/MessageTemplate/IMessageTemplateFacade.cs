@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PrireNor.PAL;
 using PrireNor.Web.Interfaces.Integration.Messaging;
 using PrireNor.WFES.ProcessEngine.Entities;
-using Task = Prirenor.MD.BusinessLogic.Integration.Task;
 
 namespace PrireNor.Web.Interfaces.MessageTemplate
 {

@@ -1,10 +1,7 @@
 using Prirenor.Metadata.MessageTemplate;
 using System.Collections.Generic;
-using Prirenor.MD.BusinessLogic;
 using PrireNor.PAL;
 using PrireNor.Web.Interfaces.Integration.Messaging;
-using PrireNor.WFES.Process;
-using Task = Prirenor.MD.BusinessLogic.Integration.Task;
 
 namespace PrireNor.Web.Interfaces.MessageTemplate
 {

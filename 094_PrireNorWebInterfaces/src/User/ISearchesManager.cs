@@ -6,7 +6,6 @@ using PrireNor.Web.Interfaces.Entities.Model;
 using PrireNor.Web.Interfaces.Facts.Model;
 using PrireNor.Web.Interfaces.Forms.Model;
 
-using Prirenor.UtilCommon.Odata;
 
 using Prirenor.Interfaces.Templates.Model;
 using Prirenor.Metadata.Forms;

@@ -172,7 +172,7 @@ namespace Prirenor.AutoTesting.UI.RecorderService
                 "Access-Control-Allow-Headers", "Content-Type, Accept, Authorization, X-Requested-With");
             WebOperationContext.Current.OutgoingResponse.Headers.Add("Cache-Control", "no-cache");
             WebOperationContext.Current.OutgoingResponse.Headers.Add("content-type", "application/json; charset=utf-8");
-            WebOperationContext.Current.OutgoingRequest.Headers.Add("Access-Control-Max-Age", "1728000");
+            WebOperationContext.Current.OutgoingResponse.Headers.Add("Access-Control-Max-Age", "1728000");
         }
 
 

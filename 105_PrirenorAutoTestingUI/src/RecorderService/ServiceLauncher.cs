@@ -8,7 +8,7 @@ using Prirenor.Injection.Attributes;
 
 namespace Prirenor.AutoTesting.UI.RecorderService
 {
-    [DefaultInterfaceImplementation (LifetimeScope = LifetimeScopeType.Deterministic)]
+    [DefaultInterfaceImplementation (LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ServiceLauncher : IServiceLauncher
     {
         #region Fields
@@ -34,7 +34,7 @@ namespace Prirenor.AutoTesting.UI.RecorderService
         private void SendMessage(string message)
         {
             //whether the user is using UI or commandline
-            if (Launcher.ApplicationType == ApplicationType.ConsoleApplication)
+            if (Launcher.ApplicationType == ApplicationType.Console)
             {
                 Console.WriteLine(message);
                 Console.WriteLine();

@@ -606,10 +606,10 @@ namespace Prirenor.AutoTesting.UI.WinTestRunner
         /// <param name="args">the arguments</param>
         private void OnScenarioFailed(object sender, ScenarioEventArgs args)
         {
-            if (args.ExecutionType == ExecutionType.Single)
+            if (args.ExecutionType == ExecutionType.Normal)
             {
                 // The exception is rethrown on whatever thread raised the event. Only
-                // ExecutionType.Single failures are rethrown; other failures are ignored here.
+                // ExecutionType.Normal failures are rethrown; other failures are ignored here.
                 throw args.Exception;
             }
         }

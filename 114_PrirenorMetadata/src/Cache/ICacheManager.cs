@@ -8,5 +8,14 @@ namespace Prirenor.Metadata.Cache
     public interface ICacheManager
     {
         T Get<T>(string cachePrefix, string key, Func<T> loader);
+
+        /// <summary>
+        /// The cached value, or the default of T when nothing is cached under the prefix and key.
+        /// </summary>
+        T GetData<T>(string cachePrefix, string key);
+
+        void Add(string cachePrefix, string key, object value);
+
+        void Remove(string cachePrefix, string key);
     }
 }

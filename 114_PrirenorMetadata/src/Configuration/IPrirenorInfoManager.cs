@@ -15,5 +15,10 @@ namespace Prirenor.Metadata.Configuration
         /// <param name="forceSearchValueInDB">Read the database instead of the cached value</param>
         /// <returns>The value, or null when the key has none</returns>
         string GetValue(PrirenorInfoKeys key, CConfiguration configuration = null, bool forceSearchValueInDB = true);
+
+        /// <summary>
+        /// Stores the value for a key.
+        /// </summary>
+        void UpdateValue(PrirenorInfoKeys key, string value);
     }
 }

@@ -12,6 +12,12 @@ namespace Prirenor.Metadata.Configuration
         /// <summary>Build number of the database.</summary>
         DBBuild,
         /// <summary>Service pack of the database.</summary>
-        ServicePack
+        ServicePack,
+        /// <summary>Type of this environment, an EnvironmentType name.</summary>
+        EnvironmentType,
+        /// <summary>Name of the project.</summary>
+        PROJECTNAME,
+        /// <summary>Type of the installation; the remote cache (050) compares it with "2".</summary>
+        PrirenorType
     }
 }

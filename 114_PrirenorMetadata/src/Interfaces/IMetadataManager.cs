@@ -15,7 +15,9 @@ namespace Prirenor.Metadata.Interfaces
 
         bool ExistsById<T>(Guid id) where T : MetadataObjectAdapter;
 
-        List<T> GetByParentId<T>(Guid? parentId, LoadType loadType) where T : MetadataObjectAdapter;
+        List<T> GetByParentId<T>(Guid? parentId, LoadType loadType = LoadType.FullLoad) where T : MetadataObjectAdapter;
+
+        T GetByName<T>(string name, Guid? parentId, LoadType loadType) where T : MetadataObjectAdapter;
 
         List<T> GetAll<T>(LoadType loadType) where T : MetadataObjectAdapter;
 

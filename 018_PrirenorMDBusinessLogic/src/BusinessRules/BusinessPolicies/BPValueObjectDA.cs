@@ -8,6 +8,7 @@ using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Workspace;
 using IMetadataManager = Prirenor.Metadata.Interfaces.IMetadataManager;
 using RuleType = Prirenor.Metadata.RuleType;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 {

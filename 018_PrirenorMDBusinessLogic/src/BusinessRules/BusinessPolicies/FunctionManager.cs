@@ -38,51 +38,51 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 
 			#region SUM
 			var sumArgumentList = new List<ArgumentManagerVO>();
-			var sumArgument1 = new ArgumentManagerVO("argument1", DataType.Numeric);
+			var sumArgument1 = new ArgumentManagerVO("argument1", DataType.Double);
 			sumArgumentList.Add(sumArgument1);
 
-			var sumArgument2 = new ArgumentManagerVO("argument2", DataType.Numeric);
+			var sumArgument2 = new ArgumentManagerVO("argument2", DataType.Double);
 			sumArgumentList.Add(sumArgument2);
 
 			// These ids are fixed; stored rules may refer to built-in functions by id, so changing
 			// one breaks them.
-			function = BuildFunctionManagerVO(new Guid("5174ED87-93F5-4398-9A2B-B79A64765E86"), "sum", "", DataType.Numeric, sumArgumentList, false);
+			function = BuildFunctionManagerVO(new Guid("5174ED87-93F5-4398-9A2B-B79A64765E86"), "sum", "", DataType.Double, sumArgumentList, false);
 			functionsList.Add(function);
 			#endregion
 
 			#region MULTIPLY
 			var multiplyArgumentList = new List<ArgumentManagerVO>();
-			var multiplyArgument1 = new ArgumentManagerVO("argument1", DataType.Numeric);
+			var multiplyArgument1 = new ArgumentManagerVO("argument1", DataType.Double);
 			multiplyArgumentList.Add(multiplyArgument1);
 
-			var multiplyArgument2 = new ArgumentManagerVO("argument2", DataType.Numeric);
+			var multiplyArgument2 = new ArgumentManagerVO("argument2", DataType.Double);
 			multiplyArgumentList.Add(multiplyArgument2);
 
-			function = BuildFunctionManagerVO(new Guid("33519141-BD79-4ED7-A6B0-DBB4217B0940"), "multiply", "", DataType.Numeric, multiplyArgumentList, false);
+			function = BuildFunctionManagerVO(new Guid("33519141-BD79-4ED7-A6B0-DBB4217B0940"), "multiply", "", DataType.Double, multiplyArgumentList, false);
 			functionsList.Add(function);
 			#endregion
 
 			#region SUBSTRACT
 			var substractArgumentList = new List<ArgumentManagerVO>();
-			var substractArgument1 = new ArgumentManagerVO("argument1", DataType.Numeric);
+			var substractArgument1 = new ArgumentManagerVO("argument1", DataType.Double);
 			substractArgumentList.Add(substractArgument1);
 
-			var substractArgument2 = new ArgumentManagerVO("argument2", DataType.Numeric);
+			var substractArgument2 = new ArgumentManagerVO("argument2", DataType.Double);
 			substractArgumentList.Add(substractArgument2);
 
-			function = BuildFunctionManagerVO(new Guid("0E2CD48D-D018-42BB-9B01-827064F1A79A"), "substract", "", DataType.Numeric, substractArgumentList, false);
+			function = BuildFunctionManagerVO(new Guid("0E2CD48D-D018-42BB-9B01-827064F1A79A"), "substract", "", DataType.Double, substractArgumentList, false);
 			functionsList.Add(function);
 			#endregion
 
 			#region DIVIDE
 			var divideArgumentList = new List<ArgumentManagerVO>();
-			var divideArgument1 = new ArgumentManagerVO("argument1", DataType.Numeric);
+			var divideArgument1 = new ArgumentManagerVO("argument1", DataType.Double);
 			divideArgumentList.Add(divideArgument1);
 
-			var divideArgument2 = new ArgumentManagerVO("argument2", DataType.Numeric);
+			var divideArgument2 = new ArgumentManagerVO("argument2", DataType.Double);
 			divideArgumentList.Add(divideArgument2);
 
-			function = BuildFunctionManagerVO(new Guid("BF918CB7-48C2-4AE8-BA75-B70DF33E23E6"), "divide", "", DataType.Numeric, divideArgumentList, false);
+			function = BuildFunctionManagerVO(new Guid("BF918CB7-48C2-4AE8-BA75-B70DF33E23E6"), "divide", "", DataType.Double, divideArgumentList, false);
 			functionsList.Add(function);
 			#endregion
 

@@ -16,6 +16,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
     using Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers;
     using Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resolvers;
     using Policy = Metadata.BusinessRules.Policies.Policy;
+    using EDataType = Prirenor.DA.Defs.EDataType;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -100,13 +101,13 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         /// <returns>Policy Value object</returns>
         public PolicyVO LoadPolicyByName(string policyName, Guid parentId)
         {
-            var policyEntity = _metadataAdapter.GetByName(Catalog.Objects.Policy, policyName, parentId) as Policy;
+            var policyEntity = _metadataAdapter.GetByName(Prirenor.Catalog.Objects.Policy, policyName, parentId) as Policy;
 
             if (policyEntity == null)
             {
                 // A missing policy raises an error here, while LoadPolicy passes a null entity on
                 // to the mapper.
-                throw new BusinessPolicyDoesNotExistException(PoliciesBaseApplicationException.ENumberError.ErrLoadPreConditions, policyName);
+                throw new BusinessPolicyDoesNotExistException(PoliciesBaseApplicationException.ENumberError.e119, policyName);
             }
 
             var policyVO = _policyMapper.GetPolicyVO(policyEntity);
@@ -201,7 +202,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         /// <inheritdoc cref="IPolicyManager"/>
         public VocabularyDefinition LoadVocabularyDefinitionByName(string definitionName, Guid? idParent = null)
         {
-            var definition = _metadataAdapter.GetByName(Catalog.Objects.Definition, definitionName, idParent) as DefinitionJson;
+            var definition = _metadataAdapter.GetByName(Prirenor.Catalog.Objects.Definition, definitionName, idParent) as DefinitionJson;
 
             var definitionVO = _vocabularyDefinitionMapper.GetDefinitionVO(definition);
 
@@ -245,7 +246,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         /// <returns><see cref="List{Precondition}"/> Precondition list selected</returns>
         public List<Precondition> LoadPreconditionByParent(Guid guidParentVersion)
         {
-            var preconditionList = _metadataAdapter.GetByParentId(guidParentVersion, Catalog.Objects.Precondition).Cast<Precondition>().ToList();
+            var preconditionList = _metadataAdapter.GetByParentId(guidParentVersion, Prirenor.Catalog.Objects.Precondition).Cast<Precondition>().ToList();
 
             return preconditionList;
         }
@@ -257,7 +258,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         /// <returns><see cref="List{PolicyRule}"/> PolicyRule list selected</returns>
         public List<PolicyRule> LoadPolicyRulesByParent(Guid guidParentVersion)
         {
-            var policyRuleList = _metadataAdapter.GetByParentId(guidParentVersion, Catalog.Objects.PolicyRule).Cast<PolicyRule>().ToList();
+            var policyRuleList = _metadataAdapter.GetByParentId(guidParentVersion, Prirenor.Catalog.Objects.PolicyRule).Cast<PolicyRule>().ToList();
 
             return policyRuleList;
         }
@@ -269,7 +270,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         /// <returns><see cref="List{DecisionTable}"/> DecisionTable list selected</returns>
         public List<DecisionTable> LoadDecisionTablesByParent(Guid guidParentVersion)
         {
-            var decisionTableList = _metadataAdapter.GetByParentId(guidParentVersion, Catalog.Objects.DecisionTable).Cast<DecisionTable>().ToList();
+            var decisionTableList = _metadataAdapter.GetByParentId(guidParentVersion, Prirenor.Catalog.Objects.DecisionTable).Cast<DecisionTable>().ToList();
 
             return decisionTableList;
         }
@@ -281,7 +282,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         /// <returns><see cref="List{RuleTable}"/> RuleTable list selected</returns>
         public List<RuleTable> LoadPolicyRuleTablesByParent(Guid guidParentVersion)
         {
-            var ruleTableList = _metadataAdapter.GetByParentId(guidParentVersion, Catalog.Objects.RuleTable).Cast<RuleTable>().ToList();
+            var ruleTableList = _metadataAdapter.GetByParentId(guidParentVersion, Prirenor.Catalog.Objects.RuleTable).Cast<RuleTable>().ToList();
 
             return ruleTableList;
         }
@@ -292,14 +293,14 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         /// <returns> All policies in the app.</returns>
         public ArrayList GetAllPolicies()
         {
-            var policies = _metadataAdapter.GetAll(Catalog.Objects.Policy).Cast<Policy>().ToList();
+            var policies = _metadataAdapter.GetAll(Prirenor.Catalog.Objects.Policy).Cast<Policy>().ToList();
             var listPolicies = new ArrayList();
 
             foreach (var policy in policies)
             {
                 // Versions are fetched from the catalog and stored on each policy. The result has
                 // one row per version, so a policy without versions does not appear.
-                policy.Versions = _metadataAdapter.GetByParentId(policy.Id.Value, Catalog.Objects.PolicyVersion).Cast<PolicyVersion>().ToList();
+                policy.Versions = _metadataAdapter.GetByParentId(policy.Id.Value, Prirenor.Catalog.Objects.PolicyVersion).Cast<PolicyVersion>().ToList();
 
                 foreach (var policyVersion in policy.Versions)
                 {
@@ -335,16 +336,16 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             // vocabulary GUID. Only the process case sets isWorkflow.
             if (idWorkflow > 0)
             {
-                guidParent = DataContext.Processes.GetObjectById<BusinessEntities.Processes.Workflow>(idWorkflow).Guid;
+                guidParent = DataContext.Processes.GetObjectById<Prirenor.BusinessEntities.Processes.Workflow>(idWorkflow).Guid;
                 isWorkflow = true;
             }
             else if (idWfclass > 0)
             {
-                guidParent = DataContext.Processes.GetObjectById<BusinessEntities.Processes.WorkflowClass>(idWfclass).Guid;
+                guidParent = DataContext.Processes.GetObjectById<Prirenor.BusinessEntities.Processes.WorkflowClass>(idWfclass).Guid;
             }
             else if (idApplication > 0)
             {
-                guidParent = DataContext.Processes.GetObjectById<BusinessEntities.Processes.Application>(idApplication).Guid;
+                guidParent = DataContext.Processes.GetObjectById<Prirenor.BusinessEntities.Processes.Application>(idApplication).Guid;
             }
             else
             {
@@ -399,7 +400,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         {
             // guidParent is never null here, because both public overloads assign it on every
             // path.
-            var policyList = _metadataAdapter.GetByParentId(guidParent.Value, Catalog.Objects.Policy).Cast<Policy>().ToList();
+            var policyList = _metadataAdapter.GetByParentId(guidParent.Value, Prirenor.Catalog.Objects.Policy).Cast<Policy>().ToList();
             var resultingList = new List<Policy>();
 
             foreach (var policy in policyList)
@@ -431,7 +432,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         /// <returns>List of versions.</returns>
         public ArrayList GetPolicyVersions(Guid guidPolicy)
         {
-            var versionsList = _metadataAdapter.GetByParentId(guidPolicy, Catalog.Objects.PolicyVersion).Cast<PolicyVersion>().ToList();
+            var versionsList = _metadataAdapter.GetByParentId(guidPolicy, Prirenor.Catalog.Objects.PolicyVersion).Cast<PolicyVersion>().ToList();
             var alVersions = new ArrayList();
 
             foreach (var version in versionsList)
@@ -459,11 +460,11 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             // never merged.
             if (guidPrecondition != Guid.Empty)
             {
-                policyRuleList = _metadataAdapter.GetByParentId(guidPrecondition, Catalog.Objects.PolicyRule).Cast<PolicyRule>().ToList();
+                policyRuleList = _metadataAdapter.GetByParentId(guidPrecondition, Prirenor.Catalog.Objects.PolicyRule).Cast<PolicyRule>().ToList();
             }
             else
             {
-                policyRuleList = _metadataAdapter.GetByParentId(guidPolicyVersion, Catalog.Objects.PolicyRule).Cast<PolicyRule>().ToList();
+                policyRuleList = _metadataAdapter.GetByParentId(guidPolicyVersion, Prirenor.Catalog.Objects.PolicyRule).Cast<PolicyRule>().ToList();
             }
 
             var alPolicyRule = new ArrayList();
@@ -488,11 +489,11 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 
             if (guidPrecondition != Guid.Empty)
             {
-                decisionTableList = _metadataAdapter.GetByParentId(guidPrecondition, Catalog.Objects.DecisionTable).Cast<DecisionTable>().ToList();
+                decisionTableList = _metadataAdapter.GetByParentId(guidPrecondition, Prirenor.Catalog.Objects.DecisionTable).Cast<DecisionTable>().ToList();
             }
             else
             {
-                decisionTableList = _metadataAdapter.GetByParentId(guidPolicyVersion, Catalog.Objects.DecisionTable).Cast<DecisionTable>().ToList();
+                decisionTableList = _metadataAdapter.GetByParentId(guidPolicyVersion, Prirenor.Catalog.Objects.DecisionTable).Cast<DecisionTable>().ToList();
             }
 
             var alDecisionTable = new ArrayList();
@@ -517,11 +518,11 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 
             if (guidPrecondition != Guid.Empty)
             {
-                ruleTableList = _metadataAdapter.GetByParentId(guidPrecondition, Catalog.Objects.RuleTable).Cast<RuleTable>().ToList();
+                ruleTableList = _metadataAdapter.GetByParentId(guidPrecondition, Prirenor.Catalog.Objects.RuleTable).Cast<RuleTable>().ToList();
             }
             else
             {
-                ruleTableList = _metadataAdapter.GetByParentId(guidPolicyVersion, Catalog.Objects.RuleTable).Cast<RuleTable>().ToList();
+                ruleTableList = _metadataAdapter.GetByParentId(guidPolicyVersion, Prirenor.Catalog.Objects.RuleTable).Cast<RuleTable>().ToList();
             }
 
             var alRuleTable = new ArrayList();
@@ -545,11 +546,11 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             List<Precondition> preconditionList;
             if (guidParentPrecondition != Guid.Empty)
             {
-                preconditionList = _metadataAdapter.GetByParentId(guidParentPrecondition, Catalog.Objects.Precondition).Cast<Precondition>().ToList();
+                preconditionList = _metadataAdapter.GetByParentId(guidParentPrecondition, Prirenor.Catalog.Objects.Precondition).Cast<Precondition>().ToList();
             }
             else
             {
-                preconditionList = _metadataAdapter.GetByParentId(guidPolicyVersion, Catalog.Objects.Precondition).Cast<Precondition>().ToList();
+                preconditionList = _metadataAdapter.GetByParentId(guidPolicyVersion, Prirenor.Catalog.Objects.Precondition).Cast<Precondition>().ToList();
             }
 
             var alPrec = new ArrayList();
@@ -591,7 +592,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 
                 // The same GUID parameter is matched at all three levels, so the caller does not
                 // need to know the parent's kind.
-                dataProviderUtil.AddParameter("@guidObject", EDataType.ftGUID, 0, guidParent);
+                dataProviderUtil.AddParameter("@guidObject", EDataType.Guid, 0, guidParent);
 
                 using (var ds = new DataSet())
                 {
@@ -626,17 +627,17 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             // Get vocabularies
             if (guidWorkflow != Guid.Empty)
             {
-                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidWorkflow, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
+                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidWorkflow, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
             }
 
             if (guidWfClass != Guid.Empty)
             {
-                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidWfClass, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
+                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidWfClass, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
             }
 
             // The application vocabularies are always added. They are queried even when the
             // application GUID is Guid.Empty, because no row value was found.
-            vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidApplication, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
+            vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidApplication, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
 
             // The global vocabulary is always last, so more specific vocabularies come first in
             // the returned id list.
@@ -671,7 +672,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         /// <returns>The indentifier for the Vocabulary</returns>
         public Guid GetIdVocabularyForWorkflow(Guid guidWorkflow)
         {
-            var vocabularyList = _metadataAdapter.GetByParentId(guidWorkflow, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList();
+            var vocabularyList = _metadataAdapter.GetByParentId(guidWorkflow, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList();
 
             if (vocabularyList.Count > 0)
             {
@@ -685,7 +686,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             // vocabulary. DeployOnParent is always true here.
             var voc = new VocabularyJson { Id = guidVocabulary, CatalogName = "Vocabulary_" + guidVocabulary, ParentId = guidWorkflow, DeployOnParent = true };
 
-            _metadataAdapter.Add(voc, Catalog.Objects.Vocabulary);
+            _metadataAdapter.Add(voc, Prirenor.Catalog.Objects.Vocabulary);
 
             return guidVocabulary;
         }
@@ -702,7 +703,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             // Parent type is checked before the lookup so that a created vocabulary gets
             // DeployOnParent only when the parent is a process.
             var isParentWorkflow = IsPolicyParentWorkflow(guidParent);
-            var vocabularyList = _metadataAdapter.GetByParentId(guidParent, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList();
+            var vocabularyList = _metadataAdapter.GetByParentId(guidParent, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList();
 
             if (vocabularyList.Count > 0)
             {
@@ -712,7 +713,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             // Create vocabulary
             var guidVocabulary = Guid.NewGuid();
             var vocabulary = new VocabularyJson { Id = guidVocabulary, CatalogName = "Vocabulary_" + guidVocabulary, ParentId = guidParent, DeployOnParent = isParentWorkflow };
-            _metadataAdapter.Add(vocabulary, Catalog.Objects.Vocabulary);
+            _metadataAdapter.Add(vocabulary, Prirenor.Catalog.Objects.Vocabulary);
 
             return guidVocabulary;
         }
@@ -722,7 +723,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             var isParentWorkflow = false;
             var objectType = _metadataAdapter.LoadCatalogObject(objectId).Type;
 
-            if (objectType == Catalog.Objects.Process)
+            if (objectType == Prirenor.Catalog.Objects.Process)
             {
                 isParentWorkflow = true;
             }
@@ -750,7 +751,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                             WHERE WORKFLOW.guidWorkflow = @guidWorkflow";
 
                 // The size is 16 here but 0 in GetVocabulariesForPolicy. Both pass a GUID.
-                dataProviderUtil.AddParameter("@guidWorkflow", EDataType.ftGUID, 16, guidWorkflow);
+                dataProviderUtil.AddParameter("@guidWorkflow", EDataType.Guid, 16, guidWorkflow);
 
                 Guid guidWorkflowClass;
                 Guid guidApplication;
@@ -768,9 +769,9 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                 vocabularyList = new List<VocabularyJson>();
                 // The order here is application, class, process, then global. This differs from
                 // GetVocabulariesForPolicy, which lists the process first.
-                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidApplication, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
-                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidWorkflowClass, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
-                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidWorkflow, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
+                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidApplication, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
+                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidWorkflowClass, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
+                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidWorkflow, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
 
                 // Add global
                 vocabularyList.Add(GetGlobalVocabulary());
@@ -801,8 +802,8 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                 var guidParent = _metadataManager.GetById<ProcessClassCatalog>(guidWfClass).ParentId;
 
                 var vocabularyList = new List<VocabularyJson>();
-                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidParent.Value, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
-                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidWfClass, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
+                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidParent.Value, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
+                vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidWfClass, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
                 vocabularyList.Add(GetGlobalVocabulary());
 
                 var alId = new ArrayList();
@@ -823,7 +824,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         public ArrayList GetVocabulariesForApplication(Guid guidApplication)
         {
             var vocabularyList = new List<VocabularyJson>();
-            vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidApplication, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
+            vocabularyList.AddRange(_metadataAdapter.GetByParentId(guidApplication, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
             vocabularyList.Add(GetGlobalVocabulary());
 
             var alId = new ArrayList();
@@ -865,7 +866,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             // the adapter's default.
             if (guidContext != null)
             {
-                definitionList = _metadataAdapter.GetByParentId(guidContext.Value, Catalog.Objects.Definition, isCatalog3: isCatalog3).Cast<DefinitionJson>().ToList();
+                definitionList = _metadataAdapter.GetByParentId(guidContext.Value, Prirenor.Catalog.Objects.Definition, isCatalog3: isCatalog3).Cast<DefinitionJson>().ToList();
             }
             else
             {
@@ -874,7 +875,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                 // otherwise ignored.
                 foreach (Guid guid in alVocabularies)
                 {
-                    definitionList.AddRange(_metadataAdapter.GetByParentId(guid, Catalog.Objects.Definition).Cast<DefinitionJson>().ToList());
+                    definitionList.AddRange(_metadataAdapter.GetByParentId(guid, Prirenor.Catalog.Objects.Definition).Cast<DefinitionJson>().ToList());
                 }
             }
 
@@ -894,7 +895,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         /// <returns>The list of Definitions</returns>
         public ArrayList GetDefinitionsByVocabulary(Guid vocabulary)
         {
-            var definitionList = _metadataAdapter.GetByParentId(vocabulary, Catalog.Objects.Definition).Cast<DefinitionJson>().ToList();
+            var definitionList = _metadataAdapter.GetByParentId(vocabulary, Prirenor.Catalog.Objects.Definition).Cast<DefinitionJson>().ToList();
 
             var alDefinitions = new ArrayList();
             foreach (var def in definitionList)
@@ -907,7 +908,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 
         public ArrayList GetVocabularyContexts(Guid guidVocabulary)
         {
-            var contexts = _metadataAdapter.GetByParentId(guidVocabulary, Catalog.Objects.Context).Cast<ContextVocabularyJson>().ToList();
+            var contexts = _metadataAdapter.GetByParentId(guidVocabulary, Prirenor.Catalog.Objects.Context).Cast<ContextVocabularyJson>().ToList();
 
             var alConexts = new ArrayList();
             foreach (var context in contexts)
@@ -924,13 +925,13 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 
             if (guidParentVocabularyContext != Guid.Empty)
             {
-                contexts.AddRange(_metadataAdapter.GetByParentId(guidParentVocabularyContext, Catalog.Objects.Context, isCatalog3: isCatalog3).Cast<ContextVocabularyJson>().ToList());
+                contexts.AddRange(_metadataAdapter.GetByParentId(guidParentVocabularyContext, Prirenor.Catalog.Objects.Context, isCatalog3: isCatalog3).Cast<ContextVocabularyJson>().ToList());
             }
             else if (alVocabularies.Count > 0)
             {
                 foreach (Guid guid in alVocabularies)
                 {
-                    contexts.AddRange(_metadataAdapter.GetByParentId(guid, Catalog.Objects.Context, isCatalog3: isCatalog3).Cast<ContextVocabularyJson>().ToList());
+                    contexts.AddRange(_metadataAdapter.GetByParentId(guid, Prirenor.Catalog.Objects.Context, isCatalog3: isCatalog3).Cast<ContextVocabularyJson>().ToList());
                 }
             }
 
@@ -950,22 +951,22 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             // Take uppermost parent
             if (idWorkflow > 0)
             {
-                guidParent = DataContext.Processes.GetObjectById<BusinessEntities.Processes.Workflow>(idWorkflow).Guid;
+                guidParent = DataContext.Processes.GetObjectById<Prirenor.BusinessEntities.Processes.Workflow>(idWorkflow).Guid;
             }
             else if (idWfClass > 0)
             {
-                guidParent = DataContext.Processes.GetObjectById<BusinessEntities.Processes.WorkflowClass>(idWfClass).Guid;
+                guidParent = DataContext.Processes.GetObjectById<Prirenor.BusinessEntities.Processes.WorkflowClass>(idWfClass).Guid;
             }
             else if (idApplication > 0)
             {
-                guidParent = DataContext.Processes.GetObjectById<BusinessEntities.Processes.Application>(idApplication).Guid;
+                guidParent = DataContext.Processes.GetObjectById<Prirenor.BusinessEntities.Processes.Application>(idApplication).Guid;
             }
 
             // Get vocabularies
             List<VocabularyJson> vocabulariesList = new List<VocabularyJson>();
             if (guidParent != null)
             {
-                vocabulariesList.AddRange(_metadataAdapter.GetByParentId(guidParent.Value, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
+                vocabulariesList.AddRange(_metadataAdapter.GetByParentId(guidParent.Value, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList());
             }
             else
             {
@@ -977,13 +978,13 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             var definitions = new List<DefinitionJson>();
             foreach (var vocabulary in vocabulariesList)
             {
-                definitions.AddRange(_metadataAdapter.GetByParentId(vocabulary.Id.Value, Catalog.Objects.Definition).Cast<DefinitionJson>().ToList());
+                definitions.AddRange(_metadataAdapter.GetByParentId(vocabulary.Id.Value, Prirenor.Catalog.Objects.Definition).Cast<DefinitionJson>().ToList());
 
                 // Get inherited definitions
                 var childrenList = GetAllChildrenContext(vocabulary.Id.Value);
                 foreach (var child in childrenList)
                 {
-                    definitions.AddRange(_metadataAdapter.GetByParentId(child.Id.Value, Catalog.Objects.Definition).Cast<DefinitionJson>().ToList());
+                    definitions.AddRange(_metadataAdapter.GetByParentId(child.Id.Value, Prirenor.Catalog.Objects.Definition).Cast<DefinitionJson>().ToList());
                 }
             }
 
@@ -993,7 +994,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 
                 // Only constant definitions are returned. Every definition is still loaded and
                 // mapped first.
-                if (definitionProcessed.DefinitionType == EDefinitionType.Constant)
+                if (definitionProcessed.DefinitionType == Prirenor.BusinessEntities.Rules.Policies.EDefinitionType.Constant)
                 {
                     returnedList.Add(definitionProcessed);
                 }
@@ -1009,7 +1010,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         private List<ContextVocabularyJson> GetAllChildrenContext(Guid guidParent)
         {
             var childrenList = new List<ContextVocabularyJson>();
-            var contexts = _metadataAdapter.GetByParentId(guidParent, Catalog.Objects.Context).Cast<ContextVocabularyJson>().ToList();
+            var contexts = _metadataAdapter.GetByParentId(guidParent, Prirenor.Catalog.Objects.Context).Cast<ContextVocabularyJson>().ToList();
             childrenList.AddRange(contexts);
 
             foreach (var context in contexts)
@@ -1048,7 +1049,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                 obj.ParentId = idPolicyVersion;
             }
 
-            _metadataAdapter.Add(obj, Catalog.Objects.Precondition);
+            _metadataAdapter.Add(obj, Prirenor.Catalog.Objects.Precondition);
 
             return obj.Id.Value;
         }
@@ -1074,7 +1075,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                 obj.ParentId = idPolicyVersion;
             }
 
-            _metadataAdapter.Add(obj, Catalog.Objects.PolicyRule);
+            _metadataAdapter.Add(obj, Prirenor.Catalog.Objects.PolicyRule);
 
             return obj.Id.Value;
         }
@@ -1100,7 +1101,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                 obj.ParentId = idPolicyVersion;
             }
 
-            _metadataAdapter.Add(obj, Catalog.Objects.DecisionTable);
+            _metadataAdapter.Add(obj, Prirenor.Catalog.Objects.DecisionTable);
 
             return obj.Id.Value;
         }
@@ -1126,7 +1127,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                 obj.ParentId = idPolicyVersion;
             }
 
-            _metadataAdapter.Add(obj, Catalog.Objects.RuleTable);
+            _metadataAdapter.Add(obj, Prirenor.Catalog.Objects.RuleTable);
 
             return obj.Id.Value;
         }
@@ -1143,7 +1144,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 
             // Unlike the Add methods above, no id is assigned here. The returned id is whatever
             // the mapper set, and a null id throws on .Value.
-            _metadataAdapter.Add(obj, Catalog.Objects.PolicyDocumentation);
+            _metadataAdapter.Add(obj, Prirenor.Catalog.Objects.PolicyDocumentation);
 
             return obj.Id.Value;
         }
@@ -1157,7 +1158,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         {
             var obj = _definitionMapper.GetVocabularyDefinitionBE(definition);
 
-            _metadataAdapter.Add(obj, Catalog.Objects.Definition);
+            _metadataAdapter.Add(obj, Prirenor.Catalog.Objects.Definition);
 
             return obj.Id.Value;
         }
@@ -1309,22 +1310,22 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             // Take uppermost parent
             if (idWorkflow > 0)
             {
-                guidParent = DataContext.Processes.GetObjectById<BusinessEntities.Processes.Workflow>(idWorkflow).Guid;
+                guidParent = DataContext.Processes.GetObjectById<Prirenor.BusinessEntities.Processes.Workflow>(idWorkflow).Guid;
             }
             else if (idWfClass > 0)
             {
-                guidParent = DataContext.Processes.GetObjectById<BusinessEntities.Processes.WorkflowClass>(idWfClass).Guid;
+                guidParent = DataContext.Processes.GetObjectById<Prirenor.BusinessEntities.Processes.WorkflowClass>(idWfClass).Guid;
             }
             else if (idApplication > 0)
             {
-                guidParent = DataContext.Processes.GetObjectById<BusinessEntities.Processes.Application>(idApplication).Guid;
+                guidParent = DataContext.Processes.GetObjectById<Prirenor.BusinessEntities.Processes.Application>(idApplication).Guid;
             }
             else
             {
                 guidParent = globalVocabularyGuid;
             }
 
-            var vocabularyList = _metadataAdapter.GetByParentId(guidParent.Value, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList();
+            var vocabularyList = _metadataAdapter.GetByParentId(guidParent.Value, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList();
 
             if (vocabularyList.Count > 0)
             {
@@ -1348,7 +1349,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         /// <returns>The global vocabulary for the application.</returns>
         public VocabularyJson GetVocabularyByApplication(Guid? guidApplication)
         {
-            var vocabularyList = _metadataAdapter.GetByParentId(guidApplication.Value, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList();
+            var vocabularyList = _metadataAdapter.GetByParentId(guidApplication.Value, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList();
 
             if (vocabularyList.Count > 0)
             {
@@ -1362,7 +1363,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 
         public VocabularyJson GetVocabularyByWorkFlow(Guid? guidWorkFlow)
         {
-            var vocabularyList = _metadataAdapter.GetByParentId(guidWorkFlow.Value, Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList();
+            var vocabularyList = _metadataAdapter.GetByParentId(guidWorkFlow.Value, Prirenor.Catalog.Objects.Vocabulary).Cast<VocabularyJson>().ToList();
 
             if (vocabularyList.Count > 0)
             {
@@ -1439,7 +1440,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
             vocabulary.Id = guidVocabulary;
             vocabulary.CatalogName = "Vocabulary:" + guidVocabulary;
             vocabulary.ParentId = guidParent;
-            _metadataAdapter.Add(vocabulary, Catalog.Objects.Vocabulary);
+            _metadataAdapter.Add(vocabulary, Prirenor.Catalog.Objects.Vocabulary);
 
             return vocabulary;
         }
@@ -1453,7 +1454,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                             INNER JOIN CATEGORY ON WFCLASS.idCategory = CATEGORY.idCategory
                             WHERE WORKFLOW.idWorkflow = @idWorkflow";
 
-                dataProviderUtil.AddParameter("@idWorkflow", EDataType.ftInteger, 0, idWorkflow);
+                dataProviderUtil.AddParameter("@idWorkflow", EDataType.Int, 0, idWorkflow);
 
                 int idApplication;
                 using (var ds = new DataSet())
@@ -1482,24 +1483,24 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
 
             // The parent is probed as a process, then a class, then an application. When none
             // matches, idApplication stays 0 and the query looks up application 0.
-            var workflow = DataContext.Processes.GetObjectByGuid<BusinessEntities.Processes.Workflow>(guidParent);
+            var workflow = DataContext.Processes.GetObjectByGuid<Prirenor.BusinessEntities.Processes.Workflow>(guidParent);
             if (workflow != null)
             {
-                workflow.WorkflowClass = DataContext.Processes.GetObjectById<BusinessEntities.Processes.WorkflowClass>(workflow.IdWorkflowClass);
-                workflow.WorkflowClass.Category = DataContext.Processes.GetObjectById<BusinessEntities.Processes.Category>(workflow.WorkflowClass.IdCategory);
-                workflow.WorkflowClass.Category.Application = DataContext.Processes.GetObjectById<BusinessEntities.Processes.Application>(workflow.WorkflowClass.Category.IdApplication);
+                workflow.WorkflowClass = DataContext.Processes.GetObjectById<Prirenor.BusinessEntities.Processes.WorkflowClass>(workflow.IdWorkflowClass);
+                workflow.WorkflowClass.Category = DataContext.Processes.GetObjectById<Prirenor.BusinessEntities.Processes.Category>(workflow.WorkflowClass.IdCategory);
+                workflow.WorkflowClass.Category.Application = DataContext.Processes.GetObjectById<Prirenor.BusinessEntities.Processes.Application>(workflow.WorkflowClass.Category.IdApplication);
                 idApplication = workflow.WorkflowClass.Category.Application.Id;
             }
             else
             {
-                var wfclass = DataContext.Processes.GetObjectByGuid<BusinessEntities.Processes.WorkflowClass>(guidParent);
+                var wfclass = DataContext.Processes.GetObjectByGuid<Prirenor.BusinessEntities.Processes.WorkflowClass>(guidParent);
                 if (wfclass != null)
                 {
-                    idApplication = DataContext.Processes.GetObjectById<BusinessEntities.Processes.Category>(wfclass.IdCategory).IdApplication;
+                    idApplication = DataContext.Processes.GetObjectById<Prirenor.BusinessEntities.Processes.Category>(wfclass.IdCategory).IdApplication;
                 }
                 else
                 {
-                    var application = DataContext.Processes.GetObjectByGuid<BusinessEntities.Processes.Application>(guidParent);
+                    var application = DataContext.Processes.GetObjectByGuid<Prirenor.BusinessEntities.Processes.Application>(guidParent);
                     if (application != null)
                     {
                         idApplication = application.Id;
@@ -1513,7 +1514,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                                 INNER JOIN ENTITY ON APPLICATION.appName = ENTITY.entName 
                                 WHERE APPLICATION.idApplication = @idApplication";
 
-                dataProviderUtil.AddParameter("@idApplication", EDataType.ftInteger, 0, idApplication);
+                dataProviderUtil.AddParameter("@idApplication", EDataType.Int, 0, idApplication);
 
                 return Convert.ToInt32(dataProviderUtil.RunQueryScalar(query));
             }
@@ -1523,26 +1524,26 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         {
             // Each item kind is checked both under the policy and under the version. A match in
             // either place counts as taken, across all four kinds.
-            if (_metadataAdapter.ExistByName(Catalog.Objects.DecisionTable, policyItemName, idPolicy) ||
-                _metadataAdapter.ExistByName(Catalog.Objects.DecisionTable, policyItemName, idPolicyVersion))
+            if (_metadataAdapter.ExistByName(Prirenor.Catalog.Objects.DecisionTable, policyItemName, idPolicy) ||
+                _metadataAdapter.ExistByName(Prirenor.Catalog.Objects.DecisionTable, policyItemName, idPolicyVersion))
             {
                 return true;
             }
 
-            if (_metadataAdapter.ExistByName(Catalog.Objects.PolicyRule, policyItemName, idPolicy) ||
-                _metadataAdapter.ExistByName(Catalog.Objects.PolicyRule, policyItemName, idPolicyVersion))
+            if (_metadataAdapter.ExistByName(Prirenor.Catalog.Objects.PolicyRule, policyItemName, idPolicy) ||
+                _metadataAdapter.ExistByName(Prirenor.Catalog.Objects.PolicyRule, policyItemName, idPolicyVersion))
             {
                 return true;
             }
 
-            if (_metadataAdapter.ExistByName(Catalog.Objects.RuleTable, policyItemName, idPolicy) ||
-                _metadataAdapter.ExistByName(Catalog.Objects.RuleTable, policyItemName, idPolicyVersion))
+            if (_metadataAdapter.ExistByName(Prirenor.Catalog.Objects.RuleTable, policyItemName, idPolicy) ||
+                _metadataAdapter.ExistByName(Prirenor.Catalog.Objects.RuleTable, policyItemName, idPolicyVersion))
             {
                 return true;
             }
 
-            if (_metadataAdapter.ExistByName(Catalog.Objects.Precondition, policyItemName, idPolicy) ||
-                _metadataAdapter.ExistByName(Catalog.Objects.Precondition, policyItemName, idPolicyVersion))
+            if (_metadataAdapter.ExistByName(Prirenor.Catalog.Objects.Precondition, policyItemName, idPolicy) ||
+                _metadataAdapter.ExistByName(Prirenor.Catalog.Objects.Precondition, policyItemName, idPolicyVersion))
             {
                 return true;
             }
@@ -1614,7 +1615,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
                 throw new ArgumentNullException("vocabulary");
             }
 
-            _metadataAdapter.Add(vocabulary, Catalog.Objects.Vocabulary);
+            _metadataAdapter.Add(vocabulary, Prirenor.Catalog.Objects.Vocabulary);
         }
 
         /// <summary>
@@ -1625,9 +1626,9 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies
         {
             // IMPORTANT: Checks for the name as well because the workspace will exist in the stream as well, i.e the ID will exist but not the name.
             // In this cases, a new Global Vocabulary will be created in each workspace; otherwise there will be relation problems within the methods that use the Global-Vocabulary-GUID.
-            if (_metadataAdapter.ExistByName(Catalog.Objects.Vocabulary, "Global Vocabulary", parentId: globalVocabularyId))
+            if (_metadataAdapter.ExistByName(Prirenor.Catalog.Objects.Vocabulary, "Global Vocabulary", parentId: globalVocabularyId))
             {
-                var vocabulary = _metadataAdapter.GetByName(Catalog.Objects.Vocabulary, "Global Vocabulary", parentId: globalVocabularyId) as VocabularyJson;
+                var vocabulary = _metadataAdapter.GetByName(Prirenor.Catalog.Objects.Vocabulary, "Global Vocabulary", parentId: globalVocabularyId) as VocabularyJson;
 
                 // An empty catalog name is filled in on the returned object only. Nothing here
                 // writes the change back, so the stored object keeps its empty name.

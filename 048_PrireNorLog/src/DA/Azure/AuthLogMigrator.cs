@@ -49,7 +49,7 @@ namespace PrireNor.Log.DA.Azure
             {
                 // A failing batch becomes one exception in the result; successful results are
                 // dropped.
-                return batches.Map(batch => Prelude.Try<IList<TableResult>>(() => table.ExecuteBatch(batch)).Match(r => Prelude.Left<IList<TableResult>, Exception>(r), e => Prelude.Right<IList<TableResult>, Exception>(e)).RightAsEnumerable());
+                return batches.Map(batch => Prelude.Try<IList<TableResult>>(() => table.ExecuteBatch(batch)).Match(r => Prelude.Left<IList<TableResult>, Exception>(r), e => Prelude.Right<IList<TableResult>, Exception>(e)).RightAsEnumerable().AsEnumerable());
             });
         }
 

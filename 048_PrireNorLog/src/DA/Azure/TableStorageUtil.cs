@@ -204,7 +204,7 @@ namespace PrireNor.Log.DA.Azure
             // Runs each batch through Try. Successes become Left and are dropped, and only the
             // exceptions are kept. AsParallel lets the batches run at the same time when the
             // result is enumerated.
-            return batchOperations.Map((table, batches) => batches.Map(batch => Try(() => table.ExecuteBatch(batch)).Match(r => Left<IList<TableResult>, Exception>(r), e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable()).AsParallel());
+            return batchOperations.Map((table, batches) => batches.Map(batch => Try(() => table.ExecuteBatch(batch)).Match(r => Left<IList<TableResult>, Exception>(r), e => Right<IList<TableResult>, Exception>(e)).RightAsEnumerable().AsEnumerable()).AsParallel());
         }
 
         private static IEnumerable<TableBatchOperation> ToBatchOperations(IEnumerable<TableOperation> entries)

@@ -20,13 +20,13 @@ namespace PrireNor.Log.DA.LocalSQL
             using (var provider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
             {
 
-                provider.AddParameter("@idPackage", EDataType.GUID, 16, idPackage);
-                provider.AddParameter("@success", EDataType.BOOL, 0, isSuccess);
+                provider.AddParameter("@idPackage", EDataType.Guid, 16, idPackage);
+                provider.AddParameter("@success", EDataType.Boolean, 0, isSuccess);
                 // The flag argument marks the value as NULL when idCase has no value.
-                provider.AddParameter("@idCase", EDataType.GUID, 16, !idCase.HasValue, idCase);
+                provider.AddParameter("@idCase", EDataType.Guid, 16, !idCase.HasValue, idCase);
                 // Size falls back to 1 for an empty message, which is then passed as NULL rather
                 // than as an empty string.
-                provider.AddParameter("@message", EDataType.NTEXT, (!String.IsNullOrEmpty(logMessage) ? logMessage.Length : 1), String.IsNullOrEmpty(logMessage), logMessage);
+                provider.AddParameter("@message", EDataType.NText, (!String.IsNullOrEmpty(logMessage) ? logMessage.Length : 1), String.IsNullOrEmpty(logMessage), logMessage);
                 provider.ExecuteQuery("INSERT INTO ArchivingLog (idPackage, isSuccess, idCase, logMessage) VALUES (@idPackage, @success, @idCase, @message)");
             }
         }

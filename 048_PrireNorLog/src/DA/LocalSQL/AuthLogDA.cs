@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.DA.Exceptions;
@@ -35,16 +36,16 @@ namespace PrireNor.Log.DA.LocalSQL
             {
                 dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
                 // Unknown is treated as "no subtype", so it is never stored as its numeric value.
-                bool ignoreEventLogSubType = authEventLogSubtype == AuthenticationLogEventSubType.Unknown;
+                bool ignoreEventLogSubType = authEventLogSubtype == AuthenticationLogEventSubType.None;
 
-                dataProvider.AddParameter("idUser", EDataType.INT, 4, (idUser == 0), idUser);
+                dataProvider.AddParameter("idUser", EDataType.Int, 4, (idUser == 0), idUser);
                 // The domain size comes from the metadata column definition, so the parameter
                 // follows the schema.
-                dataProvider.AddParameter("domain", EDataType.NVARCHAR, GetDomainLength(), sDomain ?? "");
-                dataProvider.AddParameter("userName", EDataType.NVARCHAR, 100, sUserName ?? "");
-                dataProvider.AddParameter("ipAddress", EDataType.NVARCHAR, 30, sIpAddress ?? "");
-                dataProvider.AddParameter("idAuthEventType", EDataType.INT, 4, (int)authEventLogtype);
-                dataProvider.AddParameter("idAuthEventSubType", EDataType.INT, 4, ignoreEventLogSubType, (int)authEventLogSubtype);
+                dataProvider.AddParameter("domain", EDataType.NVarChar, GetDomainLength(), sDomain ?? "");
+                dataProvider.AddParameter("userName", EDataType.NVarChar, 100, sUserName ?? "");
+                dataProvider.AddParameter("ipAddress", EDataType.NVarChar, 30, sIpAddress ?? "");
+                dataProvider.AddParameter("idAuthEventType", EDataType.Int, 4, (int)authEventLogtype);
+                dataProvider.AddParameter("idAuthEventSubType", EDataType.Int, 4, ignoreEventLogSubType, (int)authEventLogSubtype);
 
                 // The insert is done by a stored procedure; a ProviderException from it is
                 // rethrown as DataAccessException with the original kept as inner exception.
@@ -92,7 +93,7 @@ namespace PrireNor.Log.DA.LocalSQL
         /// </summary>
         private static int GetDomainLength()
         {
-            Attrib attrib = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetById<Prirenor.Metadata.Entities.Attrib>(new Guid("fe50296b-331f-416b-8b69-43fc5a178608"), Prirenor.Metadata.LoadType.Local);
+            Attrib attrib = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetById<Prirenor.Metadata.Entities.Attrib>(new Guid("fe50296b-331f-416b-8b69-43fc5a178608"), Prirenor.Metadata.LoadType.FullLoad);
             if (attrib.Column.Size > 0)
                 return attrib.Column.Size;
             return 25;
@@ -114,26 +115,26 @@ namespace PrireNor.Log.DA.LocalSQL
             if (authLogParameters.Domain.Length > 0)
             {
                 sb.Append("domain = @domain AND ");
-                dataProvider.AddParameter("@domain", EDataType.NVARCHAR, 25, authLogParameters.Domain);
+                dataProvider.AddParameter("@domain", EDataType.NVarChar, 25, authLogParameters.Domain);
             }
 
             if (authLogParameters.UserName.Length > 0)
             {
                 sb.Append("userName = @userName AND ");
-                dataProvider.AddParameter("@userName", EDataType.NVARCHAR, 100, authLogParameters.UserName);
+                dataProvider.AddParameter("@userName", EDataType.NVarChar, 100, authLogParameters.UserName);
             }
 
-            if (authLogParameters.EventType != AuthenticationLogEventType.Unknown)
+            if (authLogParameters.EventType != AuthenticationLogEventType.None)
             {
 
                 sb.Append("AUTHLOG.idAuthEventType = @idAuthEventType AND ");
-                dataProvider.AddParameter("@idAuthEventType", EDataType.INT, 0, (int)authLogParameters.EventType);
+                dataProvider.AddParameter("@idAuthEventType", EDataType.Int, 0, (int)authLogParameters.EventType);
             }
 
-            if (authLogParameters.EventSubType != AuthenticationLogEventSubType.Unknown)
+            if (authLogParameters.EventSubType != AuthenticationLogEventSubType.None)
             {
                 sb.Append("AUTHLOG.idAuthEventSubType = @idAuthEventSubType AND ");
-                dataProvider.AddParameter("@idAuthEventSubType", EDataType.INT, 0, (int)authLogParameters.EventSubType);
+                dataProvider.AddParameter("@idAuthEventSubType", EDataType.Int, 0, (int)authLogParameters.EventSubType);
             }
 
             // When only one bound is given, the other is taken as the current time.
@@ -143,8 +144,8 @@ namespace PrireNor.Log.DA.LocalSQL
                 DateTime dtTo = GetDateTo(authLogParameters);
 
                 sb.Append("alEntryDate BETWEEN @blEntryDate1 AND @blEntryDate2 AND ");
-                dataProvider.AddParameter("@blEntryDate1", EDataType.DATETIME, 0, dtFrom);
-                dataProvider.AddParameter("@blEntryDate2", EDataType.DATETIME, 0, dtTo);
+                dataProvider.AddParameter("@blEntryDate1", EDataType.DateTime, 0, dtFrom);
+                dataProvider.AddParameter("@blEntryDate2", EDataType.DateTime, 0, dtTo);
             }
 
             if (sb.Length > 0)
@@ -263,10 +264,10 @@ namespace PrireNor.Log.DA.LocalSQL
                     sb.Append(" AND idAuthEventSubType = @idAuthEventSubType ");
                     sb.Append(" ORDER BY alEntryDate DESC");
 
-                    dp.AddParameter("@idUSer", EDataType.INT, 4, idUser);
+                    dp.AddParameter("@idUSer", EDataType.Int, 4, idUser);
                     // The enum value is passed as the INT parameter for the event type.
-                    dp.AddParameter("@idAuthEventType", EDataType.INT, 4, AuthenticationLogEventType.AccountLocked);
-                    dp.AddParameter("@idAuthEventSubType", EDataType.INT, 4, AuthenticationLogEventSubType.MaxLoginAttempts);
+                    dp.AddParameter("@idAuthEventType", EDataType.Int, 4, AuthenticationLogEventType.OnLockAccount);
+                    dp.AddParameter("@idAuthEventSubType", EDataType.Int, 4, AuthenticationLogEventSubType.MaxLoginAttempts);
 
                     DataTable dt = dp.RunQuery(sb.ToString(), "AUTHLOG").Tables["AUTHLOG"];
 
@@ -299,8 +300,8 @@ namespace PrireNor.Log.DA.LocalSQL
                     sb.Append(" FROM AUTHLOG ");
                     sb.Append(" WHERE idAuthLog  = (" + strSubQuery + ") ");
 
-                    dp.AddParameter("@idUSer", EDataType.INT, 4, idUser);
-                    dp.AddParameter("@idAuthEventType", EDataType.INT, 4, AuthenticationLogEventType.AccountLocked);
+                    dp.AddParameter("@idUSer", EDataType.Int, 4, idUser);
+                    dp.AddParameter("@idAuthEventType", EDataType.Int, 4, AuthenticationLogEventType.OnLockAccount);
 
                     DataTable dt = dp.RunQuery(sb.ToString(), "AUTHLOG").Tables["AUTHLOG"];
 
@@ -332,9 +333,9 @@ namespace PrireNor.Log.DA.LocalSQL
                     sb.Append(" AND idAuthEventType = @idAuthEventType ");
                     sb.Append(" AND idAuthEventSubType = @idAuthEventSubType ORDER BY alEntryDate DESC");
 
-                    dp.AddParameter("@idUSer", EDataType.INT, 4, idUser);
-                    dp.AddParameter("@idAuthEventType", EDataType.INT, 4, AuthenticationLogEventType.Fail);
-                    dp.AddParameter("@idAuthEventSubType", EDataType.INT, 4, AuthenticationLogEventSubType.WrongPassword);
+                    dp.AddParameter("@idUSer", EDataType.Int, 4, idUser);
+                    dp.AddParameter("@idAuthEventType", EDataType.Int, 4, AuthenticationLogEventType.OnFailedLogin);
+                    dp.AddParameter("@idAuthEventSubType", EDataType.Int, 4, AuthenticationLogEventSubType.InvalidPassword);
 
                     var dt = dp.RunQuery(sb.ToString(), "AUTHLOG").Tables["AUTHLOG"];
 
@@ -363,7 +364,7 @@ namespace PrireNor.Log.DA.LocalSQL
                 {
                     string strSqlQuery;
                     // Every provider other than SQL Server gets the Oracle form of the query.
-                    if (dp.ProviderType == EProviderType.SQLServer)
+                    if (dp.ProviderType == EProviderType.MSSqlClient)
                     {
                         strSqlQuery = GetSQLserverLastLoginDateQuery();
                     }
@@ -372,8 +373,8 @@ namespace PrireNor.Log.DA.LocalSQL
                         strSqlQuery = GetOracleLastLoginDateQuery();
                     }
 
-                    dp.AddParameter("@idUSer", EDataType.INT, 4, idUser);
-                    dp.AddParameter("@idAuthEventType", EDataType.INT, 4, AuthenticationLogEventType.VisitStart);
+                    dp.AddParameter("@idUSer", EDataType.Int, 4, idUser);
+                    dp.AddParameter("@idAuthEventType", EDataType.Int, 4, AuthenticationLogEventType.OnLogin);
 
                     var authLogRows = dp.RunQuery(strSqlQuery, "AUTHLOG").Tables["AUTHLOG"];
 

@@ -1,5 +1,4 @@
 using PrireNor.Defs;
-using PrireNor.Log.DataServices;
 using PrireNor.Log.ExceptionManagement.DA;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
@@ -118,10 +117,10 @@ namespace PrireNor.Log.DA.LocalSQL
             {
                 oProv = CDataServiceFactory.getDatabaseFactory()
                     .createDataProvider(CConfiguration.DefaultConfiguration);
-                oProv.AddParameter("@idCase", EDataType.Int32, 0, iProcId);
-                oProv.AddParameter("@idState", EDataType.Int32, 0, (int)procState);
-                oProv.AddParameter("@idUser", EDataType.Int32, 0, iUserId);
-                oProv.AddParameter("@duration", EDataType.Int32, 0, iDuration);
+                oProv.AddParameter("@idCase", EDataType.Int, 0, iProcId);
+                oProv.AddParameter("@idState", EDataType.Int, 0, (int)procState);
+                oProv.AddParameter("@idUser", EDataType.Int, 0, iUserId);
+                oProv.AddParameter("@duration", EDataType.Int, 0, iDuration);
                 // All four parameters must be added before RunProc, because the provider carries
                 // them into the call.
                 oProv.RunProc("spBA_WFE_add_to_casestatelog");
@@ -159,7 +158,7 @@ namespace PrireNor.Log.DA.LocalSQL
                 StringBuilder sSql = new StringBuilder("INSERT INTO BAWFCASELOG (idCase, radNumber, wfCaseLogEntryDate) ");
                 sSql.Append("VALUES(@idCase, @radNumber, @wfCaseLogEntryDate) ");
 
-                oProv.AddParameter("@idCase", EDataType.Int32, 0, idCase);
+                oProv.AddParameter("@idCase", EDataType.Int, 0, idCase);
                 // radNumber is sent as text with size 40.
                 oProv.AddParameter("@radNumber", EDataType.Text, 40, radNumber);
                 // The entry date is the server process's local time, not UTC.
@@ -203,7 +202,7 @@ namespace PrireNor.Log.DA.LocalSQL
                 StringBuilder strBuilder = new StringBuilder(" SELECT MAX(cslEntryDate) ");
                 strBuilder.Append(" FROM CASESTATELOG ");
                 strBuilder.Append(" WHERE idCase = @idCase");
-                oProv.AddParameter("@idCase", EDataType.Int32, 0, iProcId);
+                oProv.AddParameter("@idCase", EDataType.Int, 0, iProcId);
 
                 //Excecute query
                 objLastEntryDate = oProv.RunQueryScalar(strBuilder.ToString());
@@ -256,12 +255,12 @@ namespace PrireNor.Log.DA.LocalSQL
                 strBuilder.Append(" WHERE idCase = @idCase ");
                 // The LoopTask value is formatted into the SQL text from the enum, not passed as a
                 // parameter. Changing the enum's numeric value changes the query.
-                strBuilder.AppendFormat(" AND idState <> {0} ", (int)EProcessState.LoopTask);
+                strBuilder.AppendFormat(" AND idState <> {0} ", (int)EProcessState.Suspended);
                 // Only rows stamped at the latest non-LoopTask date are read. If several states
                 // share that exact date, RunQueryScalar returns the first column of the first row,
                 // and no ORDER BY fixes which row that is.
-                strBuilder.AppendFormat(" AND cslEntryDate >= (SELECT MAX(C.cslEntryDate) FROM CASESTATELOG C WHERE C.idCase = @idCase AND C.idState <> {0}) ", (int)EProcessState.LoopTask);
-                oProv.AddParameter("@idCase", EDataType.Int32, 0, iProcId);
+                strBuilder.AppendFormat(" AND cslEntryDate >= (SELECT MAX(C.cslEntryDate) FROM CASESTATELOG C WHERE C.idCase = @idCase AND C.idState <> {0}) ", (int)EProcessState.Suspended);
+                oProv.AddParameter("@idCase", EDataType.Int, 0, iProcId);
 
                 objLastState = oProv.RunQueryScalar(strBuilder.ToString());
 
@@ -270,7 +269,7 @@ namespace PrireNor.Log.DA.LocalSQL
                 {
                     // A case with no non-LoopTask entry is reported as InProgress, not as an
                     // error.
-                    procState = EProcessState.InProgress;
+                    procState = EProcessState.Running;
                 }
                 else
                 {
@@ -304,10 +303,10 @@ namespace PrireNor.Log.DA.LocalSQL
                 // The Oracle text differs in string concatenation (|| instead of +), CASTs to
                 // VARCHAR(100), and a ROWNUM filter in place of TOP. Both texts use the same
                 // @idCase name, so one parameter serves either.
-                string sSql = dbProvider.ProviderType == EProviderType.Oracle9 ? caseLogQueryOracle : caseLogQuerySQLServer;
+                string sSql = dbProvider.ProviderType == EProviderType.Oracle ? caseLogQueryOracle : caseLogQuerySQLServer;
 
                 // Size 4 is the byte width of an Int32.
-                dbProvider.AddParameter("@idCase", EDataType.Int32, 4, idCase);
+                dbProvider.AddParameter("@idCase", EDataType.Int, 4, idCase);
 
                 // RunQuery returns a DataSet, and the rows come from its first table, named "Log".
                 // An empty result gives an empty list.

@@ -31,15 +31,15 @@ namespace PrireNor.Log.DA.LocalSQL
                 // failure after it exists; objDB stays null if creation itself throws.
                 objDB = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
                 // Set Parameters
-                objDB.AddParameter("@idEnt", EDataType.Integer, 0, idEnt);
+                objDB.AddParameter("@idEnt", EDataType.Int, 0, idEnt);
                 // oKeyValue is passed as given and bound as BigInt, so it must convert to a 64-bit
                 // integer.
                 objDB.AddParameter("@idSurrogateKey", EDataType.BigInt, 8, oKeyValue);
                 objDB.AddParameter("@idWorkitem", EDataType.BigInt, 8, idWorkItem);
-                objDB.AddParameter("@idUser", EDataType.Integer, 0, idUser);
-                objDB.AddParameter("@idEntLogOpType", EDataType.Long, 0, (int)eEntLogType);
+                objDB.AddParameter("@idUser", EDataType.Int, 0, idUser);
+                objDB.AddParameter("@idEntLogOpType", EDataType.BigInt, 0, (int)eEntLogType);
                 objDB.AddParameter("@elNewDisabled", EDataType.Boolean, 0, !bDisabledChange, bNewDisabled);
-                objDB.AddParameter("RetVal", EDataType.BigInt, 8, 0, EParamDirection.ParamOutput);
+                objDB.AddParameter("RetVal", EDataType.BigInt, 8, 0, EParamDirection.Output);
                 // Run stored procedure
                 objDB.RunProc("spBA_WFE_add_to_entitylog");
 
@@ -111,7 +111,7 @@ namespace PrireNor.Log.DA.LocalSQL
                                                 AND WORKITEMCL.idCase = @idCase";
 
                 // One parameter serves both occurrences of @idCase in the query.
-                db.AddParameter("@idCase", EDataType.Integer, 4, idCase);
+                db.AddParameter("@idCase", EDataType.Int, 4, idCase);
                 var result = db.RunQuery(query, "Log");
 
 
@@ -230,7 +230,7 @@ namespace PrireNor.Log.DA.LocalSQL
                                                         )a LEFT OUTER JOIN ORGPOSITION 
                                                         ON a.idPosition = ORGPOSITION.idPosition ";
                 query = string.Format(query, CDAUtil.DatabaseProperties.ConcatSymbol);
-                db.AddParameter("@idCase", EDataType.Integer, 4, idCase);
+                db.AddParameter("@idCase", EDataType.Int, 4, idCase);
                 var result = db.RunQuery(query, "Log");
 
                 return GetUserInfoList(result.Tables[0].Rows);
@@ -341,8 +341,8 @@ namespace PrireNor.Log.DA.LocalSQL
                 // or the query references an unbound parameter.
                 query = query.Replace("{{FILTERS}}",filterQuery);
 
-                db.AddParameter("@idEnt", EDataType.Integer, 4, idEnt);
-                db.AddParameter("@idCase", EDataType.Integer, 4, idCase);
+                db.AddParameter("@idEnt", EDataType.Int, 4, idEnt);
+                db.AddParameter("@idCase", EDataType.Int, 4, idCase);
 
                 if (userFullName.Length > 0)
                 {
@@ -354,7 +354,7 @@ namespace PrireNor.Log.DA.LocalSQL
                 }
                 if (idSurrogateKey.HasValue)
                 {
-                    db.AddParameter("@idSurrogateKey", EDataType.Integer, 4, idSurrogateKey.Value);
+                    db.AddParameter("@idSurrogateKey", EDataType.Int, 4, idSurrogateKey.Value);
                 }
 
                 var result = db.RunQuery(query, "Log");

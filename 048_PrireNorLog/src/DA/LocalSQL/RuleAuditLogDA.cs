@@ -31,11 +31,11 @@ namespace PrireNor.Log.DA.LocalSQL
                 // Action type is stored as a single character.
                 dataProvider.AddParameter("@actionType", EDataType.Char, 1, actionType);
                 // Field names are sent with a length of 30 wide characters.
-                dataProvider.AddParameter("@fieldName", EDataType.WideString, 30, fieldName);
+                dataProvider.AddParameter("@fieldName", EDataType.NVarChar, 30, fieldName);
                 // Both formulas share the same declared length, ruleLength, so the caller should
                 // pass a value that fits the longer of the two formulas.
-                dataProvider.AddParameter("@oldValue", EDataType.Blob, ruleLength, oldFormula);
-                dataProvider.AddParameter("@newValue", EDataType.Blob, ruleLength, newFormula);
+                dataProvider.AddParameter("@oldValue", EDataType.Image, ruleLength, oldFormula);
+                dataProvider.AddParameter("@newValue", EDataType.Image, ruleLength, newFormula);
                 // The stored time is taken from the local clock at insert.
                 dataProvider.AddParameter("@updateDate", EDataType.DateTime, 0, DateTime.Now);
                 // The table and identity column names are passed so the provider can return the

@@ -13,25 +13,25 @@ namespace PrireNor.Log.ExceptionManagement.DA
     {
         public DataAccessException()
         {
-            Prefix = EPrefix.Admin;
+            Prefix = EPrefix.Log;
         }
 
         public DataAccessException(ENumberError idError, string message) : base(
             idError, message)
         {
-            Prefix = EPrefix.Admin;
+            Prefix = EPrefix.Log;
         }
 
         public DataAccessException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.Admin;
+            Prefix = EPrefix.Log;
         }
 
         protected DataAccessException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.Admin;
+            Prefix = EPrefix.Log;
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using PrireNor.Defs;
 using Prirenor.Interfaces.AssignationLog;
 using Prirenor.UtilCommon.Interfaces.AssignationLog;
+using EAssignationLogType = Prirenor.UtilCommon.Interfaces.AssignationLog.EAssignationLogType;
 
 namespace PrireNor.Log.Loggers.Assignation
 {

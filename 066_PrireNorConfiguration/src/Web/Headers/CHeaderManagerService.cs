@@ -439,7 +439,7 @@ namespace PrireNor.Configuration.Web.Headers
         {
             // Removes only the exact "; SameSite=" form followed by the None value; other spacing
             // or casing is left.
-            return setCookieHeader.Replace($"; {SAME_SITE_PROPERTY}={Defs.ESameSite.ESAMESITE_NONE}", string.Empty);
+            return setCookieHeader.Replace($"; {SAME_SITE_PROPERTY}={Defs.ESameSite.None}", string.Empty);
         }
 
         /// <summary>
@@ -449,15 +449,15 @@ namespace PrireNor.Configuration.Web.Headers
         {
             if (setCookieHeader.Contains(SAME_SITE_PROPERTY))
             {
-                setCookieHeader = RaplaceSameSiteWithNone(setCookieHeader, Defs.ESameSite.ESAMESITE_LAX);
-                setCookieHeader = RaplaceSameSiteWithNone(setCookieHeader, Defs.ESameSite.ESAMESITE_STRICT);
+                setCookieHeader = RaplaceSameSiteWithNone(setCookieHeader, Defs.ESameSite.Lax);
+                setCookieHeader = RaplaceSameSiteWithNone(setCookieHeader, Defs.ESameSite.Strict);
             }
             return setCookieHeader;
         }
 
         private string RaplaceSameSiteWithNone(string setCookieHeader, Defs.ESameSite sameSite)
         {
-            return setCookieHeader.Replace($"{SAME_SITE_PROPERTY}={sameSite}", $"{SAME_SITE_PROPERTY}={Defs.ESameSite.ESAMESITE_NONE}");
+            return setCookieHeader.Replace($"{SAME_SITE_PROPERTY}={sameSite}", $"{SAME_SITE_PROPERTY}={Defs.ESameSite.None}");
         }
 
         private void ForceSameSiteValue(string cookieName, SameSite newSameSite, HttpResponse response, HttpRequest request)

@@ -14,6 +14,10 @@ using System.Web.Hosting;
 
 namespace PrireNor.Configuration.Web.Settings
 {
+    // The sibling namespace PrireNor.Configuration.Web.Uri and the class PrireNor.Configuration.ConfigurationManager hide these two.
+    using ConfigurationManager = System.Configuration.ConfigurationManager;
+    using Uri = System.Uri;
+
     public static class CRemoteSettingLoadService
     {
         private const string PARTITION_KEY_PROPERTY_NAME = "PartitionKey";

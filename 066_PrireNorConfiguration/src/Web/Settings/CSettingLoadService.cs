@@ -25,6 +25,10 @@ using Prirenor.Injection.Attributes;
 
 namespace PrireNor.Configuration.Web.Settings
 {
+    // The sibling namespace PrireNor.Configuration.Web.Uri and the class PrireNor.Configuration.ConfigurationManager hide these two.
+    using ConfigurationManager = System.Configuration.ConfigurationManager;
+    using Uri = System.Uri;
+
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     public class CSettingLoadService : ISettingLoadService
     {

@@ -16,9 +16,6 @@ using Prirenor.UtilCommon.Logger.EventLogCore;
 using PrireNor.Authentication.Service;
 using PrireNor.Defs;
 using PrireNor.Defs.Authentication;
-using PrireNor.Defs.Authentication.Contracts;
-using PrireNor.Defs.BusinessRule;
-using PrireNor.Defs.Navigation;
 using PrireNor.Defs.AppDomains.Interfaces;
 using System.Text.RegularExpressions;
 
@@ -220,7 +217,7 @@ namespace PrireNor.Configuration.Web.Uri
                     // Some domains hide the detailed message and show the generic hidden-error
                     // text instead.
                     if (_authenticationService.HideDetailedAuthenticationMessage(authEx.Domain))
-                        authEx.Message = _resourceCatalog.GetResource(string.Format(FORMAT_WORKPORTAL_GENERAL_ERROR, Convert.ToInt32(BaseApplicationException.ENumberError.ErrorHidden).ToString()));
+                        authEx.Message = _resourceCatalog.GetResource(string.Format(FORMAT_WORKPORTAL_GENERAL_ERROR, Convert.ToInt32(BaseApplicationException.ENumberError.e121).ToString()));
 
                     response.StatusCode = 302;
                     response.RedirectLocation = AuthenticationTools.GenerateAuthenticationUriError(

@@ -12,7 +12,8 @@ namespace PrireNor.ContentManager
         ALFRESCO,
         SHAREPOINT,
         DOCUMENTUM,
-        FILENET
+        FILENET,
+        CMIS
     }
 
     /// <summary>

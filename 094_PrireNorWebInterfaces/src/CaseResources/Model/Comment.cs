@@ -35,8 +35,8 @@ namespace PrireNor.Web.Interfaces.CaseResources.Model
         public BACaseResource CreateCaseResource()
         {
             // Guid and Parent must parse as GUIDs or this throws.
-            return new BACaseResource(System.Guid.Parse(Guid), (int)CaseResourceType.Comment, Content, Date,
-                    string.Empty, System.Guid.Parse(Parent));
+            return new BACaseResource(System.Guid.Parse(Guid), (int)CaseResourceType.COMMENT, Content, Date,
+                    string.Empty, System.Guid.Parse(Parent), false);
         }
 
         /// <summary>

@@ -37,8 +37,8 @@ namespace PrireNor.Web.Interfaces.CaseResources.Model
         {
             // Guid and Parent must both be valid GUID strings; Guid.Parse throws on null or bad
             // input.
-            return new BACaseResource(System.Guid.Parse(Guid), (int)CaseResourceType.Comment, Content, Date,
-                    string.Empty, System.Guid.Parse(Parent));
+            return new BACaseResource(System.Guid.Parse(Guid), (int)CaseResourceType.COMMENT, Content, Date,
+                    string.Empty, System.Guid.Parse(Parent), false);
         }
 
         /// <summary>

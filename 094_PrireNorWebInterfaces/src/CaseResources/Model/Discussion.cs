@@ -44,8 +44,8 @@ namespace PrireNor.Web.Interfaces.CaseResources.Model
         public BACaseResource CreateCaseResource()
         {
             // Guid must parse as a GUID; GlobalParent is passed on as is.
-            return new BACaseResource(System.Guid.Parse(Guid), (int)CaseResourceType.Discussion, Content, Date,
-                    GlobalParent);
+            return new BACaseResource(System.Guid.Parse(Guid), (int)CaseResourceType.DISCUSSION, Content, Date,
+                    GlobalParent, null, false);
         }
 
         /// <summary>

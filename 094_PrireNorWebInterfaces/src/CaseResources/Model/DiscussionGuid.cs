@@ -46,8 +46,8 @@ namespace PrireNor.Web.Interfaces.CaseResources.Model
         {
             // Unlike comments, the parent passed on is GlobalParent as a string, unparsed; only
             // Guid must be a valid GUID.
-            return new BACaseResource(System.Guid.Parse(Guid), (int)CaseResourceType.Discussion, Content, Date,
-                    GlobalParent);
+            return new BACaseResource(System.Guid.Parse(Guid), (int)CaseResourceType.DISCUSSION, Content, Date,
+                    GlobalParent, null, false);
         }
 
         /// <summary>

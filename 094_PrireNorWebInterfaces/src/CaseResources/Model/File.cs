@@ -44,8 +44,8 @@ namespace PrireNor.Web.Interfaces.CaseResources.Model
         public BACaseResource CreateCaseResource()
         {
             // Guid must parse as a GUID.
-            return new BACaseResource(System.Guid.Parse(Guid), (int)CaseResourceType.File, Content, Date,
-                    GlobalParent);
+            return new BACaseResource(System.Guid.Parse(Guid), (int)CaseResourceType.FILE, Content, Date,
+                    GlobalParent, null, false);
         }
 
         /// <summary>

@@ -25,7 +25,7 @@ namespace PrireNor.Web.Interfaces.CaseResources.Model
         {
             // Tags carry no date of their own, so each call stamps the current UTC milliseconds
             // and two calls can give different dates.
-            return new BACaseResource(System.Guid.Parse(Guid), (int)CaseResourceType.Tag, Content, DateTimeHelper.GetCurrentUtcMilliseconds(), GlobalParent);
+            return new BACaseResource(System.Guid.Parse(Guid), (int)CaseResourceType.TAG, Content, DateTimeHelper.GetCurrentUtcMilliseconds(), GlobalParent, null, false);
         }
     }
 }

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Prirenor.BusinessEntities.Entities;
-using Prirenor.Defs;
+using PrireNor.Defs;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System.ComponentModel.DataAnnotations;

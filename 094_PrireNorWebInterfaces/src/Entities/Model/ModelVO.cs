@@ -2,7 +2,6 @@ using PrireNor.Defs.QueryEngine;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;
-using IMoDeficient = Prirenor.Interfaces.ModelService;
 
 namespace PrireNor.Web.Interfaces.Entities.Model
 {

@@ -1,5 +1,4 @@
 using PrireNor.Defs;
-using PrireNor.Interfaces.Templates.Model;
 using Prirenor.Interfaces.Templates.Model;
 using System.Xml.Serialization;
 

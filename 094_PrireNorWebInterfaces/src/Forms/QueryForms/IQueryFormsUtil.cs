@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Prirenor.DA.Defs;
-using Prirenor.Metadata.Entities.Properties;
-using Prirenor.MD.BusinessLogic;
 using PrireNor.Defs;
 using PrireNor.Web.Interfaces.Forms.Model;
 using PrireNor.Web.Interfaces.Facts.Model;
-using PrireNor.Web.Interfaces.Search.Model;
 using PrireNor.WFES.Query;
 using Facade = PrireNor.WFES.Query.Facade;
 

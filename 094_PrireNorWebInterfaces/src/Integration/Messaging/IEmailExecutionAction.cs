@@ -1,4 +1,3 @@
-using Prirenor.MD.BusinessLogic.EmailIntegration;
 
 namespace PrireNor.Web.Interfaces.Integration.Messaging
 {

@@ -31,7 +31,7 @@ namespace PrireNor.Web.Interfaces.ProcessEngine.Models
         public DoTransitionException(List<Guid> iTransition)
         {
             this.m_iTransitions = iTransition;
-            this.Prefix = EPrefix.BAD_REQUEST;
+            this.Prefix = BaseApplicationException.EPrefix.BAD_REQUEST;
         }
     }
 }

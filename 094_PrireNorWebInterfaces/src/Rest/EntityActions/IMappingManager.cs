@@ -1,5 +1,4 @@
 using Prirenor.Metadata.Entities;
-using Prirenor.MD.BusinessLogic;
 using PrireNor.Defs;
 using PrireNor.Web.Interfaces.Entities.Model;
 using System;

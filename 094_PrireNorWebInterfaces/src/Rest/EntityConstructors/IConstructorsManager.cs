@@ -1,5 +1,4 @@
 using Prirenor.Metadata.Entities.Constructors;
-using Prirenor.MD.BusinessLogic;
 using PrireNor.Defs;
 using PrireNor.PAL;
 using PrireNor.Web.Interfaces.Entities.Model;

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using Prirenor.Interfaces.Core;
 
 namespace PrireNor.Web.Interfaces.Rest.Util
 {

@@ -1,7 +1,7 @@
 // Enumerations the auto-testing code names and no file in the tree declared; members are the ones the code uses.
 namespace Prirenor.AutoTesting
 {
-    public enum ScenarioType { Process }
+    public enum ScenarioType { Process, Unsaved }
 
     public enum ExecutionType { Normal, DailyBuild }
 }

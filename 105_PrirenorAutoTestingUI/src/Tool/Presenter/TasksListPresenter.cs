@@ -4,13 +4,12 @@ using System.Linq;
 using Prirenor.AutoTesting.UI.Tool.Model;
 using Prirenor.AutoTesting.UI.Tool.View.ViewFactory;
 using Prirenor.AutoTesting.UI.Tool.View.WinForms.Controls;
-using Prirenor.Injection.Abstracts;
 using Prirenor.Injection.Attributes;
 using Newtonsoft.Json.Linq;
 
 namespace Prirenor.AutoTesting.UI.Tool.Presenter
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerThread)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class TasksListPresenter : ITasksListPresenter
     {
         private const string RequestsToken = "requests";

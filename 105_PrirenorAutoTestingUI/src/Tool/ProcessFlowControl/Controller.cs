@@ -335,7 +335,7 @@ namespace Prirenor.AutoTesting.UI.Tool.ProcessFlowControl
         {
             // For simple executions a failure is raised as an exception, ending that run; other
             // execution types only log the error and continue.
-            if (args.ExecutionType == ExecutionType.Simple)
+            if (args.ExecutionType == ExecutionType.Normal)
             {
                 throw new Exception(args.Error);
             }
@@ -348,9 +348,9 @@ namespace Prirenor.AutoTesting.UI.Tool.ProcessFlowControl
         /// </summary>
         private void OnScenarioCompleted(object sender, ScenarioEventArgs args)
         {
-            // Only synchronous scenarios report case details; for other types the format string is
+            // Only process scenarios report case details; for other types the format string is
             // empty, the arguments are ignored and Trim removes the trailing space.
-            var caseInfo = args.Type == ScenarioType.Synchronous ? "IdCase: {0} CaseNumber: {1}" : "";
+            var caseInfo = args.Type == ScenarioType.Process ? "IdCase: {0} CaseNumber: {1}" : "";
             // An IdCase of 0 or an empty RadNumber is shown as UNDEFINED.
             var info = string.Format(caseInfo, args.IdCase == 0 ? "UNDEFINED" : args.IdCase.ToString(CultureInfo.InvariantCulture), string.IsNullOrEmpty(args.RadNumber) ? "UNDEFINED" : args.RadNumber);
             var message = string.Format("Scenario Completed: {0} {1}", args.Name, info).Trim();

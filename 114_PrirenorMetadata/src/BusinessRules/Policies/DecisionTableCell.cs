@@ -1,13 +1,19 @@
 using System;
 using System.Collections.Generic;
+using Prirenor.Catalog;
 using Prirenor.Interfaces.MetadataManager;
 
 namespace Prirenor.Metadata.BusinessRules.Policies
 {
     /// <summary>
-    /// The DecisionTableCell of a business policy as stored in the metadata catalog.
+    /// A cell of a decision table row.
     /// </summary>
-    public class DecisionTableCell : MetadataObjectAdapter
+    public class DecisionTableCell
     {
+        public Argument Argument { get; set; }
+
+        public Guid? Function { get; set; }
+
+        public Operator Operator { get; set; }
     }
 }

@@ -1,13 +1,15 @@
 using System;
 using System.Collections.Generic;
+using Prirenor.Catalog;
 using Prirenor.Interfaces.MetadataManager;
 
 namespace Prirenor.Metadata.BusinessRules.Policies
 {
     /// <summary>
-    /// The DecisionTableRow of a business policy as stored in the metadata catalog.
+    /// A row of a decision table.
     /// </summary>
-    public class DecisionTableRow : MetadataObjectAdapter
+    public class DecisionTableRow
     {
+        public List<DecisionTableCell> Cells { get; set; }
     }
 }

@@ -1,13 +1,21 @@
 using System;
 using System.Collections.Generic;
+using Prirenor.Catalog;
 using Prirenor.Interfaces.MetadataManager;
 
 namespace Prirenor.Metadata.BusinessRules.Policies
 {
     /// <summary>
-    /// The ExecutionStatement of a business policy as stored in the metadata catalog.
+    /// A statement of a rule: set a definition to an argument, or run a function.
     /// </summary>
-    public class ExecutionStatement : MetadataObjectAdapter
+    public class ExecutionStatement
     {
+        public ExecutionStatementType Type { get; set; }
+
+        public Argument Argument { get; set; }
+
+        public Guid? Definition { get; set; }
+
+        public Function Function { get; set; }
     }
 }

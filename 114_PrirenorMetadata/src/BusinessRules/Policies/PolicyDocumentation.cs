@@ -1,13 +1,21 @@
 using System;
 using System.Collections.Generic;
+using Prirenor.Catalog;
 using Prirenor.Interfaces.MetadataManager;
 
 namespace Prirenor.Metadata.BusinessRules.Policies
 {
     /// <summary>
-    /// The PolicyDocumentation of a business policy as stored in the metadata catalog.
+    /// The documentation of a business policy: rich text and an optional attached file.
     /// </summary>
     public class PolicyDocumentation : MetadataObjectAdapter
     {
+        public override Objects Type => Objects.PolicyDocumentationJson;
+
+        public CatalogFile File { get; set; }
+
+        public string Rtf { get; set; }
+
+        public string FileName { get; set; }
     }
 }

@@ -1,13 +1,17 @@
 using System;
 using System.Collections.Generic;
+using Prirenor.Catalog;
 using Prirenor.Interfaces.MetadataManager;
 
 namespace Prirenor.Metadata.BusinessRules.Policies
 {
     /// <summary>
-    /// The RuleTableColumn of a business policy as stored in the metadata catalog.
+    /// A column of a rule table.
     /// </summary>
-    public class RuleTableColumn : MetadataObjectAdapter
+    public class RuleTableColumn
     {
+        public int? Index { get; set; }
+
+        public int? Width { get; set; }
     }
 }

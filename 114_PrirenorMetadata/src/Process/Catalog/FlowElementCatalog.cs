@@ -14,5 +14,9 @@ namespace Prirenor.Metadata.Process.Catalog
         {
             get { return Objects.FlowElement; }
         }
+
+        public string DisplayName { get; set; }
+
+        public Prirenor.Metadata.Process.ElementType ElementType { get; set; }
     }
 }

@@ -14,5 +14,7 @@ namespace Prirenor.Metadata.Process.Catalog
         {
             get { return Objects.ProcessClass; }
         }
+
+        public string DisplayName { get; set; }
     }
 }

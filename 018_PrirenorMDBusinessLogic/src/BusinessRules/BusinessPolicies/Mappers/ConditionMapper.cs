@@ -3,10 +3,10 @@ using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.BusinessEntities.Rules.Policies.Exceptions;
 using Prirenor.BusinessEntities.Rules.Policies.Interfaces;
 using Prirenor.Interfaces.Rules;
-using Prirenor.MD.BusinessEntities.Policies;
 using Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resolvers;
 using Prirenor.Metadata.BusinessRules.Policies;
 using Prirenor.Metadata.Catalog.Adapter.Facade;
+using EConditionType = Prirenor.Metadata.BusinessRules.Policies.EConditionType;
 
 namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
 {
@@ -130,7 +130,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
                 // getArguments, which GetArgumentsBE relies on when it reads the first argument's
                 // definition.
                 condition.Arguments = _argumentsMapper.GetArgumentsBE(conditionVO.getArguments());
-                condition.Type = conditionVO.ConditionType;
+                condition.Type = (EConditionType)conditionVO.ConditionType;
                 condition.Operator = _operatorMapper.GetOperator(conditionVO.Operator);
                 // Descriptions are not carried from the VO and are always stored as null.
                 condition.Description = null;

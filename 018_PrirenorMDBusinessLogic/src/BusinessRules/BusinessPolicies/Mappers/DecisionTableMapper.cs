@@ -1,4 +1,3 @@
-using PrireNor.DataServices.Rules.Policies;
 using Prirenor.Injection.Attributes;
 using System;
 using System.Linq;

@@ -57,7 +57,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
                                 definitionBE.DisplayName,
                                 definitionBE.Description,
                                 definitionBE.DataType.Value,
-                                definitionBE.Use.Value,
+                                (Prirenor.BusinessEntities.Rules.Policies.EDestinationUse)definitionBE.Use.Value,
                                 idRelatedEntity)
             {
                 Guid = (Guid)definitionBE.Id,
@@ -78,10 +78,10 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
                 return null;
 
             DefinitionJson definitionBE = new DefinitionJson();
-            definitionBE.DefinitionType = EDefinitionType.Attribute;
+            definitionBE.DefinitionType = Prirenor.Metadata.BusinessRules.Vocabularies.EDefinitionType.Attribute;
             definitionBE.DisplayName = definitionVO.DisplayName;
             definitionBE.Description = definitionVO.Description;
-            definitionBE.Use = definitionVO.Use;
+            definitionBE.Use = (Prirenor.Metadata.BusinessRules.Vocabularies.EDestinationUse)definitionVO.Use;
             definitionBE.RelatedEntity = definitionVO.GuidRelatedEntity;
             definitionBE.DataType = definitionVO.DataType;
             definitionBE.CatalogName = definitionVO.Name;
@@ -101,7 +101,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             }
             else if (definitionVO.Guid == Guid.Empty)
             {
-                DefinitionJson tempDefinition = (DefinitionJson)_metadataAdapter.GetByName(Catalog.Objects.Definition, definitionVO.Name, definitionVO.Vocabulary);
+                DefinitionJson tempDefinition = (DefinitionJson)_metadataAdapter.GetByName(Prirenor.Catalog.Objects.Definition, definitionVO.Name, definitionVO.Vocabulary);
                 definitionBE.Id = tempDefinition.Id;
             }
 
@@ -117,8 +117,8 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
 
             definitionBE.DisplayName = vocabularyDefinition.DisplayName;
             definitionBE.Description = vocabularyDefinition.Description;
-            definitionBE.Use = vocabularyDefinition.Use;
-            definitionBE.DefinitionType = vocabularyDefinition.DefinitionType;
+            definitionBE.Use = (Prirenor.Metadata.BusinessRules.Vocabularies.EDestinationUse)vocabularyDefinition.Use;
+            definitionBE.DefinitionType = (Prirenor.Metadata.BusinessRules.Vocabularies.EDefinitionType)vocabularyDefinition.DefinitionType;
 
 
             // RelatedEntity is left unset when neither the integer id nor the Guid identifies an
@@ -134,7 +134,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             // Time constants are stored as text in the "yyyy-MM-ddTHH:mm:sszzz" pattern, ending in
             // the local offset as +hh:mm. ConstantValue must then be a DateTime, or the cast
             // throws. Other types pass through unchanged.
-            definitionBE.Constant = vocabularyDefinition.DataType.Equals(DA.Defs.EDataType.Time) ? ((DateTime)vocabularyDefinition.ConstantValue).ToString("yyyy-MM-ddTHH:mm:sszzz") : vocabularyDefinition.ConstantValue;
+            definitionBE.Constant = vocabularyDefinition.DataType.Equals(DA.Defs.EDataType.DateTime) ? ((DateTime)vocabularyDefinition.ConstantValue).ToString("yyyy-MM-ddTHH:mm:sszzz") : vocabularyDefinition.ConstantValue;
             definitionBE.Id = vocabularyDefinition.Guid;
             definitionBE.CatalogName = vocabularyDefinition.Name;
 
@@ -234,19 +234,19 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             // through GetTimeValue.
             if (vocabularyDefinition.Constant != null && !string.IsNullOrEmpty(vocabularyDefinition.Constant.ToString()))
             {
-                constant = vocabularyDefinition.DataType == EDataType.Time ? GetTimeValue(vocabularyDefinition.Constant) : vocabularyDefinition.Constant.ToString();
+                constant = vocabularyDefinition.DataType == DA.Defs.EDataType.DateTime ? GetTimeValue(vocabularyDefinition.Constant) : vocabularyDefinition.Constant.ToString();
             }
 
             VocabularyDefinition vocabularyDefinitionVO = new VocabularyDefinition(id,
                                                                                idRelated,
-                                                                               vocabularyDefinition.DefinitionType.Value,
+                                                                               (Prirenor.BusinessEntities.Rules.Policies.EDefinitionType)vocabularyDefinition.DefinitionType.Value,
                                                                                vocabularyDefinition.CatalogName,
                                                                                vocabularyDefinition.DisplayName,
                                                                                vocabularyDefinition.Description,
                                                                                vocabularyDefinition.XPath?.Xpath,
                                                                                constant,
                                                                                vocabularyDefinition.DataType.Value,
-                                                                               vocabularyDefinition.Use.Value,
+                                                                               (Prirenor.BusinessEntities.Rules.Policies.EDestinationUse)vocabularyDefinition.Use.Value,
                                                                                idEntity,
                                                                                idEntityContext,
                                                                                idDefinitionContext);

@@ -1,4 +1,3 @@
-using PrireNor.DataServices.Rules.Policies;
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.BusinessEntities.Rules.Policies.Exceptions;
 using Prirenor.BusinessEntities.Rules.Policies.Interfaces;

@@ -61,7 +61,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             // A missing library function breaks referential integrity and stops the whole policy
             // load.
             if (functionVO == null)
-                throw new BusinessPolicyCantLoadException(PoliciesBaseApplicationException.ENumberError.ReferentialIntegrityBrokenWithFunction, "Business Library Rule (" + id + ") does not exist");
+                throw new BusinessPolicyCantLoadException(PoliciesBaseApplicationException.ENumberError.e434, "Business Library Rule (" + id + ") does not exist");
 
             List<ArgumentVO> arguments = new List<ArgumentVO>();
             for (int i = 0; i < functionVO.Arguments.Count; i++)

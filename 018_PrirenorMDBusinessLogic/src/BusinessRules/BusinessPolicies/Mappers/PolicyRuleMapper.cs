@@ -1,4 +1,3 @@
-using PrireNor.DataServices.Rules.Policies;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -52,7 +51,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             policyRuleVO.RuleCode = _ruleCodeMapper.GetRuleCodeVO(policyRuleBE.RuleCode);
 
             // Load Policy documentation guid
-            var documentation = _metadataAdapter.GetByParentId(((PolicyItemVO)policyRuleVO).Guid, Catalog.Objects.PolicyDocumentation, LoadType.FullLoad, false).Cast<PolicyDocumentation>().ToList();
+            var documentation = _metadataAdapter.GetByParentId(((PolicyItemVO)policyRuleVO).Guid, Prirenor.Catalog.Objects.PolicyDocumentation, LoadType.FullLoad, false).Cast<PolicyDocumentation>().ToList();
             // This value is overwritten later by GetPolicyDocumentationIdByParent with the same
             // lookup on the rule's Id.
             policyRuleVO.GuidPolicyDocumentation = documentation.Count > 0 ? ((MetadataObjectAdapter)documentation[0]).Id : (Guid?)null;
@@ -151,7 +150,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
 
         public Guid? GetPolicyDocumentationIdByParent(Guid guidParent)
         {
-            var listPolicyDocuments = _metadataAdapter.GetByParentId(guidParent, Catalog.Objects.PolicyDocumentation, LoadType.FullLoad, false).Cast<PolicyDocumentation>().ToList();
+            var listPolicyDocuments = _metadataAdapter.GetByParentId(guidParent, Prirenor.Catalog.Objects.PolicyDocumentation, LoadType.FullLoad, false).Cast<PolicyDocumentation>().ToList();
             // Returns the Id of the first documentation under the parent, or null when there is
             // none.
             return listPolicyDocuments.Count() > 0 ? ((MetadataObjectAdapter)listPolicyDocuments[0]).Id : (Guid?)null;

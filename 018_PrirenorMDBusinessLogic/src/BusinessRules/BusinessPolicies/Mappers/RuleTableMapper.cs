@@ -1,4 +1,3 @@
-using PrireNor.DataServices.Rules.Policies;
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.BusinessEntities.Rules.Policies.Interfaces;
 using Prirenor.Injection.Attributes;

@@ -70,13 +70,13 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             var idRelatedEntity = definition.RelatedEntity.HasValue ? _erResolver.GetEntityId(definition.RelatedEntity) : 0;
             var idVersion = 0;
             var idVocabulary = 0;
-            VocabularyDefinition legacyDefinition = new VocabularyDefinition(itemId, @origin, definition.DefinitionType.Value, name: definition.CatalogName,
+            VocabularyDefinition legacyDefinition = new VocabularyDefinition(itemId, @origin, (Prirenor.BusinessEntities.Rules.Policies.EDefinitionType)definition.DefinitionType.Value, name: definition.CatalogName,
                                                                              displayName: definition.DisplayName, description: definition.Description,
                                                                              xPathExpression: (definition.XPath != null && definition.XPath.Xpath != null && definition.XPath.Xpath != string.Empty) ? definition.XPath.Xpath : null,
                                                                              constantValue: GetConstantValue(definition),
                                                                              dataType: definition.DataType.Value,
-                                                                             use: definition.Use.Value,
-                                                                             idRelatedEntity: idRelatedEntity, idVersion: idVersion, idVocabulary: idVocabulary);
+                                                                             use: (Prirenor.BusinessEntities.Rules.Policies.EDestinationUse)definition.Use.Value,
+                                                                             idRelatedEntity: idRelatedEntity, idVocabularyContext: idVersion, idEntityContext: idVocabulary);
 
             if (definition.RelatedEntity.HasValue)
             {
@@ -103,7 +103,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             {
                 // DataType is compared by enum name, so the check works even if DataType is a
                 // different enum type with the same member names.
-                if (definition.DataType.ToString().Equals(Prirenor.DA.Defs.EDataType.Date.ToString()) || definition.DataType.ToString().Equals(Prirenor.DA.Defs.EDataType.Datetime.ToString()))
+                if (definition.DataType.ToString().Equals(Prirenor.DA.Defs.EDataType.SmallDateTime.ToString()) || definition.DataType.ToString().Equals(Prirenor.DA.Defs.EDataType.DateTime.ToString()))
                 {
                     if (!string.IsNullOrEmpty(definition.Constant.ToString()))
                     {
@@ -155,8 +155,8 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             vocabularyDefinition.ParentId = legacyDefinition.GuidVocabularyContext != Guid.Empty ? legacyDefinition.GuidVocabularyContext : legacyDefinition.GuidVocabulary;
             vocabularyDefinition.DisplayName = legacyDefinition.DisplayName;
             vocabularyDefinition.Description = legacyDefinition.Description;
-            vocabularyDefinition.Use = legacyDefinition.Use;
-            vocabularyDefinition.DefinitionType = legacyDefinition.DefinitionType;
+            vocabularyDefinition.Use = (Metadata.BusinessRules.Vocabularies.EDestinationUse)legacyDefinition.Use;
+            vocabularyDefinition.DefinitionType = (Metadata.BusinessRules.Vocabularies.EDefinitionType)legacyDefinition.DefinitionType;
             vocabularyDefinition.DataType = legacyDefinition.DataType;
             vocabularyDefinition.CatalogName = legacyDefinition.Name;
             // XPath is always created, even when the expression is null.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PrireNor.Log.DA.Azure.Audit;
 using Prirenor.Interfaces.ArchivingLog;
 using PrireNor.Log.Loggers;
@@ -43,7 +44,7 @@ namespace PrireNor.Log.DA.Azure.Archiving
                 IsSuccess = isSuccess,
                 LogData = DateTime.Now,
                 LogMessage = logMessage
-            }).Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            }).Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         public IEnumerable<InsertionOperation> ToInsertionOperations(ArchivingLogInfo record)

@@ -7,8 +7,6 @@ using Prirenor.UtilCommon.Interfaces.AssignationLog;
 using Microsoft.WindowsAzure.Storage.Table;
 using PrireNor.Log.Loggers;
 using PrireNor.Log.Loggers.Assignation;
-using PrireNor.Log.Callers;
-using PrireNor.Log.DA.Azure.Extensions;
 using System.Text;
 using PrireNor.Log.Migrators;
 
@@ -80,7 +78,7 @@ namespace PrireNor.Log.DA.Azure.Assignation
             var insertOnTables = ToInsertionOperations(record);
 
             //Execute queries asynchronously
-            insertOnTables.Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            insertOnTables.Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         /// <summary>
@@ -291,6 +289,37 @@ namespace PrireNor.Log.DA.Azure.Assignation
                 assigneesModel.AddRange(queryResult.Results);
             } while (continuationToken != null);
             return MetadataHelper.GetProcessAssignationCount(assigneesModel);
+        }
+
+        /// <summary>
+        /// Implements GetUsersProcessAssignationCount: for each user, the assignee and activator
+        /// entries logged across the case family (the case, its parent and its children).
+        /// </summary>
+        /// <param name="arUsersNonCached">User ids</param>
+        /// <param name="iProcId">Case id</param>
+        /// <returns>One entry per user with its count</returns>
+        public System.Collections.Generic.List<AssignationUserLogInfo> GetUsersProcessAssignationCount(System.Collections.ArrayList arUsersNonCached, int iProcId)
+        {
+            var sqlQuery = MetadataHelper.GetIdCaseAssignation(iProcId);
+            var usersCount = new List<AssignationUserLogInfo>();
+            foreach (var user in arUsersNonCached)
+            {
+                var iUserId = Convert.ToInt32(user);
+                var assigneesModel = new List<AssignationLogEntry>();
+                var continuationToken = default(TableContinuationToken);
+                do
+                {
+                    var queryResult = assignationDes.ExecuteQuerySegmented(GetProcessAssignationCountUserQuery(iUserId, sqlQuery), continuationToken);
+                    continuationToken = queryResult.ContinuationToken;
+                    assigneesModel.AddRange(queryResult.Results);
+                } while (continuationToken != null);
+                usersCount.Add(new AssignationUserLogInfo
+                {
+                    IdUser = iUserId,
+                    ICount = assigneesModel.Count(e => e.IdAssignationLogType == (int)EAssignationLogType.ASSIGNEES || e.IdAssignationLogType == (int)EAssignationLogType.Activator)
+                });
+            }
+            return usersCount;
         }
 
         /// <summary>

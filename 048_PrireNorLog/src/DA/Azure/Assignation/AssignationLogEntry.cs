@@ -1,5 +1,4 @@
 using System;
-using PrireNor.Log.DA.Azure.Extensions;
 using Microsoft.WindowsAzure.Storage.Table;
 
 namespace PrireNor.Log.DA.Azure.Assignation

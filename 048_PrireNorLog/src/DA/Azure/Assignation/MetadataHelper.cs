@@ -35,8 +35,8 @@ namespace PrireNor.Log.DA.Azure.Assignation
                     " AND TASK.idTaskType <> @idTaskType AND TASK.idWorkflow = @iProcDefId ";
 
                 // Tasks whose idTaskType is 12 are left out of the count.
-                dataProvider.AddParameter("@idTaskType", EDataType.Integer, 4, 12);
-                dataProvider.AddParameter("@iProcDefId", EDataType.Integer, 4, iProcDefId);
+                dataProvider.AddParameter("@idTaskType", EDataType.Int, 4, 12);
+                dataProvider.AddParameter("@iProcDefId", EDataType.Int, 4, iProcDefId);
 
                 // RunQueryScalar is read as the first column of the first row; the COUNT value
                 // arrives as an object.
@@ -55,7 +55,7 @@ namespace PrireNor.Log.DA.Azure.Assignation
                 // Several WFCASE rows may share a case GUID, so every match is returned.
                 string sqlQuery = " SELECT idCase FROM WFCASE WHERE caseguid = @caseGuid ";
 
-                dataProvider.AddParameter("@caseGuid", EDataType.Integer, 0, guid);
+                dataProvider.AddParameter("@caseGuid", EDataType.Int, 0, guid);
                 DataTable results = dataProvider.RunQuery(sqlQuery.ToString(), "WFCASE").Tables[0];
 
 
@@ -89,7 +89,7 @@ namespace PrireNor.Log.DA.Azure.Assignation
                 string sqlQuery = " SELECT idCase, idParentCase FROM WFCASE WHERE idParentCase = @idCase " +
                      " OR idCase = @idCase ";
 
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
                 DataTable results = dataProvider.RunQuery(sqlQuery.ToString(), "PROCFAMILY").Tables[0];
 
 
@@ -143,7 +143,7 @@ namespace PrireNor.Log.DA.Azure.Assignation
                 string sqlQuery = " SELECT COUNT(idTask) FROM TASK  WHERE TASK.idTask IN (" + usersIdsString + ")" +
                     " AND TASK.idTaskType <> @idTaskType ";
 
-                dataProvider.AddParameter("@idTaskType", EDataType.Integer, 4, 12);
+                dataProvider.AddParameter("@idTaskType", EDataType.Int, 4, 12);
 
                 var queryResult = dataProvider.RunQueryScalar(sqlQuery.ToString());
                 // A null or DBNull result is reported as 0.
@@ -157,7 +157,7 @@ namespace PrireNor.Log.DA.Azure.Assignation
             {
                 string sqlQuery = " SELECT WFUSER.fullName FROM WFUSER  WHERE WFUSER.idUser = @idUser ";
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, idUser);
 
                 var queryResult = dataProvider.RunQueryScalar(sqlQuery.ToString());
                 // An unknown user, or a NULL name, yields an empty string rather than null.
@@ -507,7 +507,7 @@ namespace PrireNor.Log.DA.Azure.Assignation
 
                         // Both parameters are added before RunQuery so @idCase and @guidTask are
                         // bound when the text is sent.
-                        dataProvider.AddParameter("@idCase", EDataType.Integer, 4, iCaseId);
+                        dataProvider.AddParameter("@idCase", EDataType.Int, 4, iCaseId);
                         dataProvider.AddParameter("@guidTask", EDataType.Guid, 0, guidTask);
 
                         return GetTrailUsersList(dataProvider.RunQuery(strQuery.ToString(), "TRAILUSERS").Tables["TRAILUSERS"].Rows);

@@ -58,7 +58,7 @@ namespace PrireNor.Log.DA.Azure.Assignation
 
             // The ExecuteAsync tasks are neither awaited nor observed, so a failed insert goes
             // unnoticed and the method returns before the write finishes.
-            insertOps.Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            insertOps.Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         public IEnumerable<InsertionOperation> ToInsertionOperations(ReAssignLogInfo record)

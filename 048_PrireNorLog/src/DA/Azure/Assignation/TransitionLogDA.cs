@@ -1,13 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Prirenor.Defs;
+using PrireNor.Defs;
 using Prirenor.Interfaces.AssignationLog;
 using PrireNor.Log.Loggers.Assignation;
 using Loc = PrireNor.Log.DA.LocalSQL.Assignation;
 using PrireNor.Log.Migrators;
 using Microsoft.WindowsAzure.Storage.Table;
-using PrireNor.Log.DA.LocalSQL.Primitives;
 using PrireNor.Log.DA.Azure.Query;
 using static LanguageExt.Prelude;
 
@@ -60,7 +59,7 @@ namespace PrireNor.Log.DA.Azure.Assignation
 
             // Two inserts are fired with no await, one per table. Neither is observed, so one copy
             // can land without the other.
-            insertOps.Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            insertOps.Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         /// <summary>

@@ -102,8 +102,8 @@ namespace PrireNor.Log.DA.Azure.Authentication
             // Row keys in this table count down from long.MaxValue, so Take(1) returns the newest
             // match in the partition.
             var tableQuery = new TableQuery<AuthLogEntry>().Where(TableQuery.CombineFilters(
-                TableQuery.GenerateFilterCondition("PartitionKey", QueryComparisons.Equal, $"u{idUser}t{(int)AuthenticationLogEventType.LOGIN}"), 
-                TableQuery.GenerateFilterConditionForInt("IdAuthLogEventSubType", QueryComparisons.Equal, (int)AuthenticationLogEventSubType.INVALID_USER_OR_PASSWORD), 
+                TableQuery.GenerateFilterCondition("PartitionKey", QueryComparisons.Equal, $"u{idUser}t{(int)AuthenticationLogEventType.OnFailedLogin}"), 
+                TableQuery.GenerateFilterConditionForInt("IdAuthLogEventSubType", QueryComparisons.Equal, (int)AuthenticationLogEventSubType.InvalidPassword), 
                 TableOperators.And))
                 .Take(1);
 
@@ -115,8 +115,8 @@ namespace PrireNor.Log.DA.Azure.Authentication
         public List<AuthLogInfo> GetLockMaxLoginAttemptsEventByUser(int idUser)
         {
             var tableQuery = new TableQuery<AuthLogEntry>().Where(TableQuery.CombineFilters(
-                TableQuery.GenerateFilterCondition("PartitionKey", QueryComparisons.Equal, $"u{idUser}t{(int)AuthenticationLogEventType.ACCOUNT}"),
-                TableQuery.GenerateFilterConditionForInt("IdAuthLogEventSubType", QueryComparisons.Equal, (int)AuthenticationLogEventSubType.LOCK_MAX_LOGIN_ATTEMPTS),
+                TableQuery.GenerateFilterCondition("PartitionKey", QueryComparisons.Equal, $"u{idUser}t{(int)AuthenticationLogEventType.OnLockAccount}"),
+                TableQuery.GenerateFilterConditionForInt("IdAuthLogEventSubType", QueryComparisons.Equal, (int)AuthenticationLogEventSubType.MaxLoginAttempts),
                 TableOperators.And))
                 .Take(1);
 
@@ -130,7 +130,7 @@ namespace PrireNor.Log.DA.Azure.Authentication
             // newest account event of any kind.
             var tableQuery = new TableQuery<AuthLogEntry>().Where(TableQuery.GenerateFilterCondition("PartitionKey",
                 QueryComparisons.Equal,
-                $"u{idUser}t{(int) AuthenticationLogEventType.ACCOUNT}")).Take(1);
+                $"u{idUser}t{(int) AuthenticationLogEventType.OnLockAccount}")).Take(1);
 
             return FromAuthLogEntryToAuthLogInfo(failedLoginEvents.ExecuteQuery(tableQuery), Prelude.None).FirstOrDefault();
         }
@@ -213,12 +213,12 @@ namespace PrireNor.Log.DA.Azure.Authentication
                     authLogParameters.DtTo.Value.Ticks.ToString()));
             }
 
-            if (authLogParameters.EventType != AuthenticationLogEventType._)
+            if (authLogParameters.EventType != AuthenticationLogEventType.None)
             {
                 nonIndexedFilters.Add(TableQuery.GenerateFilterConditionForInt(
                     "IdAuthLogEventType", QueryComparisons.Equal, (int) authLogParameters.EventType));
             }
-            if (authLogParameters.EventSubType != AuthenticationLogEventSubType._)
+            if (authLogParameters.EventSubType != AuthenticationLogEventSubType.None)
             {
                 nonIndexedFilters.Add(TableQuery.GenerateFilterConditionForInt(
                     "IdAuthLogEventSubType", QueryComparisons.Equal, (int)authLogParameters.EventSubType));
@@ -268,9 +268,9 @@ namespace PrireNor.Log.DA.Azure.Authentication
         {
             // && binds tighter than ||: true for a login with invalid user or password, or for any
             // account event.
-            return logInfo.IdAuthLogEventType == (int) AuthenticationLogEventType.LOGIN &&
-                   logInfo.IdAuthLogEventSubType == (int) AuthenticationLogEventSubType.INVALID_USER_OR_PASSWORD ||
-                   logInfo.IdAuthLogEventType == (int) AuthenticationLogEventType.ACCOUNT;
+            return logInfo.IdAuthLogEventType == (int) AuthenticationLogEventType.OnFailedLogin &&
+                   logInfo.IdAuthLogEventSubType == (int) AuthenticationLogEventSubType.InvalidPassword ||
+                   logInfo.IdAuthLogEventType == (int) AuthenticationLogEventType.OnLockAccount;
         }
 
         public AuthLogInfo GetLastLoginDate(int idUser)

@@ -47,7 +47,7 @@ namespace PrireNor.Log.DA.Azure.CaseLog
                 IdUser = m_idUser,
                 CslEntryDate = m_entryDate,
                 Duration = m_duration
-            }).Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            }).Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         public IEnumerable<InsertionOperation> ToInsertionOperations(CaseLogInfo caseLogInfo) {
@@ -61,7 +61,7 @@ namespace PrireNor.Log.DA.Azure.CaseLog
                 IdCase = idCase,
                 RadNumber = radNumber,
                 WfCaseLogEntryDate = DateTime.Now
-            }).Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            }).Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         public IEnumerable<InsertionOperation> ToInsertionOperations(BAWFCaseLogInfo bawfCaseLogInfo)
@@ -156,7 +156,7 @@ namespace PrireNor.Log.DA.Azure.CaseLog
             if((CaseLogEntry)result.FirstOrDefault() != null)
                 return (EProcessState)Enum.ToObject(typeof(EProcessState),((CaseLogEntry)result.FirstOrDefault()).IdState);
             // A case with no logged state is reported as Open.
-            return EProcessState.Open;
+            return EProcessState.Running;
         }
 
         public List<CaseLogInfo> GetAllCaseLogResult()

@@ -24,8 +24,8 @@ namespace PrireNor.Log.DA.Azure.CaseLog
                     " FROM WFCASEABORTREASON INNER JOIN WFUSER ON WFUSER.idUSER = @idUser " +
                     " WHERE WFCASEABORTREASON.IDCASE = @idCase");
 
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 4, caseLogEntry.IdCase);
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, caseLogEntry.IdUser);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 4, caseLogEntry.IdCase);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, caseLogEntry.IdUser);
 
                 DataSet dsResult = dataProvider.RunQuery(sbQuery.ToString(), "AUTHLOG");
 
@@ -102,7 +102,7 @@ namespace PrireNor.Log.DA.Azure.CaseLog
                       PrireNor.Defs.UtilServer.CreateDataProvider().ProviderTypeName == "Oracle" ? " " : "TOP 5",
                       PrireNor.Defs.UtilServer.CreateDataProvider().ProviderTypeName == "Oracle" ? " and ROWNUM <=5 " : " ");
 
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 4, idCase);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 4, idCase);
 
                 DataSet dsResult = dataProvider.RunQuery(sbQuery.ToString(), "Log");
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using PrireNor.Defs;
-using PrireNor.Log.DA.Azure.Common;
 using PrireNor.Log.DA.LocalSQL;
 using PrireNor.Log.Migrators;
 using Prirenor.Interfaces.EntityLog;
@@ -66,7 +65,7 @@ namespace PrireNor.Log.DA.Azure.Entity
 
            
             // One insert is started per target table, one for each copy of the entry.
-            values.Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            values.Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
             // The caller gets the new Guid, not a numeric id.
             return entityLogGuid;
 
@@ -138,7 +137,7 @@ namespace PrireNor.Log.DA.Azure.Entity
             });
 
             // A single insert goes to the attribute table.
-            values.Map(v => v.Map((table, op) => table.ExecuteAsync(op)));
+            values.Map(v => v.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         public IEnumerable<InsertionOperation> ToInsertionOperations(AttribLogInfo attribLogInfo)
@@ -546,7 +545,7 @@ namespace PrireNor.Log.DA.Azure.Entity
             return entityLog.ToList().Select(entry => new Prirenor.Interfaces.EntityLog.EntityLogInfo
             {
                 IdEntity = entry.IdEntity,
-                IdWorkitem = entry.IdWorkItem,
+                IdWorkitem = (int)entry.IdWorkItem,
                 IdUser = entry.IdUser,
                 IdEntLogOpType = entry.IdEntLogOpType,
                 IdSurrogateKey = entry.IdSurrogateKey,

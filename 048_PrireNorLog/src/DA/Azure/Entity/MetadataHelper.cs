@@ -28,7 +28,7 @@ namespace PrireNor.Log.DA.Azure.Entity
                                     FROM VWBA_WFE_WORKITEMCL WORKITEMCL WHERE idCase = @idCase ";
 
                 //Build Query
-                provider.AddParameter("@idCase", Defs.EDataType.Integer, 4, idCase);
+                provider.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Int, 4, idCase);
 
                 //Execute query
                 DataSet ds = provider.RunQuery((query.ToString()), "WORKITEMS");
@@ -68,7 +68,7 @@ namespace PrireNor.Log.DA.Azure.Entity
         {
             return new WorkItemCLInfo
             {
-                IdWorkItem = Convert.ToInt64(row["idWorkItem"]),
+                IdWorkItem = Convert.ToInt32(row["idWorkItem"]),
                 IdTask = Convert.ToInt32(row["idTask"])
             };
         }
@@ -116,7 +116,7 @@ namespace PrireNor.Log.DA.Azure.Entity
                                 WHERE WFUSER.fullName LIKE @userFullName GROUP BY WFUSER.idUser, WFUSER.fullName";
 
                 //Build Query
-                provider.AddParameter("@userFullName", Defs.EDataType.Text, 4000, "%" + userFullName + "%");
+                provider.AddParameter("@userFullName", Prirenor.DA.Defs.EDataType.Text, 4000, "%" + userFullName + "%");
 
                 var ds = provider.RunQuery((query), "WFUSER");
                 var dsDataTable = ds.Tables["WFUSER"];
@@ -175,7 +175,7 @@ namespace PrireNor.Log.DA.Azure.Entity
                              WHERE ATTRIB.attribDisplayName LIKE @attribDisplayName " ;
 
                 //Build Query
-                provider.AddParameter("@attribDisplayName", Defs.EDataType.Text, 4000, "%" + attribDisplayName + "%");
+                provider.AddParameter("@attribDisplayName", Prirenor.DA.Defs.EDataType.Text, 4000, "%" + attribDisplayName + "%");
 
                 var ds = provider.RunQuery((query), "ATTRIB");
                 // Reads the first table by index rather than by the "ATTRIB" name passed to
@@ -394,7 +394,7 @@ namespace PrireNor.Log.DA.Azure.Entity
                              WHERE ENTITY.entDisplayName LIKE @entDisplayName ";
 
                 //Build Query
-                provider.AddParameter("@entDisplayName", Defs.EDataType.Text, 4000, "%" + entDisplayName + "%");
+                provider.AddParameter("@entDisplayName", Prirenor.DA.Defs.EDataType.Text, 4000, "%" + entDisplayName + "%");
 
                 // The result is read by index below, so the "ATTRIB" table name does not matter.
                 var ds = provider.RunQuery((query), "ATTRIB");

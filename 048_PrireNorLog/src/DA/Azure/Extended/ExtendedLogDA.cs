@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PrireNor.Log.DA.LocalSQL;
 using PrireNor.Log.Loggers;
 using PrireNor.Log.Loggers.Extended;
@@ -52,7 +53,7 @@ namespace PrireNor.Log.DA.Azure.Extended
                 IdCase = idCase,
                 ElEntry = contentLog,
                 ElEntryDate = DateTime.Now
-            }).Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            }).Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         public void DeleteExtendedLogIdCase(int idCase)

@@ -184,7 +184,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
         /// Stores one schedule run. The message stays null when there is no exception; otherwise it
         /// holds message, source and stack trace.
         /// </summary>
-        public void AddToScheduleLog(Prirenor.Interfaces.Jobs.ScheduleLog log)
+        public void AddToScheduleLog(ScheduleLog log)
         {
 
             string msg = null;
@@ -211,7 +211,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
 
             // The tasks returned by ExecuteAsync are not awaited, so this method returns before
             // the write finishes and no write error reaches the caller.
-            operations.Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            operations.Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         public IEnumerable<InsertionOperation> ToInsertionOperations(BAScheduleLogInfo record) =>
@@ -248,7 +248,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
             DeleteScheduleRecords(guidStartTimer);
             MetadataHelper.DeleteBAScheduleData(guidStartTimer);
         }
-        public void RemoveScheduleFromLog(Prirenor.Interfaces.Jobs.ScheduleLog log)
+        public void RemoveScheduleFromLog(ScheduleLog log)
         {
             DeleteScheduleRecords(log.GuidStartTimer);
         }
@@ -258,7 +258,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
         /// </summary>
         private IEnumerable<Exception> DeleteScheduleRecords(Guid guidSchedule)
         {
-            return TableStorageUtil.batchExecuteOperations(operations: TableStorageUtil.GetDeleteOperationByPartitionKey(this.bAScheduleLog, guidSchedule.ToString()));
+            return TableStorageUtil.batchExecuteOperations(deleteOperations: TableStorageUtil.GetDeleteOperationByPartitionKey(this.bAScheduleLog, guidSchedule.ToString()));
         }
         #endregion
         #endregion
@@ -285,7 +285,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
                 RepExecutionMessage = msg
             });
 
-            operations.Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            operations.Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         /// <summary>
@@ -300,7 +300,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
                 RepExecutionResult = false
             });
 
-            operations.Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            operations.Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         public IEnumerable<InsertionOperation> ToInsertionOperations(BARepLogInfo record) =>
@@ -330,7 +330,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
         #region Replication specific methods - Delete related methods
         public void removeReplicationFromLog(Guid idReplication)
         {
-            TableStorageUtil.batchExecuteOperations(operations: TableStorageUtil.GetDeleteOperationByPartitionKey(this.bARepLog, idReplication.ToString()));
+            TableStorageUtil.batchExecuteOperations(deleteOperations: TableStorageUtil.GetDeleteOperationByPartitionKey(this.bARepLog, idReplication.ToString()));
         }
 
         /// <summary>
@@ -339,7 +339,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
         /// </summary>
         public bool DeleteReplication(Guid idReplication)
         {
-            TableStorageUtil.batchExecuteOperations(operations: TableStorageUtil.GetDeleteOperationByPartitionKey(this.bARepLog, idReplication.ToString()));
+            TableStorageUtil.batchExecuteOperations(deleteOperations: TableStorageUtil.GetDeleteOperationByPartitionKey(this.bARepLog, idReplication.ToString()));
             MetadataHelper.DeleteBARepData(idReplication);
             return true;
         }
@@ -431,7 +431,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
                 EventType = dataTriggerActionLog.EventType
             });
 
-            operations.Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            operations.Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         public IEnumerable<InsertionOperation> ToInsertionOperations(BADataTriggerExecutionLogInfo record) =>
@@ -521,7 +521,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
                 IdUser = idUser
             });
 
-            operations.Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            operations.Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         public IEnumerable<InsertionOperation> ToInsertionOperations(AlarmJobRecipientLogInfo record) =>
@@ -560,7 +560,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
 
             // The padding must match AlarmJobRecipientLogPartitionedBy, or the delete targets an
             // empty partition.
-            TableStorageUtil.batchExecuteOperations(operations: TableStorageUtil.GetDeleteOperationByPartitionKey(this.alarmJobRecipientLog, $"{iAlarmId}".PadLeft(10, '0')));
+            TableStorageUtil.batchExecuteOperations(deleteOperations: TableStorageUtil.GetDeleteOperationByPartitionKey(this.alarmJobRecipientLog, $"{iAlarmId}".PadLeft(10, '0')));
 
             addToAlarmJobRecipientLog(0, iAlarmJobId, iAlarmId, sRecipientIds);
         }
@@ -585,7 +585,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
                 IdWorkItem = (idWorkitem == 0) ? ((long?)null) : (idWorkitem)
             });
 
-            operations.Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            operations.Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
 
             return 0;
         }
@@ -1047,7 +1047,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
             var guidParameter = new Parameter("string", id);
             var guidCondition = new Condition("PartitionKey", "eq", guidParameter);
             guidQueryCondition.AddCondition(guidCondition, "and");
-            TableStorageUtil.batchExecuteOperations(operations: TableStorageUtil.GetDeleteOperationByPartitionKeyAndParameters(this.customJobLog, guidQueryCondition));
+            TableStorageUtil.batchExecuteOperations(deleteOperations: TableStorageUtil.GetDeleteOperationByPartitionKeyAndParameters(this.customJobLog, guidQueryCondition));
         }
 
         /// <summary>
@@ -1062,9 +1062,9 @@ namespace PrireNor.Log.DA.Azure.Jobs
             var condition = new Condition("PartitionKey", "eq", parameter);
             queryCondition.AddCondition(condition, "and");
             if (m_sDBJobLogTableName == "CUSTOMJOBLOG")
-                TableStorageUtil.batchExecuteOperations(operations: TableStorageUtil.GetDeleteOperationByPartitionKeyAndParameters(this.customJobLog, queryCondition));
+                TableStorageUtil.batchExecuteOperations(deleteOperations: TableStorageUtil.GetDeleteOperationByPartitionKeyAndParameters(this.customJobLog, queryCondition));
             else if (m_sDBJobLogTableName == "JOBLOG")
-                TableStorageUtil.batchExecuteOperations(operations: TableStorageUtil.GetDeleteOperationByPartitionKeyAndParameters(this.jobLog, queryCondition));
+                TableStorageUtil.batchExecuteOperations(deleteOperations: TableStorageUtil.GetDeleteOperationByPartitionKeyAndParameters(this.jobLog, queryCondition));
         }
         #endregion
     }

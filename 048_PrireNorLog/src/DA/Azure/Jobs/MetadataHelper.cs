@@ -68,7 +68,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
                 // parameter is bound by its order.
                 string sqlQuery = "DELETE FROM BASCHEDULEDATA WHERE guidSchedule = ? ";
 
-                provider.AddParameter("@guidSchedule", EDataType.ftGuid, 0, guidStartTimer);
+                provider.AddParameter("@guidSchedule", EDataType.Guid, 0, guidStartTimer);
                 provider.RunQuery(sqlQuery);
             }
         }
@@ -82,7 +82,7 @@ namespace PrireNor.Log.DA.Azure.Jobs
             {
                 string sqlQuery = "DELETE FROM BAREPDATA  WHERE guidReplication = @guidReplication ";
 
-                provider.AddParameter("@guidReplication", EDataType.ftGuid, 0, idReplication);
+                provider.AddParameter("@guidReplication", EDataType.Guid, 0, idReplication);
                 provider.RunQuery(sqlQuery);
             }
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Prirenor.Interfaces.RuleAudit;
 using PrireNor.Log.Loggers;
 using Microsoft.WindowsAzure.Storage.Table;
@@ -8,7 +9,6 @@ using Prirenor.Interfaces.Logs.Performance;
 using LanguageExt;
 using static LanguageExt.Prelude;
 using PrireNor.Log.DA.Azure.Jobs;
-using PrireNor.Log.DA.Azure.ext.Monad;
 
 namespace PrireNor.Log.DA.Azure.RuleAudit
 {
@@ -51,7 +51,7 @@ namespace PrireNor.Log.DA.Azure.RuleAudit
                 OldValue = oldValue,
                 NewValue = newValue,
                 UpdateDate = updateDate
-            }).Map(e => e.Map((table, op) => table.ExecuteAsync(op)));
+            }).Map(e => e.Map((table, op) => table.ExecuteAsync(op))).ToList();
         }
 
         public List<RuleAuditLogInfo> GetRuleAuditLogQueryResult()

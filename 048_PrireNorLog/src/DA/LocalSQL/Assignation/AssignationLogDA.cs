@@ -31,13 +31,13 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
 			{
            
-                dataProvider.AddParameter("idWorkflow", EDataType.Integer, 4, idWorkflow);
-				dataProvider.AddParameter("idCase", EDataType.Integer, 4, idCase);
-				dataProvider.AddParameter("idTask", EDataType.Integer, 4, idTask);
+                dataProvider.AddParameter("idWorkflow", EDataType.Int, 4, idWorkflow);
+				dataProvider.AddParameter("idCase", EDataType.Int, 4, idCase);
+				dataProvider.AddParameter("idTask", EDataType.Int, 4, idTask);
 				// The work item id is 64-bit, so it is sent as Decimal, not Integer.
 				dataProvider.AddParameter("idWorkItem", EDataType.Decimal, 8, idWorkItem);
-				dataProvider.AddParameter("idUser", EDataType.Integer, 4, idUser);
-				dataProvider.AddParameter("idAssignationLogType", EDataType.Integer, 4, assignationLogType);
+				dataProvider.AddParameter("idUser", EDataType.Int, 4, idUser);
+				dataProvider.AddParameter("idAssignationLogType", EDataType.Int, 4, assignationLogType);
 
 				// The entry date is not sent as a parameter, so any timestamp comes from the
 				// stored procedure.
@@ -51,14 +51,14 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
 			{
            
-                dataProvider.AddParameter("idWorkflow", EDataType.Integer, 4, iProcDefId);
-				dataProvider.AddParameter("idCase", EDataType.Integer, 4, iProcId);
-				dataProvider.AddParameter("idTask", EDataType.Integer, 4, iTaskId);
+                dataProvider.AddParameter("idWorkflow", EDataType.Int, 4, iProcDefId);
+				dataProvider.AddParameter("idCase", EDataType.Int, 4, iProcId);
+				dataProvider.AddParameter("idTask", EDataType.Int, 4, iTaskId);
 				dataProvider.AddParameter("idWorkItem", EDataType.Decimal, 8, iWorkItemId);
                 // The users clause is a text parameter of up to 1000 characters, which the
                 // procedure receives as text.
                 dataProvider.AddParameter("idUsersClause", EDataType.Text, 1000, sUsersClause);
-				dataProvider.AddParameter("idAssignationLogType", EDataType.Integer, 4, assignationLogType);
+				dataProvider.AddParameter("idAssignationLogType", EDataType.Int, 4, assignationLogType);
 
                 dataProvider.RunProc("spBA_WFE_add_to_assiglog_mu");
 			}
@@ -76,8 +76,8 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
             // The case counts as having skipped assignations if at least one log row of the
             // SendingBackToRadicadorByAssignee type exists for it.
             string queryStr = " SELECT count(*) FROM ASSIGNATIONLOG WHERE idCase = @iProcessId and idAssignationLogType = @iLogType ";
-		      dataProvider.AddParameter ( "@iProcessId", EDataType.Integer, 4, iProcessId );
-		      dataProvider.AddParameter ( "@iLogType", EDataType.Integer, 4, Convert.ToInt32 ( EAssignationLogType.SendingBackToRadicadorByAssignee ) );
+		      dataProvider.AddParameter ( "@iProcessId", EDataType.Int, 4, iProcessId );
+		      dataProvider.AddParameter ( "@iLogType", EDataType.Int, 4, Convert.ToInt32 ( EAssignationLogType.SendingBackToRadicadorByAssignee ) );
 
             int numRecords = Convert.ToInt32 ( dataProvider.RunQueryScalar ( queryStr.ToString ( ) ) );
             return ( numRecords > 0 );         
@@ -95,7 +95,7 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
             // DISTINCT returns each user once, however many tasks or work items they were logged
             // on in the case.
             string queryStr = " SELECT DISTINCT idUser FROM ASSIGNATIONLOG  WHERE idCase = @iProcessId ";
-			    dataProvider.AddParameter ( "@iProcessId", EDataType.Integer, 4, iProcessId );
+			    dataProvider.AddParameter ( "@iProcessId", EDataType.Int, 4, iProcessId );
 
             DataTable dt = dataProvider.RunQuery ( queryStr.ToString ( ), "ASSIGNEE" ).Tables["ASSIGNEE"];
 			    return GetPastAssigneesList ( dt.Rows );
@@ -116,8 +116,8 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
             // No DISTINCT here, so a user logged several times on the task appears once per log
             // row.
             string logQueryStr = " SELECT idUser FROM ASSIGNATIONLOG WHERE idTask = @iTaskId AND idCase = @iProcId ";
-            dataProvider.AddParameter ( "@iProcId", EDataType.Integer, 4, iProcId );
-         dataProvider.AddParameter ( "@iTaskId", EDataType.Integer, 4, iTaskId );
+            dataProvider.AddParameter ( "@iProcId", EDataType.Int, 4, iProcId );
+         dataProvider.AddParameter ( "@iTaskId", EDataType.Int, 4, iTaskId );
 
             DataTable dt = dataProvider.RunQuery ( logQueryStr.ToString ( ), "ASSIGNATIONLOG" ).Tables["ASSIGNATIONLOG"];
 			    return GetPastAssigneesList ( dt.Rows );
@@ -172,7 +172,7 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
 			    if ( iCaseId != 0 )
 			    {
 				    AssignationLogStr.Append ( " AND idCase = @idCase " );
-				    dataProvider.AddParameter ( "@idCase", EDataType.Integer, 4, iCaseId );
+				    dataProvider.AddParameter ( "@idCase", EDataType.Int, 4, iCaseId );
             }
 
 			    if ( iWorkItemId != 0 )
@@ -184,7 +184,7 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
 			    if( iTaskId != 0)
 			    {
 				    AssignationLogStr.Append ( "  AND idTask = @iTaskId ");
-				    dataProvider.AddParameter ( "@iTaskId", EDataType.Integer, 4, iTaskId );
+				    dataProvider.AddParameter ( "@iTaskId", EDataType.Int, 4, iTaskId );
 			    }
 
 			    // Ordering by case, work item and then log type keeps the rows of each work item
@@ -255,8 +255,8 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
 			    queryStr.Append(" AND ACTIVATORASSIGLOG.idWorkitem = ASSIGNATIONLOG.idWorkitem AND ACTIVATORASSIGLOG.idTask = ASSIGNATIONLOG.idTask AND ACTIVATORASSIGLOG.idUser <> ASSIGNATIONLOG.idUser ");
 			    queryStr.Append(" WHERE ACTIVATORASSIGLOG.idAssignationLogType = @idActivatorLogType AND ASSIGNATIONLOG.idAssignationLogType = @idAssignationLogType ");
 
-			    dataProvider.AddParameter("@idActivatorLogType", EDataType.Integer, 4, activator);
-			    dataProvider.AddParameter("@idAssignationLogType", EDataType.Integer, 4, assignee);
+			    dataProvider.AddParameter("@idActivatorLogType", EDataType.Int, 4, activator);
+			    dataProvider.AddParameter("@idAssignationLogType", EDataType.Int, 4, assignee);
 
 			    DataTable dt = dataProvider.RunQuery(queryStr.ToString(), "ASSIGNATIONLOG").Tables["ASSIGNATIONLOG"];
 			    List<AssignationUserLogInfo> users = GetActivatorAssigLogList(dt.Rows);
@@ -320,7 +320,7 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
                 // back as idCase and idParentCase pairs and are turned into a comma list for an IN
                 // clause.
                 string procedureFamilyQuery = " SELECT idCase, idParentCase FROM WFCASE WHERE idParentCase = @idCase  OR idCase = @idCase ";
-			   dataProvider.AddParameter ( "@idCase", EDataType.Integer, ParameterSize.Integer, iProcId );
+			   dataProvider.AddParameter ( "@idCase", EDataType.Int, ParameterSize.Integer, iProcId );
 
                DataTable dTable = dataProvider.RunQuery(procedureFamilyQuery.ToString(), "PROCFAMILY").Tables[0];
 			   if(dTable.Rows.Count > 0)
@@ -443,7 +443,7 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
 					// Read-only tasks are left out of the count, and only log types 1 and 5 are
 					// counted. The family id list is written into the text because it holds many
 					// values, not just one.
-					strCommands.AppendFormat("\t WHERE idCase IN ({0}) AND idTaskType <> {1} AND idAssignationLogType IN (1,5)) AL ",sqlIDs.ToString(),((int)ETaskType.ReadOnly));
+					strCommands.AppendFormat("\t WHERE idCase IN ({0}) AND idTaskType <> {1} AND idAssignationLogType IN (1,5)) AL ",sqlIDs.ToString(),((int)PrireNor.Defs.ETaskType.Event));
 					strCommands.Append("  ON WFUSER.idUser = AL.idUser ");
 					// On Oracle this slot holds the whole split list, including any ") OR
 					// WFUSER.idUser IN (" pieces. On SQL Server it holds the temp-table subquery.
@@ -522,9 +522,9 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
                + " WHERE ASSIGNATIONLOG.idTask = TASK.idTask "
                + " AND TASK.idTaskType <> @idTaskType AND ASSIGNATIONLOG.idUser = @iUserId AND TASK.idWorkflow = @iProcDefId ";
 
-			dataProvider.AddParameter ( "@idTaskType", EDataType.Integer, 4, (int)ETaskType.ReadOnly );
-			dataProvider.AddParameter ( "@iUserId", EDataType.Integer, 4, iUserId );
-			dataProvider.AddParameter ( "@iProcDefId", EDataType.Integer, 4, iProcDefId );
+			dataProvider.AddParameter ( "@idTaskType", EDataType.Int, 4, (int)PrireNor.Defs.ETaskType.Event );
+			dataProvider.AddParameter ( "@iUserId", EDataType.Int, 4, iUserId );
+			dataProvider.AddParameter ( "@iProcDefId", EDataType.Int, 4, iProcDefId );
 
 			object scalarValue = dataProvider.RunQueryScalar(queryStr);
 			// COUNT returns no null, but a null or DBNull scalar is still read as 0.
@@ -547,7 +547,7 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
             // This builds the same case family list as GetUsersProcessAssignationCount. The single
             // user's log rows are then counted across that family.
             string procedureFamilyQuery = " SELECT idCase, idParentCase FROM WFCASE WHERE idParentCase = @idCase  OR idCase = @idCase ";
-			   dataProvider.AddParameter ( "@idCase", EDataType.Integer, ParameterSize.Integer, iProcId );
+			   dataProvider.AddParameter ( "@idCase", EDataType.Int, ParameterSize.Integer, iProcId );
 
             DataTable dTable = dataProvider.RunQuery(procedureFamilyQuery.ToString(), "PROCFAMILY").Tables[0];
 			   if(dTable.Rows.Count > 0)
@@ -579,8 +579,8 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
 			   // log type except read-only tasks.
 			   queryStr.AppendFormat(" AND TASK.idTaskType <> @idTaskType AND idUser = @iUserId AND idCase IN ({0}) ",sqlIDs.ToString());
 			       
-			   dataProvider.AddParameter("@idTaskType", EDataType.Integer, 4, (int)ETaskType.ReadOnly);
-			   dataProvider.AddParameter("@iUserId", EDataType.Integer, 4, iUserId);
+			   dataProvider.AddParameter("@idTaskType", EDataType.Int, 4, (int)PrireNor.Defs.ETaskType.Event);
+			   dataProvider.AddParameter("@iUserId", EDataType.Int, 4, iUserId);
 
 			   object scalarValue = dataProvider.RunQueryScalar(queryStr.ToString());
 			   return (scalarValue == null || scalarValue == DBNull.Value?0:int.Parse(scalarValue.ToString()));
@@ -610,7 +610,7 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
 		{
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
 			{
-				dataProvider.AddParameter ( "@idCase", EDataType.Integer, 4, idCase);
+				dataProvider.AddParameter ( "@idCase", EDataType.Int, 4, idCase);
 
                 dataProvider.RunQuery("DELETE FROM ASSIGNATIONLOG WHERE idCase = @idCase");
 			}
@@ -634,12 +634,12 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
 				// kept.
 				string deleteQuery = " DELETE FROM ASSIGNATIONLOG WHERE idUser <> @idUser AND idCase = @idCase AND idTask = @idTask AND idWorkitem = @idWorkitem AND idAssignationLogType = @idAssignationLogType ";
 
-				dataProvider.AddParameter ( "@idUser", EDataType.Integer, ParameterSize.Integer, idUser);
-				dataProvider.AddParameter ( "@idCase", EDataType.Integer, ParameterSize.Integer, idCase);
-				dataProvider.AddParameter ( "@idTask", EDataType.Integer, ParameterSize.Integer, idTask);
+				dataProvider.AddParameter ( "@idUser", EDataType.Int, ParameterSize.Integer, idUser);
+				dataProvider.AddParameter ( "@idCase", EDataType.Int, ParameterSize.Integer, idCase);
+				dataProvider.AddParameter ( "@idTask", EDataType.Int, ParameterSize.Integer, idTask);
 				// The work item id goes in as Decimal, matching the other work item parameters.
 				dataProvider.AddParameter ( "@idWorkitem", EDataType.Decimal, ParameterSize.Integer, idWorkitem);
-				dataProvider.AddParameter ( "@idAssignationLogType", EDataType.Integer, 4, EAssignationLogType.Activator);
+				dataProvider.AddParameter ( "@idAssignationLogType", EDataType.Int, 4, EAssignationLogType.Activator);
 
                 dataProvider.RunQuery(deleteQuery);
 			}
@@ -665,9 +665,9 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
                 // and work item. The given user may be the activator.
                 string deleteQuery = "DELETE ASSIGNATIONLOG WHERE idUser <> @idUser AND idCase = @idCase AND idTask = @idTask AND idWorkItem = @idWorkItem ";
 
-				dataProvider.AddParameter("@idUser", EDataType.Integer, ParameterSize.Integer, iUserId);
-				dataProvider.AddParameter("@idCase", EDataType.Integer, ParameterSize.Integer, iProcId);
-				dataProvider.AddParameter("@idTask", EDataType.Integer, ParameterSize.Integer, iTaskId);
+				dataProvider.AddParameter("@idUser", EDataType.Int, ParameterSize.Integer, iUserId);
+				dataProvider.AddParameter("@idCase", EDataType.Int, ParameterSize.Integer, iProcId);
+				dataProvider.AddParameter("@idTask", EDataType.Int, ParameterSize.Integer, iTaskId);
 				dataProvider.AddParameter("@idWorkItem", EDataType.Decimal, 8, iWorkItemId);
 
                 dataProvider.RunQuery(deleteQuery);

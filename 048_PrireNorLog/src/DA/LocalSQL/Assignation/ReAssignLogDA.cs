@@ -28,13 +28,13 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
             using (var dp = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
             {
                 // Sizes are byte widths: 8 for the 64-bit work item id, 4 for each 32-bit id.
-                dp.AddParameter("idWorkItem", EDataType.Bigint, 8, iWorkItemId);
-                dp.AddParameter("idOldUser", EDataType.Integer, 4, iOldUserId);
-                dp.AddParameter("idNewUser", EDataType.Integer, 4, iNewUserId);
-                dp.AddParameter("idAdmonUser", EDataType.Integer, 4, iAdmonUserId);
-                dp.AddParameter("idWorkflow", EDataType.Integer, 4, iWorkflowId);
-                dp.AddParameter("idCase", EDataType.Integer, 4, iCaseId);
-                dp.AddParameter("idTask", EDataType.Integer, 4, iTaskId);
+                dp.AddParameter("idWorkItem", EDataType.BigInt, 8, iWorkItemId);
+                dp.AddParameter("idOldUser", EDataType.Int, 4, iOldUserId);
+                dp.AddParameter("idNewUser", EDataType.Int, 4, iNewUserId);
+                dp.AddParameter("idAdmonUser", EDataType.Int, 4, iAdmonUserId);
+                dp.AddParameter("idWorkflow", EDataType.Int, 4, iWorkflowId);
+                dp.AddParameter("idCase", EDataType.Int, 4, iCaseId);
+                dp.AddParameter("idTask", EDataType.Int, 4, iTaskId);
                 // The procedure receives only the parameters added above, so the names must match
                 // the procedure's parameters.
                 dp.RunProc("spBA_WFE_add_to_reassignlog");

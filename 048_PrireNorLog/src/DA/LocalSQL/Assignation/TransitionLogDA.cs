@@ -90,14 +90,14 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
             {
                 dataProvider.AddParameter("idCase", EDataType.Int, sizeof(int), iProcId);
-                dataProvider.AddParameter("idTransition", EDataType.Long, sizeof(long), iTransitionId);
+                dataProvider.AddParameter("idTransition", EDataType.BigInt, sizeof(long), iTransitionId);
                 dataProvider.AddParameter("idUser", EDataType.Int, sizeof(int), iUserId);
-                dataProvider.AddParameter("idWorkItemFrom", EDataType.Long, sizeof(long), iWorkItemFromId);
-                dataProvider.AddParameter("idWorkItemTo", EDataType.Long, sizeof(long), iWorkItemToId);
+                dataProvider.AddParameter("idWorkItemFrom", EDataType.BigInt, sizeof(long), iWorkItemFromId);
+                dataProvider.AddParameter("idWorkItemTo", EDataType.BigInt, sizeof(long), iWorkItemToId);
                 dataProvider.AddParameter("idTransitionType", EDataType.Int, sizeof(int), (int)transitionType);
                 // Size 0 is passed for the date, the same way it is passed for guid parameters
                 // elsewhere in this class.
-                dataProvider.AddParameter("tlEntryDate", EDataType.Date, 0, dtEntryDate);
+                dataProvider.AddParameter("tlEntryDate", EDataType.DateTime, 0, dtEntryDate);
 
                 // The stored procedure writes the entry. Every value is passed as a parameter,
                 // including the transition type as its int value.
@@ -853,7 +853,7 @@ namespace PrireNor.Log.DA.LocalSQL.Assignation
                                                 .getDatabaseFactory()
                                                 .createDataProvider(CConfiguration.DefaultConfiguration))
             {
-                dataProvider.AddParameter("@iWorkItemId", EDataType.Long, sizeof(long), iWorkItemId);
+                dataProvider.AddParameter("@iWorkItemId", EDataType.BigInt, sizeof(long), iWorkItemId);
 
                 // Removes only entries that lead into the cancelled work item, matched on
                 // idWorkItemTo. Entries that start from it are kept. Deleting zero rows is not an

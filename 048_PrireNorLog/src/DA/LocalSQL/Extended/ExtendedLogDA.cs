@@ -17,13 +17,13 @@ namespace PrireNor.Log.DA.LocalSQL.Extended
                 var queryBuilder =
                     " INSERT INTO BAEXTENDEDLOG (idCase, elEntryDate, elEntry) VALUES(@idCase, @elEntryDate, @elEntry) ";
 
-                db.AddParameter("@idCase", EDataType.TypeInt, 0, idCase);
+                db.AddParameter("@idCase", EDataType.Int, 0, idCase);
                 // The entry date is local server time taken at insert, and both reads sort on it,
                 // so entries show newest first.
-                db.AddParameter("@elEntryDate", EDataType.TypeDateTime, 0, DateTime.Now);
+                db.AddParameter("@elEntryDate", EDataType.DateTime, 0, DateTime.Now);
                 // The parameter size is the text length, so an empty string gives size 0; a null
                 // contentLog throws here before any insert runs.
-                db.AddParameter("@elEntry", EDataType.TypeString, contentLog.Length, contentLog.ToString());
+                db.AddParameter("@elEntry", EDataType.NVarChar, contentLog.Length, contentLog.ToString());
 
                 db.RunQuery(queryBuilder);
             }
@@ -37,7 +37,7 @@ namespace PrireNor.Log.DA.LocalSQL.Extended
             {
                 // Unlike the other methods this passes size 4 for the int parameter; nothing else
                 // differs in how the id is bound.
-                db.AddParameter("@idCase", EDataType.TypeInt, 4, idCase);
+                db.AddParameter("@idCase", EDataType.Int, 4, idCase);
                 // Removes every entry for the case; an id with no entries deletes nothing and
                 // raises no error.
                 db.RunQuery("DELETE FROM BAEXTENDEDLOG WHERE idCase = @idCase");
@@ -53,7 +53,7 @@ namespace PrireNor.Log.DA.LocalSQL.Extended
             {
                 var queryBuilder =
                     " SELECT idExtendedLog, idCase, elEntryDate, elEntry FROM BAEXTENDEDLOG WHERE idCase = @idCase ORDER BY elEntryDate DESC";
-                db.AddParameter("@idCase", EDataType.TypeInt, 0, idCase);
+                db.AddParameter("@idCase", EDataType.Int, 0, idCase);
                 ds = db.RunQuery(queryBuilder, "BAEXTENDEDLOG");
                 dt = ds.Tables["BAEXTENDEDLOG"];
                 

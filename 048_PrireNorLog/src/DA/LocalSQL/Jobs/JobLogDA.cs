@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -61,13 +62,13 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                 // Log rows are deleted before data rows, each with the schedule identifier bound
                 // for its own statement.
                 string sSQL = @"DELETE FROM BASCHEDULELOG WHERE guidSchedule = ?";
-                dataProvider.AddParameter("@guidSchedule", EDataType.ADT_GUID, 0, guidStartTimer);
+                dataProvider.AddParameter("@guidSchedule", EDataType.Guid, 0, guidStartTimer);
                 dataProvider.RunQuery(sSQL);
 
                 // The identifier is bound again for this statement, as is done before every
                 // RunQuery in this class.
                 sSQL = @"DELETE FROM BASCHEDULEDATA WHERE guidSchedule = ? ";
-                dataProvider.AddParameter("@guidSchedule", EDataType.ADT_GUID, 0, guidStartTimer);
+                dataProvider.AddParameter("@guidSchedule", EDataType.Guid, 0, guidStartTimer);
                 dataProvider.RunQuery(sSQL);
             }
         }
@@ -95,12 +96,12 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                 sbInsertStatement.Append(@"INSERT INTO BASCHEDULELOG 
                     (guidSchedule, schedExecutionDate, schedExecutionResult, schedExecutionMessage)
 					VALUES (@guidSchedule, @schedExecutionDate, @schedExecutionResult, @schedExecutionMessage)");
-                dataProvider.AddParameter("@guidSchedule", EDataType.ADT_GUID, 0, log.GuidStartTimer);
-                dataProvider.AddParameter("@schedExecutionDate", EDataType.ADT_DATE_TIME, 0, log.ExecutionDate);
-                dataProvider.AddParameter("@schedExecutionResult", EDataType.ADT_BOOLEAN, 0, log.ExecutionResult);
+                dataProvider.AddParameter("@guidSchedule", EDataType.Guid, 0, log.GuidStartTimer);
+                dataProvider.AddParameter("@schedExecutionDate", EDataType.DateTime, 0, log.ExecutionDate);
+                dataProvider.AddParameter("@schedExecutionResult", EDataType.Boolean, 0, log.ExecutionResult);
                 // A log without an exception stores NULL in the message column rather than an
                 // empty string.
-                dataProvider.AddParameter("@schedExecutionMessage", EDataType.ADT_STRING, 4000, (maskedMsg != null ? (object)maskedMsg : DBNull.Value));
+                dataProvider.AddParameter("@schedExecutionMessage", EDataType.NVarChar, 4000, (maskedMsg != null ? (object)maskedMsg : DBNull.Value));
 
                 dataProvider.RunQuery(sbInsertStatement.ToString());
             }
@@ -116,7 +117,7 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
             {
                 StringBuilder sbInsertStatement = new StringBuilder();
                 sbInsertStatement.Append(@"DELETE BASCHEDULELOG WHERE guidSchedule = @guidSchedule");
-                dataProvider.AddParameter("@guidSchedule", EDataType.ADT_GUID, 0, log.GuidStartTimer);
+                dataProvider.AddParameter("@guidSchedule", EDataType.Guid, 0, log.GuidStartTimer);
                 dataProvider.RunQuery(sbInsertStatement.ToString());
             }
         }
@@ -135,7 +136,7 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                 // A replication still referenced by any ENTITY row cannot be deleted. In that case
                 // the method throws before anything is removed.
                 string sSQL = "SELECT idEnt FROM ENTITY WHERE guidReplication = @guidReplication";
-                dataProvider.AddParameter("@guidReplication", EDataType.ADT_GUID, 0, idReplication);
+                dataProvider.AddParameter("@guidReplication", EDataType.Guid, 0, idReplication);
                 DataSet dsEntity = dataProvider.RunQuery(sSQL, "ENTS");
 
                 if (dsEntity.Tables[0].Rows.Count > 0)
@@ -145,12 +146,12 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
 
                 //Delete replication logs
                 string sSQLReplicationLog = @"DELETE FROM BAREPLOG WHERE guidReplication = @guidReplication ";
-                dataProvider.AddParameter("@guidReplication", EDataType.ADT_GUID, 0, idReplication);
+                dataProvider.AddParameter("@guidReplication", EDataType.Guid, 0, idReplication);
                 dataProvider.RunQuery(sSQLReplicationLog);
 
                 //Delete replication data
                 string sSQLReplicationData = @"DELETE FROM BAREPDATA  WHERE guidReplication = @guidReplication ";
-                dataProvider.AddParameter("@guidReplication", EDataType.ADT_GUID, 0, idReplication);
+                dataProvider.AddParameter("@guidReplication", EDataType.Guid, 0, idReplication);
 
                 dataProvider.RunQuery(sSQLReplicationData);
 
@@ -171,7 +172,7 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
             {
                 string sSQL = "SELECT * FROM BAREPLOG WHERE guidReplication = ?  ORDER BY repExecutionDate ";
-                dataProvider.AddParameter("@idReplication", EDataType.ADT_GUID, 0, idReplication);
+                dataProvider.AddParameter("@idReplication", EDataType.Guid, 0, idReplication);
                 DataTable dtReplicationLog = dataProvider.RunQuery(sSQL, "REPLOG").Tables[0];
                 return GetListBARepLogInfo(dtReplicationLog.Rows);
             }
@@ -194,11 +195,11 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                 string sSQL = "INSERT INTO BAREPLOG  (guidReplication, repExecutionDate, repExecutionResult, repExecutionMessage) " +
                     " VALUES (@idReplication, @repExecutionDate, @repExecutionResult, @repExecutionMessage)";
 
-                dataProvider.AddParameter("@idReplication", EDataType.ADT_GUID, 0, idReplication);
-                dataProvider.AddParameter("@repExecutionDate", EDataType.ADT_DATE_TIME, 0, DateTime.Now);
+                dataProvider.AddParameter("@idReplication", EDataType.Guid, 0, idReplication);
+                dataProvider.AddParameter("@repExecutionDate", EDataType.DateTime, 0, DateTime.Now);
                 // Every entry written with an exception is recorded as a failed run.
-                dataProvider.AddParameter("@repExecutionResult", EDataType.ADT_BOOLEAN, 0, false);
-                dataProvider.AddParameter("@repExecutionMessage", EDataType.ADT_STRING, 4000, maskedMsg);
+                dataProvider.AddParameter("@repExecutionResult", EDataType.Boolean, 0, false);
+                dataProvider.AddParameter("@repExecutionMessage", EDataType.NVarChar, 4000, maskedMsg);
 
                 dataProvider.RunQuery(sSQL);
             }
@@ -217,10 +218,10 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                 string sSQL = "INSERT INTO BAREPLOG (guidReplication, repExecutionDate, repExecutionResult)" +
                     " VALUES (@idReplication, @repExecutionDate, @repExecutionResult)";
 
-                dataProvider.AddParameter("@idReplication", EDataType.ADT_GUID, 0, idReplication);
-                dataProvider.AddParameter("@repExecutionDate", EDataType.ADT_DATE_TIME, 0, DateTime.Now);
+                dataProvider.AddParameter("@idReplication", EDataType.Guid, 0, idReplication);
+                dataProvider.AddParameter("@repExecutionDate", EDataType.DateTime, 0, DateTime.Now);
                 // Only this overload records a successful run.
-                dataProvider.AddParameter("@repExecutionResult", EDataType.ADT_BOOLEAN, 0, true);
+                dataProvider.AddParameter("@repExecutionResult", EDataType.Boolean, 0, true);
 
                 dataProvider.RunQuery(sSQL);
             }
@@ -236,7 +237,7 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
             {
                 // This removes every log row of the replication but leaves BAREPDATA untouched.
                 string sSQL = "DELETE BAREPLOG WHERE guidReplication= ?";
-                dataProvider.AddParameter("@idReplication", EDataType.ADT_GUID, 0, idReplication);
+                dataProvider.AddParameter("@idReplication", EDataType.Guid, 0, idReplication);
                 dataProvider.RunQuery(sSQL.ToString());
             }
         }       
@@ -274,19 +275,19 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                 // Keys above Int32.MaxValue make Convert.ToInt32 throw OverflowException, so no
                 // row is inserted.
                 int intKey = Convert.ToInt32(getKey("BADATATRIGGEREXECUTIONLOG"));
-                dataProvider.AddParameter("@idJobLog", EDataType.ADT_INTEGER, 0, intKey);
-                dataProvider.AddParameter("@guidEntity", EDataType.ADT_GUID, 0, dataTriggerActionLog.IdEntity);
+                dataProvider.AddParameter("@idJobLog", EDataType.Int, 0, intKey);
+                dataProvider.AddParameter("@guidEntity", EDataType.Guid, 0, dataTriggerActionLog.IdEntity);
                 // The surrogate key is written as a 64-bit value. When read back,
                 // GetBADataTriggerExecutionInfo converts it to Int32.
-                dataProvider.AddParameter("@entitySurrogateKey", EDataType.ADT_BIGINT, 8, dataTriggerActionLog.EntitySurrogateKey);
-                dataProvider.AddParameter("@guidDataTrigger", EDataType.ADT_GUID, 0, dataTriggerActionLog.IdDataTrigger);
-                dataProvider.AddParameter("@guidAction", EDataType.ADT_GUID, 0, dataTriggerActionLog.IdAction);
+                dataProvider.AddParameter("@entitySurrogateKey", EDataType.BigInt, 8, dataTriggerActionLog.EntitySurrogateKey);
+                dataProvider.AddParameter("@guidDataTrigger", EDataType.Guid, 0, dataTriggerActionLog.IdDataTrigger);
+                dataProvider.AddParameter("@guidAction", EDataType.Guid, 0, dataTriggerActionLog.IdAction);
                 // The message parameter is sized to 500 characters. Unlike the schedule and
                 // replication logs, it is not cut here first.
-                dataProvider.AddParameter("@executionMessage", EDataType.ADT_STRING, 500, dataTriggerActionLog.ExecutionMessage);
-                dataProvider.AddParameter("@executionDate", EDataType.ADT_DATE_TIME, 0, DateTime.Now);
-                dataProvider.AddParameter("@executionResult", EDataType.ADT_BOOLEAN, 0, dataTriggerActionLog.ExecutionResult);
-                dataProvider.AddParameter("@eventType", EDataType.ADT_INTEGER, 0, dataTriggerActionLog.EventType);
+                dataProvider.AddParameter("@executionMessage", EDataType.NVarChar, 500, dataTriggerActionLog.ExecutionMessage);
+                dataProvider.AddParameter("@executionDate", EDataType.DateTime, 0, DateTime.Now);
+                dataProvider.AddParameter("@executionResult", EDataType.Boolean, 0, dataTriggerActionLog.ExecutionResult);
+                dataProvider.AddParameter("@eventType", EDataType.Int, 0, dataTriggerActionLog.EventType);
                 // The single insert runs inside its own transaction and is committed straight
                 // away.
                 dataProvider.BeginTransaction();
@@ -325,7 +326,7 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
             {
                 // The log id is bound once and reused for every user row that the INSERT ...
                 // SELECT produces.
-                dataProvider.AddParameter("@iAlarmJobLog", EDataType.ADT_INTEGER, 0, iAlarmJobLog);
+                dataProvider.AddParameter("@iAlarmJobLog", EDataType.Int, 0, iAlarmJobLog);
 
                 List<string> recipientParameters = new List<string>();
                 // A null list is treated as empty. Entries are split on commas and trimmed, and
@@ -339,7 +340,7 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                         // "5, x, 7" binds @idUser0 = 5 and @idUser1 = 7.
                         string parameterName = "@idUser" + recipientParameters.Count;
                         recipientParameters.Add(parameterName);
-                        dataProvider.AddParameter(parameterName, EDataType.ADT_INTEGER, 0, idUser);
+                        dataProvider.AddParameter(parameterName, EDataType.Int, 0, idUser);
                     }
                 }
 
@@ -369,15 +370,15 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                     " FROM ALARMJOBRECIPIENTLOG INNER JOIN ALARMJOBLOG ON ALARMJOBRECIPIENTLOG.idAlarmJobLog = ALARMJOBLOG.idAlarmJobLog " +
                     " WHERE (ALARMJOBLOG.idJob = @iAlarmJobId ) AND  (ALARMJOBLOG.idAlarm = @iAlarmId ) ";
 
-                dataProvider.AddParameter("@iAlarmJobId", EDataType.ADT_INTEGER, 0, iAlarmJobId);
-                dataProvider.AddParameter("@iAlarmId", EDataType.ADT_INTEGER, 0, iAlarmId);
+                dataProvider.AddParameter("@iAlarmJobId", EDataType.Int, 0, iAlarmJobId);
+                dataProvider.AddParameter("@iAlarmId", EDataType.Int, 0, iAlarmId);
 
                 int iAlarmJobLog = Convert.ToInt32(dataProvider.RunQueryScalar(sSQL.ToString()));
 
                 // Old recipients are deleted before the new list is added, so the result replaces
                 // the list rather than merging into it.
                 sSQL = " DELETE FROM ALARMJOBRECIPIENTLOG WHERE idAlarmJobLog = @iAlarmJobLog ";
-                dataProvider.AddParameter("@iAlarmJobLog", EDataType.ADT_INTEGER, 0, iAlarmJobLog);
+                dataProvider.AddParameter("@iAlarmJobLog", EDataType.Int, 0, iAlarmJobLog);
 
                 dataProvider.RunQuery(sSQL.ToString());
 
@@ -409,15 +410,15 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                     " (idJob, idAlarm, registerDate, idWorkflow, idTask, idCase, idWorkItem) " +
                     " VALUES ( @iJobId, @iAlarmId, @registerDate, @iProcDefId, @iTaskId, @iProcId, @idWorkitem )";
 
-                dataProvider.AddParameter("@iJobId", EDataType.ADT_INTEGER, 0, iJobId);
-                dataProvider.AddParameter("@iAlarmId", EDataType.ADT_INTEGER, 0, iAlarmId);
-                dataProvider.AddParameter("@registerDate", EDataType.ADT_DATE_TIME, 0, dtRegisterDate);
-                dataProvider.AddParameter("@iProcDefId", EDataType.ADT_INTEGER, 0, iProcDefId);
+                dataProvider.AddParameter("@iJobId", EDataType.Int, 0, iJobId);
+                dataProvider.AddParameter("@iAlarmId", EDataType.Int, 0, iAlarmId);
+                dataProvider.AddParameter("@registerDate", EDataType.DateTime, 0, dtRegisterDate);
+                dataProvider.AddParameter("@iProcDefId", EDataType.Int, 0, iProcDefId);
                 // Zero stands for no task. getAlarmJobEntry matches that case with IS NULL.
-                dataProvider.AddParameter("@iTaskId", EDataType.ADT_INTEGER, 0, iTaskId == 0 ? "null" : iTaskId.ToString());
-                dataProvider.AddParameter("@iProcId", EDataType.ADT_INTEGER, 0, iProcId);
+                dataProvider.AddParameter("@iTaskId", EDataType.Int, 0, iTaskId == 0 ? "null" : iTaskId.ToString());
+                dataProvider.AddParameter("@iProcId", EDataType.Int, 0, iProcId);
                 // Zero stands for no work item, in the same way as the task id.
-                dataProvider.AddParameter("@idWorkitem", EDataType.ADT_BIGINT, 0, idWorkitem == 0 ? "null" : idWorkitem.ToString());
+                dataProvider.AddParameter("@idWorkitem", EDataType.BigInt, 0, idWorkitem == 0 ? "null" : idWorkitem.ToString());
                 // This returns the identity value generated for idAlarmJobLog by the insert.
                 return dataProvider.RunInsertIdentity(sSQL, new AppTableIdentity("ALARMJOBLOG", "idAlarmJobLog"));
             }
@@ -446,15 +447,15 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                               " AND idCase = @iProcId " +
                               " AND idWorkItem " + (idWorkitem == 0 ? " IS NULL " : " = @idWorkitem");
 
-                dataProvider.AddParameter("@iAlarmId", EDataType.ADT_INTEGER, 0, iAlarmId);
-                dataProvider.AddParameter("@iProcDefId", EDataType.ADT_INTEGER, 0, iProcDefId);
+                dataProvider.AddParameter("@iAlarmId", EDataType.Int, 0, iAlarmId);
+                dataProvider.AddParameter("@iProcDefId", EDataType.Int, 0, iProcDefId);
                 // Parameters are only bound when the SQL text uses them, so a zero id adds no
                 // parameter.
                 if (iTaskId != 0)
-                    dataProvider.AddParameter("@iTaskId", EDataType.ADT_INTEGER, 0, iTaskId);
-                dataProvider.AddParameter("@iProcId", EDataType.ADT_INTEGER, 0, iProcId);
+                    dataProvider.AddParameter("@iTaskId", EDataType.Int, 0, iTaskId);
+                dataProvider.AddParameter("@iProcId", EDataType.Int, 0, iProcId);
                 if (idWorkitem != 0)
-                    dataProvider.AddParameter("@idWorkItem", EDataType.ADT_BIGINT, 0, idWorkitem);
+                    dataProvider.AddParameter("@idWorkItem", EDataType.BigInt, 0, idWorkitem);
 
 
                 object value = dataProvider.RunQueryScalar(sSQL);
@@ -481,8 +482,8 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                     + "WHERE idCase = @idCase "
                     + "AND idWorkItem = @idWorkItem";
 
-                dataProvider.AddParameter("@idCase", EDataType.ADT_INTEGER, 0, iProcId);
-                dataProvider.AddParameter("@idWorkItem", EDataType.ADT_BIGINT, 0, idWorkitem);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
+                dataProvider.AddParameter("@idWorkItem", EDataType.BigInt, 0, idWorkitem);
 
                 object value = dataProvider.RunQueryScalar(sSQL);
                 // The result is 0 when no row matches.
@@ -916,7 +917,7 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                 // Every log row of the given custom job is removed.
                 string sSQL = "DELETE FROM CUSTOMJOBLOG WHERE guidJob = @guidJob";
 
-                dataProvider.AddParameter("@guidJob", EDataType.ADT_GUID, 0, id);
+                dataProvider.AddParameter("@guidJob", EDataType.Guid, 0, id);
                 dataProvider.RunQuery(sSQL.ToString());
             }
         }
@@ -940,7 +941,7 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                 // The name is inserted only after it has passed the identifier check above.
                 sSQL = string.Format(sSQL, m_sDBJobLogTableName);
 
-                dataProvider.AddParameter("@idJob", EDataType.ADT_INTEGER, 0, id);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, id);
                 dataProvider.RunQuery(sSQL.ToString());
             }
         }

@@ -9,6 +9,8 @@ namespace PrireNor.WFES.Query{
         ANALYSISCASES,
         NEWENTITIES,
         WORKITEMS,
+        Runtime,
+        InstanceExplorer,
     }
 
 }

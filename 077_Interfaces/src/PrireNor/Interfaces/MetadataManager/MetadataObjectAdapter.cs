@@ -27,6 +27,9 @@ public class MetadataObjectAdapter
     [Metadata(PropertyType = PropertyType.DeployOnParent)]
     public bool? DeployOnParent { get; set; }
 
+    [Metadata(PropertyType = PropertyType.HasOverride)]
+    public bool? HasOverride { get; set; }
+
     /// <summary>
     /// Subclasses must override Type; reading it on the base class always throws
     /// NotSupportedException.

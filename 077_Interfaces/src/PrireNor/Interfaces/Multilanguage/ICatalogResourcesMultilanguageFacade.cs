@@ -17,6 +17,21 @@ namespace Prirenor.Interfaces.Multilanguage
         /// </summary>
         /// <returns>List of resources</returns>
         List<CatalogResource> GetAll();
+
+        /// <summary>
+        /// All catalog resources except those of the given resource types; null excludes none.
+        /// </summary>
+        List<CatalogResource> GetAllExcept(List<int> excludedTypes);
+
+        /// <summary>
+        /// The default resources, which every active language starts from.
+        /// </summary>
+        List<CatalogResource> GetDefaultResources();
+
+        /// <summary>
+        /// The kinds of metadata objects whose names can be localized.
+        /// </summary>
+        IEnumerable<LocalizableMetadata> GetLocalizableMetadata();
         /// <summary>
         /// Returns the resources owned by one parent object.
         /// </summary>

@@ -9,6 +9,11 @@ namespace Prirenor.Interfaces.Multilanguage
   {
     void SaveResources(string language, List<Resource> resources);
 
+    /// <summary>
+    /// Saves the changed resources of a language, one changeset per channel (resource category).
+    /// </summary>
+    void SaveResources(string language, Dictionary<string, Prirenor.Metadata.Multilanguage.Interfaces.Model.ChangeSetResource> resources);
+
     void ResetPersonalization();
 
     List<CatalogResource> GetCatalogResources();
@@ -18,5 +23,20 @@ namespace Prirenor.Interfaces.Multilanguage
     /// the default.
     /// </summary>
     Resource ConvertToResource(CatalogResource resource, string language, string defaultLanguage);
+
+    /// <summary>
+    /// As above, reading the personalization of the given workspace.
+    /// </summary>
+    Resource ConvertToResource(CatalogResource resource, string language, string defaultLanguage, System.Guid workspaceId);
+
+    /// <summary>
+    /// The resource as its default value gives it.
+    /// </summary>
+    Resource ConvertToDefaultResource(CatalogResource defaultResource);
+
+    /// <summary>
+    /// The translated resource completed with the data of its default resource.
+    /// </summary>
+    Resource MergeWithDefaultResource(Resource resource, CatalogResource defaultResource);
   }
 }

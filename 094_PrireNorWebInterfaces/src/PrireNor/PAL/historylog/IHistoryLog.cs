@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System;
-using Prirenor.EntityManager.Defs;
 
 namespace PrireNor.PAL.historylog
 {

@@ -121,7 +121,7 @@ namespace Prirenor.AutoTesting.UI.Tool.View.WinForms
 			// 
 			// PictureBoxLogo
 			// 
-			this.PictureBoxLogo.BackgroundImage = Resources.bizagilogo;
+			this.PictureBoxLogo.BackgroundImage = Properties.Resources.bizagilogo;
 			this.PictureBoxLogo.BackgroundImageLayout = System.Windows.Forms.ImageLayout.None;
 			this.PictureBoxLogo.Location = new System.Drawing.Point(15, 14);
 			this.PictureBoxLogo.Name = "PictureBoxLogo";
@@ -132,7 +132,7 @@ namespace Prirenor.AutoTesting.UI.Tool.View.WinForms
 			// BtnOpenFile
 			// 
 			this.BtnOpenFile.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
-			this.BtnOpenFile.Image = Resources.open_file;
+			this.BtnOpenFile.Image = Properties.Resources.open_file;
 			this.BtnOpenFile.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.BtnOpenFile.Location = new System.Drawing.Point(406, 14);
 			this.BtnOpenFile.Margin = new System.Windows.Forms.Padding(4);
@@ -163,7 +163,7 @@ namespace Prirenor.AutoTesting.UI.Tool.View.WinForms
 			// BtnOpenDir
 			// 
 			this.BtnOpenDir.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
-			this.BtnOpenDir.Image = Resources.open_directory;
+			this.BtnOpenDir.Image = Properties.Resources.open_directory;
 			this.BtnOpenDir.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.BtnOpenDir.Location = new System.Drawing.Point(544, 14);
 			this.BtnOpenDir.Margin = new System.Windows.Forms.Padding(4);
@@ -179,7 +179,7 @@ namespace Prirenor.AutoTesting.UI.Tool.View.WinForms
 			// 
 			this.BtnAdvancedOptions.BackgroundImageLayout = System.Windows.Forms.ImageLayout.None;
 			this.BtnAdvancedOptions.ForeColor = System.Drawing.SystemColors.ControlText;
-			this.BtnAdvancedOptions.Image = Resources.settings;
+			this.BtnAdvancedOptions.Image = Properties.Resources.settings;
 			this.BtnAdvancedOptions.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.BtnAdvancedOptions.Location = new System.Drawing.Point(743, 14);
 			this.BtnAdvancedOptions.Margin = new System.Windows.Forms.Padding(4);
@@ -196,7 +196,7 @@ namespace Prirenor.AutoTesting.UI.Tool.View.WinForms
 			// 
 			this.BtnRunTests.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
 			this.BtnRunTests.ForeColor = System.Drawing.SystemColors.ControlText;
-			this.BtnRunTests.Image = Resources.run;
+			this.BtnRunTests.Image = Properties.Resources.run;
 			this.BtnRunTests.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.BtnRunTests.Location = new System.Drawing.Point(851, 14);
 			this.BtnRunTests.Margin = new System.Windows.Forms.Padding(4);
@@ -307,7 +307,7 @@ namespace Prirenor.AutoTesting.UI.Tool.View.WinForms
 			// btnSave
 			// 
 			this.btnSave.BackgroundImageLayout = System.Windows.Forms.ImageLayout.Stretch;
-			this.btnSave.Image = Resources.save;
+			this.btnSave.Image = Properties.Resources.save;
 			this.btnSave.ImageAlign = System.Drawing.ContentAlignment.MiddleLeft;
 			this.btnSave.Location = new System.Drawing.Point(854, 413);
 			this.btnSave.Margin = new System.Windows.Forms.Padding(4);

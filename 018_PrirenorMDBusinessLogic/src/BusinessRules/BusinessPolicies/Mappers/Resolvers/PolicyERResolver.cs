@@ -22,7 +22,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resol
             var sql = "SELECT guidApplication from APPLICATION where idApplication = @idApplication";
             using (var dataProvider = databaseFactory.createDataProvider())
             {
-                dataProvider.AddParameter("@idApplication", EDataType.Integer, 4, id);
+                dataProvider.AddParameter("@idApplication", EDataType.Int, 4, id);
 
                 return new Guid(Convert.ToString(dataProvider.RunQueryScalar(sql)));
             }
@@ -50,7 +50,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resol
             var sql = "SELECT guidWFClass from WFCLASS where idWfClass = @idWfClass";
             using (var dataProvider = databaseFactory.createDataProvider())
             {
-                dataProvider.AddParameter("@idWfClass", EDataType.Integer, 4, id);
+                dataProvider.AddParameter("@idWfClass", EDataType.Int, 4, id);
 
                 return new Guid(Convert.ToString(dataProvider.RunQueryScalar(sql)));
             }
@@ -74,7 +74,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resol
             var sql = "SELECT guidWorkflow from WORKFLOW where idWorkflow = @idWorkflow";
             using (var dataProvider = databaseFactory.createDataProvider())
             {
-                dataProvider.AddParameter("@idWorkflow", EDataType.Integer, 4, id);
+                dataProvider.AddParameter("@idWorkflow", EDataType.Int, 4, id);
 
                 return new Guid(Convert.ToString(dataProvider.RunQueryScalar(sql)));
             }
@@ -105,7 +105,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resol
             var sql = "SELECT guidEnt from ENTITY where idEnt = @idEnt";
             using (var dataProvider = databaseFactory.createDataProvider())
             {
-                dataProvider.AddParameter("@idEnt", EDataType.Integer, 4, id);
+                dataProvider.AddParameter("@idEnt", EDataType.Int, 4, id);
 
                 return new Guid(Convert.ToString(dataProvider.RunQueryScalar(sql)));
             }
@@ -131,7 +131,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resol
                 // application's appName. When there is no match, the result is 0.
                 String query = "SELECT idEnt FROM ENTITY INNER JOIN APPLICATION ON ENTITY.entName = APPLICATION.appName WHERE idApplication = @idEnt";
 
-                dataProvider.AddParameter("@idEnt", EDataType.Integer, 4, idApp);
+                dataProvider.AddParameter("@idEnt", EDataType.Int, 4, idApp);
 
                 return Convert.ToInt32(dataProvider.RunQueryScalar(query));
             }
@@ -143,7 +143,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resol
             {
                 String query = "SELECT guidBADefinition FROM BADefinition WHERE idBADefinition = @idBADefinition";
 
-                dataProvider.AddParameter("@idBADefinition", EDataType.Integer, 4, idDefinition);
+                dataProvider.AddParameter("@idBADefinition", EDataType.Int, 4, idDefinition);
 
                 // When there is no row, ToString on the null scalar throws NullReferenceException.
                 return new Guid(dataProvider.RunQueryScalar(query).ToString());
@@ -168,7 +168,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers.Resol
             {
                 String query = "SELECT guidScopeDef FROM BASCOPEDEF WHERE idScopeDef = @idscope";
 
-                dataProvider.AddParameter("@idscope", EDataType.Integer, 4, idScopeDef);
+                dataProvider.AddParameter("@idscope", EDataType.Int, 4, idScopeDef);
 
                 return new Guid(dataProvider.RunQueryScalar(query).ToString());
             }

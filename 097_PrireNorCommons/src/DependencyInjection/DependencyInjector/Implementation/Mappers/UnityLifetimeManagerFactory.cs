@@ -39,13 +39,15 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.Implementation
         /// </summary>
         private void InitializeTypes()
         {
-            // Only these three scope kinds are mapped; any other LifetimeScopeType makes
+            // Only these four scope kinds are mapped; any other LifetimeScopeType makes
             // GetLifetimeManager throw NotSupportedException.
             var types = new List<ConcreteType>
                                                          {
                                                              new ConcreteType() {EnumType = LifetimeScopeType.Transient, ClassType = typeof(TransientLifetimeManager)},
                                                              new ConcreteType() {EnumType = LifetimeScopeType.Singleton, ClassType = typeof(ContainerControlledLifetimeManager)},
-                                                             new ConcreteType() {EnumType = LifetimeScopeType.ExternallyControlled, ClassType = typeof(ExternallyControlledLifetimeManager)}
+                                                             new ConcreteType() {EnumType = LifetimeScopeType.ExternallyControlled, ClassType = typeof(ExternallyControlledLifetimeManager)},
+                                                             // Each application builds its own container, so one instance per container is one per lifetime scope.
+                                                             new ConcreteType() {EnumType = LifetimeScopeType.LifetimeScoped, ClassType = typeof(ContainerControlledLifetimeManager)}
                                                          };
             // Checked at construction so a wrong mapping fails at once, not at the first resolve.
             if (!types.TrueForAll(concreteType => typeof(LifetimeManager).IsAssignableFrom(concreteType.ClassType))) throw new InvalidCastException("All lifetime managers types must extends LifetimeManager");

@@ -7,7 +7,7 @@ namespace Prirenor.AutoTesting.UI.Tool.View.WinForms.Controls
     using Prirenor.AutoTesting.UI.Tool.View.ViewFactory;
     using Prirenor.AutoTesting.UI.Tool.View.WinForms.Controls;
 
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.PerThread)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class AdvancedOptionsView : UserControl, IAdvancedOptionsView
     {
         private bool _databaseInfoChanged;

@@ -8,7 +8,7 @@ using Prirenor.AutoTesting.UI.Tool.AutoTestingEventArgs;
 
 namespace Prirenor.AutoTesting.UI.Tool.View.WinForms.Controls
 {
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.PerLifetimeScope)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public partial class ScenarioListView : UserControl, IScenarioListView
     {
         #region Default constructor

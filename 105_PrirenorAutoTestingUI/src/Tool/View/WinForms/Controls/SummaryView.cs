@@ -7,7 +7,7 @@ using Prirenor.AutoTesting.UI.Tool;
 
 namespace Prirenor.AutoTesting.UI.Tool.View.WinForms.Controls
 {
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.PerLifetimeScope)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public partial class SummaryView : UserControl, ISummaryView, INotifyPropertyChanged
     {
         #region Default constructud

@@ -1,0 +1,88 @@
+// Port of PrireNor.DataServices.Rules.Policies.ConditionSerializerFactory (086) to the Prirenor.BusinessEntities value objects the
+// JSON policy mappers use; 086's version works on the PrireNor.BusinessEntities ones.
+using System.Xml;
+using System.Collections;
+using Prirenor.BusinessEntities.Rules.Policies;
+using Prirenor.BusinessEntities.Rules.Policies.Exceptions;
+using Prirenor.BusinessEntities.Rules.Policies.Interfaces;
+using Prirenor.DA.Defs;
+
+namespace Prirenor.Metadata.BusinessRules.Policies
+{
+	/// <summary>
+	/// Picks the condition serializer from the conditionType value. Any type other than
+	/// ONE_PARAMETER_CONDITION is treated as a normal condition.
+	/// </summary>
+	public class ConditionSerializerFactory : IConditionSerializer
+	{
+		private ISerializerFactory _factory;
+		public ConditionSerializerFactory(ISerializerFactory factory)
+		{
+			_factory = factory;
+		}
+
+		public string GetXmlCode(IConditionVO condition)
+		{
+			switch(condition.ConditionType)
+			{
+				case Prirenor.BusinessEntities.Rules.Policies.EConditionType.OneParameter:
+					IOneParameterConditionSerializer oneParameterConditionSerializer = new OneParameterConditionSerializer(_factory);
+					// If the condition is not a OneParameterConditionVO, the "as" cast passes null
+					// on.
+					return oneParameterConditionSerializer.GetXmlCode(condition as OneParameterConditionVO);
+				case Prirenor.BusinessEntities.Rules.Policies.EConditionType.Normal:
+				default:
+					INormalConditionSerializer normalConditionSerializer = new NormalConditionSerializer(_factory);
+					return normalConditionSerializer.GetXmlCode(condition as NormalConditionVO);
+			}
+		}
+
+		public IConditionVO loadCondition(XmlNode conditionNode)
+		{
+			switch(getConditionType(conditionNode))
+			{
+				case Prirenor.BusinessEntities.Rules.Policies.EConditionType.OneParameter:
+					return new OneParameterConditionSerializer(_factory).loadCondition(conditionNode);
+				case Prirenor.BusinessEntities.Rules.Policies.EConditionType.Normal:
+				default:
+					return new NormalConditionSerializer(_factory).loadCondition(conditionNode);
+			}
+		}
+
+		public ArrayList loadConditions(XmlNode conditionsNode)
+		{
+			ArrayList conditions = new ArrayList();
+			// Every child node is tried. BusinessPolicyCantLoadException, such as a missing
+			// library function, is rethrown, but any other failure silently drops that node, so
+			// the list can be shorter than the XML.
+			foreach(XmlNode node in conditionsNode.ChildNodes)
+			{
+				try
+				{
+					IConditionVO condition = loadCondition(node);
+					conditions.Add(condition);
+				}
+				catch(BusinessPolicyCantLoadException)
+				{
+					throw;
+				}
+				catch
+				{
+				}
+			}
+			return conditions;
+		}
+
+		private static Prirenor.BusinessEntities.Rules.Policies.EConditionType getConditionType(XmlNode conditionNode)
+		{
+			// A missing conditionType means a normal condition. Otherwise the attribute holds the
+			// enum's integer value, for example "2" gives the value written by the one-parameter
+			// serializer.
+			XmlAttribute xat = conditionNode.Attributes["conditionType"];
+			if(xat==null)
+				return Prirenor.BusinessEntities.Rules.Policies.EConditionType.Normal;
+			else
+				return(Prirenor.BusinessEntities.Rules.Policies.EConditionType) System.Convert.ToInt32(xat.Value);
+		}
+	}
+}

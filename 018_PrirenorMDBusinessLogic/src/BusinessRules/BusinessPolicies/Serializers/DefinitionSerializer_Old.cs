@@ -1,0 +1,52 @@
+// Port of PrireNor.DataServices.Rules.Policies.DefinitionSerializer_Old (086) to the Prirenor.BusinessEntities value objects the
+// JSON policy mappers use; 086's version works on the PrireNor.BusinessEntities ones.
+using System;
+using System.Xml;
+using Prirenor.BusinessEntities.Rules.Policies;
+using Prirenor.DA.Defs;
+
+namespace Prirenor.Metadata.BusinessRules.Policies
+{
+	/// <summary>
+	/// The factory is not used. Attribute values are written without XML escaping.
+	/// </summary>
+	public class DefinitionSerializer_Old : IDefinitionSerializer
+	{
+		public DefinitionSerializer_Old(ISerializerFactory factory)
+		{
+		}
+
+		public string GetXmlCode(DefinitionVO definition)
+		{
+			string xml = "<definition id=\"" + definition.Id + 
+				"\" name=\"" + definition.Name + 
+				"\" displayName=\"" + definition.DisplayName + 
+				"\" dataType=\"" + ((int)definition.DataType) + 
+				"\" use=\"" + ((int)definition.Use) + 
+				"\" idRelatedEntity=\"" + definition.IdRelatedEntity + 
+				"\" ></definition>";
+			return xml;
+		}
+		
+		public DefinitionVO loadDefinition(XmlNode definitionNode)
+		{
+			
+			// idRelatedEntity, displayName and description are optional and default to 0 or an
+			// empty string. id, name, dataType and use are required, and a missing one throws
+			// NullReferenceException.
+			int ireTyId = (definitionNode.Attributes["idRelatedEntity"] != null) ? Convert.ToInt32 (definitionNode.Attributes["idRelatedEntity"].Value) : 0;
+			string displayName = (definitionNode.Attributes["displayName"] != null) ? definitionNode.Attributes["displayName"].Value : "";
+			string description = (definitionNode.Attributes["description"] != null) ? definitionNode.Attributes["description"].Value : "";
+			// dataType and use are stored as the integer values of their enums, as GetXmlCode
+			// writes them.
+			DefinitionVO definition = new DefinitionVO( Convert.ToInt32 (definitionNode.Attributes["id"].Value),
+				definitionNode.Attributes["name"].Value,
+				displayName,
+				description,
+				(Prirenor.DA.Defs.EDataType)Convert.ToInt32 (definitionNode.Attributes["dataType"].Value),
+				(EDestinationUse) Convert.ToInt32 (definitionNode.Attributes["use"].Value),
+				ireTyId);
+			return definition;
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using Prirenor.Catalog;
+using Prirenor.Interfaces.MetadataManager;
+
+namespace Prirenor.Metadata.ComponentLibrary
+{
+    /// <summary>
+    /// A component library of the business rules.
+    /// </summary>
+    public class ComponentLibrary : MetadataObjectAdapter
+    {
+        [Metadata(PropertyType = PropertyType.Type)]
+        public override Objects Type
+        {
+            get { return Objects.BR_ComponentLibrary; }
+        }
+    }
+}

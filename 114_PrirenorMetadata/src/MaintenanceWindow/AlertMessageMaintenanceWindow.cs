@@ -1,0 +1,9 @@
+namespace Prirenor.Metadata.MaintenanceWindow
+{
+    /// <summary>
+    /// The message that warns of an upcoming maintenance window.
+    /// </summary>
+    public class AlertMessageMaintenanceWindow
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Prirenor.Metadata.MaintenanceWindow
+{
+    /// <summary>
+    /// The message shown while the environment is down for maintenance.
+    /// </summary>
+    public class DownMessageMaintenanceWindow
+    {
+    }
+}

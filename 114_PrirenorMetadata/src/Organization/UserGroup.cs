@@ -1,0 +1,17 @@
+using Prirenor.Catalog;
+using Prirenor.Interfaces.MetadataManager;
+
+namespace Prirenor.Metadata.Organization
+{
+    /// <summary>
+    /// A user group of the organization.
+    /// </summary>
+    public class UserGroup : MetadataObjectAdapter
+    {
+        [Metadata(PropertyType = PropertyType.Type)]
+        public override Objects Type
+        {
+            get { return Objects.UserGroup; }
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using Prirenor.Catalog;
+using Prirenor.Interfaces.MetadataManager;
+
+namespace Prirenor.Metadata.ProcessEngine.Assignations
+{
+    /// <summary>
+    /// The assignations of a task.
+    /// </summary>
+    public class Assignations : MetadataObjectAdapter
+    {
+        [Metadata(PropertyType = PropertyType.Type)]
+        public override Objects Type
+        {
+            get { return Objects.Assignations; }
+        }
+    }
+}

@@ -1,0 +1,44 @@
+// Stand-in for Aspose.Words.Saving (Aspose.Words is not served by any registry). PDF and image output
+// need Aspose's layout and rendering engine, which this stand-in does not have: saving with these
+// options throws NotSupportedException.
+namespace Aspose.Words.Saving
+{
+    public enum PdfCompliance
+    {
+        Pdf17,
+        PdfA1a,
+        PdfA1b
+    }
+
+    public abstract class SaveOptions
+    {
+        public abstract SaveFormat SaveFormat { get; }
+
+        public int JpegQuality { get; set; }
+
+        public bool UseHighQualityRendering { get; set; }
+    }
+
+    public class PdfSaveOptions : SaveOptions
+    {
+        public override SaveFormat SaveFormat { get { return SaveFormat.Pdf; } }
+
+        public PdfCompliance Compliance { get; set; }
+    }
+
+    public class ImageSaveOptions : SaveOptions
+    {
+        private readonly SaveFormat _saveFormat;
+
+        public ImageSaveOptions(SaveFormat saveFormat)
+        {
+            _saveFormat = saveFormat;
+        }
+
+        public override SaveFormat SaveFormat { get { return _saveFormat; } }
+
+        public int PageIndex { get; set; }
+
+        public int PageCount { get; set; }
+    }
+}

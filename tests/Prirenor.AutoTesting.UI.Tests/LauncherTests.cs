@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+namespace Prirenor.AutoTesting.UI.Tests
+{
+    public class LauncherTests
+    {
+        private static readonly MethodInfo Main = typeof(Launcher).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+
+        /// <summary>P3: the built exe starts under Mono, parses the exit option and ends.</summary>
+        [Fact]
+        public void Exe_WithExitOption_ParsesAndExits()
+        {
+            var exe = typeof(Launcher).Assembly.Location;
+            var start = new ProcessStartInfo("mono", "\"" + exe + "\" exit")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WorkingDirectory = TempFolder.Create()
+            };
+
+            using (var process = Process.Start(start))
+            {
+                var output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                Assert.True(process.WaitForExit(60000));
+                Assert.True(process.ExitCode == 0, output);
+                Assert.Equal(string.Empty, output.Trim());
+            }
+        }
+
+        /// <summary>An option line the parser rejects shows the general help (the HelpText resource).</summary>
+        [Theory]
+        [InlineData("")]
+        [InlineData("/?")]
+        [InlineData("console")]
+        [InlineData("win /all /bogus")]
+        public void Main_InvalidArguments_ShowsHelp(string line)
+        {
+            var args = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            StandInResourceManager.Install(typeof(Resources.Resources), new Dictionary<string, string> { { "HelpText", "<help>" }, { "AppInfo", "<info>" } });
+            using (var console = new ConsoleCapture())
+            {
+                Main.Invoke(null, new object[] { args });
+                Assert.StartsWith("<help>", console.Text);
+            }
+        }
+
+        /// <summary>ShowTopic shows the application information; the options it parsed become Launcher.Options.</summary>
+        [Fact]
+        public void Main_ShowTopic_ShowsAppInfoWithParsedOptions()
+        {
+            StandInResourceManager.Install(typeof(Resources.Resources), new Dictionary<string, string> { { "HelpText", "<help>" }, { "AppInfo", "<info>" } });
+            using (var console = new ConsoleCapture())
+            {
+                Main.Invoke(null, new object[] { new[] { "/ShowTopic", "/all", "/H", "http://portal" } });
+                Assert.StartsWith("<info>", console.Text);
+            }
+            Assert.Equal(AutoTestingOptions.StartMode.ShowTopic, Launcher.Options.Mode);
+            Assert.Equal("http://portal/", Launcher.Options.HostUrl);
+        }
+    }
+}
