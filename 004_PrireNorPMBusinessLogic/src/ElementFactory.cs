@@ -38,7 +38,7 @@ namespace PrireNor.PM.BusinessLogic
 
             switch (elementType.Type)
             {
-                case ElementType.Task:
+                case ElementType.AbstractTask:
                     element = new Task();
                     break;
 
@@ -73,12 +73,12 @@ namespace PrireNor.PM.BusinessLogic
                 case ElementType.SubProcess:
                     // Transaction is checked before AdHoc, so a descriptor with both flags yields
                     // a Transaction. With neither flag, a plain SubProcess is built.
-                    if ((elementType.Options & ElementTypeOptions.Transaction) == ElementTypeOptions.Transaction)
+                    if ((elementType.Options & ElementTypeOptions.TransactionSubProcess) == ElementTypeOptions.TransactionSubProcess)
                     {
                         element = new Transaction();
                     }
                     else
-                        if ((elementType.Options & ElementTypeOptions.AdHoc) == ElementTypeOptions.AdHoc)
+                        if ((elementType.Options & ElementTypeOptions.AdHocSubProcess) == ElementTypeOptions.AdHocSubProcess)
                         {
                             element = new AdHocSubProcess();
                         }
@@ -93,48 +93,48 @@ namespace PrireNor.PM.BusinessLogic
                     element = new CallActivity();
                     break;
 
-                case ElementType.StartPlain:
+                case ElementType.NoneStart:
                     element = new StartEvent();
                     break;
 
-                case ElementType.StartMessage:
+                case ElementType.MessageStart:
                     // Triggered start events go through newEvent so their definitions are set
                     // before being returned. Plain start uses element directly.
                     newEvent = new StartEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Message);
                     break;
 
-                case ElementType.StartTimer:
+                case ElementType.TimerStart:
                     newEvent = new StartEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Timer);
                     break;
 
-                case ElementType.StartEscalation:
+                case ElementType.EscalationStart:
                     newEvent = new StartEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Escalation);
                     break;
 
-                case ElementType.StartConditional:
+                case ElementType.ConditionalStart:
                     newEvent = new StartEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Conditional);
                     break;
 
-                case ElementType.StartSignal:
+                case ElementType.SignalStart:
                     newEvent = new StartEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Signal);
                     break;
 
-                case ElementType.StartError:
+                case ElementType.ErrorStart:
                     newEvent = new StartEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Error);
                     break;
 
-                case ElementType.StartCompensation:
+                case ElementType.CompensationStart:
                     newEvent = new StartEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Compensation);
                     break;
 
-                case ElementType.StartMultiple:
+                case ElementType.MultipleStart:
                     newEvent = new StartEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Multiple);
                     break;
@@ -142,40 +142,40 @@ namespace PrireNor.PM.BusinessLogic
                 // Parallel multiple is stored as the Multiple definitions plus IsParallelMultiple.
                 // That is the same pair GetEventElementType reads back through its isParallel
                 // argument.
-                case ElementType.StartParallelMultiple:
+                case ElementType.ParallelMultipleStart:
                     newEvent = new StartEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Multiple);
                     ((StartEvent)newEvent).IsParallelMultiple = true;
                     element = newEvent;
                     break;
 
-                case ElementType.IntermediatePlain:
-                case ElementType.IntermediateMessage:
-                case ElementType.IntermediateTimer:
-                case ElementType.IntermediateEscalation:
-                case ElementType.IntermediateCompensation:
-                case ElementType.IntermediateConditional:
-                case ElementType.IntermediateError:
-                case ElementType.IntermediateCancel:
-                case ElementType.IntermediateLink:
-                case ElementType.IntermediateSignal:
-                case ElementType.IntermediateMultiple:
-                case ElementType.IntermediateParallelMultiple:
+                case ElementType.NoneIntermediate:
+                case ElementType.MessageIntermediate:
+                case ElementType.TimerIntermediate:
+                case ElementType.EscalationIntermediate:
+                case ElementType.CompensationIntermediate:
+                case ElementType.ConditionalIntermediate:
+                case ElementType.ErrorIntermediate:
+                case ElementType.CancelIntermediate:
+                case ElementType.LinkIntermediate:
+                case ElementType.SignalIntermediate:
+                case ElementType.MultipleIntermediate:
+                case ElementType.ParallelMultipleIntermediate:
                     // Catching is tested before Throwing, and Throwing before Boundary. If the
                     // descriptor carries several of these flags, the first match decides the
                     // class. If it carries none, newEvent stays null when it reaches
                     // SetEventDefinitions.
-                    if ((elementType.Options & ElementTypeOptions.Catching) == ElementTypeOptions.Catching)
+                    if ((elementType.Options & ElementTypeOptions.IntermediateEventCatch) == ElementTypeOptions.IntermediateEventCatch)
                     {
                         newEvent = new IntermediateCatchEvent();
                     }
                     else
-                        if ((elementType.Options & ElementTypeOptions.Throwing) == ElementTypeOptions.Throwing)
+                        if ((elementType.Options & ElementTypeOptions.IntermediateEventThrow) == ElementTypeOptions.IntermediateEventThrow)
                         {
                             newEvent = new IntermediateThrowEvent();
                         }
                         else
-                            if ((elementType.Options & ElementTypeOptions.Boundary) == ElementTypeOptions.Boundary)
+                            if ((elementType.Options & ElementTypeOptions.IntermediateEventBoundary) == ElementTypeOptions.IntermediateEventBoundary)
                             {
                                 newEvent = new BoundaryEvent();
                             }
@@ -185,63 +185,63 @@ namespace PrireNor.PM.BusinessLogic
                     // added both to the outer case list and here.
                     switch (elementType.Type)
                     {
-                        case ElementType.IntermediatePlain:
+                        case ElementType.NoneIntermediate:
                             this.SetEventDefinitions(newEvent, EventDefinitionType.None);
                             break;
 
-                        case ElementType.IntermediateMessage:
+                        case ElementType.MessageIntermediate:
                             this.SetEventDefinitions(newEvent, EventDefinitionType.Message);
                             break;
 
-                        case ElementType.IntermediateTimer:
+                        case ElementType.TimerIntermediate:
                             this.SetEventDefinitions(newEvent, EventDefinitionType.Timer);
                             break;
 
-                        case ElementType.IntermediateEscalation:
+                        case ElementType.EscalationIntermediate:
                             this.SetEventDefinitions(newEvent, EventDefinitionType.Escalation);
                             break;
 
-                        case ElementType.IntermediateCompensation:
+                        case ElementType.CompensationIntermediate:
                             this.SetEventDefinitions(newEvent, EventDefinitionType.Compensation);
                             break;
 
-                        case ElementType.IntermediateConditional:
+                        case ElementType.ConditionalIntermediate:
                             this.SetEventDefinitions(newEvent, EventDefinitionType.Conditional);
                             break;
 
-                        case ElementType.IntermediateError:
+                        case ElementType.ErrorIntermediate:
                             this.SetEventDefinitions(newEvent, EventDefinitionType.Error);
                             break;
 
-                        case ElementType.IntermediateCancel:
+                        case ElementType.CancelIntermediate:
                             this.SetEventDefinitions(newEvent, EventDefinitionType.Cancel);
                             break;
 
-                        case ElementType.IntermediateLink:
+                        case ElementType.LinkIntermediate:
                             this.SetEventDefinitions(newEvent, EventDefinitionType.Link);
                             break;
 
-                        case ElementType.IntermediateSignal:
+                        case ElementType.SignalIntermediate:
                             this.SetEventDefinitions(newEvent, EventDefinitionType.Signal);
                             break;
 
-                        case ElementType.IntermediateMultiple:
+                        case ElementType.MultipleIntermediate:
                             this.SetEventDefinitions(newEvent, EventDefinitionType.Multiple);
                             break;
 
-                        case ElementType.IntermediateParallelMultiple:
+                        case ElementType.ParallelMultipleIntermediate:
                             this.SetEventDefinitions(newEvent, EventDefinitionType.Multiple);
                             // Only catch and boundary events get the parallel flag. A throwing
                             // event built from IntermediateParallelMultiple keeps the plain
                             // Multiple definitions without it, because neither cast branch
                             // applies.
-                            if ((elementType.Options & ElementTypeOptions.Catching) == ElementTypeOptions.Catching)
+                            if ((elementType.Options & ElementTypeOptions.IntermediateEventCatch) == ElementTypeOptions.IntermediateEventCatch)
                             {
                                 ((IntermediateCatchEvent)newEvent).IsParallelMultiple = true;
                             }
                             else
                             {
-                                if ((elementType.Options & ElementTypeOptions.Boundary) == ElementTypeOptions.Boundary)
+                                if ((elementType.Options & ElementTypeOptions.IntermediateEventBoundary) == ElementTypeOptions.IntermediateEventBoundary)
                                 {
                                     ((BoundaryEvent)newEvent).IsParallelMultiple = true;
                                 }
@@ -252,46 +252,46 @@ namespace PrireNor.PM.BusinessLogic
 
                     break;
 
-                case ElementType.EndPlain:
+                case ElementType.NoneEnd:
                     element = new EndEvent();
                     break;
 
-                case ElementType.EndMessage:
+                case ElementType.MessageEnd:
                     newEvent = new EndEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Message);
                     break;
 
-                case ElementType.EndCompensation:
+                case ElementType.CompensationEnd:
                     newEvent = new EndEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Compensation);
                     break;
 
-                case ElementType.EndError:
+                case ElementType.ErrorEnd:
                     newEvent = new EndEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Error);
                     break;
 
-                case ElementType.EndCancel:
+                case ElementType.CancelEnd:
                     newEvent = new EndEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Cancel);
                     break;
 
-                case ElementType.EndEscalation:
+                case ElementType.EscalationEnd:
                     newEvent = new EndEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Escalation);
                     break;
 
-                case ElementType.EndSignal:
+                case ElementType.SignalEnd:
                     newEvent = new EndEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Signal);
                     break;
 
-                case ElementType.EndTerminate:
+                case ElementType.TerminateEnd:
                     newEvent = new EndEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Terminate);
                     break;
 
-                case ElementType.EndMultiple:
+                case ElementType.MultipleEnd:
                     newEvent = new EndEvent();
                     this.SetEventDefinitions(newEvent, EventDefinitionType.Multiple);
                     break;
@@ -306,14 +306,14 @@ namespace PrireNor.PM.BusinessLogic
 
                     break;
 
-                case ElementType.ParallelEventBasedGateway:
+                case ElementType.EventBasedGatewayParallel:
                     // Both instantiating variants are EventBasedGateway with Instantiate set. They
                     // differ only in EventGatewayType, whereas the plain EventBasedGateway case
                     // keeps the class defaults.
                     element = new EventBasedGateway() { Instantiate = true, EventGatewayType = EventBasedGatewayType.Parallel };
                     break;
 
-                case ElementType.ExclusiveEventBasedGateway:
+                case ElementType.EventBasedGatewayExclusive:
                     element = new EventBasedGateway() { Instantiate = true, EventGatewayType = EventBasedGatewayType.Exclusive };
                     break;
 
@@ -360,7 +360,7 @@ namespace PrireNor.PM.BusinessLogic
                 case ElementType.CustomArtifact:
                     // Only CustomArtifact carries its type id over from the descriptor.
                     // GetElementType copies the id back, so the two methods round-trip it.
-                    element = new CustomArtifact() { CustomArtifactTypeId = elementType.CustomArtifactTypeId };
+                    element = new CustomArtifact() { CustomArtifactTypeId = elementType.CustomArtifactTypeId.GetValueOrDefault() };
 
                     break;
 
@@ -382,7 +382,9 @@ namespace PrireNor.PM.BusinessLogic
                     break;
 
                 case ElementType.DataAssociation:
-                    element = new DataAssociation();
+                    // DataAssociation is abstract in the BPMN 2.0 model: a drawn data connector starts as an
+                    // input association.
+                    element = new DataInputAssociation();
 
                     break;
 
@@ -507,22 +509,22 @@ namespace PrireNor.PM.BusinessLogic
 
                     break;
 
-                case ArtifactType.ImageArtifact:
+                case ArtifactType.Image:
                     artifact = new ImageArtifact();
 
                     break;
 
-                case ArtifactType.HeaderArtifact:
+                case ArtifactType.Header:
                     artifact = new HeaderArtifact();
 
                     break;
 
-                case ArtifactType.FormattedTextArtifact:
+                case ArtifactType.FormattedText:
                     artifact = new FormattedTextArtifact();
 
                     break;
 
-                case ArtifactType.CustomArtifact:
+                case ArtifactType.Custom:
                     artifact = new CustomArtifact() { CustomArtifactTypeId = customArtifactTypeId };
 
                     break;
@@ -676,7 +678,7 @@ namespace PrireNor.PM.BusinessLogic
                     switch (subProcess.SubProcessType)
                     {
                         case SubProcessType.AdHoc:
-                            type.Options = ElementTypeOptions.AdHoc;
+                            type.Options = ElementTypeOptions.AdHocSubProcess;
                             break;
 
                         case SubProcessType.None:
@@ -684,7 +686,7 @@ namespace PrireNor.PM.BusinessLogic
                             break;
 
                         case SubProcessType.Transaction:
-                            type.Options = ElementTypeOptions.Transaction;
+                            type.Options = ElementTypeOptions.TransactionSubProcess;
                             break;
                     }
 
@@ -693,7 +695,7 @@ namespace PrireNor.PM.BusinessLogic
                     // only as TriggeredByEvent.
                     if (subProcess.TriggeredByEvent)
                     {
-                        type.Options = ElementTypeOptions.TriggeredByEvent;
+                        type.Options = ElementTypeOptions.EventSubProcess;
                     }
                 }
                 else
@@ -701,7 +703,7 @@ namespace PrireNor.PM.BusinessLogic
                     {
                         if (((DataObject)element).IsCollection)
                         {
-                            type.Options = ElementTypeOptions.IsCollection;
+                            type.Options = ElementTypeOptions.DataObjectCollection;
                         }
                     }
                     else
@@ -712,27 +714,27 @@ namespace PrireNor.PM.BusinessLogic
                         var intermediateCatchEvent = element as IntermediateCatchEvent;
                         if (intermediateCatchEvent != null)
                         {
-                            type.Options = ElementTypeOptions.Catching;
+                            type.Options = ElementTypeOptions.IntermediateEventCatch;
                         }
                         else
                         {
                             var intermediateThrowEvent = element as IntermediateThrowEvent;
                             if (intermediateThrowEvent != null)
                             {
-                                type.Options = ElementTypeOptions.Throwing;
+                                type.Options = ElementTypeOptions.IntermediateEventThrow;
                             }
                             else
                             {
                                 var boundaryEvent = element as BoundaryEvent;
                                 if (boundaryEvent != null)
                                 {
-                                    type.Options = ElementTypeOptions.Boundary;
+                                    type.Options = ElementTypeOptions.IntermediateEventBoundary;
                                     // NonInterrupting is added on top of Boundary. For a
                                     // non-interrupting boundary event the result is Boundary |
                                     // NonInterrupting.
                                     if (!boundaryEvent.IsInterrupting)
                                     {
-                                        type.Options |= ElementTypeOptions.NonInterrupting;
+                                        type.Options |= ElementTypeOptions.IsNonInterruptingEvent;
                                     }
                                 }
                                 else
@@ -743,7 +745,7 @@ namespace PrireNor.PM.BusinessLogic
                                     // Options.
                                     if ((startEvent != null) && (!startEvent.IsInterrupting))
                                     {
-                                        type.Options = ElementTypeOptions.NonInterrupting;
+                                        type.Options = ElementTypeOptions.IsNonInterruptingEvent;
                                     }
                                 }
                             }
@@ -771,15 +773,15 @@ namespace PrireNor.PM.BusinessLogic
                     switch (eventType)
                     {
                         case EventType.Start:
-                            return ElementType.StartPlain;
+                            return ElementType.NoneStart;
 
                         case EventType.End:
-                            return ElementType.EndPlain;
+                            return ElementType.NoneEnd;
 
                         case EventType.Intermediate:
-                        case EventType.IntermediateBoundaryInterrupting:
-                        case EventType.IntermediateBoundaryNonInterrupting:
-                            return ElementType.IntermediatePlain;
+                        case EventType.Boundary:
+                        case EventType.IntermediateThrow:
+                            return ElementType.NoneIntermediate;
                     }
 
                     break;
@@ -788,15 +790,15 @@ namespace PrireNor.PM.BusinessLogic
                     switch (eventType)
                     {
                         case EventType.Start:
-                            return ElementType.StartMessage;
+                            return ElementType.MessageStart;
 
                         case EventType.End:
-                            return ElementType.EndMessage;
+                            return ElementType.MessageEnd;
 
                         case EventType.Intermediate:
-                        case EventType.IntermediateBoundaryInterrupting:
-                        case EventType.IntermediateBoundaryNonInterrupting:
-                            return ElementType.IntermediateMessage;
+                        case EventType.Boundary:
+                        case EventType.IntermediateThrow:
+                            return ElementType.MessageIntermediate;
                     }
 
                     break;
@@ -805,12 +807,12 @@ namespace PrireNor.PM.BusinessLogic
                     switch (eventType)
                     {
                         case EventType.Start:
-                            return ElementType.StartTimer;
+                            return ElementType.TimerStart;
 
                         case EventType.Intermediate:
-                        case EventType.IntermediateBoundaryInterrupting:
-                        case EventType.IntermediateBoundaryNonInterrupting:
-                            return ElementType.IntermediateTimer;
+                        case EventType.Boundary:
+                        case EventType.IntermediateThrow:
+                            return ElementType.TimerIntermediate;
                     }
 
                     break;
@@ -819,15 +821,15 @@ namespace PrireNor.PM.BusinessLogic
                     switch (eventType)
                     {
                         case EventType.Start:
-                            return ElementType.StartEscalation;
+                            return ElementType.EscalationStart;
 
                         case EventType.End:
-                            return ElementType.EndEscalation;
+                            return ElementType.EscalationEnd;
 
                         case EventType.Intermediate:
-                        case EventType.IntermediateBoundaryInterrupting:
-                        case EventType.IntermediateBoundaryNonInterrupting:
-                            return ElementType.IntermediateEscalation;
+                        case EventType.Boundary:
+                        case EventType.IntermediateThrow:
+                            return ElementType.EscalationIntermediate;
                     }
 
                     break;
@@ -836,12 +838,12 @@ namespace PrireNor.PM.BusinessLogic
                     switch (eventType)
                     {
                         case EventType.Start:
-                            return ElementType.StartConditional;
+                            return ElementType.ConditionalStart;
 
                         case EventType.Intermediate:
-                        case EventType.IntermediateBoundaryInterrupting:
-                        case EventType.IntermediateBoundaryNonInterrupting:
-                            return ElementType.IntermediateConditional;
+                        case EventType.Boundary:
+                        case EventType.IntermediateThrow:
+                            return ElementType.ConditionalIntermediate;
                     }
 
                     break;
@@ -852,8 +854,8 @@ namespace PrireNor.PM.BusinessLogic
                     switch (eventType)
                     {
                         case EventType.Intermediate:
-                        case EventType.IntermediateBoundaryNonInterrupting:
-                            return ElementType.IntermediateLink;
+                        case EventType.IntermediateThrow:
+                            return ElementType.LinkIntermediate;
                     }
 
                     break;
@@ -862,15 +864,15 @@ namespace PrireNor.PM.BusinessLogic
                     switch (eventType)
                     {
                         case EventType.Start:
-                            return ElementType.StartError;
+                            return ElementType.ErrorStart;
 
                         case EventType.End:
-                            return ElementType.EndError;
+                            return ElementType.ErrorEnd;
 
                         case EventType.Intermediate:
-                        case EventType.IntermediateBoundaryInterrupting:
-                        case EventType.IntermediateBoundaryNonInterrupting:
-                            return ElementType.IntermediateError;
+                        case EventType.Boundary:
+                        case EventType.IntermediateThrow:
+                            return ElementType.ErrorIntermediate;
                     }
 
                     break;
@@ -879,12 +881,12 @@ namespace PrireNor.PM.BusinessLogic
                     switch (eventType)
                     {
                         case EventType.End:
-                            return ElementType.EndCancel;
+                            return ElementType.CancelEnd;
 
                         case EventType.Intermediate:
-                        case EventType.IntermediateBoundaryInterrupting:
-                        case EventType.IntermediateBoundaryNonInterrupting:
-                            return ElementType.IntermediateCancel;
+                        case EventType.Boundary:
+                        case EventType.IntermediateThrow:
+                            return ElementType.CancelIntermediate;
                     }
 
                     break;
@@ -893,15 +895,15 @@ namespace PrireNor.PM.BusinessLogic
                     switch (eventType)
                     {
                         case EventType.Start:
-                            return ElementType.StartCompensation;
+                            return ElementType.CompensationStart;
 
                         case EventType.End:
-                            return ElementType.EndCompensation;
+                            return ElementType.CompensationEnd;
 
                         case EventType.Intermediate:
-                        case EventType.IntermediateBoundaryInterrupting:
-                        case EventType.IntermediateBoundaryNonInterrupting:
-                            return ElementType.IntermediateCompensation;
+                        case EventType.Boundary:
+                        case EventType.IntermediateThrow:
+                            return ElementType.CompensationIntermediate;
                     }
 
                     break;
@@ -910,15 +912,15 @@ namespace PrireNor.PM.BusinessLogic
                     switch (eventType)
                     {
                         case EventType.Start:
-                            return ElementType.StartSignal;
+                            return ElementType.SignalStart;
 
                         case EventType.End:
-                            return ElementType.EndSignal;
+                            return ElementType.SignalEnd;
 
                         case EventType.Intermediate:
-                        case EventType.IntermediateBoundaryInterrupting:
-                        case EventType.IntermediateBoundaryNonInterrupting:
-                            return ElementType.IntermediateSignal;
+                        case EventType.Boundary:
+                        case EventType.IntermediateThrow:
+                            return ElementType.SignalIntermediate;
                     }
 
                     break;
@@ -929,12 +931,12 @@ namespace PrireNor.PM.BusinessLogic
                     switch (eventType)
                     {
                         case EventType.End:
-                            return ElementType.EndTerminate;
+                            return ElementType.TerminateEnd;
 
                         case EventType.Start:
                         case EventType.Intermediate:
-                        case EventType.IntermediateBoundaryInterrupting:
-                        case EventType.IntermediateBoundaryNonInterrupting:
+                        case EventType.Boundary:
+                        case EventType.IntermediateThrow:
                             throw new ApplicationException("Not supported event definition for an end event.");
                     }
 
@@ -949,23 +951,23 @@ namespace PrireNor.PM.BusinessLogic
                         case EventType.Start:
                             if (isParallel)
                             {
-                                return ElementType.StartParallelMultiple;
+                                return ElementType.ParallelMultipleStart;
                             }
 
-                            return ElementType.StartMultiple;
+                            return ElementType.MultipleStart;
 
                         case EventType.End:
-                            return ElementType.EndMultiple;
+                            return ElementType.MultipleEnd;
 
                         case EventType.Intermediate:
-                        case EventType.IntermediateBoundaryInterrupting:
-                        case EventType.IntermediateBoundaryNonInterrupting:
+                        case EventType.Boundary:
+                        case EventType.IntermediateThrow:
                             if (isParallel)
                             {
-                                return ElementType.IntermediateParallelMultiple;
+                                return ElementType.ParallelMultipleIntermediate;
                             }
 
-                            return ElementType.IntermediateMultiple;
+                            return ElementType.MultipleIntermediate;
                     }
 
                     break;
@@ -1019,7 +1021,7 @@ namespace PrireNor.PM.BusinessLogic
                     }
                     break;
 
-                case EventType.IntermediateBoundaryInterrupting:
+                case EventType.Boundary:
                     var boundaryEvent = (BoundaryEvent)bpmnEvent;
                     boundaryEvent.EventDefinitions.Clear();
                     if (eventDetailType != EventDefinitionType.None)
@@ -1085,7 +1087,7 @@ namespace PrireNor.PM.BusinessLogic
                     }
                     break;
 
-                case EventType.IntermediateBoundaryNonInterrupting:
+                case EventType.IntermediateThrow:
                     var intermediateThrowEvent = (IntermediateThrowEvent)bpmnEvent;
                     intermediateThrowEvent.EventDefinitions.Clear();
                     if (eventDetailType != EventDefinitionType.None)

@@ -43,3 +43,16 @@ namespace PrireNor.PM.BusinessLogic.CollaborationMode
         public FileEventType EventType { get; private set; }
     }
 }
+
+namespace PrireNor.PM.BusinessLogic.CollaborationMode
+{
+    /// <summary>
+    /// A call without arguments, marshalled to the UI thread by the collaboration manager.
+    /// </summary>
+    public delegate void EmptyMethodDelegate();
+
+    /// <summary>
+    /// A call with one argument, marshalled to the UI thread by the collaboration manager.
+    /// </summary>
+    public delegate void ArgumentsDelegate<T>(T arguments);
+}

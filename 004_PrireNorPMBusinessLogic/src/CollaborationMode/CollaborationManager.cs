@@ -12,6 +12,7 @@ using PrireNor.PM.BusinessEntities.User;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.XPDL22;
+using Category = PrireNor.PM.BusinessEntities.User.Category;
 using PrireNor.PM.Persistence;
 using PrireNor.PM.BusinessLogic.Command;
 using PrireNor.PM.Persistence.Providers;
@@ -587,7 +588,7 @@ namespace PrireNor.PM.BusinessLogic.CollaborationMode
                 case FileEventType.Create:
                 case FileEventType.Update:
                     {
-                        newAttribute  = _elementManager.DiagramModel.PersistInfo.ExtendedAttributePersistenceManager.LoadExtendedAttribute(e.FileName);
+                        newAttribute  = _elementManager.PersistenceManager.ExtendedAttributePersistenceManager.LoadExtendedAttribute(e.FileName);
                         oldAttribute = newAttribute != null ? _elementManager.DiagramModel.ExtendedAttributes.Definitions[newAttribute.Id] : null;
                         if (newAttribute != null   &&
                             oldAttribute != null)
@@ -629,14 +630,14 @@ namespace PrireNor.PM.BusinessLogic.CollaborationMode
                     // Our own attribute conflict file: the copy in the exchange folder is weighed
                     // against it, and whichever side is picked ends up in the exchange folder or
                     // in the model.
-                    newAttribute = _elementManager.DiagramModel.PersistInfo.ExtendedAttributePersistenceManager.LoadExtendedAttribute(e.FileName);
+                    newAttribute = _elementManager.PersistenceManager.ExtendedAttributePersistenceManager.LoadExtendedAttribute(e.FileName);
                     if (newAttribute != null &&
                         String.Compare(newAttribute.ModifiedBy, UserInfo.CurrentUserName, true) == 0)
                     {
                         id = newAttribute.Id;
-                        string collaborationExchangePath = PersistenceUtil.GetCollaborationFolderPath(_elementManager.DiagramModel, ModelerSpecialFolder.CollaborationExchange);
+                        string collaborationExchangePath = PersistenceUtil.GetCollaborationFolderPath(_elementManager.DiagramModel, ModelerSpecialFolder.Documentation);
                         collaborationExchangePath = Path.Combine(collaborationExchangePath, String.Format("{0}.xml", id.ToString()));
-                        oldAttribute = _elementManager.DiagramModel.PersistInfo.ExtendedAttributePersistenceManager.LoadExtendedAttribute(collaborationExchangePath); 
+                        oldAttribute = _elementManager.PersistenceManager.ExtendedAttributePersistenceManager.LoadExtendedAttribute(collaborationExchangePath); 
                         bool[] importFirstClone = new bool[2];
                         ExtendedAttribute<ElementType> targetAttribute = InvokeResolveExtendedAttributeConflict(oldAttribute, newAttribute, ref importFirstClone);
                         if (targetAttribute == newAttribute)
@@ -676,7 +677,7 @@ namespace PrireNor.PM.BusinessLogic.CollaborationMode
                 }
                 return;                
             }
-            ElementType xpdlElementId = ElementType.Custom;
+            ElementType xpdlElementId = ElementType.CustomArtifact;
             Guid? customArtifactId = null;
             AttributeElementTypeItem<ElementType> item = null;
             string elementName;
@@ -685,7 +686,7 @@ namespace PrireNor.PM.BusinessLogic.CollaborationMode
                 elementName = Path.GetFileNameWithoutExtension(e.FileName);
                 if (elementName.StartsWith("CustomArtifact_"))
                 {
-                    xpdlElementId = ElementType.Custom;
+                    xpdlElementId = ElementType.CustomArtifact;
                     customArtifactId = new Guid(elementName.Substring(15, elementName.Length - 15));
                     item = _elementManager.DiagramModel.ExtendedAttributes.ElementTypes[customArtifactId.Value];
                     if (item == null)
@@ -845,8 +846,8 @@ namespace PrireNor.PM.BusinessLogic.CollaborationMode
                 _elementManager.DiagramModel.PresentationActions.Add(copyDiagram.Id, modelCopy.PresentationActions[copyDiagram.Id]);
             }
 
-            string targetFolderPaath = PersistenceUtil.GetFolderPath(modelCopy, copyDiagram.Id, ModelerSpecialFolder.CollaborationAttributes);
-            string thisFolderPath = PersistenceUtil.GetFolderPath(_elementManager.DiagramModel, copyDiagram.Id, ModelerSpecialFolder.CollaborationAttributes);
+            string targetFolderPaath = PersistenceUtil.GetFolderPath(modelCopy, copyDiagram.Id, ModelerSpecialFolder.Attachments);
+            string thisFolderPath = PersistenceUtil.GetFolderPath(_elementManager.DiagramModel, copyDiagram.Id, ModelerSpecialFolder.Attachments);
             if (Directory.Exists(targetFolderPaath))
             {
                 // Directory.Move throws if the target folder already exists.

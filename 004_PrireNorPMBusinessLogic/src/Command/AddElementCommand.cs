@@ -307,7 +307,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                 var dataArtifact = newBpmnElement as Artifact;
                 // Artifacts of type Artifact belong to the diagram or the subprocess, not to a
                 // pool's process.
-                if (newBpmnElement.ElementType == ElementType.Artifact)
+                if (dataArtifact != null)
                 {
                     if (subProcess != null)
                     {
@@ -420,7 +420,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                             break;
                         // The picture is loaded only when the element has none yet. The element
                         // then takes the bitmap's pixel size.
-                        case ArtifactType.ImageArtifact:
+                        case ArtifactType.Image:
                             var imageArtifact = (ImageArtifact)newBpmnElement;
                             if (imageArtifact.Picture == null)
                             {
@@ -430,7 +430,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                                 imageArtifact.GraphicalProperties.Height = imageArtifact.Picture.Height;
                             }
 
-                            string imagePath = PersistenceUtil.GetFolderPath(DiagramModel, diagram.Id, PrireNor.PM.Persistence.Providers.ModelerSpecialFolder.ImageFolder);
+                            string imagePath = PersistenceUtil.GetFolderPath(DiagramModel, diagram.Id, PrireNor.PM.Persistence.Providers.ModelerSpecialFolder.ImageArtifactImages);
                             if (!Directory.Exists(imagePath))
                             {
                                 Directory.CreateDirectory(imagePath);
@@ -442,11 +442,11 @@ namespace PrireNor.PM.BusinessLogic.Command
                                 imageArtifact.Picture.Save(string.Concat(imagePath, "\\", imageArtifact.Id.ToString(), ".png"), System.Drawing.Imaging.ImageFormat.Png);
                             }
                             break;
-                        case ArtifactType.HeaderArtifact:
+                        case ArtifactType.Header:
                             var headerArtifact = (HeaderArtifact)newBpmnElement;
                             headerArtifact.Diagram = diagram;
                             break;
-                        case ArtifactType.CustomArtifact:
+                        case ArtifactType.Custom:
                             var customArtifact = (CustomArtifact)newBpmnElement;
                             if (CommandArgs.CustomArtifactType != null)
                             {
@@ -498,7 +498,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                             // The old flow stops being incoming to its old target. The listeners
                             // get a remove for it here and an add with the new endpoints further
                             // down.
-                            targetAsFlowNode.IncomingSequenceFlows.Remove(splitSequenceFlow.Id);
+                            targetAsFlowNode.IncomingSequenceFlows.RemoveAll(flow => flow.Id == splitSequenceFlow.Id);
                         }
 
                         // Remove from Command history

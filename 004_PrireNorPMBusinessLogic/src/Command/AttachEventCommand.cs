@@ -91,7 +91,7 @@ namespace PrireNor.PM.BusinessLogic.Command
 
             // On the first run the event and connector are created and serialized; later runs,
             // such as a redo, deserialize them again so the same objects come back.
-            if ((CommandArgs.GetSerializedData()) == null)
+            if ((this.DeserializeData()) == null)
             {
 
                 var elementDescriptor = new ElementDescriptor();
@@ -103,8 +103,8 @@ namespace PrireNor.PM.BusinessLogic.Command
                 element = ElementFactory.GetElementFactory().Create(elementDescriptor) as BoundaryEvent;
 
                 //Default interrupting flag is false, check the element type options.
-                if ((CommandArgs.ElementType.Options & ElementElementOption.NonInterruptingBoundaryEvent)
-                    == ElementElementOption.NonInterruptingBoundaryEvent)
+                if ((CommandArgs.ElementType.Options & ElementTypeOptions.IsNonInterruptingEvent)
+                    == ElementTypeOptions.IsNonInterruptingEvent)
                 {
                     // The factory's default is left as is unless the NonInterruptingBoundaryEvent
                     // option flag is set.

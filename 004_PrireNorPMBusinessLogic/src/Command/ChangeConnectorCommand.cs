@@ -128,7 +128,7 @@ namespace PrireNor.PM.BusinessLogic.Command
             {
                 // Besides the element, this yields the participant that contains it, which the
                 // participant check near the end uses.
-                element = BPMN20ModelUtil.GetElement(diagram, args.ConnectingObject.Id, out parentParticipant);
+                element = BPMN20ModelUtil.GetElement(diagram, args.ConnectingObject.Id, ref parentParticipant);
             }
             else
             {
@@ -192,7 +192,7 @@ namespace PrireNor.PM.BusinessLogic.Command
 
                         if (oldSourceAf != null)
                         {
-                            oldSourceAf.OutgoingSequenceFlows.Remove(sequenceFlow.Id);
+                            oldSourceAf.OutgoingSequenceFlows.RemoveAll(flow => flow.Id == sequenceFlow.Id);
                         }
                     }
 
@@ -214,7 +214,7 @@ namespace PrireNor.PM.BusinessLogic.Command
 
                     if (sourceAf != null)
                     {
-                        sourceAf.OutgoingSequenceFlows.Remove(connectingObject.Id);
+                        sourceAf.OutgoingSequenceFlows.RemoveAll(flow => flow.Id == connectingObject.Id);
                     }
                 }
             }
@@ -265,7 +265,7 @@ namespace PrireNor.PM.BusinessLogic.Command
 
                         if (oldTargetAf != null)
                         {
-                            oldTargetAf.IncomingSequenceFlows.Remove(sequenceFlow.Id);
+                            oldTargetAf.IncomingSequenceFlows.RemoveAll(flow => flow.Id == sequenceFlow.Id);
                         }
                     }
                 }
@@ -318,7 +318,7 @@ namespace PrireNor.PM.BusinessLogic.Command
 
                     if (targetAf != null)
                     {
-                        targetAf.IncomingSequenceFlows.Remove(sequenceFlow.Id);
+                        targetAf.IncomingSequenceFlows.RemoveAll(flow => flow.Id == sequenceFlow.Id);
                     }
                 }
                 else if (connectingObject.ConnectingObjectType == ConnectingObjectType.Association &&
@@ -379,7 +379,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                     Participant participant = null;
                     // The call is used only for its participant output. The returned element is
                     // ignored.
-                    BPMN20ModelUtil.GetElement(diagram, bondaryEvent.Id, out participant);
+                    BPMN20ModelUtil.GetElement(diagram, bondaryEvent.Id, ref participant);
 
                     if (participant != null)
                     {

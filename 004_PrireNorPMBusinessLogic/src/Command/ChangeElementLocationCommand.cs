@@ -178,7 +178,7 @@ namespace PrireNor.PM.BusinessLogic.Command
 
                 if (subProcess == null)
                 {
-                    element = BPMN20ModelUtil.GetElement(diagram, args.GraphicalElement.Id, out participant);
+                    element = BPMN20ModelUtil.GetElement(diagram, args.GraphicalElement.Id, ref participant);
                     // Outside a subprocess the element must belong to a participant, or the move
                     // is refused.
                     if (participant == null) return false;
@@ -242,7 +242,7 @@ namespace PrireNor.PM.BusinessLogic.Command
         private bool MoveLane(GraphicalElementEventArgs args, bool serialize, Collaboration diagram)
         {
             Participant parent = null;
-            Lane movingLane = BPMN20ModelUtil.GetElement(diagram, args.GraphicalElement.Id, out parent) as Lane;
+            Lane movingLane = BPMN20ModelUtil.GetElement(diagram, args.GraphicalElement.Id, ref parent) as Lane;
             if (parent == null || movingLane == null)
             {
                 return false;
@@ -402,7 +402,7 @@ namespace PrireNor.PM.BusinessLogic.Command
         private bool MoveMilestone(GraphicalElementEventArgs args, bool serialize, Collaboration diagram)
         {
             Participant parent = null;
-            Milestone movingMilestone = BPMN20ModelUtil.GetElement(diagram, args.GraphicalElement.Id, out parent) as Milestone;
+            Milestone movingMilestone = BPMN20ModelUtil.GetElement(diagram, args.GraphicalElement.Id, ref parent) as Milestone;
             if (parent == null || movingMilestone == null)
             {
                 return false;

@@ -142,7 +142,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                 if (imageArtifactInCollaboration.Picture == null && imageArtifactArg.Picture != null)
                 {
                     //If the image bitmap does not exist yet then create it
-                    string folderPath = PersistenceUtil.GetFolderPath(this.DiagramModel, collaboration.Id, ModelerSpecialFolder.Images);
+                    string folderPath = PersistenceUtil.GetFolderPath(this.DiagramModel, collaboration.Id, ModelerSpecialFolder.ImageArtifactImages);
 
                     if (!System.IO.Directory.Exists(folderPath))
                         System.IO.Directory.CreateDirectory(folderPath);

@@ -78,7 +78,7 @@ namespace PrireNor.PM.BusinessLogic.Command
 			if (eventObj != null)
 			{
 				ecol = eventObj.EventDefinitions;
-				if (eventObj.EventType == EventType.Start || eventObj.EventType == EventType.Intermediate || eventObj.EventType == EventType.EventSubprocess)
+				if (eventObj.EventType == EventType.Start || eventObj.EventType == EventType.Intermediate || eventObj.EventType == EventType.Boundary)
 				{
 					parallelMultiple = ((CatchEvent)eventObj).IsParallelMultiple;
 				}
@@ -99,7 +99,7 @@ namespace PrireNor.PM.BusinessLogic.Command
 			if (eventObj != null)
 			{
 				eventObj.EventDefinitions = ecol;
-				if (eventObj.EventType == EventType.Start || eventObj.EventType == EventType.Intermediate || eventObj.EventType == EventType.EventSubprocess)
+				if (eventObj.EventType == EventType.Start || eventObj.EventType == EventType.Intermediate || eventObj.EventType == EventType.Boundary)
 				{
 					((CatchEvent)eventObj).IsParallelMultiple = parallelMultiple;
 				}
@@ -118,7 +118,7 @@ namespace PrireNor.PM.BusinessLogic.Command
 						gateway.Instantiate = true;
 						gateway.EventGatewayType = BusinessEntities.BPMN20.EventBasedGatewayType.Parallel;
 					}
-					else if (args.ElementType.Type == ElementType.ExclusiveEventBasedGateway)
+					else if (args.ElementType.Type == ElementType.EventBasedGatewayExclusive)
 					{
 						gateway.Instantiate = true;
 						gateway.EventGatewayType = BusinessEntities.BPMN20.EventBasedGatewayType.Exclusive;

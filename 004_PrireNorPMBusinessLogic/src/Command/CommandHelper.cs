@@ -125,7 +125,7 @@ namespace PrireNor.PM.BusinessLogic.Command
             // instance with the same id, such as a pre-clone copy, is replaced.
             if (source != null)
             {
-                source.OutgoingSequenceFlows.Remove(sequenceFlow.Id);
+                source.OutgoingSequenceFlows.RemoveAll(flow => flow.Id == sequenceFlow.Id);
                 source.OutgoingSequenceFlows.Add(sequenceFlow);
             }
 
@@ -135,7 +135,7 @@ namespace PrireNor.PM.BusinessLogic.Command
             // not FlowNodes are left untouched.
             if (target != null)
             {
-                target.IncomingSequenceFlows.Remove(sequenceFlow.Id);
+                target.IncomingSequenceFlows.RemoveAll(flow => flow.Id == sequenceFlow.Id);
                 target.IncomingSequenceFlows.Add(sequenceFlow);
             }
         }
@@ -163,7 +163,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                     case ConditionType.None:
                         if (gateway != null)
                         {
-                            sequenceFlow.ConditionType = ConditionType.Conditional;
+                            sequenceFlow.ConditionType = ConditionType.Expression;
                         }
                         break;
                     case ConditionType.Default:
@@ -183,7 +183,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                             }
                             else
                             {
-                                sequenceFlow.ConditionType = ConditionType.Conditional;
+                                sequenceFlow.ConditionType = ConditionType.Expression;
                             }
                         }
                         else
@@ -193,7 +193,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                             sequenceFlow.ConditionType = ConditionType.None;
                         }
                         break;
-                    case ConditionType.Conditional:
+                    case ConditionType.Expression:
                         // Conditional is dropped to None only when the source is neither an
                         // activity nor a gateway.
                         if (activity == null && gateway == null)
@@ -220,7 +220,7 @@ namespace PrireNor.PM.BusinessLogic.Command
             FlowNode source = sequenceFlow.Source as FlowNode;
             if (source != null)
             {
-                source.OutgoingSequenceFlows.Remove(sequenceFlow.Id);
+                source.OutgoingSequenceFlows.RemoveAll(flow => flow.Id == sequenceFlow.Id);
 
                 //Remove default sequence flow
                 IGatewayWithDefaultSequenceFlow gateway = source as IGatewayWithDefaultSequenceFlow;
@@ -237,7 +237,7 @@ namespace PrireNor.PM.BusinessLogic.Command
             FlowNode target = sequenceFlow.Target as FlowNode;
             if (target != null)
             {
-                target.IncomingSequenceFlows.Remove(sequenceFlow.Id);
+                target.IncomingSequenceFlows.RemoveAll(flow => flow.Id == sequenceFlow.Id);
             }
         }
         #endregion
@@ -1082,7 +1082,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                 }
                 newDiagram.Participants.Add(newParticipant);
 
-                ElementCollection<GraphicalElementBase> sourceElements = participant.Process.GraphicalElements;
+                List<GraphicalElementBase> sourceElements = participant.Process.GraphicalElements;
                 ElementCollection<FlowElement> targetFlowElements = newParticipant.Process.FlowElements;
                 ElementCollection<Artifact> targetArtifacts = newParticipant.Process.Artifacts;
                 // Groups always go to the diagram's artifact list at this level, while other
@@ -1161,8 +1161,8 @@ namespace PrireNor.PM.BusinessLogic.Command
                 // The action list for the new diagram is taken from the model's
                 // PresentationActions collection before any action is added to it.
                 DiagramActions newActions = model.PresentationActions.GetDiagramActions(newDiagram.Id);
-                string originalDiagramPath = PersistenceUtil.GetFolderPath(model, originalDiagram.Id, ModelerSpecialFolder.Root);
-                string newDiagramPath = PersistenceUtil.GetFolderPath(model, newDiagram.Id, ModelerSpecialFolder.Root);
+                string originalDiagramPath = PersistenceUtil.GetFolderPath(model, originalDiagram.Id, ModelerSpecialFolder.Diagram);
+                string newDiagramPath = PersistenceUtil.GetFolderPath(model, newDiagram.Id, ModelerSpecialFolder.Diagram);
 
                 // The target folder must exist before File.Copy, which does not create
                 // directories.
@@ -1175,7 +1175,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                 {
                     if (mappingGuids.ContainsKey(action.ElementId))
                     {
-                        PresentationAction newAction = (PresentationAction)action.Clone();
+                        PresentationAction newAction = (PresentationAction)CloneUtil.Clone(action);
                         newAction.ElementId = mappingGuids[action.ElementId];
                         if (newAction.Type == ActionType.HTMLMessage || newAction.Type == ActionType.WebForm)
                         {
@@ -1248,7 +1248,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                 childArgs.GraphicalElement = element;
                 // The contents of an expanded sub process are notified, with args pointing at that
                 // sub process, before the sub process itself.
-                if (element.ElementType == ElementType.ExpandedSubProcess)
+                if (element.ElementType == ElementType.ExpandedSubprocess)
                 {
                     SubProcess subprocess = (SubProcess)element;
                     GraphicalElementEventArgs subprocessArgs = (GraphicalElementEventArgs)childArgs.Clone();
@@ -1351,37 +1351,37 @@ namespace PrireNor.PM.BusinessLogic.Command
             string prireNorName = "Element";
 
             //Tasks
-            if (element.ElementType == ElementType.AbstractTask || element.ElementType == ElementType.UserTask || element.ElementType == ElementType.ServiceTask || element.ElementType == ElementType.ManualTask || element.ElementType == ElementType.ReceiveTask || element.ElementType == ElementType.ScriptTask || element.ElementType == ElementType.SendTask || element.ElementType == ElementType.WebServiceTask)
+            if (element.ElementType == ElementType.AbstractTask || element.ElementType == ElementType.UserTask || element.ElementType == ElementType.ServiceTask || element.ElementType == ElementType.ManualTask || element.ElementType == ElementType.ReceiveTask || element.ElementType == ElementType.ScriptTask || element.ElementType == ElementType.SendTask || element.ElementType == ElementType.ServiceTask)
             {
                 prireNorName = "Task";
             }
 
             //Gateways
-            else if (element.ElementType == ElementType.ComplexGateway || element.ElementType == ElementType.EventBasedGateway || element.ElementType == ElementType.ExclusiveDataGateway || element.ElementType == ElementType.ExclusiveEventGateway || element.ElementType == ElementType.InclusiveGateway || element.ElementType == ElementType.ParallelGateway)
+            else if (element.ElementType == ElementType.ComplexGateway || element.ElementType == ElementType.EventBasedGateway || element.ElementType == ElementType.ExclusiveGateway || element.ElementType == ElementType.EventBasedGatewayExclusive || element.ElementType == ElementType.InclusiveGateway || element.ElementType == ElementType.ParallelGateway)
             {
                 prireNorName = "Gateway";
             }
 
             //Start events
-            else if (element.ElementType == ElementType.StartNoneEvent || element.ElementType == ElementType.StartMessageEvent || element.ElementType == ElementType.StartTimerEvent || element.ElementType == ElementType.StartEventConditional || element.ElementType == ElementType.StartSignalEvent || element.ElementType == ElementType.StartMultipleEvent || element.ElementType == ElementType.StartParallelMultipleEvent || element.ElementType == ElementType.StartErrorEvent || element.ElementType == ElementType.StartEscalationEvent || element.ElementType == ElementType.StartCompensationEvent)
+            else if (element.ElementType == ElementType.NoneStart || element.ElementType == ElementType.MessageStart || element.ElementType == ElementType.TimerStart || element.ElementType == ElementType.ConditionalStart || element.ElementType == ElementType.SignalStart || element.ElementType == ElementType.MultipleStart || element.ElementType == ElementType.ParallelMultipleStart || element.ElementType == ElementType.ErrorStart || element.ElementType == ElementType.EscalationStart || element.ElementType == ElementType.CompensationStart)
             {
                 prireNorName = "StartEvent";
             }
 
             //Intermediate events
-            else if (element.ElementType == ElementType.IntermediateNoneEvent || element.ElementType == ElementType.IntermediateCompensationEvent || element.ElementType == ElementType.IntermediateConditionalEvent || element.ElementType == ElementType.IntermediateLinkCatchEvent || element.ElementType == ElementType.IntermediateLinkThrowEvent || element.ElementType == ElementType.IntermediateMessageCatchEvent || element.ElementType == ElementType.IntermediateMessageThrowEvent || element.ElementType == ElementType.IntermediateMultipleCatchEvent || element.ElementType == ElementType.IntermediateMultipleThrowEvent || element.ElementType == ElementType.IntermediateSignalCatchEvent || element.ElementType == ElementType.IntermediateSignalThrowEvent || element.ElementType == ElementType.IntermediateTimerEvent)
+            else if (element.ElementType == ElementType.NoneIntermediate || element.ElementType == ElementType.CompensationIntermediate || element.ElementType == ElementType.ConditionalIntermediate || element.ElementType == ElementType.LinkIntermediate || element.ElementType == ElementType.LinkIntermediate || element.ElementType == ElementType.MessageIntermediate || element.ElementType == ElementType.MessageIntermediate || element.ElementType == ElementType.MultipleIntermediate || element.ElementType == ElementType.MultipleIntermediate || element.ElementType == ElementType.SignalIntermediate || element.ElementType == ElementType.SignalIntermediate || element.ElementType == ElementType.TimerIntermediate)
             {
                 prireNorName = "IntermediateEvent";
             }
 
             //End events
-            else if (element.ElementType == ElementType.EndNoneEvent || element.ElementType == ElementType.EndMessageEvent || element.ElementType == ElementType.EndErrorEvent || element.ElementType == ElementType.EndEscalationEvent || element.ElementType == ElementType.EndCancelEvent || element.ElementType == ElementType.EndCompensationEvent || element.ElementType == ElementType.EndSignalEvent || element.ElementType == ElementType.EndTerminateEvent || element.ElementType == ElementType.EndMultipleEvent)
+            else if (element.ElementType == ElementType.NoneEnd || element.ElementType == ElementType.MessageEnd || element.ElementType == ElementType.ErrorEnd || element.ElementType == ElementType.EscalationEnd || element.ElementType == ElementType.CancelEnd || element.ElementType == ElementType.CompensationEnd || element.ElementType == ElementType.SignalEnd || element.ElementType == ElementType.TerminateEnd || element.ElementType == ElementType.MultipleEnd)
             {
                 prireNorName = "EndEvent";
             }
 
             //Connectors
-            else if (element.ElementType == ElementType.Association || element.ElementType == ElementType.SequenceFlow || element.ElementType == ElementType.MessageFlow || element.ElementType == ElementType.Connector)
+            else if (element.ElementType == ElementType.Association || element.ElementType == ElementType.SequenceFlow || element.ElementType == ElementType.MessageFlow || element.ElementType == ElementType.DataAssociation)
             {
                 prireNorName = "Connector";
             }
@@ -1405,7 +1405,7 @@ namespace PrireNor.PM.BusinessLogic.Command
             }
 
             //DataObject
-            else if (element.ElementType == ElementType.DataObject || element.ElementType == ElementType.DataStore || element.ElementType == ElementType.DataInput || element.ElementType == ElementType.DataOutput || element.ElementType == ElementType.MessageDataObject)
+            else if (element.ElementType == ElementType.DataObject || element.ElementType == ElementType.DataStoreReference || element.ElementType == ElementType.DataInput || element.ElementType == ElementType.DataOutput || element.ElementType == ElementType.DataInput)
             {
                 prireNorName = "DataObject";
             }
@@ -1417,7 +1417,7 @@ namespace PrireNor.PM.BusinessLogic.Command
             }
 
             //Annotation
-            else if (element.ElementType == ElementType.Annotation)
+            else if (element.ElementType == ElementType.TextAnnotation)
             {
                 prireNorName = "Annotation";
             }
@@ -1810,7 +1810,7 @@ namespace PrireNor.PM.BusinessLogic.Command
         private static void CopyAttachmentValueFiles(ExtendedAttribute<ElementType> extendedAttribute, ExtendedAttributeValue newValue, Guid newElementId, string newDiagramAttachmentsPath)
         {
             // Only file and HTML message attributes own files. Other types are left as cloned.
-            if (extendedAttribute.AttributeType == ExtendedAttributeType.File || extendedAttribute.AttributeType == ExtendedAttributeType.HtmlMessage)
+            if (extendedAttribute.AttributeType == ExtendedAttributeType.File || extendedAttribute.AttributeType == ExtendedAttributeType.LongText)
             {
                 //Obtenemos la ruta donde copiar el archivo
                 AttachmentAttributeValue value = newValue as AttachmentAttributeValue;
@@ -1910,12 +1910,12 @@ namespace PrireNor.PM.BusinessLogic.Command
 
                         // External images keep their bitmap in a file named <id>.png, so the copy
                         // needs a file named after the new id.
-                        if (element.ElementType == ElementType.ExternalImage)
+                        if (element.ElementType == ElementType.ImageArtifact)
                         {
                             image = (ImageArtifact)element;
 
-                            sourcePath = PersistenceUtil.GetFolderPath(model, originalDiagram.Id, ModelerSpecialFolder.Images);
-                            targetPath = PersistenceUtil.GetFolderPath(model, newDiagram.Id, ModelerSpecialFolder.Images);
+                            sourcePath = PersistenceUtil.GetFolderPath(model, originalDiagram.Id, ModelerSpecialFolder.ImageArtifactImages);
+                            targetPath = PersistenceUtil.GetFolderPath(model, newDiagram.Id, ModelerSpecialFolder.ImageArtifactImages);
 
                             if (!System.IO.Directory.Exists(targetPath))
                             {
@@ -1946,7 +1946,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                         VerifyElementGroup(targetGroups, clone);
 
                         //If is a subprocess we create the related flow elements and artifacts
-                        if (clone.ElementType == ElementType.ExpandedSubProcess)
+                        if (clone.ElementType == ElementType.ExpandedSubprocess)
                         {
                             SubProcess sourceSubProcess = (SubProcess)element;
                             SubProcess subProcess = (SubProcess)clone;

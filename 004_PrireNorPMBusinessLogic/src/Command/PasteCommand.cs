@@ -44,7 +44,7 @@ namespace PrireNor.PM.BusinessLogic.Command
         private void CopyExtendedAttributeValueFile(ExtendedAttributeValue extendedAttributeValue,
             ExtendedAttribute<ElementType> extendedAttribute, Guid diagramId, Guid elementId)
         {
-            if (extendedAttribute.AttributeType == ExtendedAttributeType.Document ||
+            if (extendedAttribute.AttributeType == ExtendedAttributeType.File ||
                 extendedAttribute.AttributeType == ExtendedAttributeType.Image)
             {
                 if (File.Exists(extendedAttributeValue.Content))
@@ -165,8 +165,8 @@ namespace PrireNor.PM.BusinessLogic.Command
                 }
                 else
                 {
-                    CommandHelper.Move(_commandArgs.Elements, _commandArgs.PasteOffset.X,
-                        _commandArgs.PasteOffset.Y);
+                    CommandHelper.Move(_commandArgs.Elements, _commandArgs.PasteOffset.Width,
+                        _commandArgs.PasteOffset.Height);
                 }
 
                 // Sorting fixes the order in which sub-commands are created and later executed.
@@ -191,7 +191,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                     {
                         continue;
                     }
-                    IElementType type = 
+                    ElementDescriptor type = 
                         ElementFactory.GetElementFactory().GetElementType(element);
                     if (!context.IsValid(type))
                     {

@@ -130,7 +130,7 @@ namespace PrireNor.PM.BusinessLogic.Command
             {
                 // Only the first element of the list is refactored; any others are ignored.
                 BaseElement element = args.Elements[0];
-                GraphicalElementBase graphicalElement = BPMN20ModelUtil.GetElement(diagram, element.Id, out participant);
+                GraphicalElementBase graphicalElement = BPMN20ModelUtil.GetElement(diagram, element.Id, ref participant);
                 // A hit without a participant is treated as not found, so the conversion is
                 // skipped.
                 if (graphicalElement != null && participant != null)
@@ -189,19 +189,19 @@ namespace PrireNor.PM.BusinessLogic.Command
                         subProcess.Artifacts.Remove((Artifact)graphicalElement);
                         newDiagram.Participants[0].Process.Artifacts.Add((Artifact)graphicalElement);
                         //Copy bitmaps of BusinessRule elements
-                        if (graphicalElement.ElementType == ElementType.BusinessRule)
+                        if (graphicalElement.ElementType == ElementType.BusinessRuleTask)
                         {
                             // A business rule's bitmap is stored per diagram under the element's
                             // id, so it is moved into the new diagram's bitmap folder. When no
                             // source file exists, nothing is copied.
                             string folderPath = PersistenceUtil.GetFolderPath(this.DiagramModel,
-                                diagram.Id, ModelerSpecialFolder.Bitmaps);
+                                diagram.Id, ModelerSpecialFolder.ImageArtifactImages);
                             string sourceFile = Path.Combine(folderPath, string.Concat(graphicalElement.Id,
                                 ".png"));
                             if (File.Exists(sourceFile))
                             {
                                 string destFolder = PersistenceUtil.GetFolderPath(this.DiagramModel,
-                                    newDiagram.Id, ModelerSpecialFolder.Bitmaps);
+                                    newDiagram.Id, ModelerSpecialFolder.ImageArtifactImages);
                                 if (!Directory.Exists(destFolder))
                                 {
                                     Directory.CreateDirectory(destFolder);
@@ -223,7 +223,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                     // add events; every other element does. A non-event counts as "not an event"
                     // and is always announced.
                     Event e = graphicalElement as Event;
-                    if (e == null || e.EventType != EventType.Common)
+                    if (e == null || e.EventType != EventType.Implicit)
                     {
                         GraphicalElementEventArgs removeArgs = new GraphicalElementEventArgs(
                             CommandType.RemoveElement.ToString(), args.DiagramId, subProcess.Id);
@@ -293,7 +293,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                 if (args.SubProcessId == null)
                 {
                     BaseElement element = args.Elements[0];
-                    GraphicalElementBase graphicalElement = BPMN20ModelUtil.GetElement(diagram, element.Id, out participant);
+                    GraphicalElementBase graphicalElement = BPMN20ModelUtil.GetElement(diagram, element.Id, ref participant);
                     if (graphicalElement != null && participant != null)
                     {
                         task = graphicalElement as Task;
@@ -312,7 +312,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                 if (task != null)
                 {
                     ElementDescriptor descriptor = new ElementDescriptor();
-                    descriptor.Type = ElementType.EmbeddedSubProcess;
+                    descriptor.Type = ElementType.SubProcess;
                     SubProcess embeddedSubProcess = (SubProcess)ElementFactory.GetElementFactory().Create(descriptor);
                     // Reusing the task's id keeps connections that point at it valid.
                     embeddedSubProcess.Id = task.Id;

@@ -94,7 +94,7 @@ namespace PrireNor.PM.BusinessLogic.Command
             if (parentSubProcess != null)
             {
                 if ((CommandArgs.GraphicalElement.ElementType == ElementType.Participant) ||
-                    (CommandArgs.GraphicalElement.ElementType == ElementType.Pool) ||
+                    (CommandArgs.GraphicalElement.ElementType == ElementType.Participant) ||
                     (CommandArgs.GraphicalElement.ElementType == ElementType.Lane))
                 {
                     throw new InvalidOperationException("This element type can't be used into a SubProcess");
@@ -105,7 +105,7 @@ namespace PrireNor.PM.BusinessLogic.Command
             {
                 Participant participant = null;
 
-                currentElement = BPMN20ModelUtil.GetElement(diagram, CommandArgs.GraphicalElement.Id, out participant);
+                currentElement = BPMN20ModelUtil.GetElement(diagram, CommandArgs.GraphicalElement.Id, ref participant);
 
                 if (currentElement == null)
                 {
@@ -280,7 +280,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                             // event, but for an interrupting one only when the connector's target
                             // is an Activity. The `as Activity` lookup below still guards against
                             // a non-activity target.
-                            if (evnt.EventType == EventType.BoundaryNoninterrupting || evnt.EventType == EventType.BoundaryInterrupting && connectingObject.Target is Activity)
+                            if (evnt.EventType == EventType.Boundary || evnt.EventType == EventType.Boundary && connectingObject.Target is Activity)
                             {
                                 Activity activity = BPMN20ModelUtil.GetElement(diagram, connectingObject.Target.Id) as Activity;
 
@@ -419,7 +419,7 @@ namespace PrireNor.PM.BusinessLogic.Command
 
                 // The element comes from the snapshot, so the restored object is the deserialized
                 // copy. Its connector ends are re-linked to live elements below.
-                currentElement = BPMN20ModelUtil.GetElement(serializedDiagram, CommandArgs.GraphicalElement.Id, out participant);
+                currentElement = BPMN20ModelUtil.GetElement(serializedDiagram, CommandArgs.GraphicalElement.Id, ref participant);
 
                 if (currentElement == null)
                 {
@@ -467,7 +467,7 @@ namespace PrireNor.PM.BusinessLogic.Command
             if (currentSubProcess != null)
             {
                 if ((CommandArgs.GraphicalElement.ElementType == ElementType.Participant) ||
-                    (CommandArgs.GraphicalElement.ElementType == ElementType.Pool) ||
+                    (CommandArgs.GraphicalElement.ElementType == ElementType.Participant) ||
                     (CommandArgs.GraphicalElement.ElementType == ElementType.Lane))
                 {
                     throw new InvalidOperationException("This element type can't be used into a SubProcess");
@@ -557,7 +557,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                         else
                         {
                             Participant participant = null;
-                            BPMN20ModelUtil.GetElement(serializedDiagram, subElement.Id, out participant);
+                            BPMN20ModelUtil.GetElement(serializedDiagram, subElement.Id, ref participant);
 
                             // A child without a participant in the snapshot, or whose participant
                             // no longer exists, ends the undo with false. Children re-added in
@@ -793,7 +793,7 @@ namespace PrireNor.PM.BusinessLogic.Command
         {
             Participant participant = null;
 
-            var lane = BPMN20ModelUtil.GetElement(diagram, CommandArgs.GraphicalElement.Id, out participant) as Lane;
+            var lane = BPMN20ModelUtil.GetElement(diagram, CommandArgs.GraphicalElement.Id, ref participant) as Lane;
 
             if ((participant == null) || (lane == null))
             {
@@ -964,7 +964,7 @@ namespace PrireNor.PM.BusinessLogic.Command
         {
             Participant participant = null;
 
-            var milestone = BPMN20ModelUtil.GetElement(diagram, CommandArgs.GraphicalElement.Id, out participant) as Milestone;
+            var milestone = BPMN20ModelUtil.GetElement(diagram, CommandArgs.GraphicalElement.Id, ref participant) as Milestone;
 
             if ((participant == null) ||
                 (milestone == null))
@@ -1146,7 +1146,7 @@ namespace PrireNor.PM.BusinessLogic.Command
         {
             Participant oldParticipant = null;
 
-            var oldLane = BPMN20ModelUtil.GetElement(oldDiagram, CommandArgs.GraphicalElement.Id, out oldParticipant) as Lane;
+            var oldLane = BPMN20ModelUtil.GetElement(oldDiagram, CommandArgs.GraphicalElement.Id, ref oldParticipant) as Lane;
 
             if ((oldParticipant == null) || (oldLane == null))
             {
@@ -1302,7 +1302,7 @@ namespace PrireNor.PM.BusinessLogic.Command
         {
             Participant oldParticipant = null;
 
-            var oldMilestone = BPMN20ModelUtil.GetElement(oldDiagram, CommandArgs.GraphicalElement.Id, out oldParticipant) as Milestone;
+            var oldMilestone = BPMN20ModelUtil.GetElement(oldDiagram, CommandArgs.GraphicalElement.Id, ref oldParticipant) as Milestone;
 
             if ((oldParticipant == null) ||
                 (oldMilestone == null))

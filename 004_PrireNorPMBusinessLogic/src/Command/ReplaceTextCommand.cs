@@ -206,7 +206,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                 // Only Text, Single and Table attributes are searched; values of other types are
                 // left alone.
                 if (attrDef.AttributeType == ExtendedAttributeType.Text
-                    || attrDef.AttributeType == ExtendedAttributeType.Single
+                    || attrDef.AttributeType == ExtendedAttributeType.Text
                     || attrDef.AttributeType == ExtendedAttributeType.Table)
                 {
                     modelExtendedAttributeValue = elementValues.Values[attrDef.Id];
@@ -224,11 +224,11 @@ namespace PrireNor.PM.BusinessLogic.Command
                         {
                             // XHTML content gets the markup-aware replacement; plain text gets a
                             // case-insensitive one.
-                            modelExtendedAttributeValue.Content = (modelExtendedAttributeValue.Content.IsXHTML()) ?
+                            modelExtendedAttributeValue.Content = (XHTMLUtil.IsXHTML(modelExtendedAttributeValue.Content)) ?
                                         this.DoChangeHTML(args, serialize, modelExtendedAttributeValue.Content) :
                                         this.DoChangeDisplayName(args, serialize, modelExtendedAttributeValue.Content, true);
                         }
-                        else if (attrDef.AttributeType == ExtendedAttributeType.Single)
+                        else if (attrDef.AttributeType == ExtendedAttributeType.Text)
                         {
                             modelExtendedAttributeValue.Content =
                                 this.DoChangeDisplayName(args, serialize, modelExtendedAttributeValue.Content, true);
@@ -271,7 +271,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                         {
                             value.Content = this.DoChangeHTML(args, serialize, value.Content);
                         }
-                        else if (attrDef.AttributeType == ExtendedAttributeType.Single)
+                        else if (attrDef.AttributeType == ExtendedAttributeType.Text)
                         {
                             value.Content = 
                                 this.DoChangeDisplayName(args, serialize, value.Content, true);

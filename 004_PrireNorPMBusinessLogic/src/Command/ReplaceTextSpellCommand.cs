@@ -102,7 +102,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                             GraphicalElementEventArgs argsClone = (GraphicalElementEventArgs)this.CommandArgs.Clone();
                             // The branch is picked from the type of the saved element, and the
                             // live element is cast to the matching type.
-                            if (elementToReplace.ElementType == ElementType.textAnnotation)
+                            if (elementToReplace.ElementType == ElementType.TextAnnotation)
                             {
                                 if (serialize)
                                 {
@@ -123,7 +123,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                                     ((TextAnnotation)element).Text = ((TextAnnotation)elementToReplace).Text;
                                 }
                             }
-                            else if (elementToReplace.ElementType == ElementType.formattedText)
+                            else if (elementToReplace.ElementType == ElementType.FormattedTextArtifact)
                             {
                                 using (RichTextBox textbox = new RichTextBox())
                                 {

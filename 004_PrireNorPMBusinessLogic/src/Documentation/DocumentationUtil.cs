@@ -58,7 +58,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                     {
                         // Pool ids are collected before validation and, after the loop, any stored
                         // setting keyed by one of these ids is removed.
-                        if (processItem.Process.ElementType == ElementType.Pool)
+                        if (processItem.Process is Participant)
                         {
                             idProcesses.Add(processItem.Process.Id);
                         }
@@ -291,12 +291,12 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                         // Empty content still opens and closes a block but writes nothing into it.
                         if (!string.IsNullOrEmpty(documentationText))
                         {
-                            if ((attribute.AttributeType == ExtendedAttributeType.Hyperlink) ||
-                                 (attribute.AttributeType == ExtendedAttributeType.Document))
+                            if ((attribute.AttributeType == ExtendedAttributeType.Link) ||
+                                 (attribute.AttributeType == ExtendedAttributeType.File))
                             {
                                 // Si es un documento (y el generador no es un SharePointGenerator),
                                 // se asegura de que documentationText incluya el filepath completo
-                                if ((attribute.AttributeType == ExtendedAttributeType.Document) && (generator is HTMLGenerator) && !(generator is SharepointGenerator))
+                                if ((attribute.AttributeType == ExtendedAttributeType.File) && (generator is HTMLGenerator) && !(generator is SharepointGenerator))
                                 {
                                     try
                                     {
@@ -345,7 +345,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                             {
                                 generator.SetElementDocumentationWithImage(name, documentationTitle, documentationText);
                             }
-                            else if (attribute.AttributeType == ExtendedAttributeType.Grid)
+                            else if (attribute.AttributeType == ExtendedAttributeType.Link)
                             {
                                 // Grid values go out as hyperlinks, the same as Hyperlink and
                                 // Document values.
@@ -368,14 +368,14 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                             }
                             else
                             {
-                                if (attribute.AttributeType == ExtendedAttributeType.ListUnordered)
+                                if (attribute.AttributeType == ExtendedAttributeType.Radio)
                                 {
                                     // Unordered lists have the separator removed with no
                                     // replacement, so "a|b" becomes "ab".
                                     documentationText = documentationText.Replace("|", "");
                                 }
 
-                                if (attribute.AttributeType == ExtendedAttributeType.ListInLine)
+                                if (attribute.AttributeType == ExtendedAttributeType.Check)
                                 {
                                     // Inline lists join items with "; " and one trailing separator
                                     // is trimmed, so "a|b|" becomes "a; b".

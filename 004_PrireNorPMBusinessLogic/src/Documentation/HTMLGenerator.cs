@@ -240,7 +240,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
 
             //Replace Links
             if (DocLogoManager != null &&
-                DocLogoManager.DocLogoType == DocumentationLogoType.PrireNorVisitLink)
+                DocLogoManager.DocLogoType == DocumentationLogoType.Default)
                 perfomersHTML.Replace("<!--|#bpm_res_visitbizagicom#|-->", PrireNor.PM.Resources.HTML.Messages.VisitPrireNorCom);
             else
                 DeletePrireNorLink(perfomersHTML);
@@ -297,7 +297,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                 diagramHtml.Replace("/*|#bpm_res_panzoomview#|*/", PrireNor.PM.Resources.HTML.Messages.PanZoomView);
 
                 if (DocLogoManager != null &&
-                DocLogoManager.DocLogoType == DocumentationLogoType.PrireNorVisitLink)
+                DocLogoManager.DocLogoType == DocumentationLogoType.Default)
                     diagramHtml.Replace("<!--|#bpm_res_visitbizagicom#|-->", PrireNor.PM.Resources.HTML.Messages.VisitPrireNorCom);
                 else
                     DeletePrireNorLink(diagramHtml);
@@ -537,7 +537,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
             }
 
             if (DocLogoManager != null &&
-               DocLogoManager.DocLogoType == DocumentationLogoType.PrireNorVisitLink)
+               DocLogoManager.DocLogoType == DocumentationLogoType.Default)
             {
 
                 if (prirenorLogoImageNode != null)
@@ -1109,7 +1109,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
             mosaicHtml.Replace("<!--|#bpm_res_coverflow#|-->", PrireNor.PM.Resources.HTML.Messages.CoverFlow);
             mosaicHtml.Replace("<!--|#bpm_res_processdiagrams#|-->", PrireNor.PM.Resources.HTML.Messages.ProcessDiagrams);
             if (DocLogoManager != null &&
-                DocLogoManager.DocLogoType == DocumentationLogoType.PrireNorVisitLink)
+                DocLogoManager.DocLogoType == DocumentationLogoType.Default)
                 mosaicHtml.Replace("<!--|#bpm_res_visitbizagicom#|-->", PrireNor.PM.Resources.HTML.Messages.VisitPrireNorCom);
             else
                 DeletePrireNorLink(mosaicHtml);
@@ -1124,7 +1124,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
 
             coverFlowHtml.Replace("<!--|#bpm_res_processdiagrams#|-->", PrireNor.PM.Resources.HTML.Messages.ProcessDiagrams);
             if (DocLogoManager != null &&
-                DocLogoManager.DocLogoType == DocumentationLogoType.PrireNorVisitLink)
+                DocLogoManager.DocLogoType == DocumentationLogoType.Default)
                 coverFlowHtml.Replace("<!--|#bpm_res_visitbizagicom#|-->", PrireNor.PM.Resources.HTML.Messages.VisitPrireNorCom);
             else
                 DeletePrireNorLink(coverFlowHtml);
@@ -1315,10 +1315,10 @@ namespace PrireNor.PM.BusinessLogic.Documentation
 
                                 string TDContent = valueTD.Content;
 
-                                if (TDType == ExtendedAttributeType.DocumentFile ||
-                                    TDType == ExtendedAttributeType.DocumentTemplate ||
-                                    TDType == ExtendedAttributeType.IndividualDocumentTemplate ||
-                                    TDType == ExtendedAttributeType.DocumentImage)
+                                if (TDType == ExtendedAttributeType.File ||
+                                    TDType == ExtendedAttributeType.File ||
+                                    TDType == ExtendedAttributeType.File ||
+                                    TDType == ExtendedAttributeType.Image)
                                 {
                                     //It is attachment or image
                                     string str_filename = AddToAttachments(valueTD.Content, true);
@@ -1333,7 +1333,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                                         TDContent = Path.GetFileName(str_filename);
                                     }
 
-                                    if (TDType == ExtendedAttributeType.DocumentImage)
+                                    if (TDType == ExtendedAttributeType.Image)
                                     {
                                         TDContent = string.Format("<center><img height=\"128px\" width=\"128px\" class=\"imageform\" src=\"{0}\" /></center>",
                                                                     ReplaceCharToXml(str_filename));
@@ -1349,11 +1349,11 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                                 else
                                 {
                                     if (TDType == ExtendedAttributeType.Text ||
-                                       (TDType == ExtendedAttributeType.Document && !XHTMLUtil.IsXHTML(TDContent)))
+                                       (TDType == ExtendedAttributeType.File && !XHTMLUtil.IsXHTML(TDContent)))
                                     {
                                         TDContent = ReplaceCharToXml(TDContent);
                                     }
-                                    else if (TDType == ExtendedAttributeType.Document && XHTMLUtil.IsXHTML(TDContent))
+                                    else if (TDType == ExtendedAttributeType.File && XHTMLUtil.IsXHTML(TDContent))
                                     {
                                         TDContent = XHTMLUtil.RemoveNotSupportedHtml(TDContent);
                                     }
@@ -1413,10 +1413,10 @@ namespace PrireNor.PM.BusinessLogic.Documentation
 
                         string TDcontent = valueTD.Content;
 
-                        if (TDType == ExtendedAttributeType.DocumentFile ||
-                             TDType == ExtendedAttributeType.DocumentImage ||
-                             TDType == ExtendedAttributeType.IndividualDocumentTemplate ||
-                             TDType == ExtendedAttributeType.DocumentTemplate)
+                        if (TDType == ExtendedAttributeType.File ||
+                             TDType == ExtendedAttributeType.Image ||
+                             TDType == ExtendedAttributeType.File ||
+                             TDType == ExtendedAttributeType.File)
                         {
                             string str_filename = AddToAttachments(TDcontent, true);
 
@@ -1430,7 +1430,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                                 TDcontent = Path.GetFileName(str_filename);
                             }
 
-                            if (TDType == ExtendedAttributeType.DocumentImage)
+                            if (TDType == ExtendedAttributeType.Image)
                             {
                                 TDcontent = string.Format("<center><img class=\"imageform\" src=\"{0}\" /></center>", ReplaceCharToXml(str_filename));
                             }
@@ -1442,11 +1442,11 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                         }
 
                         if (TDType == ExtendedAttributeType.Text ||
-                            (TDType == ExtendedAttributeType.Document && !XHTMLUtil.IsXHTML(TDcontent)))
+                            (TDType == ExtendedAttributeType.File && !XHTMLUtil.IsXHTML(TDcontent)))
                         {
                             TDcontent = ReplaceCharToXml(TDcontent);
                         }
-                        else if (TDType == ExtendedAttributeType.Document && XHTMLUtil.IsXHTML(TDcontent))
+                        else if (TDType == ExtendedAttributeType.File && XHTMLUtil.IsXHTML(TDcontent))
                         {
                             TDcontent = XHTMLUtil.RemoveNotSupportedHtml(TDcontent);
                         }
@@ -1610,7 +1610,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
             if (DocLogoManager != null)
             {
                 int idxStartModelerLogo = 0;
-                if (DocLogoManager.DocLogoType != DocumentationLogoType.PrireNorVisitLink)
+                if (DocLogoManager.DocLogoType != DocumentationLogoType.Default)
                 {
                     idxStartModelerLogo = content.ToString().IndexOf(".modelerLogo");
                     if (idxStartModelerLogo > -1)
@@ -1634,7 +1634,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                 }
 
 
-                if (DocLogoManager.DocLogoType == DocumentationLogoType.CustomLogo &&
+                if (DocLogoManager.DocLogoType == DocumentationLogoType.Custom &&
                     DocLogoManager.CustomLogo != null &&
                     !string.IsNullOrEmpty(DocLogoManager.CustomLogoFileName))
                 {

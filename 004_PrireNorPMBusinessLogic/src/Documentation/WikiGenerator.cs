@@ -600,9 +600,9 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                             string attrContent = attr.Content;
 
                             if (attrType == ExtendedAttributeType.File
-                                || attrType == ExtendedAttributeType.Hyperlink
-                                || attrType == ExtendedAttributeType.ImageArtifact
-                                || attrType == ExtendedAttributeType.ImageFile)
+                                || attrType == ExtendedAttributeType.Link
+                                || attrType == ExtendedAttributeType.ImagePath
+                                || attrType == ExtendedAttributeType.Image)
                             {
                                 // The attachment's display name is assigned here, but the cell
                                 // output below uses attr.Content.
@@ -611,7 +611,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                                     attrContent = (attr as AttachmentAttributeValue).DisplayName;
                                 }
                                 this.currentDiagramContent.AppendFormat("| ");
-                                if (attrType == ExtendedAttributeType.ImageArtifact)
+                                if (attrType == ExtendedAttributeType.ImagePath)
                                 {
                                     // Image artifacts and links write their own trailing blank
                                     // line after the "| " cell marker.
@@ -657,10 +657,10 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                         ExtendedAttributeType attrType = tableColumns[col.ExtendedAttributeId].AttributeType;
                         string attrName = tableColumns[col.ExtendedAttributeId].Name;
                         this.currentDiagramContent.AppendFormat("'''{0}:'''", attrName);
-                        if (attrType == ExtendedAttributeType.Hyperlink
+                        if (attrType == ExtendedAttributeType.Link
                         || attrType == ExtendedAttributeType.File
-                        || attrType == ExtendedAttributeType.ImageFile
-                        || attrType == ExtendedAttributeType.ImageArtifact)
+                        || attrType == ExtendedAttributeType.Image
+                        || attrType == ExtendedAttributeType.ImagePath)
                         {
                             this.SetHyperlink(string.Empty, col.Content, attrType);
                             // SetHyperlink ends its output with "\r\n\r\n". That pair is turned
@@ -784,7 +784,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
 
                 this.currentDiagramContent.AppendFormat("[{0} {1}]\r\n\r\n", text, text);
             }
-            else if (type == ExtendedAttributeType.File || type == ExtendedAttributeType.ImageArtifact)
+            else if (type == ExtendedAttributeType.File || type == ExtendedAttributeType.ImagePath)
             {
                 if (!string.IsNullOrEmpty(text))
                 {

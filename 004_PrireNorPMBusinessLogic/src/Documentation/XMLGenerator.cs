@@ -19,6 +19,7 @@ using PrireNor.PM.Persistence;
 using System.Windows.Forms;
 using PrireNor.PM.Resources.Documentation.Generation;
 using PrireNor.PM.Resources.UI;
+using Messages = PrireNor.PM.Resources.Documentation.Generation.Messages;
 using PrireNor.PM.BusinessEntities.Util;
 
 namespace PrireNor.PM.BusinessLogic.Documentation

@@ -173,13 +173,13 @@ namespace PrireNor.PM.BusinessLogic.General
 
 			//For StartEvent
 			newElem = new DefaultBpmnElementSize ();
-			newElem.ID = ElementSizeType.StartEvent;
+			newElem.ID = ElementSizeType.Event;
 			newElem.ElementDefaultSize = new StartEvent ().DefaultGraphicalProperties.Size;
 			this.DefaultBpmnElementSizeCollection.Add (newElem);
 
 			//For ExclusiveGateway
 			newElem = new DefaultBpmnElementSize ();
-			newElem.ID = ElementSizeType.ExclusiveGateway;
+			newElem.ID = ElementSizeType.Gateway;
 			newElem.ElementDefaultSize = new ExclusiveGateway ().DefaultGraphicalProperties.Size;
 			this.DefaultBpmnElementSizeCollection.Add (newElem);
 
@@ -191,31 +191,31 @@ namespace PrireNor.PM.BusinessLogic.General
 
 			//For DataStoreReference
 			newElem = new DefaultBpmnElementSize ();
-			newElem.ID = ElementSizeType.DataStoreReference;
+			newElem.ID = ElementSizeType.DataStore;
 			newElem.ElementDefaultSize = new DataStoreReference ().DefaultGraphicalProperties.Size;
 			this.DefaultBpmnElementSizeCollection.Add (newElem);
 
 			//For Group
 			newElem = new DefaultBpmnElementSize ();
-			newElem.ID = ElementSizeType.Group;
+			newElem.ID = ElementSizeType.ArtifactGroup;
 			newElem.ElementDefaultSize = new Group ().DefaultGraphicalProperties.Size;
 			this.DefaultBpmnElementSizeCollection.Add (newElem);
 
 			//For TextAnnotation
 			newElem = new DefaultBpmnElementSize ();
-			newElem.ID = ElementSizeType.TextAnnotation;
+			newElem.ID = ElementSizeType.ArtifactAnnotation;
 			newElem.ElementDefaultSize = new TextAnnotation ().DefaultGraphicalProperties.Size;
 			this.DefaultBpmnElementSizeCollection.Add (newElem);
 
 			//For Formatted Text
 			newElem = new DefaultBpmnElementSize ();
-			newElem.ID = ElementSizeType.FormattedText;
+			newElem.ID = ElementSizeType.ArtifactFormattedText;
 			newElem.ElementDefaultSize = new FormattedTextArtifact ().DefaultGraphicalProperties.Size;
 			this.DefaultBpmnElementSizeCollection.Add (newElem);
 
 			//For Participant
 			newElem = new DefaultBpmnElementSize ();
-			newElem.ID = ElementSizeType.Pool;
+			newElem.ID = ElementSizeType.Participant;
 			newElem.ElementDefaultSize = new Participant ().DefaultGraphicalProperties.Size;
 			this.DefaultBpmnElementSizeCollection.Add (newElem);
 		}
@@ -267,25 +267,25 @@ namespace PrireNor.PM.BusinessLogic.General
 			// StartEvent size and every Gateway shares the ExclusiveGateway size. CallActivity
 			// shares the SubProcess entry.
 			if (bpmnElement is Event) {
-				elemType = ElementSizeType.StartEvent;
+				elemType = ElementSizeType.Event;
 			} else if (bpmnElement is Task) {
 				elemType = ElementSizeType.Task;
 			} else if (bpmnElement is TextAnnotation) {
-				elemType = ElementSizeType.TextAnnotation;
+				elemType = ElementSizeType.ArtifactAnnotation;
 			} else if (bpmnElement is FormattedTextArtifact) {
-				elemType = ElementSizeType.FormattedText;
+				elemType = ElementSizeType.ArtifactFormattedText;
 			} else if (bpmnElement is Group) {
-				elemType = ElementSizeType.Group;
+				elemType = ElementSizeType.ArtifactGroup;
 			} else if (bpmnElement is DataObject) {
 				elemType = ElementSizeType.DataObject;
 			} else if (bpmnElement is DataStoreReference) {
-				elemType = ElementSizeType.DataStoreReference;
+				elemType = ElementSizeType.DataStore;
 			} else if (bpmnElement is Gateway) {
-				elemType = ElementSizeType.ExclusiveGateway;
+				elemType = ElementSizeType.Gateway;
 			} else if (bpmnElement is SubProcess || bpmnElement is CallActivity) {
 				elemType = ElementSizeType.SubProcess;
 			} else if (bpmnElement is Participant) {
-				elemType = ElementSizeType.Pool;
+				elemType = ElementSizeType.Participant;
 			}
 
 			// With an empty collection, or no entry for the type, the element's own built-in

@@ -65,7 +65,8 @@ namespace PrireNor.PM.BusinessLogic.General {
             if (!append)
             {
                 // Make a copy of the model definition
-                existingEAs = new ExtendedAttributeCollection<ElementType>(model.ExtendedAttributes.Definitions);
+                existingEAs = new ExtendedAttributeCollection<ElementType>();
+                existingEAs.AddRange(model.ExtendedAttributes.Definitions);
 
                 // Clear all the definitions in the model.
                 model.ExtendedAttributes.Definitions.Clear();

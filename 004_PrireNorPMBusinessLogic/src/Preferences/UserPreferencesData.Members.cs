@@ -383,11 +383,10 @@ namespace PrireNor.PM.BusinessLogic.Preferences
             switch (eStyle)
             {
                     case EVisualStyle.Blue:
-                    case EVisualStyle.Custom:
                         this._styleManager.ManagerStyle = DevComponents.DotNetBar.eStyle.Windows7Blue;
                         this._styleManager.ManagerColorTint = Color.Empty;
                         break;
-                    case EVisualStyle.Black:
+                    case EVisualStyle.Dark:
                         this._styleManager.ManagerStyle = DevComponents.DotNetBar.eStyle.Office2010Blue;
                         this._styleManager.ManagerColorTint = Color.Empty;
                         break;
@@ -397,7 +396,7 @@ namespace PrireNor.PM.BusinessLogic.Preferences
                         break;
                     // Only CustomColor uses the colour argument, as a tint over the base style.
                     // Every other case clears the tint with Color.Empty.
-                    case EVisualStyle.CustomColor:
+                    case EVisualStyle.Custom:
                         this._styleManager.ManagerStyle = DevComponents.DotNetBar.eStyle.Office2010Blue;
                         this._styleManager.ManagerColorTint = color;
                         break;

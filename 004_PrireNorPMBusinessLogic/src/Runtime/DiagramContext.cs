@@ -23,6 +23,18 @@ namespace PrireNor.PM.BusinessLogic.Runtime
         }
         #endregion
 
+        /// <summary>
+        /// The descriptor options the placement rules test, under the names the rules use, as flags of
+        /// the BPMN 2.0 ElementTypeOptions (no declaration of ModelOptions is in the tree).
+        /// </summary>
+        private static class ModelOptions
+        {
+            internal const ElementTypeOptions CanvasExclusive = ElementTypeOptions.IntermediateEventBoundary;
+            internal const ElementTypeOptions BindingInterrupt = ElementTypeOptions.IsNonInterruptingEvent;
+            internal const ElementTypeOptions BindingContext = ElementTypeOptions.EventSubProcess;
+            internal const ElementTypeOptions LornerenProject = ElementTypeOptions.TransactionSubProcess;
+        }
+
         #region Properties
 
         /// <summary>
@@ -98,7 +110,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                     return CanDockSequenceFlow(startElement, endElement);
                 case ConnectingObjectType.Association:
                     return CanDockAssociation(startElement, endElement);
-                case ConnectingObjectType.Message:
+                case ConnectingObjectType.MessageFlow:
                     return CanDockMessage(startElement, endElement);
             }
             return false;
@@ -120,7 +132,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                     return GetValidCostParameters(element);
                 case ElementParameterType.Priority:
                     return GetValidPriorityParameters(element);
-                case ElementParameterType.Resources:
+                case ElementParameterType.Resource:
                     return GetValidResourcesParameters(element);
             }
 
@@ -138,33 +150,30 @@ namespace PrireNor.PM.BusinessLogic.Runtime
             }
             switch (elementType.Type)
             {
-                case ElementType.ProjectNew:
+                case ElementType.Collaboration:
                 {
                     return true;
                 }
-                case ElementType.SwimLanePool:
-                case ElementType.StartMessageEvent:
-                case ElementType.StartTimerEvent:
+                case ElementType.Participant:
+                case ElementType.MessageStart:
+                case ElementType.TimerStart:
                 {
                     return contextType == ContextType.Diagram;
                 }
-                case ElementType.TimeCatchTimerEvent:
-                case ElementType.MultipleCatchMessageEvent:
-                case ElementType.EmptyCatchNoneEvent:
-                case ElementType.EmptyCatchLinkEvent:
-                case ElementType.SignalCatchSignalEvent:
-                case ElementType.ConditionalCatchConditionalEvent:
-                case ElementType.SignalThrowSignalEvent:
-                case ElementType.EmptyThrowLinkEvent:
+                case ElementType.TimerIntermediate:
+                case ElementType.MultipleIntermediate:
+                case ElementType.NoneIntermediate:
+                case ElementType.LinkIntermediate:
+                case ElementType.SignalIntermediate:
+                case ElementType.ConditionalIntermediate:
                 {
                     return true;
                 }
-                case ElementType.SubProcessEventTriggered:
-                case ElementType.MessageNonInterruptEventSubProcess:
+                case ElementType.SubProcess:
                 {
                     return true;
                 }
-                case ElementType.MessageBoundaryMessageEvent:
+                case ElementType.MessageIntermediate:
                 {
                     // A message boundary event is never allowed in an event subprocess. Elsewhere
                     // it needs CanvasExclusive clear.
@@ -174,12 +183,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                     }
                     return (elementType.Options & ModelOptions.CanvasExclusive) == 0;
                 }
-                case ElementType.TimerIntermediateTimerEvent:
-                case ElementType.TimerBoundaryTimerEvent:
-                case ElementType.EmptyCatchSignalEvent:
-                case ElementType.ConditionalCatchBoundaryConditionalEvent:
-                case ElementType.ConditionalErrorBoundaryConditionalEvent:
-                case ElementType.MultipleCatchBoundaryMessageEvent:
+                case ElementType.ErrorIntermediate:
                 {
                     // This is the reverse of the message boundary case: inside an event subprocess
                     // these are always allowed whatever the options. Elsewhere CanvasExclusive
@@ -190,12 +194,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                     }
                     return (elementType.Options & ModelOptions.CanvasExclusive) == 0;
                 }
-                case ElementType.ConditionalNonInterruptBoundaryConditionalEvent:
-                {
-                    return contextType == ContextType.EventSubprocess;
-                }
-                case ElementType.MessageNonInterruptBoundaryMessageEvent:
-                case ElementType.EmptyCatchParallelMultipleEvent:
+                case ElementType.ParallelMultipleIntermediate:
                 {
                     // These are only allowed inside an event subprocess, and even there they need
                     // CanvasExclusive clear.
@@ -205,15 +204,14 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                     }
                     return (elementType.Options & ModelOptions.CanvasExclusive) == 0;
                 }
-                case ElementType.EmptyCatchCompensationEvent:
+                case ElementType.CompensationIntermediate:
                 {
                     // Both rules must hold: BindingContext set and CanvasExclusive clear.
                     return (elementType.Options & (ModelOptions.BindingContext)) == ModelOptions.BindingContext &&
                         (elementType.Options & ModelOptions.CanvasExclusive) == 0;
                 }
-                case ElementType.EmptyStart:
-                case ElementType.EmptyCatchMultipleEvent:
-                case ElementType.StartMultipleEvent:
+                case ElementType.NoneStart:
+                case ElementType.MultipleStart:
                 {
                     // The element is rejected only when CanvasExclusive is set without
                     // BindingInterrupt. For example, CanvasExclusive alone gives false,
@@ -223,9 +221,9 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                         (elementType.Options & ModelOptions.BindingInterrupt) ==
                         ModelOptions.BindingInterrupt;
                 }
-                case ElementType.GatewayParallel:
-                case ElementType.GatewayExclusiveEventBased:
-                case ElementType.GatewayInclusive:
+                case ElementType.ParallelGateway:
+                case ElementType.EventBasedGatewayExclusive:
+                case ElementType.InclusiveGateway:
                 {
                     if ((elementType.Options & ModelOptions.BindingContext) ==
                         ModelOptions.BindingContext)
@@ -237,7 +235,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                         (elementType.Options & ModelOptions.BindingInterrupt) ==
                         ModelOptions.BindingInterrupt;
                 }
-                case ElementType.GatewayExclusiveDataBasedEvaluation:
+                case ElementType.ExclusiveGateway:
                 {
                     if ((elementType.Options & ModelOptions.LornerenProject) ==
                         ModelOptions.LornerenProject)
@@ -249,7 +247,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                         (elementType.Options & ModelOptions.BindingInterrupt) ==
                         ModelOptions.BindingInterrupt;
                 }
-                case ElementType.GatewayComplex:
+                case ElementType.ComplexGateway:
                 {
                     // The complex gateway is rejected if either CanvasExclusive or
                     // BindingInterrupt is set. It is accepted only when both are clear.
@@ -262,8 +260,8 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                     }
                     return true;
                 }
-                case ElementType.FileCreate:
-                case ElementType.FileDelete:
+                case ElementType.DataInput:
+                case ElementType.DataOutput:
                 {
                     if ((elementType.Options & ModelOptions.LornerenProject) ==
                         ModelOptions.LornerenProject)
@@ -313,28 +311,24 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                     }
                     return false;
                 }
-                case ElementType.Task:
-                case ElementType.BusinessRule:
-                case ElementType.Manual:
-                case ElementType.Abstractive:
+                case ElementType.AbstractTask:
+                case ElementType.BusinessRuleTask:
+                case ElementType.ManualTask:
                 case ElementType.ScriptTask:
                 case ElementType.SendTask:
-                case ElementType.ReceiveMessageTask:
-                case ElementType.StandardSubProcess:
-                case ElementType.CollapsedSubProcess:
+                case ElementType.ReceiveTask:
+                case ElementType.Collapsed:
                 {
                     return true;
                 }
-                case ElementType.MultipleInstancesSubProcess:
-                case ElementType.MultipleInstancesAdHocSubProcess:
-                case ElementType.EmptyEnd:
+                case ElementType.NoneEnd:
                 case ElementType.MessageEnd:
-                case ElementType.EmptyEndWithTerminate:
+                case ElementType.TerminateEnd:
                 {
                     return true;
                 }
-                case ElementType.EmptyEndWithError:
-                case ElementType.EmptyEndWithCompensation:
+                case ElementType.ErrorEnd:
+                case ElementType.CompensationEnd:
                 {
                     if (contextType == ContextType.EventSubprocess)
                     {
@@ -342,11 +336,10 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                     }
                     return true;
                 }
-                case ElementType.Note:
+                case ElementType.TextAnnotation:
                 case ElementType.Group:
                 case ElementType.DataObject:
-                case ElementType.TextAnnotation:
-                case ElementType.DataStore:
+                case ElementType.DataStoreReference:
                 case ElementType.DataObjectReference:
                 {
                     return true;
@@ -355,15 +348,11 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                 {
                     return contextType == ContextType.Diagram;
                 }
-                case ElementType.SubProcessCollaboration:
+                case ElementType.CallActivity:
                 {
                     return true;
                 }
-                case ElementType.MultipleInstancesSubProcessCollaboration:
-                {
-                    return contextType == ContextType.Diagram;
-                }
-                case ElementType.Message:
+                case ElementType.MessageFlow:
                 case ElementType.SequenceFlow:
                 case ElementType.Association:
                 {
@@ -380,7 +369,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
         /// </summary>
         public virtual bool IsValid(ElementParameterType elementParameterType, GraphicalElementBase element)
         {
-            if (elementParameterType == ElementParameterType.Property)
+            if (elementParameterType == ElementParameterType.Instance)
             {
                 return ArePropertyParametersValid(element);
             }
@@ -399,10 +388,9 @@ namespace PrireNor.PM.BusinessLogic.Runtime
         {
             switch (elementType.Type)
             {
-                case ElementType.Note:
+                case ElementType.TextAnnotation:
                 case ElementType.Group:
                 case ElementType.Lane:
-                case ElementType.TextAnnotation:
                     {
                         return false;
                     }
@@ -433,8 +421,8 @@ namespace PrireNor.PM.BusinessLogic.Runtime
             {
                 return true;
             }
-            else if (element.ElementType == ElementType.SubProcessCollaboration ||
-                element.ElementType == ElementType.MultipleInstancesSubProcessCollaboration)
+            else if (element.ElementType == ElementType.CallActivity ||
+                element.ElementType == ElementType.CallActivity)
             {
                 //Collaborative subprocess
                 return true;
@@ -501,7 +489,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
             {
                 // An element typed SubProcessEventTriggered is cast to SubProcess, so that element
                 // type must always be backed by a SubProcess object, or the cast throws.
-                if (startElement.ElementType == ElementType.SubProcessEventTriggered)
+                if (startElement.ElementType == ElementType.SubProcess)
                 {
                     //I can not create a flow from a triggered-by-event subprocess
                     SubProcess elementAsSubprocess = (SubProcess)startElement;
@@ -513,7 +501,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
             }
             if (endElement != null)
             {
-                if (endElement.ElementType == ElementType.SubProcessEventTriggered)
+                if (endElement.ElementType == ElementType.SubProcess)
                 {
                     //I can not create a flow to a triggered-by-event subprocess
                     SubProcess elementAsSubprocess = (SubProcess)endElement;
@@ -548,7 +536,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                                 return false;
                             }
                             else if (boundaryEvent.EventDefinitions.EventDefinitionType == EventDefinitionType.CompensateEventDefinition &&
-                               endElement.ElementType == ElementType.SubProcessEventTriggered)
+                               endElement.ElementType == ElementType.SubProcess)
                             {
                                 SubProcess elementAsSubprocess = (SubProcess)endElement;
                                 if (elementAsSubprocess.SubProcessType != SubProcessType.Transaction)
@@ -602,7 +590,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
             // A compensation boundary event may reach an event-triggered subprocess element only
             // when that subprocess is a Transaction.
             if (boundaryEvent.EventDefinitions.EventDefinitionType == EventDefinitionType.CompensateEventDefinition && endElement != null &&
-                endElement.ElementType == ElementType.SubProcessEventTriggered)
+                endElement.ElementType == ElementType.SubProcess)
             {
                 SubProcess elementAsSubprocess = (SubProcess)endElement;
                 if (elementAsSubprocess.SubProcessType != SubProcessType.Transaction)
@@ -704,7 +692,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
         {
             if (startElement != null)
             {
-                if (startElement.ElementType == ElementType.SubProcessEventTriggered)
+                if (startElement.ElementType == ElementType.SubProcess)
                 {
                     //I can not create a flow from a triggered-by-event subprocess
                     SubProcess elementAsSubprocess = (SubProcess)startElement;
@@ -884,11 +872,11 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                 // When the element is itself a pool, the lookup reports no enclosing participant,
                 // so the pool stands as its own participant. A flow from a pool to a task inside
                 // it then counts as the same participant.
-                if (participant == null && sourceElement.ElementType == ElementType.SwimLanePool)
+                if (participant == null && sourceElement.ElementType == ElementType.Participant)
                 {
                     participant = (Participant)sourceElement;
                 }
-                if (targetParticipant == null && targetElement.ElementType == ElementType.SwimLanePool)
+                if (targetParticipant == null && targetElement.ElementType == ElementType.Participant)
                 {
                     targetParticipant = (Participant)targetElement;
                 }
@@ -1083,25 +1071,25 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                 // event subprocess also gets firing probability and condition.
                 if (isIntoEventSubProcess)
                 {
-                    return ElementParameterDefinitionType.TriggerResultExpression |
+                    return ElementParameterDefinitionType.TriggerCount |
                         ElementParameterDefinitionType.InterTriggerTimer |
-                        ElementParameterDefinitionType.FiringProbability |
-                        ElementParameterDefinitionType.ConditionExpression;
+                        ElementParameterDefinitionType.Probability |
+                        ElementParameterDefinitionType.Condition;
                 }
-                return ElementParameterDefinitionType.TriggerResultExpression |
+                return ElementParameterDefinitionType.TriggerCount |
                     ElementParameterDefinitionType.InterTriggerTimer;
             }
 
             IntermediateCatchEvent intermediateCatchEvent = element as IntermediateCatchEvent;
             if (intermediateCatchEvent != null)
             {
-                return ElementParameterDefinitionType.TriggerResultExpression;
+                return ElementParameterDefinitionType.TriggerCount;
             }
 
             BoundaryEvent boundaryEvent = element as BoundaryEvent;
             if (boundaryEvent != null)
             {
-                return ElementParameterDefinitionType.TriggerResultExpression;
+                return ElementParameterDefinitionType.TriggerCount;
             }
 
             Activity activityElement = element as Activity;
@@ -1116,18 +1104,18 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                 {
                     if (isEventSubprocess)
                     {
-                        return ElementParameterDefinitionType.TriggerResultExpression |
+                        return ElementParameterDefinitionType.TriggerCount |
                             ElementParameterDefinitionType.InterTriggerTimer |
-                            ElementParameterDefinitionType.FiringProbability |
-                            ElementParameterDefinitionType.ConditionExpression;
+                            ElementParameterDefinitionType.Probability |
+                            ElementParameterDefinitionType.Condition;
                     }
                     List<IConnectingObject> inSequenceFlows = GetInSequenceFlows(activityElement);
                     if (inSequenceFlows.Count == 0)
                     {
-                        return ElementParameterDefinitionType.TriggerResultExpression |
+                        return ElementParameterDefinitionType.TriggerCount |
                             ElementParameterDefinitionType.InterTriggerTimer;
                     }
-                    return ElementParameterDefinitionType.TriggerResultExpression;
+                    return ElementParameterDefinitionType.TriggerCount;
                 }
             }
 
@@ -1140,7 +1128,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                 if (GetInSequenceFlows(gatewayElement).Count == 0)
                 {
                     return
-                        ElementParameterDefinitionType.TriggerResultExpression |
+                        ElementParameterDefinitionType.TriggerCount |
                         ElementParameterDefinitionType.InterTriggerTimer;
                 }
             }
@@ -1151,10 +1139,10 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                 if (GetInSequenceFlows(eventBasedGatewayElement).Count == 0)
                 {
                     return
-                        ElementParameterDefinitionType.TriggerResultExpression |
+                        ElementParameterDefinitionType.TriggerCount |
                         ElementParameterDefinitionType.InterTriggerTimer |
-                        ElementParameterDefinitionType.FiringProbability |
-                        ElementParameterDefinitionType.ConditionExpression;
+                        ElementParameterDefinitionType.Probability |
+                        ElementParameterDefinitionType.Condition;
                 }
             }
 
@@ -1163,8 +1151,8 @@ namespace PrireNor.PM.BusinessLogic.Runtime
             // flow gets firing probability and condition.
             if (flowElement != null && !(flowElement.Source is EventBasedGateway))
             {
-                return ElementParameterDefinitionType.FiringProbability |
-                    ElementParameterDefinitionType.ConditionExpression;
+                return ElementParameterDefinitionType.Probability |
+                    ElementParameterDefinitionType.Condition;
             }
             return ElementParameterDefinitionType.None;
         }
@@ -1200,8 +1188,8 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                 bool isEventSubprocess = IsEventSubProcess(activityElement);
                 if (!HasDetailedDecomposition(activityElement) && !isEventSubprocess)
                 {
-                    return ElementParameterDefinitionType.StartingPriority |
-                        ElementParameterDefinitionType.WaitPriority;
+                    return ElementParameterDefinitionType.Priority |
+                        ElementParameterDefinitionType.Interruptible;
                 }
             }
             return ElementParameterDefinitionType.None;
@@ -1211,7 +1199,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
             Activity activityElement = element as Activity;
             if (activityElement != null)
             {
-                return ElementParameterDefinitionType.ResourceRequirement;
+                return ElementParameterDefinitionType.Quantity;
             }
             return ElementParameterDefinitionType.None;
         }
@@ -1221,10 +1209,10 @@ namespace PrireNor.PM.BusinessLogic.Runtime
             if (AreTimeParametersValid(element))
             {
                 return ElementParameterDefinitionType.WaitTime |
-                    ElementParameterDefinitionType.ExecutionTime |
+                    ElementParameterDefinitionType.ProcessingTime |
                     ElementParameterDefinitionType.TransferTime |
                     ElementParameterDefinitionType.QueueTime |
-                    ElementParameterDefinitionType.SetupTime |
+                    ElementParameterDefinitionType.SetUpTime |
                     ElementParameterDefinitionType.ProcessingTime |
                     ElementParameterDefinitionType.ValidationTime;
             }

@@ -365,7 +365,7 @@ namespace PrireNor.PM.BusinessLogic.Simulation
         {
             try
             {
-                var simulationManager = SimulationManager.Current;
+                var simulationManager = Bradetec.LSIM.Link.SimulationManager.Current;
                 _model = simulationManager.Load(_pafFilePath);
                 _model.ElementStatisticsChangedEvent += new EventHandler<StatisticsChangedEventArgs>(this.Model_ElementStatisticsChangedEvent);
                 _model.TokenMovement += new EventHandler<TokenMovementEventArgs>(this.Model_TokenMovement);
@@ -419,7 +419,7 @@ namespace PrireNor.PM.BusinessLogic.Simulation
         {
             try
             {
-                var simulationManager = SimulationManager.Current;
+                var simulationManager = Bradetec.LSIM.Link.SimulationManager.Current;
                 _experimentManager = simulationManager.CreateExperimentManager();
                 _experimentManager.ReplicationStartEvent += new EventHandler<ReplicationEventArgs>(this.ElementManager_ReplicationStarted);
                 _experimentManager.ReplicationCompleteEvent += new EventHandler<ReplicationEventArgs>(this.ElementManager_ReplicationCompleted);

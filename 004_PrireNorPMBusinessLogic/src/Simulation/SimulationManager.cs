@@ -228,6 +228,15 @@ namespace PrireNor.PM.BusinessLogic.Simulation
 
         #region Methods
         /// <summary>
+        /// ISimulationManager (003) names the run level with Interfaces.SimulationLevel (Level1..Level4); its
+        /// values stand in the order of the BPSim level (LevelOne, Low, Medium, High) the run uses.
+        /// </summary>
+        void ISimulationManager.StartSimulation(DiagramModel diagramModel, Collaboration collaboration, PrireNor.PM.BusinessEntities.Interfaces.SimulationLevel simulationLevel, Scenario scenario)
+        {
+            StartSimulation(diagramModel, collaboration, (SimulationLevel)(int)simulationLevel, scenario);
+        }
+
+        /// <summary>
         /// Starts the simulation of a process model.
         /// </summary>
         /// <param name="diagramModel">Diagram with process model.</param>
@@ -472,7 +481,7 @@ namespace PrireNor.PM.BusinessLogic.Simulation
 
             // Only tasks and subprocesses get refreshed statistics. The element being left has
             // priority, so at most one statistics event is raised for each token move.
-            if (tokenStatistics.PreviousElement != null && (tokenStatistics.PreviousElement.ElementType == ElementType.Task || tokenStatistics.PreviousElement.ElementType == ElementType.SubProcess))
+            if (tokenStatistics.PreviousElement != null && (tokenStatistics.PreviousElement.ElementType == ElementType.AbstractTask || tokenStatistics.PreviousElement.ElementType == ElementType.SubProcess))
             {
                 var elementStatistics = _statisticsGenerator.CreateElementStatistics(_diagramModel, _collaboration, _idDictionary, e.PreviousElementData, e.PreviousElementId);
                 if (elementStatistics != null)
@@ -481,7 +490,7 @@ namespace PrireNor.PM.BusinessLogic.Simulation
                     OnElementStatisticsChanged(new ItemEventArgs<ElementStatistics>() { Item = elementStatistics });
                 }
             }
-            else if (tokenStatistics.CurrentElement != null && (tokenStatistics.CurrentElement.ElementType == ElementType.Task || tokenStatistics.CurrentElement.ElementType == ElementType.SubProcess))
+            else if (tokenStatistics.CurrentElement != null && (tokenStatistics.CurrentElement.ElementType == ElementType.AbstractTask || tokenStatistics.CurrentElement.ElementType == ElementType.SubProcess))
             {
                 var elementStatistics = _statisticsGenerator.CreateElementStatistics(_diagramModel, _collaboration, _idDictionary, e.CurrentElementData, e.CurrentElementId);
                 if (elementStatistics != null)

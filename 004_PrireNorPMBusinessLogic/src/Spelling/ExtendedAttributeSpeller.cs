@@ -38,9 +38,9 @@ namespace PrireNor.PM.BusinessLogic.Spelling
             foreach (ExtendedAttribute<ElementType> extAtt in extattribs)
             {
                 // Only free-text attribute types are spelled; a table row is walked cell by cell.
-                if (extAtt.AttributeType == ExtendedAttributeType.String ||
+                if (extAtt.AttributeType == ExtendedAttributeType.Text ||
                     extAtt.AttributeType == ExtendedAttributeType.Text ||
-                    extAtt.AttributeType == ExtendedAttributeType.TableRow)
+                    extAtt.AttributeType == ExtendedAttributeType.Table)
                 {
                     ExtendedAttributeValue extendedAttributeValue = element.Values[extAtt.Id];
 
@@ -48,7 +48,7 @@ namespace PrireNor.PM.BusinessLogic.Spelling
                     if (extendedAttributeValue == null)
                         continue;
 
-                    if (extAtt.AttributeType == ExtendedAttributeType.TableRow)
+                    if (extAtt.AttributeType == ExtendedAttributeType.Table)
                     {
                         SpellTableRow(speller, model, spellingElements, graphicalElement, extendedAttributeValue);
                     }
@@ -71,7 +71,7 @@ namespace PrireNor.PM.BusinessLogic.Spelling
                     ExtendedAttribute<ElementType> extAtt = model.ExtendedAttributes.Definitions[cellValue.ExtendedAttributeId];
 
                     if (extAtt != null
-                        && (extAtt.AttributeType == ExtendedAttributeType.String 
+                        && (extAtt.AttributeType == ExtendedAttributeType.Text 
                         || extAtt.AttributeType == ExtendedAttributeType.Text) )
                     {
                         SpellElement(speller, spellingElements, graphicalElement, cellValue);

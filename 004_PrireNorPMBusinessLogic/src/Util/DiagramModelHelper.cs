@@ -24,8 +24,8 @@ namespace PrireNor.PM.BusinessLogic.Util
             foreach (var attribute in diagramModel.ExtendedAttributes.Definitions)
             {
                 if (attribute.AttributeType == ExtendedAttributeType.LongText ||
-                    attribute.AttributeType == ExtendedAttributeType.SimpleText ||
-                    attribute.AttributeType == ExtendedAttributeType.Attachment ||
+                    attribute.AttributeType == ExtendedAttributeType.Simple ||
+                    attribute.AttributeType == ExtendedAttributeType.FileEmbedded ||
                     attribute.AttributeType == ExtendedAttributeType.Table)
                 {
                     foreach (var diagramValue in diagramModel.ExtendedAttributes.Values.Values)

@@ -1,3 +1,4 @@
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -208,7 +209,7 @@ namespace PrireNor.PM.BusinessLogic.Util
                     // the selection are left as they are.
                     List<ExpressionParameter> expresions =
                         elementParameters.ResourceParameters.Selection.Items.FindAll(
-                            expression => expression.ParameterValueType == ParameterValueType.ExpressionParameter).
+                            expression => expression.ParameterValueType == ParameterValueType.Expression).
                         ConvertAll<ExpressionParameter>(parameterValue => parameterValue as ExpressionParameter);
 
                     foreach (Resource resource in resourcesRemoved)
@@ -407,7 +408,7 @@ namespace PrireNor.PM.BusinessLogic.Util
                 {
                     List<ExpressionParameter> expressions2 =
                         elementParameters2.ResourceParameters.Selection.Items.FindAll(
-                            expression => expression.ParameterValueType == ParameterValueType.ExpressionParameter).
+                            expression => expression.ParameterValueType == ParameterValueType.Expression).
                         ConvertAll<ExpressionParameter>(parameterValue => parameterValue as ExpressionParameter);
                     if (expressions2.Count > 0)
                     {

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using Process = System.Diagnostics.Process;
 using PrireNor.PM.BusinessEntities.Visio;
 using Microsoft.Win32;
 using System.IO;
@@ -63,7 +64,7 @@ namespace PrireNor.PM.BusinessLogic.Visio
 			if (string.IsNullOrEmpty(visioPath))
 			{				
 				//Throw an exception to tell the user they don't have Visio installed
-				throw new VisioException(VisioExceptionType.NotInstalled);
+				throw new VisioException(VisioExceptionType.VisioNotInstalled);
 			}
 
 			return visioPath;
@@ -92,7 +93,7 @@ namespace PrireNor.PM.BusinessLogic.Visio
 			}
 			catch (Exception)
 			{
-				throw new VisioException(VisioExceptionType.ProcessNotStarted);
+				throw new VisioException(VisioExceptionType.UnableToGetVisioProcess);
 			}
 
 			return visioProcess;
@@ -186,7 +187,7 @@ namespace PrireNor.PM.BusinessLogic.Visio
 				// instance was found, so the null return below is never reached.
 				if (visio == null)
 				{
-					throw new VisioException(VisioExceptionType.InstanceNotCreated);
+					throw new VisioException(VisioExceptionType.VisioApplicationNotStarted);
 				}
 			}
 
@@ -277,7 +278,7 @@ namespace PrireNor.PM.BusinessLogic.Visio
 			catch
 			{
 				// Trying to open a previously saved document
-				throw new VisioException(VisioExceptionType.CantLoadFile, fileName);
+				throw new VisioException(VisioExceptionType.UnableToLoadFile, fileName);
 			}
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Process = System.Diagnostics.Process;
 using System.IO;
 using Microsoft.Office.Interop.Visio;
 
@@ -76,7 +77,7 @@ namespace PrireNor.PM.BusinessLogic.Visio
                 // to GetSubProcesses as is.
                 model.Diagrams.ForEach( delegate( Collaboration diagram )
                 {
-                    modelSubprocesses.AddRange( diagram.GetSubProcesses( true ) );
+                    modelSubprocesses.AddRange( BPMN20ModelUtil.GetSubProcesses( diagram, true ) );
                 } );
                 // Subprocesses with no graphical elements get no page, so they are dropped before
                 // the page count is fixed.
@@ -197,7 +198,7 @@ namespace PrireNor.PM.BusinessLogic.Visio
                 }
                 catch
                 {
-                    throw new VisioException( VisioExceptionType.FileOpenFail, fileName );
+                    throw new VisioException( VisioExceptionType.UnableToLoadFile, fileName );
                 }
 
                 // Without a document no pages are read and an empty list is returned.

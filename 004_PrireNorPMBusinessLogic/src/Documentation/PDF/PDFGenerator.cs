@@ -926,8 +926,8 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
 
                         switch (customPropertyType)
                         {
-                            case ExtendedAttributeType.FILE:
-                            case ExtendedAttributeType.URL_FILE:
+                            case ExtendedAttributeType.File:
+                            case ExtendedAttributeType.FileLinked:
                                 var linkCell = (PDFTable.Cell.LinkCell)cell;
                                 // The file is copied next to the exported PDF. The link target is
                                 // the full copied path, and the shown text is only the folder and
@@ -940,13 +940,13 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
                                 linkCell.DisplayText = truncPath;
                                 break;
 
-                            case ExtendedAttributeType.URL_WEBSITE:
+                            case ExtendedAttributeType.Link:
                                 var wc = (PDFTable.Cell.LinkCell)cell;
                                 wc.Text = attribute.Content;
                                 wc.DisplayText = attribute.Content;
                                 break;
 
-                            case ExtendedAttributeType.IMAGE:
+                            case ExtendedAttributeType.Image:
                                 var imageCell = (PDFTable.Cell.ImageCell)cell;
                                 Image img = this.GetImage(attribute.Content);
                                 imageCell.Image = img;
@@ -1003,20 +1003,20 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
                     {
                         switch (customProperty.AttributeType)
                         {
-                            case ExtendedAttributeType.FILE:
-                            case ExtendedAttributeType.URL_FILE:
+                            case ExtendedAttributeType.File:
+                            case ExtendedAttributeType.FileLinked:
                                 string path = this.AttachFile(attribute.Content);
                                 string truncPath = Path.Combine(Directory.GetParent(path).Name, Path.GetFileName(path));
                                 this._pageRectangle = this.RenderLink(customProperty.Name, truncPath, path,
                                     this._regularFont, this._pageRectangle, fullPageRectangle);
                                 break;
 
-                            case ExtendedAttributeType.URL_WEBSITE:
+                            case ExtendedAttributeType.Link:
                                 this._pageRectangle = this.RenderLink(customProperty.Name, attribute.Content,
                                     attribute.Content, this._regularFont, this._pageRectangle, fullPageRectangle);
                                 break;
 
-                            case ExtendedAttributeType.IMAGE:
+                            case ExtendedAttributeType.Image:
                                 Image img = GetImage(attribute.Content);
                                 if (img != null)
                                 {
@@ -1068,7 +1068,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
                                 }
                                 break;
 
-                            case ExtendedAttributeType.HTML:
+                            case ExtendedAttributeType.LongText:
                                 this._pageRectangle = this.RenderParagraph(customProperty.Name, this._regularFont, this._pageRectangle, fullPageRectangle);
                                 this._pageRectangle = this.RenderHTMLParagraph(attribute.Content, this._regularFont, this._pageRectangle, fullPageRectangle);
                                 break;
@@ -1149,7 +1149,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
                 {
                     // URL_FILE values are linked where they are and are not copied. Other values
                     // are copied next to the PDF.
-                    if (customPropertyType != ExtendedAttributeType.URL_FILE)
+                    if (customPropertyType != ExtendedAttributeType.FileLinked)
                     {
                         string path = this.AttachFile(text);
                         string truncPath = Path.Combine(Directory.GetParent(path).Name, Path.GetFileName(path));

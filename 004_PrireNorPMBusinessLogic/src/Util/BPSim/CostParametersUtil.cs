@@ -1,3 +1,4 @@
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.Commons.DependencyInjection;
@@ -108,7 +109,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
                     // One hour is 3,600,000 ms, so very small per-ms costs become large hourly
                     // figures.
                     return (costValuePerScenarioUnit * 60 * 60 * 1000);
-                case TimeUnit.sec:
+                case TimeUnit.s:
                     return (costValuePerScenarioUnit * 60 * 60);
                 case TimeUnit.day:
                     // Cost per day is spread over 24 hours. Example: 48 per day gives 2 per hour.
@@ -138,7 +139,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
                     return (costValuePerHour / 60);
                 case TimeUnit.ms:
                     return (costValuePerHour / 60 / 60 / 1000);
-                case TimeUnit.sec:
+                case TimeUnit.s:
                     return (costValuePerHour / 60 / 60);
                 case TimeUnit.day:
                     return (costValuePerHour * 24);

@@ -5,7 +5,6 @@ using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.BusinessLogic.Runtime;
-using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 
 namespace PrireNor.PM.BusinessLogic.Util.BPSim
 {

@@ -6,7 +6,6 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
 using PrireNor.PM.BusinessLogic.Runtime;
 using DiagramModel = PrireNor.PM.BusinessEntities.DiagramModel;
-using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 
 namespace PrireNor.PM.BusinessLogic.Util.BPSim
 {

@@ -25,7 +25,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
                 // The non-short-circuit | evaluates every check. This is harmless here because
                 // each check is only a null comparison.
                 if (elementParameter.ControlParameters != null | elementParameter.CostParameters != null
-                    | elementParameter.PriorityParameters != null | elementParameter.PropertyParameters != null
+                    | elementParameter.PriorityParameters != null | elementParameter.InstanceParameters != null
                     | elementParameter.ResourceParameters != null | elementParameter.TimeParameters != null)
                 {
                     filteredScenarioElementParameters.Add(elementParameter);

@@ -140,7 +140,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
                     // Each group is handled the same way: if nothing in the group is allowed the
                     // whole group is dropped, otherwise only the disallowed properties inside it
                     // are nulled.
-                    ElementParameterDefinitionType timeParametersType = this.IsElementParametersValidForElement(element, diagramContext, ElementParameterType.TimeParameters, simulationLevel);
+                    ElementParameterDefinitionType timeParametersType = this.IsElementParametersValidForElement(element, diagramContext, ElementParameterType.Time, simulationLevel);
                     if (timeParametersType == ElementParameterDefinitionType.None)
                     {
                         elementParameters.TimeParameters = null;
@@ -151,7 +151,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
                                                       timeParametersType);
                     }
 
-                    ElementParameterDefinitionType costParametersType = this.IsElementParametersValidForElement(element, diagramContext, ElementParameterType.CostParameters, simulationLevel);
+                    ElementParameterDefinitionType costParametersType = this.IsElementParametersValidForElement(element, diagramContext, ElementParameterType.Cost, simulationLevel);
                     if (costParametersType == ElementParameterDefinitionType.None)
                     {
                         elementParameters.CostParameters = null;
@@ -162,7 +162,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
                                                       costParametersType);
                     }
 
-                    ElementParameterDefinitionType priorityParametersType = this.IsElementParametersValidForElement(element, diagramContext, ElementParameterType.PriorityParameters, simulationLevel);
+                    ElementParameterDefinitionType priorityParametersType = this.IsElementParametersValidForElement(element, diagramContext, ElementParameterType.Priority, simulationLevel);
                     if (priorityParametersType == ElementParameterDefinitionType.None)
                     {
                         elementParameters.PriorityParameters = null;
@@ -173,7 +173,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
                                                       priorityParametersType);
                     }
 
-                    ElementParameterDefinitionType resourceParametersType = this.IsElementParametersValidForElement(element, diagramContext, ElementParameterType.ResourceParameters, simulationLevel);
+                    ElementParameterDefinitionType resourceParametersType = this.IsElementParametersValidForElement(element, diagramContext, ElementParameterType.Resource, simulationLevel);
                     if (resourceParametersType == ElementParameterDefinitionType.None)
                     {
                         elementParameters.ResourceParameters = null;
@@ -184,17 +184,17 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
                                                       resourceParametersType);
                     }
 
-                    ElementParameterDefinitionType propertyParametersType = this.IsElementParametersValidForElement(element, diagramContext, ElementParameterType.PropertyParameters, simulationLevel);
+                    ElementParameterDefinitionType propertyParametersType = this.IsElementParametersValidForElement(element, diagramContext, ElementParameterType.Instance, simulationLevel);
                     if (propertyParametersType == ElementParameterDefinitionType.None)
                     {
-                        elementParameters.PropertyParameters = null;
+                        elementParameters.InstanceParameters = null;
                     }
                     else
                     {
-                        this.SetNullInvalidParameters(elementParameters.PropertyParameters, propertyParametersType);
+                        this.SetNullInvalidParameters(elementParameters.InstanceParameters, propertyParametersType);
                     }
 
-                    ElementParameterDefinitionType controlParametersType = this.IsElementParametersValidForElement(element, diagramContext, ElementParameterType.ControlParameters, simulationLevel);
+                    ElementParameterDefinitionType controlParametersType = this.IsElementParametersValidForElement(element, diagramContext, ElementParameterType.Control, simulationLevel);
                     if (controlParametersType == ElementParameterDefinitionType.None)
                     {
                         elementParameters.ControlParameters = null;
@@ -216,7 +216,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
                     {
                         elementParameters.ControlParameters = null;
                         elementParameters.PriorityParameters = null;
-                        elementParameters.PropertyParameters = null;
+                        elementParameters.InstanceParameters = null;
                         elementParameters.TimeParameters = null;
                         elementParameters.CostParameters = null;
                         elementParameters.ResourceParameters = null;
@@ -226,18 +226,18 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
 
             // Remove elements parameters with not parameters different from ElementParameters
             scenario.ElementParameters.RemoveAll(elementParameter => elementParameter.ControlParameters == null && elementParameter.CostParameters == null &&
-                                                                     elementParameter.PriorityParameters == null && (elementParameter.PropertyParameters == null || elementParameter.PropertyParameters.Count == 0) &&
+                                                                     elementParameter.PriorityParameters == null && (elementParameter.InstanceParameters == null || elementParameter.InstanceParameters.Count == 0) &&
                                                                      elementParameter.ResourceParameters == null && elementParameter.TimeParameters == null);
         }
 
         public bool IsElementValidForSimulationLevel(GraphicalElementBase element, DiagramContext context, SimulationLevel simulationLevel)
         {
-            ElementParameterDefinitionType timeParametersType = this.IsElementParametersValidForElement(element, context, ElementParameterType.TimeParameters, simulationLevel);
-            ElementParameterDefinitionType controlParametersType = this.IsElementParametersValidForElement(element, context, ElementParameterType.ControlParameters, simulationLevel);
-            ElementParameterDefinitionType costParametersType = this.IsElementParametersValidForElement(element, context, ElementParameterType.CostParameters, simulationLevel);
-            ElementParameterDefinitionType priorityParametersType = this.IsElementParametersValidForElement(element, context, ElementParameterType.PriorityParameters, simulationLevel);
-            ElementParameterDefinitionType propertyParametersType = this.IsElementParametersValidForElement(element, context, ElementParameterType.PropertyParameters, simulationLevel);
-            ElementParameterDefinitionType resourceParametersType = this.IsElementParametersValidForElement(element, context, ElementParameterType.ResourceParameters, simulationLevel);
+            ElementParameterDefinitionType timeParametersType = this.IsElementParametersValidForElement(element, context, ElementParameterType.Time, simulationLevel);
+            ElementParameterDefinitionType controlParametersType = this.IsElementParametersValidForElement(element, context, ElementParameterType.Control, simulationLevel);
+            ElementParameterDefinitionType costParametersType = this.IsElementParametersValidForElement(element, context, ElementParameterType.Cost, simulationLevel);
+            ElementParameterDefinitionType priorityParametersType = this.IsElementParametersValidForElement(element, context, ElementParameterType.Priority, simulationLevel);
+            ElementParameterDefinitionType propertyParametersType = this.IsElementParametersValidForElement(element, context, ElementParameterType.Instance, simulationLevel);
+            ElementParameterDefinitionType resourceParametersType = this.IsElementParametersValidForElement(element, context, ElementParameterType.Resource, simulationLevel);
             // An element is valid for a level when at least one parameter group has any allowed
             // definition.
             return !(timeParametersType == ElementParameterDefinitionType.None &&
@@ -377,11 +377,11 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
             double parameterValue = 0;
 
             // Only one value per parameter is supported in the simulation
-            if (parameter.Items[0].ParameterValueType == ParameterValueType.NumericParameter)
+            if (parameter.Items[0].ParameterValueType == ParameterValueType.Numeric)
             {
                 parameterValue = ((NumericParameter)parameter.Items[0]).Value;
             }
-            else if (parameter.Items[0].ParameterValueType == ParameterValueType.FloatingParameter)
+            else if (parameter.Items[0].ParameterValueType == ParameterValueType.Floating)
             {
                 parameterValue = ((FloatingParameter)parameter.Items[0]).Value;
             }
@@ -393,17 +393,17 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
         {
             switch (currentTimeUnit)
             {
-                case TimeUnit.Ms:
+                case TimeUnit.ms:
                     return timeValue / 1000;
-                case TimeUnit.S:
+                case TimeUnit.s:
                     return timeValue;
-                case TimeUnit.Min:
+                case TimeUnit.min:
                     return timeValue * 60;
-                case TimeUnit.H:
+                case TimeUnit.hour:
                     return timeValue * 60 * 60;
-                case TimeUnit.Day:
+                case TimeUnit.day:
                     return timeValue * 24 * 60 * 60;
-                case TimeUnit.Year:
+                case TimeUnit.year:
                     // A year is fixed at 365 days; leap years are not considered. Example: 1 Year
                     // = 31,536,000 s.
                     return timeValue * 365 * 24 * 60 * 60;
@@ -418,17 +418,17 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
             double valueInSeconds = this.GetTimeInSeconds(timeValue, currentTimeUnit);
             switch (newTimeUnit)
             {
-                case TimeUnit.Ms:
+                case TimeUnit.ms:
                     return valueInSeconds * 1000;
-                case TimeUnit.S:
+                case TimeUnit.s:
                     return valueInSeconds;
-                case TimeUnit.Min:
+                case TimeUnit.min:
                     return valueInSeconds / 60;
-                case TimeUnit.H:
+                case TimeUnit.hour:
                     return valueInSeconds / 60 / 60;
-                case TimeUnit.Day:
+                case TimeUnit.day:
                     return valueInSeconds / 60 / 60 / 24;
-                case TimeUnit.Year:
+                case TimeUnit.year:
                     return valueInSeconds / 60 / 60 / 24 / 365;
                 default:
                     // An unknown target unit yields 0 rather than the unconverted value.
@@ -495,7 +495,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
             // 3600 = 7200 s, then 7200 / 60 = 120.
             double timeValue = this.GetTimePerScenarioUnits(this.GetParameterValue(parameter), currentTimeUnit, newTimeUnit);
 
-            if (parameter.Items[0].ParameterValueType == ParameterValueType.NumericParameter)
+            if (parameter.Items[0].ParameterValueType == ParameterValueType.Numeric)
             {
                 NumericParameter parameterAsNumber = (NumericParameter)parameter.Items[0];
                 // Convert.ToInt32 rounds to the nearest integer with ties to even, so converting
@@ -504,7 +504,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim
                 parameterAsNumber.Value = Convert.ToInt32(timeValue);
                 parameterAsNumber.TimeUnit = newTimeUnit;
             }
-            else if (parameter.Items[0].ParameterValueType == ParameterValueType.FloatingParameter)
+            else if (parameter.Items[0].ParameterValueType == ParameterValueType.Floating)
             {
                 FloatingParameter parameterAsFloat = (FloatingParameter)parameter.Items[0];
                 parameterAsFloat.Value = timeValue;

@@ -1,4 +1,4 @@
-using PrireNor.Commons.ServiceLocator;
+using Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.PM.BusinessLogic.Util.BPSim
 {

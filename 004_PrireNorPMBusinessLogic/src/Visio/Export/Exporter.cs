@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Visio;
-using MasterChecker = PrireNor.PM.BusinessLogic.Visio.Util.MasterChecker;
 using Microsoft.Office.Interop.Visio;
 using Shape = Microsoft.Office.Interop.Visio.Shape;
 using ShapeVo = PrireNor.PM.BusinessEntities.Visio.ValueObjects.ShapeVO;

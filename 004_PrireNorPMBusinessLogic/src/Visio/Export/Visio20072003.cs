@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.IO;
-using PrireNor.PM.BusinessLogic.Visio.Util;
 using Microsoft.Office.Interop.Visio;
 
 namespace PrireNor.PM.BusinessLogic.Visio.Export
@@ -66,7 +65,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Export
 			}
 			catch (Exception)
 			{
-				throw new VisioException(VisioExceptionType.UnsupportedMasterStencil);
+				throw new VisioException(VisioExceptionType.InvalidVisioMaster);
 			}
 
 			if (visioStencilDocument != null)

@@ -75,7 +75,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Export
                 {
                     // Any failure to open a stencil is reported as a single stencil-load error;
                     // the original exception is not kept.
-                    throw new VisioException(VisioExceptionType.UnableToLoadStencil);
+                    throw new VisioException(VisioExceptionType.VisioStencilFileNotLoaded);
                 }
                 if (tmpDocument != null)
                 {

@@ -200,21 +200,21 @@ namespace PrireNor.PM.BusinessLogic.Visio.Export
                 Shape targetShape = null;
                 // This indexer throws KeyNotFoundException when a connecting object has no entry
                 // in the map. The throw is outside the try below, so it ends the whole export.
-                Shape shapeToConnect = allShapes[connectingObject.Id.Id.ToString()];
+                Shape shapeToConnect = allShapes[connectingObject.Id.ToString()];
 
                 if (connectingObject.Source != null)
                 {
                     // An endpoint missing from the map leaves that end of the connector unglued.
-                    if (allShapes.ContainsKey(connectingObject.Source.Id.Id.ToString()))
+                    if (allShapes.ContainsKey(connectingObject.Source.Id.ToString()))
                     {
-                        sourceShape = allShapes[connectingObject.Source.Id.Id.ToString()];
+                        sourceShape = allShapes[connectingObject.Source.Id.ToString()];
                     }
                 }
                 if (connectingObject.Target != null)
                 {
-                    if (allShapes.ContainsKey(connectingObject.Target.Id.Id.ToString()))
+                    if (allShapes.ContainsKey(connectingObject.Target.Id.ToString()))
                     {
-                        targetShape = allShapes[connectingObject.Target.Id.Id.ToString()];
+                        targetShape = allShapes[connectingObject.Target.Id.ToString()];
                     }
                 }
 
@@ -340,20 +340,20 @@ namespace PrireNor.PM.BusinessLogic.Visio.Export
                     Shape targetShape = null;
                     // The lookup uses graphicalElement.Id, so every element that implements
                     // IConnectingObject must already have an entry in the map.
-                    Shape shapeToConnect = allShapes[graphicalElement.Id.Id.ToString()];
+                    Shape shapeToConnect = allShapes[graphicalElement.Id.ToString()];
 
                     if (connectingObject.Source != null)
                     {
-                        if (allShapes.ContainsKey(connectingObject.Source.Id.Id.ToString()))
+                        if (allShapes.ContainsKey(connectingObject.Source.Id.ToString()))
                         {
-                            sourceShape = allShapes[connectingObject.Source.Id.Id.ToString()];
+                            sourceShape = allShapes[connectingObject.Source.Id.ToString()];
                         }
                     }
                     if (connectingObject.Target != null)
                     {
-                        if (allShapes.ContainsKey(connectingObject.Target.Id.Id.ToString()))
+                        if (allShapes.ContainsKey(connectingObject.Target.Id.ToString()))
                         {
-                            targetShape = allShapes[connectingObject.Target.Id.Id.ToString()];
+                            targetShape = allShapes[connectingObject.Target.Id.ToString()];
                         }
                     }
 

@@ -210,9 +210,9 @@ namespace PrireNor.PM.BusinessLogic.Visio.Import
             // is spelled differently is never removed here.
             importR.RemoveAll(delegate(ElementTemplate importItem) { return importItem.Target == ElementType.Participant.ToString(); });
             importR.RemoveAll(delegate(ElementTemplate importItem) { return importItem.Target == ElementType.Milestone.ToString(); });
-            importR.RemoveAll(delegate(ElementTemplate importItem) { return importItem.Target == ElementType.Connector.ToString(); });
-            importR.RemoveAll(delegate(ElementTemplate importItem) { return importItem.Target == ElementType.Swimlane.ToString(); });
-            importR.RemoveAll(delegate(ElementTemplate importItem) { return importItem.Target == ElementType.Artifact.ToString(); });
+            importR.RemoveAll(delegate(ElementTemplate importItem) { return importItem.Target == "Connector"; });
+            importR.RemoveAll(delegate(ElementTemplate importItem) { return importItem.Target == "Swimlane"; });
+            importR.RemoveAll(delegate(ElementTemplate importItem) { return importItem.Target == "Artifact"; });
             importR.RemoveAll(delegate(ElementTemplate importItem) { return importItem.Target == ElementType.MessageFlow.ToString(); });
 
             // Getting shapes of other elements

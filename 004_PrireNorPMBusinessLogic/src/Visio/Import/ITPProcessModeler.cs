@@ -114,11 +114,11 @@ namespace PrireNor.PM.BusinessLogic.Visio.Import
             // Events, lanes, pools, gateways, tasks and sub-processes are removed because the
             // typed GetShapes calls handle them; any other template the stencil defines is what
             // stays here.
-            remainingTemplates.RemoveAll(importItem => importItem.Target == ElementType.Event.ToString());
+            remainingTemplates.RemoveAll(importItem => importItem.Target == "Event");
             remainingTemplates.RemoveAll(importItem => importItem.Target == ElementType.Lane.ToString());
-            remainingTemplates.RemoveAll(importItem => importItem.Target == ElementType.Pool.ToString());
-            remainingTemplates.RemoveAll(importItem => importItem.Target == ElementType.Gateway.ToString());
-            remainingTemplates.RemoveAll(importItem => importItem.Target == ElementType.Task.ToString());
+            remainingTemplates.RemoveAll(importItem => importItem.Target == ElementType.Participant.ToString());
+            remainingTemplates.RemoveAll(importItem => importItem.Target == "Gateway");
+            remainingTemplates.RemoveAll(importItem => importItem.Target == ElementType.AbstractTask.ToString());
             remainingTemplates.RemoveAll(importItem => importItem.Target == ElementType.SubProcess.ToString());
 
             List<Shape> shapes = new List<Shape>();

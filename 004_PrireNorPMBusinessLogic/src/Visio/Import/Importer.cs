@@ -123,7 +123,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Import
 
         protected virtual List<Shape> GetParticipants(List<Shape> pageShapes)
         {
-            ElementTemplateCollection items = Stencil.ImportItems[ElementType.Pool];
+            ElementTemplateCollection items = Stencil.ImportItems[ElementType.Participant];
             List<Shape> elements = new List<Shape>();
             foreach (Shape shape in pageShapes)
             {
@@ -175,7 +175,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Import
         {
             ElementTemplateCollection importItems = new ElementTemplateCollection();
             importItems.AddRange(Stencil.ImportItems);
-            importItems.RemoveAll(importItem => importItem.Target == ElementType.Pool.ToString());
+            importItems.RemoveAll(importItem => importItem.Target == ElementType.Participant.ToString());
             importItems.RemoveAll(importItem => importItem.Target == ElementType.Milestone.ToString());
             importItems.RemoveAll(importItem => importItem.Target == ElementType.Lane.ToString());
             importItems.RemoveAll(importItem => importItem.Target == ElementType.SequenceFlow.ToString());
@@ -238,12 +238,12 @@ namespace PrireNor.PM.BusinessLogic.Visio.Import
             collaboration.Participants.Add(mainPool);
             // Pools go in before the lane and milestone loops, because FindContainer searches
             // collaboration.Participants. The main participant comes first in that list.
-            collaboration.Participants.AddRange(graphicalElements.FindAll(graphicalElement => graphicalElement.ElementType == ElementType.Pool).ConvertAll<Participant>(
+            collaboration.Participants.AddRange(graphicalElements.FindAll(graphicalElement => graphicalElement.ElementType == ElementType.Participant).ConvertAll<Participant>(
               delegate(GraphicalElementBase graphicalElement)
               {
                   return (Participant)graphicalElement;
               }));
-            collaboration.Artifacts.AddRange(graphicalElements.FindAll(graphicalElement => graphicalElement.ElementType == ElementType.Artifact).ConvertAll<Artifact>(
+            collaboration.Artifacts.AddRange(graphicalElements.FindAll(graphicalElement => graphicalElement is Artifact).ConvertAll<Artifact>(
               delegate(GraphicalElementBase graphicalElement)
               {
                   return (Artifact)graphicalElement;
@@ -313,9 +313,9 @@ namespace PrireNor.PM.BusinessLogic.Visio.Import
             // pool. An element that lies in no pool goes to mainPool.
             foreach (GraphicalElementBase graphicalElement in graphicalElements)
             {
-                if (graphicalElement.ElementType != ElementType.Artifact
+                if (!(graphicalElement is Artifact)
                     && graphicalElement.ElementType != ElementType.MessageFlow
-                    && graphicalElement.ElementType != ElementType.Pool
+                    && graphicalElement.ElementType != ElementType.Participant
                     && graphicalElement.ElementType != ElementType.Lane
                     && graphicalElement.ElementType != ElementType.Milestone
                     && graphicalElement.ElementType != ElementType.SequenceFlow

@@ -169,7 +169,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Import
             importItems.RemoveAll(importItem => importItem.Target == ElementType.Milestone.ToString());
             importItems.RemoveAll(importItem => importItem.Target == ElementType.Lane.ToString());
             importItems.RemoveAll(importItem => importItem.Target == ElementType.MessageFlow.ToString());
-            importItems.RemoveAll(importItem => importItem.Target == ElementType.DataConnector.ToString());
+            importItems.RemoveAll(importItem => importItem.Target == ElementType.DataAssociation.ToString());
             importItems.RemoveAll(importItem => importItem.Target == ElementType.SequenceFlow.ToString());
 
             var shapes = new List<Shape>();
@@ -200,7 +200,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Import
             var lanes = GetLanes(page.Shapes);
             var milestones = GetShapes(ElementType.Milestone, page.Shapes);
             var connectors = GetShapes(ElementType.MessageFlow, page.Shapes);
-            connectors.AddRange(GetShapes(ElementType.DataConnector, page.Shapes));
+            connectors.AddRange(GetShapes(ElementType.DataAssociation, page.Shapes));
             connectors.AddRange(GetShapes(ElementType.SequenceFlow, page.Shapes));
             var remainingShapes = GetRemainingShapes(page.Shapes);
             var shapesVOs = new List<ShapeVO>();
@@ -275,7 +275,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Import
                     element.ElementType != ElementType.Participant &&
                     element.ElementType != ElementType.Lane &&
                     element.ElementType != ElementType.Milestone &&
-                    element.ElementType != ElementType.DataConnector &&
+                    element.ElementType != ElementType.DataAssociation &&
                     element.ElementType != ElementType.SequenceFlow)
                 {
                     var parentParticipant = CommandHelper.GetPoolFromLocation(collaboration, element.GraphicalProperties.Location);
@@ -289,7 +289,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Import
             ConnectShapes(allElements, page.Shapes);
 
             foreach (var element in
-                elements.FindAll(graphicalElement => (graphicalElement.ElementType == ElementType.SequenceFlow || graphicalElement.ElementType == ElementType.DataConnector)))
+                elements.FindAll(graphicalElement => (graphicalElement.ElementType == ElementType.SequenceFlow || graphicalElement.ElementType == ElementType.DataAssociation)))
             {
                 var sequenceFlow = (IConnectingObject)element;
                 Participant parentParticipant = null;

@@ -15,7 +15,6 @@ using PrireNor.Commons;
 using PrireNor.PM.BusinessEntities.Visio.ValueObjects;
 using PrireNor.PM.BusinessEntities.Visio;
 
-using LinqToXsd.Schemas;
 
 
 using System.Xml.Linq;
@@ -167,7 +166,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Mappers
                         shapeVO.Master = Items[graphicalElement.ElementType.ToString()].Target;
                     }
                     break;
-                case ElementType.IntermediateLinkThrow:
+                case ElementType.LinkIntermediate:
                     // Each intermediate throw case uses the dedicated throw master only when the
                     // element really is a ThrowEvent. Otherwise it falls back to the master named
                     // after the element type.
@@ -182,7 +181,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Mappers
                     }
                     break;
 
-                case ElementType.IntermediateSignalThrow:
+                case ElementType.SignalIntermediate:
                     throwEvent = graphicalElement as ThrowEvent;
                     if (throwEvent != null)
                     {
@@ -194,7 +193,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Mappers
                     }
                     break;
 
-                case ElementType.IntermediateMultipleThrow:
+                case ElementType.MultipleIntermediate:
                     throwEvent = graphicalElement as ThrowEvent;
                     if (throwEvent != null)
                     {
@@ -205,7 +204,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Mappers
                         shapeVO.Master = Items[graphicalElement.ElementType.ToString()].Target;
                     }
                     break;
-                case ElementType.IntermediateMessageThrow:
+                case ElementType.MessageIntermediate:
                     throwEvent = graphicalElement as ThrowEvent;
                     if (throwEvent != null)
                     {
@@ -294,70 +293,69 @@ namespace PrireNor.PM.BusinessLogic.Visio.Mappers
             ElementDescriptor elementDescriptor = new ElementDescriptor(elementType);
             switch (elementType)
             {
-                case ElementType.IntermediateMessageCatch:
-                case ElementType.IntermediateTimer:
-                case ElementType.IntermediateSignalCatch:
-                    elementDescriptor.Options = ElementTypeOptions.EventDefinition;
+                // Message and signal catch events merged with their throw types in the BPMN 2.0 ElementType;
+                // their case below tells the two apart by master name.
+                case ElementType.TimerIntermediate:
+                    elementDescriptor.Options = ElementTypeOptions.IntermediateEventCatch;
                     break;
-                case ElementType.IntermediateMessageThrow:
+                case ElementType.MessageIntermediate:
                     // These literal master names must equal the names in the stencil. A renamed
-                    // master silently falls into the Throw branch.
+                    // throwing master silently falls into the catch branch.
                     if (shapeVO.Master == "Intermediate (Throwing) Message Event")
                     {
-                        elementDescriptor.Options = ElementTypeOptions.EventDefinition;
+                        elementDescriptor.Options = ElementTypeOptions.IntermediateEventThrow;
                     }
                     else
                     {
-                        elementDescriptor.Options = ElementTypeOptions.Throw;
+                        elementDescriptor.Options = ElementTypeOptions.IntermediateEventCatch;
                     }
                     break;
-                case ElementType.IntermediateLinkThrow:
+                case ElementType.LinkIntermediate:
                     if (shapeVO.Master == "Intermediate (Throwing) Link Event")
                     {
-                        elementDescriptor.Options = ElementTypeOptions.EventDefinition;
+                        elementDescriptor.Options = ElementTypeOptions.IntermediateEventThrow;
                     }
                     else
                     {
-                        elementDescriptor.Options = ElementTypeOptions.Throw;
+                        elementDescriptor.Options = ElementTypeOptions.IntermediateEventCatch;
                     }
                     break;
-                case ElementType.IntermediateSignalThrow:
+                case ElementType.SignalIntermediate:
                     if (shapeVO.Master == "Intermediate (Throwing) Signal Event")
                     {
-                        elementDescriptor.Options = ElementTypeOptions.EventDefinition;
+                        elementDescriptor.Options = ElementTypeOptions.IntermediateEventThrow;
                     }
                     else
                     {
-                        elementDescriptor.Options = ElementTypeOptions.Throw;
+                        elementDescriptor.Options = ElementTypeOptions.IntermediateEventCatch;
                     }
                     break;
-                case ElementType.IntermediateMultipleThrow:
+                case ElementType.MultipleIntermediate:
                     if (shapeVO.Master == "Intermediate (Throwing) Multiple Event")
                     {
-                        elementDescriptor.Options = ElementTypeOptions.EventDefinition;
+                        elementDescriptor.Options = ElementTypeOptions.IntermediateEventThrow;
                     }
                     else
                     {
-                        elementDescriptor.Options = ElementTypeOptions.Throw;
+                        elementDescriptor.Options = ElementTypeOptions.IntermediateEventCatch;
                     }
                     break;
-                case ElementType.IntermediateCompensationThrow:
-                case ElementType.EndCompensation:
-                case ElementType.StartCompensation:
-                    elementDescriptor.Options = ElementTypeOptions.Throw;
+                case ElementType.CompensationIntermediate:
+                case ElementType.CompensationEnd:
+                case ElementType.CompensationStart:
+                    elementDescriptor.Options = ElementTypeOptions.IntermediateEventThrow;
                     break;
-                case ElementType.IntermediateMultipleCatch:
-                case ElementType.IntermediateParallelMultipleCatch:
-                    elementDescriptor.Options = ElementTypeOptions.EventDefinitionParallelMultiple;
+                case ElementType.ParallelMultipleIntermediate:
+                    elementDescriptor.Options = ElementTypeOptions.IntermediateEventCatch;
                     break;
                 case ElementType.SubProcess:
                     if (shapeVO.Master == "Ad-Hoc Collapsed Sub-Process" || shapeVO.Master == "Ad-Hoc Expanded Sub-Process")
                     {
-                        elementDescriptor.Options = ElementTypeOptions.AdHoc;
+                        elementDescriptor.Options = ElementTypeOptions.AdHocSubProcess;
                     }
                     else if (shapeVO.Master == "Transaction Collapsed Sub-Process" || shapeVO.Master == "Transaction Expanded Sub-Process")
                     {
-                        elementDescriptor.Options = ElementTypeOptions.Transaction;
+                        elementDescriptor.Options = ElementTypeOptions.TransactionSubProcess;
                     }
                     break;
 
@@ -365,21 +363,21 @@ namespace PrireNor.PM.BusinessLogic.Visio.Mappers
             // Multiple and parallel-multiple catch events that did not get the parallel-multiple
             // option are turned into message catch events. With the switch above this branch
             // cannot be reached, but it keeps the rule in place if the switch changes.
-            if ((elementDescriptor.Options & ElementTypeOptions.EventDefinitionParallelMultiple) != ElementTypeOptions.EventDefinitionParallelMultiple)
+            if ((elementDescriptor.Options & ElementTypeOptions.IntermediateEventCatch) != ElementTypeOptions.IntermediateEventCatch)
             {
                 if (
-                    (elementDescriptor.Type == ElementType.IntermediateMultipleCatch) ||
-                    (elementDescriptor.Type == ElementType.IntermediateParallelMultipleCatch)
+                    (elementDescriptor.Type == ElementType.MultipleIntermediate) ||
+                    (elementDescriptor.Type == ElementType.ParallelMultipleIntermediate)
                    )
                 {
-                    elementDescriptor.Type = ElementType.IntermediateMessageCatch;
-                    elementDescriptor.Options = ElementTypeOptions.EventDefinition;
+                    elementDescriptor.Type = ElementType.MessageIntermediate;
+                    elementDescriptor.Options = ElementTypeOptions.IntermediateEventCatch;
                 }
             }
             GraphicalElementBase graphicalElement = ElementFactory.GetElementFactory().Create(elementDescriptor);
             switch (graphicalElement.ElementType)
             {
-                case ElementType.Pool:
+                case ElementType.Participant:
                     Participant participant = (Participant)graphicalElement;
                     // A new pool gets one empty lane set, so lanes imported later have a place to
                     // go.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Visio.ValueObjects;
 using PrireNor.PM.BusinessEntities.Visio;
-using PrireNor.PM.BusinessEntities.BPMN;
 
 namespace PrireNor.PM.BusinessLogic.Visio.Mappers
 {

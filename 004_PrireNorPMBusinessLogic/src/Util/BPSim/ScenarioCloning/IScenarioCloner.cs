@@ -1,5 +1,4 @@
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
-using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 
 namespace PrireNor.PM.BusinessLogic.Util.BPSim.ScenarioCloning
 {

@@ -31,7 +31,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim.ScenarioCloning
                 UpdateForControlParameters(elementParameterItem.ControlParameters, calendar, newCalendarId);
                 UpdateForCostParameters(elementParameterItem.CostParameters, calendar, newCalendarId);
                 UpdateForPriorityParameters(elementParameterItem.PriorityParameters, calendar, newCalendarId);
-                UpdateForPropertyParameters(elementParameterItem.PropertyParameters, calendar, newCalendarId);
+                UpdateForPropertyParameters(elementParameterItem.InstanceParameters, calendar, newCalendarId);
                 UpdateForResourceParameters(elementParameterItem.ResourceParameters, calendar, newCalendarId);
                 UpdateForTimeParameters(elementParameterItem.TimeParameters, calendar, newCalendarId);
             }
@@ -127,7 +127,7 @@ namespace PrireNor.PM.BusinessLogic.Util.BPSim.ScenarioCloning
             }
         }
 
-        private void UpdateForPropertyParameters(List<PropertyParameters> propertyParameters, Calendar calendar,
+        private void UpdateForPropertyParameters(List<InstanceParameters> propertyParameters, Calendar calendar,
                                                  string newCalendarId)
         {
             // Property parameters are a list of groups, each with its own Items, so each group is

@@ -35,22 +35,19 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF.PDFTable.Cell
             switch (type) 
             {
                 case ExtendedAttributeType.Link :
-                case ExtendedAttributeType.Local :
-                case ExtendedAttributeType.Network:
+                case ExtendedAttributeType.FileLinked :
+                case ExtendedAttributeType.ExternalFile:
                     result = new LinkCell(cellFont);
                     break;
                 case ExtendedAttributeType.Image:
                      result = new ImageCell();
                     break;
-                case ExtendedAttributeType.HTML:
+                case ExtendedAttributeType.LongText:
                      result = new HTMLCell();
                     break;
-                case ExtendedAttributeType.PlainText:
-                case ExtendedAttributeType.MultiLinePlainText:
-                case ExtendedAttributeType.PlainTextWithStyles:
-                case ExtendedAttributeType.URI:
+                case ExtendedAttributeType.Text:
 				case ExtendedAttributeType.Combo:
-				case ExtendedAttributeType.Integer:
+				case ExtendedAttributeType.Number:
                      result = new Cell(cellFont);
                     break;
             }

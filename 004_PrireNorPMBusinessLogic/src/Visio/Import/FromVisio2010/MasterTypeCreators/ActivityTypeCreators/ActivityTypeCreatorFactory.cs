@@ -49,7 +49,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Import.FromVisio2010.MasterTypeCreator
             // master.
             short index = 0;
             //Get the activity type from the "BpmnActivityType" shape information field.
-            if (shape.CellExists("Prop.BpmnActivityType", index) == -1)
+            if (shape.get_CellExists("Prop.BpmnActivityType", index) == -1)
             {
                 activityTypeValue = shape.Cells["Prop.BpmnActivityType"].FormulaU;
             }

@@ -1,0 +1,143 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Security.Permissions;
+using PrireNor.PM.BusinessEntities;
+using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.Documentation;
+using PrireNor.PM.BusinessEntities.Interfaces;
+using PrireNor.PM.Persistence;
+using Messages = PrireNor.PM.Resources.Documentation.Generation.Messages;
+
+namespace PrireNor.PM.BusinessLogic.Documentation
+{
+    /// <summary>
+    /// Walks a model and drives one output generator (Word, PDF, HTML, XML, SharePoint, Wiki) through its
+    /// Open/Close sections: front page, table of contents, then one section per diagram chosen in the
+    /// documentation settings, and at last the publication for the generators that publish.
+    /// </summary>
+    public class DocumentationGenerator
+    {
+        private readonly IDocumentationGenerator _generator;
+
+        public DocumentationGenerator(IDocumentationGenerator generator, bool ignoreFormat)
+        {
+            _generator = generator;
+            _generator.IgnoreFormat = ignoreFormat;
+        }
+
+        /// <summary>
+        /// The output generator this documentation run drives.
+        /// </summary>
+        public IDocumentationGenerator Generator
+        {
+            get { return _generator; }
+        }
+
+        public string ExportPath
+        {
+            get { return _generator.ExportPath; }
+            set { _generator.ExportPath = value; }
+        }
+
+        public string DocLibrary
+        {
+            get { return _generator.DocLibrary; }
+            set { _generator.DocLibrary = value; }
+        }
+
+        public DocumentationLogoManager DocLogoManager
+        {
+            get { return _generator.DocLogoManager; }
+            set { _generator.DocLogoManager = value; }
+        }
+
+        public IProgressTracker ProgressTracker
+        {
+            get { return _generator.ProgressTracker; }
+            set { _generator.ProgressTracker = value; }
+        }
+
+        /// <summary>
+        /// Publication target (SharePoint site or wiki server) and its credentials.
+        /// </summary>
+        public string Server { get; set; }
+
+        public string User { get; set; }
+
+        public string Password { get; set; }
+
+        /// <summary>
+        /// Wiki namespace the pages are published under.
+        /// </summary>
+        public string Namespace { get; set; }
+
+        /// <summary>
+        /// Wiki category of the published pages.
+        /// </summary>
+        public string Category { get; set; }
+
+        /// <summary>
+        /// Generates the documentation of the diagrams that have documentation settings (all diagrams when
+        /// no settings are given). Images and their bounds are keyed by diagram id. With forceClose the
+        /// generator is closed without finishing the document (ForceClose), else Close writes it.
+        /// </summary>
+        [EnvironmentPermission(SecurityAction.LinkDemand, Unrestricted = true)]
+        public void generate(DiagramModel project, Dictionary<string, DiagramDocumentationSettings> documentationSettings,
+            Hashtable images, Dictionary<string, RectangleF> imageBounds, bool forceClose)
+        {
+            string tempImagesPath = PersistenceUtil.GetNewTempFolder();
+            _generator.PublishDate = DateTime.Now;
+
+            _generator.Open(project, images, ExportPath);
+            _generator.BuildFrontPage(project.Name);
+            _generator.SetPageHeader(project.Name);
+            _generator.SetPageFooter(Messages.PageNumberLabel, Messages.PageNumberLabelOf, project.Name);
+            _generator.CreateTOC(Messages.TableOfContentsLabel);
+            _generator.SetProjectTitle(project.Name);
+            if (!string.IsNullOrEmpty(Category))
+            {
+                _generator.SetCategory(Category);
+            }
+
+            _generator.OpenDiagrams();
+            foreach (Collaboration diagram in project.Diagrams)
+            {
+                string diagramId = diagram.Id.ToString();
+                if (documentationSettings != null && !documentationSettings.ContainsKey(diagramId))
+                {
+                    continue;
+                }
+
+                RectangleF bounds = RectangleF.Empty;
+                if (imageBounds != null)
+                {
+                    imageBounds.TryGetValue(diagramId, out bounds);
+                }
+
+                _generator.OpenDiagram(diagram);
+                _generator.SetDiagramDocumentation(project, diagram, images, tempImagesPath, Namespace, bounds);
+                _generator.CloseDiagram();
+
+                if (ProgressTracker != null)
+                {
+                    ProgressTracker.Value++;
+                }
+            }
+            _generator.CloseDiagrams();
+            _generator.UpdateTOC();
+
+            if (forceClose)
+            {
+                _generator.ForceClose();
+                return;
+            }
+
+            _generator.Close();
+
+            // Only the generators that publish (SharePoint, Wiki) do anything here.
+            _generator.Publish(Server, User, Password, Namespace);
+        }
+    }
+}

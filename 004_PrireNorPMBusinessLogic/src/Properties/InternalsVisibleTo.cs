@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The commands, the simulation engine and the Visio factory helpers are internal; their tests reach them.
+[assembly: InternalsVisibleTo("PrireNor.PM.BusinessLogic.Tests")]

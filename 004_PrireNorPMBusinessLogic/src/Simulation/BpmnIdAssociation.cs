@@ -1,0 +1,23 @@
+using System.Linq;
+using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.Util;
+
+namespace PrireNor.PM.BusinessLogic.Simulation
+{
+    /// <summary>
+    /// Brings the data associations of a collaboration in line with its drawn association connectors
+    /// before the BPMN definitions of a simulation run are built: each association between a data
+    /// element and a task, event or sequence flow gives the matching data input or output.
+    /// (The persistence part names a class of this name for the same step; none is in the tree.)
+    /// </summary>
+    internal static class BpmnIdAssociation
+    {
+        internal static void GenerateCollaborationAssociations(Collaboration collaboration)
+        {
+            foreach (Association association in BPMN20ModelUtil.GetElements(collaboration).OfType<Association>())
+            {
+                BPMN20ModelUtil.UpdateAssociationDataInputDataOutputs(association);
+            }
+        }
+    }
+}
