@@ -33,7 +33,6 @@ using System.Security.Permissions;
 using System.Threading;
 using System.Collections.ObjectModel;
 using Prirenor.Injection.Attributes;
-using Prirenor.Metadata.Multilanguage.Enum;
 using Prirenor.Injection.Factories;
 
 namespace PrireNor.Resources
@@ -46,7 +45,7 @@ namespace PrireNor.Resources
     /// to translate (by metadata, neutral data table, user interface or Prirenor client), 
     /// but the catalog is only one way to interact with the multilanguage function.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.SingleThread)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class CResourceCatalog : IResourceCatalog
     {
         private readonly IMetadataManager _metadataManager;
@@ -367,7 +366,7 @@ namespace PrireNor.Resources
             // Metadata of type LBit is always left out of the localizable list.
             return _catalogResourcesMultilanguageFacade
                 .GetLocalizableMetadata()
-                .Where(l => l.Type != MetadataType.LBit);
+                .Where(l => l.Type.ToString() != "LBit");
         }
 
         public string GetStringMetadata(Guid guid, string property, string defaultValue)
@@ -720,8 +719,8 @@ namespace PrireNor.Resources
         {
             // Only database-sourced entities of type Enum or Parameter count as parameter
             // entities.
-            return e.SourceType == EntitySourceType.Database
-                && (e.EntityType == EntityType.Enum || e.EntityType == EntityType.Parameter);
+            return e.SourceType == Prirenor.Metadata.Entities.Enum.EntitySourceType.Database
+                && (e.EntityType == EntityType.Enum || e.EntityType == EntityType.Parametric);
         }
 
         /// <summary>
@@ -1027,7 +1026,7 @@ namespace PrireNor.Resources
         {
             // Every constructor sets the multilanguage prefix, except the last two, which take the
             // prefix from the caller.
-            this.Prefix = EPrefix.MultilanguageException;
+            this.Prefix = EPrefix.Resources;
         }
 
         /// <summary>
@@ -1038,7 +1037,7 @@ namespace PrireNor.Resources
         public CResourceException(ENumberError idError, string sMessage)
             : base(idError, sMessage)
         {
-            this.Prefix = EPrefix.MultilanguageException;
+            this.Prefix = EPrefix.Resources;
         }
 
         /// <summary>
@@ -1050,7 +1049,7 @@ namespace PrireNor.Resources
         public CResourceException(ENumberError idError, string sMessage, Exception inner)
             : base(idError, sMessage, inner)
         {
-            this.Prefix = EPrefix.MultilanguageException;
+            this.Prefix = EPrefix.Resources;
         }
 
         /// <summary>
@@ -1063,7 +1062,7 @@ namespace PrireNor.Resources
         {
             // Deserialization also resets the prefix to the multilanguage one, whatever prefix was
             // serialized.
-            this.Prefix = EPrefix.MultilanguageException;
+            this.Prefix = EPrefix.Resources;
         }
 
         public CResourceException(ENumberError idError, String message, EPrefix sPrefix )

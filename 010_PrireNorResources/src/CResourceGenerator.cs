@@ -269,7 +269,7 @@ namespace PrireNor.Resources
         {
             bool hasResource = false;
 
-            System.Collections.Generic.ICollection<CMDData> metas = lm.GetMDDataByLanguage(language);
+            System.Collections.Generic.IEnumerable<CMDData> metas = lm.GetMDDataByLanguage(language);
 
             foreach (CMDData md in metas)
             {
@@ -294,7 +294,7 @@ namespace PrireNor.Resources
         {
             bool hasResource = false;
 
-            System.Collections.Generic.ICollection<CEntityResourceData> entities = lm.GetEntityDataByLanguage(language);
+            System.Collections.Generic.IEnumerable<CEntityResourceData> entities = lm.GetEntityDataByLanguage(language);
 
             foreach (CEntityResourceData ent in entities)
             {

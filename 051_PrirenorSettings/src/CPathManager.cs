@@ -136,7 +136,11 @@ namespace Prirenor.Settings
             /// <summary>
             /// Project's Connectors data
             /// </summary>
-            Connectors
+            Connectors,
+            /// <summary>
+            /// Project's definition: the generated metadata resources and their assemblies
+            /// </summary>
+            Definition
         }
 
         #endregion

@@ -753,7 +753,10 @@ namespace PrireNor.Defs
             ecmFileOperationError, ErrorInClientLibrary, ERROR_ECM_DATA_TYPE_NOT_SUPPORTED, eDbException,
 
             // Named codes the resources part (010) throws; their numbers are not known from the tree
-            ErrorGenerandoRecursosBD, NUMBERERRORDALANGUAGE, NUMBERERRORDAENTITY, ATTRIBUTE_NO_EXIST, LocalizedAttributeDoesntExist, ERROR_VALIDATING_CULTURE
+            ErrorGenerandoRecursosBD, NUMBERERRORDALANGUAGE, NUMBERERRORDAENTITY, ATTRIBUTE_NO_EXIST, LocalizedAttributeDoesntExist, ERROR_VALIDATING_CULTURE,
+
+            // Named codes the component library part (009) throws; their numbers are not known from the tree
+            COULD_NOT_GENERATE_RULE_CONTEXT, METHOD_NOT_FOUND_IN_RULE_CONTEXT, LIBRARY_RULE_VALIDATION_EXCEPTION, VALIDATION_EXCEPTION
         }
 
 

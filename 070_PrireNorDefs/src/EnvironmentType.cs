@@ -11,6 +11,9 @@ namespace PrireNor.Defs
         STAGING = 5,
         PRODUCTION = 8,
         // A web-service environment, which the remote cache syncs every minute (050 CRemoteCache); number not known from the tree
-        WEB_SERVICE
+        WEB_SERVICE,
+        // A developer's own machine (073 EntityBuilder) and a SaaS client (009 CLibraryLoader); numbers not known from the tree
+        Local,
+        SaaSClient
     }
 }

@@ -33,10 +33,10 @@ namespace PrireNor.ContentManager {
 					description.setMetadataType(CECMMetadataType.ECMMetadataType.INTEGER);
 					break;
 				case enumPropertyType.@decimal:
-					description.setMetadataType(CECMMetadataType.ECMMetadataType.DOUBLE);
+					description.setMetadataType(CECMMetadataType.ECMMetadataType.DECIMAL);
 					break;
 				case enumPropertyType.boolean:
-					description.setMetadataType(CECMMetadataType.ECMMetadataType.BOOLEAN);
+					description.setMetadataType(CECMMetadataType.ECMMetadataType.BOOL);
 					break;
 				default:
 					// A required property with an unmapped type cannot be stored, so configuration
@@ -96,10 +96,10 @@ namespace PrireNor.ContentManager {
 							definition.getMetadataDescription().setMetadataType(CECMMetadataType.ECMMetadataType.INTEGER);
 							break;
 						case enumPropertyType.@decimal:
-							definition.getMetadataDescription().setMetadataType(CECMMetadataType.ECMMetadataType.DOUBLE);
+							definition.getMetadataDescription().setMetadataType(CECMMetadataType.ECMMetadataType.DECIMAL);
 							break;
 						case enumPropertyType.boolean:
-							definition.getMetadataDescription().setMetadataType(CECMMetadataType.ECMMetadataType.BOOLEAN);
+							definition.getMetadataDescription().setMetadataType(CECMMetadataType.ECMMetadataType.BOOL);
 							break;
 						default:
 							if (property.@required) {

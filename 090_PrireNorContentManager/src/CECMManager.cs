@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PrireNor.Defs;
-using PrireNor.Metadata.Types;
 using PrireNor.ContentManager.CMIS;
 using System.Net;
 using System.Web.Services.Protocols;
@@ -501,7 +500,7 @@ namespace PrireNor.ContentManager
         /// </summary>
         public CECMStatus.ECMStatus GetFileStatus(string ecmId)
         {
-            CECMStatus.ECMStatus result = CECMStatus.ECMStatus.Unknown;
+            CECMStatus.ECMStatus result = CECMStatus.ECMStatus.UNDEFINED;
             CECMStatusTO status = null;
 
             try
@@ -533,7 +532,7 @@ namespace PrireNor.ContentManager
                 case CECMCMISStatus.ECMCMISStatus.Updatable:
                     result = CECMStatus.ECMStatus.Updatable;
                     break;
-                case CECMCMISStatus.ECMCMISStatus.CheckedOut:
+                case CECMCMISStatus.ECMCMISStatus.CHECKOUT:
                     // The comparison is ordinal and case sensitive through string.Equals. The
                     // configured user must be non-null here, or this line throws.
                     if (_ConnectionInfo.Parameters.User.Equals(status.CheckedOutByUser))
@@ -542,7 +541,7 @@ namespace PrireNor.ContentManager
                     }
                     else
                     {
-                        result = CECMStatus.ECMStatus.CheckedOut;
+                        result = CECMStatus.ECMStatus.CHECKEDOUT;
                     }
                     break;
                 // Any status without a mapping stops the call instead of returning Unknown.

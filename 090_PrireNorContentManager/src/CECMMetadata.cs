@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PrireNor.Defs;
-using PrireNor.Metadata.Types;
 using PrireNor.ContentManager.CMIS;
+using PrireNor.ContentManager.ExceptionManagement;
 using PrireNor.ContentManager.CMIS.CMIS10.NavigationService;
 using PrireNor.ContentManager.CMIS.CMIS10.DiscoveryService;
 using PrireNor.ContentManager.CMIS.CMIS10.RepositoryService;
@@ -61,7 +61,7 @@ namespace PrireNor.ContentManager
                 //Instead of getting the repository from the webservice, using hardcoded values
 
                 _Repository = new CECMConfiguration();
-                _Repository.SecurityType = SecurityType.BasicUserPassword;
+                _Repository.SecurityType = SecurityType.HEADER;
                 _Repository.Parameters = new ECMConfigurationParameters("", "", this._Url, this._User, this._Password, this._ECMExternalId, null, null);
                 _Repository.ServicesAddress = new CMISServicesAddress("ObjectService", "RepositoryService", "VersioningService", "NavigationService", "DiscoveryService");
 
@@ -103,7 +103,7 @@ namespace PrireNor.ContentManager
                 /*Instead of getting the repository from the webservice, using hardcoded values*/
 
                 _Repository = new CECMConfiguration();
-                _Repository.SecurityType = SecurityType.BasicUserPassword;
+                _Repository.SecurityType = SecurityType.HEADER;
                 // _ECMExternalId has not been assigned in this constructor, so the fallback
                 // configuration has a null repository id.
                 _Repository.Parameters = new ECMConfigurationParameters("", "", this._Url, this._User, this._Password, this._ECMExternalId, null, null);
@@ -254,7 +254,7 @@ namespace PrireNor.ContentManager
 
             foreach (cmisPropertyDefinitionType typesItem in types)
             {
-                Defs.CECMMetadataType.ECMMetadataType type = Defs.CECMMetadataType.ECMMetadataType.NUMBER;
+                Defs.CECMMetadataType.ECMMetadataType type = Defs.CECMMetadataType.ECMMetadataType.INTEGER;
                 bool isSupported = true;
                 switch (typesItem.propertyType)
                 {
@@ -262,16 +262,16 @@ namespace PrireNor.ContentManager
                         type = Defs.CECMMetadataType.ECMMetadataType.STRING;
                         break;
                     case enumPropertyType.datetime:
-                        type = Defs.CECMMetadataType.ECMMetadataType.DATE;
+                        type = Defs.CECMMetadataType.ECMMetadataType.DATETIME;
                         break;
                     case enumPropertyType.integer:
-                        type = Defs.CECMMetadataType.ECMMetadataType.NUMBER;
+                        type = Defs.CECMMetadataType.ECMMetadataType.INTEGER;
                         break;
                     case enumPropertyType.@decimal:
                         type = Defs.CECMMetadataType.ECMMetadataType.DECIMAL;
                         break;
                     case enumPropertyType.boolean:
-                        type = Defs.CECMMetadataType.ECMMetadataType.BOOLEAN;
+                        type = Defs.CECMMetadataType.ECMMetadataType.BOOL;
                         break;
                     default:
                         // A required property of an unsupported type could not be filled in, so
@@ -284,10 +284,10 @@ namespace PrireNor.ContentManager
                         break;
                 }
                 if (isSupported && (type == CECMMetadataType.ECMMetadataType.STRING ||
-                    type == CECMMetadataType.ECMMetadataType.NUMBER ||
-                    type == CECMMetadataType.ECMMetadataType.DATE ||
+                    type == CECMMetadataType.ECMMetadataType.INTEGER ||
+                    type == CECMMetadataType.ECMMetadataType.DATETIME ||
                     type == CECMMetadataType.ECMMetadataType.DECIMAL ||
-                    type == CECMMetadataType.ECMMetadataType.BOOLEAN))
+                    type == CECMMetadataType.ECMMetadataType.BOOL))
                 {
                     result[i] = new CECMIdNameTypeTO(typesItem.id, typesItem.displayName, type);
                     i++;

@@ -22,9 +22,26 @@ namespace Prirenor.Metadata
 
         public RuleCategory RuleCategory { get; set; }
 
+        public RuleType RuleType { get; set; }
+
         public List<MetadataManager.BaXpath> Xpaths { get; set; }
 
         public SerializerInformation SerializerInformation { get; set; }
+
+        /// <summary>
+        /// The family the rule belongs to; null for a rule of the default family.
+        /// </summary>
+        public RuleFamily Family { get; set; }
+
+        public List<RuleParam> Params { get; set; }
+    }
+
+    /// <summary>
+    /// A parameter of a rule, named in the rule's code.
+    /// </summary>
+    public class RuleParam
+    {
+        public string Name { get; set; }
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using PrireNor.DA.AppTablesSchema;
+using Prirenor.DA.AppTablesSchema;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using PrireNor.Defs;
@@ -57,7 +57,7 @@ namespace PrireNor.Resources.DA
             #endregion
 
             #region Parameters
-            dataProvider.AddParameter("@IDLANGUAGE", EDataType.Number, 0, iIdLanguage);
+            dataProvider.AddParameter("@IDLANGUAGE", EDataType.Int, 0, iIdLanguage);
             #endregion
 
             DataTable dtResult = dataProvider.RunQuery(sSql, "Language").Tables["Language"];
@@ -80,7 +80,7 @@ namespace PrireNor.Resources.DA
             #endregion
 
             #region Parameters
-            dataProvider.AddParameter("@CULTURENAME", EDataType.Varchar, 10, cultureName);
+            dataProvider.AddParameter("@CULTURENAME", EDataType.VarChar, 10, cultureName);
             #endregion
 
             DataTable dtResult = dataProvider.RunQuery(sSql, "Language").Tables["Language"];
@@ -163,8 +163,8 @@ namespace PrireNor.Resources.DA
 
             #region Parameters
 
-            dataProvider.AddParameter("@LANGUAGE", EDataType.Varchar, 50, sLangName);
-            dataProvider.AddParameter("@COUNTRY", EDataType.Varchar, 50, sLangCode);
+            dataProvider.AddParameter("@LANGUAGE", EDataType.VarChar, 50, sLangName);
+            dataProvider.AddParameter("@COUNTRY", EDataType.VarChar, 50, sLangCode);
             #endregion
             
             try
@@ -253,7 +253,7 @@ namespace PrireNor.Resources.DA
             #endregion
 
             #region Parameters
-            dataProvider.AddParameter("@IDLGMDDATA", EDataType.Number, 0, iIdMDData);
+            dataProvider.AddParameter("@IDLGMDDATA", EDataType.Int, 0, iIdMDData);
             #endregion
 
             DataTable dtResult = dataProvider.RunQuery(sSql, "LGMDDATA").Tables["LGMDDATA"];
@@ -288,7 +288,7 @@ namespace PrireNor.Resources.DA
                 #endregion
 
                 #region Parameters
-                dataProvider.AddParameter("@IDLGLANGUAGE", EDataType.Number, 0, iIdLanguage);
+                dataProvider.AddParameter("@IDLGLANGUAGE", EDataType.Int, 0, iIdLanguage);
                 #endregion
 
                 return dataProvider.RunQuery(sSql, "LGMDDATA").Tables["LGMDDATA"];
@@ -367,9 +367,9 @@ namespace PrireNor.Resources.DA
                           " AND IDLGLANGUAGE = @iIdLanguage";
 
 
-            dataProvider.AddParameter("@iIdSurrogateKey", EDataType.Number, 0, iIdSurrogateKey);
-            dataProvider.AddParameter("@iIdLGMetadata", EDataType.Number, 0, iIdLGMetadata);
-            dataProvider.AddParameter("@iIdLanguage", EDataType.Number, 0, iIdLanguage);
+            dataProvider.AddParameter("@iIdSurrogateKey", EDataType.Int, 0, iIdSurrogateKey);
+            dataProvider.AddParameter("@iIdLGMetadata", EDataType.Int, 0, iIdLGMetadata);
+            dataProvider.AddParameter("@iIdLanguage", EDataType.Int, 0, iIdLanguage);
 
             dataProvider.RunQuery(sSql);
             DisposeDataProvider(dataProvider);
@@ -390,7 +390,7 @@ namespace PrireNor.Resources.DA
             string sSql = "SELECT IDLGMetaData, Fieldname, idPrireNorTable FROM LGMETADATA WHERE idLGMetaData=@IDLGMETADATA";
             #endregion
             #region Parameters
-            dataProvider.AddParameter("@IDLGMETADATA", EDataType.Number, 0, iIdMetadata);
+            dataProvider.AddParameter("@IDLGMETADATA", EDataType.Int, 0, iIdMetadata);
             #endregion
             DataTable dtResult = dataProvider.RunQuery(sSql, "LGMETADATA").Tables["LGMETADATA"];
             DisposeDataProvider(dataProvider);
@@ -500,7 +500,7 @@ namespace PrireNor.Resources.DA
             string sSql = "SELECT IDLGMETADATA, FIELDNAME, NAMEMETADATA FROM LGMETADATA WHERE IDBIZAGITABLE = @iIdPrirenorTable";
             #endregion
             #region Parameters
-            dataProvider.AddParameter("@iIdPrirenorTable", EDataType.Number, 0, iIdPrirenorTable);
+            dataProvider.AddParameter("@iIdPrirenorTable", EDataType.Int, 0, iIdPrirenorTable);
             #endregion
 
             DataTable dtResult = dataProvider.RunQuery(sSql, "LGMETADATA").Tables["LGMETADATA"];
@@ -526,8 +526,8 @@ namespace PrireNor.Resources.DA
             #endregion
 
             #region Parameters
-            dataProvider.AddParameter("@iIdPrirenorTable", EDataType.Number, 0, iIdPrirenorTable);
-            dataProvider.AddParameter("@sfieldName", EDataType.Varchar, 40, fieldName);
+            dataProvider.AddParameter("@iIdPrirenorTable", EDataType.Int, 0, iIdPrirenorTable);
+            dataProvider.AddParameter("@sfieldName", EDataType.VarChar, 40, fieldName);
             #endregion
 
             oValue = dataProvider.RunQueryScalar(sSql);
@@ -566,7 +566,7 @@ namespace PrireNor.Resources.DA
             " ORDER BY 3";
             #endregion
             #region Parameters
-            dataProvider.AddParameter("@iIdPrirenorTable", EDataType.Number, 0, iIdPrirenorTable);
+            dataProvider.AddParameter("@iIdPrirenorTable", EDataType.Int, 0, iIdPrirenorTable);
             #endregion
             DataTable dtResult = dataProvider.RunQuery(sSql, "LGMDDATA").Tables["LGMDDATA"];
             DisposeDataProvider(dataProvider);
@@ -591,7 +591,7 @@ namespace PrireNor.Resources.DA
             string sSql = "SELECT idLGEntityMetadata, idAttrib FROM LGENTITYMETADATA WHERE idLgEntityMetadata=@IDLGENTITYMETADATA";
             #endregion
             #region Parameters
-            dataProvider.AddParameter("@IDLGENTITYMETADATA", EDataType.Number, 0, iIdEntityMetadata);
+            dataProvider.AddParameter("@IDLGENTITYMETADATA", EDataType.Int, 0, iIdEntityMetadata);
             #endregion
 
             DataTable dtResult = dataProvider.RunQuery(sSql, "LGENTITYMETADATA").Tables["LGENTITYMETADATA"];
@@ -640,7 +640,7 @@ namespace PrireNor.Resources.DA
             " SELECT idLgEntityMetadata FROM LGENTITYMETADATA WHERE idAttrib = @iIdAttrib )";
             #endregion
             #region Parameters
-            dataProvider.AddParameter("@iIdAttrib", EDataType.Number, 0, iIdAttrib);
+            dataProvider.AddParameter("@iIdAttrib", EDataType.Int, 0, iIdAttrib);
             #endregion
             DataTable dtResult = dataProvider.RunQuery(sSql, "LGENTITYTADATA").Tables["LGENTITYTADATA"];
             DisposeDataProvider(dataProvider);
@@ -676,7 +676,7 @@ namespace PrireNor.Resources.DA
             #endregion
             #region Parameters
 
-            dataProvider.AddParameter("@IDATTRIB", EDataType.Number, 0, iIdAttrib);
+            dataProvider.AddParameter("@IDATTRIB", EDataType.Int, 0, iIdAttrib);
 
             #endregion
             try
@@ -750,7 +750,7 @@ namespace PrireNor.Resources.DA
                     "LEFT JOIN LGENTITYMETADATA EM ON ED.IDLGENTITYMETADATA = EM.IDLGENTITYMETADATA WHERE ED.IDLGLANGUAGE=@IDLGLANGUAGE";
                 #endregion
                 #region Parameters
-                dataProvider.AddParameter("@IDLGLANGUAGE", EDataType.Number, 0, iIdLanguage);
+                dataProvider.AddParameter("@IDLGLANGUAGE", EDataType.Int, 0, iIdLanguage);
                 #endregion
 
                 return dataProvider.RunQuery(sSql, "LGENTITYDATA").Tables["LGENTITYDATA"];
@@ -811,9 +811,9 @@ namespace PrireNor.Resources.DA
             " WHERE idLgLanguage = @iIdLanguage AND idLgEntityMetadata = @iIdEntityMetadata " +
             " AND idSurrogateKey = @sSurrogateKey";
 
-            dataProvider.AddParameter("@iIdLanguage", EDataType.Number, 0, iIdLanguage);
-            dataProvider.AddParameter("@iIdEntityMetadata", EDataType.Number, 0, iIdEntityMetadata);
-            dataProvider.AddParameter("@sSurrogateKey", EDataType.Varchar, 255, sSurrogateKey);
+            dataProvider.AddParameter("@iIdLanguage", EDataType.Int, 0, iIdLanguage);
+            dataProvider.AddParameter("@iIdEntityMetadata", EDataType.Int, 0, iIdEntityMetadata);
+            dataProvider.AddParameter("@sSurrogateKey", EDataType.VarChar, 255, sSurrogateKey);
 
             dataProvider.RunQuery(sSql);
             DisposeDataProvider(dataProvider);
@@ -923,9 +923,9 @@ namespace PrireNor.Resources.DA
             string sSql = "SELECT COUNT(IDLGMDDATA) FROM LGMDDATA WHERE IDLGMETADATA = @iIdMetadata " +
             " AND IDLGLANGUAGE = @iIdLanguage AND IDSURROGATEKEY  = @iIdSurrogateKey";
 
-            dataProvider.AddParameter("@iIdMetadata", EDataType.Number, 0, iIdMetadata);
-            dataProvider.AddParameter("@iIdLanguage", EDataType.Number, 0, iIdLanguage);
-            dataProvider.AddParameter("@iIdSurrogateKey", EDataType.Number, 0, iIdSurrogateKey);
+            dataProvider.AddParameter("@iIdMetadata", EDataType.Int, 0, iIdMetadata);
+            dataProvider.AddParameter("@iIdLanguage", EDataType.Int, 0, iIdLanguage);
+            dataProvider.AddParameter("@iIdSurrogateKey", EDataType.Int, 0, iIdSurrogateKey);
 
             int iReturn = Convert.ToInt32(dataProvider.RunQueryScalar(sSql));
             DisposeDataProvider(dataProvider);

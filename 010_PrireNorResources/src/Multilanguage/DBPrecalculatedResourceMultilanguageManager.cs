@@ -462,7 +462,7 @@ namespace PrireNor.Resources.Multilanguage
                         var converter = new ResourceConverter(this);
                         _multilanguagePreloader.SaveDefaultResourceValueDictionary(Context, converter, resources);
                         _multilanguagePreloader.SaveResourceValueDictionaries(Context, converter, resources, languages);
-                        _multilanguagePreloader.SaveClientResources(Context, converter, resources, languages, "client.workportal", "client.autotesting");
+                        _multilanguagePreloader.SaveClientResources(Context, converter, resources, languages, new[] { "client.workportal", "client.autotesting" });
                     }
                     // Stored even when no build ran, so the marker is refreshed from the context
                     // changeset in that case.

@@ -2,25 +2,11 @@ using Prirenor.Catalog.Interfaces;
 using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.Multilanguage;
 using Prirenor.Interfaces.Multilanguage.Model;
-using Prirenor.Metadata.Applications;
-using Prirenor.Metadata.Attribute;
 using Prirenor.Metadata.Cache;
-using Prirenor.Metadata.Component;
 using Prirenor.Metadata.Configuration.Business;
-using Prirenor.Metadata.Derivation.Properties;
-using Prirenor.Metadata.Expressions.Properties;
-using Prirenor.Metadata.Extension;
-using Prirenor.Metadata.General.Layout;
-using Prirenor.Metadata.Gis;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Metadata.Invoke;
 using Prirenor.Metadata.Multilanguage;
-using Prirenor.Metadata.Subentity;
-using Prirenor.Metadata.UiDesigner;
-using Prirenor.Metadata.Widget;
-using Prirenor.Metadata.Workflow;
 using Prirenor.Metadata.Workspace;
-using Prirenor.Services.Catalog;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
@@ -123,15 +109,15 @@ namespace PrireNor.Resources.Multilanguage
             }
         }
 
-        private List<Prirenor.Interfaces.Multilanguage.Model.CatalogResource> GetAllResources()
+        private List<Prirenor.Interfaces.Multilanguage.CatalogResource> GetAllResources()
         {
-            var allResources = _cacheManager.GetData<List<Prirenor.Interfaces.Multilanguage.Model.CatalogResource>>("MULTILANGUAGE", "MLNGALL");
+            var allResources = _cacheManager.GetData<List<Prirenor.Interfaces.Multilanguage.CatalogResource>>("MULTILANGUAGE", "MLNGALL");
 
             if (allResources == null)
             {
                 lock (AllResourcesLock)
                 {
-                    allResources = _cacheManager.GetData<List<Prirenor.Interfaces.Multilanguage.Model.CatalogResource>>("MULTILANGUAGE", "MLNGALL");
+                    allResources = _cacheManager.GetData<List<Prirenor.Interfaces.Multilanguage.CatalogResource>>("MULTILANGUAGE", "MLNGALL");
                     if (allResources == null)
                     {
                         // The catalog resources are loaded once and shared by all languages. Type
@@ -652,7 +638,7 @@ namespace PrireNor.Resources.Multilanguage
             /// Gets all resources.
             /// </summary>
             /// <returns>return a list of resources</returns>
-            public List<Prirenor.Interfaces.Multilanguage.Model.CatalogResource> GetAllResources()
+            public List<Prirenor.Interfaces.Multilanguage.CatalogResource> GetAllResources()
             {
                 return _manager.GetAllResources();
             }

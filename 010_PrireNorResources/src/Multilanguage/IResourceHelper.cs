@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using Prirenor.Interfaces.Multilanguage;
 using Prirenor.Interfaces.Multilanguage.Model;
 
 namespace PrireNor.Resources.Multilanguage

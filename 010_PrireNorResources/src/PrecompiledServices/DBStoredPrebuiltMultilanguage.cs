@@ -8,6 +8,7 @@ namespace PrireNor.Resources.PrecompiledServices
     using System.IO;
     using System.Text;
     using Multilanguage;
+    using Prirenor.Interfaces.Multilanguage;
     using Prirenor.Interfaces.Multilanguage.Model;
     using Prirenor.DA;
 
@@ -135,7 +136,7 @@ namespace PrireNor.Resources.PrecompiledServices
                 // Save blob in database
                 string sql;
 
-                if (db.ProviderType == Prirenor.DA.Defs.EProviderType.MSSqlServer)
+                if (db.ProviderType == Prirenor.DA.Defs.EProviderType.MSSqlClient)
                 {
                     // SQL Server stores raw UTF-8 bytes; GetTextMultilanguageRecord decodes them
                     // with the same encoding, and both sides must change together.
@@ -192,7 +193,7 @@ namespace PrireNor.Resources.PrecompiledServices
                 // used when saving.
                 db.AddParameter("@name1", Prirenor.DA.Defs.EDataType.VarChar, resourceName.Length, resourceName);
                 db.AddParameter("@ownerId", Prirenor.DA.Defs.EDataType.Guid, 32, workspaceId);
-                if (db.ProviderType == Prirenor.DA.Defs.EProviderType.MSSqlServer)
+                if (db.ProviderType == Prirenor.DA.Defs.EProviderType.MSSqlClient)
                 {
                     // A missing row gives a null scalar, which stays as null text.
                     var data = (byte[])db.RunQueryScalar(LoadResourcesQuerySqlServer);

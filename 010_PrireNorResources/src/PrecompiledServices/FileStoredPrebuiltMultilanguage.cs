@@ -8,8 +8,10 @@ namespace PrireNor.Resources.PrecompiledServices
     using System.IO;
     using System.Text;
 	using Multilanguage;
+	using Prirenor.Interfaces.Multilanguage;
 	using Prirenor.Interfaces.Multilanguage.Model;
 	using Prirenor.Injection;
+	using ServiceLocator = Prirenor.Injection.ServiceLocator;
 	using Prirenor.UtilCommon.Logger.EventLogCore;
 	using System.Threading;
 

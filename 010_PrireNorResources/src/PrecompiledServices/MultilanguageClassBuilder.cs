@@ -236,7 +236,8 @@ public class ResourceManager : MarshalByRefObject, IResourcesMultilanguage {
                 GenerateExecutable = false,
                 OutputAssembly = Path.Combine(path, "PrireNor.Multilanguage.Impl.dll")
             };
-            var locationOfBaseAssembly = "E:\\dvGit\\master\\Prirenor.Core\\Source\\PrivaTo\\PrireNor.Multilanguage.Base\\bin\\Debug";
+            // PrireNor.Multilanguage.Base.dll is deployed beside this assembly.
+            var locationOfBaseAssembly = Path.GetDirectoryName(typeof(MultilanguageClassBuilder).Assembly.Location);
             compilerParameters.ReferencedAssemblies.Add(Path.Combine(locationOfBaseAssembly, "PrireNor.Multilanguage.Base.dll"));
             var compilerResults = codeProvider.CompileAssemblyFromSource(compilerParameters, sourceCode.ToString());
             // All compiler errors are joined into one exception message; nothing is returned on

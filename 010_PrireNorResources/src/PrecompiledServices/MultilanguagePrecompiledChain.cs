@@ -1,5 +1,6 @@
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
+using Prirenor.Interfaces.Multilanguage;
 using Prirenor.Interfaces.Multilanguage.Model;
 using Prirenor.Settings;
 using PrireNor.Resources.Multilanguage;

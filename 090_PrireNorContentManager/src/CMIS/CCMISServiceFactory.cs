@@ -6,7 +6,6 @@ using PrireNor.ContentManager.CMIS.CMIS10.RepositoryService;
 using System.Net;
 using Microsoft.Web.Services3.Security.Tokens;
 using Microsoft.Web.Services3.Design;
-using Microsoft.Web.Services3.Xml;
 using PrireNor.ContentManager.CMIS.CMIS10;
 using Microsoft.Web.Services3;
 using PrireNor.ContentManager.CMIS.CMIS10.DiscoveryService;
@@ -66,7 +65,7 @@ namespace PrireNor.ContentManager.CMIS
         public static void ConfigureService(WebServicesClientProtocol service, CECMConfiguration Repository)
         {
             // This token is attached only in the branch below, where the security type is not
-            // UserNamePassword.
+            // CREDENTIAL.
             var security = new UsernameToken(Repository.Parameters.User, Repository.Parameters.Password, PasswordOption.SendPlainText);
 
             // 86400 seconds, so the request timestamp stays valid for 24 hours.
@@ -78,7 +77,7 @@ namespace PrireNor.ContentManager.CMIS
             // Domain could be passed to username
 
 
-            if (Repository.SecurityType == SecurityType.UserNamePassword)
+            if (Repository.SecurityType == SecurityType.CREDENTIAL)
             {
                 if (Repository.Parameters.User.Contains(@"\"))
                 {
@@ -107,7 +106,7 @@ namespace PrireNor.ContentManager.CMIS
             // later requests without waiting for a 401 challenge.
             service.PreAuthenticate = true;
 
-            if (Repository.ContentManagerType == ContentManagerType.FileNet)
+            if (Repository.ContentManagerType == ContentManagerType.FILENET)
             {
                 // With MustUnderstand false, the server does not have to reject the request
                 // because of the security header. FileNet also gets the policy below, Alfresco
@@ -116,7 +115,7 @@ namespace PrireNor.ContentManager.CMIS
                 Policy policy = new Policy(new RemoveSoapHeaderPolicy());
                 service.SetPolicy(policy);
             }
-            else if (Repository.ContentManagerType == ContentManagerType.Alfresco)
+            else if (Repository.ContentManagerType == ContentManagerType.ALFRESCO)
             {
                 service.RequestSoapContext.Security.MustUnderstand = false;
 

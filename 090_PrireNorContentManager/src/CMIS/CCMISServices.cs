@@ -6,6 +6,7 @@ using PrireNor.Commons.Logger.EventLogCore;
 using PrireNor.ContentManager.PropietaryLogic;
 using PrireNor.Defs;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata.ECM;
 using Prirenor.Settings;
 using Prirenor.Trace;
@@ -27,7 +28,7 @@ namespace PrireNor.ContentManager.CMIS
         {
             get
             {
-                return TraceManager.GetTrace(PrireNorTraces.ENTITYMANAGER);
+                return TraceManager.GetTrace(PrireNorTraces.EntityManager);
             }
         }
 
@@ -552,7 +553,7 @@ namespace PrireNor.ContentManager.CMIS
 
             if (!result)
             {
-                return new CECMStatusTO(CECMCMISStatus.ECMCMISStatus.NotFound, null);
+                return new CECMStatusTO(CECMCMISStatus.ECMCMISStatus.DELETED, null);
             }
 
             // The checked-out-by value is read again only when the first read returned nothing. An
@@ -566,16 +567,16 @@ namespace PrireNor.ContentManager.CMIS
 
                 if (checkoutBy == null || checkoutBy == string.Empty)
                 {
-                    status = new CECMStatusTO(CECMCMISStatus.ECMCMISStatus.None, null);
+                    status = new CECMStatusTO(CECMCMISStatus.ECMCMISStatus.PERSISTED, null);
                 }
                 else
                 {
-                    status = new CECMStatusTO(CECMCMISStatus.ECMCMISStatus.CheckedOut, checkoutBy);
+                    status = new CECMStatusTO(CECMCMISStatus.ECMCMISStatus.CHECKOUT, checkoutBy);
                 }
             }
             else
             {
-                status = new CECMStatusTO(CECMCMISStatus.ECMCMISStatus.CheckedOut, location);
+                status = new CECMStatusTO(CECMCMISStatus.ECMCMISStatus.CHECKOUT, location);
             }
             return status;
         }
@@ -598,7 +599,7 @@ namespace PrireNor.ContentManager.CMIS
             string strSQL = String.Format("select * from cmis:document where in_folder('{0}') and cmis:name = '{1}'", EscapeQueryValue(FolderId), EscapeQueryValue(FileName));
 
             //For sharepoint server store file in tree mode needs to be modified the query ot use in_tree instead of in_folder.
-            if (_Repository.ContentManagerType == ContentManagerType.Sharepoint && storeOnTreeMode)
+            if (_Repository.ContentManagerType == ContentManagerType.SHAREPOINT && storeOnTreeMode)
             {
                 strSQL = String.Format("select * from cmis:document where in_tree('{0}') and cmis:name = '{1}'", EscapeQueryValue(FolderId), EscapeQueryValue(FileName));
             }
@@ -631,7 +632,7 @@ namespace PrireNor.ContentManager.CMIS
             string strSQL = String.Format("select * from cmis:document where in_folder('{0}') and cmis:name = '{1}'", EscapeQueryValue(FolderId), EscapeQueryValue(FileName));
 
             //For sharepoint server store file in tree mode needs to be modified the query ot use in_tree instead of in_folder.
-            if (_Repository.ContentManagerType == ContentManagerType.Sharepoint && storeOnTreeMode)
+            if (_Repository.ContentManagerType == ContentManagerType.SHAREPOINT && storeOnTreeMode)
             {
                 strSQL = String.Format("select * from cmis:document where in_tree('{0}') and cmis:name = '{1}'", EscapeQueryValue(FolderId), EscapeQueryValue(FileName));
             }
@@ -654,7 +655,7 @@ namespace PrireNor.ContentManager.CMIS
             catch //The folder does not exist
             {
                 //check the repository type for do not lost the previous sharepoint behaviour
-                if (_Repository.ContentManagerType == ContentManagerType.Sharepoint)
+                if (_Repository.ContentManagerType == ContentManagerType.SHAREPOINT)
                 {
                     return string.Empty;
                 }
@@ -853,7 +854,7 @@ namespace PrireNor.ContentManager.CMIS
             bool storeOnTreeMode = !string.IsNullOrEmpty(ECMSharepointStoreOnTreeMode) && ECMSharepointStoreOnTreeMode.ToLower().Equals("true");
 
             //For sharepoint server store file in tree mode needs to be calculated the folder ID
-            if (_Repository.ContentManagerType == ContentManagerType.Sharepoint && storeOnTreeMode)
+            if (_Repository.ContentManagerType == ContentManagerType.SHAREPOINT && storeOnTreeMode)
             {
                 CMIS10.DiscoveryService.DiscoveryService ds = cf.GetDiscoveryService(_Repository);
 

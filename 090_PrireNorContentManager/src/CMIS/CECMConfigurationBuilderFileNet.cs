@@ -22,14 +22,14 @@ namespace PrireNor.ContentManager.CMIS
 
         protected override void buildSecurityInfo()
         {
-            Configuration.SecurityType = SecurityType.UserNamePassword;
+            Configuration.SecurityType = SecurityType.CREDENTIAL;
         }
 
         protected override void buildRepositoryType()
         {
-            // ConfigureService matches on FileNet to clear MustUnderstand and apply the
+            // ConfigureService matches on FILENET to clear MustUnderstand and apply the
             // RemoveSoapHeaderPolicy policy.
-            Configuration.ContentManagerType = ContentManagerType.FileNet;
+            Configuration.ContentManagerType = ContentManagerType.FILENET;
         }
 
 

@@ -28,16 +28,16 @@ namespace PrireNor.ContentManager.CMIS
         */
         protected override void buildSecurityInfo()
         {
-            // With UserNamePassword, ConfigureService passes credentials only through
+            // With CREDENTIAL, ConfigureService passes credentials only through
             // NetworkCredential and adds no WS-Security username token.
-            Configuration.SecurityType = SecurityType.UserNamePassword;
+            Configuration.SecurityType = SecurityType.CREDENTIAL;
         }
         /*
         * Repository Type
         */
         protected override void buildRepositoryType()
         {
-            Configuration.ContentManagerType = ContentManagerType.SharePoint;
+            Configuration.ContentManagerType = ContentManagerType.SHAREPOINT;
 
         }
     }
@@ -62,7 +62,7 @@ namespace PrireNor.ContentManager.CMIS
         */
         protected override void buildSecurityInfo()
         {
-            Configuration.SecurityType = SecurityType.UserNamePassword;
+            Configuration.SecurityType = SecurityType.CREDENTIAL;
         }
         /*
         * Repository Type
@@ -71,7 +71,7 @@ namespace PrireNor.ContentManager.CMIS
         {
             // Both SharePoint builders set this type, so ConfigureService treats them the same;
             // only their addresses differ.
-            Configuration.ContentManagerType = ContentManagerType.SharePoint;
+            Configuration.ContentManagerType = ContentManagerType.SHAREPOINT;
 
         }
 

@@ -1,8 +1,6 @@
 using PrireNor.ContentManager.CMIS.CMIS10.DiscoveryService;
 using PrireNor.ContentManager.CMIS.CMIS10.NavigationService;
 using PrireNor.ContentManager.CMIS.CMIS10.ObjectService;
-using PrireNor.ContentManager.CMIS.CMIS10.PolicyService;
-using PrireNor.ContentManager.CMIS.CMIS10.RelationshipService;
 using PrireNor.ContentManager.CMIS.CMIS10.RepositoryService;
 using PrireNor.ContentManager.CMIS.CMIS10.VersioningService;
 using PrireNor.ContentManager.ExceptionManagement;

@@ -6,6 +6,7 @@ using PrireNor.Defs;
 using Prirenor.Trace;
 using PrireNor.ContentManager.ExceptionManagement;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Commons.Logger;
 using PrireNor.Commons.Logger.EventLogCore;
 
@@ -93,7 +94,7 @@ namespace PrireNor.ContentManager.CMIS
 
         protected override void buildSecurityInfo()
         {
-            Configuration.SecurityType = SecurityType.NONE;
+            Configuration.SecurityType = SecurityType.HEADER;
         }
 
         protected override void buildRepositoryType()

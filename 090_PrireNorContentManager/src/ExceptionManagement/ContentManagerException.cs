@@ -16,8 +16,8 @@ namespace PrireNor.ContentManager.ExceptionManagement
 		public ContentManagerException() : base()
 		{
 			// Every constructor, including the serialization one, sets this prefix, so all derived
-			// exceptions report under ecm no matter which constructor they use.
-			Prefix = EPrefix.ecm;
+			// exceptions report under ContentManager no matter which constructor they use.
+			Prefix = EPrefix.ContentManager;
 		}
 		/// <summary>
 		/// Base PrireNor content manager provider constructor.
@@ -26,7 +26,7 @@ namespace PrireNor.ContentManager.ExceptionManagement
 		/// <param name="Message">Error message</param>
 		public ContentManagerException(ENumberError idError, string Message) : base(idError, Message)
 		{
-			Prefix = EPrefix.ecm;
+			Prefix = EPrefix.ContentManager;
 		}
 		/// <summary>
 		/// Base PrireNor content manager provider constructor.
@@ -37,7 +37,7 @@ namespace PrireNor.ContentManager.ExceptionManagement
 		public ContentManagerException(ENumberError idError, string Message, Exception Inner)
 			: base(idError, Message, Inner)
 		{
-			Prefix = EPrefix.ecm;
+			Prefix = EPrefix.ContentManager;
 		}
 		/// <summary>
 		/// Base PrireNor content manager provider constructor.
@@ -46,7 +46,7 @@ namespace PrireNor.ContentManager.ExceptionManagement
 		/// <param name="Context">Serialization context</param>
 		protected ContentManagerException(SerializationInfo Info, StreamingContext Context) : base(Info, Context)
 		{
-			Prefix = EPrefix.ecm;
+			Prefix = EPrefix.ContentManager;
 		}
 	}
 }

@@ -13,5 +13,12 @@ namespace Prirenor.Metadata.ComponentLibrary
         {
             get { return Objects.BR_ComponentLibrary; }
         }
+
+        /// <summary>
+        /// The library's file name, e.g. "MyLibrary.dll", and its bytes.
+        /// </summary>
+        public string FileName { get; set; }
+
+        public byte[] File { get; set; }
     }
 }

@@ -19,5 +19,13 @@ namespace Prirenor.Metadata.BusinessRules.Rules
                 throw new KeyNotFoundException(string.Format("The system rule '{0}' is not known.", name));
             return rule;
         }
+
+        /// <summary>
+        /// The guid of the default rule family, kept in the same table under "DefaultPrirenorFamily".
+        /// </summary>
+        public static Guid GetGuidDefaultFamily()
+        {
+            return Get("DefaultPrirenorFamily").RuleGuid;
+        }
     }
 }

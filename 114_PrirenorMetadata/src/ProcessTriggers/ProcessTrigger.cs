@@ -1,0 +1,19 @@
+using Prirenor.Catalog;
+using Prirenor.Interfaces.MetadataManager;
+using Prirenor.Metadata.Process.Catalog;
+
+namespace Prirenor.Metadata.ProcessTriggers
+{
+    /// <summary>
+    /// The trigger that starts a process, read by the process id. Written from its callers (added
+    /// for 035's TriggerService).
+    /// </summary>
+    public class ProcessTrigger : MetaDataCatalogObject
+    {
+        [Metadata(PropertyType = PropertyType.Type)]
+        public override Objects Type
+        {
+            get { return Objects.ProcessTrigger; }
+        }
+    }
+}
