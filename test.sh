@@ -18,7 +18,7 @@ if [ -z "${DISPLAY:-}" ] && command -v Xvfb >/dev/null; then
   # -displayfd: Xvfb picks a free display and writes its number once it accepts clients.
   Xvfb -displayfd 9 -nolisten tcp 9>"$dfile" >/dev/null 2>&1 & xvfb=$!
   trap 'kill $xvfb 2>/dev/null; rm -f "$dfile"' EXIT
-  for i in $(seq 1 100); do [ -s "$dfile" ] && break; sleep 0.1; done
+  for i in $(seq 1 600); do [ -s "$dfile" ] && break; sleep 0.1; done
   export DISPLAY=":$(head -n 1 "$dfile")"
 fi
 # One process per test assembly: the parts keep static state, so assemblies don't share a domain.

@@ -123,8 +123,6 @@ namespace PrireNor.Configuration.Tests
             public bool ExistsById<T>(Guid id) where T : MetadataObjectAdapter => throw new NotSupportedException();
             public List<T> GetByParentId<T>(Guid? parentId, LoadType loadType) where T : MetadataObjectAdapter => throw new NotSupportedException();
             public T GetByName<T>(string name, Guid? parentId, LoadType loadType) where T : MetadataObjectAdapter => throw new NotSupportedException();
-            public List<Rule> GetRuleByType(RuleType ruleType) => throw new NotSupportedException();
-            public List<RuleFamily> GetRuleFamiliesWithDefaultPrirenorFamily() => throw new NotSupportedException();
             public void Save(MetadataObjectAdapter metadataObject) => throw new NotSupportedException();
             public void Delete(Guid id, bool checkReferences) => throw new NotSupportedException();
             public void BeginChangeSet() => throw new NotSupportedException();

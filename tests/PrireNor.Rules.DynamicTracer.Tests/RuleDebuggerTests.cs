@@ -147,8 +147,6 @@ namespace PrireNor.Rules.DynamicTracer.Tests
             public bool ExistsById<T>(Guid id) where T : MetadataObjectAdapter => GetById<T>(id) != null;
             public List<T> GetByParentId<T>(Guid? parentId, LoadType loadType = LoadType.FullLoad) where T : MetadataObjectAdapter => Items.OfType<T>().Where(i => i.ParentId == parentId).ToList();
             public T GetByName<T>(string name, Guid? parentId, LoadType loadType) where T : MetadataObjectAdapter => Items.OfType<T>().FirstOrDefault(i => i.CatalogName == name && i.ParentId == parentId);
-            public List<Rule> GetRuleByType(RuleType ruleType) => throw new NotSupportedException();
-            public List<RuleFamily> GetRuleFamiliesWithDefaultPrirenorFamily() => throw new NotSupportedException();
             public List<T> GetAll<T>(LoadType loadType) where T : MetadataObjectAdapter => Items.OfType<T>().ToList();
             public void Save(MetadataObjectAdapter metadataObject) => Items.Add(metadataObject);
             public void Delete(Guid id, bool checkReferences) => Items.RemoveAll(i => i.Id == id);
