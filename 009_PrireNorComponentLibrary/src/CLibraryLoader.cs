@@ -34,6 +34,8 @@ using PrireNor.Defs;
 using PrireNor.PAL.Util;
 
 using DataContext = Prirenor.DataServices.DataContext;
+using BAEnvironment = PrireNor.Defs.BAEnvironment;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.ComponentLibrary
 {
@@ -93,7 +95,7 @@ namespace PrireNor.ComponentLibrary
             _businessEnvironmentService = businessEnvironmentService;
             // Verify if the flag files exists, this flag let us know if the
             // assembly must be compiled
-            string folderCompileStatus = CPathManager.CombinePath(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.BINARIES), string.Empty);
+            string folderCompileStatus = CPathManager.CombinePath(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.ComponentLibrary), string.Empty);
             string folderlibrarylock = System.IO.Path.Combine(folderCompileStatus, "componentlibrary.flag");
             String flagLoackFile = System.IO.Path.Combine(folderCompileStatus, "componentlibraryprocessing.flag");
             try {
@@ -103,7 +105,7 @@ namespace PrireNor.ComponentLibrary
                 // Set file names
                 ASSEMBLY_FILENAME = "PrireNor.ComponentLibrary.CRuleContextJS.dll";
                 SOURCE_CODE_FILENAME = "PrireNor.ComponentLibrary.CRuleContextJS.js";
-                sAssemblyOutPath = Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.BINARIES) + System.IO.Path.DirectorySeparatorChar;
+                sAssemblyOutPath = Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.ComponentLibrary) + System.IO.Path.DirectorySeparatorChar;
 
                 // Read the library configuration from file
                 readConfiguration();
@@ -192,7 +194,7 @@ namespace PrireNor.ComponentLibrary
             // Under IIS (the app domain name contains W3SVC) the binaries folder is used.
             // Otherwise the process base directory is used.
             if (AppDomain.CurrentDomain.FriendlyName.IndexOf("W3SVC") >= 0 || AppDomain.CurrentDomain.FriendlyName.IndexOf("w3svc")>=0){
-                sAssemblyOutPath =  Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.BINARIES);
+                sAssemblyOutPath =  Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.ComponentLibrary);
             }else{
                 sAssemblyOutPath = AppDomain.CurrentDomain.BaseDirectory;
             }
@@ -398,7 +400,7 @@ namespace PrireNor.ComponentLibrary
                 string source = ruleContent;
 
                 // Scan for prirenor expressions
-                RegExpressions.Matches matches = RegExpressions.matchElreVexxpressions(source);
+                RegExpressions.Matches matches = RegExpressions.matchElreVexxpressions(ref source);
                 bool matchFound = false;
 
                 while (matches.hasNext())
@@ -576,7 +578,7 @@ namespace PrireNor.ComponentLibrary
 
             //Append path where the prirenor library resides for compiling rules. 
             String sLibPath = AppDomain.CurrentDomain.RelativeSearchPath != null && AppDomain.CurrentDomain.RelativeSearchPath.Contains(AppDomain.CurrentDomain.BaseDirectory) ? AppDomain.CurrentDomain.RelativeSearchPath : AppDomain.CurrentDomain.BaseDirectory + AppDomain.CurrentDomain.RelativeSearchPath;
-            string sProxyPath = CPathManager.CombinePath(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.BIN), string.Empty);
+            string sProxyPath = CPathManager.CombinePath(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.SOA), string.Empty);
 
             // /lib supplies the folders where the referenced dlls are found: the app bin, the
             // proxy folder and the output folder. /fast- turns off JScript fast mode for the
@@ -725,12 +727,12 @@ namespace PrireNor.ComponentLibrary
             {
                 var componentLibraryMgr =
                     ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.BusinessRules.IComponentManagerFactory>.Service.GetInstance(PrireNor.Web.Interfaces.BusinessRules.ManagerType
-                        .LIBRARY);
+                        .COMPONENTLIB);
 
                 //propagation of temppath
                 string sLibPath = GetBinariesPath(tempPath);
 
-                List<Prirenor.Metadata.ComponentLibrary> componentLibraries =
+                List<Prirenor.Metadata.ComponentLibrary.ComponentLibrary> componentLibraries =
                     componentLibraryMgr.getComponentLibraries(); // Obtain install component libraries
 
 
@@ -746,7 +748,7 @@ namespace PrireNor.ComponentLibrary
         /// second loads every non-jar library so its name and namespaces are added to the compile
         /// lists. The return value is true if any file was rewritten.
         /// </summary>
-        private bool UpdateLibraryFilesIfNeeded(string tempPath, string binariesPath, List<Prirenor.Metadata.ComponentLibrary> componentLibraries, out bool[] recompileLibrary, out bool[] replaceLibrary)
+        private bool UpdateLibraryFilesIfNeeded(string tempPath, string binariesPath, List<Prirenor.Metadata.ComponentLibrary.ComponentLibrary> componentLibraries, out bool[] recompileLibrary, out bool[] replaceLibrary)
         {
             bool bLoadRulesLibrary = false;
             recompileLibrary = new bool[componentLibraries.Count()];
@@ -755,7 +757,7 @@ namespace PrireNor.ComponentLibrary
             var updateDictionary = new Dictionary<string, StringBool>();
             for (int i = 0; i < componentLibraries.Count(); i++)
             {
-                Prirenor.Metadata.ComponentLibrary componentLibrary = componentLibraries[i];
+                Prirenor.Metadata.ComponentLibrary.ComponentLibrary componentLibrary = componentLibraries[i];
                 string sComponentLibraryFileName = GetComponentLibraryPath(binariesPath, componentLibrary.FileName); // Absolute path
                 // .jar libraries are never written to disk, loaded or referenced. They appear only
                 // as dictionary entries.
@@ -803,7 +805,7 @@ namespace PrireNor.ComponentLibrary
 
             for (int i = 0; i < componentLibraries.Count(); i++)
             {
-                Prirenor.Metadata.ComponentLibrary componentLibrary = componentLibraries[i];
+                Prirenor.Metadata.ComponentLibrary.ComponentLibrary componentLibrary = componentLibraries[i];
                 string sComponentLibraryFileName = updateDictionary[componentLibrary.FileName].NewFileName; // Absolute path
 
                 if (!sComponentLibraryFileName.ToLower().EndsWith(".jar"))
@@ -826,7 +828,7 @@ namespace PrireNor.ComponentLibrary
         /// <param name="componentLibraryFileName"></param>
         /// <param name="recompileLibrary"></param>
         /// <param name="replaceLibrary"></param>
-        private void LoadComponentLibrary(Prirenor.Metadata.ComponentLibrary componentLibrary, string componentLibraryFileName, bool recompileLibrary, bool replaceLibrary)
+        private void LoadComponentLibrary(Prirenor.Metadata.ComponentLibrary.ComponentLibrary componentLibrary, string componentLibraryFileName, bool recompileLibrary, bool replaceLibrary)
         {
             if (!componentLibraryFileName.ToLower().EndsWith(".jar"))
             {
@@ -904,11 +906,11 @@ namespace PrireNor.ComponentLibrary
             return sComponentLibraryFileName;
         }
 
-        private Assembly GetComponentAssembly(Prirenor.Metadata.ComponentLibrary componentLibrary, string componentLibraryFileName, bool replaceLibrary)
+        private Assembly GetComponentAssembly(Prirenor.Metadata.ComponentLibrary.ComponentLibrary componentLibrary, string componentLibraryFileName, bool replaceLibrary)
         {
             Assembly compLibraryAssembly = null;
             // Load component library file as resource
-            if (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.ASYNCSERVICE &&
+            if (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Scheduler &&
                 !replaceLibrary && File.Exists(componentLibraryFileName))
             {
                 //This is to avoid AccessViolationException 
@@ -950,7 +952,7 @@ namespace PrireNor.ComponentLibrary
                     retry++;
                     // In the async service a locked file is not waited on. The next attempt writes
                     // a copy named with a millisecond timestamp between "_@" and "@.dll".
-                    if (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.ASYNCSERVICE)
+                    if (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Scheduler)
                     {
                         // Unloading app domain can become extremely inefficient for large processes,
                         // therefore for the time being, we capture the exception and attempt a different
@@ -1089,7 +1091,7 @@ namespace PrireNor.ComponentLibrary
             
             // Verify if the flag files exists, this flag let us know if the
             // assembly must be compiled
-            string folderCompileStatus = CPathManager.CombinePath(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.BIN), string.Empty);
+            string folderCompileStatus = CPathManager.CombinePath(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.SOA), string.Empty);
             String flagFile = System.IO.Path.Combine(folderCompileStatus, "soa.flag");
             string flagExecutingFile = System.IO.Path.Combine(folderCompileStatus, "soaexecuting.flag");
 
@@ -1130,7 +1132,7 @@ namespace PrireNor.ComponentLibrary
                         streamF.Flush();
                         streamF.Close();
                     }
-                    int idBAEnvironment = new BAEnvironment.BusinessEnvironmentService().GetCurrentEnvironment().Id;
+                    int idBAEnvironment = _businessEnvironmentService.GetCurrentEnvironment().Id;
                     var provider = Prirenor.DA.CDataServiceFactory.getDatabaseFactory().createDataProvider(Prirenor.DA.CConfiguration.DefaultConfiguration);
 
                     StringBuilder sbQuery = new StringBuilder("SELECT  v.idenvparamint,  V.paramvalue, I.IntName, I.idInterface ");
@@ -1141,8 +1143,8 @@ namespace PrireNor.ComponentLibrary
                     sbQuery.AppendFormat("ORDER BY V.idInterface, V.idEnvParamInt");
 
                     DataTable dtInterfaceParams = provider.RunQuery(sbQuery.ToString(), "WS").Tables["WS"];
-                    sWSDLPath = CWsdlUtil.Instance.GetWsdlFullPäth();
-                    sProxyPath = CPathManager.CombinePath(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.BIN), string.Empty);
+                    sWSDLPath = WsdlUtilServiceLocator.Service.GetOrCreateWsdlExecutablePath();
+                    sProxyPath = CPathManager.CombinePath(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.SOA), string.Empty);
 
 
                     String sUrl = "";
@@ -1671,13 +1673,13 @@ namespace PrireNor.ComponentLibrary
                 sLibPath = tempPath;
             }
 
-            string sProxyPath = CPathManager.CombinePath(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.BIN), string.Empty);
+            string sProxyPath = CPathManager.CombinePath(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.SOA), string.Empty);
             
             // With bLibrary the output is a dll; otherwise an exe. The test build does not include
             // the output folder in /lib.
             cpParams.CompilerOptions = "/lib:" + sLibPath + "," + sProxyPath + " /target:" + (bLibrary ? "library" : "exe");
             // This also overwrites the instance output path with the binaries folder.
-            sAssemblyOutPath = Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.BINARIES);
+            sAssemblyOutPath = Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.ComponentLibrary);
 
             cpParams.OutputAssembly = Prirenor.Settings.CPathManager.CombinePath(sAssemblyOutPath, sAssemblyFileName);
 

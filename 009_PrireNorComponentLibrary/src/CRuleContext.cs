@@ -2,6 +2,7 @@ using System;
 using PrireNor.Cache;
 using PrireNor.Defs.BAEnvironment;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.ComponentLibrary{
 	/// <summary>
@@ -29,7 +30,7 @@ namespace PrireNor.ComponentLibrary{
             // Every lookup reads the loader from key "LBL"/"0"; the key pair here must match them,
             // or a new loader is built on every call. Add runs on each rebuild, so concurrent
             // first calls may each create a loader.
-            CCacheManager.NotRemovableCache.Add("LBL", "0", oLibraryLoader);
+            CCacheManager.GlobalCache.Add("LBL", "0", oLibraryLoader);
 
 			// return the library loader.
 			return oLibraryLoader;
@@ -46,7 +47,7 @@ namespace PrireNor.ComponentLibrary{
 		{
 			// The loader is shared through the not-removable cache rather than a static field, so
 			// all rule calls reuse one instance until that cache is cleared.
-			CLibraryLoader oLibraryLoader = (CLibraryLoader) CCacheManager.NotRemovableCache.GetData("LBL", "0");
+			CLibraryLoader oLibraryLoader = (CLibraryLoader) CCacheManager.GlobalCache.GetData("LBL", "0");
 
 			// check if library loader is null.  this could happend if the cache is empty.
 			if (oLibraryLoader == null)
@@ -118,7 +119,7 @@ namespace PrireNor.ComponentLibrary{
 		{
             // This overload ignores any parameters and always calls the processRule function with
             // the rule string alone.
-            CLibraryLoader oLibraryLoader = (CLibraryLoader)CCacheManager.NotRemovableCache.GetData("LBL", "0");
+            CLibraryLoader oLibraryLoader = (CLibraryLoader)CCacheManager.GlobalCache.GetData("LBL", "0");
 			
 			// check if library loader is null.  this could happend if the cache is empty.
 			if (oLibraryLoader == null) 
@@ -138,7 +139,7 @@ namespace PrireNor.ComponentLibrary{
 		/// <returns>Object (the return type is not clear)</returns>
 		public static object evalRule(string sRule, object[] parameters) 
 		{
-            CLibraryLoader oLibraryLoader = (CLibraryLoader)CCacheManager.NotRemovableCache.GetData("LBL", "0");
+            CLibraryLoader oLibraryLoader = (CLibraryLoader)CCacheManager.GlobalCache.GetData("LBL", "0");
 			
 			// check if library loader is null.  this could happend if the cache is empty.
 			if (oLibraryLoader == null) 
@@ -175,7 +176,7 @@ namespace PrireNor.ComponentLibrary{
 		/// <returns>Object</returns>
 		public static object evalRule(string sRule) 
 		{
-            CLibraryLoader oLibraryLoader = (CLibraryLoader)CCacheManager.NotRemovableCache.GetData("LBL", "0");
+            CLibraryLoader oLibraryLoader = (CLibraryLoader)CCacheManager.GlobalCache.GetData("LBL", "0");
 
 			// check if library loader is null.  this could happend if the cache is empty.
 			if (oLibraryLoader == null) 
@@ -199,7 +200,7 @@ namespace PrireNor.ComponentLibrary{
 		{
 			// The parameters go to the loader unchanged, with no null or empty handling here,
 			// unlike processRule and evalRule.
-			CLibraryLoader oLibraryLoader = (CLibraryLoader) CCacheManager.NotRemovableCache.GetData("LBL", "0");
+			CLibraryLoader oLibraryLoader = (CLibraryLoader) CCacheManager.GlobalCache.GetData("LBL", "0");
 
 			// check if library loader is null.  this could happend if the cache is empty.
 			if (oLibraryLoader == null) 

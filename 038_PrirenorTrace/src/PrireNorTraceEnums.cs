@@ -167,6 +167,9 @@ namespace Prirenor.Trace
         Security_Authentication = 308001,
         Security_Authorization = 308002,
         Security_LDAP = 308003,
+        // OAUTH2 and PRIRENOR_IDP (named by 019): their numbers are not in the tree; the next free ones of this group.
+        OAUTH2 = 308004,
+        PRIRENOR_IDP = 308005,
 
         Execute = 309000,
         Execute_Wizard = 309001,

@@ -89,5 +89,7 @@ namespace Prirenor.DA.Defs
         FileServer = 1013,
         SpecialText = 1014,
         PasswordRecover = 1015,
+        // Action attributes, which the entity class generation (073) leaves out; number not known from the tree
+        Action = 1016,
     }   // End of EAttributeType enumeration
 }   // End of Prirenor.DA.Defs namespace

@@ -14,6 +14,8 @@ namespace PrireNor.Defs
         WEB_SERVICE,
         // A developer's own machine (073 EntityBuilder) and a SaaS client (009 CLibraryLoader); numbers not known from the tree
         Local,
-        SaaSClient
+        SaaSClient,
+        // The standby of a production environment (019 OAuth2Tools); number not known from the tree
+        BPM_PRODUCTION_STANDBY_ENV
     }
 }

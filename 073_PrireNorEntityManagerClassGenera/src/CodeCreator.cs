@@ -232,15 +232,15 @@ namespace PrireNor.EntityManager.ClassGenerator
                     // LetterUploadRecord and images a FileUploadRecord. These checks come before
                     // the FK check, so an upload attribute with a related entity is still typed as
                     // ArrayList.
-                    if (attribType == EAttributeType.UPLOAD || attribType == EAttributeType.UPLOAD_IMAGE)
+                    if (attribType == EAttributeType.Upload || attribType == EAttributeType.Album)
                     {
                         attributeType = "ArrayList";
                     }
-                    else if (attribType == EAttributeType.LETTER)
+                    else if (attribType == EAttributeType.Letter)
                     {
                         attributeType = "LetterUploadRecord";
                     }
-                    else if (attribType == EAttributeType.IMAGE)
+                    else if (attribType == EAttributeType.Picture)
                     {
                         attributeType = "FileUploadRecord";
                     }
@@ -434,7 +434,7 @@ namespace PrireNor.EntityManager.ClassGenerator
                     buffeAttributeMetaDataCode = CommonUtil.replaceAll(buffeAttributeMetaDataCode, "<<ATTRIB_DEFAULTVALUE>>", ato.getDefaultValue());
 
                     string format;
-                    if (attribType == EAttributeType.UPLOAD || attribType == EAttributeType.UPLOAD_IMAGE)
+                    if (attribType == EAttributeType.Upload || attribType == EAttributeType.Album)
                     {
 
                         // The content-type test chooses the plain upload templates or the ECM
@@ -471,7 +471,7 @@ namespace PrireNor.EntityManager.ClassGenerator
                         buffer3 = CommonUtil.replaceAll(buffer3, "<<CAPITALIZED_NAME>>", attribName);
                         this.attribXMLCode.Append(buffer3);
                     }
-                    else if (attribType == EAttributeType.IMAGE)
+                    else if (attribType == EAttributeType.Picture)
                     {
                         format = TemplateManager.getInstance().getImageTemplate();
                         format = CommonUtil.replaceAll(format, "<<NAME>>", ato.getAttribName());
@@ -490,7 +490,7 @@ namespace PrireNor.EntityManager.ClassGenerator
                         }
                     }
 
-                    else if (attribType == EAttributeType.LETTER)
+                    else if (attribType == EAttributeType.Letter)
                     {
                         format = TemplateManager.getInstance().getLetterTemplate();
                         format = CommonUtil.replaceAll(format, "<<NAME>>", ato.getAttribName());
@@ -903,7 +903,7 @@ namespace PrireNor.EntityManager.ClassGenerator
 
         /// <summary>
         /// Renders an enum as its full type name followed by the member name, for example
-        /// "&lt;namespace&gt;.EAttributeType.UPLOAD", so the generated code names the same member.
+        /// "&lt;namespace&gt;.EAttributeType.Upload", so the generated code names the same member.
         /// </summary>
         private string GetSourceCode(Enum enumValue)
         {

@@ -15,6 +15,7 @@ namespace PrireNor.EntityManager.ClassGenerator
     using System.Reflection;
     using System.Threading;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
     using Prirenor.Settings;
     using Prirenor.UtilCommon.FileUtil;
 
@@ -548,7 +549,7 @@ namespace PrireNor.EntityManager.ClassGenerator
         {
             Assembly ret = null;
             bool isLocal = BusinessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.Local;
-            string destFilePath = CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Temp);
+            string destFilePath = CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Temporary);
             string isGeneratedFlagPath = CPathManager.CombinePath(destFilePath, "entitiesAssemply.flag");
             string flagFileName = CPathManager.CombinePath(destFilePath, "entitiesAssemplyProcessing.flag");
             bool lockedFile = false;

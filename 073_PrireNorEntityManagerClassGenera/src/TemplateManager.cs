@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using System.Text;
 using PrireNor.EntityManager.Persistence;
-using PrireNor.PAL.Log;
 using PrireNor.PAL.Util;
 using PrireNor.PAL.BeanUtils;
 using System.Collections.Generic;

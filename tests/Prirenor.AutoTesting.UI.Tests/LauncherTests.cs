@@ -33,6 +33,20 @@ namespace Prirenor.AutoTesting.UI.Tests
             }
         }
 
+        /// <summary>
+        /// P3: the launcher builds the application with all its modules (metadata, persistence, engine, tool)
+        /// from a provider and connection string; the container gives the console view and the facade it runs.
+        /// </summary>
+        [Fact]
+        public void BuildApplication_WithAllModules_ResolvesTheConsoleViewAndFacade()
+        {
+            Launcher.Options = new AutoTestingOptions();
+            Launcher.RestartApplication(ApplicationType.Console, "MSSqlClient", "Server=nowhere.invalid;Database=none;User Id=u;Password=p");
+
+            Assert.NotNull(Launcher.Application.ConsoleView);
+            Assert.Equal("Prirenor.AutoTesting.AutoTestingFacade", Launcher.Application.AutoTestingFacade.GetType().FullName);
+        }
+
         /// <summary>An option line the parser rejects shows the general help (the HelpText resource).</summary>
         [Theory]
         [InlineData("")]

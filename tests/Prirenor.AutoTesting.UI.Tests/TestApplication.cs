@@ -15,8 +15,8 @@ namespace Prirenor.AutoTesting.UI.Tests
 {
     /// <summary>
     /// Builds the tool's application as the launcher does, with the modules of the auto-testing
-    /// engine and of this tool. The launcher's builder also adds the metadata services module,
-    /// which needs a database and does not register in the Commons container yet (see notes).
+    /// engine and of this tool only (the launcher's builder, with the metadata and persistence
+    /// modules, is built in LauncherTests).
     /// </summary>
     internal class TestApplicationBuilder : IApplicationBuilder<AutoTestingApplication>
     {

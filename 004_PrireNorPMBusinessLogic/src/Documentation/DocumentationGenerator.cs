@@ -15,7 +15,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
     /// <summary>
     /// Walks a model and drives one output generator (Word, PDF, HTML, XML, SharePoint, Wiki) through its
     /// Open/Close sections: front page, table of contents, then one section per diagram chosen in the
-    /// documentation settings, and at last the publication for the generators that publish.
+    /// documentation settings, the participants section, and at last the publication for the generators that publish.
     /// </summary>
     public class DocumentationGenerator
     {
@@ -102,6 +102,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
             }
 
             _generator.OpenDiagrams();
+            int written = 0;
             foreach (Collaboration diagram in project.Diagrams)
             {
                 string diagramId = diagram.Id.ToString();
@@ -119,6 +120,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                 _generator.OpenDiagram(diagram);
                 _generator.SetDiagramDocumentation(project, diagram, images, tempImagesPath, Namespace, bounds);
                 _generator.CloseDiagram();
+                written++;
 
                 if (ProgressTracker != null)
                 {
@@ -126,6 +128,12 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                 }
             }
             _generator.CloseDiagrams();
+            // The participants section follows the diagrams written; the Wiki generator stores the last diagram's page when it opens.
+            if (written > 0)
+            {
+                _generator.OpenParticipants();
+                _generator.CloseParticipants();
+            }
             _generator.UpdateTOC();
 
             if (forceClose)

@@ -1,11 +1,11 @@
-using Prirenor.Injection.Factories;
+using Prirenor.Injection.MapFactory;
 
 namespace Prirenor.MD.Persistence
 {
     /// <summary>
     /// Gives the metadata store bound to each store type.
     /// </summary>
-    public interface IMetadataStoreFactory : IFactory<MetadataStoreType, IMetadataStore>
+    public interface IMetadataStoreFactory : MapObjectProvider<MetadataStoreType, IMetadataStore>
     {
     }
 }

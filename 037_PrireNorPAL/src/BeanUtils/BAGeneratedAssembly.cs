@@ -5,6 +5,7 @@ using PrireNor.Cache;
 using PrireNor.Defs;
 using Prirenor.Injection;
 using Prirenor.Settings;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.PAL.BeanUtils {
     /// <summary>
@@ -16,7 +17,7 @@ namespace PrireNor.PAL.BeanUtils {
         /// Evaluated once per process. In Development the generated assembly is reloaded on every
         /// call instead of being kept.
         /// </summary>
-        private static bool bIsDevelopment = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.BAEnvironment.IBusinessEnvironmentService>.Service.GetCurrentEnvironment().EnvType == EnvironmentType.Development;
+        private static bool bIsDevelopment = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.BAEnvironment.IBusinessEnvironmentService>.Service.GetCurrentEnvironment().EnvType == EnvironmentType.DEVELOPMENT;
         private static Assembly assembly;
         private static IBEClassFactory beclassfactory;
 

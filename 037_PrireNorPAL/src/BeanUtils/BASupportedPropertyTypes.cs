@@ -39,29 +39,29 @@ namespace PrireNor.PAL.BeanUtils
             // "Unsupported data type" message.
             types =  
                 Map(
-                    Tuple(EDataType.Number,typeof(long)),
-                    Tuple(EDataType.IntNumber, typeof(int)),
-                    Tuple(EDataType.SmallNumber, typeof(short)),
-                    Tuple(EDataType.TinyNumber, typeof(byte)),
+                    Tuple(EDataType.BigInt,typeof(long)),
+                    Tuple(EDataType.Int, typeof(int)),
+                    Tuple(EDataType.SmallInt, typeof(short)),
+                    Tuple(EDataType.TinyInt, typeof(byte)),
                     Tuple(EDataType.Boolean, typeof(bool)),
-                    Tuple(EDataType.DecimalNumber, typeof(decimal)),
+                    Tuple(EDataType.Decimal, typeof(decimal)),
                     Tuple(EDataType.Numeric, typeof(double)),
                     Tuple(EDataType.Real, typeof(double)),
-                    Tuple(EDataType.BigNumber , typeof(float)),
+                    // Prirenor.DA.Defs.EDataType has no BigNumber member: Tuple(EDataType.BigNumber , typeof(float)),
                     Tuple(EDataType.Float, typeof(float)),
                     Tuple(EDataType.DateTime, typeof(System.DateTime)),
-                    Tuple(EDataType.Date, typeof(System.DateTime)),
+                    Tuple(EDataType.SmallDateTime, typeof(System.DateTime)),
                     Tuple(EDataType.Char, typeof(char)),
-                    Tuple(EDataType.String, typeof(string)),
+                    Tuple(EDataType.VarChar, typeof(string)),
                     Tuple(EDataType.Text, typeof(string)),
                     Tuple(EDataType.Image, typeof(byte[])),
-                    Tuple(EDataType.VarImage, typeof(byte[])),
-                    Tuple(EDataType.FileReference, typeof(byte[])),
+                    Tuple(EDataType.VarBinary, typeof(byte[])),
+                    Tuple(EDataType.Binary, typeof(byte[])),
                     Tuple(EDataType.Guid, typeof(System.Guid)),
-                    Tuple(EDataType.UnicodeChar, typeof(char)),
-                    Tuple(EDataType.UnicodeString, typeof(string)),
-                    Tuple(EDataType.Enumerator, typeof(long)),
-                    Tuple(EDataType.UntypedParameter, typeof(string))
+                    Tuple(EDataType.NChar, typeof(char)),
+                    Tuple(EDataType.NVarChar, typeof(string)),
+                    // Prirenor.DA.Defs.EDataType has no Enumerator member: Tuple(EDataType.Enumerator, typeof(long)),
+                    Tuple(EDataType.Object, typeof(string))
                 );
 
         }
@@ -86,7 +86,7 @@ namespace PrireNor.PAL.BeanUtils
         public static Either<string, Option<Type>> TypeFromEDataType(EDataType dtype)
         {   
             // Unknown counts as a supported result with no type (Right None), not as an error.
-            if (EDataType.Unknown.Equals(dtype))
+            if (EDataType.None.Equals(dtype))
                 return Right<string, Option<Type>>(Option<Type>.None);
 
             // Find gives Option<Type>. Map(Some) nests it so that a hit becomes Right(Some(type))

@@ -194,7 +194,9 @@ namespace PrireNor.PAL.ExpressionEvaluator
 				return ;
 			}
 			GenericOperator oper = (GenericOperator) stOperators.Peek();
-			while (newOperator.getPrecedence() > oper.getPrecedence())
+			// Arithmetic operators of equal precedence are reduced left to right (10 - 4 - 3 is 3).
+			while (newOperator.getPrecedence() > oper.getPrecedence()
+				|| (newOperator is BinaryOperator && newOperator is Interface.INumericElement && newOperator.getPrecedence() == oper.getPrecedence()))
 			{
 				if (oper.getToken().getTokenHashCode() == OPEN_PARENTHESIS)
 				{

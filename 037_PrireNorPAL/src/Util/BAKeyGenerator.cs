@@ -5,7 +5,7 @@ using Prirenor.Interfaces.Persistence;
 using Prirenor.UtilCommon;
 using System.Collections.Concurrent;
 using System.Data;
-using static Prirenor.Injection.ServiceLocator;
+using Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.PAL.Util
 {

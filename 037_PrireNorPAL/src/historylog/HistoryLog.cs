@@ -1,6 +1,5 @@
 using PrireNor.Cache;
 using PrireNor.EntityManager.Persistence;
-using PrireNor.InConcert.RuleEngine.Common.Exceptions;
 using PrireNor.Log;
 using PrireNor.PAL.BeanUtils;
 using PrireNor.PAL.historylog.listeners;
@@ -542,7 +541,7 @@ namespace PrireNor.PAL.historylog
                     if (CSettingsFactory.Settings["EnableScopeEntityCache"] == "1")
                     {
                         int scopeEntityCacheTime = CSettingsFactory.Settings["ScopeEntityCacheTime"] == null ? 30 : Convert.ToInt32(CSettingsFactory.Settings["ScopeEntityCacheTime"]);
-                        CCacheManager.GlobalCache.Add(regionCache, itemCache, cachedEntity, new TimeSpan(0, scopeEntityCacheTime, 0), CacheItemPriority.Default);
+                        CCacheManager.GlobalCache.Add(regionCache, itemCache, cachedEntity, new TimeSpan(0, scopeEntityCacheTime, 0), CacheItemPriority.Low);
                     }
                 }
 

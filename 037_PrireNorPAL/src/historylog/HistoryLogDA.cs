@@ -20,6 +20,7 @@ using PrireNor.Cache;
 using PrireNor.ContentManager;
 using PrireNor.PAL.Deserializer;
 using System.Linq;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.PAL.historylog
 {
@@ -315,7 +316,7 @@ namespace PrireNor.PAL.historylog
 
                     int slOrder = 0;
 
-                    databaseProvider.AddParameter("@idScope", EDataType.Number, 8, idScope);
+                    databaseProvider.AddParameter("@idScope", EDataType.BigInt, 8, idScope);
                     // Next slOrder is max plus one, or 1 for a scope with no rows. Two concurrent
                     // writers can read the same max.
                     var obj = databaseProvider.RunQueryScalar("select max(slOrder) from bascopelog " + databaseProvider.DatabaseProperties.SelectWithNoLock + " where idScope = @idScope");
@@ -332,11 +333,11 @@ namespace PrireNor.PAL.historylog
                     // A new key is taken on every attempt, so failed attempts consume keys.
                     long idLog = BAKeyGenerator.getKey("BASCOPELOG");
 
-                    databaseProvider.AddParameter("id", EDataType.Number, 8, idLog);
-                    databaseProvider.AddParameter("idScope", EDataType.Number, 8, idScope);
-                    databaseProvider.AddParameter("disabled", EDataType.Integer, 0, disabled);
+                    databaseProvider.AddParameter("id", EDataType.BigInt, 8, idLog);
+                    databaseProvider.AddParameter("idScope", EDataType.BigInt, 8, idScope);
+                    databaseProvider.AddParameter("disabled", EDataType.Int, 0, disabled);
                     databaseProvider.AddParameter("historyLog", EDataType.Image, histLogValue.Length, histLogValue);
-                    databaseProvider.AddParameter("slOrder", EDataType.Integer, 0, slOrder + 1);
+                    databaseProvider.AddParameter("slOrder", EDataType.Int, 0, slOrder + 1);
 
                     databaseProvider.ExecuteQuery(sql.ToString());
                     insertSucceded = true;
@@ -521,7 +522,7 @@ namespace PrireNor.PAL.historylog
             {
                 // Counted first so child rows are disabled only when the scope has children.
                 StringBuilder query = new StringBuilder("SELECT COUNT(*) FROM BASCOPE WHERE idParentScope = @idScope");
-                databaseProvider.AddParameter("@idScope", EDataType.Number, 8, idScope);
+                databaseProvider.AddParameter("@idScope", EDataType.BigInt, 8, idScope);
                 int numParentScopes = Convert.ToInt32(databaseProvider.RunQueryScalar(query.ToString()));
 
                 // History rows are disabled, not deleted, so the reads that filter disabled = 0
@@ -531,7 +532,7 @@ namespace PrireNor.PAL.historylog
                 query.Append(" SET disabled = 1 WHERE idScope = @idScope");
                 // The parameter is added before each query, which implies the provider clears
                 // parameters after each run.
-                databaseProvider.AddParameter("@idScope", EDataType.Number, 8, idScope);
+                databaseProvider.AddParameter("@idScope", EDataType.BigInt, 8, idScope);
                 databaseProvider.ExecuteQuery(query.ToString());
 
                 if (numParentScopes > 0)
@@ -542,7 +543,7 @@ namespace PrireNor.PAL.historylog
                     query.Append(databaseProvider.DatabaseProperties.SelectWithNoLock);
                     query.Append(" WHERE idParentScope = @idScope)");
 
-                    databaseProvider.AddParameter("@idScope", EDataType.Number, 8, idScope);
+                    databaseProvider.AddParameter("@idScope", EDataType.BigInt, 8, idScope);
                     databaseProvider.ExecuteQuery(query.ToString());
                 }
 
@@ -552,7 +553,7 @@ namespace PrireNor.PAL.historylog
                 // disabled for any type.
                 query.Append("WHERE (speScopeType in (1,2) AND idScope = @idScope)");
 
-                databaseProvider.AddParameter("@idScope", EDataType.Number, 8, idScope);
+                databaseProvider.AddParameter("@idScope", EDataType.BigInt, 8, idScope);
                 databaseProvider.ExecuteQuery(query.ToString());
 
                 if (numParentScopes > 0)
@@ -561,7 +562,7 @@ namespace PrireNor.PAL.historylog
                     query.Append(" SET DISABLED = 1 ");
                     query.Append("WHERE idParentScope = @idScope AND idParentScope IS NOT NULL");
 
-                    databaseProvider.AddParameter("@idScope", EDataType.Number, 8, idScope);
+                    databaseProvider.AddParameter("@idScope", EDataType.BigInt, 8, idScope);
                     databaseProvider.ExecuteQuery(query.ToString());
                 }
             }
@@ -578,7 +579,7 @@ namespace PrireNor.PAL.historylog
             // the full set of actions; the setting turns this back to reading all rows.
             if (!CSettingsFactory.GetBoolean("PERF_DISABLE_CASESCOPE_OPTIMIZATION", false))
             {
-                if (scopeType == EScopeType.Case)
+                if (scopeType == EScopeType.CASE)
                 {
                     return findHistoryLogByScope(idScope, scopeType, GetHistoryLogDataForCaseScope);
                 }
@@ -598,8 +599,8 @@ namespace PrireNor.PAL.historylog
                 // during deserialization.
                 query.Append(" WHERE idScope = @idScope and disabled = 0 order by slOrder ASC");
 
-                databaseProvider.AddParameter("idScope", EDataType.Number, 8, idScope);
-                ExtendedDataSet dsLog = databaseProvider.RunQuery(query.ToString(), "BASCOPELOG");
+                databaseProvider.AddParameter("idScope", EDataType.BigInt, 8, idScope);
+                DataSet dsLog = databaseProvider.RunQuery(query.ToString(), "BASCOPELOG");
                 DataTable dtLog = dsLog.Tables[0];
                 if (dtLog.Rows.Count == 0)
                 {
@@ -627,8 +628,8 @@ namespace PrireNor.PAL.historylog
                     + "ORDER BY slOrder DESC) WHERE ROWNUM <= 1";
                 }
 
-                databaseProvider.AddParameter("idScope", EDataType.Number, 8, idScope);
-                ExtendedDataSet dsLog = databaseProvider.RunQuery(sQuery, "BASCOPELOG");
+                databaseProvider.AddParameter("idScope", EDataType.BigInt, 8, idScope);
+                DataSet dsLog = databaseProvider.RunQuery(sQuery, "BASCOPELOG");
                 DataTable dtLog = dsLog.Tables[0];
                 if (dtLog.Rows.Count == 0)
                 {
@@ -740,7 +741,7 @@ namespace PrireNor.PAL.historylog
             query.Append(" SET FULLOG = ?, FULDISABLED = 0 WHERE IDFILEUPLOAD = ?");
 
             databaseProvider.AddParameter("FULLOG", EDataType.Image, buffer.Length, buffer);
-            databaseProvider.AddParameter("IDFILEUPLOAD", EDataType.Number, 8, idFileUpload);
+            databaseProvider.AddParameter("IDFILEUPLOAD", EDataType.BigInt, 8, idFileUpload);
             // Update first, then insert when no row matched; two concurrent callers can both
             // insert.
             int rows = databaseProvider.ExecuteQuery(query.ToString());
@@ -752,10 +753,10 @@ namespace PrireNor.PAL.historylog
                 query.Append("VALUES (?, ?, ?, 0, ?)");
                 long idFileUploadLog = Convert.ToInt64(BAKeyGenerator.getKey("BAFILEUPLOG"));
 
-                databaseProvider.AddParameter("IDBAFILEUPLOG", EDataType.Number, 8, idFileUploadLog);
-                databaseProvider.AddParameter("IDFILEUPLOAD", EDataType.Number, 8, idFileUpload);
+                databaseProvider.AddParameter("IDBAFILEUPLOG", EDataType.BigInt, 8, idFileUploadLog);
+                databaseProvider.AddParameter("IDFILEUPLOAD", EDataType.BigInt, 8, idFileUpload);
                 databaseProvider.AddParameter("FULLOG", EDataType.Image, buffer.Length, buffer);
-                databaseProvider.AddParameter("FULIDSCOPE", EDataType.Number, 8, idScope);
+                databaseProvider.AddParameter("FULIDSCOPE", EDataType.BigInt, 8, idScope);
                 databaseProvider.ExecuteQuery(query.ToString());
             }
         }
@@ -771,7 +772,7 @@ namespace PrireNor.PAL.historylog
             {
                 // Only the first matching row is read; more than one row for an upload is ignored.
                 string query = "SELECT FULLOG FROM BAFILEUPLOG WHERE IDFILEUPLOAD = ?";
-                databaseProvider.AddParameter("IDFILEUPLOAD", EDataType.Number, 8, fileRecord.getId());
+                databaseProvider.AddParameter("IDFILEUPLOAD", EDataType.BigInt, 8, fileRecord.getId());
                 using(var table = databaseProvider.RunQuery(query, "BAFILEUPLOG").Tables["BAFILEUPLOG"])
                 {
                     IEnumerator rowsF = table.Rows.GetEnumerator();

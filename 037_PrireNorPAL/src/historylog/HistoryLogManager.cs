@@ -9,7 +9,7 @@ using PrireNor.PAL.Util;
 using PrireNor.PAL.BeanUtils;
 using PrireNor.EntityManager.Persistence;
 
-using Prirenor.Log;
+using PrireNor.Log;
 using PrireNor.Cache;
 using Prirenor.Settings;
 

@@ -7,6 +7,7 @@ using Prirenor.DA;
 using System.Data;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.ClassGenerator.DA
 {
@@ -298,7 +299,7 @@ namespace PrireNor.EntityManager.ClassGenerator.DA
 
                 // ACTION attributes are left out of the list, so facts and business keys cannot
                 // find them by name or id.
-                if (attributeType != EAttributeType.ACTION)
+                if (attributeType != EAttributeType.Action)
                 {
 
                     attTO.setIdAttrib(idAttrib);
@@ -593,7 +594,7 @@ namespace PrireNor.EntityManager.ClassGenerator.DA
         {
             String sqlQuery = "select a.attribName from Fact f inner join entity e on f.idLeftEntity = e.idEnt inner join attrib a on e.idEnt = a.idEnt and a.IdEntRelated = f.idRightEntity where f.idFact = ?";
             IDataProvider oDataProvider = getDataProvider();
-            oDataProvider.AddParameter("idFact", EDataType.INT, 0, idFact);
+            oDataProvider.AddParameter("idFact", EDataType.Int, 0, idFact);
             return (String)oDataProvider.RunQueryScalar(sqlQuery);
         }
 

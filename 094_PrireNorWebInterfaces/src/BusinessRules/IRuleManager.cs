@@ -4,11 +4,13 @@ using PrireNor.PAL;
 namespace PrireNor.Web.Interfaces.BusinessRules
 {
     /// <summary>
-    /// Only a catalog manager type is defined.
+    /// The catalog and the component library manager types.
     /// </summary>
     public enum ManagerType
     {
-        Catalog
+        Catalog,
+        // The component library manager (022's ComponentManagerFactory, asked by 009's CLibraryLoader)
+        COMPONENTLIB
     }
 
     /// <summary>

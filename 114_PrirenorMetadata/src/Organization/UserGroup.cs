@@ -13,5 +13,8 @@ namespace Prirenor.Metadata.Organization
         {
             get { return Objects.UserGroup; }
         }
+
+        /// <summary>The membership conditions of the group.</summary>
+        public System.Collections.Generic.List<Condition> Conditions { get; set; }
     }
 }

@@ -72,12 +72,12 @@ namespace PrireNor.PAL.ExpressionEvaluator.Element
         {
             // Only literals are checked; operators and variables pass here and fail later, if at
             // all, when they are cast and resolved.
-            if ((leftOperand is Literal) && !(leftOperand is NumericLiteral))
+            if ((leftOperand is Literal) && !(leftOperand is NumericLiteral) && !(leftOperand is VariableLiteral))
             {
                 throw new ExpressionEvaluatorInvalidDataTypeException(this, leftOperand);
             }
             
-            if ((rightOperand is Literal) && !(rightOperand is NumericLiteral))
+            if ((rightOperand is Literal) && !(rightOperand is NumericLiteral) && !(rightOperand is VariableLiteral))
             {
                 throw new ExpressionEvaluatorInvalidDataTypeException(this, rightOperand);
             }

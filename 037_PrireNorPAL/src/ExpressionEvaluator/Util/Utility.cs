@@ -66,7 +66,7 @@ namespace PrireNor.PAL.ExpressionEvaluator.Util
 		
 		public static double roundToDecimals(double d, int c)
 		{
-			int temp = (int) (d * System.Math.Pow((double) 10, (double) c));
+			double temp = System.Math.Round(d * System.Math.Pow((double) 10, (double) c));
 			return (temp / System.Math.Pow((double) 10, (double) c));
 		}
 	}

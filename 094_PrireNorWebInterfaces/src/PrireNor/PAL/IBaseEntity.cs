@@ -18,5 +18,49 @@ namespace PrireNor.PAL
         int? getEntityType();
 
         int getIdEnt();
+
+        Guid getGuidEnt();
+
+        void SetGuid(Guid guid);
+
+        void setId(long pId);
+
+        string getClassName();
+
+        bool isLoaded();
+
+        void setLoaded(bool loaded);
+
+        bool isNew();
+
+        void setNew(bool isNew);
+
+        void setModified(bool modified);
+
+        PrireNor.EntityManager.Persistence.PersistenceManager getPersistenceManager();
+
+        void setPersistenceManager(PrireNor.EntityManager.Persistence.PersistenceManager persistenceManager);
+
+        historylog.IHistoryLog getHistoryLog();
+
+        void setHistoryLog(historylog.IHistoryLog historyLog);
+
+        void applyChanges(historylog.IHistoryLog histLog);
+
+        void applyFactChanges(historylog.IHistoryLog histLog, string factName);
+
+        IBaseEntity addRelationWithId(string path, long id, bool createBackRelationScopeAction, bool createHistoryLogActions, bool isAttach);
+
+        void removeRelation(string xpathRemove, bool deleteEntity, bool addHistoryLog);
+
+        void RemoveImage(historylog.IScopeAction action);
+
+        object CreateImage(string attributeName);
+
+        string GetPropertyTypeString(string propertyName);
+
+        void ClearFactValues();
+
+        void delete();
     }
 }

@@ -21,6 +21,8 @@ namespace PrireNor.PAL
 
         IBaseEntity getBaseEntity(bool throwOnError = true);
 
+        IScopeItemDefinition getItemDefinition(string name);
+
         void checkPoint();
 
         void commit();

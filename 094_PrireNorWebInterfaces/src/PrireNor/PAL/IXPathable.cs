@@ -4,7 +4,7 @@ namespace PrireNor.PAL
     /// An object whose values and relations are read and written through xpaths (scopes, base
     /// entities, work items). The members are the ones EmptyXPathable and the scopes implement.
     /// </summary>
-    public interface IXPathable
+    public interface IXPathable : IPropertyNavigator
     {
         object getXPath(string path);
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Prirenor.Catalog;
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata.Interfaces;
@@ -16,6 +17,42 @@ namespace Prirenor.Metadata.Authentication.OAuth2
         {
             get { return Objects.OAuth2ServerApplication; }
         }
+
+        public string ApplicationName { get; set; }
+
+        public string Description { get; set; }
+
+        public string Website { get; set; }
+
+        public string RedirectUri { get; set; }
+
+        public string RedirectUriStrategy { get; set; }
+
+        /// <summary>
+        /// The scopes, separated by spaces.
+        /// </summary>
+        public string AllowedScope { get; set; }
+
+        public string ClientId { get; set; }
+
+        public string ClientSecret { get; set; }
+
+        public string UsernameCreator { get; set; }
+
+        public string AuthorizationGrantType { get; set; }
+
+        public int TokenLifetimeInMinutes { get; set; }
+
+        /// <summary>
+        /// The name of a <see cref="OAuth2.TokenLifetimeType"/> member (see TokenLifetimeTypeParser).
+        /// </summary>
+        public string TokenLifetimeType { get; set; }
+
+        public string DefaultUserDomain { get; set; }
+
+        public string DefaultUserName { get; set; }
+
+        public DateTime? ModifiedDate { get; set; }
     }
 
     public static class OAuth2ServerApplicationExtensions
@@ -26,6 +63,14 @@ namespace Prirenor.Metadata.Authentication.OAuth2
         public static OAuth2ServerApplication GetOAuth2ServerApplication(this IMetadataManager metadataManager, Guid id)
         {
             return metadataManager.GetById<OAuth2ServerApplication>(id, LoadType.FullLoad);
+        }
+
+        /// <summary>
+        /// Every registered application.
+        /// </summary>
+        public static List<OAuth2ServerApplication> GetOAuth2ServerApplications(this IMetadataManager metadataManager)
+        {
+            return metadataManager.GetAll<OAuth2ServerApplication>(LoadType.FullLoad);
         }
     }
 }

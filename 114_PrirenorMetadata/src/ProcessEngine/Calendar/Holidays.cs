@@ -18,5 +18,7 @@ namespace Prirenor.Metadata.ProcessEngine.Calendar
         }
 
         public string DisplayName { get; set; }
+
+        public System.Collections.Generic.List<DateInfo> Dates { get; set; }
     }
 }

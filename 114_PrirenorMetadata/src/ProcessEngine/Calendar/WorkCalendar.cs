@@ -18,5 +18,9 @@ namespace Prirenor.Metadata.ProcessEngine.Calendar
         }
 
         public string DisplayName { get; set; }
+
+        public System.Collections.Generic.List<CalendarDay> CalendarByDays { get; set; }
+
+        public System.Collections.Generic.List<Range> CalendarByRange { get; set; }
     }
 }

@@ -1,4 +1,4 @@
-using PrireNor.PAL.ExpressionEvaluator.Element.Operand;
+using PrireNor.PAL.ExpressionEvaluator.Element.Literals;
 using PrireNor.PAL.ExpressionEvaluator.Interface;
 using PrireNor.PAL.ExpressionEvaluator.Token;
 

@@ -6,5 +6,10 @@ namespace PrireNor.EntityManager.Persistence
     /// </summary>
     public interface PersistenceManager
     {
+        PrireNor.PAL.IBaseEntity find(string className, long id);
+
+        PrireNor.PAL.IBaseEntity applyHistoryLog(PrireNor.PAL.IBaseEntity entity);
+
+        void apply(PrireNor.PAL.historylog.IHistoryLog histLog);
     }
 }

@@ -101,6 +101,7 @@ namespace Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType
         /// <summary>
         /// Append new subtypes after this entry to keep existing numbers.
         /// </summary>
-        HealthCheckCall
+        HealthCheckCall,
+        ClearApplicationTokens
     }
 }
