@@ -1886,10 +1886,10 @@ namespace PrireNor.PM.UI.Controls
 			// Modes other than these two leave the stencil unchanged.
 			switch (this._userMode)
 			{
-				case UserMode.DiagramDesigner:
+				case UserMode.Basic:
 					this.EnableDisableItems(false);
 					break;
-				case UserMode.BusinessProcessDesigner:
+				case UserMode.Advanced:
 					this.EnableDisableItems(true);
 					break;
 			}

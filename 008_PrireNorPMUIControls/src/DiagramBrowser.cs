@@ -5,15 +5,12 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
-using PrireNor.Commons.Interfaces;
 using Microsoft.VisualBasic;
 using PrireNor.PM.UI.Controls.Common;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessLogic.General;
 using PrireNor.PM.BusinessLogic.Command;
-using PrireNor.PM.UI.Controls.Commands;
 using Vision.Forms;
-using PrireNor.PM.UI.Controls.Nodes;
 using System.Reflection;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using DevExpress.XtraBars;
@@ -266,7 +263,7 @@ namespace PrireNor.PM.UI.Controls
 		private DiagramModel _model;
 		private ThumbnailManager _thumbnailManager = new ThumbnailManager();
 		private IProjectManager _projectManager;
-		private List<Collaboration> _changedDiagrams = new List<Collaboration>();
+		private List<PrireNor.PM.BusinessEntities.BPMN20.Collaboration> _changedDiagrams = new List<PrireNor.PM.BusinessEntities.BPMN20.Collaboration>();
 
 		#endregion
 
@@ -318,7 +315,7 @@ namespace PrireNor.PM.UI.Controls
 
 		public void UpdateImages()
 		{
-			foreach (Collaboration element in _changedDiagrams)
+			foreach (PrireNor.PM.BusinessEntities.BPMN20.Collaboration element in _changedDiagrams)
 			{
 				if (_thumbnails.ContainsKey(element.Id))
 				{
@@ -332,7 +329,7 @@ namespace PrireNor.PM.UI.Controls
 			_changedDiagrams.Clear();
 		}
 
-		public void AddChangeDiagram(Collaboration diagram)
+		public void AddChangeDiagram(PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram)
 		{
 			// Duplicates are matched by Id, so a diagram is queued at most once per UpdateImages
 			// call.
@@ -357,7 +354,7 @@ namespace PrireNor.PM.UI.Controls
             string[] filters = SearchTextBox.Text.Split(new char[] { ' ', ',', ';' }, StringSplitOptions.RemoveEmptyEntries);
             // Each diagram in the model must already have a tile in _thumbnails, or the indexer
             // throws. ShowModel and the add command keep this true.
-            foreach (Collaboration diagram in _model.Diagrams)
+            foreach (PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram in _model.Diagrams)
             {
                 // With no search words the loop below never runs, so every tile with a display
                 // name is shown. A diagram with an empty display name is hidden whatever the
@@ -409,7 +406,7 @@ namespace PrireNor.PM.UI.Controls
         protected void ShowModel()
         {
 			LayoutManager.SuspendLayout();
-			foreach (Collaboration diagram in _model.Diagrams)
+			foreach (PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram in _model.Diagrams)
 			{
 				AddDiagramThumbnail(diagram);
 			}
@@ -424,7 +421,7 @@ namespace PrireNor.PM.UI.Controls
 		/// Adds an thumbnail for the specified diagram
 		/// </summary>
 		/// <param name="diagram">The diagram</param>
-		private void AddDiagramThumbnail(Collaboration diagram)
+		private void AddDiagramThumbnail(PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram)
 		{
 			if (!_thumbnails.ContainsKey(diagram.Id))
 			{
@@ -441,7 +438,7 @@ namespace PrireNor.PM.UI.Controls
 			}
 		}
 
-		private void ChangeThumbnailProperties(Collaboration diagram)
+		private void ChangeThumbnailProperties(PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram)
 		{
 			if (_thumbnails.ContainsKey(diagram.Id))
 			{
@@ -466,7 +463,7 @@ namespace PrireNor.PM.UI.Controls
 			thumbnail.Dispose();
 		}
 
-		private void RemoveDiagramThumbnail(Collaboration diagram)
+		private void RemoveDiagramThumbnail(PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram)
 		{
 			if (_thumbnails.ContainsKey(diagram.Id))
 			{
@@ -501,7 +498,7 @@ namespace PrireNor.PM.UI.Controls
 					// ignored.
 					case DeleteActionName:
 						thumbnailController.SetMouseOver(false);
-						Collaboration element = thumbnailController.Tag as Collaboration;
+						PrireNor.PM.BusinessEntities.BPMN20.Collaboration element = thumbnailController.Tag as PrireNor.PM.BusinessEntities.BPMN20.Collaboration;
 						if (element != null)
 						{
 							OnRemoveDiagramActionClick(new DiagramEventArgs(string.Empty, element));
@@ -524,7 +521,7 @@ namespace PrireNor.PM.UI.Controls
 				}
 				else
 				{
-					Collaboration element = thumbnailController.Tag as Collaboration;
+					PrireNor.PM.BusinessEntities.BPMN20.Collaboration element = thumbnailController.Tag as PrireNor.PM.BusinessEntities.BPMN20.Collaboration;
 					if (element != null)
 					{
 						OnDiagramThumbnailClick(new DiagramEventArgs(string.Empty, element));
@@ -557,7 +554,7 @@ namespace PrireNor.PM.UI.Controls
 
         private void ThumbnailManager_DiagramImageLoaded(object sender, BusinessProcessDiagramEventArgs e)
         {
-			Collaboration diagram = e.Diagram;
+			PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram = e.Diagram;
 			Image thumbnail = _thumbnailManager.GetDiagramThumbnail(diagram);
 			// Images for diagrams whose tile was removed in the meantime are ignored.
 			if (_thumbnails.ContainsKey(diagram.Id))
@@ -638,7 +635,7 @@ namespace PrireNor.PM.UI.Controls
 						GraphicalElementEventArgs;
 					if (args2 != null)
 					{
-						Collaboration diagram = _model.Diagrams[args2.DiagramId];
+						PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram = _model.Diagrams[args2.DiagramId];
 						// Graphical edits only queue the diagram. Its preview is regenerated on
 						// the next UpdateImages call, and repeated edits are queued once.
 						if (diagram != null && !_changedDiagrams.Exists(diagramList => diagramList.Id.CompareTo(diagram.Id) == 0))

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTabControl;
-using PrireNor.PM.UI.Controls.Resources;
 
 
 namespace PrireNor.PM.UI.Controls

@@ -12,7 +12,7 @@ namespace PrireNor.PM.UI.Controls
         /// <summary>
         /// Diagram where elements are contained
         /// </summary>
-        public Collaboration Diagram;
+        public PrireNor.PM.BusinessEntities.BPMN20.Collaboration Diagram;
         /// <summary>
         /// whether elements are contained by a sub-process
         /// if they are contained by a main Collaboration, that property is null
@@ -34,7 +34,7 @@ namespace PrireNor.PM.UI.Controls
         /// <summary>
         /// This constructor is for issues in the main Collaboration, so SubProcess is set to null.
         /// </summary>
-        public ValidationMessage( Collaboration diagram,ValidationMessageType messageType, string description, List<GraphicalElementBase> elements)
+        public ValidationMessage( PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram,ValidationMessageType messageType, string description, List<GraphicalElementBase> elements)
 	    {
             Diagram = diagram;
             SubProcess = null;
@@ -49,7 +49,7 @@ namespace PrireNor.PM.UI.Controls
         /// This constructor is for issues inside a sub-process, so subProcess should be the
         /// sub-process that contains the elements.
         /// </summary>
-        public ValidationMessage( Collaboration diagram, SubProcess subProcess, ValidationMessageType messageType, string description, List<GraphicalElementBase> elements)
+        public ValidationMessage( PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram, SubProcess subProcess, ValidationMessageType messageType, string description, List<GraphicalElementBase> elements)
 	    {
             Diagram = diagram;
             SubProcess = subProcess;

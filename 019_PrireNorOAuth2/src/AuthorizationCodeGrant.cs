@@ -257,12 +257,12 @@ namespace PrireNor.OAuth2
             string messageError = string.Empty;
             if (null == user)
             {
-                throw new UserNotFoundException(oauth2Token.UserDomain, oauth2Token.UserName, out messageError);
+                throw new UserNotFoundException(oauth2Token.UserDomain, oauth2Token.UserName, ref messageError);
             }
 
             if (!user.Enabled)
             {
-                throw new UserNotEnabledException(oauth2Token.UserDomain, oauth2Token.UserName, out messageError);
+                throw new UserNotEnabledException(oauth2Token.UserDomain, oauth2Token.UserName, ref messageError);
             }
 
             IdToken idToken = new IdToken();

@@ -12,7 +12,7 @@ namespace PrireNor.OAuth2
     /// <summary>
     /// One factory per lifetime scope; it picks the grant handler by grant type name.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerLife)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class AuthorizationGrantFactory : FactoryBase<string, IAuthorizationGrant>, IAuthorizationGrantFactory
     {
         public AuthorizationGrantFactory(IDependencyInjector injector) : base(injector)

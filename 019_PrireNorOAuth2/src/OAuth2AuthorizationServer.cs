@@ -9,12 +9,14 @@ using PrireNor.Authentication.Service;
 using PrireNor.Defs;
 using Prirenor.Trace.Audit.Logs;
 using Prirenor.Trace.Audit.Logs.Model.Enums;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 using Prirenor.Trace.Audit.Logs.Model.Business;
 using PrireNor.Defs.Authentication;
 using PrireNor.Defs.BL;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.OAuth2.DA;
 using PrireNor.OAuth2.Errors;
 using PrireNor.OAuth2.Model;
@@ -82,7 +84,8 @@ namespace PrireNor.OAuth2
 				return accessTokenResponse;
 			}
 
-			var authGrant = _authorizationGrantFactory.GetInstance(parameters.Grant_Type);
+			// GetInstance throws on a grant type the factory does not know; TryGetInstance leaves null.
+			_authorizationGrantFactory.TryGetInstance(parameters.Grant_Type, out var authGrant);
 
 			if( authGrant != null )
 			{

@@ -28,7 +28,7 @@ using Prirenor.Settings;
 
 namespace PrireNor.OAuth2
 {
-    [Implements(typeof(IOAuth2Tools), LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(typeof(IOAuth2Tools), LifetimeScopeType.Singleton)]
     public class OAuth2Tools : IOAuth2Tools
     {
         private readonly IOAuth2ErrorResponse _errors;
@@ -634,13 +634,13 @@ namespace PrireNor.OAuth2
 
         private bool IsProductionEnvironment()
         {
-            return _businessEnvironmentService.GetCurrentEnvironment().EnvType == PrireNor.Defs.EnvironmentType.BPM_PRODUCTION_ENV ||
+            return _businessEnvironmentService.GetCurrentEnvironment().EnvType == PrireNor.Defs.EnvironmentType.PRODUCTION ||
                     _businessEnvironmentService.GetCurrentEnvironment().EnvType == PrireNor.Defs.EnvironmentType.BPM_PRODUCTION_STANDBY_ENV;
         }
 
         private bool IsTestEnvironment()
         {
-            return _businessEnvironmentService.GetCurrentEnvironment().EnvType == PrireNor.Defs.EnvironmentType.BPM_STAGE_ENV;
+            return _businessEnvironmentService.GetCurrentEnvironment().EnvType == PrireNor.Defs.EnvironmentType.STAGING;
         }
 
         private bool UsedHttps(HttpRequest httpRequest)

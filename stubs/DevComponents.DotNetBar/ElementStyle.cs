@@ -29,5 +29,24 @@ namespace DevComponents.DotNetBar
         public int PaddingLeft { get; set; }
         public int PaddingRight { get; set; }
         public int PaddingTop { get; set; }
+            public string Class { get; set; }
+        public eColorSchemePart BackColorSchemePart { get; set; }
+        public eColorSchemePart BackColor2SchemePart { get; set; }
+        public Color BorderBottomColor { get; set; }
+        public eColorSchemePart BorderBottomColorSchemePart { get; set; }
+        public Color BorderRightColor { get; set; }
+        public eColorSchemePart BorderRightColorSchemePart { get; set; }
+        public Color BorderTopColor { get; set; }
+        public eColorSchemePart BorderTopColorSchemePart { get; set; }
+        public Color BorderLeftColor { get; set; }
+        public eColorSchemePart BorderLeftColorSchemePart { get; set; }
+        public int BorderWidth { get; set; }
+        public Color TextColor { get; set; }
+        public Image BackgroundImage { get; set; }
+        public eStyleBackgroundImage BackgroundImagePosition { get; set; }
+        public int MarginLeft { get; set; }
+        public bool WordWrap { get; set; }
     }
+
+    public enum eStyleBackgroundImage { Stretch, Tile, TopLeft, TopRight, BottomLeft, BottomRight, Center }
 }

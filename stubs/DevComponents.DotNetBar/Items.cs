@@ -1,16 +1,67 @@
-// Stand-in for DotNetBar's items (BaseItem, LabelItem) and their collection (DevComponents DotNetBar
-// is not served by any registry): plain components holding what the program sets; the collection
-// finds items by Name as DotNetBar's does.
+// Stand-in for DotNetBar's items (BaseItem, LabelItem, ButtonItem, ItemContainer, ComboBoxItem,
+// ColorPickerDropDown) and their collection (DevComponents DotNetBar is not served by any registry):
+// components holding what the program sets; a host control (RibbonBar, Bar, ItemPanel) shows them
+// as WinForms tool-strip items and raises the item's Click when one is pressed. The collection finds
+// items by Name as DotNetBar's does.
+using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
+using System.Windows.Forms;
 
 namespace DevComponents.DotNetBar
 {
     public class BaseItem : Component
     {
+        private readonly SubItemsCollection _subItems;
+        private bool _visible = true;
+        private string _text;
+
+        public BaseItem() { _subItems = new SubItemsCollection(this); }
+
         public string Name { get; set; }
-        public virtual string Text { get; set; }
+        public virtual string Text { get { return _text; } set { _text = value; OnChanged(); } }
+        public object Tag { get; set; }
+        public bool Visible { get { return _visible; } set { _visible = value; OnChanged(); } }
+        public bool Enabled { get { return _enabled; } set { _enabled = value; OnChanged(); } }
+        public bool BeginGroup { get; set; }
+        public bool CanCustomize { get; set; }
+        public string Category { get; set; }
+        public string Tooltip { get { return _tooltip; } set { _tooltip = value; OnChanged(); } }
+        public string KeyTips { get; set; }
+        public bool ShowSubItems { get; set; } = true;
+        public eHotTrackingStyle HotTrackingStyle { get; set; }
+        public SuperTooltipInfo SuperTooltip { get; set; }
+        public BaseItem Parent { get; internal set; }
+        public Rectangle DisplayRectangle { get; set; }
+        public SubItemsCollection SubItems { get { return _subItems; } }
+        private Image _image;
+        private bool _enabled = true;
+        private string _tooltip;
+
+        public virtual Image Image { get { return _image; } set { _image = value; OnChanged(); } }
+
+        public event EventHandler Click;
+        public event EventHandler DoubleClick;
+        public event MouseEventHandler MouseDown;
+        public event EventHandler MouseHover;
+        public event EventHandler MouseLeave;
+
+        /// <summary>Raised when a shown property changes, so the host refreshes its view.</summary>
+        internal event EventHandler Changed;
+
+        protected void OnChanged() { Changed?.Invoke(this, EventArgs.Empty); }
+
+        /// <summary>Runs the item's click as a press on it would.</summary>
+        public virtual void RaiseClick() { OnClick(EventArgs.Empty); }
+
+        protected virtual void OnClick(EventArgs e) { Click?.Invoke(this, e); }
+        internal void RaiseDoubleClick() { DoubleClick?.Invoke(this, EventArgs.Empty); }
+        internal void RaiseMouseDown(MouseEventArgs e) { MouseDown?.Invoke(this, e); }
+        internal void RaiseMouseHover() { MouseHover?.Invoke(this, EventArgs.Empty); }
+        internal void RaiseMouseLeave() { MouseLeave?.Invoke(this, EventArgs.Empty); }
+
+        public virtual void Refresh() { OnChanged(); }
     }
 
     public class LabelItem : BaseItem
@@ -22,9 +73,136 @@ namespace DevComponents.DotNetBar
         public int PaddingLeft { get; set; }
     }
 
+    public class ButtonItem : BaseItem
+    {
+        private bool _checked;
+
+        public ButtonItem() { }
+        public ButtonItem(string name) { Name = name; }
+        public ButtonItem(string name, string text) { Name = name; Text = text; }
+
+        public bool AutoCheckOnClick { get; set; }
+        public bool AutoExpandOnClick { get; set; }
+        public eButtonStyle ButtonStyle { get; set; }
+        public ePopupAnimation PopupAnimation { get; set; }
+        public eImagePosition ImagePosition { get; set; }
+        public ShortcutsCollection Shortcuts { get; } = new ShortcutsCollection();
+        public bool SuspendLayout { get; set; }
+        public ShapeDescriptor Shape { get; set; }
+        public Image ImageSmall { get; set; }
+        public Size FixedSize { get; set; }
+        public Point PopupLocation { get; set; }
+        public int SubItemsExpandWidth { get; set; }
+        /// <summary>Whether the item's sub-items popup is open.</summary>
+        public bool Expanded { get; set; }
+        public int ImageIndex { get; set; }
+
+        public bool Checked
+        {
+            get { return _checked; }
+            set { if (_checked == value) return; _checked = value; OnChanged(); CheckedChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
+        public event EventHandler CheckedChanged;
+
+        protected override void OnClick(EventArgs e)
+        {
+            if (AutoCheckOnClick) Checked = !Checked;
+            base.OnClick(e);
+        }
+    }
+
+    public enum eButtonStyle { Default, ImageAndText, TextOnlyAlways }
+
+    public class ShortcutsCollection : CollectionBase
+    {
+        public eShortcut this[int index] { get { return (eShortcut)List[index]; } }
+        public int Add(eShortcut shortcut) { return List.Add(shortcut); }
+    }
+
+    public class ItemContainer : BaseItem
+    {
+        private readonly ElementStyle _backgroundStyle = new ElementStyle();
+
+        public ElementStyle BackgroundStyle { get { return _backgroundStyle; } }
+        public eHorizontalItemsAlignment HorizontalItemAlignment { get; set; }
+        public eVerticalItemsAlignment VerticalItemAlignment { get; set; }
+        public int ItemSpacing { get; set; }
+        public eOrientation LayoutOrientation { get; set; }
+        public Size MinimumSize { get; set; }
+        public bool ResizeItemsToFit { get; set; }
+    }
+
+    /// <summary>The item a CheckBoxX shows; carries its checked state for the change event.</summary>
+    public class CheckBoxItem : BaseItem
+    {
+        public bool Checked { get; set; }
+    }
+
+    /// <summary>An item hosting a WinForms control (its Control is shown in the host's strip).</summary>
+    public class ControlContainerItem : BaseItem
+    {
+        public bool AllowItemResize { get; set; }
+        public eMenuVisibility MenuVisibility { get; set; }
+        public System.Windows.Forms.Control Control { get; set; }
+    }
+
+    public enum eMenuVisibility { VisibleAlways, VisibleIfRecentlyUsed }
+
+    public class ComboBoxItem : BaseItem
+    {
+        private readonly ComboBox _comboBox = new ComboBox();
+
+        public ComboBoxItem() { _comboBox.SelectedIndexChanged += (s, e) => SelectedIndexChanged?.Invoke(this, e); }
+
+        public ComboBox ComboBoxEx { get { return _comboBox; } }
+        public int ComboWidth { get; set; }
+        public int DropDownHeight { get; set; }
+        public int DropDownWidth { get; set; }
+        public bool FontCombo { get; set; }
+        public int ItemHeight { get; set; }
+        public bool PreventEnterBeep { get; set; }
+        public ComboBox.ObjectCollection Items { get { return _comboBox.Items; } }
+        public int SelectedIndex { get { return _comboBox.SelectedIndex; } set { _comboBox.SelectedIndex = value; } }
+        public object SelectedItem { get { return _comboBox.SelectedItem; } set { _comboBox.SelectedItem = value; } }
+
+        public event EventHandler SelectedIndexChanged;
+    }
+
+    public class ColorPickerDropDown : ButtonItem
+    {
+        private Color _selectedColor;
+
+        public Rectangle SelectedColorImageRectangle { get; set; }
+
+        public Color SelectedColor
+        {
+            get { return _selectedColor; }
+            set { _selectedColor = value; SelectedColorChanged?.Invoke(this, EventArgs.Empty); }
+        }
+
+        public event EventHandler SelectedColorChanged;
+
+        /// <summary>A press opens the colour dialog; the chosen colour becomes SelectedColor.</summary>
+        protected override void OnClick(EventArgs e)
+        {
+            base.OnClick(e);
+            using (ColorDialog dialog = new ColorDialog { Color = _selectedColor })
+                if (dialog.ShowDialog() == DialogResult.OK) SelectedColor = dialog.Color;
+        }
+    }
+
     public class SubItemsCollection : CollectionBase
     {
+        private readonly BaseItem _owner;
+
+        public SubItemsCollection() { }
+        internal SubItemsCollection(BaseItem owner) { _owner = owner; }
+
+        internal event EventHandler Changed;
+
         public BaseItem this[int index] { get { return (BaseItem)List[index]; } }
+        public BaseItem this[string name] { get { int i = IndexOf(name); return i >= 0 ? (BaseItem)List[i] : null; } }
 
         public int Add(BaseItem item) { return List.Add(item); }
 
@@ -33,7 +211,11 @@ namespace DevComponents.DotNetBar
             foreach (BaseItem item in items) List.Add(item);
         }
 
+        public void Insert(int index, BaseItem item) { List.Insert(index, item); }
         public bool Contains(string name) { return IndexOf(name) >= 0; }
+        public bool Contains(BaseItem item) { return List.Contains(item); }
+        public int IndexOf(BaseItem item) { return List.IndexOf(item); }
+        public void Remove(BaseItem item) { List.Remove(item); }
 
         public void Remove(string name)
         {
@@ -41,11 +223,20 @@ namespace DevComponents.DotNetBar
             if (i >= 0) List.RemoveAt(i);
         }
 
-        private int IndexOf(string name)
+        public int IndexOf(string name)
         {
             for (int i = 0; i < List.Count; i++)
                 if (((BaseItem)List[i]).Name == name) return i;
             return -1;
         }
+
+        protected override void OnInsertComplete(int index, object value)
+        {
+            ((BaseItem)value).Parent = _owner;
+            Changed?.Invoke(this, EventArgs.Empty);
+        }
+
+        protected override void OnRemoveComplete(int index, object value) { Changed?.Invoke(this, EventArgs.Empty); }
+        protected override void OnClearComplete() { Changed?.Invoke(this, EventArgs.Empty); }
     }
 }

@@ -11,7 +11,38 @@ namespace DevComponents.DotNetBar
 
         public Color CanvasColor { get; set; }
         public eDotNetBarStyle ColorSchemeStyle { get; set; }
+        private readonly ItemStyle _styleMouseDown = new ItemStyle();
+        private readonly ItemStyle _styleMouseOver = new ItemStyle();
+        private readonly ColorScheme _colorScheme = new ColorScheme();
+
         public ItemStyle Style { get { return _style; } }
+        public ItemStyle StyleMouseDown { get { return _styleMouseDown; } }
+        public ItemStyle StyleMouseOver { get { return _styleMouseOver; } }
+        public ColorScheme ColorScheme { get { return _colorScheme; } }
+        public Color DisabledBackColor { get; set; }
+        public bool SuspendPaint { get; set; }
+        public bool TextDockConstrained { get; set; }
+        public SuperTooltipInfo SuperTooltip { get; set; }
+
+        /// <summary>Draws the panel in its mouse-over style (true) or its normal style (false).</summary>
+        public void SetMouseOver(bool mouseOver)
+        {
+            ItemStyle style = mouseOver ? _styleMouseOver : _style;
+            if (!style.BackColor1.Color.IsEmpty) BackColor = style.BackColor1.Color;
+            Invalidate();
+        }
+
+        /// <summary>Shows the panel's Text centred, in the style's fore colour.</summary>
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            if (string.IsNullOrEmpty(Text)) return;
+            Color fore = _style.ForeColor.Color.IsEmpty ? ForeColor : _style.ForeColor.Color;
+            TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, fore, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);
+        }
+
+        [System.ComponentModel.Browsable(true)]
+        public override string Text { get { return base.Text; } set { base.Text = value; Invalidate(); } }
     }
 
     /// <summary>PanelEx's style: colours given as colour plus alpha or scheme part.</summary>
@@ -30,6 +61,28 @@ namespace DevComponents.DotNetBar
         public eBackgroundImagePosition BackgroundImagePosition { get; set; }
         public eCornerType CornerType { get; set; }
         public int GradientAngle { get; set; }
+        public int CornerDiameter { get; set; }
+        public Image BackgroundImage { get; set; }
+        public int BackgroundImageAlpha { get; set; }
+        public eBorderType Border { get; set; }
+        public eBorderSide BorderSide { get; set; }
+        public int BorderWidth { get; set; }
+        public string Class { get; set; }
+        public Font Font { get; set; }
+        public StringAlignment LineAlignment { get; set; }
+        public int MarginLeft { get; set; }
+        public bool WordWrap { get; set; }
+        public int BorderDashStyle { get; set; }
+        public System.Drawing.Drawing2D.DashStyle BorderStyle { get; set; }
+    }
+
+    /// <summary>The colour scheme a DotNetBar control draws with; the stand-ins keep it only.</summary>
+    public class ColorScheme
+    {
+        public int DockSiteBackColorGradientAngle { get; set; }
+        public Color ItemDesignTimeBorder { get; set; }
+        public Color ItemBackground { get; set; } = SystemColors.Window;
+        public Color ItemText { get; set; } = SystemColors.WindowText;
     }
 
     public class ItemStyleColor

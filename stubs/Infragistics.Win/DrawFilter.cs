@@ -16,5 +16,5 @@ namespace Infragistics.Win
         bool DrawElement(DrawPhase drawPhase, ref UIElementDrawParams drawParams);
     }
 
-    public enum UIElementButtonStyle { Default, FlatBorderless }
+    public enum UIElementButtonStyle { Default, FlatBorderless, ButtonSoftFlat, Office2007RibbonButton }
 }

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using PrireNor.PM.BusinessEntities;
-using PrireNor.Commons.Utils;
 using PrireNor.PM.BusinessEntities.Common;
 using DevComponents.DotNetBar;
 using PrireNor.PM.Resources.UI.Controls;

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using PrireNor.PM.BusinessEntities;
-using PrireNor.Commons.Utils;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessLogic.Util;
 using PrireNor.PM.Persistence;

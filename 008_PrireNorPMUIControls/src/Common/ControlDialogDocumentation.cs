@@ -345,7 +345,7 @@ namespace PrireNor.PM.UI.Controls.Common
                     // settings page.
                     DialogResult = DialogResult.None;
                     DiagramDocumentationSettings documentationSetting = new DiagramDocumentationSettings();
-                    foreach (Collaboration diagram in this.selectDiagrams.SelectedDiagrams)
+                    foreach (PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram in this.selectDiagrams.SelectedDiagrams)
                     {
                         documentationSetting = new DiagramDocumentationSettings();
                         // Reads _model.DocumentationSettings, so DiagramModel must be set before

@@ -295,7 +295,7 @@ namespace PrireNor.PM.UI.Controls.Common
             Guid? collabId = null;
 
             //search the first collaboration and is used as extended attribute id
-            foreach (Collaboration collab in model.Diagrams)
+            foreach (PrireNor.PM.BusinessEntities.BPMN20.Collaboration collab in model.Diagrams)
             {
                 if (BPMN20ModelUtil.GetElementRecursive(collab, id) != null)
                 {
@@ -456,7 +456,7 @@ namespace PrireNor.PM.UI.Controls.Common
                             Process process = ((CallActivity)act).CalledElementRef as Process;
                             if (process != null)
                             {
-                                Collaboration col = BPMN20ModelUtil.GetDiagram(model, process.Id);
+                                PrireNor.PM.BusinessEntities.BPMN20.Collaboration col = BPMN20ModelUtil.GetDiagram(model, process.Id);
                                 if (col != null)
                                 {
                                     foreach (Participant part in col.Participants)

@@ -5,6 +5,7 @@ using PrireNor.PM.UI.Controls.Common.Wizard;
 using PrireNor.PM.UI.Controls.Common;
 using DevComponents.DotNetBar;
 using System.Drawing;
+using Vision.Forms.Controls;
 
 namespace PrireNor.PM.UI.Controls.Common
 {

@@ -5,13 +5,11 @@ using System.Windows.Forms;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Documentation;
-using PrireNor.PM.BusinessEntities.DTO;
 using PrireNor.PM.BusinessLogic;
 using PrireNor.PM.BusinessLogic.Util;
 using PrireNor.PM.Persistence;
 using PrireNor.PM.Persistence.Providers;
 using PrireNor.PM.UI.Controls.Common;
-using PrireNor.PM.UI.Controls.Common.Utilities;
 using PrireNor.PM.Resources;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinListView;
@@ -30,7 +28,7 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
         private DiagramModel _model;
         private UltraToolbarsManager _contextMenuManager;
         private bool _isFileLinked;
-        private Collaboration _diagram;
+        private PrireNor.PM.BusinessEntities.BPMN20.Collaboration _diagram;
 
         #endregion
 
@@ -148,7 +146,7 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
-        public Collaboration Diagram
+        public PrireNor.PM.BusinessEntities.BPMN20.Collaboration Diagram
         {
             set
             {

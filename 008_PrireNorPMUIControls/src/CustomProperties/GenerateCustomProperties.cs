@@ -62,7 +62,7 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
         /// The handlers use them without null checks.
         /// </summary>
         private DiagramModel _model;
-        private Collaboration _diagram;
+        private PrireNor.PM.BusinessEntities.BPMN20.Collaboration _diagram;
         private IPersistenceManager<DiagramModel, ElementType> _persistenceManager;
 
         /// <summary>
@@ -414,7 +414,7 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
         /// </summary>
         [Browsable(false)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Collaboration Diagram
+        public PrireNor.PM.BusinessEntities.BPMN20.Collaboration Diagram
         {
             set { this._diagram = value; }
         }

@@ -282,11 +282,11 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
             set { _model = value; }
         }
 
-        private Collaboration _diagram;
+        private PrireNor.PM.BusinessEntities.BPMN20.Collaboration _diagram;
 
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         [Browsable(false)]
-        public Collaboration Diagram
+        public PrireNor.PM.BusinessEntities.BPMN20.Collaboration Diagram
         {
             set { _diagram = value; }
         }

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Resources;
 
-using PrireNor.PM.BPMN;
+using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessEntities.EventArgs;
@@ -15,6 +15,7 @@ using Infragistics.Win.UltraWinToolbars;
 using DevComponents.DotNetBar;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;
+using PrireNor.PM.BusinessEntities.BackwardCompatibility;
 
 
 namespace PrireNor.PM.UI.Controls.Explorer

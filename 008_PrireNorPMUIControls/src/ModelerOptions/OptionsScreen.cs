@@ -199,8 +199,8 @@ namespace PrireNor.PM.UI.Controls.ModelerOptions
             cboMode.ValueMember = "UserModeID";
             cboMode.DisplayMember = "UserModeName";
             List<UserModeValue> modes = new List<UserModeValue>();
-            modes.Add(new UserModeValue(UserMode.Core, CaptionStrings.Mode_Core));
-            modes.Add(new UserModeValue(UserMode.Extended, CaptionStrings.Mode_Extended));
+            modes.Add(new UserModeValue(UserMode.Basic, CaptionStrings.Mode_Core));
+            modes.Add(new UserModeValue(UserMode.Advanced, CaptionStrings.Mode_Extended));
             cboMode.DataSource = modes;
         }
 

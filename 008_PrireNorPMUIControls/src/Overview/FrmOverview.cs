@@ -27,7 +27,7 @@ namespace PrireNor.PM.UI.Controls.Overview{public class FrmOverview:Office2007Fo
             this.panControl.Diagram = null;
         }
 
-        private IContainer components;
+        private System.ComponentModel.IContainer components;
         private Overview panControl;
         private PanelEx panelEx;
 

@@ -320,7 +320,7 @@ namespace PrireNor.PM.UI.Controls.Property
             {
                 // Reached only for an element of type None. GetElement writes the editors back
                 // first, and the element must be a Collaboration or the cast throws.
-                var args = new DiagramEventArgs(CommandType.GeneralPropertiesChanged.ToString(), (Collaboration)this.GetElement());
+                var args = new DiagramEventArgs(CommandType.GeneralPropertiesChanged.ToString(), (PrireNor.PM.BusinessEntities.BPMN20.Collaboration)this.GetElement());
                 this.OnExecutingCommand(args);
             }
         }
@@ -711,7 +711,7 @@ namespace PrireNor.PM.UI.Controls.Property
                 // Collaborations, pools, default processes, connecting objects and boundary events
                 // get no presentation-action tab. Assignments and performers get no
                 // custom-attribute tab.
-                if (_element.ElementType == ElementType.Collaboration || _element is Collaboration ||
+                if (_element.ElementType == ElementType.Collaboration || _element is PrireNor.PM.BusinessEntities.BPMN20.Collaboration ||
                     _element is IConnectingObject
                     || _element.ElementType == ElementType.Pool || _element.ElementType == ElementType.DefaultProcess)
                 {
@@ -1384,7 +1384,7 @@ namespace PrireNor.PM.UI.Controls.Property
             {
                 this.SetPoolProperties();
             }
-            else if (_element is Collaboration)
+            else if (_element is PrireNor.PM.BusinessEntities.BPMN20.Collaboration)
             {
                 this.SetBusinessProcessDiagramProperties();
             }
@@ -1402,7 +1402,7 @@ namespace PrireNor.PM.UI.Controls.Property
             {
                 this.UpdatePoolProperties();
             }
-            if (this._element is Collaboration)
+            if (this._element is PrireNor.PM.BusinessEntities.BPMN20.Collaboration)
             {
                 this.UpdateBusinessProcessDiagramProperties();
             }
@@ -1615,8 +1615,8 @@ namespace PrireNor.PM.UI.Controls.Property
                 this.GetControl(PROPERTY_BUSINESSPROCESSDIAGRAM) as BusinessProcessDiagramProperties;
             if (businessProcessDiagramProperties != null)
             {
-                businessProcessDiagramProperties.Autor = ((Collaboration)_element).Author;
-                businessProcessDiagramProperties.Version = ((Collaboration)_element).Version;
+                businessProcessDiagramProperties.Autor = ((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)_element).Author;
+                businessProcessDiagramProperties.Version = ((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)_element).Version;
                 businessProcessDiagramProperties.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
                 businessProcessDiagramProperties.Width = this.panelEx.Width - 20;
 
@@ -1688,9 +1688,9 @@ namespace PrireNor.PM.UI.Controls.Property
                 if (!processes.ContainsKey(processId))
                 {
                     // Search the process
-                    Collaboration collaboration = null;
+                    PrireNor.PM.BusinessEntities.BPMN20.Collaboration collaboration = null;
                     var processName = string.Empty;
-                    foreach (Collaboration col in _model.Diagrams)
+                    foreach (PrireNor.PM.BusinessEntities.BPMN20.Collaboration col in _model.Diagrams)
                     {
                         var participant =
                             col.Participants.Find(
@@ -2009,14 +2009,14 @@ namespace PrireNor.PM.UI.Controls.Property
 
         private void UpdateBusinessProcessDiagramProperties()
         {
-            if (this._element is Collaboration)
+            if (this._element is PrireNor.PM.BusinessEntities.BPMN20.Collaboration)
             {
                 foreach (Control control in this.panelEx.Controls)
                 {
                     if (control is BusinessProcessDiagramProperties)
                     {
-                        ((Collaboration)_element).Author = ((BusinessProcessDiagramProperties)control).Autor;
-                        ((Collaboration)_element).Version = ((BusinessProcessDiagramProperties)control).Version;
+                        ((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)_element).Author = ((BusinessProcessDiagramProperties)control).Autor;
+                        ((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)_element).Version = ((BusinessProcessDiagramProperties)control).Version;
                     }
                 }
             }
@@ -2180,7 +2180,7 @@ namespace PrireNor.PM.UI.Controls.Property
 
         private void DoDiagramPropertiesChanged(DiagramEventArgs args)
         {
-            var process = this._element as Collaboration;
+            var process = this._element as PrireNor.PM.BusinessEntities.BPMN20.Collaboration;
             // Applies only when the shown element is the changed diagram itself.
             if (process != null && (process.Id.CompareTo(args.Diagram.Id) == 0))
             {

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using Infragistics.Win.UltraWinListView;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using Infragistics.Win.UltraWinToolbars;
-using PrireNor.PM.BPMN;
+using PrireNor.PM.BusinessEntities.BPMN;
 using Infragistics.Win.Misc;
 using PrireNor.PM.UI.Controls.Common;
 using Events = PrireNor.PM.Resources.UI.Controls.CaptionStrings;
@@ -551,14 +551,14 @@ namespace PrireNor.PM.UI.Controls.Property
         /// Returns the ElementType member whose name equals the given string exactly. If none
         /// matches, it returns Unknown.
         /// </summary>
-        PrireNor.PM.BPMN.ElementType GetElementType(string name)
+        PrireNor.PM.BusinessEntities.BPMN.ElementType GetElementType(string name)
         {
-            foreach (PrireNor.PM.BPMN.ElementType item in Enum.GetValues(typeof(PrireNor.PM.BPMN.ElementType)))
+            foreach (PrireNor.PM.BusinessEntities.BPMN.ElementType item in Enum.GetValues(typeof(PrireNor.PM.BusinessEntities.BPMN.ElementType)))
             {
                 if (item.ToString().CompareTo(name) == 0)
                     return item;
             }
-            return PrireNor.PM.BPMN.ElementType.Unknown;
+            return PrireNor.PM.BusinessEntities.BPMN.ElementType.Unknown;
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 using PrireNor.PM.UI.Controls.Common;
-using PrireNor.PM.UI.Controls.LookAndFeel;
 using PrireNor.PM.Resources.UI.Controls;
 using PrireNor.PM.BusinessLogic.Util;
 

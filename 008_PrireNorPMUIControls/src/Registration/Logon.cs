@@ -1,11 +1,7 @@
 using System.Windows.Forms;
-using PrireNor.PM.BusinessEntities.Server;
-using PrireNor.PM.BusinessLogic.Registration;
 using PrireNor.PM.BusinessLogic.Util;
-using PrireNor.PM.BusinessLogic.Util.Network;
 using PrireNor.PM.Resources;
 using PrireNor.PM.UI.Controls.Common;
-using PrireNor.PM.UI.Controls.Server;
 using DevComponents.DotNetBar;
 
 namespace PrireNor.PM.UI.Controls.Registration

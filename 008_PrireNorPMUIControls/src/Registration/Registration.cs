@@ -8,7 +8,6 @@ using Infragistics.Win;
 using PrireNor.PM.UI.Controls.Common;
 using PrireNor.PM.UI.Controls.Properties;
 using PrireNor.PM.Resources;
-using PrireNor.PM.UI.Controls.ControlHelper;
 
 namespace PrireNor.PM.UI.Controls.Registration
 {

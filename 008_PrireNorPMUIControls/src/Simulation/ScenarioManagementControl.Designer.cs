@@ -6,7 +6,6 @@ using System.ComponentModel;
 using DevComponents.DotNetBar;
 using PrireNor.PM.Resources.Simulation;
 using PrireNor.PM.BusinessEntities;
-using PrireNor.PM.BusinessLogic.Util.Controls;
 using PrireNor.PM.Persistence.DiagramInterchange;
 using PrireNor.PM.BusinessLogic.Util;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
@@ -33,7 +32,7 @@ namespace PrireNor.PM.UI.Controls.Simulation
         private DevComponents.DotNetBar.ButtonItem _btnBasedOnCurrent;
         private DevComponents.DotNetBar.ButtonItem _btnBlankScenario;
         private DiagramModel _diagramModel;
-        private Collaboration _diagram;
+        private PrireNor.PM.BusinessEntities.BPMN20.Collaboration _diagram;
         private BPSimData _bpsimData;
         private Scenario _selectedScenario;
         #endregion
@@ -181,7 +180,7 @@ namespace PrireNor.PM.UI.Controls.Simulation
             _selectedScenario = _scenarioEditor.GetModel();
             _bpsimData.SetActiveScenario(_selectedScenario);
         }
-        public void SetModel(DiagramModel diagramModel, Collaboration diagram, BPSimData bpsimData)
+        public void SetModel(DiagramModel diagramModel, PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram, BPSimData bpsimData)
         {
             _diagramModel = diagramModel;
             _diagram = diagram;

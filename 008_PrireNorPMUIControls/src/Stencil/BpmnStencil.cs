@@ -7,7 +7,7 @@ namespace PrireNor.PM.UI.Controls.Stencil
     using System.Drawing;
     using System.Windows.Forms;
     using DevComponents.DotNetBar;
-    using PrireNor.PM.BPMN;
+    using PrireNor.PM.BusinessEntities.BPMN;
 
     #endregion
 

@@ -1,7 +1,7 @@
 using System;
 
 
-using PrireNor.PM.BPMN;
+using PrireNor.PM.BusinessEntities.BPMN;
 using System.Windows.Forms;
 
 namespace PrireNor.PM.UI.Controls.Stencil

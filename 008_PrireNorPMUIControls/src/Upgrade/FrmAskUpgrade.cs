@@ -7,7 +7,6 @@ using System.Xml;
 
 using PrireNor.PM.BusinessLogic.Util;
 using PrireNor.PM.Resources.UI.Controls;
-using PrireNor.PM.BusinessLogic.Logging;
 using WinForms = System.Windows.Forms;
 
 namespace PrireNor.PM.UI.Controls.Upgrade

@@ -8,11 +8,12 @@ using Infragistics.Win.UltraWinListView;
 using Infragistics.Shared;
 using DevComponents.DotNetBar;
 
-using PrireNor.PM.BPMN;
+using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.Resources.UI.Controls;
 using PrireNor.PM.UI.Controls.Property.BPMNProperties;
-using PrireNor.PM.UI.Controls.GridFilter;
+using PrireNor.PM.BusinessEntities.Common;
+using PrireNor.PM.BusinessEntities.BackwardCompatibility;
 
 namespace PrireNor.PM.UI.Controls.Validation
 {
@@ -335,7 +336,7 @@ namespace PrireNor.PM.UI.Controls.Validation
             }
         }
 
-        private void validate(IGraphicalElementContainer container, BusinessProcessDiagram diagram, EmbeddedSubProcess subProcess)
+        private void validate(IGraphicalElementContainer<GraphicalElement> container, BusinessProcessDiagram diagram, EmbeddedSubProcess subProcess)
         {
             List<GraphicalElement> startEventsNotConditionals = new List<GraphicalElement>();
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-using PrireNor.PM.BPMN;
+using PrireNor.PM.BusinessEntities.BPMN;
 
 namespace PrireNor.PM.UI.Controls.Validation
 {

@@ -5,9 +5,7 @@ using DevComponents.DotNetBar;
 using PrireNor.PM.BusinessEntities.Visio;
 using PrireNor.PM.Resources.UI.Controls;
 using PrireNor.PM.BusinessEntities;
-using PrireNor.PM.UI.Common;
 using System.Xml.Serialization;
-using PrireNor.PM.BusinessEntities.AppStudioServices.EventHandlers;
 using DevComponents.DotNetBar.Controls;
 using System.ComponentModel;
 

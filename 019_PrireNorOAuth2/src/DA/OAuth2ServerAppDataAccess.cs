@@ -10,6 +10,7 @@ using PrireNor.OAuth2.Model;
 using PrireNor.OAuth2.Traces;
 using Prirenor.Catalog.XPath.Extensions;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata.Authentication.OAuth2;
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Interfaces;
@@ -237,7 +238,7 @@ namespace PrireNor.OAuth2.DA
 
                             _metadataManager.ExecuteWithOwnChangeSet(serverApplication);
 
-                            LogEvent(AdministratorActivity.NewOAuth2Application, application.Id);
+                            LogEvent(AdministratorActivity.CreateOAuthClientApp, application.Id);
 
                             return 1;
                         }
@@ -275,7 +276,7 @@ namespace PrireNor.OAuth2.DA
 
                             _metadataManager.Save(serverApplication);
 
-                            LogEvent(AdministratorActivity.UpdateOAuth2ApplicationKeys, serverApplication.Id);
+                            LogEvent(AdministratorActivity.UpdateOAuthKeys, serverApplication.Id);
 
                             //Remove the application from the cache for the next readings it takes it again from the catalog
                             _cacheControl.RemoveOAuth2ServerApplicationById(id);
@@ -305,7 +306,7 @@ namespace PrireNor.OAuth2.DA
                 if (!IsNativeApplication(id))
                 {
                     _metadataManager.Delete(id, false);
-                    LogEvent(AdministratorActivity.DeleteOAuth2Application, id);
+                    LogEvent(AdministratorActivity.DeleteOAuthClientApp, id);
 
                     //Remove the application from the cache for the next readings it takes it again from the catalog
                     _cacheControl.RemoveOAuth2ServerApplicationById(id);
@@ -380,7 +381,7 @@ namespace PrireNor.OAuth2.DA
 
                                 _metadataManager.Save(serverApplication);
 
-                                LogEvent(AdministratorActivity.UpdateOAuth2Application, newApp.Id);
+                                LogEvent(AdministratorActivity.UpdateOAuthClientApp, newApp.Id);
 
                                 //Remove the application from the cache for the next readings it takes it again from the catalog
                                 _cacheControl.RemoveOAuth2ServerApplicationById(serverApplication.Id.Value);
@@ -608,7 +609,7 @@ namespace PrireNor.OAuth2.DA
                             catalogApplication.ParentId = GetWorkspaceId();
                             _metadataManager.Save(catalogApplication);
 
-                            LogEvent(AdministratorActivity.UpdateOAuth2Application, catalogApplication.Id);
+                            LogEvent(AdministratorActivity.UpdateOAuthClientApp, catalogApplication.Id);
 
                             //Remove the application from the cache for the next readings it takes it again from the catalog
                             _cacheControl.RemoveOAuth2ServerApplicationById(catalogApplication.Id.Value);

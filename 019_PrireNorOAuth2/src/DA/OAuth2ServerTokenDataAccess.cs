@@ -238,7 +238,7 @@ namespace PrireNor.OAuth2.DA
                                    "FROM BAOAUTH2SERVERTOKEN " +
                                    "WHERE refreshToken = @refreshToken";
 
-                    provider.AddParameter("@refreshToken", EDataType.String, 512, refreshToken);
+                    provider.AddParameter("@refreshToken", EDataType.VarChar, 512, refreshToken);
 
                     using (var data = provider.RunQuery(query, "BAOAUTH2SERVERTOKEN"))
                     {
@@ -278,7 +278,7 @@ namespace PrireNor.OAuth2.DA
                                    "FROM BAOAUTH2SERVERTOKEN " +
                                    "WHERE authorizationCode = @authorizationCode";
 
-                    provider.AddParameter("@authorizationCode", EDataType.String, 512, authorizationCode);
+                    provider.AddParameter("@authorizationCode", EDataType.VarChar, 512, authorizationCode);
 
                     using (var data = provider.RunQuery(query, "BAOAUTH2SERVERTOKEN"))
                     {
@@ -319,7 +319,7 @@ namespace PrireNor.OAuth2.DA
                                    "FROM BAOAUTH2SERVERTOKEN " +
                                    "WHERE internalState = @internalState";
 
-                    provider.AddParameter("@internalState", EDataType.String, 512, internalState);
+                    provider.AddParameter("@internalState", EDataType.VarChar, 512, internalState);
 
                     using (var data = provider.RunQuery(query, "BAOAUTH2SERVERTOKEN"))
                     {
@@ -369,11 +369,11 @@ namespace PrireNor.OAuth2.DA
                         // The parameter class is chosen by the configured provider type, because
                         // the pattern is passed as a prepared IParameter rather than through
                         // AddParameter.
-                        parameter = new COracleParameter("@state", EDataType.String, 512, "%state=" + state + "%");
+                        parameter = new COracleParameter("@state", EDataType.VarChar, 512, "%state=" + state + "%");
                     }
                     else
                     {
-                        parameter = new CSqlParameter("@state", EDataType.String, 512, "%state=" + state + "%");
+                        parameter = new CSqlParameter("@state", EDataType.VarChar, 512, "%state=" + state + "%");
                     }
 
                     provider.AddParameter(parameter);
@@ -419,7 +419,7 @@ namespace PrireNor.OAuth2.DA
 
                     // The pattern wraps the value as %nonce=VALUE% and matches anywhere in
                     // clientState. The first matching row wins.
-                    IParameter parameter = new CSqlParameter("@nonce", EDataType.String, 512, "%nonce=" + nonce + "%");
+                    IParameter parameter = new CSqlParameter("@nonce", EDataType.VarChar, 512, "%nonce=" + nonce + "%");
                     provider.AddParameter(parameter);
 
                     using (var data = provider.RunQuery(query, "BAOAUTH2SERVERTOKEN"))
@@ -460,7 +460,7 @@ namespace PrireNor.OAuth2.DA
                                    "FROM BAOAUTH2SERVERTOKEN " +
                                    "WHERE synchronizationToken = @synchronizationToken";
 
-                    provider.AddParameter("@synchronizationToken", EDataType.String, 512, syncToken);
+                    provider.AddParameter("@synchronizationToken", EDataType.VarChar, 512, syncToken);
 
                     using (var data = provider.RunQuery(query, "BAOAUTH2SERVERTOKEN"))
                     {
@@ -506,14 +506,14 @@ namespace PrireNor.OAuth2.DA
                     statement.Append("WHERE ");
                     statement.Append("id = @paramI");
 
-                    provider.AddParameter("@paramA", EDataType.String, 256, accessToken);
-                    provider.AddParameter("@paramB", EDataType.String, 256, refreshToken);
-                    provider.AddParameter("@paramC", EDataType.Date, 256, accessTokenExpirationTimeUTC);
-                    provider.AddParameter("@paramD", EDataType.String, 50, tokenType);
-                    provider.AddParameter("@paramE", EDataType.String, 256, DBNull.Value);
-                    provider.AddParameter("@paramF", EDataType.String, 256, DBNull.Value);
-                    provider.AddParameter("@paramG", EDataType.String, 256, DBNull.Value);
-                    provider.AddParameter("@paramH", EDataType.String, 256, DBNull.Value);
+                    provider.AddParameter("@paramA", EDataType.VarChar, 256, accessToken);
+                    provider.AddParameter("@paramB", EDataType.VarChar, 256, refreshToken);
+                    provider.AddParameter("@paramC", EDataType.DateTime, 256, accessTokenExpirationTimeUTC);
+                    provider.AddParameter("@paramD", EDataType.VarChar, 50, tokenType);
+                    provider.AddParameter("@paramE", EDataType.VarChar, 256, DBNull.Value);
+                    provider.AddParameter("@paramF", EDataType.VarChar, 256, DBNull.Value);
+                    provider.AddParameter("@paramG", EDataType.VarChar, 256, DBNull.Value);
+                    provider.AddParameter("@paramH", EDataType.VarChar, 256, DBNull.Value);
                     provider.AddParameter("@paramI", EDataType.Guid, 36, id);
 
                     // The cached copies are dropped so that the next FindById or FindByAccessToken
@@ -549,11 +549,11 @@ namespace PrireNor.OAuth2.DA
                     statement.Append("WHERE ");
                     statement.Append("id = @paramG");
 
-                    provider.AddParameter("@paramB", EDataType.String, 256, authorizationCode);
-                    provider.AddParameter("@paramC", EDataType.Date, 256, authCodeExpirationTimeUTC);
-                    provider.AddParameter("@paramD", EDataType.String, 256, userDomain);
-                    provider.AddParameter("@paramE", EDataType.String, 256, userName);
-                    provider.AddParameter("@paramF", EDataType.String, 256, NullIfStringIsEmpty(assertionId));
+                    provider.AddParameter("@paramB", EDataType.VarChar, 256, authorizationCode);
+                    provider.AddParameter("@paramC", EDataType.DateTime, 256, authCodeExpirationTimeUTC);
+                    provider.AddParameter("@paramD", EDataType.VarChar, 256, userDomain);
+                    provider.AddParameter("@paramE", EDataType.VarChar, 256, userName);
+                    provider.AddParameter("@paramF", EDataType.VarChar, 256, NullIfStringIsEmpty(assertionId));
                     provider.AddParameter("@paramG", EDataType.Guid, 36, id);
 
                     ClearAllOAuth2TokensInCache(id);
@@ -705,33 +705,33 @@ namespace PrireNor.OAuth2.DA
                     // and turned into OAuth2ServerErrorException.
                     provider.AddParameter("@paramA", EDataType.Guid, 36, oauth2Token.Id.Value);
                     provider.AddParameter("@paramB", EDataType.Guid, 36, oauth2Token.IdApplication);
-                    provider.AddParameter("@paramC", EDataType.String, 256, NullIfStringIsEmpty(oauth2Token.UserDomain));
-                    provider.AddParameter("@paramD", EDataType.String, 256, NullIfStringIsEmpty(oauth2Token.UserName));
-                    provider.AddParameter("@paramE", EDataType.String, 256, NullIfStringIsEmpty(oauth2Token.AccessToken));
-                    provider.AddParameter("@paramF", EDataType.String, 256, NullIfStringIsEmpty(oauth2Token.AuthorizationCode));
-                    provider.AddParameter("@paramG", EDataType.String, 256, NullIfStringIsEmpty(oauth2Token.RefreshToken));
-                    provider.AddParameter("@paramH", EDataType.String, 256, NullIfStringIsEmpty(oauth2Token.TokenType));
+                    provider.AddParameter("@paramC", EDataType.VarChar, 256, NullIfStringIsEmpty(oauth2Token.UserDomain));
+                    provider.AddParameter("@paramD", EDataType.VarChar, 256, NullIfStringIsEmpty(oauth2Token.UserName));
+                    provider.AddParameter("@paramE", EDataType.VarChar, 256, NullIfStringIsEmpty(oauth2Token.AccessToken));
+                    provider.AddParameter("@paramF", EDataType.VarChar, 256, NullIfStringIsEmpty(oauth2Token.AuthorizationCode));
+                    provider.AddParameter("@paramG", EDataType.VarChar, 256, NullIfStringIsEmpty(oauth2Token.RefreshToken));
+                    provider.AddParameter("@paramH", EDataType.VarChar, 256, NullIfStringIsEmpty(oauth2Token.TokenType));
                     // The client states are flattened to the space-separated KEY=value form that
                     // PopulateOAuth2Token and the LIKE searches read back.
-                    provider.AddParameter("@paramI", EDataType.String, 256, NullIfStringIsEmpty(GetClientStates(oauth2Token.ClientStates)));
-                    provider.AddParameter("@paramJ", EDataType.String, 256, NullIfStringIsEmpty(oauth2Token.InternalState));
+                    provider.AddParameter("@paramI", EDataType.VarChar, 256, NullIfStringIsEmpty(GetClientStates(oauth2Token.ClientStates)));
+                    provider.AddParameter("@paramJ", EDataType.VarChar, 256, NullIfStringIsEmpty(oauth2Token.InternalState));
                     // A DateTime.MinValue expiry is stored as NULL. Read back, a NULL becomes the
                     // current time.
-                    provider.AddParameter("@paramK", EDataType.Date, 256, NullIfDateIsMinValue(oauth2Token.AccessTokenExpirationTimeUTC));
-                    provider.AddParameter("@paramL", EDataType.Date, 256, NullIfDateIsMinValue(oauth2Token.AuthCodeExpirationTimeUTC));
+                    provider.AddParameter("@paramK", EDataType.DateTime, 256, NullIfDateIsMinValue(oauth2Token.AccessTokenExpirationTimeUTC));
+                    provider.AddParameter("@paramL", EDataType.DateTime, 256, NullIfDateIsMinValue(oauth2Token.AuthCodeExpirationTimeUTC));
                     // The scopes are flattened through _tools.ParseScopes. Reads parse the stored
                     // text back with the same tool.
-                    provider.AddParameter("@paramM", EDataType.String, 256, NullIfStringIsEmpty(_tools.ParseScopes(oauth2Token.Scope)));
-                    provider.AddParameter("@paramN", EDataType.String, 256, NullIfStringIsEmpty(oauth2Token.AssertionId));
-                    provider.AddParameter("@paramO", EDataType.String, 256, NullIfStringIsEmpty(oauth2Token.SynchronizationToken));
-                    provider.AddParameter("@paramP", EDataType.Date, 256, NullIfDateIsMinValue(oauth2Token.SyncTokenExpirationTimeUTC));
+                    provider.AddParameter("@paramM", EDataType.VarChar, 256, NullIfStringIsEmpty(_tools.ParseScopes(oauth2Token.Scope)));
+                    provider.AddParameter("@paramN", EDataType.VarChar, 256, NullIfStringIsEmpty(oauth2Token.AssertionId));
+                    provider.AddParameter("@paramO", EDataType.VarChar, 256, NullIfStringIsEmpty(oauth2Token.SynchronizationToken));
+                    provider.AddParameter("@paramP", EDataType.DateTime, 256, NullIfDateIsMinValue(oauth2Token.SyncTokenExpirationTimeUTC));
                     // The creation time is always set here in UTC. Any CreationTimeUTC on the
                     // passed token is ignored.
-                    provider.AddParameter("@paramQ", EDataType.Date, 256, DateTime.UtcNow);
-                    provider.AddParameter("@paramR", EDataType.String, 4000, NullIfStringIsEmpty(oauth2Token.AccessTokenOriginal));
-                    provider.AddParameter("@paramS", EDataType.String, 4000, NullIfStringIsEmpty(oauth2Token.RefreshTokenOriginal));
-                    provider.AddParameter("@paramT", EDataType.String, 4000, NullIfStringIsEmpty(oauth2Token.IdToken));
-                    provider.AddParameter("@paramU", EDataType.String, 4000, NullIfStringIsEmpty(oauth2Token.Content));
+                    provider.AddParameter("@paramQ", EDataType.DateTime, 256, DateTime.UtcNow);
+                    provider.AddParameter("@paramR", EDataType.VarChar, 4000, NullIfStringIsEmpty(oauth2Token.AccessTokenOriginal));
+                    provider.AddParameter("@paramS", EDataType.VarChar, 4000, NullIfStringIsEmpty(oauth2Token.RefreshTokenOriginal));
+                    provider.AddParameter("@paramT", EDataType.VarChar, 4000, NullIfStringIsEmpty(oauth2Token.IdToken));
+                    provider.AddParameter("@paramU", EDataType.VarChar, 4000, NullIfStringIsEmpty(oauth2Token.Content));
 
                     return provider.ExecuteQuery(statement.ToString());
                 }
@@ -772,7 +772,7 @@ namespace PrireNor.OAuth2.DA
                     if (!string.IsNullOrEmpty(oauth2Token.AccessToken))
                     {
                         statement.Append("accessToken = @paramA ");
-                        provider.AddParameter("@paramA", EDataType.String, 256, oauth2Token.AccessToken);
+                        provider.AddParameter("@paramA", EDataType.VarChar, 256, oauth2Token.AccessToken);
                         flag = false;
                     }
 
@@ -784,7 +784,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("accessTokenExpirationTimeUTC = @paramB ");
-                        provider.AddParameter("@paramB", EDataType.Date, 256, oauth2Token.AccessTokenExpirationTimeUTC);
+                        provider.AddParameter("@paramB", EDataType.DateTime, 256, oauth2Token.AccessTokenExpirationTimeUTC);
                         flag = false;
                     }
 
@@ -796,7 +796,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("assertionId = @paramC ");
-                        provider.AddParameter("@paramC", EDataType.String, 256, oauth2Token.AssertionId);
+                        provider.AddParameter("@paramC", EDataType.VarChar, 256, oauth2Token.AssertionId);
                         flag = false;
                     }
 
@@ -808,7 +808,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("authCodeExpirationTimeUTC = @paramD ");
-                        provider.AddParameter("@paramD", EDataType.Date, 256, oauth2Token.AuthCodeExpirationTimeUTC);
+                        provider.AddParameter("@paramD", EDataType.DateTime, 256, oauth2Token.AuthCodeExpirationTimeUTC);
                         flag = false;
                     }
 
@@ -820,7 +820,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("authorizationCode = @paramE ");
-                        provider.AddParameter("@paramE", EDataType.String, 256, oauth2Token.AuthorizationCode);
+                        provider.AddParameter("@paramE", EDataType.VarChar, 256, oauth2Token.AuthorizationCode);
                         flag = false;
                     }
 
@@ -865,7 +865,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("clientState = @paramF ");
-                        provider.AddParameter("@paramF", EDataType.String, 256, states.ToString());
+                        provider.AddParameter("@paramF", EDataType.VarChar, 256, states.ToString());
                         flag = false;
                     }
 
@@ -877,7 +877,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("internalState = @paramG ");
-                        provider.AddParameter("@paramG", EDataType.String, 256, oauth2Token.InternalState);
+                        provider.AddParameter("@paramG", EDataType.VarChar, 256, oauth2Token.InternalState);
                         flag = false;
                     }
 
@@ -889,7 +889,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("refreshToken = @paramH ");
-                        provider.AddParameter("@paramH", EDataType.String, 256, oauth2Token.RefreshToken);
+                        provider.AddParameter("@paramH", EDataType.VarChar, 256, oauth2Token.RefreshToken);
                         flag = false;
                     }
 
@@ -901,7 +901,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("scope = @paramI ");
-                        provider.AddParameter("@paramI", EDataType.String, 250, _tools.ParseScopes(oauth2Token.Scope));
+                        provider.AddParameter("@paramI", EDataType.VarChar, 250, _tools.ParseScopes(oauth2Token.Scope));
                         flag = false;
                     }
 
@@ -913,7 +913,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("synchronizationToken = @paramJ ");
-                        provider.AddParameter("@paramJ", EDataType.String, 256, oauth2Token.SynchronizationToken);
+                        provider.AddParameter("@paramJ", EDataType.VarChar, 256, oauth2Token.SynchronizationToken);
                         flag = false;
                     }
 
@@ -925,7 +925,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("syncTokenExpirationTimeUTC = @paramK ");
-                        provider.AddParameter("@paramK", EDataType.Date, 256, oauth2Token.SyncTokenExpirationTimeUTC);
+                        provider.AddParameter("@paramK", EDataType.DateTime, 256, oauth2Token.SyncTokenExpirationTimeUTC);
                         flag = false;
                     }
 
@@ -937,7 +937,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("tokenType = @paramL ");
-                        provider.AddParameter("@paramL", EDataType.String, 50, oauth2Token.TokenType);
+                        provider.AddParameter("@paramL", EDataType.VarChar, 50, oauth2Token.TokenType);
                         flag = false;
                     }
 
@@ -949,7 +949,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("userDomain = @paramM ");
-                        provider.AddParameter("@paramM", EDataType.String, 256, oauth2Token.UserDomain);
+                        provider.AddParameter("@paramM", EDataType.VarChar, 256, oauth2Token.UserDomain);
                         flag = false;
                     }
 
@@ -961,7 +961,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("userName = @paramN ");
-                        provider.AddParameter("@paramN", EDataType.String, 256, oauth2Token.UserName);
+                        provider.AddParameter("@paramN", EDataType.VarChar, 256, oauth2Token.UserName);
                         flag = false; 
                     }
 
@@ -1011,7 +1011,7 @@ namespace PrireNor.OAuth2.DA
                         }
 
                         statement.Append("content = @paramR ");
-                        provider.AddParameter("@paramR", EDataType.String, 4000, oauth2Token.Content);
+                        provider.AddParameter("@paramR", EDataType.VarChar, 4000, oauth2Token.Content);
                         flag = false;
                     }
 
@@ -1054,9 +1054,9 @@ namespace PrireNor.OAuth2.DA
                     statement.Append("WHERE ");
                     statement.Append("id = @paramD");
 
-                    provider.AddParameter("@paramA", EDataType.String, 256, DBNull.Value);
-                    provider.AddParameter("@paramB", EDataType.String, 256, DBNull.Value);
-                    provider.AddParameter("@paramC", EDataType.String, 256, DBNull.Value);
+                    provider.AddParameter("@paramA", EDataType.VarChar, 256, DBNull.Value);
+                    provider.AddParameter("@paramB", EDataType.VarChar, 256, DBNull.Value);
+                    provider.AddParameter("@paramC", EDataType.VarChar, 256, DBNull.Value);
                     provider.AddParameter("@paramD", EDataType.Guid, 36, id);
 
                     ClearAllOAuth2TokensInCache(id);
@@ -1090,10 +1090,10 @@ namespace PrireNor.OAuth2.DA
                     statement.Append("WHERE ");
                     statement.Append("id = @paramE");
 
-                    provider.AddParameter("@paramA", EDataType.String, 256, DBNull.Value);
-                    provider.AddParameter("@paramB", EDataType.String, 256, DBNull.Value);
-                    provider.AddParameter("@paramC", EDataType.String, 256, DBNull.Value);
-                    provider.AddParameter("@paramD", EDataType.Date, 256, DBNull.Value);
+                    provider.AddParameter("@paramA", EDataType.VarChar, 256, DBNull.Value);
+                    provider.AddParameter("@paramB", EDataType.VarChar, 256, DBNull.Value);
+                    provider.AddParameter("@paramC", EDataType.VarChar, 256, DBNull.Value);
+                    provider.AddParameter("@paramD", EDataType.DateTime, 256, DBNull.Value);
                     provider.AddParameter("@paramE", EDataType.Guid, 36, id);
 
                     ClearAllOAuth2TokensInCache(id);
@@ -1125,8 +1125,8 @@ namespace PrireNor.OAuth2.DA
                     statement.Append("WHERE ");
                     statement.Append("id = @paramC");
 
-                    provider.AddParameter("@paramA", EDataType.String, 256, DBNull.Value);
-                    provider.AddParameter("@paramB", EDataType.String, 256, DBNull.Value);
+                    provider.AddParameter("@paramA", EDataType.VarChar, 256, DBNull.Value);
+                    provider.AddParameter("@paramB", EDataType.VarChar, 256, DBNull.Value);
                     provider.AddParameter("@paramC", EDataType.Guid, 36, id);
 
                     ClearAllOAuth2TokensInCache(id);

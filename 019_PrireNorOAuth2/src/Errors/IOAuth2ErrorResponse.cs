@@ -1,5 +1,4 @@
 using PrireNor.Defs.Authentication;
-using PrireNor.Defs.Localization;
 
 namespace PrireNor.OAuth2.Errors
 {

@@ -8,7 +8,7 @@ namespace PrireNor.OAuth2.Model
         /// <summary>
         /// The domain is appended as given; a null domain yields the bare prefix.
         /// </summary>
-        public static string SSO_AUTHENTICATION_APPLICATION_NAME(string domain)
+        public static string SSO_AUTHENTICATION_APPLICATION_NAME(string domain = null)
         {
             return SSO_AUTHENTICATION_APPLICATION_NAME_CONST + domain;
         }
@@ -16,6 +16,13 @@ namespace PrireNor.OAuth2.Model
         public static readonly string SERVER_MOBILE_TITLE_BAR_BROWSER = "bz:oauth:2.0:server:mobiletitlebarbrowser";
 
         public static readonly string NONCE = "nonce";
+
+        // Form fields of a token request (RFC 6749, section 4.1.3).
+        public static readonly string GRANT_TYPE = "grant_type";
+        public static readonly string CODE = "code";
+        public static readonly string REDIRECT_URI = "redirect_uri";
+        public static readonly string CLIENT_ID = "client_id";
+        public static readonly string CLIENT_SECRET = "client_secret";
 
         public static readonly string STATE = "state";
         /// <summary>

@@ -1,4 +1,3 @@
-using PrireNor.Metadata;
 
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using Prirenor.Metadata.Authentication.OAuth2;
-using PrireNor.OAuth2.Common;
 using PrireNor.OAuth2.Responses;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;

@@ -1,4 +1,3 @@
-using PrireNor.Trace;
 
 namespace PrireNor.OAuth2.Traces
 {

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinTabControl
 {
-    public enum UltraTabControlStyle { Default, Wizard }
+    public enum UltraTabControlStyle { Default, Wizard, Office2007Ribbon }
 
     public class UltraTabPageControl : Panel
     {

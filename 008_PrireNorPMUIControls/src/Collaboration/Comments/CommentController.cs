@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.BusinessEntities.BPMN20.PlanGeneratableElementsProperties;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessEntities.User;
-using PrireNor.PM.BusinessLogic.Managers;
-using PrireNor.PM.UI.Controls.Business;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.Resources.UI.Controls;
 
@@ -452,19 +449,19 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Comments
 
 			switch (time)
 			{
-				case CommentEliminatorTime.WeeksAgo:
+				case CommentEliminatorTime.LastWeek:
 					limitTime = DateTime.Today.AddDays(-7);
 					break;
-				case CommentEliminatorTime.TwoWeeksAgo:
+				case CommentEliminatorTime.LastTwoWeeks:
 					limitTime = DateTime.Today.AddDays(-14);
 					break;
-				case CommentEliminatorTime.MonthsAgo:
+				case CommentEliminatorTime.LastMonth:
 					limitTime = DateTime.Now.AddMonths(-1);
 					break;
-				case CommentEliminatorTime.TwoMonthsAgo:
+				case CommentEliminatorTime.LastThreeMonths:
 					limitTime = DateTime.Now.AddMonths(-3);
 					break;
-				case CommentEliminatorTime.Everything:
+				case CommentEliminatorTime.All:
 					limitTime = DateTime.Now;
 					break;
 			}
@@ -472,7 +469,7 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Comments
 			switch (option)
 			{
 				// delete my comments
-				case CommentEliminatorOption.Mycomments:
+				case CommentEliminatorOption.Mine:
 					if (_diagramModel.UserComments.ContainsKey(_persistenceManager.UserManager.CurrentUser.Name))
 					{
 						CommentCollection comments = _diagramModel.UserComments[_persistenceManager.UserManager.CurrentUser.Name];

@@ -7,7 +7,6 @@ using System.Net;
 using System.Text.RegularExpressions;
 using System.IO;
 
-using PrireNor.PM.UI.GeneralForms;
 using PrireNor.PM.Resources;
 using PrireNor.PM.Resources.UI.Controls;
 using PrireNor.PM.BusinessEntities;
@@ -1214,7 +1213,7 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Comments
             return string.Empty;
         }
 
-        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, Keys keyData)
         {
             // Return anywhere in the control posts the comment and is consumed, so the text box
             // never gets a line break. Keys with modifiers, such as Shift+Return, differ from

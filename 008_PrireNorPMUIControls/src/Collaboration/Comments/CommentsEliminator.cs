@@ -46,7 +46,7 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Comments
             // Clearing first keeps a repeated call from duplicating the entries.
             uceOption.Items.Clear();
             uceOption.Items.Add(CommentEliminatorOption.Mine, PrireNor.PM.Resources.UI.Controls.CaptionStrings.CommentsEliminator_My).Tag = CommentEliminatorOption.Mine;
-            uceOption.Items.Add(CommentEliminatorOption.Users, PrireNor.PM.Resources.UI.Controls.CaptionStrings.CommentsEliminator_Users).Tag = CommentEliminatorOption.Users;
+            uceOption.Items.Add(CommentEliminatorOption.AllUsers, PrireNor.PM.Resources.UI.Controls.CaptionStrings.CommentsEliminator_Users).Tag = CommentEliminatorOption.AllUsers;
             // The first item is the default. Reordering the items changes what is preselected.
             uceOption.SelectedIndex = 0;
 

@@ -24,7 +24,7 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Notifications
         /// selects the second message set, which is written without a user name.
         /// </summary>
         public Notification CreateNotification(NotificationType notificationType,
-                                               Collaboration diagram,
+                                               PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram,
                                                UserInfo user)
         {
             Notification notification = new Notification();

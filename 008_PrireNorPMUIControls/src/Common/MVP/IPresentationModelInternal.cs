@@ -1,3 +1,4 @@
+using PrireNor.Commons.MVP;
 namespace PrireNor.PM.UI.Controls.Common.MVP
 {
     /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using PrireNor.Commons.MVP;
 
 
 namespace PrireNor.PM.UI.Controls.Common.MVP

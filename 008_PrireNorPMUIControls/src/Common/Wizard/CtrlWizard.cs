@@ -10,8 +10,8 @@ using DevComponents.DotNetBar;
 using PrireNor.PM.Resources.UI.Controls;
 using PrireNor.PM.UI;
 using Infragistics.Win.UltraWinEditors;
-using PrireNor.PM.ApplicationInfo;
 using System.Resources;
+using Vision.Forms.Controls;
 
 namespace PrireNor.PM.UI.Controls.Common.Wizard {
     /// <summary>

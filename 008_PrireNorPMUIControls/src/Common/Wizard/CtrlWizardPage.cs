@@ -10,6 +10,7 @@ using DevComponents.DotNetBar;
 using Infragistics.Win.UltraWinTabControl;
 
 using PrireNor.PM.UI.Controls.Common.Wizard;
+using Vision.Forms.Controls;
 
 namespace PrireNor.PM.UI.Controls.Common.Wizard
 {

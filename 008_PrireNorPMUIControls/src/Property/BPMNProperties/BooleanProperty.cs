@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using PrireNor.PM.Resources.General;
 using PrireNor.PM.Resources.UI.Controls;
-using PrireNor.PM.UI.Controls.Helpers;
 
 namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
 {

@@ -6,11 +6,9 @@ using System.IO;
 using Infragistics.Win.UltraWinGrid;
 using PrireNor.PM.Resources;
 using PrireNor.PM.UI.Controls.Common;
-using PrireNor.PM.UI.Controls.Designer;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessLogic.Util;
 using PrireNor.PM.BusinessEntities;
-using PrireNor.PM.BusinessEntities.Types;
 using PrireNor.PM.BusinessEntities.Documentation;
 
 namespace PrireNor.PM.UI.Controls.Property.BPMNProperties

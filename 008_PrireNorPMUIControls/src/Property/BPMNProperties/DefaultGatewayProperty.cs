@@ -9,9 +9,8 @@ using Infragistics.Win.UltraWinEditors;
 using DevComponents.DotNetBar;
 
 using PrireNor.PM.Resources.General;
-using PrireNor.PM.UI.Controls.Property.Base;
 
-using PrireNor.PM.BPMN;
+using PrireNor.PM.BusinessEntities.BPMN;
 
 namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
 {
@@ -23,13 +22,13 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
     {
         #region Properties
 
-        public PrireNor.PM.BPMN.Gate DefaultGate
+        public PrireNor.PM.BusinessEntities.BPMN.Gate DefaultGate
         {
             get
             {
                 // When "None" is selected the Tag is null, so this returns null. It assumes an
                 // item is always selected.
-                return (PrireNor.PM.BPMN.Gate)this.uceDefaultGate.SelectedItem.Tag;
+                return (PrireNor.PM.BusinessEntities.BPMN.Gate)this.uceDefaultGate.SelectedItem.Tag;
             }
             set
             {
@@ -41,7 +40,7 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
 
         #region Constructors
 
-        public DefaultGatewayProperty(List<PrireNor.PM.BPMN.Gate> gates)
+        public DefaultGatewayProperty(List<PrireNor.PM.BusinessEntities.BPMN.Gate> gates)
         {
             InitializeComponent();
 
@@ -50,7 +49,7 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
             this.uceDefaultGate.SelectedIndex = 0;
 
             String sGate;
-            foreach (PrireNor.PM.BPMN.Gate gate in gates)
+            foreach (PrireNor.PM.BusinessEntities.BPMN.Gate gate in gates)
             {
                 // Falls back to the generic sequence-flow caption when the outgoing flow is
                 // missing or its name is null or empty.
@@ -72,11 +71,11 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
         /// If nothing matches, the current selection is kept, and with duplicates the last match
         /// wins.
         /// </summary>
-        private void SelectDefaultGate(PrireNor.PM.BPMN.Gate gate)
+        private void SelectDefaultGate(PrireNor.PM.BusinessEntities.BPMN.Gate gate)
         {
             foreach (ValueListItem item in this.uceDefaultGate.Items)
             {
-                if ((PrireNor.PM.BPMN.Gate)item.Tag == gate)
+                if ((PrireNor.PM.BusinessEntities.BPMN.Gate)item.Tag == gate)
                 {
                     this.uceDefaultGate.SelectedItem = item;
                 }

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using PrireNor.PM.UI.Controls.Helpers;
 using PrireNor.PM.Resources.UI.Controls;
 using PrireNor.PM.Resources.General;
 using PrireNor.PM.Resources;

@@ -1,8 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using PrireNor.PM.BPMN;
-using PrireNor.PM.ControlUtilities;
+using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.Resources.UI.Controls;
 using PropertyStrings = PrireNor.PM.Resources.General.PropertiesStrings;
 

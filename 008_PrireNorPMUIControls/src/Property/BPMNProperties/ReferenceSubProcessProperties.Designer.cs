@@ -7,7 +7,7 @@ using Infragistics.Win.UltraWinToolTip;
 using Infragistics.Win.Misc;
 
 using PrireNor.PM.Resources.UI.Controls;
-using PrireNor.PM.BPMN;
+using PrireNor.PM.BusinessEntities.BPMN;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.Resources.General;
 

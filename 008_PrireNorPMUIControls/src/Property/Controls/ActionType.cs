@@ -16,7 +16,6 @@ using PrireNor.PM.BusinessLogic.Util;
 using Infragistics.Win.UltraWinEditors;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.Resources;
-using PrireNor.PM.UI.Controls.Common.Delegates;
 
 namespace PrireNor.PM.UI.Controls.Property.Controls
 {

@@ -1,5 +1,4 @@
 using System;
-using PrireNor.PM.BusinessEntities.Entities;
 using PrireNor.PM.Resources;
 
 namespace PrireNor.PM.UI.Controls.Property.Controls

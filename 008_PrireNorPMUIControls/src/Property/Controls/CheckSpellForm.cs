@@ -11,7 +11,6 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.BusinessEntities.Spelling;
 
-using PrireNor.PM.UI.Infragistics.Wrappers;
 
 using DevComponents.DotNetBar;
 namespace PrireNor.PM.UI.Controls.Property.Controls {

@@ -349,7 +349,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
             if (_model != null)
             {
                 elementList = new List<GraphicalElementBase>();
-                foreach (Collaboration collaboration in _model.Diagrams)
+                foreach (PrireNor.PM.BusinessEntities.BPMN20.Collaboration collaboration in _model.Diagrams)
                 {
                     //copy all root elements into elementList
                     CopyToElementList(BPMN20ModelUtil.GetElements(collaboration));

@@ -228,7 +228,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                 // A new collection is built each time, in the order the rows are shown.
                 foreach (UltraListViewItem item in ulvResult.Items)
                 {
-                    diagramList.Add((Collaboration)item.Tag);
+                    diagramList.Add((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)item.Tag);
                 }
                 return diagramList;
             }
@@ -296,7 +296,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
         {
             if (list != null && control != null)
             {
-                foreach (Collaboration item in list)
+                foreach (PrireNor.PM.BusinessEntities.BPMN20.Collaboration item in list)
                 {
                     string displayName = item.DisplayName;
                     if (displayName != null)
@@ -353,8 +353,8 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                 bool exist = false;
                 foreach (UltraListViewItem Item2 in reference.Items)
                 {
-                    string id1 = ((Collaboration)Item2.Tag).Id.ToString();
-                    string id2 = ((Collaboration)Item1.Tag).Id.ToString();
+                    string id1 = ((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)Item2.Tag).Id.ToString();
+                    string id2 = ((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)Item1.Tag).Id.ToString();
                     // Diagrams are matched by their Id string.
                     if (id1.CompareTo(id2) == 0)
                     {
@@ -364,7 +364,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                 }
                 if (exist == false)
                 {
-                    diagramList.Add((Collaboration)Item1.Tag);
+                    diagramList.Add((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)Item1.Tag);
                 }
             }
             // delete the selected diagram
@@ -476,7 +476,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                 CollaborationCollection list = new CollaborationCollection();
                 foreach (UltraListViewItem item in ulvOrigin.Items)
                 {
-                    list.Add((Collaboration)item.Tag);
+                    list.Add((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)item.Tag);
                 }
                 ulvOrigin.Items.Clear();
                 // Rows are appended after those already selected, so existing order is kept.
@@ -510,7 +510,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                 // fill a list with diagrams
                 foreach (UltraListViewItem item in ulvResult.Items)
                 {
-                    list.Add((Collaboration)item.Tag);
+                    list.Add((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)item.Tag);
                 }
                 // Get selected items 
                 var items = new List<UltraListViewItem>();
@@ -533,7 +533,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                     if (index <= 0)
                         break;
                     list.RemoveAt(index);
-                    list.Insert(index - 1,(Collaboration) item.Tag);
+                    list.Insert(index - 1,(PrireNor.PM.BusinessEntities.BPMN20.Collaboration) item.Tag);
                 }
                 // insert the items in control
                 ulvResult.Items.Clear();
@@ -568,7 +568,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                 // fill a list with diagrams
                 foreach (UltraListViewItem item in ulvResult.Items)
                 {
-                    list.Add((Collaboration)item.Tag);
+                    list.Add((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)item.Tag);
                 }
                 // Get selected items 
                 var items = new List<UltraListViewItem>();
@@ -586,7 +586,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                     if (index >= 0 && index != ulvResult.Items.Count - 1)
                     {
                         list.RemoveAt(index);
-                        list.Insert(index + 1, (Collaboration)items[iLIstItem].Tag);
+                        list.Insert(index + 1, (PrireNor.PM.BusinessEntities.BPMN20.Collaboration)items[iLIstItem].Tag);
                     }
                     // If a selected row is already the last row, the remaining selected rows stay
                     // where they are.

@@ -96,6 +96,14 @@ namespace PrireNor.PM.UI.Controls.Property.PAF
         #region IValidable Members
 
         /// <summary>
+        /// The selection can always be cancelled.
+        /// </summary>
+        public bool CanCancel()
+        {
+            return true;
+        }
+
+        /// <summary>
         /// With no selection, this warns the user and returns false.
         /// </summary>
         bool PrireNor.PM.UI.Controls.Common.IValidable.Validate()

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PrireNor.PM.UI.Controls.Common;
-using PrireNor.PM.Resources.PAF;
 using Prirenor.PM.BusinessEntities.PAF;
 
 namespace PrireNor.PM.UI.Controls.Property.PAF

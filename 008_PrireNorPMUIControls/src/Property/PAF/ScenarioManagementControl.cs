@@ -15,7 +15,7 @@ namespace PrireNor.PM.UI.Controls.Property.PAF
         #region Members
 
         private Prirenor.PM.BusinessEntities.PAF.ProcessAnalysisData _pafData;
-        private Collaboration _diagram;
+        private PrireNor.PM.BusinessEntities.BPMN20.Collaboration _diagram;
         private Prirenor.PM.BusinessEntities.PAF.Scenario _selectedScenario;
 
         #endregion
@@ -44,7 +44,7 @@ namespace PrireNor.PM.UI.Controls.Property.PAF
         /// </summary>
         /// <param name="pafData">Pafdata</param>
         /// <param name="diagram">Process diagram</param>
-        public void SetModel(Prirenor.PM.BusinessEntities.PAF.ProcessAnalysisData pafData, Collaboration diagram)
+        public void SetModel(Prirenor.PM.BusinessEntities.PAF.ProcessAnalysisData pafData, PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram)
         {
             _pafData = pafData;
             _diagram = diagram;

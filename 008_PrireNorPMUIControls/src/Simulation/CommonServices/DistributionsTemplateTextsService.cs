@@ -1,7 +1,7 @@
 using PrireNor.Commons.DependencyInjection;
-using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.View;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Definitions;
 using PrireNor.PM.Resources.Simulation;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CommonServices
 {
@@ -9,7 +9,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.CommonServices
 	/// Transitory lifetime means each resolve builds a new service, and each call reads the texts
 	/// again.
 	/// </summary>
-	[DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Transitory)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
 	class DistributionsTemplateTextsService : IDistributionsTemplateTextsService
 	{
 		/// <summary>

@@ -2,10 +2,11 @@ using System;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Values;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CommonServices
 {
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = DependencyInjector.LifetimeScopeType.PerCall)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = LifetimeScopeType.Transient)]
     internal class DistributionsValueMapper : IDistributionsValueMapper
     {
         /// <summary>

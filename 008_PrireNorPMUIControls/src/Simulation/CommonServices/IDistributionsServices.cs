@@ -1,7 +1,6 @@
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Definitions;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Values;
-using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.Mappers.Default;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CommonServices
 {

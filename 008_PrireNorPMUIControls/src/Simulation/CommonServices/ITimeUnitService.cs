@@ -1,5 +1,6 @@
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
-using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Constants;
+using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CommonServices
 {

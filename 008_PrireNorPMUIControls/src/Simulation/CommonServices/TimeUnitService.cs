@@ -3,6 +3,9 @@ using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.Commons.DependencyInjection.DependencyInjector;
 using PrireNor.PM.Resources.Simulation;
+using Prirenor.Injection.Attributes;
+using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CommonServices
 {

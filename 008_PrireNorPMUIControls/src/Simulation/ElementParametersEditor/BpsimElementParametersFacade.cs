@@ -1,8 +1,8 @@
-using PrireNor.Commons.BusinessObjects;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.Presenter;
 using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.View;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor
 {
@@ -10,7 +10,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor
     /// Registered as a singleton, so one instance and its single crumb initializer are shared by
     /// every caller.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class BPSimElementParametersFacade : IBPSimElementParametersFacade
     {
         #region Attributes

@@ -1,6 +1,7 @@
 using PrireNor.Authentication.Service;
 using PrireNor.OAuth2.Model;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata.Authentication.OAuth2;
 using Prirenor.Settings;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using PrireNor.OAuth2.Model;
 
 namespace PrireNor.OAuth2.DA.Provisioning
@@ -11,7 +11,7 @@ namespace PrireNor.OAuth2.DA.Provisioning
     /// <summary>
     /// IWebConfigLoader factory.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerThread)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class WebConfigLoaderFactory:FactoryBase<Guid, IWebConfigLoader>, IWebConfigLoaderFactory
     {
         public WebConfigLoaderFactory(IDependencyInjector  injector) : base(injector)

@@ -62,7 +62,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.CommonSteps
             {
                 List<string> ret = new List<string>();
 
-                foreach (Collaboration collab in selectDiagrams.SelectedDiagrams)
+                foreach (PrireNor.PM.BusinessEntities.BPMN20.Collaboration collab in selectDiagrams.SelectedDiagrams)
                 {
                     ret.Add(collab.Id.ToString());
                 }
@@ -79,9 +79,9 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.CommonSteps
                     {
                         // new Guid throws on a string that is not a valid GUID. An identifier with
                         // no matching diagram in the model is skipped without an error.
-                        Collaboration collab = DiagramModel.Diagrams[new Guid(selectedD)];
+                        PrireNor.PM.BusinessEntities.BPMN20.Collaboration collab = DiagramModel.Diagrams[new Guid(selectedD)];
                         if (collab != null)
-                            selectedDiagrams.Add((Collaboration)collab.Clone());
+                            selectedDiagrams.Add((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)collab.Clone());
                     }
 
                     selectDiagrams.SelectedDiagrams = selectedDiagrams;
@@ -143,7 +143,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.CommonSteps
             if (SelectedDiagrams.Count > 0 && DiagramModel != null)
             {
                 documentationSettings.Clear();
-                foreach (Collaboration item in SelectedDiagramsCollection)
+                foreach (PrireNor.PM.BusinessEntities.BPMN20.Collaboration item in SelectedDiagramsCollection)
                 {
                     // The settings from the model are cloned, so assigning Element below changes
                     // only this wizard's copy and never the model's shared settings.

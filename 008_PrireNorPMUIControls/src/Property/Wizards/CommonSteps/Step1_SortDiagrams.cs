@@ -146,12 +146,12 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.CommonSteps
                     {
                         // Each string must be a valid Guid; new Guid throws FormatException on any
                         // other text. Ids that are not found in the model are skipped.
-                        Collaboration colItem = _model.Diagrams[new Guid(item)];
+                        PrireNor.PM.BusinessEntities.BPMN20.Collaboration colItem = _model.Diagrams[new Guid(item)];
                         if (colItem != null)
                         {
                             // Clones are stored, so the selection control never holds the model's
                             // own Collaboration instances.
-                            collected.Add((Collaboration)colItem.Clone());
+                            collected.Add((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)colItem.Clone());
                         }
                     }
                     sortDiagrams.SelectedDiagrams = collected;

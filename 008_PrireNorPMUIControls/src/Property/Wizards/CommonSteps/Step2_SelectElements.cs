@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using PrireNor.PM.Resources.UI.Controls;
-using PrireNor.PM.UI.Controls.BPWeb;
 using PrireNor.PM.UI.Controls.Property.Controls;
 using Vision.Forms.Wizard.SequentialWizard;
 using PrireNor.PM.BusinessLogic;
@@ -164,7 +163,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.CommonSteps
         }
 
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-        public Collaboration ActualDiagram
+        public PrireNor.PM.BusinessEntities.BPMN20.Collaboration ActualDiagram
         {
             set
             {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using PrireNor.PM.UI.Controls.Common.MVP;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using PrireNor.Commons.MVP;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.PresentationModel
 {

@@ -1,4 +1,3 @@
-using PrireNor.PM.BusinessEntities.Simulation.Calendar.PresentationModel;
 using Newtonsoft.Json;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.PresentationModel

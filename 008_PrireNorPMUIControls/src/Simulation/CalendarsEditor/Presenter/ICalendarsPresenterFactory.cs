@@ -1,6 +1,8 @@
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByConstructor;
 using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.View;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByMethod;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter
 {

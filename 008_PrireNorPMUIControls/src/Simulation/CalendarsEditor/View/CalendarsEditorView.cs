@@ -12,13 +12,14 @@ using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter;
 using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.WebBrowserEventHandling;
 using Newtonsoft.Json;
 using PrireNor.PM.Resources;
+using Prirenor.Injection.Factories;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.View
 {
     /// <summary>
     /// Calendars editor view
     /// </summary>
-    internal class CalendarsEditorView : CalendarsViewAdapter, ICalendarsViewInternal
+    internal class CalendarsEditorView : CalendarsViewAdapter, ICalendarsViewInternal, IValidable
     {
         /// <summary>
         /// Required designer variable.
@@ -45,7 +46,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.View
         /// </summary>
         /// <param name="presenterFactory">The presenter factory.</param>
         /// <param name="simulationEventHandlers">Calendars events handler.</param>
-        public CalendarsEditorView(ICalendarsPresenterFactory presenterFactory, DependencyInjector.ObjectProvider<ICalendarsEvents> simulationEventHandlers)
+        public CalendarsEditorView(ICalendarsPresenterFactory presenterFactory, ObjectProvider<ICalendarsEvents> simulationEventHandlers)
         {
             InitializeComponent();
 

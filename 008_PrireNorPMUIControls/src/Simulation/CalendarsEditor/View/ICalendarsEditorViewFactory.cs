@@ -1,7 +1,8 @@
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByConstructor;
 using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter;
-using PrireNor.PM.UI.Controls.Common.CustomControls;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.View
 {

@@ -1,7 +1,6 @@
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.UI.Controls.Simulation.Common.PresentationModel;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
-using PrireNor.PM.UI.Controls.Simulation.Run.PresentationModel;
 
 namespace PrireNor.PM.UI.Controls.Simulation.Common.UILogic
 {

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using PrireNor.Commons.DependencyInjection;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using rsmSim = PrireNor.PM.Resources.Simulation;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.Common.UILogic
 {
@@ -11,7 +12,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.Common.UILogic
     /// The dependency injector supplies this class as the default implementation of
     /// IResultPropertiesUtil, with an instance lifetime scope.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope=DependencyInjector.LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope=LifetimeScopeType.Transient)]
     class ResultPropertiesUtil : IResultPropertiesUtil
     {
         #region Enums

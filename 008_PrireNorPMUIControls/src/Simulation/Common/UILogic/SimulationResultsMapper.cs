@@ -1,3 +1,4 @@
+using Prirenor.Injection.Attributes;
 namespace PrireNor.PM.UI.Controls.Simulation.Common.UILogic
 {
     using System;
@@ -14,7 +15,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.Common.UILogic
     /// The mapper lives for one event execution, so ResourceColors, once filled, is reused only
     /// within that scope.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.EventExecution)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class SimulationResultsMapper : ISimulationResultsMapper
     {
         private const string DEFAULT_CELL_COLOR = "#FFFFFF";

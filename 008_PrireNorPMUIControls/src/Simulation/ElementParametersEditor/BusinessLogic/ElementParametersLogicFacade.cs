@@ -9,13 +9,15 @@ using PrireNor.PM.BusinessLogic.Util.BPSim;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.BusinessLogic.BusinessModel;
 
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.Injection.Attributes;
+using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.BusinessLogic
 {
     /// <summary>
     /// Logic Facade for element parameters screen
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Transient)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class ElementParametersLogicFacade : IElementParametersLogicFacade
     {
         private ISimulationPreferences _simulationPreferences;

@@ -4,6 +4,7 @@ using PrireNor.PM.BusinessEntities.Common;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Values;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Definitions;
+using PrireNor.Commons.MVP;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel
 {

@@ -16,6 +16,7 @@ using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationMod
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.View;
 using PrireNor.PM.UI.Controls.Common.MVP;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter
 {
@@ -45,7 +46,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter
         /// Constructor
         /// </summary>
         /// <param name="view"></param>
-        public ElementParametersEditorPresenter([DependencyInjector.Assisted] IElementParametersEditorViewInternal view,
+        public ElementParametersEditorPresenter([Assisted] IElementParametersEditorViewInternal view,
             IElementParametersLogicFacade elementParametersLogicFacade,
             IPresentationModelMapper presentationModelMapper,
             ISimulationUtilFacade simulationUtilFacade)

@@ -1,6 +1,8 @@
 using System.Windows.Forms;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByConstructor;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.View;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter
 {

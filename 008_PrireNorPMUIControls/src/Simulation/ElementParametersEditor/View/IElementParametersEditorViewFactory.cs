@@ -1,6 +1,8 @@
 using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByConstructor;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.View
 {

@@ -1,10 +1,9 @@
 using System.Windows.Forms;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByMethod;
-using PrireNor.PM.UI.Controls.Common.CustomControls;
 using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter;
 using PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.Presenter;
-using PrireNor.PM.UI.Properties;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.View
 {

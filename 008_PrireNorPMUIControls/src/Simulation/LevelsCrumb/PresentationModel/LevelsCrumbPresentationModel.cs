@@ -1,4 +1,5 @@
 using PrireNor.PM.UI.Controls.Common.MVP;
+using PrireNor.Commons.MVP;
 
 namespace PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.PresentationModel
 {

@@ -1,7 +1,5 @@
 using PrireNor.PM.UI.Controls.Common.MVP;
-using PrireNor.PM.UI.Controls.Simulation.CaseProcessing.Presenter;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.PresentationModel;
-using PrireNor.PM.UI.Controls.Simulation.PropertiesPanel.PresentationModel;
 using Newtonsoft.Json;
 
 namespace PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.PresentationModel

@@ -4,6 +4,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.Presenter
     using System.Drawing;
 
     using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+    using SimulationLevel = PrireNor.PM.BusinessEntities.Interfaces.SimulationLevel;
 
     using PrireNor.Commons.DependencyInjection;
     using PrireNor.PM.BusinessEntities;
@@ -34,7 +35,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.Presenter
         /// </summary>
         /// <param name="view">The view.</param>
         /// <param name="simulationPreferences">The simulation preferences.</param>
-        public LevelsCrumbPresenter([PrireNor.Commons.DependencyInjection.DependencyInjector.Assisted] ILevelsCrumbViewInternal view, ISimulationPreferences simulationPreferences)
+        public LevelsCrumbPresenter([Prirenor.Injection.Attributes.Assisted] ILevelsCrumbViewInternal view, ISimulationPreferences simulationPreferences)
             : base(view)
         {
             _simulationPreferences = simulationPreferences;

@@ -1,6 +1,7 @@
 using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.Presenter;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByMethod;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.View
 {

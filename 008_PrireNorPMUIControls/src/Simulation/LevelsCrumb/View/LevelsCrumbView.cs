@@ -9,10 +9,12 @@ using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using SimulationLevel = PrireNor.PM.BusinessEntities.Interfaces.SimulationLevel;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.PresentationModel;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.Presenter;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.Presenter.WebBrowserEventHandling;
 using Newtonsoft.Json;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.View
 {
@@ -23,7 +25,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.View
 		/// View Dependencies creation
 		/// </summary>
 		/// <param name="presenterFactory">original presenter factory</param>
-		[DependencyInjector.DependencyInjectionMethodAssisted]
+		[DependencyInjectionMethodAssisted]
 		internal void InitializeDependencies(ILevelsCrumbPresenterFactory presenterFactory)
 		{
 			//Initialize Presenter

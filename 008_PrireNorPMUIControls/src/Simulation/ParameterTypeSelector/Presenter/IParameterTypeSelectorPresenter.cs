@@ -4,6 +4,8 @@ using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationMod
 using PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.PresentationModel;
 using PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.View;
 using System.Collections.Generic;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.Presenter
 {

@@ -6,6 +6,7 @@ using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationMod
 using PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.PresentationModel;
 using PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.View;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.Presenter
 {
@@ -24,7 +25,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.Presenter
         /// The view is supplied by the caller at resolution time rather than resolved by the
         /// container.
         /// </summary>
-        public ParameterTypeSelectorPresenter([DependencyInjector.Assisted] IParameterTypeSelectorViewInternal view) : base(view)
+        public ParameterTypeSelectorPresenter([Assisted] IParameterTypeSelectorViewInternal view) : base(view)
         {
         }
 

@@ -2,6 +2,8 @@ using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.
 using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.Presenter;
 using PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.PresentationModel;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.View
 {

@@ -1,3 +1,4 @@
+using Prirenor.Injection.Factories;
 namespace PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.View
 {
     using PrireNor.PM.UI.Controls.Common.MVP;
@@ -34,7 +35,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.View
 	/// form.
 	/// </summary>
 	internal class ParameterTypeSelectorView : ParameterTypeSelectorViewAdapter
-	                                                  ,IParameterTypeSelectorViewInternal
+	                                                  ,IParameterTypeSelectorViewInternal, PrireNor.PM.UI.Controls.Common.IValidable
 	{
 	    private bool _isBrowserInitialized;
 	    private IParameterTypeSelectorEvents _webBrowserEventHandler;

@@ -8,6 +8,8 @@ using PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.View;
 using System;
 using System.Drawing;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.Presenter
 {

@@ -40,7 +40,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.Presenter
         /// <summary>
         /// The view is supplied by the caller, and the mapper is resolved by the container.
         /// </summary>
-        public ProbabilityEditorPresenter([PrireNor.Commons.DependencyInjection.DependencyInjector.Assisted] IProbabilityViewInternal view, IProbabilityMapper probabilityMapper)
+        public ProbabilityEditorPresenter([Prirenor.Injection.Attributes.Assisted] IProbabilityViewInternal view, IProbabilityMapper probabilityMapper)
             : base(view)
         {
             _probabilityMapper = probabilityMapper;

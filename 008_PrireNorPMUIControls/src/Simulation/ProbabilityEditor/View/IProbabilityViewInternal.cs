@@ -2,6 +2,8 @@ using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.
 using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.Presenter;
 using PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.PresentationModel;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.View
 {

@@ -14,6 +14,7 @@ using PrireNor.PM.BusinessEntities.EventArgs;
 using Newtonsoft.Json;
 
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Factories;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.View
 {
@@ -75,7 +76,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.View
 		/// <summary>
 		/// Initiate Instance
 		/// </summary>
-        public ProbabilityEditorView(IProbabilityEditorPresenterFactory presenterFactory, DependencyInjector.ObjectProvider<IProbabilityEditorEvents> webBrowserEventHandlers)
+        public ProbabilityEditorView(IProbabilityEditorPresenterFactory presenterFactory, ObjectProvider<IProbabilityEditorEvents> webBrowserEventHandlers)
 		{
 			InitializeComponent();
 

@@ -3,6 +3,7 @@ using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.UI.Controls.Common.MVP;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using Infragistics.Win;
+using PrireNor.Commons.MVP;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.PresentationModel
 {

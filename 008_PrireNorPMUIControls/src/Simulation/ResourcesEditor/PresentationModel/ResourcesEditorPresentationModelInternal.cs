@@ -2,7 +2,6 @@ using PrireNor.PM.BusinessEntities.Common;
 using Infragistics.Win;
 using PrireNor.PM.Resources;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.BusinessEntities.BGDI;
 using PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.PresentationModel.Definitions;
 using PrireNor.PM.UI.Controls.Common.MVP;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;

@@ -3,6 +3,8 @@ using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.PresentationModel;
 using PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.View;
 using System;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.Presenter
 {

@@ -7,10 +7,8 @@ using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.Presenter.Mappers;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.BusinessEntities.Interfaces;
-using PrireNor.PM.BusinessEntities.ParameterPack;
 using PrireNor.PM.UI.Controls.Simulation.CommonServices;
 using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor;
-using PrireNor.Commons.DependencyInjection.Services;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.Presenter
 {
@@ -32,7 +30,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.Presenter
         private ISimulationPreferences _simulationPreferences;
         private IDistributionsTemplateTextsService _distributionsTemplateTextsService;
 
-        public ResourcesEditorPresenter([PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedAttribute]IResourcesEditorViewInternal view
+        public ResourcesEditorPresenter([Prirenor.Injection.Attributes.Assisted]IResourcesEditorViewInternal view
             , IBPSimResourcesToViewModelMapper resourcesToDefinitionsMapper
             , IViewModelToBPSimResourcesMapper viewModelToResourcesMapper
             , ISimulationPreferences simulationPreferences

@@ -1,3 +1,5 @@
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.Factories;
 namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.View
 {
 	using System;
@@ -15,7 +17,6 @@ namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.View
 	using PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.PresentationModel;
 
 	using Newtonsoft.Json;
-	using PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.PresentationModel.Values.CalendarEditor;
 
 	internal class ResourcesEditorViewAdapter :
 	AbstractUserControlView<ResourcesEditorPresentationModel, ResourcesEditorPresentationModelInternal, IResourcesEditorPresenter, ResourcesEditorPresenter, IResourcesEditorViewInternal>
@@ -25,7 +26,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.View
 	/// <summary>
 	/// A new instance is created for each resolution rather than shared.
 	/// </summary>
-	[DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Instance)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
 	internal class ResourcesEditorView : ResourcesEditorViewAdapter, IResourcesEditorViewInternal
 	{
 		private System.ComponentModel.IContainer components = null;

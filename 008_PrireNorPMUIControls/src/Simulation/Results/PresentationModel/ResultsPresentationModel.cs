@@ -1,5 +1,6 @@
 using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Controls.Simulation.Results.Presenter;
+using PrireNor.Commons.MVP;
 
 namespace PrireNor.PM.UI.Controls.Simulation.Results.PresentationModel
 {

@@ -4,6 +4,8 @@ using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Controls.Simulation.Common.PresentationModel;
 using PrireNor.PM.UI.Controls.Simulation.Results.PresentationModel;
 using PrireNor.PM.UI.Controls.Simulation.Results.View;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 
 namespace PrireNor.PM.UI.Controls.Simulation.Results.Presenter
 {

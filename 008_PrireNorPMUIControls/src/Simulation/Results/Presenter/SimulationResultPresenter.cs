@@ -2,15 +2,11 @@ using PrireNor.PM.UI.Controls.Common.MVP;
 
 using PrireNor.PM.UI.Controls.Simulation.Results.PresentationModel;
 using PrireNor.PM.UI.Controls.Simulation.Results.View;
-using PrireNor.PM.UI.Controls.Simulation.Results.Container;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.UI.Controls.Simulation.Common.PresentationModel;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.Resources.Simulation;
-using PrireNor.PM.UI.Controls.Simulation.Common.Container;
-using PrireNor.PM.UI.Controls.Resources.Simulation;
-using PrireNor.PM.UI.Controls.Simulation.Common.Local;
-using PrireNor.PM.UI.Controls.Simulation.Common.UI;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.Results.Presenter
 {
@@ -28,7 +24,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.Results.Presenter
         /// Class constructor
         /// </summary>
         /// <param name="view">View instance</param>
-        public SimulationResultPresenter([DependencyInjector.AssistedAttribute] ISimulationResultsViewInternal view)
+        public SimulationResultPresenter([Assisted] ISimulationResultsViewInternal view)
             : base(view)
         {
         }

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Windows.Forms;
 using PrireNor.PM.UI.Controls.Common;
-using PrireNor.PM.UI.Controls.BPWeb;
 using Vision.Forms.Wizard.SequentialWizard;
 using PrireNor.PM.Resources.UI.Controls;
 using System.ComponentModel;

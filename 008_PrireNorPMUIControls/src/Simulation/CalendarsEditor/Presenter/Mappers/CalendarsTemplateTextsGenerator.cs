@@ -3,6 +3,7 @@ using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.PresentationModel;
 using PrireNor.PM.Resources.Simulation;
 using PrireNor.PM.UI.Controls.Common.PresentationModel;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers
 {
@@ -10,7 +11,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers
     /// The container creates a new generator for every resolve. The class holds no state, so
     /// sharing one instance would behave the same; the scope only affects allocation.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.PerInstance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class CalendarsTemplateTextsGenerator : ICalendarsTemplateTextsGenerator
     {
         /// <summary>

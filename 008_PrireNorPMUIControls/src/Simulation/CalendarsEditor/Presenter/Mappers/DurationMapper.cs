@@ -2,10 +2,11 @@ using System;
 using System.Xml;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.Resources.Simulation;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers
 {
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.PerDependency)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     public class DurationMapper : IDurationMapper
     {
         #region IDurationMapper Members

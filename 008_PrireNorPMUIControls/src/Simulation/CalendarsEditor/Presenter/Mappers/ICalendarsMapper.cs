@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.PresentationModel;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Calendar = Prirenor.PM.BusinessEntities.Simulation.BPSim.Calendar;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers
 {

@@ -1,4 +1,3 @@
-using PrireNor.PM.UI.Properties;
 using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.PresentationModel;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers

@@ -1,7 +1,9 @@
 using PrireNor.Commons.DependencyInjection.DependencyInjector.Attributes;
 using PrireNor.Commons.DependencyInjection.DependencyInjector.MapProviders;
-using PrireNor.Commons.TypeBindings;
 using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.PresentationModel;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapFactory;
+using Prirenor.Injection.MapKeys;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers
 {

@@ -3,10 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.PresentationModel;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers
 {
-	[DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.PerDependency)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
 	class RecurrenceRangeMapper : IRecurrenceRangeMapper
 	{
 		#region Constants

@@ -3,13 +3,14 @@ using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.PresentationModel;
 using System;
 using System.Linq;
 using System.Text;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers
 {
     /// <summary>
     /// VCalendar mapper
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     class VCalendarMapper : IVCalendarMapper
     {
         /// <summary>

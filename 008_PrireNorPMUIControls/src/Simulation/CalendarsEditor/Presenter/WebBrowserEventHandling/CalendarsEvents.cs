@@ -1,13 +1,14 @@
 using System;
 using System.Runtime.InteropServices;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.WebBrowserEventHandling
 {
     /// <summary>
     /// Calendars events handler.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     [ComVisible(true)]
     public class CalendarsEvents : ICalendarsEvents
     {

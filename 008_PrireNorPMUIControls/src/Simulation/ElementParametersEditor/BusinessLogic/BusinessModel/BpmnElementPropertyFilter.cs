@@ -1,4 +1,5 @@
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.BusinessLogic.BusinessModel
 {
     /// <summary>

@@ -14,6 +14,8 @@ using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.Mappe
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.Mappers.Values;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.BusinessLogic.BusinessModel;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.Factories;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.Mappers
 {
@@ -21,7 +23,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
     /// Registered as a singleton, so one instance serves every editor. It keeps no per-call state,
     /// only the injected collaborators, and each call builds fresh models.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class PresentationModelMapper : IPresentationModelMapper
     {
         #region Members
@@ -36,7 +38,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
         /// Wrapped in a lazy object, so the update mapper is resolved only when ToBusinessModel
         /// first reads Value, not when this singleton is built.
         /// </summary>
-        private DependencyInjector.LazyObject<IUpdatePresentationModelMapper> _updatePresentationModelMapper;
+        private LazyObject<IUpdatePresentationModelMapper> _updatePresentationModelMapper;
         private ISimulationPreferences _simulationPreferences;
 
         #endregion
@@ -46,7 +48,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
         public PresentationModelMapper(
             IParameterDefinitionMapper parameterDefinitionMapper,
             IParameterValuesMapper parameterValuesMapper,
-            DependencyInjector.LazyObject<IUpdatePresentationModelMapper> updatePresentationModelMapper,
+            LazyObject<IUpdatePresentationModelMapper> updatePresentationModelMapper,
             ISimulationPreferences simulationPreferences)
         {
             _parameterDefinitionMapper = parameterDefinitionMapper;

@@ -4,13 +4,16 @@ using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.Mappe
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Definitions;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Values;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.Factories;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.Mappers
 {
     /// <summary>
     /// Maps the Presentation Model values to the business model.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class UpdatePresentationModelMapper : IUpdatePresentationModelMapper
     {
         #region Variables
@@ -18,7 +21,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
         /// <summary>
         /// Resolved lazily through Value, only when an expression value is actually mapped.
         /// </summary>
-        private DependencyInjector.LazyObject<IExpressionValueMapper> _expressionValueMapper;
+        private LazyObject<IExpressionValueMapper> _expressionValueMapper;
 
         #endregion
 
@@ -27,7 +30,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
         /// <summary>
         /// Initializes a new instance of the <see cref="UpdatePresentationModelMapper"/>.
         /// </summary>
-        public UpdatePresentationModelMapper(DependencyInjector.LazyObject<IExpressionValueMapper> expressionValueMapper)
+        public UpdatePresentationModelMapper(LazyObject<IExpressionValueMapper> expressionValueMapper)
         {
             _expressionValueMapper = expressionValueMapper;
         }

@@ -1,11 +1,11 @@
 using System;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.BusinessEntities.EventArgs;
-using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.View;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Definitions;
 using PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.PresentationModel;
 using Newtonsoft.Json;
 using System.Drawing;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.WebBrowserEventHandling
 {
@@ -13,7 +13,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.W
 	/// Registered as a singleton, so every editor view that resolves this interface shares one
 	/// instance and one set of subscribers.
 	/// </summary>
-	[DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
 	[System.Runtime.InteropServices.ComVisible(true)]
 	public class ElementParametersEvents : IElementParametersEvents
 	{

@@ -4,7 +4,6 @@ using PrireNor.PM.BusinessLogic.Runtime;
 using PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.PresentationModel;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using System.Collections.Generic;
-using Prirenor.PM.BusinessEntities.Simulation.BPSim.Common;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.Presenter.Mappers
 {

@@ -7,13 +7,14 @@ using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessLogic.Runtime;
 using PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.PresentationModel;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.Presenter.Mappers
 {
     /// <summary>
     /// One instance is shared by every caller, so the mapper keeps no per-call state in fields.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     public class ProbabilityMapper : IProbabilityMapper
     {
         /// <summary>

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.Commons.DependencyInjection;
 using System.Drawing;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.Presenter.WebBrowserEventHandling
 {
@@ -12,7 +13,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.Presenter.WebBrow
     /// each resolve its own instance and subscribers.
     /// </summary>
     [ComVisible(true)]
-    [DefaultInterfaceImplementation(LifetimeScope = PrireNor.Commons.DependencyInjection.DependencyInjector.LifetimeScopeType.Transient)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     public class ProbabilityEditorEvents : IProbabilityEditorEvents
     {
         public event EventHandler CancelButtonClicked;

@@ -6,6 +6,7 @@ using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.Resources.Simulation;
 using PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.PresentationModel.Definitions;
 using PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.PresentationModel.Values;
+using Prirenor.Injection.Attributes;
 
 
 namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.Presenter.Mappers
@@ -13,7 +14,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.Presenter.Mappers
     /// <summary>
     /// Class to convert a BPSimResources into the presentation model.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class BPSimResourcesToViewModelMapper:IBPSimResourcesToViewModelMapper
     {
         #region Public Methods

@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.PresentationModel.Values;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.Presenter.Mappers
 {
     /// <summary>
     /// Extended mapper to BPSim resources.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Transistent)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class ViewModelToBPSimResourcesMapper : IViewModelToBPSimResourcesMapper
     {
         /// <summary>

@@ -5,6 +5,7 @@ using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Definitions;
 using PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.PresentationModel;
 using Newtonsoft.Json;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.Presenter.WebBrowserEventHandling
 {
@@ -12,7 +13,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.Presenter.WebBrowse
     /// One instance per resolution, exposed to COM so the embedded page's script can call its
     /// public methods; each method only turns the call into a .NET event.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     [ComVisible(true)]
     public class ResourcesEvents : IResourcesEvents
     {

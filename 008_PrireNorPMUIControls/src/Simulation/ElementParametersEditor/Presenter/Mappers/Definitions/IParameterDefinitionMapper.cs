@@ -3,6 +3,7 @@ using PrireNor.PM.BusinessEntities.Common;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Definitions;
+using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.Mappers.Definitions
 {

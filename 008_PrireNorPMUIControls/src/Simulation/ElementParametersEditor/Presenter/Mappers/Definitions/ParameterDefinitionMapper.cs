@@ -9,6 +9,9 @@ using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.Resources.Simulation;
+using Prirenor.Injection.Attributes;
+using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 
 #endregion
 
@@ -18,7 +21,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
     /// Sets the proper parameters definitions for the BPSim data model;
     /// e.g. parameters properties.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.PerContainer)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.SingleInstance)]
     internal class ParameterDefinitionMapper : IParameterDefinitionMapper
     {
         ITimeUnitService _timeUnitService;

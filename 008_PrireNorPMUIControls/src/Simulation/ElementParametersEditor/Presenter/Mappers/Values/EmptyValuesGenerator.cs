@@ -2,6 +2,7 @@ using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Definitions;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Values;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.Mappers.Values
 {
@@ -9,7 +10,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
     /// Dependent lifetime scope is set through the attribute, so the generator is resolved through
     /// the interface, not constructed directly.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Dependent)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class EmptyValuesGenerator : IEmptyValuesGenerator
     {
         #region IEmptyValuesGenerator Members

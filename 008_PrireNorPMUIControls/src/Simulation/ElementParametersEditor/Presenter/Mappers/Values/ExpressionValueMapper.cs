@@ -5,13 +5,14 @@ using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationMod
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.Mappers.Values
 {
     /// <summary>
     /// One instance is shared, so the mapper keeps no per-call state.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class ExpressionValueMapper : IExpressionValueMapper
     {
         private const string BPSimPrefix = "bpsim:";

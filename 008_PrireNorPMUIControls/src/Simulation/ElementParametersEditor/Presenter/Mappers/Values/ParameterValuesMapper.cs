@@ -11,6 +11,8 @@ using PriorityParameters = Prirenor.PM.BusinessEntities.Simulation.BPSim.Priorit
 using ResourceParameters = Prirenor.PM.BusinessEntities.Simulation.BPSim.ResourceParameters;
 using TimeParameters = Prirenor.PM.BusinessEntities.Simulation.BPSim.TimeParameters;
 using TimeUnit = Prirenor.PM.BusinessEntities.Simulation.BPSim.TimeUnit;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.Factories;
 
 namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.Mappers.Values
 {
@@ -18,20 +20,20 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
     /// It is registered as a singleton. The class holds no per-call state, only the injected lazy
     /// services, so one instance serves all callers.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class ParameterValuesMapper : IParameterValuesMapper
     {
         /// <summary>
         /// The services are held lazily and resolved on first access through .Value. Construction
         /// therefore does not require them to be resolvable yet.
         /// </summary>
-        private readonly DependencyInjector.LazyObject<IEmptyValuesGenerator> _emptyValuesGenerator;
-        private readonly DependencyInjector.LazyObject<IExpressionValueMapper> _expressionValueMapper;
-        private readonly DependencyInjector.LazyObject<ITimeUnitService> _timeUnitService;
+        private readonly LazyObject<IEmptyValuesGenerator> _emptyValuesGenerator;
+        private readonly LazyObject<IExpressionValueMapper> _expressionValueMapper;
+        private readonly LazyObject<ITimeUnitService> _timeUnitService;
 
-        public ParameterValuesMapper(DependencyInjector.LazyObject<IEmptyValuesGenerator> emptyValuesGenerator,
-                                     DependencyInjector.LazyObject<IExpressionValueMapper> expressionValueMapper,
-                                     DependencyInjector.LazyObject<ITimeUnitService> timeUnitService)
+        public ParameterValuesMapper(LazyObject<IEmptyValuesGenerator> emptyValuesGenerator,
+                                     LazyObject<IExpressionValueMapper> expressionValueMapper,
+                                     LazyObject<ITimeUnitService> timeUnitService)
         {
             _emptyValuesGenerator = emptyValuesGenerator;
             _expressionValueMapper = expressionValueMapper;

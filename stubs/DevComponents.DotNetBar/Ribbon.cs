@@ -1,0 +1,132 @@
+// Stand-in for DotNetBar's ribbon and docking (RibbonControl, RibbonTabItem, RibbonPanel,
+// Office2007RibbonForm, DockSite, DockContainerItem, PanelDockContainer, Document(Dock|Bar)Container;
+// DevComponents DotNetBar is not served by any registry): WinForms panels and a form; a tab item
+// selected shows its panel, a dock container item shows its control.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace DevComponents.DotNetBar
+{
+    public class Office2007RibbonForm : Form
+    {
+    }
+
+    public class RibbonPanel : Panel
+    {
+    }
+
+    public class RibbonTabItem : BaseItem
+    {
+        public RibbonPanel Panel { get; set; }
+
+        /// <summary>Shows this tab's panel and hides its siblings'.</summary>
+        public void Select()
+        {
+            if (Panel == null) return;
+            if (Panel.Parent != null)
+                foreach (Control c in Panel.Parent.Controls) if (c is RibbonPanel) c.Visible = c == Panel;
+            Panel.Visible = true;
+        }
+    }
+
+    public class PanelDockContainer : PanelEx
+    {
+    }
+
+    public class DockContainerItem : BaseItem
+    {
+        private bool _selected;
+
+        public Control Control { get; set; }
+
+        public bool Selected
+        {
+            get { return _selected; }
+            set { _selected = value; if (Control != null) { Control.Visible = value; if (value) Control.BringToFront(); } }
+        }
+    }
+
+    public class DockSite : Panel
+    {
+    }
+
+    public class DocumentBaseContainer
+    {
+    }
+
+    public class DocumentBarContainer : DocumentBaseContainer
+    {
+        public DocumentBarContainer() { }
+        public DocumentBarContainer(Bar bar) { Bar = bar; }
+        public Bar Bar { get; set; }
+    }
+
+    public class DocumentDockContainer : DocumentBaseContainer
+    {
+        public List<DocumentBaseContainer> Documents { get; } = new List<DocumentBaseContainer>();
+    }
+}
+
+namespace DevComponents.DotNetBar
+{
+    /// <summary>The ribbon: its quick-access toolbar items are shown in a strip; Expanded folds the ribbon to that strip.</summary>
+    public class RibbonControl : Control
+    {
+        private readonly SubItemsCollection _quickToolbarItems = new SubItemsCollection();
+        private readonly ItemStrip _qat;
+        private bool _expanded = true;
+
+        public RibbonControl()
+        {
+            _qat = new ItemStrip(_quickToolbarItems, false) { Dock = DockStyle.Top };
+            Controls.Add(_qat);
+            Dock = DockStyle.Top;
+        }
+
+        public SubItemsCollection QuickToolbarItems { get { return _quickToolbarItems; } }
+        public string QatLayout { get; set; }
+        public bool QatPositionedBelowRibbon { get; set; }
+
+        public bool Expanded
+        {
+            get { return _expanded; }
+            set { _expanded = value; foreach (Control c in Controls) if (c != _qat) c.Visible = value; }
+        }
+    }
+
+    /// <summary>The quick-access toolbar's customize entry (a plain item here).</summary>
+    public class QatCustomizeItem : BaseItem
+    {
+    }
+
+    /// <summary>Holds the bars of a form and their saved layout (kept as text).</summary>
+    public class DotNetBarManager : System.ComponentModel.Component
+    {
+        public DotNetBarManager() { }
+        public DotNetBarManager(System.ComponentModel.IContainer container) { container?.Add(this); }
+
+        public List<Bar> Bars { get; } = new List<Bar>();
+        public string LayoutDefinition { get; set; }
+        public bool SuspendLayout { get; set; }
+    }
+}
+
+namespace DevComponents.DotNetBar.Controls
+{
+    /// <summary>A warning strip: its text shown next to a warning icon.</summary>
+    public class WarningBox : Label
+    {
+        public WarningBox()
+        {
+            Image = SystemIcons.Warning.ToBitmap();
+            ImageAlign = ContentAlignment.MiddleLeft;
+            TextAlign = ContentAlignment.MiddleLeft;
+            Padding = new Padding(20, 0, 0, 0);
+            BackColor = Color.LightYellow;
+        }
+
+        public bool OptionsButtonVisible { get; set; }
+    }
+}
