@@ -22,6 +22,7 @@ using PrireNor.Util;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
 using Prirenor.UtilCommon;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.ContextManager
 {
@@ -33,7 +34,7 @@ namespace PrireNor.ContextManager
     {
         #region Fields
 
-        private readonly IScopeManager _scopeManager = ServiceLocator.GlobalLazyComponentForLegacyCode<IScopeManager>().Service;
+        private readonly IScopeManager _scopeManager = ServiceLocator.GlobalLazyComponentForLegacyCode<IScopeManager>.Service;
 
         #endregion Fields
 
@@ -915,7 +916,7 @@ namespace PrireNor.ContextManager
             // The attribute is marked Changed whenever it is set, even if the value is equal.
             var attribute = (ScopeAttribute)GetScopeAttribute(propertyName);
 
-            attribute.setStatus(EAttributeStatus.Changed);
+            attribute.setStatus(EAttributeStatus.MODIFIED);
 
             attribute.setOValue(newValue);
         }
@@ -1091,11 +1092,11 @@ namespace PrireNor.ContextManager
                 scopeAttribute.setName(itemDef.getName());
 
                 //Sets status without changes
-                scopeAttribute.setStatus(EAttributeStatus.Unchanged);
+                scopeAttribute.setStatus(EAttributeStatus.NOTCHANGED);
 
                 //Set Defualt Values of the scope attribute
                 scopeAttribute.setOValue(itemDef.getItemType() == 3 ? new ArrayList() : null);
-                scopeAttribute.setStatus(EAttributeStatus.Unchanged);
+                scopeAttribute.setStatus(EAttributeStatus.NOTCHANGED);
 
                 this.GetValues()[scopeAttribute.getName()] = scopeAttribute;
             }

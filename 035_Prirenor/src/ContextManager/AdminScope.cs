@@ -5,7 +5,6 @@ using PrireNor.PAL.historylog;
 using PrireNor.EntityManager.Entities;
 using PrireNor.EntityManager;
 using PrireNor.PAL.BeanUtils;
-using PrireNor.Util.Logger;
 using System.Linq;
 
 namespace PrireNor.ContextManager

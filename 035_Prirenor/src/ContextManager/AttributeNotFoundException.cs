@@ -1,4 +1,3 @@
-using PrireNor.PAL.compat;
 using PrireNor.PAL.Util;
 using System;
 

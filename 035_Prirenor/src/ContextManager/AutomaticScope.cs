@@ -4,6 +4,7 @@ using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
 using PrireNor.PAL.Util;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.ContextManager
 {

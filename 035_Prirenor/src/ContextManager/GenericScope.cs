@@ -1,11 +1,12 @@
 using System;
 using System.Collections;
-using PrireNor.EntityManager.Interfaces.Scopes;
 using PrireNor.EntityManager.Persistence;
 using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
 using PrireNor.PAL.historylog;
 using Prirenor.Injection;
+using PrireNor.EntityManager.Entities;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.ContextManager
 {

@@ -3,7 +3,6 @@ using System.Threading;
 using System.IO;
 using PrireNor.PAL;
 using System.Collections.Generic;
-using Prirenor.Metadata.Entities.ScopeaDefinitions;
 
 namespace PrireNor.ContextManager
 {

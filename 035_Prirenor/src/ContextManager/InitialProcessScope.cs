@@ -1,18 +1,17 @@
 using PrireNor.EntityManager;
 using PrireNor.EntityManager.Entities;
 using PrireNor.EntityManager.Persistence;
-using PrireNor.EntityManager.Utils;
 using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
 using PrireNor.PAL.historylog;
 using PrireNor.PAL.Util;
 using PrireNor.Util;
-using PrireNor.Util.Logger;
 using Prirenor.Injection;
-using Prirenor.Metadata.Metadata;
 using System;
 using System.Collections;
 using System.Linq;
+using Prirenor.MD.Services.Metadata;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.ContextManager
 {

@@ -26,6 +26,7 @@ using PrireNor.PAL.XPath;
 using PrireNor.PALII.PrireNor.PAL.historylog;
 using PrireNor.Util;
 using Newtonsoft.Json;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.ContextManager
 {
@@ -62,7 +63,7 @@ namespace PrireNor.ContextManager
         /// returns current scope state. scope must be set through setGenericScope first, or
         /// scope.Id throws.
         /// </summary>
-        public override PrireNor.PAL.IBaseEntity find(string className, long id)
+        public PrireNor.PAL.IBaseEntity find(string className, long id)
         {
             string cacheKeyScope = SCOPE_ENTITY_CACHE_KEY_PREFIX + scope.Id;
             string entityKey = className + DIVIDE_KEY + id;
@@ -92,7 +93,7 @@ namespace PrireNor.ContextManager
 		/// Unlike find, this reuses a cached instance for the same "className@id" in this scope, so
 		/// repeated calls share one object while caching is enabled.
 		/// </summary>
-		public override PrireNor.PAL.IBaseEntity addNewInstance(string className, long id)
+		public PrireNor.PAL.IBaseEntity addNewInstance(string className, long id)
 		{
 			string cacheKeyScope = SCOPE_ENTITY_CACHE_KEY_PREFIX + scope.Id;
 			string entityKey = className + DIVIDE_KEY + id;
@@ -123,7 +124,7 @@ namespace PrireNor.ContextManager
 		/// reloads it and applies the history log. The method always returns true; failures surface
 		/// only as exceptions from the inner persist.
 		/// </summary>
-		public override bool persist(PrireNor.PAL.IBaseEntity bEntity)
+		public bool persist(PrireNor.PAL.IBaseEntity bEntity)
 		{
 			internalPersistenceManager.persist(bEntity);
 
@@ -140,7 +141,7 @@ namespace PrireNor.ContextManager
 		/// Each loaded entity has the scope history log applied, so results show pending in-scope
 		/// changes and not just stored values.
 		/// </summary>
-		public override ArrayList getEntities(int idEnt, string filterExpression)
+		public ArrayList getEntities(int idEnt, string filterExpression)
 		{
             ArrayList results = internalPersistenceManager.getEntities(idEnt, filterExpression);
             ArrayList newResults = new ArrayList();
@@ -153,7 +154,7 @@ namespace PrireNor.ContextManager
             return newResults;
         }
 
-        public override ArrayList getEntities(string entName, string filterExpression)
+        public ArrayList getEntities(string entName, string filterExpression)
         {
             ArrayList results = internalPersistenceManager.getEntities(entName, filterExpression);
             ArrayList newResults = new ArrayList();
@@ -167,7 +168,7 @@ namespace PrireNor.ContextManager
             return newResults;
         }
 
-        public override ArrayList getEntities(string entName, string filterExpression, int maxRows, bool ShowDisabledInstances)
+        public ArrayList getEntities(string entName, string filterExpression, int maxRows, bool ShowDisabledInstances)
         {
             ArrayList results = internalPersistenceManager.getEntities(entName, filterExpression, maxRows, ShowDisabledInstances);
             ArrayList newResults = new ArrayList();
@@ -182,7 +183,7 @@ namespace PrireNor.ContextManager
             return newResults;
         }
 
-		public override void deleteEntity(PrireNor.PAL.IBaseEntity entity)
+		public void deleteEntity(PrireNor.PAL.IBaseEntity entity)
 		{
 			throw new NotSupportedException("Not implemented yet");
 		}
@@ -208,7 +209,7 @@ namespace PrireNor.ContextManager
 		/// Null input is returned as is. Items that are not IBaseEntity are copied through
 		/// unchanged, and the list order is kept.
 		/// </summary>
-		public override ArrayList applyHistoryLog(ArrayList lst)
+		public ArrayList applyHistoryLog(ArrayList lst)
 		{
 			if (lst == null)
 			{
@@ -231,7 +232,7 @@ namespace PrireNor.ContextManager
 			return result;
 		}
 
-        public override PrireNor.PAL.IBaseEntity applyHistoryLog(PrireNor.PAL.IBaseEntity ent)
+        public PrireNor.PAL.IBaseEntity applyHistoryLog(PrireNor.PAL.IBaseEntity ent)
         {
             return HistoryLogManager.getCurrentLogHistory(scope.Id, scope.ScopeType).applyHistoryLog(scope, ent, this);
         }
@@ -254,7 +255,7 @@ namespace PrireNor.ContextManager
             return historyLog.applyChangesByScope(ent, scope, factName);
         }
 
-		public override void apply(PrireNor.PAL.historylog.IHistoryLog histLog)
+		public void apply(PrireNor.PAL.historylog.IHistoryLog histLog)
 		{
 			bool traceOnError = (Prirenor.Settings.CSettingsFactory.Settings["TraceScopeCommitOperationOnError"] == "1");
 			List<IScopeAction> actions = null;

@@ -5,6 +5,7 @@ using PrireNor.PAL.BeanUtils;
 using PrireNor.Util;
 using PrireNor.PAL.Util;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.ContextManager
 {

@@ -1,7 +1,6 @@
 using PrireNor.EntityManager.ContextManager;
 using PrireNor.EntityManager.ContextManager.Deserializer;
 using PrireNor.EntityManager.Entities;
-using PrireNor.ProcessEntity;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,11 +11,11 @@ using Prirenor.DA.Defs;
 using PrireNor.PAL;
 using PrireNor.PAL.Util;
 using PrireNor.PAL.BeanUtils;
-using PrireNor.PAL.QueryLanguage;
 using System.IO;
 using System.Text;
 using Prirenor.Injection;
 using System.Linq;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.ContextManager
 {
@@ -128,7 +127,7 @@ namespace PrireNor.ContextManager
 			IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
 			// The id is bound as an 8-byte BIGINT so long scope definition ids are passed without
 			// narrowing.
-			provider.AddParameter("@idScopeDef", EDataType.BIGINT, 8, idScopeDef);
+			provider.AddParameter("@idScopeDef", EDataType.BigInt, 8, idScopeDef);
 			DataSet ds = provider.RunQuery("SELECT sid.*, e.entName FROM BAScopeItemDef sid INNER JOIN BAScopeDef sd ON sd.idScopeDef = sid.idScopeDef LEFT OUTER JOIN Entity e ON sid.idEnt = e.idEnt WHERE sd.idScopeDef = @idScopeDef ", "Entity");
 
 			ArrayList lstItem = new ArrayList();
@@ -214,7 +213,7 @@ namespace PrireNor.ContextManager
 		{
 
 			IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
-			provider.AddParameter("idGuidWorkFlow", EDataType.GUID, 0, idGuidWorkFlow);
+			provider.AddParameter("idGuidWorkFlow", EDataType.Guid, 0, idGuidWorkFlow);
 			provider.AddParameter("sidName", sidName);
 			DataSet ds = provider.RunQuery("SELECT sid.*, e.entName FROM BAScopeItemDef sid inner join BAScopeDef sd on sd.idScopeDef = sid.idScopeDef left outer join Entity e on sid.idEnt = e.idEnt where sid.idScopeDef = (select wf.idScopeDef from workflow wf where wf.guidWorkflow = ?) and sid.sidName = ?", "Entity");
 
@@ -237,7 +236,7 @@ namespace PrireNor.ContextManager
 			IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
 			// The parameter name carries a trailing space, and it is bound to the first
 			// placeholder by position.
-			provider.AddParameter("guidScopeDef ", EDataType.GUID, 0, idGuidScopeActivity);
+			provider.AddParameter("guidScopeDef ", EDataType.Guid, 0, idGuidScopeActivity);
 			provider.AddParameter("sidName", sidName);
 			DataSet ds = provider.RunQuery("SELECT BSD.sidName, BSD.idEnt FROM BASCOPEDEF BS INNER JOIN BASCOPEITEMDEF  BSD ON BS.idScopeDef = BSD.idScopeDef WHERE (BS.guidScopeDef IN ( ? )) AND (BSD.sidName = ? )", "Entity");
 
@@ -622,10 +621,10 @@ namespace PrireNor.ContextManager
 			byte[] abObject = getObjectAsBytes(obj);
 
 			// Add parameters
-			provider.AddParameter("SPESCOPEVER", ScopeVersion.V_004_BEAN_UTILS);
+			provider.AddParameter("SPESCOPEVER", ScopeVersion.Version4);
 			// The stored version is always V_004_BEAN_UTILS. The reader picks its deserializer
 			// from this value, so the content format must match it.
-			provider.AddParameter("CONTENT", EDataType.IMAGE, abObject.Length, abObject);
+			provider.AddParameter("CONTENT", EDataType.Image, abObject.Length, abObject);
 			provider.AddParameter("IDSCOPE", idScope);
 
 			// Execute query
@@ -644,40 +643,40 @@ namespace PrireNor.ContextManager
 			// Add parameters
 			IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
 			provider.AddParameter("IDSCOPE", idScope);
-			provider.AddParameter("speCONTENT", EDataType.IMAGE, abObject.Length, abObject);
-			provider.AddParameter("SPESCOPEVER", ScopeVersion.V_004_BEAN_UTILS);
+			provider.AddParameter("speCONTENT", EDataType.Image, abObject.Length, abObject);
+			provider.AddParameter("SPESCOPEVER", ScopeVersion.Version4);
 
 			// The type tests run in order and only the first match sets the scope type.
 			if (obj is AutomaticScope)
 			{
-				provider.AddParameter("speSCOPETYPE", ScopeType.AUTOMATIC);
+				provider.AddParameter("speSCOPETYPE", ScopeType.TYPE_AUTO);
 			}
 			else if (obj is Scope)
 			{
-				provider.AddParameter("speSCOPETYPE", ScopeType.SCOPE);
+				provider.AddParameter("speSCOPETYPE", ScopeType.TYPE_SCOPE);
 			}
 			else if (obj is CaseScope)
 			{
-				provider.AddParameter("speSCOPETYPE", ScopeType.CASE);
+				provider.AddParameter("speSCOPETYPE", ScopeType.TYPE_CASE);
 			}
 			else if (obj is InitialProcessScope)
 			{
-				provider.AddParameter("speSCOPETYPE", ScopeType.INITIAL);
+				provider.AddParameter("speSCOPETYPE", ScopeType.TYPE_INITIAL);
 			}
 			else if (obj is AdhocAutomaticScope)
 			{
-				provider.AddParameter("speSCOPETYPE", ScopeType.ADHOC_AUTOMATIC);
+				provider.AddParameter("speSCOPETYPE", ScopeType.TYPE_ADHOC_AUTO);
 			}
 			else if (obj is AdhocCaseScope)
 			{
-				provider.AddParameter("speSCOPETYPE", ScopeType.ADHOC_CASE);
+				provider.AddParameter("speSCOPETYPE", ScopeType.TYPE_ADHOC_CASE);
 			}
 
 			// An admin scope with a parent is stored under the parent's case and linked to the
 			// parent scope. This adds the sixth parameter that ExecuteInsertQuery checks for.
 			if (obj.ParentScope != null && obj is AdminScope)
 			{
-				provider.AddParameter("speSCOPETYPE", ScopeType.ADMIN);
+				provider.AddParameter("speSCOPETYPE", ScopeType.TYPE_ADMIN);
 				provider.AddParameter("idCase", obj.ParentScope.IdCase);
 				provider.AddParameter("idParentScope", obj.ParentScope.Id);
 			}

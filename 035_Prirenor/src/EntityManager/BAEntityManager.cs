@@ -1,7 +1,5 @@
-using PrireNor.Log.Attributes;
 using PrireNor.Util;
-using Prirenor.Configuration;
-using Prirenor.DataServices.QueryEngine;
+using PrireNor.Configuration;
 using Prirenor.DA;
 
 namespace PrireNor.EntityManager

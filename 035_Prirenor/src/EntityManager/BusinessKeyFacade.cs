@@ -6,7 +6,6 @@ using Prirenor.Injection.Factories;
 using Prirenor.Injection.ServiceLocator;
 
 using PrireNor.EntityManager.Entity.ExternalSourceProperties;
-using PrireNor.EntityManager.Logger;
 
 namespace PrireNor.EntityManager
 {

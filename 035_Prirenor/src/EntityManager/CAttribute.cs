@@ -8,26 +8,19 @@ using Prirenor.DA;
 using System.Drawing;
 using Prirenor.Expression;
 using Prirenor.BusinessEntities.Entities;
-using Prirenor.BusinessEntities.Query;
-using Prirenor.BusinessEntities.DA;
 using System.Runtime.InteropServices;
 using Prirenor.UtilCommon;
-using Prirenor.BusinessEntities.Exceptions;
 using Prirenor.Metadata;
-using Prirenor.Metadata.Entity;
 using Prirenor.Interfaces.Entities;
-using Prirenor.Metadata.Config;
 using System.Runtime.Remoting;
-using Prirenor.Metadata.Module;
-using Prirenor.Metadata.Assembly;
-using Prirenor.Metadata.WorkflowProject;
 using Prirenor.Metadata.Provider;
-using Prirenor.Metadata.Attribute;
 using System.IO;
 using Prirenor.Injection;
 using PrireNor.Defs;
 using PrireNor.EntityManager.DA;
 using PrireNor.EntityManager.Interfaces.CustomSource;
+using Prirenor.Metadata.Assembly;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager
 {
@@ -86,7 +79,7 @@ namespace PrireNor.EntityManager
 
                 switch (this.AttributeType.DataType)
                 {
-                    case EDataType.Nvarchar:
+                    case EDataType.NVarChar:
                     case EDataType.NText:
                     case EDataType.NChar:
                     case EDataType.Varchar2:
@@ -107,15 +100,15 @@ namespace PrireNor.EntityManager
                     case EDataType.Int64:
                         result = typeof(Int64);
                         break;
-                    case EDataType.Currency:
-                    case EDataType.Double:
+                    case EDataType.Money:
+                    case EDataType.Float:
                     // Every numeric type with a fraction, including Double, maps to Decimal.
                     case EDataType.Number:
                     case EDataType.Decimal:
                     case EDataType.Float40:
                         result = typeof(Decimal);
                         break;
-                    case EDataType.Date:
+                    case EDataType.DateTime:
                     case EDataType.NDateTime:
                         result = typeof(DateTime);
                         break;
@@ -123,7 +116,7 @@ namespace PrireNor.EntityManager
                         result = typeof(Boolean);
                         break;
                     case EDataType.Bytes:
-                    case EDataType.Blob:
+                    case EDataType.Image:
                     case EDataType.LongRaw:
                         result = typeof(byte[]);
                         break;
@@ -615,7 +608,7 @@ namespace PrireNor.EntityManager
                         }
                         else
                         {
-                            DataTable table = ServiceLocator.GlobalLazyComponentForLegacyCode<IBusinessKeyServiceLocatorWrapper>.Service.PublicBusinessKey.EntityDAFacade.GetEntityKeyInfoFromSurrogateKeyValue(m_oEntity, m_oEntity.SurrogateKeyValue);
+                            DataTable table = ((PublicBusinessKey)ServiceLocator.GlobalLazyComponentForLegacyCode<IBusinessKeyServiceLocatorWrapper>.Service.PublicBusinessKey).EntityDAFacade.GetEntityKeyInfoFromSurrogateKeyValue(m_oEntity, m_oEntity.SurrogateKeyValue);
                             // The instance cache date comes from the first key row, so this needs
                             // at least one row. Ticks are compared directly against the timeout.
                             if (DateTime.Now.Ticks - CEMUtil.GetInstanceCacheDate(table.Rows[0]["BAInstanceCacheDate"]).Ticks > m_oEntity.InstanceCacheTimeOut)
@@ -633,7 +626,7 @@ namespace PrireNor.EntityManager
                     // external provider.
                     if ((((ExcludeFromExternalSource || (m_oEntity.VirtualStatus == InstanceVirtualStatus.Inexistent)) || m_oEntity.Replicated) || !usingGlobalCache))
                     {
-                        oReturn = ServiceLocator.GlobalLazyComponentForLegacyCode<IBusinessKeyServiceLocatorWrapper>.Service.PublicBusinessKey.EntityDAFacade.GetAttributeValue(m_oEntity, m_oEntity.SurrogateKeyValue, this.Source);
+                        oReturn = ((PublicBusinessKey)ServiceLocator.GlobalLazyComponentForLegacyCode<IBusinessKeyServiceLocatorWrapper>.Service.PublicBusinessKey).EntityDAFacade.GetAttributeValue(m_oEntity, m_oEntity.SurrogateKeyValue, this.Source);
 
                     }
                     else {

@@ -1,21 +1,17 @@
 using System.Security.Cryptography;
 using System.Web;
 using System.Xml.XPath;
-using Prirenor.EntityManager.DA.CentityDAService;
+using PrireNor.EntityManager.DA.CentityDAService;
 using PrireNor.EntityManager.Entity;
 using PrireNor.EntityManager.MD;
 using PrireNor.EntityManager.SharedMD;
-using PrireNor.EntityManagerCore.ForeignDataQueries;
-using PrireNor.Log.Attributes;
 using PrireNor.Util;
 using Prirenor.BusinessEntities.Entities;
-using Prirenor.Configuration;
+using PrireNor.Configuration;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
 using Prirenor.Settings;
-using Prirenor.Util.Performance;
-using Prirenor.Util.Performance.Loggers;
 using  Prirenor.EntityManager.DA;
 
 namespace PrireNor.EntityManager

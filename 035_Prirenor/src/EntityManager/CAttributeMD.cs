@@ -12,6 +12,7 @@ using Prirenor.Metadata.ECM;
 using System.Linq;
 using Prirenor.Injection;
 using PrireNor.ContentManager;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager
 {

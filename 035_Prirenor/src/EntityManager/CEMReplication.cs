@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 namespace PrireNor.EntityManager
 {
     using System;
@@ -9,7 +10,6 @@ namespace PrireNor.EntityManager
 
     using PrireNor.Cache;
     using PrireNor.Defs;
-    using PrireNor.EntityManager.Nutshell;
     using PrireNor.EntityManager.Replication;
     using PrireNor.Log;
 

@@ -7,7 +7,6 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using System.Collections.Generic;
 using System.Xml;
-using PrireNor.EntityManager.Util;
 using System.Data;
 using System.Data.SqlClient;
 using Prirenor.UtilCommon;
@@ -48,6 +47,7 @@ using Prirenor.Metadata.Adapter.Migrator.Entities.Relational;
 using Prirenor.Metadata.BusinessRules.Rules;
 using Prirenor.Metadata.Entities.Values;
 using Prirenor.Metadata.Interfaces;
+using PrireNor.EntityManager.Util;
 
 namespace PrireNor.EntityManager
 {
@@ -2686,12 +2686,12 @@ namespace PrireNor.EntityManager
                 case EDataType.Int16:
                 case EDataType.Int32:
                 case EDataType.Int64:
-                case EDataType.Tiny:
+                case EDataType.TinyInt:
                     retorno = "xs:integer";
                     break;
 
-                case EDataType.Currency:
-                case EDataType.Double:
+                case EDataType.Money:
+                case EDataType.Float:
                 case EDataType.Numeric:
                 case EDataType.Decimal:
                 case EDataType.Float:

@@ -17,15 +17,14 @@ using PrireNor.Log;
 using PrireNor.Log.Extended;
 using Prirenor.Expression;
 using Prirenor.Metadata;
-using Prirenor.Metadata.Assembly;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.MD;
-using Prirenor.MD.Services.Form;
 using Prirenor.Metadata.Provider;
 using Prirenor.UtilCommon;
 using Oracle.DataAccess.Client;
 using Assembly = System.Reflection.Assembly;
 using IMetadataManager = Prirenor.Metadata.Interfaces.IMetadataManager;
+using Prirenor.Metadata.Assembly;
 
 namespace PrireNor.EntityManager
 {

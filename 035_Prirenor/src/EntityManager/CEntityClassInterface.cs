@@ -1,14 +1,10 @@
 using Prirenor.Injection;
 using Prirenor.Interfaces.Entities;
-using Prirenor.Interfaces.Metadata.Assembly;
-using Prirenor.Interfaces.Metadata.Provider;
-using Prirenor.Metadata.Assembly;
 using Prirenor.Metadata.Provider;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
 using PrireNor.Cache;
 using PrireNor.Commons;
-using PrireNor.Commons.Interfaces.Logger.Message;
 using PrireNor.Commons.Logger.EventLogCore;
 using PrireNor.Defs;
 using PrireNor.EntityManager.DA;
@@ -17,7 +13,6 @@ using PrireNor.EntityManager.Implementation.Adapters;
 using PrireNor.EntityManager.Interfaces;
 using PrireNor.EntityManager.Interfaces.CustomSource;
 using PrireNor.EntityManager.SharedMD;
-using PrireNor.Vision;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -25,6 +20,8 @@ using System.Data;
 using System.Dynamic;
 using System.Globalization;
 using System.Linq;
+using Prirenor.Metadata.Assembly;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager
 {

@@ -13,7 +13,6 @@ namespace PrireNor.EntityManager
     using System.Text.RegularExpressions;
     using System.Web;
 
-    using Vision.Util.String;
 
     using Prirenor.UtilCommon; // For CResources
     using Prirenor.DA; // For CDAUtil
@@ -27,29 +26,22 @@ namespace PrireNor.EntityManager
 	using Prirenor.BusinessEntities.Entities;
 	using Prirenor.DataServices;
 
-	using EntityManager.DA;
 
 	using PrireNor.Defs;
     using PrireNor.Commons;
     using PrireNor.EntityManager.ClassGenerator;                
 
 	using Cache;
-    using ECM;
 
-    using Interfaces.Entities;
-	using Interfaces.MetadataManager.Entities;
-	using Interfaces.MetadataManager.MetadataAttributes;
-	using Interfaces.ObjectReplication;
 
-	using MetadataManager;
-	using EntityManager.Util;
-    using EntityManager.EntityFacade;
     using MD;
     using MD.Migrator;
+    using PrireNor.EntityManager.DA;
+    using PrireNor.EntityManager.EntityFacade;
+    using Prirenor.Interfaces.Entities;
+    using Prirenor.Interfaces.MetadataManager;
 
-    using DataBase.Interfaces.MetadataAttributes;
 
-    using EntityManager.Transactions;
 
 
     /// <summary>
@@ -110,7 +102,7 @@ namespace PrireNor.EntityManager
         /// <summary>
         /// The real surrogate key type
         /// </summary>
-        EDataType m_eKeyTypeReal = EDataType.String;
+        EDataType m_eKeyTypeReal = EDataType.NVarChar;
 
         /// <summary>
         /// Parent entity id
@@ -746,9 +738,9 @@ namespace PrireNor.EntityManager
             get
             {
                 if (m_eKeyType != EntityKeyType.CompositeKey)
-                    return EDataType.Integer;
+                    return EDataType.Int;
                 else
-                    return EDataType.String;
+                    return EDataType.NVarChar;
             }
         }
 
@@ -1922,7 +1914,7 @@ namespace PrireNor.EntityManager
                 if (this.m_eKeyType == EntityKeyType.SurrogateKeyInCompositeKeyTable)
                 {
                     CEntityDA.DeleteEntityTable(this.m_sEntityKeySource, this.m_sSource, this.m_eType, this.m_eKeyType); // Remove surrogate key columns						
-                    CEntityDA.AddColumnToEntityTable(this.m_sSurrogateKey, EDataType.Integer, 8, this.m_sSource, true); // Create entityKeySource								
+                    CEntityDA.AddColumnToEntityTable(this.m_sSurrogateKey, EDataType.Int, 8, this.m_sSource, true); // Create entityKeySource								
                 }
 
                 //Then set our attributes default values to null
@@ -2236,7 +2228,7 @@ namespace PrireNor.EntityManager
             // New entities default to an identity surrogate key with integer type; loaded entities
             // have these values replaced by GetAttributesMetaData.
             m_eKeyType = EntityKeyType.SurrogateKeyIdentity;
-            m_eKeyTypeReal = EDataType.Integer;
+            m_eKeyTypeReal = EDataType.Int;
             // -1 means no parent entity; the IdParentEntity setter accepts only -1 or a positive
             // id.
             m_idParentEntity = -1;
@@ -2692,7 +2684,7 @@ namespace PrireNor.EntityManager
                     //Update entity keys info
                     m_arrOldKeyAttribs = (CAttributeMD[])m_arrKeyAttribs.Clone();
                     m_eKeyType = EntityKeyType.SurrogateKeyInCompositeKeyTable;
-                    m_eKeyTypeReal = EDataType.Integer;
+                    m_eKeyTypeReal = EDataType.Int;
 
                     bUpdateTransactionMetadata = true;
                 }

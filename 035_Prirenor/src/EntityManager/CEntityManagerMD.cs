@@ -18,7 +18,6 @@ using PrireNor.EntityManager;
 
 using PrireNor.EntityManager.DA;
 
-using PrireNor.EntityManager.BE;
 
 
 
@@ -36,7 +35,6 @@ using Prirenor.Injection;
 
 using System.Web;
 
-using PrireNor.EntityManager.Interfaces.IEntityDA;
 
 using Prirenor.Metadata;
 
@@ -45,6 +43,7 @@ using Prirenor.Interfaces.Entities;
 using Prirenor.DataServices;
 
 using Attribute = PrireNor.EntityManager.EntityFacade.Attribute;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 

@@ -10,20 +10,15 @@ using PrireNor.Defs;
 using PrireNor.EntityManager.DA;
 using PrireNor.EntityManager.Interfaces;
 using PrireNor.EntityManager.Interfaces.CustomSource;
-using PrireNor.Interfaces.DataAccess;
-using Prirenor.Interfaces.DataAccess;
 using Prirenor.Interfaces.Entities;
 using Prirenor.DA;
-using PrireNor.Defs.Provider;
 using PrireNor.Defs.AppDomains.Interfaces;
 using Prirenor.Metadata.Provider;
-using Prirenor.Metadata.Assembly;
 using Prirenor.MD.Services;
-using Prirenor.MD.Services.DataTypes;
-using PrireNor.Defs.AppCaches;
-using PrireNor.EntityManager.Interfaces.IEntityDA;
 using Prirenor.Injection;
 using Prirenor.UtilCommon;
+using Prirenor.Metadata.Assembly;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager
 {

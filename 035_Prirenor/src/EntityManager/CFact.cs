@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 
 using PrireNor.Cache;
-using PrireNor.CustomSource.Definitions;
 using PrireNor.Defs;
 using PrireNor.EntityManager.DA;
 using PrireNor.EntityManager.Interfaces.CustomSource;
@@ -17,12 +16,12 @@ using PrireNor.Resources;
 using Prirenor.Settings;
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.UtilCommon;
-using Prirenor.Metadata.Assembly;
 using Prirenor.Metadata.Provider;
-using Prirenor.Commons.Clone;
 using System.ComponentModel.DataAnnotations;
 using Prirenor.Injection;
 using Prirenor.MD;
+using Prirenor.Metadata.Assembly;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager {
 

@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 namespace PrireNor.EntityManager
 {
     using System;
@@ -16,6 +17,7 @@ namespace PrireNor.EntityManager
     using Prirenor.Metadata.Interfaces;
     using Prirenor.UtilCommon;
     using Job = Prirenor.Metadata.Scheduler.Replication.Job;
+    using ScheduleType = Prirenor.Interfaces.Jobs.ScheduleType;
 
     /// <summary>
     /// Replication job adapter that keeps the schedule and computes the next run time.
@@ -395,24 +397,27 @@ namespace PrireNor.EntityManager
         /// <summary>
         /// Updates the next run time of the replication
         /// </summary>
-        public void UpdateNextRunTime()
+        public void UpdateNextRunTime(bool updateMetadata = true)
         {
             DateTime dNextrunTime = DateTime.Now;
             switch (m_ScheduleType)
             {
-                case ScheduleType.DAILY:
+                case ScheduleType.Daily:
                     dNextrunTime = GetDaily();
                     break;
-                case ScheduleType.WEEKLY:
+                case ScheduleType.Weekly:
                     dNextrunTime = GetWeekly();
                     break;
-                case ScheduleType.MONTHLY:
+                case ScheduleType.Monthly:
                     dNextrunTime = GetMonthlyDay();
                     break;
             }
 
-            CReplicationAdapterDA replicationDA = new CReplicationAdapterDA();
-            replicationDA.UpdateNextRunTime(this.Job.Id.Value, (dNextrunTime != DateTime.MaxValue && dNextrunTime > DateTime.Now) ? dNextrunTime : DateTime.MinValue);
+            if (updateMetadata)
+            {
+                CReplicationAdapterDA replicationDA = new CReplicationAdapterDA();
+                replicationDA.UpdateNextRunTime(this.Job.Id.Value, (dNextrunTime != DateTime.MaxValue && dNextrunTime > DateTime.Now) ? dNextrunTime : DateTime.MinValue);
+            }
             m_dNextRunTime = dNextrunTime;
         }
 

@@ -8,7 +8,6 @@ using Prirenor.DA.Defs;
 using PrireNor.Defs;
 using Prirenor.DA;
 using Prirenor.Metadata.Provider;
-using Prirenor.Metadata.Assembly;
 using PrireNor.EntityManager.DA;
 using PrireNor.EntityManager.Interfaces.CustomSource;
 using Prirenor.Injection;
@@ -16,6 +15,8 @@ using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata;
 using Prirenor.UtilCommon;
 using Prirenor.Metadata.Configuration;
+using Prirenor.Metadata.Assembly;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager{
 
@@ -140,7 +141,7 @@ namespace PrireNor.EntityManager{
             try
             {
                 provider = ServiceLocator
-                    .GlobalLazyComponentForLegacyCode<IMetadataManager>().Service
+                    .GlobalLazyComponentForLegacyCode<IMetadataManager>.Service
                         .GetById<Provider>(
                             _guidProvider,
                             LoadType.All);
@@ -157,14 +158,14 @@ namespace PrireNor.EntityManager{
 
             // Gets Provider assembly-class
             var assemblyClass = ServiceLocator
-                .GlobalLazyComponentForLegacyCode<IMetadataManager>().Service
+                .GlobalLazyComponentForLegacyCode<IMetadataManager>.Service
                     .GetById<AssemblyClass>(provider.Class, LoadType.Basic);
 
 
             // Get Ensembly object
             Assembly assembly =
                 ServiceLocator
-                    .GlobalLazyComponentForLegacyCode<IMetadataManager>().Service
+                    .GlobalLazyComponentForLegacyCode<IMetadataManager>.Service
                         .GetById<Assembly>((Guid)assemblyClass.ParentId, LoadType.Basic);
 
             // Gets assembly identificator
@@ -186,7 +187,7 @@ namespace PrireNor.EntityManager{
             {
                 envName = (Prirenor.Metadata.Configuration.Environment.EnvironmentType)Enum.Parse(typeof(Prirenor.Metadata.Configuration.Environment.EnvironmentType),
                     ServiceLocator
-                        .GlobalLazyComponentForLegacyCode<IPrirenorInfoManager>().Service
+                        .GlobalLazyComponentForLegacyCode<IPrirenorInfoManager>.Service
                         .GetValue(PrirenorInfoKeys.EnvironmentName, null, false));
             }
             catch { }
@@ -225,7 +226,7 @@ namespace PrireNor.EntityManager{
                 {
                     // Gets Provider assembly-class
                     var assemblyClass = ServiceLocator
-                        .GlobalLazyComponentForLegacyCode<IMetadataManager>().Service
+                        .GlobalLazyComponentForLegacyCode<IMetadataManager>.Service
                             .GetById<AssemblyClass>(
                                 _guidClass,
                                 LoadType.Basic);
@@ -630,7 +631,7 @@ namespace PrireNor.EntityManager{
                     else
                         oValue = DBNull.Value;
                     break;
-                case EDataType.DATATYPE_INT:
+                case EDataType.Int:
                 case EDataType.DATATYPE_INT32:
                     if (!UtilCommons.IsEmpty(sValue))
                         oValue = Convert.ToInt32(sValue);

@@ -4,7 +4,6 @@ using System.Data;
 using PrireNor.Defs;
 using PrireNor.EntityManager.Entity.ExternalSourceProperties;
 using Prirenor.UtilCommon;
-using Prirenor.Log.Tracing;
 
 namespace PrireNor.EntityManager
 {

@@ -1,5 +1,3 @@
-using Prirenor.Metadata.Adapter.Context.Storable;
-using Prirenor.Metadata.Adapter.Context.EntityStorable;
 using Prirenor.Metadata.Adapter.Migrator;
 
 namespace PrireNor.EntityManager

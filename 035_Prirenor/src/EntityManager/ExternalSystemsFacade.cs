@@ -8,7 +8,6 @@ using System.Data;
 using System.Web;
 using System.Collections.Specialized;
 using Prirenor.Metadata;
-using Prirenor.Metadata.Assembly;
 using ADataAccessEntities = Prirenor.Metadata.Entities.Entity;
 using Environment = Prirenor.Metadata.Configuration.Environment.Environment;
 using Prirenor.Injection;
@@ -16,6 +15,8 @@ using Prirenor.Metadata.Interfaces;
 using PrireNor.Cache;
 using PrireNor.EntityManager.Interfaces;
 using PrireNor.EntityManager.Interfaces.CustomSource;
+using Prirenor.Metadata.Assembly;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.EntityManager

@@ -3,15 +3,11 @@ using System.Data;
 using PrireNor.EntityManager.DA;
 using PrireNor.EntityManager.Entity;
 using PrireNor.EntityManager.SharedMD;
-using PrireNor.Log.Attributes;
 using PrireNor.Util;
 using Prirenor.BusinessEntities.Entities;
-using Prirenor.Configuration;
-using Prirenor.Configuration.ConfigurationManager.Security;
+using PrireNor.Configuration;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.DataServices.QueryEngine;
-using Prirenor.Expression.Variables;
 using Prirenor.Injection;
 using Prirenor.Interfaces.Entities;
 

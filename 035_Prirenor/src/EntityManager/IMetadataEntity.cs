@@ -1,18 +1,17 @@
 using System;
-using Prirenor.EntityManager.Entity;
+using PrireNor.EntityManager.Entity;
 using Prirenor.Interfaces.Entities;
 
 namespace PrireNor.EntityManager
 {
     using PrireNor.EntityManager.SharedMD;
-    using PrireNor.Log.Attributes;
     using PrireNor.Util;
     using Prirenor.BusinessEntities.Entities;
     using Prirenor.DA;
     using Prirenor.DA.Defs;
-    using Prirenor.Defs;
+    using PrireNor.Defs;
     using Prirenor.EntityManager.DA;
-    using Prirenor.EntityManager.MD;
+    using PrireNor.EntityManager.MD;
     using DataQuery;
 
     /// <summary>

@@ -256,7 +256,7 @@ namespace PrireNor.EntityManager
                     {
                         ColumnName = keyAttributeMetadata.Source,
                         LocalColumnName = keyAttributeMetadata.Source,
-                        ColumnType = Prirenor.DA.Defs.EDataType.otInteger,
+                        ColumnType = Prirenor.DA.Defs.EDataType.Int,
                         Value = surrogateKeyValue
                     });
                 }

@@ -12,7 +12,7 @@ namespace PrireNor.EntityManager
     /// <summary>
     /// One instance per execution, so the merge script factory is not shared across executions.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerExecution)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]
     internal class ReBuildEntityKey : IReBuildEntityKey
     {
         private readonly MergeTablesScriptFactory _mergeTablesScript;

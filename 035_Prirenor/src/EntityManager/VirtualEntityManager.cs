@@ -1,7 +1,6 @@
 using Prirenor.Injection;
-using Prirenor.Metadata.Assembly;
 using Prirenor.Metadata.Provider;
-using Prirenor.Resources;
+using PrireNor.Resources;
 using Prirenor.UtilCommon;
 using System;
 using System.Data;
@@ -11,6 +10,7 @@ using PrireNor.EntityManager.Entity.ExternalSourceProperties;
 using PrireNor.EntityManager.Implementation.Adapters;
 using PrireNor.EntityManager.DA;
 using PrireNor.EntityManager.Interfaces.CustomSource;
+using Prirenor.Metadata.Assembly;
 
 namespace PrireNor.EntityManager
 {
@@ -31,7 +31,7 @@ namespace PrireNor.EntityManager
             _cEntityManager = cEntityManager;
             // The business key facade is resolved once, when the manager is constructed, and is
             // reused by every lookup.
-            _keyFacade = global::Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IBusinessKeyServiceLocatorWrapper>.Service.PublicBusinessKey.BusinessKeyFacade;
+            _keyFacade = ((PublicBusinessKey)global::Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IBusinessKeyServiceLocatorWrapper>.Service.PublicBusinessKey).BusinessKeyFacade;
         }
 
         /// <summary>

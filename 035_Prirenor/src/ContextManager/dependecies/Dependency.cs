@@ -9,10 +9,7 @@ using PrireNor.PAL.historylog;
 using Prirenor.DA.Defs;
 using Prirenor.BusinessEntities.Forms;
 using Prirenor.DA;
-using Prirenor.BusinessEntities.Query;
 using Prirenor.BusinessEntities.Entities;
-using Prirenor.BusinessEntities.Exceptions;
-using Prirenor.BusinessEntities.DA;
 using Prirenor.Expression;
 
 namespace PrireNor.ContextManager.dependecies {

@@ -72,9 +72,9 @@ namespace PrireNor.EntityManager.ContextManager
                 this.MoveAllActionsToParentScope();
                 parentScope.commit();
             }
-            catch (PAL.historylog.CommitException e)
+            catch (PrireNor.PAL.historylog.CommitException e)
             {
-                throw new Util.PrireNorRuntimeException(e);
+                throw new PrireNor.Util.PrireNorRuntimeException(e);
             }
         }
 

@@ -17,6 +17,7 @@ using Prirenor.Metadata.Process.AdHoc;
 using PrireNor.PAL.XPath;
 using PrireNor.Web.Interfaces.AdhocProcesses;
 using PrireNor.Web.Interfaces.ContextManager;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.ContextManager
 {

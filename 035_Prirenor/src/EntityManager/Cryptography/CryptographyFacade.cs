@@ -4,6 +4,7 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
 using PrireNor.Commons.CryptographyServices;
 using System;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.Cryptography
 {

@@ -12,7 +12,7 @@ using Prirenor.Metadata.Process.AdHoc;
 
 namespace PrireNor.EntityManager.DA
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerScope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class AdhocPersistenceManagerDA : IAdhocPersistenceManagerDA
     {
         private readonly IDataBaseConfigurationProvider _dataBaseConfigurationProvider = null;
@@ -30,7 +30,7 @@ namespace PrireNor.EntityManager.DA
         {
             using (IDataProvider dataProvider = GetDataProvider())
             {
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 0, caseId);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, caseId);
                 // Returns null when no row exists for the case.
                 DataSet ds = dataProvider.RunQuery("SELECT data FROM WFADHOCCASEDATA WHERE idCase = @idCase", "WFADHOCCASEDATA");
                 DataTable resultData = ds.Tables["WFADHOCCASEDATA"];
@@ -60,7 +60,7 @@ namespace PrireNor.EntityManager.DA
                 // data throws here before any query runs.
                 byte[] bytes = Encoding.Unicode.GetBytes(data);
 
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 0, caseId);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, caseId);
                 if (dataProvider.ProviderType == EProviderType.Oracle)
                 {
                     if (isNew)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Prirenor.DA;
-using Prirenor.DA.DataAccess;
 using PrireNor.Defs;
 using PrireNor.EntityManager.Cryptography;
 using PrireNor.EntityManager.MD;

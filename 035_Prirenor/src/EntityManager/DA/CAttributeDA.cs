@@ -13,6 +13,7 @@ using PrireNor.Cache;
 using PrireNor.EntityManager.MD;
 using PrireNor.ContentManager;
 using System.Collections.Generic;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.DA
 {
@@ -107,7 +108,7 @@ namespace PrireNor.EntityManager.DA
                 string sSQLAttribInfo = "SELECT ATTRIB.idAttrib, ATTRIB.attribName,  ATTRIB.attribDisplayName, ATTRIB.attribDescription, ATTRIB.attribHelpText,  ATTRIB.attribType, ATTRIB.attribAttributeType, ATTRIB.attribSrc, ATTRIB.idEnt, ATTRIB.automapped,  ATTRIB.idEntRelated, ATTRIB.attribExtSrc, ATTRIB.attribExclExtSrc, ATTRIB.attribAutoExtSrc,  ATTRIB.AttribDisplayOrder  FROM ATTRIB  WHERE ATTRIB.idAttrib = @idAttribute";
 
                 //Sets selection criterion
-                oDataProvider.AddParameter("@idAttribute", EDataType.Integer, 4, idAttribute);
+                oDataProvider.AddParameter("@idAttribute", EDataType.Int, 4, idAttribute);
 
                 DataTable tbAttributeInfo = oDataProvider.RunQuery(sSQLAttribInfo, "ATTRIBDATA").Tables["ATTRIBDATA"];
 
@@ -142,7 +143,7 @@ namespace PrireNor.EntityManager.DA
             try
             {
                 //Sets selection criterion
-                oDataProvider.AddParameter("@idEnt", EDataType.Integer, 4, idEnt);
+                oDataProvider.AddParameter("@idEnt", EDataType.Int, 4, idEnt);
                 DataTable tbAttributeInfo = oDataProvider.RunQuery(sql, "ATTRIB").Tables[0];
 
                 return tbAttributeInfo;
@@ -195,21 +196,21 @@ namespace PrireNor.EntityManager.DA
                 sInsert += " VALUES ( @attribName, @attribDisplayName, @attribDescription, @attribHelpText,   @attribType, @attribAttributeType, @attribSrc, @idEnt,   @idEntRelated, @guidAttrib, @attribExclExtSrc,   @attribDisplayOrder, @attribSize, @hasDefaultValue, @defaultValue, @idContentType, @automapped)";
 
                 //Sets selection criterion
-                oDataProvider.AddParameter("@attribName", EDataType.String, 80, (oAttr.Name.Length == 0), oAttr.Name);
+                oDataProvider.AddParameter("@attribName", EDataType.NVarChar, 80, (oAttr.Name.Length == 0), oAttr.Name);
                 oDataProvider.AddParameter("@attribDisplayName", EDataType.NText, 80, (oAttr.DisplayName.Length == 0), oAttr.DisplayName);
-                oDataProvider.AddParameter("@attribDescription", EDataType.String, 80, (oAttr.Description.Length == 0), oAttr.Description);
-                oDataProvider.AddParameter("@attribHelpText", EDataType.String, 80, (oAttr.HelpText.Length == 0), oAttr.HelpText);
-                oDataProvider.AddParameter("@attribType", EDataType.Integer, 4, (int)oAttr.AttributeType.DataType);
-                oDataProvider.AddParameter("@attribAttributeType", EDataType.Integer, 4, (int)oAttr.AttributeType.AttributeType);
-                oDataProvider.AddParameter("@attribSrc", EDataType.String, 80, oAttr.Source);
+                oDataProvider.AddParameter("@attribDescription", EDataType.NVarChar, 80, (oAttr.Description.Length == 0), oAttr.Description);
+                oDataProvider.AddParameter("@attribHelpText", EDataType.NVarChar, 80, (oAttr.HelpText.Length == 0), oAttr.HelpText);
+                oDataProvider.AddParameter("@attribType", EDataType.Int, 4, (int)oAttr.AttributeType.DataType);
+                oDataProvider.AddParameter("@attribAttributeType", EDataType.Int, 4, (int)oAttr.AttributeType.AttributeType);
+                oDataProvider.AddParameter("@attribSrc", EDataType.NVarChar, 80, oAttr.Source);
                 // Ids and display orders of zero or less are stored as NULL.
-                oDataProvider.AddParameter("@idEnt", EDataType.Integer, 4, (oAttr.InternalIdEntity <= 0), oAttr.InternalIdEntity);
-                oDataProvider.AddParameter("@idEntRelated", EDataType.Integer, 4, (oAttr.IdRelatedEntity <= 0), oAttr.IdRelatedEntity);
+                oDataProvider.AddParameter("@idEnt", EDataType.Int, 4, (oAttr.InternalIdEntity <= 0), oAttr.InternalIdEntity);
+                oDataProvider.AddParameter("@idEntRelated", EDataType.Int, 4, (oAttr.IdRelatedEntity <= 0), oAttr.IdRelatedEntity);
                 oDataProvider.AddParameter("@guidAttrib", EDataType.Guid, 4, oAttr.GuidAttrib);
                 // New attributes always start excluded from the external source.
-                oDataProvider.AddParameter("@attribExclExtSrc", EDataType.Integer, 4, 1);
-                oDataProvider.AddParameter("@attribDisplayOrder", EDataType.Integer, 4, (oAttr.DisplayOrder <= 0), oAttr.DisplayOrder);
-                oDataProvider.AddParameter("@attribSize", EDataType.Integer, 4, oAttr.MaxLength);
+                oDataProvider.AddParameter("@attribExclExtSrc", EDataType.Int, 4, 1);
+                oDataProvider.AddParameter("@attribDisplayOrder", EDataType.Int, 4, (oAttr.DisplayOrder <= 0), oAttr.DisplayOrder);
+                oDataProvider.AddParameter("@attribSize", EDataType.Int, 4, oAttr.MaxLength);
                 // New attributes are always stored as automapped.
                 oDataProvider.AddParameter("@automapped", EDataType.Boolean, 0, true);
 
@@ -282,18 +283,18 @@ namespace PrireNor.EntityManager.DA
                 LoadECMDataWhenApplies(oAttr);
                 #region Update attribute's info
 
-                oDataProvider.AddParameter("@attribName", EDataType.String, 80, (oAttr.Name.Length == 0), oAttr.Name);
-                oDataProvider.AddParameter("@attribDisplayName", EDataType.String, 80, (oAttr.DisplayName.Length == 0), oAttr.DisplayName);
-                oDataProvider.AddParameter("@attribDescription", EDataType.String, 4000, (oAttr.Description.Length == 0), oAttr.Description);
-                oDataProvider.AddParameter("@attribHelpText", EDataType.String, 4000, (oAttr.HelpText.Length == 0), oAttr.HelpText);
-                oDataProvider.AddParameter("@attribType", EDataType.Integer, 4, (int)oAttr.AttributeType.DataType);
-                oDataProvider.AddParameter("@attribAttributeType", EDataType.Integer, 4, (int)oAttr.AttributeType.AttributeType);
-                oDataProvider.AddParameter("@attribSrc", EDataType.String, 80, oAttr.Source);
-                oDataProvider.AddParameter("@idEnt", EDataType.Integer, 4, (oAttr.InternalIdEntity <= 0), oAttr.InternalIdEntity);
-                oDataProvider.AddParameter("@idEntRelated", EDataType.Integer, 4, (oAttr.IdRelatedEntity <= 0), oAttr.IdRelatedEntity);
-                oDataProvider.AddParameter("@attribDisplayOrder", EDataType.Integer, 4, (oAttr.DisplayOrder <= 0), oAttr.DisplayOrder);
-                oDataProvider.AddParameter("@attribSize", EDataType.Integer, 4, oAttr.MaxLength);
-                oDataProvider.AddParameter("@idAttrib", EDataType.Integer, 4, idAttrib);
+                oDataProvider.AddParameter("@attribName", EDataType.NVarChar, 80, (oAttr.Name.Length == 0), oAttr.Name);
+                oDataProvider.AddParameter("@attribDisplayName", EDataType.NVarChar, 80, (oAttr.DisplayName.Length == 0), oAttr.DisplayName);
+                oDataProvider.AddParameter("@attribDescription", EDataType.NVarChar, 4000, (oAttr.Description.Length == 0), oAttr.Description);
+                oDataProvider.AddParameter("@attribHelpText", EDataType.NVarChar, 4000, (oAttr.HelpText.Length == 0), oAttr.HelpText);
+                oDataProvider.AddParameter("@attribType", EDataType.Int, 4, (int)oAttr.AttributeType.DataType);
+                oDataProvider.AddParameter("@attribAttributeType", EDataType.Int, 4, (int)oAttr.AttributeType.AttributeType);
+                oDataProvider.AddParameter("@attribSrc", EDataType.NVarChar, 80, oAttr.Source);
+                oDataProvider.AddParameter("@idEnt", EDataType.Int, 4, (oAttr.InternalIdEntity <= 0), oAttr.InternalIdEntity);
+                oDataProvider.AddParameter("@idEntRelated", EDataType.Int, 4, (oAttr.IdRelatedEntity <= 0), oAttr.IdRelatedEntity);
+                oDataProvider.AddParameter("@attribDisplayOrder", EDataType.Int, 4, (oAttr.DisplayOrder <= 0), oAttr.DisplayOrder);
+                oDataProvider.AddParameter("@attribSize", EDataType.Int, 4, oAttr.MaxLength);
+                oDataProvider.AddParameter("@idAttrib", EDataType.Int, 4, idAttrib);
                 oDataProvider.AddParameter("@automapped", EDataType.Boolean, 0, oAttr.Automapped);
 
                 AddDefaultValueToProvider(oDataProvider, oAttr, defaultValue);
@@ -342,10 +343,10 @@ namespace PrireNor.EntityManager.DA
                 sUpdate += ", attribAutoExtSrc = @attribAutoExtSrc WHERE idAttrib = @idAttrib";
 
                 //Sets selection criterion
-                oDataProvider.AddParameter("@attribExtSrc", EDataType.String, 128, string.IsNullOrEmpty(sExternalSource), sExternalSource);
+                oDataProvider.AddParameter("@attribExtSrc", EDataType.NVarChar, 128, string.IsNullOrEmpty(sExternalSource), sExternalSource);
                 oDataProvider.AddParameter("@attribExclExtSrc", EDataType.Boolean, 4, bExcludeFromExternalSource);
                 oDataProvider.AddParameter("@attribAutoExtSrc", EDataType.Boolean, 4, bAutoFillFromExternalSource);
-                oDataProvider.AddParameter("@idAttrib", EDataType.Integer, 4, idAttrib);
+                oDataProvider.AddParameter("@idAttrib", EDataType.Int, 4, idAttrib);
 
                 // Update
                 oDataProvider.RunQuery(sUpdate);
@@ -576,10 +577,10 @@ namespace PrireNor.EntityManager.DA
         internal static bool ChangeAttribSource(IDataProvider oDataProvider, string sSourceTable, string sOldAttribSrc, string sNewAttribSrc)
         {
             #region Change Column name
-            oDataProvider.AddParameter("sTableName", EDataType.String, 80, sSourceTable);
+            oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 80, sSourceTable);
             // Column names are quoted by the provider so names needing quotes can be renamed.
-            oDataProvider.AddParameter("sOldColumnName", EDataType.String, 80, oDataProvider.GetQuotedName(sOldAttribSrc));
-            oDataProvider.AddParameter("sNewColumnName", EDataType.String, 80, oDataProvider.GetQuotedName(sNewAttribSrc));
+            oDataProvider.AddParameter("sOldColumnName", EDataType.NVarChar, 80, oDataProvider.GetQuotedName(sOldAttribSrc));
+            oDataProvider.AddParameter("sNewColumnName", EDataType.NVarChar, 80, oDataProvider.GetQuotedName(sNewAttribSrc));
             oDataProvider.RunProc("spBA_DB_RenameColumn");
             #endregion
 
@@ -634,8 +635,8 @@ namespace PrireNor.EntityManager.DA
         {
             #region Create column default Value
 
-            oDataProvider.AddParameter("sTableName", EDataType.String, 50, sEntSource);
-            oDataProvider.AddParameter("sColumnName", EDataType.String, 50, sAttribSource);
+            oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 50, sEntSource);
+            oDataProvider.AddParameter("sColumnName", EDataType.NVarChar, 50, sAttribSource);
 
             switch (oDefaultValue.GetType().Name)
             {
@@ -645,19 +646,19 @@ namespace PrireNor.EntityManager.DA
                 // "Double?" never matches, because GetType on a boxed nullable returns the
                 // underlying type; boxed doubles reach the "Double" case.
                 case "Double?":
-                    oDataProvider.AddParameter("sDefaultValue", EDataType.Double, 1000, oDefaultValue);
+                    oDataProvider.AddParameter("sDefaultValue", EDataType.Float, 1000, oDefaultValue);
                     break;
                 case "Int64":
-                    oDataProvider.AddParameter("sDefaultValue", EDataType.BigInteger, 1000, oDefaultValue);
+                    oDataProvider.AddParameter("sDefaultValue", EDataType.BigInt, 1000, oDefaultValue);
                     break;
                 case "Single":
                     oDataProvider.AddParameter("sDefaultValue", EDataType.Float, 1000, oDefaultValue);
                     break;
                 case "Double":
-                    oDataProvider.AddParameter("sDefaultValue", EDataType.Double, 1000, oDefaultValue);
+                    oDataProvider.AddParameter("sDefaultValue", EDataType.Float, 1000, oDefaultValue);
                     break;
                 case "String":
-                    oDataProvider.AddParameter("sDefaultValue", EDataType.String, 1000, CDAUtil.GetInsertValue(oDefaultValue));
+                    oDataProvider.AddParameter("sDefaultValue", EDataType.NVarChar, 1000, CDAUtil.GetInsertValue(oDefaultValue));
                     break;
                 // Oracle number types are matched by type name so this class needs no reference to
                 // the Oracle client assembly.
@@ -666,7 +667,7 @@ namespace PrireNor.EntityManager.DA
                     oDataProvider.AddParameter("sDefaultValue", EDataType.Number, Prirenor.DA.Defs.OracleSpecific.OracleNumber.DataLength, oDefaultValue);
                     break;
                 default:
-                    oDataProvider.AddParameter("sDefaultValue", EDataType.String, 1000, CDAUtil.GetInsertValue(oDefaultValue));
+                    oDataProvider.AddParameter("sDefaultValue", EDataType.NVarChar, 1000, CDAUtil.GetInsertValue(oDefaultValue));
                     break;
             }
 
@@ -678,8 +679,8 @@ namespace PrireNor.EntityManager.DA
 
             // The same provider is reused; the parameters for the second procedure are added after
             // the first RunProc has run.
-            oDataProvider.AddParameter("sTableName", EDataType.String, 80, sEntSource);
-            oDataProvider.AddParameter("bPrintMessages", EDataType.Integer, 4, 0);
+            oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 80, sEntSource);
+            oDataProvider.AddParameter("bPrintMessages", EDataType.Int, 4, 0);
             // Run after creating the default so the new constraint gets the table's usual default
             // naming; bPrintMessages 0 keeps the procedure quiet.
             oDataProvider.RunProc("spBA_DB_FixTableDefaultNames");
@@ -691,8 +692,8 @@ namespace PrireNor.EntityManager.DA
         public static bool DropAttribDefaultValue(IDataProvider oDataProvider, string sEntSource, string sAttribSource)
         {
             #region delete old default value
-            oDataProvider.AddParameter("sTableName", EDataType.String, 50, sEntSource);
-            oDataProvider.AddParameter("sColumnName", EDataType.String, 50, sAttribSource);
+            oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 50, sEntSource);
+            oDataProvider.AddParameter("sColumnName", EDataType.NVarChar, 50, sAttribSource);
             oDataProvider.RunProc("spBA_DB_DeleteColumnDefault");
 
             return true;
@@ -915,8 +916,8 @@ namespace PrireNor.EntityManager.DA
                 var sEntSource = oDataProvider.RunQueryScalar("SELECT EntSrc FROM Entity WHERE idEnt = " + oAttr.InternalIdEntity).ToString();
  
                 oDataProvider.ClearParameters();
-                oDataProvider.AddParameter("@tableName", EDataType.String, 120, sEntSource.ToUpper());
-                oDataProvider.AddParameter("@columnName", EDataType.String, 120, oAttr.Source.ToUpper());
+                oDataProvider.AddParameter("@tableName", EDataType.NVarChar, 120, sEntSource.ToUpper());
+                oDataProvider.AddParameter("@columnName", EDataType.NVarChar, 120, oAttr.Source.ToUpper());
  
                 const string query = "SELECT DATA_TYPE, NUMERIC_PRECISION, NUMERIC_SCALE FROM VWBA_SYNC_ATTRIBDESCCOLUMNS WHERE TABLE_NAME = @tableName AND COLUMN_NAME = @columnName";
  
@@ -949,10 +950,10 @@ namespace PrireNor.EntityManager.DA
         {
             // Clears the parameters left by the INSERT or UPDATE that ran on this provider before.
             oDataProvider.ClearParameters();
-            oDataProvider.AddParameter("@dataType", EDataType.String, 120, UtilCommons.IsNull(dataType), dataType);
-            oDataProvider.AddParameter("@numericPrecision", EDataType.Integer, 4, UtilCommons.IsNull(oAttr.NumericPrecision), oAttr.NumericPrecision);
-            oDataProvider.AddParameter("@numericScale", EDataType.Integer, 4, UtilCommons.IsNull(oAttr.NumericScale), oAttr.NumericScale);
-            oDataProvider.AddParameter("@idAttrib", EDataType.Integer, 4, idAttrib);
+            oDataProvider.AddParameter("@dataType", EDataType.NVarChar, 120, UtilCommons.IsNull(dataType), dataType);
+            oDataProvider.AddParameter("@numericPrecision", EDataType.Int, 4, UtilCommons.IsNull(oAttr.NumericPrecision), oAttr.NumericPrecision);
+            oDataProvider.AddParameter("@numericScale", EDataType.Int, 4, UtilCommons.IsNull(oAttr.NumericScale), oAttr.NumericScale);
+            oDataProvider.AddParameter("@idAttrib", EDataType.Int, 4, idAttrib);
  
             const string sqlUpdate = "UPDATE Attrib SET dataType = @dataType, numericPrecision = @numericPrecision, numericScale = @numericScale WHERE idAttrib = @idAttrib";
             oDataProvider.RunQuery(sqlUpdate);

@@ -6,14 +6,10 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text;
-using Prirenor.BusinessEntities.Metadata;
-using Prirenor.BusinessEntities.Metadata.Util;
 using Prirenor.BusinessEntities.Resources;
-using Prirenor.Common;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Interfaces.Entities;
-using Prirenor.Metadata.Util;
 using PrireNor.Defs;
 using PrireNor.EntityManager.Interfaces.CustomSource;
 
@@ -324,7 +320,7 @@ namespace PrireNor.EntityManager.DA
                     AddParameter(
                        provider,
                        "@BAInstanceVirtualState",
-                       EDataType.Integer,
+                       EDataType.Int,
                        0,
                        100);
                 }
@@ -579,8 +575,8 @@ namespace PrireNor.EntityManager.DA
             var provider = getDataProvider();
             try
             {
-                provider.AddParameter("@idEnt", EDataType.Integer, 4, idEntity);
-                provider.AddParameter("@KeyValue", EDataType.String, 8, oKeyValue);
+                provider.AddParameter("@idEnt", EDataType.Int, 4, idEntity);
+                provider.AddParameter("@KeyValue", EDataType.NVarChar, 8, oKeyValue);
                 provider.AddParameter(
                         "@EntryDate",
                         EDataType.DateTime,
@@ -621,8 +617,8 @@ namespace PrireNor.EntityManager.DA
                     , Ids);
 
                 // Get data
-                provider.AddParameter("@idEnt", EDataType.Integer, 4, idEntity);
-                provider.AddParameter("@KeyValue", EDataType.String, 8, oKeyValue);
+                provider.AddParameter("@idEnt", EDataType.Int, 4, idEntity);
+                provider.AddParameter("@KeyValue", EDataType.NVarChar, 8, oKeyValue);
                 provider.AddParameter(
                         "@EntryDate",
                         EDataType.DateTime,
@@ -657,8 +653,8 @@ namespace PrireNor.EntityManager.DA
                     , Ids);
 
                 // Get data
-                provider.AddParameter("@idEnt", EDataType.Integer, 4, idEntity);
-                provider.AddParameter("@KeyValue", EDataType.String, 8, oKeyValue);
+                provider.AddParameter("@idEnt", EDataType.Int, 4, idEntity);
+                provider.AddParameter("@KeyValue", EDataType.NVarChar, 8, oKeyValue);
                 provider.AddParameter(
                         "@EntryDate",
                         EDataType.DateTime,
@@ -719,7 +715,7 @@ namespace PrireNor.EntityManager.DA
             try
             {
                 var sql = string.Format("SELECT COUNT(1) FROM {0} WHERE {1} = @sColumnValue ", sTableName, sColumnName);
-                provider.AddParameter("@sColumnValue", EDataType.Integer, CEMUtil.getColumnlength(EDataType.Integer, sColumnValue), sColumnValue);
+                provider.AddParameter("@sColumnValue", EDataType.Int, CEMUtil.getColumnlength(EDataType.Int, sColumnValue), sColumnValue);
                 return Convert.ToInt32(provider.RunQueryScalar(sql));
             }
             finally
@@ -787,7 +783,7 @@ namespace PrireNor.EntityManager.DA
             var provider = getDataProvider();
             try
             {
-                provider.AddParameter("@KeyValue", EDataType.String, Math.Max(Convert.ToString(oKeyValue).Length, 1), oKeyValue);
+                provider.AddParameter("@KeyValue", EDataType.NVarChar, Math.Max(Convert.ToString(oKeyValue).Length, 1), oKeyValue);
                 dtResult = provider.RunQuery(sql, "ENTITYINTERNAL", false).Tables[0];
             }
             finally

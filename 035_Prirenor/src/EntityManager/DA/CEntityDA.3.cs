@@ -225,7 +225,7 @@ namespace PrireNor.EntityManager.DA
                     // reused.
                     parameterManager.ApplyParametersTo(dataProvider);
 
-                    dataProvider.AddParameter("@finalEnt", EDataType.Integer, 4, finalEnt);
+                    dataProvider.AddParameter("@finalEnt", EDataType.Int, 4, finalEnt);
 
                     if (AddSystemAttributes(sEntSource, sEntityKeySource, eKeyType, entType))
                     {
@@ -449,8 +449,8 @@ namespace PrireNor.EntityManager.DA
 
             // Runs the stored procedure that fixes the primary key name for the upper-cased table
             // before the key name is read.
-            dataProvider.AddParameter("sTableName", EDataType.VariableString, 80, entSource.ToUpper());
-            dataProvider.AddParameter("bPrintMessages", EDataType.Integer, 4, 0);
+            dataProvider.AddParameter("sTableName", EDataType.VarChar, 80, entSource.ToUpper());
+            dataProvider.AddParameter("bPrintMessages", EDataType.Int, 4, 0);
             dataProvider.RunProc("spBA_DB_FixPKName");
 
             const string sql = "SELECT pk_name FROM vwba_sync_allpkeys WHERE table_name = @tableName";
@@ -458,7 +458,7 @@ namespace PrireNor.EntityManager.DA
             DataSet ds = new DataSet();
             try
             {
-                dataProvider.AddParameter("@tableName", EDataType.VariableString, entSource.Length, entSource.ToUpper());
+                dataProvider.AddParameter("@tableName", EDataType.VarChar, entSource.Length, entSource.ToUpper());
                 dataProvider.RunQuery(sql, "DICTCOLS", false, ds);
 
                 // Parameters are cleared after each query, because this provider is reused for the
@@ -472,13 +472,13 @@ namespace PrireNor.EntityManager.DA
                     var dict = ds.Tables[0].Rows[0];
                     var pkname = Convert.ToString(dict["pk_name"]);
 
-                    dataProvider.AddParameter("@tableName", EDataType.VariableString, entSource.Length, entSource);
+                    dataProvider.AddParameter("@tableName", EDataType.VarChar, entSource.Length, entSource);
                     var hasIdentity = Convert.ToInt32(dataProvider.RunQueryScalar("select COUNT(1) FROM vwba_sync_allidentities where table_name = @tablename")) > 0;
                     dataProvider.ClearParameters();
 
-                    dataProvider.AddParameter("@pkname", EDataType.VariableString, pkname.Length, pkname);
+                    dataProvider.AddParameter("@pkname", EDataType.VarChar, pkname.Length, pkname);
                     dataProvider.AddParameter("@hasIdentity", EDataType.Boolean, 1, hasIdentity);
-                    dataProvider.AddParameter("@idEnt", EDataType.Integer, 4, idEnt);
+                    dataProvider.AddParameter("@idEnt", EDataType.Int, 4, idEnt);
                     dataProvider.RunQuery("UPDATE ENTITY SET pkname = @pkname, hasIdentity = @hasIdentity  WHERE idEnt = @idEnt");
                 }
             }
@@ -556,13 +556,13 @@ namespace PrireNor.EntityManager.DA
                 {
                     sbColumns.AppendFormat("{0},{1},", "BAInstanceCacheDate", BAInstanceVirtualStatePrefix);
                     sbValues.AppendFormat("@{0},@{1},", "BAInstanceCacheDate", BAInstanceVirtualStatePrefix);
-                    AddParameter(dataProvider, "@BAInstanceCacheDate", EDataType.Date, 0, dtInstanceCacheDate);
-                    AddParameter(dataProvider, "@BAInstanceVirtualState", EDataType.Integer, 0, (int)BAInstanceVirtualState.Created);
+                    AddParameter(dataProvider, "@BAInstanceCacheDate", EDataType.DateTime, 0, dtInstanceCacheDate);
+                    AddParameter(dataProvider, "@BAInstanceVirtualState", EDataType.Int, 0, (int)BAInstanceVirtualState.Created);
                 }
 
                 sbColumns.Append("finalEnt,");
                 sbValues.Append("@finalEnt,");
-                AddParameter(dataProvider, "@finalent", EDataType.Integer, 0, finalEnt);
+                AddParameter(dataProvider, "@finalent", EDataType.Int, 0, finalEnt);
 
                 // Makes sure a key value always exists for the return value, even when it is not
                 // written explicitly.

@@ -8,28 +8,17 @@ using System.Text;
 using PrireNor.Cache;
 using PrireNor.Defs;
 using PrireNor.EntityManager.ClassGenerator;
-using PrireNor.EntityManager.DA.BulkInsert;
 using PrireNor.EntityManager.DA.EntityDACache;
-using PrireNor.EntityManager.DA.Formatters;
-using PrireNor.EntityManager.DA.MetadataProvider;
-using PrireNor.Injection;
+using Prirenor.Injection;
 using PrireNor.Log;
 using PrireNor.PAL.Util;
 using Prirenor.DA;
-using Prirenor.DA.Cache;
 using Prirenor.DA.Defs;
 using Prirenor.UtilCommon;
 using Prirenor.DataServices;
-using BusinessEntities;
 using System.ComponentModel;
-using Vision.Util.String;
-using Prirenor.DA.Helpers;
 using Polly;
-using PrireNor.EntityManager.DA.Delegates;
 using System.Linq;
-using Prirenor.Metadata.Adapter.EntityFramework;
-using Vision.Util.ResilientOperation;
-using Unity;
 using System.Collections.Concurrent;
 
 
@@ -111,7 +100,7 @@ namespace PrireNor.EntityManager.DA
                 if (bDisabledChange)
                 {
                     (eKeyType == EntityKeyType.Multiple ? sbUpdateKeyCols : sbUpdateCols).AppendFormat("{0}{1}=@{0},", DisabledColumnPrefix, sEntSource);
-                    AddParameter(dp, "@" + DisabledColumnPrefix, EDataType.ttBool, 1, bNewDisabled);
+                    AddParameter(dp, "@" + DisabledColumnPrefix, EDataType.Boolean, 1, bNewDisabled);
                 }
                 #endregion
                 // A cache date at or below the SQL minimum counts as "not set" and is left out.
@@ -120,7 +109,7 @@ namespace PrireNor.EntityManager.DA
                 if (dtInstanceCacheDate > SqlDateTime.MinValue.Value)
                 {
                     sbUpdateKeyCols.AppendFormat("{0}=@{0},", "BAInstanceCacheDate");
-                    AddParameter(dp, "@BAInstanceCacheDate", EDataType.ttDate, 0, dtInstanceCacheDate);
+                    AddParameter(dp, "@BAInstanceCacheDate", EDataType.DateTime, 0, dtInstanceCacheDate);
                 }
                 // The method returns false only when nothing was added to either SET list, and
                 // then no query is run. An empty htUpdateCols with no disabled change and no cache
@@ -428,8 +417,8 @@ namespace PrireNor.EntityManager.DA
             sbQuery.Append("@finalEnt )");
             // The @sTableName parameter carries the instance cache date and fills the
             // BAInstanceCacheDate column.
-            dataProvider.AddParameter("@sTableName", EDataType.ttDate, 8, dtInstanceCacheDate);
-            dataProvider.AddParameter("@finalEnt", EDataType.ttInteger, 4, finalEnt);
+            dataProvider.AddParameter("@sTableName", EDataType.DateTime, 8, dtInstanceCacheDate);
+            dataProvider.AddParameter("@finalEnt", EDataType.Int, 4, finalEnt);
 
             try {
                 dataProvider.RunQuery(sbQuery.ToString());
@@ -584,7 +573,7 @@ namespace PrireNor.EntityManager.DA
                             dataProvider.DatabaseProperties.ConcatSymbol);
 
                 // SourceType Query
-                dataProvider.AddParameter("@entSrcType", EDataType.ttInteger, 4, (int)EntitySourceType.View);
+                dataProvider.AddParameter("@entSrcType", EDataType.Int, 4, (int)EntitySourceType.View);
 
                 // Executes query
                 DataSet dsAttribs = dataProvider.RunQuery(sQuery, "ENTITYATTRIBS");
@@ -617,7 +606,7 @@ namespace PrireNor.EntityManager.DA
                             dataProvider.DatabaseProperties.ConcatSymbol);
 
                 // SourceType Query
-                dataProvider.AddParameter("@entSrcType", EDataType.ttInteger, 4, (int)EntitySourceType.View);
+                dataProvider.AddParameter("@entSrcType", EDataType.Int, 4, (int)EntitySourceType.View);
 
                 // Executes query
                 DataSet dsAttribs = dataProvider.RunQuery(sQuery, "ENTITYATTRIBS");
@@ -645,7 +634,7 @@ namespace PrireNor.EntityManager.DA
                             dataProvider.DatabaseProperties.GetFunctionPrefix(dataProvider.DatabaseConfiguration),
                             dataProvider.DatabaseProperties.ConcatSymbol);
 
-                dataProvider.AddParameter("@idAttrib", EDataType.ttInteger, 0, idAttribute);
+                dataProvider.AddParameter("@idAttrib", EDataType.Int, 0, idAttribute);
 
                 DataSet ds = dataProvider.RunQuery(sQuery, "ENTITYATTRIBS");
 
@@ -749,7 +738,7 @@ namespace PrireNor.EntityManager.DA
             var dp = getDataProvider();
             try {
                 // Add Parameters
-                dp.AddParameter("@idEntity", EDataType.ttInteger, 0, idEntity);
+                dp.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
 
                 // Run query
                 DataSet ds = dp.RunQuery(sbSQL.ToString(), "ENTITYKEY");
@@ -796,11 +785,11 @@ namespace PrireNor.EntityManager.DA
             var dataProvider = getDataProvider();
             try {
                 // Add Parameters
-                dataProvider.AddParameter("@idEnt", EDataType.ttInteger, 0, idEntity);
+                dataProvider.AddParameter("@idEnt", EDataType.Int, 0, idEntity);
                 // The relation type ids 3 and 2 are bound here to the @idFactRelationType and
                 // @idFactRelationTypeMulti parameters.
-                dataProvider.AddParameter("@idFactRelationType", EDataType.ttInteger, 0, 3);
-                dataProvider.AddParameter("@idFactRelationTypeMulti", EDataType.ttInteger, 0, 2);
+                dataProvider.AddParameter("@idFactRelationType", EDataType.Int, 0, 3);
+                dataProvider.AddParameter("@idFactRelationTypeMulti", EDataType.Int, 0, 2);
 
                 // Run query
                 DataSet ds = dataProvider.RunQuery(keywords, "ENTITYFACTS");

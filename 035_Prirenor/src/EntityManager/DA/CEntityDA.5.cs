@@ -8,26 +8,18 @@ using PrireNor.Cache;
 using Prirenor.UtilCommon;
 using Prirenor.BusinessEntities;
 using Prirenor.BusinessEntities.Entities;
-using Prirenor.DeploymentData;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Settings;
 using PrireNor.EntityManager.DA.EntityDACache;
-using Prirenor.MD.DataAccess;
-using Prirenor.DataServices.CDMD.Entities.Custom_Entity;
-using PrireNor.EntityManager.HierarchyAdministrationBL;
 using Prirenor.Interfaces.Entities;
-using Prirenor.CS;
 using Prirenor.DataServices;
 
-using Prirenor.LogFile;
 using Prirenor.Injection;
 using Prirenor.MD;
-using Prirenor.MD.Services.MDManagers;
-using PrireNor.DataServices.MD.Managers.EntityManaging;
-using PrireNor.ServiceConnector;
 using Prirenor.Trace;
 using Prirenor.EntityManager;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.DA
 {
@@ -58,7 +50,7 @@ namespace PrireNor.EntityManager.DA
             IDataProvider proveedor = getDataProvider();
             try
             {
-                proveedor.AddParameter("@idEnt", EDataType.Integer, 0, idEntity);
+                proveedor.AddParameter("@idEnt", EDataType.Int, 0, idEntity);
                 return proveedor.RunQuery(sql, "ENTITYFACTS").Tables["ENTITYFACTS"];
             }
             finally
@@ -83,7 +75,7 @@ namespace PrireNor.EntityManager.DA
             IDataProvider proveedor = getDataProvider();
             try
             {
-                proveedor.AddParameter("@deleted", EDataType.Integer, 1, 0);
+                proveedor.AddParameter("@deleted", EDataType.Int, 1, 0);
                 return proveedor.RunQuery(sql, "ENTITY").Tables[0];
             }
             finally
@@ -110,8 +102,8 @@ namespace PrireNor.EntityManager.DA
             IDataProvider proveedor = getDataProvider();
             try
             {
-                proveedor.AddParameter("@deleted", EDataType.Integer, 1, 0);
-                proveedor.AddParameter("@parameter", EDataType.Integer, 4, value);
+                proveedor.AddParameter("@deleted", EDataType.Int, 1, 0);
+                proveedor.AddParameter("@parameter", EDataType.Int, 4, value);
                 return proveedor.RunQuery(sql, "ENTITY").Tables[0];
             }
             finally
@@ -139,8 +131,8 @@ namespace PrireNor.EntityManager.DA
             IDataProvider proveedor = getDataProvider();
             try
             {
-                proveedor.AddParameter("@deleted", EDataType.Integer, 1, 0);
-                proveedor.AddParameter("@parameter", EDataType.Integer, 4, value);
+                proveedor.AddParameter("@deleted", EDataType.Int, 1, 0);
+                proveedor.AddParameter("@parameter", EDataType.Int, 4, value);
                 return proveedor.RunQuery(sql, "ENTITY").Tables[0];
             }
             finally
@@ -346,7 +338,7 @@ namespace PrireNor.EntityManager.DA
             IDataProvider proveedor = getDataProvider();
             try
             {
-                proveedor.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                proveedor.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                 object result = proveedor.RunQueryScalar("SELECT guidEnt FROM ENTITY WHERE idEnt = @idEntity");
 
                 return result == null ? Guid.Empty : new Guid(result.ToString());
@@ -669,10 +661,10 @@ namespace PrireNor.EntityManager.DA
                         sSQL += " " + CDAUtil.GetDBType(EDataType.BigInt);
                         break;
                     case EntityKeyType.Time:
-                        sSQL += " " + CDAUtil.GetDBType(EDataType.Integer);
+                        sSQL += " " + CDAUtil.GetDBType(EDataType.Int);
                         break;
                     case EntityKeyType.Date:
-                        sSQL += " " + CDAUtil.GetDBType(EDataType.Varchar) + "(10)";
+                        sSQL += " " + CDAUtil.GetDBType(EDataType.VarChar) + "(10)";
                         break;
                 }
 
@@ -707,8 +699,8 @@ namespace PrireNor.EntityManager.DA
                 //-Add an entry to identity when needed
                 if (eKeyType == EntityKeyType.AutoIncrement)
                 {
-                    proveedor.AddParameter("sTableName", EDataType.Varchar, 80, sTableName);
-                    proveedor.AddParameter("sColumnName", EDataType.Varchar, 80, sSurrogateKeyName);
+                    proveedor.AddParameter("sTableName", EDataType.VarChar, 80, sTableName);
+                    proveedor.AddParameter("sColumnName", EDataType.VarChar, 80, sSurrogateKeyName);
                     proveedor.RunProc("spBA_DB_CreateIdentityObj");
                 }
                 return true;
@@ -789,7 +781,7 @@ namespace PrireNor.EntityManager.DA
             try
             {
                 //-Remove any existing constraint in identity table (if any)
-                proveedor.AddParameter("sTableName", EDataType.Varchar, 80, sTableName);
+                proveedor.AddParameter("sTableName", EDataType.VarChar, 80, sTableName);
                 proveedor.RunProc("spBA_DB_DeleteIdentityObj");
 
                 if (eType == EntityType.Parameter)
@@ -994,8 +986,8 @@ namespace PrireNor.EntityManager.DA
             return invokeWithProvider(m_oDataProvider =>
             {
                 //Set parameters
-                m_oDataProvider.AddParameter("sTableName", EDataType.Varchar, 80, tableName);
-                m_oDataProvider.AddParameter("sColumnName", EDataType.Varchar, 80, columnName);
+                m_oDataProvider.AddParameter("sTableName", EDataType.VarChar, 80, tableName);
+                m_oDataProvider.AddParameter("sColumnName", EDataType.VarChar, 80, columnName);
 
                 // Run Query
                 m_oDataProvider.RunProc("spBA_DB_CreateGuidDefault");
@@ -1100,11 +1092,11 @@ namespace PrireNor.EntityManager.DA
         public static bool ChangeColumnTypeInEntityTable(IDataProvider oDataProvider, string sColumnName,
              EDataType eType, int iMaxLength, string sTableName, bool bNullable)
         {
-            oDataProvider.AddParameter("sTableName", EDataType.Varchar, 80, sTableName);
-            oDataProvider.AddParameter("sColumnName", EDataType.Varchar, 80, sColumnName);
+            oDataProvider.AddParameter("sTableName", EDataType.VarChar, 80, sTableName);
+            oDataProvider.AddParameter("sColumnName", EDataType.VarChar, 80, sColumnName);
             string sDataType = CDAUtil.GetDBType(eType) + (CDAUtil.TypeHasLength(eType) ? "(" + iMaxLength + ")" : string.Empty);
-            oDataProvider.AddParameter("sDataType", EDataType.Varchar, 80, sDataType);
-            oDataProvider.AddParameter("bNull", EDataType.Integer, 1, Convert.ToInt32(bNullable));
+            oDataProvider.AddParameter("sDataType", EDataType.VarChar, 80, sDataType);
+            oDataProvider.AddParameter("bNull", EDataType.Int, 1, Convert.ToInt32(bNullable));
             oDataProvider.RunProc("spBA_DB_AlterColumn");
 
             return true;

@@ -10,17 +10,13 @@ using System.Web.UI.WebControls.WebParts;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 
-using Prirenor.Interfaces.InstanceData;
 using PrireNor.EntityManager.DA;
 using PrireNor.Defs;
 using Prirenor.DA.AppTablesSchema;
 using PrireNor.EntityManager.Interfaces.CustomSource;
-using PrireNor.EntityManager.Interfaces.IEntityDA;
 using Prirenor.BusinessEntities.Entities;
-using Prirenor.Interfaces.Defs;
 using Prirenor.Interfaces.Entities;
 using Prirenor.DataServices;
-using Vision.Util.String;
 using Prirenor.UtilCommon;
 
 namespace PrireNor.EntityManager.DA
@@ -63,29 +59,29 @@ namespace PrireNor.EntityManager.DA
                                 "  @entDisplayAttrib, @entAdministrable, @entContentType,  " +
                                 "  @entLogged, @guidEnt, @formsVersion,@extend )";
 
-                m_oDataProvider.AddParameter("@entName", EDataType.OBJECT_NAME, 80, sName);
+                m_oDataProvider.AddParameter("@entName", EDataType.NVarChar, 80, sName);
                 // The flag before the value marks the parameter as null when the string is empty,
                 // so an empty display name, description or display attribute is stored as NULL
                 // rather than an empty string. A null string here throws before the insert is run.
-                m_oDataProvider.AddParameter("@entDisplayName", EDataType.OBJECT_NAME, 80, !(sDisplayName.Length > 0), sDisplayName);
-                m_oDataProvider.AddParameter("@entDescription", EDataType.OBJECT_NAME, 4000, !(sDescription.Length > 0), sDescription);
+                m_oDataProvider.AddParameter("@entDisplayName", EDataType.NVarChar, 80, !(sDisplayName.Length > 0), sDisplayName);
+                m_oDataProvider.AddParameter("@entDescription", EDataType.NVarChar, 4000, !(sDescription.Length > 0), sDescription);
 
-                m_oDataProvider.AddParameter("@entType", EDataType.INTEGER, 4, (int)eType);
-                m_oDataProvider.AddParameter("@entSrc", EDataType.OBJECT_NAME, 80, sSource);
-                m_oDataProvider.AddParameter("@entSrcType", EDataType.INTEGER, 4, (int)eSourceType);
+                m_oDataProvider.AddParameter("@entType", EDataType.Int, 4, (int)eType);
+                m_oDataProvider.AddParameter("@entSrc", EDataType.NVarChar, 80, sSource);
+                m_oDataProvider.AddParameter("@entSrcType", EDataType.Int, 4, (int)eSourceType);
 
-                m_oDataProvider.AddParameter("@entSurrogateKey", EDataType.OBJECT_NAME, 80, sSurrogateKey);
+                m_oDataProvider.AddParameter("@entSurrogateKey", EDataType.NVarChar, 80, sSurrogateKey);
                 // An idParentEntity of zero or less is sent as NULL, so callers pass 0 or a
                 // negative value for an entity with no parent.
-                m_oDataProvider.AddParameter("@idParentEnt", EDataType.INTEGER, 4, (idParentEntity <= 0), idParentEntity);
+                m_oDataProvider.AddParameter("@idParentEnt", EDataType.Int, 4, (idParentEntity <= 0), idParentEntity);
 
-                m_oDataProvider.AddParameter("@entDisplayAttrib", EDataType.OBJECT_NAME, 80, !(sDisplayAttrib.Length > 0), sDisplayAttrib);
-                m_oDataProvider.AddParameter("@entAdministrable", EDataType.BOOLEAN, 4, bAdministrable);
-                m_oDataProvider.AddParameter("@entContentType", EDataType.INTEGER, 4, (int)eContentType);
-                m_oDataProvider.AddParameter("@entLogged", EDataType.BOOLEAN, 4, bLogged);
-                m_oDataProvider.AddParameter("@guidEnt", EDataType.GUID, 4, guidEntity);
-                m_oDataProvider.AddParameter("@formsVersion", EDataType.INTEGER, 4, formsVersion);
-                m_oDataProvider.AddParameter("@extend", EDataType.INTEGER, 4, extend);
+                m_oDataProvider.AddParameter("@entDisplayAttrib", EDataType.NVarChar, 80, !(sDisplayAttrib.Length > 0), sDisplayAttrib);
+                m_oDataProvider.AddParameter("@entAdministrable", EDataType.Boolean, 4, bAdministrable);
+                m_oDataProvider.AddParameter("@entContentType", EDataType.Int, 4, (int)eContentType);
+                m_oDataProvider.AddParameter("@entLogged", EDataType.Boolean, 4, bLogged);
+                m_oDataProvider.AddParameter("@guidEnt", EDataType.Guid, 4, guidEntity);
+                m_oDataProvider.AddParameter("@formsVersion", EDataType.Int, 4, formsVersion);
+                m_oDataProvider.AddParameter("@extend", EDataType.Int, 4, extend);
 
                 // RunInsertIdentity reads back the new idEnt through the Entity/idEnt identity; a
                 // value of zero or less means the row went in but its key was not seen, which is
@@ -179,25 +175,25 @@ namespace PrireNor.EntityManager.DA
                             + " WHERE idEnt = @idEnt";
 
 
-                provider.AddParameter("@entName", EDataType.OBJECT_NAME, 80, !(sNewName.Length > 0), sNewName);
-                provider.AddParameter("@entDisplayName", EDataType.OBJECT_NAME, 80, !(sDisplayName.Length > 0), sDisplayName);
-                provider.AddParameter("@entDescription", EDataType.OBJECT_NAME, 4000, !(sDescription.Length > 0), sDescription);
+                provider.AddParameter("@entName", EDataType.NVarChar, 80, !(sNewName.Length > 0), sNewName);
+                provider.AddParameter("@entDisplayName", EDataType.NVarChar, 80, !(sDisplayName.Length > 0), sDisplayName);
+                provider.AddParameter("@entDescription", EDataType.NVarChar, 4000, !(sDescription.Length > 0), sDescription);
 
-                provider.AddParameter("@entType", EDataType.INTEGER, 4, (int)eNewType);
-                provider.AddParameter("@entSrc", EDataType.OBJECT_NAME, 80, sNewSource);
-                provider.AddParameter("@entSurrogateKey", EDataType.OBJECT_NAME, 80, sNewSurrogateKey);
-                provider.AddParameter("@idParentEnt", EDataType.INTEGER, 4, (idParentEntity <= 0), idParentEntity);
+                provider.AddParameter("@entType", EDataType.Int, 4, (int)eNewType);
+                provider.AddParameter("@entSrc", EDataType.NVarChar, 80, sNewSource);
+                provider.AddParameter("@entSurrogateKey", EDataType.NVarChar, 80, sNewSurrogateKey);
+                provider.AddParameter("@idParentEnt", EDataType.Int, 4, (idParentEntity <= 0), idParentEntity);
 
-                provider.AddParameter("@entDisplayAttrib", EDataType.OBJECT_NAME, 80, !(sDisplayAttrib.Length > 0), sDisplayAttrib);
+                provider.AddParameter("@entDisplayAttrib", EDataType.NVarChar, 80, !(sDisplayAttrib.Length > 0), sDisplayAttrib);
 
-                provider.AddParameter("@entLogged", EDataType.BOOLEAN, 4, bLogged);
-                provider.AddParameter("@entAdministrable", EDataType.BOOLEAN, 4, bAdministrable);
-                provider.AddParameter("@entContentType", EDataType.INTEGER, 4, (int)eContentType);
+                provider.AddParameter("@entLogged", EDataType.Boolean, 4, bLogged);
+                provider.AddParameter("@entAdministrable", EDataType.Boolean, 4, bAdministrable);
+                provider.AddParameter("@entContentType", EDataType.Int, 4, (int)eContentType);
                 // An empty or null entity key source is stored as NULL.
-                provider.AddParameter("@entEKSrc", EDataType.OBJECT_NAME, 80, string.IsNullOrEmpty(sNewEntityKeySource), sNewEntityKeySource);
+                provider.AddParameter("@entEKSrc", EDataType.NVarChar, 80, string.IsNullOrEmpty(sNewEntityKeySource), sNewEntityKeySource);
 
-                provider.AddParameter("@idEnt", EDataType.INTEGER, 4, idEntity);
-                provider.AddParameter("@extend", EDataType.INTEGER, 4, extend);
+                provider.AddParameter("@idEnt", EDataType.Int, 4, idEntity);
+                provider.AddParameter("@extend", EDataType.Int, 4, extend);
 
                 provider.RunQuery(sSQL);
 
@@ -413,16 +409,16 @@ namespace PrireNor.EntityManager.DA
             // NULL so that the ALTER also works on a table that already has rows; those rows are
             // filled and tightened later.
             string sSQL = string.Format("ALTER TABLE {0} ADD {1}{2} {3} NULL ",
-                                            sTableName, GuidColumnPrefix, sEntSource, CDAUtil.GetDBType(EDataType.GUID));
+                                            sTableName, GuidColumnPrefix, sEntSource, CDAUtil.GetDBType(EDataType.Guid));
             m_oDataProvider.RunQuery(sSQL);
 
             // Adding deleted column
             sSQL = string.Format("ALTER TABLE {0} ADD {1}{2} {3} NULL ",
-                                            sTableName, DisabledColumnPrefix, sEntSource, CDAUtil.GetDBType(EDataType.BOOLEAN));
+                                            sTableName, DisabledColumnPrefix, sEntSource, CDAUtil.GetDBType(EDataType.Boolean));
             m_oDataProvider.RunQuery(sSQL);
             // Adding deployment column
             sSQL = string.Format("ALTER TABLE {0} ADD {1}{2} {3} NULL ",
-                                            sTableName, DeploymentColumnPrefix, sEntSource, CDAUtil.GetDBType(EDataType.TINY_INTEGER));
+                                            sTableName, DeploymentColumnPrefix, sEntSource, CDAUtil.GetDBType(EDataType.TinyInt));
             m_oDataProvider.RunQuery(sSQL);
         }
 
@@ -449,27 +445,27 @@ namespace PrireNor.EntityManager.DA
         {
             string sColumnName = GuidColumnPrefix + sEntSource;
             // Drop uk for the guid column
-            m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 50, sTableName);
-            m_oDataProvider.AddParameter("sGuidColumnName", EDataType.OBJECT_NAME, 50, sColumnName);
+            m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 50, sTableName);
+            m_oDataProvider.AddParameter("sGuidColumnName", EDataType.NVarChar, 50, sColumnName);
             m_oDataProvider.RunProc("spBA_DB_DropGuidUK");
             // Create default for the guid column
-            m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 50, sTableName);
-            m_oDataProvider.AddParameter("sColumnName", EDataType.OBJECT_NAME, 50, sColumnName);
+            m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 50, sTableName);
+            m_oDataProvider.AddParameter("sColumnName", EDataType.NVarChar, 50, sColumnName);
             m_oDataProvider.RunProc("spBA_DB_CreateGuidDefault");
             // Update null default values to the guid column
             setNullValuesToDefault(m_oDataProvider, sTableName, sColumnName, "NEWID()");
             // Change Nullable guid column to not null column
-            addColumnNotNullConstraint(m_oDataProvider, sTableName, sColumnName, EDataType.GUID);
+            addColumnNotNullConstraint(m_oDataProvider, sTableName, sColumnName, EDataType.Guid);
             // Add check to format for the guid column
-            m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 50, sTableName);
-            m_oDataProvider.AddParameter("sGuidColumnName", EDataType.OBJECT_NAME, 50, sColumnName);
+            m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 50, sTableName);
+            m_oDataProvider.AddParameter("sGuidColumnName", EDataType.NVarChar, 50, sColumnName);
             m_oDataProvider.RunProc("spBA_DB_CreateGuidFormatCK");
             // uk for the guid column
-            m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 50, sTableName);
-            m_oDataProvider.AddParameter("sGuidColumnName", EDataType.OBJECT_NAME, 50, sColumnName);
+            m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 50, sTableName);
+            m_oDataProvider.AddParameter("sGuidColumnName", EDataType.NVarChar, 50, sColumnName);
             // The unique key also takes the surrogate key column, which is why the surrogate key
             // is passed down to this method.
-            m_oDataProvider.AddParameter("sIdColumnName", EDataType.OBJECT_NAME, 50, sSurrogateKey);
+            m_oDataProvider.AddParameter("sIdColumnName", EDataType.NVarChar, 50, sSurrogateKey);
             m_oDataProvider.RunProc("spBA_DB_CreateGuidUK");
         }
 
@@ -489,7 +485,7 @@ namespace PrireNor.EntityManager.DA
             // Update null default values to the deleted column
             setNullValuesToDefault(m_oDataProvider, sTableName, sColumnName, 0);
             // Change Nullable deleted column to not null column
-            addColumnNotNullConstraint(m_oDataProvider, sTableName, sColumnName, EDataType.BOOLEAN);
+            addColumnNotNullConstraint(m_oDataProvider, sTableName, sColumnName, EDataType.Boolean);
         }
 
         /// <summary>
@@ -506,7 +502,7 @@ namespace PrireNor.EntityManager.DA
             // Update null default values to the deployment column
             setNullValuesToDefault(m_oDataProvider, sTableName, sColumnName, 0);
             // Change Nullable deployment column to not null column
-            addColumnNotNullConstraint(m_oDataProvider, sTableName, sColumnName, EDataType.TINY_INTEGER);
+            addColumnNotNullConstraint(m_oDataProvider, sTableName, sColumnName, EDataType.TinyInt);
         }
 
         private static void addParameterFinalEntConstraints(IDataProvider m_oDataProvider, string sTableName, string sEntSource)
@@ -546,11 +542,11 @@ namespace PrireNor.EntityManager.DA
 
         private static void AddColumnDefaultConstraint(IDataProvider m_oDataProvider, string sTableName, string sColumnName, string sDefaultValue)
         {
-            m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 80, sTableName);
-            m_oDataProvider.AddParameter("sColumnName", EDataType.OBJECT_NAME, 80, sColumnName);
+            m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 80, sTableName);
+            m_oDataProvider.AddParameter("sColumnName", EDataType.NVarChar, 80, sColumnName);
             // The default value is sent as text with a size of 10, so longer defaults such as
             // large ids written as text must fit within 10 characters.
-            m_oDataProvider.AddParameter("sDefaultValue", EDataType.OBJECT_NAME, 10, sDefaultValue);
+            m_oDataProvider.AddParameter("sDefaultValue", EDataType.NVarChar, 10, sDefaultValue);
             m_oDataProvider.RunProc("spBA_DB_CreateColumnDefault");
         }
 
@@ -565,11 +561,11 @@ namespace PrireNor.EntityManager.DA
 
         private static void addColumnNotNullConstraint(IDataProvider m_oDataProvider, string sTableName, string sColumnName, EDataType eDataType)
         {
-            m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 50, sTableName);
-            m_oDataProvider.AddParameter("sColumnName", EDataType.OBJECT_NAME, 50, sColumnName);
-            m_oDataProvider.AddParameter("sDataType", EDataType.OBJECT_NAME, 50, CDAUtil.GetDBType(eDataType));
+            m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 50, sTableName);
+            m_oDataProvider.AddParameter("sColumnName", EDataType.NVarChar, 50, sColumnName);
+            m_oDataProvider.AddParameter("sDataType", EDataType.NVarChar, 50, CDAUtil.GetDBType(eDataType));
             // A bNull value of 0 asks the procedure for a NOT NULL column.
-            m_oDataProvider.AddParameter("bNull", EDataType.INTEGER, 1, Convert.ToInt32(false));
+            m_oDataProvider.AddParameter("bNull", EDataType.Int, 1, Convert.ToInt32(false));
             m_oDataProvider.RunProc("spBA_DB_AlterColumn");
         }
 
@@ -582,17 +578,17 @@ namespace PrireNor.EntityManager.DA
             var m_oDataProvider = getDataProvider();
             try
             {
-                m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 80, sTableName);
+                m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 80, sTableName);
                 // bPrintMessages 0 keeps the procedures from printing messages. Each call adds its
                 // parameters again because running a procedure is followed by a fresh parameter
                 // set.
-                m_oDataProvider.AddParameter("bPrintMessages", EDataType.INTEGER, 4, 0);
+                m_oDataProvider.AddParameter("bPrintMessages", EDataType.Int, 4, 0);
                 m_oDataProvider.RunProc("spBA_DB_FixPKName");
-                m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 80, sTableName);
-                m_oDataProvider.AddParameter("bPrintMessages", EDataType.INTEGER, 4, 0);
+                m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 80, sTableName);
+                m_oDataProvider.AddParameter("bPrintMessages", EDataType.Int, 4, 0);
                 m_oDataProvider.RunProc("spBA_DB_FixTableNotNullNames");
-                m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 80, sTableName);
-                m_oDataProvider.AddParameter("bPrintMessages", EDataType.INTEGER, 4, 0);
+                m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 80, sTableName);
+                m_oDataProvider.AddParameter("bPrintMessages", EDataType.Int, 4, 0);
                 m_oDataProvider.RunProc("spBA_DB_FixTableDefaultNames");
             }
             finally
@@ -655,7 +651,7 @@ namespace PrireNor.EntityManager.DA
                 if (!isEntityKeyTable)
                 {
                     // Remove deployment after update and delete triggers based on table name.
-                    m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 80, sTableName);
+                    m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 80, sTableName);
                     m_oDataProvider.RunProc("spBA_Dply_DropMtdUpdtTrg");
                 }
             }
@@ -676,16 +672,16 @@ namespace PrireNor.EntityManager.DA
             string sColumnName = GuidColumnPrefix + sEntSource;
 
             // Drop uk for the guid column
-            m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 50, sTableName);
-            m_oDataProvider.AddParameter("sGuidColumnName", EDataType.OBJECT_NAME, 50, sColumnName);
+            m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 50, sTableName);
+            m_oDataProvider.AddParameter("sGuidColumnName", EDataType.NVarChar, 50, sColumnName);
             m_oDataProvider.RunProc("spBA_DB_DropGuidUK");
             // Drop check format for the guid column
-            m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 50, sTableName);
-            m_oDataProvider.AddParameter("sGuidColumnName", EDataType.OBJECT_NAME, 50, sColumnName);
+            m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 50, sTableName);
+            m_oDataProvider.AddParameter("sGuidColumnName", EDataType.NVarChar, 50, sColumnName);
             m_oDataProvider.RunProc("spBA_DB_DropGuidFormatCK");
 
-            m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 50, sTableName);
-            m_oDataProvider.AddParameter("sColumnName", EDataType.OBJECT_NAME, 50, sColumnName);
+            m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 50, sTableName);
+            m_oDataProvider.AddParameter("sColumnName", EDataType.NVarChar, 50, sColumnName);
             m_oDataProvider.RunProc("spBA_DB_DeleteGuidDefault");
         }
 
@@ -705,8 +701,8 @@ namespace PrireNor.EntityManager.DA
 
         private static void RemoveColumnDefaultConstraint(IDataProvider m_oDataProvider, string sTableName, string sColumnName)
         {
-            m_oDataProvider.AddParameter("sTableName", EDataType.OBJECT_NAME, 80, sTableName);
-            m_oDataProvider.AddParameter("sColumnName", EDataType.OBJECT_NAME, 80, sColumnName);
+            m_oDataProvider.AddParameter("sTableName", EDataType.NVarChar, 80, sTableName);
+            m_oDataProvider.AddParameter("sColumnName", EDataType.NVarChar, 80, sColumnName);
             m_oDataProvider.RunProc("spBA_DB_DeleteColumnDefault");
         }
         #endregion

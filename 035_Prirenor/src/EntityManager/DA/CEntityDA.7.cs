@@ -59,39 +59,39 @@ namespace PrireNor.EntityManager.DA
                 cmd = cmd.Replace("@", ":");
                 // The flag argument marks the value as NULL. An empty Guid, an empty string or a
                 // timeout of zero or below is stored as NULL rather than as the value itself.
-                dataProvider.AddParameter("idDisplayForm", EDataType.UniqueIdentifier, 0, idDisplayForm.Equals(Guid.Empty), idDisplayForm);
-                dataProvider.AddParameter("idEditForm", EDataType.UniqueIdentifier, 0, idEditForm.Equals(Guid.Empty), idEditForm);
-                dataProvider.AddParameter("idAddForm", EDataType.UniqueIdentifier, 0, idAddForm.Equals(Guid.Empty), idAddForm);
-                dataProvider.AddParameter("allowDelete", EDataType.Bit, 4, bAllowDelete);
-                dataProvider.AddParameter("entSrcType", EDataType.Integer, 4, (int)eSourceType);
-                dataProvider.AddParameter("guidSystem", EDataType.UniqueIdentifier, 0, guidSystem.Equals(Guid.Empty), guidSystem);
-                dataProvider.AddParameter("guidSrcProvider", EDataType.UniqueIdentifier, 0, guidProvider.Equals(Guid.Empty), guidProvider);
-                dataProvider.AddParameter("guidSrcClass", EDataType.UniqueIdentifier, 0, guidClass.Equals(Guid.Empty), guidClass);
-                dataProvider.AddParameter("entExtSrc", EDataType.Nvarchar, 80, string.IsNullOrEmpty(sExternalSource), sExternalSource);
-                dataProvider.AddParameter("guidReplication", EDataType.UniqueIdentifier, 0, guidReplication.Equals(Guid.Empty), guidReplication);
-                dataProvider.AddParameter("entSrcCacheTimeOut", EDataType.Integer, 4, (iCacheTimeOut <= 0), iCacheTimeOut);
-                dataProvider.AddParameter("entSrcGlobalTimeOut", EDataType.Integer, 4, (iGlobalTimeOut <= 0), iGlobalTimeOut);
-                dataProvider.AddParameter("entLogged", EDataType.Bit, 4, bLogged);
-                dataProvider.AddParameter("entReplicated", EDataType.Bit, 4, entReplicated);
-                dataProvider.AddParameter("idEnt", EDataType.Integer, 4, idEntity);
+                dataProvider.AddParameter("idDisplayForm", EDataType.Guid, 0, idDisplayForm.Equals(Guid.Empty), idDisplayForm);
+                dataProvider.AddParameter("idEditForm", EDataType.Guid, 0, idEditForm.Equals(Guid.Empty), idEditForm);
+                dataProvider.AddParameter("idAddForm", EDataType.Guid, 0, idAddForm.Equals(Guid.Empty), idAddForm);
+                dataProvider.AddParameter("allowDelete", EDataType.Boolean, 4, bAllowDelete);
+                dataProvider.AddParameter("entSrcType", EDataType.Int, 4, (int)eSourceType);
+                dataProvider.AddParameter("guidSystem", EDataType.Guid, 0, guidSystem.Equals(Guid.Empty), guidSystem);
+                dataProvider.AddParameter("guidSrcProvider", EDataType.Guid, 0, guidProvider.Equals(Guid.Empty), guidProvider);
+                dataProvider.AddParameter("guidSrcClass", EDataType.Guid, 0, guidClass.Equals(Guid.Empty), guidClass);
+                dataProvider.AddParameter("entExtSrc", EDataType.NVarChar, 80, string.IsNullOrEmpty(sExternalSource), sExternalSource);
+                dataProvider.AddParameter("guidReplication", EDataType.Guid, 0, guidReplication.Equals(Guid.Empty), guidReplication);
+                dataProvider.AddParameter("entSrcCacheTimeOut", EDataType.Int, 4, (iCacheTimeOut <= 0), iCacheTimeOut);
+                dataProvider.AddParameter("entSrcGlobalTimeOut", EDataType.Int, 4, (iGlobalTimeOut <= 0), iGlobalTimeOut);
+                dataProvider.AddParameter("entLogged", EDataType.Boolean, 4, bLogged);
+                dataProvider.AddParameter("entReplicated", EDataType.Boolean, 4, entReplicated);
+                dataProvider.AddParameter("idEnt", EDataType.Int, 4, idEntity);
             }
             else
             {
-                dataProvider.AddParameter("@idDisplayForm", EDataType.UniqueIdentifier, 0, idDisplayForm.Equals(Guid.Empty), idDisplayForm);
-                dataProvider.AddParameter("@idEditForm", EDataType.UniqueIdentifier, 0, idEditForm.Equals(Guid.Empty), idEditForm);
-                dataProvider.AddParameter("@idAddForm", EDataType.UniqueIdentifier, 0, idAddForm.Equals(Guid.Empty), idAddForm);
-                dataProvider.AddParameter("@allowDelete", EDataType.Bit, 4, bAllowDelete);
-                dataProvider.AddParameter("@entSrcType", EDataType.Integer, 4, (int)eSourceType);
-                dataProvider.AddParameter("@guidSystem", EDataType.UniqueIdentifier, 0, guidSystem.Equals(Guid.Empty), guidSystem);
-                dataProvider.AddParameter("guidSrcProvider", EDataType.UniqueIdentifier, 0, guidProvider.Equals(Guid.Empty), guidProvider);
-                dataProvider.AddParameter("@guidSrcClass", EDataType.UniqueIdentifier, 0, guidClass.Equals(Guid.Empty), guidClass);
-                dataProvider.AddParameter("@entExtSrc", EDataType.Nvarchar, 80, string.IsNullOrEmpty(sExternalSource), sExternalSource);
-                dataProvider.AddParameter("@guidReplication", EDataType.UniqueIdentifier, 0, guidReplication.Equals(Guid.Empty), guidReplication);
-                dataProvider.AddParameter("@entSrcCacheTimeOut", EDataType.Integer, 4, (iCacheTimeOut <= 0), iCacheTimeOut);
-                dataProvider.AddParameter("@entSrcGlobalTimeOut", EDataType.Integer, 4, (iGlobalTimeOut <= 0), iGlobalTimeOut);
-                dataProvider.AddParameter("@entLogged", EDataType.Bit, 4, bLogged);
-                dataProvider.AddParameter("@entReplicated", EDataType.Bit, 4, entReplicated);
-                dataProvider.AddParameter("@idEnt", EDataType.Integer, 4, idEntity);
+                dataProvider.AddParameter("@idDisplayForm", EDataType.Guid, 0, idDisplayForm.Equals(Guid.Empty), idDisplayForm);
+                dataProvider.AddParameter("@idEditForm", EDataType.Guid, 0, idEditForm.Equals(Guid.Empty), idEditForm);
+                dataProvider.AddParameter("@idAddForm", EDataType.Guid, 0, idAddForm.Equals(Guid.Empty), idAddForm);
+                dataProvider.AddParameter("@allowDelete", EDataType.Boolean, 4, bAllowDelete);
+                dataProvider.AddParameter("@entSrcType", EDataType.Int, 4, (int)eSourceType);
+                dataProvider.AddParameter("@guidSystem", EDataType.Guid, 0, guidSystem.Equals(Guid.Empty), guidSystem);
+                dataProvider.AddParameter("guidSrcProvider", EDataType.Guid, 0, guidProvider.Equals(Guid.Empty), guidProvider);
+                dataProvider.AddParameter("@guidSrcClass", EDataType.Guid, 0, guidClass.Equals(Guid.Empty), guidClass);
+                dataProvider.AddParameter("@entExtSrc", EDataType.NVarChar, 80, string.IsNullOrEmpty(sExternalSource), sExternalSource);
+                dataProvider.AddParameter("@guidReplication", EDataType.Guid, 0, guidReplication.Equals(Guid.Empty), guidReplication);
+                dataProvider.AddParameter("@entSrcCacheTimeOut", EDataType.Int, 4, (iCacheTimeOut <= 0), iCacheTimeOut);
+                dataProvider.AddParameter("@entSrcGlobalTimeOut", EDataType.Int, 4, (iGlobalTimeOut <= 0), iGlobalTimeOut);
+                dataProvider.AddParameter("@entLogged", EDataType.Boolean, 4, bLogged);
+                dataProvider.AddParameter("@entReplicated", EDataType.Boolean, 4, entReplicated);
+                dataProvider.AddParameter("@idEnt", EDataType.Int, 4, idEntity);
             }
             try
             {
@@ -117,9 +117,9 @@ namespace PrireNor.EntityManager.DA
 
                 // Parameters are added again before the second query, so each query carries its
                 // own @idEntity.
-                dataProvider.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                dataProvider.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                 oDT = dataProvider.RunQuery("SELECT idEntityKey, idEnt, idAttrib FROM ENTITYKEY WHERE idEnt = @idEntity", "CURRENTKEYS").Tables[0];
-                dataProvider.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                dataProvider.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                 DataTable oDTBiz = dataProvider.RunQuery("SELECT idEntityBizKey, idEnt, idAttrib FROM ENTITYBIZKEY WHERE idEnt = @idEntity", "CURRENTBIZKEYS").Tables[0];
 
                 //First, DELETE all existing key attribute entries for the given entity
@@ -174,7 +174,7 @@ namespace PrireNor.EntityManager.DA
             try
             {
                 var i = 0;
-                dataProvider.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                dataProvider.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                 DataTable oDT = dataProvider.RunQuery("SELECT idEntityBizKey, idEnt, idAttrib FROM ENTITYBIZKEY WHERE idEnt = @idEntity", "CURRENTBIZKEYS").Tables[0];
                 dataProvider.ClearParameters();
 
@@ -214,7 +214,7 @@ namespace PrireNor.EntityManager.DA
 
                 // Reloads the rows after the deletes, so the positional update below sees only
                 // what remains.
-                dataProvider.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                dataProvider.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                 oDT = dataProvider.RunQuery("SELECT idEntityBizKey, idEnt, idAttrib FROM ENTITYBIZKEY WHERE idEnt = @idEntity", "CURRENTBIZKEYS").Tables[0];
                 dataProvider.ClearParameters();
 
@@ -290,33 +290,33 @@ namespace PrireNor.EntityManager.DA
                 {
                     // The same parameter is added before every statement, so each query runs with
                     // its own @idEntity.
-                    dataProvider.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                    dataProvider.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                     dataProvider.RunQuery("DELETE FROM ENTITYEX WHERE idEnt = @idEntity");
 
-                    dataProvider.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                    dataProvider.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                     dataProvider.RunQuery("DELETE FROM ENTITYKEY WHERE idEnt = @idEntity");
                 }
 
                 //Delete any entity dependencies
-                dataProvider.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                dataProvider.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                 // Child rows go first: attribute logs before ENTITYLOG, and schema XSL before
                 // ENTITYSCHEMA. The subqueries still need the parent rows to find the ids, and
                 // ENTITY is deleted last.
                 dataProvider.RunQuery("DELETE FROM ATTRIBCHARLOG WHERE idEntityLog IN(SELECT idEntityLog FROM ENTITYLOG WHERE idEnt = @idEntity)");
 
-                dataProvider.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                dataProvider.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                 dataProvider.RunQuery("DELETE FROM ATTRIBLOG WHERE idEntityLog IN(SELECT idEntityLog FROM ENTITYLOG WHERE idEnt = @idEntity)");
 
-                dataProvider.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                dataProvider.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                 dataProvider.RunQuery("DELETE FROM ENTITYLOG WHERE idEnt = @idEntity");
 
-                dataProvider.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                dataProvider.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                 dataProvider.RunQuery("DELETE FROM ENTITYSCHEMAXSL where idEntitySchema IN (SELECT idEntitySchema FROM ENTITYSCHEMA WHERE idEnt = @idEntity)");
 
-                dataProvider.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                dataProvider.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                 dataProvider.RunQuery("DELETE FROM ENTITYSCHEMA WHERE idEnt = @idEntity");
 
-                dataProvider.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                dataProvider.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                 dataProvider.RunQuery("DELETE FROM ENTITY WHERE idEnt = @idEntity");
                 return true;
             }
@@ -495,7 +495,7 @@ namespace PrireNor.EntityManager.DA
                 {
                     sCmd = string.Format(@"ALTER TABLE {0} ADD {1} {2} NOT NULL",
                                             sQuotedTableName, sColumnName,
-                                            CDAUtil.GetDBType(EDataType.Integer));
+                                            CDAUtil.GetDBType(EDataType.Int));
                 }
                 else
                 {
@@ -503,12 +503,12 @@ namespace PrireNor.EntityManager.DA
                     {
                         sCmd = string.Format(@"ALTER TABLE {0} ADD {1} {2}; ",
                                                sQuotedTableName, sColumnName,
-                                               CDAUtil.GetDBType(EDataType.Integer));
+                                               CDAUtil.GetDBType(EDataType.Int));
                     }
 
                     sCmd += string.Format(@" ALTER TABLE {0} ALTER COLUMN {1} {2} NOT NULL",
                                             sQuotedTableName, sColumnName,
-                                            CDAUtil.GetDBType(EDataType.Integer));
+                                            CDAUtil.GetDBType(EDataType.Int));
                 }
 
                 dataProvider.RunQuery(sCmd);
@@ -521,12 +521,12 @@ namespace PrireNor.EntityManager.DA
 
                 // The identity object is created only after the key exists, and the NOT NULL
                 // constraint names are fixed last.
-                dataProvider.AddParameter("sTableName", EDataType.Nvarchar, 80, sQuotedTableName);
-                dataProvider.AddParameter("sColumnName", EDataType.Nvarchar, 80, sColumnName);
+                dataProvider.AddParameter("sTableName", EDataType.NVarChar, 80, sQuotedTableName);
+                dataProvider.AddParameter("sColumnName", EDataType.NVarChar, 80, sColumnName);
                 dataProvider.RunProc("spBA_DB_CreateIdentityObj");
 
-                dataProvider.AddParameter("sTableName", EDataType.Nvarchar, 80, sQuotedTableName);
-                dataProvider.AddParameter("bPrintMessages", EDataType.Integer, 4, 0);
+                dataProvider.AddParameter("sTableName", EDataType.NVarChar, 80, sQuotedTableName);
+                dataProvider.AddParameter("bPrintMessages", EDataType.Int, 4, 0);
                 dataProvider.RunProc("spBA_DB_FixTableNotNullNames");
                 return true;
             }
@@ -544,7 +544,7 @@ namespace PrireNor.EntityManager.DA
             try
             {
                 // The identity object is removed before the column it serves is dropped.
-                dataProvider.AddParameter("sTableName", EDataType.Nvarchar, 80, sTableName);
+                dataProvider.AddParameter("sTableName", EDataType.NVarChar, 80, sTableName);
                 dataProvider.RunProc("spBA_DB_DeleteIdentityObj");
 
                 DeleteColumnInEntityTable(sSurrogateKeyName, sTableName);
@@ -567,8 +567,8 @@ namespace PrireNor.EntityManager.DA
 
                 // The lengths come from the provider so the parameter sizes follow that database's
                 // limits.
-                dataProvider.AddParameter("@sTableName", EDataType.Nvarchar, iMaxDBIdLength, sTableName);
-                dataProvider.AddParameter("@sColumnNames", EDataType.Nvarchar, iMaxVarcharLength, string.Join(",", arrsKeyColumns));
+                dataProvider.AddParameter("@sTableName", EDataType.NVarChar, iMaxDBIdLength, sTableName);
+                dataProvider.AddParameter("@sColumnNames", EDataType.NVarChar, iMaxVarcharLength, string.Join(",", arrsKeyColumns));
                 dataProvider.RunProc("spBA_EM_CreateKeyAttribIndex");
                 return true;
             }
@@ -586,8 +586,8 @@ namespace PrireNor.EntityManager.DA
             {
                 var iMaxDBIdLength = dataProvider.DatabaseProperties.MaxDbIdLength;
 
-                dataProvider.AddParameter("@sTableName", EDataType.Nvarchar, iMaxDBIdLength, sTableName);
-                dataProvider.AddParameter("@sColumnNames", EDataType.Nvarchar, 1000, string.Join(",", arrsKeyColumns));
+                dataProvider.AddParameter("@sTableName", EDataType.NVarChar, iMaxDBIdLength, sTableName);
+                dataProvider.AddParameter("@sColumnNames", EDataType.NVarChar, 1000, string.Join(",", arrsKeyColumns));
                 dataProvider.RunProc("spBA_EM_DropKeyAttribIndex");
 
                 return true;
@@ -712,8 +712,8 @@ namespace PrireNor.EntityManager.DA
                 var sTempTableName = sTableName + "_tmp";
                 // Sizes 26 and 30 leave room for the 4-character "_tmp" suffix in the temp table
                 // name.
-                dataProvider.AddParameter("@sTableName", EDataType.Nvarchar, 26, sTableName, EParamDirection.Input);
-                dataProvider.AddParameter("@sTempTableName", EDataType.Nvarchar, 30, sTempTableName, EParamDirection.Input);
+                dataProvider.AddParameter("@sTableName", EDataType.NVarChar, 26, sTableName, EParamDirection.Input);
+                dataProvider.AddParameter("@sTempTableName", EDataType.NVarChar, 30, sTempTableName, EParamDirection.Input);
                 dataProvider.RunProc("spBA_DB_CreateEntityTempTable");
                 // Rows are deleted only after the procedure has copied them into the temp table.
                 dataProvider.RunQuery("DELETE FROM " + sTableName);
@@ -724,8 +724,8 @@ namespace PrireNor.EntityManager.DA
                     sTableName = sEntityKeyTableName;
                     sTempTableName = sTableName + "_tmp";
 
-                    dataProvider.AddParameter("@sTableName", EDataType.Nvarchar, 26, sTableName, EParamDirection.Input);
-                    dataProvider.AddParameter("@sTempTableName", EDataType.Nvarchar, 30, sTempTableName, EParamDirection.Input);
+                    dataProvider.AddParameter("@sTableName", EDataType.NVarChar, 26, sTableName, EParamDirection.Input);
+                    dataProvider.AddParameter("@sTempTableName", EDataType.NVarChar, 30, sTempTableName, EParamDirection.Input);
                     dataProvider.RunProc("spBA_DB_CreateEntityTempTable");
                     dataProvider.RunQuery("DELETE FROM " + sTableName);
                 }

@@ -6,19 +6,12 @@ using System.Linq;
 using System.Text;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.Metadata.Attribute;
-using Prirenor.Interfaces.EntityManager;
-using Prirenor.Interfaces.Workflow.Entities;
-using PrireNor.Commons.Virtual.Interfaces;
-using Prirenor.Interfaces.Workflow.Entities.Person;
 using PrireNor.Defs;
 using PrireNor.EntityManager.Cryptography;
 using PrireNor.EntityManager.Interfaces.CustomSource;
-using PrireNor.EntityManager.Interfaces.IEntityDA;
 using PrireNor.Log;
-using Prirenor.Log;
+using PrireNor.Log;
 using PrireNor.ContentManager;
-using Prirenor.BusinessEntities.Userprofilesetup;
 using Prirenor.UtilCommon;
 using Polly;
 
@@ -77,12 +70,12 @@ namespace PrireNor.EntityManager.DA
             IDataProvider m_oDataProvider = getDataProvider();
             try
             {
-                m_oDataProvider.AddParameter("sEntSource", EDataType.String, 26, sSource, EParamDirection.Input);
-                m_oDataProvider.AddParameter("sSurrogateKey", EDataType.String, 30, sSurrogateKey, EParamDirection.Input);
-                m_oDataProvider.AddParameter("sKeyValue", EDataType.String, 20, CDAUtil.GetQuotedValue(oSurrogateKeyValue), EParamDirection.Input);
+                m_oDataProvider.AddParameter("sEntSource", EDataType.NVarChar, 26, sSource, EParamDirection.Input);
+                m_oDataProvider.AddParameter("sSurrogateKey", EDataType.NVarChar, 30, sSurrogateKey, EParamDirection.Input);
+                m_oDataProvider.AddParameter("sKeyValue", EDataType.NVarChar, 20, CDAUtil.GetQuotedValue(oSurrogateKeyValue), EParamDirection.Input);
                 // The output parameter comes back as an integer, and any value above zero counts
                 // as existing.
-                m_oDataProvider.AddParameter("bExists", EDataType.Integer, 4, null, EParamDirection.Output);
+                m_oDataProvider.AddParameter("bExists", EDataType.Int, 4, null, EParamDirection.Output);
                 m_oDataProvider.RunProc("spBA_EM_ExistsEntityInstance");
                 bExists = Convert.ToInt32(m_oDataProvider.ldOutParams["bExists"]) > 0;
 
@@ -91,10 +84,10 @@ namespace PrireNor.EntityManager.DA
                 // each RunProc needs its own full parameter set.
                 if (!bExists && eEntType == Prirenor.Interfaces.Entities.EntityType.Entity)
                 {
-                    m_oDataProvider.AddParameter("sEntSource", EDataType.String, 26, sSource, EParamDirection.Input);
-                    m_oDataProvider.AddParameter("sSurrogateKey", EDataType.String, 30, sSurrogateKey, EParamDirection.Input);
-                    m_oDataProvider.AddParameter("sKeyValue", EDataType.String, 20, CDAUtil.GetQuotedValue(oSurrogateKeyValue), EParamDirection.Input);
-                    m_oDataProvider.AddParameter("bExists", EDataType.Integer, 4, null, EParamDirection.Output);
+                    m_oDataProvider.AddParameter("sEntSource", EDataType.NVarChar, 26, sSource, EParamDirection.Input);
+                    m_oDataProvider.AddParameter("sSurrogateKey", EDataType.NVarChar, 30, sSurrogateKey, EParamDirection.Input);
+                    m_oDataProvider.AddParameter("sKeyValue", EDataType.NVarChar, 20, CDAUtil.GetQuotedValue(oSurrogateKeyValue), EParamDirection.Input);
+                    m_oDataProvider.AddParameter("bExists", EDataType.Int, 4, null, EParamDirection.Output);
                     m_oDataProvider.RunProc("spBA_EM_ExistsEntityInstance");
                     return Convert.ToInt32(m_oDataProvider.ldOutParams["bExists"]) > 0;
                 }
@@ -112,10 +105,10 @@ namespace PrireNor.EntityManager.DA
             IDataProvider m_oDataProvider = getDataProvider();
             try
             {
-                m_oDataProvider.AddParameter("iIdEnt", EDataType.Integer, 4, idEntity, EParamDirection.Input);
-                m_oDataProvider.AddParameter("sKeyValue", EDataType.String, 30, CDAUtil.GetQuotedValue(oSurrogateKeyValue), EParamDirection.Input);
-                m_oDataProvider.AddParameter("iIdRefEnt", EDataType.Integer, 4, null, EParamDirection.Output);
-                m_oDataProvider.AddParameter("sRefEntKeyValue", EDataType.String, 30, null, EParamDirection.Output);
+                m_oDataProvider.AddParameter("iIdEnt", EDataType.Int, 4, idEntity, EParamDirection.Input);
+                m_oDataProvider.AddParameter("sKeyValue", EDataType.NVarChar, 30, CDAUtil.GetQuotedValue(oSurrogateKeyValue), EParamDirection.Input);
+                m_oDataProvider.AddParameter("iIdRefEnt", EDataType.Int, 4, null, EParamDirection.Output);
+                m_oDataProvider.AddParameter("sRefEntKeyValue", EDataType.NVarChar, 30, null, EParamDirection.Output);
                 m_oDataProvider.RunProc("spBA_EM_GetReferencingEntity");
                 return new stRefEntityInfo(CDAUtil.NullToInt(m_oDataProvider.ldOutParams["iIdRefEnt"]), m_oDataProvider.ldOutParams["sRefEntKeyValue"]);
             }
@@ -377,7 +370,7 @@ namespace PrireNor.EntityManager.DA
                            + " inner join ROLE r on r.idRole = USERROLE.idRole "
                            + " WHERE r.roleName  = @roleName ";
                 }
-                m_oDataProvider.AddParameter("@roleName", EDataType.String, 0, roleName);
+                m_oDataProvider.AddParameter("@roleName", EDataType.NVarChar, 0, roleName);
                 DataTable oGetIdQuery = m_oDataProvider.RunQuery(sSQL, "USERS").Tables[0];
 
                 foreach (DataRow rowUser in oGetIdQuery.Rows)
@@ -432,7 +425,7 @@ namespace PrireNor.EntityManager.DA
                     sSQL = "SELECT WFUSER.idUser FROM USERPOSITION INNER JOIN WFUSER ON USERPOSITION.idUser = WFUSER.idUser inner join ORGPOSITION org on org.idPosition = USERPOSITION.idPosition WHERE org.posName = @positionName ";
                 }
 
-                m_oDataProvider.AddParameter("@positionName", EDataType.String, 0, positionName);
+                m_oDataProvider.AddParameter("@positionName", EDataType.NVarChar, 0, positionName);
 
                 // The organization filter is added only when an id is given. The text is appended
                 // straight after the position parameter's trailing space, so that space must stay
@@ -440,7 +433,7 @@ namespace PrireNor.EntityManager.DA
                 if (organizationId != null)
                 {
                     sSQL += "AND org.idOrg = @idOrg";
-                    m_oDataProvider.AddParameter("@idOrg", EDataType.Integer, 0, organizationId);
+                    m_oDataProvider.AddParameter("@idOrg", EDataType.Int, 0, organizationId);
                 }
 
                 DataTable oGetIdQuery = m_oDataProvider.RunQuery(sSQL, "USERS").Tables[0];
@@ -484,7 +477,7 @@ namespace PrireNor.EntityManager.DA
                     sSQL = " SELECT WFUSER.idUser FROM USERSKILL INNER JOIN WFUSER ON USERSKILL.idUser = WFUSER.idUser inner join SKILL sk on sk.idSkill=USERSKILL.idSkill " +
                            "    WHERE  sk.skillName = @skillName ";
                 }
-                m_oDataProvider.AddParameter("@skillName", EDataType.String, 0, skillName);
+                m_oDataProvider.AddParameter("@skillName", EDataType.NVarChar, 0, skillName);
                 DataTable oGetIdQuery = m_oDataProvider.RunQuery(sSQL, "USERS").Tables[0];
                 foreach (DataRow rowUser in oGetIdQuery.Rows)
                 {
@@ -512,9 +505,9 @@ namespace PrireNor.EntityManager.DA
             {
                 m_oDataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
                 string sSQL = " INSERT INTO BASTAKEHOLDERUSER (idEnt, idStakeHolder, idUser) values (@idEnt, @idStakeHolder, @idUser)";
-                m_oDataProvider.AddParameter("@idEnt", EDataType.Integer, 0, idEnt);
-                m_oDataProvider.AddParameter("@idStakeHolder", EDataType.Integer, 0, idStakeHolder);
-                m_oDataProvider.AddParameter("@idUser", EDataType.Integer, 0, idUser);
+                m_oDataProvider.AddParameter("@idEnt", EDataType.Int, 0, idEnt);
+                m_oDataProvider.AddParameter("@idStakeHolder", EDataType.Int, 0, idStakeHolder);
+                m_oDataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
                 m_oDataProvider.ExecuteQuery(sSQL);
             }
             finally
@@ -540,8 +533,8 @@ namespace PrireNor.EntityManager.DA
                               " INNER JOIN BAFILECONT ON bafileupload.idFileUpload = BAFILECONT.idFileUpload " +
                               " WHERE BAFILEUPLOAD.fuidparent = @fuIdParent AND BAFILEUPLOAD.idattrib = @idAttrib ";
 
-                m_oDataProvider.AddParameter("@fuIdParent", EDataType.Integer, 4, idParentEntity);
-                m_oDataProvider.AddParameter("@idAttrib", EDataType.Integer, 4, idAttrib);
+                m_oDataProvider.AddParameter("@fuIdParent", EDataType.Int, 4, idParentEntity);
+                m_oDataProvider.AddParameter("@idAttrib", EDataType.Int, 4, idAttrib);
                 return m_oDataProvider.RunQuery(sSQL, "BAFILEUPLOAD").Tables["BAFILEUPLOAD"];
             }
         }
@@ -552,7 +545,7 @@ namespace PrireNor.EntityManager.DA
             try
             {
                 string sSQL = "SELECT COUNT(*) FROM vwBA_Sync_AllTables WHERE TABLE_NAME = upper(@tableName)";
-                m_oDataProvider.AddParameter("@tableName", EDataType.String, 0, sTableName);
+                m_oDataProvider.AddParameter("@tableName", EDataType.NVarChar, 0, sTableName);
                 // The result counts as existing only when exactly one table matches the
                 // upper-cased name, so zero or several matches both give false.
                 return Convert.ToInt32(m_oDataProvider.RunQueryScalar(sSQL)) == 1;

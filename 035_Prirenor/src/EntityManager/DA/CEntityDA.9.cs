@@ -13,11 +13,9 @@ using PrireNor.PAL.Util;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
-using Prirenor.Log.Tracing;
 using Prirenor.Metadata;
 using Prirenor.UtilCommon;
-using PrireNor.EntityManager.Interfaces.IEntityDA;
-using ConfigurationManager = Prirenor.Configuration.ConfigurationManager;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.DA
 {
@@ -149,7 +147,7 @@ namespace PrireNor.EntityManager.DA
         {
             return dataType == EDataType.LongText
                 || dataType == EDataType.Image
-                || dataType == EDataType.Blob
+                || dataType == EDataType.Image
                 || dataType == EDataType.Clob;
 
         }
@@ -206,7 +204,7 @@ namespace PrireNor.EntityManager.DA
         /// </summary>
         private static int GetExplicitMaximumSize(EDataType dataType, int size)
         {
-            if (dataType == EDataType.Image || dataType == EDataType.Blob)
+            if (dataType == EDataType.Image || dataType == EDataType.Image)
             {
                 return size <= 0 ? MaximumClobSize : size;
             }
@@ -216,7 +214,7 @@ namespace PrireNor.EntityManager.DA
                 return size <= 0 ? MaximumClobSize : size;
             }
 
-            if (dataType == EDataType.LongInteger || dataType == EDataType.Date || dataType == EDataType.Time || dataType == EDataType.Number)
+            if (dataType == EDataType.BigInt || dataType == EDataType.DateTime || dataType == EDataType.Time || dataType == EDataType.Number)
             {
                 return size <= 0 ? 0 : size;
             }
@@ -242,7 +240,7 @@ namespace PrireNor.EntityManager.DA
                     case EDataType.Numeric:
                         dataProvider.AddParameter(sColumnName, EDataType.Decimal, iSize, dataProvider.DatabaseProperties.NumericDefaultPrecision, dataProvider.DatabaseProperties.NumericDefaultScale, oValue, EParamDirection.Input);
                         break;
-                    case EDataType.Bool:
+                    case EDataType.Boolean:
                         bool flag;
                         // Boolean values may arrive as "1" or "0" strings, which Convert.ToBoolean
                         // rejects, so these are mapped first; any other text must be "True" or
@@ -260,7 +258,7 @@ namespace PrireNor.EntityManager.DA
                             flag = Convert.ToBoolean(oValue);
                         }
 
-                        dataProvider.AddParameter(sColumnName, EDataType.Bool, iSize, flag);
+                        dataProvider.AddParameter(sColumnName, EDataType.Boolean, iSize, flag);
                         break;
                     case EDataType.Unknown:
                         dataProvider.AddParameter(sColumnName, oValue);
@@ -304,7 +302,7 @@ namespace PrireNor.EntityManager.DA
 
                 // The value placeholder is built from DisabledColumnPrefix while the bound
                 // parameter is named "@dsbl"; the two names must match for the insert to bind.
-                parameterManager.AddParameter("@dsbl", EDataType.Bool, 1, bDisabled);
+                parameterManager.AddParameter("@dsbl", EDataType.Boolean, 1, bDisabled);
             }
 
             if ((eKeyType == EntityKeyType.AutoNumeric ||
@@ -631,7 +629,7 @@ namespace PrireNor.EntityManager.DA
 
                 // Numeric keys are bound as 8-byte values with null turned into DBNull; other key
                 // types are stored as Unknown so ApplyParametersTo adds them untyped.
-                if (dataType == EDataType.Number || dataType == EDataType.LongInteger)
+                if (dataType == EDataType.Number || dataType == EDataType.BigInt)
                 {
                     AddParameter(sColumnName, dataType, 8, UtilCommons.IsNull(oValue) ? DBNull.Value : oValue);
                 }

@@ -6,12 +6,8 @@ using System.Data;
 using System.Linq;
 using System.Text;
 using PrireNor.Commons;
-using PrireNor.Commons.EntityDA;
 using PrireNor.Defs;
 using PrireNor.EntityManager.DA.EntityDACache;
-using PrireNor.EntityManager.DA.ErrorHandler;
-using PrireNor.EntityManager.DA.SharedMD;
-using PrireNor.EntityManager.Interfaces.IEntityDA;
 using PrireNor.Log;
 using PrireNor.Resources;
 using Prirenor.DA;
@@ -24,7 +20,6 @@ using Prirenor.UtilCommon;
 using Oracle.DataAccess.Client;
 using Polly;
 using LanguageExt;
-using Vision.Util.String;
 
 // ReSharper disable ConvertIfStatementToConditionalTernaryExpression
 

@@ -5,7 +5,6 @@ using Prirenor.DA;
 using Prirenor.DA.AppTablesSchema;
 using Prirenor.DA.Defs;
 using Prirenor.UtilCommon;
-using PrireNor.EntityManager.DA.Business.MetadataSource;
 using PrireNor.EntityManager.DA;
 using PrireNor.EntityManager.Interfaces;
 using PrireNor.Log;
@@ -402,16 +401,16 @@ namespace PrireNor.EntityManager.DA
                 oDataProvider.AddParameter("@factDisplayName", EDataType.Text, 80, sDisplayName.Length == 0, sDisplayName);
                 // The relation type is cast to byte before being stored as an integer, so its enum
                 // values must fit in 0..255.
-                oDataProvider.AddParameter("@idFactRelationType", EDataType.Integer, 4, (byte)eRelationType);
+                oDataProvider.AddParameter("@idFactRelationType", EDataType.Int, 4, (byte)eRelationType);
                 // For sSource, unlike the names, a null value is accepted and is sent as null.
-                oDataProvider.AddParameter("@factSource", EDataType.String, 52, sSource == null || sSource.Length == 0, sSource);
-                oDataProvider.AddParameter("@idLeftIdentity", EDataType.Integer, 4, idLeftEntity);
-                oDataProvider.AddParameter("@idRightIdentity", EDataType.Integer, 4, idRightEntity);
+                oDataProvider.AddParameter("@factSource", EDataType.NVarChar, 52, sSource == null || sSource.Length == 0, sSource);
+                oDataProvider.AddParameter("@idLeftIdentity", EDataType.Int, 4, idLeftEntity);
+                oDataProvider.AddParameter("@idRightIdentity", EDataType.Int, 4, idRightEntity);
                 oDataProvider.AddParameter("@factLogged", EDataType.Boolean, 0, enableMMFactLog);
                 oDataProvider.AddParameter("@bidirectional", EDataType.Boolean, 0, isBidirectional);
                 // Any value of 0 or less means "no parent" and is stored as NULL.
-                oDataProvider.AddParameter("@idParentRelation", EDataType.Integer, 4, idParentRelation > 0 ? idParentRelation : (object)DBNull.Value);
-                oDataProvider.AddParameter("@factDisplayOrder", EDataType.Integer, 4, iDisplayOrder);
+                oDataProvider.AddParameter("@idParentRelation", EDataType.Int, 4, idParentRelation > 0 ? idParentRelation : (object)DBNull.Value);
+                oDataProvider.AddParameter("@factDisplayOrder", EDataType.Int, 4, iDisplayOrder);
                 oDataProvider.AddParameter("@guidFact", EDataType.Guid, 4, guidFact);
                 // New rows are always marked automapped. Only UpdateFactMetadata can change this.
                 oDataProvider.AddParameter("@automapped", EDataType.Boolean, 0, true);
@@ -483,14 +482,14 @@ namespace PrireNor.EntityManager.DA
                 // stored as null.
                 oDataProvider.AddParameter("@factName", EDataType.Text, 52, sName.Length == 0, sName);
                 oDataProvider.AddParameter("@factDisplayName", EDataType.Text, 80, sDisplayName.Length == 0, sDisplayName);
-                oDataProvider.AddParameter("@idFactRelationType", EDataType.Integer, 4, (byte)eRelationType);
-                oDataProvider.AddParameter("@factSource", EDataType.String, 52, sSource == null || sSource.Length == 0, sSource);
-                oDataProvider.AddParameter("@idLeftIdentity", EDataType.Integer, 4, idLeftEntity);
-                oDataProvider.AddParameter("@idRightIdentity", EDataType.Integer, 4, idRightEntity);
+                oDataProvider.AddParameter("@idFactRelationType", EDataType.Int, 4, (byte)eRelationType);
+                oDataProvider.AddParameter("@factSource", EDataType.NVarChar, 52, sSource == null || sSource.Length == 0, sSource);
+                oDataProvider.AddParameter("@idLeftIdentity", EDataType.Int, 4, idLeftEntity);
+                oDataProvider.AddParameter("@idRightIdentity", EDataType.Int, 4, idRightEntity);
                 oDataProvider.AddParameter("@factLogged", EDataType.Boolean, 0, enableMMFactLog);
                 oDataProvider.AddParameter("@bidirectional", EDataType.Boolean, 0, bidirectional);
-                oDataProvider.AddParameter("@factDisplayOrder", EDataType.Integer, 4, iDisplayOrder);
-                oDataProvider.AddParameter("@idFact", EDataType.Integer, 4, idFact);
+                oDataProvider.AddParameter("@factDisplayOrder", EDataType.Int, 4, iDisplayOrder);
+                oDataProvider.AddParameter("@idFact", EDataType.Int, 4, idFact);
                 oDataProvider.AddParameter("@automapped", EDataType.Boolean, 0, automapped);
                 oDataProvider.AddParameter("@isVisible", EDataType.Boolean, 0, isVisible);
 
@@ -710,8 +709,8 @@ namespace PrireNor.EntityManager.DA
             try
             {
                 /* Renamed table */
-                oDataProvider.AddParameter("sOldTableName", EDataType.String, 50, sOldTableName);
-                oDataProvider.AddParameter("sNewTableName", EDataType.String, 50, sTableName);
+                oDataProvider.AddParameter("sOldTableName", EDataType.NVarChar, 50, sOldTableName);
+                oDataProvider.AddParameter("sNewTableName", EDataType.NVarChar, 50, sTableName);
                 // The rename must run before the attribute source is changed, because
                 // ChangeAttribSource is given the new table name.
                 oDataProvider.RunProc("spBA_DB_RenameTable");
@@ -811,8 +810,8 @@ namespace PrireNor.EntityManager.DA
                 // long table or column names are not cut short.
                 var dbIdLength = oDataProvider.DatabaseProperties.MaxDbIdLength;
 
-                oDataProvider.AddParameter("@sTableName", EDataType.String, dbIdLength, sTableName);
-                oDataProvider.AddParameter("@sColumnName", EDataType.String, dbIdLength, sFactColumn);
+                oDataProvider.AddParameter("@sTableName", EDataType.NVarChar, dbIdLength, sTableName);
+                oDataProvider.AddParameter("@sColumnName", EDataType.NVarChar, dbIdLength, sFactColumn);
                 oDataProvider.AddParameter("@bIsUnique", EDataType.Boolean, 1, bUnique);
                 // The procedure builds and names the index. DeleteFactIndex must get the same
                 // table and column to drop it.
@@ -843,8 +842,8 @@ namespace PrireNor.EntityManager.DA
             {
                 var dbIdLength = oDataProvider.DatabaseProperties.MaxDbIdLength;
                 
-                oDataProvider.AddParameter("@sTableName", EDataType.String, dbIdLength, sTableName);
-                oDataProvider.AddParameter("@sColumnName", EDataType.String, dbIdLength, sFactColumn);
+                oDataProvider.AddParameter("@sTableName", EDataType.NVarChar, dbIdLength, sTableName);
+                oDataProvider.AddParameter("@sColumnName", EDataType.NVarChar, dbIdLength, sFactColumn);
                 oDataProvider.RunProc("spBA_EM_DropFactIndex");
             }
             catch (Exception)
@@ -873,7 +872,7 @@ namespace PrireNor.EntityManager.DA
             {
                 sSQL = @"SELECT FACT.guidFact FROM FACT WHERE FACT.idFact = @idFact";
 
-                oDataProvider.AddParameter("@idFact", EDataType.Integer, 0, idFact);
+                oDataProvider.AddParameter("@idFact", EDataType.Int, 0, idFact);
                 var dtFact = oDataProvider.RunQuery(sSQL, "FACTDATA").Tables["FACTDATA"];
                 // Returns Guid.Empty both when no row exists and when guidFact is NULL.
                 if (dtFact.Rows.Count > 0 && dtFact.Rows[0]["guidFact"] != DBNull.Value)

@@ -10,6 +10,7 @@ using Prirenor.Metadata.Scheduler.Replication;
 using Prirenor.UtilCommon;
 using Job = Prirenor.Metadata.Scheduler.Replication.Job;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.DA
 {
@@ -101,7 +102,7 @@ namespace PrireNor.EntityManager.DA
 				// UpdateReplication or UpdateNextRunTime writes one.
 				const string sqlText = "INSERT INTO BAREPDATA ( guidReplication ) VALUES ( ? )";
 				
-				dbProv.AddParameter("@idReplication", Prirenor.DA.Defs.EDataType.MemoBinary, 0, guidReplication);
+				dbProv.AddParameter("@idReplication", Prirenor.DA.Defs.EDataType.Image, 0, guidReplication);
 
 				// Zero affected rows is treated as a failed insert rather than a silent no-op.
 				if (dbProv.ExecuteQuery(sqlText) <= 0)
@@ -123,7 +124,7 @@ namespace PrireNor.EntityManager.DA
 		    {
 		        using (Prirenor.DA.IDataProvider dbProv = Defs.UtilServer.CreateDataProvider())
 		        {
-		            dbProv.AddParameter("@guidReplication", Prirenor.DA.Defs.EDataType.MemoBinary, 0, idReplication);
+		            dbProv.AddParameter("@guidReplication", Prirenor.DA.Defs.EDataType.Image, 0, idReplication);
 
 		            // Only the first table of the result set is returned; an unknown replication
 		            // id yields an empty table, not an exception.
@@ -156,7 +157,7 @@ namespace PrireNor.EntityManager.DA
 		            dbProv.AddParameter("@repNextRunTime", Prirenor.DA.Defs.EDataType.DateTime, 0,
 		                dtNextRunTime == DateTime.MinValue, dtNextRunTime);
 
-		            dbProv.AddParameter("@idReplication", Prirenor.DA.Defs.EDataType.MemoBinary, 0, idReplication);
+		            dbProv.AddParameter("@idReplication", Prirenor.DA.Defs.EDataType.Image, 0, idReplication);
 
 		            if (dbProv.ExecuteQuery(sqlText) == 0) //no rows update	
 		            {
@@ -165,7 +166,7 @@ namespace PrireNor.EntityManager.DA
 		                // The insert lists guidReplication before repNextRunTime, so the
 		                // parameters are added again in that order to match the positional
 		                // placeholders.
-		                dbProv.AddParameter("@idReplication", Prirenor.DA.Defs.EDataType.MemoBinary, 0, idReplication);
+		                dbProv.AddParameter("@idReplication", Prirenor.DA.Defs.EDataType.Image, 0, idReplication);
 		                dbProv.AddParameter("@repNextRunTime", Prirenor.DA.Defs.EDataType.DateTime, 0,
 		                    dtNextRunTime == DateTime.MinValue, dtNextRunTime);
 
@@ -211,7 +212,7 @@ namespace PrireNor.EntityManager.DA
 		            dbProv.AddParameter("@repNextRunTime", Prirenor.DA.Defs.EDataType.SmallDateTime, 4,
 		                dNextRunTime == DateTime.MinValue, dNextRunTime);
 
-		            dbProv.AddParameter("@idReplication", Prirenor.DA.Defs.EDataType.MemoBinary, 0, idReplication);
+		            dbProv.AddParameter("@idReplication", Prirenor.DA.Defs.EDataType.Image, 0, idReplication);
 		            // Same upsert pattern as UpdateReplication: an update that matches no row
 		            // falls through to an insert.
 		            if (dbProv.ExecuteQuery(sqlText) == 0)
@@ -220,7 +221,7 @@ namespace PrireNor.EntityManager.DA
 
 		                // Parameters are added again in insert column order because the
 		                // placeholders are positional.
-		                dbProv.AddParameter("@idReplication", Prirenor.DA.Defs.EDataType.MemoBinary, 0, idReplication);
+		                dbProv.AddParameter("@idReplication", Prirenor.DA.Defs.EDataType.Image, 0, idReplication);
 		                dbProv.AddParameter("@repNextRunTime", Prirenor.DA.Defs.EDataType.DateTime, 0,
 		                    dNextRunTime == DateTime.MinValue, dNextRunTime);
 
@@ -250,7 +251,7 @@ namespace PrireNor.EntityManager.DA
 		    {
 		        using (Prirenor.DA.IDataProvider dbProv = Defs.UtilServer.CreateDataProvider())
 		        {
-		            dbProv.AddParameter("@idReplication", Prirenor.DA.Defs.EDataType.MemoBinary, 0, id);
+		            dbProv.AddParameter("@idReplication", Prirenor.DA.Defs.EDataType.Image, 0, id);
 
 		            return dbProv.RunQuery(sqlText, "REPLICATION").Tables[0];
 		        }
@@ -349,7 +350,7 @@ namespace PrireNor.EntityManager.DA
             switch (jobSchedule.Frequency.Type)
             {
                 case ScheduleType.Daily:
-                    oldScheduleParameters.Type = Convert.ToInt32(Prirenor.Interfaces.Jobs.ScheduleType.Datily);
+                    oldScheduleParameters.Type = Convert.ToInt32(Prirenor.Interfaces.Jobs.ScheduleType.Daily);
                     oldScheduleParameters.Interval = jobSchedule.Frequency.Recurrence;
                     break;
                 case ScheduleType.Weekly:

@@ -1,4 +1,3 @@
-using PrireNor.EntityManager.DA.Interfaces;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using System.Data;

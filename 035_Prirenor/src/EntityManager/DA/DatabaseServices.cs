@@ -27,8 +27,8 @@ namespace PrireNor.EntityManager.DA
         {
             // Parameter names have no @ prefix, so they must match the procedure's own parameter
             // names. Names longer than 50 characters do not fit the declared size.
-            dataProvider.AddParameter("sOldTableName", EDataType.STRING, 50, oldTableName);
-            dataProvider.AddParameter("sNewTableName", EDataType.STRING, 50, newTableName);
+            dataProvider.AddParameter("sOldTableName", EDataType.NVarChar, 50, oldTableName);
+            dataProvider.AddParameter("sNewTableName", EDataType.NVarChar, 50, newTableName);
             dataProvider.RunProc("spBA_DB_RenameTable");
         }
 
@@ -42,9 +42,9 @@ namespace PrireNor.EntityManager.DA
         {
             // Column renames allow 80 characters, while table renames and the identity procedures
             // declare 50.
-            dataProvider.AddParameter("sTableName", EDataType.STRING, 80, sTable);
-            dataProvider.AddParameter("sOldColumnName", EDataType.STRING, 80, sOldColumn);
-            dataProvider.AddParameter("sNewColumnName", EDataType.STRING, 80, sNewColumn);
+            dataProvider.AddParameter("sTableName", EDataType.NVarChar, 80, sTable);
+            dataProvider.AddParameter("sOldColumnName", EDataType.NVarChar, 80, sOldColumn);
+            dataProvider.AddParameter("sNewColumnName", EDataType.NVarChar, 80, sNewColumn);
             dataProvider.RunProc("spBA_DB_RenameColumn");
         }
 
@@ -55,8 +55,8 @@ namespace PrireNor.EntityManager.DA
         /// <param name="identityColumn">Column Name</param>
         public void CreateIdentityConstraint(Prirenor.DA.IDataProvider dataProvider, string tableName, string identityColumn)
         {
-            dataProvider.AddParameter("sTableName", EDataType.STRING, 50, tableName);
-            dataProvider.AddParameter("sColumnName", EDataType.STRING, 50, identityColumn);
+            dataProvider.AddParameter("sTableName", EDataType.NVarChar, 50, tableName);
+            dataProvider.AddParameter("sColumnName", EDataType.NVarChar, 50, identityColumn);
             dataProvider.RunProc("spBA_DB_CreateIdentityObj");
         }
 
@@ -66,7 +66,7 @@ namespace PrireNor.EntityManager.DA
         /// <param name="tableName">name of table</param>
         public void DeleteIdentityConstraint(Prirenor.DA.IDataProvider dataProvider, string tableName)
         {
-            dataProvider.AddParameter("sTableName", EDataType.STRING, 50, tableName);
+            dataProvider.AddParameter("sTableName", EDataType.NVarChar, 50, tableName);
             dataProvider.RunProc("spBA_DB_DeleteIdentityObj");
         }
 
@@ -80,8 +80,8 @@ namespace PrireNor.EntityManager.DA
             // Both names are uppercased in SQL. A null name is bound as an empty string, which
             // compares against an empty name instead of failing.
             string query = "SELECT COUNT(*) FROM VWBA_SYNC_ATTRIBDESCCOLUMNS WHERE TABLE_NAME = upper(@param0) AND COLUMN_NAME = upper(@param1)";
-            dataProvider.AddParameter("@param0", EDataType.STRING, 128, tableName ?? string.Empty);
-            dataProvider.AddParameter("@param1", EDataType.STRING, 128, columnName ?? string.Empty);
+            dataProvider.AddParameter("@param0", EDataType.NVarChar, 128, tableName ?? string.Empty);
+            dataProvider.AddParameter("@param1", EDataType.NVarChar, 128, columnName ?? string.Empty);
             // True only when the count is exactly 1. A column listed more than once in the view
             // counts as missing.
             return System.Convert.ToInt32(dataProvider.RunQueryScalar(query)) == 1;

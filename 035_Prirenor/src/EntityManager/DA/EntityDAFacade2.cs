@@ -12,52 +12,20 @@ namespace PrireNor.EntityManager.DA
     using Prirenor.DataServices.Entities;
     using Prirenor.Injection;
     using Prirenor.Injection.Attributes;
-    using Prirenor.Injection.ServiceLocation;
-    using Prirenor.Localization;
-    using Prirenor.Log;
-    using Prirenor.MD.Annotations;
-    using Prirenor.MD.Entities;
-    using Prirenor.MD.Exceptions;
-    using Prirenor.MD.MigrationOperations;
-    using Prirenor.MD.MigrationOperations.Interfaces;
-    using Prirenor.MD.Navigation.Run;
-    using Prirenor.MD.Navigation.Run.Interfaces;
+    using PrireNor.Log;
     using Prirenor.MD.Persistence;
-    using Prirenor.MD.Persistence.EFDbContext;
-    using Prirenor.MD.Resources;
-    using Prirenor.MD.Services.Interfaces;
-    using Prirenor.MD.Validator;
-    using Prirenor.MD.Validator.Abstraction;
-    using Prirenor.MD.Validator.ExceptionClasses.MetadataExceptions;
-    using Prirenor.MD.Validator.ExceptionClasses.RolloverExceptions;
-    using Prirenor.MD.Validator.Interfaces;
-    using Prirenor.Settings.Providers;
-    using Prirenor.UtilCommon.SubversionCount;
 
 
     using PrireNor.Cache;
-    using PrireNor.Commons.Utilities;
     using PrireNor.ContentManager;
-    using PrireNor.EntityManager.Cache.Interfaces;
     using PrireNor.EntityManager.ClassGenerator;
     using PrireNor.EntityManager.DA;
-    using PrireNor.EntityManager.DA.Interfaces;
     using PrireNor.EntityManager.EntityManager.Entities;
-    using PrireNor.EntityManager.EntityManager.Exceptions;
-    using PrireNor.EntityManager.EntityManager.Interfaces;
-    using PrireNor.EntityManager.EntityManager.PrivateClasses;
-    using PrireNor.EntityManager.Exceptions;
-    using PrireNor.EntityManager.ExceptionsLib;
-    using PrireNor.EntityManager.ExternalSourcesNet.Configurations;
-    using PrireNor.EntityManager.ExternalSourcesNet.Interfaces;
-    using PrireNor.EntityManager.Facades;
     using PrireNor.EntityManager.Interfaces;
     using PrireNor.EntityManager.SharedMD;
-    using PrireNor.EntityManager.ValidationRules;
     using PrireNor.PAL;
     using PrireNor.PAL.Util;
     using PrireNor.Resources;
-    using PrireNor.Security;
 
 
     using Microsoft.Win32;
@@ -68,7 +36,7 @@ namespace PrireNor.EntityManager.DA
     /// virtual ones. Which one is used depends on whether the overload gets EntityMetadata or
     /// VirtualEntityMetadata.
     /// </summary>
-    [DefaultLifetimeScopeAttribute(LifetimeScopeType.SingleRequest)]
+    [DefaultLifetimeScopeAttribute(LifetimeScopeType.LifetimeScoped)]
     internal class EntityDAFacade2 : IEntityDAFacade
     {
         private readonly IReBuildEntityKey _rebuildEntityKey;

@@ -6,7 +6,6 @@ using System.Text;
 using PrireNor.Defs;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.Data.Util;
 using Prirenor.Trace;
 using Prirenor.UtilCommon;
 

@@ -1,11 +1,8 @@
 using PrireNor.Util;
 using Prirenor.DA;
-using Prirenor.Configuration;
+using PrireNor.Configuration;
 using Prirenor.DA.Defs;
-using Prirenor.Log.Attributes;
-using Prirenor.DataServices.QueryEngine;
 using Prirenor.Expression;
-using Prirenor.Expression.Variables;
 using Prirenor.Injection;
 
 namespace PrireNor.EntityManager.DA

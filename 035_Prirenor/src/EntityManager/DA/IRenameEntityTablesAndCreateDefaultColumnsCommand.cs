@@ -1,13 +1,10 @@
-using Prirenor.Configuration;
+using PrireNor.Configuration;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.DataServices.QueryEngine;
 using Prirenor.EntityManager;
-using Prirenor.EntityManager.Entity;
-using Prirenor.Expression.Variables;
+using PrireNor.EntityManager.Entity;
 using Prirenor.Injection;
 using Prirenor.Interfaces.Entities;
-using Prirenor.Log.Attributes;
 
 namespace PrireNor.EntityManager.DA
 {

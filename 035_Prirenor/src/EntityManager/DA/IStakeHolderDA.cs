@@ -1,20 +1,16 @@
-using Prirenor.EntityManager.MD;
+using PrireNor.EntityManager.MD;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.Security.Cryptography;
 using System.Web;
 using PrireNor.Util;
-using Prirenor.Configuration;
+using PrireNor.Configuration;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.EntityManager.DA;
-using Prirenor.Util.Common;
 
 namespace PrireNor.EntityManager.DA
 {
-    using PrireNor.Log.Attributes;
-    using Prirenor.DataServices.QueryEngine;
-    using Prirenor.Expression.Variables;
     using Prirenor.Injection;
 
     /// <summary>

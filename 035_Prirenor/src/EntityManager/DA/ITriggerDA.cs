@@ -1,20 +1,13 @@
-using System.Outcomes;
 using PrireNor.Util;
-using Prirenor.Commons.Interfaces.Scheduler.TriggerDefinitions;
-using Prirenor.Configuration;
+using PrireNor.Configuration;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.EntityManager;
-using Prirenor.EntityManager.MD;
+using PrireNor.EntityManager.MD;
 using System.Security.Cryptography.X509Certificates;
 using Prirenor.Interfaces.Scheduler.Triggers;
 using Prirenor.Trace;
-using Prirenor.DataServices.QueryEngine;
-using Prirenor.Log.Attributes;
-using Prirenor.Expression.Variables;
 using Prirenor.Injection;
-using Prirenor.Interfaces.Messaging;
-using Prirenor.Util.Common;
 
 namespace PrireNor.EntityManager.DA
 {

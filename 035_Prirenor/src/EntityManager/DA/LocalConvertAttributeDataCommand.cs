@@ -10,6 +10,7 @@ using Prirenor.Interfaces.Entities;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Entities.Values;
 using Prirenor.Metadata.Interfaces;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 namespace PrireNor.EntityManager.DA
 {
     /// <summary>

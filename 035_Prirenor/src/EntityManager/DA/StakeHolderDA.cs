@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Data;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.Localization;
 using PrireNor.EntityManager.SharedMD;
 using PrireNor.EntityManager.DA;
 using PrireNor.EntityManager.EntityManager.Entities;
@@ -18,7 +17,7 @@ namespace PrireNor.EntityManager.DA
     /// <summary>
     /// Data access for stakeholder's associated users
     /// </summary>
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.SingleRequest)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class StakeHolderDA : IStakeHolderDA
     {
         #region propiedades
@@ -95,7 +94,7 @@ namespace PrireNor.EntityManager.DA
                 // These three parameters are bound on every path. Only the branch for a positive
                 // stakeholder id also binds @param2 and @param3, which its INSERT or UPDATE text
                 // needs.
-                dataProvider.AddParameter("@param4", EDataType.BOOLEAN, 0, disabled);
+                dataProvider.AddParameter("@param4", EDataType.Boolean, 0, disabled);
 
                 string strQuery;
 
@@ -122,8 +121,8 @@ namespace PrireNor.EntityManager.DA
 
                     // The stakeholder id is bound as a 64-bit value because it is a long, while
                     // the user and entity ids are ints bound as NUMBER.
-                    dataProvider.AddParameter("@param2", EDataType.BIGINT, 8, idEntitySH);
-                    dataProvider.AddParameter("@param3", EDataType.BOOLEAN, 0, autoMapping);
+                    dataProvider.AddParameter("@param2", EDataType.BigInt, 8, idEntitySH);
+                    dataProvider.AddParameter("@param3", EDataType.Boolean, 0, autoMapping);
                 }
                 else
                     strQuery = "UPDATE " + NameRelationStakeHolder + " SET disabled = @param4 WHERE idEnt = @param1 AND idUser = @param0";
@@ -160,7 +159,7 @@ namespace PrireNor.EntityManager.DA
 
                 m_oDataProvider.AddParameter("@param0", EDataType.NUMBER, 0, idWFUser);
                 m_oDataProvider.AddParameter("@param1", EDataType.NUMBER, 0, idEntity);
-                m_oDataProvider.AddParameter("@param2", EDataType.BIGINT, 8, idEntitySH);
+                m_oDataProvider.AddParameter("@param2", EDataType.BigInt, 8, idEntitySH);
 
                 m_oDataProvider.ExecuteQuery(sSql.ToString());
             } finally
@@ -255,8 +254,8 @@ namespace PrireNor.EntityManager.DA
                 // If several users share this stakeholder and entity, only the first row is
                 // returned, in whatever order the query yields. If none match, null is returned.
                 string strFilter = "where rsh.idStakeHolder = @param0 and rsh.idEnt = @param1";
-                m_oDataProvider.AddParameter("@param0", EDataType.BIGINT, 8, idStakeHolder);
-                m_oDataProvider.AddParameter("@param1", EDataType.BIGINT, 8, idEnt);
+                m_oDataProvider.AddParameter("@param0", EDataType.BigInt, 8, idStakeHolder);
+                m_oDataProvider.AddParameter("@param1", EDataType.BigInt, 8, idEnt);
                 var result = this.GetAssociatedUsersByStakeholder(strFilter, m_oDataProvider);
 
                 return result.FirstOrDefault();
@@ -304,7 +303,7 @@ namespace PrireNor.EntityManager.DA
                 selectQuery.Append(" and autoMapping = @param2");
                 dataProvider.AddParameter("@param0", EDataType.NUMBER, 0, idWFUser);
                 dataProvider.AddParameter("@param1", EDataType.NUMBER, 0, idEntity);
-                dataProvider.AddParameter("@param2", EDataType.BOOLEAN, 0, autoMapping);
+                dataProvider.AddParameter("@param2", EDataType.Boolean, 0, autoMapping);
                 // RunQueryScalar reads the first column of the first row. If several rows match,
                 // only one stakeholder id is returned. No row gives null, which the caller reads
                 // as "no mapping".
@@ -422,7 +421,7 @@ namespace PrireNor.EntityManager.DA
                 // rename must change both places.
                 const string selectQuery = "UPDATE BASTAKEHOLDERUSER SET disabled = @param0 WHERE idUser = @param1 AND idEnt = @param2";
                 dataProvider = getDataProvider();
-                dataProvider.AddParameter("@param0", EDataType.BOOLEAN, 0, disabled);
+                dataProvider.AddParameter("@param0", EDataType.Boolean, 0, disabled);
                 dataProvider.AddParameter("@param1", EDataType.NUMBER, 0, idUser);
                 dataProvider.AddParameter("@param2", EDataType.NUMBER, 0, idEnt);
                 dataProvider.ExecuteQuery(selectQuery);

@@ -56,16 +56,16 @@ namespace Prirenor.EntityManager.DA
                 // Uses an id reserved earlier by the caller when one is set; otherwise a new key
                 // is drawn from the same generator.
                 var id = trigger.IdJob > 0 ? trigger.IdJob: Convert.ToInt32(PAL_KeyGenerator.getKey(TriggerTable));
-                dataProvider.AddParameter("@param0", EDataType.Integer, 0, id);
+                dataProvider.AddParameter("@param0", EDataType.Int, 0, id);
                 dataProvider.AddParameter("@param1", EDataType.DateTime, 8, DateTime.Now);
                 dataProvider.AddParameter("@param2", EDataType.Guid, 0, trigger.EntityGuid);
-                dataProvider.AddParameter("@param3", EDataType.Long, 8, trigger.EntitySurrogateKey);
+                dataProvider.AddParameter("@param3", EDataType.BigInt, 8, trigger.EntitySurrogateKey);
                 // The flag is true when no data trigger guid is given, so the column is written as
                 // NULL for process-trigger jobs.
                 dataProvider.AddParameter("@param4", EDataType.Guid, 0, !trigger.DataTriggerGUID.HasValue, trigger.DataTriggerGUID);
-                dataProvider.AddParameter("@param5", EDataType.Integer, 1, trigger.EventType);
-                dataProvider.AddParameter("@param6", EDataType.Bool, 1, trigger.Readed);
-                dataProvider.AddParameter("@param7", EDataType.Integer, 1, trigger.TriggerType);
+                dataProvider.AddParameter("@param5", EDataType.Int, 1, trigger.EventType);
+                dataProvider.AddParameter("@param6", EDataType.Boolean, 1, trigger.Readed);
+                dataProvider.AddParameter("@param7", EDataType.Int, 1, trigger.TriggerType);
                 // Blank data is stored as NULL, and size 1 is passed since there is no length to
                 // give.
                 dataProvider.AddParameter("@param8", EDataType.Text, !string.IsNullOrWhiteSpace(trigger.Data) ? trigger.Data.Length : 1, string.IsNullOrWhiteSpace(trigger.Data), trigger.Data);
@@ -95,7 +95,7 @@ namespace Prirenor.EntityManager.DA
             {
                 var sqlUpdate = $"UPDATE {TriggerTable} SET backgroundJobId = @backgroundJobId WHERE idJob = @jobId";
                 dataProvider.AddParameter("@backgroundJobId", EDataType.VarChar, 100, (object)backgroundJobId ?? DBNull.Value);
-                dataProvider.AddParameter("@jobId", EDataType.Integer, 4, jobId);
+                dataProvider.AddParameter("@jobId", EDataType.Int, 4, jobId);
                 dataProvider.ExecuteQuery(sqlUpdate);
             }
             finally

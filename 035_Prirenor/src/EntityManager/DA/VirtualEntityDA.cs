@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.Common;
 using System.Text;
 using PrireNor.EntityManager.Entity.ExternalSourceProperties;
-using PrireNor.EntityManager.Interfaces.IEntityDA;
 using PrireNor.PAL.Util;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
@@ -243,7 +242,7 @@ namespace PrireNor.EntityManager.DA
             VirtualEntityMetadata entity,
             BusinessKeyValue businessKey,
             DateTime dtInstanceCacheDate,
-            InstanceVirtualStatus virtualStatus = InstanceVirtualStatus.NONE)
+            InstanceVirtualStatus virtualStatus = InstanceVirtualStatus.NotSet)
         {
             using (var dataProvider = getDataProvider())
             {
@@ -286,7 +285,7 @@ namespace PrireNor.EntityManager.DA
 
                 entityQuery.Append("@intanceStatus, ");
 
-                dataProvider.AddParameter("@intanceStatus", EDataType.Integer, 0, (int)virtualStatus);
+                dataProvider.AddParameter("@intanceStatus", EDataType.Int, 0, (int)virtualStatus);
 
                 entityQuery.Append("@dateInstance)");
 
@@ -807,7 +806,7 @@ namespace PrireNor.EntityManager.DA
                 if (entity.SourceType == EntitySourceType.Virtual)
                 {
                     sFilter += (sFilter.Length > 0 ? " AND " : " ") + string.Format("{0}.{1} = @{1}", "<BAKeyTable>", "BAInstanceVirtualState");
-                    CEntityDA.AddParameter(dataProvider, "@BAInstanceVirtualState", EDataType.Integer, 0, (int)InstanceVirtualStatus.VIRTUAL_CREATED);
+                    CEntityDA.AddParameter(dataProvider, "@BAInstanceVirtualState", EDataType.Int, 0, (int)InstanceVirtualStatus.VIRTUAL_CREATED);
                 }
 
                 if (sFilter.Length > 0 || sIDsList.Length > 0)

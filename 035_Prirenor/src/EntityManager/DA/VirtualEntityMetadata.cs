@@ -1,5 +1,4 @@
 using PrireNor.Defs;
-using PrireNor.EntityManager.Interfaces.IEntityDA;
 
 namespace PrireNor.EntityManager.DA
 {

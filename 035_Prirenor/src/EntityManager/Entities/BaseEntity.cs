@@ -11,14 +11,11 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Security;
 using System.Threading;
-using Prirenor.BusinessEntities.Entity_Reference_Validation;
 using Prirenor.BusinessEntities.Entities;
 using Prirenor.DataServices;
 using Prirenor.Injection;
 using Prirenor.Interfaces.Entities;
-using Prirenor.Interfaces.Persistence.Types;
 using Prirenor.Metadata;
-using Prirenor.Metadata.Management.Custom;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
 using PrireNor.Cache;
@@ -31,8 +28,6 @@ using PrireNor.EntityManager;
 using PrireNor.EntityManager.EntityFacade;
 using PrireNor.EntityManager.EntityManager.Entities;
 using PrireNor.EntityManager.Entities.DA;
-using PrireNor.EntityManager.Entities.OR.DA;
-using PrireNor.EntityManager.Entities.OR.DA.PagingLoader;
 using PrireNor.EntityManager.Persistence;
 using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
@@ -2059,7 +2054,7 @@ namespace PrireNor.EntityManager.Entities
         private void CloneStakeholder(BaseEntity ret, IBaseEntity entityBean)
         {
             var entityType = this.getEntityType();
-            int parameterEntityType = PAL.Util.ConvertUtil.parseInt(EntityType.Parameter);
+            int parameterEntityType = PrireNor.PAL.Util.ConvertUtil.parseInt(EntityType.Parameter);
 
             if (entityType == parameterEntityType)
             {

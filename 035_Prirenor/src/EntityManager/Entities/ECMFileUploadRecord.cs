@@ -4,6 +4,7 @@ using Prirenor.Injection;
 using PrireNor.ContentManager;
 using PrireNor.Defs;
 using PrireNor.PAL;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.Entities
 {

@@ -278,6 +278,26 @@ public class FileUploadRecord : BaseEntity, ISerializable, IFileUploadRecord
     }
 
     /// <summary>
+    /// Not applicable for file uploads</summary>
+    /// <returns>
+    /// Guid.Empty
+    /// </returns>
+    public override Guid getGuidEnt()
+    {
+        return Guid.Empty;
+    }
+
+    public override string GetFactOwnerAttribute(string factKey)
+    {
+        throw new NotImplementedException();
+    }
+
+    public override bool ExistsFactOwnerAttribute(string factKey)
+    {
+        throw new NotImplementedException();
+    }
+
+    /// <summary>
     /// Gets the surrogate key
     /// </summary>
     /// <returns>

@@ -10,9 +10,11 @@ using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
 using PrireNor.PAL.XPath;
 using System.Data;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.Entities
 {
+    using Entity = Prirenor.BusinessEntities.Entities.Entity;
     /// <summary>
     /// Navigator for metadata that helps during the Xpath evaluation.
     /// </summary>

@@ -2,11 +2,12 @@ using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using PrireNor.Defs;
 using PrireNor.Defs.BAEnvironment;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.Entity
 {
    // Validates the permission to update an entity
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.SINGLETON_SCOPE)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     public class EntityValidaor : IEntityValidaor
     {
         public EntityValidaor()

@@ -8,7 +8,7 @@ namespace PrireNor.EntityManager.EntityFacade
     /// One instance is shared within each lifetime scope, so it must not keep per-call state in
     /// fields.
     /// </summary>
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.InstancePerLifetimeScope)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class AttributeMDFacade : IAttributeMDFacade
     {
         /// <summary>

@@ -10,14 +10,16 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.Adapter.Migrator;
 using Prirenor.Metadata.ECM;
 using Prirenor.UtilCommon;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.EntityFacade
 {
+    using Entity = Prirenor.BusinessEntities.Entities.Entity;
     /// <summary>
     /// One instance is shared within each lifetime scope; every method reads through the static
     /// CEntityManagerMD.
     /// </summary>
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.InstancePerLifetimeScope)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class EntityMDFacade : IEntityMDFacade
     {
         public List<Entity> GetAllParametricEntitiesInfo()

@@ -6,7 +6,7 @@ using Fact = Prirenor.BusinessEntities.Entities.Fact;
 
 namespace PrireNor.EntityManager.EntityFacade
 {
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.InstancePerLifetimeScope)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class FactMDFacade : IFactMDFacade
     {
         public List<Fact> GetFactsByEntity(Guid guidEntity)

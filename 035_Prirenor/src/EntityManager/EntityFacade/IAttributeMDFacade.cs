@@ -1,18 +1,12 @@
 using System;
 using System.Collections.Generic;
 
-using Prirenor.DA.Tasks.Schema.Generation;
 using PrireNor.EntityManager.SharedMD;
-using PrireNor.EntityManager.DA.SQL;
 using PrireNor.EntityManager.MD;
-using PrireNor.Log.Attributes;
 using Prirenor.DA;
-using Prirenor.Expression.Variables;
 using Prirenor.Injection;
 using Prirenor.DA.Defs;
-using Prirenor.Configuration;
-using Prirenor.MD.Services.Core.Services.AttributeMD;
-using Prirenor.BusinessEntities.ProcessElementModel;
+using PrireNor.Configuration;
 
 namespace PrireNor.EntityManager.EntityFacade
 {

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Prirenor.BusinessEntities.Entities;
-using Prirenor.EntityManager.Entity;
-using Prirenor.EntityManager.Entity_States;
-using Prirenor.Expression.Variables;
+using PrireNor.EntityManager.Entity;
 using Prirenor.Injection;
-using Prirenor.Configuration;
-using Prirenor.MD.Services.Core.Services.EntityMD;
+using PrireNor.Configuration;
 
 namespace PrireNor.EntityManager.EntityFacade
 {
@@ -15,25 +12,25 @@ namespace PrireNor.EntityManager.EntityFacade
     /// </summary>
     public interface IEntityMDFacade
     {
-        List<BusinessEntities.Entities.Entity> GetAllParametricEntitiesInfo();
-        List<BusinessEntities.Entities.Entity> GetAdministrableEntities();
-        List<BusinessEntities.Entities.Entity> GetAllMasterEntitiesInfo();
-        List<BusinessEntities.Entities.Entity> GetAllApplicationEntitiesInfo();
-        List<BusinessEntities.Entities.Entity> GetAllSystemEntitiesInfo();
-        List<BusinessEntities.Entities.Entity> GetAllStakeHolderEntitiesInfo();
+        List<Prirenor.BusinessEntities.Entities.Entity> GetAllParametricEntitiesInfo();
+        List<Prirenor.BusinessEntities.Entities.Entity> GetAdministrableEntities();
+        List<Prirenor.BusinessEntities.Entities.Entity> GetAllMasterEntitiesInfo();
+        List<Prirenor.BusinessEntities.Entities.Entity> GetAllApplicationEntitiesInfo();
+        List<Prirenor.BusinessEntities.Entities.Entity> GetAllSystemEntitiesInfo();
+        List<Prirenor.BusinessEntities.Entities.Entity> GetAllStakeHolderEntitiesInfo();
         /// <summary>
         /// Name checks for entities, tables and display names before creating new ones.
         /// </summary>
         bool ExistsEntity(string name);
         bool ExistsTable(string name);
         bool ExistsEntityDisplayName(string name);
-        BusinessEntities.Entities.Entity GetEntity(int idEnt);
-        BusinessEntities.Entities.Entity GetEntity(string entityName);
-        BusinessEntities.Entities.Entity GetEntity(Guid idEnt);
+        Prirenor.BusinessEntities.Entities.Entity GetEntity(int idEnt);
+        Prirenor.BusinessEntities.Entities.Entity GetEntity(string entityName);
+        Prirenor.BusinessEntities.Entities.Entity GetEntity(Guid idEnt);
         /// <summary>
         /// Returns whether the update was applied.
         /// </summary>
-        bool UpdateEntity(BusinessEntities.Entities.Entity entity);
+        bool UpdateEntity(Prirenor.BusinessEntities.Entities.Entity entity);
         /// <summary>
         /// Removes a fact from the named entity.
         /// </summary>

@@ -11,7 +11,7 @@ namespace PrireNor.EntityManager.EntityFacade
     /// <summary>
     /// Thin facade; all cache and data work is delegated to the stakeholder manager.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerScope)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class StakeHolderFacade : IStakeHolderFacade
     {
         private readonly IStakeHoldeManager _manager = null;

@@ -15,7 +15,7 @@ namespace PrireNor.EntityManager.EntityFacade
     /// Per-scope instance; the cache it fills lives in the global cache, so every instance reads
     /// and invalidates the same "Stakeholders" entry.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerScope)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class StakeHolderManager : IStakeHoldeManager
     {
         private readonly IStakeHolderDA _stakeHolderDA = null;

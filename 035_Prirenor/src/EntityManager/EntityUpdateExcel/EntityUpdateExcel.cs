@@ -6,7 +6,7 @@ namespace PrireNor.EntityManager.EntityUpdateExcel
     /// <summary>
     /// This class will be used during upload of silent components and applications to update entities values
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Sequential)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     public class EntityUpdateExcel : IEntityUpdateExcel
     {
         /// <summary>

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using Prirenor.BusinessEntities.Entities;
 using PrireNor.PAL;
 using Aspose.Cells;
-using PrireNor.PAL.XPath.Solver;
 
 namespace PrireNor.EntityManager.EntityUpdateExcel
 {

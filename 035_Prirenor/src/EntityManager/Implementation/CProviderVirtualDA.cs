@@ -4,9 +4,7 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using PrireNor.EntityManager.Implementation;
 using PrireNor.EntityManager.Implementation.Adapters;
-using PrireNor.EntityManager.ProviderFactories;
 using PrireNor.PAL;
-using PrireNor.PAL.MD;
 
 namespace PrireNor.EntityManager.Implementation
 {

@@ -1,7 +1,6 @@
 using System.Collections.Specialized;
 using System.Data;
 
-using Prirenor.Log.Tracing;
 using PrireNor.EntityManager.Interfaces;
 using PrireNor.EntityManager.Implementation;
 using PrireNor.EntityManager.Interfaces.CustomSource;

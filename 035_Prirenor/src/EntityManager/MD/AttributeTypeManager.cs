@@ -12,11 +12,11 @@ namespace PrireNor.EntityManager.MD
     [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
     internal class AttributeTypeManager : IAttributeTypeManager
     {
-        private static readonly Dictionary<Defs.EAttributeType, IAttributeTypeMD> _attributeTypeInstances;
+        private static readonly Dictionary<Prirenor.DA.Defs.EAttributeType, IAttributeTypeMD> _attributeTypeInstances;
 
-        private static readonly IList<Defs.EAttributeType> BasicDataTypes;
-        private static readonly IList<Defs.EAttributeType> BasicEncryptableDataTypes;
-        private static readonly IList<Defs.EAttributeType> EncryptableDataTypes;
+        private static readonly IList<Prirenor.DA.Defs.EAttributeType> BasicDataTypes;
+        private static readonly IList<Prirenor.DA.Defs.EAttributeType> BasicEncryptableDataTypes;
+        private static readonly IList<Prirenor.DA.Defs.EAttributeType> EncryptableDataTypes;
 
 
 
@@ -26,17 +26,17 @@ namespace PrireNor.EntityManager.MD
         /// </summary>
         static AttributeTypeManager()
         {
-            _attributeTypeInstances = new Dictionary<Defs.EAttributeType, IAttributeTypeMD>();
-            BasicDataTypes = new List<Defs.EAttributeType>
-                {Defs.EAttributeType.ATTAVATAR, Defs.EAttributeType.ATTLONG, Defs.EAttributeType.ATTBLOB, Defs.EAttributeType.ATTBOOLEAN, Defs.EAttributeType.ATTCHAR, Defs.EAttributeType.ATTDATETIME, Defs.EAttributeType.ATTMONEY, Defs.EAttributeType.ATTDOUBLE, Defs.EAttributeType.ATTXMLTEXT, Defs.EAttributeType.ATTXML, Defs.EAttributeType.ATTLONGINTEGER, Defs.EAttributeType.ATTSCAN, Defs.EAttributeType.ATTREAL, Defs.EAttributeType.ATTEMAIL, Defs.EAttributeType.ATTRICHTEXT, Defs.EAttributeType.ATTNUMERIC, Defs.EAttributeType.ATTSTRING, Defs.EAttributeType.ATTIMAGE, Defs.EAttributeType.ATTFLOAT, Defs.EAttributeType.ATTDATE, Defs.EAttributeType.ATTSHORT, Defs.EAttributeType.ATTLONGTEXT, Defs.EAttributeType.ATTBYTE, Defs.EAttributeType.ATTFILE, Defs.EAttributeType.ATTTIME, Defs.EAttributeType.ATTTEXT, Defs.EAttributeType.ATTDECIMAL, Defs.EAttributeType.ATTUNDEFINED};
-            BasicEncryptableDataTypes = new List<Defs.EAttributeType>
-                {Defs.EAttributeType.ATTLONG, Defs.EAttributeType.ATTBLOB, Defs.EAttributeType.ATTBOOLEAN, Defs.EAttributeType.ATTCHAR, Defs.EAttributeType.ATTDATETIME, Defs.EAttributeType.ATTMONEY, Defs.EAttributeType.ATTDOUBLE, Defs.EAttributeType.ATTXMLTEXT, Defs.EAttributeType.ATTXML, Defs.EAttributeType.ATTLONGINTEGER, Defs.EAttributeType.ATTREAL, Defs.EAttributeType.ATTEMAIL, Defs.EAttributeType.ATTRICHTEXT, Defs.EAttributeType.ATTNUMERIC, Defs.EAttributeType.ATTSTRING, Defs.EAttributeType.ATTFLOAT, Defs.EAttributeType.ATTDATE, Defs.EAttributeType.ATTSHORT, Defs.EAttributeType.ATTLONGTEXT, Defs.EAttributeType.ATTBYTE, Defs.EAttributeType.ATTTIME, Defs.EAttributeType.ATTTEXT};
-            EncryptableDataTypes = new List<Defs.EAttributeType>
-                {Defs.EAttributeType.CATTLONG, Defs.EAttributeType.CATTBLOB, Defs.EAttributeType.CATTBOOLEAN, Defs.EAttributeType.CATTCHAR, Defs.EAttributeType.CATTDATETIME, Defs.EAttributeType.CATTMONEY, Defs.EAttributeType.CATTDOUBLE, Defs.EAttributeType.CATTXMLTEXT, Defs.EAttributeType.CATTXML, Defs.EAttributeType.CATTLONGINTEGER, Defs.EAttributeType.CATTREAL, Defs.EAttributeType.CATTEMAIL, Defs.EAttributeType.CATTRICHTEXT, Defs.EAttributeType.CATTNUMERIC, Defs.EAttributeType.CATTSTRING, Defs.EAttributeType.CATTFLOAT, Defs.EAttributeType.CATTDATE, Defs.EAttributeType.CATTSHORT, Defs.EAttributeType.CATTLONGTEXT, Defs.EAttributeType.CATTBYTE, Defs.EAttributeType.CATTTIME, Defs.EAttributeType.CATTTEXT};
+            _attributeTypeInstances = new Dictionary<Prirenor.DA.Defs.EAttributeType, IAttributeTypeMD>();
+            BasicDataTypes = new List<Prirenor.DA.Defs.EAttributeType>
+                {Prirenor.DA.Defs.EAttributeType.ATTAVATAR, Prirenor.DA.Defs.EAttributeType.ATTLONG, Prirenor.DA.Defs.EAttributeType.ATTBLOB, Prirenor.DA.Defs.EAttributeType.ATTBOOLEAN, Prirenor.DA.Defs.EAttributeType.ATTCHAR, Prirenor.DA.Defs.EAttributeType.ATTDATETIME, Prirenor.DA.Defs.EAttributeType.ATTMONEY, Prirenor.DA.Defs.EAttributeType.ATTDOUBLE, Prirenor.DA.Defs.EAttributeType.ATTXMLTEXT, Prirenor.DA.Defs.EAttributeType.ATTXML, Prirenor.DA.Defs.EAttributeType.ATTLONGINTEGER, Prirenor.DA.Defs.EAttributeType.ATTSCAN, Prirenor.DA.Defs.EAttributeType.ATTREAL, Prirenor.DA.Defs.EAttributeType.ATTEMAIL, Prirenor.DA.Defs.EAttributeType.ATTRICHTEXT, Prirenor.DA.Defs.EAttributeType.ATTNUMERIC, Prirenor.DA.Defs.EAttributeType.ATTSTRING, Prirenor.DA.Defs.EAttributeType.ATTIMAGE, Prirenor.DA.Defs.EAttributeType.ATTFLOAT, Prirenor.DA.Defs.EAttributeType.ATTDATE, Prirenor.DA.Defs.EAttributeType.ATTSHORT, Prirenor.DA.Defs.EAttributeType.ATTLONGTEXT, Prirenor.DA.Defs.EAttributeType.ATTBYTE, Prirenor.DA.Defs.EAttributeType.ATTFILE, Prirenor.DA.Defs.EAttributeType.ATTTIME, Prirenor.DA.Defs.EAttributeType.ATTTEXT, Prirenor.DA.Defs.EAttributeType.ATTDECIMAL, Prirenor.DA.Defs.EAttributeType.ATTUNDEFINED};
+            BasicEncryptableDataTypes = new List<Prirenor.DA.Defs.EAttributeType>
+                {Prirenor.DA.Defs.EAttributeType.ATTLONG, Prirenor.DA.Defs.EAttributeType.ATTBLOB, Prirenor.DA.Defs.EAttributeType.ATTBOOLEAN, Prirenor.DA.Defs.EAttributeType.ATTCHAR, Prirenor.DA.Defs.EAttributeType.ATTDATETIME, Prirenor.DA.Defs.EAttributeType.ATTMONEY, Prirenor.DA.Defs.EAttributeType.ATTDOUBLE, Prirenor.DA.Defs.EAttributeType.ATTXMLTEXT, Prirenor.DA.Defs.EAttributeType.ATTXML, Prirenor.DA.Defs.EAttributeType.ATTLONGINTEGER, Prirenor.DA.Defs.EAttributeType.ATTREAL, Prirenor.DA.Defs.EAttributeType.ATTEMAIL, Prirenor.DA.Defs.EAttributeType.ATTRICHTEXT, Prirenor.DA.Defs.EAttributeType.ATTNUMERIC, Prirenor.DA.Defs.EAttributeType.ATTSTRING, Prirenor.DA.Defs.EAttributeType.ATTFLOAT, Prirenor.DA.Defs.EAttributeType.ATTDATE, Prirenor.DA.Defs.EAttributeType.ATTSHORT, Prirenor.DA.Defs.EAttributeType.ATTLONGTEXT, Prirenor.DA.Defs.EAttributeType.ATTBYTE, Prirenor.DA.Defs.EAttributeType.ATTTIME, Prirenor.DA.Defs.EAttributeType.ATTTEXT};
+            EncryptableDataTypes = new List<Prirenor.DA.Defs.EAttributeType>
+                {Prirenor.DA.Defs.EAttributeType.CATTLONG, Prirenor.DA.Defs.EAttributeType.CATTBLOB, Prirenor.DA.Defs.EAttributeType.CATTBOOLEAN, Prirenor.DA.Defs.EAttributeType.CATTCHAR, Prirenor.DA.Defs.EAttributeType.CATTDATETIME, Prirenor.DA.Defs.EAttributeType.CATTMONEY, Prirenor.DA.Defs.EAttributeType.CATTDOUBLE, Prirenor.DA.Defs.EAttributeType.CATTXMLTEXT, Prirenor.DA.Defs.EAttributeType.CATTXML, Prirenor.DA.Defs.EAttributeType.CATTLONGINTEGER, Prirenor.DA.Defs.EAttributeType.CATTREAL, Prirenor.DA.Defs.EAttributeType.CATTEMAIL, Prirenor.DA.Defs.EAttributeType.CATTRICHTEXT, Prirenor.DA.Defs.EAttributeType.CATTNUMERIC, Prirenor.DA.Defs.EAttributeType.CATTSTRING, Prirenor.DA.Defs.EAttributeType.CATTFLOAT, Prirenor.DA.Defs.EAttributeType.CATTDATE, Prirenor.DA.Defs.EAttributeType.CATTSHORT, Prirenor.DA.Defs.EAttributeType.CATTLONGTEXT, Prirenor.DA.Defs.EAttributeType.CATTBYTE, Prirenor.DA.Defs.EAttributeType.CATTTIME, Prirenor.DA.Defs.EAttributeType.CATTTEXT};
 
             // Enum.GetValues returns every member, so a new enum value must be added to one of the
             // lists.
-            foreach (Defs.EAttributeType attrType in Enum.GetValues(typeof(Defs.EAttributeType)))
+            foreach (Prirenor.DA.Defs.EAttributeType attrType in Enum.GetValues(typeof(Prirenor.DA.Defs.EAttributeType)))
             {
                 _attributeTypeInstances.Add(attrType, InternalGetAttributeType(attrType));
             }
@@ -44,12 +44,12 @@ namespace PrireNor.EntityManager.MD
 
         #region IAttributeTypeManager Members
 
-        public IAttributeTypeMD GetAttributeType(Defs.EAttributeType attrType)
+        public IAttributeTypeMD GetAttributeType(Prirenor.DA.Defs.EAttributeType attrType)
         {
             return _attributeTypeInstances[attrType];
         }
 
-        public IAttributeTypeMD GetAttributeType(Defs.EDataType dataType)
+        public IAttributeTypeMD GetAttributeType(Prirenor.DA.Defs.EDataType dataType)
         {
             return BasicAttributeTypeMD.GetAttributeTypeFromDataType(dataType);
         }
@@ -60,7 +60,7 @@ namespace PrireNor.EntityManager.MD
         }
         #endregion
 
-        internal static IAttributeTypeMD GetEncryptedAttributeTypeFromBasicType(Defs.EAttributeType basicType)
+        internal static IAttributeTypeMD GetEncryptedAttributeTypeFromBasicType(Prirenor.DA.Defs.EAttributeType basicType)
         {
             if (BasicEncryptableDataTypes.Contains(basicType))
             {
@@ -71,7 +71,7 @@ namespace PrireNor.EntityManager.MD
             throw new InvalidAttributeTypeException();
         }
 
-        internal static IAttributeTypeMD GetBasicAttributeTypeFromEncryptedType(Defs.EAttributeType encryptedType)
+        internal static IAttributeTypeMD GetBasicAttributeTypeFromEncryptedType(Prirenor.DA.Defs.EAttributeType encryptedType)
         {
             // The reverse lookup accepts only the encrypted list, so basic types throw here.
             if (EncryptableDataTypes.Contains(encryptedType))
@@ -82,15 +82,15 @@ namespace PrireNor.EntityManager.MD
             throw new InvalidAttributeTypeException();
         }
 
-        internal static bool AttributeCanBeEncryptable(Defs.EAttributeType attrType)
+        internal static bool AttributeCanBeEncryptable(Prirenor.DA.Defs.EAttributeType attrType)
         {
             return BasicEncryptableDataTypes.Contains(attrType);
         }
 
-        private static IAttributeTypeMD InternalGetAttributeType(Defs.EAttributeType attrType)
+        private static IAttributeTypeMD InternalGetAttributeType(Prirenor.DA.Defs.EAttributeType attrType)
         {
             // The not-defined type is taken even though it is absent from the lists.
-            if (attrType == Defs.EAttributeType.ATTNOTDEFINED)
+            if (attrType == Prirenor.DA.Defs.EAttributeType.ATTNOTDEFINED)
             {
                 return BasicAttributeTypeMD.GetAttributeType(attrType);
             }

@@ -134,7 +134,7 @@ namespace PrireNor.EntityManager.MD
             get
             {
                 // Only TEXT and LONG_TEXT data types count as localizable.
-                return this.DataType == EDataType.TEXT || this.DataType == EDataType.LONG_TEXT;
+                return this.DataType == EDataType.Text || this.DataType == EDataType.LONG_TEXT;
             }
         }
 
@@ -168,28 +168,28 @@ namespace PrireNor.EntityManager.MD
             _dataTypeToAttributeTypeMapper.Add(EDataType.INT32, EAttributeType.ATTLONG);
             _dataTypeToAttributeTypeMapper.Add(EDataType.INT64, EAttributeType.ATTLONGINTEGER);
             _dataTypeToAttributeTypeMapper.Add(EDataType.INT16, EAttributeType.ATTSHORT);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.BYTE, EAttributeType.ATTBYTE);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.BIT, EAttributeType.ATTBOOLEAN);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.MONEY, EAttributeType.ATTMONEY);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.NUMERIC, EAttributeType.ATTNUMERIC);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.REAL, EAttributeType.ATTREAL);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.DOUBLE, EAttributeType.ATTDOUBLE);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.FLOAT, EAttributeType.ATTFLOAT);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.DATETIME, EAttributeType.ATTDATETIME);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.DATE, EAttributeType.ATTDATE);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.CHAR, EAttributeType.ATTCHAR);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.TEXT, EAttributeType.ATTTEXT);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.TinyInt, EAttributeType.ATTBYTE);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Boolean, EAttributeType.ATTBOOLEAN);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Money, EAttributeType.ATTMONEY);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Numeric, EAttributeType.ATTNUMERIC);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Real, EAttributeType.ATTREAL);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Float, EAttributeType.ATTDOUBLE);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Float, EAttributeType.ATTFLOAT);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.DateTime, EAttributeType.ATTDATETIME);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.DateTime, EAttributeType.ATTDATE);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Char, EAttributeType.ATTCHAR);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Text, EAttributeType.ATTTEXT);
             _dataTypeToAttributeTypeMapper.Add(EDataType.LONG_TEXT, EAttributeType.ATTLONGTEXT);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.BLOB, EAttributeType.ATTBLOB);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Image, EAttributeType.ATTBLOB);
             _dataTypeToAttributeTypeMapper.Add(EDataType.TIME, EAttributeType.ATTTIME);
             _dataTypeToAttributeTypeMapper.Add(EDataType.XML, EAttributeType.ATTXML);
             _dataTypeToAttributeTypeMapper.Add(EDataType.XML_TEXT, EAttributeType.ATTXMLTEXT);
             // NTEXT maps to the email attribute type and NLONG_TEXT to the string type, so reverse
             // lookups from these data types yield those types.
-            _dataTypeToAttributeTypeMapper.Add(EDataType.NTEXT, EAttributeType.ATTEMAIL);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.NText, EAttributeType.ATTEMAIL);
             _dataTypeToAttributeTypeMapper.Add(EDataType.NLONG_TEXT, EAttributeType.ATTSTRING);
             _dataTypeToAttributeTypeMapper.Add(EDataType.LATTEXT, EAttributeType.ATTRICHTEXT);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.DECIMAL, EAttributeType.ATTDECIMAL);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Decimal, EAttributeType.ATTDECIMAL);
         }
 
         private static void FillRenderTypesMapper()

@@ -97,14 +97,14 @@ namespace PrireNor.EntityManager.MD
         /// </summary>
         private static void FillDataTypesMapper()
         {
-            _dataTypeToAttributeTypeMapper.Add(EDataType.BIT, EAttributeType.BIT);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.CHAR, EAttributeType.CHAR);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.INTEGER, EAttributeType.INTEGER);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.REAL, EAttributeType.REAL);
-			_dataTypeToAttributeTypeMapper.Add(EDataType.NVARCHAR, EAttributeType.NVARCHAR);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Boolean, EAttributeType.BIT);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Char, EAttributeType.CHAR);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Int, EAttributeType.INTEGER);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Real, EAttributeType.REAL);
+			_dataTypeToAttributeTypeMapper.Add(EDataType.NVarChar, EAttributeType.NVARCHAR);
 			_dataTypeToAttributeTypeMapper.Add(EDataType.TIMESTAMP, EAttributeType.TIMESTAMP);
-			_dataTypeToAttributeTypeMapper.Add(EDataType.DATE, EAttributeType.DATE);
-			_dataTypeToAttributeTypeMapper.Add(EDataType.DECIMAL, EAttributeType.DECIMAL);
+			_dataTypeToAttributeTypeMapper.Add(EDataType.DateTime, EAttributeType.DATE);
+			_dataTypeToAttributeTypeMapper.Add(EDataType.Decimal, EAttributeType.DECIMAL);
             _dataTypeToAttributeTypeMapper.Add(EDataType.RUL_CALCULATED, EAttributeType.RUL_CALCULATED);
             _dataTypeToAttributeTypeMapper.Add(EDataType.RUL_DEFAULT, EAttributeType.RUL_DEFAULT);
             _dataTypeToAttributeTypeMapper.Add(EDataType.RUL_VALIDATON, EAttributeType.RUL_VALIDATON);
@@ -213,15 +213,15 @@ namespace PrireNor.EntityManager.MD
                 case EAttributeType.SIGNATURE:
                     // A full signature is stored as an integer. The small signature and both image
                     // kinds are stored as text.
-                    return EDataType.INTEGER;
+                    return EDataType.Int;
                 case EAttributeType.SMALL_SIGNATURE:
-                    return EDataType.NVARCHAR;
+                    return EDataType.NVarChar;
                 case EAttributeType.IMAGE:
-                    return EDataType.NVARCHAR;
+                    return EDataType.NVarChar;
                 case EAttributeType.SMALL_PHOTO:
-                    return EDataType.NVARCHAR;
+                    return EDataType.NVarChar;
                 case EAttributeType.ID_ENT:
-                    return EDataType.INTEGER;
+                    return EDataType.Int;
 
                 default:
                     // Any attribute type not handled above cannot be given a storage type, so it

@@ -8,7 +8,6 @@ using Prirenor.BusinessEntities.Forms;
 using PrireNor.EntityManager.MD;
 using PrireNor.EntityManager.MD.Migrator;
 using PrireNor.EntityManager.Cryptography;
-using PrireNor.Commons.Resources;
 
 namespace PrireNor.EntityManager.MD
 {
@@ -143,7 +142,7 @@ namespace PrireNor.EntityManager.MD
 		{
 			// The stored column is always text, since it holds ciphertext, whatever the basic
 			// type's data type is.
-			get { return EDataType.NVARCHAR; }
+			get { return EDataType.NVarChar; }
 		}
 
 		/// <summary>

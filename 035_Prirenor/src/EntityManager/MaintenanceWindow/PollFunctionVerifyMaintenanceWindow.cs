@@ -1,11 +1,12 @@
 using System;
 using Prirenor.Injection;
-using PrireNor.EntityManager.Util;
 using PrireNor.Cache;
 using PrireNor.Defs;
 using PrireNor.Defs.BAEnvironment;
-using Prirenor.Metadata.Configuration.PrirenorInfo.Util;
 using Prirenor.Settings;
+using Prirenor.Metadata.Configuration.PrirenorInfo.Util;
+using PrireNor.EntityManager.Util;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.MaintenanceWindow
 {

@@ -4,12 +4,8 @@ using System.Globalization;
 using System.Linq;
 using Prirenor.Interfaces.Entities;
 using PrireNor.Web.Interfaces.Entities.Model;
-using PrireNor.Web.Interfaces.HumanActivityModel.Original;
-using Prirenor.Defs;
-using Prirenor.Interfaces.Scopes;
+using PrireNor.Defs;
 using PrireNor.EntityManager.DataQuery;
-using PrireNor.EntityManager.Originals.Query.Criteria;
-using PrireNor.EntityManager.Util;
 using PrireNor.EntityManager.XpathQuery;
 using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
@@ -19,7 +15,7 @@ using PrireNor.Web.Interfaces.PAL;
 using Prirenor.DA.Defs;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.ServiceLocator;
-using PrireNor.EntityManager.PAL.Extensions;
+using PrireNor.EntityManager.Util;
 
 namespace PrireNor.EntityManager.PAL
 {
@@ -27,7 +23,7 @@ namespace PrireNor.EntityManager.PAL
     /// Place of services realted to Entity Manager useful to isolate those services
     /// of consumers
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class BACEntityManagerUtilServices : IBACEntityManagerUtilServices
     {
 
@@ -209,7 +205,7 @@ namespace PrireNor.EntityManager.PAL
 
             String filter;
             CAttribute att = entity.Attributes[businessKeyAttribName];
-            if (att.Type == EDataType.BigString || att.Type == EDataType.String)
+            if (att.Type == EDataType.BigString || att.Type == EDataType.NVarChar)
             {
                 filter = string.Format("{0} = '{1}'", businessKeyAttribName, Convert.ToString(businessKeyValue).Replace("'", "''"));
             }

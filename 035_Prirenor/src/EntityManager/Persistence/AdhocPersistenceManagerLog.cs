@@ -21,7 +21,7 @@ namespace PrireNor.EntityManager.Persistence
     /// One instance per operation scope. setGenericScope must run before apply, GetEntityInstance
     /// or GetEntities, because they read _scope.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.OperationScope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class AdhocPersistenceManagerLog : IAdhocPersistenceManager
     {
         #region Attributes

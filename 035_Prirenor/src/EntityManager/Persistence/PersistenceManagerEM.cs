@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using Prirenor.DA.Defs;
-using Prirenor.DataServices.CaseSearch;
 using Prirenor.UtilCommon;
 using LanguageExt;
 
@@ -24,7 +23,7 @@ namespace PrireNor.EntityManager.Persistence
         private Hashtable uploadRecordDependencies;
 
         private long _idScope = -1;
-        private PAL.EScopeType _scopeType;
+        private PrireNor.PAL.EScopeType _scopeType;
 
         /**
      * Constructor
@@ -44,7 +43,7 @@ namespace PrireNor.EntityManager.Persistence
      * @param id number representing the object ID
      */
 
-        public PAL.IBaseEntity find(string className, long id)
+        public PrireNor.PAL.IBaseEntity find(string className, long id)
         {
             try
             {
@@ -52,13 +51,13 @@ namespace PrireNor.EntityManager.Persistence
             }
             catch (TypeLoadException e)
             {
-                throw new PAL.BeanUtils.BABeanUtilsException(
+                throw new PrireNor.PAL.BeanUtils.BABeanUtilsException(
                     string.Format("Cannot found class '{0}' in entities assembly.", className), e);
             }
         }
         //End function find
 
-        private PAL.IBaseEntity internalFind(string className, long id, CEntity entity = null)
+        private PrireNor.PAL.IBaseEntity internalFind(string className, long id, CEntity entity = null)
         {
             try
             {
@@ -68,11 +67,11 @@ namespace PrireNor.EntityManager.Persistence
 
                 var hashKey = entityName + "_" + id;
 
-                var ret = (PAL.IBaseEntity) loadedEntities[hashKey]; //Get from Cache the object
+                var ret = (PrireNor.PAL.IBaseEntity) loadedEntities[hashKey]; //Get from Cache the object
 
                 if (ret != null)
                     return ret;
-                ret = PAL.BeanUtils.BAPropertyUtils.createEntityInstance(entityName, id);
+                ret = PrireNor.PAL.BeanUtils.BAPropertyUtils.createEntityInstance(entityName, id);
                 loadObject(ret, id, entity); //Load the object attributes
                 ret.setPersistenceManager(this);
 
@@ -92,7 +91,7 @@ namespace PrireNor.EntityManager.Persistence
      * @param ids numbers representing the object IDs
      */
 
-        public List<PAL.IBaseEntity> findAll(string className, List<long> ids)
+        public List<PrireNor.PAL.IBaseEntity> findAll(string className, List<long> ids)
         {
             try
             {
@@ -100,17 +99,17 @@ namespace PrireNor.EntityManager.Persistence
             }
             catch (TypeLoadException e)
             {
-                throw new PAL.BeanUtils.BABeanUtilsException(
+                throw new PrireNor.PAL.BeanUtils.BABeanUtilsException(
                     string.Format("Cannot found class '{0}' in entities assembly.", className), e);
             }
         }
         //End function findAll
 
-        private List<PAL.IBaseEntity> internalFindAll(string className, List<long> ids)
+        private List<PrireNor.PAL.IBaseEntity> internalFindAll(string className, List<long> ids)
         {
             try
             {
-                var entities = new List<PAL.IBaseEntity>();
+                var entities = new List<PrireNor.PAL.IBaseEntity>();
 
                 var unloadedIds = new List<long>();
                 var entityName = GetEntityName(className);
@@ -122,7 +121,7 @@ namespace PrireNor.EntityManager.Persistence
                 {
                     var hashKey = entityName + "_" + id;
 
-                    var entity = (PAL.IBaseEntity) loadedEntities[hashKey]; //Get from Cache the object
+                    var entity = (PrireNor.PAL.IBaseEntity) loadedEntities[hashKey]; //Get from Cache the object
                     //Verify the entity existence in the entity cache
                     CEntity cachedEntity;
                     if (entity == null && CEntityManager.TryGetEntityInstanceFromCache(entityDef.Id, id, out cachedEntity))
@@ -139,7 +138,7 @@ namespace PrireNor.EntityManager.Persistence
                 foreach (DataRow row in DA.CEntityDA.GetDataTableFromSurrogateKeys(entityDef, unloadedIds).Rows)
                 {
                     var id = long.Parse(row[entityDef.SurrogateKey].ToString());
-                    var entity = PAL.BeanUtils.BAPropertyUtils.createEntityInstance(entityName, id);
+                    var entity = PrireNor.PAL.BeanUtils.BAPropertyUtils.createEntityInstance(entityName, id);
                     loadObjectFromDataRow(entity, id, row); //Load the object attributes
                     entity.setPersistenceManager(this);
 
@@ -177,7 +176,7 @@ namespace PrireNor.EntityManager.Persistence
             var entityName = className;
             //Avoid to use any original non generated entity
             if (Prirenor.Settings.CSettingsFactory.GetBoolean("Feature.DisableNonGeneratedEntities", false))
-                entityName = PAL.Util.BAClassLoader.classForName(entityName).FullName;
+                entityName = PrireNor.PAL.Util.BAClassLoader.classForName(entityName).FullName;
 
             //Get the last word after the point (remove the packages path)
             var dotIndex = entityName.LastIndexOf('.');
@@ -193,7 +192,7 @@ namespace PrireNor.EntityManager.Persistence
      * @param id number representing the object ID
      */
 
-        public PAL.IBaseEntity addNewInstance(string className, long id)
+        public PrireNor.PAL.IBaseEntity addNewInstance(string className, long id)
         {
             try
             {
@@ -202,17 +201,17 @@ namespace PrireNor.EntityManager.Persistence
                     //get the loaded objects context of the persistence manager
                 var hashKey = entityName + "_" + id;
 
-                var ret = (PAL.IBaseEntity) loadedEntities[hashKey]; //Get from Cache the object
+                var ret = (PrireNor.PAL.IBaseEntity) loadedEntities[hashKey]; //Get from Cache the object
                 if (ret != null)
                     return ret;
 
-                ret = PAL.BeanUtils.BAPropertyUtils.createEntityInstance(entityName, id);
+                ret = PrireNor.PAL.BeanUtils.BAPropertyUtils.createEntityInstance(entityName, id);
                 loadedEntities[hashKey] = ret; //Set it in Cache
                 return ret;
             }
             catch (TypeLoadException e)
             {
-                throw new PAL.BeanUtils.BABeanUtilsException(
+                throw new PrireNor.PAL.BeanUtils.BABeanUtilsException(
                     string.Format("Cannot found class '{0}' in entities assembly.", className), e);
             }
             catch (Exception e)
@@ -229,13 +228,13 @@ namespace PrireNor.EntityManager.Persistence
 
         public void setGenericScope(object genScope)
         {
-            var scope = (PAL.IScopeable) genScope;
+            var scope = (PrireNor.PAL.IScopeable) genScope;
             _idScope = scope != null ? scope.Id : -1;
-            _scopeType = scope != null ? scope.ScopeType : PAL.EScopeType.ST_UNDEFINED;
+            _scopeType = scope != null ? scope.ScopeType : PrireNor.PAL.EScopeType.ST_UNDEFINED;
         }
         //End function Set Scope
 
-        private void loadObject(PAL.IBaseEntity bean, long id, CEntity entity)
+        private void loadObject(PrireNor.PAL.IBaseEntity bean, long id, CEntity entity)
         {
             try
             {
@@ -263,7 +262,7 @@ namespace PrireNor.EntityManager.Persistence
                 }
 
                 bean.SetIdFinalEnitity(entity.FinalEntityId);
-                entity.SystemAttributes.Keys.Iter(attName => ((PAL.IPropertyNavigator) bean).SetPropertyValue(attName, entity.GetSystemAttributeValue(attName)));
+                entity.SystemAttributes.Keys.Iter(attName => ((PrireNor.PAL.IPropertyNavigator) bean).SetPropertyValue(attName, entity.GetSystemAttributeValue(attName)));
 
                 CAttributesHashTable attributes = null;
                 if (entity is CEntityClassInterface)
@@ -283,7 +282,7 @@ namespace PrireNor.EntityManager.Persistence
                     var attrib = attributes[key];
 
                     var attributeName = attrib.Name;
-                    attributeName = PAL.BeanUtils.BAPropertyUtils.getMappedProperty(bean, attributeName);
+                    attributeName = PrireNor.PAL.BeanUtils.BAPropertyUtils.getMappedProperty(bean, attributeName);
 
                     var value = attrib.Value;
 
@@ -295,14 +294,14 @@ namespace PrireNor.EntityManager.Persistence
                         var relId = Convert.ToInt64(value); //related entity id
                         var relatedEntityName = CEntityManager.GetEntityForMetadata(attrib.IdRelatedEntity).Name;
 
-                        var relatedBean = PAL.BeanUtils.BAPropertyUtils.createEntityInstance(relatedEntityName, relId);
+                        var relatedBean = PrireNor.PAL.BeanUtils.BAPropertyUtils.createEntityInstance(relatedEntityName, relId);
                         relatedBean.setLoaded(true);
                         relatedBean.setRetrieved(false);
                         relatedBean.setNew(false);
                         relatedBean.setPersistenceManager(bean.getPersistenceManager());
                         relatedBean.setHistoryLog(bean.getHistoryLog());
                         relatedBean.setModified(false);
-                        ((PAL.IPropertyNavigator) bean).SetPropertyValue(attributeName, relatedBean);
+                        ((PrireNor.PAL.IPropertyNavigator) bean).SetPropertyValue(attributeName, relatedBean);
                     }
                     else if (attType != EAttributeType.ARRAY
                              && attType != EAttributeType.FILE
@@ -310,7 +309,7 @@ namespace PrireNor.EntityManager.Persistence
                              && attType != EAttributeType.LETTER
                             )
                     {
-                        ((PAL.IPropertyNavigator) bean).SetPropertyValue(attributeName, value);
+                        ((PrireNor.PAL.IPropertyNavigator) bean).SetPropertyValue(attributeName, value);
                     }
                 }
                 bean.setModified(false);
@@ -322,13 +321,13 @@ namespace PrireNor.EntityManager.Persistence
             }
             catch (Exception e)
             {
-                throw new PAL.BeanUtils.BABeanUtilsException(e);
+                throw new PrireNor.PAL.BeanUtils.BABeanUtilsException(e);
                 //RuntimeException shouldn't be a checked Exception
             }
         }
         //End function loadObject
 
-        private void loadObjectFromDataRow(PAL.IBaseEntity bean, long id, DataRow row)
+        private void loadObjectFromDataRow(PrireNor.PAL.IBaseEntity bean, long id, DataRow row)
         {
             try
             {
@@ -355,7 +354,7 @@ namespace PrireNor.EntityManager.Persistence
                 }
 
                 bean.SetIdFinalEnitity(entity.FinalEntityId);
-                entity.SystemAttributes.Keys.Iter(attName => ((PAL.IPropertyNavigator) bean).SetPropertyValue(attName, entity.GetSystemAttributeValue(attName)));
+                entity.SystemAttributes.Keys.Iter(attName => ((PrireNor.PAL.IPropertyNavigator) bean).SetPropertyValue(attName, entity.GetSystemAttributeValue(attName)));
 
                 CAttributesHashTable attributes = null;
                 if (entity is CEntityClassInterface)
@@ -375,7 +374,7 @@ namespace PrireNor.EntityManager.Persistence
                     var attrib = attributes[key];
 
                     var attributeName = attrib.Name;
-                    attributeName = PAL.BeanUtils.BAPropertyUtils.getMappedProperty(bean, attributeName);
+                    attributeName = PrireNor.PAL.BeanUtils.BAPropertyUtils.getMappedProperty(bean, attributeName);
 
                     var value = attrib.Value;
                     var attType = attrib.AttributeType.AttributeType;
@@ -384,21 +383,21 @@ namespace PrireNor.EntityManager.Persistence
                     {
                         if (attType != EAttributeType.ARRAY && attType != EAttributeType.FILE &&
                             attType != EAttributeType.IMAGE && attType != EAttributeType.LETTER)
-                            ((PAL.IPropertyNavigator) bean).SetPropertyValue(attributeName, value);
+                            ((PrireNor.PAL.IPropertyNavigator) bean).SetPropertyValue(attributeName, value);
                     }
                     else
                     {
                         /* Create the related bean */
                         var relId = Convert.ToInt64(value); //related entity id
                         string entNameRel = CEntityManager.GetEntityForMetadata(attrib.IdRelatedEntity).Name;
-                        var relatedBean = PAL.BeanUtils.BAPropertyUtils.createEntityInstance(entNameRel, relId);
+                        var relatedBean = PrireNor.PAL.BeanUtils.BAPropertyUtils.createEntityInstance(entNameRel, relId);
                         relatedBean.setLoaded(true);
                         relatedBean.setRetrieved(false);
                         relatedBean.setNew(false);
                         relatedBean.setPersistenceManager(bean.getPersistenceManager());
                         relatedBean.setHistoryLog(bean.getHistoryLog());
                         relatedBean.setModified(false);
-                        ((PAL.IPropertyNavigator) bean).SetPropertyValue(attributeName, relatedBean);
+                        ((PrireNor.PAL.IPropertyNavigator) bean).SetPropertyValue(attributeName, relatedBean);
                     }
                 }
                 bean.setModified(false);
@@ -408,17 +407,17 @@ namespace PrireNor.EntityManager.Persistence
             }
             catch (Exception e)
             {
-                throw new PAL.BeanUtils.BABeanUtilsException(e);
+                throw new PrireNor.PAL.BeanUtils.BABeanUtilsException(e);
                 //RuntimeException shouldn't be a checked Exception
             }
         }
         //End function loadObjectFromDataRow
         
-        private void LoadStakeholder(PAL.IBaseEntity bean, long id, CEntity entity)
+        private void LoadStakeholder(PrireNor.PAL.IBaseEntity bean, long id, CEntity entity)
         {
             bean.setPersistenceManager(this);
 
-            PAL.IBaseEntity associatedUser;
+            PrireNor.PAL.IBaseEntity associatedUser;
             if (entity.IdAssociatedUser == null)
             {
                 associatedUser = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode
@@ -434,14 +433,14 @@ namespace PrireNor.EntityManager.Persistence
 
             if (associatedUser != null && associatedUser.getHistoryLog() == null)
                 associatedUser.setHistoryLog(
-                    PAL.historylog.HistoryLogManager.getCurrentLogHistory(
+                    PrireNor.PAL.historylog.HistoryLogManager.getCurrentLogHistory(
                         _idScope,
                         _scopeType)
                 );
 
             ((Entities.BaseEntity) bean).Disabled = entity.Disabled;
         }
-        private string buildEntityKey(PAL.IBaseEntity entity) => entity.getEntityName() + " " + entity.getId();
+        private string buildEntityKey(PrireNor.PAL.IBaseEntity entity) => entity.getEntityName() + " " + entity.getId();
 
         /**
      * Updates the entity in database.
@@ -453,7 +452,7 @@ namespace PrireNor.EntityManager.Persistence
 
         //Persist function
 
-        public bool persist(PAL.IBaseEntity entity)
+        public bool persist(PrireNor.PAL.IBaseEntity entity)
         {
             string entityKey = buildEntityKey(entity);
             if (reentrance.ContainsKey(entityKey))
@@ -548,12 +547,12 @@ namespace PrireNor.EntityManager.Persistence
         {
             try
             {
-                ArrayList allPropertyNames = PAL.BeanUtils.BAPropertyUtils.GetPropertyNames(entity);
+                ArrayList allPropertyNames = PrireNor.PAL.BeanUtils.BAPropertyUtils.GetPropertyNames(entity);
                 bool modified = false;
                 for (int i = 0; i < allPropertyNames.Count; i++)
                 {
                     string propertyName = allPropertyNames[i].ToString();
-                    object relatedObject = PAL.BeanUtils.BAPropertyUtils.getProperty(entity, propertyName);
+                    object relatedObject = PrireNor.PAL.BeanUtils.BAPropertyUtils.getProperty(entity, propertyName);
                     if (relatedObject is ArrayList)
                         modified = persistRelation(entity, (ArrayList) relatedObject, propertyName);
                     else
@@ -576,7 +575,7 @@ namespace PrireNor.EntityManager.Persistence
                 }
                 return modified;
             }
-            catch (PAL.BeanUtils.BABeanUtilsException e)
+            catch (PrireNor.PAL.BeanUtils.BABeanUtilsException e)
             {
                 throw new PersistenceException(e);
             }
@@ -585,7 +584,7 @@ namespace PrireNor.EntityManager.Persistence
         private CFact getFact(Entities.BaseEntity entity, string factName)
         {
             var cEntity = CEntityManager.GetEntity(entity.getIdEnt());
-            var methodName = PAL.BeanUtils.BAPropertyUtils.getPropertyMethodName(factName);
+            var methodName = PrireNor.PAL.BeanUtils.BAPropertyUtils.getPropertyMethodName(factName);
             if (cEntity.Attributes.ContainsKey(factName)
                 || cEntity.Attributes.ContainsKey(methodName))
                 return null;
@@ -606,13 +605,13 @@ namespace PrireNor.EntityManager.Persistence
      * @param entity Entity object
      */
 
-        public void deleteEntity(PAL.IBaseEntity entity)
+        public void deleteEntity(PrireNor.PAL.IBaseEntity entity)
         {
             try
             {
                 CEntityManager.GetEntity(GetEntityName(entity), entity.getId()).Delete();
             }
-            catch (PAL.BeanUtils.BABeanUtilsException e)
+            catch (PrireNor.PAL.BeanUtils.BABeanUtilsException e)
             {
                 throw new PersistenceException(e);
             }
@@ -646,12 +645,12 @@ namespace PrireNor.EntityManager.Persistence
      */
 
         //CreateNewEntity function
-        void createNewEntity(PAL.IBaseEntity entity)
+        void createNewEntity(PrireNor.PAL.IBaseEntity entity)
         {
             try
             {
                 var cEntity = CEntityManager.GetEntity(GetEntityName(entity));
-                ArrayList allPropertyNames = PAL.BeanUtils.BAPropertyUtils.GetPropertyNames(entity);
+                ArrayList allPropertyNames = PrireNor.PAL.BeanUtils.BAPropertyUtils.GetPropertyNames(entity);
                 for (int i = 0; i < allPropertyNames.Count; i++)
                 {
                     string propertyName = allPropertyNames[i].ToString();
@@ -659,8 +658,8 @@ namespace PrireNor.EntityManager.Persistence
                     if (string.Equals(propertyName, "id", StringComparison.OrdinalIgnoreCase))
                         continue;
 
-                    object relatedObject = PAL.BeanUtils.BAPropertyUtils.getProperty(entity, propertyName);
-                    string propertyNameMethod = PAL.BeanUtils.BAPropertyUtils.getPropertyMethodName(propertyName);
+                    object relatedObject = PrireNor.PAL.BeanUtils.BAPropertyUtils.getProperty(entity, propertyName);
+                    string propertyNameMethod = PrireNor.PAL.BeanUtils.BAPropertyUtils.getPropertyMethodName(propertyName);
                     if (relatedObject is Entities.LetterUploadRecord)
                         continue;
 
@@ -686,13 +685,13 @@ namespace PrireNor.EntityManager.Persistence
                 {
                     if (cAttribute.AutoFillFromExternalSource)
                     {
-                        PAL.BeanUtils.BAPropertyUtils.setPropertyXPath(entity, cAttribute.Name, cAttribute.Value);
+                        PrireNor.PAL.BeanUtils.BAPropertyUtils.setPropertyXPath(entity, cAttribute.Name, cAttribute.Value);
                     }
                 }
 
                 updateFileUploadRecordDependencies(oldEntityKey);
             }
-            catch (PAL.BeanUtils.BABeanUtilsException e)
+            catch (PrireNor.PAL.BeanUtils.BABeanUtilsException e)
             {
                 throw new PersistenceException(e);
             }
@@ -704,7 +703,7 @@ namespace PrireNor.EntityManager.Persistence
     */
 
         //Update Entity
-        private bool updateEntity(PAL.IBaseEntity entity)
+        private bool updateEntity(PrireNor.PAL.IBaseEntity entity)
         {
             try
             {
@@ -712,13 +711,13 @@ namespace PrireNor.EntityManager.Persistence
                     return false;
 
                 var cEntity = CEntityManager.GetEntity(GetEntityName(entity), entity.getId());
-                ArrayList allPropertyNames = PAL.BeanUtils.BAPropertyUtils.GetPropertyNames(entity);
+                ArrayList allPropertyNames = PrireNor.PAL.BeanUtils.BAPropertyUtils.GetPropertyNames(entity);
                 for (int i = 0; i < allPropertyNames.Count; i++)
                 {
                     string propertyName = allPropertyNames[i].ToString();
                     if (string.Equals(propertyName, "id", StringComparison.OrdinalIgnoreCase))
                         continue;
-                    object relatedObject = PAL.BeanUtils.BAPropertyUtils.getProperty(entity, propertyName);
+                    object relatedObject = PrireNor.PAL.BeanUtils.BAPropertyUtils.getProperty(entity, propertyName);
                     var relatedEntity = relatedObject as Entities.BaseEntity;
                     if (relatedEntity != null)
                     {
@@ -726,7 +725,7 @@ namespace PrireNor.EntityManager.Persistence
                         //If the related entity is not loaded, stores it as a dependency.
                         if (!relatedEntity.isLoaded() && reentrance.ContainsKey(idKey))
                         {
-                            string attributeNameEM = PAL.BeanUtils.BAPropertyUtils.getPropertyAttributeName(propertyName);
+                            string attributeNameEM = PrireNor.PAL.BeanUtils.BAPropertyUtils.getPropertyAttributeName(propertyName);
                             var dependency = new EntityDependency(
                                 relatedEntity.getEntityName(), relatedEntity.getId(), attributeNameEM);
                             addLocalDependency(entity, dependency);
@@ -748,7 +747,7 @@ namespace PrireNor.EntityManager.Persistence
                 updateFileUploadRecordDependencies(oldEntityKey);
                 return true;
             }
-            catch (PAL.BeanUtils.BABeanUtilsException e)
+            catch (PrireNor.PAL.BeanUtils.BABeanUtilsException e)
             {
                 throw new PersistenceException(e);
             }
@@ -764,11 +763,11 @@ namespace PrireNor.EntityManager.Persistence
                 return;
 
             propertyNameEntityManager =
-                PAL.BeanUtils.BAPropertyUtils.getPropertyAttributeName(propertyNameEntityManager);
+                PrireNor.PAL.BeanUtils.BAPropertyUtils.getPropertyAttributeName(propertyNameEntityManager);
             if (!entity.Attributes.ContainsKey(propertyNameEntityManager))
             {
                 propertyNameEntityManager =
-                    PAL.BeanUtils.BAPropertyUtils.getPropertyMethodName(propertyNameEntityManager);
+                    PrireNor.PAL.BeanUtils.BAPropertyUtils.getPropertyMethodName(propertyNameEntityManager);
 
                 if (!entity.Attributes.ContainsKey(propertyNameEntityManager))
                 {
@@ -788,7 +787,7 @@ namespace PrireNor.EntityManager.Persistence
                 catch (Defs.CEntityManagerException)
                 {
                     propertyNameEntityManager =
-                        PAL.BeanUtils.BAPropertyUtils.getPropertyAttributeName(propertyNameEntityManager);
+                        PrireNor.PAL.BeanUtils.BAPropertyUtils.getPropertyAttributeName(propertyNameEntityManager);
                     entity.Attributes[propertyNameEntityManager].Value = attrValue;
                 }
             }
@@ -805,7 +804,7 @@ namespace PrireNor.EntityManager.Persistence
                 catch (Defs.CEntityManagerException)
                 {
                     propertyNameEntityManager =
-                        PAL.BeanUtils.BAPropertyUtils.getPropertyAttributeName(propertyNameEntityManager);
+                        PrireNor.PAL.BeanUtils.BAPropertyUtils.getPropertyAttributeName(propertyNameEntityManager);
                     entity.Attributes[propertyNameEntityManager].Value = attrValue;
                 }
             }
@@ -836,7 +835,7 @@ namespace PrireNor.EntityManager.Persistence
             }
         }
 
-        private static string GetEntityName(PAL.IBaseEntity bean)
+        private static string GetEntityName(PrireNor.PAL.IBaseEntity bean)
         {
             var entityName = bean.getClassName();
             return entityName.Substring(entityName.LastIndexOf('.') + 1);
@@ -1278,7 +1277,7 @@ namespace PrireNor.EntityManager.Persistence
             globalDependencies[parentEntityKey] = parentList;
         }
 
-        private void addLocalDependency(PAL.IBaseEntity childEntity, EntityDependency dependency)
+        private void addLocalDependency(PrireNor.PAL.IBaseEntity childEntity, EntityDependency dependency)
         {
             string entityKey = buildEntityKey(childEntity);
             ArrayList childrenList = (ArrayList) localDependencies[entityKey];
@@ -1311,7 +1310,7 @@ namespace PrireNor.EntityManager.Persistence
         }
 
 
-        private void updateDependencies(PAL.IBaseEntity entity, long newKey)
+        private void updateDependencies(PrireNor.PAL.IBaseEntity entity, long newKey)
         {
             var entityKey = buildEntityKey(entity);
             ArrayList dependencies = (ArrayList) globalDependencies[entityKey];
@@ -1324,7 +1323,7 @@ namespace PrireNor.EntityManager.Persistence
                     var depEntity = CEntityManager.GetEntity(dependency.getEntityName(), depEntityKey);
                     string attName = dependency.getAttributeName();
                     if (!depEntity.Attributes.Contains(attName))
-                        attName = PAL.BeanUtils.BAPropertyUtils.getPropertyMethodName(attName);
+                        attName = PrireNor.PAL.BeanUtils.BAPropertyUtils.getPropertyMethodName(attName);
 
                     CEntityManager.setAttrib(dependency.getEntityName(), depEntityKey, attName, newKey);
                 }
@@ -1350,7 +1349,7 @@ namespace PrireNor.EntityManager.Persistence
         //End function updateFileUploadRecordDependencies
 
         //updateGlobalDependencies function
-        private void updateGlobalDependencies(PAL.IBaseEntity entity, long newKey)
+        private void updateGlobalDependencies(PrireNor.PAL.IBaseEntity entity, long newKey)
         {
             string oldEntityKey = buildEntityKey(entity);
             ArrayList dependencies = (ArrayList) localDependencies[oldEntityKey];
@@ -1368,11 +1367,11 @@ namespace PrireNor.EntityManager.Persistence
 
         //End function updateGlobalDependencies
 
-        public void apply(PAL.historylog.IHistoryLog histLog) => //persist all modified instances in the scope
+        public void apply(PrireNor.PAL.historylog.IHistoryLog histLog) => //persist all modified instances in the scope
             throw
                 new NotSupportedException("This operation is not supported directly, use a PersistenceManagerLog instead");
 
-        public PAL.IBaseEntity applyHistoryLog(PAL.IBaseEntity entity) => //Return the original object
+        public PrireNor.PAL.IBaseEntity applyHistoryLog(PrireNor.PAL.IBaseEntity entity) => //Return the original object
             entity;
 
         public ArrayList applyHistoryLog(ArrayList lst) => lst;
@@ -1382,7 +1381,7 @@ namespace PrireNor.EntityManager.Persistence
         /// </summary>
         /// <param name="entity"></param>
         /// <param name="factName"></param>
-        public void applyHistoryLogToFact(PAL.IBaseEntity entity, string factName)
+        public void applyHistoryLogToFact(PrireNor.PAL.IBaseEntity entity, string factName)
         {
         }
 

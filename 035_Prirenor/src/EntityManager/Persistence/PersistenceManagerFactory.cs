@@ -12,7 +12,7 @@ namespace PrireNor.EntityManager.Persistence
         /// once, when the type first loads.
         /// </summary>
         private static bool assemblynotgenerated = true;
-        private static BusinessEnvironmentService instance = new BusinessEnvironmentService();
+        private static IBusinessEnvironmentService instance = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IBusinessEnvironmentService>.Service;
         private static EnvironmentType currentEnvironment = instance.GetCurrentEnvironment().EnvType;
 
         public static PersistenceManager getPersistenceManager(object genericScope)

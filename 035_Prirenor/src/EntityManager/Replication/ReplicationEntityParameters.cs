@@ -1,11 +1,12 @@
 using Prirenor.DA;
 using Prirenor.Injection;
-using Prirenor.Metadata.Assembly;
 using Prirenor.Metadata.Configuration.Environment;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.Scheduler.Replication;
-using PrireNor.EntityManager.Util;
 using FixedEnvironmentType = Prirenor.Metadata.Configuration.Environment.EnvironmentType;
+using Prirenor.Metadata.Assembly;
+using PrireNor.EntityManager.Util;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.EntityManager.Replication

@@ -3,7 +3,7 @@ using PrireNor.EntityManager.Replication.Services;
 
 namespace PrireNor.EntityManager.Replication
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class ReplicationServices : IReplicationServices
     {
         private readonly IReplicateEntityService _replicateEntityService;

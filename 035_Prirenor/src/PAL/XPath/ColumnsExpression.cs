@@ -7,8 +7,9 @@ using PrireNor.PAL.XPath;
 using PrireNor.WFES.Query;
 using PrireNor.WFES.Query.Facade;
 using PrireNor.Defs.AppDomains.Interfaces;
-using Prirenor.Log;
-using Prirenor.Log.Tracing;
+using PrireNor.Log;
+using PrireNor.PAL.XPath.Parser;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.PAL.XPath
 {

@@ -1,6 +1,7 @@
 using System;
 
 using PrireNor.PAL.XPath;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

@@ -1,4 +1,5 @@
 using PrireNor.PAL.XPath;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

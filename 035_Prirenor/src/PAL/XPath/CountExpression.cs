@@ -1,6 +1,7 @@
 using System.Collections;
 using PrireNor.EntityManager;
 using PrireNor.EntityManager.Persistence;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

@@ -1,4 +1,5 @@
 using System.Collections;
+using PrireNor.PAL.XPath.Parser;
 namespace PrireNor.PAL.XPath
 {
 	public class EmptyExpression : AbstractXPathExpression

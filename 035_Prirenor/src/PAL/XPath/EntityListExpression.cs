@@ -6,6 +6,7 @@ using PrireNor.EntityManager.Persistence;
 using PrireNor.WFES.Query;
 using PrireNor.WFES.Query.Facade;
 using PrireNor.PAL.XPath;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

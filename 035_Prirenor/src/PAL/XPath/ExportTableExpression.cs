@@ -1,3 +1,5 @@
+using PrireNor.PAL.XPath.Parser;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 namespace PrireNor.PAL.XPath
 {
     using System;
@@ -7,8 +9,6 @@ namespace PrireNor.PAL.XPath
     using System.Linq;
     using System.Text.RegularExpressions;
 
-    using PrireNor.EntityManager.CacheHandling.Processes;
-    using PrireNor.EntityManager.CEM.Xpath.Parser;
     using PrireNor.PAL.Util;
     using PrireNor.PAL.XPath.FileManager;
     using PrireNor.WFES.Query;
@@ -17,7 +17,6 @@ namespace PrireNor.PAL.XPath
     using Prirenor.DA.Defs;
     using Prirenor.UtilCommon.JSON;
     using Prirenor.UtilCommon;
-    using Prirenor.Log.Tracing;
     using Prirenor.MD.BusinessLogic;
 
     public class ExportTableExpression : AbstractXPathExpression

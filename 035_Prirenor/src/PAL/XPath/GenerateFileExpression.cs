@@ -8,9 +8,10 @@ using Prirenor.Injection;
 using PrireNor.PAL.Util;
 using PrireNor.PAL.XPath;
 using PrireNor.PAL.XPath.FileManager;
-using Prirenor.Cache;
+using PrireNor.Cache;
 using Prirenor.UtilCommon;
 using Prirenor.MD.BusinessLogic;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

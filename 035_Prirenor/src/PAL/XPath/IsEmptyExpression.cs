@@ -1,3 +1,4 @@
+using PrireNor.PAL.XPath.Parser;
 namespace PrireNor.PAL.XPath
 {
     using System.Collections;

@@ -1,4 +1,5 @@
 using System;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

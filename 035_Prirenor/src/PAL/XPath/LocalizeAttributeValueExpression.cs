@@ -1,5 +1,6 @@
 using System;
 using PrireNor.EntityManager;
+using PrireNor.PAL.XPath.Parser;
 using PrireNor.PAL.I18N;
 
 namespace PrireNor.PAL.XPath

@@ -1,6 +1,7 @@
 using PrireNor.EntityManager;
-using PrireNor.PAL.I18N;
 using System.Collections;
+using PrireNor.PAL.XPath.Parser;
+using PrireNor.PAL.I18N;
 
 namespace PrireNor.PAL.XPath
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using PrireNor.PAL.Util;
 
 using PrireNor.WFES.Query;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

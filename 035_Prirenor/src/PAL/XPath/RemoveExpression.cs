@@ -1,6 +1,7 @@
 using System;
 using PrireNor.EntityManager;
 using System.Collections;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

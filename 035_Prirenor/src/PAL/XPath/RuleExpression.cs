@@ -1,6 +1,7 @@
 using System;
 
 using System.Reflection;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

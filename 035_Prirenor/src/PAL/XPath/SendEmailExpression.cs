@@ -7,10 +7,11 @@ using PrireNor.PAL.XPath;
 using PrireNor.Defs.Mail;
 using PrireNor.EntityManager.Entities;
 using Prirenor.UtilCommon.JSON;
-using Prirenor.Log.Tracing;
 using PrireNor.Defs.AppDomains.Interfaces;
 using Prirenor.UtilCommon;
 using Prirenor.MD.BusinessLogic;
+using PrireNor.PAL.XPath.Parser;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.PAL.XPath
 {

@@ -3,6 +3,7 @@ using PrireNor.EntityManager;
 using PrireNor.PAL.Util;
 using System.Collections;
 using System.Collections.Generic;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

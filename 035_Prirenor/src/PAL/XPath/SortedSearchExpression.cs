@@ -8,10 +8,10 @@ using PrireNor.PAL.XPath.Parser;
 using PrireNor.WFES.Query.Facade;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.JSON;
-using Prirenor.Log.Tracing;
 using PrireNor.Defs;
 
 using PrireNor.WFES.Query;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.PAL.XPath
 {

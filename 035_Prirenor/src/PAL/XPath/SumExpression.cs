@@ -2,6 +2,7 @@ using System;
 using PrireNor.EntityManager;
 using System.Collections;
 using System.Globalization;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

@@ -2,8 +2,8 @@ using System;
 using PrireNor.EntityManager;
 using System.Collections;
 using System.Collections.Generic;
-using PrireNor.Commons.Thumbnail;
 using System.Drawing;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

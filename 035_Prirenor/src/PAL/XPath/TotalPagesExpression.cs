@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

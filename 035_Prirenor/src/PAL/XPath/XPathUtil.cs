@@ -8,9 +8,7 @@ using System.Text.RegularExpressions;
 using PrireNor.EntityManager.Entities;
 using PrireNor.EntityManager.EntityManager;
 using PrireNor.EntityManager.EntityManager.Entities;
-using PrireNor.EntityManager.Enumerations;
 using PrireNor.PAL.XPath.Parser;
-using PrireNor.PAL.XPath.Parser.Ast;
 using PrireNor.Resources;
 
 namespace PrireNor.PAL.XPath

@@ -1,4 +1,5 @@
 using PrireNor.EntityManager;
+using PrireNor.PAL.XPath.Parser;
 using PrireNor.PAL.I18N;
 
 namespace PrireNor.PAL.XPath

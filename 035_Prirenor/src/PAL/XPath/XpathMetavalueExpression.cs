@@ -2,6 +2,7 @@ using System;
 using PrireNor.EntityManager;
 using PrireNor.EntityManager.ContextManager;
 using PrireNor.EntityManager.PAL.XPath.Solver;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath
 {

@@ -3,6 +3,7 @@ using System.IO;
 
 using Prirenor.Injection;
 using PrireNor.Web.Interfaces.CloudStorage;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.Entities.DA
 {
@@ -143,7 +144,7 @@ namespace PrireNor.EntityManager.Entities.DA
 				var dataAccess = new FileUploadDASQL();
 				// This runs only when the cloud download falls back, so the record ends up tagged
 				// FileSystem rather than Cloud.
-				record.DataSource = PAL.StorageSource.FileSystem;
+				record.DataSource = PrireNor.PAL.StorageSource.FileSystem;
 				return ((byte[])(object)dataAccess.getContents(record));
 			};
 			return workaroundGetCopy;

@@ -9,7 +9,6 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.DataServices;
 using Prirenor.Injection;
-using Prirenor.MD.BusinessLogic.FileAttribute.FileNaming;
 using Prirenor.Settings;
 using PrireNor.Cache;
 using PrireNor.Defs;
@@ -17,9 +16,7 @@ using PrireNor.EntityManager.DA;
 using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
 using PrireNor.PAL.historylog;
-using Attribute = Prirenor.Metadata.Attribute;
-using FileInfo = Prirenor.MD.BusinessLogic.FileAttribute.FileInfo;
-using IFileDescriptor = Prirenor.MD.BusinessLogic.FileAttribute.IFileDescriptor;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.Entities.DA
 {
@@ -46,11 +43,11 @@ namespace PrireNor.EntityManager.Entities.DA
 
             // -1 means no checkout workitem and is stored as NULL.
             if (idWorkitem == -1)
-                provider.AddParameter("idCheckoutWorkitem", EDataType.Integer, 0, DBNull.Value);
+                provider.AddParameter("idCheckoutWorkitem", EDataType.Int, 0, DBNull.Value);
             else
-                provider.AddParameter("idCheckoutWorkitem", EDataType.Integer, 0, idWorkitem);
+                provider.AddParameter("idCheckoutWorkitem", EDataType.Int, 0, idWorkitem);
 
-            provider.AddParameter("idFileUpload", EDataType.Integer, 8, idFileUpload);
+            provider.AddParameter("idFileUpload", EDataType.Int, 8, idFileUpload);
             provider.RunQuery(sql);
         }
       
@@ -67,7 +64,7 @@ namespace PrireNor.EntityManager.Entities.DA
             //Set the sql
             string sql = "UPDATE BAFILEUPLOAD SET ecmFileId = ? WHERE idFileUpload = ? ";
             provider.AddParameter("ecmFileId", EDataType.Text, 255, ecmId);
-            provider.AddParameter("idFileUpload", EDataType.Integer, 8, idFileUpload);
+            provider.AddParameter("idFileUpload", EDataType.Int, 8, idFileUpload);
             provider.RunQuery(sql);
         }
 
@@ -77,8 +74,8 @@ namespace PrireNor.EntityManager.Entities.DA
             var sql = "UPDATE BAFILEUPLOAD SET fuIdParent = ?, IDATTRIB = ?, fuFileName = ? , ecmFileId = ?, idCheckoutWorkitem = ? WHERE idFileUpload = ? ";
             // Parameters are bound by position to the "?" marks, so the order of AddParameter
             // calls must follow the column order in the SQL, whatever their names.
-            provider.AddParameter("IDENTPARENT", EDataType.Integer, 8, fileRecord.getParentEntity().getId());
-            provider.AddParameter("IDATTRIB", EDataType.Integer, 4, fileRecord.getIdAttrib());
+            provider.AddParameter("IDENTPARENT", EDataType.Int, 8, fileRecord.getParentEntity().getId());
+            provider.AddParameter("IDATTRIB", EDataType.Int, 4, fileRecord.getIdAttrib());
             provider.AddParameter("fuFileName", EDataType.Text, 255, fileRecord.getFileName());
 
             // ECM columns default to NULL, so a plain file record clears any ECM id or checkout
@@ -97,8 +94,8 @@ namespace PrireNor.EntityManager.Entities.DA
                     idCheckoutWorkitem = record.getIdCheckoutWorkitem();
             }
             provider.AddParameter("ecmFileId", EDataType.Text, 255, ecmFileId);
-            provider.AddParameter("idCheckoutWorkitem", EDataType.Integer, 0, idCheckoutWorkitem);
-            provider.AddParameter("idFileUpload", EDataType.Integer, 8, fileRecord.getId());
+            provider.AddParameter("idCheckoutWorkitem", EDataType.Int, 0, idCheckoutWorkitem);
+            provider.AddParameter("idFileUpload", EDataType.Int, 8, fileRecord.getId());
 
             // Returns the provider's result for the update, which is expected to be the number of
             // affected rows, so zero means no row had this id.
@@ -129,8 +126,8 @@ namespace PrireNor.EntityManager.Entities.DA
                 else
                 {
                     //Delete database record by other condition
-                    provider.AddParameter("fuIdParent", EDataType.Integer, 8, fileRecord.getParentEntity().getId());
-                    provider.AddParameter("IDATTRIB", EDataType.Integer, 4, fileRecord.getIdAttrib());
+                    provider.AddParameter("fuIdParent", EDataType.Int, 8, fileRecord.getParentEntity().getId());
+                    provider.AddParameter("IDATTRIB", EDataType.Int, 4, fileRecord.getIdAttrib());
                     provider.AddParameter("fuFileName", EDataType.Text, 255, fileRecord.getFileName());
                     provider.RunQuery("DELETE FROM BAFILEUPLOAD WHERE fuIdParent = ? AND IDATTRIB = ? AND fuFileName = ?");
                 }
@@ -151,9 +148,9 @@ namespace PrireNor.EntityManager.Entities.DA
                 sql = "INSERT INTO BAFILEUPLOAD (idFileUpload, fuIdParent, IDATTRIB, fuFileName,ecmFileId,idCheckoutWorkitem)";
                 sql += " VALUES\t\t\t\t   (?,            ?,          ?,        ?,\t\t?,\t\t?)";
 
-                provider.AddParameter("IDFILEUPLOAD", EDataType.Integer, 8, fileRecord.getId());
-                provider.AddParameter("IDENTPARENT", EDataType.Integer, 8, fileRecord.getParentEntity().getId());
-                provider.AddParameter("IDATTRIB", EDataType.Integer, 4, fileRecord.getIdAttrib());
+                provider.AddParameter("IDFILEUPLOAD", EDataType.Int, 8, fileRecord.getId());
+                provider.AddParameter("IDENTPARENT", EDataType.Int, 8, fileRecord.getParentEntity().getId());
+                provider.AddParameter("IDATTRIB", EDataType.Int, 4, fileRecord.getIdAttrib());
                 // This overload takes an extra flag, set when the file name is null, in front of
                 // the value.
                 provider.AddParameter("fuFileName", EDataType.Text, 255, fileRecord.getFileName() == null, fileRecord.getFileName());
@@ -172,7 +169,7 @@ namespace PrireNor.EntityManager.Entities.DA
                         idCheckoutWorkitem = record.getIdCheckoutWorkitem();
                 }
                 provider.AddParameter("ecmFileId", EDataType.Text, 255, ecmFileId);
-                provider.AddParameter("idCheckoutWorkitem", EDataType.Integer, 0, idCheckoutWorkitem);
+                provider.AddParameter("idCheckoutWorkitem", EDataType.Int, 0, idCheckoutWorkitem);
                 provider.RunQuery(sql);
             }
             else
@@ -180,8 +177,8 @@ namespace PrireNor.EntityManager.Entities.DA
                 //update
                 sql = "UPDATE BAFILEUPLOAD SET fuIdParent = ?, IDATTRIB = ?, fuFileName = ? , ecmFileId = ?, idCheckoutWorkitem = ?";
                 sql += " WHERE idFileUpload = ?";
-                provider.AddParameter("IDENTPARENT", EDataType.Integer, 8, fileRecord.getParentEntity().getId());
-                provider.AddParameter("IDATTRIB", EDataType.Integer, 4, fileRecord.getIdAttrib());
+                provider.AddParameter("IDENTPARENT", EDataType.Int, 8, fileRecord.getParentEntity().getId());
+                provider.AddParameter("IDATTRIB", EDataType.Int, 4, fileRecord.getIdAttrib());
                 provider.AddParameter("fuFileName", EDataType.Text, 255, fileRecord.getFileName());
 
                 object ecmFileId = DBNull.Value;
@@ -199,9 +196,9 @@ namespace PrireNor.EntityManager.Entities.DA
                 }
 
                 provider.AddParameter("ecmFileId", EDataType.Text, 255, ecmFileId);
-                provider.AddParameter("idCheckoutWorkitem", EDataType.Integer, 0, idCheckoutWorkitem);
+                provider.AddParameter("idCheckoutWorkitem", EDataType.Int, 0, idCheckoutWorkitem);
 
-                provider.AddParameter("idFileUpload", EDataType.Integer, 8, fileRecord.getId());
+                provider.AddParameter("idFileUpload", EDataType.Int, 8, fileRecord.getId());
                 provider.RunQuery(sql);
             }
 
@@ -359,7 +356,7 @@ namespace PrireNor.EntityManager.Entities.DA
                 // into the SQL as text; only the parent id is passed as a parameter.
                 string idWorkFlowSQL = "SELECT " + row["ATTRIBSRC"].ToString() + " FROM " + row["ENTSRC"].ToString() +
                                        " WHERE " + row["ENTSURROGATEKEY"].ToString() + " = ?";
-                provider.AddParameter("fuIdParent", EDataType.Integer, 8, (parentEntity).getId());
+                provider.AddParameter("fuIdParent", EDataType.Int, 8, (parentEntity).getId());
                 object val = provider.RunQueryScalar(idWorkFlowSQL);
                 // An empty scalar leaves the template unset; val is used without a null check, so
                 // a query that returns no row throws.
@@ -387,7 +384,7 @@ namespace PrireNor.EntityManager.Entities.DA
         {
             IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
             string sql = "SELECT BAFILEUPLOAD.*,ATTRIB.IDCONTENTTYPE FROM BAFILEUPLOAD INNER JOIN ATTRIB ON BAFILEUPLOAD.IDATTRIB = ATTRIB.IDATTRIB WHERE IDFILEUPLOAD = ?";
-            provider.AddParameter("IDFILEUPLOAD", EDataType.Integer, 8, idFileUpload);
+            provider.AddParameter("IDFILEUPLOAD", EDataType.Int, 8, idFileUpload);
             IEnumerator iterator = provider.RunQuery(sql, "BAFILELOAD").Tables["BAFILELOAD"].Rows.GetEnumerator();
             BAFileUpload fileUpload = null;
             // Only the first row is used; with no row the method returns null.
@@ -414,8 +411,8 @@ namespace PrireNor.EntityManager.Entities.DA
                     " INNER JOIN entity ON attrib.ident = entity.ident" +
                     " WHERE fuidparent = ? AND attrib.idattrib = ?";
 
-            provider.AddParameter("fuIdParent", EDataType.Integer, 8, (parentEntity).getId());
-            provider.AddParameter("IDATTRIB", EDataType.Integer, 4, idAttrib);
+            provider.AddParameter("fuIdParent", EDataType.Int, 8, (parentEntity).getId());
+            provider.AddParameter("IDATTRIB", EDataType.Int, 4, idAttrib);
 
 
             IEnumerator rows = provider.RunQuery(sql, "BAFILELOAD").Tables["BAFILELOAD"].Rows.GetEnumerator();
@@ -441,7 +438,7 @@ namespace PrireNor.EntityManager.Entities.DA
                     " INNER JOIN attrib ON bafileupload.idattrib = attrib.idattrib" +
                     " INNER JOIN entity ON attrib.ident = entity.ident" +
                     " WHERE idFileUpload = ?";
-            provider.AddParameter("idFileUpload", EDataType.Integer, 8, idFileUploadRecord);
+            provider.AddParameter("idFileUpload", EDataType.Int, 8, idFileUploadRecord);
 
             // Rows[0] throws when no upload has this id; GetFileUploadRecord(long, long, string)
             // checks that it exists first.
@@ -494,7 +491,7 @@ namespace PrireNor.EntityManager.Entities.DA
             IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
             string sql =
                     "SELECT ENTITY.ENTSRC, ENTITY.ENTSURROGATEKEY, ATTRIB.ATTRIBSRC FROM ENTITY INNER JOIN ATTRIB ON ENTITY.IDENT = ATTRIB.IDENT WHERE ATTRIB.IDATTRIB = ?";
-            provider.AddParameter("IDATTRIB", EDataType.Integer, 4, idAttrib);
+            provider.AddParameter("IDATTRIB", EDataType.Int, 4, idAttrib);
             DataTable dtResult = provider.RunQuery(sql, "ATTRIB").Tables["ATTRIB"];
             if (dtResult.Rows.Count > 0)
             {
@@ -504,7 +501,7 @@ namespace PrireNor.EntityManager.Entities.DA
                 string attribsrc = row["ATTRIBSRC"].ToString();
 
                 sql = "SELECT " + attribsrc + " FROM " + entsrc + " WHERE " + entsurrogatekey + " = ?";
-                provider.AddParameter("fuIdParent", EDataType.Integer, 8, (parentEntity).getId());
+                provider.AddParameter("fuIdParent", EDataType.Int, 8, (parentEntity).getId());
                 object idtemplateobj = provider.RunQueryScalar(sql);
                 // A missing row, a NULL value or a missing attribute leaves the template id at 0.
                 if ((idtemplateobj != null) && (idtemplateobj != DBNull.Value))

@@ -4,11 +4,7 @@ using System.Data;
 using System.Linq;
 using PrireNor.ContentManager;
 using PrireNor.Defs;
-using PrireNor.ECM;
-using PrireNor.EntityManager.Entities.BLL.Entities.DocumentManagement;
-using PrireNor.EntityManager.Util;
 using PrireNor.Log;
-using PrireNor.PAL.Repositories;
 using PrireNor.PAL.Util;
 using PrireNor.Scheduler.ECM;
 using Prirenor.BusinessEntities.ECM;
@@ -19,6 +15,8 @@ using Prirenor.Injection;
 using Prirenor.Interfaces.Scheduler;
 using Prirenor.Metadata.ECM;
 using Prirenor.Settings;
+using PrireNor.EntityManager.Util;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.Entities.DA
 {
@@ -636,6 +634,33 @@ namespace PrireNor.EntityManager.Entities.DA
             }
 
             return metadata;
+        }
+
+        /// <summary>
+        /// ECM records read their content through getContents, which this class overrides.
+        /// </summary>
+        protected override sbyte[] GetContentsFromRepository(FileUploadRecord fileRecord)
+        {
+            return getContents(fileRecord);
+        }
+
+        /// <summary>
+        /// Live process files are never stored in ECM (FileUploadDAFactory.getFileUploadDAForLiveProcess
+        /// gives the database or file system storage only).
+        /// </summary>
+        public override sbyte[] GetContentById(Guid fileId)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void PersistContentFile(Guid fileId, sbyte[] content, bool isTemporal)
+        {
+            throw new NotSupportedException();
+        }
+
+        public override void DeleteFile(Guid fileId)
+        {
+            throw new NotSupportedException();
         }
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using PrireNor.PAL.Repositories;
 
 namespace PrireNor.EntityManager.Entities.DA
 {

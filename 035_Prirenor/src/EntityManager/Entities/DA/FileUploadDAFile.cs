@@ -49,7 +49,7 @@ namespace PrireNor.EntityManager.Entities.DA
             else if (fileRecord.getFileName() != null && fileRecord.getFileName().Length > 0)
             {
                 //Save in filesystem only when the data was not loaded from the filesystem
-                if (fileRecord.getData() != null && (fileRecord.DataSource != PAL.StorageSource.FileSystem))
+                if (fileRecord.getData() != null && (fileRecord.DataSource != PrireNor.PAL.StorageSource.FileSystem))
                 {
                     sbyte[] data= fileRecord.getData();
                     // Empty content writes no file and leaves the loaded and modified flags as
@@ -216,6 +216,51 @@ namespace PrireNor.EntityManager.Entities.DA
                     File.Move(sFullName, pathTemp);
                 }
             }
+        }
+
+        /// <summary>
+        /// Gets the content of a live process file, kept on disk as Adhoc/&lt;file id&gt; under the
+        /// upload path. A missing file gives null.
+        /// </summary>
+        /// <param name="fileId">The file id.</param>
+        /// <returns>Content of the file.</returns>
+        public override sbyte[] GetContentById(Guid fileId)
+        {
+            return loadFile(GetAdhocFileName(fileId));
+        }
+
+        /// <summary>
+        /// Persists the content of a live process file. A temporal file is written with its
+        /// content; a file made permanent is already on disk, so nothing is written.
+        /// </summary>
+        /// <param name="fileId">The file id.</param>
+        /// <param name="content">Content of the file.</param>
+        /// <param name="isTemporal">Indicates if the file is temporal.</param>
+        public override void PersistContentFile(Guid fileId, sbyte[] content, bool isTemporal)
+        {
+            if (isTemporal)
+            {
+                saveFile(GetAdhocFileName(fileId), content);
+            }
+        }
+
+        /// <summary>
+        /// Deletes a live process file from disk; a missing file is skipped.
+        /// </summary>
+        /// <param name="fileId">The file id.</param>
+        public override void DeleteFile(Guid fileId)
+        {
+            string fileName = GetAdhocFileName(fileId);
+            if (File.Exists(fileName))
+            {
+                File.Delete(fileName);
+            }
+        }
+
+        private string GetAdhocFileName(Guid fileId)
+        {
+            string sUploadPath = getFullPath(CSettingsFactory.Settings["UploadPath"]);
+            return sUploadPath + "Adhoc" + Path.DirectorySeparatorChar + fileId;
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using PrireNor.PAL.Repositories;
 using PrireNor.PAL.Util;
 
 namespace PrireNor.EntityManager.Entities.DA
@@ -38,8 +37,8 @@ namespace PrireNor.EntityManager.Entities.DA
                 var query =
                     "INSERT INTO BAFILECONT (IDFILECONT, IDFILEUPLOAD, fcCONTENT) VALUES\t\t\t\t  (?           ,?            ,?)";
 
-                dataProvider.AddParameter("IDFILECONT", EDataType.INTEGER, 4, key);
-                dataProvider.AddParameter("IDFILEUPLOAD", EDataType.INTEGER, 4, (int)fileRecord.getId());
+                dataProvider.AddParameter("IDFILECONT", EDataType.Int, 4, key);
+                dataProvider.AddParameter("IDFILEUPLOAD", EDataType.Int, 4, (int)fileRecord.getId());
 
                 if (fileRecord.getData() != null && fileRecord.getData().Length > 0)
                 {
@@ -72,7 +71,7 @@ namespace PrireNor.EntityManager.Entities.DA
                     dataProvider.AddParameter("fcCONTENT", EDataType.SPECIAL, 0, true, null);
                 }
 
-                dataProvider.AddParameter("IDFILEUPLOAD", EDataType.INTEGER, 4, (int)fileRecord.getId());
+                dataProvider.AddParameter("IDFILEUPLOAD", EDataType.Int, 4, (int)fileRecord.getId());
                 dataProvider.RunQuery(query);
                 fileRecord.setLoaded(true);
                 fileRecord.setModified(false);
@@ -120,7 +119,7 @@ namespace PrireNor.EntityManager.Entities.DA
         public override sbyte[] GetContentById(Guid fileId)
         {
             var provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
-            provider.AddParameter("@fileGuid", EDataType.UNIQUEIDENTIFIER, 0, fileId);
+            provider.AddParameter("@fileGuid", EDataType.Guid, 0, fileId);
             var query = "SELECT fileContent FROM ADHOCFILECONTENT WHERE fileGuid = @fileGuid";
             var content = provider.RunQueryScalar(query);
 
@@ -145,7 +144,7 @@ namespace PrireNor.EntityManager.Entities.DA
         public override void PersistContentFile(Guid fileId, sbyte[] content, bool isTemporal)
         {
             var provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
-            provider.AddParameter("@fileGuid", EDataType.UNIQUEIDENTIFIER, 0, fileId);
+            provider.AddParameter("@fileGuid", EDataType.Guid, 0, fileId);
 
             if (content != null)
             {
@@ -168,7 +167,7 @@ namespace PrireNor.EntityManager.Entities.DA
         public override void DeleteFile(Guid fileId)
         {
             var provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
-            provider.AddParameter("@fileGuid", EDataType.UNIQUEIDENTIFIER, 0, fileId);
+            provider.AddParameter("@fileGuid", EDataType.Guid, 0, fileId);
             // The row is only flagged as deleted, and its content stays in the table.
             provider.RunQueryScalar("UPDATE ADHOCFILECONTENT SET deleted = 1 WHERE fileGuid = @fileGuid");
         }

@@ -2,11 +2,8 @@ namespace PrireNor.EntityManager.Entities.DA
 {
 	using System;
 	using System.Linq;
-	using PrireNor.DA.Datalayer.SQL;
 
-	using Prirenor.Log.Tracer;
-	using PrireNor.DA;
-	using PrireNor.Log.Tracer;
+	using Prirenor.DA;
 	using Prirenor.BusinessEntities.ECM;
 
 	/// <summary>

@@ -95,7 +95,7 @@ namespace PrireNor.EntityManager.Entity.BusinessKey
         /// BuildColumnValuesVO uses it when the entity has no business key attributes.
         /// </summary>
         private static bool AreKeyColumns( CEntity e, List<ColumnValueVO> columns ) {
-            var keyNames = new HashSet<string>( StringComparer.OrdinalIgnoreCase );
+            var keyNames = new System.Collections.Generic.HashSet<string>( StringComparer.OrdinalIgnoreCase );
             foreach ( var attribute in e.BizKeyAttributes ) {
                 keyNames.Add( attribute.Name );
             }

@@ -100,8 +100,8 @@ if(!(action is SetXPathAdhocEntityAction setValueAction)||setValueAction.GetEnti
 // recorded in the same scope.
 var newValue=adhocAttributeAction.getNewValue();switch(adhocAttributeAction){case SetXPathAdhocEntityAction _:(newValue as BaseEntity)?.setHistoryLog(getHistoryLog());(newValue as BaseEntity)?.setPersistenceManager(getPersistenceManager());var property=adhocAttributeAction.getAttributeName();var pos=property.IndexOf('.');if(pos>-1){property=property.Substring(pos+1);}
 setValue(property,newValue);break;default:throw new NotSupportedException("Action not supported. Action: "+adhocAttributeAction);}}
-catch(MissingMethodException e){throw new Util.PrireNorRuntimeException(e);}
-catch(PAL.BeanUtils.BABeanUtilsException e){throw new Util.PrireNorRuntimeException(e);}}
+catch(MissingMethodException e){throw new PrireNor.Util.PrireNorRuntimeException(e);}
+catch(PrireNor.PAL.BeanUtils.BABeanUtilsException e){throw new PrireNor.Util.PrireNorRuntimeException(e);}}
 public override Guid getGuidEnt(){return _entityGuid;}
 public void SetGuidEnt(Guid entityGuid){_entityGuid=entityGuid;}
 public bool HasPredefinedValues(){return _isPredefined;}

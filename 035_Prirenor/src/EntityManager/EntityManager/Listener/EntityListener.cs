@@ -3,6 +3,7 @@ using System;
 using PrireNor.EntityManager.DA;
 using Prirenor.Injection;
 using Prirenor.EntityManager.Services.Triggers;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace Prirenor.EntityManager.EntityManager.Listener
 {

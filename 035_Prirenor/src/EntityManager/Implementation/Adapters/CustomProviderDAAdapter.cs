@@ -619,17 +619,17 @@ namespace PrireNor.EntityManager.Implementation.Adapters
             {
                 case EDataType.Text:
                     return PrirenorDataType.Text;
-                case EDataType.Integer:
+                case EDataType.Int:
                     return PrirenorDataType.Integer;
                 case EDataType.Decimal:
                     return PrirenorDataType.Decimal;
                 case EDataType.Boolean:
                     return PrirenorDataType.Boolean;
-                case EDataType.Date:
+                case EDataType.DateTime:
                     return PrirenorDataType.Date;
-                case EDataType.LongInteger:
+                case EDataType.BigInt:
                     return PrirenorDataType.LongInteger;
-                case EDataType.Blob:
+                case EDataType.Image:
                     return PrirenorDataType.Blob;
                 case EDataType.Image:
                     return PrirenorDataType.Image;
@@ -649,7 +649,7 @@ namespace PrireNor.EntityManager.Implementation.Adapters
                     return PrirenorDataType.Email;
                 case EDataType.TextHTML:
                     return PrirenorDataType.TextHTML;
-                case EDataType.Currency:
+                case EDataType.Money:
                     return PrirenorDataType.Currency;
                 case EDataType.CreditCard:
                     return PrirenorDataType.CreditCard;

@@ -1,8 +1,8 @@
 using Prirenor.Metadata;
-using Prirenor.Metadata.Assembly;
 using Prirenor.Metadata.Provider;
 using PrireNor.EntityManager.Interfaces.CustomSource;
 using System;
+using Prirenor.Metadata.Assembly;
 
 namespace PrireNor.EntityManager.Implementation.Adapters
 {

@@ -1,8 +1,8 @@
 using PrireNor.EntityManager.Interfaces.CustomSource;
+using Prirenor.Metadata.Assembly;
 
 namespace PrireNor.EntityManager.Implementation.Adapters
 {
-    using Prirenor.Metadata.Assembly;
     using Prirenor.Metadata.Provider;
 
     using System;

@@ -1,5 +1,4 @@
 using PrireNor.EntityManager.Interfaces.CustomSource;
-using PrireNor.PAL.MD;
 
 namespace PrireNor.EntityManager.Implementation.Adapters
 {

@@ -111,6 +111,11 @@ namespace PrireNor.EntityManager.Implementation.OleDb
 			m_objProvider = (CProviderVirtualDAOleDB)provider;
 		}
 		
+		DataSet ICustomReplicationDA.GetEntity(string sEntSource, string[] arrsColList, string optionalSourceFilter)
+		{
+		    return GetEntity(sEntSource, arrsColList, optionalSourceFilter);
+		}
+
 		public DataSet GetEntity(string sEntSource, string[] arrsColList, string optionalSourceFilter, int commandTimeout=30)
 		{
 			OleDbCommand oledbCmd=null;

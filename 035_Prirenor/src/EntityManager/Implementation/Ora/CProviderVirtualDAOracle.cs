@@ -22,7 +22,6 @@ using PrireNor.EntityManager.Interfaces.CustomSource;
 
 using Oracle.DataAccess.Client;
 using Oracle.DataAccess.Types;
-using PrireNor.EntityManager.Interfaces.IEntityDA;
 using PrireNor.Log;
 using Prirenor.UtilCommon;
 
@@ -402,7 +401,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
         /// </summary>
         public void AddParameter(string sParameterName, object oValue)
         {
-            EDataType eDataType = EDataType.NVarchar;
+            EDataType eDataType = EDataType.NVarChar;
             int iSize = 0;
 
             if (oValue != null)
@@ -412,10 +411,10 @@ namespace PrireNor.EntityManager.Implementation.Ora
                     case System.TypeCode.Int16:
                     case System.TypeCode.Int32:
                     case System.TypeCode.Int64:
-                        eDataType = EDataType.Integer;
+                        eDataType = EDataType.Int;
                         break;
                     case System.TypeCode.String:
-                        eDataType = EDataType.NVarchar;
+                        eDataType = EDataType.NVarChar;
                         iSize = ((string)oValue).Length;
                         break;
                 }
@@ -423,7 +422,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
             }
             else
             {
-                m_alParams.Add(new COracleParameter(sParameterName, EDataType.NVarchar, 0, string.Empty));
+                m_alParams.Add(new COracleParameter(sParameterName, EDataType.NVarChar, 0, string.Empty));
             }
         }
 
@@ -592,7 +591,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
                 case EDataType.BigInt:
                     oraDataType = OracleDbType.Int64;
                     break;
-                case EDataType.Integer:
+                case EDataType.Int:
                     oraDataType = OracleDbType.Int32;
                     break;
                 case EDataType.SmallInt:
@@ -601,7 +600,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
                 case EDataType.TinyInt:
                     oraDataType = OracleDbType.Int16;
                     break;
-                case EDataType.Bit:
+                case EDataType.Boolean:
                     oraDataType = OracleDbType.Int16;
                     break;
                 case EDataType.Decimal:
@@ -616,7 +615,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
                 case EDataType.Real:
                     oraDataType = OracleDbType.Double;
                     break;
-                case EDataType.Double:
+                case EDataType.Float:
                     oraDataType = OracleDbType.Double;
                     break;
                 case EDataType.DateTime:
@@ -628,13 +627,13 @@ namespace PrireNor.EntityManager.Implementation.Ora
                 case EDataType.Char:
                     oraDataType = OracleDbType.Char;
                     break;
-                case EDataType.NVarchar:
+                case EDataType.NVarChar:
                     oraDataType = OracleDbType.Varchar2;
                     break;
                 case EDataType.NText:
                     oraDataType = OracleDbType.Clob;
                     break;
-                case EDataType.Varbinary:
+                case EDataType.VarBinary:
                     oraDataType = OracleDbType.Raw;
                     break;
                 case EDataType.Binary:

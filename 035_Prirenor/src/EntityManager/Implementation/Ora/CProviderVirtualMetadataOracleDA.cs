@@ -475,14 +475,14 @@ namespace PrireNor.EntityManager.Implementation.Ora
 
         private EDataType GetDbTypeAsEDataType(string sType, int? iNumPrecision, int? iNumScale)
         {
-            var typ = EDataType.Integer;
+            var typ = EDataType.Int;
             switch (sType)
             {
             case "DATE":
-                typ = EDataType.TypeDateTime;
+                typ = EDataType.DateTime;
                 break;
             case "TIMESTAMP":
-                typ = EDataType.TypeDateTime;
+                typ = EDataType.DateTime;
                 break;
             case "LONG":
                 throw new Exception("Unable to find database LONG datatype");
@@ -516,20 +516,20 @@ namespace PrireNor.EntityManager.Implementation.Ora
 
         private EDataType GetNumericEDataType(int? iNumPrecision, int? iNumScale)
         {
-            var typ = EDataType.Long;
+            var typ = EDataType.BigInt;
 
             if (iNumScale == null)
             {
                 if (iNumPrecision != null)
                 {
-                    typ = iNumPrecision == 63 ? EDataType.UUIdentifier : EDataType.Decimal;
+                    typ = iNumPrecision == 63 ? EDataType.Guid : EDataType.Decimal;
                 }
                 else
                 {
                     // Precision and Scale not defined
                     if (CDAUtil.EnableOracleNumber() || CConfiguration.DefaultConfiguration.ProviderType == EProviderType.VirtualFake)
                     {
-                        typ = CDAUtil.EnableOracleNumber() ? EDataType.OracleNumber : EDataType.Long;
+                        typ = CDAUtil.EnableOracleNumber() ? EDataType.OracleNumber : EDataType.BigInt;
                     }
                     else
                     {
@@ -551,7 +551,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
                     }
                     else if (iNumPrecision > 6 && iNumPrecision <= 10)
                     {
-                        typ = EDataType.Integer;
+                        typ = EDataType.Int;
                     }
                     else if (iNumPrecision > 10 && iNumPrecision <= 19 && iNumScale > 0)
                     {
@@ -559,7 +559,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
                     }
                     else if (iNumPrecision > 10 && iNumPrecision <= 19 && iNumScale == 0)
                     {
-                        typ = EDataType.Long;
+                        typ = EDataType.BigInt;
                     }
                     else if (CDAUtil.EnableOracleNumber())
                     {

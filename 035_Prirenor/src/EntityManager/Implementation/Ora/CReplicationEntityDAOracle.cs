@@ -97,6 +97,11 @@ namespace PrireNor.EntityManager.Implementation.Ora
 	    /// <param name="optionalSourceFilter">Optional source filter for result</param>
 	    /// <param name="commandTimeout">Optional timeout for query</param>
 	    /// <returns></returns>
+        DataSet ICustomReplicationDA.GetEntity(string sEntSource, string[] arrsColList, string optionalSourceFilter)
+        {
+            return GetEntity(sEntSource, arrsColList, optionalSourceFilter);
+        }
+
         public DataSet GetEntity(string sEntSource, string[] arrsColList, string optionalSourceFilter, int commandTimeout = 30)
 		{
 			OracleCommand command = null;

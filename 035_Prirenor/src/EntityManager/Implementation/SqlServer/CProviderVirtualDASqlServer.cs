@@ -10,6 +10,7 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using PrireNor.EntityManager.Interfaces.CustomSource;
 using Prirenor.Settings;
+using PrireNor.EntityManager.Interfaces;
 
 namespace PrireNor.EntityManager.Implementation.SqlServer
 {
@@ -460,17 +461,17 @@ namespace PrireNor.EntityManager.Implementation.SqlServer
                 switch (Type.GetTypeCode(oValue.GetType()))
                 {
                     case TypeCode.Int16:
-                        p_eDataType = EDataType.Integer;
+                        p_eDataType = EDataType.Int;
                         break;
                     case TypeCode.UInt16:
                         break;
                     case TypeCode.Int32:
-                        p_eDataType = EDataType.Integer;
+                        p_eDataType = EDataType.Int;
                         break;
                     case TypeCode.UInt32:
                         break;
                     case TypeCode.Int64:
-                        p_eDataType = EDataType.Integer;
+                        p_eDataType = EDataType.Int;
                         break;
                     case TypeCode.String:
                         p_eDataType = EDataType.NChar;

@@ -400,7 +400,7 @@ namespace PrireNor.EntityManager.Implementation.SqlServer
         /// <param name="_sType">The SQL Server datatype name</param>
         private EDataType GetDbTypeAsEDataType(string _sType, int _iNumScale, int _iNumPrecision)
         {
-            var dataType = EDataType.DbTypeInt;
+            var dataType = EDataType.Int;
 
             switch (_sType.ToLower())
             {
@@ -411,63 +411,63 @@ namespace PrireNor.EntityManager.Implementation.SqlServer
                 case "char":
                 case "nvarchar":
                 case "varchar":
-                    dataType = EDataType.DbTypeString;
+                    dataType = EDataType.NVarChar;
                     break;
                 case "varbinary":
                     dataType = EDataType.DbTypeBinary;
                     break;
                 case "int":
-                    dataType = EDataType.DbTypeInt;
+                    dataType = EDataType.Int;
                     break;
                 case "uniqueidentifier": throw new Exception("Unable to support uniqueidentifier datatype ");
                 case "bit":
-                    dataType = EDataType.DbTypeBool;
+                    dataType = EDataType.Boolean;
                     break;
                 case "datetime":
                 case "date":
-                    dataType = EDataType.DbTypeDateTime;
+                    dataType = EDataType.DateTime;
                     break;
                 case "decimal":
-                    dataType = EDataType.DbTypeCurrency;
+                    dataType = EDataType.Money;
                     break;
                 case "bigint":
-                    dataType = EDataType.DbTypeLong;
+                    dataType = EDataType.BigInt;
                     break;
                 case "float":
-                    dataType = EDataType.DbTypeDouble;
+                    dataType = EDataType.Float;
                     break;
                 case "image": throw new Exception("Unable to support image datatype");
                 case "money":
-                    dataType = EDataType.DbTypeCurrency;
+                    dataType = EDataType.Money;
                     break;
                 case "real":
-                    dataType = EDataType.DbTypeSingle;
+                    dataType = EDataType.Real;
                     break;
                 case "smallint":
-                    dataType = EDataType.DbTypeShort;
+                    dataType = EDataType.SmallInt;
                     break;
                 case "tinyint":
-                    dataType = EDataType.DbTypeByte;
+                    dataType = EDataType.TinyInt;
                     break;
                 case "numeric":
                     if (_iNumScale == 0)
                     {
                         if (_iNumPrecision > 10)
                         {
-                            dataType = EDataType.DbTypeLong;
+                            dataType = EDataType.BigInt;
                         }
                         else
                         {
-                            dataType = EDataType.DbTypeInt;
+                            dataType = EDataType.Int;
                         }
                     }
                     else
                     {
-                        dataType = EDataType.DbTypeDouble;
+                        dataType = EDataType.Float;
                     }
                     break;
                 case "smalldatetime":
-                    dataType = EDataType.DbTypeDateTime;
+                    dataType = EDataType.DateTime;
                     break;
                 default:
                     throw new Exception("Unable to find database Datatype " + _sType + ".");

@@ -78,6 +78,11 @@ namespace PrireNor.EntityManager.Implementation.SqlServer
         /// <param name="sEntSource">Entity Source</param>
         /// <param name="arrsColList">Columns list</param>
         /// <returns>Entity instances dataset</returns>
+        DataSet ICustomReplicationDA.GetEntity(string sEntSource, string[] arrsColList, string optionalSourceFilter)
+        {
+            return GetEntity(sEntSource, arrsColList, optionalSourceFilter);
+        }
+
         public DataSet GetEntity(string sEntSource, string[] arrsColList, string optionalSourceFilter, int commandTimeout = 30)
         {
             SqlCommand cmd = null;

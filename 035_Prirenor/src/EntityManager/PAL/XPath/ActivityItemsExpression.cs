@@ -4,6 +4,7 @@ using Prirenor.UtilCommon.JSON;
 using PrireNor.Web.Interfaces.Plans.Model;
 using Prirenor.Injection.ServiceLocator;
 using PrireNor.Web.Interfaces.Plans;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

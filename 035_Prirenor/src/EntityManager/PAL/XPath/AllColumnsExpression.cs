@@ -1,5 +1,4 @@
 using Prirenor.BusinessEntities;
-using Prirenor.Expression.Functions;
 using Prirenor.Injection;
 using PrireNor.Defs;
 using PrireNor.Defs.AppDomains.Interfaces;
@@ -9,6 +8,8 @@ using PrireNor.PAL.XPath;
 using System;
 using System.Collections;
 using System.Web;
+using PrireNor.PAL.XPath.Parser;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

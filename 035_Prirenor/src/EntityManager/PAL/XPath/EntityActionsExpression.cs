@@ -9,6 +9,8 @@ using Prirenor.Metadata.Entities.Actions;
 using PrireNor.PAL;
 using PrireNor.PAL.XPath;
 using PrireNor.Web.Interfaces.Entities;
+using PrireNor.PAL.XPath.Parser;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

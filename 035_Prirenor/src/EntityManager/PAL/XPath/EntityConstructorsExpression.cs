@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using PrireNor.Defs;
 using Prirenor.Injection.ServiceLocator;
 using PrireNor.Web.Interfaces.Rest.EntityConstructors;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

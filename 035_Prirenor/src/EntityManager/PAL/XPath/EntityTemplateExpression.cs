@@ -6,14 +6,17 @@ using Prirenor.Interfaces.Templates.Model;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Forms;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Metadata.Metadata;
 using PrireNor.PAL;
 using PrireNor.PAL.XPath;
 using PrireNor.Web.Interfaces.Entities;
 using PrireNor.Web.Interfaces.Entities.Model;
+using PrireNor.PAL.XPath.Parser;
+using Prirenor.MD.Services.Metadata;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {
+    using Entity = Prirenor.BusinessEntities.Entities.Entity;
     public class EntityTemplateExpression : AbstractXPathExpression
     {
         private readonly IBaseEntity _baseEntity;

@@ -7,6 +7,7 @@ using PrireNor.Web.Interfaces.Entities;
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

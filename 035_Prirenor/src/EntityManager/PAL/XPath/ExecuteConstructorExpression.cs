@@ -7,6 +7,8 @@ using Newtonsoft.Json;
 using System.Collections.Generic;
 using System;
 using PrireNor.Web.Interfaces.Rest.EntityConstructors;
+using PrireNor.PAL.XPath.Parser;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

@@ -4,6 +4,7 @@ using PrireNor.Web.Interfaces.Plans.Model;
 using System.Linq;
 using Prirenor.Injection.ServiceLocator;
 using PrireNor.Web.Interfaces.Plans;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

@@ -1,10 +1,10 @@
-using PrireNor.Metadata.Managers;
 using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
 using PrireNor.PAL.XPath;
 using System;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Injection.ServiceLocator;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

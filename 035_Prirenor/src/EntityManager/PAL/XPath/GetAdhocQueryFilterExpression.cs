@@ -2,6 +2,7 @@ using System;
 using PrireNor.PAL.XPath;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Injection.ServiceLocator;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

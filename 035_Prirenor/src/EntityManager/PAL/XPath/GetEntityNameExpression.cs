@@ -1,8 +1,8 @@
-using PrireNor.Metadata.Managers;
 using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
 using PrireNor.PAL.XPath;
 using System;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using PrireNor.PAL;
 using PrireNor.PAL.XPath;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

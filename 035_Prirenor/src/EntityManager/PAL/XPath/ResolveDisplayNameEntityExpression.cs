@@ -1,9 +1,7 @@
 using System;
 using System.Linq;
-using PrireNor.Metadata.Managers;
 using PrireNor.PAL;
 using PrireNor.PAL.XPath;
-using PrireNor.EntityManager.Managers;
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Entities;
@@ -11,6 +9,7 @@ using Prirenor.Metadata.Interfaces;
 using Prirenor.Injection.ServiceLocator;
 using LanguageExt;
 using Attrib = Prirenor.Metadata.Entities.Attrib;
+using PrireNor.PAL.XPath.Parser;
 
 
 namespace PrireNor.EntityManager.PAL.XPath

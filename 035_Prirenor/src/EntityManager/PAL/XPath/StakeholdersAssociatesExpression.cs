@@ -1,5 +1,4 @@
 using Prirenor.BusinessEntities;
-using Prirenor.Expression.Functions;
 using Prirenor.Injection;
 using PrireNor.Defs;
 using PrireNor.EntityManager.Entities;
@@ -8,6 +7,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Web;
+using PrireNor.PAL.XPath.Parser;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.PAL.XPath 
 {

@@ -1,5 +1,6 @@
 using System;
 using PrireNor.PAL.XPath;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using PrireNor.PAL.XPath;
+using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

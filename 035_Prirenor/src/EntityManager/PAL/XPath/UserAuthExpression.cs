@@ -5,6 +5,8 @@ using PrireNor.Defs.Authentication;
 using PrireNor.PAL;
 using PrireNor.PAL.XPath;
 using System;
+using PrireNor.PAL.XPath.Parser;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.EntityManager.PAL.XPath
 {

@@ -50,7 +50,7 @@ namespace PrireNor.EntityManager.Replication.ReplicationCommands
                     tempKeyCols, tempTable, wherKeyCols);
                 // The local time of this run is used as the cache date for every row updated.
                 provider.AddParameter("param0", EDataType.DateTime, 0, DateTime.Now);
-                provider.AddParameter("param1", EDataType.Integer, 0, PrireNor.Defs.InstanceVirtualStatus.FullyReconstructed);
+                provider.AddParameter("param1", EDataType.Int, 0, PrireNor.Defs.InstanceVirtualStatus.FullyReconstructed);
                 var rowsAffected = provider.ExecuteQuery(updateSql);
 
                 if (tracer != null)

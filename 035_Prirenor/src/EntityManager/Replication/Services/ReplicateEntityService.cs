@@ -16,7 +16,7 @@ namespace PrireNor.EntityManager.Replication.Services
     /// One instance per request, so the lazily fetched tracer is reused across the whole
     /// replication run.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.Request)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     class ReplicateEntityService : IReplicateEntityService
     {
         private Tracer _tracer;

@@ -9,7 +9,7 @@ namespace PrireNor.EntityManager.Replication.Services
     /// Selects the replication service by business-key type, and each value maps to exactly one
     /// implementation.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class ReplicateEntityServiceFactoryKeyTypeMapping : FactoryBase<EBusinessKeyType, IReplicateEntityService>, IReplicateEntityServiceFactory
     {
         public ReplicateEntityServiceFactoryKeyTypeMapping(IDependencyInjector injector)

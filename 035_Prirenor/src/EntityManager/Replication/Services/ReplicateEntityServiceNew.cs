@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace PrireNor.EntityManager.Replication.Services
 {
-    [DefaultLifetimeScope(LifetimeScopeType.Request)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     class ReplicateEntityServiceNew : IReplicateEntityService
     {
         private Tracer _tracer;

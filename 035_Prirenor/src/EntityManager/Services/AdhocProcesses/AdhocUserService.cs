@@ -15,7 +15,7 @@ namespace PrireNor.EntityManager.Services.AdhocProcesses
 	/// <summary>
 	/// Adhoc process user service
 	/// </summary>
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
 	public class AdhocUserService : IAdhocUserService
 	{
         public IEnumerable<UserInfoVO> GetUserInformation(UserFilterVO filter)
@@ -46,7 +46,7 @@ namespace PrireNor.EntityManager.Services.AdhocProcesses
 
 		public UserInfoVO GetUserInformation(long idUser, bool includePicture = false)
 		{
-            return GetUserInformation(new UserFilterVO(new HashSet<long>() { idUser }, null, includePicture)).FirstOrDefault();
+            return GetUserInformation(new UserFilterVO(new System.Collections.Generic.HashSet<long>() { idUser }, null, includePicture)).FirstOrDefault();
 		}
 
         private static IEnumerable<IBaseEntity> GetWFUserBaseEntities(UserFilterVO filter)

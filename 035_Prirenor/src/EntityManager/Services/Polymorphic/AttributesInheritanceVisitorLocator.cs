@@ -1,5 +1,6 @@
 using Prirenor.Injection;
 using Prirenor.Web.Interfaces.Entities;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace Prirenor.EntityManager.Services.Polymorphic
 {

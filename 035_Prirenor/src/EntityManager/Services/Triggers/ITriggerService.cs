@@ -1,9 +1,9 @@
 using Prirenor.BusinessEntities.Triggers;
-using Prirenor.Metadata.ProcessTriggers;
 using Prirenor.Metadata.Scheduler;
-using Prirenor.Metadata.Scheduler.DataTrigger;
 using System;
 using System.Collections.Generic;
+using Prirenor.Metadata.Scheduler.DataTrigger;
+using Prirenor.Metadata.ProcessTriggers;
 
 namespace Prirenor.EntityManager.Services.Triggers
 {

@@ -5,7 +5,6 @@ using Prirenor.Interfaces.Scheduler;
 using Prirenor.Interfaces.Scheduler.Triggers;
 using Prirenor.Metadata.Configuration;
 using Prirenor.Metadata.Scheduler;
-using Prirenor.Metadata.Scheduler.DataTrigger;
 using PrireNor.Web.Interfaces.Scheduler;
 using PrireNor.Web.Interfaces.WorkflowEngine;
 using PrireNor.EntityManager;
@@ -18,6 +17,8 @@ using PrireNor.WFES.ProcessEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Prirenor.Metadata.Scheduler.DataTrigger;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace Prirenor.EntityManager.Services.Triggers
 {

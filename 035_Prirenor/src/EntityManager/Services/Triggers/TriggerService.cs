@@ -1,19 +1,19 @@
 using Prirenor.BusinessEntities.Triggers;
-using Prirenor.DataServices.DataContext;
+using static Prirenor.DataServices.DataContext;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Configuration;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Metadata.ProcessTriggers;
 using Prirenor.Metadata.Scheduler;
-using Prirenor.Metadata.Scheduler.DataTrigger;
 using PrireNor.Cache;
 using PrireNor.EntityManager.DA;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
+using Prirenor.Metadata.Scheduler.DataTrigger;
+using Prirenor.Metadata.ProcessTriggers;
 
 namespace Prirenor.EntityManager.Services.Triggers
 {

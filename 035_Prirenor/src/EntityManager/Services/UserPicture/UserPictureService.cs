@@ -12,7 +12,7 @@ namespace PrireNor.EntityManager.Services.UserPicture
     /// <summary>
     /// Retrieves user and entity pictures
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class UserPictureService : IUserPictureService
     {
         private readonly IScopeManager _scopeManager;

@@ -322,24 +322,24 @@ namespace PrireNor.PAL.XPath.FileManager
                 EDataType columnDataType = datatypes[position];
                 switch (columnDataType)
                 {
-                    case EDataType.Currency:
+                    case EDataType.Money:
                     case EDataType.Decimal:
                     case EDataType.Float:
-                    case EDataType.Integer:
+                    case EDataType.Int:
                         // Built-in number format indexes of the spreadsheet library, chosen per
                         // data type.
                         styleNumber = 1;
                         break;
-                    case EDataType.SmallInteger:
+                    case EDataType.SmallInt:
                     case EDataType.Time:
-                    case EDataType.LongInteger:
+                    case EDataType.BigInt:
                     case EDataType.RadioButtonIndex:
                         styleNumber = 4;
                         break;
                     case EDataType.DateTime:
                         styleNumber = 8;
                         break;
-                    case EDataType.Date:
+                    case EDataType.DateTime:
                     case EDataType.Timestamp:
                         styleNumber = 14;
                         break;

@@ -5,8 +5,6 @@ using Aspose.Cells;
 using Aspose.Words; 
 using Aspose.Pdf; 
 using Aspose.Slides;
-using Aspose.Pdf.Facades;
-using Aspose.Words.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing;
 using Prirenor.MD.BusinessLogic.DocumentTemplates.Factory;

@@ -6,13 +6,11 @@ using System;
 
 namespace	PrireNor.PAL.XPath.Parser {
 
-[System.CodeDom.Compiler.GeneratedCode("ANTLR", "3.3 Nov 30, 2010 12:45:30")]
-[System.CLSCompliant(false)]
 public partial class xpathLexer : Lexer {
     [GrammarRule("ENTITYACTIONSEXP")]
     private void mENTITYACTIONSEXP() 
     {
-        int _type = ENTITYACTIONSEXP; int _channel = DEFAULT_TOKEN_CHANNEL;
+        int _type = ENTITYACTIONSEXP; int _channel = DefaultTokenChannel;
     	
     	int alt58 = 2;
     	int LA58_0 = input.LA(1);
@@ -136,7 +134,7 @@ public partial class xpathLexer : Lexer {
     private void mEXECUTEACTIONEXP() 
     {
         int _type = EXECUTEACTIONEXP;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	
     	int alt58 = 2;
     	alt58 = dfa59.Predict(input);
@@ -174,7 +172,7 @@ public partial class xpathLexer : Lexer {
     private void mEXECUTECONSTRUCTOREXP() 
     {
         int _type = EXECUTECONSTRUCTOREXP;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	
     	int alt59 = 2;
     	alt59 = dfa60.Predict(input);
@@ -212,7 +210,7 @@ public partial class xpathLexer : Lexer {
     private void mACTIVITY_ITEMS() 
     {
         int _type = ACTIVITY_ITEMS;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	
     	int alt60 = 2;
     	alt60 = dfa61.Predict(input);
@@ -250,7 +248,7 @@ public partial class xpathLexer : Lexer {
     private void mGET_ACTIVITY_WORK() 
     {
         int _type = GET_ACTIVITY_WORK;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	
     	int alt61 = 2;
     	int LA61_0 = input.LA(1);
@@ -343,7 +341,7 @@ public partial class xpathLexer : Lexer {
     private void mMULTIPLEXPATHVALUESEXPR() 
     {
         int _type = MULTIPLEXPATHVALUESEXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	
     	int alt62 = 2;
     	int LA62_0 = input.LA(1);
@@ -397,7 +395,7 @@ public partial class xpathLexer : Lexer {
     private void mENTITYTEMPLATESEXP() 
     {
         int _type = ENTITYTEMPLATESEXP;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	
     	int alt63 = 2;
     	int LA63_0 = input.LA(1);
@@ -529,7 +527,7 @@ public partial class xpathLexer : Lexer {
     private void mENTITYCONSTRUCTORSEXP() 
     {
         int _type = ENTITYCONSTRUCTORSEXP;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	
     	int alt64 = 2;
     	int LA64_0 = input.LA(1);
@@ -661,7 +659,7 @@ public partial class xpathLexer : Lexer {
     private void mIS_EMPTYEXPR() 
     {
         int _type = IS_EMPTYEXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	
     	int alt65 = 2;
     	int LA65_0 = input.LA(1);
@@ -715,7 +713,7 @@ public partial class xpathLexer : Lexer {
     private void mIS_EMPTYEXPR_PO() 
     {
         int _type = IS_EMPTYEXPR_PO;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	
     	int alt66 = 2;
     	int LA66_0 = input.LA(1);
@@ -782,7 +780,7 @@ public partial class xpathLexer : Lexer {
     private void mIS_NULLEXPR() 
     {
         int _type = IS_NULLEXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:739:7: ( 'is-null' )
     	// xpath.g:739:9: 'is-null'
     	{
@@ -803,7 +801,7 @@ public partial class xpathLexer : Lexer {
     private void mIS_NULLEXPR_PO() 
     {
         int _type = IS_NULLEXPR_PO;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:744:7: ( '.is-null' )
     	// xpath.g:744:9: '.is-null'
     	{
@@ -824,7 +822,7 @@ public partial class xpathLexer : Lexer {
     private void mGETXPATHEXPR() 
     {
         int _type = GETXPATHEXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:748:7: ( 'getXPath' )
     	// xpath.g:748:9: 'getXPath'
     	{
@@ -845,7 +843,7 @@ public partial class xpathLexer : Lexer {
     private void mGETXPATHEXPR_PO() 
     {
         int _type = GETXPATHEXPR_PO;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:753:7: ( '.getXPath' )
     	// xpath.g:753:9: '.getXPath'
     	{
@@ -866,7 +864,7 @@ public partial class xpathLexer : Lexer {
     private void mIS_NOT_NULLEXPR() 
     {
         int _type = IS_NOT_NULLEXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:757:7: ( 'is-not-null' )
     	// xpath.g:757:9: 'is-not-null'
     	{
@@ -887,7 +885,7 @@ public partial class xpathLexer : Lexer {
     private void mIS_NOT_NULLEXPR_PO() 
     {
         int _type = IS_NOT_NULLEXPR_PO;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:762:7: ( '.is-not-null' )
     	// xpath.g:762:9: '.is-not-null'
     	{
@@ -908,7 +906,7 @@ public partial class xpathLexer : Lexer {
     private void mIS_NOT_EMPTYEXPR() 
     {
         int _type = IS_NOT_EMPTYEXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:766:7: ( 'is-not-empty' )
     	// xpath.g:766:9: 'is-not-empty'
     	{
@@ -929,7 +927,7 @@ public partial class xpathLexer : Lexer {
     private void mIS_NOT_EMPTYEXPR_PO() 
     {
         int _type = IS_NOT_EMPTYEXPR_PO;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:771:7: ( '.is-not-empty' )
     	// xpath.g:771:9: '.is-not-empty'
     	{
@@ -950,7 +948,7 @@ public partial class xpathLexer : Lexer {
     private void mIS_TRUEEXPR() 
     {
         int _type = IS_TRUEEXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:776:7: ( 'is-true' )
     	// xpath.g:776:9: 'is-true'
     	{
@@ -971,7 +969,7 @@ public partial class xpathLexer : Lexer {
     private void mIS_TRUEEXPR_PO() 
     {
         int _type = IS_TRUEEXPR_PO;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:781:7: ( '.is-true' )
     	// xpath.g:781:9: '.is-true'
     	{
@@ -992,7 +990,7 @@ public partial class xpathLexer : Lexer {
     private void mIS_FALSEEXPR() 
     {
         int _type = IS_FALSEEXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:785:7: ( 'is-false' )
     	// xpath.g:785:9: 'is-false'
     	{
@@ -1013,7 +1011,7 @@ public partial class xpathLexer : Lexer {
     private void mIS_FALSEEXPR_PO() 
     {
         int _type = IS_FALSEEXPR_PO;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:790:7: ( '.is-false' )
     	// xpath.g:790:9: '.is-false'
     	{
@@ -1034,7 +1032,7 @@ public partial class xpathLexer : Lexer {
     private void mXPATHMETAVALUE() 
     {
         int _type = XPATHMETAVALUE;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:794:7: ( 'xpath-metavalue' )
     	// xpath.g:794:9: 'xpath-metavalue'
     	{
@@ -1055,7 +1053,7 @@ public partial class xpathLexer : Lexer {
     private void mXPATHMETAVALUE_PO() 
     {
         int _type = XPATHMETAVALUE_PO;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:799:7: ( '.xpath-metavalue' )
     	// xpath.g:799:9: '.xpath-metavalue'
     	{
@@ -1076,7 +1074,7 @@ public partial class xpathLexer : Lexer {
     private void mNULLEXPR() 
     {
         int _type = NULLEXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:803:7: ( 'null' )
     	// xpath.g:803:9: 'null'
     	{
@@ -1097,7 +1095,7 @@ public partial class xpathLexer : Lexer {
     private void mBANOW() 
     {
         int _type = 4;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:807:7: ( 'BANow' )
     	// xpath.g:807:9: 'BANow'
     	{
@@ -1118,7 +1116,7 @@ public partial class xpathLexer : Lexer {
     private void mANDEXPR() 
     {
         int _type = ANDEXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:811:7: ( 'and' )
     	// xpath.g:811:9: 'and'
     	{
@@ -1139,7 +1137,7 @@ public partial class xpathLexer : Lexer {
     private void mOREXPR() 
     {
         int _type = OREXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:815:7: ( 'or' )
     	// xpath.g:815:9: 'or'
     	{
@@ -1160,7 +1158,7 @@ public partial class xpathLexer : Lexer {
     private void mOPERATOR_TRUE() 
     {
         int _type = OPERATOR_TRUE;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:818:7: ( 'booleanTrue' )
     	// xpath.g:818:9: 'booleanTrue'
     	{
@@ -1181,7 +1179,7 @@ public partial class xpathLexer : Lexer {
     private void mOPERATOR_FALSE() 
     {
         int _type = OPERATOR_FALSE;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:821:7: ( 'booleanFalse' )
     	// xpath.g:821:9: 'booleanFalse'
     	{
@@ -1204,7 +1202,7 @@ public partial class xpathLexer : Lexer {
     private void mRULEEXPR() 
     {
         int _type = RULEEXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:824:7: ( 'rule' )
     	// xpath.g:824:9: 'rule'
     	{
@@ -1225,7 +1223,7 @@ public partial class xpathLexer : Lexer {
     private void mRULEEXPR_PO() 
     {
         int _type = RULEEXPR_PO;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:828:7: ( '.rule' )
     	// xpath.g:828:9: '.rule'
     	{
@@ -1246,7 +1244,7 @@ public partial class xpathLexer : Lexer {
     private void mCASECONTEXT() 
     {
         int _type = CASECONTEXT;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:831:11: ( 'caseContext' )
     	// xpath.g:831:13: 'caseContext'
     	{
@@ -1267,7 +1265,7 @@ public partial class xpathLexer : Lexer {
     private void mTHUMBNAILEXPR() 
     {
         int _type = THUMBNAILEXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:834:7: ( 'thumbnail' )
     	// xpath.g:834:9: 'thumbnail'
     	{
@@ -1288,7 +1286,7 @@ public partial class xpathLexer : Lexer {
     private void mTHUMBNAILEXPR_PO() 
     {
         int _type = THUMBNAILEXPR_PO;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:837:7: ( '.thumbnail' )
     	// xpath.g:837:9: '.thumbnail'
     	{
@@ -1309,7 +1307,7 @@ public partial class xpathLexer : Lexer {
     private void mGLOBALFILTEREXPR() 
     {
         int _type = GLOBALFILTEREXPR;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:840:7: ( 'globalFilter' )
     	// xpath.g:840:9: 'globalFilter'
     	{
@@ -1330,7 +1328,7 @@ public partial class xpathLexer : Lexer {
     private void mGLOBALFILTEREXPR_PO() 
     {
         int _type = GLOBALFILTEREXPR_PO;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:843:7: ( 'globalFilter_po' )
     	// xpath.g:843:9: 'globalFilter_po'
     	{
@@ -1399,7 +1397,7 @@ public partial class xpathLexer : Lexer {
     private void mBOOLEAN_VALUE() 
     {
         int _type = BOOLEAN_VALUE;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	
     	int alt77 = 4;
     	switch ( input.LA(1) ) 
@@ -1481,7 +1479,7 @@ public partial class xpathLexer : Lexer {
     private void mCONDEXP() 
     {
         int _type = CONDEXP;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	
     	mLSBRAK(); 
     	bool loop78 = true;
@@ -1541,7 +1539,7 @@ public partial class xpathLexer : Lexer {
     private void mWITHNAME() 
     {
         int _type = WITHNAME;
-    	int _channel = DEFAULT_TOKEN_CHANNEL;
+    	int _channel = DefaultTokenChannel;
     	// xpath.g:876:7: ( ATTR COLON )
     	// xpath.g:876:9: ATTR COLON
     	{

@@ -4,8 +4,6 @@ using System;
 using Antlr.Runtime;
 
 
-[System.CodeDom.Compiler.GeneratedCode("ANTLR", "3.3 Nov 30, 2010 12:45:30")]
-[System.CLSCompliant(false)]
 public partial class xpathLexer : Lexer
 {
     #region DFA

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using PrireNor.ContextManager;
 using PrireNor.EntityManager.ContextManager.Deserializer.Version1;
 namespace PrireNor.EntityManager.ContextManager.Deserializer.Version5

@@ -97,7 +97,7 @@ namespace PrireNor.EntityManager.DA.EntityDACache.Implementation
         private DataTable GetEntityTableAux(string sql, int entityId, string entityIdParameterName, string tableName)
         {
             IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(_databaseConfiguration);
-            dataProvider.AddParameter(entityIdParameterName, EDataType.Integer, 0, entityId);
+            dataProvider.AddParameter(entityIdParameterName, EDataType.Int, 0, entityId);
 
             return dataProvider.RunQuery(sql, tableName).Tables[0];
         }

@@ -38,109 +38,109 @@ namespace PrireNor.EntityManager.PAL.XPath.Evaluator
             // default for a missing index.
             switch (type)
             {
-                case XPathFunctionType.Sum:
+                case XPathFunctionType.SUM:
                     return new SumExpression(parameters[0]);
-                case XPathFunctionType.Count:
+                case XPathFunctionType.COUNT:
                     return new CountExpression(parameters[0]);
-                case XPathFunctionType.Max:
+                case XPathFunctionType.MAX:
                     return new MaxExpression(parameters[0]);
-                case XPathFunctionType.Min:
+                case XPathFunctionType.MIN:
                     return new MinExpression(parameters[0]);
-                case XPathFunctionType.Avg:
+                case XPathFunctionType.AVG:
                     return new AvgExpression(parameters[0]);
                 case XPathFunctionType.Equals:
                     // The direct casts throw InvalidCastException when an argument does not
                     // implement IComparable; a null argument passes the cast as null.
                     return new EqualsExpression((IComparable)parameters[0], (IComparable)parameters[1]);
-                case XPathFunctionType.NotEquals:
+                case XPathFunctionType.NOTEQUALS:
                     return new NotEqualsExpression((IComparable)parameters[0], (IComparable)parameters[1]);
-                case XPathFunctionType.LessThan:
+                case XPathFunctionType.LESSTHAN:
                     return new LessThanExpression((IComparable)parameters[0], (IComparable)parameters[1]);
-                case XPathFunctionType.LessEqualsThan:
+                case XPathFunctionType.LESSEQUALSTHAN:
                     return new LessEqualsThanExpression((IComparable)parameters[0], (IComparable)parameters[1]);
-                case XPathFunctionType.GreaterThan:
+                case XPathFunctionType.GREATERTHAN:
                     return new GreaterThanExpression((IComparable)parameters[0], (IComparable)parameters[1]);
-                case XPathFunctionType.GreaterEqualsThan:
+                case XPathFunctionType.GREATEREQUALSTHAN:
                     return new GreaterEqualsThanExpression((IComparable)parameters[0], (IComparable)parameters[1]);
-                case XPathFunctionType.Like:
+                case XPathFunctionType.LIKE:
                     return new LikeExpression(GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1));
-                case XPathFunctionType.DoesNotContain:
+                case XPathFunctionType.DOESNOTCONTAIN:
                     return new DoesNotContainExpression(GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1));
-                case XPathFunctionType.BeginsWith:
+                case XPathFunctionType.BEGINSWITH:
                     return new BeginsWithExpression(GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1));
-                case XPathFunctionType.DoesNotBeginWith:
+                case XPathFunctionType.DOESNOTBEGINWITH:
                     return new DoesNotBeginWithExpression(GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1));
-                case XPathFunctionType.IsTrue:
+                case XPathFunctionType.ISTRUE:
                     return new IsTrueExpression(parameters[0]);
-                case XPathFunctionType.IsFalse:
+                case XPathFunctionType.ISFALSE:
                     return new IsFalseExpression(parameters[0]);
-                case XPathFunctionType.IsEmpty:
+                case XPathFunctionType.ISEMPTY:
                     return new IsEmptyExpression(parameters[0]);
-                case XPathFunctionType.IsNotEmpty:
+                case XPathFunctionType.ISNOTEMPTY:
                     return new IsNotEmptyExpression(parameters[0]);
-                case XPathFunctionType.IsNull:
+                case XPathFunctionType.ISNULL:
                     return new IsNullExpression(parameters[0]);
-                case XPathFunctionType.IsNotNull:
+                case XPathFunctionType.ISNOTNULL:
                     return new IsNotNullExpression(parameters[0]);
-                case XPathFunctionType.Concat:
+                case XPathFunctionType.CONCAT:
                     return new ConcatExpression(GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1));
-                case XPathFunctionType.Substring:
+                case XPathFunctionType.SUBSTRING:
                     // With more than three arguments the first one is skipped and arguments 1 to 3
                     // are used, so for four arguments only the last three reach the expression.
                     return parameters.Length > 3 ? new SubstringExpression(GetParameter<string>(parameters, 1), GetParameter<string>(parameters, 2), GetParameter<string>(parameters, 3)) : new SubstringExpression(GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1), GetParameter<string>(parameters, 2));
-                case XPathFunctionType.ToStringDate:
+                case XPathFunctionType.TOSTRINGDATE:
                     return new ToStringDateExpression(GetDateTime(parameters[0]), GetParameter<string>(parameters, 1));
-                case XPathFunctionType.ToStringDateWithUnixTimespan:
+                case XPathFunctionType.TOSTRINGDATEUNIX:
                     return new ToStringDateWithUnixTimespan(GetDateTime(parameters[0]));
-                case XPathFunctionType.ToDate:
+                case XPathFunctionType.TODATE:
                     return new ToDateExpression(GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1));
-                case XPathFunctionType.ToDateWithUnixTimespan:
+                case XPathFunctionType.TODATEUNIX:
                     return new ToDateWithUnixTimespan(GetParameter<string>(parameters, 0));
-                case XPathFunctionType.Exists:
+                case XPathFunctionType.EXISTS:
                     return new ExistsExpression(parameters[0]);
-                case XPathFunctionType.Empty:
+                case XPathFunctionType.EMPTY:
                     return new EmptyExpression(parameters[0]);
-                case XPathFunctionType.Distinct:
+                case XPathFunctionType.DISTINCTVALUES:
                     return new DistinctExpression(parameters[0]);
-                case XPathFunctionType.Filter:
+                case XPathFunctionType.FILTER:
                     return new FilterExpression(parameters[0], GetParameter<string>(parameters, 1));
-                case XPathFunctionType.Page:
+                case XPathFunctionType.PAGE:
                  // Page arguments are converted through their text form, so "2" and 2 both give 2,
                  // and text that is not a whole number throws FormatException.
                  return new PageExpression(parameters[0], GetParameter<int>(parameters, 1), GetParameter<int>(parameters, 2));
-                case XPathFunctionType.TotalPages:
+                case XPathFunctionType.TOTALPAGES:
                     return new TotalPagesExpression(parameters[0], GetParameter<int>(parameters, 1));
-                case XPathFunctionType.IndexOf:
+                case XPathFunctionType.INDEXOF:
                     return new IndexOfExpression(parameters[0], GetParameter<string>(parameters, 1));
-                case XPathFunctionType.Remove:
+                case XPathFunctionType.REMOVE:
                     return new RemoveExpression(parameters[0], GetParameter<string>(parameters, 1));
-                case XPathFunctionType.Columns:
+                case XPathFunctionType.COLUMNS:
                     return new ColumnsExpression(parameters[0], GetParametersSubSet(parameters, 1));
-                case XPathFunctionType.AllColumns:
+                case XPathFunctionType.ALLCOLUMNS:
                     return new AllColumnsExpression(parameters[0]);
-                case XPathFunctionType.Sort:
+                case XPathFunctionType.SORT:
                     return new SortExpression(parameters[0], GetParameter<string>(parameters, 1));
-                case XPathFunctionType.MultiSort:
+                case XPathFunctionType.MULTISORT:
                     return new MultiSortExpression(parameters[0], GetParameter<string>(parameters, 1), GetParametersSubSet(parameters, 2));
-                case XPathFunctionType.Localize:
+                case XPathFunctionType.LOCALIZE:
                     return new LocalizeExpression(parameters[0]);
-                case XPathFunctionType.LocalizeAttributeValue:
+                case XPathFunctionType.LOCALIZEVALUE:
                     // A string first argument means no source was given, so the current context is
                     // used and every later argument shifts one place to the left. The same rule
                     // applies to the other cases that test parameters[0] is string.
                     return parameters[0] is string ? new LocalizeAttributeValueExpression(context, GetParameter<string>(parameters, 0), xpathContext) : new LocalizeAttributeValueExpression(parameters[0], GetParameter<string>(parameters, 1), xpathContext);
-                case XPathFunctionType.SortedSearch:
+                case XPathFunctionType.SORTEDSEARCH:
                     return parameters[0] is string ?
                         new SortedSearchExpression(context, GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1), GetParameter<string>(parameters, 2), xpathContext, GetParametersSubSet(parameters, 3)) :
                         new SortedSearchExpression(parameters[0], GetParameter<string>(parameters, 1), GetParameter<string>(parameters, 2), GetParameter<string>(parameters, 3), xpathContext, GetParametersSubSet(parameters, 4));
-                case XPathFunctionType.Search:
+                case XPathFunctionType.SEARCH:
                     return parameters[0] is string ?
                         new SearchExpression(context, GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1), xpathContext, GetParametersSubSet(parameters, 2)) :
                         new SearchExpression(parameters[0], GetParameter<string>(parameters, 1), GetParameter<string>(parameters, 2), xpathContext, GetParametersSubSet(parameters, 3));
-                case XPathFunctionType.EntityEnabled:
+                case XPathFunctionType.ENTITYENABLED:
                     // With no arguments the current context is checked.
                     return parameters.Length == 0 ? new EntityEnabledExpression(context) : new EntityEnabledExpression(parameters[0]);
-                case XPathFunctionType.EntityList:
+                case XPathFunctionType.ENTITYLIST:
                     // Partial count is optional
                     bool? partialCount = null;
                     // In the string form partialCount sits at index 2 and the trailing flag at
@@ -167,61 +167,61 @@ namespace PrireNor.EntityManager.PAL.XPath.Evaluator
                         return new EntityListExpression(parameters[0], GetParameter<string>(parameters, 1), GetParameter<string>(parameters, 2), xpathContext, partialCount, GetParameter<bool>(parameters, 4));
                     }
 
-                case XPathFunctionType.FilterRule:
+                case XPathFunctionType.RULEEVALUATEFILTER:
                     return parameters[0] is string ? new FilterRuleExpression(context, xpathContext, GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1)) : new FilterRuleExpression(parameters[0], xpathContext, GetParameter<string>(parameters, 1), GetParameter<string>(parameters, 2));
-                case XPathFunctionType.MultipleXpaths:
+                case XPathFunctionType.MULTIPLEXPATHVALUES:
                     // All argument values are passed through without conversion.
                     return new MultipleXpathsExpression(parameters);
                 
-                case XPathFunctionType.Xpath:
+                case XPathFunctionType.GETXPATH:
                     // The first argument must implement IXPathable, otherwise the cast throws.
                     return new XpathExpression((IXPathable)parameters[0], GetParameter<string>(parameters, 1));
 
-                case XPathFunctionType.XpathMeta:
+                case XPathFunctionType.XPATHMETAVALUE:
                     return XPathEvaluatorExpressionFactory.CreateXpathMetadataExpression(context, xpathContext, parameterSet, parameters);
                 
-                case XPathFunctionType.Rule:
+                case XPathFunctionType.RULE:
                     return parameters[0] is string ?
                         new RuleExpression(context, GetParameter<string>(parameters, 0), xpathContext) :
                         new RuleExpression(parameters[0], GetParameter<string>(parameters, 1), xpathContext);
-                case XPathFunctionType.Globalfilter:
+                case XPathFunctionType.GLOBALFILTER:
                     return new GlobalFilterExpression(parameters[0], GetParameter<string>(parameters, 1), GetParametersSubSet(parameters, 2));
-                case XPathFunctionType.RelatedItems:
+                case XPathFunctionType.RELATEDITEMS:
                     return parameters[0] is string
                         ? new RelatedItemsExpression(context, GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1), GetParameter<string>(parameters, 2))
                         : new RelatedItemsExpression(parameters[0], GetParameter<string>(parameters, 1), GetParameter<string>(parameters, 2), GetParameter<string>(parameters, 3));
-                case XPathFunctionType.GetEntityName:
+                case XPathFunctionType.GETENTITYNAME:
                     // Guid.Parse throws FormatException on text that is not a GUID and
                     // ArgumentNullException when the argument is missing, because GetParameter
                     // then returns null.
                     return new GetEntityNameExpression(Guid.Parse(GetParameter<string>(parameters, 0)));
-                case XPathFunctionType.GetDisplayAttribNameEntity:
+                case XPathFunctionType.GETDISPLAYATTRIBUTENAMEENTITY:
                     return new GetDisplayAttribNameEntityExpression(Guid.Parse(GetParameter<string>(parameters, 0)));
-                case XPathFunctionType.ResolveDisplayNameEntity:
+                case XPathFunctionType.RESOLVEDISPLAYATTRIBNAMEENTITY:
                     return new ResolveDisplayNameEntityExpression(context, Guid.Parse(GetParameter<string>(parameters, 0)));
                 
 
                 /***************
                  * ADHOC OPs
                  * ************/
-                case XPathFunctionType.AdhocSortedSearch: //name:string, xpathResourceInfo:string, sort:string, attributes?:[] 
+                case XPathFunctionType.ADHOCSORTEDSEARCH: //name:string, xpathResourceInfo:string, sort:string, attributes?:[] 
                     // Every argument from index 3 onward is taken as an attribute. With only three
                     // arguments this is an empty array.
                     return new AdhocSortedSearchExpression(GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1), GetParameter<string>(parameters, 2), GetParametersSubSet(parameters, 3));
-                case XPathFunctionType.AdhocSearch: //name:string, xpathResourceInfo:string, attributes?:[] 
+                case XPathFunctionType.ADHOCSEARCH: //name:string, xpathResourceInfo:string, attributes?:[] 
                     return new AdhocSearchExpression(GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1), GetParametersSubSet(parameters, 2));
 
                 // Current user
-                case XPathFunctionType.GetUserIdFromXpathContext:
+                case XPathFunctionType.GETUSERIDFROMXPATHCONTEXT:
                     // Without arguments the user is resolved from the current context, and
                     // otherwise from the first argument.
                     return parameters.Length == 0 ?  new GetUserIdFromXpathContextExpression(context, xpathContext) : new GetUserIdFromXpathContextExpression(parameters[0], xpathContext);
 
-                case XPathFunctionType.UserAuth:
+                case XPathFunctionType.USERAUTHINFO:
                     return parameters[0] is string ?
                         new UserAuthExpression(context, xpathContext, GetParameter<string>(parameters, 0)) :
                         new UserAuthExpression(parameters[0], xpathContext, GetParameter<string>(parameters, 1));
-                case XPathFunctionType.Stakeholders:
+                case XPathFunctionType.STAKEHOLDERS:
                     // A single argument is the stakeholder selector applied to the current
                     // context. With two or more, the first argument is the source and any
                     // arguments past the second are ignored.
@@ -229,52 +229,52 @@ namespace PrireNor.EntityManager.PAL.XPath.Evaluator
                         ? new AllStakeholdersExpression(context, xpathContext, parameters[0])
                         : new AllStakeholdersExpression(parameters[0], xpathContext, parameters[1]);
 
-                case XPathFunctionType.StakeholdersAssociates:
+                case XPathFunctionType.STAKEHOLDERASSOCIATES:
                     return new StakeholdersAssociatesExpression(parameters[0]);
 
                 case XPathFunctionType.Stakeholder:
                     return new StakeholderExpression(parameters[0]);
                 
-                case XPathFunctionType.EntityActions:
+                case XPathFunctionType.ENTITYACTIONS:
                     return new EntityActionsExpression(Guid.Parse(GetParameter<string>(parameters, 0)), GetParameter<int>(parameters, 1), GetParameter<int>(parameters, 2), GetParameter<string>(parameters, 3), credential, context, GetParameter<string>(parameters, 4));
 
-                case XPathFunctionType.ExecuteAction:
+                case XPathFunctionType.EXECUTEACTION:
                     // The context is passed only when it implements IScopeable, otherwise null is
                     // passed.
                     return new ExecuteActionExpression(Guid.Parse(GetParameter<string>(parameters, 0)), GetParameter<string>(parameters, 1), credential, context as IScopeable);
 
-                case XPathFunctionType.ExecuteConstructor:
+                case XPathFunctionType.EXECUTECONSTRUCTOR:
                     return new ExecuteConstructorExpression(Guid.Parse(GetParameter<string>(parameters, 0)), GetParameter<string>(parameters, 1), credential, context as IScopeable);
 
-                case XPathFunctionType.ActivityItems:
+                case XPathFunctionType.ACTIVITYITEMS:
                     return new ActivityItemsExpression(Guid.Parse(GetParameter<string>(parameters, 0)));
 
-                case XPathFunctionType.GetActivityWork:
+                case XPathFunctionType.GETACTIVITYWORK:
                     return new GetActivityWorkExpression(Guid.Parse(GetParameter<string>(parameters, 0)));
 
-                case XPathFunctionType.EntityTemplate:
+                case XPathFunctionType.ENTITYTEMPLATE:
                     // A second argument that is not a GUID gives null instead of throwing, unlike
                     // the Guid.Parse cases. A null second argument still throws
                     // NullReferenceException from ToString.
                     return new EntityTemplateExpression(GetParameter<string>(parameters, 0), GetGuidFrom(parameters[1]), context as IScopeable, xpathContext);
 
-                case XPathFunctionType.EntityConstructors:
+                case XPathFunctionType.ENTITYCONSTRUCTORS:
                     return new EntityConstructorsExpression(Guid.Parse(GetParameter<string>(parameters, 0)), GetParameter<int>(parameters, 1), GetParameter<string>(parameters, 2), GetParameter<string>(parameters, 3), credential);
 
-                case XPathFunctionType.KeyValueActions:
+                case XPathFunctionType.KEYVALUEACTIONS:
                     return new KeyValueActionsExpression(context, xpathContext, GetParameter<string>(parameters, 0));
 
-                case XPathFunctionType.Thumbnail:
+                case XPathFunctionType.THUMBNAIL:
                     return ThumbnailExpression.CreateThumbnailExpression(parameters[0], GetParameter<int>(parameters, 1), GetParameter<int>(parameters, 2), GetParameter<bool>(parameters, 3));
 
-                case XPathFunctionType.GenerateFile:
+                case XPathFunctionType.GENERATEPRINTFILES:
                     // The subset from index 0 is a copy of every argument.
                     return new GenerateFileExpression(context, xpathContext, GetParametersSubSet(parameters, 0));
 
-                case XPathFunctionType.Constant:
+                case XPathFunctionType.CONSTANT:
                     return new ConstantExpression(parameters[0]);
 
-                case XPathFunctionType.ExportTable:
+                case XPathFunctionType.EXPORTABLE:
                     // The string form passes argument 0 as the fourth constructor argument and
                     // argument 1 as the second, so their order differs from the argument order.
                     // The ArrayList argument must actually be an ArrayList, otherwise the cast
@@ -296,7 +296,7 @@ namespace PrireNor.EntityManager.PAL.XPath.Evaluator
                                 GetParameter<ArrayList>(parameters, 3),
                                 GetParametersSubSet(parameters, 4));
 
-                case XPathFunctionType.SendEmail:
+                case XPathFunctionType.SENDEMAIL:
                     // Convert.ToString turns null into an empty string, but each of the five
                     // indexes must exist.
                     return new SendEmailExpression(
@@ -308,33 +308,33 @@ namespace PrireNor.EntityManager.PAL.XPath.Evaluator
                         Convert.ToString(parameters[3]),
                         Convert.ToString(parameters[4]));
 
-                case XPathFunctionType.And:
+                case XPathFunctionType.AND:
                     // Booleans are parsed from text, so only "True" or "False" in any letter case
                     // work, and anything else throws FormatException.
                     return new AndExpression(GetParameter<bool>(parameters, 0), GetParameter<bool>(parameters, 1));
 
-                case XPathFunctionType.Or:
+                case XPathFunctionType.OR:
                     return new OrExpression(GetParameter<bool>(parameters, 0), GetParameter<bool>(parameters, 1));
                 
-                case XPathFunctionType.AdhocEntityList:
+                case XPathFunctionType.ADHOCENTITYLIST:
                     return parameters[0] is string ?
                             new AdhocEntityListExpression(context, GetParameter<string>(parameters, 0), GetParameter<string>(parameters, 1), xpathContext, GetParameter<bool>(parameters, 2), GetParameter<bool>(parameters, 3)) :
                             new AdhocEntityListExpression(parameters[0], GetParameter<string>(parameters, 1), GetParameter<string>(parameters, 2), xpathContext, GetParameter<bool>(parameters, 3), GetParameter<bool>(parameters, 4));
                 
-                case XPathFunctionType.GetAdhocAttribName:
+                case XPathFunctionType.GETADHOCATTRIBNAME:
                     // With three or more arguments the first one is ignored and the GUIDs are read
                     // from indexes 1 and 2.
                     return parameters.Count() > 2 ?
                                 new GetAdhocAttribNameExpression(Guid.Parse(GetParameter<string>(parameters, 1)), Guid.Parse(GetParameter<string>(parameters, 2))) :
                                 new GetAdhocAttribNameExpression(Guid.Parse(GetParameter<string>(parameters, 0)), Guid.Parse(GetParameter<string>(parameters, 1)));
 
-                case XPathFunctionType.PredefinedValuesList:
+                case XPathFunctionType.PREDEFINEDVALUESLIST:
                     return new PredefinedValuesListExpression(Guid.Parse(GetParameter<string>(parameters, 0)), GetParameter<string>(parameters, 1));
 
-                case XPathFunctionType.GetAdhocQueryFilter:
+                case XPathFunctionType.GETADHOCQUERYFILTER:
                     return new GetAdhocQueryFilterExpression(Guid.Parse(GetParameter<string>(parameters, 0)), Guid.Parse(GetParameter<string>(parameters, 1)), GetParameter<string>(parameters, 2));
 
-                case XPathFunctionType.GetAdhocAttribValue:
+                case XPathFunctionType.GETADHOCATTRIBVALUE:
                     // The context is cast directly, so a context that is not IXPathable throws
                     // here.
                     return new GetAdhocAttribValueExpression((IXPathable)context, Guid.Parse(GetParameter<string>(parameters, 0)), Guid.Parse(GetParameter<string>(parameters, 1)));

@@ -5,7 +5,6 @@ using Prirenor.Expression.XPath.Elements;
 using System;
 using Prirenor.Expression;
 using PrireNor.PAL.XPath;
-using Prirenor.Expression.XPath.Functions;
 using System.Collections.Generic;
 using Prirenor.UtilCommon.JSON;
 using PrireNor.Cache;

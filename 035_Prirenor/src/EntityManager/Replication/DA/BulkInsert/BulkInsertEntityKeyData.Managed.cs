@@ -51,12 +51,12 @@ namespace PrireNor.EntityManager.Replication.DA.BulkInsert
             // The three fixed columns come first, in this order: surrogate key, cache date,
             // virtual state. The business key columns follow.
             var result = new List<ParameterData>(businessKey.Size + 3);
-            surrogateKeyParameter = CreateParameterData(provider, "PARAM" + paramIndex++, entity.SurrogateKey, EDataType.Integer, data);
+            surrogateKeyParameter = CreateParameterData(provider, "PARAM" + paramIndex++, entity.SurrogateKey, EDataType.Int, data);
             result.Add(surrogateKeyParameter);
 
             // DateTime.Now is taken once, so every row in this call gets the same cache date.
             result.Add(CreateParameterData(provider, "PARAM" + paramIndex++, "BAInstanceCacheDate", EDataType.DateTime, DateTime.Now));
-            result.Add(CreateParameterData(provider, "PARAM" + paramIndex++, "BAInstanceVirtualState", EDataType.Integer, BAInstanceVirtualState.CACHED));
+            result.Add(CreateParameterData(provider, "PARAM" + paramIndex++, "BAInstanceVirtualState", EDataType.Int, BAInstanceVirtualState.CACHED));
 
             // The lambda increments paramIndex as it runs. The names continue from PARAM3 only
             // because AddRange consumes the sequence here, right away.

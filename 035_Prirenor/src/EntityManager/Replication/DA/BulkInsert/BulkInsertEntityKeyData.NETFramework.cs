@@ -51,11 +51,11 @@ namespace PrireNor.EntityManager.Replication.DA.BulkInsert
             var paramIndex = 0;
 
             var result = new List<ParameterData>(attributes.Length + 3);
-            surrogateKeyParameter = CreateParameterData(provider, "PARAM" + paramIndex++, entity.SurrogateKey, EDataType.Long, data);
+            surrogateKeyParameter = CreateParameterData(provider, "PARAM" + paramIndex++, entity.SurrogateKey, EDataType.BigInt, data);
             result.Add(surrogateKeyParameter);
 
             result.Add(CreateParameterData(provider, "PARAM" + paramIndex++, "BAInstanceCacheDate", EDataType.DateTime, DateTime.Now));
-            result.Add(CreateParameterData(provider, "PARAM" + paramIndex++, "BAInstanceVirtualState", EDataType.Integer, BAInstanceVirtualState.CACHED));
+            result.Add(CreateParameterData(provider, "PARAM" + paramIndex++, "BAInstanceVirtualState", EDataType.Int, BAInstanceVirtualState.CACHED));
 
             // The lambda bumps paramIndex as it runs, so the names run PARAM3 onward in attribute
             // order.

@@ -224,8 +224,8 @@ namespace PrireNor.EntityManager.Replication.DA.BulkInsert
 
         private static bool IsStringType(EDataType dataType)
         {
-            return dataType == EDataType.CHAR || dataType == EDataType.TEXT ||
-                dataType == EDataType.LONG_TEXT || dataType == EDataType.NTEXT ||
+            return dataType == EDataType.Char || dataType == EDataType.Text ||
+                dataType == EDataType.LONG_TEXT || dataType == EDataType.NText ||
                 dataType == EDataType.NLONG_TEXT || dataType == EDataType.LATTEXT;
         }
 

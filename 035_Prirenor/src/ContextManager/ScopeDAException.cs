@@ -1,0 +1,20 @@
+using PrireNor.PAL.Util;
+using System;
+
+namespace PrireNor.ContextManager
+{
+    /// <summary>
+    /// Thrown by ScopeDA when reading or writing a scope fails; it wraps the data access error.
+    /// Written from its callers, like the other exceptions of this folder: the type was not in the tree.
+    /// </summary>
+    public class ScopeDAException : BAException
+    {
+        public ScopeDAException() : base() { }
+
+        public ScopeDAException(string message) : base(message) { }
+
+        public ScopeDAException(Exception cause) : base(cause) { }
+
+        public ScopeDAException(string message, Exception cause) : base(message, cause) { }
+    }
+}

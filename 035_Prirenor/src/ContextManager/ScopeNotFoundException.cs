@@ -1,0 +1,20 @@
+using PrireNor.PAL.Util;
+using System;
+
+namespace PrireNor.ContextManager
+{
+    /// <summary>
+    /// Thrown when a scope cannot be found, or when a scope is asked for what its kind does not have.
+    /// Written from its callers, like the other exceptions of this folder: the type was not in the tree.
+    /// </summary>
+    public class ScopeNotFoundException : BAException
+    {
+        public ScopeNotFoundException() : base() { }
+
+        public ScopeNotFoundException(string message) : base(message) { }
+
+        public ScopeNotFoundException(Exception cause) : base(cause) { }
+
+        public ScopeNotFoundException(string message, Exception cause) : base(message, cause) { }
+    }
+}

@@ -1,0 +1,11 @@
+namespace PrireNor.EntityManager.DA
+{
+    /// <summary>
+    /// Converts the stored data of attributes whose type changed (BatchConvertAttributeDataCommand implements it).
+    /// Written from its callers: the type was not in the tree.
+    /// </summary>
+    internal interface IBatchConvertAttributeDataCommand
+    {
+        void TransformData();
+    }
+}

@@ -1,0 +1,8 @@
+using Prirenor.Injection.Factories;
+
+namespace PrireNor.EntityManager
+{
+    internal interface IBusinessKeyValueBuilderFactory : IFactory<EBusinessKeyType, IBusinessKeyValueBuilder>
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using Prirenor.DA.Defs;
+
+namespace PrireNor.EntityManager.SharedMD.converters
+{
+    /// <summary>
+    /// Converts a system attribute value to a Guid parameter (baGuid).
+    /// Written from its callers: the type was not in the tree.
+    /// </summary>
+    public class GuidConverter : IValueConverter<Guid>
+    {
+        public EDataType EdataType => EDataType.Guid;
+
+        public int Size => 16;
+
+        public Guid convert(object o) => o is Guid guid ? guid : new Guid(o.ToString());
+
+        object ValueConverter.convert(object o) => convert(o);
+    }
+}
