@@ -3,7 +3,6 @@ using System.Collections;
 using PrireNor.Cache;
 using PrireNor.Organization.DA;
 using PrireNor.Organization.WorkingTime;
-using Prirenor.BusinessEntities.User;
 using PrireNor.Log;
 using Prirenor.Injection.ServiceLocator;
 using System.Collections.Generic;
@@ -11,7 +10,6 @@ using Prirenor.UtilCommon;
 using System.Linq;
 using System.Data;
 using Prirenor.Injection.Attributes;
-using Prirenor.Trace.Services;
 
 namespace PrireNor.Organization
 {

@@ -5,6 +5,7 @@ using System.Globalization;
 using PrireNor.EntityManager;
 
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Defs;
 using PrireNor.Defs.BAEnvironment;
 
@@ -194,7 +195,7 @@ namespace PrireNor.Organization
             {
                 // The stored flag only takes effect at design time. In any other environment this
                 // always reports false, whatever value was passed to the constructor.
-                if (BusinessEnvironmentService.Value.GetCurrentEnvironment().EnvType != EnvironmentType.DesignTime)
+                if (BusinessEnvironmentService.Value.GetCurrentEnvironment().EnvType != EnvironmentType.DEVELOPMENT)
                 {
                     return false;
                 }

@@ -24,6 +24,7 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.MD.Services.Organizations;
 using Prirenor.Organization;
 using Prirenor.Settings;
@@ -40,7 +41,7 @@ namespace PrireNor.Organization
     ///   User Manager
     /// </summary>
     [System.Obsolete("User management should be done via Scopes")]
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.SCOPE)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class CUserManager : IUserManager, IBasicUserManager, IDisposable
     {
         public const int DomainAdmonSystemUSerId = 1;
@@ -938,7 +939,7 @@ namespace PrireNor.Organization
 
                     // Oracle returns the count through a ref cursor. It is read from the first
                     // cell of the table filled by RunQuery.
-                    provider.AddRefCursorParameter("totalUsersDeletedCursor", EParamDirection.OutputOnly);
+                    provider.AddRefCursorParameter("totalUsersDeletedCursor", EParamDirection.Output);
 
                     var rowsAffected = ToInt32(provider.RunQuery(script, "TOTAL_USERS_TABLE").Tables[0].Rows[0].ItemArray[0]);
                     return new MassUserDeletionResponse { Message = rowsAffected.ToString() };
@@ -1474,7 +1475,7 @@ namespace PrireNor.Organization
                     // Add to cache 
                     if (!string.IsNullOrEmpty(CSettingsFactory.Settings["EXPCACHE_USERS"]))
                     {
-                        CCacheManager.GlobalCache.Add("USR", iUserId.ToString(), user, DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Default);
+                        CCacheManager.GlobalCache.Add("USR", iUserId.ToString(), user, DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Normal);
                     }
                     else
                     {
@@ -1524,7 +1525,7 @@ namespace PrireNor.Organization
 
                         if (!string.IsNullOrEmpty(CSettingsFactory.Settings["EXPCACHE_USERS"]))
                         {
-                            CCacheManager.GlobalCache.Add("USR", guidUser.ToString(), user, DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Default);
+                            CCacheManager.GlobalCache.Add("USR", guidUser.ToString(), user, DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Normal);
                         }
                         else
                         {
@@ -1583,7 +1584,7 @@ namespace PrireNor.Organization
                         int enabledUsers = 0;
                         foreach (DataRow item in dt.Rows)
                         {
-                            if (Convert.ToBoolean(item["enabled"].NullToBool()))
+                            if (Convert.ToBoolean(NullToBool(item["enabled"])))
                             {
                                 user = BuildUserInstance(item);
                                 enabledUsers++;
@@ -1602,8 +1603,8 @@ namespace PrireNor.Organization
                     {
                         // The user is cached under both its id and its name key, so later lookups
                         // by either one avoid the database.
-                        CCacheManager.GlobalCache.Add("USR", user.Id.ToString(), user, DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Default);
-                        CCacheManager.GlobalCache.Add("UNI", sDomain.ToLower() + sUserName.ToLower(), user.Id.ToString(), DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Default);
+                        CCacheManager.GlobalCache.Add("USR", user.Id.ToString(), user, DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Normal);
+                        CCacheManager.GlobalCache.Add("UNI", sDomain.ToLower() + sUserName.ToLower(), user.Id.ToString(), DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Normal);
                     }
                     else
                     {
@@ -1660,7 +1661,7 @@ namespace PrireNor.Organization
                     int enabledUsers = 0;
                     foreach (DataRow item in dt.Rows)
                     {
-                        if (Convert.ToBoolean(item["enabled"].NullToBool()))
+                        if (Convert.ToBoolean(NullToBool(item["enabled"])))
                         {
                             user = BuildUserInstance(item);
                             enabledUsers++;
@@ -1679,8 +1680,8 @@ namespace PrireNor.Organization
 
                 if (!string.IsNullOrEmpty(CSettingsFactory.Settings["EXPCACHE_USERS"]))
                 {
-                    CCacheManager.GlobalCache.Add("USR", user.Id.ToString(), user, DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Default);
-                    CCacheManager.GlobalCache.Add("UNI", email.ToLower(), user.Id.ToString(), DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Default);
+                    CCacheManager.GlobalCache.Add("USR", user.Id.ToString(), user, DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Normal);
+                    CCacheManager.GlobalCache.Add("UNI", email.ToLower(), user.Id.ToString(), DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Normal);
                 }
                 else
                 {
@@ -1732,7 +1733,7 @@ namespace PrireNor.Organization
                         int enabledUsers = 0;
                         foreach (DataRow item in dt.Rows)
                         {
-                            if (Convert.ToBoolean(item["enabled"].NullToBool()))
+                            if (Convert.ToBoolean(NullToBool(item["enabled"])))
                             {
                                 user = BuildUserInstance(item);
                                 enabledUsers++;
@@ -1749,8 +1750,8 @@ namespace PrireNor.Organization
 
                     if (!string.IsNullOrEmpty(CSettingsFactory.Settings["EXPCACHE_USERS"]))
                     {
-                        CCacheManager.GlobalCache.Add("USR", user.Id.ToString(), user, DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Default);
-                        CCacheManager.GlobalCache.Add("UNI", domain.ToLower() + username.ToLower(), user.Id.ToString(), DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Default);
+                        CCacheManager.GlobalCache.Add("USR", user.Id.ToString(), user, DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Normal);
+                        CCacheManager.GlobalCache.Add("UNI", domain.ToLower() + username.ToLower(), user.Id.ToString(), DateTime.Now.AddMinutes(CUserPreference.UserCacheExpiration), CacheItemPriority.Normal);
                     }
                     else
                     {
@@ -2083,7 +2084,7 @@ namespace PrireNor.Organization
                 positions.Add(new CPosition(Convert.ToInt32(dr["idPosition"]),
                                    dr["posName"].ToString(),
                                    dr["posDisplayName"].ToString(),
-                                   dr["idParentPosition"].NullToInt(),
+                                   NullToInt(dr["idParentPosition"]),
                                    dr["guidPosition"].ToString()));
             }
 
@@ -2124,7 +2125,7 @@ namespace PrireNor.Organization
                 positions.Add(new CPosition(Convert.ToInt32(dr["idPosition"]),
                                    dr["posName"].ToString(),
                                    dr["posDisplayName"].ToString(),
-                                   dr["idParentPosition"].NullToInt(),
+                                   NullToInt(dr["idParentPosition"]),
                                    dr["guidPosition"].ToString()));
             }
 
@@ -2147,7 +2148,7 @@ namespace PrireNor.Organization
                 position = new CPosition(Convert.ToInt32(dt.Rows[0]["idPosition"]),
                                          dt.Rows[0]["posName"].ToString(),
                                          dt.Rows[0]["posDisplayName"].ToString(),
-                                         dt.Rows[0]["idParentPosition"].NullToInt(),
+                                         NullToInt(dt.Rows[0]["idParentPosition"]),
                                          dt.Rows[0]["guidPosition"].ToString());
             }
 
@@ -2173,7 +2174,7 @@ namespace PrireNor.Organization
             {
                 locations.Add(new CLocation(Convert.ToInt32(dr["idLocation"]),
                                             dr["locName"].ToString(),
-                                            dr["idParentLocation"].NullToInt()));
+                                            NullToInt(dr["idParentLocation"])));
             }
 
             // Locations are sorted by name before returning. The other list getters keep the DA
@@ -2315,7 +2316,7 @@ namespace PrireNor.Organization
         /// <summary>
         /// Gets all existing user contact emails ignoring duplicates and not enabled users.
         /// </summary>
-        public HashSet<string> GetContactEmailsNotifyByEmailsEnable(HashSet<int> usersId)
+        public System.Collections.Generic.HashSet<string> GetContactEmailsNotifyByEmailsEnable(System.Collections.Generic.HashSet<int> usersId)
         {
             return _userManagerDa.GetContactEmailsNotifyByEmailsEnable(usersId);
         }
@@ -2335,12 +2336,12 @@ namespace PrireNor.Organization
                                  drUser["domain"].ToString(),
                                  UtilCommons.NullToString(drUser["contactEmail"].ToString(), string.Empty),
                                  UtilCommons.NullToNullableInt(drUser["language"]),
-                                 drUser["idArea"].NullToInt(),
-                                 drUser["idLocation"].NullToInt(),
-                                 Convert.ToBoolean(drUser["enabled"].NullToBool()),
-                                 drUser["idBossUser"].NullToInt(),
-                                 Convert.ToBoolean(drUser["enabledForAssignation"].NullToBool()),
-                                 drUser["createdCasesSkipAssigRules"].NullToBool(),
+                                 NullToInt(drUser["idArea"]),
+                                 NullToInt(drUser["idLocation"]),
+                                 Convert.ToBoolean(NullToBool(drUser["enabled"])),
+                                 NullToInt(drUser["idBossUser"]),
+                                 Convert.ToBoolean(NullToBool(drUser["enabledForAssignation"])),
+                                 NullToBool(drUser["createdCasesSkipAssigRules"]),
                                  offlineForms)
                    {
                        ContactCell = drUser["contactCell"]?.ToString(),

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using PrireNor.Cache;
 using PrireNor.Organization.DA;
-using PrireNor.Globalization.Defs;
 using PrireNor.Defs;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;

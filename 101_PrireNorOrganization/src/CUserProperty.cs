@@ -189,7 +189,7 @@ namespace PrireNor.Organization
                 if (m_bVisibleOnlyInDev)
                 {
                     var environment = BusinessEnvironmentService.Value.GetCurrentEnvironment();
-                    bVisible = m_bVisible && environment.EnvType == EnvironmentType.Dev;
+                    bVisible = m_bVisible && environment.EnvType == EnvironmentType.DEVELOPMENT;
                 }
 
                 return bVisible;
@@ -296,15 +296,15 @@ namespace PrireNor.Organization
             {
                 if (m_relatedFact != null)
                 {
-                    return EUserPropertyRelationType.RELFACT;
+                    return EUserPropertyRelationType.MultipleMultiple;
                 }
                 else if (RelatedAttribute != null && RelatedAttribute.IdRelatedEntity > 0)
                 {
-                    return EUserPropertyRelationType.RELENTITY;
+                    return EUserPropertyRelationType.SingleMultiple;
                 }
                 else
                 {
-                    return EUserPropertyRelationType.NORELATED;
+                    return EUserPropertyRelationType.None;
                 }
             }
         }
@@ -338,37 +338,32 @@ namespace PrireNor.Organization
                 {
                     switch (m_relatedEntity.AttributesID[m_iUserPropertyAttribId].Type)
                     {
-                        case EDataType.STRING:
-                        case EDataType.INTEGER:
-                        case EDataType.REAL:
-                        case EDataType.DATETIME:
-                        case EDataType.DATE:
-                        case EDataType.MONEY:
-                        case EDataType.CURRENCY:
-                        case EDataType.BOOLEAN:
-                        case EDataType.PASSWORD:
-                        case EDataType.LONGTEXT:
-                        case EDataType.DECIMAL:
-                        case EDataType.LONGVARCHAR:
-                        case EDataType.GUID:
-                        case EDataType.BLOB:
-                        case EDataType.UUID:
-                            return EUserPropertyDataType.STRING;
+                        case EDataType.VarChar:
+                        case EDataType.Int:
+                        case EDataType.Real:
+                        case EDataType.DateTime:
+                        case EDataType.SmallDateTime:
+                        case EDataType.Money:
+                        case EDataType.Boolean:
+                        case EDataType.Text:
+                        case EDataType.Decimal:
+                        case EDataType.NVarChar:
+                        case EDataType.Guid:
+                        case EDataType.Image:
+                            return EUserPropertyDataType.String;
 
-                        case EDataType.PICKLIST:
-                        case EDataType.REFERENCE_SINGLE:
-                        case EDataType.REFERENCE_MULTI:
-                            return EUserPropertyDataType.LIST;
+                        case EDataType.MxMUnidirectionalRelationship:
+                        case EDataType.MxMUnidirectionalRelationshipWithoutFilter:
+                        case EDataType.MxMBidirectionalRelationship:
+                            return EUserPropertyDataType.Number;
 
-                        case EDataType.LONGTEXT_H:
-                        case EDataType.LONGTEXT_HTML:
-                        case EDataType.POLYMORPH:
-                            return EUserPropertyDataType.MEMO;
+                        case EDataType.NText:
+                            return EUserPropertyDataType.String;
                     }
 
-                    return EUserPropertyDataType.STRING;
+                    return EUserPropertyDataType.String;
                 }
-                return EUserPropertyDataType.STRING;
+                return EUserPropertyDataType.String;
             }
         }
 
@@ -405,15 +400,15 @@ namespace PrireNor.Organization
             // returns a value other than these three.
             get
             {
-                if (RelationType == EUserPropertyRelationType.RELFACT)
+                if (RelationType == EUserPropertyRelationType.MultipleMultiple)
                 {
                     return RelatedFact.RightEntity;
                 }
-                else if (RelationType == EUserPropertyRelationType.RELENTITY)
+                else if (RelationType == EUserPropertyRelationType.SingleMultiple)
                 {
                     return RelatedAttribute.RelatedEntity;
                 }
-                else if (RelationType == EUserPropertyRelationType.NORELATED)
+                else if (RelationType == EUserPropertyRelationType.None)
                 {
                     return null;
                 }
@@ -667,15 +662,15 @@ namespace PrireNor.Organization
         {
             bool result = true;
 
-            if (eType == EDataType.STRING || eType == EDataType.INTEGER || eType == EDataType.REAL ||
-                eType == EDataType.BOOLEAN || eType == EDataType.DATETIME || eType == EDataType.DATE ||
-                eType == EDataType.MONEY || eType == EDataType.REFERENCE_SINGLE || eType == EDataType.LONGVARCHAR ||
-                eType == EDataType.DECIMAL || eType == EDataType.GUID || eType == EDataType.UUID)
+            if (eType == EDataType.VarChar || eType == EDataType.Int || eType == EDataType.Real ||
+                eType == EDataType.Boolean || eType == EDataType.DateTime || eType == EDataType.SmallDateTime ||
+                eType == EDataType.Money || eType == EDataType.MxMUnidirectionalRelationshipWithoutFilter || eType == EDataType.NVarChar ||
+                eType == EDataType.Decimal || eType == EDataType.Guid || eType == EDataType.Guid)
             {
                 result = true;
             }
-            else if (eType == EDataType.CURRENCY || eType == EDataType.PASSWORD || eType == EDataType.PICKLIST ||
-                     eType == EDataType.REFERENCE_MULTI || eType == EDataType.LONGTEXT || eType == EDataType.BLOB)
+            else if (eType == EDataType.Money || eType == EDataType.Char || eType == EDataType.MxMUnidirectionalRelationship ||
+                     eType == EDataType.MxMBidirectionalRelationship || eType == EDataType.Text || eType == EDataType.Image)
             {
                 result = false;
             }

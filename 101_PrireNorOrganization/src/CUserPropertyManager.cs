@@ -11,6 +11,7 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.ServiceLocator;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Entities.UserProperties;
 using Prirenor.Metadata.Interfaces;
@@ -77,7 +78,7 @@ namespace PrireNor.Organization
             CEntityMD entRelated = CEntityManagerMD.GetEntityMD(guidRelatedEntity);
 
             return CEntityManagerMD.GetEntityMD("WFUSER").AddFact(userProperty.CatalogName, userProperty.DisplayName,
-                FactRelationType.MultipleMultiple, string.Empty, entRelated.Id, true, false, null, "", false);
+                FactRelationType.Multiple_Multiple, string.Empty, entRelated.Id, true, false, null, "", false);
         }
 
         /// <summary>
@@ -105,8 +106,8 @@ namespace PrireNor.Organization
                 CEntityMD entityRelated = CEntityManagerMD.GetEntityMD(guidRelatedEntity);
                 // A missing related entity is reported only for these two relation types; other
                 // types go on with a null entity into the checks below.
-                if (((userProperty.RelationType == UserPropertyRelationType.SingleMultiple) ||
-                     (userProperty.RelationType == UserPropertyRelationType.SimpleList)))
+                if (((userProperty.RelationType == UserPropertyRelationType.Catalog) ||
+                     (userProperty.RelationType == UserPropertyRelationType.Fact)))
                 {
                     if (UtilCommons.IsNull(entityRelated))
                     {
@@ -127,9 +128,9 @@ namespace PrireNor.Organization
             }
             // The relation type is checked only after the name checks pass, so a name clash is
             // reported before an unsupported type.
-            if (((userProperty.RelationType != UserPropertyRelationType.SimpleList) &&
-                 (userProperty.RelationType != UserPropertyRelationType.SingleMultiple)) &&
-                (userProperty.RelationType != UserPropertyRelationType.Simple))
+            if (((userProperty.RelationType != UserPropertyRelationType.Fact) &&
+                 (userProperty.RelationType != UserPropertyRelationType.Catalog)) &&
+                (userProperty.RelationType != UserPropertyRelationType.Attrib))
             {
                 throw new ApplicationException(CResources.GetResourceString("CUserPropertyMgr_NoRelationType",
                     "CUserPropertyManager - RelationType not supported"));
@@ -141,7 +142,7 @@ namespace PrireNor.Organization
         public Attribute CreateUserPropertySimpleDatatype(UserProperty userProperty,
             KeyValuePair<EDataType, int> simpleDataInfo)
         {
-            var renderType = (simpleDataInfo.Key is RenderType) ? (RenderType) simpleDataInfo.Key : RenderType.NULL;
+            var renderType = (simpleDataInfo.Key is RenderType) ? (RenderType) simpleDataInfo.Key : RenderType.None;
             string forUserAttribute =
                 string.Format(
                     CResources.GetResourceString("CUserPropertyManager_InvalidSimpleDataType",
@@ -165,7 +166,7 @@ namespace PrireNor.Organization
 
             return entUserProperties.AddAttribute("id" + userPropertyName, "id" + userPropertyName,
                 entRelated.SurrogateKeyDataType,
-                entRelated.SurrogateKeyDataType == EDataType.ChString ? 10 : -1,
+                entRelated.SurrogateKeyDataType == EDataType.VarChar ? 10 : -1,
                 "id" + userPropertyName, entRelated.Id);
         }
 
@@ -202,41 +203,30 @@ namespace PrireNor.Organization
         {
             switch (eType)
             {
-                case EDataType.ChBool:
-                case EDataType.ChInt:
-                case EDataType.ChLong:
-                case EDataType.ChDouble:
-                case EDataType.ChMemo:
-                case EDataType.ChTime:
-                case EDataType.ChString:
-                case EDataType.ChText:
-                case EDataType.ChFile:
-                case EDataType.ChDate:
-                case EDataType.ChBlob:
-                case EDataType.ChFileDB:
-                case EDataType.ChEnhancedText:
-                case EDataType.ChTimer:
+                case EDataType.Boolean:
+                case EDataType.Int:
+                case EDataType.BigInt:
+                case EDataType.Float:
+                case EDataType.Text:
+                case EDataType.SmallDateTime:
+                case EDataType.VarChar:
+                case EDataType.DateTime:
+                case EDataType.Image:
                     return true;
-                case EDataType.ChGuid:
-                case EDataType.ChChar:
-                case EDataType.ChChararray:
-                case EDataType.ChVarchararray:
-                case EDataType.ChBinary:
-                case EDataType.ChVarbinary:
+                case EDataType.Guid:
+                case EDataType.Char:
+                case EDataType.Binary:
+                case EDataType.VarBinary:
                     // These types fall through to the throw below and are not reported as false.
                     break;
                 default:
                     switch (eType)
                     {
-                        case EDataType.ChXml:
-                        case EDataType.ChNmemo:
-                        case EDataType.ChNChararray:
-                        case EDataType.ChNVarchararray:
-                        case EDataType.ChNString:
-                        case EDataType.ChUser:
-                        case EDataType.ChLink:
-                        case EDataType.ChProcess:
-                        case EDataType.ANY:
+                        case EDataType.NText:
+                        case EDataType.NChar:
+                        case EDataType.NVarChar:
+                        case EDataType.UserAuth:
+                        case EDataType.None:
                             return false;
                     }
                     break;
@@ -251,10 +241,10 @@ namespace PrireNor.Organization
             string attributeName;
             bool validateIfUsePropertyExistInDataBase = true;
             string message = "";
-            if ((userProperty.RelationType == UserPropertyRelationType.SingleMultiple) ||
-                (userProperty.RelationType == UserPropertyRelationType.Simple))
+            if ((userProperty.RelationType == UserPropertyRelationType.Catalog) ||
+                (userProperty.RelationType == UserPropertyRelationType.Attrib))
             {
-                attributeName = (userProperty.RelationType == UserPropertyRelationType.SimpleList)
+                attributeName = (userProperty.RelationType == UserPropertyRelationType.Attrib)
                             ? userProperty.CatalogName
                             : ("id" + userProperty.CatalogName);
 
@@ -278,7 +268,7 @@ namespace PrireNor.Organization
                         // from the last match.
                         if (string.Compare(current, attributeName, true, CultureInfo.InvariantCulture) == 0)
                         {
-                            if (userProperty.RelationType == UserPropertyRelationType.SingleMultiple)
+                            if (userProperty.RelationType == UserPropertyRelationType.Catalog)
                             {
                                 message = string.Format(
                                     CResources.GetResourceString("CUserPropertyManager_SMRelWithSameName",
@@ -303,7 +293,7 @@ namespace PrireNor.Organization
         // Checks if there is any other User Property whith the same Fact name
         private string CheckNameFact(UserProperty userProperty, CEntityMD entityUserProperty, CEntityMD entityRelated)
         {
-            if (userProperty.RelationType != UserPropertyRelationType.SimpleList)
+            if (userProperty.RelationType != UserPropertyRelationType.Fact)
             {
                 return "";
             }
@@ -326,7 +316,7 @@ namespace PrireNor.Organization
             }
             // Reports entities whose surrogate key is a string, whether or not a name clash was
             // found.
-            if (entityRelated.SurrogateKeyType == EntityKeyType.ChString)
+            if (entityRelated.SurrogateKeyType == EntityKeyType.String)
             {
                 return string.Format(
                     CResources.GetResourceString("CUserPropertyManager_MMRelWithNoIntKey",
@@ -339,7 +329,7 @@ namespace PrireNor.Organization
         // Checks if there is any other User Property with the same name
         private string CheckNameUserProperties(UserProperty userProp)
         {
-            foreach (var current in ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetAll<UserProperty>())
+            foreach (var current in ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetAll<UserProperty>(Prirenor.Metadata.LoadType.FullLoad))
             {
                 if (!(current.Id == userProp.Id))
                 {

@@ -7,7 +7,6 @@ using PrireNor.Defs;
 using PrireNor.Defs.Organization;
 using PrireNor.Organization.UserSync;
 using PrireNor.Organization.Users;
-using PrireNor.Organization.Users.Objects;
 using Prirenor.Util.Rest.QueryFilter;
 using LanguageExt;
 

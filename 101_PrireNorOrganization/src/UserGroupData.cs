@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using Prirenor.BusinessEntities.Common;
 using Prirenor.BusinessEntities.Organization;
 using Prirenor.DA;
-using Prirenor.DA.Definitions;
 using Prirenor.Injection.Attributes;
 using Prirenor.Organization;
 using Prirenor.Trace;
-using Prirenor.Trace.Services;
-using Prirenor.DA.Definitions.Utilities;
 using Prirenor.DataServices;
 
 namespace PrireNor.Organization

@@ -4,7 +4,6 @@ using System.Collections;
 using PrireNor.Defs;
 using Prirenor.Injection.ServiceLocator;
 using Prirenor.UtilCommon;
-using Prirenor.Organization.Services;
 using PrireNor.Organization.ExceptionManagement;
 using PrireNor.Organization.DA;
 

@@ -7,6 +7,7 @@ using Prirenor.Organization.Calendars.User;
 using Prirenor.Organization.Calendars.Solver;
 using System.Linq;
 using Prirenor.Organization.Calendars.Organization;
+using Prirenor.UtilCommon.Organization.Calendars;
 using Prirenor.UtilCommon.Organization.Calendars.Solver;
 using PrireNor.Organization;
 
@@ -17,7 +18,7 @@ namespace Prirenor.Organization.Calendars
     {
         private WorkCalendarHelper _helper;
 
-        public WorkCalendarManager(IWorkCalendarMetadataManager workCalendarMetadataManager, User.IUserManager userManager, IOrganizationManager organizationManager)
+        public WorkCalendarManager(IWorkCalendarMetadataManager workCalendarMetadataManager, User.IUserManager userManager, Organization.IOrganizationManager organizationManager)
         {
             _helper = new WorkCalendarHelper(workCalendarMetadataManager, userManager, organizationManager);
         }

@@ -30,7 +30,7 @@ namespace PrireNor.Organization.DA
 				StringBuilder oSQL = new StringBuilder(@"SELECT * ");
 				oSQL.Append(" FROM WORKINGTIMESCHEMA ");
 				oSQL.Append(" WHERE idWorkingTimeSchema = @idWorkingTimeSchema");
-				oDataProvider.AddParameter("@idWorkingTimeSchema", EDataType.Integer, 0, iWorkingTimeSchema);
+				oDataProvider.AddParameter("@idWorkingTimeSchema", EDataType.Int, 0, iWorkingTimeSchema);
 
 				return oDataProvider.RunQuery(oSQL.ToString(), "WORKINGTIMESCHEMA").Tables["WORKINGTIMESCHEMA"];
 			}
@@ -126,7 +126,7 @@ namespace PrireNor.Organization.DA
 				StringBuilder oSQL = new StringBuilder(@" SELECT WORKINGTIMESCHEMA.idWorkingTimeSchema,WORKINGTIMESCHEMA.wtsName, WORKINGTIMESCHEMA.guidWorkingTimeSchema ");
 				oSQL.Append(" FROM WORKINGTIMESCHEMA INNER JOIN WFUSER ON WORKINGTIMESCHEMA.idWorkingTimeSchema = WFUSER.idWorkingTimeSchema ");
 				oSQL.Append(" WHERE(WFUSER.idUser = @idUser) ");
-				oDataProvider.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
+				oDataProvider.AddParameter("@idUser", EDataType.Int, 4, iUserId);
 
 				return oDataProvider.RunQuery(oSQL.ToString(), "WORKINGTIMESCHEMA").Tables["WORKINGTIMESCHEMA"];
 			}
@@ -147,7 +147,7 @@ namespace PrireNor.Organization.DA
 				// sign(weekday) desc puts positive weekdays first in ascending order, then zero,
 				// then negative values.
 				oSQL.Append(" WHERE idUser = @idUser ORDER BY sign(weekday) desc, weekday");
-				oDataProvider.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
+				oDataProvider.AddParameter("@idUser", EDataType.Int, 4, iUserId);
 
 				return oDataProvider.RunQuery(oSQL.ToString(), "WORKINGTIMEDATA").Tables["WORKINGTIMEDATA"];
 			}
@@ -170,7 +170,7 @@ namespace PrireNor.Organization.DA
 					StringBuilder oSQL = new StringBuilder(@"SELECT tzName ");
 					oSQL.Append(" FROM BATIMEZONE ");
 					oSQL.Append(" WHERE idBATimeZone = @idBATimeZone ");
-					oDataProvider.AddParameter("@idBATimeZone", EDataType.Integer, 4, iTimeZoneId);
+					oDataProvider.AddParameter("@idBATimeZone", EDataType.Int, 4, iTimeZoneId);
 
 					// ToString on the scalar throws when no row matches the id, so an unknown
 					// non-zero id does not return an empty string.

@@ -34,7 +34,7 @@ namespace PrireNor.Organization.DA
 				StringBuilder oSQL = new StringBuilder(@"SELECT ORG.* ");
 				oSQL.Append(" FROM ORG ");
 				oSQL.Append(" WHERE ORG.idOrg = @idOrg");
-				oDataProvider.AddParameter("@idOrg", EDataType.Integer, 0, iOrganizationId);
+				oDataProvider.AddParameter("@idOrg", EDataType.Int, 0, iOrganizationId);
 
 				var table = oDataProvider.RunQuery(oSQL.ToString(), "ORG").Tables["ORG"];
 				// No matching row gives null rather than an exception.
@@ -124,7 +124,7 @@ namespace PrireNor.Organization.DA
 				oSQL.Append(" FROM ORG, USERORG ");
 				oSQL.Append(" WHERE USERORG.idOrg = ORG.idOrg ");
 				oSQL.Append(" AND USERORG.idUser = @idUser ");
-				oDataProvider.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
+				oDataProvider.AddParameter("@idUser", EDataType.Int, 4, iUserId);
 
 				DataTable table = oDataProvider.RunQuery(oSQL.ToString(), "ORG").Tables["ORG"];
 
@@ -158,7 +158,7 @@ namespace PrireNor.Organization.DA
 				StringBuilder oSQL = new StringBuilder(@"SELECT WFCASE.IDORG ");
 				oSQL.Append(" FROM VWBA_WFE_WFCASE WFCASE ");
 				oSQL.Append(" WHERE WFCASE.idCase = @idCase ");
-				oDataProvider.AddParameter("@idCase", EDataType.Integer, 4, idProcess);
+				oDataProvider.AddParameter("@idCase", EDataType.Int, 4, idProcess);
 
 				// With no matching case the scalar is null and Convert.ToInt32 returns 0.
 				return Convert.ToInt32(oDataProvider.RunQueryScalar(oSQL.ToString()));

@@ -35,7 +35,7 @@ namespace PrireNor.Organization.DA
 				oSQL.Append(" FROM ROLE, USERROLE ");
 				oSQL.Append(" WHERE ROLE.idRole =  USERROLE.idRole ");
 				oSQL.Append(" AND USERROLE.idUser = @iUserId");
-				oDataProvider.AddParameter("@iUserId",EDataType.Integer,4,iUserId);
+				oDataProvider.AddParameter("@iUserId",EDataType.Int,4,iUserId);
 
 				return oDataProvider.RunQuery(oSQL.ToString(),"ROLE").Tables["ROLE"];
 			}
@@ -58,7 +58,7 @@ namespace PrireNor.Organization.DA
 				oSQL.Append(" FROM SKILL, USERSKILL ");
 				oSQL.Append(" WHERE SKILL.idSkill =  USERSKILL.idSkill ");
 				oSQL.Append(" AND USERSKILL.idUser = @iUserId");
-				oDataProvider.AddParameter("@iUserId",EDataType.Integer,4,iUserId);
+				oDataProvider.AddParameter("@iUserId",EDataType.Int,4,iUserId);
 
 				return oDataProvider.RunQuery(oSQL.ToString(),"SKILL").Tables["SKILL"];
 			}

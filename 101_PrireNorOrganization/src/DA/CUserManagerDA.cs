@@ -10,6 +10,7 @@ using Prirenor.DA.AppTablesSchema;
 using Prirenor.DA.Defs;
 using Prirenor.DA.Exceptions;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Organization;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
@@ -100,18 +101,18 @@ namespace PrireNor.Organization.DA
                                                  " DelegateEnabled = @DelegateEnabled " +
                                                  " WHERE idUser = @idUser");
 
-                dataProvider.AddParameter("@fullName", EDataType.String, 400, sFullName);
+                dataProvider.AddParameter("@fullName", EDataType.VarChar, 400, sFullName);
                 dataProvider.AddParameter("@userName", EDataType.Text, 4001, sUserName);
-                dataProvider.AddParameter("@domain", EDataType.String, 400, sDomain);
-                dataProvider.AddParameter("@idArea", EDataType.Integer, 4, iAreaId > 0 ? (object)iAreaId : DBNull.Value);
+                dataProvider.AddParameter("@domain", EDataType.VarChar, 400, sDomain);
+                dataProvider.AddParameter("@idArea", EDataType.Int, 4, iAreaId > 0 ? (object)iAreaId : DBNull.Value);
                 dataProvider.AddParameter("@idLocation", iLocationId > 0 ? (object)iLocationId : DBNull.Value);
-                dataProvider.AddParameter("@enabled", EDataType.Bool, 0, bIsEnabled);
-                dataProvider.AddParameter("@idBossUser", EDataType.Integer, 4, iBossId);
-                dataProvider.AddParameter("@enabledForAssignation", EDataType.Bool, 0, bIsEnabledForAssignation);
+                dataProvider.AddParameter("@enabled", EDataType.Boolean, 0, bIsEnabled);
+                dataProvider.AddParameter("@idBossUser", EDataType.Int, 4, iBossId);
+                dataProvider.AddParameter("@enabledForAssignation", EDataType.Boolean, 0, bIsEnabledForAssignation);
                 dataProvider.AddParameter("@contactEmail", EDataType.Text, 60, sContactEmail);
-                dataProvider.AddParameter("@idDelegate", EDataType.Integer, 0, iDelegateId == 0 ? DBNull.Value : (object)iDelegateId);
-                dataProvider.AddParameter("@DelegateEnabled", EDataType.Bool, 0, bDelegateEnabled);
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
+                dataProvider.AddParameter("@idDelegate", EDataType.Int, 0, iDelegateId == 0 ? DBNull.Value : (object)iDelegateId);
+                dataProvider.AddParameter("@DelegateEnabled", EDataType.Boolean, 0, bDelegateEnabled);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
 
                 dataProvider.RunQuery(sbQuery.ToString());
             }
@@ -127,8 +128,8 @@ namespace PrireNor.Organization.DA
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
             {
                 string strSql = "UPDATE WFUSER SET notifByMessenger = @notifByMessenger WHERE idUser = @idUser";
-                dataProvider.AddParameter("@notifByMessenger", EDataType.Bool, 0, value);
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
+                dataProvider.AddParameter("@notifByMessenger", EDataType.Boolean, 0, value);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
                 dataProvider.RunQuery(strSql);
             }
         }
@@ -149,8 +150,8 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" enabled = @enabled");
                 sbQuery.Append(" WHERE idUser = @idUser");
 
-                dataProvider.AddParameter("@enabled", EDataType.Bool, 0, bEnable);
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
+                dataProvider.AddParameter("@enabled", EDataType.Boolean, 0, bEnable);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
 
                 dataProvider.RunQuery(sbQuery.ToString());
             }
@@ -180,8 +181,8 @@ namespace PrireNor.Organization.DA
                     StringBuilder sbQuery = new StringBuilder("INSERT INTO USERROLE (idUser, idRole) ");
                     sbQuery.Append(" VALUES (@idUser, @idRole)");
 
-                    dataProvider.AddParameter("@idUser", EDataType.Integer, 0, userId);
-                    dataProvider.AddParameter("@idRole", EDataType.Integer, 0, roleTId);
+                    dataProvider.AddParameter("@idUser", EDataType.Int, 0, userId);
+                    dataProvider.AddParameter("@idRole", EDataType.Int, 0, roleTId);
 
                     dataProvider.RunQuery(sbQuery.ToString());
                 }
@@ -239,8 +240,8 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" WHERE idUser = @idUser");
                 sbQuery.Append(" AND idRole = @idRole");
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, userId);
-                dataProvider.AddParameter("@idRole", EDataType.Integer, 0, roleId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, userId);
+                dataProvider.AddParameter("@idRole", EDataType.Int, 0, roleId);
 
                 dataProvider.RunQuery(sbQuery.ToString());
             }
@@ -269,8 +270,8 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" WHERE idUser = @idUser");
                 sbQuery.Append(" AND  idPosition = @idPosition");
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
-                dataProvider.AddParameter("@idPosition", EDataType.Integer, 0, positionId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
+                dataProvider.AddParameter("@idPosition", EDataType.Int, 0, positionId);
 
                 return Convert.ToInt32(dataProvider.RunQueryScalar(sbQuery.ToString())) > 0;
             }
@@ -300,8 +301,8 @@ namespace PrireNor.Organization.DA
                     StringBuilder sbQuery = new StringBuilder("INSERT INTO USERPOSITION (idUser, idPosition) ");
                     sbQuery.Append(" VALUES (@idUser, @idPosition)");
 
-                    dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
-                    dataProvider.AddParameter("@idPosition", EDataType.Integer, 0, iPositionId);
+                    dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
+                    dataProvider.AddParameter("@idPosition", EDataType.Int, 0, iPositionId);
 
                     dataProvider.RunQuery(sbQuery.ToString());
                 }
@@ -331,7 +332,7 @@ namespace PrireNor.Organization.DA
 
                     using (var dataProvider = UtilServer.CreateDataProvider())
                     {
-                        string resultQuery = dataProvider.ProviderType == EProviderType.SQLServer ?
+                        string resultQuery = dataProvider.ProviderType == EProviderType.SqlServer ?
                                                     "SELECT TOP 1 * FROM BAUSERACTIVITY"
                                                     : "SELECT * FROM BAUSERACTIVITY WHERE rownum = 1";
                         var tableColumns = dataProvider.RunQuery(resultQuery, "useractiv").Tables[0].Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList();
@@ -377,7 +378,7 @@ namespace PrireNor.Organization.DA
                     // Parameters
                     if (query1.Contains("@idUser"))
                     {
-                        dataProvider.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+                        dataProvider.AddParameter("@idUser", EDataType.Int, 4, idUser);
                     }
                     if (query1.Contains("@Username"))
                     {
@@ -409,7 +410,7 @@ namespace PrireNor.Organization.DA
                             idUser.ToString(),
                             "time",
                             new TimeSpan(0, int.Parse(timeD), 0),
-                            CacheItemPriority.None);
+                            CacheItemPriority.Low);
                 }
 
             }
@@ -500,8 +501,8 @@ namespace PrireNor.Organization.DA
             {
                 dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
-                dataProvider.AddParameter("@idPosition", EDataType.Integer, 0, positionId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
+                dataProvider.AddParameter("@idPosition", EDataType.Int, 0, positionId);
 
                 dataProvider.RunQuery(" DELETE USERPOSITION WHERE idUser = @idUser AND idPosition = @idPosition");
             }
@@ -530,7 +531,7 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" WHERE idUser = @idUser");
                 sbQuery.Append(" AND  guidUserGroup = @guidUserGroup");
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
                 dataProvider.AddParameter("@guidUserGroup", EDataType.Guid, 0, iUserGroupId);
 
                 return Convert.ToInt32(dataProvider.RunQueryScalar(sbQuery.ToString())) > 0;
@@ -550,7 +551,7 @@ namespace PrireNor.Organization.DA
             {
                 dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
                 string sbQuery = "SELECT guidUserGroup FROM BAUSERGROUPUSER WHERE idUser = @idUser";
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, iUserId);
                 var groups = dataProvider.RunQuery(sbQuery, "BAUSERGROUPUSER").Tables[0].Rows.Cast<DataRow>().Select(row => Guid.Parse(row["guidUserGroup"].ToString())).ToList();
 
                 return groups;
@@ -574,7 +575,7 @@ namespace PrireNor.Organization.DA
                 if (!isInUserGroup(iUserId, iUserGroupId))
                 {
                     string sbQuery = "INSERT INTO BAUSERGROUPUSER (userGroupUserInclude,idUser, guidUserGroup) VALUES (1, @idUser, @guidUserGroup)";
-                    dataProvider.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
+                    dataProvider.AddParameter("@idUser", EDataType.Int, 4, iUserId);
                     dataProvider.AddParameter("@guidUserGroup", EDataType.Guid, 0, iUserGroupId);
                     dataProvider.RunQuery(sbQuery);
                     ServiceLocator.GlobalLazyComponentForLegacyCode<IUserGroupManager>.Service.ClearUserGroupDataCache();
@@ -592,7 +593,7 @@ namespace PrireNor.Organization.DA
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
             {
                 string sbQuery = "DELETE BAUSERGROUPUSER WHERE idUser = @idUser and guidUserGroup = @guidUserGroup";
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, userId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, userId);
                 dataProvider.AddParameter("@guidUserGroup", EDataType.Guid, 0, userGroupGuid);
                 dataProvider.RunQuery(sbQuery.ToString());
                 ServiceLocator.GlobalLazyComponentForLegacyCode<IUserGroupManager>.Service.ClearUserGroupDataCache();
@@ -617,8 +618,8 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" WHERE idUser = @idUser");
                 sbQuery.Append(" AND  idOrg = @idOrg");
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
-                dataProvider.AddParameter("@idOrg", EDataType.Integer, 4, organizationId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, iUserId);
+                dataProvider.AddParameter("@idOrg", EDataType.Int, 4, organizationId);
 
                 return Convert.ToInt32(dataProvider.RunQueryScalar(sbQuery.ToString())) > 0;
             }
@@ -648,8 +649,8 @@ namespace PrireNor.Organization.DA
                     StringBuilder sbQuery = new StringBuilder("INSERT INTO USERORG(idUser, idOrg) ");
                     sbQuery.Append(" VALUES (@idUser, @idOrg)");
 
-                    dataProvider.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
-                    dataProvider.AddParameter("@idOrg", EDataType.Integer, 4, organizationId);
+                    dataProvider.AddParameter("@idUser", EDataType.Int, 4, iUserId);
+                    dataProvider.AddParameter("@idOrg", EDataType.Int, 4, organizationId);
 
                     dataProvider.RunQuery(sbQuery.ToString());
                 }
@@ -705,7 +706,7 @@ namespace PrireNor.Organization.DA
                 StringBuilder sbQuery = new StringBuilder(" SELECT COUNT(1) FROM USERORG ");
                 sbQuery.Append(" WHERE idUser = @idUser");
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, iUserId);
 
                 var result = dataProvider.RunQueryScalar(sbQuery.ToString());
 
@@ -720,12 +721,12 @@ namespace PrireNor.Organization.DA
                 if (!isInTransaction)
                     dataProvider.BeginTransaction();
 
-                dataProvider.AddParameter("@idorg", EDataType.Integer, 0, organizationId);
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
+                dataProvider.AddParameter("@idorg", EDataType.Int, 0, organizationId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
                 dataProvider.RunQuery(" DELETE USERPOSITION WHERE idposition IN (SELECT idposition FROM  orgposition WHERE idorg = @idorg) AND idUser = @idUser");
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
-                dataProvider.AddParameter("@idOrg", EDataType.Integer, 0, organizationId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
+                dataProvider.AddParameter("@idOrg", EDataType.Int, 0, organizationId);
                 dataProvider.RunQuery(" DELETE USERORG WHERE idUser = @idUser AND idOrg = @idOrg");
 
                 if (!isInTransaction)
@@ -757,7 +758,7 @@ namespace PrireNor.Organization.DA
                 StringBuilder sbQuery = new StringBuilder(" DELETE USERROLE");
                 sbQuery.Append(" WHERE idUser = @idUser");
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, iUserId);
 
                 dataProvider.RunQuery(sbQuery.ToString());
             }
@@ -786,8 +787,8 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" WHERE idUser = @idUser");
                 sbQuery.Append(" AND  idRole = @idRole");
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
-                dataProvider.AddParameter("@idRole", EDataType.Integer, 4, roleId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, iUserId);
+                dataProvider.AddParameter("@idRole", EDataType.Int, 4, roleId);
 
                 return Convert.ToInt32(dataProvider.RunQueryScalar(sbQuery.ToString())) > 0;
             }
@@ -817,8 +818,8 @@ namespace PrireNor.Organization.DA
                     StringBuilder sbQuery = new StringBuilder(" INSERT INTO USERSKILL (idUser, idSkill) ");
                     sbQuery.Append(" VALUES (@idUser, @idSkill)");
 
-                    dataProvider.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
-                    dataProvider.AddParameter("@idSkill", EDataType.Integer, 4, skillId);
+                    dataProvider.AddParameter("@idUser", EDataType.Int, 4, iUserId);
+                    dataProvider.AddParameter("@idSkill", EDataType.Int, 4, skillId);
 
                     dataProvider.RunQuery(sbQuery.ToString());
                 }
@@ -876,8 +877,8 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" WHERE idUser = @idUser");
                 sbQuery.Append(" AND idSkill = @idSkill");
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, userId);
-                dataProvider.AddParameter("@idSkill", EDataType.Integer, 4, skillId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, userId);
+                dataProvider.AddParameter("@idSkill", EDataType.Int, 4, skillId);
 
                 dataProvider.RunQuery(sbQuery.ToString());
             }
@@ -901,7 +902,7 @@ namespace PrireNor.Organization.DA
                 StringBuilder sbQuery = new StringBuilder(" DELETE USERSKILL ");
                 sbQuery.Append(" WHERE idUser = @idUser");
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, iUserId);
 
                 dataProvider.RunQuery(sbQuery.ToString());
             }
@@ -930,8 +931,8 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" WHERE idUser = @idUser");
                 sbQuery.Append(" AND  idSkill = @idSkill");
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
-                dataProvider.AddParameter("@idSkill", EDataType.Integer, 4, skillId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, iUserId);
+                dataProvider.AddParameter("@idSkill", EDataType.Int, 4, skillId);
 
                 return Convert.ToInt32(dataProvider.RunQueryScalar(sbQuery.ToString())) > 0;
             }
@@ -1185,7 +1186,7 @@ namespace PrireNor.Organization.DA
                 StringBuilder sbQuery = new StringBuilder(" SELECT idPosition FROM ORGPOSITION ");
                 sbQuery.Append(" WHERE posName = @posName ");
                 sbQuery.AppendFormat(" AND idParentPosition {0} ", iParentPositionId == 0 ? " is null" : "= " + iParentPositionId.ToString());
-                dataProvider.AddParameter("@posName", EDataType.String, 400, sPositionName ?? string.Empty);
+                dataProvider.AddParameter("@posName", EDataType.VarChar, 400, sPositionName ?? string.Empty);
 
                 object existingId = dataProvider.RunQueryScalar(sbQuery.ToString());
                 if (existingId != null && existingId != DBNull.Value)
@@ -1194,7 +1195,7 @@ namespace PrireNor.Organization.DA
                 sbQuery = new StringBuilder(" INSERT INTO ORGPOSITION ");
                 sbQuery.Append(" (posName, idParentPosition, guidPosition) ");
                 sbQuery.AppendFormat(" VALUES (@posName, {0}, {1})", iParentPositionId == 0 ? "null" : "'" + iParentPositionId.ToString() + "'", sGuidPosition);
-                dataProvider.AddParameter("@posName", EDataType.String, 400, sPositionName ?? string.Empty);
+                dataProvider.AddParameter("@posName", EDataType.VarChar, 400, sPositionName ?? string.Empty);
 
                 return dataProvider.RunInsertIdentity(sbQuery.ToString(), new AppTableIdentity("OrgPosition", "idPosition"));
             }
@@ -1225,9 +1226,9 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" guidPosition = @guidPosition ");
                 sbQuery.Append(" WHERE idPosition = @idPosition ");
 
-                dataProvider.AddParameter("@posName", EDataType.String, 400, sPositionName ?? string.Empty);
-                dataProvider.AddParameter("@guidPosition", EDataType.String, 400, sGuidPosition ?? string.Empty);
-                dataProvider.AddParameter("@idPosition", EDataType.Integer, 0, iPositionId);
+                dataProvider.AddParameter("@posName", EDataType.VarChar, 400, sPositionName ?? string.Empty);
+                dataProvider.AddParameter("@guidPosition", EDataType.VarChar, 400, sGuidPosition ?? string.Empty);
+                dataProvider.AddParameter("@idPosition", EDataType.Int, 0, iPositionId);
 
                 dataProvider.RunQuery(sbQuery.ToString());
             }
@@ -1253,7 +1254,7 @@ namespace PrireNor.Organization.DA
                 dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
                 StringBuilder sbQuery = new StringBuilder(" SELECT idArea FROM AREA ");
                 sbQuery.Append(" WHERE areaName = @areaName ");
-                dataProvider.AddParameter("@areaName", EDataType.String, 400, sAreaName ?? string.Empty);
+                dataProvider.AddParameter("@areaName", EDataType.VarChar, 400, sAreaName ?? string.Empty);
 
                 object existingId = dataProvider.RunQueryScalar(sbQuery.ToString());
                 if (existingId != null && existingId != DBNull.Value)
@@ -1262,8 +1263,8 @@ namespace PrireNor.Organization.DA
                 sbQuery = new StringBuilder(" INSERT INTO AREA ");
                 sbQuery.Append(" (areaName, guidArea) ");
                 sbQuery.Append(" VALUES (@areaName, @guidArea)");
-                dataProvider.AddParameter("@areaName", EDataType.String, 400, sAreaName ?? string.Empty);
-                dataProvider.AddParameter("@guidArea", EDataType.String, 400, sGuidArea ?? string.Empty);
+                dataProvider.AddParameter("@areaName", EDataType.VarChar, 400, sAreaName ?? string.Empty);
+                dataProvider.AddParameter("@guidArea", EDataType.VarChar, 400, sGuidArea ?? string.Empty);
 
                 return dataProvider.RunInsertIdentity(sbQuery.ToString(), new AppTableIdentity("Area", "idArea"));
             }
@@ -1292,9 +1293,9 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" guidArea = @guidArea ");
                 sbQuery.Append(" WHERE idArea = @idArea ");
 
-                dataProvider.AddParameter("@areaName", EDataType.String, 400, sAreaName ?? string.Empty);
-                dataProvider.AddParameter("@guidArea", EDataType.String, 400, sGuidArea ?? string.Empty);
-                dataProvider.AddParameter("@idArea", EDataType.Integer, 0, iAreaId);
+                dataProvider.AddParameter("@areaName", EDataType.VarChar, 400, sAreaName ?? string.Empty);
+                dataProvider.AddParameter("@guidArea", EDataType.VarChar, 400, sGuidArea ?? string.Empty);
+                dataProvider.AddParameter("@idArea", EDataType.Int, 0, iAreaId);
 
                 dataProvider.RunQuery(sbQuery.ToString());
             }
@@ -1322,7 +1323,7 @@ namespace PrireNor.Organization.DA
                 StringBuilder sbQuery = new StringBuilder(" SELECT idLocation FROM LOCATION ");
                 sbQuery.Append(" WHERE locName = @locName ");
                 sbQuery.AppendFormat(" AND idParentLocation {0} ", iParentLocationId == 0 ? " is null" : "= " + iParentLocationId.ToString());
-                dataProvider.AddParameter("@locName", EDataType.String, 400, sLocationName ?? string.Empty);
+                dataProvider.AddParameter("@locName", EDataType.VarChar, 400, sLocationName ?? string.Empty);
 
                 object existingId = dataProvider.RunQueryScalar(sbQuery.ToString());
                 if (existingId != null && existingId != DBNull.Value)
@@ -1331,7 +1332,7 @@ namespace PrireNor.Organization.DA
                 sbQuery = new StringBuilder(" INSERT INTO LOCATION ");
                 sbQuery.Append(" (locName, idParentLocation, guidLocation) ");
                 sbQuery.AppendFormat(" VALUES (@locName, {0}, {1})", iParentLocationId == 0 ? "null" : "'" + iParentLocationId.ToString() + "'", sGuidLocation);
-                dataProvider.AddParameter("@locName", EDataType.String, 400, sLocationName ?? string.Empty);
+                dataProvider.AddParameter("@locName", EDataType.VarChar, 400, sLocationName ?? string.Empty);
 
                 return dataProvider.RunInsertIdentity(sbQuery.ToString(), new AppTableIdentity("Location", "idLocation"));
             }
@@ -1362,9 +1363,9 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" guidLocation = @guidLocation ");
                 sbQuery.Append(" WHERE idLocation = @idLocation ");
 
-                dataProvider.AddParameter("@locName", EDataType.String, 400, sLocationName ?? string.Empty);
-                dataProvider.AddParameter("@guidLocation", EDataType.String, 400, sGuidLocation ?? string.Empty);
-                dataProvider.AddParameter("@idLocation", EDataType.Integer, 0, iLocationId);
+                dataProvider.AddParameter("@locName", EDataType.VarChar, 400, sLocationName ?? string.Empty);
+                dataProvider.AddParameter("@guidLocation", EDataType.VarChar, 400, sGuidLocation ?? string.Empty);
+                dataProvider.AddParameter("@idLocation", EDataType.Int, 0, iLocationId);
 
                 dataProvider.RunQuery(sbQuery.ToString());
             }
@@ -1387,7 +1388,7 @@ namespace PrireNor.Organization.DA
             try
             {
                 dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
-                string userInParameters = CDAUtil.BuildInParameters(dataProvider, "@Value0", EDataType.Integer, 0, alUserIds.Cast<int>().ToList());
+                string userInParameters = CDAUtil.BuildInParameters(dataProvider, "@Value0", EDataType.Int, 0, alUserIds.Cast<int>().ToList());
                 StringBuilder sbQuery = new StringBuilder("SELECT WFUSER.* ");
                 sbQuery.Append(" FROM WFUSER ");
                 sbQuery.AppendFormat(" WHERE WFUSER.guidUser != '{0}' AND WFUSER.idUser IN ({1})", Guid.Empty, userInParameters);
@@ -1713,7 +1714,7 @@ namespace PrireNor.Organization.DA
                 if (!string.IsNullOrEmpty(sDomain))
                 {
                     withTop = false;
-                    dataProvider.AddParameter("@Domain", EDataType.String, 50, "%" + sDomain + "%");
+                    dataProvider.AddParameter("@Domain", EDataType.VarChar, 50, "%" + sDomain + "%");
                     if (!translateOracleQuery)
                     {
                         if (dataProvider.ProviderType == EProviderType.Oracle)
@@ -1756,7 +1757,7 @@ namespace PrireNor.Organization.DA
                 if (!string.IsNullOrEmpty(sUserFullName))
                 {
                     withTop = false;
-                    dataProvider.AddParameter("@FullName", EDataType.String, 400, "%" + sUserFullName + "%");
+                    dataProvider.AddParameter("@FullName", EDataType.VarChar, 400, "%" + sUserFullName + "%");
                     if (!translateOracleQuery)
                     {
                         if (dataProvider.ProviderType == EProviderType.Oracle)
@@ -1777,7 +1778,7 @@ namespace PrireNor.Organization.DA
                 if (!string.IsNullOrEmpty(sOrganizationName))
                 {
                     withTop = false;
-                    dataProvider.AddParameter("@OrgName", EDataType.String, 52, "%" + sOrganizationName + "%");
+                    dataProvider.AddParameter("@OrgName", EDataType.VarChar, 52, "%" + sOrganizationName + "%");
                     if (dataProvider.ProviderType == EProviderType.Oracle)
                     {
                         sbQuery.Append(" AND Upper(org.orgName) LIKE Upper(@OrgName)");
@@ -1790,7 +1791,7 @@ namespace PrireNor.Organization.DA
                 else if (!string.IsNullOrEmpty(sOrganizationIds))
                 {
                     withTop = false;
-                    string orgInParameters = CDAUtil.BuildInParameters(dataProvider, "@Value0", EDataType.Integer, 0, sOrganizationIds.Split(new char[] { ',' }));
+                    string orgInParameters = CDAUtil.BuildInParameters(dataProvider, "@Value0", EDataType.Int, 0, sOrganizationIds.Split(new char[] { ',' }));
                     sbQuery.AppendFormat(" AND (userorg.idOrg IN ({0})", orgInParameters);
                     sbQuery.Append(" OR userorg.idOrg IS NULL)");
                 }
@@ -1824,7 +1825,7 @@ namespace PrireNor.Organization.DA
             {
                 string parameterTop = CSettingsFactory.Settings["MAXIMUM_NUMBER_USER_TO_CONSULT"] ?? "1000";
 
-                if (dataProvider.ProviderType == EProviderType.SQLServer)
+                if (dataProvider.ProviderType == EProviderType.SqlServer)
                 {
                     query = query.Replace("SELECT WFUSER.* ", "SELECT TOP(" + parameterTop + ") WFUSER.* ");
                 }
@@ -1866,7 +1867,7 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" FROM WFUSER INNER JOIN USERPOSITION ");
                 sbQuery.Append(" ON WFUSER.idUser = USERPOSITION.idUser ");
                 sbQuery.Append(String.Format(" WHERE WFUSER.guidUser != '{0}' AND USERPOSITION.idPosition = @idPosition", Guid.Empty));
-                dataProvider.AddParameter("@idPosition", EDataType.Integer, 4, positionId);
+                dataProvider.AddParameter("@idPosition", EDataType.Int, 4, positionId);
 
                 return dataProvider.RunQuery(sbQuery.ToString(), "USER").Tables["USER"];
             }
@@ -1895,7 +1896,7 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" FROM WFUSER INNER JOIN USERROLE ");
                 sbQuery.Append(" ON WFUSER.idUser = USERROLE.idUser ");
                 sbQuery.Append(String.Format(" WHERE WFUSER.guidUser != '{0}' AND USERROLE.idRole = @idRole", Guid.Empty));
-                dataProvider.AddParameter("@idRole", EDataType.Integer, 4, roleId);
+                dataProvider.AddParameter("@idRole", EDataType.Int, 4, roleId);
 
                 return dataProvider.RunQuery(sbQuery.ToString(), "USER").Tables["USER"];
             }
@@ -1924,7 +1925,7 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" FROM WFUSER INNER JOIN USERSKILL ");
                 sbQuery.Append(" ON WFUSER.idUser = USERSKILL.idUser ");
                 sbQuery.Append(String.Format(" WHERE WFUSER.guidUser != '{0}' AND USERSKILL.idSkill = @idSkill", Guid.Empty));
-                dataProvider.AddParameter("@idSkill", EDataType.Integer, 4, skillId);
+                dataProvider.AddParameter("@idSkill", EDataType.Int, 4, skillId);
 
                 return dataProvider.RunQuery(sbQuery.ToString(), "USER").Tables["USER"];
             }
@@ -1954,7 +1955,7 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" ON WFUSER.idUser = USERORG.idUser ");
                 sbQuery.Append(String.Format(" WHERE WFUSER.guidUser != '{0}' AND USERORG.idOrg = @idOrg", Guid.Empty));
 
-                dataProvider.AddParameter("@idOrg", EDataType.Integer, 4, organizationId);
+                dataProvider.AddParameter("@idOrg", EDataType.Int, 4, organizationId);
 
                 return dataProvider.RunQuery(sbQuery.ToString(), "USER").Tables["USER"];
             }
@@ -1981,7 +1982,7 @@ namespace PrireNor.Organization.DA
                 string sbQuery = $"SELECT WFUSER.* FROM WFUSER " +
                                       " WHERE WFUSER.idUser = @iUserId";
 
-                dataProvider.AddParameter("@iUserId", EDataType.Integer, 4, iUserId);
+                dataProvider.AddParameter("@iUserId", EDataType.Int, 4, iUserId);
 
                 return dataProvider.RunQuery(sbQuery.ToString(), "USER").Tables["USER"];
             }
@@ -2120,7 +2121,7 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append("idWorkingTimeSchema ");
                 sbQuery.Append(" FROM WFUSER ");
                 sbQuery.Append(" WHERE WFUSER.idUser  = @iUserId ");
-                dataProvider.AddParameter("@iUserId", EDataType.Integer, 4, iUserId);
+                dataProvider.AddParameter("@iUserId", EDataType.Int, 4, iUserId);
 
                 var dtUser = dataProvider.RunQuery(sbQuery.ToString(), "USER").Tables["USER"];
 
@@ -2189,7 +2190,7 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" WHERE ROLE.idRole =  USERROLE.idRole ");
                 sbQuery.Append(" AND USERROLE.idUser = @iUserId");
 
-                dataProvider.AddParameter("@iUserId", EDataType.Integer, 4, iUserId);
+                dataProvider.AddParameter("@iUserId", EDataType.Int, 4, iUserId);
 
                 return dataProvider.RunQuery(sbQuery.ToString(), "ROLE").Tables["ROLE"];
             }
@@ -2239,7 +2240,7 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" WHERE ");
                 sbQuery.Append(" SKILL.idSkill =  USERSKILL.idSkill ");
                 sbQuery.Append(" AND USERSKILL.idUser = @iUserId ");
-                dataProvider.AddParameter("@iUserId", EDataType.Integer, 4, iUserId);
+                dataProvider.AddParameter("@iUserId", EDataType.Int, 4, iUserId);
 
                 return dataProvider.RunQuery(sbQuery.ToString(), "SKILL").Tables["SKILL"];
             }
@@ -2313,7 +2314,7 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" FROM ORGPOSITION, USERPOSITION ");
                 sbQuery.Append(" WHERE ORGPOSITION.idPosition = USERPOSITION.idPosition ");
                 sbQuery.AppendFormat(" AND USERPOSITION.idUser = @iUserId ");
-                dataProvider.AddParameter("@iUserId", EDataType.Integer, 4, iUserId);
+                dataProvider.AddParameter("@iUserId", EDataType.Int, 4, iUserId);
 
                 return dataProvider.RunQuery(sbQuery.ToString(), "ORGPOSITION").Tables["ORGPOSITION"];
             }
@@ -2387,7 +2388,7 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" FROM ROLE ");
                 sbQuery.Append(" WHERE ROLE.idRole = @iRoleId ");
 
-                dataProvider.AddParameter("@iRoleId", EDataType.Integer, 4, iRoleId);
+                dataProvider.AddParameter("@iRoleId", EDataType.Int, 4, iRoleId);
 
                 return dataProvider.RunQuery(sbQuery.ToString(), "ROLE").Tables["ROLE"];
             }
@@ -2414,7 +2415,7 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" ORGPOSITION.idParentPosition , ORGPOSITION.idOrg, ORGPOSITION.guidPosition");
                 sbQuery.Append(" FROM ORGPOSITION ");
                 sbQuery.Append(" WHERE ORGPOSITION.idPosition = @idPosition");
-                dataProvider.AddParameter("@idPosition", EDataType.Integer, 0, iPositionId);
+                dataProvider.AddParameter("@idPosition", EDataType.Int, 0, iPositionId);
 
                 return dataProvider.RunQuery(sbQuery.ToString(), "POSITION").Tables["POSITION"];
             }
@@ -2503,7 +2504,7 @@ namespace PrireNor.Organization.DA
                 StringBuilder sbQuery = new StringBuilder(" SELECT AREA.idArea, AREA.areaName, AREA.guidArea ");
                 sbQuery.Append(" FROM AREA ");
                 sbQuery.Append(" WHERE AREA.idArea = @iAreaId");
-                dataProvider.AddParameter("@iAreaId", EDataType.Integer, 0, iAreaId);
+                dataProvider.AddParameter("@iAreaId", EDataType.Int, 0, iAreaId);
 
                 return dataProvider.RunQuery(sbQuery.ToString(), "AREA").Tables["AREA"];
             }
@@ -2601,7 +2602,7 @@ namespace PrireNor.Organization.DA
                 sbQuery.Append(" FROM WFUSER JOIN LGLANGUAGE ON WFUSER.language = LGLANGUAGE.idLgLanguage");
                 sbQuery.Append(" WHERE WFUSER.idUser = @idUser");
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
 
                 return dataProvider.RunQuery(sbQuery.ToString(), "USERCULTURE").Tables["USERCULTURE"];
             }
@@ -2713,13 +2714,13 @@ namespace PrireNor.Organization.DA
                     if (!String.IsNullOrEmpty(domain))
                     {
                         sbQuery.Append(" AND WFUSER.domain = @domain ");
-                        dataProvider.AddParameter("@domain", EDataType.String, DOMAIN_LENGTH, domain);
+                        dataProvider.AddParameter("@domain", EDataType.VarChar, DOMAIN_LENGTH, domain);
                     }
 
                     if (active.HasValue)
                     {
                         sbQuery.Append(" AND WFUSER.enabled = @active ");
-                        dataProvider.AddParameter("@active", EDataType.Bool, 0, active);
+                        dataProvider.AddParameter("@active", EDataType.Boolean, 0, active);
                     }
 
                     sbQuery.Append(" ORDER BY WFUSER.domain, WFUSER.userName ASC ");
@@ -2789,7 +2790,7 @@ namespace PrireNor.Organization.DA
                     sQuery = "SELECT COUNT(*) FROM (SELECT TOP 101 1 usersCount FROM WFUSER WHERE enabled = @enabled) SubUsersCount";
                 }
 
-                dataProvider.AddParameter("@enabled", EDataType.Bool, 0, true);
+                dataProvider.AddParameter("@enabled", EDataType.Boolean, 0, true);
 
                 return Convert.ToInt32(dataProvider.RunQueryScalar(sQuery.ToString()));
             }
@@ -3242,13 +3243,13 @@ namespace PrireNor.Organization.DA
                     return EDataType.BigInt;
 
                 case "string":
-                    return EDataType.String;
+                    return EDataType.VarChar;
 
                 case "boolean":
-                    return EDataType.Bool;
+                    return EDataType.Boolean;
 
                 case "currency":
-                    return EDataType.Currency;
+                    return EDataType.Money;
 
                 case "datetime":
                     return EDataType.DateTime;
@@ -3257,13 +3258,13 @@ namespace PrireNor.Organization.DA
                     return EDataType.Decimal;
 
                 case "extendedtext":
-                    return EDataType.Memo;
+                    return EDataType.Text;
 
                 case "float":
                     return EDataType.Float;
 
                 case "integer":
-                    return EDataType.Integer;
+                    return EDataType.Int;
 
                 case "real":
                     return EDataType.Real;
@@ -3275,7 +3276,7 @@ namespace PrireNor.Organization.DA
                     return EDataType.TinyInt;
 
                 default:
-                    return EDataType.String;
+                    return EDataType.VarChar;
             }
         }
     }

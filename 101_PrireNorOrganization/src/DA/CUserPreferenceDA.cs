@@ -36,7 +36,7 @@ namespace PrireNor.Organization.DA
             try
             {
                 IDataProvider dataProvider = UtilServer.CreateDataProvider();
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, userId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, userId);
                 // RunQueryScalar returns null or a DB null when the user does not exist or has no
                 // location; in both cases the result stays 0.
                 object queryResult  = dataProvider.RunQueryScalar(sql);
@@ -44,13 +44,13 @@ namespace PrireNor.Organization.DA
                 {
                     // The location id read from WFUSER is translated to its guid because the
                     // metadata manager looks locations up by guid, not by id.
-                    Guid guidLocation = Util.GetObjectID(CConfiguration.DefaultConfiguration, "LOCATION", "idLocation", "guidLocation", Convert.ToInt32(queryResult));
+                    Guid guidLocation = Util.GetObjectID(Vision.DA.CConfiguration.DefaultConfiguration, "LOCATION", "idLocation", "guidLocation", Convert.ToInt32(queryResult));
                     Guid guidHoliday = this.GetHolidayByLocation(guidLocation);
                     // An empty guid means no location up the chain has a holiday schema, so the
                     // method returns 0.
                     if (!guidHoliday.Equals(Guid.Empty))
                     {
-                        holidaySchemaId = Util.GetObjectCompatibilityID(CConfiguration.DefaultConfiguration, "HOLIDAYSCHEMA", "idHolidaySchema", "guidHolidaySchema", guidHoliday);
+                        holidaySchemaId = Util.GetObjectCompatibilityID(Vision.DA.CConfiguration.DefaultConfiguration, "HOLIDAYSCHEMA", "idHolidaySchema", "guidHolidaySchema", guidHoliday);
                     }                    
                 }
             
@@ -106,7 +106,7 @@ namespace PrireNor.Organization.DA
                     StringBuilder sql = new StringBuilder("SELECT * ");
                     sql.Append(" FROM WORKINGTIMESCHEMA ");
                     sql.Append(" WHERE idWorkingTimeSchema = @idWorkingTimeSchema");
-                    dataProvider.AddParameter("@idWorkingTimeSchema", EDataType.Integer, 0, iWorkingTimeSchema);
+                    dataProvider.AddParameter("@idWorkingTimeSchema", EDataType.Int, 0, iWorkingTimeSchema);
                     // Returns an empty table, not null, when no schema has the given id.
                     return dataProvider.RunQuery(sql.ToString(), "WORKINGTIMESCHEMA").Tables["WORKINGTIMESCHEMA"];
                 }
@@ -176,7 +176,7 @@ namespace PrireNor.Organization.DA
                 sql.Append(" FROM WFUSER ");
                 sql.Append(" WHERE WFUSER.idUser = @idUser ");
 
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, idUser);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
                 scalar = dataProvider.RunQueryScalar(sql.ToString());
                 if (!UtilCommons.IsNull(scalar))
                 {
@@ -201,7 +201,7 @@ namespace PrireNor.Organization.DA
         {
             // The lookup goes through the metadata layer, unlike the other resolvers here, which
             // query the LOCATION table directly.
-            EntityValue locationValue = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Interfaces.IMetadataManager>.Service.GetById<EntityValue>(guidLocation, LoadType.Full);
+            EntityValue locationValue = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Interfaces.IMetadataManager>.Service.GetById<EntityValue>(guidLocation, LoadType.FullLoad);
             Guid guidHolidaySchema = Guid.Empty;  
             if (locationValue != null)
             {                
@@ -214,9 +214,9 @@ namespace PrireNor.Organization.DA
                     // Field id of the parent-location reference on the location entity; a location
                     // without this field ends the walk with Guid.Empty.
                     Guid guid_LOCATION_parentLocation = new Guid("f82b2506-af62-40c1-9885-026b61396345");
-                    if (locationValue.Fields.ContainsKey(guid_LOCATION_parentLocation))
+                    if (((System.Collections.Generic.Dictionary<Guid, object>)locationValue.Fields).ContainsKey(guid_LOCATION_parentLocation))
                     {
-                        object oParentLocationGuid = locationValue.Fields[guid_LOCATION_parentLocation];
+                        object oParentLocationGuid = ((System.Collections.Generic.Dictionary<Guid, object>)locationValue.Fields)[guid_LOCATION_parentLocation];
                         Guid guidParentLocation = new Guid(oParentLocationGuid.ToString());
                         // Recurses once per level of the hierarchy; a cycle in parent links would
                         // never end.
@@ -242,7 +242,7 @@ namespace PrireNor.Organization.DA
             {
                 IDataProvider dataProvider = UtilServer.CreateDataProvider();                
                 string sql = "SELECT idWorkingTimeSchema  FROM LOCATION  WHERE idLocation = @iLocationId ";
-                dataProvider.AddParameter("@iLocationId", EDataType.Integer, 0, iLocationId);
+                dataProvider.AddParameter("@iLocationId", EDataType.Int, 0, iLocationId);
                 // A null schema on this location means it inherits from its parent.
                 sWorkingTimeSchema = dataProvider.RunQueryScalar(sql.ToString());
                 if (UtilCommons.IsNull(sWorkingTimeSchema))
@@ -250,7 +250,7 @@ namespace PrireNor.Organization.DA
                     sql = "SELECT idParentLocation FROM LOCATION WHERE idLocation = @iLocationId ";
                     // Each lookup adds the same parameter name to the same provider, so a reused
                     // provider would hold it twice.
-                    dataProvider.AddParameter("@iLocationId", EDataType.Integer, 0, iLocationId);
+                    dataProvider.AddParameter("@iLocationId", EDataType.Int, 0, iLocationId);
                     sLocationID = dataProvider.RunQueryScalar(sql.ToString());
                     if (UtilCommons.IsNull(sLocationID))
                     {                        
@@ -296,7 +296,7 @@ namespace PrireNor.Organization.DA
                 StringBuilder sql = new StringBuilder("SELECT guidWorkCalendar  ");
                 sql.Append(" FROM LOCATION ");
                 sql.Append(" WHERE idLocation = @idLocation ");
-                dataProvider.AddParameter("@idLocation", EDataType.Integer, 0, location);
+                dataProvider.AddParameter("@idLocation", EDataType.Int, 0, location);
                 idCalendar = dataProvider.RunQueryScalar(sql.ToString());
                 // A null calendar defers to the parent; reaching the root leaves Guid.Empty.
                 if (UtilCommons.IsNull(idCalendar))
@@ -304,7 +304,7 @@ namespace PrireNor.Organization.DA
                     sql = new StringBuilder("SELECT idParentLocation ");
                     sql.Append(" FROM LOCATION ");
                     sql.Append(" WHERE idLocation = @idLocation ");
-                    dataProvider.AddParameter("@idLocation", EDataType.Integer, 0, location);
+                    dataProvider.AddParameter("@idLocation", EDataType.Int, 0, location);
                     idLocationParent = dataProvider.RunQueryScalar(sql.ToString());
                     if (!UtilCommons.IsNull(idLocationParent))
                     {
@@ -341,7 +341,7 @@ namespace PrireNor.Organization.DA
                 StringBuilder sql = new StringBuilder("SELECT guidHolidaySchema ");
                 sql.Append(" FROM HOLIDAYSCHEMALOCATION ");
                 sql.Append(" WHERE idLocation = @idLocation ");
-                dataProvider.AddParameter("@idLocation", EDataType.Integer, 0, idLocation);
+                dataProvider.AddParameter("@idLocation", EDataType.Int, 0, idLocation);
 
                 // Holiday schemas come from the HOLIDAYSCHEMALOCATION link table, not from a
                 // column on LOCATION.
@@ -351,7 +351,7 @@ namespace PrireNor.Organization.DA
                     sql = new StringBuilder("SELECT idParentLocation ");
                     sql.Append(" FROM LOCATION ");
                     sql.Append(" WHERE idLocation = @idLocation ");
-                    dataProvider.AddParameter("@idLocation", EDataType.Integer, 0, idLocation);
+                    dataProvider.AddParameter("@idLocation", EDataType.Int, 0, idLocation);
                     idLocationParent = dataProvider.RunQueryScalar(sql.ToString());
                     if (UtilCommons.IsNull(idLocationParent))
                     {
@@ -397,7 +397,7 @@ namespace PrireNor.Organization.DA
                 if (iTimeZoneId != 0)
                 {
                     sql = "SELECT tzName FROM BATIMEZONE WHERE idBATimeZone = @iTimeZoneId ";
-                    dataProvider.AddParameter("@iTimeZoneId", EDataType.Integer, 0, iTimeZoneId);
+                    dataProvider.AddParameter("@iTimeZoneId", EDataType.Int, 0, iTimeZoneId);
                     // Calling ToString on the scalar throws NullReferenceException if the id has
                     // no BATIMEZONE row.
                     sTimezone = dataProvider.RunQueryScalar(sql.ToString()).ToString();
@@ -405,7 +405,7 @@ namespace PrireNor.Organization.DA
                 else
                 {
                     sql = "SELECT WFUSER.idLocation FROM WFUSER WHERE WFUSER.idUser = @iUserId ";
-                    dataProvider.AddParameter("@iUserId", EDataType.Integer, 0, iUserId);
+                    dataProvider.AddParameter("@iUserId", EDataType.Int, 0, iUserId);
                     oLocationId = dataProvider.RunQueryScalar(sql.ToString());
                     // A user without a location gets an empty string.
                     if (!UtilCommons.IsNull(oLocationId))
@@ -439,14 +439,14 @@ namespace PrireNor.Organization.DA
                 StringBuilder sql = new StringBuilder("SELECT idTimeZone ");
                 sql.Append(" FROM LOCATION ");
                 sql.Append(" WHERE idLocation = @idLocation ");
-                dataProvider.AddParameter("@idLocation", EDataType.Integer, 0, iLocationId);
+                dataProvider.AddParameter("@idLocation", EDataType.Int, 0, iLocationId);
                 oTimeZoneByLocation = dataProvider.RunQueryScalar(sql.ToString());
                 if (UtilCommons.IsNull(oTimeZoneByLocation))
                 {                    
                     sql = new StringBuilder("SELECT idParentLocation ");
                     sql.Append(" FROM LOCATION ");
                     sql.Append(" WHERE idLocation = @idLocation ");
-                    dataProvider.AddParameter("@idLocation", EDataType.Integer, 0, iLocationId);
+                    dataProvider.AddParameter("@idLocation", EDataType.Int, 0, iLocationId);
                     oLocationId = dataProvider.RunQueryScalar(sql.ToString());
                     if (UtilCommons.IsNull(oLocationId))
                     {
@@ -463,7 +463,7 @@ namespace PrireNor.Organization.DA
                     sql = new StringBuilder("SELECT tzName ");
                     sql.Append(" FROM BATIMEZONE ");
                     sql.Append(" WHERE idBATimeZone = @idBATimeZone ");
-                    dataProvider.AddParameter("@idBATimeZone", EDataType.Integer, 0, Convert.ToInt32(oTimeZoneByLocation.ToString()));
+                    dataProvider.AddParameter("@idBATimeZone", EDataType.Int, 0, Convert.ToInt32(oTimeZoneByLocation.ToString()));
                     // The location stores a BATIMEZONE id; its tzName is what is returned.
                     return dataProvider.RunQueryScalar(sql.ToString()).ToString();
                 }

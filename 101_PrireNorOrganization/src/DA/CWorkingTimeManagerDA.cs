@@ -35,7 +35,7 @@ namespace PrireNor.Organization.DA
                 sql = new StringBuilder("SELECT HOLIDAYSET.* ");
                 sql.Append(" FROM HOLIDAYSET ");
                 sql.Append(" WHERE HOLIDAYSET.idHolidaySchema = @idHolidaySchema ");
-                dataProvider.AddParameter("@idHolidaySchema", EDataType.Integer, 0, iHolidaySchemaId);
+                dataProvider.AddParameter("@idHolidaySchema", EDataType.Int, 0, iHolidaySchemaId);
                 
                 return ((DataSet)dataProvider.RunQuery(sql.ToString(), "HOLIDAYSET")).Tables["HOLIDAYSET"];
             }

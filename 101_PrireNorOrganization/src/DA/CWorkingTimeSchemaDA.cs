@@ -36,7 +36,7 @@ namespace PrireNor.Organization.DA
                 // values, each group ascending; e.g. weekdays 3, 0, 1, -1 come back as 1, 3, 0,
                 // -1.
                 sql.Append(" WHERE idWorkingTimeSchema = @iWorkingTimeSchemaId ORDER BY sign(weekday) desc, weekday");
-                dataProvider.AddParameter("@iWorkingTimeSchemaId", EDataType.Integer, 4, iWorkingTimeSchemaId);
+                dataProvider.AddParameter("@iWorkingTimeSchemaId", EDataType.Int, 4, iWorkingTimeSchemaId);
                 return ((DataSet)dataProvider.RunQuery(sql.ToString(), "WORKINGTIMEDATA")).Tables["WORKINGTIMEDATA"];
             }
             catch (ProviderException)
@@ -61,11 +61,11 @@ namespace PrireNor.Organization.DA
                 sql.Append(" WHERE idUser = @idUser ");
                 sql.Append(" AND fromDate >= @fromDate ");
                 sql.Append(" ORDER BY weekDay");
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
                 // The lower bound is moved two days earlier, so exceptions that start shortly
                 // before the requested date are included; e.g. 10 March returns rows with fromDate
                 // on or after 8 March.
-                dataProvider.AddParameter("@fromDate", EDataType.Date , 0, dtFromDate.AddDays(-2));
+                dataProvider.AddParameter("@fromDate", EDataType.DateTime , 0, dtFromDate.AddDays(-2));
                 return ((DataSet)dataProvider.RunQuery(sql.ToString(), "EXCEPTIONDATA")).Tables["EXCEPTIONDATA"];
             }
             catch (ProviderException)
@@ -86,7 +86,7 @@ namespace PrireNor.Organization.DA
                 string sql = string.Format(@"SELECT WORKINGTIMEDATA.* 
 					FROM WORKINGTIMEDATA WHERE idWorkingTimeData <= @idWorkingTimeData");
                 // Ids 1 to 21 are the default template rows that the reset methods below rewrite.
-                dataProvider.AddParameter("@idWorkingTimeData", EDataType.Integer, 4, 21);
+                dataProvider.AddParameter("@idWorkingTimeData", EDataType.Int, 4, 21);
                 return ((DataSet)dataProvider.RunQuery(sql, "WORKINGTIMEDATA")).Tables["WORKINGTIMEDATA"];
             }
             catch (ProviderException)
@@ -147,10 +147,10 @@ namespace PrireNor.Organization.DA
 					OR idWorkingTimeData = 6");
                 // Only the time part matters; 1900-01-01 is the anchor date shared by all the
                 // template times.
-                dataProvider.AddParameter("@date1", EDataType.Date, 8, new DateTime(1900, 1, 1, 8, 0, 0));
-                dataProvider.AddParameter("@date2", EDataType.Date, 8, new DateTime(1900, 1, 1, 12, 0, 0));
-                dataProvider.AddParameter("@date3", EDataType.Date, 8, new DateTime(1900, 1, 1, 14, 0, 0));
-                dataProvider.AddParameter("@date4", EDataType.Date, 8, new DateTime(1900, 1, 1, 18, 0, 0));
+                dataProvider.AddParameter("@date1", EDataType.DateTime, 8, new DateTime(1900, 1, 1, 8, 0, 0));
+                dataProvider.AddParameter("@date2", EDataType.DateTime, 8, new DateTime(1900, 1, 1, 12, 0, 0));
+                dataProvider.AddParameter("@date3", EDataType.DateTime, 8, new DateTime(1900, 1, 1, 14, 0, 0));
+                dataProvider.AddParameter("@date4", EDataType.DateTime, 8, new DateTime(1900, 1, 1, 18, 0, 0));
                 dataProvider.RunQuery(sql);
             }
             catch (ProviderException)
@@ -189,10 +189,10 @@ namespace PrireNor.Organization.DA
 					OR idWorkingTimeData = 12 
 					OR idWorkingTimeData = 13 
 					OR idWorkingTimeData = 14");
-                dataProvider.AddParameter("@date1", EDataType.Date, 8, new DateTime(1900, 1, 1, 0, 0, 0));
+                dataProvider.AddParameter("@date1", EDataType.DateTime, 8, new DateTime(1900, 1, 1, 0, 0, 0));
                 // The end time falls on 1900-01-02 so the range spans midnight instead of being
                 // empty.
-                dataProvider.AddParameter("@date2", EDataType.Date, 8, new DateTime(1900, 1, 2, 0, 0, 0));
+                dataProvider.AddParameter("@date2", EDataType.DateTime, 8, new DateTime(1900, 1, 2, 0, 0, 0));
                 dataProvider.RunQuery(sql);
             }
             catch (ProviderException)
@@ -244,8 +244,8 @@ namespace PrireNor.Organization.DA
 					toTime5 = NULL 
 					WHERE idWorkingTimeData = 16");
                 // Id 16 works only from 23:00 to midnight.
-                dataProvider.AddParameter("@date1", EDataType.Date, 8, new DateTime(1900, 1, 1, 23, 0, 0));
-                dataProvider.AddParameter("@date2", EDataType.Date, 8, new DateTime(1900, 1, 2, 0, 0, 0));
+                dataProvider.AddParameter("@date1", EDataType.DateTime, 8, new DateTime(1900, 1, 1, 23, 0, 0));
+                dataProvider.AddParameter("@date2", EDataType.DateTime, 8, new DateTime(1900, 1, 2, 0, 0, 0));
                 dataProvider.RunQuery(sql);
                 // The parameters are added to the same provider as the previous statement's
                 // parameters, so each statement's parameters are appended to those already there.
@@ -271,12 +271,12 @@ namespace PrireNor.Organization.DA
 					OR idWorkingTimeData = 21");
                 // Ids 17 to 21 get 00:00 to 03:00, 04:00 to 08:00 and 23:00 to midnight, or 8
                 // hours in total.
-                dataProvider.AddParameter("@date1", EDataType.Date, 8, new DateTime(1900, 1, 1, 0, 0, 0));
-                dataProvider.AddParameter("@date2", EDataType.Date, 8, new DateTime(1900, 1, 1, 3, 0, 0));
-                dataProvider.AddParameter("@date3", EDataType.Date, 8, new DateTime(1900, 1, 1, 4, 0, 0));
-                dataProvider.AddParameter("@date4", EDataType.Date, 8, new DateTime(1900, 1, 1, 8, 0, 0));
-                dataProvider.AddParameter("@date5", EDataType.Date, 8, new DateTime(1900, 1, 1, 23, 0, 0));
-                dataProvider.AddParameter("@date6", EDataType.Date, 8, new DateTime(1900, 1, 2, 0, 0, 0));
+                dataProvider.AddParameter("@date1", EDataType.DateTime, 8, new DateTime(1900, 1, 1, 0, 0, 0));
+                dataProvider.AddParameter("@date2", EDataType.DateTime, 8, new DateTime(1900, 1, 1, 3, 0, 0));
+                dataProvider.AddParameter("@date3", EDataType.DateTime, 8, new DateTime(1900, 1, 1, 4, 0, 0));
+                dataProvider.AddParameter("@date4", EDataType.DateTime, 8, new DateTime(1900, 1, 1, 8, 0, 0));
+                dataProvider.AddParameter("@date5", EDataType.DateTime, 8, new DateTime(1900, 1, 1, 23, 0, 0));
+                dataProvider.AddParameter("@date6", EDataType.DateTime, 8, new DateTime(1900, 1, 2, 0, 0, 0));
                 dataProvider.RunQuery(sql);
             }
             catch (ProviderException)

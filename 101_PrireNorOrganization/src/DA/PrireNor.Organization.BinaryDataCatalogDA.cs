@@ -1,6 +1,5 @@
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.Log.Services;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -140,7 +139,7 @@ namespace PrireNor.Organization.DA
                 // character count.
                 byte[] contentData = Encoding.Unicode.GetBytes(content);
                 // Oracle takes the bytes as a Blob, other providers as VarBinary.
-                var dataType = dataProvider.ProviderType == EProviderType.Oracle ? EDataType.Blob : EDataType.VarBinary;
+                var dataType = dataProvider.ProviderType == EProviderType.Oracle ? EDataType.Image : EDataType.VarBinary;
                 dataProvider.AddParameter("@content", dataType, contentData.Length, contentData);
 
                 dataProvider.RunQuery(sql.ToString());

@@ -1,6 +1,5 @@
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.Log.Services;
 using System;
 using System.Collections.Generic;
 using System.Data;

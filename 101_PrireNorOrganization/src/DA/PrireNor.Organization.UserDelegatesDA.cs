@@ -6,7 +6,6 @@ using System.Text;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Interfaces.UserDelegate;
-using Prirenor.Log.Services;
 using PrireNor.Organization.UserDelegate;
 
 namespace PrireNor.Organization.DA
@@ -45,7 +44,7 @@ namespace PrireNor.Organization.DA
                 else
                     sql.Append(" ORDER BY BADELEGATE.idBaDelegate DESC");
 
-                idp.AddParameter("@iUser", EDataType.Integer, 4, idUser);
+                idp.AddParameter("@iUser", EDataType.Int, 4, idUser);
 
                 var ds = idp.RunQuery(sql.ToString(), "BADELEGATE");
 
@@ -77,16 +76,16 @@ namespace PrireNor.Organization.DA
                     // again on each pass.
                     var sql = new StringBuilder(@"INSERT INTO BADELEGATE (idUser, idDelegateUser, idWfClass, enableSubDelegate, startDate, endDate ) VALUES   (@idUser, @idDelegate, @idProcess, @enableSubDelegate, @startDate, @endDate)");
 
-                    idp.AddParameter("@idUser", EDataType.Integer, 4, idUser);
-                    idp.AddParameter("@idDelegate", EDataType.Integer, 4, idDelegate);
+                    idp.AddParameter("@idUser", EDataType.Int, 4, idUser);
+                    idp.AddParameter("@idDelegate", EDataType.Int, 4, idDelegate);
                     // Each process id must parse as an integer; a non-numeric entry throws a
                     // FormatException and stops the loop.
-                    idp.AddParameter("@idProcess", EDataType.Integer, 4, int.Parse(item));
-                    idp.AddParameter("@enableSubDelegate", EDataType.Integer, 4, enableSub);
+                    idp.AddParameter("@idProcess", EDataType.Int, 4, int.Parse(item));
+                    idp.AddParameter("@enableSubDelegate", EDataType.Int, 4, enableSub);
                     // Dates are sent with the Date type, so any time of day may be dropped by the
                     // provider.
-                    idp.AddParameter("@startDate", EDataType.Date, 4, startDate);
-                    idp.AddParameter("@endDate", EDataType.Date, 4, endDate);
+                    idp.AddParameter("@startDate", EDataType.DateTime, 4, startDate);
+                    idp.AddParameter("@endDate", EDataType.DateTime, 4, endDate);
 
                     idp.RunQuery(sql.ToString());
                 }
@@ -114,12 +113,12 @@ namespace PrireNor.Organization.DA
             {
                 var sql = new StringBuilder(@"INSERT INTO BADELEGATE (idUser, idDelegateUser, idWfClass, enableSubDelegate, startDate, endDate ) VALUES   (@idUser, @idDelegate, @idProcess, @enableSubDelegate, @startDate, @endDate)");
 
-                idp.AddParameter("@idUser", EDataType.Integer, 4, idUser);
-                idp.AddParameter("@idDelegate", EDataType.Integer, 4, idDelegate);
-                idp.AddParameter("@idProcess", EDataType.Integer, 4, idProcess);
-                idp.AddParameter("@enableSubDelegate", EDataType.Integer, 4, enableSub);
-                idp.AddParameter("@startDate", EDataType.Date, 4, startDate);
-                idp.AddParameter("@endDate", EDataType.Date, 4, endDate);
+                idp.AddParameter("@idUser", EDataType.Int, 4, idUser);
+                idp.AddParameter("@idDelegate", EDataType.Int, 4, idDelegate);
+                idp.AddParameter("@idProcess", EDataType.Int, 4, idProcess);
+                idp.AddParameter("@enableSubDelegate", EDataType.Int, 4, enableSub);
+                idp.AddParameter("@startDate", EDataType.DateTime, 4, startDate);
+                idp.AddParameter("@endDate", EDataType.DateTime, 4, endDate);
 
                 // The insert is run through the scalar call and its result is discarded.
                 idp.RunQueryScalar(sql.ToString());
@@ -140,7 +139,7 @@ namespace PrireNor.Organization.DA
                 // No matching row deletes nothing and the method still returns true.
                 var sql = new StringBuilder(@"DELETE BADELEGATE  WHERE idBaDelegate = @idDelegation");
 
-                idp.AddParameter("@idDelegation", EDataType.Integer, 4, idDelegation);
+                idp.AddParameter("@idDelegation", EDataType.Int, 4, idDelegation);
 
                 idp.RunQueryScalar(sql.ToString());
             }
@@ -163,9 +162,9 @@ namespace PrireNor.Organization.DA
                 // process stay fixed.
                 var sql = new StringBuilder(@"UPDATE BADELEGATE SET  enableSubDelegate = @enableSubDelegate, endDate = @endDate WHERE idBaDelegate = @idDelegation ");
 
-                idp.AddParameter("@idDelegation", EDataType.Integer, 4, idDelegation);
-                idp.AddParameter("@endDate", EDataType.Date, 4, endDate);
-                idp.AddParameter("@enableSubDelegate", EDataType.Integer, 4, enableSub);
+                idp.AddParameter("@idDelegation", EDataType.Int, 4, idDelegation);
+                idp.AddParameter("@endDate", EDataType.DateTime, 4, endDate);
+                idp.AddParameter("@enableSubDelegate", EDataType.Int, 4, enableSub);
 
                 idp.RunQueryScalar(sql.ToString());
             }
@@ -184,7 +183,7 @@ namespace PrireNor.Organization.DA
             {
                 var sql = new StringBuilder(@"SELECT BADELEGATE.idBaDelegate, BADELEGATE.idUser, BADELEGATE.idDelegateUser, BADELEGATE.idWfClass, BADELEGATE.enableSubDelegate, BADELEGATE.startDate,   BADELEGATE.endDate, WFU.FullName UserFullName, WFD.FullName UserDelegateFullName, WFCLASS.wfClsDisplayName  FROM BADELEGATE BADELEGATE JOIN WFUSER WFU ON WFU.idUser = BADELEGATE.idUser  JOIN WFUSER WFD ON WFD.idUser = BADELEGATE.idDelegateUser JOIN WFCLASS WFCLASS ON WFCLASS.idWfClass = BADELEGATE.idWfClass  WHERE BADELEGATE.idBaDelegate = @idDelegation ");
 
-                idp.AddParameter("@idDelegation", EDataType.Integer, 4, idDelegation);
+                idp.AddParameter("@idDelegation", EDataType.Int, 4, idDelegation);
 
                 var dt = idp.RunQuery(sql.ToString(), "BADELEGATE").Tables[0];
 
@@ -225,9 +224,9 @@ namespace PrireNor.Organization.DA
                 // on the start date; stored 6–8 matches on its start.
                 sql.Append(" AND (@startDate between BADELEGATE.startDate and BADELEGATE.endDate OR @endDate between BADELEGATE.startDate and BADELEGATE.endDate OR BADELEGATE.startDate between @startDate and @endDate)");
 
-                idp.AddParameter("@iUser", EDataType.Integer, 4, idUser);
-                idp.AddParameter("@startDate", EDataType.Date, 4, startDate);
-                idp.AddParameter("@endDate", EDataType.Date, 4, endDate);
+                idp.AddParameter("@iUser", EDataType.Int, 4, idUser);
+                idp.AddParameter("@startDate", EDataType.DateTime, 4, startDate);
+                idp.AddParameter("@endDate", EDataType.DateTime, 4, endDate);
 
                 var ds = idp.RunQuery(sql.ToString(), "BADELEGATE");
 
@@ -249,10 +248,10 @@ namespace PrireNor.Organization.DA
             {
                 var sql = new StringBuilder(@"SELECT idBaDelegate FROM BADELEGATE WHERE idUser = @iUser and idWfClass = @idWfClass AND (@startDate between startDate and endDate OR @endDate between startDate and endDate OR startDate between @startDate and @endDate)");
 
-                idp.AddParameter("@iUser", EDataType.Integer, 4, idUser);
-                idp.AddParameter("@idWfClass", EDataType.Integer, 4, idProcess);
-                idp.AddParameter("@startDate", EDataType.Date, 4, startDate);
-                idp.AddParameter("@endDate", EDataType.Date, 4, endDate);
+                idp.AddParameter("@iUser", EDataType.Int, 4, idUser);
+                idp.AddParameter("@idWfClass", EDataType.Int, 4, idProcess);
+                idp.AddParameter("@startDate", EDataType.DateTime, 4, startDate);
+                idp.AddParameter("@endDate", EDataType.DateTime, 4, endDate);
 
                 // True when at least one overlapping delegation exists for this user and process.
                 return (idp.RunQueryScalar(sql.ToString()) != null);
@@ -274,8 +273,8 @@ namespace PrireNor.Organization.DA
                 // the delegation being edited only on the B side.
                 var sql = new StringBuilder(@"SELECT B.* FROM BADELEGATE B JOIN BADELEGATE A ON B.idUser = A.idUser AND B.idWfClass = A.idWfClass AND B.idBaDelegate <> A.idBaDelegate  WHERE B.idBaDelegate <> @idBaDelegate AND(@endDate between B.startDate and B.endDate OR B.endDate between A.startDate and @endDate)");
 
-                idp.AddParameter("@idBaDelegate", EDataType.Integer, 4, idDelegation);
-                idp.AddParameter("@endDate", EDataType.Date, 4, endDate);
+                idp.AddParameter("@idBaDelegate", EDataType.Int, 4, idDelegation);
+                idp.AddParameter("@endDate", EDataType.DateTime, 4, endDate);
 
                 // True means a conflicting row was found.
                 return (idp.RunQueryScalar(sql.ToString()) != null);

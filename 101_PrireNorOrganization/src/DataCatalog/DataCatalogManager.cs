@@ -10,7 +10,7 @@ using Prirenor.Injection.Attributes;
 
 namespace PrireNor.Organization.DataCatalog
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerInstance)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]
     public class DataCatalogManager : IDataCatalogManager
     {
         /// <summary>

@@ -1,9 +1,8 @@
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.Web.Interfaces.Deploy;
+using PrireNor.Web.Interfaces.Deploy;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection;
-using Prirenor.Log.Services;
 
 namespace PrireNor.Organization.Deploy
 {

@@ -10,7 +10,7 @@ using System.Collections.Generic;
 
 namespace PrireNor.Organization.Holiday
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerLifetimeScope)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     class HolidayManager : IHolidayManager
     {
         private const string HOLIDAYS = "Holidays";

@@ -113,9 +113,9 @@ namespace PrireNor.Organization.PersonalInformation
             ) log ORDER BY ""date"" DESC";
 
             // The lengths given follow the values; integers pass 0 as their length.
-            dataProvider.AddParameter("@surrogateKey", EDataType.Integer, 0, surrogateKey);
-            dataProvider.AddParameter("@entity", EDataType.ID, idEntity.Length, idEntity);
-            dataProvider.AddParameter("@attribute", EDataType.ID, idAttribute.Length, idAttribute);
+            dataProvider.AddParameter("@surrogateKey", EDataType.Int, 0, surrogateKey);
+            dataProvider.AddParameter("@entity", EDataType.VarChar, idEntity.Length, idEntity);
+            dataProvider.AddParameter("@attribute", EDataType.VarChar, idAttribute.Length, idAttribute);
             var result = dataProvider.RunQuery(strQuery, "ENTITYLOG");
             // The provider is freed only when the query succeeds; an exception from RunQuery skips
             // this line.
@@ -128,8 +128,8 @@ namespace PrireNor.Organization.PersonalInformation
         {
             IDataProvider dataProvider = GetDataprovider();
             string strQuery = @"SELECT idAttrib FROM ATTRIB WHERE attribName = @attribName AND idEnt = @idEntity";
-            dataProvider.AddParameter("@attribName", EDataType.TinyText, attributeName.Length, attributeName);
-            dataProvider.AddParameter("@idEntity", EDataType.ID, idEnt.Length, idEnt); 
+            dataProvider.AddParameter("@attribName", EDataType.VarChar, attributeName.Length, attributeName);
+            dataProvider.AddParameter("@idEntity", EDataType.VarChar, idEnt.Length, idEnt); 
             DataTable attribTable = dataProvider.RunQuery(strQuery, "ENTITY").Tables["ENTITY"];
             DisposeDataProvider(dataProvider);
             return attribTable;
@@ -140,7 +140,7 @@ namespace PrireNor.Organization.PersonalInformation
         {
             IDataProvider dataProvider = GetDataprovider();
             string strQuery = @" SELECT idEnt,entType FROM ENTITY WHERE entName = @entName";
-            dataProvider.AddParameter("@entName", EDataType.TinyText, entityName.Length, entityName);
+            dataProvider.AddParameter("@entName", EDataType.VarChar, entityName.Length, entityName);
 
             DataTable entityTable = dataProvider.RunQuery(strQuery, "ENTITY").Tables["ENTITY"];
             DisposeDataProvider(dataProvider);
@@ -165,9 +165,9 @@ namespace PrireNor.Organization.PersonalInformation
         {
             // Only non-basic, non-system user properties stored as plain attributes count; a
             // property whose IsSystem is null is left out.
-            IEnumerable<UserProperty> userProperties = _metadataManager.GetAll<UserProperty>(LoadType.Full).Where(i => (!i.Basic && i.IsSystem.HasValue && !i.IsSystem.Value) //It is a user property
+            IEnumerable<UserProperty> userProperties = _metadataManager.GetAll<UserProperty>(LoadType.FullLoad).Where(i => (!i.Basic && i.IsSystem.HasValue && !i.IsSystem.Value) //It is a user property
                                                                                                         && i.TypeUserProperty == UserPropertyType.User //Its type is user
-                                                                                                        && i.RelationType == UserPropertyRelationType.Attribute); //It is a regular attribute
+                                                                                                        && i.RelationType == UserPropertyRelationType.Attrib); //It is a regular attribute
             
             // When no such property exists no USER_PROPERTIES table is added, so callers must not
             // expect it.
@@ -205,7 +205,7 @@ namespace PrireNor.Organization.PersonalInformation
             string strQuery = @"SELECT AUTHLOG.ipAddress as ""ipAddress"" ,AUTHLOG.alEntryDate as ""date"", AUTHEVENTTYPE.AuthEventTypeName as ""type""
                             FROM AUTHLOG INNER JOIN AUTHEVENTTYPE ON (AUTHLOG.idAuthEventType = AUTHEVENTTYPE.idAuthEventType) 
                                 WHERE AUTHLOG.userName = @userName ORDER BY AUTHLOG.alEntryDate desc";
-            dataProvider.AddParameter("@userName", EDataType.TinyText, userName.Length, userName);
+            dataProvider.AddParameter("@userName", EDataType.VarChar, userName.Length, userName);
             DataTable userLog = dataProvider.RunQuery(strQuery, "AUTHLOG").Tables["AUTHLOG"];
             DisposeDataProvider(dataProvider);
             return userLog;
@@ -220,7 +220,7 @@ namespace PrireNor.Organization.PersonalInformation
         {
             IDataProvider dataProvider = GetDataprovider();
             string strQuery = @"SELECT creationTime as ""date"" FROM BAASSERTIONSESSIONHANDLER WHERE userName = @userName Order By creationTime desc";
-            dataProvider.AddParameter("@userName", EDataType.TinyText, userName.Length, userName);
+            dataProvider.AddParameter("@userName", EDataType.VarChar, userName.Length, userName);
             DataTable userLog = dataProvider.RunQuery(strQuery, "SAMLLOG").Tables["SAMLLOG"];
             DisposeDataProvider(dataProvider);
             return userLog;
@@ -235,7 +235,7 @@ namespace PrireNor.Organization.PersonalInformation
         {
             IDataProvider dataProvider = GetDataprovider();
             string strQuery = @"SELECT creationTimeUTC FROM BAOAUTH2SERVERTOKEN WHERE userName = @userName ORDER BY creationTimeUTC desc";
-            dataProvider.AddParameter("@userName", EDataType.TinyText, userName.Length, userName);
+            dataProvider.AddParameter("@userName", EDataType.VarChar, userName.Length, userName);
             DataTable userLog = dataProvider.RunQuery(strQuery, "OAUTHLOG").Tables["OAUTHLOG"];
             DisposeDataProvider(dataProvider);
             return userLog;
@@ -265,7 +265,7 @@ namespace PrireNor.Organization.PersonalInformation
             AND ATTRIBCHARLOG.idAttrib IN (" + userPropertiesIds + @") 
             ) log ORDER BY ""date"" DESC";
 
-            dataProvider.AddParameter("@idUser", EDataType.ID, 0, idUser);
+            dataProvider.AddParameter("@idUser", EDataType.VarChar, 0, idUser);
 
             var result = dataProvider.RunQuery(strQuery, "ENTITYLOG").Tables["ENTITYLOG"];
             DisposeDataProvider(dataProvider);
@@ -280,9 +280,9 @@ namespace PrireNor.Organization.PersonalInformation
         {
             var userEntity = PrireNor.EntityManager.CEntityManager.GetEntity(1);
             StringBuilder sbPropertiesIds = new StringBuilder();
-            var userProperties = _metadataManager.GetAll<UserProperty>(LoadType.Full).Where(i => (!i.Basic && i.IsSystem.HasValue && !i.IsSystem.Value) //It is a user property
+            var userProperties = _metadataManager.GetAll<UserProperty>(LoadType.FullLoad).Where(i => (!i.Basic && i.IsSystem.HasValue && !i.IsSystem.Value) //It is a user property
                                                                                              && i.TypeUserProperty == UserPropertyType.User //Its type is user
-                                                                                             && i.RelationType == UserPropertyRelationType.Attribute).ToList(); //It is a regular attribute
+                                                                                             && i.RelationType == UserPropertyRelationType.Attrib).ToList(); //It is a regular attribute
             if (userProperties.Count > 0)
             {
                 foreach (var userProperty in userProperties)
@@ -397,9 +397,9 @@ namespace PrireNor.Organization.PersonalInformation
             StringBuilder strQuery = new StringBuilder("UPDATE WFUSER SET guidUser = '" + new Guid() + "', fullName = 'User Deleted', userName = 'UserDeleted_" + id.ToString() + "', contactCell = CASE WHEN contactCell IS NULL THEN NULL ELSE '0' END, contactEmail = CASE WHEN contactEmail IS NULL THEN NULL ELSE 'userdeleted@localhost' END, contactMessenger = CASE WHEN contactMessenger IS NULL THEN NULL ELSE 'UserDeleted' END, userPicture = NULL, enabled=0");
 
             //Delete user personal properties
-            var userProperties = _metadataManager.GetAll<UserProperty>(LoadType.Full).Where(i => (!i.Basic && i.IsSystem.HasValue && !i.IsSystem.Value) //It is a user property
+            var userProperties = _metadataManager.GetAll<UserProperty>(LoadType.FullLoad).Where(i => (!i.Basic && i.IsSystem.HasValue && !i.IsSystem.Value) //It is a user property
                                                                                             && i.TypeUserProperty == UserPropertyType.User //Its type is user
-                                                                                            && i.RelationType == UserPropertyRelationType.Attribute); //It is a regular attribute
+                                                                                            && i.RelationType == UserPropertyRelationType.Attrib); //It is a regular attribute
             if (userProperties.ToList().Count > 0)
             {
                 foreach (var userProperty in userProperties)
@@ -457,20 +457,20 @@ namespace PrireNor.Organization.PersonalInformation
         /// </summary>
         public void DeleteAuthLog(string userName, string newUserName, IDataProvider m_oDataProvider)
         {
-            m_oDataProvider.AddParameter("@newUserName", EDataType.TinyText, newUserName.Length, newUserName);
-            m_oDataProvider.AddParameter("@userName", EDataType.TinyText, userName.Length, userName);
+            m_oDataProvider.AddParameter("@newUserName", EDataType.VarChar, newUserName.Length, newUserName);
+            m_oDataProvider.AddParameter("@userName", EDataType.VarChar, userName.Length, userName);
             m_oDataProvider.ExecuteQuery("UPDATE AUTHLOG SET ipAddress='0.0.0.0', userName = @newUserName WHERE userName = @userName");
         }
 
         public void DeletBAAssertionSessionHandlerLog(string userName, IDataProvider m_oDataProvider)
         {
-            m_oDataProvider.AddParameter("@userName", EDataType.TinyText, userName.Length, userName);
+            m_oDataProvider.AddParameter("@userName", EDataType.VarChar, userName.Length, userName);
             m_oDataProvider.ExecuteQuery("DELETE FROM BAASSERTIONSESSIONHANDLER WHERE userName = @userName");
         }
 
         public void DeletBAOAuth2ServerTokenLog(string userName, IDataProvider m_oDataProvider)
         {
-            m_oDataProvider.AddParameter("@userName", EDataType.TinyText, userName.Length, userName);
+            m_oDataProvider.AddParameter("@userName", EDataType.VarChar, userName.Length, userName);
             m_oDataProvider.ExecuteQuery("DELETE FROM BAOAUTH2SERVERTOKEN WHERE userName = @userName");
         }
 
@@ -499,7 +499,7 @@ namespace PrireNor.Organization.PersonalInformation
                 FROM ENTITYLOG INNER JOIN ATTRIBLOG ON (ATTRIBLOG.idEntityLog = ENTITYLOG.idEntityLog) INNER JOIN ENTITY ON (ENTITY.idEnt = ENTITYLOG.idEnt) INNER JOIN ATTRIB ON (ATTRIB.idAttrib = ATTRIBLOG.idAttrib) WHERE ENTITYLOG.idSurrogateKey = @idUser AND ENTITYLOG.idEnt = 1
                  ) AND idAttrib IN (" + userPropertiesIds + ") ";
 
-            m_oDataProvider.AddParameter("@idUser", EDataType.ID, 0, idUser);
+            m_oDataProvider.AddParameter("@idUser", EDataType.VarChar, 0, idUser);
 
             m_oDataProvider.ExecuteQuery(strQuery);
         }
@@ -518,7 +518,7 @@ namespace PrireNor.Organization.PersonalInformation
                 FROM ENTITYLOG INNER JOIN ATTRIBCHARLOG ON (ATTRIBCHARLOG.idEntityLog = ENTITYLOG.idEntityLog) INNER JOIN ENTITY ON (ENTITY.idEnt = ENTITYLOG.idEnt) INNER JOIN ATTRIB ON (ATTRIB.idAttrib = ATTRIBCHARLOG.idAttrib) WHERE ENTITYLOG.idSurrogateKey = @idUser  AND ENTITYLOG.idEnt = 1
                  ) AND idAttrib IN (" + userPropertiesIds + ") ";
 
-            m_oDataProvider.AddParameter("@idUser", EDataType.ID, 0, idUser);
+            m_oDataProvider.AddParameter("@idUser", EDataType.VarChar, 0, idUser);
 
             m_oDataProvider.ExecuteQuery(strQuery);
         }
@@ -554,9 +554,9 @@ namespace PrireNor.Organization.PersonalInformation
             // Matches entity and attribute by name, not id, and blanks every logged value of that
             // attribute for the given key; the entity type is not checked here.
             var strQuery = @"UPDATE ATTRIBLOG SET alNewValue = NULL WHERE idAttribLog IN (SELECT ATTRIBLOG.idAttribLog FROM ENTITYLOG INNER JOIN ATTRIBLOG ON (ATTRIBLOG.idEntityLog = ENTITYLOG.idEntityLog) INNER JOIN ENTITY ON (ENTITYLOG.idEnt = EnTITY.idEnt) INNER JOIN ATTRIB ON (ATTRIB.idAttrib = ATTRIBLOG.idAttrib) WHERE ENTITYLOG.idSurrogateKey = @surrogateKey AND ENTITY.entName = @entity AND ATTRIB.attribName = @attribute )";
-            m_oDataProvider.AddParameter("@surrogateKey", EDataType.Integer, 0, surrogateKey);
-            m_oDataProvider.AddParameter("@entity", EDataType.TinyText, entityName.Length, entityName);
-            m_oDataProvider.AddParameter("@attribute", EDataType.TinyText, attribName.Length, attribName);
+            m_oDataProvider.AddParameter("@surrogateKey", EDataType.Int, 0, surrogateKey);
+            m_oDataProvider.AddParameter("@entity", EDataType.VarChar, entityName.Length, entityName);
+            m_oDataProvider.AddParameter("@attribute", EDataType.VarChar, attribName.Length, attribName);
             m_oDataProvider.ExecuteQuery(strQuery);
             DisposeDataProvider(m_oDataProvider);
         }
@@ -571,9 +571,9 @@ namespace PrireNor.Organization.PersonalInformation
         {
             IDataProvider m_oDataProvider = GetDataprovider();
             var strQuery = @"UPDATE ATTRIBCHARLOG SET aclNewValue = NULL WHERE idAttribCharLog IN (SELECT ATTRIBCHARLOG.idAttribCharLog FROM ENTITYLOG INNER JOIN ATTRIBCHARLOG ON (ATTRIBCHARLOG.idEntityLog = ENTITYLOG.idEntityLog) INNER JOIN ENTITY ON (ENTITYLOG.idEnt = EnTITY.idEnt) INNER JOIN ATTRIB ON (ATTRIB.idAttrib = ATTRIBCHARLOG.idAttrib) WHERE ENTITYLOG.idSurrogateKey = @surrogateKey AND ENTITY.entName = @entity AND ATTRIB.attribName = @attribute )";
-            m_oDataProvider.AddParameter("@surrogateKey", EDataType.Integer, 0, surrogateKey);
-            m_oDataProvider.AddParameter("@entity", EDataType.TinyText, entityName.Length, entityName);
-            m_oDataProvider.AddParameter("@attribute", EDataType.TinyText, attribName.Length, attribName);
+            m_oDataProvider.AddParameter("@surrogateKey", EDataType.Int, 0, surrogateKey);
+            m_oDataProvider.AddParameter("@entity", EDataType.VarChar, entityName.Length, entityName);
+            m_oDataProvider.AddParameter("@attribute", EDataType.VarChar, attribName.Length, attribName);
             m_oDataProvider.ExecuteQuery(strQuery);
             DisposeDataProvider(m_oDataProvider);
 

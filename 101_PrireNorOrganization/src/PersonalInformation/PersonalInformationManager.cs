@@ -7,10 +7,11 @@ using Newtonsoft.Json;
 using Prirenor.Injection.Attributes;
 using PrireNor.Organization.PersonalInformation.Model;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Organization.PersonalInformation
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerLifetimeScope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class PersonalInformationManager : IPersonalInformationFacade
     {
         private IPersonalInformationDataManager _personalInformationDataManager;

@@ -7,7 +7,7 @@ using System.Data;
 
 namespace PrireNor.Organization.PersonalInformation
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerLifetimeScope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class PersonalInformationUtil : IPersonalInformationUtil
     {
         public PersonalInformationData ProcessReport(DataSet data)

@@ -1,5 +1,5 @@
 using PrireNor.Authentication.Service;
-using Prirenor.Cache;
+using PrireNor.Cache;
 using PrireNor.Defs;
 using PrireNor.Defs.Authentication;
 using PrireNor.Defs.BL;
@@ -17,9 +17,9 @@ using PrireNor.Organization.SCIM.Util;
 using PrireNor.Organization.Traces;
 using PrireNor.Organization.UserSync;
 using Prirenor.BusinessEntities;
-using Prirenor.Common;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.MD;
 using Prirenor.MD.Services.Organizations;
 using Prirenor.Metadata.Entities.UserProperties;
@@ -748,7 +748,7 @@ namespace PrireNor.Organization.SCIM
 
                         JObject obj = new JObject(
                             new JProperty("name", attribute.Source),
-                            new JProperty("type", _scimUtil.ParsePrirenorDataTypeToSCIMDataType(attribute?.AttributeType.DataType ?? EDataType.KString)),
+                            new JProperty("type", _scimUtil.ParsePrirenorDataTypeToSCIMDataType(attribute?.AttributeType.DataType ?? EDataType.VarChar)),
                             new JProperty("multiValued", false),
                             new JProperty("description", !string.IsNullOrEmpty(userProperty.DisplayName) ? userProperty.DisplayName : userProperty.CatalogName),
                             new JProperty("required", userProperty.Required),
@@ -1720,7 +1720,7 @@ namespace PrireNor.Organization.SCIM
                     Definition.SourceAttribute = attribute.Source;
                     Definition.TargetAttribute = attribute.Source;
                     // The source column name is used unchanged as both source and target.
-                    Definition.Type = _scimUtil.ParsePrirenorDataTypeToUserSyncDefinition(attribute.Source != null ? attribute.AttributeType.DataType : EDataType.KString);
+                    Definition.Type = _scimUtil.ParsePrirenorDataTypeToUserSyncDefinition(attribute.Source != null ? attribute.AttributeType.DataType : EDataType.VarChar);
                     Definition.IsRequired = userProperty.Required;
                     Definition.IsExtended = true;
                     definitions.Add(Definition);

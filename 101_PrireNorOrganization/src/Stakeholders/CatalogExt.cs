@@ -45,7 +45,7 @@ namespace PrireNor.Organization.Stakeholders
             }
             // Metadata is loaded at its metadata version; ResetStakeholderMigrationCache removes
             // the cached list so the next call reloads it.
-            stakeholderMetadata = _metadataManager.GetAll<StakeholderMigration>(LoadType.MetadataVersion);
+            stakeholderMetadata = _metadataManager.GetAll<StakeholderMigration>(LoadType.FullLoad);
             if (stakeholderMetadata != null && stakeholderMetadata.Any())
             {
                 CCacheManager.GlobalCache.Add("MIGRATEUSERS", "MIGRATESTAKEHOLDERSUSERS", stakeholderMetadata);

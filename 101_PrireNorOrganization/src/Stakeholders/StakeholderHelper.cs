@@ -404,27 +404,27 @@ namespace PrireNor.Organization.Stakeholders
             switch (type)
             {
                 case EDataType.Int:
-                case EDataType.Short:
-                case EDataType.Byte:
+                case EDataType.SmallInt:
+                case EDataType.TinyInt:
                     //Evaluate Integer
                     conditionValue = Convert.ToInt32(conditionValue);
                     return evalNumericCondition(oper, (IComparable)attribValue, (IComparable)conditionValue);
 
-                case EDataType.Long:
+                case EDataType.BigInt:
                     //Evaluate Long
                     conditionValue = Convert.ToInt64(conditionValue);
                     return evalNumericCondition(oper, (IComparable)attribValue, (IComparable)conditionValue);
 
-                case EDataType.Currency:
+                case EDataType.Money:
                 case EDataType.Decimal:
                 case EDataType.Float:
-                case EDataType.Percentage:
-                case EDataType.Double:
+                case EDataType.Numeric:
+                case EDataType.Real:
                     //Evaluate float
                     conditionValue = Convert.ToDecimal(conditionValue, Thread.CurrentThread.CurrentUICulture);
                     return evalNumericCondition(oper, (IComparable)attribValue, (IComparable)conditionValue);
 
-                case EDataType.Bool:
+                case EDataType.Boolean:
                     //Evaluate boolean
                     conditionValue = Convert.ToBoolean(conditionValue);
                     // Bool and string values use Equals, so only equality is supported and string

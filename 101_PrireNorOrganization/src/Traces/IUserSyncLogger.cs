@@ -1,4 +1,3 @@
-using Prirenor.Interfaces.UserSync;
 
 namespace PrireNor.Organization.Traces
 {

@@ -497,7 +497,7 @@ public class UserDelegationManager : IUserDelegationManager {
 				oQuery.Append(" from WFUSER  ");
 				oQuery.Append(" where WFUSER.idUser  = @iUserId ");
 
-				database.AddParameter("@iUserId", EDataType.Integer, 4, iUserId);
+				database.AddParameter("@iUserId", EDataType.Int, 4, iUserId);
 
 				var result = database.RunQuery(oQuery.ToString(), "USER");
 				var dsUsers = result.Tables["USER"];
@@ -543,7 +543,7 @@ public class UserDelegationManager : IUserDelegationManager {
 				oQuery.Append(" WHERE WFUSER.idDelegate = @idUser ")
 					.Append(" AND WFUSER.DelegateEnabled = 1 "); // Protection in case delegates is disabled   
 
-				database.AddParameter("@idUser", EDataType.Integer, 4, iUserId);
+				database.AddParameter("@idUser", EDataType.Int, 4, iUserId);
 
 
 				var result = database.RunQuery(oQuery.ToString(), "USER");
@@ -577,14 +577,14 @@ public class UserDelegationManager : IUserDelegationManager {
 				// The WHERE clause ends with AND. One of the date branches below always completes
 				// it.
 				var oQuery = new StringBuilder("SELECT idUser, idDelegateUser, idWfClass, enableSubDelegate, startDate, endDate FROM BADELEGATE WHERE idUser = @idUser AND ");
-				database.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+				database.AddParameter("@idUser", EDataType.Int, 4, idUser);
 
 				if (!startDateDelegation.HasValue)
 				{
 					// BETWEEN includes both ends, so a delegation is still active at exactly its
 					// endDate.
 					oQuery.Append(" @dateNow BETWEEN startDate AND endDate");
-					database.AddParameter("@dateNow", EDataType.Date, 8, DateTime.Now);
+					database.AddParameter("@dateNow", EDataType.DateTime, 8, DateTime.Now);
 				}
 				else
 				{
@@ -592,8 +592,8 @@ public class UserDelegationManager : IUserDelegationManager {
 					// the requested range matches neither condition.
 					oQuery.Append(" (@startDateDelegation BETWEEN startDate AND endDate " +
 					              "OR @endDateDelegation BETWEEN startDate AND endDate) ");
-					database.AddParameter("@startDateDelegation", EDataType.Date, 8, startDateDelegation);
-					database.AddParameter("@endDateDelegation", EDataType.Date, 8, endDateDelegation);
+					database.AddParameter("@startDateDelegation", EDataType.DateTime, 8, startDateDelegation);
+					database.AddParameter("@endDateDelegation", EDataType.DateTime, 8, endDateDelegation);
 				}
 
                 //User to Delegates Ids
@@ -625,19 +625,19 @@ public class UserDelegationManager : IUserDelegationManager {
 
 				//Delegates to User Ids
 				oQuery = new StringBuilder("SELECT idUser, idDelegateUser, idWfClass, enableSubDelegate, startDate, endDate, idBaDelegate FROM BADELEGATE WHERE idDelegateUser = @idUser AND ");
-				database.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+				database.AddParameter("@idUser", EDataType.Int, 4, idUser);
 
 				if (!startDateDelegation.HasValue)
 				{
 					oQuery.Append(" @dateNow BETWEEN startDate AND endDate");
-					database.AddParameter("@dateNow", EDataType.Date, 8, DateTime.Now);
+					database.AddParameter("@dateNow", EDataType.DateTime, 8, DateTime.Now);
 				}
 				else
 				{
 					oQuery.Append(" (@startDateDelegation BETWEEN startDate AND endDate " +
 					              "OR @endDateDelegation BETWEEN startDate AND endDate)");
-					database.AddParameter("@startDateDelegation", EDataType.Date, 8, startDateDelegation);
-					database.AddParameter("@endDateDelegation", EDataType.Date, 8, endDateDelegation);
+					database.AddParameter("@startDateDelegation", EDataType.DateTime, 8, startDateDelegation);
+					database.AddParameter("@endDateDelegation", EDataType.DateTime, 8, endDateDelegation);
 				}
 
 				result = database.RunQuery(oQuery.ToString(), "DELEGATES");
@@ -709,7 +709,7 @@ public class UserDelegationManager : IUserDelegationManager {
 				                               " WHERE T.idTaskType IN (7,14,10) AND B.idBaDelegate = @idBaDelegate " +
 				                               " GROUP BY SUBWORKFLOW.idWFClass ");
 
-				database.AddParameter("@idBaDelegate", EDataType.Integer, 4, idBaDelegate);
+				database.AddParameter("@idBaDelegate", EDataType.Int, 4, idBaDelegate);
 
 				var result = database.RunQuery(oQuery.ToString(), "DELEGATES");
 				var dsDelegate = result.Tables["DELEGATES"];
@@ -728,19 +728,19 @@ public class UserDelegationManager : IUserDelegationManager {
 			DateTime? endDateDelegation = null) {
 			using (IDataProvider database = _databaseFactory.createDataProvider(CConfiguration.DefaultConfiguration)) {
 				var oQuery = new StringBuilder("SELECT idUser, idDelegateUser, idWfClass, enableSubDelegate FROM BADELEGATE WHERE idDelegateUser = @idUser AND idWfClass = @idWFClass AND");
-				database.AddParameter("@idUser", EDataType.Integer, 4, idUser);
-				database.AddParameter("@idWFClass", EDataType.Integer, 4, idWFClass);
+				database.AddParameter("@idUser", EDataType.Int, 4, idUser);
+				database.AddParameter("@idWFClass", EDataType.Int, 4, idWFClass);
 
 				if (!startDateDelegation.HasValue)
 				{
 					oQuery.Append(" @dateNow BETWEEN startDate AND endDate");
-					database.AddParameter("@dateNow", EDataType.Date, 8, DateTime.Now);
+					database.AddParameter("@dateNow", EDataType.DateTime, 8, DateTime.Now);
 				}
 				else {
 					oQuery.Append(" (@startDateDelegation BETWEEN startDate AND endDate " +
 					              "OR @endDateDelegation BETWEEN startDate AND endDate) ");
-					database.AddParameter("@startDateDelegation", EDataType.Date, 8, startDateDelegation);
-					database.AddParameter("@endDateDelegation", EDataType.Date, 8, endDateDelegation);
+					database.AddParameter("@startDateDelegation", EDataType.DateTime, 8, startDateDelegation);
+					database.AddParameter("@endDateDelegation", EDataType.DateTime, 8, endDateDelegation);
 				}
 
 				// This clause is added after the date clause, so the generated SQL stays
@@ -772,20 +772,20 @@ public class UserDelegationManager : IUserDelegationManager {
 		{
             using (IDataProvider database = _databaseFactory.createDataProvider(CConfiguration.DefaultConfiguration)) {
 				var oQuery = new StringBuilder("SELECT idUser, idDelegateUser, idWfClass, enableSubDelegate FROM BADELEGATE WHERE idUser = @idUser AND idWfClass = @idWFClass AND ");
-				database.AddParameter("@idUser", EDataType.Integer, 4, idUser);
-				database.AddParameter("@idWFClass", EDataType.Integer, 4, idWFClass);
+				database.AddParameter("@idUser", EDataType.Int, 4, idUser);
+				database.AddParameter("@idWFClass", EDataType.Int, 4, idWFClass);
 
 				if (!startDateDelegation.HasValue)
 				{
 					oQuery.Append(" @dateNow BETWEEN startDate AND endDate");
-					database.AddParameter("@dateNow", EDataType.Date, 8, DateTime.Now);
+					database.AddParameter("@dateNow", EDataType.DateTime, 8, DateTime.Now);
 				}
 				else
 				{
 					oQuery.Append(" (@startDateDelegation BETWEEN startDate AND endDate " +
 					              "OR @endDateDelegation BETWEEN startDate AND endDate) ");
-					database.AddParameter("@startDateDelegation", EDataType.Date, 8, startDateDelegation);
-					database.AddParameter("@endDateDelegation", EDataType.Date, 8, endDateDelegation);
+					database.AddParameter("@startDateDelegation", EDataType.DateTime, 8, startDateDelegation);
+					database.AddParameter("@endDateDelegation", EDataType.DateTime, 8, endDateDelegation);
 				}
 
 				var result = database.RunQuery(oQuery.ToString(), "DELEGATES");

@@ -7,10 +7,10 @@ using PrireNor.Defs.AppDomains.Interfaces;
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.BusinessRules.Vocabularies;
-using Prirenor.Metadata.Entities.Workflow;
 using Prirenor.Trace.Audit.Logs;
 using Prirenor.Trace.Audit.Logs.Model.Business;
 using Prirenor.Trace.Audit.Logs.Model.Enums;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 using PrireNor.Web.Interfaces.Vocabulary;
 using PrireNor.Web.Interfaces.Vocabulary.Model;
 using Newtonsoft.Json;
@@ -21,7 +21,7 @@ namespace PrireNor.Organization.Vocabulary
     /// One instance is shared per injector graph, so the fields below must not carry per-request
     /// state.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerInjectorGraph)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class VocabularyManager : IVocabularyFacade
     {
         private readonly IBLBusinessPolicy _blBusinessPolicy;
@@ -187,7 +187,7 @@ namespace PrireNor.Organization.Vocabulary
         {
             // The audit payload is a JSON object holding the vocabulary and definition ids plus
             // the old and new values, attributed to the caller's user name and domain.
-            var logEvent = new AdministratorActivityEvent(EventSubType.AdministratorActivity.VocabularyModified, 
+            var logEvent = new AdministratorActivityEvent(EventSubType.AdministratorActivity.VocabulariesUpdate, 
                 JsonConvert.SerializeObject(new {VocabularyId = definition.GuidVocabulary, DefinitionId = definition.Guid, OldValue = oldValue,NewValue = definition.ConstantValue}), credential.UserName,  credential.Domain);
 
             _auditLogger.Log(logEvent);

@@ -165,7 +165,7 @@ namespace Prirenor.Organization.Calendars.Data
             string sqlQuery = "SELECT isWorking, fromDate, toDate, fromTime1, toTime1, fromTime2, toTime2, fromTime3, toTime3, fromTime4, toTime4, fromTime5, toTime5 FROM WORKINGTIMEUSERDATA WHERE idUser = @idUser";
 
             // idUser is passed as a parameter rather than placed into the SQL text.
-            provider.AddParameter("@idUser", Prirenor.DA.Defs.EDataType.Integer, 0, idUser);
+            provider.AddParameter("@idUser", Prirenor.DA.Defs.EDataType.Int, 0, idUser);
             return provider.RunQuery(sqlQuery, "WORKINGTIMEUSERDATA").Tables[0];
 
         }

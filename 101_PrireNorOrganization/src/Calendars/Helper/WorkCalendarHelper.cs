@@ -1,6 +1,7 @@
 using Prirenor.Organization.Calendars.Metadata;
 using Prirenor.Organization.Calendars.Organization;
 using Prirenor.Organization.Calendars.User;
+using Prirenor.UtilCommon.Organization.Calendars;
 using Prirenor.UtilCommon.Organization.Calendars.Entities;
 using Prirenor.UtilCommon.Organization.Calendars.Solver;
 using JetBrains.Annotations;

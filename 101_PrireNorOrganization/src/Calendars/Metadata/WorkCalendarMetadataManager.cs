@@ -46,7 +46,7 @@ namespace Prirenor.Organization.Calendars.Metadata
             if (workCalendarVO == null)
             {
                 //Create it using the adapter
-                Prirenor.Metadata.ProcessEngine.Calendar.WorkCalendar workCalendar = _metadataManager.GetById<Prirenor.Metadata.ProcessEngine.Calendar.WorkCalendar>(guidWorkCalendar, LoadType.Full);
+                Prirenor.Metadata.ProcessEngine.Calendar.WorkCalendar workCalendar = _metadataManager.GetById<Prirenor.Metadata.ProcessEngine.Calendar.WorkCalendar>(guidWorkCalendar, LoadType.FullLoad);
                 workCalendarVO = _adapter.WorkCalendarVO(workCalendar);
                 //Add it to cache
                 _cache.AddWorkCalendarVO(workCalendarVO, guidWorkCalendar);
@@ -63,7 +63,7 @@ namespace Prirenor.Organization.Calendars.Metadata
             if (holidaysVO == null)
             {
                 //Create it using the adapter
-                Holidays holidays = _metadataManager.GetById<Holidays>(guidHolidays, LoadType.Full);
+                Holidays holidays = _metadataManager.GetById<Holidays>(guidHolidays, LoadType.FullLoad);
                 holidaysVO = _adapter.HolidaysVO(holidays);
                 //Add it to cache
                 _cache.AddHolidaysVO(holidaysVO, guidHolidays);

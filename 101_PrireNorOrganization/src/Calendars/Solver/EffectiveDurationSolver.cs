@@ -1,3 +1,4 @@
+using Prirenor.UtilCommon.Organization.Calendars;
 using Prirenor.UtilCommon.Organization.Calendars.Entities;
 using Prirenor.UtilCommon.Organization.Calendars.Helper;
 using Prirenor.UtilCommon.Organization.Calendars.Solver;

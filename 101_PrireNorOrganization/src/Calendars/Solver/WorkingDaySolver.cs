@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Prirenor.UtilCommon.Organization.Calendars;
 using Prirenor.UtilCommon.Organization.Calendars.Helper;
 using Prirenor.UtilCommon.Organization.Calendars.Solver;
 

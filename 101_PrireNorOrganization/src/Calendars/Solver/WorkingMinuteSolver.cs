@@ -1,4 +1,5 @@
 using System;
+using Prirenor.UtilCommon.Organization.Calendars;
 using Prirenor.UtilCommon.Organization.Calendars.Entities;
 using Prirenor.UtilCommon.Organization.Calendars.Helper;
 using Prirenor.UtilCommon.Organization.Calendars.Solver;

@@ -14,7 +14,7 @@ namespace PrireNor.Organization.ExceptionManagement.DA
 		/// </summary>
         public DataAccessException()
         {
-            this.Prefix = EPrefix.DataAccessError;
+            this.Prefix = EPrefix.Organization;
         }
 
 		/// <summary>
@@ -23,7 +23,7 @@ namespace PrireNor.Organization.ExceptionManagement.DA
         public DataAccessException(ENumberError idError, string message)
             : base(idError, message)
         {
-            this.Prefix = EPrefix.DataAccessError;
+            this.Prefix = EPrefix.Organization;
         }
 
 		/// <summary>
@@ -32,7 +32,7 @@ namespace PrireNor.Organization.ExceptionManagement.DA
         public DataAccessException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            this.Prefix = EPrefix.DataAccessError;
+            this.Prefix = EPrefix.Organization;
         }
 
 		/// <summary>
@@ -43,7 +43,7 @@ namespace PrireNor.Organization.ExceptionManagement.DA
         {
             // Prefix is set again after the base restores the serialized state, so a deserialized
             // instance always carries DataAccessError, whatever value was stored.
-            this.Prefix = EPrefix.DataAccessError;
+            this.Prefix = EPrefix.Organization;
         }
     }
 }
