@@ -2,10 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Prirenor.Injection;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using PrireNor.Cache;
 using PrireNor.Defs;
 using PrireNor.Defs.Authorization;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Authorization
 {
@@ -17,7 +18,7 @@ namespace PrireNor.Authorization
     {
         //****** Singleton
 
-        private CApplicationAuthorizationManager() : base(AuthorizationObjectType.Application, -1)
+        private CApplicationAuthorizationManager() : base(AuthorizationObjectType.Applications, -1)
         {
             
         }
@@ -55,8 +56,8 @@ namespace PrireNor.Authorization
             {
                 // Application IDs are turned into their authorization GUID one at a time, so each
                 // application costs one lookup plus one permission check.
-                var guid = ServiceLocator.GlobalLazyComponentForLegacyCode<IWebAppAuthorizationManager>.Service.GetObjectGuid(AuthorizationObjectType.Application, iAppID);
-                if (this.IsPermissionGranted(credential, AuthorizationPermissionType.PageAccess, guid))
+                var guid = ServiceLocator.GlobalLazyComponentForLegacyCode<IWebAppAuthorizationManager>.Service.GetObjectGuid(AuthorizationObjectType.Applications, iAppID);
+                if (this.IsPermissionGranted(credential, AuthorizationPermissionType.Use, guid))
                     iApplicationIDs.Add(iAppID);
             }
 

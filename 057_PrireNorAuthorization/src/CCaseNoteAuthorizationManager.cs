@@ -1,4 +1,4 @@
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using PrireNor.Cache;
 using PrireNor.Defs;
 
@@ -6,7 +6,7 @@ namespace PrireNor.Authorization
 {
 	public class CCaseNoteAuthorizationManager : CObjectAuthorizationManager
 	{
-		public CCaseNoteAuthorizationManager(int idCaseNote) : base(AuthorizationObjectType.CaseNote, idCaseNote)
+		public CCaseNoteAuthorizationManager(int idCaseNote) : base(AuthorizationObjectType.CaseNotes, idCaseNote)
 		{
 		}
 
@@ -21,22 +21,22 @@ namespace PrireNor.Authorization
 
 		public bool CanCreateRecords(ICredential oCredential)
 		{
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.CreateRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Create);
 		}
 		
 		public bool CanModifyRecords(ICredential oCredential)
 		{
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.ModifyRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Modify);
 		}
 		
 		public bool CanViewRecords(ICredential oCredential)
 		{
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.ViewRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.ViewData);
 		}
 
 		public bool CanDeleteRecords(ICredential oCredential)
 		{
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.DeleteRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Delete);
 		}
 		
 		/// <summary>

@@ -1,4 +1,4 @@
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using PrireNor.Cache;
 using PrireNor.Defs;
 
@@ -14,7 +14,7 @@ namespace PrireNor.Authorization
 		/// <summary>
 		/// The object type defaults to Entity, but callers may pass another type for the same ID.
 		/// </summary>
-		public CEntityAuthorizationManager(int idEnt, AuthorizationObjectType objectType = AuthorizationObjectType.Entity) : base(objectType, idEnt)
+		public CEntityAuthorizationManager(int idEnt, AuthorizationObjectType objectType = AuthorizationObjectType.ParametricEntities) : base(objectType, idEnt)
 		{
 		}
 
@@ -39,7 +39,7 @@ namespace PrireNor.Authorization
 			{
 				return false;
 			}
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.ModifyRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Modify);
 		}
 
 		public bool CanDeleteRecords(ICredential oCredential)
@@ -49,7 +49,7 @@ namespace PrireNor.Authorization
 			{
 				return false;
 			}
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.DeleteRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Delete);
 		}
 
 		/// <summary>
@@ -57,7 +57,7 @@ namespace PrireNor.Authorization
 		/// </summary>
 		public bool CanAdminRecords(ICredential oCredential)
 		{
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.AdminRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Manage);
 		}
 
 		public bool CanCreateRecords(ICredential oCredential)
@@ -67,7 +67,7 @@ namespace PrireNor.Authorization
 			{
 				return false;
 			}
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.CreateRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Create);
 		}
 
 		public EntityPermissions GetEntityPermissions(ICredential oCredential)

@@ -1,9 +1,10 @@
 using System;
 using Prirenor.Injection;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Metadata.Cache;
 using PrireNor.Defs;
 using PrireNor.Defs.Authorization;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Authorization
 {

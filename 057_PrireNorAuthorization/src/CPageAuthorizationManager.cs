@@ -1,11 +1,12 @@
 using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Metadata;
-using Prirenor.Metadata.Authorization;
-using Prirenor.Metadata.Webpage;
+using Prirenor.MD.BusinessEntities.Security;
 using PrireNor.Authorization.Services;
 using PrireNor.Cache;
 using PrireNor.Defs;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using WebPage = Prirenor.Metadata.Webpage.WebPage;
 
 namespace PrireNor.Authorization
 {
@@ -17,14 +18,14 @@ namespace PrireNor.Authorization
         /// <summary>
         /// Constructor
         /// </summary>
-        public CPageAuthorizationManager() : base(AuthorizationObjectType.Page, -1)
+        public CPageAuthorizationManager() : base(AuthorizationObjectType.Pages, -1)
         {
         }
 
         /// <summary>
         /// Constructor
         /// </summary>
-        public CPageAuthorizationManager(int idPage) : base(AuthorizationObjectType.Page, idPage)
+        public CPageAuthorizationManager(int idPage) : base(AuthorizationObjectType.Pages, idPage)
         {
         }
 
@@ -45,7 +46,7 @@ namespace PrireNor.Authorization
         /// </summary>
         public bool HasAccess(ICredential oCredential)
         {
-            return IsPermissionGranted(oCredential, AuthorizationPermissionType.PageAccess);
+            return IsPermissionGranted(oCredential, AuthorizationPermissionType.Use);
         }
 
         /// <summary>
@@ -60,14 +61,14 @@ namespace PrireNor.Authorization
             {
                 // Anonymous users may only reach the cases manager, inbox and tasks manager pages;
                 // every other page is refused without asking the permission service.
-                if (page.WebPageType == AuthorizationPages.CasesManager || page.WebPageType == AuthorizationPages.InBox || page.WebPageType == AuthorizationPages.TasksManager)
+                if (page.WebPageType == AuthorizationPages.CasesManager || page.WebPageType == AuthorizationPages.Inbox || page.WebPageType == AuthorizationPages.TasksManager)
                 {
                     return true;
                 }
                 return false;
             }
             // Throws if the page has no Id, because Value is read on a null Nullable.
-            return IsPermissionGranted(oCredential, AuthorizationPermissionType.PageAccess, page.Id.Value);
+            return IsPermissionGranted(oCredential, AuthorizationPermissionType.Use, page.Id.Value);
         }
 
         /// <summary>

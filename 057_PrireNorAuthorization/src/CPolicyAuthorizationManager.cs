@@ -1,4 +1,4 @@
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using PrireNor.Defs;
 using System;
 
@@ -26,17 +26,17 @@ namespace PrireNor.Authorization
 
 		public bool CanCreateRecords(ICredential oCredential)
 		{
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.CreateRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Create);
 		}
 
 		public bool CanModifyRecords(ICredential oCredential)
 		{
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.ModifyRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Modify);
 		}
 
 		public bool CanAdminRecords(ICredential oCredential)
 		{
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.AdminRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Manage);
 		}
 
 		public PolicyPermissions GetPolicyPermissions(ICredential oCredential)

@@ -1,12 +1,13 @@
 using Prirenor.BusinessEntities.Processes;
 using Prirenor.DataServices;
 using Prirenor.Injection;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Metadata.Cache;
 using PrireNor.Authorization.Services;
 using PrireNor.Cache;
 using PrireNor.Defs;
 using System.Collections.Generic;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Authorization
 {
@@ -17,7 +18,7 @@ namespace PrireNor.Authorization
         /// <summary>
         /// Singleton with no bound object; every check passes a class GUID.
         /// </summary>
-        private CProcessAuthorizationManager() : base(AuthorizationObjectType.Process, -1)
+        private CProcessAuthorizationManager() : base(AuthorizationObjectType.WfClass, -1)
         {
         }
 
@@ -56,7 +57,7 @@ namespace PrireNor.Authorization
             foreach (var oWfClassId in oWfClassIds)
             {
                 // With no object type given, this checks _objectType, which is Process.
-                if (IsPermissionGranted(oCredential, AuthorizationPermissionType.CaseView, oWfClassId.Guid))
+                if (IsPermissionGranted(oCredential, AuthorizationPermissionType.ViewData, oWfClassId.Guid))
                     iWfClassIDs.Add(oWfClassId.Id);
             }
 
@@ -165,7 +166,7 @@ namespace PrireNor.Authorization
 
                         // When the check is on, a class marked OnlySubProcessAccess is left out
                         // itself, but its authorized sub classes are still added.
-                        if (workflowClass != null && workflowClass.WorkflowAccessType == WorkflowAccessType.OnlySubProcessAccess)
+                        if (workflowClass != null && workflowClass.WorkflowAccessType == WorkflowAccessType.OnlySubProcess)
                         {
                             ignoreBaseProcess = false;
                         }

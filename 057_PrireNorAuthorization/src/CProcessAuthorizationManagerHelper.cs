@@ -1,5 +1,5 @@
 using Prirenor.Injection.Attributes;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Metadata.Cache;
 using PrireNor.Authorization.Services;
 using PrireNor.Defs;
@@ -15,7 +15,7 @@ namespace PrireNor.Authorization
     /// <summary>
     /// One instance per thread.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerThread)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class CProcessAuthorizationManagerHelper : ICProcessAuthorizationManagerHelper
     {
         /// <summary>

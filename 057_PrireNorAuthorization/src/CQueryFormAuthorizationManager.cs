@@ -1,4 +1,4 @@
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using PrireNor.Defs;
 using System;
 
@@ -13,14 +13,14 @@ namespace PrireNor.Authorization
 	//**************************************************************
 	public class CQueryFormAuthorizationManager : CObjectAuthorizationManager
 	{
-		public CQueryFormAuthorizationManager(int idQueryForm) : base(AuthorizationObjectType.QueryForm , idQueryForm)
+		public CQueryFormAuthorizationManager(int idQueryForm) : base(AuthorizationObjectType.QueryForms , idQueryForm)
 		{
 		}
 
 		/// <summary>
 		/// Takes a GUID directly, so no ID lookup is done.
 		/// </summary>
-		public CQueryFormAuthorizationManager(Guid guidQueryForm) : base(AuthorizationObjectType.QueryForm, guidQueryForm)
+		public CQueryFormAuthorizationManager(Guid guidQueryForm) : base(AuthorizationObjectType.QueryForms, guidQueryForm)
 		{
 		}
 
@@ -34,17 +34,17 @@ namespace PrireNor.Authorization
 
 		public bool CanViewRecords(ICredential oCredential)
 		{
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.ViewRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.ViewData);
 		}
 		
 		public bool CanExportRecords(ICredential oCredential)
 		{
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.ExportRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Export);
 		}
 
 		public bool CanAnalizeRecords(ICredential oCredential)
 		{
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.AnalizeData);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Analize);
 		}
 
 		public QueryFormPermissions GetQueryFormPermissions(ICredential oCredential)

@@ -1,4 +1,4 @@
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Metadata.Authorization.SOAServices;
 using PrireNor.Defs;
 
@@ -10,18 +10,18 @@ namespace PrireNor.Authorization
     /// </summary>
     public class CServiceAuthorizationManager : CObjectAuthorizationManager
     {
-        public CServiceAuthorizationManager() : base(AuthorizationObjectType.Service, -1)
+        public CServiceAuthorizationManager() : base(AuthorizationObjectType.SoaServices, -1)
         {
         }
 
-        public CServiceAuthorizationManager(int idService) : base(AuthorizationObjectType.Service, idService)
+        public CServiceAuthorizationManager(int idService) : base(AuthorizationObjectType.SoaServices, idService)
         {
         }
 
         public bool HasAccess(ICredential oCredential, SoaService service)
         {
             // Throws if the service has no Id, because Value is read on a null Nullable.
-            return IsPermissionGranted(oCredential, AuthorizationPermissionType.PageAccess, service.Id.Value);
+            return IsPermissionGranted(oCredential, AuthorizationPermissionType.Use, service.Id.Value);
         }
 
         public bool ConfigurationExists(SoaService service)

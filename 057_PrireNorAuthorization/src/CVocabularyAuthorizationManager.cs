@@ -1,4 +1,4 @@
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using PrireNor.Cache;
 using PrireNor.Defs;
 using System;
@@ -26,12 +26,12 @@ namespace PrireNor.Authorization
 		
 		public bool CanModifyRecords(ICredential oCredential)
 		{
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.ModifyRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Modify);
 		}
 
 		public bool CanAdminRecords(ICredential oCredential)
 		{
-			return IsPermissionGranted(oCredential, AuthorizationPermissionType.AdminRecords);
+			return IsPermissionGranted(oCredential, AuthorizationPermissionType.Manage);
 		}
 
 		public VocabularyPermissions GetVocabularyPermissions(ICredential oCredential)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Prirenor.Metadata;
 using PrireNor.Authorization.Services;
 using Prirenor.Injection;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using PrireNor.Defs;
 using Prirenor.Catalog;
 using Prirenor.BusinessEntities;

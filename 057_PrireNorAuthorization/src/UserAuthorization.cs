@@ -4,14 +4,13 @@ using System.Collections;
 using System.Collections.Generic;
 using Prirenor.Metadata;
 using PrireNor.Rules.BusinessPolicies;
-using PrireNor.Rules.BusinessVocabulary;
 using System.Collections.ObjectModel;
 using PrireNor.Defs;
 using Prirenor.BusinessEntities.Rules;
 using Prirenor.BusinessEntities.Rules.Policies;
 using PrireNor.EntityManager;
 using PrireNor.Cache;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using PrireNor.Authorization.Services;
 
 namespace PrireNor.Authorization
@@ -99,7 +98,7 @@ namespace PrireNor.Authorization
                 {
                     // Apply permits
                     CEntityAuthorizationManager entityPermit =
-                        new CEntityAuthorizationManager(entity.Id, Prirenor.Metadata.Authorization.AuthorizationObjectType.Entity);
+                        new CEntityAuthorizationManager(entity.Id, Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType.ParametricEntities);
                     // An entity is kept only when the user can administer its records; the right
                     // to view is not enough here.
                     if (entityPermit.CanAdminRecords(m_oUserCredential))
@@ -150,7 +149,7 @@ namespace PrireNor.Authorization
                     if (Convert.ToInt32(drEntity["entType"]) == AdministrableEntityType && Convert.ToBoolean(drEntity["entAdministrable"]))
                     {
                         // Apply permits
-                        CEntityAuthorizationManager entityPermit = new CEntityAuthorizationManager(Convert.ToInt32(drEntity["idEnt"]), AuthorizationObjectType.Entity);
+                        CEntityAuthorizationManager entityPermit = new CEntityAuthorizationManager(Convert.ToInt32(drEntity["idEnt"]), AuthorizationObjectType.ParametricEntities);
                         EntityPermissions permits = entityPermit.GetEntityPermissions(m_oUserCredential);
 
                         // Here the right to view data is enough, unlike GetAdministrableEntities,
@@ -378,7 +377,7 @@ namespace PrireNor.Authorization
 
                             foreach (Prirenor.BusinessEntities.Entities.Entity entity in windows.GetAdministrableEntities())
                             {
-                                CEntityAuthorizationManager entityAuthorization = new CEntityAuthorizationManager(entity.Id, Prirenor.Metadata.Authorization.AuthorizationObjectType.Entity);
+                                CEntityAuthorizationManager entityAuthorization = new CEntityAuthorizationManager(entity.Id, Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType.ParametricEntities);
                                 EntityPermissions permissions = entityAuthorization.GetEntityPermissions(m_oUserCredential);
 
                                 if (permissions.bCanViewData || permissions.bCanModifyRecords || permissions.bCanDeleteRecords || permissions.bCanCreateRecords)

@@ -1,6 +1,6 @@
 using PrireNor.Authorization.Model;
 using Prirenor.Injection.Attributes;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +10,7 @@ namespace PrireNor.Authorization.BL
     /// <summary>
     /// This class have the responsibility to get users that have a authorization concreted.
     /// </summary>
-	[DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerRequest)]
+	[DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
 	public class UserAuthorizationReport : IUserAuthorizationReport
 	{
 		#region Public methods
@@ -36,11 +36,11 @@ namespace PrireNor.Authorization.BL
 			// value or .Value throws.
 			var includeAuthorizations = cacheInclude.ContainsKey(authorization.Id.Value) ?
 				cacheInclude[authorization.Id.Value] :
-				GetAuthorizationToCacheInclude(authorization, AuthorizationJsonPermissionStatus.Include);
+				GetAuthorizationToCacheInclude(authorization, AuthorizationJsonPermissionStatus.Allow);
 
 			var excludeAuthorizations = cacheExclude.ContainsKey(authorization.Id.Value) ?
 				cacheExclude[authorization.Id.Value] :
-				GetAuthorizationToCacheExclude(authorization, AuthorizationJsonPermissionStatus.Exclude);
+				GetAuthorizationToCacheExclude(authorization, AuthorizationJsonPermissionStatus.Deny);
 
 			// Each total sums roles, groups and stakeholders. A rule only counts as include-only
 			// or exclude-only when the other side has zero entries across all three.
@@ -141,7 +141,7 @@ namespace PrireNor.Authorization.BL
 			// ContainsAuthorization indexes them without a check and relies on this.
 			return new Dictionary<AuthorizationItemType, Dictionary<Guid, AuthorizationJsonItem>>() {
 				{ AuthorizationItemType.Role, GetDictionaryAuthorization(authorization, AuthorizationItemType.Role, authorizationJsonPermissionStatus)},
-                { AuthorizationItemType.AuthorizationGroup, GetDictionaryAuthorization(authorization, AuthorizationItemType.AuthorizationGroup, authorizationJsonPermissionStatus)},
+                { AuthorizationItemType.UserGroup, GetDictionaryAuthorization(authorization, AuthorizationItemType.UserGroup, authorizationJsonPermissionStatus)},
                 { AuthorizationItemType.Stakeholder, GetDictionaryAuthorization(authorization, AuthorizationItemType.Stakeholder, authorizationJsonPermissionStatus)}
 			};
 		}
@@ -179,7 +179,7 @@ namespace PrireNor.Authorization.BL
 				return true;
 			}
 
-			if (VerificateAuthorizationItem(user.UserGroups, authorizations[AuthorizationItemType.AuthorizationGroup]))
+			if (VerificateAuthorizationItem(user.UserGroups, authorizations[AuthorizationItemType.UserGroup]))
 			{
 				return true;
 			}

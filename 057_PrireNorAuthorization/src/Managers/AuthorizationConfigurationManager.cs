@@ -1,13 +1,14 @@
 using PrireNor.Defs;
 using Prirenor.Injection;
 using Prirenor.MD.BusinessEntities.Entities;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Organization;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using PrireNor.EntityManager;
 using PrireNor.EntityManager.EntityFacade;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Authorization.Managers
 {

@@ -32,6 +32,6 @@ namespace PrireNor.Authorization.Managers
 
         List<AuthorizationInfo> GetAllGroups(Dictionary<Guid?, UserGroup> userGroups);
 
-        List<T> GetAllConfiguration<T>();
+        List<T> GetAllConfiguration<T>() where T : Prirenor.Interfaces.MetadataManager.MetadataObjectAdapter;
     }
 }

@@ -98,7 +98,7 @@ namespace PrireNor.Authorization.Managers
 			WHERE  enttype = @enttype ";
 
 				// Only entities of the stakeholder type are listed.
-				provider.AddParameter("@enttype", EDataType.Integer, 0, ENTITYTYPE_STAKEHOLDER);
+				provider.AddParameter("@enttype", EDataType.Int, 0, ENTITYTYPE_STAKEHOLDER);
 				var rowsList = provider.RunQuery(sqlCommand, "SELECT_ALL_STAKEHOLDERS").Tables["SELECT_ALL_STAKEHOLDERS"].Rows;
 
 				foreach (DataRow row in rowsList)
@@ -198,7 +198,7 @@ namespace PrireNor.Authorization.Managers
 				ORDER BY  w.domain, 
 						  w.username";
 
-				provider.AddParameter("@authEventType", EDataType.Integer, 0, AUTH_EVENT_TYPE);
+				provider.AddParameter("@authEventType", EDataType.Int, 0, AUTH_EVENT_TYPE);
 				// Guid.Empty identifies the anonymized user, who is always excluded from the
 				// result.
 				provider.AddParameter("@guidAnomizatedUser", EDataType.Guid, 0, Guid.Empty);
@@ -291,7 +291,7 @@ namespace PrireNor.Authorization.Managers
 				ORDER  BY W.domain, 
 						  W.username ";
 
-				provider.AddParameter("@authEventType", EDataType.Integer, 0, AUTH_EVENT_TYPE);
+				provider.AddParameter("@authEventType", EDataType.Int, 0, AUTH_EVENT_TYPE);
 				provider.AddParameter("@guidAnomizatedUser", EDataType.Guid, 0, Guid.Empty);
 				provider.AddParameter("@enabled", EDataType.Boolean, 0, enableUser);
 
@@ -371,7 +371,7 @@ namespace PrireNor.Authorization.Managers
 				ORDER BY  w.domain, 
 						  w.username";
 
-				provider.AddParameter("@authEventType", EDataType.Integer, 0, AUTH_EVENT_TYPE);
+				provider.AddParameter("@authEventType", EDataType.Int, 0, AUTH_EVENT_TYPE);
 				provider.AddParameter("@guidAnomizatedUser", EDataType.Guid, 0, Guid.Empty);
 				provider.AddParameter("@enabled", EDataType.Boolean, 0, enableUser);
 
@@ -444,10 +444,10 @@ namespace PrireNor.Authorization.Managers
 		/// Copies every stored configuration item of type T, fully loaded, into a new list. It
 		/// returns an empty list when none exist.
 		/// </summary>
-		public List<T> GetAllConfiguration<T>()
+		public List<T> GetAllConfiguration<T>() where T : Prirenor.Interfaces.MetadataManager.MetadataObjectAdapter
 		{
 			var result = new List<T>();
-			var configurations = _metadataManager.GetAll<T>(LoadType.Entire);
+			var configurations = _metadataManager.GetAll<T>(LoadType.FullLoad);
 			foreach (var configuration in configurations)
 			{
 				result.Add(configuration);

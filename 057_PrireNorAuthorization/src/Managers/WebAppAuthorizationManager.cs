@@ -8,8 +8,7 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Injection.ServiceLocator;
 using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Metadata;
-using Prirenor.Metadata.Authorization;
-using Prirenor.Metadata.Security;
+using Prirenor.MD.Services.Security;
 using System;
 using System.Collections.Generic;
 
@@ -80,7 +79,7 @@ namespace PrireNor.Authorization.Managers
             // authorization configuration is read at all.
             if (ValidateOnlyOneUserAuthorization(oCredential))
             {
-                result = AuthorizationJsonPermissionStatus.Granted;
+                result = AuthorizationJsonPermissionStatus.Allow;
             }
             else
             {
@@ -99,7 +98,7 @@ namespace PrireNor.Authorization.Managers
                 {
                     // No configuration for the object means open access: the result is Granted,
                     // not Denied.
-                    result = AuthorizationJsonPermissionStatus.Granted;
+                    result = AuthorizationJsonPermissionStatus.Allow;
                 }
             }
             return result;

@@ -5,10 +5,10 @@ using PrireNor.Authorization.BL.Model;
 using PrireNor.Authorization.Services;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Metadata.Webpage;
 using Prirenor.Settings;
+using WebPage = Prirenor.Metadata.Webpage.WebPage;
 
 namespace PrireNor.Authorization.Managers
 {
@@ -202,7 +202,7 @@ namespace PrireNor.Authorization.Managers
 
         private Dictionary<AuthorizationPages, WebPage> LoadWebpagesAuthorization()
         {
-            var basicWebPages = _metadataManager.GetAll<WebPage>(LoadType.Basic);
+            var basicWebPages = _metadataManager.GetAll<WebPage>(LoadType.NoRelations);
 
             // ToDictionary throws ArgumentException if two pages share the same WebPageType.
             return basicWebPages.ToDictionary(x => x.WebPageType, x => x);

@@ -3,9 +3,9 @@ using Prirenor.BusinessEntities.Rules;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Metadata.Catalog.Adapter.Facade;
-using Prirenor.Metadata.Security;
+using Prirenor.MD.Services.Security;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -41,7 +41,7 @@ namespace PrireNor.Authorization.Services
         public List<AuthorizationData> GetAllShallowAuthorizationConfiguration()
         {
             // Cast throws if the adapter returns any element that is not an Authorization.
-            var all = _metadataAdapter.GetAll(Prirenor.Catalog.Objects.Authorization, LoadType.Shallow).Cast<Prirenor.Metadata.Authorization.Authorization>()
+            var all = _metadataAdapter.GetAll(Prirenor.Catalog.Objects.Authorization, LoadType.NoRelations).Cast<Prirenor.Metadata.Authorization.Authorization>()
                                                                             .ToList();
 
             if (all == null)

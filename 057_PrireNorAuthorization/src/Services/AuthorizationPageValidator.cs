@@ -2,10 +2,11 @@ using PrireNor.Defs;
 using PrireNor.Cache;
 using Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Trace.Audit.Logs;
 using Prirenor.Trace.Audit.Logs.Model.Business;
 using Prirenor.Trace.Audit.Logs.Model.Enums;
-using Prirenor.Utilities;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 using System;
 using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
@@ -103,7 +104,7 @@ namespace PrireNor.Authorization.Services
         {
             // Details are written as JSON with page, source and route. A null credential logs a
             // null user name and domain.
-            var logEvent = new AuthorizationEvent(EventSubType.Authorization.AccessDenied,
+            var logEvent = new AuthorizationEvent(EventSubType.Authorization.AuthorizationNotAllowed,
                                                   JsonConvert.SerializeObject(new
                                                   {
                                                       page = page.ToString(),

@@ -3,11 +3,12 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.Organization;
-using Prirenor.Metadata.Security.Webpage;
 using Prirenor.Metadata.Webpage;
+using Prirenor.MD.BusinessEntities.Security;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using WebPage = Prirenor.Metadata.Webpage.WebPage;
 
 namespace PrireNor.Authorization.Services
 {

@@ -1,7 +1,7 @@
 using PrireNor.Defs;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.UtilCommon;
 using System;
 using System.Data;
@@ -52,7 +52,7 @@ namespace PrireNor.Authorization.Services
                 }
 
                 // The case's process must grant View to the user.
-                isValid = ValidateAccessToUser(AuthorizationObjectType.Process, credential, UtilCommons.NullToGuid(caseContext.Rows[0]["GuidWFClass"]));
+                isValid = ValidateAccessToUser(AuthorizationObjectType.WfClass, credential, UtilCommons.NullToGuid(caseContext.Rows[0]["GuidWFClass"]));
                 if (!isValid)
                 {
                     return false;
@@ -60,7 +60,7 @@ namespace PrireNor.Authorization.Services
 
                 // Unknown skips the page check, so the result rests on the application and process
                 // checks alone.
-                if (authorizationPages != AuthorizationPages.Unknown)
+                if (authorizationPages != AuthorizationPages.None)
                 {
                     isValid = _bLAuthorization.HasAccessToPage(credential, authorizationPages);
                     if (!isValid)
@@ -85,7 +85,7 @@ namespace PrireNor.Authorization.Services
         private bool ValidateAccessToUser(AuthorizationObjectType authorizationObjectType, ICredential credential, Guid guid)
         {
             bool isValid = _bLAuthorization.IsPermissionGranted(authorizationObjectType, guid,
-                                AuthorizationPermissionType.View, credential);
+                                AuthorizationPermissionType.ViewData, credential) == AuthorizationJsonPermissionStatus.Allow;
             return isValid;
         }
     }

@@ -1,4 +1,4 @@
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using PrireNor.Defs;
 using System;
 using System.Collections.Generic;

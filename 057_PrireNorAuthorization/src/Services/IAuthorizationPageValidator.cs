@@ -1,4 +1,5 @@
 using Prirenor.Metadata;
+using Prirenor.MD.BusinessEntities.Security;
 using PrireNor.Defs;
 using System;
 

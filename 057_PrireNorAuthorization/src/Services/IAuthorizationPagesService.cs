@@ -1,7 +1,8 @@
 using Prirenor.Metadata;
-using Prirenor.Metadata.Webpage;
+using Prirenor.MD.BusinessEntities.Security;
 using System;
 using System.Collections.Generic;
+using WebPage = Prirenor.Metadata.Webpage.WebPage;
 
 namespace PrireNor.Authorization.Services
 {

@@ -2,9 +2,7 @@ using Prirenor.DA.Defs;
 using System;
 using System.Collections.Generic;
 using Prirenor.DA;
-using Prirenor.ServerServices;
 using Prirenor.Metadata;
-using Prirenor.Defs.Users;
 using System.Data;
 
 namespace PrireNor.Authorization.Services
@@ -74,15 +72,15 @@ namespace PrireNor.Authorization.Services
                 // them as decimals, SQL Server as Int32.
                 if (facade.ProviderType == EProviderType.Oracle)
                 {
-                    COracleParameter oParameter1 = new COracleParameter("@display", EDataType.TypeDecimal, 1, 1);
-                    COracleParameter oParameter2 = new COracleParameter("@deleted", EDataType.TypeDecimal, 1, 0);
+                    COracleParameter oParameter1 = new COracleParameter("@display", EDataType.Decimal, 1, 1);
+                    COracleParameter oParameter2 = new COracleParameter("@deleted", EDataType.Decimal, 1, 0);
                     facade.AddParameter(oParameter1);
                     facade.AddParameter(oParameter2);
                 }
-                else if (facade.ProviderType == EProviderType.MsSqlServer)
+                else if (facade.ProviderType == EProviderType.MSSqlClient)
                 {
-                    CSqlParameter oParameter1 = new CSqlParameter("@display", EDataType.TypeInt32, 1, 1);
-                    CSqlParameter oParameter2 = new CSqlParameter("@deleted", EDataType.TypeInt32, 1, 0);
+                    CSqlParameter oParameter1 = new CSqlParameter("@display", EDataType.Int, 1, 1);
+                    CSqlParameter oParameter2 = new CSqlParameter("@deleted", EDataType.Int, 1, 0);
                     facade.AddParameter(oParameter1);
                     facade.AddParameter(oParameter2);
                 }
@@ -119,7 +117,7 @@ namespace PrireNor.Authorization.Services
                 string query = "SELECT guidWfClass FROM WFCLASS WHERE idWfClass = @iWfClass";
 
                 // Size 4 is the byte width of the Int32.
-                facade.AddParameter("@iWfClass", EDataType.TypeInt32, 4, (object)iWfClass);
+                facade.AddParameter("@iWfClass", EDataType.Int, 4, (object)iWfClass);
 
                 // Throws when the id does not exist: a null scalar fails on ToString, and a value
                 // that is not a GUID fails in the Guid constructor.
@@ -147,7 +145,7 @@ namespace PrireNor.Authorization.Services
                                     "FROM WORKFLOW INNER JOIN WFCLASS ON WORKFLOW.idWFClass = WFCLASS.idWfClass " +
                                     "WHERE (WORKFLOW.wfActive = 1) AND (WFCLASS.idWfClass = @iWfClass)))";
 
-                facade.AddParameter("@iWfClass", EDataType.TypeInt32, 4, iWfClass);
+                facade.AddParameter("@iWfClass", EDataType.Int, 4, iWfClass);
                 DataTable oDataTable = facade.RunQuery(query, "WFCLASS").Tables["WFCLASS"];
 
                 List<int> alResult = new List<int>();
@@ -177,7 +175,7 @@ namespace PrireNor.Authorization.Services
                                     "FROM VWBA_WORKFLOW INNER JOIN VWBA_WFCLASS ON VWBA_WORKFLOW.idWFClass = VWBA_WFCLASS.idWfClass " +
                                     "WHERE (VWBA_WORKFLOW.wfActive = 1) AND (VWBA_WFCLASS.idWfClass = @iWfClass)))";
                 
-                facade.AddParameter("@iWfClass", EDataType.TypeInt32, 4, iWfClass);
+                facade.AddParameter("@iWfClass", EDataType.Int, 4, iWfClass);
                 DataTable oDataTable = facade.RunQuery(query, "WFCLASS").Tables["WFCLASS"];
 
                 List<int> alResult = new List<int>();

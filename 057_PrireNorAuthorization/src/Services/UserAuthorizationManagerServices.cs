@@ -12,6 +12,7 @@ using Prirenor.Metadata.Organization;
 using Prirenor.Trace.Audit.Logs;
 using Prirenor.Trace.Audit.Logs.Model.Business;
 using Prirenor.Trace.Audit.Logs.Model.Enums;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 using Newtonsoft.Json;
 
 using Prirenor.Organization;
@@ -80,7 +81,7 @@ namespace PrireNor.Authorization.Services
         {
             // The details text is a small JSON object, for example
             // {"type":"UserActive","numUsers":42}, logged under the caller's user name and domain.
-            var evt = new AdministratorActivityEvent(EventSubType.AdministratorActivity.AuthorizationAdministration,
+            var evt = new AdministratorActivityEvent(EventSubType.AdministratorActivity.UserReport,
                                                         JsonConvert.SerializeObject(new
                                                             {
                                                                 type = typeReport.ToString(),

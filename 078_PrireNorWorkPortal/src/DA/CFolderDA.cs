@@ -7,7 +7,7 @@ using Prirenor.DA.Defs;
 using Prirenor.DA.AppTablesSchema;
 using PrireNor.Rules.BusinessPolicies;
 using Prirenor.Injection;
-using PrireNor.WorkPortal.DA.DAO;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.WorkPortal.ExceptionManagement;
 using PrireNor.WorkPortal.ValueObject;
 using System.Data;
@@ -55,7 +55,7 @@ namespace PrireNor.WorkPortal.DA
                 // below run on the full definition.
                 DefinitionJson defiFull = ServiceLocator.GlobalLazyComponentForLegacyCode<IWebAppPolicyManager>.Service.GetDefinition(defi.Id.Value);
                 // Keeps only process-use data definitions. Paths containing "(" are left out.
-                if (defiFull.DefinitionType == EDefinitionType.Data && defiFull.Use == EDestinationUse.Process && !defiFull.XPath.Xpath.Contains("("))  
+                if (defiFull.DefinitionType == EDefinitionType.XPath && defiFull.Use == EDestinationUse.Get && !defiFull.XPath.Xpath.Contains("("))  
                 {
                     var root = defiFull.XPath.Xpath;
                     // Anything from "##" onward is cut off to get the vocabulary root. For
@@ -109,7 +109,7 @@ namespace PrireNor.WorkPortal.DA
             {
                 try
                 {
-                        DefinitionAdapter context = ServiceLocator.GlobalLazyComponentForLegacyCode<IWebAppPolicyManager>.Service.GetContext(idParent);
+                        ContextVocabularyJson context = ServiceLocator.GlobalLazyComponentForLegacyCode<IWebAppPolicyManager>.Service.GetContext(idParent);
                         idParent = context.ParentId.Value;   
                 }
                 catch
@@ -588,12 +588,12 @@ namespace PrireNor.WorkPortal.DA
                     // The placeholders are positional, so the AddParameter calls below must keep
                     // the same order as the column list.
                     strSQL.Append("VALUES(?,?,?,?,?,?)");
-                    dataProvider.AddParameter("idBAWPQuery", EDataType.NTypeString, 100, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdWPQuery()));
-                    dataProvider.AddParameter("internalName", EDataType.NTypeString, 100, ValueObjectUtil.DBGetStringValue(oWPQueryProcessData.getInternalName()));
-                    dataProvider.AddParameter("idApplication", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdApplication()));
-                    dataProvider.AddParameter("idWfClass", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdWfClass()));
-                    dataProvider.AddParameter("idCategory", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdCategory()));
-                    dataProvider.AddParameter("CustomData", EDataType.NTypeString, 100, ValueObjectUtil.DBGetStringValue(oWPQueryProcessData.getCustomData()));
+                    dataProvider.AddParameter("idBAWPQuery", EDataType.NVarChar, 100, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdWPQuery()));
+                    dataProvider.AddParameter("internalName", EDataType.NVarChar, 100, ValueObjectUtil.DBGetStringValue(oWPQueryProcessData.getInternalName()));
+                    dataProvider.AddParameter("idApplication", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdApplication()));
+                    dataProvider.AddParameter("idWfClass", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdWfClass()));
+                    dataProvider.AddParameter("idCategory", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdCategory()));
+                    dataProvider.AddParameter("CustomData", EDataType.NVarChar, 100, ValueObjectUtil.DBGetStringValue(oWPQueryProcessData.getCustomData()));
                     oWPQueryProcessData.setId(dataProvider.RunInsertIdentity(strSQL.ToString(), new AppTableIdentity("BAWPQueryProcessData", "idBAWPQueryProcessData")));
                 }
                 else
@@ -602,12 +602,12 @@ namespace PrireNor.WorkPortal.DA
                     strSQL.Append("SET internalName=?,idApplication=?,idWfClass=?,idCategory=?,CustomData=? ");
                     // The key parameter is added last to match the WHERE placeholder.
                     strSQL.Append("WHERE idBAWPQueryProcessData=?");
-                    dataProvider.AddParameter("internalName", EDataType.NTypeString, 100, ValueObjectUtil.DBGetStringValue(oWPQueryProcessData.getInternalName()));
-                    dataProvider.AddParameter("idApplication", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdApplication()));
-                    dataProvider.AddParameter("idWfClass", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdWfClass()));
-                    dataProvider.AddParameter("idCategory", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdCategory()));
-                    dataProvider.AddParameter("CustomData", EDataType.NTypeString, 100, ValueObjectUtil.DBGetStringValue(oWPQueryProcessData.getCustomData()));
-                    dataProvider.AddParameter("idBAWPQueryProcessData", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getId()));
+                    dataProvider.AddParameter("internalName", EDataType.NVarChar, 100, ValueObjectUtil.DBGetStringValue(oWPQueryProcessData.getInternalName()));
+                    dataProvider.AddParameter("idApplication", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdApplication()));
+                    dataProvider.AddParameter("idWfClass", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdWfClass()));
+                    dataProvider.AddParameter("idCategory", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getIdCategory()));
+                    dataProvider.AddParameter("CustomData", EDataType.NVarChar, 100, ValueObjectUtil.DBGetStringValue(oWPQueryProcessData.getCustomData()));
+                    dataProvider.AddParameter("idBAWPQueryProcessData", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryProcessData.getId()));
                     dataProvider.RunQuery(strSQL.ToString());
                 }
             }
@@ -638,9 +638,9 @@ namespace PrireNor.WorkPortal.DA
                     strSQL.Append("INSERT INTO BAWPQUERYBUSINESSDATA (idBAWPQuery,idBADefinition,CustomValue)");
                     // The parameter order must match the column list: query, definition, value.
                     strSQL.Append("VALUES(?,?,?)");
-                    dataProvider.AddParameter("idBAWPQuery", EDataType.NTypeString, 100, ValueObjectUtil.DBGetIntegerValue(oWPQueryBusinessData.getIdWPQuery()));
-                    dataProvider.AddParameter("idBADefinition", EDataType.ADTypeGUID, 4, ValueObjectUtil.DBGetGuidValue(oWPQueryBusinessData.getIdBADefinition() ));
-                    dataProvider.AddParameter("CustomValue", EDataType.NTypeString, 100, ValueObjectUtil.DBGetStringValue(oWPQueryBusinessData.getCustomValue()));
+                    dataProvider.AddParameter("idBAWPQuery", EDataType.NVarChar, 100, ValueObjectUtil.DBGetIntegerValue(oWPQueryBusinessData.getIdWPQuery()));
+                    dataProvider.AddParameter("idBADefinition", EDataType.Guid, 4, ValueObjectUtil.DBGetGuidValue(oWPQueryBusinessData.getIdBADefinition() ));
+                    dataProvider.AddParameter("CustomValue", EDataType.NVarChar, 100, ValueObjectUtil.DBGetStringValue(oWPQueryBusinessData.getCustomValue()));
                     oWPQueryBusinessData.setId(dataProvider.RunInsertIdentity(strSQL.ToString(), new AppTableIdentity("BAWPQueryBusinessData", "idBAWPQueryBusinessData")));
                 }
                 else
@@ -648,9 +648,9 @@ namespace PrireNor.WorkPortal.DA
                     strSQL.Append("UPDATE BAWPQUERYBUSINESSDATA ");
                     strSQL.Append("SET idBADefinition=?,CustomValue=? ");
                     strSQL.Append("WHERE idBAWPQueryBusinessData=?");
-                    dataProvider.AddParameter("idBADefinition", EDataType.ADTypeGUID, 4, ValueObjectUtil.DBGetGuidValue(oWPQueryBusinessData.getIdBADefinition()));
-                    dataProvider.AddParameter("CustomValue", EDataType.NTypeString, 100, ValueObjectUtil.DBGetStringValue(oWPQueryBusinessData.getCustomValue()));
-                    dataProvider.AddParameter("idBAWPQueryBusinessData", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryBusinessData.getId()));
+                    dataProvider.AddParameter("idBADefinition", EDataType.Guid, 4, ValueObjectUtil.DBGetGuidValue(oWPQueryBusinessData.getIdBADefinition()));
+                    dataProvider.AddParameter("CustomValue", EDataType.NVarChar, 100, ValueObjectUtil.DBGetStringValue(oWPQueryBusinessData.getCustomValue()));
+                    dataProvider.AddParameter("idBAWPQueryBusinessData", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQueryBusinessData.getId()));
                     dataProvider.RunQuery(strSQL.ToString());
                 }
             }
@@ -672,9 +672,9 @@ namespace PrireNor.WorkPortal.DA
             {
                 strSQL.Append("INSERT INTO BAWPFOLDER (idBAWPParentFolder,WPFolderName,idUser)");
                 strSQL.Append("VALUES(?,?,?)");
-                dataProvider.AddParameter("idBAWPParentFolder", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPFolder.getIdParent()));
-                dataProvider.AddParameter("WPFolderName", EDataType.NTypeString, 100, ValueObjectUtil.DBGetStringValue(oWPFolder.getName()));
-                dataProvider.AddParameter("idUser", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPFolder.getIdUser()));
+                dataProvider.AddParameter("idBAWPParentFolder", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPFolder.getIdParent()));
+                dataProvider.AddParameter("WPFolderName", EDataType.NVarChar, 100, ValueObjectUtil.DBGetStringValue(oWPFolder.getName()));
+                dataProvider.AddParameter("idUser", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPFolder.getIdUser()));
                 oWPFolder.setId(dataProvider.RunInsertIdentity(strSQL.ToString(), new AppTableIdentity("BAWPFolder", "idBAWPFolder")));
             }
             else
@@ -683,10 +683,10 @@ namespace PrireNor.WorkPortal.DA
                 strSQL.Append("SET idBAWPParentFolder = ?,WPFolderName=?,idUser=? ");
                 // The folder id is added last to match the WHERE placeholder.
                 strSQL.Append("WHERE idBAWPFolder=?");
-                dataProvider.AddParameter("idBAWPParentFolder", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPFolder.getIdParent()));
-                dataProvider.AddParameter("WPFolderName", EDataType.NTypeString, 100, ValueObjectUtil.DBGetStringValue(oWPFolder.getName()));
-                dataProvider.AddParameter("idUser", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPFolder.getIdUser()));
-                dataProvider.AddParameter("idBAWPFolder", EDataType.NTypeInteger, 4, oWPFolder.getId());
+                dataProvider.AddParameter("idBAWPParentFolder", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPFolder.getIdParent()));
+                dataProvider.AddParameter("WPFolderName", EDataType.NVarChar, 100, ValueObjectUtil.DBGetStringValue(oWPFolder.getName()));
+                dataProvider.AddParameter("idUser", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPFolder.getIdUser()));
+                dataProvider.AddParameter("idBAWPFolder", EDataType.Int, 4, oWPFolder.getId());
                 dataProvider.RunQuery(strSQL.ToString());
             }
         }
@@ -801,7 +801,7 @@ namespace PrireNor.WorkPortal.DA
         public EAddFolderStatus AddWPFolderCase(int idCustomFolder, int idCase)
         {
             //Declares the default result.
-            EAddFolderStatus result = EAddFolderStatus.ERROR;
+            EAddFolderStatus result = EAddFolderStatus.Error;
 
             // The existence check and the insert are two separate statements, and any failure in
             // them is returned as ERROR.
@@ -815,18 +815,18 @@ namespace PrireNor.WorkPortal.DA
                 if (existInCustomFolder.Rows.Count>0)
                 {
                     // A case already in the folder is reported, not inserted a second time.
-                    result = EAddFolderStatus.EXIST_IN_FOLDER;
+                    result = EAddFolderStatus.AlreayAdded;
                 }
                 else
                 {
                     //If the item doesn't exists then create it.                
                     dataProvider.RunQuery(string.Format("INSERT INTO BAWPFOLDERCASE (idBAWPFolder,idCase)VALUES({0},{1})", idCustomFolder, idCase));
-                    result = EAddFolderStatus.ADDED;
+                    result = EAddFolderStatus.OK;
                 }
             }
             catch
             {
-                result = EAddFolderStatus.ERROR;
+                result = EAddFolderStatus.Error;
             }
             return result;
         }
@@ -847,15 +847,15 @@ namespace PrireNor.WorkPortal.DA
             {
                 strSQL.Append("INSERT INTO BAWPQUERY (WPQueryName,idApplication,idParentQuery,idUser,WPQueryCurrentCases,WPQueryOpenCases,WPQueryMonths,WPQueryDays,idSystemQuery)");
                 strSQL.Append("VALUES(?,?,?,?,?,?,?,?,?)");
-                dataProvider.AddParameter("WPQueryName", EDataType.NTypeString, 100, ValueObjectUtil.DBGetStringValue(oWPQuery.getName()));
-                dataProvider.AddParameter("idApplication", EDataType.NTypeInteger, 100, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getIdApplication()));
-                dataProvider.AddParameter("idParentQuery", EDataType.NTypeInteger, 100, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getIdParent()));
-                dataProvider.AddParameter("idUser", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getIdUser()));
-                dataProvider.AddParameter("WPQueryCurrentCases", EDataType.NTypeBoolean, 1, oWPQuery.getCurrentCases());
-                dataProvider.AddParameter("WPQueryOpenCases", EDataType.NTypeBoolean, 1, oWPQuery.getOpenCases());
-                dataProvider.AddParameter("WPQueryMonths", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getMonths()));
-                dataProvider.AddParameter("WPQueryDays", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getDays()));
-                dataProvider.AddParameter("idSystemQuery", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getIdSystemQuery()));
+                dataProvider.AddParameter("WPQueryName", EDataType.NVarChar, 100, ValueObjectUtil.DBGetStringValue(oWPQuery.getName()));
+                dataProvider.AddParameter("idApplication", EDataType.Int, 100, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getIdApplication()));
+                dataProvider.AddParameter("idParentQuery", EDataType.Int, 100, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getIdParent()));
+                dataProvider.AddParameter("idUser", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getIdUser()));
+                dataProvider.AddParameter("WPQueryCurrentCases", EDataType.Boolean, 1, oWPQuery.getCurrentCases());
+                dataProvider.AddParameter("WPQueryOpenCases", EDataType.Boolean, 1, oWPQuery.getOpenCases());
+                dataProvider.AddParameter("WPQueryMonths", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getMonths()));
+                dataProvider.AddParameter("WPQueryDays", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getDays()));
+                dataProvider.AddParameter("idSystemQuery", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getIdSystemQuery()));
                 // The new identity must be in place before the loops below, which copy it into
                 // each child filter row.
                 oWPQuery.setId(dataProvider.RunInsertIdentity(strSQL.ToString(), new AppTableIdentity("BAWPQuery", "idBAWPQuery")));
@@ -865,14 +865,14 @@ namespace PrireNor.WorkPortal.DA
                 strSQL.Append("UPDATE BAWPQUERY ");
                 strSQL.Append("SET WPQueryName = ?,idApplication=?,idUser=?,WPQueryCurrentCases=?,WPQueryOpenCases=?,WPQueryMonths=?,WPQueryDays=? ");
                 strSQL.Append("WHERE idBAWPQuery=?");
-                dataProvider.AddParameter("WPQueryName", EDataType.NTypeString, 100, ValueObjectUtil.DBGetStringValue(oWPQuery.getName()));
-                dataProvider.AddParameter("idApplication", EDataType.NTypeString, 100, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getIdApplication()));
-                dataProvider.AddParameter("idUser", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getIdUser()));
-                dataProvider.AddParameter("WPQueryCurrentCases", EDataType.NTypeBoolean, 1, oWPQuery.getCurrentCases());
-                dataProvider.AddParameter("WPQueryOpenCases", EDataType.NTypeBoolean, 1, oWPQuery.getOpenCases());
-                dataProvider.AddParameter("WPQueryMonths", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getMonths()));
-                dataProvider.AddParameter("WPQueryDays", EDataType.NTypeInteger, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getDays()));
-                dataProvider.AddParameter("idBAWPQuery", EDataType.NTypeInteger, 4, oWPQuery.getId());
+                dataProvider.AddParameter("WPQueryName", EDataType.NVarChar, 100, ValueObjectUtil.DBGetStringValue(oWPQuery.getName()));
+                dataProvider.AddParameter("idApplication", EDataType.NVarChar, 100, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getIdApplication()));
+                dataProvider.AddParameter("idUser", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getIdUser()));
+                dataProvider.AddParameter("WPQueryCurrentCases", EDataType.Boolean, 1, oWPQuery.getCurrentCases());
+                dataProvider.AddParameter("WPQueryOpenCases", EDataType.Boolean, 1, oWPQuery.getOpenCases());
+                dataProvider.AddParameter("WPQueryMonths", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getMonths()));
+                dataProvider.AddParameter("WPQueryDays", EDataType.Int, 4, ValueObjectUtil.DBGetIntegerValue(oWPQuery.getDays()));
+                dataProvider.AddParameter("idBAWPQuery", EDataType.Int, 4, oWPQuery.getId());
                 dataProvider.RunQuery(strSQL.ToString());
             }
 

@@ -18,7 +18,7 @@ namespace PrireNor.WorkPortal.ExceptionManagement
     {			
       // Every constructor sets the work portal prefix after the base constructor, so it replaces
       // any prefix the base set, whether the exception is newly made or deserialized.
-      this.Prefix = EPrefix.eWorkPortalPrefixError;
+      this.Prefix = EPrefix.WorkPortal;
     }
 
   /// <summary>
@@ -28,7 +28,7 @@ namespace PrireNor.WorkPortal.ExceptionManagement
   /// <param name="message"></param>
     public WorkPortalException(ENumberError idError, string message):base(idError,message)
     {			
-      this.Prefix = EPrefix.eWorkPortalPrefixError;
+      this.Prefix = EPrefix.WorkPortal;
     }
 
   /// <summary>
@@ -39,7 +39,7 @@ namespace PrireNor.WorkPortal.ExceptionManagement
   /// <param name="inner"></param>
     public WorkPortalException(ENumberError idError, string message, Exception inner):base(idError,message,inner)
     {			
-      this.Prefix = EPrefix.eWorkPortalPrefixError;
+      this.Prefix = EPrefix.WorkPortal;
     }
 
   /// <summary>
@@ -50,7 +50,7 @@ namespace PrireNor.WorkPortal.ExceptionManagement
     protected WorkPortalException(SerializationInfo info, StreamingContext context) : base(info,context)
     {			
       // The prefix is set again after deserialization, so the stored value does not decide it.
-      this.Prefix = EPrefix.eWorkPortalPrefixError;
+      this.Prefix = EPrefix.WorkPortal;
     }
   }
 #pragma warning restore CA1032 // Implementar los constructores de excepción estándar
