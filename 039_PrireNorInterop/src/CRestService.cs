@@ -10,6 +10,7 @@ using Prirenor.Injection;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.Logger.EventLogCore;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using LSM = Prirenor.BusinessEntities;
 
 namespace PrireNor.Interop
@@ -82,10 +83,10 @@ namespace PrireNor.Interop
         /// </summary>
         public static Prirenor.BusinessEntities.Systems.ContentType GetContentType(string contentType)
         {
-            var result = Prirenor.BusinessEntities.Systems.ContentType.Xml;
+            var result = Prirenor.BusinessEntities.Systems.ContentType.XML;
 
             if (contentType.ToUpper().EndsWith("JSON") || contentType.ToUpper().EndsWith("JAVASCRIPT"))
-                result = Prirenor.BusinessEntities.Systems.ContentType.Json;
+                result = Prirenor.BusinessEntities.Systems.ContentType.JSON;
 
 
             return result;
@@ -246,7 +247,7 @@ namespace PrireNor.Interop
 
             // Only PUT and POST with non-null content get a body; Content-Length is then the UTF-8
             // byte count.
-            if ((httpMethod == Prirenor.BusinessEntities.Systems.HttpMethod.Put || httpMethod == Prirenor.BusinessEntities.Systems.HttpMethod.Post) && content != null)
+            if ((httpMethod == Prirenor.BusinessEntities.Systems.HttpMethod.PUT || httpMethod == Prirenor.BusinessEntities.Systems.HttpMethod.POST) && content != null)
             {
                 AddContentToRequestBody(content, httpRequest);
             }
@@ -278,7 +279,7 @@ namespace PrireNor.Interop
                 return _userContentType;
             }
 
-            return _contentType == Prirenor.BusinessEntities.Systems.ContentType.Json ? "application/json" : "text/xml";
+            return _contentType == Prirenor.BusinessEntities.Systems.ContentType.JSON ? "application/json" : "text/xml";
 
         }
     }

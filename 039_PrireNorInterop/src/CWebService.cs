@@ -22,7 +22,6 @@ using System.Web.Services.Protocols;
 using System.Text;
 using Prirenor.BusinessEntities.Systems;
 using Microsoft.Web.Services2;
-using Microsoft.Web.Services2.Messaging;
 using PrireNor.Defs;
 using Prirenor.Settings;
 using Prirenor.Injection;
@@ -224,7 +223,7 @@ namespace PrireNor.Interop
                 String sPath = ((string)CCacheManager.GlobalCache.GetData("INTPROXYPA", sUrl));
                 if (string.IsNullOrEmpty(sPath))
                 {
-                    sPath = Prirenor.Settings.CPathManager.CombinePath(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(Prirenor.Settings.CPathManager.EProjectFolder.WorkflowGeneratedProxy), string.Empty).ValidatePathTraversalAttack();
+                    sPath = Prirenor.Settings.CPathManager.CombinePath(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(Prirenor.Settings.CPathManager.EProjectFolder.Temporary), string.Empty).ValidatePathTraversalAttack();
                     CCacheManager.GlobalCache.Add("INTPROXYPA", sUrl, sPath);
                 }
 
@@ -281,7 +280,7 @@ namespace PrireNor.Interop
                 try
                 {
                     // Unlike invokeWS2, this path is neither cached nor checked for traversal.
-                    string sPath = CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.WorkflowGeneratedProxy), string.Empty);
+                    string sPath = CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Temporary), string.Empty);
 
                     String sWSDLPath = ((String)CCacheManager.GlobalCache.GetData("INTWSDLPAT", "ALL"));
                     if (string.IsNullOrEmpty(sWSDLPath))
@@ -433,7 +432,7 @@ namespace PrireNor.Interop
             NetworkCredential oCredentials = GetCredentials(userName, password, domain);
 
             //Invoke the web service
-            string sRestResult = InvokeRest(url, null, ContentType.Json, oCredentials, HttpMethod.Get, 7000, 7000);
+            string sRestResult = InvokeRest(url, null, ContentType.JSON, oCredentials, HttpMethod.GET, 7000, 7000);
             return sRestResult;
         }
 
@@ -459,7 +458,7 @@ namespace PrireNor.Interop
             NetworkCredential oCredentials = GetCredentials(userName, password, domain);
 
             //Invoke the web service
-            string sRestResult = InvokeRest(url, null, ContentType.Json, oCredentials, HttpMethod.Delete, 7000, 7000);
+            string sRestResult = InvokeRest(url, null, ContentType.JSON, oCredentials, HttpMethod.DELETE, 7000, 7000);
             return sRestResult;
         }
 
@@ -472,7 +471,7 @@ namespace PrireNor.Interop
         public static string RestPost(string url, string content)
         {
             // The POST and PUT overloads without a user name pass null credentials directly.
-            return InvokeRest(url, content, ContentType.Json, null, HttpMethod.Post, 7000, 7000);
+            return InvokeRest(url, content, ContentType.JSON, null, HttpMethod.POST, 7000, 7000);
         }
 
         /// <summary>
@@ -483,7 +482,7 @@ namespace PrireNor.Interop
         public static string RestPost(string url, string content, string contentType)
         {
             ContentType enmContentType = CRestService.GetContentType(contentType);
-            return InvokeRest(url, content, enmContentType, null, HttpMethod.Post, 7000, 7000);
+            return InvokeRest(url, content, enmContentType, null, HttpMethod.POST, 7000, 7000);
         }
 
         /// <summary>
@@ -498,7 +497,7 @@ namespace PrireNor.Interop
             NetworkCredential oCredentials = GetCredentials(userName, password, domain);
 
             //Invoke the web service
-            return InvokeRest(url, content, ContentType.Json, oCredentials, HttpMethod.Post, 7000, 7000);
+            return InvokeRest(url, content, ContentType.JSON, oCredentials, HttpMethod.POST, 7000, 7000);
         }
 
 
@@ -516,7 +515,7 @@ namespace PrireNor.Interop
             ContentType enmContentType = CRestService.GetContentType(contentType);
 
             //Invoke the web service
-            return InvokeRest(url, content, enmContentType, oCredentials, HttpMethod.Post, 7000, 7000);
+            return InvokeRest(url, content, enmContentType, oCredentials, HttpMethod.POST, 7000, 7000);
         }
 
 
@@ -529,7 +528,7 @@ namespace PrireNor.Interop
         /// <returns></returns>
         public static string RestPut(string url, string content)
         {
-            return InvokeRest(url, content, ContentType.Json, null, HttpMethod.Put, 7000, 7000);
+            return InvokeRest(url, content, ContentType.JSON, null, HttpMethod.PUT, 7000, 7000);
         }
 
         /// <summary>
@@ -541,7 +540,7 @@ namespace PrireNor.Interop
         public static string RestPut(string url, string content, string contentType)
         {
             ContentType enmContentType = CRestService.GetContentType(contentType);
-            return InvokeRest(url, content, enmContentType, null, HttpMethod.Put, 7000, 7000);
+            return InvokeRest(url, content, enmContentType, null, HttpMethod.PUT, 7000, 7000);
         }
 
 
@@ -558,7 +557,7 @@ namespace PrireNor.Interop
             NetworkCredential oCredentials = GetCredentials(userName, password, domain);
 
             //Invoke the web service
-            return InvokeRest(url, content, ContentType.Json, oCredentials, HttpMethod.Put, 7000, 7000);
+            return InvokeRest(url, content, ContentType.JSON, oCredentials, HttpMethod.PUT, 7000, 7000);
         }
 
 
@@ -576,7 +575,7 @@ namespace PrireNor.Interop
             ContentType enmContentType = CRestService.GetContentType(contentType);
 
             //Invoke the web service
-            return InvokeRest(url, content, enmContentType, oCredentials, HttpMethod.Put, 7000, 7000);
+            return InvokeRest(url, content, enmContentType, oCredentials, HttpMethod.PUT, 7000, 7000);
         }
 
 

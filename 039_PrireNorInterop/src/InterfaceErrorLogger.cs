@@ -153,7 +153,7 @@ namespace PrireNor.Interop
                     // lock because the factory can run on several threads.
                     lock (traceDictionaryLock)
                     {
-                        logger.DirectoryPath = CombinePath(PrireNorPaths.GetProjectFolder(EProjectFolder.Logs), "Log");
+                        logger.DirectoryPath = CombinePath(PrireNorPaths.GetProjectFolder(EProjectFolder.Trace), "Log");
                         logger.FilePath = InterfaceErrorLogger.GetFileName(); ;
 
                         // create the logger

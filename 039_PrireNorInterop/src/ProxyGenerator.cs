@@ -21,6 +21,7 @@ using PrireNor.Interop.ExceptionManagement;
 using PrireNor.Interop.Utils;
 using Microsoft.CSharp;
 using Polly;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Interop
 {

@@ -16,7 +16,6 @@ using PrireNor.Cache;
 using PrireNor.Commons.CryptographyServices;
 using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.Defs.Render;
-using PrireNor.EntityManager.Exceptions;
 using PrireNor.Web.Interfaces.Integration.Messaging;
 using PrireNor.Web.Interfaces.MessageTemplate;
 using PrireNor.Web.Interfaces.MessageTemplate.Model;
@@ -160,7 +159,7 @@ namespace PrireNor.Interop.EmailServices
 
         private JArray GetMailButtonsMetadata(Guid idTask)
         {
-            var forms = _formsMetadataManager.GetByParentId(idTask, "FCMDPT", LoadType.Full);
+            var forms = _formsMetadataManager.GetByParentId(idTask, "FCMDPT", LoadType.FullLoad);
             if (forms.Count > 0)
             {
                 var formJsonMetadata = forms[0].Json;
@@ -209,7 +208,7 @@ namespace PrireNor.Interop.EmailServices
                 NullableWrapper<DoNextOnWfCase> doNextOnWfCaseMetadata = _emailServicesUtil.LoadDoNextOnWfCaseFromCache(taskGuid);
                 if (doNextOnWfCaseMetadata == null)
                 {
-                    var metadataList = _metadataManager.GetByParentId<DoNextOnWfCase>(taskGuid, LoadType.Full);
+                    var metadataList = _metadataManager.GetByParentId<DoNextOnWfCase>(taskGuid, LoadType.FullLoad);
                     if (metadataList != null && metadataList.Count > 0)
                     {
                         doNextOnWfCaseMetadata = metadataList[0];
@@ -293,7 +292,7 @@ namespace PrireNor.Interop.EmailServices
 
             List<EmailButtonMetadata> emailButtonsMetadata = new List<EmailButtonMetadata>();
             var doNextOnWfCaseMetadata = GetMailButtonsMetadata(taskGuid);
-            var forms = _formsMetadataManager.GetByParentId(taskGuid, "FCMDPT", LoadType.Entity);
+            var forms = _formsMetadataManager.GetByParentId(taskGuid, "FCMDPT", LoadType.FullLoad);
             if (doNextOnWfCaseMetadata != null && forms.Count > 0)
             {
                 var parentId = forms[0].Id;
@@ -376,7 +375,7 @@ namespace PrireNor.Interop.EmailServices
                 }
             }
 
-            DoNextOnWfCase doNextOnWfCaseMetadata = _metadataManager.GetById<DoNextOnWfCase>(new Guid(emailInfo.MessageGuid), LoadType.Full);
+            DoNextOnWfCase doNextOnWfCaseMetadata = _metadataManager.GetById<DoNextOnWfCase>(new Guid(emailInfo.MessageGuid), LoadType.FullLoad);
             emailInfo.ResponseXPath = doNextOnWfCaseMetadata.CommentXpath.Xpath;
             emailInfo.SendSuccessMail = doNextOnWfCaseMetadata.SendEmailConfirmation;
             emailInfo.SendFailureMail = doNextOnWfCaseMetadata.SendEmailOnError;

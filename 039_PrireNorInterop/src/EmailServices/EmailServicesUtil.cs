@@ -27,7 +27,7 @@ namespace PrireNor.Interop.EmailServices
 
         public Guid GetObjectId(string table, string intIdColumn, string guidColumn, int id)
         {
-            var configuration = new CConfiguration();
+            var configuration = new Vision.DA.CConfiguration();
             return Util.GetObjectID(configuration, table, intIdColumn, guidColumn, id);
         }
 

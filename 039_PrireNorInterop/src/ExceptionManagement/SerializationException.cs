@@ -19,7 +19,7 @@ namespace PrireNor.Interop.ExceptionManagement
             // This type shares its simple name with
             // System.Runtime.Serialization.SerializationException, which the using brings into
             // scope. Inside this namespace the name binds to this class.
-            this.Prefix = EPrefix.IOP;
+            this.Prefix = EPrefix.Interop;
         }
 
         /// <summary>
@@ -32,7 +32,7 @@ namespace PrireNor.Interop.ExceptionManagement
         {
             // The prefix is set after the base constructor, so it overrides any prefix the base
             // assigns.
-            this.Prefix = EPrefix.IOP;
+            this.Prefix = EPrefix.Interop;
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace PrireNor.Interop.ExceptionManagement
             : base(idError, message, inner)
         {
             // The inner exception is kept by the base class; only the prefix is set here.
-            this.Prefix = EPrefix.IOP;
+            this.Prefix = EPrefix.Interop;
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace PrireNor.Interop.ExceptionManagement
         {
             // The prefix is also set after deserialisation, so a deserialised instance has IOP
             // whatever value was stored.
-            this.Prefix = EPrefix.IOP;
+            this.Prefix = EPrefix.Interop;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace PrireNor.Interop.ExceptionManagement
         {
             // Every constructor sets the IOP prefix, so the prefix is the same however the
             // exception is built.
-            this.Prefix = EPrefix.IOP;
+            this.Prefix = EPrefix.Interop;
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace PrireNor.Interop.ExceptionManagement
         {
             // The prefix is set after the base constructor, so it overrides any prefix the base
             // assigns.
-            this.Prefix = EPrefix.IOP;
+            this.Prefix = EPrefix.Interop;
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace PrireNor.Interop.ExceptionManagement
             : base(idError, message, inner)
         {
             // The inner exception is kept by the base class; only the prefix is set here.
-            this.Prefix = EPrefix.IOP;
+            this.Prefix = EPrefix.Interop;
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace PrireNor.Interop.ExceptionManagement
         {
             // The prefix is also set after deserialisation, so a deserialised instance has IOP
             // whatever value was stored.
-            this.Prefix = EPrefix.IOP;
+            this.Prefix = EPrefix.Interop;
         }
     }
 }

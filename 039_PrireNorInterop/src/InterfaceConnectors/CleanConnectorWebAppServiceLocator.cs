@@ -1,6 +1,7 @@
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using PrireNor.Web.Interfaces;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Interop.InterfaceConnectors
 {

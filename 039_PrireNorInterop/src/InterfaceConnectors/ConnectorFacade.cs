@@ -8,17 +8,14 @@ using Prirenor.Metadata;
 using Prirenor.Metadata.Connectors;
 using Prirenor.Metadata.Interfaces;
 using PrireNor.Defs.BAEnvironment;
-using PrireNor.Interop.InterfaceConnectors.Exceptions;
 using PrireNor.Interop.InterfaceConnectors.Factory;
 using PrireNor.Interop.InterfaceConnectors.Model;
-using PrireNor.Interop.InterfaceConnectors.Process;
-using PrireNor.Interop.InterfaceConnectors.Services;
 using PrireNor.PAL;
 using PrireNor.Web.Interfaces.Connectors;
 
 namespace PrireNor.Interop.InterfaceConnectors
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class ConnectorFacade : IConnectorsActionsFacade
     {
         readonly IConnectorsManagerFactory _connectorsManagerFactory;
@@ -68,7 +65,7 @@ namespace PrireNor.Interop.InterfaceConnectors
             // every call, unlike actions and systems.
             if (connector == null)
             {
-                var connectorMetadata = _metadataManager.GetById<Prirenor.Metadata.Connectors.Connector>(connectorSystem.ConnectorSystemMetadata.ParentId.Value, LoadType.Full);
+                var connectorMetadata = _metadataManager.GetById<Prirenor.Metadata.Connectors.Connector>(connectorSystem.ConnectorSystemMetadata.ParentId.Value, LoadType.FullLoad);
                 connector = new Model.Connector { MetadataConnector = connectorMetadata, ShortVersion = GetShortVersion(connectorMetadata.Version) };
             }
 
@@ -98,7 +95,7 @@ namespace PrireNor.Interop.InterfaceConnectors
 
             if (action == null)
             {
-                action = _metadataManager.GetById<ActionInstance>(connectorActionGuid, LoadType.Full);
+                action = _metadataManager.GetById<ActionInstance>(connectorActionGuid, LoadType.FullLoad);
                 // The loaded action is cached even if the metadata lookup returned null, under the
                 // action guid.
                 _connectorsCacheManager.Add(connectorActionGuid, action);
@@ -112,7 +109,7 @@ namespace PrireNor.Interop.InterfaceConnectors
 
             if (system == null)
             {
-                var systemDefinition = _metadataManager.GetById<Prirenor.Metadata.Connectors.ConnectorSystem>(action.ConnectorSystem, LoadType.Full);
+                var systemDefinition = _metadataManager.GetById<Prirenor.Metadata.Connectors.ConnectorSystem>(action.ConnectorSystem, LoadType.FullLoad);
                 system = new Model.ConnectorSystem() { ConnectorSystemMetadata = systemDefinition };
                 // Environment names are compared in lower case, so "Production" in metadata
                 // matches the enum name Production.
@@ -126,7 +123,7 @@ namespace PrireNor.Interop.InterfaceConnectors
                 if (currentSystemEnvironmentGuid != default(Guid))
                 {
                     system.CurrentEnvironment = _metadataManager.GetById<ConnectorSystemEnvironment>(currentSystemEnvironmentGuid,
-                        LoadType.Full);
+                        LoadType.FullLoad);
                 }
 
                 // The system is cached under the action's ConnectorSystem guid, the same key used

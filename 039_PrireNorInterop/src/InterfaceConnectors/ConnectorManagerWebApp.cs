@@ -34,7 +34,7 @@ namespace PrireNor.Interop.InterfaceConnectors
     /// <summary>
     /// A new instance is created per request, but the static fields are shared across all requests.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ConnectorManagerWebApp : IConnectorIntegrationManager
     {
         #region properties
@@ -1027,7 +1027,7 @@ namespace PrireNor.Interop.InterfaceConnectors
             // (case-insensitive), OpenId as the current authentication type, and impersonation
             // enabled on the environment.
             return "true".Equals(_prirenorSettings.GetSetting("EnableOAuth2ADFS4"), StringComparison.InvariantCultureIgnoreCase)
-                    && _authenticationService.GetCurrentAuthenticationType() == EAuthenticationType.OpenId
+                    && _authenticationService.GetCurrentAuthenticationType() == EAuthenticationType.OAuth2
                     && system.CurrentEnvironment.EnableImpersonation;
         }
 

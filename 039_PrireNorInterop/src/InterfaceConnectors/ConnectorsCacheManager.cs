@@ -4,6 +4,8 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.Connectors;
 using PrireNor.Cache;
 using PrireNor.Interop.InterfaceConnectors.Model;
+using Connector = PrireNor.Interop.InterfaceConnectors.Model.Connector;
+using ConnectorSystem = PrireNor.Interop.InterfaceConnectors.Model.ConnectorSystem;
 
 using System.Threading.Tasks;
 
@@ -14,7 +16,7 @@ namespace PrireNor.Interop.InterfaceConnectors
     /// Caches connectors, system environments, actions and the EdgeJS function in the global cache,
     /// each kind under its own prefix so equal GUIDs of different kinds never collide.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Created)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class ConnectorsCacheManager : IConnectorsCacheManager
     {
         private const string ConnectorsActionCachePrefix = "CONACTINS";

@@ -7,11 +7,13 @@ using PrireNor.Commons.Encrypt;
 using System;
 using System.Linq;
 using PrireNor.Interop.InterfaceConnectors.Model;
+using Connector = PrireNor.Interop.InterfaceConnectors.Model.Connector;
+using ConnectorSystem = PrireNor.Interop.InterfaceConnectors.Model.ConnectorSystem;
 
 #pragma warning disable 1591
 namespace PrireNor.Interop.InterfaceConnectors
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Created)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class ConnectorsDataManager : IConnectorsDataManager
     {
         private readonly IMappingController _mappingController;

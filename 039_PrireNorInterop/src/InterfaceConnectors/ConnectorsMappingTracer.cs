@@ -108,6 +108,14 @@ namespace PrireNor.Interop.InterfaceConnectors
             }
         }
 
+        public void OnTraceBeforeTransformation(string xmlMappingData, string jsonData, string ContentType)
+        {
+        }
+
+        public void OnTraceAfterTransformation(string xmlMappingData, string jsonData, string ContentType)
+        {
+        }
+
         public void OnMappingError(string errorMessage)
         {
             // Not used - intentionally left blank.

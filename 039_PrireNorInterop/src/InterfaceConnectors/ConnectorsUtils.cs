@@ -4,7 +4,7 @@ using System.Linq;
 using PrireNor.Defs.BAEnvironment;
 using Prirenor.Injection.Attributes;
 using Prirenor.Settings;
-using Prirenor.Settings.CPathManager;
+using static Prirenor.Settings.CPathManager;
 using Prirenor.Metadata.Connectors;
 using Prirenor.Trace;
 using PrireNor.Commons;
@@ -14,7 +14,7 @@ using System.IO;
 #pragma warning disable 1591
 namespace PrireNor.Interop.InterfaceConnectors
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Created)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class ConnectorsUtils : IConnectorsUtils
     {
         private readonly IBusinessEnvironmentService _businessEnvironmentService;

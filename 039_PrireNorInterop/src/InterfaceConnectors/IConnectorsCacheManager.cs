@@ -1,4 +1,6 @@
 using PrireNor.Interop.InterfaceConnectors.Model;
+using Connector = PrireNor.Interop.InterfaceConnectors.Model.Connector;
+using ConnectorSystem = PrireNor.Interop.InterfaceConnectors.Model.ConnectorSystem;
 using Prirenor.Metadata.Connectors;
 using System;
 using System.Threading.Tasks;

@@ -1,4 +1,3 @@
-using PrireNor.Interop.MessageTemplate.Model;
 using PrireNor.Web.Interfaces.MessageTemplate;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata;
@@ -33,7 +32,7 @@ namespace PrireNor.Interop.MessageTemplate
             // get the message template metadata            
             Prirenor.Metadata.MessageTemplate.MessageTemplate messageTemplate = null;
             // Full load, so the evaluator sees the whole template and not a partial one.
-            messageTemplate = _metadataManager.GetById<Prirenor.Metadata.MessageTemplate.MessageTemplate>(messageTemplateGuid, LoadType.Full);
+            messageTemplate = _metadataManager.GetById<Prirenor.Metadata.MessageTemplate.MessageTemplate>(messageTemplateGuid, LoadType.FullLoad);
             _messageTemplateRuleEvaluator.ProcessMessage(messageTemplate, apiWorkItem, mailAssigne, caseId, baseEntityId);
         }
 
@@ -45,7 +44,7 @@ namespace PrireNor.Interop.MessageTemplate
         {
             // get the message template metadata            
             Prirenor.Metadata.MessageTemplate.MessageTemplate messageTemplate = null;
-            messageTemplate = _metadataManager.GetById<Prirenor.Metadata.MessageTemplate.MessageTemplate>(messageTemplateGuid, LoadType.Full);
+            messageTemplate = _metadataManager.GetById<Prirenor.Metadata.MessageTemplate.MessageTemplate>(messageTemplateGuid, LoadType.FullLoad);
             _messageTemplateRuleEvaluator.ProcessMessage(messageTemplate, apiWorkItem, mailAssigne, caseId, baseEntityId, toAccount, bodyFormaters);
         }
     }

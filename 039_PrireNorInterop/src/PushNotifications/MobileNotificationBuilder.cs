@@ -8,6 +8,7 @@ using Prirenor.BusinessEntities.CaseResources;
 using Prirenor.Injection;
 
 using Newtonsoft.Json;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Interop.PushNotifications
 {

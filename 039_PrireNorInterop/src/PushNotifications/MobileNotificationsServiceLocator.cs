@@ -1,6 +1,7 @@
 using PrireNor.Configuration;
 
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.Interop.PushNotifications

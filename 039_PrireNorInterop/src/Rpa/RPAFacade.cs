@@ -13,7 +13,6 @@ using Prirenor.UtilCommon.JSON;
 using Newtonsoft.Json.Linq;
 using PrireNor.Interop.Utils;
 using Prirenor.Settings;
-using Prirenor.UtilCommon.Constants.Entity;
 using Prirenor.Metadata;
 using PrireNor.Web.Interfaces.Rpa.Model;
 using Prirenor.Interfaces.MetadataManager;
@@ -66,19 +65,19 @@ namespace PrireNor.Interop.Rpa
             var surrogateKeyProvider = _catalogQlClientServices.Query("{\"select\":[{\"data\":\"*\",\"where\":{\"id\":[\"" + rpaInstanceId + "\"]}}]}", true).FirstOrDefault();
             switch (surrogateKeyProvider.Type)
             {
-                case Prirenor.Catalog.Objects.BluePrismProcessInstance: // BluePrism
+                case Prirenor.Catalog.Objects.InterfaceBluePrismProcessInstance: // BluePrism
                     if (_rpaCacheManager.GetBluePrismProcessInstance(rpaInstanceId) != null)
                     {
                         ExecuteRpaBluePrismProcess(scope, appEntityGuid, rpaInstanceId, idWorkItem);
                     }
                     break;
-                case Prirenor.Catalog.Objects.UiPathProcessInstance: //UiPath
+                case Prirenor.Catalog.Objects.InterfaceRpaUiPathProcessInstance: //UiPath
                     if(_rpaCacheManager.GetUiPathProcessInstance(rpaInstanceId) != null)
                     {
                         ExecuteRpaUiPathProcess(scope, appEntityGuid, rpaInstanceId, idWorkItem);
                     }           
                     break;
-                case Prirenor.Catalog.Objects.AutomationAnywhereQueueInstance: //AutomationAnywhere
+                case Prirenor.Catalog.Objects.InterfaceRpaAAQueueInstance: //AutomationAnywhere
                     if (_rpaCacheManager.GetAutomationAnywhereQueueInstance(rpaInstanceId) != null)
                     {
                         // The Automation Anywhere path takes no work item; the private helper
@@ -138,15 +137,15 @@ namespace PrireNor.Interop.Rpa
             IRpaManager rpaManager = null;
             if (stepCode["rpaProvider"] == "UiPath")
             {
-                rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.UiPathProcessInstance); 
+                rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.InterfaceRpaUiPathProcessInstance); 
             }
             else if(stepCode["rpaProvider"] == "AAE")
             {
-                rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.AutomationAnywhereQueueInstance);
+                rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.InterfaceRpaAAQueueInstance);
             }
             else if (stepCode["rpaProvider"] == "BluePrism")
             {
-                rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.BluePrismProcessInstance);
+                rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.InterfaceBluePrismProcessInstance);
             }
              return rpaManager.CheckAndMappingResultsRpaBot(stepCode, scope, appEntityGuid);
         }
@@ -170,7 +169,7 @@ namespace PrireNor.Interop.Rpa
         {
             JSONObject result = new JSONObject();
 
-            var rpaProcessInstance = _metadataManager.GetById<Prirenor.Metadata.RPA.UiPath.RpaUiPathProcessInstance>(rpaInstanceGuid, LoadType.All);
+            var rpaProcessInstance = _metadataManager.GetById<Prirenor.Metadata.RPA.UiPath.RpaUiPathProcessInstance>(rpaInstanceGuid, LoadType.FullLoad);
 
             var entity = CEntityManager.GetEntity(rpaProcessInstance.AttendedData.ContextEntity.Value);
             // Kept empty, so the xpaths below carry no entity-name prefix and the entity loaded
@@ -194,35 +193,35 @@ namespace PrireNor.Interop.Rpa
 
         private void ExecuteRpaUiPathProcess(IScopeable scope, Guid? appEntityGuid, Guid idProcessInstance, long idWorkItem)
         {
-            IRpaManager rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.UiPathProcessInstance);
+            IRpaManager rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.InterfaceRpaUiPathProcessInstance);
             rpaManager.ExecuteRpaBot(scope, appEntityGuid, idProcessInstance, idWorkItem);
         }
         private void ExecuteRpaBluePrismProcess(IScopeable scope, Guid? appEntityGuid, Guid idProcessInstance, long idWorkItem)
         {
-            IRpaManager rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.BluePrismProcessInstance);
+            IRpaManager rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.InterfaceBluePrismProcessInstance);
             rpaManager.ExecuteRpaBot(scope, appEntityGuid, idProcessInstance, idWorkItem);
         }
 
         private void ExecuteRpaAutomationAnywhereProcess(IScopeable scope, Guid? appEntityGuid, Guid idProcessInstance)
         {
-            IRpaManager rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.AutomationAnywhereQueueInstance);
+            IRpaManager rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.InterfaceRpaAAQueueInstance);
             rpaManager.ExecuteRpaBot(scope, appEntityGuid, idProcessInstance, 0);
         }
 
         private Dictionary<string,string> ExecuteRpaUiPathProcessAsync(IScopeable scope, Guid? appEntityGuid, Guid idProcessInstance, long idWorkItem)
         {
-            IRpaManager rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.UiPathProcessInstance);
+            IRpaManager rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.InterfaceRpaUiPathProcessInstance);
             return rpaManager.ExecuteRpaBotAsync(scope, appEntityGuid, idProcessInstance, 0, null);
         }
         private Dictionary<string,string> ExecuteRpaBluePrismProcessAsync(IScopeable scope, Guid? appEntityGuid, Guid idProcessInstance, long idWorkItem)
         {
-            IRpaManager rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.BluePrismProcessInstance);
+            IRpaManager rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.InterfaceBluePrismProcessInstance);
             return rpaManager.ExecuteRpaBotAsync(scope, appEntityGuid, idProcessInstance, idWorkItem, null);
         }
 
         private Dictionary<string,string> ExecuteRpaAutomationAnywhereProcessAsync(IScopeable scope, Guid? appEntityGuid, Guid idProcessInstance, long idWorkItem, Dictionary<string, string> stepCode = null)
         {
-            IRpaManager rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.AutomationAnywhereQueueInstance);
+            IRpaManager rpaManager = _rpaManagersFactory.GetInstance(Prirenor.Catalog.Objects.InterfaceRpaAAQueueInstance);
             return rpaManager.ExecuteRpaBotAsync(scope, appEntityGuid, idProcessInstance, idWorkItem, stepCode);
         }
 

@@ -9,9 +9,9 @@ using Newtonsoft.Json;
 using PrireNor.Authentication.Service;
 using System.Security.AccessControl;
 using System.Security.Principal;
-using PrireNor.Interop.Rpa.Worker;
 using PrireNor.Configuration;
 using PrireNor.Commons;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Interop.Rpa
 {
@@ -82,7 +82,7 @@ namespace PrireNor.Interop.Rpa
         {
             // One log file per day, named for example "25-03-2024_RPA.log"; the date uses the
             // server's local time.
-            trace.UseFileLog(CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Logs), string.Format("{0}_RPA.log", DateTime.Now.ToString("dd-MM-yyyy"))));
+            trace.UseFileLog(CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Trace), string.Format("{0}_RPA.log", DateTime.Now.ToString("dd-MM-yyyy"))));
 
             switch (traceLevel)
             {

@@ -6,8 +6,6 @@ using Prirenor.Injection.Attributes;
 
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Metadata.Interfaces.DynamicForms.BusinessEntities;
-using Prirenor.Metadata.Interfaces.Mapping;
 using Prirenor.Metadata.RPA.BluePrism;
 using Prirenor.Metadata.RPA.UiPath;
 using PrireNor.Web.Interfaces.MappingComponent;
@@ -17,7 +15,7 @@ using Newtonsoft.Json.Linq;
 
 namespace PrireNor.Interop.Rpa
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerResolve)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     internal class RpaDataManager : IRpaDataManager
     {
         private readonly IMappingController _mappingController;

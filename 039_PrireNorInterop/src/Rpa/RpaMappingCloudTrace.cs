@@ -45,7 +45,7 @@ namespace PrireNor.Interop.Rpa
         public override string GetFilePath(RpaMappingTraceProperties properties)
         {
             // Files go in an "Rpa" subfolder of the project's Traces folder.
-            return Path.Combine(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Traces), RpaPath);
+            return Path.Combine(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Trace), RpaPath);
         }
     }
 }

@@ -136,6 +136,14 @@ namespace PrireNor.Interop.Rpa
             }
         }
 
+        public void OnTraceBeforeTransformation(string xmlMappingData, string jsonData, string ContentType)
+        {
+        }
+
+        public void OnTraceAfterTransformation(string xmlMappingData, string jsonData, string ContentType)
+        {
+        }
+
         /// <summary>
         /// Handles trace when an error occurs in the current mapping
         /// </summary>

@@ -1641,7 +1641,7 @@ namespace PrireNor.Interop.Rpa
             // branch, or a missing connection for one, give an empty InternalRpaConnection.
             switch (this._businessEnvironmentService.GetCurrentEnvironment().EnvType)
             {
-                case EnvironmentType.Prod:
+                case EnvironmentType.PRODUCTION:
                     if (rpaConnection.Production != null)
                     {
                         // Decrypts the cached connection object in place. A second call on the
@@ -1652,7 +1652,7 @@ namespace PrireNor.Interop.Rpa
                     }
 
                     break;
-                case EnvironmentType.QA:
+                case EnvironmentType.TEST:
                     if (rpaConnection.Test != null)
                     {
                         rpaConnection.Test.UserKey = RPAUtils.DencryptDataConnection(rpaConnection.Test.UserKey);
@@ -1661,7 +1661,7 @@ namespace PrireNor.Interop.Rpa
                     }
 
                     break;
-                case EnvironmentType.Dev:
+                case EnvironmentType.DEVELOPMENT:
                     if (rpaConnection.Development != null)
                     {
                         rpaConnection.Development.UserKey = RPAUtils.DencryptDataConnection(rpaConnection.Development.UserKey);

@@ -23,9 +23,9 @@ using Prirenor.UtilCommon;
 using PrireNor.Defs;
 using PrireNor.Defs.BAEnvironment;
 using PrireNor.Interop.ExceptionManagement;
-using PrireNor.Interop.ServiceInvokator.Security;
 using Vision.Web;
 using Configuration = System.Configuration.Configuration;
+using PrireNor.Interop.ServiceInvokator.Security;
 using PrireNor.Interop.ServiceInvokator.SoapMessageInspector;
 using PrireNor.Interop.Utils;
 
@@ -182,7 +182,7 @@ namespace PrireNor.Interop.ServiceInvokator
             // and re-caches both.
             if (proxyAssembly == null || String.IsNullOrEmpty(proxyConfigPath))
             {
-                string pathToGeneratedFiles = CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.ServiceProxy, context.ProjectName);
+                string pathToGeneratedFiles = CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Temporary, context.ProjectName);
 
                 bool proxyGenerated = false;
 
@@ -254,7 +254,7 @@ namespace PrireNor.Interop.ServiceInvokator
                 Directory.CreateDirectory(Path.Combine(pathToGenerateFiles, proxyName));
             }
 
-            bool developmentMode = (_businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.eDevelopment);
+            bool developmentMode = (_businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.DEVELOPMENT);
             if (developmentMode || !File.Exists(proxyPath))
             {
                 WriteMetadataFilesToDisk(metadataBytes, proxyPath);
@@ -303,7 +303,7 @@ namespace PrireNor.Interop.ServiceInvokator
             string verificationLockFile = Path.Combine(proxyProjectFolder, "configprocessing.flag");
             bool existLockedFile = false;
             var count = 0;
-            bool developmentMode = (_businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.eDevelopment);
+            bool developmentMode = (_businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.DEVELOPMENT);
             try
             {
                 // Waits while another process holds the lock flag, polling every 300 ms. In
@@ -733,7 +733,7 @@ namespace PrireNor.Interop.ServiceInvokator
 
             if (method == null)
             {
-                throw new MethodNotFoundException(BaseApplicationException.ENumberError._735,
+                throw new MethodNotFoundException(BaseApplicationException.ENumberError.e735,
                     string.Format(CResources.GetResourceString("CWebService_MethodNotFound", "Method {0} not found"),
                         context.MethodName));
             }
@@ -830,7 +830,7 @@ namespace PrireNor.Interop.ServiceInvokator
                 contractType.GetCustomAttributes(typeof(ServiceContractAttribute), false).First() as
                     ServiceContractAttribute;
             var serviceModelSectionGroupConfiguration =
-                CCacheManager.GlobalCache.GetData("INTPROXYCF", context.Url) as Configuration;
+                CCacheManager.GlobalCache.GetData("INTPROXYCF", context.Url) as System.Configuration.Configuration;
 
             if (serviceModelSectionGroupConfiguration == null)
             {
@@ -1089,12 +1089,12 @@ namespace PrireNor.Interop.ServiceInvokator
                     ex.InnerException.GetType() == typeof(WebException) &&
                     ((WebException)ex.InnerException).Status == WebExceptionStatus.Timeout)
                 {
-                    throw new CValidationException(BaseApplicationException.ENumberError._764,
+                    throw new CValidationException(BaseApplicationException.ENumberError.e764,
                         CResources.GetResourceString("CWebService_WebServiceInvocationTimedOut", "The operation has timed out"),
                         false);
                 }
 
-                throw new WebServiceInvocationException(BaseApplicationException.ENumberError._764,
+                throw new WebServiceInvocationException(BaseApplicationException.ENumberError.e764,
                     string.Format(
                         CResources.GetResourceString("CWebService_WebServiceInvocationException",
                             "Error invoking web service: Url: {0}, Method: {1} Error: {2}"),

@@ -5,8 +5,7 @@ using System.Reflection;
 using System.Xml.Serialization;
 
 using Prirenor.Injection.Attributes;
-using Prirenor.Interop;
-using Prirenor.Interop.BusinessEntities;
+using PrireNor.Interop;
 using Prirenor.UtilCommon.JSON;
 using Newtonsoft.Json.Linq;
 
@@ -15,7 +14,7 @@ using PrireNor.Interop.ServiceInvokator;
 
 namespace PrireNor.Interop.ServiceInvokator
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerCall)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class LoaderService : ILoaderService
     {
         //Fields

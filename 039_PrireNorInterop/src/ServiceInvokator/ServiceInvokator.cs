@@ -70,7 +70,7 @@ namespace PrireNor.Interop.ServiceInvokator
             if (this._proxyAssembly == null || string.IsNullOrEmpty(_proxyConfigPath))
             {
                 var resourceXml = this._context.ResourceXml;
-                var cachePath = Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(Prirenor.Settings.CPathManager.EProjectFolder.PATH_ASPNET_TEMP_PROXYS, this._context.ProjectName);
+                var cachePath = Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(Prirenor.Settings.CPathManager.EProjectFolder.Temporary, this._context.ProjectName);
                 var cred = new NetworkCredential(this._context.UserName, this._context.Password, this._context.Domain);
                 // Generation also updates resourceXml through ref, and that value is written back
                 // to the context once both cache entries are stored.
@@ -90,7 +90,7 @@ namespace PrireNor.Interop.ServiceInvokator
             var contractType = clientChannelType.GetInterfaces().First(i => i.Namespace == clientChannelType.Namespace);
             this._method = GetServiceMethod(contractType, this._context.MethodName);
             if (this._method == null)
-                throw new MethodNotFoundException(BaseApplicationException.ENumberError._735, String.Format(CResources.GetResourceString("CWebService_MethodNotFound", "Method {0} not found"), this._context.MethodName));
+                throw new MethodNotFoundException(BaseApplicationException.ENumberError.e735, String.Format(CResources.GetResourceString("CWebService_MethodNotFound", "Method {0} not found"), this._context.MethodName));
             // GetClient is generic over the channel type, so it is closed over the runtime type
             // through reflection.
             this._clientChannel = GetType().GetMethod("GetClient", BindingFlags.NonPublic | BindingFlags.Instance).MakeGenericMethod(clientChannelType).Invoke(this, new object[] { contractType });
@@ -305,9 +305,9 @@ namespace PrireNor.Interop.ServiceInvokator
                 if ((ex.GetType() == typeof(WebException) && ((WebException)ex).Status == WebExceptionStatus.Timeout)
                     || (ex.InnerException != null && ex.InnerException.GetType() == typeof(WebException) && ((WebException)ex.InnerException).Status == WebExceptionStatus.Timeout))
                 {
-                    throw new CValidationException(BaseApplicationException.ENumberError._764, CResources.GetResourceString("CWebService_WebServiceInvocationTimedOut", "The operation has timed out"), false);
+                    throw new CValidationException(BaseApplicationException.ENumberError.e764, CResources.GetResourceString("CWebService_WebServiceInvocationTimedOut", "The operation has timed out"), false);
                 }
-                throw new WebServiceInvocationException(BaseApplicationException.ENumberError._764, String.Format(CResources.GetResourceString("CWebService_WebServiceInvocationException", "Error invoking web service: Url: {0}, Method: {1} Error: {2}"), this._context.Url, this._method.Name, ExtractInnerExceptionMessages(ex)), ex);
+                throw new WebServiceInvocationException(BaseApplicationException.ENumberError.e764, String.Format(CResources.GetResourceString("CWebService_WebServiceInvocationException", "Error invoking web service: Url: {0}, Method: {1} Error: {2}"), this._context.Url, this._method.Name, ExtractInnerExceptionMessages(ex)), ex);
             }
             finally
             {
@@ -326,7 +326,7 @@ namespace PrireNor.Interop.ServiceInvokator
             }
             catch (Exception ex)
             {
-                throw new SerializationException(BaseApplicationException.ENumberError._923, String.Format(CResources.GetResourceString("CWebService_ErrorSerializing", "Could not serialize/deserialize type {0} on Web Service invocation."), objRequestType) + " " + ExtractInnerExceptionMessages(ex), ex);
+                throw new SerializationException(BaseApplicationException.ENumberError.e923, String.Format(CResources.GetResourceString("CWebService_ErrorSerializing", "Could not serialize/deserialize type {0} on Web Service invocation."), objRequestType) + " " + ExtractInnerExceptionMessages(ex), ex);
             }
         }
 
@@ -364,7 +364,7 @@ namespace PrireNor.Interop.ServiceInvokator
             {
                 // If p is null at this point, p.GetType() throws a NullReferenceException in place
                 // of the SerializationException.
-                throw new SerializationException(BaseApplicationException.ENumberError._923, String.Format(CResources.GetResourceString("CWebService_ErrorSerializing", "Could not serialize/deserialize type {0}"), p.GetType()) + " " + ExtractInnerExceptionMessages(ex), ex);
+                throw new SerializationException(BaseApplicationException.ENumberError.e923, String.Format(CResources.GetResourceString("CWebService_ErrorSerializing", "Could not serialize/deserialize type {0}"), p.GetType()) + " " + ExtractInnerExceptionMessages(ex), ex);
             }
         }
 

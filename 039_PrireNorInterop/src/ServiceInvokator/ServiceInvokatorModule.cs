@@ -63,7 +63,7 @@ namespace PrireNor.Interop.ServiceInvokator
         public void Configure(IBinder binder)
         {
             // Registered per thread, because the implementations keep call state in fields.
-            binder.RegisterType<IServiceInvokator, ServiceInvokatorLegacy>(LifetimeScopeType.PerThread);
+            binder.RegisterType<IServiceInvokator, ServiceInvokatorLegacy>(LifetimeScopeType.LifetimeScoped);
         }
     }
 
@@ -71,7 +71,7 @@ namespace PrireNor.Interop.ServiceInvokator
     {
         public void Configure(IBinder binder)
         {
-            binder.RegisterType<IServiceInvokator, ServiceInvokator>(LifetimeScopeType.PerThread);
+            binder.RegisterType<IServiceInvokator, ServiceInvokator>(LifetimeScopeType.LifetimeScoped);
         }
     }
 }

@@ -1,5 +1,6 @@
 using Prirenor.Injection;
 using Prirenor.Settings;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Interop.Utils
 {

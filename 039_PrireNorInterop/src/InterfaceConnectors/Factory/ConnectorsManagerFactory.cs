@@ -6,7 +6,7 @@ namespace PrireNor.Interop.InterfaceConnectors.Factory
     using System;
     using System.Collections.Generic;
     using Prirenor.Injection;
-    using Prirenor.Injection.Factories.Bind;
+    using static Prirenor.Injection.Factories.Bind;
     using Prirenor.Metadata.Connectors;
     using PrireNor.Defs.AppDomains.Interfaces;
     using PrireNor.Interop.InterfaceConnectors.Excel;

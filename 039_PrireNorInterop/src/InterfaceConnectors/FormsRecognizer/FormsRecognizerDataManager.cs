@@ -12,7 +12,7 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer
     /// <summary>
     ///     Forms Recognizer DataManager
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class FormsRecognizerDataManager : IFormsRecognizerDataManager
     {
 

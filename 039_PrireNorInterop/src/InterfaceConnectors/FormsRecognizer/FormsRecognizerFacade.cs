@@ -3,7 +3,6 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Interfaces;
 using PrireNor.Interop.InterfaceConnectors.FormsRecognizer.Cache;
-using PrireNor.Interop.tools;
 using PrireNor.PAL;
 using PrireNor.Web.Interfaces.FormsRecognizer;
 using System;
@@ -13,7 +12,7 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer
     /// <summary>
     /// Server side for Forms Recognizer action
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     class FormsRecognizerFacade : IFormsRecognizerFacade
     {
         private readonly IFormsRecognizerManager _formsRecognizerManager;

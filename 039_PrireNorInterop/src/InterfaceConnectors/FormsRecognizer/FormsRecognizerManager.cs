@@ -27,7 +27,7 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer
     /// <summary>
     /// Forms Recognizer Manager
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     class FormsRecognizerManager : IFormsRecognizerManager
     {
 

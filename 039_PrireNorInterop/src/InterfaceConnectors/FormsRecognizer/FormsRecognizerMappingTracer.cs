@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using PrireNor.Defs.Traces;
-using PrireNor.Interop.InterfaceConnectors.Extensions;
 using PrireNor.Interop.InterfaceConnectors.Trace;
 using PrireNor.Web.Interfaces.MappingComponent.Model;
 
@@ -86,6 +85,14 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer
             {
                 this.Trace(ExportTrasnformedMessage, exportTracer, jsonData);
             }
+        }
+
+        public void OnTraceBeforeTransformation(string xmlMappingData, string jsonData, string ContentType)
+        {
+        }
+
+        public void OnTraceAfterTransformation(string xmlMappingData, string jsonData, string ContentType)
+        {
         }
 
         public void OnMappingError(string errorMessage)

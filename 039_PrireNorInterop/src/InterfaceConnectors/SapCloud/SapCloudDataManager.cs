@@ -17,7 +17,7 @@ namespace PrireNor.Interop.InterfaceConnectors.SapCloud
     /// </summary>
     [
         DefaultInterfaceImplementation(
-            LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PER_REQUEST)
+            LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)
     ]
     internal class SapCloudDataManager : ISapCloudDataManager
     {

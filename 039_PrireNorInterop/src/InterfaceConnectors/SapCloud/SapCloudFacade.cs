@@ -1,33 +1,14 @@
 using System;
 using System.Xml.XPath;
-using Aspose.Email.Mapi;
 using Prirenor.Catalog.Interfaces;
 using Prirenor.Injection.Attributes;
-using Prirenor.Metadata.Interfaces.MetadataItems;
-using Prirenor.Metadata.Interfaces.MetadataItems.Grid;
-using Prirenor.Metadata.Interfaces.MetadataItems.ProcessForm;
-using Prirenor.Metadata.Interop.HttpClient.Http.HttpProperties;
-using Prirenor.Metadata.Interop.Proxy;
-using Prirenor.Metadata.Services;
 using Prirenor.Metadata.Settings;
 using Prirenor.UtilCommon.Logger.EventLogCore;
-using PrireNor.ClassDomainFramework;
-using PrireNor.Global;
-using PrireNor.Global.Profiling;
-using PrireNor.Interfaces.MetadataManager;
+using Prirenor.Interfaces.MetadataManager;
 using PrireNor.PAL;
-using PrireNor.PAL.Dataset;
 using PrireNor.PAL.historylog;
-using PrireNor.PAL.querybuilder.LinqCompiledType;
-using PrireNor.PAL.querybuilder.LinqScopes;
-using PrireNor.StateMachines.Interfaces.Cache;
-using PrireNor.StateMachines.Interfaces.Cache.Xpdl;
-using PrireNor.Web.Controllers.Sessions;
-using PrireNor.Web.Exceptions;
 using PrireNor.Web.Interfaces;
 using PrireNor.Web.Interfaces.ProcessEngine.Models;
-using PrireNor.Web.Interfaces.TaskManagement;
-using PrireNor.Web.Interfaces.TaskManagement.Models;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Prirenor.Metadata.Interfaces;
@@ -35,16 +16,10 @@ using Prirenor.Trace;
 using PrireNor.Defs.BAEnvironment;
 using System.Net.Http;
 using PrireNor.Interop.Utils;
-using PrireNor.Web.Services.Mapping;
 using PrireNor.Web.Interfaces.MappingComponent;
-using Prirenor.Metadata.Configuration.Interop.SOAPClient;
 using PrireNor.Interop.Utils.Helper;
-using PrireNor.Web.Interfaces.Sections;
 using PrireNor.Interop.InterfaceConnectors.SapCloud.Cache;
 using PrireNor.Web.Interfaces.MappingComponent.Model;
-using Prirenor.Globals;
-using Vision.Web.Framework.Export.Formats.RESTful.Utilities;
-using Prirenor.BusinessEntities.BusinessRule;
 using PrireNor.Web.Interfaces.SapCloud;
 
 namespace PrireNor.Interop.InterfaceConnectors.SapCloud
@@ -54,7 +29,7 @@ namespace PrireNor.Interop.InterfaceConnectors.SapCloud
     /// </summary>
     [
         DefaultInterfaceImplementation(
-            LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PER_REQUEST)
+            LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)
     ]
 
     internal class SapCloudFacade : ISapCloudFacade

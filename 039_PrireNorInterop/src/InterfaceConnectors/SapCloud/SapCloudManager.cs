@@ -3,14 +3,8 @@ using System.Collections.Generic;
 using System.Xml;
 using Prirenor.Injection.Attributes;
 using Newtonsoft.Json;
-using PrireNor.Interop.Utils.Models;
-using Prirenor.Metadata.Configuration.Interop.SOAPClient;
-using Prirenor.Metadata.Interop.Proxy;
-using Prirenor.Metadata.Services;
 using Prirenor.Metadata.Settings;
-using PrireNor.Global;
-using PrireNor.Global.Profiling;
-using PrireNor.Interfaces.MetadataManager;
+using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 using Prirenor.Trace;
@@ -23,12 +17,7 @@ using System.Threading.Tasks;
 using PrireNor.Interop.Utils;
 using PrireNor.Interop.InterfaceConnectors.SapCloud.Cache;
 using PrireNor.Interop.Utils.Helper;
-using Prirenor.Metadata.Interop.HttpClient.Http.HttpProperties.Enums;
-using PrireNor.Web.Services.Mapping;
 using PrireNor.Web.Interfaces.MappingComponent;
-using Prirenor.Metadata.Interop.HttpClient.Http.HttpProperties;
-using PrireNor.Web.Interfaces.Sections;
-using PrireNor.Web.Exceptions;
 using Prirenor.Metadata.Interop.SapCloud;
 using PrireNor.PAL.historylog;
 using PrireNor.Web.Interfaces.ProcessEngine.Models;
@@ -37,7 +26,6 @@ using PrireNor.Interop.SapCloud;
 using PrireNor.Interop.InterfaceConnectors.Trace;
 using Prirenor.Metadata.Configuration.Environment;
 using PrireNor.Defs.Traces;
-using PrireNor.Interop.Exceptions;
 using HttpMethod = Prirenor.Metadata.Interop.SapCloud.HttpMethod;
 
 namespace PrireNor.Interop.InterfaceConnectors.SapCloud
@@ -47,7 +35,7 @@ namespace PrireNor.Interop.InterfaceConnectors.SapCloud
     /// </summary>
     [
         DefaultInterfaceImplementation(
-            LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PER_REQUEST)
+            LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)
 
     ]
     internal class SapCloudManager : ISapCloudManager

@@ -1,5 +1,5 @@
 using PrireNor.Defs.Traces;
-using Prirenor.Settings.CPathManager;
+using static Prirenor.Settings.CPathManager;
 using System.IO;
 
 namespace PrireNor.Interop.InterfaceConnectors.Trace
@@ -33,7 +33,7 @@ namespace PrireNor.Interop.InterfaceConnectors.Trace
         /// </summary>
         public override string GetFilePath(ConnectorTraceProperties propertiesBase)
         {
-            return Path.Combine(PrireNorPaths.GetProjectFolder(EProjectFolder.TraceOnPremise), ConnectorPath);
+            return Path.Combine(PrireNorPaths.GetProjectFolder(EProjectFolder.Trace), ConnectorPath);
         }
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using PrireNor.Defs.Traces;
-using Prirenor.Settings.CPathManager;
+using static Prirenor.Settings.CPathManager;
 using Prirenor.Trace;
 using System.IO;
 
@@ -98,7 +98,7 @@ namespace PrireNor.Interop.InterfaceConnectors.Trace
         /// </summary>
         public override string GetFilePath(FormsRecognizerTraceProperties properties)
         {
-            return Path.Combine(PrireNorPaths.GetProjectFolder(EProjectFolder.TraceOnPremise), FormsRecognizer);
+            return Path.Combine(PrireNorPaths.GetProjectFolder(EProjectFolder.Trace), FormsRecognizer);
         }
 
         /// <summary>

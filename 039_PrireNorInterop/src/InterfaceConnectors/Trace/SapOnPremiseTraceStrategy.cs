@@ -1,6 +1,6 @@
 using System.IO;
 using PrireNor.Defs.Traces;
-using Prirenor.Settings.CPathManager;
+using static Prirenor.Settings.CPathManager;
 
 namespace PrireNor.Interop.InterfaceConnectors.Trace
 {
@@ -40,7 +40,7 @@ namespace PrireNor.Interop.InterfaceConnectors.Trace
         /// </summary>
         public override string GetFilePath(SapTraceProperties propertiesBase)
         {
-            return Path.Combine(PrireNorPaths.GetProjectFolder(EProjectFolder.TraceOnPremise), SapCloudPlatformFolder);
+            return Path.Combine(PrireNorPaths.GetProjectFolder(EProjectFolder.Trace), SapCloudPlatformFolder);
         }
     }
 }

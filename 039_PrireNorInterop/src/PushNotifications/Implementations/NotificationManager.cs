@@ -2,7 +2,6 @@ using PrireNor.Defs;
 using PrireNor.Interop.PushNotifications.Contracts;
 using Prirenor.Cloud.Run.NotificationServices.Client.Contracts.Providers;
 using Prirenor.Cloud.Run.NotificationServices.Client.Models;
-using Prirenor.Cloud.Run.NotificationServices.Client.Utilities;
 using Prirenor.Injection;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 using NotificationServicesClient.Enums;
@@ -15,6 +14,7 @@ using System.Threading.Tasks;
 
 using CSharpFunctionalExtensions;
 using PrireNor.Configuration.Features;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Interop.PushNotifications.Implementations
 {
@@ -25,8 +25,8 @@ namespace PrireNor.Interop.PushNotifications.Implementations
         /// </summary>
         static readonly IReadOnlyList<ETaskType> NOTIFIABLE_TASK_TYPES = new List<ETaskType>
             {
-                ETaskType.ttHumanActivity,
-                ETaskType.ttUserPerformsAction
+                ETaskType.UserInteraction,
+                ETaskType.ManualTask
             }.AsReadOnly();
 
         /// <summary>
@@ -34,8 +34,8 @@ namespace PrireNor.Interop.PushNotifications.Implementations
         /// </summary>
         static readonly IReadOnlyList<EWorkItemState> NOTIFIABLE_WORKITEM_STATES = new List<EWorkItemState>
             {
-                EWorkItemState.INBOX,
-                EWorkItemState.READY
+                EWorkItemState.Assigned,
+                EWorkItemState.Active
             }.AsReadOnly();
 
         readonly INotificationServicesClientProvider _notificationServicesClientProvider;

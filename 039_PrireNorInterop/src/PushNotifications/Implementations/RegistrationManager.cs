@@ -6,9 +6,7 @@ using NotificationServicesClient.Enums;
 using System;
 
 using CSharpFunctionalExtensions;
-using Prirenor.Cloud.Run.NotificationServices.Client.Utilities;
 using PrireNor.Configuration.Features;
-using PrireNor.Configuration.Extensions;
 
 namespace PrireNor.Interop.PushNotifications.Implementations
 {

@@ -7,6 +7,7 @@ namespace PrireNor.Interop.PushNotifications.Models
     using Prirenor.Injection;
     using Contracts;
     using Organization;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     /// <summary>
     /// Builds push messages for tasks being assigned to users or withdrawn from them.

@@ -1,6 +1,5 @@
 namespace PrireNor.Interop.PushNotifications.Models
 {
-    using Prirenor.Metadata.CaseManager.Enums;
     using Contracts;
 
     /// <summary>

@@ -4,6 +4,7 @@ namespace PrireNor.Interop.PushNotifications.Models
     using PrireNor.Defs.AppDomains.Interfaces;
     using Prirenor.Injection;
     using Contracts;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     /// <summary>
     /// Builds a task name that holds a default text and its translations.

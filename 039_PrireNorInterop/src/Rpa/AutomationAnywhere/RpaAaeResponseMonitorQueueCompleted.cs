@@ -1,4 +1,3 @@
-using PrireNor.Interop.Rpa.AutomationAnywhere.Models;
 using Prirenor.Commons.Clients.RPA.AAE.Model;
 using PrireNor.PAL;
 using System;

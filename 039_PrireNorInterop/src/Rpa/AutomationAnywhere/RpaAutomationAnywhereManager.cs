@@ -7,6 +7,7 @@ using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Metadata.Interop.RPA.AutomationAnywhere;
 using PrireNor.Commons;
 using PrireNor.Defs;
@@ -45,10 +46,11 @@ using System.Xml.Serialization;
 using System.Net.WebSockets;
 using PrireNor.Cache;
 using PrireNor.PAL;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Interop.Rpa.AutomationAnywhere
 {
-    [DefaultLifetimeScope(LifetimeScopeType.LegacyTransient)]
+    [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     internal class RpaAutomationAnywhereManager : IRpaManager
     {
         readonly IRpaDataManager _rpaDataManager;
@@ -206,20 +208,20 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
             var environment = _businessEnvironmentService.GetCurrentEnvironment();
             switch (environment.EnvType)
             {
-                case EnvironmentType.Development:
+                case EnvironmentType.DEVELOPMENT:
                     if (connectionMetadata.Development != null)
                     {
                         result = connectionMetadata.Development.Version;
                     }
                     break;
 
-                case EnvironmentType.Test:
+                case EnvironmentType.TEST:
                     if (connectionMetadata.Test != null)
                     {
                         result = connectionMetadata.Test.Version;
                     }
                     break;
-                case EnvironmentType.Production:
+                case EnvironmentType.PRODUCTION:
                     if (connectionMetadata.Production != null)
                     {
                         result = connectionMetadata.Production.Version;
@@ -367,7 +369,7 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
             {
                 // Items without an Execute permission set to Allow are skipped, so a Deny item
                 // never grants access.
-                foreach (var item in authorizationObject.Items.Where(x => x.Permissions.Any(permission => permission.Type == AuthorizationPermissionType.Execute && permission.Status == AuthorizationJsonPermissionStatus.Allow)))
+                foreach (var item in authorizationObject.Items.Where(x => x.Permissions.Any(permission => permission.Type == AuthorizationPermissionType.Use && permission.Status == AuthorizationJsonPermissionStatus.Allow)))
                 {
                     switch (item.Type)
                     {
@@ -379,7 +381,7 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
 
                             break;
 
-                        case AuthorizationItemType.StakeHolder:
+                        case AuthorizationItemType.Stakeholder:
                             var userList = _stakeHolderManager.GetEnabledStakeHolderAssociatedUser(credentials.UserId);
                             foreach (var user in userList)
                             {
@@ -817,18 +819,18 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
             var environment = _businessEnvironmentService.GetCurrentEnvironment();
             switch (environment.EnvType)
             {
-                case EnvironmentType.Development:
-                    if (automationAnywhereBot.Environments.ContainsKey(Prirenor.Metadata.Configuration.Environment.EnvironmentType.Development) && automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Development] != null)
+                case EnvironmentType.DEVELOPMENT:
+                    if (automationAnywhereBot.Environments.ContainsKey(Prirenor.Metadata.Configuration.Environment.EnvironmentType.DEVELOPMENT) && automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.DEVELOPMENT] != null)
                     {
-                        retorno.Add("fileId", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Development].BotId);
-                        retorno.Add("deviceIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Development]?.DeviceIds);
+                        retorno.Add("fileId", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.DEVELOPMENT].BotId);
+                        retorno.Add("deviceIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.DEVELOPMENT]?.DeviceIds);
                         // Assumes the connection has a Development block whenever the bot has one;
                         // a null block throws NullReferenceException, not the configured-error
                         // message.
                         callbackUrl = aaeConnection.Development.CallbackUrl;
-                        retorno.Add("runAsUserIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Development]?.UserIds);
-                        retorno.Add("poolIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Development]?.PoolDeviceIds);
-                        retorno.Add("overrideDefaultDevice", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Development]?.OverrideDefaultDevice);
+                        retorno.Add("runAsUserIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.DEVELOPMENT]?.UserIds);
+                        retorno.Add("poolIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.DEVELOPMENT]?.PoolDeviceIds);
+                        retorno.Add("overrideDefaultDevice", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.DEVELOPMENT]?.OverrideDefaultDevice);
                     }
                     else
                     {
@@ -839,15 +841,15 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
                         throw new ArgumentNullException(errorMessage);
                     }
                     break;
-                case EnvironmentType.Test:
-                    if (automationAnywhereBot.Environments.ContainsKey(Prirenor.Metadata.Configuration.Environment.EnvironmentType.Test) && automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Test] != null)
+                case EnvironmentType.TEST:
+                    if (automationAnywhereBot.Environments.ContainsKey(Prirenor.Metadata.Configuration.Environment.EnvironmentType.TEST) && automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.TEST] != null)
                     {
-                        retorno.Add("fileId", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Test].BotId);
-                        retorno.Add("deviceIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Test]?.DeviceIds);
+                        retorno.Add("fileId", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.TEST].BotId);
+                        retorno.Add("deviceIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.TEST]?.DeviceIds);
                         callbackUrl = aaeConnection.Test.CallbackUrl;
-                        retorno.Add("runAsUserIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Test]?.UserIds);
-                        retorno.Add("poolIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Test]?.PoolDeviceIds);
-                        retorno.Add("overrideDefaultDevice", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Test]?.OverrideDefaultDevice);
+                        retorno.Add("runAsUserIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.TEST]?.UserIds);
+                        retorno.Add("poolIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.TEST]?.PoolDeviceIds);
+                        retorno.Add("overrideDefaultDevice", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.TEST]?.OverrideDefaultDevice);
                     }
                     else
                     {
@@ -858,15 +860,15 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
                         throw new ArgumentNullException(errorMessage);
                     }
                     break;
-                case EnvironmentType.Production:
-                    if (automationAnywhereBot.Environments.ContainsKey(Prirenor.Metadata.Configuration.Environment.EnvironmentType.Production) && automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Production] != null)
+                case EnvironmentType.PRODUCTION:
+                    if (automationAnywhereBot.Environments.ContainsKey(Prirenor.Metadata.Configuration.Environment.EnvironmentType.PRODUCTION) && automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.PRODUCTION] != null)
                     {
-                        retorno.Add("fileId", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Production].BotId);
-                        retorno.Add("deviceIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Production]?.DeviceIds);
+                        retorno.Add("fileId", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.PRODUCTION].BotId);
+                        retorno.Add("deviceIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.PRODUCTION]?.DeviceIds);
                         callbackUrl = aaeConnection.Production.CallbackUrl;
-                        retorno.Add("runAsUserIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Production]?.UserIds);
-                        retorno.Add("poolIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Production]?.PoolDeviceIds);
-                        retorno.Add("overrideDefaultDevice", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.Production]?.OverrideDefaultDevice);
+                        retorno.Add("runAsUserIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.PRODUCTION]?.UserIds);
+                        retorno.Add("poolIds", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.PRODUCTION]?.PoolDeviceIds);
+                        retorno.Add("overrideDefaultDevice", automationAnywhereBot.Environments[Prirenor.Metadata.Configuration.Environment.EnvironmentType.PRODUCTION]?.OverrideDefaultDevice);
                     }
                     else
                     {
@@ -995,7 +997,7 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
         {
             bool result = false;
 
-            foreach (var item in authorizationObject.Items.Where(x => x.Type == AuthorizationItemType.UserGroup && x.Permissions.Any(permission => permission.Type == AuthorizationPermissionType.Execute && permission.Status == AuthorizationJsonPermissionStatus.Allow)).ToList())
+            foreach (var item in authorizationObject.Items.Where(x => x.Type == AuthorizationItemType.UserGroup && x.Permissions.Any(permission => permission.Type == AuthorizationPermissionType.Use && permission.Status == AuthorizationJsonPermissionStatus.Allow)).ToList())
             {
                 var usersArray = _userManager.GetUsersByUserGroup((Guid)item.Id);
                 List<int> usersInGroup = usersArray.Cast<CUser>().Select(x => x.Id).ToList();
@@ -1015,11 +1017,11 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
             List<Guid> stakeHolderAssociatedUser = _stakeHolderManager.GetEnabledStakeHolderAssociatedUser(userId).Select(x => x.GuidEntity).ToList();
             return authorizationObject.Items.Any(x =>
               {
-                  if (x.Type == AuthorizationItemType.StakeHolder)
+                  if (x.Type == AuthorizationItemType.Stakeholder)
                   {
                       if (stakeHolderAssociatedUser.Contains((Guid)x.Id))
                       {
-                          return x.Permissions.Any(permission => permission.Type == AuthorizationPermissionType.Execute && permission.Status == AuthorizationJsonPermissionStatus.Allow);
+                          return x.Permissions.Any(permission => permission.Type == AuthorizationPermissionType.Use && permission.Status == AuthorizationJsonPermissionStatus.Allow);
                       }
                   }
 
@@ -1036,7 +1038,7 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
                   {
                       if (roleList.Contains((Guid)x.Id))
                       {
-                          return x.Permissions.Any(permission => permission.Type == AuthorizationPermissionType.Execute && permission.Status == AuthorizationJsonPermissionStatus.Allow);
+                          return x.Permissions.Any(permission => permission.Type == AuthorizationPermissionType.Use && permission.Status == AuthorizationJsonPermissionStatus.Allow);
                       }
                   }
 
@@ -1051,7 +1053,7 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
             {
                 // Valid only when at least one item grants Execute/Allow; a list with only Deny
                 // items is treated as unconfigured.
-                isValidauthorization = authorization.Items != null && authorization.Items.Count > 0 && authorization.Items.Any(x => x.Permissions.Any(permission => permission.Type == AuthorizationPermissionType.Execute && permission.Status == AuthorizationJsonPermissionStatus.Allow));
+                isValidauthorization = authorization.Items != null && authorization.Items.Count > 0 && authorization.Items.Any(x => x.Permissions.Any(permission => permission.Type == AuthorizationPermissionType.Use && permission.Status == AuthorizationJsonPermissionStatus.Allow));
             }
 
             return isValidauthorization;
@@ -1060,7 +1062,7 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
         private Prirenor.Metadata.Authorization.Authorization GetAuthorization(string processClassId)
         {
             // processClassId must be a GUID string; Guid.Parse throws FormatException otherwise.
-            return _webAppAuthorizationManager.GetAuthorizationConfigurationId(AuthorizationObjectType.ProcessClass, Guid.Parse(processClassId));
+            return _webAppAuthorizationManager.GetAuthorizationConfigurationId(AuthorizationObjectType.WfClass, Guid.Parse(processClassId));
         }
 
         private Dictionary<string, string> CreateAAEWorkItem(AaeService rpaService, string token,  Dictionary<string, object> input, Prirenor.Commons.Clients.RPA.AAE.Model.Queue queue, AutomationAnywhereQueueInstance automationAnywhereQueueInstance, bool isFireAndForget)
@@ -1267,19 +1269,19 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
             var environment = _businessEnvironmentService.GetCurrentEnvironment();
             switch (environment.EnvType)
             {
-                case EnvironmentType.Development:
+                case EnvironmentType.DEVELOPMENT:
                     if (configurationData.Development != null)
                     {
                         controlRoom = BuildDefaultConnection(configurationData.Development);
                     }
                     break;
-                case EnvironmentType.Test:
+                case EnvironmentType.TEST:
                     if (configurationData.Test != null)
                     {
                         controlRoom = BuildDefaultConnection(configurationData.Test);
                     }
                     break;
-                case EnvironmentType.Production:
+                case EnvironmentType.PRODUCTION:
                     if (configurationData.Production != null)
                     {
                         controlRoom = BuildDefaultConnection(configurationData.Production);

@@ -10,6 +10,7 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.RPA.BluePrism;
 using Prirenor.Trace;
 using PrireNor.Interop.Rpa.Logger;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using DefObj = PrireNor.Defs;
 using Util = Prirenor.UtilCommon;
 namespace PrireNor.Interop.Rpa.BluePrism
@@ -60,7 +61,7 @@ namespace PrireNor.Interop.Rpa.BluePrism
 
                     var webException = ex as WebException;
 
-                    ServiceLocator.GlobalLazyComponentForLegacyCode<Util.Logger.EventLogCore.IEventLogService>()
+                    ServiceLocator.GlobalLazyComponentForLegacyCode<Util.Logger.EventLogCore.IEventLogService>
                         .Service.WriteErrorInEventLog(responseText == string.Empty ? "ERROR: " + url + "\n\rStackTrace:\n\r" + DefObj.UtilServer.ExtractException(ex) : responseText);
 
                     log.WriteError(ex.Message);

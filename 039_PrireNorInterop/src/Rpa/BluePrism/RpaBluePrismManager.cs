@@ -1,24 +1,18 @@
 namespace PrireNor.Interop.Rpa.BluePrism
 {
     using Prirenor.Commons.Clients;
-    using Prirenor.Configuration;
     using Prirenor.DataServices;
-    using Prirenor.DataServices.Rpa;
-    using Prirenor.DataServices.Rpa.BluePrism;
     using Prirenor.DataServices.Rpa.UiPath;
-    using Prirenor.Diagnostics;
-    using Prirenor.EntityManager;
+    using Prirenor.DataServices.Rpa;
     using Prirenor.Injection;
     using Prirenor.Injection.Attributes;
-    using Prirenor.MD.Business.RPA.Exceptions;
+    using Prirenor.Diagnostics;
+    using PrireNor.EntityManager;
     using Prirenor.Metadata.Cache;
     using Prirenor.Metadata.Configuration;
     using Prirenor.Metadata.Interfaces;
     using Prirenor.Metadata.RPA.BluePrism;
-    using Prirenor.Metadata.System;
-    using Prirenor.MetadataInterfaces.RPA;
     using Prirenor.Trace;
-    using Prirenor.UtilCommon.Configuration;
     using Prirenor.UtilCommon.Logger.EventLogCore;
     using PrireNor.Authentication.Service;
     using PrireNor.Commons;
@@ -26,7 +20,6 @@ namespace PrireNor.Interop.Rpa.BluePrism
     using PrireNor.Configuration;
     using PrireNor.Defs;
     using PrireNor.Defs.BAEnvironment;
-    using PrireNor.Defs.ProcessData;
     using PrireNor.EntityManager;
     using PrireNor.Interop.InterfaceConnectors;
     using PrireNor.Interop.InterfaceConnectors.Model;
@@ -34,8 +27,6 @@ namespace PrireNor.Interop.Rpa.BluePrism
     using PrireNor.Interop.Utils;
     using PrireNor.Organization;
     using PrireNor.PAL;
-    using PrireNor.Web.Interfaces;
-    using PrireNor.Web.Interfaces.ProcessEngine;
     using PrireNor.Web.Interfaces.ProcessEngine.Models;
     using PrireNor.Web.Interfaces.Rpa.Model;
     using PrireNor.Web.Interfaces.WorkflowEngine;
@@ -43,17 +34,20 @@ namespace PrireNor.Interop.Rpa.BluePrism
     using Newtonsoft.Json.Linq;
     using System;
     using System.Collections.Generic;
+    using PrireNor.Web.Interfaces;
+    using PrireNor.Web.Interfaces.ProcessEngine;
     using System.Linq;
     using System.Security;
     using System.Text;
     using System.Threading.Tasks;
     using System.Xml;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     /// <summary>
     /// One instance per process, so the cache manager and log manager built in the constructor are
     /// shared by every bot run in that process.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.PerProcess)]
+    [DefaultLifetimeScope(LifetimeScopeType.Singleton)]
     internal class RpaBluePrismManager : IRpaManager
     {
         private readonly IMetadataManager _metadataManager;
@@ -380,7 +374,7 @@ namespace PrireNor.Interop.Rpa.BluePrism
             // The Design environment maps to the Development connection settings.
             switch (this._businessEnvironmentService.GetCurrentEnvironment().EnvType)
             {
-                case EnvironmentType.Test:
+                case EnvironmentType.TEST:
                     if (bluePrismConnection.Test != null)
                     {
                         bluePrismConnectionEnvironment = this.BuildConnectionByEnvironment(bluePrismConnection.Test);
@@ -388,7 +382,7 @@ namespace PrireNor.Interop.Rpa.BluePrism
 
                     break;
 
-                case EnvironmentType.Design:
+                case EnvironmentType.DEVELOPMENT:
                     if (bluePrismConnection.Development != null)
                     {
                         bluePrismConnectionEnvironment = this.BuildConnectionByEnvironment(bluePrismConnection.Development);
@@ -396,7 +390,7 @@ namespace PrireNor.Interop.Rpa.BluePrism
 
                     break;
 
-                case EnvironmentType.Production:
+                case EnvironmentType.PRODUCTION:
                     if (bluePrismConnection.Production != null)
                     {
                         bluePrismConnectionEnvironment = this.BuildConnectionByEnvironment(bluePrismConnection.Production);

@@ -2,9 +2,10 @@ using Prirenor.Catalog;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using PrireNor.Interop.Rpa.AutomationAnywhere;
 using PrireNor.Interop.Rpa.BluePrism;
+using PrireNor.Web.Interfaces.Rpa.Code;
 using System.Collections.Generic;
 
 namespace PrireNor.Interop.Rpa.Factory
@@ -27,9 +28,9 @@ namespace PrireNor.Interop.Rpa.Factory
             {
                 return new Dictionary<Objects, TypeBinding<IRpaManager>>
                 {
-                    { Objects.RPA_UIPATH_MANAGER, Bind.To<UIPathRpaManager>() },
-                    { Objects.RPA_BLUEPRISM_MANAGER, Bind.To<RpaBluePrismManager>() },
-                    { Objects.RPA_AUTOMATIONANYWHERE_MANAGER, Bind.To<RpaAutomationAnywhereManager>() }
+                    { Objects.InterfaceRpaUiPathProcessInstance, Bind.To<UIPathRpaManager>() },
+                    { Objects.InterfaceBluePrismProcessInstance, Bind.To<RpaBluePrismManager>() },
+                    { Objects.InterfaceRpaAAQueueInstance, Bind.To<RpaAutomationAnywhereManager>() }
                 };
             }
         }

@@ -101,7 +101,7 @@ namespace PrireNor.Interop.Rpa.Logger
             // On-premise logs are written under Log/RPA/<provider>, so each provider gets its own
             // folder.
             return Path.Combine(
-                Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(Prirenor.Settings.CPathManager.EProjectFolder.Log),
+                Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(Prirenor.Settings.CPathManager.EProjectFolder.Trace),
                 RpaPath, properties.RpaProviderName);
         }
 

@@ -48,7 +48,7 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer.Cache
                         // Get stores the loader's result under the key; if the loader returns null
                         // the result is still null and a later call retries the load.
                         result = _cacheManager.Get("FORMS_RECOGNIZER", "FORMS_RECOGNIZER_INSTANCE" + rpaInstanceId.ToString().ToLower(),
-                        () => _metadataManager.GetById<FormsRecognizerInstance>(rpaInstanceId, LoadType.Full));
+                        () => _metadataManager.GetById<FormsRecognizerInstance>(rpaInstanceId, LoadType.FullLoad));
                     }
                 }
             }
@@ -66,7 +66,7 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer.Cache
                     if (result == null)
                     {
                         result = _cacheManager.Get("FORMS_RECOGNIZER", "FORMS_RECOGNIZER_ACTION" + idFormsRecognizerAction.ToString().ToLower(),
-                        () => _metadataManager.GetById<FormsRecognizerAction>(idFormsRecognizerAction, LoadType.Full));
+                        () => _metadataManager.GetById<FormsRecognizerAction>(idFormsRecognizerAction, LoadType.FullLoad));
                     }
                 }
             }
@@ -85,7 +85,7 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer.Cache
                     if (result == null)
                     {
                         result = _cacheManager.Get("FORMS_RECOGNIZER", "FORMS_RECOGNIZER_CONFIGURATION" + idFormsRecognizerConfiguration.ToString().ToLower(),
-                        () => _metadataManager.GetById<FormsRecognizerConfiguration>(idFormsRecognizerConfiguration, LoadType.Full));
+                        () => _metadataManager.GetById<FormsRecognizerConfiguration>(idFormsRecognizerConfiguration, LoadType.FullLoad));
                     }
                 }
             }

@@ -2,9 +2,7 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Metadata.Interop.Catalog;
 using Prirenor.Metadata.Interop.SapCloud;
-using Prirenor.PAL.MetadataRepository.DatabaseMetadata.DynamicValidationContext.BusinessRules.DataInterop;
 using System;
 
 namespace PrireNor.Interop.InterfaceConnectors.SapCloud.Cache
@@ -13,7 +11,7 @@ namespace PrireNor.Interop.InterfaceConnectors.SapCloud.Cache
     /// Registered per request, so the lock object below is per instance and only serialises lookups
     /// made through this one manager; other requests can still load the same entry at once.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     class SapCloudCacheManager : ISapCloudCacheManager
     {
         private readonly ICacheManager _cacheManager;
@@ -49,7 +47,7 @@ namespace PrireNor.Interop.InterfaceConnectors.SapCloud.Cache
                         // cache stores it under the same key; a null result is returned as null.
                         sapCloudInstance = _cacheManager.Get<SapActionInstance>(
                             "TSK", "SAP_CLOUD_INSTANCE" + rpaInstanceId.ToString().ToLower(),
-                                () => _metadataManager.GetById<SapActionInstance>(rpaInstanceId, LoadType.Full)) ?? null;
+                                () => _metadataManager.GetById<SapActionInstance>(rpaInstanceId, LoadType.FullLoad)) ?? null;
                     }
                 }
             }
@@ -76,7 +74,7 @@ namespace PrireNor.Interop.InterfaceConnectors.SapCloud.Cache
                     {
                         sapCloudAction = _cacheManager.Get<SapCloudAction>(
                             "TSK", "SAP_CLOUD_ACTION" + idSapCloudAction.ToString().ToLower(),
-                                () => _metadataManager.GetById<SapCloudAction>(idSapCloudAction, LoadType.Full)) ?? null;
+                                () => _metadataManager.GetById<SapCloudAction>(idSapCloudAction, LoadType.FullLoad)) ?? null;
                     }
                 }
             }
@@ -103,7 +101,7 @@ namespace PrireNor.Interop.InterfaceConnectors.SapCloud.Cache
                     {
                         sSapCloudConfiguration = _cacheManager.Get<SapCloudConfiguration>(
                             "TSK", "SAP_CLOUD_CONFIGURATION" + idSapCloudConfiguration.ToString().ToLower(),
-                                () => _metadataManager.GetById<SapCloudConfiguration>(idSapCloudConfiguration, LoadType.Full)) ?? null;
+                                () => _metadataManager.GetById<SapCloudConfiguration>(idSapCloudConfiguration, LoadType.FullLoad)) ?? null;
                     }
                 }
             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
+using Prirenor.Metadata;
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.RPA.UiPath;
@@ -60,7 +61,7 @@ namespace PrireNor.Interop.Rpa.UiPath.Cache
 
                 instances = this._cacheManager.Get("RPA", "RPA_PROC_INSTANCE_TASK" + id, () =>
                 {
-                    var result = _metadataManager.GetByParentId<RpaUiPathProcessInstance>(taskGuid, LoadType.Simple);
+                    var result = _metadataManager.GetByParentId<RpaUiPathProcessInstance>(taskGuid, LoadType.NoRelations);
                     return result;
                 }) ?? new List<RpaUiPathProcessInstance>();
             }
@@ -95,7 +96,7 @@ namespace PrireNor.Interop.Rpa.UiPath.Cache
                 // A missing record returns null and is not converted, so callers must handle null.
                 instance = this._cacheManager.Get<RpaUiPathProcessInstance>("RPA", "RPA_PROC_INSTANCE" + id, () =>
                 {
-                    var result = _metadataManager.GetById<RpaUiPathProcessInstance>(rpaInstanceId, LoadType.Simple);
+                    var result = _metadataManager.GetById<RpaUiPathProcessInstance>(rpaInstanceId, LoadType.NoRelations);
                     if (result == null)
                     {
                         return null;
@@ -133,7 +134,7 @@ namespace PrireNor.Interop.Rpa.UiPath.Cache
 
                 value = this._cacheManager.Get<RpaUiPathProcess>("RPA", "RPA_PROCESS" + id, () =>
                 {
-                    var result = _metadataManager.GetById<RpaUiPathProcess>(rpaProcessId, LoadType.Simple);
+                    var result = _metadataManager.GetById<RpaUiPathProcess>(rpaProcessId, LoadType.NoRelations);
                     if (result == null)
                     {
                         return null;
@@ -173,7 +174,7 @@ namespace PrireNor.Interop.Rpa.UiPath.Cache
                 // production are selected later from it.
                 value = this._cacheManager.Get<RpaConnection>("RPA", "RPA_CONN" + id, () =>
                 {
-                    var result = _metadataManager.GetById<RpaConnection>(rpaConnectionId, LoadType.Simple);
+                    var result = _metadataManager.GetById<RpaConnection>(rpaConnectionId, LoadType.NoRelations);
                     if (result == null)
                     {
                         return null;

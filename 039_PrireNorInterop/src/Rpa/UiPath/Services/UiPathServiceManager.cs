@@ -193,7 +193,7 @@ namespace PrireNor.Interop.Rpa.UiPath.Services
 
             switch (currentEnv.EnvType)
             {
-                case EnvironmentType.Test:
+                case EnvironmentType.TEST:
                     if (rpaConnection.Test != null)
                     {
                         // This decrypts in place on the cached object. A second call on the same
@@ -203,7 +203,7 @@ namespace PrireNor.Interop.Rpa.UiPath.Services
                         rpaUipathConnection = rpaConnection.Test;
                     }
                     break;
-                case EnvironmentType.Development:
+                case EnvironmentType.DEVELOPMENT:
                     if (rpaConnection.Development != null)
                     {
                         rpaConnection.Development.UserKey = RPAUtils.DencryptDataConnection(rpaConnection.Development.UserKey);
@@ -211,7 +211,7 @@ namespace PrireNor.Interop.Rpa.UiPath.Services
                         rpaUipathConnection = rpaConnection.Development;
                     }
                     break;
-                case EnvironmentType.Production:
+                case EnvironmentType.PRODUCTION:
                     if (rpaConnection.Production != null)
                     {
                         rpaConnection.Production.UserKey = RPAUtils.DencryptDataConnection(rpaConnection.Production.UserKey);
