@@ -184,7 +184,7 @@ namespace PrireNor.Rules
             // [ISSUE 23243]
             // Add trace process rule
             ExtendedLog.Start("rule idRule=\"" + this.Id + "\" mode=\"processRule\"", string.Empty);
-            Tracer traceHandle_1 = TraceManager.GetTrace(PrireNorTraces.TRC_RULESERVER);
+            Tracer traceHandle_1 = TraceManager.GetTrace(PrireNorTraces.Rules);
             traceHandle_1.TraceInformation(string.Format("START EXECUTING RULE {0}, ID {1}", Name, Id.ToString()));
 
             object result = null;
@@ -321,7 +321,7 @@ namespace PrireNor.Rules
             // This writes the instance field to itself, so the stored rule content is passed
             // unchanged; no formula replacement is applied on the entity-array path.
             sRuleContent = this.sRuleContent;
-            return CRuleContext.evalRule(sRuleContent, new object[] {be}, credential);
+            return CRuleContext.evalRule(sRuleContent, new object[] {be});
         }
 
         /// <summary>
@@ -340,7 +340,7 @@ namespace PrireNor.Rules
                 // [ISSUE 23243]
                 ExtendedLog.Start("rule idRule=\"" + this.Id + "\" mode=\"evalRule\"", string.Empty);
 
-                Tracer traceHandle_1 = TraceManager.GetTrace(PrireNorTraces.TRC_RULESERVER);
+                Tracer traceHandle_1 = TraceManager.GetTrace(PrireNorTraces.Rules);
                 traceHandle_1.TraceInformation(string.Format("START EXECUTING RULE {0}, ID {1}", Name, Id.ToString()));
 
                 if (null == parameters)
@@ -1323,12 +1323,12 @@ namespace PrireNor.Rules
                 // the work item.
                 if (_currentCredential != null)
                 {
-                    _isRuleVigent = CRuleEngine.processCode(_formula, _currentCredential, _apiWorkItem);
+                    _isRuleVigent = CRuleEngine.processCode(_formula, new object[] { _currentCredential, _apiWorkItem });
                 }
                 else
                 {
                     // No credential provided however. Continue
-                    _isRuleVigent = CRuleEngine.processCode(_formula, _apiWorkItem);
+                    _isRuleVigent = CRuleEngine.processCode(_formula, new object[] { _apiWorkItem });
                 }
             }
             else

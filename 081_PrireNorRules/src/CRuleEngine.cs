@@ -18,6 +18,8 @@ using PrireNor.Rules.DynamicTracer;
 using System.Collections.Generic;
 using Prirenor.Diagnostics.Collector;
 using Prirenor.UtilCommon.Logger.EventLogCore;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.Commons.Text;
 #endregion Directives
 namespace PrireNor.Rules
 {

@@ -190,12 +190,12 @@ namespace PrireNor.Rules
                 // A workflow id of zero or less searches without a workflow scope but still keeps
                 // its "WF" cache suffix.
                 Guid? workflowGuid = (idWorkflow.HasValue && idWorkflow > 0) ? (Guid?)GetGuidWorkFlow(idWorkflow.Value) : null;
-                var ruleCatalog = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Interfaces.IMetadataManager>.Service.GetByName<Prirenor.Metadata.Rule>(sRuleName, workflowGuid, Prirenor.Metadata.LoadType.Light);
+                var ruleCatalog = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Interfaces.IMetadataManager>.Service.GetByName<Prirenor.Metadata.Rule>(sRuleName, workflowGuid, Prirenor.Metadata.LoadType.NoRelations);
                 // A rule that is not defined in the workflow falls back to a global rule with the
                 // same name.
                 if(ruleCatalog == null && workflowGuid != null)
                 {
-                    ruleCatalog = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Interfaces.IMetadataManager>.Service.GetByName<Prirenor.Metadata.Rule>(sRuleName, load: Prirenor.Metadata.LoadType.Light);
+                    ruleCatalog = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Interfaces.IMetadataManager>.Service.GetByName<Prirenor.Metadata.Rule>(sRuleName, null, Prirenor.Metadata.LoadType.NoRelations);
                 }
                 rule = ConvertRuleCatalogToIRule(ruleCatalog);
 
@@ -274,7 +274,7 @@ namespace PrireNor.Rules
                 }
                 else
                 {
-                    type = ERuleType.Simple;
+                    type = ERuleType.Execution;
                 }
 
                 if (type != ERuleType.BooleanExpression)
@@ -308,7 +308,7 @@ namespace PrireNor.Rules
             CRuleParamVOList ruleParamsVOList = new CRuleParamVOList();
             foreach (var param in rule.Params)
             {
-                CRuleParamVO ruleParamVO = new CRuleParamVO(-1, param.Name, param.Description, param.Type, param.Order);
+                CRuleParamVO ruleParamVO = new CRuleParamVO(-1, param.Name, param.Description, (ERuleDataType)param.Type, param.Order);
                 ruleParamsVOList.Add(ruleParamVO);
             }
             return ruleParamsVOList;            
@@ -349,7 +349,7 @@ namespace PrireNor.Rules
             {
                 using (var dataProvider = Prirenor.DA.CDataServiceFactory.getDatabaseFactory().createDataProvider())
                 {
-                    dataProvider.AddParameter("@pGuidWorkflow", Prirenor.DA.Defs.EDataType.VarGuid, 0, guidWorkflow);
+                    dataProvider.AddParameter("@pGuidWorkflow", Prirenor.DA.Defs.EDataType.Guid, 0, guidWorkflow);
                     string SQL = "SELECT idWorkflow FROM WORKFLOW WHERE guidWorkflow = @pGuidWorkflow";
                     return new Box<int>(Convert.ToInt32(dataProvider.RunQueryScalar(SQL)));
                 }

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.Collections.Generic;
-using Prirenor.Log;
+using PrireNor.Log;
 using PrireNor.EntityManager;
 using PrireNor.Util;
 using PrireNor.PAL;
@@ -11,14 +11,11 @@ using Prirenor.BusinessEntities.Rules.Policies;
 using System.Diagnostics;
 using PrireNor.Log.Extended;
 using PrireNor.ComponentLibrary;
-using Prirenor.Diagnostics.TraceEvents;
 using Prirenor.DA;
 using Prirenor.MD.Services;
 using System.Collections;
 using PrireNor.Defs;
-using Prirenor.Rules.DynamicTracer;
-using Prirenor.Log.Extended.Interfaces.ExecutionTracing;
-using Prirenor.Log.DynamicTracer;
+using PrireNor.Rules.DynamicTracer;
 
 namespace PrireNor.Rules.BooleanExpressions
 {
@@ -162,7 +159,7 @@ namespace PrireNor.Rules.BooleanExpressions
             {
                 // Converts the workflow Guid into the numeric workflow id. It throws when no
                 // context workflow is set.
-                return Prirenor.MD.Services.Util.GetObjectCompatibilityID(Prirenor.DA.CConfiguration.DefaultConfiguration, "WORKFLOW",
+                return Prirenor.MD.Services.Util.GetObjectCompatibilityID(Vision.DA.CConfiguration.DefaultConfiguration, "WORKFLOW",
                     "idWorkflow", "guidWorkflow", valueObject.IdContextWorkflow.Value);
             }
         }
@@ -210,7 +207,7 @@ namespace PrireNor.Rules.BooleanExpressions
         /// </summary>
         public bool evalRule(IXPathable xpathableContext, object[] parameters)
         {
-            var logger = new PolicyLogger(EObjectType.BOOLEANEXPRESSION);
+            var logger = new PolicyLogger(valueObject.Name, 0);
             bool success = true;
             logger.start();
             logger.addEvent(string.Format("[Evaluating Boolean Expression {0} - {1}]", valueObject.Id, valueObject.DisplayName));

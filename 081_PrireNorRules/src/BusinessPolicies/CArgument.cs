@@ -34,11 +34,11 @@ namespace PrireNor.Rules.BusinessPolicies
         /// </summary>
         public object resolve(CVocabulary vocabulary, PolicyLogger logger)
         {
-            if (getArgumentType() == EArgumentType.DEFINITION)
+            if (getArgumentType() == EArgumentType.Definition)
                 return definition.resolve(vocabulary, logger);
-            if (getArgumentType() == EArgumentType.FUNCTION)
+            if (getArgumentType() == EArgumentType.Function)
                 return function.resolve(vocabulary, logger);
-            if (getArgumentType() == EArgumentType.XPATH)
+            if (getArgumentType() == EArgumentType.XPath)
                 return CBusinessPoliciesUtil.getTypedValue(vocabulary.getValue(argument.XPathExpression));
 
             return this.getConstantValue();
@@ -68,16 +68,16 @@ namespace PrireNor.Rules.BusinessPolicies
         private EArgumentType getArgumentType()
         {
             if (argument.Definition != null)
-                return EArgumentType.DEFINITION;
+                return EArgumentType.Definition;
             
             if (argument.Function != null)
-                return EArgumentType.FUNCTION;
+                return EArgumentType.Function;
             
             // Throws if XPathExpression is null, so it must be an empty string when unused.
             if (argument.XPathExpression.Length > 0)
-                return EArgumentType.XPATH;
+                return EArgumentType.XPath;
             
-            return EArgumentType.CONSTANT;
+            return EArgumentType.Constant;
         }
 
         private bool IsBussinesKeyConstant => argument.IsBusnessKey ? (argument.Element?.BusinessKeyValues != null) : false;

@@ -33,7 +33,7 @@ namespace PrireNor.Rules.BusinessPolicies
                 vData = ((BaseEntity)data.Value).getId();
             }
 
-            if (data.Value is ArrayList && data.DataType == EDataType.EnhancedFile)
+            if (data.Value is ArrayList && data.DataType == EDataType.Image)
             {
                 var arrayList = data.Value as ArrayList;
                 if (arrayList.Count==0)
@@ -58,23 +58,23 @@ namespace PrireNor.Rules.BusinessPolicies
                         tdata = Convert.ToBoolean(vData);
                     break;
 
-                case EDataType.Currency:
+                case EDataType.Money:
                 case EDataType.Float:
-                case EDataType.Percentage:
+                case EDataType.Decimal:
                 case EDataType.Numeric:
                     if (data.Value != null)
                         tdata = Convert.ToDouble(vData);
                     break;
 
-                case EDataType.Date:
-                case EDataType.Time:
+                case EDataType.SmallDateTime:
+                case EDataType.DateTime:
                     if (data.Value != null)
                         tdata = Convert.ToDateTime(vData);
                     break;
 
                 case EDataType.Binary:
-                case EDataType.File:
-                case EDataType.EnhancedFile:
+                case EDataType.VarBinary:
+                case EDataType.Image:
                     if (data.Value != null)
                     {
                         try
@@ -91,8 +91,8 @@ namespace PrireNor.Rules.BusinessPolicies
                     }
                     break;
 
-                case EDataType.LongInteger:
-                case EDataType.XML:
+                case EDataType.BigInt:
+                case EDataType.Int:
                     // XML values are converted to Int64, so vData must hold a numeric id.
                     if (data.Value != null)
                         tdata = Convert.ToInt64(vData);
@@ -100,11 +100,11 @@ namespace PrireNor.Rules.BusinessPolicies
                     break;
 
                 case EDataType.Char:
-                case EDataType.LongText:
+                case EDataType.NText:
                 case EDataType.Text:
-                case EDataType.ShortText:
-                case EDataType.ServerExpression:
-                case EDataType.MemoShortText:
+                case EDataType.NVarChar:
+                case EDataType.VarChar:
+                case EDataType.NChar:
                     if (data.Value != null)
                         tdata = vData;
                     break;

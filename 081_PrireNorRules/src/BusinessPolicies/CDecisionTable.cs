@@ -44,7 +44,7 @@ namespace PrireNor.Rules.BusinessPolicies
 
             foreach (ColumnVO column in decisionTable.Columns)
             {
-                if (column.Use == EDestinationUse.Condition)
+                if (column.Use == EDestinationUse.Get)
                 {
                     logger.addEvent(string.Format("Evaluating column {0}", column.Name));
                     logger.addIndentation();
@@ -65,7 +65,7 @@ namespace PrireNor.Rules.BusinessPolicies
 
         protected override Dictionary<string, VocabularyData> internalGetUsedVocabulary()
         {
-           var usedVocabulary =  policyItem.UsedVocabulary.CloneVocabulary<VocabularyData>();
+           var usedVocabulary =  policyItem.UsedVocabulary.CloneVocabulary();
            return usedVocabulary;
         }
 
@@ -154,7 +154,7 @@ namespace PrireNor.Rules.BusinessPolicies
         private IExecutionStatementVO createExecutionStatementVO(CellVO cell, ColumnVO column)
         {
             IExecutionStatementVO executionStatement = ExecutionStatementFactory
-                .createExecutionStatement(column.Definition != null ? EExecutionStatementType.SetArgument : EExecutionStatementType.CallFunction);
+                .createExecutionStatement(column.Definition != null ? EExecutionStatementType.Set : EExecutionStatementType.Action);
 
             if (executionStatement is SetExecutionStatementVO)
             {

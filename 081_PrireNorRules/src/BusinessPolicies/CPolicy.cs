@@ -2,7 +2,7 @@ namespace PrireNor.Rules.BusinessPolicies
 {
     using Prirenor.BusinessEntities.Rules.Policies;
     using Prirenor.BusinessEntities.Rules.Policies.Exceptions;
-    using Prirenor.Globalization;
+    using PrireNor.Globalization;
     using Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies;
     using System;
     using System.Collections;

@@ -3,7 +3,7 @@ namespace PrireNor.Rules.BusinessPolicies
     using Prirenor.BusinessEntities.Rules.Policies;
     using Prirenor.DataServices.Rules.Policies;
     using PrireNor.EntityManager.Entities;
-    using Prirenor.Globalization;
+    using PrireNor.Globalization;
     using System;
     using System.Collections;
     using System.Collections.Generic;

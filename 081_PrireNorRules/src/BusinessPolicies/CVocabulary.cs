@@ -11,6 +11,7 @@ using Prirenor.DA.Defs;
 using Prirenor.DataServices.Rules.Policies;
 using PrireNor.UI.Util;
 using PrireNor.Defs;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Rules.BusinessPolicies
 {
@@ -49,7 +50,7 @@ namespace PrireNor.Rules.BusinessPolicies
             foreach (KeyValuePair<string, VocabularyData> pair in htValues)
             {
                 VocabularyData data = pair.Value;
-                if (data.Use == EDestinationUse.get)
+                if (data.Use == EDestinationUse.Get)
                     data.ValueSetted = false;
                 VocabularyContext context = null;
                 // A stored definition's context comes from its definition first, then from the
@@ -99,11 +100,11 @@ namespace PrireNor.Rules.BusinessPolicies
             try
             {
                 //Validate ExpressionType
-                if (vocabularyData.Use == EDestinationUse.set)
+                if (vocabularyData.Use == EDestinationUse.Set)
                     throw new RuleException(BaseApplicationException.ENumberError.INVALID_DEFINITION_USE, "Cannot get the definition value for \"" + definition.DisplayName + "\" because is a Set definition");
 
                 //Validate if the definition has a constant value
-                if (definition.DefinitionType == EDefinitionType.constant)
+                if (definition.DefinitionType == EDefinitionType.Constant)
                 {
                     // Constants are reloaded on each call and ValueSetted is left untouched for
                     // them.
@@ -130,10 +131,10 @@ namespace PrireNor.Rules.BusinessPolicies
                 // still shows which value failed.
                 if (definition.DisplayName.Length == 0)
                 {
-                    throw new BusinessPolicyException(PoliciesBaseApplicationException.ENumberError.INVALID_EXPRESSION,
+                    throw new BusinessPolicyException(PoliciesBaseApplicationException.ENumberError.e338,
                         "Cannot load xpath value : " + definition.XPathExpression + ", Message: " + ex.Message, ex);
                 }
-                throw new BusinessPolicyException(PoliciesBaseApplicationException.ENumberError.INVALID_EXPRESSION,
+                throw new BusinessPolicyException(PoliciesBaseApplicationException.ENumberError.e338,
                         "Cannot load definition value : " + definition.DisplayName + ", Message: " + ex.Message, ex);
             }
             return vocabularyData;
@@ -156,7 +157,7 @@ namespace PrireNor.Rules.BusinessPolicies
             // other combination returns without writing or raising.
             if (definition.VocabularyContext == null)
             {
-                if (vocabularyData.Use == EDestinationUse.set && definition.DefinitionType == EDefinitionType.expression)
+                if (vocabularyData.Use == EDestinationUse.Set && definition.DefinitionType == EDefinitionType.XPath)
                 {
                     vocabularyData.setValue(oValue);
                     // The value is converted to the definition's data type before it reaches the
@@ -170,7 +171,7 @@ namespace PrireNor.Rules.BusinessPolicies
             }
             else
             {
-                if (vocabularyData.Use == EDestinationUse.set && definition.DefinitionType == EDefinitionType.expression)
+                if (vocabularyData.Use == EDestinationUse.Set && definition.DefinitionType == EDefinitionType.XPath)
                 {
                     vocabularyData = setContextValue(vocabularyData, definition, oValue);
                     htValues[key] = vocabularyData;
@@ -242,7 +243,7 @@ namespace PrireNor.Rules.BusinessPolicies
             }
             catch (Exception ex)
             {
-                throw new BusinessPolicyException(PoliciesBaseApplicationException.ENumberError.INVALID_CONTEXT,
+                throw new BusinessPolicyException(PoliciesBaseApplicationException.ENumberError.e193,
                         "Cannot eval vocabulary context : " + vocabularyContext.DisplayName + ", Message: " + ex.Message, ex);
             }
         }
@@ -322,7 +323,7 @@ namespace PrireNor.Rules.BusinessPolicies
                     if (arrayResult.Count == 1)
                         oValue = arrayResult[0];
                     else
-                        throw new BusinessPolicyException(PoliciesBaseApplicationException.ENumberError.INVALID_CONTEXT_RESULT_DEFINITION,
+                        throw new BusinessPolicyException(PoliciesBaseApplicationException.ENumberError.e193,
                         string.Format("Error retrieving definition {0} from scope, it returned more than one value, please check the definition expression", definition.DisplayName));
                 }
 
@@ -336,7 +337,7 @@ namespace PrireNor.Rules.BusinessPolicies
             }
             catch (Exception ex)
             {
-                throw new BusinessPolicyException(PoliciesBaseApplicationException.ENumberError.INVALID_CONTEXT_DEFINITION_VALUE,
+                throw new BusinessPolicyException(PoliciesBaseApplicationException.ENumberError.e193,
                         "Cannot load definition value from context : " + definition.DisplayName + ", Message: " + ex.Message, ex);
             }
         }
@@ -379,7 +380,7 @@ namespace PrireNor.Rules.BusinessPolicies
             {
                 case EDataType.BigInt:
                     return Convert.ToInt64(data.Value);
-                case EDataType.Bit:
+                case EDataType.Boolean:
                     return Convert.ToBoolean(data.Value);
                 case EDataType.Decimal:
                 case EDataType.Float:
@@ -388,9 +389,9 @@ namespace PrireNor.Rules.BusinessPolicies
                 case EDataType.Real:
                     return Convert.ToDouble(data.Value);
                 case EDataType.DateTime:
-                case EDataType.SmalldateTime:
+                case EDataType.SmallDateTime:
                     return Convert.ToDateTime(data.Value);
-                case EDataType.Integer:
+                case EDataType.Int:
                     return Convert.ToInt32(data.Value);
                 case EDataType.SmallInt:
                     return Convert.ToInt16(data.Value);
@@ -400,7 +401,7 @@ namespace PrireNor.Rules.BusinessPolicies
                 case EDataType.NText:
                 case EDataType.NVarChar:
                 case EDataType.Text:
-                case EDataType.UniqueIdentifier:
+                case EDataType.Guid:
                 case EDataType.VarChar:
                 default:
                     return data.Value.ToString();

@@ -10,7 +10,6 @@ using PrireNor.Rules.BusinessPolicies.ExecutionStatement;
 using Prirenor.BusinessEntities;
 using Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies;
 using Prirenor.Metadata.BusinessRules.Vocabularies;
-using Prirenor.BusinessEntities.Rules.Policies.PolicyData;
 
 namespace PrireNor.Rules.BusinessPolicies
 {

@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Web;
-using Prirenor.BusinessEntities.Cache;
-using Prirenor.BusinessEntities.MetadatadataOld.Entities;
-using PrireNor.RulesCore.Interfaces;
 using Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies;
 using Prirenor.BusinessEntities.Rules.Policies;
 using PrireNor.Cache;
@@ -21,6 +18,8 @@ using Prirenor.Catalog;
 using Prirenor.Metadata;
 using System.Linq;
 using Prirenor.Metadata.BusinessRules.Vocabularies;
+using EDataType = Prirenor.DA.Defs.EDataType;
+using EDefinitionType = Prirenor.BusinessEntities.Rules.Policies.EDefinitionType;
 
 namespace PrireNor.Rules.BusinessPolicies
 {
@@ -141,7 +140,7 @@ namespace PrireNor.Rules.BusinessPolicies
             // evaluated for policies fetched by name.
             if (policy == null)
             {
-                policy = new CPolicy(_policyManager.LoadPolicyByName(policyName), _policyManager, true);
+                policy = new CPolicy(_policyManager.LoadPolicyByName(policyName, Guid.Empty), _policyManager, true);
 
                 //Save to cache
                 CCacheManager.GlobalCache.Add("POL", policyName, policy);
@@ -680,7 +679,7 @@ namespace PrireNor.Rules.BusinessPolicies
             Guid policyItemGuid = _policyManager.AddPrecondition(idPolicyVersion, idParentPrecondition, precondition);
 
             // Add to log
-            _policyManager.AddPolicyChangeLog(EPolicyChangeType.Precondition_added, idUser, "", precondition.XmlCode, precondition.Guid, null, idPolicy, idPolicyVersion, null);
+            _policyManager.AddPolicyChangeLog(EPolicyChangeType.PreconditionCreation, idUser, "", precondition.XmlCode, precondition.Guid, null, idPolicy, idPolicyVersion, null);
 
             //Remove from the cache
             CCacheManager.GlobalCache.Remove("POL", idPolicy.ToString());
@@ -709,7 +708,7 @@ namespace PrireNor.Rules.BusinessPolicies
             Guid policyItemGuid = _policyManager.AddPolicyRule(idPolicyVersion, idParentPrecondition, policyRule);
 
             // Add log
-            _policyManager.AddPolicyChangeLog(EPolicyChangeType.Rule_added, idUser, "", policyRule.XmlCode, policyRule.Guid, null, idPolicy, idPolicyVersion, null);
+            _policyManager.AddPolicyChangeLog(EPolicyChangeType.PolicyRuleCreation, idUser, "", policyRule.XmlCode, policyRule.Guid, null, idPolicy, idPolicyVersion, null);
 
             //Remove from the cache
             CCacheManager.GlobalCache.Remove("POL", idPolicy.ToString());
@@ -736,7 +735,7 @@ namespace PrireNor.Rules.BusinessPolicies
             Guid policyItemGuid = this._policyManager.AddDecisionTable(idPolicyVersion, idParentPrecondition, decisionTable);
 
             // Add to log
-            _policyManager.AddPolicyChangeLog(EPolicyChangeType.Decision_table_added, idUser, "", decisionTable.XmlCode, null, decisionTable.Guid, idPolicy, idPolicyVersion, null);
+            _policyManager.AddPolicyChangeLog(EPolicyChangeType.DecisionTableCreation, idUser, "", decisionTable.XmlCode, null, decisionTable.Guid, idPolicy, idPolicyVersion, null);
 
             //Remove from the cache
             CCacheManager.GlobalCache.Remove("POL", idPolicy.ToString());
@@ -761,7 +760,7 @@ namespace PrireNor.Rules.BusinessPolicies
             Guid policyItemGuid = this._policyManager.AddPolicyRuleTable(idPolicyVersion, idParentPrecondition, policyRuleTable);
 
             // Add to log
-            _policyManager.AddPolicyChangeLog(EPolicyChangeType.Policy_rule_table_added, idUser, "", policyRuleTable.XmlCode, policyRuleTable.Guid, null, idPolicy, idPolicyVersion, null);
+            _policyManager.AddPolicyChangeLog(EPolicyChangeType.PolicyRuleTableCreation, idUser, "", policyRuleTable.XmlCode, policyRuleTable.Guid, null, idPolicy, idPolicyVersion, null);
 
             //Remove from the cache
             CCacheManager.GlobalCache.Remove("POL", idPolicy.ToString());
@@ -792,7 +791,7 @@ namespace PrireNor.Rules.BusinessPolicies
             Guid guidPolicy = _policyManager.LoadPolicyVersion(guidNewPolicyVersion).GuidPolicy.Value;
 
             //Update log
-            _policyManager.AddPolicyChangeLog(EPolicyChangeType.Policy_rule_updated, idUser, oldCode, policyRule.XmlCode, policyRule.Guid, null, guidPolicy, guidNewPolicyVersion, null);
+            _policyManager.AddPolicyChangeLog(EPolicyChangeType.PolicyRuleUpdate, idUser, oldCode, policyRule.XmlCode, policyRule.Guid, null, guidPolicy, guidNewPolicyVersion, null);
 
             //Remove from the cache
             CCacheManager.GlobalCache.Remove("POL", guidPolicy.ToString());
@@ -816,7 +815,7 @@ namespace PrireNor.Rules.BusinessPolicies
             Guid guidPolicy = _policyManager.LoadPolicyVersion(guidNewPolicyVersion).GuidPolicy.Value;
 
             //Update log
-            _policyManager.AddPolicyChangeLog(EPolicyChangeType.Decision_table_updated, idUser, oldCode, decisionTable.XmlCode, null, decisionTable.Guid, guidPolicy, guidNewPolicyVersion, null);
+            _policyManager.AddPolicyChangeLog(EPolicyChangeType.DecisionTableUpdate, idUser, oldCode, decisionTable.XmlCode, null, decisionTable.Guid, guidPolicy, guidNewPolicyVersion, null);
 
             //Remove from the cache
             CCacheManager.GlobalCache.Remove("POL", guidPolicy.ToString());
@@ -839,7 +838,7 @@ namespace PrireNor.Rules.BusinessPolicies
             Guid guidPolicy = _policyManager.LoadPolicyVersion(guidNewPolicyVersion).GuidPolicy.Value;
 
             //Update log
-            _policyManager.AddPolicyChangeLog(EPolicyChangeType.Precondition_updated, idUser, oldCode, precondition.XmlCode, precondition.Guid, null, guidPolicy, guidNewPolicyVersion, null);
+            _policyManager.AddPolicyChangeLog(EPolicyChangeType.PreconditionUpdate, idUser, oldCode, precondition.XmlCode, precondition.Guid, null, guidPolicy, guidNewPolicyVersion, null);
 
             //Remove from the cache
             CCacheManager.GlobalCache.Remove("POL", guidPolicy.ToString());
@@ -861,7 +860,7 @@ namespace PrireNor.Rules.BusinessPolicies
             // stored table's rule codes.
             string oldCode = "";
 
-            Prirenor.Metadata.BusinessRules.Policies.ISerializerFactory serializerFacory = Prirenor.Metadata.BusinessRules.Policies.SerializerFactoryManager.Instance.GetSerializerFactory();
+            Prirenor.Metadata.BusinessRules.Policies.ISerializerFactory serializerFacory = Prirenor.Metadata.BusinessRules.Policies.SerializerFactoryManager.Instance.GetSerializerFactory(0);
 
             // Each rule code is serialized and appended with no separator. With no rule codes the
             // old value stays an empty string.
@@ -877,7 +876,7 @@ namespace PrireNor.Rules.BusinessPolicies
             Guid guidPolicy = this._policyManager.LoadPolicyVersion(guidNewPolicyVersion).GuidPolicy.Value;
 
             //Update log
-            _policyManager.AddPolicyChangeLog(EPolicyChangeType.Policy_rule_table_updated, idUser, oldCode, policyRuleTable.XmlCode, policyRuleTable.Guid, null, guidPolicy, guidNewPolicyVersion, null);
+            _policyManager.AddPolicyChangeLog(EPolicyChangeType.PolicyRuleTableUpdate, idUser, oldCode, policyRuleTable.XmlCode, policyRuleTable.Guid, null, guidPolicy, guidNewPolicyVersion, null);
 
             //Remove from the cache
             CCacheManager.GlobalCache.Remove("POL", guidPolicy.ToString());
@@ -909,7 +908,7 @@ namespace PrireNor.Rules.BusinessPolicies
             string xmlCode = "<definition id=\"" + definition.Id + "\" value=\"" + definition.ConstantValue + "\"></definition>";
 
             //Update log
-            _policyManager.AddPolicyChangeLog(EPolicyChangeType.Definition_updated, idUser, oldXmlCode, xmlCode, null, null, null, null, definition.Guid);
+            _policyManager.AddPolicyChangeLog(EPolicyChangeType.DefinitionConstantUpdate, idUser, oldXmlCode, xmlCode, null, null, null, null, definition.Guid);
 
             //Remove from the cache
             CCacheManager.GlobalCache.Remove("DEF", definition.Guid.ToString());
@@ -933,7 +932,7 @@ namespace PrireNor.Rules.BusinessPolicies
             CPolicy policy = GetPolicyByName(policyName);
             // getLastVersion is applied to a policy cached by name, so the vocabulary comes from
             // the cached object and its latest version.
-            CPolicy policyVersion = policy.getLastVersion();
+            CPolicyVersion policyVersion = policy.getLastVersion();
             return policyVersion.getUsedVocabulary();
         }
         /// <summary>
@@ -946,7 +945,7 @@ namespace PrireNor.Rules.BusinessPolicies
         {
             CPolicy policy = GetPolicyByName(policyName);
             // The version is picked by number from the policy that was cached by name.
-            CPolicy policyVersion = policy.getVersionByNumber(version);
+            CPolicyVersion policyVersion = policy.getVersionByNumber(version);
             return policyVersion.getUsedVocabulary();
         }
 
@@ -957,7 +956,7 @@ namespace PrireNor.Rules.BusinessPolicies
         public Dictionary<string, VocabularyData> EvalPolicy(string policyName, Dictionary<string, VocabularyData> vocabulary)
         {
             CPolicy policy = GetPolicyByName(policyName);
-            CPolicy policyVersion = policy.getLastVersion();
+            CPolicyVersion policyVersion = policy.getLastVersion();
             return vocabulary;
         }
         /// <summary>
@@ -969,7 +968,7 @@ namespace PrireNor.Rules.BusinessPolicies
         public Dictionary<string, VocabularyData> EvalPolicy(string policyName, int version, Dictionary<string, VocabularyData> vocabulary)
         {
             CPolicy policy = GetPolicyByName(policyName);
-            CPolicy policyVersion = policy.getVersionByNumber(version);
+            CPolicyVersion policyVersion = policy.getVersionByNumber(version);
             return vocabulary;
         }
 		#endregion
@@ -1004,7 +1003,7 @@ namespace PrireNor.Rules.BusinessPolicies
             //Switch policy object type
             switch (objectType)
             {
-                case EOverridablePolicyObject.Definition:
+                case EOverridablePolicyObject.Variable:
                     // ConstantValue.ToString throws NullReferenceException when the definition has
                     // no constant value.
                     constantValue = _policyManager.LoadVocabularyDefinition(guidObject).ConstantValue.ToString();
@@ -1044,7 +1043,7 @@ namespace PrireNor.Rules.BusinessPolicies
                 switch (objectType)
                 {
 
-                    case EOverridablePolicyObject.Definition:
+                    case EOverridablePolicyObject.Variable:
                         CCacheManager.GlobalCache.Remove("DEF", guidObject.ToString());
                         CCacheManager.GlobalCache.Remove("DEF", constantValue);
                         // A reset definition may be a constant, so every constant-definitions
@@ -1111,7 +1110,7 @@ namespace PrireNor.Rules.BusinessPolicies
         public List<DefinitionJson> GetAllDefinitions()
         {
             // Cast throws InvalidCastException if any returned object is not a DefinitionJson.
-            return _metadataAdapter.GetAll(Objects.Definition, LoadType.Full).Cast<DefinitionJson>().ToList();
+            return _metadataAdapter.GetAll(Objects.Definition, LoadType.FullLoad).Cast<DefinitionJson>().ToList();
         }
 
         /// <summary>
@@ -1123,7 +1122,7 @@ namespace PrireNor.Rules.BusinessPolicies
         {
             // With "as", an id that resolves to a different object type gives null instead of
             // throwing.
-            return _metadataAdapter.GetById(definitionId, LoadType.Full) as DefinitionJson;
+            return _metadataAdapter.GetById(definitionId, LoadType.FullLoad) as DefinitionJson;
         }
 
         /// <summary>
@@ -1147,7 +1146,7 @@ namespace PrireNor.Rules.BusinessPolicies
         {
             // This returns null when the id resolves to something other than a
             // ContextVocabularyJson.
-            return _metadataAdapter.GetById(contextId, LoadType.Full) as ContextVocabularyJson;
+            return _metadataAdapter.GetById(contextId, LoadType.FullLoad) as ContextVocabularyJson;
         }
 
         /// <summary>
@@ -1157,7 +1156,7 @@ namespace PrireNor.Rules.BusinessPolicies
         /// <returns></returns>
         public VocabularyJson GetVocabulary(Guid vocabularyId)
         {
-            return _metadataAdapter.GetById(vocabularyId, LoadType.Full) as VocabularyJson;
+            return _metadataAdapter.GetById(vocabularyId, LoadType.FullLoad) as VocabularyJson;
         }
 
         public VocabularyJson GetGlobalVocabulary()
@@ -1244,9 +1243,9 @@ namespace PrireNor.Rules.BusinessPolicies
             // throws.
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
             {
-                dataProvider.AddParameter("@application", EDataType.Integer, 0, idApplication);
+                dataProvider.AddParameter("@application", EDataType.Int, 0, idApplication);
                 // Only classes with an active workflow, flagged as 1, are returned.
-                dataProvider.AddParameter("@active", EDataType.Integer, 0, 1);
+                dataProvider.AddParameter("@active", EDataType.Int, 0, 1);
 
                 // The joins can produce one row per matching workflow, so a class with several
                 // active workflows can appear more than once. Rows are ordered by display name.
@@ -1277,7 +1276,7 @@ namespace PrireNor.Rules.BusinessPolicies
 
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
             {
-                dataProvider.AddParameter("@idWfClass", EDataType.Integer, 0, idWfClass);
+                dataProvider.AddParameter("@idWfClass", EDataType.Int, 0, idWfClass);
 
                 // All workflows of the class are returned, with no filter on the active flag.
                 using (DataSet ds = dataProvider.RunQuery("SELECT idWorkflow, wfVersion FROM WORKFLOW WHERE idWfClass = @idWfClass", "WORKFLOW"))
@@ -1305,7 +1304,7 @@ namespace PrireNor.Rules.BusinessPolicies
 
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
             {
-                dataProvider.AddParameter("@idWfClass", EDataType.Integer, 0, idWfClass);
+                dataProvider.AddParameter("@idWfClass", EDataType.Int, 0, idWfClass);
 
                 using (DataSet ds = dataProvider.RunQuery("SELECT idWorkflow, wfVersion, guidWorkflow FROM WORKFLOW WHERE idWfClass = @idWfClass", "WORKFLOW"))
                 {

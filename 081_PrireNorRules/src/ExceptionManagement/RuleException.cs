@@ -28,7 +28,7 @@ namespace PrireNor.Rules.ExceptionManagement
         /// </summary>
         public RuleException()
         {
-            Prefix = EPrefix.ShortUser;
+            Prefix = EPrefix.Rules;
             // Only the default constructor sets error code 116. The other constructors leave the
             // code to the base class from idError.
             codError = 116;
@@ -41,7 +41,7 @@ namespace PrireNor.Rules.ExceptionManagement
         /// <param name="message">Description</param>
         public RuleException(ENumberError idError, string message) : base(idError, message)
         {
-            Prefix = EPrefix.ShortUser;
+            Prefix = EPrefix.Rules;
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace PrireNor.Rules.ExceptionManagement
         /// <param name="inner">Inner Exception</param>
         public RuleException(ENumberError idError, string message, Exception inner) : base(idError, message, inner) 
         {
-            Prefix = EPrefix.ShortUser;
+            Prefix = EPrefix.Rules;
         }
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace PrireNor.Rules.ExceptionManagement
             // The rule name defaults to an empty string, never null, unless a caller passes null
             // here or to SRule.
             this.m_sRule = sRule;
-            Prefix = EPrefix.ShortUser;
+            Prefix = EPrefix.Rules;
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace PrireNor.Rules.ExceptionManagement
         {
             // The prefix is reset after deserialization, so a prefix set through the five-argument
             // constructor is not kept across serialization.
-            Prefix = EPrefix.ShortUser;
+            Prefix = EPrefix.Rules;
         }
     }
  }

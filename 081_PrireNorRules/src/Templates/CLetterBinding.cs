@@ -11,7 +11,6 @@ using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.DataServices.Rules.Policies;
 
 using Prirenor.Injection;
-using PrireNor.Templates;
 using PrireNor.Rules;
 using Prirenor.MD.BusinessLogic;
 
@@ -55,7 +54,7 @@ namespace PrireNor.Rules.Templates
             string rootcontext = base.loadVocabularyContexts(xPath);
 
             //Set the CTemplateData to be the destination context
-            templateData = new VirtualVocabularyData(rootcontext, Prirenor.DA.Defs.EDataType.Int, EDestinationUse.Fact, this.lastContext);
+            templateData = new VirtualVocabularyData(rootcontext, Prirenor.DA.Defs.EDataType.Int, EDestinationUse.Get, this.lastContext);
 
             return rootcontext;
         }

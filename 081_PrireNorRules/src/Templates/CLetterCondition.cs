@@ -11,7 +11,6 @@ using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.DataServices.Rules.Policies;
 
 using Prirenor.Injection;
-using PrireNor.Templates;
 using PrireNor.Rules;
 
 namespace PrireNor.Rules.Templates

@@ -95,10 +95,10 @@ namespace PrireNor.Rules.Templates
 			// construction still succeeds.
 			try {
 				string xpath = base.loadVocabularyContexts (xPath);
-				templateData = new VirtualVocabularyData (xpath, Prirenor.DA.Defs.EDataType.SmallText, EDestinationUse.Input, lastContext);
+				templateData = new VirtualVocabularyData (xpath, Prirenor.DA.Defs.EDataType.NVarChar, EDestinationUse.Get, lastContext);
 				return xpath;
 			} catch {
-				templateData = new VirtualVocabularyData (xPath, Prirenor.DA.Defs.EDataType.SmallText, EDestinationUse.Input, null);
+				templateData = new VirtualVocabularyData (xPath, Prirenor.DA.Defs.EDataType.NVarChar, EDestinationUse.Get, null);
 				return xPath;
 			}
 		}
@@ -109,7 +109,7 @@ namespace PrireNor.Rules.Templates
 		private string LoadDefaultVocabulary ()
 		{
 			string xpath = base.loadVocabularyContexts ("");
-			templateData = new VirtualVocabularyData ("", Prirenor.DA.Defs.EDataType.SmallText, EDestinationUse.Input, null);
+			templateData = new VirtualVocabularyData ("", Prirenor.DA.Defs.EDataType.NVarChar, EDestinationUse.Get, null);
 			return "";
 		}
 

@@ -14,7 +14,6 @@ using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.DataServices.Rules.Policies;
 
 using Prirenor.Injection;
-using PrireNor.Templates;
 using System.IO;
 using PrireNor.Web.Interfaces.Integration.Messaging;
 using PrireNor.Rules.Templates.Utils;
@@ -184,7 +183,7 @@ namespace PrireNor.Rules.Templates
                         messageTemplateCondition.Template.RTFCode,
                         messageTemplateCondition.Template.TemplateSubject,
                         messageTemplateCondition.Template.Culture,
-                        vocabulary.APIWorkitem,
+                        (IXPathable)vocabulary.APIWorkitem,
                         null,
                         xPathRootFactContextMode,
                         bodyFormaters,

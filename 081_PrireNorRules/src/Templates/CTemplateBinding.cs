@@ -4,7 +4,6 @@ using PrireNor.Defs.Templates;
 using PrireNor.EntityManager;
 using PrireNor.Rules.BusinessPolicies;
 using PrireNor.PAL;
-using PrireNor.EntityManager.Entities.Extensions;
 using PrireNor.PAL.Util;
 using Prirenor.DataServices.Rules.Policies;
 using Prirenor.BusinessEntities.Rules.Policies;

@@ -5,7 +5,6 @@ using PrireNor.Rules.BooleanExpressions;
 using PrireNor.Rules.BusinessPolicies;
 using Prirenor.DataServices.Rules.Policies;
 using Metadata = Prirenor.Metadata;
-using PrireNor.Rules.BusinessRules;
 using Prirenor.BusinessEntities.Rules.Policies;
 
 namespace PrireNor.Rules.Templates

@@ -16,6 +16,7 @@ using PrireNor.Web.Interfaces.MessageTemplate;
 using Prirenor.Metadata.MessageTemplate;
 using Prirenor.Injection;
 using Prirenor.Metadata.Interfaces;
+using PrireNor.Rules.BusinessPolicies;
 
 namespace PrireNor.Rules.Templates
 {
@@ -23,7 +24,7 @@ namespace PrireNor.Rules.Templates
 	/// A new instance is created for each resolve, and each call builds a fresh binding from the
 	/// template.
 	/// </summary>
-	[DefaultInterfaceImplementation (LifetimeScope = LifetimeScopeType.Resolve)]
+	[DefaultInterfaceImplementation (LifetimeScope = LifetimeScopeType.Transient)]
 	internal class MessageTemplateRuleEvaluator : IMessageTemplateRuleEvaluator
 	{
 		public void ProcessMessage(MessageTemplate message, IXPathable apiWorkItem, string mailAssigne, int caseId, int baseEntityId)

@@ -3,14 +3,11 @@ using PrireNor.Rules.BusinessPolicies;
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.DataServices.Rules.Policies;
 using PrireNor.Rules.BusinessPolicies;
-using Prirenor.Log;
-using PrireNor.UI.Util.GeneralService;
+using PrireNor.Log;
 using PrireNor.Log.Extended;
-using PrireNor.UI.Util.FormHelpers;
 using PrireNor.Defs;
 using PrireNor.ComponentLibrary;
-using Prirenor.Diagnostics.TraceEvents;
-using Prirenor.Rules.DynamicTracer;
+using PrireNor.Rules.DynamicTracer;
 
 namespace PrireNor.Rules.BusinessPolicies.Functions
 {
@@ -116,7 +113,7 @@ namespace PrireNor.Rules.BusinessPolicies.Functions
             catch(Exception ex){
                 // Only the inner exception's message is kept in the new exception, not the
                 // exception itself, so the original stack trace is lost.
-                throw new Prirenor.BusinessEntities.Rules.Policies.Exceptions.BusinessPolicyException(Prirenor.BusinessEntities.Rules.Policies.Exceptions.PoliciesBaseApplicationException.ENumberError.E_POLICY_LIBRARY_RULE_FAILED,
+                throw new Prirenor.BusinessEntities.Rules.Policies.Exceptions.BusinessPolicyException(Prirenor.BusinessEntities.Rules.Policies.Exceptions.PoliciesBaseApplicationException.ENumberError.e331,
                         "Rule library invocation failed : " + rule.DisplayName + ", message: " + ex.Message);
                    
             }

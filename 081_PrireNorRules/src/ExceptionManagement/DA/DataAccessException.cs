@@ -15,7 +15,7 @@ namespace PrireNor.Rules.ExceptionManagement.DA
         /// </summary>
         public DataAccessException()
         {
-            Prefix = EPrefix.ShortUser;
+            Prefix = EPrefix.Rules;
         }
 
         /// <summary>
@@ -25,7 +25,7 @@ namespace PrireNor.Rules.ExceptionManagement.DA
         /// <param name="message">Description</param>
         public DataAccessException(ENumberError idError, string message) : base(idError, message)
         {
-            Prefix = EPrefix.ShortUser;
+            Prefix = EPrefix.Rules;
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace PrireNor.Rules.ExceptionManagement.DA
         /// <param name="inner">Inner Exception</param>
         public DataAccessException(ENumberError idError, string message, Exception inner) : base(idError, message, inner)
         {
-            Prefix = EPrefix.ShortUser;
+            Prefix = EPrefix.Rules;
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace PrireNor.Rules.ExceptionManagement.DA
         protected DataAccessException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.ShortUser;
+            Prefix = EPrefix.Rules;
         }
     }
 }

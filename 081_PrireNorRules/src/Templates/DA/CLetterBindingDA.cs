@@ -8,6 +8,7 @@ using Prirenor.DA.AppTablesSchema;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
 using Prirenor.UtilCommon;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Rules.Templates.DA
 {
@@ -80,10 +81,10 @@ namespace PrireNor.Rules.Templates.DA
                 string insertQuery = "INSERT INTO BIZLETTERBINDING (blbName, blbDisplayName, blbDescription, blbXPath, idWorkflow) VALUES(@blbName, @blbDisplayName, @blbDescription, @blbXPath, @idWorkflow)";
                 // The sizes 26, 100, 100 and 500 are passed to the provider as parameter lengths
                 // and should stay in step with the column sizes.
-                dataProvider.AddParameter("@blbName", EDataType.LongText, 26, letterBinding.Name);
-                dataProvider.AddParameter("@blbDisplayName", EDataType.LongText, 100, letterBinding.DisplayName);
-                dataProvider.AddParameter("@blbDescription", EDataType.LongText, 100, letterBinding.Description);
-                dataProvider.AddParameter("@blbXPath", EDataType.LongText, 500, letterBinding.XPath);
+                dataProvider.AddParameter("@blbName", EDataType.NVarChar, 26, letterBinding.Name);
+                dataProvider.AddParameter("@blbDisplayName", EDataType.NVarChar, 100, letterBinding.DisplayName);
+                dataProvider.AddParameter("@blbDescription", EDataType.NVarChar, 100, letterBinding.Description);
+                dataProvider.AddParameter("@blbXPath", EDataType.NVarChar, 500, letterBinding.XPath);
                 dataProvider.AddParameter("@idWorkflow", EDataType.Binary, 0, idWorkflow);
                 letterBinding.Id = dataProvider.RunInsertIdentity(insertQuery, new AppTableIdentity("BizLetterBinding", "idBizLetterBinding"));
             }
@@ -93,10 +94,10 @@ namespace PrireNor.Rules.Templates.DA
                 // edited copy can be found and deleted below.
                 storedLetterBinding = LoadLetterBinding(letterBinding.Id);
                 string updateQuery = "UPDATE BIZLETTERBINDING SET blbName = @blbName, blbDisplayName = @blbDisplayName, blbDescription = @blbDescription, blbXPath = @blbXPath, idWorkflow = @idWorkflow WHERE idBizLetterBinding = @idBizLetterBinding";
-                dataProvider.AddParameter("@blbName", EDataType.LongText, 26, letterBinding.Name);
-                dataProvider.AddParameter("@blbDisplayName", EDataType.LongText, 100, letterBinding.DisplayName);
-                dataProvider.AddParameter("@blbDescription", EDataType.LongText, 100, letterBinding.Description);
-                dataProvider.AddParameter("@blbXPath", EDataType.LongText, 500, letterBinding.XPath);
+                dataProvider.AddParameter("@blbName", EDataType.NVarChar, 26, letterBinding.Name);
+                dataProvider.AddParameter("@blbDisplayName", EDataType.NVarChar, 100, letterBinding.DisplayName);
+                dataProvider.AddParameter("@blbDescription", EDataType.NVarChar, 100, letterBinding.Description);
+                dataProvider.AddParameter("@blbXPath", EDataType.NVarChar, 500, letterBinding.XPath);
                 dataProvider.AddParameter("@idWorkflow", EDataType.Binary, 0, idWorkflow);
                 dataProvider.AddParameter("@idBizLetterBinding", EDataType.Binary, 0, letterBinding.Id);
                 dataProvider.ExecuteQuery(updateQuery);
@@ -277,7 +278,7 @@ namespace PrireNor.Rules.Templates.DA
             {
                 string insertQuery = "INSERT INTO BIZLETTER (blTemplateName, blTemplateFile, idContextEnt, dplyBizLetter) VALUES(@blTemplateName, @blTemplateFile, @idContextEnt, 0)";
                 byte[] templateFile = Compression.CompressString(letterTemplate.RTFCode, new UnicodeEncoding());
-                dataProvider.AddParameter("@blTemplateName", EDataType.LongText, 26, letterTemplate.Name);
+                dataProvider.AddParameter("@blTemplateName", EDataType.NVarChar, 26, letterTemplate.Name);
                 // The parameter length is the compressed size, not the length of the text.
                 dataProvider.AddParameter("@blTemplateFile", EDataType.Image, templateFile.Length, templateFile);
                 dataProvider.AddParameter("@idContextEnt", EDataType.Binary, 0, letterTemplate.IdContextEntity);
@@ -288,7 +289,7 @@ namespace PrireNor.Rules.Templates.DA
             {
                 string updateQuery = "UPDATE BIZLETTER SET blTemplateName = @blTemplateName, blTemplateFile = @blTemplateFile, idContextEnt = @idContextEnt, dplyBizLetter = 0 WHERE idBizLetter = @idBizLetter";
                 byte[] templateFile = Compression.CompressString(letterTemplate.RTFCode, new UnicodeEncoding());
-                dataProvider.AddParameter("@blTemplateName", EDataType.LongText, 26, letterTemplate.Name);
+                dataProvider.AddParameter("@blTemplateName", EDataType.NVarChar, 26, letterTemplate.Name);
                 dataProvider.AddParameter("@blTemplateFile", EDataType.Image, templateFile.Length, templateFile);
                 dataProvider.AddParameter("@idContextEnt", EDataType.Binary, 0, letterTemplate.IdContextEntity);
                 dataProvider.AddParameter("@idBizLetter", EDataType.Binary, 0, letterTemplate.Id);

@@ -3,6 +3,7 @@ using Prirenor.DA.Defs;
 using Prirenor.DA.AppTablesSchema;
 using PrireNor.Commons;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Rules.Templates.DA
 {

@@ -13,6 +13,8 @@ using Prirenor.UtilCommon.Logger.EventLogCore;
 using PrireNor.Web.Interfaces.MessageTemplate;
 using Prirenor.UtilCommon;
 using PrireNor.Defs;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.EntityManager.Entities;
 
 namespace PrireNor.Rules.Templates.Utils
 {
@@ -90,7 +92,7 @@ namespace PrireNor.Rules.Templates.Utils
                     // one, the raw value is read and then re-rendered through the tag resolver.
                     if (cultureInfo != null)
                     {
-                        value = entity.getLocalizedValue(xpathRow, cultureInfo);
+                        value = ((BaseEntity)entity).getLocalizedValue(xpathRow, cultureInfo);
 
                         // Compares type names, so any boxed bool becomes the localized yes/no
                         // resource text.

@@ -11,7 +11,6 @@ using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web;
-using Prirenor.DataServices.Notifications.Service;
 using PrireNor.Authentication.Service;
 using PrireNor.Commons.Clients.SMTP;
 using PrireNor.Commons.Culture;
@@ -115,7 +114,7 @@ namespace PrireNor.Rules.Templates.Utils
                     {
                         if (!string.IsNullOrEmpty(currentXpath) && (currentXpath == "TodayDate" || currentXpath == "CaseLink" || currentXpath == "CaseNumber" || currentXpath == "TaskName"))
                         {
-                            valueReplace = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IExpressionResolver>.Service.RenderTag(apiWorkitem, currentXpath, userTimeZone, cultureSpecific);
+                            valueReplace = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IExpressionResolver>.Service.RenderTag(apiWorkitem, currentXpath, userTimeZone);
                             // For plain text the anchor is reduced to its href target, e.g. <a
                             // href="x">y</a> gives x.
                             if (!isHtml && valueReplace.ToString().Contains("href"))
@@ -199,12 +198,12 @@ namespace PrireNor.Rules.Templates.Utils
                                 if (xpathException == null)
                                 {
                                     // If the xpath was found then renders it with its format
-                                    valueReplace = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IExpressionResolver>.Service.RenderTag(apiWorkitem, currentXpath, userTimeZone, cultureSpecific);
+                                    valueReplace = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IExpressionResolver>.Service.RenderTag(apiWorkitem, currentXpath, userTimeZone);
                                 }
 
                                 // An empty render is retried with the unprefixed path.
                                 valueReplace = valueReplace != null && string.IsNullOrEmpty(valueReplace.ToString()) ?
-                                    Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IExpressionResolver>.Service.RenderTag(apiWorkitem, logXpath, userTimeZone, cultureSpecific) : valueReplace;
+                                    Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IExpressionResolver>.Service.RenderTag(apiWorkitem, logXpath, userTimeZone) : valueReplace;
 
                                 string cleanTextValue = valueReplace.ToString();
 
@@ -418,7 +417,7 @@ namespace PrireNor.Rules.Templates.Utils
 
         private static DateTime LocalizeDate(DateTime date, string userTimeZone)
         {
-            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IGlobalization>.Service.ServerDateToClientDateWhenDateHasTime(date, userTimeZone);
+            return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IGlobalization>.Service.ServerDateToClientDateWithCulture(date, userTimeZone);
         }
 
         /// <summary>
