@@ -46,7 +46,7 @@ namespace Prirenor.LDAP
             // Any stored enabled value above zero counts as enabled.
             using (var dbp = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
             {
-                dbp.AddParameter("@idUser", EDataType.Integer, 0, idUser);
+                dbp.AddParameter("@idUser", EDataType.Int, 0, idUser);
 
                 // When no row matches, the scalar result is null and Convert.ToInt32 gives 0, so
                 // an unknown idUser reads as disabled.

@@ -1,10 +1,10 @@
 using Prirenor.DA;
 using Prirenor.Diagnostics.Collector;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.LDAPConnection;
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Configuration;
-using Prirenor.Metadata.Configuration.Data;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 

@@ -1,4 +1,5 @@
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Interfaces.Licensing;
 using Prirenor.Interfaces.Licensing.Model;
 

@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Configuration;
-using Prirenor.Metadata.Configuration.Data;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.LDAP;
 using Prirenor.UtilCommon.Logger.EventLogCore;
@@ -78,7 +77,7 @@ namespace Prirenor.LDAP
                 // Gets the current environment
                 var env = (EnvironmentType)Enum.Parse(
                     typeof(EnvironmentType), 
-                    _prirenorInfoManager.GetValue(PrirenorInfoKeys.ConfigurationEnvironment));
+                    _prirenorInfoManager.GetValue(PrirenorInfoKeys.EnvironmentType));
                 
                 return _metadataManager.GetConfiguration(env, _cacheManager);
             }
@@ -130,7 +129,7 @@ namespace Prirenor.LDAP
                 LDAPLogger.SetLDAPLogInfoIdent($"Get users to sync: {userSearchResults.Count}",1);
 
                 // Retrieve all users from Prirenor, and find this with the user is deleted so that the ldap is not overwritten when the role is disabled.
-                var dvEntities = _userPrirenorServices.GetPrirenorUsers(getBlockUsers: true);
+                var dvEntities = _userPrirenorServices.GetPrirenorUsers(forceCacheRefresh: true);
 
                 var organization = _userPrirenorServices.GetLdapOrganization();
                 LDAPLogger.SetLDAPLogInfoIdent("Id Organization: " + organization, 1);

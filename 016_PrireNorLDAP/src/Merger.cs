@@ -8,6 +8,7 @@ using System.Globalization;
 using System.Linq;
 using Prirenor.Diagnostics.Collector;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.Licensing;
 using Prirenor.Interfaces.Licensing.Model;
@@ -31,7 +32,7 @@ using PrireNor.Organization;
 
 namespace Prirenor.LDAP
 {
-    [DefaultInterfaceImplementation(LifetimeScope =  LifetimeScopeType.Operation)]
+    [DefaultInterfaceImplementation(LifetimeScope =  LifetimeScopeType.LifetimeScoped)]
     internal class Merger : IMerger
     {
         readonly IMetadataManager _metadataManager;
@@ -55,7 +56,7 @@ namespace Prirenor.LDAP
             get
             {
                 // CurrentEnvironment must hold an EnumType name, or Enum.Parse throws.
-                var env = (EnvironmentType)Enum.Parse(typeof(EnvironmentType), _prirenorInfoManager.GetValue(PrirenorInfoKeys.CurrentEnvironment));
+                var env = (EnvironmentType)Enum.Parse(typeof(EnvironmentType), _prirenorInfoManager.GetValue(PrirenorInfoKeys.EnvironmentType));
 
                 // To sync finished, the ldap information must be in LDAP Server a database.
                 _syncFinished = !_metadataManager.GetIsCacheNullLDAPCONF(env, _cacheManager);
@@ -76,7 +77,7 @@ namespace Prirenor.LDAP
         {
             get
             {
-                var env = (EnvironmentType)Enum.Parse(typeof(EnvironmentType), _prirenorInfoManager.GetValue(PrirenorInfoKeys.CurrentEnvironment));
+                var env = (EnvironmentType)Enum.Parse(typeof(EnvironmentType), _prirenorInfoManager.GetValue(PrirenorInfoKeys.EnvironmentType));
 
                 var conf = _metadataManager.GetConfiguration(env, _cacheManager);
 
@@ -567,7 +568,7 @@ namespace Prirenor.LDAP
                                 }
                             }
 
-                            CEntityDA.LogUpdateEntityUser(idUser, preUpdatedAttributes);
+                            CEntityDA.LogUpdateEntityUser(idUser, preUpdatedAttributes, 0, 1);
                         }
                     }
                     else
@@ -948,7 +949,7 @@ namespace Prirenor.LDAP
                         preUpdatedAttributes.Add(enable.QuotedSource, tmpAttData);
                     }
 
-                    CEntityDA.LogUpdateEntityUser(idUser, preUpdatedAttributes);
+                    CEntityDA.LogUpdateEntityUser(idUser, preUpdatedAttributes, 0, 1);
                 }
 
                 iteration++;
@@ -1040,7 +1041,7 @@ namespace Prirenor.LDAP
                         preUpdatedAttributes.Add(enable.QuotedSource, tmpAttData);
                     }
 
-                    CEntityDA.LogUpdateEntityUser(idUser, preUpdatedAttributes);
+                    CEntityDA.LogUpdateEntityUser(idUser, preUpdatedAttributes, 0, 1);
 
                     iteration++;
                 }

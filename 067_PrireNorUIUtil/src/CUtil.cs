@@ -295,7 +295,7 @@ namespace PrireNor.UI.Util
         /// Replaces a column name with the COLUMNHEADER extended property of the first matching
         /// column in caseTable. A column matches on the exact name, the text inside parentheses, or
         /// a "name_" prefix. For example, with Amount mapped to Total, "SUM(Amount)" becomes
-        /// "SUMTotal".
+        /// "SUM(Total)".
         /// </summary>
         private static string GetColumnDisplayName(string columnName, DataTable caseTable)
         {

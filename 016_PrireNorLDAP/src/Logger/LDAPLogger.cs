@@ -35,7 +35,7 @@ namespace Prirenor.LDAP.Logger
                 {
                     if (_oTraceLDAP == null)
                     {
-                        _oTraceLDAP = TraceManager.GetTrace(PrireNorTraces.TRACE_LDAP);
+                        _oTraceLDAP = TraceManager.GetTrace(PrireNorTraces.LDAP);
                     }
                 }
             }

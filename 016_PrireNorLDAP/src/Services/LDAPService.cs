@@ -8,11 +8,9 @@ using Prirenor.Injection.Attributes;
 using Prirenor.LDAP.ExceptionManagement;
 using Prirenor.LDAP.Logger;
 using Prirenor.LDAPConnection;
-using Prirenor.LDAPConnection.Entities.Connection;
 using Prirenor.LDAPConnection.Entities.VO;
 using Prirenor.Metadata.LDAP;
 using Prirenor.MD.Services.Organizations;
-using PrireNor.Caching;
 using PrireNor.Commons;
 using PrireNor.EntityManager;
 using PrireNor.EntityManager.DA;
@@ -61,7 +59,7 @@ namespace Prirenor.LDAP.Services
             // Create the connection configuration
             LDAPConfiguration curConfiguration = GetConfiguration(environment);
             // Query LDAP
-            var ldapManager = new LDAPManager();
+            var ldapManager = new Prirenor.LDAPConnection.LDAPManager();
             return ldapManager.GetLDAPUsers(curConfiguration);
         }
 

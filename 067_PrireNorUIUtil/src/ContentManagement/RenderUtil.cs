@@ -167,7 +167,7 @@ namespace PrireNor.UI.Util.ContentManagement
                     actions.setAllowCancelCheckOut(false);
                     break;
 
-                case CECMStatus.ECMStatus.ReadOnly:
+                case CECMStatus.ECMStatus.READONLY:
                     actions.setVisible(true);
                     actions.setAllowCheckout(false);
                     actions.setAllowUpdateMetadata(false);
@@ -178,7 +178,7 @@ namespace PrireNor.UI.Util.ContentManagement
                     actions.setAllowCancelCheckOut(false);
                     break;
 
-                case CECMStatus.ECMStatus.CheckedOut:
+                case CECMStatus.ECMStatus.CHECKEDOUT:
                     // A checkout with no recorded work item, or one made by the current work item,
                     // grants full rights including cancel checkout. Anyone else gets read-only
                     // access.
@@ -194,7 +194,7 @@ namespace PrireNor.UI.Util.ContentManagement
                         actions.setAllowCancelCheckOut(true);
                         break;
                     }
-                    Status = CECMStatus.ECMStatus.ReadOnly;
+                    Status = CECMStatus.ECMStatus.READONLY;
                     actions.setVisible(true);
                     actions.setAllowCheckout(false);
                     actions.setAllowUpdateMetadata(false);

@@ -13,7 +13,7 @@ namespace PrireNor.UI.Util.ExceptionManagement
     {
         public UiUtilException()
         {
-            Prefix = EPrefix.UtilUI;
+            Prefix = EPrefix.UIUtil;
         }
 
         /// <param name="idError"></param>
@@ -21,7 +21,7 @@ namespace PrireNor.UI.Util.ExceptionManagement
         public UiUtilException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.UtilUI;
+            Prefix = EPrefix.UIUtil;
         }
 
         /// <param name="idError"></param>
@@ -30,7 +30,7 @@ namespace PrireNor.UI.Util.ExceptionManagement
         public UiUtilException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.UtilUI;
+            Prefix = EPrefix.UIUtil;
         }
 
         /// <param name="info"></param>
@@ -38,7 +38,7 @@ namespace PrireNor.UI.Util.ExceptionManagement
         protected UiUtilException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.UtilUI;
+            Prefix = EPrefix.UIUtil;
         }
     }
 }
