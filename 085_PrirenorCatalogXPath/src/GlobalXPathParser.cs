@@ -18,6 +18,9 @@ using Prirenor.Catalog.XPath.Parsing.XPath;
 using Prirenor.Catalog.XPath.Parsing.Evaluator;
 using Prirenor.RulesAnalysis.Cache;
 using PrireNor.Cache;
+using XpathContext = Prirenor.MD.Persistence.XpathContext;
+using XPathContext = Prirenor.MD.Persistence.XPathContext;
+using CatalogReference = Prirenor.BusinessEntities.Catalog.CatalogReference;
 
 namespace Prirenor.Catalog.XPath
 {

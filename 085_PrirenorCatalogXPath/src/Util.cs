@@ -44,7 +44,7 @@ namespace Prirenor.Catalog.XPath
                 string strSql = @"select idScopeDef from BASCOPEDEF where guidScopeDef = @guidTable";
                 // The Guid is bound with an explicit Guid data type, unlike SearchGuid, which
                 // binds a string.
-                dataProvider.AddParameter("@guidTable", EDataType.DT_Guid, 0, value);
+                dataProvider.AddParameter("@guidTable", EDataType.Guid, 0, value);
 
                 // Convert.ToInt32 returns 0 for a null scalar but throws on DBNull.
                 return Convert.ToInt32(dataProvider.RunQueryScalar(strSql));

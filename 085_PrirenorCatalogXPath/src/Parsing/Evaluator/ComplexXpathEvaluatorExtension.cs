@@ -240,7 +240,7 @@ namespace Prirenor.Catalog.XPath.Parsing.Evaluator
 
 		private static object EvaluateSpecialFunctions(object context, XPathFunctionElement function)
 		{
-			if (function.FunctionType == XPathFunctionType.Relateditems)
+			if (function.FunctionType == XPathFunctionType.RELATEDITEMS)
 				return EvaluateRelatedItemsFunction(context, function);
 
 			throw new Exception("Unknown special function");
@@ -294,7 +294,7 @@ namespace Prirenor.Catalog.XPath.Parsing.Evaluator
 
 		private static readonly HashSet<XPathFunctionType> SpecialFunctions = new HashSet<XPathFunctionType>
 		                                                         	{
-		                                                         		XPathFunctionType.Relateditems
+		                                                         		XPathFunctionType.RELATEDITEMS
 		                                                         	};
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata;
 using Prirenor.Metadata.BusinessRules;
 using Prirenor.Metadata.Interfaces;

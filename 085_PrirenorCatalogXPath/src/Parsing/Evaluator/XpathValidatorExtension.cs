@@ -2,6 +2,7 @@ using Prirenor.Catalog.XPath.Parsing.Util;
 using Prirenor.Expression.XPath;
 using Prirenor.Expression.XPath.Elements;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Cache.Entities;
 using Prirenor.Metadata.Entities;

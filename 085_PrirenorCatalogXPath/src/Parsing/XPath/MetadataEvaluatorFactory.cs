@@ -52,33 +52,33 @@ namespace Prirenor.Catalog.XPath.Parsing.XPath
             {
                 #region Sumary fuctions
                 //the Xpath functions to get sumary data from a list
-                case EExpressionType.count:
+                case EExpressionType.COUNT:
                     // Every unary case reads only the first parameter; an empty params array
                     // throws IndexOutOfRangeException here.
                     resultExpression = new UnariyExpression("count",
                                          Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.sum:
+                case EExpressionType.SUM:
                     resultExpression = new UnariyExpression("sum",
                                         Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.min:
+                case EExpressionType.MIN:
                     resultExpression = new UnariyExpression("min",
                         Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.max:
+                case EExpressionType.MAX:
                     resultExpression = new UnariyExpression("max",
                         Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.avg:
+                case EExpressionType.AVG:
                     resultExpression = new UnariyExpression("avg",
                          Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.exists:
+                case EExpressionType.EXISTS:
                     resultExpression = new UnariyExpression("exists",
                          Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.empty:
+                case EExpressionType.EMPTY:
                     resultExpression = new UnariyExpression("empty",
                          Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
@@ -86,7 +86,7 @@ namespace Prirenor.Catalog.XPath.Parsing.XPath
                 #endregion
 
                 #region Data functions
-                case EExpressionType.page:
+                case EExpressionType.PAGE:
                     // The first argument is kept as an object, while index and size go through
                     // Convert.ToInt32, so a non-numeric value throws FormatException and null
                     // becomes 0.
@@ -95,7 +95,7 @@ namespace Prirenor.Catalog.XPath.Parsing.XPath
                                     Convert.ToInt32(constructorParams[1], CultureInfo.InvariantCulture),
                                     Convert.ToInt32(constructorParams[2], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.remove:
+                case EExpressionType.REMOVE:
                     // Binary cases need at least two parameters; a null parameter converts to an
                     // empty string instead of throwing.
                     resultExpression = new BinaryExpression("remove",
@@ -103,24 +103,24 @@ namespace Prirenor.Catalog.XPath.Parsing.XPath
                                       Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
                 
-                 case EExpressionType.distinct:
-                    // The kind is named distinct, but the rendered function is "distinct-values".
+                 case EExpressionType.DISTINCT:
+                    // The kind is DISTINCT, but the rendered function is "distinct-values".
                     resultExpression = new UnariyExpression("distinct-values",
                                           Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
                
-                case EExpressionType.sort:
+                case EExpressionType.SORT:
                     resultExpression = new BinaryExpression("sort",
                                       Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                                       Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.index:
-                    // The kind is named index, but the rendered function is "index-of".
+                case EExpressionType.INDEX_OF:
+                    // The kind is INDEX_OF, but the rendered function is "index-of".
                     resultExpression = new BinaryExpression("index-of",
                       Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                       Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.totalPages:
+                case EExpressionType.TOTAL_PAGES:
                     resultExpression = new BinaryExpression("totalPages",
                                       Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                                       Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
@@ -128,7 +128,7 @@ namespace Prirenor.Catalog.XPath.Parsing.XPath
                 #endregion
 
                 #region Display functions
-                case EExpressionType.entityList:
+                case EExpressionType.ENTITYLIST:
                     // Exactly three parameters give the three-argument form; any other count falls
                     // to the two-argument form, which reads only the first two.
                     if (constructorParams.Length == 3)
@@ -145,7 +145,7 @@ namespace Prirenor.Catalog.XPath.Parsing.XPath
                             Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     }
                     break;
-                case EExpressionType.columns:
+                case EExpressionType.COLUMNS:
                     // A second parameter that is not an ArrayList throws InvalidCastException,
                     // while a null one passes through the cast.
                     resultExpression = new ColumnsExpression(
@@ -153,7 +153,7 @@ namespace Prirenor.Catalog.XPath.Parsing.XPath
                                         (System.Collections.ArrayList)constructorParams[1]
                                         );
                     break;
-                case EExpressionType.concat:
+                case EExpressionType.CONCAT:
                     resultExpression = new BinaryExpression("concat",
                                             Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                                             Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
@@ -161,135 +161,135 @@ namespace Prirenor.Catalog.XPath.Parsing.XPath
                 
                 #endregion              
                     
-                case EExpressionType.fieldIsEmpty:
+                case EExpressionType.IS_EMPTY:
                     resultExpression = new UnariyExpression("is-empty",
                                       Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.fieldIsNull:
+                case EExpressionType.IS_NULL:
                     resultExpression = new UnariyExpression("is-null",
                                       Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.fieldIsNotNull:
+                case EExpressionType.IS_NOT_NULL:
                     resultExpression = new UnariyExpression("is-not-null",
                                      Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.fieldIsNotEmpty:
+                case EExpressionType.IS_NOT_EMPTY:
                     resultExpression = new UnariyExpression("is-not-empty",
                                           Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.fieldIsTrue:
+                case EExpressionType.IS_TRUE:
                     resultExpression = new UnariyExpression("is-true",
                                         Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.fieldIsFalse:
+                case EExpressionType.IS_FALSE:
                     resultExpression = new UnariyExpression("is-false",
                                      Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
                     //References Functions
-                case EExpressionType.fileUploaded:
+                case EExpressionType.FILEUPLOADED:
                     resultExpression = new UnariyExpression("file-uploaded",
                                        Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.fileNotUploaded:
+                case EExpressionType.FILENOTUPLOADED:
                     resultExpression = new UnariyExpression("file-not-uploaded",
                                       Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.letterEdited:
+                case EExpressionType.LETTEREDITED:
                     resultExpression = new UnariyExpression("letter-edited",
                                       Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.letterNotEdited:
+                case EExpressionType.LETTERNOTEDITED:
                     resultExpression = new UnariyExpression("letter-not-edited",
                                      Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;
                     //Comparision operators
-                case EExpressionType.equal:
-                    // Each comparison kind maps to a hyphenated function name, for example equal
-                    // to "equals" and lessEqualsThan to "less-equals-than".
+                case EExpressionType.EQUALS:
+                    // Each comparison kind maps to a hyphenated function name, for example EQUALS
+                    // to "equals" and LESS_EQUALS_THAN to "less-equals-than".
                     resultExpression = new BinaryExpression("equals",
                                         Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                                         Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.notEqual:
+                case EExpressionType.NOT_EQUALS:
                     resultExpression = new BinaryExpression("not-equals",
                                                 Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                                                 Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.lessThan:
+                case EExpressionType.LESS_THAN:
                     resultExpression = new BinaryExpression("less-than",
                         Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                         Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.lessEqualsThan:
+                case EExpressionType.LESS_EQUALS_THAN:
                     resultExpression = new BinaryExpression("less-equals-than",
                         Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                         Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.greaterThan:
+                case EExpressionType.GREATER_THAN:
                     resultExpression = new BinaryExpression("greater-than",
                                         Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                                         Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.greaterEqualsThan:
+                case EExpressionType.GREATER_EQUALS_THAN:
                     resultExpression = new BinaryExpression("greater-equals-than",
                                         Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                                         Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.like:
+                case EExpressionType.LIKE:
                     resultExpression = new BinaryExpression("like",
                                                     Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                                                     Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.doesNotContain:
+                case EExpressionType.DOESNOTCONTAIN:
                     resultExpression = new BinaryExpression("does-not-contain",
                                                     Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                                                     Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.beginsWith:
+                case EExpressionType.BEGINSWITH:
                     resultExpression = new BinaryExpression("begins-with",
                                                     Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                                                     Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.doesNotBeginsWith:
+                case EExpressionType.DOESNOTBEGINWITH:
                     resultExpression = new BinaryExpression("does-not-begins-with",
                                                     Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                                                     Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.and:
+                case EExpressionType.AND_LOGICALOPERATOR:
                     // This first argument is converted with the current culture, unlike the other
                     // cases, so numbers or dates can render differently by locale.
                     resultExpression = new BinaryExpression("and",
                         Convert.ToString(constructorParams[0]),
                         Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.or:
+                case EExpressionType.OR_LOGICALOPERATOR:
                     resultExpression = new BinaryExpression("or",
                                       Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture),
                                       Convert.ToString(constructorParams[1], CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.booleanTrue:
+                case EExpressionType.OPERATOR_TRUE:
                     // An empty argument renders "booleanTrue()", because only an empty function
                     // name drops the parentheses.
                     resultExpression = new UnariyExpression("booleanTrue",
                                                             "");
                     break;
-                case EExpressionType.booleanFalse:
+                case EExpressionType.OPERATOR_FALSE:
                     resultExpression = new UnariyExpression("booleanFalse",
                                                         "");
                     break;
-                case EExpressionType.parameter:
+                case EExpressionType.PARAMETER:
                     resultExpression = new ParameterExpression(
                                         Convert.ToString(constructorParams[0], 
                                          CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.finalString:
+                case EExpressionType.CONSTANT:
                     // The empty function name makes the unary expression return its argument bare,
                     // and the argument comes from the second parameter, not the first.
                     resultExpression = new UnariyExpression(string.Empty,
                                             Convert.ToString(constructorParams[1],
                                          CultureInfo.InvariantCulture));
                     break;
-                case EExpressionType.containsEditableLink:
+                case EExpressionType.XPATH:
                     // With three parameters the reference list is the third; otherwise it is read
                     // from the fourth, so a call with fewer than four parameters throws here.
                     if (constructorParams.Length == 3)
@@ -313,11 +313,11 @@ namespace Prirenor.Catalog.XPath.Parsing.XPath
                                             constructorParams[3] as List<CatalogReference>);
                     }
                     break;
-                case EExpressionType.baNow:
+                case EExpressionType.BANOW:
                     // Renders "BANow()" with no argument, like the boolean constants.
                     resultExpression = new UnariyExpression("BANow", "");
                     break;
-                case EExpressionType.isInvalidEmail:
+                case EExpressionType.ISINVALIDEMAIL:
                     resultExpression = new UnariyExpression("is-invalid-email",
                         Convert.ToString(constructorParams[0], CultureInfo.InvariantCulture));
                     break;

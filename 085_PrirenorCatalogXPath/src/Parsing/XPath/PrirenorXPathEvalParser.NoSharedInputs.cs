@@ -14,7 +14,7 @@ using Antlr.Runtime;
 using System.Collections.Generic;
 
 [System.CodeDom.Compiler.GeneratedCode("ANTLR", "3.3 Nov 30, 2010 12:45:30")]
-public class PrirenorXPathEvalParser : Parser
+public partial class PrirenorXPathEvalParser : Parser
 {
     public const int EOF = -1;
     public const int T__61 = 61;
@@ -2857,7 +2857,7 @@ public class PrirenorXPathEvalParser : Parser
 			""
 	};
 
-	private class DFA1 : DFA
+	private partial class DFA1 : DFA
 	{
 		private static readonly short[] DFA1_eot;
 		private static readonly short[] DFA1_eof;
@@ -2934,7 +2934,7 @@ public class PrirenorXPathEvalParser : Parser
 			""
 	};
 
-	private class DFA13 : DFA
+	private partial class DFA13 : DFA
 	{
 		private static readonly short[] DFA13_eot;
 		private static readonly short[] DFA13_eof;
@@ -3009,7 +3009,7 @@ public class PrirenorXPathEvalParser : Parser
 			""
 	};
 
-	private class DFA15 : DFA
+	private partial class DFA15 : DFA
 	{
 		private static readonly short[] DFA15_eot;
 		private static readonly short[] DFA15_eof;

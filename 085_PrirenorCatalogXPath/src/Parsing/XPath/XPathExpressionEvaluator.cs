@@ -11,7 +11,6 @@ using Antlr.Runtime.Tree;
 using Prirenor.Injection;
 using Prirenor.Metadata.BusinessRules;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Catalog.XPath.Validator;
 
 namespace Prirenor.Catalog.XPath.Parsing.XPath
 {
