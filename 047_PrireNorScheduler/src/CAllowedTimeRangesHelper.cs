@@ -3,6 +3,8 @@ using System.Linq;
 using Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.Scheduler;
+using Prirenor.UtilCommon.Scheduler.Interfaces;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler
 {

@@ -205,9 +205,9 @@ namespace PrireNor.Scheduler
     public class AsynchExecuteJobsAdapter : BaseSchedulableJobRunner
     {
         private readonly PrireNor.Scheduler.AsynchExecutionJobs.IAsynchExecutionJobs _asynchJob;
-        private readonly Prirenor.UtilCommon.Scheduler.Enum.EAsynchJobType _jobType;
+        private readonly PrireNor.Scheduler.AsynchExecutionJobs.EAsynchJobType _jobType;
         
-        public AsynchExecuteJobsAdapter(ISchedulerConfigurationService configuration, PrireNor.Scheduler.AsynchExecutionJobs.IAsynchExecutionJobs asynchJob, Prirenor.UtilCommon.Scheduler.Enum.EAsynchJobType jobType) : base(configuration)
+        public AsynchExecuteJobsAdapter(ISchedulerConfigurationService configuration, PrireNor.Scheduler.AsynchExecutionJobs.IAsynchExecutionJobs asynchJob, PrireNor.Scheduler.AsynchExecutionJobs.EAsynchJobType jobType) : base(configuration)
         {
             _asynchJob = asynchJob;
             _jobType = jobType;
@@ -234,7 +234,7 @@ namespace PrireNor.Scheduler
                 foreach (Prirenor.Metadata.Scheduler.Job job in from x in jobs where x.Schedules[0].Frequency.Type == Prirenor.Metadata.Scheduler.ScheduleType.Interval select x)
                 {
                     
-                    Prirenor.UtilCommon.Scheduler.Enum.EAsynchJobType jobtype;
+                    PrireNor.Scheduler.AsynchExecutionJobs.EAsynchJobType jobtype;
                     
                     //Execute jobs
                     if (Enum.TryParse(((Prirenor.Interfaces.MetadataManager.MetadataObjectAdapter)job).CatalogName, out jobtype) &&

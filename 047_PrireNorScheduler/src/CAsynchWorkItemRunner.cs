@@ -7,6 +7,7 @@ using Prirenor.Settings;
 using PrireNor.Web.Interfaces.WorkflowEngine;
 using System;
 using System.Threading;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler
 {

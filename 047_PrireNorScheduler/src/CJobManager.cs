@@ -9,6 +9,8 @@ using Prirenor.Settings;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 using PrireNor.Defs;
 using LanguageExt;
+using JobType = Prirenor.UtilCommon.Scheduler.Enum.JobType;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
 
 namespace PrireNor.Scheduler
 {

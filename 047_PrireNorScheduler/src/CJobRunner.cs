@@ -8,15 +8,13 @@ using PrireNor.Scheduler.Job.DA;
 using PrireNor.EntityManager;
 
 using Prirenor.UtilCommon.Logger;
-using Prirenor.Metadata.Scheduler.Job;
 
 using PrireNor.Globalization.TimeZone;
-using Prirenor.Server.Interfaces.Controller;
 
 using Prirenor.Injection;
 using Prirenor.Settings;
-using PrireNor.Scheduler.Interfaces;
 using Prirenor.Interfaces.Jobs;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler
 {

@@ -4,16 +4,14 @@ using PrireNor.Defs;
 
 using PrireNor.EntityManager;
 using PrireNor.Scheduler.Replication;
-using PrireNor.Scheduler.Replication.Action;
 using PrireNor.Scheduler.Replication.DA;
 
 using Prirenor.Metadata.Scheduler.Replication;
-using Prirenor.Metadata.Rule;
 using Prirenor.Metadata;
 
 using Prirenor.Injection;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Metadata.Scheduler.Job;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.Scheduler

@@ -14,25 +14,25 @@ namespace PrireNor.Scheduler
 
 		public CSchedulerException()
 		{
-			Prefix = EPrefix.eSchedulerPrefix;
+			Prefix = EPrefix.Scheduler;
 		}
 
 		public CSchedulerException(ENumberError idError,string sMessage):base(idError, sMessage)
 		{
-			Prefix= EPrefix.eSchedulerPrefix;
+			Prefix= EPrefix.Scheduler;
 
 		}
 
 		public CSchedulerException(ENumberError idError,string sMessage, Exception inner):
 			base(idError, sMessage, inner)
 		{
-			Prefix= EPrefix.eSchedulerPrefix;
+			Prefix= EPrefix.Scheduler;
 		}
 
 		protected CSchedulerException( SerializationInfo info, StreamingContext context) :
 			base(info, context)
 		{
-			Prefix= EPrefix.eSchedulerPrefix;
+			Prefix= EPrefix.Scheduler;
 		}
 	}
 }

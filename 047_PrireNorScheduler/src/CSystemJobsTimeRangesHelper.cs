@@ -6,6 +6,7 @@ using PrireNor.Scheduler.Util;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler
 {

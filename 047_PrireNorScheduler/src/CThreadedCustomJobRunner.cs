@@ -10,17 +10,14 @@ using PrireNor.Scheduler.JobsMetadataExecution;
 
 using Prirenor.UtilCommon.Logger;
 
-using PrireNor.Scheduler.Interfaces;
 using Prirenor.Injection;
 using Prirenor.Settings;
-using Prirenor.Server.Interfaces.Controller;
-using Prirenor.Server.Interfaces.DTO;
 using Prirenor.Interfaces.Jobs;
 using Prirenor.Diagnostics.Collector;
 using PrireNor.Scheduler.Job;
 using PrireNor.Scheduler.Job.DA;
-using Prirenor.Metadata.Scheduler.Job;
 using PrireNor.Globalization.TimeZone;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler
 {

@@ -11,16 +11,17 @@ using PrireNor.Scheduler.JobsMetadataExecution;
 
 using Prirenor.UtilCommon.Logger;
 
-using PrireNor.Scheduler.Interfaces;
 using Prirenor.Injection;
 using Prirenor.Settings;
 using Prirenor.Interfaces.Jobs;
 using Prirenor.Diagnostics.Collector;
 using PrireNor.Scheduler.Job;
 using PrireNor.Scheduler.Job.DA;
-using Prirenor.Metadata.Scheduler.Job;
 using PrireNor.Globalization.TimeZone;
-using Prirenor.Interfaces.Code;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
+using JobType = Prirenor.UtilCommon.Scheduler.Enum.JobType;
+using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler
 {

@@ -70,7 +70,7 @@ namespace PrireNor.Scheduler
         {            
             using (IDataProvider dataProvider = CDatabaseFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
             {
-                dataProvider.AddParameter("SchedulerId", EDataType.String, schedulerId.Length, schedulerId);                
+                dataProvider.AddParameter("SchedulerId", EDataType.VarChar, schedulerId.Length, schedulerId);                
 
                 // Run query, and get results as serialized JSON bytes
                 var result = dataProvider.RunQueryScalar("SELECT sccConfigurationValues FROM SchedulerConfiguration WHERE sccSchedulerId = @SchedulerId") as byte[];
@@ -99,10 +99,10 @@ namespace PrireNor.Scheduler
                     NullValueHandling = NullValueHandling.Ignore
                 });
 
-                dataProvider.AddParameter("SchedulerId", EDataType.String, schedulerId.Length, schedulerId);
+                dataProvider.AddParameter("SchedulerId", EDataType.VarChar, schedulerId.Length, schedulerId);
                 // The parameter size is the UTF-8 byte count, not the character count, so
                 // non-ASCII text is not cut short.
-                dataProvider.AddParameter("ConfigurationValues", EDataType.Blob, Encoding.UTF8.GetByteCount(serializedConfiguration), Encoding.UTF8.GetBytes(serializedConfiguration));
+                dataProvider.AddParameter("ConfigurationValues", EDataType.Image, Encoding.UTF8.GetByteCount(serializedConfiguration), Encoding.UTF8.GetBytes(serializedConfiguration));
                 dataProvider.ExecuteQuery("INSERT INTO SchedulerConfiguration (sccConfigurationValues, sccSchedulerId) VALUES(@ConfigurationValues, @SchedulerId) ");
             }
         }
@@ -115,7 +115,7 @@ namespace PrireNor.Scheduler
         {            
             using (IDataProvider dataProvider = CDatabaseFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
             {
-                dataProvider.AddParameter("SchedulerId", EDataType.String, schedulerId.Length, schedulerId);
+                dataProvider.AddParameter("SchedulerId", EDataType.VarChar, schedulerId.Length, schedulerId);
 
                 // Run query, and check the refresh flag
                 return dataProvider.RunQueryScalar<int>("SELECT sccRefreshConfig FROM SchedulerConfiguration WHERE sccSchedulerId = @SchedulerId") > 0;                

@@ -5,6 +5,6 @@ namespace PrireNor.Scheduler
     /// </summary>
     public interface IEcmSynchronizationConfiguration
     {
-        int MaxThreads { get; }
+        int MaxThreads { get; set; }
     }
 }

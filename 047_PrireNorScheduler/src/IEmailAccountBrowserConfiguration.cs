@@ -5,8 +5,8 @@ namespace PrireNor.Scheduler
     /// </summary>
     public interface IEmailAccountBrowserConfiguration
     {
-        string EmailProtocol { get; }
+        string EmailProtocol { get; set; }
 
-        int IntervalInMinutes { get; }
+        int IntervalInMinutes { get; set; }
     }
 }

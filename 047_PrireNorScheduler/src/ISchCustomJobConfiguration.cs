@@ -5,6 +5,6 @@ namespace PrireNor.Scheduler
     /// </summary>
     public interface ISchCustomJobConfiguration
     {
-        int MaxThreads { get; }
+        int MaxThreads { get; set; }
     }
 }

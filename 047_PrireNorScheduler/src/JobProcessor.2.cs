@@ -163,7 +163,7 @@ namespace PrireNor.Scheduler
         // Timer jobs get a new run time unless the "DisableTimersOnError" setting is true;
         // inprocessexe jobs get one unless the step cancels on failure. Other cases are only saved
         // as disabled.
-        bool disableScheduling = (!CSettingsFactory.GetBoolean("DisableTimersOnError", false) && oJob.Type == JobType.timer) || (oJob.Type == JobType.inprocessexe && oStep.OnStepFailure != OnEndStep.stopingandcancelling);
+        bool disableScheduling = (!CSettingsFactory.GetBoolean("DisableTimersOnError", false) && oJob.Type == JobType.timer) || (oJob.Type == JobType.inprocessexe && oStep.OnStepFailure != OnEndStep.QuitWithFailure);
 
         oJob.SetEnabled(false);
         if (disableScheduling)
@@ -227,14 +227,14 @@ namespace PrireNor.Scheduler
       bool executed = false; 
       switch (onEndStep)
       {
-        case OnEndStep.continuing:
+        case OnEndStep.GoToNextStep:
           if (isLastStep)
           {
             executed = true;
           }
 
           break;
-        case OnEndStep.stopingandresuming:
+        case OnEndStep.QuitWithSuccess:
           if (oJob.GuidSuccessRule != Guid.Empty)
           {
             // The failure-path cases below run GuidFailureRule; this case runs GuidSuccessRule.
@@ -244,7 +244,7 @@ namespace PrireNor.Scheduler
           executed = true;
 
           break;
-        case OnEndStep.stopingandcancelling:
+        case OnEndStep.QuitWithFailure:
           if (oJob.GuidFailureRule != Guid.Empty)
           {
             _jobFacade.RunRule(oJob.GuidFailureRule ?? Guid.Empty);

@@ -15,7 +15,7 @@ namespace PrireNor.Scheduler
     /// PerThread lifetime: each thread gets its own processor instance, so no state is shared
     /// between threads.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerThread)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class PrirenorJobProcessor : JobProcessor<IPrirenorJob>, IPrirenorJobProcessor
     {
         [SuppressMessage("Microsoft.IDisposableAnalyzers.Correctness", "IDISP006:Implement IDisposable", Justification = "Legacy code, to be refactor in the near future.")]
@@ -27,7 +27,7 @@ namespace PrireNor.Scheduler
 
     }
 
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerThread)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class PrirenorCustomJobProcessor : JobProcessor<IPrirenorCustomJob>, IPrirenorCustomJobProcessor
     {
         [SuppressMessage("Microsoft.IDisposableAnalyzers.Correctness", "IDISP006:Implement IDisposable", Justification = "Legacy code, to be refactor in the near future.")]
@@ -43,7 +43,7 @@ namespace PrireNor.Scheduler
     /// This processor handles CJob instances; the other two handle IPrirenorJob and
     /// IPrirenorCustomJob, each with the same job, data and logger services.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerThread)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class CJobProcessor : JobProcessor<CJob>, ICJobProcessor
     {
         [SuppressMessage("Microsoft.IDisposableAnalyzers.Correctness", "IDISP006:Implement IDisposable", Justification = "Legacy code, to be refactor in the near future.")]

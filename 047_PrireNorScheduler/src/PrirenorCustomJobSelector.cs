@@ -2,8 +2,8 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Injection;
 using PrireNor.Scheduler.JobsMetadataExecution;
 using System;
-using PrireNor.Scheduler.Interfaces;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler
 {

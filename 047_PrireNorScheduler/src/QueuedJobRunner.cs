@@ -13,6 +13,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
+using JobType = Prirenor.UtilCommon.Scheduler.Enum.JobType;
+using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler
 {

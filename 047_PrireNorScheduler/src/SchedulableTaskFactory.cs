@@ -13,6 +13,9 @@ namespace PrireNor.Scheduler
     using Prirenor.UtilCommon.Scheduler.Enum;
     using Prirenor.UtilCommon.Scheduler.Interfaces;
     using PrireNor.Web.Interfaces.WorkflowEngine;    
+    using EAsynchJobType = PrireNor.Scheduler.AsynchExecutionJobs.EAsynchJobType;
+    using IAsynchECMProcessor = Prirenor.UtilCommon.Scheduler.Interfaces.IAsynchECMProcessor;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     /// <summary>
     /// Builds one runner per MaintenanceTaskType value that has a case in GetTask.
@@ -37,7 +40,7 @@ namespace PrireNor.Scheduler
         {
             switch (taskType)
             {
-                case MaintenanceTaskType.RunReplication:
+                case MaintenanceTaskType.Replication:
                     return new CRepRunner(_configuration);
 
                 case MaintenanceTaskType.LDAPSynch:
@@ -60,10 +63,10 @@ namespace PrireNor.Scheduler
                 case MaintenanceTaskType.TaskNotificationQueue:
                     return new AsynchExecuteJobsAdapter(_configuration, _jobFactory.GetInstance(EAsynchJobType.AsynchTaskNotification), EAsynchJobType.AsynchTaskNotification);
 
-                case MaintenanceTaskType.CommonScheduleTasks:
+                case MaintenanceTaskType.StartCases:
                     return new TimerStartEventRunner(_configuration);
 
-                case MaintenanceTaskType.EmailConnection:
+                case MaintenanceTaskType.EmailBrowser:
                     return new EmailAccountBrowser(_configuration);
 
                 case MaintenanceTaskType.EmailProcessor:
@@ -71,21 +74,21 @@ namespace PrireNor.Scheduler
 
                 case MaintenanceTaskType.DataTrigger:
                     // Trigger jobs come from IJobFacade, not from the configuration.
-                    return new JobExecutionAdapter(ServiceLocator.GlobalLazyComponentForLegacyCode<IJobFacade>.Service.GetJobInstance(JobSchedulerType.JobType.DataTriggerJobExecution));
+                    return new JobExecutionAdapter(ServiceLocator.GlobalLazyComponentForLegacyCode<IJobFacade>.Service.GetJobInstance(JobSchedulerType.JobType.DataTrigger));
 
                 case MaintenanceTaskType.ProcessTrigger:
-                    return new JobExecutionAdapter(ServiceLocator.GlobalLazyComponentForLegacyCode<IJobFacade>.Service.GetJobInstance(JobSchedulerType.JobType.ProcessTriggerJobExecution));
+                    return new JobExecutionAdapter(ServiceLocator.GlobalLazyComponentForLegacyCode<IJobFacade>.Service.GetJobInstance(JobSchedulerType.JobType.ProcessTrigger));
 
-                case MaintenanceTaskType.RunECM:
+                case MaintenanceTaskType.ECMOffline:
                     return new CAsynchEcmRunner(_configuration, ServiceLocator.GlobalLazyComponentForLegacyCode<IAsynchECMProcessor>.Service);
 
-                case MaintenanceTaskType.InternalJob:
+                case MaintenanceTaskType.Jobs:
                     return GetInternalJob(_configuration);
                     
-                case MaintenanceTaskType.ExternalJob:
+                case MaintenanceTaskType.CustomJobs:
                     return GetCustomJob(_configuration);
                     
-                case MaintenanceTaskType.AsynchWI:
+                case MaintenanceTaskType.AsynchWorkitems:
                     return new CAsynchWorkItemRunner(_configuration, _workflowEngineFacade);
                     
                 // An enum value with no case gives null, and GetAllTasks skips it.

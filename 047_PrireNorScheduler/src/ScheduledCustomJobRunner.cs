@@ -7,6 +7,7 @@ using PrireNor.Scheduler.Job.JobAdapter;
 using System;
 using System.Linq;
 using System.Threading;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler
 {

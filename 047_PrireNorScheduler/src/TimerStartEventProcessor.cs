@@ -7,7 +7,6 @@ using StartTimer = PrireNor.Scheduler.JobsMetadataExecution.StartTimer;
 using JmeStartTimer = PrireNor.Scheduler.JobsMetadataExecution.StartTimer;
 
 using DEF = PrireNor.Defs;
-using BACR = PrireNor.Commons.Resources;
 using DAS = PrireNor.Scheduler.DA;
 
 using BAC = PrireNor.Scheduler.AsynchExecution;
@@ -18,6 +17,7 @@ using PrireNor.Rules;
 using PrireNor.WFES.ProcessEngine;
 using PrireNor.Cache;
 using PrireNor.Scheduler.JobsMetadataExecution.StartTimer;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.Scheduler

@@ -22,13 +22,13 @@ namespace PrireNor.Scheduler
 
             switch (sched.ScheduleType)
             {
-                case ScheduleType.SCHEDULE_DAILY:
+                case ScheduleType.Daily:
                     dNextRunTime = GetDaily(sched);
                     break;
-                case ScheduleType.SCHEDULE_WEEKLY:
+                case ScheduleType.Weekly:
                     dNextRunTime = GetWeekly(sched);
                     break;
-                case ScheduleType.SCHEDULE_MONTHLY_DAY:
+                case ScheduleType.Monthly:
                     dNextRunTime = GetMonthlyDay(sched, dNextRunTime);
                     break;
             }
@@ -74,7 +74,7 @@ namespace PrireNor.Scheduler
                 int iMaxTime = sched.StartTime;
 
                 //Calculate next date
-                if (sched.SubDayType == SubdayType.SUBDAY_SEGMENT)//IF not need multiple periods on day
+                if (sched.SubDayType == SubdayType.Once)//IF not need multiple periods on day
                 {
                     // Interval must be positive, or this loop never ends.
                     while (iDate + 1 > iMaxDate)
@@ -100,10 +100,10 @@ namespace PrireNor.Scheduler
                         {
                             switch (sched.SubDayType)
                             {
-                                case SubdayType.SUBDAY_HOUR: //Subdaytype is Hour
+                                case SubdayType.EveryNHours: //Subdaytype is Hour
                                     iMaxTime = iMaxTime + (sched.SubDayInterval * 100);
                                     break;
-                                case SubdayType.SUBDAY_MINUTE://Subdaytype is Minute
+                                case SubdayType.EveryNMinutes://Subdaytype is Minute
                                     iMaxTime = iMaxTime + (sched.SubDayInterval * 10000);
                                     break;
                             }
@@ -112,7 +112,7 @@ namespace PrireNor.Scheduler
                         //Evaluate that next run time > last execution + interval
                         if (iLastExecutionTime + (sched.SubDayInterval * 100) > iMaxTime)
                         {
-                            if (sched.SubDayType.Equals(SubdayType.SUBDAY_HOUR)) //Subdaytype is Hour
+                            if (sched.SubDayType.Equals(SubdayType.EveryNHours)) //Subdaytype is Hour
                             {
                                 iMaxTime = iLastExecutionTime + (sched.SubDayInterval * 100);
                             }
@@ -242,7 +242,7 @@ namespace PrireNor.Scheduler
 
                 //Calculate next date
 
-                if (sched.SubDayType == SubdayType.SUBDAY_SEGMENT) //If has subday type segment, evaluate the time to run and the date
+                if (sched.SubDayType == SubdayType.Once) //If has subday type segment, evaluate the time to run and the date
                 {
                     // iCheck 1 forces a date after today, while 0 also allows today.
                     dNextRunTime = SetDateForWeekly(sched, arrDays, 1);
@@ -261,10 +261,10 @@ namespace PrireNor.Scheduler
                         {
                             switch (sched.SubDayType)
                             {
-                                case SubdayType.SUBDAY_HOUR: //Subdaytype is Hour
+                                case SubdayType.EveryNHours: //Subdaytype is Hour
                                     iMaxTime += (sched.SubDayInterval * 100);
                                     break;
-                                case SubdayType.SUBDAY_MINUTE://Subdaytype is Minute
+                                case SubdayType.EveryNMinutes://Subdaytype is Minute
                                     iMaxTime += (sched.SubDayInterval * 10000);
                                     break;
                             }
@@ -322,7 +322,7 @@ namespace PrireNor.Scheduler
             else
             {
                 //Calculate next date
-                if (sched.SubDayType == SubdayType.SUBDAY_SEGMENT) //If has subday type segment, evaluate the time to run and the date
+                if (sched.SubDayType == SubdayType.Once) //If has subday type segment, evaluate the time to run and the date
                 {
                     dNextRunTime = SetDateForMonthly(sched, sched.RecurrenceFactor, 0);
 
@@ -355,10 +355,10 @@ namespace PrireNor.Scheduler
                         {
                             switch (sched.SubDayType)
                             {
-                                case SubdayType.SUBDAY_HOUR: //Subdaytype is Hour
+                                case SubdayType.EveryNHours: //Subdaytype is Hour
                                     iSchedTime += (sched.SubDayInterval * 100);
                                     break;
-                                case SubdayType.SUBDAY_MINUTE://Subdaytype is Minute
+                                case SubdayType.EveryNMinutes://Subdaytype is Minute
                                     iSchedTime += (sched.SubDayInterval * 10000);
                                     break;
                             }

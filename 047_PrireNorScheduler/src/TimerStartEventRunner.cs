@@ -12,6 +12,7 @@ using Prirenor.Injection;
 using StartTimer = PrireNor.Scheduler.JobsMetadataExecution.StartTimer;
 using JmeStartTimer= PrireNor.Scheduler.JobsMetadataExecution.StartTimer;
 using PrireNor.Scheduler.JobsMetadataExecution.StartTimer;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.Scheduler

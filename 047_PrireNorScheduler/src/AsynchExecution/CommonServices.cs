@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using Prirenor.Scheduler.Implementations;
 
 namespace PrireNor.Scheduler.AsynchExecution
 {

@@ -427,7 +427,7 @@ namespace PrireNor.Scheduler.AsynchExecution
 
             switch (schedule.DailyExecution.Type)
             {
-                case SubDayType.Hour:
+                case SubDayType.Hours:
                     if (has_end_hour)
                     {
                         // forared execution from start to end hour, allow difference in minutes ? disregard seconds.
@@ -457,7 +457,7 @@ namespace PrireNor.Scheduler.AsynchExecution
                     }
 
                     break;
-                case SubDayType.Minute:
+                case SubDayType.Minutes:
                     // For every n minutes out task X, for task every 2 minutes from 1400 to 1600 -> <0-58(after 2 mins)/2>-<START_HOUR_HH + END_HOUR_HH>/2
                     bool h_same = false;
 
@@ -797,7 +797,7 @@ namespace PrireNor.Scheduler.AsynchExecution
                 /// So either way schedule for end of current interval, or the new interval beginning, and return null if not valid
                 /// </para>
                 /// </summary>
-                case SubDayType.Hour: // run x hours till we pass due date
+                case SubDayType.Hours: // run x hours till we pass due date
                     // Elapsed minutes are rounded up to a whole number of slots. For example, with
                     // a start of 7:00 every 2 hours and now 8:30, the result is 9:00.
                     int hour = (int)Math.DivRem((int)elapsedTime.TotalMinutes, 60 * (int)(schedule.DailyExecution!.Recurrence), out modulo);
@@ -832,7 +832,7 @@ namespace PrireNor.Scheduler.AsynchExecution
                 /// So either way schedule for end of current interval, or the new interval beginning
                 /// </para>
                 /// </summary>
-                case SubDayType.Minute: // run x minutes till we pass due date
+                case SubDayType.Minutes: // run x minutes till we pass due date
 
                     // For example, with a start of 7:41 every 10 minutes and now 7:55, 14 minutes
                     // have elapsed, which rounds up to 20, giving 8:01.
@@ -917,14 +917,14 @@ namespace PrireNor.Scheduler.AsynchExecution
 #pragma warning disable CS8509 // The switch expression does not handle all possible values of its input type (it is not exhaustive).
             switch (jobSchedule.DailyExecution.Type)
             {
-                case SubDayType.Hour:
+                case SubDayType.Hours:
                     Math.DivRem((int)(time - jobSchedule.StartHour).TotalMinutes,
                                 jobSchedule.DailyExecution.Recurrence * 60,
                                 out modulo);
                     // The remainder is never negative here, because times before StartHour have
                     // already returned false.
                     return Math.Abs(modulo) < DeltaErrorInMinutes;
-                case SubDayType.Minute:
+                case SubDayType.Minutes:
                     Math.DivRem((int)(time - jobSchedule.StartHour).TotalMinutes,
                                 jobSchedule.DailyExecution.Recurrence,
                                 out modulo);

@@ -1,6 +1,5 @@
 using Prirenor.Injection.Registration;
-using Prirenor.Scheduler.AsynchExecution;
-using Prirenor.Scheduler.Framework.Service;
+using PrireNor.Scheduler.AsynchExecution;
 
 namespace PrireNor.Scheduler.AsynchExecution
 {

@@ -68,14 +68,14 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
         protected override Dictionary<EAsynchJobType, TypeBinding<IAsynchExecutionJobs>> Types => new Dictionary<EAsynchJobType, TypeBinding<IAsynchExecutionJobs>>
         {
             {
-                EAsynchJobType.OfflineForms, Bind.To<CAsynchUpdateOfflineFormsImpl>()
+                EAsynchJobType.UploadOfflineForms, Bind.To<CAsynchUpdateOfflineFormsImpl>()
             },
             {
-                EAsynchJobType.WFAsyncClose,
+                EAsynchJobType.WFEAsyncClose,
                 Bind.To<CWFEAsyncCloseImp>()
             },
             {
-                EAsynchJobType.DataStoreRunner,
+                EAsynchJobType.DataStore,
                 Bind.To<DataStoreRunner>()
             },
             {
@@ -83,11 +83,11 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
                 Bind.To<DeleteCaseResourcesJob>()
             },
             {
-                EAsynchJobType.DataTriggerCleanUp,
+                EAsynchJobType.DataTrigger,
                 Bind.To<DataTriggerCleanUp>()
             },
             {
-                EAsynchJobType.CleanCatalog,
+                EAsynchJobType.CleanCatalogTables,
                 Bind.To<CleanCatalogImp>()
             }
         };
@@ -100,6 +100,14 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
     [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     public class CleanCatalogImp : IAsynchExecutionJobs
     {
+        /// <summary>
+        /// This job keeps no count of pending work (only the WFE close job reports one).
+        /// </summary>
+        public int GetAmountOfWorkToDo()
+        {
+            throw new NotSupportedException();
+        }
+
         private readonly IBusinessEnvironmentService _businessEnvironment;
         private readonly IEventLogService _eventLogService;
 
@@ -145,6 +153,14 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
     [Obsolete("Scheduler 1.0 Implementation")]
     public class DataStoreRunner : IAsynchExecutionJobs
     {
+        /// <summary>
+        /// This job keeps no count of pending work (only the WFE close job reports one).
+        /// </summary>
+        public int GetAmountOfWorkToDo()
+        {
+            throw new NotSupportedException();
+        }
+
         private readonly IExtractManager _extractManager;
 
         private IExtractFacade _extractFacade;
@@ -199,6 +215,23 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
     [Obsolete("Scheduler 1.0 Implementation")]
     public class DataTriggerCleanUp : IAsynchExecutionJobs
     {
+        /// <summary>
+        /// Same cleanup as the other overload; the time range is not checked.
+        /// </summary>
+        public void Execute(IOperationalRange timeRanges)
+        {
+            _dataTriggerDataManager.DeleteDataTriggerExecutionLog();
+            _dataTriggerDataManager.DeleteDataTriggerJobRunning();
+        }
+
+        /// <summary>
+        /// This job keeps no count of pending work (only the WFE close job reports one).
+        /// </summary>
+        public int GetAmountOfWorkToDo()
+        {
+            throw new NotSupportedException();
+        }
+
         private readonly IDataTriggerDataManager _dataTriggerDataManager;
 
         public DataTriggerCleanUp(IDataTriggerDataManager dataTriggerDataManager)
@@ -220,6 +253,14 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
     [Obsolete("Scheduler 1.0 Implementation")]
     public class DeleteCaseResourcesJob : IAsynchExecutionJobs
     {        
+        /// <summary>
+        /// This job keeps no count of pending work (only the WFE close job reports one).
+        /// </summary>
+        public int GetAmountOfWorkToDo()
+        {
+            throw new NotSupportedException();
+        }
+
         private readonly IEventLogService _eventLogService;
 
         public DeleteCaseResourcesJob(IEventLogService eventLogService)
@@ -275,6 +316,14 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
     public class CAsynchUpdateOfflineFormsImpl : IAsynchExecutionJobs
     {
         /// <summary>
+        /// This job keeps no count of pending work (only the WFE close job reports one).
+        /// </summary>
+        public int GetAmountOfWorkToDo()
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>
         /// Read once when the type is first used, so a change to "UPDATE_FORMS_OFFLINE" needs a
         /// restart; only the exact value "1" enables it.
         /// </summary>
@@ -290,11 +339,11 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
         {
             // This overload does not check UPDATE_FORMS_OFFLINE, unlike the TimeSpan overload
             // below.
-            if (!AsyncExecutionJobUtil.IsRegisterExecutionDayJOB(EAsynchJobType.OfflineForms.ToString()))
+            if (!AsyncExecutionJobUtil.IsRegisterExecutionDayJOB(EAsynchJobType.UploadOfflineForms.ToString()))
             {
                 // The day is registered before the update runs, so a failing update is not retried
                 // until the next day it is allowed.
-                AsyncExecutionJobUtil.RegisterExecutionDayJOB(EAsynchJobType.OfflineForms.ToString());
+                AsyncExecutionJobUtil.RegisterExecutionDayJOB(EAsynchJobType.UploadOfflineForms.ToString());
                 _offlineFormsManager.UpdateOfflineFormsMetadataCache();
             }
 
@@ -307,9 +356,9 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
         {
             if (UPDATE_FORMS_OFFLINE)
             {
-                if (!AsyncExecutionJobUtil.IsRegisterExecutionDayJOB(EAsynchJobType.OfflineForms.ToString()))
+                if (!AsyncExecutionJobUtil.IsRegisterExecutionDayJOB(EAsynchJobType.UploadOfflineForms.ToString()))
                 {
-                    AsyncExecutionJobUtil.RegisterExecutionDayJOB(EAsynchJobType.OfflineForms.ToString());
+                    AsyncExecutionJobUtil.RegisterExecutionDayJOB(EAsynchJobType.UploadOfflineForms.ToString());
                     _offlineFormsManager.UpdateOfflineFormsMetadataCache();
                 }
             }
@@ -379,7 +428,7 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
             {
                 provider = Prirenor.DA.CDataServiceFactory.getDatabaseFactory().createDataProvider(Prirenor.DA.CConfiguration.DefaultConfiguration);
                 // The limit is sent as a 4-byte integer parameter.
-                provider.AddParameter("@warnValueLimit", Prirenor.DA.Defs.EDataType.INTEGER, 4, WARN_VALUE_LIMIT);
+                provider.AddParameter("@warnValueLimit", Prirenor.DA.Defs.EDataType.Int, 4, WARN_VALUE_LIMIT);
                 var result = provider.RunQuery(S_SQL, BAGENERATORTABLE);
                 foreach(System.Data.DataRow row in result.Tables[BAGENERATORTABLE].Rows)
                 {

@@ -14,12 +14,12 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
     using PrireNor.Log;
     using PrireNor.Scheduler.DA;
 
-    using static Prirenor.Injection.ServiceLocator;
+    using Prirenor.Injection.ServiceLocator;
 
     /// <summary>
     /// The former implementation used by the Scheduler engine to maintain the platform up to date. Based on range-hours itself to make clean to the system, plus custom functions
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.Instance)]
+    [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     [Obsolete("Scheduler 1.0 former implementation - Scheduler 2.0 uses a different mechanism for cleaning up the system : CleanTablesRecurrentServices")]
     public class CWFEAsyncCloseImp : IAsynchExecutionJobs
     {

@@ -6,9 +6,8 @@ using Prirenor.UtilCommon.Scheduler.VOs;
 using PrireNor.PAL;
 using Prirenor.Injection;
 using PrireNor.Rules;
-using Prirenor.NCalc;
 using System.Data;
-using PrireNor.MD;
+using Prirenor.MD;
 using Prirenor.DA;
 using PrireNor.Defs;
 using Prirenor.DA.Exceptions;
@@ -16,29 +15,26 @@ using PrireNor.Log;
 using Prirenor.Scheduler.Framework;
 using PrireNor.Web.Interfaces.Rpa;
 using PrireNor.Web.Interfaces.Rpa.Model;
-using PrireNor.ProcessEngine;
 using Prirenor.MD.BusinessLogic;
 using System.Configuration;
 using PrireNor.Globalization;
-using Prirenor.UtilCommon.ConfigurationManager;
 using PrireNor.Authentication;
 using System.Text;
 using PrireNor.Web.Interfaces.ProcessEngine.Models;
 using Prirenor.Interfaces.Jobs;
 using Prirenor.UtilCommon.Scheduler.Enum;
-using Prirenor.Interop.Rpa;
 using PrireNor.Interop.Rpa;
 using Prirenor.Metadata.Configuration;
 using Prirenor.UtilCommon.Logger.EventLogCore;
-using PrireNor.Defs.DependencyInjection;
 using PrireNor.Web.Interfaces.Scheduler;
-using PrireNor.Web.Interfaces.Interop;
-using PrireNor.Web.Interfaces.Interop.Model;
-using PrireNor.Web.Interfaces.Interop.Model.Enums;
 using PrireNor.Web.Interfaces.WorkflowEngine;
 using LanguageExt;
 using static Prirenor.UtilCommon.Scheduler.Interfaces.CJob;
 using static LanguageExt.Prelude;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
+using JobType = Prirenor.UtilCommon.Scheduler.Enum.JobType;
+using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.Bots
 {
@@ -575,7 +571,7 @@ namespace PrireNor.Scheduler.Bots
                 // Also clears backgroundJobId, so the background scheduler no longer references
                 // the job.
                 string query = "UPDATE JOB SET jobEnabled = 0, backgroundJobId = null WHERE idJob = @jobId";
-                dataProvider.AddParameter("@jobId", Prirenor.DA.Defs.EDataType.Integer, 0, jobId);
+                dataProvider.AddParameter("@jobId", Prirenor.DA.Defs.EDataType.Int, 0, jobId);
                 dataProvider.RunQuery(query);
             }
             catch (ProviderException e)

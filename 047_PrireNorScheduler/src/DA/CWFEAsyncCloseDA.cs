@@ -11,7 +11,6 @@ using Prirenor.Scheduler;
 using Prirenor.Injection;
 using Prirenor.UtilCommon.Interfaces.AssignationLog;
 using PrireNor.Log.Loggers.Assignation;
-using PrireNor.Scheduler.Framework.Exceptions;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using System.Text;
@@ -19,6 +18,9 @@ using System.Data;
 using PrireNor.ContentManager;
 using PrireNor.Defs;
 using Prirenor.Settings;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using Prirenor.Interfaces.AssignationLog;
+using EAssignationLogType = Prirenor.UtilCommon.Interfaces.AssignationLog.EAssignationLogType;
 
 namespace PrireNor.Scheduler.DA
 {
@@ -74,7 +76,7 @@ namespace PrireNor.Scheduler.DA
                 try
                 {
                     // The value is bound as a parameter, not concatenated into the SQL text.
-                    provider.AddParameter("@idRange", EDataType.Int32, sizeof(int), idRange);
+                    provider.AddParameter("@idRange", EDataType.Int, sizeof(int), idRange);
                     return provider.RunQuery(@"SELECT TIMERANGE.* FROM WFESCHEDULEDTIMERANGE TIMERANGE WHERE TIMERANGE.IDWFESCHEDULEDRANGE=@idRange", "WFETimeRange").Tables["WFETimeRange"];
                 }
                 catch (Exception ex)
@@ -246,7 +248,7 @@ namespace PrireNor.Scheduler.DA
 
                 // delCurrentAssignee true asks the procedure to remove the current assignee rows
                 // as well.
-                provider.AddParameter("idWorkItem", EDataType.Int64, 0, idWorkitem);
+                provider.AddParameter("idWorkItem", EDataType.BigInt, 0, idWorkitem);
                 provider.AddParameter("delCurrentAssignee", EDataType.Boolean, sizeof(bool), true);
 
                 provider.RunProc("spBA_WFE_close_workitem");
@@ -300,10 +302,10 @@ namespace PrireNor.Scheduler.DA
                 string sClosedPropsTableName = getClosedPropsTableName(sApplicationName);
 
                 //Runs the cleaning with the specific procedure by application
-                providerClosePropertiesByApp.AddParameter("propsTableName", EDataType.String, 80, sPropsTableName);
-                providerClosePropertiesByApp.AddParameter("closedPropsTableName", EDataType.String, 80, sClosedPropsTableName);
-                providerClosePropertiesByApp.AddParameter("idCase", EDataType.Int32, sizeof(int), iProcId);
-                providerClosePropertiesByApp.AddParameter("delCurrentAssignee", EDataType.Int32, 1, 0);
+                providerClosePropertiesByApp.AddParameter("propsTableName", EDataType.VarChar, 80, sPropsTableName);
+                providerClosePropertiesByApp.AddParameter("closedPropsTableName", EDataType.VarChar, 80, sClosedPropsTableName);
+                providerClosePropertiesByApp.AddParameter("idCase", EDataType.Int, sizeof(int), iProcId);
+                providerClosePropertiesByApp.AddParameter("delCurrentAssignee", EDataType.Int, 1, 0);
                 providerClosePropertiesByApp.RunProc("spBA_WFE_close_properties");
             }
             catch (ProviderException)
@@ -336,22 +338,22 @@ namespace PrireNor.Scheduler.DA
 
                 // SQL Server calls the stored procedure. Oracle runs the inline PL/SQL block with
                 // a 600 timeout and the n-prefixed parameter names that the block binds.
-                if (provider.ProviderType == EProviderType.SQLServer)
+                if (provider.ProviderType == EProviderType.SqlServer)
                 {
-                    provider.AddParameter("idWorkflow", EDataType.Int32, sizeof(int), procDefId == null, procDefId);
-                    provider.AddParameter("idCase", EDataType.Int32, sizeof(int), procId);
-                    provider.AddParameter("abortReason", EDataType.String, 1000, reasonText == null, reasonText);
-                    provider.AddParameter("idCaseAccess", EDataType.Int32, sizeof(int), idCaseAccess == null, idCaseAccess);
+                    provider.AddParameter("idWorkflow", EDataType.Int, sizeof(int), procDefId == null, procDefId);
+                    provider.AddParameter("idCase", EDataType.Int, sizeof(int), procId);
+                    provider.AddParameter("abortReason", EDataType.VarChar, 1000, reasonText == null, reasonText);
+                    provider.AddParameter("idCaseAccess", EDataType.Int, sizeof(int), idCaseAccess == null, idCaseAccess);
                     provider.RunProc("spBA_WFE_close_process");
                 }
                 else //it means that the provider is Oracle
                 {
                     string fixedQry = GetFixQueryspBA_WFE_close_process(procDefId, procId, idCaseAccess);
 
-                    provider.AddParameter("nIdWorkflow", EDataType.Int32, sizeof(int), procDefId == null, procDefId);
-                    provider.AddParameter("nIdCase", EDataType.Int32, sizeof(int), procId);
-                    provider.AddParameter("abortReason", EDataType.String, 1000, reasonText == null, reasonText);
-                    provider.AddParameter("nIdCaseAccess", EDataType.Int32, sizeof(int), idCaseAccess == null, idCaseAccess);
+                    provider.AddParameter("nIdWorkflow", EDataType.Int, sizeof(int), procDefId == null, procDefId);
+                    provider.AddParameter("nIdCase", EDataType.Int, sizeof(int), procId);
+                    provider.AddParameter("abortReason", EDataType.VarChar, 1000, reasonText == null, reasonText);
+                    provider.AddParameter("nIdCaseAccess", EDataType.Int, sizeof(int), idCaseAccess == null, idCaseAccess);
                     provider.ExecuteScriptText(fixedQry, 600);
                 }
 
@@ -1327,7 +1329,7 @@ namespace PrireNor.Scheduler.DA
                             // The same @iWorkItemId parameter is added again before each
                             // statement. This assumes the provider clears its parameters after
                             // each RunQuery; otherwise a duplicate name would be sent.
-                            provider.AddParameter("@iWorkItemId", EDataType.Int64, sizeof(long), idWorkItem);
+                            provider.AddParameter("@iWorkItemId", EDataType.BigInt, sizeof(long), idWorkItem);
                             // State log, transition log, assignation log and current assignee rows
                             // are removed before the WORKITEM row itself, so dependent rows are
                             // gone by the time the parent is deleted.
@@ -1336,10 +1338,10 @@ namespace PrireNor.Scheduler.DA
                             ServiceLocator.GlobalLazyComponentForLegacyCode<TransitionLogService>.Service.DeleteTransitionLogWorkItem(idWorkItem);
                             ServiceLocator.GlobalLazyComponentForLegacyCode<AssignationLogService>.Service.DeleteAssignationLogWorkItem(idWorkItem);
 
-                            provider.AddParameter("@iWorkItemId", EDataType.Int64, sizeof(long), idWorkItem);
+                            provider.AddParameter("@iWorkItemId", EDataType.BigInt, sizeof(long), idWorkItem);
                             provider.RunQuery(" DELETE CURRENTASSIGNEE WHERE idWorkItem = @iWorkItemId");
 
-                            provider.AddParameter("@iWorkItemId", EDataType.Int64, sizeof(long), idWorkItem);
+                            provider.AddParameter("@iWorkItemId", EDataType.BigInt, sizeof(long), idWorkItem);
                             provider.RunQuery(" DELETE WORKITEM WHERE idWorkItem = @iWorkItemId");
                         }
 
@@ -1439,8 +1441,8 @@ namespace PrireNor.Scheduler.DA
 
                 // Both values go in as bound string parameters. A null is sent as a database NULL
                 // through the isNull flag.
-                provider.AddParameter("@value", EDataType.String, 1000, value == null, value);
-                provider.AddParameter("@keyWhere", EDataType.String, 1000, keyWhere == null, keyWhere);
+                provider.AddParameter("@value", EDataType.VarChar, 1000, value == null, value);
+                provider.AddParameter("@keyWhere", EDataType.VarChar, 1000, keyWhere == null, keyWhere);
                 sql = " UPDATE WFESCHEDULEDTIMERANGE SET dplyWfeScheduledTimeRange = @value WHERE idWfeScheduledTimeRange = @keyWhere ";
                 provider.RunQuery(sql);
             }
@@ -1674,7 +1676,7 @@ namespace PrireNor.Scheduler.DA
                                 AND blid.slOrder IN  (SELECT MAX(blintorder.slOrder)
                                     FROM BASCOPELOG blintorder 
                                 WHERE blintorder.idScope = bl.idScope  AND blintorder.disabled = 0))";
-                            provider.AddParameter("@range", EDataType.Int32, 0, iMaxRecords);
+                            provider.AddParameter("@range", EDataType.Int, 0, iMaxRecords);
                         }
                     } while (provider.ExecuteQuery(sql) != 0);
                 }
@@ -1944,7 +1946,7 @@ namespace PrireNor.Scheduler.DA
                 provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
 
                 //Params
-                provider.AddParameter("iRows", EDataType.Int64, 0, maxRecords);
+                provider.AddParameter("iRows", EDataType.BigInt, 0, maxRecords);
 
                 if (provider.ProviderType == EProviderType.Oracle)
                 {

@@ -12,11 +12,10 @@ using PrireNor.Log;
 using PrireNor.Scheduler;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.DataStore.BusinessEntities;
-using Prirenor.DataStore.DataAccess.Interfaces;
 using PrireNor.Defs;
 using Hangfire;
 using static PrireNor.Defs.BaseApplicationException;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.DA
 {
@@ -96,7 +95,7 @@ namespace PrireNor.Scheduler.DA
                     }
                 }
 
-                return ESchedulerType.Worker;
+                return ESchedulerType.OldVersion;
             }
         }
         #endregion
@@ -118,7 +117,7 @@ namespace PrireNor.Scheduler.DA
             {
                 try
                 {
-                    provider.AddParameter("numRecords", EDataType.Integer, 0, maxRecords);
+                    provider.AddParameter("numRecords", EDataType.Int, 0, maxRecords);
 
                     DataSet ds = provider.RunProc("spBA_WFE_MoveClosedWorkitems", "table", "out_data");
 
@@ -144,7 +143,7 @@ namespace PrireNor.Scheduler.DA
             {
                 try
                 {
-                    provider.AddParameter("numRecords", EDataType.Integer, 0, maxRecords);
+                    provider.AddParameter("numRecords", EDataType.Int, 0, maxRecords);
 
                     DataSet ds = provider.RunProc("spBA_WFE_MoveWIFromClosedCases", "table", "out_data");
 
@@ -190,7 +189,7 @@ namespace PrireNor.Scheduler.DA
             {
                 // Oracle limits rows with rownum instead of TOP; iMaxRecords is an int and is
                 // formatted directly into the query text.
-                if (provider.ProviderType == EProviderType.Oracle10g)
+                if (provider.ProviderType == EProviderType.Oracle)
                 {
                     query = String.Format(" SELECT idWorkitem FROM WORKITEM WHERE WICLOSED=1 AND WIEXTDURATION<>-1 AND rownum <= {0} ", iMaxRecords);
                 }
@@ -251,7 +250,7 @@ namespace PrireNor.Scheduler.DA
                 {
                     string query;
 
-                    if (provider.ProviderType == EProviderType.Oracle10g)
+                    if (provider.ProviderType == EProviderType.Oracle)
                     {
                         // This query does not check WICLOSED, so it selects every work item of a
                         // closed case, including ones still open.
@@ -378,7 +377,7 @@ namespace PrireNor.Scheduler.DA
             ) AS RowsToMove
             SELECT @@ROWCOUNT";
 
-            provider.AddParameter("numRecords", EDataType.Integer, 0, maxRecords);
+            provider.AddParameter("numRecords", EDataType.Int, 0, maxRecords);
 
             object result = provider.RunQueryScalar(query);
 
@@ -414,10 +413,10 @@ namespace PrireNor.Scheduler.DA
 
         END;";
 
-            provider.AddParameter("numRecords", EDataType.Integer, 0, maxRecords);
+            provider.AddParameter("numRecords", EDataType.Int, 0, maxRecords);
             // RowsAffected receives SQL%ROWCOUNT from the DELETE, so it is the number of rows
             // removed from WORKITEM.
-            provider.AddParameter("RowsAffected", EDataType.Integer, 0, 0, EParamDirection.Out);
+            provider.AddParameter("RowsAffected", EDataType.Int, 0, 0, EParamDirection.Out);
 
             provider.ExecuteQueryWithOutputParameters(q);
 

@@ -8,14 +8,13 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.DA.Exceptions;
 using Prirenor.DataServices;
-using Prirenor.DataStore.BusinessEntities;
-using Prirenor.DataStore.DataAccess.Interfaces;
 using PrireNor.Defs;
 using Prirenor.Settings;
 using System.IO;
 using Prirenor.Injection;
 using PrireNor.Web.Interfaces.CloudStorage;
 using static PrireNor.Defs.BaseApplicationException;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.DA
 {

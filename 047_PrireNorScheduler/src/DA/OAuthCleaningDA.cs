@@ -45,7 +45,7 @@ namespace PrireNor.Scheduler.DA
 
                         // Parameters are added on each pass on the same provider; repeated names
                         // within one provider rely on its handling.
-                        provider.AddParameter("@numRecords", DADefs.EDataType.Number, 0, maxRecords);
+                        provider.AddParameter("@numRecords", DADefs.EDataType.Int, 0, maxRecords);
                         provider.AddParameter("@limitBackDate", DADefs.EDataType.BigInt, 0, limitBackDate);
                         var tskBAOAUTHAUTHORIZATIONCODE = provider.RunQuery(queryOAuthAuthorizationCode,
                             "BAOAUTHAUTHORIZATIONCODE").Tables["BAOAUTHAUTHORIZATIONCODE"];
@@ -101,7 +101,7 @@ namespace PrireNor.Scheduler.DA
                             queryOAuthAuthorizationCode = "select TOP(@numRecords)" +
                                                           " * from BAOAUTH2SERVERTOKEN where accessToken is NULL and creationTimeUTC < DATEADD(dd, -7, GETUTCDATE())";
 
-                        provider.AddParameter("@numRecords", DADefs.EDataType.Number, 0, maxRecords);
+                        provider.AddParameter("@numRecords", DADefs.EDataType.Int, 0, maxRecords);
                         var tskBAOAUTHAUTHORIZATIONCODE = provider.RunQuery(queryOAuthAuthorizationCode,
                             "BAOAUTH2SERVERTOKEN").Tables["BAOAUTH2SERVERTOKEN"];
 
@@ -151,7 +151,7 @@ namespace PrireNor.Scheduler.DA
                             queryOAuthAuthorizationCode = "select TOP(@numRecords)" +
                                                           " * from BAOAUTH2SERVERTOKEN where accessTokenExpirationTimeUTC < DATEADD(dd, -7, GETUTCDATE())";
 
-                        provider.AddParameter("@numRecords", DADefs.EDataType.Number, 0, maxRecords);
+                        provider.AddParameter("@numRecords", DADefs.EDataType.Int, 0, maxRecords);
                         var tskBAOAUTHAUTHORIZATIONCODE = provider.RunQuery(queryOAuthAuthorizationCode,
                             "BAOAUTH2SERVERTOKEN").Tables["BAOAUTH2SERVERTOKEN"];
 
@@ -223,7 +223,7 @@ namespace PrireNor.Scheduler.DA
             {
                 using (var provider = CDatabaseFactory.getDatabaseFactory().createDataProvider())
                 {
-                    provider.AddParameter("@idOAuthAuthorizationCode", DADefs.EDataType.Number, sizeof(int), idOAuthAuthorizationCode);
+                    provider.AddParameter("@idOAuthAuthorizationCode", DADefs.EDataType.Int, sizeof(int), idOAuthAuthorizationCode);
                     provider.ExecuteQuery("delete from BAOAUTHAUTHORIZATIONCODE where idOAuthAuthorizationCode = @idOAuthAuthorizationCode");
                 }
             }

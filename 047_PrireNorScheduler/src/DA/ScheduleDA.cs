@@ -7,7 +7,6 @@ namespace PrireNor.Scheduler.DA
 	using System.Text;
 
 	using PrireNor.Defs;
-	using PrireNor.Scheduler.BL;
 	
 	using Prirenor.Interfaces.Jobs;
 	using Prirenor.UtilCommon;
@@ -17,6 +16,7 @@ namespace PrireNor.Scheduler.DA
 	using Prirenor.Metadata;
 	using Prirenor.Metadata.Interfaces;
 	using Prirenor.Injection;
+	using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 	public class ScheduleDA : IScheduleDA
 	{
@@ -77,7 +77,7 @@ namespace PrireNor.Scheduler.DA
 			} 
 			catch (ProviderException pe) 
 			{
-				throw new CSchedulerException(BaseApplicationException.ENumberError._504, pe.Message, pe);
+				throw new CSchedulerException(BaseApplicationException.ENumberError.e504, pe.Message, pe);
 			}
 		}
 
@@ -118,7 +118,7 @@ namespace PrireNor.Scheduler.DA
                 {
                     // The query has no placeholder, so dFromDate does not filter the rows. The
                     // cut-off is applied in code with the current local time.
-                    dp.AddParameter("@schedNextRunTime", EDataType.dtDate, 0, dFromDate);
+                    dp.AddParameter("@schedNextRunTime", EDataType.DateTime, 0, dFromDate);
 
 					using (DataSet rs = dp.RunQuery(SQL, "BASchedule")) {
 
@@ -140,7 +140,7 @@ namespace PrireNor.Scheduler.DA
 			} 
 			catch (ProviderException pe) 
 			{
-				throw new CSchedulerException(BaseApplicationException.ENumberError._505, pe.Message, pe);
+				throw new CSchedulerException(BaseApplicationException.ENumberError.e505, pe.Message, pe);
 			}
 		}
 		#endregion
@@ -157,11 +157,11 @@ namespace PrireNor.Scheduler.DA
 				StringBuilder sbSQL = new StringBuilder();
 				sbSQL.Append(@"INSERT INTO BASCHEDULEDATA (idSchedObjectId, idSchedObjType) VALUES (?, ?)");
 				
-				dp.AddParameter("@idSchedObjectId", EDataType.dtInteger, 0, sched.ObjectId);
-				dp.AddParameter("@idSchedObjType", EDataType.dtInteger, 0, sched.ScheduleObjectType);
+				dp.AddParameter("@idSchedObjectId", EDataType.Int, 0, sched.ObjectId);
+				dp.AddParameter("@idSchedObjType", EDataType.Int, 0, sched.ScheduleObjectType);
 				if (dp.ExecuteQuery(sbSQL.ToString()) <= 0) 
 				{
-					throw new CSchedulerException(BaseApplicationException.ENumberError._506, "ScheduleDA - Schedule Row Inserted, but data did not.");
+					throw new CSchedulerException(BaseApplicationException.ENumberError.e506, "ScheduleDA - Schedule Row Inserted, but data did not.");
 				}
 
 				//Insert of schedule
@@ -173,21 +173,21 @@ namespace PrireNor.Scheduler.DA
 				    (?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?)");
 				// The parameters are added again for the second statement, in placeholder order.
 				// The values bind by position to the question marks, not by name.
-				dp.AddParameter("@idSchedObjectId", EDataType.dtInteger, 0, sched.ObjectId);
-				dp.AddParameter("@idSchedObjType", EDataType.dtInteger, 0, sched.ScheduleObjectType);
-				dp.AddParameter("@schEnabled", EDataType.dtBoolean, 0, sched.Enabled);
-				dp.AddParameter("@schType", EDataType.dtInteger, 0, sched.ScheduleType);
-				dp.AddParameter("@schInterval", EDataType.dtInteger, 0, sched.Interval);
-				dp.AddParameter("@schSubDayType", EDataType.dtInteger, 0, sched.SubDayType);
-				dp.AddParameter("@schSubDayInterval", EDataType.dtInteger, 0, sched.SubDayInterval);
-				dp.AddParameter("@schRelativeInterval", EDataType.dtInteger, 0, sched.RelativeInterval);
-				dp.AddParameter("@schRecurrenceFactor", EDataType.dtInteger, 0, sched.RecurrenceFactor);
-				dp.AddParameter("@schStartDate", EDataType.dtInteger, 0, sched.StartDate);
-				dp.AddParameter("@schStartTime", EDataType.dtInteger, 0, sched.StartTime);
-				dp.AddParameter("@schEndTime", EDataType.dtInteger, 0, sched.EndTime);
+				dp.AddParameter("@idSchedObjectId", EDataType.Int, 0, sched.ObjectId);
+				dp.AddParameter("@idSchedObjType", EDataType.Int, 0, sched.ScheduleObjectType);
+				dp.AddParameter("@schEnabled", EDataType.Boolean, 0, sched.Enabled);
+				dp.AddParameter("@schType", EDataType.Int, 0, sched.ScheduleType);
+				dp.AddParameter("@schInterval", EDataType.Int, 0, sched.Interval);
+				dp.AddParameter("@schSubDayType", EDataType.Int, 0, sched.SubDayType);
+				dp.AddParameter("@schSubDayInterval", EDataType.Int, 0, sched.SubDayInterval);
+				dp.AddParameter("@schRelativeInterval", EDataType.Int, 0, sched.RelativeInterval);
+				dp.AddParameter("@schRecurrenceFactor", EDataType.Int, 0, sched.RecurrenceFactor);
+				dp.AddParameter("@schStartDate", EDataType.Int, 0, sched.StartDate);
+				dp.AddParameter("@schStartTime", EDataType.Int, 0, sched.StartTime);
+				dp.AddParameter("@schEndTime", EDataType.Int, 0, sched.EndTime);
 				if (dp.ExecuteQuery(sbSQL.ToString()) <= 0) 
 				{
-					throw new CSchedulerException(BaseApplicationException.ENumberError._506, "ScheduleDA - Schedule Row Inserted, but Schedule did not.");
+					throw new CSchedulerException(BaseApplicationException.ENumberError.e506, "ScheduleDA - Schedule Row Inserted, but Schedule did not.");
 				}
 			}
 		}
@@ -206,8 +206,8 @@ namespace PrireNor.Scheduler.DA
 
 					// The boolean argument is true when the next run time is DateTime.MinValue.
 					// MinValue stands for "no next run".
-					dp.AddParameter("@schedNextRunTime", EDataType.dtDate, 0, (sched.ScheduleData.NextRunTime ==  DateTime.MinValue),sched.ScheduleData.NextRunTime);
-					dp.AddParameter("@guidSchedule", EDataType.dtGuid, 0, sched.GuidStartTimer);	
+					dp.AddParameter("@schedNextRunTime", EDataType.DateTime, 0, (sched.ScheduleData.NextRunTime ==  DateTime.MinValue),sched.ScheduleData.NextRunTime);
+					dp.AddParameter("@guidSchedule", EDataType.Guid, 0, sched.GuidStartTimer);	
 						
 					if (dp.ExecuteQuery(sbSQL.ToString()) <= 0) 
 					{
@@ -216,18 +216,18 @@ namespace PrireNor.Scheduler.DA
 
 						// Parameters are re-added for the INSERT in the order of its placeholders:
 						// guid first, then time. This is the reverse of the UPDATE.
-						dp.AddParameter("@guidSchedule", EDataType.dtGuid, 0, sched.GuidStartTimer);
-						dp.AddParameter("@schedNextRunTime", EDataType.dtDate, 0, (sched.ScheduleData.NextRunTime ==  DateTime.MinValue), sched.ScheduleData.NextRunTime);
+						dp.AddParameter("@guidSchedule", EDataType.Guid, 0, sched.GuidStartTimer);
+						dp.AddParameter("@schedNextRunTime", EDataType.DateTime, 0, (sched.ScheduleData.NextRunTime ==  DateTime.MinValue), sched.ScheduleData.NextRunTime);
 
 						if (dp.ExecuteQuery(sbSQL.ToString()) <= 0) 
 						{
-							throw new CSchedulerException(BaseApplicationException.ENumberError._506, "ScheduleDA - Schedule Row Inserted, but data did not.");
+							throw new CSchedulerException(BaseApplicationException.ENumberError.e506, "ScheduleDA - Schedule Row Inserted, but data did not.");
 						}
 					}
 
 					// A ProviderException raised by the metadata load or save is also wrapped as
 					// error 507.
-					Prirenor.Metadata.Scheduler.Job job = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetById<Prirenor.Metadata.Scheduler.Job>(sched.GuidStartTimer, LoadType.Full);
+					Prirenor.Metadata.Scheduler.Job job = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetById<Prirenor.Metadata.Scheduler.Job>(sched.GuidStartTimer, LoadType.FullLoad);
 
                     job.Enabled = sched.Enabled;
                     ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.Save<Prirenor.Metadata.Scheduler.Job>(job);
@@ -236,7 +236,7 @@ namespace PrireNor.Scheduler.DA
 				catch (ProviderException pe) 
 				{
 					
-					throw new CSchedulerException(BaseApplicationException.ENumberError._507, pe.Message, pe);
+					throw new CSchedulerException(BaseApplicationException.ENumberError.e507, pe.Message, pe);
 				}
 			}
 		}
@@ -262,14 +262,14 @@ namespace PrireNor.Scheduler.DA
 				try
 				{
 					string SQL = "UPDATE BASCHEDULE SET schEnabled = 0 WHERE idSchedObjectId = ? AND idSchedObjType = ? ";
-					dp.AddParameter("@idSchedObjectId", EDataType.dtInteger, 0, sched.ObjectId);
-					dp.AddParameter("@idSchedObjType", EDataType.dtInteger, 0, sched.ScheduleObjectType);
+					dp.AddParameter("@idSchedObjectId", EDataType.Int, 0, sched.ObjectId);
+					dp.AddParameter("@idSchedObjType", EDataType.Int, 0, sched.ScheduleObjectType);
 
 					dp.RunQuery(SQL);
 				} 
 				catch (ProviderException pe) 
 				{
-					throw new CSchedulerException(BaseApplicationException.ENumberError._509, pe.Message, pe);
+					throw new CSchedulerException(BaseApplicationException.ENumberError.e509, pe.Message, pe);
 				}
 			}	
 		}
@@ -289,25 +289,25 @@ namespace PrireNor.Scheduler.DA
 						@"UPDATE BASCHEDULEDATA 
 					SET schedNextRunTime = ? 
 					WHERE guidSchedule = ?");
-					dp.AddParameter("@schedNextRunTime", EDataType.dtDateTime, 4, (dNextRunTime ==  DateTime.MinValue), dNextRunTime);
-					dp.AddParameter("@guidSchedule", EDataType.dtGuid, 0, sched.GuidStartTimer);
+					dp.AddParameter("@schedNextRunTime", EDataType.DateTime, 4, (dNextRunTime ==  DateTime.MinValue), dNextRunTime);
+					dp.AddParameter("@guidSchedule", EDataType.Guid, 0, sched.GuidStartTimer);
 					
 					if (dp.ExecuteQuery(sbSQL.ToString()) <= 0) 
 					{
 						sbSQL.Length = 0;
 						sbSQL.Append(
 							@"INSERT INTO BASCHEDULEDATA (guidSchedule, schedNextRunTime) VALUES (?, ?)");
-						dp.AddParameter("@guidSchedule", EDataType.dtGuid, 0, sched.GuidStartTimer);
-						dp.AddParameter("@schedNextRunTime", EDataType.dtDate, 0, (dNextRunTime == DateTime.MinValue), dNextRunTime);
+						dp.AddParameter("@guidSchedule", EDataType.Guid, 0, sched.GuidStartTimer);
+						dp.AddParameter("@schedNextRunTime", EDataType.DateTime, 0, (dNextRunTime == DateTime.MinValue), dNextRunTime);
 						if (dp.ExecuteQuery(sbSQL.ToString()) <= 0) 
 						{
-							throw new CSchedulerException(BaseApplicationException.ENumberError._506, "ScheduleDA - Schedule Row Inserted, but data did not.");
+							throw new CSchedulerException(BaseApplicationException.ENumberError.e506, "ScheduleDA - Schedule Row Inserted, but data did not.");
 						}
 					}
 				} 
 				catch (ProviderException pe) 
 				{
-					throw new CSchedulerException(BaseApplicationException.ENumberError._465, pe.Message, pe);
+					throw new CSchedulerException(BaseApplicationException.ENumberError.e465, pe.Message, pe);
 				}
 			}
 		}
@@ -343,14 +343,14 @@ namespace PrireNor.Scheduler.DA
 
 				using (IDataProvider dp = UtilServer.CreateDataProvider())
 				{
-					dp.AddParameter("@idSchedObjectId", EDataType.dtInteger, 0, sched.ObjectId);
-					dp.AddParameter("@idSchedObjType", EDataType.dtInteger, 0, sched.ScheduleObjectType);
+					dp.AddParameter("@idSchedObjectId", EDataType.Int, 0, sched.ObjectId);
+					dp.AddParameter("@idSchedObjType", EDataType.Int, 0, sched.ScheduleObjectType);
 					return dp.RunQuery(sbSQL.ToString(), "SCHEDULE").Tables["SCHEDULE"];
 				}
 			} 
 			catch (ProviderException pe) 
 			{
-				throw new CSchedulerException(BaseApplicationException.ENumberError._505, pe.Message, pe);
+				throw new CSchedulerException(BaseApplicationException.ENumberError.e505, pe.Message, pe);
 			}
 		}
 
@@ -370,7 +370,7 @@ namespace PrireNor.Scheduler.DA
 
 				using (IDataProvider dp = UtilServer.CreateDataProvider())
 				{
-					dp.AddParameter("@guidTask", EDataType.dtGuid, 0, sched.GuidTask);
+					dp.AddParameter("@guidTask", EDataType.Guid, 0, sched.GuidTask);
 
 					object objProcessId = dp.RunQueryScalar(sbSQL.ToString());
 					if ((objProcessId != null) && (objProcessId != DBNull.Value))
@@ -381,7 +381,7 @@ namespace PrireNor.Scheduler.DA
 			}
 			catch (ProviderException pe) 
 			{
-				throw new CSchedulerException(BaseApplicationException.ENumberError._510, pe.Message, pe);
+				throw new CSchedulerException(BaseApplicationException.ENumberError.e510, pe.Message, pe);
 			}
 		}
 
@@ -398,7 +398,7 @@ namespace PrireNor.Scheduler.DA
 
 				using (IDataProvider dp = UtilServer.CreateDataProvider())
 				{
-					dp.AddParameter("@guidTask", EDataType.dtGuid, 0, sched.GuidTask);
+					dp.AddParameter("@guidTask", EDataType.Guid, 0, sched.GuidTask);
 					
 					DataTable dt = dp.RunQuery(sbSQL.ToString(), "WFCLASS").Tables[0];
 					values.Add( "ProcessName", UtilCommons.NullToString(dt.Rows[0]["wfClsDisplayName"], "") );
@@ -408,7 +408,7 @@ namespace PrireNor.Scheduler.DA
 			}
 			catch (ProviderException pe) 
 			{
-				throw new CSchedulerException(BaseApplicationException.ENumberError._510, pe.Message, pe);
+				throw new CSchedulerException(BaseApplicationException.ENumberError.e510, pe.Message, pe);
 			}
 		}
 
@@ -461,13 +461,13 @@ namespace PrireNor.Scheduler.DA
 				using (IDataProvider dp = UtilServer.CreateDataProvider())
 				{
 					string sSQL = @"INSERT INTO BASCHEDULEDATA (idSchedObjectId, idSchedObjType) VALUES (?, ?)";
-					dp.AddParameter("@idSchedObjectId", EDataType.dtInteger, 0, sched.ObjectId);
-					dp.AddParameter("@idSchedObjType", EDataType.dtInteger, 0, sched.ScheduleObjectType);
+					dp.AddParameter("@idSchedObjectId", EDataType.Int, 0, sched.ObjectId);
+					dp.AddParameter("@idSchedObjType", EDataType.Int, 0, sched.ScheduleObjectType);
 
 					int iSchedIdData = dp.ExecuteQuery(sSQL);
 					if (iSchedIdData <= 0) 
 					{
-						throw new CSchedulerException(BaseApplicationException.ENumberError._506, "ScheduleDA - Schedule Row Inserted, but data did not.");
+						throw new CSchedulerException(BaseApplicationException.ENumberError.e506, "ScheduleDA - Schedule Row Inserted, but data did not.");
 					}
 
 					return iSchedIdData;
@@ -475,7 +475,7 @@ namespace PrireNor.Scheduler.DA
 			} 
 			catch (ProviderException pe) 
 			{
-				throw new CSchedulerException(BaseApplicationException.ENumberError._507, pe.Message, pe);
+				throw new CSchedulerException(BaseApplicationException.ENumberError.e507, pe.Message, pe);
 			}	
 		}
 
@@ -495,7 +495,7 @@ namespace PrireNor.Scheduler.DA
 					{
 						//We get tasks whose process is active
 						string SQL = "SELECT WORKFLOW.wfActive FROM WORKFLOW INNER JOIN TASK ON  (TASK.idWorkflow = WORKFLOW.idWORKFLOW) WHERE idTask = ?";
-						dp.AddParameter("@idTask", EDataType.dtInteger, 0, sched.ObjectId);
+						dp.AddParameter("@idTask", EDataType.Int, 0, sched.ObjectId);
 						// If no workflow row matches, the scalar is null and
 						// Convert.ToBoolean(null) yields false.
 						extInfo.ActiveWorkflow = Convert.ToBoolean(dp.RunQueryScalar(SQL) );
@@ -506,7 +506,7 @@ namespace PrireNor.Scheduler.DA
 			} 
 			catch (ProviderException pe) 
 			{
-				throw new CSchedulerException(BaseApplicationException.ENumberError._507, pe.Message, pe);
+				throw new CSchedulerException(BaseApplicationException.ENumberError.e507, pe.Message, pe);
 			}
 		}
 

@@ -2,7 +2,6 @@ using System;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.DA.Exceptions;
-using Prirenor.Scheduler.BusinessEntities;
 using Prirenor.UtilCommon;
 using PrireNor.Defs;
 using PrireNor.Log;
@@ -133,7 +132,7 @@ namespace PrireNor.Scheduler.DA
                 var provider = UtilServer.CreateDataProvider();
                 var query = "SELECT backgroundJobId FROM BAREPDATA WHERE guidReplication = @jobId";
 
-                provider.AddParameter("@jobId", EDataType.UniqueIdentifier, 0, jobId);
+                provider.AddParameter("@jobId", EDataType.Guid, 0, jobId);
 
                 backgroundJobId = provider.RunQueryScalar(query);
 
@@ -165,7 +164,7 @@ namespace PrireNor.Scheduler.DA
                 var provider = UtilServer.CreateDataProvider();
                 var query = "SELECT backgroundJobId FROM BASCHEDULEDATA WHERE guidSchedule = @jobId";
 
-                provider.AddParameter("@jobId", EDataType.UniqueIdentifier, 0, jobId);
+                provider.AddParameter("@jobId", EDataType.Guid, 0, jobId);
 
                 backgroundJobId = provider.RunQueryScalar(query);
 
@@ -198,7 +197,7 @@ namespace PrireNor.Scheduler.DA
                     // With tableName "BAREPDATA", this produces "UPDATE BAREPDATA SET
                     // backgroundJobId = @backgroundJobId WHERE guidReplication = @guid".
                     var query = "UPDATE {0} SET {1} = @backgroundJobId WHERE {2} = @guid".FormatWith(tableName, backgroundIdInfo.Item1, idInfo.Item1);
-                    provider.AddParameter("@guid", EDataType.UniqueIdentifier, 0, idInfo.Item2);
+                    provider.AddParameter("@guid", EDataType.Guid, 0, idInfo.Item2);
                     provider.AddParameter("@backgroundJobId", EDataType.Text, backgroundIdInfo.Item2.Length, backgroundIdInfo.Item2);
 
 
@@ -210,7 +209,7 @@ namespace PrireNor.Scheduler.DA
                         // Both parameters are added again before the insert, which is written as
                         // if the update's parameters are not kept for the next query on this
                         // provider.
-                        provider.AddParameter("@guid", EDataType.UniqueIdentifier, 0, idInfo.Item2);
+                        provider.AddParameter("@guid", EDataType.Guid, 0, idInfo.Item2);
                         provider.AddParameter("@backgroundJobId", EDataType.Text, backgroundIdInfo.Item2.Length, backgroundIdInfo.Item2);
                         // An insert that affects no rows is treated as a persistence failure and
                         // reported with the caller's error number and text.

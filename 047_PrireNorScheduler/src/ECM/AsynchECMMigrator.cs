@@ -18,7 +18,7 @@ namespace PrireNor.Scheduler.ECM
     internal class AsynchECMMigrator : ISchedulerMigrator
     {
         private readonly ISchedulerExecution _schedulerExecution;
-        private readonly IAsynchECMProcessor _processor;
+        private readonly Prirenor.UtilCommon.Scheduler.Interfaces.IAsynchECMProcessor _processor;
         /// <summary>
         /// The facade comes from a custom data context that is created when the field initialises,
         /// outside of constructor injection.
@@ -30,7 +30,7 @@ namespace PrireNor.Scheduler.ECM
         /// </summary>
         private const int BatchSize = 200;
 
-        public AsynchECMMigrator(ISchedulerExecution schedulerExecution, IAsynchECMProcessor processor)
+        public AsynchECMMigrator(ISchedulerExecution schedulerExecution, Prirenor.UtilCommon.Scheduler.Interfaces.IAsynchECMProcessor processor)
         {
             _schedulerExecution = schedulerExecution;
             _processor = processor;

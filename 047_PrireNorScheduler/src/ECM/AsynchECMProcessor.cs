@@ -8,7 +8,7 @@ using Prirenor.DataServices.Jobs;
 
 namespace PrireNor.Scheduler.ECM {
     [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
-    internal class AsynchECMProcessor : IAsynchECMProcessor {
+    internal class AsynchECMProcessor : Prirenor.UtilCommon.Scheduler.Interfaces.IAsynchECMProcessor {
 
         private FileUploadDAECM da;
         private readonly IContentManagerFacade _contentManager;

@@ -23,11 +23,11 @@ namespace PrireNor.Scheduler.ECM
             if (!string.IsNullOrWhiteSpace(schedulerOption) && schedulerOption.Equals("2"))
             {
                 //Jobs
-                _currentFacade = factory.GetInstance(ESchedulerType.NewScheduler);
+                _currentFacade = factory.GetInstance(ESchedulerType.Hangfire);
             }
             else
             {
-                _currentFacade = factory.GetInstance(ESchedulerType.OldScheduler);
+                _currentFacade = factory.GetInstance(ESchedulerType.OldVersion);
             }
         }
 

@@ -9,6 +9,7 @@ using Prirenor.Injection.Attributes;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using PrireNor.EntityManager.Entities.DA;
 using PrireNor.Web.Interfaces.WorkflowEngine;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.ECM
 {
@@ -39,7 +40,7 @@ namespace PrireNor.Scheduler.ECM
                     .SendUploadRecordToECM(job)
                     .Match(
                         ex => _schedulerExecution
-                            .ScheduleJob<IAsynchECMProcessor>(
+                            .ScheduleJob<Prirenor.UtilCommon.Scheduler.Interfaces.IAsynchECMProcessor>(
                                 ecmProcessor => ecmProcessor
                                     .RunJob((BaseJob)
                                         job, true), DateTime.Now

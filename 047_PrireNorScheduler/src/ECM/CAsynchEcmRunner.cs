@@ -6,15 +6,16 @@ using Prirenor.UtilCommon.Scheduler.Interfaces;
 using Prirenor.Diagnostics.Collector;
 using Prirenor.Injection;
 using Prirenor.UtilCommon.Scheduler.VOs;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.ECM {
     [Obsolete("Scheduler 1.0 Implementation")]
     internal class CAsynchEcmRunner : BaseSchedulableJobRunner {
 
         private readonly FileUploadDAECM _da;
-        private readonly IAsynchECMProcessor _processor;
+        private readonly Prirenor.UtilCommon.Scheduler.Interfaces.IAsynchECMProcessor _processor;
 
-        public CAsynchEcmRunner(ISchedulerConfigurationService configuration , IAsynchECMProcessor ecmProcessor) : base(configuration)
+        public CAsynchEcmRunner(ISchedulerConfigurationService configuration , Prirenor.UtilCommon.Scheduler.Interfaces.IAsynchECMProcessor ecmProcessor) : base(configuration)
         {
             _da = new FileUploadDAECM();
             _processor = ecmProcessor;

@@ -19,8 +19,8 @@ namespace PrireNor.Scheduler.ECM
         /// </summary>
         protected override Dictionary<ESchedulerType, Bind.TypeBinding<IAsynchECMScheduler>> Types => new Dictionary<ESchedulerType, Bind.TypeBinding<IAsynchECMScheduler>>
         {
-            { ESchedulerType.OldScheduler, Bind.To<AsynchECMSchedulerOld>() },
-            { ESchedulerType.NewScheduler, Bind.To<AsynchECMSchedulerHangfire>() },
+            { ESchedulerType.OldVersion, Bind.To<AsynchECMSchedulerOld>() },
+            { ESchedulerType.Hangfire, Bind.To<AsynchECMSchedulerHangfire>() },
         };
     }
 }

@@ -4,6 +4,7 @@ using Prirenor.Injection;
 using Prirenor.MD.BusinessLogic.EmailIntegration;
 using Prirenor.Settings;
 using Prirenor.Trace;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.Email
 {
@@ -32,7 +33,7 @@ namespace PrireNor.Scheduler.Email
         }
     }
 
-    [Prirenor.Injection.Attributes.DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Session)]
+    [Prirenor.Injection.Attributes.DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     class EmailAccountBrowserProcessor : IEmailAccountBrowserProcessor
     {
         private readonly PrireNor.Web.Interfaces.Integration.Messaging.IEmailIntegrationProcessorFacade _emailProcessor;

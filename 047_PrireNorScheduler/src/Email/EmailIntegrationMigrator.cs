@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using Prirenor.BusinessEntities.Integration;
 using Prirenor.DA;
-using Prirenor.DataServices.DataContext;
+using static Prirenor.DataServices.DataContext;
 using PrireNor.Commons.Logger.EventLogCore;
 using PrireNor.Scheduler.Migrators;
 using Prirenor.Injection.Attributes;
@@ -18,7 +18,7 @@ namespace PrireNor.Scheduler.Email
     /// <summary>
     /// Resolved per lifetime scope, and the scheduler to use is injected separately as programmer.
     /// </summary>
-    [DefaultLifetimeScope]
+    [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     internal class EmailIntegrationMigrator : SchedulerMigratorBase
     {
         #region Fields

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Trace;
 using Prirenor.UtilCommon.Logger.EventLogCore;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.Email
 {

@@ -8,7 +8,7 @@ using Hangfire.Server;
 
 namespace PrireNor.Scheduler.Execution
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class BackgroundJobExecution : IBackgroundJobExecution
     {
         private readonly IBackgroundJobProcessorFactory _jobProcessorFactory;

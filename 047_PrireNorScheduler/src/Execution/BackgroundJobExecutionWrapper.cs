@@ -12,7 +12,7 @@ using PrireNor.EntityManager.DA;
 
 namespace PrireNor.Scheduler.Execution
 {
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerDependency)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
 	public class BackgroundJobExecutionWrapper : IBackgroundJobExecutionWrapper
 	{
 		private readonly IWrapperSchedulerExecution _schedulerExecution;

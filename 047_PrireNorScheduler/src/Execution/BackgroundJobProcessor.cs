@@ -4,7 +4,6 @@ using System.Data;
 using Prirenor.Scheduler.Framework.Hangfire;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
-using Prirenor.UtilCommon.Entity;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 using Prirenor.UtilCommon.Scheduler.VOs;
@@ -345,14 +344,14 @@ namespace PrireNor.Scheduler.Execution
 
             switch (onEndStep)
             {
-                case OnEndStep.MoveForwardAndCheckupIfIsLastStep:
+                case OnEndStep.GoToNextStep:
                     // A step that moves forward writes a log entry only when it is the last step.
                     if (isLastStep)
                     {
                         responseExecutePostRule = true;
                     }
                     break;
-                case OnEndStep.RunSuccessRuleAndMoveForwardStep:
+                case OnEndStep.QuitWithSuccess:
                     // The condition is also true for a null GUID, so RunRule can then receive
                     // Guid.Empty.
                     if (jobInfo.GuidSuccessRule != Guid.Empty)
@@ -362,7 +361,7 @@ namespace PrireNor.Scheduler.Execution
 
                     responseExecutePostRule = true;
                     break;
-                case OnEndStep.RunFailureRuleAndMoveForwardStep:
+                case OnEndStep.QuitWithFailure:
                     if (jobInfo.GuidFailureRule != Guid.Empty)
                     {
                         this._jobFacade.RunRule(jobInfo.GuidFailureRule ?? Guid.Empty);
@@ -531,19 +530,19 @@ namespace PrireNor.Scheduler.Execution
                             {
                                 switch (scheduling.SchType)
                                 {
-                                    case SchType.Days:
+                                    case SchType.Daily:
                                         initialDateTime = initialDateTime.AddDays(scheduling.Ocurrs.Value);
                                         break;
-                                    case SchType.Weeks:
+                                    case SchType.Weekly:
                                         initialDateTime = initialDateTime.AddDays(scheduling.Ocurrs.Value * 7);
                                         break;
-                                    case SchType.Months:
+                                    case SchType.Monthly:
                                         initialDateTime = initialDateTime.AddMonths(scheduling.Ocurrs.Value);
                                         break;
-                                    case SchType.Hours:
+                                    case SchType.Hourly:
                                         initialDateTime = initialDateTime.AddHours(scheduling.Ocurrs.Value);
                                         break;
-                                    case SchType.Minutes:
+                                    case SchType.Minutely:
                                         initialDateTime = initialDateTime.AddMinutes(scheduling.Ocurrs.Value);
                                         break;
                                 }
@@ -569,22 +568,22 @@ namespace PrireNor.Scheduler.Execution
                             {
                                 switch (scheduling.SchType)
                                 {
-                                    case SchType.Days:
+                                    case SchType.Daily:
                                         initialDateTime = initialDateTime.AddDays(scheduling.Ocurrs.Value);
                                         break;
-                                    case SchType.Weeks:
+                                    case SchType.Weekly:
                                         initialDateTime = initialDateTime.AddDays(scheduling.Ocurrs.Value * 7);
                                         break;
-                                    case SchType.Months:
+                                    case SchType.Monthly:
                                         initialDateTime = initialDateTime.AddMonths(scheduling.Ocurrs.Value);
                                         break;
-                                    case SchType.Hours:
+                                    case SchType.Hourly:
                                         // Only hours and minutes follow the working-time calendar,
                                         // with hours converted to minutes (2 hours gives 120).
                                         // Days, weeks and months use plain calendar arithmetic.
                                         initialDateTime = Calendar.SolutionDate(initialDateTime, scheduling.Ocurrs.Value * 60, Organization);
                                         break;
-                                    case SchType.Minutes:
+                                    case SchType.Minutely:
                                         initialDateTime = Calendar.SolutionDate(initialDateTime, scheduling.Ocurrs.Value, Organization);
                                         break;
                                 }

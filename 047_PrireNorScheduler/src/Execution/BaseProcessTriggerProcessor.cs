@@ -9,6 +9,7 @@ using Prirenor.UtilCommon.Scheduler.VO;
 using PrireNor.PAL;
 using PrireNor.Scheduler.JobsMetadataExecution.DataTrigger;
 using PrireNor.Scheduler.JobsMetadataExecution.ProcessTrigger;
+using Trigger = Prirenor.UtilCommon.Scheduler.VO.Trigger;
 
 namespace PrireNor.Scheduler.Execution
 {

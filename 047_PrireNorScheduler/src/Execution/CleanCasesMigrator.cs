@@ -3,19 +3,18 @@
 using System;
 using PrireNor.Defs;
 using PrireNor.Log;
-using PrireNor.Log.ExceptionManagement.RuleException;
 using PrireNor.Scheduler.AsynchExecutionJobs;
 using PrireNor.Scheduler.Migrators;
 using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.Scheduler;
 using Prirenor.Interfaces.Jobs;
 using Prirenor.Metadata;
-using Prirenor.Authentication;
+using PrireNor.Authentication;
 using Prirenor.DA;
 #endregion Imports
 namespace PrireNor.Scheduler.Execution
 {
-		[DefaultLifetimeScope]
+		[DefaultLifetimeScope(LifetimeScopeType.Transient)]
     internal class CleanCasesMigrator : SchedulerMigratorBase
     {
         #region Fields

@@ -8,7 +8,7 @@ using Prirenor.UtilCommon.Scheduler.Interfaces;
 
 namespace PrireNor.Scheduler.Execution
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class RecurrentJobProcessorExecution : IRecurrentJobProcessorExecution
     {
         private static readonly CultureInfo DEFAULT_CULTURE = new CultureInfo("en-US", false);

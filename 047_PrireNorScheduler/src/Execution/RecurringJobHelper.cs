@@ -10,7 +10,7 @@ using PrireNor.Scheduler.DA;
 
 namespace PrireNor.Scheduler.Execution
 {
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerDependency)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
 	public class RecurringJobHelper : IRecurringJobHelper
 	{
 		private readonly IWrapperSchedulerExecution _schedulerExecution;
@@ -45,10 +45,10 @@ namespace PrireNor.Scheduler.Execution
 			// nothing here.
 			switch (data.Type)
 			{
-				case MaintenanceTaskType.DataTransactional:
+				case MaintenanceTaskType.Replication:
 					new Scheduler20DA().PersistBackgroundJobIdForReplication(data.Id, data.RecurrentJobId);
 					break;
-				case MaintenanceTaskType.StartTimerEventSchedule:
+				case MaintenanceTaskType.StartCases:
 					new Scheduler20DA().UpdateBackgroundIdForTimerStartEvent(data.Id, data.RecurrentJobId);
 					break;
 			}

@@ -1,6 +1,6 @@
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.UtilCommon.Scheduler.Enum;
 
 namespace PrireNor.Scheduler.Execution
@@ -9,7 +9,7 @@ namespace PrireNor.Scheduler.Execution
     /// Maps each maintenance task type to the recurring job class that runs it. A new
     /// MaintenanceTaskType needs an entry here, or GetInstance has no binding to resolve for it.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class RecurringJobProcessorFactory : FactoryBase<MaintenanceTaskType, IRecurringJob>,
         IRecurrentJobProcessorFactory
     {
@@ -26,35 +26,35 @@ namespace PrireNor.Scheduler.Execution
                 return new System.Collections.Generic.Dictionary<MaintenanceTaskType, TypeBinding<IRecurringJob>>
                     {
                         {
-                            MaintenanceTaskType.ReplicationRecurrentService,
+                            MaintenanceTaskType.Replication,
                             To<PrireNor.Scheduler.RecurringJobs.ReplicationRecurringService>()
                         },
                         {
-                            MaintenanceTaskType.TimeStartEventsJobWorker,
+                            MaintenanceTaskType.StartCases,
                             To<PrireNor.Scheduler.RecurringJobs.TimerStartEventRecurringService>()
                         },
                         {
-                            MaintenanceTaskType.LdapSynchRecurrentService,
+                            MaintenanceTaskType.LDAPSynch,
                             To<PrireNor.Scheduler.RecurringJobs.LDAPSynchRecurringService>()
                         },
                         {
-                            MaintenanceTaskType.DeleteCaseResourcesRecurrentService,
+                            MaintenanceTaskType.DeleteCaseResources,
                             To<PrireNor.Scheduler.RecurringJobs.DeleteCaseResourcesRecurringService>()
                         },
                         {
-                            MaintenanceTaskType.CleanOperRecurrentService,
+                            MaintenanceTaskType.CleanOperationalTables,
                             To<PrireNor.Scheduler.RecurringJobs.CleanOperationalTablesRecurringService>()
                         },
                         {
-                            MaintenanceTaskType.ProcessDataStoreService,
+                            MaintenanceTaskType.DataStore,
                             To<PrireNor.Scheduler.RecurringJobs.DataStoreRecurringService>()
                         },
                         {
-                            MaintenanceTaskType.EmailBrowserRecurringService,
+                            MaintenanceTaskType.EmailBrowser,
                             To<PrireNor.Scheduler.RecurringJobs.EmailBrowserRecurringService>()
                         },
                         {
-                            MaintenanceTaskType.MoveCasesRecurringService,
+                            MaintenanceTaskType.MoveClosedCases,
                             To<PrireNor.Scheduler.RecurringJobs.MoveClosedCasesRecurringService>()
                         },
                         {
@@ -62,7 +62,7 @@ namespace PrireNor.Scheduler.Execution
                             To<PrireNor.Scheduler.RecurringJobs.CleanCasesDataRecurringService>()
                         },
                         {
-                            MaintenanceTaskType.CleanCatalogTablesRecurrentService,
+                            MaintenanceTaskType.CleanCatalogTables,
                             To<PrireNor.Scheduler.RecurringJobs.CleanCatalogTablesRecurringService>()
                         }
                     };

@@ -32,27 +32,27 @@ namespace PrireNor.Scheduler.Execution
                 return new Dictionary<MaintenanceTaskType, Bind.TypeBinding<ISchedulerMigrator>>()
                 {
                     {
-                        MaintenanceTaskType.ECMIntegration,
+                        MaintenanceTaskType.ECMOffline,
                         Bind.To<AsynchECMMigrator>()
                     },
                     {
-                        MaintenanceTaskType.EmailIntegration,
+                        MaintenanceTaskType.EmailBrowser,
                         Bind.To<EmailIntegrationMigrator>()
                     },
                     {
-                        MaintenanceTaskType.AsynchWorkitemIntegration,
+                        MaintenanceTaskType.AsynchWorkitems,
                         Bind.To<AsynchWorkitemMigrator>()
                     },
                     {
-                        MaintenanceTaskType.CustomJobIntegration,
-                        Bind.To<PrireNorCustomJobMigrator>()
+                        MaintenanceTaskType.CustomJobs,
+                        Bind.To<PrirenorCustomJobMigrator>()
                     },
                     {
-                        MaintenanceTaskType.InternalTasksExecution,
-                        Bind.To<PrireNorJobMigrator>()
+                        MaintenanceTaskType.Jobs,
+                        Bind.To<PrirenorJobMigrator>()
                     },
                     {
-                        MaintenanceTaskType.BAUDFTriggerExecution,
+                        MaintenanceTaskType.DataTrigger,
                         Bind.To<TriggerMigrator>()
                     },
                     {

@@ -8,6 +8,7 @@ using Prirenor.Injection;
 using Prirenor.Metadata.Configuration;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.Job
 {

@@ -3,6 +3,9 @@ using Prirenor.UtilCommon.Scheduler.Interfaces;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using PrireNor.Scheduler.Job.DA;
 using Prirenor.Interfaces.Jobs;
+using SchType = Prirenor.UtilCommon.Scheduler.Enum.SchType;
+using Prirenor.Metadata.Authorization;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
 
 namespace PrireNor.Scheduler.Job
 {

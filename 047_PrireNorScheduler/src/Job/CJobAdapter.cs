@@ -15,6 +15,13 @@ namespace PrireNor.Scheduler.Job
     using PrireNor.Organization;
     using PrireNor.Organization.Calendars;
     using PrireNor.Scheduler.Job.DA;
+    using JobType = Prirenor.UtilCommon.Scheduler.Enum.JobType;
+    using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
+    using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
+    using SchType = Prirenor.UtilCommon.Scheduler.Enum.SchType;
+    using IJob = Prirenor.UtilCommon.Scheduler.Interfaces.IJob;
+    using IJobSchedule = Prirenor.UtilCommon.Scheduler.Interfaces.IJobSchedule;
+    using IJobStep = Prirenor.UtilCommon.Scheduler.Interfaces.IJobStep;
 
     /// <summary>
     /// Base adapter for scheduled jobs. It loads a job and its steps and schedules from the
@@ -527,6 +534,11 @@ namespace PrireNor.Scheduler.Job
             return this.InternalAddJobStep(sName, sDescription, sCode, -1, iOrder, iOnStepSuccess, iOnStepFailure);
         }
 
+        public CJobStep AddJobStep(string sName, string sDescription, string sCode, int idRunAsUser, int iOrder, OnEndStep iOnStepSuccess, OnEndStep iOnStepFailure, Guid RuleGuid)
+        {
+            return this.InternalAddJobStep(sName, sDescription, sCode, idRunAsUser, iOrder, iOnStepSuccess, iOnStepFailure, RuleGuid);
+        }
+
         /**
         * AddSchedule
         * @param sSchName Schedule name
@@ -848,23 +860,23 @@ namespace PrireNor.Scheduler.Job
                             // the loop never ends.
                             switch (oSchedule.ScheduleType)
                             {
-                                case SchType.EVERYNDAYS:
+                                case SchType.Daily:
                                     schNextRunTime = schNextRunTime.AddDays(oSchedule.Occurs);
                                     break;
 
-                                case SchType.EVERYNWEEKS:
+                                case SchType.Weekly:
                                     schNextRunTime = schNextRunTime.AddDays(oSchedule.Occurs * 7);
                                     break;
 
-                                case SchType.EVERYNMONTHS:
+                                case SchType.Monthly:
                                     schNextRunTime = schNextRunTime.AddMonths(oSchedule.Occurs);
                                     break;
 
-                                case SchType.EVERYNHOURS:
+                                case SchType.Hourly:
                                     schNextRunTime = calendarFacade.SolutionDate(schNextRunTime, oSchedule.Occurs * 60, organization, null);
                                     break;
 
-                                case SchType.EVERYNMINUTES:
+                                case SchType.Minutely:
                                     schNextRunTime = calendarFacade.SolutionDate(schNextRunTime, oSchedule.Occurs, organization, null);
                                     break;
                             }
@@ -879,23 +891,23 @@ namespace PrireNor.Scheduler.Job
                             // As above, any other ScheduleType makes this loop endless.
                             switch (oSchedule.ScheduleType)
                             {
-                                case SchType.EVERYNDAYS:
+                                case SchType.Daily:
                                     schNextRunTime = schNextRunTime.AddDays(oSchedule.Occurs);
                                     break;
 
-                                case SchType.EVERYNWEEKS:
+                                case SchType.Weekly:
                                     schNextRunTime = schNextRunTime.AddDays(oSchedule.Occurs * 7);
                                     break;
 
-                                case SchType.EVERYNMONTHS:
+                                case SchType.Monthly:
                                     schNextRunTime = schNextRunTime.AddMonths(oSchedule.Occurs);
                                     break;
 
-                                case SchType.EVERYNHOURS:
+                                case SchType.Hourly:
                                     schNextRunTime = schNextRunTime.AddHours(oSchedule.Occurs);
                                     break;
 
-                                case SchType.EVERYNMINUTES:
+                                case SchType.Minutely:
                                     schNextRunTime = schNextRunTime.AddMinutes(oSchedule.Occurs);
                                     break;
                             }

@@ -245,9 +245,9 @@ namespace PrireNor.Scheduler.Job
                 m_iOccurs = (oRow["schOccurs"] != DBNull.Value) ?
                     Convert.ToInt32(oRow["schOccurs"]) : -1;
 
-                // A null schedule type maps to SchType.Undefined rather than failing the cast.
+                // A null schedule type maps to SchType.None rather than failing the cast.
                 m_eSchType = (oRow["idSchType"] != DBNull.Value) ?
-                    (SchType)UtilCommons.NullToEnum(typeof(SchType), oRow["idSchType"], null) : SchType.Undefined;
+                    (SchType)UtilCommons.NullToEnum(typeof(SchType), oRow["idSchType"], null) : SchType.None;
 
                 // The dplyJobSchedule column is read only for custom content, so internal schedule
                 // rows need not have it.

@@ -21,7 +21,7 @@ namespace PrireNor.Scheduler.Job
         internal CJob GetCustomJob(Guid id)
         {
             var lstJobs = new List<CustomJobRunning>();
-            var metadata = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Interfaces.IMetadataManager>.Service.GetById<Prirenor.Metadata.Scheduler.Custom.Job>(id, Prirenor.Metadata.LoadType.Full);
+            var metadata = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Interfaces.IMetadataManager>.Service.GetById<Prirenor.Metadata.Scheduler.Custom.Job>(id, Prirenor.Metadata.LoadType.FullLoad);
             var dbJob = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IJobsDataManager>.Service.GetCustomJobsDataById(id);
             dbJob.Job = metadata;
             lstJobs.Add(dbJob);

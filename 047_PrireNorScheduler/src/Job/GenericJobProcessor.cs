@@ -16,12 +16,14 @@ using Prirenor.Settings;
 using PrireNor.EntityManager;
 using PrireNor.Log;
 using PrireNor.Scheduler.Bots;
+using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 namespace PrireNor.Scheduler.Job
 {
     /// <summary>
     /// GenericJobProcessor cs, class that execute handle intance of the Job
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerLifetimeScope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class GenericJobProcessor : IGenericJobProcessor
     {
         /// <summary>
@@ -101,7 +103,7 @@ namespace PrireNor.Scheduler.Job
                         var targetStep = bExecuted ? oJobStep.OnStepSuccess : oJobStep.OnStepFailure;
                         switch (targetStep)
                         {
-                            case OnEndStep.CONTINUE_TO_NEXT_STEP:
+                            case OnEndStep.GoToNextStep:
                                 // Compared against the step count, so CONTINUE on the last step
                                 // ends the job just as an explicit success or failure route would.
                                 if (stepCounter == oJob.Steps.Count)
@@ -109,11 +111,11 @@ namespace PrireNor.Scheduler.Job
                                     finishJob = true;
                                 }
                                 break;
-                            case OnEndStep.CALL_JOB_SUCCESS_STEP:
+                            case OnEndStep.QuitWithSuccess:
                                 RunRule(oJob.idSuccessRule, "");
                                 finishJob = true;
                                 break;
-                            case OnEndStep.CALL_JOB_FAILURE_STEP:
+                            case OnEndStep.QuitWithFailure:
                                 RunRule(oJob.idFailureRule, "");
                                 finishJob = true;
                                 if (exStepFailure != null)
@@ -247,17 +249,17 @@ namespace PrireNor.Scheduler.Job
                     var targetStep = bExecuted ? oJobStep.OnStepSuccess : oJobStep.OnStepFailure;
                     switch (targetStep)
                     {
-                        case OnEndStep.CONTINUE_TO_NEXT_STEP:
+                        case OnEndStep.GoToNextStep:
                             if (stepCounter == oJob.Steps.Count)
                             {
                                 finishJob = true;
                             }
                             break;
-                        case OnEndStep.CALL_JOB_SUCCESS_STEP:
+                        case OnEndStep.QuitWithSuccess:
                             RunRule(oJob.idSuccessRule, "");
                             finishJob = true;
                             break;
-                        case OnEndStep.CALL_JOB_FAILURE_STEP:
+                        case OnEndStep.QuitWithFailure:
                             RunRule(oJob.idFailureRule, "");
                             finishJob = true;
                             if (exStepFailure != null)

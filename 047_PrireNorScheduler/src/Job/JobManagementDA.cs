@@ -1,10 +1,8 @@
 using System;
 using System.Data;
-using PrireNor.Scheduler.Entity;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.UtilCommon.Scheduler.Enum;
-using Prirenor.UtilCommon.Scheduler.EventProvider;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 
 namespace PrireNor.Scheduler.Job
@@ -34,8 +32,8 @@ namespace PrireNor.Scheduler.Job
 		{
 			using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
 			{
-                dataProvider.AddParameter("@jobType", EDataType.Integer, (int)jobType);
-                dataProvider.AddParameter("@enable", EDataType.Boolean, enable);
+                dataProvider.AddParameter("@jobType", EDataType.Int, 0, (int)jobType);
+                dataProvider.AddParameter("@enable", EDataType.Boolean, 0, enable);
 
                 dataProvider.RunQuery("UPDATE JOBTYPE SET jobTypeEnabled = @enable WHERE idJobType = @jobType");
 			}
@@ -282,11 +280,11 @@ namespace PrireNor.Scheduler.Job
         {
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
             {
-                dataProvider.AddParameter("@idJob", EDataType.Integer, idJob);
-                dataProvider.AddParameter("@enabled", EDataType.Boolean, enabled);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, idJob);
+                dataProvider.AddParameter("@enabled", EDataType.Boolean, 0, enabled);
 
                 if (nextRunTime.HasValue) {
-                    dataProvider.AddParameter("@nextRunTime", EDataType.DateTime, nextRunTime);
+                    dataProvider.AddParameter("@nextRunTime", EDataType.DateTime, 0, nextRunTime);
                 }
                 string query = "UPDATE Job SET jobEnabled = @enabled WHERE idJob = @idJob";
                 if (nextRunTime.HasValue) {
@@ -306,14 +304,14 @@ namespace PrireNor.Scheduler.Job
             {
                 if (idTask > 0)
                 {
-                    dataProvider.AddParameter("@idTask", EDataType.Integer, idTask);
+                    dataProvider.AddParameter("@idTask", EDataType.Int, 0, idTask);
                 }
-                dataProvider.AddParameter("@idWfClass", EDataType.Integer, idWFClass);
+                dataProvider.AddParameter("@idWfClass", EDataType.Int, 0, idWFClass);
                 // The shared flag parameter is used in both the SET and the filter; the filter
                 // only matches jobs that are still disabled, so running this twice does not touch
                 // jobs enabled in between.
-                dataProvider.AddParameter("@enabled", EDataType.Boolean, 1);
-                dataProvider.AddParameter("@nextRunTime", EDataType.DateTime, nextRunTime);
+                dataProvider.AddParameter("@enabled", EDataType.Boolean, 0, 1);
+                dataProvider.AddParameter("@nextRunTime", EDataType.DateTime, 0, nextRunTime);
 
                 // UPDATE ... FROM with joins is SQL Server syntax, and this statement has no
                 // Oracle branch. Unlike GetRpaJobsByTask, it does not check DELETED, work item
@@ -348,11 +346,11 @@ namespace PrireNor.Scheduler.Job
             {
                 if (idTask > 0)
                 {
-                    dataProvider.AddParameter("@idTask", EDataType.Integer, idTask);
+                    dataProvider.AddParameter("@idTask", EDataType.Int, 0, idTask);
                 }
-                dataProvider.AddParameter("@idWfClass", EDataType.Integer, idWFClass);
-                dataProvider.AddParameter("@enabled", EDataType.Boolean, 1);
-                dataProvider.AddParameter("@nextRunTime", EDataType.DateTime, nextRunTime);
+                dataProvider.AddParameter("@idWfClass", EDataType.Int, 0, idWFClass);
+                dataProvider.AddParameter("@enabled", EDataType.Boolean, 0, 1);
+                dataProvider.AddParameter("@nextRunTime", EDataType.DateTime, 0, nextRunTime);
 
                 string query = @"SELECT j.idJob
                                     FROM JOB j
@@ -392,7 +390,7 @@ namespace PrireNor.Scheduler.Job
 
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
             {
-                dataProvider.AddParameter("@guidJob", EDataType.Guid, id);
+                dataProvider.AddParameter("@guidJob", EDataType.Guid, 0, id);
                 dataProvider.RunQuery(cStrQuery);
             }
         }

@@ -7,6 +7,7 @@ using Prirenor.Interfaces.Jobs;
 using Prirenor.Settings;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.Job
 {

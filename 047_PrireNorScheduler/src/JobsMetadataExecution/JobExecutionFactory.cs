@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.Injection.ServiceLocator;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
@@ -30,8 +30,8 @@ namespace PrireNor.Scheduler.JobsMetadataExecution
                 // between calls.
                 return new Dictionary<JobSchedulerType.JobType, TypeBinding<IJobExecution>>
                     {
-                        { JobSchedulerType.JobType.DATA_TRIGGER, Bind.To<DataTriggerRunner>() },
-                        { JobSchedulerType.JobType.PROCESS_TRIGGER, Bind.To<ProcessTriggerRunner>() },
+                        { JobSchedulerType.JobType.DataTrigger, Bind.To<DataTriggerRunner>() },
+                        { JobSchedulerType.JobType.ProcessTrigger, Bind.To<ProcessTriggerRunner>() },
                     };
             }
         }

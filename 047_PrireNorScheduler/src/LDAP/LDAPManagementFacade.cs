@@ -4,16 +4,13 @@ using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.Scheduler.LDAP;
 using Prirenor.LDAP;
-using Prirenor.MD.Business.Scheduler;
-using Prirenor.MD.BusinessLogic.Scheduler.Interfaces;
 using Prirenor.Metadata.Configuration;
-using Prirenor.Metadata.LDAP;
-using Prirenor.Rules.Scheduler;
 using Prirenor.Scheduler.Framework.Hangfire;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 using Prirenor.UtilCommon.Scheduler.VOs;
-using Prirenor.UtilCommon.Scheduler.Wrapper;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using Prirenor.Metadata.LDAP;
 
 namespace PrireNor.Scheduler.LDAP
 {
@@ -61,7 +58,7 @@ namespace PrireNor.Scheduler.LDAP
             {
                 RecurrentJobId = BackgroundJobName,
                 Id = default(System.Guid),
-                Type = MaintenanceTaskType.System
+                Type = MaintenanceTaskType.LDAPSynch
             };
            
 
@@ -77,12 +74,12 @@ namespace PrireNor.Scheduler.LDAP
                 }
                 else if (!_schedulerProgrammer.GetRecurringJobCron(BackgroundJobName).Equals(newCron))
                 {
-                    _schedulerProgrammer.SetRecurringJob<IRecurrentJobProcessorExecution>(obj => obj.ExecuteRecurrentJob(null, MaintenanceTaskType.System, false), oDataList.RecurrentJobId, newCron);
+                    _schedulerProgrammer.SetRecurringJob<IRecurrentJobProcessorExecution>(obj => obj.ExecuteRecurrentJob(null, MaintenanceTaskType.LDAPSynch, false), oDataList.RecurrentJobId, newCron);
                 }
             }
             else if(ldapMergerConfiguration.Enabled)
             {
-                _schedulerProgrammer.SetRecurringJob<IRecurrentJobProcessorExecution>(obj => obj.ExecuteRecurrentJob(null, MaintenanceTaskType.System, false), oDataList.RecurrentJobId, newCron);
+                _schedulerProgrammer.SetRecurringJob<IRecurrentJobProcessorExecution>(obj => obj.ExecuteRecurrentJob(null, MaintenanceTaskType.LDAPSynch, false), oDataList.RecurrentJobId, newCron);
             }  
 
         }

@@ -17,7 +17,7 @@ using Prirenor.UtilCommon.Scheduler.Interfaces;
 
 namespace PrireNor.Scheduler.ManagementFacades
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerHttpSession)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class BackgroundJobManager :
         IBackgroundJobManager
     {
@@ -261,7 +261,7 @@ namespace PrireNor.Scheduler.ManagementFacades
                 // other service adds its data as one element.
                 if (recurringScheduler is ReplicationRecurringService || recurringScheduler is TimerStartEventRecurringService)
                 {
-                    dataList.AddRange(recurringScheduler.GetData());
+                    dataList.AddRange((IEnumerable<object>)recurringScheduler.GetData());
                 }
                 else
                 {

@@ -1,13 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Prirenor.DA;
-using Prirenor.Interfaces.DA;
 using Prirenor.Interfaces.Scheduler;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Scopes;
 using PrireNor.Scheduler.Migrators.DA;
 using Prirenor.UtilCommon;
-using Prirenor.DataServices.Extensions.Processes;
 
 namespace PrireNor.Scheduler.Migrators
 {

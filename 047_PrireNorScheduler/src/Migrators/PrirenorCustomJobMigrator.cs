@@ -1,11 +1,10 @@
 using System;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Scopes;
 using Prirenor.Interfaces.Scheduler;
 using PrireNor.Scheduler.ManagementFacades;
 using Prirenor.Interfaces.Jobs;
-using Prirenor.DataServices.Extensions.Jobs;
 using Prirenor.DA;
+using Prirenor.Interfaces.Scheduler.Management;
 
 namespace PrireNor.Scheduler.Migrators
 {

@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using Prirenor.DA;
-using Prirenor.DataServices.Extensions.Jobs;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Scopes;
 using Prirenor.Interfaces.Jobs;
 using Prirenor.Interfaces.Scheduler;
 using PrireNor.Scheduler.Migrators.DA;
 using PrireNor.Web.Interfaces.Scheduler;
 using PrireNor.Scheduler.Execution;
+using Prirenor.UtilCommon.Scheduler.Interfaces;
 
 namespace PrireNor.Scheduler.Migrators
 {
@@ -190,7 +189,7 @@ namespace PrireNor.Scheduler.Migrators
             try
             {
                 // Retrieves the jobs and Steps defined in a given Node
-                DataTable table = SchedulerMigratorDA.GetPrirenorJobs(batchSize);
+                DataTable table = SchedulerMigratorDA.GetPrireNorJobs(batchSize);
                 foreach (DataRow row in table.Rows)
                 {
                     var jobInfo = new JobVO();
@@ -211,7 +210,7 @@ namespace PrireNor.Scheduler.Migrators
                     jobInfo.Priority = 1;   // Priority not considered on Prirenor side, set to normal by default
 
                     // Recurring Job
-                    DataTable dtJobSchedules = SchedulerMigratorDA.GetPrirenorJobSchedules(jobInfo.IdJob);
+                    DataTable dtJobSchedules = SchedulerMigratorDA.GetPrireNorJobSchedules(jobInfo.IdJob);
                     var isRecurring = false;
                     DateTime? schedulingStart;
 
@@ -244,7 +243,7 @@ namespace PrireNor.Scheduler.Migrators
                     }
 
                     //Retrieves a list of the steps
-                    DataTable dtJobSteps = SchedulerMigratorDA.GetPrirenorJobSteps(jobInfo.IdJob);
+                    DataTable dtJobSteps = SchedulerMigratorDA.GetPrireNorJobSteps(jobInfo.IdJob);
                     foreach (DataRow stepRow in dtJobSteps.Rows)
                     {
                         jobInfo.AddStep(new StepVO

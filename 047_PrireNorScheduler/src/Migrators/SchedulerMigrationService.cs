@@ -49,7 +49,7 @@ namespace PrireNor.Scheduler.Migrators
 				{
 					migrator.Value.MigrateTasks();
 				}
-				_prirenorInfoManager.UpdateValue(PrirenorInfoKeys.Scheduler_Version, "2");
+				_prirenorInfoManager.UpdateValue(PrirenorInfoKeys.SchedulerVersion, "2");
 				// A migrator may already have committed or ended the transaction, so commit only
 				// when it is still open.
 				if (transaction.InTransaction)
@@ -83,7 +83,7 @@ namespace PrireNor.Scheduler.Migrators
 						// the total run time.
 						System.Threading.Thread.Sleep(1000);
 					}
-					_prirenorInfoManager.UpdateValue(PrirenorInfoKeys.Scheduler_Version, "2");
+					_prirenorInfoManager.UpdateValue(PrirenorInfoKeys.SchedulerVersion, "2");
 					if (transaction.InTransaction)
 						transaction.Commit();
 				}
@@ -140,7 +140,7 @@ namespace PrireNor.Scheduler.Migrators
 				{
 					migrator.Value.LocalRollback();
 				}
-				_prirenorInfoManager.UpdateValue(PrirenorInfoKeys.Scheduler_Version, "1");
+				_prirenorInfoManager.UpdateValue(PrirenorInfoKeys.SchedulerVersion, "1");
 				if (transaction.InTransaction)
 					transaction.Commit();
 			}
@@ -170,7 +170,7 @@ namespace PrireNor.Scheduler.Migrators
 						updateFunction.Invoke(new MigrationProgressUpdate() { TaskCompleted = true });
 						System.Threading.Thread.Sleep(1000);
 					}
-					_prirenorInfoManager.UpdateValue(PrirenorInfoKeys.Scheduler_Version, "1");
+					_prirenorInfoManager.UpdateValue(PrirenorInfoKeys.SchedulerVersion, "1");
 					if (transaction.InTransaction)
 						transaction.Commit();
 				}

@@ -14,7 +14,7 @@ namespace PrireNor.Scheduler.Migrators
 	/// <summary>
 	/// A new instance is created on each resolve, unlike the singleton service that drives it.
 	/// </summary>
-	[DefaultLifetimeScope(LifetimeScopeType.Individual)]
+	[DefaultLifetimeScope(LifetimeScopeType.Transient)]
 	internal class TriggerMigrator : SchedulerMigratorBase
 	{
 		private readonly IBackgroundTriggerExecution _backgroundTriggerExecution;

@@ -15,6 +15,7 @@ using Prirenor.UtilCommon.Scheduler.VOs;
 using Prirenor.Metadata.Configuration;
 using Prirenor.Metadata.Scheduler;
 using Job = Prirenor.Metadata.Scheduler.Job;
+using EAsynchJobType = PrireNor.Scheduler.AsynchExecutionJobs.EAsynchJobType;
 
 namespace PrireNor.Scheduler.RecurringJobs
 {
@@ -22,7 +23,7 @@ namespace PrireNor.Scheduler.RecurringJobs
     ///  Recurring service that register the cleanup task of customer casesdata table on database, depending off period 
     /// (it could be every day after downtime or from downtime start to end)
     /// </summary>
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.NamedLifetimeScope)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class CleanCasesDataRecurringService : IRecurringJob, IRecurringSchedule
     {
 

@@ -3,6 +3,7 @@ using PrireNor.Scheduler.AsynchExecutionJobs;
 using Prirenor.Scheduler.Framework.Hangfire;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.UtilCommon.Scheduler.Enum;
+using EAsynchJobType = PrireNor.Scheduler.AsynchExecutionJobs.EAsynchJobType;
 
 namespace PrireNor.Scheduler.RecurringJobs
 {

@@ -12,7 +12,6 @@ using Prirenor.Metadata.Scheduler;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Scheduler.Framework;
 using Prirenor.Scheduler.Framework.Hangfire;
-using Prirenor.Trace.Diagnostic;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
@@ -21,8 +20,9 @@ using Newtonsoft.Json;
 
 namespace PrireNor.Scheduler.RecurringJobs
 {
+    using Job = Prirenor.Metadata.Scheduler.Job;
 	//this job doesn't require to trace or log EventHistorical because it's a simple clean job without consequences in processes
-	[DefaultLifetimeScope(LifetimeScopeType.PerApplication)]
+	[DefaultLifetimeScope(LifetimeScopeType.Singleton)]
 	internal class CleanOperationalTablesRecurringService : IRecurringJob, IRecurringSchedule
 	{
 		private readonly IEventLogService _eventLogService;

@@ -3,6 +3,7 @@ using PrireNor.Scheduler.AsynchExecutionJobs;
 using Prirenor.Scheduler.Framework.Hangfire;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.UtilCommon.Scheduler.Enum;
+using EAsynchJobType = PrireNor.Scheduler.AsynchExecutionJobs.EAsynchJobType;
 
 namespace PrireNor.Scheduler.RecurringJobs
 {
@@ -13,7 +14,7 @@ namespace PrireNor.Scheduler.RecurringJobs
     class DataStoreRecurringService : SystemJobsRecurringService
     {
         public DataStoreRecurringService(IAsynchExecutionJobFactory jobFactory, IWrapperSchedulerExecution schedulerProgrammer, IMetadataManager metadataManager)
-            : base(jobFactory.GetInstance(EAsynchJobType.RefreshMetadata), EAsynchJobType.RefreshMetadata, schedulerProgrammer, metadataManager)
+            : base(jobFactory.GetInstance(EAsynchJobType.DataStore), EAsynchJobType.DataStore, schedulerProgrammer, metadataManager)
         {
         }
 

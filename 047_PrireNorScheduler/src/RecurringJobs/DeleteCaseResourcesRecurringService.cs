@@ -3,6 +3,7 @@ using Prirenor.Scheduler.Framework.Hangfire;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using PrireNor.Scheduler.AsynchExecutionJobs;
 using System;
+using EAsynchJobType = PrireNor.Scheduler.AsynchExecutionJobs.EAsynchJobType;
 
 namespace PrireNor.Scheduler.RecurringJobs
 {
@@ -15,7 +16,7 @@ namespace PrireNor.Scheduler.RecurringJobs
             IAsynchExecutionJobFactory jobFactory,
             IWrapperSchedulerExecution schedulerProgrammer,
             IMetadataManager metadataManager)
-            : base(jobFactory.GetInstance(EAsynchJobType.DeleteResources), EAsynchJobType.DeleteResources, schedulerProgrammer, metadataManager)
+            : base(jobFactory.GetInstance(EAsynchJobType.DeleteCaseResources), EAsynchJobType.DeleteCaseResources, schedulerProgrammer, metadataManager)
         {
         }
 

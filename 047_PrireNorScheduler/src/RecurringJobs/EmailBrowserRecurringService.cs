@@ -3,7 +3,6 @@ using System.Dynamic;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.Scheduler;
 using Prirenor.Scheduler.Framework.Hangfire;
-using Prirenor.Scheduler.Framework.Scheduler.MetaDataManager;
 using Prirenor.Trace;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
@@ -15,6 +14,8 @@ using Prirenor.Settings;
 using PrireNor.Scheduler.Email;
 using Prirenor.Metadata.Interfaces;
 using Newtonsoft.Json;
+using IEmailProcessorService = PrireNor.Scheduler.Email.IEmailProcessorService;
+using EmailData = PrireNor.Scheduler.Email.EmailData;
 
 namespace PrireNor.Scheduler.RecurringJobs
 {
@@ -30,7 +31,7 @@ namespace PrireNor.Scheduler.RecurringJobs
         private readonly Tracer Trace = TraceManager.GetTrace(PrireNorTraces.Web);
         protected static string BackgroundJobName => "EmailBrowser";
         protected static Guid JobGuid => Guid.Parse("74485066-6B07-41D6-A1B4-CB9C9F2825FA");
-        protected static MaintenanceTaskType JobType => MaintenanceTaskType.EbrowserRecurringJob;
+        protected static MaintenanceTaskType JobType => MaintenanceTaskType.EmailBrowser;
 
         public EmailBrowserRecurringService(IEmailIntegrationProcessorFacade emailProcessor, IWrapperSchedulerExecution schedulerProgrammer, IMetadataManager metadataManager, IEmailAccountBrowserProcessor emailAccountBrowserProcessor, ISchedulerConfigurationService configuration)
         {

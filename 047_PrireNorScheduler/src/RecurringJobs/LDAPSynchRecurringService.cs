@@ -4,7 +4,6 @@ using Prirenor.LDAP;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Configuration.Environment;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Metadata.LDAP;
 using Prirenor.Scheduler.Framework.Hangfire;
 using Prirenor.Settings;
 using Prirenor.UtilCommon.Scheduler.Enum;
@@ -13,10 +12,12 @@ using Prirenor.UtilCommon.Scheduler.VOs;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using Prirenor.Metadata.LDAP;
 
 namespace PrireNor.Scheduler.RecurringJobs
 {
-    [DefaultLifetimeScope(LifetimeScopeType.Instance)]
+    [DefaultLifetimeScope(LifetimeScopeType.Transient)]
     internal class LDAPSynchRecurringService : IRecurringJob, IRecurringSchedule
     {
         /// <summary>
@@ -105,7 +106,7 @@ namespace PrireNor.Scheduler.RecurringJobs
                     // same cron is left untouched.
                     if (!_schedulerProgrammer.GetRecurringJobCron(BackgroundJobName).Equals(cronExpression))
                     {
-                        _schedulerProgrammer.SetRecurringJob<IRecurrentJobProcessorExecution>(e => e.ExecuteRecurrentJob(Guid.Empty, MaintenanceTaskType.UserLdapMerger), BackgroundJobName, cronExpression);
+                        _schedulerProgrammer.SetRecurringJob<IRecurrentJobProcessorExecution>(e => e.ExecuteRecurrentJob(Guid.Empty, MaintenanceTaskType.LDAPSynch), BackgroundJobName, cronExpression);
                     }
                 }
             }
@@ -113,7 +114,7 @@ namespace PrireNor.Scheduler.RecurringJobs
             {
                 if (_ldapMergerService.Configuration.Enabled)
                 {
-                    _schedulerProgrammer.SetRecurringJob<IRecurrentJobProcessorExecution>(e => e.ExecuteRecurrentJob(Guid.Empty, MaintenanceTaskType.UserLdapMerger), BackgroundJobName, cronExpression);
+                    _schedulerProgrammer.SetRecurringJob<IRecurrentJobProcessorExecution>(e => e.ExecuteRecurrentJob(Guid.Empty, MaintenanceTaskType.LDAPSynch), BackgroundJobName, cronExpression);
                 }
             }
         }
@@ -167,7 +168,7 @@ namespace PrireNor.Scheduler.RecurringJobs
 
                 // SetRecurringJob is called on every enable, whether or not the job already exists
                 // or its cron has changed.
-                _schedulerProgrammer.SetRecurringJob<IRecurrentJobProcessorExecution>(e => e.ExecuteRecurrentJob(Guid.Empty, MaintenanceTaskType.UserLdapMerger), BackgroundJobName, cronExpression);
+                _schedulerProgrammer.SetRecurringJob<IRecurrentJobProcessorExecution>(e => e.ExecuteRecurrentJob(Guid.Empty, MaintenanceTaskType.LDAPSynch), BackgroundJobName, cronExpression);
             }
 
             // The configuration is saved on both the enable and the disable path, so the Enabled
@@ -185,7 +186,7 @@ namespace PrireNor.Scheduler.RecurringJobs
 
         public object GetData()
         {
-            var configuration = _metadataManager.GetById<LdapConfiguration>(ObjectId, LoadType.Full);
+            var configuration = _metadataManager.GetById<LdapConfiguration>(ObjectId, LoadType.FullLoad);
             // The environment is resolved through the service locator here rather than the
             // injected merger, but both read IMerger.Configuration.Environment.
             var environmentType = ServiceLocator.GlobalLazyComponentForLegacyCode<IMerger>.Service.Configuration.Environment;

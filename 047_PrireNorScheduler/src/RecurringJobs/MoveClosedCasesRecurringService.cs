@@ -18,7 +18,8 @@ using LifetimeScopeType = Prirenor.Injection.Attributes.LifetimeScopeType;
 
 namespace PrireNor.Scheduler.RecurringJobs
 {
-	[DefaultLifetimeScope(LifetimeScopeType.RequestOrTransient)]
+    using Job = Prirenor.Metadata.Scheduler.Job;
+	[DefaultLifetimeScope(LifetimeScopeType.Transient)]
 	internal class MoveClosedCasesRecurringService : IRecurringJob,IRecurringSchedule
     {
         #region Attributes
@@ -28,7 +29,7 @@ namespace PrireNor.Scheduler.RecurringJobs
 
         protected static string BackgroundJobName => "MoveClosedCases";
         protected static Guid JobGuid => Guid.Parse("58714B98-2755-4ACE-AFD0-78ECDD64CFB5");
-		protected static MaintenanceTaskType JobType => MaintenanceTaskType.MoveClosedCasesToHistorical;
+		protected static MaintenanceTaskType JobType => MaintenanceTaskType.MoveClosedCases;
 
         #endregion
         #region Implement

@@ -2,14 +2,14 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.Injection.ServiceLocator;
 using Prirenor.UtilCommon.Scheduler.Enum;
 
 namespace PrireNor.Scheduler.RecurringJobs
 {
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerDependency)]
-	internal class RecurringJobScheduleFactory : FactoryBase<MaintenanceTaskType, PrireNor.Scheduler.RecurringJobs.IRecurringSchedule>, IRecurringJobScheduleFactory
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
+	internal class RecurringJobScheduleFactory : FactoryBase<MaintenanceTaskType, PrireNor.Scheduler.IRecurringSchedule>, IRecurringJobScheduleFactory
 	{
 		public RecurringJobScheduleFactory(IDependencyInjector injector) : base(injector)
 		{
@@ -21,13 +21,13 @@ namespace PrireNor.Scheduler.RecurringJobs
 		/// </summary>
 		protected override Dictionary<MaintenanceTaskType, TypeBinding<IRecurringSchedule>> Types => new Dictionary<MaintenanceTaskType, TypeBinding<IRecurringSchedule>>
 		{
-			{ MaintenanceTaskType.DataTransactional, To<ReplicationRecurringService>() },
-			{ MaintenanceTaskType.StartTimerEventSchedule, To<TimerStartEventRecurringService>() },
-			{ MaintenanceTaskType.LDAPSynchronization, To<LDAPSynchRecurringService>() },
+			{ MaintenanceTaskType.Replication, To<ReplicationRecurringService>() },
+			{ MaintenanceTaskType.StartCases, To<TimerStartEventRecurringService>() },
+			{ MaintenanceTaskType.LDAPSynch, To<LDAPSynchRecurringService>() },
 			{ MaintenanceTaskType.DeleteCaseResources, To<DeleteCaseResourcesRecurringService>() },
 			{ MaintenanceTaskType.CleanOperationalTables, To<CleanOperationalTablesRecurringService>() },
-			{ MaintenanceTaskType.RefreshMetadata, To<DataStoreRecurringService>() },
-			{ MaintenanceTaskType.PurgeEmailBrowser, To<EmailBrowserRecurringService>() },
+			{ MaintenanceTaskType.DataStore, To<DataStoreRecurringService>() },
+			{ MaintenanceTaskType.EmailBrowser, To<EmailBrowserRecurringService>() },
 			{ MaintenanceTaskType.MoveClosedCases, To<MoveClosedCasesRecurringService>() },
 			{ MaintenanceTaskType.CleanCasesData, To<CleanCasesDataRecurringService>() },
 			{ MaintenanceTaskType.CleanCatalogTables, To<CleanCatalogTablesRecurringService>() }

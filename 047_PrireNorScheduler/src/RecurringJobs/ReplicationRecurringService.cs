@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Scheduler;
 using Prirenor.Metadata.Scheduler.Replication;
-using Prirenor.Interfaces.MetadataManager.Extensions;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using Prirenor.Metadata.Interfaces;
@@ -17,14 +16,15 @@ using PrireNor.Defs;
 using PrireNor.Scheduler.Replication;
 using Prirenor.Diagnostics.Collector;
 using Newtonsoft.Json;
-using Job = Prirenor.Metadata.Scheduler.Replication.Job;
 
 namespace PrireNor.Scheduler.RecurringJobs
 {
+    using Job = Prirenor.Metadata.Scheduler.Replication.Job;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
     [DefaultLifetimeScope(LifetimeScopeType.Singleton)]
     internal class ReplicationRecurringService : IRecurringJob, IRecurringSchedule
     {
-        private static Prirenor.UtilCommon.Scheduler.Enum.JobSchedulerType.JobType JobInternalType => Prirenor.UtilCommon.Scheduler.Enum.JobSchedulerType.JobType.SchedulerReplication;
+        private static Prirenor.UtilCommon.Scheduler.Enum.JobSchedulerType.JobType JobInternalType => Prirenor.UtilCommon.Scheduler.Enum.JobSchedulerType.JobType.Replication;
         private readonly Prirenor.Metadata.Interfaces.IMetadataManager _metadataManager;
         private readonly ISchedulerConfigurationService _configuration;
         private readonly global::PrireNor.Scheduler.Replication.ReplicationProcessor _processor;
@@ -168,7 +168,7 @@ namespace PrireNor.Scheduler.RecurringJobs
                 //Validar los cambios del job con respecto al trabajador de hangfire
                 var newCronExpression = ConvertToCron(schedule);
                 var cronExpressionValue = newCronExpression.CronValue();
-                if (newCronExpression.State == CronExpressionState.Recurring)
+                if (newCronExpression.State == ECronState.Valid)
                 {
 
                     //EN EL caso de notificaciones recurrentes
@@ -220,7 +220,7 @@ namespace PrireNor.Scheduler.RecurringJobs
             // stored id is the one-off job's id until then.
             if (startDate <= DateTime.Now)
             {
-                Hangfire.Common.Job newJob = _schedulerProgrammer.SetRecurringJob<IRecurrentJobProcessorExecution>(obj =>
+                _schedulerProgrammer.SetRecurringJob<IRecurrentJobProcessorExecution>(obj =>
                 obj.ExecuteRecurrentJob(jobId,
                 Prirenor.UtilCommon.Scheduler.Enum.MaintenanceTaskType.Replication,
                 false),

@@ -3,14 +3,12 @@ using Prirenor.Injection;
 using Prirenor.Injection.Factories;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Cache;
-using Prirenor.Metadata.Federator;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.Scheduler;
 using Prirenor.Scheduler.Framework.Hangfire;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
-using Prirenor.Metadata.Base;
 using PrireNor.Defs;
 using PrireNor.Scheduler.AsynchExecution;
 using PrireNor.Scheduler.AsynchExecutionJobs;
@@ -19,9 +17,12 @@ using System;
 using System.Linq;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using Newtonsoft.Json.Linq;
+using EAsynchJobType = PrireNor.Scheduler.AsynchExecutionJobs.EAsynchJobType;
 
 namespace PrireNor.Scheduler.RecurringJobs
 {
+    using Job = Prirenor.Metadata.Scheduler.Job;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
     /// <summary>
     /// Base for maintenance jobs tied to one job definition (JobGuid) and one asynch job type.
     /// Subclasses supply only the GUID and the type passed to the constructor.
@@ -203,14 +204,14 @@ namespace PrireNor.Scheduler.RecurringJobs
         {
             switch (_jobType)
             {
-                case EAsynchJobType.DeleteResources:
-                    return MaintenanceTaskType.FilesPurge;
+                case EAsynchJobType.DeleteCaseResources:
+                    return MaintenanceTaskType.DeleteCaseResources;
 
                 case EAsynchJobType.CleanWFEData:
-                    return MaintenanceTaskType.CleanWfeData;
+                    return MaintenanceTaskType.CleanWFEData;
 
                 case EAsynchJobType.UploadOfflineForms:
-                    return MaintenanceTaskType.UploadForms;
+                    return MaintenanceTaskType.UploadOfflineForms;
 
                 case EAsynchJobType.CleanNotificationLog:
                     return MaintenanceTaskType.CleanNotification;
@@ -229,7 +230,7 @@ namespace PrireNor.Scheduler.RecurringJobs
         /// </summary>
         object IRecurringSchedule.GetData()
         {
-            var jobData = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetById<Job>(JobGuid, LoadType.Full);
+            var jobData = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetById<Job>(JobGuid, LoadType.FullLoad);
             dynamic data = new System.Dynamic.ExpandoObject();
             data.jobGuid = jobData.Id;
             data.name = GetTaskType().ToString();

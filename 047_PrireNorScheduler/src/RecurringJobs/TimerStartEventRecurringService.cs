@@ -4,12 +4,8 @@ using Prirenor.Metadata.Scheduler;
 using PrireNor.Scheduler.AsynchExecution;
 using PrireNor.Scheduler.DA;
 using PrireNor.Scheduler.JobsMetadataExecution.StartTimer;
-using PrireNor.Scheduler.Log;
-using PrireNor.Scheduler.Log.Enum;
-using PrireNor.Scheduler.Services;
-using PrireNor.Scheduler.Utilities;
 using Prirenor.Scheduler.Framework.Hangfire;
-using Prirenor.Rules;
+using PrireNor.Rules;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 using Prirenor.UtilCommon.Scheduler.VOs;
@@ -22,10 +18,11 @@ using System.Linq;
 
 namespace PrireNor.Scheduler.RecurringJobs
 {   
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Instance)]
+    using Job = Prirenor.Metadata.Scheduler.Job;
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]
     internal class TimerStartEventRecurringService : IRecurringJob, IRecurringSchedule
     {
-        private static JobSchedulerType.JobType JobInternalType => JobSchedulerType.JobType.TimerStartEvent;
+        private static JobSchedulerType.JobType JobInternalType => JobSchedulerType.JobType.StartTimer;
         private readonly IMetadataManager _metadataManager;
         private readonly IStartTimerManager _startTimerManager;
         private readonly ISchedulerConfigurationService _configuration;
@@ -83,7 +80,7 @@ namespace PrireNor.Scheduler.RecurringJobs
             if (calculateNextRuntime && timer.ScheduleData.NextRunTime > DateTime.MinValue)
             {
                 var nextOccurrence = this._schedulerProgrammer.ScheduleJob<IRecurrentJobProcessorExecution>(
-                obj => obj.ExecuteRecurrentJob(jobId, MaintenanceTaskType.TimerStartEvent, true),
+                obj => obj.ExecuteRecurrentJob(jobId, MaintenanceTaskType.StartCases, true),
                 timer.ScheduleData.NextRunTime);
                 // Persisting replaces the stored ids with this single new job id, so later deletes
                 // target the pending occurrence.
@@ -110,7 +107,7 @@ namespace PrireNor.Scheduler.RecurringJobs
 
         void IRecurringSchedule.Update(RecurringJobData jobInfo)
         {
-            var job = _metadataManager.GetById<Job>(jobInfo.Id, Prirenor.Metadata.LoadType.Light);
+            var job = _metadataManager.GetById<Job>(jobInfo.Id, Prirenor.Metadata.LoadType.NoRelations);
             if (job == null)
             {
                 // Unknown ids and jobs of another type are rejected before anything is changed or
@@ -164,7 +161,7 @@ namespace PrireNor.Scheduler.RecurringJobs
                 var cronExpressionBuilder = CronExpressionBuilder.ConvertToCron(schedule);
                 string newCronExpression = cronExpressionBuilder.CronValue();
 
-                if (cronExpressionBuilder.State == CronExpressionBuilder.StateEnum.Ok)
+                if (cronExpressionBuilder.State == CronExpressionBuilder.ECronState.Valid)
                 {
                     // An unchanged schedule is skipped without incrementing schIndex and without
                     // adding its id to backgroundJobIds, so the next schedule reuses this index
@@ -178,7 +175,7 @@ namespace PrireNor.Scheduler.RecurringJobs
                     // The recurring job name is built from the job Guid in "N" form and the
                     // schedule index, so re-registering the same schedule overwrites the same
                     // name; GetData builds the same pattern for display.
-                    backgroundJobId = String.Format("{0}_{1}_Sch_{2}", MaintenanceTaskType.TimerStartEvent.ToString(), metadata.Id.Value.ToString("N"), schIndex);
+                    backgroundJobId = String.Format("{0}_{1}_Sch_{2}", MaintenanceTaskType.StartCases.ToString(), metadata.Id.Value.ToString("N"), schIndex);
                     RegisterBackgroundJob(metadata.Id.Value, backgroundJobId, schedule.StartDate, newCronExpression, backgroundJobIds);
 
                     schIndex++;
@@ -194,7 +191,7 @@ namespace PrireNor.Scheduler.RecurringJobs
                 processor.UpdateNextRuntime(timer);
 
                 var nextOccurrence = this._schedulerProgrammer.ScheduleJob<IRecurrentJobProcessorExecution>(
-               obj => obj.ExecuteRecurrentJob(metadata.Id.Value, MaintenanceTaskType.TimerStartEvent, true),
+               obj => obj.ExecuteRecurrentJob(metadata.Id.Value, MaintenanceTaskType.StartCases, true),
                timer.ScheduleData.NextRunTime);
                 backgroundJobIds.Add(nextOccurrence);
                 schIndex++;
@@ -214,7 +211,7 @@ namespace PrireNor.Scheduler.RecurringJobs
             if (startDate <= DateTime.Now)
             {                
                 this._schedulerProgrammer.SetRecurringJob<IRecurrentJobProcessorExecution>(
-                  obj => obj.ExecuteRecurrentJob(jobId, MaintenanceTaskType.TimerStartEvent, false),
+                  obj => obj.ExecuteRecurrentJob(jobId, MaintenanceTaskType.StartCases, false),
                   backgroundJobId, newCronExpression);
                         
                 backgroundJobIds.Add(backgroundJobId);
@@ -226,7 +223,7 @@ namespace PrireNor.Scheduler.RecurringJobs
             {
                 RecurrentJobId = backgroundJobId,
                 Id = jobId,
-                Type = MaintenanceTaskType.TimerStartEvent,
+                Type = MaintenanceTaskType.StartCases,
                 StartDate = startDate
             };
 
@@ -305,13 +302,13 @@ namespace PrireNor.Scheduler.RecurringJobs
             int schIndex = 0;
             foreach (var job in jobs)
             {
-                var bgId = $"{MaintenanceTaskType.TimerStartEvent}_{job.Id.Value.ToString("N")}_Sch_{schIndex}";
+                var bgId = $"{MaintenanceTaskType.StartCases}_{job.Id.Value.ToString("N")}_Sch_{schIndex}";
                 dynamic expando = new ExpandoObject();
                 expando.jobGuid = job.Id;
                 expando.name = bgId;
                 expando.description = job.Description;
                 expando.enabled = job.Enabled;
-                expando.type = (int)MaintenanceTaskType.TimerStartEvent;
+                expando.type = (int)MaintenanceTaskType.StartCases;
                 dynamic schedule = new ExpandoObject();
                 schedule.enabled = job.Schedules[0].Enabled;
                 schedule.recurring = job.Schedules[0].Recurring;

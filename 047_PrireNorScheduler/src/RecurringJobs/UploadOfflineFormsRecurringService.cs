@@ -3,6 +3,7 @@ using Prirenor.Scheduler.Framework.Hangfire;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using PrireNor.Scheduler.AsynchExecutionJobs;
 using System;
+using EAsynchJobType = PrireNor.Scheduler.AsynchExecutionJobs.EAsynchJobType;
 
 namespace PrireNor.Scheduler.RecurringJobs
 {

@@ -1,15 +1,13 @@
 using System;
 using System.Collections.Generic;
 using Prirenor.Diagnostics.Collector;
-using Prirenor.Interfaces.Scheduler.Execution;
 using PrireNor.Log;
-using Prirenor.Metadata.Configuration.Scheduler;
 using PrireNor.Defs;
 using PrireNor.EntityManager;
 using Prirenor.Injection;
 using Prirenor.UtilCommon.Logger.EventLogCore;
-using PrireNor.Scheduler.JobsMetadataExecution.Process;
 using PrireNor.Scheduler.JobsMetadataExecution.Replication;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.Replication
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.Interfaces.Jobs;
 
 namespace PrireNor.Scheduler.Replication
@@ -31,8 +31,8 @@ namespace PrireNor.Scheduler.Replication
             {
                 return new Dictionary<ESchedulerType, TypeBinding<IInternalReplicationManagementFacade>>
                 {
-                    {ESchedulerType.Old, Bind.To<ReplicationManagementFacadeOld>()},
-                    {ESchedulerType.New, Bind.To<ReplicationManagementFacadeHangfire>()},
+                    {ESchedulerType.OldVersion, Bind.To<ReplicationManagementFacadeOld>()},
+                    {ESchedulerType.Hangfire, Bind.To<ReplicationManagementFacadeHangfire>()},
                 };
             }
         }

@@ -3,7 +3,7 @@ using Prirenor.Injection.Attributes;
 using PrireNor.Interfaces.Scheduler.Replication;
 using Prirenor.Interfaces.Jobs;
 using Prirenor.Metadata.Configuration;
-using Prirenor.Scheduler.JobsMetadataExecution.Replication;
+using PrireNor.Scheduler.JobsMetadataExecution.Replication;
 using PrireNor.Defs;
 
 namespace PrireNor.Scheduler.Replication
@@ -20,16 +20,16 @@ namespace PrireNor.Scheduler.Replication
         public ReplicationManagementFacade(IInternalReplicationManagementFacadeFactory factory,
             IPrirenorInfoManager prirenorInfoManager)
         {
-            var value = prirenorInfoManager.GetValue(PrirenorInfoKeys.VersionScheduler, null, false);
+            var value = prirenorInfoManager.GetValue(PrirenorInfoKeys.SchedulerVersion, null, false);
             // Only the exact text "2" picks the newer scheduler. Null, blank or any other value
             // falls back to the legacy facade.
             if (!string.IsNullOrWhiteSpace(value) && value.Equals("2")) /*Scheduler2*/
             {
-                _currentFacade = factory.GetInstance(ESchedulerType.New);
+                _currentFacade = factory.GetInstance(ESchedulerType.Hangfire);
             }
             else
             {
-                _currentFacade = factory.GetInstance(ESchedulerType.Old);
+                _currentFacade = factory.GetInstance(ESchedulerType.OldVersion);
             }
         }
 

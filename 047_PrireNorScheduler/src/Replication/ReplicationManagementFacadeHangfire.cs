@@ -7,6 +7,7 @@ using Prirenor.Scheduler.Framework.Hangfire;
 using PrireNor.Defs;
 using PrireNor.Interfaces.Scheduler.Replication;
 using PrireNor.Scheduler.Execution;
+using PrireNor.Scheduler.RecurringJobs;
 
 namespace PrireNor.Scheduler.Replication
 {

@@ -3,17 +3,16 @@ using System.Collections.Generic;
 using PrireNor.Defs;
 using PrireNor.EntityManager;
 using Prirenor.Injection;
-using Prirenor.MD.BusinessLogic.Scheduler;
 using PrireNor.Scheduler.AsynchExecution;
 using Prirenor.UtilCommon.Logger.EventLogCore;
-using Prirenor.Enviroment;
 using Prirenor.Diagnostics.Collector;
 using Prirenor.Metadata.Scheduler;
-using Prirenor.MD.BusinessLogic.Scheduler.Interfaces;
 using Prirenor.Trace;
 
 namespace PrireNor.Scheduler.Replication
 {
+    using Job = Prirenor.Metadata.Scheduler.Replication.Job;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
     internal class ReplicationProcessor
     {        
         private readonly ISchedulerConfigurationService _configuration;

@@ -67,8 +67,8 @@ namespace PrireNor.Scheduler.Statistics
             {
                 SchedulerStatisticVO schedulerStatisticVo = new SchedulerStatisticVO();
 
-                dataProvider.AddParameter(START_DATE_PARAMETER_NAME, EDataType.Date, 8, startDate);
-                dataProvider.AddParameter(END_DATE_PARAMETER_NAME, EDataType.Date, 8, endDate);
+                dataProvider.AddParameter(START_DATE_PARAMETER_NAME, EDataType.DateTime, 8, startDate);
+                dataProvider.AddParameter(END_DATE_PARAMETER_NAME, EDataType.DateTime, 8, endDate);
 
                 object average = dataProvider.RunQueryScalar(query);
                 // AVG over no rows yields DBNull, which Convert.ToInt64 would reject, so it maps
@@ -95,8 +95,8 @@ namespace PrireNor.Scheduler.Statistics
             List<SchedulerStatisticDetailVO> schedulerStatisticDetails = new List<SchedulerStatisticDetailVO>();
             using (IDataProvider dataProvider = global::PrireNor.Defs.UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter(START_DATE_PARAMETER_NAME, EDataType.Date, 8, startDate);
-                dataProvider.AddParameter(END_DATE_PARAMETER_NAME, EDataType.Date, 8, endDate);
+                dataProvider.AddParameter(START_DATE_PARAMETER_NAME, EDataType.DateTime, 8, startDate);
+                dataProvider.AddParameter(END_DATE_PARAMETER_NAME, EDataType.DateTime, 8, endDate);
 
                 var resultQuery = dataProvider.RunQuery(query, AVERAGE_TABLE_NAME);
 

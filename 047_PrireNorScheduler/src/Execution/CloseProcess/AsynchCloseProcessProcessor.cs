@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Text.RegularExpressions;
-using PrireNor.Scheduler.Framework.Hangfire;
+using Prirenor.Scheduler.Framework.Hangfire;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.Configuration;
 using PrireNor.Web.Interfaces.WorkflowEngine;
@@ -31,7 +31,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
         private static readonly Dictionary<ECloseProcessNextStep, ICloseProcessStep> _scriptListSqlServer = new()
         {
             {
-                ECloseProcessNextStep.Step14_DeleteScheduledAssignationlogWISTATELOGAssigneeTransitionlog,
+                ECloseProcessNextStep.DeleteCanceledEventsByExclusion,
                 new ScriptCloseProcessStep(new[]
                     {
                         @" DELETE TOP(@maxRows) FROM WISTATELOG WHERE idWorkItem IN (SELECT idWorkitem FROM WORKITEM WITH (NOLOCK) WHERE wiClosed = 1 AND idWorkItemState = 13 AND idCase = @idCase); ",
@@ -42,14 +42,14 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step15_DeleteScheduledWORKTIMERCLOSECASE,
+                ECloseProcessNextStep.DeleteCancelledWorkitems,
                 new ScriptCloseProcessStep(new[]
                     {
                         @"DELETE TOP (@maxRows) FROM WORKITEM WHERE idCase = @idCase AND WICLOSED=1 AND WIEXTDURATION=-1; "
                     })
             },
             {
-                ECloseProcessNextStep.Step5_DeleteScheduledPVTables,
+                ECloseProcessNextStep.MoveToPVCL,
                 new ScriptCloseProcessStep(new[]
                     {
                         @"INSERT INTO PVCL{0} SELECT a.* FROM PV{0} a WHERE a.idCase = @idCase;
@@ -57,7 +57,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     }, true)
             },
             {
-                ECloseProcessNextStep.Step1_MoveCloseToWFCASECL,
+                ECloseProcessNextStep.MoveToWFCaseCL,
                 new ScriptCloseProcessStep(new[]
                     {
                         @"BEGIN TRAN;
@@ -102,7 +102,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step4_MoveToWORKITEMCL,
+                ECloseProcessNextStep.MoveToWorkitemCL,
                 new ScriptCloseProcessStep(new[]
                     {
                         @"INSERT INTO WORKITEMCL (idWorkItem, idCase, idTask, idWorkItemState, wiEntryDate, wiDuration, wiEstimatedSolutionDate, idParentWorkItem, wiSolutionDate,
@@ -114,7 +114,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step9_DeleteScheduledOtherTables,
+                ECloseProcessNextStep.DeleteTemporalCaseRelatedTables,
                 new ScriptCloseProcessStep(new[]
                     {
                         "DELETE TOP(@maxRows) FROM SUBPROCMULTIINSTCOUNT WHERE idCase = @idCase; ",
@@ -127,7 +127,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step11_DeleteScheduledJOBTables,
+                ECloseProcessNextStep.DeleteJob,
                 new ScriptCloseProcessStep(new[]
                     {
                         "DELETE TOP(@maxRows) FROM JOBSCHEDULE WHERE idJob IN (SELECT idJob FROM JOB  WITH (NOLOCK) WHERE idCase = @idCase); ",
@@ -140,7 +140,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step12_DeleteScheduledASYNCHWI,
+                ECloseProcessNextStep.DeleteAsynchWorkitem,
                 new ScriptCloseProcessStep(new[]
                     {
                         "DELETE TOP(@maxRows) FROM ASYNCHWORKITEMRUNNING WHERE idAsynchWorkitem IN (SELECT idAsynchWorkitem FROM ASYNCHWORKITEM WITH (NOLOCK) where idCase = @idCase)",
@@ -151,7 +151,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step13_DeleteScheduledSCOPEtables,
+                ECloseProcessNextStep.DeleteScope,
                 new ScriptCloseProcessStep(new[]
                     {
                         "DELETE TOP(@maxRows) FROM BAFILEUPLOG WHERE FULIDSCOPE IN (SELECT idscope FROM BASCOPE WITH (NOLOCK) WHERE idCase = @idCase); ",
@@ -162,7 +162,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step16_DeleteScheduledJobs,
+                ECloseProcessNextStep.DeleteScheduledJobs,
                 new DeleteScheduledJobsStep()
             }
         };
@@ -170,7 +170,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
         private static readonly Dictionary<ECloseProcessNextStep, ICloseProcessStep> _scriptListOracle = new()
         {
             {
-                ECloseProcessNextStep.Step14_DeleteScheduledAssignationlogWISTATELOGAssigneeTransitionlog,
+                ECloseProcessNextStep.DeleteCanceledEventsByExclusion,
                 new ScriptCloseProcessStep(new[]
                     {
                         @" DELETE FROM WISTATELOG WHERE rownum <=@maxRows AND idWorkItem IN (SELECT idWorkitem FROM WORKITEM WHERE wiClosed = 1 AND idWorkItemState = 13 AND idCase = @idCase) ",
@@ -181,14 +181,14 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step15_DeleteScheduledWORKTIMERCLOSECASE,
+                ECloseProcessNextStep.DeleteCancelledWorkitems,
                 new ScriptCloseProcessStep(new[]
                     {
                         @"DELETE FROM WORKITEM WHERE rownum <=@maxRows AND idCase = @idCase AND WICLOSED=1 AND WIEXTDURATION=-1 "
                     })
             },
             {
-                ECloseProcessNextStep.Step5_DeleteScheduledPVTables,
+                ECloseProcessNextStep.MoveToPVCL,
                 new ScriptCloseProcessStep(new[]
                     {
                         @"INSERT INTO PVCL{0} SELECT a.* FROM PV{0} a WHERE a.idCase = {1} ",
@@ -198,7 +198,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     true)
             },
             {
-                ECloseProcessNextStep.Step1_MoveCloseToWFCASECL,
+                ECloseProcessNextStep.MoveToWFCaseCL,
                 new ScriptCloseProcessStep(new[]
                     {
                         @"BEGIN
@@ -243,7 +243,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step4_MoveToWORKITEMCL,
+                ECloseProcessNextStep.MoveToWorkitemCL,
                 new ScriptCloseProcessStep(new[]
                     {
                         @"INSERT INTO WORKITEMCL 
@@ -260,7 +260,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step9_DeleteScheduledOtherTables,
+                ECloseProcessNextStep.DeleteTemporalCaseRelatedTables,
                 new ScriptCloseProcessStep(new[]
                     {
                         "DELETE FROM SUBPROCMULTIINSTCOUNT WHERE rownum <=@maxRows AND idCase = @idCase ",
@@ -274,7 +274,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step11_DeleteScheduledJOBTables,
+                ECloseProcessNextStep.DeleteJob,
                 new ScriptCloseProcessStep(new[]
                     {
                         "DELETE FROM JOBSCHEDULE WHERE rownum <=@maxRows AND idJob IN (SELECT idJob FROM JOB WHERE idCase = @idCase) ",
@@ -287,7 +287,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step12_DeleteScheduledASYNCHWI,
+                ECloseProcessNextStep.DeleteAsynchWorkitem,
                 new ScriptCloseProcessStep(new[]
                     {
                         "DELETE FROM ASYNCHWORKITEMRUNNING WHERE rownum <=@maxRows AND idAsynchWorkitem IN (SELECT idAsynchWorkitem FROM ASYNCHWORKITEM where idCase = @idCase)",
@@ -298,7 +298,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step13_DeleteScheduledSCOPEtables,
+                ECloseProcessNextStep.DeleteScope,
                 new ScriptCloseProcessStep(new[]
                     {
                         "DELETE BAFILEUPLOG WHERE FULIDSCOPE IN (SELECT idscope FROM BASCOPE WHERE idCase = @idCase) AND rownum <= @maxRows ",
@@ -309,7 +309,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                     })
             },
             {
-                ECloseProcessNextStep.Step16_DeleteScheduledJobs,
+                ECloseProcessNextStep.DeleteScheduledJobs,
                 new DeleteScheduledJobsStep()
             }
         };
@@ -325,7 +325,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
         /// Every run starts by removing the case's pending Hangfire jobs, so that none of them fire
         /// against rows that later steps move or delete.
         /// </summary>
-        private static ECloseProcessNextStep FirstStep = ECloseProcessNextStep.Step16_DeleteScheduledJobs;
+        private static ECloseProcessNextStep FirstStep = ECloseProcessNextStep.DeleteScheduledJobs;
 
 
         public AsynchCloseProcessProcessor(IWrapperSchedulerExecution executor, IPrirenorInfoManager prirenorInfoManager)
@@ -411,7 +411,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
         /// </summary>
         private bool IsRunningOnVersion2(ECloseProcessNextStep curStep)
         {
-            return curStep != ECloseProcessNextStep.Step16_DeleteScheduledJobs;
+            return curStep != ECloseProcessNextStep.DeleteScheduledJobs;
         }
     }
 
@@ -474,7 +474,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                         // The parameters are added again before each run. The provider is expected
                         // to take a fresh set for each execution.
                         dp.AddParameter("idCase", Prirenor.DA.Defs.EDataType.BigInt, 0, closeProcessParam.IdCase);
-                        dp.AddParameter("maxRows", Prirenor.DA.Defs.EDataType.Integer, 0, MaxRows);
+                        dp.AddParameter("maxRows", Prirenor.DA.Defs.EDataType.Int, 0, MaxRows);
                         var rows = dp.ExecuteQuery(query);
                         // The unbatched scripts, such as the WFCASE move and SQL Server PV, report
                         // their own row counts. They normally finish within a single run.
@@ -517,7 +517,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
             using (IDataProvider dp = CDatabaseFactory.getDatabaseFactory().createDataProvider())
             {
                 // The id is passed as Integer here, while the script steps pass BigInt.
-                dp.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Integer, 0, closeProcessParam.IdCase);
+                dp.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Int, 0, closeProcessParam.IdCase);
                 // Rows with no backgroundJobId have nothing to remove in Hangfire, so they are
                 // filtered out.
                 const string queryIds = "SELECT backgroundJobId, idJob FROM JOB WHERE idCase = @idCase AND backgroundJobId IS NOT NULL ";

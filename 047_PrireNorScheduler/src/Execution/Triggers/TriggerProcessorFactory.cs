@@ -3,10 +3,11 @@ using Prirenor.Interfaces.Jobs;
 using Prirenor.Interfaces.Scheduler.Triggers;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.Metadata.Configuration;
 using Prirenor.Injection;
 using PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.Execution.Triggers
 {

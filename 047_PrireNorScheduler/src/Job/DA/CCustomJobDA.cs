@@ -105,11 +105,11 @@ namespace PrireNor.Scheduler.Job.DA
                 if (backgroundJobId != null)
                 {
                     // An empty string is kept as an empty value; only null is written as NULL.
-                    dataProvider.AddParameter("@backgroundJobId", EDataType.String, backgroundJobId.Length, backgroundJobId);
+                    dataProvider.AddParameter("@backgroundJobId", EDataType.VarChar, backgroundJobId.Length, backgroundJobId);
                 }
                 else
                 {
-                    dataProvider.AddParameter("@backgroundJobId", EDataType.String, 1, true, backgroundJobId);
+                    dataProvider.AddParameter("@backgroundJobId", EDataType.VarChar, 1, true, backgroundJobId);
                 }
 
                 dataProvider.AddParameter("@guidJob", EDataType.Guid, 0, Guid.Parse(jobId.ToString()));

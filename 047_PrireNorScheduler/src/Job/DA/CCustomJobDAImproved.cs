@@ -87,11 +87,11 @@ namespace PrireNor.Scheduler.Job.DA
                 // Unlike CCustomJobDA, an empty string is also written as NULL here.
                 if (!String.IsNullOrEmpty(backgroundJobId))
                 {
-                    dataProvider.AddParameter("@backgroundJobId", EDataType.String, backgroundJobId.Length, backgroundJobId);
+                    dataProvider.AddParameter("@backgroundJobId", EDataType.VarChar, backgroundJobId.Length, backgroundJobId);
                 }
                 else
                 {
-                    dataProvider.AddParameter("@backgroundJobId", EDataType.String, 1, true, backgroundJobId);
+                    dataProvider.AddParameter("@backgroundJobId", EDataType.VarChar, 1, true, backgroundJobId);
                 }
 
                 dataProvider.AddParameter("@guidJob", EDataType.Guid, 0, Guid.Parse(jobId.ToString()));

@@ -37,7 +37,7 @@ namespace PrireNor.Scheduler.Job.DA
 
                 string sql = "SELECT backgroundJobId FROM JOB WHERE idJob = @idJob";
 
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, jobId);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, jobId);
 
                 object workItemId = dataProvider.RunQueryScalar(sql);
 
@@ -67,7 +67,7 @@ namespace PrireNor.Scheduler.Job.DA
             {
                 //Check if the job exists
                 string sql = "SELECT jobEnabled FROM JOB WHERE idJob = @idJob";
-                dp.AddParameter("@idJob", EDataType.Integer, 0, idJob);
+                dp.AddParameter("@idJob", EDataType.Int, 0, idJob);
 
                 object result = dp.RunQueryScalar(sql);
 
@@ -82,7 +82,7 @@ namespace PrireNor.Scheduler.Job.DA
                               "WHERE jb.idJob = @idJob";
 
                 // The same parameter is added again for the second query.
-                dp.AddParameter("@idJob", EDataType.Integer, 0, idJob);
+                dp.AddParameter("@idJob", EDataType.Int, 0, idJob);
 
                 result = dp.RunQueryScalar(sqlD);
                 // Only a null result counts as no match; a NULL jobEnabled from a matching row
@@ -118,14 +118,14 @@ namespace PrireNor.Scheduler.Job.DA
                 // An empty or null identifier clears the column to NULL.
                 if (!String.IsNullOrEmpty(backgroundJobId))
                 {
-                    dataProvider.AddParameter("@backgroundJobId", EDataType.String, backgroundJobId.Length, backgroundJobId);
+                    dataProvider.AddParameter("@backgroundJobId", EDataType.VarChar, backgroundJobId.Length, backgroundJobId);
                 }
                 else
                 {
-                    dataProvider.AddParameter("@backgroundJobId", EDataType.String, 1, true, backgroundJobId);
+                    dataProvider.AddParameter("@backgroundJobId", EDataType.VarChar, 1, true, backgroundJobId);
                 }
 
-                dataProvider.AddParameter("@jobId", EDataType.Integer, 0, jobId);
+                dataProvider.AddParameter("@jobId", EDataType.Int, 0, jobId);
 
                 dataProvider.RunQuery(query.ToString());
             }
@@ -148,7 +148,7 @@ namespace PrireNor.Scheduler.Job.DA
                 // Disabling also clears the background job identifier in the same statement.
                 string sql = "UPDATE JOB SET jobEnabled = 0, backgroundJobId = null WHERE idJob = @jobId";
 
-                dataProvider.AddParameter("@jobId", EDataType.Integer, 0, jobId);
+                dataProvider.AddParameter("@jobId", EDataType.Int, 0, jobId);
 
                 dataProvider.RunQuery(sql);
             }

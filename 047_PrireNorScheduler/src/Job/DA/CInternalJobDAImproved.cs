@@ -43,7 +43,7 @@ namespace PrireNor.Scheduler.Job.DA
 
                 string sql = "SELECT backgroundJobId FROM JOB WHERE idJob = @idJob";
 
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, jobId);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, jobId);
 
                 workItemId = dataProvider.RunQueryScalar(sql);
 
@@ -80,14 +80,14 @@ namespace PrireNor.Scheduler.Job.DA
                 // Only null becomes NULL here; an empty string is stored as an empty value.
                 if (backgroundJobId != null)
                 {
-                    dataProvider.AddParameter("@backgroundJobId", EDataType.String, backgroundJobId.Length, backgroundJobId);
+                    dataProvider.AddParameter("@backgroundJobId", EDataType.VarChar, backgroundJobId.Length, backgroundJobId);
                 }
                 else
                 {
-                    dataProvider.AddParameter("@backgroundJobId", EDataType.String, 1, true, backgroundJobId);
+                    dataProvider.AddParameter("@backgroundJobId", EDataType.VarChar, 1, true, backgroundJobId);
                 }
 
-                dataProvider.AddParameter("@jobId", EDataType.Integer, 0, jobId);
+                dataProvider.AddParameter("@jobId", EDataType.Int, 0, jobId);
 
                 dataProvider.RunQuery(query.ToString());
             }
@@ -110,7 +110,7 @@ namespace PrireNor.Scheduler.Job.DA
                 // Disables the job and clears its background job identifier together.
                 string sql = "UPDATE JOB SET jobEnabled = 0, backgroundJobId = null WHERE idJob = @jobId";
 
-                dataProvider.AddParameter("@jobId", EDataType.Integer, 0, jobId);
+                dataProvider.AddParameter("@jobId", EDataType.Int, 0, jobId);
 
                 dataProvider.RunQuery(sql);
             }

@@ -27,6 +27,10 @@ using Job = Prirenor.Metadata.Scheduler.Custom.Job;
 
 using System.IO;
 using System.Configuration;
+using JobType = Prirenor.UtilCommon.Scheduler.Enum.JobType;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
+using IJob = Prirenor.UtilCommon.Scheduler.Interfaces.IJob;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 
@@ -222,9 +226,9 @@ namespace PrireNor.Scheduler.Job.DA
         {
             return SchedulerDataExtensions.ExecuteQueryAndProcessException(BaseApplicationException.ENumberError.GetJobsForRunning, dataProvider =>
             {
-                dataProvider.AddParameter("dJobNextRunTime", EDataType.DBDateTime, 0, dFromDate);
-                dataProvider.AddParameter("nNumJobsToRetrive", EDataType.Integer, 0, numJobsToRetrieve);
-                dataProvider.AddParameter("iRunningTimeoutSecs", EDataType.Integer, 0, 3600);
+                dataProvider.AddParameter("dJobNextRunTime", EDataType.DateTime, 0, dFromDate);
+                dataProvider.AddParameter("nNumJobsToRetrive", EDataType.Int, 0, numJobsToRetrieve);
+                dataProvider.AddParameter("iRunningTimeoutSecs", EDataType.Int, 0, 3600);
 
                 // The stored procedure returns the ids of the due jobs, capped at
                 // numJobsToRetrieve. The 3600-second timeout is passed as a fixed value.
@@ -257,7 +261,7 @@ namespace PrireNor.Scheduler.Job.DA
                 for (int j = 0; j < dsReturn.Tables[0].Rows.Count; j++)
                 {
                     jobID = Convert.ToInt32(dsReturn.Tables[0].Rows[j][0].ToString());
-                    dataProvider.AddParameter("@idJob" + j, EDataType.Integer, 0, jobID);
+                    dataProvider.AddParameter("@idJob" + j, EDataType.Int, 0, jobID);
                     sequence.Append("@idJob" + j);
                     if (j != dsReturn.Tables[0].Rows.Count - 1)
                     {
@@ -274,7 +278,7 @@ namespace PrireNor.Scheduler.Job.DA
                 // The selected column list changes with the content type. Relational jobs join
                 // workitem and case and return real creator, case and workitem ids. Metadata jobs
                 // return nulls under the same column names, so callers see one shape for both.
-                if (m_eContentType == JobContentType.Relational)
+                if (m_eContentType == JobContentType.Data)
                 {
                     string sFrom = string.Format("{0} jb {3} INNER JOIN {1} wi {3} ON jb.idWorkItem = wi.idWorkItem " +
                         "INNER JOIN {2} wfcase {3} ON jb.idCase = wfcase.idCase ",
@@ -282,7 +286,7 @@ namespace PrireNor.Scheduler.Job.DA
 
                     sSQL = string.Format(sSQL, sFrom, "jb.idCreatorUser", "jb.idCase", "jb.idWorkItem");
                 }
-                else if (m_eContentType == JobContentType.MetaData)
+                else if (m_eContentType == JobContentType.Metadata)
                 {
                     string sFrom = string.Format("{0} jb {2} LEFT OUTER JOIN {1} jbd {2} ON jb.idJob = jbd.idJob ",
                                     m_sDBJobTableName, m_sDBJobDataTableName, CDAUtil.DatabaseProperties.SelectWithNoLock);
@@ -308,7 +312,7 @@ namespace PrireNor.Scheduler.Job.DA
                 for (var j = 0; j < ds.Tables[0].Rows.Count; j++)
                 {
                     jobID = Convert.ToInt32(ds.Tables[0].Rows[j][0].ToString());
-                    dataProvider.AddParameter("@idJob" + j, EDataType.Integer, 0, jobID);
+                    dataProvider.AddParameter("@idJob" + j, EDataType.Int, 0, jobID);
                     sequence.Append("@idJob" + j);
                     if (j != ds.Tables[0].Rows.Count - 1)
                     {
@@ -335,7 +339,7 @@ namespace PrireNor.Scheduler.Job.DA
                 for (var j = 0; j < ds.Tables[0].Rows.Count; j++)
                 {
                     jobID = Convert.ToInt32(ds.Tables[0].Rows[j][0].ToString());
-                    dataProvider.AddParameter("@idJob" + j, EDataType.Integer, 0, jobID);
+                    dataProvider.AddParameter("@idJob" + j, EDataType.Int, 0, jobID);
                     sequence.Append("@idJob" + j);
                     if (j != ds.Tables[0].Rows.Count - 1)
                     {
@@ -375,7 +379,7 @@ namespace PrireNor.Scheduler.Job.DA
         {
             // Metadata jobs return null here without querying. Only relational jobs are split
             // across the cluster by the procedure.
-            if (m_eContentType == JobContentType.MetaData)
+            if (m_eContentType == JobContentType.Metadata)
             {
                 //This function only works for DB jobs, not custom jobs
                 return null;
@@ -383,12 +387,12 @@ namespace PrireNor.Scheduler.Job.DA
 
             return SchedulerDataExtensions.ExecuteQueryAndProcessException(BaseApplicationException.ENumberError.GetJobsForRunning, dataProvider =>
             {
-                dataProvider.AddParameter("dJobNextRunTime", EDataType.DBDateTime, 0, dFromDate);
-                dataProvider.AddParameter("nNumJobsToRetrive", EDataType.Integer, 0, m_NumJobsToRetrieve);
+                dataProvider.AddParameter("dJobNextRunTime", EDataType.DateTime, 0, dFromDate);
+                dataProvider.AddParameter("nNumJobsToRetrive", EDataType.Int, 0, m_NumJobsToRetrieve);
                 // The procedure receives the raw cluster size and id from the static constructor.
                 // These values are not clamped the way FixInternalJobs clamps them.
-                dataProvider.AddParameter("@iMaxSchedulers", EDataType.Integer, 0, _schedulerClusterSize);
-                dataProvider.AddParameter("@iSchedulerNumber", EDataType.Integer, 0, _schedulerClusterId);
+                dataProvider.AddParameter("@iMaxSchedulers", EDataType.Int, 0, _schedulerClusterSize);
+                dataProvider.AddParameter("@iSchedulerNumber", EDataType.Int, 0, _schedulerClusterId);
 
                 var dsReturn = dataProvider.RunProc(m_sDBGetJobSPName, JobTable, "out_data");
 
@@ -446,12 +450,12 @@ namespace PrireNor.Scheduler.Job.DA
                                 " jobEnabled, {2}, jobNextRunTime{0} " +
                                 " FROM {1} " +
                                 " WHERE jb.idJob = ? ";
-                if (m_eContentType == JobContentType.Relational)
+                if (m_eContentType == JobContentType.Data)
                 {
                     string sFrom = m_sDBJobTableName + " jb ";
                     sSQL = string.Format(sSQL, "", sFrom, "idCreatorUser");
                 }
-                else if (m_eContentType == JobContentType.MetaData)
+                else if (m_eContentType == JobContentType.Metadata)
                 {
                     string sFrom = string.Format("{0} jb LEFT OUTER JOIN {1} jbd ON jb.idJob = jbd.idJob ",
                                     m_sDBJobTableName, m_sDBJobDataTableName);
@@ -462,7 +466,7 @@ namespace PrireNor.Scheduler.Job.DA
                     Trace.Assert(false);
                 }
 
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, Id);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, Id);
 
                 return dataProvider.RunQuery(sSQL, "JOB").Tables["JOB"];
             });
@@ -507,7 +511,7 @@ namespace PrireNor.Scheduler.Job.DA
                                    " ORDER BY jsOrder ";
                 sSQL = string.Format(sSQL, m_sDBJobStepTableName);
 
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, Id);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, Id);
 
                 return dataProvider.RunQuery(sSQL, JobStepTable).Tables[JobStepTable];
             });
@@ -527,7 +531,7 @@ namespace PrireNor.Scheduler.Job.DA
                             " ORDER BY schStartDate ";
                 sSQL = string.Format(sSQL, m_sDBJobScheduleTableName);
 
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, Id);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, Id);
 
                 return dataProvider.RunQuery(sSQL, "JOBSCHEDULES").Tables["JOBSCHEDULES"];
             });
@@ -554,7 +558,7 @@ namespace PrireNor.Scheduler.Job.DA
                 // backgroundJobId, with ten "?" markers.
                 switch (m_eContentType)
                 {
-                    case JobContentType.Relational:
+                    case JobContentType.Data:
                         sSQL = string.Format(sSQL, m_sDBJobTableName,
                                                 ", idCreatorUser", ", idCase", ", idWorkItem",
                                                 jobParameters.NextRunTime.IsNone ? string.Empty : ", jobNextRunTime",
@@ -563,7 +567,7 @@ namespace PrireNor.Scheduler.Job.DA
                                                 jobParameters.NextRunTime.IsNone ? string.Empty : ", ?",
                                                 jobParameters.BackgroundJobId == null ? string.Empty : ", ?");
                         break;
-                    case JobContentType.MetaData:
+                    case JobContentType.Metadata:
                         sSQL = string.Format(sSQL, m_sDBJobTableName,
                                                 string.Empty, string.Empty, string.Empty,
                                                 jobParameters.NextRunTime.IsNone ? string.Empty : ", jobNextRunTime",
@@ -583,26 +587,26 @@ namespace PrireNor.Scheduler.Job.DA
                 // same order as the columns in the format above.
                 dataProvider.AddParameter("@JobName", EDataType.Text, 50, jobParameters.Name);
                 dataProvider.AddParameter("@JobDescription", EDataType.Text, 100, jobParameters.Description);
-                dataProvider.AddParameter("@JobType", EDataType.Byte, 0, jobParameters.JobType);
+                dataProvider.AddParameter("@JobType", EDataType.TinyInt, 0, jobParameters.JobType);
 
-                dataProvider.AddParameter("@JobCreationDate", EDataType.DBDateTime, 0, jobParameters.CreationDate);
-                dataProvider.AddParameter("@JobEnabled", EDataType.Byte, 0, jobParameters.JobEnabled ? 1 : 0);
+                dataProvider.AddParameter("@JobCreationDate", EDataType.DateTime, 0, jobParameters.CreationDate);
+                dataProvider.AddParameter("@JobEnabled", EDataType.TinyInt, 0, jobParameters.JobEnabled ? 1 : 0);
 
-                if (m_eContentType == JobContentType.Relational)
+                if (m_eContentType == JobContentType.Data)
                 {
                     // A value that is absent, or equal to -1, is sent as a database null.
-                    dataProvider.AddParameter("@idCreatorUser", EDataType.Integer, 0,
+                    dataProvider.AddParameter("@idCreatorUser", EDataType.Int, 0,
                         jobParameters.IdCreatorUser.IsNone || jobParameters.IdCreatorUser == -1, jobParameters.IdCreatorUser.IfNone(-1));
-                    dataProvider.AddParameter("@idCase", EDataType.Integer, 0,
+                    dataProvider.AddParameter("@idCase", EDataType.Int, 0,
                         jobParameters.CaseId.IsNone || jobParameters.CaseId == -1, jobParameters.CaseId.IfNone(-1));
-                    dataProvider.AddParameter("@idWorkItem", EDataType.Long, 0,
+                    dataProvider.AddParameter("@idWorkItem", EDataType.BigInt, 0,
                         jobParameters.IdWorkitem.IsNone || jobParameters.IdWorkitem == -1L, jobParameters.IdWorkitem.IfNone(-1L));
                 }
                 if (jobParameters.NextRunTime.IsSome)
                 {
                     // The DateTime.Now fallback is never used, because this branch runs only when
                     // NextRunTime has a value.
-                    dataProvider.AddParameter("@jobNextRunTime", EDataType.DBDateTime, 0, jobParameters.NextRunTime.IfNone(DateTime.Now));
+                    dataProvider.AddParameter("@jobNextRunTime", EDataType.DateTime, 0, jobParameters.NextRunTime.IfNone(DateTime.Now));
                 }
                 if (jobParameters.BackgroundJobId != null)
                 {
@@ -627,12 +631,12 @@ namespace PrireNor.Scheduler.Job.DA
                 #region Insert job data
                 // Metadata jobs also need a companion row in the job data table. If that insert
                 // affects no rows, the call throws.
-                if (m_eContentType == JobContentType.MetaData)
+                if (m_eContentType == JobContentType.Metadata)
                 {
 
                     sSQL = "INSERT INTO {0} ( idJob ) VALUES ( ? )";
                     sSQL = string.Format(sSQL, m_sDBJobDataTableName);
-                    dataProvider.AddParameter("@idJob", EDataType.Integer, 0, idJob);
+                    dataProvider.AddParameter("@idJob", EDataType.Int, 0, idJob);
                     int nResult = dataProvider.ExecuteQuery(sSQL);
                     if (nResult <= 0)
                     {
@@ -653,11 +657,11 @@ namespace PrireNor.Scheduler.Job.DA
         /// <returns>Bool</returns>
         public bool UpdateJobData(CJobAdapter cJobAdapter)
         {
-            if (m_eContentType == JobContentType.Relational)
+            if (m_eContentType == JobContentType.Data)
             {
                 UpdateJobDataType(cJobAdapter);
             }
-            else if (m_eContentType == JobContentType.MetaData)
+            else if (m_eContentType == JobContentType.Metadata)
             {
                 UpdateJobMetadataType(cJobAdapter);
             }
@@ -677,11 +681,11 @@ namespace PrireNor.Scheduler.Job.DA
         public bool UpdateJobData_OnlyScheduleData_SchedulerRunning(CJobAdapter cJobAdapter)
         {
 
-            if (m_eContentType == JobContentType.Relational)
+            if (m_eContentType == JobContentType.Data)
             {
                 Update_ScheduleData_ScheduleRunning(cJobAdapter);
             }
-            else if (m_eContentType == JobContentType.MetaData)
+            else if (m_eContentType == JobContentType.Metadata)
             {
                 UpdateJobMetadataType(cJobAdapter);
             }
@@ -704,7 +708,7 @@ namespace PrireNor.Scheduler.Job.DA
             {
                 var updateQuery = string.Format("UPDATE {0} SET jsCode = ? WHERE idJob = ? ", "JOBSTEP");
                 dataPr.AddParameter("@jsCode", EDataType.Text, 4000, jsCode);
-                dataPr.AddParameter("@idJob", EDataType.Integer, 0, idJob);
+                dataPr.AddParameter("@idJob", EDataType.Int, 0, idJob);
                 dataPr.RunQuery(updateQuery);
                 return true;
             });
@@ -728,13 +732,13 @@ namespace PrireNor.Scheduler.Job.DA
                 // Rows are removed in this order: log, job data, the temp table used while jobs
                 // execute, and finally the job row. Dependent rows are removed before the job
                 // itself.
-                if (m_eContentType == JobContentType.MetaData)
+                if (m_eContentType == JobContentType.Metadata)
                 {
                     //Delete job data
                     deleteSql = "DELETE FROM {0} WITH (ROWLOCK, READPAST) WHERE idJob = ? ";
                     deleteSql = string.Format(deleteSql, m_sDBJobDataTableName);
 
-                    dataProvider.AddParameter("@idJob", EDataType.Integer, 0, idJob);
+                    dataProvider.AddParameter("@idJob", EDataType.Int, 0, idJob);
                     dataProvider.RunQuery(deleteSql);
                 }
 
@@ -744,12 +748,12 @@ namespace PrireNor.Scheduler.Job.DA
 
                 //Delete job from temp table
                 deleteSql = "DELETE FROM " + this.m_sDBSPJobTempTableName + " " + lockHint + "  WHERE idJob = ? ";
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, idJob);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, idJob);
                 dataProvider.RunQuery(deleteSql);
 
                 //Delete Job
                 deleteSql = "DELETE FROM " + this.m_sDBJobTableName + " " + lockHint + "  WHERE idJob = ? ";
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, idJob);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, idJob);
                 dataProvider.RunQuery(deleteSql);
 
                 return true;
@@ -767,7 +771,7 @@ namespace PrireNor.Scheduler.Job.DA
             {
                 // Metadata jobs are deleted physically. Relational jobs are soft-deleted by
                 // disabling them, clearing the next run time and setting DELETED.
-                if (m_eContentType == JobContentType.MetaData)
+                if (m_eContentType == JobContentType.Metadata)
                 {
                     return DeleteJob(idJob);
                 }
@@ -776,7 +780,7 @@ namespace PrireNor.Scheduler.Job.DA
 
                 var strQuery = string.Format("UPDATE {0} SET JOBENABLED=0, JOBNEXTRUNTIME=null, DELETED = 1 WHERE idJob = ? ",
                                     m_sDBJobTableName);
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, idJob);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, idJob);
                 dataProvider.RunQuery(strQuery);
 
                 return true;
@@ -795,13 +799,13 @@ namespace PrireNor.Scheduler.Job.DA
             {
                 var strSQL = "UPDATE {0} SET jobNextRunTime = ?  WHERE idJob = ? ";
 
-                if (m_eContentType == JobContentType.Relational)
+                if (m_eContentType == JobContentType.Data)
                 {
                     //Build Update Sql
                     strSQL = string.Format(strSQL, m_sDBJobTableName);
                     UpdateRelationalNextRunTime(cJobAdapter, dNextRunTime, strSQL, dataProvider);
                 }
-                else if (m_eContentType == JobContentType.MetaData)
+                else if (m_eContentType == JobContentType.Metadata)
                 {
                     // This is an upsert of the custom job data. A row is inserted only when the
                     // update affected none. The running marker is then cleared in every case.
@@ -856,12 +860,12 @@ namespace PrireNor.Scheduler.Job.DA
 
                 // A relational job is looked up by its integer id, and a metadata job by its guid.
                 // For any other content type, jobIdField stays empty.
-                if (jobAdapter.ContentType == JobContentType.Relational)
+                if (jobAdapter.ContentType == JobContentType.Data)
                 {
                     jobIdField = "IdJob";
-                    dataProvider.AddParameter("@jobId", EDataType.Integer, 0, jobAdapter.Id);
+                    dataProvider.AddParameter("@jobId", EDataType.Int, 0, jobAdapter.Id);
                 }
-                else if (jobAdapter.ContentType == JobContentType.MetaData)
+                else if (jobAdapter.ContentType == JobContentType.Metadata)
                 {
                     jobIdField = "guidJob";
                     dataProvider.AddParameter("@jobId", EDataType.Guid, 0, jobAdapter.GuidJob);
@@ -898,7 +902,7 @@ namespace PrireNor.Scheduler.Job.DA
                                " FROM JOBTYPE " +
                                " WHERE idJobType = ? ";
 
-                dataProvider.AddParameter("@idJobType", EDataType.Byte, 0, (int)jobType);
+                dataProvider.AddParameter("@idJobType", EDataType.TinyInt, 0, (int)jobType);
 
                 oRetVal = dataProvider.RunQueryScalar(sSQL);
                 // A missing job type row, or a null flag, reads as disabled.
@@ -926,7 +930,7 @@ namespace PrireNor.Scheduler.Job.DA
                                    " ORDER BY jsOrder ";
                 sSQL = string.Format(sSQL, m_sDBJobStepTableName);
 
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, iJobId);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, iJobId);
 
                 return dataProvider.RunQuery(sSQL, JobStepTable).Tables[JobStepTable];
             });
@@ -947,7 +951,7 @@ namespace PrireNor.Scheduler.Job.DA
                             " ORDER BY schStartDate ";
                 sSQL = string.Format(sSQL, m_sDBJobScheduleTableName);
 
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, iJobId);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, iJobId);
 
                 return dataProvider.RunQuery(sSQL, "JOBSCHEDULES").Tables["JOBSCHEDULES"];
             });
@@ -962,7 +966,7 @@ namespace PrireNor.Scheduler.Job.DA
             SchedulerDataExtensions.ExecuteQueryAndProcessException(BaseApplicationException.ENumberError.MarkJobsAsDeleted, dataProvider =>
             {
                 var strQuery = $@"UPDATE {m_sDBJobTableName} SET JOBENABLED=0, JOBNEXTRUNTIME=null, DELETED = 1 WHERE idCase = ? ";
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 0, idCase);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
                 dataProvider.RunQuery(strQuery);
             });
         }
@@ -977,8 +981,8 @@ namespace PrireNor.Scheduler.Job.DA
             SchedulerDataExtensions.ExecuteQueryAndProcessException(BaseApplicationException.ENumberError.MarkJobsAsDeleted, dataProvider =>
             {
                 var strQuery = $@"UPDATE {m_sDBJobTableName} SET JOBENABLED=0, JOBNEXTRUNTIME=null, DELETED = 1 WHERE idJob IN (SELECT idJob FROM JOB WHERE idCase = @idCase AND idWorkitem IN (SELECT idWorkitem FROM WORKITEM WHERE idParentWorkitem = @idParentWorkitem))";
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 0, idCase);
-                dataProvider.AddParameter("@idParentWorkitem", EDataType.Long, 0, idParentWorkitem);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
+                dataProvider.AddParameter("@idParentWorkitem", EDataType.BigInt, 0, idParentWorkitem);
                 dataProvider.RunQuery(strQuery);
             });
         }
@@ -992,8 +996,8 @@ namespace PrireNor.Scheduler.Job.DA
             {
                 // Both values are clamped before use, so the modulo below never divides by zero or
                 // by a negative number.
-                dataProvider.AddParameter("@iMaxSchedulers", EDataType.Integer, 0, ValidateSchClusterSize(_schedulerClusterSize));
-                dataProvider.AddParameter("@iSchedulerNumber", EDataType.Integer, 0, ValidateSchClusterId(_schedulerClusterSize, _schedulerClusterId));
+                dataProvider.AddParameter("@iMaxSchedulers", EDataType.Int, 0, ValidateSchClusterSize(_schedulerClusterSize));
+                dataProvider.AddParameter("@iSchedulerNumber", EDataType.Int, 0, ValidateSchClusterId(_schedulerClusterSize, _schedulerClusterId));
                 // This clears jobProcessing only for jobs owned by this node. A job belongs to
                 // node N when idJob % size equals N - 1. For example, with size 3 and node 2, jobs
                 // 1, 4, 7 and so on are reset. The READPAST hints skip locked case and workitem
@@ -1058,14 +1062,14 @@ namespace PrireNor.Scheduler.Job.DA
         private void UpdateRelationalNextRunTime(CJobAdapter cJobAdapter, DateTime dNextRunTime, string sSQL, IDataProvider dataProvider)
         {
             //Add parameters
-            dataProvider.AddParameter("@jobNextRunTime", EDataType.DBDateTime, 4, dNextRunTime == DateTime.MinValue, dNextRunTime);
-            dataProvider.AddParameter("@idJob", EDataType.Integer, 0, cJobAdapter.Id);
+            dataProvider.AddParameter("@jobNextRunTime", EDataType.DateTime, 4, dNextRunTime == DateTime.MinValue, dNextRunTime);
+            dataProvider.AddParameter("@idJob", EDataType.Int, 0, cJobAdapter.Id);
 
             dataProvider.RunQuery(sSQL);
 
             //Remove from executing table
             sSQL = "DELETE " + m_sDBSPJobTempTableName + " WHERE idJob = ? ";
-            dataProvider.AddParameter("@idJob", EDataType.Integer, 0, cJobAdapter.Id);
+            dataProvider.AddParameter("@idJob", EDataType.Int, 0, cJobAdapter.Id);
             dataProvider.RunQuery(sSQL);
         }
 
@@ -1142,15 +1146,15 @@ namespace PrireNor.Scheduler.Job.DA
                 dataProvider.AddParameter("@JobDescription", EDataType.Text, 100, cJobAdapter.Description);
 
                 sSQL += " jobCreationDate = ?, ";
-                dataProvider.AddParameter("@JobCreationDate", EDataType.DBDateTime, 0, cJobAdapter.CreationDate);
+                dataProvider.AddParameter("@JobCreationDate", EDataType.DateTime, 0, cJobAdapter.CreationDate);
 
                 sSQL += " jobType = ?, jobEnabled = ?, idCreatorUser = ?, jobNextRunTime = ? WHERE idJob = ?";
-                dataProvider.AddParameter("@jobType", EDataType.Byte, 0, cJobAdapter.Type);
-                dataProvider.AddParameter("@jobEnabled", EDataType.Byte, 0, cJobAdapter.Enabled ? 1 : 0);
+                dataProvider.AddParameter("@jobType", EDataType.TinyInt, 0, cJobAdapter.Type);
+                dataProvider.AddParameter("@jobEnabled", EDataType.TinyInt, 0, cJobAdapter.Enabled ? 1 : 0);
                 //Add creator user only when it is available on the object
-                dataProvider.AddParameter("@idCreatorUser", EDataType.Integer, 0, (cJobAdapter.idCreatorUser <= 0), cJobAdapter.idCreatorUser);
-                dataProvider.AddParameter("@jobNextRunTime", EDataType.DBDateTime, 0, cJobAdapter.NextRunTime == DateTime.MinValue, cJobAdapter.NextRunTime);
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, cJobAdapter.Id);
+                dataProvider.AddParameter("@idCreatorUser", EDataType.Int, 0, (cJobAdapter.idCreatorUser <= 0), cJobAdapter.idCreatorUser);
+                dataProvider.AddParameter("@jobNextRunTime", EDataType.DateTime, 0, cJobAdapter.NextRunTime == DateTime.MinValue, cJobAdapter.NextRunTime);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, cJobAdapter.Id);
 
                 var strQuery = string.Format(sSQL, m_sDBJobTableName);
                 dataProvider.RunQuery(strQuery);
@@ -1172,14 +1176,14 @@ namespace PrireNor.Scheduler.Job.DA
                 string sSQL = "UPDATE " + this.m_sDBJobScheduleTableName + " " + dataProvider.DatabaseProperties.UpdateWithRowLock + " SET schStartDate = ? " +
                               "WHERE idJob = ? AND SchRecurring = 1 AND schStartDate IS NOT NULL";
 
-                dataProvider.AddParameter("@schStartDate", EDataType.DBDateTime, 0, cJobAdapter.NextRunTime == DateTime.MinValue, cJobAdapter.NextRunTime);
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, cJobAdapter.Id);
+                dataProvider.AddParameter("@schStartDate", EDataType.DateTime, 0, cJobAdapter.NextRunTime == DateTime.MinValue, cJobAdapter.NextRunTime);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, cJobAdapter.Id);
 
                 dataProvider.RunQuery(sSQL);
 
                 //Remove from executing table
                 sSQL = "DELETE " + this.m_sDBSPJobTempTableName + " WHERE idJob = ? ";
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, cJobAdapter.Id);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, cJobAdapter.Id);
                 dataProvider.RunQuery(sSQL);
             }
         }

@@ -101,7 +101,7 @@ namespace PrireNor.Scheduler.Job.DA
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
                 // Set Parameters clause
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, Id);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, Id);
 
                 // Return Data Set
                 return dataProvider.RunQuery(sCommand, "JOBSCHEDULE").Tables["JOBSCHEDULE"];
@@ -124,23 +124,23 @@ namespace PrireNor.Scheduler.Job.DA
                 string sCommand = "INSERT INTO {0}  ( idJob , schName , schRecurring , schStartDate ,  schWeeklyMask, schOccurs, schMonthlyFrequency, idMonthlyWeekday,  idJobSchFrequency, schFrequencyTime, idSchType, schTypeValue,  schEndDate)  VALUES ( ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ? )";
                 sCommand = string.Format(sCommand, m_sDBJobScheduleTableName);
 
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, par.IdJob);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, par.IdJob);
                 // Names are limited to 26 characters and the weekly mask to 7, one character per
                 // weekday.
                 dataProvider.AddParameter("@schName", EDataType.NText, 26, par.SchName);
                 dataProvider.AddParameter("@schRecurring", EDataType.Boolean, 1, par.SchRecurring);
                 dataProvider.AddParameter("@schStartDate", EDataType.DateTime, 4, par.SchStartDate);
                 dataProvider.AddParameter("@schWeeklyMask", EDataType.Text, 7, par.WeeklyMask);
-                dataProvider.AddParameter("@schOccurs", EDataType.Integer, 0, par.SchOccurs.IsNone, par.SchOccurs.IfNone(0));
-                dataProvider.AddParameter("@schMonthlyFrequency", EDataType.Number, 1, par.MonthlyFrequency.IsNone, par.MonthlyFrequency.IfNone(0));
-                dataProvider.AddParameter("@idMonthlyWeekday", EDataType.Number, 1, par.IdMonthlyWeekday.IsNone, par.IdMonthlyWeekday.IfNone(0));
-                dataProvider.AddParameter("@idJobSchFrequency", EDataType.Number, 1, par.IdJobSchFrequency.IsNone, par.IdJobSchFrequency.IfNone(0));
-                dataProvider.AddParameter("@schFrequencyTime", EDataType.Integer, 0, par.FrequencyTime.IsNone, par.FrequencyTime.IfNone(0));
+                dataProvider.AddParameter("@schOccurs", EDataType.Int, 0, par.SchOccurs.IsNone, par.SchOccurs.IfNone(0));
+                dataProvider.AddParameter("@schMonthlyFrequency", EDataType.Int, 1, par.MonthlyFrequency.IsNone, par.MonthlyFrequency.IfNone(0));
+                dataProvider.AddParameter("@idMonthlyWeekday", EDataType.Int, 1, par.IdMonthlyWeekday.IsNone, par.IdMonthlyWeekday.IfNone(0));
+                dataProvider.AddParameter("@idJobSchFrequency", EDataType.Int, 1, par.IdJobSchFrequency.IsNone, par.IdJobSchFrequency.IfNone(0));
+                dataProvider.AddParameter("@schFrequencyTime", EDataType.Int, 0, par.FrequencyTime.IsNone, par.FrequencyTime.IfNone(0));
                 // A schedule type of zero or less is stored as NULL the same as None, so only
                 // positive ids reach the column.
-                dataProvider.AddParameter("@idSchType", EDataType.Integer, 0, par.IdSchType.Match(value => value <= 0, () => true), par.IdSchType.IfNone(0));
-                dataProvider.AddParameter("@schTypeValue", EDataType.Integer, 0, par.SchTypeValue.IsNone, par.SchTypeValue.IfNone(0));
-                dataProvider.AddParameter("@schEndDate", EDataType.DateTime, 4, par.SchEndDate.IsNone, par.SchEndDate.IfNone(default));
+                dataProvider.AddParameter("@idSchType", EDataType.Int, 0, par.IdSchType.Match(value => value <= 0, () => true), par.IdSchType.IfNone(0));
+                dataProvider.AddParameter("@schTypeValue", EDataType.Int, 0, par.SchTypeValue.IsNone, par.SchTypeValue.IfNone(0));
+                dataProvider.AddParameter("@schEndDate", EDataType.DateTime, 4, par.SchEndDate.IsNone, par.SchEndDate.IfNone(default(DateTime)));
 
                 //***- Get Identity -***//
                 var idIdentifier = m_sDBJobScheduleTableName == "JOBSCHEDULE" ? "idJobSchedule" : "idCustomJobSchedule";
@@ -180,25 +180,25 @@ namespace PrireNor.Scheduler.Job.DA
 
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, idJob);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, idJob);
                 dataProvider.AddParameter("@schName", EDataType.NText, 26, sSchName);
                 dataProvider.AddParameter("@schRecurring", EDataType.Boolean, 1, bSchRecurring);
                 dataProvider.AddParameter("@schStartDate", EDataType.DateTime, 4, dtSchStartDate);
                 dataProvider.AddParameter("@schWeeklyMask", EDataType.Text, 7, sWeeklyMask);
                 // In the update, values of zero or less mean "not set" and are stored as NULL; for
                 // example iSchOccurs 0 gives NULL, 3 gives 3.
-                dataProvider.AddParameter("@schOccurs", EDataType.Integer, 0, iSchOccurs <= 0, iSchOccurs);
-                dataProvider.AddParameter("@schMonthlyFrequency", EDataType.Number, 1, iMonthlyFrequency <= 0, iMonthlyFrequency);
-                dataProvider.AddParameter("@idMonthlyWeekday", EDataType.Number, 1, idMonthlyWeekday <= 0, idMonthlyWeekday);
-                dataProvider.AddParameter("@idJobSchFrequency", EDataType.Number, 1, idJobSchFrequency <= 0, idJobSchFrequency);
-                dataProvider.AddParameter("@schFrequencyTime", EDataType.Integer, 0, iFrequencyTime <= 0, iFrequencyTime);
-                dataProvider.AddParameter("@idSchType", EDataType.Integer, 0, idSchType <= 0, idSchType);
-                dataProvider.AddParameter("@schTypeValue", EDataType.Integer, 0, iSchTypeValue <= 0, iSchTypeValue);
+                dataProvider.AddParameter("@schOccurs", EDataType.Int, 0, iSchOccurs <= 0, iSchOccurs);
+                dataProvider.AddParameter("@schMonthlyFrequency", EDataType.Int, 1, iMonthlyFrequency <= 0, iMonthlyFrequency);
+                dataProvider.AddParameter("@idMonthlyWeekday", EDataType.Int, 1, idMonthlyWeekday <= 0, idMonthlyWeekday);
+                dataProvider.AddParameter("@idJobSchFrequency", EDataType.Int, 1, idJobSchFrequency <= 0, idJobSchFrequency);
+                dataProvider.AddParameter("@schFrequencyTime", EDataType.Int, 0, iFrequencyTime <= 0, iFrequencyTime);
+                dataProvider.AddParameter("@idSchType", EDataType.Int, 0, idSchType <= 0, idSchType);
+                dataProvider.AddParameter("@schTypeValue", EDataType.Int, 0, iSchTypeValue <= 0, iSchTypeValue);
                 // DateTime.MinValue stands for "no end date" and is stored as NULL.
                 dataProvider.AddParameter("@schEndDate", EDataType.DateTime, 4, dtSchEndDate == DateTime.MinValue, dtSchEndDate);
                 // The key parameter is added last because it binds to the WHERE marker, which
                 // comes after the thirteen SET markers.
-                dataProvider.AddParameter("@idJobSchedule", EDataType.Integer, 0, idJobSchedule);
+                dataProvider.AddParameter("@idJobSchedule", EDataType.Int, 0, idJobSchedule);
 
                 dataProvider.RunQuery(sCommand);
                 // Always true; failures surface only as exceptions from RunQuery, and updating a
@@ -218,7 +218,7 @@ namespace PrireNor.Scheduler.Job.DA
 
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, idJobSchedule);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, idJobSchedule);
                 dataProvider.RunQuery(sCommand);
                 // Returns true even when no row matched the id.
                 return true;

@@ -80,7 +80,7 @@ namespace PrireNor.Scheduler.Job.DA
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
                 // Set Parameters clause
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, Id);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, Id);
 
                 // Return Data Set
                 return dataProvider.RunQuery(sCommand, "JOBSTEP")
@@ -113,17 +113,17 @@ namespace PrireNor.Scheduler.Job.DA
 
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter("@IdJob", EDataType.Integer, 0, idJob);
+                dataProvider.AddParameter("@IdJob", EDataType.Int, 0, idJob);
                 dataProvider.AddParameter("@JsName", EDataType.NText, 26, sJSName);
                 dataProvider.AddParameter("@JsDescription", EDataType.NText, 100, sJSDescription);
                 // Only inserts truncate the code; updates pass it through unchanged, so the 2000
                 // limit is then left to the database.
                 dataProvider.AddParameter("@JsCode", EDataType.NText, 2000, TruncateJsCode(sJSCode));
-                dataProvider.AddParameter("@JsOrder", EDataType.Number, 0, iOrder);
+                dataProvider.AddParameter("@JsOrder", EDataType.Int, 0, iOrder);
                 // A run-as user of zero or less is stored as NULL.
-                dataProvider.AddParameter("@IdRunAsUser", EDataType.Integer, 0, idRunAsUser <= 0, idRunAsUser);
-                dataProvider.AddParameter("@OnStepSuccess", EDataType.Number, 0, iOnStepSuccess);
-                dataProvider.AddParameter("@OnStepFailure", EDataType.Number, 0, iOnStepFailure);
+                dataProvider.AddParameter("@IdRunAsUser", EDataType.Int, 0, idRunAsUser <= 0, idRunAsUser);
+                dataProvider.AddParameter("@OnStepSuccess", EDataType.Int, 0, iOnStepSuccess);
+                dataProvider.AddParameter("@OnStepFailure", EDataType.Int, 0, iOnStepFailure);
 
                 //***- Get Identity -***//
                 var idIdentifier = m_sDBJobStepTableName == "JOBSTEP" ? "idJobStep" : "idCustomJobStep";
@@ -188,15 +188,15 @@ namespace PrireNor.Scheduler.Job.DA
 
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter("@IdJob", EDataType.Integer, 0, idJob);
+                dataProvider.AddParameter("@IdJob", EDataType.Int, 0, idJob);
                 dataProvider.AddParameter("@JsName", EDataType.NText, 26, sJSName);
                 dataProvider.AddParameter("@JsDescription", EDataType.NText, 100, sJSDescription);
                 dataProvider.AddParameter("@JsCode", EDataType.NText, 2000, sJSCode);
-                dataProvider.AddParameter("@JsOrder", EDataType.Number, 0, iOrder);
-                dataProvider.AddParameter("@IdRunAsUser", EDataType.Integer, 0, idRunAsUser <= 0, idRunAsUser);
-                dataProvider.AddParameter("@OnStepSuccess", EDataType.Number, 0, iOnStepSuccess);
-                dataProvider.AddParameter("@OnStepFailure", EDataType.Number, 0, iOnStepFailure);
-                dataProvider.AddParameter("@IdJobStep", EDataType.Integer, 0, idJobStep);
+                dataProvider.AddParameter("@JsOrder", EDataType.Int, 0, iOrder);
+                dataProvider.AddParameter("@IdRunAsUser", EDataType.Int, 0, idRunAsUser <= 0, idRunAsUser);
+                dataProvider.AddParameter("@OnStepSuccess", EDataType.Int, 0, iOnStepSuccess);
+                dataProvider.AddParameter("@OnStepFailure", EDataType.Int, 0, iOnStepFailure);
+                dataProvider.AddParameter("@IdJobStep", EDataType.Int, 0, idJobStep);
                 dataProvider.RunQuery(sCommand);
                 return true;
             }
@@ -214,7 +214,7 @@ namespace PrireNor.Scheduler.Job.DA
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
                 dataProvider.AddParameter("@JsCode", EDataType.NText, 2000, jsCode);
-                dataProvider.AddParameter("@IdJob", EDataType.Integer, 0, idJob);
+                dataProvider.AddParameter("@IdJob", EDataType.Int, 0, idJob);
 
                 dataProvider.RunQuery(sCommand);
                 return true;
@@ -233,7 +233,7 @@ namespace PrireNor.Scheduler.Job.DA
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
                 // Always returns true, even when no step matched.
-                dataProvider.AddParameter("@idJob", EDataType.Integer, 0, idJobStep);
+                dataProvider.AddParameter("@idJob", EDataType.Int, 0, idJobStep);
                 dataProvider.RunQuery(sCommand);
                 return true;
             }

@@ -4,23 +4,24 @@ using System.Diagnostics;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.Interfaces.Jobs;
 using Prirenor.Metadata.Configuration;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using PrireNor.Cache;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.Job.Management
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerHttpSession)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class JobManagerFacadeFactory :
         FactoryBase<ESchedulerType, IJobManagerFacade>, IJobManagerFacadeFactory
     {
         /// <summary>
         /// Used when the stored scheduler version is empty or cannot be parsed.
         /// </summary>
-        public const ESchedulerType DefaultSchedulerVersion = ESchedulerType.LegacyWindowsService;
+        public const ESchedulerType DefaultSchedulerVersion = ESchedulerType.OldVersion;
 
         public JobManagerFacadeFactory(IDependencyInjector injector) : base(injector)
         {
@@ -32,8 +33,8 @@ namespace PrireNor.Scheduler.Job.Management
             {
                 return new Dictionary<ESchedulerType, TypeBinding<IJobManagerFacade>>()
                 {
-                    {ESchedulerType.LegacyWindowsService, To<JobManagerFacadeOld>()},
-                    {ESchedulerType.JobScheduler, To<JobManagerFacadeNew>()}
+                    {ESchedulerType.OldVersion, To<JobManagerFacadeOld>()},
+                    {ESchedulerType.Hangfire, To<JobManagerFacadeNew>()}
                 };
             }
         }

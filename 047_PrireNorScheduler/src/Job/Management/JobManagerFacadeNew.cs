@@ -9,13 +9,18 @@ using Prirenor.UtilCommon.Scheduler.Enum;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using PrireNor.Web.Interfaces.Scheduler;
+using JobType = Prirenor.Interfaces.Jobs.JobType;
+using JobContentType = Prirenor.Interfaces.Jobs.JobContentType;
+using IJob = Prirenor.Interfaces.Jobs.IJob;
+using IJobSchedule = Prirenor.Interfaces.Jobs.IJobSchedule;
+using IJobStep = Prirenor.Interfaces.Jobs.IJobStep;
 
 namespace PrireNor.Scheduler.Job.Management
 {
     /// <summary>
     /// Manager for the Job.
     /// </summary>
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.PerHttpSession)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     class JobManagerFacadeNew : IJobManagerFacade
     {
         private readonly JobManagementDA _jobDA = new JobManagementDA();
@@ -36,7 +41,7 @@ namespace PrireNor.Scheduler.Job.Management
             _backGroundJobExecutionWrapper = backGroundJobExecutionWrapper;
             // Reads and persistence are delegated to the legacy facade; this class only adds
             // keeping the background queue in step with the stored job.
-            _prevFacade = factory.GetInstance(ESchedulerType.LegacyWindowsService);
+            _prevFacade = factory.GetInstance(ESchedulerType.OldVersion);
         }
         #endregion
 

@@ -11,6 +11,11 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using JobType = Prirenor.Interfaces.Jobs.JobType;
+using IJob = Prirenor.Interfaces.Jobs.IJob;
+using IJobSchedule = Prirenor.Interfaces.Jobs.IJobSchedule;
+using IJobStep = Prirenor.Interfaces.Jobs.IJobStep;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
 
 namespace PrireNor.Scheduler.Job.Management
 {

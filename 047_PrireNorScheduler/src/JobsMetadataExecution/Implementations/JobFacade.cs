@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Prirenor.DA;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.ServiceLocation;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using System.Threading;
 using PrireNor.Scheduler.JobsMetadataExecution.BusinessObjects.CustomJob;
@@ -11,11 +10,12 @@ using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.Scheduler;
 using Prirenor.Metadata.Scheduler.Custom;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
-using Job = Prirenor.Metadata.Scheduler.Custom.Job;
 
 namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Hierarchy)]
+    using Job = Prirenor.Metadata.Scheduler.Custom.Job;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class JobFacade : IJobFacade
     {
         private readonly IJobsDataManager _jobsDataManager;

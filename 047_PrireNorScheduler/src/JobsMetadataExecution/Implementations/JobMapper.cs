@@ -3,7 +3,6 @@ using PrireNor.Scheduler.JobsMetadataExecution.BusinessObjects;
 using PrireNor.Scheduler.JobsMetadataExecution.BusinessObjects.CustomJob;
 using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.Jobs;
-using Prirenor.Metadata.Helpers;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.Scheduler;
 using Prirenor.Metadata.Scheduler.Custom;
@@ -18,6 +17,10 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
     using Job = Prirenor.Metadata.Scheduler.Custom.Job;
     using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
     using ScheduleType = Prirenor.Metadata.Scheduler.ScheduleType;
+    using SchType = Prirenor.UtilCommon.Scheduler.Enum.SchType;
+    using IJobSchedule = Prirenor.UtilCommon.Scheduler.Interfaces.IJobSchedule;
+    using IJobStep = Prirenor.UtilCommon.Scheduler.Interfaces.IJobStep;
+    using JobType = Prirenor.UtilCommon.Scheduler.Enum.JobType;
 
     /// <summary>
     /// Implmentation of <see cref="IJobMapper"/>> 
@@ -159,14 +162,14 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
             // defaults of OldScheduleParameters.
             switch (jobSchedule.Frequency.Type)
             {
-                case ScheduleType.DAILY:
+                case ScheduleType.Daily:
 
                     oldScheduleParameters.Type = Convert.ToInt32(Prirenor.Interfaces.Jobs.ScheduleType.Daily);
                     oldScheduleParameters.Interval = jobSchedule.Frequency.Recurrence;
 
                     break;
 
-                case ScheduleType.WEEKLY:
+                case ScheduleType.Weekly:
 
                     oldScheduleParameters.Type = Convert.ToInt32(Prirenor.Interfaces.Jobs.ScheduleType.Weekly);
                     // Each day is converted to its underlying integer and summed into one Interval
@@ -176,7 +179,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
 
                     break;
 
-                case ScheduleType.MONTHLY:
+                case ScheduleType.Monthly:
 
                     oldScheduleParameters.Type = Convert.ToInt32(Prirenor.Interfaces.Jobs.ScheduleType.MonthlySpecificDay);
                     oldScheduleParameters.Interval = jobSchedule.DayOfMonth;
@@ -385,21 +388,21 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
 
             switch (scheduleType)
             {
-                case ScheduleType.DAILY:
+                case ScheduleType.Daily:
 
-                    type = SchType.DAILY;
-
-                    break;
-
-                case ScheduleType.WEEKLY:
-
-                    type = SchType.WEEKLY;
+                    type = SchType.Daily;
 
                     break;
 
-                case ScheduleType.MONTHLY:
+                case ScheduleType.Weekly:
 
-                    type = SchType.MONTHLY;
+                    type = SchType.Weekly;
+
+                    break;
+
+                case ScheduleType.Monthly:
+
+                    type = SchType.Monthly;
 
                     break;
 
@@ -428,7 +431,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
             {
                 case Prirenor.Metadata.Scheduler.OnEndStep.CONTINUE:
 
-                    endStep = OnEndStep.ContinueWithTheProcess;
+                    endStep = OnEndStep.GoToNextStep;
 
                     break;
 
@@ -440,7 +443,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
 
                 case Prirenor.Metadata.Scheduler.OnEndStep.STOP:
 
-                    endStep = OnEndStep.FailTheProcess;
+                    endStep = OnEndStep.QuitWithFailure;
 
                     break;
             }
@@ -455,21 +458,21 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
 
             switch (scheduleType)
             {
-                case SchType.DAILY:
+                case SchType.Daily:
 
-                    type = ScheduleType.DAILY;
-
-                    break;
-
-                case SchType.WEEKLY:
-
-                    type = ScheduleType.WEEKLY;
+                    type = ScheduleType.Daily;
 
                     break;
 
-                case SchType.MONTHLY:
+                case SchType.Weekly:
 
-                    type = ScheduleType.MONTHLY;
+                    type = ScheduleType.Weekly;
+
+                    break;
+
+                case SchType.Monthly:
+
+                    type = ScheduleType.Monthly;
 
                     break;
 
@@ -496,13 +499,13 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
 
             switch (onEndStep)
             {
-                case OnEndStep.ContinueWithTheProcess:
+                case OnEndStep.GoToNextStep:
 
                     endStep = Prirenor.Metadata.Scheduler.OnEndStep.CONTINUE;
 
                     break;
 
-                case OnEndStep.FailTheProcess:
+                case OnEndStep.QuitWithFailure:
 
                     endStep = Prirenor.Metadata.Scheduler.OnEndStep.STOP;
 
@@ -538,7 +541,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
             }
 
             // Only HOUR maps to 8. Every other sub-day type, whatever it is, becomes 4.
-            oldScheduleParameters.SubDayType = jobSchedule.DailyExecution.Type == SubDayType.HOUR ? 8 : 4;
+            oldScheduleParameters.SubDayType = jobSchedule.DailyExecution.Type == SubDayType.Hours ? 8 : 4;
             oldScheduleParameters.SubDayInterval = jobSchedule.DailyExecution.Recurrence;
             oldScheduleParameters.StartDate = startDate.Add(jobSchedule.StartHour);
             // The end time is placed on the same day as the start date, so a window never spans

@@ -1,6 +1,5 @@
 using Prirenor.Diagnostics.Collector;
 using Prirenor.Injection.Attributes;
-using Prirenor.Scheduler.Utils;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 using System;
 using System.Collections.Generic;

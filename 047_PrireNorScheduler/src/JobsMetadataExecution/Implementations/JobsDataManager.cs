@@ -18,6 +18,8 @@ using System.Text;
 
 namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
 {
+    using Job = Prirenor.Metadata.Scheduler.Custom.Job;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
     /// <summary>
     /// Class responsible of managing the interaction with the data
     /// </summary>
@@ -197,7 +199,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
                 {
                     query = string.Format(OracleQuerySelectTop, OracleCurrentDateFunction);
                 }
-                dataProvider.AddParameter("@nNumJobsToRetrive", EDataType.Integer, 0, numJobsToRetrieve);
+                dataProvider.AddParameter("@nNumJobsToRetrive", EDataType.Int, 0, numJobsToRetrieve);
 
                 var dataSet = dataProvider.RunQuery(query, "GUIDRESULT");
                 int rows = dataSet.Tables["GUIDRESULT"].Rows.Count;
@@ -233,7 +235,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
                             // A DateTime.MinValue year means "no next run time" (see the row
                             // converters); SQL Server datetime cannot hold year 1, so
                             // SqlDateTime.MinValue (1753-01-01) is stored in its place.
-                            dataProvider.AddParameter("@nextRunTime", EDataType.DateTimeEx, 0,
+                            dataProvider.AddParameter("@nextRunTime", EDataType.DateTime, 0,
                                 jobToInsert.NextRunTime.Year != DateTime.MinValue.Year ? jobToInsert.NextRunTime : SqlDateTime.MinValue.Value);
                             StringBuilder sqlBuilder = new StringBuilder();
                             sqlBuilder.Append("INSERT INTO CUSTOMJOBRUNNING (guidJob, jobNextRunTime, runningState) VALUES (@guidJob, @nextRunTime, 0)");
@@ -340,7 +342,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
                 // All jobs in the batch get the same start time. The timeout cleanup measures
                 // elapsed time from this value, so it must be taken from the same clock as
                 // GETDATE()/SYSDATE.
-                dataProvider.AddParameter("@jobStartRunTime", EDataType.DateTimeEx, 0, DateTime.Now);
+                dataProvider.AddParameter("@jobStartRunTime", EDataType.DateTime, 0, DateTime.Now);
 
                 var formattedIdCollection = jobsWithExecutionExpectation
                     .Select(x => $"'{x.Id}'")
@@ -373,7 +375,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
 
                 // The same parameter name serves both dialects because both delete queries
                 // reference @iRunningTimeoutSecs.
-                dataProvider.AddParameter("@iRunningTimeoutSecs", EDataType.Integer, 0, RunningTimeOutSec);
+                dataProvider.AddParameter("@iRunningTimeoutSecs", EDataType.Int, 0, RunningTimeOutSec);
                 StringBuilder sqlBuilder = new StringBuilder();
                 sqlBuilder.Append(query);
 
@@ -392,7 +394,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(_configuration))
             {
                 dataProvider.AddParameter("@guidJob", EDataType.Guid, 0, id);
-                dataProvider.AddParameter("@jobNextRunTime", EDataType.DateTimeEx, 0, nextRunTime);
+                dataProvider.AddParameter("@jobNextRunTime", EDataType.DateTime, 0, nextRunTime);
 
                 return dataProvider.ExecuteQuery("UPDATE CUSTOMJOBDATA SET jobnextRunTime = @jobNextRunTime WHERE guidJob = @guidJob");
             }
@@ -418,7 +420,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
                     // The @guidJob parameter is added again here, and again before the second
                     // delete in DeleteCustomJobData, so each statement runs with its own @guidJob.
                     dataProvider.AddParameter("@guidJob", EDataType.Guid, 0, id);
-                    dataProvider.AddParameter("@jobNextRunTime", EDataType.DateTimeEx, 0, nextRunTime);
+                    dataProvider.AddParameter("@jobNextRunTime", EDataType.DateTime, 0, nextRunTime);
 
                     count = dataProvider.ExecuteQuery("INSERT INTO CUSTOMJOBDATA (guidJob, jobNextRunTime) VALUES (@guidJob, @jobNextRunTime)");
                 }

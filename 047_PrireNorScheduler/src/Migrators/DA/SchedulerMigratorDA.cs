@@ -83,9 +83,9 @@ namespace PrireNor.Scheduler.Migrators.DA
             // service factory with the default configuration.
             using (IDataProvider provider = CDatabaseFactory.getDatabaseFactory().createDataProvider())
             {
-                provider.AddParameter("@enabled", EDataType.DATATYPE_BOOL, 0, true);
-                provider.AddParameter("@state", EDataType.DATATYPE_INTEGER, 0, 2);
-                provider.AddParameter("@processing", EDataType.DATATYPE_BOOL, 0, false);
+                provider.AddParameter("@enabled", EDataType.Boolean, 0, true);
+                provider.AddParameter("@state", EDataType.Int, 0, 2);
+                provider.AddParameter("@processing", EDataType.Boolean, 0, false);
                 // The count wraps the same select, so it agrees with what GetAsyncWorkitems
                 // returns without a batch limit.
                 string wholeQuery = string.Format(CountTemplate, GetAsyncWorkitemsQuery);
@@ -103,9 +103,9 @@ namespace PrireNor.Scheduler.Migrators.DA
             {
                 try
                 {
-                    provider.AddParameter("@enabled", EDataType.DATATYPE_BOOL, 0, true);
-                    provider.AddParameter("@state", EDataType.DATATYPE_INTEGER, 0, 2);
-                    provider.AddParameter("@processing", EDataType.DATATYPE_BOOL, 0, false);
+                    provider.AddParameter("@enabled", EDataType.Boolean, 0, true);
+                    provider.AddParameter("@state", EDataType.Int, 0, 2);
+                    provider.AddParameter("@processing", EDataType.Boolean, 0, false);
 
                     return provider.RunQuery(GetAsyncWorkitemsQuery, "ASYNCHWORKITEM").Tables["ASYNCHWORKITEM"];
                 }
@@ -132,9 +132,9 @@ namespace PrireNor.Scheduler.Migrators.DA
                     // The template must be chosen from this provider's type, because the TOP and
                     // ROWNUM forms are not interchangeable.
                     string wholeQuery = SurroundWithTopQuery(GetAsyncWorkitemsQuery, batchSize, provider.ProviderType);
-                    provider.AddParameter("@enabled", EDataType.DATATYPE_BOOL, 0, true);
-                    provider.AddParameter("@state", EDataType.DATATYPE_INTEGER, 0, 2);
-                    provider.AddParameter("@processing", EDataType.DATATYPE_BOOL, 0, false);
+                    provider.AddParameter("@enabled", EDataType.Boolean, 0, true);
+                    provider.AddParameter("@state", EDataType.Int, 0, 2);
+                    provider.AddParameter("@processing", EDataType.Boolean, 0, false);
 
                     return provider.RunQuery(wholeQuery, "ASYNCHWORKITEM").Tables["ASYNCHWORKITEM"];
                 }
@@ -154,11 +154,11 @@ namespace PrireNor.Scheduler.Migrators.DA
         {
             using (IDataProvider provider = CDatabaseFactory.getDatabaseFactory().createDataProvider())
             {
-                provider.AddParameter("@enabled", EDataType.DATATYPE_BOOL, 0, true);
-                provider.AddParameter("@deleted", EDataType.DATATYPE_BOOL, 0, false);
+                provider.AddParameter("@enabled", EDataType.Boolean, 0, true);
+                provider.AddParameter("@deleted", EDataType.Boolean, 0, false);
 				// Comparing against DateTime.MaxValue admits every row with a next runtime and
 				// leaves out rows where it is NULL.
-				provider.AddParameter("@jobNextRuntime", EDataType.DATATYPE_DATETIME, 0, DateTime.MaxValue);
+				provider.AddParameter("@jobNextRuntime", EDataType.DateTime, 0, DateTime.MaxValue);
                 string wholeQuery = string.Format(CountTemplate, GetJobsQuery);
                 return Convert.ToInt32(provider.RunQueryScalar(wholeQuery));
             }
@@ -186,9 +186,9 @@ namespace PrireNor.Scheduler.Migrators.DA
                         wholeQuery = GetJobsQuery;
                     }
 
-                    provider.AddParameter("@enabled", EDataType.DATATYPE_BOOL, 0, true);
-                    provider.AddParameter("@deleted", EDataType.DATATYPE_BOOL, 0, false);
-                    provider.AddParameter("@jobNextRuntime", EDataType.DATATYPE_DATETIME, 0, DateTime.MaxValue);
+                    provider.AddParameter("@enabled", EDataType.Boolean, 0, true);
+                    provider.AddParameter("@deleted", EDataType.Boolean, 0, false);
+                    provider.AddParameter("@jobNextRuntime", EDataType.DateTime, 0, DateTime.MaxValue);
 
 					return provider.RunQuery(wholeQuery, "JOB").Tables["JOB"];
 				}
@@ -209,7 +209,7 @@ namespace PrireNor.Scheduler.Migrators.DA
             {
                 // Status false marks a trigger as pending, and this matches the parameter used by
                 // GetPendingTriggers.
-                provider.AddParameter("@status", EDataType.DATATYPE_BOOL, 0, false);
+                provider.AddParameter("@status", EDataType.Boolean, 0, false);
                 return Convert.ToInt32(provider.RunQueryScalar(string.Format(CountTemplate, GetPendingDataTriggersQuery)));
             }
         }
@@ -236,7 +236,7 @@ namespace PrireNor.Scheduler.Migrators.DA
                         wholeQuery = GetPendingDataTriggersQuery;
                     }
 
-                    provider.AddParameter("@status", EDataType.DATATYPE_BOOL, 0, false);
+                    provider.AddParameter("@status", EDataType.Boolean, 0, false);
                     return provider.RunQuery(wholeQuery, "BADATATRIGGERJOB").Tables["BADATATRIGGERJOB"];
                 }
                 catch (Exception e)
@@ -265,10 +265,10 @@ namespace PrireNor.Scheduler.Migrators.DA
                     query.Append(" awProcessing = @awProcessingNew, ");
                     query.Append(" backgroundJobId = null ");
                     query.Append(" WHERE awState = @awState1 OR awState = @awState3");
-                    provider.AddParameter("@awStateNew", EDataType.DATATYPE_INTEGER, 0, 2);
-                    provider.AddParameter("@awProcessingNew", EDataType.DATATYPE_BOOL, 0, false);
-                    provider.AddParameter("@awState1", EDataType.DATATYPE_INTEGER, 0, 1);
-                    provider.AddParameter("@awState3", EDataType.DATATYPE_INTEGER, 0, 3);
+                    provider.AddParameter("@awStateNew", EDataType.Int, 0, 2);
+                    provider.AddParameter("@awProcessingNew", EDataType.Boolean, 0, false);
+                    provider.AddParameter("@awState1", EDataType.Int, 0, 1);
+                    provider.AddParameter("@awState3", EDataType.Int, 0, 3);
 
                     // Run Update question
                     provider.RunQueryScalar(query.ToString());
@@ -290,7 +290,7 @@ namespace PrireNor.Scheduler.Migrators.DA
             {
                 try
                 {
-                    provider.AddParameter("@idJob", EDataType.DATATYPE_INTEGER, 4, jobId);
+                    provider.AddParameter("@idJob", EDataType.Int, 4, jobId);
 
                     return provider.RunQuery(GetJobStepsQuery, "JOBSTEP").Tables["JOBSTEP"];
                 }
@@ -310,7 +310,7 @@ namespace PrireNor.Scheduler.Migrators.DA
             {
                 try
                 {
-                    provider.AddParameter("@idJob", EDataType.DATATYPE_INTEGER, 4, jobId);
+                    provider.AddParameter("@idJob", EDataType.Int, 4, jobId);
 
                     return provider.RunQuery("SELECT * FROM JOBSCHEDULE WHERE idJob = @idJob", "JOBSCHEDULE").Tables["JOBSCHEDULE"];
                 }
@@ -334,11 +334,11 @@ namespace PrireNor.Scheduler.Migrators.DA
                 {
                     // State 3 records that the workitem has been handed to the scheduler, and
                     // RecoverAsyncExecutions resets it if the job never finishes.
-                    provider.AddParameter("@state", EDataType.DATATYPE_INTEGER, 0, 3);
+                    provider.AddParameter("@state", EDataType.Int, 0, 3);
                     // The parameter size comes from the id's length, so a null jobId throws
                     // NullReferenceException before any database call.
-                    provider.AddParameter("@jobId", EDataType.DATATYPE_NCHAR, jobId.Length, jobId);
-                    provider.AddParameter("@idAsynchWorkitem", EDataType.DATATYPE_NUMERIC, 8, asyncWorkitemId);
+                    provider.AddParameter("@jobId", EDataType.NChar, jobId.Length, jobId);
+                    provider.AddParameter("@idAsynchWorkitem", EDataType.Numeric, 8, asyncWorkitemId);
 
                     provider.ExecuteQuery("UPDATE ASYNCHWORKITEM SET awState = @state, backgroundJobId = @jobId WHERE idAsynchWorkitem = @idAsynchWorkitem");
                 }
@@ -358,8 +358,8 @@ namespace PrireNor.Scheduler.Migrators.DA
             {
                 try
                 {
-                    provider.AddParameter("@backgroundJobId", EDataType.DATATYPE_NCHAR, backgroundJobId.Length, backgroundJobId);
-                    provider.AddParameter("@jobId", EDataType.DATATYPE_NUMERIC, 8, jobId);
+                    provider.AddParameter("@backgroundJobId", EDataType.NChar, backgroundJobId.Length, backgroundJobId);
+                    provider.AddParameter("@jobId", EDataType.Numeric, 8, jobId);
 
                     provider.ExecuteQuery("UPDATE BADATATRIGGERJOB SET backgroundJobId = @backgroundJobId WHERE idJob = @jobId");
                 }
@@ -416,7 +416,7 @@ namespace PrireNor.Scheduler.Migrators.DA
 
             // Argument {0} is the row limit and {1} is the inner query in both templates, so any
             // new template must keep this order.
-            return string.Format(providerType == EProviderType.MSSQL ? SQLServerTopTemplate : OracleTopTemplate, batchSize, query);
+            return string.Format(providerType == EProviderType.SqlServer ? SQLServerTopTemplate : OracleTopTemplate, batchSize, query);
         }
         #endregion
     }

@@ -8,6 +8,7 @@ using Prirenor.Interfaces.JobLog;
 using PrireNor.Defs;
 using PrireNor.Log.Loggers.Jobs;
 using Prirenor.UtilCommon;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.Replication.DA
 {
@@ -40,7 +41,7 @@ namespace PrireNor.Scheduler.Replication.DA
                               + " WHERE guidReplication = ? ";
 
                 IDataProvider oDA = UtilServer.CreateDataProvider();
-                oDA.AddParameter("@guidReplication", EDataType.EDT_GUID, 0, idReplication);
+                oDA.AddParameter("@guidReplication", EDataType.Guid, 0, idReplication);
                 return oDA.RunQuery(strSQL, "REPENTS").Tables[0];
             }
             catch (ProviderException Ex)
@@ -66,8 +67,8 @@ namespace PrireNor.Scheduler.Replication.DA
                                " WHERE guidReplication = ?";
 
                 // The flag is stored as an integer, 1 for enabled and 0 for disabled.
-                providerDA.AddParameter("@repEnable", EDataType.EDT_INTEGER, 0, bRepEnabled ? 1 : 0);
-                providerDA.AddParameter("@idReplication", EDataType.EDT_GUID, 0, idReplication);
+                providerDA.AddParameter("@repEnable", EDataType.Int, 0, bRepEnabled ? 1 : 0);
+                providerDA.AddParameter("@idReplication", EDataType.Guid, 0, idReplication);
                 providerDA.RunQuery(strSQL);
 
                 //-- UPDATE BAREPDATA TABLE
@@ -77,8 +78,8 @@ namespace PrireNor.Scheduler.Replication.DA
 
                 // The boolean argument is true when the time is DateTime.MinValue, so an unset
                 // time is passed as a null flag.
-                providerDA.AddParameter("@repNextRunTime", EDataType.EDT_DATETIME, 0, dtNextRunTime == DateTime.MinValue, dtNextRunTime);
-                providerDA.AddParameter("@idReplication", EDataType.EDT_GUID, 0, idReplication);
+                providerDA.AddParameter("@repNextRunTime", EDataType.DateTime, 0, dtNextRunTime == DateTime.MinValue, dtNextRunTime);
+                providerDA.AddParameter("@idReplication", EDataType.Guid, 0, idReplication);
                 providerDA.ExecuteQuery(strSQL);
 
                 return true;
@@ -102,8 +103,8 @@ namespace PrireNor.Scheduler.Replication.DA
                                " repNextRunTime = ? " +
                                " WHERE guidReplication = ?" + " ";
 
-                providerDA.AddParameter("@repNextRunTime", EDataType.EDT_DATETIME, 4, dNextRunTime == DateTime.MinValue, dNextRunTime);
-                providerDA.AddParameter("@idReplication", EDataType.EDT_GUID, 0, idReplication);
+                providerDA.AddParameter("@repNextRunTime", EDataType.DateTime, 4, dNextRunTime == DateTime.MinValue, dNextRunTime);
+                providerDA.AddParameter("@idReplication", EDataType.Guid, 0, idReplication);
                 // if return param is 0, there's no row with that ID, so proceed to insert it
                 if (providerDA.ExecuteQuery(strSQL) <= 0)
                 {
@@ -111,8 +112,8 @@ namespace PrireNor.Scheduler.Replication.DA
                                     " VALUES ( ?, ? )";
                     // Parameters are added again in the order of the INSERT placeholders, guid
                     // first and then time. The positional "?" markers bind by order, not by name.
-                    providerDA.AddParameter("@idReplication", EDataType.EDT_GUID, 0, idReplication);
-                    providerDA.AddParameter("@repNextRunTime", EDataType.EDT_DATETIME, 0, dNextRunTime == DateTime.MinValue, dNextRunTime);
+                    providerDA.AddParameter("@idReplication", EDataType.Guid, 0, idReplication);
+                    providerDA.AddParameter("@repNextRunTime", EDataType.DateTime, 0, dNextRunTime == DateTime.MinValue, dNextRunTime);
 
                     // If the insert also affects no rows, the schedule could not be stored, so it
                     // is raised as an execution failure.

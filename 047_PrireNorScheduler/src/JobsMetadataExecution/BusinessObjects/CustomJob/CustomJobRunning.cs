@@ -7,6 +7,7 @@ using Prirenor.Metadata.Scheduler.Custom;
 
 namespace PrireNor.Scheduler.JobsMetadataExecution.BusinessObjects.CustomJob
 {
+    using Job = Prirenor.Metadata.Scheduler.Custom.Job;
     /// <summary>
     /// Pairs a custom job with its next scheduled run time.
     /// </summary>

@@ -6,6 +6,7 @@ using Prirenor.Metadata.Scheduler.Replication;
 
 namespace PrireNor.Scheduler.JobsMetadataExecution.BusinessObjects.Replication
 {
+    using Job = Prirenor.Metadata.Scheduler.Replication.Job;
     /// <summary>
     /// Pairs a replication job with its next run time; IdJob keys the entry in the Jobs table.
     /// </summary>

@@ -13,6 +13,7 @@ using Prirenor.Interfaces.Jobs;
 using PrireNor.Log.Loggers.Jobs;
 using PrireNor.Scheduler.JobsMetadataExecution.DataTrigger;
 using DataTriggerJobRunningClass = PrireNor.Scheduler.JobsMetadataExecution.BusinessObjects.DataTrigger.DataTriggerJobRunning;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
 {
@@ -74,12 +75,12 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
                     // entries it removes come back through the LEFT JOIN as jobs with no running
                     // row.
                     CleanDataTriggerRunningForNotExecutedTriggers(1);
-                    dataProvider.AddParameter("@runningStateWaiting", EDataType.Integer, 0, WaitingStatus);
-                    dataProvider.AddParameter("@runningStateRetried", EDataType.Integer, 0, RetriedStatus);
-                    dataProvider.AddParameter("@executionMaxRetries", EDataType.Integer, 0, ExecutionMaxRetries);
-                    dataProvider.AddParameter("@triggerType", EDataType.Integer, 0, 1);
+                    dataProvider.AddParameter("@runningStateWaiting", EDataType.Int, 0, WaitingStatus);
+                    dataProvider.AddParameter("@runningStateRetried", EDataType.Int, 0, RetriedStatus);
+                    dataProvider.AddParameter("@executionMaxRetries", EDataType.Int, 0, ExecutionMaxRetries);
+                    dataProvider.AddParameter("@triggerType", EDataType.Int, 0, 1);
 
-                    DataSet queryResult = dataProvider.ProviderType == EProviderType.SQLServer ? dataProvider.RunQuery(TriggerSelectSQLServer, "DATARESULT") : dataProvider.RunQuery(TriggerSelectOracle, "DATARESULT");
+                    DataSet queryResult = dataProvider.ProviderType == EProviderType.SqlServer ? dataProvider.RunQuery(TriggerSelectSQLServer, "DATARESULT") : dataProvider.RunQuery(TriggerSelectOracle, "DATARESULT");
 
                     if (queryResult.Tables["DATARESULT"].Rows.Count > 0)
                     {
@@ -106,11 +107,11 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
                 try
                 {
                     CleanDataTriggerRunningForNotExecutedTriggers(2);
-                    dataProvider.AddParameter("@runningStateWaiting", EDataType.Integer, 0, WaitingStatus);
-                    dataProvider.AddParameter("@runningStateRetried", EDataType.Integer, 0, RetriedStatus);
-                    dataProvider.AddParameter("@executionMaxRetries", EDataType.Integer, 0, ExecutionMaxRetries);
-                    dataProvider.AddParameter("@triggerType", EDataType.Integer, 0, 2);
-                    DataSet queryResult = dataProvider.ProviderType == EProviderType.SQLServer ? dataProvider.RunQuery(TriggerSelectSQLServer, "DATARESULT") : dataProvider.RunQuery(TriggerSelectOracle, "DATARESULT");
+                    dataProvider.AddParameter("@runningStateWaiting", EDataType.Int, 0, WaitingStatus);
+                    dataProvider.AddParameter("@runningStateRetried", EDataType.Int, 0, RetriedStatus);
+                    dataProvider.AddParameter("@executionMaxRetries", EDataType.Int, 0, ExecutionMaxRetries);
+                    dataProvider.AddParameter("@triggerType", EDataType.Int, 0, 2);
+                    DataSet queryResult = dataProvider.ProviderType == EProviderType.SqlServer ? dataProvider.RunQuery(TriggerSelectSQLServer, "DATARESULT") : dataProvider.RunQuery(TriggerSelectOracle, "DATARESULT");
 
                     if (queryResult.Tables["DATARESULT"].Rows.Count > 0)
                     {
@@ -137,9 +138,9 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
                 try
                 {
                     dataProvider.AddParameter("@processRunTime", EDataType.DateTime, 0, DateTime.Now);
-                    dataProvider.AddParameter("@status", EDataType.Integer, 0, statusRunning);
-                    dataProvider.AddParameter("@idJob", EDataType.Long, 0, idJob);
-                    dataProvider.AddParameter("@retryingCount", EDataType.Long, 0, retryCounter);
+                    dataProvider.AddParameter("@status", EDataType.Int, 0, statusRunning);
+                    dataProvider.AddParameter("@idJob", EDataType.BigInt, 0, idJob);
+                    dataProvider.AddParameter("@retryingCount", EDataType.BigInt, 0, retryCounter);
 
                     string runningTimeField = processEnds ? "endRunTime" : "startRunTime";
 
@@ -166,7 +167,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
                 try
                 {
                     dataProvider.AddParameter("@processRunTime", EDataType.DateTime, 0, DateTime.Now);
-                    dataProvider.AddParameter("@status", EDataType.Integer, 0, status);
+                    dataProvider.AddParameter("@status", EDataType.Int, 0, status);
 
                     List<string> dataTriggerJobsRunningIdJobs = dataTriggerJobsRunning.Select(x => x.IdJob.ToString()).ToList();
 
@@ -192,8 +193,8 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
             {
                 try
                 {
-                    dataProvider.AddParameter("@statusExecuted", EDataType.Bool, 0, statusExecuted);
-                    dataProvider.AddParameter("@idJob", EDataType.Long, 0, idJob);
+                    dataProvider.AddParameter("@statusExecuted", EDataType.Boolean, 0, statusExecuted);
+                    dataProvider.AddParameter("@idJob", EDataType.BigInt, 0, idJob);
 
                     const string updateDataTriggerQuery = "UPDATE BADATATRIGGERJOB SET status = @statusExecuted WHERE idJob = @idJob";
                     dataProvider.RunQuery(updateDataTriggerQuery);
@@ -220,8 +221,8 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
             {
                 try
                 {
-                    dataProvider.AddParameter("@runningState", EDataType.Integer, 0, EndRunningStatus);
-                    dataProvider.AddParameter("@retryingCount", EDataType.Integer, 0, ExecutionMaxRetries);
+                    dataProvider.AddParameter("@runningState", EDataType.Int, 0, EndRunningStatus);
+                    dataProvider.AddParameter("@retryingCount", EDataType.Int, 0, ExecutionMaxRetries);
                     dataProvider.RunQuery("DELETE FROM BADATATRIGGERJOBRUNNING WHERE (runningState = @runningState OR retryingCount > @retryingCount)");
                 }
                 catch (ProviderException e)
@@ -327,10 +328,10 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
             {
                 try
                 {
-                    dataProvider.AddParameter("@runningSate", EDataType.Integer, 0, WaitingStatus);
-                    dataProvider.AddParameter("@idJob", EDataType.Long, 0, idJob);
+                    dataProvider.AddParameter("@runningSate", EDataType.Int, 0, WaitingStatus);
+                    dataProvider.AddParameter("@idJob", EDataType.BigInt, 0, idJob);
                     dataProvider.AddParameter("@startRunTime", EDataType.DateTime, 0, DateTime.Now);
-                    dataProvider.AddParameter("@retryingCount", EDataType.Long, 0, 0);
+                    dataProvider.AddParameter("@retryingCount", EDataType.BigInt, 0, 0);
 
                     StringBuilder query = new StringBuilder();
                     // IF NOT EXISTS is T-SQL syntax and is sent to every provider type.
@@ -361,13 +362,13 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
                     // AND binds tighter than OR, so the triggerType filter applies only to the
                     // orphan branch; the timeout branch matches stale rows of every trigger type.
                     deleteQueryBuilder.Append("WHERE BADATATRIGGERJOB.triggerType = @triggerType AND BADATATRIGGERJOB.idJob IS NULL OR(BADATATRIGGERJOBRUNNING.runningState = @runningState AND BADATATRIGGERJOB.status = @triggerStatus ");
-                    deleteQueryBuilder.AppendFormat("AND BADATATRIGGERJOBRUNNING.retryingCount <= @retryingCount  AND {0} > @runningTimeOut)) ", dataProvider.ProviderType == EProviderType.SQLServer ? DateDiffSQLServer : DateDiffOracle);
+                    deleteQueryBuilder.AppendFormat("AND BADATATRIGGERJOBRUNNING.retryingCount <= @retryingCount  AND {0} > @runningTimeOut)) ", dataProvider.ProviderType == EProviderType.SqlServer ? DateDiffSQLServer : DateDiffOracle);
 
-                    dataProvider.AddParameter("@triggerType", EDataType.Integer, 0, triggerType);
-                    dataProvider.AddParameter("@runningState", EDataType.Integer, 0, 1);
-                    dataProvider.AddParameter("@triggerStatus", EDataType.Integer, 0, 0);
-                    dataProvider.AddParameter("@retryingCount", EDataType.Long, 0, ExecutionMaxRetries);
-                    dataProvider.AddParameter("@runningTimeOut", EDataType.Long, 0, RunningTimeOut);
+                    dataProvider.AddParameter("@triggerType", EDataType.Int, 0, triggerType);
+                    dataProvider.AddParameter("@runningState", EDataType.Int, 0, 1);
+                    dataProvider.AddParameter("@triggerStatus", EDataType.Int, 0, 0);
+                    dataProvider.AddParameter("@retryingCount", EDataType.BigInt, 0, ExecutionMaxRetries);
+                    dataProvider.AddParameter("@runningTimeOut", EDataType.BigInt, 0, RunningTimeOut);
 
                     dataProvider.RunQuery(deleteQueryBuilder.ToString());
                 }

@@ -10,14 +10,8 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
     using System.Diagnostics.CodeAnalysis;
     using Prirenor.Injection;
     using Prirenor.Injection.Attributes;
-    using Prirenor.Metadata.Common;
     using Prirenor.Metadata.Scheduler;
-    using Prirenor.Scheduler.Framework.Bootstrapper;
-    using Prirenor.Scheduler.Framework.Common;
-    using Prirenor.Scheduler.Framework.Data.Abstract;
-    using Prirenor.Scheduler.Framework.DynamicApi.ApiContract.DataTrigger;
     using Prirenor.UtilCommon;
-    using Prirenor.UtilCommon.Trace;
     using DataTrigger = Prirenor.Metadata.Scheduler.DataTrigger.DataTrigger;
     using Trigger = Prirenor.UtilCommon.Scheduler.VO.Trigger;
     using PrireNor.Scheduler.JobsMetadataExecution.BusinessObjects;

@@ -12,6 +12,7 @@ using PrireNor.Scheduler.JobsMetadataExecution.ProcessTrigger;
 using PrireNor.WFES.ProcessEngine;
 using PrireNor.Web.Interfaces.BusinessRules;
 using PrireNor.Web.Interfaces.WorkflowEngine; 
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
 {

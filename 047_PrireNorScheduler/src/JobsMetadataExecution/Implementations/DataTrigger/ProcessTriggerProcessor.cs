@@ -10,9 +10,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
     using PrireNor.Scheduler.JobsMetadataExecution.BusinessObjects.DataTrigger;
     using PrireNor.Scheduler.JobsMetadataExecution.DataTrigger;
     using PrireNor.Scheduler.JobsMetadataExecution.ProcessTrigger;
-    using Prirenor.Scheduler.Framework.DynamicApi.ApiContract.DataTrigger;
     using Prirenor.UtilCommon.Scheduler.VO;
-    using Prirenor.UtilCommon.Trace;
     using Trigger = Prirenor.UtilCommon.Scheduler.VO.Trigger;
 
     /// <summary>

@@ -4,7 +4,6 @@ using PrireNor.Scheduler.JobsMetadataExecution.BusinessObjects.DataTrigger;
 using PrireNor.Scheduler.JobsMetadataExecution.DataTrigger;
 using PrireNor.Scheduler.JobsMetadataExecution.ProcessTrigger;
 using Prirenor.EntityManager.Services.Triggers;
-using Prirenor.Metadata.Scheduler.Triggers;
 
 using System.Collections.Generic;
 using System.Linq;

@@ -10,7 +10,7 @@ using PrireNor.Scheduler.JobsMetadataExecution.Replication;
 
 namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.Replication
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ReplicationDataManager : IReplicationDataManager
     {
         private readonly CConfiguration _configuration;
@@ -58,7 +58,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.Replication
                 dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(_configuration);
                 // Due replications are those whose stored run time is at or before fromDate, so
                 // overdue runs are picked up as well.
-                dataProvider.AddParameter("@repNextRunTime", EDataType.DATE, 0, fromDate);
+                dataProvider.AddParameter("@repNextRunTime", EDataType.DateTime, 0, fromDate);
                 var sbQuery = @"SELECT bd.repNextRunTime, bd.guidReplication AS guid FROM BAREPDATA bd WHERE bd.repNextRunTime <= @repNextRunTime";
                 var queryResult = dataProvider.RunQuery(sbQuery, "DATARESULT");
 

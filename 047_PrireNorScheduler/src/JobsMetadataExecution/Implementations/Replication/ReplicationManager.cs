@@ -10,7 +10,7 @@ using PrireNor.Scheduler.JobsMetadataExecution.Replication;
 
 namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.Replication
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ReplicationManager : IReplicationManager
     {
         private readonly IReplicationDataManager _replicationDataManager;
@@ -33,7 +33,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.Replication
         /// </summary>
         public List<CReplication> GetReplicationsToUpdateNextRunTime()
         {
-            var replications = _metadataManager.GetEnabledJobs<Prirenor.Metadata.Scheduler.Replication.Job>(Prirenor.UtilCommon.Scheduler.Enum.JobSchedulerType.JobType.ScheduleReplication); //Get Replications from Metadata
+            var replications = _metadataManager.GetEnabledJobs<Prirenor.Metadata.Scheduler.Replication.Job>(Prirenor.UtilCommon.Scheduler.Enum.JobSchedulerType.JobType.Replication); //Get Replications from Metadata
             var replicationJobs = _replicationDataManager.GetReplicationJobData(); //Get Next Run Time Replication from Database
 
             var replicationsForExecution = _replicationMapper.GetDeltaToUpdateNextRunTime(replications, replicationJobs);

@@ -9,7 +9,8 @@ using PrireNor.Scheduler.JobsMetadataExecution.StartTimer;
 
 namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.StartTimer
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    using Job = Prirenor.Metadata.Scheduler.Job;
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class StartTimerManager : IStartTimerManager
     {
         private readonly IStartTimerDataManager _startTimerDataManager;
@@ -32,7 +33,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.StartTimer
         /// </summary>
         public List<Schedule> GetStartTimersToUpdateNextRunTime()
         {
-            var startTimers = _metadataManager.GetEnabledJobs<Job>(Prirenor.UtilCommon.Scheduler.Enum.JobSchedulerType.JobType.StarTimer); //Get Start Timers from Metadata
+            var startTimers = _metadataManager.GetEnabledJobs<Job>(Prirenor.UtilCommon.Scheduler.Enum.JobSchedulerType.JobType.StartTimer); //Get Start Timers from Metadata
             var startTimerJobs = _startTimerDataManager.GetStartTimerJobData(); //Get Next Run Time Start Timer from Database
             
             var startTimersForExecution = _startTimerMapper.GetDeltaToUpdateNextRunTime(startTimers, startTimerJobs);

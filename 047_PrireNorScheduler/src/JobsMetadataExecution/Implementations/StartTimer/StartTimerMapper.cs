@@ -7,7 +7,8 @@ using PrireNor.Scheduler.JobsMetadataExecution.StartTimer;
 
 namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.StartTimer
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    using Job = Prirenor.Metadata.Scheduler.Job;
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class StartTimerMapper : IStartTimerMapper
     {
         private readonly IStartTimerDataManager _startTimerDataManager;
