@@ -23,12 +23,12 @@ namespace Prirenor.BusinessRules
         public override List<Metadata.ComponentLibrary.ComponentLibrary> getComponentLibraries()
         {
             var componentMetadata = new List<Metadata.ComponentLibrary.ComponentLibrary>();
-            componentMetadata = manager.GetAll<Metadata.ComponentLibrary.ComponentLibrary>(LoadType.Full);
+            componentMetadata = manager.GetAll<Metadata.ComponentLibrary.ComponentLibrary>(LoadType.FullLoad);
             foreach (var comp in componentMetadata)
             {
                 // Files are looked up per library, so this makes one metadata query for each
                 // library returned.
-                var compl = manager.GetByParentId<CatalogFile>(comp.Id, LoadType.Full);
+                var compl = manager.GetByParentId<CatalogFile>(comp.Id, LoadType.FullLoad);
                 try
                 {
                     // Any failure here, including a library with no catalog file, leaves the
