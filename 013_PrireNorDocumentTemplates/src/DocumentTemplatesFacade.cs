@@ -18,7 +18,7 @@ namespace PrireNor.DocumentTemplates
     /// <summary>
     /// Isolation Document Templates Facade Class
     /// </summary>    
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class DocumentTemplatesFacade : IDocumentTemplatesFacade
     {
         /// <summary>

@@ -12,12 +12,12 @@ namespace PrireNor.DocumentTemplates
     using Prirenor.Metadata.Interop.DocumentTemplates;
 
     using PrireNor.Cache;
-    using PrireNor.Commons.Compression;
+    using static PrireNor.Commons.Compression;
 
     /// <summary>
     ///     DocumentTemplatesLoader
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class DocumentTemplatesLoader : IDocumentTemplatesLoader
     {
         /// <summary>
@@ -70,7 +70,7 @@ namespace PrireNor.DocumentTemplates
                 }
                 else
                 {
-                    this._metadataAdapterService.Add(docTemplateJson);
+                    this._metadataAdapterService.Add(docTemplateJson, Prirenor.Catalog.Objects.DocumentTemplateJson);
                 }
             }
 
@@ -83,7 +83,7 @@ namespace PrireNor.DocumentTemplates
                 }
                 else
                 {
-                    this._metadataAdapterService.Add(binding);
+                    this._metadataAdapterService.Add(binding, Prirenor.Catalog.Objects.DocumentTemplatesBindingJson);
                 }
             }
 
@@ -98,8 +98,8 @@ namespace PrireNor.DocumentTemplates
         /// <param name="document">The document.</param>
         private void RemoveDocumentFromCache(DocumentTemplateJson document)
         {
-            // Every overridden binding is scanned to find each mapping that uses this template.
-            var bindings = this._metadataAdapterService.GetAll(Prirenor.Catalog.Objects.DocumentBinding, Prirenor.Metadata.LoadType.Override);
+            // Every binding is scanned to find each mapping that uses this template.
+            var bindings = this._metadataAdapterService.GetAll(Prirenor.Catalog.Objects.DocumentTemplatesBindingJson, Prirenor.Metadata.LoadType.FullLoad);
             foreach (var metadataObjectAdapter in bindings)
             {
                 var binding = (DocumentTemplatesBindingJson)metadataObjectAdapter;
@@ -132,7 +132,7 @@ namespace PrireNor.DocumentTemplates
             // The stored binding is read rather than the imported one, so keys for mappings that
             // the import replaces are still found. A binding that does not exist yet yields null
             // here.
-            var bindingDb = this._metadataAdapterService.GetById(binding.Id.Value, Prirenor.Metadata.LoadType.Override) as DocumentTemplatesBindingJson;
+            var bindingDb = this._metadataAdapterService.GetById(binding.Id.Value, Prirenor.Metadata.LoadType.FullLoad) as DocumentTemplatesBindingJson;
             foreach (var configuration in bindingDb.Configurations)
             {
                 if (configuration.Mapping != null)
@@ -160,14 +160,14 @@ namespace PrireNor.DocumentTemplates
         /// <param name="id">The id.</param>
         public void RestoreDocumentTemplate(Guid id)
         {
-            var document = this._metadataAdapterService.GetById(id, Prirenor.Metadata.LoadType.Override) as DocumentTemplateJson;
+            var document = this._metadataAdapterService.GetById(id, Prirenor.Metadata.LoadType.FullLoad) as DocumentTemplateJson;
             // Only an explicit override is deleted, which brings the base definition back; a null
             // or false HasOverride leaves everything unchanged.
             if (document.HasOverride != null)
             {
                 if (document.HasOverride.Value)
                 {
-                    this._metadataAdapterService.Delete(id);
+                    this._metadataAdapterService.ResetOverride(id);
                 }
             }
         }
@@ -178,12 +178,12 @@ namespace PrireNor.DocumentTemplates
         /// <param name="id">The id.</param>
         public void RestoreDocumentTemplateBinding(Guid id)
         {
-            var document = this._metadataAdapterService.GetById(id, Prirenor.Metadata.LoadType.Override) as DocumentTemplatesBindingJson;
+            var document = this._metadataAdapterService.GetById(id, Prirenor.Metadata.LoadType.FullLoad) as DocumentTemplatesBindingJson;
             if (document.HasOverride != null)
             {
                 if (document.HasOverride.Value)
                 {
-                    this._metadataAdapterService.Delete(id);
+                    this._metadataAdapterService.ResetOverride(id);
                 }
             }
         }
@@ -201,7 +201,7 @@ namespace PrireNor.DocumentTemplates
             byte[] bdtFile;
 
             // Unzip bdt file.
-            CNameBufferValue[] buffer = CompressionUtils.DecompressBinaryBuffers(bdtData);
+            CNameBufferValue[] buffer = PrireNor.Commons.Compression.DecompressBinaryBuffers(bdtData);
 
             // Only the first decompressed buffer is read, as UTF-8 JSON.
             bdtFile = buffer[0].BufferValue;

@@ -18,6 +18,7 @@ namespace PrireNor.DocumentTemplates
     using Prirenor.Diagnostics.Collector;
     using Prirenor.Injection.Attributes;
     using Prirenor.Metadata.Cache.Entities;
+    using Prirenor.Metadata;
     using Prirenor.Metadata.Catalog.Adapter.Facade;
     using Prirenor.Metadata.Entities;
     using Prirenor.Metadata.Entities.Enum;
@@ -27,9 +28,9 @@ namespace PrireNor.DocumentTemplates
     using Prirenor.UtilCommon;
     using Prirenor.UtilCommon.JSON;
     using Prirenor.UtilCommon.Logger.EventLogCore;
-    using Prirenor.Cache;
+    using PrireNor.Cache;
     using System.Text;
-    using Prirenor.Rules;
+    using PrireNor.Rules;
     using Prirenor.Trace;
 
     /// <summary>
@@ -41,7 +42,7 @@ namespace PrireNor.DocumentTemplates
         /// <summary>
         /// The tracer
         /// </summary>
-        private Tracer Tracer => TraceManager.GetTrace(PrireNorTraces.DOCUMENTTEMPLATE);
+        private Tracer Tracer => TraceManager.GetTrace(PrireNorTraces.Workflow_DocumentTemplates);
 
         /// <summary>
         /// The metadata retrieval lock. The metadata retrieval is not thread safe we should whitelist one thread at a time to support concurrency.
@@ -180,14 +181,14 @@ namespace PrireNor.DocumentTemplates
         /// <returns></returns>
         public byte[] ConcatenateDocuments(List<byte[]> files, ExportType exportFormat)
         {
-            var exportTo = DocumentTemplatesExportFormats.Native;
+            var exportTo = DocumentTemplatesExportFormats.NATIVE;
             if (exportFormat == ExportType.Word)
             {
-                exportTo = DocumentTemplatesExportFormats.Word;
+                exportTo = DocumentTemplatesExportFormats.DOCX;
             }
             else if (exportFormat == ExportType.Pdf)
             {
-                exportTo = DocumentTemplatesExportFormats.Pdf;
+                exportTo = DocumentTemplatesExportFormats.PDF;
             }
             return DocumentFactory.Instance.ConcatenateDocuments(files, exportTo);
         }
@@ -200,7 +201,7 @@ namespace PrireNor.DocumentTemplates
         {
             var storeDocumentTemplates = new System.Collections.Generic.List<DocumentTemplateJson>();
 
-            var templateIds = _metadataAdapterService.GetAll(Prirenor.Catalog.Objects.Documents, LoadType.FullChildrenWithoutLazyLoad);
+            var templateIds = _metadataAdapterService.GetAll(Prirenor.Catalog.Objects.DocumentTemplateJson, LoadType.FullLoad);
             foreach (DocumentTemplateJson template in templateIds)
             {
                 storeDocumentTemplates.Add(template);
@@ -217,7 +218,7 @@ namespace PrireNor.DocumentTemplates
         {
             var storeDocumentTemplatesBindings = new System.Collections.Generic.List<DocumentTemplatesBindingJson>();
 
-            var bindingIds = _metadataAdapterService.GetAll(Prirenor.Catalog.Objects.DocumentsBinding, LoadType.FullChildrenWithoutLazyLoad);
+            var bindingIds = _metadataAdapterService.GetAll(Prirenor.Catalog.Objects.DocumentTemplatesBindingJson, LoadType.FullLoad);
             foreach (DocumentTemplatesBindingJson binding in bindingIds)
             {
                 storeDocumentTemplatesBindings.Add(binding);
@@ -267,24 +268,24 @@ namespace PrireNor.DocumentTemplates
                     concatXpath = xpathPart;
                 }
 
-                var relationalAttribute = _metadataManager.GetByParentId<Attrib>(workingEntity.Id, LoadType.FullChildrenWithoutLazyLoad).FirstOrDefault(a => a.CatalogName.Equals(xpathPart));
+                var relationalAttribute = _metadataManager.GetByParentId<Attrib>(workingEntity.Id, LoadType.FullLoad).FirstOrDefault(a => a.CatalogName.Equals(xpathPart));
                 if (relationalAttribute != null && relationalAttribute.RelatedEntity != null)
                 {
-                    workingEntity = _metadataManager.GetById<Entity>(relationalAttribute.RelatedEntity.Value, LoadType.FullChildrenWithoutLazyLoad);
+                    workingEntity = _metadataManager.GetById<Entity>(relationalAttribute.RelatedEntity.Value, LoadType.FullLoad);
                 }
                 else
                 {
-                    var collection = _metadataManager.GetByParentId<Fact>(workingEntity.Id, LoadType.FullChildrenWithoutLazyLoad).FirstOrDefault(a => a.CatalogName.Equals(xpathPart));
+                    var collection = _metadataManager.GetByParentId<Fact>(workingEntity.Id, LoadType.FullLoad).FirstOrDefault(a => a.CatalogName.Equals(xpathPart));
                     //it is a collection
                     if (collection != null)
                     {
-                        workingEntity = _metadataManager.GetById<Entity>(collection.RightEntity, LoadType.FullChildrenWithoutLazyLoad);
+                        workingEntity = _metadataManager.GetById<Entity>(collection.RightEntity, LoadType.FullLoad);
 
                         // Only the first collection on a non-form entity is rooted at the massive
                         // entity's Source, since it is evaluated from the scope root; later
                         // collections are kept relative (concatXpath) and appended to each item
                         // xpath found for the previous collection.
-                        var collectionXpath = massivePartialXpaths.Count == 0 && massiveEntity.EntityType != EntityType.FormEntity
+                        var collectionXpath = massivePartialXpaths.Count == 0 && massiveEntity.EntityType != EntityType.Application
                                             ? massiveEntity.Source + "." + concatModelXpath
                                             : concatXpath;
 
@@ -437,7 +438,7 @@ namespace PrireNor.DocumentTemplates
                 {
                     CEntity scopeEntity = CEntityManager.GetEntity(scope.Definition.getApplication());
                     string cleanMaster = context;
-                    if (scopeEntity.Type == Prirenor.Interfaces.Entities.EntityType.MasterEntity)
+                    if (scopeEntity.Type == Prirenor.Interfaces.Entities.EntityType.Master)
                     {
                         if (!scopeEntity.Attributes.ContainsKey(cleanMaster))
                         {
@@ -508,27 +509,27 @@ namespace PrireNor.DocumentTemplates
         private void StoreDocuments(DocumentTemplateBindingServer documentBinding, DocumentGenerated[] documentsToStore, IScopeable scope, string xpathContext)
         {
             // The extension is declared outside the loop, so an export format not listed in the
-            // switch (for example PdfA) reuses the previous document's extension, or an empty one
-            // for the first document.
+            // switch (DOCM) reuses the previous document's extension, or an empty one for the
+            // first document.
             string extension = string.Empty;
 
             foreach (DocumentGenerated document in documentsToStore)
             {
                 switch (document.configuration.ExportTo)
                 {
-                    case DocumentTemplatesExportFormats.Word:
+                    case DocumentTemplatesExportFormats.DOCX:
                         extension = "docx";
                         break;
-                    case DocumentTemplatesExportFormats.Pdf:
-                    case DocumentTemplatesExportFormats.TemplateOpenOfficeWriter:
-                    case DocumentTemplatesExportFormats.SpreadSheet:
-                    case DocumentTemplatesExportFormats.Html:
-                    case DocumentTemplatesExportFormats.Rtf:
-                    case DocumentTemplatesExportFormats.OpenOfficeDocument:
-                    case DocumentTemplatesExportFormats.Excel:
+                    case DocumentTemplatesExportFormats.PDF:
+                    case DocumentTemplatesExportFormats.PDFA1a:
+                    case DocumentTemplatesExportFormats.PDFA1b:
+                    case DocumentTemplatesExportFormats.PDFA2a:
+                    case DocumentTemplatesExportFormats.PDFA2b:
+                    case DocumentTemplatesExportFormats.PDFA3a:
+                    case DocumentTemplatesExportFormats.PDFA3b:
                         extension = "pdf";
                         break;
-                    case DocumentTemplatesExportFormats.Native:
+                    case DocumentTemplatesExportFormats.NATIVE:
                         if (IsEnableDocmExtension(document))
                         {
                             extension = "docm";
@@ -904,7 +905,7 @@ namespace PrireNor.DocumentTemplates
 
                 if (cacheItem.Value == null)
                 {
-                    documentTemplate = (DocumentTemplateJson)_metadataAdapterService.GetById(configuration.IdDocumentTemplate, LoadType.FullChildrenWithoutLazyLoad);
+                    documentTemplate = (DocumentTemplateJson)_metadataAdapterService.GetById(configuration.IdDocumentTemplate, LoadType.FullLoad);
                     CCacheManager.GlobalCache.Add("DTDOCS", cacheKey, documentTemplate);
                 }
                 else
@@ -973,7 +974,7 @@ namespace PrireNor.DocumentTemplates
             // even though the manager is a singleton.
             lock (_metadataRetrievalLock)
             {
-                documentBinding = (DocumentTemplatesBindingJson)_metadataAdapterService.GetById(idDocumentTemplateBinding, LoadType.FullChildrenWithoutLazyLoad);
+                documentBinding = (DocumentTemplatesBindingJson)_metadataAdapterService.GetById(idDocumentTemplateBinding, LoadType.FullLoad);
             }
 
             result.ContextEntity = GetEntityByIdWithCriticalSection(documentBinding.ContextEntity);
@@ -1029,7 +1030,7 @@ namespace PrireNor.DocumentTemplates
                 TemplateMappingJson mapping = configuration.Mapping;
 
                 serverConfiguration.IdDocumentTemplate = mapping?.Template ?? Guid.Empty;
-                serverConfiguration.ExportTo = DocumentTemplatesExportFormats.Native;
+                serverConfiguration.ExportTo = DocumentTemplatesExportFormats.NATIVE;
                 serverConfiguration.IdMapping = mapping?.Guid ?? Guid.Empty;
                 serverConfiguration.CustomExtension = configuration.CustomExtension;
                 serverConfiguration.Culture = configuration.Culture;
@@ -1050,7 +1051,7 @@ namespace PrireNor.DocumentTemplates
                 if (mapping != null)
                 {
                     var bindingContextEntity = result.ContextEntity;
-                    var documentTemplate = (DocumentTemplateJson)_metadataAdapterService.GetById(mapping.Template, LoadType.FullChildrenWithoutLazyLoad);
+                    var documentTemplate = (DocumentTemplateJson)_metadataAdapterService.GetById(mapping.Template, LoadType.FullLoad);
 
                     serverConfiguration.MappingTags = _tagFactory.CreateMappedTags(mapping, documentTemplate, bindingContextEntity);
 
@@ -1084,28 +1085,28 @@ namespace PrireNor.DocumentTemplates
             switch (configuration.ExportFormat)
             {
                 case ExportFormats.Native:
-                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.Native;
+                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.NATIVE;
                     break;
                 case ExportFormats.Word:
-                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.Word;
+                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.DOCX;
                     break;
                 case ExportFormats.Excel:
-                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.Excel;
+                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.PDF;
                     break;
                 case ExportFormats.Pdf:
-                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.Pdf;
+                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.PDF;
                     break;
                 case ExportFormats.PdfA:
-                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.PdfA;
+                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.PDFA1b;
                     break;
                 case ExportFormats.OdtPdf:
-                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.TemplateOpenOfficeWriter;
+                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.PDF;
                     break;
                 case ExportFormats.OdsPdf:
-                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.SpreadSheet;
+                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.PDF;
                     break;
                 case ExportFormats.HtmlPdf:
-                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.Html;
+                    serverConfiguration.ExportTo = DocumentTemplatesExportFormats.PDF;
                     break;
             }
         }
@@ -1272,7 +1273,7 @@ namespace PrireNor.DocumentTemplates
                     // The list is reused across rows; each row takes its own copy through ToArray.
                     cellValues.Clear();
                     List<string> keys = arrayItem.keys().ToList();
-                    foreach (var namedTag in documentTag.Columns)
+                    foreach (NamedTag namedTag in documentTag.Columns)
                     {
                         var docTagValue = keys.Contains(namedTag.TagName) ? arrayItem.get(namedTag.TagName) : null;
 

@@ -82,7 +82,7 @@ namespace PrireNor.MappingComponent
             var json = JObject.Parse(jsonMap);
             // A mapping with no "version" token, or with a value other than "2" or "3", is treated
             // as V1.
-            var mappingVersion = MappingVersion.V1;
+            var mappingVersion = MappingVersion.Version01;
             var versionToken = json.SelectToken("version") as JValue;
             if (versionToken != null)
             {
@@ -90,10 +90,10 @@ namespace PrireNor.MappingComponent
                 switch (versionString)
                 {
                     case "2":
-                        mappingVersion = MappingVersion.V2;
+                        mappingVersion = MappingVersion.Version02;
                         break;
                     case "3":
-                        mappingVersion = MappingVersion.V3;
+                        mappingVersion = MappingVersion.Version03;
                         break;
                 }
             }
@@ -269,6 +269,14 @@ namespace PrireNor.MappingComponent
         }
 
         /// <summary>
+        /// The IMappingController form without handleBooleanAsByte: booleans are retrieved as boolean.
+        /// </summary>
+        public String ExtractFromPrirenor(IScopeable extractionContextScope, string contextXpath, Guid appEntityGuid, Guid mappingGuid, IMappingTracer mappingTracer, string radNumber = "", bool removeNameSpacesFromXml = false)
+        {
+            return this.ExtractFromPrirenor(extractionContextScope, contextXpath, appEntityGuid, mappingGuid, mappingTracer, false, radNumber, removeNameSpacesFromXml);
+        }
+
+        /// <summary>
         /// Store data from a jsonIntput string on a Prirenor datasource taking as base the mapping provided.
         /// </summary>
         /// <param name="targetScope">The context scope for loading into Prirenor</param>
@@ -289,7 +297,7 @@ namespace PrireNor.MappingComponent
             {
                 // From V3 on, a result that lacks a property named after the context entity is
                 // wrapped in one, e.g. {"x":1} for entity "Order" becomes { "Order":{"x":1} }.
-                if (!String.IsNullOrEmpty(contextXpath) && GetVersion(mappingGuid) >= MappingVersion.V3)
+                if (!String.IsNullOrEmpty(contextXpath) && GetVersion(mappingGuid) >= MappingVersion.Version03)
                 {
                     var entity = _entityManagerFacade.GetEntityFromPath(contextXpath, appEntityGuid);
                     var response = Newtonsoft.Json.Linq.JObject.Parse(transformedJson);
@@ -549,6 +557,14 @@ namespace PrireNor.MappingComponent
             this.StoreInPrirenor(targetScope, contextXpath, appEntityGuid, mappingGuid, extractedJson, mappingTracer);
         }
 
+        /// <summary>
+        /// The IMappingController form without handleBooleanAsByte: booleans are retrieved as boolean.
+        /// </summary>
+        public void ExtractAndStoreInPrirenor(IScopeable extractionScope, IScopeable targetScope, string contextXpath, Guid appEntityGuid, Guid mappingGuid, IMappingTracer mappingTracer)
+        {
+            this.ExtractAndStoreInPrirenor(extractionScope, targetScope, contextXpath, appEntityGuid, mappingGuid, mappingTracer, false);
+        }
+
         #endregion //Extract and Store methods
 
         #region XML Schema methods
@@ -579,8 +595,8 @@ namespace PrireNor.MappingComponent
             {
                 Extension = "json",
                 FileName = fileName,
-                Category = Prirenor.Trace.PrirenorTraceCategory.Form.ToString("G"),
-                FilePath = () => Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(Prirenor.Settings.CPathManager.EProjectFolder.Temp)
+                Category = Prirenor.Trace.PrirenorTraceCategory.Connectors.ToString("G"),
+                FilePath = () => Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(Prirenor.Settings.CPathManager.EProjectFolder.Temporary)
             },
             strMapping);
 

@@ -227,6 +227,15 @@ namespace PrireNor.DocumentTemplates.Docx
       }
     }
 
+    /// <summary>
+    /// A table counts as empty when no row after its first (header) row holds any text, which is
+    /// what a region merged without data leaves (cell and paragraph marks aside).
+    /// </summary>
+    private static bool VerificateEmptyTable(Table table)
+    {
+      return table.Rows.Skip(1).All(row => row.GetText().Trim('\a', '\r', '\n', '\f', '\t', ' ').Length == 0);
+    }
+
     private Node GetParent(Node fieldStart)
     {
       Node result = fieldStart;
@@ -392,7 +401,7 @@ namespace PrireNor.DocumentTemplates.Docx
                   // When the format has no culture, the current UI culture is used, unless the
                   // form application has a GlobalCulture setting.
                   var culture = Thread.CurrentThread.CurrentUICulture;
-                  if (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.PrireNorForm && CSettingsFactory.Settings["GlobalCulture"] != null)
+                  if (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Web && CSettingsFactory.Settings["GlobalCulture"] != null)
                   {
                     culture = CultureInfo.CreateSpecificCulture(CSettingsFactory.Settings["GlobalCulture"]);
                   }

@@ -1,5 +1,4 @@
 using PrireNor.PALII;
-using Prirenor.Interfaces.Diagnostics;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Cache;
@@ -9,12 +8,10 @@ using Prirenor.Metadata.Entities.Enum;
 using Prirenor.Metadata.Interop.DocumentTemplates;
 using Prirenor.MD.BusinessLogic;
 using Prirenor.MD.BusinessLogic.DocumentTemplates;
-using Prirenor.Process.Model;
 using PrireNor.Cache;
 using PrireNor.EntityManager;
 using PrireNor.PAL.Util;
 using PrireNor.Web.Interfaces;
-using PrireNor.WFES.Engine;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -4,12 +4,10 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Aspose.Cells;
 using Aspose.Cells.Tables;
-using PrireNor.DocumentTemplates.Word;
 using Prirenor.MD.BusinessLogic.DocumentTemplates.Xlsx;
 using Prirenor.MD.BusinessLogic.DocumentTemplates;
 using System.Threading;
 using System.IO;
-using Prirenor.MD.BusinessLogic.DocumentTemplates.Word;
 
 namespace PrireNor.DocumentTemplates.Xlsx
 {

@@ -1,5 +1,4 @@
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Factories.Builder;
 using PrireNor.MappingComponent.Model;
 using PrireNor.Web.Interfaces.MappingComponent.DataSources;
 
@@ -8,12 +7,12 @@ namespace PrireNor.MappingComponent.DataSources
     using System.Collections.Generic;
     using Prirenor.Injection;
     using Prirenor.Injection.Factories;
-    using Prirenor.Injection.Factories.Bind;
+    using static Prirenor.Injection.Factories.Bind;
 
     /// <summary>
     /// Resolves an IDataSource by DataSourceTypes; PrirenorModel is the only type mapped.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class DataSourceFactory : FactoryBase<DataSourceTypes, IDataSource>, IDataSourceFactory
     {
         public DataSourceFactory(IDependencyInjector inyector) : base(inyector){ }

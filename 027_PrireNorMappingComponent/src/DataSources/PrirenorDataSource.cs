@@ -384,6 +384,19 @@ namespace PrireNor.MappingComponent.DataSources
         }
 
         /// <summary>
+        /// The IDataSource forms without handleBooleanAsByte: booleans are extracted as boolean.
+        /// </summary>
+        public string ExtractByXsd(IScopeable scope, string contextXpath, Guid appEntityGuid, XmlDocument xsd)
+        {
+            return ExtractByXsd(scope, contextXpath, appEntityGuid, xsd, false);
+        }
+
+        public string ExtractByXsd(IScopeable scope, string contextXpath, Guid appEntityGuid, string xsd)
+        {
+            return ExtractByXsd(scope, contextXpath, appEntityGuid, xsd, false);
+        }
+
+        /// <summary>
         /// Store the data in the scope with the xsd basis
         /// </summary>
         /// <param name="scope">Scope</param>
@@ -394,7 +407,7 @@ namespace PrireNor.MappingComponent.DataSources
         {
             var entity = _entityManagerFacade.GetEntityFromGuid(appEntityGuid);
             CAPIScopeContext apiScopeContext = new CAPIScopeContext(scope, contextXpath);
-            _xmlHelper.fromXmlToEntityWithScopes(contextXpath, (IScopeable)apiScopeContext, entity.OriginalEntity, (XmlNode)xmlData, false, true);
+            _xmlHelper.fromXmlToEntityWithScopes(contextXpath, (IScopeable)apiScopeContext, entity.OriginalEntity, xmlData, false, true);
         }
 
         

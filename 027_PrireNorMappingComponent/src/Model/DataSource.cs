@@ -62,7 +62,7 @@ namespace PrireNor.MappingComponent.Model
             this.Sections = new List<DataSourceElementSection>();
             this.Elements = new List<DataSourceElement>();
             // New sources default to the Mapping_4_3 version, the same as Mapping.
-            this.MappingVersion = MappingVersion.Mapping_4_3;
+            this.MappingVersion = MappingVersion.Version03;
         }
     }
 }

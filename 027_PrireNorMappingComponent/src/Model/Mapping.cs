@@ -52,7 +52,7 @@ namespace PrireNor.MappingComponent.Model
         {
             this.Sources = new List<DataSource>();
             // New mappings default to the Mapping_4_3 version, the same as DataSource.
-            this.Version = MappingVersion.Mapping_4_3;
+            this.Version = MappingVersion.Version03;
         }
     }
 }

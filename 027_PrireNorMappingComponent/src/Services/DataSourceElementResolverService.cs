@@ -35,10 +35,10 @@ namespace PrireNor.MappingComponent.Services
             if (jsonData == null) { throw new ArgumentNullException("jsonData"); }
             if (arrayElement == null) { throw new ArgumentNullException("arrayElement"); }
 
-            // The first test can only fail when the field type is Array and the parent type is
+            // The first test can only fail when the field type is Array and the element type is
             // also Array, and the second rejects all four array kinds, so in practice only
             // non-array field types are refused.
-            if ((arrayElement.Field.FieldType != DataSourceElementType.Array || arrayElement.Parent.Type != DataSourceElementType.Array)
+            if ((arrayElement.Field.FieldType != DataSourceElementType.Array || arrayElement.ElementType != DataSourceElementType.Array)
                 && (arrayElement.Field.FieldType != DataSourceElementType.Array && arrayElement.Field.FieldType != DataSourceElementType.ArrayReplace
                 && arrayElement.Field.FieldType != DataSourceElementType.ArrayAppend && arrayElement.Field.FieldType != DataSourceElementType.ArrayReplaceWithChildren))
             {

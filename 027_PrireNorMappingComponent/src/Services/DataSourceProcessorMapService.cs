@@ -15,7 +15,7 @@ namespace PrireNor.MappingComponent.Services
             // Version3 sources get their own model processor and separate string and number
             // constants; older versions treat model sources as external and every Constant
             // function as a string.
-            if (source.MappingVersion == Web.Interfaces.MappingComponent.Model.MappingVersion.Version3)
+            if (source.MappingVersion == Web.Interfaces.MappingComponent.Model.MappingVersion.Version03)
             {
                 switch (source.Type)
                 {

@@ -36,9 +36,9 @@ namespace PrireNor.MappingComponent.Services
             if (json.HasValues)
             {
                 mapping.DisplayName = json["displayname"] != null ? json["displayname"].ToString() : null;
-                // A missing version becomes None; an unknown version name makes Enum.Parse throw.
-                mapping.Version = json["version"] != null ? (Web.Interfaces.MappingComponent.Model.MappingVersion)Enum.Parse(typeof(Web.Interfaces.MappingComponent.Model.MappingVersion), json["version"].ToString()) : Web.Interfaces.MappingComponent.Model.MappingVersion.None;
-                if (mapping.Version == Web.Interfaces.MappingComponent.Model.MappingVersion.V_4)
+                // A missing version becomes the unnamed default (0); an unknown version name makes Enum.Parse throw.
+                mapping.Version = json["version"] != null ? (Web.Interfaces.MappingComponent.Model.MappingVersion)Enum.Parse(typeof(Web.Interfaces.MappingComponent.Model.MappingVersion), json["version"].ToString()) : default(Web.Interfaces.MappingComponent.Model.MappingVersion);
+                if (mapping.Version == Web.Interfaces.MappingComponent.Model.MappingVersion.Version03)
                 {
                     // For V_4 the saved JSON itself is rewritten in place before any field is
                     // read, so binary fields pick up their suffixed xpaths.
@@ -63,7 +63,7 @@ namespace PrireNor.MappingComponent.Services
                         // "array" (for example ArrayAppend). In that case the link uses an Array
                         // clone of the from element.
                         if (mapping.FirstSource.Elements.FirstOrDefault(e => e.Field == elementFrom.Field) != null
-                            && dataSourceTo.Type == DataSourceTypes.Output
+                            && dataSourceTo.Type == DataSourceTypes.ExternSystem
                             && elementTo.ElementType.ToString().ToLower().StartsWith("array"))
                         {
                             // The clone gets its own field, so changing its type leaves the
@@ -73,7 +73,7 @@ namespace PrireNor.MappingComponent.Services
                             elementFrom.Field.FieldType = DataSourceElementType.Array;
                             dataSourceFrom.Elements.Add(elementFrom);
                         }
-                        else if ((dataSourceFrom.Type == DataSourceTypes.Input || dataSourceFrom.Type == DataSourceTypes.Function)
+                        else if ((dataSourceFrom.Type == DataSourceTypes.PrirenorModel || dataSourceFrom.Type == DataSourceTypes.Function)
                             && (elementFrom.Field.FieldType == DataSourceElementType.Value || elementFrom.Field.FieldType == DataSourceElementType.ValueBinaryData || elementFrom.Field.FieldType == DataSourceElementType.ValueBinaryFileName)
                             && elementTo.Field.FieldType == DataSourceElementType.Array)
                         {
@@ -82,7 +82,7 @@ namespace PrireNor.MappingComponent.Services
                             elementTo.Field.FieldType = DataSourceElementType.Value;
                             dataSourceTo.Elements.Add(elementTo);
                         }
-                        else if ((dataSourceFrom.Type == DataSourceTypes.Input || dataSourceFrom.Type == DataSourceTypes.Function)
+                        else if ((dataSourceFrom.Type == DataSourceTypes.PrirenorModel || dataSourceFrom.Type == DataSourceTypes.Function)
                             && elementFrom.Field.FieldType == DataSourceElementType.Array && elementTo.Field.FieldType == DataSourceElementType.Value)
                         {
                             elementTo = CloneDataSourceElement(elementTo);

@@ -9,7 +9,7 @@ namespace PrireNor.MappingComponent.Services
     /// <summary>
     /// One instance per request.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     class MappingDataLoaderService : IMappingDataLoaderService
     {
         IMappingServices _mappingServices;

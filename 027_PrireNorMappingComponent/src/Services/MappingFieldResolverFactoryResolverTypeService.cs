@@ -3,7 +3,7 @@ using PrireNor.MappingComponent.Model;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace PrireNor.MappingComponent.Services
 {
@@ -11,7 +11,7 @@ namespace PrireNor.MappingComponent.Services
     /// Maps each ResolverType to the resolver class built for it, recreated on every resolve as set
     /// by the lifetime scope.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Reinstatiate)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class MappingFieldResolverFactoryResolverTypeService : FactoryBase<ResolverType, IMappingFieldResolver>,
         IMappingFieldResolverFactory
     {

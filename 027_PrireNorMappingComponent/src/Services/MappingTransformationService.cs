@@ -1,6 +1,3 @@
-using PrireNor.MappingComponent.Services.DataSourceFactories;
-using PrireNor.MappingComponent.Services.DataSourceProcessor;
-using PrireNor.MappingComponent.Services.DataSourceProcessorFactories;
 using PrireNor.WFES.Interfaces.DataServices;
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.Injection.Attributes;
@@ -17,14 +14,12 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Web;
 using PrireNor.MappingComponent.Model;
-using PrireNor.MappingComponent.Services.DataSourceFields;
-using PrireNor.MappingComponent.Services.DataSourceResolver;
 using PrireNor.PAL.XPath;
 
 namespace PrireNor.MappingComponent.Services
 {
     [Serializable]
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerCall)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class MappingTransformationService : IMappingTransformationService
     {
         private const string REGEX_LITERAL_PATTER = "'(@?\\w|\\.|\\s|:|<|>|\\(|\\)|\\{|\\}|\\-)*'";
@@ -96,8 +91,8 @@ namespace PrireNor.MappingComponent.Services
                 {
                     case DataSourceElementType.ArrayReplace:
                     case DataSourceElementType.ArrayReplaceWithChildren:
-                    case DataSourceElementType.ArrayAdd:
-                    case DataSourceElementType.ArrayAddWithChildren:
+                    case DataSourceElementType.ArrayAppend:
+                    case DataSourceElementType.Array:
                         AddArrayElements(jsonData, element, arrayElements);
                         break;
                 }
@@ -109,7 +104,7 @@ namespace PrireNor.MappingComponent.Services
                 {
                     case DataSourceElementType.Value:
                     case DataSourceElementType.ValueBinaryData:
-                    case DataSourceElementType.UserAgent:
+                    case DataSourceElementType.ValueBinaryFileName:
                         if (IfIsArrayValueGetArrayElement(arrayElements, element))
                         {
                             AddArrayElementToPartialJson(jsonData, partialJson, arrayElements, element, processorFactoryContext);

@@ -11,7 +11,7 @@ namespace PrireNor.MappingComponent.Services
     using System.Xml.Xsl;
 
     [Serializable]
-    [Prirenor.Injection.Attributes.DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerRequest)]
+    [Prirenor.Injection.Attributes.DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class XsltOnJsonService : IXsltOnJsonService
     {
         private readonly IJSONConvertService _jsonConvertService;
