@@ -65,6 +65,8 @@ namespace Prirenor.Trace
 	    Rpa_Response = 1803,
         Rpa_ResponseTransformed = 1804,
 	    Rpa_MonitoringJobs = 1805,
+	    // The UiPath and Automation Anywhere logs (039); numbers not known from the tree, the next free ones of this group.
+	    UIPATH_INTERFACE = 1806, RpaInterop = 1807,
 
         Render = 2000,
 		Render_Forms = 2001,
@@ -94,6 +96,8 @@ namespace Prirenor.Trace
 
         Scheduler = 4000,
         Scheduler_EmailIntegration = 4001,
+        // Case generation of the email integration (039 EmailIntegrationProcessor); number not known from the tree.
+        TRACE_GENERATE_CASE_DOC = 4002,
 
         Replication = 4100,
 
@@ -152,6 +156,8 @@ namespace Prirenor.Trace
 		Organization_UserProperties = 304007,
 		Organization_UserGroup = 304008,
 		Organization_HollidaySchema = 304009,
+		// User synchronization logs (101 SCIMv2Service, 072 UserHandlerFacade); numbers not known from the tree.
+		SCIMServiceTrace = 304010, UserSync = 304011,
 
 		Systems = 305000,
 		Systems_Provider = 305001,
@@ -205,7 +211,9 @@ namespace Prirenor.Trace
 		Execution = 3,
         Rpa = 4,
 		Rules = 5,
-        Triggers = 6
+        Triggers = 6,
+        // Named by 039's trace properties and loggers; numbers not known from the tree.
+        InterfaceStatistics = 7, RPAMapping = 8, RPA_LOG = 9, Work = 10
 	}
 
 	/// <summary>

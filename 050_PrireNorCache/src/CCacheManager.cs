@@ -90,6 +90,19 @@ namespace PrireNor.Cache
             }
         }
 
+        private readonly CNotRemovableCacheManager notRemovableCacheManager = new CNotRemovableCacheManager();
+
+        /// <summary>
+        /// Process-wide cache whose items stay until they are removed with ForceRemove.
+        /// </summary>
+        public static CNotRemovableCacheManager NotRemovableCache
+        {
+            get
+            {
+                return CacheManagerInstance.notRemovableCacheManager;
+            }
+        }
+
         private IDataCacheManager _dataCache;
 
         public static IDataCacheManager DataCache

@@ -190,6 +190,11 @@ namespace PrireNor.Cache
 			this.Add(prefix, key, keyData, new ICacheItemExpiration[] { new CAbsoluteTime(expirationDate) }, priority, 0, null);
 		}
 
+		public void Add(string prefix, string key, object keyData, TimeSpan slidingExpiration)
+		{
+			this.Add(prefix, key, keyData, slidingExpiration, CacheItemPriority.Normal);
+		}
+
 		public void Add(string prefix, string key, object keyData, TimeSpan slidingExpiration, CacheItemPriority priority)
 		{
 			this.Add(prefix, key, keyData, new ICacheItemExpiration[] { new CSlidingTime(slidingExpiration) }, priority, 0, null);

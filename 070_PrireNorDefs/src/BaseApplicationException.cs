@@ -756,7 +756,88 @@ namespace PrireNor.Defs
             ErrorGenerandoRecursosBD, NUMBERERRORDALANGUAGE, NUMBERERRORDAENTITY, ATTRIBUTE_NO_EXIST, LocalizedAttributeDoesntExist, ERROR_VALIDATING_CULTURE,
 
             // Named codes the component library part (009) throws; their numbers are not known from the tree
-            COULD_NOT_GENERATE_RULE_CONTEXT, METHOD_NOT_FOUND_IN_RULE_CONTEXT, LIBRARY_RULE_VALIDATION_EXCEPTION, VALIDATION_EXCEPTION
+            COULD_NOT_GENERATE_RULE_CONTEXT, METHOD_NOT_FOUND_IN_RULE_CONTEXT, LIBRARY_RULE_VALIDATION_EXCEPTION, VALIDATION_EXCEPTION,
+
+            // Named codes the organization part (101) throws; their numbers are not known from the tree
+            VALIDATION_ERROR, ERR_CANT_RETRIVE, NUM_ERROR, userDoesNotHaveTheOrg, NumberError_UserMgrDelegateLoop,
+
+            // Named codes the rules part (081) throws; their numbers are not known from the tree
+            eRuleFailedEvaluation, eRuleFailedExecution, E_EVAL_RULE_ERROR, INVALID_DEFINITION_USE, KEY_NOT_IN_VOCABULARY, DEFINITION_NOT_FOUND,
+            E_FUNCTION_NOT_FOUND, OPERATOR_NOT_IMPLEMENTED, EXPRESSION_NOT_SUPPORTED, MAILER_UNKNOW_SEND,
+
+            // Named codes the work portal part (078) throws; their numbers are not known from the tree
+            EX_WP_INTERNAL_FIELD_IS_NOT_SUPPORTED, eCWPPropertyDoesNotExist,
+
+            // Named codes the entity manager part (035) throws; their numbers are not known from the tree
+            ATTRIBUTE_DOESNOT_EXIST, BAEntityDataNotFound, BAEntityNoColumns, BAInvalidKey, BAKeyDuplicated, BadParameters,
+            CANNOT_CHANGE_ENTITY_DB, CEM_INVALID_FACT_INT, CEM_INVALID_FACT_INT_RIGHT, CEM_INVALID_FACT_KEYTYPE_LEFT,
+            CEM_INVALID_FACT_KEYTYPE_RIGHT, CEM_INVALID_FACT_SOURCE, CEM_INVALID_FACT_SOURCE_ALREADY_SS,
+            CEM_INVALID_FACT_SOURCE_MM, CEM_INVALID_FACT_SOURCE_SS, CEM_INVALID_FACT_SOURCE_TYPE, CE_REPLICATIONNOTFOUND,
+            CEntityDA_Administrable, CEntityDA_RecordNotFound, CEntityDA_TooManyRecords, CEntityMD_Administrable,
+            CEntityMD_AlreadyDeleted, CEntityMD_AttributeNameAlreadyInUseInFact, CEntityMD_AttributeNotFound,
+            CEntityMD_FactNameAlreadyInUseInAttribute, CEntityMD_FactNotFound, CEntityMD_FactNotUnique,
+            CEntityMD_IndexAttributesNotUniqueValues, CEntityMD_IndexNotUnique, CEntityMD_InvalidColumnDataType,
+            CEntityMD_KeyAttribNull, CEntityMD_KeyAttribRepeated, CEntityMD_MasterContentType, CEntityMD_MetadataDef,
+            CEntityMD_MetadataNotFound, CEntityMD_NoCompositeKey, CEntityMD_NoIdName, CEntityMD_NotUniqueName,
+            CEntityMD_TypeLength, CEntityMngr_DataNotFound, CEntityMngr_KeyAttrib, CEntityMngr_NoKey, CEntityMngr_NoValuePair,
+            CEntityMngr_NullKeyAttrib, CEntityNoKey, CEntity_AppDelete, CEntity_CannotUpdate, CEntity_CanntAdd,
+            CEntity_CanntDelete, CEntity_CantAssignUnicode, CEntity_ClosedDelete, CEntity_ClosedUpdate, CEntity_DeleteReferenced,
+            CEntity_DisabledForbidden, CEntity_Integrity, CEntity_KeyColNull, CEntity_KeyDuplicated, CEntity_KeyForbidden,
+            CEntity_NoKey, CEntity_NotMetadata, CEntity_RetrieveValue, CEntity_SingleFact, CEntity_UpdateNotReferenced,
+            CUser_CannotEnabled, CUser_CannotEnabledGDPR,
+            CannotCreateEntityWithEmptyBizkeyTheVirtualizedEntitiesMustHaveNonEmptyBizkey,
+            CannotCreateNewEntityWithDuplicatedUniqueKey, ClosedItemsTableAlreadyExists, EM_ENTITY_KEY_COL_NULL,
+            ENUMBERERROR_SOURCE_INCORRECT_DEFINITION, ERR_ADD_REPLICATION, ERR_ENTITY_DOESNT_EXIST, ERR_GETALL_REPS,
+            ERR_GET_REPS_FOR_RUNNING, ERR_GET_REP_ENTITIES, ERR_UPDATE_NEXTRUNTIME, ERR_UPDATE_REPLICATION,
+            ERR_UPDATE_REPLICATION_NEXTRUNTIME, EXTERNAL_ENTITY_RETREIVE, EntityAddedButIdIsUnknown, EntityAlreadyExists,
+            EntityClassUnknown, EntityDataDataNotFound, EntityDataKeyDuplicated, EntityMDFactNotFound,
+            EntityMDHashTableElementNotFound, EntityNoAttribToInsert, EntityNoRowIdentityDefined, EntityNotAdministrable,
+            ErrorByDataNoRowsExists, ErrorByKeyDuplicate, ExternalEntityCannotFindItemForInstance, FACT_MULTIPLE_METADATA,
+            FACT_MULTIPLE_METADATA_NOT_FOUND, FileUploadRecord_FileTooBig, FileUploadRecord_SecurityThreat,
+            GEN_ERROR_CANNOT_CHANGE_TYPE, HashAdd, HashFactNotFound, HashMDAdd, HashMDRemove, HashRemove, INVALID_SETXPATH,
+            IdentityValueUnknown, IllegalEntityTypeChange, InvalidAttribute_Value_Type, ListAlreadyExists,
+            ListEntityNotFoundInList, ListEntityNotSet, ListFactInvalid, ListGetDataTable, ListIDsInvalid, ListInvalidAdd,
+            ListNotEditable, ListNotSet, NameUsedAlready, RIGHT_ENTITY_MULTIPLE, RIGHT_ENTITY_NOT_FOUND,
+            RIGHT_ENTITY_NO_SPECIFIED, ReplicationDeleted, ReplicationDuplicated, SINGLESINGLE_NO_CHILD,
+            TableTypeChangeIsForbidden, VIRTUAL_ENTITY_NOT_EXIST, VIRTUAL_ENTITY_NO_ASSEMBLY, VIRTUAL_ENTITY_NO_CLASS,
+            VIRTUAL_ENTITY_NO_PROVIDER, VIRTUAL_PROVIDER_NOT_EXIST, VIRTUAL_PROVIDER_NOT_METADATA, VIRTUAL_PROVIDER_NO_ASSEMBLY,
+            VIRTUAL_PROVIDER_NO_CLASS, attributeMDMaxLength, eCEntityAssemblyNameNotSpecified, eCEntityAssemblyNotFound,
+            eCEntityDoesNotImplementEntityVirtualization, eCEntityDoesNotImplementProviderVirtualization,
+            eCEntityDoesNotImplementReplicationEntVirtualization, eCEntityDoesNotLoad, eCEntityDoesNotLoadAss,
+            eCEntityExternalSrcError, eCEntityGeneric, eCEntityIncompleteData, eCEntityInstantiationWithoutOperationCache,
+            eCEntityInvalidAssembly, eCEntityTableMgr_AttrNotFound, eCEntityTableMgr_GetDataTable, eCEntityTableMgr_GetDataTable2,
+            eCEntityTableMgr_GetDataTable3, eCEntityTableMgr_InvalidValueVirtualFilter, eCEntityTableMgr_ParsingError,
+            eCEntityTableMgr_UnexpectedError, eCEntityTableMgr_UnsupportedOperationFilter, eCannotAddAttrib, eCannotDelAttrib,
+            eEntityTypeError, eExternalProviderExceptionVirtualization, eInvalidAttributeAccess, eT203, eT204, eT205,
+            errEntityAttributeIsNull, errEntityCannotManipulate, errEntityManagerEntityNotSupported, errExecCommandFailed,
+            errUnableLoadEntSchema, iAttributeNotFound, iBizKeyAttribsNull, iEntityValueError, iInternalCacheKeyNull,
+
+            // Named codes the scheduler part (047) throws; their numbers are not known from the tree
+            AddJobData, AddJobDataNoData, CJOBMGR_INVALID_PARAM, CJOBMGR_JOB_EXISTS, CJobSch_Duplicated, CJobSch_NotFound,
+            CJobStep_Duplicated, CJobStep_NotFound, CSchDaCannotGetJob, Cancel_AwiExec_On_Closed_Cases, Cancel_Job_On_Closed_Cases,
+            DATABASE_EXCEPTION, DeleteJob, Delete_AwiExec_On_Closed_Cases, E_GETSCHEDULER_ASYNCHTRIGGER_ERROR,
+            EmailIntegration_BackgroundJobCouldNotBePersisted, Escalation_CouldNotDeleteCaseResources, Escalation_ExceptionWhileMovingCase,
+            GetJob, GetJobExecutionLogs, GetJobIdByName, GetJobScheduleIDs, GetJobSchedules, GetJobStepIDs, GetJobSteps, GetJobTypeInfo,
+            GetJobsForRunning, Job_Error_Delete, MarkJobAsDeleted, MarkJobsAsDeleted, NotSpecified, Operation_ExceptionOnDatabase,
+            PersistencyException_BackgroundJobCouldNotBePersisted, RecurringJobTimeLessThanCero, Replication_BackgroundJobCouldNotBePersisted,
+            SCHEDULER_EXEC_SCHEDULER_DELETED, SQL_EXCEPTION, Scheduler_AssignationLog_DeleteNotActivator, Scheduler_CloseError_Delete_Table,
+            Scheduler_CloseError_WorkItem, Scheduler_DB_Error, Scheduler_DB_Error_DeleteCancelWorkitemsByEventsBasedExc,
+            Scheduler_Delete_Process_Task, Scheduler_GetJobs_Error, Scheduler_TimeRange_Error, UnknownError, UpdateJobNextRunTime,
+            Wf_ExceptionFinishingWorkflow, cEXCINVALIDCJOB, cEXCINVALIDJOBID, cEXCJOBALREADYDELETED, cEXCJOBDEFINITIONERROR, cEXCJOBNOTFOUND,
+            eCatalog, eJobSchHashtable_NoAddDirect, eJobSchHashtable_NoDelDirect, eJobSchHashtable_NotFound, eJobStepsHachTable_NoAddDirect,
+            eJobStepsHachTable_NoDelDirect, eJobStepsHachTable_NotFound, eMetadataSQLError, eOAuthCleaning, eOAuthCleaningDelete,
+            eReplicationProcessSQLProblem, eSchedulerConfigSQLProblem, eSchedulerExecutionFailed,
+
+            // Named codes the interop part (039) throws; their numbers are not known from the tree
+            CouldNotSerializeObject, INTEROP_WSDL_NOTFOUND, INTEROP_WSDL_WSNOTWORKING, INTEROP_WS_TIMEOUT, MethodNotFound,
+            NullWSParameterNullType, SoapClientNotFound, TooManyFunctionCalls, eDataProcessingError,
+            // Named codes the authentication part (100) throws; their numbers are not known from the tree
+            ERROR_NOT_AUTHENTICATED, ERROR_USER_NOT_FOUND, ERROR_USER_IS_NOT_ENABLE, ERROR_AUTHENTICATION_USER_NOT_FOUND_IN_PRIRENOR,
+            ERROR_AUTHENTICATION_MULTIPLE_USERS_WITH_THE_SAME_EMAIL, ERROR_AUTHENTICATION_FEDERATE_HTTP_HEADERS_HAVE_BEEN_SENT,
+            userNotFoundException, userNotEnabled, CannotExtractDomain, cArchetypeDA_AddArchetype,
+
+            // Named codes the workflow engine part (017) throws; their numbers are not known from the tree
+            Historical_Queries_Error
         }
 
 

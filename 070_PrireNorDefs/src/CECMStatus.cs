@@ -15,7 +15,11 @@ namespace PrireNor.Defs
             UNDEFINED = 6,
             Versioned = 7,
             Updatable = 8,
-            PrivateWorkingCopy = 9
+            PrivateWorkingCopy = 9,
+            // The states 067's RenderUtil.getActionResponse switches on; their numbers are not known.
+            Busy = 10,
+            Available = 11,
+            Released = 12
         }
     }
 }

@@ -8,5 +8,6 @@ namespace PrireNor.Defs
         Library = 1,
         Execution = 2,
         BooleanExpression = 3,
+        ConditionTable,
     }
 }

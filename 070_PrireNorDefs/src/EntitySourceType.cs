@@ -10,6 +10,10 @@ namespace PrireNor.Defs
         /// </summary>
         DBTable = 1,
         Rule = 2,
-        ClassInterface = 3
+        ClassInterface = 3,
+
+        // Entities whose instances live in an outside source (virtual or replicated; 035's entity manager);
+        // the number is not known from the tree
+        ExternalSource = 4
     }
 }

@@ -16,6 +16,8 @@ namespace PrireNor.Defs
         Local,
         SaaSClient,
         // The standby of a production environment (019 OAuth2Tools); number not known from the tree
-        BPM_PRODUCTION_STANDBY_ENV
+        BPM_PRODUCTION_STANDBY_ENV,
+        // A runtime (non-design) environment (057 AuthorizationManagerService, 035 CEntity); number not known from the tree
+        Runtime
     }
 }

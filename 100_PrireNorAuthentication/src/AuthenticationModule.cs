@@ -21,18 +21,18 @@ namespace PrireNor.Authentication
         public void Configure(IBinder binder)
         {
             // MFA
-            binder.RegisterType<IMFAVerificationDA, MFAVerificationDA>(LifetimeScopeType.Instance);
-            binder.RegisterType<IMFAService, MFAService>(LifetimeScopeType.Instance);
-            binder.RegisterType<IMFAUtilities, MFAUtilities>(LifetimeScopeType.Instance);
+            binder.RegisterType<IMFAVerificationDA, MFAVerificationDA>(LifetimeScopeType.Transient);
+            binder.RegisterType<IMFAService, MFAService>(LifetimeScopeType.Transient);
+            binder.RegisterType<IMFAUtilities, MFAUtilities>(LifetimeScopeType.Transient);
 
             // Email is the only registered implementation of IMFAProviderTypes.
-            binder.RegisterType<Authenticator.MFA.Providers.IMFAProviderTypes, EmailProvider>(LifetimeScopeType.Instance);
-            binder.RegisterType<IMFAEmailVerify, SMTPServer>(LifetimeScopeType.Instance);
-            binder.RegisterType<IMFASMSVerify, TwilioProvider>(LifetimeScopeType.Instance);
+            binder.RegisterType<Authenticator.MFA.Providers.IMFAProviderTypes, EmailProvider>(LifetimeScopeType.Transient);
+            binder.RegisterType<IMFAEmailVerify, SMTPServer>(LifetimeScopeType.Transient);
+            binder.RegisterType<IMFASMSVerify, TwilioProvider>(LifetimeScopeType.Transient);
 
-            binder.RegisterType<IIdentityProviderServiceUtil, IdentityProviderServiceUtil>(LifetimeScopeType.Instance);
+            binder.RegisterType<IIdentityProviderServiceUtil, IdentityProviderServiceUtil>(LifetimeScopeType.Transient);
 
-            binder.RegisterType<ICookieSSOService, CookieSSOService>(LifetimeScopeType.Instance);
+            binder.RegisterType<ICookieSSOService, CookieSSOService>(LifetimeScopeType.Transient);
 
             // Runs last, after the explicit registrations above.
             binder.RegisterDefaultInterfaceImplementations(typeof(AuthenticationModule).Assembly, typeof(AuthenticationModule).Namespace);

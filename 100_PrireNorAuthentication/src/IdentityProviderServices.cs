@@ -15,7 +15,7 @@ namespace PrireNor.Authentication
     /// <summary>
     /// One instance per lifetime scope, so the injected services are shared within that scope.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerLifetimeScope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class IdentityProviderServices : IIdentityProviderService
     {
         private readonly IAuthenticationService _authenticationService;

@@ -34,6 +34,13 @@ namespace Prirenor.Metadata
         public RuleFamily Family { get; set; }
 
         public List<RuleParam> Params { get; set; }
+
+        /// <summary>
+        /// The context entity of a boolean expression rule; null when it has none.
+        /// </summary>
+        public System.Guid? Entity { get; set; }
+
+        public bool? IsReusable { get; set; }
     }
 
     /// <summary>
@@ -42,6 +49,12 @@ namespace Prirenor.Metadata
     public class RuleParam
     {
         public string Name { get; set; }
+
+        public string Description { get; set; }
+
+        public Prirenor.Interfaces.Rules.RuleDataType Type { get; set; }
+
+        public int Order { get; set; }
     }
 
     /// <summary>

@@ -14,5 +14,7 @@ namespace Prirenor.Metadata
         {
             get { return Objects.BR_RuleFamily; }
         }
+
+        public string DisplayName { get; set; }
     }
 }

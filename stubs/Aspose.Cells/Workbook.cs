@@ -16,7 +16,8 @@ namespace Aspose.Cells
     public enum SaveFormat
     {
         Xlsx,
-        Pdf
+        Pdf,
+        Excel97To2003
     }
 
     public enum LookAtType
@@ -50,12 +51,30 @@ namespace Aspose.Cells
     {
     }
 
-    public class Workbook
+    public partial class Workbook
     {
         private static readonly XNamespace S = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
         private static readonly XNamespace R = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
         private static readonly XNamespace Rel = "http://schemas.openxmlformats.org/package/2006/relationships";
         private readonly byte[] _package;
+
+        /// <summary>A new workbook with one empty sheet ("Sheet1").</summary>
+        public Workbook()
+        {
+            Worksheets = new WorksheetCollection();
+            Worksheets.Add(new Worksheet("Sheet1", 0));
+        }
+
+        public Workbook(FileFormatType fileFormatType)
+            : this()
+        {
+        }
+
+        /// <summary>Only .xlsx packages load; other formats need Aspose's engine.</summary>
+        public Workbook(Stream stream, LoadOptions loadOptions)
+            : this(ReadAll(stream))
+        {
+        }
 
         public Workbook(string fileName)
             : this(File.ReadAllBytes(fileName))
@@ -104,19 +123,26 @@ namespace Aspose.Cells
 
         public void Save(string fileName)
         {
-            File.WriteAllBytes(fileName, _package);
+            File.WriteAllBytes(fileName, Package());
+        }
+
+        /// <summary>The package read, or a new .xlsx package when cells were written.</summary>
+        private byte[] Package()
+        {
+            return _package != null && !Worksheets.Cast<Worksheet>().Any(w => w.Cells.Changed) ? _package : XlsxWriter.Write(this);
         }
 
         public void Save(Stream stream, SaveFormat saveFormat)
         {
             if (saveFormat != SaveFormat.Xlsx)
                 throw new NotSupportedException("Aspose.Cells stand-in: " + saveFormat + " output needs Aspose's rendering engine.");
-            stream.Write(_package, 0, _package.Length);
+            byte[] package = Package();
+            stream.Write(package, 0, package.Length);
         }
 
         public void Save(Stream stream, SaveOptions saveOptions)
         {
-            Save(stream, saveOptions is PdfSaveOptions ? SaveFormat.Pdf : SaveFormat.Xlsx);
+            Save(stream, saveOptions is PdfSaveOptions ? SaveFormat.Pdf : saveOptions is XlsSaveOptions ? SaveFormat.Excel97To2003 : SaveFormat.Xlsx);
         }
 
         private static XDocument Load(ZipArchive zip, string name)
@@ -155,13 +181,13 @@ namespace Aspose.Cells
         }
     }
 
-    public class Worksheet
+    public partial class Worksheet
     {
         internal Worksheet(string name, int index)
         {
             Name = name;
             Index = index;
-            Cells = new Cells();
+            Cells = new Cells { Worksheet = this };
         }
 
         public string Name { get; }
@@ -169,14 +195,27 @@ namespace Aspose.Cells
         public int Index { get; }
 
         public Cells Cells { get; }
+
+        public PageSetup PageSetup { get; } = new PageSetup();
+
+        /// <summary>Column widths are layout, which the stand-in does not keep.</summary>
+        public void AutoFitColumns()
+        {
+        }
+
+        /// <summary>Row heights are layout, which the stand-in does not keep.</summary>
+        public void AutoFitRows()
+        {
+        }
     }
 
-    public class Cells
+    public partial class Cells
     {
         private readonly List<Cell> _cells = new List<Cell>();
 
         internal void Add(Cell cell)
         {
+            cell.Owner = this;
             _cells.Add(cell);
         }
 
@@ -202,7 +241,7 @@ namespace Aspose.Cells
         }
     }
 
-    public class Cell
+    public partial class Cell
     {
         internal Cell(string name, object value)
         {
@@ -211,8 +250,22 @@ namespace Aspose.Cells
         }
 
         /// <summary>The cell reference, e.g. "B3".</summary>
-        public string Name { get; }
+        public string Name { get; internal set; }
 
-        public object Value { get; }
+        public object Value { get; set; }
+
+        internal Style Style { get; private set; }
+
+        public Style GetStyle()
+        {
+            return Style ?? new Style();
+        }
+
+        /// <summary>Keeps a copy of the style's number format and wrap flag.</summary>
+        public void SetStyle(Style style)
+        {
+            Style = new Style { Number = style.Number, IsTextWrapped = style.IsTextWrapped, Custom = style.Custom, CultureCustom = style.CultureCustom };
+            Style.Font.IsBold = style.Font.IsBold;
+        }
     }
 }

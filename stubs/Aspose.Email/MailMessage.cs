@@ -1,6 +1,7 @@
 // Stand-in for Aspose.Email.MailMessage (Aspose.Email is not served by any registry): the members
 // Prirenor calls, filled from a MimeKit message.
 using System;
+using System.Linq;
 using MimeKit;
 
 namespace Aspose.Email
@@ -13,7 +14,7 @@ namespace Aspose.Email
 
         public string Subject { get; set; }
 
-        public string From { get; set; }
+        public MailAddress From { get; set; }
 
         public string Body { get; set; }
 
@@ -24,9 +25,16 @@ namespace Aspose.Email
                 MessageId = mime.MessageId,
                 Date = mime.Date.DateTime,
                 Subject = mime.Subject,
-                From = mime.From.ToString(),
+                From = new MailAddress(mime.From.Mailboxes.FirstOrDefault()?.Address),
                 Body = mime.TextBody ?? mime.HtmlBody,
             };
         }
+    }
+
+    public class MailAddress
+    {
+        public MailAddress(string address) { Address = address; }
+
+        public string Address { get; }
     }
 }

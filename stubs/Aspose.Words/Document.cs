@@ -35,6 +35,19 @@ namespace Aspose.Words
         {
         }
 
+        /// <summary>Only .docx/.docm packages load; other formats need Aspose's engine.</summary>
+        public Document(Stream stream, LoadOptions loadOptions)
+            : this(ReadLoadable(stream, loadOptions), true)
+        {
+        }
+
+        private static byte[] ReadLoadable(Stream stream, LoadOptions loadOptions)
+        {
+            if (loadOptions != null && loadOptions.LoadFormat != LoadFormat.Auto && loadOptions.LoadFormat != LoadFormat.Docx && loadOptions.LoadFormat != LoadFormat.Docm)
+                throw new NotSupportedException("Aspose.Words stand-in: loading " + loadOptions.LoadFormat + " needs Aspose's engine.");
+            return ReadAll(stream);
+        }
+
         private Document(byte[] package, bool load)
         {
             _package = package;
@@ -55,6 +68,19 @@ namespace Aspose.Words
 
         /// <summary>Pages are not laid out by the stand-in; a document counts as one page.</summary>
         public int PageCount { get { return 1; } }
+
+        public MailMerging.MailMerge MailMerge { get { return new MailMerging.MailMerge(this); } }
+
+        /// <summary>Appends copies of the source's blocks; formatting is not modelled, so the mode changes nothing.</summary>
+        public void AppendDocument(Document srcDoc, ImportFormatMode importFormatMode)
+        {
+            foreach (Node node in srcDoc.Children.ToList()) AppendChild(node.Clone(true));
+        }
+
+        /// <summary>Fields are not evaluated by the stand-in; their results stay as they are.</summary>
+        public void UpdateFields()
+        {
+        }
 
         public Document Clone()
         {

@@ -17,6 +17,20 @@ namespace Aspose.Words
 
         public Document Document { get; }
 
+        /// <summary>The page setup of the current section (page size in points).</summary>
+        public PageSetup PageSetup { get; } = new PageSetup();
+
+        public void InsertBreak(BreakType breakType)
+        {
+            throw new System.NotSupportedException("Aspose.Words stand-in: " + breakType + " needs Aspose's layout engine.");
+        }
+
+        public void InsertImage(System.Drawing.Image image, Drawing.RelativeHorizontalPosition horzPos, double left,
+            Drawing.RelativeVerticalPosition vertPos, double top, double width, double height, Drawing.WrapType wrapType)
+        {
+            throw new System.NotSupportedException("Aspose.Words stand-in: placing images needs Aspose's layout engine.");
+        }
+
         /// <summary>An inline node puts the cursor before it; a paragraph puts it at its end.</summary>
         public void MoveTo(Node node)
         {

@@ -57,6 +57,11 @@ namespace Aspose.Words
 
         public abstract Node Clone(bool isCloneChildren);
 
+        public void Remove()
+        {
+            if (ParentNode != null) ParentNode.RemoveChild(this);
+        }
+
         /// <summary>Only SaveFormat.Text is supported: the node's text.</summary>
         public string ToString(SaveFormat saveFormat)
         {

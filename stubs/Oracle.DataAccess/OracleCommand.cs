@@ -253,6 +253,20 @@ namespace Oracle.DataAccess.Client
             return Add(new OracleParameter(name, dbType, size));
         }
 
+        public OracleParameter Add(string name, OracleDbType dbType, int size, ParameterDirection direction, bool isNullable, byte precision,
+            byte scale, string srcColumn, DataRowVersion srcVersion, object val)
+        {
+            var parameter = new OracleParameter(name, dbType, size, val, direction)
+            {
+                IsNullable = isNullable,
+                Precision = precision,
+                Scale = scale,
+                SourceColumn = srcColumn,
+                SourceVersion = srcVersion
+            };
+            return Add(parameter);
+        }
+
         public override int Add(object value)
         {
             m_oList.Add((OracleParameter)value);

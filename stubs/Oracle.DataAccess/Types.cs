@@ -114,4 +114,31 @@ namespace Oracle.DataAccess.Types
         public static explicit operator string(OracleString val) { return val.Value; }
         public static implicit operator OracleString(string val) { return new OracleString(val); }
     }
+
+    public struct OracleDate : INullable, IComparable
+    {
+        private readonly DateTime? m_dtValue;
+
+        public static readonly OracleDate Null = new OracleDate();
+
+        public OracleDate(DateTime dt) { m_dtValue = dt; }
+
+        public bool IsNull { get { return !m_dtValue.HasValue; } }
+
+        public DateTime Value
+        {
+            get
+            {
+                if (IsNull) throw new InvalidOperationException("OracleDate is null.");
+                return m_dtValue.Value;
+            }
+        }
+
+        public int CompareTo(object obj)
+        {
+            return Nullable.Compare(m_dtValue, ((OracleDate)obj).m_dtValue);
+        }
+
+        public override string ToString() { return IsNull ? "null" : m_dtValue.Value.ToString(System.Globalization.CultureInfo.CurrentCulture); }
+    }
 }

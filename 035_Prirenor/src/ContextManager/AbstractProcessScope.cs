@@ -30,7 +30,7 @@ namespace PrireNor.ContextManager
     /// Base class for ProcessScope Local and Remote
     /// This class concentrates all the common xpath resolving.
     /// </summary>
-    abstract class AbstractProcessScope : GenericScope
+    abstract class AbstractProcessScope : GenericScope, IScopeable
     {
         #region Fields
 

@@ -247,18 +247,18 @@ namespace PrireNor.ContextManager
 
         public virtual void RollBackAll()
         {
-            HistoryLogManager.RollBackByType(Id, TypeRollBack.TOTAL_ROLLBACK, ScopeType);
+            HistoryLogManager.RollBackByType(Id, TypeRollBack.All, ScopeType);
         }
 
         public virtual void RollBackAllCheckpoints()
         {
             // Takes the same total rollback as RollBackAll.
-            HistoryLogManager.RollBackByType(Id, TypeRollBack.TOTAL_ROLLBACK, ScopeType);
+            HistoryLogManager.RollBackByType(Id, TypeRollBack.All, ScopeType);
         }
 
         public virtual void RollBack()
         {
-            HistoryLogManager.RollBackByType(Id, TypeRollBack.PARTIAL_ROLLBACK, ScopeType);
+            HistoryLogManager.RollBackByType(Id, TypeRollBack.Single, ScopeType);
         }
 
         public virtual void RollBackAllActions()

@@ -27,6 +27,7 @@ using PrireNor.PALII.PrireNor.PAL.historylog;
 using PrireNor.Util;
 using Newtonsoft.Json;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 
 namespace PrireNor.ContextManager
 {
@@ -694,7 +695,7 @@ namespace PrireNor.ContextManager
         private bool IsStakeHolderEntity(object ent)
         {
             var entity = (CEntity)ent;
-            return (entity.Type == EntityType.Stakeholder);
+            return (entity.Type == EntityType.StakeHolder);
         }
 
         /// <summary>
@@ -771,17 +772,17 @@ namespace PrireNor.ContextManager
         /// </summary>
         private static void LogObjectAccessEvent(EntityType entityType, bool isNew, Guid guidEnt)
         {
-            if (entityType == EntityType.Parameter || entityType == EntityType.Stakeholder)
+            if (entityType == EntityType.Parameter || entityType == EntityType.StakeHolder)
             {
                 ICredential credential = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.GetCurrentCredential(System.Web.HttpContext.Current);
 
                 if (credential != null)
                 {
-                    EventSubType.ObjectAccess eventSubtyventSubtype = (entityType == EntityType.Stakeholder)
-                        ? (isNew ? EventSubType.ObjectAccess.StakeholderCreate
-                            : EventSubType.ObjectAccess.StakeholderUpdate)
-                        : (isNew ? EventSubType.ObjectAccess.Create
-                            : EventSubType.ObjectAccess.Update);
+                    EventSubType.ObjectAccess eventSubtyventSubtype = (entityType == EntityType.StakeHolder)
+                        ? (isNew ? EventSubType.ObjectAccess.CreateStakeHolder
+                            : EventSubType.ObjectAccess.UpdateStakeholder)
+                        : (isNew ? EventSubType.ObjectAccess.CreateParameter
+                            : EventSubType.ObjectAccess.UpdateParameter);
 
                     ObjectAccessEvent eventProperty = new ObjectAccessEvent(
                         eventSubtyventSubtype,
@@ -1284,7 +1285,7 @@ namespace PrireNor.ContextManager
             try
             {
                 CFact fact = ent.Facts[relationName];
-                if (fact.RelationType != FactRelationType.SingleToMultiple)
+                if (fact.RelationType != FactRelationType.Single_Multiple)
                 {
                     throw new ArgumentException("Attach EntityCollectionItem action can only be a Single to Multiple fact");
                 }
@@ -1456,14 +1457,14 @@ namespace PrireNor.ContextManager
             if (childEntity == null)
                 return;
 
-            if (fact.RelationType == FactRelationType.MultipleToMultiple)
+            if (fact.RelationType == FactRelationType.Multiple_Multiple)
             {
                 if (fact.ChildEntities.Exists(deletedSurrogateKey) && childEntity.SurrogateKeyValue != null)
                 {
                     fact.ChildEntities.Remove(deletedSurrogateKey);
                 }
             }
-            else if (fact.RelationType == FactRelationType.SingleToMultiple)
+            else if (fact.RelationType == FactRelationType.Single_Multiple)
             {
                 if (deleteEntity)
                 {
@@ -1569,7 +1570,7 @@ namespace PrireNor.ContextManager
             {
                 CFact factE = (CFact)loFactEntry.Value;
                 factE.Refresh();
-                if (factE.RelationType == FactRelationType.MultipleToMultiple)
+                if (factE.RelationType == FactRelationType.Multiple_Multiple)
                 {
                     for (int a = factE.ChildEntities.Count, x = 0; x < a; x++)
                     {
@@ -1585,7 +1586,7 @@ namespace PrireNor.ContextManager
         {
             foreach (DictionaryEntry loFactEntry in entity.Facts)
             {
-                if (((CFact)loFactEntry.Value).RelationType == FactRelationType.MultipleToMultiple)
+                if (((CFact)loFactEntry.Value).RelationType == FactRelationType.Multiple_Multiple)
                 {
                     return true;
                 }
@@ -1617,7 +1618,7 @@ namespace PrireNor.ContextManager
             {
                 CFact fact = ent.Facts[relationName];
 
-                if (fact.RelationType.Equals(FactRelationType.MultipleToMultiple))
+                if (fact.RelationType.Equals(FactRelationType.Multiple_Multiple))
                 {
                     CEntity childEntity = (CEntity)getCEntity(fact.RightEntity.Name, pkAdded, true, entitiesMap);
                     dependencyManager.addDependency(childEntity.Name, pkAdded, action);
@@ -1858,7 +1859,7 @@ namespace PrireNor.ContextManager
                     // A child that is no longer stored raises EntityNotFoundException, because
                     // create is false, and is skipped.
                     CEntity cEntDel = (CEntity)getCEntity(fact.RightEntity.Name, tentity, false, entitiesMap);
-                    if (fact.RelationType.Equals(FactRelationType.SingleToMultiple))
+                    if (fact.RelationType.Equals(FactRelationType.Single_Multiple))
                     {
                         string keyChildRemoveMap = cEntDel.Name.ToUpper() + DIVIDE_KEY + tentity;
                         MapEntityElement<CEntity> tent = entitiesMap.GetAsEntity(keyChildRemoveMap);

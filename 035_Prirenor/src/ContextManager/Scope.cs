@@ -165,7 +165,7 @@ namespace PrireNor.ContextManager
 		public override void RollBackAll()
 		{
             // DELETELOG discards this scope's recorded changes instead of passing them up.
-            HistoryLogManager.RollBackByType(this.Id, TypeRollBack.DELETELOG, ScopeType);
+            HistoryLogManager.RollBackByType(this.Id, TypeRollBack.ScopeAll, ScopeType);
 		}
 		#endregion public methods
 

@@ -1102,7 +1102,7 @@ namespace PrireNor.ContextManager
 			OSQL.Append(provider.DatabaseProperties.SelectWithNoLock);
 			OSQL.Append(" WHERE IDCASE = @idCase ");
 
-			provider.AddParameter("@idCase", EDataType.NUMBER, 0, idCase);
+			provider.AddParameter("@idCase", EDataType.Int, 0, idCase);
 			// A missing case makes the scalar null, and Convert.ToInt32 turns it into 0, which
 			// triggers the fallback below.
 			int idWorkflow = Convert.ToInt32(provider.RunQueryScalar(OSQL.ToString()));
@@ -1112,7 +1112,7 @@ namespace PrireNor.ContextManager
 				// Cases not found in WFCASE are looked for in WFCASECL with the same query. Only
 				// when both return 0 is the case treated as unknown.
 				OSQL.Replace("WFCASE", "WFCASECL");
-				provider.AddParameter("@idCase", EDataType.NUMBER, 0, idCase);
+				provider.AddParameter("@idCase", EDataType.Int, 0, idCase);
 				idWorkflow = Convert.ToInt32(provider.RunQueryScalar(OSQL.ToString()));
 
 				if (idWorkflow == 0)

@@ -91,19 +91,19 @@ namespace PrireNor.EntityManager
                     case EDataType.NBool:
                         result = typeof(string);
                         break;
-                    case EDataType.Int16:
+                    case EDataType.SmallInt:
                         result = typeof(Int16);
                         break;
-                    case EDataType.Int32:
+                    case EDataType.Int:
                         result = typeof(Int32);
                         break;
-                    case EDataType.Int64:
+                    case EDataType.BigInt:
                         result = typeof(Int64);
                         break;
                     case EDataType.Money:
                     case EDataType.Float:
                     // Every numeric type with a fraction, including Double, maps to Decimal.
-                    case EDataType.Number:
+                    case EDataType.Numeric:
                     case EDataType.Decimal:
                     case EDataType.Float40:
                         result = typeof(Decimal);
@@ -153,7 +153,7 @@ namespace PrireNor.EntityManager
         {
             get
             {
-                RenderType displayType = Prirenor.BusinessEntities.Forms.RenderType.Unknown;
+                RenderType displayType = Prirenor.BusinessEntities.Forms.RenderType.None;
 
                 // Only Email, Web, File and Image have a display kind; every other type gives
                 // Unknown. GetDisplayType maps these types differently.
@@ -166,7 +166,7 @@ namespace PrireNor.EntityManager
                         displayType = Prirenor.BusinessEntities.Forms.RenderType.webpage;
                         break;
                     case EAttributeType.File:
-                        displayType = Prirenor.BusinessEntities.Forms.RenderType.File;
+                        displayType = Prirenor.BusinessEntities.Forms.RenderType.Upload;
                         break;
                     case EAttributeType.Image:
                         displayType = Prirenor.BusinessEntities.Forms.RenderType.Image;
@@ -220,7 +220,7 @@ namespace PrireNor.EntityManager
                 if (m_AttSharedMD.m_idRelatedEntity > 0)
                 {
                     CEntity relatedEntity = CEntityManager.GetEntity(m_AttSharedMD.m_idRelatedEntity);
-                    if (relatedEntity.SourceType == EntitySourceType.Virtual || relatedEntity.Replicated)
+                    if (relatedEntity.SourceType == EntitySourceType.ExternalSource || relatedEntity.Replicated)
                     {
                         // Checking if exists an attribute with the same external source
                         string relatedExternalSourceForAttribName = m_AttSharedMD.m_sExternalSource;
@@ -259,7 +259,7 @@ namespace PrireNor.EntityManager
                 CEntity relatedEntity = CEntityManager.GetEntity(m_AttSharedMD.m_idRelatedEntity);
                 List<int> relatedKeyAttribs = new List<int>();
 
-                if (relatedEntity.SourceType == EntitySourceType.Virtual || relatedEntity.Replicated)
+                if (relatedEntity.SourceType == EntitySourceType.ExternalSource || relatedEntity.Replicated)
                 {
                     List<string> relatedExternalSourceForAttribNameCollection = new List<string>(
                         ExternalSourceAsQuotedColumnArray);
@@ -486,7 +486,7 @@ namespace PrireNor.EntityManager
         #region Public Methods
         public RenderType GetDisplayType()
         {
-            RenderType displayType = Prirenor.BusinessEntities.Forms.RenderType.Unknown;
+            RenderType displayType = Prirenor.BusinessEntities.Forms.RenderType.None;
             switch (this.AttributeType.AttributeType)
             {
                 case EAttributeType.Email:
@@ -578,7 +578,7 @@ namespace PrireNor.EntityManager
             Object oReturn = null;
 
             // Get the value based on the entity source type
-            if (m_oEntity.SourceType == EntitySourceType.Database)
+            if (m_oEntity.SourceType == EntitySourceType.DBTable)
             {
                 oReturn = CEntityDA.GetAttributeValue(m_oEntity.Source, m_oEntity.SurrogateKey, m_oEntity.EntityKeySource, m_oEntity.KeyAttributeColumns, m_oEntity.SurrogateKeyValue, this.Source, m_oEntity.Type, m_oEntity.ClosedInstancesTable, CEntityManager.BuildInheritanceJoin(m_oEntity.Id));
                 // Encrypted values are decrypted by data type just after the read.
@@ -586,7 +586,7 @@ namespace PrireNor.EntityManager
 
                 return oReturn ;
             }
-            else if (m_oEntity.SourceType == EntitySourceType.Virtual)
+            else if (m_oEntity.SourceType == EntitySourceType.ExternalSource)
             {
                 // When the class instance cache is new, the read is skipped and null, after
                 // decryption, is returned.
@@ -707,7 +707,7 @@ namespace PrireNor.EntityManager
         protected void UpdateSameExternalSourceAttributes()
         {
             // If attribute is part of a virtual entity, then show to Rule about the change, but also update any other attribute with the same external source
-            if (ContainingEntity.SourceType == EntitySourceType.Virtual 
+            if (ContainingEntity.SourceType == EntitySourceType.ExternalSource 
                 && ExternalSource.Length > 0 
                 && IdRelatedEntity > 0)
             {

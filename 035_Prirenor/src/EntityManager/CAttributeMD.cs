@@ -1142,7 +1142,7 @@ namespace PrireNor.EntityManager
 				if (m_idEntRelated > 0)
 				{
 					var relatedEntity = RelatedEntity;
-					if (relatedEntity.SourceType == PrireNor.Defs.EntitySourceType.Database ||
+					if (relatedEntity.SourceType == PrireNor.Defs.EntitySourceType.DBTable ||
 						relatedEntity.EntReplicated)
 					{
 						// Returns the first attribute in the same entity that shares this external

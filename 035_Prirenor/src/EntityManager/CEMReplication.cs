@@ -40,7 +40,7 @@ namespace PrireNor.EntityManager
                 // is harmless if GetTrace returns a shared instance.
                 if (m_SchedulerTracer == null)
                 {
-                    m_SchedulerTracer = TraceManager.GetTrace(PrireNorTraces.SCHEDULER);
+                    m_SchedulerTracer = TraceManager.GetTrace(PrireNorTraces.Scheduler);
                 }
 
                 return m_SchedulerTracer;
@@ -56,7 +56,7 @@ namespace PrireNor.EntityManager
             {
                 if (m_ReplicationTracer == null)
                 {
-                    m_ReplicationTracer = TraceManager.GetTrace(PrireNorTraces.REPLICATION);
+                    m_ReplicationTracer = TraceManager.GetTrace(PrireNorTraces.Replication);
                 }
 
                 return m_ReplicationTracer;
@@ -335,7 +335,7 @@ namespace PrireNor.EntityManager
         public CReplication[] BuildReplicationInstances(DataSet dsReplications)
         {
             List<Prirenor.Metadata.Scheduler.Replication.Job> data = ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Interfaces.IMetadataManager>.Service
-                                            .GetAll<Prirenor.Metadata.Scheduler.Replication.Job>(LoadType.Full)
+                                            .GetAll<Prirenor.Metadata.Scheduler.Replication.Job>(LoadType.FullLoad)
                                             .FindAll(x => ((Prirenor.Metadata.Scheduler.Job)x).JobType == Prirenor.Metadata.Scheduler.JobType.Replication);
             // Sized to the filtered job list, so one instance is produced per replication job,
             // whatever rows dsReplications holds.

@@ -297,7 +297,7 @@ namespace PrireNor.EntityManager
             if (m_oFact != null)
             {
                 // validate fact is multiple
-                if (m_oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.SingleMultiple)
+                if (m_oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Multiple)
                 {
                     // Throw exception, Can't add/delete to/from a list belonging to a single-multiple fact
                     throw new CEntityManagerException(BaseApplicationException.ENumberError.ListNotEditable,
@@ -400,7 +400,7 @@ namespace PrireNor.EntityManager
             if (this.m_oFact != null)
             {
                 // validate fact is multiple
-                if (this.m_oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.SingleMultiple)
+                if (this.m_oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Multiple)
                 {
                     // Throw exception, Can't add/delete to/from a list belonging to a single-multiple fact
                     throw new CEntityManagerException(BaseApplicationException.ENumberError.ListNotEditable, 
@@ -545,7 +545,7 @@ namespace PrireNor.EntityManager
                     // joined with AND inside brackets.
                     string sAuxFilterText = sFilterText;
                     // check fact relation type
-                    if (m_oFact != null && m_oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.SingleMultiple)
+                    if (m_oFact != null && m_oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Multiple)
                     {
                         // filter by ids hack to be reused for single-multiple relationships
                         sAuxFilterText = string.Format("{0} = {1}",
@@ -571,7 +571,7 @@ namespace PrireNor.EntityManager
                                 // Text keys are quoted and single quotes doubled so that each ID
                                 // becomes a valid SQL literal; for example O'Brien becomes
                                 // 'O''Brien'.
-                                keyArray[i++] = m_oFact.RightEntity.SurrogateKeyType == EntityKeyType.Text ? "'" + row[0].ToString().Replace("'", "''") + "'" : row[0].ToString();
+                                keyArray[i++] = m_oFact.RightEntity.SurrogateKeyType == EntityKeyType.String ? "'" + row[0].ToString().Replace("'", "''") + "'" : row[0].ToString();
                             }
                         }
                         else

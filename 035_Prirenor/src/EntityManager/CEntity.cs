@@ -51,7 +51,7 @@ using PrireNor.EntityManager.Util;
 
 namespace PrireNor.EntityManager
 {
-    public abstract class CEntity : IDisposable, IMetadataEntity, ICloneable
+    public abstract partial class CEntity : IDisposable, IMetadataEntity, ICloneable
     {
         #region Fields
 
@@ -531,9 +531,9 @@ namespace PrireNor.EntityManager
                             default:
                                 return "guid" + this.Source;
                         }
-                    case EntityType.ApplicationEntity:
+                    case EntityType.Application:
                     case EntityType.Master:
-                    case EntityType.Stakeholder:
+                    case EntityType.StakeHolder:
                         return "baGuid";
                     default:
                         return null;
@@ -790,7 +790,7 @@ namespace PrireNor.EntityManager
         {
             get
             {
-                if (Type == EntityType.Parameter || Type == EntityType.Stakeholder)
+                if (Type == EntityType.Parameter || Type == EntityType.StakeHolder)
                     return "dsbl" + Source;
                 return null;
             }
@@ -951,7 +951,7 @@ namespace PrireNor.EntityManager
             {
                 // Only Parameter and Stakeholder entities accept the flag. Other types throw
                 // rather than ignore it.
-                if (Type == EntityType.Parameter || Type == EntityType.Stakeholder)
+                if (Type == EntityType.Parameter || Type == EntityType.StakeHolder)
                 {
                     // Fill handles disable property correctly just retrieve attributes if they are not filled
                     if (!m_bValuesRetrieved)
@@ -997,7 +997,7 @@ namespace PrireNor.EntityManager
             {
                 bool retHasTrigger = false;
 
-                if (m_EntitySharedMD.m_eType == EntityType.Master || m_EntitySharedMD.m_eType == EntityType.Stakeholder)
+                if (m_EntitySharedMD.m_eType == EntityType.Master || m_EntitySharedMD.m_eType == EntityType.StakeHolder)
                 {
                     retHasTrigger = LoadHasTrigger();
                 }
@@ -1156,11 +1156,11 @@ namespace PrireNor.EntityManager
 
                 if (UtilCommons.IsNull(oValue))
                 {
-                    oValue = CEntityDA.GetEntityInstancesCount(this.SurrogateKeyType == EntityKeyType.COMPOSED ? this.EntityKeySource : this.Source, this.SurrogateKey);
+                    oValue = CEntityDA.GetEntityInstancesCount(this.SurrogateKeyType == EntityKeyType.Composite ? this.EntityKeySource : this.Source, this.SurrogateKey);
                     // A count of zero is not cached, so an empty entity is recounted on every
                     // call.
                     if (Convert.ToInt32(oValue) != 0)
-                        CCacheManager.GlobalCache.Add("EC", this.Id.ToString(), oValue, CacheItemPriority.Default);
+                        CCacheManager.GlobalCache.Add("EC", this.Id.ToString(), oValue, CacheItemPriority.Normal);
                 }
 
                 return (int)oValue;
@@ -1189,7 +1189,7 @@ namespace PrireNor.EntityManager
 
                     // Composed-key entities count rows of EntityKeySource whose
                     // BAInstanceVirtualState is 100, instead of using the dsbl column.
-                    if (this.SurrogateKeyType == EntityKeyType.COMPOSED)
+                    if (this.SurrogateKeyType == EntityKeyType.Composite)
                     {
                         entitySource = this.EntityKeySource;
                         disabledAttribute = "BAInstanceVirtualState";
@@ -1198,7 +1198,7 @@ namespace PrireNor.EntityManager
 
                     oValue = CEntityDA.GetEnabledEntityInstancesCount(entitySource, disabledAttribute, instanceVirtualState);
                     if (Convert.ToInt32(oValue) != 0)
-                        CCacheManager.GlobalCache.Add("EEC", this.Id.ToString(CultureInfo.InvariantCulture), oValue, CacheItemPriority.Default);
+                        CCacheManager.GlobalCache.Add("EEC", this.Id.ToString(CultureInfo.InvariantCulture), oValue, CacheItemPriority.Normal);
                 }
 
                 return (int)oValue;
@@ -1517,11 +1517,11 @@ namespace PrireNor.EntityManager
                 throw new CEntityManagerException(BaseApplicationException.ENumberError.CEntity_CanntDelete, String.Format(CResources.GetResourceString("CEntity_CanntDelete", "CEntity (ID {0} Key {1}) - Entity can't be deleted, must be added first."), this.Id, this.m_oSurrogateKeyValue));
 
             // Ensure we are not deleting an application entity
-            if (Type == EntityType.ApplicationEntity)
+            if (Type == EntityType.Application)
                 throw new CEntityManagerException(BaseApplicationException.ENumberError.CEntity_AppDelete, String.Format(CResources.GetResourceString("CEntity_AppDelete", "CEntity (ID {0} Key {1}) - Deleting instances to an application entity is forbidden."), this.Id, this.m_oSurrogateKeyValue));
 
             // Ensure we are not deleting instances from a closed entity
-            if (this.m_eEntLocation == EntityLocation.Closed)
+            if (this.m_eEntLocation == EntityLocation.ClosedEntity)
                 throw new CEntityManagerException(BaseApplicationException.ENumberError.CEntity_ClosedDelete, String.Format(CResources.GetResourceString("CEntity_ClosedDelete", "CEntity (ID {0} Key {1}) - Entity can't be deleted, it's a closed entity."), this.Id, this.m_oSurrogateKeyValue));
 
             // Get all attributes values
@@ -2034,7 +2034,7 @@ namespace PrireNor.EntityManager
                     // Multi-valued facts are wrapped in an element named after the fact and
                     // emitted only when they have children. Single-single facts wrap the one right
                     // entity.
-                    if (oFact.RelationType != FactRelationType.SingleSingle)
+                    if (oFact.RelationType != FactRelationType.Single_Single)
                     {
                         if (oFact.ChildEntities.Count > 0)
                         {
@@ -2683,15 +2683,14 @@ namespace PrireNor.EntityManager
                     retorno = "xs:boolean";
                     break;
 
-                case EDataType.Int16:
-                case EDataType.Int32:
-                case EDataType.Int64:
+                case EDataType.SmallInt:
+                case EDataType.Int:
+                case EDataType.BigInt:
                 case EDataType.TinyInt:
                     retorno = "xs:integer";
                     break;
 
                 case EDataType.Money:
-                case EDataType.Float:
                 case EDataType.Numeric:
                 case EDataType.Decimal:
                 case EDataType.Float:
@@ -3698,7 +3697,7 @@ namespace PrireNor.EntityManager
             // If there are attributes to Update then update, else Return true
             if (htUpdateCols.Count > 0 | bDisabledChange)
             {
-                if (m_eEntLocation == EntityLocation.Closed)
+                if (m_eEntLocation == EntityLocation.ClosedEntity)
                     throw new CEntityManagerException(BaseApplicationException.ENumberError.CEntity_ClosedUpdate, String.Format(CResources.GetResourceString("CEntity_ClosedUpdate", "CEntity (ID {0} Key {1}) - Entity can't be updated, it's a closed entity."), this.Id, this.m_oSurrogateKeyValue));
 
                 // ReadOnly Entities are validated here before updating just to not send extra execute batch request
@@ -3901,7 +3900,7 @@ namespace PrireNor.EntityManager
             {
                 // Application entities always get a baGuid system value before insert. A value
                 // already set by the caller is kept.
-                if(Type.Equals(EntityType.ApplicationEntity) && !m_systemAttributeValues.Keys.Contains("baGuid")) {
+                if(Type.Equals(EntityType.Application) && !m_systemAttributeValues.Keys.Contains("baGuid")) {
                     m_systemAttributeValues.Add("baGuid", new SystemAttrib(new GuidConverter(), Guid.NewGuid()));
                 }
                 iId = AddEntity(htAddCols, m_systemAttributeValues, validateBK);
@@ -4166,8 +4165,8 @@ namespace PrireNor.EntityManager
         {
             //Ensure there is something being added.
             if (htAddCols.Count == 0
-                && (this.SurrogateKeyType == EntityKeyType.IDENTITY
-                || this.SurrogateKeyType == EntityKeyType.COMPOSED))
+                && (this.SurrogateKeyType == EntityKeyType.Identity
+                || this.SurrogateKeyType == EntityKeyType.Composite))
             {
                 CAttribute nullableAttribute = null;
                 foreach (CAttribute attrib in m_htAttributes.Values)
@@ -4279,7 +4278,7 @@ namespace PrireNor.EntityManager
 
             if (this.SourceType == EntitySourceType.ExternalSource || this.Replicated)
             {
-                if (this.SurrogateKeyType == EntityKeyType.COMPOSED)
+                if (this.SurrogateKeyType == EntityKeyType.Composite)
                 {
                     CEntity entity = CEntityManager.GetEntity(this.Id);
                     var attribs = entity.Attributes;
@@ -4335,7 +4334,7 @@ namespace PrireNor.EntityManager
                     m_EntitySharedMD.m_sDisplayAttrib = UtilCommons.NullToString(drEntity["entDisplayAttrib"], string.Empty);
                     // The closed-instances flag is derived from the type alone. Only application
                     // entities track PrireNorAppEntityClosed.
-                    m_EntitySharedMD.m_bClosedInstancesTable = (Type == EntityType.ApplicationEntity);
+                    m_EntitySharedMD.m_bClosedInstancesTable = (Type == EntityType.Application);
                     m_EntitySharedMD.m_sEntityKeySource = drEntity["entEKSrc"].ToString();
                     m_EntitySharedMD.m_htEntityMetadata = CEMUtil.GetMetadataFromXML(UtilCommons.NullToString(drEntity["entXML"], String.Empty));
 
@@ -4661,7 +4660,7 @@ namespace PrireNor.EntityManager
                     m_arrKeyAttribs[i] = keyAtt;
                     i++;
                 }
-                m_EntitySharedMD.m_eKeyType = EntityKeyType.COMPOSED;
+                m_EntitySharedMD.m_eKeyType = EntityKeyType.Composite;
             }
             finally
             {
@@ -4727,7 +4726,7 @@ namespace PrireNor.EntityManager
                 dtEntityFacts = CEntityDA.GetEntityFacts(this.Id);
 
                 // Avoid more than one single-single fact
-                if (dtEntityFacts.Select("idFactRelationType = " + (int)FactRelationType.SingleSingle).Length > 1)
+                if (dtEntityFacts.Select("idFactRelationType = " + (int)FactRelationType.Single_Single).Length > 1)
                     throw new CEntityManagerException(BaseApplicationException.ENumberError.CEntity_SingleFact, String.Format(CResources.GetResourceString("CEntity_SingleFact", "CEntity - More than one single-single fact found in entity {0}."), this.Id));
 
                 // Fill parent entity facts
@@ -4885,14 +4884,14 @@ namespace PrireNor.EntityManager
                     // A non-zero PrireNorAppEntityClosed marks the instance closed. Update and
                     // Delete then refuse it.
                     this.m_eEntLocation = (Convert.ToInt32(drAttribValueRow["PrireNorAppEntityClosed"]) == 0) ?
-                        EntityLocation.Open : EntityLocation.Closed;
+                        EntityLocation.OpenEntity : EntityLocation.ClosedEntity;
                 }
                 else
-                    this.m_eEntLocation = EntityLocation.Open;
+                    this.m_eEntLocation = EntityLocation.OpenEntity;
             }
             else
             {
-                this.m_eEntLocation = EntityLocation.Undefined;
+                this.m_eEntLocation = EntityLocation.NormalEntity;
             }
 
             // Virtualized entities keep the key they were created with, and the row's key column
@@ -4921,7 +4920,7 @@ namespace PrireNor.EntityManager
 
             // For stakeholders the associated user and the disabled flag come from the stakeholder
             // manager. A null result leaves no user and an enabled instance.
-            if(this.Type == EntityType.Stakeholder) {
+            if(this.Type == EntityType.StakeHolder) {
                 Tuple<int, bool> result = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IStakeHoldeManager>.Service.GetStakeHolderAssociatedUser(this.Id, this.SurrogateKeyValue);
                 this.PreviousAssociatedUser = this.IdAssociatedUser = result?.Item1;
                 this.m_bDisabled = result?.Item2 ?? false;
@@ -4982,7 +4981,7 @@ namespace PrireNor.EntityManager
 
             //Search for the single-single fact
             foreach (CFact fact in m_htFacts.Values)
-                if (fact.RelationType == FactRelationType.SingleSingle)
+                if (fact.RelationType == FactRelationType.Single_Single)
                 {
                     singleFact = fact;
                     break;
@@ -5096,7 +5095,7 @@ namespace PrireNor.EntityManager
             m_bNewClassInstanceCache = false;
 
             //Default value to entity instance.
-            this.m_eVirtualStatus = InstanceVirtualStatus.UNDEFINED;
+            this.m_eVirtualStatus = InstanceVirtualStatus.NotSet;
 
             // Shared timeouts start at 0 and are replaced by GetEntityMetaData with ticks or -1.
             m_EntitySharedMD.m_lInstanceCacheTimeOut =
@@ -5160,7 +5159,7 @@ namespace PrireNor.EntityManager
                         sbColList.AppendFormat(",{0}.{1}", "<BAKeyTable>", this.SurrogateGuidKey);
                     }
                     break;
-                case EntityType.ApplicationEntity:
+                case EntityType.Application:
                     break;
                 case EntityType.Master:
                     break;
@@ -5208,7 +5207,7 @@ namespace PrireNor.EntityManager
             }
 
             // Clone Composite Key attributes
-            if (this.SurrogateKeyType == EntityKeyType.COMPOSED)
+            if (this.SurrogateKeyType == EntityKeyType.Composite)
             {
                 CAttribute[] arrKeyNew = new CAttribute[m_arrKeyAttribs.Length];
                 for (int i = 0; i < m_arrKeyAttribs.Length; i++)
@@ -5238,7 +5237,7 @@ namespace PrireNor.EntityManager
         protected void FillDisabledFlag()
         {
             //Set the disabled flag for Parameter and Stakeholder entities
-            if (Type == EntityType.Parameter || Type == EntityType.Stakeholder)
+            if (Type == EntityType.Parameter || Type == EntityType.StakeHolder)
             {
                 // If the entity is a new one place disabled attribute to false
                 // because there is no valid value available
@@ -5292,7 +5291,7 @@ namespace PrireNor.EntityManager
                 {
                     // Check that the referenced instance exist, even virtual, replicated or composite key entities
                     if (!CEntityDA.TestExistsEntityInstance(
-                        attrib.RelatedEntity.SurrogateKeyType == EntityKeyType.COMPOSED ? attrib.RelatedEntity.EntityKeySource : attrib.RelatedEntity.Source,
+                        attrib.RelatedEntity.SurrogateKeyType == EntityKeyType.Composite ? attrib.RelatedEntity.EntityKeySource : attrib.RelatedEntity.Source,
                         attrib.RelatedEntity.SurrogateKey, attrib.Value, attrib.RelatedEntity.Type))
                     {
                         throw new CEntityManagerException(

@@ -40,7 +40,7 @@ namespace PrireNor.EntityManager
         {
             // Built once per instance from the key attributes and their mapping; AddEntity, the
             // related-key lookups and the mapping of linked records all read it.
-            this.BusinessKeyMetadata = _keyFacadeBuilder.Value.BuildMetadata(this.KeyAttributesMetadata, this.BusinessKeyMapping);
+            this.BusinessKeyMetadata = _keyFacadeBuilder.Value.BuildMetadata(((IMetadataEntity)this).KeyAttributesMetadata, this.BusinessKeyMapping);
         }
 
         /// <summary>
@@ -84,7 +84,7 @@ namespace PrireNor.EntityManager
             {
                 // The outside source is only touched when this instance is known to be there; in
                 // any other state only the local copy is deleted below.
-                if (this.m_eVirtualStatus == InstanceVirtualStatus.InPrirenor)
+                if (this.m_eVirtualStatus == InstanceVirtualStatus.FoundInExtSrc)
                 {
                     // Always overwritten by the provider lookup; true means the provider was just
                     // made and has no open transaction yet.
@@ -167,7 +167,7 @@ namespace PrireNor.EntityManager
             BusinessKeyValue oldBusinessKey = null;
             try
             {
-                if (this.m_eVirtualStatus == InstanceVirtualStatus.InPrirenor)
+                if (this.m_eVirtualStatus == InstanceVirtualStatus.FoundInExtSrc)
                 {
                     // Taken before any mapping, so attributes kept only locally are still written
                     // to the local copy after the outside update.
@@ -397,7 +397,7 @@ namespace PrireNor.EntityManager
                     this.BusinessKey = _keyFacadeBuilder.Value.BuildFrom(this.BusinessKeyMetadata, columnAffected, this.ExternalSourceProperties);
                     // Marks the instance as present outside, so later updates and deletes reach
                     // the outside source.
-                    this.m_eVirtualStatus = InstanceVirtualStatus.InPrirenor;
+                    this.m_eVirtualStatus = InstanceVirtualStatus.FoundInExtSrc;
                 }
 
                 if (bValid)
@@ -822,7 +822,7 @@ namespace PrireNor.EntityManager
                 if (state == null)
                 {
                     state = new EntityDeploymentState();
-                    CCacheManager.GlobalCache.Add("EVDS", entityId, state, CacheItemPriority.Default);
+                    CCacheManager.GlobalCache.Add("EVDS", entityId, state, CacheItemPriority.Normal);
                 }
             }
 
@@ -847,7 +847,7 @@ namespace PrireNor.EntityManager
 
                 this.SetInstanceCacheTicks(CEMUtil.GetInstanceCacheDate(row["BAInstanceCacheDate"]));
                 // A null or missing stored state reads as Unknown.
-                this.m_eVirtualStatus = (InstanceVirtualStatus)UtilCommons.NullToEnum(typeof(InstanceVirtualStatus), row["BAInstanceVirtualState"], InstanceVirtualStatus.Unknown);
+                this.m_eVirtualStatus = (InstanceVirtualStatus)UtilCommons.NullToEnum(typeof(InstanceVirtualStatus), row["BAInstanceVirtualState"], InstanceVirtualStatus.NotSet);
             }
         }
 
@@ -1033,7 +1033,7 @@ namespace PrireNor.EntityManager
             }
             DataRow attribValueRow = attribValues.Data.Rows[0];
 
-            foreach (var oAttrib in m_htAttributes.Values)
+            foreach (CAttribute oAttrib in m_htAttributes.Values)
             {
                 try
                 {
@@ -1082,16 +1082,16 @@ namespace PrireNor.EntityManager
             // Unknown always becomes the read outcome. InPrirenor changes only to deleted. Deleted
             // goes back to present only in the stored row; the field on the instance stays
             // DeletedInExternalSource.
-            if (this.m_eVirtualStatus == InstanceVirtualStatus.Unknown ||
-                this.m_eVirtualStatus == InstanceVirtualStatus.InPrirenor && bDeleted)
+            if (this.m_eVirtualStatus == InstanceVirtualStatus.NotSet ||
+                this.m_eVirtualStatus == InstanceVirtualStatus.FoundInExtSrc && bDeleted)
             {
-                this.m_eVirtualStatus = bDeleted ? InstanceVirtualStatus.DeletedInExternalSource : InstanceVirtualStatus.InPrirenor;
+                this.m_eVirtualStatus = bDeleted ? InstanceVirtualStatus.DeletedFromExtSrc : InstanceVirtualStatus.FoundInExtSrc;
                 CEntityDA.UpdatInstanceVirtualStatus(this.Source, this.SurrogateKey, this.m_oSurrogateKeyValue, this.EntityKeySource, this.m_eVirtualStatus);
             }
             else
-                if (this.m_eVirtualStatus == InstanceVirtualStatus.DeletedInExternalSource && !bDeleted)
+                if (this.m_eVirtualStatus == InstanceVirtualStatus.DeletedFromExtSrc && !bDeleted)
             {
-                CEntityDA.UpdatInstanceVirtualStatus(this.Source, this.SurrogateKey, this.m_oSurrogateKeyValue, this.EntityKeySource, InstanceVirtualStatus.InPrirenor);
+                CEntityDA.UpdatInstanceVirtualStatus(this.Source, this.SurrogateKey, this.m_oSurrogateKeyValue, this.EntityKeySource, InstanceVirtualStatus.FoundInExtSrc);
             }
         }
 
@@ -1253,7 +1253,7 @@ namespace PrireNor.EntityManager
         private EntityAutoColumn[] GetAutoAttributeExternalSourcesWithType()
         {
             List<EntityAutoColumn> columns = new List<EntityAutoColumn>();
-            foreach (var attrib in this.m_htAttributes.Values)
+            foreach (CAttribute attrib in this.m_htAttributes.Values)
             {
                 if (attrib.AutoFillFromExternalSource)
                 {

@@ -34,7 +34,7 @@ namespace PrireNor.EntityManager
 
         protected override bool DeleteEntity()
         {
-            return _entityDAFacade.Value.DeleteEntity(this, EntityMetadata.FromEntity(this));
+            return _entityDAFacade.Value.DeleteEntity(this, DA.EntityMetadata.FromEntity(this));
         }
 
         public override DataTable GetIndices(string sEntIndex, string sSource)
@@ -45,7 +45,7 @@ namespace PrireNor.EntityManager
         protected override bool UpdateEntity(Dictionary<string, CAttribData> htUpdateCols, bool bDisabledChange)
         {
             return _entityDAFacade.Value.UpdateEntity(this,
-                EntityMetadata.FromEntity(this),
+                DA.EntityMetadata.FromEntity(this),
                 htUpdateCols,
                 new DisabledColumnInfo { UpdateValue = bDisabledChange, Value = m_bDisabled });
         }
@@ -57,7 +57,7 @@ namespace PrireNor.EntityManager
             var disabled = this.Type == Prirenor.Interfaces.Entities.EntityType.Mirror;
             return _entityDAFacade.Value.AddEntity(
                     this,
-                    EntityMetadata.FromEntity(this),
+                    DA.EntityMetadata.FromEntity(this),
                     BizKeyAttributes,
                     new DisabledColumnInfo { ColumnName = "dsbl" + Source, UpdateValue = disabled, Value = m_bDisabled },
                     new InstanceCacheColumnInfo { ColumnName = "BAInstanceCacheDate", UpdateValue = InstanceCacheTimeOut > 0, Value = DateTime.Now },
@@ -81,7 +81,7 @@ namespace PrireNor.EntityManager
                 dt = (DataTable)PrireNor.Cache.CCacheManager.OperationCache.GetData("EIR", CEMUtil.GetEntityInstanceCacheKey(Id, SurrogateKeyValue));
                 if (dt == null)
                 {
-                    dt = _entityDAFacade.Value.GetEntityInstanceFromTable(this, EntityMetadata.FromEntity(this), sColList, CEntityManager.BuildInheritanceJoin(Id));
+                    dt = _entityDAFacade.Value.GetEntityInstanceFromTable(this, DA.EntityMetadata.FromEntity(this), sColList, CEntityManager.BuildInheritanceJoin(Id));
                     // Protected columns are decrypted only after a fresh table read, so values
                     // taken from the operation cache are returned as they are stored there.
                     ChangeEncryptedColumnsFromInstances(this, ref dt);
@@ -128,7 +128,7 @@ namespace PrireNor.EntityManager
                 {
                     // When the record is not in the table, the method returns false and the result
                     // stays null.
-                    if (!_entityDAFacade.Value.TryGetEntityInstanceFromTable(this, EntityMetadata.FromEntity(this), columnList, out dt))
+                    if (!_entityDAFacade.Value.TryGetEntityInstanceFromTable(this, DA.EntityMetadata.FromEntity(this), columnList, out dt))
                     {
                         return false;
                     }
@@ -157,7 +157,7 @@ namespace PrireNor.EntityManager
                 dt = (DataTable)PrireNor.Cache.CCacheManager.OperationCache.GetData("EIR", CEMUtil.GetEntityInstanceCacheKey(Id, SurrogateKeyValue));
                 if (dt == null)
                 {
-                    dt = _entityDAFacade.Value.GetEntitySchema(this, EntityMetadata.FromEntity(this), columnList, "");
+                    dt = _entityDAFacade.Value.GetEntitySchema(this, DA.EntityMetadata.FromEntity(this), columnList, "");
                     ChangeEncryptedColumnsFromSchemas(this, ref dt);
                 }
             }

@@ -97,7 +97,7 @@ namespace PrireNor.EntityManager
         /// <summary>
         /// The surrogate key type
         /// </summary>
-        EntityKeyType m_eKeyType = EntityKeyType.CompositeKey;
+        EntityKeyType m_eKeyType = EntityKeyType.Composite;
 
         /// <summary>
         /// The real surrogate key type
@@ -625,8 +625,8 @@ namespace PrireNor.EntityManager
                 else if (eOldType == Prirenor.Interfaces.Entities.EntityType.Master && m_eType == Prirenor.Interfaces.Entities.EntityType.Parameter && !m_bAdministrable)
                     m_bAdministrable = true;
 
-                if (m_eType == Prirenor.Interfaces.Entities.EntityType.Master && m_eContentType != EntityContentType.DATA)
-                    m_eContentType = EntityContentType.DATA;
+                if (m_eType == Prirenor.Interfaces.Entities.EntityType.Master && m_eContentType != EntityContentType.Data)
+                    m_eContentType = EntityContentType.Data;
             }
         }
 
@@ -737,7 +737,7 @@ namespace PrireNor.EntityManager
         {
             get
             {
-                if (m_eKeyType != EntityKeyType.CompositeKey)
+                if (m_eKeyType != EntityKeyType.Composite)
                     return EDataType.Int;
                 else
                     return EDataType.NVarChar;
@@ -913,7 +913,7 @@ namespace PrireNor.EntityManager
             get { return (m_eContentType); }
             set
             {
-                if (m_eType == Prirenor.Interfaces.Entities.EntityType.Master && m_eContentType != EntityContentType.DATA && value != EntityContentType.DATA)
+                if (m_eType == Prirenor.Interfaces.Entities.EntityType.Master && m_eContentType != EntityContentType.Data && value != EntityContentType.Data)
                 {
                     throw new CEntityManagerException(BaseApplicationException.ENumberError.CEntityMD_MasterContentType,
 					                  CResources.GetResourceString("CEntityMD_MasterContentType", "CEntityMD - Master Entities must have content type Data."));
@@ -1607,7 +1607,7 @@ namespace PrireNor.EntityManager
         public CAttributeMD AddAttribute(string sName, string sDisplayName, string sDescription, string sHelpText, EDataType eType, Prirenor.BusinessEntities.Forms.RenderType eDisplayType, int iMaxLength, string sSource, int idEntRelated)
         {
 			IAttributeTypeMD attrType;
-            if (eDisplayType != Prirenor.BusinessEntities.Forms.RenderType.Undefined)
+            if (eDisplayType != Prirenor.BusinessEntities.Forms.RenderType.None)
                 attrType = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeTypeFromRenderType(eDisplayType);
             else
                 attrType = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeType(eType);
@@ -2227,7 +2227,7 @@ namespace PrireNor.EntityManager
             m_eType = Prirenor.Interfaces.Entities.EntityType.Master;
             // New entities default to an identity surrogate key with integer type; loaded entities
             // have these values replaced by GetAttributesMetaData.
-            m_eKeyType = EntityKeyType.SurrogateKeyIdentity;
+            m_eKeyType = EntityKeyType.Identity;
             m_eKeyTypeReal = EDataType.Int;
             // -1 means no parent entity; the IdParentEntity setter accepts only -1 or a positive
             // id.
@@ -2391,7 +2391,7 @@ namespace PrireNor.EntityManager
                 this.GuidProvider = oProvider.Id.Value;
                 // The current environment is converted by name, so the two environment enums must
                 // keep matching member names.
-                Prirenor.Metadata.Configuration.Environment.EnvironmentType currentEnv = (Prirenor.Metadata.Configuration.Environment.EnvironmentType)System.Enum.Parse(typeof(Prirenor.Metadata.Configuration.Environment.EnvironmentType), PrirenorInfoUtil.GetEnvironment().ToString());
+                Prirenor.Metadata.Configuration.Environment.EnvironmentType currentEnv = (Prirenor.Metadata.Configuration.Environment.EnvironmentType)System.Enum.Parse(typeof(Prirenor.Metadata.Configuration.Environment.EnvironmentType), Util.PrirenorInfoUtil.GetEnvironment().ToString());
                 // Find returns null when no environment matches, so the later access to Customs
                 // would fail for a provider that lacks an entry for the current environment.
                 Dictionary<string, string> customEnvironment = oProvider.Environments == null
@@ -2709,7 +2709,7 @@ namespace PrireNor.EntityManager
 
 
                     //Update entity keys info
-                    m_eKeyType = EntityKeyType.SurrogateKeyIdentity;
+                    m_eKeyType = EntityKeyType.Identity;
                     CEntityDA.CreateEntityTable(m_sSource, m_sSurrogateKey, m_eKeyType);
 
                     // add parameters to a new master table
@@ -2904,7 +2904,7 @@ namespace PrireNor.EntityManager
         {
             // Every key table gets an identity surrogate column with the entity's surrogate key
             // name plus two extra columns, a date and a flag.
-            CEntityDA.CreateEntityTable(sEntityKeyTable, this.m_sSurrogateKey, EntityKeyType.SurrogateKeyIdentity);
+            CEntityDA.CreateEntityTable(sEntityKeyTable, this.m_sSurrogateKey, EntityKeyType.Identity);
             CEntityDA.AddColumnToEntityTable("BAInstanceCacheDate", EDataType.DateTime, 0, sEntityKeyTable, true);
             CEntityDA.AddColumnToEntityTable("BAInstanceVirtualState", EDataType.Boolean, 0, sEntityKeyTable, true);
         }
@@ -3621,7 +3621,7 @@ namespace PrireNor.EntityManager
             oNewFact.NameFactDestinationOrigin = nameFactDestinationOrigin;
 
             //Set this properties when they are MxM Facts
-            if (eRelationType == FactRelationType.ManyToMany)
+            if (eRelationType == FactRelationType.Multiple_Multiple)
             {
                 oNewFact.IsMMFactLogEnabled = enableMMFactLog;
                 oNewFact.IsMxMBidirectional = isBidirectional;
@@ -3918,7 +3918,7 @@ namespace PrireNor.EntityManager
             }
 
             // Validate Entity type and content
-            if (m_eType == Prirenor.Interfaces.Entities.EntityType.Master && m_eContentType != EntityContentType.DATA)
+            if (m_eType == Prirenor.Interfaces.Entities.EntityType.Master && m_eContentType != EntityContentType.Data)
             {
                 throw new CEntityManagerException(BaseApplicationException.ENumberError.CEntityMD_MasterContentType,
 			                  CResources.GetResourceString("CEntityMD_MasterContentType", "CEntityMD - Master Entities must have content type Data."));
@@ -4237,7 +4237,7 @@ namespace PrireNor.EntityManager
         bool IMetadataEntity.IsVirtual
         {
             // An entity counts as virtual only when its source is external and it is replicated.
-            get { return this.SourceType == EntitySourceType.External && this.EntReplicated; }
+            get { return this.SourceType == EntitySourceType.ExternalSource && this.EntReplicated; }
         }
 
         bool IMetadataEntity.Replicated

@@ -74,7 +74,7 @@ namespace PrireNor.EntityManager
 				// fetch it, which only repeats the same lookup.
 				if (m_EntityManagerMDTracer == null)
 
-					m_EntityManagerMDTracer = TraceManager.GetTrace(PrireNorTraces.TracerEntityManager);
+					m_EntityManagerMDTracer = TraceManager.GetTrace(PrireNorTraces.EntityManager);
 
 				return m_EntityManagerMDTracer;
 

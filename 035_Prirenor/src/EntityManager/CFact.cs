@@ -184,7 +184,7 @@ namespace PrireNor.EntityManager {
 				// points to the left entity and has that source, matched without regard to case.
 				// If no attribute matches, the raw column is used. The result is cached on first
 				// access.
-				if( this.RelationType == FactRelationType.SingleMultiple ) {
+				if( this.RelationType == FactRelationType.Single_Multiple ) {
 					// This in fact is a little dirty, find the attribute name, this must be handled by the Entity class. 
 					if (m_attribSourceName == null) {
 						m_attribSourceName = this.RightEntity?.Attributes?.Values.Cast<IMetadataAttribute>()
@@ -226,7 +226,7 @@ namespace PrireNor.EntityManager {
         public bool IsMxMBidirectional {
             get
             {
-                if (RelationType == FactRelationType.MultipleMultiple)
+                if (RelationType == FactRelationType.Multiple_Multiple)
                 {
                     return true;
                 }
@@ -270,11 +270,11 @@ namespace PrireNor.EntityManager {
 			get {
 				if (m_oRightEntity == null) {
 					switch (this.RelationType) {
-						case FactRelationType.SingleMultiple:
-						case FactRelationType.MultipleMultiple:
+						case FactRelationType.Single_Multiple:
+						case FactRelationType.Multiple_Multiple:
 							m_oRightEntity = CEntityManager.GetEntity(this.IdRightEntity);
 							break;
-						case FactRelationType.SingleSingle:
+						case FactRelationType.Single_Single:
 							// A new left entity has no stored instance to match, so it gets an
 							// empty right entity.
 							if (this.LeftEntity.NewEntity) {
@@ -378,7 +378,7 @@ namespace PrireNor.EntityManager {
             get
             {
                 // All three conditions must hold; the setting defaults to off.
-                return this.RelationType == FactRelationType.MultipleMultiple && this.m_FactSharedMD.m_bLogged 
+                return this.RelationType == FactRelationType.Multiple_Multiple && this.m_FactSharedMD.m_bLogged 
                     && CSettingsFactory.GetBoolean("EnableMMFactLog", false);
                     
             }
@@ -508,7 +508,7 @@ namespace PrireNor.EntityManager {
                 if (idUser > 0) {
                     this.IdUser = idUser;
                 }
-				CFactDA.AddFactLog(this.Id, oKeyValue, this.IdUser, FactLogType.INSERT, this.m_oLeftEntitySurrogateKey);
+				CFactDA.AddFactLog(this.Id, oKeyValue, this.IdUser, FactLogType.Add, this.m_oLeftEntitySurrogateKey);
 				
 			}
 			return bResult;
@@ -550,7 +550,7 @@ namespace PrireNor.EntityManager {
                 if (idUser > 0) {
                     this.IdUser = idUser;
                 }
-                CFactDA.AddFactLog(this.Id, oKeyValue, this.IdUser, FactLogType.DELETE, this.m_oLeftEntitySurrogateKey);
+                CFactDA.AddFactLog(this.Id, oKeyValue, this.IdUser, FactLogType.Delete, this.m_oLeftEntitySurrogateKey);
             }
                 
 			return bResult;
@@ -618,7 +618,7 @@ namespace PrireNor.EntityManager {
 			try {
 				daFact = new CFactDA();
 				switch (this.RelationType) {
-					case FactRelationType.SingleMultiple:
+					case FactRelationType.Single_Multiple:
 						#region SingleMultiple
 						CAttribute singleRelationAttrib = this.RightEntity.Attributes[this.Source];
 						CAttribData singleRelationAttribData = CEMUtil.getAttribData(singleRelationAttrib.Source
@@ -630,8 +630,8 @@ namespace PrireNor.EntityManager {
 						if (this.LeftEntity.SourceType == EntitySourceType.ViewWorkflow &&
 						this.RightEntity.SourceType == EntitySourceType.ViewWorkflow &&
 						singleRelationAttrib.ExternalSource.Length > 0 && !this.RightEntity.Replicated) {
-							CEntityClassInterface leftReflexion = LeftEntity;
-							CEntityClassInterface rightReflexion = RightEntity;
+							CEntityClassInterface leftReflexion = (CEntityClassInterface)LeftEntity;
+							CEntityClassInterface rightReflexion = (CEntityClassInterface)RightEntity;
 							leftReflexion.RebuildEntityKeyIfNecessary();
 							rightReflexion.RebuildEntityKeyIfNecessary();
 							DataTable preloadedInstances = null;
@@ -757,7 +757,7 @@ namespace PrireNor.EntityManager {
 						}
 						break;
 						#endregion
-					case FactRelationType.MultipleMultiple:
+					case FactRelationType.Multiple_Multiple:
 						#region MultipleMultiple
 
 						try {
@@ -781,7 +781,7 @@ namespace PrireNor.EntityManager {
 						}
 						break;
 					#endregion
-					case FactRelationType.SingleSingle:
+					case FactRelationType.Single_Single:
 						#region SingleSingle
 						throw new CEntityManagerException(BaseApplicationException.ENumberError.SINGLESINGLE_NO_CHILD,
 							CResources.GetResourceString("CFact_SSFactNoChildEntities", "Single-single facts don't have child entities list"));

@@ -226,7 +226,7 @@ namespace PrireNor.EntityManager
                     // Many-to-many and one-to-one facts carry no attribute source. The source is
                     // cleared here so that the later validation in internalUpdate does not reject
                     // a stale value left over from one-to-many.
-                    if( m_eRelationType == FactRelationType.MultipleMultiple || m_eRelationType == FactRelationType.SingleSingle )
+                    if( m_eRelationType == FactRelationType.Multiple_Multiple || m_eRelationType == FactRelationType.Single_Single )
                     {
                         m_sSource = string.Empty;
                     }
@@ -256,12 +256,12 @@ namespace PrireNor.EntityManager
                     // Only one-to-many facts take a free source, and any other relation type is
                     // left untouched. The source names the attribute on the right entity that
                     // holds the left key.
-                    if (m_eRelationType == FactRelationType.OneMultiple)
+                    if (m_eRelationType == FactRelationType.Single_Multiple)
                     {
                         m_sSource = value;
                         m_bChanged = true;
                     }
-                    else if (m_eRelationType == FactRelationType.MultipleMultiple)
+                    else if (m_eRelationType == FactRelationType.Multiple_Multiple)
                     {
                         // A non-empty source on a many-to-many fact always throws. An empty one is
                         // stored only while the fact is new. For a saved fact the value (the
@@ -278,7 +278,7 @@ namespace PrireNor.EntityManager
                             m_sSource = value;
                         }
                     }
-                    else if (m_eRelationType == FactRelationType.SingleSingle)
+                    else if (m_eRelationType == FactRelationType.Single_Single)
                     {
                         if (!string.IsNullOrEmpty(value))
                         {
@@ -378,7 +378,7 @@ namespace PrireNor.EntityManager
         {
             get
             {
-                if (RelationType == FactRelationType.MultipleMultiple)
+                if (RelationType == FactRelationType.Multiple_Multiple)
                 {
                     return m_IsMMFactLogEnabled;
                 }
@@ -392,7 +392,7 @@ namespace PrireNor.EntityManager
                 // Logging, bidirectionality and the parent are kept only for many-to-many facts.
                 // For other types the setters force the default. The getters also hide any stored
                 // value whenever the type is not many-to-many.
-                if (RelationType == FactRelationType.MultipleMultiple)
+                if (RelationType == FactRelationType.Multiple_Multiple)
                 {
                     m_IsMMFactLogEnabled = value;
                 } else {
@@ -409,7 +409,7 @@ namespace PrireNor.EntityManager
         {
             get
             {
-                if (RelationType == FactRelationType.MultipleMultiple)
+                if (RelationType == FactRelationType.Multiple_Multiple)
                 {
                     return m_IdParentRelation;
                 }
@@ -420,7 +420,7 @@ namespace PrireNor.EntityManager
             }
             set
             {
-                if (RelationType == FactRelationType.MultipleMultiple)
+                if (RelationType == FactRelationType.Multiple_Multiple)
                 {
                     m_IdParentRelation = value;
                 }
@@ -439,7 +439,7 @@ namespace PrireNor.EntityManager
         {
             get
             {
-                if (RelationType == FactRelationType.MultipleMultiple)
+                if (RelationType == FactRelationType.Multiple_Multiple)
                 {
                     return m_IsBidirectional;
                 }
@@ -450,7 +450,7 @@ namespace PrireNor.EntityManager
             }
             set
             {
-                if (RelationType == FactRelationType.MultipleMultiple)
+                if (RelationType == FactRelationType.Multiple_Multiple)
                 {
                     m_IsBidirectional = value;
                 }
@@ -469,7 +469,7 @@ namespace PrireNor.EntityManager
         {
             get
             {
-                if (RelationType == FactRelationType.MultipleMultiple)
+                if (RelationType == FactRelationType.Multiple_Multiple)
                 {
                     return m_ParentFact;
                 }
@@ -480,7 +480,7 @@ namespace PrireNor.EntityManager
             }
             set
             {
-                if (RelationType == FactRelationType.MultipleMultiple)
+                if (RelationType == FactRelationType.Multiple_Multiple)
                 {
                     m_ParentFact = value;
                     if (m_ParentFact == null)
@@ -666,7 +666,7 @@ namespace PrireNor.EntityManager
         {
             //Inicializar variables de la clase
             m_sName = m_sDisplayName = m_sSource = String.Empty;
-            m_eRelationType = FactRelationType.OneMultiple;
+            m_eRelationType = FactRelationType.Single_Multiple;
             m_idLeftEntity = m_idRightEntity = -1;
             m_bChanged = false;
 
@@ -755,7 +755,7 @@ namespace PrireNor.EntityManager
             System.Diagnostics.Debug.WriteLine("Update of FACT metadata ---------->" + Name);
             switch (m_eRelationType)
             {
-                case FactRelationType.OneMultiple:
+                case FactRelationType.Single_Multiple:
 
                     //If attribute is not found in right entity, refresh right entity attributes
                     if (!RightEntity.Attributes.Contains(m_sSource))
@@ -788,7 +788,7 @@ namespace PrireNor.EntityManager
                     }
                     break;
 
-                case FactRelationType.MultipleMultiple:
+                case FactRelationType.Multiple_Multiple:
                     if (m_bIsNew && !UtilCommons.IsEmpty(m_sSource))
                     {
                         throw new CEntityManagerException(
@@ -821,7 +821,7 @@ namespace PrireNor.EntityManager
 
                     break;
 
-                case FactRelationType.SingleSingle:
+                case FactRelationType.Single_Single:
                     if (m_bIsNew && !UtilCommons.IsEmpty(m_sSource))
                     {
                         throw new CEntityManagerException(
@@ -908,14 +908,14 @@ namespace PrireNor.EntityManager
             {
                 switch (m_eOldRelationType)
                 {
-                    case FactRelationType.OneMultiple:
+                    case FactRelationType.Single_Multiple:
                         if (rightEntity.Attributes.Contains(m_sOldSource))
                         {
                             m_oFactDA.DeleteFactIndex(rightEntity.QuotedSource,
                                                       rightEntity.Attributes[m_sOldSource].QuotedSource);
                         }
                         break;
-                    case FactRelationType.MultipleMultiple:
+                    case FactRelationType.Multiple_Multiple:
                         //Determine if there's another fact with the same source
                         bool bOtherMMFacts = false;
                         //If there's no parent relation
@@ -937,7 +937,7 @@ namespace PrireNor.EntityManager
                             }
                         }
                         break;
-                    case FactRelationType.SingleSingle:
+                    case FactRelationType.Single_Single:
 
                         //Remove "old" attribute mapping from the left entity to the right entity
                         var ALeft = LeftEntity.Attributes[rightEntity.SurrogateKey];
@@ -956,7 +956,7 @@ namespace PrireNor.EntityManager
 
                 switch (m_eRelationType)
                 {
-                    case FactRelationType.OneMultiple:
+                    case FactRelationType.Single_Multiple:
                         if (RightEntity.Attributes.Contains(m_sSource))
                         {
                             //Actualizar atributo (Entidad origen)
@@ -970,7 +970,7 @@ namespace PrireNor.EntityManager
                                                       false);
                         }
                         break;
-                    case FactRelationType.MultipleMultiple:
+                    case FactRelationType.Multiple_Multiple:
                         // A mirror reuses its parent's link table. Only a fact without a parent
                         // creates a new table.
                         if (ParentFact == null)
@@ -984,7 +984,7 @@ namespace PrireNor.EntityManager
                         }
 
                         break;
-                    case FactRelationType.SingleSingle:
+                    case FactRelationType.Single_Single:
 
                         //Actualizar atributo y crear índice (Entidad origen)
                         var aLeft = LeftEntity.Attributes.Contains(RightEntity.SurrogateKey)?
@@ -1019,7 +1019,7 @@ namespace PrireNor.EntityManager
             {   //Si los datos principales cambiaron, es necesario actualizar cosas específicas dependiendo del código anterior
                 switch (m_eRelationType)
                 {
-                    case FactRelationType.OneMultiple:
+                    case FactRelationType.Single_Multiple:
                         //Si cambió la fuente o la entidad destino
                         if ((m_sOldSource != m_sSource) || (m_iOldRightEntity != m_idRightEntity))
                         {
@@ -1041,7 +1041,7 @@ namespace PrireNor.EntityManager
                                                       false);
                         }
                         break;
-                    case FactRelationType.MultipleMultiple:
+                    case FactRelationType.Multiple_Multiple:
                         // A new right entity renames the link table and swaps its right-key
                         // column. The table is then emptied, because existing rows refer to the
                         // old entity's keys.
@@ -1058,7 +1058,7 @@ namespace PrireNor.EntityManager
                         }
                         break;
 
-                    case FactRelationType.SingleSingle:
+                    case FactRelationType.Single_Single:
                         //Si cambió la entidad destino
                         if (m_iOldRightEntity != m_idRightEntity)
                         {

@@ -430,7 +430,7 @@ namespace PrireNor.EntityManager
                 throw new CEntityManagerException(BaseApplicationException.ENumberError.ReplicationDeleted, Prirenor.UtilCommon.CResources.GetResourceString("CRep_Deleted", "CReplication - Replication has been deleted."));
 
             CLogManager oLogManager = CLogManager.getInstance();
-            CReplicationLog replicationLog = (CReplicationLog)oLogManager.getLogger(LogType.REPLICATION);
+            CReplicationLog replicationLog = (CReplicationLog)oLogManager.getLogger(LogType.REPLICATION_LOG);
             replicationLog.guidReplication = Job.Id.Value;
             replicationLog.logException = null;
             oLogManager.write(replicationLog);
@@ -446,7 +446,7 @@ namespace PrireNor.EntityManager
                 throw new CEntityManagerException(BaseApplicationException.ENumberError.ReplicationDeleted, Prirenor.UtilCommon.CResources.GetResourceString("CRep_Deleted", "CReplication - Replication has been deleted."));
 
             CLogManager oLogManager = CLogManager.getInstance();
-            CReplicationLog replicationLog = (CReplicationLog)oLogManager.getLogger(LogType.REPLICATION);
+            CReplicationLog replicationLog = (CReplicationLog)oLogManager.getLogger(LogType.REPLICATION_LOG);
             replicationLog.guidReplication = Job.Id.Value;
             replicationLog.logException = ex;
             oLogManager.write(replicationLog);
@@ -507,7 +507,7 @@ namespace PrireNor.EntityManager
             }
 
             var metadataManager = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service;
-            Job job = metadataManager.GetById<Job>(this.Job.Id.Value, LoadType.Full);
+            Job job = metadataManager.GetById<Job>(this.Job.Id.Value, LoadType.FullLoad);
             CReplication rep = CReplicationAdapterDA.MapBusinessToExecutionObject(new ReplicationJob(job, m_dNextRunTime));
 
             m_ScheduleType = (ScheduleType)rep.repType;

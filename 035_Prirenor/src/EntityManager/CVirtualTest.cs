@@ -144,7 +144,7 @@ namespace PrireNor.EntityManager{
                     .GlobalLazyComponentForLegacyCode<IMetadataManager>.Service
                         .GetById<Provider>(
                             _guidProvider,
-                            LoadType.All);
+                            LoadType.FullLoad);
             }
             catch (Exception)
             {
@@ -159,14 +159,14 @@ namespace PrireNor.EntityManager{
             // Gets Provider assembly-class
             var assemblyClass = ServiceLocator
                 .GlobalLazyComponentForLegacyCode<IMetadataManager>.Service
-                    .GetById<AssemblyClass>(provider.Class, LoadType.Basic);
+                    .GetById<AssemblyClass>(provider.Class, LoadType.NoRelations);
 
 
             // Get Ensembly object
             Assembly assembly =
                 ServiceLocator
                     .GlobalLazyComponentForLegacyCode<IMetadataManager>.Service
-                        .GetById<Assembly>((Guid)assemblyClass.ParentId, LoadType.Basic);
+                        .GetById<Assembly>((Guid)assemblyClass.ParentId, LoadType.NoRelations);
 
             // Gets assembly identificator
             _guidAssembly = assemblyClass.ParentId ?? Guid.Empty;
@@ -229,7 +229,7 @@ namespace PrireNor.EntityManager{
                         .GlobalLazyComponentForLegacyCode<IMetadataManager>.Service
                             .GetById<AssemblyClass>(
                                 _guidClass,
-                                LoadType.Basic);
+                                LoadType.NoRelations);
                     // Gets assembly identificator
                     _guidAssembly = assemblyClass.ParentId != null ? (Guid)assemblyClass.ParentId : Guid.Empty;
                     m_sAssemblyEntityName = assemblyClass.CatalogName;
@@ -269,7 +269,7 @@ namespace PrireNor.EntityManager{
             try
             {
                 // Registers operation Cache at Thread level
-                Prirenor.Cache.CCacheManager.RegisterOperationCache();
+                PrireNor.Cache.CCacheManager.RegisterOperationCache();
 
                 // Loading Provider metadata from database
                 if (!m_bIsLoad) GetProvider();
@@ -306,7 +306,7 @@ namespace PrireNor.EntityManager{
                     ((IDisposable)m_providerVirtualDA).Dispose();
 
                 // Unregisters operation cache at thread level
-                Prirenor.Cache.CCacheManager.UnregisterOperationCache();
+                PrireNor.Cache.CCacheManager.UnregisterOperationCache();
             }
         }
 
@@ -396,7 +396,7 @@ namespace PrireNor.EntityManager{
         public void TestEntityClass()
         {
             // Registers operation Cache at Thread level
-            Prirenor.Cache.CCacheManager.RegisterOperationCache();
+            PrireNor.Cache.CCacheManager.RegisterOperationCache();
 
             try
             {
@@ -452,7 +452,7 @@ namespace PrireNor.EntityManager{
                     ((IDisposable)m_providerVirtualDA).Dispose();
 
                 // Unregisters operation cache at thread level
-                Prirenor.Cache.CCacheManager.UnregisterOperationCache();
+                PrireNor.Cache.CCacheManager.UnregisterOperationCache();
             }
         }
 

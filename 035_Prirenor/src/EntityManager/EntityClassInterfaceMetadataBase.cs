@@ -177,7 +177,7 @@ namespace PrireNor.EntityManager
         private string[] GetAllExternalSourceColumns()
         {
             var attribs = new List<string>();
-            foreach (var oAttrib in m_htAttributes.Values)
+            foreach (CAttribute oAttrib in m_htAttributes.Values)
             {
                 if (!oAttrib.ExcludeFromExternalSource)
                 {

@@ -182,7 +182,7 @@ namespace PrireNor.EntityManager
             {
                 // This runs one metadata lookup per key. A null result for an id would throw on
                 // attrib.External.
-                var attrib = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetById<Attrib>(key, LoadType.Basic);
+                var attrib = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetById<Attrib>(key, LoadType.NoRelations);
                 if (attrib.External != null && attrib.External.Source != null)
                     attribHashtable.Add(attrib.External.Source);
             }

@@ -21,7 +21,7 @@ namespace PrireNor.EntityManager
         {
             // Built once in the constructor, after the base class has loaded metadata and key
             // attributes.
-            BusinessKeyMetadata = _keyFacadeBuilder.Value.BuildMetadata(KeyAttributesMetadata, BusinessKeyMapping);
+            BusinessKeyMetadata = _keyFacadeBuilder.Value.BuildMetadata(((IMetadataEntity)this).KeyAttributesMetadata, BusinessKeyMapping);
         }
 
         public override DataTable GetIndices(string sEntIndex, string sSource)

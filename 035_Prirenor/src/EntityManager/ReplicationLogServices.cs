@@ -9,7 +9,7 @@ namespace PrireNor.EntityManager
         public void AddToExecutionLog(Guid replicationId)
         {
             var mgr = CLogManager.getInstance();
-            var logger = (CReplicationLog)mgr.getLogger(LogType.REPLICATION);
+            var logger = (CReplicationLog)mgr.getLogger(LogType.REPLICATION_LOG);
             logger.guidReplication = replicationId;
             // The shared logger is reused, so clear any exception left over from an earlier
             // failure.
@@ -21,7 +21,7 @@ namespace PrireNor.EntityManager
         public void AddToExecutionLog(Guid replicationId, Exception ex)
         {
             var mgr = CLogManager.getInstance();
-            var logger = (CReplicationLog)mgr.getLogger(LogType.REPLICATION);
+            var logger = (CReplicationLog)mgr.getLogger(LogType.REPLICATION_LOG);
             logger.guidReplication = replicationId;
             // A single logger object is shared through the manager, so the id and exception are
             // set just before each write.

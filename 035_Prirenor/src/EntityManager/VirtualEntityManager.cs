@@ -155,7 +155,7 @@ namespace PrireNor.EntityManager
 
                 // Only a successful query supplies row data; the table is disposed in the finally
                 // block whichever branch returns.
-                if (oResult.Status == CEntityDA.EntityQueryInstanceStatus.QueryOk)
+                if (oResult.Status == CEntityDA.EntityQueryInstanceStatus.Ok)
                 {
                     dtbEntityKey = oResult.Data;
                     // Get first result from Surrogate key query
@@ -168,7 +168,7 @@ namespace PrireNor.EntityManager
 
                     // The cache date and business key are filled in only for virtual sources;
                     // other source types return just the surrogate key.
-                    if (entityMetadata.SourceType == EntitySourceType.VirtualEntity)
+                    if (entityMetadata.SourceType == EntitySourceType.ExternalSource)
                     {
                         oEntityKeyInfo.IsNewEntityKeyInfo = false;
                         oEntityKeyInfo.InstanceCacheDate = CEMUtil.GetInstanceCacheDate(oEntityKeyRow["BAInstanceCacheDate"]);

@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+
 namespace Prirenor.MD.BusinessEntities.Security
 {
     /// <summary>
@@ -5,5 +8,17 @@ namespace Prirenor.MD.BusinessEntities.Security
     /// </summary>
     public class AuthorizationJsonItem
     {
+        public Guid? Id { get; set; }
+        public AuthorizationItemType Type { get; set; }
+        public List<AuthorizationJsonPermission> Permissions { get; set; }
+    }
+
+    /// <summary>
+    /// One permission of an authorization item, as sent in JSON.
+    /// </summary>
+    public class AuthorizationJsonPermission
+    {
+        public AuthorizationPermissionType Type { get; set; }
+        public AuthorizationJsonPermissionStatus Status { get; set; }
     }
 }

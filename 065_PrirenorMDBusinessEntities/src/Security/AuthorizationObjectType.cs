@@ -37,7 +37,9 @@ namespace Prirenor.MD.BusinessEntities.Security
         /// <summary>
         /// Added for module visibility (AuthorizationMapper); original number unknown.
         /// </summary>
-        Modules = 22
+        Modules = 22,
+        // Process filters (057 CProcessAuthorizationManager); number not known from the tree
+        ProcessFilter = 23
     }
 
     /// <summary>
@@ -78,7 +80,9 @@ namespace Prirenor.MD.BusinessEntities.Security
         /// <summary>
         /// Added for module visibility on workflow classes (AuthorizationMapper); original number unknown.
         /// </summary>
-        ModuleVisibility = 11
+        ModuleVisibility = 11,
+        // Process filters (057 CProcessAuthorizationManager); number not known from the tree
+        ViewProcessFilter = 12
     }
    
 }

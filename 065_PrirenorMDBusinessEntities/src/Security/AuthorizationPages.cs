@@ -113,6 +113,27 @@ namespace Prirenor.MD.BusinessEntities.Security
         htmlAppDiagnostics = 94,
         htmlProcessDesigner = 95,
         All = 96,
-        AnalyticsPhase = 97
+        AnalyticsPhase = 97,
+        // Pages of the web authorization tree (057 WebAuthorizationTreeManager, CPageAuthorizationManager); numbers not known from the tree
+        Analysis = 98, Autommaticassigment = 99, BAQ = 100, BAQConnector = 101, BackupAndRestore = 102,
+        BizAppsAdministration = 103, CaseHistoryReport = 104, CaseInspector = 105, CaseManagement = 106,
+        CaseManager = 107, CaseSearch = 108, CasesManager = 109, ClassCreator = 110,
+        ConfigurationAdministration = 111, DatabaseAdministration = 112, DesktopAgent = 113, Entities = 114,
+        EntityEdit = 115, EntityManager = 116, ErrorAndAuditLogs = 117, ErrorInformation = 118,
+        EventAdministrator = 119, Explorer = 120, ExplorerProcess = 121, ExplorerVersions = 122,
+        External = 123, GlobalSettings = 124, InputDocumentsManager = 125, Log = 126, LogWatcher = 127,
+        Maintenance = 128, MassiveAssignment = 129, Menubar = 130, MessageServerCenter = 131,
+        ModelAdministration = 132, MyAccount = 133, MyDesktop = 134, MyReports = 135, OrgChart = 136,
+        OrgDesigner = 137, OrgForm = 138, OrganizationalModel = 139, PendingProcesses = 140, Plans = 141,
+        PortalManager = 142, ProcessGraph = 143, ProcessModel = 144, ProcessOTF = 145, ProcessVersionOTF = 146,
+        QueryingTool = 147, Reporting = 148, ReportingTool = 149, Reports = 150, RequestQuery = 151,
+        RequestQueryReport = 152, ReviewCoverageFlow = 153, RuleProperties = 154, RulesTool = 155,
+        SchedulerAdministration = 156, SearchCase = 157, SearchCaseResult = 158, SearchCaseUserCases = 159,
+        SettingsAdministration = 160, SmartInbox = 161, SmartInboxRouting = 162, SyncAgent = 163,
+        SynchronizationAdministration = 164, TasksManager = 165, TechniqueSensibility = 166, Terminology = 167,
+        TheConfigurationMassiveAssignment = 168, TimeoutDiagnosis = 169, UserAuthorization = 170,
+        UserInformation = 171, UserMigration = 172, Users = 173, UsersManagement = 174, WebService = 175,
+        WorkCenter = 176, WorkManager = 177, WorkPortal = 178, Worklist = 179, Workspace = 180,
+        Workspaces = 181
     }
 }

@@ -10,6 +10,10 @@ namespace PrireNor.Defs.Authentication {
         /// <summary>
         /// Stronger hash.
         /// </summary>
-        SHA256 = 2
+        SHA256 = 2,
+        /// <summary>
+        /// No algorithm (an unknown or empty setting; 100 Saml2OptionsBuilder).
+        /// </summary>
+        NONE = 0
     }
 }

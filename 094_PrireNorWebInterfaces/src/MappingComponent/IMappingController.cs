@@ -31,6 +31,8 @@ namespace PrireNor.Web.Interfaces.MappingComponent
         /// <returns></returns>
         string ExtractFromPrirenor(IScopeable extractionContextScope, string contextXpath, Guid appEntityGuid, Guid mappingGuid, IMappingTracer mappingTracer, string radNumber = "", bool removeNameSpacesFromXml = false);
 
+        string ExtractFromPrirenor(IScopeable extractionContextScope, string contextXpath, Guid appEntityGuid, Guid mappingGuid, IMappingTracer mappingTracer, bool handleBooleanAsByte, string radNumber = "", bool removeNameSpacesFromXml = false);
+
         /// <summary>
         /// Stores Json data in Prirenor database
         /// </summary>

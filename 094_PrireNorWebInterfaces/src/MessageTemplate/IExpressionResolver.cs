@@ -12,5 +12,7 @@ namespace PrireNor.Web.Interfaces.MessageTemplate
         /// <param name="key">The expression.</param>
         /// <returns> The evaluated field</returns>
         string RenderTag(dynamic workItem, string key, string userTimeZone);
+
+        string RenderTag(dynamic workItem, string key, string userTimeZone, System.Globalization.CultureInfo cultureSpecific);
     }
 }

@@ -39,16 +39,16 @@ namespace PrireNor.Authentication.Authenticator
                         EAuthenticationType.Custom, To<CustomAuthenticator>()
                     },
                     {
-                        EAuthenticationType.Ldap, To<LdapAuthenticator>()
+                        EAuthenticationType.LDAPAuthentication, To<LdapAuthenticator>()
                     },
                     {
                         EAuthenticationType.Mixed, To<MixedAuthenticator>()
                     },
                     {
-                        EAuthenticationType.Federate, To<FederateAuthenticator>()
+                        EAuthenticationType.FederateAuthentication, To<FederateAuthenticator>()
                     },
                     {
-                        EAuthenticationType.OAuth2Client, To<OAuth2ClientAuthenticator>()
+                        EAuthenticationType.OAuth2, To<OAuth2ClientAuthenticator>()
                     },
                     {
                         EAuthenticationType.HttpBasic, To<HttpBasicAuthenticator>()

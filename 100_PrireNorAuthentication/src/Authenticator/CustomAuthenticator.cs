@@ -20,7 +20,7 @@ using PrireNor.Authentication.Options;
 
 namespace PrireNor.Authentication.Authenticator
 {
-    [DefaultLifetimeScope(LifetimeScopeType.InstancePerThread)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     internal class CustomAuthenticator : BaseAuthenticator<CustomOptions>, IAuthenticator
     {
         const string CustomAuthenticationFilename = "Prirenor.Custom.Authenticator.dll";
@@ -47,7 +47,7 @@ namespace PrireNor.Authentication.Authenticator
 
         public EAuthenticationType AuthenticationType => EAuthenticationType.Custom;
 
-        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.NONE;
+        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.Unknown;
 
         public ISessionValidationMethod SessionValidationMethod => _sessionValidationMethodFactory.GetInstance(AuthenticationType);
 
@@ -97,7 +97,7 @@ namespace PrireNor.Authentication.Authenticator
             _util = util;
             // The logger is created here with the authentication trace category instead of being
             // injected.
-            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.AUTHENTIC);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.Authentication);
         }
 
         public AuthenticatorResponse authenticate(CredentialsFromUser parameters, HttpContext httpContext, ref string errorMessage)
@@ -288,7 +288,7 @@ namespace PrireNor.Authentication.Authenticator
             catch (TargetInvocationException te)
             {
                 _authenticationLogger.TraceError("CustomAuthenticator->changePassword: " + te.Message);
-                throw new UserChangePasswordException(domain, username, EInvalidPolicy.UNKNOW, ref errorMessage);
+                throw new UserChangePasswordException(domain, username, EInvalidPolicy.Other, ref errorMessage);
             }
 
             _authenticationLogger.TraceInfo("END: CustomAuthenticator->changePassword. " + domain + "\\" + username + ", IP:" + hostIp);
@@ -337,7 +337,7 @@ namespace PrireNor.Authentication.Authenticator
             catch (TargetInvocationException te)
             {
                 _authenticationLogger.TraceError("CustomAuthenticator->changePassword: " + te.Message);
-                throw new UserChangePasswordException(domain, username, EInvalidPolicy.UNKNOW, ref errorMessage);
+                throw new UserChangePasswordException(domain, username, EInvalidPolicy.Other, ref errorMessage);
             }
 
             _authenticationLogger.TraceInfo("BEGIN: CustomAuthenticator->changePassword. " + domain + "\\" + username + ", IP:" + hostIp);
@@ -354,7 +354,7 @@ namespace PrireNor.Authentication.Authenticator
             {
                 // The logger returned for AuthenticationLog is cast to CAuthenticationLog, so any
                 // other logger type throws InvalidCastException.
-                var authenticationlog = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.AuthenticationLog);
+                var authenticationlog = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.AUTHENTICATION_LOG);
 
                 authenticationlog.IdUser = idUser;
                 authenticationlog.Domain = domain;
@@ -540,7 +540,7 @@ namespace PrireNor.Authentication.Authenticator
 
         private string GetComponentFolderPath()
         {
-            return CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.USERS_AUTHENTICATION_COMPONENT, ePrireNorApplication.ChameleonWebsite), string.Empty);
+            return CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.CustomAuthentication, ePrireNorApplication.Web), string.Empty);
         }
 
         private void RestoreFile(string fileName, byte[] fileByteArray)

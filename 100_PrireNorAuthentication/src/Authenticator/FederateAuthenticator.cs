@@ -1,6 +1,5 @@
 using System.Web;
 using Prirenor.Interfaces.AuthLog;
-using Prirenor.Interfaces.AuthLog.Providers;
 using Prirenor.MD.Services.Forms;
 using PrireNor.Authentication.Authenticator.Federate.Providers;
 using PrireNor.Authentication.Options;

@@ -26,8 +26,8 @@ namespace PrireNor.Authentication.Authenticator
         /// <summary>
         /// Fixed type used as the key to resolve the session validation method.
         /// </summary>
-        public EAuthenticationType AuthenticationType { get { return EAuthenticationType.HTTPBasic; } }
-        public EAuthenticationSubType AuthenticationSubType { get { return EAuthenticationSubType.Default; } }
+        public EAuthenticationType AuthenticationType { get { return EAuthenticationType.HttpBasic; } }
+        public EAuthenticationSubType AuthenticationSubType { get { return EAuthenticationSubType.Unknown; } }
 
         /// <summary>
         /// Gets the authenticator session validation method.

@@ -1,8 +1,6 @@
 using Prirenor.Injection.Attributes;
 using PrireNor.Authentication.Authenticator.MFA.Model;
-using PrireNor.Authentication.Authenticator.MFA.Repository;
 using PrireNor.Authentication.Authenticator.MFA.Utils;
-using PrireNor.Authentication.Authenticator.MFA.Repository.Models;
 using PrireNor.Authentication.Extensions;
 using PrireNor.Authentication.Options;
 using PrireNor.Authentication.SessionValidationMethod;
@@ -15,14 +13,13 @@ using Prirenor.Interfaces.AuthLog;
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Configuration.Environment;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Metadata.LDAP;
 using Prirenor.Trace.Audit.Logs.Model.Enums;
 using System;
+using Prirenor.Metadata.LDAP;
 using System.Collections.Generic;
 using System.DirectoryServices;
 using System.Linq;
 #if NET50
-using Microsoft.AspNetCore.Http;
 #endif
 #if NETFRAMEWORK
 using System.Web;
@@ -31,12 +28,14 @@ using Prirenor.MD.Services.Forms;
 using PrireNor.EntityManager.Util;
 using EAuthenticationType = Prirenor.MD.Services.Forms.EAuthenticationType;
 using PrireNor.Authentication.Service;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
+using EnvironmentType = Prirenor.Metadata.Configuration.Environment.EnvironmentType;
 using CAuthenticationLog = PrireNor.Log.CAuthenticationLog;
 using CLogManager = PrireNor.Log.CLogManager;
 
 namespace PrireNor.Authentication.Authenticator
 {
-    [DefaultLifetimeScope]
+    [DefaultLifetimeScope(LifetimeScopeType.Default)]
     class LdapAuthenticator : BaseAuthenticator<LdapOptions>, IAuthenticator
     {
         private const string Displayname = "displayName";
@@ -57,9 +56,9 @@ namespace PrireNor.Authentication.Authenticator
         protected string _activeDomain;
         private readonly IAuthenticationLogger _authenticationLogger;
 
-        public EAuthenticationType AuthenticationType => EAuthenticationType.Ldap;
+        public EAuthenticationType AuthenticationType => EAuthenticationType.LDAPAuthentication;
 
-        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.None;
+        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.Unknown;
 
         public ISessionValidationMethod SessionValidationMethod =>
             _sessionValidationMethodFactory.GetInstance(AuthenticationType);
@@ -96,7 +95,7 @@ namespace PrireNor.Authentication.Authenticator
             _cacheManager = cacheManager;
             _sessionValidationMethodFactory = sessionValidationMethodFactory;
             _util = util;
-            _authenticationLogger = new AuthenticationLogger(optionsManager, Prirenor.Trace.PrireNorTraces.UNKNOWN);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, Prirenor.Trace.PrireNorTraces.Authentication);
         }
 
         /// <summary>
@@ -127,8 +126,8 @@ namespace PrireNor.Authentication.Authenticator
             if (user == null)
             {
                 this.AddToAuthenticationLog(new AuditLogInfo(
-                    parameters.Domain, parameters.UserName, parameters.HostIp, EventSubType.Authentication.LoginFailed),
-                    AuthenticationLogEventType.FAILED_LOGON, AuthenticationLogEventSubType.FAILED, false);
+                    parameters.Domain, parameters.UserName, parameters.HostIp, EventSubType.Authentication.OnFailedLoginFailedAttempt),
+                    AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.FailedAttempt, false);
 
                 _authenticationLogger.TraceError(
                     $"LdapAuthenticator->UserNotFoundException: The user {parameters.Domain}\\{parameters.UserName} does not exists in Prirenor,, IP: {parameters.HostIp}");
@@ -165,7 +164,7 @@ namespace PrireNor.Authentication.Authenticator
 
                         this.AddToAuthenticationLog(new AuditLogInfo(
                             user.Id, user.Domain, user.UserName, parameters.HostIp, EventSubType.Authentication.Login),
-                            AuthenticationLogEventType.LOGON, AuthenticationLogEventSubType.SUCCESS, false);
+                            AuthenticationLogEventType.OnLogin, AuthenticationLogEventSubType.None, false);
 
                         _authenticationLogger.TraceInfo(
                             $"LdapAuthenticator->authenticate: {parameters.Domain}\\{parameters.UserName}, IP:{parameters.HostIp}. Connect: SUCCESS Path: {GetLdapPath()}");
@@ -205,8 +204,8 @@ namespace PrireNor.Authentication.Authenticator
                 parameters.HostIp + ".");
 
             this.AddToAuthenticationLog(new AuditLogInfo(
-                parameters.Domain, parameters.UserName, parameters.HostIp, EventSubType.Authentication.Logout),
-                AuthenticationLogEventType.LOGOFF, AuthenticationLogEventSubType.SUCCESS, false);
+                parameters.Domain, parameters.UserName, parameters.HostIp, EventSubType.Authentication.Logoff),
+                AuthenticationLogEventType.OnLogOff, AuthenticationLogEventSubType.None, false);
 
             SessionValidationMethod.InvalidateSession(sourceLogout, httpContext, FormsAuthenticationCookieName);
 
@@ -251,7 +250,7 @@ namespace PrireNor.Authentication.Authenticator
                 try
                 {
                     //Creates a log note on bd
-                    var authenticationNewLogger = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.authentication);
+                    var authenticationNewLogger = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.AUTHENTICATION_LOG);
                     authenticationNewLogger.IdUser = idUser;
                     authenticationNewLogger.Domain = domain;
                     authenticationNewLogger.UserName = username;

@@ -13,7 +13,6 @@ using PrireNor.Organization;
 using PrireNor.Authentication.Service;
 using Prirenor.MD.Services.Forms;
 #if NET50
-using Microsoft.AspNetCore.Http;
 #endif
 #if NETFRAMEWORK
 using System.Web;
@@ -21,7 +20,7 @@ using System.Web;
 
 namespace PrireNor.Authentication.Authenticator
 {
-    [DefaultLifetimeScope]
+    [DefaultLifetimeScope(LifetimeScopeType.Default)]
     public class MixedAuthenticator : IAuthenticator
     {
         private readonly PrireNorAuthenticator _prirenorAuthenticator;
@@ -39,7 +38,7 @@ namespace PrireNor.Authentication.Authenticator
 
         public EAuthenticationType AuthenticationType => EAuthenticationType.Mixed;
 
-        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.None;
+        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.Unknown;
 
         public ISessionValidationMethod SessionValidationMethod =>
             _sessionValidationMethodFactory.GetInstance(AuthenticationType);
@@ -71,11 +70,11 @@ namespace PrireNor.Authentication.Authenticator
             IAuthenticationUtilities util, IAuthenticationService authService, IMFAUtilities mfaUtilities)
         {
             _optionsManager = optionsManager;
-            _prirenorAuthenticator = authenticatorFactory.GetInstance(EAuthenticationType.Base) as PrireNorAuthenticator;
+            _prirenorAuthenticator = authenticatorFactory.GetInstance(EAuthenticationType.PrireNor) as PrireNorAuthenticator;
             _otherAuthenticator = authenticatorFactory.GetInstance(GetSecondaryAuthenticationType());
             _sessionValidationMethodFactory = sessionValidationMethodFactory;
             _util = util;
-            _authenticationLogger = new AuthenticationLogger(optionsManager, Prirenor.Trace.PrireNorTraces.UNKNOWN);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, Prirenor.Trace.PrireNorTraces.Authentication);
             _authService = authService;
             _mfaUtilities = mfaUtilities;
         }

@@ -3,7 +3,7 @@ using PrireNor.Authentication.Authenticator.OAuth2.Providers.Prirenor;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.MD.Services.Forms;
 
 namespace PrireNor.Authentication.Authenticator
@@ -25,9 +25,9 @@ namespace PrireNor.Authentication.Authenticator
                 // subtype not in this dictionary has no authenticator.
                 return new Dictionary<EAuthenticationSubType, TypeBinding<IAuthenticator>>
                 {
-                    { EAuthenticationSubType.OAuth2Prirenor, Bind.To<PrirenorOAuth2AuthenticatorProvider>() },
-                    { EAuthenticationSubType.OAuth2AzureAD, Bind.To<AzureADOAuth2AuthenticatorProvider>() },
-                    { EAuthenticationSubType.OAuth2ADFS4, Bind.To<ADFS4OAuth2AuthenticatorProvider>() }
+                    { EAuthenticationSubType.PrirenorOAuth2, Bind.To<PrirenorOAuth2AuthenticatorProvider>() },
+                    { EAuthenticationSubType.ADAzureOAuth2, Bind.To<AzureADOAuth2AuthenticatorProvider>() },
+                    { EAuthenticationSubType.ADFS4, Bind.To<ADFS4OAuth2AuthenticatorProvider>() }
                 };
             }
         }

@@ -4,7 +4,7 @@ using PrireNor.Authentication.Authenticator.OAuth2.Providers.Prirenor;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.MD.Services.Forms;
 
 namespace PrireNor.Authentication.Authenticator
@@ -27,9 +27,9 @@ namespace PrireNor.Authentication.Authenticator
                 // in the other.
                 return new Dictionary<EAuthenticationSubType, TypeBinding<IOAuth2ClientProvider>>
                 {
-                    { EAuthenticationSubType.OAuth2Prirenor, Bind.To<PrirenorOAuth2AuthenticatorProvider>() },
-                    { EAuthenticationSubType.OAuth2AzureAD, Bind.To<AzureADOAuth2AuthenticatorProvider>() },
-                    { EAuthenticationSubType.OAuth2ADFS4, Bind.To<ADFS4OAuth2AuthenticatorProvider>() }
+                    { EAuthenticationSubType.PrirenorOAuth2, Bind.To<PrirenorOAuth2AuthenticatorProvider>() },
+                    { EAuthenticationSubType.ADAzureOAuth2, Bind.To<AzureADOAuth2AuthenticatorProvider>() },
+                    { EAuthenticationSubType.ADFS4, Bind.To<ADFS4OAuth2AuthenticatorProvider>() }
                 };
             }
         }

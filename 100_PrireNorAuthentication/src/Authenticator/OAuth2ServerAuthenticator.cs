@@ -1,6 +1,5 @@
 using System.Web;
 using Prirenor.Interfaces.AuthLog;
-using Prirenor.Interfaces.AuthLog.Providers;
 using Prirenor.MD.Services.Forms;
 using Prirenor.Trace;
 using Prirenor.Trace.Audit.Logs.Model.Enums;
@@ -9,6 +8,7 @@ using PrireNor.Authentication.Options;
 using PrireNor.Authentication.SessionValidationMethod;
 using PrireNor.Defs.Authentication;
 using PrireNor.OAuth2;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 
 namespace PrireNor.Authentication.Authenticator
 {
@@ -39,7 +39,7 @@ namespace PrireNor.Authentication.Authenticator
         /// Fixed type used as the key to resolve the session validation method.
         /// </summary>
         public EAuthenticationType AuthenticationType { get { return EAuthenticationType.OAuth2; } }
-        public EAuthenticationSubType AuthenticationSubType { get { return EAuthenticationSubType.Default; } }
+        public EAuthenticationSubType AuthenticationSubType { get { return EAuthenticationSubType.Unknown; } }
 
         /// <summary>
         /// Gets the authenticator session validation method.
@@ -102,7 +102,7 @@ namespace PrireNor.Authentication.Authenticator
             _sessionValidationMethodFactory = sessionValidationMethodFactory;
             _optionsManager = optionsManager;
             // The authorization server parameter is accepted but not stored.
-            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.AUTHENTICATION);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.Authentication);
         }
 
         #region IAuthenticator methods
@@ -179,7 +179,7 @@ namespace PrireNor.Authentication.Authenticator
             // Logged before the session is invalidated, so the logout is recorded even if
             // invalidation throws. Reads Domain, UserName and HostIp, so a null parameters object
             // throws here.
-            this.AddToAuthenticationLog(new AuditLogInfo(parameters.Domain, parameters.UserName, parameters.HostIp, EventSubType.Authentication.Logout), AuthenticationLogEventType.Logout);
+            this.AddToAuthenticationLog(new AuditLogInfo(parameters.Domain, parameters.UserName, parameters.HostIp, EventSubType.Authentication.Logoff), AuthenticationLogEventType.OnLogOff, AuthenticationLogEventSubType.None);
 
             // The cookie name is null because forms authentication is disabled for this
             // authenticator.

@@ -18,8 +18,6 @@ using PrireNor.Organization;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.AuthLog;
-using Prirenor.Metadata.Metadata;
-using Prirenor.MD.Services.Authentication;
 using Prirenor.MD.Services.Forms;
 using Prirenor.Settings;
 using Prirenor.Trace.Audit.Logs.Model.Enums;
@@ -28,10 +26,12 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Web;
+using Prirenor.MD.Services.Metadata;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 
 namespace PrireNor.Authentication.Authenticator
 {
-    [DefaultLifetimeScope(LifetimeScopeType.Container)]
+    [DefaultLifetimeScope(LifetimeScopeType.Singleton)]
     public class PrireNorAuthenticator : BaseAuthenticator<PrirenorOptions>, IAuthenticator
     {
 		#region Private Constants
@@ -62,8 +62,8 @@ namespace PrireNor.Authentication.Authenticator
 		
 		#region property
 
-        public EAuthenticationType AuthenticationType => EAuthenticationType.SmgFramework;
-        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.Default;
+        public EAuthenticationType AuthenticationType => EAuthenticationType.PrireNor;
+        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.Unknown;
 
         /// <summary>
         /// Resolved from container using transient scope
@@ -116,7 +116,7 @@ namespace PrireNor.Authentication.Authenticator
             _cacheControl = cacheControl;
             _util = util;
             _loggerService = loggerService;
-            _authenticationLogger = new AuthenticationLogger(optionsManager, Prirenor.Trace.PrireNorTraces.AUTHENTICATION);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, Prirenor.Trace.PrireNorTraces.Authentication);
             _authService = authService;
             _businessEnvironmentService = businessEnvironmentService;
             _mfaUtilities = mfaUtilities;
@@ -147,8 +147,8 @@ namespace PrireNor.Authentication.Authenticator
 
             if (user == null)
             {
-                this.AddToAuthenticationLog(new AuditLogInfo(parameters.Domain, parameters.UserName, parameters.HostIp, EventSubType.Authentication.LoginFailed),
-                    AuthenticationLogEventType.LoginError, AuthenticationLogEventSubType.UnknownUser);
+                this.AddToAuthenticationLog(new AuditLogInfo(parameters.Domain, parameters.UserName, parameters.HostIp, EventSubType.Authentication.OnFailedLoginFailedAttempt),
+                    AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.UserNotFound);
                 _authenticationLogger.TraceError($"PrireNorAuthenticator->UserNotFoundException: {parameters.Domain}\\{parameters.UserName}, IP:{parameters.HostIp}");
                 
                 if (exception != null)throw exception;
@@ -170,8 +170,8 @@ namespace PrireNor.Authentication.Authenticator
             
             if (!user.Enabled)
             {
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, EventSubType.Authentication.UserDisabled),
-                    AuthenticationLogEventType.LoginError, AuthenticationLogEventSubType.DisabledUser);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, EventSubType.Authentication.OnFailedLoginUserNotEnabled),
+                    AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.UserNotEnabled);
                 _authenticationLogger.TraceError($"PrireNorAuthenticator->UserNotEnabledException: {parameters.Domain}\\{_util.ExtractUsername(parameters.UserName)}, IP:{parameters.HostIp}");
                 throw new UserNotEnabledException(parameters.Domain, _util.ExtractUsername(parameters.UserName), ref errorMessage);
             }
@@ -179,8 +179,8 @@ namespace PrireNor.Authentication.Authenticator
             if (DoQuickLoginAuthentication(parameters, user, httpContext, ref errorMessage))
             {
                 _authenticationLogger.TraceInfo($"PrireNorAuthenticator->QuickLoginAuthentication: {parameters.Domain}\\{_util.ExtractUsername(parameters.UserName)}, IP:{parameters.HostIp}");
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, EventSubType.Authentication.LoginSuccess),
-                    AuthenticationLogEventType.Login, AuthenticationLogEventSubType.Success);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, EventSubType.Authentication.Login),
+                    AuthenticationLogEventType.OnLogin, AuthenticationLogEventSubType.None);
                 response.Authenticate = true;
                 _authenticationLogger.TraceInfo($"END: PrireNorAuthenticator->authenticate: {parameters.Domain}\\{_util.ExtractUsername(parameters.UserName)}, IP:{parameters.HostIp}");
                 return response;
@@ -190,8 +190,8 @@ namespace PrireNor.Authentication.Authenticator
             
             if (IsAdmonUserAndNotPassword(parameters, user, httpContext, authInfo, ref errorMessage))
             {
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, EventSubType.Authentication.LoginSuccess),
-                    AuthenticationLogEventType.Login, AuthenticationLogEventSubType.Success);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, EventSubType.Authentication.Login),
+                    AuthenticationLogEventType.OnLogin, AuthenticationLogEventSubType.None);
                 if (PrirenorSettings.EnableMultiFactorAuthentication)
                 {
                     _authenticationLogger.TraceInfo($"PrireNorAuthenticator->IsAdmonUserAndNotPassword with MFA enabled: {parameters.Domain}\\{parameters.UserName}, IP:{parameters.HostIp}");
@@ -207,8 +207,8 @@ namespace PrireNor.Authentication.Authenticator
                 return response;
             }
 
-            var oPasswordEncrypt = Encryption.GetEncryptionPrefix(authInfo.Password) == ECryptType.SHA256
-                ? Encryption.EncryptString(parameters.Password, ECryptType.SHA256)
+            var oPasswordEncrypt = Encryption.GetEncryptionPrefix(authInfo.Password) == ECryptType.CRYPT_2_PRIRENOR
+                ? Encryption.EncryptString(parameters.Password, ECryptType.CRYPT_2_PRIRENOR)
                 : parameters.Password;
             
             ValidateUserLocked(parameters.HostIp, user, authInfo, ref errorMessage);
@@ -217,11 +217,11 @@ namespace PrireNor.Authentication.Authenticator
             if (string.IsNullOrEmpty(oPasswordEncrypt) || authInfo.Password != oPasswordEncrypt)
             {
                 _relationalMetadata.AuthenticationServices.IncrementFailedLogin(user.Id);
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, _util.ExtractUsername(user.UserName), parameters.HostIp, EventSubType.Authentication.InvalidPassword),
-                    AuthenticationLogEventType.LoginError, AuthenticationLogEventSubType.PasswordIsIncorrect, forceLog: true);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, _util.ExtractUsername(user.UserName), parameters.HostIp, EventSubType.Authentication.OnFailedLoginFailedAttempt),
+                    AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.InvalidPassword, forceLog: true);
                 ValidateLoginAttempts(parameters.HostIp, user, authInfo, ref errorMessage);
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, _util.ExtractUsername(user.UserName), parameters.HostIp, EventSubType.Authentication.LoginFailed),
-                AuthenticationLogEventType.LoginError, AuthenticationLogEventSubType.Error);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, _util.ExtractUsername(user.UserName), parameters.HostIp, EventSubType.Authentication.OnFailedLoginFailedAttempt),
+                AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.FailedAttempt);
                 response.Authenticate = false;
                 _authenticationLogger.TraceInfo($"PrireNorAuthenticator->Invalid password: {parameters.Domain}\\{_util.ExtractUsername(parameters.UserName)}, IP:{parameters.HostIp}");
             }
@@ -232,8 +232,8 @@ namespace PrireNor.Authentication.Authenticator
                 _relationalMetadata.AuthenticationServices.RegisterSuccessfulLogin(user.Id);
                 ValidateExpiration(parameters.HostIp, user, authInfo, ref errorMessage);
                 ValidateConcurrentSession(user.Domain, user.UserName, ref errorMessage);
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, EventSubType.Authentication.LoginSuccess),
-                    AuthenticationLogEventType.Login, AuthenticationLogEventSubType.Success);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, EventSubType.Authentication.Login),
+                    AuthenticationLogEventType.OnLogin, AuthenticationLogEventSubType.None);
 
                 if (PrirenorSettings.EnableMultiFactorAuthentication)
                 {
@@ -303,7 +303,7 @@ namespace PrireNor.Authentication.Authenticator
                     _relationalMetadata.AuthenticationServices.RegisterSuccessfulLogin(user.Id);
                     ValidateExpiration(credential.HostIp, user, authInfo, ref errorMessage);
                     ValidateConcurrentSession(user.Domain, user.UserName, ref errorMessage);
-                    AddToAuthenticationLog(user.Id, user.Domain, user.UserName, credential.HostIp, AuthenticationLogEventType.Login, AuthenticationLogEventSubType.Success, forceLog: false);
+                    AddToAuthenticationLog(user.Id, user.Domain, user.UserName, credential.HostIp, AuthenticationLogEventType.OnLogin, AuthenticationLogEventSubType.None, forceLog: false);
                     SessionValidationMethod.AuthenticateRequest(credential, PrirenorSettings.SessionTimeoutInMinutes, PrirenorSettings.CookieType, httpContext, FormsAuthenticationCookieName);
                     IncrementCurrentSessionsCounterForUser(user.UserGuid, 1, PrirenorSettings.SessionTimeoutInMinutes);
                     response.Authenticate = true;
@@ -319,9 +319,9 @@ namespace PrireNor.Authentication.Authenticator
                 else
                 {
                     _relationalMetadata.AuthenticationServices.IncrementFailedLogin(user.Id);
-                    AddToAuthenticationLog(user.Id, user.Domain, user.UserName, credential.HostIp, AuthenticationLogEventType.LoginError, AuthenticationLogEventSubType.PasswordIsIncorrect, true);
+                    AddToAuthenticationLog(user.Id, user.Domain, user.UserName, credential.HostIp, AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.InvalidPassword, true);
                     ValidateLoginAttempts(credential.HostIp, user, authInfo, ref errorMessage);
-                    AddToAuthenticationLog(user.Id, user.Domain, user.UserName, credential.HostIp, AuthenticationLogEventType.LoginError, AuthenticationLogEventSubType.Error, forceLog: false);
+                    AddToAuthenticationLog(user.Id, user.Domain, user.UserName, credential.HostIp, AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.FailedAttempt, forceLog: false);
                     response.Authenticate = false;
                     _authenticationLogger.TraceInfo($"PrireNorAuthenticator->Invalid Verification Code: {credential.Domain}\\{credential.UserName}, IP:{credential.HostIp}");
                 }
@@ -353,8 +353,8 @@ namespace PrireNor.Authentication.Authenticator
                 parameters.UserName = user.UserName;
                 _cacheControl.RemoveCUserByUserId(Convert.ToString(user.Id));
                 this.ClearCurrentSessionsCounterForUser(user.UserGuid);
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, EventSubType.Authentication.Logout),
-                    AuthenticationLogEventType.Logout, AuthenticationLogEventSubType.Success);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, EventSubType.Authentication.Logoff),
+                    AuthenticationLogEventType.OnLogOff, AuthenticationLogEventSubType.None);
             }
 
             // Destroy user session
@@ -386,14 +386,14 @@ namespace PrireNor.Authentication.Authenticator
                 string sCondition = "";
                 _authenticationLogger.TraceError(
                     $"PrireNorAuthenticator->UserNotFoundException: The user {domain}\\{username} does not exists in Prirenor, IP: {hostIp}");
-                this.AddToAuthenticationLog(new AuditLogInfo(domain, username, hostIp, EventSubType.Authentication.SecretAnswerVerification), AuthenticationLogEventType.SecretAnswerVerification, AuthenticationLogEventSubType.UnknownUser);
+                this.AddToAuthenticationLog(new AuditLogInfo(domain, username, hostIp, EventSubType.Authentication.PasswordReminder), AuthenticationLogEventType.OnPasswordReminder, AuthenticationLogEventSubType.UserNotFound);
                 throw new UserNotFoundException(domain, username, ref sCondition);
             }
 
             domain = user.Domain;
             username = user.UserName;
 
-            var invalidPolicy = EInvalidPolicy.None;
+            var invalidPolicy = EInvalidPolicy.Other;
             CAuthenticationInfo authInfo = LoadAuthenticationInfo(user.Id);
 
             if (!IsPasswordCorrect(domain, username, oldPassword))
@@ -401,7 +401,7 @@ namespace PrireNor.Authentication.Authenticator
                 _authenticationLogger.TraceError(
                     $"PrireNorAuthenticator->UserInvalidCredentialException: Authentication Failed, {user.Domain}\\{user.UserName}, IP: {hostIp}");
                 this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp,
-                    EventSubType.Authentication.InvalidOldPassword), AuthenticationLogEventType.Error, AuthenticationLogEventSubType.Error);
+                    EventSubType.Authentication.OnChangePasswordOldPasswordInvalid), AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.FailedAttempt);
 
                 throw new UserInvalidCredentialException(user.Domain, user.UserName, ref errorMessage);
             }
@@ -411,7 +411,7 @@ namespace PrireNor.Authentication.Authenticator
                 _authenticationLogger.TraceError(
                     $"PrireNorAuthenticator->InvalidPasswordPoliciesException: Invalid Password Policies: {InvalidPolicyMessage.Get(invalidPolicy)}, {user.Domain}\\{user.UserName}, IP: {hostIp}");
                 this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp,
-                    EventSubType.Authentication.InvalidPasswordPolicy), AuthenticationLogEventType.Error, AuthenticationLogEventSubType.InvalidFormatPassword);
+                    EventSubType.Authentication.OnChangePasswordInvalidPassword), AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.InvalidPolicy);
 
                 throw new InvalidPasswordPoliciesException(user.Domain, user.UserName, invalidPolicy, ref errorMessage);
             }
@@ -421,7 +421,7 @@ namespace PrireNor.Authentication.Authenticator
                 _authenticationLogger.TraceInfo(
                     $"PrireNorAuthenticator->InvalidPasswordPoliciesException: Invalid Password Policies: {InvalidPolicyMessage.Get(invalidPolicy)}, {user.Domain}\\{user.UserName}, IP: {hostIp}");
                 this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp,
-                    EventSubType.Authentication.InvalidPasswordPolicy), AuthenticationLogEventType.Error, AuthenticationLogEventSubType.InvalidFormatPassword);
+                    EventSubType.Authentication.OnChangePasswordInvalidPassword), AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.InvalidPolicy);
 
                 throw new InvalidPasswordPoliciesException(user.Domain, user.UserName, invalidPolicy, ref errorMessage);
             }
@@ -431,7 +431,7 @@ namespace PrireNor.Authentication.Authenticator
                 _authenticationLogger.TraceError(
                     $"PrireNorAuthenticator->UserChangePasswordException: Invalid Password Policies: {InvalidPolicyMessage.Get(invalidPolicy)}, {user.Domain}\\{user.UserName}, IP: {hostIp}");
                 this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp,
-                    EventSubType.Authentication.InvalidPasswordPolicy), AuthenticationLogEventType.Error, AuthenticationLogEventSubType.InvalidFormatPassword);
+                    EventSubType.Authentication.OnChangePasswordInvalidPassword), AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.InvalidPolicy);
                 throw new UserChangePasswordException(user.Domain, user.UserName, invalidPolicy, ref errorMessage);
             }
 
@@ -443,7 +443,7 @@ namespace PrireNor.Authentication.Authenticator
             PersistAuthenticationInfo(authInfo);
             _relationalMetadata.AuthenticationServices.AddPasswordToHistory(newPassword, username, user.Id, PrirenorSettings.EnforcePasswordHistory);
             this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp,
-                EventSubType.Authentication.PasswordChanged), AuthenticationLogEventType.Management, AuthenticationLogEventSubType.Success);
+                EventSubType.Authentication.OnChangePassword), AuthenticationLogEventType.None, AuthenticationLogEventSubType.None);
             _authenticationLogger.TraceInfo($"END: PrireNorAuthenticator->change password: {domain}\\{username}, IP: {hostIp}");
             return true;
         }
@@ -458,7 +458,7 @@ namespace PrireNor.Authentication.Authenticator
         {
             if (PrirenorSettings.LogAuthenticationEvents | forceLog)
             {
-                var log = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.AuthenticationLog);
+                var log = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.AUTHENTICATION_LOG);
                 log.IdUser = userId;
                 log.Domain = domain;
                 log.UserName = username;
@@ -496,20 +496,20 @@ namespace PrireNor.Authentication.Authenticator
                 string sCondition = "";
                 _authenticationLogger.TraceError(
                     $"PrireNorAuthenticator->UserNotFoundException: Authentication Failed, {domain}\\{username}, IP: {hostIp}");
-                this.AddToAuthenticationLog(new AuditLogInfo(domain, username, hostIp, EventSubType.Authentication.SecretAnswerVerification),
-                    AuthenticationLogEventType.SecretAnswerVerification, AuthenticationLogEventSubType.UnknownUser);
+                this.AddToAuthenticationLog(new AuditLogInfo(domain, username, hostIp, EventSubType.Authentication.PasswordReminder),
+                    AuthenticationLogEventType.OnPasswordReminder, AuthenticationLogEventSubType.UserNotFound);
                 throw new UserNotFoundException(domain, username, ref sCondition);
             }
 
             var authInfo = LoadAuthenticationInfo(user.Id);
-            var sEncryptAnswer = Encryption.GetEncryptionPrefix(authInfo.SecretAnswer) == ECryptType.SHA256
-                ? Encryption.EncryptString(secretAnswer, ECryptType.SHA256)
+            var sEncryptAnswer = Encryption.GetEncryptionPrefix(authInfo.SecretAnswer) == ECryptType.CRYPT_2_PRIRENOR
+                ? Encryption.EncryptString(secretAnswer, ECryptType.CRYPT_2_PRIRENOR)
                 : secretAnswer;
             
             if (authInfo.SecretAnswer.Equals(sEncryptAnswer))
             {
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.SecretAnswerVerification),
-                    AuthenticationLogEventType.SecretAnswerVerification, AuthenticationLogEventSubType.SecretAnswerVerified);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.PasswordReminder),
+                    AuthenticationLogEventType.OnPasswordReminder, AuthenticationLogEventSubType.None);
 
                 bResult = true;
 
@@ -517,8 +517,8 @@ namespace PrireNor.Authentication.Authenticator
             }
             else
             {
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.WrongSecretAnswer),
-                    AuthenticationLogEventType.WrongSecretAnswer, AuthenticationLogEventSubType.Success);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.PasswordReminderFailed),
+                    AuthenticationLogEventType.OnPasswordReminderFailed, AuthenticationLogEventSubType.None);
                 _authenticationLogger.TraceInfo($"PrireNorAuthenticator->secretAnswerVerified: false, {domain}\\{username}, IP: {hostIp}");
                 bResult = false;
             }
@@ -633,9 +633,9 @@ namespace PrireNor.Authentication.Authenticator
                 }
 
                 _relationalMetadata.AuthenticationServices.UpdateAuthenticationInfo(oAuthInfo.IdUser,
-                    Encryption.EncryptString(oAuthInfo.Password, ECryptType.SHA256),
-                    Encryption.EncryptString(oAuthInfo.SecretQuestion, ECryptType.AES256),
-                    Encryption.EncryptString(oAuthInfo.SecretAnswer, ECryptType.SHA256),
+                    Encryption.EncryptString(oAuthInfo.Password, ECryptType.CRYPT_2_PRIRENOR),
+                    Encryption.EncryptString(oAuthInfo.SecretQuestion, ECryptType.CRYPT_4_PRIRENOR),
+                    Encryption.EncryptString(oAuthInfo.SecretAnswer, ECryptType.CRYPT_2_PRIRENOR),
                     oAuthInfo.Locked,
                     oAuthInfo.Expired,
                     notEqualsPassword);
@@ -656,7 +656,7 @@ namespace PrireNor.Authentication.Authenticator
             else
             {
                 CAuthenticationInfo authInfo = LoadAuthenticationInfo(user.Id);
-                var passwordEncoded = Encryption.GetEncryptionPrefix(authInfo.Password) == ECryptType.SHA256 ? Encryption.EncryptString(password, ECryptType.SHA256) : password;
+                var passwordEncoded = Encryption.GetEncryptionPrefix(authInfo.Password) == ECryptType.CRYPT_2_PRIRENOR ? Encryption.EncryptString(password, ECryptType.CRYPT_2_PRIRENOR) : password;
                 bResult = authInfo.Password == passwordEncoded;
             }
             return bResult;
@@ -668,7 +668,7 @@ namespace PrireNor.Authentication.Authenticator
         {
             var loadTrialMetadata = !"true".Equals(CSettingsFactory.Settings["EngineRunningInCloud"], StringComparison.InvariantCultureIgnoreCase);
             var isTrialEnvironment = "true".Equals(CSettingsFactory.Settings["IsTrialEnvironment"], StringComparison.InvariantCultureIgnoreCase);
-            if (_businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.OnPremise 
+            if (_businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.DEVELOPMENT 
                 && (loadTrialMetadata || isTrialEnvironment)
                 && "domain".Equals(parameters.Domain, StringComparison.OrdinalIgnoreCase) 
                 && "admon".Equals(parameters.UserName, StringComparison.OrdinalIgnoreCase) 
@@ -698,8 +698,8 @@ namespace PrireNor.Authentication.Authenticator
                     PersistAuthenticationInfo(authInfo);
                     _relationalMetadata.AuthenticationServices.RegisterSuccessfulLogin(user.Id);
                     _authenticationLogger.TraceError($"PrireNorAuthenticator->UserLockedAccountException: The user has the account locked, {user.Domain}\\{user.UserName}, IP: {hostIp}");
-                    this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.AccountLocked),
-                        AuthenticationLogEventType.UserLockedAccount, AuthenticationLogEventSubType.PasswordBlockTime);
+                    this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.LockAccount),
+                        AuthenticationLogEventType.OnLockAccount, AuthenticationLogEventSubType.LockedAccount);
                     throw new UserLockedAccountException(user.Domain, user.UserName, ref errorMessage);
                 }
             }
@@ -715,8 +715,8 @@ namespace PrireNor.Authentication.Authenticator
                 authInfo.Locked = true;
                 PersistAuthenticationInfo(authInfo);
                 _authenticationLogger.TraceError($"PrireNorAuthenticator->UserLockedAccountException: The user has the account locked, {user.Domain}\\{user.UserName}, IP: {hostIp}");
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.AccountLocked),
-                    AuthenticationLogEventType.UserLockedAccount, AuthenticationLogEventSubType.MaxLogonAttemptsExceeded, forceLog: true);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.LockAccount),
+                    AuthenticationLogEventType.OnLockAccount, AuthenticationLogEventSubType.MaxLoginAttempts, forceLog: true);
                 throw new UserLockedAccountException(user.Domain, user.UserName, ref errorMessage);
             }
         }
@@ -728,8 +728,8 @@ namespace PrireNor.Authentication.Authenticator
                 authInfo.Expired = true;
                 PersistAuthenticationInfo(authInfo);
                 _authenticationLogger.TraceError($"PrireNorAuthenticator->UserExpiredAccountException: The account is expired, {user.Domain}\\{user.UserName}, IP: {hostIp}");
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.AccountExpired), 
-                    AuthenticationLogEventType.UserExpiredAccount, AuthenticationLogEventSubType.AccountExpired, true);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.ExpireAccount), 
+                    AuthenticationLogEventType.OnExpireAccount, AuthenticationLogEventSubType.ExpiredAccount, true);
                 throw new UserExpiredAccountException(user.Domain, user.UserName, ref errorMessage);
             }
         }
@@ -753,8 +753,8 @@ namespace PrireNor.Authentication.Authenticator
             if (authInfo.Expired && !authInfo.IsDefaultAdminUser)
             {
                 _authenticationLogger.TraceError($"PrireNorAuthenticator->UserExpiredAccountException: The account is expired, {user.Domain}\\{user.UserName}, IP: {hostIp}");
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.AccountExpired),
-                    AuthenticationLogEventType.UserExpiredAccount, AuthenticationLogEventSubType.AccountExpired);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.ExpireAccount),
+                    AuthenticationLogEventType.OnExpireAccount, AuthenticationLogEventSubType.ExpiredAccount);
                 throw new UserExpiredAccountException(user.Domain, user.UserName, ref errorMessage);
             }
         }
@@ -767,7 +767,7 @@ namespace PrireNor.Authentication.Authenticator
 
                 //Is Locked because 'Password block time' has expired
                 if (authInfo.Locked && lastLockedAccountEvent != null
-                                    && lastLockedAccountEvent.AuthenticationLogEventSubType == AuthenticationLogEventSubType.PasswordBlockTime)
+                                    && lastLockedAccountEvent.AuthenticationLogEventSubType == AuthenticationLogEventSubType.LockedAccount)
                 {
                     _authenticationLogger.TraceError($"PrireNorAuthenticator->UserLockedAccountException: The user has the account locked, {user.Domain}\\{user.UserName}, IP: {hostIp}");
                     throw new UserLockedAccountException(user.Domain, user.UserName, ref errorMessage);
@@ -781,7 +781,7 @@ namespace PrireNor.Authentication.Authenticator
 
                 //Is Locked because the maximum login event has been reached 
                 if (authInfo.Locked && lastLockedAccountEvent != null
-                                    && lastLockedAccountEvent.AuthenticationLogEventSubType == AuthenticationLogEventSubType.MaxLogonAttemptsExceeded
+                                    && lastLockedAccountEvent.AuthenticationLogEventSubType == AuthenticationLogEventSubType.MaxLoginAttempts
                                     && !authInfo.IsDefaultAdminUser)
                 {
                     //Verify if the lockout time has elapsed
@@ -793,8 +793,8 @@ namespace PrireNor.Authentication.Authenticator
                     else
                     {
                         _authenticationLogger.TraceError($"PrireNorAuthenticator->UserLockedAccountException: The user has the account locked, {user.Domain}\\{user.UserName}, IP: {hostIp}");
-                        this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.AccountLocked),
-                            AuthenticationLogEventType.UserLockedAccount, AuthenticationLogEventSubType.MaxLogonAttemptsExceeded);
+                        this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp, EventSubType.Authentication.LockAccount),
+                            AuthenticationLogEventType.OnLockAccount, AuthenticationLogEventSubType.MaxLoginAttempts);
                         throw new UserLockedAccountException(user.Domain, user.UserName, ref errorMessage);
                     }
                 }
@@ -805,8 +805,8 @@ namespace PrireNor.Authentication.Authenticator
         {
             CUser user = _util.GetUserForAuthentication(domain, username);
             CAuthenticationInfo authInfo = LoadAuthenticationInfo(user.Id);
-            var passwordEncoded = Encryption.GetEncryptionPrefix(authInfo.Password) == ECryptType.SHA256
-                ? Encryption.EncryptString(password, ECryptType.SHA256)
+            var passwordEncoded = Encryption.GetEncryptionPrefix(authInfo.Password) == ECryptType.CRYPT_2_PRIRENOR
+                ? Encryption.EncryptString(password, ECryptType.CRYPT_2_PRIRENOR)
                 : password;
             return authInfo.Password == passwordEncoded;
         }
@@ -830,13 +830,13 @@ namespace PrireNor.Authentication.Authenticator
 
             if (passwordLen < PrirenorSettings.PasswordMinLength)
             {
-                eInvalidPolicy = EInvalidPolicy.MinLength;
+                eInvalidPolicy = EInvalidPolicy.MinimumPasswordLength;
                 validated = false;
             }
 
             if (validated && PrirenorSettings.PasswordMaxLength > 0 && passwordLen > PrirenorSettings.PasswordMaxLength)
             {
-                eInvalidPolicy = EInvalidPolicy.MaxLength;
+                eInvalidPolicy = EInvalidPolicy.MaximumPasswordLength;
                 validated = false;
             }
 
@@ -856,13 +856,13 @@ namespace PrireNor.Authentication.Authenticator
 
             if (validated && PrirenorSettings.PasswordMustHaveLetters && hasLetters == false)
             {
-                eInvalidPolicy = EInvalidPolicy.PasswordWithoutLetters;
+                eInvalidPolicy = EInvalidPolicy.MustHaveLetters;
                 validated = false;
             }
 
             if (validated && PrirenorSettings.PasswordMustHaveNumbers && hasNumbers == false)
             {
-                eInvalidPolicy = EInvalidPolicy.PasswordWithoutNumbers;
+                eInvalidPolicy = EInvalidPolicy.MustHaveNumbers;
                 validated = false;
             }
 
@@ -897,7 +897,7 @@ namespace PrireNor.Authentication.Authenticator
 
                 if (!consecutive)
                 {
-                    eInvalidPolicy = EInvalidPolicy.InvalidPasswordSequence;
+                    eInvalidPolicy = EInvalidPolicy.VerifyPasswordSecuences;
                     validated = false;
                 }
             }
@@ -913,12 +913,12 @@ namespace PrireNor.Authentication.Authenticator
                 DataTable dtPasswordHistory = _relationalMetadata.AuthenticationServices.GetUserPasswordHistory(user.Id);
                 for (int i = 0; i < dtPasswordHistory.Rows.Count; i++)
                 {
-                    var historyPassword = Encryption.GetEncryptionPrefix(dtPasswordHistory.Rows[i].ItemArray[0].ToString()) == ECryptType.SHA256
-                        ? Encryption.EncryptString(password, ECryptType.SHA256)
+                    var historyPassword = Encryption.GetEncryptionPrefix(dtPasswordHistory.Rows[i].ItemArray[0].ToString()) == ECryptType.CRYPT_2_PRIRENOR
+                        ? Encryption.EncryptString(password, ECryptType.CRYPT_2_PRIRENOR)
                         : password;
                     if (Encryption.DecryptString(dtPasswordHistory.Rows[i].ItemArray[0].ToString()).Equals(historyPassword))
                     {
-                        eInvalidPolicy = EInvalidPolicy.InvalidPasswordHistory;
+                        eInvalidPolicy = EInvalidPolicy.EnforcePasswordHistory;
                         bResult = true;
                     }
                 }
@@ -937,7 +937,7 @@ namespace PrireNor.Authentication.Authenticator
 
             if (mustContainLetters && forceIncludeLowerCaseLetters && !_passwordPolicyService.PasswordContainsLowercaseLetters(password))
             {
-                invalidPolicy = EInvalidPolicy.PasswordWithoutLowerCaseLetter;
+                invalidPolicy = EInvalidPolicy.MustHaveLowercaseLetters;
                 validated = false;
             }
 
@@ -950,7 +950,7 @@ namespace PrireNor.Authentication.Authenticator
 
             if (mustContainLetters && forceIncludeUpperCaseLetters && !_passwordPolicyService.PasswordContainsUppercaseLetters(password))
             {
-                invalidPolicy = EInvalidPolicy.PasswordWithoutUpperCaseLetter;
+                invalidPolicy = EInvalidPolicy.MustHaveUppercaseLetters;
                 validated = false;
             }
 
@@ -963,7 +963,7 @@ namespace PrireNor.Authentication.Authenticator
 
             if (_passwordPolicyService.IsPartOfNameIncludedInPassword(user, password))
             {
-                invalidPolicy = EInvalidPolicy.PasswordPartOfName;
+                invalidPolicy = EInvalidPolicy.PasswordContainPartOfName;
                 validated = false;
             }
 
@@ -976,7 +976,7 @@ namespace PrireNor.Authentication.Authenticator
 
             if (forceSpecialCharacters && !_passwordPolicyService.PasswordContainsEspecialCharacters(password))
             {
-                invalidPolicy = EInvalidPolicy.PasswordWithoutEspecialCharacters;
+                invalidPolicy = EInvalidPolicy.MustHaveEspecialCharacters;
                 validated = false;
             }
 
@@ -1017,7 +1017,7 @@ namespace PrireNor.Authentication.Authenticator
         private bool DoQuickLoginAuthentication(CredentialsFromUser parameters, CUser user, HttpContext httpContext, ref string errorMessage)
         {
             var result = false;
-            if (PrirenorSettings.EnableQuickLogin && _businessEnvironmentService.GetCurrentEnvironment().EnvType != EnvironmentType.SelfHosted)
+            if (PrirenorSettings.EnableQuickLogin && _businessEnvironmentService.GetCurrentEnvironment().EnvType != EnvironmentType.PRODUCTION)
             {
                 ValidateConcurrentSession(parameters.Domain, parameters.UserName, ref errorMessage);
 

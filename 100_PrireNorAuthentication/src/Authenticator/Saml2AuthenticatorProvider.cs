@@ -17,15 +17,10 @@ using PrireNor.Authentication.Extensions;
 using PrireNor.Authentication.Util;
 using PrireNor.Defs;
 using PrireNor.Defs.Authentication;
-using PrireNor.Defs.Authentication.Util;
 using PrireNor.Defs.BL;
-using PrireNor.Defs.Cache;
-using PrireNor.Defs.RBAC.Model;
 using PrireNor.Log;
-using PrireNor.Log.Logs.Model.V2.SVC.READ.Param;
 using PrireNor.OAuth2;
 using PrireNor.OAuth2.Model;
-using PrireNor.OAuth2.Model.Enum;
 using PrireNor.Saml2.Bindings;
 using PrireNor.Saml2.Configuration;
 using PrireNor.Saml2.Constants;
@@ -39,7 +34,6 @@ using PrireNor.Saml2.Security;
 using PrireNor.Saml2.Util;
 
 using Prirenor.Interfaces.AuthLog;
-using Prirenor.Log.Tools;
 
 using PrireNor.Saml2.DA.Model;
 using Prirenor.Trace;
@@ -53,12 +47,13 @@ using Newtonsoft.Json.Linq;
 using PrireNor.Authentication.SessionValidationMethod;
 using Prirenor.Injection.Factories;
 using PrireNor.Authentication.Options;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 
 #endregion
 
 namespace PrireNor.Authentication.Authenticator
 {
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.PerRequest)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class Saml2AuthenticatorProvider : BaseAuthenticator<SamlFederateOptions>, IAuthenticator, PrireNor.Authentication.Authenticator.Federate.Providers.IFederateProvider
     {
         #region Constants
@@ -89,7 +84,7 @@ namespace PrireNor.Authentication.Authenticator
             _applicationSettings = applicationSettings;
             _oauth2AuthorizationServer = oauth2AuthorizationServer;
 
-            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.SAML);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.Authentication);
         }
         #endregion Constructors
 
@@ -113,7 +108,7 @@ namespace PrireNor.Authentication.Authenticator
         {
             get
             {
-                return EAuthenticationType.Saml;
+                return EAuthenticationType.FederateAuthentication;
             }
         }
 
@@ -121,7 +116,7 @@ namespace PrireNor.Authentication.Authenticator
         {
             get
             {
-                return EAuthenticationSubType.Default;
+                return EAuthenticationSubType.Unknown;
             }
         }
 
@@ -304,7 +299,7 @@ namespace PrireNor.Authentication.Authenticator
                 
                 if (!userWrapper.User.Enabled)
                 {
-                    this.AddToAuthenticationLog(new AuditLogInfo(userWrapper.User.Id, userWrapper.User.Domain, userWrapper.User.UserName, parameters.HostIp, EventSubType.Authentication.UserInactive), AuthenticationLogEventType.LogInFailed, AuthenticationLogEventSubType.UserInactiveLogin, false);
+                    this.AddToAuthenticationLog(new AuditLogInfo(userWrapper.User.Id, userWrapper.User.Domain, userWrapper.User.UserName, parameters.HostIp, EventSubType.Authentication.OnFailedLoginUserNotEnabled), AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.UserNotEnabled, false);
                     _authenticationLogger.TraceError("Saml2AuthenticatorProvider->Saml2UserNotEnabledException: The user " + userWrapper.User.Domain + "\\" + userWrapper.User.UserName + " is not enabled in Prirenor. IP:" + parameters.HostIp + ".");
                     throw new Saml2UserNotEnabledException(userWrapper.User.Domain, userWrapper.User.UserName);
                 }
@@ -328,7 +323,7 @@ namespace PrireNor.Authentication.Authenticator
                 authenticatorResponse.UserName = userWrapper.User.UserName;
                 authenticatorResponse.AssertionId = saml2Assertion.Id;
 
-                this.AddToAuthenticationLog(new AuditLogInfo(userWrapper.User.Id, userWrapper.User.Domain, userWrapper.User.UserName, parameters.HostIp, EventSubType.Authentication.LoginSuccess), AuthenticationLogEventType.LogIn, AuthenticationLogEventSubType.LoginSuccess, false);
+                this.AddToAuthenticationLog(new AuditLogInfo(userWrapper.User.Id, userWrapper.User.Domain, userWrapper.User.UserName, parameters.HostIp, EventSubType.Authentication.Login), AuthenticationLogEventType.OnLogin, AuthenticationLogEventSubType.None, false);
             }
 
 
@@ -387,7 +382,7 @@ namespace PrireNor.Authentication.Authenticator
                 }
             }
 
-            this.AddToAuthenticationLog(new AuditLogInfo(parameters.Domain, parameters.UserName, parameters.HostIp, EventSubType.Authentication.LogoutSuccess), AuthenticationLogEventType.LogOut, AuthenticationLogEventSubType.LogoutSuccess, false);
+            this.AddToAuthenticationLog(new AuditLogInfo(parameters.Domain, parameters.UserName, parameters.HostIp, EventSubType.Authentication.Logoff), AuthenticationLogEventType.OnLogOff, AuthenticationLogEventSubType.None, false);
 
             SessionValidationMethod.InvalidateSession(sourceLogout, httpContext, this.FormsAuthenticationCookieName);
 
@@ -448,7 +443,7 @@ namespace PrireNor.Authentication.Authenticator
             {
                 try
                 {
-                    CAuthenticationLog log = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.TypeAuthenticationLog);
+                    CAuthenticationLog log = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.AUTHENTICATION_LOG);
                     log.IdUser = idUser;
                     log.Domain = domain;
                     log.UserName = username;
@@ -681,9 +676,9 @@ namespace PrireNor.Authentication.Authenticator
             catch (UserNotFoundException ex)
             {
                 this.AddToAuthenticationLog(new AuditLogInfo(parameters.Domain, parameters.UserName,
-                    parameters.HostIp, EventSubType.Authentication.WrongUsername),
-                    AuthenticationLogEventType.LogInFailed,
-                    AuthenticationLogEventSubType.WrongUsername);
+                    parameters.HostIp, EventSubType.Authentication.OnFailedLoginUserNotFound),
+                    AuthenticationLogEventType.OnFailedLogin,
+                    AuthenticationLogEventSubType.UserNotFound);
                 _authenticationLogger.TraceError("Saml2AuthenticatorProvider->GetUserFromDatabase, Saml2UserNotFoundException:" + parameters.Domain + "\\" + parameters.UserName + ", IP:" + parameters.HostIp + ".");
                 cUserWrapper.Exception = new Saml2UserNotFoundException(ex.Domain, ex.User);
             }
@@ -1299,10 +1294,10 @@ namespace PrireNor.Authentication.Authenticator
                 {
                     throw new Saml2CanNotFindMetadataForIdPException(logoutRequest.Issuer.Value);
                 }
-                FederateSignaturegAlgorithm signaturegAlgorithm = FederateSignaturegAlgorithm.rsa_sha1;
+                FederateSignaturegAlgorithm signaturegAlgorithm = FederateSignaturegAlgorithm.SHA1;
                 if ("http://www.w3.org/2001/04/xmldsig-more#rsa-sha256".Equals(parser.SignatureAlgorithm, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    signaturegAlgorithm = FederateSignaturegAlgorithm.rsa_sha256;
+                    signaturegAlgorithm = FederateSignaturegAlgorithm.SHA256;
                 }
 
                 Saml2MetadataDocument metadata = endpoint.metadata;
@@ -1434,10 +1429,10 @@ namespace PrireNor.Authentication.Authenticator
                 {
                     throw new Saml2UnknownIDPException();
                 }
-                PrireNor.Defs.Authentication.FederateSignaturegAlgorithm signaturegAlgorithm = PrireNor.Defs.Authentication.FederateSignaturegAlgorithm.rsa_sha1;
+                PrireNor.Defs.Authentication.FederateSignaturegAlgorithm signaturegAlgorithm = PrireNor.Defs.Authentication.FederateSignaturegAlgorithm.SHA1;
                 if ("http://www.w3.org/2001/04/xmldsig-more#rsa-sha256".Equals(parser.SignatureAlgorithm, StringComparison.InvariantCultureIgnoreCase))
                 {
-                    signaturegAlgorithm = PrireNor.Defs.Authentication.FederateSignaturegAlgorithm.rsa_sha256;
+                    signaturegAlgorithm = PrireNor.Defs.Authentication.FederateSignaturegAlgorithm.SHA256;
                 }
                 bool isSigned = parser.VerifySignature(endpoint.metadata.Keys, signaturegAlgorithm);
                 if (!isSigned)

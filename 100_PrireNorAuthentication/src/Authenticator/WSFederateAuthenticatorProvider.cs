@@ -25,7 +25,7 @@ using WSFederateOptions = PrireNor.Defs.Authentication.WSFederateOptions;
 
 namespace PrireNor.Authentication.Authenticator
 {
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Instance)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]
     public class WSFederateAuthenticatorProvider : BaseAuthenticator<WSFederateOptions>, IAuthenticator, IFederateProvider
     {
         #region Constants
@@ -42,8 +42,8 @@ namespace PrireNor.Authentication.Authenticator
 
         #region Properties
 
-        public EAuthenticationType AuthenticationType => EAuthenticationType.WsFederationType;
-        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.OrdinaryAuthenticationType;
+        public EAuthenticationType AuthenticationType => EAuthenticationType.FederateAuthentication;
+        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.WSFederation;
 
         /// <summary>
         /// Resolved on every access from the sub type, so each call gets whatever instance the
@@ -130,7 +130,7 @@ namespace PrireNor.Authentication.Authenticator
             _optionsManager = optionsManager;
             _sessionValidationMethodFactory = sessionValidationMethodFactory;
             _util = util;
-            this._authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.BW_AUTENTICACION);
+            this._authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.Authentication);
         }
 
         #endregion
@@ -200,7 +200,7 @@ namespace PrireNor.Authentication.Authenticator
                             // session is created.
                             if (!user.Enabled)
                             {
-                                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType.Authentication.DisabledUser), AuthenticationLogEventType.FailedLogin, AuthenticationLogEventSubType.FAILED_LOGIN_ATTEMPT_DISABLED_USER);
+                                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType.Authentication.OnFailedLoginUserNotEnabled), AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.UserNotEnabled);
                                 throw new WsFedUserNotEnabledException(domainName, username);
                             }
 
@@ -212,11 +212,11 @@ namespace PrireNor.Authentication.Authenticator
                             userAuthenticated.Authenticate = true;
                             // Llamamos al SessionValidationMethod operation
                             this.SessionValidationMethod.AuthenticateRequest(parameters, this.WSFederateSettings.SessionTimeoutInMinutes, WSFederateSettings.CookieType, httpContext, FormsAuthenticationCookieName);
-                            this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType.Authentication.SuccessfulLogin), AuthenticationLogEventType.UserLogin, AuthenticationLogEventSubType.N_A);
+                            this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType.Authentication.Login), AuthenticationLogEventType.OnLogin, AuthenticationLogEventSubType.None);
                         }
                         else
                         {
-                            this.AddToAuthenticationLog(new AuditLogInfo(parameters.Domain, parameters.UserName, parameters.HostIp, Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType.Authentication.UserNotFound), AuthenticationLogEventType.FailedLogin, AuthenticationLogEventSubType.USER_NOT_FOUND);
+                            this.AddToAuthenticationLog(new AuditLogInfo(parameters.Domain, parameters.UserName, parameters.HostIp, Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType.Authentication.OnFailedLoginUserNotFound), AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.UserNotFound);
                             this._authenticationLogger.TraceError($"WSFederateAuthenticatorProvider->UserNotFoundException: The user {parameters.Domain}\\{parameters.UserName} does not exists in Prirenor,, IP: {parameters.HostIp}");
                             throw new WsFedUserNotFoundException(domainName, username);
                         }
@@ -278,7 +278,7 @@ namespace PrireNor.Authentication.Authenticator
             RemoveCookie(FEDERATION_COOKIE1, httpContext);
             // The logout is audited with the domain and user name passed in by the caller, without
             // looking up a user id.
-            this.AddToAuthenticationLog(new AuditLogInfo(parameters.Domain, parameters.UserName, parameters.HostIp, Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType.Authentication.Logout), AuthenticationLogEventType.UserLoggedOut, AuthenticationLogEventSubType.N_A);
+            this.AddToAuthenticationLog(new AuditLogInfo(parameters.Domain, parameters.UserName, parameters.HostIp, Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType.Authentication.Logoff), AuthenticationLogEventType.OnLogOff, AuthenticationLogEventSubType.None);
             LogOutResponse userLogoutResponse = new LogOutResponse();
             userLogoutResponse.Logout = true;
 
@@ -366,7 +366,7 @@ namespace PrireNor.Authentication.Authenticator
                 try
                 {
                     // Load logger
-                    CAuthenticationLog logger = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.logTypeAuth);
+                    CAuthenticationLog logger = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.AUTHENTICATION_LOG);
                     // Configure parameters
                     logger.IdUser = idUser;
                     logger.Domain = domain;

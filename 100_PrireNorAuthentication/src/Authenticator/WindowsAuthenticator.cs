@@ -21,6 +21,7 @@ using System.Security.Cryptography;
 namespace PrireNor.Authentication.Authenticator
 {
     using System.DirectoryServices;
+    using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 
     /// <summary>
     /// Class used for windows authentication.
@@ -51,7 +52,7 @@ namespace PrireNor.Authentication.Authenticator
 
         public EAuthenticationType AuthenticationType => EAuthenticationType.Windows;
 
-        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.Default;
+        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.Unknown;
 
         public ISessionValidationMethod SessionValidationMethod =>
             _sessionValidationMethodFactory.GetInstance(AuthenticationType);
@@ -135,7 +136,7 @@ namespace PrireNor.Authentication.Authenticator
             _optionsManager = optionsManager;
             _sessionValidationMethodFactory = sessionValidationMethodFactory;
             _util = util;
-            _authenticationLogger = new AuthenticationLogger(optionsManager, Prirenor.Trace.PrireNorTraces.authenticationDetail);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, Prirenor.Trace.PrireNorTraces.Authentication_UserRequest);
             _mfaUtilities = mfaUtilities;
             _authService = authService;
         }
@@ -235,17 +236,17 @@ namespace PrireNor.Authentication.Authenticator
 
                         this.AddToAuthenticationLog(new AuditLogInfo(dbUser.Id, dbUser.Domain, dbUser.UserName,
                           parameters.HostIp, EventSubType.Authentication.Login),
-                          AuthenticationLogEventType.Authentication,
-                          AuthenticationLogEventSubType.Default);
+                          AuthenticationLogEventType.OnLogin,
+                          AuthenticationLogEventSubType.None);
                     }
                 }
                 else
                 {
                     // Reached when the principal on the request has no matching user record;
                     // logged as a failed login before the exception so the attempt is audited.
-                    this.AddToAuthenticationLog(new AuditLogInfo(domainName, username, parameters.HostIp, EventSubType.Authentication.LoginFailed),
-                      AuthenticationLogEventType.AuthenticationError,
-                      AuthenticationLogEventSubType.AuthenticationErrorUserNotFound);
+                    this.AddToAuthenticationLog(new AuditLogInfo(domainName, username, parameters.HostIp, EventSubType.Authentication.OnFailedLoginFailedAttempt),
+                      AuthenticationLogEventType.OnFailedLogin,
+                      AuthenticationLogEventSubType.UserNotFound);
                     _authenticationLogger.TraceError("WindowsAuthenticator->UserNotFoundException: " + domainName + "\\" + username + ", IP:" + parameters.HostIp + ".");
                     throw new PrireNor.Defs.UserNotFoundException(domainName, username, ref errorMessage);
                 }
@@ -267,9 +268,9 @@ namespace PrireNor.Authentication.Authenticator
                 {
                     // Logging
                     this.AddToAuthenticationLog(new AuditLogInfo(user.Domain, user.UserName, parameters.HostIp,
-                     EventSubType.Authentication.Logout),
-                      AuthenticationLogEventType.Logout,
-                      AuthenticationLogEventSubType.Default);
+                     EventSubType.Authentication.Logoff),
+                      AuthenticationLogEventType.OnLogOff,
+                      AuthenticationLogEventSubType.None);
                 }
             }
             // Remove forms authentication cookie 
@@ -291,7 +292,7 @@ namespace PrireNor.Authentication.Authenticator
             {
                 try
                 {
-                    CAuthenticationLog authLog = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.CT_AUTHENTICATION_LOG);
+                    CAuthenticationLog authLog = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.AUTHENTICATION_LOG);
                     authLog.IdUser = idUser;
                     authLog.Domain = domain;
                     authLog.UserName = username;
@@ -349,20 +350,20 @@ namespace PrireNor.Authentication.Authenticator
                         // Only the invalid password case gets its own failure audit entry; the
                         // other errors are reported through errorMessage alone.
                         this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp,
-                          EventSubType.Authentication.ChangePasswordFailed),
-                          AuthenticationLogEventType.ChangingPasswordError,
-                          AuthenticationLogEventSubType.AuthProviderErrorPasswordPolicyViolated);
+                          EventSubType.Authentication.OnChangePasswordFailedAttempt),
+                          AuthenticationLogEventType.OnChangePasswordFailed,
+                          AuthenticationLogEventSubType.InvalidPolicy);
                         break;
-                    case (int)PrireNor.Defs.EWindowsChangePasswordError.NERR_INVALID_COMPUTER:
+                    case (int)PrireNor.Defs.EWindowsChangePasswordError.NERR_InvalidComputer:
                         errorMessage = "Error: Invalid Computer/Domainname";
                         break;
-                    case (int)PrireNor.Defs.EWindowsChangePasswordError.NERR_NOT_PRIMARY:
+                    case (int)PrireNor.Defs.EWindowsChangePasswordError.NERR_NotPrimary:
                         errorMessage = "Error: This operation can only performed on the primary domain controler";
                         break;
-                    case (int)PrireNor.Defs.EWindowsChangePasswordError.NERR_USER_NOT_FOUND:
+                    case (int)PrireNor.Defs.EWindowsChangePasswordError.NERR_UserNotFound:
                         errorMessage = "Error: User not found";
                         break;
-                    case (int)PrireNor.Defs.EWindowsChangePasswordError.NERR_PASSWORD_TOO_SHORT:
+                    case (int)PrireNor.Defs.EWindowsChangePasswordError.NERR_PasswordTooShort:
                         errorMessage = "Error: Password does not match Password-Policies";
                         break;
                     case (int)PrireNor.Defs.EWindowsChangePasswordError.ERROR_CANT_ACCESS_DOMAIN_INFO:
@@ -377,9 +378,9 @@ namespace PrireNor.Authentication.Authenticator
             // This ChangingPassword entry is written on failure as well as success, so a failed
             // attempt with an invalid password produces two audit entries.
             this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, hostIp,
-              EventSubType.Authentication.ChangePassword),
-              AuthenticationLogEventType.ChangingPassword,
-              AuthenticationLogEventSubType.Default);
+              EventSubType.Authentication.OnChangePassword),
+              AuthenticationLogEventType.OnChangePassword,
+              AuthenticationLogEventSubType.None);
 
             _authenticationLogger.TraceInfo("END: WindowsAuthenticator->changePassword: " + domain + "\\" + username + ", IP:" + hostIp + ".");
 
@@ -470,7 +471,7 @@ namespace PrireNor.Authentication.Authenticator
                     }
 
                     AddToAuthenticationLog(dbUser.Id, dbUser.Domain, dbUser.UserName, parameters.HostIp,
-                    AuthenticationLogEventType.Authentication, AuthenticationLogEventSubType.Default, false);
+                    AuthenticationLogEventType.OnLogin, AuthenticationLogEventSubType.None, false);
 
                     SessionValidationMethod.AuthenticateRequest(parameters, WindowsSettings.SessionTimeoutInMinutes, WindowsSettings.CookieType,
                       httpContext, FormsAuthenticationCookieName);
@@ -491,10 +492,10 @@ namespace PrireNor.Authentication.Authenticator
                     // The forced entry records the wrong code even if a caller's own filtering
                     // would skip it; the second entry follows with a separate subtype.
                     AddToAuthenticationLog(dbUser.Id, dbUser.Domain, dbUser.UserName, parameters.HostIp,
-                        AuthenticationLogEventType.AuthenticationError, AuthenticationLogEventSubType.UserNotAuthenticated, true);
+                        AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.FailedAttempt, true);
 
                     AddToAuthenticationLog(dbUser.Id, dbUser.Domain, dbUser.UserName, parameters.HostIp,
-                        AuthenticationLogEventType.AuthenticationError, AuthenticationLogEventSubType.AuthProviderErrorPasswordPolicyViolated);
+                        AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.InvalidPolicy);
 
                     response.Authenticate = false;
 
@@ -522,9 +523,9 @@ namespace PrireNor.Authentication.Authenticator
             if (dbUser == null)
             {
                 this.AddToAuthenticationLog(new AuditLogInfo(parameters.Domain, parameters.UserName, parameters.HostIp,
-                 EventSubType.Authentication.LoginFailed),
-                 AuthenticationLogEventType.AuthenticationError,
-                 AuthenticationLogEventSubType.AuthenticationErrorUserNotFound);
+                 EventSubType.Authentication.OnFailedLoginFailedAttempt),
+                 AuthenticationLogEventType.OnFailedLogin,
+                 AuthenticationLogEventSubType.UserNotFound);
                 _authenticationLogger.TraceError("WindowsAuthenticator->UserNotFoundException: " + parameters.Domain + "\\" + parameters.UserName + ", IP:" + parameters.HostIp + ".");
                 throw new PrireNor.Defs.UserNotFoundException(parameters.Domain, parameters.UserName, ref errorMessage);
             }

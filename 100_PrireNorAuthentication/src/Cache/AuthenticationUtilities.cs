@@ -26,6 +26,7 @@ using Prirenor.UtilCommon;
 using PrireNor.Authentication.Util;
 
 using PrireNor.Commons.CryptographyServices;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 using ECryptType = PrireNor.Commons.ECryptType;
 
@@ -532,7 +533,7 @@ namespace PrireNor.Authentication.Cache
         {
             // Only Federated authenticators are kept. Keys keep their original values.
             return multipleAuthenticators
-                .Where(authenticator => authenticator.Value.Subtype == EAuthenticationSubType.Federated)
+                .Where(authenticator => authenticator.Value.Subtype == EAuthenticationSubType.Saml2)
                 .ToDictionary(authenticator => authenticator.Key, authenticator => authenticator.Value);
         }
         
@@ -542,7 +543,7 @@ namespace PrireNor.Authentication.Cache
 
             // Only values with a recognized encryption prefix are decrypted. Any other value,
             // including plain text, is returned unchanged.
-            if (cryptType == ECryptType.Aes || cryptType == ECryptType.Legacy || cryptType == ECryptType.FipsAes)
+            if (cryptType == ECryptType.CRYPT_4_PRIRENOR || cryptType == ECryptType.CRYPT_1_PRIRENOR || cryptType == ECryptType.CRYPT_5_PRIRENOR)
                 encryptValue = Encryption.DecryptString(encryptValue);
 
             return encryptValue;

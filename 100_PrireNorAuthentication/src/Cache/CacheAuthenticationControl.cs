@@ -68,6 +68,27 @@ namespace PrireNor.Authentication.Cache
 			CCacheManager.DataCache.Remove("UAUTHUserPrincipalEncryptDataCookie", encryptedData);
 
 		}
+		public void StoreUserPrincipalByUserGuid(string userGuid, string domainAndUsername, int expirationTimeInMinutes)
+		{
+			if (string.IsNullOrEmpty(userGuid) || domainAndUsername == null)
+			{
+				return;
+			}
+
+			var ex1 = DateTime.UtcNow;
+			ex1 = ex1.AddMinutes(expirationTimeInMinutes * 2);
+			var ex2 = TimeSpan.FromTicks(ex1.Ticks);
+			CCacheManager.DataCache.Put("UAUTHUserPrincipalEncryptDataCookie", CacheKeyGuidUser(userGuid), domainAndUsername, ex2);
+		}
+		public void RemoveUserPrincipalByUserGuid(string userGuid)
+		{
+			if (string.IsNullOrEmpty(userGuid))
+			{
+				return;
+			}
+
+			CCacheManager.DataCache.Remove("UAUTHUserPrincipalEncryptDataCookie", CacheKeyGuidUser(userGuid));
+		}
 		public int GetAmountCurrentSessionsByDomainAndUsername(string domain, string username)
 		{
 
@@ -141,7 +162,7 @@ namespace PrireNor.Authentication.Cache
 			}
 
 			// This stores under the default priority. A null credential is not rejected.
-			CCacheManager.GlobalCache.Add("UAUTHUserCredential", domain.ToUpper() + "\\" + username.ToUpper(), credential, CacheItemPriority.Default);
+			CCacheManager.GlobalCache.Add("UAUTHUserCredential", domain.ToUpper() + "\\" + username.ToUpper(), credential, CacheItemPriority.Normal);
 
 		}
 		public void RemoveCredentialByDomainAndUsername(string domain, string username)
@@ -549,7 +570,7 @@ namespace PrireNor.Authentication.Cache
 				return;
 			}
 
-			CCacheManager.GlobalCache.Add("UAUTHUserCredential", CacheKeyGuidUser(guidUser), credential, CacheItemPriority.Default);
+			CCacheManager.GlobalCache.Add("UAUTHUserCredential", CacheKeyGuidUser(guidUser), credential, CacheItemPriority.Normal);
 
 		}
 		public void RemoveCredentialByGuidUser(string guidUser)

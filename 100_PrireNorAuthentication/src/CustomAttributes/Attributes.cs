@@ -1,6 +1,6 @@
 using System;
 using Prirenor.Metadata;
-using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 
 
 namespace PrireNor.Authentication.CustomAttributes

@@ -4,6 +4,7 @@ using Prirenor.Trace.Audit.Logs;
 using Prirenor.Trace.Audit.Logs.Model.Business;
 using Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 using PrireNor.Authentication.Authenticator;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Authentication.Extensions
 {

@@ -18,6 +18,7 @@ using PrireNor.EntityManager.Util;
 using System.Linq;
 using PrireNor.Defs.Authentication.OAuth2;
 using Prirenor.Metadata.Security.Authentication.Multiple;
+using EnvironmentType = Prirenor.Metadata.Configuration.Environment.EnvironmentType;
 
 namespace PrireNor.Authentication.Options
 {
@@ -25,7 +26,7 @@ namespace PrireNor.Authentication.Options
     /// Registered as the default implementation only when no other IOptionsManager is registered,
     /// so a host can replace it.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.IfNotRegistered)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Default)]
     public class OptionsManager : IOptionsManager
     {
         private readonly IMetadataManager _metadataManager;
@@ -198,8 +199,8 @@ namespace PrireNor.Authentication.Options
             if (catalogObject != null)
             {
                 // Active and ActiveSubtype are stored as strings and converted to the enums here.
-                var activeMethod = catalogObject.Active.ToType();
-                var activeSubtype = catalogObject.ActiveSubtype.ToSubType();
+                var activeMethod = EAuthenticationTypeParser.ToType(catalogObject.Active);
+                var activeSubtype = EAuthenticationSubTypeParser.ToSubType(catalogObject.ActiveSubtype);
 
                 var methods = GetMethodList(catalogObject);
 
@@ -271,7 +272,7 @@ namespace PrireNor.Authentication.Options
 
                 // Mixed options are assumed present. If Mixed has null or non-MixedOptions
                 // options, the copies below throw NullReferenceException.
-                if (methods.TryGetValue(EAuthenticationType.Prirenor, out var prirenorAuthentication))
+                if (methods.TryGetValue(EAuthenticationType.PrireNor, out var prirenorAuthentication))
                 {
                     var prirenorOptions = prirenorAuthentication.Options as PrirenorOptions;
 
@@ -281,13 +282,13 @@ namespace PrireNor.Authentication.Options
 
                     // The same object is removed and then added back, so the key moves to the end
                     // of the dictionary. This can change the order of the returned list.
-                    methods.Remove(EAuthenticationType.Prirenor);
-                    methods.Add(EAuthenticationType.Prirenor, prirenorAuthentication);
+                    methods.Remove(EAuthenticationType.PrireNor);
+                    methods.Add(EAuthenticationType.PrireNor, prirenorAuthentication);
                 }
 
                 // Only Custom, Ldap and Windows are handled as the paired method. Any other type
                 // is left unchanged.
-                var otherAuthenticationMethodType = mixedOptions.OtherAuthenticationType.ToType();
+                var otherAuthenticationMethodType = EAuthenticationTypeParser.ToType(mixedOptions.OtherAuthenticationType);
 
                 if (methods.TryGetValue(otherAuthenticationMethodType, out var otherAuthentication))
                 {
@@ -304,15 +305,15 @@ namespace PrireNor.Authentication.Options
                             methods.Add(EAuthenticationType.Custom, otherAuthentication);
                             break;
 
-                        case EAuthenticationType.Ldap:
+                        case EAuthenticationType.LDAPAuthentication:
                             var ldapOptions = otherAuthentication.Options as LdapOptions;
 
                             ldapOptions.FormsAuthenticationCookieDomain = mixedOptions.FormsAuthenticationCookieDomain;
                             ldapOptions.FormsAuthenticationCookieName = mixedOptions.FormsAuthenticationCookieName;
                             ldapOptions.FormsAuthenticationEnabled = mixedOptions.FormsAuthenticationEnabled;
 
-                            methods.Remove(EAuthenticationType.Ldap);
-                            methods.Add(EAuthenticationType.Ldap, otherAuthentication);
+                            methods.Remove(EAuthenticationType.LDAPAuthentication);
+                            methods.Add(EAuthenticationType.LDAPAuthentication, otherAuthentication);
                             break;
 
                         case EAuthenticationType.Windows:

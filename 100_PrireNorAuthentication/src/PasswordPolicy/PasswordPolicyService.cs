@@ -14,7 +14,7 @@ namespace PrireNor.Authentication.PasswordPolicy
     /// One instance per HTTP request, so the injected log service is shared by all policy checks
     /// made in that request.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerHttpRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class PasswordPolicyService : IPasswordPolicyService
     {
         /// <summary>
@@ -36,7 +36,7 @@ namespace PrireNor.Authentication.PasswordPolicy
         public bool IsValidMinimumPasswordAge(CAuthenticationInfo authInfo, int minimumPasswordAge, out EInvalidPolicy violatedPolicy)
         {
             var isValidMinimumPasswordAge = true;
-            violatedPolicy = EInvalidPolicy.PasswordChange;
+            violatedPolicy = EInvalidPolicy.Other;
             // Example: last change on day 1 with a minimum age of 3 blocks changes until day 4; a
             // minimum age of 0 or less never blocks.
             if (authInfo.LastChangePassword.AddDays(minimumPasswordAge) > DateTime.Now)

@@ -42,7 +42,6 @@ using Prirenor.Metadata.Security.Authentication.Multiple;
 using Prirenor.Metadata.Settings;
 using Prirenor.Settings;
 using Prirenor.Trace;
-using Prirenor.UtilCommon.HTTP;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 using LanguageExt;
 using Newtonsoft.Json;
@@ -61,11 +60,13 @@ using System.Text;
 using System.Web;
 using System.Web.Configuration;
 using Twilio;
+using PrireNor.Authentication.Extensions;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using static System.EnumExtensions;
 
 namespace PrireNor.Authentication.Service
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class AuthenticationService : IAuthenticationService
     {
         private const string AuthenticationExceptionFormat = @"Authentication Manager Exception - {0}{1}" + "\r\n" + "\r\n";
@@ -185,7 +186,7 @@ namespace PrireNor.Authentication.Service
                     // create credential
                     var domain = this.ExtractDomain(this.GetCurrentDomainAndUsername(httpContext));
                     var userName = this.ExtractUsername(this.GetCurrentDomainAndUsername(httpContext));
-                    var user = this.CheckUser(this.GetCurrentAuthenticator(), domain, userName, credentialsFromUser.HostIp, Prirenor.Interfaces.AuthLog.AuthenticationLogEventType.AttemptSignInSuccess);
+                    var user = this.CheckUser(this.GetCurrentAuthenticator(), domain, userName, credentialsFromUser.HostIp, Prirenor.Interfaces.AuthLog.AuthenticationLogEventType.OnLogin);
                     var credential = this.CreateCredential(user, credentialsFromUser.HostIp);
                     authInfo = this.CreateAuthenticationResponse(credential, credentialsFromUser, authenticatorResponse, httpContext);
 
@@ -240,14 +241,14 @@ namespace PrireNor.Authentication.Service
                 credentialsFromUser.IgnoreRemoteUser = true;
 
                 authInfo = this.UserAuthenticate(credentialsFromUser, httpContext);
-                if (!authInfo.IsAuthenticate && this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+                if (!authInfo.IsAuthenticate && this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
                 {
                     string type = "Unknow";
                     IAuthenticator authenticator;
                     if (((MultipleAuthenticator)GetCurrentAuthenticator()).Authenticators.TryGetValue(credentialsFromUser.Domain?.ToLower() ?? "", out authenticator) == true)
                     {
                         type = authenticator.AuthenticationType.ToString();
-                        type += authenticator.AuthenticationSubType != Prirenor.MD.Services.Forms.EAuthenticationSubType.Default ? " - " + authenticator.AuthenticationSubType.ToString() : "";
+                        type += authenticator.AuthenticationSubType != Prirenor.MD.Services.Forms.EAuthenticationSubType.Unknown ? " - " + authenticator.AuthenticationSubType.ToString() : "";
                     }
                     authInfo.IsAuthenticate = false;
                     authInfo.Status = "Error";
@@ -298,7 +299,7 @@ namespace PrireNor.Authentication.Service
 
                 string hostIp = this.GetHostIpFromRequest(httpContext.Request);
 
-                if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+                if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
                 {
                     MFAVerification verifyUser = new MFAVerification()
                     {
@@ -307,7 +308,7 @@ namespace PrireNor.Authentication.Service
 
                     CultureInfo language = this.GetCurrentUICulture(null, httpContext);
 
-                    MFAResultData verifyCookie = this._mfaUtilities.ValidateMFACookie(httpContext, ref verifyUser, language.Name);
+                    ValidateMFACookieResponse verifyCookie = this._mfaUtilities.ValidateMFACookie(httpContext, ref verifyUser, language.Name);
                     if (verifyCookie.Success)
                     {
                         IAuthenticator authenticator;
@@ -337,7 +338,7 @@ namespace PrireNor.Authentication.Service
                     var userName = this.ExtractUsername(this.GetCurrentDomainAndUsername(httpContext));
                     credentialsFromUser = new CredentialsFromUser() { UserName = userName, Domain = domain };
 
-                    var user = this.CheckUser(this.GetCurrentAuthenticator(), domain, userName, hostIp, Prirenor.Interfaces.AuthLog.AuthenticationLogEventType.AttemptSignInSuccess);
+                    var user = this.CheckUser(this.GetCurrentAuthenticator(), domain, userName, hostIp, Prirenor.Interfaces.AuthLog.AuthenticationLogEventType.OnLogin);
                     var credential = this.CreateCredential(user, hostIp);
                     authInfo = this.CreateAuthenticationResponse(credential, credentialsFromUser, authenticatorResponse, httpContext);
                 }
@@ -413,17 +414,17 @@ namespace PrireNor.Authentication.Service
             {
                 var authenticator = this.GetCurrentAuthenticator();
 
-                if (this._oauth2Tools.IsOAuth2Request(httpContext) && this.GetCurrentAuthenticationType() != EAuthenticationType.OAUTH2)
+                if (this._oauth2Tools.IsOAuth2Request(httpContext) && this.GetCurrentAuthenticationType() != EAuthenticationType.OAuth2)
                 {
-                    authenticator = this._authenticatorFactory.GetInstance(EAuthenticationType.OAUTH2SERVER);
+                    authenticator = this._authenticatorFactory.GetInstance(EAuthenticationType.OAuth2Server);
                 }
                 else if (this.IsHttpBasicRequest(httpContext))
                 {
-                    authenticator = this._authenticatorFactory.GetInstance(EAuthenticationType.HTTPBASIC);
+                    authenticator = this._authenticatorFactory.GetInstance(EAuthenticationType.HttpBasic);
                 }
                 else if (this.ThereIsOnlyOneUserInDatabase())
                 {
-                    authenticator = this._authenticatorFactory.GetInstance(EAuthenticationType.PRIRENOR);
+                    authenticator = this._authenticatorFactory.GetInstance(EAuthenticationType.PrireNor);
                 }
 
                 if (this.ValidXSRFToken(httpContext, authenticator))
@@ -912,7 +913,7 @@ namespace PrireNor.Authentication.Service
                     var urlErrorRedirect = (string)null;
                     try
                     {
-                        var user = this.CheckUser(this.GetCurrentAuthenticator(), this._util.ExtractDomain(domainAndUserNameSSO), this._util.ExtractUsername(domainAndUserNameSSO), httpContext.Request != null ? httpContext.Request.UserHostAddress : "", Prirenor.Interfaces.AuthLog.AuthenticationLogEventType.AttemptSignInSuccess);
+                        var user = this.CheckUser(this.GetCurrentAuthenticator(), this._util.ExtractDomain(domainAndUserNameSSO), this._util.ExtractUsername(domainAndUserNameSSO), httpContext.Request != null ? httpContext.Request.UserHostAddress : "", Prirenor.Interfaces.AuthLog.AuthenticationLogEventType.OnLogin);
                     }
                     catch (UserNotFoundException)
                     {
@@ -962,11 +963,11 @@ namespace PrireNor.Authentication.Service
                     string loginPage;
                     switch (authenticator.AuthenticationType)
                     {
-                        case EAuthenticationType.PRIRENOR: loginPage = this.GetAuthenticationOptions<PrirenorOptions>().FormsAuthenticationRedirectLoginPage; break;
-                        case EAuthenticationType.CUSTOM: loginPage = this.GetAuthenticationOptions<CustomOptions>().FormsAuthenticationRedirectLoginPage; break;
-                        case EAuthenticationType.LDAP: loginPage = this.GetAuthenticationOptions<LdapOptions>().FormsAuthenticationRedirectLoginPage; break;
-                        case EAuthenticationType.MIXED: loginPage = this.GetAuthenticationOptions<MixedOptions>().FormsAuthenticationRedirectLoginPage; break;
-                        case EAuthenticationType.WINDOWS: loginPage = this.GetAuthenticationOptions<WindowsOptions>().FormsAuthenticationRedirectLoginPage; break;
+                        case EAuthenticationType.PrireNor: loginPage = this.GetAuthenticationOptions<PrirenorOptions>().FormsAuthenticationRedirectLoginPage; break;
+                        case EAuthenticationType.Custom: loginPage = this.GetAuthenticationOptions<CustomOptions>().FormsAuthenticationRedirectLoginPage; break;
+                        case EAuthenticationType.LDAPAuthentication: loginPage = this.GetAuthenticationOptions<LdapOptions>().FormsAuthenticationRedirectLoginPage; break;
+                        case EAuthenticationType.Mixed: loginPage = this.GetAuthenticationOptions<MixedOptions>().FormsAuthenticationRedirectLoginPage; break;
+                        case EAuthenticationType.Windows: loginPage = this.GetAuthenticationOptions<WindowsOptions>().FormsAuthenticationRedirectLoginPage; break;
                         default: loginPage = string.Empty; break;
                     }
 
@@ -1001,7 +1002,7 @@ namespace PrireNor.Authentication.Service
                     };
 
                     // If the authentication type is multiple, the gets authenticator to user domain and feed in the session validation method, this can be SessionValidationMethodSAML2, SessionValidationMethodFormsAuthentication and others.
-                    if (authenticator.AuthenticationType == EAuthenticationType.MULTIPLE)
+                    if (authenticator.AuthenticationType == EAuthenticationType.Multiple)
                     {
                         IAuthenticator domainAuthenticator;
                         if (this.TryGetAuthenticatorFromMultiple(credentialsFromUser.Domain, out domainAuthenticator))
@@ -1364,7 +1365,7 @@ namespace PrireNor.Authentication.Service
         {
             if (this.ThereIsOnlyOneUserInDatabase())
             {
-                return EAuthenticationType.PRIRENOR;
+                return EAuthenticationType.PrireNor;
             }
             return this.GetOptions().Active;
         }
@@ -1373,7 +1374,7 @@ namespace PrireNor.Authentication.Service
         {
             if (this.ThereIsOnlyOneUserInDatabase())
             {
-                return EAuthenticationSubType.Default;
+                return EAuthenticationSubType.Unknown;
             }
 
             return this.GetOptions().ActiveSubtype;
@@ -1384,7 +1385,7 @@ namespace PrireNor.Authentication.Service
         /// </summary>
         public CAuthenticationInfo LoadAuthenticationInfo(int idUser)
         {
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 var user = this._userManager.getUser(idUser);
 
@@ -1403,7 +1404,7 @@ namespace PrireNor.Authentication.Service
         /// </summary>
         public void SendUnlockAccountRequest(string sDomain, string sUsername, string sPassword, string sObservation)
         {
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 PrireNorAuthenticator authenticator;
                 if (this.TryGetAuthenticatorFromMultiple(sDomain, out authenticator))
@@ -1421,7 +1422,7 @@ namespace PrireNor.Authentication.Service
         /// </summary>
         public bool VerifySecretAnswer(string sDomain, string sUsername, string sSecretAnswer)
         {
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 PrireNorAuthenticator authenticator;
                 if (this.TryGetAuthenticatorFromMultiple(sDomain, out authenticator))
@@ -1438,7 +1439,7 @@ namespace PrireNor.Authentication.Service
         /// </summary>
         public void PersistAuthenticationInfo(CAuthenticationInfo authInfo)
         {
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 var user = this._userManager.getUser(authInfo.IdUser);
                 if (user != null)
@@ -1473,7 +1474,7 @@ namespace PrireNor.Authentication.Service
         /// </summary>
         public List<Prirenor.Interfaces.AuthLog.AuthLogInfo> GetAuthLogQueryResult(Prirenor.Interfaces.AuthLog.AuthLogParameters authLogParameters, Prirenor.Interfaces.AuthLog.PaginationInfo paginationInfo)
         {
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 PrireNorAuthenticator authenticator;
                 if (this.TryGetAuthenticatorFromMultiple(authLogParameters.Domain, out authenticator))
@@ -1487,7 +1488,7 @@ namespace PrireNor.Authentication.Service
 
         public bool PrirenorAuthenticatorCheckerPassword(string domain, string userName, string password)
         {
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 PrireNorAuthenticator authenticator;
                 if (this.TryGetAuthenticatorFromMultiple(domain, out authenticator))
@@ -1503,7 +1504,7 @@ namespace PrireNor.Authentication.Service
         /// </summary>
         public void ProcessUserPendingRequest(CAuthenticationInfo authInfo)
         {
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 var user = this._userManager.getUser(authInfo.IdUser);
                 if (user != null)
@@ -1534,7 +1535,7 @@ namespace PrireNor.Authentication.Service
             if (!this._federationManager.DisableFederationAutoModify())
             {
                 //Check actual website config file to determine if it is necesary to reset the application
-                if ((this.GetCurrentAuthenticationType() == EAuthenticationType.FEDERATE) && (this.GetCurrentAuthenticationSubType() == EAuthenticationSubType.WsFederation))
+                if ((this.GetCurrentAuthenticationType() == EAuthenticationType.FederateAuthentication) && (this.GetCurrentAuthenticationSubType() == EAuthenticationSubType.WSFederation))
                 {
                     modifiedStatus = this._federationManager.InitFederationAuthentication();
                 }
@@ -1561,7 +1562,7 @@ namespace PrireNor.Authentication.Service
                 if (!validationStatus)
                 {
                     //With federated authentication the user is sent to the authentication error
-                    if (this.GetCurrentAuthenticationType() == EAuthenticationType.FEDERATE)
+                    if (this.GetCurrentAuthenticationType() == EAuthenticationType.FederateAuthentication)
                     {
                         throw new PrireNor.Authentication.ExceptionManagement.UIAuthenticationException("AUTHENTICATION_ERROR");
                     }
@@ -1601,11 +1602,11 @@ namespace PrireNor.Authentication.Service
         {
             if (!this.IsProductionEnvironment())
             {
-                if ((this.GetCurrentAuthenticationType() == EAuthenticationType.PRIRENOR) || (this.GetCurrentAuthenticationType() == EAuthenticationType.MIXED))
+                if ((this.GetCurrentAuthenticationType() == EAuthenticationType.PrireNor) || (this.GetCurrentAuthenticationType() == EAuthenticationType.Mixed))
                 {
                     return this.GetAuthenticationOptions<PrirenorOptions>().EnableQuickLogin;
                 }
-                else if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+                else if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
                 {
                     return true;
                 }
@@ -1710,8 +1711,8 @@ namespace PrireNor.Authentication.Service
 
 
                     //Sp info
-                    if (this.GetCurrentAuthenticationType() == EAuthenticationType.FEDERATE ||
-                        this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+                    if (this.GetCurrentAuthenticationType() == EAuthenticationType.FederateAuthentication ||
+                        this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
                     {
                         var pageRedirect = this.GetFederateLoginUrl(domain, Guid.NewGuid().ToString(), httpContext);
                         if (!string.IsNullOrEmpty(pageRedirect))
@@ -1760,7 +1761,7 @@ namespace PrireNor.Authentication.Service
                     prirenorConfig = optionConfig.IfNone(prirenorConfig);
                 }
 
-                if (prirenorConfig.ContainsKey("logOffURL") && this.GetCurrentAuthenticationType() != EAuthenticationType.FEDERATE)
+                if (prirenorConfig.ContainsKey("logOffURL") && this.GetCurrentAuthenticationType() != EAuthenticationType.FederateAuthentication)
                 {
                     var logOffUrl = prirenorConfig["logOffURL"].ToString();
                     var lastIndex = logOffUrl.LastIndexOf("?_=");
@@ -1788,7 +1789,7 @@ namespace PrireNor.Authentication.Service
                     prirenorConfig = prirenorConfig.AddOrUpdate("XSRFToken", this.GetXSRFToken(httpContext));
                 }
 
-                if (this.GetCurrentAuthenticator().AuthenticationType == EAuthenticationType.MULTIPLE)
+                if (this.GetCurrentAuthenticator().AuthenticationType == EAuthenticationType.Multiple)
                 {
 
                     Dictionary<string, TargetAuthenticationType> multipleAuthenticatorConfigurations = this.GetAuthenticationOptions<MultipleOptions>().GetAllAuthenticatorTypes();
@@ -1838,7 +1839,7 @@ namespace PrireNor.Authentication.Service
         public int GetSessionTimeOut()
         {
 
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 var domainAndUsername = this.GetCurrentDomainAndUsername(HttpContext.Current);
                 if (!string.IsNullOrEmpty(domainAndUsername))
@@ -1882,10 +1883,10 @@ namespace PrireNor.Authentication.Service
             OAuth2ClientConfiguration clientConfiguration = new OAuth2ClientConfiguration();
 
 
-            if (authenticator == EAuthenticationType.OAUTH2 || authenticator == EAuthenticationType.MULTIPLE)
+            if (authenticator == EAuthenticationType.OAuth2 || authenticator == EAuthenticationType.Multiple)
             {
                 OAuth2GrantOptions options = null;
-                if (authenticator == EAuthenticationType.MULTIPLE && !string.IsNullOrEmpty(domain))
+                if (authenticator == EAuthenticationType.Multiple && !string.IsNullOrEmpty(domain))
                 {
                     PrireNor.Defs.Authentication.Multiple.AuthenticatorImported typeSubTypeAuthenticationToDomain = this._optionsManager.GetOptions<MultipleOptions>().GetAuthenticatorByDomain(domain);
                     if (!object.Equals(typeSubTypeAuthenticationToDomain, null))
@@ -1934,7 +1935,7 @@ namespace PrireNor.Authentication.Service
         public SecretQuestionResponse SecretQuestion(string domain, string userName)
         {
             var response = new SecretQuestionResponse();
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.PRIRENOR || this.GetCurrentAuthenticationType() == EAuthenticationType.MIXED || this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.PrireNor || this.GetCurrentAuthenticationType() == EAuthenticationType.Mixed || this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 var user = this._util.GetUserForAuthentication(domain, userName);
                 response.HasSecretQuestion = false;
@@ -1979,7 +1980,7 @@ namespace PrireNor.Authentication.Service
                 IAuthenticator currentAuth = null;
                 bool bUseSecretQuestion = false;
 
-                if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+                if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
                 {
                     PrireNorAuthenticator authenticator;
                     if (this.TryGetAuthenticatorFromMultiple(domain, out authenticator))
@@ -1989,15 +1990,15 @@ namespace PrireNor.Authentication.Service
                     }
                     else
                     {
-                        throw new UserChangePasswordException(domain, username, EInvalidPolicy.POLICY_NOT_EXISTS, ref errorMessage);
+                        throw new UserChangePasswordException(domain, username, EInvalidPolicy.Other, ref errorMessage);
                     }
                 }
-                else if (this.GetCurrentAuthenticationType() == EAuthenticationType.PRIRENOR)
+                else if (this.GetCurrentAuthenticationType() == EAuthenticationType.PrireNor)
                 {
                     currentAuth = this.GetCurrentAuthenticator() as PrireNorAuthenticator;
                     bUseSecretQuestion = (this.GetCurrentAuthenticator() as PrireNorAuthenticator).PrirenorSettings.UseSecretQuestion;
                 }
-                else if (this.GetCurrentAuthenticationType() == EAuthenticationType.MIXED)
+                else if (this.GetCurrentAuthenticationType() == EAuthenticationType.Mixed)
                 {
                     currentAuth = this.GetCurrentAuthenticator() as MixedAuthenticator;
                     IAuthenticator prirenorAuthenticator = (this.GetCurrentAuthenticator() as MixedAuthenticator).GetAuthenticatorByDomain(domain);
@@ -2008,18 +2009,18 @@ namespace PrireNor.Authentication.Service
                 }
                 else
                 {
-                    throw new UserChangePasswordException(domain, username, EInvalidPolicy.POLICY_NOT_EXISTS, ref errorMessage);
+                    throw new UserChangePasswordException(domain, username, EInvalidPolicy.Other, ref errorMessage);
                 }
 
                 //Check user can exists and can be enabled
-                this.CheckUser(currentAuth, domain, username, hostIp, Prirenor.Interfaces.AuthLog.AuthenticationLogEventType.AttemptSignInSuccess);
+                this.CheckUser(currentAuth, domain, username, hostIp, Prirenor.Interfaces.AuthLog.AuthenticationLogEventType.OnLogin);
 
                 //Changing password
                 var passwordMatch = bUseSecretQuestion ? currentAuth.changePassword(domain, username, hostIp, oldPassword, newPassword, secretQuestion, secretAnswer, ref errorMessage) : currentAuth.changePassword(domain, username, hostIp, oldPassword, newPassword, ref errorMessage);
 
                 if (!passwordMatch)
                 {
-                    throw new UserChangePasswordException(domain, username, EInvalidPolicy.POLICY_NOT_EXISTS, ref errorMessage);
+                    throw new UserChangePasswordException(domain, username, EInvalidPolicy.Other, ref errorMessage);
                 }
             }
             //Hiding messagess for errors
@@ -2028,7 +2029,7 @@ namespace PrireNor.Authentication.Service
                 var status = uaex.codError.ToString();
                 if (this.HideDetailedAuthenticationMessage(uaex.codError, domain))
                 {
-                    status = ((int)EInvalidPolicy.GENERAL).ToString();
+                    status = ((int)EInvalidPolicy.Other).ToString();
                 }
                 else
                 {
@@ -2084,7 +2085,7 @@ namespace PrireNor.Authentication.Service
             {
                 PrirenorOptions authenticationOptions = null;
 
-                if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+                if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
                 {
                     PrireNorAuthenticator authenticator;
                     if (this.TryGetAuthenticatorFromMultiple(domain, out authenticator))
@@ -2184,7 +2185,7 @@ namespace PrireNor.Authentication.Service
                 authenticationInfo.FailedLoginAttempts = 0;
 
                 PrirenorOptions authenticationOptions;
-                if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+                if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
                 {
                     PrireNorAuthenticator authenticator;
                     if (this.TryGetAuthenticatorFromMultiple(domain, out authenticator))
@@ -2465,7 +2466,7 @@ namespace PrireNor.Authentication.Service
             where T : class, IAuthenticationOptions
         {
             IAuthenticationOptions multipleOptions;
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE &&
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple &&
                 ((MultipleAuthenticator)this.GetCurrentAuthenticator()).TryGetAuthenticationOptionsByDomain(domain, out multipleOptions))
             {
                 try
@@ -2498,52 +2499,52 @@ namespace PrireNor.Authentication.Service
         {
             EAuthenticationType type = this.GetOptions().Active;
 
-            return type == EAuthenticationType.PRIRENOR || type == EAuthenticationType.MIXED;
+            return type == EAuthenticationType.PrireNor || type == EAuthenticationType.Mixed;
         }
 
         public bool IsLdapAuthentication()
         {
-            return this.GetOptions().Active == EAuthenticationType.LDAP;
+            return this.GetOptions().Active == EAuthenticationType.LDAPAuthentication;
         }
 
         public bool IsOAuth2Authentication()
         {
-            return this.GetOptions().Active == EAuthenticationType.OAUTH2;
+            return this.GetOptions().Active == EAuthenticationType.OAuth2;
         }
 
         public bool IsWSFederatedAuthentication()
         {
-            return this.GetCurrentAuthenticationSubType() == EAuthenticationSubType.WsFederation;
+            return this.GetCurrentAuthenticationSubType() == EAuthenticationSubType.WSFederation;
         }
 
         public bool IsSAMLAuthentication()
         {
-            return this.GetCurrentAuthenticationSubType() == EAuthenticationSubType.SamlFederation;
+            return this.GetCurrentAuthenticationSubType() == EAuthenticationSubType.Saml2;
         }
 
         public bool IsWindowsAuthentication()
         {
-            return this.GetOptions().Active == EAuthenticationType.WINDOWS;
+            return this.GetOptions().Active == EAuthenticationType.Windows;
         }
 
         public bool IsCustomAuthentication()
         {
-            return this.GetOptions().Active == EAuthenticationType.CUSTOM;
+            return this.GetOptions().Active == EAuthenticationType.Custom;
         }
 
         public bool IsFederateAuthentication()
         {
-            return this.GetOptions().Active == EAuthenticationType.FEDERATE;
+            return this.GetOptions().Active == EAuthenticationType.FederateAuthentication;
         }
 
         public bool IsMixedAuthentication()
         {
-            return this.GetOptions().Active == EAuthenticationType.MIXED;
+            return this.GetOptions().Active == EAuthenticationType.Mixed;
         }
 
         public bool IsMultipleAuthentication()
         {
-            return this.GetOptions().Active == EAuthenticationType.MULTIPLE;
+            return this.GetOptions().Active == EAuthenticationType.Multiple;
         }
 
         public string ExtractDomain(string domainAndUsername)
@@ -2559,7 +2560,7 @@ namespace PrireNor.Authentication.Service
         // Check if the Exception messages should show, to avoid DDBB Attacks
         public bool HideDetailedAuthenticationMessage(string domain)
         {
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 var multipleAuth = this.GetCurrentAuthenticator() as MultipleAuthenticator;
                 var authenticator = multipleAuth.GetCurrentUsedAuthenticator(domain, HttpContext.Current);
@@ -2649,12 +2650,12 @@ namespace PrireNor.Authentication.Service
             }
 
             string loginServiceUrl = null;
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.FEDERATE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.FederateAuthentication)
             {
                 loginServiceUrl = this.GetFederateAuthenticator().GetLogInUrl(domain, state, httpContext);
             }
 
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 loginServiceUrl = this.GetMultipleAuthenticator().GetLogInUrl(domain, state, httpContext);
             }
@@ -2679,7 +2680,7 @@ namespace PrireNor.Authentication.Service
 
             var authenticatorType = this.GetCurrentAuthenticationType();
 
-            if (authenticatorType == EAuthenticationType.FEDERATE)
+            if (authenticatorType == EAuthenticationType.FederateAuthentication)
             {
                 if (string.IsNullOrEmpty(domainAndUsername))
                 {
@@ -2700,7 +2701,7 @@ namespace PrireNor.Authentication.Service
                     url = this.GetFederateAuthenticator().GetLogOffURLByUsername(state, domainAndUsername, httpContext);
                 }
             }
-            else if (authenticatorType == EAuthenticationType.MULTIPLE)
+            else if (authenticatorType == EAuthenticationType.Multiple)
             {
                 if (string.IsNullOrEmpty(domainAndUsername))
                 {
@@ -2775,17 +2776,17 @@ namespace PrireNor.Authentication.Service
             if (string.IsNullOrEmpty(applicationUrl))
             {
                 applicationUrl = AuthenticationTools.GetFullApplicationUrl(httpContext);
-                if (this.GetCurrentAuthenticationType() == EAuthenticationType.OAUTH2)
+                if (this.GetCurrentAuthenticationType() == EAuthenticationType.OAuth2)
                 {
                     applicationUrl = this._optionsManager.GetOAuth2Options<OAuth2GrantOptions>().ActiveFlow.Properties.PrirenorServerUrl;
                 }
-                else if (this.GetCurrentAuthenticationType() == EAuthenticationType.FEDERATE && this.GetCurrentAuthenticationSubType() == EAuthenticationSubType.WsFederation)
+                else if (this.GetCurrentAuthenticationType() == EAuthenticationType.FederateAuthentication && this.GetCurrentAuthenticationSubType() == EAuthenticationSubType.WSFederation)
                 {
                     var options = this._optionsManager.GetOptions<WSFederateOptions>();
                     applicationUrl = options.Realm;
 
                 }
-                else if (this.GetCurrentAuthenticationType() == EAuthenticationType.FEDERATE && this.GetCurrentAuthenticationSubType() == EAuthenticationSubType.SamlFederation)
+                else if (this.GetCurrentAuthenticationType() == EAuthenticationType.FederateAuthentication && this.GetCurrentAuthenticationSubType() == EAuthenticationSubType.Saml2)
                 {
                     var options = this._optionsManager.GetOptions<SamlFederateOptions>();
                     applicationUrl = options.ServiceProviderURL;
@@ -2845,7 +2846,7 @@ namespace PrireNor.Authentication.Service
 
         public bool ShowDetailedAuthenticationErrorMessages(string domain)
         {
-            if (this.GetCurrentAuthenticator().AuthenticationType == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticator().AuthenticationType == EAuthenticationType.Multiple)
             {
                 IAuthenticator authenticator;
                 return this.TryGetAuthenticatorFromMultiple(domain, out authenticator) && authenticator.ShowDetailedAuthenticationErrorMessages;
@@ -2859,7 +2860,7 @@ namespace PrireNor.Authentication.Service
         public string GetXSRFToken(HttpContext httpContext)
         {
             // if the authentication is multiple, the data must be get from the current user domain configured in multiple authentication
-            if (this.GetCurrentAuthenticator().AuthenticationType == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticator().AuthenticationType == EAuthenticationType.Multiple)
             {
                 var authenticator = this.GetCurrentAuthenticator() as MultipleAuthenticator;
                 var currentAuthenticator = authenticator.GetCurrenteUsedAuthenticator(httpContext);
@@ -2891,7 +2892,7 @@ namespace PrireNor.Authentication.Service
 
         public MultipleAuthenticatorConfiguration GetAuthenticationConfigForMultipleAuthenticatorByDomain(string domain, HttpContext httpContext)
         {
-            MultipleAuthenticator auth = this._authenticatorFactory.GetInstance(EAuthenticationType.MULTIPLE) as MultipleAuthenticator;
+            MultipleAuthenticator auth = this._authenticatorFactory.GetInstance(EAuthenticationType.Multiple) as MultipleAuthenticator;
             return auth.GetAuthenticationConfigForMultipleAuthenticatorByDomain(domain, httpContext);
         }
 
@@ -2899,7 +2900,7 @@ namespace PrireNor.Authentication.Service
         {
             IPrincipal principal = null;
 
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 foreach (IAuthenticator authenticator in (((MultipleAuthenticator)this.GetCurrentAuthenticator()).Authenticators.Values.ToList()))
                 {
@@ -2922,7 +2923,7 @@ namespace PrireNor.Authentication.Service
         public bool IsForcePasswordChangeEnabled(string domain)
         {
             bool isForcePasswordChange = false;
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 PrireNorAuthenticator authenticator;
                 if (this.TryGetAuthenticatorFromMultiple(domain, out authenticator))
@@ -2930,7 +2931,7 @@ namespace PrireNor.Authentication.Service
                     isForcePasswordChange = authenticator.PrirenorSettings.ForcePasswordChange;
                 }
             }
-            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.PRIRENOR || this.GetCurrentAuthenticationType() == EAuthenticationType.MIXED)
+            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.PrireNor || this.GetCurrentAuthenticationType() == EAuthenticationType.Mixed)
             {
                 isForcePasswordChange = this.GetAuthenticationOptions<PrirenorOptions>().ForcePasswordChange;
             }
@@ -3228,7 +3229,7 @@ namespace PrireNor.Authentication.Service
         {
             var responseObj = new AuthenticatorResponse();
 
-            if (this.GetCurrentAuthenticationType() != EAuthenticationType.OAUTH2)
+            if (this.GetCurrentAuthenticationType() != EAuthenticationType.OAuth2)
             {
                 if (this.IsRemoteUserConfigured())
                 {
@@ -3243,7 +3244,7 @@ namespace PrireNor.Authentication.Service
                 }
 
                 var sessionValidationMethod = this.GetCurrentAuthenticator().SessionValidationMethod;
-                var prirenorOptions = this.GetAuthenticationOptions(EAuthenticationType.PRIRENOR) as PrirenorOptions;
+                var prirenorOptions = this.GetAuthenticationOptions(EAuthenticationType.PrireNor) as PrirenorOptions;
                 sessionValidationMethod.AuthenticateRequest(credentialsFromUser, prirenorOptions.SessionTimeoutInMinutes, prirenorOptions.CookieType, httpContext, this.GetCurrentAuthenticator().FormsAuthenticationCookieName);
                 responseObj.Authenticate = true;
             }
@@ -3257,11 +3258,11 @@ namespace PrireNor.Authentication.Service
 
             if (this.IsHttpBasicRequest(httpContext))
             {
-                authenticator = this._authenticatorFactory.GetInstance(EAuthenticationType.HTTPBASIC);
+                authenticator = this._authenticatorFactory.GetInstance(EAuthenticationType.HttpBasic);
             }
             else if (this.ThereIsOnlyOneUserInDatabase())
             {
-                authenticator = this._authenticatorFactory.GetInstance(EAuthenticationType.PRIRENOR);
+                authenticator = this._authenticatorFactory.GetInstance(EAuthenticationType.PrireNor);
             }
             else
             {
@@ -3351,8 +3352,8 @@ namespace PrireNor.Authentication.Service
 
         private bool IsProductionEnvironment()
         {
-            bool isProduction = (this._businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.PRODUCTION_PUBLIC_CLOUD
-                || this._businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.PRODUCTION_PRIVATE_CLOUD);
+            bool isProduction = (this._businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.PRODUCTION
+                || this._businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.PRODUCTION);
 
             return isProduction;
         }
@@ -3374,12 +3375,12 @@ namespace PrireNor.Authentication.Service
 
             if (user == null)
             {
-                authenticator.AddToAuthenticationLog(0, domain, username, hostIp, eAuthenticationLogtype, Prirenor.Interfaces.AuthLog.AuthenticationLogEventSubType.FailedWrongUserName);
+                authenticator.AddToAuthenticationLog(0, domain, username, hostIp, eAuthenticationLogtype, Prirenor.Interfaces.AuthLog.AuthenticationLogEventSubType.UserNotFound);
                 throw new UserNotFoundException(domain, username, ref errorMessage);
             }
             else if (!user.Enabled)
             {
-                authenticator.AddToAuthenticationLog(user.Id, domain, username, hostIp, eAuthenticationLogtype, Prirenor.Interfaces.AuthLog.AuthenticationLogEventSubType.FailedUserLocked);
+                authenticator.AddToAuthenticationLog(user.Id, domain, username, hostIp, eAuthenticationLogtype, Prirenor.Interfaces.AuthLog.AuthenticationLogEventSubType.LockedAccount);
                 throw new UserNotEnabledException(domain, username, ref errorMessage);
             }
 
@@ -3388,17 +3389,17 @@ namespace PrireNor.Authentication.Service
 
         private PrireNorAuthenticator GetPrirenorAuthenticator()
         {
-            return this._authenticatorFactory.GetInstance(EAuthenticationType.PRIRENOR) as PrireNorAuthenticator;
+            return this._authenticatorFactory.GetInstance(EAuthenticationType.PrireNor) as PrireNorAuthenticator;
         }
 
         private FederateAuthenticator GetFederateAuthenticator()
         {
-            return this._authenticatorFactory.GetInstance(EAuthenticationType.FEDERATE) as FederateAuthenticator;
+            return this._authenticatorFactory.GetInstance(EAuthenticationType.FederateAuthentication) as FederateAuthenticator;
         }
 
         private MultipleAuthenticator GetMultipleAuthenticator()
         {
-            return this._authenticatorFactory.GetInstance(EAuthenticationType.MULTIPLE) as MultipleAuthenticator;
+            return this._authenticatorFactory.GetInstance(EAuthenticationType.Multiple) as MultipleAuthenticator;
         }
 
         private int InvalidPolicyMessage(UserChangePasswordException ex, string domain)
@@ -3406,7 +3407,7 @@ namespace PrireNor.Authentication.Service
             PrirenorOptions authenticationOptions = null;
             int? result = null;
 
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 PrireNorAuthenticator authenticator;
                 if (this.TryGetAuthenticatorFromMultiple(domain, out authenticator))
@@ -3418,11 +3419,11 @@ namespace PrireNor.Authentication.Service
                     return 0;
                 }
             }
-            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.PRIRENOR)
+            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.PrireNor)
             {
                 authenticationOptions = (this.GetCurrentAuthenticator() as PrireNorAuthenticator).PrirenorSettings;
             }
-            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.MIXED)
+            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.Mixed)
             {
                 IAuthenticator prirenorAuthenticator = (this.GetCurrentAuthenticator() as MixedAuthenticator).GetAuthenticatorByDomain(domain);
                 if (prirenorAuthenticator is PrireNorAuthenticator)
@@ -3437,12 +3438,12 @@ namespace PrireNor.Authentication.Service
 
             if (authenticationOptions != null)
             {
-                if (ex.InvalidPolicy.Equals(EInvalidPolicy.PASSWORD_LENGTH_MINIMUM))
+                if (ex.InvalidPolicy.Equals(EInvalidPolicy.MinimumPasswordLength))
                 {
                     result = authenticationOptions.PasswordMinLength;
                 }
 
-                if (ex.InvalidPolicy.Equals(EInvalidPolicy.PASSWORD_LENGTH_MAXIMUM))
+                if (ex.InvalidPolicy.Equals(EInvalidPolicy.MaximumPasswordLength))
                 {
                     result = authenticationOptions.PasswordMaxLength;
                 }
@@ -3456,7 +3457,7 @@ namespace PrireNor.Authentication.Service
             string message;
             PrirenorOptions authenticationOptions;
 
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 PrireNorAuthenticator authenticator;
                 if (this.TryGetAuthenticatorFromMultiple(domain, out authenticator))
@@ -3468,11 +3469,11 @@ namespace PrireNor.Authentication.Service
                     return string.Empty;
                 }
             }
-            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.PRIRENOR)
+            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.PrireNor)
             {
                 authenticationOptions = (this.GetCurrentAuthenticator() as PrireNorAuthenticator).PrirenorSettings;
             }
-            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.MIXED)
+            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.Mixed)
             {
                 IAuthenticator prirenorAuthenticator = (this.GetCurrentAuthenticator() as MixedAuthenticator).GetAuthenticatorByDomain(domain);
                 if (prirenorAuthenticator is PrireNorAuthenticator)
@@ -3491,22 +3492,22 @@ namespace PrireNor.Authentication.Service
 
             switch (ex.InvalidPolicy)
             {
-                case EInvalidPolicy.PASSWORD_EXPIRATION:
+                case EInvalidPolicy.Other:
                     message = authenticationOptions.MinimumPasswordAge.ToString();
                     break;
-                case EInvalidPolicy.INCLUDE_LOWER_CASE:
+                case EInvalidPolicy.MustHaveLowercaseLetters:
                     message = authenticationOptions.ForceIncludeLowerCaseLetters.ToString();
                     break;
-                case EInvalidPolicy.INCLUDE_UPPER_CASE:
+                case EInvalidPolicy.MustHaveUppercaseLetters:
                     message = authenticationOptions.ForceIncludeUpperCaseLetters.ToString();
                     break;
-                case EInvalidPolicy.INCLUDE_NUMERIC_CHARACTERS:
+                case EInvalidPolicy.MustHaveNumbers:
                     message = authenticationOptions.ForceSpecialCharacters.ToString();
                     break;
-                case EInvalidPolicy.PASSWORD_LENGTH_MINIMUM:
+                case EInvalidPolicy.MinimumPasswordLength:
                     message = authenticationOptions.PasswordMinLength.ToString();
                     break;
-                case EInvalidPolicy.PASSWORD_LENGTH_MAXIMUM:
+                case EInvalidPolicy.MaximumPasswordLength:
                     message = authenticationOptions.PasswordMaxLength.ToString();
                     break;
                 default:
@@ -3577,12 +3578,12 @@ namespace PrireNor.Authentication.Service
 
         private string FederateAuthenticatorGetLoginBindingProtocol(string domain, HttpContext httpContext)
         {
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.FEDERATE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.FederateAuthentication)
             {
                 var authenticator = this.GetFederateAuthenticator() as FederateAuthenticator;
                 return authenticator.GetFederationLoginBindingProtocol(domain, httpContext);
             }
-            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 var authenticator = this.GetMultipleAuthenticator() as MultipleAuthenticator;
                 return authenticator.GetFederationLoginBindingProtocol(domain, httpContext);
@@ -3595,12 +3596,12 @@ namespace PrireNor.Authentication.Service
 
         private string FederateAuthenticatorGetLogoutBindingProtocol(string domain, HttpContext httpContext)
         {
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.FEDERATE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.FederateAuthentication)
             {
                 var authenticator = this.GetFederateAuthenticator() as FederateAuthenticator;
                 return authenticator.GetFederationLogoutBindingProtocol(domain, httpContext);
             }
-            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            else if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 var authenticator = this.GetMultipleAuthenticator() as MultipleAuthenticator;
                 return authenticator.GetFederationLogoutBindingProtocol(domain, httpContext);
@@ -3614,7 +3615,7 @@ namespace PrireNor.Authentication.Service
         private UIAuthenticationException CreateAuthenticationErrorException(string domain, HttpContext httpContext)
         {
             var redirectUrl = "AUTHENTICATION_ERROR";
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.FEDERATE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.FederateAuthentication)
             {
                 this._eventLogService.WriteErrorInEventLog("User does not exist or has been disabled.", EventLogEntryType.Error);
 
@@ -3624,7 +3625,7 @@ namespace PrireNor.Authentication.Service
 
             return new UIAuthenticationException(redirectUrl)
             {
-                IsFederationAuthentication = this.GetCurrentAuthenticationType() == EAuthenticationType.FEDERATE
+                IsFederationAuthentication = this.GetCurrentAuthenticationType() == EAuthenticationType.FederateAuthentication
             };
         }
 
@@ -3636,14 +3637,14 @@ namespace PrireNor.Authentication.Service
         private bool IsRemoteUserConfigured()
         {
             var remoteUser = this.ReadAppSettings("REMOTE_USER");
-            if ((this._businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.PRODUCTION_PUBLIC_CLOUD)
+            if ((this._businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.PRODUCTION)
                 && (this.ThereIsOnlyOneUserInDatabase())
                 && (this._util.UserExist("domain", "admon")))
             {
                 return true;
             }
             else if (
-                    (this._businessEnvironmentService.GetCurrentEnvironment().EnvType != EnvironmentType.PRODUCTION_PUBLIC_CLOUD)
+                    (this._businessEnvironmentService.GetCurrentEnvironment().EnvType != EnvironmentType.PRODUCTION)
                 && (this.ThereIsOnlyOneUserInDatabase()) && (!string.IsNullOrEmpty(remoteUser))
                 && (this._util.UserExist(this._util.ExtractDomain(remoteUser), this._util.ExtractUsername(remoteUser))))
             {
@@ -3683,7 +3684,7 @@ namespace PrireNor.Authentication.Service
             var calculatedDomainAndUsername = string.Empty;
 
             var authenticationType = this.GetCurrentAuthenticationType();
-            if (this.IsRemoteUserConfigured() && (this.GetCurrentAuthenticationType() != EAuthenticationType.OAUTH2))
+            if (this.IsRemoteUserConfigured() && (this.GetCurrentAuthenticationType() != EAuthenticationType.OAuth2))
             {
                 calculatedDomainAndUsername = this.ReadAppSettings("REMOTE_USER");
                 var credentialsFromUser = new CredentialsFromUser();
@@ -3700,10 +3701,10 @@ namespace PrireNor.Authentication.Service
             }
             else if (!string.IsNullOrEmpty(httpContext.Request.Headers["SP-USER"]))
             {
-                if ((authenticationType == EAuthenticationType.WINDOWS) ||
-                    (authenticationType == EAuthenticationType.FEDERATE) ||
-                    (authenticationType == EAuthenticationType.SITEMINDER) ||
-                    (authenticationType == EAuthenticationType.SINGLE_SIGN_ON))
+                if ((authenticationType == EAuthenticationType.Windows) ||
+                    (authenticationType == EAuthenticationType.FederateAuthentication) ||
+                    (authenticationType == EAuthenticationType.IntegratedWindowsAuthentication) ||
+                    (authenticationType == EAuthenticationType.IntegratedOraclePortal))
                 {
                     var calculatedDomain = this._util.ExtractDomain(httpContext.Request.Headers["SP-USER"]);
                     var calculatedUserName = this._util.ExtractUsername(httpContext.Request.Headers["SP-USER"]);
@@ -3794,15 +3795,15 @@ namespace PrireNor.Authentication.Service
         private string GetScope(IOAuth2Properties properties)
         {
             string scope = OAuth2ScopeParser.Names.LOGIN;
-            if (properties.getAuthenticatorSubType == EAuthenticationSubType.Facebook)
+            if (properties.getAuthenticatorSubType == EAuthenticationSubType.ADAzureOAuth2)
             {
                 scope = scope + " " + OAuth2ScopeParser.Names.OPENID;
             }
-            else if (properties.getAuthenticatorSubType == EAuthenticationSubType.GoogleOAuth2 && ((PrirenorOAuth2Properties)properties).UseOpenIdConnect)
+            else if (properties.getAuthenticatorSubType == EAuthenticationSubType.PrirenorOAuth2 && ((PrirenorOAuth2Properties)properties).UseOpenIdConnect)
             {
                 scope = scope + " " + OAuth2ScopeParser.Names.OPENID;
             }
-            else if (properties.getAuthenticatorSubType == EAuthenticationSubType.OpenIdConnect)
+            else if (properties.getAuthenticatorSubType == EAuthenticationSubType.ADFS4)
             {
                 scope = OAuth2ScopeParser.Names.OPENID;
             }
@@ -3882,7 +3883,7 @@ namespace PrireNor.Authentication.Service
 
         private bool IsAdmonUserAndIsProductionEnvironment(CredentialsFromUser parameters)
         {
-            if (this._businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.PRODUCTION_PUBLIC_CLOUD
+            if (this._businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.PRODUCTION
                     && !this.ThereIsOnlyOneUserInDatabase())
             {
                 var domain = string.IsNullOrEmpty(this._util.ExtractDomain(parameters.UserName)) ? parameters.Domain : this._util.ExtractDomain(parameters.UserName);
@@ -3895,7 +3896,7 @@ namespace PrireNor.Authentication.Service
 
         private bool GetConcurrentSession(PrirenorOptions prirenorOptions)
         {
-            if (this.GetCurrentAuthenticationType() != EAuthenticationType.PRIRENOR)
+            if (this.GetCurrentAuthenticationType() != EAuthenticationType.PrireNor)
             {
                 return false;
             }
@@ -3932,7 +3933,7 @@ namespace PrireNor.Authentication.Service
                     path.StartsWith(applicationPath + "saml2/", StringComparison.InvariantCultureIgnoreCase) ||
                     path.StartsWith(applicationPath + "api/authentication/IsAuthenticatedWithPrincipalInjection", StringComparison.InvariantCultureIgnoreCase) ||
                     // WS-Federation redirects to the application root without an XSRF token
-                    path.Equals(applicationPath, StringComparison.InvariantCultureIgnoreCase) && this.GetCurrentAuthenticationType() == EAuthenticationType.FEDERATE && this.GetCurrentAuthenticationSubType() == EAuthenticationSubType.WsFederation
+                    path.Equals(applicationPath, StringComparison.InvariantCultureIgnoreCase) && this.GetCurrentAuthenticationType() == EAuthenticationType.FederateAuthentication && this.GetCurrentAuthenticationSubType() == EAuthenticationSubType.WSFederation
                 )
                 {
                     return true;
@@ -3941,7 +3942,7 @@ namespace PrireNor.Authentication.Service
                 var xsrfTokenValue = httpContext.Request.Headers["X-BZXSRF-TOKEN"] ?? httpContext.Request.Params["xsrf"];
                 if (!string.IsNullOrEmpty(xsrfTokenValue))
                 {
-                    if (this.GetCurrentAuthenticator().AuthenticationType == EAuthenticationType.MULTIPLE)
+                    if (this.GetCurrentAuthenticator().AuthenticationType == EAuthenticationType.Multiple)
                     {
                         var multipleAuthenticator = this.GetCurrentAuthenticator() as MultipleAuthenticator;
                         var currentAuthenticator = multipleAuthenticator.GetCurrenteUsedAuthenticator(httpContext);
@@ -3976,13 +3977,13 @@ namespace PrireNor.Authentication.Service
 
         private bool IsWindowsAuthContext(IAuthenticator authenticator)
         {
-            if (authenticator.AuthenticationType == EAuthenticationType.WINDOWS)
+            if (authenticator.AuthenticationType == EAuthenticationType.Windows)
             {
                 return true;
             }
-            else if (authenticator.AuthenticationType == EAuthenticationType.MULTIPLE)
+            else if (authenticator.AuthenticationType == EAuthenticationType.Multiple)
             {
-                return ((MultipleAuthenticator)authenticator).Authenticators.Any(auth => auth.Value.AuthenticationType == EAuthenticationType.WINDOWS);
+                return ((MultipleAuthenticator)authenticator).Authenticators.Any(auth => auth.Value.AuthenticationType == EAuthenticationType.Windows);
             }
 
             return false;
@@ -3990,7 +3991,7 @@ namespace PrireNor.Authentication.Service
 
         private bool TryGetAuthenticatorFromMultiple<T>(string domain, out T auth) where T : IAuthenticator
         {
-            if (this.GetCurrentAuthenticationType() == EAuthenticationType.MULTIPLE)
+            if (this.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 IAuthenticator authenticator;
                 if ((this.GetCurrentAuthenticator() as MultipleAuthenticator).Authenticators.TryGetValue(domain?.ToLower() ?? "", out authenticator))
@@ -4119,19 +4120,19 @@ namespace PrireNor.Authentication.Service
 
         private bool HasFedRAMPExecutionEnvironment()
         {
-            return this._SettingsValueService.GetValidValue<string>("ExecutionEnvironmentType", string.Empty).Equals(EExecutionEnvironmentSetting.FedRAMP.GetDescription(), StringComparison.OrdinalIgnoreCase);
+            return this._SettingsValueService.GetValidValue<string>("ExecutionEnvironmentType", string.Empty).Equals(EExecutionEnvironmentSetting.CloudFedramp.GetDescription(), StringComparison.OrdinalIgnoreCase);
         }
 
         private bool HasFederateSAMLAuthenticationActive()
         {
-            return this.GetOptions().ActiveSubtype == EAuthenticationSubType.SamlFederation;
+            return this.GetOptions().ActiveSubtype == EAuthenticationSubType.Saml2;
         }
 
         private bool HasAtLeastOneFederateSAMLAuthenticatorInMultipleAuthenticationActive()
         {
-            if (this.GetOptions().Active == EAuthenticationType.MULTIPLE)
+            if (this.GetOptions().Active == EAuthenticationType.Multiple)
             {
-                return this.GetOptions().MultipleMethods.Exists(x => (EAuthenticationSubType)Enum.Parse(typeof(EAuthenticationSubType), x.Subtype, true) == EAuthenticationSubType.SamlFederation);
+                return this.GetOptions().MultipleMethods.Exists(x => (EAuthenticationSubType)Enum.Parse(typeof(EAuthenticationSubType), x.Subtype, true) == EAuthenticationSubType.Saml2);
             }
 
             return false;

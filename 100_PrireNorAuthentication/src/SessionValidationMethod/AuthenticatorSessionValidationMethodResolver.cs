@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.MD.Services.Forms;
 
 namespace PrireNor.Authentication.SessionValidationMethod
@@ -11,7 +11,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
     /// Maps each configured authentication type to the session validation method that handles it.
     /// Several types share CookieMethod or OAuth2TokenMethod.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerHttpRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class AuthenticatorSessionValidationMethodResolver : FactoryBase<EAuthenticationType, ISessionValidationMethod>, IAuthenticatorSessionValidationMethodResolver
     {
         public AuthenticatorSessionValidationMethodResolver(IDependencyInjector injector) : base(injector)
@@ -24,16 +24,16 @@ namespace PrireNor.Authentication.SessionValidationMethod
         /// </summary>
         protected override Dictionary<EAuthenticationType, TypeBinding<ISessionValidationMethod>> Types => new Dictionary<EAuthenticationType, TypeBinding<ISessionValidationMethod>>
         {
-            { EAuthenticationType.PrireNor, Bind.To<PrincipalInjectionMethod>() },
-            { EAuthenticationType.Cookie, Bind.To<CookieMethod>() },
+            { EAuthenticationType.Windows, Bind.To<PrincipalInjectionMethod>() },
+            { EAuthenticationType.PrireNor, Bind.To<CookieMethod>() },
             { EAuthenticationType.Custom, Bind.To<CustomMethod>() },
-            { EAuthenticationType.NtlmKerberos, Bind.To<CookieMethod>() },
+            { EAuthenticationType.LDAPAuthentication, Bind.To<CookieMethod>() },
             { EAuthenticationType.Mixed, Bind.To<MixedMethod>() },
-            { EAuthenticationType.WsFederation, Bind.To<CookieMethod>() },
-            { EAuthenticationType.SAML20Login, Bind.To<OAuth2TokenMethod>() },
-            { EAuthenticationType.BasicHttp, Bind.To<Basic.HttpBasicMethod>() },
-            { EAuthenticationType.OIDC10Login, Bind.To<OAuth2TokenMethod>() },
-            { EAuthenticationType.Cookie2, Bind.To<CookieMethod>() }
+            { EAuthenticationType.FederateAuthentication, Bind.To<CookieMethod>() },
+            { EAuthenticationType.OAuth2, Bind.To<OAuth2TokenMethod>() },
+            { EAuthenticationType.HttpBasic, Bind.To<Basic.HttpBasicMethod>() },
+            { EAuthenticationType.OAuth2Server, Bind.To<OAuth2TokenMethod>() },
+            { EAuthenticationType.Multiple, Bind.To<CookieMethod>() }
         };
     }
 }

@@ -18,7 +18,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
     /// <summary>
     /// Cookies method class.
     /// </summary>
-    [DefaultLifetimeScope]
+    [DefaultLifetimeScope(LifetimeScopeType.Default)]
     internal class CookieMethod : ISessionValidationMethod
     {
         private readonly IAuthenticationUtilities _util;
@@ -37,7 +37,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
         {
             _util = util;
             _cacheControl = cacheControl;
-            _authenticationLogger = new AuthenticationLogger(optionsManager);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, Prirenor.Trace.PrireNorTraces.Authentication);
             _cookieSSOService = cookieSSOService;
         }
 

@@ -14,7 +14,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
     /// Combines principal injection, OAuth2 bearer token and cookie, always trying them in that
     /// order.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.PerHttpRequest)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     internal class CustomMethod : ISessionValidationMethod
     {
         private readonly ISessionValidationMethodFactory _sessionValidationMethodFactory;
@@ -30,7 +30,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
             _sessionValidationMethodFactory = sessionValidationMethodFactory;
             _util = util;
             _oauth2Tools = oauth2Tools;
-            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.AUTHSERVICE);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.Authentication);
         }
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
     /// Always checks the cookie method first, then the authentication type named in
     /// OtherAuthenticationType of the Mixed options.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.PerHttpRequest)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     internal class MixedMethod : ISessionValidationMethod
     {
         /// <summary>
@@ -31,7 +31,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
         {
             _sessionValidationMethodFactory = sessionValidationMethodFactory;
             _mixedSettings = optionsManager.GetOptions<MixedOptions>();
-            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.AUTHSERVICE);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.Authentication);
         }
 
         public void AuthenticateRequest(CredentialsFromUser credentialsUser, int expirationTimeInMinutes, CookieType cookieType, HttpContext httpContext, string cookieName)
@@ -47,7 +47,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
         {
             _authenticationLogger.TraceInfo("BEGIN: MixedMethod->ValidateRequest, Current user = " + httpContext.CurrentDomainAndUsername());
             SessionValidationMethodResponse sessionValidationResponse =
-                _sessionValidationMethodFactory.GetInstance(EAuthenticationType.Cookie)
+                _sessionValidationMethodFactory.GetInstance(EAuthenticationType.PrireNor)
                 .ValidateRequest(expirationTimeInMinutes, cookieType, httpContext, cookieName, isFormsAuthentication);
 
             if (!sessionValidationResponse.IsAuthenticated)
@@ -65,7 +65,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
         {
             _authenticationLogger.TraceInfo("BEGIN: MixedMethod->InvalidateSession, Current user = " + httpContext.CurrentDomainAndUsername());
             // Invalidates both methods, so a session is cleared whichever one created it.
-            _sessionValidationMethodFactory.GetInstance(EAuthenticationType.Cookie).InvalidateSession(sourceLogout, httpContext, cookieName);
+            _sessionValidationMethodFactory.GetInstance(EAuthenticationType.PrireNor).InvalidateSession(sourceLogout, httpContext, cookieName);
             _sessionValidationMethodFactory.GetInstance(GetSecondaryAuthenticationType()).InvalidateSession(sourceLogout, httpContext, cookieName);
             _authenticationLogger.TraceInfo("END: MixedMethod->InvalidateSession, Current user = " + httpContext.CurrentDomainAndUsername());
         }
@@ -73,7 +73,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
         public string CurrentDomainAndUsername(HttpContext httpContext, string cookieName)
         {
             var currentDomainAndUsername = _sessionValidationMethodFactory
-                .GetInstance(EAuthenticationType.Cookie)
+                .GetInstance(EAuthenticationType.PrireNor)
                 .CurrentDomainAndUsername(httpContext, cookieName);
             if (string.IsNullOrEmpty(currentDomainAndUsername))
             {
@@ -88,7 +88,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
         {
             IPrincipal prireNorPrincipal = null;
             prireNorPrincipal = _sessionValidationMethodFactory
-                .GetInstance(EAuthenticationType.Cookie)
+                .GetInstance(EAuthenticationType.PrireNor)
                 .GetPrincipalByUserIdentity(userIdentity, cookieName);
 
             if (prireNorPrincipal == null)
@@ -103,7 +103,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
         public string GetXSRFToken(HttpContext httpContext, string cookieName)
         {
             var xsrfToken = _sessionValidationMethodFactory
-                .GetInstance(EAuthenticationType.Cookie)
+                .GetInstance(EAuthenticationType.PrireNor)
                 .GetXSRFToken(httpContext, cookieName);
 
             if (!string.IsNullOrEmpty(xsrfToken))
@@ -123,7 +123,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
             ISessionValidationMethod currentSessionValidationMethod;
             if (IsPrirenorDomain(domain))
             {
-                currentSessionValidationMethod = _sessionValidationMethodFactory.GetInstance(EAuthenticationType.Cookie);
+                currentSessionValidationMethod = _sessionValidationMethodFactory.GetInstance(EAuthenticationType.PrireNor);
             }
             else
             {

@@ -23,7 +23,7 @@ using PrireNor.OAuth2.Model;
 using PrireNor.OAuth2.Responses;
 using Prirenor.Trace;
 using Newtonsoft.Json.Linq;
-using ValidationMethod = PrireNor.OAuth2.Model.ValidationMethod;
+using ValidationMethod = PrireNor.Authentication.SessionValidationMethod.ValidationMethod;
 
 namespace PrireNor.Authentication.SessionValidationMethod
 {
@@ -31,7 +31,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
     /// One instance per thread, so the injected services are never shared between threads. Static
     /// state such as lockObj is still shared by all instances.
     /// </summary>
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.PER_THREAD)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class OAuth2TokenMethod : ISessionValidationMethod
     {
         #region Private properties/constants
@@ -74,7 +74,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
             _optionsManager = optionsManager;
             _oauth2Options = optionsManager.GetOAuth2Options<OAuth2GrantOptions>();
             _cacheControl = cacheControl;
-            _authenticationLogger = new AuthenticationLogger(optionsManager, TraceBaseMd.Authentication);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.Authentication);
             _cookieSSOService = cookieSSOService;
             _tokenDataAccess = tokenDataAccess;
         }
@@ -124,9 +124,9 @@ namespace PrireNor.Authentication.SessionValidationMethod
             
             if (oauth2Token.Id.HasValue)
             {
-                // The cookie is issued only under OAuth2 or OAuth2_SAML2. The principal below is
+                // The cookie is issued only under OAuth2 or Multiple. The principal below is
                 // created whatever the active type.
-                if (_optionsManager.Options.Active == EAuthenticationType.OAuth2 || _optionsManager.Options.Active == EAuthenticationType.OAuth2_SAML2)
+                if (_optionsManager.Options.Active == EAuthenticationType.OAuth2 || _optionsManager.Options.Active == EAuthenticationType.Multiple)
                 {
                     var ticketEncrypted = CreateDataEncrypted(credentialsUser.Domain, credentialsUser.UserName, oauth2Token.AccessToken, expirationTimeInMinutes);
                     var cookie = CreateCookie(ticketEncrypted, expirationTimeInMinutes, cookieType, httpContext);

@@ -10,7 +10,6 @@ namespace PrireNor.Authentication.SessionValidationMethod
     using Prirenor.Injection.Attributes;
     using PrireNor.Defs;
     using Defs.Authentication;
-    using Factories;
     using Options;
     using Util;
     using PrireNor.Web.Interfaces;
@@ -19,7 +18,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
     /// <summary>
     /// Principal injection Method
     /// </summary>
-    [DefaultLifetimeScope]
+    [DefaultLifetimeScope(LifetimeScopeType.Default)]
     internal class PrincipalInjectionMethod : ISessionValidationMethod
     {        
         private readonly IOptionsManager _optionsManager;
@@ -46,7 +45,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
             _optionsManager = optionsManager;
             _util = util;
             _cookieMethod = (CookieMethod)sessionValidationMethodFactory.GetInstance(SessionValidationMethodType.Cookie);
-            _authenticationLogger = new AuthenticationLogger(optionsManager);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, Prirenor.Trace.PrireNorTraces.Authentication);
             _userManager = userManager;
             _sessionValidationMethodFactory = sessionValidationMethodFactory;
             _cookieSSOService = cookieSSOService;
@@ -204,7 +203,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
         public void InvalidateSession(string sourceLogout, HttpContext httpContext, string cookieName)
         {
             _authenticationLogger.TraceInfo("BEGIN: PrincipalInjectionMethod->InvalidateSession Current user = " + httpContext.CurrentDomainAndUsername());
-            if (CurrentAuthenticationType != EAuthenticationType.ActiveDirectorySf)
+            if (CurrentAuthenticationType != EAuthenticationType.Windows)
             {
                 httpContext.User = null;
                 _cookieMethod.InvalidateSession(sourceLogout, httpContext, cookieName);
@@ -228,7 +227,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
                 domainAndUsername = AuthenticationTools.GetDomainAndUsernameFromPrincipal(httpContext.User);
 
                 if (string.IsNullOrEmpty(domainAndUsername)
-                    && this.CurrentAuthenticationType == EAuthenticationType.Samlp)
+                    && this.CurrentAuthenticationType == EAuthenticationType.FederateAuthentication)
                 {
                     ClaimsIdentity claimsIdentity = httpContext.User.Identity as ClaimsIdentity;
                     var userName = claimsIdentity.Claims.Where(x => x.Type == "http://schemas.xmlsoap.org/ws/2005/05/identity/claims/upn").FirstOrDefault()

@@ -20,7 +20,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
     /// a node named "Saml2TokenMethod" in a cookie node.
     /// The idea is to check that this session has been authenticated in Prirenor.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.Request)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     internal class Saml2TokenMethod : CookieMethod
     {
         #region Fields 
@@ -38,7 +38,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
 
         #region Properties
 
-        private ISessionValidationMethod CookieValidationMethod => _sessionValidationMethodFactory.GetInstance(EAuthenticationType.Cookie);
+        private ISessionValidationMethod CookieValidationMethod => _sessionValidationMethodFactory.GetInstance(EAuthenticationType.PrireNor);
         private SamlFederateOptions SamlOptions => _optionsManager.GetOptions<SamlFederateOptions>();
 
         #endregion
@@ -52,7 +52,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
             _optionsManager = optionsManager;
             _cacheControl = cacheControl;
             _sessionValidationMethodFactory = sessionValidationMethodFactory;
-            _authenticationLogger = new AuthenticationLogger(optionsManager, Prirenor.Trace.PrireNorTraces.TraceSaml);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, Prirenor.Trace.PrireNorTraces.Authentication);
 
         }
         #endregion

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace PrireNor.Authentication.SessionValidationMethod
 {
@@ -10,7 +10,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
     /// Maps a session validation method type to its implementation, for the composite methods that
     /// build on the basic ones.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerHttpRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class SessionValidationMethodFactory : FactoryBase<SessionValidationMethodType, ISessionValidationMethod>, ISessionValidationMethodFactory
     {
 

@@ -1,4 +1,3 @@
-using PrireNor.Authentication.Proxy;
 using PrireNor.Defs;
 using System;
 

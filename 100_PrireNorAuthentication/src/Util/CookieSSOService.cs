@@ -1,5 +1,4 @@
 using PrireNor.Authentication.Util;
-using PrireNor.Commons.Utilities;
 using System;
 using System.Web;
 

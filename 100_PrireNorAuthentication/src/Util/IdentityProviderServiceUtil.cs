@@ -1,5 +1,4 @@
 using PrireNor.Authentication.Util;
-using PrireNor.Commons.Constants;
 using PrireNor.Defs.Authentication;
 using PrireNor.OAuth2.Model;
 using System.Net;

@@ -4,7 +4,7 @@ using PrireNor.Authentication.Util;
 
 namespace PrireNor.Authentication.XSRFSecurity
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]
     public class CSRFCookieHandler : ICSRFCookieHandler
     {
         public void VerifyCSRFCookieOnRequest(HttpContext httpContext)

@@ -12,5 +12,8 @@ namespace Prirenor.Metadata.Forms
         {
             get { return Objects.Form; }
         }
+
+        /// <summary>The form definition as JSON.</summary>
+        public string Json { get; set; }
     }
 }

@@ -5,5 +5,7 @@ namespace Prirenor.Metadata.MessageTemplate
     /// </summary>
     public class GridMessageTemplate
     {
+        /// <summary>The grid's columns, in the order the grid shows them.</summary>
+        public System.Collections.Generic.List<GridColumnMessageTemplate> Columns { get; set; } = new System.Collections.Generic.List<GridColumnMessageTemplate>();
     }
 }

@@ -14,6 +14,11 @@ namespace Prirenor.Metadata.Organization
             get { return Objects.UserGroup; }
         }
 
+        public string DisplayName { get; set; }
+
+        /// <summary>Whether the group belongs to an ad hoc (live) process.</summary>
+        public bool IsAdhoc { get; set; }
+
         /// <summary>The membership conditions of the group.</summary>
         public System.Collections.Generic.List<Condition> Conditions { get; set; }
     }

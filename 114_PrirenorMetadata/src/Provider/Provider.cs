@@ -16,5 +16,11 @@ namespace Prirenor.Metadata.Provider
         {
             get { return Objects.Provider; }
         }
+
+        /// <summary>The assembly class (provider implementation) of the provider.</summary>
+        public Guid Class { get; set; }
+
+        /// <summary>The provider's settings per environment (name and custom values).</summary>
+        public System.Collections.Generic.List<Prirenor.Metadata.Configuration.Environment.Environment> Environments { get; set; }
     }
 }

@@ -11,7 +11,13 @@ namespace Prirenor.Metadata.Scheduler
     /// </summary>
     public class JobSchedule
     {
-        public JobFrequency Frequency { get; set; }
+        public string Name { get; set; }
+
+        public bool Enabled { get; set; }
+
+        public DateTime StartDate { get; set; }
+
+        public Frequency Frequency { get; set; }
 
         public List<DayOfWeek> DaysOfWeek { get; set; }
 
@@ -32,7 +38,7 @@ namespace Prirenor.Metadata.Scheduler
     /// <summary>
     /// Frequency of a job schedule: its type and every how many days, weeks or months it runs.
     /// </summary>
-    public class JobFrequency
+    public class Frequency
     {
         public ScheduleType Type { get; set; }
 

@@ -2,12 +2,18 @@ namespace Prirenor.Metadata.Scheduler
 {
     /// <summary>
     /// How often a job schedule repeats. Written from its callers (added for 035's
-    /// CReplicationAdapterDA).
+    /// CReplicationAdapterDA; None, Hour, Minute, StartEnd and Interval for 047's CronExpressionBuilder,
+    /// system jobs and the immediate processing queue).
     /// </summary>
     public enum ScheduleType
     {
         Daily,
         Weekly,
-        Monthly
+        Monthly,
+        None,
+        Hour,
+        Minute,
+        StartEnd,
+        Interval
     }
 }

@@ -12,7 +12,7 @@ namespace Aspose.Words.Saving
 
     public abstract class SaveOptions
     {
-        public abstract SaveFormat SaveFormat { get; }
+        public abstract SaveFormat SaveFormat { get; set; }
 
         public int JpegQuality { get; set; }
 
@@ -21,21 +21,26 @@ namespace Aspose.Words.Saving
 
     public class PdfSaveOptions : SaveOptions
     {
-        public override SaveFormat SaveFormat { get { return SaveFormat.Pdf; } }
+        /// <summary>Always Pdf; setting another format throws, as in the component.</summary>
+        public override SaveFormat SaveFormat
+        {
+            get { return SaveFormat.Pdf; }
+            set { if (value != SaveFormat.Pdf) throw new System.ArgumentException("PdfSaveOptions only saves Pdf."); }
+        }
 
         public PdfCompliance Compliance { get; set; }
     }
 
     public class ImageSaveOptions : SaveOptions
     {
-        private readonly SaveFormat _saveFormat;
+        private SaveFormat _saveFormat;
 
         public ImageSaveOptions(SaveFormat saveFormat)
         {
             _saveFormat = saveFormat;
         }
 
-        public override SaveFormat SaveFormat { get { return _saveFormat; } }
+        public override SaveFormat SaveFormat { get { return _saveFormat; } set { _saveFormat = value; } }
 
         public int PageIndex { get; set; }
 

@@ -34,8 +34,8 @@ namespace PrireNor.EntityManager.Cryptography
                 // enum value missing from it has no loader bound to it.
                 var mapping = new Dictionary<ECryptographyParameters, TypeBinding<ICryptographyParametersLoader>>
                 {
-                    { ECryptographyParameters.AttributeCryptographyParameters, Bind.To<AttributeCryptographyParameters>() },
-                    { ECryptographyParameters.PasswordCryptographyParameters, Bind.To<PasswordCryptographyParameters>() }
+                    { ECryptographyParameters.AttributeParameters, Bind.To<AttributeCryptographyParameters>() },
+                    { ECryptographyParameters.PasswordParameters, Bind.To<PasswordCryptographyParameters>() }
                 };
                 return mapping;
             }

@@ -82,8 +82,8 @@ namespace PrireNor.EntityManager.Cryptography
                     : new PrirenorSecureString(new Guid("00000000-0000-0000-0000-000000000000")));
             // The algorithms for passwords are fixed in code, unlike the attribute parameters,
             // which read theirs from environment parameters.
-            ECryptographicSymetricProvider symmetricAlgorithm = ECryptographicSymetricProvider.Rijndael;
-            ECryptographicHashProvider hashAlgorithm = ECryptographicHashProvider.Sha256;
+            ECryptographicSymetricProvider symmetricAlgorithm = ECryptographicSymetricProvider.AES_256;
+            ECryptographicHashProvider hashAlgorithm = ECryptographicHashProvider.SHA_256;
 
             Parameters parameters = new Parameters
             {

@@ -156,7 +156,7 @@ namespace PrireNor.EntityManager.DA
                     string tmpTargetColumn = attributeTransInfo.Value;
 
                     string realColumnSource = attributeTransInfo.Key.QuotedSource;
-                    Type targetType = attribute.Type;
+                    Prirenor.DA.Defs.EDataType targetType = attribute.Type;
                     bool encrypt = attribute.AttributeType.IsEncrypted;
 
                     // Chooses the direction from the attribute's current metadata: encrypted

@@ -664,7 +664,7 @@ namespace PrireNor.EntityManager.DA
                 // the Oracle client assembly.
                 case "OracleNumber":
                 case "OracleNumberImpl":
-                    oDataProvider.AddParameter("sDefaultValue", EDataType.Number, Prirenor.DA.Defs.OracleSpecific.OracleNumber.DataLength, oDefaultValue);
+                    oDataProvider.AddParameter("sDefaultValue", EDataType.OracleNumber, Prirenor.DA.Defs.OracleSpecific.OracleNumber.DataLength, oDefaultValue);
                     break;
                 default:
                     oDataProvider.AddParameter("sDefaultValue", EDataType.NVarChar, 1000, CDAUtil.GetInsertValue(oDefaultValue));

@@ -117,7 +117,7 @@ namespace PrireNor.EntityManager.DA
                 // build parameters tha can be used in several instructions
                 var parameterManager = new ParameterManager();
 
-                if ((eKeyType == EntityKeyType.CompositeKey) && (bAddEntityCompositeKey))
+                if ((eKeyType == EntityKeyType.Composite) && (bAddEntityCompositeKey))
                 {
                     var topEntity = 0;
                     if (finalEnt > 0)
@@ -216,7 +216,7 @@ namespace PrireNor.EntityManager.DA
                 // Runs the real insert unless this is a composite-key entity with no attributes
                 // besides the key; in that case the else branch removes the row written to the key
                 // table instead.
-                if ((eKeyType != EntityKeyType.CompositeKey) || (bEmptyInstance == false))
+                if ((eKeyType != EntityKeyType.Composite) || (bEmptyInstance == false))
                 {
                     dataProvider.ClearParameters();
 
@@ -269,7 +269,7 @@ namespace PrireNor.EntityManager.DA
                 // When the caller gave no key, the generated identity or composite key is
                 // returned; a value of zero or less means the insert produced none and is treated
                 // as an error.
-                if (UtilCommons.IsNull(oKeyValue) && (eKeyType == EntityKeyType.Identity || eKeyType == EntityKeyType.CompositeKey))
+                if (UtilCommons.IsNull(oKeyValue) && (eKeyType == EntityKeyType.Identity || eKeyType == EntityKeyType.Composite))
                 {
                     if (lIdentity > 0)
                     {

@@ -455,7 +455,7 @@ namespace PrireNor.EntityManager.DA
             // This statement has no WHERE clause, so every row of sEntSource gets the Deleted
             // virtual status. sEntSource and dtEntInterface are not used for filtering.
             var sSQl = String.Format("UPDATE {0} SET {1} = {2}", sEntSource, BAInstanceVirtualStatePrefix,
-                (int) InstanceVirtualStatus.Deleted);
+                (int) InstanceVirtualStatus.DeletedFromExtSrc);
             var dp = getDataProvider();
             try
             {
@@ -512,13 +512,13 @@ namespace PrireNor.EntityManager.DA
         public static EntitySourceType GetEntityType(int entityId)
         {
             // A null entSrcType is read as Table.
-            return UtilCommons.NullToEnum(GetEntityRow(entityId)["entSrcType"], EntitySourceType.Table);
+            return UtilCommons.NullToEnum(GetEntityRow(entityId)["entSrcType"], EntitySourceType.DBTable);
         }
 
         internal static EntityMetadata GetEntityMetadata(int entityId)
         {
             var entityRow = GetEntityRow(entityId);
-            var entityType = UtilCommons.NullToEnum(entityRow["entSrcType"], EntitySourceType.Table);
+            var entityType = UtilCommons.NullToEnum(entityRow["entSrcType"], EntitySourceType.DBTable);
             // The entReplicated value is read through its string form, so a null value becomes an
             // empty string before parsing.
             var isReplicated = UtilCommons.ReadBoolean(entityRow["entReplicated"].ToString());

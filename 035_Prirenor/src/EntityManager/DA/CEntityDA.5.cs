@@ -719,7 +719,7 @@ namespace PrireNor.EntityManager.DA
             string sIntegerType = m_oDataProvider.DatabaseProperties.IntegerDataTypeName + m_oDataProvider.DatabaseProperties.IntegerDefaultLength;
 
             //-- Add finalEnt column with the entity id as default value
-            if (m_oDataProvider.ProviderType.Equals(EProviderType.MicrosoftSQLServer))
+            if (m_oDataProvider.ProviderType.Equals(EProviderType.MSSqlClient))
                 sSQL += " NOT NULL, finalEnt " + sIntegerType + " NOT NULL DEFAULT((" + idEnt + ")) ";
             else
                 sSQL += " NOT NULL, finalEnt " + sIntegerType + " DEFAULT((" + idEnt + ")) NOT NULL  ";
@@ -801,7 +801,7 @@ namespace PrireNor.EntityManager.DA
                 }
 
                 // Remove relation when the entity is a stakeholder
-                if (eType == EntityType.Stakeholder)
+                if (eType == EntityType.StakeHolder)
                 {
                     var entityId = GetEntityIdByName(sTableName);
                     var stakeholderManager = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.EntityManager.EntityFacade.IStakeHoldeManager>.Service;
@@ -915,7 +915,7 @@ namespace PrireNor.EntityManager.DA
                 EDataType eType = EDataType.BigInt;
 
                 // Add column
-                string sql = EProviderType.MicrosoftSQLServer.Equals(m_oDataProvider.ProviderType)
+                string sql = EProviderType.MSSqlClient.Equals(m_oDataProvider.ProviderType)
                             ? ADD_BACREATEDTIME_MS_SQL : ADD_BACREATEDTIME_ORACLE;
                 sql = string.Format(sql, sTableName, sColumnName, CDAUtil.GetDBType(eType));
 
@@ -966,7 +966,7 @@ namespace PrireNor.EntityManager.DA
         /// <returns>True if the change succeeds</returns>
         public static bool AlterColumnToNotNull(IDataProvider dataProvider, string columnName, EDataType dataType, string tableName)
         {
-            string sql = dataProvider.ProviderType.Equals(EProviderType.MicrosoftSQLServer)
+            string sql = dataProvider.ProviderType.Equals(EProviderType.MSSqlClient)
                         ? SET_BAGUID_NOTNULL_MS_SQL : SET_BAGUID_NOTNULL_ORACLE;
             sql = string.Format(sql, tableName, columnName, CDAUtil.GetDBType(dataType));
 

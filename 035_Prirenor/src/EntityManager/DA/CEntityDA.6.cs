@@ -149,7 +149,7 @@ namespace PrireNor.EntityManager.DA
                 // is Application. Changes among the other types are allowed here and are checked
                 // separately by IsValidTypeChange.
                 if (eOldType != eNewType)
-                    if (eNewType == EntityType.entityTypeApplication || eOldType == EntityType.entityTypeApplication)
+                    if (eNewType == EntityType.Application || eOldType == EntityType.Application)
                     {
                         throw new CEntityManagerException(BaseApplicationException.ENumberError.TableTypeChangeIsForbidden,
                             String.Format(CResources.GetResourceString("CEntityDA_ChangeType", "CEntityManager: table {0} - Changing type to Application entity is forbidden."), sNewSource));
@@ -160,8 +160,8 @@ namespace PrireNor.EntityManager.DA
                 if (UtilCommons.IsEmpty(sNewSurrogateKey))
                     sNewSurrogateKey = "id" + sOldSource;
 
-                bool wasExternal = oldSourceType == EntitySourceType.external;
-                bool isExternal = newSourceType == EntitySourceType.external;
+                bool wasExternal = oldSourceType == EntitySourceType.ExternalSource;
+                bool isExternal = newSourceType == EntitySourceType.ExternalSource;
 
                 // Tables are renamed and default columns created before the ENTITY row is updated,
                 // so if the rename fails the stored metadata still describes the old tables.
@@ -226,7 +226,7 @@ namespace PrireNor.EntityManager.DA
             try
             {
                 string sql;
-                if (eNewType == EntityType.entityTypeParam)
+                if (eNewType == EntityType.Parameter)
                 {
                     // The found guards let each step run only when no earlier query found a
                     // blocking relation. The first hit stops the later query, so the message lists
@@ -262,7 +262,7 @@ namespace PrireNor.EntityManager.DA
                         msgFormat = CResources.GetResourceString("CEntityDA_CannotChangeTypeToParamByAttrib", "Cannot change entity type to Parameter because Attribute '{2}' (Id {0}) relates it as Child with Master entity '{3}' (Id {1})");
                     }
                 }
-                else if (eNewType == EntityType.entityTypeMaster || eNewType == EntityType.entityTypeApplication)
+                else if (eNewType == EntityType.Master || eNewType == EntityType.Application)
                 {
                     if (!found)
                     {

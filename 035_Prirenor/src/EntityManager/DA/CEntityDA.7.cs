@@ -616,7 +616,7 @@ namespace PrireNor.EntityManager.DA
                 {
                     // Only SQL Server and Oracle are handled. Any other provider leaves the index
                     // table name empty and nothing is done.
-                    if (dataProvider.ProviderType == EProviderType.MsSql)
+                    if (dataProvider.ProviderType == EProviderType.MSSqlClient)
                     {
                         sIndexTableName = "SYS.INDEXES";
                         sIndexNameColumn = "NAME";

@@ -576,7 +576,7 @@ namespace PrireNor.EntityManager.DA
         {
             // Escribir:
             CLogManager oLogManager = CLogManager.getInstance();
-            CEntityLog oEntityLog = (CEntityLog)oLogManager.getLogger(LogType.Entity);
+            CEntityLog oEntityLog = (CEntityLog)oLogManager.getLogger(LogType.ENTITY_LOG);
 
             oEntityLog.bDisabledChange = bDisabledChange;
             oEntityLog.bNewDisabled = bNewDisabled;
@@ -602,7 +602,7 @@ namespace PrireNor.EntityManager.DA
         {
             // Escribir:
             CLogManager oLogManager = CLogManager.getInstance();
-            CAttribLog oAttribLog = (CAttribLog)oLogManager.getLogger(LogType.Attribute);
+            CAttribLog oAttribLog = (CAttribLog)oLogManager.getLogger(LogType.ATTRIB_LOG);
             oAttribLog.idAttrib = idAttrib;
             oAttribLog.EntityLog = entityLog;
             // Encrypted values are logged as Base64 of their bytes, so the audit entry never holds

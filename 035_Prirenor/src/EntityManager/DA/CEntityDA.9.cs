@@ -168,15 +168,15 @@ namespace PrireNor.EntityManager.DA
 
         internal static void AddKeyColumnParameter(IDataProvider m_oDataProvider, string sColumnName, object oValue, EntityKeyType eKeyType)
         {
-            if (CEMUtil.GetDataTypeFromKeyType(eKeyType) == EDataType.Number)
+            if (CEMUtil.GetDataTypeFromKeyType(eKeyType) == EDataType.BigInt)
             {
                 if (UtilCommons.IsNull(oValue))
                 {
-                    m_oDataProvider.AddParameter(sColumnName, EDataType.Number, 8, true, oValue);
+                    m_oDataProvider.AddParameter(sColumnName, EDataType.BigInt, 8, true, oValue);
                 }
                 else
                 {
-                    m_oDataProvider.AddParameter(sColumnName, EDataType.Number, 8, oValue);
+                    m_oDataProvider.AddParameter(sColumnName, EDataType.BigInt, 8, oValue);
                 }
             }
             else
@@ -214,7 +214,7 @@ namespace PrireNor.EntityManager.DA
                 return size <= 0 ? MaximumClobSize : size;
             }
 
-            if (dataType == EDataType.BigInt || dataType == EDataType.DateTime || dataType == EDataType.Time || dataType == EDataType.Number)
+            if (dataType == EDataType.BigInt || dataType == EDataType.DateTime || dataType == EDataType.Time || dataType == EDataType.BigInt)
             {
                 return size <= 0 ? 0 : size;
             }
@@ -505,7 +505,7 @@ namespace PrireNor.EntityManager.DA
                 var tableName = entity.IsVirtualOrReplicated ? entity.Source + "_EK" : entity.Source;
                 var query = $"SELECT {entity.SurrogateKey} FROM {tableName} WHERE {entity.SurrogateGuidKeyV2 ?? entity.SurrogateGuidKey} = @instanceGuid";
 
-                if (m_oDataProvider.ProviderType == EProviderType.SQLServer)
+                if (m_oDataProvider.ProviderType == EProviderType.MSSqlClient)
                 {
                     // For example, a GUID written with dashes, "1a2b...-...", becomes "1A2B..."
                     // with the four dashes removed, 32 characters in all.
@@ -537,7 +537,7 @@ namespace PrireNor.EntityManager.DA
         {
             return invokeWithProvider(m_oDataProvider =>
             {
-                m_oDataProvider.AddParameter("@instanceId", EDataType.Number, 0, instanceId);
+                m_oDataProvider.AddParameter("@instanceId", EDataType.BigInt, 0, instanceId);
                 var tableName = entity.IsVirtualOrReplicated ? entity.Source + "_EK" : entity.Source;
                 var query = $"SELECT {entity.SurrogateGuidKeyV2 ?? entity.SurrogateGuidKey} FROM {tableName} WHERE {entity.SurrogateKey} = @instanceId";
                 var value = m_oDataProvider.RunQueryScalar(query);
@@ -629,7 +629,7 @@ namespace PrireNor.EntityManager.DA
 
                 // Numeric keys are bound as 8-byte values with null turned into DBNull; other key
                 // types are stored as Unknown so ApplyParametersTo adds them untyped.
-                if (dataType == EDataType.Number || dataType == EDataType.BigInt)
+                if (dataType == EDataType.BigInt || dataType == EDataType.BigInt)
                 {
                     AddParameter(sColumnName, dataType, 8, UtilCommons.IsNull(oValue) ? DBNull.Value : oValue);
                 }

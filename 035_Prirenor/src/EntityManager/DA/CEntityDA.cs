@@ -327,9 +327,9 @@ namespace PrireNor.EntityManager.DA
             // rows returns false.
             var queryInstanceResult = RunEntityInstanceQueryWOExceptions(
                 sbSQL: query,
-                keyIsNull: keyIsNull,
+                bAllowNoRows: keyIsNull,
                 bClosedInstancesTable: closedInstancesTable,
-                configureProviderMethod: provider => parameterManager.ApplyParametersTo(provider));
+                parameterConfigurator: provider => parameterManager.ApplyParametersTo(provider));
             // More than one row for a single surrogate key is not an instance, so the out table
             // stays null and false is returned instead of an exception.
             if (queryInstanceResult.Status == EntityQueryInstanceStatus.MoreThanOneRecord)
@@ -372,7 +372,7 @@ namespace PrireNor.EntityManager.DA
             sbSQL.Append('.');
             sbSQL.Append(sEntSurrogateKeyColumn);
 
-            if (eSourceType == EntitySourceType.caching)
+            if (eSourceType == EntitySourceType.ExternalSource)
             {
                 sbSQL.Append(",");
                 sbSQL.Append("<BAKeyTable>");
@@ -506,7 +506,7 @@ namespace PrireNor.EntityManager.DA
             string sFrom = "<BAKeyTable>." + sEntSurrogateKeyColumn;
 
             // Added extra columns for caching, only if it's cached (EXCEPTIONAL INSTANCE)
-            if (eSourceType == EntitySourceType.caching)
+            if (eSourceType == EntitySourceType.ExternalSource)
             {
                 sFrom += ",<BAKeyTable>.BAInstanceCacheDate";
             }
@@ -546,9 +546,9 @@ namespace PrireNor.EntityManager.DA
                 var localProvider = m_oDataProvider;
                 var queryResult = RunEntityInstanceQueryWOExceptions(
                     sbSQL: sbSQL,
-                    keyIsNull: false,
+                    bAllowNoRows: false,
                     bClosedInstancesTable: bClosedInstancesTable,
-                    configureProviderMethod: provider => { if (localProvider != null) ConfigureParametersFromList(localProvider.Parameters, provider); });
+                    parameterConfigurator: provider => { if (localProvider != null) ConfigureParametersFromList(localProvider.Parameters, provider); });
                 // The query still runs when the business key has no columns, but its result is
                 // relabelled NoBusinessKey, so callers can tell "no key" apart from "no match".
                 if (businessKey.Size == 0) return new EntityQueryInstanceResult {Data = queryResult.Data, Status = EntityQueryInstanceStatus.NoBusinessKey};
@@ -562,7 +562,7 @@ namespace PrireNor.EntityManager.DA
             StringBuilder sbSQL = new StringBuilder();
             // Example: a caching source adds ",BAInstanceCacheDate,BAInstanceVirtualState" after
             // the key columns.
-            var sAdditionalCols = eSourceType == EntitySourceType.caching ? string.Format(",{0},{1}", "BAInstanceCacheDate", BAInstanceVirtualStatePrefix) : string.Empty;
+            var sAdditionalCols = eSourceType == EntitySourceType.ExternalSource ? string.Format(",{0},{1}", "BAInstanceCacheDate", BAInstanceVirtualStatePrefix) : string.Empty;
             // The surrogate key value is written as a quoted literal here; for caching sources the
             // cache date and virtual state columns are added to the key columns.
             sbSQL.Insert(0, string.Format("SELECT {0}{1} FROM {2} WHERE {3} = {4}", string.Join(",", arrsKeyColumns), sAdditionalCols, "<BAKeyTable>", sEntSurrogateKeyColumn, CDAUtil.GetQuotedValue(oSurrogateKeyValue)));

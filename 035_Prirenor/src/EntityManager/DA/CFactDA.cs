@@ -941,7 +941,7 @@ namespace PrireNor.EntityManager.DA
                 PrireNor.Log.CLogManager oLManager = PrireNor.Log.CLogManager.getInstance();
 
                 // actualizamos el lastlogtype -> en el Log
-                oFactLog = (CFactLog)oLManager.getLogger(PrireNor.Defs.LogType.FactLog);
+                oFactLog = (CFactLog)oLManager.getLogger(PrireNor.Defs.LogType.FACT_LOG);
                 // The entry date uses the local server time, not UTC.
                 oFactLog.entryDate = System.DateTime.Now;
                 oFactLog.idFact = idFact;

@@ -115,12 +115,12 @@ namespace PrireNor.EntityManager.DA
                 // six constants above are the only place they are set.
                 sSql.AppendFormat(@"SELECT TASK.idTask, TASK.guidTask, TASK.tskDisplayName, WORKFLOW.wfVersion, WFCLASS.guidWFClass, WFCLASS.wfclsDisplayName, APPLICATION.appDisplayName, APPLICATION.guidApplication FROM TASK INNER JOIN WORKFLOW ON TASK.idWorkflow = WORKFLOW.idWorkflow INNER JOIN WFCLASS ON WORKFLOW.idWfClass = WFCLASS.idWfClass INNER JOIN CATEGORY ON WFCLASS.idCategory = CATEGORY.idCategory INNER JOIN APPLICATION ON CATEGORY.idApplication = APPLICATION.idApplication WHERE TASK.idTaskType IN (@UserInteraction,@SubProcess,@SubProcessMultiInstance,@Wait,@Singleton,@Event) ");
 
-                m_oDataProvider.AddParameter("@UserInteraction", EDataType.NUMBER, 4, UserInteractionTaskType);
-                m_oDataProvider.AddParameter("@SubProcess", EDataType.NUMBER, 4, SubProcessTaskType);
-                m_oDataProvider.AddParameter("@SubProcessMultiInstance", EDataType.NUMBER, 4, SubProcessMultiInstanceTaskType);
-                m_oDataProvider.AddParameter("@Wait", EDataType.NUMBER, 4, WaitTaskType);
-                m_oDataProvider.AddParameter("@Singleton", EDataType.NUMBER, 4, SingletonTaskType);
-                m_oDataProvider.AddParameter("@Event", EDataType.NUMBER, 4, EventTaskType);
+                m_oDataProvider.AddParameter("@UserInteraction", EDataType.Int, 4, UserInteractionTaskType);
+                m_oDataProvider.AddParameter("@SubProcess", EDataType.Int, 4, SubProcessTaskType);
+                m_oDataProvider.AddParameter("@SubProcessMultiInstance", EDataType.Int, 4, SubProcessMultiInstanceTaskType);
+                m_oDataProvider.AddParameter("@Wait", EDataType.Int, 4, WaitTaskType);
+                m_oDataProvider.AddParameter("@Singleton", EDataType.Int, 4, SingletonTaskType);
+                m_oDataProvider.AddParameter("@Event", EDataType.Int, 4, EventTaskType);
 
                 // The DataSet table takes the caller's NameTable, although the rows come from TASK
                 // and the tables joined to it.

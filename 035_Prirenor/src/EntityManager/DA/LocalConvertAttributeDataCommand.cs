@@ -99,7 +99,7 @@ namespace PrireNor.EntityManager.DA
             {
                 // Composed-key entities keep their surrogate key in a separate key table, so the
                 // query must join to it to read the key.
-                var query = _entity.SurrogateKeyType == EntityKeyType.ComposedKey
+                var query = _entity.SurrogateKeyType == EntityKeyType.Composite
                     ? BuildQueryForVirtualAndReplicatedEntities()
                     : BuildQueryForLocalEntities();
                 using (var dataSet = new DataSet())

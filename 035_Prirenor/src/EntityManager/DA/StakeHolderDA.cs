@@ -64,7 +64,7 @@ namespace PrireNor.EntityManager.DA
                                                            NameRelationStakeHolder);
 
 
-                m_oDataProvider.AddParameter("@param0", EDataType.NUMBER, 0, idEnt);
+                m_oDataProvider.AddParameter("@param0", EDataType.Int, 0, idEnt);
 
                 m_oDataProvider.ExecuteQuery(strQuery);
             }
@@ -89,8 +89,8 @@ namespace PrireNor.EntityManager.DA
 
             try
             {
-                dataProvider.AddParameter("@param0", EDataType.NUMBER, 0, idWFUser);
-                dataProvider.AddParameter("@param1", EDataType.NUMBER, 0, idEntity);
+                dataProvider.AddParameter("@param0", EDataType.Int, 0, idWFUser);
+                dataProvider.AddParameter("@param1", EDataType.Int, 0, idEntity);
                 // These three parameters are bound on every path. Only the branch for a positive
                 // stakeholder id also binds @param2 and @param3, which its INSERT or UPDATE text
                 // needs.
@@ -157,8 +157,8 @@ namespace PrireNor.EntityManager.DA
                 // stakeholder is left in place.
                 sSql.Append(" WHERE idUser = @param0 and idEnt = @param1 and idStakeHolder = @param2");
 
-                m_oDataProvider.AddParameter("@param0", EDataType.NUMBER, 0, idWFUser);
-                m_oDataProvider.AddParameter("@param1", EDataType.NUMBER, 0, idEntity);
+                m_oDataProvider.AddParameter("@param0", EDataType.Int, 0, idWFUser);
+                m_oDataProvider.AddParameter("@param1", EDataType.Int, 0, idEntity);
                 m_oDataProvider.AddParameter("@param2", EDataType.BigInt, 8, idEntitySH);
 
                 m_oDataProvider.ExecuteQuery(sSql.ToString());
@@ -183,7 +183,7 @@ namespace PrireNor.EntityManager.DA
                 // their state. Rows are disabled, not deleted.
                 sSql.Append(string.Format("UPDATE {0} SET disabled = 1", NameRelationStakeHolder));
                 sSql.Append(" WHERE idUser = @param0 and autoMapping = 1");
-                m_oDataProvider.AddParameter("@param0", EDataType.NUMBER, 0, idWFUser);
+                m_oDataProvider.AddParameter("@param0", EDataType.Int, 0, idWFUser);
                 m_oDataProvider.ExecuteQuery(sSql.ToString());
             } finally
             {
@@ -226,7 +226,7 @@ namespace PrireNor.EntityManager.DA
             {
                 m_oDataProvider = getDataProvider();
 
-                m_oDataProvider.AddParameter("@param0", EDataType.NUMBER, 0, idEnt);
+                m_oDataProvider.AddParameter("@param0", EDataType.Int, 0, idEnt);
                 // The filter text is appended after the joins, so it must begin with its own WHERE
                 // and may use the aliases rsh, en and us.
                 return this.GetAssociatedUsersByStakeholder("where rsh.idEnt=@param0 and rsh.disabled = 0", m_oDataProvider);
@@ -301,8 +301,8 @@ namespace PrireNor.EntityManager.DA
                 selectQuery.Append(string.Format("SELECT idStakeHolder FROM {0}", NameRelationStakeHolder));
                 selectQuery.Append(" WHERE idUser = @param0 and idEnt = @param1");
                 selectQuery.Append(" and autoMapping = @param2");
-                dataProvider.AddParameter("@param0", EDataType.NUMBER, 0, idWFUser);
-                dataProvider.AddParameter("@param1", EDataType.NUMBER, 0, idEntity);
+                dataProvider.AddParameter("@param0", EDataType.Int, 0, idWFUser);
+                dataProvider.AddParameter("@param1", EDataType.Int, 0, idEntity);
                 dataProvider.AddParameter("@param2", EDataType.Boolean, 0, autoMapping);
                 // RunQueryScalar reads the first column of the first row. If several rows match,
                 // only one stakeholder id is returned. No row gives null, which the caller reads
@@ -333,8 +333,8 @@ namespace PrireNor.EntityManager.DA
                 dataProvider = getDataProvider();
                 selectQuery.Append(string.Format("SELECT idStakeHolder FROM {0}", NameRelationStakeHolder));
                 selectQuery.Append(" WHERE idUser = @param0 and idEnt = @param1");
-                dataProvider.AddParameter("@param0", EDataType.NUMBER, 0, idWFUser);
-                dataProvider.AddParameter("@param1", EDataType.NUMBER, 0, idEntity);
+                dataProvider.AddParameter("@param0", EDataType.Int, 0, idWFUser);
+                dataProvider.AddParameter("@param1", EDataType.Int, 0, idEntity);
                 result = dataProvider.RunQueryScalar(selectQuery.ToString());
                 return result == null ? (long?)null : Convert.ToInt64(result.ToString());
             } finally
@@ -422,8 +422,8 @@ namespace PrireNor.EntityManager.DA
                 const string selectQuery = "UPDATE BASTAKEHOLDERUSER SET disabled = @param0 WHERE idUser = @param1 AND idEnt = @param2";
                 dataProvider = getDataProvider();
                 dataProvider.AddParameter("@param0", EDataType.Boolean, 0, disabled);
-                dataProvider.AddParameter("@param1", EDataType.NUMBER, 0, idUser);
-                dataProvider.AddParameter("@param2", EDataType.NUMBER, 0, idEnt);
+                dataProvider.AddParameter("@param1", EDataType.Int, 0, idUser);
+                dataProvider.AddParameter("@param2", EDataType.Int, 0, idEnt);
                 dataProvider.ExecuteQuery(selectQuery);
             } finally
             {

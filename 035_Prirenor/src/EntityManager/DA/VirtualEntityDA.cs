@@ -742,7 +742,7 @@ namespace PrireNor.EntityManager.DA
                     }
                 }
 
-                if (bRetrieveKey && entity.SourceType != EntitySourceType.Database)
+                if (bRetrieveKey && entity.SourceType != EntitySourceType.DBTable)
                 {
                     sbSQL.AppendFormat(", {0}.{1}", "<BAKeyTable>", "BAInstanceCacheDate");
                 }
@@ -803,7 +803,7 @@ namespace PrireNor.EntityManager.DA
                     sIds = string.Format("{0}.{1} IN ({2})", "<BAKeyTable>", entity.SurrogateKey, sIDsList);
                 }
 
-                if (entity.SourceType == EntitySourceType.Virtual)
+                if (entity.SourceType == EntitySourceType.ExternalSource)
                 {
                     sFilter += (sFilter.Length > 0 ? " AND " : " ") + string.Format("{0}.{1} = @{1}", "<BAKeyTable>", "BAInstanceVirtualState");
                     CEntityDA.AddParameter(dataProvider, "@BAInstanceVirtualState", EDataType.Int, 0, (int)InstanceVirtualStatus.VIRTUAL_CREATED);

@@ -36,6 +36,7 @@ using PrireNor.PAL.Util;
 using PrireNor.PAL.XPath;
 using PrireNor.Util;
 using PrireNor.Web.Interfaces;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 #endregion
 
@@ -672,7 +673,7 @@ namespace PrireNor.EntityManager.Entities
                             SetSystemAttributes(oItemEntity.getClassName(), oItemEntity.getId(), oItemEntity, this.getHistoryLog());
 
                         // Sets the parent
-                        if (oFact.RelationType == FactRelationType.OneToMany)
+                        if (oFact.RelationType == FactRelationType.Single_Multiple)
                         {
                             try
                             {
@@ -1293,7 +1294,7 @@ namespace PrireNor.EntityManager.Entities
 
             // if there is an inverse scope action for this fact relation and entity
             // looks for the attribute directed to the same entity then sets the value to null
-            if (entity.Facts[factName].RelationType == FactRelationType.ManyToMany)
+            if (entity.Facts[factName].RelationType == FactRelationType.Multiple_Multiple)
             {
                 this.addRelation(factName, item.getId());
                 return;
@@ -1337,7 +1338,7 @@ namespace PrireNor.EntityManager.Entities
                 {
                     // The relation type is looked up on every pass through the loop. The result is
                     // the same for each element.
-                    if (entity.Facts[factName].RelationType == FactRelationType.ManyToMany)
+                    if (entity.Facts[factName].RelationType == FactRelationType.Multiple_Multiple)
                     {
                         this.addRelation(factName, attachElement.getId());
                         continue;

@@ -839,7 +839,7 @@ namespace PrireNor.EntityManager.Entities
                 // When no scope exists for the history log's scope id, currentScope stays null.
                 currentScope = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IScopeManager>.Service.getScope(_historyLog.getIdScope());
             }
-            catch (ContextManager.ScopeDAException)
+            catch (PrireNor.ContextManager.ScopeDAException)
             {
                 //Left blank... it means that currentScope=null
             }

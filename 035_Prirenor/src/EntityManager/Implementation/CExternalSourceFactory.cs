@@ -30,9 +30,9 @@ namespace PrireNor.EntityManager.Implementation
                 if (m_htProviderTypes == null)
                 {
                     m_htProviderTypes = new Hashtable();
-                    m_htProviderTypes.Add(EProviderType.SQLOLEDB, typeof(CProviderVirtualDASqlServer));
-                    m_htProviderTypes.Add(EProviderType.MSDAORA, typeof(CProviderVirtualDAOracle));
-                    m_htProviderTypes.Add(EProviderType.OLEDB, typeof(CProviderVirtualDAOleDB));
+                    m_htProviderTypes.Add(EProviderType.MSSqlClient, typeof(CProviderVirtualDASqlServer));
+                    m_htProviderTypes.Add(EProviderType.Oracle, typeof(CProviderVirtualDAOracle));
+                    m_htProviderTypes.Add(EProviderType.MSOleDb, typeof(CProviderVirtualDAOleDB));
                 }
                 return m_htProviderTypes;
             }
@@ -44,11 +44,11 @@ namespace PrireNor.EntityManager.Implementation
                 if (m_htEntityTypes == null)
                 {
                     m_htEntityTypes = new Hashtable();
-                    m_htEntityTypes.Add(EProviderType.SQLOLEDB, typeof(CEntityVirtualDASqlServer));
-                    m_htEntityTypes.Add(EProviderType.MSDAORA, typeof(CEntityVirtualDAOracle));
-                    m_htEntityTypes.Add(EProviderType.OLEDB, typeof(CEntityVirtualDAOleDb));
+                    m_htEntityTypes.Add(EProviderType.MSSqlClient, typeof(CEntityVirtualDASqlServer));
+                    m_htEntityTypes.Add(EProviderType.Oracle, typeof(CEntityVirtualDAOracle));
+                    m_htEntityTypes.Add(EProviderType.MSOleDb, typeof(CEntityVirtualDAOleDb));
                 }
-                return m_htProviderTypes;
+                return m_htEntityTypes;
             }
         }
 
@@ -84,13 +84,13 @@ namespace PrireNor.EntityManager.Implementation
             switch (sProviderType)
             {
                 case "SQLOLEDB":
-                    oProvider = createDataProvider(EProviderType.SQLOLEDB);
+                    oProvider = createDataProvider(EProviderType.MSSqlClient);
                     break;
                 case "MSDAORA":
-                    oProvider = createDataProvider(EProviderType.MSDAORA);
+                    oProvider = createDataProvider(EProviderType.Oracle);
                     break;
                 default:
-                    oProvider = createDataProvider(EProviderType.OLEDB);
+                    oProvider = createDataProvider(EProviderType.MSOleDb);
                     break;
             }
 

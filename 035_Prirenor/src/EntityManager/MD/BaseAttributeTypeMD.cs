@@ -164,10 +164,10 @@ namespace PrireNor.EntityManager.MD
         /// </summary>
         private static void FillDataTypesMapper()
         {
-            _dataTypeToAttributeTypeMapper.Add(EDataType.NOTDEFINED, EAttributeType.ATTNOTDEFINED);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.INT32, EAttributeType.ATTLONG);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.INT64, EAttributeType.ATTLONGINTEGER);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.INT16, EAttributeType.ATTSHORT);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.None, EAttributeType.ATTNOTDEFINED);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Int, EAttributeType.ATTLONG);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.BigInt, EAttributeType.ATTLONGINTEGER);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.SmallInt, EAttributeType.ATTSHORT);
             _dataTypeToAttributeTypeMapper.Add(EDataType.TinyInt, EAttributeType.ATTBYTE);
             _dataTypeToAttributeTypeMapper.Add(EDataType.Boolean, EAttributeType.ATTBOOLEAN);
             _dataTypeToAttributeTypeMapper.Add(EDataType.Money, EAttributeType.ATTMONEY);
@@ -195,7 +195,7 @@ namespace PrireNor.EntityManager.MD
         private static void FillRenderTypesMapper()
         {
             _renderTypeToAttributeTypeMapper.Add(Prirenor.BusinessEntities.Forms.RenderType.Image, EAttributeType.ATTSCAN);
-            _renderTypeToAttributeTypeMapper.Add(Prirenor.BusinessEntities.Forms.RenderType.File, EAttributeType.ATTFILE);
+            _renderTypeToAttributeTypeMapper.Add(Prirenor.BusinessEntities.Forms.RenderType.Upload, EAttributeType.ATTFILE);
             _renderTypeToAttributeTypeMapper.Add(Prirenor.BusinessEntities.Forms.RenderType.ImageCtl, EAttributeType.ATTIMAGE);
             _renderTypeToAttributeTypeMapper.Add(Prirenor.BusinessEntities.Forms.RenderType.ImageCtlPlus, EAttributeType.ATTAVATAR);
         }

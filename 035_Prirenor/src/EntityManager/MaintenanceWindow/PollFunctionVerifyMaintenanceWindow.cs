@@ -157,7 +157,7 @@ namespace PrireNor.EntityManager.MaintenanceWindow
         private static int GetDefaultConfigurationInterval()
         {
             var service = ServiceLocator.GlobalLazyComponentForLegacyCode<IBusinessEnvironmentService>.Service;
-            return service.GetCurrentEnvironment().EnvType == EnvironmentType.Development ? 1 : 30;
+            return service.GetCurrentEnvironment().EnvType == EnvironmentType.DEVELOPMENT ? 1 : 30;
         }
     }
 }

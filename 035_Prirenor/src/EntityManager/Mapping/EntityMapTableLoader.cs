@@ -225,7 +225,7 @@ namespace PrireNor.EntityManager.Mapping
         /// <param name="name">name of the class.</param>
         private ClassTree GetEntityTree(int id, System.Guid guid, EntityDataType type, string name)
         {
-            return GetEntityTree(id, guid, type, name, RenderType.NONE);
+            return GetEntityTree(id, guid, type, name, RenderType.None);
         }
 
         private ClassTree GetEntityTree(int id, System.Guid guid, EntityDataType type, string name, RenderType displayType)
@@ -272,19 +272,19 @@ namespace PrireNor.EntityManager.Mapping
             // hidden-type check.
             switch (entityType)
             {
-                case EntityType.APPLICATION:
+                case EntityType.Application:
                     return EntityDataType.ApplicationEntity;
 
-                case EntityType.MASTER:
+                case EntityType.Master:
                     return EntityDataType.MasterEntity;
 
-                case EntityType.SYSTEM:
+                case EntityType.System:
                     return EntityDataType.SystemEntity;
 
-                case EntityType.PARAMETER:
+                case EntityType.Parameter:
                     return EntityDataType.ParameterEntity;
 
-                case EntityType.STAKEHOLDER:
+                case EntityType.StakeHolder:
                     return EntityDataType.StakeHolderEntity;
             }
             return EntityDataType.MasterEntity;

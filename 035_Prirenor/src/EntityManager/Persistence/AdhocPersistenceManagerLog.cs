@@ -61,12 +61,12 @@ namespace PrireNor.EntityManager.Persistence
                     // Single references of type Entity or FileUpload are reloaded with the log
                     // applied. They are keyed by business key, which must parse as a Guid. On a
                     // duplicate key the last one wins. A missing EntityId becomes Guid.Empty.
-                    if (reference != null && (reference.Type.Equals(EntityReferenceType.Entity) || reference.Type.Equals(EntityReferenceType.FileUpload)))
+                    if (reference != null && (reference.Type.Equals(EntityReferenceType.ADHOC) || reference.Type.Equals(EntityReferenceType.FILEUPLOAD)))
                     {
                         var id = reference.EntityId.HasValue ? reference.EntityId : Guid.Empty;
                         instances[Guid.Parse(reference.BusinessKey.ToString())] =
                             (GenericBaseEntity)GetEntityInstance(id.Value, Guid.Parse(reference.BusinessKey.ToString()),
-                                reference.Type.Equals(EntityReferenceType.FileUpload));
+                                reference.Type.Equals(EntityReferenceType.FILEUPLOAD));
                     }
                     // Every item of an ArrayList must be a BaseEntityReference, or the cast
                     // throws. Items are not filtered by reference type.
@@ -75,7 +75,7 @@ namespace PrireNor.EntityManager.Persistence
                         foreach (var item in ((ArrayList)prop).Cast<BaseEntityReference>().ToList())
                         {
                             var id = item.EntityId.HasValue ? item.EntityId : Guid.Empty;
-                            instances[Guid.Parse(item.BusinessKey.ToString())] = (GenericBaseEntity)GetEntityInstance(id.Value, Guid.Parse(item.BusinessKey.ToString()), item.Type.Equals(EntityReferenceType.FileUpload));
+                            instances[Guid.Parse(item.BusinessKey.ToString())] = (GenericBaseEntity)GetEntityInstance(id.Value, Guid.Parse(item.BusinessKey.ToString()), item.Type.Equals(EntityReferenceType.FILEUPLOAD));
                         }
                     }
                 }

@@ -256,7 +256,7 @@ namespace PrireNor.EntityManager.Persistence
                     case Prirenor.Interfaces.Entities.EntityType.LETTER:
                         bean.SetGuid(entity.GUID);
                         break;
-                    case Prirenor.Interfaces.Entities.EntityType.STAKEHOLDER:
+                    case Prirenor.Interfaces.Entities.EntityType.StakeHolder:
                         LoadStakeholder(bean, id, entity);
                         break;
                 }
@@ -348,7 +348,7 @@ namespace PrireNor.EntityManager.Persistence
                     case Prirenor.Interfaces.Entities.EntityType.LETTER:
                         bean.SetGuid(entity.GUID);
                         break;
-                    case Prirenor.Interfaces.Entities.EntityType.STAKEHOLDER:
+                    case Prirenor.Interfaces.Entities.EntityType.StakeHolder:
                         LoadStakeholder(bean, id, entity);
                         break;
                 }

@@ -19,7 +19,7 @@ namespace PrireNor.EntityManager.Persistence
         {
             // In Development the entity assembly is regenerated on every call. Elsewhere it is
             // generated only on the first call.
-            if (assemblynotgenerated || currentEnvironment == EnvironmentType.Development)
+            if (assemblynotgenerated || currentEnvironment == EnvironmentType.DEVELOPMENT)
             {
                 EntityBuilder.GetAssembly();
                 assemblynotgenerated = false;
@@ -35,7 +35,7 @@ namespace PrireNor.EntityManager.Persistence
             // the general one.
             if (genericScope is PrireNor.EntityManager.ContextManager.AdhocCaseScope)
             {
-                persistenceManager = new PrireNor.EntityManager.ContextManager.AdhocPersistenceManagerLog();
+                persistenceManager = new PrireNor.EntityManager.Persistence.AdhocPersistenceManagerLog();
             }
             else
             {

@@ -50,12 +50,12 @@ namespace PrireNor.EntityManager.Replication
             FixedEnvironmentType currentEnv = (FixedEnvironmentType)System.Enum.Parse(typeof(FixedEnvironmentType), PrirenorInfoUtil.GetEnvironment());
             var metadataManager = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service;
             // Each .Value here throws if the id is null.
-            var replicationProvider = metadataManager.GetById<Prirenor.Metadata.Provider.Provider>(job.ParentId.Value, Prirenor.Metadata.LoadType.Basic);
-            var replicationProviderClass = metadataManager.GetById<AssemblyClass>(replicationProvider.Class, Prirenor.Metadata.LoadType.Basic);
-            var replicationProviderAssm = metadataManager.GetById<Assembly>(replicationProviderClass.ParentId.Value, Prirenor.Metadata.LoadType.Basic);
+            var replicationProvider = metadataManager.GetById<Prirenor.Metadata.Provider.Provider>(job.ParentId.Value, Prirenor.Metadata.LoadType.NoRelations);
+            var replicationProviderClass = metadataManager.GetById<AssemblyClass>(replicationProvider.Class, Prirenor.Metadata.LoadType.NoRelations);
+            var replicationProviderAssm = metadataManager.GetById<Assembly>(replicationProviderClass.ParentId.Value, Prirenor.Metadata.LoadType.NoRelations);
 
-            var replicationClass = metadataManager.GetById<AssemblyClass>(job.AssemblyClass, Prirenor.Metadata.LoadType.Basic);
-            var replicationAssm = metadataManager.GetById<Assembly>(replicationClass.ParentId.Value, Prirenor.Metadata.LoadType.Basic);
+            var replicationClass = metadataManager.GetById<AssemblyClass>(job.AssemblyClass, Prirenor.Metadata.LoadType.NoRelations);
+            var replicationAssm = metadataManager.GetById<Assembly>(replicationClass.ParentId.Value, Prirenor.Metadata.LoadType.NoRelations);
 
             // If the provider has no entry for the current environment, Find returns null and
             // reading Customs throws.

@@ -166,6 +166,77 @@ namespace PrireNor.PAL.I18N
             _entity.delete();
         }
 
+        public object getLocalizedValue(string attributeName, System.Globalization.CultureInfo culture = null)
+        {
+            return _entity.getLocalizedValue(attributeName, culture);
+        }
+
+        public IBaseEntity clone(System.Collections.Hashtable reentrance)
+        {
+            return _entity.clone(reentrance);
+        }
+
+        public bool Disabled
+        {
+            get { return _entity.Disabled; }
+            set { _entity.Disabled = value; }
+        }
+
+        public bool isDeleted()
+        {
+            return _entity.isDeleted();
+        }
+
+        public bool isModified()
+        {
+            return _entity.isModified();
+        }
+
+        public bool isVirtualEntity()
+        {
+            return _entity.isVirtualEntity();
+        }
+
+        public void setRetrieved(bool retrieved)
+        {
+            _entity.setRetrieved(retrieved);
+        }
+
+        public void setPersisting(bool persisting)
+        {
+            _entity.setPersisting(persisting);
+        }
+
+        public void SetSystemAttributes()
+        {
+            _entity.SetSystemAttributes();
+        }
+
+        public void SetSystemAttributes(string className, long id, IBaseEntity entity, PrireNor.PAL.historylog.IHistoryLog historyLog)
+        {
+            _entity.SetSystemAttributes(className, id, entity, historyLog);
+        }
+
+        public void SetIdFinalEnitity(int IdFinalEntity)
+        {
+            _entity.SetIdFinalEnitity(IdFinalEntity);
+        }
+
+        public int GetIdFinalEntity()
+        {
+            return _entity.GetIdFinalEntity();
+        }
+
+        public string GetFactOwnerAttribute(string factKey)
+        {
+            return _entity.GetFactOwnerAttribute(factKey);
+        }
+
+        public bool ExistsFactOwnerAttribute(string factKey)
+        {
+            return _entity.ExistsFactOwnerAttribute(factKey);
+        }
+
         public object getXPath(string path)
         {
             return _entity.getXPath(path);

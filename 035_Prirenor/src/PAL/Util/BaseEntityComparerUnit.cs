@@ -11,6 +11,12 @@ namespace PrireNor.PAL.Util
         {
         }
 
+        /// <summary>An ascending sort key.</summary>
+        public BaseEntityComparerUnit(string xPath)
+            : this(xPath, true)
+        {
+        }
+
         public BaseEntityComparerUnit(string xPath, bool orderType)
         {
             this._xPath = xPath;

@@ -62,5 +62,34 @@ namespace PrireNor.PAL
         void ClearFactValues();
 
         void delete();
+
+        object getLocalizedValue(string attributeName, System.Globalization.CultureInfo culture = null);
+
+        IBaseEntity clone(System.Collections.Hashtable reentrance);
+
+        // State and system attributes as the entity manager's persistence and scopes use them (035).
+        bool Disabled { get; set; }
+
+        bool isDeleted();
+
+        bool isModified();
+
+        bool isVirtualEntity();
+
+        void setRetrieved(bool retrieved);
+
+        void setPersisting(bool persisting);
+
+        void SetSystemAttributes();
+
+        void SetSystemAttributes(string className, long id, IBaseEntity entity, historylog.IHistoryLog historyLog);
+
+        void SetIdFinalEnitity(int IdFinalEntity);
+
+        int GetIdFinalEntity();
+
+        string GetFactOwnerAttribute(string factKey);
+
+        bool ExistsFactOwnerAttribute(string factKey);
     }
 }

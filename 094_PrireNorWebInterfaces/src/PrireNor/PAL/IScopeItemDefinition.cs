@@ -14,5 +14,9 @@ namespace PrireNor.PAL
         string getEntityName();
 
         Prirenor.DA.Defs.EDataType getDataType();
+
+        bool isTemporalValue();
+
+        Prirenor.DA.Defs.EAttributeType getDisplayType();
     }
 }

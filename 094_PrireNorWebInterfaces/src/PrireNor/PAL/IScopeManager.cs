@@ -23,5 +23,22 @@ namespace PrireNor.PAL
         void removeScope(IScopeable scope);
 
         void persistScopesInUse();
+
+        // Scope creation and recovery as the entity manager's scope deserializers call them (035).
+        void addToOperationalCache(IScopeable scope);
+
+        IScopeable createScope(long idScope, int idScopeMachine, IScopeable parentScope, bool recovered);
+
+        IScopeable createIntitialProcessScope(int idProcess, long idScope, long idParentScope);
+
+        IScopeable createCaseScope(long idScope, int idTask, int caseNumber);
+
+        IScopeable createAutomaticScope(long idScope, int idTask, int caseNumber, IScopeable parentScope);
+
+        IScopeable RecoverAdminScope(long idScope, Guid entity, int treeNode);
+
+        IScopeable CreateAdhocCaseScope(int caseNumber, Guid processGuid, long idScope);
+
+        IScopeable CreateAdhocAutomaticScope(IScopeable parentScope, long idScope);
     }
 }

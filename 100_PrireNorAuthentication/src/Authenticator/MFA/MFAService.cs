@@ -19,7 +19,7 @@ namespace PrireNor.Authentication.Authenticator.MFA
     /// <summary>
     /// Service to send MFA code
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.ScopedForDependencyInjectionHelpers)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     public class MFAService : IMFAService
     {
         private readonly IMFAProviderTypesFactory _mfaProviderTypesFactory;
@@ -53,7 +53,7 @@ namespace PrireNor.Authentication.Authenticator.MFA
             // the configuration at the time this service was built.
             _environment = configurationManager.GetEnvironmentParams();
             _authServices = authServices;
-            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.AUTHENTICATOR_PROVIDER_DEFAULT);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.Authentication);
             _iResourceCatalog = iResourceCatalog;
         }
 

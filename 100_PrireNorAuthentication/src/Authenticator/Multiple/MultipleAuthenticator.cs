@@ -8,8 +8,6 @@ using PrireNor.Authentication.Authenticator.Multiple.Authenticators;
 using PrireNor.Authentication.Authenticator.OAuth2.Providers;
 using PrireNor.Authentication.Cache;
 using PrireNor.Authentication.Options;
-using PrireNor.Authentication.OTP;
-using PrireNor.Authentication.OTP.Data;
 using PrireNor.Authentication.PasswordPolicy;
 using PrireNor.Authentication.Service;
 using PrireNor.Authentication.SessionValidationMethod;
@@ -28,8 +26,6 @@ using PrireNor.OAuth2;
 using PrireNor.OAuth2.Model;
 using PrireNor.OAuth2.OpenId;
 using Prirenor.Metadata.Cache;
-using Prirenor.Metadata.Metadata;
-using Prirenor.Metadata.Resources;
 using Prirenor.Metadata.Security.Authentication.Multiple;
 using Prirenor.MD.Services.Forms;
 using Prirenor.Settings;
@@ -39,13 +35,14 @@ using Prirenor.Trace;
 using Prirenor.Metadata.Interfaces;
 using PrireNor.Saml2.Errors;
 using PrireNor.Saml2.Identity;
+using Prirenor.MD.Services.Metadata;
 
 namespace PrireNor.Authentication.Authenticator.Multiple
 {
     /// <summary>
     /// Authenticator that delegates to a different authenticator for each domain
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.UniquePerRequest)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     public class MultipleAuthenticator : BaseAuthenticator<MultipleOptions>, IAuthenticator, IFederateProvider, IOAuth2ClientProvider
     {
         private readonly IAuthenticatorSessionValidationMethodResolver _sessionValidationMethodResolverFactory;
@@ -180,7 +177,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
         {
             get
             {
-                return CookieType.FormsCookie;
+                return CookieType.Session;
             }
         }
 
@@ -487,7 +484,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                     config.AuthenticationType = EAuthenticationTypeParser.ToName(authenticator.AuthenticationType).ToLower();
                     config.AuthenticationSubType = EAuthenticationSubTypeParser.ToName(authenticator.AuthenticationSubType).ToLower();
 
-                    if(authenticator.AuthenticationType == EAuthenticationType.Federate)
+                    if(authenticator.AuthenticationType == EAuthenticationType.FederateAuthentication)
                     {
                         //SSO Scenario
                         IFederateProvider federateProvider = null;
@@ -497,7 +494,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                             // class. In that case no discovery URL or binding protocol is set.
                             federateProvider = authenticator as Saml2AuthenticatorProvider;
                         }
-                        else if(authenticator.AuthenticationSubType == EAuthenticationSubType.WSFed)
+                        else if(authenticator.AuthenticationSubType == EAuthenticationSubType.WSFederation)
                         {
                             federateProvider = authenticator as WSFederateAuthenticatorProvider;
                         }
@@ -511,7 +508,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                             config.FederationLoginBindingProtocol = federateProvider.GetFederationLoginBindingProtocol(domain, httpContext);
                         }
                     }
-                    else if(authenticator.AuthenticationType == EAuthenticationType.Prirenor)
+                    else if(authenticator.AuthenticationType == EAuthenticationType.PrireNor)
                     {
                         // Quick login (Only valid for Prirenor Authentication)
                         config.IsQuickLogin = (authenticator as PrirenorAuthenticatorM)?.PrirenorSettings?.EnableQuickLogin ?? false;
@@ -522,7 +519,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                 }
                 else
                 {
-                    config.AuthenticationType = EAuthenticationTypeParser.ToName(EAuthenticationType.Unknown).ToLower();
+                    config.AuthenticationType = EAuthenticationTypeParser.ToName(EAuthenticationType.None).ToLower();
                     config.AuthenticationSubType = EAuthenticationSubTypeParser.ToName(EAuthenticationSubType.Unknown).ToLower();
                 }
             }
@@ -550,7 +547,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
             var authenticator = this.GetCurrentUsedAuthenticator(domain, httpContext);
             // Only Federate authenticators are cast to IFederateProvider. For any other type, or
             // for an unknown domain, an empty string is returned and not null.
-            if(authenticator != null && authenticator.AuthenticationType == EAuthenticationType.Federate)
+            if(authenticator != null && authenticator.AuthenticationType == EAuthenticationType.FederateAuthentication)
             {
                 return ((IFederateProvider)authenticator).GetLogInUrl(domain, state, httpContext);
             }
@@ -572,7 +569,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
         public string GetLogOffURL(string domain, string state, string assertionId, string oauth2AuthorizationServer, HttpContext httpContext)
         {
             var authenticator = this.GetCurrentUsedAuthenticator(domain, httpContext);
-            if(authenticator != null && authenticator.AuthenticationType == EAuthenticationType.Federate)
+            if(authenticator != null && authenticator.AuthenticationType == EAuthenticationType.FederateAuthentication)
             {
                 return ((IFederateProvider)authenticator).GetLogOffURL(domain, state, assertionId, oauth2AuthorizationServer, httpContext);
             }
@@ -593,7 +590,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
         public string GetLogOffURLByUsername(string state, string domainAndUsername, HttpContext httpContext)
         {
             var authenticator = this.GetCurrenteUsedAuthenticator(httpContext);
-            if(authenticator != null && authenticator.AuthenticationType == EAuthenticationType.Federate)
+            if(authenticator != null && authenticator.AuthenticationType == EAuthenticationType.FederateAuthentication)
             {
                 return ((IFederateProvider)authenticator).GetLogOffURLByUsername(state, domainAndUsername, httpContext);
             }
@@ -612,7 +609,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
         public string GetFederationLoginBindingProtocol(string domain, HttpContext httpContext)
         {
             var authenticator = this.GetCurrentUsedAuthenticator(domain, httpContext);
-            if(authenticator != null && authenticator.AuthenticationType == EAuthenticationType.Federate)
+            if(authenticator != null && authenticator.AuthenticationType == EAuthenticationType.FederateAuthentication)
             {
                 return ((IFederateProvider)authenticator).GetFederationLoginBindingProtocol(domain, httpContext);
             }
@@ -631,7 +628,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
         public string GetFederationLogoutBindingProtocol(string domain, HttpContext httpContext)
         {
             var authenticator = this.GetCurrentUsedAuthenticator(domain, httpContext);
-            if(authenticator != null && authenticator.AuthenticationType == EAuthenticationType.Federate)
+            if(authenticator != null && authenticator.AuthenticationType == EAuthenticationType.FederateAuthentication)
             {
                 return ((IFederateProvider)authenticator).GetFederationLogoutBindingProtocol(domain, httpContext);
             }
@@ -654,7 +651,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
             // The domain comes from the token. A null token or domain falls back to the
             // session-based lookup, and a result that is not OAuth2Client gives an empty token.
             var authenticator = this.GetCurrentUsedAuthenticator(oauth2Token?.UserDomain, httpContext);
-            if(authenticator != null && authenticator.AuthenticationType == EAuthenticationType.OAuth2Client)
+            if(authenticator != null && authenticator.AuthenticationType == EAuthenticationType.OAuth2)
             {
                 return ((IOAuth2ClientProvider)authenticator).GetAccessTokenFromAuthorizationServer(code, oauth2Token, oauth2ClientConfiguration, httpContext);
             }
@@ -767,7 +764,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
             // was found. It is not tied to any domain.
             if(string.IsNullOrEmpty(domainAndUsername) && _oauth2Tools.IsOAuth2Request(httpContext))
             {
-                returnAuthenticator = _authenticatorFactory.GetInstance(EAuthenticationType.OAuth2AuthServer);
+                returnAuthenticator = _authenticatorFactory.GetInstance(EAuthenticationType.OAuth2Server);
             }
 
             // When a domain was found, this lookup replaces any earlier choice. A domain missing
@@ -913,7 +910,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
             // CreateAuthenticators then leaves that domain out.
             switch(authenticator.Type)
             {
-                case EAuthenticationType.Prirenor:
+                case EAuthenticationType.PrireNor:
 
                     return new PrirenorAuthenticatorM(
                         _optionsManager,
@@ -936,7 +933,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                         _util,
                         authenticator.Options as CustomOptions,
                         activeDomain);
-                case EAuthenticationType.Ldap:
+                case EAuthenticationType.LDAPAuthentication:
                     return new LdapAuthenticatorM(
                         _optionsManager,
                         _metadataManager,
@@ -954,7 +951,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                         _authService,
                         authenticator.Options as WindowsOptions,
                         activeDomain);
-                case EAuthenticationType.Federate:
+                case EAuthenticationType.FederateAuthentication:
                     // Federate domains need a subtype of Saml2 or WSFed. Any other subtype breaks
                     // out of the switch and returns null.
                     if(authenticator.Subtype == EAuthenticationSubType.Saml2)
@@ -969,7 +966,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                             _applicationSettings,
                             _oauth2AuthorizationServer);
                     }
-                    else if(authenticator.Subtype == EAuthenticationSubType.WSFed)
+                    else if(authenticator.Subtype == EAuthenticationSubType.WSFederation)
                     {
                         return new WSFederateAuthenticatorM(
                             _optionsManager,
@@ -979,7 +976,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                             activeDomain);
                     }
                     break;
-                case EAuthenticationType.OAuth2Client:
+                case EAuthenticationType.OAuth2:
                     // This cast to OAuth2GrantOptions is assumed to succeed for every subtype
                     // below. A null here would throw on ActiveFlowName and abort building the
                     // whole map.
@@ -987,7 +984,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                     // Only the authorization code flow is supported for the Prirenor and MSAzureAD
                     // subtypes. ADFSv4_WSTrust also accepts the implicit flow. Any other flow
                     // gives null, so the domain is left out.
-                    if(authenticator.Subtype == EAuthenticationSubType.Prirenor)
+                    if(authenticator.Subtype == EAuthenticationSubType.PrirenorOAuth2)
                     {
                         if(options.ActiveFlowName == AuthorizationGrantType.AUTHORIZATION_CODE_GRANT)
                         {
@@ -1002,7 +999,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                                 activeDomain);
                         }
                     }
-                    else if(authenticator.Subtype == EAuthenticationSubType.MSAzureAD)
+                    else if(authenticator.Subtype == EAuthenticationSubType.ADAzureOAuth2)
                     {
                         if(options.ActiveFlowName == AuthorizationGrantType.AUTHORIZATION_CODE_GRANT)
                         {
@@ -1017,7 +1014,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                                 activeDomain);
                         }
                     }
-                    else if(authenticator.Subtype == EAuthenticationSubType.ADFSv4_WSTrust)
+                    else if(authenticator.Subtype == EAuthenticationSubType.ADFS4)
                     {
                         if(options.ActiveFlowName == AuthorizationGrantType.AUTHORIZATION_CODE_GRANT)
                         {
@@ -1064,7 +1061,7 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                 // Only Federate authenticators with the Saml2 subtype are included. WSFed domains
                 // never take part in NameID extraction.
                 if(Authenticators.TryGetValue(item, out authenticator) &&
-                    authenticator.AuthenticationType == EAuthenticationType.Federate
+                    authenticator.AuthenticationType == EAuthenticationType.FederateAuthentication
                     && authenticator.AuthenticationSubType == EAuthenticationSubType.Saml2)
                 {
                     authenticators.Add((IFederateProvider)authenticator);

@@ -112,8 +112,8 @@ namespace PrireNor.Authentication.Options.Build
                         // off.
                         properties.SessionTimeoutInMinutes = _util.GetPropertyValue<int>(flow.Properties, SessionTimeoutInMinutes, 20);
                         properties.LogAuthenticationEvents = _util.GetPropertyValue<bool>(flow.Properties, LogAuthenticationEvents, true);
-                        // Unknown cookie-type numbers fall back to CookieType.Prirenor.
-                        properties.CookieType = AuthenticationTools.ParseEnum<CookieType>(_util.GetPropertyValue<int>(flow.Properties, CookieTypeLiteral, (int)CookieType.Prirenor), CookieType.Prirenor);
+                        // Unknown cookie-type numbers fall back to CookieType.Session.
+                        properties.CookieType = AuthenticationTools.ParseEnum<CookieType>(_util.GetPropertyValue<int>(flow.Properties, CookieTypeLiteral, (int)CookieType.Session), CookieType.Session);
                         properties.ShowDetailedAuthenticationErrorMessages = _util.GetPropertyValue<bool>(flow.Properties, ShowDetailedAuthenticationErrorMessages, false);
                         properties.RedirectToLogoffPageAfterLogoffProcess = _util.GetPropertyValue<bool>(flow.Properties, RedirectToLogoffPageAfterLogoffProcess, false);
                         // The default is derived from RedirectUri, so RedirectUri must be set
@@ -146,7 +146,7 @@ namespace PrireNor.Authentication.Options.Build
                     // names built above.
                     options.ActiveFlowName = authenticationMethod.OAuth2Options.ActiveFlow;
                     options.Flows = flows;
-                    options.Type = Prirenor.MD.Services.Forms.EAuthenticationSubType.AzureAD;
+                    options.Type = Prirenor.MD.Services.Forms.EAuthenticationSubType.ADAzureOAuth2;
                 }
 
                 _oauth2Options = options;

@@ -1,4 +1,3 @@
-using Prirenor.Authentication.FormsGeneration;
 using PrireNor.Authentication.Options.Build.Federated;
 using PrireNor.Authentication.Util;
 using PrireNor.Defs.Authentication;

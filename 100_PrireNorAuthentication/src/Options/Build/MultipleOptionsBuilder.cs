@@ -63,8 +63,8 @@ namespace PrireNor.Authentication.Options.Build
 
             // The casts pick the explicit IAuthenticationMethod implementation of Type and
             // Subtype.
-            var securityType = ((IAuthenticationMethod)multipleMethod).Type.ToType();
-            var subType = ((IAuthenticationMethod)multipleMethod).Subtype.ToSubType();
+            var securityType = EAuthenticationTypeParser.ToType(((IAuthenticationMethod)multipleMethod).Type);
+            var subType = EAuthenticationSubTypeParser.ToSubType(((IAuthenticationMethod)multipleMethod).Subtype);
             var options1 = new List<AuthenticatorImported>();
 
             if (multipleMethod.Authenticators != null)
@@ -76,8 +76,8 @@ namespace PrireNor.Authentication.Options.Build
                     authenticator.Domains = imported.Domains;
                     authenticator.DisplayName = imported.DisplayName;
                     authenticator.Enabled = imported.Enabled;
-                    authenticator.Type = imported.Type.ToType();
-                    authenticator.Subtype = imported.Subtype.ToSubType();
+                    authenticator.Type = EAuthenticationTypeParser.ToType(imported.Type);
+                    authenticator.Subtype = EAuthenticationSubTypeParser.ToSubType(imported.Subtype);
                     
                     // Each imported provider is wrapped in a standalone method object, so its own
                     // type's builder can build it the same way as a top-level method.
@@ -96,7 +96,7 @@ namespace PrireNor.Authentication.Options.Build
                         // Directory providers listed here always have integration options turned
                         // off, whatever their stored settings say. A non-LdapOptions result throws
                         // NullReferenceException.
-                        if (authenticator.Type == EAuthenticationType.Ldap)
+                        if (authenticator.Type == EAuthenticationType.LDAPAuthentication)
                         {
                             var ldapOptions = authenticationMethod.Options as LdapOptions;
                             ldapOptions.UseIntegrationOptions = false;

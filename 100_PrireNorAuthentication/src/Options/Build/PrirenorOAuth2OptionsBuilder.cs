@@ -186,8 +186,8 @@ namespace PrireNor.Authentication.Options.Build
                         prirenorOAuth2Properties.SessionTimeoutInMinutes = _util.GetPropertyValue(flow.Properties, SessionTimeoutInMinutes, 20);
                         prirenorOAuth2Properties.LogAuthenticationEvents = _util.GetPropertyValue(flow.Properties, LogAuthenticationEvents, true);
                         // The stored value is an integer, defaulting to 1. ParseEnum falls back to
-                        // CookieType.SiteType when the value does not map to the enum.
-                        prirenorOAuth2Properties.CookieType = AuthenticationTools.ParseEnum(_util.GetPropertyValue(flow.Properties, CookieTypeLiteral, 1), CookieType.SiteType);
+                        // CookieType.Session when the value does not map to the enum.
+                        prirenorOAuth2Properties.CookieType = AuthenticationTools.ParseEnum(_util.GetPropertyValue(flow.Properties, CookieTypeLiteral, 1), CookieType.Session);
                         prirenorOAuth2Properties.ShowDetailedAuthenticationErrorMessages = _util.GetPropertyValue(flow.Properties, ShowDetailedAuthenticationErrorMessages, false);
                         prirenorOAuth2Properties.RedirectToLogoffPageAfterLogoffProcess = _util.GetPropertyValue(flow.Properties, RedirectToLogoffPageAfterLogoffProcess, false);
                         // The fallback is worked out on every flow, even when the property is set,
@@ -230,7 +230,7 @@ namespace PrireNor.Authentication.Options.Build
                     // the built flows.
                     prirenorOAuth2OptionsGrant.ActiveFlowName = methodDef.OAuth2Options.ActiveFlow;
                     prirenorOAuth2OptionsGrant.Flows = oauth2FlowsDefinitions;
-                    prirenorOAuth2OptionsGrant.Type = Prirenor.MD.Services.Forms.EAuthenticationSubType.Prirenor;
+                    prirenorOAuth2OptionsGrant.Type = Prirenor.MD.Services.Forms.EAuthenticationSubType.PrirenorOAuth2;
                 }
 
                 // Stored in the field so that later calls with a non-matching method return this

@@ -161,7 +161,7 @@ namespace PrireNor.Authentication.Options.Build
                     ForceSpecialCharacters = _authenticationUtilities.GetOptionValue<bool>(definition.Options, Forcespecialcharacters),
                     ForceIncludeUpperCaseLetters = _authenticationUtilities.GetOptionValue<bool>(definition.Options, ForceincludeuppercaseLetters),
                     ForceIncludeLowerCaseLetters = _authenticationUtilities.GetOptionValue<bool>(definition.Options, ForceincludelowercaseLetters),
-                    CookieType = AuthenticationTools.ParseEnum(_authenticationUtilities.GetOptionValue<int>(definition.Options, CookieTypeLiteral, 1), CookieType.SiteType),
+                    CookieType = AuthenticationTools.ParseEnum(_authenticationUtilities.GetOptionValue<int>(definition.Options, CookieTypeLiteral, 1), CookieType.Session),
                     ShowDetailedAuthenticationErrorMessages = _authenticationUtilities.GetOptionValue<bool>(definition.Options, ShowDetailedAuthenticationErrorMessages, false),
                     EnableMultiFactorAuthentication = _authenticationUtilities.GetOptionValue<bool>(definition.Options, EnableMultiFactorAuthentication),
                     MultiFactorAuthenticationType = _authenticationUtilities.GetOptionValue<string>(definition.Options, MultiFactorAuthenticationType),

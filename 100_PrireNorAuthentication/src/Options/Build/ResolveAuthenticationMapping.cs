@@ -1,7 +1,7 @@
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.MD.Services.Forms;
 using PrireNor.Defs.Authentication;
 using System.Collections.Generic;
@@ -39,11 +39,11 @@ namespace PrireNor.Authentication.Options.Build
             // The entry parameter can be any type
             // If the type that owns the entry parameter does not exists at compilation time, you could use: <see cref="To{T}" /> generic method or <see cref="ToService{T}" />]generic method 
             {EAuthenticationType.Windows, Bind.To<WindowsOptionsBuilder>()},
-            {EAuthenticationType.SAM, Bind.To<PrirenorOptionsBuilder>()},
-            {EAuthenticationType.SAMSAML, Bind.To<CustomOptionsBuilder>()},
-            {EAuthenticationType.LDAP, Bind.To<LdapOptionsBuilder>()},
-            {EAuthenticationType.SAMLWindow, Bind.To<MixedOptionsBuilder>()},
-            {EAuthenticationType.Federate, Bind.To<FederateOptionsBuilder>()},
+            {EAuthenticationType.PrireNor, Bind.To<PrirenorOptionsBuilder>()},
+            {EAuthenticationType.Custom, Bind.To<CustomOptionsBuilder>()},
+            {EAuthenticationType.LDAPAuthentication, Bind.To<LdapOptionsBuilder>()},
+            {EAuthenticationType.Mixed, Bind.To<MixedOptionsBuilder>()},
+            {EAuthenticationType.FederateAuthentication, Bind.To<FederateOptionsBuilder>()},
             {EAuthenticationType.OAuth2, Bind.To<OAuth2OptionsBuilder>()},
             {EAuthenticationType.Multiple, Bind.To<MultipleOptionsBuilder>()}
         };

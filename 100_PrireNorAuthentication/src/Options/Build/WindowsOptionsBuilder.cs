@@ -1,5 +1,4 @@
 using System;
-using Prirenor.Authentication.FormsGeneration;
 using PrireNor.Authentication.Util;
 using PrireNor.Defs.Authentication;
 using Prirenor.MD.Services.Forms;

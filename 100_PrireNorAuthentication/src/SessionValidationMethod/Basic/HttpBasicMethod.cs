@@ -12,16 +12,16 @@ using PrireNor.Defs.Authentication;
 using PrireNor.Organization;
 using Prirenor.Interfaces.AuthLog;
 using Prirenor.Injection.Attributes;
-using Prirenor.Metadata.Metadata;
 using Prirenor.MD.Services.Forms;
 using PrireNor.Log;
 using PrireNor.Authentication.Options;
 using Prirenor.Trace;
 using System.Web.Configuration;
+using Prirenor.MD.Services.Metadata;
 
 namespace PrireNor.Authentication.SessionValidationMethod.Basic
 {
-    [DefaultLifetimeScope(LifetimeScopeType.Request)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     public class HttpBasicMethod : ISessionValidationMethod
     {
         #region ADO.NET Field names
@@ -63,7 +63,7 @@ namespace PrireNor.Authentication.SessionValidationMethod.Basic
             _passwordPolicyService = passwordPolicyService;
             _basicMethodUtils = basicMethodUtils;
             _encryptionService = encryptionService;
-            _authenticationLogger = new AuthenticationLogger(optionsManager,PrireNorTraces.TraceBasicAuth);
+            _authenticationLogger = new AuthenticationLogger(optionsManager,PrireNorTraces.Authentication);
         }
 
         #endregion
@@ -308,7 +308,7 @@ namespace PrireNor.Authentication.SessionValidationMethod.Basic
             
             var authInfo = LoadAuthenticationInfo(user.Id, false);
 
-            string passwordEncrypted = _encryptionService.GetEncryptionPrefix(authInfo.Password) == ECryptType.md5 ? _encryptionService
+            string passwordEncrypted = _encryptionService.GetEncryptionPrefix(authInfo.Password) == ECryptType.CRYPT_2_PRIRENOR ? _encryptionService
                                 .EncryptData(password) : password;
 
             ValidateUserLocked(hostIp, user, authInfo, ref errorMessage);
@@ -317,10 +317,10 @@ namespace PrireNor.Authentication.SessionValidationMethod.Basic
             if (authInfo.Password != passwordEncrypted)
             {
                 _relationalMetadata.AuthenticationServices.IncrementFailedLogin(user.Id);
-                AddToAuthenticationLog(user.Id, domain, user.UserName, hostIp, AuthenticationLogEventType.Login, AuthenticationLogEventSubType.IncorrectPassword);
+                AddToAuthenticationLog(user.Id, domain, user.UserName, hostIp, AuthenticationLogEventType.OnLogin, AuthenticationLogEventSubType.InvalidPassword);
 
                 ValidateLoginAttempts(hostIp, user, authInfo, ref errorMessage);
-                AddToAuthenticationLog(user.Id, domain, user.UserName, hostIp, AuthenticationLogEventType.Login, AuthenticationLogEventSubType.LogonFailure);
+                AddToAuthenticationLog(user.Id, domain, user.UserName, hostIp, AuthenticationLogEventType.OnLogin, AuthenticationLogEventSubType.FailedAttempt);
 
                 response = false;
                 _authenticationLogger.TraceInfo("Invalid password: " + domain + "\\" + userName + ", IP:" + hostIp);
@@ -331,7 +331,7 @@ namespace PrireNor.Authentication.SessionValidationMethod.Basic
                 _relationalMetadata.AuthenticationServices.RegisterSuccessfulLogin(user.Id);
                 ValidateExpiration(hostIp, user, authInfo, ref errorMessage);
 
-                AddToAuthenticationLog(user.Id, user.Domain, user.UserName, hostIp, AuthenticationLogEventType.Login, AuthenticationLogEventSubType.ValidLogin);
+                AddToAuthenticationLog(user.Id, user.Domain, user.UserName, hostIp, AuthenticationLogEventType.OnLogin, AuthenticationLogEventSubType.None);
 
                 var credentialsUser = BuildParameters(domain, userName, password, hostIp);
                 AuthenticationTools.CreatePrincipal(domain, userName,"", httpContext);
@@ -359,7 +359,7 @@ namespace PrireNor.Authentication.SessionValidationMethod.Basic
         {
             if (_prirenorOptions.LogAuthenticationEvents || forceLog)
             {
-                var log = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.AuthenticationLog);
+                var log = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.AUTHENTICATION_LOG);
 
                 log.IdUser = userId;
                 log.Domain = domain;
@@ -435,13 +435,13 @@ namespace PrireNor.Authentication.SessionValidationMethod.Basic
 
                 AuthLogInfo lastAuthLogInfo = _passwordPolicyService.GetLastLockedAccountEventByUser(authInfo.IdUser);
 
-                if (authInfo.Locked && lastAuthLogInfo != null && lastAuthLogInfo.AuthenticationLogEventSubType == AuthenticationLogEventSubType.AccountLocked)
+                if (authInfo.Locked && lastAuthLogInfo != null && lastAuthLogInfo.AuthenticationLogEventSubType == AuthenticationLogEventSubType.LockedAccount)
                 {
                     _authenticationLogger.TraceError("UserLockedAccountException: The user has the account locked, " + user.Domain + "\\" + user.UserName + ", IP: " + hostIp);
                     throw new UserLockedAccountException(user.Domain, user.UserName, ref errorMessage);
                 }
 
-                if (authInfo.Locked && lastAuthLogInfo != null && lastAuthLogInfo.AuthenticationLogEventSubType == AuthenticationLogEventSubType.MaximumFailedLoginAttempts && !authInfo.IsDefaultAdminUser)
+                if (authInfo.Locked && lastAuthLogInfo != null && lastAuthLogInfo.AuthenticationLogEventSubType == AuthenticationLogEventSubType.MaxLoginAttempts && !authInfo.IsDefaultAdminUser)
                 {
                     if (lastAuthLogInfo.Date.AddMinutes(_prirenorOptions.AccountLockoutDuration) <= System.DateTime.Now)
                     {
@@ -487,13 +487,13 @@ namespace PrireNor.Authentication.SessionValidationMethod.Basic
         /// <param name="errorMessage">Message error</param>
         private void ValidateLoginAttempts(string hostIp, CUser user, CAuthenticationInfo authInfo, ref string errorMessage)
         {
-            if (!authInfo.IsDefaultAdminUser && authInfo.FailedLoginAttempts + 1 >= _prirenorOptions.MaxFailedLoginAttempts)
+            if (!authInfo.IsDefaultAdminUser && authInfo.FailedLoginAttempts + 1 >= _prirenorOptions.MaxLogonAttempts)
             {
                 authInfo.Locked = true;
                 PersistAuthenticationInfo(authInfo);
 
                 _authenticationLogger.TraceError("UserLockedAccountException: The user has the account locked, " + user.Domain + "\\" + user.UserName + ", IP: " + hostIp);
-                AddToAuthenticationLog(user.Id, user.Domain, user.UserName, hostIp, AuthenticationLogEventType.Login, AuthenticationLogEventSubType.MaximumFailedLoginAttempts, true);
+                AddToAuthenticationLog(user.Id, user.Domain, user.UserName, hostIp, AuthenticationLogEventType.OnLogin, AuthenticationLogEventSubType.MaxLoginAttempts, true);
                 throw new UserLockedAccountException(user.Domain, user.UserName, ref errorMessage);
             }
         }
@@ -564,7 +564,7 @@ namespace PrireNor.Authentication.SessionValidationMethod.Basic
                     resetTracePass = true;
                 }
 
-                _relationalMetadata.AuthenticationServices.UpdateAuthenticationInfo(oAuthInfo.IdUser, _encryptionService.EncryptData(oAuthInfo.Password), _encryptionService.EncryptData(oAuthInfo.SecretQuestion, ECryptType.aes), _encryptionService.EncryptData(oAuthInfo.SecretAnswer), oAuthInfo.Locked, oAuthInfo.Expired, resetTracePass);
+                _relationalMetadata.AuthenticationServices.UpdateAuthenticationInfo(oAuthInfo.IdUser, _encryptionService.EncryptData(oAuthInfo.Password), _encryptionService.EncryptData(oAuthInfo.SecretQuestion, ECryptType.CRYPT_4_PRIRENOR), _encryptionService.EncryptData(oAuthInfo.SecretAnswer), oAuthInfo.Locked, oAuthInfo.Expired, resetTracePass);
 
             }
         }

@@ -5,7 +5,7 @@ namespace Prirenor.Metadata.BusinessRules.Rules
     /// <summary>
     /// A built-in rule ("True", "False", ...) known by its name and fixed guid.
     /// </summary>
-    public class SystemRule
+    public partial class SystemRule
     {
         public SystemRule(string name, Guid ruleGuid)
         {
@@ -16,5 +16,14 @@ namespace Prirenor.Metadata.BusinessRules.Rules
         public string Name { get; private set; }
 
         public Guid RuleGuid { get; private set; }
+
+        /// <summary>
+        /// The guids of the built-in "True" and "False" rules (render visible/editable/required
+        /// flags), read from SystemRuleManager's table: the fixed values are not in this tree, so
+        /// these throw until that table is filled in.
+        /// </summary>
+        public static Guid TRUE_GUID => SystemRuleManager.Get("True").RuleGuid;
+
+        public static Guid FALSE_GUID => SystemRuleManager.Get("False").RuleGuid;
     }
 }

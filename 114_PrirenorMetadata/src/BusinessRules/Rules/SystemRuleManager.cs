@@ -27,5 +27,19 @@ namespace Prirenor.Metadata.BusinessRules.Rules
         {
             return Get("DefaultPrirenorFamily").RuleGuid;
         }
+
+        /// <summary>
+        /// True when the guid is one of the assignation system rules, kept in the same table under
+        /// names starting with "Assignation".
+        /// </summary>
+        public static bool IsSystemRuleAssignation(Guid guidRule)
+        {
+            foreach (SystemRule rule in _rules.Values)
+            {
+                if (rule.RuleGuid == guidRule && rule.Name.StartsWith("Assignation", StringComparison.OrdinalIgnoreCase))
+                    return true;
+            }
+            return false;
+        }
     }
 }

@@ -33,5 +33,8 @@ namespace Prirenor.Metadata.BusinessRules.Vocabularies
         public Guid? RelatedEntity { get; set; }
 
         public BaXpath XPath { get; set; }
+
+        /// <summary>Whether the definition is one of the system's own; null when not stated.</summary>
+        public bool? IsSystem { get; set; }
     }
 }

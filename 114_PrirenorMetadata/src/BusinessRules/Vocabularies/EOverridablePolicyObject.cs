@@ -17,6 +17,7 @@ namespace Prirenor.Metadata.BusinessRules.Vocabularies
         CalculationPolicyItem,
         DecisionPolicyItem,
         ExpressionPolicyItem,
-        TreePolicyItem
+        TreePolicyItem,
+        PolicyRuleTable
     }
 }

@@ -36,5 +36,8 @@ namespace Prirenor.Metadata.Configuration.Business
         /// The code of the language resources fall back to.
         /// </summary>
         public string DefaultLanguage { get; set; }
+
+        /// <summary>Whether the inbox groups work items by case number (100 AuthenticationService, the user's client settings).</summary>
+        public bool GroupByCaseNumber { get; set; }
     }
 }

@@ -21,6 +21,12 @@ namespace Prirenor.Metadata.Configuration.Environment
         public EnvironmentType EnvironmentType { get; set; }
 
         public EnvironmentParameters Params { get; set; }
+
+        /// <summary>The environment a provider's environment entry is for.</summary>
+        public EnvironmentType EnvironmentName { get; set; }
+
+        /// <summary>A provider's custom values for this environment.</summary>
+        public System.Collections.Generic.Dictionary<string, string> Customs { get; set; }
     }
 
     /// <summary>
@@ -32,5 +38,19 @@ namespace Prirenor.Metadata.Configuration.Environment
         /// Comma-separated origins allowed by CORS; "*" or empty allows every origin.
         /// </summary>
         public string CorsAllowOrigins { get; set; }
+
+        /// <summary>Whether push notifications are enabled for the environment (039 AzureNotificationsManager).</summary>
+        public bool EnablePushNotifications { get; set; }
+
+        /// <summary>The SMS settings of multi-factor authentication (100 MFA): provider name, Twilio account,
+        /// sender numbers (JSON list), default country code, attempts and times (0 or less: the MFA defaults).</summary>
+        public string SmsPrincipalProvider { get; set; }
+        public string SmsTwilioAccountSid { get; set; }
+        public string SmsTwilioAuthToken { get; set; }
+        public string SmsTwilioFromNumbers { get; set; }
+        public string SmsDefaultCountryCode { get; set; }
+        public int SmsAttempts { get; set; }
+        public int SmsCodeValidityTimeInMinutes { get; set; }
+        public int SmsTimeAfterMaxAttempts { get; set; }
     }
 }

@@ -19,7 +19,8 @@ namespace Prirenor.Metadata.Entities.Values
 
         public int IdEntityValue { get; set; }
 
-        public object Fields { get; set; }
+        /// <summary>The instance's attribute values by attribute guid (a related entity's value is its instance guid).</summary>
+        public System.Collections.Generic.Dictionary<Guid, object> Fields { get; set; }
 
         public string FinalEntity { get; set; }
 

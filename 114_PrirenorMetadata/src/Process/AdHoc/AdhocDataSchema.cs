@@ -13,5 +13,18 @@ namespace Prirenor.Metadata.Process.AdHoc
         {
             get { return Objects.AdhocDataSchema; }
         }
+
+        public System.Collections.Generic.List<AdhocDataSchemaProperty> Properties { get; set; }
+    }
+
+    /// <summary>A property (field) of a live process data schema.</summary>
+    public class AdhocDataSchemaProperty
+    {
+        public string Name { get; set; }
+
+        public AdhocPropertyType? Type { get; set; }
+
+        /// <summary>The entity the property belongs to, when it is a field of a related entity.</summary>
+        public System.Guid? ParentEntity { get; set; }
     }
 }

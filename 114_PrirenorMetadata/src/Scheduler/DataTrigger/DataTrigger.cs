@@ -26,5 +26,10 @@ namespace Prirenor.Metadata.Scheduler.DataTrigger
         /// Id of the condition rule; null when the trigger has no condition.
         /// </summary>
         public Guid? Condition { get; set; }
+
+        /// <summary>
+        /// What the trigger runs when it fires (read by 047's data trigger processors).
+        /// </summary>
+        public System.Collections.Generic.List<Action> Actions { get; set; }
     }
 }

@@ -5,5 +5,10 @@ namespace Prirenor.Metadata.Security.Authentication
     /// </summary>
     public interface IAuthenticationMethod
     {
+        /// <summary>The authentication type name (parsed into EAuthenticationType).</summary>
+        string Type { get; set; }
+
+        /// <summary>The authentication sub type name (parsed into EAuthenticationSubType).</summary>
+        string Subtype { get; set; }
     }
 }

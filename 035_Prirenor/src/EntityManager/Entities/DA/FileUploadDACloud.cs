@@ -71,7 +71,7 @@ namespace PrireNor.EntityManager.Entities.DA
 			//Check whether it has been read from db or not
 			if (fileRecord.DataSource == PrireNor.PAL.StorageSource.Database)
 			{
-				fileRecord.DataSource = PrireNor.PAL.StorageSource.Cloud;
+				fileRecord.DataSource = PrireNor.PAL.StorageSource.BlobStorage;
 			}
 			if (result != null)
 			{
@@ -119,7 +119,7 @@ namespace PrireNor.EntityManager.Entities.DA
 				if (fileRecord.getFileName() == null || content == null || content.Length <= 0)
 					return;
 				//update Cloud Storage only when the original source is not Cloud storage
-				if (fileRecord.DataSource != PrireNor.PAL.StorageSource.Cloud)
+				if (fileRecord.DataSource != PrireNor.PAL.StorageSource.BlobStorage)
 				{
 					using (Stream contentStream = new System.IO.MemoryStream((byte[])(object)content))
 					{

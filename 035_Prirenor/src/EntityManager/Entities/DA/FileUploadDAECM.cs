@@ -349,7 +349,7 @@ namespace PrireNor.EntityManager.Entities.DA
 
             // The retry count is set before Create, so the stored job already carries its limit.
             task.NumberOfRetries = CalculateNumberOfRetries(fileRecordForECM);
-            task.SetRunningState(AsyncECMJobStatus.Waiting);
+            task.SetRunningState(AsyncECMJobStatus.NOT_RUNNED);
             task.Pending = true;
             // The job is stored before scheduling, so a scheduler that loads it by id can find it.
             asyncJobsFacade.Create(task);
@@ -388,7 +388,7 @@ namespace PrireNor.EntityManager.Entities.DA
         internal void RunECMUploadRecordJob(AsyncECMJob job)
         {
             // Jobs in any other state are ignored, so the scheduler must set Running first.
-            if (job.GetRunningState() == AsyncECMJobStatus.Running)
+            if (job.GetRunningState() == AsyncECMJobStatus.RUNNING)
             {
                 var ecmFileRecord = (ECMFileUploadRecord)GetFileUploadRecord(job.IdFileUpload, job.ParentEntityId, job.ParentEntityName);
                 // This also restores IdCase from the serialized BizIdCase entry before the file is

@@ -106,7 +106,7 @@ namespace PrireNor.EntityManager.Entities.DA
                     Buffer.BlockCopy(contentFile, 0, data, 0, contentFile.Length);
                 }
 
-                fileRecord.DataSource = PrireNor.PAL.StorageSource.DataProvider;
+                fileRecord.DataSource = PrireNor.PAL.StorageSource.Database;
                 return data;
             }
         }

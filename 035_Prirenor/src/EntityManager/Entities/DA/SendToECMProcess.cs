@@ -28,17 +28,17 @@ namespace PrireNor.EntityManager.Entities.DA
 			{
 				// A job already in Processing is not rerun, but its retry count and date still
 				// advance, and false is returned.
-				if (_job.GetRunningState() != AsyncECMJobStatus.Processing)
+				if (_job.GetRunningState() != AsyncECMJobStatus.RUNNING)
 				{
 					try
 					{
-						_job.SetRunningState(AsyncECMJobStatus.Processing);
+						_job.SetRunningState(AsyncECMJobStatus.RUNNING);
 						// The Processing state is saved before the upload so other runners see it.
 						SaveJob(_job);
 
 						_dataAccess.RunECMUploadRecordJob(_job);
 
-						_job.SetRunningState(AsyncECMJobStatus.Done);
+						_job.SetRunningState(AsyncECMJobStatus.RUN_FINNISHED_OK);
 						// After the state is set to Done, SaveJob skips the write, so the retry
 						// count and date bump is not persisted.
 						IncrementRetries_SetProcessingDate_And_Update(_job);
@@ -46,7 +46,7 @@ namespace PrireNor.EntityManager.Entities.DA
 					}
 					catch (Exception ex)
 					{
-						_job.SetRunningState(AsyncECMJobStatus.Failed);
+						_job.SetRunningState(AsyncECMJobStatus.RUN_FINNISHED_WITH_ERROR);
 						try
 						{
 							string temp = ex.ToString();
@@ -95,7 +95,7 @@ namespace PrireNor.EntityManager.Entities.DA
 		{
 			// Done jobs are never written here; SaveAsDone also does nothing for a job whose state
 			// is Done.
-			if (_job.GetRunningState() != AsyncECMJobStatus.Done)
+			if (_job.GetRunningState() != AsyncECMJobStatus.RUN_FINNISHED_OK)
 			{
 				_dataAccess.SaveScheduledJob(_job);
 			}

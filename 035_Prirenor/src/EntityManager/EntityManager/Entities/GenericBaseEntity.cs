@@ -1,6 +1,7 @@
 using PrireNor.Defs;
 using PrireNor.EntityManager.ContextManager;
 using PrireNor.EntityManager.Entities;
+using PrireNor.EntityManager.Persistence;
 using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
 using PrireNor.PAL.historylog;
@@ -42,13 +43,13 @@ return string.Empty;}
 /// The new record is linked to this entity's collection at xpath under its new Guid, and the link
 /// is logged as an AdhocCollectionAction so it can be replayed.
 /// </summary>
-public IBaseEntity AddRelationFile(string xpath){var entity=new GenericFileUploadRecord();BaseEntity newEntity=entity;newEntity.SetGuid(Guid.NewGuid());newEntity.setHistoryLog(entity.getHistoryLog());newEntity.setPersistenceManager(entity.getPersistenceManager());setRelationValue(xpath,newEntity,EntityReferenceType.File);return entity;}
-public override IBaseEntity addRelation(string path){var entity=new GenericBaseEntity();BaseEntity newEntity=entity;newEntity.SetGuid(Guid.NewGuid());newEntity.setHistoryLog(entity.getHistoryLog());newEntity.setPersistenceManager(entity.getPersistenceManager());setRelationValue(path,newEntity,EntityReferenceType.EntityReference);return entity;}
+public IBaseEntity AddRelationFile(string xpath){var entity=new GenericFileUploadRecord();BaseEntity newEntity=entity;newEntity.SetGuid(Guid.NewGuid());newEntity.setHistoryLog(entity.getHistoryLog());newEntity.setPersistenceManager(entity.getPersistenceManager());setRelationValue(xpath,newEntity,EntityReferenceType.FILEUPLOAD);return entity;}
+public override IBaseEntity addRelation(string path){var entity=new GenericBaseEntity();BaseEntity newEntity=entity;newEntity.SetGuid(Guid.NewGuid());newEntity.setHistoryLog(entity.getHistoryLog());newEntity.setPersistenceManager(entity.getPersistenceManager());setRelationValue(path,newEntity,EntityReferenceType.ADHOC);return entity;}
 /// <summary>
 /// The xpath must look like "attr[id='key']". The offset of 5 skips "[id='", so "files[id='abc']"
 /// gives the item key "abc" and the attribute "files".
 /// </summary>
-public override void removeRelation(string xpathRemove,bool deleteEntity){var init=xpathRemove.IndexOf("[id=")+5;var max=xpathRemove.IndexOf("']")-init;var collectionItemid=xpathRemove.Substring(init,max);xpathRemove=xpathRemove.Substring(0,xpathRemove.IndexOf('['));var histLog=getHistoryLog();var entityReference=((ArrayList)Data[xpathRemove]).Cast<BaseEntityReference>().ToList().Find(obj=>(obj.BusinessKey.Equals(collectionItemid)));ScopeAction contextScopeAction;if(entityReference.Type.Equals(EntityReferenceType.File)){contextScopeAction=ScopeActionFactory.GetDeleteAdhocFileUploadAction(getSurrogateKey(),xpathRemove,collectionItemid);}
+public override void removeRelation(string xpathRemove,bool deleteEntity){var init=xpathRemove.IndexOf("[id=")+5;var max=xpathRemove.IndexOf("']")-init;var collectionItemid=xpathRemove.Substring(init,max);xpathRemove=xpathRemove.Substring(0,xpathRemove.IndexOf('['));var histLog=getHistoryLog();var entityReference=((ArrayList)Data[xpathRemove]).Cast<BaseEntityReference>().ToList().Find(obj=>(obj.BusinessKey.Equals(collectionItemid)));ScopeAction contextScopeAction;if(entityReference.Type.Equals(EntityReferenceType.FILEUPLOAD)){contextScopeAction=ScopeActionFactory.GetDeleteAdhocFileUploadAction(getSurrogateKey(),xpathRemove,collectionItemid);}
 else{contextScopeAction=ScopeActionFactory.getAdhocCollectionAction(getSurrogateKey(),xpathRemove,collectionItemid,true);}
 // The action is logged before the reference is removed from Data. If no reference matches the key,
 // the Type check above already throws.
@@ -65,12 +66,12 @@ protected override object GetPropertyValueByName(string propertyName){if(propert
 if(!Data.ContainsKey(propertyName)){return null;}
 // The collection is resolved into a new ArrayList of loaded instances, so changing the result does
 // not change the stored references.
-var manager=(AdhocPersistenceManagerLog)getPersistenceManager();switch(Data[propertyName]){case ArrayList collection:var arrayList=new ArrayList();foreach(var item in collection.Cast<BaseEntityReference>().ToList()){var key=item.BusinessKey is Guid?(Guid)item.BusinessKey:Guid.Parse(item.BusinessKey.ToString());var type=item.Type;if(type.Equals(EntityReferenceType.File)){arrayList.Add(manager.GetEntityInstance(Guid.Empty,key,true));}
+var manager=(AdhocPersistenceManagerLog)getPersistenceManager();switch(Data[propertyName]){case ArrayList collection:var arrayList=new ArrayList();foreach(var item in collection.Cast<BaseEntityReference>().ToList()){var key=item.BusinessKey is Guid?(Guid)item.BusinessKey:Guid.Parse(item.BusinessKey.ToString());var type=item.Type;if(type.Equals(EntityReferenceType.FILEUPLOAD)){arrayList.Add(manager.GetEntityInstance(Guid.Empty,key,true));}
 else{arrayList.Add(manager.GetEntityInstance(Guid.Empty,key,false));}}
 return arrayList;}
 // Empresarial references are loaded by class name and numeric key. The other reference types parse
 // their key as a Guid, whether it was stored as a Guid or as text after JSON round-tripping.
-var entityRef=Data[propertyName]as BaseEntityReference;switch(entityRef){case null:return Data[propertyName];default:var entityRef2=entityRef;switch(entityRef2.Type){case EntityReferenceType.Empresarial:string entityName="PrireNor.EntityManager.Entities."+GetEntityFunction(entityRef2.EntityId.Value).Name;return manager.InternalPersistenceManager.find(entityName,Convert.ToInt64(entityRef2.BusinessKey));case EntityReferenceType.EntityReference:var key1=entityRef2.BusinessKey is Guid?(Guid)entityRef2.BusinessKey:Guid.Parse(entityRef2.BusinessKey.ToString());return manager.GetEntityInstance(entityRef2.EntityId.Value,key1,false);case EntityReferenceType.File:var key2=entityRef2.BusinessKey is Guid?(Guid)entityRef2.BusinessKey:Guid.Parse(entityRef2.BusinessKey.ToString());return manager.GetEntityInstance(entityRef2.EntityId.Value,key2,true);case EntityReferenceType.Predefined:var key3=entityRef2.BusinessKey is Guid?(Guid)entityRef2.BusinessKey:Guid.Parse(entityRef2.BusinessKey.ToString());return manager.GetPredefinedValue(entityRef2.EntityId.Value,key3,propertyName);default:return Data[propertyName];}}}
+var entityRef=Data[propertyName]as BaseEntityReference;switch(entityRef){case null:return Data[propertyName];default:var entityRef2=entityRef;switch(entityRef2.Type){case EntityReferenceType.PRIRENOR:string entityName="PrireNor.EntityManager.Entities."+GetEntityFunction(entityRef2.EntityId.Value).Name;return manager.InternalPersistenceManager.find(entityName,Convert.ToInt64(entityRef2.BusinessKey));case EntityReferenceType.ADHOC:var key1=entityRef2.BusinessKey is Guid?(Guid)entityRef2.BusinessKey:Guid.Parse(entityRef2.BusinessKey.ToString());return manager.GetEntityInstance(entityRef2.EntityId.Value,key1,false);case EntityReferenceType.FILEUPLOAD:var key2=entityRef2.BusinessKey is Guid?(Guid)entityRef2.BusinessKey:Guid.Parse(entityRef2.BusinessKey.ToString());return manager.GetEntityInstance(entityRef2.EntityId.Value,key2,true);case EntityReferenceType.PREDEFINED:var key3=entityRef2.BusinessKey is Guid?(Guid)entityRef2.BusinessKey:Guid.Parse(entityRef2.BusinessKey.ToString());return manager.GetPredefinedValue(entityRef2.EntityId.Value,key3,propertyName);default:return Data[propertyName];}}}
 public override void SetPropertyValue(string propertyName,object newValue){setValue(propertyName,newValue);}
 /// <summary>
 /// Replays the logged attribute actions for this record, in the order the log returns them.
@@ -85,7 +86,7 @@ Option<SetXPathAdhocEntityAction>FindBaCreatedTimeAttributeEntityAction()=>Optio
 /// </summary>
 public override void applyChange(ScopeAction action){try{if(action is AdhocCollectionAction collectionAction){if(collectionAction.Delete){if(Data.ContainsKey(collectionAction.getAttributeName())){var index=((ArrayList)Data[collectionAction.getAttributeName()]).Cast<BaseEntityReference>().ToList().FindIndex(obj=>(obj.BusinessKey.Equals(collectionAction.getNewValue())));((ArrayList)Data[collectionAction.getAttributeName()]).RemoveAt(index);}}
 else switch(collectionAction.getNewValue()){case BaseEntity entity:var entityReference=new BaseEntityReference();entityReference.BusinessKey=entity.getSurrogateKey();entityReference.Type=
-entity is GenericFileUploadRecord?EntityReferenceType.File:EntityReferenceType.EntityReference;if(Data.ContainsKey(collectionAction.getAttributeName())){((ArrayList)Data[collectionAction.getAttributeName()]).Add(entityReference);}
+entity is GenericFileUploadRecord?EntityReferenceType.FILEUPLOAD:EntityReferenceType.ADHOC;if(Data.ContainsKey(collectionAction.getAttributeName())){((ArrayList)Data[collectionAction.getAttributeName()]).Add(entityReference);}
 else{var collection=new ArrayList();collection.Add(entityReference);Data[collectionAction.getAttributeName()]=collection;}
 break;}}
 // File deletes work on both collections and single values, and are also kept in ActionsToDelete.
@@ -136,9 +137,9 @@ ActionsToDelete.Add(action);}
 /// Business entity types are referenced by numeric id. All other entity types are referenced by
 /// Guid and must be GenericBaseEntity, otherwise the cast throws.
 /// </summary>
-void setValue(string propertyName,object newValue){if(newValue is BaseEntity entity){var objRefEnt=new BaseEntityReference();switch((EntityType)entity.getEntityType().Value){case EntityType.Master:case EntityType.Detail:case EntityType.Catalog:case EntityType.External:objRefEnt.BusinessKey=entity.getId();objRefEnt.Type=EntityReferenceType.Empresarial;objRefEnt.EntityId=entity.getGuidEnt();break;default:objRefEnt.BusinessKey=entity.GetGuid();objRefEnt.EntityId=entity.getGuidEnt();if(((GenericBaseEntity)entity)._isPredefined){objRefEnt.Type=EntityReferenceType.Predefined;}
-else if(entity is GenericFileUploadRecord){objRefEnt.Type=EntityReferenceType.File;}
-else{objRefEnt.Type=EntityReferenceType.EntityReference;}
+void setValue(string propertyName,object newValue){if(newValue is BaseEntity entity){var objRefEnt=new BaseEntityReference();switch((EntityType)entity.getEntityType().Value){case EntityType.Master:case EntityType.Detail:case EntityType.Catalog:case EntityType.External:objRefEnt.BusinessKey=entity.getId();objRefEnt.Type=EntityReferenceType.PRIRENOR;objRefEnt.EntityId=entity.getGuidEnt();break;default:objRefEnt.BusinessKey=entity.GetGuid();objRefEnt.EntityId=entity.getGuidEnt();if(((GenericBaseEntity)entity)._isPredefined){objRefEnt.Type=EntityReferenceType.PREDEFINED;}
+else if(entity is GenericFileUploadRecord){objRefEnt.Type=EntityReferenceType.FILEUPLOAD;}
+else{objRefEnt.Type=EntityReferenceType.ADHOC;}
 break;}
 Data[propertyName]=objRefEnt;}
 else{Data[propertyName]=newValue;}}}}

@@ -630,8 +630,6 @@ namespace PrireNor.EntityManager.Implementation.Adapters
                 case EDataType.BigInt:
                     return PrirenorDataType.LongInteger;
                 case EDataType.Image:
-                    return PrirenorDataType.Blob;
-                case EDataType.Image:
                     return PrirenorDataType.Image;
                 case EDataType.DateTimeWithOutTime:
                     return PrirenorDataType.DateTimeWithOutTime;

@@ -238,7 +238,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
                             if (attrib.Type != EDataType.Image)
                             {
                                 var objParam = new COracleParameter(key, attrib.Type, attrib.Size, attrib.Value);
-                                objCommand.Parameters.Add(objParam.ParameterName, objParam.DataType, objParam.Size, objParam.Direction, true, objParam.Precision, objParam.Scale, objParam.SourceColumn, objParam.UseCurrentSourceColumnValue ? DataRowVersion.Current : DataRowVersion.Original, objParam.Value);
+                                objCommand.Parameters.Add(objParam.ParameterName, objParam.DataType, objParam.Size, (ParameterDirection)objParam.Direction, true, objParam.Precision, objParam.Scale, objParam.SourceColumn, objParam.UseCurrentSourceColumnValue ? DataRowVersion.Current : DataRowVersion.Original, objParam.Value);
                             }
                             else
                                 CProviderVirtualDAOracle.AddParameterToCommand(objCommand, attrib.Value, key);

@@ -58,7 +58,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
             {
                 string enabled = CSettingsFactory.Settings["CEntityDAOracleTransactionEnabled"];
 
-                return (UtilCommon.UtilCommons.IsEmpty(enabled) || int.Parse(enabled) == 1);
+                return (UtilCommons.IsEmpty(enabled) || int.Parse(enabled) == 1);
             }
         }
 
@@ -531,7 +531,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
                 {
                     oParam.Value = oP.Value;
                 }
-                else if (oP.Direction == EParamDirection.Input_Output ||
+                else if (oP.Direction == EParamDirection.InputOutput ||
                         oP.Direction == EParamDirection.ReturnValue)
                 {
                     // For InputOutput and ReturnValue CLOB parameters the value is always cleared,
@@ -559,7 +559,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
                 if (oP.Type == EDataType.OracleNumber && oP.Value is OracleNumber)
                 {
                     oParam.Value = ((OracleNumber)oP.Value).AsOracleParameter();                    
-                    oParam.Direction = oP.Direction;
+                    oParam.Direction = (ParameterDirection)oP.Direction;
                     oParam.SourceColumn = oP.SourceColumn;
                     oParam.SourceVersion = oP.UseCurrentSourceColumnValue ? DataRowVersion.Current : DataRowVersion.Original;
                     return oParam;
@@ -570,7 +570,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
                 }
             }
 
-            oParam.Direction = oP.Direction;
+            oParam.Direction = (ParameterDirection)oP.Direction;
             oParam.Precision = oP.Precision;
             oParam.Scale = oP.Scale;
             oParam.SourceColumn = oP.SourceColumn;
@@ -600,9 +600,6 @@ namespace PrireNor.EntityManager.Implementation.Ora
                 case EDataType.TinyInt:
                     oraDataType = OracleDbType.Int16;
                     break;
-                case EDataType.Boolean:
-                    oraDataType = OracleDbType.Int16;
-                    break;
                 case EDataType.Decimal:
                     oraDataType = OracleDbType.Decimal;
                     break;
@@ -613,9 +610,6 @@ namespace PrireNor.EntityManager.Implementation.Ora
                     oraDataType = OracleDbType.Double;
                     break;
                 case EDataType.Real:
-                    oraDataType = OracleDbType.Double;
-                    break;
-                case EDataType.Float:
                     oraDataType = OracleDbType.Double;
                     break;
                 case EDataType.DateTime:

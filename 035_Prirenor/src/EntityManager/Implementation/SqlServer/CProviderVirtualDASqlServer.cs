@@ -592,7 +592,7 @@ namespace PrireNor.EntityManager.Implementation.SqlServer
             var oParam = new SqlParameter(oP.ParameterName, p_oDataType, oP.Size)
             {
                 Value = oP.Value,
-                Direction = oP.Direction,
+                Direction = (ParameterDirection)oP.Direction,
                 Precision = oP.Precision,
                 Scale = oP.Scale,
                 SourceColumn = oP.SourceColumn,

@@ -154,7 +154,7 @@ namespace PrireNor.EntityManager.MD.Migrator
         /// </summary>
         private static void FindRelationType(CFactMD factMD, ref Guid? guidRelationRightEntity, ref Guid? guidRelationLeftEntity)
         {
-            if (factMD.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.OneToOne)
+            if (factMD.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Single)
             {
                 string keyRight = factMD.RightEntity.SurrogateKey;
                 string keyLeft = factMD.LeftEntity.SurrogateKey;
@@ -162,7 +162,7 @@ namespace PrireNor.EntityManager.MD.Migrator
                 guidRelationRightEntity = factMD.RightEntity.Attributes[keyLeft].GuidAttrib;
                 guidRelationLeftEntity = factMD.LeftEntity.Attributes[keyRight].GuidAttrib;
             }
-            else if (factMD.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.OneToMany)
+            else if (factMD.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Multiple)
             {
                 guidRelationRightEntity = factMD.RightEntity.Attributes[factMD.Source].GuidAttrib;
             }
@@ -186,7 +186,7 @@ namespace PrireNor.EntityManager.MD.Migrator
         private static CAttributeMD[] GetBusinessKeysAttributes(CEntityMD entityMD)
         {
             //It is a replicated entity or an external source entity?
-            if (entityMD.EntReplicated || entityMD.SourceType == PrireNor.Defs.EntitySourceType.External)
+            if (entityMD.EntReplicated || entityMD.SourceType == PrireNor.Defs.EntitySourceType.ExternalSource)
             {
                 return entityMD.KeyAttributes;
             }

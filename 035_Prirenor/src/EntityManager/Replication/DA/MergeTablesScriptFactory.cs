@@ -38,7 +38,7 @@ namespace PrireNor.EntityManager.Replication.DA
         {
             switch (provider.ProviderType)
             {
-                case EProviderType.SQLServer:
+                case EProviderType.MSSqlClient:
                     switch (provider.ProviderSubType)
                     {
                         case EProviderSubType.SQLServer2005:

@@ -77,7 +77,7 @@ namespace PrireNor.EntityManager.Replication.ReplicationCommands
 
                 // The local server time is used, not UTC.
                 dataProvider.AddParameter("param0", EDataType.DateTime, 0, DateTime.Now);
-                dataProvider.AddParameter("param1", EDataType.Int32, 0, InstanceVirtualStatus.Updated);
+                dataProvider.AddParameter("param1", EDataType.Int, 0, InstanceVirtualStatus.Updated);
                 var rowsUpdated = dataProvider.ExecuteQuery(script);
 
                 if (trace != null)

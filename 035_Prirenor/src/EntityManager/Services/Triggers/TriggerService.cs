@@ -59,7 +59,7 @@ namespace Prirenor.EntityManager.Services.Triggers
         {
             // The cached list holds every enabled trigger of the entity, unfiltered; filtering by
             // event type happens on each read.
-            var triggers = CCacheManager.GlobalCache.GetData(key: guidEnt.ToString(), region: "DATA_TRIGG") as List<DataTrigger>;
+            var triggers = CCacheManager.GlobalCache.GetData(key: guidEnt.ToString(), prefix: "DATA_TRIGG") as List<DataTrigger>;
             if (triggers != null)
             {
                 triggers = FilterTrigger(eventType, triggers);
@@ -141,7 +141,7 @@ namespace Prirenor.EntityManager.Services.Triggers
         {
             // Only found process triggers are cached, so a missing one is looked up again on every
             // call.
-            var result = CCacheManager.GlobalCache.GetData(region: "InternalDataTrigger", key: guidProcess.ToString()) as ProcessTrigger;
+            var result = CCacheManager.GlobalCache.GetData(prefix: "InternalDataTrigger", key: guidProcess.ToString()) as ProcessTrigger;
 
             if (result == null)
             {

@@ -4,6 +4,7 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using Aspose.Cells;
+using Prirenor.UtilCommon.Licenses;
 using Prirenor.DA.Defs;
 using Prirenor.MD.BusinessLogic.DocumentTemplates.Factory;
 using Prirenor.Settings;
@@ -339,7 +340,6 @@ namespace PrireNor.PAL.XPath.FileManager
                     case EDataType.DateTime:
                         styleNumber = 8;
                         break;
-                    case EDataType.DateTime:
                     case EDataType.Timestamp:
                         styleNumber = 14;
                         break;

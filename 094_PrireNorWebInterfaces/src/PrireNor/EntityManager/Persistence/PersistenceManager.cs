@@ -11,5 +11,23 @@ namespace PrireNor.EntityManager.Persistence
         PrireNor.PAL.IBaseEntity applyHistoryLog(PrireNor.PAL.IBaseEntity entity);
 
         void apply(PrireNor.PAL.historylog.IHistoryLog histLog);
+
+        PrireNor.PAL.IBaseEntity addNewInstance(string className, long id);
+
+        void setGenericScope(object scope);
+
+        bool persist(PrireNor.PAL.IBaseEntity entity);
+
+        void deleteEntity(PrireNor.PAL.IBaseEntity entity);
+
+        System.Collections.ArrayList getEntities(int idEnt, string filterExpression);
+
+        System.Collections.ArrayList getEntities(string entName, string filterExpression);
+
+        System.Collections.ArrayList getEntities(string entName, string filterExpression, int maxRows, bool ShowDisabledInstances);
+
+        System.Collections.ArrayList applyHistoryLog(System.Collections.ArrayList lst);
+
+        void applyHistoryLogToFact(PrireNor.PAL.IBaseEntity entity, string factName);
     }
 }

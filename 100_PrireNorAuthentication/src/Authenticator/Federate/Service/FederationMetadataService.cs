@@ -4,6 +4,7 @@ using PrireNor.Authentication.Authenticator.Federate.Model;
 using Prirenor.MD.Services.Forms;
 using PrireNor.Authentication.Options;
 using PrireNor.Defs.Authentication;
+using ClaimModel = PrireNor.Defs.Authentication.ClaimModel;
 
 namespace PrireNor.Authentication.Authenticator.Federate.Service
 {
@@ -27,7 +28,7 @@ namespace PrireNor.Authentication.Authenticator.Federate.Service
 			IAuthenticationOptions result = null;
 			// The active subtype is read again for the SAML branch, so the two reads could
 			// disagree if the setting changes between them.
-			if (_optionsManager.GetActiveSubType() == EAuthenticationSubType.eaWSFederation)
+			if (_optionsManager.GetActiveSubType() == EAuthenticationSubType.WSFederation)
 			{
 				WSFederateOptions options = _optionsManager.GetOptions<WSFederateOptions>();
 				if (options != null)
@@ -36,7 +37,7 @@ namespace PrireNor.Authentication.Authenticator.Federate.Service
 				}
 				result = options;
 			}
-			else if (_optionsManager.GetActiveSubType() == EAuthenticationSubType.eaSaml20Federation)
+			else if (_optionsManager.GetActiveSubType() == EAuthenticationSubType.Saml2)
 			{
 				result = _optionsManager.GetOptions<SamlFederateOptions>();
 			}
@@ -45,7 +46,7 @@ namespace PrireNor.Authentication.Authenticator.Federate.Service
 
 		public bool IsPrirenorFederationAutenticationEnabled()
 		{
-			return _optionsManager.Options.Active == EAuthenticationType.eaFederation;
+			return _optionsManager.Options.Active == EAuthenticationType.FederateAuthentication;
 		}
 
 		/// <summary>

@@ -35,18 +35,18 @@ namespace PrireNor.Authentication.Authenticator.MFA.DA
 				// The verification id and the user GUID are passed as decimal parameters, and the
 				// query methods read them back from the row text, so both directions must agree on
 				// how the provider converts a Guid.
-				dataProvider.AddParameter("@idVerification", EDataType.etDecimal, 0, verification.Id);
-				dataProvider.AddParameter("@code", EDataType.etVarchar, 256, verification.Code ?? ((object)DBNull.Value));
-				dataProvider.AddParameter("@timeStampUtc", EDataType.etBigint, 0, verification.TimeStampUTC);
-				dataProvider.AddParameter("@validUntilUtc", EDataType.etBigint, 0, verification.ValidUntilUTC);
+				dataProvider.AddParameter("@idVerification", EDataType.Decimal, 0, verification.Id);
+				dataProvider.AddParameter("@code", EDataType.VarChar, 256, verification.Code ?? ((object)DBNull.Value));
+				dataProvider.AddParameter("@timeStampUtc", EDataType.BigInt, 0, verification.TimeStampUTC);
+				dataProvider.AddParameter("@validUntilUtc", EDataType.BigInt, 0, verification.ValidUntilUTC);
 				// The boolean flag is stored as an integer, true as 1 and false as 0, and read
 				// back with Convert.ToBoolean.
-				dataProvider.AddParameter("@wasUsed", EDataType.etInteger, 0, Convert.ToInt32(verification.WasUSed));
-				dataProvider.AddParameter("@verificationFrom", EDataType.etVarchar, 256, verification.VerificationFrom ?? ((object)DBNull.Value));
-				dataProvider.AddParameter("@verificationTo", EDataType.etVarchar, 256, verification.VerificationTo ?? ((object)DBNull.Value));
-				dataProvider.AddParameter("@userName", EDataType.etVarchar, 100, verification.Username ?? ((object)DBNull.Value));
-				dataProvider.AddParameter("@domain", EDataType.etVarchar, 25, verification.Domain ?? ((object)DBNull.Value));
-				dataProvider.AddParameter("@guidUser", EDataType.etDecimal, 0, verification.GuidUser ?? ((object)DBNull.Value));
+				dataProvider.AddParameter("@wasUsed", EDataType.Int, 0, Convert.ToInt32(verification.WasUSed));
+				dataProvider.AddParameter("@verificationFrom", EDataType.VarChar, 256, verification.VerificationFrom ?? ((object)DBNull.Value));
+				dataProvider.AddParameter("@verificationTo", EDataType.VarChar, 256, verification.VerificationTo ?? ((object)DBNull.Value));
+				dataProvider.AddParameter("@userName", EDataType.VarChar, 100, verification.Username ?? ((object)DBNull.Value));
+				dataProvider.AddParameter("@domain", EDataType.VarChar, 25, verification.Domain ?? ((object)DBNull.Value));
+				dataProvider.AddParameter("@guidUser", EDataType.Decimal, 0, verification.GuidUser ?? ((object)DBNull.Value));
 				dataProvider.RunQuery(stringBuilder.ToString());
 			}
 			catch (ProviderException ex)
@@ -76,16 +76,16 @@ namespace PrireNor.Authentication.Authenticator.MFA.DA
 			try
 			{
 				dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
-				dataProvider.AddParameter("@idVerification", EDataType.etDecimal, 0, verification.Id);
-				dataProvider.AddParameter("@code", EDataType.etVarchar, 256, verification.Code ?? ((object)DBNull.Value));
-				dataProvider.AddParameter("@timeStampUtc", EDataType.etBigint, 0, verification.TimeStampUTC);
-				dataProvider.AddParameter("@validUntilUtc", EDataType.etBigint, 0, verification.ValidUntilUTC);
-				dataProvider.AddParameter("@wasUsed", EDataType.etInteger, 0, Convert.ToInt32(verification.WasUSed));
-				dataProvider.AddParameter("@verificationFrom", EDataType.etVarchar, 256, verification.VerificationFrom ?? ((object)DBNull.Value));
-				dataProvider.AddParameter("@verificationTo", EDataType.etVarchar, 256, verification.VerificationTo ?? ((object)DBNull.Value));
-				dataProvider.AddParameter("@userName", EDataType.etVarchar, 100, verification.Username ?? ((object)DBNull.Value));
-				dataProvider.AddParameter("@domain", EDataType.etVarchar, 25, verification.Domain ?? ((object)DBNull.Value));
-				dataProvider.AddParameter("@guidUser", EDataType.etDecimal, 0, verification.GuidUser ?? ((object)DBNull.Value));
+				dataProvider.AddParameter("@idVerification", EDataType.Decimal, 0, verification.Id);
+				dataProvider.AddParameter("@code", EDataType.VarChar, 256, verification.Code ?? ((object)DBNull.Value));
+				dataProvider.AddParameter("@timeStampUtc", EDataType.BigInt, 0, verification.TimeStampUTC);
+				dataProvider.AddParameter("@validUntilUtc", EDataType.BigInt, 0, verification.ValidUntilUTC);
+				dataProvider.AddParameter("@wasUsed", EDataType.Int, 0, Convert.ToInt32(verification.WasUSed));
+				dataProvider.AddParameter("@verificationFrom", EDataType.VarChar, 256, verification.VerificationFrom ?? ((object)DBNull.Value));
+				dataProvider.AddParameter("@verificationTo", EDataType.VarChar, 256, verification.VerificationTo ?? ((object)DBNull.Value));
+				dataProvider.AddParameter("@userName", EDataType.VarChar, 100, verification.Username ?? ((object)DBNull.Value));
+				dataProvider.AddParameter("@domain", EDataType.VarChar, 25, verification.Domain ?? ((object)DBNull.Value));
+				dataProvider.AddParameter("@guidUser", EDataType.Decimal, 0, verification.GuidUser ?? ((object)DBNull.Value));
 				dataProvider.RunQuery(stringBuilder.ToString());
 			}
 			catch (ProviderException ex)
@@ -113,7 +113,7 @@ namespace PrireNor.Authentication.Authenticator.MFA.DA
 			try
 			{
 				dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
-				dataProvider.AddParameter("@guidUser", EDataType.etDecimal, 0, guidUser);
+				dataProvider.AddParameter("@guidUser", EDataType.Decimal, 0, guidUser);
 				DataTable dataTable = dataProvider.RunQuery(sql, "BAMFAVERIFICATIONS").Tables["BAMFAVERIFICATIONS"];
 				if (dataTable.Rows.Count > 0)
 				{
@@ -155,8 +155,8 @@ namespace PrireNor.Authentication.Authenticator.MFA.DA
 				// on how the provider handles unbound parameters.
 				if (!string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(domain))
 				{
-					dataProvider.AddParameter("@username", EDataType.etVarchar, 100, username);
-					dataProvider.AddParameter("@domain", EDataType.etVarchar, 25, domain);
+					dataProvider.AddParameter("@username", EDataType.VarChar, 100, username);
+					dataProvider.AddParameter("@domain", EDataType.VarChar, 25, domain);
 				}
 				DataTable dataTable = dataProvider.RunQuery(sql, "BAMFAVERIFICATIONS").Tables["BAMFAVERIFICATIONS"];
 				if (dataTable.Rows.Count > 0)
@@ -191,7 +191,7 @@ namespace PrireNor.Authentication.Authenticator.MFA.DA
 			try
 			{
 				dataProvider = Prirenor.DA.CDataServiceFactory.getDatabaseFactory().createDataProvider(Prirenor.DA.CConfiguration.DefaultConfiguration);
-				dataProvider.AddParameter("@guidUser", Prirenor.DA.Defs.EDataType.etDecimal, 0, guidUser);
+				dataProvider.AddParameter("@guidUser", Prirenor.DA.Defs.EDataType.Decimal, 0, guidUser);
 				dataProvider.RunQuery(sql);
 			}
 			catch (Prirenor.DA.Exceptions.ProviderException ex)
@@ -218,8 +218,8 @@ namespace PrireNor.Authentication.Authenticator.MFA.DA
 				// raised.
 				if (!string.IsNullOrEmpty(username) && !string.IsNullOrEmpty(domain))
 				{
-					dataProvider.AddParameter("@username", Prirenor.DA.Defs.EDataType.etVarchar, 100, username);
-					dataProvider.AddParameter("@domain", Prirenor.DA.Defs.EDataType.etVarchar, 25, domain);
+					dataProvider.AddParameter("@username", Prirenor.DA.Defs.EDataType.VarChar, 100, username);
+					dataProvider.AddParameter("@domain", Prirenor.DA.Defs.EDataType.VarChar, 25, domain);
 					dataProvider.RunQuery(sql);
 				}
 			}

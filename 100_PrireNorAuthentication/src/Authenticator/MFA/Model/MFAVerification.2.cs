@@ -1,4 +1,3 @@
-using Prirenor.MD.Services.Interfaces;
 using PrireNor.Organization;
 using EntityManager;
 using LanguageExt;

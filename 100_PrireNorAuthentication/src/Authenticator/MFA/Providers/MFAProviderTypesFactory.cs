@@ -4,7 +4,7 @@ using PrireNor.Authentication.Authenticator.MFA.Providers.SMS;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using System.Collections.Generic;
 
 namespace PrireNor.Authentication.Authenticator.MFA.Providers
@@ -12,7 +12,7 @@ namespace PrireNor.Authentication.Authenticator.MFA.Providers
     /// <summary>
     /// Factory to MFAProvider types
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.ScopedForDependencyInjectionHelpers)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class MFAProviderTypesFactory : FactoryBase<MFATypes, IMFAProviderTypes>, IMFAProviderTypesFactory
     {
         /// <summary>

@@ -44,7 +44,7 @@ namespace PrireNor.Authentication.Authenticator.MFA.Utils
             _mfaVerificationDA = mfaVerificationDA;
             _util = util;
             _configurationManager = configurationManager;
-            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.AUTHENTICATION);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.Authentication);
             _mfaProviderTypesFactory = mfaProviderTypesFactory;
             _iResourceCatalog = iResourceCatalog;
         }
@@ -268,7 +268,7 @@ namespace PrireNor.Authentication.Authenticator.MFA.Utils
                 verificationValue += string.IsNullOrEmpty(verificationValue)? authVerification.Code: " " + authVerification.Code;
             }
 
-            return Encryption.EncryptString(verificationValue, ECryptType.HIGH).Replace("CRYPT.2.PRIRENOR:", "");
+            return Encryption.EncryptString(verificationValue, ECryptType.CRYPT_2_PRIRENOR).Replace("CRYPT.2.PRIRENOR:", "");
         }
 
         private List<SMSFromNumber> CastFromNumbers(string json)

@@ -8,7 +8,7 @@ using PrireNor.Authentication.Util;
 using PrireNor.Defs.Authentication;
 using PrireNor.Defs.BAEnvironment;
 using PrireNor.Log;
-using Prirenor.Metadata.Metadata;
+using Prirenor.MD.Services.Metadata;
 
 namespace PrireNor.Authentication.Authenticator.Multiple.Authenticators
 {

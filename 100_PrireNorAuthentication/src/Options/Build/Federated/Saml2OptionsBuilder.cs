@@ -17,7 +17,7 @@ namespace PrireNor.Authentication.Options.Build.Federated
 
 		private readonly IAuthenticationUtilities _authenticationUtilities;
 		private IAuthenticationOptions _options;
-		private readonly Prirenor.UtilCommon.FileUtil.IFileUtil _fileUtil;
+		private readonly Prirenor.Interfaces.Util.IFileUtil _fileUtil;
 
 		#region Properties
 
@@ -57,7 +57,7 @@ namespace PrireNor.Authentication.Options.Build.Federated
 
 		#region Functions
 
-		public Saml2OptionsBuilder(IAuthenticationUtilities authenticationUtilities, Prirenor.UtilCommon.FileUtil.IFileUtil fileUtil)
+		public Saml2OptionsBuilder(IAuthenticationUtilities authenticationUtilities, Prirenor.Interfaces.Util.IFileUtil fileUtil)
 		{
 			_authenticationUtilities = authenticationUtilities;
 			_fileUtil = fileUtil;
@@ -126,7 +126,7 @@ namespace PrireNor.Authentication.Options.Build.Federated
 				EncryptMessages = _authenticationUtilities.GetOptionValue<bool>(catalogMethod.Options, EncryptMessages),
 				SessionTimeoutInMinutes = _authenticationUtilities.GetOptionValue<int>(catalogMethod.Options, SessionTimeoutInMinutes),
 				LogAuthenticationEvents = _authenticationUtilities.GetOptionValue<bool>(catalogMethod.Options, LogAuthenticationEvents, true),
-				CookieType = AuthenticationTools.ParseEnum<CookieType>(_authenticationUtilities.GetOptionValue<int>(catalogMethod.Options, CookieTypeLiteral, (int)CookieType.SameSite), CookieType.SameSite),
+				CookieType = AuthenticationTools.ParseEnum<CookieType>(_authenticationUtilities.GetOptionValue<int>(catalogMethod.Options, CookieTypeLiteral, (int)CookieType.Session), CookieType.Session),
 				ShowDetailedAuthenticationErrorMessages = _authenticationUtilities.GetOptionValue<bool>(catalogMethod.Options, ShowDetailedAuthenticationErrorMessages, false),
 				RedirectToLogoffPageAfterLogoffProcess = _authenticationUtilities.GetOptionValue<bool>(catalogMethod.Options, RedirectToLogoffPageAfterLogoffProcess, false)
 			};

@@ -127,7 +127,7 @@ namespace PrireNor.Authentication.Options.Build.Federated
 				LorbeRiaAppURL = _authenticationUtilities.GetOptionValue<string>(catalogMethod.Options, Realm),
 				SessionTimeoutInMinutes = _authenticationUtilities.GetOptionValue<int>(catalogMethod.Options, SessionTimeoutInMinutes, 20),
 				LogAuthenticationEvents = _authenticationUtilities.GetOptionValue<bool>(catalogMethod.Options, LogAuthenticationEvents, true),
-				CookieType = AuthenticationTools.ParseEnum<CookieType>(_authenticationUtilities.GetOptionValue<int>(catalogMethod.Options, CookieTypeLiteral, (int)CookieType.SameSite), CookieType.SameSite),
+				CookieType = AuthenticationTools.ParseEnum<CookieType>(_authenticationUtilities.GetOptionValue<int>(catalogMethod.Options, CookieTypeLiteral, (int)CookieType.Session), CookieType.Session),
 				ShowDetailedAuthenticationErrorMessages = _authenticationUtilities.GetOptionValue<bool>(catalogMethod.Options, ShowDetailedAuthenticationErrorMessages, false),
 				RedirectToLogoffPageAfterLogoffProcess = _authenticationUtilities.GetOptionValue<bool>(catalogMethod.Options, RedirectToLogoffPageAfterLogoffProcess, false)
 			};

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Prirenor.Authentication.FormsGeneration;
 using PrireNor.Authentication.Util;
 using PrireNor.Defs.Authentication;
 using PrireNor.Defs.Authentication.OAuth2;
@@ -13,7 +12,7 @@ using Prirenor.Metadata.Authentication;
 using Prirenor.Metadata.Authentication.OAuth2;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.Security.Authentication;
-using Property = PrireNor.Defs.Authentication.OAuth2.Property;
+using Property = Prirenor.Metadata.Authentication.OAuth2.Property;
 
 namespace PrireNor.Authentication.Options.Build.OAuth2
 {

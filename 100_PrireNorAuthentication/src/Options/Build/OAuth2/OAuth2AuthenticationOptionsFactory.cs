@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using PrireNor.Defs.Authentication;
 
 namespace PrireNor.Authentication.Options.Build.OAuth2
@@ -9,7 +9,7 @@ namespace PrireNor.Authentication.Options.Build.OAuth2
 	/// <summary>
 	/// Transient lifetime gives every resolution its own factory instance.
 	/// </summary>
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.TRANSIENT)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
 	public class OAuth2AuthenticationOptionsFactory : FactoryBase<Prirenor.MD.Services.Forms.EAuthenticationSubType, IAuthenticationOptionsBuilder>, IOAuth2AuthenticationOptionsFactory
 	{
 		public OAuth2AuthenticationOptionsFactory(Prirenor.Injection.IDependencyInjector injector) : base(injector)
@@ -28,9 +28,9 @@ namespace PrireNor.Authentication.Options.Build.OAuth2
 				return new Dictionary
 					<Prirenor.MD.Services.Forms.EAuthenticationSubType, TypeBinding<IAuthenticationOptionsBuilder>>
 				{
-					{Prirenor.MD.Services.Forms.EAuthenticationSubType.Oauth2, Bind.To<PrirenorOAuth2OptionsBuilder>()},
-					{Prirenor.MD.Services.Forms.EAuthenticationSubType.Oauth2AzureActiveDirectory, Bind.To<AzureADOAuth2OptionsBuilder>()},
-					{Prirenor.MD.Services.Forms.EAuthenticationSubType.OauthADFS, Bind.To<ADFS4OAuth2OptionsBuilder>()}
+					{Prirenor.MD.Services.Forms.EAuthenticationSubType.PrirenorOAuth2, Bind.To<PrirenorOAuth2OptionsBuilder>()},
+					{Prirenor.MD.Services.Forms.EAuthenticationSubType.ADAzureOAuth2, Bind.To<AzureADOAuth2OptionsBuilder>()},
+					{Prirenor.MD.Services.Forms.EAuthenticationSubType.ADFS4, Bind.To<ADFS4OAuth2OptionsBuilder>()}
 				};
 			}
 		}

@@ -6,7 +6,7 @@ using PrireNor.Commons;
 
 namespace PrireNor.Authentication.Options.Build.OAuth2
 {
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.TRANSIENT)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
 	public class OAuth2OptionsBuilderUtil : IOAuth2OptionsBuilderUtil
 	{
 		/// <summary>
@@ -69,7 +69,7 @@ namespace PrireNor.Authentication.Options.Build.OAuth2
 
 			// Only values whose prefix marks one of these three types go through DecryptString.
 			// Any other value is returned unchanged.
-			if (encryptionType == ECryptType.CAST3 || encryptionType == ECryptType.AES || encryptionType == ECryptType.HashSHA256)
+			if (encryptionType == ECryptType.CRYPT_1_PRIRENOR || encryptionType == ECryptType.CRYPT_4_PRIRENOR || encryptionType == ECryptType.CRYPT_3_PRIRENOR)
 			{
 				encryptValue = Encryption.DecryptString(encryptValue);
 			}			

@@ -48,7 +48,7 @@ namespace PrireNor.EntityManager.PAL.XPath.Evaluator
                     return new MinExpression(parameters[0]);
                 case XPathFunctionType.AVG:
                     return new AvgExpression(parameters[0]);
-                case XPathFunctionType.Equals:
+                case XPathFunctionType.EQUALS:
                     // The direct casts throw InvalidCastException when an argument does not
                     // implement IComparable; a null argument passes the cast as null.
                     return new EqualsExpression((IComparable)parameters[0], (IComparable)parameters[1]);
@@ -232,7 +232,7 @@ namespace PrireNor.EntityManager.PAL.XPath.Evaluator
                 case XPathFunctionType.STAKEHOLDERASSOCIATES:
                     return new StakeholdersAssociatesExpression(parameters[0]);
 
-                case XPathFunctionType.Stakeholder:
+                case XPathFunctionType.STAKEHOLDER:
                     return new StakeholderExpression(parameters[0]);
                 
                 case XPathFunctionType.ENTITYACTIONS:

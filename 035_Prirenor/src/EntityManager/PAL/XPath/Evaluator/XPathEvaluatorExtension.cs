@@ -283,7 +283,7 @@ namespace PrireNor.EntityManager.PAL.XPath.Evaluator
             /* 
              * If we are evaluating an expression we need to evaluate it for each instance.
              */
-            if (element.FunctionType == XPathFunctionType.Expression && contextAsArrayList != null)
+            if (element.FunctionType == XPathFunctionType.EXPRESSION && contextAsArrayList != null)
             {
                 return EvalFunctionForArrayListContext(context, element, xpathContext, extraParameters);
             }
@@ -303,7 +303,7 @@ namespace PrireNor.EntityManager.PAL.XPath.Evaluator
 
             // Task-context functions ignore the current context and restart evaluation from the
             // case context held in the operation cache.
-            if (element.FunctionType == XPathFunctionType.TaskContext)
+            if (element.FunctionType == XPathFunctionType.TASKCONTEXT)
             {
                 object value = CCacheManager.OperationCache.GetData("CASE_RULE", "CASECONTEXT");
                 return EvalChildren(element, value, xpathContext, extraParameters);
@@ -376,14 +376,14 @@ namespace PrireNor.EntityManager.PAL.XPath.Evaluator
                 foreach (XPathElement item in arguments)
                 {
                     // Alias format arguments are passed as raw text rather than evaluated.
-                    var argumentValue = element.FunctionType == XPathFunctionType.AliasFormatValue
+                    var argumentValue = element.FunctionType == XPathFunctionType.ALIASFORMATVALUE
                         ? item.CombineTokens("")
                         : item.Eval(context, xpathContext, extraParameters);
                     var originalArgumentValue = item.CombineTokens("");
                     var finalArgumentValue = originalArgumentValue;
                     // For EntityName with a string literal, the evaluated value is replaced by the
                     // literal text without its surrounding quotes.
-                    if (element.FunctionType == XPathFunctionType.EntityName && item.Type == "String")
+                    if (element.FunctionType == XPathFunctionType.GETENTITYNAME && item.Type == "String")
                     {
                         // If the function is EntityName the argument cannot have ' or ", we clean it
                         argumentValue = originalArgumentValue.Substring(1, originalArgumentValue.Length - 2);

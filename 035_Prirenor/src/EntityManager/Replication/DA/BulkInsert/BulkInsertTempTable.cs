@@ -122,7 +122,7 @@ namespace PrireNor.EntityManager.Replication.DA.BulkInsert
                 throw new Defs.CEntityManagerException(Defs.BaseApplicationException.ENumberError.CE_REPLICATIONNOTFOUND, string.Format("Replication: Unable to bind Attribute ({0}) with data from the external source", refAttribute.Name));
             }
 
-            IParameter parameter = provider.CreateParameterObject(paramName, dbDataType, refMaxLength);
+            IParameter parameter = provider.CreateParameterObject(paramName, dbDataType, refMaxLength, null);
             return new ParameterData
             {
                 ColumnName = refAttribute.QuotedSource,
@@ -139,7 +139,7 @@ namespace PrireNor.EntityManager.Replication.DA.BulkInsert
             // parameter is then treated as a constant.
             DataColumn dataColumn = dataToCopy.Columns[columnName];
 
-            IParameter parameter = provider.CreateParameterObject(paramName, dataType);
+            IParameter parameter = provider.CreateParameterObject(paramName, dataType, 0, null);
             return new ParameterData
             {
                 ColumnName = columnName,
@@ -172,7 +172,7 @@ namespace PrireNor.EntityManager.Replication.DA.BulkInsert
                     string.Format("Replication: Unable to bind any Attribute with data from the external source ({0}) ", mapping.SrcColumnName));
             }
 
-            IParameter parameter = provider.CreateParameterObject(paramName, dbDataType, maxLength);
+            IParameter parameter = provider.CreateParameterObject(paramName, dbDataType, maxLength, null);
             return new ParameterData
             {
                 ColumnName = mapping.TempColumnName,

@@ -1,7 +1,7 @@
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using PrireNor.Authentication.Authenticator.MFA.Model;
 using PrireNor.Authentication.Authenticator.MFA.Providers.SMS.SubTypes;
 using System.Collections.Generic;
@@ -11,7 +11,7 @@ namespace PrireNor.Authentication.Authenticator.MFA.Providers.SMS
     /// <summary>
     /// Factory to SMSSubTypes
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.ScopedForDependencyInjectionHelpers)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class SMSSubTypesFactory : FactoryBase<SMSTypes, IMFASMSVerify>, ISMSSubTypesFactory
     {
         /// <summary>

@@ -1,9 +1,8 @@
 using System.Collections.Generic;
-using Prirenor.Authentication.ADFS;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows;
 using PrireNor.OAuth2.Model;
 

@@ -1,11 +1,10 @@
 using System.Collections.Generic;
-using Prirenor.Authentication.ADFS;
 using PrireNor.Authentication;
 using PrireNor.Authentication.Authenticator.OAuth2.Providers.Prirenor.Flows;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using PrireNor.OAuth2.Model;
 
 namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.Prirenor

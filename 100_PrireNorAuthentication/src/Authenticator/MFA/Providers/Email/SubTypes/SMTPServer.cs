@@ -19,7 +19,7 @@ namespace PrireNor.Authentication.Authenticator.MFA.Providers.Email.SubTypes
             _mailService = mailService;
             // The logger is created here rather than injected, and it writes to the workportal
             // authentication trace.
-            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.WORKPORTAL_AUTHENTICATION);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, PrireNorTraces.Authentication);
         }
         public bool SendEmail(EmailMessage message)
         { 

@@ -11,7 +11,7 @@ namespace PrireNor.Authentication.Authenticator.MFA.Providers.SMS.SubTypes
     /// <summary>
     /// Provider Twilio
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.ScopedForDependencyInjectionHelpers)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     public class TwilioProvider : IMFASMSVerify
     {
         /// <summary>

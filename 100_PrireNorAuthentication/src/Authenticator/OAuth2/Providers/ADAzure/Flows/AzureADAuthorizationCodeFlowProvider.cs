@@ -23,6 +23,7 @@ using System.Diagnostics;
 using Prirenor.Trace.Audit.Logs.Model.Enums;
 using PrireNor.Authentication.Extensions;
 using PrireNor.Authentication.Options;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 
 #endregion
 
@@ -46,7 +47,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADAzure.Flows
 
         public EAuthenticationType AuthenticationType { get { return EAuthenticationType.OAuth2; } }
 
-        public EAuthenticationSubType AuthenticationSubType { get { return EAuthenticationSubType.ADAzureAuthorizationCodeGrant; } }
+        public EAuthenticationSubType AuthenticationSubType { get { return EAuthenticationSubType.ADAzureOAuth2; } }
 
         public ISessionValidationMethod SessionValidationMethod { get { return this._sessionValidationMethodFactory.GetInstance(this.AuthenticationType); } }
 
@@ -82,7 +83,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADAzure.Flows
             this._authUtil = authUtil;
             this._jwtTool = jwtTool;
             this._optionsManager = optionsManager;
-            _authenticationLogger = new AuthenticationLogger(optionsManager, global::Prirenor.Trace.PrireNorTraces.ENGINE_AUTHENTICATOR_PROVIDER);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, global::Prirenor.Trace.PrireNorTraces.Authentication);
         }
 
         #region IAuthenticator methods
@@ -99,7 +100,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADAzure.Flows
                 {
                     // The authentication logger is fetched and filled on every call and committed
                     // at once, so the values set here belong to this one entry.
-                    CAuthenticationLog logger = (CAuthenticationLog)CLogManager.getInstance().getLogger(PrireNor.Defs.LogType.Authentication);
+                    CAuthenticationLog logger = (CAuthenticationLog)CLogManager.getInstance().getLogger(PrireNor.Defs.LogType.AUTHENTICATION_LOG);
 
                     logger.IdUser = idUser;
                     logger.Domain = domain;
@@ -154,7 +155,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADAzure.Flows
 
                 if (user == null)
                 {
-                    this.AddToAuthenticationLog(new AuditLogInfo(oauth2Token.UserDomain, oauth2Token.UserName, parameters.HostIp, EventSubType.Authentication.UserNotFound), AuthenticationLogEventType.Failed, AuthenticationLogEventSubType.UserNotFound, false);
+                    this.AddToAuthenticationLog(new AuditLogInfo(oauth2Token.UserDomain, oauth2Token.UserName, parameters.HostIp, EventSubType.Authentication.OnFailedLoginUserNotFound), AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.UserNotFound, false);
                     _authenticationLogger.TraceError("AzureADAuthorizationCodeFlowProvider->authenticate, UserNotFoundException: The user " + parameters.Domain + "\\" + parameters.UserName + " does not exists in Prirenor. IP:" + parameters.HostIp);
                     throw new UserNotFoundException(oauth2Token.UserDomain, oauth2Token.UserName, ref errorMessage);
                 }
@@ -169,7 +170,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADAzure.Flows
                 // is always reported as not found rather than disabled.
                 if (!user.Enabled)
                 {
-                    this.AddToAuthenticationLog(new AuditLogInfo(user.Id, parameters.Domain, parameters.UserName, parameters.HostIp, EventSubType.Authentication.UserNotEnabled), AuthenticationLogEventType.Failed, AuthenticationLogEventSubType.UserNotEnabled, false);
+                    this.AddToAuthenticationLog(new AuditLogInfo(user.Id, parameters.Domain, parameters.UserName, parameters.HostIp, EventSubType.Authentication.OnFailedLoginUserNotEnabled), AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.UserNotEnabled, false);
                     _authenticationLogger.TraceError("AzureADAuthorizationCodeFlowProvider->authenticate, UserNotEnabledException: The user " + parameters.Domain + "\\" + parameters.UserName + " is not enabled in Prirenor. IP:" + parameters.HostIp);
                     throw new UserNotEnabledException(parameters.Domain, parameters.UserName, ref errorMessage);
                 }
@@ -182,7 +183,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADAzure.Flows
                 response.Domain = user.Domain;
                 response.UserName = user.UserName;
 
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, EventSubType.Authentication.Login), AuthenticationLogEventType.Success, AuthenticationLogEventSubType.None, false);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, user.Domain, user.UserName, parameters.HostIp, EventSubType.Authentication.Login), AuthenticationLogEventType.OnLogin, AuthenticationLogEventSubType.None, false);
                 _authenticationLogger.TraceInfo("AzureADAuthorizationCodeFlowProvider->authenticate: SUCCESS. " + domain + "\\" + username + ", IP:" + parameters.HostIp + ".");
             }
             else
@@ -266,7 +267,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADAzure.Flows
                 parameters.Domain = oauth2Token.UserDomain;
                 parameters.UserName = oauth2Token.UserName;
 
-                this.AddToAuthenticationLog(new AuditLogInfo(oauth2Token.UserDomain, oauth2Token.UserName, parameters.HostIp, EventSubType.Authentication.Logout), AuthenticationLogEventType.Logout, AuthenticationLogEventSubType.None, false);
+                this.AddToAuthenticationLog(new AuditLogInfo(oauth2Token.UserDomain, oauth2Token.UserName, parameters.HostIp, EventSubType.Authentication.Logoff), AuthenticationLogEventType.OnLogOff, AuthenticationLogEventSubType.None, false);
             }
             _authenticationLogger.TraceInfo("END: AzureADAuthorizationCodeFlowProvider->logOff: " + parameters.Domain + "\\" + parameters.UserName + ", IP:" + parameters.HostIp + ", AssertionId:" + oauth2Token.AssertionId);
 
@@ -303,7 +304,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADAzure.Flows
             // The configuration must carry ADAzure properties. For any other property type the
             // cast yields null.
             ADAzureOAuth2Properties ADAzureOAuth2Properties = oauth2ClientConfiguration.OAuth2Properties as ADAzureOAuth2Properties;
-            AccessTokenResponse accessTokenResponse = _tools.RequestAccessToken(url: ADAzureOAuth2Properties.TokenUrl, client: configOAuth2ServerApp, code: code);
+            AccessTokenResponse accessTokenResponse = _tools.RequestAccessToken(tokenUrl: ADAzureOAuth2Properties.TokenUrl, application: configOAuth2ServerApp, code: code);
             // The raw response is kept on the token before the error check, so a failed exchange
             // can still be inspected from the token.
             oauth2Token.OriginalAccessTokenResponse = accessTokenResponse;

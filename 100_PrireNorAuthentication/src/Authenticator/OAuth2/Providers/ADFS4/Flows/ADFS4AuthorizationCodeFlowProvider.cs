@@ -7,16 +7,12 @@ using PrireNor.Defs;
 using PrireNor.Defs.Authentication;
 using PrireNor.Defs.Authentication.OAuth2;
 using PrireNor.Defs.Authentication.OAuth2.ADFS4;
-using PrireNor.Defs.Config;
 using Prirenor.Interfaces.AuthLog;
 using PrireNor.Log;
 using PrireNor.OAuth2;
-using PrireNor.OAuth2.Extensions;
 using PrireNor.OAuth2.Model;
 using PrireNor.OAuth2.OpenId;
-using PrireNor.OAuth2.Requests;
 using PrireNor.OAuth2.Responses;
-using PrireNor.OAuth2.Tools;
 using Prirenor.Authentication.WsFed.Fw461.Utilities;
 using PrireNor.Organization;
 using PrireNor.Saml2;
@@ -28,11 +24,12 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Linq;
 using System.Web;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 using AuthenticationTools = PrireNor.Defs.Authentication.AuthenticationTools;
 
 namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
 {
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]
+    [DefaultLifetimeScope(global::Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]
     public class ADFS4AuthorizationCodeFlowProvider : BaseOAuth2Authenticator, IAuthenticator, IOAuth2ClientProvider
     {
         private readonly IOAuth2AuthorizationServer _oauth2AuthorizationServer;
@@ -45,17 +42,17 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
 
         protected string _activeDomain;
 
-        public override Prirenor.MD.Services.Forms.EAuthenticationType AuthenticationType
+        public global::Prirenor.MD.Services.Forms.EAuthenticationType AuthenticationType
         {
-            get { return Prirenor.MD.Services.Forms.EAuthenticationType.ADFS4_AUTHORIZATION_CODE_FLOW; }
+            get { return global::Prirenor.MD.Services.Forms.EAuthenticationType.OAuth2; }
         }
 
-        public override Prirenor.MD.Services.Forms.EAuthenticationSubType AuthenticationSubType
+        public global::Prirenor.MD.Services.Forms.EAuthenticationSubType AuthenticationSubType
         {
-            get { return Prirenor.MD.Services.Forms.EAuthenticationSubType.ADFS4; }
+            get { return global::Prirenor.MD.Services.Forms.EAuthenticationSubType.ADFS4; }
         }
 
-        public override ISessionValidationMethod SessionValidationMethod
+        public ISessionValidationMethod SessionValidationMethod
         {
             get
             {
@@ -66,7 +63,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
         }
 
         /// <inheritdoc />
-        public override IOAuth2Properties OAuth2Properties
+        public IOAuth2Properties OAuth2Properties
         {
             get
             {
@@ -75,7 +72,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
         }
 
         /// <inheritdoc />
-        public override bool ShowDetailedAuthenticationErrorMessages
+        public bool ShowDetailedAuthenticationErrorMessages
         {
             get
             {
@@ -87,31 +84,31 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
         /// Reads the active flow's properties on each access, so a settings change applies without
         /// rebuilding the provider.
         /// </summary>
-        public override int SessionTimeoutInMinutes
+        public int SessionTimeoutInMinutes
         {
             get { return OAuth2Properties.SessionTimeoutInMinutes; }
         }
 
         /// <inheritdoc />
-        public override bool IsFormsAuthenticationEnabled { get { return false; } }
+        public bool IsFormsAuthenticationEnabled { get { return false; } }
 
         /// <inheritdoc />
-        public override string FormsAuthenticationCookieName { get { return null; } }
+        public string FormsAuthenticationCookieName { get { return null; } }
 
         /// <inheritdoc />
-        public override string FormsAuthenticationCookieDomain { get { return null; } }
+        public string FormsAuthenticationCookieDomain { get { return null; } }
 
         /// <inheritdoc />
-        public override string FormsAuthenticationRedirectLoginPage { get { return null; } }
+        public string FormsAuthenticationRedirectLoginPage { get { return null; } }
 
         /// <inheritdoc />
-        public override string ActiveDomain
+        public string ActiveDomain
         {
             get { return _activeDomain; }
         }
 
         /// <inheritdoc />
-        public override PrireNor.Defs.Authentication.CookieType CookieType
+        public PrireNor.Defs.Authentication.CookieType CookieType
         {
             get
             {
@@ -127,7 +124,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
             _authUtil = authUtil;
             _jwtTool = jwtTool;
             _optionsManager = optionsManager;
-            _authenticationLogger = new AuthenticationLogger(optionsManager, Prirenor.Trace.PrireNorTraces.BizAgik_Security);
+            _authenticationLogger = new AuthenticationLogger(optionsManager, global::Prirenor.Trace.PrireNorTraces.Authentication);
         }
 
         /// <inheritdoc />
@@ -140,7 +137,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
             {
                 try
                 {
-                    CAuthenticationLog log = (CAuthenticationLog)CLogManager.getInstance().getLogger(PrireNor.Defs.LogType.Authentication);
+                    CAuthenticationLog log = (CAuthenticationLog)CLogManager.getInstance().getLogger(PrireNor.Defs.LogType.AUTHENTICATION_LOG);
 
                     log.IdUser = idUser;
                     log.Domain = domain;
@@ -163,7 +160,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
         /// <summary>
         /// Main authentication method to be implemented by the providers.
         /// </summary>
-        public override AuthenticatorResponse authenticate(CredentialsFromUser parameters, HttpContext httpContext, ref string errorMessage)
+        public AuthenticatorResponse authenticate(CredentialsFromUser parameters, HttpContext httpContext, ref string errorMessage)
         {
             _authenticationLogger.TraceInfo("BEGIN: ADFS4AuthorizationCodeFlowProvider->authenticate: " + parameters.Domain + @"\" + parameters.UserName + ", IP:" + parameters.HostIp + "");
 
@@ -198,9 +195,9 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
                     this.AddToAuthenticationLog(
                         new AuditLogInfo(oauth2Token.UserDomain, oauth2Token.UserName,
                             parameters.HostIp,
-                            EventSubType.Authentication.UserNotFound),
-                        AuthenticationLogEventType.Login_Failed,
-                        AuthenticationLogEventSubType.UserNotFoundInPrirenor,
+                            EventSubType.Authentication.OnFailedLoginUserNotFound),
+                        AuthenticationLogEventType.OnFailedLogin,
+                        AuthenticationLogEventSubType.UserNotFound,
                         false);
 
                     _authenticationLogger.TraceError("ADFS4AuthorizationCodeFlowProvider->authenticate, UserNotFoundException: The user " + oauth2Token.UserDomain + @"\" + oauth2Token.UserName + " does not exists in Prirenor. IP:" + parameters.HostIp + "");
@@ -221,9 +218,9 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
                             user.Domain,
                             user.UserName,
                             parameters.HostIp,
-                            EventSubType.Authentication.UserDisabled),
-                        AuthenticationLogEventType.Login_Failed,
-                        AuthenticationLogEventSubType.UserNotEnabledInPrirenor,
+                            EventSubType.Authentication.OnFailedLoginUserNotEnabled),
+                        AuthenticationLogEventType.OnFailedLogin,
+                        AuthenticationLogEventSubType.UserNotEnabled,
                         false
                         );
 
@@ -259,8 +256,8 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
                         username,
                         parameters.HostIp,
                         EventSubType.Authentication.Login),
-                    AuthenticationLogEventType.Login_Successful,
-                    AuthenticationLogEventSubType.Login,
+                    AuthenticationLogEventType.OnLogin,
+                    AuthenticationLogEventSubType.None,
                     false);
 
                 _authenticationLogger.TraceInfo("ADFS4AuthorizationCodeFlowProvider->authenticate: SUCCESS. " + domain + @"\" + username + ", IP:" + parameters.HostIp + ".");
@@ -275,13 +272,13 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
         }
 
         /// <inheritdoc />
-        public override bool changePassword(string domain, string username, string hostIp, string sOldPassword, string sNewPassword, ref string errorMessage)
+        public bool changePassword(string domain, string username, string hostIp, string sOldPassword, string sNewPassword, ref string errorMessage)
         {
             return false;
         }
 
         /// <inheritdoc />
-        public override bool changePassword(string domain, string username, string hostIp, string sOldPassword, string sNewPassword,
+        public bool changePassword(string domain, string username, string hostIp, string sOldPassword, string sNewPassword,
             string sSecretQuestion, string sSecretAnswer, ref string errorMessage)
         {
             return false;
@@ -294,7 +291,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
         /// <param name="sourceLogout">Source that generate logout </param>
         /// <param name="httpContext">Htpp Context</param>
         /// <returns>Return response with redirect url</returns>
-        public override LogOutResponse logOff(CredentialsFromUser parameters, string sourceLogout, HttpContext httpContext)
+        public LogOutResponse logOff(CredentialsFromUser parameters, string sourceLogout, HttpContext httpContext)
         {
             _authenticationLogger.TraceInfo("BEGIN: ADFS4AuthorizationCodeFlowProvider->logOff: " + parameters.Domain + @"\" + parameters.UserName + ", IP:" + parameters.HostIp + ".");
 
@@ -323,9 +320,9 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
                         oauth2Token.UserDomain, 
                         oauth2Token.UserName, 
                         parameters.HostIp,
-                        EventSubType.Authentication.Logout),
-                    AuthenticationLogEventType.Logout_Successful,
-                    AuthenticationLogEventSubType.Login,
+                        EventSubType.Authentication.Logoff),
+                    AuthenticationLogEventType.OnLogOff,
+                    AuthenticationLogEventSubType.None,
                     false
                 );
 
@@ -343,7 +340,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
             return LogoutResponse;
         }
 
-        public override SessionValidationMethodResponse ValidateRequest(HttpContext httpContext)
+        public SessionValidationMethodResponse ValidateRequest(HttpContext httpContext)
         {
             return SessionValidationMethod.ValidateRequest(
                 OAuth2Properties.SessionTimeoutInMinutes,
@@ -353,14 +350,14 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
                 IsFormsAuthenticationEnabled);
         }
 
-        public override string CurrentDomainAndUsername(HttpContext httpContext)
+        public string CurrentDomainAndUsername(HttpContext httpContext)
         {
             return SessionValidationMethod.CurrentDomainAndUsername(
                 httpContext,
                 FormsAuthenticationCookieName);
         }
 
-        public override OAuth2ServerToken GetAccessTokenFromAuthorizationServer
+        public OAuth2ServerToken GetAccessTokenFromAuthorizationServer
             (string code, OAuth2ServerToken oauth2Token, OAuth2ClientConfiguration oauth2ClientConfiguration, HttpContext httpContext)
         {
             _authenticationLogger.TraceInfo("BEGIN: ADFS4AuthorizationCodeFlowProvider->GetAccessTokenFromAuthorizationServer. " + httpContext.CurrentDomainAndUsername());
@@ -448,7 +445,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
         }
 
         /// <inheritdoc />
-        public override AuthenticatorResponse AuthenticateWithMFA(string code, string hostIp, HttpContext httpContext, ref string errorMessage)
+        public AuthenticatorResponse AuthenticateWithMFA(string code, string hostIp, HttpContext httpContext, ref string errorMessage)
         {
             var result = new AuthenticatorResponse { Authenticate = false, CredentialsSuccess = false, IsMultiFactorAuthenticationEnabled = false };
             return result;

@@ -20,6 +20,7 @@ using PrireNor.OAuth2.Model;
 using Newtonsoft.Json.Linq;
 using PrireNor.OAuth2.OpenId;
 using PrireNor.OAuth2.Responses;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 
 namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
 {
@@ -35,9 +36,9 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
         private readonly IAuthenticationLogger _authenticationLogger;
         protected string _activeDomain;
 
-        public EAuthenticationType AuthenticationType => EAuthenticationType.OAuth2_ADFS4;
+        public EAuthenticationType AuthenticationType => EAuthenticationType.OAuth2;
 
-        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.OAuth2ADFSImplicit;
+        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.ADFS4;
 
         public ISessionValidationMethod SessionValidationMethod => _sessionValidationMethodFactory.GetInstance(AuthenticationType);
         public IOAuth2Properties OAuth2Properties => OAuth2GrantSettings.ActiveFlow.Properties;
@@ -73,7 +74,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
             {
                 try
                 {
-                    var logger = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.LOG_AUTHENTICATE);
+                    var logger = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.AUTHENTICATION_LOG);
                     logger.IdUser = idUser;
                     logger.Domain = domain;
                     logger.UserName = username;
@@ -82,7 +83,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
                     logger.IdAuthEventSubType = authEventLogSubtype;
                     logger.commit();
                 }
-                catch (Prirenor.DA.Exceptions.ProviderException ex)
+                catch (global::Prirenor.DA.Exceptions.ProviderException ex)
                 {
                     throw ex;
                 }
@@ -108,7 +109,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
 
                 if (user == null)
                 {
-                    this.AddToAuthenticationLog(new AuditLogInfo(domain, username, parameters.HostIp, EventSubType.Authentication.LoginFailed), AuthenticationLogEventType.Error, AuthenticationLogEventSubType.InvalidUser, false);
+                    this.AddToAuthenticationLog(new AuditLogInfo(domain, username, parameters.HostIp, EventSubType.Authentication.OnFailedLoginFailedAttempt), AuthenticationLogEventType.OnFailedLogin, AuthenticationLogEventSubType.UserNotFound, false);
 
                     _authenticationLogger.TraceError($"ADFS4ImplicitFlowProvider->authenticate, UserNotFoundException: The user {parameters.Domain}\\{parameters.UserName} does not exists in Prirenor. IP:{parameters.HostIp}.");
                     throw new UserNotFoundException(domain, username, ref errorMessage);
@@ -125,7 +126,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
                 response.Authenticate = true;
                 response.Domain = user.Domain;
                 response.UserName = user.UserName;
-                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, domain, username, parameters.HostIp, EventSubType.Authentication.Login), AuthenticationLogEventType.Information, AuthenticationLogEventSubType.None, false);
+                this.AddToAuthenticationLog(new AuditLogInfo(user.Id, domain, username, parameters.HostIp, EventSubType.Authentication.Login), AuthenticationLogEventType.None, AuthenticationLogEventSubType.None, false);
             }
 
             _authenticationLogger.TraceInfo($"END: ADFS4ImplicitFlowProvider->authenticate: {parameters.Domain}\\{parameters.UserName}, IP:{parameters.HostIp}.");
@@ -160,7 +161,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.ADFS4.Flows
 
             var authToken = _oauth2AuthorizationServer.RemoveOAuth2TokenByAccessToken(accessToken);
 
-            this.AddToAuthenticationLog(new AuditLogInfo(authToken.UserDomain, authToken.UserName, parameters.HostIp, EventSubType.Authentication.Logout), AuthenticationLogEventType.Logout, AuthenticationLogEventSubType.None, false);
+            this.AddToAuthenticationLog(new AuditLogInfo(authToken.UserDomain, authToken.UserName, parameters.HostIp, EventSubType.Authentication.Logoff), AuthenticationLogEventType.OnLogOff, AuthenticationLogEventSubType.None, false);
 
             SessionValidationMethod.InvalidateSession(sourceLogout, httpContext, FormsAuthenticationCookieName);
 

@@ -1,5 +1,3 @@
-using PrireNor.Authentication.Authenticator.OAuth2.Providers.Web;
-using PrireNor.Authentication.Cookie;
 using PrireNor.Authentication.Extensions;
 using PrireNor.Authentication.Util;
 using PrireNor.Defs;
@@ -8,7 +6,6 @@ using PrireNor.Defs.Authentication.OAuth2;
 using PrireNor.Defs.Organization;
 using PrireNor.OAuth2;
 using PrireNor.OAuth2.Exceptions;
-using PrireNor.OAuth2.Extensions;
 using PrireNor.OAuth2.Model;
 using PrireNor.OAuth2.OpenId;
 using PrireNor.Organization;
@@ -27,6 +24,7 @@ using System.Threading.Tasks;
 using Newtonsoft.Json;
 using PrireNor.Authentication.SessionValidationMethod;
 using Prirenor.Trace.Audit.Logs.Model.Enums;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 
 namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.Prirenor.Flows
 {
@@ -45,9 +43,9 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.Prirenor.Flows
         private readonly IAuthenticationLogger _authenticationLogger;
         private readonly Options.IOptionsManager _optionsManager;
 
-        public EAuthenticationType AuthenticationType => EAuthenticationType.WebAgentOauth2;
+        public EAuthenticationType AuthenticationType => EAuthenticationType.OAuth2;
 
-        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.OAuth2AuthorizationCodeGrant;
+        public EAuthenticationSubType AuthenticationSubType => EAuthenticationSubType.PrirenorOAuth2;
 
         public ISessionValidationMethod SessionValidationMethod => _sessionValidationMethodFactory.GetInstance(AuthenticationType);
 
@@ -109,7 +107,7 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.Prirenor.Flows
             {
                 try
                 {
-                    CAuthenticationLog log = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.Authentication);
+                    CAuthenticationLog log = (CAuthenticationLog)CLogManager.getInstance().getLogger(LogType.AUTHENTICATION_LOG);
                     log.IdUser = idUser;
                     log.Domain = domain;
                     log.UserName = username;
@@ -177,9 +175,9 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.Prirenor.Flows
                             domain,
                             username,
                             parameters.HostIp,
-                            EventSubType.Authentication.UserNotExist),
-                        AuthenticationLogEventType.LoginFailed,
-                        AuthenticationLogEventSubType.UserNotExist);
+                            EventSubType.Authentication.OnFailedLoginUserNotFound),
+                        AuthenticationLogEventType.OnFailedLogin,
+                        AuthenticationLogEventSubType.UserNotFound);
 
                     _authenticationLogger.TraceError($"{nameof(PrirenorAuthorizationCodeFlowProvider)}->{nameof(authenticate)}, {nameof(UserNotFoundException)}: " +
                                                     $"The user {parameters.Domain}\\{parameters.UserName} does not exists in Prirenor. IP:{parameters.HostIp}.");
@@ -196,9 +194,9 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.Prirenor.Flows
                             user.Domain,
                             user.UserName,
                             parameters.HostIp,
-                            EventSubType.Authentication.UserDisabled),
-                        AuthenticationLogEventType.LoginFailed,
-                        AuthenticationLogEventSubType.UserDisabled);
+                            EventSubType.Authentication.OnFailedLoginUserNotEnabled),
+                        AuthenticationLogEventType.OnFailedLogin,
+                        AuthenticationLogEventSubType.UserNotEnabled);
                     _authenticationLogger.TraceError($"{nameof(PrirenorAuthorizationCodeFlowProvider)}->{nameof(authenticate)}, {nameof(UserNotEnabledException)}: " +
                                                     $"The user {parameters.Domain}\\{parameters.UserName} is not enabled in Prirenor. IP:{parameters.HostIp}.");
 
@@ -224,9 +222,9 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.Prirenor.Flows
                         user.Domain,
                         user.UserName,
                         parameters.HostIp,
-                        EventSubType.Authentication.Default),
-                    AuthenticationLogEventType.Login,
-                    AuthenticationLogEventSubType.Default);
+                        EventSubType.Authentication.None),
+                    AuthenticationLogEventType.OnLogin,
+                    AuthenticationLogEventSubType.None);
             }
 
             _authenticationLogger.TraceInfo($"END: {nameof(PrirenorAuthorizationCodeFlowProvider)}->{nameof(authenticate)}: " +
@@ -287,15 +285,15 @@ namespace PrireNor.Authentication.Authenticator.OAuth2.Providers.Prirenor.Flows
                 parameters.Domain = tokenResult.UserDomain;
                 parameters.UserName = tokenResult.UserName;
 
-                AddToAuthenticationLog(
+                this.AddToAuthenticationLog(
                     new AuditLogInfo(
                         tokenResult.UserDomain,
                         tokenResult.UserName,
                         parameters.HostIp,
-                        EventSubType.Authentication.Logout
+                        EventSubType.Authentication.Logoff
                     ),
-                    AuthenticationLogEventType.Logout,
-                    AuthenticationLogEventSubType.Default);
+                    AuthenticationLogEventType.OnLogOff,
+                    AuthenticationLogEventSubType.None);
             }
 
             _authenticationLogger.TraceInfo($"END: {nameof(PrirenorAuthorizationCodeFlowProvider)}->{nameof(logOff)}: {parameters.Domain}\\{parameters.UserName}, IP:{parameters.HostIp}.");

@@ -1,0 +1,14 @@
+namespace PrireNor.ContextManager
+{
+    /// <summary>
+    /// Kinds of scope item definitions (ScopeItemDefinition.getItemType): the numbers
+    /// AbstractProcessScope compares with (1 entity, 2 attribute, 3 fact), as 002's ScopeItemType
+    /// numbers ENTITY, USERVALUE and FACT. Written from its caller (ScopeDA): not in the tree.
+    /// </summary>
+    internal static class ScopeItemType
+    {
+        public const int ENTITY = 1;
+        public const int ATTRIBUTE = 2;
+        public const int FACT = 3;
+    }
+}
