@@ -4,6 +4,7 @@ using Prirenor.Metadata.Process.AdHoc;
 using PrireNor.Web.Interfaces.AdhocProcesses;
 using Prirenor.Injection;
 using PrireNor.Defs;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

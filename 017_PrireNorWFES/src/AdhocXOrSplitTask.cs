@@ -10,11 +10,11 @@ using Prirenor.Expression;
 using Prirenor.Expression.Elements.Literals;
 using PrireNor.Defs;
 
-using PrireNor.PAL.Adhoc;
 
 using PrireNor.PAL;
 using PrireNor.WFES.ExceptionManagement.WFE;
 using Prirenor.UtilCommon;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

@@ -5,13 +5,9 @@ using PrireNor.Commons;
 using PrireNor.PALII;
 
 using PrireNor.Web.Interfaces;
-using PrireNor.Web.Interfaces.DesktopManager;
-using PrireNor.Web.Interfaces.WorkFlowEngineService;
-using PrireNor.Web.Interfaces.SchedulerExecutorService;
 
 using Prirenor.UtilCommon.Logger.EventLogCore;
 
-using Prirenor.Settings.FrameworkClasses;
 
 
 

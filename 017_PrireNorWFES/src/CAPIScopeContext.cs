@@ -10,7 +10,7 @@ namespace PrireNor.WFES
   /// paths under a chosen node.
   /// </summary>
   public class CAPIScopeContext :
-    PrireNor.Web.Interfaces.ICAPIScopeContext
+    PrireNor.WFES.ICAPIScopeContext
   {
 
     private string xpathContext;

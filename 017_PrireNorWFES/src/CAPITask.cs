@@ -6,7 +6,7 @@ namespace PrireNor.WFES
   /// <summary>
   /// Public encapsulation of CTask class
   /// </summary>
-  public class CAPITask : PrireNor.Web.Interfaces.ICAPITask
+  public class CAPITask : PrireNor.WFES.ICAPITask
   {
     /// <summary>
     /// Read-only view; no member changes the wrapped task.

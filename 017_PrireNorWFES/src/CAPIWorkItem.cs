@@ -117,7 +117,7 @@ namespace PrireNor.WFES
       }
     }
 
-    public override PrireNor.Web.Interfaces.ICAPITask Task
+    public override PrireNor.WFES.ICAPITask Task
     {
       get
       {
@@ -125,7 +125,7 @@ namespace PrireNor.WFES
       }
     }
 
-    public override PrireNor.Web.Interfaces.ICAPICase Case
+    public override PrireNor.WFES.ICAPICase Case
     {
       get
       {

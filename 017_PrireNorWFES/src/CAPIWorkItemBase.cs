@@ -8,13 +8,14 @@ using PrireNor.Cache;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {
   /// <summary>
   /// Base class for Workflow Engine Services API Workitem implementation
   /// </summary>
-  public abstract class CAPIWorkItemBase : PrireNor.Web.Interfaces.ICAPIWorkItem
+  public abstract class CAPIWorkItemBase : PrireNor.WFES.ICAPIWorkItem
   {
 
     #region Abstract members
@@ -25,8 +26,8 @@ namespace PrireNor.WFES
     public abstract int Duration { get; set; }
     public abstract DateTime EstimatedSolutionDate { get; set; }
     public abstract EWorkItemState WorkItemState { get; set; }
-    public abstract PrireNor.Web.Interfaces.ICAPITask Task { get; }
-    public abstract PrireNor.Web.Interfaces.ICAPICase Case { get; }
+    public abstract PrireNor.WFES.ICAPITask Task { get; }
+    public abstract PrireNor.WFES.ICAPICase Case { get; }
     public abstract ArrayList Assignees { get; }
     public abstract bool AllowsBack { get; }
     public abstract int ExtendedEstimatedDuration { get; set; }
@@ -49,12 +50,12 @@ namespace PrireNor.WFES
     /// Dictionary view of scope attributes used by rules; built once in the constructor against the
     /// scope passed in, so later changes to Scope do not reach it.
     /// </summary>
-    public PrireNor.Web.Interfaces.ICRuleAttributeHashTable RuleProperties { get; private set; }
+    public PrireNor.WFES.ICRuleAttributeHashTable RuleProperties { get; private set; }
     /// <summary>
     /// Gets the context.
     /// </summary>
     /// <value>The context.</value>
-    public PrireNor.Web.Interfaces.ICAPIScopeContext Context { get; private set; }
+    public PrireNor.WFES.ICAPIScopeContext Context { get; private set; }
 
     /// <summary>
     /// Gets or sets the source of scope.

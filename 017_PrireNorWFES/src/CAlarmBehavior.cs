@@ -3,11 +3,9 @@ using System.Data;
 using System.Collections;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 using Prirenor.UtilCommon.Scheduler.Enum;
-using Prirenor.Global.CommonProject;
 using PrireNor.Globalization.TimeZone;
 using PrireNor.WFES.Alarms;
 using PrireNor.Scheduler;
-using Prirenor.Log.Tools;
 using PrireNor.Defs;
 using PrireNor.WFES.DA;
 using Prirenor.Interfaces.Jobs;
@@ -18,6 +16,7 @@ using Prirenor.Metadata.Configuration;
 using Prirenor.Scheduler.Framework.Hangfire;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using Prirenor.Injection.Factories;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Prirenor.Global.CommonProject;
 using PrireNor.Defs;
 using PrireNor.WFES.Alarms;
 

@@ -9,15 +9,12 @@ using PrireNor.Globalization;
 using PrireNor.Authentication;
 using PrireNor.EntityManager;
 using PrireNor.Rules;
-using PrireNor.EntityManager.Loader;
 using Prirenor.MD.Services;
-using PrireNor.WFES.Defs;
 using PrireNor.Configuration;
-using PrireNor.WFES.XmlData;
-using PrireNor.Web.Interfaces.Core.Mapping;
 using PrireNor.WFES.DA;
 using Prirenor.Injection;
 using Prirenor.Metadata.Configuration;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

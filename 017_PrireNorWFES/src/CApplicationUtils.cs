@@ -13,6 +13,7 @@ using PrireNor.PAL.Util;
 using PrireNor.Defs;
 using PrireNor.Defs.AppDomains.Interfaces;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

@@ -8,6 +8,7 @@ using System;
 using System.Data;
 using Prirenor.Settings;
 using PrireNor.Web.Interfaces.WorkflowEngine;
+using EAsynchWorkitemState = Prirenor.UtilCommon.Scheduler.Enum.EAsynchWorkitemState;
 
 namespace PrireNor.WFES
 {

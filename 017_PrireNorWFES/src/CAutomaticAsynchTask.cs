@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using PrireNor.Defs;
 using PrireNor.Log;
-using PrireNor.WFES.Defs;
 using PrireNor.Cache;
 
 namespace PrireNor.WFES

@@ -12,9 +12,9 @@ using PrireNor.Rules;
 using PrireNor.Web.Interfaces.ProcessEngine.Models;
 using PrireNor.WFES.ExceptionManagement.Interfaces;
 using PrireNor.WFES.ExceptionManagement.WFE;
-using PrireNor.WFES.ExceptionManagement.WebService;
 using PrireNor.WFES.DA;
 using PrireNor.Configuration;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 #endregion
 

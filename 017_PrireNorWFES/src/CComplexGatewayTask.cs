@@ -3,7 +3,6 @@ using PrireNor.Defs;
 using PrireNor.Authentication;
 using PrireNor.EntityManager;
 using PrireNor.Rules;
-using PrireNor.EntityManager.Mapping.EntityGeneration;
 using PrireNor.Scheduler;
 
 namespace PrireNor.WFES

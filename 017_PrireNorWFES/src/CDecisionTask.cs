@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using PrireNor.Defs;
 using PrireNor.Authentication;
 using PrireNor.EntityManager;
-using PrireNor.WFES.FormProcessor;
 using PrireNor.Log;
 
 namespace PrireNor.WFES

@@ -3,8 +3,6 @@ using PrireNor.Defs;
 using PrireNor.Authentication;
 using PrireNor.EntityManager;
 using PrireNor.Rules;
-using PrireNor.EntityManager.Loader;
-using PrireNor.WFES.XmlData;
 
 namespace PrireNor.WFES
 {

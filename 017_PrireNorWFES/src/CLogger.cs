@@ -21,6 +21,9 @@ using Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 using Prirenor.Injection;
 using PrireNor.Authentication.Service;
 using System.Web;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using EAssignationLogType = Prirenor.UtilCommon.Interfaces.AssignationLog.EAssignationLogType;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 
 namespace PrireNor.WFES
 {

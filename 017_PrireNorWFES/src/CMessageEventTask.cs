@@ -5,10 +5,6 @@ using PrireNor.Defs;
 using PrireNor.Authentication;
 using PrireNor.EntityManager;
 using PrireNor.Rules;
-using PrireNor.EntityManager.Fields;
-using PrireNor.EntityManager.Exceptions;
-using PrireNor.EntityManager.Controls;
-using PrireNor.WFES.XmlData;
 
 namespace PrireNor.WFES
 {

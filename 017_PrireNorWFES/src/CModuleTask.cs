@@ -3,8 +3,6 @@ using PrireNor.Defs;
 using PrireNor.Rules;
 
 using PrireNor.EntityManager;
-using PrireNor.EntityManager.Classes;
-using PrireNor.WFES.XmlData;
 
 namespace PrireNor.WFES
 {

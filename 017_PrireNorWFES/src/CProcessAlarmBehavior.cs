@@ -10,6 +10,7 @@ using PrireNor.Organization.UserDelegate;
 using Prirenor.Injection;
 using PrireNor.WFES.Messaging;
 using System.Linq;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 namespace PrireNor.WFES
 {
     /// <summary>

@@ -20,6 +20,7 @@ using PrireNor.Web.Interfaces.AdhocProcesses;
 using PrireNor.WFES.ExceptionManagement.WFE;
 using PrireNor.WFES.WFE;
 using PrireNor.WFES.DA;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using Prirenor.Diagnostics.Collector;
-using Prirenor.Injection.Manager;
 using PrireNor.Authentication;
 using PrireNor.Defs;
 using PrireNor.Defs.WFES;

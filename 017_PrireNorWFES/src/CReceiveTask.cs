@@ -6,7 +6,6 @@ using PrireNor.Log;
 using PrireNor.Defs;
 using PrireNor.Cache;
 using PrireNor.Log.Extended;
-using Prirenor.Log.Instrumentation;
 
 namespace PrireNor.WFES
 {

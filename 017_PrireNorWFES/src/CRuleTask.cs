@@ -7,7 +7,6 @@ using PrireNor.EntityManager.ClassGenerator;
 using PrireNor.ContentManager;
 using PrireNor.Authentication;
 
-using PrireNor.WFES.XmlData;
 using Prirenor.Trace;
 
 namespace PrireNor.WFES

@@ -1,25 +1,17 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Prirenor.BusinessEntities.Application.Context;
-using Prirenor.Log;
-using Prirenor.Trace.Logs;
+using PrireNor.Log;
 using PrireNor.Cache;
 using PrireNor.EntityManager.Entities;
 using PrireNor.Log.Extended;
 using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
 using PrireNor.WFES.ExceptionManagement;
-using PrireNor.WFES.ExceptionManagement.CodeQuality;
-using PrireNor.WFES.ExceptionManagement.Resources;
 using PrireNor.WFES.ExceptionManagement.WFE;
 using PrireNor.Defs;
 using Prirenor.UtilCommon;
 using PrireNor.EntityManager.Persistence;
-using PrireNor.Log.Extended.Entities;
-using System.Context.Request.Workflow;
-using Prirenor.DataServices.Interfaces.Operations;
-using Prirenor.DataServices.VO.Operations;
 
 namespace PrireNor.WFES
 {

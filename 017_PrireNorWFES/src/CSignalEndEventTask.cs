@@ -1,6 +1,5 @@
 using System;
-using Prirenor.Log;
-using Prirenor.Trace.Logs;
+using PrireNor.Log;
 using PrireNor.Cache;
 using PrireNor.Commons;
 using PrireNor.EntityManager.Entities;
@@ -9,13 +8,10 @@ using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
 using PrireNor.WFES.DA;
 using PrireNor.WFES.ExceptionManagement;
-using PrireNor.WFES.ExceptionManagement.CodeQuality;
-using PrireNor.WFES.ExceptionManagement.Resources;
 using PrireNor.WFES.ExceptionManagement.WFE;
 using PrireNor.Defs;
 using Prirenor.UtilCommon;
 using PrireNor.WFES.Util;
-using Prirenor.Log.Instrumentation;
 
 namespace PrireNor.WFES
 {

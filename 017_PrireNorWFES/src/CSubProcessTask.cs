@@ -4,7 +4,6 @@ using PrireNor.Defs;
 using PrireNor.EntityManager;
 using PrireNor.PAL.Util;
 using PrireNor.Rules;
-using PrireNor.WFES.Timer;
 
 namespace PrireNor.WFES
 {

@@ -1,12 +1,9 @@
 using PrireNor.Defs;
 using Prirenor.Diagnostics.Collector;
 using Prirenor.DA;
-using Prirenor.EntityManager.Tool;
-using Prirenor.Log.Utils;
 using PrireNor.Log.Extended;
 using Prirenor.Trace;
 using PrireNor.UI.Util;
-using Vision.Util.Serialization;
 using PrireNor.WFES.DA;
 
 namespace PrireNor.WFES

@@ -8,6 +8,7 @@ using Prirenor.Settings;
 using PrireNor.PAL;
 using PrireNor.Cache;
 using PrireNor.WFES.DA;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

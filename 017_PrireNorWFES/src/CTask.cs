@@ -7,25 +7,23 @@ using System.Threading;
 using PrireNor.Defs;
 using PrireNor.Defs.WFES;
 using PrireNor.Cache;
-using PrireNor.WFES.Controls;
 using Prirenor.Scheduler.Framework;
 using PrireNor.Rules;
 using PrireNor.Scheduler;
 using PrireNor.WFES.DA;
 using PrireNor.PALII;
-using Prirenor.Rules;
+using PrireNor.Rules;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 
-using PrireNor.WFES.DA.WFE;
 using PrireNor.WFES.ExceptionManagement.WFE;
 
-using Prirenor.Data;
 using PrireNor.Globalization;
 using Prirenor.Trace;
 using Prirenor.Metadata.BusinessRules.Rules;
 using Prirenor.Injection;
 using PrireNor.WFES.ProcessEngine.ActionEvents;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

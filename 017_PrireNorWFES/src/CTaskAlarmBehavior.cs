@@ -19,6 +19,7 @@ using CWorkItem = PrireNor.WFES.CWorkItem;
 using EAlarmRecurrMode = PrireNor.Defs.EAlarmRecurrMode;
 using EAlarmLapseMode = PrireNor.Defs.EAlarmLapseMode;
 using JobMessageData = Prirenor.Interfaces.Jobs.JobMessageData;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

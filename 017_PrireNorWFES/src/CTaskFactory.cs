@@ -4,48 +4,22 @@ using Newtonsoft.Json.Linq;
 
 using PrireNor.Cache;
 using PrireNor.Commons.DependencyInjection;
-using PrireNor.Commons.Interfaces;
-using PrireNor.Commons.Log;
-using PrireNor.Commons.UserSession;
-using PrireNor.DAL;
 using PrireNor.Defs;
-using PrireNor.File.Services.Archiving;
-using PrireNor.MultiCompany.DataAccess;
 using PrireNor.Organization;
-using PrireNor.Organization.DataAccess;
 using PrireNor.Resources;
-using PrireNor.Scheduler.Framework.DataAccess.DAL.BusinessLayer;
-using PrireNor.Settings;
+using Prirenor.Settings;
 using PrireNor.UI.Util;
-using PrireNor.WFE.Services.Environment;
-using PrireNor.WFE.Services.Notifications;
-using PrireNor.WFE.Services.Reports;
-using PrireNor.WFES.App;
 using PrireNor.WFES.ExceptionManagement.WFE;
-using PrireNor.WFES.Notification;
-using PrireNor.WFES.QueryManagement.DataAccess;
-using PrireNor.WFES.WFE.Data;
-using PrireNor.WFES.WFE.Instances;
-using PrireNor.WFES.WFE.Logs;
 using PrireNor.WFES.WFE.Task;
-using PrireNor.WFES.WFE.Token;
 
-using Prirenor.BEDA.DataOperation;
-using PrireNor.WFE.WFE.Uploader;
 using Prirenor.MD.Services;
-using Prirenor.MD.Services.Interfaces.Constants;
-using Prirenor.MD.Services.Interfaces.Helpers;
 using Prirenor.Metadata;
-using Prirenor.Metadata.Process.Api.Constants.Process.Diagram;
 using Prirenor.Metadata.Process.Catalog;
-using PrireNor.WFES.WFE.Activity;
 using PrireNor.WFES.WFE.AdhocTask;
-using PrireNor.WFES.WFE.Notification;
 using Prirenor.Injection;
 using Prirenor.Interfaces.MetadataManager;
-using Prirenor.Metadata.Helpers.Path;
-using com.prirenor.nextgen.application.services.metadata.environment.application.version;
 using PrireNor.Web.Interfaces.Plans.Model;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

@@ -17,13 +17,13 @@ using Prirenor.DA;
 using PrireNor.ContextManager;
 using PrireNor.Log.Extended;
 using PrireNor.WFES.DA;
-using Prirenor.DataServices.DataContext;
+using static Prirenor.DataServices.DataContext;
 using Prirenor.Injection;
-using Prirenor.MD.BusinessEntities.Logic;
 using Prirenor.Scheduler.Framework;
 using PrireNor.UI.Util;
 using PrireNor.Web.Interfaces.BusinessRules;
 using Prirenor.Settings;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

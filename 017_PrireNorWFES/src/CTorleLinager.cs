@@ -29,6 +29,7 @@ using Prirenor.Scheduler.Framework.Hangfire;
 using Prirenor.Injection;
 using PrireNor.Web.Interfaces.WorkflowEngine;
 using Prirenor.Interfaces.Jobs;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

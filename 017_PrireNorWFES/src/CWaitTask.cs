@@ -10,30 +10,19 @@ using Prirenor.Injection;
 using Prirenor.Metadata.Configuration;
 using Prirenor.Scheduler.Framework.Hangfire;
 using LanguageExt;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {
     using System.Configuration;
     using System.Linq.Expressions;
-    using PrireNor.Archiving;
-    using PrireNor.DA.Defs;
-    using PrireNor.Defs.FormState;
+    using Prirenor.Archiving;
+    using Prirenor.DA.Defs;
     using PrireNor.EntityManager.ClassGenerator;
-    using PrireNor.EntityManager.Param;
-    using PrireNor.FormMetadata.App.Sdk.UI;
     using PrireNor.PAL;
-    using PrireNor.PAL.Form;
-    using PrireNor.ParameterManagement.Core;
-    using PrireNor.WFES.Expressions;
     using Prirenor.UtilCommon;
     using global::Prirenor.MD.BusinessEntities;
 	using Prirenor.MD.BusinessEntities;
-    using Prirenor.MD.Services.Expressions;
-    using Prirenor.Metadata.Services;
-    using Service.Ui.Primitives;
-    using global::Prirenor.Metadata.Services.ExpressionTypes;
-    using Metadata.Compatibility.Legacy;
-    using Metadata.Compatibility.Legacy.Rules;
     using Newtonsoft.Json.Linq;
     using Scheduler;
 

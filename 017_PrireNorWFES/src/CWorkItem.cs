@@ -30,7 +30,7 @@ using PrireNor.WFES.ProcessEngine.Data;
 using PrireNor.WFES.ProcessEngine.PlanBoard;
 using PrireNor.WFES.Timers;
 using PrireNor.WFES.TP;
-using PrireNor.WFES.TP.CTPEventListener;
+using static PrireNor.WFES.TP.CTPEventListener;
 using PrireNor.WFES.WFE.WaitTaskEstimaedSolutionDate;
 
 using LanguageExt;
@@ -40,6 +40,7 @@ using PrireNor.Configuration;
 using Prirenor.Settings;
 using Prirenor.Metadata.ProcessEngine.Assignations;
 using Prirenor.UtilCommon.Interfaces.AssignationLog;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

@@ -23,6 +23,7 @@ using Prirenor.Settings;
 using PrireNor.PAL;
 using PrireNor.Organization.Calendars;
 using PrireNor.Organization;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES {
 /*

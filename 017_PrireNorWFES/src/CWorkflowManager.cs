@@ -42,11 +42,12 @@ using PrireNor.WFES.DA;
 using PrireNor.WFES.ExceptionManagement.WFE;
 using PrireNor.WFES.ProcessEngine.PlanBoard;
 using PrireNor.WFES.TP;
-using PrireNor.WFES.TP.CTPEventListener.TPEventListener;
+using static PrireNor.WFES.TP.CTPEventListener;
 using PrireNor.WFES.Util;
 using PrireNor.WFES.WFE.AsynchExecution;
 using PrireNor.WFES.WFE.CaseSemaphore;
 using Hangfire.Server;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {
@@ -169,8 +170,8 @@ namespace PrireNor.WFES
 
 		private void registerEvents()
 		{
-			preCreateProcess += new TP.PreCreateProcess(TPProcessEventListener.preCreateProcessInternal);
-			postCreateProcess += new TP.PostCreateProcess(TPProcessEventListener.postCreateProcessInternal);
+			preCreateProcess += new TP.PreCreateProcess(TPEventListener.TPProcessEventListener.preCreateProcessInternal);
+			postCreateProcess += new TP.PostCreateProcess(TPEventListener.TPProcessEventListener.postCreateProcessInternal);
 		}
 
 	    #region Private Property IVS-Tp designer

@@ -1,38 +1,21 @@
 using System;
 
 using PrireNor.Defs;
-using PrireNor.WFES.WFEExcep;
 using PrireNor.WFES.ExceptionManagement.WFE;
 
-using PrireNor.DA;
-using PrireNor.Localization;
+using Prirenor.DA;
 
 namespace PrireNor.WFES
 {
 	using System.Linq.Expressions;
-	using PrireNor.Archiving;
-	using PrireNor.DA.LiveLinq;
-	using PrireNor.DA.LiveLinq.ObjComparer;
-	using PrireNor.DA.Defs;
-	using PrireNor.Defs.FormState;
-	using PrireNor.EntityManager.Param;
-	using PrireNor.FormMetadata.App.Sdk.UI;
+	using Prirenor.Archiving;
+	using Prirenor.DA.Defs;
 	using PrireNor.PAL;
-	using PrireNor.PAL.Form;
-	using PrireNor.ParameterManagement.Core;
 	using PrireNor.Web.Interfaces;
-	using PrireNor.WFES.Expressions;
 	using Prirenor.Diagnostics;
 	using Prirenor.Diagnostics.Collector;
-	using Prirenor.Diagnostics.Collector.Core;
-	using Prirenor.Diagnostics.Collector.Interfaces;
-	using Prirenor.Diagnostics.Collector.Objects.Metrics;
-	using Prirenor.Diagnostics.Diagnostics.Helpers;
 	using Prirenor.UtilCommon;
 	using global::Prirenor.MD.BusinessEntities;
-	using global::Prirenor.Metadata.Services.ExpressionTypes;
-	using Metadata.Compatibility.Legacy;
-	using Metadata.Compatibility.Legacy.Rules;
 
 	/// <summary>
 	/// Esta clase permite explicar el comportamiento del task or join

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using PrireNor.Defs;
-using PrireNor.WFES.WFEExcep;
-using PrireNor.WFES.ExceptionWorkflow;
 
 namespace PrireNor.WFES
 {	/// <summary>

@@ -4,7 +4,7 @@ using PrireNor.WFES.DA;
 using System.Data;
 using PrireNor.Defs;
 using System.Data.SqlClient;
-using PrireNor.DA;
+using Prirenor.DA;
 using PrireNor.Organization;
 
 namespace PrireNor.WFES

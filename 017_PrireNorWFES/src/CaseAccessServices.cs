@@ -18,7 +18,7 @@ namespace PrireNor.WFES
     /// Registered per lifetime scope, so one instance and its data access object are shared within
     /// a scope, including after methods dispose that object.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerLifetimeScope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class CaseAccessServices : ICaseAccessServices
     {
         private IBLAuthorization _blAuthorization;

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using System.Threading;
-using PrireNor.Security;
 using Prirenor.Settings;
 
 namespace PrireNor.WFES

@@ -12,35 +12,18 @@ using PrireNor.Authentication;
 using Prirenor.DA;
 using Prirenor.DA.Exceptions;
 using Prirenor.UtilCommon;
-using PrireNor.WFES.Metadata;
 
-using PrireNor.Authorization.UserAccess;
 using PrireNor.Cache;
 using PrireNor.WFES.Messaging;
 using System.Runtime.Caching;
 
 using Prirenor.Trace;
-using PrireNor.Defs.Interfaces;
-using PrireNor.WFES.Process.Preloaded;
-using Prirenor.Interfaces.Transactions;
-using PrireNor.WFES.CaseHistory;
 using PrireNor.WFES.Alerts;
 using PrireNor.WFES.Alerts.Util;
 
-using PrireNor.WFES.Services.JsonData;
-using PrireNor.WFES.Services;
-using PrireNor.WFES.Services.Json.SaveData;
 
-using PrireNor.WFES.XPDL.Tools;
-using PrireNor.WFES.Case;
-using PrireNor.WFES.XPDL.DOM;
-using PrireNor.WFES.LinkCase;
-using PrireNor.WFES.DomainPermissions;
 using Prirenor.Injection;
-using Prirenor.Interfaces.Events;
-using Default = PrireNor.WFES.Default;
 using Newtonsoft.Json;
-using Prirenor.Schedule.Service;
 
 namespace PrireNor.WFES
 {

@@ -4,23 +4,20 @@ using System.Collections.Generic;
 using System.Data;
 using System.Security.Principal;
 
-using Prirenor.Interfaces.Transactions;
 
 using PrireNor.Authentication;
 using PrireNor.Commons;
 using PrireNor.Commons.Exceptions;
-using PrireNor.DBTransaction;
 using PrireNor.Defs;
 using PrireNor.Log;
 using PrireNor.Organization;
 using PrireNor.Scheduler;
-using PrireNor.Scheduler.Framework;
+using Prirenor.Scheduler.Framework;
 
 using Prirenor.DA;
-using Prirenor.Log;
+using PrireNor.Log;
 using Prirenor.Trace;
 using Prirenor.UtilCommon;
-using Prirenor.WFServer;
 
 namespace PrireNor.WFES
 {

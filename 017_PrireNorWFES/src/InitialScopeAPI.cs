@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using PrireNor.Defs;
 using PrireNor.PAL;
-using PrireNor.PAL.Adhoc;
-using PrireNor.PAL.Adhoc.Entities;
 using PrireNor.PAL.Util;
 using PrireNor.Authentication;
 using Prirenor.Catalog;

@@ -2,8 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
-using Prirenor.BusinessEntities.Application.Context;
-using Prirenor.BusinessEntities.Application.Constants;
 using Prirenor.BusinessEntities.Processes;
 using PrireNor.Defs;
 using System.Linq;
@@ -17,13 +15,10 @@ using PrireNor.WFES.ExceptionManagement.WFE;
 using PrireNor.EntityManager.Persistence;
 using PrireNor.Cache;
 using PrireNor.Log.Extended;
-using PrireNor.PAL.WorkflowEngine.Util;
 using PrireNor.WFES.DA;
 using Prirenor.UtilCommon;
 using PrireNor.Log;
-using System.Context.Request.Workflow;
-using Prirenor.Log;
-using Prirenor.DataServices.Interfaces.Operations;
+using PrireNor.Log;
 
 namespace PrireNor.WFES
 {

@@ -1,3 +1,5 @@
+using Vision.Web.Integration.SAPConnector.SAPClasses.VOs;
+using Vision.Web.Integration.SAPConnector.SAPClasses;
 namespace PrireNor.WFES
 {
 	using System;
@@ -1025,8 +1027,6 @@ namespace PrireNor.WFES.Connectors.DataServices
     using System.Collections.Generic;
     using PrireNor.Defs;
     using PrireNor.WFES.Connectors.Model;
-    using Vision.Web.Integration.SAPConnector.SAPClasses;
-    using Vision.Web.Integration.SAPConnector.SAPClasses.VOs;
 
     /// <summary>
     /// Exposes the environment the connector is currently running in.
@@ -1583,14 +1583,14 @@ namespace PrireNor.WFES.Interfaces.DataServices
         /// <param name="scope">The scope.</param>
         /// <param name="contextXpath">The context xpath.</param>
         /// <returns>As <see cref="string"/>.</returns>
-        string Invoke(Web.Interfaces.Interop.Model.ServiceInvokatorContext dataContext, Model.InterfaceInstance interfaceInstance, PAL.IScopeable scope, string contextXpath);
+        string Invoke(PrireNor.Interop.ServiceInvokator.ServiceInvokatorContext dataContext, Model.InterfaceInstance interfaceInstance, PAL.IScopeable scope, string contextXpath);
 
         /// <summary>
         /// Gets the content.
         /// </summary>
         /// <param name="context">The service invokator context.</param>
         /// <returns>As <see cref="string"/>.</returns>
-        string GetContent(Web.Interfaces.Interop.Model.ServiceInvokatorContext context);
+        string GetContent(PrireNor.Interop.ServiceInvokator.ServiceInvokatorContext context);
     }
 }
 
@@ -1819,9 +1819,7 @@ namespace PrireNor.WFES.Messaging
 		/// </summary>
 		void GetShareSmartInboxText(Guid smartInboxId, Guid ownerId, string smartInboxName, string owner, string ownerEmail, out string subject, out string body);
 	}
-	/// <param name="sender">The sender.</param>
-	/// <param name="e">The <see cref="EventArgs"/> instance containing the event data.</param>
-	public delegate void parseTemplate(Object sender, EventArgs e);
+	// parseTemplate is declared in Messaging/CMessageTemplate.cs, with the CMessageTemplateEventArgs its event passes; this copy repeated it.
 }
 
 namespace PrireNor.WFES.Messaging.Util

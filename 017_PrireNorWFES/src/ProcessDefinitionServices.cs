@@ -16,9 +16,7 @@ using Prirenor.Diagnostics.Collector;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.MetadataManager;
-using Prirenor.Log;
-using Prirenor.Metadata.Core.Process;
-using Prirenor.Metadata.Core.Process.Catalog;
+using PrireNor.Log;
 using Prirenor.Metadata.Process.AdHoc;
 using Prirenor.Metadata.Process.Catalog;
 using Prirenor.Settings;
@@ -26,6 +24,7 @@ using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.JSON;
 using PrireNor.Web.Interfaces.AdhocProcesses;
 using PrireNor.Defs.AppDomains.Interfaces;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {

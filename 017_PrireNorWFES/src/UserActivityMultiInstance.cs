@@ -3,38 +3,24 @@ using System.Collections;
 using System.Collections.Generic;
 
 using PrireNor.Defs;
-using PrireNor.WFES.WFEExcep;
-using PrireNor.WFES.ExceptionWorkflow;
 using PrireNor.WFES.ExceptionManagement.WFE;
-using PrireNor.WFES.Expressions;
 
 using Prirenor.BusinessEntities;
 using Prirenor.BusinessEntities.Processes;
-using PrireNor.EntityManager._2.Kernel.Entities;
 using PrireNor.EntityManager.Entities;
-using PrireNor.EntityManager.Param;
 using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
-using PrireNor.PAL.Form;
-using PrireNor.Archiving;
-using PrireNor.ParameterManagement.Core;
+using Prirenor.Archiving;
 
-using PrireNor.DA;
-using PrireNor.DA.LiveLinq;
-using PrireNor.DA.LiveLinq.ObjComparer;
+using Prirenor.DA;
 
-using PrireNor.Localization;
 using PrireNor.Log;
-using PrireNor.Core.Extensions;
-using PrireNor.Core.Extensions.Linq;
-using PrireNor.DA.Defs;
+using Prirenor.DA.Defs;
 
 namespace PrireNor.WFES
 {
     using Prirenor.MD.BusinessEntities;
     using Prirenor.UtilCommon;
-    using Metadata.Compatibility.Legacy;
-    using Metadata.Compatibility.Legacy.Rules;
 
 	/// <summary>
 	/// User task that, on the first entry, creates one child work item per entry of the collection

@@ -1,5 +1,4 @@
 using Prirenor.MD.BusinessEntities;
-using PrireNor.Security;
 using Prirenor.Settings;
 
 namespace PrireNor.WFES

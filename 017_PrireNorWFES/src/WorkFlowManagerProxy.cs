@@ -3,12 +3,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Xml;
-using Prirenor.Interfaces.WorkflowEngine;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using PrireNor.Authentication;
 using PrireNor.PAL;
 using PrireNor.WFES.ProcessEngine.Entities;
-using PrireNor.Web.Interfaces.Messaging;
 using PrireNor.Web.Interfaces.Plans.Model;
 using Case = PrireNor.WFES.ProcessEngine.Entities.Case;
 using Prirenor.Metadata.Process.AdHoc;
@@ -18,7 +16,7 @@ namespace PrireNor.WFES
 	/// <summary>
 	/// Concrete implementation of WorkFlowManagerProxy.
 	/// </summary>
-	[DefaultInterfaceImplementation(LifetimeScopeType.PerDependency)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
 	internal class WorkFlowManagerProxy : IWorkFlowManagerProxy
 	{
 		/// <summary>

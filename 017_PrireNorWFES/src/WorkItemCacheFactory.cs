@@ -10,7 +10,6 @@ using PrireNor.Web.Interfaces.WorkflowEngine;
 namespace PrireNor.WFES
 {
     using Prirenor.Settings;
-    using Data;
 
     /// <summary>
     /// Picks the work-item cache for this runtime; on the scheduler, no cache is used unless a

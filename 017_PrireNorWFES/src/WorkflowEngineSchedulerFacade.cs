@@ -5,12 +5,11 @@ using System.Xml;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection;
 using Prirenor.UtilCommon;
-using Prirenor.Interfaces.WorkflowEngine;
 using PrireNor.Authentication;
 using PrireNor.WFES.ProcessEngine.Entities;
-using PrireNor.Web.Interfaces.Messaging;
 using PrireNor.Web.Interfaces.WorkflowEngine;
 using Case = PrireNor.WFES.ProcessEngine.Entities.Case;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {
@@ -18,7 +17,7 @@ namespace PrireNor.WFES
 	/// Workflow engine facade used by the scheduler, as a regular BPM user may don't have
 	/// the permissions required by the scheduler.
 	/// </summary>
-	[DefaultInterfaceImplementation(LifetimeScopeType.PerDependency)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
 	internal class WorkflowEngineSchedulerFacade : IWorkflowEngineSchedulerFacade
 	{
 		/// <summary>

@@ -5,7 +5,6 @@ using Prirenor.Metadata;
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Entities;
 using Prirenor.Metadata.Forms;
-using Prirenor.Metadata.Forms.Entities;
 using Prirenor.Metadata.Interfaces;
 using PrireNor.Authentication;
 using PrireNor.Defs;
@@ -22,22 +21,17 @@ using Prirenor.DA;
 using Prirenor.BusinessEntities.Security;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using PrireNor.WFES.Interfaces.QueryServices;
 using PrireNor.Web.Interfaces.Integration.Exception;
-using PrireNor.WFES.Interfaces.Model.Mail;
-using PrireNor.WFES.Interfaces.EntityMetadata;
 using Prirenor.UtilCommon;
-using Prirenor.Configuration;
-using Prirenor.BusinessEntities.Metadata;
-using PrireNor.Commons.Mail.Controller;
-using Prirenor.Metadata.Services;
+using PrireNor.Configuration;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES
 {
     /// <summary>
     /// Facade for the workflow manager engine, this class calls the Workflow Manager of the engine
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerDependency)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.InstancePerDependency)]
     internal class WorkflowManagerWrapper : Web.Interfaces.WorkflowEngine.IWorkflowManagerFacade
     {
         /// <summary>

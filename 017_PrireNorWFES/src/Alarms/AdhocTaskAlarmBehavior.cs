@@ -15,6 +15,7 @@ using PrireNor.UI.Util;
 using PrireNor.Web.Interfaces.Scheduler;
 using PrireNor.Web.Interfaces.WorkflowEngine;
 using PrireNor.WFES.ProcessEngine.AdhocProcesses;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Alarms
 {

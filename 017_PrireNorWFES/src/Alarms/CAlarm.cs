@@ -3,6 +3,7 @@ using PrireNor.Defs;
 using PrireNor.WFES.Util;
 using PrireNor.Organization;
 using Prirenor.UtilCommon.Scheduler.Enum;
+using PrireNor.WFES.Alerts.Util;
 
 namespace PrireNor.WFES.Alarms
 {

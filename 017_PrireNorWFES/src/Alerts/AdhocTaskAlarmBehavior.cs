@@ -13,9 +13,12 @@ using LanguageExt;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.WFES.ProcessEngine.AdhocProcesses;
 
 namespace PrireNor.WFES.Alerts
 {
+    using System.Collections.Generic;
     /// <summary>
     /// Task alarms for ad hoc tasks. Each enabled alarm becomes its own scheduled job, due at the
     /// work item's estimated solution date.

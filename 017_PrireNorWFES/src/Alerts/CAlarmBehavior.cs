@@ -5,7 +5,6 @@ using PrireNor.Defs;
 using PrireNor.Organization;
 using PrireNor.Organization.Calendars;
 using PrireNor.Scheduler;
-using PrireNor.UI.Util.Interfaces;
 using PrireNor.Globalization.TimeZone;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using Prirenor.Injection;
@@ -16,6 +15,7 @@ using PrireNor.WFES.Messaging;
 using PrireNor.Web.Interfaces.Scheduler;
 using Prirenor.Scheduler.Framework.Hangfire;
 using System.Web;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Alerts
 {

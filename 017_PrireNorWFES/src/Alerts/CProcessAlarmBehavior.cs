@@ -6,9 +6,6 @@ using System.Text;
 using PrireNor.Defs;
 using PrireNor.Log;
 using PrireNor.Organization;
-using PrireNor.UI.Util.Interfaces;
-using PrireNor.WFES.DA.DAO;
-using PrireNor.WFES.Expression;
 using PrireNor.Globalization.TimeZone;
 using Prirenor.Injection;
 using PrireNor.Web.Interfaces.Scheduler;
@@ -19,6 +16,7 @@ using Prirenor.Metadata.Configuration;
 using Prirenor.DA;
 using Prirenor.UtilCommon;
 using System.Collections.Generic;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.WFES.Alerts

@@ -14,6 +14,7 @@ using static LanguageExt.Prelude;
 using System.Linq;
 using System.Data;
 using Prirenor.UtilCommon;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Alerts
 {

@@ -3,6 +3,7 @@ using System.Data;
 using System.Text;
 using Prirenor.Injection;
 using PrireNor.Log.Loggers.Jobs;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.DA {
     /// <summary>

@@ -5,6 +5,7 @@ using PrireNor.Defs;
 using PrireNor.Log.Loggers.Assignation;
 using PrireNor.PAL.Util;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.DA
 {

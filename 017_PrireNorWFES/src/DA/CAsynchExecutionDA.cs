@@ -14,6 +14,7 @@ using System.Text;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using Prirenor.UtilCommon.Scheduler.Enum;
+using EAsynchWorkitemState = Prirenor.UtilCommon.Scheduler.Enum.EAsynchWorkitemState;
 namespace PrireNor.WFES.DA
 {
     /// <summary>

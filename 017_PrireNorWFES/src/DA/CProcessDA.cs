@@ -15,7 +15,6 @@ using Prirenor.UtilCommon.Scheduler.Enum;
 
 // Business Entities
 using PrireNor.BusinessEntities;
-using PrireNor.WFES.Rules;
 using PrireNor.Log;
 using PrireNor.Log.Loggers.Assignation;
 using PrireNor.UI.Util;
@@ -32,6 +31,8 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using PrireNor.Resources;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using EAsynchWorkitemState = Prirenor.UtilCommon.Scheduler.Enum.EAsynchWorkitemState;
 
 namespace PrireNor.WFES.DA
 {

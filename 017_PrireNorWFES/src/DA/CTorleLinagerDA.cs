@@ -14,8 +14,6 @@ using PrireNor.WFES.ExceptionManagement;
 
 using PrireNor.WFES.ExceptionManagement.DA;
 
-using PrireNor.Commons.WFE;
-using PrireNor.Commons.WFE.WFProcess;
 using PrireNor.Commons.LinQExtensions;
 using LanguageExt;
 

@@ -14,6 +14,7 @@ using Prirenor.DA.Exceptions;
 using Prirenor.Interfaces;
 using Prirenor.Interfaces.AssignationLog;
 using ENumberError = PrireNor.Defs.BaseApplicationException.ENumberError;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.WFES.DA

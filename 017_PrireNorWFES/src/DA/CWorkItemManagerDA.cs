@@ -22,6 +22,7 @@ using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Text;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.DA
 {

@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 namespace PrireNor.WFES.DA
 {
     using System;

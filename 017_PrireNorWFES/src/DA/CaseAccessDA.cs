@@ -15,6 +15,7 @@ using PrireNor.Organization;
 using PrireNor.WFES.ExceptionManagement.WFE;
 using EDataType = Prirenor.DA.Defs.EDataType;
 using CConfiguration = Prirenor.DA.CConfiguration;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 
@@ -22,7 +23,7 @@ namespace PrireNor.WFES.DA {
     /// <summary>
     /// Esta clase realiza el acceso a datos de algunas de las operaciones que administran el case access.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]
     public class CaseAccessDA : ICaseAccessDA, IDisposable {
         /// <summary>
         /// Consulta que obtiene el contexto del case de acuerdo al radicado

@@ -51,8 +51,8 @@ namespace PrireNor.WFES.HealthCheck
         [HealthCheckTestMethod("a0f5c22d-4681-433c-bfd8-43ff201f8df3",
     "CountAsynchWorkitemsSummary",
     Description = "",
-    Architecture = HealthCheckArchitecture.All,
-    Scope = HealthCheckScope.Server)]
+    Architecture = HealthCheckArchitecture.OnPremisesCloud,
+    Scope = HealthCheckScope.Engine)]
         public HealthCheckResult CountAsynchWorkitemsSummary(HealthCheckParams hcParams)
         {
             // This result only informs and never fails. A count of -1 signals that its query

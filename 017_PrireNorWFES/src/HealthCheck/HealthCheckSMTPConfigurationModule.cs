@@ -96,7 +96,7 @@ namespace PrireNor.WFES.HealthCheck
         #region TestMethods
 
         [HealthCheckTestMethod("6c5ea5e5-789d-4996-987e-79de1368b136", "CheckConfiguration",
-            Description = "", Architecture = HealthCheckArchitecture.Undefined, Scope = HealthCheckScope.Undefined)]
+            Description = "", Architecture = HealthCheckArchitecture.OnPremisesCloud, Scope = HealthCheckScope.EngineScheduler)]
         public HealthCheckResult CheckConfiguration(HealthCheckParams hcParams)
         {
             // The "enableEmail" entry is added before validation on purpose. It only reports the
@@ -124,7 +124,7 @@ namespace PrireNor.WFES.HealthCheck
         }
 
         [HealthCheckTestMethod("fcc59614-e97f-4bba-a97d-516c697cab6f", "TestSendEmail",
-            Description = "", Architecture = HealthCheckArchitecture.Undefined, Scope = HealthCheckScope.Undefined)]
+            Description = "", Architecture = HealthCheckArchitecture.OnPremisesCloud, Scope = HealthCheckScope.EngineScheduler)]
         public HealthCheckResult TestSendEmail   (HealthCheckParams hcParams)
         {
             HealthCheckResult result = new HealthCheckResult();

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using Prirenor.DataAccess;
-using Prirenor.DataAccess.Schemas;
 using Prirenor.BusinessEntities.Systems;
 using PrireNor.WFES.ExceptionManagement.Interfaces;
 using PrireNor.Defs;

@@ -1,5 +1,3 @@
-using Prirenor.DataAccess;
-using Prirenor.DataAccess.Schemas;
 using Prirenor.BusinessEntities.Systems;
 using PrireNor.WFES.ExceptionManagement.Interfaces;
 using PrireNor.Defs;

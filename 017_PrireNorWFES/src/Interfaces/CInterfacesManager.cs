@@ -16,6 +16,7 @@ using PrireNor.Defs.Traces;
 using Prirenor.Metadata.Entities;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.BusinessEntities.Systems;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Interfaces
 {

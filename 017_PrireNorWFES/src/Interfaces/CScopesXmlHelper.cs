@@ -22,10 +22,8 @@ using PrireNor.EntityManager.Persistence;
 using PrireNor.WFES.ExceptionManagement;
 using PrireNor.PAL.Util;
 using PrireNor.WFES.ExceptionManagement.Interfaces;
-using PrireNor.Defs.Attributes;
 using System.Threading;
 using Prirenor.Interfaces.Entities;
-using PrireNor.EntityManager.Entities.Collections;
 using PrireNor.ContextManager;
 using PrireNor.Cache;
 
@@ -36,9 +34,10 @@ using Prirenor.Settings;
 using Prirenor.UtilCommon;
 using System.Linq;
 using Prirenor.Injection;
-using PrireNor.Web.Interfaces.Interop;
 using PrireNor.Defs.Traces;
 using PrireNor.WFES.Interfaces.Trace;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.Web.Interfaces.Interop;
 
 namespace PrireNor.WFES.Interfaces
 {

@@ -6,7 +6,6 @@ using PrireNor.WFES.Interfaces.Model;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using TransitionBE = Prirenor.BusinessEntities.Definitions.Transition;
 
 namespace PrireNor.WFES.Interfaces
 {

@@ -15,7 +15,6 @@ using Prirenor.BusinessEntities.Mapping;
 using Prirenor.BusinessEntities.Scopes;
 using Prirenor.BusinessEntities.Systems;
 using Prirenor.BusinessEntities.Forms;
-using Prirenor.DA.DAFactory;
 using Prirenor.DA.Defs;
 using Prirenor.DataServices;
 using Prirenor.UtilCommon;
@@ -25,10 +24,11 @@ using Prirenor.Trace;
 using PrireNor.WFES.Interfaces.Model;
 using PrireNor.EntityManager.MD;
 using Prirenor.Scheduler;
-using Prirenor.DataServices.DataContext;
+using static Prirenor.DataServices.DataContext;
 using PrireNor.WFES.Interfaces.Trace;
 using LanguageExt;
 using PrireNor.Defs.Traces;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Interfaces
 {

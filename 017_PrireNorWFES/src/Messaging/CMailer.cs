@@ -10,19 +10,16 @@ using Prirenor.UtilCommon;
 using PrireNor.Organization;
 using PrireNor.Defs.Mail;
 using PrireNor.Defs;
-using PrireNor.Defs.Tools;
 using PrireNor.PAL;
 using PrireNor.Globalization;
-using Prirenor.Trace.Provider;
-using Prirenor.Log;
-using Prirenor.MD.BusinessEntities.MessageTemplate;
+using PrireNor.Log;
 using Prirenor.Injection;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Injection.ApplicationBlocks;
 using PrireNor.Rules;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata;
 using Prirenor.Metadata.MessageTemplate;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.WFES.Messaging
@@ -31,7 +28,7 @@ namespace PrireNor.WFES.Messaging
     /// One instance is kept per HTTP request by the injection container. The static entry points
     /// create their own instances with new.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.ScopePerHttpContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class CMailer : IMailService
     {
         /// <summary>

@@ -23,6 +23,7 @@ using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 
 using MessageTemplate = Prirenor.Metadata.MessageTemplate.MessageTemplate;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Messaging
 {

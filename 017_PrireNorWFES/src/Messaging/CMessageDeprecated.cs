@@ -8,6 +8,7 @@ using PrireNor.WFES.ExceptionManagement.WFE;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
 using PrireNor.UI.Util;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Messaging
 {

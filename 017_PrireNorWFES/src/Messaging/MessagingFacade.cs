@@ -4,7 +4,7 @@ using PrireNor.Web.Interfaces.MessageTemplate.Model;
 
 namespace PrireNor.WFES.Messaging
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.GlobalLazySingleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     class MessagingFacade : IMessagingWfesFacade
     {
         private ISystemMessagesService _systemMessagesService;

@@ -11,7 +11,6 @@ using Prirenor.DataServices.Processes;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
 using Prirenor.Metadata.Cache;
-using Prirenor.Metadata.Metadata;
 using Prirenor.Metadata.Process.AdHoc;
 using Prirenor.WFES.ProcessEngine.EntityActions;
 using PrireNor.Authentication;
@@ -30,13 +29,15 @@ using PrireNor.WFES.ProcessEngine.Settings;
 using PrireNor.WFES.ProcessEngine.Trace;
 using PrireNor.WFES.WFE;
 using Entities = PrireNor.WFES.ProcessEngine.Entities;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using Prirenor.MD.Services.Metadata;
 
 namespace PrireNor.WFES.ProcessEngine
 {
     /// <summary>
     /// Allows to create instances of workflows according to the metadata defined in the workflows repository
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ProcessEngineManager : IProcessEngineManager
     {
         private IMetadataRelationalFacade _metadataRelationalFacade;

@@ -8,7 +8,6 @@ using Prirenor.UtilCommon;
 using PrireNor.WFES.ExceptionManagement.WFE;
 using System.Reflection;
 using PrireNor.Authentication;
-using PrireNor.WFES.Interfaces.Model.Mail;
 using PrireNor.Defs;
 
 namespace PrireNor.WFES.TP

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Data;
-using Prirenor.Inbox;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using PrireNor.EntityManager;
@@ -13,6 +12,7 @@ using Prirenor.BusinessEntities.Forms;
 using PrireNor.PAL;
 using PrireNor.PAL.Util;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Util
 {

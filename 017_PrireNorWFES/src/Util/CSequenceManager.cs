@@ -1,5 +1,6 @@
 using PrireNor.WFES.DA;
 using Prirenor.WFES.ProcessEngine.Sequence;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Util
 {

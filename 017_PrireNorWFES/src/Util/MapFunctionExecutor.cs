@@ -14,6 +14,7 @@ using Prirenor.Injection;
 using Prirenor.Settings;
 using PrireNor.Resources;
 using System.Globalization;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.WFES.Util

@@ -10,7 +10,6 @@ using PrireNor.Authentication;
 using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.EntityManager;
 using PrireNor.EntityManager.Entities;
-using PrireNor.ProcessEntity;
 using PrireNor.Web.Interfaces.BL;
 using Prirenor.UtilCommon.JSON;
 using Prirenor.UtilCommon;
@@ -22,8 +21,8 @@ using Prirenor.DA.Defs;
 using PrireNor.Log;
 using PrireNor.PAL;
 using PrireNor.PAL.Util;
-using Prirenor.Documentation;
 using Prirenor.Interfaces.Entities;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Util
 {

@@ -1,10 +1,8 @@
 using System;
 using PrireNor.Defs;
 using PrireNor.EntityManager.Entities;
-using PrireNor.WFES.Objects;
 using PrireNor.UI.Util;
 using System.Collections.Generic;
-using PrireNor.WFES.Managers;
 using Prirenor.Settings;
 
 namespace PrireNor.WFES.Util

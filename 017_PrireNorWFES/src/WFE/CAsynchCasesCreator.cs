@@ -9,6 +9,7 @@ using Prirenor.DA.Defs;
 using Prirenor.Injection;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.JSON;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE
 {

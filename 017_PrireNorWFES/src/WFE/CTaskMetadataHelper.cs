@@ -6,6 +6,7 @@ using PrireNor.Cache;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE
 {

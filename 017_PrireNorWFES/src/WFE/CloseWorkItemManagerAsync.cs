@@ -14,13 +14,14 @@ using Prirenor.UtilCommon.Logger.EventLogCore;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.DA.Exceptions;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE
 {
     /// <summary>
     /// Implementation for ICloseWorkItemManagerAsync
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.SignletonService)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     public class CloseWorkItemManagerAsync : ICloseWorkItemManagerAsync 
     {
         #region Instance Properties

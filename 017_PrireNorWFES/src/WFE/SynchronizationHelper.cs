@@ -17,6 +17,7 @@ using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata;
 using System.Data.SqlTypes;
 using System.Threading;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE
 {

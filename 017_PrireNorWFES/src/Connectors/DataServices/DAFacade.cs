@@ -4,7 +4,7 @@ using PrireNor.Defs.BAEnvironment;
 
 namespace PrireNor.WFES.Connectors.DataServices
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class DAFacade : IDAFacade
     {
   

@@ -9,7 +9,7 @@ using Vision.Web.Integration.SAPConnector.SAPClasses.VOs;
 
 namespace PrireNor.WFES.Connectors.DataServices
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class DataHandler : IDataHandler
     {
         /// <summary>

@@ -9,6 +9,7 @@ using Newtonsoft.Json.Linq;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ConnectorInstance = PrireNor.WFES.Connectors.Model.ConnectorInstance;
 using Vision.Web.Integration.SAPConnector.SAPClasses;
 
 namespace PrireNor.WFES.Connectors.DataServices

@@ -1,5 +1,5 @@
 using PrireNor.Defs.Traces;
-using Prirenor.Settings.CPathManager;
+using static Prirenor.Settings.CPathManager;
 
 namespace PrireNor.WFES.Connectors.DataServices
 {

@@ -81,6 +81,16 @@ namespace PrireNor.WFES.Connectors.DataServices
             }
         }
 
+        public void OnTraceBeforeTransformation(string xmlMappingData, string jsonData, string ContentType)
+        {
+            this.OnTraceBeforeTransformation(xmlMappingData, jsonData);
+        }
+
+        public void OnTraceAfterTransformation(string xmlMappingData, string jsonData, string ContentType)
+        {
+            this.OnTraceAfterTransformation(xmlMappingData, jsonData);
+        }
+
         public void OnMappingError(string errorMessage)
         {
          

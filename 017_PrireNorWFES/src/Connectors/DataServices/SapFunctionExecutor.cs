@@ -9,9 +9,8 @@ using PrireNor.WFES.Connectors.Model;
 using PrireNor.WFES.ExceptionManagement.Interfaces;
 using PrireNor.WFES.Connectors.DataServices;
 using Prirenor.DataServices;
-using Vision.Web.Integration.SAPConnector.SAPClasses.VOs;
-using Vision.Web.Integration.SAPConnector.SAPClasses.CustomExceptions;
 using Prirenor.UtilCommon;
+using Vision.Web.Integration.SAPConnector.SAPClasses.VOs;
 
 namespace PrireNor.WFES.Connectors.DataServices
 {

@@ -4,8 +4,9 @@ using System.Collections.Generic;
 using PrireNor.Cache;
 using Prirenor.Injection.Attributes;
 using Prirenor.UtilCommon.Logger.EventLogCore;
-using Vision.Web.Integration.SAPConnector.SAPClasses;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Vision.Web.Integration.SAPConnector.SAPClasses.VOs;
+using Vision.Web.Integration.SAPConnector.SAPClasses;
 
 namespace PrireNor.WFES.Connectors.DataServices
 {
@@ -13,7 +14,7 @@ namespace PrireNor.WFES.Connectors.DataServices
     /// One instance per scope, but the open sessions live in the shared operation cache under
     /// "SAPCON", so every instance sees the same connections.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class SapTransactionManager : ISapTransactionManager
     {
         /// <summary>

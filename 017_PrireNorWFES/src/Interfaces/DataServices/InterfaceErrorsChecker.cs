@@ -16,7 +16,6 @@ using Prirenor.Injection.Attributes;
 using Prirenor.MD.Services.Systems.Interfaces;
 using Prirenor.DA;
 using PrireNor.Defs.Settings;
-using Prirenor.Business.Services.Interfaces;
 
 namespace PrireNor.WFES.Interfaces.DataServices
 {

@@ -8,7 +8,6 @@ using PrireNor.PAL;
 using PrireNor.PALII;
 using PrireNor.UI.Util;
 using PrireNor.WFES.Interfaces.Model;
-using PrireNor.WFES.ProxyGeneratorService.Components;
 using PrireNor.WFES.Util.MapInfoService;
 using Prirenor.BusinessEntities;
 using Prirenor.BusinessEntities.Entities;
@@ -18,9 +17,7 @@ using Prirenor.Injection.Attributes;
 using Prirenor.MD.Services.Systems.Interfaces;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
-using PrireNor.Web.Interfaces.Interop;
 using PrireNor.Web.Interfaces.Interop.Interfaces;
-using PrireNor.Web.Interfaces.Interop.Model;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,6 +27,8 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.Web.Interfaces.Interop;
 
 namespace PrireNor.WFES.Interfaces.DataServices
 {
@@ -48,7 +47,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
         }
 
         private IInterfaceDataLoader _interfaceDataLoader;
-        private PrireNor.Web.Interfaces.Interop.IIntegrationServiceInvokator _soapInvokator;
+        private PrireNor.Interop.ServiceInvokator.IIntegrationServiceInvokator _soapInvokator;
         private PrireNor.WFES.Util.MapInfoService.IMapInfoProviderService _mapInfoProvider;
         private IObjectsToJSON _objectsToJSON;
         private PrireNor.WFES.Util.MapInfoService.IStoreInfoProviderService _storeService;
@@ -64,7 +63,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
         #endregion
 
         #region InterfaceManager constructor
-        public InterfaceManager(IInterfaceDataLoader interfaceDataLoader, PrireNor.Web.Interfaces.Interop.IIntegrationServiceInvokator soapInvokator,
+        public InterfaceManager(IInterfaceDataLoader interfaceDataLoader, PrireNor.Interop.ServiceInvokator.IIntegrationServiceInvokator soapInvokator,
             PrireNor.WFES.Util.MapInfoService.IMapInfoProviderService mapInfoProvider, IObjectsToJSON objectsToJSON,
             PrireNor.WFES.Util.MapInfoService.IStoreInfoProviderService storeService, IInterfaceErrorsChecker errorsChecker,
             IRestInvokatorManager restInvokatorManager, IJSONConvertService jsonConverter, IInterfaceDataLogger logger, 
@@ -460,7 +459,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
             }
         }
 
-        private void StoreData(InterfaceManagerDataModel dataModel, string responseJSON, InterfaceInstance interfaceInstance, PrireNor.Web.Interfaces.Interop.Model.HttpResult httpResult = null)
+        private void StoreData(InterfaceManagerDataModel dataModel, string responseJSON, InterfaceInstance interfaceInstance, PrireNor.Interop.ServiceInvokator.HttpResult httpResult = null)
         {
             try
             {

@@ -6,7 +6,6 @@ using PrireNor.WFES.Interfaces.Model;
 namespace PrireNor.WFES.Interfaces.DataServices
 {
     using Prirenor.Injection.Attributes;
-    using PAL.ExecutionProvider;
 
     /// <summary>
     /// Registered as a singleton, so the one instance serves every caller; the only field is the

@@ -5,6 +5,7 @@ using PrireNor.WFES.Interfaces.Trace;
 using Prirenor.Trace;
 using System;
 using System.Diagnostics;
+using PrireNor.Interop.ServiceInvokator;
 
 namespace PrireNor.WFES.Interfaces.DataServices
 {

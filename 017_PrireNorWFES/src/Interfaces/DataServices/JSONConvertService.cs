@@ -4,10 +4,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Linq;
-using Prirenor.BusinessEntities.Design;
 using Prirenor.Injection.Attributes;
 using Newtonsoft.Json;
-using PrireNor.Web.Interfaces.Interop;
 
 namespace PrireNor.WFES.Interfaces.DataServices
 {

@@ -12,7 +12,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
     /// Call scoped: a new instance for each call.
     /// </summary>
     [Serializable()]
-    [DefaultInterfaceImplementation(typeof(IObjectBrowser), LifetimeScope = LifetimeScopeType.CallScope)]
+    [DefaultInterfaceImplementation(typeof(IObjectBrowser), LifetimeScope = LifetimeScopeType.Transient)]
     internal class ObjectBrowser : IObjectBrowser
     {
         public string FindValueInPath(object targetObject, string path)

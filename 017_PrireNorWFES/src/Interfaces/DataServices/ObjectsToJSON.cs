@@ -16,7 +16,6 @@ using Newtonsoft.Json.Linq;
 using PrireNor.WFES.Interfaces.Model;
 using Prirenor.Injection.Attributes;
 using PrireNor.Web.Interfaces.MappingComponent;
-using PrireNor.Web.Interfaces.Interop.Model;
 using PrireNor.Web.Interfaces.MappingComponent.Model;
 
 namespace PrireNor.WFES.Interfaces.DataServices
@@ -24,7 +23,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
     /// <summary>
     /// Convert objects to JSON structure with restrictions
     /// </summary>
-    [DefaultInterfaceImplementation(typeof(IObjectsToJSON), LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.CallScope)]    
+    [DefaultInterfaceImplementation(typeof(IObjectsToJSON), LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]    
     internal class ObjectsToJSON : IObjectsToJSON
     {
         #region Properties

@@ -6,16 +6,14 @@ using Prirenor.Injection.Attributes;
 using Prirenor.BusinessEntities.Systems;
 using PrireNor.Defs;
 using PrireNor.PAL;
-using PrireNor.WFES.Interfaces.CommonUtils;
 using PrireNor.WFES.Interfaces.Model;
-using PrireNor.Web.Interfaces.Interop;
 using PrireNor.Web.Interfaces.Interop.Model;
-using PrireNor.Web.Interfaces.Interop.Model.Exception;
 using PrireNor.Authentication;
+using PrireNor.Interop.ServiceInvokator;
 
 namespace PrireNor.WFES.Interfaces.DataServices
 {
-    [DefaultInterfaceImplementation(typeof(IRestInvokatorManager), LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.CallScope)]
+    [DefaultInterfaceImplementation(typeof(IRestInvokatorManager), LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]
     public class RestInvokatorManager : IRestInvokatorManager
     {
         #region Fields

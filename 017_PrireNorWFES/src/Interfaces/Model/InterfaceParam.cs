@@ -5,7 +5,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Prirenor.BusinessEntities.Processes;
 using PrireNor.Defs;
-using Prirenor.UtilCommon.Tracing;
 
 namespace PrireNor.WFES.Interfaces.Model
 {

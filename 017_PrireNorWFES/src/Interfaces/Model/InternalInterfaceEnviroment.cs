@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Prirenor.UtilCommon.Model;
 using PrireNor.Defs;
 using System.Xml.Serialization;
 

@@ -1,7 +1,5 @@
 using System;
-using Prirenor.BusinessEntities.Design;
 using PrireNor.Authentication.Model;
-using PrireNor.Web.Interfaces.Interop.Model.Exception;
 using Newtonsoft.Json;
 
 namespace PrireNor.WFES.Interfaces.Model

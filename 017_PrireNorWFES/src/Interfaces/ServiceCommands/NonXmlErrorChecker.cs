@@ -4,7 +4,6 @@ using Prirenor.UtilCommon;
 using Prirenor.BusinessEntities.Systems;
 using PrireNor.WFES.Interfaces.Model;
 using PrireNor.EntityManager.Entities;
-using PrireNor.EntityManager.Queries;
 using PrireNor.WFES.ExceptionManagement.Interfaces;
 using PrireNor.Defs;
 

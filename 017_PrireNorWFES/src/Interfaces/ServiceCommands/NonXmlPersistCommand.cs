@@ -5,7 +5,6 @@ using Prirenor.UtilCommon;
 using Prirenor.BusinessEntities.Systems;
 using PrireNor.WFES.Interfaces.Model;
 using PrireNor.EntityManager.Entities;
-using PrireNor.EntityManager.Queries;
 using PrireNor.EntityManager;
 using PrireNor.EntityManager.ClassGenerator;
 using PrireNor.PAL;

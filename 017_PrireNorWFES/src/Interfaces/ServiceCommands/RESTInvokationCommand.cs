@@ -4,10 +4,11 @@ using System.Linq;
 using PrireNor.WFES.Interfaces.Model;
 using PrireNor.Defs;
 using Prirenor.Injection;
-using PrireNor.Web.Interfaces.Interop;
 using Prirenor.BusinessEntities.Systems;
 using PrireNor.Web.Interfaces.Interop.Model;
 using System.Net;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.Interop.ServiceInvokator;
 
 namespace PrireNor.WFES.Interfaces.ServiceCommands
 {

@@ -8,8 +8,8 @@ using Prirenor.UtilCommon;
 using Prirenor.BusinessEntities.Systems;
 using PrireNor.WFES.Interfaces.Model;
 using PrireNor.Defs;
-using Injection;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Web.Interfaces.Interop;
 
 namespace PrireNor.WFES.Interfaces.ServiceCommands

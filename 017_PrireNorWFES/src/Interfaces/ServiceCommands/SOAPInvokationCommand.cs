@@ -1,10 +1,9 @@
 using System;
 using PrireNor.WFES.Interfaces.Model;
 using PrireNor.Defs;
-using Injection;
 using Prirenor.Injection;
-using PrireNor.Web.Interfaces.Interop;
-using PrireNor.Web.Interfaces.Interop.Model;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.Interop.ServiceInvokator;
 
 namespace PrireNor.WFES.Interfaces.ServiceCommands
 {

@@ -7,11 +7,10 @@ using Prirenor.UtilCommon;
 using Prirenor.BusinessEntities.Systems;
 using PrireNor.WFES.Interfaces.Model;
 using PrireNor.EntityManager.Entities;
-using PrireNor.EntityManager.Queries;
 using System.Xml;
 using PrireNor.EntityManager;
-using Injection;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Web.Interfaces.Interop;
 
 namespace PrireNor.WFES.Interfaces.ServiceCommands

@@ -2,8 +2,9 @@ using System.Diagnostics;
 using PrireNor.Defs;
 using PrireNor.WFES.ExceptionManagement.Interfaces;
 using PrireNor.WFES.Interfaces.Model;
-using PrireNor.Web.Interfaces.Interop;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.Web.Interfaces.Interop;
 
 namespace PrireNor.WFES.Interfaces.ServiceCommands
 {

@@ -1,5 +1,4 @@
 using System.Xml;
-using PrireNor.Web.Interfaces.DataServices;
 using Prirenor.UtilCommon;
 using PrireNor.WFES.Interfaces.DataServices;
 using PrireNor.Defs;

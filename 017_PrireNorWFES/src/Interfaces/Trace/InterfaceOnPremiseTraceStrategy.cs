@@ -1,4 +1,4 @@
-using Prirenor.Settings.CPathManager;
+using static Prirenor.Settings.CPathManager;
 using PrireNor.Defs.Traces;
 
 namespace PrireNor.WFES.Interfaces.Trace

@@ -4,7 +4,7 @@ using PrireNor.Web.Interfaces.MessageTemplate;
 
 namespace PrireNor.WFES.Messaging.Util
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class ExpressionResolver : IExpressionResolver
     {
         public string RenderTag(object apiWorkItem, string key, string userTimeZone)

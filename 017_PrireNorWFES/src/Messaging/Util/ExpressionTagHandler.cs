@@ -16,6 +16,7 @@ using PrireNor.Globalization.TimeZone;
 using PrireNor.Rules;
 using PrireNor.PAL;
 using Prirenor.UtilCommon;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Messaging.Util
 {

@@ -9,7 +9,7 @@ namespace PrireNor.WFES.Messaging.Util
     {
     }
     
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class RuleMessageResolve : IRuleMessageResolve
     {
 

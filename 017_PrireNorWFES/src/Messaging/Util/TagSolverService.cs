@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 
 namespace PrireNor.WFES.Messaging.Util
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class TagSolverService : ITagSolverService
     {
         private readonly IRuleMessageResolve _ruleMessageResolve;

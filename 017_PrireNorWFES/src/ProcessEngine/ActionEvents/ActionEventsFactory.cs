@@ -1,7 +1,7 @@
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.Metadata.ProcessEngine.ActionEvents;
 using PrireNor.WFES.ProcessEngine.ActionEvents.ExecuteActions;
 using System.Collections.Generic;

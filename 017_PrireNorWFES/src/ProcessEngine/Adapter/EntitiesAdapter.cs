@@ -8,7 +8,6 @@ namespace PrireNor.WFES.ProcessEngine.Adapter
 
     using PrireNor.Organization;
     using PrireNor.WFES;
-    using PrireNor.WFES.ProcessEngine.Export;
 
     internal static class EntitiesAdapter
     {

@@ -14,7 +14,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses
     /// <summary>
     /// One instance per web request.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.WebRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class AdhocProcessAuthorization : IAdhocProcessAuthorization
     {
         private readonly IMetadataManager metadataManager;

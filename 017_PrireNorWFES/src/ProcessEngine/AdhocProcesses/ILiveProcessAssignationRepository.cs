@@ -4,6 +4,7 @@ using Prirenor.Metadata.ProcessEngine.Assignations;
 
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses
 {
+    using Assignations = Prirenor.Metadata.ProcessEngine.Assignations.Assignations;
 	public interface ILiveProcessAssignationRepository
 	{
 		void CreateOrUpdateAdhocAssignation(Guid taskId, List<Precondition> preconditions, PerformersType? selectedPerformerType);

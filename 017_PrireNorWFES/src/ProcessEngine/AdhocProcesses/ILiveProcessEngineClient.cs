@@ -1,9 +1,7 @@
 using Prirenor.Metadata;
 using Prirenor.Metadata.Forms;
-using Prirenor.Metadata.Operationals;
 using Prirenor.Metadata.Process.AdHoc;
 using Prirenor.Metadata.ProcessEngine.Assignations;
-using Prirenor.Metadata.ProcessEngine.CaseNumbering;
 using PrireNor.Defs;
 using PrireNor.WFES;
 using System;
@@ -11,6 +9,7 @@ using System.Collections.Generic;
 
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses
 {
+    using Assignations = Prirenor.Metadata.ProcessEngine.Assignations.Assignations;
     /// <summary>
     /// The engine-side operations that live-process services depend on: change sets, forms,
     /// assignations, case numbering and cache eviction.

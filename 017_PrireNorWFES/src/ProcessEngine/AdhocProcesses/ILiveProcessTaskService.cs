@@ -4,6 +4,7 @@ using PrireNor.Web.Interfaces.AdhocProcesses.Model;
 using System;
 using System.Collections.Generic;
 using LanguageExt;
+using Expression = Prirenor.Metadata.Process.AdHoc.Expression;
 
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses
 {

@@ -7,6 +7,7 @@ using Prirenor.Metadata.ProcessEngine.Assignations;
 using Prirenor.Organization;
 using PrireNor.WFES.ProcessEngine.Settings;
 using PrireNor.Web.Interfaces.AdhocProcesses;
+using PrireNor.WFES.ProcessEngine.AdhocProcesses;
 
 namespace PrireNor.WFES.ProcessEngine.Assignations
 {

@@ -5,12 +5,10 @@ using System.Linq;
 using PrireNor.Authentication.Service;
 using PrireNor.Defs.BAEnvironment;
 using PrireNor.Web.Interfaces.BusinessRules;
-using PrireNor.Web.Interfaces.Interop.PushNotifications;
 using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Cache;
-using Prirenor.Metadata.Entities.Processes;
 using Prirenor.Metadata.Entities.UserProperties;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.ProcessEngine.Assignations;
@@ -22,6 +20,8 @@ using PrireNor.WFES.ProcessEngine.Settings;
 using PrireNor.WFES.ProcessEngine.Users;
 using Prirenor.MD.BusinessEntities.ProcessExecution;
 using Prirenor.UtilCommon.Interfaces.AssignationLog;
+using PrireNor.Interop.PushNotifications.Contracts;
+using PrireNor.Web.Interfaces.Interop.PushNotifications;
 
 namespace PrireNor.WFES.ProcessEngine.Assignations
 {

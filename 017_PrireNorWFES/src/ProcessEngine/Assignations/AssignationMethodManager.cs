@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using PrireNor.Web.Interfaces.BusinessRules;
-using PrireNor.WFES.Assignations;
 using PrireNor.WFES.ProcessEngine.Data;
 using PrireNor.WFES.ProcessEngine.Settings;
 using PrireNor.WFES.ProcessEngine.Users;

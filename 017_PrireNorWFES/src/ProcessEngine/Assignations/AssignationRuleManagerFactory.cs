@@ -1,14 +1,13 @@
 using System.Collections.Generic;
-using PrireNor.WFES.ProcessEngine.Assignations.AssignationRuleTypeSolver;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.Metadata.ProcessEngine.Assignations;
 
 namespace PrireNor.WFES.ProcessEngine.Assignations
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerCallContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]
     internal class AssignationRuleManagerFactory : FactoryBase<AssignationRuleType, IAssignationRuleRuleSolver>,
         IAssignationRuleManagerFactory
     {

@@ -6,7 +6,6 @@ using PrireNor.Organization;
 using Prirenor.Metadata.ProcessEngine.Assignations;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.Expression.Util.UserLanguage;
 
 namespace PrireNor.WFES.ProcessEngine.Assignations
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Text;
 using PrireNor.Web.Interfaces.BusinessRules;
-using PrireNor.WFES.Assignations;
 using PrireNor.WFES.ProcessEngine.Data;
 using PrireNor.WFES.ProcessEngine.Settings;
 using PrireNor.WFES.ProcessEngine.Users;

@@ -14,10 +14,12 @@ using PrireNor.Defs.TakeOwnership;
 using PrireNor.Organization;
 using PrireNor.Organization.UserDelegate;
 using PrireNor.WFES.ProcessEngine.Assignations.EveryOne;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.ProcessEngine.Assignations
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerLegacyRequest)]
+    using Assignations = Prirenor.Metadata.ProcessEngine.Assignations.Assignations;
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class TakeOwnershipManager : ITakeOwnershipManager
     {
         private readonly IAssignationManager _assignationManager;

@@ -8,7 +8,6 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
     using Prirenor.MD.BusinessEntities.ProcessExecution;
     using PrireNor.Organization;
     using Prirenor.Metadata.ProcessEngine.Assignations;
-    using Prirenor.Expression.Util.UserLanguage;
     using Prirenor.DA.Defs;
     using System.Data;
     using Prirenor.DA;

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.Metadata.ProcessEngine.Assignations;
 
 namespace PrireNor.WFES.ProcessEngine.Assignations
@@ -11,7 +11,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
     /// A solver is chosen by rule type. Expired and NotExpired share the expression solver, and a
     /// type with no entry here has no solver.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerTenant)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class UserPropertyRuleSolverFactory : FactoryBase<AssignationRuleType, IUserPropertyRuleSolver>, IUserPropertyRuleSolverFactory
     {
         public UserPropertyRuleSolverFactory(IDependencyInjector injector) : base(injector)

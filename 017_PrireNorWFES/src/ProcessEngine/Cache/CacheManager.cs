@@ -23,6 +23,11 @@ namespace PrireNor.WFES.ProcessEngine.Cache
             CCacheManager.GlobalCache.Add(prefix, key, value);
         }
 
+        void ICacheManager.Add(string prefix, string key, object value)
+        {
+            Add<object>(prefix, key, value);
+        }
+
         public void Add<T>(string prefix, string key, T value, DateTime expirationDate)
         {
             CCacheManager.GlobalCache.Add(prefix, key, value, expirationDate, CacheItemPriority.Normal);

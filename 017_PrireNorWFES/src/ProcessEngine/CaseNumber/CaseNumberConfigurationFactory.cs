@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Prirenor.WFES.ProcessEngine.CaseNumber.Configurations;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.Injection;
 
 namespace Prirenor.WFES.ProcessEngine.CaseNumber

@@ -1,6 +1,6 @@
-using Prirenor.Metadata.ProcessEngine.CaseNumbering;
 using PrireNor.WFES;
 using System;
+using Prirenor.Metadata.ProcessEngine.CaseNumbering;
 
 namespace Prirenor.WFES.ProcessEngine.CaseNumber
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Web.Interfaces.ProcessEngine.Models;

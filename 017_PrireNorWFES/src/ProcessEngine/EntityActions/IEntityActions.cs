@@ -1,4 +1,3 @@
-using Prirenor.Web.Interfaces.BusinessEntities.Model;
 using Prirenor.Web.Interfaces.ProcessEngine.Models;
 using PrireNor.EntityManager;
 

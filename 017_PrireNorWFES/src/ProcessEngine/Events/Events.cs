@@ -60,13 +60,5 @@ namespace PrireNor.WFES.ProcessEngine.Events
 
     }
 
-    /// <summary>
-    /// The Types of events
-    /// </summary>
-    public enum TypeEventExecute
-    {
-        /// <summary>Create Case
-        /// </summary>
-        CreateCase
-    }
+    // TypeEventExecute is 094's (PrireNor.Web.Interfaces), the enum that IEvent takes; this copy repeated it.
 }

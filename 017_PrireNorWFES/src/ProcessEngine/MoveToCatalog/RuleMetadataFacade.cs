@@ -1,6 +1,5 @@
 using System;
 using PrireNor.Rules;
-using PrireNor.Rules.CatalogRulesRT;
 using PrireNor.WFES.ProcessEngine.MoveToCatalog;
 
 namespace PrireNor.WFES.ProcessEngine.MoveToCatalog

@@ -2,6 +2,7 @@ using PrireNor.PAL;
 using PrireNor.Web.Interfaces.Plans;
 using PrireNor.Web.Interfaces.Plans.Model;
 using System;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.ProcessEngine.PlanBoard
 {

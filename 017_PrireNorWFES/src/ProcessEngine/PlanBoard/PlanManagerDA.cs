@@ -1,5 +1,4 @@
 using PrireNor.Defs;
-using PrireNor.WFES.ExceptionManagement.Base;
 using PrireNor.WFES.ExceptionManagement.DA;
 using PrireNor.Web.Interfaces.Plans;
 using System;

@@ -11,7 +11,7 @@ using Filter = PrireNor.Web.Interfaces.Rest.Filter;
 
 namespace PrireNor.WFES.ProcessEngine.PlanBoard
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerCallContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]
     public class PlanMetadataManager : IPlanMetadataManager
     {
         private readonly ICacheManager _cacheManager;

@@ -2,7 +2,6 @@ using System;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Metadata.ProcessEngine.CaseNumbering;
 using Prirenor.WFES.ProcessEngine.Sequence.Data;
 
 namespace Prirenor.WFES.ProcessEngine.Sequence

@@ -5,7 +5,6 @@ namespace PrireNor.WFES.ProcessEngine.Trace
 {
     using System.Diagnostics;
 
-    using PrireNor.Commons.Trace;
 
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class TraceManager : ITraceManager

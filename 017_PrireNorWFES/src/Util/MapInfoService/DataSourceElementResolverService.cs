@@ -11,7 +11,7 @@ namespace PrireNor.WFES.Util.MapInfoService
     /// field's concrete type. Model xpath fields go to the model resolver and literal xpath fields
     /// go to the literal resolver.
     /// </summary>
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = LifetimeScopeType.Thread)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class DataSourceElementResolverService : IMappingFieldResolverService
     {
         private IMappingFieldResolverFactory _resolverFactory;

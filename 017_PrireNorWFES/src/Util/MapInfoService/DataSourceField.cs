@@ -6,7 +6,7 @@ namespace PrireNor.WFES.Util.MapInfoService
 {
     using Prirenor.Injection.Attributes;
     using Prirenor.Injection.Factories;
-    using Prirenor.Injection.Factories.Bind;
+    using static Prirenor.Injection.Factories.Bind;
 
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     class DataSourceFieldFactoryKeyTypeMapping : FactoryBase<XpathType, IDataSourceField>, IDataSourceFieldFactory

@@ -10,7 +10,6 @@ using Prirenor.Interfaces.Entities;
 using Prirenor.DA.Defs;
 using PrireNor.PAL;
 using PrireNor.WFES.Util.MapInfoService.Model;
-using PrireNor.WFES.Util.MapInfoService.Model.MapInfo;
 using Newtonsoft.Json.Linq;
 using PrireNor.EntityManager.Entities;
 using Prirenor.BusinessEntities.Forms;
@@ -23,7 +22,7 @@ using Prirenor.Settings;
 
 namespace PrireNor.WFES.Util.MapInfoService
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Dependency)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
     [Serializable]
     internal class StoreInfoProviderService : IStoreInfoProviderService
     {

@@ -1,13 +1,11 @@
 using System;
 using PrireNor.EntityManager;
-using PrireNor.PAL.Action;
 using PrireNor.Web.Interfaces.PAL;
 
 namespace PrireNor.WFES.Util.WFE
 {
     using Prirenor.Injection.Attributes;
     using Prirenor.Injection.ServiceLocator;
-    using PrireNor.Metadata.Services.Organization.Targets;
 
     /// <summary>
     /// Lazy component to help the legacy code resolving the IProcessEntityInitializer interface

@@ -1,11 +1,9 @@
 using Prirenor.Metadata.Process.AdHoc;
 using PrireNor.Cache;
 using PrireNor.WFES.DA;
-using PrireNor.WFES.ProcessEngine.CaseData;
-using PrireNor.WFES.ProcessEngine.Terms;
-using PrireNor.WFES.WFE.DA.Definition;
 using System;
 using System.Diagnostics;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.AdhocTask
 {

@@ -1,5 +1,5 @@
-using PrireNor.WFES.WFE.AdhocProcess;
 using Prirenor.Metadata.Process.AdHoc;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.AdhocTask
 {

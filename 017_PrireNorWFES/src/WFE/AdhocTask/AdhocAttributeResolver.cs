@@ -13,6 +13,7 @@ using LanguageExt;
 
 namespace PrireNor.WFES.WFE.AdhocTask
 {
+    using System.Collections.Generic;
     /// <summary>
     /// This resolves &lt;Tag&gt; placeholders and recipient attributes against an ad hoc case's
     /// scope and schema.

@@ -9,6 +9,7 @@ using static LanguageExt.Prelude;
 
 namespace PrireNor.WFES.WFE.AdhocTask
 {
+    using System.Collections.Generic;
     internal static class AdhocEmailAddressResolver
     {
         /// <summary>

@@ -4,17 +4,18 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using PrireNor.Defs.Mail;
 using PrireNor.EntityManager.Entities;
-using Prirenor.Interfaces.AdhocEntitiesGenerator;
 using Prirenor.Metadata.Process.AdHoc;
 using PrireNor.PAL.XPath;
-using Prirenor.WFES.ProcessEngine.Intercepters;
 using PrireNor.WFES.Util;
 using LanguageExt;
 using PrireNor.WFES.Alerts;
 using static LanguageExt.Prelude;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.AdhocTask
 {
+    using AdhocTask = Prirenor.Metadata.Process.AdHoc.AdhocTask;
+    using System.Collections.Generic;
     /// <summary>
     /// Automatic task that sends the configured notification, then moves straight on to its
     /// successors.
@@ -26,13 +27,13 @@ namespace PrireNor.WFES.WFE.AdhocTask
         /// b".
         /// </summary>
         private const string CRLF_PATTERN = "\\r\\n?|\\n"; //Use the | to add more characters to remove. Such as break lines (\\r\\n?|\\n) or tabs (\\t*)
-        private readonly PrireNor.Web.Interfaces.AdhocProcesses.ILiveProcessTaskService taskService;
+        private readonly PrireNor.WFES.ProcessEngine.AdhocProcesses.ILiveProcessTaskService taskService;
         private readonly PrireNor.WFES.Messaging.ISystemMessagesService _systemMessagesService;
         private readonly PrireNor.Defs.Mail.IMailService mailService;
 
         public AdhocEmailTask() 
         {
-            taskService = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.AdhocProcesses.ILiveProcessTaskService>.Service;
+            taskService = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.WFES.ProcessEngine.AdhocProcesses.ILiveProcessTaskService>.Service;
             _systemMessagesService = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.WFES.Messaging.ISystemMessagesService>.Service;
             mailService = new Messaging.CMailer();
         }

@@ -2,6 +2,7 @@ using System;
 using PrireNor.WFES.Alerts;
 using PrireNor.WFES.DA;
 using Prirenor.Metadata.Process.AdHoc;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.AdhocTask
 {
@@ -9,7 +10,7 @@ namespace PrireNor.WFES.WFE.AdhocTask
     /// Start task of an ad-hoc process: registers the working user on the case, then follows the
     /// start task's successors.
     /// </summary>
-    public class AdhocStartTask : PrireNor.WFES.WFE.CStartTask
+    public class AdhocStartTask : PrireNor.WFES.CStartTask
     {
         public override void onEnter(PrireNor.Defs.ETaskEventType tskEvtType, CWorkItem workItem)
         {

@@ -1,12 +1,12 @@
 using PrireNor.WFES.DA;
 using Prirenor.DA;
-using Prirenor.Diagnostics.Collector.Attributes;
 using Prirenor.Scheduler.Framework.Hangfire;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using System;
 using System.Data;
 using System.Linq.Expressions;
+using Prirenor.Diagnostics.Collector.Attributes;
 
 namespace PrireNor.WFES.WFE.AsynchExecution
 {

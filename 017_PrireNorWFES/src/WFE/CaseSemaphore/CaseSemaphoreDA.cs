@@ -1,7 +1,7 @@
-using Prirenor.Diagnostics.Collector.Attributes;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using System;
+using Prirenor.Diagnostics.Collector.Attributes;
 
 namespace PrireNor.WFES.WFE.CaseSemaphore
 {

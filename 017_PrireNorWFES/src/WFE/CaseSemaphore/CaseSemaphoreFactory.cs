@@ -1,5 +1,5 @@
-using Prirenor.Diagnostics.Collector.Attributes;
 using Prirenor.Settings;
+using Prirenor.Diagnostics.Collector.Attributes;
 
 namespace PrireNor.WFES.WFE.CaseSemaphore
 {

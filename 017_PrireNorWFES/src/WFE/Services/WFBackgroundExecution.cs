@@ -8,7 +8,7 @@ using Hangfire.Server;
 
 namespace PrireNor.WFES.WFE.Services
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerApplication)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
     public class WFBackgroundExecution : IWFBackgroundExecution
     {
         public void DoAsynchExecutionsJob(PerformContext backgroundJobContext, AsynchWorkitemVO asynchWorkitemInfo)

@@ -6,7 +6,7 @@ using PrireNor.Web.Interfaces.WorkflowEngine;
 
 namespace PrireNor.WFES.WFE.Services
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerApplication)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
     internal class WFEDelayedActions : IWFEDelayedActions
     {
         void IWFEDelayedActions.AddAction(Action delayedAction)

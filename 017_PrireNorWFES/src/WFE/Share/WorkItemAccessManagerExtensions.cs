@@ -3,6 +3,7 @@ using Prirenor.Injection;
 using System.Linq;
 using PrireNor.Defs;
 using PrireNor.Organization.UserDelegate;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.Share
 {

@@ -8,9 +8,9 @@ using Prirenor.UtilCommon.Scheduler.Enum;
 using PrireNor.Scheduler;
 using PrireNor.Web.Interfaces.Scheduler;
 using PrireNor.Web.Interfaces.WorkflowEngine;
-using PrireNor.WFES.ProcessEngine.Definition.Entities;
 using System;
 using System.Collections.Generic;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.Task
 {

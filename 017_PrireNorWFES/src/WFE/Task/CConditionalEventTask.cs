@@ -6,11 +6,12 @@ using Prirenor.EntityManager.Services.Triggers;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.ProcessTriggers;
 using Prirenor.Interfaces.MetadataManager;
-using Prirenor.Cache;
+using PrireNor.Cache;
 using Prirenor.EntityManager.Services;
 using Prirenor.BusinessEntities.Entities;
-using Prirenor.DataServices.DataContext;
+using static Prirenor.DataServices.DataContext;
 using PrireNor.Rules;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.Task
 {

@@ -5,6 +5,7 @@ using Prirenor.Injection;
 using Prirenor.EntityManager.Services.Triggers;
 using Prirenor.Metadata.ProcessTriggers;
 using Prirenor.BusinessEntities.Triggers;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.Task
 {

@@ -3,15 +3,15 @@ using System.Linq;
 using System.Collections.Generic;
 using PrireNor.Cache;
 using Prirenor.Injection;
-using Prirenor.DataServices.DataContext;
+using static Prirenor.DataServices.DataContext;
 using Prirenor.BusinessEntities.Entities;
 using Prirenor.BusinessEntities.Triggers;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Cache.Cache;
 using Prirenor.Metadata.ProcessTriggers;
 using Prirenor.Interfaces.MetadataManager;
 using PrireNor.Rules;
 using PrireNor.Web.Interfaces.Entities;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.Task
 {

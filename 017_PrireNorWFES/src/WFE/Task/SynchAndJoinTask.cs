@@ -1,5 +1,4 @@
 using PrireNor.Defs;
-using PrireNor.DAL.CacheManager.ExtMethods;
 using Prirenor.DA;
 
 namespace PrireNor.WFES.WFE.Task

@@ -1,7 +1,5 @@
 using PrireNor.Defs;
-using PrireNor.DAL.CacheManager.ExtMethods;
 using Prirenor.DA;
-using PrireNor.WFES.WFE.Task.LinkTasks;
 
 namespace PrireNor.WFES.WFE.Task
 {

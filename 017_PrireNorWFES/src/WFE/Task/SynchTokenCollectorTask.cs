@@ -2,16 +2,11 @@ using System;
 using PrireNor.Defs;
 using Prirenor.DA;
 using PrireNor.WFES.DA;
-using PrireNor.WFES.DAL;
-using PrireNor.DAL.CacheManager.ExtMethods;
 using System.Linq;
 using Prirenor.BusinessEntities;
 using PrireNor.PAL;
-using Prirenor.EntityManager.CacheManager.CacheData;
 using Prirenor.EntityManager.Services.Triggers;
 using Prirenor.Injection;
-using Prirenor.Log.Loggers.Common;
-using PrireNor.WFES.BackgroundProcesses;
 
 namespace PrireNor.WFES.WFE.Task
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using PrireNor.Authentication;
 using PrireNor.Defs;
-using PrirenorLogManager = Prirenor.UtilCommon.LogManager;
 using BusEntities = Prirenor.BusinessEntities;
 using PrireNor.PAL;
 using PrireNor.PAL.XPath;

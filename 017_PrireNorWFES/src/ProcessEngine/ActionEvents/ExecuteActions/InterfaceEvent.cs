@@ -1,8 +1,5 @@
 using Prirenor.Metadata.ProcessEngine.ActionEvents;
 using PrireNor.WFES.Interfaces.DataServices;
-using PrireNor.WFES.Interfaces.WfeManagers;
-using PrireNor.WFES.Constants;
-using PrireNor.WFES.ProcessEngine.DataServices;
 using PrireNor.WFES.Interfaces.Model;
 
 namespace PrireNor.WFES.ProcessEngine.ActionEvents.ExecuteActions

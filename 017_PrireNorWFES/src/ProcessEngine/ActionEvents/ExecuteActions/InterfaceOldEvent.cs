@@ -1,7 +1,7 @@
-using Prirenor.Metadata.Metadata;
 using Prirenor.Metadata.ProcessEngine.ActionEvents;
 using PrireNor.WFES.Interfaces.DataServices;
 using PrireNor.WFES.Interfaces.Model;
+using Prirenor.MD.Services.Metadata;
 
 namespace PrireNor.WFES.ProcessEngine.ActionEvents.ExecuteActions
 {

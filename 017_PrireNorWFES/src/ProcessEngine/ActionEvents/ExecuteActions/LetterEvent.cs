@@ -1,6 +1,6 @@
-using Prirenor.Metadata.Metadata;
 using Prirenor.Metadata.ProcessEngine.ActionEvents;
 using PrireNor.WFES.ProcessEngine.Letters;
+using Prirenor.MD.Services.Metadata;
 
 namespace PrireNor.WFES.ProcessEngine.ActionEvents.ExecuteActions
 {

@@ -4,12 +4,9 @@ using System.Linq;
 using PrireNor.Web.Interfaces.MessageTemplate;
 using Prirenor.Metadata.ProcessEngine.ActionEvents;
 using PrireNor.WFES.ProcessEngine.Settings;
-using PrireNor.WFES.ProcessEngine.TaskTransfer.DataServices;
 using PrireNor.Organization.UserDelegate;
 using PrireNor.Organization;
 using PrireNor.PAL;
-using PrireNor.WFES.Interfaces.TaskTransfer.DataAccess;
-using PrireNor.WFES.Interfaces.TaskTransfer.DataModel;
 
 namespace PrireNor.WFES.ProcessEngine.ActionEvents.ExecuteActions
 {

@@ -4,7 +4,7 @@ using Prirenor.DA.Defs;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
 {

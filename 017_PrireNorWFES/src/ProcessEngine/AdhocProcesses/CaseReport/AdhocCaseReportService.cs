@@ -20,7 +20,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
     /// Service that checks report permissions, runs paged case searches over a process group and
     /// exports the full result set to a spreadsheet.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerLifetimeScope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class AdhocCaseReportService : IAdhocCaseReportService
     {
         private readonly ILiveProcessCollaborationService collaborationService;

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using AssignationsExtension = Prirenor.Metadata.ProcessEngine.Assignations.AssignationsExtension;
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Repository
 {
+    using Assignations = Prirenor.Metadata.ProcessEngine.Assignations.Assignations;
     /// <summary>
     /// Every write evicts the task's entry in the "PE_ASSIGNATIONS" cache group, even when the
     /// write throws.

@@ -14,7 +14,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Repository
     /// <summary>
     /// Scoped lifetime, but the cache lock is static, so all instances share it.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class LiveProcessCatalogRepository : ILiveProcessRepository
     {
         private const string ADHOC_PROCESS_SYNC_LIST = "adhoc-process-sync-list";

@@ -11,6 +11,8 @@ using Prirenor.Trace.Audit.Logs.Model.Enums;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 {

@@ -18,6 +18,7 @@ using System.Collections.Generic;
 
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 {
+    using Assignations = Prirenor.Metadata.ProcessEngine.Assignations.Assignations;
     /// <summary>
     /// Registered as a singleton, so every caller shares the injected managers.
     /// </summary>

@@ -19,15 +19,18 @@ using LanguageExt;
 using Prirenor.Metadata.ProcessEngine.CaseNumbering;
 using Prirenor.Metadata.ProcessEngine.Assignations;
 using Newtonsoft.Json.Linq;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
+using Prirenor.MD.BusinessEntities.Security;
 
 
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 {
+    using Assignations = Prirenor.Metadata.ProcessEngine.Assignations.Assignations;
 
     /// <summary>
     ///     Business Logic Manager Process, Tasks and their Diagram
     /// </summary>
-    [DefaultInterfaceImplementationAttribute(LifetimeScope = LifetimeScopeType.SessionPerRequest)]
+    [DefaultInterfaceImplementationAttribute(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class LiveProcessService : ILiveProcessService
     {
         private readonly ILiveProcessTaskService taskService;

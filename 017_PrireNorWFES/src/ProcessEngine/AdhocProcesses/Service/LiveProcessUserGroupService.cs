@@ -22,6 +22,9 @@ using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.Web.Interfaces.ProcessEngine;
 using Newtonsoft.Json;
 using Vision.Util;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
+using Prirenor.MD.BusinessEntities.Security;
 
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 {
@@ -387,6 +390,11 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
         }
 
         private static readonly List<UserInfoGuidVO> EMPTY_LIST = new List<UserInfoGuidVO>();
+
+        public List<UserInfoGuidVO> GetLiveProcessUsersByUserGroup(Guid groupId, bool includeUserPicture)
+        {
+            return GetLiveProcessUsersByUserGroup(groupId, includeUserPicture, null);
+        }
 
         public List<UserInfoGuidVO> GetLiveProcessUsersByUserGroup(Guid groupId, bool includeUserPicture, bool? includeDisabledUsers)
         {

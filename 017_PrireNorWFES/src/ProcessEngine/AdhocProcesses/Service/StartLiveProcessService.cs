@@ -4,6 +4,7 @@ using System.Linq;
 using Prirenor.Injection.Attributes;
 using PrireNor.Web.Interfaces.AdhocProcesses.Model;
 using PrireNor.Web.Interfaces.BL;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 {

@@ -1,5 +1,6 @@
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.Task.Synchronization
 {

@@ -7,23 +7,22 @@ using PrireNor.Defs;
 using PrireNor.Cache;
 using Prirenor.DA;
 using PrireNor.WFES.DA;
-using PrireNor.WFES.DAL;
-using PrireNor.Schema;
 using Prirenor.BusinessEntities;
-using Prirenor.Cache;
+using PrireNor.Cache;
 using Prirenor.Injection.Attributes;
 using PrireNor.Authentication.Service;
 using Prirenor.Settings;
 using PrireNor.WFES.WFE.Task.Synchronization;
 using Prirenor.Injection;
 using Prirenor.UtilCommon.Logger.EventLogCore;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.Task.Synchronization
 {
     /// <summary>
     /// One instance per application. All its state is static and shared by every caller.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerApplication)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Singleton)]
     public class SubProcessMultiInstanceWorkitemMonitor : IWorkitemMonitor
     {
         private static readonly string EXCEPTION_MESSAGE = "[Workitem Monitor] Can't close remaining parent WorkItem: {0}, Error: \n{1}";
