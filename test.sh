@@ -15,8 +15,9 @@ rm -f TestResults/*.xml
 # WinForms needs a display: one Xvfb for the whole run when there is none.
 if [ -z "${DISPLAY:-}" ] && command -v Xvfb >/dev/null; then
   dfile=$(mktemp)
-  # -displayfd: Xvfb picks a free display and writes its number once it accepts clients.
-  Xvfb -displayfd 9 -nolisten tcp 9>"$dfile" >/dev/null 2>&1 & xvfb=$!
+  # -displayfd: Xvfb picks a free display and writes its number once it accepts clients;
+  # -noreset: no server reset (and refused connections) each time the last client leaves.
+  Xvfb -displayfd 9 -nolisten tcp -noreset 9>"$dfile" >/dev/null 2>&1 & xvfb=$!
   trap 'kill $xvfb 2>/dev/null; rm -f "$dfile"' EXIT
   for i in $(seq 1 600); do [ -s "$dfile" ] && break; sleep 0.1; done
   export DISPLAY=":$(head -n 1 "$dfile")"

@@ -20,6 +20,10 @@ namespace PrireNor.PM.BusinessEntities
         Report,
         WebPage,
         WebForm,
-        HTMLMessage
+        HTMLMessage,
+
+        // Added: the action kinds the action editors of PrireNor.PM.UI.Controls name.
+        Action,
+        Link
     }
 }

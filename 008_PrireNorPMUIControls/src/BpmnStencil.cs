@@ -1513,7 +1513,7 @@ namespace PrireNor.PM.UI.Controls
 		private ElementDescriptor GetItemType(string itemName, BaseItem sender)
 		{
 			ElementDescriptor elementToReturn = new ElementDescriptor();
-			elementToReturn.Options = ElementTypeOptions.Normal;
+			elementToReturn.Options = ElementTypeOptions.None;
 
 			CustomArtifactType customArtifactType = sender.Tag as CustomArtifactType;
 			// Custom artifact buttons are named "btnCustomArtifact|<id>", which matches no case,
@@ -1526,17 +1526,17 @@ namespace PrireNor.PM.UI.Controls
 			switch (itemName)
 			{
 				case "btnDataObject": elementToReturn.Type = ElementType.DataObject; break;
-                        case "btnDataStore": elementToReturn.Type = ElementType.DataStore; break;
+                        case "btnDataStore": elementToReturn.Type = ElementType.DataStoreReference; break;
 					case "btnGroup": elementToReturn.Type = ElementType.Group; break;
-					case "btnAnnotation": elementToReturn.Type = ElementType.Annotation; break;
-					case "btnImage": elementToReturn.Type = ElementType.Image; break;
+					case "btnAnnotation": elementToReturn.Type = ElementType.TextAnnotation; break;
+					case "btnImage": elementToReturn.Type = ElementType.ImageArtifact; break;
 					case "btnHeader": elementToReturn.Type = ElementType.Header; break;
-					case "btnFormattedText": elementToReturn.Type = ElementType.FormattedText; break;
+					case "btnFormattedText": elementToReturn.Type = ElementType.FormattedTextArtifact; break;
 					case "btnCustomArtifact":
-					elementToReturn.Type = ElementType.Custom;
+					elementToReturn.Type = ElementType.CustomArtifact;
 					elementToReturn.CustomArtifactTypeId = customArtifactType.Id; break;
 
-					case "btnPool": elementToReturn.Type = ElementType.Pool; break;
+					case "btnPool": elementToReturn.Type = ElementType.Participant; break;
 					case "btnLane": elementToReturn.Type = ElementType.Lane; break;
 					case "btnMilestone": elementToReturn.Type = ElementType.Milestone; break;
 
@@ -1545,7 +1545,7 @@ namespace PrireNor.PM.UI.Controls
 					case "btnAssociation": elementToReturn.Type = ElementType.Association; break;
 
                     case "btnTask":
-					case "btnNoneTask":			elementToReturn.Type = ElementType.NoneTask;			break;
+					case "btnNoneTask":			elementToReturn.Type = ElementType.AbstractTask;			break;
 					case "btnUserTask":			elementToReturn.Type = ElementType.UserTask;			break;
 					case "btnServiceTask":		elementToReturn.Type = ElementType.ServiceTask;			break;
 					case "btnReceiveTask":		elementToReturn.Type = ElementType.ReceiveTask;			break;
@@ -1560,15 +1560,15 @@ namespace PrireNor.PM.UI.Controls
 
                     case "btnGateways":
 					case "btnDataBased": elementToReturn.Type = ElementType.ExclusiveGateway;		break;
-					case "btnEventBased": elementToReturn.Type = ElementType.EventBaseGateway;		break;
+					case "btnEventBased": elementToReturn.Type = ElementType.EventBasedGateway;		break;
 					case "btnInclusive":  elementToReturn.Type = ElementType.InclusiveGateway;		break;
 					case "btnComplex":	elementToReturn.Type = ElementType.ComplexGateway;		break;
 					case "btnParallel":	elementToReturn.Type = ElementType.ParallelGateway;		break;
-					case "btnParallelEventBased": elementToReturn.Type = ElementType.ParallelEventBasedGateway;		break;
-					case "btnExclusiveEventBased": elementToReturn.Type = ElementType.ExclusiveEventBasedGateway;		break; 
+					case "btnParallelEventBased": elementToReturn.Type = ElementType.EventBasedGatewayParallel;		break;
+					case "btnExclusiveEventBased": elementToReturn.Type = ElementType.EventBasedGatewayExclusive;		break; 
 
                     case "btnStartEvents":
-					case "btnStart": elementToReturn.Type = ElementType.Start;				break;
+					case "btnStart": elementToReturn.Type = ElementType.NoneStart;				break;
 					case "btnMessageStart": elementToReturn.Type = ElementType.MessageStart;		break;
 					case "btnTimerStart": elementToReturn.Type = ElementType.TimerStart;			break;
 					case "btnConditionalStart": elementToReturn.Type = ElementType.ConditionalStart;	break;
@@ -1582,23 +1582,23 @@ namespace PrireNor.PM.UI.Controls
                     case "btnIntermediateEvents":
 					// Only the plain, compensate and escalation intermediate events are marked
 					// Throwing; every other element keeps Normal.
-					case "btnEvent": elementToReturn.Options = ElementTypeOptions.Throwing; elementToReturn.Type = ElementType.Event; break; 
-					case "btnMessageEvent": elementToReturn.Type = ElementType.MessageEvent;		break;
-					case "btnTimerEvent": elementToReturn.Type = ElementType.TimerEvent;			break;
-					case "btnCompensateEvent": elementToReturn.Options = ElementTypeOptions.Throwing; elementToReturn.Type = ElementType.CompensateEvent;		break;
-					case "btnConditionalEvent": elementToReturn.Type = ElementType.ConditionalEvent;	break;
-					case "btnLinkEvent": elementToReturn.Type = ElementType.LinkEvent;				break;
-					case "btnSignalEvent": elementToReturn.Type = ElementType.SignalEvent;			break;
-					case "btnMultipleEvent": elementToReturn.Type = ElementType.MultipleEvent;		break;
-					case "btnParallelMultipleEvent": elementToReturn.Type = ElementType.ParallelMultipleEvent;	break;
-					case "btnEscalationEvent": elementToReturn.Options = ElementTypeOptions.Throwing; elementToReturn.Type = ElementType.EscalationEvent;		break;
+					case "btnEvent": elementToReturn.Options = ElementTypeOptions.IntermediateEventThrow; elementToReturn.Type = ElementType.NoneIntermediate; break; 
+					case "btnMessageEvent": elementToReturn.Type = ElementType.MessageIntermediate;		break;
+					case "btnTimerEvent": elementToReturn.Type = ElementType.TimerIntermediate;			break;
+					case "btnCompensateEvent": elementToReturn.Options = ElementTypeOptions.IntermediateEventThrow; elementToReturn.Type = ElementType.CompensationIntermediate;		break;
+					case "btnConditionalEvent": elementToReturn.Type = ElementType.ConditionalIntermediate;	break;
+					case "btnLinkEvent": elementToReturn.Type = ElementType.LinkIntermediate;				break;
+					case "btnSignalEvent": elementToReturn.Type = ElementType.SignalIntermediate;			break;
+					case "btnMultipleEvent": elementToReturn.Type = ElementType.MultipleIntermediate;		break;
+					case "btnParallelMultipleEvent": elementToReturn.Type = ElementType.ParallelMultipleIntermediate;	break;
+					case "btnEscalationEvent": elementToReturn.Options = ElementTypeOptions.IntermediateEventThrow; elementToReturn.Type = ElementType.EscalationIntermediate;		break;
 
                     case "btnEndEvents":
-					case "btnEnd": elementToReturn.Type = ElementType.End;				break;
+					case "btnEnd": elementToReturn.Type = ElementType.NoneEnd;				break;
 					case "btnMessageEnd": elementToReturn.Type = ElementType.MessageEnd;		break;
 					case "btnErrorEnd": elementToReturn.Type = ElementType.ErrorEnd;			break;
 					case "btnCancelEnd": elementToReturn.Type = ElementType.CancelEnd;		break;
-					case "btnCompensateEnd": elementToReturn.Type = ElementType.CompensateEnd;		break;
+					case "btnCompensateEnd": elementToReturn.Type = ElementType.CompensationEnd;		break;
 					case "btnSignalEnd": elementToReturn.Type = ElementType.SignalEnd;			break;
 					case "btnTerminateEnd": elementToReturn.Type = ElementType.TerminateEnd;		break;
 					case "btnMultipleEnd": elementToReturn.Type = ElementType.MultipleEnd;		break;

@@ -11,8 +11,11 @@ using System.Windows.Forms;
 
 namespace DevComponents.DotNetBar
 {
-    public class RibbonBar : Control
+    public class RibbonBar : Control, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly SubItemsCollection _items = new SubItemsCollection();
         private readonly ElementStyle _backgroundStyle = new ElementStyle();
         private readonly ElementStyle _backgroundMouseOverStyle = new ElementStyle();
@@ -50,8 +53,11 @@ namespace DevComponents.DotNetBar
         public void RecalcLayout() { _strip.Rebuild(); }
     }
 
-    public class Bar : Control
+    public class Bar : Control, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly SubItemsCollection _items = new SubItemsCollection();
         private readonly ItemStrip _strip;
 
@@ -203,20 +209,27 @@ namespace DevComponents.DotNetBar
         public eEventSource EventSource { get; }
     }
 
-    public class TabStrip : Control
+    public class TabStrip : Control, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         public delegate void SelectedTabChangedEventHandler(object sender, TabStripTabChangedEventArgs e);
     }
 
     /// <summary>TabControl: a header strip of buttons over the attached panel of the selected tab.</summary>
-    public class TabControl : Control
+    public class TabControl : Control, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly TabsCollection _tabs;
         private readonly ToolStrip _header = new ToolStrip { Dock = DockStyle.Top, GripStyle = ToolStripGripStyle.Hidden };
         private TabItem _selected;
 
         public TabControl()
         {
+            SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             _tabs = new TabsCollection(this);
             Controls.Add(_header);
         }
@@ -295,8 +308,11 @@ namespace DevComponents.DotNetBar
     }
 
     /// <summary>The strip of tab buttons of a SuperTabControl.</summary>
-    public class SuperTabStrip : ToolStrip
+    public class SuperTabStrip : ToolStrip, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         internal SuperTabStrip() { Dock = DockStyle.Top; GripStyle = ToolStripGripStyle.Hidden; }
         public Font SelectedTabFont { get; set; }
         public ColorScheme ColorScheme { get; } = new ColorScheme();
@@ -343,8 +359,11 @@ namespace DevComponents.DotNetBar
     }
 
     /// <summary>SuperTabControl: a strip of tab buttons over the attached panel of the selected tab.</summary>
-    public class SuperTabControl : Control
+    public class SuperTabControl : Control, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly SuperTabStrip _strip = new SuperTabStrip();
         private readonly SuperTabStripItem _stripItem = new SuperTabStripItem();
         private readonly SubItemsCollection _tabs = new SubItemsCollection();

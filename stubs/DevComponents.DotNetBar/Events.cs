@@ -51,8 +51,11 @@ namespace DevComponents.DotNetBar
 namespace DevComponents.DotNetBar.Controls
 {
     /// <summary>ProgressBarX: a WinForms ProgressBar with a background style.</summary>
-    public class ProgressBarX : System.Windows.Forms.ProgressBar
+    public class ProgressBarX : System.Windows.Forms.ProgressBar, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         public ElementStyle BackgroundStyle { get; } = new ElementStyle();
     }
 }

@@ -45,6 +45,7 @@ namespace DevComponents.DotNetBar
             shown.Click += (s, e) => item.RaiseClick();
             shown.DoubleClick += (s, e) => item.RaiseDoubleClick();
             shown.MouseDown += (s, e) => item.RaiseMouseDown(e);
+            shown.MouseUp += (s, e) => item.RaiseMouseUp(e);
             shown.MouseHover += (s, e) => item.RaiseMouseHover();
             shown.MouseLeave += (s, e) => item.RaiseMouseLeave();
             Items.Add(shown);

@@ -5,8 +5,11 @@ using System.Windows.Forms;
 
 namespace DevComponents.DotNetBar
 {
-    public class ItemPanel : Panel
+    public class ItemPanel : Panel, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly SubItemsCollection _items = new SubItemsCollection();
         private readonly ElementStyle _backgroundStyle = new ElementStyle();
         private readonly ItemStrip _strip;

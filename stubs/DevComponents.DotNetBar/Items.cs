@@ -44,6 +44,7 @@ namespace DevComponents.DotNetBar
         public event EventHandler Click;
         public event EventHandler DoubleClick;
         public event MouseEventHandler MouseDown;
+        public event MouseEventHandler MouseUp;
         public event EventHandler MouseHover;
         public event EventHandler MouseLeave;
 
@@ -58,6 +59,13 @@ namespace DevComponents.DotNetBar
         protected virtual void OnClick(EventArgs e) { Click?.Invoke(this, e); }
         internal void RaiseDoubleClick() { DoubleClick?.Invoke(this, EventArgs.Empty); }
         internal void RaiseMouseDown(MouseEventArgs e) { MouseDown?.Invoke(this, e); }
+        internal void RaiseMouseUp(MouseEventArgs e) { MouseUp?.Invoke(this, e); }
+
+        /// <summary>Whether the item's sub-items popup is open.</summary>
+        public bool Expanded { get; set; }
+
+        /// <summary>Size the item takes in its host.</summary>
+        public Size Size { get; set; }
         internal void RaiseMouseHover() { MouseHover?.Invoke(this, EventArgs.Empty); }
         internal void RaiseMouseLeave() { MouseLeave?.Invoke(this, EventArgs.Empty); }
 
@@ -93,8 +101,6 @@ namespace DevComponents.DotNetBar
         public Size FixedSize { get; set; }
         public Point PopupLocation { get; set; }
         public int SubItemsExpandWidth { get; set; }
-        /// <summary>Whether the item's sub-items popup is open.</summary>
-        public bool Expanded { get; set; }
         public int ImageIndex { get; set; }
 
         public bool Checked

@@ -5,8 +5,11 @@ using System.Windows.Forms;
 
 namespace DevComponents.DotNetBar
 {
-    public class LabelX : Label
+    public class LabelX : Label, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly ElementStyle _backgroundStyle = new ElementStyle();
 
         public ElementStyle BackgroundStyle { get { return _backgroundStyle; } }

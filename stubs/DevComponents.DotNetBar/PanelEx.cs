@@ -5,8 +5,11 @@ using System.Windows.Forms;
 
 namespace DevComponents.DotNetBar
 {
-    public class PanelEx : Panel
+    public class PanelEx : Panel, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly ItemStyle _style = new ItemStyle();
 
         public Color CanvasColor { get; set; }

@@ -13,8 +13,11 @@ namespace DevComponents.DotNetBar
     {
     }
 
-    public class RibbonPanel : Panel
+    public class RibbonPanel : Panel, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
     }
 
     public class RibbonTabItem : BaseItem
@@ -48,8 +51,11 @@ namespace DevComponents.DotNetBar
         }
     }
 
-    public class DockSite : Panel
+    public class DockSite : Panel, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
     }
 
     public class DocumentBaseContainer
@@ -72,8 +78,11 @@ namespace DevComponents.DotNetBar
 namespace DevComponents.DotNetBar
 {
     /// <summary>The ribbon: its quick-access toolbar items are shown in a strip; Expanded folds the ribbon to that strip.</summary>
-    public class RibbonControl : Control
+    public class RibbonControl : Control, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly SubItemsCollection _quickToolbarItems = new SubItemsCollection();
         private readonly ItemStrip _qat;
         private bool _expanded = true;
@@ -116,8 +125,11 @@ namespace DevComponents.DotNetBar
 namespace DevComponents.DotNetBar.Controls
 {
     /// <summary>A warning strip: its text shown next to a warning icon.</summary>
-    public class WarningBox : Label
+    public class WarningBox : Label, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         public WarningBox()
         {
             Image = SystemIcons.Warning.ToBitmap();
@@ -128,5 +140,19 @@ namespace DevComponents.DotNetBar.Controls
         }
 
         public bool OptionsButtonVisible { get; set; }
+    }
+}
+
+namespace DevComponents.DotNetBar
+{
+    /// <summary>
+    /// Applies DotNetBar's predefined Office 2007 colour table to a form and its DotNetBar controls;
+    /// the stand-in controls draw with the system colours, so there is nothing to apply.
+    /// </summary>
+    public static class RibbonPredefinedColorSchemes
+    {
+        public static void ApplyOffice2007ColorTable(System.Windows.Forms.Control control)
+        {
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace Infragistics.Win
         public static Office2007Colors Colors { get; } = new Office2007Colors();
     }
 
-    public class Office2007Colors
+    public class Office2007Colors : MicrosoftColorTable
     {
         public Color ApplicationMenuFooterToolGradientDark { get { return SystemColors.ControlDark; } }
         public Color ApplicationMenuSideStripGradientLight { get { return SystemColors.ControlLight; } }
@@ -32,5 +32,14 @@ namespace Infragistics.Win
         public Color PopupRibbonGroupButtonPressedGradientLight { get { return SystemColors.ControlLight; } }
         public Color RoundedFormBorderOuterInactive { get { return SystemColors.InactiveBorder; } }
         public Color ScrollBarThumbHorizontalBackColor { get { return SystemColors.ScrollBar; } }
+    }
+}
+
+namespace Infragistics.Win
+{
+    /// <summary>Colours of the Microsoft-style menus and tool bars.</summary>
+    public class MicrosoftColorTable
+    {
+        public Color MainMenuToolForecolor { get { return SystemColors.MenuText; } }
     }
 }

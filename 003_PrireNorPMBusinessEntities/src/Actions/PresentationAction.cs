@@ -23,6 +23,14 @@ namespace PrireNor.PM.BusinessEntities.Actions
         public string DisplayName { get; set; }
 
         public string Content { get; set; }
+
+        /// <summary>
+        /// A copy of the action (its fields are values and strings).
+        /// </summary>
+        public object Clone()
+        {
+            return MemberwiseClone();
+        }
     }
 
     /// <summary>

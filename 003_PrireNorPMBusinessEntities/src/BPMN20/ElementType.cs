@@ -403,5 +403,16 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         IntermediateEvent,
         LinkIntermediateEvent,
         StartEvent,
+
+        // Added: the element kinds the properties panel and documentation form of PrireNor.PM.UI.Controls name.
+        Unknown,
+        Activity,
+        SubProcessCollapsed,
+        DefaultProcess,
+        Assignment,
+        Performer,
+        AdHoc,
+        AdHocSubProcess,
+        InputOutputSpecification,
     }
 }

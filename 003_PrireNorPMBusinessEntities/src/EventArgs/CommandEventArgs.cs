@@ -193,6 +193,11 @@ namespace PrireNor.PM.BusinessEntities.EventArgs
         ChangeDisplayName,
         ChangeDocumentation,
         XQPLExtendedAttribute,
-        XQPLPresentaions
+        XQPLPresentaions,
+
+        // Added: the replace targets the spelling form of PrireNor.PM.UI.Controls names.
+        Description,
+        PresentationActions,
+        ExtendedAttribute
     }
 }

@@ -7,6 +7,6 @@ namespace PrireNor.PM.BusinessEntities.Interfaces
     /// </summary>
     public interface ISimulationPreferences
     {
-        SimulationLevel SimulationLevel { get; set; }
+        Prirenor.PM.BusinessEntities.Simulation.BPSim.SimulationLevel SimulationLevel { get; set; }
     }
 }

@@ -35,7 +35,7 @@ namespace PrireNor.PM.BusinessEntities.User
         [JsonIgnore]
         public string TimeAgo { get; set; }
         [JsonIgnore]
-        public Image RelatedElementImage { get; set; }
+        public string RelatedElementImage { get; set; }
 
         public object Clone()
         {
@@ -63,6 +63,14 @@ namespace PrireNor.PM.BusinessEntities.User
         public Comment GetComment(Guid commentId)
         {
             return Find(comment => comment.Id == commentId);
+        }
+
+        /// <summary>
+        /// The comment with the given id, or null (the comments screens look comments up by id).
+        /// </summary>
+        public Comment this[Guid commentId]
+        {
+            get { return GetComment(commentId); }
         }
 
         public bool Remove(Guid commentId)

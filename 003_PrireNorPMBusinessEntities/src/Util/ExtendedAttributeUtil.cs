@@ -30,5 +30,21 @@ namespace PrireNor.PM.BusinessEntities.Util
             }
             return result;
         }
+    
+
+        /// <summary>
+        /// Removes the values every element holds for the given attribute (after its type changed
+        /// the stored values no longer fit it).
+        /// </summary>
+        public static void RemoveSharedValues(ExtendedAttributesHolder<BPMN20.ElementType> holder, ExtendedAttribute<BPMN20.ElementType> attribute)
+        {
+            foreach (DiagramAttributeValues diagramValues in holder.Values.Values)
+            {
+                foreach (ElementAttributeValues elementValues in diagramValues)
+                {
+                    elementValues.Values.RemoveAll(value => value.ExtendedAttributeId == attribute.Id);
+                }
+            }
+        }
     }
 }

@@ -49,6 +49,32 @@ namespace PrireNor.PM.BusinessLogic.Command
         ChangeImageBorderVisible,
         /// <summary>Allows execute many commands at once </summary>
         CollectionCommand,
+
+        // Added: the commands the diagram browser and the properties panel of PrireNor.PM.UI.Controls name.
+        AddDiagramCommand,
+        DeleteElement,
+        ElementPropertiesChanged,
+        GeneralPropertiesChanged,
+        AddHandleDiagramCommand,
+        AddSubprocessCommand,
+        AutoArrangeDiagramCommand,
+        ClearAutoArrangeDiagramCommand,
+        ConnectItemDiagramCommand,
+        CutSubprocessCommand,
+        DisconnectItemDiagramCommand,
+        ModifyDiagramCommand,
+        MoveDiagramRootDownCommand,
+        MoveDiagramRootUpCommand,
+        MoveDiagramSubprocessDownCommand,
+        MoveDiagramSubprocessUpCommand,
+        MoveSubprocessDownCommand,
+        MoveSubprocessUpCommand,
+        MoveTerminateCommand,
+        RemoveDiagramCommand,
+        RemoveHandleDiagramCommand,
+        RenameElementCommand,
+        SelectDiagramCommand,
+        SetPresentationAction,
     }
 
     /// <summary>

@@ -43,6 +43,16 @@ namespace PrireNor.PM.BusinessLogic.Licensing {
         
         /// <remarks/>
         Success,
+        
+        // Added (008's ActivationScreen switches on these answers of the licensing service).
+        /// <remarks/>
+        OK,
+        
+        /// <remarks/>
+        ActivateOtherObject,
+        
+        /// <remarks/>
+        OK_LICENSE_ADDED,
     }
     
     /// <remarks/>

@@ -10,9 +10,9 @@ namespace PrireNor.PM.BusinessLogic.Simulation
     /// element and a task, event or sequence flow gives the matching data input or output.
     /// (The persistence part names a class of this name for the same step; none is in the tree.)
     /// </summary>
-    internal static class BpmnIdAssociation
+    public static class BpmnIdAssociation
     {
-        internal static void GenerateCollaborationAssociations(Collaboration collaboration)
+        public static void GenerateCollaborationAssociations(Collaboration collaboration)
         {
             foreach (Association association in BPMN20ModelUtil.GetElements(collaboration).OfType<Association>())
             {

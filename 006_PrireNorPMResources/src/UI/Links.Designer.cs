@@ -57,5 +57,51 @@ namespace PrireNor.PM.Resources.UI {
                 return ResourceManager.GetString("SP_HelpLink", resourceCulture);
             }
         }
+    
+        
+        /// <summary>
+        ///   Looks up a localized string named GoBeyondProcessModeling.
+        /// </summary>
+        public static string GoBeyondProcessModeling {
+            get {
+                return ResourceManager.GetString("GoBeyondProcessModeling", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named LicenseAgreementUrl.
+        /// </summary>
+        public static string LicenseAgreementUrl {
+            get {
+                return ResourceManager.GetString("LicenseAgreementUrl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ModelerBuyNowUrl.
+        /// </summary>
+        public static string ModelerBuyNowUrl {
+            get {
+                return ResourceManager.GetString("ModelerBuyNowUrl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ModelerLogoFeedback.
+        /// </summary>
+        public static string ModelerLogoFeedback {
+            get {
+                return ResourceManager.GetString("ModelerLogoFeedback", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ReleaseNotesUrl.
+        /// </summary>
+        public static string ReleaseNotesUrl {
+            get {
+                return ResourceManager.GetString("ReleaseNotesUrl", resourceCulture);
+            }
+        }
     }
 }

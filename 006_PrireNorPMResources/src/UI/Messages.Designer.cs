@@ -57,5 +57,78 @@ namespace PrireNor.PM.Resources.UI {
                 return ResourceManager.GetString("SPPublishingError", resourceCulture);
             }
         }
+    
+        
+        /// <summary>
+        ///   Looks up a localized string named ParticipantsCaption.
+        /// </summary>
+        public static string ParticipantsCaption {
+            get {
+                return ResourceManager.GetString("ParticipantsCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PrireNorCollaborationModelDialogFilter.
+        /// </summary>
+        public static string PrireNorCollaborationModelDialogFilter {
+            get {
+                return ResourceManager.GetString("PrireNorCollaborationModelDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PrireNor_Project.
+        /// </summary>
+        public static string PrireNor_Project {
+            get {
+                return ResourceManager.GetString("PrireNor_Project", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SaveProjectAsCaption.
+        /// </summary>
+        public static string SaveProjectAsCaption {
+            get {
+                return ResourceManager.GetString("SaveProjectAsCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named Step3_Path_FolderExists.
+        /// </summary>
+        public static string Step3_Path_FolderExists {
+            get {
+                return ResourceManager.GetString("Step3_Path_FolderExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named Step3_filePath_FileExists.
+        /// </summary>
+        public static string Step3_filePath_FileExists {
+            get {
+                return ResourceManager.GetString("Step3_filePath_FileExists", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named WarnChangeElementType.
+        /// </summary>
+        public static string WarnChangeElementType {
+            get {
+                return ResourceManager.GetString("WarnChangeElementType", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named Warning.
+        /// </summary>
+        public static string Warning {
+            get {
+                return ResourceManager.GetString("Warning", resourceCulture);
+            }
+        }
     }
 }

@@ -33,7 +33,7 @@ namespace PrireNor.PM.UI.Controls.Common
         private bool clickButtonAuxiliary;
         private CollaborationCollection diagramCollection;
         private SelectDiagrams selectDiagrams = new SelectDiagrams();
-        private Documentation Documentation = new Documentation();
+        private PrireNor.PM.UI.Controls.Property.Controls.Documentation Documentation = new PrireNor.PM.UI.Controls.Property.Controls.Documentation();
         private DiagramModel _model;
         private Dictionary<string, DiagramDocumentationSettings> documentationSettings = new Dictionary<string, DiagramDocumentationSettings>();
 

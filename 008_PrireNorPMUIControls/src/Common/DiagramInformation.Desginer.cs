@@ -112,7 +112,7 @@ namespace PrireNor.PM.UI.Controls.Common
                         // Read Forms folder
                         string userInfoPath = Path.Combine(
                                 Path.Combine(
-                                    PersistenceUtil.GetFolderPath(ElementManager.DiagramModel, ModelerSpecialFolder.Forms), 
+                                    PersistenceUtil.GetFolderPath(ElementManager.DiagramModel, ModelerSpecialFolder.Users), 
                                     modification.UserName
                                 ), "UserInfo.xml");
 

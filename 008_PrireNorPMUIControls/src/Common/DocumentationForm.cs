@@ -596,7 +596,7 @@ namespace PrireNor.PM.UI.Controls.Common
                                 string timerList = PropertiesStrings.TimerDate;
                                 string timerValue = string.Join(Environment.NewLine, timer.TimerDefinition.Text);
 
-                                if (timer.TimerDefinitionType == TimerDefinitionType.Cycle)
+                                if (timer.TimerDefinitionType == TimerDefinitionType.timeCycle)
                                 {
                                     timerList = PropertiesStrings.TimerCycle;
                                     timerValue = this.GetTimerCycleValue(timerValue);

@@ -135,7 +135,7 @@ namespace PrireNor.PM.UI.Controls.Common
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(HelpFormWizard));
             this.ctrlWizard = new PrireNor.PM.UI.Controls.Common.Wizard.CtrlWizard();
             this.btnFormCancel = new System.Windows.Forms.Button();
-            this.pnlDialogMoreInfo = new PrireNor.PM.UI.Controls.Common.CtrlDialogPanel();
+            this.pnlDialogMoreInfo = new Vision.Forms.Controls.CtrlDialogPanel();
             this.pboxHelp = new System.Windows.Forms.PictureBox();
             ((System.ComponentModel.ISupportInitialize)(this.pboxHelp)).BeginInit();
             this.SuspendLayout();

@@ -174,7 +174,7 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
                 if (fi.Exists)
                 {
                     //Creating the directory
-                    string directoryFullName = PersistenceUtil.GetFolderPath(_model, _diagram.Id, ModelerSpecialFolder.Files) + Path.DirectorySeparatorChar + _elementId + Path.DirectorySeparatorChar;
+                    string directoryFullName = PersistenceUtil.GetFolderPath(_model, _diagram.Id, ModelerSpecialFolder.Attachments) + Path.DirectorySeparatorChar + _elementId + Path.DirectorySeparatorChar;
                     if (!Directory.Exists(directoryFullName))
                     {
                         //If the directory doesnt exist we create a new one
@@ -260,7 +260,7 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
             {
                 // Without content, the file is looked up in the repository folder by the active
                 // item's text, which needs _diagram and an active item.
-                fileFullName = PersistenceUtil.GetFolderPath(_model, _diagram.Id, ModelerSpecialFolder.Files) + Path.DirectorySeparatorChar + _elementId + Path.DirectorySeparatorChar + this.ulvFiles.ActiveItem.Value;
+                fileFullName = PersistenceUtil.GetFolderPath(_model, _diagram.Id, ModelerSpecialFolder.Attachments) + Path.DirectorySeparatorChar + _elementId + Path.DirectorySeparatorChar + this.ulvFiles.ActiveItem.Value;
             }
 
             if (File.Exists(fileFullName))
@@ -564,7 +564,7 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
                 //Remove from file repository
                 if (!_isFileLinked)
                 {
-                    string fileFullName = PersistenceUtil.GetFolderPath(_model, _diagram.Id, ModelerSpecialFolder.Files) + Path.DirectorySeparatorChar + _elementId + Path.DirectorySeparatorChar;
+                    string fileFullName = PersistenceUtil.GetFolderPath(_model, _diagram.Id, ModelerSpecialFolder.Attachments) + Path.DirectorySeparatorChar + _elementId + Path.DirectorySeparatorChar;
 
                     // Deletion errors are ignored, and the attachment is cleared from the control
                     // either way.

@@ -100,6 +100,22 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
 			set { _toolBar.IsEnabledButtons = value; }
 		}
 
+		/// <summary>
+		/// A read-only row keeps its editor disabled.
+		/// </summary>
+		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public bool IsReadOnly
+		{
+			get { return _isReadOnly; }
+			set
+			{
+				_isReadOnly = value;
+				if (this.Control != null) this.Control.Enabled = !value;
+			}
+		}
+
+		private bool _isReadOnly;
+
 		#endregion
 
 		#region Methods

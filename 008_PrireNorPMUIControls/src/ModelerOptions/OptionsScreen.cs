@@ -210,7 +210,7 @@ namespace PrireNor.PM.UI.Controls.ModelerOptions
             cboStyle.DisplayMember = "VisualStyleName";
             List<VisualStyleValue> styles = new List<VisualStyleValue>();
             styles.Add(new VisualStyleValue(EVisualStyle.Blue, CaptionStrings.Style_Blue));
-            styles.Add(new VisualStyleValue(EVisualStyle.Black, CaptionStrings.Style_Black));
+            styles.Add(new VisualStyleValue(EVisualStyle.Dark, CaptionStrings.Style_Black));
             styles.Add(new VisualStyleValue(EVisualStyle.Silver, CaptionStrings.Style_Silver));
             styles.Add(new VisualStyleValue(EVisualStyle.Custom, CaptionStrings.Style_Custom));
             cboStyle.DataSource = styles;

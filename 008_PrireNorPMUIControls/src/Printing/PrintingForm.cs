@@ -179,7 +179,7 @@ namespace PrireNor.PM.UI.Controls.Printing
                 link1.CreateDocument(printingSystem);
                 link1.SkipArea = BrickModifier.None;
 
-                string customPath = PersistenceUtil.GetFolderPath(model, Persistence.Providers.ModelerSpecialFolder.PrintPreferences);
+                string customPath = PersistenceUtil.GetFolderPath(model, Persistence.Providers.ModelerSpecialFolder.HeaderFooterImages);
                 if (Directory.Exists(customPath)) 
                 {
                     foreach (string file in Directory.GetFiles(customPath))

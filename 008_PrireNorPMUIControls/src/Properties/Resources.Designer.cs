@@ -386,5 +386,26 @@ namespace PrireNor.PM.UI.Controls.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+    
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap DocumentationWizard {
+            get {
+                object obj = ResourceManager.GetObject("DocumentationWizard", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        internal static System.Drawing.Bitmap ScenarioDelete16 {
+            get {
+                object obj = ResourceManager.GetObject("ScenarioDelete16", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -141,7 +142,7 @@ namespace PrireNor.PM.UI.Controls.Property
                 this._model = value;
                 // Context must be set first, because the temporary folder is keyed by the diagram
                 // id. A model without a saved path leaves ModelDirectory as it was.
-                this.actionEditor.ProjectTempPath = PersistenceUtil.GetFolderPath(_model, _context.Diagram.Id);
+                this.actionEditor.ProjectTempPath = PersistenceUtil.GetFolderPath(_model, _context.Diagram.Id, ModelerSpecialFolder.Actions);
                 if (!string.IsNullOrEmpty(_model.Path))
                 {
                     this.actionEditor.ModelDirectory = Path.GetDirectoryName(_model.Path);
@@ -222,7 +223,7 @@ namespace PrireNor.PM.UI.Controls.Property
 
             // Elements of type None are not read back here; they fall through to the diagram-level
             // command below.
-            if (this._element.ElementType != ElementType.None)
+            if (this._element.ElementType != ElementType.Collaboration)
             {
                 element = this.GetElement();
             }
@@ -264,7 +265,7 @@ namespace PrireNor.PM.UI.Controls.Property
                     if (element.ElementType == ElementType.SequenceFlow)
                     {
                         var sequenceFlow = (SequenceFlow)element;
-                        if (sequenceFlow.ConditionType == ConditionType.Conditional &&
+                        if (sequenceFlow.ConditionType == ConditionType.Expression &&
                             sequenceFlow.Source is Activity)
                         {
                             var currentActivity = (Activity)sequenceFlow.Source;
@@ -272,7 +273,7 @@ namespace PrireNor.PM.UI.Controls.Property
                                 currentActivity.OutgoingSequenceFlows.FindAll(
                                     outgoingSequenceFlow =>
                                         outgoingSequenceFlow.Id != sequenceFlow.Id &&
-                                        outgoingSequenceFlow.ConditionType == ConditionType.Conditional
+                                        outgoingSequenceFlow.ConditionType == ConditionType.Expression
                                     );
                             // With no other conditional sibling, the flow itself is published
                             // below with nothing reset.
@@ -286,7 +287,7 @@ namespace PrireNor.PM.UI.Controls.Property
                                     outgoingSequenceFlow => outgoingSequenceFlow.Id != sequenceFlow.Id).ForEach(
                                         outgoingSequenceFlow => clonedSequenceFlows.Add((SequenceFlow)outgoingSequenceFlow.Clone()));
                                 clonedSequenceFlows.FindAll(clonedSequenceFlow => clonedSequenceFlow.ConditionType ==
-                                                                                  ConditionType.Conditional).ForEach(
+                                                                                  ConditionType.Expression).ForEach(
                                                                                       clonedSequenceFlow =>
                                                                                       clonedSequenceFlow.ConditionType =
                                                                                       ConditionType.None);
@@ -713,7 +714,7 @@ namespace PrireNor.PM.UI.Controls.Property
                 // custom-attribute tab.
                 if (_element.ElementType == ElementType.Collaboration || _element is PrireNor.PM.BusinessEntities.BPMN20.Collaboration ||
                     _element is IConnectingObject
-                    || _element.ElementType == ElementType.Pool || _element.ElementType == ElementType.DefaultProcess)
+                    || _element.ElementType == ElementType.Participant || _element.ElementType == ElementType.DefaultProcess)
                 {
                     this.tiAction.Visible = false;
                 }
@@ -1152,7 +1153,7 @@ namespace PrireNor.PM.UI.Controls.Property
                     diagActions.Remove(this._element.Id);
                 }
 
-                if (presentationAction != null && presentationAction.Type != ActionType.None)
+                if (presentationAction != null && presentationAction.Type != PrireNor.PM.BusinessEntities.ActionType.None)
                 {
                     presentationAction.ElementId = this._element.Id;
 
@@ -1317,7 +1318,7 @@ namespace PrireNor.PM.UI.Controls.Property
             var elementType = _element.ElementType;
             // A data store reference shows the name and description of the referenced store,
             // loaded in SetDataObjectProperties, not its own.
-            if (elementType != ElementType.DataStore)
+            if (elementType != ElementType.DataStoreReference)
             {
                 this.basicProperties1.NameProperty = this._element.DisplayName;
                 this.basicProperties1.DescriptionProperty = this._element.Documentation;
@@ -1328,11 +1329,11 @@ namespace PrireNor.PM.UI.Controls.Property
                 this.SetPerformers();
                 this.SetBasicProperties();
 
-                if (_element.ElementType == ElementType.Script)
+                if (_element.ElementType == ElementType.ScriptTask)
                 {
                     this.SetScriptTaskProperties();
                 }
-                else if (_element.ElementType == ElementType.Service || _element.ElementType == ElementType.Receive || _element.ElementType == ElementType.Send)
+                else if (_element.ElementType == ElementType.ServiceTask || _element.ElementType == ElementType.ReceiveTask || _element.ElementType == ElementType.SendTask)
                 {
                     this.SetOthersTaskProperties();
                 }
@@ -1372,7 +1373,7 @@ namespace PrireNor.PM.UI.Controls.Property
             {
                 this.SetGatewaysProperties();
             }
-            else if (_element.ElementType == ElementType.DataObject || _element.ElementType == ElementType.DataStore)
+            else if (_element.ElementType == ElementType.DataObject || _element.ElementType == ElementType.DataStoreReference)
             {
                 this.SetDataObjectProperties();
             }
@@ -1380,7 +1381,7 @@ namespace PrireNor.PM.UI.Controls.Property
             {
                 this.SetConnectingObjectProperties();
             }
-            else if (_element.ElementType == ElementType.Pool)
+            else if (_element.ElementType == ElementType.Participant)
             {
                 this.SetPoolProperties();
             }
@@ -1398,7 +1399,7 @@ namespace PrireNor.PM.UI.Controls.Property
         {
             this.UpdateGeneralProperties();
 
-            if (this._element.ElementType == ElementType.Pool)
+            if (this._element.ElementType == ElementType.Participant)
             {
                 this.UpdatePoolProperties();
             }
@@ -1429,7 +1430,7 @@ namespace PrireNor.PM.UI.Controls.Property
                                 }
                                 else if (innerControl is ImplementationProperty || innerControl is BooleanProperty)
                                 {
-                                    if (this._element.ElementType == ElementType.Service || _element.ElementType == ElementType.Receive || _element.ElementType == ElementType.Send)
+                                    if (this._element.ElementType == ElementType.ServiceTask || _element.ElementType == ElementType.ReceiveTask || _element.ElementType == ElementType.SendTask)
                                     {
                                         this.UpdateOthersTaskProperties(innerControl);
                                     }
@@ -1457,8 +1458,8 @@ namespace PrireNor.PM.UI.Controls.Property
                             {
                                 if (innerControl is GatesEditor)
                                 {
-                                    if (_element.ElementType == ElementType.DataBasedExclusive ||
-                                        _element.ElementType == ElementType.DataBasedInclusive || _element.ElementType == ElementType.ComplexGateway)
+                                    if (_element.ElementType == ElementType.ExclusiveGateway ||
+                                        _element.ElementType == ElementType.InclusiveGateway || _element.ElementType == ElementType.ComplexGateway)
                                     {
                                         ((GatesEditor)innerControl).GetProperties();
                                     }
@@ -1478,7 +1479,7 @@ namespace PrireNor.PM.UI.Controls.Property
                             {
                                 ((PrireNor.PM.BusinessEntities.BPMN20.DataObject)this._element).DataState.DisplayName = ((DataObjectProperties)innerControl).Value;
                             }
-                            else if (innerControl is DataObjectProperties && this._element.ElementType == ElementType.DataStore)
+                            else if (innerControl is DataObjectProperties && this._element.ElementType == ElementType.DataStoreReference)
                             {
                                 var dataStoreReference = (DataStoreReference)this._element;
                                 var dataObjectProperties = (DataObjectProperties)innerControl;
@@ -1631,11 +1632,11 @@ namespace PrireNor.PM.UI.Controls.Property
             var implementation = this.GetControl(PROPERTY_IMPLEMENTATION) as ImplementationProperty;
             if (implementation != null)
             {
-                if (_element.ElementType == ElementType.Service)
+                if (_element.ElementType == ElementType.ServiceTask)
                 {
                     implementation.Implementation = BPMN20ModelUtil.GetImplementationFromText(((ServiceTask)_element).Implementation);
                 }
-                else if (_element.ElementType == ElementType.Send)
+                else if (_element.ElementType == ElementType.SendTask)
                 {
                     implementation.Implementation = BPMN20ModelUtil.GetImplementationFromText(((SendTask)_element).Implementation);
                 }
@@ -1645,7 +1646,7 @@ namespace PrireNor.PM.UI.Controls.Property
 
                 // Receive tasks also get an Instantiate check box. It is built anew each time
                 // rather than cached, so CleanContent never resets it.
-                if (_element.ElementType == ElementType.Receive)
+                if (_element.ElementType == ElementType.ReceiveTask)
                 {
                     implementation.Implementation = BPMN20ModelUtil.GetImplementationFromText(((ReceiveTask)_element).Implementation);
 
@@ -1788,8 +1789,8 @@ namespace PrireNor.PM.UI.Controls.Property
 
         private void SetGatewaysProperties()
         {
-            if (_element.ElementType == ElementType.DataBasedExclusive ||
-                _element.ElementType == ElementType.DataBasedInclusive ||
+            if (_element.ElementType == ElementType.ExclusiveGateway ||
+                _element.ElementType == ElementType.InclusiveGateway ||
                 _element.ElementType == ElementType.ComplexGateway)
             {
                 var gates = (GatesEditor)this.GetControl(PROPERTY_GATESEDITOR);
@@ -1834,7 +1835,7 @@ namespace PrireNor.PM.UI.Controls.Property
             {
                 dataObjectProperties.Value = ((PrireNor.PM.BusinessEntities.BPMN20.DataObject)this._element).DataState.DisplayName;
             }
-            else if (this._element.ElementType == ElementType.DataStore)
+            else if (this._element.ElementType == ElementType.DataStoreReference)
             {
                 var dataStoreReference = (DataStoreReference)this._element;
                 if (dataStoreReference.DataStore != null)
@@ -1872,7 +1873,7 @@ namespace PrireNor.PM.UI.Controls.Property
 
         private void UpdateGeneralProperties()
         {
-            if (this._element.ElementType != ElementType.DataStore)
+            if (this._element.ElementType != ElementType.DataStoreReference)
             {
                 this._element.DisplayName = this.basicProperties1.NameProperty;
                 this._element.Documentation = this.basicProperties1.DescriptionProperty;
@@ -1882,7 +1883,7 @@ namespace PrireNor.PM.UI.Controls.Property
             // keeps panelEx non-empty, so the event branch is always reached on the first pass.
             foreach (Control control in this.panelEx.Controls)
             {
-                if (_element.ElementType == ElementType.Script && control is ScriptProperty)
+                if (_element.ElementType == ElementType.ScriptTask && control is ScriptProperty)
                 {
                     ((ScriptTask)_element).Script.Text = ((ScriptProperty)control).Value;
                     break;
@@ -1922,7 +1923,7 @@ namespace PrireNor.PM.UI.Controls.Property
         {
             if (control is ImplementationProperty)
             {
-                if (_element.ElementType == ElementType.Service)
+                if (_element.ElementType == ElementType.ServiceTask)
                 {
                     ((ServiceTask)_element).Implementation =
                         BPMN20ModelUtil.GetImplementationTextFromImplementation(
@@ -1941,7 +1942,7 @@ namespace PrireNor.PM.UI.Controls.Property
                             ((ImplementationProperty)control).Implementation);
                 }
             }
-            else if (control is BooleanProperty && _element.ElementType == ElementType.Receive)
+            else if (control is BooleanProperty && _element.ElementType == ElementType.ReceiveTask)
             {
                 ((ReceiveTask)_element).Instantiate = ((BooleanProperty)control).Value;
             }
@@ -1995,7 +1996,7 @@ namespace PrireNor.PM.UI.Controls.Property
 
         private void UpdatePoolProperties()
         {
-            if (_element.ElementType == ElementType.Pool)
+            if (_element.ElementType == ElementType.Participant)
             {
                 foreach (Control control in this.panelEx.Controls)
                 {
@@ -2071,7 +2072,7 @@ namespace PrireNor.PM.UI.Controls.Property
                     else if (propertyInfo.PropertyType == typeof(string))
                     {
                         // The name rules apply only to a Collaboration's DisplayName.
-                        if (propertyInfo.Name == "DisplayName" && _element is Collaboration)
+                        if (propertyInfo.Name == "DisplayName" && _element is PrireNor.PM.BusinessEntities.BPMN20.Collaboration)
                         {
                             if (control.Text == string.Empty || !ValidateName(control.Text))
                             {
@@ -2167,7 +2168,7 @@ namespace PrireNor.PM.UI.Controls.Property
                 var element = (GraphicalElementBase)args.GraphicalElement.Clone();
                 // For a pool, the process's resource roles are taken from the broadcast element
                 // itself rather than from the clone.
-                if (element.ElementType == ElementType.Pool && ((Participant)element).Process != null && ((Participant)args.GraphicalElement).Process != null)
+                if (element.ElementType == ElementType.Participant && ((Participant)element).Process != null && ((Participant)args.GraphicalElement).Process != null)
                 {
                     ((Participant)element).Process.ResourceRoles = ((Participant)args.GraphicalElement).Process.ResourceRoles;
                 }

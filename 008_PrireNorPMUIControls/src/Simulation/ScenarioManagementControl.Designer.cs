@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -265,7 +266,7 @@ namespace PrireNor.PM.UI.Controls.Simulation
                     try
                     {
                         idManager.GenerateBpmnIds(_diagram);
-                        BpmnIdAssociation.GenerateCollaborationAssociations(_diagram);
+                        PrireNor.PM.BusinessLogic.Simulation.BpmnIdAssociation.GenerateCollaborationAssociations(_diagram);
 
                         ServiceLocator.GlobalLazyComponentForLegacyCode<IDefinitionsAdapter>.Service.ExportPAF(_diagramModel, _diagram, _selectedScenario, dlgSave.FileName);
 

@@ -1,3 +1,4 @@
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -620,7 +621,7 @@ namespace PrireNor.PM.UI.Controls.Simulation
             // picked.
             if (!_scenario.ScenarioParameters.BaseTimeUnitSpecified)
             {
-                _scenario.ScenarioParameters.BaseTimeUnit = TimeUnit.Minutes;
+                _scenario.ScenarioParameters.BaseTimeUnit = TimeUnit.min;
                 _scenario.ScenarioParameters.BaseTimeUnitSpecified = true;
             }
 
@@ -646,12 +647,12 @@ namespace PrireNor.PM.UI.Controls.Simulation
         {
             // Each DataValue must be a TimeUnit, because ShowBaseTimeUnit and UpdateModel cast it
             // directly.
-            _baseUnitCombo.Items.Add(TimeUnit.Milliseconds, PrireNor.PM.Resources.Simulation.BaseTimeUnits.Milliseconds);
-            _baseUnitCombo.Items.Add(TimeUnit.Seconds, PrireNor.PM.Resources.Simulation.BaseTimeUnits.Seconds);
-            _baseUnitCombo.Items.Add(TimeUnit.Minutes, PrireNor.PM.Resources.Simulation.BaseTimeUnits.Minutes);
-            _baseUnitCombo.Items.Add(TimeUnit.Hours, PrireNor.PM.Resources.Simulation.BaseTimeUnits.Hours);
-            _baseUnitCombo.Items.Add(TimeUnit.Days, PrireNor.PM.Resources.Simulation.BaseTimeUnits.Days);
-            _baseUnitCombo.Items.Add(TimeUnit.Years, PrireNor.PM.Resources.Simulation.BaseTimeUnits.Years);
+            _baseUnitCombo.Items.Add(TimeUnit.ms, PrireNor.PM.Resources.Simulation.BaseTimeUnits.Milliseconds);
+            _baseUnitCombo.Items.Add(TimeUnit.s, PrireNor.PM.Resources.Simulation.BaseTimeUnits.Seconds);
+            _baseUnitCombo.Items.Add(TimeUnit.min, PrireNor.PM.Resources.Simulation.BaseTimeUnits.Minutes);
+            _baseUnitCombo.Items.Add(TimeUnit.hour, PrireNor.PM.Resources.Simulation.BaseTimeUnits.Hours);
+            _baseUnitCombo.Items.Add(TimeUnit.day, PrireNor.PM.Resources.Simulation.BaseTimeUnits.Days);
+            _baseUnitCombo.Items.Add(TimeUnit.year, PrireNor.PM.Resources.Simulation.BaseTimeUnits.Years);
 
             // Index 2 is Minutes in the list above. It must be kept in step if items are
             // reordered.

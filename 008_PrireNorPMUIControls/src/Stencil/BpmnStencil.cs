@@ -8,6 +8,7 @@ namespace PrireNor.PM.UI.Controls.Stencil
     using System.Windows.Forms;
     using DevComponents.DotNetBar;
     using PrireNor.PM.BusinessEntities.BPMN;
+    using ActivityType = PrireNor.PM.BusinessEntities.BPMN20.ActivityType;
 
     #endregion
 
@@ -355,13 +356,13 @@ namespace PrireNor.PM.UI.Controls.Stencil
 
                     case "btnSubProcess":
                     // btnEmbeddedSubProcess and the parent btnSubProcess have no case of their own
-                    // in the inner switch, so both stay at SubProcessType.Empty.
+                    // in the inner switch, so both stay at SubProcessType.Embedded.
                     case "btnEmbeddedSubProcess":
                     case "btnReusableSubProcess":
                     case "btnReferenceSubProcess":
                         elementDescriptor.FlowObjectDescription.Type = FlowObjectType.Activity;
                         elementDescriptor.FlowObjectDescription.ActivityDescription.Type = ActivityType.SubProcess;
-                        elementDescriptor.FlowObjectDescription.ActivityDescription.SubProcessType = SubProcessType.Empty;
+                        elementDescriptor.FlowObjectDescription.ActivityDescription.SubProcessType = SubProcessType.Embedded;
                         switch (itemName)
                         {
                             case "btnReusableSubProcess":
@@ -415,8 +416,8 @@ namespace PrireNor.PM.UI.Controls.Stencil
                     case "btnConditionalStart":
                     case "btnSignalStart":
                     case "btnMultipleStart":
-                        elementDescriptor.FlowObjectDescription.Type = FlowObjectType.CatchEvent;
-                        elementDescriptor.FlowObjectDescription.EventDescription.Type = EventType.Begin;
+                        elementDescriptor.FlowObjectDescription.Type = FlowObjectType.Event;
+                        elementDescriptor.FlowObjectDescription.EventDescription.Type = EventType.Start;
                         elementDescriptor.FlowObjectDescription.EventDescription.EventDetailType = EventDetailType.None;
 
                         switch (itemName)
@@ -452,7 +453,7 @@ namespace PrireNor.PM.UI.Controls.Stencil
                     case "btnLinkEvent":
                     case "btnSignalEvent":
                     case "btnMultipleEvent":
-                        elementDescriptor.FlowObjectDescription.Type = FlowObjectType.CatchEvent;
+                        elementDescriptor.FlowObjectDescription.Type = FlowObjectType.Event;
                         elementDescriptor.FlowObjectDescription.EventDescription.Type =
                            EventType.Intermediate;
                         elementDescriptor.FlowObjectDescription.EventDescription.EventDetailType =
@@ -503,7 +504,7 @@ namespace PrireNor.PM.UI.Controls.Stencil
                     case "btnSignalEnd":
                     case "btnTerminateEnd":
                     case "btnMultipleEnd":
-                        elementDescriptor.FlowObjectDescription.Type = FlowObjectType.CatchEvent;
+                        elementDescriptor.FlowObjectDescription.Type = FlowObjectType.Event;
                         elementDescriptor.FlowObjectDescription.EventDescription.Type = EventType.End;
                         elementDescriptor.FlowObjectDescription.EventDescription.EventDetailType = EventDetailType.None;
 

@@ -204,7 +204,7 @@ namespace PrireNor.PM.UI.Controls.Validation
         {
             this.clear();
 
-            foreach (BPMN.BusinessProcessDiagram diagram in project.Diagrams)
+            foreach (PrireNor.PM.BusinessEntities.BPMN.BusinessProcessDiagram diagram in project.Diagrams)
             {
                 this.validate(diagram);
             }

@@ -293,7 +293,7 @@ namespace PrireNor.PM.UI.Controls.VisioStenciManager
                 if (type.ToString().CompareTo(name) == 0)
                     return type;
             }
-            return ElementType.OTHER;
+            return ElementType.Other;
         }
 
         /// <summary>

@@ -6,6 +6,9 @@ namespace Vision.Forms.Controls
     public enum EErrorProviderAlert
     {
         Ballon,
-        Blink
+        Blink,
+
+        // Added: the alert mode the custom artifact type editor of PrireNor.PM.UI.Controls sets.
+        Tooltip
     }
 }

@@ -8,8 +8,11 @@ using System.Windows.Forms;
 
 namespace DevComponents.DotNetBar.Controls
 {
-    public class TextBoxX : TextBox
+    public class TextBoxX : TextBox, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly ElementStyle _border = new ElementStyle();
         private readonly InputButtonSettings _buttonCustom = new InputButtonSettings();
         private readonly InputButtonSettings _buttonCustom2 = new InputButtonSettings();
@@ -49,8 +52,11 @@ namespace DevComponents.DotNetBar.Controls
     /// CheckBoxX: a WinForms CheckBox; with CheckBoxStyle RadioButton it unchecks the other radio-style
     /// CheckBoxX of the same parent when checked, as DotNetBar's does.
     /// </summary>
-    public class CheckBoxX : CheckBox
+    public class CheckBoxX : CheckBox, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly ElementStyle _backgroundStyle = new ElementStyle();
 
         public CheckBoxX()
@@ -84,8 +90,11 @@ namespace DevComponents.DotNetBar.Controls
         public event CheckBoxXChangeEventHandler CheckedChangedEx;
     }
 
-    public class ComboBoxEx : ComboBox
+    public class ComboBoxEx : ComboBox, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         /// <summary>Fills the list with the installed font families' names.</summary>
         public void LoadFonts()
         {
@@ -97,8 +106,11 @@ namespace DevComponents.DotNetBar.Controls
         public string WatermarkText { get; set; }
     }
 
-    public class MaskedTextBoxAdv : MaskedTextBox
+    public class MaskedTextBoxAdv : MaskedTextBox, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly ElementStyle _backgroundStyle = new ElementStyle();
 
         public ElementStyle BackgroundStyle { get { return _backgroundStyle; } }

@@ -5,8 +5,11 @@ using System.Windows.Forms;
 
 namespace DevComponents.DotNetBar.Controls
 {
-    public class GroupPanel : Panel
+    public class GroupPanel : Panel, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly ElementStyle _style = new ElementStyle();
         private readonly ElementStyle _styleMouseDown = new ElementStyle();
         private readonly ElementStyle _styleMouseOver = new ElementStyle();

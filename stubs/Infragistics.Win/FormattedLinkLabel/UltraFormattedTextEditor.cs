@@ -96,8 +96,11 @@ namespace Infragistics.Win.FormattedLinkLabel
         }
     }
 
-    public class UltraFormattedTextEditor : RichTextBox
+    public class UltraFormattedTextEditor : RichTextBox, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         public UltraFormattedTextEditor()
         {
             EditInfo = new FormattedTextEditInfo(this);

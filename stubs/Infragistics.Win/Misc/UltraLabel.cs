@@ -4,8 +4,11 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.Misc
 {
-    public class UltraLabel : Label
+    public class UltraLabel : Label, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private Appearance _appearance = new Appearance();
 
         public bool WrapText { get; set; }

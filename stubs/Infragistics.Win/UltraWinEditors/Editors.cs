@@ -11,8 +11,11 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinEditors
 {
-    public class UltraTextEditor : TextBox
+    public class UltraTextEditor : TextBox, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private Appearance _appearance = new Appearance();
 
         public Appearance Appearance { get { return _appearance; } set { _appearance = value ?? new Appearance(); _appearance.ApplyTo(this); } }
@@ -31,8 +34,11 @@ namespace Infragistics.Win.UltraWinEditors
     }
 
     /// <summary>UltraComboEditor: a WinForms ComboBox over a value list; Value is the selected item's DataValue.</summary>
-    public class UltraComboEditor : ComboBox
+    public class UltraComboEditor : ComboBox, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly ValueListItemsCollection _items = new ValueListItemsCollection();
 
         public UltraComboEditor()
@@ -137,8 +143,11 @@ namespace Infragistics.Win.UltraWinEditors
         public event ValidationErrorEventHandler ValidationError;
     }
 
-    public class UltraDateTimeEditor : DateTimePicker
+    public class UltraDateTimeEditor : DateTimePicker, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         public UIElementButtonStyle ButtonStyle { get; set; }
         public EmbeddableElementDisplayStyle DisplayStyle { get; set; }
         public IFormatProvider FormatProvider { get; set; }
@@ -152,8 +161,11 @@ namespace Infragistics.Win.UltraWinEditors
     }
 
     /// <summary>UltraOptionSet: a panel of radio buttons, one per value-list item (or data source row).</summary>
-    public class UltraOptionSet : FlowLayoutPanel
+    public class UltraOptionSet : FlowLayoutPanel, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly ValueListItemsCollection _items = new ValueListItemsCollection();
         private object _dataSource;
         private int _checkedIndex = -1;

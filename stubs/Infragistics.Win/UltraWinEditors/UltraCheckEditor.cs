@@ -4,8 +4,11 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinEditors
 {
-    public class UltraCheckEditor : CheckBox
+    public class UltraCheckEditor : CheckBox, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         public UIElementButtonStyle ButtonStyle { get; set; }
         public IUIElementDrawFilter DrawFilter { get; set; }
         public GlyphStyle GlyphStyle { get; set; }

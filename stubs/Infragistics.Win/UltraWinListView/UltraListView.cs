@@ -74,6 +74,12 @@ namespace Infragistics.Win.UltraWinListView
     public class UltraListViewItem
     {
         internal readonly ListViewItem Shown = new ListViewItem();
+
+        /// <summary>The item's drawn element (its bounds in the list), or null while it is not shown.</summary>
+        public UIElement UIElement
+        {
+            get { return Shown.ListView == null ? null : new UIElement { Rect = Shown.Bounds, Control = Shown.ListView }; }
+        }
         private object _value;
         private readonly List<UltraListViewSubItem> _subItems = new List<UltraListViewSubItem>();
 
@@ -224,8 +230,11 @@ namespace Infragistics.Win.UltraWinListView
     public delegate void ItemEnteringEditModeEventHandler(object sender, ItemEnteringEditModeEventArgs e);
     public delegate void ItemExitedEditModeEventHandler(object sender, ItemExitedEditModeEventArgs e);
 
-    public class UltraListView : ListView
+    public class UltraListView : ListView, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
         private readonly UltraListViewItemsCollection _items;
         private readonly UltraListViewSelectedItemsCollection _selected;
         private readonly UltraListViewSubItemColumnsCollection _subItemColumns = new UltraListViewSubItemColumnsCollection();

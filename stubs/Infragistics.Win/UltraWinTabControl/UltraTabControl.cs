@@ -9,12 +9,18 @@ namespace Infragistics.Win.UltraWinTabControl
 {
     public enum UltraTabControlStyle { Default, Wizard, Office2007Ribbon }
 
-    public class UltraTabPageControl : Panel
+    public class UltraTabPageControl : Panel, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
     }
 
-    public class UltraTabSharedControlsPage : Panel
+    public class UltraTabSharedControlsPage : Panel, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
     }
 
     public class UltraTab

@@ -24,6 +24,12 @@ namespace Infragistics.Win.UltraWinTree
     {
         internal readonly TreeNode Shown = new TreeNode();
 
+        /// <summary>The node's drawn element (its bounds in the tree), or null while it is not shown.</summary>
+        public UIElement UIElement
+        {
+            get { return Shown.TreeView == null || !Shown.IsVisible ? null : new UIElement { Rect = Shown.Bounds, Control = Shown.TreeView }; }
+        }
+
         public UltraTreeNode() { Shown.Tag = this; Nodes = new TreeNodesCollection(this); LeftImages = new NodeImagesCollection(this); }
         public UltraTreeNode(string key) : this() { Key = key; Shown.Name = key; }
         public UltraTreeNode(string key, string text) : this(key) { Text = text; }
@@ -68,6 +74,9 @@ namespace Infragistics.Win.UltraWinTree
 
         private TreeNodeCollection Shown { get { return _parent != null ? _parent.Shown.Nodes : _tree.BaseNodes; } }
 
+        /// <summary>Settings applied to the nodes of this collection.</summary>
+        public Override Override { get; } = new Override();
+
         public int Count { get { return Shown.Count; } }
         public UltraTreeNode this[int index] { get { return (UltraTreeNode)Shown[index].Tag; } }
         public UltraTreeNode this[string key] { get { foreach (TreeNode n in Shown) if (((UltraTreeNode)n.Tag).Key == key) return (UltraTreeNode)n.Tag; return null; } }
@@ -106,6 +115,12 @@ namespace Infragistics.Win.UltraWinTree
         {
             if (_tree.SelectedNode != null) yield return _tree.SelectedNode.Tag;
         }
+
+        /// <summary>The selected nodes as an array.</summary>
+        public object[] All
+        {
+            get { return _tree.SelectedNode == null ? new object[0] : new object[] { _tree.SelectedNode.Tag }; }
+        }
     }
 
     public class BeforeSelectEventArgs : CancelEventArgs
@@ -125,8 +140,18 @@ namespace Infragistics.Win.UltraWinTree
     public delegate void BeforeNodeSelectEventHandler(object sender, BeforeSelectEventArgs e);
     public delegate void ValidateLabelEditEventHandler(object sender, ValidateLabelEditEventArgs e);
 
-    public class UltraTree : TreeView
+    public class UltraTree : TreeView, System.ComponentModel.ISupportInitialize
     {
+        void System.ComponentModel.ISupportInitialize.BeginInit() { }
+        void System.ComponentModel.ISupportInitialize.EndInit() { }
+
+        /// <summary>Border of the tree: None draws none, any other style a single line.</summary>
+        public new Infragistics.Win.UIElementBorderStyle BorderStyle
+        {
+            get { return base.BorderStyle == System.Windows.Forms.BorderStyle.None ? Infragistics.Win.UIElementBorderStyle.None : Infragistics.Win.UIElementBorderStyle.Solid; }
+            set { base.BorderStyle = value == Infragistics.Win.UIElementBorderStyle.None ? System.Windows.Forms.BorderStyle.None : System.Windows.Forms.BorderStyle.FixedSingle; }
+        }
+
         public UltraTree()
         {
             Nodes = new TreeNodesCollection(this);
@@ -179,5 +204,17 @@ namespace Infragistics.Win.UltraWinTree
             ValidateLabelEdit?.Invoke(this, args);
             e.CancelEdit = args.Cancel;
         }
+    }
+}
+
+namespace Infragistics.Win.UltraWinTree
+{
+    /// <summary>How the nodes are shown.</summary>
+    public enum NodeStyle { Default, Standard, CheckBox, CheckBoxTriState, OptionSet, Synchronized }
+
+    /// <summary>Settings of a nodes collection; NodeStyle is kept.</summary>
+    public class Override
+    {
+        public NodeStyle NodeStyle { get; set; }
     }
 }

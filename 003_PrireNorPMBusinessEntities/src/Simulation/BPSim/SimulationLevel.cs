@@ -10,6 +10,21 @@ namespace Prirenor.PM.BusinessEntities.Simulation.BPSim
         Low,
         Medium,
         High,
-        Custom
+        Custom,
+
+        // Added: the levels the simulation screens of PrireNor.PM.UI.Controls name (results, crumb, editors).
+        Resource,
+        Agent,
+        Simulation,
+        Baseline,
+        Process,
+        Elements,
+        ProcessLevel,
+        Level1,
+        Level2,
+        Level3,
+        Level4,
+        Scenario,
+        TorleLinager
     }
 }

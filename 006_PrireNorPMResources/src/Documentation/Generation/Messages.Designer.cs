@@ -117,5 +117,15 @@ namespace PrireNor.PM.Resources.Documentation.Generation {
                 return ResourceManager.GetString("VersionLabel", resourceCulture);
             }
         }
+    
+        
+        /// <summary>
+        ///   Looks up a localized string named Gates.
+        /// </summary>
+        public static string Gates {
+            get {
+                return ResourceManager.GetString("Gates", resourceCulture);
+            }
+        }
     }
 }

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using PrireNor.PM.BusinessEntities;
+using PrireNor.PM.BusinessEntities.User;
 using PrireNor.PM.Resources.UI.Controls;
 using PrireNor.PM.UI.Controls.Common;
 

@@ -327,7 +327,7 @@ namespace PrireNor.PM.UI.Controls.Common.Wizard
             this.ultraTabSharedControlsPage1 = new Infragistics.Win.UltraWinTabControl.UltraTabSharedControlsPage();
             this.PnlTop = new CTransparentPanel();
             this.LblTitle = new DevComponents.DotNetBar.LabelX();
-            this.ErrorProviderInfo = new PrireNor.PM.UI.Controls.Common.Wizard.CtrlErrorProviderInfo(this.components);
+            this.ErrorProviderInfo = new PrireNor.PM.UI.Controls.Common.CtrlErrorProviderInfo(this.components);
             this.tpPageContents.SuspendLayout();
             this.tpMoreInfo.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.tabControlContainer)).BeginInit();
@@ -449,7 +449,7 @@ namespace PrireNor.PM.UI.Controls.Common.Wizard
             // 
             // ErrorProviderInfo
             // 
-            this.ErrorProviderInfo.AlertMode = PrireNor.PM.UI.Controls.EErrorProviderAlert.Ballon;
+            this.ErrorProviderInfo.AlertMode = PrireNor.PM.UI.Controls.Common.EErrorProviderAlert.Ballon;
             this.ErrorProviderInfo.ContainerControl = this;
             this.ErrorProviderInfo.Icon = ((System.Drawing.Icon)(resources.GetObject("ErrorProviderInfo.Icon")));
             // 

@@ -120,7 +120,7 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
             if (editable)
             {
                 //set the button on display name cell
-                gatesGrid.ActiveRow.Cells[DisplayNameKey].Column.Style = ColumnStyle.EditButton;
+                gatesGrid.ActiveRow.Cells[DisplayNameKey].Column.Style = Infragistics.Win.UltraWinGrid.ColumnStyle.EditButton;
 
                 //set the button style 
                 gatesGrid.ActiveRow.Cells[DisplayNameKey].Column.CellButtonAppearance.Image = PrireNor.PM.Resources.UI.Controls.Images.paperclip;

@@ -11,6 +11,17 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
         private ConditionType conditionType;
         private Expression conditionExpression;
 
+        /// <summary>
+        /// A row for one outgoing flow of the gateway, with the flow's name and condition.
+        /// </summary>
+        public GateRow(SequenceFlow gate)
+        {
+            this.gate = gate;
+            this.flow = gate.DisplayName;
+            this.conditionType = gate.ConditionType;
+            this.conditionExpression = gate.ConditionExpression;
+        }
+
         public String Flow
         {
             get { return flow; }

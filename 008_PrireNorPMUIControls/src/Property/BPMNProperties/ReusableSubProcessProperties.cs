@@ -138,7 +138,7 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
 			{
 				// A diagram that is not in the list leaves the selection unchanged; since the loop
 				// does not stop, the last match wins.
-				if((BPMN.BusinessProcessDiagram)item.Tag == selectedDiagram)
+				if((PrireNor.PM.BusinessEntities.BPMN.BusinessProcessDiagram)item.Tag == selectedDiagram)
 				{
 					uceDiagrams.SelectedItem = item;
 				}

@@ -123,7 +123,7 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
         #endregion
 
         private char[] delimiterChars = { '\n' };
-        private TimerDefinitionType _timerType = TimerDefinitionType.TIME_DATE;
+        private TimerDefinitionType _timerType = TimerDefinitionType.timeDate;
 
         #region Contructor
 
@@ -200,7 +200,7 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
                 this.udeTimerDate.Location = new System.Drawing.Point(150, 26);
                 this.uceTimerCycle.Visible = false;
                 this.uneTimerCycle.Visible = false;
-                this._timerType = TimerDefinitionType.TIME_DATE;
+                this._timerType = TimerDefinitionType.timeDate;
             }
             else
                 if (uos.CheckedIndex == 1)
@@ -213,7 +213,7 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
                     // The unit combo sits 5 px to the right of the number editor, which takes the
                     // date editor's spot at (150, 26).
                     this.uceTimerCycle.Location = new System.Drawing.Point(150 + this.uneTimerCycle.Width + 5, 26);
-                    this._timerType = TimerDefinitionType.TIME_DURATION;
+                    this._timerType = TimerDefinitionType.timeDuration;
                 }
         }
     }

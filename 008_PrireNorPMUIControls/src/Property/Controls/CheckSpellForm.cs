@@ -488,7 +488,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls {
             if (selectedCheckSpellElement == null || selectedCheckSpellElement.Element == null)
                 return;
 
-            GraphicalElementEventArgs e1 = new GraphicalElementEventArgs(CommandType.UpdateProperty.ToString());
+            GraphicalElementEventArgs e1 = new GraphicalElementEventArgs(CommandType.ReplaceElementTextSpell.ToString());
             // These checks run in order and the last one that applies sets the replace type: an
             // extended attribute id wins over presentation actions, which win over description.
             // When none applies, the type stays at its default.
@@ -530,13 +530,13 @@ namespace PrireNor.PM.UI.Controls.Property.Controls {
 
             // All matching replacements go into one multi-command argument, so listeners receive
             // them as a single command.
-            CollectionCommandEventArgs e1 = new CollectionCommandEventArgs(CommandType.ExecuteMultipleCommands.ToString());
+            CollectionCommandEventArgs e1 = new CollectionCommandEventArgs(CommandType.CollectionCommand.ToString());
 
             foreach (SpellElement spellElement in Speller.SpellingElements) {
                 // Contains matches substrings. With "teh" selected, an entry "tehx" also matches
                 // and is replaced with the whole suggestion.
                 if (spellElement.SourceText.Contains(selectedCheckSpellElement.SourceText) && spellElement.Element != null) {
-                    GraphicalElementEventArgs e2 = new GraphicalElementEventArgs(CommandType.UpdateProperty.ToString());
+                    GraphicalElementEventArgs e2 = new GraphicalElementEventArgs(CommandType.ReplaceElementTextSpell.ToString());
                     e2.OldText = spellElement.SourceText;
                     e2.NewText = lstSuggestions.SelectedItem.ToString();
                     if (spellElement.CheckOnDescription) {

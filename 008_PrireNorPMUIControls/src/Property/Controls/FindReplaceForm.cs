@@ -293,14 +293,14 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
             SearchElements();
             foreach (GraphicalElementBase element in elementList)
             {
-                if (element.ElementType == ElementType.ElementTextAnnotation)
+                if (element.ElementType == ElementType.TextAnnotation)
                 {
                     if (!String.IsNullOrEmpty(((TextAnnotation)element).Text.Content) && ((TextAnnotation)element).Text.Content.ToLower().Contains(text.ToLower()))
                     {
                         elementsFound.Add(element);
                     }
                 }
-                else if(element.ElementType == ElementType.ElementFormatText)
+                else if(element.ElementType == ElementType.FormattedTextArtifact)
                 {
                     FormattedTextArtifact formatTextElement = (FormattedTextArtifact)element;
                         // Formatted text is stored as RTF, so it is loaded into a RichTextBox and
@@ -362,7 +362,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                     //data objects
                     foreach (Artifact artifact in collaboration.Artifacts)
                     {
-                        if (artifact.ElementType == ElementType.ElementDataObject)
+                        if (artifact.ElementType == ElementType.DataObject)
                         {
                             listElements.Add(artifact);
                         }

@@ -204,8 +204,8 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
             // Samples **********
             List<Image> _samples = new List<Image>();
 
-            _samples.Add(Resources.ChangeLogoSample);
-            _samples.Add(Resources.ChangeLogoSample2);
+            _samples.Add(Properties.Resources.ChangeLogoSample);
+            _samples.Add(Properties.Resources.ChangeLogoSample2);
 
             this.sicSamples.Images = _samples;
             this.sicSamples.AnimationInterval = 5000;
@@ -239,7 +239,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
             this.chkDefaultLogo = new DevComponents.DotNetBar.Controls.CheckBoxX();
             this.chkCustomLogo = new DevComponents.DotNetBar.Controls.CheckBoxX();
             this.panLogoManager = new DevComponents.DotNetBar.PanelEx();
-            this.sicSamples = new PrireNor.PM.UI.Controls.SecuentialImagesControl();
+            this.sicSamples = new SecuentialImagesControl();
             this.lblSampleTitle = new DevComponents.DotNetBar.LabelX();
             this.lblLogoInfo = new DevComponents.DotNetBar.LabelX();
             this.btnClearImage = new DevComponents.DotNetBar.ButtonX();

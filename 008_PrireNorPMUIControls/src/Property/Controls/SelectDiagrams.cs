@@ -33,7 +33,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                 _clbDiagrams.Items.Clear();
                 if (value != null)
                 {
-                    foreach (Collaboration diagram in value)
+                    foreach (PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram in value)
                     {
                         _clbDiagrams.Items.Add(diagram, false);
                     }
@@ -49,7 +49,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
             get
             {
                 CollaborationCollection selected = new CollaborationCollection();
-                foreach (Collaboration diagram in _clbDiagrams.CheckedItems)
+                foreach (PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram in _clbDiagrams.CheckedItems)
                 {
                     selected.Add(diagram);
                 }
@@ -59,7 +59,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
             {
                 for (int i = 0; i < _clbDiagrams.Items.Count; i++)
                 {
-                    Guid id = ((Collaboration)_clbDiagrams.Items[i]).Id;
+                    Guid id = ((PrireNor.PM.BusinessEntities.BPMN20.Collaboration)_clbDiagrams.Items[i]).Id;
                     _clbDiagrams.SetItemChecked(i, value != null && value[id] != null);
                 }
             }

@@ -107,7 +107,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                 {
                     list.Add(element);
                 }
-                else if (element is Artifact && element.ElementType == ElementType.GroupArtifact)
+                else if (element is Artifact && element.ElementType == ElementType.Group)
                 {
                     list.Add(element);
                 }
@@ -172,7 +172,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                         element.ElementType == ElementType.SequenceFlow ||
                         element.ElementType == ElementType.DataObject ||
                         element.ElementType == ElementType.MessageFlow ||
-                        element.ElementType == ElementType.GroupArtifact ||
+                        element.ElementType == ElementType.Group ||
                         element.ElementType == ElementType.DataStoreReference ||
                         element is PrireNorArtifact
                         )

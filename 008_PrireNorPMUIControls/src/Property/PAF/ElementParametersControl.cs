@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
 using Prirenor.PM.BusinessEntities.PAF;
+using PrireNor.PM.Resources.PAF;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessLogic.Runtime;
 using PrireNor.PM.UI.Controls.Property.BPMNProperties;

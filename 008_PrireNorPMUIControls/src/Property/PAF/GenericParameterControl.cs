@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Prirenor.PM.BusinessEntities.PAF;
+using PrireNor.PM.Resources.PAF;
 using DevComponents.DotNetBar;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;

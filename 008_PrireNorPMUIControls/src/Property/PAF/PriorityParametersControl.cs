@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using System.Resources;
 using Prirenor.PM.BusinessEntities.PAF;
+using PrireNor.PM.Resources.PAF;
 
 namespace PrireNor.PM.UI.Controls.Property.PAF
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using PrireNor.PM.UI.Controls.Common;
 using Prirenor.PM.BusinessEntities.PAF;
+using PrireNor.PM.Resources.PAF;
 
 namespace PrireNor.PM.UI.Controls.Property.PAF
 {

@@ -6,6 +6,7 @@ using PrireNor.PM.BusinessEntities.Documentation;
 using System.Collections.Generic;
 using PrireNor.PM.Resources.UI.Controls;
 using PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps;
+using PrireNor.PM.UI.Controls.Property.Wizards.Word.Steps;
 using PrireNor.PM.UI.Controls.Property.Wizards.CommonSteps;
 using System;
 using PrireNor.PM.UI.Controls.Property.Logic;
@@ -266,7 +267,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards
         /// </summary>
         public virtual void InitializaWizard(DocumentationGenerationType documentationType)
         {
-            _isWordExport = documentationType == DocumentationGenerationType.Word;
+            _isWordExport = documentationType == DocumentationGenerationType.WORD;
             InitializaWizard();
         }
 

@@ -1,3 +1,4 @@
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 using System;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Values;

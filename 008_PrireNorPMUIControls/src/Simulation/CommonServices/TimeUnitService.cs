@@ -29,7 +29,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.CommonServices
 
             switch (paramDefType)
             {
-                // TransferTime, QueueTime, SetupTime, ValidationTime and ReworkTime keep the unit
+                // TransferTime, QueueTime, SetUpTime, ValidationTime and ReworkTime keep the unit
                 // branch, but GetUnit currently returns empty for them, so only the bare text is
                 // produced.
                 case ElementParameterDefinitionType.TransferTime:
@@ -56,7 +56,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.CommonServices
                         }
                         return ElementParameterTexts.WaitTime_Text;
                     }
-                case ElementParameterDefinitionType.SetupTime:
+                case ElementParameterDefinitionType.SetUpTime:
                     {
                         if (!string.IsNullOrEmpty(unit))
                         {
@@ -156,9 +156,9 @@ namespace PrireNor.PM.UI.Controls.Simulation.CommonServices
         {
             switch (timeUnit)
             {
-                case TimeUnit.millisecond:
+                case TimeUnit.ms:
                     return BaseTimeUnits.MillisecondsTimeUnit;
-                case TimeUnit.second:
+                case TimeUnit.s:
                     return BaseTimeUnits.SecondsTimeUnit;
                 case TimeUnit.hour:
                     return BaseTimeUnits.HoursTimeUnit;
@@ -192,7 +192,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.CommonServices
                     }
                 case ElementParameterDefinitionType.TransferTime:
                 case ElementParameterDefinitionType.QueueTime:
-                case ElementParameterDefinitionType.SetupTime:
+                case ElementParameterDefinitionType.SetUpTime:
                 case ElementParameterDefinitionType.ValidationTime:
                 case ElementParameterDefinitionType.ReworkTime:
                 case ElementParameterDefinitionType.TriggerCount:

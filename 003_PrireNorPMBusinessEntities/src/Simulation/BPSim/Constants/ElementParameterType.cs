@@ -11,6 +11,14 @@ namespace Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants
     Instance,
     Priority,
     Resource,
-    Time
-  }
+    Time,
+
+        // Added: the parameter group names the element parameters editor of PrireNor.PM.UI.Controls sends its page.
+        TimeParameters,
+        ControlParameters,
+        ResourceParameters,
+        PriorityParameters,
+        CostParameters,
+        Property
+    }
 }

@@ -6,10 +6,10 @@ namespace Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants
 {  
 	/// <summary>
 	/// Each value is a distinct power of two, so types can be combined with bitwise OR to form a
-	/// set of allowed kinds. A new member needs the next free bit, 2097152.
+	/// set of allowed kinds. A new member needs the next free bit, 1L<<56.
 	/// </summary>
 	[Flags]
-	public enum ParameterValueType
+	public enum ParameterValueType : long
 	{
 		None=0,
 		Boolean=1,
@@ -32,6 +32,42 @@ namespace Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants
 		UserDistribution=131072,
 		WeibullDistribution=262144,
 		Enum=524288,
-		Expression=1048576
+		Expression=1048576,
+		// Added: the kinds the element parameters editor of PrireNor.PM.UI.Controls names (its page reads them by name).
+		Beta=1L<<21,
+		Binomial=1L<<22,
+		Erlang=1L<<23,
+		Gamma=1L<<24,
+		LogNormal=1L<<25,
+		NegativeExponential=1L<<26,
+		Normal=1L<<27,
+		Poisson=1L<<28,
+		Triangular=1L<<29,
+		TruncatedNormal=1L<<30,
+		Uniform=1L<<31,
+		User=1L<<32,
+		Weibull=1L<<33,
+		Enumeration=1L<<34,
+		Numerical=1L<<35,
+		Constant=1L<<36,
+		Double=1L<<37,
+		ExponentialDistribution=1L<<38,
+		Integer=1L<<39,
+		RandomDistribution=1L<<40,
+		Role=1L<<41,
+		ConstantDistribution=1L<<42,
+		Element=1L<<43,
+		Float=1L<<44,
+		Function=1L<<45,
+		Text=1L<<46,
+		BooleanParameter=1L<<47,
+		DateTimeParameter=1L<<48,
+		DurationParameter=1L<<49,
+		EnumeratedParameter=1L<<50,
+		ExpressionParameter=1L<<51,
+		FloatingParameter=1L<<52,
+		NumericParameter=1L<<53,
+		StringParameter=1L<<54,
+		LogNormal2Distribution=1L<<55
 	}
 }

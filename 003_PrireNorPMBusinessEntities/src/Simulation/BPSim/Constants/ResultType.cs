@@ -16,6 +16,13 @@ namespace Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants
 		max,
 		mean,
 		count,
-		sum
-	}
+		sum,
+
+        // Added: the result names the element parameters editor of PrireNor.PM.UI.Controls sends its page.
+        Count,
+        Maximum,
+        Mean,
+        Minimum,
+        Sum
+    }
 }

@@ -119,7 +119,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.CommonSteps
         /// <summary>
         /// Protected so derived pages can reach the control directly.
         /// </summary>
-        protected Documentation documentation;
+        protected PrireNor.PM.UI.Controls.Property.Controls.Documentation documentation;
 
         #endregion Fields
 

@@ -178,11 +178,11 @@ namespace PrireNor.PM.UI.Controls.Simulation.Common.UILogic
             // Unlisted time units return an empty string rather than throwing.
             switch (timeUnit)
             {
-                case TimeUnit.minute:
+                case TimeUnit.min:
                     return rsmSim.BaseTimeUnits.Minutes_Abbr;
-                case TimeUnit.millisecond:
+                case TimeUnit.ms:
                     return rsmSim.BaseTimeUnits.Milliseconds_Abbr;
-                case TimeUnit.second:
+                case TimeUnit.s:
                     return rsmSim.BaseTimeUnits.Seconds_Abbr;
                 case TimeUnit.hour:
                     return rsmSim.BaseTimeUnits.Hours_Abbr;
@@ -205,11 +205,11 @@ namespace PrireNor.PM.UI.Controls.Simulation.Common.UILogic
             // Day returns the plural Days text, while the abbreviation method uses Day_Abbr.
             switch (timeUnit)
             {
-                case TimeUnit.minute:
+                case TimeUnit.min:
                     return rsmSim.BaseTimeUnits.Minutes;
-                case TimeUnit.millisecond:
+                case TimeUnit.ms:
                     return rsmSim.BaseTimeUnits.Milliseconds;
-                case TimeUnit.second:
+                case TimeUnit.s:
                     return rsmSim.BaseTimeUnits.Seconds;
                 case TimeUnit.hour:
                     return rsmSim.BaseTimeUnits.Hours;

@@ -9,6 +9,7 @@ using PrireNor.PM.BusinessLogic.Util.BPSim;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.BusinessLogic.BusinessModel;
 
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 using Prirenor.Injection.Attributes;
 using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
 

@@ -217,7 +217,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter
             }
             else if (parameterType == UIElementParameterType.Property)
             {
-                existingParameters.PropertyParameters = UpdateListParameters(UIElementParameterType.Property, existingParameters.PropertyParameters, elementParms.PropertyParameters);
+                existingParameters.InstanceParameters = UpdateListParameters(UIElementParameterType.Property, existingParameters.InstanceParameters, elementParms.InstanceParameters);
             }
             else if (parameterType == UIElementParameterType.Priority)
             {
@@ -238,7 +238,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter
             existingParameters.ControlParameters = UpdateParameters(UIElementParameterType.Control, existingParameters.ControlParameters, elementParameters.ControlParameters);
             existingParameters.ResourceParameters = UpdateParameters(UIElementParameterType.Resource, existingParameters.ResourceParameters, elementParameters.ResourceParameters);
             existingParameters.CostParameters = UpdateParameters(UIElementParameterType.Cost, existingParameters.CostParameters, elementParameters.CostParameters);
-            existingParameters.PropertyParameters = UpdateListParameters(UIElementParameterType.Property, existingParameters.PropertyParameters, elementParameters.PropertyParameters);
+            existingParameters.InstanceParameters = UpdateListParameters(UIElementParameterType.Property, existingParameters.InstanceParameters, elementParameters.InstanceParameters);
             existingParameters.PriorityParameters = UpdateParameters(UIElementParameterType.Priority, existingParameters.PriorityParameters, elementParameters.PriorityParameters);
         }
 

@@ -4,7 +4,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.Presenter
     using System.Drawing;
 
     using Prirenor.PM.BusinessEntities.Simulation.BPSim;
-    using SimulationLevel = PrireNor.PM.BusinessEntities.Interfaces.SimulationLevel;
+    using SimulationLevel = Prirenor.PM.BusinessEntities.Simulation.BPSim.SimulationLevel;
 
     using PrireNor.Commons.DependencyInjection;
     using PrireNor.PM.BusinessEntities;

@@ -4,7 +4,7 @@ using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.PresentationModel;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.Presenter;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
-using SimulationLevel = PrireNor.PM.BusinessEntities.Interfaces.SimulationLevel;
+using SimulationLevel = Prirenor.PM.BusinessEntities.Simulation.BPSim.SimulationLevel;
 
 namespace PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.View
 {

@@ -9,7 +9,7 @@ using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
-using SimulationLevel = PrireNor.PM.BusinessEntities.Interfaces.SimulationLevel;
+using SimulationLevel = Prirenor.PM.BusinessEntities.Simulation.BPSim.SimulationLevel;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.PresentationModel;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.Presenter;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.Presenter.WebBrowserEventHandling;

@@ -1,3 +1,4 @@
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 using System.Collections.Generic;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.Resources.Simulation;

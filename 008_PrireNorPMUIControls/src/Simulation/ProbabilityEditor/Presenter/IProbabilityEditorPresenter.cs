@@ -34,6 +34,11 @@ namespace PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.Presenter
         void UpdateModel();
 
         /// <summary>
+        /// Raises ResizingView with the size the editor page asks for.
+        /// </summary>
+        void OnResizingView(Size size);
+
+        /// <summary>
         /// Sets the model.
         /// </summary>
         /// <param name="element">The element.</param>

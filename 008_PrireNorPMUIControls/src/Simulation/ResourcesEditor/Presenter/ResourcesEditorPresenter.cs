@@ -1,3 +1,4 @@
+using SimulationLevel = Prirenor.PM.BusinessEntities.Simulation.BPSim.SimulationLevel;
 using System;
 using System.Linq;
 using PrireNor.PM.UI.Controls.Common.MVP;

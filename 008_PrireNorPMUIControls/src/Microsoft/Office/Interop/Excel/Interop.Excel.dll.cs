@@ -141,11 +141,11 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>
         /// LCIDConversion(4) makes the runtime insert the locale ID as the fifth unmanaged
         /// argument, after Type. The new sheet comes back as an untyped IDispatch object and needs
-        /// a cast.
+        /// a cast (typed dynamic, as embedded interop types give it).
         /// </summary>
         [LCIDConversion(4), DispId(181)]
         [return: MarshalAs(UnmanagedType.IDispatch)]
-        object Add([In, Optional, MarshalAs(UnmanagedType.Struct)] object Before,
+        dynamic Add([In, Optional, MarshalAs(UnmanagedType.Struct)] object Before,
                    [In, Optional, MarshalAs(UnmanagedType.Struct)] object After,
                    [In, Optional, MarshalAs(UnmanagedType.Struct)] object Count,
                    [In, Optional, MarshalAs(UnmanagedType.Struct)] object Type);
@@ -159,7 +159,7 @@ namespace Microsoft.Office.Interop.Excel
         /// <summary>
         /// Returns an untyped IDispatch object that callers must cast.
         /// </summary>
-        object this[[In, MarshalAs(UnmanagedType.Struct)] object Index]
+        dynamic this[[In, MarshalAs(UnmanagedType.Struct)] object Index]
         {
             [return: MarshalAs(UnmanagedType.IDispatch)]
             [DispId(170)]
@@ -234,5 +234,40 @@ namespace Microsoft.Office.Interop.Excel
                     [In, Optional, MarshalAs(UnmanagedType.Struct)] object TextCodepage,
                     [In, Optional, MarshalAs(UnmanagedType.Struct)] object TextVisualLayout,
                     [In, Optional, MarshalAs(UnmanagedType.Struct)] object Local);
+    }
+}
+
+namespace Microsoft.Office.Interop.Excel
+{
+    using System.Runtime.CompilerServices;
+    using System.Runtime.InteropServices;
+    using System;
+
+    // Embedded interop declarations of the workbook and worksheet, with only the members
+    // ExcelWriter calls; the Guids are Excel's and must not change.
+    [ComImport, Guid("000208DA-0000-0000-C000-000000000046"), TypeIdentifier]
+    public interface Workbook : _Workbook
+    {
+    }
+
+    [ComImport, Guid("000208D8-0000-0000-C000-000000000046"), TypeIdentifier]
+    public interface _Worksheet
+    {
+        string Name
+        {
+            [DispId(110)]
+            get;
+            [DispId(110)]
+            set;
+        }
+
+        [DispId(197)]
+        [return: MarshalAs(UnmanagedType.Interface)]
+        Range get_Range([In, MarshalAs(UnmanagedType.Struct)] object Cell1, [In, Optional, MarshalAs(UnmanagedType.Struct)] object Cell2);
+    }
+
+    [ComImport, Guid("000208D8-0000-0000-C000-000000000046"), TypeIdentifier]
+    public interface Worksheet : _Worksheet
+    {
     }
 }

@@ -224,7 +224,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
             // 
             // ulPath
             // 
-            appearance1.Image = global::PrireNor.PM.UI.Controls.Resources.DocumentationWizard;
+            appearance1.Image = global::PrireNor.PM.UI.Controls.Properties.Resources.DocumentationWizard;
             appearance1.ImageHAlign = Infragistics.Win.HAlign.Center;
             appearance1.ImageVAlign = Infragistics.Win.VAlign.Middle;
             this.ulPath.Appearance = appearance1;

@@ -15,6 +15,7 @@ using PrireNor.PM.BusinessLogic.Util;
 using DevComponents.DotNetBar;
 using WizardMessages = PrireNor.PM.Resources.UI.Controls.Messages;
 using UIMessages = PrireNor.PM.Resources.UI.Messages;
+using PrireNor.PM.Resources.Wiki;
 
 namespace PrireNor.PM.UI.Controls.Property.Wizards.Wiki.Steps
 {

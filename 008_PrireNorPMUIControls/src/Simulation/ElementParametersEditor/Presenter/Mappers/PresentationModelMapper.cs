@@ -1,3 +1,5 @@
+using SimulationLevel = Prirenor.PM.BusinessEntities.Simulation.BPSim.SimulationLevel;
+using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -650,7 +652,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
             texts.Enumeration = GetEnumerationTemplateTexts();
             // The OK caption is taken from the shared message box captions, while Cancel comes
             // from the parameter texts.
-            texts.OkButtontext = CaptionStrings.FrmMessageBox_Ok;
+            texts.OkButtontext = PrireNor.PM.Resources.UI.Controls.CaptionStrings.FrmMessageBox_Ok;
             texts.CancelButtontext = ElementParameterTexts.Cancel_Text;
             texts.AllControlsHeadertext = ElementParameterTexts.AllControlsHeader;
             // Time unit captions come from the base time unit texts, the same set the time unit

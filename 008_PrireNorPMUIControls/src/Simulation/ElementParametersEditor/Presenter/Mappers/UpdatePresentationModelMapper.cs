@@ -1,3 +1,4 @@
+using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
 using System.Collections.Generic;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.Mappers.Values;
@@ -434,7 +435,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
                 // Each distribution reads its fields positionally from Value1..Value4, so the
                 // order in which the editor fills them must match the order used here for that
                 // distribution type.
-                if (parameterValueItem.DataType.Equals(ParameterValueType.BetaDistribuition.ToString()))
+                if (parameterValueItem.DataType.Equals(ParameterValueType.BetaDistribution.ToString()))
                 {
                     var itemReturn = new BetaDistribution();
                     itemReturn.Shape = ConvertValueToDouble(parameterValueItem.Value.DistributionValue.Value1);

@@ -36,7 +36,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.Presenter.Mappers
             // returned and the scenario is left untouched.
             if (selectedElement is FlowNode) {
                 //Go through the elements sequence flow and verify theirs  
-                var elementOutgoingSequenceFlows = ((FlowNode)selectedElement).OutgoingSequenceFlows;
+                var elementOutgoingSequenceFlows = new ElementCollection<SequenceFlow>(((FlowNode)selectedElement).OutgoingSequenceFlows);
                 // Holds at most one stored entry per outgoing flow, the first match by BpmnId. Its
                 // count can therefore never exceed the flow count, and the three branches below
                 // cover every case.

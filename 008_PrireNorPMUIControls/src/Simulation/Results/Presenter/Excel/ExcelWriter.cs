@@ -180,7 +180,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.Results.Presenter.Excel
             var finalRow = row + (resultsTable.ResultRows.Count);
 
             //EntireColumn
-            var columnRange = worksheet.Range[string.Format("{0}{1}", column, row), string.Format("{0}{1}", finalColumn, row)];
+            var columnRange = worksheet.get_Range(string.Format("{0}{1}", column, row), string.Format("{0}{1}", finalColumn, row));
             // Columns are fitted to the header row only, before styling is applied.
             columnRange.EntireColumn.AutoFit();
 
@@ -189,7 +189,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.Results.Presenter.Excel
             columnRange.Cells.Font.Bold = true;
 
             //Data Style
-            var dataRange = worksheet.Range[string.Format("{0}{1}", column, row), string.Format("{0}{1}", finalColumn, finalRow)];
+            var dataRange = worksheet.get_Range(string.Format("{0}{1}", column, row), string.Format("{0}{1}", finalColumn, finalRow));
             dataRange.Borders.Color = Color.Black.ToArgb();
         }
         #endregion

@@ -243,10 +243,10 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
             list.Add(ParameterValueType.BetaDistribution);
             list.Add(ParameterValueType.ExponentialDistribution);
             list.Add(ParameterValueType.GammaDistribution);
-            list.Add(ParameterValueType.PoissionDistribution);
+            list.Add(ParameterValueType.PoissonDistribution);
             list.Add(ParameterValueType.LogNormalDistribution);
             list.Add(ParameterValueType.ErlangDistribution);
-            list.Add(ParameterValueType.LognNormal2Distribution);
+            list.Add(ParameterValueType.LogNormal2Distribution);
             list.Add(ParameterValueType.RandomDistribution);
             list.Add(ParameterValueType.UserDistribution);
             return list;

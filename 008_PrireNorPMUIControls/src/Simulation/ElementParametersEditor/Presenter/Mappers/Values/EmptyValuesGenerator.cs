@@ -1,3 +1,4 @@
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Definitions;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.PresentationModel.Values;

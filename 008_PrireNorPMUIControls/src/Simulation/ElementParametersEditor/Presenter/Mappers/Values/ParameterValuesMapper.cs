@@ -1,3 +1,5 @@
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
+using PrireNor.PM.BusinessEntities.BPMN20.Attributes;
 using PrireNor.Commons.DependencyInjection;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using System.Collections.Generic;
@@ -408,7 +410,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
                         }
                     };
                     break;
-                case ParameterValueType.Lognormal:
+                case ParameterValueType.LogNormal:
                     parameterValueItem.Value = new ParamValue
                     {
                         DistributionValue = new DistributionValue
