@@ -10,7 +10,10 @@ namespace Prirenor.MD.Services.Forms
         Unknown = 0,
         ADFS4,
         PrirenorOAuth2,
-        ADAzureOAuth2
+        ADAzureOAuth2,
+        // Authentication part (100) names; their numbers are not known from the tree.
+        WSFederation,
+        Saml2
     }
 
     /// <summary>

@@ -23,7 +23,11 @@ namespace Prirenor.MD.Services.Forms
         IntegratedOraclePortal,
         LDAPAuthentication,
         FederateAuthentication,
-        OAuth2
+        OAuth2,
+        // Authentication part (100) names; their numbers are not known from the tree.
+        HttpBasic,
+        OAuth2Server,
+        Multiple
     }
 
     /// <summary>

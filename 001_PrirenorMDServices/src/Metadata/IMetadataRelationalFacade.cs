@@ -129,6 +129,10 @@ namespace Prirenor.MD.Services.Metadata
         /// </summary>
         Entities.IEntityServices EntityServices { get; }
         /// <summary>
+        /// Sign-in data services of the users (authentication info, password history, pending requests).
+        /// </summary>
+        Authentication.IAuthenticationServices AuthenticationServices { get; }
+        /// <summary>
         /// Returns the integer id of the row whose guid column holds the guid; 0 when none does.
         /// </summary>
         int GetIdObject(string tableName, string intColumnName, string guidColumnName, Guid value);

@@ -78,6 +78,14 @@ namespace Prirenor.MD.Services.Metadata
             get { return _entityServices; }
         }
 
+        /// <summary>
+        /// Resolved on use: no implementation of IAuthenticationServices is in the tree yet.
+        /// </summary>
+        public Authentication.IAuthenticationServices AuthenticationServices
+        {
+            get { return Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Authentication.IAuthenticationServices>.Service; }
+        }
+
         public List<Entity> GetEntitiesByGuidList(List<Guid> guidsList)
         {
             return DataContext.Entities.GetEntitiesByIds(guidsList);

@@ -55,7 +55,7 @@ namespace PrireNor.Interop.FormsRecognizer
         private static TraceListener GetWorkflowInterfacesListener()
         {
 
-            return TraceManager.GetTrace(PrireNorTraces.WORKFLOW_INTERFACES)
+            return TraceManager.GetTrace(PrireNorTraces.Workflow_Interfaces)
                 .Manager.ConfiguredListener;
 
         }

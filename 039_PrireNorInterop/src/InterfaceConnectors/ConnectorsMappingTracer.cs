@@ -45,15 +45,15 @@ namespace PrireNor.Interop.InterfaceConnectors
         /// </summary>
         public bool ShouldTraceOnBeforeTransformation()
         {
-            var traceInput = TraceManager.GetTrace(PrireNorTraces.INTEROP_CONNECTORS_MAPPING_INPUTS);
-            var traceOutput = TraceManager.GetTrace(PrireNorTraces.INTEROP_CONNECTORS_MAPPING_OUTPUTS);
+            var traceInput = TraceManager.GetTrace(PrireNorTraces.Connectors_ExternalConnectors_Inputs);
+            var traceOutput = TraceManager.GetTrace(PrireNorTraces.Connectors_ExternalConnectors_Outputs);
             return traceInput.IsLevelEnabled(TraceLevel.Info) || traceOutput.IsLevelEnabled(TraceLevel.Info);
         }
 
         public bool ShouldTraceOnAfterTransformation()
         {
-            var traceInput = TraceManager.GetTrace(PrireNorTraces.INTEROP_CONNECTORS_MAPPING_INPUTS_TRANSFORMED);
-            var traceOutput = TraceManager.GetTrace(PrireNorTraces.INTEROP_CONNECTORS_MAPPING_OUTPUTS_TRANSFORMED);
+            var traceInput = TraceManager.GetTrace(PrireNorTraces.Connectors_ExternalConnectors_InputsTransformed);
+            var traceOutput = TraceManager.GetTrace(PrireNorTraces.Connectors_ExternalConnectors_OutputsTransformed);
             return traceInput.IsLevelEnabled(TraceLevel.Info) || traceOutput.IsLevelEnabled(TraceLevel.Info);
         }
 
@@ -73,8 +73,8 @@ namespace PrireNor.Interop.InterfaceConnectors
 
         public void OnTraceBeforeTransformation(string xmlMappingData, string jsonData)
         {
-            var traceInput = TraceManager.GetTrace(PrireNorTraces.INTEROP_CONNECTORS_MAPPING_INPUTS);
-            var traceOutput = TraceManager.GetTrace(PrireNorTraces.INTEROP_CONNECTORS_MAPPING_OUTPUTS);
+            var traceInput = TraceManager.GetTrace(PrireNorTraces.Connectors_ExternalConnectors_Inputs);
+            var traceOutput = TraceManager.GetTrace(PrireNorTraces.Connectors_ExternalConnectors_Outputs);
 
             // Only the trace that matches the phase fires, so a single call never writes both the
             // input and the output trace.
@@ -95,8 +95,8 @@ namespace PrireNor.Interop.InterfaceConnectors
 
         public void OnTraceAfterTransformation(string xmlMappingData, string jsonData)
         {
-            var traceInput = TraceManager.GetTrace(PrireNorTraces.INTEROP_CONNECTORS_MAPPING_INPUTS_TRANSFORMED);
-            var traceOutput = TraceManager.GetTrace(PrireNorTraces.INTEROP_CONNECTORS_MAPPING_OUTPUTS_TRANSFORMED);
+            var traceInput = TraceManager.GetTrace(PrireNorTraces.Connectors_ExternalConnectors_InputsTransformed);
+            var traceOutput = TraceManager.GetTrace(PrireNorTraces.Connectors_ExternalConnectors_OutputsTransformed);
 
             if (_phase == ExecutionPhase.Inputs && traceInput.IsLevelEnabled(TraceLevel.Info))
             {

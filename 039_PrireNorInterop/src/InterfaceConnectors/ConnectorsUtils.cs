@@ -166,7 +166,7 @@ namespace PrireNor.Interop.InterfaceConnectors
 
         public bool ShouldTraceConnectors()
         {
-            var tracer = TraceManager.GetTrace(PrireNorTraces.INTEROP_CONNECTORS);
+            var tracer = TraceManager.GetTrace(PrireNorTraces.Connectors_ExternalConnectors);
             return tracer.IsLevelEnabled(System.Diagnostics.TraceLevel.Info);
         }
 

@@ -48,8 +48,8 @@ namespace PrireNor.Interop.Rpa
             // Input and output traces are checked together because this method has no phase. It
             // returns true if either is enabled at Info, even when only the other phase's trace
             // would write.
-            var tracerInput = TraceManager.GetTrace(PrireNorTraces.RPA_MAPPING);
-            var tracerOutput = TraceManager.GetTrace(PrireNorTraces.RPA_URI_PATH_MAPPING);
+            var tracerInput = TraceManager.GetTrace(PrireNorTraces.Rpa_Request);
+            var tracerOutput = TraceManager.GetTrace(PrireNorTraces.Rpa_Response);
 
             return tracerInput.IsLevelEnabled(TraceLevel.Info) ||
                     tracerOutput.IsLevelEnabled(TraceLevel.Info);
@@ -61,8 +61,8 @@ namespace PrireNor.Interop.Rpa
         /// <returns>True if should trace, false otherwise</returns>
         public bool ShouldTraceOnAfterTransformation()
         {
-            var tracerInput = TraceManager.GetTrace(PrireNorTraces.RPA_MAPPING_TRANSFORMED);
-            var tracerOutput = TraceManager.GetTrace(PrireNorTraces.RPA_URI_PATH_MAPPING_TRANSFORMED);
+            var tracerInput = TraceManager.GetTrace(PrireNorTraces.Rpa_RequestTransformed);
+            var tracerOutput = TraceManager.GetTrace(PrireNorTraces.Rpa_ResponseTransformed);
 
             return tracerInput.IsLevelEnabled(TraceLevel.Info) ||
                    tracerOutput.IsLevelEnabled(TraceLevel.Info);
@@ -93,10 +93,10 @@ namespace PrireNor.Interop.Rpa
         /// <param name="jsonData">Submit data json</param>
         public void OnTraceBeforeTransformation(string xmlMappingData, string jsonData)
         {
-            var tracerInput = TraceManager.GetTrace(PrireNorTraces.RPA_MAPPING);
-            var tracerOutput = TraceManager.GetTrace(PrireNorTraces.RPA_URI_PATH_MAPPING);
-            // The phase decides which trace is used. Input traffic goes to RPA_MAPPING and output
-            // traffic goes to RPA_URI_PATH_MAPPING. A phase that is neither writes nothing.
+            var tracerInput = TraceManager.GetTrace(PrireNorTraces.Rpa_Request);
+            var tracerOutput = TraceManager.GetTrace(PrireNorTraces.Rpa_Response);
+            // The phase decides which trace is used. Input traffic goes to Rpa_Request and output
+            // traffic goes to Rpa_Response. A phase that is neither writes nothing.
             if (_phase == ExecutionPhase.Inputs && tracerInput.IsLevelEnabled(TraceLevel.Info))
             {
                 Trace(InputsMessage, tracerInput, jsonData);
@@ -122,8 +122,8 @@ namespace PrireNor.Interop.Rpa
         /// <param name="jsonData">Submit data json</param>
         public void OnTraceAfterTransformation(string xmlMappingData, string jsonData)
         {
-            var tracerInput = TraceManager.GetTrace(PrireNorTraces.RPA_MAPPING_TRANSFORMED);
-            var tracerOutput = TraceManager.GetTrace(PrireNorTraces.RPA_URI_PATH_MAPPING_TRANSFORMED);
+            var tracerInput = TraceManager.GetTrace(PrireNorTraces.Rpa_RequestTransformed);
+            var tracerOutput = TraceManager.GetTrace(PrireNorTraces.Rpa_ResponseTransformed);
             // This follows the same phase routing as before transformation, but uses the
             // _TRANSFORMED trace keys so raw and transformed payloads can be enabled separately.
             if (_phase == ExecutionPhase.Inputs && tracerInput.IsLevelEnabled(TraceLevel.Info))

@@ -54,7 +54,7 @@ namespace PrireNor.Interop.SapCloud
         private static TraceListener GetWorkflowInterfacesListener()
         {
 
-            return TraceManager.GetTrace(PrireNorTraces.WORKFLOW_INTERFACES)
+            return TraceManager.GetTrace(PrireNorTraces.Workflow_Interfaces)
                 .Manager.ConfiguredListener;
 
         }

@@ -75,8 +75,8 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer
             _httpClientHelper = httpClientHelper;
             _proxyUtil = proxyUtil;
 
-            _trace = TraceManager.GetTrace(PrireNorTraces.FORMSRECOGNIZER);
-            _formsRecognizerLogger = new FormsRecognizerLogger(PrireNorTraces.FORMSRECOGNIZER);
+            _trace = TraceManager.GetTrace(PrireNorTraces.Connectors_FormsRecognizer);
+            _formsRecognizerLogger = new FormsRecognizerLogger(PrireNorTraces.Connectors_FormsRecognizer);
         }
 
         #endregion

@@ -53,8 +53,8 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer
         /// </summary>
         public void OnTraceBeforeTransformation(string xmlMappingData, string jsonData)
         {
-            var importTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.FormsRecognizerInConnector);
-            var exportTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.FormsRecognizerOutConnector);
+            var importTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.Connectors_FormsRecognizer_Import);
+            var exportTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.Connectors_FormsRecognizer_Export);
 
             // The phase check comes first, so an Export tracer at Info never records Import data
             // and vice versa.
@@ -74,8 +74,8 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer
 
         public void OnTraceAfterTransformation(string xmlMappingData, string jsonData)
         {
-            var importTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.FormsRecognizerInMappingConnector);
-            var exportTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.FormsRecognizerOutMappingConnector);
+            var importTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.Connectors_FormsRecognizer_ImportTransformed);
+            var exportTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.Connectors_FormsRecognizer_ExportTransformed);
 
             if (Phase == FormsRecognizerPhase.Import && importTracer.IsLevelEnabled(TraceLevel.Info))
             {
@@ -105,8 +105,8 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer
         /// </summary>
         public void OnMappingMetadataLoad(string jsonMappingMetadata)
         {
-            var importTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.FormsRecognizerInMappingConnector);
-            var exportTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.FormsRecognizerOutMappingConnector);
+            var importTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.Connectors_FormsRecognizer_ImportTransformed);
+            var exportTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.Connectors_FormsRecognizer_ExportTransformed);
 
             if (Phase == FormsRecognizerPhase.Import && importTracer.IsLevelEnabled(TraceLevel.Info))
             {
@@ -125,8 +125,8 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer
         /// </summary>
         public bool ShouldTraceOnBeforeTransformation()
         {
-            var importTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.FormsRecognizerInConnector);
-            var exportTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.FormsRecognizerOutConnector);
+            var importTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.Connectors_FormsRecognizer_Import);
+            var exportTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.Connectors_FormsRecognizer_Export);
 
             return (importTracer.IsLevelEnabled(TraceLevel.Info)
                    || exportTracer.IsLevelEnabled(TraceLevel.Info));
@@ -134,8 +134,8 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer
 
         public bool ShouldTraceOnAfterTransformation()
         {
-            var importTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.FormsRecognizerInMappingConnector);
-            var exportTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.FormsRecognizerOutMappingConnector);
+            var importTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.Connectors_FormsRecognizer_ImportTransformed);
+            var exportTracer = Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.Connectors_FormsRecognizer_ExportTransformed);
 
             return (importTracer.IsLevelEnabled(TraceLevel.Info)
                    || exportTracer.IsLevelEnabled(TraceLevel.Info));

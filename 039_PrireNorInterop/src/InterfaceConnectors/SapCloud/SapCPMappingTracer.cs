@@ -58,8 +58,8 @@ namespace PrireNor.Interop.InterfaceConnectors.SapCloud
 
         public void OnTraceBeforeTransformation(string xmlMappingData, string jsonData)
         {
-            Tracer traceImport = TraceManager.GetTrace(PrireNorTraces.SAP_CP_IN_BEFORE);
-            Tracer traceExport = TraceManager.GetTrace(PrireNorTraces.SAP_CP_OUT_BEFORE);
+            Tracer traceImport = TraceManager.GetTrace(PrireNorTraces.Connectors_SAPCloud_Import);
+            Tracer traceExport = TraceManager.GetTrace(PrireNorTraces.Connectors_SAPCloud_Export);
             if (Phase == SapCloudPhase.Import && traceImport.IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
             {
                 Trace(ImportMessage, traceImport, jsonData);
@@ -79,8 +79,8 @@ namespace PrireNor.Interop.InterfaceConnectors.SapCloud
         /// </summary>
         public void OnTraceAfterTransformation(string xmlMappingData, string jsonData)
         {
-            Tracer traceImport = TraceManager.GetTrace(PrireNorTraces.SAP_CP_IN_AFTER);
-            Tracer traceExport = TraceManager.GetTrace(PrireNorTraces.SAP_CP_OUT_AFTER);
+            Tracer traceImport = TraceManager.GetTrace(PrireNorTraces.Connectors_SAPCloud_ImportTransformed);
+            Tracer traceExport = TraceManager.GetTrace(PrireNorTraces.Connectors_SAPCloud_ExportTransformed);
             if (Phase == SapCloudPhase.Import && traceImport.IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
             {
                 Trace(ImportTrasnformedMessage, traceImport, jsonData);
@@ -98,8 +98,8 @@ namespace PrireNor.Interop.InterfaceConnectors.SapCloud
         public void OnMappingMetadataLoad(string jsonMappingMetadata)
         {
             // Metadata is traced under the after-transformation switches and titles.
-            Tracer traceImport = TraceManager.GetTrace(PrireNorTraces.SAP_CP_IN_AFTER);
-            Tracer traceExport = TraceManager.GetTrace(PrireNorTraces.SAP_CP_OUT_AFTER);
+            Tracer traceImport = TraceManager.GetTrace(PrireNorTraces.Connectors_SAPCloud_ImportTransformed);
+            Tracer traceExport = TraceManager.GetTrace(PrireNorTraces.Connectors_SAPCloud_ExportTransformed);
             if (Phase == SapCloudPhase.Import && traceImport.IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
             {
                 Trace(ImportTrasnformedMessage, traceImport, jsonMappingMetadata);
@@ -115,15 +115,15 @@ namespace PrireNor.Interop.InterfaceConnectors.SapCloud
         /// </summary>
         public bool ShouldTraceOnBeforeTransformation()
         {
-            Tracer traceImport = TraceManager.GetTrace(PrireNorTraces.SAP_CP_IN_BEFORE);
-            Tracer traceExport = TraceManager.GetTrace(PrireNorTraces.SAP_CP_OUT_BEFORE);
+            Tracer traceImport = TraceManager.GetTrace(PrireNorTraces.Connectors_SAPCloud_Import);
+            Tracer traceExport = TraceManager.GetTrace(PrireNorTraces.Connectors_SAPCloud_Export);
             return traceImport.IsLevelEnabled(System.Diagnostics.TraceLevel.Info) || traceExport.IsLevelEnabled(System.Diagnostics.TraceLevel.Info);
         }
 
         public bool ShouldTraceOnAfterTransformation()
         {
-            Tracer traceImport = TraceManager.GetTrace(PrireNorTraces.SAP_CP_IN_AFTER);
-            Tracer traceExport = TraceManager.GetTrace(PrireNorTraces.SAP_CP_OUT_AFTER);
+            Tracer traceImport = TraceManager.GetTrace(PrireNorTraces.Connectors_SAPCloud_ImportTransformed);
+            Tracer traceExport = TraceManager.GetTrace(PrireNorTraces.Connectors_SAPCloud_ExportTransformed);
             return traceImport.IsLevelEnabled(System.Diagnostics.TraceLevel.Info) || traceExport.IsLevelEnabled(System.Diagnostics.TraceLevel.Info);
         }
 

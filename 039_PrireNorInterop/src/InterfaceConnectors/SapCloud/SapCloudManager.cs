@@ -67,8 +67,8 @@ namespace PrireNor.Interop.InterfaceConnectors.SapCloud
             _sapCloudCacheManager = sapCloudCacheManager;
             _httpClientHelper = httpClientHelper;
             _proxyUtil = proxyUtil;
-            _trace = TraceManager.GetTrace(PrireNorTraces.SAP_CP);
-            _sapCPLogger = new SapCPLogger(PrireNorTraces.SAP_CP);
+            _trace = TraceManager.GetTrace(PrireNorTraces.Connectors_SAPCloud);
+            _sapCPLogger = new SapCPLogger(PrireNorTraces.Connectors_SAPCloud);
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace PrireNor.Interop.Rpa.BluePrism
 
         public BluePrismProcessInvokatorManager()
         {
-            _trace = TraceManager.GetTrace(PrireNorTraces.RPA);
+            _trace = TraceManager.GetTrace(PrireNorTraces.Rpa);
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace PrireNor.Interop.Rpa.BluePrism
                 catch (Exception ex)
                 {
                     // The logger is created only on failure, so successful calls never build it.
-                    var log = new RpaLogManager("BluePrism", TraceManager.GetTrace(PrireNorTraces.RPA));
+                    var log = new RpaLogManager("BluePrism", TraceManager.GetTrace(PrireNorTraces.Rpa));
 
                     var webException = ex as WebException;
 

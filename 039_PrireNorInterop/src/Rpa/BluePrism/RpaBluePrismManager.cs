@@ -79,8 +79,8 @@ namespace PrireNor.Interop.Rpa.BluePrism
             // so every lookup below (process instance, process, connection) goes through this
             // wrapper.
             _rpaCacheManager = new RPACacheManager(cacheManager, metadataManager, proxyUtil);
-            _trace = TraceManager.GetTrace(PrireNorTraces.RPA);
-            LogManager = new RpaLogManager("BluePrism", TraceManager.GetTrace(PrireNorTraces.RPA));
+            _trace = TraceManager.GetTrace(PrireNorTraces.Rpa);
+            LogManager = new RpaLogManager("BluePrism", TraceManager.GetTrace(PrireNorTraces.Rpa));
         }
 
         public void ExecuteRpaBot(IScopeable scope, Guid? appEntityGuid, Guid idProcessInstance, long idWorkItem)

@@ -65,6 +65,10 @@ namespace PrireNor.PAL
 
         object getLocalizedValue(string attributeName, System.Globalization.CultureInfo culture = null);
 
+        System.Collections.Generic.Dictionary<string, object> getVirtualBusinessKey();
+
+        string GetFactOwnerEntityName(string factName);
+
         IBaseEntity clone(System.Collections.Hashtable reentrance);
 
         // State and system attributes as the entity manager's persistence and scopes use them (035).

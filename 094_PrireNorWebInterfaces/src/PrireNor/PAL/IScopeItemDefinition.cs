@@ -18,5 +18,9 @@ namespace PrireNor.PAL
         bool isTemporalValue();
 
         Prirenor.DA.Defs.EAttributeType getDisplayType();
+
+        System.Guid GetGuid();
+
+        string DisplayName { get; }
     }
 }

@@ -26,5 +26,15 @@ namespace Prirenor.Metadata.Process.AdHoc
 
         /// <summary>The entity the property belongs to, when it is a field of a related entity.</summary>
         public System.Guid? ParentEntity { get; set; }
+
+        public string DisplayName { get; set; }
+
+        public bool IsColumn { get; set; }
+
+        public AdhocPropertySourceType? Source { get; set; }
+
+        public System.Guid? RelatedEntity { get; set; }
+
+        public System.Collections.Generic.List<PredefinedValue> PredefinedValues { get; set; }
     }
 }

@@ -13,5 +13,23 @@ namespace Prirenor.Metadata.Process.AdHoc
         {
             get { return Objects.AdhocTask; }
         }
+
+        public string DisplayName { get; set; }
+
+        public AdhocTaskType TaskType { get; set; }
+
+        public bool Deleted { get; set; }
+
+        public bool AllowReassign { get; set; }
+
+        public int? Duration { get; set; }
+
+        public int? DurationInMinutes { get; set; }
+
+        public GatewayDirectionType? GatewayDirection { get; set; }
+
+        public System.Collections.Generic.List<Successor> Successors { get; set; }
+
+        public System.Collections.Generic.List<TaskAlarm> Alarms { get; set; }
     }
 }

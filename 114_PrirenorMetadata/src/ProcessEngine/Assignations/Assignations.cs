@@ -13,5 +13,9 @@ namespace Prirenor.Metadata.ProcessEngine.Assignations
         {
             get { return Objects.Assignations; }
         }
+
+        public System.Collections.Generic.List<Precondition> Preconditions { get; set; }
+
+        public PerformersType? SelectedPerformerType { get; set; }
     }
 }
