@@ -5,6 +5,7 @@ using PrireNor.Web.Interfaces.AdhocProcesses;
 using Prirenor.Injection;
 using PrireNor.Defs;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.WFES.ProcessEngine.AdhocProcesses;
 
 namespace PrireNor.WFES
 {

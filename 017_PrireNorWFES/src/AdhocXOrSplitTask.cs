@@ -15,6 +15,7 @@ using PrireNor.PAL;
 using PrireNor.WFES.ExceptionManagement.WFE;
 using Prirenor.UtilCommon;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.WFES.ProcessEngine.AdhocProcesses;
 
 namespace PrireNor.WFES
 {

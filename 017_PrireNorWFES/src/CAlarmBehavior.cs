@@ -17,6 +17,9 @@ using Prirenor.Scheduler.Framework.Hangfire;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using Prirenor.Injection.Factories;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using JobType = Prirenor.Interfaces.Jobs.JobType;
+using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
+using JobContentType = Prirenor.Interfaces.Jobs.JobContentType;
 
 namespace PrireNor.WFES
 {
@@ -312,7 +315,7 @@ namespace PrireNor.WFES
 
             if (!string.IsNullOrWhiteSpace(backgroundService) && backgroundService == "2")
             {
-                string _backgroundJobId = ((IFactory<JobContentType, IBackgroundJobProcessor>)ServiceLocator.GlobalLazyComponentForLegacyCode<IBackgroundJobProcessorFactory>.Service).GetInstance(JobContentType.WEB).GetBackgroundJobId((object)prirenorJobId);
+                string _backgroundJobId = ((IFactory<Prirenor.UtilCommon.Scheduler.Enum.JobContentType, IBackgroundJobProcessor>)ServiceLocator.GlobalLazyComponentForLegacyCode<IBackgroundJobProcessorFactory>.Service).GetInstance(JobContentType.WEB).GetBackgroundJobId((object)prirenorJobId);
 
                 if (_backgroundJobId != null)
                 {

@@ -21,6 +21,7 @@ using PrireNor.WFES.ExceptionManagement.WFE;
 using PrireNor.WFES.WFE;
 using PrireNor.WFES.DA;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.WFES.ProcessEngine.AdhocProcesses;
 
 namespace PrireNor.WFES
 {

@@ -20,6 +20,7 @@ using EAlarmRecurrMode = PrireNor.Defs.EAlarmRecurrMode;
 using EAlarmLapseMode = PrireNor.Defs.EAlarmLapseMode;
 using JobMessageData = Prirenor.Interfaces.Jobs.JobMessageData;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using SchType = Prirenor.UtilCommon.Scheduler.Enum.SchType;
 
 namespace PrireNor.WFES
 {

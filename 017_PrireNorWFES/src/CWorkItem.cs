@@ -41,6 +41,7 @@ using Prirenor.Settings;
 using Prirenor.Metadata.ProcessEngine.Assignations;
 using Prirenor.UtilCommon.Interfaces.AssignationLog;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using EAssignationLogType = Prirenor.UtilCommon.Interfaces.AssignationLog.EAssignationLogType;
 
 namespace PrireNor.WFES
 {

@@ -403,7 +403,7 @@ namespace PrireNor.WFES {
 		/// <returns></returns>
 		internal static DateTime CalculateAdhocTaskSolutionDate(ICredential credential, Guid processId, Guid taskId, DateTime entryDate)
 		{
-			AdhocTask adhocTask = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.AdhocProcesses.ILiveProcessTaskService>.Service
+			AdhocTask adhocTask = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.WFES.ProcessEngine.AdhocProcesses.ILiveProcessTaskService>.Service
 				.GetTask(processId, taskId);
 			return CalculateAdhocTaskSolutionDate(credential, adhocTask, entryDate);
 		}

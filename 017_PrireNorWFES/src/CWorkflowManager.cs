@@ -48,6 +48,7 @@ using PrireNor.WFES.WFE.AsynchExecution;
 using PrireNor.WFES.WFE.CaseSemaphore;
 using Hangfire.Server;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using EAsynchWorkitemState = Prirenor.UtilCommon.Scheduler.Enum.EAsynchWorkitemState;
 
 namespace PrireNor.WFES
 {
@@ -677,7 +678,7 @@ namespace PrireNor.WFES
 
                 ExtendedLog.Start("createProcessInstance processId=\"" + process.Id + "\"");
 
-                var adhocTask = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.AdhocProcesses.ILiveProcessTaskService>.Service
+                var adhocTask = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.WFES.ProcessEngine.AdhocProcesses.ILiveProcessTaskService>.Service
                            .GetTasksByProcess(idAdhocProcess)
                            .ToList().Find(obj => obj.TaskType == AdhocTaskType.StartMessage && obj.Deleted == false);
 

@@ -25,6 +25,7 @@ using Prirenor.UtilCommon.JSON;
 using PrireNor.Web.Interfaces.AdhocProcesses;
 using PrireNor.Defs.AppDomains.Interfaces;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.WFES.ProcessEngine.AdhocProcesses;
 
 namespace PrireNor.WFES
 {

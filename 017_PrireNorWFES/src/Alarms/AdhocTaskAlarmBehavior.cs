@@ -16,6 +16,9 @@ using PrireNor.Web.Interfaces.Scheduler;
 using PrireNor.Web.Interfaces.WorkflowEngine;
 using PrireNor.WFES.ProcessEngine.AdhocProcesses;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using JobType = Prirenor.Interfaces.Jobs.JobType;
+using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
+using JobContentType = Prirenor.Interfaces.Jobs.JobContentType;
 
 namespace PrireNor.WFES.Alarms
 {

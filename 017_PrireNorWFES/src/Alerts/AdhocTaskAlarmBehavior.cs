@@ -15,6 +15,10 @@ using System.Collections.Generic;
 using System.Linq;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.WFES.ProcessEngine.AdhocProcesses;
+using JobType = Prirenor.Interfaces.Jobs.JobType;
+using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
+using SchType = Prirenor.UtilCommon.Scheduler.Enum.SchType;
+using JobContentType = Prirenor.Interfaces.Jobs.JobContentType;
 
 namespace PrireNor.WFES.Alerts
 {

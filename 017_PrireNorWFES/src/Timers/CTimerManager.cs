@@ -10,6 +10,9 @@ using Prirenor.UtilCommon.Scheduler.Interfaces;
 
 using PrireNor.Cache;
 using PrireNor.WFES.DA;
+using JobType = Prirenor.Interfaces.Jobs.JobType;
+using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
+using SchType = Prirenor.UtilCommon.Scheduler.Enum.SchType;
 
 namespace PrireNor.WFES.Timers
 {

@@ -13,6 +13,10 @@ using Prirenor.DA;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.Process.Catalog;
+using JobType = Prirenor.Interfaces.Jobs.JobType;
+using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
+using SchType = Prirenor.UtilCommon.Scheduler.Enum.SchType;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
 
 namespace PrireNor.WFES.WFE
 {

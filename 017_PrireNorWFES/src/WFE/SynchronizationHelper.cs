@@ -18,6 +18,7 @@ using Prirenor.Metadata;
 using System.Data.SqlTypes;
 using System.Threading;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using EAsynchWorkitemState = Prirenor.UtilCommon.Scheduler.Enum.EAsynchWorkitemState;
 
 namespace PrireNor.WFES.WFE
 {

@@ -18,6 +18,7 @@ using Prirenor.MD.Services.Systems.Interfaces;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
 using PrireNor.Web.Interfaces.Interop.Interfaces;
+using PrireNor.Interop.ServiceInvokator;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -22,6 +22,7 @@ using Prirenor.MD.BusinessEntities.ProcessExecution;
 using Prirenor.UtilCommon.Interfaces.AssignationLog;
 using PrireNor.Interop.PushNotifications.Contracts;
 using PrireNor.Web.Interfaces.Interop.PushNotifications;
+using IUserManager = PrireNor.WFES.ProcessEngine.Users.IUserManager;
 
 namespace PrireNor.WFES.ProcessEngine.Assignations
 {

@@ -4,6 +4,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
     using System.Collections.Generic;
 
     using PrireNor.WFES.ProcessEngine.Users;
+    using IUserManager = PrireNor.WFES.ProcessEngine.Users.IUserManager;
 
     using Prirenor.MD.BusinessEntities.ProcessExecution;
     using PrireNor.Organization;

@@ -5,6 +5,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
     using System.Collections.Generic;
 
     using PrireNor.WFES.ProcessEngine.Users;
+    using IUserManager = PrireNor.WFES.ProcessEngine.Users.IUserManager;
     using Prirenor.Metadata.ProcessEngine.Assignations;
 
     using Prirenor.BusinessEntities.Entities;

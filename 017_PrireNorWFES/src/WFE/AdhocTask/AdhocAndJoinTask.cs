@@ -16,7 +16,7 @@ namespace PrireNor.WFES.WFE.AdhocTask
         {
             int numberOfExecutedTasks = getCurrentTokenNumber(workItem);
 
-            PrireNor.Web.Interfaces.AdhocProcesses.ILiveProcessTaskService service = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.AdhocProcesses.ILiveProcessTaskService>.Service;
+            PrireNor.WFES.ProcessEngine.AdhocProcesses.ILiveProcessTaskService service = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.WFES.ProcessEngine.AdhocProcesses.ILiveProcessTaskService>.Service;
             Guid idAdhocProces = workItem.Process.IdAdhocProcess.Value;
             int countPreviousTasks = service.GetPreviousAdhocTasks(idAdhocProces, IdAdhocTask.Value).Count;
             AdhocTask task = service.GetTask(idAdhocProces, IdAdhocTask.Value);

@@ -12,7 +12,7 @@ namespace PrireNor.WFES.WFE.AdhocTask
         public override void onEnter(PrireNor.Defs.ETaskEventType tskEvtType, CWorkItem workItem)
         {
             System.Guid idAdhocProces = workItem.Process.IdAdhocProcess.Value;
-            AdhocTask task = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.AdhocProcesses.ILiveProcessTaskService>.Service.GetTask(idAdhocProces, IdAdhocTask.Value);
+            AdhocTask task = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.WFES.ProcessEngine.AdhocProcesses.ILiveProcessTaskService>.Service.GetTask(idAdhocProces, IdAdhocTask.Value);
 
             //keep track of the adhoc final tasks to make possible check if a adhoc process is finished
             const string namespace_ = "AST";

@@ -19,7 +19,7 @@ namespace PrireNor.WFES.WFE.AdhocTask
             torleLinagerDA.addProcessUser(workItem.Process.Id, workItem.Process.WorkingCredential.UserId);
 
             Guid idAdhocProces = workItem.Process.ProcessDefinition.IdAdhocProcess.Value;
-            AdhocTask task = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.AdhocProcesses.ILiveProcessTaskService>.Service.GetTask(idAdhocProces, IdAdhocTask.Value);
+            AdhocTask task = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.WFES.ProcessEngine.AdhocProcesses.ILiveProcessTaskService>.Service.GetTask(idAdhocProces, IdAdhocTask.Value);
 
             workItem.Process.DoAdhocTransitions(workItem, task.Successors);
         }

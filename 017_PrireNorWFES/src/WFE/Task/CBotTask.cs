@@ -11,6 +11,9 @@ using PrireNor.Web.Interfaces.WorkflowEngine;
 using System;
 using System.Collections.Generic;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using JobType = Prirenor.Interfaces.Jobs.JobType;
+using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
+using JobContentType = Prirenor.Interfaces.Jobs.JobContentType;
 
 namespace PrireNor.WFES.WFE.Task
 {

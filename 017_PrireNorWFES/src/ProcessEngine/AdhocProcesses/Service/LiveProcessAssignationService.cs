@@ -10,6 +10,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
     using Prirenor.Metadata.ProcessEngine.Assignations;
     using PrireNor.Web.Interfaces.AdhocProcesses;
     using PrireNor.Web.Interfaces.AdhocProcesses.Model;
+    using Condition = Prirenor.Metadata.ProcessEngine.Assignations.Condition;
 
     #endregion
 

@@ -26,6 +26,7 @@ using Prirenor.MD.BusinessEntities.Security;
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 {
     using Assignations = Prirenor.Metadata.ProcessEngine.Assignations.Assignations;
+    using Condition = Prirenor.Metadata.Process.AdHoc.Condition;
 
     /// <summary>
     ///     Business Logic Manager Process, Tasks and their Diagram
