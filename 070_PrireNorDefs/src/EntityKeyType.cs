@@ -9,6 +9,24 @@ namespace PrireNor.Defs
         BigInt = 2,
         String = 3,
         Composite = 4,
-        Integer = 5
+        Integer = 5,
+        // Key kinds the entity manager (035) also names; numbers not from the tree.
+        Guid = 6,
+        Multiple = 7,
+        SingleRecord = 8,
+        ExternalFields = 9,
+        KeyGenerator = 10,
+        SurrogateKey = 11,
+        SurrogateKeyInCompositeKeyTable = 12,
+        NoSurrogateOrCompositeKey = 13,
+        PrimaryKeyStub = 14,
+        PrimaryKeyStubBased = 15,
+        CompositeReplicated = 16,
+        Manual = 17,
+        StoreProcedure = 18,
+        ExternalStoreProcedure = 19,
+        Date = 20,
+        Time = 21,
+        NOT_SHOWN = 22
     }
 }

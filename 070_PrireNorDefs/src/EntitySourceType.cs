@@ -14,6 +14,15 @@ namespace PrireNor.Defs
 
         // Entities whose instances live in an outside source (virtual or replicated; 035's entity manager);
         // the number is not known from the tree
-        ExternalSource = 4
+        ExternalSource = 4,
+
+        // Other source kinds 035's entity manager names; numbers not from the tree
+        DatabaseView = 5,
+        ViewWorkflow = 6,
+        Memory = 7,
+        Synchronized = 8,
+        WebServices = 9,
+        Extended = 10,
+        PrireNorInternal = 11
     }
 }

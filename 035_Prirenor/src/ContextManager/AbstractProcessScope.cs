@@ -217,7 +217,7 @@ namespace PrireNor.ContextManager
                             (actualValue as BaseEntity).setHistoryLog(HistoryLogManager.getCurrentLogHistory(Id, ScopeType));
                             (actualValue as BaseEntity).setPersistenceManager(PersistenceManagerFactory.getPersistenceManager(this));
                         }
-                        else if (itemDef.getItemType() == 2 && (int)itemDef.getDisplayType() == (int)EAttributeType.LETTERREF)
+                        else if (itemDef.getItemType() == 2 && (int)itemDef.getDisplayType() == (int)EAttributeType.Letter)
                         {
                             actualValue = new LetterUploadRecord();
                         }
@@ -252,13 +252,13 @@ namespace PrireNor.ContextManager
 
                             case 2:
                                 var displayType = itemDef.getDisplayType();
-                                if (displayType == EAttributeType.LETTERREF)
+                                if (displayType == EAttributeType.Letter)
                                 {
                                     actualValue = BAPropertyUtils.getPropertyXPath(this, attribute) ?? 
                                         BAPropertyUtils.createUploadInstance(this, attribute);
                                     BAPropertyUtils.setPropertyXPath(actualValue, "idTemplate", value);
                                 }
-                                else if (displayType == EAttributeType.FILE)
+                                else if (displayType == EAttributeType.Upload)
                                 {
                                     actualValue = BAPropertyUtils.getPropertyXPath(this, attribute) ??
                                         BAPropertyUtils.createUploadInstance(this, attribute);

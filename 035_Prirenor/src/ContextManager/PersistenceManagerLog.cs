@@ -828,7 +828,7 @@ namespace PrireNor.ContextManager
 
             // Takes one positional "?" parameter. RunQueryScalar returning null, for an unknown
             // attribute, makes ToString throw.
-            provider.AddParameter("IDATTRIB", EDataType.Parametric, 4, idAttrib);
+            provider.AddParameter("IDATTRIB", EDataType.Int, 4, idAttrib);
             return provider.RunQueryScalar(query).ToString();
         }
 
@@ -1333,7 +1333,7 @@ namespace PrireNor.ContextManager
                 if (!prev && entitiesMap.IsElementNew(keyEntMap))
                 {
                     //is a new entity
-                    dependencyManager.addDependency(entityClassName, entAction.getEntityPrimaryKey(), entAction);
+                    dependencyManager.addDependency(entityClassName, entAction.getEntityPrimaryKey(), (ScopeAction)entAction);
                 }
 
             }
@@ -1365,7 +1365,7 @@ namespace PrireNor.ContextManager
 
             if (applyAction)
             {
-                applyCEntityAction(entObj, entAction, entitiesMap, dependencyManager);
+                applyCEntityAction(entObj, (ScopeAction)entAction, entitiesMap, dependencyManager);
             }
         }
 

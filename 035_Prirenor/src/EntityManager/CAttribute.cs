@@ -159,13 +159,13 @@ namespace PrireNor.EntityManager
                 // Unknown. GetDisplayType maps these types differently.
                 switch (m_AttSharedMD._attributeType.AttributeType)
                 {
-                    case EAttributeType.Email:
+                    case EAttributeType.ATTEMAIL:
                         displayType = Prirenor.BusinessEntities.Forms.RenderType.eMail;
                         break;
                     case EAttributeType.Web:
                         displayType = Prirenor.BusinessEntities.Forms.RenderType.webpage;
                         break;
-                    case EAttributeType.File:
+                    case EAttributeType.Upload:
                         displayType = Prirenor.BusinessEntities.Forms.RenderType.Upload;
                         break;
                     case EAttributeType.Image:
@@ -489,11 +489,11 @@ namespace PrireNor.EntityManager
             RenderType displayType = Prirenor.BusinessEntities.Forms.RenderType.None;
             switch (this.AttributeType.AttributeType)
             {
-                case EAttributeType.Email:
+                case EAttributeType.ATTEMAIL:
                     displayType = Prirenor.BusinessEntities.Forms.RenderType.eMail;
                     break;
                 case EAttributeType.Web:
-                case EAttributeType.File:
+                case EAttributeType.Upload:
                     displayType = Prirenor.BusinessEntities.Forms.RenderType.webpage;
                     break;
             }

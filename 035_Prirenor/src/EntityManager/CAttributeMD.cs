@@ -101,7 +101,7 @@ namespace PrireNor.EntityManager
 			m_sName = m_sDisplayName = m_sDescription = m_sHelpText = m_sSource = m_sExternalSource = string.Empty;
 			m_oDefaultValue = DBNull.Value;
 			// New attributes start out as String until a type is assigned.
-			_attributeType = ServiceLocator.GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeType(EAttributeType.String);
+			_attributeType = ServiceLocator.GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeType(EAttributeType.NVarChar);
 			m_idEntRelated = -1;
 			m_bExcludeFromExternalSource = false;
 			m_bAutoFillFromExternalSource = false;
@@ -117,7 +117,7 @@ namespace PrireNor.EntityManager
 
 			// Master entities keep a closed-items copy of the table, which must receive the same
 			// type, source and default changes.
-			if (oEnt.Type == EntityType.EntityMaster)
+			if (oEnt.Type == Prirenor.Interfaces.Entities.EntityType.Master)
 				m_oAttributeDA.ChangeAttribType(
 					CEMUtil.GetClosedItemsTable(oEnt.Source, oEnt.Type),
 					CDAUtil.DefaultDP.GetQuotedName(attrSource),
@@ -130,14 +130,14 @@ namespace PrireNor.EntityManager
 		{
 			m_oAttributeDA.ChangeAttribSource(oEnt.Source, attrOldSource, attrNewSource);
 
-			if (oEnt.Type == EntityType.EntityMaster)
+			if (oEnt.Type == Prirenor.Interfaces.Entities.EntityType.Master)
 			{
 				m_oAttributeDA.ChangeAttribSource(CEMUtil.GetClosedItemsTable(oEnt.Source, oEnt.Type), attrOldSource, attrNewSource);
 			}
 
 			// With a uniqueidentifier surrogate key, the key table carries key columns too, so
 			// those are renamed as well.
-			if (oEnt.SurrogateKeyType == EntityKeyType.UniqueIdentifier && oEnt.IsKeyAttribute(this))
+			if (oEnt.SurrogateKeyType == EntityKeyType.Guid && oEnt.IsKeyAttribute(this))
 				m_oAttributeDA.ChangeAttribSource(oEnt.EntityKeySource, attrOldSource, attrNewSource);
 
 			return true;
@@ -150,7 +150,7 @@ namespace PrireNor.EntityManager
 				attrOldDefault,
 				attrNewDefault);
 
-			if (oEnt.Type == EntityType.EntityMaster)
+			if (oEnt.Type == Prirenor.Interfaces.Entities.EntityType.Master)
 				m_oAttributeDA.ChangeAttribDefaultValue(
 					CEMUtil.GetClosedItemsTable(oEnt.Source, oEnt.Type),
 					QuotedSource,
@@ -968,7 +968,7 @@ namespace PrireNor.EntityManager
 		{
 			// An index is only created for a non-master entity whose attribute still links to
 			// another entity (IdRelatedEntity > 0). Removing the link only drops the index.
-			if (this.HasChangesInRelatedEntity(oldEntity) && oldEntity.Type != PrireNor.Defs.EntityType.EntityMaster && this.IdRelatedEntity > 0)
+			if (this.HasChangesInRelatedEntity(oldEntity) && oldEntity.Type != Prirenor.Interfaces.Entities.EntityType.Master && this.IdRelatedEntity > 0)
 			{
 				factDA.CreateFactIndex(oldEntity.Source, this.Source, false);
 			}

@@ -166,6 +166,73 @@ namespace PrireNor.EntityManager
             return entity.Attributes[key];
         }
 
+        /// <summary>
+        /// The content type an entity takes when none is stored: master entities hold data (CEntityMD
+        /// allows them nothing else); any other type takes PrireNor (all content), the enum's zero.
+        /// </summary>
+        public static EntityContentType GetContentTypeFromEntityType(Prirenor.Interfaces.Entities.EntityType entityType)
+        {
+            return entityType == Prirenor.Interfaces.Entities.EntityType.Master ? EntityContentType.Data : EntityContentType.PrireNor;
+        }
+
+        /// <summary>Region of the global cache holding, per external entity, when its instances were last read from the source.</summary>
+        private const string GlobalCacheDateRegion = "GCD";
+
+        /// <summary>Records when the instances of the external entity were last refreshed from its source.</summary>
+        public static void SetGlobalCacheDate(CEntity entity, DateTime date)
+        {
+            PrireNor.Cache.CCacheManager.GlobalCache.Add(GlobalCacheDateRegion, entity.Id.ToString(CultureInfo.InvariantCulture), date);
+        }
+
+        /// <summary>
+        /// True while the entity's global cache is valid: it was refreshed less than GlobalCacheTimeOut
+        /// ticks ago. Never refreshed counts as expired.
+        /// </summary>
+        public static bool CheckGlobalCacheTimeout(CEntity entity)
+        {
+            object date = PrireNor.Cache.CCacheManager.GlobalCache.GetData(GlobalCacheDateRegion, entity.Id.ToString(CultureInfo.InvariantCulture));
+            return date is DateTime && DateTime.Now.Ticks - ((DateTime)date).Ticks < entity.GlobalCacheTimeOut;
+        }
+
+        /// <summary>
+        /// True when the instances must be read again from the external source: no timeout set (the
+        /// cache is not used), the global cache expired (when its timeout is the longer one), or an
+        /// instance's BAInstanceCacheDate is older than InstanceCacheTimeOut (or there is no instance).
+        /// </summary>
+        public static bool CheckEntityCacheTimeouts(CEntity entity, DataTable instances)
+        {
+            if (entity.InstanceCacheTimeOut <= 0 && entity.GlobalCacheTimeOut <= 0)
+            {
+                return true;
+            }
+
+            if (entity.GlobalCacheTimeOut >= entity.InstanceCacheTimeOut)
+            {
+                return !CheckGlobalCacheTimeout(entity);
+            }
+
+            if (instances == null || instances.Rows.Count == 0)
+            {
+                return true;
+            }
+
+            foreach (DataRow row in instances.Rows)
+            {
+                if (DateTime.Now.Ticks - GetInstanceCacheDate(row["BAInstanceCacheDate"]).Ticks > entity.InstanceCacheTimeOut)
+                {
+                    return true;
+                }
+            }
+
+            return false;
+        }
+
+        /// <summary>The attribute metadata of the entity metadata with that name.</summary>
+        public static CAttributeMD GetAttributeByKey(CEntityMD entity, string key)
+        {
+            return entity.Attributes[key];
+        }
+
         /// <summary>The attribute column value of the entity, typed as the attribute is.</summary>
         public static CAttribData getAttribData(string attributeSource, object value, CEntity entity)
         {

@@ -484,7 +484,7 @@ namespace PrireNor.EntityManager
             {
                 // For Parameter and Catalog entities a few entity ids map to fixed column names.
                 // Every other id uses "guid" + Source, which is "guidColor" for Source "Color".
-                if (Type == EntityType.Parameter || Type == EntityType.Catalog) 
+                if (Type == EntityType.Parameter || Type == EntityType.System) 
                 {
                     switch (Id)
                     {
@@ -513,7 +513,7 @@ namespace PrireNor.EntityManager
                 switch (this.Type)
                 {
                     case EntityType.Parameter:
-                    case EntityType.Catalog:
+                    case EntityType.System:
                         switch (this.Id)
                         {
                             case 1:
@@ -1582,7 +1582,7 @@ namespace PrireNor.EntityManager
             }
 
             // If the deleted instance is a Parameter/Catalog remove it from Global cache.
-            if (Type == EntityType.Parameter || Type == EntityType.Catalog || IsUserEntity())
+            if (Type == EntityType.Parameter || Type == EntityType.System || IsUserEntity())
             {
                 // SurrogateKeyValue is null at this point and the entity is marked new, so the EI,
                 // EIR and EIC keys below are built with a null key rather than the deleted one.
@@ -2648,7 +2648,7 @@ namespace PrireNor.EntityManager
                     break;
 
                 case EDataType.DateTime:
-                case EDataType.DateTime2:
+                case EDataType.SmallDateTime:
                     if (value == null || value == DBNull.Value)
                         retorno = "";
                     else
@@ -2698,7 +2698,7 @@ namespace PrireNor.EntityManager
                     break;
 
                 case EDataType.DateTime:
-                case EDataType.DateTime2:
+                case EDataType.SmallDateTime:
                     retorno = "xs:dateTime";
                     break;
 
@@ -3737,7 +3737,7 @@ namespace PrireNor.EntityManager
                 }
 
                 // Unloads the entity instance from the cache..
-                if (Type == EntityType.Parameter || Type == EntityType.Catalog || IsUserEntity())
+                if (Type == EntityType.Parameter || Type == EntityType.System || IsUserEntity())
                 {
                     CCacheManager.GlobalCache.Remove("ET", Id.ToString(CultureInfo.InvariantCulture));
                     CCacheManager.GlobalCache.Remove("EI", CEMUtil.GetEntityInstanceCacheKey(Id, SurrogateKeyValue));
@@ -4071,7 +4071,7 @@ namespace PrireNor.EntityManager
 
             CEntityManager.AddEntityToOperationCache(this);
 
-            if (Type == EntityType.Parameter || Type == EntityType.Catalog || IsUserEntity())
+            if (Type == EntityType.Parameter || Type == EntityType.System || IsUserEntity())
             {
                 // Instance counts and type lists are dropped so they are recounted after an add.
                 // The volatile instance entry is synchronised rather than removed.
@@ -5153,7 +5153,7 @@ namespace PrireNor.EntityManager
                         sbColList.AppendFormat(",{0}.{1}", "<BAKeyTable>", this.SurrogateGuidKey);
                     }
                     break;
-                case EntityType.Catalog:
+                case EntityType.System:
                     if (!String.IsNullOrWhiteSpace(this.SurrogateGuidKey)) //Avoid Asistant files
                     {
                         sbColList.AppendFormat(",{0}.{1}", "<BAKeyTable>", this.SurrogateGuidKey);
@@ -5257,7 +5257,7 @@ namespace PrireNor.EntityManager
         {
             // Only a stored Catalog instance keeps its GUID. Every other case resets it to
             // Guid.Empty.
-            if (Type == EntityType.Catalog)
+            if (Type == EntityType.System)
             {
                 if (m_bNewEntity)
                     m_Guid = new Guid();

@@ -221,7 +221,7 @@ namespace PrireNor.EntityManager
                     // Both dictionaries ignore case, so outside columns returned in a different
                     // case still match the columns that were sent.
                     var columnAffected = columns.ToDictionary(col => col.Name, col => col.Value, StringComparer.OrdinalIgnoreCase);
-                    var columnResults = result2.ToDictionary(col => col.Name, col => col.Value.Value, StringComparer.OrdinalIgnoreCase);
+                    var columnResults = result2.ToDictionary(col => col.Name, col => col.Value, StringComparer.OrdinalIgnoreCase);
                     // Values the outside source returned only fill columns that were not sent; a
                     // sent value always wins. The result is turned back into attribute changes and
                     // the local-only changes are added.
@@ -389,7 +389,7 @@ namespace PrireNor.EntityManager
                     // Unlike the update path, this dictionary compares names with case. The merge
                     // below uses this dictionary only to read from, so name matching still follows
                     // columnAffected, which ignores case.
-                    var columnResult = resultAdd.ToDictionary(col => col.Name, col => col.Value.Value);
+                    var columnResult = resultAdd.ToDictionary(col => col.Name, col => col.Value);
 
                     htAddCols = this.RebuildColumnsToProcess(ref columnAffected, columnResult, localChanges);
                     // The key is rebuilt after the merge so that key columns filled by the outside
@@ -1316,7 +1316,7 @@ namespace PrireNor.EntityManager
             // An auto surrogate key needs at least one column sent outside besides key,
             // auto-filled and local-only attributes; otherwise a single null column is added to
             // make the insert possible.
-            if (this.SurrogateKeyType == EntityKeyType.Auto)
+            if (this.SurrogateKeyType == EntityKeyType.Identity)
             {
                 var htAddColsWithoutKeyAttribs = new Dictionary<string, CAttribData>(htAddCols);
                 foreach (CAttribute attrib in this.m_arrKeyAttribs)
@@ -1356,7 +1356,7 @@ namespace PrireNor.EntityManager
         protected override bool SetEmptyKeyAttribsAndReturnTrueIfAllKeyAttributesAreFilled(Dictionary<string, CAttribData> htAddCols)
         {
             bool bCheckKeyAttribs = true;
-            if (this.SurrogateKeyType == EntityKeyType.Auto)
+            if (this.SurrogateKeyType == EntityKeyType.Identity)
             {
                 foreach (CAttribute attrib in this.m_arrKeyAttribs)
                 {

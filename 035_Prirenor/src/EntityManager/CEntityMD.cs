@@ -2328,7 +2328,7 @@ namespace PrireNor.EntityManager
 
             m_sDisplayAttrib = UtilCommons.NullToString(row["entDisplayAttrib"], "");
             _guid = UtilCommons.NullToString(row["guidEnt"], "");
-            m_bClosedInstancesTable = (m_eType == Prirenor.Interfaces.Entities.EntityType.Historic);
+            m_bClosedInstancesTable = (m_eType == Prirenor.Interfaces.Entities.EntityType.Master);
 
             //Form references
             m_idDisplayForm = UtilCommons.NullToGuid(row["idDisplayForm"]);
@@ -2641,7 +2641,7 @@ namespace PrireNor.EntityManager
 
                         // Suffix "_EK" on the key source decides whether the extra columns are
                         // added to the key table.
-                        if (m_eType == Prirenor.Interfaces.Entities.EntityType.Master || m_eType == Prirenor.Interfaces.Entities.EntityType.Process)
+                        if (m_eType == Prirenor.Interfaces.Entities.EntityType.Master || m_eType == Prirenor.Interfaces.Entities.EntityType.Application)
                         {
                             if (m_sEntityKeySource.EndsWith("_EK"))
                             {
@@ -2728,7 +2728,7 @@ namespace PrireNor.EntityManager
                         foreach (CAttributeMD oAttrib in this.m_htAttributes.Values.Cast<CAttributeMD>().Where(oAtt => oAtt.AttributeType.AttributeType != Prirenor.DA.Defs.EAttributeType.attUser))
                             CEntityDA.AddColumnToEntityTable(oAttrib.Source, oAttrib.GetDBDataType(), oAttrib.GetDBMaxLength(), m_sSource, true);
 
-                        if (m_eType == Prirenor.Interfaces.Entities.EntityType.Master || m_eType == Prirenor.Interfaces.Entities.EntityType.Process)
+                        if (m_eType == Prirenor.Interfaces.Entities.EntityType.Master || m_eType == Prirenor.Interfaces.Entities.EntityType.Application)
                         {
                             // Unlike the composite path, the extra columns are added to the source
                             // table only when its name does not end in "_EK".
@@ -3420,14 +3420,14 @@ namespace PrireNor.EntityManager
             
 
             // Create attribute in entity source
-            if (m_eType == Prirenor.Interfaces.Entities.EntityType.Historic)
+            if (m_eType == Prirenor.Interfaces.Entities.EntityType.Master)
                 CEntityDA.AddColumnToEntityTable(oNewAttribute.QuotedSource, ((IInternalAttributeTypeMD)attributeType).DBDataType, attributeType.CalculateMaxLengthBytes(iMaxLength), CEMUtil.GetClosedItemsTable(m_sSource, m_eType), true);
 
             // Always add in the original entity source
             CEntityDA.AddColumnToEntityTable(oNewAttribute.QuotedSource, ((IInternalAttributeTypeMD)attributeType).DBDataType, attributeType.CalculateMaxLengthBytes(iMaxLength), m_sSource, true);
 
             //Index attribute if it relates another entity                 
-            if (m_eType != Prirenor.Interfaces.Entities.EntityType.Historic && idEntRelated > 0)
+            if (m_eType != Prirenor.Interfaces.Entities.EntityType.Master && idEntRelated > 0)
                 m_oFactDA.CreateFactIndex(oEntity.Source, oNewAttribute.Source, false);
 
 
@@ -3521,7 +3521,7 @@ namespace PrireNor.EntityManager
                 }
 
                 // Delete attribute from closed items table if necessary
-                if (m_eType == Prirenor.Interfaces.Entities.EntityType.Historic)
+                if (m_eType == Prirenor.Interfaces.Entities.EntityType.Master)
                     CEntityDA.DeleteColumnInEntityTable(oAttribute.QuotedSource, CEMUtil.GetClosedItemsTable(m_sSource, m_eType));
 
                 //Delete related attribute data, if any
@@ -3941,7 +3941,7 @@ namespace PrireNor.EntityManager
                     m_sDisplayAttrib, m_bAdministrable, m_eContentType, m_bLogged);
 
                 //Create _wf_user attribute if the entity is process
-                if(m_eOldType != Prirenor.Interfaces.Entities.EntityType.Process && m_eType == Prirenor.Interfaces.Entities.EntityType.Process)
+                if(m_eOldType != Prirenor.Interfaces.Entities.EntityType.Application && m_eType == Prirenor.Interfaces.Entities.EntityType.Application)
                 {
                     //Call to migrate this new field
                     this.AddStakeHolderAttribute();

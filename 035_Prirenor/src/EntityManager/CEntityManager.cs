@@ -305,6 +305,49 @@ namespace PrireNor.EntityManager
             return current;
         }
 
+        /// <summary>The value at a DOT separated path of attributes of a stored instance.</summary>
+        public static object getAttrib(string entityName, object surrogateKeyValue, string path)
+        {
+            CEntity holder = GetEntityFromPath(GetEntity(entityName), surrogateKeyValue, path, true, false);
+            return holder.Attributes[path.Substring(path.LastIndexOf('.') + 1)].Value;
+        }
+
+        /// <summary>The attribute at a DOT separated path of attributes of the entity.</summary>
+        public static CAttribute GetAttribute(CEntity entity, string path)
+        {
+            CEntity holder = GetEntityFromPath(entity, null, path, false, false);
+            return holder.Attributes[path.Substring(path.LastIndexOf('.') + 1)];
+        }
+
+        /// <summary>The XML schema of the entity, limited to the given attribute/fact tree when nodes are given.</summary>
+        public static System.Xml.XmlDocument GetEntitySchema(string entityName, bool includeRelatedEntities, bool includeFacts, Prirenor.BusinessEntities.Entities.EntitiesTree[] nodes)
+        {
+            return GetEntity(entityName).GetXmlSchema(includeRelatedEntities, includeFacts, nodes);
+        }
+
+        /// <summary>The entity and the entities it extends, up to the top of its hierarchy.</summary>
+        public static CEntity[] GetInheritedEntities(int idEntity)
+        {
+            List<CEntity> entities = new List<CEntity>();
+            for (CEntity entity = GetEntity(idEntity); entity != null; entity = entity.Extend > 0 ? GetEntity(entity.Extend) : null)
+            {
+                entities.Add(entity);
+            }
+
+            return entities.ToArray();
+        }
+
+        /// <summary>
+        /// Points the entity manager at another database: the data access takes the configuration
+        /// and the metadata and instances cached for the previous one are dropped.
+        /// </summary>
+        public static void ResetDataBaseConnectionAndEntityManager(Prirenor.DA.CConfiguration configuration)
+        {
+            CEntityDA.ResetConnection(configuration);
+            CCacheManager.OperationCache.Flush();
+            CCacheManager.GlobalCache.FlushLocalCache();
+        }
+
         /// <summary>Sets one attribute of a stored instance and saves it.</summary>
         public static void setAttrib(string entityName, object surrogateKeyValue, string attributeName, object value)
         {

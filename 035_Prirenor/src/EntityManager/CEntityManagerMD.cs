@@ -975,13 +975,13 @@ namespace PrireNor.EntityManager
 
 				null, //Entity key source 
 
-				EntityKeyType.Number, // Entity surrogate key type 
+				EntityKeyType.BigInt, // Entity surrogate key type 
 
 				-1,           // Entity parent entity
 
 				string.Empty, // Display Attribute,
 
-				eType == EntityType.Administrable ? true : false,//administrable
+				eType == EntityType.Parameter ? true : false,//administrable
 
 				CEMUtil.GetContentTypeFromEntityType(eType),//ContentType
 
@@ -1037,13 +1037,13 @@ namespace PrireNor.EntityManager
 
 				null, //Entity key source 
 
-				EntityKeyType.Number, // Entity surrogate key type 
+				EntityKeyType.BigInt, // Entity surrogate key type 
 
 				-1,           // Entity parent entity
 
 				string.Empty, // Display Attribute,
 
-				eType == EntityType.Administrable ? true : false,//administrable
+				eType == EntityType.Parameter ? true : false,//administrable
 
 				CEMUtil.GetContentTypeFromEntityType(eType),//ContentType
 
@@ -1135,7 +1135,7 @@ namespace PrireNor.EntityManager
 
 				sDisplayAttrib,	// Display Attribute,
 
-				eType == EntityType.Administrable ? true : false,//administrable
+				eType == EntityType.Parameter ? true : false,//administrable
 
 				CEMUtil.GetContentTypeFromEntityType(eType),//ContentType
 
@@ -1231,7 +1231,7 @@ namespace PrireNor.EntityManager
 
                 sDisplayAttrib, // Display Attribute,
 
-                eType == EntityType.Administrable ? true : false,//administrable
+                eType == EntityType.Parameter ? true : false,//administrable
 
                 CEMUtil.GetContentTypeFromEntityType(eType),//ContentType
 
@@ -1327,7 +1327,7 @@ namespace PrireNor.EntityManager
 
 				sDisplayAttrib, // Display Attribute,
 
-				eType == EntityType.Administrable ? true : false,//administrable
+				eType == EntityType.Parameter ? true : false,//administrable
 
 				CEMUtil.GetContentTypeFromEntityType(eType),//ContentType
 
@@ -2009,7 +2009,7 @@ namespace PrireNor.EntityManager
 
 				// Verify administrable options
 
-				if (bAdministrable && eType != EntityType.Administrable)
+				if (bAdministrable && eType != EntityType.Parameter)
 
 				{
 
@@ -2075,7 +2075,7 @@ namespace PrireNor.EntityManager
 
 				// Verify if source is already in use
 
-				if (!CEntityDA.ExistsEntity(sName, sSource) && eType == EntityType.BusinessEntity)
+				if (!CEntityDA.ExistsEntity(sName, sSource) && eType == EntityType.Master)
 
 				{
 
@@ -2137,7 +2137,7 @@ namespace PrireNor.EntityManager
 
 					sSource,
 
-					EntitySourceType.UserDefined,
+					EntitySourceType.DBTable,
 
 					sSurrogateKey,
 
@@ -2157,7 +2157,7 @@ namespace PrireNor.EntityManager
 
 
 
-				if (eType == EntityType.Administrable)
+				if (eType == EntityType.Parameter)
 
 				{
 
@@ -2172,7 +2172,7 @@ namespace PrireNor.EntityManager
 
 				// Add Prirenor columns only to user entities
 
-				if (eType == EntityType.BusinessEntity || eType == EntityType.Parameter || eType == EntityType.StakeHolder)
+				if (eType == EntityType.Master || eType == EntityType.Parameter || eType == EntityType.StakeHolder)
 
 				{
 
@@ -2214,7 +2214,7 @@ namespace PrireNor.EntityManager
 
 				oEntity.Source = sSource;
 
-				oEntity.SourceType = EntitySourceType.UserDefined;
+				oEntity.SourceType = EntitySourceType.DBTable;
 
 				// This falls back to "id" + sSource while the default set above uses "id" + sName;
 				// an empty key has already thrown, so the key passed in is used as given.

@@ -800,7 +800,7 @@ namespace PrireNor.EntityManager
                     }
                     // Many-to-many link tables and one-to-one mappings need integer keys, so
                     // GUID-keyed entities are rejected on either side.
-                    if (LeftEntity.SurrogateKeyType == EntityKeyType.ekGUID)
+                    if (LeftEntity.SurrogateKeyType == EntityKeyType.Guid)
                     {
                         throw new CEntityManagerException(
                             BaseApplicationException.ENumberError.
@@ -809,7 +809,7 @@ namespace PrireNor.EntityManager
                                 "CEntityMD_InvalidFactKeyTypeLeft",
                                 "CFactMD - Invalid fact, related key for left entity must have data type Int."));
                     }
-                    if (RightEntity.SurrogateKeyType == EntityKeyType.ekGUID)
+                    if (RightEntity.SurrogateKeyType == EntityKeyType.Guid)
                     {
                         throw new CEntityManagerException(
                             BaseApplicationException.ENumberError.
@@ -878,7 +878,7 @@ namespace PrireNor.EntityManager
                     }
 
                     //Check both entities' key types
-                    if (LeftEntity.SurrogateKeyType == EntityKeyType.ekGUID)
+                    if (LeftEntity.SurrogateKeyType == EntityKeyType.Guid)
                     {
                         throw new CEntityManagerException(
                             BaseApplicationException.ENumberError.
@@ -887,7 +887,7 @@ namespace PrireNor.EntityManager
                                 "CEntityMD_InvalidFactKeyTypeLeft",
                                 "CFactMD - Invalid fact, related key for left entity must have data type Int."));
                     }
-                    if (RightEntity.SurrogateKeyType == EntityKeyType.ekGUID)
+                    if (RightEntity.SurrogateKeyType == EntityKeyType.Guid)
                     {
                         throw new CEntityManagerException(
                             BaseApplicationException.ENumberError.

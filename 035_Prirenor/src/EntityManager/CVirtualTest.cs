@@ -618,14 +618,14 @@ namespace PrireNor.EntityManager{
             object oValue = null;
             switch (eDataType)
             {
-                case EDataType.DATATYPE_FLOAT:
+                case EDataType.Float:
                     // An empty float becomes 0.0, whereas the other numeric and date types become
                     // DBNull.
                     oValue = UtilCommons.IsEmpty(sValue) ? 0.0 : Convert.ToDouble(sValue);
                     break;
-                case EDataType.DATATYPE_CURRENCY:
-                case EDataType.DATATYPE_DECIMAL:
-                case EDataType.DATATYPE_NUMERIC:
+                case EDataType.Money:
+                case EDataType.Decimal:
+                case EDataType.Numeric:
                     if (!UtilCommons.IsEmpty(sValue))
                         oValue = Convert.ToDecimal(sValue);
                     else
@@ -638,7 +638,7 @@ namespace PrireNor.EntityManager{
                     else
                         oValue = DBNull.Value;
                     break;
-                case EDataType.DATATYPE_DADATETIME:
+                case EDataType.DateTime:
                     if (!UtilCommons.IsEmpty(sValue))
                         oValue = DateTime.Parse(sValue);
                     else

@@ -377,7 +377,7 @@ namespace PrireNor.EntityManager
                 {
                     Name = oKeyAttrib.ExternalSource,
                     Value = oKeyValue,
-                    DataType = oKeyAttrib.Type.ToCustomizedDataType()
+                    DataType = PrireNor.EntityManager.Implementation.Adapters.CustomAdapterUtils.ToCustomizedDataType(oKeyAttrib.Type)
                 };
 
                 // The returned count decides the outcome: 1 creates a key, more than 1 means

@@ -830,7 +830,7 @@ namespace PrireNor.EntityManager.DA
 
             // Only ECM file attributes with ECM data are handled; all others keep their ECM data
             // as given.
-            if (oAttr.AttributeType.AttributeType == EAttributeType.atAttECMFile && oEcmAttrib != null)
+            if (oAttr.AttributeType.AttributeType == EAttributeType.att_ECM && oEcmAttrib != null)
             {
                 //check if the ECM File already exits
                 if (oEcmAttrib.ParentId != null && !String.IsNullOrWhiteSpace(oEcmAttrib.ContentType))
@@ -872,7 +872,7 @@ namespace PrireNor.EntityManager.DA
             }
             else
             {
-                if (oAttr.AttributeType.AttributeType == EAttributeType.atAttBoolean)
+                if (oAttr.AttributeType.AttributeType == EAttributeType.Boolean)
                 {
                     // Only the exact text "True" becomes 1; any other text, including "true",
                     // becomes 0.
@@ -905,7 +905,7 @@ namespace PrireNor.EntityManager.DA
 
         private void UpdateAttribColumnData(IDataProvider oDataProvider, CAttributeMD oAttr, int idAttrib)
         { 
-            if(oAttr.AttributeType.AttributeType == EAttributeType.atAttUser)
+            if(oAttr.AttributeType.AttributeType == EAttributeType.attUser)
             {
                 UpdateAttribColumnDataWhenAssociatedUser(oDataProvider, oAttr, idAttrib);
             }

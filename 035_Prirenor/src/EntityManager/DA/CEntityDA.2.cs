@@ -186,7 +186,7 @@ namespace PrireNor.EntityManager.DA
                 {
                     switch (keyType)
                     {
-                        case EntityKeyType.Automatic:
+                        case EntityKeyType.Identity:
                         case EntityKeyType.Manual:
                         case EntityKeyType.StoreProcedure:
                         case EntityKeyType.ExternalStoreProcedure:
@@ -216,7 +216,7 @@ namespace PrireNor.EntityManager.DA
                 }
 
                 // Check on virtual entities
-                if (bIncludeKeys && entSourceType != EntitySourceType.DatabaseTables)
+                if (bIncludeKeys && entSourceType != EntitySourceType.DBTable)
                 {
                     sbBuiltSql.Append(",");
                     sbBuiltSql.Append("<BAKeyTable>");
@@ -356,7 +356,7 @@ namespace PrireNor.EntityManager.DA
                 sbBuiltSql.Append(" ORDER BY ");
                 if (sOrderColumn.Length > 0)
                 {
-                    if (attDataOrderCol.Type == EDataType.Memo || attDataOrderCol.Type == EDataType.NString)
+                    if (attDataOrderCol.Type == EDataType.Text || attDataOrderCol.Type == EDataType.NText)
                     {
                         sbBuiltSql.AppendFormat(provider.DatabaseProperties.OrderByStringTemplate, "<BAEntityTable>." + sOrderColumn);
                     }
@@ -757,7 +757,7 @@ namespace PrireNor.EntityManager.DA
             var tableName = string.Empty;
             switch (eSourceType)
             {
-                case EntitySourceType.DatabaseTables:
+                case EntitySourceType.DBTable:
                     tableName = sEntSource;
                     break;
                 case EntitySourceType.DatabaseView:

@@ -153,7 +153,7 @@ namespace PrireNor.EntityManager.DA
                 }
 
                 //Add validation of BK for standard entities.
-                if (validateBK && EntitySourceType.Standard == oEntType)
+                if (validateBK && EntitySourceType.DBTable == oEntType)
                 {
                     Validate_BusinessKey_On_Standard_Entities(sEntSource, BizKeyAttributes, htAddCols);
                 }

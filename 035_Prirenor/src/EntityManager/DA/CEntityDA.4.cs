@@ -573,7 +573,7 @@ namespace PrireNor.EntityManager.DA
                             dataProvider.DatabaseProperties.ConcatSymbol);
 
                 // SourceType Query
-                dataProvider.AddParameter("@entSrcType", EDataType.Int, 4, (int)EntitySourceType.View);
+                dataProvider.AddParameter("@entSrcType", EDataType.Int, 4, (int)EntitySourceType.DatabaseView);
 
                 // Executes query
                 DataSet dsAttribs = dataProvider.RunQuery(sQuery, "ENTITYATTRIBS");
@@ -606,7 +606,7 @@ namespace PrireNor.EntityManager.DA
                             dataProvider.DatabaseProperties.ConcatSymbol);
 
                 // SourceType Query
-                dataProvider.AddParameter("@entSrcType", EDataType.Int, 4, (int)EntitySourceType.View);
+                dataProvider.AddParameter("@entSrcType", EDataType.Int, 4, (int)EntitySourceType.DatabaseView);
 
                 // Executes query
                 DataSet dsAttribs = dataProvider.RunQuery(sQuery, "ENTITYATTRIBS");
@@ -665,7 +665,7 @@ namespace PrireNor.EntityManager.DA
 
 
                 // The GUID is bound as a text parameter.
-                dataProvider.AddParameter("@guidAttrib", EDataType.ttText, 0, guidAttrib);
+                dataProvider.AddParameter("@guidAttrib", EDataType.NVarChar, 0, guidAttrib);
 
                 DataSet ds = dataProvider.RunQuery(sQuery, "ENTITYATTRIBS");
 

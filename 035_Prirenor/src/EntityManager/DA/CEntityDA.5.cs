@@ -654,7 +654,7 @@ namespace PrireNor.EntityManager.DA
 
                 switch (eKeyType)
                 {
-                    case EntityKeyType.AutoIncrement:
+                    case EntityKeyType.Identity:
                         sSQL += string.Format(" {0} {1}", CDAUtil.GetDBType(EDataType.BigInt), proveedor.DatabaseProperties.IdentityTypeModifier);
                         break;
                     case EntityKeyType.String:
@@ -697,7 +697,7 @@ namespace PrireNor.EntityManager.DA
 
                 proveedor.RunQuery(sSQL);
                 //-Add an entry to identity when needed
-                if (eKeyType == EntityKeyType.AutoIncrement)
+                if (eKeyType == EntityKeyType.Identity)
                 {
                     proveedor.AddParameter("sTableName", EDataType.VarChar, 80, sTableName);
                     proveedor.AddParameter("sColumnName", EDataType.VarChar, 80, sSurrogateKeyName);

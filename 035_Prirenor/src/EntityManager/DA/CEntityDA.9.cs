@@ -145,10 +145,10 @@ namespace PrireNor.EntityManager.DA
 
         private static bool IsLob(EDataType dataType)
         {
-            return dataType == EDataType.LongText
+            return dataType == EDataType.Text
                 || dataType == EDataType.Image
                 || dataType == EDataType.Image
-                || dataType == EDataType.Clob;
+                || dataType == EDataType.NText;
 
         }
         #endregion
@@ -260,7 +260,7 @@ namespace PrireNor.EntityManager.DA
 
                         dataProvider.AddParameter(sColumnName, EDataType.Boolean, iSize, flag);
                         break;
-                    case EDataType.Unknown:
+                    case EDataType.None:
                         dataProvider.AddParameter(sColumnName, oValue);
                         break;
                     default:
@@ -305,7 +305,7 @@ namespace PrireNor.EntityManager.DA
                 parameterManager.AddParameter("@dsbl", EDataType.Boolean, 1, bDisabled);
             }
 
-            if ((eKeyType == EntityKeyType.AutoNumeric ||
+            if ((eKeyType == EntityKeyType.Identity ||
                  eKeyType == EntityKeyType.PrimaryKeyStub ||
                  eKeyType == EntityKeyType.PrimaryKeyStubBased ||
                  bAddExplicitSurrogateKey))
@@ -499,7 +499,7 @@ namespace PrireNor.EntityManager.DA
         {
             return invokeWithProvider(m_oDataProvider =>
             {
-                m_oDataProvider.AddParameter("@instanceGuid", EDataType.BinaryText, 0, instanceGuid);
+                m_oDataProvider.AddParameter("@instanceGuid", EDataType.Guid, 0, instanceGuid);
                 // Virtual and replicated entities keep their key mapping in a companion table
                 // named after the source with an "_EK" suffix, not in the source table itself.
                 var tableName = entity.IsVirtualOrReplicated ? entity.Source + "_EK" : entity.Source;
@@ -514,7 +514,7 @@ namespace PrireNor.EntityManager.DA
                     // 32-character uppercase hex text without dashes, so both forms are queried
                     // and the results joined with UNION ALL; RunQueryScalar takes the first row
                     // found.
-                    m_oDataProvider.AddParameter("@instanceGuidString", EDataType.BinaryText, 0, instanceGuidString);
+                    m_oDataProvider.AddParameter("@instanceGuidString", EDataType.VarChar, 0, instanceGuidString);
 
                     query = string.Format("SELECT {0} FROM {1} WHERE {2} = @instanceGuid union all " +
                                           " SELECT {0} FROM {1} WHERE {2} = @instanceGuidString",
@@ -635,7 +635,7 @@ namespace PrireNor.EntityManager.DA
                 }
                 else
                 {
-                    AddParameter(sColumnName, EDataType.Unknown, 0, oValue);
+                    AddParameter(sColumnName, EDataType.None, 0, oValue);
                 }
             }
 
@@ -643,7 +643,7 @@ namespace PrireNor.EntityManager.DA
             {
                 foreach (var param in Parameters)
                 {
-                    if (param.Type == EDataType.Unknown)
+                    if (param.Type == EDataType.None)
                     {
                         dataProvider.AddParameter(param.ParamName, param.Value);
                     }

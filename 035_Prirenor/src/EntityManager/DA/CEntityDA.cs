@@ -128,7 +128,7 @@ namespace PrireNor.EntityManager.DA
         /// <summary>
         /// Sets a flag determinating if the component will be in Upgrading state
         /// </summary>
-        internal static bool IsUpgrading
+        public static bool IsUpgrading
         {
             set { _isUpgrading = value; }
         }

@@ -126,7 +126,7 @@ namespace PrireNor.EntityManager.Entities
 
         private bool IsParameterEntity(object attributeValue)
         {
-            return getEntityType().Equals((int)Prirenor.BusinessEntities.Entities.EntityType.Parameter) && IsString(attributeValue);
+            return getEntityType().Equals((int)Prirenor.Interfaces.Entities.EntityType.Parameter) && IsString(attributeValue);
         }
 
         private bool IsSystemEntity(string attributeName)
@@ -136,7 +136,7 @@ namespace PrireNor.EntityManager.Entities
 
         private bool IsStakeholderEntity()
         {
-            return getEntityType() == (int)Prirenor.BusinessEntities.Entities.EntityType.Stakeholder;
+            return getEntityType() == (int)Prirenor.Interfaces.Entities.EntityType.StakeHolder;
         }
 
         private bool IsString(object value)

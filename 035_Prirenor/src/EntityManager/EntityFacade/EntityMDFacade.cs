@@ -305,7 +305,7 @@ namespace PrireNor.EntityManager.EntityFacade
                 attributeBusiness.ExcludedExtendedSrc = attribute.ExcludeFromExternalSource ? 1 : 0;
                 attributeBusiness.AutoExtendSource = attribute.AutoFillFromExternalSource ? 1 : 0;
                 attributeBusiness.DisplayOrder = attribute.DisplayOrder;
-                attributeBusiness.DeploymentState = attribute.MtdState;
+                attributeBusiness.DeploymentState = (Prirenor.BusinessEntities.MetadataState)attribute.MtdState;
                 attributeBusiness.DefaultValue = attribute.DefaultValue != null ? attribute.DefaultValue.ToString() : null;
                 attributeBusiness.IdContentType = attribute.IdContentType;
 

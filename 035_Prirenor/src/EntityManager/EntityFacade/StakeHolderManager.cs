@@ -106,7 +106,7 @@ namespace PrireNor.EntityManager.EntityFacade
                 var persistenceManager = new PersistenceManagerEM();
                 var baseEntity = persistenceManager.find("PrireNor.EntityManager.Entities." + stakeholderAssociatedUser.EntityName, stakeholderAssociatedUser.IdStakeHolder);
 
-                if (baseEntity.getEntityType() == (int)Prirenor.Interfaces.Entities.EntityType.USER)
+                if (baseEntity.getEntityType() == (int)Prirenor.Interfaces.Entities.EntityType.StakeHolder)
                 {
                     baseEntitiesList.Add((BaseEntity)baseEntity);
                 }
@@ -124,7 +124,7 @@ namespace PrireNor.EntityManager.EntityFacade
             foreach (StakeholderAssociatedUser stakeholderAssociatedUser in GetEnabledStakeHolderAssociatedUser(idUser))
             {
                 var entity = CEntityManager.GetEntity(stakeholderAssociatedUser.IdEntity);
-                if (entity.Type == Prirenor.Interfaces.Entities.EntityType.USER)
+                if (entity.Type == Prirenor.Interfaces.Entities.EntityType.StakeHolder)
                 {
                     entitiesList.Add(entity);
                 }

@@ -97,14 +97,14 @@ namespace PrireNor.EntityManager.MD
         /// </summary>
         private static void FillDataTypesMapper()
         {
-            _dataTypeToAttributeTypeMapper.Add(EDataType.Boolean, EAttributeType.BIT);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.Char, EAttributeType.CHAR);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.Int, EAttributeType.INTEGER);
-            _dataTypeToAttributeTypeMapper.Add(EDataType.Real, EAttributeType.REAL);
-			_dataTypeToAttributeTypeMapper.Add(EDataType.NVarChar, EAttributeType.NVARCHAR);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Boolean, EAttributeType.Boolean);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Char, EAttributeType.Char);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Int, EAttributeType.Int);
+            _dataTypeToAttributeTypeMapper.Add(EDataType.Real, EAttributeType.Real);
+			_dataTypeToAttributeTypeMapper.Add(EDataType.NVarChar, EAttributeType.NVarChar);
 			_dataTypeToAttributeTypeMapper.Add(EDataType.TIMESTAMP, EAttributeType.TIMESTAMP);
-			_dataTypeToAttributeTypeMapper.Add(EDataType.DateTime, EAttributeType.DATE);
-			_dataTypeToAttributeTypeMapper.Add(EDataType.Decimal, EAttributeType.DECIMAL);
+			_dataTypeToAttributeTypeMapper.Add(EDataType.DateTime, EAttributeType.DateTime);
+			_dataTypeToAttributeTypeMapper.Add(EDataType.Decimal, EAttributeType.Decimal);
             _dataTypeToAttributeTypeMapper.Add(EDataType.RUL_CALCULATED, EAttributeType.RUL_CALCULATED);
             _dataTypeToAttributeTypeMapper.Add(EDataType.RUL_DEFAULT, EAttributeType.RUL_DEFAULT);
             _dataTypeToAttributeTypeMapper.Add(EDataType.RUL_VALIDATON, EAttributeType.RUL_VALIDATON);

@@ -22,7 +22,7 @@ namespace PrireNor.EntityManager.MD
         /// The factory turns a type from this list into its twin by adding 100.
         /// </summary>
         private static List<EAttributeType> BasicEncryptableDataTypes = new List<EAttributeType>() {
-                EAttributeType.INTEGER
+                EAttributeType.Int
                 , EAttributeType.RUL_MASKEDITEXT
                 , EAttributeType.RUL_EDITFORM
                 , EAttributeType.RUL_FORMATS
@@ -30,9 +30,9 @@ namespace PrireNor.EntityManager.MD
                 , EAttributeType.RUL_ADDFORM
                 , EAttributeType.RUL_REQUIRED
                 , EAttributeType.RUL_OPTIONS
-                , EAttributeType.DATE
-                , EAttributeType.CHAR
-                , EAttributeType.REAL
+                , EAttributeType.DateTime
+                , EAttributeType.Char
+                , EAttributeType.Real
                 , EAttributeType.RUL_CALCULATED
                 , EAttributeType.RUL_COMPLEXOPTIONS
                 , EAttributeType.RUL_DEFAULT
@@ -40,8 +40,8 @@ namespace PrireNor.EntityManager.MD
                 , EAttributeType.RUL_EDITABLE
                 , EAttributeType.RUL_VALIDATON
                 , EAttributeType.RUL_VISIBLE
-                , EAttributeType.DECIMAL
-                , EAttributeType.NVARCHAR
+                , EAttributeType.Decimal
+                , EAttributeType.NVarChar
                 , EAttributeType.RUL_NOTIFICATION
                 , EAttributeType.TIMESTAMP
             };
@@ -50,7 +50,7 @@ namespace PrireNor.EntityManager.MD
 		/// Lista de tipos de atributos que acepta ser encriptados.
 		/// </summary>
         private static List<EAttributeType> EncryptableDataTypes = new List<EAttributeType>() { 
-                EAttributeType.E_INTEGER
+                EAttributeType.Int_Encrypted
                 , EAttributeType.E_RUL_MASKEDITEXT
                 , EAttributeType.E_RUL_EDITFORM
                 , EAttributeType.E_RUL_FORMATS
@@ -58,9 +58,9 @@ namespace PrireNor.EntityManager.MD
                 , EAttributeType.E_RUL_ADDFORM
                 , EAttributeType.E_RUL_REQUIRED
                 , EAttributeType.E_RUL_OPTIONS
-                , EAttributeType.E_DATE
-                , EAttributeType.E_CHAR
-                , EAttributeType.E_REAL
+                , EAttributeType.DateTime_Encrypted
+                , EAttributeType.Char_Encrypted
+                , EAttributeType.Real_Encrypted
                 , EAttributeType.E_RUL_CALCULATED
                 , EAttributeType.E_RUL_COMPLEXOPTIONS
                 , EAttributeType.E_RUL_DEFAULT
@@ -68,8 +68,8 @@ namespace PrireNor.EntityManager.MD
                 , EAttributeType.E_RUL_EDITABLE
                 , EAttributeType.E_RUL_VALIDATON
                 , EAttributeType.E_RUL_VISIBLE
-                , EAttributeType.E_DECIMAL
-                , EAttributeType.E_NVARCHAR
+                , EAttributeType.Decimal_Encrypted
+                , EAttributeType.NVarChar_Encrypted
                 , EAttributeType.E_RUL_NOTIFICATION
                 , EAttributeType.E_TIMESTAMP
             };
@@ -161,17 +161,17 @@ namespace PrireNor.EntityManager.MD
 					case EAttributeType.E_RUL_DISPLAYFORM:
 					case EAttributeType.E_RUL_EDITFORM:
 						return 4;
-					case EAttributeType.E_INTEGER:
+					case EAttributeType.Int_Encrypted:
 						return 8;
-					case EAttributeType.E_CHAR:
+					case EAttributeType.Char_Encrypted:
 						return 4;
-					case EAttributeType.E_REAL:
+					case EAttributeType.Real_Encrypted:
 					case EAttributeType.E_RUL_CALCULATED:
 						return 8;
-					case EAttributeType.E_DECIMAL:
+					case EAttributeType.Decimal_Encrypted:
 					case EAttributeType.E_RUL_COMPLEXOPTIONS:
 						return 28;
-					case EAttributeType.E_DATE:
+					case EAttributeType.DateTime_Encrypted:
 					case EAttributeType.E_RUL_DEFAULT:
 					case EAttributeType.E_RUL_DEFAULTLIST:
 						return 16;

@@ -301,43 +301,43 @@ namespace PrireNor.EntityManager.Mapping
         {
             switch (dataType)
             {
-                case EAttributeType.DATE:
-                case EAttributeType.DATETIME:
+                case EAttributeType.SmallDateTime:
+                case EAttributeType.DateTime:
                     return GetEntityDataType(EntityDataType.DateAttribute);
 
-                case EAttributeType.TEXT:
-                case EAttributeType.MEMO:
-                case EAttributeType.LONGTEXT:
+                case EAttributeType.Text:
+                case EAttributeType.NText:
+                case EAttributeType.ATTLONGTEXT:
                 case EAttributeType.XPATH:
                     return GetEntityDataType(EntityDataType.StringAttribute);
 
-                case EAttributeType.BOOL:
+                case EAttributeType.Boolean:
                     return GetEntityDataType(EntityDataType.BoolAttribute);
 
-                case EAttributeType.DECIMAL:
-                case EAttributeType.FLOAT:
-                case EAttributeType.REAL:
+                case EAttributeType.Decimal:
+                case EAttributeType.Float:
+                case EAttributeType.Real:
                     return GetEntityDataType(EntityDataType.FloatAttribute);
 
-                case EAttributeType.SHORT:
+                case EAttributeType.SmallInt:
                 case EAttributeType.LONG:
-                case EAttributeType.INTEGER:
-                case EAttributeType.INT64:
-                case EAttributeType.NUMERIC:
+                case EAttributeType.Int:
+                case EAttributeType.BigInt:
+                case EAttributeType.Numeric:
                 // GUID attributes are grouped with the numeric types and get the number icon.
-                case EAttributeType.GUID:
+                case EAttributeType.Guid:
                     return GetEntityDataType(EntityDataType.NumberAttribute);
 
-                case EAttributeType.CURRENCY:
+                case EAttributeType.Money:
                     return GetEntityDataType(EntityDataType.CurrencyAttribute);
 
-                case EAttributeType.LETTER:
+                case EAttributeType.Letter:
                     return GetEntityDataType(EntityDataType.LetterAttribute);
 
                 case EAttributeType.IMAGE:
                     return GetEntityDataType(EntityDataType.ImageAttribute);
 
-                case EAttributeType.FILE:
+                case EAttributeType.Upload:
                 case EAttributeType.OLE:
                 // ORGANIZATIONALSTRUCTURE and OLE are treated as file attributes, so they also get
                 // the fileName and data child nodes.

@@ -205,7 +205,7 @@ namespace PrireNor.EntityManager.PAL
 
             String filter;
             CAttribute att = entity.Attributes[businessKeyAttribName];
-            if (att.Type == EDataType.BigString || att.Type == EDataType.NVarChar)
+            if (att.Type == EDataType.NText || att.Type == EDataType.NVarChar)
             {
                 filter = string.Format("{0} = '{1}'", businessKeyAttribName, Convert.ToString(businessKeyValue).Replace("'", "''"));
             }

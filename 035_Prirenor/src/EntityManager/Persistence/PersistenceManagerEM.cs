@@ -304,9 +304,9 @@ namespace PrireNor.EntityManager.Persistence
                         ((PrireNor.PAL.IPropertyNavigator) bean).SetPropertyValue(attributeName, relatedBean);
                     }
                     else if (attType != EAttributeType.ARRAY
-                             && attType != EAttributeType.FILE
+                             && attType != EAttributeType.Upload
                              && attType != EAttributeType.IMAGE
-                             && attType != EAttributeType.LETTER
+                             && attType != EAttributeType.Letter
                             )
                     {
                         ((PrireNor.PAL.IPropertyNavigator) bean).SetPropertyValue(attributeName, value);
@@ -381,8 +381,8 @@ namespace PrireNor.EntityManager.Persistence
 
                     if (attrib.IdRelatedEntity <= 0 || UtilCommons.IsNull(value))
                     {
-                        if (attType != EAttributeType.ARRAY && attType != EAttributeType.FILE &&
-                            attType != EAttributeType.IMAGE && attType != EAttributeType.LETTER)
+                        if (attType != EAttributeType.ARRAY && attType != EAttributeType.Upload &&
+                            attType != EAttributeType.IMAGE && attType != EAttributeType.Letter)
                             ((PrireNor.PAL.IPropertyNavigator) bean).SetPropertyValue(attributeName, value);
                     }
                     else
@@ -1031,7 +1031,7 @@ namespace PrireNor.EntityManager.Persistence
                     qd.Configuration.ShowDisabledInstances = true;
                 var qra = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode
                     <WFES.Query.IQueryFacade>.Service.ExecuteQuery(
-                        WFES.Query.EQueryClass.EntityQuery, qd, null, WFES.Query.CultureInformation.CurrentCulture());
+                        WFES.Query.EQueryClass.ENTITIES, qd, null, WFES.Query.CultureInformation.CurrentCulture());
 
                 var toret = new ArrayList();
                 //Avoid to requery data for because PersistenceManager should return business related objects if is versioned.

@@ -171,6 +171,16 @@ namespace PrireNor.PAL.I18N
             return _entity.getLocalizedValue(attributeName, culture);
         }
 
+        public System.Collections.Generic.Dictionary<string, object> getVirtualBusinessKey()
+        {
+            return _entity.getVirtualBusinessKey();
+        }
+
+        public string GetFactOwnerEntityName(string factName)
+        {
+            return _entity.GetFactOwnerEntityName(factName);
+        }
+
         public IBaseEntity clone(System.Collections.Hashtable reentrance)
         {
             return _entity.clone(reentrance);

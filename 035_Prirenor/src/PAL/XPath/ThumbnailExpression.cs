@@ -3,6 +3,7 @@ using PrireNor.EntityManager;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using PrireNor.Commons.Thumbnail;
 using PrireNor.PAL.XPath.Parser;
 
 namespace PrireNor.PAL.XPath

@@ -50,6 +50,25 @@ namespace PrireNor.PAL.XPath
         }
 
         /// <summary>
+        /// As evaluateXPath(objBase, expression); useNewParser false evaluates an expression with
+        /// functions through the old ANTLR parser, true through the new one, whatever the setting.
+        /// </summary>
+        public static object evaluateXPath(IXPathable objBase, string expression, bool useNewParser)
+        {
+            return PrirenorArrayList.CreateWrapperIfArray(evaluateXPath(objBase, expression, "", useNewParser));
+        }
+
+        public static object evaluateXPath(IXPathable objBase, string expression, string xpathContext, bool useNewParser)
+        {
+            return EvaluateXPath(objBase, expression, xpathContext, useNewParser, null);
+        }
+
+        public static object EvaluateXPath(IXPathable objBase, string expression, string xpathContext, bool useNewParser, object credential)
+        {
+            return XPathParserUtil.evaluateXPath(objBase, expression, xpathContext, useNewParser, new ExpressionFactory(), credential);
+        }
+
+        /// <summary>
         /// A backslash is dropped and the character after it is kept literally, so "a\\b" with two
         /// backslashes becomes "a\b" and "\'" becomes "'". A lone trailing backslash disappears.
         /// </summary>

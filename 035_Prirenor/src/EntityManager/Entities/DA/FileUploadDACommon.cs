@@ -348,7 +348,7 @@ namespace PrireNor.EntityManager.Entities.DA
             FileUploadRecord uploadRec;
 
             //Build information
-            if (Convert.ToInt32(row["ATTRIBTYPE"]) == (int) EAttributeType.LETTERUPLOAD)
+            if (Convert.ToInt32(row["ATTRIBTYPE"]) == (int) EAttributeType.Letter)
             {
                 IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
                 uploadRec = new LetterUploadRecord();

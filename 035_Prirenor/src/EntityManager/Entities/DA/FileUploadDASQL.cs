@@ -44,12 +44,12 @@ namespace PrireNor.EntityManager.Entities.DA
                 {
                     var data = new byte[fileRecord.getData().Length];
                     Buffer.BlockCopy(fileRecord.getData(), 0, data, 0, fileRecord.getData().Length);
-                    dataProvider.AddParameter("fcCONTENT", EDataType.SPECIAL, data.Length, data);
+                    dataProvider.AddParameter("fcCONTENT", EDataType.Image, data.Length, data);
                 }
                 else
                 {
                     // Empty or null data is stored as a NULL content, not as zero bytes.
-                    dataProvider.AddParameter("fcCONTENT", EDataType.SPECIAL, 0, true, null);
+                    dataProvider.AddParameter("fcCONTENT", EDataType.Image, 0, true, null);
                 }
 
                 dataProvider.RunQuery(query);
@@ -64,11 +64,11 @@ namespace PrireNor.EntityManager.Entities.DA
                 {
                     var data = new byte[fileRecord.getData().Length];
                     Buffer.BlockCopy(fileRecord.getData(), 0, data, 0, fileRecord.getData().Length);
-                    dataProvider.AddParameter("fcCONTENT", EDataType.SPECIAL, data.Length, data);
+                    dataProvider.AddParameter("fcCONTENT", EDataType.Image, data.Length, data);
                 }
                 else
                 {
-                    dataProvider.AddParameter("fcCONTENT", EDataType.SPECIAL, 0, true, null);
+                    dataProvider.AddParameter("fcCONTENT", EDataType.Image, 0, true, null);
                 }
 
                 dataProvider.AddParameter("IDFILEUPLOAD", EDataType.Int, 4, (int)fileRecord.getId());
@@ -150,7 +150,7 @@ namespace PrireNor.EntityManager.Entities.DA
             {
                 var data = new byte[content.Length];
                 Buffer.BlockCopy(content, 0, data, 0, content.Length);
-                provider.AddParameter("@data", EDataType.SPECIAL, data.Length, data);
+                provider.AddParameter("@data", EDataType.Image, data.Length, data);
             }
 
             // Temporary files are inserted with their content; otherwise the row is only flagged

@@ -23,7 +23,7 @@ namespace PrireNor.EntityManager.Entity.BusinessKey
         }
 
         public static string DisplayAttribValue( this CEntity e ) {
-            if ( EntityType.BusinessEntity.Equals( e.Type ) ) {
+            if ( EntityType.Master.Equals( e.Type ) ) {
                 return BuildDataText( e, () => {
                     return BuildColumnValuesVO( e );
                 } );
@@ -37,7 +37,7 @@ namespace PrireNor.EntityManager.Entity.BusinessKey
         /// </summary>
         public static Option<BusinessKeyValuesVO> CreateBusinessKeyValuesVO( this CEntity e ) {
             var result = new Option<BusinessKeyValuesVO>();
-            if ( EntityType.BusinessEntity.Equals( e.Type ) ) {
+            if ( EntityType.Master.Equals( e.Type ) ) {
                 var columnValueVOs = e.BuildColumnValuesVO();
                 result = new BusinessKeyValuesVO {
                     ContextEntity = e.Name,

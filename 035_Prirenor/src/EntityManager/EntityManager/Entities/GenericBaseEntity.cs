@@ -76,7 +76,7 @@ public override void SetPropertyValue(string propertyName,object newValue){setVa
 /// <summary>
 /// Replays the logged attribute actions for this record, in the order the log returns them.
 /// </summary>
-public override void applyChanges(IHistoryLog histLog){foreach(var actionsXAtribute in histLog.GetAdhocAttributeActions(getSurrogateKey())){applyChange(actionsXAtribute);}}
+public override void applyChanges(IHistoryLog histLog){foreach(var actionsXAtribute in histLog.GetAdhocAttributeActions(getSurrogateKey())){applyChange((ScopeAction)actionsXAtribute);}}
 protected override bool IsEntityToApplySystemAttrib(IBaseEntity entity){var result=true;if(entity is FileUploadRecord||entity is ECMFileUploadRecord){result=false;}
 return result;}
 Option<SetXPathAdhocEntityAction>FindBaCreatedTimeAttributeEntityAction()=>Optional(BaseEntity.FindBaCreatedTimeAttributeEntityAction(getClassName(),getId(),_historyLog)as SetXPathAdhocEntityAction);SetXPathAdhocEntityAction BuildBaCreatedTimeAttributeAction(Action<IScopeAction>postBuildAction){var newAction=ScopeActionFactory.getSetXPathAdhocEntityAction(getGuidEnt(),getSurrogateKey(),TIME_STAMP_ATTRIBUTE,BAPropertyUtils.CurrentTimeMillis(),0);postBuildAction(newAction);return newAction;}

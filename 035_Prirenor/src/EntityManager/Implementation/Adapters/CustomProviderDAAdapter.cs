@@ -620,15 +620,15 @@ namespace PrireNor.EntityManager.Implementation.Adapters
                 case EDataType.Text:
                     return PrirenorDataType.Text;
                 case EDataType.Int:
-                    return PrirenorDataType.Integer;
+                    return PrirenorDataType.Int;
                 case EDataType.Decimal:
                     return PrirenorDataType.Decimal;
                 case EDataType.Boolean:
                     return PrirenorDataType.Boolean;
                 case EDataType.DateTime:
-                    return PrirenorDataType.Date;
+                    return PrirenorDataType.DateTime;
                 case EDataType.BigInt:
-                    return PrirenorDataType.LongInteger;
+                    return PrirenorDataType.BigInt;
                 case EDataType.Image:
                     return PrirenorDataType.Image;
                 case EDataType.DateTimeWithOutTime:
@@ -648,7 +648,7 @@ namespace PrireNor.EntityManager.Implementation.Adapters
                 case EDataType.TextHTML:
                     return PrirenorDataType.TextHTML;
                 case EDataType.Money:
-                    return PrirenorDataType.Currency;
+                    return PrirenorDataType.Money;
                 case EDataType.CreditCard:
                     return PrirenorDataType.CreditCard;
                 case EDataType.Geolocation:

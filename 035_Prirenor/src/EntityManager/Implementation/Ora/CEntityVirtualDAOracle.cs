@@ -512,7 +512,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
                         // declared DataType. Its value is converted back through
                         // ConvertOracleValue after execution.
                         var oparam = new OracleParameter("outputParam" + autoComputedIndex,
-                                            CProviderVirtualDAOracle.GetOracleDataType(entityAutoColumn.DataType));
+                                            CProviderVirtualDAOracle.GetOracleDataType((EDataType)entityAutoColumn.DataType));
 
                         oparam.Direction = ParameterDirection.Output;
                         objCommand.Parameters.Add(oparam);

@@ -901,7 +901,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
             ParameterDirection parameterDirection)
         {
             
-            m_alParams.Add(new COracleParameter(parameterName, dataType, size, precision, scale, value, parameterDirection));
+            m_alParams.Add(new COracleParameter(parameterName, (EDataType)dataType, size, precision, scale, value, (EParamDirection)parameterDirection));
         }
 
         public IDatabaseProperties Properties

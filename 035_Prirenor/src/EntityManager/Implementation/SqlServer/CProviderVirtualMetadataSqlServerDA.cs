@@ -414,7 +414,7 @@ namespace PrireNor.EntityManager.Implementation.SqlServer
                     dataType = EDataType.NVarChar;
                     break;
                 case "varbinary":
-                    dataType = EDataType.DbTypeBinary;
+                    dataType = EDataType.Binary;
                     break;
                 case "int":
                     dataType = EDataType.Int;

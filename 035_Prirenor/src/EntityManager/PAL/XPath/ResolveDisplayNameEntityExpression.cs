@@ -61,7 +61,7 @@ namespace PrireNor.EntityManager.PAL.XPath
         private Option<string> GetFirstDisplayAttribute()
         {
             var metamanager           = GlobalLazyComponentForLegacyCode<IMetadataManager>.Service;
-            var entity                = metamanager.GetById<Entity>(_entityId);
+            var entity                = metamanager.GetById<Prirenor.Metadata.Entities.Entity>(_entityId);
 
             if (!entity.DisplayAttribute.HasValue)
                 return metamanager.GetByParentId<Attrib>(_entityId)?

@@ -46,7 +46,6 @@ namespace PrireNor.EntityManager.Replication.DA
                         case EProviderSubType.SQLServer2012:
                             return EScriptType.MergeScriptSqlServer;
 
-                        case EProviderSubType.SQLServer2003:
                         case EProviderSubType.SQLServer2000:
                         default:
                             return EScriptType.UpdateInsertScript;

@@ -82,13 +82,22 @@ namespace PrireNor.PAL.XPath.Parser
 		/// <returns></returns>
 		public static object evaluateXPath(IXPathable objBase, string expression, string xpathContext, IExpressionFactory factory, object credential)
 		{
+			return evaluateXPath(objBase, expression, xpathContext, !oldXpathParserEnabled, factory, credential);
+		}
+
+		/// <summary>
+		/// Executes an xpath choosing the parser for the expressions with extended functions: the
+		/// new one when useNewParser, else the old ANTLR parser (the one that uses the factory).
+		/// </summary>
+		public static object evaluateXPath(IXPathable objBase, string expression, string xpathContext, bool useNewParser, IExpressionFactory factory, object credential)
+		{
 
 			//Check if it is a dynamic xpath (if contains xpath extended functions)
 			if (expression.IndexOfAny(fixedopenbraces) > -1)
 			{
 				// Only expressions containing '(' or '{' reach either parser; plain paths always
 				// go through XpathExpression below, whatever the setting.
-				if (!oldXpathParserEnabled)
+				if (useNewParser)
 				{
 					var extraArguments = new XPathEvaluatorExtraParameters();
 					// The cast throws InvalidCastException when a non-null credential is not an
@@ -108,7 +117,7 @@ namespace PrireNor.PAL.XPath.Parser
 
 			// The concatenated path above is not used; the expression and context are passed
 			// separately.
-			return new PrireNor.PAL.XPath.Parser.XpathExpression(objBase, expression, xpathContext).eval();
+			return new PrireNor.PAL.XPath.XpathExpression(objBase, expression, xpathContext).eval();
 		}
 
 		/// <summary>

@@ -360,7 +360,7 @@ namespace PrireNor.EntityManager.PAL.XPath.Evaluator
             // non-empty context becomes the path prefix.
             if (!string.IsNullOrEmpty(xpathContext) && !xpathContext.StartsWith("@Context"))
             {
-                xpath = xpathContext.concatXPath(xpath);
+                xpath = PrireNor.PAL.XPath.XPathUtil.concatXPath(xpathContext, xpath);
             }
 
             // Evaluates if the target metadata is in a different entity context
