@@ -8,12 +8,9 @@ using System.Windows.Forms;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.BusinessEntities.Collaboration;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.BusinessLogic;
 using PrireNor.PM.BusinessLogic.Command;
-using PrireNor.PM.BusinessLogic.Command.Modifications;
-using PrireNor.PM.BusinessEntities.SimulationEntities;
 using PrireNor.PM.Resources.UI;
 using PrireNor.PM.UI.Controls;
 using PrireNor.PM.UI.Controls.Editing;
@@ -25,13 +22,11 @@ using PrireNor.PM.UI.Logic;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Ribbon;
 using PrireNor.PM.BusinessLogic.Util;
-using PrireNor.PM.UI.Controls.Property.SIActivityProperties;
 using PrireNor.PM.UI.Controls.Common;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.UI.Controls.Collaboration.Comments;
 using PrireNor.PM.UI.Simulation.Controller;
 
-using PrireNor.PM.BusinessEntities.Collaboration.BusinessEntities;
 using PrireNor.PM.UI.Controls.Collaboration;
 using Crainiate.ERM4;
 

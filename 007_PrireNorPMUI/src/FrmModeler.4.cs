@@ -13,32 +13,23 @@ using PrireNor.PM.BusinessEntities.UI.Common;
 using PrireNor.PM.BusinessEntities.User;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.BusinessLogic;
-using PrireNor.PM.Persistence.VisioImport;
 using PrireNor.PM.Resources.UI;
 using PrireNor.PM.Resources.UI.Controls;
 using PrireNor.PM.UI.Controls;
 using PrireNor.PM.UI.Controls.Collaboration.Comments;
 using PrireNor.PM.UI.Controls.Collaboration.Notifications;
 using PrireNor.PM.UI.Controls.Common;
-using PrireNor.PM.UI.Controls.Diagram;
 using PrireNor.PM.UI.Controls.Editing;
 using PrireNor.PM.UI.Controls.Property.Controls;
-using PrireNor.PM.UI.Controls.Property.ElementPropertiesControls;
-using PrireNor.PM.UI.Controls.Ribbon;
-using PrireNor.PM.UI.Controls.Search;
-using PrireNor.PM.UI.Controls.Search.Result;
-using PrireNor.PM.UI.Controls.Util;
 using PrireNor.PM.UI.Logic;
-using PrireNor.PM.UI.Logic.Project;
-using PrireNor.PM.UI.Logic.Simulation;
 using PrireNor.PM.UI.Properties;
 using PrireNor.PM.UI.Shapes20;
 using Crainiate.ERM4;
 using DevComponents.DotNetBar;
 using PrireNor.PM.Persistence;
 using PrireNor.PM.Persistence.Properties;
-using PrireNor.PM.Persistence.ReportingXPDL;
 using Messages = PrireNor.PM.Resources.UI.Messages;
+using EVisualStyle = PrireNor.PM.BusinessEntities.UI.Common.EVisualStyle;
 
 namespace PrireNor.PM.UI {
 	/// <summary>

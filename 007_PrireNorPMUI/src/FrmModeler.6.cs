@@ -11,16 +11,12 @@ using System.Collections.Generic;
 using DevComponents.DotNetBar;
 using DevComponents.AdvTree;
 using DevComponents.Editors;
-using DevComponents.DotNetBar.TabStrip;
-using DevComponents.DotNetBar.SuperGrid;
 
 using PrireNor.PM.Resources;
 
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessLogic;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.BusinessEntities.BPMO40;
-using PrireNor.PM.BusinessEntities.Enums.Prirenor_Dictionary;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessEntities.EventArgs;
@@ -32,33 +28,15 @@ using PrireNor.PM.UI.Controls.Editing;
 using PrireNor.PM.UI.Controls.Registration;
 
 using PrireNor.PM.Persistence;
-using PrireNor.PM.BusinessLogic.Engine;
 using PrireNor.PM.BusinessLogic.Util;
 
 using Crainiate.ERM4;
 using Crainiate.ERM4.Renderers;
-using Crainiate.ERM4.Collections;
-using Crainiate.ERM4.Connectors;
-using Crainiate.ERM4.Helpers;
-using Crainiate.ERM4.Symbols;
-using Crainiate.ERM4.Symbols.Interfaces;
-using Crainiate.ERM4.Symbols.Mechanisms;
-using Crainiate.ERM4.Groups;
 
 using PrireNor.PM.BusinessLogic.Command;
 using PrireNor.PM.UI.Controls.Property.Controls;
-using PrireNor.PM.BusinessLogic.BPMXML;
-using PrireNor.PM.BusinessEntities.Enums.Model;
-using PrireNor.PM.BusinessLogic.Util.PrirenorApps;
-using PrireNor.PM.BusinessEntities.Management;
 using System.Diagnostics;
-using PrireNor.PM.BusinessEntities.Enums.Model.SubModels;
-using PrireNor.PM.UI.Controls.Wizards.Apps;
-using PrireNor.PM.BusinessEntities.Enums.Apps;
-using PrireNor.PM.BusinessEntities.Struct.Apps;
 using PrireNor.PM.Resources.General;
-using PrireNor.PM.BusinessEntities.Constants.ModelSchema;
-using PrireNor.PM.BusinessEntities.Enums.Release124;
 
 #endregion using directives
 
@@ -905,7 +883,7 @@ namespace PrireNor.PM.UI
                         Collaboration newDiagram = (Collaboration)diagramChart.EditedDiagram.Clone();
                         newDiagram.DisplayName = e.NewText;
 
-                        DiagramEventArgs args = new DiagramEventArgs(CommandType.ChangeProperties.ToString(), newDiagram);
+                        DiagramEventArgs args = new DiagramEventArgs(CommandType.ChangeElementProperties.ToString(), newDiagram);
 
                         OnExecutingCommand(args);
                     }
@@ -947,7 +925,7 @@ namespace PrireNor.PM.UI
 
             // Create the event arguments data.
             GraphicalElementEventArgs eventArgs = new GraphicalElementEventArgs(
-                CommandType.ReplaceText.ToString());
+                CommandType.ReplaceElementText.ToString());
             // Find-and-replace assumes an active diagram. Only the elements that the form
             // collected are replaced.
             eventArgs.DiagramId = ActiveDiagram.EditedDiagram.Id;

@@ -7,7 +7,6 @@ namespace PrireNor.PM.UI
     using PrireNor.PM.BusinessEntities.Util;
     using PrireNor.PM.BusinessLogic;
     using PrireNor.PM.BusinessLogic.Command;
-    using PrireNor.PM.Commons.Util;
     using PrireNor.PM.Resources.UI;
     using PrireNor.PM.UI.Controls;
     using PrireNor.PM.UI.Controls.Collaboration.Notifications;
@@ -16,7 +15,6 @@ namespace PrireNor.PM.UI
     using PrireNor.PM.UI.Controls.Property.Controls;
     using PrireNor.PM.UI.Logic;
     using Crainiate.ERM4;
-    using Crainiate.ERM4.Shapes;
     using Infragistics.Win.UltraWinToolbars;
     using System;
     using System.Collections.Generic;
@@ -30,6 +28,7 @@ namespace PrireNor.PM.UI
     using DevComponents.DotNetBar;
     using PrireNor.PM.UI.Controls.Collaboration.Comments;
     using PrireNor.PM.UI.Controls.Editing;
+using Image = System.Drawing.Image;
 
     /// <summary>
     /// Modeling main frame

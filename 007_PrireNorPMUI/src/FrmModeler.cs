@@ -6,7 +6,6 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
-using DDay.Update;
 using DevComponents.DotNetBar;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
@@ -16,9 +15,7 @@ using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessEntities.User;
 using PrireNor.PM.BusinessLogic;
 using PrireNor.PM.BusinessLogic.Command;
-using PrireNor.PM.BusinessLogic.InteropOffice;
 using PrireNor.PM.BusinessLogic.Util;
-using PrireNor.PM.Persistence.DataBase;
 using PrireNor.PM.Resources.UI;
 using PrireNor.PM.UI;
 using PrireNor.PM.UI.Controls;
@@ -36,7 +33,6 @@ using PrireNor.PM.UI.Logic;
 using PrireNor.PM.UI.Properties;
 using PrireNor.PM.UI.Shapes20;
 using Crainiate.ERM4;
-using Prirenor.PM.BusinessEntities.Simulation.SimulationController;
 using PrireNor.Commons;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.Presenter;
@@ -44,6 +40,9 @@ using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.View;
 using PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.PresentationModel;
 using PrireNor.PM.UI.Simulation.Ribbon.View;
 using PrireNor.PM.UI.Simulation.Controller;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using SimulationLevel = Prirenor.PM.BusinessEntities.Simulation.BPSim.SimulationLevel;
+using DDay.Update;
 
 namespace PrireNor.PM.UI
 {

@@ -13,6 +13,7 @@ using PrireNor.PM.Resources.UI;
 using PrireNor.PM.UI.Controls;
 using PrireNor.PM.UI.Controls.Editing;
 using PrireNor.PM.UI.Controls.Overview;
+using PrireNor.PM.UI.Controls.Validation;
 using PrireNor.PM.UI.Logic;
 using DevComponents.DotNetBar;
 using DevComponents.DotNetBar.Controls;
@@ -545,6 +546,15 @@ namespace PrireNor.PM.UI {
 			this.mainRibbon.QuickToolbarItems.Insert(position, this.btnNew);
 
 			this.mainRibbon.ResumeLayout();
+		}
+
+		/// <summary>
+		/// Gives each item of a ribbon bar its super tooltip.
+		/// </summary>
+		protected void SetToolTipInfo(RibbonBar bar) {
+			foreach (BaseItem item in bar.Items) {
+				this.SetToolTipInfo(item);
+			}
 		}
 
 		protected void SetToolTipInfo(BaseItem button) {

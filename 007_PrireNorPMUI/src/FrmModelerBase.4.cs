@@ -7,32 +7,21 @@ using System.Resources;
 using System.Security.Cryptography;
 
 using PrireNor.PM.BusinessEntities;
-using PrireNor.PM.BusinessEntities.DocumentProperties;
 using PrireNor.PM.BusinessEntities.UI.Common;
 
 using ModelerBusinessEntities = PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessLogic;
 using PrireNor.PM.UI.Controls;
-using PrireNor.PM.UI.Dialogs;
-using PrireNor.PM.UI.Reporting;
-using PrireNor.PM.UI.TransformationManager;
 using PrireNor.PM.UI.Logic;
-using PrireNor.PM.UI.Wizards;
-using WindowsApplication3;
 
-using PrireNor.Commons.Generics;
 using PrireNor.PM.BusinessEntities.Common;
-using PrireNor.PM.BusinessEntities.Export;
 using Crainiate.ERM4;
 using DevComponents.DotNetBar;
-using DevComponents.DotNetBarX;
-using ChangeLogFactory = PrireNor.PM.BusinessLogic.ChangeLogFactory;
 using Diagram = Crainiate.ERM4.Diagram;
 using Line = Crainiate.ERM4.Line;
 using ModelerConstants = Crainiate.Diagramming.Forms.Constants;
-using Settings = PrireNor.PM.UI.Properties.Settings;
 using Shape = Crainiate.ERM4.Shape;
-using PrireNor.PM.UI.ModelControlHandle;
+using EVisualStyle = PrireNor.PM.BusinessEntities.UI.Common.EVisualStyle;
 
 namespace PrireNor.PM.UI
 {
@@ -507,24 +496,24 @@ namespace PrireNor.PM.UI
                 case "btnExportWordStart":
                 case "btnExportWord":
                 case "btnExportWordBS":
-                    OnGenerateDocumentation(BusinessEntities.DocumentationGenerationType.Doc);
+                    OnGenerateDocumentation(BusinessEntities.DocumentationGenerationType.WORD);
                     break;
 				case "btnAllDocWord":
-				    OnGenerateAllDocumentation(BusinessEntities.DocumentationGenerationType.Doc);
+				    OnGenerateAllDocumentation(BusinessEntities.DocumentationGenerationType.WORD);
 					break;
 				case "btnAllDocPdf":
-					OnGenerateAllDocumentation(BusinessEntities.DocumentationGenerationType.Pdf);
+					OnGenerateAllDocumentation(BusinessEntities.DocumentationGenerationType.PDF);
 					break;
 				case "btnQuickDocWord":
-				    OnGenerateQuickDocumentation(BusinessEntities.DocumentationGenerationType.Doc);
+				    OnGenerateQuickDocumentation(BusinessEntities.DocumentationGenerationType.WORD);
 					break;
 				case "btnQuickDocPdf":
-					OnGenerateQuickDocumentation(BusinessEntities.DocumentationGenerationType.Pdf);
+					OnGenerateQuickDocumentation(BusinessEntities.DocumentationGenerationType.PDF);
 					break;
                 case "btnExportPDFStart":
                 case "btnExportPDF":
                 case "btnExportPDFBS":
-                    OnGenerateDocumentation(BusinessEntities.DocumentationGenerationType.Pdf);
+                    OnGenerateDocumentation(BusinessEntities.DocumentationGenerationType.PDF);
                     break;
                 case "btnExportVisioStart":
                 case "btnExportVisio":
@@ -564,12 +553,12 @@ namespace PrireNor.PM.UI
                 case "btnExportHTMLStart":
                 case "btnExportHTML":
                 case "btnPublishToWeb":
-                    OnGenerateDocumentation(BusinessEntities.DocumentationGenerationType.Html);
+                    OnGenerateDocumentation(BusinessEntities.DocumentationGenerationType.HTML);
                     break;
                 case "btnExportSharepointStart":
                 case "btnExportSharepoint":
                 case "btnPublishToSharepoint":
-                    OnGenerateDocumentation(BusinessEntities.DocumentationGenerationType.SharePoint);
+                    OnGenerateDocumentation(BusinessEntities.DocumentationGenerationType.Sharepoint);
                     break;
                 case "btnExportWikiStart":
                 case "btnExportWiki":

@@ -18,6 +18,7 @@ using PrireNor.PM.UI.Controls.Common;
 using PrireNor.PM.UI.Controls.Editing;
 using PrireNor.PM.UI.Controls.Overview;
 using DevComponents.DotNetBar;
+using EVisualStyle = PrireNor.PM.BusinessEntities.UI.Common.EVisualStyle;
 
 #endregion
 

@@ -9,7 +9,6 @@ using System.Drawing.Drawing2D;
 using DevComponents.DotNetBar;
 using System.Linq;
 using Infragistics.Win;
-using AlphaFormTransformer;
 using PrireNor.PM.Resources;
 using PrireNor.PM.UI.Controls;
 using PrireNor.PM.UI.Controls.Overview;
@@ -167,7 +166,7 @@ namespace PrireNor.PM.UI
         protected DevComponents.DotNetBar.Bar barValidations;
         private DevComponents.DotNetBar.PanelDockContainer pdcValidations;
         protected DevComponents.DotNetBar.DockContainerItem dciValidations;
-        private PrireNor.PM.UI.Controls.DiagramValidator diagramValidator;
+        private PrireNor.PM.UI.Controls.Validation.DiagramValidator diagramValidator;
         protected DevComponents.DotNetBar.ButtonItem btnStyleSC;
         private DevComponents.DotNetBar.ButtonItem btnBlueStyleSC;
         private DevComponents.DotNetBar.ButtonItem btnDarkStyleSC;

@@ -21,15 +21,12 @@ using PrireNor.PM.UI.Controls.Collaboration.Comments;
 using PrireNor.PM.UI.Controls.Collaboration.Notifications;
 using PrireNor.PM.UI.Controls.Common;
 using PrireNor.PM.UI.Controls.Editing;
-using PrireNor.PM.UI.Controls.Hospital;
 using PrireNor.PM.UI.Controls.Property;
 using PrireNor.PM.UI.Controls.Registration;
-using PrireNor.PM.UI.Controls.Search;
 using PrireNor.PM.UI.Logic;
 using PrireNor.PM.UI.Shapes20;
 using Crainiate.ERM4;
 using DevComponents.DotNetBar;
-using PrireNor.PM.UI.Controls.Palette;
 using CaptionStrings = PrireNor.PM.Resources.UI.Controls.CaptionStrings;
 
 namespace PrireNor.PM.UI

@@ -6,7 +6,6 @@ using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessLogic;
-using PrireNor.PM.BusinessLogic.BPMN20;
 using PrireNor.PM.BusinessLogic.Command;
 using PrireNor.PM.BusinessLogic.Util;
 using PrireNor.PM.BusinessLogic.Visio;

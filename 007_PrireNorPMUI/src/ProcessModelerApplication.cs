@@ -7,6 +7,8 @@ using PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.View;
 using PrireNor.PM.UI.Logic;
 using PrireNor.PM.UI.Simulation.RTD.View;
 using PrireNor.PM.UI.Simulation.WhatIf.View;
+using Prirenor.Injection.Factories;
+using Prirenor.Injection.Registration;
 
 namespace PrireNor.PM.UI
 {

@@ -8,6 +8,10 @@ namespace PrireNor.PM.UI
 
     using PrireNor.Commons.DependencyInjection.DependencyInjector;
     using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.Factories;
+using Prirenor.Injection.MapFactory;
+using Prirenor.Injection.MapKeys;
 
 
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Xml.Serialization;
-using PrireNor.PM.BusinessEntities.Validations;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.Persistence;

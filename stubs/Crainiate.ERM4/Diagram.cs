@@ -73,6 +73,17 @@ namespace Crainiate.ERM4
         private string _text;
 
         public string Text { get { return _text; } set { _text = value; LabelInvalid?.Invoke(this, EventArgs.Empty); } }
+        /// <summary>The label's font, made from (and setting) FontName, FontSize and FontStyle.</summary>
+        public Font Font
+        {
+            get { return new Font(FontName, FontSize, FontStyle); }
+            set { if (value == null) return; FontName = value.Name; FontSize = value.Size; FontStyle = value.Style; LabelInvalid?.Invoke(this, EventArgs.Empty); }
+        }
+        public StringAlignment LineAlignment { get; set; } = StringAlignment.Center;
+        /// <summary>The box the text is laid out in (empty: the element's own rectangle).</summary>
+        public SizeF Size { get; set; }
+        /// <summary>Where the box sits relative to the element's label location.</summary>
+        public PointF Offset { get; set; }
         public Color Color { get; set; } = Color.Black;
         public string FontName { get; set; } = SystemFonts.DefaultFont.Name;
         public float FontSize { get; set; } = 8.25f;
@@ -102,10 +113,69 @@ namespace Crainiate.ERM4
         }
     }
 
+    /// <summary>The formats a diagram is saved in (the upper-case names are the same formats).</summary>
+    public enum SaveFormat { Png, Jpeg, Bmp, Svg, SvgXml, PNG = Png, JPG = Jpeg, BMP = Bmp, SVG = Svg }
+
+    /// <summary>What can be selected on a diagram.</summary>
+    public interface ISelectable
+    {
+        bool Selected { get; set; }
+    }
+
+    /// <summary>The render list: elements in drawing order.</summary>
+    public class RenderList : List<Element>
+    {
+        /// <summary>The order Sort uses (none: the list's own order).</summary>
+        public IComparer<Element> Comparer { get; set; }
+        public new void Sort() { if (Comparer != null) base.Sort(Comparer); }
+        /// <summary>The rectangle holding every element of the list.</summary>
+        public RectangleF GetBounds()
+        {
+            RectangleF bounds = RectangleF.Empty;
+            foreach (Element e in this) bounds = bounds.IsEmpty ? e.Rectangle : RectangleF.Union(bounds, e.Rectangle);
+            return bounds;
+        }
+    }
+
+    /// <summary>The design-time render pass: highlighted elements, a decoration outline (drawn dashed) and the selection.</summary>
+    public class RenderDesign : Render, IRenderDesign
+    {
+        public RenderList Highlights { get; set; } = new RenderList();
+        public GraphicsPath DecorationPath { get; set; }
+
+        protected override void OnPostRender(Graphics graphics)
+        {
+            using (Pen pen = new Pen(Color.SteelBlue, 2f) { DashStyle = DashStyle.Dash })
+            {
+                foreach (Element e in Highlights) graphics.DrawRectangle(pen, e.Rectangle.X, e.Rectangle.Y, e.Rectangle.Width, e.Rectangle.Height);
+                if (DecorationPath != null) graphics.DrawPath(pen, DecorationPath);
+            }
+        }
+    }
+
+    /// <summary>The elements of a layer in drawing order (the diagram's shapes and lines).</summary>
+    public class LayerElements
+    {
+        private readonly Diagram _diagram;
+        internal LayerElements(Diagram diagram) { _diagram = diagram; }
+        public int Count { get { return _diagram == null ? 0 : _diagram.Shapes.Count + _diagram.Lines.Count; } }
+        /// <summary>Puts an element at a place in the drawing order (higher is drawn later).</summary>
+        public void SetOrder(Element element, int index) { element.ZOrder = index; _diagram?.Invalidate(); }
+    }
+
+    /// <summary>The diagram's layers; elements are added to the current one.</summary>
+    public class Layers : List<Layer>
+    {
+        public Layer CurrentLayer { get; set; }
+    }
+
     /// <summary>The drawing layer an element sits on: whether and how its shadows are drawn.</summary>
     [Serializable]
     public class Layer
     {
+        public Layer() { }
+        internal Layer(Diagram diagram) { Elements = new LayerElements(diagram); }
+        public LayerElements Elements { get; private set; } = new LayerElements(null);
         public bool DrawShadows { get; set; } = true;
         public Color ShadowColor { get; set; } = Color.FromArgb(60, Color.Black);
         public PointF ShadowOffset { get; set; } = new PointF(3, 3);
@@ -121,7 +191,7 @@ namespace Crainiate.ERM4
 
     /// <summary>Anything placed on a diagram.</summary>
     [Serializable]
-    public abstract class Element : ISerializable, ICloneable, IDisposable
+    public abstract class Element : ISerializable, ICloneable, IDisposable, ISelectable
     {
         private bool _visible = true;
 
@@ -134,7 +204,30 @@ namespace Crainiate.ERM4
         public virtual Color BorderColor { get; set; } = Color.Black;
         public float BorderWidth { get; set; } = 1f;
         public DashStyle BorderStyle { get; set; } = DashStyle.Solid;
-        public bool Selected { get; set; }
+        private bool _selected;
+        public bool Selected { get { return _selected; } set { if (_selected == value) return; _selected = value; OnSelectedChanged(); } }
+        /// <summary>Called when Selected changes.</summary>
+        protected virtual void OnSelectedChanged() { OnElementInvalid(); }
+        /// <summary>Makes the element's sizing/moving handles (drawn when selected).</summary>
+        protected virtual void CreateHandles() { }
+        /// <summary>The element's handles, made by CreateHandles.</summary>
+        public List<Handle> Handles { get; } = new List<Handle>();
+        /// <summary>The handle under a point in diagram units, or null.</summary>
+        public virtual Handle Handle(PointF location)
+        {
+            foreach (Handle handle in Handles) if (handle.Path != null && handle.Path.IsVisible(location)) return handle;
+            return null;
+        }
+        public bool AllowMove { get; set; } = true;
+        /// <summary>When set, changes of the element raise no events.</summary>
+        public bool SuspendEvents { get; set; }
+        public Cursor Cursor { get; set; } = Cursors.Default;
+        public bool DrawShadow { get; set; }
+        public bool DrawSelected { get; set; } = true;
+        /// <summary>When set, the element's outline is drawn with this pen.</summary>
+        public Pen CustomPen { get; set; }
+        /// <summary>Asks the diagram to redraw the element.</summary>
+        public void Invalidate() { OnElementInvalid(); }
         public Layer Layer { get; set; } = new Layer();
         public string Tooltip { get; set; }
         /// <summary>Drawing order: higher is drawn later (on top).</summary>
@@ -219,7 +312,21 @@ namespace Crainiate.ERM4
         public override RectangleF Rectangle { get { return new RectangleF(_location, _size); } }
         public PointF Center { get { return new PointF(_location.X + _size.Width / 2, _location.Y + _size.Height / 2); } }
 
-        protected virtual void OnSizeChanged(RectangleF rect) { }
+        public event SizeChangedEventHandler SizeChanged;
+
+        internal GraphicsPath _customPath;
+
+        /// <summary>Gives the element its own outline (in diagram units); GetPath returns it from then on.</summary>
+        public virtual void SetPath(GraphicsPath path) { _customPath = path; OnElementInvalid(); }
+        public override GraphicsPath GetPath() { return _customPath != null ? (GraphicsPath)_customPath.Clone() : base.GetPath(); }
+
+        /// <summary>The rectangle the element is drawn in, after its transform (here: its rectangle).</summary>
+        public RectangleF TransformRectangle { get { return Rectangle; } }
+
+        /// <summary>Draws the element's action marks (design-time pass) over the element.</summary>
+        protected virtual void RenderAction(Graphics graphics, IRender render, IRenderDesign renderDesign) { }
+
+        protected virtual void OnSizeChanged(RectangleF rect) { SizeChanged?.Invoke(this, new SizeChangedEventArgs(rect)); }
 
         public virtual SizeF GetLabelSize() { return _size; }
         public virtual PointF GetLabelLocation() { return _location; }
@@ -281,6 +388,7 @@ namespace Crainiate.ERM4
 
         public override GraphicsPath GetPath()
         {
+            if (_customPath != null) return base.GetPath();
             RectangleF r = Rectangle;
             GraphicsPath p = new GraphicsPath();
             switch (StencilStyle)
@@ -336,6 +444,10 @@ namespace Crainiate.ERM4
 
         public Shape Parent { get; set; }
         public PortOrientation Orientation { get; set; }
+        public PortStyle Style { get; set; }
+        public PortAlignment Alignment { get; set; }
+        public float X { get { return Location.X; } }
+        public float Y { get { return Location.Y; } }
         public float Percent { get; set; } = 50f;
         public float Width { get; set; } = 6f;
         public float Height { get; set; } = 6f;
@@ -359,19 +471,51 @@ namespace Crainiate.ERM4
 
         public override RectangleF Rectangle { get { PointF p = Location; return new RectangleF(p.X - Width / 2, p.Y - Height / 2, Width, Height); } }
 
+        /// <summary>Draws the port highlighted (while a line is docked on it).</summary>
+        protected virtual void RenderHighlight(Graphics graphics, IRender render, IRenderDesign renderDesign) { }
+
         protected internal override void Render(Graphics graphics, IRender render)
         {
             using (Pen pen = new Pen(BorderColor)) graphics.DrawRectangle(pen, Rectangle.X, Rectangle.Y, Rectangle.Width, Rectangle.Height);
         }
     }
 
-    public class Ports : List<Port> { }
+    /// <summary>A shape's ports, in order and by key.</summary>
+    public class Ports : List<Port>
+    {
+        public void Add(string key, Port port) { port.Key = key; Add(port); }
+        public Port this[string key] { get { return Find(p => p.Key == key); } }
+        public bool Contains(string key) { return Exists(p => p.Key == key); }
+        public List<Port> Values { get { return this; } }
+    }
+
+    public enum PortStyle { Default, Simple, Decorator }
+
+    /// <summary>Where along its side a port sits.</summary>
+    public enum PortAlignment { Half, Start, End }
+
+    /// <summary>What dragging a handle does.</summary>
+    public enum HandleType { Shape, Cutout, Magenta, Rotate, Bottom, BottomRight, Right, ConnectorPoint, ConnectorPointEnd }
+
+    /// <summary>A handle of a selected element: its outline in diagram units and what dragging it does.</summary>
+    public class Handle
+    {
+        public Handle(GraphicsPath path, HandleType type) : this(path, type, false) { }
+        public Handle(GraphicsPath path, HandleType type, bool canDock) { Path = path; Type = type; CanDock = canDock; }
+        public GraphicsPath Path { get; set; }
+        public HandleType Type { get; set; }
+        public bool CanDock { get; set; }
+    }
 
     /// <summary>A line end's decoration (the arrow head of a flow).</summary>
     [Serializable]
-    public class Marker
+    public class Marker : ISerializable, ICloneable
     {
         public Marker() { }
+        public Color BorderColor { get; set; } = Color.Black;
+        public Color BackColor { get; set; } = Color.Black;
+        public virtual void GetObjectData(SerializationInfo info, StreamingContext context) { info.AddValue("Style", Style); }
+        public virtual object Clone() { return MemberwiseClone(); }
         public MarkerStyle Style { get; set; }
         public virtual void Render(Graphics graphics, PointF tip, PointF from, Color color, float width) { }
     }
@@ -390,6 +534,9 @@ namespace Crainiate.ERM4
         public float Inset { get; set; }
         public float Width { get; set; } = 8f;
         public float Height { get; set; } = 10f;
+
+        /// <summary>Builds the marker's outline for the given size and inset.</summary>
+        protected virtual void DrawPath(float width, float height, float inset) { Width = width; Height = height; Inset = inset; }
 
         public override void Render(Graphics graphics, PointF tip, PointF from, Color color, float width)
         {
@@ -440,6 +587,20 @@ namespace Crainiate.ERM4
         public Origin Start { get; set; }
         public Origin End { get; set; }
         public ArrayList Points { get; set; } = new ArrayList();
+        public virtual TextLabel Label { get; set; }
+
+        /// <summary>Called when an origin moved or its docked element changed.</summary>
+        protected virtual void OnOriginInvalid(object sender) { OnElementInvalid(); }
+        /// <summary>Tidies the points after a change (drops repeated points).</summary>
+        public virtual void RefinePoints() { }
+        /// <summary>Sets the line's points from a path (its first and last point are the ends).</summary>
+        public virtual void SetPath(GraphicsPath path)
+        {
+            Points = new ArrayList();
+            PointF[] pts = path.PathPoints;
+            for (int i = 1; i < pts.Length - 1; i++) Points.Add(pts[i]);
+            OnElementInvalid();
+        }
 
         /// <summary>The points the line passes through, start and end included.</summary>
         protected virtual ArrayList CalculatePoints()
@@ -502,7 +663,7 @@ namespace Crainiate.ERM4
         public Connector(Shape start, Shape end) : base(start, end) { }
         protected Connector(SerializationInfo info, StreamingContext context) : base(info, context) { }
 
-        public virtual bool CalculateRoute() { return true; }
+        protected virtual void CalculateRoute() { }
 
         /// <summary>Where the connector starts and ends, after routing.</summary>
         public PointF FirstPoint { get { PointF[] p = PathPoints; return p[0]; } }
@@ -562,7 +723,7 @@ namespace Crainiate.ERM4
     /// <summary>What Render does (ERM4 names the pass and its method alike, so the method sits here).</summary>
     public abstract class RenderBase : IRender
     {
-        private readonly List<Element> _renderList = new List<Element>();
+        private readonly RenderList _renderList = new RenderList();
 
         public float Zoom { get; set; } = 100f;
         public bool Greyscale { get; set; }
@@ -584,6 +745,9 @@ namespace Crainiate.ERM4
         }
 
         public IList<Element> RenderList { get { return _renderList; } }
+
+        /// <summary>The render list itself (callers sort it to set the drawing order).</summary>
+        public List<Element> Elements { get { return _renderList; } }
 
         public virtual void Render(Graphics graphics)
         {
@@ -618,6 +782,21 @@ namespace Crainiate.ERM4
 
         public Elements Shapes { get; } = new Elements();
         public Elements Lines { get; } = new Elements();
+
+        /// <summary>The current render pass and its list of elements to draw.</summary>
+        public Render Render { get { return _render; } }
+        public RenderList RenderList { get { return (RenderList)_render.Elements; } }
+        /// <summary>The design-time pass (highlights, decoration) drawn over the diagram.</summary>
+        public RenderDesign RenderDesign { get; } = new RenderDesign();
+        private Layers _layers;
+        public Layers Layers
+        {
+            get
+            {
+                if (_layers == null) { _layers = new Layers(); Layer layer = new Layer(this); _layers.Add(layer); _layers.CurrentLayer = layer; }
+                return _layers;
+            }
+        }
 
         /// <summary>What the mouse is over: the element and where.</summary>
         public class MouseElements
@@ -666,6 +845,110 @@ namespace Crainiate.ERM4
 
         protected virtual void OnSelectedChanged() { SelectedChanged?.Invoke(this, EventArgs.Empty); }
 
+        protected virtual void OnElementRemoved(Element element) { Invalidate(); }
+        protected virtual void OnElementEnter(Element element) { }
+        protected virtual void OnElementInvalid(Element element) { Invalidate(); }
+        protected virtual void OnElementMouseDown(Element element, MouseEventArgs e) { }
+        protected virtual void OnElementMouseUp(Element element, MouseEventArgs e) { }
+        protected virtual void OnDiagramMouseDown(MouseEventArgs e) { }
+        protected virtual void OnDiagramMouseUp(MouseEventArgs e) { }
+
+        private int _suspendCount;
+
+        /// <summary>Stops redrawing until Resume (calls nest).</summary>
+        public void Suspend() { _suspendCount++; }
+        /// <summary>Ends one Suspend; the last one redraws.</summary>
+        public void Resume() { if (_suspendCount > 0) _suspendCount--; if (_suspendCount == 0) Invalidate(); }
+        public bool Suspended { get { return _suspendCount > 0; } }
+        /// <summary>When set, element changes raise no diagram events.</summary>
+        public bool SuspendEvents { get; set; }
+
+        /// <summary>What the mouse started on and is over now.</summary>
+        public MouseElements CurrentMouseElements { get; private set; } = new MouseElements();
+        protected void SetMouseElements(MouseElements mouseElements) { CurrentMouseElements = mouseElements ?? new MouseElements(); }
+
+        /// <summary>A control point (pixels) in diagram units, at the zoom and scroll position.</summary>
+        public PointF PointToDiagram(int x, int y) { return new PointF((x - AutoScrollPosition.X) * 100f / _zoom, (y - AutoScrollPosition.Y) * 100f / _zoom); }
+        public PointF PointToDiagram(Point point) { return PointToDiagram(point.X, point.Y); }
+        public PointF PointToDiagram(MouseEventArgs e) { return PointToDiagram(e.X, e.Y); }
+        /// <summary>A diagram point in control pixels.</summary>
+        public Point DiagramToPoint(PointF point) { return new Point((int)(point.X * _zoom / 100f) + AutoScrollPosition.X, (int)(point.Y * _zoom / 100f) + AutoScrollPosition.Y); }
+
+        /// <summary>The element under a control point (pixels), or null.</summary>
+        public Element ElementFromPoint(int x, int y) { return ElementAt(PointToDiagram(x, y)); }
+        public Element ElementFromPoint(Point point) { return ElementFromPoint(point.X, point.Y); }
+        public Element ElementFromPoint(MouseEventArgs e) { return ElementFromPoint(e.X, e.Y); }
+        /// <summary>The element under a point in diagram units, or null.</summary>
+        public Element ElementFromDiagram(int x, int y) { return ElementAt(new PointF(x, y)); }
+
+        /// <summary>Selects (or clears the selection of) every shape and line.</summary>
+        public void SelectElements(bool selected)
+        {
+            foreach (Element e in Shapes) e.Selected = selected;
+            foreach (Element e in Lines) e.Selected = selected;
+            OnSelectedChanged();
+            Invalidate();
+        }
+
+        /// <summary>Writes the diagram as a picture (or SVG) to a stream.</summary>
+        public void Save(Stream stream, SaveFormat format)
+        {
+            switch (format)
+            {
+                case SaveFormat.Svg:
+                case SaveFormat.SvgXml: ExportToSvg(stream); break;
+                case SaveFormat.Jpeg: ExportToPicture(stream, ImageFormat.Jpeg); break;
+                case SaveFormat.Bmp: ExportToPicture(stream, ImageFormat.Bmp); break;
+                default: ExportToPicture(stream, ImageFormat.Png); break;
+            }
+        }
+
+        /// <summary>Writes the diagram as a picture (or SVG) to a file.</summary>
+        public void Save(string path, SaveFormat format)
+        {
+            using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.Write)) Save(stream, format);
+        }
+
+        /// <summary>Removes every shape and line.</summary>
+        public virtual void Clear() { Lines.Clear(); Shapes.Clear(); }
+
+        /// <summary>Runs an edit command by name (the modeler's diagram adds its own).</summary>
+        public virtual void DoCommand(string command) { }
+
+        /// <summary>Collects the elements the next render pass draws.</summary>
+        public virtual void CreateRenderList(RectangleF rect, bool sort) { _render.CreateRenderList(rect, sort); }
+
+        /// <summary>The diagram written as SVG.</summary>
+        protected virtual void ExportToSvg(Stream stream) { }
+
+        /// <summary>The element under a point in diagram units: shapes on top first, then lines.</summary>
+        private Element ElementAt(PointF location)
+        {
+            for (int i = Shapes.Count - 1; i >= 0; i--) if (Shapes[i].Visible && Shapes[i].Contains(location)) return Shapes[i];
+            for (int i = Lines.Count - 1; i >= 0; i--) if (Lines[i].Visible && Lines[i].Contains(location)) return Lines[i];
+            return null;
+        }
+
+        private PointF ToDiagram(Point p)
+        {
+            return new PointF((p.X - AutoScrollPosition.X) * 100f / _zoom, (p.Y - AutoScrollPosition.Y) * 100f / _zoom);
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            base.OnMouseDown(e);
+            Element element = ElementAt(ToDiagram(e.Location));
+            CurrentMouseElements = new MouseElements { MouseStartElement = element, MouseMoveElement = element, MouseStartSelectable = element, MouseMoveSelectable = element };
+            if (element != null) OnElementMouseDown(element, e); else OnDiagramMouseDown(e);
+        }
+
+        protected override void OnMouseUp(MouseEventArgs e)
+        {
+            base.OnMouseUp(e);
+            Element element = ElementAt(ToDiagram(e.Location));
+            if (element != null) OnElementMouseUp(element, e); else OnDiagramMouseUp(e);
+        }
+
         public Runtime Runtime { get; set; } = new Runtime();
 
         public void SetRender(Render render) { _render = render ?? new Render(); _render.Diagram = this; Invalidate(); }
@@ -700,6 +983,7 @@ namespace Crainiate.ERM4
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            if (Suspended) return;
             GraphicsState state = e.Graphics.Save();
             e.Graphics.TranslateTransform(AutoScrollPosition.X, AutoScrollPosition.Y);
             e.Graphics.ScaleTransform(_zoom / 100f, _zoom / 100f);

@@ -33,7 +33,7 @@ namespace Crainiate.ERM4.Svg
         /// <summary>The node new content is added under.</summary>
         public XmlNode ContainerNode { get; set; }
         public XmlNode Node { get { return DocumentElement; } }
-        public Dictionary<Type, Formatter> Formatters { get; } = new Dictionary<Type, Formatter>();
+        public FormatterCollection Formatters { get; } = new FormatterCollection();
 
         /// <summary>Adds a CSS class (plus an optional gradient definition) and returns its id.</summary>
         public string AddClass(string style, string gradient)
@@ -105,6 +105,13 @@ namespace Crainiate.ERM4.Svg
         {
             public override string ToString() { return string.Join("\n", ToArray()); }
         }
+    }
+
+    /// <summary>The formatter of each element type (the element's own type or its nearest base).</summary>
+    public class FormatterCollection : Dictionary<Type, Formatter>
+    {
+        /// <summary>Registers a new formatter of the given formatter type for the element type.</summary>
+        public void Add(Type elementType, Type formatterType) { this[elementType] = (Formatter)Activator.CreateInstance(formatterType); }
     }
 
     /// <summary>Writes one element as SVG.</summary>

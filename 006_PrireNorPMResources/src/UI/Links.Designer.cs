@@ -103,5 +103,113 @@ namespace PrireNor.PM.Resources.UI {
                 return ResourceManager.GetString("ReleaseNotesUrl", resourceCulture);
             }
         }
+    
+        /// <summary>
+        ///   Looks up a localized string named BPMNDocumentationUrl.
+        /// </summary>
+        public static string BPMNDocumentationUrl {
+            get {
+                return ResourceManager.GetString("BPMNDocumentationUrl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DemoUrl.
+        /// </summary>
+        public static string DemoUrl {
+            get {
+                return ResourceManager.GetString("DemoUrl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DownloadPrireNorXpress.
+        /// </summary>
+        public static string DownloadPrireNorXpress {
+            get {
+                return ResourceManager.GetString("DownloadPrireNorXpress", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ELearning.
+        /// </summary>
+        public static string ELearning {
+            get {
+                return ResourceManager.GetString("ELearning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named FeedbackUrl.
+        /// </summary>
+        public static string FeedbackUrl {
+            get {
+                return ResourceManager.GetString("FeedbackUrl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PrireNorSuiteUrl.
+        /// </summary>
+        public static string PrireNorSuiteUrl {
+            get {
+                return ResourceManager.GetString("PrireNorSuiteUrl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PrirenorProcessModelerHelpURL.
+        /// </summary>
+        public static string PrirenorProcessModelerHelpURL {
+            get {
+                return ResourceManager.GetString("PrirenorProcessModelerHelpURL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PrirenorProcessModelerPDFHelpURL.
+        /// </summary>
+        public static string PrirenorProcessModelerPDFHelpURL {
+            get {
+                return ResourceManager.GetString("PrirenorProcessModelerPDFHelpURL", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SupportUrl.
+        /// </summary>
+        public static string SupportUrl {
+            get {
+                return ResourceManager.GetString("SupportUrl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named TellFriendUrl.
+        /// </summary>
+        public static string TellFriendUrl {
+            get {
+                return ResourceManager.GetString("TellFriendUrl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named TemplatesUrl.
+        /// </summary>
+        public static string TemplatesUrl {
+            get {
+                return ResourceManager.GetString("TemplatesUrl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named UpdatePrirenorProcessModeler.
+        /// </summary>
+        public static string UpdatePrirenorProcessModeler {
+            get {
+                return ResourceManager.GetString("UpdatePrirenorProcessModeler", resourceCulture);
+            }
+        }
     }
 }

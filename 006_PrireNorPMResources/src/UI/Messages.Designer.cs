@@ -130,5 +130,950 @@ namespace PrireNor.PM.Resources.UI {
                 return ResourceManager.GetString("Warning", resourceCulture);
             }
         }
+    
+        /// <summary>
+        ///   Looks up a localized string named AlignValidation.
+        /// </summary>
+        public static string AlignValidation {
+            get {
+                return ResourceManager.GetString("AlignValidation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named AttachFile.
+        /// </summary>
+        public static string AttachFile {
+            get {
+                return ResourceManager.GetString("AttachFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named AttachmentsList.
+        /// </summary>
+        public static string AttachmentsList {
+            get {
+                return ResourceManager.GetString("AttachmentsList", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named BlankModel.
+        /// </summary>
+        public static string BlankModel {
+            get {
+                return ResourceManager.GetString("BlankModel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ChangeLanguageCaption.
+        /// </summary>
+        public static string ChangeLanguageCaption {
+            get {
+                return ResourceManager.GetString("ChangeLanguageCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named CheckSpelling.
+        /// </summary>
+        public static string CheckSpelling {
+            get {
+                return ResourceManager.GetString("CheckSpelling", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named CollabComments_FileNoExist.
+        /// </summary>
+        public static string CollabComments_FileNoExist {
+            get {
+                return ResourceManager.GetString("CollabComments_FileNoExist", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named CollaborationModel.
+        /// </summary>
+        public static string CollaborationModel {
+            get {
+                return ResourceManager.GetString("CollaborationModel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named CountingElementsCaption.
+        /// </summary>
+        public static string CountingElementsCaption {
+            get {
+                return ResourceManager.GetString("CountingElementsCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DeleteDiagramConfirm.
+        /// </summary>
+        public static string DeleteDiagramConfirm {
+            get {
+                return ResourceManager.GetString("DeleteDiagramConfirm", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DeleteJustPool.
+        /// </summary>
+        public static string DeleteJustPool {
+            get {
+                return ResourceManager.GetString("DeleteJustPool", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DeletePoolRecursive.
+        /// </summary>
+        public static string DeletePoolRecursive {
+            get {
+                return ResourceManager.GetString("DeletePoolRecursive", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DeleteProcessConfirm.
+        /// </summary>
+        public static string DeleteProcessConfirm {
+            get {
+                return ResourceManager.GetString("DeleteProcessConfirm", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named Diagram.
+        /// </summary>
+        public static string Diagram {
+            get {
+                return ResourceManager.GetString("Diagram", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DiagramConflictedCopyCreated.
+        /// </summary>
+        public static string DiagramConflictedCopyCreated {
+            get {
+                return ResourceManager.GetString("DiagramConflictedCopyCreated", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DiagramPropertiesCaption.
+        /// </summary>
+        public static string DiagramPropertiesCaption {
+            get {
+                return ResourceManager.GetString("DiagramPropertiesCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DiagramRemovedSaveCopy.
+        /// </summary>
+        public static string DiagramRemovedSaveCopy {
+            get {
+                return ResourceManager.GetString("DiagramRemovedSaveCopy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DiagramValidationCaption.
+        /// </summary>
+        public static string DiagramValidationCaption {
+            get {
+                return ResourceManager.GetString("DiagramValidationCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DiagramValidationErrors.
+        /// </summary>
+        public static string DiagramValidationErrors {
+            get {
+                return ResourceManager.GetString("DiagramValidationErrors", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DiagramValidationInfos.
+        /// </summary>
+        public static string DiagramValidationInfos {
+            get {
+                return ResourceManager.GetString("DiagramValidationInfos", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DiagramValidationOk.
+        /// </summary>
+        public static string DiagramValidationOk {
+            get {
+                return ResourceManager.GetString("DiagramValidationOk", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DiagramValidationWarnings.
+        /// </summary>
+        public static string DiagramValidationWarnings {
+            get {
+                return ResourceManager.GetString("DiagramValidationWarnings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DownloadUpgradeExceptionMessage.
+        /// </summary>
+        public static string DownloadUpgradeExceptionMessage {
+            get {
+                return ResourceManager.GetString("DownloadUpgradeExceptionMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DropElementInPoolWarning.
+        /// </summary>
+        public static string DropElementInPoolWarning {
+            get {
+                return ResourceManager.GetString("DropElementInPoolWarning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DropLaneInPoolWarning.
+        /// </summary>
+        public static string DropLaneInPoolWarning {
+            get {
+                return ResourceManager.GetString("DropLaneInPoolWarning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DropMilestoneInPoolWarning.
+        /// </summary>
+        public static string DropMilestoneInPoolWarning {
+            get {
+                return ResourceManager.GetString("DropMilestoneInPoolWarning", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ElementPropertiesCaption.
+        /// </summary>
+        public static string ElementPropertiesCaption {
+            get {
+                return ResourceManager.GetString("ElementPropertiesCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named EmbeddedToReusableConfirm.
+        /// </summary>
+        public static string EmbeddedToReusableConfirm {
+            get {
+                return ResourceManager.GetString("EmbeddedToReusableConfirm", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named EmbeddedTypeChangeConfirm.
+        /// </summary>
+        public static string EmbeddedTypeChangeConfirm {
+            get {
+                return ResourceManager.GetString("EmbeddedTypeChangeConfirm", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ErrorLoadingProject.
+        /// </summary>
+        public static string ErrorLoadingProject {
+            get {
+                return ResourceManager.GetString("ErrorLoadingProject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ErrorOpenProject.
+        /// </summary>
+        public static string ErrorOpenProject {
+            get {
+                return ResourceManager.GetString("ErrorOpenProject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ErrorSavingProject.
+        /// </summary>
+        public static string ErrorSavingProject {
+            get {
+                return ResourceManager.GetString("ErrorSavingProject", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ExportDocumentErrorMessage.
+        /// </summary>
+        public static string ExportDocumentErrorMessage {
+            get {
+                return ResourceManager.GetString("ExportDocumentErrorMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ExportProjectCaption.
+        /// </summary>
+        public static string ExportProjectCaption {
+            get {
+                return ResourceManager.GetString("ExportProjectCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ExportProjectToXpdlOk.
+        /// </summary>
+        public static string ExportProjectToXpdlOk {
+            get {
+                return ResourceManager.GetString("ExportProjectToXpdlOk", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ExportPropertiesCaption.
+        /// </summary>
+        public static string ExportPropertiesCaption {
+            get {
+                return ResourceManager.GetString("ExportPropertiesCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ExportTemplateCaption.
+        /// </summary>
+        public static string ExportTemplateCaption {
+            get {
+                return ResourceManager.GetString("ExportTemplateCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ExportVisioFileCaption.
+        /// </summary>
+        public static string ExportVisioFileCaption {
+            get {
+                return ResourceManager.GetString("ExportVisioFileCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ExportWordTemplateNotExist.
+        /// </summary>
+        public static string ExportWordTemplateNotExist {
+            get {
+                return ResourceManager.GetString("ExportWordTemplateNotExist", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named FileNotFound.
+        /// </summary>
+        public static string FileNotFound {
+            get {
+                return ResourceManager.GetString("FileNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ImportAttributes.
+        /// </summary>
+        public static string ImportAttributes {
+            get {
+                return ResourceManager.GetString("ImportAttributes", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ImportDiagramCaption.
+        /// </summary>
+        public static string ImportDiagramCaption {
+            get {
+                return ResourceManager.GetString("ImportDiagramCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ImportPropertiesCaption.
+        /// </summary>
+        public static string ImportPropertiesCaption {
+            get {
+                return ResourceManager.GetString("ImportPropertiesCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ImportTemplateCaption.
+        /// </summary>
+        public static string ImportTemplateCaption {
+            get {
+                return ResourceManager.GetString("ImportTemplateCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ImportVisioFileCaption.
+        /// </summary>
+        public static string ImportVisioFileCaption {
+            get {
+                return ResourceManager.GetString("ImportVisioFileCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named LoadDiagramForEditConfirmation.
+        /// </summary>
+        public static string LoadDiagramForEditConfirmation {
+            get {
+                return ResourceManager.GetString("LoadDiagramForEditConfirmation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named LoadNewDiagramVersionConfirmation.
+        /// </summary>
+        public static string LoadNewDiagramVersionConfirmation {
+            get {
+                return ResourceManager.GetString("LoadNewDiagramVersionConfirmation", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ModelExportedToVersion16.
+        /// </summary>
+        public static string ModelExportedToVersion16 {
+            get {
+                return ResourceManager.GetString("ModelExportedToVersion16", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ModelValidationCaption.
+        /// </summary>
+        public static string ModelValidationCaption {
+            get {
+                return ResourceManager.GetString("ModelValidationCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ModelValidationErrors.
+        /// </summary>
+        public static string ModelValidationErrors {
+            get {
+                return ResourceManager.GetString("ModelValidationErrors", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ModelValidationInfos.
+        /// </summary>
+        public static string ModelValidationInfos {
+            get {
+                return ResourceManager.GetString("ModelValidationInfos", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ModelValidationOk.
+        /// </summary>
+        public static string ModelValidationOk {
+            get {
+                return ResourceManager.GetString("ModelValidationOk", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ModelValidationWarnings.
+        /// </summary>
+        public static string ModelValidationWarnings {
+            get {
+                return ResourceManager.GetString("ModelValidationWarnings", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named NewProjectCaption.
+        /// </summary>
+        public static string NewProjectCaption {
+            get {
+                return ResourceManager.GetString("NewProjectCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named NewUpdateFoundMessage.
+        /// </summary>
+        public static string NewUpdateFoundMessage {
+            get {
+                return ResourceManager.GetString("NewUpdateFoundMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named NoUpdatesAvailable.
+        /// </summary>
+        public static string NoUpdatesAvailable {
+            get {
+                return ResourceManager.GetString("NoUpdatesAvailable", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named OldVersionFile.
+        /// </summary>
+        public static string OldVersionFile {
+            get {
+                return ResourceManager.GetString("OldVersionFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named OpenProjectCaption.
+        /// </summary>
+        public static string OpenProjectCaption {
+            get {
+                return ResourceManager.GetString("OpenProjectCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named OpenProjectFileDialogFilter.
+        /// </summary>
+        public static string OpenProjectFileDialogFilter {
+            get {
+                return ResourceManager.GetString("OpenProjectFileDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named OpenedAttachment.
+        /// </summary>
+        public static string OpenedAttachment {
+            get {
+                return ResourceManager.GetString("OpenedAttachment", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named OutOfMemoryExceptionMessage.
+        /// </summary>
+        public static string OutOfMemoryExceptionMessage {
+            get {
+                return ResourceManager.GetString("OutOfMemoryExceptionMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PageSetUpCaption.
+        /// </summary>
+        public static string PageSetUpCaption {
+            get {
+                return ResourceManager.GetString("PageSetUpCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PdfFileDialogFilter.
+        /// </summary>
+        public static string PdfFileDialogFilter {
+            get {
+                return ResourceManager.GetString("PdfFileDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PdfFileOnlyDialogFilter.
+        /// </summary>
+        public static string PdfFileOnlyDialogFilter {
+            get {
+                return ResourceManager.GetString("PdfFileOnlyDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PrintCaption.
+        /// </summary>
+        public static string PrintCaption {
+            get {
+                return ResourceManager.GetString("PrintCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PrintPreviewCaption.
+        /// </summary>
+        public static string PrintPreviewCaption {
+            get {
+                return ResourceManager.GetString("PrintPreviewCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PrireNorPath_Examples.
+        /// </summary>
+        public static string PrireNorPath_Examples {
+            get {
+                return ResourceManager.GetString("PrireNorPath_Examples", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PrireNorProjectFileDialogFilter.
+        /// </summary>
+        public static string PrireNorProjectFileDialogFilter {
+            get {
+                return ResourceManager.GetString("PrireNorProjectFileDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named RemoveContainerConfirm.
+        /// </summary>
+        public static string RemoveContainerConfirm {
+            get {
+                return ResourceManager.GetString("RemoveContainerConfirm", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named RemovePoolQuestion.
+        /// </summary>
+        public static string RemovePoolQuestion {
+            get {
+                return ResourceManager.GetString("RemovePoolQuestion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SaveBeforeCloseConfirm.
+        /// </summary>
+        public static string SaveBeforeCloseConfirm {
+            get {
+                return ResourceManager.GetString("SaveBeforeCloseConfirm", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SaveBeforeCloseConfirmCollaboration.
+        /// </summary>
+        public static string SaveBeforeCloseConfirmCollaboration {
+            get {
+                return ResourceManager.GetString("SaveBeforeCloseConfirmCollaboration", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SaveBmpDialogFilter.
+        /// </summary>
+        public static string SaveBmpDialogFilter {
+            get {
+                return ResourceManager.GetString("SaveBmpDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SaveDiagramImageCaption.
+        /// </summary>
+        public static string SaveDiagramImageCaption {
+            get {
+                return ResourceManager.GetString("SaveDiagramImageCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SaveJpegDialogFilter.
+        /// </summary>
+        public static string SaveJpegDialogFilter {
+            get {
+                return ResourceManager.GetString("SaveJpegDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SavePngDialogFilter.
+        /// </summary>
+        public static string SavePngDialogFilter {
+            get {
+                return ResourceManager.GetString("SavePngDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SaveProjectCaption.
+        /// </summary>
+        public static string SaveProjectCaption {
+            get {
+                return ResourceManager.GetString("SaveProjectCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SaveProjectConfirm.
+        /// </summary>
+        public static string SaveProjectConfirm {
+            get {
+                return ResourceManager.GetString("SaveProjectConfirm", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SaveProjectWithErrors.
+        /// </summary>
+        public static string SaveProjectWithErrors {
+            get {
+                return ResourceManager.GetString("SaveProjectWithErrors", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SaveSvgDialogFilter.
+        /// </summary>
+        public static string SaveSvgDialogFilter {
+            get {
+                return ResourceManager.GetString("SaveSvgDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SendByEmailError.
+        /// </summary>
+        public static string SendByEmailError {
+            get {
+                return ResourceManager.GetString("SendByEmailError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SendProjectBody.
+        /// </summary>
+        public static string SendProjectBody {
+            get {
+                return ResourceManager.GetString("SendProjectBody", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SpellingErrorsNotFound.
+        /// </summary>
+        public static string SpellingErrorsNotFound {
+            get {
+                return ResourceManager.GetString("SpellingErrorsNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SubProcess.
+        /// </summary>
+        public static string SubProcess {
+            get {
+                return ResourceManager.GetString("SubProcess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named SubProcessTypeCaption.
+        /// </summary>
+        public static string SubProcessTypeCaption {
+            get {
+                return ResourceManager.GetString("SubProcessTypeCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named Support_RegistrationMessage.
+        /// </summary>
+        public static string Support_RegistrationMessage {
+            get {
+                return ResourceManager.GetString("Support_RegistrationMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named TheDiagramIsReadOnly.
+        /// </summary>
+        public static string TheDiagramIsReadOnly {
+            get {
+                return ResourceManager.GetString("TheDiagramIsReadOnly", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named UpgradeModelCaption.
+        /// </summary>
+        public static string UpgradeModelCaption {
+            get {
+                return ResourceManager.GetString("UpgradeModelCaption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named UpgradeModelEditedBy.
+        /// </summary>
+        public static string UpgradeModelEditedBy {
+            get {
+                return ResourceManager.GetString("UpgradeModelEditedBy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named UpgradeModelMessage.
+        /// </summary>
+        public static string UpgradeModelMessage {
+            get {
+                return ResourceManager.GetString("UpgradeModelMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named UpgradeModelToRecentVersion.
+        /// </summary>
+        public static string UpgradeModelToRecentVersion {
+            get {
+                return ResourceManager.GetString("UpgradeModelToRecentVersion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named UpgradeModelToRecentVersionException.
+        /// </summary>
+        public static string UpgradeModelToRecentVersionException {
+            get {
+                return ResourceManager.GetString("UpgradeModelToRecentVersionException", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named VisioExportError.
+        /// </summary>
+        public static string VisioExportError {
+            get {
+                return ResourceManager.GetString("VisioExportError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named VisioExportSuccess.
+        /// </summary>
+        public static string VisioExportSuccess {
+            get {
+                return ResourceManager.GetString("VisioExportSuccess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named VisioExporting.
+        /// </summary>
+        public static string VisioExporting {
+            get {
+                return ResourceManager.GetString("VisioExporting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named VisioFileDialogFilter.
+        /// </summary>
+        public static string VisioFileDialogFilter {
+            get {
+                return ResourceManager.GetString("VisioFileDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named VisioImportError.
+        /// </summary>
+        public static string VisioImportError {
+            get {
+                return ResourceManager.GetString("VisioImportError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named VisioImportSuccess.
+        /// </summary>
+        public static string VisioImportSuccess {
+            get {
+                return ResourceManager.GetString("VisioImportSuccess", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named VisioImporting.
+        /// </summary>
+        public static string VisioImporting {
+            get {
+                return ResourceManager.GetString("VisioImporting", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named VisioNoDiagramFoundError.
+        /// </summary>
+        public static string VisioNoDiagramFoundError {
+            get {
+                return ResourceManager.GetString("VisioNoDiagramFoundError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named WordFileOnlyDialogFilter.
+        /// </summary>
+        public static string WordFileOnlyDialogFilter {
+            get {
+                return ResourceManager.GetString("WordFileOnlyDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named XmlFileDialogFilter.
+        /// </summary>
+        public static string XmlFileDialogFilter {
+            get {
+                return ResourceManager.GetString("XmlFileDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named XpdlFileDialogFilter.
+        /// </summary>
+        public static string XpdlFileDialogFilter {
+            get {
+                return ResourceManager.GetString("XpdlFileDialogFilter", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named btnExecuteTooltip.
+        /// </summary>
+        public static string btnExecuteTooltip {
+            get {
+                return ResourceManager.GetString("btnExecuteTooltip", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named btnExecuteTooltipInstalled.
+        /// </summary>
+        public static string btnExecuteTooltipInstalled {
+            get {
+                return ResourceManager.GetString("btnExecuteTooltipInstalled", resourceCulture);
+            }
+        }
     }
 }

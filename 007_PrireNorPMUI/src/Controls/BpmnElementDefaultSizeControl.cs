@@ -141,7 +141,7 @@ namespace PrireNor.PM.UI.Controls
             _flowChart.Shapes.Add(Guid.NewGuid().ToString(), dataObject);
 
             //Create data store
-            elementDescriptor = new ElementDescriptor(ElementType.DataStore);
+            elementDescriptor = new ElementDescriptor(ElementType.DataStoreReference);
             DataStoreShape dataStore = (DataStoreShape)ModelerRuntime.CreateShapeFactory().Create(elementDescriptor);
             dataStore.Location = new PointF(inclusiveDecision.Location.X + 100, inclusiveDecision.Location.Y + 220);
             dataStore.SizeChanged += new SizeChangedEventHandler(shape_SizeChanged);

@@ -308,7 +308,7 @@ namespace PrireNor.PM.UI.Controls
                     return null;
 
                 // Generate command
-                var args = this.CreateGraphicalElementEventArgs(CommandType.ShapeLocationChanged);
+                var args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementLocation);
                 args.GraphicalElement = baseShape.BpmnElement;
 
                 var graphicalProperties = new PrireNor.PM.BusinessEntities.Common.GraphicalProperties();
@@ -407,7 +407,7 @@ namespace PrireNor.PM.UI.Controls
 
             if (baseShape != null)
             {
-                var args = this.CreateGraphicalElementEventArgs(CommandType.ShapeSizeChanged);
+                var args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementSize);
                 args.GraphicalElement = baseShape.BpmnElement;
 
                 var graphicalProperties = new PrireNor.PM.BusinessEntities.Common.GraphicalProperties();

@@ -5,37 +5,31 @@ using System.Drawing.Printing;
 using System.Windows.Forms;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.BusinessEntities.BPMN20.ActivityTypes;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessEntities.UI.Common;
 using PrireNor.PM.BusinessLogic;
 using PrireNor.PM.BusinessLogic.Command;
-using PrireNor.PM.BusinessLogic.Command.Impl;
 using PrireNor.PM.BusinessLogic.Runtime;
 using PrireNor.PM.UI.Logic;
 using PrireNor.PM.UI.Shapes20;
-using PrireNor.PM.Utilities.Log;
 using Crainiate.ERM4;
 using Infragistics.Win.UltraWinToolbars;
-using AssociationType = PrireNor.PM.BusinessEntities.BPMN20.AssociationType;
 using BaseShape = PrireNor.PM.UI.Shapes20.BaseShape;
 using Group = PrireNor.PM.BusinessEntities.BPMN20.Group;
-using LoopType = PrireNor.PM.BusinessEntities.BPMN20.ActivityTypes.LoopType;
-using TaskType = PrireNor.PM.BusinessEntities.BPMN20.ActivityTypes.TaskType;
+using LoopType = PrireNor.PM.BusinessEntities.BPMN20.LoopType;
+using TaskType = PrireNor.PM.BusinessEntities.BPMN20.TaskType;
 using TextShape = PrireNor.PM.UI.Shapes20.TextShape;
 using Rectangle = System.Drawing.Rectangle;
 using MessageFlow = PrireNor.PM.BusinessEntities.BPMN20.MessageFlow;
-using PrireNor.PM.BusinessEntities.BPMN20.RoutingTypes;
-using PrireNor.PM.BusinessEntities.BPMN20.DataModeling;
-using PrireNor.PM.BusinessEntities.BPMN20.Events.ThrowEvents;
 
 using Message = PrireNor.PM.BusinessEntities.BPMN20.Message;
 using PrireNor.PM.Resources;
 
 using ActivityShape = PrireNor.PM.UI.Shapes20.ActivityShape;
-using CrainiateEvent = Crainiate.ERM4.Event;
 using PrireNor.PM.BusinessEntities.Common;
+using Image = System.Drawing.Image;
+using DataObject = PrireNor.PM.BusinessEntities.BPMN20.DataObject;
 
 namespace PrireNor.PM.UI.Controls
 {
@@ -130,34 +124,34 @@ namespace PrireNor.PM.UI.Controls
             // ignored.
             switch (type)
             {
-                case CommandType.ElementAdded:
+                case CommandType.AddElement:
                     DoElementAdded((GraphicalElementEventArgs)args);
                     break;
-                case CommandType.AttachingEvent:
+                case CommandType.AttachEvent:
                     DoEventAttached((AttachedEventEventArgs)args);
                     break;
-                case CommandType.ConnectorChanged:
+                case CommandType.ChangeConnector:
                     DoConnectorChanged((ConnectingObjectEventArgs)args);
                     break;
-                case CommandType.ElementColorChanged:
+                case CommandType.ChangeElementColor:
                     DoElementColorChanged((GraphicalElementEventArgs)args);
                     break;
-                case CommandType.ElementFontChanged:
+                case CommandType.ChangeElementFont:
                     DoElementFontChanged((GraphicalElementEventArgs)args);
                     break;
-                case CommandType.ElementLocationChanged:
+                case CommandType.ChangeElementLocation:
                     DoElementLocationChanged((GraphicalElementEventArgs)args);
                     break;
                 case CommandType.ElementPropertiesChanged:
                     DoElementPropertiesChanged((GraphicalElementEventArgs)args);
                     break;
-                case CommandType.ElementSizeChanged:
+                case CommandType.ChangeElementSize:
                     DoElementSizeChanged((GraphicalElementEventArgs)args);
                     break;
-                case CommandType.ElementTypeChanged:
+                case CommandType.ChangeElementType:
                     DoElementTypeChanged((GraphicalElementEventArgs)args);
                     break;
-                case CommandType.ImageBorderVisible:
+                case CommandType.ChangeImageBorderVisible:
                     DoImageBorderVisible((GraphicalElementEventArgs)args);
                     break;
                 case CommandType.PasteElements:
@@ -186,14 +180,14 @@ namespace PrireNor.PM.UI.Controls
 
             switch (contextMenuItemType)
             {
-                case ContextMenuItemType.SubProcessType:
+                case ContextMenuItemType.ActivityType:
                     ActivityTypeEventArgs subProcessTypeEventArgs = args as ActivityTypeEventArgs;
                     if (subProcessTypeEventArgs != null)
                     {
                         OnMenuManagerSubProcessTypeToolClick(subProcessTypeEventArgs);
                     }
                     break;
-                case ContextMenuItemType.AttachEvents:
+                case ContextMenuItemType.AttachEvent:
                     EventDefinitionEventArgs eventDefinition = args as EventDefinitionEventArgs;
                     if (eventDefinition != null)
                     {
@@ -223,7 +217,7 @@ namespace PrireNor.PM.UI.Controls
                         OnMenuManagerGoToParentToolClick(graphicalElementEventArgs);
                     }
                     break;
-                case ContextMenuItemType.GoToViewReference:
+                case ContextMenuItemType.GoToReference:
                     ShapeEventArgs shapeEventArgs = args as ShapeEventArgs;
 
                     if (shapeEventArgs != null)
@@ -246,7 +240,7 @@ namespace PrireNor.PM.UI.Controls
                         OnMenuManagerTaskTypeToolClick(taskType);
                     }
                     break;
-                case ContextMenuItemType.ToolStripDefinition:
+                case ContextMenuItemType.ToolType:
                     ToolClickEventArgs toolToolClickEventArgs = args as ToolClickEventArgs;
                     if (toolToolClickEventArgs != null)
                     {

@@ -9,7 +9,6 @@ using Crainiate.ERM4;
 using Crainiate.ERM4.Editing;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinToolTip;
-using C1.Win.C1SuperTooltip;
 using PrireNor.PM.UI.Shapes20;
 using PrireNor.PM.UI.Controls.Editing;
 using PrireNor.PM.UI.Logic;
@@ -17,16 +16,14 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessLogic;
 using PrireNor.PM.BusinessLogic.Runtime;
-using PrireNor.PM.BusinessLogic.InformationHandling;
 using PrireNor.PM.BusinessLogic.Command;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessEntities.Util;
-using PrireNor.PM.BusinessEntities.Security;
 using PrireNor.PM.UI.Controls.Collaboration.Comments;
 using PrireNor.PM.Resources;
-using PrireNor.PM.BusinessEntities.Params;
+using Port = PrireNor.PM.UI.Shapes20.Port;
 
 #endregion
 
@@ -56,7 +53,7 @@ namespace PrireNor.PM.UI.Controls
 
             if (selectedElements.Count > 0)
             {
-                CollectionCommandEventArgs collectionEventArgs = new CollectionCommandEventArgs(CommandType.UpdateColour.ToString(), _editedDiagram.Id);
+                CollectionCommandEventArgs collectionEventArgs = new CollectionCommandEventArgs(CommandType.ChangeElementColor.ToString(), _editedDiagram.Id);
 
                 //Set subprocess id
                 if (_editedSubProcess != null)
@@ -130,7 +127,7 @@ namespace PrireNor.PM.UI.Controls
                         // dictionary lets each element get only one sub-command in the batch.
                         if (!currentElements.ContainsKey(bpmnElement.Id))
                         {
-                            subCollectionEventArgs = CreateGraphicalElementEventArgs(CommandType.ChangeElementFormatting);
+                            subCollectionEventArgs = CreateGraphicalElementEventArgs(CommandType.ChangeElementFont);
                             subCollectionEventArgs.GraphicalElement = bpmnElement;
                             subCollectionEventArgs.GraphicalProperties  = new GraphicalProperties();
                             subCollectionEventArgs.GraphicalProperties.Formatting = GetFormatting(bpmnElement.GraphicalProperties.Formatting, format, attribute);
@@ -151,7 +148,7 @@ namespace PrireNor.PM.UI.Controls
                                         // These nested sub-commands are built with the constructor
                                         // directly, not through CreateGraphicalElementEventArgs as
                                         // the pool's own entry is.
-                                        subCollectionEventArgs = new GraphicalElementEventArgs(CommandType.ChangeElementFormatting.ToString(), _editedDiagram.Id);
+                                        subCollectionEventArgs = new GraphicalElementEventArgs(CommandType.ChangeElementFont.ToString(), _editedDiagram.Id);
                                         subCollectionEventArgs.GraphicalElement = shapeElement;
                                         if (restoreFont)
                                             format = shapeElement.DefaultGraphicalProperties.Formatting;
@@ -168,7 +165,7 @@ namespace PrireNor.PM.UI.Controls
                                     GraphicalElementBase shapeElement = shape.BpmnElement;
                                     if (shapeElement != null && !currentElements.ContainsKey(shapeElement.Id))
                                     {
-                                        subCollectionEventArgs = new GraphicalElementEventArgs(CommandType.ChangeElementFormatting.ToString(), _editedDiagram.Id);
+                                        subCollectionEventArgs = new GraphicalElementEventArgs(CommandType.ChangeElementFont.ToString(), _editedDiagram.Id);
                                         subCollectionEventArgs.GraphicalElement = shapeElement;
                                         if (restoreFont)
                                             format = shapeElement.DefaultGraphicalProperties.Formatting;
@@ -207,7 +204,7 @@ namespace PrireNor.PM.UI.Controls
                 
                 if (element != null)
                 {
-                    GraphicalElementEventArgs eventArgs = new GraphicalElementEventArgs(CommandType.ChangeElementFormatting.ToString(), _editedDiagram.Id);
+                    GraphicalElementEventArgs eventArgs = new GraphicalElementEventArgs(CommandType.ChangeElementFont.ToString(), _editedDiagram.Id);
 
                     if (restoreFont)
                         format = element.DefaultGraphicalProperties.Formatting; ;
@@ -237,7 +234,7 @@ namespace PrireNor.PM.UI.Controls
                 color.G - 80 > 0 ? color.G - 80 : 0,
                 color.B - 80 > 0 ? color.B - 80 : 0);
 
-            CollectionCommandEventArgs collectionEventArgs = new CollectionCommandEventArgs(CommandType.UpdateColour.ToString(), _editedDiagram.Id);
+            CollectionCommandEventArgs collectionEventArgs = new CollectionCommandEventArgs(CommandType.ChangeElementColor.ToString(), _editedDiagram.Id);
             
             //Set subprocess id
             if (_editedSubProcess != null)

@@ -11,23 +11,21 @@ using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.Resources.UI;
-using PrireNor.PM.Resources.UI.Common;
 using PrireNor.PM.Resources.UI.Controls;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.BusinessEntities.Exceptions;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.Persistence;
 using PrireNor.PM.UI.Controls.Common;
-using PrireNor.PM.UI.Diagram20;
 using PrireNor.PM.UI.Logic;
 using PrireNor.PM.UI.Shapes20;
 using Infragistics.Win;
 using Infragistics.Win.Resources;
 using Infragistics.Win.UltraWinToolbars;
-using PrireNor.PM.BusinessEntities.Exportation;
-using PrireNor.PM.BusinessEntities.HistoricalAndReviewInformation;
 using PrireNor.PM.BusinessLogic.Runtime;
 using Messages = PrireNor.PM.Resources.UI.Messages;
+using Image = System.Drawing.Image;
+using Port = PrireNor.PM.UI.Shapes20.Port;
 
 namespace PrireNor.PM.UI.Controls
 {
@@ -118,7 +116,7 @@ namespace PrireNor.PM.UI.Controls
         /// Loads the diagram.
         /// </summary>
         /// <param name="editedDiagram">The edited diagram.</param>
-        protected internal void LoadDiagram(Collaboration editedDiagram)
+        protected internal void LoadDiagram(PrireNor.PM.BusinessEntities.BPMN20.Collaboration editedDiagram)
         {
             this.LoadDiagram(editedDiagram, null);
         }
@@ -128,7 +126,7 @@ namespace PrireNor.PM.UI.Controls
         /// </summary>
         /// <param name="editedDiagram">The edited diagram.</param>
         /// <param name="editedSubProcess">The edited sub process.</param>
-        protected internal void LoadDiagram(Collaboration editedDiagram, SubProcess editedSubProcess)
+        protected internal void LoadDiagram(PrireNor.PM.BusinessEntities.BPMN20.Collaboration editedDiagram, SubProcess editedSubProcess)
         {
             // The diagram context must point at the same diagram and subprocess as the control.
             // OnDragEnter checks dragged element types against this context.
@@ -172,7 +170,7 @@ namespace PrireNor.PM.UI.Controls
                 GraphicalProperties graphicalProperties = new GraphicalProperties();
                 //eventArgs corresponding to command to be executed
                 GraphicalElementEventArgs eventArgs = new GraphicalElementEventArgs(
-                    PrireNor.PM.BusinessLogic.Command.CommandType.AddBPMNElement.ToString());
+                    PrireNor.PM.BusinessLogic.Command.CommandType.AddElement.ToString());
 
                 // The drop coordinates are in screen space. They are converted to client
                 // coordinates and then to diagram coordinates.
@@ -211,7 +209,7 @@ namespace PrireNor.PM.UI.Controls
                         !isEventSubProcess &&
                         elementShape.BpmnElementType.Type != ElementType.Artifact
                         && elementShape.BpmnElementType.Type != ElementType.Lane
-                        && elementShape.BpmnElementType.Type != ElementType.Pool)
+                        && elementShape.BpmnElementType.Type != ElementType.Participant)
                     {
                         BaseShape selectedShape = null;
 

@@ -25,17 +25,12 @@ using Crainiate.ERM4;
 
 using Infragistics.Win.UltraWinToolbars;
 using PrireNor.PM.BusinessLogic.Command;
-using PrireNor.PM.BusinessLogic.ModelerRuntime.Preferences;
-using PrireNor.PM.BusinessLogic.Services;
 using PrireNor.PM.UI.Controls;
-using PrireNor.PM.BusinessLogic.ModelerRuntime;
 using PrireNor.PM.Resources;
 using PrireNor.PM.UI.Logic;
-using PrireNor.PM.BusinessLogic.Utilities;
 
-using Message = PrireNor.PM.BusinessLogic.Runtime.Message;
 using Convert = System.Convert;
-using PrireNor.PM.BusinessEntities.BPMN20.Interfaces;
+using Port = PrireNor.PM.UI.Shapes20.Port;
 
 #endregion
 
@@ -290,7 +285,7 @@ namespace PrireNor.PM.UI.Controls
                     }
             }
 
-            ConnectingObjectEventArgs eventArgs = new ConnectingObjectEventArgs(CommandType.AddConnector.ToString(), _editedDiagram.Id);
+            ConnectingObjectEventArgs eventArgs = new ConnectingObjectEventArgs(CommandType.AddElement.ToString(), _editedDiagram.Id);
 
             if (_editedSubProcess != null)
             {

@@ -11,28 +11,16 @@ using Crainiate.ERM4;
 using DevComponents.DotNetBar;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.UI.Shapes20;
-using PrireNor.PM.BusinessLogic.Controllers;
 using PrireNor.PM.BusinessEntities.Documentation;
-using PrireNor.PM.UI.Enums;
 using PrireNor.PM.BusinessLogic.Util;
-using PrireNor.PM.BusinessEntities.List;
-using PrireNor.PM.BusinessLogic.Behaviors;
-using PrireNor.PM.UI.Util;
 using PrireNor.PM.BusinessEntities.Interfaces;
-using PrireNor.PM.UI.Behaviors.Util;
 using PrireNor.PM.BusinessEntities.Util;
 
 using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win;
-using PrireNor.PM.UI.Toolbar;
-using PrireNor.PM.UI.Forms;
-using PrireNor.PM.Util;
-using PrireNor.PM.UI.Behaviors;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.UI.Components;
 
 using PrireNor.PM.UI.Controls;
-using PrireNor.PM.UI.Panels;
 using PrireNor.PM.Resources.UI;
 
 namespace PrireNor.PM.UI.Controls
@@ -678,10 +666,10 @@ namespace PrireNor.PM.UI.Controls
             if ((sourceShape.BpmnElement is FlowElement
                 && !(targetShape.BpmnElement is PrireNor.PM.BusinessEntities.BPMN20.PrireNorArtifact)
                 && targetShape.BpmnElementType.Type != PrireNor.PM.BusinessEntities.BPMN20.ElementType.DataObject
-                && targetShape.BpmnElementType.Type != PrireNor.PM.BusinessEntities.BPMN20.ElementType.DataStore)
+                && targetShape.BpmnElementType.Type != PrireNor.PM.BusinessEntities.BPMN20.ElementType.DataStoreReference)
                 || (sourceShape.BpmnElement is PrireNor.PM.BusinessEntities.BPMN20.PrireNorArtifact
                 || sourceShape.BpmnElementType.Type == PrireNor.PM.BusinessEntities.BPMN20.ElementType.DataObject
-                || sourceShape.BpmnElementType.Type == PrireNor.PM.BusinessEntities.BPMN20.ElementType.DataStore)
+                || sourceShape.BpmnElementType.Type == PrireNor.PM.BusinessEntities.BPMN20.ElementType.DataStoreReference)
                 && targetShape.BpmnElement is FlowElement)
             {
                 return ConnectingObjectType.Association;

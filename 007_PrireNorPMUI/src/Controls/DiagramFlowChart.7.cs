@@ -10,12 +10,9 @@ using PrireNor.Commons;
 
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.BusinessEntities.BPMN20.Collection;
-using PrireNor.PM.BusinessEntities.BPMN20.Enum;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.EventArgs;
-using PrireNor.PM.BusinessEntities.Graphics;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessEntities.Util;
 
@@ -24,12 +21,6 @@ using PrireNor.PM.BusinessLogic.Documentation;
 using PrireNor.PM.BusinessLogic.Runtime;
 using PrireNor.PM.BusinessLogic.Spelling;
 
-using PrireNor.PM.UI.Dialogs;
-using PrireNor.PM.UI.Dialogs.Actions.ErrorValidations;
-using PrireNor.PM.UI.Dialogs.Common;
-using PrireNor.PM.UI.Dialogs.Display;
-using PrireNor.PM.UI.Dialogs.Execute;
-using PrireNor.PM.UI.Services;
 
 using PrireNor.PM.UI.Shapes20;
 

@@ -24,6 +24,8 @@ namespace PrireNor.PM.UI.Controls
     using PrireNor.PM.UI.Shapes20;
 
     using Crainiate.ERM4;
+using Image = System.Drawing.Image;
+using Port = PrireNor.PM.UI.Shapes20.Port;
 
     /// <summary>
     /// Diagram flow chart class extends from category <see cref="ModelFlowChart"/>
@@ -72,7 +74,7 @@ namespace PrireNor.PM.UI.Controls
 
                 // A cloned pool is given the Process of the participant it came from, so the
                 // pasted pool refers to the same process.
-                if (graphicalChild.ElementType == ElementType.Pool)
+                if (graphicalChild.ElementType == ElementType.Participant)
                 {
                     ((Participant)graphicalChild).Process = ((Participant)participantShapeToTest.BpmnElement).Process;
                 }
@@ -114,7 +116,7 @@ namespace PrireNor.PM.UI.Controls
             {
                 ElementCollectionEventArgs cutCommandEventArgs =
                     new ElementCollectionEventArgs(
-                        CommandType.Cut.ToString(),
+                        CommandType.CutElements.ToString(),
                         _editedDiagram.Id);
                 if (_editedSubProcess != null)
                 {
@@ -195,7 +197,7 @@ namespace PrireNor.PM.UI.Controls
                 elementsToDelete.Remove(element);
                 GraphicalElementEventArgs elementArgs =
                     this.CreateGraphicalElementEventArgs(
-                        CommandType.Delete);
+                        CommandType.RemoveElement);
 
                 BaseShape shape = element as BaseShape;
                 if (shape != null)
@@ -254,7 +256,7 @@ namespace PrireNor.PM.UI.Controls
 
                 PasteEventArgs eventArgs =
                     new PasteEventArgs(
-                        CommandType.Paste.ToString(),
+                        CommandType.PasteElements.ToString(),
                         _editedDiagram.Id);
                 if (_editedSubProcess != null)
                 {
@@ -382,7 +384,7 @@ namespace PrireNor.PM.UI.Controls
                 RemoveContainedElements(shape, elementsToDelete);
                 GraphicalElementEventArgs deleteArgs =
                     this.
-                    CreateGraphicalElementEventArgs(CommandType.Delete);
+                    CreateGraphicalElementEventArgs(CommandType.RemoveElement);
                 deleteArgs.Recursive = recursive;
                 deleteArgs.GraphicalElement = shape.BpmnElement;
                 deleteElementsEventArgs.SubCommandEventArgs.Add(deleteArgs);
@@ -471,7 +473,7 @@ namespace PrireNor.PM.UI.Controls
                 RemoveContainedElements(shape, elementsToDelete);
                 GraphicalElementEventArgs deleteArgs =
                     this.
-                    CreateGraphicalElementEventArgs(CommandType.Delete);
+                    CreateGraphicalElementEventArgs(CommandType.RemoveElement);
                 deleteArgs.GraphicalElement = shape.BpmnElement;
                 deleteArgs.Recursive = recursive;
                 deleteElementsEventArgs.SubCommandEventArgs.Add(deleteArgs);
@@ -532,7 +534,7 @@ namespace PrireNor.PM.UI.Controls
             {
                 ElementDescriptor elementType =
                     new ElementDescriptor();
-                elementType.Type = ElementType.Task;
+                elementType.Type = ElementType.AbstractTask;
                 BaseShape newShape =
                     (BaseShape)this.ShapeFactory.Create(elementType);
 
@@ -547,7 +549,7 @@ namespace PrireNor.PM.UI.Controls
 
                     GraphicalElementEventArgs compensationPoolEventArgs =
                         this.CreateGraphicalElementEventArgs(
-                        CommandType.Add);
+                        CommandType.AddElement);
 
                     compensationPoolEventArgs.GraphicalProperties =
                         properties;
@@ -756,13 +758,13 @@ namespace PrireNor.PM.UI.Controls
             // dropped.
             if (!this.DiagramContext.IsValid(type))
             {
-                if ((type.Options & ElementTypeOptions.NonInterrupting) == ElementTypeOptions.NonInterrupting)
+                if ((type.Options & ElementTypeOptions.IsNonInterruptingEvent) == ElementTypeOptions.IsNonInterruptingEvent)
                 {
                     type.Options = ElementTypeOptions.Interrupting;
                 }
                 else if ((type.Options & ElementTypeOptions.Interrupting) == ElementTypeOptions.Interrupting)
                 {
-                    type.Options = ElementTypeOptions.NonInterrupting;
+                    type.Options = ElementTypeOptions.IsNonInterruptingEvent;
                 }
                 else
                 {

@@ -12,9 +12,7 @@ namespace PrireNor.PM.UI.Controls {
     using PrireNor.PM.BusinessEntities.Util;
     using PrireNor.PM.UI.Properties;
     using PrireNor.PM.UI.Shapes20;
-    using PrireNor.PM.UI.Shapes20.Connections;
     using PrireNor.PM.UI.Logic;
-    using PrireNor.PM.UI.Shapes;
     using PrireNor.PM.UI.Controls.Common;
     using PrireNor.PM.BusinessLogic;
     using PrireNor.PM.BusinessEntities.Interfaces;
@@ -24,12 +22,24 @@ namespace PrireNor.PM.UI.Controls {
     using PrireNor.PM.BusinessEntities.Common;
     using PrireNor.PM.BusinessLogic.Command;
     using PrireNor.PM.BusinessEntities.BPMN;
-    using PrireNor.PM.Resources.Util;
     using PrireNor.PM.Resources.General;
 
     using Resources = PrireNor.PM.Resources;
     using IGProps = Infragistics.Win.UltraWinToolbars;
     using xmlData = PrireNor.PM.Resources;
+using SubProcessType = PrireNor.PM.BusinessEntities.BPMN20.SubProcessType;
+using SubProcess = PrireNor.PM.BusinessEntities.BPMN20.SubProcess;
+using Activity = PrireNor.PM.BusinessEntities.BPMN20.Activity;
+using DataObject = PrireNor.PM.BusinessEntities.BPMN20.DataObject;
+using ElementType = PrireNor.PM.BusinessEntities.BPMN20.ElementType;
+using Event = PrireNor.PM.BusinessEntities.BPMN20.Event;
+using Lane = PrireNor.PM.BusinessEntities.BPMN20.Lane;
+using SequenceFlow = PrireNor.PM.BusinessEntities.BPMN20.SequenceFlow;
+using StartEvent = PrireNor.PM.BusinessEntities.BPMN20.StartEvent;
+using ConditionType = PrireNor.PM.BusinessEntities.BPMN20.ConditionType;
+using ConnectingObjectType = PrireNor.PM.BusinessEntities.BPMN20.ConnectingObjectType;
+using ExclusiveGateway = PrireNor.PM.BusinessEntities.BPMN20.ExclusiveGateway;
+using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
     
     /// <summary>
     /// User control that represents the main diagram view
@@ -66,7 +76,7 @@ namespace PrireNor.PM.UI.Controls {
                             return;
                         }
                         if (rst == DialogResult.Yes) {
-                            RefactorEventArgs arg = new RefactorEventArgs(CommandType.GetSetRefactorElements.ToString());
+                            RefactorEventArgs arg = new RefactorEventArgs(CommandType.RefactorElements.ToString());
 
                             arg.DiagramId = _editedDiagram.Id;
                             arg.Type = RefactorType.ChangeEmbededToReusable;
@@ -155,7 +165,7 @@ namespace PrireNor.PM.UI.Controls {
 
                 // Change SubProcess Type to AdHoc
                 case "IsAdHoc": {
-                        ChangeSubProcessType(SubProcessType.Adhoc);
+                        ChangeSubProcessType(SubProcessType.AdHoc);
                         break;
                     }
 
@@ -474,11 +484,11 @@ namespace PrireNor.PM.UI.Controls {
                         // event; a start or boundary event leaves the options at their default.
                         if (newEvent is IntermediateCatchEvent)
                         {
-                            descriptor.Options = ElementTypeOptions.Catch;
+                            descriptor.Options = ElementTypeOptions.IntermediateEventCatch;
                         }
                         else if (newEvent is IntermediateThrowEvent)
                         {
-                            descriptor.Options = ElementTypeOptions.Throw;
+                            descriptor.Options = ElementTypeOptions.IntermediateEventThrow;
                         }
                         args.GraphicalElement = newEvent;
                         args.ElementType = descriptor;
@@ -559,10 +569,10 @@ namespace PrireNor.PM.UI.Controls {
 
                     switch (subProcessType) {
                     case SubProcessType.Transaction:
-                        descriptor.Options = ElementTypeOptions.IsATransaction;
+                        descriptor.Options = ElementTypeOptions.TransactionSubProcess;
                         break;
-                    case SubProcessType.Adhoc:
-                        descriptor.Options = ElementTypeOptions.IsAdHoc;
+                    case SubProcessType.AdHoc:
+                        descriptor.Options = ElementTypeOptions.AdHocSubProcess;
                         break;
                     case SubProcessType.None:
                         descriptor.Options = ElementTypeOptions.None;

@@ -14,6 +14,7 @@ using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.BusinessLogic.Command;
 using PrireNor.PM.Resources.UI.Controls;
 using PrireNor.PM.Resources.UI;
+using Messages = PrireNor.PM.Resources.UI.Messages;
 
 namespace PrireNor.PM.UI.Controls
 {
@@ -43,7 +44,7 @@ namespace PrireNor.PM.UI.Controls
                 {
                     // The element is cloned so that only the copy carrying the cleared text size
                     // goes into the command.
-                    GraphicalElementEventArgs args = this.CreateGraphicalElementEventArgs(CommandType.ChangeProperties);
+                    GraphicalElementEventArgs args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
                     args.GraphicalElement = (GraphicalElementBase)graphicalElement.Clone();
                     // The text size is set to an empty SizeF before the command is sent.
                     args.GraphicalElement.GraphicalProperties.TextSize = new SizeF();
@@ -191,7 +192,7 @@ namespace PrireNor.PM.UI.Controls
                         sequenceFlow.ConditionType = ConditionType.Default;
                         flowNodeEdit.OutgoingSequenceFlows.FindAll(outgoingSequenceFlow => 
                             outgoingSequenceFlow.Id.CompareTo(activeSequenceFlow.Id) != 0 && 
-                            outgoingSequenceFlow.ConditionType != ConditionType.Conditional)
+                            outgoingSequenceFlow.ConditionType != ConditionType.Expression)
                             .ForEach(outgoingSequeceFlow =>
                                 {
                                     outgoingSequeceFlow.ConditionType = ConditionType.None; 
@@ -211,7 +212,7 @@ namespace PrireNor.PM.UI.Controls
 
                     if (sequenceFlow.ConditionType == ConditionType.Default)
                     {
-                        sequenceFlow.ConditionType = ConditionType.Conditional;
+                        sequenceFlow.ConditionType = ConditionType.Expression;
                         sequenceFlow.ConditionExpression = new Expression();
                     }
                     else
@@ -226,16 +227,16 @@ namespace PrireNor.PM.UI.Controls
                         // default.
                         flowNodeEdit.OutgoingSequenceFlows.FindAll(outgoingSequenceFlow =>
                             outgoingSequenceFlow.Id.CompareTo(activeSequenceFlow.Id) != 0
-                            && outgoingSequenceFlow.ConditionType != ConditionType.Conditional)
+                            && outgoingSequenceFlow.ConditionType != ConditionType.Expression)
                             .ForEach(outgoingSequeceFlow =>
                             {
-                                outgoingSequeceFlow.ConditionType = ConditionType.Conditional;
+                                outgoingSequeceFlow.ConditionType = ConditionType.Expression;
                                 outgoingSequeceFlow.ConditionExpression = new Expression();
                             });
                     }
                 }
 
-                GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.ChangeProperties);
+                GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
                 args.GraphicalElement = flowNodeEdit;
 
                 this.OnExecutingCommand(args);
@@ -273,7 +274,7 @@ namespace PrireNor.PM.UI.Controls
                 // marking.
                 if (sequenceFlow.ConditionType == ConditionType.None || sequenceFlow.ConditionType == ConditionType.Default)
                 {
-                    sequenceFlow.ConditionType = ConditionType.Conditional;
+                    sequenceFlow.ConditionType = ConditionType.Expression;
                     sequenceFlow.ConditionExpression = new Expression();
                 }
 
@@ -291,7 +292,7 @@ namespace PrireNor.PM.UI.Controls
                     {
                         sequenceFlow.ConditionExpression = editor.getExpression(sequenceFlow.ConditionExpression);
 
-                        GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.ChangeProperties);
+                        GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
                         args.GraphicalElement = flowNodeEdit;
                         
                         this.OnExecutingCommand(args);

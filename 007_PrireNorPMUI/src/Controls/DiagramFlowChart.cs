@@ -558,7 +558,7 @@ namespace PrireNor.PM.UI.Controls
             if (bpmnshape != null)
             {
                 //Create the Arguments
-                GraphicalElementEventArgs e = this.CreateGraphicalElementEventArgs(CommandType.BpmnShape_Resize);
+                GraphicalElementEventArgs e = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementSize);
                 // The command names the BPMN element, not the shape, as its target; the default
                 // size is looked up per shape by the runtime.
                 e.GraphicalElement = bpmnshape.BpmnElement;
@@ -591,7 +591,7 @@ namespace PrireNor.PM.UI.Controls
             }
 
             //Create the Arguments
-            GraphicalElementEventArgs e = this.CreateGraphicalElementEventArgs(CommandType.ChangeImageBorder);
+            GraphicalElementEventArgs e = this.CreateGraphicalElementEventArgs(CommandType.ChangeImageBorderVisible);
             // A clone is edited so that the element on the diagram stays unchanged until the
             // command runs, which keeps the previous state for undo. The clone is made before the
             // type check, so it is thrown away for shapes that do not qualify.

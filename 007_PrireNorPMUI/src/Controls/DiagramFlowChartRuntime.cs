@@ -165,7 +165,7 @@ namespace PrireNor.PM.UI.Controls
                 SubProcessShape subprocShape = (shapeToConnect as SubProcessShape);
                 // Event-triggered sub-processes take no sequence flow at either end.
                 if ((subprocShape != null)
-                    && (subprocShape.BpmnElement.ElementType == ElementType.subProcess)
+                    && (subprocShape.BpmnElement.ElementType == ElementType.SubProcess)
                     && ((SubProcess)(subprocShape.BpmnElement)).TriggeredByEvent)
                 {
                     return false;
@@ -181,7 +181,7 @@ namespace PrireNor.PM.UI.Controls
                         {
                             return false;
                         }
-                        if (shapeToConnect.BpmnElementType.Type == ElementType.group)
+                        if (shapeToConnect.BpmnElementType.Type == ElementType.Group)
                         {
                             return false;
                         }
@@ -193,14 +193,14 @@ namespace PrireNor.PM.UI.Controls
                         {
                             if (!(shapeToConnect is ActivityShape)) return false;
                             ConnectingEventShape eventShape = (ConnectingEventShape)(lineToConnect as ConnectingEventShape);
-                            if (eventShape.BpmnEvent.EventDefinitions[0].EventDefinitionType == EventDefinitionType.escalation)
+                            if (eventShape.BpmnEvent.EventDefinitions[0].EventDefinitionType == EventDefinitionType.Escalation)
                             {
                                 if (subprocShape != null)
                                 {
                                     ISubProcessElement subprocElement = (ISubProcessElement)(subprocShape.BpmnElement);
                                     if (subprocElement.SubProcessType == SubProcessElementType.Normal)
                                     {
-                                        if ((((SubProcess)(subprocShape.BpmnElement)).SubProcessType != SubProcessType.adhoc))
+                                        if ((((SubProcess)(subprocShape.BpmnElement)).SubProcessType != SubProcessType.AdHoc))
                                         {
                                             return false;
                                         }
@@ -217,7 +217,7 @@ namespace PrireNor.PM.UI.Controls
                         // The dragged end is the end, so the shape becomes the target. Start
                         // events and groups cannot be targets.
                         if ((shapeToConnect is EventShape) && (shapeToConnect.BpmnElement is StartEvent) ||
-                            shapeToConnect.BpmnElementType.Type == ElementType.group)
+                            shapeToConnect.BpmnElementType.Type == ElementType.Group)
                         {
                             return false;
                         }
@@ -258,7 +258,7 @@ namespace PrireNor.PM.UI.Controls
                     // Event-triggered sub-processes are excluded here as well.
                     SubProcessShape subprocShape = (elementToConnect as SubProcessShape);
                     if (subprocShape != null
-                        && subprocShape.BpmnElement.ElementType == ElementType.subProcess
+                        && subprocShape.BpmnElement.ElementType == ElementType.SubProcess
                         && ((SubProcess)(subprocShape.BpmnElement)).TriggeredByEvent)
                     {
                         return false;
@@ -352,7 +352,7 @@ namespace PrireNor.PM.UI.Controls
                 ConnectingShape connElementToConnect = ((ConnectingShape)(elementToConnect));
                 // Only sequence flows can take a data link, and only when both their source and
                 // target are activities.
-                if (connElementToConnect.BpmnConnectingObjectType == ConnectingObjectType.sequenceFlow)
+                if (connElementToConnect.BpmnConnectingObjectType == ConnectingObjectType.SequenceFlow)
                 {
                     SequenceFlow sequence = (SequenceFlow)connElementToConnect.BpmnConnectingObject;
                     if (sequence.Source is Activity && sequence.Target is Activity)
@@ -397,7 +397,7 @@ namespace PrireNor.PM.UI.Controls
                 {
                     SubProcessShape subprocShape = (shapeToConnect as SubProcessShape);
                     if ((subprocShape != null)
-                        && (subprocShape.BpmnElement.ElementType == ElementType.subProcess)
+                        && (subprocShape.BpmnElement.ElementType == ElementType.SubProcess)
                         && ((SubProcess)(subprocShape.BpmnElement)).TriggeredByEvent)
                     {
                         return false;
@@ -427,7 +427,7 @@ namespace PrireNor.PM.UI.Controls
                         {
                             Event messageEvent = (Event)shapeToConnect.BpmnElement;
                             if (messageEvent.EventDefinitions.EventDefinitionType
-                                == EventDefinitionType.message)
+                                == EventDefinitionType.Message)
                             {
                                 return false;
                             }
@@ -436,7 +436,7 @@ namespace PrireNor.PM.UI.Controls
                         {
                             EndEvent messageEvent = (EndEvent)shapeToConnect.BpmnElement;
                             if (messageEvent.EventDefinitions.EventDefinitionType
-                                == EventDefinitionType.message)
+                                == EventDefinitionType.Message)
                             {
                                 /* require other pool */
                                 if (!AreInTheSameParticipant(dockedshape, shapeToConnect)) return true;
@@ -457,7 +457,7 @@ namespace PrireNor.PM.UI.Controls
                         {
                             StartEvent messageEvent = (StartEvent)shapeToConnect.BpmnElement;
                             if (messageEvent.EventDefinitions.EventDefinitionType
-                                == EventDefinitionType.message)
+                                == EventDefinitionType.Message)
                             {
                                 /* require other pool */
                                 if (!AreInTheSameParticipant(dockedshape, shapeToConnect)) return true;
@@ -475,7 +475,7 @@ namespace PrireNor.PM.UI.Controls
                         {
                             Event messageEvent = (Event)shapeToConnect.BpmnElement;
                             if (messageEvent.EventDefinitions.EventDefinitionType
-                                == EventDefinitionType.message)
+                                == EventDefinitionType.Message)
                             {
                                 /* require other pool */
                                 if (!AreInTheSameParticipant(dockedshape, shapeToConnect)) return true;

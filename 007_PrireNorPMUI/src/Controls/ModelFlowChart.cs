@@ -10,6 +10,7 @@ using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.UI.Logic;
 using PrireNor.PM.UI.Pie;
 using PrireNor.PM.UI.Shapes20;
+using Port = PrireNor.PM.UI.Shapes20.Port;
 
 namespace PrireNor.PM.UI.Controls
 {

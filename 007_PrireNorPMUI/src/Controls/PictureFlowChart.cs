@@ -15,6 +15,8 @@ using PrireNor.PM.UI.Logic;
 using PrireNor.PM.UI.Shapes20;
 using Crainiate.ERM4;
 using Crainiate.ERM4.Svg;
+using Image = System.Drawing.Image;
+using PrireNor.PM.BusinessEntities.Documentation;
 
 namespace PrireNor.PM.UI.Controls
 {

@@ -120,7 +120,7 @@ namespace PrireNor.PM.UI.Logic
 						var type = shape.BpmnElementType;
 
 						if (type.Type == ElementType.StartEvent ||
-							 shape.BpmnElementType.Type == ElementType.IntermediateCatchEvent)
+							 shape.BpmnElementType.Type == ElementType.IntermediateEvent)
 						{
 							((StateButtonTool)_contextMenuManager.Tools[ParallelMultipleEventDetailKey]).SharedProps.Visible = false;
 						}
@@ -386,7 +386,7 @@ namespace PrireNor.PM.UI.Logic
 					ShowIsThrowItem(intermediateEvent);
 					break;
                 case EventDefinitionType.Multiple:
-                    if (intermediateEvent.ElementType == ElementType.IntermediateThrowEvent)
+                    if (intermediateEvent.ElementType == ElementType.IntermediateEvent)
                         ShowIsThrowItem(intermediateEvent);
                     break;
 				case EventDefinitionType.Message:

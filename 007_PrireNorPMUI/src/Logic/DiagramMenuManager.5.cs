@@ -481,8 +481,8 @@ namespace PrireNor.PM.UI.Logic
                 ElementDescriptor elementDescriptor = activityShape.BpmnElementType;
 
                 //Transaction
-                if ((elementDescriptor.Options & ElementTypeOptions.SubProcessTransaction) ==
-                    ElementTypeOptions.SubProcessTransaction)
+                if ((elementDescriptor.Options & ElementTypeOptions.TransactionSubProcess) ==
+                    ElementTypeOptions.TransactionSubProcess)
                 {
                     ((StateButtonTool) (_contextMenuManager.Tools[IsATransactionKey])).Checked = true;
                 }
@@ -492,8 +492,8 @@ namespace PrireNor.PM.UI.Logic
                 }
 
                 //Ad Hoc
-                if ((elementDescriptor.Options & ElementTypeOptions.SubProcessAdHoc) ==
-                    ElementTypeOptions.SubProcessAdHoc)
+                if ((elementDescriptor.Options & ElementTypeOptions.AdHocSubProcess) ==
+                    ElementTypeOptions.AdHocSubProcess)
                 {
                     ((StateButtonTool)(_contextMenuManager.Tools[IsAdHocKey])).Checked = true;
                 }
@@ -516,10 +516,10 @@ namespace PrireNor.PM.UI.Logic
                 // left out. When it is triggered by an event, only the event sub-process item is
                 // shown. Otherwise all three items are shown. The check states above are set
                 // before this, whichever items end up visible.
-                if (((elementDescriptor.Options & ElementTypeOptions.SubProcessTransaction) ==
-                    ElementTypeOptions.SubProcessTransaction) ||
-                    ((elementDescriptor.Options & ElementTypeOptions.SubProcessAdHoc) ==
-                    ElementTypeOptions.SubProcessAdHoc))
+                if (((elementDescriptor.Options & ElementTypeOptions.TransactionSubProcess) ==
+                    ElementTypeOptions.TransactionSubProcess) ||
+                    ((elementDescriptor.Options & ElementTypeOptions.AdHocSubProcess) ==
+                    ElementTypeOptions.AdHocSubProcess))
                 {
                     _contextMenuTool.Tools.AddTool(IsATransactionKey);
                     _contextMenuTool.Tools[IsATransactionKey].InstanceProps.IsFirstInGroup = true;
@@ -618,19 +618,19 @@ namespace PrireNor.PM.UI.Logic
             this._taskTypeContextMenu.Tools.Clear();
             // Every task type except the current one is offered. For example, with TaskType.USER
             // the submenu holds seven items and no "user" entry.
-            if (taskType != TaskType.NONE)
+            if (taskType != TaskType.None)
                 this._taskTypeContextMenu.Tools.AddTool(TaskNoneKey);
-            if (taskType != TaskType.USER)
+            if (taskType != TaskType.User)
                 this._taskTypeContextMenu.Tools.AddTool(TaskUserKey);
-            if (taskType != TaskType.SERVICE)
+            if (taskType != TaskType.Service)
                 this._taskTypeContextMenu.Tools.AddTool(TaskServiceKey);
-            if (taskType != TaskType.RECEIVE)
+            if (taskType != TaskType.Receive)
                 this._taskTypeContextMenu.Tools.AddTool(TaskReceiveKey);
-            if (taskType != TaskType.SEND)
+            if (taskType != TaskType.Send)
                 this._taskTypeContextMenu.Tools.AddTool(TaskSendKey);
-            if (taskType != TaskType.SCRIPT)
+            if (taskType != TaskType.Script)
                 this._taskTypeContextMenu.Tools.AddTool(TaskScriptKey);
-            if (taskType != TaskType.MANUAL)
+            if (taskType != TaskType.Manual)
                 this._taskTypeContextMenu.Tools.AddTool(TaskManualKey);
             if (taskType != TaskType.BUSINESS_RULE)
                 this._taskTypeContextMenu.Tools.AddTool(TaskBusinessRuleKey);
@@ -665,12 +665,12 @@ namespace PrireNor.PM.UI.Logic
                 // the opposite catch/throw direction. Options is replaced outright rather than
                 // toggled, so any other option flags are dropped for the retry. A descriptor with
                 // neither flag gets no retry and no menu item.
-                if ((clonElementDescriptor.Options & ElementTypeOptions.Catch) ==
-                    ElementTypeOptions.Catch)
-                    clonElementDescriptor.Options = ElementTypeOptions.Throw;
-                else if ((clonElementDescriptor.Options & ElementTypeOptions.Throw) ==
-                    ElementTypeOptions.Throw)
-                    clonElementDescriptor.Options = ElementTypeOptions.Catch;
+                if ((clonElementDescriptor.Options & ElementTypeOptions.IntermediateEventCatch) ==
+                    ElementTypeOptions.IntermediateEventCatch)
+                    clonElementDescriptor.Options = ElementTypeOptions.IntermediateEventThrow;
+                else if ((clonElementDescriptor.Options & ElementTypeOptions.IntermediateEventThrow) ==
+                    ElementTypeOptions.IntermediateEventThrow)
+                    clonElementDescriptor.Options = ElementTypeOptions.IntermediateEventCatch;
                 else
                     return;
                 isValid = diagram.DiagramContext.IsValid(clonElementDescriptor);

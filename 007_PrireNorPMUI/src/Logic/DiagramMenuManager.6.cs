@@ -10,11 +10,10 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.EventArgs;
 
 using PrireNor.PM.BusinessLogic;
-using PrireNor.PM.BusinessLogic.UI;
 
 using PrireNor.PM.BusinessEntities.UI.Common;
+using DataObject = PrireNor.PM.BusinessEntities.BPMN20.DataObject;
 
-using PrireNor.PM.BusinessLogic.SmartObject;
 
 namespace PrireNor.PM.UI.Logic
 {
@@ -74,26 +73,26 @@ namespace PrireNor.PM.UI.Logic
             _contextMenuManager.Tools[MultipleEventDetailKey].SharedProps.AppearancesSmall.Appearance.Image = Resources.General.ShapeTypeImages.Intermediate_Event_Multiple_Catch_16;
 
             // Setting details event items who can occour
-            descriptor.Type = ElementType.MessageIntermediateEvent;
+            descriptor.Type = ElementType.MessageIntermediate;
             // One descriptor is reused for every candidate kind and only its Type is overwritten
             // before each call. Each call sees its own kind, so an extra kind needs its own
             // assignment directly before its call.
             AddIntermediateEventTypeMenuItemIfValid(descriptor, MessageEventDetailKey);
-            descriptor.Type = ElementType.TimerIntermediateEvent;
+            descriptor.Type = ElementType.TimerIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(descriptor, TimerEventDetailKey);
-            descriptor.Type = ElementType.EscalationIntermediateEvent;
+            descriptor.Type = ElementType.EscalationIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(descriptor, EscalationEventDetailKey);
-            descriptor.Type = ElementType.ConditionalIntermediateEvent;
+            descriptor.Type = ElementType.ConditionalIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(descriptor, ConditionalEventDetailKey);
-            descriptor.Type = ElementType.ErrorIntermediateEvent;
+            descriptor.Type = ElementType.ErrorIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(descriptor, ErrorEventDetailKey);
-            descriptor.Type = ElementType.CancelIntermediateEvent;
+            descriptor.Type = ElementType.CancelIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(descriptor, CancelEventDetailKey);
-            descriptor.Type = ElementType.SignalIntermediateEvent;
+            descriptor.Type = ElementType.SignalIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(descriptor, SignalEventDetailKey);
-            descriptor.Type = ElementType.ParellelMultipleIntermediateEvent;
+            descriptor.Type = ElementType.ParallelMultipleIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(descriptor, ParallelMultipleEventDetailKey);
-            descriptor.Type = ElementType.MultipleIntermediateEvent;
+            descriptor.Type = ElementType.MultipleIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(descriptor, MultipleEventDetailKey);
 
             // The flag holds the negation of IsInterrupting, so it is true when the boundary event
@@ -108,16 +107,16 @@ namespace PrireNor.PM.UI.Logic
             // non-interrupting event is tested as a plain boundary event, and an interrupting one
             // as non-interrupting. The toggle is offered only when that switch is valid here.
             if (isInterrupting)
-                descriptor.Options = ElementTypeOptions.IsBoundary;
+                descriptor.Options = ElementTypeOptions.IntermediateEventBoundary;
             else
-                descriptor.Options = ElementTypeOptions.IsBoundary | ElementTypeOptions.IsNonInterrupting;
+                descriptor.Options = ElementTypeOptions.IntermediateEventBoundary | ElementTypeOptions.IsNonInterruptingEvent;
 
             if (diagram.DiagramContext.IsValid(descriptor))
             {
                 // Options are reset to the non-interrupting form no matter which branch ran above.
                 // The button icon therefore always shows the non-interrupting variant, and the
                 // checked state alone shows the current one.
-                descriptor.Options = ElementTypeOptions.IsBoundary | ElementTypeOptions.IsNonInterrupting;
+                descriptor.Options = ElementTypeOptions.IntermediateEventBoundary | ElementTypeOptions.IsNonInterruptingEvent;
                 // Update non-interrupting state button icon
                 ((Infragistics.Win.UltraWinToolbars.StateButtonTool)(_contextMenuManager.Tools[DiagramMenuManager.IsNonInterruptingKey])).SharedProps.AppearancesSmall.Appearance.Image = PrireNor.PM.Resources.General.ShapeTypeUtil.Load16(descriptor);
 
@@ -173,13 +172,13 @@ namespace PrireNor.PM.UI.Logic
                     if (isInterrupting)
                         descriptor.Options = ElementTypeOptions.None;
                     else
-                        descriptor.Options = ElementTypeOptions.IsNonInterrupting;
+                        descriptor.Options = ElementTypeOptions.IsNonInterruptingEvent;
 
                     if (diagram.DiagramContext.IsValid(descriptor))
                     {
                         // The icon is always loaded for the non-interrupting form of the start
                         // event.
-                        descriptor.Options = ElementTypeOptions.IsNonInterrupting;
+                        descriptor.Options = ElementTypeOptions.IsNonInterruptingEvent;
                         // Update non-interrupting state button icon
                         ((Infragistics.Win.UltraWinToolbars.StateButtonTool)(_contextMenuManager.Tools[DiagramMenuManager.IsNonInterruptingKey])).SharedProps.AppearancesSmall.Appearance.Image =
                             PrireNor.PM.Resources.General.ShapeTypeUtil.Load16(descriptor);
@@ -303,7 +302,7 @@ namespace PrireNor.PM.UI.Logic
 
             // This default is kept when a case breaks early, as with GoToParent when there is no
             // reference diagram. The listener is then called with RelayArgs and null data.
-            ContextMenuItemType type = ContextMenuItemType.RelayArgs;
+            ContextMenuItemType type = ContextMenuItemType.ToolType;
             EventArgs eventData = null;
 
             #region Filling GraphicalElementDiagramStyle menu items
@@ -311,67 +310,67 @@ namespace PrireNor.PM.UI.Logic
             {
                 #region ActivityDetailSubMenu
                 case DiagramMenuManager.NoneLoopKey:
-                    type = ContextMenuItemType.DetailSubMenuClick; 
+                    type = ContextMenuItemType.LoopType; 
                     eventData = new LoopTypeEventArgs(LoopType.NoneLoopType);
                     break;
 
                 case DiagramMenuManager.StandardLoopKey:
-                    type = ContextMenuItemType.DetailSubMenuClick; 
+                    type = ContextMenuItemType.LoopType; 
                     eventData = new LoopTypeEventArgs(LoopType.StandardLoopType);
                     break;
 
                 case DiagramMenuManager.MultiInstanceLoopKey:
-                    type = ContextMenuItemType.DetailSubMenuClick; 
+                    type = ContextMenuItemType.LoopType; 
                     eventData = new LoopTypeEventArgs(LoopType.MultipleInstanceLoopType);
                     break;
 
                 case DiagramMenuManager.TaskNoneKey:
-                    type = ContextMenuItemType.TaskTypeSubMenuClick; 
+                    type = ContextMenuItemType.TaskType; 
                     eventData = new TaskTypeEventArgs(TaskType.None);
                     break;
 
                 case DiagramMenuManager.TaskServiceKey:
-                    type = ContextMenuItemType.TaskTypeSubMenuClick; 
+                    type = ContextMenuItemType.TaskType; 
                     eventData = new TaskTypeEventArgs(TaskType.Service);
                     break;
 
                 case DiagramMenuManager.TaskReceiveKey:
-                    type = ContextMenuItemType.TaskTypeSubMenuClick; 
+                    type = ContextMenuItemType.TaskType; 
                     eventData = new TaskTypeEventArgs(TaskType.Receive);
                     break;
 
                 case DiagramMenuManager.TaskSendKey:
-                    type = ContextMenuItemType.TaskTypeSubMenuClick; 
+                    type = ContextMenuItemType.TaskType; 
                     eventData = new TaskTypeEventArgs(TaskType.Send);
                     break;
 
                 case DiagramMenuManager.TaskUserKey:
-                    type = ContextMenuItemType.TaskTypeSubMenuClick; 
+                    type = ContextMenuItemType.TaskType; 
                     eventData = new TaskTypeEventArgs(TaskType.User);
                     break;
 
                 case DiagramMenuManager.TaskScriptKey:
-                    type = ContextMenuItemType.TaskTypeSubMenuClick; 
+                    type = ContextMenuItemType.TaskType; 
                     eventData = new TaskTypeEventArgs(TaskType.Script);
                     break;
 
                 case DiagramMenuManager.TaskManualKey:
-                    type = ContextMenuItemType.TaskTypeSubMenuClick; 
+                    type = ContextMenuItemType.TaskType; 
                     eventData = new TaskTypeEventArgs(TaskType.Manual);
                     break;
 
                 case DiagramMenuManager.TaskBusinessRuleKey:
-                    type = ContextMenuItemType.TaskTypeSubMenuClick; 
+                    type = ContextMenuItemType.TaskType; 
                     eventData = new TaskTypeEventArgs(TaskType.BusinessRule);
                     break;
 
                 case DiagramMenuManager.SubProcessEmbeddedKey:
-                    type = ContextMenuItemType.SubProcessClick;
+                    type = ContextMenuItemType.ActivityType;
                     eventData = new ActivityTypeEventArgs(ActivityType.SubProcess);                    
                     break;
                     
                 case DiagramMenuManager.CallActivityKey:
-                    type = ContextMenuItemType.SubProcessClick;
+                    type = ContextMenuItemType.ActivityType;
                     eventData = new ActivityTypeEventArgs(ActivityType.CallActivity);                    
                     break;
 
@@ -394,44 +393,44 @@ namespace PrireNor.PM.UI.Logic
 
                 #region GatewayDetailSubMenu
                 case DiagramMenuManager.GatewayExclusiveKey:
-                    type = ContextMenuItemType.GatewayTypeSubMenuClick; 
+                    type = ContextMenuItemType.GatewayType; 
                     eventData = new GatewayTypeEventArgs(GatewayType.Exclusive);
                     break;
 
                 case DiagramMenuManager.GatewayEventBasedKey:
-                    type = ContextMenuItemType.GatewayTypeSubMenuClick; 
+                    type = ContextMenuItemType.GatewayType; 
                     eventData = new GatewayTypeEventArgs(GatewayType.EventBased);
                     break;
 
                 case DiagramMenuManager.GatewayInclusiveKey:
-                    type = ContextMenuItemType.GatewayTypeSubMenuClick;                     
+                    type = ContextMenuItemType.GatewayType;                     
                     eventData = new GatewayTypeEventArgs(GatewayType.Inclusive);
                     break;
 
                 case DiagramMenuManager.GatewayComplexKey:
-                    type = ContextMenuItemType.GatewayTypeSubMenuClick; 
+                    type = ContextMenuItemType.GatewayType; 
                     eventData = new GatewayTypeEventArgs(GatewayType.Complex);
                     break;
 
                 case DiagramMenuManager.GatewayParallelKey:
-                    type = ContextMenuItemType.GatewayTypeSubMenuClick; 
+                    type = ContextMenuItemType.GatewayType; 
                     eventData = new GatewayTypeEventArgs(GatewayType.Parallel);
                     break;
 
                 case DiagramMenuManager.GatewayEventBasedParallelKey:
-                    type = ContextMenuItemType.GatewayTypeSubMenuClick; 
+                    type = ContextMenuItemType.GatewayType; 
                     eventData = new GatewayTypeEventArgs(GatewayType.EventBasedParallel);
                     break;
 
                 case DiagramMenuManager.GatewayEventBasedExclusiveKey:
-                    type = ContextMenuItemType.GatewayTypeSubMenuClick; 
+                    type = ContextMenuItemType.GatewayType; 
                     eventData = new GatewayTypeEventArgs(GatewayType.EventBasedExclusive);
                     break;
                     #endregion
 
                 #region EventDetailSubMenu
                 case DiagramMenuManager.NoneEventDetailKey:
-                    type = ContextMenuItemType.EventTypeDetailSubMenuClick;
+                    type = ContextMenuItemType.EventDetail;
                     // The state button has already toggled by the time the click arrives. Data is
                     // built only when it ends up checked, so unchecking sends the detail click
                     // type with null data.
@@ -440,73 +439,73 @@ namespace PrireNor.PM.UI.Logic
                         eventData = new EventDefinitionEventArgs(EventDefinitionType.IntermediateEventDefinition);
                     break;
                 case DiagramMenuManager.ErrorEventDetailKey:
-                    type = ContextMenuItemType.EventTypeDetailSubMenuClick;
+                    type = ContextMenuItemType.EventDetail;
                     StateButtonTool errorEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (errorEventDetailMenuItem.Checked)
                         eventData = new EventDefinitionEventArgs(EventDefinitionType.ErrorEventDefinition);
                     break;
                 case DiagramMenuManager.MessageEventDetailKey:
-                    type = ContextMenuItemType.EventTypeDetailSubMenuClick;
+                    type = ContextMenuItemType.EventDetail;
                     StateButtonTool messageEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (messageEventDetailMenuItem.Checked)
                         eventData = new EventDefinitionEventArgs(EventDefinitionType.MessageEventDefinition);
                     break;
                 case DiagramMenuManager.ConditionalEventDetailKey:
-                    type = ContextMenuItemType.EventTypeDetailSubMenuClick;
+                    type = ContextMenuItemType.EventDetail;
                     StateButtonTool conditionalEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (conditionalEventDetailMenuItem.Checked)
                         eventData = new EventDefinitionEventArgs(EventDefinitionType.ConditionalEventDefinition);
                     break;
                 case DiagramMenuManager.TimerEventDetailKey:
-                    type = ContextMenuItemType.EventTypeDetailSubMenuClick;
+                    type = ContextMenuItemType.EventDetail;
                     StateButtonTool timerEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (timerEventDetailMenuItem.Checked)
                         eventData = new EventDefinitionEventArgs(EventDefinitionType.TimerEventDefinition);    
                     break;
                 case DiagramMenuManager.CancelEventDetailKey:
-                    type = ContextMenuItemType.EventTypeDetailSubMenuClick;
+                    type = ContextMenuItemType.EventDetail;
                     StateButtonTool cancelEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (cancelEventDetailMenuItem.Checked)
                         eventData = new EventDefinitionEventArgs(EventDefinitionType.CancelEventDefinition);
                     break;
                 case DiagramMenuManager.LinkEventDetailKey:
-                    type = ContextMenuItemType.EventTypeDetailSubMenuClick;
+                    type = ContextMenuItemType.EventDetail;
                     StateButtonTool linkEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (linkEventDetailMenuItem.Checked)
                         eventData = new EventDefinitionEventArgs(EventDefinitionType.LinkEventDefinition);
                     break;
                 case DiagramMenuManager.TerminateEventDetailKey:
-                    type = ContextMenuItemType.EventTypeDetailSubMenuClick;
+                    type = ContextMenuItemType.EventDetail;
                     StateButtonTool terminateEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (terminateEventDetailMenuItem.Checked)
                         eventData = new EventDefinitionEventArgs(EventDefinitionType.TerminateEventDefinition);
                     break;
                 case DiagramMenuManager.CompensateEventDetailKey:
-                    type = ContextMenuItemType.EventTypeDetailSubMenuClick;
+                    type = ContextMenuItemType.EventDetail;
                     StateButtonTool compensateEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (compensateEventDetailMenuItem.Checked)
                         eventData = new EventDefinitionEventArgs(EventDefinitionType.CompensationEventDefinition);
                     break;
                 case DiagramMenuManager.SignalEventDetailKey:
-                    type = ContextMenuItemType.EventTypeDetailSubMenuClick;
+                    type = ContextMenuItemType.EventDetail;
                     StateButtonTool signalEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (signalEventDetailMenuItem.Checked)
                         eventData = new EventDefinitionEventArgs(EventDefinitionType.SignalEventDefinition);
                     break;
                 case DiagramMenuManager.MultipleEventDetailKey:
-                    type = ContextMenuItemType.EventTypeDetailSubMenuClick;
+                    type = ContextMenuItemType.EventDetail;
                     StateButtonTool multipleEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (multipleEventDetailMenuItem.Checked)
                         eventData = new EventDefinitionEventArgs(EventDefinitionType.MultipleEventDefinition);
                     break;
                 case DiagramMenuManager.ParallelMultipleEventDetailKey:
-                    type = ContextMenuItemType.EventTypeDetailSubMenuClick;
+                    type = ContextMenuItemType.EventDetail;
                     StateButtonTool parallelMultipleEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (parallelMultipleEventDetailMenuItem.Checked)
                         eventData = new EventDefinitionEventArgs(EventDefinitionType.MultipleEventDefinition) { IsParallel = true };
                     break;
                 case DiagramMenuManager.EscalationEventDetailKey:
-                    type = ContextMenuItemType.EventTypeDetailSubMenuClick;
+                    type = ContextMenuItemType.EventDetail;
                     StateButtonTool escalationEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (escalationEventDetailMenuItem.Checked)
                         eventData = new EventDefinitionEventArgs(EventDefinitionType.EscalationEventDefinition);
@@ -517,43 +516,43 @@ namespace PrireNor.PM.UI.Logic
                 // Attach items are plain buttons rather than state buttons, so each click always
                 // produces data.
                 case DiagramMenuManager.AttachMessageEventKey:
-                    type = ContextMenuItemType.AttachEventSubMenuClick;
+                    type = ContextMenuItemType.AttachEvent;
                     eventData = new EventDefinitionEventArgs(EventDefinitionType.MessageEventDefinition);
                     break;
                 case DiagramMenuManager.AttachTimerEventKey:
-                    type = ContextMenuItemType.AttachEventSubMenuClick;
+                    type = ContextMenuItemType.AttachEvent;
                     eventData = new EventDefinitionEventArgs(EventDefinitionType.TimerEventDefinition);
                     break;
                 case DiagramMenuManager.AttachErrorEventKey:
-                    type = ContextMenuItemType.AttachEventSubMenuClick;
+                    type = ContextMenuItemType.AttachEvent;
                     eventData = new EventDefinitionEventArgs(EventDefinitionType.ErrorEventDefinition);
                     break;
                 case DiagramMenuManager.AttachCancelEventKey:
-                    type = ContextMenuItemType.AttachEventSubMenuClick;
+                    type = ContextMenuItemType.AttachEvent;
                     eventData = new EventDefinitionEventArgs(EventDefinitionType.CancelEventDefinition);
                     break;
                 case DiagramMenuManager.AttachCompensateEventKey:
-                    type = ContextMenuItemType.AttachEventSubMenuClick;
+                    type = ContextMenuItemType.AttachEvent;
                     eventData = new EventDefinitionEventArgs(EventDefinitionType.CompensationEventDefinition);
                     break;
                 case DiagramMenuManager.AttachConditionalEventKey:
-                    type = ContextMenuItemType.AttachEventSubMenuClick;
+                    type = ContextMenuItemType.AttachEvent;
                     eventData = new EventDefinitionEventArgs(EventDefinitionType.ConditionalEventDefinition);
                     break;
                 case DiagramMenuManager.AttachSignalEventKey:
-                    type = ContextMenuItemType.AttachEventSubMenuClick;
+                    type = ContextMenuItemType.AttachEvent;
                     eventData = new EventDefinitionEventArgs(EventDefinitionType.SignalEventDefinition);
                     break;
                 case DiagramMenuManager.AttachMultipleEventKey:
-                    type = ContextMenuItemType.AttachEventSubMenuClick;
+                    type = ContextMenuItemType.AttachEvent;
                     eventData = new EventDefinitionEventArgs(EventDefinitionType.MultipleEventDefinition);
                     break;
                 case DiagramMenuManager.AttachParallelMultipleEventKey:
-                    type = ContextMenuItemType.AttachEventSubMenuClick;
+                    type = ContextMenuItemType.AttachEvent;
                     eventData = new EventDefinitionEventArgs(EventDefinitionType.MultipleEventDefinition) { IsParallel = true };
                     break;
                 case DiagramMenuManager.AttachEscalationEventKey:
-                    type = ContextMenuItemType.AttachEventSubMenuClick;
+                    type = ContextMenuItemType.AttachEvent;
                     eventData = new EventDefinitionEventArgs(EventDefinitionType.EscalationEventDefinition);
                     break;
                 #endregion
@@ -573,7 +572,7 @@ namespace PrireNor.PM.UI.Logic
                 // unchanged.
                 default:
                     // Others
-                    type = ContextMenuItemType.RelayArgs;
+                    type = ContextMenuItemType.ToolType;
                     eventData = args;
                     break;
             }

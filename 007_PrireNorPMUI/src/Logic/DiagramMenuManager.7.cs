@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using PrireNor.PM.UI.Menu;
 using Infragistics.Win.UltraWinToolbars;
 
 namespace PrireNor.PM.UI.Logic

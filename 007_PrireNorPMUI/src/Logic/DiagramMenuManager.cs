@@ -25,10 +25,6 @@ namespace PrireNor.PM.UI.Logic
             /// Definitions of some constants used
             /// </summary>
             public const string EditTextKey = "EditText";
-            public const string EditSubProcessKey = "EditSubProcess";
-            public const string ExpandCollapseKey = "ExpandCollapse";
-            public const string IsATransactionKey = "IsATransaction";
-            public const string IsAdHocKey = "IsAdHoc";
             public const string RemoveKey = "Remove";
             public const string ReverseConnectorKey = "ReverseConnector";
             public const string IsDefaultKey = "IsDefault";
@@ -44,7 +40,6 @@ namespace PrireNor.PM.UI.Logic
             public const string CloseAllButThisKey = "CloseAllButThis";
 
             public const string GoToParentKey = "GoToParent";
-            public const string IsThrow = "IsThrow";
 
             public const string CutKey = "Cut";
             public const string CopyKey = "Copy";
@@ -67,7 +62,6 @@ namespace PrireNor.PM.UI.Logic
             public const string ParticipantMultiplicityKey = "ParticipantMultiplicity";
 
             public const string IsNonInterruptingKey = "IsInterruptingKey";
-            public const string IsEventSubprocessKey = "IsEventSubprocess";            
            
             public const string BringTextKey = "BringText";
             public const string FitToTextKey = "FitToText";
@@ -77,30 +71,14 @@ namespace PrireNor.PM.UI.Logic
             /// <summary>
             /// Definition of loop types menu
             /// </summary>
-            protected const string LoopTypeSubMenuKey = "LoopType";
-            protected const string NoneLoopKey = "NoneLoop";
-            protected const string StandardLoopKey = "StandardLoop";
-            protected const string MultiInstanceLoopKey = "MultiInstance";
 
             /// <summary>
             /// Definition of task types menu
             /// </summary>
-            protected const string TaskTypeSubMenuKey = "TaskType";
-            protected const string TaskNoneKey = "TaskNone";
-            protected const string TaskServiceKey = "TaskService";
-            protected const string TaskReceiveKey = "TaskReceive";
-            protected const string TaskSendKey = "TaskSend";
-            protected const string TaskUserKey = "TaskUser";
-            protected const string TaskScriptKey = "TaskScript";
-            protected const string TaskManualKey = "TaskManual";
-            protected const string TaskBusinessRuleKey = "TaskBusinessRule";
 
             /// <summary>
             /// Defitiion of subproces types menu
             /// </summary>
-            protected const string SubProcessTypeSubMenuKey = "SubProcessType";
-            protected const string SubProcessEmbeddedKey = "SubProcessEmbedded";
-            protected const string CallActivityKey = "CallActivity";
             #endregion
 
             #region Keys for menu tools in context menu of gateways
@@ -121,19 +99,8 @@ namespace PrireNor.PM.UI.Logic
             #region Keys for menu tools in context menu of events
 
             protected const string EventDetailSubMenuKey = "EventDetail";
-            protected const string NoneEventDetailKey = "NoneEventDetail";
-            protected const string ErrorEventDetailKey = "ErrorEventDetail";
-            protected const string MessageEventDetailKey = "MessageEventDetail";
-            protected const string ConditionalEventDetailKey = "ConditionalEventDetail";
-            protected const string TimerEventDetailKey = "TimerEventDetail";
             protected const string CancelEventDetailKey = "CancelEventDetail";
-            protected const string LinkEventDetailKey = "LinkEventDetail";
             protected const string TerminateEventDetailKey = "TerminateEventDetail";
-            protected const string CompensateEventDetailKey = "CompensateEventDetail";
-            protected const string SignalEventDetailKey = "SignalEventDetail";
-            protected const string MultipleEventDetailKey = "MultipleEventDetail";
-            protected const string EscalationEventDetailKey = "EscalationEventDetail";
-            protected const string ParallelMultipleEventDetailKey = "ParallelMultipleEventDetail";
 
             #endregion
 
@@ -164,7 +131,6 @@ namespace PrireNor.PM.UI.Logic
             /// <summary>
             /// Reference to the object that will use this instance of the manager for context menu
             /// </summary>
-            protected IMenuListener _activeListener = null;
 
             /// <summary>
             /// Reference to the shape which ware executing the right click on it
@@ -177,21 +143,15 @@ namespace PrireNor.PM.UI.Logic
             /// <summary>
             /// Reference to the object that manages the menus of de context menu
             /// </summary>
-            protected UltraToolbarsManager _contextMenuManager;
 
             /// <summary>
             /// Reference to the context menu for shapes
             /// </summary>
-            protected PopupMenuTool _contextMenuTool;
 
             /// <summary>
             /// References to the sub menus context menu for each type of shape
             /// </summary>
-            protected PopupMenuTool _loopTypeContextMenu;
-            protected PopupMenuTool _taskTypeContextMenu;
-            protected PopupMenuTool _subProcessContextMenu;
             protected PopupMenuTool _gatewayTypeContextMenu;
-            protected PopupMenuTool _eventDetailMenu;
             protected PopupMenuTool _attachEventMenu;
 
             private Guid? _referenceElement = null;
@@ -410,7 +370,7 @@ namespace PrireNor.PM.UI.Logic
 
                         switch (descriptor.Type)
                         {
-                              case ElementType.Task:
+                              case ElementType.AbstractTask:
                               case ElementType.UserTask:
                               case ElementType.BusinessRuleTask:
                               case ElementType.ScriptTask:
@@ -418,7 +378,7 @@ namespace PrireNor.PM.UI.Logic
                               case ElementType.ReceiveTask:
                               case ElementType.SendTask:
                               case ElementType.ServiceTask:
-                              case ElementType.Subprocess:
+                              case ElementType.SubProcess:
                               case ElementType.CallActivity:
                                     // All task kinds, embedded subprocesses and call activities
                                     // use the activity overload; the "as" cast gives null if the
@@ -450,34 +410,34 @@ namespace PrireNor.PM.UI.Logic
                               case ElementType.StartEvent:
                               case ElementType.EndEvent:
                               case ElementType.IntermediateEvent:
-                              case ElementType.ErrorEndEvent:
-                              case ElementType.ErrorIntermediateEvent:
-                              case ElementType.ErrorStartEvent:
-                              case ElementType.TimerIntermediateEvent:
-                              case ElementType.TimerStartEvent:
-                              case ElementType.CancelEndEvent:
-                              case ElementType.CancelIntermediateEvent:
-                              case ElementType.CompensateEndEvent:
-                              case ElementType.CompensateIntermediateEvent:
-                              case ElementType.CompensateStartEvent:
-                              case ElementType.ConditionalIntermediateEvent:
-                              case ElementType.ConditionalStartEvent:
-                              case ElementType.EscalationEndEvent:
-                              case ElementType.EscalationIntermediateEvent:
-                              case ElementType.EscalationStartEvent:
+                              case ElementType.ErrorEnd:
+                              case ElementType.ErrorIntermediate:
+                              case ElementType.ErrorStart:
+                              case ElementType.TimerIntermediate:
+                              case ElementType.TimerStart:
+                              case ElementType.CancelEnd:
+                              case ElementType.CancelIntermediate:
+                              case ElementType.CompensationEnd:
+                              case ElementType.CompensationIntermediate:
+                              case ElementType.CompensationStart:
+                              case ElementType.ConditionalIntermediate:
+                              case ElementType.ConditionalStart:
+                              case ElementType.EscalationEnd:
+                              case ElementType.EscalationIntermediate:
+                              case ElementType.EscalationStart:
                               case ElementType.LinkIntermediateEvent:
-                              case ElementType.MessageEndEvent:
-                              case ElementType.MessageIntermediateEvent:
-                              case ElementType.MessageStartEvent:
-                              case ElementType.MultipleEndEvent:
-                              case ElementType.MultipleIntermediateEvent:
-                              case ElementType.MultipleStartEvent:
-                              case ElementType.ParallelMultipleIntermediateEvent:
-                              case ElementType.ParallelMultipleStartEvent:
-                              case ElementType.TerminateEndEvent:
-                              case ElementType.SignalEndEvent:
-                              case ElementType.SignalIntermediateEvent:
-                              case ElementType.SignalStartEvent:
+                              case ElementType.MessageEnd:
+                              case ElementType.MessageIntermediate:
+                              case ElementType.MessageStart:
+                              case ElementType.MultipleEnd:
+                              case ElementType.MultipleIntermediate:
+                              case ElementType.MultipleStart:
+                              case ElementType.ParallelMultipleIntermediate:
+                              case ElementType.ParallelMultipleStart:
+                              case ElementType.TerminateEnd:
+                              case ElementType.SignalEnd:
+                              case ElementType.SignalIntermediate:
+                              case ElementType.SignalStart:
                                     // All event types route to one overload, which builds the
                                     // event detail items for the given shape.
                                     this.ShowMenuItems(shape as EventShape);

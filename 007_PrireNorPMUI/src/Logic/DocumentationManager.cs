@@ -13,12 +13,12 @@ using System.Drawing;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.Util;
-using PrireNor.PM.BusinessEntities.CustomExceptions;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessLogic.Documentation;
 using PrireNor.PM.UI.Controls.Property.Logic;
 using System.Reflection;
+using Messages = PrireNor.PM.Resources.UI.Messages;
 
 namespace PrireNor.PM.UI.Logic
 {
@@ -95,7 +95,7 @@ namespace PrireNor.PM.UI.Logic
                     string templatePath = startPath + "\\Templates";
                     project.DocumentationSettings.WordTemplatePath = templatePath + "\\" + _modelerRuntime.Preferences.UserPrefs.SelectedWordTemplate;
 
-                    if ((documentationType == DocumentationGenerationType.Word) && (!File.Exists(project.DocumentationSettings.WordTemplatePath)))
+                    if ((documentationType == DocumentationGenerationType.WORD) && (!File.Exists(project.DocumentationSettings.WordTemplatePath)))
                     {
                         DialogResult messageResult = MessageBoxPrireNor.Show(this._parentForm, Messages.ExportWordTemplateNotExist,
                             CaptionStrings.PrireNorProcessModeler_Title,
@@ -113,7 +113,7 @@ namespace PrireNor.PM.UI.Logic
                     }
 
                     // Save the visual properties for documentation
-                    if (documentationType == DocumentationGenerationType.Pdf)
+                    if (documentationType == DocumentationGenerationType.PDF)
                     {
                         // The saved PDF path is only replaced when the chosen path differs from
                         // both the stored path and the default "<Personal folder>\<project
@@ -124,7 +124,7 @@ namespace PrireNor.PM.UI.Logic
                             project.DocumentationSettings.PdfPath = generator.ExportPath;
                         }
                     }
-                    else if (documentationType == DocumentationGenerationType.Word)
+                    else if (documentationType == DocumentationGenerationType.WORD)
                     {
                         // The Word path is only stored when generation ran (template found) and
                         // the chosen path differs from both the stored path and the default
@@ -141,7 +141,7 @@ namespace PrireNor.PM.UI.Logic
                 
                 // Exception tracking
                 string message = Messages.ExportDocumentErrorMessage + "\n ";
-                if (documentationType == DocumentationGenerationType.Pdf)
+                if (documentationType == DocumentationGenerationType.PDF)
                 {
                     // For PDF only the exception text is shown, without the generic export error
                     // prefix.
@@ -230,7 +230,7 @@ namespace PrireNor.PM.UI.Logic
                     // Get the documentation generator
                     DocumentationGenerator generator = this.GetDocumentationGenerator(documentationType, ignoreFormat);
 
-                    if (documentationType == DocumentationGenerationType.Word)
+                    if (documentationType == DocumentationGenerationType.WORD)
                     {
                         // The dialog is pre-filled with the stored path, so both branches normally
                         // yield the file name the user confirmed.
@@ -244,7 +244,7 @@ namespace PrireNor.PM.UI.Logic
                             generator.ExportPath = project.DocumentationSettings.WordPath;
                         }
                     }
-                    else if (documentationType == DocumentationGenerationType.Pdf)
+                    else if (documentationType == DocumentationGenerationType.PDF)
                     {
                         // This branch compares the chosen file name with WordPath, not PdfPath, so
                         // the dialog file name is used whenever it differs from the stored Word
@@ -268,7 +268,7 @@ namespace PrireNor.PM.UI.Logic
                     // stored.
                     project.DocumentationSettings.WordTemplatePath = templatePath + "\\" + _modelerRuntime.Preferences.UserPrefs.SelectedWordTemplate;
 
-                    if((documentationType == DocumentationGenerationType.Word) && (!File.Exists(project.DocumentationSettings.WordTemplatePath)))
+                    if((documentationType == DocumentationGenerationType.WORD) && (!File.Exists(project.DocumentationSettings.WordTemplatePath)))
                     {
                         DialogResult messageResult = MessageBoxPrireNor.Show(this._parentForm, Messages.ExportWordTemplateNotExist,
                             CaptionStrings.PrireNorProcessModeler_Title,
@@ -656,14 +656,14 @@ namespace PrireNor.PM.UI.Logic
                     case DocumentationGenerationType.Wiki:
                         this.ShowWikiWizard(project, ignoreFormat);
                         break;
-                    case DocumentationGenerationType.SharePoint:
+                    case DocumentationGenerationType.Sharepoint:
                         this.ShowSharepointWizard(project, ignoreFormat);
                         break;
-                    case DocumentationGenerationType.Html:
+                    case DocumentationGenerationType.HTML:
                         this.ShowHtmlWizard(project, ignoreFormat);
                         break;
-                    case DocumentationGenerationType.Word:
-                    case DocumentationGenerationType.Pdf:
+                    case DocumentationGenerationType.WORD:
+                    case DocumentationGenerationType.PDF:
                         this.ShowWordAndPdfWizard(project, documentationType, ignoreFormat);
                         break;
                     default:
@@ -743,7 +743,7 @@ namespace PrireNor.PM.UI.Logic
                 if (generateDiagram)
                 {
                     DocumentationGenerator generator =
-                        this.GetDocumentationGenerator(DocumentationGenerationType.Html, ignoreFormat);
+                        this.GetDocumentationGenerator(DocumentationGenerationType.HTML, ignoreFormat);
                     // The generator uses the path just saved from the wizard.
                     generator.ExportPath = project.DocumentationSettings.HtmlPath;
 
@@ -787,7 +787,7 @@ namespace PrireNor.PM.UI.Logic
                 if (generateDiagram)
                 {
                     DocumentationGenerator generator =
-                        this.GetDocumentationGenerator(DocumentationGenerationType.SharePoint, ignoreFormat);
+                        this.GetDocumentationGenerator(DocumentationGenerationType.Sharepoint, ignoreFormat);
                     generator.Server = _modelerRuntime.Preferences.AppPrefs.SharePointServer;
                     generator.User = _modelerRuntime.Preferences.AppPrefs.SharePointUser;
                     generator.Password = wizard.Password;
@@ -873,7 +873,7 @@ namespace PrireNor.PM.UI.Logic
                 diagramPath = diagramPath + Path.DirectorySeparatorChar + project.Name;
 
                 // Generate the default path
-                if (documentationType == DocumentationGenerationType.Pdf)
+                if (documentationType == DocumentationGenerationType.PDF)
                 {
                     wizard.Text = CaptionStrings.ExportToPdf;
                     wizard.FileExtension = Messages.PdfFileOnlyDialogFilter;
@@ -886,7 +886,7 @@ namespace PrireNor.PM.UI.Logic
 
                     wizard.FileName = path;
                 }
-                else if (documentationType == DocumentationGenerationType.Word)
+                else if (documentationType == DocumentationGenerationType.WORD)
                 {
                     wizard.Text = CaptionStrings.ExportToWord;
                     wizard.FileExtension = Messages.WordFileOnlyDialogFilter;
@@ -905,7 +905,7 @@ namespace PrireNor.PM.UI.Logic
                 {
                     this._parentForm.Cursor = Cursors.WaitCursor;
 
-                    if (documentationType == DocumentationGenerationType.Word)
+                    if (documentationType == DocumentationGenerationType.WORD)
                     {
                         // Check if documentation path changed
                         if (String.Compare(project.DocumentationSettings.WordPath, wizard.FileName) != 0 ||
@@ -925,7 +925,7 @@ namespace PrireNor.PM.UI.Logic
                             _modelerRuntime.Preferences.UserPrefs.SelectedWordTemplate = wizard.SelectedWordTemplate;
                         }
                     }
-                    else if (documentationType == DocumentationGenerationType.Pdf)
+                    else if (documentationType == DocumentationGenerationType.PDF)
                     {
                         // Check if documentation path changed
                         if (project.DocumentationSettings.PdfPath != wizard.FileName ||
@@ -959,13 +959,13 @@ namespace PrireNor.PM.UI.Logic
                             documentationSettings,
                             imageBounds);
 
-                        if (documentationType == DocumentationGenerationType.Word)
+                        if (documentationType == DocumentationGenerationType.WORD)
                         {
                             // The generator reads the path saved just above, so the settings must
                             // be updated before this point.
                             generator.ExportPath = project.DocumentationSettings.WordPath;
                         }
-                        else if (documentationType == DocumentationGenerationType.Pdf)
+                        else if (documentationType == DocumentationGenerationType.PDF)
                         {
                             generator.ExportPath = project.DocumentationSettings.PdfPath;
                         }
@@ -983,7 +983,7 @@ namespace PrireNor.PM.UI.Logic
             catch (Exception ex)
             {
                 string message = Messages.ExportDocumentErrorMessage + "\n ";
-                if (documentationType == DocumentationGenerationType.Pdf)
+                if (documentationType == DocumentationGenerationType.PDF)
                 {
                     message =  string.Empty;
                 }
@@ -1001,13 +1001,13 @@ namespace PrireNor.PM.UI.Logic
         private SaveFileDialog CreateWordOrPDFDialog(DiagramModel project, DocumentationGenerationType documentationType)
         {
             SaveFileDialog dialog = new SaveFileDialog();
-            if (documentationType == DocumentationGenerationType.Word)
+            if (documentationType == DocumentationGenerationType.WORD)
             {
                 // Word dialogs use the Word-only filter while PDF dialogs use PdfFileDialogFilter,
                 // which SetSaveFileDialog relies on to choose the extension.
                 SetSaveFileDialog(dialog, project.DocumentationSettings.WordPath, project.Path, project.Name, Messages.WordFileOnlyDialogFilter);
             }
-            else if (documentationType == DocumentationGenerationType.Pdf)
+            else if (documentationType == DocumentationGenerationType.PDF)
             {
                 SetSaveFileDialog(dialog, project.DocumentationSettings.PdfPath, project.Path, project.Name, Messages.PdfFileDialogFilter);
             }

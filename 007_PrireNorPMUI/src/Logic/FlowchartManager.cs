@@ -20,6 +20,7 @@ using PrireNor.PM.BusinessLogic;
 using PrireNor.PM.BusinessLogic.Util;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.BusinessEntities.Util;
+using Image = System.Drawing.Image;
 
 namespace PrireNor.PM.UI.Logic
 {

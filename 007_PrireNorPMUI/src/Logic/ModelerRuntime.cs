@@ -21,6 +21,9 @@ using PrireNor.PM.UI.Routing;
 using PrireNor.PM.UI.Shapes20;
 using PrireNor.PM.Resources;
 using Crainiate.ERM4;
+using Image = System.Drawing.Image;
+using Prirenor.Injection.Attributes;
+using Line = Crainiate.ERM4.Line;
 
 namespace PrireNor.PM.UI.Logic
 {
@@ -28,7 +31,7 @@ namespace PrireNor.PM.UI.Logic
     /// Registered with singleton scope, so every consumer shares these lazily built managers, and
     /// Dispose affects all of them.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton, Type = typeof(IModelerRuntime))]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton, Type = typeof(IModelerRuntime))]
     public class ModelerRuntime : IModelerRuntime, IDisposable
     {
         #region Attributes

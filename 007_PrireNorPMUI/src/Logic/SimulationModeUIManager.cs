@@ -15,6 +15,7 @@ using PrireNor.PM.UI.Simulation.Diagram.View;
 using PrireNor.PM.UI.Simulation.Diagram.Presenter;
 using PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.View;
 using PrireNor.PM.UI.Controls.Common.MVP;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.PM.UI.Logic
 {

@@ -2,6 +2,8 @@ using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.Commons.DependencyInjection.DependencyInjector;
 using PrireNor.PM.BusinessEntities.Interfaces;
+using Prirenor.Injection.Attributes;
+using SimulationLevel = Prirenor.PM.BusinessEntities.Simulation.BPSim.SimulationLevel;
 
 namespace PrireNor.PM.UI.Logic
 {

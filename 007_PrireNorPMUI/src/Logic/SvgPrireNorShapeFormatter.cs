@@ -10,12 +10,13 @@ using System.Drawing.Drawing2D;
 using Crainiate.ERM4;
 using Crainiate.ERM4.Svg;
 using PrireNor.PM.UI.Shapes20;
-using Crainiate.ERM4.Design;
 using System.Drawing.Text;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Diagnostics.Contracts;
 using PrireNor.PM.BusinessEntities.BPMN20;
+using Image = System.Drawing.Image;
+using Port = PrireNor.PM.UI.Shapes20.Port;
 
 namespace PrireNor.PM.UI.Logic
 {
@@ -393,25 +394,25 @@ namespace PrireNor.PM.UI.Logic
                         }
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.userTask:
+                    case BusinessEntities.BPMN20.ElementType.UserTask:
                         rootPneNode.AppendChild(createUserTaskSVG(document, element));
                         break;
-                    case BusinessEntities.BPMN20.ElementType.serviceTask:
+                    case BusinessEntities.BPMN20.ElementType.ServiceTask:
                         rootPneNode.AppendChild(createServiceTaskSVG(document, element));
                         break;
-                    case BusinessEntities.BPMN20.ElementType.receiveTask:
+                    case BusinessEntities.BPMN20.ElementType.ReceiveTask:
                         rootPneNode.AppendChild(createReceiveTaskSVG(document, element));
                         break;
-                    case BusinessEntities.BPMN20.ElementType.sendTask:
+                    case BusinessEntities.BPMN20.ElementType.SendTask:
                         rootPneNode.AppendChild(createSendTaskSVG(document, element));
                         break;
-                    case BusinessEntities.BPMN20.ElementType.scriptTask:
+                    case BusinessEntities.BPMN20.ElementType.ScriptTask:
                         rootPneNode.AppendChild(createScriptTaskSVG(document, element));
                         break;
-                    case BusinessEntities.BPMN20.ElementType.manualTask:
+                    case BusinessEntities.BPMN20.ElementType.ManualTask:
                         rootPneNode.AppendChild(createManualTaskSVG(document, element));
                         break;
-                    case BusinessEntities.BPMN20.ElementType.businessRuleTask:
+                    case BusinessEntities.BPMN20.ElementType.BusinessRuleTask:
                         rootPneNode.AppendChild(createBusinessRuleTaskSVG(document, element));
                         break;
 
@@ -441,10 +442,10 @@ namespace PrireNor.PM.UI.Logic
                     case BusinessEntities.BPMN20.ElementType.eventBasedGatewayNoinstantiate:
                         rootPneNode.AppendChild(createEventBasedGatewaySVG(document, element));
                         break;
-                    case BusinessEntities.BPMN20.ElementType.inclusiveGateway:
+                    case BusinessEntities.BPMN20.ElementType.InclusiveGateway:
                         rootPneNode.AppendChild(createInclusiveGatewaySVG(document, element));
                         break;
-                    case BusinessEntities.BPMN20.ElementType.complexGateway:
+                    case BusinessEntities.BPMN20.ElementType.ComplexGateway:
                         rootPneNode.AppendChild(createComplexGatewaySVG(document, element));
                         break;
                     case BusinessEntities.BPMN20.ElementType.parallelEventBasedGateway:
@@ -2389,7 +2390,7 @@ namespace PrireNor.PM.UI.Logic
                     shapeFill = bpmnBase is IntermediateThrowEvent;
                     if (bpmnBase is EndEvent || (bpmnBase is Gateway &&
                         (((Gateway)bpmnBase).ElementType == BusinessEntities.BPMN20.ElementType.parallerlGateway
-                        || ((Gateway)bpmnBase).ElementType == BusinessEntities.BPMN20.ElementType.complexGateway)))
+                        || ((Gateway)bpmnBase).ElementType == BusinessEntities.BPMN20.ElementType.ComplexGateway)))
                     {
                         shapeFill = true;
                     }

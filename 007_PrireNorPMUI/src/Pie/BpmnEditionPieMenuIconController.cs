@@ -37,7 +37,7 @@ namespace PrireNor.PM.UI.Pie
         private void InitIcons()
         {
             //Create the task element icon
-            ElementDescriptor descriptor = new ElementDescriptor { Type = ElementType.Task };
+            ElementDescriptor descriptor = new ElementDescriptor { Type = ElementType.AbstractTask };
             this._taskIcon = new BpmnElementPieMenuIcon(descriptor);
             this._taskIcon[PieMenuIconState.Normal] = ShapeTypeImages.PieMenu_Task;
 
@@ -124,15 +124,15 @@ namespace PrireNor.PM.UI.Pie
             switch (iBaseShape.BpmnElementType.Type)
             {
                 case ElementType.StartEvent:
-                case ElementType.NoneStartEvent:
-                case ElementType.MessageStartEvent:
-                case ElementType.TimerStartEvent:
-                case ElementType.ConditionalStartEvent:
-                case ElementType.SignalStartEvent:
-                case ElementType.MultipleStartEvent:
+                case ElementType.NoneStart:
+                case ElementType.MessageStart:
+                case ElementType.TimerStart:
+                case ElementType.ConditionalStart:
+                case ElementType.SignalStart:
+                case ElementType.MultipleStart:
                 case ElementType.CancelStartEvent:
-                case ElementType.ErrorStartEvent:
-                case ElementType.EscalationStartEvent:
+                case ElementType.ErrorStart:
+                case ElementType.EscalationStart:
                     icons.Add(this._taskIcon);
                     icons.Add(this._gatewayIcon);
                     icons.Add(this._eventIcon);
@@ -142,29 +142,25 @@ namespace PrireNor.PM.UI.Pie
 
                 // End events terminate the flow, so only an annotation may be attached.
                 case ElementType.EndEvent:
-                case ElementType.NoneEndEvent:
-                case ElementType.TerminateEndEvent:
-                case ElementType.CompensationEndEvent:
-                case ElementType.MessageEndEvent:
-                case ElementType.CancelEndEvent:
-                case ElementType.ErrorEndEvent:
-                case ElementType.EscalationEndEvent:
-                case ElementType.SignalEndEvent:
+                case ElementType.NoneEnd:
+                case ElementType.TerminateEnd:
+                case ElementType.CompensationEnd:
+                case ElementType.MessageEnd:
+                case ElementType.CancelEnd:
+                case ElementType.ErrorEnd:
+                case ElementType.EscalationEnd:
+                case ElementType.SignalEnd:
                     icons.Add(this._annotationIcon);
                     break;
 
                 case ElementType.GenericEvent:
-                case ElementType.ConditionalIntermediateEvent:
-                case ElementType.LinkIntermediateCatchEvent:
-                case ElementType.LinkIntermediateThrowEvent:
-                case ElementType.MessageIntermediateCatchEvent:
-                case ElementType.MessageIntermediateThrowEvent:
-                case ElementType.MultipleIntermediateCatchEvent:
-                case ElementType.MultipleIntermediateThrowEvent:
-                case ElementType.SignalIntermediateCatchEvent:
-                case ElementType.SignalIntermediateThrowEvent:
-                case ElementType.TimerIntermediateCatchEvent:
-                case ElementType.CompensationIntermediateThrowEvent:
+                case ElementType.ConditionalIntermediate:
+                case ElementType.LinkIntermediate:
+                case ElementType.MessageIntermediate:
+                case ElementType.MultipleIntermediate:
+                case ElementType.SignalIntermediate:
+                case ElementType.TimerIntermediate:
+                case ElementType.CompensationIntermediate:
                     icons.Add(this._taskIcon);
                     icons.Add(this._gatewayIcon);
                     icons.Add(this._eventIcon);
@@ -183,7 +179,7 @@ namespace PrireNor.PM.UI.Pie
                     icons.Add(this._annotationIcon);
                     break;
 
-                case ElementType.Task:
+                case ElementType.AbstractTask:
                 case ElementType.ScriptTask:
                 case ElementType.MessageTask:
                 case ElementType.ManualTask:
@@ -207,7 +203,7 @@ namespace PrireNor.PM.UI.Pie
                 case ElementType.ExclusiveGateway:
                 case ElementType.InclusiveGateway:
                 case ElementType.ParallelGateway:
-                case ElementType.ParallelEventBasedGateway:
+                case ElementType.EventBasedGatewayParallel:
                     icons.Add(this._taskIcon);
                     icons.Add(this._gatewayIcon);
                     icons.Add(this._eventIcon);
@@ -242,7 +238,7 @@ namespace PrireNor.PM.UI.Pie
                     icons.Add(this._endIcon);
                     break;
 
-                case ElementType.Pool:
+                case ElementType.Participant:
                     icons.Add(this._taskIcon);
                     icons.Add(this._gatewayIcon);
                     icons.Add(this._eventIcon);

@@ -36,13 +36,13 @@ namespace PrireNor.PM.UI.Pie
         {
             // The four icons get only a Normal-state image, so other states show whatever
             // PresentationActionPieMenuIcon supplies by default.
-            this._fileIcon = new PresentationActionPieMenuIcon(ActionType.FILE);
+            this._fileIcon = new PresentationActionPieMenuIcon(ActionType.File);
             this._fileIcon[PieMenuIconState.Normal] = Images.file32;
-            this._textIcon = new PresentationActionPieMenuIcon(ActionType.TEXT);
+            this._textIcon = new PresentationActionPieMenuIcon(ActionType.Text);
             this._textIcon[PieMenuIconState.Normal] = Images.text32;
-            this._imageIcon = new PresentationActionPieMenuIcon(ActionType.IMAGE);
+            this._imageIcon = new PresentationActionPieMenuIcon(ActionType.Image);
             this._imageIcon[PieMenuIconState.Normal] = Images.image32;
-            this._linkIcon = new PresentationActionPieMenuIcon(ActionType.LINK);
+            this._linkIcon = new PresentationActionPieMenuIcon(ActionType.Link);
             this._linkIcon[PieMenuIconState.Normal] = Images.link32;
         }
 
@@ -91,22 +91,22 @@ namespace PrireNor.PM.UI.Pie
                     ActionType type = action.Type;
                     switch (type)
                     {
-                        case ActionType.FILE:
+                        case ActionType.File:
                             // The shared icon is pointed at this shape's action, so an icon
                             // returned by an earlier call now refers to the latest action of its
                             // type.
                             this._fileIcon.PresentationAction = action;
                             pieMenuIcons.Add(_fileIcon);
                             break;
-                        case ActionType.IMAGE:
+                        case ActionType.Image:
                             this._imageIcon.PresentationAction = action;
                             pieMenuIcons.Add(_imageIcon);
                             break;
-                        case ActionType.LINK:
+                        case ActionType.Link:
                             this._linkIcon.PresentationAction = action;
                             pieMenuIcons.Add(_linkIcon);
                             break;
-                        case ActionType.TEXT:
+                        case ActionType.Text:
                             this._textIcon.PresentationAction = action;
                             pieMenuIcons.Add(_textIcon);
                             break;

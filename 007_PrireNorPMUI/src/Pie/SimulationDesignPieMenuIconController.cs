@@ -11,8 +11,8 @@ using PrireNor.PM.BusinessLogic.Util.BPSim;
 using PrireNor.PM.Resources.UI;
 using PrireNor.PM.UI.Shapes20;
 using Crainiate.ERM4;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
-using BorderStyle = Crainiate.ERM4.BorderStyle;
 
 namespace PrireNor.PM.UI.Pie
 {

@@ -7,16 +7,13 @@ using System.Windows.Forms;
 using System.Configuration;
 
 
-using PrireNor.PM.Fonts;
-using Fonts = PrireNor.PM.Fonts;
 using PrireNor.PM.UI.Controls;
 using PrireNor.PM.UI.Controls.Common;
-using PrireNor.PM.Persistence.Xml;
 using PrireNor.PM.Persistence.Preferences;
-using PrireNor.PM.Utils;
-using PrireNor.PM.UI.Diagram;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.Persistence;
+using PrireNor.PM.BusinessEntities.UI.Common;
+using EVisualStyle = PrireNor.PM.BusinessEntities.UI.Common.EVisualStyle;
 
 namespace PrireNor.PM.UI.Preferences
 {

@@ -25,7 +25,7 @@ namespace PrireNor.PM.UI.Routing
         /// <summary>
         /// Connector line whose route is being computed.
         /// </summary>
-        Line Line { get; set; }
+        Crainiate.ERM4.Line Line { get; set; }
 
         /// <summary>
         /// Padding for the routes of all list of conections

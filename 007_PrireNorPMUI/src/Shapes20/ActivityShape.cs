@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.BusinessEntities.BPMN20.Collections;
 using PrireNor.PM.UI.Shapes20.Markers;
 using Crainiate.ERM4;
 using System.Runtime.Serialization;

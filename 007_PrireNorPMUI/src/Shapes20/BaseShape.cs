@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Crainiate.ERM4;
 
-using PrireNor.PM.UI.General;
 using PrireNor.PM.UI.Shapes20.Markers;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;

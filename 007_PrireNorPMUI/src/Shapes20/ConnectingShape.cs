@@ -17,7 +17,6 @@ namespace PrireNor.PM.UI.Shapes20
     using PrireNor.PM.BusinessLogic.Util;
     using PrireNor.PM.UI.Routing;
     using Crainiate.ERM4;
-    using Classes;
     using PrireNor.PM.UI.Logic;
     #endregion
 

@@ -1,8 +1,6 @@
 using System;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.Persistence.dp_Model_V202;
 using Crainiate.ERM4;
-using PrireNor.PM.BusinessEntities.BPMN20.Enumerations;
 using System.Runtime.Serialization;
 using System.Drawing;
 using System.Drawing.Drawing2D;

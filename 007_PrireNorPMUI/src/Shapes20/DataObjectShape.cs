@@ -8,7 +8,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 
 using Crainiate.ERM4;
-using Crainiate.ERM4.Layouts;
 
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.UI.Shapes20.Markers;

@@ -274,35 +274,35 @@ namespace PrireNor.PM.UI.Shapes20
             // Only these descriptor types are accepted for an event shape; every other type
             // returns false.
             if (bpnmElementType.Type == ElementType.StartEvent ||
-                bpnmElementType.Type == ElementType.NoneStartEvent ||
-                bpnmElementType.Type == ElementType.SignalStartEvent ||
-                bpnmElementType.Type == ElementType.EscalationStartEvent ||
+                bpnmElementType.Type == ElementType.NoneStart ||
+                bpnmElementType.Type == ElementType.SignalStart ||
+                bpnmElementType.Type == ElementType.EscalationStart ||
                 bpnmElementType.Type == ElementType.EscalationThrowingStartEvent ||
                 bpnmElementType.Type == ElementType.NonInterruptingCatchingStartEvent ||
-                bpnmElementType.Type == ElementType.MessageStartEvent ||
-                bpnmElementType.Type == ElementType.ConditionalStartEvent ||
-                bpnmElementType.Type == ElementType.MultipleStartEvent ||
-                bpnmElementType.Type == ElementType.TimerStartEvent ||
-                bpnmElementType.Type == ElementType.IntermediateCatchEvent ||
-                bpnmElementType.Type == ElementType.IntermediateThrowEvent ||
-                bpnmElementType.Type == ElementType.NoneIntermediateCatchEvent ||
-                bpnmElementType.Type == ElementType.NoneIntermediateThrowEvent ||
-                bpnmElementType.Type == ElementType.TimerIntermediateCatchEvent ||
-                bpnmElementType.Type == ElementType.SignalIntermediateThrowEvent ||
+                bpnmElementType.Type == ElementType.MessageStart ||
+                bpnmElementType.Type == ElementType.ConditionalStart ||
+                bpnmElementType.Type == ElementType.MultipleStart ||
+                bpnmElementType.Type == ElementType.TimerStart ||
+                bpnmElementType.Type == ElementType.IntermediateEvent ||
+                bpnmElementType.Type == ElementType.IntermediateEvent ||
+                bpnmElementType.Type == ElementType.NoneIntermediate ||
+                bpnmElementType.Type == ElementType.NoneIntermediate ||
+                bpnmElementType.Type == ElementType.TimerIntermediate ||
+                bpnmElementType.Type == ElementType.SignalIntermediate ||
                 bpnmElementType.Type == ElementType.LinkEvent ||
                 bpnmElementType.Type == ElementType.EscalationThrowingIntermediateThrowEvent ||
                 bpnmElementType.Type == ElementType.NonInterruptingCatchingIntermediateCatchEvent ||
                 bpnmElementType.Type == ElementType.NonInterruptingCatchingIntermediateThrowEvent ||
                 bpnmElementType.Type == ElementType.BoundaryEvent ||
-                bpnmElementType.Type == ElementType.NoneEndEvent ||
-                bpnmElementType.Type == ElementType.EscalationEndEvent ||
+                bpnmElementType.Type == ElementType.NoneEnd ||
+                bpnmElementType.Type == ElementType.EscalationEnd ||
                 bpnmElementType.Type == ElementType.EscalationThrowingEndEvent ||
-                bpnmElementType.Type == ElementType.TerminateEndEvent ||
-                bpnmElementType.Type == ElementType.SignalEndEvent ||
-                bpnmElementType.Type == ElementType.MessageEndEvent ||
-                bpnmElementType.Type == ElementType.ErrorEndEvent ||
-                bpnmElementType.Type == ElementType.CompensationEndEvent ||
-                bpnmElementType.Type == ElementType.MultipleEndEvent)
+                bpnmElementType.Type == ElementType.TerminateEnd ||
+                bpnmElementType.Type == ElementType.SignalEnd ||
+                bpnmElementType.Type == ElementType.MessageEnd ||
+                bpnmElementType.Type == ElementType.ErrorEnd ||
+                bpnmElementType.Type == ElementType.CompensationEnd ||
+                bpnmElementType.Type == ElementType.MultipleEnd)
             {
                 return true;
             }
@@ -340,12 +340,12 @@ namespace PrireNor.PM.UI.Shapes20
             }
             else
             {
-                if (BpmnElementType.Type == ElementType.IntermediateCatchEvent ||
-                    BpmnElementType.Type == ElementType.IntermediateThrowEvent ||
-                    BpmnElementType.Type == ElementType.NoneIntermediateCatchEvent ||
-                    BpmnElementType.Type == ElementType.NoneIntermediateThrowEvent ||
-                    BpmnElementType.Type == ElementType.TimerIntermediateCatchEvent ||
-                    BpmnElementType.Type == ElementType.SignalIntermediateThrowEvent ||
+                if (BpmnElementType.Type == ElementType.IntermediateEvent ||
+                    BpmnElementType.Type == ElementType.IntermediateEvent ||
+                    BpmnElementType.Type == ElementType.NoneIntermediate ||
+                    BpmnElementType.Type == ElementType.NoneIntermediate ||
+                    BpmnElementType.Type == ElementType.TimerIntermediate ||
+                    BpmnElementType.Type == ElementType.SignalIntermediate ||
                     BpmnElementType.Type == ElementType.LinkEvent ||
                     BpmnElementType.Type == ElementType.EscalationThrowingIntermediateThrowEvent ||
                     BpmnElementType.Type == ElementType.NonInterruptingCatchingIntermediateCatchEvent ||
@@ -367,15 +367,15 @@ namespace PrireNor.PM.UI.Shapes20
                         eventType = EventType.BoundaryEvent;
                     }
                 }
-                else if (BpmnElementType.Type == ElementType.NoneEndEvent ||
-                    BpmnElementType.Type == ElementType.EscalationEndEvent ||
+                else if (BpmnElementType.Type == ElementType.NoneEnd ||
+                    BpmnElementType.Type == ElementType.EscalationEnd ||
                     BpmnElementType.Type == ElementType.EscalationThrowingEndEvent ||
-                    BpmnElementType.Type == ElementType.TerminateEndEvent ||
-                    BpmnElementType.Type == ElementType.SignalEndEvent ||
-                    BpmnElementType.Type == ElementType.MessageEndEvent ||
-                    BpmnElementType.Type == ElementType.ErrorEndEvent ||
-                    BpmnElementType.Type == ElementType.CompensationEndEvent ||
-                    BpmnElementType.Type == ElementType.MultipleEndEvent)
+                    BpmnElementType.Type == ElementType.TerminateEnd ||
+                    BpmnElementType.Type == ElementType.SignalEnd ||
+                    BpmnElementType.Type == ElementType.MessageEnd ||
+                    BpmnElementType.Type == ElementType.ErrorEnd ||
+                    BpmnElementType.Type == ElementType.CompensationEnd ||
+                    BpmnElementType.Type == ElementType.MultipleEnd)
                 {
                     eventType = EventType.EndEvent;
                 }

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.BusinessEntities.BPMN20.Elements;
 using System.Security.Permissions;
 
 namespace PrireNor.PM.UI.Shapes20

@@ -204,7 +204,7 @@ namespace PrireNor.PM.UI.Shapes20
                 bpnmElementType.Type == ElementType.InclusiveGateway ||
                 bpnmElementType.Type == ElementType.ParallelGateway ||
                 bpnmElementType.Type == ElementType.ExclusiveDataBasedGateway ||
-                bpnmElementType.Type == ElementType.ParallelEventBasedGateway)
+                bpnmElementType.Type == ElementType.EventBasedGatewayParallel)
                 return true;
 
             return false;

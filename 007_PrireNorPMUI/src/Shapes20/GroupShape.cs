@@ -4,7 +4,6 @@ using System.Drawing;
 using Crainiate.ERM4;
 
 using BPMN = PrireNor.PM.BusinessEntities.BPMN20;
-using LAYOUT = PrireNor.PM.BusinessEntities.LayoutElements;
 using PrireNor.PM.BusinessEntities.BPMN20;
 
 using System.Runtime.Serialization;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Runtime.Serialization;
 using PrireNor.PM.BusinessEntities;
 using CRN = Crainiate.ERM4;
-using PrireNor.PM.UI.Helpers20;
 using PrireNor.PM.Resources.General;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Util;

@@ -2,7 +2,6 @@ using System;
 
 using PrireNor.PM.BusinessEntities;
 using System.Runtime.Serialization;
-using PrireNor.PM.UI.Diagram;
 using PrireNor.PM.BusinessEntities.BPMN20;
 
 namespace PrireNor.PM.UI.Shapes20

@@ -69,7 +69,7 @@ namespace PrireNor.PM.UI.Shapes20
 				case ElementType.ScriptTask:
 				case ElementType.SendTask:
 				case ElementType.ServiceTask:
-				case ElementType.Task:
+				case ElementType.AbstractTask:
 				case ElementType.UserTask:
 					result = new TaskShape(bpmnElementType);
 					break;

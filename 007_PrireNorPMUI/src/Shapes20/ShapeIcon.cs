@@ -6,6 +6,7 @@ using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms.Design;
 using System.Windows.Forms;
+using Image = System.Drawing.Image;
 
 namespace PrireNor.PM.UI.Shapes20
 {

@@ -6,7 +6,6 @@ using Crainiate.ERM4;
 using PrireNor.PM.BusinessLogic;
 using PrireNor.PM.BusinessEntities;
 using BPMN = PrireNor.PM.BusinessEntities.BPMN20;
-using LAYOUT = PrireNor.PM.BusinessEntities.LayoutElements;
 using System.Drawing;
 using System.Runtime.Serialization;
 
@@ -347,7 +346,7 @@ namespace PrireNor.PM.UI.Shapes20
                         this.BorderStyle = System.Drawing.Drawing2D.DashStyle.Solid;
                 }
 
-                if(ElementFactory.GetElementFactory().GetElementType(elementAux).Options == BPMN.ElementTypeOptions.Transaction)
+                if(ElementFactory.GetElementFactory().GetElementType(elementAux).Options == BPMN.ElementTypeOptions.TransactionSubProcess)
                 {
                     using(System.Drawing.Drawing2D.GraphicsPath rectPath = new System.Drawing.Drawing2D.GraphicsPath())
                     {

@@ -3,7 +3,6 @@ namespace PrireNor.PM.UI.Shapes20
     using System;
     using System.Drawing;
     using Crainiate.ERM4;
-    using Crainiate.ERM4.ObjectCollections;
     using System.Runtime.Serialization;
     using System.Security.Permissions;
     using PrireNor.PM.UI.Controls;
@@ -203,7 +202,7 @@ namespace PrireNor.PM.UI.Shapes20
         /// </summary>
         protected override bool ValidateBpmnElementType(ElementDescriptor bpnmElementType)
         {
-            if (bpnmElementType.Type == ElementType.Task ||
+            if (bpnmElementType.Type == ElementType.AbstractTask ||
                 bpnmElementType.Type == ElementType.ScriptTask ||
                 bpnmElementType.Type == ElementType.ManualTask ||
                 bpnmElementType.Type == ElementType.UserTask ||

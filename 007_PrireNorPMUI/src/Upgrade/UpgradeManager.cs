@@ -9,7 +9,6 @@ using System.Xml;
 
 using PrireNor.PM.BusinessLogic.Preferences;
 using PrireNor.PM.BusinessLogic.Util;
-using PrireNor.PM.UI.Commons;
 using PrireNor.PM.UI.Controls.Common;
 using PrireNor.PM.UI.Controls.Upgrade;
 using PrireNor.PM.UI.VistaSecurity.Permission;

@@ -912,6 +912,24 @@ namespace PrireNor.PM.Resources.UI.Controls {
         }
         
         /// <summary>
+        ///   Looks up a localized string named PrireNorProcessModeler_Title.
+        /// </summary>
+        public static string PrireNorProcessModeler_Title {
+            get {
+                return ResourceManager.GetString("PrireNorProcessModeler_Title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PublishToSharePoint.
+        /// </summary>
+        public static string PublishToSharePoint {
+            get {
+                return ResourceManager.GetString("PublishToSharePoint", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string named PurpleCategory.
         /// </summary>
         public static string PurpleCategory {
@@ -1079,6 +1097,159 @@ namespace PrireNor.PM.Resources.UI.Controls {
         public static string YellowCategory {
             get {
                 return ResourceManager.GetString("YellowCategory", resourceCulture);
+            }
+        }
+    
+        /// <summary>
+        ///   Looks up a localized string named Categories.
+        /// </summary>
+        public static string Categories {
+            get {
+                return ResourceManager.GetString("Categories", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named CommentsControl_FilterBy.
+        /// </summary>
+        public static string CommentsControl_FilterBy {
+            get {
+                return ResourceManager.GetString("CommentsControl_FilterBy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named CommentsControl_Refresh.
+        /// </summary>
+        public static string CommentsControl_Refresh {
+            get {
+                return ResourceManager.GetString("CommentsControl_Refresh", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named CommentsEliminator_Delete.
+        /// </summary>
+        public static string CommentsEliminator_Delete {
+            get {
+                return ResourceManager.GetString("CommentsEliminator_Delete", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named Comments_Title.
+        /// </summary>
+        public static string Comments_Title {
+            get {
+                return ResourceManager.GetString("Comments_Title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DefaultElementSizeTitle.
+        /// </summary>
+        public static string DefaultElementSizeTitle {
+            get {
+                return ResourceManager.GetString("DefaultElementSizeTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DeleteComments.
+        /// </summary>
+        public static string DeleteComments {
+            get {
+                return ResourceManager.GetString("DeleteComments", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DiagramInfo.
+        /// </summary>
+        public static string DiagramInfo {
+            get {
+                return ResourceManager.GetString("DiagramInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named DocumentationLogo.
+        /// </summary>
+        public static string DocumentationLogo {
+            get {
+                return ResourceManager.GetString("DocumentationLogo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ExportToPdf.
+        /// </summary>
+        public static string ExportToPdf {
+            get {
+                return ResourceManager.GetString("ExportToPdf", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ExportToWord.
+        /// </summary>
+        public static string ExportToWord {
+            get {
+                return ResourceManager.GetString("ExportToWord", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named FindAndReplace_Title.
+        /// </summary>
+        public static string FindAndReplace_Title {
+            get {
+                return ResourceManager.GetString("FindAndReplace_Title", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named Form_CloseButton.
+        /// </summary>
+        public static string Form_CloseButton {
+            get {
+                return ResourceManager.GetString("Form_CloseButton", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named FormattedTextArtifact_FormattedTextEditor.
+        /// </summary>
+        public static string FormattedTextArtifact_FormattedTextEditor {
+            get {
+                return ResourceManager.GetString("FormattedTextArtifact_FormattedTextEditor", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named LoadingInfo.
+        /// </summary>
+        public static string LoadingInfo {
+            get {
+                return ResourceManager.GetString("LoadingInfo", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named ModelerActivationTitle.
+        /// </summary>
+        public static string ModelerActivationTitle {
+            get {
+                return ResourceManager.GetString("ModelerActivationTitle", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named PrireNorModelerOptions.
+        /// </summary>
+        public static string PrireNorModelerOptions {
+            get {
+                return ResourceManager.GetString("PrireNorModelerOptions", resourceCulture);
             }
         }
     }

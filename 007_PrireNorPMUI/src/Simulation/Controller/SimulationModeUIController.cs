@@ -23,6 +23,8 @@ using PrireNor.PM.UI.Simulation.WhatIf;
 using PrireNor.PM.UI.Simulation.WhatIf.View;
 using PrireNor.PM.UI.Logic;
 using PrireNor.Commons;
+using SimulationLevel = Prirenor.PM.BusinessEntities.Simulation.BPSim.SimulationLevel;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.PM.UI.Simulation.Controller
 {

@@ -4,6 +4,7 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessLogic.Runtime;
 using PrireNor.PM.UI.Controls.Common.MVP;
+using PrireNor.Commons.MVP;
 
 namespace PrireNor.PM.UI.Simulation.Diagram.PresentationModel
 {

@@ -11,6 +11,8 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.BusinessLogic.Util.BPSim;
+using Prirenor.Injection.Attributes;
+using SimulationLevel = Prirenor.PM.BusinessEntities.Simulation.BPSim.SimulationLevel;
 
 namespace PrireNor.PM.UI.Simulation.Diagram.Presenter
 {

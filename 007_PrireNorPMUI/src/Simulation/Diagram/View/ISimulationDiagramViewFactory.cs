@@ -1,6 +1,8 @@
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByConstructor;
 using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Simulation.Diagram.Presenter;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 
 namespace PrireNor.PM.UI.Simulation.Diagram.View
 {

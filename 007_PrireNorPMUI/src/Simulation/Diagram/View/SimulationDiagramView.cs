@@ -21,6 +21,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
+using IContainer = System.ComponentModel.IContainer;
+using Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.PM.UI.Simulation.Diagram.View
 {

@@ -5,6 +5,7 @@ using PrireNor.PM.UI.Shapes20;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.Commons.MVP;
 
 namespace PrireNor.PM.UI.Simulation.RTD.PresentationModel
 {

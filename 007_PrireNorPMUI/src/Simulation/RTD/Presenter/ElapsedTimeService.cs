@@ -1,13 +1,14 @@
 using System;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Simulation.RTD.Presenter
 {
     /// <summary>
     /// Elapsed Time Service
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Worker)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ElapsedTimeService : IElapsedTimeService
     {
         /// <summary>
@@ -30,13 +31,13 @@ namespace PrireNor.PM.UI.Simulation.RTD.Presenter
                 case TimeUnit.Minute:
                     ts = TimeSpan.FromMinutes(elapsedTime);
                     break;
-                case TimeUnit.Hour:
+                case TimeUnit.hour:
                     ts = TimeSpan.FromHours(elapsedTime);
                     break;
-                case TimeUnit.Day:
+                case TimeUnit.day:
                     ts = TimeSpan.FromDays(elapsedTime);
                     break;
-                case TimeUnit.Year:
+                case TimeUnit.year:
                     // A year is counted as 365 days, with no leap days.
                     ts = TimeSpan.FromDays(elapsedTime * 365);
                     break;

@@ -2,6 +2,8 @@ using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.
 using PrireNor.PM.UI.Simulation.RTD.PresentationModel;
 using PrireNor.PM.UI.Simulation.RTD.View;
 using PrireNor.PM.UI.Simulation.RTD.Presenter;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 
 namespace PrireNor.PM.UI.Simulation.RTD.Presenter
 {

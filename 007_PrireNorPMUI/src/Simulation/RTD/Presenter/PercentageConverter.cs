@@ -5,6 +5,7 @@ using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.UI.Simulation.RTD.PresentationModel;
 using PrireNor.Commons.DependencyInjection;
+using Prirenor.Injection.Attributes;
 #endregion Using Statements
 
 namespace PrireNor.PM.UI.Simulation.RTD.Presenter
@@ -12,7 +13,7 @@ namespace PrireNor.PM.UI.Simulation.RTD.Presenter
     /// <summary>
     /// Registered as a singleton, so this class keeps no per-call state between conversions.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     public class PercentageConverter: IPercentageConverter
     {
         #region Public Methods

@@ -23,6 +23,9 @@ using PrireNor.PM.UI.Simulation.RTD.PresentationModel;
 using PrireNor.PM.UI.Simulation.RTD.View;
 
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.Factories;
+using SimulationLevel = Prirenor.PM.BusinessEntities.Simulation.BPSim.SimulationLevel;
 
 namespace PrireNor.PM.UI.Simulation.RTD.Presenter
 {
@@ -70,8 +73,8 @@ namespace PrireNor.PM.UI.Simulation.RTD.Presenter
 
         #region Constructors
 
-        public SimulationPresenter([DependencyInjector.Assisted] ISimulationViewInternal view,
-            PrireNor.Commons.DependencyInjection.DependencyInjector.ObjectProvider<ISimulationManager> simulationManagerFactory,
+        public SimulationPresenter([Assisted] ISimulationViewInternal view,
+            ObjectProvider<ISimulationManager> simulationManagerFactory,
             IResultsMapper resultsMapper, ISimulationPreferences simulationPreferences,
             PrireNor.PM.UI.Controls.Simulation.Common.UILogic.ISimulationResultsMapper simulationResultsMapper,
             IElapsedTimeService elapsedTimeService, IPercentageConverter percentageConverter,

@@ -4,13 +4,14 @@ using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.Resources.Simulation;
 using PrireNor.PM.UI.Simulation.RTD.PresentationModel;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Simulation.RTD.Presenter
 {
     /// <summary>
     /// Clase encargada de realizar los calculos para generar los rectangulos donde se visualizan los resultados de la simulacion.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     class StatisticsRectanglesGenerator: IStatisticsRectanglesGenerator
     {
         /// <summary>

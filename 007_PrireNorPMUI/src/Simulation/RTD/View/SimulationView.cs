@@ -16,10 +16,8 @@ using PrireNor.PM.Resources;
 using PrireNor.PM.UI.Logic;
 using PrireNor.PM.UI.Controls;
 using PrireNor.PM.UI.Simulation.RTD.Presenter;
-using PrireNor.PM.UI.Simulation.Common.UILogic;
 using PrireNor.PM.UI.Simulation.RTD.PresentationModel;
 using PrireNor.PM.UI.Properties;
-using PrireNor.PM.UI.Simulation.RTD.PresentationModel.UILogic;
 using PrireNor.PM.UI.Controls.Simulation.Results.View;
 using PrireNor.PM.UI.Controls.Simulation.Common.UILogic;
 using PrireNor.PM.UI.Controls.Common;
@@ -27,7 +25,7 @@ using PrireNor.PM.UI.Controls.Common.MVP;
 
 namespace PrireNor.PM.UI.Simulation.RTD.View
 {
-    internal partial class SimulationView : SimulationViewAdapter, ISimulationViewInternal
+    internal partial class SimulationView : SimulationViewAdapter, ISimulationViewInternal, IValidable
     {
         //Real Time Display Components
         private IModelerRuntime _modelerRuntime;

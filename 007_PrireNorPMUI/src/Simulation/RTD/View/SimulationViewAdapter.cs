@@ -1,13 +1,11 @@
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
-using PrireNor.PM.BusinessEntities.BPMN20.ExecutionSemantic;
 using PrireNor.PM.BusinessEntities.EventArgs;
 using PrireNor.PM.Resources.Simulation;
 using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Simulation.RTD.Presenter;
 using PrireNor.PM.UI.Simulation.RTD.PresentationModel;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
-using Prirenor.PM.BusinessLogic.Maintenance;
 
 namespace PrireNor.PM.UI.Simulation.RTD.View
 {

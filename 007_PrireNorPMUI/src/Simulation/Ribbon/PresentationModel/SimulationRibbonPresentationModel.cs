@@ -1,5 +1,6 @@
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
 using PrireNor.PM.UI.Controls.Common.MVP;
+using PrireNor.Commons.MVP;
 
 namespace PrireNor.PM.UI.Simulation.Ribbon.PresentationModel
 {

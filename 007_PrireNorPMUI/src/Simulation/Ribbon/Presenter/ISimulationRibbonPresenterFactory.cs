@@ -1,5 +1,7 @@
 using PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInjection.ByConstructor;
 using PrireNor.PM.UI.Simulation.Ribbon.View;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.MapAssistedFactory;
 
 namespace PrireNor.PM.UI.Simulation.Ribbon.Presenter
 {

@@ -6,6 +6,8 @@ using PrireNor.PM.UI.Controls.Common;
 using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Simulation.Ribbon.PresentationModel;
 using PrireNor.PM.UI.Simulation.Ribbon.View;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.PM.UI.Simulation.Ribbon.Presenter
 {
@@ -45,7 +47,7 @@ namespace PrireNor.PM.UI.Simulation.Ribbon.Presenter
         /// The view is supplied at construction through assisted injection; the presentation model
         /// is created later, in Initialize.
         /// </summary>
-        public SimulationRibbonPresenter([DependencyInjector.Assisted] ISimulationRibbonViewInternal view)
+        public SimulationRibbonPresenter([Assisted] ISimulationRibbonViewInternal view)
             : base(view)
         {
         }

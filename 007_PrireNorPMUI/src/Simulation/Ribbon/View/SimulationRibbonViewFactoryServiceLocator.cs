@@ -1,4 +1,5 @@
 using PrireNor.Commons.ServiceLocator;
+using Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.PM.UI.Simulation.Ribbon.View
 {

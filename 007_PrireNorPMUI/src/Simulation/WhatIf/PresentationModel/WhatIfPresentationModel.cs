@@ -5,6 +5,7 @@ using PrireNor.PM.UI.Controls.Common.MVP;
 using PrireNor.PM.UI.Controls.Simulation.Common;
 using PrireNor.PM.UI.Controls.Simulation.Common.PresentationModel;
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using PrireNor.Commons.MVP;
 
 namespace PrireNor.PM.UI.Simulation.WhatIf.PresentationModel
 {

@@ -15,6 +15,8 @@ using PrireNor.PM.UI.Logic;
 using System;
 using System.Collections.Generic;
 using Resource = PrireNor.PM.Resources.UI;
+using Prirenor.Injection.Attributes;
+using Prirenor.Injection.Factories;
 
 namespace PrireNor.PM.UI.Simulation.WhatIf.Presenter
 {
@@ -43,7 +45,7 @@ namespace PrireNor.PM.UI.Simulation.WhatIf.Presenter
         /// <param name="modelerRuntime">Modeler runtime helper</param>
         public WhatIfSimulationPresenter(
             [Assisted] IWhatIfSimulationViewInternal view,
-            DependencyInjector.ObjectProvider<IWhatIfSimulationManager> simulationManagerFactory,
+            ObjectProvider<IWhatIfSimulationManager> simulationManagerFactory,
             IWhatIfResultsMapper whatIfResultsMapper,
             ISimulationPreferences simulationPreferences,
             IModelerRuntime modelerRuntime

@@ -22,7 +22,7 @@ namespace PrireNor.PM.UI.Simulation.WhatIf.View
     /// <summary>
     /// Inherits from WhatIfSimulationViewAdapter and implements IWhatIfSimulationViewInternal
     /// </summary>
-    partial class WhatIfSimulationView : WhatIfSimulationViewAdapter, IWhatIfSimulationViewInternal
+    partial class WhatIfSimulationView : WhatIfSimulationViewAdapter, IWhatIfSimulationViewInternal, IValidable
     {
         private IWhatIfResultsMapper _whatIfResultsMapper;
         private ISimulationResultsViewFactory _simulationResultsViewFactory;

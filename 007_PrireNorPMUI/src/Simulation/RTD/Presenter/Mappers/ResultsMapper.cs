@@ -7,6 +7,7 @@ using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.UI.Controls.Simulation.Common.UILogic;
 using PrireNor.PM.UI.Simulation.RTD.PresentationModel;
+using Prirenor.Injection.Attributes;
 
 namespace PrireNor.PM.UI.Simulation.RTD.Presenter.Mappers
 {
@@ -15,7 +16,7 @@ namespace PrireNor.PM.UI.Simulation.RTD.Presenter.Mappers
     /// * BaseElement.cs -> method GetSimulationResultOverallValue -> get Simulation results data for displaying in the simulation diagram player
     /// 
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Worker)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ResultsMapper : IResultsMapper
     {
         /// <summary>

@@ -5,6 +5,8 @@ using PrireNor.PM.BusinessEntities.Simulation.Results;
 using PrireNor.PM.UI.Controls.Simulation.Common.PresentationModel;
 using PrireNor.PM.UI.Controls.Simulation.Common.UILogic;
 using PrireNor.PM.Resources.Simulation;
+using Prirenor.Injection.Attributes;
+using PrireNor.PM.UI.Controls.Simulation.Common;
 
 namespace PrireNor.PM.UI.Simulation.WhatIf.Presenter.Mappers
 {
@@ -12,7 +14,7 @@ namespace PrireNor.PM.UI.Simulation.WhatIf.Presenter.Mappers
     /// Singleton scope means the colors already assigned and the rotation counter carry over from
     /// one GetViewModel call to the next.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = DependencyInjector.LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     class WhatIfResultsMapper : IWhatIfResultsMapper
     {
         #region Constants
