@@ -36,7 +36,25 @@ namespace PrireNor.EntityManager.Interfaces.CustomSource
         Guid,
         NChar,
         NVarChar,
-        NText
+        NText,
+        // Types of custom sources 035 maps from EDataType; NUMBERS NOT FROM THE TREE (the same as EDataType's).
+        DateTimeWithOutTime = 200,
+        Phone = 201,
+        OtherSystemColumn = 202,
+        LongText = 203,
+        File = 204,
+        Email = 205,
+        TextHTML = 206,
+        CreditCard = 207,
+        Geolocation = 208,
+        Time = 209,
+        Duration = 210,
+        Fax = 211,
+        Json = 212,
+        Xml = 213,
+        Document = 214,
+        StaticText = 215,
+        IFrame = 216
     }
 
     /// <summary>

@@ -23,6 +23,8 @@ namespace PrireNor.PAL
 
         ECM,
 
-        BlobStorage
+        BlobStorage,
+        // The source 035's FileUploadDACommon names for history files; number not known from the tree.
+        History
     }
 }

@@ -47,5 +47,8 @@ namespace Prirenor.DA.Defs
         /// Firebird
         /// </summary>
         Firebird    = 7,
+        // Names 035 (the entity manager) uses that this enum lacked; NUMBERS NOT FROM THE TREE.
+        Odbc        = 8,
+        VirtualFake = 9,
     }   // End of EProviderType enumeration
 }   // End of Prirenor.DA.Defs namespace

@@ -9,7 +9,10 @@ namespace PrireNor.Defs
             /// </summary>
             NONE = 0,
             ONLINE = 1,
-            OFFLINE = 2
+            OFFLINE = 2,
+            // Names 035 (the entity manager) uses that this enum lacked; NUMBERS NOT FROM THE TREE.
+            Check_OUT = 3,
+            Checked_OUT_MODIFIED = 4
         }
     }
 }

@@ -19,7 +19,15 @@ namespace PrireNor.Defs
             // The states 067's RenderUtil.getActionResponse switches on; their numbers are not known.
             Busy = 10,
             Available = 11,
-            Released = 12
+            Released = 12,
+            // Names 035 (the entity manager) uses that this enum lacked; NUMBERS NOT FROM THE TREE.
+            New = 13,
+            Delete = 14,
+            NotInECM = 15,
+            NotArchived = 16,
+            Checkedin = 17,
+            ToBeCreated = 18,
+            ToBeEdited = 19
         }
     }
 }

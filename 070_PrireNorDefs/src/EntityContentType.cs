@@ -23,6 +23,9 @@ namespace PrireNor.Defs
         /// <summary>
         /// Only Logs
         /// </summary>
-        Log = 3
+        Log = 3,
+        // Names 035 (the entity manager) uses that this enum lacked; NUMBERS NOT FROM THE TREE.
+        SharedOnGeneral = 4,
+        Work_Portal_Forms = 5
     }
 }

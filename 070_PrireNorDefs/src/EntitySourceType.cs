@@ -23,6 +23,7 @@ namespace PrireNor.Defs
         Synchronized = 8,
         WebServices = 9,
         Extended = 10,
-        PrireNorInternal = 11
+        PrireNorInternal = 11,
+        ReplicatedInterface = 12
     }
 }

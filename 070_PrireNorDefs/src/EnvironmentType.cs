@@ -18,6 +18,9 @@ namespace PrireNor.Defs
         // The standby of a production environment (019 OAuth2Tools); number not known from the tree
         BPM_PRODUCTION_STANDBY_ENV,
         // A runtime (non-design) environment (057 AuthorizationManagerService, 035 CEntity); number not known from the tree
-        Runtime
+        Runtime,
+        // Names 035 (the entity manager) uses that this enum lacked; NUMBERS NOT FROM THE TREE.
+        StateFull,
+        RelationalDatabase
     }
 }

@@ -14,6 +14,12 @@ namespace PrireNor.Defs
         /// <summary>
         /// Virtual Instance and its associated data is deleted from external source.
         /// </summary>
-        DeletedFromExtSrc=101
+        DeletedFromExtSrc=101,
+        // Statuses 035 writes to BAInstanceVirtualState; NUMBERS NOT FROM THE TREE.
+        VIRTUAL_CREATED = 102,
+        CACHED = 103,
+        Updated = 104,
+        FullyReconstructed = 105,
+        Inexistent = 106
     }
 }

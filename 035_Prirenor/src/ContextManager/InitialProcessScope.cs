@@ -110,7 +110,7 @@ namespace PrireNor.ContextManager
             _metadataRelational = metadataRelational;
             // The application entity is looked up once here, so every later getBaseEntity and
             // GetRootEntity call uses the entity mapped to this workflow class.
-            _entity =  _metadataRelational.EntityFacade.GetApplicationEntityFromWfClass(idWfClass);
+            _entity =  _metadataRelational.GetApplicationEntityFromWfClass(idWfClass);
             SetDefinition(definition);
         }
 

@@ -495,7 +495,7 @@ namespace PrireNor.ContextManager
                 var renderType = this.getItemDefinition().getDisplayType();
                 // File upload, signature and multiline upload fields always hold FileUploadRecord
                 // entities, whatever entity name the definition gives.
-                if (renderType.Equals(Prirenor.BusinessEntities.Forms.RenderType.Upload) || renderType.Equals(Prirenor.BusinessEntities.Forms.RenderType.SIGNATURE) || renderType.Equals(Prirenor.BusinessEntities.Forms.RenderType.MULTILINE_FILE_UPLOAD))
+                if (renderType.Equals(Prirenor.BusinessEntities.Forms.RenderType.Upload) || renderType.Equals(Prirenor.BusinessEntities.Forms.RenderType.signature) || renderType.Equals(Prirenor.BusinessEntities.Forms.RenderType.MULTILINE_FILE_UPLOAD))
                 {
                     entityName = "PrireNor.EntityManager.Entities.FileUploadRecord";
                 }

@@ -682,7 +682,7 @@ namespace PrireNor.ContextManager
 			}
 			else
 			{
-				provider.AddParameter("idCase", obj.IdCase);
+				provider.AddParameter("idCase", ((IScopeable)obj).IdCase);
 			}
 
 			ExecuteInsertQuery(obj, provider);

@@ -163,7 +163,7 @@ namespace PrireNor.EntityManager
                         displayType = Prirenor.BusinessEntities.Forms.RenderType.eMail;
                         break;
                     case EAttributeType.Web:
-                        displayType = Prirenor.BusinessEntities.Forms.RenderType.webpage;
+                        displayType = Prirenor.BusinessEntities.Forms.RenderType.Link;
                         break;
                     case EAttributeType.Upload:
                         displayType = Prirenor.BusinessEntities.Forms.RenderType.Upload;
@@ -494,7 +494,7 @@ namespace PrireNor.EntityManager
                     break;
                 case EAttributeType.Web:
                 case EAttributeType.Upload:
-                    displayType = Prirenor.BusinessEntities.Forms.RenderType.webpage;
+                    displayType = Prirenor.BusinessEntities.Forms.RenderType.Link;
                     break;
             }
             return displayType;
@@ -695,7 +695,7 @@ namespace PrireNor.EntityManager
             m_oRelatedEntity = null;
             foreach (CFact relFact in m_oEntity.Facts.Values) {
                 // Invalidate cached entities on update of local (FK) attribute
-                if (relFact.RelationType == FactRelationType.ManyToOne
+                if (relFact.RelationType == FactRelationType.Single_Multiple
                     && relFact.InternalRightEntity != null
                     && CEntityManager.GetEntity(relFact.IdRightEntity).SurrogateKey == Source)
                 {

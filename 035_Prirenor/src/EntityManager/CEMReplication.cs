@@ -336,7 +336,7 @@ namespace PrireNor.EntityManager
         {
             List<Prirenor.Metadata.Scheduler.Replication.Job> data = ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Interfaces.IMetadataManager>.Service
                                             .GetAll<Prirenor.Metadata.Scheduler.Replication.Job>(LoadType.FullLoad)
-                                            .FindAll(x => ((Prirenor.Metadata.Scheduler.Job)x).JobType == Prirenor.Metadata.Scheduler.JobType.Replication);
+                                            .FindAll(x => ((Prirenor.Metadata.Scheduler.Job)x).JobType == Prirenor.UtilCommon.Scheduler.Enum.JobSchedulerType.JobType.Replication);
             // Sized to the filtered job list, so one instance is produced per replication job,
             // whatever rows dsReplications holds.
             CReplication[] arrRep = new CReplication[data.Count];

@@ -3984,7 +3984,7 @@ namespace PrireNor.EntityManager
             // The business key logic selector decides which rebuild path runs; both update
             // advanced metadata and XML metadata.
             EBusinessKeyType businessKeyType = BusinessKeyLogicSelector.GetBusinessKeyLogic();
-            if (businessKeyType == EBusinessKeyType.old)
+            if (businessKeyType == EBusinessKeyType.LegacyBusinessKey)
             {
                 this.OldUpdateAdvanced(entityHasData);
             }

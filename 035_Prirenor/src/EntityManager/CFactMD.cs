@@ -777,7 +777,7 @@ namespace PrireNor.EntityManager
 
                     //La llave de la entidad origen tiene que tener el mismo tipo de dato que la fuente en la entidad destino
                     if (RightEntity.Attributes[m_sSource].Type != CEMUtil.GetDataTypeFromKeyType(LeftEntity.SurrogateKeyType) &&
-                        (CMD_DataPropertyType.EMD_DATAPROPERTY_INT) != CEMUtil.GetDataTypeFromKeyType(LeftEntity.SurrogateKeyType))
+                        (EDataType.Int) != CEMUtil.GetDataTypeFromKeyType(LeftEntity.SurrogateKeyType))
                     {
                         throw new CEntityManagerException(
                             BaseApplicationException.ENumberError.
@@ -850,9 +850,9 @@ namespace PrireNor.EntityManager
                     //If exists, check the attribute mapping the source entity key is type INT or BIGINT
                     if (LeftEntity.Attributes.Contains(RightEntity.SurrogateKey) &&
                         LeftEntity.Attributes[RightEntity.SurrogateKey].Type !=
-                        CMD_DataPropertyType.EMD_DATAPROPERTY_INT &&
+                        EDataType.Int &&
                         LeftEntity.Attributes[RightEntity.SurrogateKey].Type !=
-                        CMD_DataPropertyType.EMD_DATAPROPERTY_INT_64)
+                        EDataType.BigInt)
                     {
                         throw new CEntityManagerException(
                             BaseApplicationException.ENumberError.
@@ -865,9 +865,9 @@ namespace PrireNor.EntityManager
                     //If exists, check the attribute mapping the origin entity key is type INT or BIGINT
                     if (RightEntity.Attributes.Contains(LeftEntity.SurrogateKey) &&
                         RightEntity.Attributes[LeftEntity.SurrogateKey].Type !=
-                        CMD_DataPropertyType.EMD_DATAPROPERTY_INT &&
+                        EDataType.Int &&
                         RightEntity.Attributes[LeftEntity.SurrogateKey].Type !=
-                        CMD_DataPropertyType.EMD_DATAPROPERTY_INT_64)
+                        EDataType.BigInt)
                     {
                         throw new CEntityManagerException(
                             BaseApplicationException.ENumberError.
@@ -1071,7 +1071,7 @@ namespace PrireNor.EntityManager
                             var aRight = RightEntity.Attributes.Contains(LeftEntity.SurrogateKey) ?
                                 RightEntity.Attributes[LeftEntity.SurrogateKey] :
                                 RightEntity.AddAttribute(LeftEntity.SurrogateKey, LeftEntity.SurrogateKey, 
-                                                            CMD_DataPropertyType.EMD_DATAPROPERTY_INT, LeftEntity.SurrogateKey);
+                                                            EDataType.Int, LeftEntity.SurrogateKey);
 
                             aRight.IdRelatedEntity = m_idLeftEntity;
                             aRight.Update();

@@ -632,7 +632,6 @@ namespace PrireNor.EntityManager{
                         oValue = DBNull.Value;
                     break;
                 case EDataType.Int:
-                case EDataType.DATATYPE_INT32:
                     if (!UtilCommons.IsEmpty(sValue))
                         oValue = Convert.ToInt32(sValue);
                     else

@@ -134,6 +134,36 @@ namespace PrireNor.PAL.BeanUtils
         }
 
         /// <summary>
+        /// Names of the bean's public instance properties (what getProperty reads), as 035's
+        /// persistence walks them. Written for 035: the member was not in the tree.
+        /// </summary>
+        public static ArrayList GetPropertyNames(object bean)
+        {
+            ArrayList names = new ArrayList();
+            foreach (PropertyInfo property in bean.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (property.GetIndexParameters().Length == 0)
+                {
+                    names.Add(property.Name);
+                }
+            }
+            return names;
+        }
+
+        /// <summary>
+        /// Creates an empty entity of the class of the bean's property and sets it there (035 calls it
+        /// where an xpath's intermediate entity is missing). Written for 035: the member was not in the
+        /// tree. ASSUMED: the entity is made by its class name through the class factory; the flag and
+        /// the last argument (false, null at every call) change nothing here.
+        /// </summary>
+        public static object setDefaultBaseEntity(object bean, string name, bool flag, object extra)
+        {
+            IBaseEntity entity = createEntityInstance(getPropertyClass(bean, name).Name);
+            setPropertyXPath(bean, name, entity);
+            return entity;
+        }
+
+        /// <summary>
         /// Follows a dotted path from the bean, one attribute per step. A step with a filter
         /// (Items[id = 7]) keeps the items of the list for which the filter is true; a step over a
         /// list reads the attribute of each item. A null on the way gives null.

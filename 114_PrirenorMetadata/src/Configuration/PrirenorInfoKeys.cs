@@ -38,6 +38,10 @@ namespace Prirenor.Metadata.Configuration
         /// <summary>Version of the database (047's internal jobs).</summary>
         DataBaseVersion,
         /// <summary>Id of the server provider; the LDAP synchronisation (047) reads it.</summary>
-        ServerProviderId
+        ServerProviderId,
+        // Keys 035 (the entity manager) reads; not known from the tree.
+        EnvironmentName,
+        Environmentvalue,
+        RuleExecutionLocation
     }
 }

@@ -19,6 +19,8 @@ namespace Prirenor.Metadata.ECM
         /// The document type of the repository.
         /// </summary>
         public string ContentType { get; set; }
+        // The content type's display name (035 names the ECM catalog entry after it).
+        public string DisplayName { get; set; }
 
         /// <summary>
         /// Overrides the repository's asynchronous setting when set.

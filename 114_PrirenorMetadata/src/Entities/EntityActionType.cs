@@ -6,6 +6,8 @@ namespace Prirenor.Metadata.Entities
     public class EntityActionType
     {
         public EnumEntityActionType Type { get; set; }
+        // The form the action opens (035's EntityActionsExpression lists it).
+        public System.Guid Reference { get; set; }
     }
 
     /// <summary>

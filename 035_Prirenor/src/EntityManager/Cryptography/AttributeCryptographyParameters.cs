@@ -88,7 +88,7 @@ namespace PrireNor.EntityManager.Cryptography
         {
             // All three values come from the environment parameters, so a change there takes
             // effect only after Clear forces a reload.
-            Prirenor.Metadata.Configuration.Environment.Parameters environmentParams = this._configurationManager.GetEnvironmentParams().Params;
+            Prirenor.Metadata.Configuration.Environment.EnvironmentParameters environmentParams = this._configurationManager.GetEnvironmentParams().Params;
             string keyUrl = environmentParams.CryptographyKeyUrl;
             string symmetricAlgorithm = environmentParams.CryptographyEncryptionAlgorithm;
             string hashAlgorithm = environmentParams.CryptographyHashAlgorithm;

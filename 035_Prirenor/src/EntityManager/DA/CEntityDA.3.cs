@@ -557,7 +557,7 @@ namespace PrireNor.EntityManager.DA
                     sbColumns.AppendFormat("{0},{1},", "BAInstanceCacheDate", BAInstanceVirtualStatePrefix);
                     sbValues.AppendFormat("@{0},@{1},", "BAInstanceCacheDate", BAInstanceVirtualStatePrefix);
                     AddParameter(dataProvider, "@BAInstanceCacheDate", EDataType.DateTime, 0, dtInstanceCacheDate);
-                    AddParameter(dataProvider, "@BAInstanceVirtualState", EDataType.Int, 0, (int)BAInstanceVirtualState.Created);
+                    AddParameter(dataProvider, "@BAInstanceVirtualState", EDataType.Int, 0, (int)InstanceVirtualStatus.VIRTUAL_CREATED);
                 }
 
                 sbColumns.Append("finalEnt,");

@@ -110,7 +110,7 @@ namespace PrireNor.EntityManager.DA
             {
                 // The move runs only on Oracle, only for LOB-typed columns, and only when the
                 // BIZAGILOBS tablespace exists; in every other case this method does nothing.
-                if (dataProvider.ProviderSubType == EDatabaseSubType.ORACLE && IsLob(dataType) && ExistTablespaceLobs())
+                if (dataProvider.ProviderType == EProviderType.Oracle && IsLob(dataType) && ExistTablespaceLobs())
                 {
                     var sql = string.Format("ALTER TABLE {0} MOVE LOB({1}) STORE AS (TABLESPACE BIZAGILOBS)", tableName, columnName);
                     dataProvider.RunQuery(sql);

@@ -42,7 +42,7 @@ namespace PrireNor.EntityManager.Entities
             // Entity-type records start with an IdCase slot holding null, so reads of IdCase
             // return that stored null instead of falling through to metadata defaults or the base
             // class.
-            if (metadata.Type == Prirenor.BusinessEntities.Entities.EntityType.Entity)
+            if (metadata.Type == Prirenor.Interfaces.Entities.EntityType.Entity)
                 attributevalues.Add("IdCase", null);
         }
 
@@ -131,7 +131,7 @@ namespace PrireNor.EntityManager.Entities
 
         private bool IsSystemEntity(string attributeName)
         {
-            return attributeName.Contains("DisplayName") && getEntityType().Equals((int)Prirenor.BusinessEntities.Entities.EntityType.PrireNorTable);
+            return attributeName.Contains("DisplayName") && getEntityType().Equals((int)Prirenor.Interfaces.Entities.EntityType.PrireNorTable);
         }
 
         private bool IsStakeholderEntity()
@@ -177,7 +177,7 @@ namespace PrireNor.EntityManager.Entities
 
             // Case entities log a plain add-relation action. Every other type also records its own
             // class name and id, so the action can be replayed against this specific owner.
-            if (getEntityType().Value == (int)Prirenor.BusinessEntities.Entities.EntityType.Entity)
+            if (getEntityType().Value == (int)Prirenor.Interfaces.Entities.EntityType.Entity)
                 action = ScopeActionFactory.getAddRelationAction(ret.getId(), path);
             else
                 action = ScopeActionFactory.getAddRelationEntityAction(getClassName(), getId(), ret.getId(), path);
@@ -390,7 +390,7 @@ namespace PrireNor.EntityManager.Entities
                 // "Order_Lines".
                 if (factKey.Equals(fact.LeftEntity.Name + "_" + fact.Name))
                 {
-                    if (fact.RelationType.Equals(FactRelationType.Parent))
+                    if (fact.RelationType.Equals(FactRelationType.Single_Multiple))
                         return true;
                 }
             }
@@ -422,7 +422,7 @@ namespace PrireNor.EntityManager.Entities
             {
                 if (factKey.Equals(fact.LeftEntity.Name + "_" + fact.Name))
                 {
-                    if (fact.RelationType.Equals(FactRelationType.Parent))
+                    if (fact.RelationType.Equals(FactRelationType.Single_Multiple))
                         return fact.Source;
                 }
             }

@@ -543,7 +543,7 @@ namespace PrireNor.EntityManager.Entity
         /// </summary>
         private static IDataProvider GetDataProvider()
         {
-            IDataFactory factory = CDataServiceFactory.getDatabaseFactory();
+            IDataServiceFactory factory = CDataServiceFactory.getDatabaseFactory();
             return factory.createDataProvider(CConfiguration.DefaultConfiguration);
         }
 

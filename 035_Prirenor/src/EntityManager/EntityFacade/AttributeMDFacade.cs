@@ -101,7 +101,7 @@ namespace PrireNor.EntityManager.EntityFacade
                 }
 
                 //Delete Data Column whether the type of entity is composite
-                if (_entity.m_eType == CEntityMD.EEntityType.Composite)
+                if (_entity.m_eType == Prirenor.Interfaces.Entities.EntityType.Composite)
                 {
                     // Composite entities also keep the column in their closed-items table, which
                     // has to be dropped together with the main column.

@@ -404,7 +404,7 @@ namespace PrireNor.EntityManager.EntityFacade
             if (!factMd.IsUsed())
             {
                 // The relation type is set to Unique and saved before the metadata is deleted.
-                factMd.RelationType = FactRelationType.Unique;
+                factMd.RelationType = FactRelationType.Single_Single;
                 factMd.Update();
                 bDeleted = entityMd.GetFactDA().DeleteFactMetadata(factID);
 

@@ -133,7 +133,7 @@ namespace PrireNor.EntityManager.MD
         {
             // Several render types lead to different attribute types. Their underlying data types
             // are chosen later in SelectBasicDataTypeFromAttributeType.
-            _renderTypeToAttributeTypeMapper.Add(RenderType.GRAPHIC_SIGNATURE, EAttributeType.SIGNATURE);
+            _renderTypeToAttributeTypeMapper.Add(RenderType.signature, EAttributeType.SIGNATURE);
             _renderTypeToAttributeTypeMapper.Add(RenderType.IMAGE, EAttributeType.IMAGE);
             // The casts cover legacy render values that have no named member. 100 is the small
             // signature and 101 the small photo, as the summary says.

@@ -90,7 +90,7 @@ namespace PrireNor.EntityManager.PAL
                 return "Image";
             }
 
-            if (att.DisplayType == Prirenor.BusinessEntities.Forms.RenderType.Book)
+            if (att.DisplayType == Prirenor.BusinessEntities.Forms.RenderType.Letter)
             {
                 return "Letter";
             }

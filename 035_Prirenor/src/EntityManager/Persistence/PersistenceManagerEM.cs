@@ -512,7 +512,7 @@ namespace PrireNor.EntityManager.Persistence
                     modified |= add;
                 }
 
-                if (fact == null || fact.RelationType != Prirenor.BusinessEntities.Entities.FactRelationType.Multiple)
+                if (fact == null || fact.RelationType != Prirenor.BusinessEntities.Entities.FactRelationType.Multiple_Multiple)
                     continue;
 
                 var relatedEntity = element as Entities.BaseEntity;
@@ -535,7 +535,7 @@ namespace PrireNor.EntityManager.Persistence
 
             if (fact != null)
             {
-                if (fact.RelationType.Equals(Prirenor.BusinessEntities.Entities.FactRelationType.Multiple)
+                if (fact.RelationType.Equals(Prirenor.BusinessEntities.Entities.FactRelationType.Multiple_Multiple)
                     && fact.RightEntity.Type == Prirenor.Interfaces.Entities.EntityType.NORMAL)
                     clearFact(fact, elements);
             }

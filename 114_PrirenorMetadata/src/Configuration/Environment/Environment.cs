@@ -38,6 +38,10 @@ namespace Prirenor.Metadata.Configuration.Environment
         /// Comma-separated origins allowed by CORS; "*" or empty allows every origin.
         /// </summary>
         public string CorsAllowOrigins { get; set; }
+        // The attribute cryptography settings of the environment (035's AttributeCryptographyParameters).
+        public string CryptographyKeyUrl { get; set; }
+        public string CryptographyEncryptionAlgorithm { get; set; }
+        public string CryptographyHashAlgorithm { get; set; }
 
         /// <summary>Whether push notifications are enabled for the environment (039 AzureNotificationsManager).</summary>
         public bool EnablePushNotifications { get; set; }

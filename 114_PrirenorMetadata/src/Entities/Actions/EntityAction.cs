@@ -27,6 +27,8 @@ namespace Prirenor.Metadata.Entities.Actions
         public MultiplicityType? Multiplicity { get; set; }
 
         public bool Enabled { get; set; }
+        // The action's form opens read-only (035's EntityActionsExpression lists it).
+        public bool FormReadOnly { get; set; }
 
         public Guid? Collection { get; set; }
 

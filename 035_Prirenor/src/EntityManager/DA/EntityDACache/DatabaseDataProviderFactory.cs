@@ -31,7 +31,7 @@ namespace PrireNor.EntityManager.DA.EntityDACache
         {
             // The cache is used only for site or web service contexts outside a stateful
             // environment; every other combination queries the database on each call.
-            bool isSolutionContext = CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Site
+            bool isSolutionContext = CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Web
                 || CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Webservice;
             bool statefullEnvironment = this._businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.StateFull;
 

@@ -17,6 +17,8 @@ using Prirenor.Metadata.ECM;
 using Prirenor.Settings;
 using PrireNor.EntityManager.Util;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using static PrireNor.Defs.CECMStatus;
+using static PrireNor.Defs.CECMEditionState;
 
 namespace PrireNor.EntityManager.Entities.DA
 {

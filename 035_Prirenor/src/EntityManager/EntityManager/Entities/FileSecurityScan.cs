@@ -26,7 +26,7 @@ namespace PrireNor.EntityManager.EntityManager.Entities
             if (isScanEnabled)
             {
                 IScanner scanner = new Scanner();
-                var rootPath = CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Temporal);
+                var rootPath = CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Temporary);
                 var scanResult = scanner.Scan(data, rootPath, fileName);
                 // Only a Dirty result blocks the upload; any other result lets the file through.
                 if (scanResult == ScanResult.Dirty)

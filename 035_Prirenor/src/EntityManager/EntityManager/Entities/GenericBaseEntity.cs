@@ -137,7 +137,7 @@ ActionsToDelete.Add(action);}
 /// Business entity types are referenced by numeric id. All other entity types are referenced by
 /// Guid and must be GenericBaseEntity, otherwise the cast throws.
 /// </summary>
-void setValue(string propertyName,object newValue){if(newValue is BaseEntity entity){var objRefEnt=new BaseEntityReference();switch((EntityType)entity.getEntityType().Value){case EntityType.Master:case EntityType.Detail:case EntityType.Catalog:case EntityType.External:objRefEnt.BusinessKey=entity.getId();objRefEnt.Type=EntityReferenceType.PRIRENOR;objRefEnt.EntityId=entity.getGuidEnt();break;default:objRefEnt.BusinessKey=entity.GetGuid();objRefEnt.EntityId=entity.getGuidEnt();if(((GenericBaseEntity)entity)._isPredefined){objRefEnt.Type=EntityReferenceType.PREDEFINED;}
+void setValue(string propertyName,object newValue){if(newValue is BaseEntity entity){var objRefEnt=new BaseEntityReference();switch((EntityType)entity.getEntityType().Value){case EntityType.Master:case EntityType.Detail:case EntityType.System:case EntityType.External:objRefEnt.BusinessKey=entity.getId();objRefEnt.Type=EntityReferenceType.PRIRENOR;objRefEnt.EntityId=entity.getGuidEnt();break;default:objRefEnt.BusinessKey=entity.GetGuid();objRefEnt.EntityId=entity.getGuidEnt();if(((GenericBaseEntity)entity)._isPredefined){objRefEnt.Type=EntityReferenceType.PREDEFINED;}
 else if(entity is GenericFileUploadRecord){objRefEnt.Type=EntityReferenceType.FILEUPLOAD;}
 else{objRefEnt.Type=EntityReferenceType.ADHOC;}
 break;}

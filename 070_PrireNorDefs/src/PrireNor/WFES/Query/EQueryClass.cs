@@ -11,6 +11,9 @@ namespace PrireNor.WFES.Query{
         WORKITEMS,
         Runtime,
         InstanceExplorer,
+        // Names 035 (the entity manager) uses that this enum lacked; NUMBERS NOT FROM THE TREE.
+        READER,
+        BasicQuery
     }
 
 }

@@ -36,6 +36,38 @@ namespace Prirenor.Interfaces.Entities
         /// <summary>
         /// Case Info entity
         /// </summary>
-        CaseInfo = 6
+        CaseInfo = 6,
+        // Kinds 035 (the entity manager) names that this enum lacked; NUMBERS NOT FROM THE TREE.
+        Auxiliary = 100,
+        Device = 101,
+        Mirror = 102,
+        Remote = 103,
+        Local = 104,
+        Group = 105,
+        Port = 106,
+        SuperTypeParent = 107,
+        SuperTypeChild = 108,
+        Collection = 109,
+        entityType_List = 110,
+        EntityFormType = 111,
+        AuxiliaryClass = 112,
+        Variable = 113,
+        PrirenorAutomaticGeneration = 114,
+        Entity = 115,
+        BAUser = 116,
+        BAStage = 117,
+        Attribute = 118,
+        ExtendedParent = 119,
+        Dynamic = 120,
+        Detail = 121,
+        External = 122,
+        Solution = 123,
+        Workflow = 124,
+        Files = 125,
+        CATALOG = 126,
+        LETTER = 127,
+        NORMAL = 128,
+        Composite = 129,
+        PrireNorTable = 130
     }
 }
