@@ -16,6 +16,8 @@ namespace Prirenor.Settings
         /// <summary>
         /// Unknown sits apart at 99, leaving room for new applications.
         /// </summary>
-        Unknown = 99
+        Unknown = 99,
+        // Used by the entity manager's data provider factory; the number is not from the tree (chosen clear of the others).
+        Webservice = 6
     }
 }

@@ -7,7 +7,10 @@ namespace Prirenor.BusinessEntities.Entities
     {
            Single_Multiple = 1,
            Multiple_Multiple    = 2,
-           Single_Single       = 3
+           Single_Single       = 3,
+           // Used by the entity manager; the numbers are not from the tree (chosen clear of the others).
+           None = 4,
+           Internal = 5
     }
 
 }

@@ -756,6 +756,13 @@ namespace Prirenor.BusinessEntities.Forms
         /// </summary>
         signature = 634,
         tabletsignature = 635,
-        smartphonesignature = 636
+        smartphonesignature = 636,
+
+        // Older render-type names the entity manager uses; the numbers are not from the tree (chosen clear of the others).
+        eMail = 700,
+        MULTILINE_FILE_UPLOAD = 701,
+        ImageCtl = 702,
+        ImageCtlPlus = 703,
+        IMAGE = 704
     }
 }

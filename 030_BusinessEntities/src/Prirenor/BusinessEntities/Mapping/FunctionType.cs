@@ -28,6 +28,9 @@ namespace Prirenor.BusinessEntities.Mapping
         /// <summary>
         /// Define a node of today date variable
         /// </summary>
-        TodayDate = 4
+        TodayDate = 4,
+
+        // Used by the entity manager's XSD generator; the number is not from the tree (chosen clear of the others).
+        Conditionnal = 5
     }
 }

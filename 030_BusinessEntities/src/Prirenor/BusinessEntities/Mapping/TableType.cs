@@ -32,6 +32,9 @@ namespace Prirenor.BusinessEntities.Mapping
         /// <summary>
         /// Represents a user-defined named node
         /// </summary>
-        Custom = 5
+        Custom = 5,
+
+        // Used by the entity manager's XSD generator; the number is not from the tree (chosen clear of the others).
+        ColumnOrArgument = 6
     }
 }

@@ -1,5 +1,6 @@
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
+using Prirenor.UtilCommon.Malware;
 using PrireNor.Defs;
 
 namespace PrireNor.EntityManager.EntityManager.Entities
