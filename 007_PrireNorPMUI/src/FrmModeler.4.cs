@@ -231,13 +231,13 @@ namespace PrireNor.PM.UI {
                     var aux = (ISubProcessElement)activeElement.BpmnElement;
 					// A collapsed subprocess opens inside the same diagram; _isNavigating is set
 					// around the jump because the history entry was already added.
-					if(aux.SubProcessType == SubProcessElementType.Collapsed) {
+					if(aux.SubProcessType == SubProcessElementType.SubProcess) {
 						AddToHistory(flowchart);
 
 						this._isNavigating = true;
 						this.ShowDiagram(flowchart.EditedDiagram, activeElement.BpmnElement as SubProcess);
 						this._isNavigating = false;
-					} else if(aux.SubProcessType == SubProcessElementType.CallActivityCollapsed) {
+					} else if(aux.SubProcessType == SubProcessElementType.CallActivity) {
 						{
 							CallActivity ca = (CallActivity)activeElement.BpmnElement;
 							// A call activity without a target first gets a new diagram and is
@@ -258,7 +258,7 @@ namespace PrireNor.PM.UI {
 								// no navigation follows.
 								if(ActiveDiagram.EditedDiagram.Participants != null && ActiveDiagram.EditedDiagram.Participants.Count > 1) {
 									Process p = ActiveDiagram.EditedDiagram.Participants[1].Process;
-									GraphicalElementEventArgs ge = new GraphicalElementEventArgs(BusinessLogic.Command.CommandType.AssignElementRef.ToString(), id);
+									GraphicalElementEventArgs ge = new GraphicalElementEventArgs(BusinessLogic.Command.CommandType.ChangeElementProperties.ToString(), id);
 									// A clone carries the new reference, so the original element
 									// is changed only by the command.
 									CallActivity cc = (CallActivity)ca.Clone();

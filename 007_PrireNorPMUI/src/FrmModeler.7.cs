@@ -332,7 +332,7 @@ using Image = System.Drawing.Image;
             // ignored.
             switch (commandTypeEvent)
             {
-                case CommandType.AddRootElement:
+                case CommandType.AddDiagram:
                     this.DoDiagramAdded((DiagramEventArgs)args);
                     break;
                 case CommandType.AddElement:
@@ -350,7 +350,7 @@ using Image = System.Drawing.Image;
                 case CommandType.ChangeElementType:
                     this.DoElementTypeChanged((GraphicalElementEventArgs)args);
                     break;
-                case CommandType.RemoveRootElement:
+                case CommandType.RemoveDiagram:
                     this.DoDiagramRemoved((DiagramEventArgs)args);
                     break;
                 case CommandType.RemoveElement:
@@ -411,8 +411,8 @@ using Image = System.Drawing.Image;
         public virtual void OnCustomArtifactTypeEvent(CustomArtifactType customArtifactType, FileEventType fileEventType)
         {
             // Deleted events do not refresh custom artifacts.
-            if (fileEventType == FileEventType.Created ||
-                fileEventType == FileEventType.Modified)
+            if (fileEventType == FileEventType.Create ||
+                fileEventType == FileEventType.Update)
             {
                 this.RefreshCustomArtifacts();
             }
@@ -472,7 +472,7 @@ using Image = System.Drawing.Image;
             if (!locked && tab != this.TabControlDocuments.SelectedTab)
             {
                 notification = NotificationFactory.DefaultFactory.CreateNotification(
-                    NotificationType.FileDeleted,
+                    NotificationType.DiagramRemoved,
                     diagram,
                     null);
                 this._notificationManager.AddNotification(notification);
@@ -517,7 +517,7 @@ using Image = System.Drawing.Image;
 
             switch (fileEventType)
             {
-                case FileEventType.Modified:
+                case FileEventType.Update:
 
                     this.RefreshDiagramFlowCharts(diagram);
 
@@ -533,13 +533,13 @@ using Image = System.Drawing.Image;
                     if (tab == null || tab != this.TabControlDocuments.SelectedTab)
                     {
                         notification = NotificationFactory.DefaultFactory.CreateNotification(
-                            NotificationType.Modified,
+                            NotificationType.DiagramUpdated,
                             diagram,
                             userInfo);
                     }
                     break;
 
-                case FileEventType.Created:
+                case FileEventType.Create:
                     
                     // Diagrams created by the current user raise no notification, so the method
                     // returns before AddNotification.
@@ -549,7 +549,7 @@ using Image = System.Drawing.Image;
                     }
 
                     notification = NotificationFactory.DefaultFactory.CreateNotification(
-                            NotificationType.New,
+                            NotificationType.DiagramCreated,
                             diagram,
                             userInfo);
                 
@@ -592,14 +592,14 @@ using Image = System.Drawing.Image;
             if (diagram.LockInfo.IsLocked)
             {
                 notification = NotificationFactory.DefaultFactory.CreateNotification(
-                    NotificationType.Locked,
+                    NotificationType.DiagramLocked,
                     diagram,
                     userInfo);
             }
             else
             {
                 notification = NotificationFactory.DefaultFactory.CreateNotification(
-                    NotificationType.Unlocked,
+                    NotificationType.DiagramUnlocked,
                     diagram,
                     userInfo);
             }
@@ -625,21 +625,21 @@ using Image = System.Drawing.Image;
             {
                 switch (fileEventType)
                 {
-                    case FileEventType.Created:
+                    case FileEventType.Create:
                         {
                             // Creates a new extended attribute in properties as Master-Detail
                             this._elementProperties.CreateExtendedAttribute(extendedAttribute);
                             break;
                         }
 
-                    case FileEventType.Deleted:
+                    case FileEventType.Delete:
                         {
                             // Removes an extended attribute in properties as Master-Detail
                             this._elementProperties.DeleteExtendedAttribute(extendedAttribute);
                             break;
                         }
 
-                    case FileEventType.Modified:
+                    case FileEventType.Update:
                         {
                             // Updates an extended attribute in properties as Master-Detail
                             this._elementProperties.UpdateExtendedAttribute(extendedAttribute);
@@ -862,7 +862,7 @@ using Image = System.Drawing.Image;
                             if (resp != DialogResult.Yes)
                                 return;
 
-                            DiagramEventArgs e = new DiagramEventArgs(CommandType.RemoveRootElement.ToString(), view.EditedDiagram);
+                            DiagramEventArgs e = new DiagramEventArgs(CommandType.RemoveDiagram.ToString(), view.EditedDiagram);
                             this.OnExecutingCommand(e);
                         }
                         else

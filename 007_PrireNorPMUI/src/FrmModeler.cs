@@ -298,7 +298,7 @@ namespace PrireNor.PM.UI
                     // gives a shape of 48x32.
                     if (elementType.Type == ElementType.CustomArtifact)
                     {
-                        CustomArtifactType artifactType = this._modelerRuntime.CustomArtifactTypes.CustomArtifactTypes[elementType.CustomArtifactTypeId];
+                        CustomArtifactType artifactType = this._modelerRuntime.CustomArtifactTypes.CustomArtifactTypes[elementType.CustomArtifactTypeId.Value];
                         shape.Size = new SizeF(artifactType.Image.Size);
                     }
                     // This drag starts from the stencil, so the static pie-menu flag is cleared

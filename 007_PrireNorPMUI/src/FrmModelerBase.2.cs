@@ -692,13 +692,13 @@ namespace PrireNor.PM.UI {
 		/// </summary>
 		protected void ShowStencilMode(UserMode stencilMode) {
 			switch (stencilMode) {
-				case UserMode.CoreMode: {
+				case UserMode.Basic: {
 					this.btnCoreModeSC.Checked = true;
 					this.btnExtendedModeSC.Checked = false;
 					break;
 				}
 
-				case UserMode.ExtendedMode: {
+				case UserMode.Advanced: {
 					this.btnCoreModeSC.Checked = false;
 					this.btnExtendedModeSC.Checked = true;
 					break;

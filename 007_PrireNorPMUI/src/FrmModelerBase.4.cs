@@ -40,6 +40,7 @@ namespace PrireNor.PM.UI
             // slider and colour pickers. Only the recent-project, mode and language cases read it,
             // so those commands must always come from a ButtonItem or they throw.
             ButtonItem buttonItem = sender as ButtonItem;
+            _formattingFromSecondRibbon = sCommand.EndsWith("2");
 
             switch (sCommand)
             {
@@ -147,7 +148,7 @@ namespace PrireNor.PM.UI
                     // The mode reset runs whether or not a project was opened, so a recent-project
                     // click always leaves the view in Normal mode with the user's
                     // presentation-action preference.
-                    OnChangeMode(BusinessEntities.Common.ViewMode.Normal, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
+                    OnChangeMode(BusinessEntities.Common.ViewMode.Edition, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
                     break;
 
                 case "btnPaste":
@@ -249,13 +250,13 @@ namespace PrireNor.PM.UI
                     if (!btnLock.Checked)
                     {
                         TabItemDiagramBrowser.Visible = false;
-                        OnChangeModeAllDiagrams(ViewMode.Free, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
+                        OnChangeModeAllDiagrams(ViewMode.Browse, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
                         btnLock.Checked = true;
                     }
                     else
                     {
                         TabItemDiagramBrowser.Visible = true;
-                        OnChangeModeAllDiagrams(ViewMode.Normal, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
+                        OnChangeModeAllDiagrams(ViewMode.Edition, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
                         btnLock.Checked = false;
                     }
                     break;
@@ -599,7 +600,7 @@ namespace PrireNor.PM.UI
                     OnSetStyle(EVisualStyle.Blue, Color.Blue);
                     break;
                 case "btnDarkStyle":
-                    OnSetStyle(EVisualStyle.Black, Color.Black);
+                    OnSetStyle(EVisualStyle.Dark, Color.Black);
                     break;
                 case "btnSilverStyle":
                     OnSetStyle(EVisualStyle.Silver, Color.Silver);
@@ -612,11 +613,11 @@ namespace PrireNor.PM.UI
                     // choosing the current mode does nothing. The language cases below follow the
                     // same rule.
                     if (!buttonItem.Checked)
-                        OnSetMode(UserMode.Core);
+                        OnSetMode(UserMode.Basic);
                     break;
                 case "btnExtendedMode":
                     if (!buttonItem.Checked)
-                        OnSetMode(UserMode.Extended);
+                        OnSetMode(UserMode.Advanced);
                     break;
                 
                 /* Language */
@@ -692,7 +693,7 @@ namespace PrireNor.PM.UI
                     // After a model is created or opened, the view is forced back to Normal mode
                     // using the user's presentation-action preference, which undoes any Free or
                     // presentation mode left over from before.
-                    OnCreateModel(); OnChangeMode(ViewMode.Normal, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
+                    OnCreateModel(); OnChangeMode(ViewMode.Edition, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
                     break;
                 case "btnNewBlankModel":
                     // btnNewBlankModel, btnNewCollaborationModel and btnCreateProject all pass the
@@ -700,21 +701,21 @@ namespace PrireNor.PM.UI
                     // whether a collaboration model is created, whichever button started the
                     // command.
                     OnCreateModel(btnNewCollaborationModel.Checked); 
-                    OnChangeMode(ViewMode.Normal, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
+                    OnChangeMode(ViewMode.Edition, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
                     break;
                 case "btnNewCollaborationModel":
                     OnCreateModel(btnNewCollaborationModel.Checked);
-                    OnChangeMode(ViewMode.Normal, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
+                    OnChangeMode(ViewMode.Edition, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
                     break;
                 case "btnCreateProject":
                     OnCreateModel(btnNewCollaborationModel.Checked);
-                    OnChangeMode(ViewMode.Normal, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
+                    OnChangeMode(ViewMode.Edition, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
                     break;
                 case "btnOpenStart":
                 case "btnOpen":
                 case "btnOpenModelFile":
                     OnOpenProject();
-                    OnChangeMode(ViewMode.Normal, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
+                    OnChangeMode(ViewMode.Edition, _modelerRuntime.Preferences.UserPrefs.ShowPresentationActions);
 					break;
                 case "btnSaveStart":
                 case "btnSave":
@@ -739,7 +740,7 @@ namespace PrireNor.PM.UI
                     OnSetStyle(EVisualStyle.Blue, Color.Blue);
                     break;
                 case "btnDarkStyleSC":
-                    OnSetStyle(EVisualStyle.Black, Color.Black);
+                    OnSetStyle(EVisualStyle.Dark, Color.Black);
                     break;
                 case "btnSilverStyleSC":
                     OnSetStyle(EVisualStyle.Silver, Color.Silver);
@@ -749,11 +750,11 @@ namespace PrireNor.PM.UI
 
                 case "btnCoreModeSC":
                     if (!buttonItem.Checked)
-                        OnSetMode(UserMode.Core);
+                        OnSetMode(UserMode.Basic);
                     break;
                 case "btnExtendedModeSC":
                     if (!buttonItem.Checked)
-                        OnSetMode(UserMode.Extended);
+                        OnSetMode(UserMode.Advanced);
                     break;
 
                 /* Languages */

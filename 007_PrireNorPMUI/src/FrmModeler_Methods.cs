@@ -729,7 +729,7 @@ namespace PrireNor.PM.UI
                         }
                         else
                         {
-                            IConnectingObject obj = ((ConnectingShape)element).BpmnConnectingObject;
+                            IConnectingObject obj = (IConnectingObject)((ConnectingShape)element).BpmnConnectingObject;
                             baseElement = (BaseElement)obj;
                         }
                     }

@@ -435,7 +435,7 @@ namespace PrireNor.PM.UI
 
                                 // Header parts are joined with a trailing "|" after each part. Two
                                 // parts "A" and "B" give "A|B|".
-                                StringCollection headerItemCollection = pageHeaderFooter.Header.Content;
+                                List<string> headerItemCollection = pageHeaderFooter.Header.Content;
                                 string headerData = string.Empty;
                                 for (int index = 0; index < headerItemCollection.Count; index++)
                                 {
@@ -449,7 +449,7 @@ namespace PrireNor.PM.UI
                                 {
                                     headerData = headerData ?? "";
                                 }
-                                StringCollection footerItemCollection = pageHeaderFooter.Footer.Content;
+                                List<string> footerItemCollection = pageHeaderFooter.Footer.Content;
                                 string footerData = string.Empty;
                                 // Footer parts are joined the same way as the header. An empty
                                 // footer gives an empty string.

@@ -155,7 +155,7 @@ namespace PrireNor.Organization
             return
                 CEntityManagerMD.GetEntityMD("WFUSER")
                     .AddAttribute(userProperty.CatalogName, userProperty.DisplayName, string.Empty, string.Empty,
-                        simpleDataInfo.Key, renderType, simpleDataInfo.Value, userProperty.CatalogName);
+                        simpleDataInfo.Key, renderType, simpleDataInfo.Value, userProperty.CatalogName, -1);
         }
 
         // Creates a Attribute on Entity_WFUSER

@@ -44,6 +44,10 @@ namespace Crainiate.ERM4
     public class Runtime
     {
         /// <summary>Whether the line being drawn may dock on the element under the mouse.</summary>
+        /// <summary>The diagram this runtime serves.</summary>
+        public Diagram Diagram { get; set; }
+        /// <summary>Whether selected elements may be deleted.</summary>
+        public bool Delete { get; set; } = true;
         public virtual bool CanDock(Diagram.MouseElements mouseElements) { return mouseElements != null && mouseElements.MouseMoveElement is Shape; }
 
         /// <summary>The editor shown when a label is edited in place.</summary>
@@ -142,6 +146,8 @@ namespace Crainiate.ERM4
     {
         public RenderList Highlights { get; set; } = new RenderList();
         public GraphicsPath DecorationPath { get; set; }
+        /// <summary>The rubber-band selection rectangle being dragged (empty when none).</summary>
+        public Rectangle SelectionRectangle { get; set; }
 
         protected override void OnPostRender(Graphics graphics)
         {
@@ -182,10 +188,38 @@ namespace Crainiate.ERM4
         public bool Visible { get; set; } = true;
     }
 
+    /// <summary>Handles of an element.</summary>
+    public class Handles : List<Handle> { }
+
+    /// <summary>Space kept free around the diagram's drawing.</summary>
+    public class Margin
+    {
+        public Margin(float left, float top, float right, float bottom) { Left = left; Top = top; Right = right; Bottom = bottom; }
+        public float Left { get; set; }
+        public float Top { get; set; }
+        public float Right { get; set; }
+        public float Bottom { get; set; }
+    }
+
+    /// <summary>Settings shared by all diagrams of the process.</summary>
+    public class Component
+    {
+        private static readonly Component _instance = new Component();
+        public static Component Instance { get { return _instance; } }
+        /// <summary>Outline of a sizing handle (a 6x6 square centred on 0,0).</summary>
+        public GraphicsPath DefaultHandlePath { get; } = CreateHandlePath();
+        public Pen HighlightPen { get; } = new Pen(Color.Red, 2f);
+        /// <summary>Whether exports are clipped to the drawing.</summary>
+        public bool ClipExport { get; set; } = true;
+        private static GraphicsPath CreateHandlePath() { GraphicsPath p = new GraphicsPath(); p.AddRectangle(new RectangleF(-3, -3, 6, 6)); return p; }
+    }
+
     /// <summary>A picture shown inside a shape.</summary>
     public class Image
     {
         public Image(System.Drawing.Image bitmap) { Bitmap = bitmap; }
+        /// <summary>Offset of the picture inside the shape.</summary>
+        public PointF Location { get; set; }
         public System.Drawing.Image Bitmap { get; set; }
     }
 
@@ -197,6 +231,19 @@ namespace Crainiate.ERM4
 
         protected Element() { }
         protected Element(SerializationInfo info, StreamingContext context) { }
+        /// <summary>Copy constructor: the prototype's key, look and layer.</summary>
+        protected Element(Element prototype)
+        {
+            Key = prototype.Key; Tag = prototype.Tag; _visible = prototype._visible; BorderColor = prototype.BorderColor;
+            BorderWidth = prototype.BorderWidth; BorderStyle = prototype.BorderStyle; DrawShadow = prototype.DrawShadow;
+            Tooltip = prototype.Tooltip; Opacity = prototype.Opacity; Layer = prototype.Layer; AllowMove = prototype.AllowMove;
+        }
+        /// <summary>The copy of the element being moved or sized while a mouse action runs (null otherwise).</summary>
+        public Element UpdateElement { get; set; }
+        /// <summary>Replaces the element's handles.</summary>
+        protected void SetHandles(Handles handles) { Handles.Clear(); if (handles != null) Handles.AddRange(handles); }
+        /// <summary>The render pass of the diagram holding the element (null when not on a diagram).</summary>
+        protected IRender RenderFromContainer() { Diagram diagram = Container as Diagram; return diagram == null ? null : diagram.Render; }
 
         public string Key { get; set; }
         public object Tag { get; set; }
@@ -237,7 +284,7 @@ namespace Crainiate.ERM4
         private IContainer _container;
 
         public virtual IContainer Container { get { return _container; } }
-        internal void SetContainer(IContainer container) { _container = container; }
+        protected internal void SetContainer(IContainer container) { _container = container; }
 
         /// <summary>The smallest rectangle holding the element, in diagram units.</summary>
         public abstract RectangleF Rectangle { get; }
@@ -271,6 +318,15 @@ namespace Crainiate.ERM4
 
         protected SolidElement() { }
         protected SolidElement(SerializationInfo info, StreamingContext context) : base(info, context) { }
+        protected SolidElement(SolidElement prototype) : base(prototype)
+        {
+            _location = prototype._location; _size = prototype._size; BackColor = prototype.BackColor; GradientColor = prototype.GradientColor;
+            DrawGradient = prototype.DrawGradient; DrawBackground = prototype.DrawBackground; DrawBorder = prototype.DrawBorder; Clip = prototype.Clip;
+            AllowScale = prototype.AllowScale; KeepAspect = prototype.KeepAspect; GradientMode = prototype.GradientMode; Image = prototype.Image;
+            Label = prototype.Label == null ? null : new TextLabel(prototype.Label); MinimumSize = prototype.MinimumSize; MaximumSize = prototype.MaximumSize;
+            AllowRotate = prototype.AllowRotate;
+        }
+        public bool AllowRotate { get; set; }
 
         public virtual Color BackColor { get; set; } = Color.White;
         public virtual Color GradientColor { get; set; } = Color.White;
@@ -285,6 +341,8 @@ namespace Crainiate.ERM4
         public LinearGradientMode GradientMode { get; set; } = LinearGradientMode.Vertical;
         public virtual TextLabel Label { get; set; }
         public Image Image { get; set; }
+        /// <summary>The area inside the outline that holds the label and image.</summary>
+        public virtual RectangleF InternalRectangle { get { return Rectangle; } }
         public virtual SizeF MinimumSize { get; set; } = new SizeF(8, 8);
         public virtual SizeF MaximumSize { get; set; } = new SizeF(10000, 10000);
 
@@ -382,6 +440,7 @@ namespace Crainiate.ERM4
         public Shape() { }
         public Shape(float x, float y, float width, float height) { Location = new PointF(x, y); Size = new SizeF(width, height); }
         protected Shape(SerializationInfo info, StreamingContext context) : base(info, context) { }
+        public Shape(Shape prototype) : base(prototype) { StencilStyle = prototype.StencilStyle; }
 
         public ShapeStyle StencilStyle { get; set; }
         public Ports Ports { get; } = new Ports();
@@ -421,17 +480,18 @@ namespace Crainiate.ERM4
     {
         public ComplexShape() { }
         protected ComplexShape(SerializationInfo info, StreamingContext context) : base(info, context) { }
+        public ComplexShape(ComplexShape prototype) : base(prototype) { }
 
         public Elements Children { get; } = new Elements();
 
         protected internal override void Render(Graphics graphics, IRender render)
         {
             base.Render(graphics, render);
-            foreach (Element child in Children) if (child.Visible) child.Render(graphics, render);
+            foreach (Element child in Children.Values) if (child.Visible) child.Render(graphics, render);
         }
     }
 
-    public enum PortOrientation { North, East, South, West }
+    public enum PortOrientation { North, East, South, West, Top = North, Right = East, Bottom = South, Left = West, Up = North }
 
     /// <summary>A docking point on a shape's side, at a percentage along it.</summary>
     [Serializable]
@@ -441,8 +501,16 @@ namespace Crainiate.ERM4
         public Port(Shape parent) { Parent = parent; }
         public Port(PortOrientation orientation, float percent) { Orientation = orientation; Percent = percent; }
         protected Port(SerializationInfo info, StreamingContext context) : base(info, context) { }
+        public Port(float percent) { Percent = percent; }
+        public Port(PortOrientation orientation) { Orientation = orientation; }
+        public Port(Port prototype) : base(prototype)
+        {
+            Orientation = prototype.Orientation; Style = prototype.Style; Alignment = prototype.Alignment;
+            Percent = prototype.Percent; Width = prototype.Width; Height = prototype.Height;
+        }
 
-        public Shape Parent { get; set; }
+        /// <summary>The shape (or line) the port belongs to.</summary>
+        public Element Parent { get; set; }
         public PortOrientation Orientation { get; set; }
         public PortStyle Style { get; set; }
         public PortAlignment Alignment { get; set; }
@@ -509,9 +577,23 @@ namespace Crainiate.ERM4
 
     /// <summary>A line end's decoration (the arrow head of a flow).</summary>
     [Serializable]
-    public class Marker : ISerializable, ICloneable
+    public abstract class MarkerBase
+    {
+        /// <summary>Whether the marker is centred on the line end (rather than ending at it).</summary>
+        public bool Centered { get; set; }
+        public bool DrawBackground { get; set; }
+        public float Width { get; set; } = 8f;
+        public float Height { get; set; } = 10f;
+    }
+
+    [Serializable]
+    public class Marker : MarkerBase, ISerializable, ICloneable
     {
         public Marker() { }
+        public Marker(Marker prototype) { BorderColor = prototype.BorderColor; BackColor = prototype.BackColor; Style = prototype.Style; Centered = prototype.Centered; DrawBackground = prototype.DrawBackground; Path = prototype.Path; }
+        /// <summary>Custom outline of the marker.</summary>
+        public GraphicsPath Path { get; private set; }
+        protected void SetPath(GraphicsPath path) { Path = path; }
         public Color BorderColor { get; set; } = Color.Black;
         public Color BackColor { get; set; } = Color.Black;
         public virtual void GetObjectData(SerializationInfo info, StreamingContext context) { info.AddValue("Style", Style); }
@@ -520,7 +602,7 @@ namespace Crainiate.ERM4
         public virtual void Render(Graphics graphics, PointF tip, PointF from, Color color, float width) { }
     }
 
-    public enum MarkerStyle { Arrow, Ellipse, Diamond, Custom }
+    public enum MarkerStyle { Arrow, Ellipse, Diamond, Custom, Circle }
 
     /// <summary>An arrow head, filled or open.</summary>
     [Serializable]
@@ -529,11 +611,9 @@ namespace Crainiate.ERM4
         public Arrow() : this(true) { }
         public Arrow(bool drawBackground) { DrawBackground = drawBackground; }
         protected Arrow(SerializationInfo info, StreamingContext context) { }
+        public Arrow(Arrow prototype) : base(prototype) { Inset = prototype.Inset; Width = prototype.Width; Height = prototype.Height; }
 
-        public bool DrawBackground { get; set; }
         public float Inset { get; set; }
-        public float Width { get; set; } = 8f;
-        public float Height { get; set; } = 10f;
 
         /// <summary>Builds the marker's outline for the given size and inset.</summary>
         protected virtual void DrawPath(float width, float height, float inset) { Width = width; Height = height; Inset = inset; }
@@ -583,11 +663,20 @@ namespace Crainiate.ERM4
         public Line(PointF start, PointF end) { Start = new Origin(start); End = new Origin(end); }
         public Line(Shape start, Shape end) { Start = new Origin(start); End = new Origin(end); }
         protected Line(SerializationInfo info, StreamingContext context) : base(info, context) { Start = new Origin(); End = new Origin(); }
+        public Line(Line prototype) : base(prototype)
+        {
+            Start = new Origin(prototype.Start.Location); End = new Origin(prototype.End.Location);
+            Points = (ArrayList)prototype.Points.Clone(); Label = prototype.Label == null ? null : new TextLabel(prototype.Label);
+        }
+        /// <summary>Sets the line's route points.</summary>
+        protected void SetPoints(ArrayList points) { Points = points ?? new ArrayList(); OnElementInvalid(); }
 
         public Origin Start { get; set; }
         public Origin End { get; set; }
         public ArrayList Points { get; set; } = new ArrayList();
         public virtual TextLabel Label { get; set; }
+        /// <summary>Ports on the line other lines can dock to, by key.</summary>
+        public Ports Ports { get; } = new Ports();
 
         /// <summary>Called when an origin moved or its docked element changed.</summary>
         protected virtual void OnOriginInvalid(object sender) { OnElementInvalid(); }
@@ -662,8 +751,15 @@ namespace Crainiate.ERM4
         public Connector() { }
         public Connector(Shape start, Shape end) : base(start, end) { }
         protected Connector(SerializationInfo info, StreamingContext context) : base(info, context) { }
+        public Connector(Connector prototype) : base(prototype) { Jump = prototype.Jump; Rounded = prototype.Rounded; SmoothingMode = prototype.SmoothingMode; }
+        /// <summary>Draw a hop where the connector crosses another / round its corners / smoothing of its drawing.</summary>
+        public bool Jump { get; set; }
+        public bool Rounded { get; set; }
+        public SmoothingMode SmoothingMode { get; set; } = SmoothingMode.AntiAlias;
 
         protected virtual void CalculateRoute() { }
+        /// <summary>Routes the connector again and redraws it.</summary>
+        public void Route() { CalculateRoute(); OnElementInvalid(); }
 
         /// <summary>Where the connector starts and ends, after routing.</summary>
         public PointF FirstPoint { get { PointF[] p = PathPoints; return p[0]; } }
@@ -693,6 +789,7 @@ namespace Crainiate.ERM4
         }
 
         public bool ContainsKey(string key) { return key != null && _byKey.ContainsKey(key); }
+        public bool Contains(string key) { return ContainsKey(key); }
         public bool Contains(Element element) { return _list.Contains(element); }
 
         public void Remove(string key)
@@ -711,8 +808,9 @@ namespace Crainiate.ERM4
             Changed?.Invoke(this, EventArgs.Empty);
         }
 
-        public IEnumerator<Element> GetEnumerator() { return _list.GetEnumerator(); }
-        IEnumerator IEnumerable.GetEnumerator() { return _list.GetEnumerator(); }
+        IEnumerator<Element> IEnumerable<Element>.GetEnumerator() { return _list.GetEnumerator(); }
+        /// <summary>Enumerates key/element pairs (DictionaryEntry), as the real keyed collection does; Values lists the elements.</summary>
+        public IEnumerator GetEnumerator() { foreach (Element e in _list) yield return new DictionaryEntry(e.Key, e); }
     }
 
     /// <summary>The render pass: draws a diagram's lines then shapes at its zoom, then OnPostRender.</summary>
@@ -728,6 +826,8 @@ namespace Crainiate.ERM4
         public float Zoom { get; set; } = 100f;
         public bool Greyscale { get; set; }
         public float ZoomFactor { get { return Zoom / 100f; } }
+        /// <summary>Whether the selection handles are drawn.</summary>
+        public bool DrawSelections { get; set; } = true;
         public float ScaleFactor { get; set; } = 1f;
         public Diagram Diagram { get; set; }
         public RectangleF RenderRectangle { get; set; }
@@ -737,9 +837,9 @@ namespace Crainiate.ERM4
         {
             _renderList.Clear();
             if (Diagram == null) return;
-            foreach (Element e in Diagram.Lines) if (e.Visible && (rect.IsEmpty || e.Rectangle.IntersectsWith(rect) || e.Rectangle.Width == 0 || e.Rectangle.Height == 0)) _renderList.Add(e);
+            foreach (Element e in Diagram.Lines.Values) if (e.Visible && (rect.IsEmpty || e.Rectangle.IntersectsWith(rect) || e.Rectangle.Width == 0 || e.Rectangle.Height == 0)) _renderList.Add(e);
             List<Element> shapes = new List<Element>();
-            foreach (Element e in Diagram.Shapes) if (e.Visible && (rect.IsEmpty || e.Rectangle.IntersectsWith(rect))) shapes.Add(e);
+            foreach (Element e in Diagram.Shapes.Values) if (e.Visible && (rect.IsEmpty || e.Rectangle.IntersectsWith(rect))) shapes.Add(e);
             if (sort) shapes.Sort((a, b) => a.ZOrder.CompareTo(b.ZOrder));
             _renderList.AddRange(shapes);
         }
@@ -761,7 +861,7 @@ namespace Crainiate.ERM4
     }
 
     /// <summary>The diagram control: shapes and lines drawn at Zoom percent, scrolled over DiagramSize.</summary>
-    public class Diagram : ScrollableControl, IContainer
+    public class Diagram : ContainerControl, IContainer
     {
         private float _zoom = 100f;
         private Size _diagramSize = new Size(1000, 1000);
@@ -782,6 +882,59 @@ namespace Crainiate.ERM4
 
         public Elements Shapes { get; } = new Elements();
         public Elements Lines { get; } = new Elements();
+        /// <summary>The shapes, then the lines.</summary>
+        /// <summary>The selected shapes and lines.</summary>
+        public Elements SelectedElements() { Elements selected = new Elements(); foreach (Element e in Elements) if (e.Selected) selected.Add(e.Key ?? Guid.NewGuid().ToString(), e); return selected; }
+        /// <summary>The printed page area in diagram units.</summary>
+        public Rectangle PageRectangle { get { return new Rectangle(Point.Empty, DiagramSize); } }
+        public new Margin Margin { get; set; } = new Margin(0, 0, 0, 0);
+        public List<Element> Elements { get { List<Element> all = new List<Element>(Shapes.Values); all.AddRange(Lines.Values); return all; } }
+        /// <summary>Scrolls the diagram so the element is in view.</summary>
+        public void ScrollToElement(Element element)
+        {
+            if (element == null) return;
+            RectangleF r = element.Rectangle;
+            AutoScrollPosition = new Point((int)(r.X * _zoom / 100f), (int)(r.Y * _zoom / 100f));
+        }
+        /// <summary>Removes the shape or line from the diagram.</summary>
+        public virtual void RemoveElement(Element element)
+        {
+            if (element == null) return;
+            if (element is Line) Lines.Remove(element.Key); else Shapes.Remove(element.Key);
+        }
+        /// <summary>Whether the grid is drawn / shapes snap to it (drawing and snapping not modelled).</summary>
+        public bool DrawGrid { get; set; } = true;
+        public bool AlignGrid { get; set; }
+        private TextLabel _editedLabel;
+        /// <summary>Starts editing the label in place: the runtime's label editor is put first among the child controls.</summary>
+        public virtual ILabelEdit StartEdit(TextLabel label)
+        {
+            StopEdit();
+            ILabelEdit edit = Runtime.CreateLabelEdit();
+            edit.Text = label.Text;
+            Control control = edit as Control;
+            if (control != null)
+            {
+                _editedLabel = label;
+                Controls.Add(control);
+                Controls.SetChildIndex(control, 0);
+                control.Focus();
+            }
+            return edit;
+        }
+        /// <summary>Ends label editing: the edited text goes back to the label and the editor is removed.</summary>
+        public virtual void StopEdit()
+        {
+            ILabelEdit edit = Controls.Count > 0 ? Controls[0] as ILabelEdit : null;
+            if (edit != null)
+            {
+                if (_editedLabel != null) _editedLabel.Text = edit.Text;
+                Control control = (Control)edit;
+                Controls.Remove(control);
+                control.Dispose();
+            }
+            _editedLabel = null;
+        }
 
         /// <summary>The current render pass and its list of elements to draw.</summary>
         public Render Render { get { return _render; } }
@@ -884,8 +1037,8 @@ namespace Crainiate.ERM4
         /// <summary>Selects (or clears the selection of) every shape and line.</summary>
         public void SelectElements(bool selected)
         {
-            foreach (Element e in Shapes) e.Selected = selected;
-            foreach (Element e in Lines) e.Selected = selected;
+            foreach (Element e in Shapes.Values) e.Selected = selected;
+            foreach (Element e in Lines.Values) e.Selected = selected;
             OnSelectedChanged();
             Invalidate();
         }
@@ -949,8 +1102,11 @@ namespace Crainiate.ERM4
             if (element != null) OnElementMouseUp(element, e); else OnDiagramMouseUp(e);
         }
 
-        public Runtime Runtime { get; set; } = new Runtime();
+        private Runtime _runtime;
+        /// <summary>The runtime of the diagram (its Diagram points back here).</summary>
+        public Runtime Runtime { get { if (_runtime == null) Runtime = new Runtime(); return _runtime; } set { _runtime = value; if (value != null) value.Diagram = this; } }
 
+        public void SetRender(IRender render) { SetRender((Render)render); }
         public void SetRender(Render render) { _render = render ?? new Render(); _render.Diagram = this; Invalidate(); }
 
         private void UpdateScrollSize()
@@ -962,8 +1118,8 @@ namespace Crainiate.ERM4
         public void RenderElements(Graphics graphics)
         {
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
-            foreach (Element line in Lines) if (line.Visible) line.Render(graphics, _render);
-            foreach (Element shape in Shapes) if (shape.Visible) shape.Render(graphics, _render);
+            foreach (Element line in Lines.Values) if (line.Visible) line.Render(graphics, _render);
+            foreach (Element shape in Shapes.Values) if (shape.Visible) shape.Render(graphics, _render);
         }
 
         /// <summary>The diagram drawn at actual size on a bitmap, written in the format given.</summary>
@@ -1006,6 +1162,7 @@ namespace Crainiate.ERM4.Flowcharting
     public class Flowchart : Diagram
     {
     }
+
 }
 
 namespace Crainiate.ERM4.Renderers

@@ -14,6 +14,7 @@ namespace Crainiate.ERM4
         }
 
         public Element Element { get; private set; }
+        public Element Value { get { return Element; } }
     }
 
     public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);

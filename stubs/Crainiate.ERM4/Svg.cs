@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Drawing.Drawing2D;
 using System.Globalization;
 using System.Xml;
 
@@ -87,8 +88,8 @@ namespace Crainiate.ERM4.Svg
         {
             DocumentElement.SetAttribute("width", diagram.DiagramSize.Width.ToString(CultureInfo.InvariantCulture));
             DocumentElement.SetAttribute("height", diagram.DiagramSize.Height.ToString(CultureInfo.InvariantCulture));
-            foreach (Element e in diagram.Lines) FormatterFor(e)?.WriteElement(this, e);
-            foreach (Element e in diagram.Shapes) FormatterFor(e)?.WriteElement(this, e);
+            foreach (Element e in diagram.Lines.Values) FormatterFor(e)?.WriteElement(this, e);
+            foreach (Element e in diagram.Shapes.Values) FormatterFor(e)?.WriteElement(this, e);
         }
 
         private Formatter FormatterFor(Element element)
@@ -120,6 +121,89 @@ namespace Crainiate.ERM4.Svg
         public XmlNode Node { get; private set; }
         public void SetNode(XmlNode node) { Node = node; }
         public virtual void WriteElement(SvgDocument document, Element element) { }
+        /// <summary>Ids of the definition, class and clip path written for the current element.</summary>
+        protected string DefinitionId { get; set; }
+        protected string ClassId { get; set; }
+        protected string ClipId { get; set; }
+    }
+
+    /// <summary>Writes a port (ports are not drawn in the export).</summary>
+    public class PortFormatter : Formatter { }
+
+    /// <summary>An element outline as an SVG path definition.</summary>
+    public class Definition
+    {
+        private static int _count;
+        private readonly GraphicsPath _path;
+        public Definition(GraphicsPath path) { _path = path; }
+        public string ExtractDefinition()
+        {
+            System.Text.StringBuilder d = new System.Text.StringBuilder();
+            if (_path != null && _path.PointCount > 0)
+            {
+                PointF[] pts = _path.PathPoints;
+                for (int i = 0; i < pts.Length; i++) d.Append(i == 0 ? "M" : " L").Append(Num(pts[i].X)).Append(' ').Append(Num(pts[i].Y));
+                d.Append(" Z");
+            }
+            return "<path xmlns=\"http://www.w3.org/2000/svg\" id=\"d" + (++_count).ToString(CultureInfo.InvariantCulture) + "\" d=\"" + d + "\" />";
+        }
+        internal static string Num(float v) { return v.ToString(CultureInfo.InvariantCulture); }
+    }
+
+    /// <summary>The CSS style of a solid element (fill, border, optional gradient and clip path).</summary>
+    public class Style
+    {
+        private readonly SolidElement _solid;
+        public Style() { }
+        public Style(SolidElement solid) { _solid = solid; }
+        public string ClipPathId { get; set; }
+        /// <summary>The gradient definition the style refers to ("" when none).</summary>
+        public string LinearGradient { get { return string.Empty; } }
+        public string GetStyle()
+        {
+            string s = _solid == null ? string.Empty
+                : "fill:" + ColorTranslator.ToHtml(_solid.BackColor) + ";stroke:" + ColorTranslator.ToHtml(_solid.BorderColor) + ";stroke-width:" + Definition.Num(_solid.BorderWidth) + ";";
+            if (!string.IsNullOrEmpty(ClipPathId)) s += "clip-path:url(#" + ClipPathId + ");";
+            return s;
+        }
+    }
+
+    /// <summary>The image of a solid element as an SVG image fragment.</summary>
+    public class ImageRef
+    {
+        public SolidElement SolidElement { get; set; }
+        public Image Image { get; set; }
+        public string ExtractImage()
+        {
+            RectangleF r = SolidElement.Rectangle;
+            return "<image xmlns=\"http://www.w3.org/2000/svg\" id=\"" + SolidElement.Key + "Image\" x=\"" + Definition.Num(r.X) + "\" y=\"" + Definition.Num(r.Y)
+                + "\" width=\"" + Definition.Num(r.Width) + "\" height=\"" + Definition.Num(r.Height) + "\" />";
+        }
+    }
+
+    /// <summary>A text label laid out in a rectangle, as an SVG text element.</summary>
+    public class Text
+    {
+        public TextLabel Label { get; set; }
+        public RectangleF LayoutRectangle { get; set; }
+        public string GetStyle() { return GetStyle(null); }
+        public string GetStyle(string clipId)
+        {
+            string s = "font-family:" + Label.FontName + ";font-size:" + Definition.Num(Label.FontSize) + "pt;color:" + ColorTranslator.ToHtml(Label.Color) + ";";
+            if (Label.Bold) s += "font-weight:bold;";
+            if (Label.Italic) s += "font-style:italic;";
+            if (!string.IsNullOrEmpty(clipId)) s += "clip-path:url(#" + clipId + ");";
+            return s;
+        }
+        public string ExtractText(float x, float y, string id)
+        {
+            RectangleF r = LayoutRectangle;
+            string anchor = Label.Alignment == StringAlignment.Near ? "start" : Label.Alignment == StringAlignment.Far ? "end" : "middle";
+            float tx = x + (Label.Alignment == StringAlignment.Near ? r.Left : Label.Alignment == StringAlignment.Far ? r.Right : r.Left + r.Width / 2);
+            float ty = y + r.Top + r.Height / 2;
+            return "<text xmlns=\"http://www.w3.org/2000/svg\" id=\"" + id + "\" class=\"\" x=\"" + Definition.Num(tx) + "\" y=\"" + Definition.Num(ty)
+                + "\" text-anchor=\"" + anchor + "\">" + System.Security.SecurityElement.Escape(Label.Text ?? string.Empty) + "</text>";
+        }
     }
 
     /// <summary>Writes a solid element as a path with its fill and border.</summary>

@@ -68,6 +68,9 @@ namespace DevComponents.DotNetBar
         }
 
         public SubItemsCollection Items { get { return _items; } }
+        /// <summary>The item of the bar with the name given (null when none).</summary>
+        public BaseItem GetItem(string name) { foreach (BaseItem item in _items) if (item.Name == name) return item; return null; }
+        public eBarState BarState { get; set; } = eBarState.Expanded;
         public bool AntiAlias { get; set; }
         public bool AutoHide { get; set; }
         public bool CloseSingleTab { get; set; }
@@ -315,6 +318,8 @@ namespace DevComponents.DotNetBar
 
         internal SuperTabStrip() { Dock = DockStyle.Top; GripStyle = ToolStripGripStyle.Hidden; }
         public Font SelectedTabFont { get; set; }
+        /// <summary>The tab at the point of the strip (null when none).</summary>
+        public BaseItem HitTest(int x, int y) { ToolStripItem item = GetItemAt(x, y); return item == null ? null : item.Tag as BaseItem; }
         public ColorScheme ColorScheme { get; } = new ColorScheme();
     }
 
@@ -377,6 +382,7 @@ namespace DevComponents.DotNetBar
         }
 
         public SubItemsCollection Tabs { get { return _tabs; } }
+        public SuperTabStrip TabStrip { get { return _strip; } }
         public SuperTabControlBox ControlBox { get; } = new SuperTabControlBox();
         public bool ReorderTabsEnabled { get; set; }
         public bool TabsVisible { get { return _strip.Visible; } set { _strip.Visible = value; } }
@@ -404,6 +410,7 @@ namespace DevComponents.DotNetBar
                 tab.TabStripItem = _stripItem;
                 ToolStripButton b = new ToolStripButton(tab.Text) { Visible = tab.Visible };
                 b.Click += (s, e) => SelectedTab = tab;
+                b.Tag = tab;
                 _strip.Items.Add(b);
             }
             if (_selected == null && _tabs.Count > 0) _selected = _tabs[0] as SuperTabItem;

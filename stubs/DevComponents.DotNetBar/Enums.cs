@@ -4,6 +4,7 @@
 namespace DevComponents.DotNetBar
 {
     public enum eButtonColor { Flat, BlueOrb, MagentaWithBackground, BlueWithBackground, Magenta, Office2007WithBackground, OrangeWithBackground, Orange, Blue }
+    public enum eBarState { Expanded, Collapsed }
     public enum eCornerType { Square, Rounded, Diagonal, Rectangular }
     public enum eStyleTextAlignment { Near, Center, Far }
     public enum eColorSchemePart

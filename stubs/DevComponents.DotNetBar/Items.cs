@@ -20,6 +20,7 @@ namespace DevComponents.DotNetBar
         public BaseItem() { _subItems = new SubItemsCollection(this); }
 
         public string Name { get; set; }
+        public ShortcutsCollection Shortcuts { get; } = new ShortcutsCollection();
         public virtual string Text { get { return _text; } set { _text = value; OnChanged(); } }
         public object Tag { get; set; }
         public bool Visible { get { return _visible; } set { _visible = value; OnChanged(); } }
@@ -90,11 +91,13 @@ namespace DevComponents.DotNetBar
         public ButtonItem(string name, string text) { Name = name; Text = text; }
 
         public bool AutoCheckOnClick { get; set; }
+        /// <summary>The control shown in the button's popup (null while none is open).</summary>
+        public Control PopupControl { get; set; }
+        public void ClosePopup() { PopupControl?.Hide(); PopupControl = null; }
         public bool AutoExpandOnClick { get; set; }
         public eButtonStyle ButtonStyle { get; set; }
         public ePopupAnimation PopupAnimation { get; set; }
         public eImagePosition ImagePosition { get; set; }
-        public ShortcutsCollection Shortcuts { get; } = new ShortcutsCollection();
         public bool SuspendLayout { get; set; }
         public ShapeDescriptor Shape { get; set; }
         public Image ImageSmall { get; set; }
@@ -131,6 +134,7 @@ namespace DevComponents.DotNetBar
         private readonly ElementStyle _backgroundStyle = new ElementStyle();
 
         public ElementStyle BackgroundStyle { get { return _backgroundStyle; } }
+        public ElementStyle TitleStyle { get; } = new ElementStyle();
         public eHorizontalItemsAlignment HorizontalItemAlignment { get; set; }
         public eVerticalItemsAlignment VerticalItemAlignment { get; set; }
         public int ItemSpacing { get; set; }
@@ -159,7 +163,14 @@ namespace DevComponents.DotNetBar
     {
         private readonly ComboBox _comboBox = new ComboBox();
 
-        public ComboBoxItem() { _comboBox.SelectedIndexChanged += (s, e) => SelectedIndexChanged?.Invoke(this, e); }
+        public ComboBoxItem()
+        {
+            _comboBox.SelectedIndexChanged += (s, e) => SelectedIndexChanged?.Invoke(this, e);
+            _comboBox.TextChanged += (s, e) => TextChanged?.Invoke(this, e);
+            _comboBox.LostFocus += (s, e) => LostFocus?.Invoke(this, e);
+        }
+        public event EventHandler TextChanged;
+        public event EventHandler LostFocus;
 
         public ComboBox ComboBoxEx { get { return _comboBox; } }
         public int ComboWidth { get; set; }
@@ -204,6 +215,7 @@ namespace DevComponents.DotNetBar
 
         public SubItemsCollection() { }
         internal SubItemsCollection(BaseItem owner) { _owner = owner; }
+        public void CopyTo(BaseItem[] array, int index) { List.CopyTo(array, index); }
 
         internal event EventHandler Changed;
 

@@ -12,8 +12,9 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
     [Serializable()]
     [XmlType(TypeName = "tCallActivity", Namespace = Namespaces.BPMN20)]
     [XmlRoot("callActivity", Namespace = Namespaces.BPMN20, IsNullable = false)]
-    public class CallActivity : Activity
+    public class CallActivity : Activity, ISubProcessElement
     {
+        SubProcessElementType ISubProcessElement.SubProcessType { get { return SubProcessElementType.CallActivity; } }
         [XmlAttribute(AttributeName = "calledElement")]
         public XmlQualifiedName CalledElement { get; set; }
 

@@ -414,5 +414,11 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         AdHoc,
         AdHocSubProcess,
         InputOutputSpecification,
+
+        // Added: kinds of another version that the modeler window (PrireNor.PM.UI) names and no member above stands for.
+        Artifact, Attachment, CancelStartEvent, CatchOptionalEvent, Connection, DiagramFigure, DiagramText, Document,
+        Gateway, GenericEvent, Label, LibraryItem, MessageTask, MessageVisibleKind, NonInterruptingCatchingIntermediateCatchEvent,
+        NonInterruptingCatchingIntermediateThrowEvent, NonInterruptingCatchingStartEvent, ProcessGroup, Role, SequenceEvent,
+        TopLevelSubProcessCollapsed, TopLevelSubProcessExpanded,
     }
 }

@@ -67,5 +67,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         MultipleEventDefinition,
         SignalEventDefinition,
         TimerEventDefinition,
+        // Added: the parallel-multiple detail the modeler window (PrireNor.PM.UI) switches on.
+        Parallel,
     }
 }

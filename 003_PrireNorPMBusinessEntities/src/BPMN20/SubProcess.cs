@@ -12,8 +12,9 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
     [Serializable()]
     [XmlType(TypeName = "tSubProcess", Namespace = Namespaces.BPMN20)]
     [XmlRoot("subProcess", Namespace = Namespaces.BPMN20, IsNullable = false)]
-    public class SubProcess : Activity, IFlowElementsContainer, IGraphicalElementContainer<GraphicalElementBase>
+    public class SubProcess : Activity, IFlowElementsContainer, IGraphicalElementContainer<GraphicalElementBase>, ISubProcessElement
     {
+        SubProcessElementType ISubProcessElement.SubProcessType { get { return SubProcessElementType.SubProcess; } }
         private ElementCollection<FlowElement> _flowElements = new ElementCollection<FlowElement>();
         private ElementCollection<Artifact> _artifacts = new ElementCollection<Artifact>();
 

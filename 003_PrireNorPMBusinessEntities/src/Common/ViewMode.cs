@@ -16,6 +16,9 @@ namespace PrireNor.PM.BusinessEntities.Common
 		/// <summary>
 		/// Presentation mode.
 		/// </summary>
-		Presentation
+		Presentation,
+
+		// Added: the modes the modeler window (PrireNor.PM.UI) names that none above stands for.
+		Simulating, Work, AuditSimulation, ModelExplorer, Bamp
 	}
 }

@@ -75,14 +75,14 @@ namespace PrireNor.PM.UI.Controls
             _flowChart.Shapes.Add(Guid.NewGuid().ToString(), participant);
 
             //Create MessageStart
-            elementDescriptor = new ElementDescriptor(ElementType.EventStartMessage);
+            elementDescriptor = new ElementDescriptor(ElementType.MessageStart);
             EventShape messageStart = (EventShape) ModelerRuntime.CreateShapeFactory().Create(elementDescriptor);
             // Placed relative to the participant: with the participant at (20, 20), the start
             // event sits at (90, 70).
             messageStart.Location = new PointF(participant.Location.X + 70.0f, participant.Location.Y + 50.0f);
             messageStart.SizeChanged += new SizeChangedEventHandler(shape_SizeChanged);
             messageStart.AllowMove = false;
-            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.EventStartMessage];
+            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.Event];
             // Size is assigned before Tag. Any SizeChanged raised by this assignment finds no Tag
             // and writes nothing back into the configuration.
             messageStart.Size = elementSize.ElementDefaultSize;
@@ -90,7 +90,7 @@ namespace PrireNor.PM.UI.Controls
             _flowChart.Shapes.Add(Guid.NewGuid().ToString(), messageStart);
 
             //Create inclusive gateway
-            elementDescriptor = new ElementDescriptor(ElementType.GatewayInclusive);
+            elementDescriptor = new ElementDescriptor(ElementType.InclusiveGateway);
             GatewayShape inclusiveDecision = (GatewayShape)ModelerRuntime.CreateShapeFactory().Create(elementDescriptor);
             // Uses Rectangle.Right, so the gateway's X depends on the start event's configured
             // width. For example, a width of 30 gives Right = 120 and X = 220, with Y = 70 - 8 =
@@ -99,32 +99,32 @@ namespace PrireNor.PM.UI.Controls
                                                      messageStart.Location.Y - 8.0f);
             inclusiveDecision.SizeChanged += new SizeChangedEventHandler(shape_SizeChanged);
             inclusiveDecision.AllowMove = false;
-            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.GatewayInclusive];
+            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.Gateway];
             inclusiveDecision.Size = elementSize.ElementDefaultSize;
             inclusiveDecision.Tag = elementSize;
             _flowChart.Shapes.Add(Guid.NewGuid().ToString(), inclusiveDecision);
 
             //Create Task
-            elementDescriptor = new ElementDescriptor(ElementType.TaskGeneric);
+            elementDescriptor = new ElementDescriptor(ElementType.AbstractTask);
             TaskShape taskUser = (TaskShape)ModelerRuntime.CreateShapeFactory().Create(elementDescriptor);
             // Positioned from the gateway's right edge, so the task moves with the gateway's
             // configured width.
             taskUser.Location = new PointF(inclusiveDecision.Rectangle.Right + 100.0f, inclusiveDecision.Location.Y - 10);
             taskUser.SizeChanged += new SizeChangedEventHandler(shape_SizeChanged);
             taskUser.AllowMove = false;
-            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.TaskGeneric];
+            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.Task];
             taskUser.Size = elementSize.ElementDefaultSize;
             taskUser.Tag = elementSize;
             _flowChart.Shapes.Add(Guid.NewGuid().ToString(), taskUser);
 
             //Create subProcess collapsed
-            elementDescriptor = new ElementDescriptor(ElementType.SubProcessEmbeddedCollapsed);
+            elementDescriptor = new ElementDescriptor(ElementType.SubProcessCollapsed);
             SubProcessShape subProcessCollapsed = (SubProcessShape)ModelerRuntime.CreateShapeFactory().Create(elementDescriptor);
             subProcessCollapsed.Location = new PointF(taskUser.Rectangle.Right + 150.0f, taskUser.Location.Y);
             subProcessCollapsed.SizeChanged += new SizeChangedEventHandler(shape_SizeChanged);
             subProcessCollapsed.AllowMove = false;
             subProcessCollapsed.AllowScale = true;
-            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.SubProcessEmbeddedCollapsed];
+            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.SubProcess];
             subProcessCollapsed.Size = elementSize.ElementDefaultSize;
             subProcessCollapsed.Tag = elementSize;
             _flowChart.Shapes.Add(Guid.NewGuid().ToString(), subProcessCollapsed);
@@ -157,26 +157,26 @@ namespace PrireNor.PM.UI.Controls
             group.Location = new PointF(messageStart.Location.X + 50, messageStart.Location.Y - 30);
             group.SizeChanged += new SizeChangedEventHandler(shape_SizeChanged);
             group.AllowMove = false;
-            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.Group];
+            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.ArtifactGroup];
             group.Size = elementSize.ElementDefaultSize;
             group.Tag = elementSize;
             _flowChart.Shapes.Add(Guid.NewGuid().ToString(), group);
 
 
             //Create text annotation 
-            elementDescriptor = new ElementDescriptor(ElementType.AnnotationText);
+            elementDescriptor = new ElementDescriptor(ElementType.TextAnnotation);
             TextAnnotationShape ann = (TextAnnotationShape)ModelerRuntime.CreateShapeFactory().Create(elementDescriptor);
             ann.Location = new PointF(messageStart.Rectangle.X, messageStart.Location.Y + 320);
             ann.Text = "Fusce magna lacus, elementum vel consequat nec, faucibus id risus.";
             ann.SizeChanged += new SizeChangedEventHandler(shape_SizeChanged);
             ann.AllowMove = false;
-            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.AnnotationText];
+            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.ArtifactAnnotation];
             ann.Size = elementSize.ElementDefaultSize;
             ann.Tag = elementSize;
             _flowChart.Shapes.Add(Guid.NewGuid().ToString(), ann);
 
             //Create formatted text annotation
-            elementDescriptor = new ElementDescriptor(ElementType.AnnotationFormattedText);
+            elementDescriptor = new ElementDescriptor(ElementType.FormattedTextAnnotation);
             FormattedTextArtifactShape fAnn = (FormattedTextArtifactShape)ModelerRuntime.CreateShapeFactory().Create(elementDescriptor);
             fAnn.Location = new PointF(subProcessCollapsed.Location.X, ann.Location.Y);
             fAnn.Text = @"{\rtf1\ansi\ansicpg1252\deff0\deflang9226{\fonttbl{\f0\fnil\fcharset0 Segoe UI;}}" +
@@ -185,7 +185,7 @@ namespace PrireNor.PM.UI.Controls
 @"Fusce magna lacus, elementum vel consequat nec, faucibus id risus.\cf0\b\i0\fs20\par}";
             fAnn.SizeChanged += new SizeChangedEventHandler(shape_SizeChanged);
             fAnn.AllowMove = false;
-            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.AnnotationFormattedText];
+            elementSize = ModelerRuntime.ElementConfiguration.DefaultBpmnElementSizeCollection[ElementSizeType.ArtifactFormattedText];
             fAnn.Size = elementSize.ElementDefaultSize;
             fAnn.Tag = elementSize;
             _flowChart.Shapes.Add(Guid.NewGuid().ToString(), fAnn);
@@ -193,20 +193,20 @@ namespace PrireNor.PM.UI.Controls
             //Create connections  between elements
 
             //messageStart -> inclusiveDecistion
-            createConnector(messageStart,inclusiveDecision, ElementType.FlowNormal);
+            createConnector(messageStart,inclusiveDecision, ElementType.SequenceFlow);
 
             //inclusiveDecistion -> taskUser
-            createConnector(inclusiveDecision,taskUser, ElementType.FlowNormal);
+            createConnector(inclusiveDecision,taskUser, ElementType.SequenceFlow);
 
             //taskUser -> subProcessCollapsed
-            createConnector(taskUser,subProcessCollapsed, ElementType.FlowNormal);
+            createConnector(taskUser,subProcessCollapsed, ElementType.SequenceFlow);
 
             //subProcessCollapsed -> dataObject
             createConnector(subProcessCollapsed,
-                            dataObject, ElementType.FlowData);
+                            dataObject, ElementType.DataAssociation);
 
             //inclusiveDecistion -> dataStore
-            createConnector(inclusiveDecision, dataStore, ElementType.FlowData);
+            createConnector(inclusiveDecision, dataStore, ElementType.DataAssociation);
 
             // Preselects the start event so the panel opens with an element selected.
             messageStart.Selected = true;
@@ -222,7 +222,7 @@ namespace PrireNor.PM.UI.Controls
         {
             // Only the three flow connector types are built. Any other type is ignored and no line
             // is added.
-            if ( ConnectorType == ElementType.FlowNormal || ConnectorType == ElementType.FlowData || ConnectorType == ElementType.FlowConditional)
+            if ( ConnectorType == ElementType.SequenceFlow || ConnectorType == ElementType.DataAssociation || ConnectorType == ElementType.SequenceFlow)
             {
                 ElementDescriptor elementDescriptor = new ElementDescriptor(ConnectorType);
                 ConnectingShape connector = (ConnectingShape)ModelerRuntime.CreateShapeFactory().Create(elementDescriptor);

@@ -43,7 +43,7 @@ namespace PrireNor.PM.UI.Controls
             // The model object is cloned so the command carries the new state while the
             // connector's own BpmnConnectingObject keeps the old one, which the comparisons below
             // read from.
-            var connectorArgs = new ConnectingObjectEventArgs(CommandType.ConnectorInvalid.ToString());
+            var connectorArgs = new ConnectingObjectEventArgs(CommandType.ChangeConnector.ToString());
             connectorArgs.DiagramId = _editedDiagram.Id;
             connectorArgs.ConnectingObject = (IConnectingObject)((BaseElement)connector.BpmnConnectingObject).Clone();
 
@@ -91,7 +91,7 @@ namespace PrireNor.PM.UI.Controls
                     {
                         connectorArgs.StartElementId = baseShape.BpmnElement.Id;
 
-                        if (baseShape.BpmnElement != connector.BpmnConnectingObject.Source)
+                        if (baseShape.BpmnElement != ((IConnectingObject)connector.BpmnConnectingObject).Source)
                             bIsChanged = true;
                     }
 
@@ -106,7 +106,7 @@ namespace PrireNor.PM.UI.Controls
                     {
                         connectorArgs.StartElementId = connectingShape.BpmnConnectingObject.Id;
 
-                        if (connectingShape.BpmnConnectingObject != connector.BpmnConnectingObject.Source)
+                        if (connectingShape.BpmnConnectingObject != ((IConnectingObject)connector.BpmnConnectingObject).Source)
                             bIsChanged = true;
 
                         if (connector.Start.Port != null)
@@ -118,7 +118,7 @@ namespace PrireNor.PM.UI.Controls
             {
                 // An undocked start counts as a change only if the model still has a source; for a
                 // boundary event connector that means the event is still attached to an activity.
-                if (connector.BpmnConnectingObject.Source != null)
+                if (((IConnectingObject)connector.BpmnConnectingObject).Source != null)
                 {
                     if (connectingEventShape != null)
                     {
@@ -153,13 +153,13 @@ namespace PrireNor.PM.UI.Controls
 
                     // When the target changes, markers are refreshed on both the old target shape
                     // (if it is still on the canvas) and the new one.
-                    if (baseShape.BpmnElement != connector.BpmnConnectingObject.Target)
+                    if (baseShape.BpmnElement != ((IConnectingObject)connector.BpmnConnectingObject).Target)
                     {
                         bIsChanged = true;
 
-                        if (connector.BpmnConnectingObject.Target is FlowNode)
+                        if (((IConnectingObject)connector.BpmnConnectingObject).Target is FlowNode)
                         {
-                            var targeteShape = this[((FlowNode)connector.BpmnConnectingObject.Target).Id];
+                            var targeteShape = this[((FlowNode)((IConnectingObject)connector.BpmnConnectingObject).Target).Id];
 
                             if (targeteShape != null)
                                 targeteShape.SetUpMarkers();
@@ -174,7 +174,7 @@ namespace PrireNor.PM.UI.Controls
 
                     connectorArgs.EndElementId = endConnectingShape.BpmnConnectingObject.Id;
 
-                    if (endConnectingShape.BpmnConnectingObject != connector.BpmnConnectingObject.Target)
+                    if (endConnectingShape.BpmnConnectingObject != ((IConnectingObject)connector.BpmnConnectingObject).Target)
                         bIsChanged = true;
 
                     if (connector.End.Port != null)
@@ -185,13 +185,13 @@ namespace PrireNor.PM.UI.Controls
             {
                 // An end that is no longer docked but still has a model target means the connector
                 // was pulled off its target; only the old target's markers need refreshing.
-                if (connector.BpmnConnectingObject.Target != null)
+                if (((IConnectingObject)connector.BpmnConnectingObject).Target != null)
                 {
                     bIsChanged = true;
 
-                    if (connector.BpmnConnectingObject.Target is FlowNode)
+                    if (((IConnectingObject)connector.BpmnConnectingObject).Target is FlowNode)
                     {
-                        var targeteShape = this[((BaseElement)connector.BpmnConnectingObject.Target).Id];
+                        var targeteShape = this[((BaseElement)((IConnectingObject)connector.BpmnConnectingObject).Target).Id];
 
                         if (targeteShape != null)
                             targeteShape.SetUpMarkers();
@@ -201,7 +201,7 @@ namespace PrireNor.PM.UI.Controls
 
             connectorArgs.ConnectorPoints.Clear();
 
-            foreach (var point in connector.Points)
+            foreach (PointF point in connector.Points)
             {
                 connectorArgs.ConnectorPoints.Add(point);
             }
@@ -355,7 +355,7 @@ namespace PrireNor.PM.UI.Controls
             if (tShape != null && tShape.RelatedElement != null)
             {
                 baseShape = tShape.RelatedElement as BaseShape;
-                var args = this.CreateGraphicalElementEventArgs(CommandType.ElementTextLocationChanged);
+                var args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementLocation);
 
                 if (baseShape != null)
                 {
@@ -502,7 +502,7 @@ namespace PrireNor.PM.UI.Controls
 
             if (tShape != null && tShape.RelatedElement != null)
             {
-                var args = this.CreateGraphicalElementEventArgs(CommandType.ElementTextLocationChanged);
+                var args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementLocation);
                 baseShape = tShape.RelatedElement as BaseShape;
                 
                 if (baseShape != null)
@@ -571,7 +571,7 @@ namespace PrireNor.PM.UI.Controls
         private void OnElementTextChanged(object sender, EventArgs e)
         {
             // Renames use the ElementTextLocationChanged command type as well.
-            var args = this.CreateGraphicalElementEventArgs(CommandType.ElementTextLocationChanged);
+            var args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementLocation);
             
             BaseShape shape = null;
             var textShape = sender as TextShape;
@@ -681,7 +681,7 @@ namespace PrireNor.PM.UI.Controls
 
                         break;
 
-                    case ElementType.TextArtifact:
+                    case ElementType.FormattedTextArtifact:
                         var textArtifact = (FormattedTextArtifact)((BaseElement)baseElement).Clone();
 
                         if (String.Compare(newText, textArtifact.Text) == 0)
@@ -804,7 +804,7 @@ namespace PrireNor.PM.UI.Controls
 
             lane.DisplayName = laneShape.Text;
 
-            var args = this.CreateGraphicalElementEventArgs(CommandType.ElementTextLocationChanged);
+            var args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementLocation);
             
             args.GraphicalElement = lane;
 

@@ -376,7 +376,7 @@ namespace PrireNor.PM.UI.Controls
             List<Object> clipboardData = new List<Object>();
             clipboardData.AddRange(elements);
 
-            IDataObject dataObject = new DataObject();
+            IDataObject dataObject = new System.Windows.Forms.DataObject();
             // Stored under the type's own name so other instances of the application can read the
             // elements back; the bitmap copy lets other programs paste a picture.
             dataObject.SetData(clipboardData);

@@ -24,6 +24,7 @@ using PrireNor.PM.BusinessEntities.Util;
 using PrireNor.PM.UI.Controls.Collaboration.Comments;
 using PrireNor.PM.Resources;
 using Port = PrireNor.PM.UI.Shapes20.Port;
+using Label = Crainiate.ERM4.TextLabel;
 
 #endregion
 

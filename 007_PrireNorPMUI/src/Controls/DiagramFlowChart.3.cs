@@ -225,7 +225,7 @@ namespace PrireNor.PM.UI.Controls
                             }
                         }
 
-                        ConnectingObjectType connectingObjectType = ConnectingObjectType.Normal;
+                        ConnectingObjectType connectingObjectType = ConnectingObjectType.SequenceFlow;
                         //Verify if any selected shape indicate connector could be made on dragdrop
                         if (selectedShape != null)
                         {
@@ -463,7 +463,7 @@ namespace PrireNor.PM.UI.Controls
                         // The custom artifact type is looked up by the type id on the dragged
                         // element descriptor.
                         eventArgs.CustomArtifactType =
-                            ModelerRuntime.CustomArtifactTypes.CustomArtifactTypes[shape.BpmnElementType.CustomArtifactTypeId];
+                            ModelerRuntime.CustomArtifactTypes.CustomArtifactTypes[shape.BpmnElementType.CustomArtifactTypeId.Value];
                     }
 
                     //Load graphical properties

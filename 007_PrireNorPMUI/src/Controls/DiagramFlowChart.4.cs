@@ -69,8 +69,8 @@ namespace PrireNor.PM.UI.Controls
                     if (
                         descriptor.Type != ElementType.Role &&
                         descriptor.Type != ElementType.Document &&
-                        descriptor.Type != ElementType.BPMNDiagram &&
-                        shape.BpmnElementType.Type != ElementType.CommentAssociation
+                        descriptor.Type != ElementType.Collaboration &&
+                        shape.BpmnElementType.Type != ElementType.Association
                         )
                     {
                         shape.DrawShadow = ModelerRuntime.Preferences.AppPrefs.ShowShadowForElements;
@@ -260,7 +260,7 @@ namespace PrireNor.PM.UI.Controls
 
             ElementDescriptor elementDescriptor = new ElementDescriptor();
 
-            // Connector types other than these four leave the descriptor at its default type.
+            // Connector types other than these three (the comment association is an association) leave the descriptor at its default type.
             switch (connectorType)
             {
                 case ConnectingObjectType.MessageFlow:
@@ -276,11 +276,6 @@ namespace PrireNor.PM.UI.Controls
                 case ConnectingObjectType.SequenceFlow:
                     {
                         elementDescriptor.Type = ElementType.SequenceFlow;
-                        break;
-                    }
-                case ConnectingObjectType.CommentAssociation:
-                    {
-                        elementDescriptor.Type = ElementType.CommentAssociation;
                         break;
                     }
             }

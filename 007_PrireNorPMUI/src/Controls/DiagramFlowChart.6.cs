@@ -522,7 +522,7 @@ namespace PrireNor.PM.UI.Controls
                         var formattedTextBpmnElement = (BPMN20.FormattedTextArtifact)((BPMN20.BaseElement)formattedTextArtifactShape.BpmnElement).Clone();
                         formattedTextBpmnElement.Text = formattedEditor.Rtf;
 
-                        BusinessEntities.EventArgs.GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(BusinessLogic.Command.CommandType.UpdateGraphicalElement);
+                        BusinessEntities.EventArgs.GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(BusinessLogic.Command.CommandType.ChangeElementProperties);
                         args.GraphicalElement = formattedTextBpmnElement;
 
                         OnExecutingCommand(args);
@@ -614,7 +614,7 @@ namespace PrireNor.PM.UI.Controls
                     if (shBase.BpmnElementType.Type != Bpmn2.ElementType.Participant &&
                         shBase.BpmnElementType.Type != Bpmn2.ElementType.Lane &&
                         shBase.BpmnElementType.Type != Bpmn2.ElementType.Milestone &&
-                        shBase.BpmnElementType.Type != Bpmn2.ElementType.SubLane)
+                        shBase.BpmnElementType.Type != Bpmn2.ElementType.Lane)
                     {
                         shBase.DrawShadow = ModelerRuntime.Preferences.AppPrefs.ShowShadowForElements;
                     }
@@ -706,7 +706,7 @@ namespace PrireNor.PM.UI.Controls
                 }
                 else
                 {
-                    textShape.Location = this.GetDefaultLocation(textShape);
+                    textShape.Location = GetDefaultLocation(textShape);
                 }
             }
         }

@@ -257,7 +257,7 @@ namespace PrireNor.PM.UI.Controls
 
                 }
             }
-            else if (args.GraphicalElement.ElementType == ElementType.BPMNLane)
+            else if (args.GraphicalElement.ElementType == ElementType.Lane)
             {
                 // Lanes and milestones are not shapes of their own here; they are drawn inside
                 // their participant, so removal goes through the participant shape.
@@ -275,7 +275,7 @@ namespace PrireNor.PM.UI.Controls
                 }
 
             }
-            else if (args.GraphicalElement.ElementType == ElementType.BPMNMilestone)
+            else if (args.GraphicalElement.ElementType == ElementType.Milestone)
             {
                 Milestone milestone = (Milestone)args.GraphicalElement;
                 if (milestone.ParentParticipant != null)
@@ -750,7 +750,7 @@ namespace PrireNor.PM.UI.Controls
                 return;
 
             // Check the element type
-            if (args.GraphicalElement.ElementType != ElementType.BPMNAnnotation && args.GraphicalElement.ElementType != ElementType.IMAGE)
+            if (args.GraphicalElement.ElementType != ElementType.TextAnnotation && args.GraphicalElement.ElementType != ElementType.ImageArtifact)
                 return;
 
             // Find the shape

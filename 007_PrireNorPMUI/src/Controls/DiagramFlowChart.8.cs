@@ -110,7 +110,7 @@ using Port = PrireNor.PM.UI.Shapes20.Port;
             // Gets the image to store at clipboard data
             Image selectedShapesImage = this.ExportSelectedElementsImage();
 
-            this.WriteToClipBoard(copiedElements, selectedShapesImage);
+            WriteToClipBoard(copiedElements, selectedShapesImage);
 
             if (isCut)
             {
@@ -166,7 +166,7 @@ using Port = PrireNor.PM.UI.Shapes20.Port;
 
             CollectionCommandEventArgs deleteElementsEventArgs =
                 new CollectionCommandEventArgs(
-                    CommandType.DeleteCollection.ToString(),
+                    CommandType.CollectionCommand.ToString(),
                     _editedDiagram.Id);
             if (_editedSubProcess != null)
             {
@@ -275,7 +275,7 @@ using Port = PrireNor.PM.UI.Shapes20.Port;
                 }
                 else
                 {
-                    eventArgs.PasteOffset = pasteOffset;
+                    eventArgs.PasteOffset = new SizeF(pasteOffset);
                 }
 
                 this.OnExecutingCommand(eventArgs);
@@ -570,57 +570,57 @@ using Port = PrireNor.PM.UI.Shapes20.Port;
             ElementDescriptor intermediateEventType =
                 new ElementDescriptor();
             intermediateEventType.Options =
-                ElementTypeOptions.Intermediate;
+                ElementTypeOptions.IntermediateEventCatch;
             switch (e.EventDefinitionType)
             {
                 case EventDefinitionType.Cancel:
                     intermediateEventType.Type =
-                        ElementType.IntermediateCancel;
+                        ElementType.CancelIntermediate;
                     break;
                 case EventDefinitionType.Compensation:
                     intermediateEventType.Type =
-                        ElementType.IntermediateCompensation;
+                        ElementType.CompensationIntermediate;
                     break;
                 case EventDefinitionType.Conditional:
                     intermediateEventType.Type =
-                        ElementType.IntermediateConditional;
+                        ElementType.ConditionalIntermediate;
                     break;
                 case EventDefinitionType.Error:
                     intermediateEventType.Type =
-                        ElementType.IntermediateError;
+                        ElementType.ErrorIntermediate;
                     break;
                 case EventDefinitionType.Link:
                     intermediateEventType.Type =
-                        ElementType.IntermediateLink;
+                        ElementType.LinkIntermediate;
                     break;
                 case EventDefinitionType.Multiple:
                     intermediateEventType.Type =
-                        ElementType.IntermediateMultiple;
+                        ElementType.MultipleIntermediate;
                     break;
                 case EventDefinitionType.Parallel:
                     if (e.IsParallel)
                     {
                         intermediateEventType.Type =
-                            ElementType.IntermediateParallelMultiple;
+                            ElementType.ParallelMultipleIntermediate;
                     }
                     else
                     {
                         intermediateEventType.Type =
-                            ElementType.IntermediateParallel;
+                            ElementType.ParallelMultipleIntermediate;
                     }
 
                     break;
                 case EventDefinitionType.Message:
                     intermediateEventType.Type =
-                        ElementType.IntermediateMessage;
+                        ElementType.MessageIntermediate;
                     break;
                 case EventDefinitionType.Timer:
                     intermediateEventType.Type =
-                        ElementType.IntermediateTimer;
+                        ElementType.TimerIntermediate;
                     break;
                 case EventDefinitionType.Signal:
                     intermediateEventType.Type =
-                        ElementType.IntermediateSignal;
+                        ElementType.SignalIntermediate;
                     break;
                 // Terminate leaves the descriptor type unset and adds only the intermediate
                 // option.
@@ -628,7 +628,7 @@ using Port = PrireNor.PM.UI.Shapes20.Port;
                     break;
                 default:
                     intermediateEventType.Type =
-                        ElementType.IntermediateNone;
+                        ElementType.NoneIntermediate;
                     break;
             }
 
@@ -676,7 +676,7 @@ using Port = PrireNor.PM.UI.Shapes20.Port;
 
             AttachedEventEventArgs editedElementEventArgs =
                 new AttachedEventEventArgs(
-                    CommandType.Edit.ToString(),
+                    CommandType.AttachEvent.ToString(),
                     _editedDiagram.Id);
             if (_editedSubProcess != null)
             {
@@ -872,7 +872,7 @@ using Port = PrireNor.PM.UI.Shapes20.Port;
             selectedActivity.StandardLoop = null;
             GraphicalElementEventArgs args =
                 this.CreateGraphicalElementEventArgs(
-                CommandType.ElementClone);
+                CommandType.ChangeElementProperties);
 
             args.GraphicalElement =
                 selectedActivity;

@@ -79,7 +79,7 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
                             RefactorEventArgs arg = new RefactorEventArgs(CommandType.RefactorElements.ToString());
 
                             arg.DiagramId = _editedDiagram.Id;
-                            arg.Type = RefactorType.ChangeEmbededToReusable;
+                            arg.Type = RefactorType.EmbeddedToReusableSubProcess;
                             arg.Elements.Add(currentSubProcess);
                             // The subprocess id is set only while a subprocess diagram is being
                             // edited, so the refactor knows which container holds the element.
@@ -106,7 +106,7 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
             // if it does not.
             descriptor.Type = (ElementType)Enum.Parse(typeof(ElementType), e.SubProcessType.ToString());
 
-            GraphicalElementEventArgs arg2 = CreateGraphicalElementEventArgs(CommandType.GetAddElementDescriptor);
+            GraphicalElementEventArgs arg2 = CreateGraphicalElementEventArgs(CommandType.ChangeElementType);
             // The live element is sent as it is, not a clone; the command builds the replacement
             // from the descriptor.
             arg2.GraphicalElement = (GraphicalElementBase)subProcessElement;
@@ -132,7 +132,7 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
             ElementDescriptor descriptor = new ElementDescriptor();
             descriptor.Type = BPMN20ModelUtil.GetElementType(e.TaskType);
 
-            GraphicalElementEventArgs arg2 = CreateGraphicalElementEventArgs(CommandType.GetAddElementDescriptor);
+            GraphicalElementEventArgs arg2 = CreateGraphicalElementEventArgs(CommandType.ChangeElementType);
             arg2.GraphicalElement = (GraphicalElementBase)currentTask;
             arg2.ElementType = descriptor;
 
@@ -335,7 +335,7 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
                 }
             }
             if (bpmnElement != null) {
-                GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.GetSetGraphicalElement);                
+                GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);                
                 // A clone is edited so the live element stays unchanged until the command applies
                 // it, which keeps the change undoable. Location (0,0) resets the text offset
                 // relative to the element.
@@ -362,7 +362,7 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
             DataObject newDataObject = (DataObject)originalDataObject.Clone();
             newDataObject.IsCollection = !newDataObject.IsCollection;
 
-            GraphicalElementEventArgs arg2 = CreateGraphicalElementEventArgs(CommandType.GetSetGraphicalElement);
+            GraphicalElementEventArgs arg2 = CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
             arg2.GraphicalElement = newDataObject;
             // The descriptor is recomputed from the changed clone, since IsCollection may change
             // which element type applies.
@@ -410,7 +410,7 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
             }
 
             if (currentBPMNElment != null) {
-                GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.GetSetGraphicalElement);
+                GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
                 args.GraphicalElement = currentBPMNElment;
                 OnExecutingCommand(args);
             }
@@ -428,7 +428,7 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
                 SubProcess currentBPMNElment = (SubProcess)subProcessShape.BpmnElement.Clone();
                 currentBPMNElment.TriggeredByEvent = !currentBPMNElment.TriggeredByEvent;
 
-                GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.GetSetGraphicalElement);
+                GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
                 args.GraphicalElement = currentBPMNElment;
                 // TriggeredByEvent turns a subprocess into an event subprocess, so the element
                 // type is derived again from the clone.
@@ -456,23 +456,23 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
                     ElementDescriptor descriptor = new ElementDescriptor();
                     Event newEvent = (Event)currentEvent.Clone();
 
-                    GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.GetAddElementDescriptor);
+                    GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.ChangeElementType);
                     switch (currentEvent.EventDefinitions.EventDefinitionType)
                     {
                         case EventDefinitionType.Message:
-                            descriptor.Type = ElementType.MessageThrowEvent;
+                            descriptor.Type = ElementType.MessageIntermediate;
                             isChanged = true;
                             break;
                         case EventDefinitionType.Escalation:
-                            descriptor.Type = ElementType.EscalationThrowEvent;
+                            descriptor.Type = ElementType.EscalationIntermediate;
                             isChanged = true;
                             break;
                         case EventDefinitionType.Signal:
-                            descriptor.Type = ElementType.SignalThrowEvent;
+                            descriptor.Type = ElementType.SignalIntermediate;
                             isChanged = true;
                             break;
                         case EventDefinitionType.Link:
-                            descriptor.Type = ElementType.LinkThrowEvent;
+                            descriptor.Type = ElementType.LinkIntermediate;
                             isChanged = true;
                             break;
                         default:
@@ -522,7 +522,7 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
                 newParticipant.ParticipantMultiplicity = null;
             }
 
-            GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.GetSetGraphicalElement);
+            GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
             args.GraphicalElement = newParticipant;
             OnExecutingCommand(args);
         }
@@ -545,7 +545,7 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
 			ExclusiveGateway newGateway = (ExclusiveGateway)currentExclusiveGateway.Clone();
 			newGateway.MarkerVisible = !newGateway.MarkerVisible;
 
-			GraphicalElementEventArgs arg = CreateGraphicalElementEventArgs(CommandType.GetSetGraphicalElement);
+			GraphicalElementEventArgs arg = CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
 			arg.GraphicalElement = newGateway;
 			OnExecutingCommand(arg);
 		}
@@ -585,7 +585,7 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
                         descriptor.Options = ElementTypeOptions.None;
                     }
 
-                    GraphicalElementEventArgs arg2 = CreateGraphicalElementEventArgs(CommandType.GetAddElementDescriptor);
+                    GraphicalElementEventArgs arg2 = CreateGraphicalElementEventArgs(CommandType.ChangeElementType);
                     arg2.GraphicalElement = newSubProcess;
                     arg2.ElementType = descriptor;
                     OnExecutingCommand(arg2);
@@ -637,7 +637,7 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
                 }
             }
 
-            GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.GetSetGraphicalElement);
+            GraphicalElementEventArgs args = CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
             args.GraphicalElement = currentFlowNode;
             OnExecutingCommand(args);
         }
@@ -712,7 +712,7 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
                         }
                     }
                 }
-                GraphicalElementEventArgs args = new GraphicalElementEventArgs(CommandType.GetRemoveGraphicalElement.ToString(), _editedDiagram.Id);
+                GraphicalElementEventArgs args = new GraphicalElementEventArgs(CommandType.RemoveElement.ToString(), _editedDiagram.Id);
                 args.GraphicalElement = currentLane;
                 // A lane with elements asks the user first. Yes removes its contents too, No
                 // removes only the lane, and Cancel aborts.

@@ -64,7 +64,7 @@ namespace PrireNor.PM.UI.Controls
                 if (_editedDiagram.IsOnlyOneProcess && bpmMilestone.ParentParticipant != null && bpmMilestone.ParentParticipant.Milestones.Count == 1)
                     return;
 
-                GraphicalElementEventArgs args = new GraphicalElementEventArgs(CommandType.RemoveMilestone.ToString(), _editedDiagram.Id);
+                GraphicalElementEventArgs args = new GraphicalElementEventArgs(CommandType.RemoveElement.ToString(), _editedDiagram.Id);
                 args.GraphicalElement = bpmMilestone;
 
                 // The question is asked only when the milestone contains elements. Yes removes
@@ -337,7 +337,7 @@ namespace PrireNor.PM.UI.Controls
                 graphicalProperties.BorderColor = bordercolor;
                 graphicalProperties.BackgroundColor = backgroundColor;
 
-                GraphicalElementEventArgs args = this.CreateGraphicalElementEventArgs(CommandType.ChangeGraphicalProperties);
+                GraphicalElementEventArgs args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
 
                 Element tempElement = element as Element;
                 TextShape textShape = element as TextShape;

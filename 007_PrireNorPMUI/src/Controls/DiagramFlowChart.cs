@@ -132,7 +132,7 @@ namespace PrireNor.PM.UI.Controls
         {
             // Aligning only runs in edit mode on a writable diagram; otherwise the call does
             // nothing, with no message and no suspend/resume pair.
-            if (this.IsReadOnly || this.ViewMode != ViewMode.Edit)
+            if (this.IsReadOnly || this.ViewMode != ViewMode.Edition)
             {
                 return;
             }
@@ -598,7 +598,7 @@ namespace PrireNor.PM.UI.Controls
             e.GraphicalElement = (GraphicalElementBase)bpmnshape.BpmnElement.Clone();
 
             // Only these two element types pass on to the artifact cast below.
-            if ((bpmnshape.BpmnElement.ElementType != ElementType.PrireNorArtifact) &&
+            if ((bpmnshape.BpmnElement.ElementType != ElementType.CustomArtifact) &&
                 (bpmnshape.BpmnElement.ElementType != ElementType.Group))
             {
                 return;

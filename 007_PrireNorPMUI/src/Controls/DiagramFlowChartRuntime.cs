@@ -86,7 +86,7 @@ namespace PrireNor.PM.UI.Controls
                         }
                         if (lineToConnect.BpmnConnectingObject != null)
                         {
-                            targetElement = lineToConnect.BpmnConnectingObject.Target;
+                            targetElement = ((IConnectingObject)lineToConnect.BpmnConnectingObject).Target;
                         }
                     }
                     else
@@ -101,7 +101,7 @@ namespace PrireNor.PM.UI.Controls
                         }
                         if (lineToConnect.BpmnConnectingObject != null)
                         {
-                            sourceElement = lineToConnect.BpmnConnectingObject.Source;
+                            sourceElement = ((IConnectingObject)lineToConnect.BpmnConnectingObject).Source;
                         }
                     }
                 }
@@ -198,7 +198,7 @@ namespace PrireNor.PM.UI.Controls
                                 if (subprocShape != null)
                                 {
                                     ISubProcessElement subprocElement = (ISubProcessElement)(subprocShape.BpmnElement);
-                                    if (subprocElement.SubProcessType == SubProcessElementType.Normal)
+                                    if (subprocElement.SubProcessType == SubProcessElementType.SubProcess)
                                     {
                                         if ((((SubProcess)(subprocShape.BpmnElement)).SubProcessType != SubProcessType.AdHoc))
                                         {

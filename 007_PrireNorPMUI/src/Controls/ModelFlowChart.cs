@@ -89,7 +89,7 @@ namespace PrireNor.PM.UI.Controls
 		/// Editing needs design mode and a writable canvas.
 		/// </summary>
 		protected bool CanEdit {
-			get { return this._viewMode == ViewMode.Design && !this.IsReadOnly; }
+			get { return this._viewMode == ViewMode.Edition && !this.IsReadOnly; }
 		}
 
 		protected IShapeFactory ShapeFactory {
@@ -160,14 +160,14 @@ namespace PrireNor.PM.UI.Controls
 			// SmartAlign in InConnectors
 			List<ConnectingShape> connectors = new List<ConnectingShape> ();
 			connectors.AddRange (shape.InConnectors.FindAll (c => {
-															return ((c.BpmnConnectingObjectType == ConnectingObjectType.Sequence && c.IsConnectingEvent == false) ||
+															return ((c.BpmnConnectingObjectType == ConnectingObjectType.SequenceFlow && c.IsConnectingEvent == false) ||
 															  c.BpmnConnectingObjectType == ConnectingObjectType.Association) &&
 																		c.Start.DockedElement is BaseShape;
 													 }));
 
 			// SmartAlign in OutConnectors
 			connectors.AddRange (shape.OutConnectors.FindAll (c => {
-															return ((c.BpmnConnectingObjectType == ConnectingObjectType.Sequence && c.IsConnectingEvent == false) ||
+															return ((c.BpmnConnectingObjectType == ConnectingObjectType.SequenceFlow && c.IsConnectingEvent == false) ||
 															  c.BpmnConnectingObjectType == ConnectingObjectType.Association) &&
 																		c.End.DockedElement is BaseShape;
 													 }));
@@ -375,7 +375,7 @@ namespace PrireNor.PM.UI.Controls
                     if (!(connector is ConnectingEventShape))
                     {
                         FlowObjectShape startShape = connector.Start.DockedElement as FlowObjectShape;
-                        if (startShape != null && connector.BpmnConnectingObjectType == ConnectingObjectType.Sequence
+                        if (startShape != null && connector.BpmnConnectingObjectType == ConnectingObjectType.SequenceFlow
                             && this.DoSmartAlign(flowObjectShape, startShape))
                         {
                             alignedElements.Add(startShape);
@@ -389,7 +389,7 @@ namespace PrireNor.PM.UI.Controls
                     if (!(connector is ConnectingEventShape))
                     {
                         FlowObjectShape endShape = connector.End.DockedElement as FlowObjectShape;
-                        if (endShape != null && connector.BpmnConnectingObjectType == ConnectingObjectType.Sequence
+                        if (endShape != null && connector.BpmnConnectingObjectType == ConnectingObjectType.SequenceFlow
                             && this.DoSmartAlign(flowObjectShape, endShape))
                         {
                             alignedElements.Add(endShape);
@@ -446,7 +446,7 @@ namespace PrireNor.PM.UI.Controls
 				// Icons show on hover only for the single selected shape in design mode. In other
 				// modes they always show.
 				if (baseShape.Selected && GetSelectedElements ().Count == 1 
-				      || this._viewMode != ViewMode.Design) {
+				      || this._viewMode != ViewMode.Edition) {
 					PieMenu.ShowIcons = true;	
 				} else {
 					PieMenu.ShowIcons = false;
@@ -464,7 +464,7 @@ namespace PrireNor.PM.UI.Controls
 
 			// In design mode, re-assigning the same shape lets the pie menu follow its new bounds.
 			if (element == PieMenu.Shape
-			    && this._viewMode == ViewMode.Design) {
+			    && this._viewMode == ViewMode.Edition) {
 				PieMenu.Shape = element as Shape;
 			}
 		}
@@ -473,7 +473,7 @@ namespace PrireNor.PM.UI.Controls
 		{
 			base.OnElementMouseDown (element, e);
 			
-			if (this._viewMode == ViewMode.Design) {
+			if (this._viewMode == ViewMode.Edition) {
 				if (element == PieMenu.Shape && e.Button == MouseButtons.Left 
 				    && GetSelectedElements ().Count == 1) {
 					PieMenu.ShowIcons = true;
@@ -559,7 +559,7 @@ namespace PrireNor.PM.UI.Controls
 
 				base.OnMouseDown (e);
 
-				if (this._viewMode != ViewMode.Design) {
+				if (this._viewMode != ViewMode.Edition) {
 					Element element = this.ElementFromPoint (e.X, e.Y);
 					this._activeElement = element;
 				} else {

@@ -239,17 +239,17 @@ namespace PrireNor.PM.UI.Logic
 				_gatewayTypeContextMenu.Tools.AddTool(GatewayInclusiveKey);
 			}
 
-			if (gateway.GatewayType != GatewayType.Event && IsValidInContext(ElementType.EventGateway))
+			if (gateway.GatewayType != GatewayType.EventBased && IsValidInContext(ElementType.EventBasedGateway))
 			{
 				_gatewayTypeContextMenu.Tools.AddTool(GatewayEventBasedKey);
 			}
 
-			if (gateway.GatewayType != GatewayType.ExclusiveEvent && IsValidInContext(ElementType.ExclusiveEventGateway))
+			if (gateway.GatewayType != GatewayType.EventBasedExclusive && IsValidInContext(ElementType.EventBasedGatewayExclusive))
 			{
 				_gatewayTypeContextMenu.Tools.AddTool(GatewayEventBasedExclusiveKey);
 			}
 
-			if (gateway.GatewayType != GatewayType.ParallelEvent && IsValidInContext(ElementType.ParallelEventGateway))
+			if (gateway.GatewayType != GatewayType.EventBasedParallel && IsValidInContext(ElementType.EventBasedGatewayParallel))
 			{
 				_gatewayTypeContextMenu.Tools.AddTool(GatewayEventBasedParallelKey);
 			}
@@ -279,8 +279,8 @@ namespace PrireNor.PM.UI.Logic
 				return;
 			}
 
-			if (eventShape.EventType != EventType.Throwing &&
-				 eventShape.EventType != EventType.Catch)
+			if (eventShape.EventType != EventType.IntermediateThrow &&
+				 eventShape.EventType != EventType.IntermediateCatch)
 			{
 				return;
 			}
@@ -329,7 +329,7 @@ namespace PrireNor.PM.UI.Logic
 					// Start, end and untyped events are never link partners. Matching is by exact,
 					// case-sensitive display name.
 					if (gatewayEvent2 != null && gatewayEvent2.EventType != EventType.End &&
-						gatewayEvent2.EventType != EventType.None && gatewayEvent2.EventType !=EventType.Start &&
+						gatewayEvent2.EventType != EventType.Undefined && gatewayEvent2.EventType !=EventType.Start &&
 						gatewayEvent2.EventDefinitions.EventDefinitionType == EventDefinitionType.Link &&
 						String.Compare(gatewayEvent.DisplayName, gatewayEvent2.DisplayName)==0)
 					{

@@ -246,34 +246,34 @@ namespace PrireNor.PM.UI.Logic
             // This overwrites the caller's descriptor Type. After the method returns, the
             // descriptor holds the last type tried (Multiple). The order of these calls sets the
             // order of the items in the trigger submenu.
-            elementDescriptor.Type = ElementType.IntermediateEventDetailNull;
+            elementDescriptor.Type = ElementType.NoneIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(elementDescriptor, DiagramMenuManager.NoneEventDetailKey);
 
-            elementDescriptor.Type = ElementType.IntermediateEventDetailTimer;
+            elementDescriptor.Type = ElementType.TimerIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(elementDescriptor, DiagramMenuManager.TimerEventDetailKey);
 
-            elementDescriptor.Type = ElementType.IntermediateEventDetailMessage;
+            elementDescriptor.Type = ElementType.MessageIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(elementDescriptor, DiagramMenuManager.MessageEventDetailKey);
 
-            elementDescriptor.Type = ElementType.IntermediateEventDetailSignal;
+            elementDescriptor.Type = ElementType.SignalIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(elementDescriptor, DiagramMenuManager.SignalEventDetailKey);
             
-            elementDescriptor.Type = ElementType.IntermediateEventDetailLink;
+            elementDescriptor.Type = ElementType.LinkIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(elementDescriptor, DiagramMenuManager.LinkEventDetailKey);
 
-            elementDescriptor.Type = ElementType.IntermediateEventDetailCompensation;
+            elementDescriptor.Type = ElementType.CompensationIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(elementDescriptor, DiagramMenuManager.CompensateEventDetailKey);
 
-            elementDescriptor.Type = ElementType.IntermediateEventDetailEscalation;
+            elementDescriptor.Type = ElementType.EscalationIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(elementDescriptor, DiagramMenuManager.EscalationEventDetailKey);
 
-            elementDescriptor.Type = ElementType.IntermediateEventDetailConditional;
+            elementDescriptor.Type = ElementType.ConditionalIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(elementDescriptor, DiagramMenuManager.ConditionalEventDetailKey);
 
-            elementDescriptor.Type = ElementType.IntermediateEventDetailParallelMultiple;
+            elementDescriptor.Type = ElementType.ParallelMultipleIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(elementDescriptor, DiagramMenuManager.ParallelMultipleEventDetailKey);
 
-            elementDescriptor.Type = ElementType.IntermediateEventDetailMultiple;
+            elementDescriptor.Type = ElementType.MultipleIntermediate;
             AddIntermediateEventTypeMenuItemIfValid(elementDescriptor, DiagramMenuManager.MultipleEventDetailKey);
             
             //Check the proper event detail menu
@@ -346,7 +346,7 @@ namespace PrireNor.PM.UI.Logic
             // overwritten on each step and ends as StartEventDetailMultiple.
             if (diagram.DiagramContext != null)
             {
-                elementDescriptor.Type = ElementType.StartEventDetailNull;
+                elementDescriptor.Type = ElementType.NoneStart;
                 // Each trigger is added only if the diagram context accepts it, so the submenu can
                 // be empty when no trigger is valid.
                 if (diagram.DiagramContext.IsValid(elementDescriptor))
@@ -358,7 +358,7 @@ namespace PrireNor.PM.UI.Logic
                     _eventDetailMenu.Tools.AddTool(NoneEventDetailKey);
                 }
 
-                elementDescriptor.Type = ElementType.StartEventDetailTimer;
+                elementDescriptor.Type = ElementType.TimerStart;
                 if (diagram.DiagramContext.IsValid(elementDescriptor))
                 {
                     _contextMenuManager.Tools[TimerEventDetailKey].SharedProps.AppearancesSmall.Appearance.Image
@@ -366,7 +366,7 @@ namespace PrireNor.PM.UI.Logic
                     _eventDetailMenu.Tools.AddTool(TimerEventDetailKey);
                 }
 
-                elementDescriptor.Type = ElementType.StartEventDetailMessage;
+                elementDescriptor.Type = ElementType.MessageStart;
                 if (diagram.DiagramContext.IsValid(elementDescriptor))
                 {
                     _contextMenuManager.Tools[MessageEventDetailKey].SharedProps.AppearancesSmall.Appearance.Image
@@ -374,7 +374,7 @@ namespace PrireNor.PM.UI.Logic
                     _eventDetailMenu.Tools.AddTool(MessageEventDetailKey);
                 }
 
-                elementDescriptor.Type = ElementType.StartEventDetailSignal;
+                elementDescriptor.Type = ElementType.SignalStart;
                 if (diagram.DiagramContext.IsValid(elementDescriptor))
                 {
                     _contextMenuManager.Tools[SignalEventDetailKey].SharedProps.AppearancesSmall.Appearance.Image
@@ -382,7 +382,7 @@ namespace PrireNor.PM.UI.Logic
                     _eventDetailMenu.Tools.AddTool(SignalEventDetailKey);
                 }
 
-                elementDescriptor.Type = ElementType.StartEventDetailEscalation;
+                elementDescriptor.Type = ElementType.EscalationStart;
                 if (diagram.DiagramContext.IsValid(elementDescriptor))
                 {
                     _contextMenuManager.Tools[EscalationEventDetailKey].SharedProps.AppearancesSmall.Appearance.Image
@@ -390,7 +390,7 @@ namespace PrireNor.PM.UI.Logic
                     _eventDetailMenu.Tools.AddTool(EscalationEventDetailKey);
                 }
 
-                elementDescriptor.Type = ElementType.StartEventDetailConditional;
+                elementDescriptor.Type = ElementType.ConditionalStart;
                 if (diagram.DiagramContext.IsValid(elementDescriptor))
                 {
                     _contextMenuManager.Tools[ConditionalEventDetailKey].SharedProps.AppearancesSmall.Appearance.Image
@@ -398,7 +398,7 @@ namespace PrireNor.PM.UI.Logic
                     _eventDetailMenu.Tools.AddTool(ConditionalEventDetailKey);
                 }
 
-                elementDescriptor.Type = ElementType.StartEventDetailError;
+                elementDescriptor.Type = ElementType.ErrorStart;
                 if (diagram.DiagramContext.IsValid(elementDescriptor))
                 {
                     _contextMenuManager.Tools[ErrorEventDetailKey].SharedProps.AppearancesSmall.Appearance.Image
@@ -406,7 +406,7 @@ namespace PrireNor.PM.UI.Logic
                     _eventDetailMenu.Tools.AddTool(ErrorEventDetailKey);
                 }
 
-                elementDescriptor.Type = ElementType.StartEventDetailCompensation;
+                elementDescriptor.Type = ElementType.CompensationStart;
                 if (diagram.DiagramContext.IsValid(elementDescriptor))
                 {
                     _contextMenuManager.Tools[CompensateEventDetailKey].SharedProps.AppearancesSmall.Appearance.Image
@@ -414,7 +414,7 @@ namespace PrireNor.PM.UI.Logic
                     _eventDetailMenu.Tools.AddTool(CompensateEventDetailKey);
                 }
 
-                elementDescriptor.Type = ElementType.StartEventDetailParallelMultiple;
+                elementDescriptor.Type = ElementType.ParallelMultipleStart;
                 if (diagram.DiagramContext.IsValid(elementDescriptor))
                 {
                     _contextMenuManager.Tools[ParallelMultipleEventDetailKey].SharedProps.AppearancesSmall.Appearance.Image
@@ -422,7 +422,7 @@ namespace PrireNor.PM.UI.Logic
                     _eventDetailMenu.Tools.AddTool(ParallelMultipleEventDetailKey);
                 }
 
-                elementDescriptor.Type = ElementType.StartEventDetailMultiple;
+                elementDescriptor.Type = ElementType.MultipleStart;
                 if (diagram.DiagramContext.IsValid(elementDescriptor))
                 {
                     _contextMenuManager.Tools[MultipleEventDetailKey].SharedProps.AppearancesSmall.Appearance.Image
@@ -450,7 +450,7 @@ namespace PrireNor.PM.UI.Logic
             ISubProcessElement subProcessElement = (ISubProcessElement) subProcessShape.BpmnElement;
             // Only normal sub-processes and call activities get options; any other sub-process
             // type adds nothing.
-            if (subProcessElement.SubProcessType == SubProcessElementType.NormalSubprocess)
+            if (subProcessElement.SubProcessType == SubProcessElementType.SubProcess)
             {
                 // The cast relies on NormalSubprocess elements always being SubProcess instances.
                 SubProcess subProcess = (SubProcess) subProcessElement;
@@ -587,7 +587,7 @@ namespace PrireNor.PM.UI.Logic
             _subProcessContextMenu.Tools.Clear();
             // The type submenu offers only the other kind. For example, an embedded sub-process
             // shows just "call activity".
-            if (subProcess.SubProcessType == SubProcessElementType.NormalSubprocess)
+            if (subProcess.SubProcessType == SubProcessElementType.SubProcess)
             {
                 _subProcessContextMenu.Tools.AddTool(CallActivityKey);
             }
@@ -632,7 +632,7 @@ namespace PrireNor.PM.UI.Logic
                 this._taskTypeContextMenu.Tools.AddTool(TaskScriptKey);
             if (taskType != TaskType.Manual)
                 this._taskTypeContextMenu.Tools.AddTool(TaskManualKey);
-            if (taskType != TaskType.BUSINESS_RULE)
+            if (taskType != TaskType.BusinessRule)
                 this._taskTypeContextMenu.Tools.AddTool(TaskBusinessRuleKey);
             // The task type submenu is always added, even if its contents are unchanged.
             _contextMenuTool.Tools.AddTool(TaskTypeSubMenuKey);

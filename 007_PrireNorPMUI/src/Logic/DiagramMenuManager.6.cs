@@ -48,7 +48,7 @@ namespace PrireNor.PM.UI.Logic
 
             // Read-only diagrams and compensation boundary events get no event menu items at all.
             // The submenu is then not cleared and not added.
-            if (diagram.IsReadOnly || eventType == EventDefinitionType.CompensationEventDefinition)
+            if (diagram.IsReadOnly || eventType == EventDefinitionType.CompensateEventDefinition)
                 return;
             
             // Retrieving valid element (for current location) descriptor 
@@ -191,7 +191,7 @@ namespace PrireNor.PM.UI.Logic
                     }
 
                     break;
-                case EventType.IntermediateEvent:
+                case EventType.Intermediate:
                 case EventType.BoundaryEvent:
                 case EventType.IntermediateThrowEvent:
                     // Intermediate, boundary and intermediate throw events share the same two
@@ -311,17 +311,17 @@ namespace PrireNor.PM.UI.Logic
                 #region ActivityDetailSubMenu
                 case DiagramMenuManager.NoneLoopKey:
                     type = ContextMenuItemType.LoopType; 
-                    eventData = new LoopTypeEventArgs(LoopType.NoneLoopType);
+                    eventData = new LoopTypeEventArgs(LoopType.None);
                     break;
 
                 case DiagramMenuManager.StandardLoopKey:
                     type = ContextMenuItemType.LoopType; 
-                    eventData = new LoopTypeEventArgs(LoopType.StandardLoopType);
+                    eventData = new LoopTypeEventArgs(LoopType.Standard);
                     break;
 
                 case DiagramMenuManager.MultiInstanceLoopKey:
                     type = ContextMenuItemType.LoopType; 
-                    eventData = new LoopTypeEventArgs(LoopType.MultipleInstanceLoopType);
+                    eventData = new LoopTypeEventArgs(LoopType.MultiInstance);
                     break;
 
                 case DiagramMenuManager.TaskNoneKey:
@@ -436,7 +436,7 @@ namespace PrireNor.PM.UI.Logic
                     // type with null data.
                     StateButtonTool noneEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (noneEventDetailMenuItem.Checked)
-                        eventData = new EventDefinitionEventArgs(EventDefinitionType.IntermediateEventDefinition);
+                        eventData = new EventDefinitionEventArgs(EventDefinitionType.None);
                     break;
                 case DiagramMenuManager.ErrorEventDetailKey:
                     type = ContextMenuItemType.EventDetail;
@@ -478,13 +478,13 @@ namespace PrireNor.PM.UI.Logic
                     type = ContextMenuItemType.EventDetail;
                     StateButtonTool terminateEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (terminateEventDetailMenuItem.Checked)
-                        eventData = new EventDefinitionEventArgs(EventDefinitionType.TerminateEventDefinition);
+                        eventData = new EventDefinitionEventArgs(EventDefinitionType.Terminate);
                     break;
                 case DiagramMenuManager.CompensateEventDetailKey:
                     type = ContextMenuItemType.EventDetail;
                     StateButtonTool compensateEventDetailMenuItem = (StateButtonTool)args.Tool;
                     if (compensateEventDetailMenuItem.Checked)
-                        eventData = new EventDefinitionEventArgs(EventDefinitionType.CompensationEventDefinition);
+                        eventData = new EventDefinitionEventArgs(EventDefinitionType.CompensateEventDefinition);
                     break;
                 case DiagramMenuManager.SignalEventDetailKey:
                     type = ContextMenuItemType.EventDetail;
@@ -533,7 +533,7 @@ namespace PrireNor.PM.UI.Logic
                     break;
                 case DiagramMenuManager.AttachCompensateEventKey:
                     type = ContextMenuItemType.AttachEvent;
-                    eventData = new EventDefinitionEventArgs(EventDefinitionType.CompensationEventDefinition);
+                    eventData = new EventDefinitionEventArgs(EventDefinitionType.CompensateEventDefinition);
                     break;
                 case DiagramMenuManager.AttachConditionalEventKey:
                     type = ContextMenuItemType.AttachEvent;

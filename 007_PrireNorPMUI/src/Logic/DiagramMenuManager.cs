@@ -395,8 +395,8 @@ namespace PrireNor.PM.UI.Logic
                               case ElementType.EventBasedGateway:
                               case ElementType.InclusiveGateway:
                               case ElementType.ParallelGateway:
-                              case ElementType.EventBasedExclusive:
-                              case ElementType.EventBasedParallel:
+                              case ElementType.EventBasedGatewayExclusive:
+                              case ElementType.EventBasedGatewayParallel:
                                     // Every gateway variant, including the two event-based ones,
                                     // shares one gateway-type submenu.
                                     this.ShowGatewayTypeMenuItems(shape as GatewayShape);
@@ -496,7 +496,6 @@ namespace PrireNor.PM.UI.Logic
                               // Both artifact kinds are read as PrireNorArtifact; the border item
                               // toggles, so only the opposite of the current border state is
                               // shown.
-                              case ElementType.PrirenorArtifact:
                               case ElementType.CustomArtifact:
                                     {
                                           PrireNorArtifact prirenorArtifact = shape.BpmnElement as PrireNorArtifact;
@@ -674,7 +673,7 @@ namespace PrireNor.PM.UI.Logic
 
                                           ((StateButtonTool)this._contextMenuTool.Tools[IsDefaultKey]).Checked =
                                                 bpmnSequenceFlow.ConditionType ==
-                                                ConditionType.DefaultConditionalFlow;
+                                                ConditionType.Default;
 
                                           //Changes tool properties according to the type of condition associated with the arrow
                                           ButtonTool tool = ((ButtonTool)this._contextMenuTool.Tools[SetOrEditCondition]);
@@ -685,7 +684,7 @@ namespace PrireNor.PM.UI.Logic
                                           switch (bpmnSequenceFlow.ConditionType)
                                           {
                                                 case ConditionType.None:
-                                                case ConditionType.DefaultConditionalFlow:
+                                                case ConditionType.Default:
                                                       tool.SharedProps.Caption = MenuStrings.SetCondition;
                                                       tool.SharedProps.AppearancesSmall.Appearance.Image =
                                                               Images.SetCondition_16;

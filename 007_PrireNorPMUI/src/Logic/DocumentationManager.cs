@@ -381,7 +381,7 @@ namespace PrireNor.PM.UI.Logic
                         {
                             // Get the collaboration diagram
                             RectangleF bounds = new RectangleF();
-                            Image image = this._projectManager.GetProcessImage(collaboration.Id, out bounds, true);
+                            Image image = this._projectManager.GetProcessImage(collaboration.Id, ref bounds, true);
 
                             if (image == null)
                             {
@@ -411,7 +411,7 @@ namespace PrireNor.PM.UI.Logic
                                         // parent collaboration.
                                         Image childImage = this._projectManager.GetProcessImage(collaboration.Id,
                                             subProcess,
-                                            out childBounds,
+                                            ref childBounds,
                                             true);
 
                                         // This tests the parent image, which is already known to

@@ -214,7 +214,7 @@ namespace PrireNor.PM.UI.Logic
 
             // Presentation highlighting is applied only outside normal view and when the caller
             // asks for it; every other combination restores the borders stored with each element.
-            if (showPresentationActions &&viewMode != ViewMode.Normal)
+            if (showPresentationActions &&viewMode != ViewMode.Edition)
             {
                 flowChart.PieMenu.IconController = this._actionPieMenuIconFactory;
 
@@ -261,7 +261,7 @@ namespace PrireNor.PM.UI.Logic
             else
             {
                 //Change pie menu icon controller
-                if (viewMode == ViewMode.Normal)
+                if (viewMode == ViewMode.Edition)
                 {
                     flowChart.PieMenu.IconController = this._bpmnPieMenuIconFactory;
                 }
@@ -721,7 +721,7 @@ namespace PrireNor.PM.UI.Logic
 
                     // The image is always captured in normal view without presentation actions, so
                     // action borders and the action pie menu never appear in exported images.
-                    this.ChangeMode(flowChart, ViewMode.Normal, false);
+                    this.ChangeMode(flowChart, ViewMode.Edition, false);
 
                     //To Paint correctly, it must be in high resolution, change render temporaly
                     flowChart.SetRender(new Render());

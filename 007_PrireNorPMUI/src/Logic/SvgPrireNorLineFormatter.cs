@@ -41,7 +41,7 @@ namespace PrireNor.PM.UI.Logic
             bool lineShadowIsDirectionMarker = true;
             // Message links keep no arrowhead on either the shadow or the real polyline, because
             // the same flag is passed to both.
-            if (connectingShape != null && connectingShape.BpmnConnectingObjectType == ConnectingObjectType.MessageLink)
+            if (connectingShape != null && connectingShape.BpmnConnectingObjectType == ConnectingObjectType.MessageFlow)
             {
                 lineShadowIsDirectionMarker = false;
             }
@@ -476,7 +476,7 @@ namespace PrireNor.PM.UI.Logic
         {
             ConnectingShape connectingShape = (ConnectingShape)element;
 
-            Label connectorLabelText = connectingShape.Label;
+            TextLabel connectorLabelText = connectingShape.Label;
 
             float posx = 0;
             float posy = 0;

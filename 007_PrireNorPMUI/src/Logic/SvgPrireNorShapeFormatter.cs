@@ -17,6 +17,7 @@ using System.Diagnostics.Contracts;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using Image = System.Drawing.Image;
 using Port = PrireNor.PM.UI.Shapes20.Port;
+using Text = Crainiate.ERM4.Svg.Text;
 
 namespace PrireNor.PM.UI.Logic
 {
@@ -381,7 +382,7 @@ namespace PrireNor.PM.UI.Logic
                 //Element Marker
                 switch ((shape.BpmnElement).ElementType)
                 {
-                    case BusinessEntities.BPMN20.ElementType.task:
+                    case BusinessEntities.BPMN20.ElementType.AbstractTask:
                         if (element is TaskShape)
                         {
                             TaskShape task = (TaskShape)element;
@@ -416,18 +417,18 @@ namespace PrireNor.PM.UI.Logic
                         rootPneNode.AppendChild(createBusinessRuleTaskSVG(document, element));
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.subProcessExpanded:
+                    case BusinessEntities.BPMN20.ElementType.ExpandedSubprocess:
                         rootPneNode.AppendChild(createSubprocessSVG(document, element));
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.subProcessCompressed:
+                    case BusinessEntities.BPMN20.ElementType.SubProcessCollapsed:
                         rootPneNode.AppendChild(createEmbedSubprocessSVG(document, element));
                         // The transaction double border is added after the subprocess marker and
                         // only when the BPMN element is a Transaction.
                         setIsTransactionForSubProcess(document, rootPneNode, (BaseShape)element);
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.dataBasedGateway:
+                    case BusinessEntities.BPMN20.ElementType.ExclusiveGateway:
                         // The cast assumes that a data-based gateway shape always holds an
                         // ExclusiveGateway.
                         ExclusiveGateway auxGateway = (ExclusiveGateway)((GatewayShape)element).BpmnElement;
@@ -438,8 +439,8 @@ namespace PrireNor.PM.UI.Logic
                             rootPneNode.AppendChild(createDataBasedGatewaySVG(document, element));
                         }
                         break;
-                    case BusinessEntities.BPMN20.ElementType.eventBasedGatewayInstantiate:
-                    case BusinessEntities.BPMN20.ElementType.eventBasedGatewayNoinstantiate:
+                    case BusinessEntities.BPMN20.ElementType.EventBasedGatewayExclusive:
+                    case BusinessEntities.BPMN20.ElementType.EventBasedGateway:
                         rootPneNode.AppendChild(createEventBasedGatewaySVG(document, element));
                         break;
                     case BusinessEntities.BPMN20.ElementType.InclusiveGateway:
@@ -448,78 +449,76 @@ namespace PrireNor.PM.UI.Logic
                     case BusinessEntities.BPMN20.ElementType.ComplexGateway:
                         rootPneNode.AppendChild(createComplexGatewaySVG(document, element));
                         break;
-                    case BusinessEntities.BPMN20.ElementType.parallelEventBasedGateway:
+                    case BusinessEntities.BPMN20.ElementType.EventBasedGatewayParallel:
                         rootPneNode.AppendChild(createParallelEventBasedGatewaySVG(document, element));
                         break;
-                    case BusinessEntities.BPMN20.ElementType.parallerlGateway:
+                    case BusinessEntities.BPMN20.ElementType.ParallelGateway:
                         // The offsets 4.5 and 3.5 place the plus marker inside the gateway
                         // diamond.
                         rootPneNode.AppendChild(createParallelMarkerSVG(document, element, 4.5, 3.5));
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.messageStartEvent:
-                    case BusinessEntities.BPMN20.ElementType.messageIntermediateCatchEvent:
-                    case BusinessEntities.BPMN20.ElementType.messageEndEvent:
+                    case BusinessEntities.BPMN20.ElementType.MessageStart:
+                    case BusinessEntities.BPMN20.ElementType.MessageIntermediate:
+                    case BusinessEntities.BPMN20.ElementType.MessageEnd:
                         rootPneNode.AppendChild(createMessageSVG(document, element));
                         break;
 
 
-                    case BusinessEntities.BPMN20.ElementType.timerStartEvent:
-                    case BusinessEntities.BPMN20.ElementType.timerIntermediateCatchEvent:
+                    case BusinessEntities.BPMN20.ElementType.TimerStart:
+                    case BusinessEntities.BPMN20.ElementType.TimerIntermediate:
                         rootPneNode.AppendChild(createTimerSVG(document, element));
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.conditionalIntermediateCatchEvent:
-                    case BusinessEntities.BPMN20.ElementType.conditionalStartEvent:
+                    case BusinessEntities.BPMN20.ElementType.ConditionalIntermediate:
+                    case BusinessEntities.BPMN20.ElementType.ConditionalStart:
                         rootPneNode.AppendChild(createConditionalSVG(document, element));
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.multipleBoundaryEvent:
-                    case BusinessEntities.BPMN20.ElementType.multipleStartEvent:
-                    case BusinessEntities.BPMN20.ElementType.multipleIntermediateCatchEvent:
+                    case BusinessEntities.BPMN20.ElementType.MultipleIntermediate:
+                    case BusinessEntities.BPMN20.ElementType.MultipleStart:
                         rootPneNode.AppendChild(createMultipleSVG(document, element));
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.errorEndEvent:
-                    case BusinessEntities.BPMN20.ElementType.errorStartEvent:
+                    case BusinessEntities.BPMN20.ElementType.ErrorEnd:
+                    case BusinessEntities.BPMN20.ElementType.ErrorStart:
                         rootPneNode.AppendChild(createErrorEndSVG(document, element));
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.cancelEndEvent:
+                    case BusinessEntities.BPMN20.ElementType.CancelEnd:
                         rootPneNode.AppendChild(createCancelEndSVG(document, element));
                         break;
-                    case BusinessEntities.BPMN20.ElementType.terminateEndEvent:
+                    case BusinessEntities.BPMN20.ElementType.TerminateEnd:
                         rootPneNode.AppendChild(createTerminateEndSVG(document, element));
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.compensationBoundaryEvent:
-                    case BusinessEntities.BPMN20.ElementType.compensationIntermediateThrowEvent:
-                    case BusinessEntities.BPMN20.ElementType.compensationEndEvent:
+                    case BusinessEntities.BPMN20.ElementType.CompensationIntermediate:
+                    case BusinessEntities.BPMN20.ElementType.CompensationEnd:
                         rootPneNode.AppendChild(createCompensateSVG(document, element));
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.linkIntermediateCatchEvent:
+                    case BusinessEntities.BPMN20.ElementType.LinkIntermediate:
                         rootPneNode.AppendChild(createLinkSVG(document, element));
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.signalEndEvent:
-                    case BusinessEntities.BPMN20.ElementType.signalStartEvent:
-                    case BusinessEntities.BPMN20.ElementType.signalBoundaryEvent:
+                    case BusinessEntities.BPMN20.ElementType.SignalEnd:
+                    case BusinessEntities.BPMN20.ElementType.SignalStart:
+                    case BusinessEntities.BPMN20.ElementType.SignalIntermediate:
                         rootPneNode.AppendChild(createSignalSVG(document, element));
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.escalationBoundaryEvent:
-                    case BusinessEntities.BPMN20.ElementType.escalationEndEvent:
-                    case BusinessEntities.BPMN20.ElementType.escalationStartEvent:
+                    case BusinessEntities.BPMN20.ElementType.EscalationIntermediate:
+                    case BusinessEntities.BPMN20.ElementType.EscalationEnd:
+                    case BusinessEntities.BPMN20.ElementType.EscalationStart:
                         rootPneNode.AppendChild(createEscalationSVG(document, element));
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.multipleParallelIntermediateCatchEvent:
-                    case BusinessEntities.BPMN20.ElementType.multipleParallelStartEvent:
+                    case BusinessEntities.BPMN20.ElementType.ParallelMultipleIntermediate:
+                    case BusinessEntities.BPMN20.ElementType.ParallelMultipleStart:
                         rootPneNode.AppendChild(createParallelMultipleSVG(document, element));
                         break;
 
-                    case BusinessEntities.BPMN20.ElementType.dataStoreReference:
+                    case BusinessEntities.BPMN20.ElementType.DataStoreReference:
                         rootPneNode.AppendChild(createDataStoreSVG(document, element));
                         break;
                 }
@@ -1005,7 +1004,7 @@ namespace PrireNor.PM.UI.Logic
                 EventBasedGateway _eventBasedGw = (EventBasedGateway)(gwShape.BpmnElement as EventBasedGateway);
                 // A gateway whose BPMN element is not an EventBasedGateway is treated as
                 // non-instantiating.
-                instantiate = _eventBasedGw != null && _eventBasedGw.GatewayType == GatewayType.Instantiate;
+                instantiate = _eventBasedGw != null && _eventBasedGw.GatewayType == GatewayType.EventBasedExclusiveInstantiate;
             }
             XmlNode groupNode = document.CreateNode(XmlNodeType.Element, "g", null);
 
@@ -1221,13 +1220,13 @@ namespace PrireNor.PM.UI.Logic
                         case EventDefinitionType.CancelEventDefinition:
                             groupNode.AppendChild(createCancelEndSVG(document, element));
                             break;
-                        case EventDefinitionType.CompensationEventDefinition:
+                        case EventDefinitionType.CompensateEventDefinition:
                             groupNode.AppendChild(createCompensateSVG(document, element));
                             break;
                         case EventDefinitionType.SignalEventDefinition:
                             groupNode.AppendChild(createSignalSVG(document, element));
                             break;
-                        case EventDefinitionType.TerminateEventDefinition:
+                        case EventDefinitionType.Terminate:
                             groupNode.AppendChild(createTerminateEndSVG(document, element));
                             break;
                         case EventDefinitionType.MultipleEventDefinition:
@@ -2389,7 +2388,7 @@ namespace PrireNor.PM.UI.Logic
                     // unless forceShapeFill is set.
                     shapeFill = bpmnBase is IntermediateThrowEvent;
                     if (bpmnBase is EndEvent || (bpmnBase is Gateway &&
-                        (((Gateway)bpmnBase).ElementType == BusinessEntities.BPMN20.ElementType.parallerlGateway
+                        (((Gateway)bpmnBase).ElementType == BusinessEntities.BPMN20.ElementType.ParallelGateway
                         || ((Gateway)bpmnBase).ElementType == BusinessEntities.BPMN20.ElementType.ComplexGateway)))
                     {
                         shapeFill = true;

@@ -47,7 +47,7 @@ namespace PrireNor.PM.UI.Pie
             this._gatewayIcon[PieMenuIconState.Normal] = ShapeTypeImages.PieMenu_Gateway;
 
             //Create the Event (Intermediate) element icon
-            descriptor = new ElementDescriptor { Options = ElementTypeOptions.Intermediate, Type = ElementType.GenericEvent };
+            descriptor = new ElementDescriptor { Options = ElementTypeOptions.IntermediateEventCatch, Type = ElementType.GenericEvent };
             this._eventIcon = new BpmnElementPieMenuIcon(descriptor);
             this._eventIcon[PieMenuIconState.Normal] = ShapeTypeImages.PieMenu_IntermediateEvent;
 
@@ -170,7 +170,7 @@ namespace PrireNor.PM.UI.Pie
                     {
                         // Data objects are offered only after throw or end events. Catching
                         // intermediate events get the flow icons and the annotation only.
-                        if (evShape.EventType == EventType.Throw || evShape.EventType == EventType.End)
+                        if (evShape.EventType == EventType.IntermediateThrow || evShape.EventType == EventType.End)
                         {
                             icons.Add(this._dataObjectIcon);
                         }
@@ -188,7 +188,7 @@ namespace PrireNor.PM.UI.Pie
                 case ElementType.SendTask:
                 case ElementType.BusinessRuleTask:
                 case ElementType.UserTask:
-                case ElementType.EmbeddedSubprocess:
+                case ElementType.SubProcess:
                     icons.Add(this._taskIcon);
                     icons.Add(this._gatewayIcon);
                     icons.Add(this._eventIcon);
@@ -247,7 +247,7 @@ namespace PrireNor.PM.UI.Pie
                     icons.Add(this._annotationIcon);
                     break;
 
-                case ElementType.CallActivity_Global:
+                case ElementType.CallActivity:
                     icons.Add(this._taskIcon);
                     icons.Add(this._gatewayIcon);
                     icons.Add(this._eventIcon);

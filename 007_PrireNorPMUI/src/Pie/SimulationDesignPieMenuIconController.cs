@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Drawing;
 
 using Prirenor.PM.BusinessEntities.Simulation.BPSim;
+using Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants;
 using PrireNor.Commons;
 using PrireNor.PM.UI.Controls.Simulation;
 using PrireNor.PM.BusinessLogic.Runtime;
@@ -87,23 +88,23 @@ namespace PrireNor.PM.UI.Pie
             // Control icon
             _controlIcon = new PieMenuIcon(Resources.UI.Images.ControlParameters32);
             // The Tag holds the parameter group that the icon stands for.
-            _controlIcon.Tag = UIElementParameterType.ControlParameters;
+            _controlIcon.Tag = UIElementParameterType.Control;
 
             // Time icon
             _timeIcon = new PieMenuIcon(Resources.UI.Images.TimeParameters32);
-            _timeIcon.Tag = UIElementParameterType.TimeParameters;
+            _timeIcon.Tag = UIElementParameterType.Time;
 
             // Resource icon
             _resourcesIcon = new PieMenuIcon(Resources.UI.Images.ResourceParameters32);
-            _resourcesIcon.Tag = UIElementParameterType.ResourceParameters;
+            _resourcesIcon.Tag = UIElementParameterType.Resource;
 
             // Cost icon
             _costsIcon = new PieMenuIcon(Resources.UI.Images.CostParameters32);
-            _costsIcon.Tag = UIElementParameterType.CostParameters;
+            _costsIcon.Tag = UIElementParameterType.Cost;
 
             // All icon
             _allPropertiesIcon = new PieMenuIcon(Resources.UI.Images.AllParameters32);
-            _allPropertiesIcon.Tag = UIElementParameterType.AllProperties;
+            _allPropertiesIcon.Tag = UIElementParameterType.All;
         }
 
         #endregion

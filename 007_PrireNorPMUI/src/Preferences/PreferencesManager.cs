@@ -538,7 +538,7 @@ namespace PrireNor.PM.UI.Preferences
                 // Color.Empty.
                 Color color = this.StyleColor;
                 if (eStyle == EVisualStyle.eGrayscale)
-                    eStyle = EVisualStyle.eBlue;
+                    eStyle = EVisualStyle.Blue;
                 this.applyStyle(eStyle, color);
                 return eStyle;
             }
@@ -547,7 +547,7 @@ namespace PrireNor.PM.UI.Preferences
             {
                 Color color = this.StyleColor;
                 if (value == EVisualStyle.eGrayscale)
-                    value = EVisualStyle.eBlue;
+                    value = EVisualStyle.Blue;
                 this.applyStyle(value, color); 
                 Settings.StyleSchema = value.ToString();
                 base.Save();
@@ -582,20 +582,20 @@ namespace PrireNor.PM.UI.Preferences
             {
                 switch (eStyle)
                 {
-                    case EVisualStyle.eBlue:
+                    case EVisualStyle.Blue:
                     case EVisualStyle.eGrayscale:
                         this.styleManager.ManagerStyle = DevComponents.DotNetBar.eStyle.Office2007Blue;
                         this.styleManager.ManagerColorTint = Color.Empty;
                         break;
-                    case EVisualStyle.eSilver:
+                    case EVisualStyle.Silver:
                         this.styleManager.ManagerStyle = DevComponents.DotNetBar.eStyle.Office2007Silver;
                         this.styleManager.ManagerColorTint = Color.Empty;
                         break;
-                    case EVisualStyle.eBlack:
+                    case EVisualStyle.Dark:
                         this.styleManager.ManagerStyle = DevComponents.DotNetBar.eStyle.Office2007Black;
                         this.styleManager.ManagerColorTint = Color.Empty;
                         break;
-                    case EVisualStyle.eColor:
+                    case EVisualStyle.Custom:
                         this.styleManager.ManagerStyle = DevComponents.DotNetBar.eStyle.Office2007Silver;
                         this.styleManager.ManagerColorTint = color;
                         break;

@@ -322,7 +322,7 @@ namespace PrireNor.PM.UI.Routing
 			if (startRect.Right < endRect.X)
 			{
 				// End: verify if is a source or target
-				Line[] endTargets = this.GetLines(endShape, false, true);
+				Crainiate.ERM4.Line[] endTargets = this.GetLines(endShape, false, true);
 				// When the end shape has more than one incoming line, the entry side follows the
 				// larger gap, so lines are spread across its sides. With a single line it always
 				// enters from the left.
@@ -376,7 +376,7 @@ namespace PrireNor.PM.UI.Routing
 				}
 
 				// Start: verify if is a source or target
-				Line[] startSources = this.GetLines(startShape, true, false);
+				Crainiate.ERM4.Line[] startSources = this.GetLines(startShape, true, false);
 				// Mirrors the end rule: a start shape with several outgoing lines may leave from
 				// the top or bottom instead of the right.
 				if (startSources.Length > 1)

@@ -13,5 +13,7 @@ namespace PrireNor.PM.UI.Routing
         Left,
         /// <summary>derecha</summary>
         Right,
+        /// <summary>cualquiera</summary>
+        Any,
     }
 }

@@ -21,7 +21,7 @@ namespace PrireNor.PM.UI.Routing
         /// </summary>
         /// <param name="line">Line object to provide routing</param>
         /// <param name="padding">Routing offset at shape borders</param>
-        public SimpleRouter(Line line, PointF padding) : base(line, padding)
+        public SimpleRouter(Crainiate.ERM4.Line line, PointF padding) : base(line, padding)
         { }
 
         /// <summary>

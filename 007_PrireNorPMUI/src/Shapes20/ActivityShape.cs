@@ -117,7 +117,7 @@ namespace PrireNor.PM.UI.Shapes20
         /// </summary>
         public List<ConnectingShape> GetAttachedEventConnectors()
         {
-            return GetAttachedEventConnectorsImplementation(false, EventDefinitionType.Default);
+            return GetAttachedEventConnectorsImplementation(false, EventDefinitionType.None);
         }
 
         /// <summary>

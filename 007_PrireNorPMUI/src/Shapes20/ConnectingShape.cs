@@ -71,12 +71,12 @@ namespace PrireNor.PM.UI.Shapes20
             Start.Location = new PointF(bpmnConnectingObject.GraphicalProperties.X,
                 bpmnConnectingObject.GraphicalProperties.Y);
 
-            if (_bpmnConnectingObject.Points.Count > 1)
+            if (((IConnectingObject)_bpmnConnectingObject).Points.Count > 1)
             {
-                Start.Location = _bpmnConnectingObject.Points[0];
-                End.Location = _bpmnConnectingObject.Points[_bpmnConnectingObject.Points.Count - 1];
+                Start.Location = ((IConnectingObject)_bpmnConnectingObject).Points[0];
+                End.Location = ((IConnectingObject)_bpmnConnectingObject).Points[((IConnectingObject)_bpmnConnectingObject).Points.Count - 1];
 
-                SetRoutePoints(new ArrayList(_bpmnConnectingObject.Points));
+                SetRoutePoints(new ArrayList(((IConnectingObject)_bpmnConnectingObject).Points));
             }
             else
             {

@@ -277,7 +277,7 @@ namespace PrireNor.PM.UI.Shapes20
                 bpnmElementType.Type == ElementType.NoneStart ||
                 bpnmElementType.Type == ElementType.SignalStart ||
                 bpnmElementType.Type == ElementType.EscalationStart ||
-                bpnmElementType.Type == ElementType.EscalationThrowingStartEvent ||
+                bpnmElementType.Type == ElementType.EscalationStart ||
                 bpnmElementType.Type == ElementType.NonInterruptingCatchingStartEvent ||
                 bpnmElementType.Type == ElementType.MessageStart ||
                 bpnmElementType.Type == ElementType.ConditionalStart ||
@@ -289,14 +289,14 @@ namespace PrireNor.PM.UI.Shapes20
                 bpnmElementType.Type == ElementType.NoneIntermediate ||
                 bpnmElementType.Type == ElementType.TimerIntermediate ||
                 bpnmElementType.Type == ElementType.SignalIntermediate ||
-                bpnmElementType.Type == ElementType.LinkEvent ||
-                bpnmElementType.Type == ElementType.EscalationThrowingIntermediateThrowEvent ||
+                bpnmElementType.Type == ElementType.LinkIntermediateEvent ||
+                bpnmElementType.Type == ElementType.EscalationIntermediate ||
                 bpnmElementType.Type == ElementType.NonInterruptingCatchingIntermediateCatchEvent ||
                 bpnmElementType.Type == ElementType.NonInterruptingCatchingIntermediateThrowEvent ||
                 bpnmElementType.Type == ElementType.BoundaryEvent ||
                 bpnmElementType.Type == ElementType.NoneEnd ||
                 bpnmElementType.Type == ElementType.EscalationEnd ||
-                bpnmElementType.Type == ElementType.EscalationThrowingEndEvent ||
+                bpnmElementType.Type == ElementType.EscalationEnd ||
                 bpnmElementType.Type == ElementType.TerminateEnd ||
                 bpnmElementType.Type == ElementType.SignalEnd ||
                 bpnmElementType.Type == ElementType.MessageEnd ||
@@ -346,30 +346,30 @@ namespace PrireNor.PM.UI.Shapes20
                     BpmnElementType.Type == ElementType.NoneIntermediate ||
                     BpmnElementType.Type == ElementType.TimerIntermediate ||
                     BpmnElementType.Type == ElementType.SignalIntermediate ||
-                    BpmnElementType.Type == ElementType.LinkEvent ||
-                    BpmnElementType.Type == ElementType.EscalationThrowingIntermediateThrowEvent ||
+                    BpmnElementType.Type == ElementType.LinkIntermediateEvent ||
+                    BpmnElementType.Type == ElementType.EscalationIntermediate ||
                     BpmnElementType.Type == ElementType.NonInterruptingCatchingIntermediateCatchEvent ||
                     BpmnElementType.Type == ElementType.NonInterruptingCatchingIntermediateThrowEvent ||
                     BpmnElementType.Type == ElementType.BoundaryEvent)
                 {
                     // Flag precedence is IsCatching, then IsThrowing, then HasAnExceptionFlow. If
                     // none is set, an intermediate or boundary descriptor stays StartEvent.
-                    if ((((BpmnElementType.Options & Shapes20.ElementDescriptorOptions.IsCatching) == Shapes20.ElementDescriptorOptions.IsCatching) == true))
+                    if ((((BpmnElementType.Options & ElementTypeOptions.IntermediateEventCatch) == ElementTypeOptions.IntermediateEventCatch) == true))
                     {
                         eventType = EventType.IntermediateCatchEvent;
                     }
-                    else if ((((BpmnElementType.Options & Shapes20.ElementDescriptorOptions.IsThrowing) == Shapes20.ElementDescriptorOptions.IsThrowing) == true))
+                    else if ((((BpmnElementType.Options & ElementTypeOptions.IntermediateEventThrow) == ElementTypeOptions.IntermediateEventThrow) == true))
                     {
                         eventType = EventType.IntermediateThrowEvent;
                     }
-                    else if ((((BpmnElementType.Options & Shapes20.ElementDescriptorOptions.HasAnExceptionFlow) == Shapes20.ElementDescriptorOptions.HasAnExceptionFlow) == true))
+                    else if ((((BpmnElementType.Options & ElementTypeOptions.IntermediateEventBoundary) == ElementTypeOptions.IntermediateEventBoundary) == true))
                     {
                         eventType = EventType.BoundaryEvent;
                     }
                 }
                 else if (BpmnElementType.Type == ElementType.NoneEnd ||
                     BpmnElementType.Type == ElementType.EscalationEnd ||
-                    BpmnElementType.Type == ElementType.EscalationThrowingEndEvent ||
+                    BpmnElementType.Type == ElementType.EscalationEnd ||
                     BpmnElementType.Type == ElementType.TerminateEnd ||
                     BpmnElementType.Type == ElementType.SignalEnd ||
                     BpmnElementType.Type == ElementType.MessageEnd ||

@@ -231,7 +231,7 @@ namespace PrireNor.PM.UI.Shapes20
         /// </summary>
         protected override bool ValidateBpmnElementType(ElementDescriptor bpmnElementType)
         {
-            if (bpmnElementType.Type == ElementType.FormattedText)
+            if (bpmnElementType.Type == ElementType.FormattedTextArtifact)
                 return true;
             else
                 return false;

@@ -768,7 +768,7 @@ namespace PrireNor.PM.UI.Shapes20
             SetHandles(new Handles());
             IRender render = RenderFromContainer();
 
-            GraphicsPath handlePathOriginal = (GraphicsPath)Component.Instance.DefaultHandlePath.Clone();
+            GraphicsPath handlePathOriginal = (GraphicsPath)Crainiate.ERM4.Component.Instance.DefaultHandlePath.Clone();
             using (Matrix matrixHandlePath = new Matrix())
             {
                 matrixHandlePath.Scale(render.ZoomFactor, render.ZoomFactor);
@@ -1010,7 +1010,7 @@ namespace PrireNor.PM.UI.Shapes20
         protected override bool ValidateBpmnElementType(ElementDescriptor bpnmElementType)
         {
             // Only the BusinessProcessDiagram type is accepted for this shape.
-            if (bpnmElementType.Type == PrireNor.PM.BusinessEntities.BPMN20.ElementType.BusinessProcessDiagram)
+            if (bpnmElementType.Type == PrireNor.PM.BusinessEntities.BPMN20.ElementType.Collaboration)
             {
                 return true;
             }

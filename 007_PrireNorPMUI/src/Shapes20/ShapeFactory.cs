@@ -96,49 +96,29 @@ namespace PrireNor.PM.UI.Shapes20
 				case ElementType.ExclusiveGateway:
 				case ElementType.InclusiveGateway:
 				case ElementType.ParallelGateway:
-				case ElementType.AndGateway:
-				case ElementType.OrGateway:
 					result = new GatewayShape(bpmnElementType);
 					break;
 				case ElementType.SequenceEvent:	
-				case ElementType.BoundaryCancelEvent:
-				case ElementType.BoundaryCompensationEvent:
-				case ElementType.BoundaryErrorEvent:
+				case ElementType.CancelIntermediate:
+				case ElementType.CompensationIntermediate:
+				case ElementType.ErrorIntermediate:
 				case ElementType.BoundaryEvent:
-				case ElementType.BoundaryEventInterrupting:
-				case ElementType.BoundaryEventNonInterrupting:
-				case ElementType.BoundaryLinkEvent:
-				case ElementType.BoundaryMessageEvent:
-				case ElementType.BoundaryMultipleEvent:
-				case ElementType.BoundaryMultipleEventNonInterrupting:
-				case ElementType.BoundarySignalEvent:
-				case ElementType.BoundaryTimerEvent:
-				case ElementType.CatchCancelEvent:
-				case ElementType.CatchCompensationEvent:
-				case ElementType.CatchErrorEvent:
-				case ElementType.CatchEvent:
-				case ElementType.CatchLinkEvent:
-				case ElementType.CatchMessageEvent:
-				case ElementType.CatchMultipleEvent:
+				case ElementType.LinkIntermediate:
+				case ElementType.MessageIntermediate:
+				case ElementType.MultipleIntermediate:
+				case ElementType.SignalIntermediate:
+				case ElementType.TimerIntermediate:
+				case ElementType.IntermediateEvent:
 				case ElementType.CatchOptionalEvent:
-				case ElementType.CatchParallelMultipleEvent:
-				case ElementType.CatchSignalEvent:
-				case ElementType.CatchTimerEvent:
-				case ElementType.EndCancelEvent:
-				case ElementType.EndCompensationEvent:
-				case ElementType.EndErrorEvent:
+				case ElementType.ParallelMultipleIntermediate:
+				case ElementType.CancelEnd:
+				case ElementType.CompensationEnd:
+				case ElementType.ErrorEnd:
 				case ElementType.EndEvent:
-				case ElementType.EndLinkEvent:
-				case ElementType.EndMessageEvent:
-				case ElementType.EndMultipleEvent:
-				case ElementType.EndSignalEvent:
-				case ElementType.EndTerminalEvent:
-				case ElementType.ThrowEvent:
-				case ElementType.ThrowLinkEvent:
-				case ElementType.ThrowMessageEvent:
-				case ElementType.ThrowMultipleEvent:
-				case ElementType.ThrowSendMessageEvent:
-				case ElementType.ThrowSignalEvent:
+				case ElementType.MessageEnd:
+				case ElementType.MultipleEnd:
+				case ElementType.SignalEnd:
+				case ElementType.TerminateEnd:
 					result = new EventShape(bpmnElementType);
 					break;
 				case ElementType.Association:

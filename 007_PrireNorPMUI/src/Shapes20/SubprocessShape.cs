@@ -90,7 +90,7 @@ namespace PrireNor.PM.UI.Shapes20
                 BPMN.ISubProcessElement elementAux = value as BPMN.ISubProcessElement;
 
                 if (elementAux != null) {
-                    if (elementAux.SubProcessType == BPMN.SubProcessElementType.Standard) {
+                    if (elementAux.SubProcessType == BPMN.SubProcessElementType.SubProcess) {
                         this.bpmnElement = value as BPMN.SubProcess;
                     } else if (elementAux.SubProcessType == BPMN.SubProcessElementType.CallActivity) {
                         this.bpmnElement = value as BPMN.CallActivity;
@@ -220,7 +220,7 @@ namespace PrireNor.PM.UI.Shapes20
             // Check adhoc marker
             this.BorderWidth = 2f;
 
-            if (this.bpmnElement != null && this.bpmnElement.SubProcessType == BPMN.SubProcessElementType.Standard) {
+            if (this.bpmnElement != null && this.bpmnElement.SubProcessType == BPMN.SubProcessElementType.SubProcess) {
                 BPMN.SubProcess spElement = this.bpmnElement as BPMN.SubProcess;
 
                 if (spElement != null) {
@@ -329,7 +329,7 @@ namespace PrireNor.PM.UI.Shapes20
         protected override void Render(Graphics graphics, IRender render) {
             base.Render(graphics, render);
 
-            if (this.bpmnElement != null && this.bpmnElement.SubProcessType == BPMN.SubProcessElementType.Standard)
+            if (this.bpmnElement != null && this.bpmnElement.SubProcessType == BPMN.SubProcessElementType.SubProcess)
             {
                 BPMN.SubProcess elementAux = (BPMN.SubProcess)this.bpmnElement;
 

@@ -140,7 +140,7 @@ namespace PrireNor.PM.UI.Shapes20
             if (this._bpmnElement != null)
             {
                 var bpmnTaskType = this._bpmnElement.TaskType;
-                if (bpmnTaskType == TaskType.UserTask)
+                if (bpmnTaskType == TaskType.User)
                 {
                     // When the diagram runs inside the TorleLinager application, a user task
                     // shows no type marker. Outside a DiagramFlowChart, or without a runtime, it
@@ -222,7 +222,7 @@ namespace PrireNor.PM.UI.Shapes20
         {
             // Assumes the element is set, and that any element whose TaskType is UserTask is a
             // UserTask instance; otherwise the cast throws.
-            if (this._bpmnElement.TaskType == TaskType.UserTask && ((UserTask)this._bpmnElement).BAIsSingleton)
+            if (this._bpmnElement.TaskType == TaskType.User && ((UserTask)this._bpmnElement).BAIsSingleton)
             {
                 // The corner line's offset is 20% of the width, truncated to an int. For example,
                 // a width of 100 draws a line from (0, 20) to (20, 0).

@@ -97,7 +97,7 @@ namespace PrireNor.PM.UI.Upgrade
                             //Show Dialog
                             if (tFrmAsk.ShowDialog() == DialogResult.OK)
                             {
-                                if (tFrmAsk.Result == UpgradeResult.DownloadNewVersion)
+                                if (tFrmAsk.Result == UpgradeResult.Download)
                                 {
                                     try
                                     {

@@ -14,6 +14,8 @@ namespace PrireNor.PM.UI.Controls.Simulation
         Property,
         Resource,
         Time,
-        All
+        All,
+        // Added: the probability icon of outgoing flows the simulation diagram of PrireNor.PM.UI shows.
+        Probability
     }
 }

@@ -1369,6 +1369,10 @@ namespace PrireNor.EntityManager
                 return (m_htFactsID);
             }
         }
+        /// <summary>Gets the facts keyed by their guid</summary>
+        public Dictionary<Guid?, CFactMD> FactsGUID => this.Facts.Values.Cast<CFactMD>().GroupBy(f => (Guid?)f.GuidFact).ToDictionary(g => g.Key, g => g.First());
+        /// <summary>Gets the attributes keyed by their guid</summary>
+        public Dictionary<Guid?, CAttributeMD> AttributesGUID => this.Attributes.Values.Cast<CAttributeMD>().GroupBy(a => (Guid?)a.GuidAttrib).ToDictionary(g => g.Key, g => g.First());
 
         #endregion
 

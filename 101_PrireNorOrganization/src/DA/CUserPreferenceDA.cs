@@ -44,13 +44,13 @@ namespace PrireNor.Organization.DA
                 {
                     // The location id read from WFUSER is translated to its guid because the
                     // metadata manager looks locations up by guid, not by id.
-                    Guid guidLocation = Util.GetObjectID(Vision.DA.CConfiguration.DefaultConfiguration, "LOCATION", "idLocation", "guidLocation", Convert.ToInt32(queryResult));
+                    Guid guidLocation = Prirenor.MD.Services.Util.GetObjectID(Vision.DA.CConfiguration.DefaultConfiguration, "LOCATION", "idLocation", "guidLocation", Convert.ToInt32(queryResult));
                     Guid guidHoliday = this.GetHolidayByLocation(guidLocation);
                     // An empty guid means no location up the chain has a holiday schema, so the
                     // method returns 0.
                     if (!guidHoliday.Equals(Guid.Empty))
                     {
-                        holidaySchemaId = Util.GetObjectCompatibilityID(Vision.DA.CConfiguration.DefaultConfiguration, "HOLIDAYSCHEMA", "idHolidaySchema", "guidHolidaySchema", guidHoliday);
+                        holidaySchemaId = Prirenor.MD.Services.Util.GetObjectCompatibilityID(Vision.DA.CConfiguration.DefaultConfiguration, "HOLIDAYSCHEMA", "idHolidaySchema", "guidHolidaySchema", guidHoliday);
                     }                    
                 }
             

@@ -25,6 +25,9 @@ namespace Prirenor.PM.BusinessEntities.Simulation.BPSim
         Level3,
         Level4,
         Scenario,
-        TorleLinager
+        TorleLinager,
+
+        // Added: the levels the simulation presenters of PrireNor.PM.UI name.
+        Start, Activity, TotalTime, AverageTime, All
     }
 }

@@ -23,7 +23,9 @@ namespace PrireNor.PM.BusinessEntities.UI.Common
         Dark,
         Silver,
         VistaGlass,
-        Custom
+        Custom,
+        // Added: the grey style of another version the modeler window (PrireNor.PM.UI) still reads from saved settings (shown as Blue).
+        eGrayscale
     }
 
     public enum UserMode

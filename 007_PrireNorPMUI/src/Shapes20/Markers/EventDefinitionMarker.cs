@@ -96,7 +96,7 @@ namespace PrireNor.PM.UI.Shapes20.Markers
 		public override void Render(Graphics graphics)
 		{
             // NONE draws nothing and never builds a path.
-            if (this.EventDefinitionType != EventDefinitionType.NONE)
+            if (this.EventDefinitionType != EventDefinitionType.None)
 			{
 				this.renderDetail(graphics,this.DefinitionPath);
 			}
@@ -433,40 +433,40 @@ namespace PrireNor.PM.UI.Shapes20.Markers
             // A type with no case here, including NONE, yields an empty path, so nothing is drawn.
             switch(this.EventDefinitionType)
             {
-                case EventDefinitionType.MESSAGE:
+                case EventDefinitionType.Message:
                     path = this.createMessagePath();
                     break;
-                case EventDefinitionType.TIMER:
+                case EventDefinitionType.Timer:
                     path = this.createTimerPath();
                     break;
-                case EventDefinitionType.ERROR:
+                case EventDefinitionType.Error:
                     path = this.createErrorPath();
                     break;
-                case EventDefinitionType.CONDITIONAL:
+                case EventDefinitionType.Conditional:
                     path = this.createConditionalPath();
                     break;
-                case EventDefinitionType.LINK:
+                case EventDefinitionType.Link:
                     path = this.createLinkPath();
                     break;
-                case EventDefinitionType.SIGNAL:
+                case EventDefinitionType.Signal:
                     path = this.createSignalPath();
                     break;
-                case EventDefinitionType.COMPENSATION:
+                case EventDefinitionType.Compensation:
                     path = this.createCompensatePath();
                     break;
-                case EventDefinitionType.CANCEL:
+                case EventDefinitionType.Cancel:
                     path = this.createCancelPath();
                     break;
-                case EventDefinitionType.TERMINATE:
+                case EventDefinitionType.Terminate:
                     path = this.createTerminatePath();
                     break;
-                case EventDefinitionType.MULTIPLE:
+                case EventDefinitionType.Multiple:
                     if (IsParallelMultiple)
                         path = this.CreateMultipleParallelPath();
                     else
                         path = this.createMultiplePath();
                     break;
-                case EventDefinitionType.ESCALATION:
+                case EventDefinitionType.Escalation:
                     path = this.createEscalationPath();
                     break;
             }

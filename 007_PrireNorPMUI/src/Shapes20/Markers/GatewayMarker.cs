@@ -97,7 +97,7 @@ namespace PrireNor.PM.UI.Shapes20.Markers
                     break;
                 // The parallel event-based plus is only outlined; the plain parallel plus below is
                 // also filled.
-                case GatewayType.ParallelEventBased:
+                case GatewayType.EventBasedParallel:
                     this.renderParallel(graphics, graphicsPath, false);
                     break;
                 case GatewayType.Parallel:
@@ -341,7 +341,7 @@ namespace PrireNor.PM.UI.Shapes20.Markers
                     case GatewayType.Parallel:
                         this._markerPath = this.createParallelPath();
                         break;
-                    case GatewayType.ParallelEventBased:
+                    case GatewayType.EventBasedParallel:
                         // The plus and the circle share one path, so a single DrawPath outlines
                         // both.
                         this._markerPath = this.createEventBasedPath(this.createParallelPath());

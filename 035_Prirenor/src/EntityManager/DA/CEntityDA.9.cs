@@ -461,6 +461,21 @@ namespace PrireNor.EntityManager.DA
             }
         }
 
+        /// <summary>Reads a bigint date column (milliseconds since the Unix epoch, as baCreatedTime) of the row with the given id</summary>
+        public static long DateTimeByIdParameterEntity(string dateField, string table, string idField, string surrogateKey)
+        {
+            var dataProvider = getDataProvider();
+            try
+            {
+                dataProvider.AddParameter("@surrogateKey", surrogateKey);
+                return Convert.ToInt64(dataProvider.RunQueryScalar($" SELECT {dateField} FROM {table}  WHERE {idField} = @surrogateKey  "));
+            }
+            finally
+            {
+                DisposeDataProvider(dataProvider);
+            }
+        }
+
         #region SYNC temp tables
 
         /// <summary>

@@ -97,7 +97,7 @@ namespace Prirenor.Catalog.XPath.Parsing.Evaluator
             if (idScopeDefinition > 0)
             {
                 var scopeItemDefinition = ScopeDefinitionFacade.getScopeItemDefinition(idScopeDefinition, name);
-                return scopeItemDefinition.getIdEntity();
+                return ((ScopeItemDefinition)scopeItemDefinition).getIdEntity();
             }
             return null;
         }

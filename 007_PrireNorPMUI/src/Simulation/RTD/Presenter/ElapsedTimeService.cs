@@ -21,14 +21,14 @@ namespace PrireNor.PM.UI.Simulation.RTD.Presenter
 
             switch (timeUnit)
             {
-                case TimeUnit.FractionalSecond:
+                case TimeUnit.ms:
                     // FractionalSecond values are read as milliseconds.
                     ts = TimeSpan.FromMilliseconds(elapsedTime);
                     break;
-                case TimeUnit.Second:
+                case TimeUnit.s:
                     ts = TimeSpan.FromSeconds(elapsedTime);
                     break;
-                case TimeUnit.Minute:
+                case TimeUnit.min:
                     ts = TimeSpan.FromMinutes(elapsedTime);
                     break;
                 case TimeUnit.hour:

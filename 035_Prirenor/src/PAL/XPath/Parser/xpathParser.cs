@@ -17,6 +17,15 @@ namespace PrireNor.PAL.XPath.Parser
         {
         }
 
+        /// <summary>The catalog references met while parsing (085's ReferenceTranslator hands in the list it exposes)</summary>
+        public System.Collections.Generic.List<Prirenor.BusinessEntities.Catalog.CatalogReference> AllDetectedReferences { get; set; }
+
+        /// <summary>Parses over a context that is not an IXPathable (085's XPathReferenceContext)</summary>
+        public object eval(object objBase, string xpathContext, IExpressionFactory factory, object credential)
+        {
+            return eval(objBase as IXPathable, xpathContext, factory, credential);
+        }
+
         public object eval(IXPathable objBase, string xpathContext, IExpressionFactory factory, object credential)
         {
             throw new NotSupportedException("The old xpath parser is not available: its grammar (xpath.g) is not in the tree.");
