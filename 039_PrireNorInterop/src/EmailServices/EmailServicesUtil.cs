@@ -28,7 +28,7 @@ namespace PrireNor.Interop.EmailServices
         public Guid GetObjectId(string table, string intIdColumn, string guidColumn, int id)
         {
             var configuration = new Vision.DA.CConfiguration();
-            return Util.GetObjectID(configuration, table, intIdColumn, guidColumn, id);
+            return Prirenor.MD.Services.Util.GetObjectID(configuration, table, intIdColumn, guidColumn, id);
         }
 
         public string GetSettingsValue(string key)

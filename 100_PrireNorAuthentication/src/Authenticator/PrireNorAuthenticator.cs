@@ -27,6 +27,7 @@ using System.Data;
 using System.Globalization;
 using System.Web;
 using Prirenor.MD.Services.Metadata;
+using Prirenor.MD.Services.Authentication;
 using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 
 namespace PrireNor.Authentication.Authenticator

@@ -1062,7 +1062,7 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
         private Prirenor.Metadata.Authorization.Authorization GetAuthorization(string processClassId)
         {
             // processClassId must be a GUID string; Guid.Parse throws FormatException otherwise.
-            return _webAppAuthorizationManager.GetAuthorizationConfigurationId(AuthorizationObjectType.WfClass, Guid.Parse(processClassId));
+            return new Prirenor.Metadata.Authorization.Authorization { AuthorizationObjectType = AuthorizationObjectType.WfClass, Items = _webAppAuthorizationManager.GetAuthorizationConfigurationId(AuthorizationObjectType.WfClass, Guid.Parse(processClassId)) };
         }
 
         private Dictionary<string, string> CreateAAEWorkItem(AaeService rpaService, string token,  Dictionary<string, object> input, Prirenor.Commons.Clients.RPA.AAE.Model.Queue queue, AutomationAnywhereQueueInstance automationAnywhereQueueInstance, bool isFireAndForget)

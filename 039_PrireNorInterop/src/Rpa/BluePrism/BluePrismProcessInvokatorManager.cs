@@ -61,7 +61,7 @@ namespace PrireNor.Interop.Rpa.BluePrism
 
                     var webException = ex as WebException;
 
-                    ServiceLocator.GlobalLazyComponentForLegacyCode<Util.Logger.EventLogCore.IEventLogService>
+                    ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.UtilCommon.Logger.EventLogCore.IEventLogService>
                         .Service.WriteErrorInEventLog(responseText == string.Empty ? "ERROR: " + url + "\n\rStackTrace:\n\r" + DefObj.UtilServer.ExtractException(ex) : responseText);
 
                     log.WriteError(ex.Message);
@@ -73,7 +73,7 @@ namespace PrireNor.Interop.Rpa.BluePrism
                     {
                         throw new DefObj.CValidationException(
                             DefObj.BaseApplicationException.ENumberError.eDataProcessingError,
-                            Util.CResources.GetResourceString("CWebService_WebServiceInvocationTimedOut", "The operation has timed out"),
+                            Prirenor.UtilCommon.CResources.GetResourceString("CWebService_WebServiceInvocationTimedOut", "The operation has timed out"),
                             false);
                     }
                     else
