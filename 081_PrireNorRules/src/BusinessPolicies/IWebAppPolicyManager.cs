@@ -394,6 +394,13 @@ namespace PrireNor.Rules.BusinessPolicies
         DefinitionJson GetDefinition(Guid definitionId);
 
         /// <summary>
+        /// Retrieves the definition whose path is the given one
+        /// </summary>
+        /// <param name="xpath"></param>
+        /// <returns></returns>
+        DefinitionJson GetDefinition(string xpath);
+
+        /// <summary>
         /// Check if a context exists
         /// </summary>
         /// <param name="contextId">Context ID to search</param>

@@ -1126,6 +1126,16 @@ namespace PrireNor.Rules.BusinessPolicies
         }
 
         /// <summary>
+        /// Gets a definition by its path
+        /// </summary>
+        /// <param name="xpath"></param>
+        /// <returns></returns>
+        public DefinitionJson GetDefinition(string xpath)
+        {
+            return GetAllDefinitions().FirstOrDefault(d => d.XPath != null && d.XPath.Xpath == xpath);
+        }
+
+        /// <summary>
         /// Check if context exists by id
         /// </summary>
         /// <param name="contextId"></param>
