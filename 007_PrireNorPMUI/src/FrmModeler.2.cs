@@ -66,7 +66,7 @@ namespace PrireNor.PM.UI
                 optionsScreenControl.BpmnElementSizeCustomization += new EventHandler(this.optionsScreenControl_BpmnElementSizeCustomization);
                 optionsScreenControl.SelectedLanguageOption = this._modelerRuntime.Preferences.UserPrefs.Culture;
                 optionsScreenControl.SelectedUserMode = this._modelerRuntime.Preferences.UserPrefs.UserMode;
-                optionsScreenControl.SelectedVisualStyle = _modelerRuntime.Preferences.UserPrefs.VisualStyle;
+                optionsScreenControl.SelectedVisualStyle = (PrireNor.PM.UI.Controls.EVisualStyle)_modelerRuntime.Preferences.UserPrefs.VisualStyle;
                 optionsScreenControl.SelectedStyleColor = _modelerRuntime.Preferences.UserPrefs.StyleColor;
                 optionsScreenControl.SelectedWordTemplate = _modelerRuntime.Preferences.UserPrefs.SelectedWordTemplate;
                 optionsScreenControl.DefaultElementFont = _modelerRuntime.ElementConfiguration.ElementFont;
@@ -101,7 +101,7 @@ namespace PrireNor.PM.UI
                         //check to determine if the visual style/color needs to be set
                         if (optionsScreenControl.SelectedVisualStyleHasChanges)
                         {
-                            this.OnSetStyle(optionsScreenControl.SelectedVisualStyle, optionsScreenControl.SelectedStyleColor);
+                            this.OnSetStyle((PrireNor.PM.BusinessEntities.UI.Common.EVisualStyle)optionsScreenControl.SelectedVisualStyle, optionsScreenControl.SelectedStyleColor);
                         }
 
                         if (optionsScreenControl.SelectedWordTemplateHasChanges)
@@ -155,8 +155,8 @@ namespace PrireNor.PM.UI
                             ((List<Resource>)_elementManager.DiagramModel.Resources).AddRange(participantsControl.Value);
                             // Changed resources are handled before removed roles. Both run only
                             // after the list above holds the final participants.
-                            PrireNor.Commons.ServiceLocator.GlobalLazyComponentForLegacyCode<IBpmn20UtilFacade>.Service.UpdateModelResourcesChanged(_elementManager.DiagramModel, participantsControl.ResourcesChanged);
-                            PrireNor.Commons.ServiceLocator.GlobalLazyComponentForLegacyCode<IBpmn20UtilFacade>.Service.UpdateModelResourcesRemoved(_elementManager.DiagramModel, participantsControl.ResourceRolesRemoved);
+                            Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IBpmn20UtilFacade>.Service.UpdateModelResourcesChanged(_elementManager.DiagramModel, participantsControl.ResourcesChanged);
+                            Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IBpmn20UtilFacade>.Service.UpdateModelResourcesRemoved(_elementManager.DiagramModel, participantsControl.ResourceRolesRemoved);
                             _elementManager.PersistenceManager.PersistPerformers(_elementManager.DiagramModel);
 
                             // Marks the model dirty so the edit is included in the next save
@@ -594,7 +594,7 @@ namespace PrireNor.PM.UI
                 _findReplace.Location = new Point(
                     Width - _findReplace.Width - 24,
                     Height - _findReplace.Height - 72);
-                _findReplace.TitleText = Resources.UI.Controls.CaptionStrings.FindAndReplace_Title;
+                _findReplace.Text = Resources.UI.Controls.CaptionStrings.FindAndReplace_Title;
                 _findReplace.FormBorderStyle = FormBorderStyle.FixedDialog;
 
                 this._findReplace.ShowElement += new EventHandler(this.OnFindReplaceShowElement);

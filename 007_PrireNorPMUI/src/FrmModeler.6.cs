@@ -233,7 +233,7 @@ namespace PrireNor.PM.UI
                                 // their enum values, so both sides must stay the same enum type
                                 // for the names to match.
                                 string registrationType = iForm.RegisterType.ToString();
-                                if (registrationType == RegistrationType.Later.ToString())
+                                if (registrationType == RegistrationType.RegisterLater.ToString())
                                 {
                                     // If the chosen reminder option matches none of the branches,
                                     // an empty string is stored. The next start then finds an
@@ -246,13 +246,13 @@ namespace PrireNor.PM.UI
                                         // comparison with DateTime.Now.Date above.
                                         xmlDate = GetDateReminder(1).Date.ToString(culture);
                                     }
-                                    else if (RegisterRemiderDate.ThreeWeeks == iForm.RegisterReminderDate)
+                                    else if (RegisterRemiderDate.InTwoWeeks == iForm.RegisterReminderDate)
                                     {
-                                        // ThreeWeeks adds 15 days here, not 21. For example,
+                                        // InTwoWeeks adds 15 days here, not 14. For example,
                                         // choosing it on the 1st gives a reminder on the 16th.
                                         xmlDate = GetDateReminder(15).Date.ToString(culture);
                                     }
-                                    else if (RegisterRemiderDate.OneWeek == iForm.RegisterReminderDate)
+                                    else if (RegisterRemiderDate.InWeek == iForm.RegisterReminderDate)
                                     {
                                         xmlDate = GetDateReminder(7).Date.ToString(culture);
                                     }
@@ -264,11 +264,11 @@ namespace PrireNor.PM.UI
                                     bool ok = false;
                                     User user = new User();
 
-                                    if (registrationType == RegistrationType.Register.ToString())
+                                    if (registrationType == RegistrationType.RegisterNow.ToString())
                                     {
                                         ok = RegisterUser(user, "http://www.modeler-registration.example/modeler/registration/register2.aspx?", true, false, forceRegistration, showCancelButton);
                                     }
-                                    else if (registrationType == RegistrationType.IHaveActivationCode.ToString())
+                                    else if (registrationType == RegistrationType.isRegistered.ToString())
                                     {
                                         ok = RegisterUser(user, "http://www.modeler-registration.example/modeler/registration/validateuser2.aspx?", false, true, forceRegistration, showCancelButton);
                                     }

@@ -487,7 +487,7 @@ namespace PrireNor.PM.UI
                         printingForm.PrintingSystem.Document.ScaleFactor;
 
                     //save watermark image
-                    string folder = PersistenceUtil.GetFolderPath(_elementManager.DiagramModel, ModelerSpecialFolder.ReportsImages);
+                    string folder = PersistenceUtil.GetFolderPath(_elementManager.DiagramModel, ModelerSpecialFolder.HeaderFooterImages);
                     if (!Directory.Exists(folder))
                     {
                         Directory.CreateDirectory(folder);
@@ -657,7 +657,7 @@ namespace PrireNor.PM.UI
 		{
             // The running assembly version is appended as the token query parameter. The release
             // notes URL must already contain a query string, because "&" is used and not "?".
-            OS.OpenUrl(String.Format("{0}&token={1}", Links.ReleaseNotesUrl, AssemblyInfo.Version));
+            OS.OpenUrl(String.Format("{0}&token={1}", Links.ReleaseNotesUrl, System.Reflection.Assembly.GetExecutingAssembly().GetName().Version));
 		}
 
         protected override void OnRemoveDiagram(Collaboration diagram)

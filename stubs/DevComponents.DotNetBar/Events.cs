@@ -45,6 +45,7 @@ namespace DevComponents.DotNetBar
     /// <summary>The ribbon's application button (shown or hidden only).</summary>
     public class Office2007StartButton : ButtonItem
     {
+        public void Pulse(int count) { }
     }
 }
 

@@ -42,6 +42,8 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// <summary>
         /// Data object collection.
         /// </summary>
-        DataObjectCollection = 0x80
+        DataObjectCollection = 0x80,
+        // Named by the modeler UI (007): the interrupting counterpart of IsNonInterruptingEvent.
+        Interrupting = 0x100
     }
 }

@@ -44,5 +44,22 @@ namespace PrireNor.PM.BusinessLogic.Util
             }
             return resized;
         }
+
+        // Named by the modeler UI (007). The original opacity of the watermark is unknown; 0.5 is a plain choice.
+        public static System.Drawing.Imaging.ImageAttributes GetWaterMarkImageAttributes()
+        {
+            var matrix = new System.Drawing.Imaging.ColorMatrix { Matrix33 = 0.5f };
+            var attributes = new System.Drawing.Imaging.ImageAttributes();
+            attributes.SetColorMatrix(matrix);
+            return attributes;
+        }
+
+        // Named by the modeler UI (007): draws the rich text box contents into a bitmap.
+        public static Bitmap RtbToBitmap(System.Windows.Forms.RichTextBox richTextBox, int width, int height)
+        {
+            var bitmap = new Bitmap(System.Math.Max(1, width), System.Math.Max(1, height));
+            richTextBox.DrawToBitmap(bitmap, new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+            return bitmap;
+        }
     }
 }

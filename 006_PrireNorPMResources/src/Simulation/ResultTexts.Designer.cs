@@ -307,5 +307,14 @@ namespace PrireNor.PM.Resources.Simulation {
                 return ResourceManager.GetString("TotalUnitCost", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string named SimulationResults (named by the modeler UI; not in this version's list).
+        /// </summary>
+        public static string SimulationResults {
+            get {
+                return ResourceManager.GetString("SimulationResults", resourceCulture);
+            }
+        }
     }
 }

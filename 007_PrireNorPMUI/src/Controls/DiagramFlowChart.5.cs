@@ -442,7 +442,7 @@ namespace PrireNor.PM.UI.Controls
                         if (_model.ExtendedAttributes.Values[_editedDiagram.Id][element.Id] != null)
                         {
                             //try to find attribute and then get it's value
-                            ExtendedAttributeValue extAttributeValue = _model.ExtendedAttributes.Values[_editedDiagram.Id][element.Id].Values.GetItem(attribute.Id);
+                            ExtendedAttributeValue extAttributeValue = _model.ExtendedAttributes.Values[_editedDiagram.Id][element.Id].Values[attribute.Id];
 
                             if (extAttributeValue != null)
                             {

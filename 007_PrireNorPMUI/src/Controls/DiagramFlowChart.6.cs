@@ -166,7 +166,7 @@ namespace PrireNor.PM.UI.Controls
             }
 
             //Procesa la acción...
-            if (action.Type != BusinessEntities.ActionType.FreeText)
+            if (action.Type != BusinessEntities.ActionType.Text)
             {
                 //Revisa si la acción es de tipo archivo o url...
                 if (action.ExtendedAttributeId != null)
@@ -260,7 +260,7 @@ namespace PrireNor.PM.UI.Controls
                     }
                     else
                     {
-                        if (action.TypeValue == BusinessEntities.ActionTypeValue.Variable)
+                        if (action.TypeValue == BusinessEntities.Actions.ActionTypeValue.Variable)
                         {
                             action.DisplayName = ((BPMN20.BaseElement)shape.BpmnElement).Documentation;
                         }

@@ -66,10 +66,10 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
             if (subProcessElement.SubProcessType == SubProcessElementType.SubProcess) {
                 SubProcess currentSubProcess = (SubProcess)subProcessElement;
                 if (currentSubProcess.GraphicalElements.Count > 0) {
-                    // Switching an embedded subprocess that has content to a transaction asks
+                    // Switching an embedded subprocess that has content to a call activity asks
                     // whether to refactor it into a reusable one. Yes sends a refactor command and
                     // stops, No falls through to the plain type change, and Cancel aborts.
-                    if (e.SubProcessType == ActivityType.Transaction) {
+                    if (e.SubProcessType == ActivityType.CallActivity) {
 
                         DialogResult rst = MessageBoxPrireNor.Show(this, Resources.UI.Messages.EmbeddedToReusableConfirm, Resources.UI.Messages.SubProcessTypeCaption, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
                         if (rst == DialogResult.Cancel) {

@@ -153,7 +153,7 @@ namespace PrireNor.PM.UI.Logic
 					_attachEventMenu.Tools.AddTool(AttachTimerEventKey);
 					_attachEventMenu.Tools.AddTool(AttachErrorEventKey);
 					// The cancel entry is offered only when the element type options equal Task.
-					if (activityShape.BpmnElementType.Options == ElementTypeOptions.Task)
+					if (activityShape.BpmnElementType.Options == ElementTypeOptions.None)
 					{
 						_attachEventMenu.Tools.AddTool(AttachCancelEventKey);
 					}

@@ -252,8 +252,8 @@ namespace PrireNor.PM.UI.Preferences
         
         public string SelectedDictionaryLanguage
         {
-            get { return Settings.SelectedDictionaryLanguage; }
-            set { Settings.SelectedDictionaryLanguage = value; base.Save(); }
+            get { return Settings.DictionaryLanguage; }
+            set { Settings.DictionaryLanguage = value; base.Save(); }
         }
 
         #endregion

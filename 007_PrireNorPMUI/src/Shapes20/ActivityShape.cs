@@ -85,6 +85,9 @@ namespace PrireNor.PM.UI.Shapes20
 
         public abstract bool IsSubProcess { get; }
         public virtual SizeF DefaultSize { get { return new SizeF(90, 60); } }
+        // The original limits are unknown; plain values chosen: half the default size.
+        public const float Minimum_Width = 45;
+        public const float Minimum_Height = 30;
 
         /// <summary>
         /// True as soon as any incoming event connector carries a Compensation definition. With no

@@ -184,9 +184,9 @@ namespace PrireNor.PM.UI.Shapes20
                 graphicalProperties.Formatting.SizeFont = textLabel.FontSize;
                 graphicalProperties.Formatting.Strikeout = textLabel.Strikeout;
                 graphicalProperties.Formatting.Underline = textLabel.Underline;
-                // The formatting is written back as a node so that its changes are kept in the
+                // The formatting is written back through its property so that its changes are kept in the
                 // serialized properties.
-                graphicalProperties.SetNodeValue("Formatting", graphicalProperties.Formatting);
+                graphicalProperties.Formatting = graphicalProperties.Formatting;
                 return graphicalProperties;
             }            
         }

@@ -68,6 +68,10 @@ namespace PrireNor.PM.UI.Shapes20
             set { base.MinimumSize = new SizeF(ActivityShape.Minimum_Width, ActivityShape.Minimum_Height); }
         }
 
+        // The original limits are unknown; plain values chosen.
+        private readonly float Maximum_Width = 1000;
+        private readonly float Maximum_Height = 1000;
+
         /// <summary>
         /// Gets the maximum shape width and height.
         /// </summary>

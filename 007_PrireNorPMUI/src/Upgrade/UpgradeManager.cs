@@ -526,9 +526,9 @@ namespace PrireNor.PM.UI.Upgrade
 
                 // On Vista or higher, the resource folders are created before updating or before
                 // restarting elevated. On older systems no folders are created here.
-                if (VistaSecurity.IsVistaOrHigher())
+                if (VistaSecurity.Permission.VistaSecurity.IsVistaOrHigher())
                 {
-                    if (VistaSecurity.IsAdmin())
+                    if (VistaSecurity.Permission.VistaSecurity.IsAdmin())
                     {
                         CreateResourcesFolders();
                         DD.UpdateManager.Update(culture, installerUrl, effectiveDownloadPage);
@@ -536,7 +536,7 @@ namespace PrireNor.PM.UI.Upgrade
                     else
                     {
                         CreateResourcesFolders();
-                        VistaSecurity.RestartElevated();
+                        VistaSecurity.Permission.VistaSecurity.RestartElevated();
                     }
                 }
                 else

@@ -220,6 +220,24 @@ namespace PrireNor.PM.UI.Controls.Validation
             this.validate(diagram);
         }
 
+        // BPMN 2.0 forms the modeler UI (007) calls. The BPMN 2.0 validation rules are not in the
+        // tree, so these only clear the previous results; nothing is reported for such diagrams.
+        public void Validate(PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram)
+        {
+            this.clear();
+        }
+
+        public void Validate(PrireNor.PM.BusinessEntities.BPMN20.Collaboration diagram, bool keepResults)
+        {
+            if (!keepResults)
+                this.clear();
+        }
+
+        public void Validate(PrireNor.PM.BusinessEntities.DiagramModel model)
+        {
+            this.clear();
+        }
+
         #endregion
 
         #region Auxiliar methods

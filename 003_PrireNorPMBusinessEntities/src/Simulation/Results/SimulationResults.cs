@@ -16,6 +16,8 @@ namespace PrireNor.PM.BusinessEntities.Simulation.Results {
         public Dictionary<Guid, ProcessResult> ProcessResults { get; set; }
 
         public List<ResourceStatistics> ResourceResults { get; set; }
+        // Named by the what-if screens of the modeler UI (007): the scenario the results belong to.
+        public string ScenarioName { get; set; }
     }
 
     /// <summary>

@@ -64,5 +64,32 @@ namespace PrireNor.PM.UI.Controls.Simulation.Common {
                 return ResourceManager.GetString("RTDRow2", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string named WhatIfRow1 (named by the modeler UI; not in this version's list).
+        /// </summary>
+        public static string WhatIfRow1 {
+            get {
+                return ResourceManager.GetString("WhatIfRow1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named WhatIfRow2 (named by the modeler UI; not in this version's list).
+        /// </summary>
+        public static string WhatIfRow2 {
+            get {
+                return ResourceManager.GetString("WhatIfRow2", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string named WhatIfRow3 (named by the modeler UI; not in this version's list).
+        /// </summary>
+        public static string WhatIfRow3 {
+            get {
+                return ResourceManager.GetString("WhatIfRow3", resourceCulture);
+            }
+        }
     }
 }

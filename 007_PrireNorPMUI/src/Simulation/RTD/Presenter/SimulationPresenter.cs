@@ -345,7 +345,7 @@ namespace PrireNor.PM.UI.Simulation.RTD.Presenter
 
             // The manager is started last, after the model and view are in the running state. This
             // way events raised by the run never find the presentation model half-prepared.
-            _simulationManager.StartSimulation(_presentationModel.PublicModel.DiagramModel, _presentationModel.PublicModel.Diagram, _simulationPreferences.SimulationLevel, _presentationModel.SelectedScenario);
+            _simulationManager.StartSimulation(_presentationModel.PublicModel.DiagramModel, _presentationModel.PublicModel.Diagram, (PrireNor.PM.BusinessEntities.Interfaces.SimulationLevel)_simulationPreferences.SimulationLevel, _presentationModel.SelectedScenario);
         }
 
         /// <summary>
@@ -807,7 +807,7 @@ namespace PrireNor.PM.UI.Simulation.RTD.Presenter
                     // rectangle only when it is a collapsed sub-process. Other matches leave
                     // graphicalProperties null, and no rectangle is drawn.
                     GraphicalElementBase subProcess = participant.Process.GetGraphicalElement(elementId);
-                    if (subProcess != null && subProcess.ElementType == ElementType.SubProcess && ((SubProcess)subProcess).SubProcessType == SubProcessType.Collapsed)
+                    if (subProcess != null && subProcess.ElementType == ElementType.SubProcess && ((SubProcess)subProcess).SubProcessType == SubProcessType.SubProcess)
                     {
                         graphicalProperties = subProcess.GraphicalProperties;
                         break;

@@ -31,7 +31,7 @@ namespace PrireNor.PM.UI.Simulation.RTD.Presenter
             // is 0.
             float containerRectangleHeight = 0;
             float containerRectangleWidth = 60;
-            if (buttonsState.AnalysisView == PresentationModel.SimulationButtonsState.PanelView.containerView)
+            if (buttonsState.AnalysisView == AnalysisViewType.Grapical)
             {
                 containerRectangleWidth = 70;
             }

@@ -95,7 +95,7 @@ namespace PrireNor.PM.UI.Simulation.RTD.View
                 return;
             }
 
-            if (this._buttonsState.AnalysisView == SimulationButtonsState.AnalysisViewType.Numeric)
+            if (this._buttonsState.AnalysisView == AnalysisViewType.Numeric)
             {
                 this.RenderNumericValues(graphics);
             }

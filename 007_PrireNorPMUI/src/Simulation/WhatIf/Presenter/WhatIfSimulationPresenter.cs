@@ -193,7 +193,7 @@ namespace PrireNor.PM.UI.Simulation.WhatIf.Presenter
                     this._presentationModel.PublicModel.DiagramModel,
                     this._presentationModel.PublicModel.Diagram,
                     this._presentationModel.PublicModel.WhatIfScenarios,
-                    this._simulationPreferences.SimulationLevel);
+                    (PrireNor.PM.BusinessEntities.Interfaces.SimulationLevel)this._simulationPreferences.SimulationLevel);
             }
             catch (Exception ex)
             {
