@@ -4,10 +4,10 @@ using System.Text;
 namespace Vision.Util
 {
     /// <summary>
-    /// The text helper of the Vision utilities that 004 calls (FormatName). No part in the tree declares
-    /// Vision.Util.CString yet; kept internal here so it clashes with nothing once the Vision part has it.
+    /// The text helper of the Vision utilities (FormatName, Split) that 004 and 035 call; the tree did
+    /// not declare Vision.Util.CString.
     /// </summary>
-    internal static class CString
+    public static class CString
     {
         /// <summary>
         /// Turns a display text into a valid name: accents dropped, letters, digits and '_' kept,
@@ -46,6 +46,14 @@ namespace Vision.Util
             }
 
             return name.Length > maxLength ? name.ToString(0, maxLength) : name.ToString();
+        }
+
+        /// <summary>
+        /// Splits a text at every occurrence of a separator text (empty parts kept).
+        /// </summary>
+        public static string[] Split(string text, string separator)
+        {
+            return (text ?? string.Empty).Split(new[] { separator }, System.StringSplitOptions.None);
         }
     }
 }
