@@ -13,10 +13,11 @@ using PrireNor.Authorization.Model;
 namespace PrireNor.Authorization.Managers
 {
 	/// <summary>
-	/// Transient, so each resolution gets its own instance. No state is kept between calls apart
-	/// from the two injected managers.
+	/// A singleton, like the singleton UserAuthorizationManagerServices that holds it (the injector
+	/// refuses a singleton over a transient). No state is kept between calls apart from the two
+	/// injected managers.
 	/// </summary>
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
 	public class UserAuthorizationDA : IUserAuthorizationData
 	{
 		#region Private

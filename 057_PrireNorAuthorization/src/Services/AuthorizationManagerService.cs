@@ -13,7 +13,8 @@ using System.Linq;
 
 namespace PrireNor.Authorization.Services
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
+    // Singleton like the singleton WebAppAuthorizationManager and WebAuthorizationTreeManager that hold it (the injector refuses a singleton over a transient).
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class AuthorizationManagerService : IAuthorizationManagerService, IDisposable
     {
         private readonly IAuthorizationServices _authorizationServices;

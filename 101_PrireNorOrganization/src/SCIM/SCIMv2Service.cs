@@ -2443,7 +2443,7 @@ namespace PrireNor.Organization.SCIM
             attributes = attributes.Replace("urn:scim:schemas:extension:enterprise:1.0:", "");
 
             attributes = Regex.Replace(attributes, " emails ", " contactEmail ", RegexOptions.IgnoreCase);
-            attributes = Regex.Replace(attributes, "emails ", "contactEmail ", RegexOptions.IgnoreCase);
+            attributes = Regex.Replace(attributes, "^emails ", "contactEmail ", RegexOptions.IgnoreCase);
             attributes = Regex.Replace(attributes, @"\(emails ", "(contactEmail ", RegexOptions.IgnoreCase);
             attributes = Regex.Replace(attributes, " emails.value ", " contactEmail ", RegexOptions.IgnoreCase);
             attributes = Regex.Replace(attributes, @"^emails.value ", "contactEmail ", RegexOptions.IgnoreCase);
@@ -2480,7 +2480,7 @@ namespace PrireNor.Organization.SCIM
             attributes = Regex.Replace(attributes, @" emails\[.*\].\w+\s", " contactEmail ", RegexOptions.IgnoreCase);
             attributes = Regex.Replace(attributes, @"^emails\[.*\].\w+\s", "contactEmail ", RegexOptions.IgnoreCase);
             attributes = Regex.Replace(attributes, @"\(emails\[.*\].\w+\s", "(contactEmail ", RegexOptions.IgnoreCase);
-            attributes = Regex.Replace(attributes, @" phoneNumbers\[.*\].\w+\s", "contactCell ", RegexOptions.IgnoreCase);
+            attributes = Regex.Replace(attributes, @" phoneNumbers\[.*\].\w+\s", " contactCell ", RegexOptions.IgnoreCase);
             attributes = Regex.Replace(attributes, @"^phoneNumbers\[.*\].\w+\s", "contactCell ", RegexOptions.IgnoreCase);
             attributes = Regex.Replace(attributes, @"\(phoneNumbers\[.*\].\w+\s", "(contactCell ", RegexOptions.IgnoreCase);
 
