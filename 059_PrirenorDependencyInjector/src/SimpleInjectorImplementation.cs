@@ -22,7 +22,9 @@ namespace Prirenor.DependencyInjector
         /// </summary>
         Container _injector;
 
-        public SimpleInjectorImplementation() : this(new Container())
+        // Every scope other than Transient becomes Singleton (RegisterType below), so singletons that hold
+        // transients are the design here: the container must not refuse them as lifestyle mismatches.
+        public SimpleInjectorImplementation() : this(new Container { Options = { SuppressLifestyleMismatchVerification = true } })
         {
         }
 

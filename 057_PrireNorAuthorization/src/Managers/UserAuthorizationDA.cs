@@ -13,11 +13,10 @@ using PrireNor.Authorization.Model;
 namespace PrireNor.Authorization.Managers
 {
 	/// <summary>
-	/// A singleton, like the singleton UserAuthorizationManagerServices that holds it (the injector
-	/// refuses a singleton over a transient). No state is kept between calls apart from the two
-	/// injected managers.
+	/// Transient, so each resolution gets its own instance. No state is kept between calls apart
+	/// from the two injected managers.
 	/// </summary>
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
 	public class UserAuthorizationDA : IUserAuthorizationData
 	{
 		#region Private

@@ -13,8 +13,7 @@ using System.Linq;
 
 namespace PrireNor.Authorization.Services
 {
-    // Singleton like the singleton WebAppAuthorizationManager and WebAuthorizationTreeManager that hold it (the injector refuses a singleton over a transient).
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class AuthorizationManagerService : IAuthorizationManagerService, IDisposable
     {
         private readonly IAuthorizationServices _authorizationServices;
