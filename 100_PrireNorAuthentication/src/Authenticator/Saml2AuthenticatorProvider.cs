@@ -72,7 +72,7 @@ namespace PrireNor.Authentication.Authenticator
             ISubTypeAuthenticatorSessionValidationMethodResolver sessionValidationMethodFactory,
             IAssertionSessionHandlerDataAccess assertionSessionHandlerDataAccess,
             IBLApplicationSettings applicationSettings,
-            IOAuth2AuthorizationServer oauth2AuthorizationServer) : base(optionsManager, new Authentication.Options.BaseAuthenticatorMetadata()
+            IOAuth2AuthorizationServer oauth2AuthorizationServer) : base(optionsManager, new BaseAuthenticatorMetadata()
             {
                 OptionsCachePrefix = "SAMLAUTHOPT"
             })
@@ -116,7 +116,7 @@ namespace PrireNor.Authentication.Authenticator
         {
             get
             {
-                return EAuthenticationSubType.Unknown;
+                return EAuthenticationSubType.Saml2;
             }
         }
 
@@ -517,7 +517,7 @@ namespace PrireNor.Authentication.Authenticator
         public string GetLogOffURL(string domain, string relayState, string assertionId, string invalidateAccessToken, HttpContext httpContext)
         {
             _authenticationLogger.TraceInfo("BEGIN: Saml2AuthenticatorProvider->GetLogOffURL, " + httpContext.CurrentDomainAndUsername());
-            var logOffURL = new PrireNor.Saml2.Errors.Saml2ErrorResponse().CanNotLogoutError.GenerateAuthenticationUriError(httpContext, AuthenticationTools.GetFullApplicationUrl(httpContext));
+            var logOffURL = AuthenticationTools.GenerateAuthenticationUriError(new PrireNor.Saml2.Errors.Saml2ErrorResponse().CanNotLogoutError, httpContext, AuthenticationTools.GetFullApplicationUrl(httpContext));
             var httpSessionId = GetHttpSessionId(assertionId, httpContext);
 
             if (string.IsNullOrEmpty(httpSessionId) && !string.IsNullOrEmpty(invalidateAccessToken))
@@ -555,7 +555,7 @@ namespace PrireNor.Authentication.Authenticator
         public string GetLogOffURLByUsername(string relayState, string domainAndUsername, HttpContext httpContext)
         {
             _authenticationLogger.TraceInfo("BEGIN: Saml2AuthenticatorProvider->GetLogOffURLByUsername. " + domainAndUsername);
-            var logOffURL = new PrireNor.Saml2.Errors.Saml2ErrorResponse().CanNotLogoutError.GenerateAuthenticationUriError(httpContext, AuthenticationTools.GetFullApplicationUrl(httpContext));
+            var logOffURL = AuthenticationTools.GenerateAuthenticationUriError(new PrireNor.Saml2.Errors.Saml2ErrorResponse().CanNotLogoutError, httpContext, AuthenticationTools.GetFullApplicationUrl(httpContext));
 
             var assertionsSessionHandler = _assertionSessionHandlerDataAccess.FindByDomainAndUsername(domainAndUsername);
             if (assertionsSessionHandler.Count > 0)
@@ -1153,7 +1153,7 @@ namespace PrireNor.Authentication.Authenticator
                     throw new Saml2GenericException("Assertion with OneTimeUse condition detected more than once.");
                 }
 
-                context.Cache.Insert(assertion.Id, string.Empty, null, assertion.NotOnOrAfter, Cache.NoSlidingExpiration);
+                context.Cache.Insert(assertion.Id, string.Empty, null, assertion.NotOnOrAfter, System.Web.Caching.Cache.NoSlidingExpiration);
             }
         }
 

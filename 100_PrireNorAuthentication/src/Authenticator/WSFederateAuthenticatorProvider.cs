@@ -62,14 +62,16 @@ namespace PrireNor.Authentication.Authenticator
 
         public CookieType CookieType => WSFederateSettings.CookieType;
 
+        // Sign-in, log-off and request validation below pass these on: like the SAML2 provider,
+        // no forms authentication and no cookie name of its own (the session cookie's default).
         public bool IsFormsAuthenticationEnabled
         {
-            get { throw new NotSupportedException(); }
+            get { return false; }
         }
 
         public string FormsAuthenticationCookieName
         {
-            get { throw new NotSupportedException(); }
+            get { return null; }
         }
 
         public string FormsAuthenticationCookieDomain
@@ -335,17 +337,17 @@ namespace PrireNor.Authentication.Authenticator
 
         /// <summary>
         /// Both sign-in and sign-out use the redirect binding; the value returned is the enum name,
-        /// "REDIRECT".
+        /// "Redirect".
         /// </summary>
         public string GetFederationLoginBindingProtocol(string domain, HttpContext httpContext)
         {
-            string redirect = Enum.GetName(typeof(FederationBindingProtocol), FederationBindingProtocol.REDIRECT);
+            string redirect = Enum.GetName(typeof(FederationBindingProtocol), FederationBindingProtocol.Redirect);
             return redirect;
         }
 
         public string GetFederationLogoutBindingProtocol(string domain, HttpContext httpContext)
         {
-            return Enum.GetName(typeof(FederationBindingProtocol), FederationBindingProtocol.REDIRECT);
+            return Enum.GetName(typeof(FederationBindingProtocol), FederationBindingProtocol.Redirect);
         }
 
         public bool changePassword(string domain, string username, string hostIp, string sOldPassword, string sNewPassword, ref string errorMessage)

@@ -34,7 +34,6 @@ using PrireNor.Saml2;
 using Prirenor.Trace;
 using Prirenor.Metadata.Interfaces;
 using PrireNor.Saml2.Errors;
-using PrireNor.Saml2.Identity;
 using Prirenor.MD.Services.Metadata;
 
 namespace PrireNor.Authentication.Authenticator.Multiple

@@ -1,0 +1,14 @@
+-- The SAML2 sessions (PrireNor.Saml2.DA.AssertionSessionHandlerDataAccess): the columns that class reads and writes.
+CREATE TABLE BAASSERTIONSESSIONHANDLER (
+    idAssertionSessionHandler INT IDENTITY(1,1) NOT NULL PRIMARY KEY,
+    assertionId VARCHAR(256) NULL,
+    entityId VARCHAR(512) NULL,
+    httpSessionId VARCHAR(256) NULL,
+    username VARCHAR(512) NULL,
+    sessionIndex VARCHAR(256) NULL,
+    assertion TEXT NULL,
+    expirationTimeAssertion FLOAT NULL,
+    creationTime DATETIME NOT NULL
+);
+CREATE INDEX IX_BAASSERTIONSESSIONHANDLER_HTTPSESSIONID ON BAASSERTIONSESSIONHANDLER (httpSessionId);
+CREATE INDEX IX_BAASSERTIONSESSIONHANDLER_ASSERTIONID ON BAASSERTIONSESSIONHANDLER (assertionId);

@@ -1,0 +1,9 @@
+namespace PrireNor.Saml2.Exceptions
+{
+    public class Saml2AssertionNameIDNotFoundException : Saml2Exception
+    {
+        public Saml2AssertionNameIDNotFoundException() : base(_errors.AssertionNameIDNotFoundError)
+        {
+        }
+    }
+}
