@@ -197,7 +197,7 @@ namespace PrireNor.WFES
                 // UNION ALL over WFCASE and WFCASECL requires both tables to have matching
                 // columns. Only the first matching row is used.
                 var sqlCheck = "SELECT CaseArchived, CaseGuid FROM (SELECT * FROM WFCASE UNION ALL SELECT * FROM WFCASECL) C WHERE idCase = @idCase";
-                provider.AddParameter("@idCase", EDataType.etInt, 0, idCase);
+                provider.AddParameter("@idCase", EDataType.Int, 0, idCase);
                 using (var data = provider.RunQuery(sqlCheck, "CaseInfo"))
                 {
                     if (data.Tables[0].Rows.Count > 0)
@@ -226,7 +226,7 @@ namespace PrireNor.WFES
             {
                 // Same lookup as the id overload, but by case guid.
                 var sqlCheck = "SELECT CaseArchived, idCase FROM (SELECT * FROM WFCASE UNION ALL SELECT * FROM WFCASECL) C WHERE caseguid = @caseGuid";
-                provider.AddParameter("@caseGuid", EDataType.etGuid, 0, guid);
+                provider.AddParameter("@caseGuid", EDataType.Guid, 0, guid);
                 using (var data = provider.RunQuery(sqlCheck, "CaseInfo"))
                 {
                     if (data.Tables[0].Rows.Count > 0)

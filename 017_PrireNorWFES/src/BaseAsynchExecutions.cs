@@ -38,7 +38,7 @@ namespace PrireNor.WFES
         {
             //----------------------------------------------------------------
             // Synchronize application context on threaded execution.                        
-            if (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.PrireNorAppScheduler)
+            if (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Scheduler)
             {
                 CAsyncImmediateProcessingQueue.AssignSchedulerCultureToCurrentThread();                
             }

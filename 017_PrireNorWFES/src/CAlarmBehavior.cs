@@ -19,7 +19,7 @@ using Prirenor.Injection.Factories;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using JobType = Prirenor.Interfaces.Jobs.JobType;
 using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
-using JobContentType = Prirenor.Interfaces.Jobs.JobContentType;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
 
 namespace PrireNor.WFES
 {
@@ -101,25 +101,25 @@ namespace PrireNor.WFES
                 }
 
                 var jobModel = new JobParameters(
-                                            jobName: sJobName,
-                                            jobDescription: sJobDescription,
-                                            jobType: JobType.ALARM,
-                                            currentDateTime: currentDateTime,
-                                            isRecursive: true,
-                                            processDefinitionId: LanguageExt.Option<int>.None,
-                                            fatherObjectId: processId,
-                                            workItemId: workItemId,
-                                            creationDate: null,
-                                            userName: null);
+                                            name: sJobName,
+                                            description: sJobDescription,
+                                            jobType: JobType.Alarm,
+                                            creationDate: currentDateTime,
+                                            jobEnabled: true,
+                                            idCreatorUser: LanguageExt.Option<int>.None,
+                                            caseId: processId,
+                                            idWorkitem: workItemId,
+                                            nextRunTime: null,
+                                            backgroundJobId: null);
 
                 var job = manager.CreateJob(jobModel);
                 manager.Dispose();
 
                 //Create the job Steps
-                job.AddJobStep(sJobStepName, sJobStepDescription, sJobCode, -1, 1, OnEndStep.STOP_JOB, OnEndStep.END_ACTIVITY);
+                job.AddJobStep(sJobStepName, sJobStepDescription, sJobCode, -1, 1, OnEndStep.QuitWithSuccess, OnEndStep.QuitWithFailure);
 
                 //Create the job Schedule
-                job.AddJobSchedule(sScheduleName, alarm.AlarmRecurrMode != EAlarmRecurrMode.NONE, dtStartDate, iRecurrTime, alarm.SchType);
+                job.AddJobSchedule(sScheduleName, alarm.AlarmRecurrMode != EAlarmRecurrMode.None, dtStartDate, iRecurrTime, alarm.SchType);
 
                 //get the job Id
                 iResult = job.Id;
@@ -226,13 +226,13 @@ namespace PrireNor.WFES
             {
                 switch (alarm.AlarmRecurrMode)
                 {
-                    case EAlarmRecurrMode.SPECIFIED_TIME:
+                    case EAlarmRecurrMode.EachRecurrTime:
                         iRecurrTime = alarm.AlarmRecurrTime;
                         break;
-                    case EAlarmRecurrMode.ESTIMATED_TIME:
+                    case EAlarmRecurrMode.EachTaskOrProcessTime:
                         iRecurrTime = iEstimatedDuration;
                         break;
-                    case EAlarmRecurrMode.NONE:
+                    case EAlarmRecurrMode.None:
                     default:
                         iRecurrTime = -1;
                         break;
@@ -262,30 +262,30 @@ namespace PrireNor.WFES
 
                 switch (alarm.AlarmLapseMode)
                 {
-                    case EAlarmLapseMode.BEFORE_STARTEDAT:
+                    case EAlarmLapseMode.BeforeExpiration:
                         lapseDays = -alarm.AlarmTime;
                         break;
 
-                    case EAlarmLapseMode.AFTER_STARTEDAT:
+                    case EAlarmLapseMode.AfterExpiration:
                         lapseDays = alarm.AlarmTime;
                         break;
 
-                    case EAlarmLapseMode.NONE:
+                    case EAlarmLapseMode.OnExpiration:
                     default:
                         lapseDays = 0;
                         break;
 
-                    case EAlarmLapseMode.BEFORE_EXTID_ESTVENDDATE:
+                    case EAlarmLapseMode.BeforeExtendedExpiration:
                         startEstimatedDateTime = calendarFacade.EstimatedDate(userDateTime, iExtendedEstimatedDuration, this.Organization, userPreference);
                         lapseDays = -alarm.AlarmTime;
                         break;
 
-                    case EAlarmLapseMode.ON_EXT_EXPECTED_END_DATE:
+                    case EAlarmLapseMode.OnExtendedExpiration:
                         startEstimatedDateTime = calendarFacade.EstimatedDate(userDateTime, iExtendedEstimatedDuration, this.Organization, userPreference);
                         lapseDays = 0;
                         break;
 
-                    case EAlarmLapseMode.AFTER_EXTID_ESTVENDDATE:
+                    case EAlarmLapseMode.AfterExtendedExpiration:
                         startEstimatedDateTime = calendarFacade.EstimatedDate(userDateTime, iExtendedEstimatedDuration, this.Organization, userPreference);
                         lapseDays = alarm.AlarmTime;
                         break;

@@ -32,7 +32,7 @@ namespace PrireNor.WFES
 		public override void onEnter(ETaskEventType tskEvt, CWorkItem workItem)
 		{
 			// Mark merge as closed
-			if (WFEExecutionContext.IsProcessingOnScheduler && ServiceLocator.GlobalLazyComponentForLegacyCode<IPrirenorInfoManager>().Service.GetValue(PrirenorInfoKeys.ConnectionMode) == "2")
+			if (WFEExecutionContext.IsProcessingOnScheduler && ServiceLocator.GlobalLazyComponentForLegacyCode<IPrirenorInfoManager>.Service.GetValue(PrirenorInfoKeys.ConnectionMode) == "2")
 			{
 				// Mark as closed both of and and close workitem
 				var workItemManagerDA = new CWorkItemManagerDA();
@@ -51,7 +51,7 @@ namespace PrireNor.WFES
 				// which joins already fired.
 				AddJoinTaskToOperationalCache("TRACOUNCLO", workItem);
 
-				if (ServiceLocator.GlobalLazyComponentForLegacyCode<IPrirenorInfoManager>().Service.GetValue(PrirenorInfoKeys.ConnectionMode) == "2")
+				if (ServiceLocator.GlobalLazyComponentForLegacyCode<IPrirenorInfoManager>.Service.GetValue(PrirenorInfoKeys.ConnectionMode) == "2")
 				{
 					AddJoinTaskToOperationalCache("CLOWITOUPTRCOUNT", workItem);
 				}

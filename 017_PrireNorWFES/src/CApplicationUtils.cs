@@ -159,7 +159,7 @@ namespace PrireNor.WFES
                     Query.Append(" Order By catDisplayOrder, catDisplayName ");
 
                     // The parameter is added even when the query does not use it.
-                    dp.AddParameter("@idApplication", EDataType.Integer, 0, idApplication);
+                    dp.AddParameter("@idApplication", EDataType.Int, 0, idApplication);
                     dsCategory = dp.RunQuery(Query.ToString(), c.CATEGORY);
                 }
 
@@ -276,7 +276,7 @@ namespace PrireNor.WFES
                 if (idApplication > 0)
                 {
                     sb.Append(" where idApplication = @idApp");
-                    dp.AddParameter("@idApp", EDataType.Integer, 0, idApplication);
+                    dp.AddParameter("@idApp", EDataType.Int, 0, idApplication);
                 }
 
                 DataSet dsApplication = dp.RunQuery(sb.ToString(), c.APPLICATION);
@@ -322,7 +322,7 @@ namespace PrireNor.WFES
             using (IDataProvider dp = UtilServer.CreateDataProvider())
             {
                 string Query = @"SELECT C.idApplication FROM WFCLASS WF INNER JOIN CATEGORY C ON C.idCategory = WF.idCategory WHERE WF.idWfClass = @idWfClass ";
-                dp.AddParameter("@idWfClass", EDataType.Integer, 0, idProcess);
+                dp.AddParameter("@idWfClass", EDataType.Int, 0, idProcess);
 
                 object value = dp.RunQueryScalar(Query);
                 // A missing row or a NULL column gives 0.
@@ -534,7 +534,7 @@ namespace PrireNor.WFES
             using (IDataProvider dp = UtilServer.CreateDataProvider())
             {
                 string Query = string.Format(@"select {0} from {1} where {2} = @idFilter", guidColumnName, tableName, idFilterColumnName);
-                dp.AddParameter("@idFilter", EDataType.Integer, 0, idFilterValue);
+                dp.AddParameter("@idFilter", EDataType.Int, 0, idFilterValue);
 
                 object value = dp.RunQueryScalar(Query);
                 return value != null && value != DBNull.Value ? new Guid(value.ToString()) : (Guid?)null;

@@ -39,7 +39,7 @@ namespace PrireNor.WFES
         {
             //----------------------------------------------------------------
             // Synchronize application context on threaded execution.                        
-            if (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.PrireNorAppScheduler)
+            if (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Scheduler)
             {
                 PrireNor.Scheduler.CAsyncImmediateProcessingQueue.AssignSchedulerCultureToCurrentThread();                
             }
@@ -111,7 +111,7 @@ namespace PrireNor.WFES
             bool beenSet = manualResetEvent.WaitOne(asynchExecution.TimeoutSeconds * 1000, false);
             // Even after a timeout, an execution still marked Running, and still confirmed as
             // running in the database, has its pending update written.
-            if (asynchExecution.State == EAsynchWorkitemState.Running && asynchExecution.verifyAsynchWorkitemRunning())
+            if (asynchExecution.State == EAsynchWorkitemState.ImmediateProcessing && asynchExecution.verifyAsynchWorkitemRunning())
             {
                 asynchExecution.updatePendingAsynchExecution();
             }
@@ -141,7 +141,7 @@ namespace PrireNor.WFES
                 string errorMessage = string.Format(CResources.GetResourceString("CAsynchWorkitem_Timeout", "The Asynch workitem has timed out, Workitem id {0}"), asynchExecution.IdWorkitem);
 
                 int allowErrorTransitionOnAsynchTaskTimeout = Prirenor.Settings.CSettingsFactory.Settings.GetValue<int>("AllowErrorTransitionOnAsynchTaskTimeout", 0);
-                var errorTransitions = asynchExecution.AsynchTask?.getTransitionEvent(PrireNor.Defs.ETransitionType.Error);
+                var errorTransitions = asynchExecution.AsynchTask?.getTransitionEvent(PrireNor.Defs.ETransitionType.Exception);
 
                 // Disabling happens only when the AllowErrorTransitionOnAsynchTaskTimeout setting
                 // is 1 and the task defines at least one Error transition.

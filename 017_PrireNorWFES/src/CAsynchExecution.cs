@@ -236,7 +236,7 @@ namespace PrireNor.WFES
 
             // Only the Running state is also recorded in the running table, and only after the
             // state row has been saved.
-            if (State == EAsynchWorkitemState.Running)
+            if (State == EAsynchWorkitemState.ImmediateProcessing)
             {
                 asynchExecutionDA.insertAsynchWorkitemRunning(Id);
             }
@@ -261,7 +261,7 @@ namespace PrireNor.WFES
                 return dbState;
             }
 
-            if (State == EAsynchWorkitemState.Running)
+            if (State == EAsynchWorkitemState.ImmediateProcessing)
             {
                 SynchronizeDB(dbState);
                 asynchExecutionDA.insertAsynchWorkitemRunning(Id);
@@ -353,7 +353,7 @@ namespace PrireNor.WFES
                 AsynchWorkitemRetryNumber++;
                 asynchExecutionDA.modifyAsynchExecution(Id, dbState, asTransactionless);
             });
-            if (AsynchWorkitemRetryNumber > 1 && CAppSettings.PrireNorApplicationContext == ePrireNorApplication.PrireNorAppScheduler)
+            if (AsynchWorkitemRetryNumber > 1 && CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Scheduler)
             {
                 UtilCommons.WriteErrorInEventLog(UtilServer.GetSchedulerServiceName(), $"IdAsynchExecution:{Id} - dbState:{dbState} - AsynchWorkitemRetryNumber:{AsynchWorkitemRetryNumber} - Result:{result.Outcome.ToString()}");
             }

@@ -49,18 +49,18 @@ namespace PrireNor.WFES
 			}
 			catch (CCompensationException)
 			{
-				doTask(ETaskEventType.Rollback, workItem);
+				doTask(ETaskEventType.OnRollBack, workItem);
 				throw;
 			}
 			catch (CSubProcessException)
 			{
-				doTask(ETaskEventType.Rollback, workItem);
+				doTask(ETaskEventType.OnRollBack, workItem);
 				throw;
 			}
 			catch (Exception exc)
 			{
 				registerErrorInEventLog(exc);
-				doTask(ETaskEventType.Rollback, workItem);
+				doTask(ETaskEventType.OnRollBack, workItem);
 				throw new Exception(
 					String.Format(
 						Prirenor.UtilCommon.CResources.GetResourceString("CAutomaticTask_Failed", "Automatic task failed. idTask={0}, idCase={1}. {2}"),

@@ -30,7 +30,7 @@ namespace PrireNor.WFES
         /// </summary>
         private Prirenor.Trace.Tracer Tracer
         {
-            get { return Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.OtherBusiness); }
+            get { return Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.Workflow); }
         }
         /// <summary>
         /// Gets or set if do ShowOnTimeLine for metrics perpouse
@@ -61,16 +61,16 @@ namespace PrireNor.WFES
             // Event types other than these four are silently ignored.
             switch (tskEvtType)
             {
-                case ETaskEventType.Enter:
+                case ETaskEventType.OnEnter:
                     onEnter(tskEvtType, workItem);
                     break;
-                case ETaskEventType.Exit:
+                case ETaskEventType.OnExit:
                     onExit(tskEvtType, workItem);
                     break;
-                case ETaskEventType.Commit:
+                case ETaskEventType.OnCommit:
                     onCommit(tskEvtType, workItem);
                     break;
-                case ETaskEventType.Rollback:
+                case ETaskEventType.OnRollBack:
                     onRollBack(tskEvtType, workItem);
                     break;
             }
@@ -93,23 +93,23 @@ namespace PrireNor.WFES
             }
             catch (PrireNor.Defs.CValidationException)
             {
-                doTask(ETaskEventType.Rollback, workItem);
+                doTask(ETaskEventType.OnRollBack, workItem);
                 throw;
             }
             catch (CCompensationException)
             {
-                doTask(ETaskEventType.Rollback, workItem);
+                doTask(ETaskEventType.OnRollBack, workItem);
                 throw;
             }
             catch (CSubProcessException)
             {
-                doTask(ETaskEventType.Rollback, workItem);
+                doTask(ETaskEventType.OnRollBack, workItem);
                 throw;
             }
             catch (Exception exc)
 			{
                 registerErrorInEventLog(exc);
-                doTask(ETaskEventType.Rollback, workItem);
+                doTask(ETaskEventType.OnRollBack, workItem);
                 throw new Exception(
 					String.Format(Prirenor.UtilCommon.CResources.GetResourceString("CAutomaticTask_Failed", "Automatic task failed. idTask={0}, idCase={1}. {2}"),
 									workItem.Task.Id, workItem.Process.Id, exc.Message), exc);
@@ -130,21 +130,21 @@ namespace PrireNor.WFES
                 // Commit only runs when processEvent succeeded; a failure skips it and goes to
                 // rollback handling instead.
                 processEvent(tskEvtType, workItem);
-                doTask(ETaskEventType.Commit, workItem);
+                doTask(ETaskEventType.OnCommit, workItem);
             }
             catch (PrireNor.Defs.CValidationException)
             {
-                doTask(ETaskEventType.Rollback, workItem);
+                doTask(ETaskEventType.OnRollBack, workItem);
                 throw;
             }
             catch (CCompensationException)
             {
-                doTask(ETaskEventType.Rollback, workItem);
+                doTask(ETaskEventType.OnRollBack, workItem);
                 throw;
             }
             catch (CSubProcessException)
             {
-                doTask(ETaskEventType.Rollback, workItem);
+                doTask(ETaskEventType.OnRollBack, workItem);
                 throw;
             }
             catch (DoTransitionException)
@@ -223,7 +223,7 @@ namespace PrireNor.WFES
             string sMessage = UtilServer.ExtractException(ex);
 
             //Write the error message in the event log
-            Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.UtilCommon.Logger.EventLogCore.IEventLogService>().Service.WriteErrorInEventLog(sMessage);
+            Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.UtilCommon.Logger.EventLogCore.IEventLogService>.Service.WriteErrorInEventLog(sMessage);
         }
 
         /// <summary>
@@ -243,7 +243,7 @@ namespace PrireNor.WFES
             if (IsAsynchTask && iAllowErrorTransitionOnAsynchTaskTimeout == 1)
             {
                 List<CTransition> lst;
-                lst = workItem.Task.getTransitionEvent(ETransitionType.ERROR);
+                lst = workItem.Task.getTransitionEvent(ETransitionType.Exception);
                 // Only a thread abort that has an ERROR transition to take is turned into a
                 // sub-process exception; with no such transition the abort goes through normal
                 // handling.
@@ -264,11 +264,11 @@ namespace PrireNor.WFES
 
             registerErrorInEventLog(ex);
 
-            doTask(ETaskEventType.Rollback, workItem);
+            doTask(ETaskEventType.OnRollBack, workItem);
 
             // Every other failure ends as a WFESException carrying the task and case ids, after
             // logging and rollback.
-            throw new WFESException(BaseApplicationException.ENumberError._895,
+            throw new WFESException(BaseApplicationException.ENumberError.e895,
                 String.Format(Prirenor.UtilCommon.CResources.GetResourceString("CAutomaticTask_Failed", "Automatic task failed. idTask={0}, idCase={1}. {2}"),
 					workItem.Task.Id, workItem.Process.Id, ex.Message), ex);
         }

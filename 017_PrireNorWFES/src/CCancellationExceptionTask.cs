@@ -28,7 +28,7 @@ namespace PrireNor.WFES
 
             //Cancellation Event only can be used inside a Sub Process
             if (workItem.Scope == null)
-                throw new ExceptionManagement.WFE.ScopeNotFoundException(BaseApplicationException.ENumberError._770,
+                throw new ExceptionManagement.WFE.ScopeNotFoundException(BaseApplicationException.ENumberError.e770,
                     Prirenor.UtilCommon.CResources.GetResourceString("CException_CancellationException", "Cancel Event must be used inside a Sub Process"));
 
 			//Send this exception to the specific manager

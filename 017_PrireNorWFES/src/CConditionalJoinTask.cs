@@ -30,7 +30,7 @@ namespace PrireNor.WFES
 		public override void onEnter(ETaskEventType tskEvtType, CWorkItem workItem)
 		{
 			// With no valid transition the workitem stays at the join and nothing is thrown.
-			List<CTransition> lTransitions = getValidTransitions(workItem, (int)ETransitionType.CONDITIONAL, false, false); //No local validation, no global validation
+			List<CTransition> lTransitions = getValidTransitions(workItem, (int)ETransitionType.Normal, false, false); //No local validation, no global validation
 			if (lTransitions.Count > 0)
 			{
 				// Take next step

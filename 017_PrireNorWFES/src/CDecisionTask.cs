@@ -31,7 +31,7 @@ namespace PrireNor.WFES
 			List<CTransition> lTransitions = null;
 			// The list is passed on even when empty; what doTransitions does with that is up to
 			// it.
-			lTransitions = getValidTransitions(workItem, (int)ETransitionType.CONDITIONAL, true, true);
+			lTransitions = getValidTransitions(workItem, (int)ETransitionType.Normal, true, true);
 
 			// Take next step
 			workItem.Process.doTransitions(workItem, lTransitions);

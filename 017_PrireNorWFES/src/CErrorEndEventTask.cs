@@ -31,7 +31,7 @@ namespace PrireNor.WFES
 		{
 			//Error End Event only can be used inside a Sub Process
             if (workItem.Scope == null)
-                throw new ExceptionManagement.WFE.ScopeNotFoundException(BaseApplicationException.ENumberError._783,
+                throw new ExceptionManagement.WFE.ScopeNotFoundException(BaseApplicationException.ENumberError.e783,
                     Prirenor.UtilCommon.CResources.GetResourceString("CException_SubProcessException", "Error End Event must be used inside a Sub Process"));
 
 			// Cancellation runs before the parent is marked, and both come before the throw ends
@@ -44,7 +44,7 @@ namespace PrireNor.WFES
                 CWorkItem workItemParent = CWorkItemManager.getWorkItemById(workItem.Process, workItem.ParentWorkItemId);
                 // A missing parent is skipped quietly and the exception is still thrown.
                 if (workItemParent != null)
-                    workItemParent.WorkItemState = EWorkItemState._error_WithWorkflow;
+                    workItemParent.WorkItemState = EWorkItemState.Exception;
             }
 			throw new CSubProcessException(workItem);			
 		}

@@ -26,7 +26,7 @@ namespace PrireNor.WFES
             this.m_iTransitions = iTransition;
             // Marks the error with the Interface prefix so it is told apart from other
             // BaseException kinds.
-            this.Prefix = BaseApplicationException.EPrefix.Interface;
+            this.Prefix = BaseApplicationException.EPrefix.Interop;
         }
 
     }

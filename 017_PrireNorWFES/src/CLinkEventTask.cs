@@ -26,7 +26,7 @@ namespace PrireNor.WFES
         {
             //Message event throws an exception, so it is necesary processEvent
             //before evaluating bIsThrow flag
-            processEvent(ETaskEventType.Enter, workItem);
+            processEvent(ETaskEventType.OnEnter, workItem);
 
             // processEvent runs first because it can throw, and IsThrow is read only after it
             // returns.

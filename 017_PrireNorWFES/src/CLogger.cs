@@ -70,14 +70,14 @@ namespace PrireNor.WFES
 		{
 			// A non-null transition overrides iTransitionId and supplies its own type; without one
 			// the type is NORMAL.
-			addToTransitionLog(iProcId, (transition != null)?transition.Id:iTransitionId, (transition != null)?transition.TransitionType:ETransitionType.NORMAL, idWorkitemFrom, idWorkitemTo, iUserId, dtEntryDate);
+			addToTransitionLog(iProcId, (transition != null)?transition.Id:iTransitionId, (transition != null)?transition.TransitionType:ETransitionType.Normal, idWorkitemFrom, idWorkitemTo, iUserId, dtEntryDate);
 		}
 
 		public static void addToTransitionLog(int iProcId, int iTransitionId, PrireNor.Defs.ETransitionType transitionType, long idWorkitemFrom, long idWorkitemTo, int iUserId, DateTime dtEntryDate)
 		{
 			CLogManager logM = CLogManager.getInstance();
 
-			CTransitionLog log = (CTransitionLog) logM.getLogger(LogType.TRANSITION);
+			CTransitionLog log = (CTransitionLog) logM.getLogger(LogType.TRANSITION_LOG);
 			log.idCase = iProcId;
 			log.entryDate = dtEntryDate;
 			log.idTransition = iTransitionId;
@@ -114,7 +114,7 @@ namespace PrireNor.WFES
 			CCacheManager.OperationCache.GetData(Cache.CCacheManagerBase.DataInvalidationType.WIS_DURATION, key);
 			CCacheManager.OperationCache.Add(Cache.CCacheManagerBase.DataInvalidationType.WIS_DURATION, key, dtEntryDate);
 
-			CWorkItemStateLog log = (CWorkItemStateLog) logM.getLogger(LogType.WORKITEMSTATE);
+			CWorkItemStateLog log = (CWorkItemStateLog) logM.getLogger(LogType.WORKITEM_STATE_LOG);
 			log.idWorkItem = idWorkitem;
 			log.workItemState = wiState;
 			log.idUser = iUserId;
@@ -123,7 +123,7 @@ namespace PrireNor.WFES
 			logM.write(log);
 
 			// Searches if exists the credential and its a task finish, for log audit
-			if (wiState == EWorkItemState.FINISHED)
+			if (wiState == EWorkItemState.Completed)
 			{
 				// The audit event is only sent when an HTTP context with a credential exists, so
 				// finishes from background work are not audited.
@@ -266,7 +266,7 @@ namespace PrireNor.WFES
 			int iDuration = (dtLastEntry == DateTime.MinValue)? 0: Convert.ToInt32(calendar.EfectiveDuration(dtLastEntry, dtEntryDate, organization, null));
 
 			CLogManager logM = CLogManager.getInstance();
-			CCaseStateLog procLog = (CCaseStateLog) logM.getLogger(LogType.CASESTATE);
+			CCaseStateLog procLog = (CCaseStateLog) logM.getLogger(LogType.CASE_STATE_LOG);
 			procLog.entryDate = dtEntryDate;
 			procLog.idCase = iProcId;
 			procLog.processState = procState;
@@ -288,7 +288,7 @@ namespace PrireNor.WFES
 		public static void addToEntityLog(int iEntId, int iUserId, long idWorkitem, DateTime dtEntryDate, int idEntLogOpType)
 		{
 			CLogManager logM = CLogManager.getInstance();
-			CEntityLog log = (CEntityLog) logM.getLogger(LogType.ENTITYLOG);
+			CEntityLog log = (CEntityLog) logM.getLogger(LogType.ENTITY_LOG);
 			log.idEnt = iEntId;
 			log.idUser = iUserId;
 			log.idWorkItem = idWorkitem;
@@ -322,7 +322,7 @@ namespace PrireNor.WFES
 		private static void internalAddToAssignationLog(int iProcDefId, int iProcId, int iTaskId, long idWorkitem, int iUserId, DateTime dtEntryDate, EAssignationLogType assignationLogType)
 		{
 			CLogManager logM = CLogManager.getInstance();
-			PrireNor.Log.CAssignationLog log = (PrireNor.Log.CAssignationLog) logM.getLogger(LogType.ASSIGNATION);
+			PrireNor.Log.CAssignationLog log = (PrireNor.Log.CAssignationLog) logM.getLogger(LogType.ASSIGNATION_LOG);
 			log.entryDate = dtEntryDate;
 			log.idCase = iProcId;
 			log.idTask = iTaskId;
@@ -363,7 +363,7 @@ namespace PrireNor.WFES
 		public static void addToReassignLog(long idWorkitem, int iOldUserId, int iNewUserId, DateTime dtEntryDate, int iAdmonUserId, int iWorkflowId, int iCaseId, int iTaskId)
 		{
 			CLogManager logM = CLogManager.getInstance();
-			CReassignLog log = (CReassignLog)logM.getLogger(LogType.REASSIGN);
+			CReassignLog log = (CReassignLog)logM.getLogger(LogType.REASSIGN_LOG);
 			log.idAdmonUser = iAdmonUserId;
 			log.idOldUser = iOldUserId;
 			log.idNewUser = iNewUserId;
@@ -380,7 +380,7 @@ namespace PrireNor.WFES
 			if (credential != null)
 			{
 				ProcessTrackingEvent processTrackingEvent = new ProcessTrackingEvent(
-					EventSubType.ProcessTracking.TaskReassigned,
+					EventSubType.ProcessTracking.Reassign,
 					JsonConvert.SerializeObject(log),
 					credential.UserName,
 					credential.Domain);
@@ -762,15 +762,15 @@ namespace PrireNor.WFES
 			switch (assignationLogType)
 			{
 				case EAssignationLogType.ASSIGNEES:
-					eventSubType = EventSubType.ProcessTracking.TaskAssigned;
+					eventSubType = EventSubType.ProcessTracking.Assignee;
 					break;
 
 				case EAssignationLogType.CANDIDATES:
-					eventSubType = EventSubType.ProcessTracking.TaskAssignmentCandidates;
+					eventSubType = EventSubType.ProcessTracking.Candidate;
 					break;
 
 				case EAssignationLogType.BESTCANDIDATES:
-					eventSubType = EventSubType.ProcessTracking.TaskAssignmentBestCandidates;
+					eventSubType = EventSubType.ProcessTracking.BestCandidate;
 					break;
 
 				case EAssignationLogType.APPLICANTS:

@@ -52,7 +52,7 @@ namespace PrireNor.WFES
             catch (Exception exc)
             {
                 registerErrorInEventLog(exc);
-                doTask(ETaskEventType.Rollback, workItem);
+                doTask(ETaskEventType.OnRollBack, workItem);
                 throw new Exception(
                     String.Format(
                         Prirenor.UtilCommon.CResources.GetResourceString("CMessageEventTask_Failed", "Message Event task failed. idTask={0}, idCase={1}. {2}"),

@@ -406,6 +406,23 @@ namespace PrireNor.WFES
         }
 
         /// <summary>
+        /// The current work item with that id, read without loading its task instance; null when the
+        /// case has no such current work item.
+        /// </summary>
+        public CWorkItemFlat getWorkItemFlatById(long idWorkitem)
+        {
+            return getCurrentWorkItemsWithoutLoadingInstances(false).Find(workItemFlat => workItemFlat.Id == idWorkitem);
+        }
+
+        /// <summary>
+        /// The API work item of the case itself (no work item, no task).
+        /// </summary>
+        public CAPIWorkItem GetAPIWorkitem()
+        {
+            return new CAPIWorkItem(this);
+        }
+
+        /// <summary>
         /// Creates a work item of the task in this case.
         /// </summary>
         public CWorkItem createWorkItem(CTask task, DateTime dtEntryDate, long idParentWorkItem, CWorkItem callerWorkItem, long idDeferredByWorkItem)
@@ -487,7 +504,7 @@ namespace PrireNor.WFES
         public void notify(object[] eventData)
         {
             ETaskEventType eventType = (ETaskEventType)eventData[0];
-            if (eventType == ETaskEventType.EnterTask || eventType == ETaskEventType.ReEnterTask)
+            if (eventType == ETaskEventType.OnEnter || eventType == ETaskEventType.OnBackEnter)
             {
                 long idWorkitemFrom = Convert.ToInt64(eventData[1]);
                 long idWorkitemTo = Convert.ToInt64(eventData[2]);
@@ -504,7 +521,34 @@ namespace PrireNor.WFES
 
         public void doWorkItem(CWorkItem workItem, CEntity appEntity)
         {
-            doWorkItem(workItem, appEntity, null);
+            doWorkItem(workItem, appEntity, (List<int>)null);
+        }
+
+        public void doWorkItem(int iTaskId, CEntity appEntity)
+        {
+            doWorkItem(iTaskId, appEntity, (List<int>)null);
+        }
+
+        /// <summary>
+        /// Completes the work item along the given transitions (the event transitions of its task).
+        /// </summary>
+        public void doWorkItem(CWorkItem workItem, CEntity appEntity, List<CTransition> transitions)
+        {
+            if (appEntity != null)
+                CreationAppEntity = appEntity;
+            doTransitions(workItem, transitions);
+        }
+
+        public void doWorkItem(CWorkItem workItem, XmlNode xmlEntities, List<CTransition> transitions)
+        {
+            CreationXmlEntities = xmlEntities;
+            doTransitions(workItem, transitions);
+        }
+
+        public void doWorkItem(CWorkItem workItem, Hashtable htProperties, List<CTransition> transitions)
+        {
+            setProperties(htProperties);
+            doTransitions(workItem, transitions);
         }
 
         public void doWorkItem(CWorkItem workItem, CEntity appEntity, List<int> alTransitionIds)
@@ -554,6 +598,16 @@ namespace PrireNor.WFES
         {
             setProperties(htProperties);
             doWorkItemById(idWorkitem, (CEntity)null, alTransitionIds);
+        }
+
+        public void doWorkItemById(long idWorkitem)
+        {
+            doWorkItemById(idWorkitem, (CEntity)null, null);
+        }
+
+        public void doWorkItemById(CWorkItem workItem)
+        {
+            doWorkItem(workItem, (CEntity)null, (List<int>)null);
         }
 
         public void doWorkItemById(long idWorkitem, bool bEvaluate)
@@ -620,18 +674,18 @@ namespace PrireNor.WFES
             currentWorkItems = null;
         }
 
-        public void goToTask(int iTaskIdFrom, ArrayList alTaskIdsTo, int iTransitionId, long idWorkItemFrom, bool bIsBack, bool bDeferred)
+        public void goToTask(int iTaskIdFrom, IList alTaskIdsTo, int iTransitionId, long idWorkItemFrom, bool bIsBack, bool bDeferred)
         {
             goToTask(iTaskIdFrom, alTaskIdsTo, iTransitionId, idWorkItemFrom, bIsBack, bDeferred, false);
         }
 
-        public void goToTask(int iTaskIdFrom, ArrayList alTaskIdsTo, int iTransitionId, long idWorkItemFrom, bool bIsBack, bool bDeferred, bool bIsOffline)
+        public void goToTask(int iTaskIdFrom, IList alTaskIdsTo, int iTransitionId, long idWorkItemFrom, bool bIsBack, bool bDeferred, bool bIsOffline)
         {
             CWorkItem workItemFrom = idWorkItemFrom > 0 ? getWorkItemById(idWorkItemFrom) : null;
             goToTask(iTaskIdFrom, alTaskIdsTo, iTransitionId, workItemFrom, bIsBack, bDeferred, bIsOffline);
         }
 
-        public void goToTask(int iTaskIdFrom, ArrayList alTaskIdsTo, int iTransitionId, CWorkItem workItemFrom, bool bIsBack, bool bDeferred)
+        public void goToTask(int iTaskIdFrom, IList alTaskIdsTo, int iTransitionId, CWorkItem workItemFrom, bool bIsBack, bool bDeferred)
         {
             goToTask(iTaskIdFrom, alTaskIdsTo, iTransitionId, workItemFrom, bIsBack, bDeferred, false);
         }
@@ -639,7 +693,7 @@ namespace PrireNor.WFES
         /// <summary>
         /// Creates and enters a work item for each target task.
         /// </summary>
-        public void goToTask(int iTaskIdFrom, ArrayList alTaskIdsTo, int iTransitionId, CWorkItem workItemFrom, bool bIsBack, bool bDeferred, bool bIsOffline)
+        public void goToTask(int iTaskIdFrom, IList alTaskIdsTo, int iTransitionId, CWorkItem workItemFrom, bool bIsBack, bool bDeferred, bool bIsOffline)
         {
             long idWorkItemFrom = workItemFrom != null ? workItemFrom.Id : 0;
             long idParent = workItemFrom != null && workItemFrom.Process == this ? workItemFrom.ParentWorkItemId : (workItemFrom != null ? workItemFrom.Id : 0);
@@ -973,8 +1027,13 @@ namespace PrireNor.WFES
         /// </summary>
         public void doAsynchSubProcess(long idWorkitem, byte[] context)
         {
+            doAsynchSubProcess(idWorkitem, (CSubProcessContext)UtilCommons.ByteArray2Object(context));
+        }
+
+        public void doAsynchSubProcess(long idWorkitem, CSubProcessContext context)
+        {
             CWorkItem workItem = getWorkItemById(idWorkitem);
-            CSubProcessContext subProcessContext = (CSubProcessContext)UtilCommons.ByteArray2Object(context) ?? new CSubProcessContext();
+            CSubProcessContext subProcessContext = context ?? new CSubProcessContext();
             ((CSubProcessTask)workItem.Task).createSubProcess(workItem, subProcessContext.TargetAttributeName, subProcessContext.TargetAttributeValue,
                 subProcessContext.GroupByAttributeName, subProcessContext.GroubByAttributeValue, subProcessContext.IsMultiInstance);
         }
@@ -991,6 +1050,22 @@ namespace PrireNor.WFES
             {
                 DataRow row = processDA.getAsynchExecution(idAsynchWorkitem);
                 return row != null ? new CAsynchExecution(row, process) : null;
+            }
+            finally
+            {
+                processDA.Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Deletes every asynchronous execution of the case.
+        /// </summary>
+        public void deleteAsynchExecutions()
+        {
+            CProcessDA processDA = new CProcessDA();
+            try
+            {
+                processDA.deleteAsynchExecutionsByCase(iId);
             }
             finally
             {

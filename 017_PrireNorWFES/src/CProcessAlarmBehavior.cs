@@ -252,7 +252,7 @@ namespace PrireNor.WFES
                                           Convert.ToInt32(row["alarmTime"]),
                                           Convert.ToInt32(row["recurrTime"]),
                                           Prirenor.UtilCommon.UtilCommons.NullToBool(row["sendToCurrAssignee"], false),
-                                          row["idRecurrSchType"] == System.DBNull.Value ? Prirenor.UtilCommon.Scheduler.Enum.SchType.CALENDAR : (Prirenor.UtilCommon.Scheduler.Enum.SchType)Convert.ToInt32(row["idRecurrSchType"]));
+                                          row["idRecurrSchType"] == System.DBNull.Value ? Prirenor.UtilCommon.Scheduler.Enum.SchType.None : (Prirenor.UtilCommon.Scheduler.Enum.SchType)Convert.ToInt32(row["idRecurrSchType"]));
                 alAlarms.Add(alarm);
             }
 

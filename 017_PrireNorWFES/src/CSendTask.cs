@@ -68,7 +68,7 @@ namespace PrireNor.WFES
 				registerErrorInEventLog(ex);
 				// The task is finished before rethrowing so a failed send does not leave the work
 				// item open.
-				doTask(ETaskEventType.Finish, workItem);
+				doTask(ETaskEventType.OnTerminate, workItem);
 
 				// continue the exception
 				throw new System.Exception(
@@ -116,12 +116,12 @@ namespace PrireNor.WFES
 				oTargetTask = oTargetProcDef.getTask(iTaskMessageId);
 				switch (oTargetTask.TaskType)
 				{
-					case ETaskType.MessageEventReceive:
-					case ETaskType.SignalIntermediateReceive:
+					case ETaskType.MessageIntEvent:
+					case ETaskType.SignalIntEvent:
 						break;
 					// A start event target creates a new case instead of signalling an existing
 					// one; task types other than these three are ignored.
-					case ETaskType.MessageEventStart:
+					case ETaskType.MessageStartEvent:
 						CreateProcessInstance(workItem, oTargetTask, oTargetProcDef);
 						return;
 					default:

@@ -34,7 +34,7 @@ namespace PrireNor.WFES
 				registerErrorInEventLog(ex);
 
 				// cancel current workitem
-				doTask(ETaskEventType.ONBACK, workItem);
+				doTask(ETaskEventType.OnBackExit, workItem);
 
 				throw new Exception(String.Format(CResources.GetResourceString("CSignalEventTask_Failed", "Signal Event task failed. idTask={0}, idCase={1}. {2}"), workItem.Task.Id, workItem.Process.Id, ex.Message), ex);
 			}

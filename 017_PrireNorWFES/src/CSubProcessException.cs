@@ -48,7 +48,7 @@ namespace PrireNor.WFES
         {
             // Only this constructor sets codError; the other constructors leave it at whatever the
             // base constructor assigns.
-            this.Prefix = BaseApplicationException.EPrefix.WFEngine;
+            this.Prefix = BaseApplicationException.EPrefix.WFES;
 
             this.codError = Convert.ToInt32(BaseApplicationException.ENumberError.ERR_EXCEPTION_CREATING_SUBPROCESS);
         }
@@ -61,7 +61,7 @@ namespace PrireNor.WFES
         public CSubProcessException(CWorkItem workItem) : base()
         {
             this.workItem = workItem;            
-            this.Prefix = BaseApplicationException.EPrefix.WFEngine;
+            this.Prefix = BaseApplicationException.EPrefix.WFES;
         }
 
         /// <summary>
@@ -77,7 +77,7 @@ namespace PrireNor.WFES
 
             this.workItem = workItem;            
 
-            this.Prefix = BaseApplicationException.EPrefix.WFEngine;
+            this.Prefix = BaseApplicationException.EPrefix.WFES;
         }
 
 
@@ -93,7 +93,7 @@ namespace PrireNor.WFES
             // still set here, as in the other constructors.
             this.workItem = workItem;
 
-            this.Prefix = BaseApplicationException.EPrefix.WFEngine;
+            this.Prefix = BaseApplicationException.EPrefix.WFES;
         }
 	}
 }

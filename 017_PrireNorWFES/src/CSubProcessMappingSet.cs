@@ -46,7 +46,7 @@ namespace PrireNor.WFES
                 {
                     // Loads once per instance; an empty result is cached as an empty list and is
                     // not queried again.
-                    this.alOutputMappings = getMappings(iTaskId, EMappingDirection.OUTPUTVARS);
+                    this.alOutputMappings = getMappings(iTaskId, EMappingDirection.Output);
                 }
                 return this.alOutputMappings;
             }
@@ -62,7 +62,7 @@ namespace PrireNor.WFES
             {
                 if (this.alInputMappings == null)
                 {
-                    this.alInputMappings = getMappings(iTaskId, EMappingDirection.INPUTVARS);
+                    this.alInputMappings = getMappings(iTaskId, EMappingDirection.Input);
                 }
                 return this.alInputMappings;
             }

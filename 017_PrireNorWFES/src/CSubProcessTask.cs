@@ -139,7 +139,7 @@ namespace PrireNor.WFES
 		protected virtual void createAsynchSubProcess(CWorkItem workItem, CSubProcessContext context)
 		{
 			// With feedback shown the asynchronous request starts as PENDING, otherwise WAITING.
-			Prirenor.UtilCommon.Scheduler.Enum.EAsynchWorkitemState state = bShowFeedback ? Prirenor.UtilCommon.Scheduler.Enum.EAsynchWorkitemState.PENDING : Prirenor.UtilCommon.Scheduler.Enum.EAsynchWorkitemState.WAITING;
+			Prirenor.UtilCommon.Scheduler.Enum.EAsynchWorkitemState state = bShowFeedback ? Prirenor.UtilCommon.Scheduler.Enum.EAsynchWorkitemState.Pending : Prirenor.UtilCommon.Scheduler.Enum.EAsynchWorkitemState.BatchProcessing;
 
 			workItem.Process.createAsynchSubProcess(workItem, Prirenor.UtilCommon.UtilCommons.Object2ByteArray(context), state);
 		}
@@ -162,7 +162,7 @@ namespace PrireNor.WFES
 				PAL.IScopeable sourceScope = null;
 				// This condition is true only for script tasks, so only they hand their scope to
 				// the new case.
-				if (workItem.Task.TaskType != ETaskType.SENDTASK && workItem.Task.TaskType == ETaskType.SCRIPTTASK)
+				if (workItem.Task.TaskType != ETaskType.SendTask && workItem.Task.TaskType == ETaskType.ScriptTask)
 				{
 					sourceScope = workItem.Scope;
 				}
@@ -315,7 +315,7 @@ namespace PrireNor.WFES
 			Hashtable propsSource;
 			switch (SubProcessMappingTypeI)
 			{
-				case ESubProcessMappingType.ALL:
+				case ESubProcessMappingType.MapAll:
 					propsSource = new Hashtable();
 					if (workItem.Process.ProcessDefinition.SupportsScopes)
 					{
@@ -360,7 +360,7 @@ namespace PrireNor.WFES
 					}
 					break;
 
-				case ESubProcessMappingType.PERSONALIZED:
+				case ESubProcessMappingType.UserDefinedMapping:
 					CSubProcessMappingSet subprocessMapSet = SubProcessMappingSet;
 					object iRowValue = null;
 					foreach (CSubProcessMapping subprocessMap in subprocessMapSet.InputMappings)

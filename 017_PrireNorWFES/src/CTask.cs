@@ -38,7 +38,7 @@ namespace PrireNor.WFES
         /// Fetched on every access instead of being stored, so each use returns whatever trace
         /// TraceManager currently gives.
         /// </summary>
-        private Tracer Tracer => TraceManager.GetTrace(PrireNorTraces.WF_ENGINE_EXECUTION);
+        private Tracer Tracer => TraceManager.GetTrace(PrireNorTraces.Workflow);
         protected CPhase phase = null;
 
         protected CFunctionalArea functionalArea = null;
@@ -208,22 +208,22 @@ namespace PrireNor.WFES
                     processEvent(tskEvtType, workItem);
                     switch (tskEvtType)
                     {
-                        case ETaskEventType.BACKWARD_ENTER:
+                        case ETaskEventType.OnBackEnter:
                             this.onBackEnter(tskEvtType, workItem);
                             break;
-                        case ETaskEventType.BACKWARD_EXIT:
+                        case ETaskEventType.OnBackExit:
                             this.onBackExit(tskEvtType, workItem);
                             break;
-                        case ETaskEventType.ENTER:
+                        case ETaskEventType.OnEnter:
                             this.onEnter(tskEvtType, workItem);
                             break;
-                        case ETaskEventType.EXIT:
+                        case ETaskEventType.OnExit:
                             this.onExit(tskEvtType, workItem);
                             break;
-                        case ETaskEventType.SAVE:
+                        case ETaskEventType.OnSave:
                             this.onSave(tskEvtType, workItem);
                             break;
-                        case ETaskEventType.TIMER:
+                        case ETaskEventType.OnTimer:
                             this.onTimer(tskEvtType, workItem);
                             break;
                         default:
@@ -356,7 +356,7 @@ namespace PrireNor.WFES
                         if (!workitem.Id.Equals(workItem.Id))
                         {
                             workitem.unregisterAlarms();
-                            if (workitem.Task.TaskType == ETaskType.WAIT)
+                            if (workitem.Task.TaskType == ETaskType.Wait)
                                 deleteWaitJob(workitem);
                             CWorkItemManager.CancelledByEventBasedExcWorkitem(lngWorkItemId);
                         }
@@ -494,7 +494,7 @@ namespace PrireNor.WFES
                 CTransition transition = new CTransition(
                              Convert.ToInt32(row["idTransition"]), row["trName"].ToString(), row["trDisplayName"].ToString(), row["trDescription"].ToString(),
                              Convert.ToInt32(row["idTaskFrom"]), Convert.ToInt32(row["idTaskTo"]),
-                             UtilCommons.NullToBool(row["trDefaultOption"], false), ETransitionType.START);
+                             UtilCommons.NullToBool(row["trDefaultOption"], false), ETransitionType.Normal);
 
                 transition.TaskOutput = getTaskOutput(transition);
                 alTransitions.Add(transition);
@@ -584,7 +584,7 @@ namespace PrireNor.WFES
                 CTransition transition = new CTransition(
                              Convert.ToInt32(row["idExceptionTransition"]), row["etName"].ToString(), row["etDisplayName"].ToString(), row["etDescription"].ToString(),
                              Convert.ToInt32(row["idTaskFrom"]), Convert.ToInt32(row["idTaskTo"]),
-                             UtilCommons.NullToBool(row["etDefaultOption"], false), ETransitionType.EXCEPTION);
+                             UtilCommons.NullToBool(row["etDefaultOption"], false), ETransitionType.Exception);
 
                 transition.TaskOutput = getTaskOutput(transition);
 

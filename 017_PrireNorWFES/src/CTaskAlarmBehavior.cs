@@ -301,6 +301,23 @@ namespace PrireNor.WFES
         }
 
         /// <summary>
+        /// Full names of the recipients, for the subject's &lt;RecipientFullName&gt; tag; looked up only
+        /// when the subject has that tag. Users without a full name are left out.
+        /// </summary>
+        private IEnumerable<string> GetRecipientsFullNames(string subject, LanguageExt.HashSet<int> userIds)
+        {
+            if (string.IsNullOrEmpty(subject) || !subject.Contains("<RecipientFullName>"))
+            {
+                return Enumerable.Empty<string>();
+            }
+
+            return userIds.Select(userId => _userManager.getUser(userId))
+                          .Where(user => user != null && !string.IsNullOrEmpty(user.FullName))
+                          .Select(user => user.FullName)
+                          .ToList();
+        }
+
+        /// <summary>
         /// Union of the delegates of every recipient; a delegate shared by several users appears
         /// once.
         /// </summary>
@@ -448,7 +465,7 @@ namespace PrireNor.WFES
                     Convert.ToInt32(drAlarm["alarmTime"]),
                     Convert.ToInt32(drAlarm["recurrTime"]),
                     UtilCommons.NullToBool(drAlarm["sendToCurrAssignee"]),
-                    drAlarm.Table.Columns.Contains("idRecurrSchType") ? (drAlarm["idRecurrSchType"] == DBNull.Value ? SchType.FINITE : (SchType)Convert.ToInt32(drAlarm["idRecurrSchType"])) : SchType.FINITE);
+                    drAlarm.Table.Columns.Contains("idRecurrSchType") ? (drAlarm["idRecurrSchType"] == DBNull.Value ? SchType.None : (SchType)Convert.ToInt32(drAlarm["idRecurrSchType"])) : SchType.None);
 
                 alAlarms.Add(alarm);
             }

@@ -138,7 +138,7 @@ namespace PrireNor.WFES
             // non-GUID value throws before any task is returned, whatever the task type.
             switch(taskType)
             {
-                case ETaskType.StartTask:
+                case ETaskType.Start:
                     // Creates an instance of a StartTask class
                     return new CStartTask {
                         Id = iId,
@@ -163,7 +163,7 @@ namespace PrireNor.WFES
                         MessageAfterProcess = messageAfterProcess
                     };
 
-                case ETaskType.UserInteractionTask:
+                case ETaskType.UserInteraction:
                     CUserInteractionTask userInteractionTask;
 
                     // A nonzero idMultiInstanceProperty selects the multi-instance user activity
@@ -212,7 +212,7 @@ namespace PrireNor.WFES
                     userInteractionTask.Deleted = deleted;
 
                     return userInteractionTask;
-                case ETaskType.AutomaticTask:
+                case ETaskType.Automatic:
                 // The default label shares this branch with AutomaticTask. Any ETaskType value
                 // that has no case of its own becomes an automatic task. Where default sits in the
                 // switch does not matter, because the later case labels are still matched exactly.
@@ -333,7 +333,7 @@ namespace PrireNor.WFES
                         
                     }
                     
-                case ETaskType.AndJoinTask:
+                case ETaskType.AndJoin:
 
                     // The asynchronous flag picks the Synch subclass instead of the plain join.
                     // IsAsynchTask below mirrors the same flag, so the two always agree.
@@ -373,7 +373,7 @@ namespace PrireNor.WFES
 
                     return createdTask;
 
-                case ETaskType.DecisionTask:
+                case ETaskType.Decision:
                     // Creates an instance of a CDecisionTask class
                     return new CDecisionTask {
                         Id = iId,
@@ -398,7 +398,7 @@ namespace PrireNor.WFES
                         MessageAfterProcess = messageAfterProcess
                     };
 
-                case ETaskType.TerminateTask:
+                case ETaskType.Terminate:
                     // Creates an instance of a CTerminateTask class
                     return new CTerminateTask {
                         Id = iId,
@@ -422,7 +422,7 @@ namespace PrireNor.WFES
                         MessageAfterProcess = messageAfterProcess
                     };
 
-                case ETaskType.SubProcessTask:
+                case ETaskType.SubProcess:
                     // Creates an instance of a CSubProcessTask class
                     CSubProcessTask subProcessTask = new CSubProcessTask();
                     
@@ -467,7 +467,7 @@ namespace PrireNor.WFES
                     // Return task
                     return subProcessTask;
 
-                case ETaskType.SplitTask:
+                case ETaskType.Split:
                     // Creates an instance of a CSplitTask class
                     return new CSplitTask {
                         Id = iId,
@@ -492,7 +492,7 @@ namespace PrireNor.WFES
                         MessageAfterProcess = messageAfterProcess
                     };
 
-                case ETaskType.XOrJoinTask:
+                case ETaskType.XOrJoin:
                     // Creates an instance of a CXOrJoinTask class
                     return new CXOrJoinTask {
                         Id = iId,
@@ -517,8 +517,8 @@ namespace PrireNor.WFES
                         MessageAfterProcess = messageAfterProcess
                     };
 
-                case ETaskType.SubProcessTransactional:
-                    CSubProcessTransactional subProcessTransactionalTask = null;
+                case ETaskType.Module:
+                    CModuleTask subProcessTransactionalTask = null;
                     // Transactional sub-processes split into embedded and non-embedded variants. A
                     // non-transactional one becomes a module task that must name a sub-process to
                     // create or link.
@@ -635,7 +635,7 @@ namespace PrireNor.WFES
                     return subProcessTransactionalTask;
 
                 // Only the wait task and the bot task receive iWaitDelay.
-                case ETaskType.WaitTask:
+                case ETaskType.Wait:
                     // Creates an instance of a CWaitTask class
                     return new CWaitTask {
                         Id = iId,
@@ -663,7 +663,7 @@ namespace PrireNor.WFES
 
                 // Event tasks carry rollback, scope, release and cancel settings like user tasks
                 // do.
-                case ETaskType.EventTask:
+                case ETaskType.Event:
                     // Creates an instance of a CEventTask class
                     return new CEventTask {
                         Id = iId,
@@ -692,7 +692,7 @@ namespace PrireNor.WFES
                         AllowCancelCase = allowCancelCase
                     };
 
-                case ETaskType.ConditionalJoinTask:
+                case ETaskType.ConditionalJoin:
                     // Creates an instance of a CConditionalJoinTask class
                     return new CConditionalJoinTask {
                         Id = iId,
@@ -718,7 +718,7 @@ namespace PrireNor.WFES
                     };
 
                 case ETaskType.SubProcessMultiInstance:
-                    CSubProcessMultiInstanceTask subProcessMultiInstanceTask;
+                    CSubProcessTask subProcessMultiInstanceTask;
 
                     // Zero means a fact-driven multi-instance that uses the fact and group-by
                     // attribute. A nonzero value gives a property-driven MultiInstanceTask that
@@ -820,7 +820,7 @@ namespace PrireNor.WFES
                     // Return task
                     return subProcessMultiInstanceTask;
 
-                case ETaskType.AndSplitTask:
+                case ETaskType.AndSplit:
                     // Creates an instance of a CAndSplitTask class
                     return new CAndSplitTask {
                         Id = iId,
@@ -845,7 +845,7 @@ namespace PrireNor.WFES
                         MessageAfterProcess = messageAfterProcess
                     };
 
-                case ETaskType.XOrSplittask:
+                case ETaskType.XOrSplit:
                     // Creates an instance of a CXOrSplitTask class
                     return new CXOrSplitTask {
                         Id = iId,
@@ -870,7 +870,7 @@ namespace PrireNor.WFES
                         MessageAfterProcess = messageAfterProcess
                     };
 
-                case ETaskType.TokenCollectorTask:
+                case ETaskType.TokenCollector:
                     // Same rule as the join: asynchronous work items get the Synch subclass, and
                     // IsAsynchTask records the flag.
                     CTokenCollectorTask tokenCollectorTask = null;
@@ -910,7 +910,7 @@ namespace PrireNor.WFES
 
                     return tokenCollectorTask;
 
-                case ETaskType.SynchronizatorTask:
+                case ETaskType.Synchronizator:
 
                     // Same rule as the join and the token collector. In addition, TaskToSyncId
                     // tells the synchronizer which task to wait for.
@@ -951,7 +951,7 @@ namespace PrireNor.WFES
 
                     return createdTaskSync;
 
-                case ETaskType.OptionTask:
+                case ETaskType.Option:
                     // Creates an instance of an COptionTask class
                     return new COptionTask {
                         Id = iId,
@@ -1002,7 +1002,7 @@ namespace PrireNor.WFES
                     };
 
                 // Singleton tasks copy the release permission but not allowCancelCase.
-                case ETaskType.SingletonTask:
+                case ETaskType.Singleton:
                     // Creates an instance of CSingletonTask class
                     return new CSingletonTask {
                         Id = iId,
@@ -1031,7 +1031,7 @@ namespace PrireNor.WFES
                     };
 
                 // Complex gateways always enable scope, ignoring scopeEnabled.
-                case ETaskType.ComplexGatewayTask:
+                case ETaskType.ComplexGateway:
                     // Create an instance of a CComplexGatewayTask class
                     return new CComplexGatewayTask {
                         Id = iId,
@@ -1057,7 +1057,7 @@ namespace PrireNor.WFES
                         ScopeEnabled = true
                     };
 
-                case ETaskType.CancellationExceptionTask:
+                case ETaskType.CancellationException:
                     // Create an instance of a CCancellationExceptionTask class
                     return new CCancellationExceptionTask {
                         Id = iId,
@@ -1082,7 +1082,7 @@ namespace PrireNor.WFES
                         MessageAfterProcess = messageAfterProcess
                     };
 
-                case ETaskType.ErrorEndEventTask:
+                case ETaskType.ErrorEndEvent:
                     // Create an instance of a CErrorEndEventTask class
                     return new CErrorEndEventTask {
                         Id = iId,
@@ -1192,7 +1192,7 @@ namespace PrireNor.WFES
                     };
 
                 // IsThrow tells a throw event (true) from a catch event (false).
-                case ETaskType.MessageEvent:
+                case ETaskType.MessageIntEvent:
                     // Create an instance of a CMessageEventTask class
                     return new CMessageEventTask {
                         Id = iId,
@@ -1222,7 +1222,7 @@ namespace PrireNor.WFES
                     };
 
                 // Message start events take no message ids, case XPath or IsThrow.
-                case ETaskType.MessageStartEventTask:
+                case ETaskType.MessageStartEvent:
                     // Create an instance of a CMessageStartEventTask class
                     return new CMessageStartEventTask {
                         Id = iId,
@@ -1247,7 +1247,7 @@ namespace PrireNor.WFES
                         MessageAfterProcess = messageAfterProcess
                     };
 
-                case ETaskType.MessageEndEventTask:
+                case ETaskType.MessageEndEvent:
                     // Create an instance of a CMessageEndEventTask class
                     return new CMessageEndEventTask {
                         Id = iId,
@@ -1334,7 +1334,7 @@ namespace PrireNor.WFES
                         MessageAfterProcess = messageAfterProcess
                     };
 
-                case ETaskType.SignalEvent:
+                case ETaskType.SignalIntEvent:
                     // Create an instance of a CSignalEventTask class
                     return new CSignalEventTask {
                         Id = iId,
@@ -1365,7 +1365,7 @@ namespace PrireNor.WFES
 
                 // Signal start events take no message ids, case XPath or IsThrow, like message
                 // start events.
-                case ETaskType.SignalStartEventTask:
+                case ETaskType.SignalStartEvent:
                     // Create an instance of a CsignalStartEventTask class
                     return new CSignalStartEventTask {
                         Id = iId,
@@ -1390,7 +1390,7 @@ namespace PrireNor.WFES
                         MessageAfterProcess = messageAfterProcess
                     };
 
-                case ETaskType.SignalEndEventTask:
+                case ETaskType.SignalEndEvent:
                     // Create an instance of a CSignalEndEventTask class
                     return new CSignalEndEventTask {
                         Id = iId,
@@ -1421,7 +1421,7 @@ namespace PrireNor.WFES
 
                 // Activity tasks reuse CUserInteractionTask but never take the multi-instance
                 // subclass or the deleted flag, unlike UserInteractionTask.
-                case ETaskType.ActivityTask:
+                case ETaskType.PlanActivity:
                     // Create an instance of a CUserInteractionTask class
                     return new CUserInteractionTask {
                         Id = iId,
@@ -1450,7 +1450,7 @@ namespace PrireNor.WFES
                         AllowCancelCase = allowCancelCase
                     };
                 
-                case ETaskType.ConditionalEventTask:
+                case ETaskType.ConditionalEvent:
                     // Create an instance of a CConditionalEventTask class
                     return new CConditionalEventTask {
                         Id = iId,
@@ -1525,7 +1525,7 @@ namespace PrireNor.WFES
                 () =>
                 {
                     var metadataManager = ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Interfaces.IMetadataManager>.Service;
-                    return metadataManager.GetById<Prirenor.Metadata.Process.Catalog.FlowElementCatalog>(taskId, LoadType.Catalog);
+                    return metadataManager.GetById<Prirenor.Metadata.Process.Catalog.FlowElementCatalog>(taskId, LoadType.FullLoad);
                 });
             return taskCatalog;
         }
@@ -1588,11 +1588,11 @@ namespace PrireNor.WFES
 		        Form = idFormParentWorkItem,
 		        EstimatedDuration = 0,
 		        AllowsReassign = true,
-		        TaskType = ETaskType.ActivityTask,
+		        TaskType = ETaskType.PlanActivity,
 		        SendNotification = activity.SendNotification,
 		        SendAlarms = false,
 		        Cost = 0,
-		        Priority = EPriority.Medium,
+		        Priority = EPriority.Normal,
 		        ExtendedEstimatedDuration = 0,
 		        Compensation = false,
 		        TimerEventDuration = 0,
@@ -1621,13 +1621,13 @@ namespace PrireNor.WFES
             switch (adhocTask.TaskType)
             {
                 case Prirenor.Metadata.Process.AdHoc.AdhocTaskType.AdhocStart:
-                    task = new AdhocStartTask { AllowsReassign = false, TaskType = ETaskType.StartTask };
+                    task = new AdhocStartTask { AllowsReassign = false, TaskType = ETaskType.Start };
                     break;
                 case Prirenor.Metadata.Process.AdHoc.AdhocTaskType.AdhocEvent:
-                    task = new CEventTask { AllowsReassign = false, TaskType = ETaskType.EventTask };
+                    task = new CEventTask { AllowsReassign = false, TaskType = ETaskType.Event };
                     break;
                 case Prirenor.Metadata.Process.AdHoc.AdhocTaskType.AdhocEnd:
-                    task = new CTerminateTask { AllowsReassign = false, TaskType = ETaskType.TerminateTask };
+                    task = new CTerminateTask { AllowsReassign = false, TaskType = ETaskType.Terminate };
                     break;
                 case Prirenor.Metadata.Process.AdHoc.AdhocTaskType.Paralel:
                 // Inclusive gateways are built exactly like parallel ones, as and-split or
@@ -1637,34 +1637,34 @@ namespace PrireNor.WFES
                         // Any direction other than Diverging, including unset, produces a join.
                         if (adhocTask.GatewayDirection == Prirenor.Metadata.Process.AdHoc.GatewayDirectionType.Diverging)
                         {
-                            task = new AdhocAndSplitTask { AllowsReassign = false, TaskType = ETaskType.AndSplitTask };
+                            task = new AdhocAndSplitTask { AllowsReassign = false, TaskType = ETaskType.AndSplit };
                         }
                         else
                         {
-                            task = new AdhocAndJoinTask { AllowsReassign = false, TaskType = ETaskType.AndJoinTask };
+                            task = new AdhocAndJoinTask { AllowsReassign = false, TaskType = ETaskType.AndJoin };
                         }
                     }
                     break;
                 case Prirenor.Metadata.Process.AdHoc.AdhocTaskType.AdhocTask:
-                    task = new CUserInteractionTask { AllowsReassign = false, TaskType = ETaskType.UserInteractionTask, ScopeEnabled = true};
+                    task = new CUserInteractionTask { AllowsReassign = false, TaskType = ETaskType.UserInteraction, ScopeEnabled = true};
                     break;
                 case Prirenor.Metadata.Process.AdHoc.AdhocTaskType.AdhocReception:
-                    task = new CTokenCollectorTask { AllowsReassign = false, TaskType = ETaskType.TokenCollectorTask };
+                    task = new CTokenCollectorTask { AllowsReassign = false, TaskType = ETaskType.TokenCollector };
                     break;
                 case Prirenor.Metadata.Process.AdHoc.AdhocTaskType.AdhocEmail:
                     // Ad-hoc e-mail runs as an automatic task type.
-                    task = new AdhocEmailTask { AllowsReassign = false, TaskType = ETaskType.AutomaticTask };
+                    task = new AdhocEmailTask { AllowsReassign = false, TaskType = ETaskType.Automatic };
                     break;
                 case Prirenor.Metadata.Process.AdHoc.AdhocTaskType.Exclusive:
                     {
                         // As with parallel gateways, anything not Diverging becomes a join.
                         if (adhocTask.GatewayDirection == Prirenor.Metadata.Process.AdHoc.GatewayDirectionType.Diverging)
                         {
-                            task = new AdhocXOrSplitTask { AllowsReassign = false, TaskType = ETaskType.XOrSplittask };
+                            task = new AdhocXOrSplitTask { AllowsReassign = false, TaskType = ETaskType.XOrSplit };
                         }
                         else
                         {
-                            task = new AdhocXOrJoinTask { AllowsReassign = false, TaskType = ETaskType.XOrJoinTask };
+                            task = new AdhocXOrJoinTask { AllowsReassign = false, TaskType = ETaskType.XOrJoin };
                         }
                     }
                     break;

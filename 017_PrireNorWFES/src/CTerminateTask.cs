@@ -72,10 +72,10 @@ namespace PrireNor.WFES
                 }
 
                 //se sale de la transaccion si hace parte de un modulo
-                if (parentWorkItem != null && parentWorkItem.Task.TaskType == ETaskType.MODULE_TASK)
+                if (parentWorkItem != null && parentWorkItem.Task.TaskType == ETaskType.Module)
                 {
                     //solo sal los wi de un modulo si no se intento antes cerrar el modulo y el wi esta cerado
-                    if (isTryingToCloseFromAccumulatedTokenCollectorsInModule && parentWorkItem.WorkItemState == EWorkItemState.CLOSED)
+                    if (isTryingToCloseFromAccumulatedTokenCollectorsInModule && parentWorkItem.WorkItemState == EWorkItemState.Completed)
                     {
                         // Leaving here still runs the trigger check after the outer if.
                         return;
@@ -138,7 +138,7 @@ namespace PrireNor.WFES
                 //Module Task Type is ETaskType.MODULE_TASK
                 if (parentWorkItem != null)
                 {
-                    blnIsParentModuleTask = parentWorkItem.Task.TaskType == ETaskType.MODULE_TASK;
+                    blnIsParentModuleTask = parentWorkItem.Task.TaskType == ETaskType.Module;
                 }   
             }
             return blnIsParentModuleTask;
@@ -189,7 +189,7 @@ namespace PrireNor.WFES
                     // this same instance.
                     CCacheManager.OperationCache.Add("WKI", parentWorkItem.Id.ToString(), parentWorkItem);
                     // Token collector parents count completions instead of advancing directly.
-                    if (parentWorkItem.Task.TaskType == ETaskType.TOKEN_COLLECTOR)
+                    if (parentWorkItem.Task.TaskType == ETaskType.TokenCollector)
                     {
                         checkForCompletion(parentWorkItem, bDoWorkItem, bIsAbort);
                     }
@@ -243,7 +243,7 @@ namespace PrireNor.WFES
             }
             switch (mappingType)
             {
-                case ESubProcessMappingType.COPY:
+                case ESubProcessMappingType.MapAll:
                     Hashtable ht = new Hashtable();
                     IScopeable scopeChild = null;
                     IScopeable scopeParent = null;
@@ -283,7 +283,7 @@ namespace PrireNor.WFES
                             parentWorkItem.Process.ApplicationEntity.Attributes[attrName].Value = sAttrValue;
                     }
                     break;
-                case ESubProcessMappingType.OUPUT:
+                case ESubProcessMappingType.UserDefinedMapping:
                     ArrayList arrOutputSubProcess = ((CSubProcessTask)parentWorkItem.Task).SubProcessMappingSet.OutputMappings;
                     object oAttrValue = null;
                     foreach(CSubProcessMapping outputSubProcess in arrOutputSubProcess)
@@ -308,7 +308,7 @@ namespace PrireNor.WFES
                         }
                     }
                     break;
-                case ESubProcessMappingType.NO_RULE:
+                case ESubProcessMappingType.None:
                     break;
             }
         }
@@ -316,7 +316,7 @@ namespace PrireNor.WFES
         private static bool IsEntityCaseInfo(IScopeable destination, string name)
         {
             var entityCase = BAPropertyUtils.getPropertyXPath(destination, name) as NonGeneratedEntity;
-            return entityCase != null && entityCase.getEntityType() == (int) EntityType.CASE_INFO;
+            return entityCase != null && entityCase.getEntityType() == (int) Prirenor.Interfaces.Entities.EntityType.CaseInfo;
         }
 
         /// <summary>
@@ -356,8 +356,8 @@ namespace PrireNor.WFES
                 // case is no longer open or aborting.
                 if (task.IsSequential)
                 {
-                    if ((parentWorkItem.Process.ProcessState == EProcessState.OPEN
-                        || parentWorkItem.Process.ProcessState == EProcessState.ABORTING))
+                    if ((parentWorkItem.Process.ProcessState == EProcessState.Running
+                        || parentWorkItem.Process.ProcessState == EProcessState.Aborted))
                     {
                         if (!bIsAbort)
                         {
@@ -375,14 +375,14 @@ namespace PrireNor.WFES
 
             if (bUseDecreaseMultiInstanceBySch)
             {
-                if (termMode == EMutiInstanceExitMode.FirstValid)
+                if (termMode == EMutiInstanceExitMode.One)
                 {
                     if (bDoWorkItem)
                     {
                         scheduleDecreaseMultiInstanceCount(parentWorkItem);
                     }
                 }
-                else if (termMode == EMutiInstanceExitMode.Percentage)
+                else if (termMode == EMutiInstanceExitMode.Variable)
                 {
                     if (bDoWorkItem)
                     {
@@ -417,21 +417,21 @@ namespace PrireNor.WFES
                     if (ServiceLocator.GlobalLazyComponentForLegacyCode<IRuleManager>.Service.EvaluateRule(termRule,
                         new object[] { parentWorkItem.APIWorkItem, parentWorkItem.Process.Properties })
                         && bDoWorkItem
-                        && (parentWorkItem.WorkItemState == EWorkItemState.ASSIGNED ||
-                        parentWorkItem.WorkItemState == EWorkItemState.OPEN))
+                        && (parentWorkItem.WorkItemState == EWorkItemState.Assigned ||
+                        parentWorkItem.WorkItemState == EWorkItemState.Active))
                     {
                         parentWorkItem.Process.doWorkItemById(parentWorkItem.Id);
                     }
                     break;
-                case EMutiInstanceExitMode.Percentage:
+                case EMutiInstanceExitMode.Variable:
                     // Advances only while the parent is OPEN, so a later completion after
                     // advancing does nothing.
-                    if (bDoWorkItem && parentWorkItem.WorkItemState == EWorkItemState.OPEN)
+                    if (bDoWorkItem && parentWorkItem.WorkItemState == EWorkItemState.Active)
                     {
                         parentWorkItem.Process.doWorkItemById(parentWorkItem.Id);
                     }
                     break;
-                case EMutiInstanceExitMode.FirstValid:
+                case EMutiInstanceExitMode.One:
                 default:
                     // With deferred decrements the count is stale here, so FirstValid advances
                     // only in immediate mode.

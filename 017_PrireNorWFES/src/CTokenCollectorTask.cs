@@ -49,10 +49,10 @@ namespace PrireNor.WFES{
 
                 switch (tskEvtType)
 		        {
-		            case ETaskEventType.ONENTER:
+		            case ETaskEventType.OnEnter:
 		                onEnter(tskEvtType, workItem);
 		                break;
-		            case ETaskEventType.ONEXIT:
+		            case ETaskEventType.OnExit:
 		                onExit(tskEvtType, workItem);
 		                break;
                 }
@@ -61,7 +61,7 @@ namespace PrireNor.WFES{
 
         private void doTaskScheduler(ETaskEventType tskEvtType, CWorkItem workItem)
         {
-            if (tskEvtType == ETaskEventType.ONEXIT)
+            if (tskEvtType == ETaskEventType.OnExit)
             {
                 onExitScheduler(tskEvtType, workItem);
                 return;
@@ -71,7 +71,7 @@ namespace PrireNor.WFES{
 
             switch (tskEvtType)
             {
-                case ETaskEventType.ONENTER:
+                case ETaskEventType.OnEnter:
                     onEnterScheduler(tskEvtType, workItem);
                     break;
             }
@@ -111,7 +111,7 @@ namespace PrireNor.WFES{
 		        if (workItem.ParentWorkItemId > 0)
 		        {
 		            parentWorkItem = CWorkItemManager.getParentWorkItem(p, workItem.ParentWorkItemId);
-		            if (parentWorkItem != null && parentWorkItem.Task.TaskType == ETaskType.MODULE_TASK)
+		            if (parentWorkItem != null && parentWorkItem.Task.TaskType == ETaskType.Module)
 		            {
 		                TokenCollectorReached(parentWorkItem, workItem);
 		            }
@@ -210,7 +210,7 @@ namespace PrireNor.WFES{
             {
                 try
                 {   
-                    processEvent(ETaskEventType.ONEXIT, workItem);
+                    processEvent(ETaskEventType.OnExit, workItem);
                     terminateProcess(workItem);
                     caseSemaphoreLock.Commit();
                 }

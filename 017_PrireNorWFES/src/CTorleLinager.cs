@@ -52,10 +52,10 @@ namespace PrireNor.WFES
         {
             return SynchronizationHelper.ExecuteRetryPolicy(
                 () => getProcessInstance(credential, iProcId, true),
-                maximumTries: 3,
-                errorMessage: "It is not possible to load the requested activity at the moment. Try again later, please.",
-                millisecondsBetweenTries: 4000,
-                retryConditions: NotExistProcessError786());
+                retryCount: 3,
+                warningMsg: "It is not possible to load the requested activity at the moment. Try again later, please.",
+                retryInterval: 4000,
+                throwWhen: e => !NotExistProcessError786()(e));
         }
 
         /// <summary>
@@ -68,10 +68,10 @@ namespace PrireNor.WFES
         {
             return SynchronizationHelper.ExecuteRetryPolicy(
                 () => getProcessInstance(credential, guid, true) ,
-                maximumTries: 3,
-                errorMessage: "It is not possible to load the requested activity at the moment. Try again later, please.",
-                millisecondsBetweenTries: 4000,
-                retryConditions: NotExistProcessError786());
+                retryCount: 3,
+                warningMsg: "It is not possible to load the requested activity at the moment. Try again later, please.",
+                retryInterval: 4000,
+                throwWhen: e => !NotExistProcessError786()(e));
         }
 
         public static Predicate<Exception> NotExistProcessError786()
@@ -1525,13 +1525,13 @@ namespace PrireNor.WFES
                 int? iCaseAccessId = null;
                 switch (procDef.CaseAccessType)
                 {
-                    case ECaseAccessType.None:
+                    case ECaseAccessType.Public:
                         iCaseAccessId = null;
                         break;
-                    case ECaseAccessType.NewCaseAccess:
+                    case ECaseAccessType.CaseAccess:
                         iCaseAccessId = iIdProcess;
                         break;
-                    case ECaseAccessType.InheritCaseAccess:
+                    case ECaseAccessType.SharedWithParent:
                         if (iParentProcessId == 0)
                         {
                             iCaseAccessId = iIdProcess;
@@ -1619,7 +1619,7 @@ namespace PrireNor.WFES
                 procManagerDA.Dispose();
 
                 //Create a Case Access for the process
-                if (procDef.CaseAccessType != ECaseAccessType.None)
+                if (procDef.CaseAccessType != ECaseAccessType.Public)
                 {
                     using (CaseAccessManager caseAccessMgr = new CaseAccessManager())
                     { caseAccessMgr.GrantCaseAccessByIdCase(iIdProcess, credential.UserId); }
@@ -1756,13 +1756,13 @@ namespace PrireNor.WFES
             int? iCaseAccessId = null;
             switch (procDef.CaseAccessType)
             {
-                case ECaseAccessType.None:
+                case ECaseAccessType.Public:
                     iCaseAccessId = null;
                     break;
-                case ECaseAccessType.NewCaseAccess:
+                case ECaseAccessType.CaseAccess:
                     iCaseAccessId = iIdProcess;
                     break;
-                case ECaseAccessType.InheritCaseAccess:
+                case ECaseAccessType.SharedWithParent:
                     if (iParentProcessId == 0)
                     {
                         iCaseAccessId = iIdProcess;
@@ -1800,7 +1800,7 @@ namespace PrireNor.WFES
             procManagerDA.Dispose();
 
             //Create a Case Access for the process
-            if (procDef.CaseAccessType != ECaseAccessType.None)
+            if (procDef.CaseAccessType != ECaseAccessType.Public)
             {
                 using (CaseAccessManager caseAccessMgr = new CaseAccessManager())
                 { caseAccessMgr.GrantCaseAccessByIdCase(iIdProcess, credential.UserId); }
@@ -1935,13 +1935,13 @@ namespace PrireNor.WFES
             int? iCaseAccessId = null;
             switch (procDef.CaseAccessType)
             {
-                case ECaseAccessType.None:
+                case ECaseAccessType.Public:
                     iCaseAccessId = null;
                     break;
-                case ECaseAccessType.NewCaseAccess:
+                case ECaseAccessType.CaseAccess:
                     iCaseAccessId = iIdProcess;
                     break;
-                case ECaseAccessType.InheritCaseAccess:
+                case ECaseAccessType.SharedWithParent:
                     if (iParentProcessId == 0)
                     {
                         iCaseAccessId = iIdProcess;
@@ -1979,7 +1979,7 @@ namespace PrireNor.WFES
             procManagerDA.Dispose();
 
             //Create a Case Access for the process
-            if (procDef.CaseAccessType != ECaseAccessType.None)
+            if (procDef.CaseAccessType != ECaseAccessType.Public)
             {
                 using (CaseAccessManager caseAccessMgr = new CaseAccessManager())
                 { caseAccessMgr.GrantCaseAccessByIdCase(iIdProcess, credential.UserId); }
@@ -2084,7 +2084,7 @@ namespace PrireNor.WFES
                 sessionCache.Add("CCS", iProcId.ToString(), oProcess);
             }
 
-            if (CWorkflowManager.SchedulerVersion == ESchedulerType.Scheduler_Modern)
+            if (CWorkflowManager.SchedulerVersion == ESchedulerType.Hangfire)
             {
                 // Get the Hangfire config mode (use DTC or Normal)
                 var hangfireExecutionMode = ServiceLocator.GlobalLazyComponentForLegacyCode<IWrapperSchedulerExecution>.Service.GetCleanCasesMode();

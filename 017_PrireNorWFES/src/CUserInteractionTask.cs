@@ -69,7 +69,7 @@ namespace PrireNor.WFES
 
                 // A blank setting means Classic; any other value must parse as an integer or
                 // Convert.ToInt32 throws a FormatException.
-                return string.IsNullOrWhiteSpace(schedulerType) ? ESchedulerType.Classic : (ESchedulerType) Convert.ToInt32(schedulerType);
+                return string.IsNullOrWhiteSpace(schedulerType) ? ESchedulerType.OldVersion : (ESchedulerType) Convert.ToInt32(schedulerType);
             }
         }
 
@@ -93,17 +93,17 @@ namespace PrireNor.WFES
 
                 switch (tskEvtType)
                 {
-                    case ETaskEventType.Enter:
+                    case ETaskEventType.OnEnter:
                         onEnter(tskEvtType, workItem);
                         lExecDefault = false;
                         break;
-                    case ETaskEventType.Exiting:
+                    case ETaskEventType.OnExit:
                         onExit(tskEvtType, workItem);
                         break;
-                    case ETaskEventType.Saving:
+                    case ETaskEventType.OnSave:
                         onSave(tskEvtType, workItem);
                         break;
-                    case ETaskEventType.Completed:
+                    case ETaskEventType.OnTerminate:
                         break;
                     case ETaskEventType.UserCanceling:
                         break;
@@ -142,7 +142,7 @@ namespace PrireNor.WFES
 
             //Si el workitem tiene una transición con evento timer, creamos un job para continuar el caso cuando se venza el timer.
             //En general, cuando el workitem actual se complete los demás se cancelan, por lo que el job creado también se borra
-            var timerTransitions = workItem.Task.getTransitionEvent(ETransitionType.TIMER);
+            var timerTransitions = workItem.Task.getTransitionEvent(ETransitionType.TimerEvent);
 
             // Only the first timer transition gets a job; any further timer transitions on the
             // task are ignored.
@@ -161,7 +161,7 @@ namespace PrireNor.WFES
             }
 
             //si tenemos una transición con evento Timer
-            var timerTransitions = workItem.Task.getTransitionEvent(ETransitionType.TIMER);
+            var timerTransitions = workItem.Task.getTransitionEvent(ETransitionType.TimerEvent);
             if (timerTransitions.Count > 0)
             {    //Solo hay una transición posible
                 // The job is found by the name "Timer Event WI " plus the work item id, so this
@@ -175,12 +175,12 @@ namespace PrireNor.WFES
             checkForCancellations(workItem);
             // Runs after the cancellation check, so the rollback point is moved only once other
             // branches have been dealt with.
-            updateRollbackpoint(workItem, ETaskEventType.Exiting);
+            updateRollbackpoint(workItem, ETaskEventType.OnExit);
         }
 
         public override void onSave(ETaskEventType tskEvtType, CWorkItem workItem)
         {
-            updateRollbackpoint(workItem, ETaskEventType.Saving);
+            updateRollbackpoint(workItem, ETaskEventType.OnSave);
         }
 
         /// <summary>
@@ -220,7 +220,7 @@ namespace PrireNor.WFES
             var query = String.Format("doWorkItemById({0}, {1}, [{2}]);", workItem.Process.Id, workItem.Id, timerTransition.Id);
             JobParameters jobParameters = new JobParameters("Timer Event WI " + workItem.Id,
                                                             "Timer Event WorkItem " + workItem.Id,
-                                                            Prirenor.UtilCommon.Scheduler.Enum.JobType.BackgroundJob,
+                                                            Prirenor.Interfaces.Jobs.JobType.Wait,
                                                             currentTimeServer, true, LanguageExt.Option<int>.None,
                                                             workItem.Process.Id, workItem.Id, dtRunDate);
             // The step name equals the job name, which unregisterTimerEvent searches for.
@@ -231,13 +231,13 @@ namespace PrireNor.WFES
                 job.AddJobStep(stepName,
                                query,
                                1,
-                               Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.Next,
-                               Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.SetState_Error);
+                               Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.GoToNextStep,
+                               Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.QuitWithFailure);
 
                 var jobInfo = job.ConvertToJobVO();
                 // In Dual mode the job is handed to the background executor only through a delayed
                 // action, so it is started after the current engine work finishes.
-                ServiceLocator.GlobalLazyComponentForLegacyCode<IWFEDelayedActions>.Service.AddAction(() => ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Web.Interfaces.Scheduler.IBackgroundJobExecutionWrapper>.Service.ExecuteJob(jobInfo, Prirenor.UtilCommon.Scheduler.Enum.JobContentType.Trigger, dtRunDate));
+                ServiceLocator.GlobalLazyComponentForLegacyCode<IWFEDelayedActions>.Service.AddAction(() => ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.Scheduler.IBackgroundJobExecutionWrapper>.Service.ExecuteJob(jobInfo, Prirenor.UtilCommon.Scheduler.Enum.JobContentType.Trigger, dtRunDate));
             }
             else
             {
@@ -246,8 +246,8 @@ namespace PrireNor.WFES
                 job.AddJobStep(stepName,
                                query,
                                1,
-                               Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.Next,
-                               Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.SetState_Error);
+                               Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.GoToNextStep,
+                               Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.QuitWithFailure);
 
                 job.Update_OnlyScheduleData_SchedulerRunning();
             }
@@ -278,7 +278,7 @@ namespace PrireNor.WFES
             {
                 // Saving turns rollback off for the process; exiting makes this work item the new
                 // rollback point.
-                if (evt == ETaskEventType.Saving)
+                if (evt == ETaskEventType.OnSave)
                     workItem.Process.disableRollback();
                 else
                     workItem.Process.updateRollbackPoint(workItem.Id);

@@ -29,7 +29,7 @@ namespace PrireNor.WFES
             // instance rather than a new one; every other type returns null, so callers must check
             // for null.
             switch (wfManType) { 
-                case EWFManagerType.NORMAL:
+                case EWFManagerType.PrireNor:
                     return CWorkflowManager.WfManager;
                 case EWFManagerType.FORMULATOR:
                     return null;

@@ -11,6 +11,7 @@ using Prirenor.Metadata.Configuration;
 using Prirenor.Scheduler.Framework.Hangfire;
 using LanguageExt;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.Web.Interfaces.WorkflowEngine;
 
 namespace PrireNor.WFES
 {
@@ -89,7 +90,7 @@ namespace PrireNor.WFES
             {
                 JobParameters jobParameters = new JobParameters("Wait WI " + workItem.Id,
                                                                 "Wait Event WorkItem " + workItem.Id,
-                                                                Prirenor.UtilCommon.Scheduler.Enum.JobType.BackgroundJob,
+                                                                Prirenor.Interfaces.Jobs.JobType.Wait,
                                                                 currentTimeServer, true, LanguageExt.Option<int>.None,
                                                                 workItem.Process.Id, workItem.Id, dtRunDate);
                 // For process 10 and work item 55 this gives "doWorkItemById(10, 55);".
@@ -106,8 +107,8 @@ namespace PrireNor.WFES
                     job.AddJobStep(stepName,
                                    query.ToString(),
                                    1,
-                                   Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.Next,
-                                   Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.SetState_Error);
+                                   Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.GoToNextStep,
+                                   Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.QuitWithFailure);
 
                     job.AddJobSchedule(stepName, false, dtRunDate);
                     var jobInfo = job.ConvertToJobVO();
@@ -121,8 +122,8 @@ namespace PrireNor.WFES
                     job.AddJobStep(stepName,
                                    query.ToString(),
                                    1,
-                                   Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.Next,
-                                   Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.SetState_Error);
+                                   Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.GoToNextStep,
+                                   Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.QuitWithFailure);
 
                     job.AddJobSchedule(stepName, false, dtRunDate);
                 }

@@ -107,7 +107,7 @@ namespace PrireNor.WFES
                         // tasks are left out of this.
                         if (Task.IsAsynchTask && !(Task is MultiInstanceTask) && USE_IN_MEMORY_HISTORY_LOG_FOR_ASYNCH_WORKITEMS)
                         {
-                            if (m_scope is IWFESScope scopeWFES)
+                            if (m_scope is IScopeable scopeWFES)
                             {
                                 scopeWFES.useInMemoryHistoryLog();
                             }
@@ -1002,13 +1002,13 @@ namespace PrireNor.WFES
             // alarms.
             switch (workItemState)
             {
-                case EWorkItemState.INPROCESS:
-                case EWorkItemState.CLOSED:
-                case EWorkItemState.ASSIGNED:
+                case EWorkItemState.Active:
+                case EWorkItemState.Completed:
+                case EWorkItemState.Assigned:
                     break;
 
                 default:
-                    WorkItemState = EWorkItemState.INPROCESS;
+                    WorkItemState = EWorkItemState.Active;
                     isActivity = true;
                     break;
             }
@@ -1073,12 +1073,12 @@ namespace PrireNor.WFES
                 // itself throws.
                 process.notify(new object[]
                 {
-                    bIsBack ? ETaskEventType.ReEnterTask : ETaskEventType.EnterTask,
+                    bIsBack ? ETaskEventType.OnBackEnter : ETaskEventType.OnEnter,
                     idWorkitemFrom, iId, iTransitionId,
                     task.TaskType, transition
                 });
 
-                task.doTask(bIsBack ? ETaskEventType.ReEnterTask : ETaskEventType.EnterTask, this);
+                task.doTask(bIsBack ? ETaskEventType.OnBackEnter : ETaskEventType.OnEnter, this);
 
                 if (Assignees != null && Assignees.Count > 0 && Assignees[0] is CUser assignee)
                 {
@@ -1141,11 +1141,11 @@ namespace PrireNor.WFES
 
                 process.notify(new object[]
                 {
-                    ETaskEventType.EnterTask, idWorkitemFrom, iId, 0,
+                    ETaskEventType.OnEnter, idWorkitemFrom, iId, 0,
                     task.TaskType, null
                 });
 
-                task.doTask(ETaskEventType.EnterTask, this);
+                task.doTask(ETaskEventType.OnEnter, this);
             }
             catch (CCompensationException e)
             {
@@ -1182,11 +1182,11 @@ namespace PrireNor.WFES
 
                 process.notify(new object[]
                 {
-                    ETaskEventType.EnterTask, idWorkitemFrom, iId, 0,
+                    ETaskEventType.OnEnter, idWorkitemFrom, iId, 0,
                     task.TaskType, null
                 });
 
-                task.doTask(ETaskEventType.EnterTask, this);
+                task.doTask(ETaskEventType.OnEnter, this);
             }
             catch (CCompensationException e)
             {
@@ -1200,6 +1200,11 @@ namespace PrireNor.WFES
             {
                 ExtendedLog.EndEvent("processEnter", Id);
             }
+        }
+
+        public void processExit()
+        {
+            processExit(false);
         }
 
         public void processExit(bool bIsBack)
@@ -1246,7 +1251,7 @@ namespace PrireNor.WFES
                 {
                     process.notify(new object[]
                     {
-                        ETaskEventType.ExitTask, iId
+                        ETaskEventType.OnExit, iId
                     });
                 }
 
@@ -1267,7 +1272,7 @@ namespace PrireNor.WFES
                     }
                     else
                     {
-                        task.doTask(bIsBack ? ETaskEventType.ExitBackTask : ETaskEventType.ExitTask, this);
+                        task.doTask(bIsBack ? ETaskEventType.OnBackExit : ETaskEventType.OnExit, this);
                     }
                 }
                 else
@@ -1276,11 +1281,11 @@ namespace PrireNor.WFES
                     // eventos
                     // básicamente para realizar el checking de los eventos cancelados sobre ellas.
                     if (task is CAutomaticAsynchTask ||
-                        task.TaskType == ETaskType.Activity ||
+                        task.TaskType == ETaskType.PlanActivity ||
                         task.TaskType == ETaskType.AdhocTask ||
-                        task.TaskType == ETaskType.Email ||
+                        task.TaskType == ETaskType.SendTask ||
                         task.TaskType == ETaskType.Wait ||
-                        task.TaskType == ETaskType.Script || task.TaskType == ETaskType.HumanTask)
+                        task.TaskType == ETaskType.ScriptTask || task.TaskType == ETaskType.UserInteraction)
                     {
                         // These task types are excluded without raising their exit events, but
                         // cancellation events set on them are still checked.
@@ -1391,7 +1396,7 @@ namespace PrireNor.WFES
                 if (Scope != null)
                 {
                     if (Scope.GetType().ToString().Equals("PrireNor.ContextManager.AutomaticScope") ||
-                        (task.TaskType == ETaskType.CallActivity) && task.Transactional)
+                        (task.TaskType == ETaskType.Module) && task.Transactional)
                     {
                         // Remove Entities from Scope
                         Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IScopeManager>.Service.dropScope(Scope);
@@ -1414,15 +1419,15 @@ namespace PrireNor.WFES
             // The scope counts as persisted only when the case has a scope and this item is
             // neither deleted nor compensating. This is captured before the state changes below.
             bool scopeWasPersisted = process.caseScope != null;
-            scopeWasPersisted = scopeWasPersisted && workItemState != EWorkItemState.Deleted && workItemState != EWorkItemState.COMPENSATING;
+            scopeWasPersisted = scopeWasPersisted && workItemState != EWorkItemState.Aborted && workItemState != EWorkItemState.AbortedByCompensation;
 
             // Back and stay exits keep the work item alive. Only a forward, leaving exit closes
             // and deletes it.
             if (!bIsBack && !bStay)
             {
-                if (WorkItemState != EWorkItemState.COMPENSATING && WorkItemState != EWorkItemState.DeletedAction)
+                if (WorkItemState != EWorkItemState.AbortedByCompensation && WorkItemState != EWorkItemState.Compensed)
                 {
-                    WorkItemState = EWorkItemState.CLOSED;
+                    WorkItemState = EWorkItemState.Completed;
 
                     CalendarFacade calendarFacade = new CalendarFacade();
 
@@ -1513,7 +1518,7 @@ namespace PrireNor.WFES
                     "",
                     Id);
 
-                process.notify(new object[] { ETaskEventType.SaveTask, iId });
+                process.notify(new object[] { ETaskEventType.OnSave, iId });
 
                 // Backup Scope before continue
                 if (Process.ProcessDefinition.SupportsScopes)
@@ -1526,7 +1531,7 @@ namespace PrireNor.WFES
                     }
                 }
 
-                task.doTask(ETaskEventType.SaveTask, this);
+                task.doTask(ETaskEventType.OnSave, this);
             }
             catch (CCompensationException e)
             {
@@ -1554,9 +1559,9 @@ namespace PrireNor.WFES
                     "",
                     Id);
 
-                process.notify(new object[] { ETaskEventType.Timeout, iId });
+                process.notify(new object[] { ETaskEventType.OnTimer, iId });
 
-                task.doTask(ETaskEventType.Timeout, this);
+                task.doTask(ETaskEventType.OnTimer, this);
             }
             catch (CCompensationException e)
             {
@@ -1593,7 +1598,7 @@ namespace PrireNor.WFES
         {
             return new CAlarmManager(
                     Prelude.Optional(task.IdAdhocTask).Match(
-                        (Func<Guid, CTaskAlarmBehavior>)(v => new AdhocTaskAlarmBehavior(this)),
+                        (Func<Guid, CTaskAlarmBehavior>)(v => new Alarms.AdhocTaskAlarmBehavior(this)),
                         () => (CTaskAlarmBehavior)new CTaskAlarmBehavior(this)));
         }
 
@@ -1944,7 +1949,7 @@ namespace PrireNor.WFES
             }
 
             // Workaround for charging action duration calculation one time
-            if ((Task.TaskType != ETaskType.HumanTask) && (Task.TaskType != ETaskType.Notification))
+            if ((Task.TaskType != ETaskType.UserInteraction) && (Task.TaskType != ETaskType.Notification))
             {
                 if (!Task.IdAdhocTask.HasValue)
                 {
@@ -2004,7 +2009,7 @@ namespace PrireNor.WFES
                                             process.Id, task.Id);
                 }
 
-                if (WorkItemState == EWorkItemState.INPROCESS)
+                if (WorkItemState == EWorkItemState.Active)
                 {
                     CTorleLinagerDA pDA = new CTorleLinagerDA();
                     pDA.addProcessUser(Process.Id, iUserId);
@@ -2048,10 +2053,10 @@ namespace PrireNor.WFES
                 //asignado al usuario
                 if (Task.SendAlarms)
                 {
-                    if(Task.TaskType.Equals(ETaskType.Activity) ||
+                    if(Task.TaskType.Equals(ETaskType.PlanActivity) ||
                         Task.TaskType.Equals(ETaskType.AdhocTask) ||
-                        Task.TaskType.Equals(ETaskType.HumanTask) ||
-                        Task.TaskType.Equals(ETaskType.Script))
+                        Task.TaskType.Equals(ETaskType.UserInteraction) ||
+                        Task.TaskType.Equals(ETaskType.ScriptTask))
                     {
                         reassignAlarms();
                     }
@@ -2322,7 +2327,7 @@ namespace PrireNor.WFES
         {
             // An abort is persisted with the Deleted state, and the scope is never treated as
             // persisted when the item is deleted.
-            WorkItemState = EWorkItemState.Deleted;
+            WorkItemState = EWorkItemState.Aborted;
 
             persistWorkItemAndClose();
 
@@ -2340,7 +2345,7 @@ namespace PrireNor.WFES
                 }
 
                 // For sub-processes
-                if (workItem.Task.TaskType == ETaskType.CallActivity ||
+                if (workItem.Task.TaskType == ETaskType.Module ||
                     workItem.Task.TaskType == ETaskType.SubProcess)
                 {
                     // Pending user interaction is searched recursively through subprocess
@@ -2356,7 +2361,7 @@ namespace PrireNor.WFES
                     }
                 }
 
-                if (workItem.Task.TaskType == ETaskType.Activity ||
+                if (workItem.Task.TaskType == ETaskType.PlanActivity ||
                     workItem.Task.TaskType == ETaskType.AdhocTask)
                 {
                     // Only activities and ad hoc tasks count as user interaction, and only in the
@@ -2402,15 +2407,15 @@ namespace PrireNor.WFES
                     workItem = CWorkItemManager.getWorkItemById(parentProcess, workItem.Id);
 
                     if (!workItem.Task.Compensation
-                        && workItem.WorkItemState != EWorkItemState.COMPENSATING
-                        && workItem.WorkItemState != EWorkItemState.CANCELED
-                        && workItem.WorkItemState != EWorkItemState.DeletedAction)
+                        && workItem.WorkItemState != EWorkItemState.AbortedByCompensation
+                        && workItem.WorkItemState != EWorkItemState.CancelledByEventBasedException
+                        && workItem.WorkItemState != EWorkItemState.Compensed)
                     {
-                        workItem.compenseWorkItem(EWorkItemState.COMPENSATING);
+                        workItem.compenseWorkItem(EWorkItemState.AbortedByCompensation);
 
                         // Stops when an open compensation activity awaits a user, so compensation
                         // resumes after that user acts.
-                        if (hasUserInteractionEvents(workItem.Process, EWorkItemState.OPENED, true))
+                        if (hasUserInteractionEvents(workItem.Process, EWorkItemState.Active, true))
                         {
                             return;
                         }
@@ -2430,13 +2435,13 @@ namespace PrireNor.WFES
                 var parentWorkItem = CWorkItemManager.getWorkItemById(parentProcess, parentWorkItemId);
 
                 // If the parent workitem actually spawned a subprocess, then we do the transitions
-                if (parentWorkItem.WorkItemState != EWorkItemState.CLOSED)
+                if (parentWorkItem.WorkItemState != EWorkItemState.Completed)
                 {
                     //Rollback parent workitem scope (parent process)
                     parentWorkItem.Scope.RollBackAll();
 
                     parentWorkItem.Process.doTransitions(
-                        parentWorkItem, parentWorkItem.Task.getTransitionEvent(ETransitionType.Error), false);
+                        parentWorkItem, parentWorkItem.Task.getTransitionEvent(ETransitionType.Exception), false);
                 }
             }
 
@@ -2454,10 +2459,10 @@ namespace PrireNor.WFES
 
             foreach (CWorkItem relatedworkitem in relatedworkitems)
             {
-                if (relatedworkitem.WorkItemState != EWorkItemState.DeletedAction &&
-                    relatedworkitem.WorkItemState != EWorkItemState.COMPENSATING &&
-                    relatedworkitem.WorkItemState != EWorkItemState.CANCELED &&
-                    relatedworkitem.WorkItemState != EWorkItemState.EXECUTED)
+                if (relatedworkitem.WorkItemState != EWorkItemState.Compensed &&
+                    relatedworkitem.WorkItemState != EWorkItemState.AbortedByCompensation &&
+                    relatedworkitem.WorkItemState != EWorkItemState.CancelledByEventBasedException &&
+                    relatedworkitem.WorkItemState != EWorkItemState.Exception)
                 {
                     // also abort user and system tasks.
                     relatedworkitem.abortByCompensationWorkItem();
@@ -2511,7 +2516,7 @@ namespace PrireNor.WFES
         {
             // Only COMPENSATING and DeletedAction are valid targets. Any other state is a
             // programming error.
-            if (state != EWorkItemState.COMPENSATING && state != EWorkItemState.DeletedAction)
+            if (state != EWorkItemState.AbortedByCompensation && state != EWorkItemState.Compensed)
             {
                 throw new ApplicationException("Invalid Workitem State " + state + ". Developer Error");
             }
@@ -2520,7 +2525,7 @@ namespace PrireNor.WFES
 
             // Compensation transitions fire only when entering COMPENSATING and the task defines
             // them.
-            if (state == EWorkItemState.COMPENSATING &&
+            if (state == EWorkItemState.AbortedByCompensation &&
                 task.getTransitionEvent(ETransitionType.Compensation).Count > 0)
             {
                 Process.doTransitions(this, task.getTransitionEvent(ETransitionType.Compensation), false);
@@ -2534,7 +2539,7 @@ namespace PrireNor.WFES
         /// </summary>
         private void cancelByExceptionWorkItem()
         {
-            WorkItemState = EWorkItemState.CANCELED;
+            WorkItemState = EWorkItemState.CancelledByEventBasedException;
 
             //Let's clear the assignees ocurrencies in the BD otherwise if a workitem will be created from this one (same workitemId), bug when we query the workitem assignees
             //will show the old assignees Bug #39996
@@ -2554,9 +2559,9 @@ namespace PrireNor.WFES
             abortRelatedWorkitems();
             // Related items are aborted first, then this event is marked DeletedAction.
             // Compensation is not completed while a compensation activity still waits for a user.
-            compenseWorkItem(EWorkItemState.DeletedAction);
+            compenseWorkItem(EWorkItemState.Compensed);
 
-            if (hasUserInteractionEvents(Process, EWorkItemState.OPENED, true))
+            if (hasUserInteractionEvents(Process, EWorkItemState.Active, true))
             {
                 return;
             }
@@ -2581,7 +2586,7 @@ namespace PrireNor.WFES
         /// </summary>
         public void abortByCompensationWorkItem()
         {
-            WorkItemState = EWorkItemState.COMPENSATING;
+            WorkItemState = EWorkItemState.AbortedByCompensation;
 
             // Bug 63222: It's needed to clean the assignees when the Errors or Exceptions are raised, because
             // pending work items assignees remains saved as assignees in the database.
@@ -2600,7 +2605,7 @@ namespace PrireNor.WFES
         /// </summary>
         public void exceptionByCompensationWorkItem()
         {
-            WorkItemState = EWorkItemState.EXECUTED;
+            WorkItemState = EWorkItemState.Exception;
             clearCurrentAssignees();
             persistWorkItemAndClose();
 
@@ -2612,7 +2617,7 @@ namespace PrireNor.WFES
         /// </summary>
         public void rollbackWorkItem()
         {
-            WorkItemState = EWorkItemState.ROLLBACK;
+            WorkItemState = EWorkItemState.Rollbacked;
             persistWorkItemAndClose();
 
             CWorkItemManager.deleteWorkItem(iId, Task.TaskType);
@@ -2738,7 +2743,7 @@ namespace PrireNor.WFES
         public void UpdateAssignedWorkItem(long idWorkitem, int user)
         {
             cWorkItemDA.clearCurrentAssignees(idWorkitem);
-            cWorkItemDA.setAssignee(idWorkitem, user, (int)ETaskType.Activity, false);
+            cWorkItemDA.setAssignee(idWorkitem, user, (int)ETaskType.PlanActivity, false);
         }
 
         /// <summary>
@@ -2758,7 +2763,7 @@ namespace PrireNor.WFES
             }
             else
             {
-                cWorkItemDA.setAssignee(idWorkitem, ((CUser)users[0]).Id, (int)ETaskType.Activity, false);
+                cWorkItemDA.setAssignee(idWorkitem, ((CUser)users[0]).Id, (int)ETaskType.PlanActivity, false);
             }
         }
 

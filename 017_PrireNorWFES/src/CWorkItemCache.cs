@@ -121,7 +121,7 @@ namespace PrireNor.WFES
 
 				// The case id is bound as a parameter, never concatenated, unlike the in-memory
 				// filter strings used below.
-				iDataProvider.AddParameter("@idCase", EDataType.Int32, 0, iProcId);
+				iDataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
 			
 				return iDataProvider.RunQuery(sQuery, "WI").Tables["WI"];
 			}

@@ -69,7 +69,7 @@ namespace PrireNor.WFES {
 				// Take the scope from the parent workitem only when no caller is given, a parent
 				// id is set and the case is not a normal subprocess. Business rules, global
 				// actions and transient cases reach this branch.
-				if (callerWorkItem == null && idParentWorkItem != 0 && p.SubProcessType != ESubProcessType.NormalSub)  //IBusinessrule||GlobalAction||onTransient case in normal subprocesss was affected
+				if (callerWorkItem == null && idParentWorkItem != 0 && p.SubProcessType != ESubProcessType.Integrated)  //IBusinessrule||GlobalAction||onTransient case in normal subprocesss was affected
 				{
 					parentScope = getParentWorkItem(p, idParentWorkItem).Scope;
 				}
@@ -92,7 +92,7 @@ namespace PrireNor.WFES {
 					{
 						parentScope = parentScope.ParentScope;
 						// Required to commit previous automatic scope and its related workitem
-						if (t.TaskType == ETaskType.AutomaticTask) {
+						if (t.TaskType == ETaskType.Automatic) {
 							parentScope.commit();
 						}
 					}
@@ -110,7 +110,7 @@ namespace PrireNor.WFES {
 				// The conditional scope for MIs must include the MI in the scope name
 				// to differenciate different Conditional instances for each MI.
 
-				if ((t.TaskType == ETaskType.SubProcessMultipleInstanceUserTask ||
+				if ((t.TaskType == ETaskType.SubProcessMultiInstance ||
 					t.TaskType == ETaskType.AutomaticSubProcessMultipleInstance) && t.Transactional)
 				{
 					//DynamicSubprocessCalling
@@ -121,11 +121,11 @@ namespace PrireNor.WFES {
                workItemScope = _scopeManager.createScope(((CModuleTask)t).SubProcDefIdToCreate, parentScope);
              }
 				}
-				else if (t.TaskType == ETaskType.Task ||
-					t.TaskType == ETaskType.AdhocActivity ||
+				else if (t.TaskType == ETaskType.UserInteraction ||
+					t.TaskType == ETaskType.AdhocTask ||
 					t.TaskType == ETaskType.MultipleIntermediateEvent ||
-					t.TaskType == ETaskType.LastNodeEvent ||
-					t.TaskType == ETaskType.ParallelGateway ||
+					t.TaskType == ETaskType.Terminate ||
+					t.TaskType == ETaskType.AndSplit ||
 					t.TaskType == ETaskType.ComplexGateway
 					)
 				{
@@ -165,11 +165,11 @@ namespace PrireNor.WFES {
 
 			var calendarFacade = new CalendarFacade();
 			// End events never fall due. MaxValue keeps them out of any due-date check.
-			if (t.TaskType == ETaskType.LastNodeEvent || t.TaskType == ETaskType.MultipleEndEvent)
+			if (t.TaskType == ETaskType.Terminate || t.TaskType == ETaskType.MultipleEndEvent)
 			{
 				dtSolutionDate = DateTime.MaxValue;
 			}
-			else if (t.TaskType == ETaskType.WaitTask)
+			else if (t.TaskType == ETaskType.Wait)
 			{
 				// On wait tasks the solution date has special process because a wait task
 				// has a problem using calendar related to its estimated solution date.
@@ -180,9 +180,9 @@ namespace PrireNor.WFES {
 				var solutionDateFactory = WFE.WaitTaskEstimaedSolutionDate.WaitTaskEstimatedSolutionDateFactory.Create();
 				dtSolutionDate = solutionDateFactory.Calculate(DateTime.Now, iDuration, p);
 			}
-			else if (t.TaskType != ETaskType.Task &&
-				t.TaskType != ETaskType.AdhocActivity &&
-				t.TaskType != ETaskType.ActivityPlan) //Fix in Calendar of Activity.
+			else if (t.TaskType != ETaskType.UserInteraction &&
+				t.TaskType != ETaskType.AdhocTask &&
+				t.TaskType != ETaskType.PlanActivity) //Fix in Calendar of Activity.
 			{
 				// A solution date passed in by the caller wins. It is worked out from the calendar
 				// only when the caller passed MinValue. A duration of 0 still goes through the
@@ -219,7 +219,7 @@ namespace PrireNor.WFES {
 			else {
 				// Script tasks, and synchronous user activities that are not ad hoc, use the
 				// stored-procedure path. This path takes no shared flag.
-				if (t.TaskType == ETaskType.ScriptTask || (t.TaskType == ETaskType.UserActivity && !t.IsAsynchTask && !t.IdAdhocTask.HasValue)) {
+				if (t.TaskType == ETaskType.ScriptTask || (t.TaskType == ETaskType.UserInteraction && !t.IsAsynchTask && !t.IdAdhocTask.HasValue)) {
 					// Ad hoc tasks send a null task id. The ad hoc task Guid passed last
 					// identifies them.
 					var resultWorkItem = _workItemManagerDA.createWorkItemSP(p.Id, t.IdAdhocTask.HasValue ? null : (int?)t.Id, wiState, dtEntryDate, iDuration, 
@@ -250,7 +250,7 @@ namespace PrireNor.WFES {
 				CCacheManager.OperationCache.Add("WLD", workItem.Id.ToString(), dtEntryDate);
 				// The in-memory state is always set to Current, whatever wiState was written to
 				// the database.
-				workItem.WorkItemState = EWorkItemState.Current;
+				workItem.WorkItemState = EWorkItemState.Active;
 				_workItemCache.AddOrUpdateWorkItem(workItem);
 				// The instance is cached under WKI so getWorkItemById returns this same object for
 				// the rest of the operation, instead of rebuilding it from a row.
@@ -311,7 +311,7 @@ namespace PrireNor.WFES {
 				if (idWorkItem > 0) {
 					IScopeable parentScope;
 					// This uses the same parent-workitem rule as createWorkItem.
-					if (callerWorkItem == null && idPreviousWorkItem != 0 && process.SubProcessType != ESubProcessType.NormalSub)  //IBusinessrule||GlobalAction||onTransient case in normal subprocesss was affected
+					if (callerWorkItem == null && idPreviousWorkItem != 0 && process.SubProcessType != ESubProcessType.Integrated)  //IBusinessrule||GlobalAction||onTransient case in normal subprocesss was affected
 					{
 						parentScope = getParentWorkItem(process, idPreviousWorkItem).Scope;
 					}
@@ -344,11 +344,11 @@ namespace PrireNor.WFES {
 						idDeferredByWorkItem, callerWorkItem, 0, 
 						dtExtendedSolutionDate, true, parentScope, false, 0);
 					CCacheManager.OperationCache.Add("WLD", workItem.Id.ToString(), dtEntryDate);
-					workItem.WorkItemState = EWorkItemState.Current;
+					workItem.WorkItemState = EWorkItemState.Active;
 					_workItemCache.AddOrUpdateWorkItem(workItem);
 					// Only automatic tasks are put in the WKI cache here, unlike createWorkItem,
 					// which caches every new workitem.
-					if (task.TaskType == ETaskType.AutomaticTask) {
+					if (task.TaskType == ETaskType.Automatic) {
 						CCacheManager.OperationCache.Add("WKI", workItem.Id.ToString(), workItem); // Cache utilizado para cuando guarda la forma de activities o de epsilon
 					}
 				}
@@ -1465,7 +1465,7 @@ namespace PrireNor.WFES {
 					HelpText = UtilCommons.NullToString(drWorkitem["tskHelpText"],""),
 					EstimatedDuration = UtilCommons.NullToInt(drWorkitem["tskDuration"],0),
 					Cost = UtilCommons.NullToDouble(drWorkitem["tskCost"],0),
-					Priority = UtilCommons.NullToInt(drWorkitem["tskPriority"],0) == 0? EPriority.Medium : (EPriority)UtilCommons.NullToEnum(typeof(EPriority), drWorkitem["tskPriority"], null),
+					Priority = UtilCommons.NullToInt(drWorkitem["tskPriority"],0) == 0? EPriority.Normal : (EPriority)UtilCommons.NullToEnum(typeof(EPriority), drWorkitem["tskPriority"], null),
 					Transactional = UtilCommons.NullToBool(drWorkitem["tskTransactional"],false),
 					Compensation = UtilCommons.NullToBool(drWorkitem["tskCompensation"], false),
 					TimerEventDuration = UtilCommons.NullToInt(drWorkitem["tskTimerEventDuration"], 0),
@@ -1484,7 +1484,7 @@ namespace PrireNor.WFES {
 				}
 				else
 				{
-					task.TaskType = ETaskType.SubProcessMultipleInstanceUserTask;
+					task.TaskType = ETaskType.SubProcessMultiInstance;
 					task.IdAdhocTask = UtilCommons.NullToGuid(drWorkitem["guidAdhocTask"]);
 					allocationPrinciple = EAllocationPrinciple.Everyone;
 					processType = default(EProcessType);
@@ -1585,7 +1585,7 @@ namespace PrireNor.WFES {
 					EstimatedDuration = UtilCommons.NullToInt(drWorkitem["tskDuration"], 0),
 					TaskType = (ETaskType)UtilCommons.NullToEnum(typeof(ETaskType), drWorkitem["idTaskType"],null),
 					Cost = UtilCommons.NullToDouble(drWorkitem["tskCost"], 0),
-					Priority = UtilCommons.NullToInt(drWorkitem["tskPriority"], 0) == 0 ? EPriority.Medium : (EPriority)UtilCommons.NullToEnum(typeof(EPriority), drWorkitem["tskPriority"], null),
+					Priority = UtilCommons.NullToInt(drWorkitem["tskPriority"], 0) == 0 ? EPriority.Normal : (EPriority)UtilCommons.NullToEnum(typeof(EPriority), drWorkitem["tskPriority"], null),
 					Transactional = UtilCommons.NullToBool(drWorkitem["tskTransactional"], false),
 					Compensation = UtilCommons.NullToBool(drWorkitem["tskCompensation"], false),
 					TimerEventDuration = UtilCommons.NullToInt(drWorkitem["tskTimerEventDuration"], 0),
@@ -1633,7 +1633,7 @@ namespace PrireNor.WFES {
 					EstimatedDuration = UtilCommons.NullToInt(drWorkitem["tskDuration"], 0),
 					TaskType = (ETaskType)UtilCommons.NullToEnum(typeof(ETaskType), drWorkitem["idTaskType"], null),
 					Cost = UtilCommons.NullToDouble(drWorkitem["tskCost"], 0),
-					Priority = UtilCommons.NullToInt(drWorkitem["tskPriority"], 0) == 0 ? EPriority.Medium : (EPriority)UtilCommons.NullToEnum(typeof(EPriority), drWorkitem["tskPriority"], null),
+					Priority = UtilCommons.NullToInt(drWorkitem["tskPriority"], 0) == 0 ? EPriority.Normal : (EPriority)UtilCommons.NullToEnum(typeof(EPriority), drWorkitem["tskPriority"], null),
 					Transactional = UtilCommons.NullToBool(drWorkitem["tskTransactional"], false),
 					Compensation = UtilCommons.NullToBool(drWorkitem["tskCompensation"], false),
 					TimerEventDuration = UtilCommons.NullToInt(drWorkitem["tskTimerEventDuration"], 0),
@@ -1716,7 +1716,7 @@ namespace PrireNor.WFES {
 
 				// In a normal subprocess, a found workitem that is not a module task returns null
 				// instead of crossing cases.
-				if (p.SubProcessType == ESubProcessType.NormalSub && !(workItem.Task is CModuleTask)) {
+				if (p.SubProcessType == ESubProcessType.Integrated && !(workItem.Task is CModuleTask)) {
 					// Normal Subprocess wil not search in other process
 					return null;
 				}

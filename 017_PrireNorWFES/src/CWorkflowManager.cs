@@ -101,7 +101,7 @@ namespace PrireNor.WFES
 	    {
 	        get
 	        {
-	            return TraceManager.GetTrace(PrireNorTraces.WorkflowEngine);
+	            return TraceManager.GetTrace(PrireNorTraces.Workflow);
 	        }
 	    }
 
@@ -137,7 +137,7 @@ namespace PrireNor.WFES
         private static Lazy<ESchedulerType> _schedulerVersion = new Lazy<ESchedulerType>(() => {
             var sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<IPrirenorInfoManager>.Service.GetValue(PrirenorInfoKeys.SchedulerVersion);
 
-            return string.IsNullOrWhiteSpace(sValue) ? ESchedulerType.Default : (ESchedulerType)(Convert.ToInt32(sValue));
+            return string.IsNullOrWhiteSpace(sValue) ? ESchedulerType.OldVersion : (ESchedulerType)(Convert.ToInt32(sValue));
         });
 
         /// <summary>
@@ -315,12 +315,12 @@ namespace PrireNor.WFES
 
         public CProcess createProcessInstance(CCredential credential, int iProcDefClassId, Hashtable htProperties, int idWorkflow, bool isOffline = false)
         {
-            return createProcessInstance(credential, iProcDefClassId, EPriority.Medium, ESeverity.High, 0, 0, 0, ESubProcessType.None, true, htProperties, null, null, idWorkflow, isOffline);
+            return createProcessInstance(credential, iProcDefClassId, EPriority.Normal, ESeverity.High, 0, 0, 0, ESubProcessType.None, true, htProperties, null, null, idWorkflow, isOffline);
         }
 
         public CProcess createProcessInstance(CCredential credential, int iProcDefClassId, Hashtable htProperties)
         {
-            return createProcessInstance(credential, iProcDefClassId, EPriority.Medium, ESeverity.High, 0, 0, 0, ESubProcessType.None, true, htProperties, null, null);
+            return createProcessInstance(credential, iProcDefClassId, EPriority.Normal, ESeverity.High, 0, 0, 0, ESubProcessType.None, true, htProperties, null, null);
         }
 
         public int createProcessInstanceInt(CCredential credential, int iProcDefClassId, Hashtable htProperties)
@@ -331,7 +331,7 @@ namespace PrireNor.WFES
         public CProcessStateVO createProcessInstance(CCredential credential, string sProcessName, XmlNode xmlEntities)
         {
             int iProcDefClassId = CProcessDefinitionManager.getProcessDefinitionId(sProcessName);
-            return createProcessInstance(credential, iProcDefClassId, EPriority.Medium, ESeverity.High, 0, 0, 0, ESubProcessType.None, true, null, null, xmlEntities).ProcessStateVO;
+            return createProcessInstance(credential, iProcDefClassId, EPriority.Normal, ESeverity.High, 0, 0, 0, ESubProcessType.None, true, null, null, xmlEntities).ProcessStateVO;
         }
         public CProcess createProcessInstanceNoTran(CCredential credential, int iProcDefClassId, EPriority priority, ESeverity severity, int iParentProcessId, int iParentTaskId, long idParentWorkItem, ESubProcessType subProcessType, Hashtable htProperties)
         {
@@ -351,7 +351,7 @@ namespace PrireNor.WFES
         }
         public CProcess createProcessInstance(CCredential credential, int iProcDefClassId, CEntity appEntity)
         {
-            return createProcessInstance(credential, iProcDefClassId, EPriority.Medium, ESeverity.High, 0, 0, 0, ESubProcessType.None, true, null, appEntity, null);
+            return createProcessInstance(credential, iProcDefClassId, EPriority.Normal, ESeverity.High, 0, 0, 0, ESubProcessType.None, true, null, appEntity, null);
         }
         public CProcess createProcessInstanceNoTran(CCredential credential, int iProcDefClassId, EPriority priority, ESeverity severity, Hashtable htProperties)
         {
@@ -359,7 +359,7 @@ namespace PrireNor.WFES
         }
         public CProcess createProcessInstanceNoTran(CCredential credential, int iProcDefClassId, Hashtable htProperties)
         {
-            return createProcessInstance(credential, iProcDefClassId, EPriority.Medium, ESeverity.High, 0, 0, 0, ESubProcessType.None, false, htProperties, null, null);
+            return createProcessInstance(credential, iProcDefClassId, EPriority.Normal, ESeverity.High, 0, 0, 0, ESubProcessType.None, false, htProperties, null, null);
         }
         public int createProcessInstanceIntnoTran(CCredential credential, int iProcDefClassId, Hashtable htProperties)
         {
@@ -368,7 +368,7 @@ namespace PrireNor.WFES
         public CProcess createProcessInstanceFromRule(CCredential credential, int iProcDefClassId, Hashtable htProperties)
         {
 
-            return createProcessInstance(credential, iProcDefClassId, EPriority.Medium, ESeverity.High, 0, 0, 0, ESubProcessType.None, true, htProperties, null, null);
+            return createProcessInstance(credential, iProcDefClassId, EPriority.Normal, ESeverity.High, 0, 0, 0, ESubProcessType.None, true, htProperties, null, null);
         }
         public CProcess createProcessInstance(CCredential credential, int iProcDefClassId, EPriority priority, ESeverity severity, int iParentProcessId, int iParentTaskId, long idParentWorkItem, ESubProcessType subProcessType, bool bTran, Hashtable htProperties, CEntity appEntity, XmlNode xmlEntities)
         {
@@ -516,7 +516,7 @@ namespace PrireNor.WFES
                 if (ex is CaseNumberTooLongException)
                     throw;
                 else
-                    throw new WorkflowException(BaseApplicationException.ENumberError.unknownError, ex.Message, ex, procName);
+                    throw new WorkflowException(BaseApplicationException.ENumberError.UnknownError, ex.Message, ex, procName);
             }
             finally
             {
@@ -630,7 +630,7 @@ namespace PrireNor.WFES
 
                 // When the failure happens before a case exists, process is null here and this
                 // line throws NullReferenceException in place of the WorkflowException.
-                throw new WorkflowException(BaseApplicationException.ENumberError.unknownError, ex.Message, ex, process.ProcessVO.WorkflowClass.DisplayName);
+                throw new WorkflowException(BaseApplicationException.ENumberError.UnknownError, ex.Message, ex, process.ProcessVO.WorkflowClass.DisplayName);
             }
             finally
             {
@@ -740,7 +740,7 @@ namespace PrireNor.WFES
                 if (Tracer.IsLevelEnabled(TraceLevel.Error))
                     Tracer.TraceError(ex.Message);
 
-                throw new WorkflowException(BaseApplicationException.ENumberError.unknownError, ex.Message, ex, process.ProcessVO.WorkflowClass.DisplayName);
+                throw new WorkflowException(BaseApplicationException.ENumberError.UnknownError, ex.Message, ex, process.ProcessVO.WorkflowClass.DisplayName);
             }
             finally
             {
@@ -907,7 +907,7 @@ namespace PrireNor.WFES
                 if (Tracer.IsLevelEnabled(TraceLevel.Error))
                     Tracer.TraceError(ex.Message);
 
-                throw new WorkflowException(BaseApplicationException.ENumberError.unknownError, ex.Message, ex, process.ProcessVO.WorkflowClass.DisplayName);
+                throw new WorkflowException(BaseApplicationException.ENumberError.UnknownError, ex.Message, ex, process.ProcessVO.WorkflowClass.DisplayName);
             }
             finally
             {
@@ -1008,7 +1008,7 @@ namespace PrireNor.WFES
                 if (Tracer.IsLevelEnabled(TraceLevel.Error))
                     Tracer.TraceError(ex.Message);
 
-                throw new WorkflowException(BaseApplicationException.ENumberError.unknownError, ex.Message, ex, process.ProcessVO.WorkflowClass.DisplayName);
+                throw new WorkflowException(BaseApplicationException.ENumberError.UnknownError, ex.Message, ex, process.ProcessVO.WorkflowClass.DisplayName);
             }
             finally
             {
@@ -1082,7 +1082,7 @@ namespace PrireNor.WFES
                     CProcessVO process = null;
                     try
                     {
-                        process = suspendProcessInstance(credential, iProcId, EProcessSuspendResumeOptions.Item);
+                        process = suspendProcessInstance(credential, iProcId, EProcessSuspendResumeOptions.OnlyProcess);
                     }
                     catch (Exception ex)
                     {
@@ -1173,7 +1173,7 @@ namespace PrireNor.WFES
                     CProcessVO process = null;
                     try
                     {
-                        process = resumeProcessInstance(credential, iProcId, EProcessSuspendResumeOptions.Item);
+                        process = resumeProcessInstance(credential, iProcId, EProcessSuspendResumeOptions.OnlyProcess);
                     }
                     catch (Exception ex)
                     {
@@ -1263,7 +1263,7 @@ namespace PrireNor.WFES
                     CProcessVO process = null;
                     try
                     {
-                        process = abortProcessInstance(credential, sRadNumber, EProcessAbortOptions.Item, sDebugText);
+                        process = abortProcessInstance(credential, sRadNumber, EProcessAbortOptions.OnlyProcess, sDebugText);
                     }
                     catch (Exception ex)
                     {
@@ -1281,11 +1281,11 @@ namespace PrireNor.WFES
         }
         public CProcessVO abortProcessInstance(CCredential credential, int iProcId)
         {
-            return abortProcessInstance(credential, iProcId, EProcessAbortOptions.Item);
+            return abortProcessInstance(credential, iProcId, EProcessAbortOptions.OnlyProcess);
         }
         public CProcessVO abortProcessInstance(CCredential credential, int iProcId, String sReasonText)
         {
-            return abortProcessInstance(credential, iProcId, EProcessAbortOptions.Item, sReasonText);
+            return abortProcessInstance(credential, iProcId, EProcessAbortOptions.OnlyProcess, sReasonText);
         }
         public CProcessVO abortProcessInstance(CCredential credential, int iProcId, EProcessAbortOptions eAbortOptions)
         {
@@ -1819,7 +1819,7 @@ namespace PrireNor.WFES
                 // Clears the assignees and puts the workitem back to Pending, so other users can
                 // take it.
                 wItem.SetAssignees(false, 0, true);
-                wItem.WorkItemState = EWorkItemState.Pending;
+                wItem.WorkItemState = EWorkItemState.NotAssigned;
                 wItem.persistWorkItem(false);
 
                 postOperationSave();
@@ -1919,9 +1919,9 @@ namespace PrireNor.WFES
                 
                // Closed is accepted together with Initial and Active. Every other state throws and
                // rolls back.
-               if (curProcState == EProcessState.Initial ||
-						curProcState == EProcessState.Closed ||
-						curProcState == EProcessState.Active)
+               if (curProcState == EProcessState.Initiated ||
+						curProcState == EProcessState.Completed ||
+						curProcState == EProcessState.Running)
                 {
                     process.DoWorkItemPlan(idWorkitem, process.IdPlan);
                 }
@@ -1967,7 +1967,7 @@ namespace PrireNor.WFES
                 {
                     return internal_doWorkItemById(credential, iProcId, idWorkitem, appEntity, htProperties, alTransitionIds);
                 }
-                else if(CAutomaticTask.IsThreadAbortException(ex) && CAppSettings.PrireNorApplicationContext == ePrireNorApplication.WorkflowAgent)
+                else if(CAutomaticTask.IsThreadAbortException(ex) && CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Scheduler)
                 {
                         System.Threading.Thread.ResetAbort();
                         throw new Exception(ex.Message,ex);
@@ -2030,13 +2030,13 @@ namespace PrireNor.WFES
 
             if (plan.WaitForCompletion)
             {
-                if (plan.CurrentState == PrireNor.Web.Interfaces.Plans.Model.PlanState.Executing)
+                if (plan.CurrentState == PrireNor.Web.Interfaces.Plans.Model.PlanState.EXECUTING)
                 {
-                    if (planManagerDa.GetActivitiesPlan(plan.Id).Any(x => x.WorkItemState != EWorkItemState.Closed))
+                    if (planManagerDa.GetActivitiesPlan(plan.Id).Any(x => x.WorkItemState != EWorkItemState.Completed))
                         throw new WaitForCompletionPlanException();
                     
                     ClosePlanCase(credential, planManagerDa.GetIdCasePlan(plan.Id));
-                    planManagerDa.ChangePlanState(new List<Guid> { plan.Id }, PrireNor.Web.Interfaces.Plans.Model.PlanState.Closed);
+                    planManagerDa.ChangePlanState(new List<Guid> { plan.Id }, PrireNor.Web.Interfaces.Plans.Model.PlanState.CLOSED);
                     CCacheManager.GlobalCache.Remove("PLAN", plan.Id.ToString());
                 }
             }
@@ -2078,9 +2078,9 @@ namespace PrireNor.WFES
                 bool mustRollBackWholeTransaction = false;
                 switch (process.ProcessState)
                 {
-                    case EProcessState.Initial:
-                    case EProcessState.Active:
-                    case EProcessState.Closed: 
+                    case EProcessState.Initiated:
+                    case EProcessState.Running:
+                    case EProcessState.Completed: 
                         {
                             WFESTracer.getCurrentTracer().Add("internal_doWorkItemById - process.persistProcess");
                             Tracer.TraceInformation("internal_doWorkItemById :: process.persistProcess");
@@ -2162,7 +2162,7 @@ namespace PrireNor.WFES
         {
             var planManagerDa = new PlanManagerDA();
             var plan = planManagerDa.GetWorkItemPlan(idWorkitem);
-            if (plan != null && !plan.WaitForCompletion && plan.CurrentState == PrireNor.Web.Interfaces.Plans.Model.PlanState.Executing)
+            if (plan != null && !plan.WaitForCompletion && plan.CurrentState == PrireNor.Web.Interfaces.Plans.Model.PlanState.EXECUTING)
             {
                 // Update the allowed edition for start the plan
                 var activities = planManagerDa.GetActivitiesPlan(plan.Id);
@@ -2199,9 +2199,9 @@ namespace PrireNor.WFES
 
                 EProcessState curProcState = process.ProcessState;
 
-                if (curProcState == EProcessState.Initial ||
-                        curProcState == EProcessState.Closed ||
-                        curProcState == EProcessState.Active)
+                if (curProcState == EProcessState.Initiated ||
+                        curProcState == EProcessState.Completed ||
+                        curProcState == EProcessState.Running)
                 {
                     process.DoAdhocWorkItemById(idWorkitem);
                 }
@@ -2690,9 +2690,9 @@ namespace PrireNor.WFES
 						// skips postOperationSave and the commit, so the finally releases the lock
 						// and the cache.
 						if (WFEExecutionContext.IsProcessingOnScheduler)
-							process.createAsynchWorkitem(wItem, EAsynchWorkitemState.Waiting, false);
+							process.createAsynchWorkitem(wItem, EAsynchWorkitemState.BatchProcessing, false);
 						else
-							process.createAsynchWorkitem(wItem, EAsynchWorkitemState.Running, true);
+							process.createAsynchWorkitem(wItem, EAsynchWorkitemState.ImmediateProcessing, true);
 
 						return process;
 					}
@@ -2702,7 +2702,7 @@ namespace PrireNor.WFES
 
 						// The workitem is completed only for an end event or a task with event
 						// transitions. Otherwise it is left as is.
-						if (task.TaskType == ETaskType.EndEvent || transitions.Count > 0)
+						if (task.TaskType == ETaskType.Terminate || transitions.Count > 0)
 						{
 							checkForProcessActivation(process);
 
@@ -3184,7 +3184,7 @@ namespace PrireNor.WFES
             {
                 if (tokenCollector.Task is CTokenCollectorTask)
                 {
-                    tokenCollector.Process.createAsynchWorkitem(tokenCollector, EAsynchWorkitemState.Waiting, false);
+                    tokenCollector.Process.createAsynchWorkitem(tokenCollector, EAsynchWorkitemState.BatchProcessing, false);
                 }
             }
         }
@@ -3202,12 +3202,12 @@ namespace PrireNor.WFES
                 // exit mode is OneToken, the continuation is queued asynchronously: Waiting on the
                 // scheduler, Running otherwise.
                 if (workItem.decreaseMultiInstanceCurrentCountUsingSP(numberOfTokensToDecrement) <= 0
-                    && ((MultiInstanceTask)workItem.Task).MultiInstanceExitMode == EMutiInstanceExitMode.OneToken)
+                    && ((MultiInstanceTask)workItem.Task).MultiInstanceExitMode == EMutiInstanceExitMode.One)
                 {
                     if (WFEExecutionContext.IsProcessingOnScheduler)
-                        workItem.Process.createAsynchWorkitem(workItem, EAsynchWorkitemState.Waiting, false);
+                        workItem.Process.createAsynchWorkitem(workItem, EAsynchWorkitemState.BatchProcessing, false);
                     else
-                        workItem.Process.createAsynchWorkitem(workItem, EAsynchWorkitemState.Running, true);
+                        workItem.Process.createAsynchWorkitem(workItem, EAsynchWorkitemState.ImmediateProcessing, true);
                 }
             }
         }
@@ -3220,9 +3220,9 @@ namespace PrireNor.WFES
                 if (dataAccess.CanSetMultiInstanceEnded(workItem.Id))
                 {
                     if (WFEExecutionContext.IsProcessingOnScheduler)
-                        workItem.Process.createAsynchWorkitem(workItem, EAsynchWorkitemState.Waiting, false);
+                        workItem.Process.createAsynchWorkitem(workItem, EAsynchWorkitemState.BatchProcessing, false);
                     else
-                        workItem.Process.createAsynchWorkitem(workItem, EAsynchWorkitemState.Running, true);
+                        workItem.Process.createAsynchWorkitem(workItem, EAsynchWorkitemState.ImmediateProcessing, true);
                 }
 
             }
@@ -3510,7 +3510,7 @@ namespace PrireNor.WFES
                 if (bRadicate)
                 {
                     CLogger.removeProcessFromWorkItemStack(p.Id);
-                    p.ProcessState = EProcessState.Initial;
+                    p.ProcessState = EProcessState.Initiated;
                 }
             }
 
@@ -3546,9 +3546,9 @@ namespace PrireNor.WFES
             // Test current process state before updating it to active
             // In case of a re-active of a process
 
-            if (p != null && p.ProcessState == EProcessState.Initial)
+            if (p != null && p.ProcessState == EProcessState.Initiated)
             {
-                p.ProcessState = EProcessState.Active;
+                p.ProcessState = EProcessState.Running;
             }
         }
 
@@ -3603,7 +3603,7 @@ namespace PrireNor.WFES
                             CLogger.addToTransitionLog(process.Id, iTaskId, transitionStart, iWorkitemId, iRealExecutorId, process.WorkingCredential.UserId, DateTime.Now);
                         }
 
-                        if (process.ProcessState == EProcessState.Closed)
+                        if (process.ProcessState == EProcessState.Completed)
                         {
                             // Orchestration plan and adhoc processes are radicated directly
                             bool radicate = true;
@@ -3612,7 +3612,7 @@ namespace PrireNor.WFES
                             if (process.IdPlan != Guid.Empty || process.IdAdhocProcess != null && process.IdAdhocProcess != Guid.Empty)
                             {
                                 radicate = true;
-                                process.ProcessState = EProcessState.Initial;
+                                process.ProcessState = EProcessState.Initiated;
                             }
                             else
                             {
@@ -3630,7 +3630,7 @@ namespace PrireNor.WFES
 
                         // A case still Closed after the check is recorded on the workitem stack
                         // with its executor.
-                        if (process.ProcessState == EProcessState.Closed)
+                        if (process.ProcessState == EProcessState.Completed)
                         {
                             CLogger.addToWorkItemStack(process.Id, iRealExecutorId, DateTime.Now, taskType);
                         }
@@ -3729,7 +3729,7 @@ namespace PrireNor.WFES
         {
             CProcess process = CTorleLinager.getProcessInstance(ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.LoadCredential(sSAMAccount) as CCredential, idCase);
             CAsynchExecution asynchWorkitem = process.getAsynchExecutionByWorkitem(idWorkitem);
-            asynchWorkitem.setAsynchExecutionState(EAsynchWorkitemState.Running);
+            asynchWorkitem.setAsynchExecutionState(EAsynchWorkitemState.ImmediateProcessing);
             doAsynchExecutionsThread(process, new CAsynchExecution[] { asynchWorkitem });
         }
 
@@ -3743,14 +3743,14 @@ namespace PrireNor.WFES
                 {
                     CProcess process = CTorleLinager.getProcessInstance(ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.LoadCredential(sSAMAccount) as CCredential, idCase);
                     CAsynchExecution asynchWorkitem = process.getAsynchExecution(idAsynchWorkitem, process);
-                    asynchWorkitem.setAsynchExecutionState(EAsynchWorkitemState.Running);
+                    asynchWorkitem.setAsynchExecutionState(EAsynchWorkitemState.ImmediateProcessing);
                     doAsynchExecutionsThread(process, new CAsynchExecution[] { asynchWorkitem });
                 }
                 else
                 {
                     CProcess process = new CProcess();
                     CAsynchExecution asynchWorkitem = process.getAsynchExecution(idAsynchWorkitem, null);
-                    asynchWorkitem.setAsynchExecutionState(EAsynchWorkitemState.Running);
+                    asynchWorkitem.setAsynchExecutionState(EAsynchWorkitemState.ImmediateProcessing);
                     doAsynchExecutionsThread(null, new CAsynchExecution[] { asynchWorkitem });
                 }
             }
@@ -4079,7 +4079,7 @@ namespace PrireNor.WFES
                 if (asynchExecution.Id > -1)
                 {
                     asynchExecutionStateVO.CurrentRetries = (asynchExecution.CurrentRetries + 1);
-                    asynchExecution.setAsynchExecutionState(asynchExecutionStateVO, EAsynchWorkitemState.Closed, true);
+                    asynchExecution.setAsynchExecutionState(asynchExecutionStateVO, EAsynchWorkitemState.Proccessed, true);
                     asynchExecution.addAsynchExecutionRetry(asynchExecution.SUCESSFUL_MESSAGE);
                 }
                 diagnosticEvent.Define("Status", "success");
@@ -4116,7 +4116,7 @@ namespace PrireNor.WFES
                 {
                     CAsynchExecutionDA asynchExecutionDA = new CAsynchExecutionDA();
                     long idAsynchronousWorkitem = asynchExecution.Id;
-                    var newState = asynchExecution.BackgroundJobId != null ? EAsynchWorkitemState.Opened : EAsynchWorkitemState.Waiting;
+                    var newState = asynchExecution.BackgroundJobId != null ? EAsynchWorkitemState.QueuedForInmediateProcessing : EAsynchWorkitemState.BatchProcessing;
                     if (idAsynchronousWorkitem == -1)
                     {
                         idAsynchronousWorkitem = asynchExecutionDA.CreateAsynchWorkitemLog(
@@ -4238,7 +4238,7 @@ namespace PrireNor.WFES
         private bool RequiresImmediateProcessing(CAsynchExecution asyncExecution)
         {
             return WFEExecutionContext.IsProcessingOnScheduler == false && SHOW_FEEDBACK_ALWAYS_FOR_ASYNC_SUBPROCESS
-                           || asyncExecution.State == EAsynchWorkitemState.Running;
+                           || asyncExecution.State == EAsynchWorkitemState.ImmediateProcessing;
             
         }
 
@@ -4385,9 +4385,9 @@ namespace PrireNor.WFES
             {
                 // Enabled and Disabled workitems keep their state but are still included in the
                 // bulk close list.
-                if (workItem.WorkItemState != EWorkItemState.Enabled && workItem.WorkItemState != EWorkItemState.Disabled)
+                if (workItem.WorkItemState != EWorkItemState.Active && workItem.WorkItemState != EWorkItemState.Inactive)
                 {
-                    workItem.WorkItemState = EWorkItemState.Closed;
+                    workItem.WorkItemState = EWorkItemState.Completed;
                     CalendarFacade calendar = new CalendarFacade();
                     COrganization organization = null;
                     CUserPreference userPreference = null;
@@ -4552,7 +4552,7 @@ namespace PrireNor.WFES
                 { }
 
                 // Finished OK, set closed status and update retries
-                asynchExecutionStateVO = asynchExecution.setAsynchExecutionState(asynchExecutionStateVO, EAsynchWorkitemState.Closed, false);
+                asynchExecutionStateVO = asynchExecution.setAsynchExecutionState(asynchExecutionStateVO, EAsynchWorkitemState.Proccessed, false);
                 asynchExecution.addAsynchExecutionRetry(asynchExecution.SUCESSFUL_MESSAGE);
                 diagnosticEvent.Define("Status", "success");
             }
@@ -4600,7 +4600,7 @@ namespace PrireNor.WFES
                             IdTask = asynchExecution.AsynchTask.Id,
                             NumberOfRetries = asynchExecution.AsynchTask.NumberOfRetries,
                             RetryInterval = asynchExecution.AsynchTask.RetryInterval,
-                            State = (int)EAsynchWorkitemState.Opened,
+                            State = (int)EAsynchWorkitemState.QueuedForInmediateProcessing,
                             Timeout = asynchExecution.AsynchTask.TimeoutSeconds,
                             TimeoutSeconds = asynchExecution.AsynchTask.TimeoutSeconds,
                             Priority = (int)asynchExecution.AsynchTask.Priority
@@ -4611,7 +4611,7 @@ namespace PrireNor.WFES
 
                     #endregion
 
-                    EAsynchWorkitemState newState = asynchExecution.BackgroundJobId != null ? EAsynchWorkitemState.Opened : EAsynchWorkitemState.Waiting;
+                    EAsynchWorkitemState newState = asynchExecution.BackgroundJobId != null ? EAsynchWorkitemState.QueuedForInmediateProcessing : EAsynchWorkitemState.BatchProcessing;
                     asynchExecutionStateVO = asynchExecution.setAsynchExecutionState(asynchExecutionStateVO, newState, true);
                 }
 

@@ -137,7 +137,7 @@ namespace PrireNor.WFES
                 CCacheManager.GlobalCache.Add(
                     CCacheSections.Application, key, result,
                     DateTime.Now.AddMinutes(cachedCasesExpiration),
-                    CacheItemPriority.Default);
+                    CacheItemPriority.Normal);
             }
 
             return result;
@@ -322,7 +322,7 @@ namespace PrireNor.WFES
                     string idCaseAccess = caseContext.Rows[0][_idCaseAccess].ToString();
 
                     // If it is an SubProcess  
-                    if ((accessType == ECaseAccessType.SubProcess) && (idCaseAccess != null && idCaseAccess != string.Empty))
+                    if ((accessType == ECaseAccessType.SharedWithParent) && (idCaseAccess != null && idCaseAccess != string.Empty))
                     {
                         int idCaseParent;
                         if (int.TryParse(caseContext.Rows[0]["idParentCase"].ToString(), out idCaseParent))
@@ -332,7 +332,7 @@ namespace PrireNor.WFES
                     }
 
                     // if it is an Individual
-                    else if (accessType == ECaseAccessType.Individual && (idCaseAccess != null && idCaseAccess != string.Empty))
+                    else if (accessType == ECaseAccessType.CaseAccess && (idCaseAccess != null && idCaseAccess != string.Empty))
                     {
                         // Individual and instantiable cases run the same grant check against the
                         // case access id of the row.

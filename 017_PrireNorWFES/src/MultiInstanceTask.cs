@@ -10,7 +10,6 @@ using PrireNor.EntityManager.Entities;
 using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
 using PrireNor.PAL.Util;
-using PrireNor.Globalization.Support.VO;
 using PrireNor.WFES.ExceptionManagement.WFE;
 using PrireNor.EntityManager.Persistence;
 using PrireNor.Cache;
@@ -220,11 +219,11 @@ namespace PrireNor.WFES
 			// exactly as found.
 			int? loopCardinalityInt = 0;
 
-			if (LoopCardinalityType == MultInstanceCardinalityType.LoopCardinalityInteger)
+			if (LoopCardinalityType == MultInstanceCardinalityType.Integer)
 			{
 					loopCardinalityInt = this.LoopCardinalityInteger;
 			}
-			else if (LoopCardinalityType == MultInstanceCardinalityType.LoopCardinalityXPath)
+			else if (LoopCardinalityType == MultInstanceCardinalityType.XPath)
 			{
 				// A null XPath value converts to 0, which leaves a non-empty collection smaller
 				// than the cardinality check expects and throws below.
@@ -236,7 +235,7 @@ namespace PrireNor.WFES
 			}
 
 
-			if (  LoopCardinalityType != MultInstanceCardinalityType.NoLoopCardinality)
+			if (  LoopCardinalityType != MultInstanceCardinalityType.CollectionDriven)
 			{
 				// When the cardinality exceeds the collection, the missing items are created as
 				// new relations; for example a cardinality of 5 over 3 items adds 2 relations and
@@ -388,7 +387,7 @@ namespace PrireNor.WFES
 			ArrayList oTargetAttribValues = new ArrayList();
 			int currentTokenCount = workItem.MultiInstanceCurrentCount;
 			List<BaseEntity> baseEntityList = new List<BaseEntity>();
-			IPersistent iMultiInstanceFact = null;
+			CFact iMultiInstanceFact = null;
 			List<BaseEntity> oEntList = null;
 			// The fact is only looked up here; the value is not used further in this method.
 			if (iMultiInstanceFactId != 0)
@@ -596,7 +595,7 @@ namespace PrireNor.WFES
 				IScopeable iScopeable = null; 
 				// The parent scope is passed only for plain sub-process tasks; multi-instance
 				// sub-cases get their own scope, with their item set through SetAttribute.
-				if (workItem.Task.TaskType != ETaskType.MultiInstance)
+				if (workItem.Task.TaskType != ETaskType.ActivityMultiInstance)
 				{
 					if (workItem.Task.TaskType == ETaskType.SubProcess)
 					{
@@ -794,7 +793,7 @@ namespace PrireNor.WFES
 		{
 			// The parent link is only copied for cardinality modes; in those modes items may have
 			// been created by addRelation and carry the parent entity.
-			if (LoopCardinalityType == MultInstanceCardinalityType.LoopCardinalityInteger || LoopCardinalityType == MultInstanceCardinalityType.LoopCardinalityXPath)
+			if (LoopCardinalityType == MultInstanceCardinalityType.Integer || LoopCardinalityType == MultInstanceCardinalityType.XPath)
 			{
 				// The path is walked as "Entity.attribute...fact": the first segment names the
 				// root entity, related attributes move the current entity, and a fact names the

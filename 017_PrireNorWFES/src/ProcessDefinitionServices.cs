@@ -180,7 +180,7 @@ namespace PrireNor.WFES
         public CProcessDefinition getProcessDefinition(CCredential credential, int iProcDefClassId)
         {
             // This overload always asks for active definitions only.
-            return getProcessDefinition(credential, iProcDefClassId, EStatus.ACTIVE);
+            return getProcessDefinition(credential, iProcDefClassId, EStatus.Active);
         }
 
         /// <summary>
@@ -190,7 +190,7 @@ namespace PrireNor.WFES
         /// <returns>list of process definitions</returns>
         public CProcessDefinition getProcessDefinition(int iProcDefClassId)
         {
-            return getProcessDefinition(iProcDefClassId, EStatus.ACTIVE);
+            return getProcessDefinition(iProcDefClassId, EStatus.Active);
         }
 
         /// <summary>
@@ -526,13 +526,13 @@ namespace PrireNor.WFES
         private int GetCaseWorkflow(int idCase)
         {
             IDataProvider dataProvider = UtilServer.CreateDataProvider();
-            dataProvider.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.adInteger, 0, idCase);
+            dataProvider.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Int, 0, idCase);
             object raw = dataProvider.RunQueryScalar($"SELECT idWorkflow FROM {CProcessDefinitionManagerDA.WFCASE} WHERE idCase = @idCase");
 
             if (UtilCommons.IsNull(raw))
             {
                 // The parameter is added again before the second query on the same provider.
-                dataProvider.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.adInteger, 0, idCase);
+                dataProvider.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Int, 0, idCase);
                 raw = dataProvider.RunQueryScalar($"SELECT idWorkflow FROM {CProcessDefinitionManagerDA.WFCASECL} WHERE idCase = @idCase");
 
                 if (UtilCommons.IsNull(raw))
@@ -998,7 +998,7 @@ namespace PrireNor.WFES
                                        Convert.ToBoolean(dr["wfClsUseParentRadNumber"] == DBNull.Value ? bool.FalseString : dr["wfClsUseParentRadNumber"]),
                                        Convert.ToBoolean(dr["wfSupportsScopes"] == DBNull.Value ? bool.FalseString : dr["wfSupportsScopes"]),
                                        UtilCommons.NullToString(dr["wfClsHelpURL"], ""),
-                                       (ECaseAccessType)UtilCommons.NullToInt(dr["wfCaseAccessType"], (int)ECaseAccessType.INSTANCE)));
+                                       (ECaseAccessType)UtilCommons.NullToInt(dr["wfCaseAccessType"], (int)ECaseAccessType.Public)));
                 }
 
                 if (dt != null)
@@ -1150,7 +1150,7 @@ namespace PrireNor.WFES
                 Convert.ToBoolean(drPD["wfClsUseParentRadNumber"] == DBNull.Value ? bool.FalseString : drPD["wfClsUseParentRadNumber"]),
                 Convert.ToBoolean(drPD["wfSupportsScopes"] == DBNull.Value ? bool.FalseString : drPD["wfSupportsScopes"]),
                 UtilCommons.NullToString(drPD["wfClsHelpURL"], ""),
-                UtilCommons.NullToEnum<ECaseAccessType>(drPD["wfCaseAccessType"], ECaseAccessType.INSTANCE),
+                UtilCommons.NullToEnum<ECaseAccessType>(drPD["wfCaseAccessType"], ECaseAccessType.Public),
                 guidProcessDefinitionClass,
                 null,
                 bIncludeDeleted.Value && drPD["deleted"] != DBNull.Value && Convert.ToBoolean(drPD["deleted"]));
@@ -1173,11 +1173,11 @@ namespace PrireNor.WFES
             string wfClsHelpText = string.Empty;
             int displayOrder = 1;
             DateTime wfclsCreationDate = creationDate;
-            EAllocationPrinciple iIdAllocPrinciple = EAllocationPrinciple.QUEUE;
+            EAllocationPrinciple iIdAllocPrinciple = EAllocationPrinciple.FIFO;
             string wfVersion = "1.0";
             bool active = true;
             int estimatedDuration = 0;
-            EProcessType iIdWfAccessType = EProcessType.BPM;
+            EProcessType iIdWfAccessType = EProcessType.Process;
             bool display = true;
             int wfExtEstimatedDuration = 0;
             Guid idGlobalForm = Guid.Empty;
@@ -1188,7 +1188,7 @@ namespace PrireNor.WFES
             bool useParentRadNumber = true;
             bool versioningEnabled = true;
             string urlHelp = string.Empty;
-            ECaseAccessType accessType = ECaseAccessType.INSTANCE;
+            ECaseAccessType accessType = ECaseAccessType.Public;
             Guid idCategory = Guid.Empty;
             Guid guidWorkflow = process.Id;
             return new CProcessDefinition(
@@ -1240,11 +1240,11 @@ namespace PrireNor.WFES
                 "",
                 1,
                 DateTime.Now,
-                EAllocationPrinciple.QUEUE,
+                EAllocationPrinciple.FIFO,
                 "1.0",
                 true,
                 0,
-                EProcessType.BPM,
+                EProcessType.Process,
                 false,
                 0,
                 Guid.Empty,
@@ -1253,7 +1253,7 @@ namespace PrireNor.WFES
                 true,
                 false,
                 "",
-                ECaseAccessType.INSTANCE,
+                ECaseAccessType.Public,
                 Guid.Empty,
                 idPlan,
                 idWorkFlowParentPlan);

@@ -44,7 +44,7 @@ namespace PrireNor.WFES
 
 		public UserActivityMultiInstance()
 		{
-			LoopCardinalityType = MultInstanceCardinalityType.STANDARD_LOOP_CARDINALITY;
+			LoopCardinalityType = MultInstanceCardinalityType.CollectionDriven;
 		}
 
 		public string MultiInstanceXPath
@@ -187,9 +187,9 @@ namespace PrireNor.WFES
 			int? cantWorkItemsToCreate = 0;
 			// Integer and XPath cardinality force the collection size; standard cardinality uses
 			// the collection as it is.
-			if (LoopCardinalityType == MultInstanceCardinalityType.INTEGER_LOOP_CARDINALITY)
+			if (LoopCardinalityType == MultInstanceCardinalityType.Integer)
 				cantWorkItemsToCreate = this.LoopCardinalityInteger;
-			else if (LoopCardinalityType == MultInstanceCardinalityType.XPATH_LOOP_CARDINALITY)
+			else if (LoopCardinalityType == MultInstanceCardinalityType.XPath)
 			{
 				// The XPath value must convert to an integer; a null value gives 0 through
 				// Convert.ToInt32.
@@ -200,7 +200,7 @@ namespace PrireNor.WFES
 					cantWorkItemsToCreate = Convert.ToInt32(lResult);
 			}
 
-			if (LoopCardinalityType != MultInstanceCardinalityType.STANDARD_LOOP_CARDINALITY)
+			if (LoopCardinalityType != MultInstanceCardinalityType.CollectionDriven)
 			{
 				// For example, cardinality 5 with 3 items adds 2 empty relations, then reads the
 				// collection again.

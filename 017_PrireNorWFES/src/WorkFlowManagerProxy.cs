@@ -58,12 +58,12 @@ namespace PrireNor.WFES
 			// accumulated context instead of entity XML.
 			var process = CWorkflowManager.WfManager.createProcessInstance((CCredential)credential,
 																			idWfClass,
-																			Defs.EPriority.Regular,
+																			Defs.EPriority.Normal,
 																			Defs.ESeverity.Low,
 																			idParentcase,
 																			0,
 																			0,
-																			Defs.ESubProcessType.NotSubProcess,
+																			Defs.ESubProcessType.None,
 																			true,
 																			accumulatedContext,
 																			null,
@@ -89,12 +89,12 @@ namespace PrireNor.WFES
 		{
 			var process = CWorkflowManager.WfManager.createProcessInstance((CCredential)credential,
 																			idWfClass,
-																			Defs.EPriority.Regular,
+																			Defs.EPriority.Normal,
 																			Defs.ESeverity.Low,
 																			0,
 																			0,
 																			0,
-																			Defs.ESubProcessType.NotSubProcess,
+																			Defs.ESubProcessType.None,
 																			true,
 																			null,
 																			null,
@@ -130,12 +130,12 @@ namespace PrireNor.WFES
 
 			var process = CWorkflowManager.WfManager.createProcessInstance(cred,
 																			idWfClass,
-																			Defs.EPriority.Regular,
+																			Defs.EPriority.Normal,
 																			Defs.ESeverity.Low,
 																			0,
 																			0,
 																			0,
-																			Defs.ESubProcessType.NotSubProcess,
+																			Defs.ESubProcessType.None,
 																			true,
 																			null,
 																			null,
@@ -193,7 +193,7 @@ namespace PrireNor.WFES
 			var timeLimitDate = Convert.ToDateTime(null);
 			// Every NullToEnum call here passes a null string, so each one yields its default:
 			// Classic allocation, Parallel type and Dynamic forms rendering.
-			var allocationPrinciple = Prirenor.UtilCommon.UtilCommons.NullToEnum((string)null, Defs.EAllocationPrinciple.Classic);
+			var allocationPrinciple = Prirenor.UtilCommon.UtilCommons.NullToEnum((string)null, Defs.EAllocationPrinciple.FIFO);
 			var refused = false;
 			var estimatedDuration = process.EstimatedDuration;
 			var processType = Prirenor.UtilCommon.UtilCommons.NullToEnum((string)null, Defs.EProcessType.Parallel);
@@ -217,7 +217,7 @@ namespace PrireNor.WFES
 			// are left null or 0, and the version number is 0.
 			var procDef = new CProcessDefinition(idWorkFlow, guidWorkflow, idWfClass, null, null, null, null, versionNumber, timeLimitDate, allocationPrinciple, null, refused,
 														estimatedDuration, processType, isActivityAdhoc, extendedEstimatedDuration, defaultFormGuid, defaultMobileFormGuid,
-														formsRenderVersion, isModelerDefined, supportScopes, null, caseAccessType, processDefClassGuid, null);
+														formsRenderVersion, isModelerDefined, supportScopes, null, (Defs.ECaseAccessType)caseAccessType, processDefClassGuid, null);
 
 
 			var caseCreated = CWorkflowManager.WfManager.CreateProcess(procDef, priority, severity, parentProcessId, parentTaskId, idParentWorkItem, subProcessType,
@@ -272,7 +272,7 @@ namespace PrireNor.WFES
 			var processInstance = CTorleLinager.getProcessInstance((CCredential)credential, caseCreated.Id);
 			// The initial task depends on the channel: Timer when a timer task is given, Web
 			// otherwise.
-			processInstance.goToTask(0, processInstance.ProcessDefinition.getInitialTaskId(timerTask != null ? Defs.EChannel.Timer : Defs.EChannel.Web),
+			processInstance.goToTask(0, processInstance.ProcessDefinition.getInitialTaskId(timerTask != null ? Defs.EChannel.Scheduler : Defs.EChannel.WebSite),
 									0, 0, false, false, false);
 			// Copies the radication number onto the Case because it is read again after the case
 			// moves to its first task.
@@ -350,7 +350,7 @@ namespace PrireNor.WFES
 			// Only a work item leaving the Waiting state gets a new entry date and solution date.
 			// For example, a duration of 2 gives 120 in the units SolutionDate takes, counted from
 			// now on the assignees' and organization's calendar.
-			if (workItem.WorkItemState == Defs.EWorkItemState.Waiting && state != Defs.EWorkItemState.Waiting)
+			if (workItem.WorkItemState == Defs.EWorkItemState.StandBy && state != Defs.EWorkItemState.StandBy)
 			{
 				var calendarFacade = new Organization.Calendars.CalendarFacade();
 				var duration = workItem.Duration;
@@ -410,8 +410,8 @@ namespace PrireNor.WFES
 		public Case CreatePlanCase(Guid idPlan, Defs.ICredential credential, int idParentWorkFlow, Guid parentWorkItem)
 		{
 			var process = CWorkflowManager.WfManager.CreatePlanInstance((CCredential)credential,
-																		idPlan, Defs.EPriority.Regular, Defs.ESeverity.Low, 0, 0, parentWorkItem,
-																		Defs.ESubProcessType.NotSubProcess, true, null, null, null, Defs.EChannel.Web, idParentWorkFlow);
+																		idPlan, Defs.EPriority.Normal, Defs.ESeverity.Low, 0, 0, parentWorkItem,
+																		Defs.ESubProcessType.None, true, null, null, null, Defs.EChannel.WebSite, idParentWorkFlow);
 			
 			return new Case
 			{
@@ -442,7 +442,7 @@ namespace PrireNor.WFES
 		{
 			// A plan case is aborted as an ordinary process instance, with the user-abort option
 			// and an empty reason.
-			CWorkflowManager.WfManager.abortProcessInstance((CCredential)credential, idCase, Defs.EProcessAbortOptions.AbortByUser, string.Empty);
+			CWorkflowManager.WfManager.abortProcessInstance((CCredential)credential, idCase, Defs.EProcessAbortOptions.OnlyProcess, string.Empty);
 		}
 
 		/// <summary>
@@ -489,8 +489,8 @@ namespace PrireNor.WFES
 		public Case CreateAdhocProcessCase(Guid idAdhocProcess, Defs.ICredential credential)
 		{
 			var process = CWorkflowManager.WfManager.CreateAdhocProcessInstance((CCredential)credential,
-																		idAdhocProcess, Defs.EPriority.Regular, Defs.ESeverity.Low, 0, 0,
-																		Defs.ESubProcessType.NotSubProcess, true, null, null, null, Defs.EChannel.Web);
+																		idAdhocProcess, Defs.EPriority.Normal, Defs.ESeverity.Low, 0, 0,
+																		Defs.ESubProcessType.None, true, null, null, null, Defs.EChannel.WebSite);
 
 			return new Case
 			{

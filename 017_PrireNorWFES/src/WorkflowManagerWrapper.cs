@@ -176,7 +176,7 @@ namespace PrireNor.WFES
             CWorkItem wkItem = workItemCase.getWorkItemById(wierWorkItem.Id);
             // Only a work item that is not closed is completed. A closed one raises
             // ClosedWorkItemException with its numeric id.
-            if (wkItem.WorkItemState != EWorkItemState.Closed)
+            if (wkItem.WorkItemState != EWorkItemState.Completed)
             {
                 CWorkflowManager.WfManager.doWorkItem(credentials, workItemCase.Id, wkItem.Task.Id, xmlEntities, null);
             }

@@ -369,7 +369,7 @@ namespace PrireNor.Interop
                 string sThirdPartyLibs = libPath;
                 string[] aDocs = new string[1] { claseProxy };
                 string[] aFiles = new string[1] { sourceName + ".cs" };
-                string[] aReferencedAssemblies = new string[] {"System.dll","System.Data.dll","System.XML.dll","System.Web.dll",
+                string[] aReferencedAssemblies = new string[] {"System.dll","System.Data.dll","System.Xml.dll","System.Web.dll",
 				"System.Web.Services.dll", sThirdPartyLibs + Path.DirectorySeparatorChar + "Microsoft.Web.Services2.dll"};
                 ListDictionary rColOptions = new ListDictionary();
                 rColOptions.Add("target", "library");

@@ -193,7 +193,7 @@ namespace PrireNor.Scheduler
 
         internal static bool IsProcessingOnScheduler
         {
-            get { return (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.SCHEDULER); }
+            get { return (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Scheduler); }
         }
     }
 

@@ -7,7 +7,7 @@ namespace PrireNor.Scheduler
   /// </summary>
   public static class CHelperTrace
   {
-    private static Tracer oTraceSheduler => TraceManager.GetTrace(PrireNorTraces.SCHEDULER);
+    private static Tracer oTraceSheduler => TraceManager.GetTrace(PrireNorTraces.Scheduler);
 
     public static void LogSchedulerInfo(string sLog)
     {

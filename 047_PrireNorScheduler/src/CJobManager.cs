@@ -29,18 +29,18 @@ namespace PrireNor.Scheduler
 
     #region Constructor
 
-    public CJobManager():this(JobContentType.library )
+    public CJobManager():this(JobContentType.Data )
     {
     }
 
     public CJobManager( JobContentType eContentType)
     {
       m_eContentType = eContentType;
-      if (m_eContentType == JobContentType.library )
+      if (m_eContentType == JobContentType.Data )
       {
         m_oJobDA = new CInternalJobDA();
       }
-      else if (m_eContentType == JobContentType.inprocessexe)
+      else if (m_eContentType == JobContentType.Metadata)
       {
           m_oJobDA = new CCustomJobDA();
       }
@@ -132,7 +132,7 @@ namespace PrireNor.Scheduler
             idJob,
             p.Name,
             p.Description,
-            p.JobType,
+            (JobType)p.JobType,
             p.CreationDate,
             p.JobEnabled,
             p.IdCreatorUser.IfNone(-1),            

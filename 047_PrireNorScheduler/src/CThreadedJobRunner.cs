@@ -225,7 +225,7 @@ namespace PrireNor.Scheduler
 		/// <returns></returns>
 		private Prirenor.UtilCommon.Scheduler.Interfaces.CJob[] GetJobsForRunning(DateTime dFromDate)
 		{
-			CJobAdapterDA jobDA = CJobFactory.CreateJobDA(JobContentType.Workflow);
+			CJobAdapterDA jobDA = CJobFactory.CreateJobDA(JobContentType.Data);
 
 			Prirenor.UtilCommon.Scheduler.Interfaces.CJob[] jobArray = null;
 
@@ -245,7 +245,7 @@ namespace PrireNor.Scheduler
 			{
 
 				jobArray[counter] = CJobFactory.CreateJob(
-						JobContentType.Workflow,
+						JobContentType.Data,
 						Convert.ToInt32(rowjob["idJob"]),
 						(string)rowjob["jobName"],
 						rowjob["jobDescription"] != DBNull.Value ? (string)rowjob["jobDescription"] : (string)rowjob["jobName"],

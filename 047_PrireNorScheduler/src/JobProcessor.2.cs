@@ -156,14 +156,14 @@ namespace PrireNor.Scheduler
       catch (Exception ex)
       {
         RegisterExceptionInLogFiles(oStep, ex);
-        if (oJob.Type == JobType.inprocessexe)
+        if (oJob.Type == JobType.User)
         {
           WriteExceptionInEventLog(ex);
         }
         // Timer jobs get a new run time unless the "DisableTimersOnError" setting is true;
         // inprocessexe jobs get one unless the step cancels on failure. Other cases are only saved
         // as disabled.
-        bool disableScheduling = (!CSettingsFactory.GetBoolean("DisableTimersOnError", false) && oJob.Type == JobType.timer) || (oJob.Type == JobType.inprocessexe && oStep.OnStepFailure != OnEndStep.QuitWithFailure);
+        bool disableScheduling = (!CSettingsFactory.GetBoolean("DisableTimersOnError", false) && oJob.Type == JobType.Wait) || (oJob.Type == JobType.User && oStep.OnStepFailure != OnEndStep.QuitWithFailure);
 
         oJob.SetEnabled(false);
         if (disableScheduling)
@@ -282,7 +282,7 @@ namespace PrireNor.Scheduler
     private static string SetJobId(CJob job)
     {
       // Library jobs are shown by their numeric Id with invariant culture; all others by GuidJob.
-      return job.ContentType != JobContentType.library ? job.GuidJob.ToString() : job.Id.ToString(System.Globalization.CultureInfo.InvariantCulture);
+      return job.ContentType != JobContentType.Data ? job.GuidJob.ToString() : job.Id.ToString(System.Globalization.CultureInfo.InvariantCulture);
     }
 
     private class StepComparer : IComparer<CJobStep>

@@ -34,7 +34,7 @@ namespace PrireNor.Scheduler
     /// <returns></returns>
     public Prirenor.UtilCommon.Scheduler.Interfaces.CJob[] GetJobsForRunning(DateTime dFromDate, int batchSize = 20)
     {
-      JobContentType contentType = JobContentType.Workflow;
+      JobContentType contentType = JobContentType.Data;
 
       CJobAdapterDA jobDA = CJobFactory.CreateJobDA(contentType);
 

@@ -212,7 +212,7 @@ namespace PrireNor.Scheduler
         {
             using (_ = new BATime("GetJobs"))
             {
-                return GetJobsForRunning(JobContentType.ProcessScheduling, dFromDate);
+                return GetJobsForRunning(JobContentType.Data, dFromDate);
             }
         }
 

@@ -34,7 +34,7 @@ namespace PrireNor.Scheduler
         {
             // Loads every External job regardless of due time and keeps the jobEnabled value from
             // the row.
-            CJobAdapterDA jobAdapterDa = CJobFactory.CreateJobDAImproved(Prirenor.UtilCommon.Scheduler.Enum.JobContentType.External);
+            CJobAdapterDA jobAdapterDa = CJobFactory.CreateJobDAImproved(Prirenor.UtilCommon.Scheduler.Enum.JobContentType.Metadata);
 
             CJob[] arrJobs = null;
             System.Data.DataSet ds = jobAdapterDa.GetAllJobsForRunning();
@@ -47,7 +47,7 @@ namespace PrireNor.Scheduler
             foreach (System.Data.DataRow row in ds.Tables["JOBS"].Rows)
             {
                 arrJobs[i] =
-                    CJobFactory.CreateJob(Prirenor.UtilCommon.Scheduler.Enum.JobContentType.External,
+                    CJobFactory.CreateJob(Prirenor.UtilCommon.Scheduler.Enum.JobContentType.Metadata,
                     Convert.ToInt32(row["idJob"]),
                                           (string)row["jobName"],
                                           row["jobDescription"] != DBNull.Value ? (string)row["jobDescription"] : (string)row["jobName"],

@@ -28,7 +28,7 @@ namespace PrireNor.Scheduler
 				throw new CSchedulerException(BaseApplicationException.ENumberError.SCHEDULER_EXEC_SCHEDULER_DELETED, "ScheduleRunner - Schedule has been deleted.");
 
 			var logManager = CLogManager.getInstance();
-			var execLog = (ScheduleLog)logManager.getLogger(LogType.SCHEDULERLOG);
+			var execLog = (ScheduleLog)logManager.getLogger(LogType.SCHEDULE_LOG);
 			execLog.ExecutionResult = true;
 			execLog.GuidStartTimer = sched.GuidStartTimer;
             // The message is stored as an exception, yet ExecutionResult stays true. Case creation
@@ -46,7 +46,7 @@ namespace PrireNor.Scheduler
 				throw new CSchedulerException(BaseApplicationException.ENumberError.SCHEDULER_EXEC_SCHEDULER_DELETED, "ScheduleRunner - Schedule has been deleted.");
 
 			var logManager = CLogManager.getInstance();
-			var execLog = (ScheduleLog)logManager.getLogger(LogType.SCHEDULERLOG);
+			var execLog = (ScheduleLog)logManager.getLogger(LogType.SCHEDULE_LOG);
 
 			execLog.ExecutionResult = false;
 			execLog.Ex = ex;

@@ -101,20 +101,20 @@ namespace PrireNor.Scheduler
                             switch (sched.SubDayType)
                             {
                                 case SubdayType.EveryNHours: //Subdaytype is Hour
-                                    iMaxTime = iMaxTime + (sched.SubDayInterval * 100);
+                                    iMaxTime = iMaxTime + (sched.SubDayInterval * 10000);
                                     break;
                                 case SubdayType.EveryNMinutes://Subdaytype is Minute
-                                    iMaxTime = iMaxTime + (sched.SubDayInterval * 10000);
+                                    iMaxTime = iMaxTime + (sched.SubDayInterval * 100);
                                     break;
                             }
                         }
 
                         //Evaluate that next run time > last execution + interval
-                        if (iLastExecutionTime + (sched.SubDayInterval * 100) > iMaxTime)
+                        if (iLastExecutionTime + (sched.SubDayInterval * 10000) > iMaxTime)
                         {
                             if (sched.SubDayType.Equals(SubdayType.EveryNHours)) //Subdaytype is Hour
                             {
-                                iMaxTime = iLastExecutionTime + (sched.SubDayInterval * 100);
+                                iMaxTime = iLastExecutionTime + (sched.SubDayInterval * 10000);
                             }
                         }
 
@@ -262,10 +262,10 @@ namespace PrireNor.Scheduler
                             switch (sched.SubDayType)
                             {
                                 case SubdayType.EveryNHours: //Subdaytype is Hour
-                                    iMaxTime += (sched.SubDayInterval * 100);
+                                    iMaxTime += (sched.SubDayInterval * 10000);
                                     break;
                                 case SubdayType.EveryNMinutes://Subdaytype is Minute
-                                    iMaxTime += (sched.SubDayInterval * 10000);
+                                    iMaxTime += (sched.SubDayInterval * 100);
                                     break;
                             }
                         }
@@ -356,10 +356,10 @@ namespace PrireNor.Scheduler
                             switch (sched.SubDayType)
                             {
                                 case SubdayType.EveryNHours: //Subdaytype is Hour
-                                    iSchedTime += (sched.SubDayInterval * 100);
+                                    iSchedTime += (sched.SubDayInterval * 10000);
                                     break;
                                 case SubdayType.EveryNMinutes://Subdaytype is Minute
-                                    iSchedTime += (sched.SubDayInterval * 10000);
+                                    iSchedTime += (sched.SubDayInterval * 100);
                                     break;
                             }
                         }

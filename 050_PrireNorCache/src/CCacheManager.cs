@@ -25,6 +25,9 @@ namespace PrireNor.Cache
 	/// </summary>
     public sealed class CCacheManager
     {
+        /// <summary>The operation-cache prefixes of CCacheManagerBase, under this class's name as 017 names them.</summary>
+        public class DataInvalidationType : CCacheManagerBase.DataInvalidationType { }
+
         #region Properties
 
         /// <summary>

@@ -16,6 +16,18 @@ namespace PrireNor.Cache
     /// </summary>
     public class CCacheManagerBase : IDisposable
     {
+        /// <summary>
+        /// Prefixes of operation-cache entries the workflow engine keeps (017 CLogger: work item and
+        /// case durations, assignation logs, cases created in the operation).
+        /// </summary>
+        public class DataInvalidationType
+        {
+            public const string ASSIGNATION_LOG = "ASSIGNATION_LOG";
+            public const string PROCESS_CREATED_IN_OPERATION = "PROCESS_CREATED_IN_OPERATION";
+            public const string WIS_DURATION = "WIS_DURATION";
+            public const string CASE_DURATION = "CASE_DURATION";
+        }
+
         #region Attributes
         protected CCacheService cacheService;
         protected ICacheStorage cacheStorage;

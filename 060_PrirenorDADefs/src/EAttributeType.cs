@@ -220,5 +220,7 @@ namespace Prirenor.DA.Defs
         Web = 2031,
         attUser = 2032,
         att_ECM = 2033,
+        // XML document attributes, which the analysis reports (087 CustomColumnExtension) cast to text; number not from the tree
+        TypeXmlDocument = 2034,
     }   // End of EAttributeType enumeration
 }   // End of Prirenor.DA.Defs namespace

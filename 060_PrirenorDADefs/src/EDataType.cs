@@ -124,5 +124,16 @@ namespace Prirenor.DA.Defs
         TimeDouble = 319,
         Timestamp = 320,
         RadioButtonIndex = 321,
+        // Attribute types 017 (the workflow engine) switches on beside Money/Int64 and the plain
+        // string types, so they cannot join those; NUMBERS NOT FROM THE TREE.
+        Currency = 322,
+        MasterKey = 323,
+        PredefinedList = 324,
+        MultiLineString = 325,
+        List = 326,
+        SingleLineString = 327,
+        ClearedSingleLineString = 328,
+        MultilineMemo = 329,
+        RichText = 330,
     }   // End of EDataType enumeration
 }   // End of Prirenor.DA.Defs namespace

@@ -836,8 +836,39 @@ namespace PrireNor.Defs
             ERROR_AUTHENTICATION_MULTIPLE_USERS_WITH_THE_SAME_EMAIL, ERROR_AUTHENTICATION_FEDERATE_HTTP_HEADERS_HAVE_BEEN_SENT,
             userNotFoundException, userNotEnabled, CannotExtractDomain, cArchetypeDA_AddArchetype,
 
+            // Named codes the query engine part (096) throws; their numbers are not known from the tree
+            aeSQLExecuteErr, CannotConvertProperty, CubeNotFound, CWorkItemQueryInvalidPath, CWorkItemQueryPathEndCannotBeFact,
+            eBAIUnableToAddLoginLikeClause, eConditionViolatedParameter, emUnknownConditionColumn, eSaveErrorInAppLog, GeneralException,
+            InvalidArgumentException, NO_ADD_IN_DIRECT_EACH_ELEMENT, NO_SUPPORTED_DB_VERSION, NoIdentity, NOT_FOUND_QUERYIN_PARAM,
+            ONLY_CQUERYPARAM_TYPE, QueryException, UnknownAggregateFunction, WIQueryTooComplexError, WiQueryTooComplex,
+
             // Named codes the workflow engine part (017) throws; their numbers are not known from the tree
-            Historical_Queries_Error
+            Historical_Queries_Error,
+            AccessingTablesDatabaseErrorOccurred, APPLICATION_DOES_NOT_EXISTS, asynchWorkitemError, BAEInterfaceException,
+            ConventionConfigBD, CProcessDefMgr_NoCategories, CProcessDefMgr_NotExistsClass, CProcessDefMgr_NotExistsClass2,
+            CProcessDefMgr_NoWorkflowClasses, CProcessDefMgr_ProcessNotDef, CustomMessage, CWaAsynchWorkitemTimeout,
+            CXsCompensationException, DASqlError, DatabaseUnknown, DataServiceConsultFailiture, DAtgetSubProcessMappings,
+            eDATABASE_ERROR, EgeneralDatabase, eMultiInstanceLoopCardinalityCountDifference, eMultiInstancesOnlyValid,
+            eMultipleFirstEntityInScopeIsLock, ERR_CASE_GETACCESS, ERR_EXCEPTION_CREATING_SUBPROCESS,
+            ERR_NO_FUNCTIONAL_AREA_FOUND, ERR_NO_PROCESS_FOUND, ERR_UPDATING_INFO_ON_PROCESS, ERR_USER_NOT_EXIST_CASEACCESS,
+            ERR_WFE_DATA_ACCESS, errAsynchExecution, ERROR_DATABASE, ErrorReading, ErrorWFE_MODULES_NotFoundProcIDFromModule,
+            ErrProcessNotCreated, ErrProcessNotExist, ErrProcessNotExistsDef, ErrProcessNotExWithRad, errUnknownException,
+            eSQLExecutingQuery, ExceptionProcessNoValidTransition, ExeptionInterfaceResponse, ExeptionInterfaceResponseError,
+            EXPIREDWORKITEM, FatalSystemErr, IMPLEMENTSINTERFACEERROR, INVALID_LOOP_CARDINALITY_FOR_COUNT_XPATH,
+            INVALID_LOOP_CARDINALITY_FOR_FILTERED_XPATH, invalidParameter, LOADTPASSEMBLYERROR, MemberRequired,
+            MESSAGING_ERROR_SENDING_MESSAGE, MESSAGING_TEMPLATE_NOT_FOUND, NO_ENOUGH_LICENSES, NotFound,
+            ObjectBrowserPathItemNotFoundError, ParamFlagNotFound, REGISTERTPEVENTLISTENERERROR, RUN_DB_ERROR_DELETING,
+            RUN_DB_ERROR_INSERTING, RUN_DB_ERROR_SELECTING, RUN_DB_ERROR_UPDATING, RUN_TASK_INSTANCE_ALREADY_CLOSED,
+            Sap_abap_exception, Sap_System_Exception, select_query_exception, UNLOADTPASSEMBLYERROR, USER_NOT_EXISTS,
+            USERMAILVALIDATION, vlActivityValidation, WebServiceException, WF_NO_CATEGORY, WF_NO_CONFIGURATION, WF_NO_START_TASK,
+            WF_NOT_EXISTS_TASKID, WFE_InvalidPlanState, XmlResponseContainsError,
+            PROC_EXCEPTION, INVALID_TASKDEFINITION,
+            // Named codes the SOA part (034) throws; their numbers are not known from the tree
+            soa_invalid_String_XmlException, soa_couldnt_instantiate_CEntityFactory, SOAExceptionQueryXmlDocumentIsNotCorrect, cEntityXsdDocumentNull,
+            // Named codes the util part (075) throws; their numbers are not known from the tree
+            NewProcessFromRule, EntityAttribMultipleResults, InvalidSetXpathCaseInfo, SOAMethodError, PersonalInformationError,
+            // Named codes the scheduler service part (041) throws; their numbers are not known from the tree
+            ERROR_AT_SCHEDULER_STARTUP
         }
 
 

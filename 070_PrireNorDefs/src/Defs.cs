@@ -24,7 +24,12 @@ namespace PrireNor.Defs
 		/// <summary>
 		/// Scheduler
 		/// </summary>
-		Scheduler = 3
+		Scheduler = 3,
+		// Channels 017 (the workflow engine) starts cases from; numbers not from the tree
+		Portal,
+		WorkPortal,
+		ApplicationRules,
+		NotDefined
 	}
 
 	/// <summary>
@@ -40,7 +45,12 @@ namespace PrireNor.Defs
 		/// <summary>
 		/// Phase of Flow
 		/// </summary>
-		Flow = 2
+		Flow = 2,
+
+		// The phases 017 also names (complete, end, SaaS); NUMBERS NOT FROM THE TREE.
+		Complete = 3,
+		End = 4,
+		SaaS = 5
 	}
 
 	/// <summary>
@@ -188,7 +198,14 @@ namespace PrireNor.Defs
 		RoundedQuarters = 8,
 		RoundedYears = 9,
 		All = 10,
-		None = 11
+		None = 11,
+		// Offsets of older saved analysis queries (087's AnalysisQueriesHelper); numbers not from the tree
+		Today,
+		Custom,
+		YearsAgo,
+		MonthsAgo,
+		DaysAgo,
+		StartOfLastYear
 	}
 
 	/// <summary>
@@ -342,7 +359,10 @@ namespace PrireNor.Defs
 		InputHeader = 3,
 		OutputHeader = 4,
 		QueryParam = 5,
-		Both = 6
+		Both = 6,
+		// Directions 017's interfaces read (InterfaceInstanceMetadataConverter, InterfaceManager); numbers not from the tree
+		InStorage,
+		Unknow
 	}
 
 	/// <summary>
@@ -463,7 +483,9 @@ namespace PrireNor.Defs
 		/// </summary>
 		Public = 1,
 		CaseAccess = 2,
-		SharedWithParent = 3
+		SharedWithParent = 3,
+		// Access by the roles of the user (017 CWorkItem); number not known from the tree
+		RoleBasedAccess
 	}
 
 	/// <summary>
@@ -504,7 +526,11 @@ namespace PrireNor.Defs
 		/// <summary>
 		/// Earline Due Date
 		/// </summary>
-		EDD = 7
+		EDD = 7,
+
+		// Allocation to everyone and by user, as 017 names them; NUMBERS NOT FROM THE TREE.
+		Everyone = 8,
+		APLLOCATION_PRINCIPLE_BY_USER = 9
 	}
 
 	/// <summary>
@@ -694,7 +720,10 @@ namespace PrireNor.Defs
 	public enum EFormsRenderVersion
 	{
 		Relational = 1,
-		Catalog = 2
+		Catalog = 2,
+		// The render versions 017 names (full XHTML, dynamic); NUMBERS NOT FROM THE TREE.
+		FullXHTML = 3,
+		Dynamic = 4
 	}
 
 	public enum EFormulaReturnType
@@ -789,7 +818,30 @@ namespace PrireNor.Defs
 		GraphicQuery = -1008,
 		CurrentUserName = -1009,
 		CurrentUserFullName = -1010,
-		UserLocation = -1011
+		UserLocation = -1011,
+		// The numbers below are not from the tree; they go on down from -1011.
+		// Internal columns of the analysis reports' column factory (087 InternalColumns)
+		CaseBAWorkflowClass = -1012,
+		CaseCategory = -1013,
+		CaseRadNumber = -1014,
+		CaseCreationDate = -1015,
+		CaseSolutionDate = -1016,
+		WiEstimatedSolutionDate = -1017,
+		CurrentTask = -1018,
+		CaseIdStep = -1019,
+		OrganizationId = -1020,
+		// Internal columns 087's customized columns choose per report (CustomizedColumnService)
+		WI_CURRENTASSIGNEE = -1021,
+		WI_CURRENTASSIGNEEFULLNAME = -1022,
+		WI_CURRENTASSIGNEANDASSIGNDDATEXTRAINFORMATION = -1023,
+		CASE_CREATIONDATE = -1024,
+		CASE_SOLUTIONDATE = -1025,
+		WI_ELECTRONICFILEID = -1026,
+		WI_ELECTRONICFILEFOLDERID = -1027,
+		WI_ELECTRONICFILEREFID = -1028,
+		WI_ENTRYDATE = -1029,
+		WI_ESTIMATESOLUTIONDATE = -1030,
+		WI_ROUTEDATE = -1031
 	}
 
 	/// <summary>
@@ -825,7 +877,10 @@ namespace PrireNor.Defs
 		AllTokens = 1,
 		EachToken = 2,
 		Variable = 3,
-		One = 4
+		One = 4,
+		// Exit modes 017's CTerminateTask switches on; numbers not from the tree
+		Cardinality,
+		Rule
 	}
 
 	public enum EOrderAttributeDirection
@@ -850,7 +905,9 @@ namespace PrireNor.Defs
 	{
 		OnlyProcess = 1,
 		ProcessAndParentProcess = 2,
-		NotProcessAndParentProcess = 3
+		NotProcessAndParentProcess = 3,
+		// The SOA abort by case number (034 CWorkflowXmlWrapper); number not known from the tree
+		kAbortAndRollbackProcess
 	}
 
 	public enum EProcessState
@@ -883,7 +940,9 @@ namespace PrireNor.Defs
 		Module = 2,
 		OnlySubProcess = 3,
 		ProcessesAndSubProcesses = 4,
-		All = 5
+		All = 5,
+		// 017's default process type (WorkFlowManagerProxy); NUMBER NOT FROM THE TREE.
+		Parallel = 6
 	}
 
 	public enum ERadicationNumberConfiguration

@@ -8,5 +8,12 @@ namespace PrireNor.Defs
         Integrated = 1,
         StandAlone = 2,
         None = 3,
+        // Kinds of subprocess 017 (the workflow engine) creates that no member above stands for; numbers not from the tree
+        TASK = 4,
+        ANY_VALID = 5,
+        MESSAGE_EVENT = 6,
+        SIGNAL_EVENT = 7,
+        OneInstanceNotBlocking = 8,
+        Wait = 9,
     }
 }

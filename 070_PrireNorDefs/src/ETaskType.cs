@@ -56,6 +56,24 @@ namespace PrireNor.Defs
         /// <summary>
         /// Fifty is set explicitly, so the values from 44 to 49 are unused.
         /// </summary>
-        PlanActivity = 50
+        PlanActivity = 50,
+        // Task types 017 (the workflow engine) names that no member above stands for; numbers not from the tree
+        AdhocTask = 51,
+        AutomaticSubProcessMultipleInstance = 52,
+        MultipleIntermediateEvent = 53,
+        MultipleEndEvent = 54,
+        Form = 55,
+        Notification = 56,
+        CaseMoveTask = 57,
+        ExternalEvent = 58,
+        ASSIGNED_USER = 59,
+        PALII_DRIVEN = 60,
+        PERSON_DATA = 61,
+        // Task types the query engine (096) lists by number; numbers not from the tree
+        ATTTask = 62,
+        EscalationTask = 63,
+        InterNode = 64,
+        PDConnectorTask = 65,
+        RetractTask = 66
     }
 }

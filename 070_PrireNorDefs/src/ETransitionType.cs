@@ -14,6 +14,8 @@ namespace PrireNor.Defs
         TimerEvent = 7,
         Event = 8,
         MessageEvent = 9,
-        SignalEvent = 10
+        SignalEvent = 10,
+        // A transition of a plan (017 SubProcessMultiInstanceWorkitemMonitor); number not known from the tree
+        Planed
     }
 }

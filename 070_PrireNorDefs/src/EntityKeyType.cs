@@ -27,6 +27,9 @@ namespace PrireNor.Defs
         ExternalStoreProcedure = 19,
         Date = 20,
         Time = 21,
-        NOT_SHOWN = 22
+        NOT_SHOWN = 22,
+        // Key kinds the query engine (096) joins on; numbers not from the tree
+        EntityKey = 23,
+        NoEntityKey = 24
     }
 }

@@ -24,6 +24,11 @@ namespace PrireNor.Defs
         WebServices = 9,
         Extended = 10,
         PrireNorInternal = 11,
-        ReplicatedInterface = 12
+        ReplicatedInterface = 12,
+        // Source kinds the query engine (096) tests; numbers not from the tree
+        Virtual = 13,
+        ExecutableStatement = 14,
+        // Image entities, whose paths the analysis reports (087 XpathParser) do not follow; number not from the tree
+        Image = 15
     }
 }

@@ -21,6 +21,8 @@ namespace PrireNor.Defs
         Runtime,
         // Names 035 (the entity manager) uses that this enum lacked; NUMBERS NOT FROM THE TREE.
         StateFull,
-        RelationalDatabase
+        RelationalDatabase,
+        // A plug-in environment (017 CTorleLinager); number not known from the tree
+        Plugin
     }
 }

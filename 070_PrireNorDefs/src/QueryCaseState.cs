@@ -21,6 +21,10 @@ namespace PrireNor.Defs
 		/// <summary>
 		/// Code for aborted cases.
 		/// </summary>
-		Aborted=4L
+		Aborted=4L,
+		// Names the query engine (096) compares the submitted case state with (CCasesQueryProcessor); numbers not from the tree
+		Open=100L,
+		Closed=101L,
+		All=102L
 	}
 }

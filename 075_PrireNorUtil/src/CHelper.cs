@@ -19,9 +19,7 @@ using PrireNor.Rules.BusinessPolicies;
 using PrireNor.Organization;
 using PrireNor.Organization.Calendars;
 using PrireNor.Util.CHelperService;
-using PrireNor.Definitions.Cache.DependencyManager;
 using PrireNor.Cache;
-using PrireNor.Defs.Constants;
 using PrireNor.Organization.UserDelegate;
 using PrireNor.WFES.DA;
 using PrireNor.WFES.WFE.Share;
@@ -33,25 +31,14 @@ using Prirenor.Diagnostics.Collector;
 using Prirenor.DA;
 using Prirenor.Trace;
 using Prirenor.Expression;
-using PrireNor.Authentication.Configuration;
 using PrireNor.ContentManager;
-using PrireNor.ContentManager.Metadata;
-using PrireNor.Definitions;
-using PrireNor.Defs.Descriptors;
-using PrireNor.Defs.Messages;
 using PrireNor.PAL;
-using PrireNor.PAL.Facade;
 using PrireNor.PAL.historylog;
-using PrireNor.PAL.PAEntity;
-using PrireNor.PAL.Properties;
 using PrireNor.PAL.XPath;
 using PrireNor.PAL.XPath.FileManager;
 using PrireNor.SOA;
 using PrireNor.SOA.Query;
 using PrireNor.SOA.WorkFlowManager;
-using PrireNor.UploadFiles;
-using PrireNor.UploadFiles.Defs;
-using PrireNor.UploadFiles.DownloadRequests;
 using PrireNor.Util.ExceptionManagement;
 using PrireNor.Util.Resources;
 using Prirenor.Metadata;
@@ -60,19 +47,14 @@ using PrireNor.EntityManager.Entities;
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.Scheduler.VOs;
-using PrireNor.Organization.UserConfiguration;
 using PrireNor.Web.Interfaces.DocumentTemplates;
 using Prirenor.WFES.ProcessEngine.Sequence;
 using PrireNor.Defs.AppDomains.Interfaces;
-using PrireNor.Authentication.Interfaces;
 using Microsoft.JScript;
-using PrireNor.Util.Traces.PropertyStrategy;
 using PrireNor.Defs.Traces;
 using System.Threading;
-using PrireNor.ContentManager.Document.Defs;
 using PrireNor.Globalization;
 using System.Web;
-using PrireNor.Authentication.BasicAuthentication;
 using PrireNor.Web.Interfaces.PersonalInformation;
 using PrireNor.Globalization.TimeZone;
 using PrireNor.Commons;
@@ -87,6 +69,7 @@ using Prirenor.Expression.Elements;
 using Prirenor.Expression.Elements.Binary;
 using Prirenor.Interfaces.Settings;
 using Prirenor.Settings;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Util
 {
@@ -1263,12 +1246,12 @@ namespace PrireNor.Util
 
         public static void ThrowValidationError(string sMessage)
         {
-            throw new CValidationException(BaseApplicationException.ENumberError.ValidationError, CValidationException.ValidationExceptionMessage + sMessage, false);
+            throw new CValidationException(BaseApplicationException.ENumberError.VALIDATION_ERROR, CValidationException.ValidationExceptionMessage + sMessage, false);
         }
 
         public static void ThrowValidationAlert(string sMessage)
         {
-            throw new CValidationException(BaseApplicationException.ENumberError.ValidationError, CValidationException.ValidationExceptionMessage + sMessage, true);
+            throw new CValidationException(BaseApplicationException.ENumberError.VALIDATION_ERROR, CValidationException.ValidationExceptionMessage + sMessage, true);
         }
 
         public static bool BAIsInvalidEmail(string emaildata)
@@ -2016,7 +1999,7 @@ namespace PrireNor.Util
                     ECryptType cryptType = Encryption.GetEncryptionPrefix(storedPassword);
                     // The given password is encrypted the same way as the stored one before the
                     // comparison. A missing row means not authenticated.
-                    string givenPassword = cryptType != ECryptType.None ? Encryption.EncryptString(password, cryptType) : password;
+                    string givenPassword = cryptType != ECryptType.NONE ? Encryption.EncryptString(password, cryptType) : password;
                     if (storedPassword == givenPassword)
                     {
                         authenticated = true;

@@ -25,6 +25,15 @@ namespace PrireNor.Log.Extended
         }
 
         /// <summary>
+        /// Logs a new tag with no content.
+        /// </summary>
+        /// <param name="tag">Tag to log</param>
+        public static void Start(string tag)
+        {
+            Start(tag, string.Empty);
+        }
+
+        /// <summary>
         /// Logs a new tag.
         /// </summary>
         /// <param name="tag">Tag to log</param>

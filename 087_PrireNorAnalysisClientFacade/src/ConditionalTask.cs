@@ -1,3 +1,4 @@
+using PrireNor.Analysis.ClientFacade.Reports;
 using Prirenor.BusinessEntities.Processes;
 using Newtonsoft.Json;
 

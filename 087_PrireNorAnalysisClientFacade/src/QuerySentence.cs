@@ -32,7 +32,7 @@ namespace PrireNor.Analysis.ClientFacade
         public QueryParam(string name, object value, string tvpName)
         {
             Name = name;
-            DataType = EDataType.Structured;
+            DataType = EDataType.Table;
             TypeName = tvpName;
             Value = value;
         }

@@ -349,11 +349,11 @@ namespace PrireNor.WFES.Query
                     this.SetFieldsFromDataRow(dt.Rows[0]);
                 else if (dt.Rows.Count > 1)
                 {
-                    throw new CWIQueryException(BaseApplicationException.ENumberError.eQueryForm_NotRightDef_805, CResources.GetResourceString("CQueryForm_ErrDefinition", "CQueryForm - Error in Query Form definition: Key duplicated."));
+                    throw new CWIQueryException(BaseApplicationException.ENumberError.e805, CResources.GetResourceString("CQueryForm_ErrDefinition", "CQueryForm - Error in Query Form definition: Key duplicated."));
                 }
                 else if (dt.Rows.Count == 0)
                 {
-                    throw new CWIQueryException(BaseApplicationException.ENumberError.eQueryForm_NotFound_804, CResources.GetResourceString("CQueryForm_NotFound", "CQueryForm - Query Form not found."));
+                    throw new CWIQueryException(BaseApplicationException.ENumberError.e804, CResources.GetResourceString("CQueryForm_NotFound", "CQueryForm - Query Form not found."));
                 }
             }
             return;

@@ -16,6 +16,7 @@ using PrireNor.Defs.AppDomains.Interfaces;
 using Prirenor.BusinessEntities.Forms;
 using Prirenor.BusinessEntities.Entities;
 using PrireNor.WFES.Query.DA;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Query
 {
@@ -294,6 +295,22 @@ namespace PrireNor.WFES.Query
             get { return m_iMaxLength; }
             set { m_iMaxLength = value; }
         }
+
+        // Smart folder filters (set by CustomColumnFacade, read by CWorkItemQueryDA).
+        public bool IsSmartInboxFilterParam { get; set; }
+        public bool IsMixedColumn { get; set; }
+        public string InternalAlias { get; set; }
+        public int? RootEntityId { get; set; }
+        public List<CQueryParam> AdditionalFilterQueryParam { get; set; }
+        public bool UseDisplayAttribAsFilter { get; set; }
+        public ESearchType DisplayAttribFilterType { get; set; }
+        public ArrayList DisplayAttribFilterValue { get; set; }
+        public string CustomizedAttribFilter { get; set; }
+        public PrireNor.Web.Interfaces.QueryEngine.Model.CompositeFilter CompositeFilter { get; set; }
+        /// <summary>
+        /// Where the wildcard of a Contains filter goes (WildcardPosition: 0 leading, 1 trailing, 2 both).
+        /// </summary>
+        public int WildcardPosition { get; set; }
         #endregion
 
         /// <summary>
@@ -306,7 +323,7 @@ namespace PrireNor.WFES.Query
             // added.
             m_sAttributePath = string.Empty;
             m_arrValue = new ArrayList(10);
-            m_eDataType = EDataType.WFInteger;
+            m_eDataType = EDataType.Int;
 
             // search related members
             m_iOutputOrder = m_iSortOrder = 0;
@@ -384,7 +401,7 @@ namespace PrireNor.WFES.Query
                 // set parameter type based on values added
                 if (m_eParamType == EParamType.None)
                 {
-                    m_eParamType = oValue is CFilterRange ? EParamType.Range : ((oValue is CFilterReport) ? EParamType.Report : EParamType.Value);
+                    m_eParamType = oValue is CFilterRange ? EParamType.Range : ((oValue is CFilterReport) ? EParamType.ReportExcel : EParamType.Value);
                 }
                 else
                 {
@@ -540,10 +557,10 @@ namespace PrireNor.WFES.Query
 
             // Surrogate keys and the literal names "id" and "guid" are checked before the entity
             // model, case-insensitively; integer keys map to WFInteger and guid keys to WFString.
-            if (String.Equals(sName, oEntity.SurrogateKey, StringComparison.OrdinalIgnoreCase)) return EDataType.WFInteger;
-            if (String.Equals(sName, "id", StringComparison.OrdinalIgnoreCase)) return EDataType.WFInteger;
-            if (String.Equals(sName, oEntity.SurrogateGuidKey, StringComparison.OrdinalIgnoreCase)) return EDataType.WFString;
-            if (String.Equals(sName, "guid", StringComparison.OrdinalIgnoreCase)) return EDataType.WFString;
+            if (String.Equals(sName, oEntity.SurrogateKey, StringComparison.OrdinalIgnoreCase)) return EDataType.Int;
+            if (String.Equals(sName, "id", StringComparison.OrdinalIgnoreCase)) return EDataType.Int;
+            if (String.Equals(sName, oEntity.SurrogateGuidKey, StringComparison.OrdinalIgnoreCase)) return EDataType.VarChar;
+            if (String.Equals(sName, "guid", StringComparison.OrdinalIgnoreCase)) return EDataType.VarChar;
 
             CAttribute oAttribute = GetQueryAttribute(idRootEntity);
 
@@ -618,7 +635,7 @@ namespace PrireNor.WFES.Query
                         CFact oFact = oEntity.Facts[sName];
                         // One-to-one facts cannot be traversed in a search and throw; other
                         // relation types move to the fact's right entity.
-                        if (oFact.RelationType != FactRelationType.OneToOne)
+                        if (oFact.RelationType != FactRelationType.Single_Single)
                             oEntity = oFact.RightEntity;
                         else
                             throw new ApplicationException(
@@ -696,7 +713,7 @@ namespace PrireNor.WFES.Query
 
                 // get resource display name
                 ColumnHeader = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                    PrireNor.Defs.eMetadataType.eMetadataAttribDisplay,
+                    PrireNor.Defs.eMetadataType.ATTRIB,
                     "attribDisplayName",
                     Convert.ToInt32(oAttrib.Id),
                     oAttrib.DisplayName);
@@ -759,7 +776,7 @@ namespace PrireNor.WFES.Query
 
             IResourceCatalog dacatalog = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service;
 
-            int iAttribId = CBaseQuery.GetQueryParamAttribFromPath(stParamInfo.sPath, idQueryFormEntity);
+            int iAttribId = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.QueryEngine.IParameterUtilServices>.Service.GetQueryParamAttribFromPath(stParamInfo.sPath, idQueryFormEntity);
 
             CWorkItemQueryDA oWIQDA = new CWorkItemQueryDA();
             DataTable dtResults = oWIQDA.GetRendersForForm(idQueryForm);
@@ -804,14 +821,14 @@ namespace PrireNor.WFES.Query
                                 if (!UtilCommons.IsEmpty(row["rdrDisplayName"]))
                                 {
                                     ColumnHeader = dacatalog.GetStringMetadata(
-                                        BACMetadataStore.eResourceFormRenderDisplayName,
+                                        eMetadataType.RENDER,
                                         "rdrDisplayName", Convert.ToInt32(row["idRender"]), row["rdrDisplayName"].ToString()
                                     );
                                 }
                                 else
                                 {
                                     ColumnHeader = dacatalog.GetStringMetadata(
-                                        BACMetadataStore.eMetadataAttribDisplay,
+                                        eMetadataType.ATTRIB,
                                         "attribDisplayName", Convert.ToInt32(row["idAttrib"]),
                                         UtilCommons.NullToString(row["attribDisplayName"], "")
                                     );
@@ -859,12 +876,12 @@ namespace PrireNor.WFES.Query
                         {
                             if (!UtilCommons.IsEmpty(row["rdrDisplayName"]))
                             {
-                                ColumnHeader = dacatalog.GetStringMetadata(BACMetadataStore.eResourceFormRenderDisplayName,
+                                ColumnHeader = dacatalog.GetStringMetadata(eMetadataType.RENDER,
                                     "rdrDisplayName", Convert.ToInt32(row["idRender"]), row["rdrDisplayName"].ToString());
                             }
                             else
                             {
-                                ColumnHeader = dacatalog.GetStringMetadata(BACMetadataStore.eMetadataAttribDisplay,
+                                ColumnHeader = dacatalog.GetStringMetadata(eMetadataType.ATTRIB,
                                     "attribDisplayName", Convert.ToInt32(row["idAttrib"]), UtilCommons.NullToString(row["attribDisplayName"], ""));
                             }
                             DisplayAttrib = UtilCommons.NullToString(row["DisplayAttribName"], "");
@@ -891,14 +908,14 @@ namespace PrireNor.WFES.Query
                             if (!UtilCommons.IsEmpty(row["custResultColumnDisplayName"]))
                             {
                                 ColumnHeader = dacatalog.GetStringMetadata(
-                                    BACMetadataStore.eResourceCustomizedResultColumnsDisplayName,
+                                    eMetadataType.CUSTOMIZEDRESULTCOLUMN,
                                     "custResultColumnDisplayName", Convert.ToInt32(row["idCustomizedResultColumn"]), row["custResultColumnDisplayName"].ToString()
                                 );
                             }
                             else
                             {
                                 ColumnHeader = dacatalog.GetStringMetadata(
-                                    BACMetadataStore.eMetadataAttribDisplay,
+                                    eMetadataType.ATTRIB,
                                     "attribDisplayName", Convert.ToInt32(row["idAttrib"]),
                                     UtilCommons.NullToString(row["attribDisplayName"], "")
                                 );
@@ -961,7 +978,7 @@ namespace PrireNor.WFES.Query
                         else if (oEntity.Facts.ContainsKey(sName))
                         {
                             CFact oFact = oEntity.Facts[sName];
-                            if (oFact.RelationType != FactRelationType.OneToOne)
+                            if (oFact.RelationType != FactRelationType.Single_Single)
                                 oEntity = oFact.RightEntity;
                             else
                                 throw new ApplicationException(

@@ -19,7 +19,7 @@ namespace PrireNor.WFES.Query
                     if (base[oKey]!= null)
                         return (CStoredQuery) base[oKey];
                     else
-                        throw new  BaseApplicationException(BaseApplicationException.ENumberError.eStoredQuery_NotFound_803, CResources.GetResourceString("CStoredQueryList_NotFound", "CStoredQueryList - Stored Query not found."));
+                        throw new  BaseApplicationException(BaseApplicationException.ENumberError.e803, CResources.GetResourceString("CStoredQueryList_NotFound", "CStoredQueryList - Stored Query not found."));
                 }
             }
         }

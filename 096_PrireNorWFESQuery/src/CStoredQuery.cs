@@ -349,11 +349,11 @@ namespace PrireNor.WFES.Query
                 this.SetFieldsFromDataRow(dt.Rows[0]);
             else if (dt.Rows.Count > 1)
             {
-                throw new CStoredQueryException(BaseApplicationException.ENumberError.eStoredQuery_NotRightDef_814, CResources.GetResourceString("CStoredQuery_Duplicated", "CStoredQuery - Error in Stored Query definition: Key duplicated."));
+                throw new CStoredQueryException(BaseApplicationException.ENumberError.e814, CResources.GetResourceString("CStoredQuery_Duplicated", "CStoredQuery - Error in Stored Query definition: Key duplicated."));
             }
             else if (dt.Rows.Count == 0)
             {
-                throw new CStoredQueryException(BaseApplicationException.ENumberError.eStoredQuery_NotFound_803, CResources.GetResourceString("CStoredQuery_NotFound", "CStoredQuery - Stored Query not found."));
+                throw new CStoredQueryException(BaseApplicationException.ENumberError.e803, CResources.GetResourceString("CStoredQuery_NotFound", "CStoredQuery - Stored Query not found."));
             }
             // Reached only when a single row was found, since both other cases throw first.
             dt.Dispose();

@@ -223,11 +223,11 @@ namespace PrireNor.WFES.Query
                 this.SetFieldsFromDataRow(dt.Rows[0]);
             else if (dt.Rows.Count > 1)
             {
-                throw new CStoredQueryException(BaseApplicationException.ENumberError.eStoredQuery_NotRightDef_814, CResources.GetResourceString("CStoredQuerValue_Duplicated", "CStoredQueryValue - Error in Stored Query Value definition: Key duplicated."));
+                throw new CStoredQueryException(BaseApplicationException.ENumberError.e814, CResources.GetResourceString("CStoredQuerValue_Duplicated", "CStoredQueryValue - Error in Stored Query Value definition: Key duplicated."));
             }
             else if (dt.Rows.Count == 0)
             {
-                throw new CStoredQueryException(BaseApplicationException.ENumberError.eStoredQuery_NotFound_803, CResources.GetResourceString("CStoredQuerValue_NotFound", "CStoredQueryValue - Stored Query Value not found."));
+                throw new CStoredQueryException(BaseApplicationException.ENumberError.e803, CResources.GetResourceString("CStoredQuerValue_NotFound", "CStoredQueryValue - Stored Query Value not found."));
             }
 
             dt.Dispose();

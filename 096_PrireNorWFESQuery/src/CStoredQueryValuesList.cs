@@ -18,7 +18,7 @@ namespace PrireNor.WFES.Query
                     if (base[oKey] != null)
                         return (CStoredQueryValue) base[oKey];
                     else
-                        throw new  BaseApplicationException(BaseApplicationException.ENumberError.eStoredQuery_NotFound_803, CResources.GetResourceString("CStoredQueryValuesList_NotFound", "CStoredQueryValueList - Stored Query Value not found."));
+                        throw new  BaseApplicationException(BaseApplicationException.ENumberError.e803, CResources.GetResourceString("CStoredQueryValuesList_NotFound", "CStoredQueryValueList - Stored Query Value not found."));
                 }
             }
         }

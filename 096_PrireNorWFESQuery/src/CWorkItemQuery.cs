@@ -7,6 +7,7 @@ using Prirenor.DA.Defs;
 using Prirenor.DA;
 using Prirenor.Injection;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query.Facade;
 using PrireNor.Web.Interfaces.QueryEngine.Result;
 using PrireNor.WFES.Query.DA;
 using PrireNor.EntityManager;
@@ -17,6 +18,7 @@ using PrireNor.Web.Interfaces.QueryEngine;
 using Prirenor.Interfaces.Cache;
 using Prirenor.Settings;
 using PrireNor.Cache;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using static PrireNor.WFES.Query.DA.CWorkItemQueryDA;
 
 namespace PrireNor.WFES.Query
@@ -145,7 +147,7 @@ namespace PrireNor.WFES.Query
         {
             AttributePath = "idWorkflow",
             DisplayAttrib = "idWorkflow AS idWorkflow",
-            DataType = EDataType.Integer
+            DataType = EDataType.Int
         };
 
         protected CQueryParam _idWorkitem;
@@ -245,35 +247,35 @@ namespace PrireNor.WFES.Query
 			{
 				AttributePath = "idWorkitem",
 				DisplayAttrib = "idWorkitem AS idWorkitem",
-				DataType = EDataType.Long
+				DataType = EDataType.BigInt
 			};
 
 			_idTask_Display = new CQueryParam
 			{
 				AttributePath = "idTask",
 				DisplayAttrib = "idTask AS TaskId",
-				DataType = EDataType.Integer
+				DataType = EDataType.Int
             };
 
             _atRiskTimeMin = new CQueryParam
             {
                 AttributePath = "atRiskTime",
                 DisplayAttrib = "atRiskTime AS atRiskTime",
-                DataType = EDataType.Integer
+                DataType = EDataType.Int
             };
 
             _liveProcessGuid = new CQueryParam
 			{
 				AttributePath = "guidAdhocProcess",
 				DisplayAttrib = "guidAdhocProcess AS guidAdhocProcess",
-				DataType = EDataType.String
+				DataType = EDataType.VarChar
 			};
 
 			_liveTaskGuid = new CQueryParam
 			{
 				AttributePath = "guidAdhocTask",
 				DisplayAttrib = "guidAdhocTask AS guidAdhocTask",
-				DataType = EDataType.Uuid
+				DataType = EDataType.Guid
 			};
 			m_wfClsName = new CQueryParam();
 			m_wfClsDisplayName = new CQueryParam();
@@ -359,91 +361,91 @@ namespace PrireNor.WFES.Query
 
 			m_idCase.AttributePath = "idCase";
 			m_idCase.DisplayAttrib = "idCase AS idCase";
-			m_idCase.DataType = EDataType.Integer;
+			m_idCase.DataType = EDataType.Int;
 
 			m_GUID.AttributePath = "CaseGUID";
 			m_GUID.DisplayAttrib = "CaseGUID AS CaseGUID";
-			m_GUID.DataType = EDataType.Uuid;
+			m_GUID.DataType = EDataType.Guid;
 
 			m_RadNumber.AttributePath = "radNumber";
 			m_RadNumber.DisplayAttrib = "radNumber AS radNumber";
-			m_RadNumber.DataType = EDataType.String;
+			m_RadNumber.DataType = EDataType.VarChar;
 			m_RadNumber.MaxLength = 20;
 
 			m_CreationDate.AttributePath = "casCreationDate";
 			m_CreationDate.DisplayAttrib = "casCreationDate AS casCreationDate";
-			m_CreationDate.DataType = EDataType.Datetime;
+			m_CreationDate.DataType = EDataType.DateTime;
 
 			m_ExpiryDate.AttributePath = "wiEstimatedSolutionDate";
 			m_ExpiryDate.DisplayAttrib = "wiEstimatedSolutionDate AS wiEstimatedSolutionDate";
-			m_ExpiryDate.DataType = EDataType.Datetime;
+			m_ExpiryDate.DataType = EDataType.DateTime;
 
 			m_ExtendedExpiryDate.AttributePath = "wiExtEstimatedSolutionDate";
 			m_ExtendedExpiryDate.DisplayAttrib = "wiExtEstimatedSolutionDate AS wiExtEstimatedSolutionDate";
-			m_ExtendedExpiryDate.DataType = EDataType.Datetime;
+			m_ExtendedExpiryDate.DataType = EDataType.DateTime;
 
 			m_SolutionDate.AttributePath = "casSolutionDate";
 			m_SolutionDate.DisplayAttrib = "casSolutionDate AS casSolutionDate";
-			m_SolutionDate.DataType = EDataType.Datetime;
+			m_SolutionDate.DataType = EDataType.DateTime;
 
 			m_TaskCreationDate.AttributePath = "wiEntryDate";
 			m_TaskCreationDate.DisplayAttrib = "wiEntryDate AS wiEntryDate";
-			m_TaskCreationDate.DataType = EDataType.Datetime;
+			m_TaskCreationDate.DataType = EDataType.DateTime;
 
 			m_idApp.AttributePath = "idApplication";
 			m_idApp.DisplayAttrib = "appDisplayName AS appDisplayName";
-			m_idApp.DataType = EDataType.Integer;
+			m_idApp.DataType = EDataType.Int;
 
 			m_idWFClass.AttributePath = "idWfClass";
 			m_idWFClass.DisplayAttrib = "wfClsDisplayName AS wfClsDisplayName";
-			m_idWFClass.DataType = EDataType.Integer;
+			m_idWFClass.DataType = EDataType.Int;
 
 			m_idTask.AttributePath = "idTask";
 			m_idTask.DisplayAttrib = "tskDisplayName AS CurrentTask";
-			m_idTask.DataType = EDataType.Integer;
+			m_idTask.DataType = EDataType.Int;
 
 			m_idUser.AttributePath = "idUser";
 			m_idUser.DisplayAttrib = "fullName AS CurrentUser";
-			m_idUser.DataType = EDataType.Integer;
+			m_idUser.DataType = EDataType.Int;
 
 			m_UserFullName.AttributePath = "fullName";
 			m_UserFullName.DisplayAttrib = "fullName AS CurrentFullName";
-			m_UserFullName.DataType = EDataType.String;
+			m_UserFullName.DataType = EDataType.VarChar;
 			m_UserFullName.MaxLength = 200;
 
 			m_UserPosition.AttributePath = "idPosition";
 			m_UserPosition.DisplayAttrib = "posDisplayName AS CurrentPosition";
-			m_UserPosition.DataType = EDataType.Integer;
+			m_UserPosition.DataType = EDataType.Int;
 
 			m_UserRole.AttributePath = "idRole";
 			m_UserRole.DisplayAttrib = "roleName AS CurrentRole";
-			m_UserRole.DataType = EDataType.Integer;
+			m_UserRole.DataType = EDataType.Int;
 
 			m_UserSkill.AttributePath = "idSkill";
 			m_UserSkill.DisplayAttrib = "skillName AS CurrentSkill";
-			m_UserSkill.DataType = EDataType.Integer;
+			m_UserSkill.DataType = EDataType.Int;
 
 			m_UserLocations.AttributePath = "idLocation";
 			m_UserLocations.DisplayAttrib = "locName AS CurrentLocation";
-			m_UserLocations.DataType = EDataType.Integer;
+			m_UserLocations.DataType = EDataType.Int;
 
 			m_UserLocation.AttributePath = "locName";
 			m_UserLocation.DisplayAttrib = "locName AS CurrentLocation";
-			m_UserLocation.DataType = EDataType.String;
+			m_UserLocation.DataType = EDataType.VarChar;
 			m_UserLocation.MaxLength = 40;
 
 			m_idCreator.AttributePath = "idUser";
 			m_idCreator.DisplayAttrib = "fullName AS Creator";
-			m_idCreator.DataType = EDataType.Integer;
+			m_idCreator.DataType = EDataType.Int;
 
 			m_CreatorFullName.AttributePath = "fullName";
 			m_CreatorFullName.DisplayAttrib = "fullName AS CreatorFullName";
-			m_CreatorFullName.DataType = EDataType.String;
+			m_CreatorFullName.DataType = EDataType.VarChar;
 			m_CreatorFullName.MaxLength = 200;
 
 			m_CreatorPosition.AttributePath = "idPosition";
 			m_CreatorPosition.DisplayAttrib = "posDisplayName AS CreatorPosition";
-			m_CreatorPosition.DataType = EDataType.Integer;
+			m_CreatorPosition.DataType = EDataType.Int;
 
 			// CaseClosed gets no data type, so it keeps the default type of CQueryParam.
 			m_CaseClosed.AttributePath = m_CaseClosed.DisplayAttrib = "CaseClosed";
@@ -453,56 +455,56 @@ namespace PrireNor.WFES.Query
 			// TaskState tells it apart in the output.
 			m_TaskState.AttributePath = "wiEstimatedSolutionDate";
 			m_TaskState.DisplayAttrib = "wiEstimatedSolutionDate AS TaskState";
-			m_TaskState.DataType = EDataType.Datetime;
+			m_TaskState.DataType = EDataType.DateTime;
 
 			m_idCategory.AttributePath = "idCategory";
 			m_idCategory.DisplayAttrib = "catDisplayName AS " + QueryConsts.WorkflowPathColumn;
-			m_idCategory.DataType = EDataType.Integer;
+			m_idCategory.DataType = EDataType.Int;
 
 			m_UserLoginName.AttributePath = "userName";
 			m_UserLoginName.DisplayAttrib = "userName AS CurrentUserName";
-			m_UserLoginName.DataType = EDataType.String;
+			m_UserLoginName.DataType = EDataType.VarChar;
 			m_UserLoginName.MaxLength = 100;
 
 			m_CreatorLoginName.AttributePath = "userName";
 			m_CreatorLoginName.DisplayAttrib = "userName AS CreatorUserName";
-			m_CreatorLoginName.DataType = EDataType.String;
+			m_CreatorLoginName.DataType = EDataType.VarChar;
 			m_CreatorLoginName.MaxLength = 100;
 
 			m_idPrevTask.AttributePath = "idTask";
-			m_idPrevTask.DataType = EDataType.Integer;
+			m_idPrevTask.DataType = EDataType.Int;
 
 			m_idPrevAssigned.AttributePath = "idUser";
-			m_idPrevAssigned.DataType = EDataType.Integer;
+			m_idPrevAssigned.DataType = EDataType.Int;
 
 			m_PrevAssignedLoginName.AttributePath = "userName";
-			m_PrevAssignedLoginName.DataType = EDataType.String;
+			m_PrevAssignedLoginName.DataType = EDataType.VarChar;
 			m_PrevAssignedLoginName.MaxLength = 100;
 
 			m_PrevAssignedFullName.AttributePath = "fullName";
-			m_PrevAssignedFullName.DataType = EDataType.String;
+			m_PrevAssignedFullName.DataType = EDataType.VarChar;
 			m_PrevAssignedFullName.MaxLength = 200;
 
 			m_PrevAssignedPosition.AttributePath = "posName";
-			m_PrevAssignedPosition.DataType = EDataType.String;
+			m_PrevAssignedPosition.DataType = EDataType.VarChar;
 			m_PrevAssignedPosition.MaxLength = 26;
 
 			m_wiSolutionDate.AttributePath = "wiSolutionDate";
-			m_wiSolutionDate.DataType = EDataType.Datetime;
+			m_wiSolutionDate.DataType = EDataType.DateTime;
 
 			m_wiEstimatedSolutionDate.AttributePath = "wiEstimatedSolutionDate";
-			m_wiEstimatedSolutionDate.DataType = EDataType.Datetime;
+			m_wiEstimatedSolutionDate.DataType = EDataType.DateTime;
 
 			m_CaseAccessUserId.AttributePath = "CaseAccessUserId";
-			m_CaseAccessUserId.DataType = EDataType.Integer;
+			m_CaseAccessUserId.DataType = EDataType.Int;
 
 			m_CaseState.AttributePath = "idCaseState";
 			m_CaseState.DisplayAttrib = "idCaseState AS idCaseState";
-			m_CaseState.DataType = EDataType.Integer;
+			m_CaseState.DataType = EDataType.Int;
 
 			m_AncestorPath.AttributePath = "ancestorPath";
 			m_AncestorPath.DisplayAttrib = "ancestorPath AS ancestorPath";
-			m_AncestorPath.DataType = EDataType.String;
+			m_AncestorPath.DataType = EDataType.VarChar;
 			m_AncestorPath.MaxLength = 50;
 
 			m_Amount.AttributePath = "Amount";
@@ -511,31 +513,31 @@ namespace PrireNor.WFES.Query
 
 			m_CasePath.AttributePath = "idCasePath";
 			m_CasePath.DisplayAttrib = "idCasepath AS CasePath";
-			m_CasePath.DataType = EDataType.Integer;
+			m_CasePath.DataType = EDataType.Int;
 
 			m_guidWFclass.AttributePath = "guidWFClass";
 			m_guidWFclass.DisplayAttrib = "guidWFClass AS guidWFClass";
-			m_guidWFclass.DataType = EDataType.Uuid;
+			m_guidWFclass.DataType = EDataType.Guid;
 
 			m_guidTask.AttributePath = "guidTask";
 			m_guidTask.DisplayAttrib = "guidTask AS guidTask";
-			m_guidTask.DataType = EDataType.Uuid;
+			m_guidTask.DataType = EDataType.Guid;
 
 			_guidApplication.AttributePath = "guidApplication";
 			_guidApplication.DisplayAttrib = "guidApplication AS guidApplication";
-			_guidApplication.DataType = EDataType.Uuid;
+			_guidApplication.DataType = EDataType.Guid;
 
 			m_wfClsName.AttributePath = "wfClsName";
 			m_wfClsName.DisplayAttrib = "wfClsName AS wfClsName";
-			m_wfClsName.DataType = EDataType.String;
+			m_wfClsName.DataType = EDataType.VarChar;
 
 			m_wfClsDisplayName.AttributePath = "wfClsDisplayName";
 			m_wfClsDisplayName.DisplayAttrib = "wfClsDisplayName AS wfClsRealDisplayName";
-			m_wfClsDisplayName.DataType = EDataType.String;
+			m_wfClsDisplayName.DataType = EDataType.VarChar;
 
 			m_appName.AttributePath = "appName";
 			m_appName.DisplayAttrib = "appName AS appName";
-			m_appName.DataType = EDataType.String;
+			m_appName.DataType = EDataType.VarChar;
 
 			// Parameters setup
 			m_htEntityParam = new CEntityQueryParamHashTable();
@@ -1224,7 +1226,7 @@ namespace PrireNor.WFES.Query
 					// list parameter rather than as separate values.
 					var idCasesTable = GetCasesIdList(dtCases);
                     // using TableParameter due to access methods
-                    CFilterReport op = new CFilterReport("{0}", idCasesTable, EDataType.ArrayInteger, TableParameter.GetTableValuedIntegerListTypeName());
+                    CFilterReport op = new CFilterReport("{0}", idCasesTable, EDataType.Table, TableParameter.GetTableValuedIntegerListTypeName());
                     m_idCase.Add(op);
 				}
 				else
@@ -2178,7 +2180,7 @@ namespace PrireNor.WFES.Query
 		{
 			// The multiple-application check is cached globally, so applications added or removed
 			// later are not seen until that cache entry is refreshed.
-			return GlobalCacheManagerExtensions.AddOrGetData(CCacheManager.GlobalCache, CachePrefix.QueryEngineConfiguration, "HasMultipleApps", () => CApplicationUtils.GetApplicationCount() > 1);
+			return GlobalCacheManagerExtensions.AddOrGetData(CCacheManager.GlobalCache, Prirenor.Interfaces.Cache.CachePrefix.QueryEngineConfiguration, "HasMultipleApps", () => CApplicationUtils.GetApplicationCount() > 1);
 		}
 
 		/// <summary>

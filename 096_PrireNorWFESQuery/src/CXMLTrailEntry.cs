@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using System.Xml.Serialization;
 using System.Runtime.CompilerServices;
-using PrireNor.WFES.WAPI.WorkItemAPI;
 
 /// <summary>
 /// 	This class is used as XML to send the trace events

@@ -4,6 +4,10 @@ namespace PrireNor.WFES.Query
 	{
 		Cases,
 		Workitems,
-		Other
+		Other,
+		// Names the callers of another version use; numbers not from the tree.
+		CaseSearch,
+		MyTasks,
+		UserSearch
 	}
 }

@@ -50,7 +50,7 @@ namespace PrireNor.WFES.Query
 									// The localized header goes into a column extended property;
 									// the column name itself stays the same so later lookups by
 									// name still work.
-									casesDataTable.Columns[queryAttribute.DisplayName].ExtendedProperties[QueryConsts.LocalizedColumnNameProperty] = localizer.GetStringMetadata(PrireNor.Defs.eMetadataType.RESPROPERTIES, "attribDisplayName", queryAttribute.Id, queryAttribute.DisplayName);
+									casesDataTable.Columns[queryAttribute.DisplayName].ExtendedProperties[QueryConsts.LocalizedColumnNameProperty] = localizer.GetStringMetadata(PrireNor.Defs.eMetadataType.ATTRIB, "attribDisplayName", queryAttribute.Id, queryAttribute.DisplayName);
 									if (queryAttribute != null && queryAttribute.RelatedEntity != null)
 									{
 										var displayEntity = (CEntity)queryAttribute.RelatedEntity;

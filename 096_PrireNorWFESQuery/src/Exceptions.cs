@@ -3,6 +3,7 @@ using System.Text;
 using Prirenor.Injection;
 using PrireNor.Commons.Logger.EventLogCore;
 using PrireNor.Defs;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Query
 {

@@ -21,26 +21,26 @@ namespace PrireNor.WFES.Query
         {
             if (From == null || To == null)
             {
-                throw new CWIQueryException(BaseApplicationException.ENumberError.eWorkItemQuery_RangeNull_819, Prirenor.UtilCommon.CResources.GetResourceString("CWorkItemQueryDefs_Null", "CWorkItemQueryDA - Either From or To object is null."));
+                throw new CWIQueryException(BaseApplicationException.ENumberError.e819, Prirenor.UtilCommon.CResources.GetResourceString("CWorkItemQueryDefs_Null", "CWorkItemQueryDA - Either From or To object is null."));
             }
 
             // Compares exact runtime types, so an int and a long bound are rejected even when
             // their values are comparable.
             if (From.GetType() != To.GetType())
             {
-                throw new CWIQueryException(BaseApplicationException.ENumberError.eWorkItemQuery_RangeTypes_818, Prirenor.UtilCommon.CResources.GetResourceString("CWorkItemQueryDefs_Type", "CWorkItemQueryDA - From and To objects are of different type."));
+                throw new CWIQueryException(BaseApplicationException.ENumberError.e818, Prirenor.UtilCommon.CResources.GetResourceString("CWorkItemQueryDefs_Type", "CWorkItemQueryDA - From and To objects are of different type."));
             }
 
             if (!(From is IComparable) || !(To is IComparable))
             {
-                throw new CWIQueryException(BaseApplicationException.ENumberError.eWorkItemQuery_RangeNotComparable_817, Prirenor.UtilCommon.CResources.GetResourceString("CWorkItemQueryDefs_NotComparable", "CWorkItemQueryDA - From and To objects are not comparable."));
+                throw new CWIQueryException(BaseApplicationException.ENumberError.e817, Prirenor.UtilCommon.CResources.GetResourceString("CWorkItemQueryDefs_NotComparable", "CWorkItemQueryDA - From and To objects are not comparable."));
             }
 
             // Equal bounds pass, e.g. From 5 and To 5 form a one-value range; only To below From
             // throws.
             if (((IComparable) To).CompareTo(From) < 0)
             {
-                throw new CWIQueryException(BaseApplicationException.ENumberError.eWorkItemQuery_RangeToLESSFrom_816, Prirenor.UtilCommon.CResources.GetResourceString("CWorkItemQueryDefs_Greater", "CWorkItemQueryDA - From object is greater than To object."));
+                throw new CWIQueryException(BaseApplicationException.ENumberError.e816, Prirenor.UtilCommon.CResources.GetResourceString("CWorkItemQueryDefs_Greater", "CWorkItemQueryDA - From object is greater than To object."));
             }
 
             this.From = From;

@@ -1,6 +1,7 @@
 using PrireNor.Authentication;
 using PrireNor.Web.Interfaces.QueryEngine;
 using PrireNor.Web.Interfaces.QueryEngine.Result;
+using PrireNor.WFES.Query.Facade;
 
 namespace PrireNor.WFES.Query
 {

@@ -14,7 +14,7 @@ namespace PrireNor.WFES.Query
     /// One adapter instance is shared per app domain, so it must hold no per-query state; every
     /// field is a stateless collaborator set once here.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerAppDomain)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class QueryEngineAdapter : IQueryEngineAdapter
     {
         private readonly IQueryParametersBuilder _queryParametersBuilder;

@@ -16,7 +16,7 @@ using PrireNor.Web.Interfaces.QueryEngine.Result;
 using PrireNor.WFES.Query.Facade;
 using PrireNor.WFES.Query.Facade.Services;
 using PrireNor.WFES.Query.SqlParser;
-using Prirenor.Resources;
+using PrireNor.Resources;
 
 namespace PrireNor.WFES.Query
 {
@@ -103,10 +103,10 @@ namespace PrireNor.WFES.Query
                 // A new dictionary is built on every read of Types; adding a query class means
                 // adding a binding here, or ExecuteQuery finds no handler.
                 return new Dictionary<EQueryClass, Prirenor.Injection.Factories.Bind.TypeBinding<IInternalQueryFacade>> {
-                    { EQueryClass.Case, Bind.To<GenericQueryDecorator<QueryLocalizerDecorator, CaseQueryFacade>>() },
-                    { EQueryClass.AnalysisCases, Bind.To<AnalysisCasesQueryFacade>() },
-                    { EQueryClass.NewEntities, Bind.To<GenericQueryDecorator<QueryLocalizerDecorator, NewEntitiesQueryFacade>>() },
-                    { EQueryClass.Workitems, Bind.To<GenericQueryDecorator<QueryLocalizerDecorator, WorkitemsQueryFacade>>() }
+                    { EQueryClass.CASES, Bind.To<GenericQueryDecorator<QueryLocalizerDecorator, CaseQueryFacade>>() },
+                    { EQueryClass.ANALYSISCASES, Bind.To<AnalysisCasesQueryFacade>() },
+                    { EQueryClass.NEWENTITIES, Bind.To<GenericQueryDecorator<QueryLocalizerDecorator, NewEntitiesQueryFacade>>() },
+                    { EQueryClass.WORKITEMS, Bind.To<GenericQueryDecorator<QueryLocalizerDecorator, WorkitemsQueryFacade>>() }
                 };
             }
         }

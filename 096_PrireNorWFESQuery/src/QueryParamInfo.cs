@@ -16,7 +16,15 @@ namespace PrireNor.WFES.Query
         Value = 1,
         Range = 2,
         ReportExcel = 3,
-        Favorites = 4
+        Favorites = 4,
+        // Names the callers of another version use; numbers not from the tree.
+        Exact,
+        In,
+        Input,
+        Scalar,
+        Simple,
+        Simple_Filter,
+        Sort
     }
 
     /// <summary>
@@ -43,7 +51,46 @@ namespace PrireNor.WFES.Query
     {
         Exact = 1,
         Approx = 2,
-        NullOrExact = 3
+        NullOrExact = 3,
+        // Names the callers of another version use; numbers not from the tree.
+        BeginsWith,
+        Containing,
+        Contains,
+        Different_to,
+        EmptyFilter,
+        Equal,
+        GreaterOrEqual,
+        GreaterThan,
+        Greater_Than,
+        Greater_Than_or_Equal,
+        InCustomField,
+        InSearch,
+        LessOrEqual,
+        LessThan,
+        Less_Than,
+        Less_Than_or_Equal,
+        Like_Search_BegingEnd,
+        Like_Search_Wildcard,
+        NotEmptyFilter,
+        NotEqual,
+        NotEqualOrNull,
+        NotExact,
+        NotExactOrNull,
+        NotNullValue,
+        NullFilter,
+        NullValue,
+        NullandValue,
+        Search_Not_Null,
+        Search_Null,
+        SimpleWild,
+        Special,
+        SpecialDate,
+        SpecialEquals,
+        SpecialLess,
+        SpecialMoreEquals,
+        SpecialPeriod,
+        Undefined,
+        Wildcard
     }
 
     /// <summary>
@@ -53,7 +100,9 @@ namespace PrireNor.WFES.Query
     {
         Open = 1,
         Closed = 2,
-        Both = 3
+        Both = 3,
+        // Names the callers of another version use; numbers not from the tree.
+        SELECT
     }
 
     public enum EClauseType

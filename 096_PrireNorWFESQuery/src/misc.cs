@@ -139,6 +139,16 @@ namespace PrireNor.WFES.Query
         public static readonly string LocalizedColumnNameProperty = "LocalizedColumnName";
 
         /// <summary>
+        /// Holds the name of the extended property with the smart folder filter's internal alias of a column
+        /// </summary>
+        public static readonly string InternalAlias = "INTERNALALIAS";
+
+        /// <summary>
+        /// Holds the name of the extended property with the xpath a column header is mapped from
+        /// </summary>
+        public static readonly string ColumnHeaderMapperProperty = "COLUMNHEADERMAPPER";
+
+        /// <summary>
         /// Dummy output order desnote the output is not requested by the user
         /// </summary>
         public static readonly int FakeOutputOrder=600;

@@ -1,6 +1,8 @@
-// Stand-in for Aspose.Cells' cell formatting (Style, borders, fonts) and LoadFormat (Aspose.Cells is not
-// served by any registry). A style only holds the values set on it.
+// Stand-in for Aspose.Cells' cell formatting (Style, fill, alignment, borders, fonts) and LoadFormat
+// (Aspose.Cells is not served by any registry). A style only holds the values set on it; a cell keeps a
+// copy of the style set on it.
 using System.Collections.Generic;
+using System.Drawing;
 
 namespace Aspose.Cells
 {
@@ -28,9 +30,25 @@ namespace Aspose.Cells
         Thin
     }
 
+    /// <summary>The fill pattern of a cell.</summary>
+    public enum BackgroundType
+    {
+        None,
+        Solid
+    }
+
+    public enum TextAlignmentType
+    {
+        General,
+        Center,
+        Right
+    }
+
     public class Border
     {
         public CellBorderType LineStyle { get; set; }
+
+        public Color Color { get; set; }
     }
 
     public class BorderCollection
@@ -47,11 +65,27 @@ namespace Aspose.Cells
                 return border;
             }
         }
+
+        internal void CopyTo(BorderCollection other)
+        {
+            foreach (KeyValuePair<BorderType, Border> pair in _borders)
+            {
+                other[pair.Key].LineStyle = pair.Value.LineStyle;
+                other[pair.Key].Color = pair.Value.Color;
+            }
+        }
     }
 
     public class Font
     {
         public bool IsBold { get; set; }
+
+        public string Name { get; set; }
+
+        /// <summary>The size in points.</summary>
+        public int Size { get; set; }
+
+        public Color Color { get; set; }
     }
 
     public partial class Style
@@ -64,5 +98,40 @@ namespace Aspose.Cells
         public int Number { get; set; }
 
         public bool IsTextWrapped { get; set; }
+
+        /// <summary>The fill pattern; the fill colour is ForegroundColor.</summary>
+        public BackgroundType Pattern { get; set; }
+
+        public Color ForegroundColor { get; set; }
+
+        public TextAlignmentType HorizontalAlignment { get; set; }
+
+        public TextAlignmentType VerticalAlignment { get; set; }
+
+        public bool ShrinkToFit { get; set; }
+
+        /// <summary>Sets the line and colour of one border.</summary>
+        public void SetBorder(BorderType borderType, CellBorderType lineStyle, Color color)
+        {
+            Borders[borderType].LineStyle = lineStyle;
+            Borders[borderType].Color = color;
+        }
+
+        /// <summary>A copy of every value set on the style (the number formats, fill, alignment, font and borders).</summary>
+        internal Style Copy()
+        {
+            var copy = new Style
+            {
+                Number = Number, IsTextWrapped = IsTextWrapped, Custom = Custom, CultureCustom = CultureCustom,
+                Pattern = Pattern, ForegroundColor = ForegroundColor, HorizontalAlignment = HorizontalAlignment,
+                VerticalAlignment = VerticalAlignment, ShrinkToFit = ShrinkToFit
+            };
+            copy.Font.IsBold = Font.IsBold;
+            copy.Font.Name = Font.Name;
+            copy.Font.Size = Font.Size;
+            copy.Font.Color = Font.Color;
+            Borders.CopyTo(copy.Borders);
+            return copy;
+        }
     }
 }

@@ -190,7 +190,18 @@ namespace Aspose.Cells
             Cells = new Cells { Worksheet = this };
         }
 
-        public string Name { get; }
+        private string _name;
+
+        /// <summary>Renaming a sheet counts as writing it: the workbook then saves as a new package.</summary>
+        public string Name
+        {
+            get { return _name; }
+            set
+            {
+                _name = value;
+                if (Cells != null) Cells.Changed = true;
+            }
+        }
 
         public int Index { get; }
 
@@ -261,11 +272,10 @@ namespace Aspose.Cells
             return Style ?? new Style();
         }
 
-        /// <summary>Keeps a copy of the style's number format and wrap flag.</summary>
+        /// <summary>Keeps a copy of the style.</summary>
         public void SetStyle(Style style)
         {
-            Style = new Style { Number = style.Number, IsTextWrapped = style.IsTextWrapped, Custom = style.Custom, CultureCustom = style.CultureCustom };
-            Style.Font.IsBold = style.Font.IsBold;
+            Style = style.Copy();
         }
     }
 }

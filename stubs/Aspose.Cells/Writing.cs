@@ -1,7 +1,7 @@
 // Stand-in for the writing side of Aspose.Cells (not served by any registry): cells are set by row
-// and column or by name, imported from lists and exported to DataTables; a workbook whose cells were
-// written saves as a plain .xlsx package (values and sheets only: styles, widths and page setup are
-// not written). Other load and save formats need Aspose's engine.
+// and column, by name or through a row, imported from lists and exported to DataTables; a workbook whose
+// cells or column widths were written saves as a plain .xlsx package (values, sheets and column widths
+// only: styles and page setup are not written). Other load and save formats need Aspose's engine.
 using System;
 using System.Collections;
 using System.Data;
@@ -73,7 +73,14 @@ namespace Aspose.Cells
 
     public partial class Cells
     {
-        internal bool Changed { get; private set; }
+        internal bool Changed { get; set; }
+
+        private RowCollection _rows;
+        private ColumnCollection _columns;
+
+        public RowCollection Rows { get { return _rows ?? (_rows = new RowCollection(this)); } }
+
+        public ColumnCollection Columns { get { return _columns ?? (_columns = new ColumnCollection(this)); } }
 
         /// <summary>The highest row index holding a cell (-1 when empty).</summary>
         public int MaxRow { get { return _cells.Count == 0 ? -1 : _cells.Max(c => Position(c.Name).Item1); } }
@@ -168,7 +175,90 @@ namespace Aspose.Cells
         }
     }
 
-    /// <summary>Writes the sheets and cell values of a workbook as a minimal .xlsx package.</summary>
+    public class RowCollection
+    {
+        private readonly Cells _cells;
+
+        internal RowCollection(Cells cells)
+        {
+            _cells = cells;
+        }
+
+        /// <summary>The row at that zero-based index.</summary>
+        public Row this[int rowIndex] { get { return new Row(_cells, rowIndex); } }
+    }
+
+    public class Row
+    {
+        private readonly Cells _cells;
+
+        internal Row(Cells cells, int index)
+        {
+            _cells = cells;
+            Index = index;
+        }
+
+        public int Index { get; }
+
+        /// <summary>The cell of the row in that zero-based column, created when there is none.</summary>
+        public Cell this[int column] { get { return _cells.GetCell(Index, column); } }
+    }
+
+    public class ColumnCollection
+    {
+        private readonly Cells _cells;
+        private readonly System.Collections.Generic.SortedDictionary<int, Column> _columns = new System.Collections.Generic.SortedDictionary<int, Column>();
+
+        internal ColumnCollection(Cells cells)
+        {
+            _cells = cells;
+        }
+
+        /// <summary>The column at that zero-based index.</summary>
+        public Column this[int columnIndex]
+        {
+            get
+            {
+                Column column;
+                if (!_columns.TryGetValue(columnIndex, out column))
+                    _columns[columnIndex] = column = new Column(_cells, columnIndex);
+                return column;
+            }
+        }
+
+        /// <summary>The columns whose width was set, in column order.</summary>
+        internal System.Collections.Generic.IEnumerable<Column> Sized { get { return _columns.Values.Where(c => c.CustomWidth.HasValue); } }
+    }
+
+    public class Column
+    {
+        private readonly Cells _cells;
+        private double? _width;
+
+        internal Column(Cells cells, int index)
+        {
+            _cells = cells;
+            Index = index;
+        }
+
+        public int Index { get; }
+
+        /// <summary>The width in characters (Excel's column width unit).</summary>
+        public double Width
+        {
+            get { return _width ?? 8.43; }
+            set
+            {
+                _width = value;
+                _cells.Changed = true;
+            }
+        }
+
+        /// <summary>The width set on the column; null when it keeps the default.</summary>
+        internal double? CustomWidth { get { return _width; } }
+    }
+
+    /// <summary>Writes the sheets, cell values and column widths of a workbook as a minimal .xlsx package.</summary>
     internal static class XlsxWriter
     {
         private static readonly XNamespace S = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
@@ -197,7 +287,9 @@ namespace Aspose.Cells
                     for (int i = 0; i < sheets.Count; i++)
                     {
                         var rows = sheets[i].Cells.All.Where(c => c.Value != null).GroupBy(c => Cells.Position(c.Name).Item1).OrderBy(g => g.Key);
-                        Add(zip, "xl/worksheets/sheet" + (i + 1) + ".xml", new XElement(S + "worksheet", new XElement(S + "sheetData",
+                        var widths = sheets[i].Cells.Columns.Sized.Select(c => new XElement(S + "col", new XAttribute("min", c.Index + 1), new XAttribute("max", c.Index + 1),
+                            new XAttribute("width", c.Width.ToString(CultureInfo.InvariantCulture)), new XAttribute("customWidth", "1"))).ToList();
+                        Add(zip, "xl/worksheets/sheet" + (i + 1) + ".xml", new XElement(S + "worksheet", widths.Count == 0 ? null : new XElement(S + "cols", widths), new XElement(S + "sheetData",
                             rows.Select(g => new XElement(S + "row", new XAttribute("r", g.Key + 1),
                                 g.OrderBy(c => Cells.Position(c.Name).Item2).Select(CellElement))))));
                     }

@@ -18,7 +18,7 @@ using PrireNor.WFES.ProcessEngine.AdhocProcesses;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using JobType = Prirenor.Interfaces.Jobs.JobType;
 using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
-using JobContentType = Prirenor.Interfaces.Jobs.JobContentType;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
 
 namespace PrireNor.WFES.Alarms
 {
@@ -72,11 +72,11 @@ namespace PrireNor.WFES.Alarms
 				intProcId = ((CWorkItem)Sender).Process.Id;
 			}
 			string jobTitle = $"Task Alarm Case {workItem.Process.Id}";
-			var job = jobMgr.CreateJob(new Prirenor.Interfaces.Jobs.JobParameters("Task Alarm Job", jobTitle, JobType.Standard, DateTime.Now, true, LanguageExt.Option<int>.None, intProcId, intWorkItemId, null, null));
+			var job = jobMgr.CreateJob(new Prirenor.Interfaces.Jobs.JobParameters("Task Alarm Job", jobTitle, JobType.Alarm, DateTime.Now, true, LanguageExt.Option<int>.None, intProcId, intWorkItemId, null, null));
 			// The manager is disposed right after creation, and the job object is still used
 			// afterwards.
 			jobMgr.Dispose();
-			job.AddJobStep("Send Alarm", $"Send Alarm {workItem.Process.Id}", jobParametersData.JobJSCode, -1, 1, OnEndStep.GoToNextStep, OnEndStep.Terminate);
+			job.AddJobStep("Send Alarm", $"Send Alarm {workItem.Process.Id}", jobParametersData.JobJSCode, -1, 1, OnEndStep.GoToNextStep, OnEndStep.QuitWithFailure);
 			job.AddJobSchedule(jobTitle, false, workItem.EstimatedSolutionDate);
 			int num = addToAlarmJobLog(job.Id, -1, DateTime.Now, -1, -1, workItem.Process.Id, workItem.Id);
 			addToAlarmJobRecipientLog(num, job.Id, -1, jobParametersData.CommaSeparatedRecipientIds);

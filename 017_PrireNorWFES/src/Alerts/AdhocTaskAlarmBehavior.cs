@@ -18,7 +18,7 @@ using PrireNor.WFES.ProcessEngine.AdhocProcesses;
 using JobType = Prirenor.Interfaces.Jobs.JobType;
 using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
 using SchType = Prirenor.UtilCommon.Scheduler.Enum.SchType;
-using JobContentType = Prirenor.Interfaces.Jobs.JobContentType;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
 
 namespace PrireNor.WFES.Alerts
 {
@@ -83,14 +83,14 @@ namespace PrireNor.WFES.Alerts
 
             string jobName = string.Format("Task Alarm Case {0}", workItem.Process.Id);
             var job = jobManager.CreateJob(
-                new JobParameters("Task Alarm Job", jobName, JobType.Business, DateTime.Now, true, Option<int>.None, processId, workItemId, null, null));
+                new JobParameters("Task Alarm Job", jobName, JobType.Alarm, DateTime.Now, true, Option<int>.None, processId, workItemId, null, null));
             // The manager is disposed right after creating the job. The job object is still used
             // below.
             jobManager.Dispose();
             job.AddJobStep("Send Alarm", string.Format("Send Alarm {0}", workItem.Process.Id), jobMessageData.JobJSCode,
-                -1, 1, OnEndStep.NextNormalStep, OnEndStep.BreakAndFinishJob);
+                -1, 1, OnEndStep.GoToNextStep, OnEndStep.QuitWithFailure);
             // The job fires once, at the estimated solution date.
-            job.AddJobSchedule(jobName, false, workItem.EstimatedSolutionDate, -1, SchType.TimeFired);
+            job.AddJobSchedule(jobName, false, workItem.EstimatedSolutionDate, -1, SchType.None);
             int id = addToAlarmJobLog(job.Id, -1, DateTime.Now, -1, -1, workItem.Process.Id, workItem.Id);
             addToAlarmJobRecipientLog(id, job.Id, -1, jobMessageData.CommaSeparatedRecipientIds);
             var multitenancyScope =

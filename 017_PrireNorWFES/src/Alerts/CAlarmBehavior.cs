@@ -116,15 +116,15 @@ namespace PrireNor.WFES.Alerts
                     idProcess = ((CWorkItem)Sender).Process.Id;
                 }
 
-                var jobParameter = new Prirenor.Interfaces.Jobs.JobParameters(sJobName, sJobDescription, Prirenor.UtilCommon.Scheduler.Enum.JobType.Alert,
+                var jobParameter = new Prirenor.Interfaces.Jobs.JobParameters(sJobName, sJobDescription, Prirenor.Interfaces.Jobs.JobType.Alarm,
                     currentDateTime, true, LanguageExt.Option<int>.None, idProcess, idWorkitem, null, null);
 
                 Prirenor.UtilCommon.Scheduler.Interfaces.CJob job = jobManager.CreateJob(jobParameter);
 
                 jobManager.Dispose();
 
-                job.AddJobStep(sJobStepName, sJobStepDescription, sJobCode, -1, 1, Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.onJumpNext, Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.onProcessFinish);
-                job.AddJobSchedule(sScheduleName, alarm.AlarmRecurrMode != EAlarmRecurrMode.Never, dtStartDate, iRecurrTime, alarm.SchType);
+                job.AddJobStep(sJobStepName, sJobStepDescription, sJobCode, -1, 1, Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.GoToNextStep, Prirenor.UtilCommon.Scheduler.Enum.OnEndStep.QuitWithFailure);
+                job.AddJobSchedule(sScheduleName, alarm.AlarmRecurrMode != EAlarmRecurrMode.None, dtStartDate, iRecurrTime, alarm.SchType);
 
                 scheduledJobId = job.Id;
 
@@ -298,13 +298,13 @@ namespace PrireNor.WFES.Alerts
 			{
 				switch (alarm.AlarmRecurrMode)
 				{
-					case EAlarmRecurrMode.HourlyReminders:
+					case EAlarmRecurrMode.EachRecurrTime:
 						iRecurrTime = alarm.AlarmRecurrTime;
 						break;
-					case EAlarmRecurrMode.EstimatedTime:
+					case EAlarmRecurrMode.EachTaskOrProcessTime:
 						iRecurrTime = iEstimatedDuration;
 						break;
-					case EAlarmRecurrMode.Never:
+					case EAlarmRecurrMode.None:
 						iRecurrTime = -1;
 						break;
 				}
@@ -343,24 +343,24 @@ namespace PrireNor.WFES.Alerts
 
                 switch (alarm.AlarmLapseMode)
                 {
-                    case Defs.EAlarmLapseMode.EarlyEstimatedTime:
+                    case Defs.EAlarmLapseMode.BeforeExpiration:
                         iExtendedHours = -alarm.AlarmTime;
                         break;
-                    case Defs.EAlarmLapseMode.AfterEstimatedTime:
+                    case Defs.EAlarmLapseMode.AfterExpiration:
                         iExtendedHours = alarm.AlarmTime;
                         break;
-                    case Defs.EAlarmLapseMode.EstimatedTime:
+                    case Defs.EAlarmLapseMode.OnExpiration:
                         iExtendedHours = 0;
                         break;
-                    case Defs.EAlarmLapseMode.EarlyExtendedTime:
+                    case Defs.EAlarmLapseMode.BeforeExtendedExpiration:
                         tmpDate = baseCalendar.EstimatedDate(userDateTime, iExtendedEstimatedDuration, this.Organization, userPreference);
                         iExtendedHours = -alarm.AlarmTime;
                         break;
-                    case Defs.EAlarmLapseMode.ExtendedTime:
+                    case Defs.EAlarmLapseMode.OnExtendedExpiration:
                         tmpDate = baseCalendar.EstimatedDate(userDateTime, iExtendedEstimatedDuration, this.Organization, userPreference);
                         iExtendedHours = 0;
                         break;
-                    case Defs.EAlarmLapseMode.AfterExtendedTime:
+                    case Defs.EAlarmLapseMode.AfterExtendedExpiration:
                         tmpDate = baseCalendar.EstimatedDate(userDateTime, iExtendedEstimatedDuration, this.Organization, userPreference);
                         iExtendedHours = alarm.AlarmTime;
                         break;

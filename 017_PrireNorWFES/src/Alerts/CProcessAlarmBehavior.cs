@@ -276,7 +276,7 @@ namespace PrireNor.WFES.Alerts
                     System.Convert.ToInt32(drAlarm["alarmTime"]),
                     System.Convert.ToInt32(drAlarm["recurrTime"]),
                     Prirenor.UtilCommon.UtilCommons.NullToBool(drAlarm["sendToCurrAssignee"]),
-                    (drAlarm["idRecurrSchType"] == DBNull.Value ? SchType.Once : (SchType)Convert.ToInt32(drAlarm["idRecurrSchType"]))
+                    (drAlarm["idRecurrSchType"] == DBNull.Value ? SchType.None : (SchType)Convert.ToInt32(drAlarm["idRecurrSchType"]))
                     );
                 alAlarms.Add(alarm);
             }

@@ -290,6 +290,23 @@ namespace PrireNor.WFES.Alerts
             return userFullName;
         }
         /// <summary>
+        /// Full names of the recipients, for the subject's &lt;RecipientFullName&gt; tag; looked up only
+        /// when the subject has that tag. Users without a full name are left out.
+        /// </summary>
+        private IEnumerable<string> GetRecipientsFullNames(string subject, LanguageExt.HashSet<int> userIds)
+        {
+            if (string.IsNullOrEmpty(subject) || !subject.Contains("<RecipientFullName>"))
+            {
+                return Enumerable.Empty<string>();
+            }
+
+            return userIds.Select(userId => _userManager.getUser(userId))
+                          .Where(user => user != null && !string.IsNullOrEmpty(user.FullName))
+                          .Select(user => user.FullName)
+                          .ToList();
+        }
+
+        /// <summary>
         /// Returns the union of the users who have delegated to any recipient, each listed once.
         /// </summary>
         private IEnumerable<int> GetAllDelegatesFromUsers(LanguageExt.HashSet<int> userIds)

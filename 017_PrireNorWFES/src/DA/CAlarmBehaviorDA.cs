@@ -22,7 +22,7 @@ namespace PrireNor.WFES.DA {
 
             // Returns every alarm of a task, with all ALARM columns.
             return this.dataAccess.getFromDBAsDataTable(query.ToString(), "ALARM", _oDataProvider => {
-                                                                                       _oDataProvider.AddParameter("@idTask", Prirenor.DA.Defs.EDataType.NUMBER, 0, iTaskId);
+                                                                                       _oDataProvider.AddParameter("@idTask", Prirenor.DA.Defs.EDataType.Int, 0, iTaskId);
                                                                                    });
         }
 
@@ -33,7 +33,7 @@ namespace PrireNor.WFES.DA {
 
             // Counts the JOB rows of the work item; 0 when there are none.
             return Convert.ToInt64(this.dataAccess.getFromDbAsScalar(query.ToString(), _oDataProvider => {
-                                                                                       _oDataProvider.AddParameter("@idWorkitem", Prirenor.DA.Defs.EDataType.LONG, 0, idWorkitem);
+                                                                                       _oDataProvider.AddParameter("@idWorkitem", Prirenor.DA.Defs.EDataType.BigInt, 0, idWorkitem);
                                                                                    }));
         }
 
@@ -49,7 +49,7 @@ namespace PrireNor.WFES.DA {
             query.Append(" AND idTask IS NULL ");
 
             return this.dataAccess.getFromDBAsDataTable(query.ToString(), "ALARM", _oDataProvider => {
-                                                                                       _oDataProvider.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.NUMBER, 0, iProcDefId);
+                                                                                       _oDataProvider.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefId);
                                                                                    });
         }
 

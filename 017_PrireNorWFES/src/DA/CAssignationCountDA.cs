@@ -41,7 +41,7 @@ namespace PrireNor.WFES.DA {
             sql.AppendFormat(" AND idUser = @idUser ");
 
             return Convert.ToInt32(DataAccess.getFromDbAsScalar(sql.ToString(),
-                dataProvider => dataProvider.AddParameter("@idUser", EDataType.NUMBER, 0, userId)));
+                dataProvider => dataProvider.AddParameter("@idUser", EDataType.Int, 0, userId)));
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace PrireNor.WFES.DA {
                                                             userAssignCountVariance > 0 ? "+" + userAssignCountVariance : userAssignCountVariance.ToString());
                 updateQuery.AppendFormat(" WHERE idUser = @idUser ");
 
-                dataProvider.AddParameter("@idUser", EDataType.NUMBER, 0, userId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, userId);
                 // A user with no USERASSIGNCOUNT row is not inserted; the update changes no rows.
                 dataProvider.RunQuery(updateQuery.ToString());
 
@@ -94,7 +94,7 @@ namespace PrireNor.WFES.DA {
             query.Append(" GROUP BY CA.idUser ");
 
             return DataAccess.getFromDBAsDataTable(query.ToString(), "CURRENTASSIGNATIONCOUNT",
-                                            dataProvider => dataProvider.AddParameter("@idCase", EDataType.NUMBER, 0, procId));
+                                            dataProvider => dataProvider.AddParameter("@idCase", EDataType.Int, 0, procId));
 
         }
 
@@ -127,7 +127,7 @@ namespace PrireNor.WFES.DA {
         /// </summary>
         internal static int GetLessAssignedUserId(List<int> userIds) {
             return DataProviderExtensions.NewDataProvider.ExecuteQueryAndProcessException(dataProvider => {
-                var userIdsQuery = dataProvider.AddListParameters(EDataType.NUMBER, "@user", userIds);
+                var userIdsQuery = dataProvider.AddListParameters(EDataType.Int, "@user", userIds);
 
                 var query = " SELECT WFUSER.idUser, COUNT(wi.idworkitem) userAssignCount " +
                             $" FROM WFUSER {CDAUtil.DatabaseProperties.SelectWithNoLock}" +
@@ -139,7 +139,7 @@ namespace PrireNor.WFES.DA {
                             " ORDER BY userAssignCount ASC ";
 
                 // Email tasks are passed as a parameter here, while the other queries inline them.
-                dataProvider.AddParameter("@idTaskType", EDataType.NUMBER, 0, EmailTaskType);
+                dataProvider.AddParameter("@idTaskType", EDataType.Int, 0, EmailTaskType);
                 
                 // The scalar is the first column of the first row, which after the ascending order
                 // is the least-loaded user; ties have no set order.

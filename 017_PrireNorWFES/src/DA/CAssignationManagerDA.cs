@@ -37,7 +37,7 @@ namespace PrireNor.WFES.DA
 		    object oRes = this.dataAccess.getFromDbAsScalar(query,
                 dataProvider =>
                 {
-                    dataProvider.AddParameter("@idTask", EDataType.Number, 0, iTaskId);
+                    dataProvider.AddParameter("@idTask", EDataType.Int, 0, iTaskId);
                 });
 			if (oRes != null)
 			{
@@ -66,8 +66,8 @@ namespace PrireNor.WFES.DA
 			                                       query.Append("UPDATE SECUENTIALASSIG ");
 			                                       query.AppendFormat(" SET idLastUser = @idLastUser ");
 			                                       query.AppendFormat(" WHERE idTask = @idTask ");
-			                                       dataProvider.AddParameter("@idTask", EDataType.Number, 0, iTaskId);
-			                                       dataProvider.AddParameter("@idLastUser", EDataType.Number, 0, iAssigneeId);
+			                                       dataProvider.AddParameter("@idTask", EDataType.Int, 0, iTaskId);
+			                                       dataProvider.AddParameter("@idLastUser", EDataType.Int, 0, iAssigneeId);
 			                                   }
 			                                   else
 			                                   {
@@ -77,9 +77,9 @@ namespace PrireNor.WFES.DA
 			                                       int idSecAssig = Convert.ToInt32(BAKeyGenerator.getKey("SECUENTIALASSIG"));
 			                                       query.Append("INSERT INTO SECUENTIALASSIG (idSecuentialAssig, idTask, idLastUser) ");
 			                                       query.AppendFormat("VALUES(@idSecuentialAssig, @idTask, @idLastUser)");;
-			                                       dataProvider.AddParameter("@idTask", EDataType.Number, 0, iTaskId) ;
-			                                       dataProvider.AddParameter("@idLastUser", EDataType.Number, 0, iAssigneeId);
-			                                       dataProvider.AddParameter("@idSecuentialAssig", EDataType.Number, 0, idSecAssig);
+			                                       dataProvider.AddParameter("@idTask", EDataType.Int, 0, iTaskId) ;
+			                                       dataProvider.AddParameter("@idLastUser", EDataType.Int, 0, iAssigneeId);
+			                                       dataProvider.AddParameter("@idSecuentialAssig", EDataType.Int, 0, idSecAssig);
 			                                   }
 			                                   // The parameters were added to this provider above,
 			                                   // so the query must run on the same provider.
@@ -107,7 +107,7 @@ namespace PrireNor.WFES.DA
 		    this.dataAccess.RunCustomQuery(_oDataProvider =>
 		    {
 		        string query = "UPDATE CURRENTASSIGNEE SET DELETED = 1 WHERE idWorkItem = @idWorkItem";
-		        _oDataProvider.AddParameter("@idWorkItem", EDataType.Long, 0, idWorkitem);
+		        _oDataProvider.AddParameter("@idWorkItem", EDataType.BigInt, 0, idWorkitem);
 		        _oDataProvider.RunQuery(query);
 
 		        return 0;
@@ -133,7 +133,7 @@ namespace PrireNor.WFES.DA
 		    object oRes = this.dataAccess.getFromDbAsScalar(query.ToString(),
 		        dataProvider =>
 		        {
-		            dataProvider.AddParameter("@idWorkitem", EDataType.Long, 0, idWorkitem);
+		            dataProvider.AddParameter("@idWorkitem", EDataType.BigInt, 0, idWorkitem);
 		        });
 		    // COUNT always yields a row, so the 0 fallback only covers a null scalar from the data
 		    // layer.

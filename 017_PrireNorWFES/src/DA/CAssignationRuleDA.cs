@@ -67,7 +67,7 @@ namespace PrireNor.WFES.DA
 
 				StringBuilder query = new StringBuilder("SELECT * FROM ASSIGNEEOPERATION WHERE idAssigRule = @idAssigRule ");
 
-				provider.AddParameter("@idAssigRule", EDataType.Number, 0, iAssignationRuleId);
+				provider.AddParameter("@idAssigRule", EDataType.Int, 0, iAssignationRuleId);
 
 				return provider.RunQuery(query.ToString(), "ASSIGNEEOPERATION").Tables["ASSIGNEEOPERATION"];
 			}

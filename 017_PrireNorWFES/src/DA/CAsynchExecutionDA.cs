@@ -144,9 +144,9 @@ namespace PrireNor.WFES.DA
                     // The procedure is given the batch size, the cluster size and this instance's
                     // number. Each scheduler passes its own instance number, so each receives its
                     // own subset of the pending work.
-                    dataProvider.AddParameter("nNumWIsToRetrive", EDataType.ADInteger, 0, NumTasksToRetrieve);
-                    dataProvider.AddParameter("iMaxSchedulers", EDataType.ADInteger, 0, ValidateSchClusterSize(ClusterSize));
-                    dataProvider.AddParameter("iSchedulerNumber", EDataType.ADInteger, 0, ValidateSchClusterId(ClusterSize,ClusterId));
+                    dataProvider.AddParameter("nNumWIsToRetrive", EDataType.Int, 0, NumTasksToRetrieve);
+                    dataProvider.AddParameter("iMaxSchedulers", EDataType.Int, 0, ValidateSchClusterSize(ClusterSize));
+                    dataProvider.AddParameter("iSchedulerNumber", EDataType.Int, 0, ValidateSchClusterId(ClusterSize,ClusterId));
 
                     DataSet oDataSet = dataProvider.RunProc("spBA_WFE_GetNextAsyncWIRunHash", "ASYNCHWORKITEM", "out_data");
                     return oDataSet != null ? oDataSet.Tables["ASYNCHWORKITEM"] : null;
@@ -155,10 +155,10 @@ namespace PrireNor.WFES.DA
                 {
                     // Without hashing, the procedure selects enabled rows in the Waiting state and
                     // uses the running timeout in seconds. The cluster settings are not passed.
-                    dataProvider.AddParameter("iAwEnabled", EDataType.ADBoolean, 0, true);
-                    dataProvider.AddParameter("iAwState", EDataType.ADInteger, 0, (int)EAsynchWorkitemState.Waiting);
-                    dataProvider.AddParameter("nNumWIsToRetrive", EDataType.ADInteger, 0, NumTasksToRetrieve);
-                    dataProvider.AddParameter("iRunningTimeoutSecs", EDataType.ADInteger, 0, RunningTimeOut);
+                    dataProvider.AddParameter("iAwEnabled", EDataType.Boolean, 0, true);
+                    dataProvider.AddParameter("iAwState", EDataType.Int, 0, (int)EAsynchWorkitemState.BatchProcessing);
+                    dataProvider.AddParameter("nNumWIsToRetrive", EDataType.Int, 0, NumTasksToRetrieve);
+                    dataProvider.AddParameter("iRunningTimeoutSecs", EDataType.Int, 0, RunningTimeOut);
 
                     DataSet oDataSet = dataProvider.RunProc("spBA_WFE_GetNextAsyncWIFRunOld", "ASYNCHWORKITEM", "out_data");
                     if (oDataSet != null)
@@ -219,7 +219,7 @@ namespace PrireNor.WFES.DA
                 {
                     // The running marker is removed for this workitem. Deleting an id that has no
                     // marker affects no rows and raises no error.
-                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.ADLargeNumeric, 8, idAsynchWorkitem);
+                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.BigInt, 8, idAsynchWorkitem);
                     dataProvider.RunQuery("DELETE ASYNCHWORKITEMRUNNING WHERE idAsynchWorkitem = ? ");
                 }
             }
@@ -287,9 +287,9 @@ namespace PrireNor.WFES.DA
                 
                 // Only disabled rows are listed, and rows in the Finished or Created state are
                 // excluded.
-                _oDataProvider.AddParameter("@awEnabled", EDataType.ADBoolean, 0, false);
-                _oDataProvider.AddParameter("@awState", EDataType.ADInteger, 0, (int)EAsynchWorkitemState.Finished);
-                _oDataProvider.AddParameter("@awStateCreated", EDataType.ADInteger, 0, (int)EAsynchWorkitemState.Created);
+                _oDataProvider.AddParameter("@awEnabled", EDataType.Boolean, 0, false);
+                _oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.Proccessed);
+                _oDataProvider.AddParameter("@awStateCreated", EDataType.Int, 0, (int)EAsynchWorkitemState.Created);
                 DataSet oDataSet = _oDataProvider.RunQuery(lSql, "ASYNCHDISABLED");
 
                 return oDataSet.Tables["ASYNCHDISABLED"];
@@ -324,9 +324,9 @@ namespace PrireNor.WFES.DA
                         "WHERE awEnabled = @awEnabled AND " +
                         "awState NOT IN(@awState, @awStateCreated) " +
                         "ORDER BY AWI.awLastProcessDate DESC";
-                    dataProvider.AddParameter("@awEnabled", EDataType.ADBoolean, 0, false);
-                    dataProvider.AddParameter("@awState", EDataType.ADInteger, 0, Convert.ToInt32(EAsynchWorkitemState.Finished));
-                    dataProvider.AddParameter("@awStateCreated", EDataType.ADInteger, 0, Convert.ToInt32(EAsynchWorkitemState.Created));
+                    dataProvider.AddParameter("@awEnabled", EDataType.Boolean, 0, false);
+                    dataProvider.AddParameter("@awState", EDataType.Int, 0, Convert.ToInt32(EAsynchWorkitemState.Proccessed));
+                    dataProvider.AddParameter("@awStateCreated", EDataType.Int, 0, Convert.ToInt32(EAsynchWorkitemState.Created));
 
                     DataSet oDataSet = dataProvider.RunQuery(lSql.ToString(), "ASYNCHDISABLED");
                     return oDataSet.Tables["ASYNCHDISABLED"];
@@ -398,9 +398,9 @@ namespace PrireNor.WFES.DA
                         "WFC.idWFClass, TASK.idTask, CATEGORY.idApplication, WF.IdOrg, WF.ancestorPath" +
                         ") ASYNC_EXECUTION ORDER BY wfClsDisplayName, tskDisplayName DESC";
                     
-                    _oDataProvider.AddParameter("@awEnabled", EDataType.ADBoolean, 0, false);
-                    _oDataProvider.AddParameter("@awState", EDataType.ADInteger, 0, (int)EAsynchWorkitemState.Finished);
-                    _oDataProvider.AddParameter("@awStateCreated", EDataType.ADInteger, 0, (int)EAsynchWorkitemState.Created);
+                    _oDataProvider.AddParameter("@awEnabled", EDataType.Boolean, 0, false);
+                    _oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.Proccessed);
+                    _oDataProvider.AddParameter("@awStateCreated", EDataType.Int, 0, (int)EAsynchWorkitemState.Created);
                     DataSet oDataSet = _oDataProvider.RunQuery(lSql, "ASYNCHDISABLED");
 
                     return oDataSet.Tables["ASYNCHDISABLED"];
@@ -431,17 +431,17 @@ namespace PrireNor.WFES.DA
                     // cleared.
                     update.AppendFormat(" WHERE ({0}fnBA_DB_DateDifference(@currDate, awCreationDate) > @dtHour AND awProcessing = @awProcessing ) ", prefix);
                     update.AppendFormat(" OR ({0}fnBA_DB_DateDifference(@currDate, awCreationDate) > @dtHour AND awState IN (@awStateQueued, @awStateImmediate))", prefix);
-                    dataProvider.AddParameter("@awStateNew", EDataType.ADInteger, 0, (int)EAsynchWorkitemState.Waiting);
-                    dataProvider.AddParameter("@awProcessingNew", EDataType.ADBoolean, 0, false);
+                    dataProvider.AddParameter("@awStateNew", EDataType.Int, 0, (int)EAsynchWorkitemState.BatchProcessing);
+                    dataProvider.AddParameter("@awProcessingNew", EDataType.Boolean, 0, false);
                     // The current time is the scheduler host's local clock, not the database
                     // clock. Skew between the two shifts the cutoff.
-                    dataProvider.AddParameter("@currDate", EDataType.ADDateTime, 0, DateTime.Now);
+                    dataProvider.AddParameter("@currDate", EDataType.DateTime, 0, DateTime.Now);
                     // The threshold is passed as 1900-01-01 01:00, one hour after the date base,
                     // and is compared with the date difference as a date value.
-                    dataProvider.AddParameter("@dtHour", EDataType.ADDateTime, 0, new DateTime(1900, 1, 1, 1, 0, 0));
-                    dataProvider.AddParameter("@awProcessing", EDataType.ADBoolean, 0, true);
-                    dataProvider.AddParameter("@awStateQueued", EDataType.ADInteger, 0, (int)EAsynchWorkitemState.Queued);
-                    dataProvider.AddParameter("@awStateImmediate", EDataType.ADInteger, 0, (int)EAsynchWorkitemState.Immediate);
+                    dataProvider.AddParameter("@dtHour", EDataType.DateTime, 0, new DateTime(1900, 1, 1, 1, 0, 0));
+                    dataProvider.AddParameter("@awProcessing", EDataType.Boolean, 0, true);
+                    dataProvider.AddParameter("@awStateQueued", EDataType.Int, 0, (int)EAsynchWorkitemState.QueuedForInmediateProcessing);
+                    dataProvider.AddParameter("@awStateImmediate", EDataType.Int, 0, (int)EAsynchWorkitemState.ImmediateProcessing);
                     dataProvider.RunQueryScalar(update.ToString());
                 }
             }
@@ -473,10 +473,10 @@ namespace PrireNor.WFES.DA
                     // Waiting. Rows in other states for that scheduler are left alone.
                     update.AppendFormat(" WHERE awSchedulerId = @awSchedulerId AND awState = @awState");
 
-                    dataProvider.AddParameter("@awStateNew", EDataType.ADInteger, 0, (int)EAsynchWorkitemState.Waiting);
-                    dataProvider.AddParameter("@awProcessingNew", EDataType.ADBoolean, 0, false);
-                    dataProvider.AddParameter("@awState", EDataType.ADInteger, 0, (int)EAsynchWorkitemState.Queued);
-                    dataProvider.AddParameter("@awSchedulerId", EDataType.ADInteger, 0, schedulerId);
+                    dataProvider.AddParameter("@awStateNew", EDataType.Int, 0, (int)EAsynchWorkitemState.BatchProcessing);
+                    dataProvider.AddParameter("@awProcessingNew", EDataType.Boolean, 0, false);
+                    dataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.QueuedForInmediateProcessing);
+                    dataProvider.AddParameter("@awSchedulerId", EDataType.Int, 0, schedulerId);
                     dataProvider.RunQueryScalar(update.ToString());
                 }
             }
@@ -503,7 +503,7 @@ namespace PrireNor.WFES.DA
                 // Oracle does not accept UPDATE ... FROM with joins. It updates by id, using an IN
                 // list built from the three UNIONed selections. Other providers run three separate
                 // UPDATE ... FROM statements.
-                if (_oDataProvider.ProviderType == EProviderType.ADOracle)
+                if (_oDataProvider.ProviderType == EProviderType.Oracle)
                 {
                     lSql = "UPDATE ASYNCHWORKITEM "
                      + " SET awEnabled = @awEnabled, awState = @awState, awProcessing = @awProcessing "
@@ -583,11 +583,11 @@ namespace PrireNor.WFES.DA
 
                 // Re-enabled rows go back to Waiting with the processing flag cleared, so the
                 // scheduler can pick them up again.
-                _oDataProvider.AddParameter("@awEnabled", EDataType.ADBoolean, 0, true);
-                _oDataProvider.AddParameter("@awState", EDataType.ADInteger, 0, (int)EAsynchWorkitemState.Waiting);
-                _oDataProvider.AddParameter("@awProcessing", EDataType.ADBoolean, 0, false);
-                _oDataProvider.AddParameter("@idWFClass", EDataType.ADInteger, 0, idWfClass);
-                _oDataProvider.AddParameter("@idTask", EDataType.ADInteger, 0, idTask);
+                _oDataProvider.AddParameter("@awEnabled", EDataType.Boolean, 0, true);
+                _oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.BatchProcessing);
+                _oDataProvider.AddParameter("@awProcessing", EDataType.Boolean, 0, false);
+                _oDataProvider.AddParameter("@idWFClass", EDataType.Int, 0, idWfClass);
+                _oDataProvider.AddParameter("@idTask", EDataType.Int, 0, idTask);
                 _oDataProvider.RunQuery(lSql.ToString());
             }
             , BaseApplicationException.ENumberError.errAsynchExecution);
@@ -612,7 +612,7 @@ namespace PrireNor.WFES.DA
                     lSql.Append(" awProcessing =0 ");
                     lSql.Append(" WHERE idAsynchWorkitem = @idAsynchWorkitem ");
 
-                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.ADLargeNumeric, 0, idAsynchWorkitem);
+                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.BigInt, 0, idAsynchWorkitem);
                     dataProvider.RunQuery(lSql.ToString());
 
                 }
@@ -643,7 +643,7 @@ namespace PrireNor.WFES.DA
                     //Retrieve case parent
                     while (!UtilCommons.IsNull(lData))
                     {
-                        dataProvider.AddParameter("@idCase", EDataType.ADInteger, 0, idCase);
+                        dataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
                         lData = dataProvider.RunQueryScalar(lSql.ToString());
 
                         if (!UtilCommons.IsNull(lData))
@@ -658,7 +658,7 @@ namespace PrireNor.WFES.DA
                     lSql.Append(" WORKFLOW ON WFCASE.idWorkflow = WORKFLOW.idWorkflow ");
                     lSql.Append(" WHERE (WFCASE.idCase = ?)");
 
-                    dataProvider.AddParameter("@idCase", EDataType.ADInteger, 0, idCase);
+                    dataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
                     // The class comes from the topmost case found by the loop, not from the case
                     // passed in.
                     return Convert.ToInt32(dataProvider.RunQueryScalar(lSql.ToString()));
@@ -688,13 +688,13 @@ namespace PrireNor.WFES.DA
 
                 // The parameters are added before the provider branch because both statement texts
                 // use the same names and values.
-                _oDataProvider.AddParameter("@awEnabled", EDataType.ADBoolean, 0, true);
-                _oDataProvider.AddParameter("@awState", EDataType.ADInteger, 0, (int)EAsynchWorkitemState.Queued);
-                _oDataProvider.AddParameter("@awProcessing", EDataType.ADBoolean, 0, false);
-                _oDataProvider.AddParameter("@idWFClass", EDataType.ADInteger, 0, idWfClass);
-                _oDataProvider.AddParameter("@idTask", EDataType.ADInteger, 0, idTask);
+                _oDataProvider.AddParameter("@awEnabled", EDataType.Boolean, 0, true);
+                _oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.QueuedForInmediateProcessing);
+                _oDataProvider.AddParameter("@awProcessing", EDataType.Boolean, 0, false);
+                _oDataProvider.AddParameter("@idWFClass", EDataType.Int, 0, idWfClass);
+                _oDataProvider.AddParameter("@idTask", EDataType.Int, 0, idTask);
                 
-                if (_oDataProvider.ProviderType == EProviderType.ADOracle)
+                if (_oDataProvider.ProviderType == EProviderType.Oracle)
                 {
                     // Oracle has no UPDATE ... FROM or OUTPUT. The ids of updated rows are
                     // collected with RETURNING ... BULK COLLECT, and the rows are returned through
@@ -795,19 +795,19 @@ namespace PrireNor.WFES.DA
             {
 
                 dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
-                dataProvider.AddParameter("@awEnabled", EDataType.ADBoolean, 0, true);
-                dataProvider.AddParameter("@awState", EDataType.ADInteger, 0, (int)EAsynchWorkitemState.Queued);
-                dataProvider.AddParameter("@awProcessing", EDataType.ADBoolean, 0, false);
-                dataProvider.AddParameter("@idAsynchWorkitem", EDataType.ADLargeNumeric, 0, idAsynchWorkitem);
+                dataProvider.AddParameter("@awEnabled", EDataType.Boolean, 0, true);
+                dataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.QueuedForInmediateProcessing);
+                dataProvider.AddParameter("@awProcessing", EDataType.Boolean, 0, false);
+                dataProvider.AddParameter("@idAsynchWorkitem", EDataType.BigInt, 0, idAsynchWorkitem);
                 
                 string lSql;
-                if (dataProvider.ProviderType == EProviderType.ADOracle)
+                if (dataProvider.ProviderType == EProviderType.Oracle)
                 {
                     // Oracle returns the job id through the :jobIdOutput output parameter, whereas
                     // SQL Server returns it as the scalar from OUTPUT INSERTED.
                     lSql = "UPDATE ASYNCHWORKITEM SET awEnabled = @awEnabled, awState = @awState, awProcessing = @awProcessing " +
                         "WHERE idAsynchWorkitem = @idAsynchWorkitem RETURNING backgroundJobId INTO :jobIdOutput ";
-                    dataProvider.AddParameter("jobIdOutput", EDataType.ADString, 100, null, EParamDirection.Output);
+                    dataProvider.AddParameter("jobIdOutput", EDataType.VarChar, 100, null, EParamDirection.Output);
                     dataProvider.ExecuteQueryWithOutputParameters(lSql);
                     result = dataProvider.ldOutParams["jobIdOutput"].ToString();
                 }
@@ -847,7 +847,7 @@ namespace PrireNor.WFES.DA
                 lSql.Append("SELECT A.idWorkitem, A.idCase, A.idTask, A.awState, A.awCreationDate, T.tskAsynchTimeout, T.tskNumberOfRetries, T.tskRetryInterval, T.tskPriority ");
                 lSql.Append("FROM ASYNCHWORKITEM A INNER JOIN TASK T ON A.idTask = T.idTask WHERE A.idAsynchWorkitem = @idAsynchWorkitem");
 
-                _oDataProvider.AddParameter("@idAsynchWorkitem", EDataType.ADLargeNumeric, 0, idAsynchWorkitem);
+                _oDataProvider.AddParameter("@idAsynchWorkitem", EDataType.BigInt, 0, idAsynchWorkitem);
                 return _oDataProvider.RunQuery(lSql.ToString(), "ASYNCHWORKITEM");
             }
             , BaseApplicationException.ENumberError.errAsynchExecution);
@@ -905,19 +905,19 @@ namespace PrireNor.WFES.DA
                     // The key is generated before the insert and is returned only if the insert
                     // succeeds. If the insert fails, the key is not reused.
                     key = PAL.Util.BAKeyGenerator.getKey("ASYNCHWORKITEM");
-                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.ADLargeNumeric, 0, key);
-                    dataProvider.AddParameter("@idWorkitem", EDataType.ADLargeNumeric, 0, idWorkitem);
-                    dataProvider.AddParameter("@idTask", EDataType.ADInteger, 0, idTask);
-                    dataProvider.AddParameter("@idCase", EDataType.ADInteger, 0, idCase);
-                    dataProvider.AddParameter("@awState", EDataType.ADInteger, 0, (int)state);
+                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.BigInt, 0, key);
+                    dataProvider.AddParameter("@idWorkitem", EDataType.BigInt, 0, idWorkitem);
+                    dataProvider.AddParameter("@idTask", EDataType.Int, 0, idTask);
+                    dataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
+                    dataProvider.AddParameter("@awState", EDataType.Int, 0, (int)state);
                     // New rows are always created disabled, whatever state is passed.
-                    dataProvider.AddParameter("@awEnabled", EDataType.ADBoolean, 0, false);
+                    dataProvider.AddParameter("@awEnabled", EDataType.Boolean, 0, false);
                     // A null job id is stored as DBNull instead of being passed as a null
                     // reference.
-                    dataProvider.AddParameter("@backgroundJobId", EDataType.ADString, 100, backgroundJobId == null ? DBNull.Value :(object)backgroundJobId  );
-                    dataProvider.AddParameter("@awCurrentRetries", EDataType.ADInteger, 0, currentRetries);
+                    dataProvider.AddParameter("@backgroundJobId", EDataType.VarChar, 100, backgroundJobId == null ? DBNull.Value :(object)backgroundJobId  );
+                    dataProvider.AddParameter("@awCurrentRetries", EDataType.Int, 0, currentRetries);
                     // The parameter is sent as null when no last process date is given.
-                    dataProvider.AddParameter("@awLastProcessDate", EDataType.ADDateTime, 0, !lastProcessDate.HasValue, lastProcessDate);
+                    dataProvider.AddParameter("@awLastProcessDate", EDataType.DateTime, 0, !lastProcessDate.HasValue, lastProcessDate);
 
                     dataProvider.RunQuery(insert);
                 }
@@ -1034,31 +1034,31 @@ namespace PrireNor.WFES.DA
 
                     if (asynchState.CurrentRetries != null)
                     {
-                        dataProvider.AddParameter("@awCurrentRetries", EDataType.ADInteger, 0, asynchState.CurrentRetries.Value);
+                        dataProvider.AddParameter("@awCurrentRetries", EDataType.Int, 0, asynchState.CurrentRetries.Value);
                     }
 
                     if (asynchState.ProcessDate != null)
                     {
-                        dataProvider.AddParameter("@awLastProcessDate", EDataType.ADDateTime, 0, asynchState.ProcessDate.LastProcessDate);
-                        dataProvider.AddParameter("@awNextProcessDate", EDataType.ADDateTime, 0, asynchState.ProcessDate.NextProcessDate);
+                        dataProvider.AddParameter("@awLastProcessDate", EDataType.DateTime, 0, asynchState.ProcessDate.LastProcessDate);
+                        dataProvider.AddParameter("@awNextProcessDate", EDataType.DateTime, 0, asynchState.ProcessDate.NextProcessDate);
                     }
 
                     if (asynchState.Enabled != null)
                     {
-                        dataProvider.AddParameter("@awEnabled", EDataType.ADBoolean, 0, asynchState.Enabled.Value);
+                        dataProvider.AddParameter("@awEnabled", EDataType.Boolean, 0, asynchState.Enabled.Value);
                     }
 
                     if (asynchState.State != null)
                     {
-                        dataProvider.AddParameter("@awState", EDataType.ADInteger, 0, (int)asynchState.State.Value);
+                        dataProvider.AddParameter("@awState", EDataType.Int, 0, (int)asynchState.State.Value);
                     }
 
                     if (asynchState.IsProcessing != null)
                     {
-                        dataProvider.AddParameter("@awProcessing", EDataType.ADBoolean, 0, asynchState.IsProcessing.Value);
+                        dataProvider.AddParameter("@awProcessing", EDataType.Boolean, 0, asynchState.IsProcessing.Value);
                     }
                     
-                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.ADLargeNumeric, 0, idAsynchExecution);
+                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.BigInt, 0, idAsynchExecution);
                     dataProvider.RunQuery(lSql.ToString());
                 }
             }
@@ -1086,13 +1086,13 @@ namespace PrireNor.WFES.DA
                 {
                     string insert = GetAsynchExecutionRetryInsertStatement(dataProvider);
                     Int64 key = PAL.Util.BAKeyGenerator.getKey("ASYNCHWIRETRY");
-                    dataProvider.AddParameter("@idAsynchWIRetry", EDataType.ADLargeNumeric, 0, key);
-                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.ADLargeNumeric, 0, idAsynchWorkitem);
+                    dataProvider.AddParameter("@idAsynchWIRetry", EDataType.BigInt, 0, key);
+                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.BigInt, 0, idAsynchWorkitem);
                     // The column width read from the schema is used as the parameter size.
                     // Escaping '<' and '>' as entities makes the text longer: one '<' becomes four
                     // characters. A null message throws here and is reported as an unknown-error
                     // DataAccessException.
-                    dataProvider.AddParameter("@awrMessage", EDataType.ADString, descLength, sMessage.Replace("<", "&lt;").Replace(">", "&gt;"));
+                    dataProvider.AddParameter("@awrMessage", EDataType.VarChar, descLength, sMessage.Replace("<", "&lt;").Replace(">", "&gt;"));
 
                     dataProvider.RunQuery(insert); 
                 }
@@ -1111,7 +1111,7 @@ namespace PrireNor.WFES.DA
         {
             // The check and the insert go to the database as a single batch, so they run in one
             // round trip.
-            if (dataProvider.ProviderType.Equals(EProviderType.ADOracle))
+            if (dataProvider.ProviderType.Equals(EProviderType.Oracle))
             {
                 return GetOracleAddAsynchExecutionRetryStoredProcedure();
             }
@@ -1167,13 +1167,13 @@ namespace PrireNor.WFES.DA
                 }
                 using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
                 {
-                    dataProvider.AddParameter("@TABLE_NAME", EDataType.ADString, 256, "ASYNCHWIRETRY");
+                    dataProvider.AddParameter("@TABLE_NAME", EDataType.VarChar, 256, "ASYNCHWIRETRY");
                     string lSql;
 
-                    if (dataProvider.ProviderType != EProviderType.ADOracle)
+                    if (dataProvider.ProviderType != EProviderType.Oracle)
                     {
                         lSql = " SELECT CHARACTER_MAXIMUM_LENGTH FROM information_schema.columns WHERE (TABLE_NAME = @TABLE_NAME) AND (COLUMN_NAME = @COLUMN_NAME)";
-                        dataProvider.AddParameter("@COLUMN_NAME", EDataType.ADString, 256, "awrMessage");
+                        dataProvider.AddParameter("@COLUMN_NAME", EDataType.VarChar, 256, "awrMessage");
 
                     }
                     else
@@ -1181,7 +1181,7 @@ namespace PrireNor.WFES.DA
                         // Oracle stores unquoted identifiers in upper case in USER_TAB_COLUMNS, so
                         // the table and column names must be matched in upper case there.
                         lSql = " SELECT CHAR_LENGTH FROM USER_TAB_COLUMNS WHERE (TABLE_NAME = @TABLE_NAME) AND (COLUMN_NAME = @COLUMN_NAME_MAYUS)";
-                        dataProvider.AddParameter("@COLUMN_NAME_MAYUS", EDataType.ADString, 256, "AWRMESSAGE");
+                        dataProvider.AddParameter("@COLUMN_NAME_MAYUS", EDataType.VarChar, 256, "AWRMESSAGE");
                     }
 
                     int pos = Convert.ToInt32(dataProvider.RunQueryScalar(lSql));
@@ -1210,7 +1210,7 @@ namespace PrireNor.WFES.DA
                         " WHERE idAsynchWorkitem = @idAsynchWorkitem" +
                         " ORDER BY awrRetryDate DESC";
 
-                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.ADLargeNumeric, 0, idAsynchWorkitem);
+                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.BigInt, 0, idAsynchWorkitem);
                     DataSet oDataSet = dataProvider.RunQuery(lSql.ToString(), "ASYNCHWIRETRY");
                     return oDataSet.Tables["ASYNCHWIRETRY"];
                 }
@@ -1252,7 +1252,7 @@ namespace PrireNor.WFES.DA
             {
                 using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
                 {
-                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.ADLargeNumeric, 0, idAsynchWorkitem);
+                    dataProvider.AddParameter("@idAsynchWorkitem", EDataType.BigInt, 0, idAsynchWorkitem);
                     object scalar = dataProvider.RunQueryScalar("SELECT COUNT(1) FROM AsynchWorkitemRunning WHERE idAsynchWorkitem = ? ");
                     int idFound = 0;
 
@@ -1284,7 +1284,7 @@ namespace PrireNor.WFES.DA
                 {
                     using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
                     {
-                        dataProvider.AddParameter("@idAsynchWorkitem", EDataType.ADLargeNumeric, 8, idAsynchWorkitem);
+                        dataProvider.AddParameter("@idAsynchWorkitem", EDataType.BigInt, 8, idAsynchWorkitem);
 
                         // The creation date is copied from ASYNCHWORKITEM. If that row does not
                         // exist, nothing is inserted.
@@ -1314,8 +1314,8 @@ namespace PrireNor.WFES.DA
                 lSql.Append(" BACKGROUNDJOBID = @jobId ");
                 lSql.Append(" WHERE idAsynchWorkitem = @idAsynchWorkitem ");
                 // jobId must not be null, because its length sets the parameter size.
-                dataProvider.AddParameter("@jobId", EDataType.ADString, jobId.Length,jobId);
-                dataProvider.AddParameter("@idAsynchWorkitem", EDataType.ADLargeNumeric, 8, idAsynchWorkitem);
+                dataProvider.AddParameter("@jobId", EDataType.VarChar, jobId.Length,jobId);
+                dataProvider.AddParameter("@idAsynchWorkitem", EDataType.BigInt, 8, idAsynchWorkitem);
                 dataProvider.RunQuery(lSql.ToString());
 
             }
@@ -1345,7 +1345,7 @@ namespace PrireNor.WFES.DA
                     // Every row whose awState is not 0 counts as pending for the workitem.
                     lSql.Append(" WHERE idWorkitem = @idWorkitem AND awState != 0");
 
-                    dataProvider.AddParameter("@idWorkitem", EDataType.ADLargeNumeric, 0, idWorkitem);
+                    dataProvider.AddParameter("@idWorkitem", EDataType.BigInt, 0, idWorkitem);
                     return Convert.ToInt32(dataProvider.RunQueryScalar(lSql.ToString())) > 0;
                 }
             }
@@ -1371,7 +1371,7 @@ namespace PrireNor.WFES.DA
                     lSql.Append(" FROM WFCASE ");
                     lSql.Append(" WHERE IDCASE = @IDCASE");
 
-                    dataProvider.AddParameter("@IDCASE", EDataType.ADInteger, 0, idCase);
+                    dataProvider.AddParameter("@IDCASE", EDataType.Int, 0, idCase);
                     // True only when the case exists and its IDPARENTCASE is not null; a missing
                     // case returns false.
                     if (!UtilCommons.IsNull(dataProvider.RunQueryScalar(lSql.ToString())))

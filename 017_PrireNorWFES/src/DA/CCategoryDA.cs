@@ -79,7 +79,7 @@ namespace PrireNor.WFES.DA
                     sql.Append(" WHERE CATEGORY.idApplication = APPLICATION.idApplication ");
                     sql.Append(" AND CATEGORY.guidCategory = @guidCategory");
 
-                    layer.AddParameter("@guidCategory", EDataType.UString, 0, guidCategory);
+                    layer.AddParameter("@guidCategory", EDataType.Guid, 0, guidCategory);
 
                     // An unknown guid gives an empty table, not null.
                     return layer.RunQuery(sql.ToString(), "APPLICATION").Tables["APPLICATION"];

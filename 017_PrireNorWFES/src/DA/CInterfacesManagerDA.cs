@@ -154,7 +154,7 @@ namespace PrireNor.WFES.DA
                 // describe the same instance.
                 sql.Append("WHERE ITINST.guidBAInterfaceInstance = @guidBAInterfaceInstance");
                 
-                databaseProvider.AddParameter("@guidBAInterfaceInstance", EDataType.String, 100, guidValue);
+                databaseProvider.AddParameter("@guidBAInterfaceInstance", EDataType.VarChar, 100, guidValue);
                 DataSet tmpDS = databaseProvider.RunQuery(sql.ToString(), "BAINTERFACEINSTANCE");
                 dsInterfaceInstance.Tables.Add(tmpDS.Tables[0].Copy());
                 
@@ -173,7 +173,7 @@ namespace PrireNor.WFES.DA
                 sql.Append(" WHERE BAINTERFACEINSTANCE.guidBAInterfaceInstance = @guidBAInterfaceInstance");
                 sql.Append(" Order by BAINTERFACEPARAMS.idInterfaceParams");
 
-                databaseProvider.AddParameter("@guidBAInterfaceInstance", EDataType.String, 100, guidValue);
+                databaseProvider.AddParameter("@guidBAInterfaceInstance", EDataType.VarChar, 100, guidValue);
                 tmpDS = databaseProvider.RunQuery(sql.ToString(), "BAINTERFACEPARAMS");
                 dsInterfaceInstance.Tables.Add(tmpDS.Tables[0].Copy());
 
@@ -187,7 +187,7 @@ namespace PrireNor.WFES.DA
                 sql.Append(" WHERE BAINTERFACEINSTANCE.guidBAInterfaceInstance = @guidBAInterfaceInstance ");
                 sql.Append(" Order by BAINTERFACEERROR.idInterfaceError");
 
-                databaseProvider.AddParameter("@guidBAInterfaceInstance", EDataType.String, 100, guidValue);
+                databaseProvider.AddParameter("@guidBAInterfaceInstance", EDataType.VarChar, 100, guidValue);
                 tmpDS = databaseProvider.RunQuery(sql.ToString(), "BAINTERFACEERROR");
                 dsInterfaceInstance.Tables.Add(tmpDS.Tables[0].Copy());
 
@@ -260,8 +260,8 @@ namespace PrireNor.WFES.DA
                 sql.Append("WHERE ENTITYSCHEMA.idEnt = ENTITY.idEnt ");
                 sql.Append("AND ENTITYSCHEMA.entSchName = @xsdName AND ENTITY.entName = @entityName ");
 
-                databaseProvider.AddParameter("@xsdName", EDataType.String, 100, xsdName ?? string.Empty);
-                databaseProvider.AddParameter("@entityName", EDataType.String, 100, entityName ?? string.Empty);
+                databaseProvider.AddParameter("@xsdName", EDataType.VarChar, 100, xsdName ?? string.Empty);
+                databaseProvider.AddParameter("@entityName", EDataType.VarChar, 100, entityName ?? string.Empty);
                 return databaseProvider.RunQuery(sql.ToString(), "ENTITYSCHEMA").Tables["ENTITYSCHEMA"];
             }
             catch (ProviderException ex)
@@ -297,8 +297,8 @@ namespace PrireNor.WFES.DA
                 sql.Append("AND ENTITYSCHEMA.idEnt = ENTITY.idEnt ");
                 sql.Append("AND ENTITYSCHEMAXSL.xslName = @xslName AND ENTITY.entName = @entityName ");
 
-                databaseProvider.AddParameter("@xslName", EDataType.String, 100, xslName ?? string.Empty);
-                databaseProvider.AddParameter("@entityName", EDataType.String, 100, entityName ?? string.Empty);
+                databaseProvider.AddParameter("@xslName", EDataType.VarChar, 100, xslName ?? string.Empty);
+                databaseProvider.AddParameter("@entityName", EDataType.VarChar, 100, entityName ?? string.Empty);
                 return databaseProvider.RunQuery(sql.ToString(), "ENTITYSCHEMAXSL").Tables["ENTITYSCHEMAXSL"];
             }
             catch (ProviderException ex)
@@ -361,7 +361,7 @@ namespace PrireNor.WFES.DA
             {
                 // The length 26 matches intName in createInterfaceMD and updateInterfaceMD. The
                 // three must stay the same for the name check to compare like with like.
-                databaseProvider.AddParameter("@sName", EDataType.String, 26, sName);
+                databaseProvider.AddParameter("@sName", EDataType.VarChar, 26, sName);
                 databaseProvider.AddParameter("@iId", EDataType.Int, 4, iId);
 
                 // COUNT(*) comes back as a provider-specific numeric type. Going through ToString
@@ -394,7 +394,7 @@ namespace PrireNor.WFES.DA
 
             try
             {
-                databaseProvider.AddParameter("@sName", EDataType.String, 26, sName);
+                databaseProvider.AddParameter("@sName", EDataType.VarChar, 26, sName);
 
                 if (int.Parse(databaseProvider.RunQueryScalar(sql).ToString()) > 0)
                 {
@@ -433,15 +433,15 @@ namespace PrireNor.WFES.DA
                                   "INSERT INTO BAINTERFACE (intName, intDisplayName, intDescription, guidSystem, intXMLAsString, intPropperObjs, idInterfaceType, WSType, ContentType) ",
 						          "VALUES (@sName, @sDisplayName, @sDescription, @guidSystem, @bXmlAsString, @intPropperObjs, @iInterfaceType, @WSType, @ContentType)");
 
-                databaseProvider.AddParameter("@sName", EDataType.String, 26, sName);
-                databaseProvider.AddParameter("@sDisplayName", EDataType.String, 40, sDisplayName);
-                databaseProvider.AddParameter("@sDescription", EDataType.String, 100, sDescription);
+                databaseProvider.AddParameter("@sName", EDataType.VarChar, 26, sName);
+                databaseProvider.AddParameter("@sDisplayName", EDataType.VarChar, 40, sDisplayName);
+                databaseProvider.AddParameter("@sDescription", EDataType.VarChar, 100, sDescription);
                 databaseProvider.AddParameter("@guidSystem", EDataType.Guid, 100, systemGuid);
-                databaseProvider.AddParameter("@bXmlAsString", EDataType.Bool, 2, bXmlAsString);
+                databaseProvider.AddParameter("@bXmlAsString", EDataType.Boolean, 2, bXmlAsString);
                 databaseProvider.AddParameter("@intPropperObjs", EDataType.Int, 4, intPropperObjs);
                 databaseProvider.AddParameter("@iInterfaceType", EDataType.Int, 4, iInterfaceType);
                 databaseProvider.AddParameter("@WSType", EDataType.Int, 4, WSType);
-                databaseProvider.AddParameter("@ContentType", EDataType.String, 60, ContentType);
+                databaseProvider.AddParameter("@ContentType", EDataType.VarChar, 60, ContentType);
 
                 // RunInsertIdentity is given the table and identity column so the provider can
                 // read back the generated idInterface.
@@ -491,15 +491,15 @@ namespace PrireNor.WFES.DA
                                     "   ContentType = @ContentType ",
                                    "   WHERE idInterface = @iId ");
 
-                databaseProvider.AddParameter("@sName", EDataType.String, 26, sName);
-                databaseProvider.AddParameter("@sDisplayName", EDataType.String, 40, sDisplayName);
-                databaseProvider.AddParameter("@sDescription", EDataType.String, 100, sDescription);
+                databaseProvider.AddParameter("@sName", EDataType.VarChar, 26, sName);
+                databaseProvider.AddParameter("@sDisplayName", EDataType.VarChar, 40, sDisplayName);
+                databaseProvider.AddParameter("@sDescription", EDataType.VarChar, 100, sDescription);
                 databaseProvider.AddParameter("@guidSystem", EDataType.Guid, 100, systemGuid);
-                databaseProvider.AddParameter("@bXmlAsString", EDataType.Bool, 2, bXmlAsString);
+                databaseProvider.AddParameter("@bXmlAsString", EDataType.Boolean, 2, bXmlAsString);
                 databaseProvider.AddParameter("@intPropperObjs", EDataType.Int, 4, intPropperObjs);
                 databaseProvider.AddParameter("@iInterfaceType", EDataType.Int, 4, iInterfaceType);
                 databaseProvider.AddParameter("@WSType", EDataType.Int, 4, WSType);
-                databaseProvider.AddParameter("@ContentType", EDataType.String, 60, ContentType);
+                databaseProvider.AddParameter("@ContentType", EDataType.VarChar, 60, ContentType);
                 databaseProvider.AddParameter("@iId", EDataType.Int, 4, iId);
 
                 databaseProvider.RunQuery(sql);
@@ -597,8 +597,8 @@ namespace PrireNor.WFES.DA
                 strSql = "INSERT INTO BAINTERFACEINSTANCE (intInstName, intInstDisplayName, idInterface, intInstSaveResponse, BAAction, idTask, OutputMapping, InputMapping, WSDL, RESTServiceURL, QueryParamsMapping, OutputCustomTable, InputCustomTable) VALUES " +
                          "(@intInstName, @intInstDisplayName, @idInterface, @intInstSaveResponse, @BAAction, @idTask, @OutputMapping, @InputMapping, @WSDL, @RESTServiceURL, @QueryParamsMapping, @OutputCustomTable, @InputCustomTable)";
 
-                databaseProvider.AddParameter("@intInstName", EDataType.String, 26, interfaceInstance.Name);
-                databaseProvider.AddParameter("@intInstDisplayName", EDataType.String, 40, interfaceInstance.DisplayName);
+                databaseProvider.AddParameter("@intInstName", EDataType.VarChar, 26, interfaceInstance.Name);
+                databaseProvider.AddParameter("@intInstDisplayName", EDataType.VarChar, 40, interfaceInstance.DisplayName);
                 databaseProvider.AddParameter("@idInterface", EDataType.Int, 0, interfaceInstance.IdInterface);
                 databaseProvider.AddParameter("@intInstSaveResponse", EDataType.Int, 0, false);
                 databaseProvider.AddParameter("@BAAction", EDataType.Int, 0, interfaceInstance.BAAction.Value);
@@ -609,21 +609,21 @@ namespace PrireNor.WFES.DA
                 // A zero-length size would be rejected, so the size is at least 1. For example,
                 // null gives size 1 and a null flag, an empty array gives size 1, and a 500-byte
                 // array gives size 500.
-                databaseProvider.AddParameter("@OutputMapping", EDataType.RawData, interfaceInstance.OutputMapping == null ? 1 : (interfaceInstance.OutputMapping.Length > 0 ? interfaceInstance.OutputMapping.Length : 1),
+                databaseProvider.AddParameter("@OutputMapping", EDataType.Image, interfaceInstance.OutputMapping == null ? 1 : (interfaceInstance.OutputMapping.Length > 0 ? interfaceInstance.OutputMapping.Length : 1),
                     interfaceInstance.OutputMapping == null, interfaceInstance.OutputMapping);
-                databaseProvider.AddParameter("@InputMapping", EDataType.RawData, interfaceInstance.InputMapping == null ? 1 : (interfaceInstance.InputMapping.Length > 0 ? interfaceInstance.InputMapping.Length : 1),
+                databaseProvider.AddParameter("@InputMapping", EDataType.Image, interfaceInstance.InputMapping == null ? 1 : (interfaceInstance.InputMapping.Length > 0 ? interfaceInstance.InputMapping.Length : 1),
                     interfaceInstance.InputMapping == null, interfaceInstance.InputMapping);
-                databaseProvider.AddParameter("@WSDL", EDataType.RawData, interfaceInstance.WSDL == null ? 1 : (interfaceInstance.WSDL.Length > 0 ? interfaceInstance.WSDL.Length : 1),
+                databaseProvider.AddParameter("@WSDL", EDataType.Image, interfaceInstance.WSDL == null ? 1 : (interfaceInstance.WSDL.Length > 0 ? interfaceInstance.WSDL.Length : 1),
                     interfaceInstance.WSDL == null, interfaceInstance.WSDL);
                 // The explicit DBNull turns a null URL into a database NULL.
-                databaseProvider.AddParameter("@RESTServiceURL", EDataType.String, 2000
+                databaseProvider.AddParameter("@RESTServiceURL", EDataType.VarChar, 2000
                                              , (interfaceInstance.RESTServiceURL != null) ? interfaceInstance.RESTServiceURL : (object)DBNull.Value);
 
-                databaseProvider.AddParameter("@QueryParamsMapping", EDataType.RawData, interfaceInstance.QueryParamsMapping == null ? 1 : (interfaceInstance.QueryParamsMapping.Length > 0 ? interfaceInstance.QueryParamsMapping.Length : 1),
+                databaseProvider.AddParameter("@QueryParamsMapping", EDataType.Image, interfaceInstance.QueryParamsMapping == null ? 1 : (interfaceInstance.QueryParamsMapping.Length > 0 ? interfaceInstance.QueryParamsMapping.Length : 1),
                     interfaceInstance.QueryParamsMapping == null, interfaceInstance.QueryParamsMapping);
-                databaseProvider.AddParameter("@OutputCustomTable", EDataType.RawData, interfaceInstance.OutputCustomTable == null ? 1 : (interfaceInstance.OutputCustomTable.Length > 0 ? interfaceInstance.OutputCustomTable.Length : 1),
+                databaseProvider.AddParameter("@OutputCustomTable", EDataType.Image, interfaceInstance.OutputCustomTable == null ? 1 : (interfaceInstance.OutputCustomTable.Length > 0 ? interfaceInstance.OutputCustomTable.Length : 1),
                     interfaceInstance.OutputCustomTable == null, interfaceInstance.OutputCustomTable);
-                databaseProvider.AddParameter("@InputCustomTable", EDataType.RawData, interfaceInstance.InputCustomTable == null ? 1 : (interfaceInstance.InputCustomTable.Length > 0 ? interfaceInstance.InputCustomTable.Length : 1),
+                databaseProvider.AddParameter("@InputCustomTable", EDataType.Image, interfaceInstance.InputCustomTable == null ? 1 : (interfaceInstance.InputCustomTable.Length > 0 ? interfaceInstance.InputCustomTable.Length : 1),
                     interfaceInstance.InputCustomTable == null, interfaceInstance.InputCustomTable);
 
                 idInterfaceInstance = databaseProvider.RunInsertIdentity(strSql, new AppTableIdentity("BAInterfaceInstance", "idInterfaceInstance"));
@@ -751,32 +751,32 @@ namespace PrireNor.WFES.DA
                             " @inputSchema)";
 
                         databaseProvider.AddParameter("@idInterfaceInstance", EDataType.Int, 0, idInterfaceInstance);
-                        databaseProvider.AddParameter("@paramName", EDataType.String, 200, param.Name);
-                        databaseProvider.AddParameter("@ParamType", EDataType.String, 30, param.Type);
+                        databaseProvider.AddParameter("@paramName", EDataType.VarChar, 200, param.Name);
+                        databaseProvider.AddParameter("@ParamType", EDataType.VarChar, 30, param.Type);
                         // Null text fields are stored as empty strings, not NULL.
                         if (param.OutputXPath != null)
                         {
-                            databaseProvider.AddParameter("@entityOutputXPath", EDataType.String, 600, param.OutputXPath);
+                            databaseProvider.AddParameter("@entityOutputXPath", EDataType.VarChar, 600, param.OutputXPath);
                         }
                         else
                         {
-                            databaseProvider.AddParameter("@entityOutputXPath", EDataType.String, 600, string.Empty);
+                            databaseProvider.AddParameter("@entityOutputXPath", EDataType.VarChar, 600, string.Empty);
                         }
                         if (param.InputXPath != null)
                         {
-                            databaseProvider.AddParameter("@entityInputXPath", EDataType.String, 600, param.InputXPath);
+                            databaseProvider.AddParameter("@entityInputXPath", EDataType.VarChar, 600, param.InputXPath);
                         }
                         else
                         {
-                            databaseProvider.AddParameter("@entityInputXPath", EDataType.String, 600, string.Empty);
+                            databaseProvider.AddParameter("@entityInputXPath", EDataType.VarChar, 600, string.Empty);
                         }
                         if (param.DefaultValue != null)
                         {
-                            databaseProvider.AddParameter("@defaultValue", EDataType.String, 200, param.DefaultValue);
+                            databaseProvider.AddParameter("@defaultValue", EDataType.VarChar, 200, param.DefaultValue);
                         }
                         else
                         {
-                            databaseProvider.AddParameter("@defaultValue", EDataType.String, 200, string.Empty);
+                            databaseProvider.AddParameter("@defaultValue", EDataType.VarChar, 200, string.Empty);
                         }
 
                         string sInputSchema = string.Empty;
@@ -787,7 +787,7 @@ namespace PrireNor.WFES.DA
                         // The input schema is stored as UTF-8 bytes. A null or empty schema
                         // becomes zero bytes sent with size 1.
                         byte[] data = System.Text.Encoding.UTF8.GetBytes(sInputSchema);
-                        databaseProvider.AddParameter("@inputSchema", EDataType.RawData, data.Length == 0 ? 1 : data.Length, data);
+                        databaseProvider.AddParameter("@inputSchema", EDataType.Image, data.Length == 0 ? 1 : data.Length, data);
 
                         databaseProvider.AddParameter("@BAParamDirection", EDataType.Int, 0, (Int32)param.Direction);
 
@@ -852,31 +852,31 @@ namespace PrireNor.WFES.DA
                                 databaseProvider.AddParameter("@idInterfaceParams", EDataType.Int, 0, lastInsertedInterfaceParamId);
                                 // The error name is always stored empty, not copied from the
                                 // source.
-                                databaseProvider.AddParameter("@errorName", EDataType.String, 300, string.Empty);
+                                databaseProvider.AddParameter("@errorName", EDataType.VarChar, 300, string.Empty);
                                 if (error.XmlPathToCheck != null)
                                 {
-                                    databaseProvider.AddParameter("@xmlXPathToCheck", EDataType.String, 600, error.XmlPathToCheck);
+                                    databaseProvider.AddParameter("@xmlXPathToCheck", EDataType.VarChar, 600, error.XmlPathToCheck);
                                 }
                                 else
                                 {
-                                    databaseProvider.AddParameter("@xmlXPathToCheck", EDataType.String, 600, string.Empty);
+                                    databaseProvider.AddParameter("@xmlXPathToCheck", EDataType.VarChar, 600, string.Empty);
                                 }
                                 if (error.XmlPathToDisplay != null)
                                 {
-                                    databaseProvider.AddParameter("@xmlXPathToDisplay", EDataType.String, 600, error.XmlPathToDisplay);
+                                    databaseProvider.AddParameter("@xmlXPathToDisplay", EDataType.VarChar, 600, error.XmlPathToDisplay);
                                 }
                                 else
                                 {
-                                    databaseProvider.AddParameter("@xmlXPathToDisplay", EDataType.String, 600, string.Empty);
+                                    databaseProvider.AddParameter("@xmlXPathToDisplay", EDataType.VarChar, 600, string.Empty);
                                 }
                                 databaseProvider.AddParameter("@BAOperator", EDataType.Int, 0, (Int32)error.Operator);
                                 if (error.ValueToCheck != null)
                                 {
-                                    databaseProvider.AddParameter("@ValueToCheck", EDataType.String, 100, error.ValueToCheck);
+                                    databaseProvider.AddParameter("@ValueToCheck", EDataType.VarChar, 100, error.ValueToCheck);
                                 }
                                 else
                                 {
-                                    databaseProvider.AddParameter("@ValueToCheck", EDataType.String, 100, string.Empty);
+                                    databaseProvider.AddParameter("@ValueToCheck", EDataType.VarChar, 100, string.Empty);
                                 }
                                 databaseProvider.AddParameter("@BAAction", EDataType.Int, 0, (Int32)error.Action);
 
@@ -934,11 +934,11 @@ namespace PrireNor.WFES.DA
                       "VALUES (?, ?, ?, ?, ?)";
 
                 databaseProvider.AddParameter("@idEnt", EDataType.Int, 4, idEnt);
-                databaseProvider.AddParameter("@entSchName", EDataType.String, 26, sName);
-                databaseProvider.AddParameter("@entSchDescription", EDataType.String, 100, string.Empty);
+                databaseProvider.AddParameter("@entSchName", EDataType.VarChar, 26, sName);
+                databaseProvider.AddParameter("@entSchDescription", EDataType.VarChar, 100, string.Empty);
                 byte[] data = System.Text.Encoding.UTF8.GetBytes(xsd);
-                databaseProvider.AddParameter("@entSchXml", EDataType.RawData, data.Length == 0 ? 1 : data.Length, data);
-                databaseProvider.AddParameter("@entSchDefault", EDataType.Bool, 1, false);
+                databaseProvider.AddParameter("@entSchXml", EDataType.Image, data.Length == 0 ? 1 : data.Length, data);
+                databaseProvider.AddParameter("@entSchDefault", EDataType.Boolean, 1, false);
                 return databaseProvider.RunInsertIdentity(sql, new AppTableIdentity("EntitySchema", "idEntitySchema"));
             }
             catch (Exception)
@@ -971,10 +971,10 @@ namespace PrireNor.WFES.DA
                     "VALUES (?, ?, ?, ?, ?)";
 
                 databaseProvider.AddParameter("@idEntitySchema", EDataType.Int, 4, idXSD);
-                databaseProvider.AddParameter("@xslName", EDataType.String, 26, sName);
-                databaseProvider.AddParameter("@xslDescription", EDataType.String, 100, string.Empty);
+                databaseProvider.AddParameter("@xslName", EDataType.VarChar, 26, sName);
+                databaseProvider.AddParameter("@xslDescription", EDataType.VarChar, 100, string.Empty);
                 byte[] data = System.Text.Encoding.UTF8.GetBytes(xsl);
-                databaseProvider.AddParameter("@xslFile", EDataType.RawData, data.Length == 0 ? 1 : data.Length, data);
+                databaseProvider.AddParameter("@xslFile", EDataType.Image, data.Length == 0 ? 1 : data.Length, data);
                 databaseProvider.AddParameter("@xslDirection", EDataType.TinyInt, 1, iDirection);
                 return databaseProvider.RunInsertIdentity(sql, new AppTableIdentity("EntitySchemaXsl", "idEntitySchemaXsl"));
             }

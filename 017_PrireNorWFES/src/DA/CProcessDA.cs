@@ -111,7 +111,7 @@ namespace PrireNor.WFES.DA
                 }
 				//Creation of  the log based on  the generated  number 
 				CLogManager oLogManager = PrireNor.Log.CLogManager.getInstance();
-				CaseLog oCaseLog = (CaseLog)oLogManager.getLogger(LogType.Case);
+				CaseLog oCaseLog = (CaseLog)oLogManager.getLogger(LogType.CASE_LOG);
 				oCaseLog.IdCase = iProcessId;
 				oCaseLog.RadNumber = sRadicationNumber;
 				oLogManager.write(oCaseLog);
@@ -1146,7 +1146,7 @@ namespace PrireNor.WFES.DA
                     queryString.Append(" WHERE idCase = @idCase and awState <> @awState");
 
                     oDataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
-                    oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.esFinished);
+                    oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.Proccessed);
 
                     return oDataProvider.RunQuery(queryString.ToString(), "ASYNCHPENDING").Tables["ASYNCHPENDING"];
                 }
@@ -1168,7 +1168,7 @@ namespace PrireNor.WFES.DA
                     queryString.Append(" WHERE WFCASE.radNumber = @radNumber and awState <> @awState");
 
                     oDataProvider.AddParameter("@radNumber", EDataType.NVarChar, 0, radNumber);
-                    oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.esFinished);
+                    oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.Proccessed);
 
                     return oDataProvider.RunQuery(queryString.ToString(), "ASYNCHPENDING").Tables["ASYNCHPENDING"];
                 }
@@ -1191,7 +1191,7 @@ namespace PrireNor.WFES.DA
                                       " WHERE WFCASE.radNumber = @radNumber and awState <> @awState";
 
                     oDataProvider.AddParameter("@radNumber", EDataType.NVarChar, 0, radNumber);
-                    oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.esFinished);
+                    oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.Proccessed);
 
                     var pendingWorkitemAsynch = oDataProvider.RunQuery(queryString, "ASYNCHPENDING").Tables["ASYNCHPENDING"];
                     var pendingWorkitemAsynchList = new List<long>();
@@ -1351,9 +1351,9 @@ namespace PrireNor.WFES.DA
                     oDataProvider.AddParameter("@idWorkitem", EDataType.BigInt, 0, System.DBNull.Value);
                     oDataProvider.AddParameter("@idTask", EDataType.Int, 0, System.DBNull.Value);
                     oDataProvider.AddParameter("@idCase", EDataType.Int, 0, System.DBNull.Value);
-                    oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.esCreation);
+                    oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.Created);
                     oDataProvider.AddParameter("@idWFClass", EDataType.Int, 0, idWFClass);
-                    oDataProvider.AddParameter("@awCaseCreationContext", EDataType.Blob, awCaseCreationContext.Length, awCaseCreationContext);
+                    oDataProvider.AddParameter("@awCaseCreationContext", EDataType.Image, awCaseCreationContext.Length, awCaseCreationContext);
                     oDataProvider.AddParameter("@idWorkflow", EDataType.Int, 0, idWorkflow);
                     oDataProvider.RunQuery(queryString.ToString());
                     return newId;
@@ -1381,9 +1381,9 @@ namespace PrireNor.WFES.DA
                                 " WHERE idWorkitem = @idWorkitem";
 
 
-                    _oDataProvider.AddParameter("@awEnabled", EDataType.Bool, 0, false);
-                    _oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.esFinished);
-                    _oDataProvider.AddParameter("@awProcessing", EDataType.Bool, 0, false);
+                    _oDataProvider.AddParameter("@awEnabled", EDataType.Boolean, 0, false);
+                    _oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.Proccessed);
+                    _oDataProvider.AddParameter("@awProcessing", EDataType.Boolean, 0, false);
                     _oDataProvider.AddParameter("@idWorkitem", EDataType.BigInt, 0, idWorkitem);
                     _oDataProvider.RunQuery(queryString);
                 },
@@ -1403,7 +1403,7 @@ namespace PrireNor.WFES.DA
 
 
                         _oDataProvider.AddParameter("@idWorkitem", EDataType.BigInt, 0, idWorkitem);
-                        _oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.esFinished);
+                        _oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.Proccessed);
 
                         DataTable dtAsynchWorkitems = _oDataProvider.RunQuery(queryString.ToString(), "ASYNCHWORKITEM").Tables["ASYNCHWORKITEM"];
 
@@ -1430,9 +1430,9 @@ namespace PrireNor.WFES.DA
                                 " awProcessing = @awProcessing " +
                                 " WHERE idCase IN (SELECT idCase FROM WFCASE WHERE radNumber = @radNumber UNION SELECT idCase FROM WFCASECL WHERE radNumber = @radNumber)";
 
-                    oDataProvider.AddParameter("@awEnabled", EDataType.Bool, 0, false);
-                    oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.esFinished);
-                    oDataProvider.AddParameter("@awProcessing", EDataType.Bool, 0, false);
+                    oDataProvider.AddParameter("@awEnabled", EDataType.Boolean, 0, false);
+                    oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.Proccessed);
+                    oDataProvider.AddParameter("@awProcessing", EDataType.Boolean, 0, false);
                     oDataProvider.AddParameter("@radNumber", EDataType.NVarChar, 0, radNumber);
                     oDataProvider.RunQuery(_query);
                 }
@@ -1455,9 +1455,9 @@ namespace PrireNor.WFES.DA
                                 " awProcessing = @awProcessing " +
                                 " WHERE idCase = @idCase";
 
-                    oDataProvider.AddParameter("@awEnabled", EDataType.Bool, 0, false);
-                    oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.esFinished);
-                    oDataProvider.AddParameter("@awProcessing", EDataType.Bool, 0, false);
+                    oDataProvider.AddParameter("@awEnabled", EDataType.Boolean, 0, false);
+                    oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.Proccessed);
+                    oDataProvider.AddParameter("@awProcessing", EDataType.Boolean, 0, false);
                     oDataProvider.AddParameter("@idCase", EDataType.BigInt, 0, idCase);
                     oDataProvider.RunQuery(_query);
                 }
@@ -1483,8 +1483,8 @@ namespace PrireNor.WFES.DA
                     _oDataProvider.AddParameter("@idTask", EDataType.Int, 0, idTask);
                     _oDataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
                     _oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)eState);
-                    _oDataProvider.AddParameter("@bAsynchSubProcess", EDataType.Bool, 0, true);
-                    _oDataProvider.AddParameter("@awSubProcessContext", EDataType.Blob, subProcessContext.Length, subProcessContext);
+                    _oDataProvider.AddParameter("@bAsynchSubProcess", EDataType.Boolean, 0, true);
+                    _oDataProvider.AddParameter("@awSubProcessContext", EDataType.Image, subProcessContext.Length, subProcessContext);
 
                     _oDataProvider.RunQuery(_query);
 
@@ -1506,7 +1506,7 @@ namespace PrireNor.WFES.DA
 
 
                        _oDataProvider.AddParameter("@idAsynchWorkitem", EDataType.BigInt, 0, idAsynchWorkitem);
-                       _oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.esFinished);
+                       _oDataProvider.AddParameter("@awState", EDataType.Int, 0, (int)EAsynchWorkitemState.Proccessed);
 
                        DataTable dtAsynchWorkitems = _oDataProvider.RunQuery(queryString.ToString(), "ASYNCHWORKITEM").Tables["ASYNCHWORKITEM"];
 

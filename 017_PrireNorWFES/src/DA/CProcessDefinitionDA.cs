@@ -44,7 +44,7 @@ namespace PrireNor.WFES.DA
 
 				// The process definition id is matched against WORKFLOW.idWorkflow, not WFCLASS,
 				// so callers must pass a workflow id.
-				dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Integer, 0, iProcDefId);
+				dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefId);
 
 				return dp.RunQuery(sbCommand.ToString(), "CATEGORY").Tables["CATEGORY"];
 			}
@@ -107,8 +107,8 @@ namespace PrireNor.WFES.DA
 					FROM VWBA_TASK 
 					WHERE idWorkflow = @idWorkflow 
 					AND idTaskType = @idTaskType");
-				dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Integer, 0, iProcDefId);
-				dp.AddParameter("@idTaskType", Prirenor.DA.Defs.EDataType.Integer, 0, ((int)ETaskType.Initial));
+				dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefId);
+				dp.AddParameter("@idTaskType", Prirenor.DA.Defs.EDataType.Int, 0, ((int)ETaskType.Start));
 
 				DataTable dtResult = dp.RunQuery(sSQL, "TASK").Tables["TASK"];
 
@@ -131,7 +131,7 @@ namespace PrireNor.WFES.DA
 					// @idWorkflow is added again on the same provider after the first query.
 					// Whether this duplicate is tolerated depends on how AddParameter handles
 					// repeated names, so keep the same order if this sequence changes.
-					dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Integer, 0, iProcDefId);
+					dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefId);
 					dtResult = dp.RunQuery(sSQL, "TASK").Tables["TASK"];
 				}
 
@@ -172,8 +172,8 @@ namespace PrireNor.WFES.DA
 						FROM VWBA_TASK 
 						WHERE idWorkflow = @idWorkflow 
 						AND idTaskType = @idTaskType");
-					dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Integer, 0, iProcDefId);
-					dp.AddParameter("@idTaskType", Prirenor.DA.Defs.EDataType.Integer, 0, ((int)ETaskType.Initial));
+					dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefId);
+					dp.AddParameter("@idTaskType", Prirenor.DA.Defs.EDataType.Int, 0, ((int)ETaskType.Start));
 
 					dtResult = dp.RunQuery(sSQL, "TASK").Tables["TASK"];
 
@@ -187,7 +187,7 @@ namespace PrireNor.WFES.DA
 							AND VWBA_TASK.idTaskType <> 22 
 							AND VWBA_TASK.idTaskType <> 28 
 							AND VWBA_TASK.idTaskType <> 41");
-						dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Integer, 0, iProcDefId);
+						dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefId);
 						dtResult = dp.RunQuery(sSQL, "TASK").Tables["TASK"];
 					}
 
@@ -198,10 +198,10 @@ namespace PrireNor.WFES.DA
 						FROM VWBA_TASK 
 						WHERE idWorkflow = @idWorkflow 
 						AND idTaskType = @idTaskType");
-					dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Integer, 0, iProcDefId);
+					dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefId);
 					// ApplicationRules looks for an ETaskType.Start task before an Initial one, so
 					// a process that has both begins at the Start task on this channel.
-					dp.AddParameter("@idTaskType", Prirenor.DA.Defs.EDataType.Integer, 0, ((int)ETaskType.Start));
+					dp.AddParameter("@idTaskType", Prirenor.DA.Defs.EDataType.Int, 0, ((int)ETaskType.Start));
 
 					dtResult = dp.RunQuery(sSQL, "TASK").Tables["TASK"];
 
@@ -211,8 +211,8 @@ namespace PrireNor.WFES.DA
 							FROM VWBA_TASK 
 							WHERE idWorkflow = @idWorkflow 
 							AND idTaskType = @idTaskType");
-						dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Integer, 0, iProcDefId);
-						dp.AddParameter("@idTaskType", Prirenor.DA.Defs.EDataType.Integer, 0, ((int)ETaskType.Initial));
+						dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefId);
+						dp.AddParameter("@idTaskType", Prirenor.DA.Defs.EDataType.Int, 0, ((int)ETaskType.Start));
 
 						dtResult = dp.RunQuery(sSQL, "TASK").Tables["TASK"];
 
@@ -226,14 +226,14 @@ namespace PrireNor.WFES.DA
 								AND VWBA_TASK.idTaskType <> 22 
 								AND VWBA_TASK.idTaskType <> 28 
 								AND VWBA_TASK.idTaskType <> 41");
-							dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Integer, 0, iProcDefId);
+							dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefId);
 							dtResult = dp.RunQuery(sSQL, "TASK").Tables["TASK"];
 
 
 						}
 					}
 				}
-				else if (channel == EChannel.SOAP)
+				else if (channel == EChannel.SOA)
 				{
 					//periodical timer start event
 
@@ -265,7 +265,7 @@ namespace PrireNor.WFES.DA
 								AND VWBA_TASK.idTaskType <> 22 
 								AND VWBA_TASK.idTaskType <> 28 
 								AND VWBA_TASK.idTaskType <> 41");
-						dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Integer, 0, iProcDefId);
+						dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefId);
 						dtResult = dp.RunQuery(sSQL, "TASK").Tables["TASK"];
 					}
 				}
@@ -297,7 +297,7 @@ namespace PrireNor.WFES.DA
 				dp = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
 				//.AddParameters uses the object type defined in the DBObjects class
 				string sSQL = @"SELECT TASK.* FROM TASK WHERE TASK.idTask = @idTask";
-				dp.AddParameter("@idTask", Prirenor.DA.Defs.EDataType.Integer, 0, iTaskId);
+				dp.AddParameter("@idTask", Prirenor.DA.Defs.EDataType.Int, 0, iTaskId);
 
 				return dp.RunQuery(sSQL, "TASK").Tables["TASK"];
 			}
@@ -376,7 +376,7 @@ namespace PrireNor.WFES.DA
 				// the idTask of the transition's source task. If no row matches, the scalar result
 				// is null and Convert.ToInt32 gives 0.
 				string query = " SELECT TASK.* FROM TASK INNER JOIN TRANSITION ON TASK.idTask = TRANSITION.idTaskFrom WHERE TRANSITION.idTransition = @idTransition ";
-				dp.AddParameter("@idTransition", Prirenor.DA.Defs.EDataType.Integer, 0, iTransitionId);
+				dp.AddParameter("@idTransition", Prirenor.DA.Defs.EDataType.Int, 0, iTransitionId);
 				return Convert.ToInt32(dp.RunQueryScalar(query));
 
 			}
@@ -409,8 +409,8 @@ namespace PrireNor.WFES.DA
 				// 255.
 				sbCommand.Append(" WHERE VWBA_TASK.tskName = @tskName AND VWBA_TASK.idWorkflow = @idWorkflow");
 
-				dp.AddParameter("@tskName", Prirenor.DA.Defs.EDataType.String, 255, sTaskName);
-				dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Integer, 0, iProcDefId);
+				dp.AddParameter("@tskName", Prirenor.DA.Defs.EDataType.VarChar, 255, sTaskName);
+				dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefId);
 
 				return dp.RunQuery(sbCommand.ToString(), "TASK").Tables["TASK"];
 			}
@@ -443,9 +443,9 @@ namespace PrireNor.WFES.DA
 				// task with a given name and type Initial in workflow 5 returns only that row.
 				sbCommand.Append(" WHERE VWBA_TASK.tskName = @tskName AND VWBA_TASK.idWorkflow = @idWorkflow AND VWBA_TASK.idTaskType = @idTaskType");
 
-				dp.AddParameter("@tskName", Prirenor.DA.Defs.EDataType.String, 255, sTaskName);
-				dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Integer, 0, iProcDefId);
-				dp.AddParameter("@idTaskType", Prirenor.DA.Defs.EDataType.Integer, 0, (int)taskType);
+				dp.AddParameter("@tskName", Prirenor.DA.Defs.EDataType.VarChar, 255, sTaskName);
+				dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefId);
+				dp.AddParameter("@idTaskType", Prirenor.DA.Defs.EDataType.Int, 0, (int)taskType);
 
 				return dp.RunQuery(sbCommand.ToString(), "TASK").Tables["TASK"];
 			}
@@ -474,7 +474,7 @@ namespace PrireNor.WFES.DA
 				dp = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
 				//.AddParameters uses the object type defined in the DBObjects class
 				string sSQL = "SELECT BAMULTIINSTANCEPROPERTY.* FROM BAMULTIINSTANCEPROPERTY WHERE BAMULTIINSTANCEPROPERTY.idMultiInstanceProperty = @idMultiIntanceProperty";
-				dp.AddParameter("@idMultiIntanceProperty", Prirenor.DA.Defs.EDataType.Integer, 0, idMultiInstanceProperty);
+				dp.AddParameter("@idMultiIntanceProperty", Prirenor.DA.Defs.EDataType.Int, 0, idMultiInstanceProperty);
 
 				return dp.RunQuery(sSQL, "BAMULTIINSTANCEPROPERTY").Tables["BAMULTIINSTANCEPROPERTY"];
 			}
@@ -506,7 +506,7 @@ namespace PrireNor.WFES.DA
 				sbCommand.Append(" FROM VWBA_BAMULTIINSTANCEGROUP ");
 				sbCommand.AppendFormat(" WHERE VWBA_BAMULTIINSTANCEGROUP.idMultiInstanceProperty = @idMultiInstanceProperty ");
 
-				dp.AddParameter("@idMultiInstanceProperty", Prirenor.DA.Defs.EDataType.Integer, 0, idMultiInstanceProperty);
+				dp.AddParameter("@idMultiInstanceProperty", Prirenor.DA.Defs.EDataType.Int, 0, idMultiInstanceProperty);
 
 				return dp.RunQuery(sbCommand.ToString(), "BAMULTIINSTANCEGROUP").Tables["BAMULTIINSTANCEGROUP"];
 			}
@@ -541,8 +541,8 @@ namespace PrireNor.WFES.DA
 				// elsewhere, so longer names may be cut to that size depending on the provider. If
 				// no work item matches, the result is 0. If several match, only the first row's
 				// idTask is returned.
-				dp.AddParameter("@tskName", Prirenor.DA.Defs.EDataType.AnsiString, 27, sTaskName);
-				dp.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Integer, 0, idCase);
+				dp.AddParameter("@tskName", Prirenor.DA.Defs.EDataType.VarChar, 27, sTaskName);
+				dp.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Int, 0, idCase);
 
 				return Convert.ToInt32(dp.RunQueryScalar(sbCommand.ToString()));
 			}
@@ -582,9 +582,9 @@ namespace PrireNor.WFES.DA
 
 				// The name parameter is sized 26 and the display name 40. Values longer than these
 				// may be truncated by the provider.
-				dp.AddParameter("@tskName", Prirenor.DA.Defs.EDataType.String, 26, sLinkName);
-				dp.AddParameter("@tskDisplayName", Prirenor.DA.Defs.EDataType.String, 40, sLinkDisplayName);
-				dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Integer, 0, iProcDefId);
+				dp.AddParameter("@tskName", Prirenor.DA.Defs.EDataType.VarChar, 26, sLinkName);
+				dp.AddParameter("@tskDisplayName", Prirenor.DA.Defs.EDataType.VarChar, 40, sLinkDisplayName);
+				dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefId);
 
 				return dp.RunQuery(SQL, "TASK").Tables["TASK"];
 			}
@@ -619,9 +619,9 @@ namespace PrireNor.WFES.DA
                     AND IdWorkflow = (SELECT IdWorkflow FROM VWBA_TASK WHERE IdTask = @idWorkflow )
                     AND isThrow = 0 AND IdTaskType = 30");
 
-                dp.AddParameter("@tskName", Prirenor.DA.Defs.EDataType.String, 26, workitem.Task.Name);
-                dp.AddParameter("@tskDisplayName", Prirenor.DA.Defs.EDataType.String, 40, workitem.Task.DisplayName);
-                dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Integer, 0, workitem.Task.Id);
+                dp.AddParameter("@tskName", Prirenor.DA.Defs.EDataType.VarChar, 26, workitem.Task.Name);
+                dp.AddParameter("@tskDisplayName", Prirenor.DA.Defs.EDataType.VarChar, 40, workitem.Task.DisplayName);
+                dp.AddParameter("@idWorkflow", Prirenor.DA.Defs.EDataType.Int, 0, workitem.Task.Id);
 
                 return dp.RunQuery(SQL, "TASK").Tables["TASK"];
             }
@@ -651,7 +651,7 @@ namespace PrireNor.WFES.DA
 				// Configuration is keyed by process class (idWfClass), not by workflow id. The
 				// table holds the include-parallel and exception-handling settings.
 				string sSQL = "SELECT WFCONFIG.* FROM WFCONFIG WHERE WFCONFIG.idWfClass = @idWfClass";
-				dp.AddParameter("@idWfClass", Prirenor.DA.Defs.EDataType.Integer, 0, iProcDefClassId);
+				dp.AddParameter("@idWfClass", Prirenor.DA.Defs.EDataType.Int, 0, iProcDefClassId);
 
 				return dp.RunQuery(sSQL.ToString(), "WFCONFIG").Tables["WFCONFIG"];
 			}

@@ -20,6 +20,10 @@ namespace PrireNor.WFES.DA
     /// </summary>
     public class CProcessDefinitionManagerDA
     {
+        /// <summary>The open and the closed cases tables.</summary>
+        internal const string WFCASE = "WFCASE";
+        internal const string WFCASECL = "WFCASECL";
+
         public CProcessDefinitionManagerDA()
         {
         }
@@ -68,9 +72,9 @@ namespace PrireNor.WFES.DA
                 sSql.Append(" AND WFCLASS.guidWFClass = @wfClassGuid");
                 // The filter is fixed to active versions whatever the caller wants, so a class
                 // whose versions are all inactive yields an empty table.
-                sSql.Append(getStatusFilter(EStatus.eSTATUS_ACTIVATE));
+                sSql.Append(getStatusFilter(EStatus.Active));
 
-                provider.AddParameter("@wfClassGuid", EDataType.dtGuid, 0, wfClassGuid);
+                provider.AddParameter("@wfClassGuid", EDataType.Guid, 0, wfClassGuid);
                 
                 return provider.RunQuery(sSql.ToString(), "PROCESSDEFINITION").Tables["PROCESSDEFINITION"];
             }
@@ -194,7 +198,7 @@ namespace PrireNor.WFES.DA
                 // removed it.
                 sSql.Append(" ORDER BY VWBA_WORKFLOW.wfActive DESC");
 
-                provider.AddParameter("@idWfClass", EDataType.dtInteger, 0, iProcDefClassId);
+                provider.AddParameter("@idWfClass", EDataType.Int, 0, iProcDefClassId);
 
                 return provider.RunQuery(sSql.ToString(), "PROCESSDEFINITION").Tables["PROCESSDEFINITION"];
             }
@@ -241,7 +245,7 @@ namespace PrireNor.WFES.DA
                 sSql.Append(" WHERE WFCLASS.idWfClass = WORKFLOW.idWfClass ");
                 sSql.Append(" AND WORKFLOW.idWorkflow = @idWorkflow ");
 
-                provider.AddParameter("@idWorkflow", EDataType.dtInteger, 0, iProcDefId);
+                provider.AddParameter("@idWorkflow", EDataType.Int, 0, iProcDefId);
 
                 return provider.RunQuery(sSql.ToString(), "PROCESSDEFINITION").Tables["PROCESSDEFINITION"];
             }
@@ -331,7 +335,7 @@ namespace PrireNor.WFES.DA
 
                 // The size argument here is 4 while other integer parameters pass 0; both use
                 // dtInteger.
-                provider.AddParameter("@iTaskId", EDataType.dtInteger, 4, iTaskId);
+                provider.AddParameter("@iTaskId", EDataType.Int, 4, iTaskId);
 
                 return provider.RunQuery(sSql.ToString(), "PROCESSDEFINITION").Tables["PROCESSDEFINITION"];
             }
@@ -432,7 +436,7 @@ namespace PrireNor.WFES.DA
                 sSql.Append(" FROM APPLICATION ");
                 sSql.Append(" WHERE idApplication = @idApplication ");
 
-                provider.AddParameter("@idApplication", EDataType.dtInteger, 0, idApplication);
+                provider.AddParameter("@idApplication", EDataType.Int, 0, idApplication);
                 
                 return provider.RunQuery(sSql.ToString(), "APPLICATION").Tables["APPLICATION"];
             }
@@ -461,7 +465,7 @@ namespace PrireNor.WFES.DA
                 sSql.Append(" FROM APPLICATION ");
                 sSql.Append(" WHERE guidApplication = @idApplication ");
 
-                provider.AddParameter("@idApplication", EDataType.dtGuid, 0, idApplication);
+                provider.AddParameter("@idApplication", EDataType.Guid, 0, idApplication);
 
                 return provider.RunQuery(sSql.ToString(), "APPLICATION").Tables["APPLICATION"];
             }
@@ -508,7 +512,7 @@ namespace PrireNor.WFES.DA
                 sSql.Append("  inner join ENTITY e on e.idEnt = ap.idEntityPV ");
                 sSql.Append(" where BE.idEnt = @idEnt ");
 
-                provider.AddParameter("@idEnt", EDataType.dtInteger, 0, idEnt);
+                provider.AddParameter("@idEnt", EDataType.Int, 0, idEnt);
 
                 return provider.RunQuery(sSql.ToString(), "APPLICATION").Tables["APPLICATION"];
             }
@@ -541,7 +545,7 @@ namespace PrireNor.WFES.DA
 
                 // The string parameter is declared with size 26, as for the category and
                 // process-name lookups below.
-                provider.AddParameter("@ApplicationName", EDataType.dtString, 26, sApplicationName);
+                provider.AddParameter("@ApplicationName", EDataType.VarChar, 26, sApplicationName);
                 return provider.RunQuery(sSql.ToString(), "CATEGORY").Tables["CATEGORY"];
             }
             catch (ProviderException pe)
@@ -572,7 +576,7 @@ namespace PrireNor.WFES.DA
                 sSql.Append(" AND VWBA_WORKFLOW.idWFClass = VWBA_WFCLASS.idWFClass ");
                 sSql.AppendFormat(" AND VWBA_CATEGORY.catName = @CategoryName ");
                           
-                provider.AddParameter("@CategoryName", EDataType.dtString, 26, sCategoryName);
+                provider.AddParameter("@CategoryName", EDataType.VarChar, 26, sCategoryName);
                 
                 return provider.RunQuery(sSql.ToString(), "WFCLASS").Tables["WFCLASS"];
             }
@@ -600,7 +604,7 @@ namespace PrireNor.WFES.DA
                 sSql.Append(" FROM VWBA_WFCLASS ");
                 sSql.Append(" WHERE VWBA_WFCLASS.wfClsName = @sProcDefName ");
 
-                provider.AddParameter("@sProcDefName", EDataType.dtString, 26, sProcDefName);
+                provider.AddParameter("@sProcDefName", EDataType.VarChar, 26, sProcDefName);
 
                 // Returns the raw scalar object; callers must handle the value the provider gives
                 // when no class has that name.
@@ -631,7 +635,7 @@ namespace PrireNor.WFES.DA
                                " FROM VWBA_WFCLASS " +
                                " WHERE wfClsName = @sProcDefName ";
 
-                    provider.AddParameter("@sProcDefName", EDataType.dtString, 26, sProcDefName);
+                    provider.AddParameter("@sProcDefName", EDataType.VarChar, 26, sProcDefName);
 
                     var result = provider.RunQueryScalar(sSql);
                     // No matching class gives null rather than an exception.
@@ -686,11 +690,11 @@ namespace PrireNor.WFES.DA
         /// </summary>
         public string getStatusFilter(EStatus status)
         {
-            if(status==EStatus.eSTATUS_ACTIVATE)
+            if(status==EStatus.Active)
             {
                 return " AND VWBA_WORKFLOW.wfActive = 1"; 
             }
-            else if (status == EStatus.eSTATUS_INACTIVATE)
+            else if (status == EStatus.Inactive)
             {
                 return " AND VWBA_WORKFLOW.wfActive = 0";
             }
@@ -713,7 +717,7 @@ namespace PrireNor.WFES.DA
                 "INNER JOIN WFCLASS WC ON W.idWFClass = WC.idWfClass " +
                 "WHERE WC.guidWFClass = @wfClassGuid AND W.wfActive = 1 AND T.idTaskType IN (2,21,39,43,23,12)";
                 
-                provider.AddParameter("@wfClassGuid", EDataType.dtGuid, 0, wfClassGuid);
+                provider.AddParameter("@wfClassGuid", EDataType.Guid, 0, wfClassGuid);
                 // Tables[0] is the "TASKS" table, the only table this query fills.
                 return provider.RunQuery(sSql, "TASKS").Tables[0];
             }
@@ -745,7 +749,7 @@ namespace PrireNor.WFES.DA
                 // that exact id.
                 sSql.AppendFormat("WHERE {0}W.wfActive = 1 AND T.idTaskType IN (2,21,39,43,23,12)", wfClassId != -1 ? "WC.idWfClass = @idWfClass AND " : "");
 
-                provider.AddParameter("@idWfClass", EDataType.dtInteger, 0, wfClassId);
+                provider.AddParameter("@idWfClass", EDataType.Int, 0, wfClassId);
                 return provider.RunQuery(sSql.ToString(), "TASKS").Tables[0];
             }
             catch (ProviderException pe)

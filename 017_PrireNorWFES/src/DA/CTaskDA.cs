@@ -294,7 +294,7 @@ namespace PrireNor.WFES.DA
             dataProvider.AddParameter("nIdTask", EDataType.Int, 0, idTask);
 
             // Register output parameters
-            dataProvider.AddParameter("currentTokens", EDataType.Int, 0, 0, EParamDirection.Out);
+            dataProvider.AddParameter("currentTokens", EDataType.Int, 0, 0, EParamDirection.Output);
 
             // The Oracle block commits the counted flag before counting, so the mark survives even
             // if the count fails later; any error rolls back what is uncommitted, releases the
@@ -360,7 +360,7 @@ namespace PrireNor.WFES.DA
                 }
                 else
                 {
-                    dataProvider.AddParameter("currentTokens", EDataType.Int, 0, resultado, EParamDirection.Out);
+                    dataProvider.AddParameter("currentTokens", EDataType.Int, 0, resultado, EParamDirection.Output);
                     dataProvider.RunProc("spBA_WFE_GetCurTokSyncGtwAdhoc");
                     resultado = Convert.ToInt32(dataProvider.ldOutParams["currentTokens"]);
                 }
@@ -704,7 +704,7 @@ namespace PrireNor.WFES.DA
             WFEDataExtensions.ExecuteQueryAndProcessException(
              (IDataProvider dataProvider) =>
              {
-                 dataProvider.AddParameter("@created", EDataType.Bool, 0, created);
+                 dataProvider.AddParameter("@created", EDataType.Boolean, 0, created);
                  dataProvider.AddParameter("@iCaseId", EDataType.Int, 0, iCaseId);
                  dataProvider.AddParameter("@taskId", EDataType.Int, 0, taskId);
                  dataProvider.AddParameter("@iKeyId", EDataType.BigInt, 0, iKeyId);
@@ -781,7 +781,7 @@ namespace PrireNor.WFES.DA
                   oDataProvider.AddParameter("@idCase", EDataType.Int, 0, iCaseId);
                   oDataProvider.AddParameter("@idTask", EDataType.Int, 0, taskId);
                   oDataProvider.AddParameter("@idKey", EDataType.BigInt, 0, keyId);
-                  oDataProvider.AddParameter("@spCreated", EDataType.Bool, 0, created);
+                  oDataProvider.AddParameter("@spCreated", EDataType.Boolean, 0, created);
                   oDataProvider.AddParameter("@spOrder", EDataType.Int, 0, order);
 
                   // True only when a new row was actually inserted.

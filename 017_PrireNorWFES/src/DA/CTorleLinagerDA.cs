@@ -124,21 +124,21 @@ namespace PrireNor.WFES.DA
 				sb.ToString(),
 				_oDataProvider =>
 				{
-					_oDataProvider.AddParameter("@idCase", EDataType.Integer, 4, idCase);
+					_oDataProvider.AddParameter("@idCase", EDataType.Int, 4, idCase);
 					_oDataProvider.AddParameter("@casCreationDate", EDataType.DateTime, 8, dtCreationDate);
 					_oDataProvider.AddParameter("@casSolutionDate", EDataType.DateTime, 8, dtSolutionDate);
 					_oDataProvider.AddParameter("@priority", EDataType.SmallInt, 1, (int)priority);
 					_oDataProvider.AddParameter("@severity", EDataType.SmallInt, 1, (int)severity);
 
-					_oDataProvider.AddParameter("@idWorkflow", EDataType.Integer, 4, iProcessDefinitionId);
-					_oDataProvider.AddParameter("@idCreatorUser", EDataType.Integer, 4, iCreatorUserId);
-					_oDataProvider.AddParameter("@idCaseManager", EDataType.Integer, 4, iTorleLinagerId);
-					_oDataProvider.AddParameter("@idCaseState", EDataType.Integer, 4, (int)processState);
-					_oDataProvider.AddParameter("@idParentCase", EDataType.Integer, 4, (iParentProcessId == 0), iParentProcessId);
-					_oDataProvider.AddParameter("@idParentTask", EDataType.Integer, 4, (iParentTaskId == 0), iParentTaskId);
-					_oDataProvider.AddParameter("@idSubProcType", EDataType.Integer, 4, subProcessType);
-					_oDataProvider.AddParameter("@idParentWorkItem", EDataType.LongInteger, 0, (idParentWorkItem == 0), idParentWorkItem);
-					_oDataProvider.AddParameter("@idCaseAccess", EDataType.Integer, 4, idCaseAccess ==null, idCaseAccess);
+					_oDataProvider.AddParameter("@idWorkflow", EDataType.Int, 4, iProcessDefinitionId);
+					_oDataProvider.AddParameter("@idCreatorUser", EDataType.Int, 4, iCreatorUserId);
+					_oDataProvider.AddParameter("@idCaseManager", EDataType.Int, 4, iTorleLinagerId);
+					_oDataProvider.AddParameter("@idCaseState", EDataType.Int, 4, (int)processState);
+					_oDataProvider.AddParameter("@idParentCase", EDataType.Int, 4, (iParentProcessId == 0), iParentProcessId);
+					_oDataProvider.AddParameter("@idParentTask", EDataType.Int, 4, (iParentTaskId == 0), iParentTaskId);
+					_oDataProvider.AddParameter("@idSubProcType", EDataType.Int, 4, subProcessType);
+					_oDataProvider.AddParameter("@idParentWorkItem", EDataType.BigInt, 0, (idParentWorkItem == 0), idParentWorkItem);
+					_oDataProvider.AddParameter("@idCaseAccess", EDataType.Int, 4, idCaseAccess ==null, idCaseAccess);
 					_oDataProvider.AddParameter("@hasCaseNumber", EDataType.Boolean, 0, false);
 					_oDataProvider.AddParameter("@ancestorPath", EDataType.Text, 50, string.IsNullOrEmpty(ancestorPath), ancestorPath);
 
@@ -147,12 +147,12 @@ namespace PrireNor.WFES.DA
 						_oDataProvider.AddParameter("@casExtEstimatedSolutionDate", EDataType.DateTime, 8, (dtExtendedSolutionDate == DateTime.MinValue), dtExtendedSolutionDate);
 					}
 
-					_oDataProvider.AddParameter("@idOrg", EDataType.Integer, 4, (idOrganization == 0), idOrganization);
+					_oDataProvider.AddParameter("@idOrg", EDataType.Int, 4, (idOrganization == 0), idOrganization);
 				});
 
             return getFromDBAsDataTable("Select * from WFCASE where idcase = ?", "PROCESS", _oDataProvider =>
             {
-                _oDataProvider.AddParameter("idcase", EDataType.Integer, 4, idCase);
+                _oDataProvider.AddParameter("idcase", EDataType.Int, 4, idCase);
             });
         }
 
@@ -231,19 +231,19 @@ namespace PrireNor.WFES.DA
 				sb.ToString(),
 				_oDataProvider =>
 				{
-					_oDataProvider.AddParameter("@idCase", EDataType.Integer, 4, idCase);
+					_oDataProvider.AddParameter("@idCase", EDataType.Int, 4, idCase);
 					_oDataProvider.AddParameter("@casCreationDate", EDataType.DateTime, 8, dtCreationDate);
 					_oDataProvider.AddParameter("@casSolutionDate", EDataType.DateTime, 8, dtSolutionDate);
 					_oDataProvider.AddParameter("@priority", EDataType.SmallInt, 1, (int)priority);
 					_oDataProvider.AddParameter("@severity", EDataType.SmallInt, 1, (int)severity);
-					_oDataProvider.AddParameter("@idCreatorUser", EDataType.Integer, 4, iCreatorUserId);
-					_oDataProvider.AddParameter("@idCaseManager", EDataType.Integer, 4, iTorleLinagerId);
-					_oDataProvider.AddParameter("@idCaseState", EDataType.Integer, 4, (int)processState);
-					_oDataProvider.AddParameter("@idParentCase", EDataType.Integer, 4, (iParentProcessId == 0), iParentProcessId);
-					_oDataProvider.AddParameter("@idParentTask", EDataType.Integer, 4, (iParentTaskId == 0), iParentTaskId);
-					_oDataProvider.AddParameter("@idSubProcType", EDataType.Integer, 4, subProcessType);
-					_oDataProvider.AddParameter("@idParentWorkItem", EDataType.LongInteger, 0, (idParentWorkItem == 0), idParentWorkItem);
-					_oDataProvider.AddParameter("@idCaseAccess", EDataType.Integer, 4, idCaseAccess ==null, idCaseAccess);
+					_oDataProvider.AddParameter("@idCreatorUser", EDataType.Int, 4, iCreatorUserId);
+					_oDataProvider.AddParameter("@idCaseManager", EDataType.Int, 4, iTorleLinagerId);
+					_oDataProvider.AddParameter("@idCaseState", EDataType.Int, 4, (int)processState);
+					_oDataProvider.AddParameter("@idParentCase", EDataType.Int, 4, (iParentProcessId == 0), iParentProcessId);
+					_oDataProvider.AddParameter("@idParentTask", EDataType.Int, 4, (iParentTaskId == 0), iParentTaskId);
+					_oDataProvider.AddParameter("@idSubProcType", EDataType.Int, 4, subProcessType);
+					_oDataProvider.AddParameter("@idParentWorkItem", EDataType.BigInt, 0, (idParentWorkItem == 0), idParentWorkItem);
+					_oDataProvider.AddParameter("@idCaseAccess", EDataType.Int, 4, idCaseAccess ==null, idCaseAccess);
 					_oDataProvider.AddParameter("@hasCaseNumber", EDataType.Boolean, 0, false);
 					_oDataProvider.AddParameter("@guidAdhocProcess", EDataType.Guid, 0, idAdhocProcess);
 
@@ -252,12 +252,12 @@ namespace PrireNor.WFES.DA
 						_oDataProvider.AddParameter("@casExtEstimatedSolutionDate", EDataType.DateTime, 8, (dtExtendedSolutionDate == DateTime.MinValue), dtExtendedSolutionDate);
 					}
 
-					_oDataProvider.AddParameter("@idOrg", EDataType.Integer, 4, (idOrganization == 0), idOrganization);
+					_oDataProvider.AddParameter("@idOrg", EDataType.Int, 4, (idOrganization == 0), idOrganization);
 				});
 
             return getFromDBAsDataTable("Select * from WFCASE where idcase = ?", "PROCESS", _oDataProvider =>
             {
-                _oDataProvider.AddParameter("idcase", EDataType.Integer, 4, idCase);
+                _oDataProvider.AddParameter("idcase", EDataType.Int, 4, idCase);
             });
         }
 
@@ -336,19 +336,19 @@ namespace PrireNor.WFES.DA
 				sb.ToString(),
 				_oDataProvider =>
 				{
-					_oDataProvider.AddParameter("@idCase", EDataType.Integer, 4, idCase);
+					_oDataProvider.AddParameter("@idCase", EDataType.Int, 4, idCase);
 					_oDataProvider.AddParameter("@casCreationDate", EDataType.DateTime, 8, dtCreationDate);
 					_oDataProvider.AddParameter("@casSolutionDate", EDataType.DateTime, 8, dtSolutionDate);
 					_oDataProvider.AddParameter("@priority", EDataType.SmallInt, 1, (int)priority);
 					_oDataProvider.AddParameter("@severity", EDataType.SmallInt, 1, (int)severity);
-					_oDataProvider.AddParameter("@idCreatorUser", EDataType.Integer, 4, iCreatorUserId);
-					_oDataProvider.AddParameter("@idCaseManager", EDataType.Integer, 4, iTorleLinagerId);
-					_oDataProvider.AddParameter("@idCaseState", EDataType.Integer, 4, (int)processState);
-					_oDataProvider.AddParameter("@idParentCase", EDataType.Integer, 4, (iParentProcessId == 0), iParentProcessId);
-					_oDataProvider.AddParameter("@idParentTask", EDataType.Integer, 4, (iParentTaskId == 0), iParentTaskId);
-					_oDataProvider.AddParameter("@idSubProcType", EDataType.Integer, 4, subProcessType);
-					_oDataProvider.AddParameter("@idParentWorkItem", EDataType.LongInteger, 0, (idParentWorkItem == 0), idParentWorkItem);
-					_oDataProvider.AddParameter("@idCaseAccess", EDataType.Integer, 4, idCaseAccess ==null, idCaseAccess);
+					_oDataProvider.AddParameter("@idCreatorUser", EDataType.Int, 4, iCreatorUserId);
+					_oDataProvider.AddParameter("@idCaseManager", EDataType.Int, 4, iTorleLinagerId);
+					_oDataProvider.AddParameter("@idCaseState", EDataType.Int, 4, (int)processState);
+					_oDataProvider.AddParameter("@idParentCase", EDataType.Int, 4, (iParentProcessId == 0), iParentProcessId);
+					_oDataProvider.AddParameter("@idParentTask", EDataType.Int, 4, (iParentTaskId == 0), iParentTaskId);
+					_oDataProvider.AddParameter("@idSubProcType", EDataType.Int, 4, subProcessType);
+					_oDataProvider.AddParameter("@idParentWorkItem", EDataType.BigInt, 0, (idParentWorkItem == 0), idParentWorkItem);
+					_oDataProvider.AddParameter("@idCaseAccess", EDataType.Int, 4, idCaseAccess ==null, idCaseAccess);
 					_oDataProvider.AddParameter("@hasCaseNumber", EDataType.Boolean, 0, false);
 					_oDataProvider.AddParameter("@guidPlan", EDataType.Guid, 0, idPlan);
 
@@ -357,12 +357,12 @@ namespace PrireNor.WFES.DA
 						_oDataProvider.AddParameter("@casExtEstimatedSolutionDate", EDataType.DateTime, 8, (dtExtendedSolutionDate == DateTime.MinValue), dtExtendedSolutionDate);
 					}
 
-					_oDataProvider.AddParameter("@idOrg", EDataType.Integer, 4, (idOrganization == 0), idOrganization);
+					_oDataProvider.AddParameter("@idOrg", EDataType.Int, 4, (idOrganization == 0), idOrganization);
 				});
 
             return getFromDBAsDataTable("Select * from WFCASE where idcase = ?", "PROCESS", _oDataProvider =>
             {
-                _oDataProvider.AddParameter("idcase", EDataType.Integer, 4, idCase);
+                _oDataProvider.AddParameter("idcase", EDataType.Int, 4, idCase);
             });
         }
 
@@ -378,7 +378,7 @@ namespace PrireNor.WFES.DA
 				sb.ToString(),
 				_oDataProvider =>
 				{
-					_oDataProvider.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
+					_oDataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
 					_oDataProvider.AddParameter("@casSolutionDate", EDataType.DateTime, 8, DateTime.Now);
 				});
             InsertIntoWFCaseAbortReason(iProcId, sReasonText);
@@ -398,7 +398,7 @@ namespace PrireNor.WFES.DA
                  sb.ToString(),
                  _oDataProvider =>
                  {
-                     _oDataProvider.AddParameter("@idCase", EDataType.Integer, 4, iProcId);
+                     _oDataProvider.AddParameter("@idCase", EDataType.Int, 4, iProcId);
                      _oDataProvider.AddParameter("@abortReason", EDataType.Text, 1000, sReasonText);
                  });
             }
@@ -452,7 +452,7 @@ namespace PrireNor.WFES.DA
         {
             DataTable dt = getFromDBAsDataTable(" SELECT WFCASE.*  FROM VWBA_WFE_WFCASE WFCASE  WHERE WFCASE.idCase = @idCase ", "PROCESS", dataProvider =>
             {
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
             });
             if (dt.Rows.Count > 0)
             {
@@ -522,7 +522,7 @@ namespace PrireNor.WFES.DA
 					WHERE TASK.idTaskType = {0} 
 					AND TASK.isThrow = 0 
 					AND (TASK.tskName = @signalName OR TASK.tskDisplayName = @signalDisplayName)",
-                    Convert.ToInt32(ETaskType.SignalEvent));
+                    Convert.ToInt32(ETaskType.SignalIntEvent));
             return getFromDBAsDataTable(query, "WFCASE", provider =>
             {
                 provider.AddParameter("@signalName", signalName ?? string.Empty);
@@ -550,7 +550,7 @@ namespace PrireNor.WFES.DA
 					AND TASK.isThrow = 0 
 					AND WFCASE.idCase = {1} 
 					AND (TASK.tskName = @signalName OR TASK.tskDisplayName = @signalDisplayName)",
-                    Convert.ToInt32(ETaskType.SignalEvent), processId);
+                    Convert.ToInt32(ETaskType.SignalIntEvent), processId);
 
             return getFromDBAsDataTable(query, "TASK", provider =>
             {
@@ -577,7 +577,7 @@ namespace PrireNor.WFES.DA
 					INNER JOIN VWBA_TRANSITION ON TASK.idTask = VWBA_TRANSITION.idTaskFrom 
 					WHERE VWBA_TRANSITION.idTransitionType = {0} 
 					AND (VWBA_TRANSITION.trName = @signalName OR VWBA_TRANSITION.trDisplayName = @signalDisplayName)",
-                    Convert.ToInt32(ETransitionType.SignalAttachedEvent));
+                    Convert.ToInt32(ETransitionType.SignalEvent));
             return getFromDBAsDataTable(query, "WFCASE", provider =>
             {
                 provider.AddParameter("@signalName", signalName ?? string.Empty);
@@ -605,7 +605,7 @@ namespace PrireNor.WFES.DA
 					WHERE VWBA_TRANSITION.idTransitionType = {0} 
 					AND WFCASE.idCase = {1} 
 					AND (VWBA_TRANSITION.trName = @signalName OR VWBA_TRANSITION.trDisplayName = @signalDisplayName)",
-                    Convert.ToInt32(ETransitionType.SignalAttachedEvent), processId);
+                    Convert.ToInt32(ETransitionType.SignalEvent), processId);
 
             return getFromDBAsDataTable(query, "TRANSITION", provider =>
             {
@@ -628,7 +628,7 @@ namespace PrireNor.WFES.DA
 
             return getFromDBAsDataTable(query, "TASK", _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idTransition", EDataType.Integer, 0, transitionId);
+                _oDataProvider.AddParameter("@idTransition", EDataType.Int, 0, transitionId);
             });
         }
 
@@ -648,7 +648,7 @@ namespace PrireNor.WFES.DA
 					INNER JOIN VWBA_TASK ON WORKFLOW.idWorkflow = VWBA_TASK.idWorkflow 
 					WHERE VWBA_TASK.idTaskType = {0}  AND WORKFLOW.wfActive = 1
 					AND (VWBA_TASK.tskName = @signalName OR VWBA_TASK.tskDisplayName = @signalDisplayName)",
-                    Convert.ToInt32(ETaskType.SignalStart));
+                    Convert.ToInt32(ETaskType.SignalStartEvent));
             return getFromDBAsDataTable(query, "WORKFLOW", provider =>
             {
                 provider.AddParameter("@signalName", signalName ?? string.Empty);
@@ -674,7 +674,7 @@ namespace PrireNor.WFES.DA
 					WHERE VWBA_TASK.idTaskType = {0} 
 					AND WORKFLOW.idWorkflow = {1} 
 					AND (VWBA_TASK.tskName = @signalName OR VWBA_TASK.tskDisplayName = @signalDisplayName)",
-                    Convert.ToInt32(ETaskType.SignalStart), procDefId);
+                    Convert.ToInt32(ETaskType.SignalStartEvent), procDefId);
 
             return getFromDBAsDataTable(query, "TASK", provider =>
             {
@@ -696,7 +696,7 @@ namespace PrireNor.WFES.DA
                 StringBuilder sbSQL = new StringBuilder(" SELECT WFCASE.* ");
                 sbSQL.Append(" FROM VWBA_WFE_WFCASE WFCASE " + dProvider.DatabaseProperties.SelectWithNoLock + " ");
                 sbSQL.AppendFormat(" WHERE WFCASE.idParentCase = @idParentCase");
-                dProvider.AddParameter("@idParentCase", EDataType.Integer, 0, iProcId);
+                dProvider.AddParameter("@idParentCase", EDataType.Int, 0, iProcId);
                 return dProvider.RunQuery(sbSQL.ToString(), "PROCESS").Tables["PROCESS"];
             });
         }
@@ -719,7 +719,7 @@ namespace PrireNor.WFES.DA
         
             return getFromDBAsDataTable(sbSQL.ToString(), "PROCESS", _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idParentCase", EDataType.Integer, 0, iProcId);
+                _oDataProvider.AddParameter("@idParentCase", EDataType.Int, 0, iProcId);
             });
         }
 
@@ -762,8 +762,8 @@ namespace PrireNor.WFES.DA
 
             return getFromDBAsDataTable(sbSQL.ToString(), "PROCESS", _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idParentCase", EDataType.Integer, 0, iProcId);
-                _oDataProvider.AddParameter("@idUser", EDataType.Integer, 0, idUser);
+                _oDataProvider.AddParameter("@idParentCase", EDataType.Int, 0, iProcId);
+                _oDataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
             });
         }
 
@@ -790,7 +790,7 @@ namespace PrireNor.WFES.DA
 
             return getFromDBAsDataTable(sbSQL.ToString(), "PROCESS", _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idUser", EDataType.Integer, 0, idUser);
+                _oDataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
             });
         }
 
@@ -811,7 +811,7 @@ namespace PrireNor.WFES.DA
 
             return Convert.ToInt32(getFromDbAsScalar(sbSQL.ToString(), _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idParentCase", EDataType.Integer, 0, iProcId);
+                _oDataProvider.AddParameter("@idParentCase", EDataType.Int, 0, iProcId);
             }));
         }
 
@@ -836,8 +836,8 @@ namespace PrireNor.WFES.DA
 
             return Convert.ToInt32(getFromDbAsScalar(sbSQL.ToString(), _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idParentCase", EDataType.Integer, 0, iProcId);
-                _oDataProvider.AddParameter("@idUser", EDataType.Integer, 0, idUser);
+                _oDataProvider.AddParameter("@idParentCase", EDataType.Int, 0, iProcId);
+                _oDataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
             }));
         }
 
@@ -890,7 +890,7 @@ namespace PrireNor.WFES.DA
             sql = " SELECT COUNT(idCase) FROM WFCASE WHERE idParentCase = @idParentCase ";
             if (Convert.ToInt32(getFromDbAsScalar(sql, _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idParentCase", EDataType.Integer, 4, idParentCase);
+                _oDataProvider.AddParameter("@idParentCase", EDataType.Int, 4, idParentCase);
             })) > 0)
             {
                 return true;
@@ -900,7 +900,7 @@ namespace PrireNor.WFES.DA
 
             if (Convert.ToInt32(getFromDbAsScalar(sql, _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idParentCase", EDataType.Integer, 4, idParentCase);
+                _oDataProvider.AddParameter("@idParentCase", EDataType.Int, 4, idParentCase);
             })) > 0)
             {
                 return true;
@@ -978,7 +978,7 @@ namespace PrireNor.WFES.DA
 
                 if (iWfClassId != 0)
                 {
-                    _oDataProvider.AddParameter("@iWfClassId", EDataType.Integer, 0, iWfClassId);
+                    _oDataProvider.AddParameter("@iWfClassId", EDataType.Int, 0, iWfClassId);
                 }
             });
         }
@@ -998,7 +998,7 @@ namespace PrireNor.WFES.DA
 
             return getFromDBAsDataTable(sbSQL.ToString(), "PROCESS", _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
+                _oDataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
             });
         }
 
@@ -1094,7 +1094,7 @@ namespace PrireNor.WFES.DA
                 string query = string.Format("SELECT idParentCase FROM WFCASE where idcase = @idCase UNION " +
                     " SELECT idParentCase FROM WFCASECL where idcase = @idCase");
 
-                oDataProvider.AddParameter("@idCase", EDataType.Integer, 0, idCase);
+                oDataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
 
                 var result = oDataProvider.RunQuery(query, "ParentCase").Tables[0];
                 if (result.Rows.Count > 0)
@@ -1231,7 +1231,7 @@ namespace PrireNor.WFES.DA
 
             return getFromDbAsScalar(sbSQL.ToString(), _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idCase", EDataType.Integer, 0, idCase);
+                _oDataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
             });
         }
 
@@ -1302,7 +1302,7 @@ namespace PrireNor.WFES.DA
 
             if (getFromDbAsScalar(sSQL, _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idCase", EDataType.Integer, 4, iProcId);
+                _oDataProvider.AddParameter("@idCase", EDataType.Int, 4, iProcId);
             }) != null)
             {
                 return true;
@@ -1312,7 +1312,7 @@ namespace PrireNor.WFES.DA
 
             if (getFromDbAsScalar(sSQL, _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idCase", EDataType.Integer, 4, iProcId);
+                _oDataProvider.AddParameter("@idCase", EDataType.Int, 4, iProcId);
             }) != null)
             {
                 return false;
@@ -1465,7 +1465,7 @@ namespace PrireNor.WFES.DA
 
                 if (!Prirenor.UtilCommon.UtilCommons.IsEmpty(filters.IdCase))
                 {
-                    _oDataProvider.AddParameter("@IdCase", EDataType.Integer, 0, string.IsNullOrEmpty(filters.IdCase) ? 0 : Convert.ToInt32(filters.IdCase));
+                    _oDataProvider.AddParameter("@IdCase", EDataType.Int, 0, string.IsNullOrEmpty(filters.IdCase) ? 0 : Convert.ToInt32(filters.IdCase));
                 }
 
                 if (filters.CreationFrom != DateTime.MinValue)
@@ -1559,7 +1559,7 @@ namespace PrireNor.WFES.DA
 
                 if (!Prirenor.UtilCommon.UtilCommons.IsEmpty(filters.IdCase))
                 {
-                    _oDataProvider.AddParameter("@IdCase", EDataType.Integer, 0, string.IsNullOrEmpty(filters.IdCase) ? 0 : Convert.ToInt32(filters.IdCase));
+                    _oDataProvider.AddParameter("@IdCase", EDataType.Int, 0, string.IsNullOrEmpty(filters.IdCase) ? 0 : Convert.ToInt32(filters.IdCase));
                 }
 
                 if (filters.CreationFrom != DateTime.MinValue)
@@ -1606,8 +1606,8 @@ namespace PrireNor.WFES.DA
 
             return Convert.ToBoolean(getFromDbAsScalar(sbSQL.ToString(), _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idCase", EDataType.Integer, 0, idCase);
-                _oDataProvider.AddParameter("@idUser", EDataType.Integer, 0, idUser);
+                _oDataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
+                _oDataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
             }));
         }
 
@@ -1628,7 +1628,7 @@ namespace PrireNor.WFES.DA
 
             return Convert.ToBoolean(getFromDbAsScalar(sbSQL.ToString(), _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idUser", EDataType.Integer, 0, idUser);
+                _oDataProvider.AddParameter("@idUser", EDataType.Int, 0, idUser);
             }));
 
         }
@@ -1650,8 +1650,8 @@ namespace PrireNor.WFES.DA
 
                     executeStatement(sbSQL.ToString(), _oDataProvider =>
                     {
-                        _oDataProvider.AddParameter("@idCase", EDataType.Integer, 4, idCase);
-                        _oDataProvider.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+                        _oDataProvider.AddParameter("@idCase", EDataType.Int, 4, idCase);
+                        _oDataProvider.AddParameter("@idUser", EDataType.Int, 4, idUser);
                     });
                 }
 
@@ -1677,8 +1677,8 @@ namespace PrireNor.WFES.DA
 
             return getFromDbAsScalar(sSQL, _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idCase", EDataType.Integer, 4, idCase);
-                _oDataProvider.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+                _oDataProvider.AddParameter("@idCase", EDataType.Int, 4, idCase);
+                _oDataProvider.AddParameter("@idUser", EDataType.Int, 4, idUser);
             }) != null;
         }
 
@@ -1692,7 +1692,7 @@ namespace PrireNor.WFES.DA
             StringBuilder sbSQL = new StringBuilder(" SELECT WFCASE.* FROM WFCASE WHERE WFCASE.idParentWorkItem = @idParentWorkItem ");
             return getFromDBAsDataTable(sbSQL.ToString(), "TABLE", dProvider =>
             {
-                dProvider.AddParameter("@idParentWorkItem", EDataType.LongInteger, 0, idParentWorkitem);
+                dProvider.AddParameter("@idParentWorkItem", EDataType.BigInt, 0, idParentWorkitem);
             });
         }
 
@@ -1720,7 +1720,7 @@ namespace PrireNor.WFES.DA
             DataTable dataTable = RunCustomQuery(_oDataProvider =>
             {
                 StringBuilder sbSQL = new StringBuilder(" SELECT BAUSERDEFAULTWFCLASS.idUser ,idWfClass from BAUSERDEFAULTWFCLASS where idWfClass= @idWfClass");
-                _oDataProvider.AddParameter("@idWfClass", EDataType.Integer, 4, idWfClass);
+                _oDataProvider.AddParameter("@idWfClass", EDataType.Int, 4, idWfClass);
                 return _oDataProvider.RunQuery(sbSQL.ToString(), "TABLE").Tables["TABLE"];
             });
 
@@ -1793,7 +1793,7 @@ namespace PrireNor.WFES.DA
             string query = "SELECT ancestorPath FROM WFCASE WHERE idCase = @idCase UNION SELECT ancestorPath FROM WFCASECL WHERE idCase = @idCase ";
             object result = this.getFromDbAsScalar(query, _oDataProvider =>
             {
-                _oDataProvider.AddParameter("@idCase", EDataType.Integer, 0, idCase);
+                _oDataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
             });
             if (result == null || result == DBNull.Value)
             {

@@ -47,7 +47,7 @@ namespace PrireNor.WFES.DA
                 var sbSelect = new StringBuilder(
                     " SELECT Count(*) FROM CURRENTASSIGNEE WHERE idWorkItem=@idWorkItem AND idUser=@idUser");
 
-                _oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, idWorkitem);
+                _oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, idWorkitem);
                 _oDataProvider.AddParameter(@"@idUser", EDataType.Int, 0, iUserId);
 
                 bUserPreviouslyAssigned = Convert.ToInt32(_oDataProvider.RunQueryScalar(sbSelect.ToString())) > 0;
@@ -63,17 +63,17 @@ namespace PrireNor.WFES.DA
                         " UPDATE CURRENTASSIGNEE SET Deleted = 0 WHERE idWorkItem=@idWorkItem AND idUser=@idUser AND Deleted=1"
                     );
 
-                    _oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, idWorkitem);
+                    _oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, idWorkitem);
                     _oDataProvider.AddParameter(@"@idUser", EDataType.Int, 0, iUserId);
                     _oDataProvider.RunQuery(sbSelect.ToString());
                     return;
                 }
 
-                _oDataProvider.AddParameter(@"idWorkItem", EDataType.Integer, 0, idWorkitem);
+                _oDataProvider.AddParameter(@"idWorkItem", EDataType.Int, 0, idWorkitem);
                 _oDataProvider.AddParameter(@"idUser", EDataType.Int, 4, iUserId);
                 _oDataProvider.AddParameter(@"idTaskType", EDataType.Int, 4, iTaskTypeId);
                 // This path always passes false for clearLog, whatever bReplace holds.
-                _oDataProvider.AddParameter(@"@clearLog", EDataType.Bool, 1, false);
+                _oDataProvider.AddParameter(@"@clearLog", EDataType.Boolean, 1, false);
                 _oDataProvider.RunProc("spBA_WFE_setassignee");
             },  ENumberError.AccessingTablesDatabaseErrorOccurred, null);
         }
@@ -88,7 +88,7 @@ namespace PrireNor.WFES.DA
             {
                 var sbSelect = new StringBuilder(" DELETE FROM CURRENTASSIGNEE WHERE idWorkItem =@idWorkItem");
 
-                _oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, idWorkitem);
+                _oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, idWorkitem);
 
                 _oDataProvider.RunQueryScalar(sbSelect.ToString());
             },  ENumberError.AccessingTablesDatabaseErrorOccurred, null);
@@ -134,14 +134,14 @@ namespace PrireNor.WFES.DA
                         done = true;
                     }
 
-                    oDataProvider.AddParameter("idWorkItem", EDataType.Integer, 0, idWorkitem);
+                    oDataProvider.AddParameter("idWorkItem", EDataType.Int, 0, idWorkitem);
                     // The size of 1000 bounds each chunk, which the split above keeps under 1000
                     // characters.
-                    oDataProvider.AddParameter("idUsersClause", EDataType.String, 1000, userClause);
+                    oDataProvider.AddParameter("idUsersClause", EDataType.VarChar, 1000, userClause);
                     oDataProvider.AddParameter("idTaskType", EDataType.Int, 4, iTaskTypeId);
                     // bReplace is passed as clearLog on every chunk call, not only on the first
                     // one.
-                    oDataProvider.AddParameter("@clearLog", EDataType.Bool, 1, bReplace);
+                    oDataProvider.AddParameter("@clearLog", EDataType.Boolean, 1, bReplace);
                     oDataProvider.RunProc("spBA_WFE_setassignee_mu");
                 }
             }
@@ -165,7 +165,7 @@ namespace PrireNor.WFES.DA
                 // Soft delete: rows stay in the table with DELETED = 1, which is the flag
                 // setAssignee later resets to 0 when the same user is assigned again.
                 var sSql = " UPDATE CURRENTASSIGNEE SET DELETED = 1  WHERE idWorkItem = ?";
-                dataProvider.AddParameter("@idWorkitem", EDataType.Integer, 0, iWorkItemId);
+                dataProvider.AddParameter("@idWorkitem", EDataType.Int, 0, iWorkItemId);
                 dataProvider.RunQuery(sSql);
             },  ENumberError.AccessingTablesDatabaseErrorOccurred, null);
         }
@@ -178,7 +178,7 @@ namespace PrireNor.WFES.DA
                     " SELECT * FROM VWBA_WFE_CURRENTASSIGNEE CURRENTASSIGNEE WHERE idWorkItem = @idWorkItem"
                 );
 
-                _oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, idWorkitem);
+                _oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, idWorkitem);
                 // The result table is named ASSIGNEE. The other assignee loaders, and
                 // getPastAssignees, return tables with the same name.
                 return _oDataProvider.RunQuery(sbSelect.ToString(), "ASSIGNEE").Tables["ASSIGNEE"];
@@ -307,7 +307,7 @@ namespace PrireNor.WFES.DA
 
                 // The single @radNumber parameter serves all three occurrences inside the
                 // subquery. Its size of 40 caps the value that is sent.
-                oDataProvider.AddParameter(@"@radNumber", EDataType.String, 40, procRadNumber);
+                oDataProvider.AddParameter(@"@radNumber", EDataType.VarChar, 40, procRadNumber);
 
                 return oDataProvider.RunQuery(sbSelect.ToString(), "ASSIGNEE").Tables["ASSIGNEE"];
             }
@@ -402,7 +402,7 @@ namespace PrireNor.WFES.DA
                 if (idParentMultiInstanceWorkItem > 0)
                 {
                     sbSql.Append(@", wiParentMIId = @wiParentMultiInstanceWIId ");
-                    oDataProvider.AddParameter("@wiParentMultiInstanceWIId", EDataType.Integer, 0, idParentMultiInstanceWorkItem);
+                    oDataProvider.AddParameter("@wiParentMultiInstanceWIId", EDataType.Int, 0, idParentMultiInstanceWorkItem);
                 }
                 sbSql.Append(@" WHERE idWorkItem = @idWorkItem ");
 
@@ -420,7 +420,7 @@ namespace PrireNor.WFES.DA
                 }
                 oDataProvider.AddParameter(@"@wiSubProcMICountToWaitFor", EDataType.Int, 0, iMultiInstanceCountToWaitFor);
                 oDataProvider.AddParameter(@"@wiMultiInstanceEnded", EDataType.Int, 0, iMultiInstanceEnded);
-                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, idWorkitem);
+                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, idWorkitem);
                 oDataProvider.RunQuery(sbSql.ToString());
             }
             catch (ProviderException dirEx)
@@ -460,7 +460,7 @@ namespace PrireNor.WFES.DA
 
                 // wiclosed = 1 is written only by the OleDb provider. On other providers this
                 // statement leaves wiclosed untouched.
-                if (oDataProvider.ProviderType == EProviderType.OleDb)
+                if (oDataProvider.ProviderType == EProviderType.MSOleDb)
                     sptQuery = " wiclosed = 1, ";
 
                 var sbSql = new StringBuilder();
@@ -491,7 +491,7 @@ namespace PrireNor.WFES.DA
                 if (idParentMultiInstanceWorkItem > 0)
                 {
                     sbSql.Append(@", wiParentMIId = @wiParentMultiInstanceWIId ");
-                    oDataProvider.AddParameter("@wiParentMultiInstanceWIId", EDataType.Integer, 0, idParentMultiInstanceWorkItem);              
+                    oDataProvider.AddParameter("@wiParentMultiInstanceWIId", EDataType.Int, 0, idParentMultiInstanceWorkItem);              
                 }
                 sbSql.Append(@" WHERE idWorkItem = @idWorkItem ");
 
@@ -507,7 +507,7 @@ namespace PrireNor.WFES.DA
                 }
                 oDataProvider.AddParameter(@"@wiSubProcMICountToWaitFor", EDataType.Int, 0, iMultiInstanceCountToWaitFor);
                 oDataProvider.AddParameter(@"@wiMultiInstanceEnded", EDataType.Int, 0, iMultiInstanceEnded);
-                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, idWorkitem);
+                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, idWorkitem);
 
                 oDataProvider.RunQuery(sbSql.ToString());
             }
@@ -541,7 +541,7 @@ namespace PrireNor.WFES.DA
                 sbSql.AppendFormat(@" SET wiSubProcMICurrCount = wiSubProcMICurrCount - 1 ");
                 sbSql.AppendFormat(@" WHERE idWorkItem = @idWorkItem ");
 
-                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, idWorkitem);
+                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, idWorkitem);
 
                 // Run the query
                 oDataProvider.RunQuery(sbSql.ToString());
@@ -549,7 +549,7 @@ namespace PrireNor.WFES.DA
                 sbSql = new StringBuilder();
                 sbSql.Append(@" SELECT wiSubProcMICurrCount FROM WORKITEM ");
                 sbSql.AppendFormat(@" WHERE idWorkItem = @idWorkItem ");
-                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, idWorkitem);
+                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, idWorkitem);
                 return Convert.ToInt32(oDataProvider.RunQueryScalar(sbSql.ToString()));
             }
             catch (ProviderException dirEx)
@@ -580,9 +580,9 @@ namespace PrireNor.WFES.DA
 
                 // The OleDb path gets the result through the procedure's output parameter. The
                 // other path runs an anonymous PL/SQL block.
-                if (oDataProvider.ProviderType == EProviderType.OleDb)
+                if (oDataProvider.ProviderType == EProviderType.MSOleDb)
                 {
-                    oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, iWorkItemId);
+                    oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, iWorkItemId);
                     oDataProvider.AddParameter(@"@tokensToDecrease", EDataType.Int, 0, numberOfTokens);
                     oDataProvider.AddParameter(@"@pendingTokens", EDataType.Int, 0, 0, EParamDirection.Output);
                     oDataProvider.RunProc("spBA_WFE_DecMultiinstanceCount");
@@ -607,7 +607,7 @@ namespace PrireNor.WFES.DA
                               OPEN :pendingTokens FOR
                               SELECT balistnumber wiSubProcMICurrCount FROM TABLE(result_tokens) WHERE ROWNUM <=1;
                            END;";
-                    oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, iWorkItemId);
+                    oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, iWorkItemId);
                     oDataProvider.AddParameter(@"@tokensToDecrease", EDataType.Int, 0, numberOfTokens);
                     oDataProvider.AddRefCursorParameter(@"pendingTokens", EParamDirection.Output);
                     // If no WORKITEM row matches the id, the cursor is empty and Rows[0] throws
@@ -646,7 +646,7 @@ namespace PrireNor.WFES.DA
                 sbSql.AppendFormat(@" SET wiSubProcMICurrCount = wiSubProcMICurrCount + 1 ");
                 sbSql.AppendFormat(@" WHERE idWorkItem = @idWorkItem ");
 
-                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, idWorkitem);
+                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, idWorkitem);
 
                 // Run the query
                 oDataProvider.RunQuery(sbSql.ToString());
@@ -654,7 +654,7 @@ namespace PrireNor.WFES.DA
                 sbSql = new StringBuilder();
                 sbSql.Append(@" SELECT wiSubProcMICurrCount FROM WORKITEM ");
                 sbSql.AppendFormat(@" WHERE idWorkItem = @idWorkItem ");
-                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, idWorkitem);
+                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, idWorkitem);
                 return Convert.ToInt32(oDataProvider.RunQueryScalar(sbSql.ToString()));
             }
             catch (ProviderException dirEx)
@@ -684,7 +684,7 @@ namespace PrireNor.WFES.DA
                 var sbSql = new StringBuilder();
                 sbSql.Append(@" SELECT wiSubProcMICurrCount FROM WORKITEM ");
                 sbSql.AppendFormat(@" WHERE idWorkItem = @idWorkItem ");
-                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, idWorkitem);
+                oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, idWorkitem);
                 return Convert.ToInt32(oDataProvider.RunQueryScalar(sbSql.ToString()));
             }
             catch (ProviderException dirEx)
@@ -715,8 +715,8 @@ namespace PrireNor.WFES.DA
                 string sSql;
                 sSql = @"UPDATE WORKITEM SET isShared = @isShared " +
                        @"WHERE idWorkItem = @idWorkItem";
-                oDataProvider.AddParameter("@isShared", EDataType.Bool, 0, isShared);
-                oDataProvider.AddParameter("@idWorkItem", EDataType.Integer, 0, id);
+                oDataProvider.AddParameter("@isShared", EDataType.Boolean, 0, isShared);
+                oDataProvider.AddParameter("@idWorkItem", EDataType.Int, 0, id);
                 oDataProvider.RunQuery(sSql);
                 return true;
             }
@@ -748,7 +748,7 @@ namespace PrireNor.WFES.DA
 
                     sbSql.AppendFormat(@" WHERE idParentWorkItem = @idParentWorkItem");
 
-                    dataProvider.AddParameter(@"@idParentWorkItem", EDataType.Integer, 0, idWorkitem);
+                    dataProvider.AddParameter(@"@idParentWorkItem", EDataType.Int, 0, idWorkitem);
 
                     return Convert.ToInt32(dataProvider.RunQueryScalar(sbSql.ToString())) == 0;
                 }
@@ -775,7 +775,7 @@ namespace PrireNor.WFES.DA
                     sbSql.AppendFormat(@" AND WFCASE.idParentCase = @idParentCase and WORKITEM.idParentWorkItem = @idParentWorkitem");
 
                     dataProvider.AddParameter(@"@idParentCase", EDataType.Int, 0, checkWorkitem.Process.Id);
-                    dataProvider.AddParameter(@"@idParentWorkitem", EDataType.Integer, 0, checkWorkitem.Id);
+                    dataProvider.AddParameter(@"@idParentWorkitem", EDataType.Int, 0, checkWorkitem.Id);
                     var ds = dataProvider.RunQuery(sbSql.ToString(), "WORKITEM");
 
                     var dt = ds.Tables["WORKITEM"];
@@ -814,7 +814,7 @@ namespace PrireNor.WFES.DA
                     @" SET wiMultiInstanceEnded = 1 " +
                     @" WHERE idWorkItem = @idWorkItem AND wiMultiInstanceEnded = 0";
 
-                _oDataProvider.AddParameter(@"@idWorkItem", EDataType.Integer, 0, idWorkItem);
+                _oDataProvider.AddParameter(@"@idWorkItem", EDataType.Int, 0, idWorkItem);
                 return _oDataProvider.ExecuteQuery(sbUpdate) > 0;
             },  ENumberError.AccessingTablesDatabaseErrorOccurred, null);
         }
@@ -832,7 +832,7 @@ namespace PrireNor.WFES.DA
                 sbSql.Append(@" WHERE idWorkItem = @idWorkitem ");
 
                 oDataProvider.AddParameter(@"@wiEstimatedSolutionDate", EDataType.DateTime, 0, dtDate);
-                oDataProvider.AddParameter(@"@idWorkitem", EDataType.Integer, 0, idWorkitem);
+                oDataProvider.AddParameter(@"@idWorkitem", EDataType.Int, 0, idWorkitem);
                 oDataProvider.RunQuery(sbSql.ToString());
             }
             catch (ProviderException dirEx)
@@ -991,7 +991,7 @@ namespace PrireNor.WFES.DA
             {
                 provider.AddParameter("@wiEntryDate", EDataType.DateTime, 0, entryDate);
                 provider.AddParameter("@wiEstimatedSolutionDate", EDataType.DateTime, 0, estimatedSolutionDate);
-                provider.AddParameter("@idWorkitem", EDataType.Integer, 0, idWorkitem);
+                provider.AddParameter("@idWorkitem", EDataType.Int, 0, idWorkitem);
                 provider.RunQuery(" UPDATE WORKITEM  SET wiEntryDate = @wiEntryDate, wiEstimatedSolutionDate = @wiEstimatedSolutionDate " +
                                   " WHERE idWorkItem = @idWorkitem ");
             }
@@ -1073,10 +1073,10 @@ namespace PrireNor.WFES.DA
 
                 // The OleDb path runs the UPDATE inline with the table parameter. The other
                 // providers delegate to a stored procedure with the same two parameters.
-                if (_oDataProvider.ProviderType == EProviderType.OleDb)
+                if (_oDataProvider.ProviderType == EProviderType.MSOleDb)
                 {
-                    _oDataProvider.AddParameter(ParameterFactory.CreateParameter(@"@userToExclude", EDataType.Custom, 10, userList));
-                    _oDataProvider.AddParameter(ParameterFactory.CreateParameter(@"@workitemId", EDataType.Integer, 0, idWorkitem));
+                    _oDataProvider.AddParameter(ParameterFactory.CreateParameter(@"@userToExclude", EDataType.Table, 10, userList));
+                    _oDataProvider.AddParameter(ParameterFactory.CreateParameter(@"@workitemId", EDataType.Int, 0, idWorkitem));
 
                     string sSql = null;
                     sSql = @"UPDATE CURRENTASSIGNEE 
@@ -1086,8 +1086,8 @@ namespace PrireNor.WFES.DA
                 }
                 else
                 {
-                    _oDataProvider.AddParameter(ParameterFactory.CreateParameter(@"@userToExclude", EDataType.Custom, 0, userList));
-                    _oDataProvider.AddParameter(ParameterFactory.CreateParameter(@"@workitemId", EDataType.Integer, 0, idWorkitem));
+                    _oDataProvider.AddParameter(ParameterFactory.CreateParameter(@"@userToExclude", EDataType.Table, 0, userList));
+                    _oDataProvider.AddParameter(ParameterFactory.CreateParameter(@"@workitemId", EDataType.Int, 0, idWorkitem));
                     _oDataProvider.RunProc("spBA_WFE_CleanCurrentAssignee");
                 }
 

@@ -211,35 +211,35 @@ namespace PrireNor.WFES.DA
                                     sSQL.Append(", @wiParentMIId");
                                 sSQL.Append(", @idWorkItemScope)");
                             },
-                            new[] { new InsertQueryBuilder.OutputParamMapper("guidWorkitem", EDataType.GUID, v => { guidWorkitem = UtilCommons.NullToGuid(v); }) }
+                            new[] { new InsertQueryBuilder.OutputParamMapper("guidWorkitem", EDataType.Guid, v => { guidWorkitem = UtilCommons.NullToGuid(v); }) }
                         );
-                        dataProvider.AddParameter("@idWorkItem", EDataType.Integer, 8, idWorkitem);
-                        dataProvider.AddParameter("@idCase", EDataType.Integer, 4, iProcId);
+                        dataProvider.AddParameter("@idWorkItem", EDataType.Int, 8, idWorkitem);
+                        dataProvider.AddParameter("@idCase", EDataType.Int, 4, iProcId);
                         // Here and below, the boolean passed before the value is true exactly when
                         // there is nothing to store. That means no ad hoc task, no task id, a
                         // parent or deferring id of 0, or an extended date of DateTime.MinValue.
-                        dataProvider.AddParameter("@guidAdhocTask", EDataType.GUID, 0, (!idAdhocTask.HasValue), idAdhocTask);
-                        dataProvider.AddParameter("@idTask", EDataType.Integer, 4, !iTaskId.HasValue, iTaskId);
-                        dataProvider.AddParameter("@idWorkItemState", EDataType.Integer, 4, (int)wiState);
+                        dataProvider.AddParameter("@guidAdhocTask", EDataType.Guid, 0, (!idAdhocTask.HasValue), idAdhocTask);
+                        dataProvider.AddParameter("@idTask", EDataType.Int, 4, !iTaskId.HasValue, iTaskId);
+                        dataProvider.AddParameter("@idWorkItemState", EDataType.Int, 4, (int)wiState);
                         dataProvider.AddParameter("@wiEntryDate", EDataType.DateTime, 8, dtEntryDate);
-                        dataProvider.AddParameter("@wiDuration", EDataType.Integer, 4, iDuration);
+                        dataProvider.AddParameter("@wiDuration", EDataType.Int, 4, iDuration);
                         dataProvider.AddParameter("@wiEstimatedSolutionDate", EDataType.DateTime, 8, dtEstimatedSolutionDate);
-                        dataProvider.AddParameter("@idParentWorkItem", EDataType.Integer, 8, idParentWorkItem == 0, idParentWorkItem);
-                        dataProvider.AddParameter("@idDeferredByWorkItem", EDataType.Integer, 8, idDeferredByWorkItem == 0, idDeferredByWorkItem);
+                        dataProvider.AddParameter("@idParentWorkItem", EDataType.Int, 8, idParentWorkItem == 0, idParentWorkItem);
+                        dataProvider.AddParameter("@idDeferredByWorkItem", EDataType.Int, 8, idDeferredByWorkItem == 0, idDeferredByWorkItem);
                         if (CWorkflowManager.WfManager.ExtendedDurationSupported)
                         {
-                            dataProvider.AddParameter("@wiExtDuration", EDataType.Integer, 4, iExtendedDuration);
+                            dataProvider.AddParameter("@wiExtDuration", EDataType.Int, 4, iExtendedDuration);
                             dataProvider.AddParameter("@wiExtEstimatedSolutionDate", EDataType.DateTime, 8, dtExtendedEstimatedSolutionDate == DateTime.MinValue, dtExtendedEstimatedSolutionDate);
                         }
-                        dataProvider.AddParameter("@idWorkItemScope", EDataType.Integer, 8, idWorkitemScope);
+                        dataProvider.AddParameter("@idWorkItemScope", EDataType.Int, 8, idWorkitemScope);
                         if (parentMultiInstanceWorkitemId > 0)
                         {
-                            dataProvider.AddParameter("@wiParentMIId", EDataType.Integer, 0, parentMultiInstanceWorkitemId);
+                            dataProvider.AddParameter("@wiParentMIId", EDataType.Int, 0, parentMultiInstanceWorkitemId);
                         }
                         // Output parameter read back through the mapper passed to BuildQuery.
                         // guidWorkitem holds its value only after Execute, and the returned pair
                         // carries whatever that mapper received.
-                        dataProvider.AddParameter("@guidWorkitem", EDataType.GUID, 0, null, EParamDirection.Output);
+                        dataProvider.AddParameter("@guidWorkitem", EDataType.Guid, 0, null, EParamDirection.Output);
 
                         insertQueryBuilder.Execute(dataProvider, vo);
 
@@ -309,31 +309,31 @@ namespace PrireNor.WFES.DA
                         {
                             idWorkitem = BAKeyGenerator.getKey("WORKITEM");
 
-                            dataProvider.AddParameter("@idWorkItem", EDataType.Integer, 8, idWorkitem);
-                            dataProvider.AddParameter("@idCase", EDataType.Integer, 8, iProcId);
-                            dataProvider.AddParameter("@idTask", EDataType.Integer, 4, !iTaskId.HasValue, iTaskId);
-                            dataProvider.AddParameter("@idWorkItemState", EDataType.Integer, 4, (int)wiState);
+                            dataProvider.AddParameter("@idWorkItem", EDataType.Int, 8, idWorkitem);
+                            dataProvider.AddParameter("@idCase", EDataType.Int, 8, iProcId);
+                            dataProvider.AddParameter("@idTask", EDataType.Int, 4, !iTaskId.HasValue, iTaskId);
+                            dataProvider.AddParameter("@idWorkItemState", EDataType.Int, 4, (int)wiState);
                             dataProvider.AddParameter("@wiEntryDate", EDataType.DateTime, 8, dtEntryDate);
-                            dataProvider.AddParameter("@wiDuration", EDataType.Integer, 4, iDuration);
+                            dataProvider.AddParameter("@wiDuration", EDataType.Int, 4, iDuration);
                             dataProvider.AddParameter("@wiEstimatedSolutionDate", EDataType.DateTime, 8, dtEstimatedSolutionDate);
-                            dataProvider.AddParameter("@idParentWorkItem", EDataType.Integer, 8, idParentWorkItem == 0, idParentWorkItem);
-                            dataProvider.AddParameter("@idDeferredByWorkItem", EDataType.Integer, 8, idDeferredByWorkItem == 0, idDeferredByWorkItem);
+                            dataProvider.AddParameter("@idParentWorkItem", EDataType.Int, 8, idParentWorkItem == 0, idParentWorkItem);
+                            dataProvider.AddParameter("@idDeferredByWorkItem", EDataType.Int, 8, idDeferredByWorkItem == 0, idDeferredByWorkItem);
                             if (CWorkflowManager.WfManager.ExtendedDurationSupported)
                             {
-                                dataProvider.AddParameter("@wiExtDuration", EDataType.Integer, 4, iExtendedDuration);
+                                dataProvider.AddParameter("@wiExtDuration", EDataType.Int, 4, iExtendedDuration);
                                 dataProvider.AddParameter("@wiExtEstimatedSolutionDate", EDataType.DateTime, 8, dtExtendedEstimatedSolutionDate == DateTime.MinValue, dtExtendedEstimatedSolutionDate);
                             }
-                            dataProvider.AddParameter("@idWorkItemScope", EDataType.Integer, 8, idWorkitemScope);
+                            dataProvider.AddParameter("@idWorkItemScope", EDataType.Int, 8, idWorkitemScope);
                             if (parentMultiInstanceWorkitemId > 0)
                             {
-                                dataProvider.AddParameter("@wiParentMIId", EDataType.Integer, 0, parentMultiInstanceWorkitemId);
+                                dataProvider.AddParameter("@wiParentMIId", EDataType.Int, 0, parentMultiInstanceWorkitemId);
                             }
                             // Binds the guid generated above, so the IS NULL branch of either
                             // script does not apply to calls from here.
-                            dataProvider.AddParameter("@guidWorkitem", EDataType.GUID, 0, guidWorkitem);
+                            dataProvider.AddParameter("@guidWorkitem", EDataType.Guid, 0, guidWorkitem);
 
                             // Any provider other than Oracle gets the SQL Server script.
-                            if (dataProvider.ProviderType == EProviderType.eOracle)
+                            if (dataProvider.ProviderType == EProviderType.Oracle)
                                 ExecuteOracleCreateWorkitemProcedure(dataProvider);
                             else
                                 ExecuteSqlServerCreateWorkitemProcedure(dataProvider);
@@ -493,24 +493,24 @@ namespace PrireNor.WFES.DA
                                     sSQL.Append(", @wiExtDuration, @wiExtEstimatedSolutionDate");
                                 sSQL.Append(", @idWorkItemScope)");
                             },
-                            new[] { new InsertQueryBuilder.OutputParamMapper("guidWorkitem", EDataType.GUID, v => { guidWorkitem = UtilCommons.NullToGuid(v); }) }
+                            new[] { new InsertQueryBuilder.OutputParamMapper("guidWorkitem", EDataType.Guid, v => { guidWorkitem = UtilCommons.NullToGuid(v); }) }
                         );
-                        dataProvider.AddParameter("@idWorkItem", EDataType.Integer, 8, idWorkitem);
-                        dataProvider.AddParameter("@idCase", EDataType.Integer, 4, idCase);
-                        dataProvider.AddParameter("@guidActivity", EDataType.GUID, 0, idActivity);
-                        dataProvider.AddParameter("@idWorkItemState", EDataType.Integer, 4, (int)wiState);
+                        dataProvider.AddParameter("@idWorkItem", EDataType.Int, 8, idWorkitem);
+                        dataProvider.AddParameter("@idCase", EDataType.Int, 4, idCase);
+                        dataProvider.AddParameter("@guidActivity", EDataType.Guid, 0, idActivity);
+                        dataProvider.AddParameter("@idWorkItemState", EDataType.Int, 4, (int)wiState);
                         dataProvider.AddParameter("@wiEntryDate", EDataType.DateTime, 8, entryDate);
-                        dataProvider.AddParameter("@wiDuration", EDataType.Integer, 4, duration);
+                        dataProvider.AddParameter("@wiDuration", EDataType.Int, 4, duration);
                         dataProvider.AddParameter("@wiEstimatedSolutionDate", EDataType.DateTime, 8, estimatedSolutionDate);
-                        dataProvider.AddParameter("@idParentWorkItem", EDataType.Integer, 8, idParentWorkItem == 0, idParentWorkItem);
-                        dataProvider.AddParameter("@idDeferredByWorkItem", EDataType.Integer, 8, idDeferredByWorkItem == 0, idDeferredByWorkItem);
+                        dataProvider.AddParameter("@idParentWorkItem", EDataType.Int, 8, idParentWorkItem == 0, idParentWorkItem);
+                        dataProvider.AddParameter("@idDeferredByWorkItem", EDataType.Int, 8, idDeferredByWorkItem == 0, idDeferredByWorkItem);
                         if (CWorkflowManager.WfManager.ExtendedDurationSupported)
                         {
-                            dataProvider.AddParameter("@wiExtDuration", EDataType.Integer, 4, extendedDuration);
+                            dataProvider.AddParameter("@wiExtDuration", EDataType.Int, 4, extendedDuration);
                             dataProvider.AddParameter("@wiExtEstimatedSolutionDate", EDataType.DateTime, 8, extendedEstimatedSolutionDate == DateTime.MinValue, extendedEstimatedSolutionDate);
                         }
-                        dataProvider.AddParameter("@idWorkItemScope", EDataType.Integer, 8, idWorkitemScope);
-                        dataProvider.AddParameter("@guidWorkitem", EDataType.GUID, 0, null, EParamDirection.Output);
+                        dataProvider.AddParameter("@idWorkItemScope", EDataType.Int, 8, idWorkitemScope);
+                        dataProvider.AddParameter("@guidWorkitem", EDataType.Guid, 0, null, EParamDirection.Output);
 
                         insertQueryBuilder.Execute(dataProvider, vo);
 
@@ -590,14 +590,14 @@ namespace PrireNor.WFES.DA
                 // spBA_WFE_close_workitem through RunProc. delCurrentAssignee is true only for
                 // UserInteraction, TimeEvent, Singleton and ConditionalTask, and false for every
                 // other task type.
-                dataProvider.AddParameter("idWorkItem", EDataType.Integer, 8, idWorkitem);
+                dataProvider.AddParameter("idWorkItem", EDataType.Int, 8, idWorkitem);
 
                 //Stored para borrar workitem con currentAssignee
                 dataProvider.AddParameter(
                     "delCurrentAssignee",
                     EDataType.Boolean,
                     1,
-                    (taskType == ETaskType.UserInteraction || taskType == ETaskType.TimeEvent || taskType == ETaskType.Singleton || taskType == ETaskType.ConditionalTask));
+                    (taskType == ETaskType.UserInteraction || taskType == ETaskType.Event || taskType == ETaskType.Singleton || taskType == ETaskType.ConditionalTask));
 
                 dataProvider.RunProc("spBA_WFE_close_workitem");
             }
@@ -688,7 +688,7 @@ namespace PrireNor.WFES.DA
             {
                 // The solution date is the local time of this server, taken per call.
                 dataProvider.AddParameter("@wiSolutionDate", EDataType.DateTime, 0, DateTime.Now);
-                dataProvider.AddParameter("@idWorkItem", EDataType.Integer, 0, idWorkitem);
+                dataProvider.AddParameter("@idWorkItem", EDataType.Int, 0, idWorkitem);
                 
                 // Because the statement has no wiClosed condition, one affected row also covers an
                 // item that was already closed. Zero rows means WORKITEM has no row with this id.
@@ -739,7 +739,7 @@ namespace PrireNor.WFES.DA
                         {
                             foreach (DataRow workitem in openWorkitemsList.Rows)
                             {
-                                dataProvider.AddParameter("@idWorkItem", EDataType.Integer, 0, Convert.ToInt64(workitem[0]));
+                                dataProvider.AddParameter("@idWorkItem", EDataType.Int, 0, Convert.ToInt64(workitem[0]));
                                 // Each row takes its own DateTime.Now, so items closed in one call
                                 // can differ slightly in solution date.
                                 dataProvider.AddParameter("@wiSolutionDate", EDataType.DateTime, 0, DateTime.Now);
@@ -770,7 +770,7 @@ namespace PrireNor.WFES.DA
         /// </summary>
         private DataTable GetOpenWorkitemsList(IDataProvider dataProvider, List<long> workitems)
         {
-            string workitemsIdList = String.Join(",", dataProvider.AddParameterList(EDataType.Integer, "@idWorkItem", 10, workitems));
+            string workitemsIdList = String.Join(",", dataProvider.AddParameterList(EDataType.Int, "@idWorkItem", 10, workitems));
             string query = " SELECT idWorkitem FROM WORKITEM " +
                            " WHERE idWorkitem IN(" + workitemsIdList + ") AND wiClosed = 0 ";
             DataTable result = dataProvider.RunQuery(query, "WORKITEM").Tables["WORKITEM"];
@@ -797,7 +797,7 @@ namespace PrireNor.WFES.DA
                         @" WHERE idCase = @idCase AND wiClosed = 0";
 
                     dataProvider.AddParameter("@wiSolutionDate", EDataType.DateTime, 0, DateTime.Now);
-                    dataProvider.AddParameter("@idCase", EDataType.Integer, 0, idCase);
+                    dataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
                     dataProvider.ExecuteQuery(sql);
                 }
                 catch (ProviderException e)
@@ -853,7 +853,7 @@ namespace PrireNor.WFES.DA
                     sbSQL.AppendFormat(" WHERE idCase = @idCase AND wiCLOSED = 0");
 
                     dataProvider.AddParameter("@wiSolutionDate", EDataType.DateTime, 0, DateTime.Now);
-                    dataProvider.AddParameter("@idCase", EDataType.Integer, 4, caseId);
+                    dataProvider.AddParameter("@idCase", EDataType.Int, 4, caseId);
                     dataProvider.RunQuery(sbSQL.ToString());
                 }
             }
@@ -884,7 +884,7 @@ namespace PrireNor.WFES.DA
                 {
                     foreach (List<long> list in lists)
                     {
-                        string idWorkitems = String.Join(",", dataProvider.AddParameterList(EDataType.Integer, "@idWorkItem", 10, list));
+                        string idWorkitems = String.Join(",", dataProvider.AddParameterList(EDataType.Int, "@idWorkItem", 10, list));
                         string sql = " SELECT idWorkitem FROM WORKITEM " +
                                      " WHERE idWorkitem IN(" + idWorkitems + ") AND wiClosed = 1 AND TransitionCounted = 1 ";
 
@@ -896,7 +896,7 @@ namespace PrireNor.WFES.DA
                                 sql = " UPDATE WORKITEM " +
                                       " SET TransitionCounted = 0 " +
                                       " WHERE idWorkitem = @idWorkItem";
-                                dataProvider.AddParameter("@idWorkItem", EDataType.Integer, 0, Convert.ToInt64(workitem[0]));
+                                dataProvider.AddParameter("@idWorkItem", EDataType.Int, 0, Convert.ToInt64(workitem[0]));
                                 dataProvider.ExecuteQuery(sql);
                             }
                         }
@@ -929,8 +929,8 @@ namespace PrireNor.WFES.DA
                     @" SET idWorkItemScope = @idWorkItemScope " +
                     @" WHERE idWorkItem = @idWorkItem ";
 
-                dataProvider.AddParameter("@idWorkItemScope", EDataType.Integer, 8, idScope);
-                dataProvider.AddParameter("@idWorkItem", EDataType.Integer, 8, idWorkitem);
+                dataProvider.AddParameter("@idWorkItemScope", EDataType.Int, 8, idScope);
+                dataProvider.AddParameter("@idWorkItem", EDataType.Int, 8, idWorkitem);
 
                 dataProvider.RunQuery(sql);
             }
@@ -978,7 +978,7 @@ namespace PrireNor.WFES.DA
                                    wiSolutionDate =  @wiSolutionDate ");
                     sbSQL.AppendFormat(" WHERE idWorkitem = @idWorkItem ");
                     dataProvider.AddParameter("@wiSolutionDate", EDataType.DateTime, 0, DateTime.Now);
-                    dataProvider.AddParameter("@idWorkItem", EDataType.Integer, 8, idWorkitem);
+                    dataProvider.AddParameter("@idWorkItem", EDataType.Int, 8, idWorkitem);
 
                     // If no rows, task was already closed
                     int affectedRows = dataProvider.ExecuteQuery(sbSQL.ToString());
@@ -1087,8 +1087,8 @@ namespace PrireNor.WFES.DA
                                    " WHERE idCase = @idCase" +
                                    " AND idTask = @idTask ";
 
-                dataProvider.AddParameter("@idTask", EDataType.Integer, 0, iTaskId);
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
+                dataProvider.AddParameter("@idTask", EDataType.Int, 0, iTaskId);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
 
                 DataTable workItemsInTask = dataProvider.RunQuery(queryText, "WORKITEM").Tables["WORKITEM"];
                 // During scheduler processing, items already queued for closing by
@@ -1150,8 +1150,8 @@ namespace PrireNor.WFES.DA
                     sbWI.AppendFormat(" WHERE idCase = @idCase ");
                     sbWI.AppendFormat(" AND guidAdhocTask = @guidAdhocTask ");
 
-                    dataProvider.AddParameter("@guidAdhocTask", EDataType.GUID, 0, taskId);
-                    dataProvider.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
+                    dataProvider.AddParameter("@guidAdhocTask", EDataType.Guid, 0, taskId);
+                    dataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
 
                     DataTable myDataTable = dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
 
@@ -1183,10 +1183,10 @@ namespace PrireNor.WFES.DA
                                        " WHERE idCase = @idCase" +
                                        " AND tskName = @taskName ";
 
-                    dataProvider.AddParameter("@idCase", EDataType.Integer, 0, idCase);
+                    dataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
                     // taskName must not be null. Its Length is read for the parameter size before
                     // the query runs, and the resulting NullReferenceException is not translated.
-                    dataProvider.AddParameter("@taskName", EDataType.String, taskName.Length, taskName);
+                    dataProvider.AddParameter("@taskName", EDataType.VarChar, taskName.Length, taskName);
 
                     DataTable workItemsInTask = dataProvider.RunQuery(queryText, "WORKITEM").Tables["WORKITEM"];
                     return workItemsInTask;
@@ -1220,10 +1220,10 @@ namespace PrireNor.WFES.DA
                     sb.Append(" AND idTask = @idTask ");
                     sb.Append(" AND TransitionCounted = @transitionCounted");
 
-                    dataProvider.AddParameter("@idTask", EDataType.Integer, 0, iTaskId);
-                    dataProvider.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
+                    dataProvider.AddParameter("@idTask", EDataType.Int, 0, iTaskId);
+                    dataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
                     const int transitionCounted = 1;
-                    dataProvider.AddParameter("@transitionCounted", EDataType.Integer, 0, transitionCounted);
+                    dataProvider.AddParameter("@transitionCounted", EDataType.Int, 0, transitionCounted);
 
                     DataTable workItemsInTask = dataProvider.RunQuery(sb.ToString(), "WORKITEM").Tables["WORKITEM"];
                     return workItemsInTask;
@@ -1256,8 +1256,8 @@ namespace PrireNor.WFES.DA
 
                 dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
 
-                dataProvider.AddParameter("@idTask", EDataType.Integer, 0, iTaskId);
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
+                dataProvider.AddParameter("@idTask", EDataType.Int, 0, iTaskId);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
 
                 // Retrieve the result
                 object result = dataProvider.RunQueryScalar(sbWI.ToString());
@@ -1303,7 +1303,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" FROM VWBA_WFE_WORKITEM WORKITEM ");
                 sbWI.Append(" JOIN WFCASE ON WORKITEM.idCase = WFCASE.idCase ");
                 sbWI.Append(" WHERE idWorkItem = @idWorkItem ");
-                dataProvider.AddParameter("@idWorkItem", EDataType.Integer, 8, idWorkitem);
+                dataProvider.AddParameter("@idWorkItem", EDataType.Int, 8, idWorkitem);
 
                 //Run query
                 DataTable myDataTable = dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -1347,7 +1347,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" FROM VWBA_WFE_WORKITEMCL WORKITEMCL ");
                 sbWI.Append(" JOIN WFCASE ON WORKITEMCL.idCase = WFCASE.idCase ");
                 sbWI.Append(" WHERE idWorkItem = @idWorkItem ");
-                dataProvider.AddParameter("@idWorkItem", EDataType.Integer, 8, idWorkitem);
+                dataProvider.AddParameter("@idWorkItem", EDataType.Int, 8, idWorkitem);
 
                 //Run query
                 DataTable myDataTable = dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -1416,7 +1416,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" AND ASYNCHWORKITEM.awProcessing = 1 ");
                 sbWI.Append(" AND TASK.tskIsAsynchTask = 1 AND TASK.tskShowFeedBack = 1 ");
 
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 4, iProcId);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 4, iProcId);
 
                 // Run query
                 return dataProvider.RunQuery(sbWI.ToString(), "PROPERTY").Tables["PROPERTY"];
@@ -1485,7 +1485,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" AND ASYNCHWORKITEM.awProcessing = 1 ");
                 sbWI.Append(" AND TASK.tskIsAsynchTask = 1 AND TASK.tskShowFeedBack = 1 ");
 
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 4, iProcId);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 4, iProcId);
 
                 // Run query
                 return dataProvider.RunQuery(sbWI.ToString(), "PROPERTY").Tables["PROPERTY"];
@@ -1561,21 +1561,21 @@ namespace PrireNor.WFES.DA
                 // managed as work items, instead use the AsyncWorkItem Object
                 sbWI.Append(" AND (TASK.tskIsAsynchTask = 0 OR TASK.tskIsAsynchTask IS NULL)");
 
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 4, iProcId);
-                dataProvider.AddParameter("@UserInteraction", EDataType.Integer, 4, (int)ETaskType.UserInteraction);
-                dataProvider.AddParameter("@Singleton", EDataType.Integer, 4, (int)ETaskType.Singleton);
-                dataProvider.AddParameter("@ManualTask", EDataType.Integer, 4, (int)ETaskType.ManualTask);
-                dataProvider.AddParameter("@ComplexGateway", EDataType.Integer, 4, (int)ETaskType.InclusiveGateway);
-                dataProvider.AddParameter("@ConditionalTask", EDataType.Integer, 4, (int)ETaskType.ConditionalTask);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 4, iProcId);
+                dataProvider.AddParameter("@UserInteraction", EDataType.Int, 4, (int)ETaskType.UserInteraction);
+                dataProvider.AddParameter("@Singleton", EDataType.Int, 4, (int)ETaskType.Singleton);
+                dataProvider.AddParameter("@ManualTask", EDataType.Int, 4, (int)ETaskType.ManualTask);
+                dataProvider.AddParameter("@ComplexGateway", EDataType.Int, 4, (int)ETaskType.ComplexGateway);
+                dataProvider.AddParameter("@ConditionalTask", EDataType.Int, 4, (int)ETaskType.ConditionalTask);
 
                 if (eventsAsTasks)
-                    dataProvider.AddParameter("@Event", EDataType.Integer, 4, (int)ETaskType.TimeEvent);
+                    dataProvider.AddParameter("@Event", EDataType.Int, 4, (int)ETaskType.Event);
 
                 if (isAutoTesting)
-                    dataProvider.AddParameter("@Wait", EDataType.Integer, 4, (int)ETaskType.Wait);
+                    dataProvider.AddParameter("@Wait", EDataType.Int, 4, (int)ETaskType.Wait);
 
                 if (onlyUserWorkItems)
-                    dataProvider.AddParameter("@idUser", EDataType.Integer, 4, userId);
+                    dataProvider.AddParameter("@idUser", EDataType.Int, 4, userId);
                 // Retrieve the result
                 return Convert.ToInt32(dataProvider.RunQueryScalar(sbWI.ToString()));
             }
@@ -1645,7 +1645,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" AND TASK.tskIsAsynchTask = 1 AND TASK.tskShowFeedBack = 1 ");
 
 
-                dataProvider.AddParameter("@radNumber", EDataType.String, 40, procRadNumber);
+                dataProvider.AddParameter("@radNumber", EDataType.VarChar, 40, procRadNumber);
 
                 // Run query
                 return dataProvider.RunQuery(sbWI.ToString(), "PROPERTY").Tables["PROPERTY"];
@@ -1724,7 +1724,7 @@ namespace PrireNor.WFES.DA
                 // the first column of the first branch.
                 sbWI.Append(" ORDER BY radnumber");
 
-                dataProvider.AddParameter("@radNumber", EDataType.String, 40, procRadNumber);
+                dataProvider.AddParameter("@radNumber", EDataType.VarChar, 40, procRadNumber);
 
                 // Run query
                 return dataProvider.RunQuery(sbWI.ToString(), "PROPERTY").Tables["PROPERTY"];
@@ -1799,21 +1799,21 @@ namespace PrireNor.WFES.DA
                 // managed as work items, instead use the AsyncWorkItem Object
                 sb.Append(" AND (TASK.tskIsAsynchTask = 0 OR TASK.tskIsAsynchTask IS NULL)");
 
-                dataProvider.AddParameter("@radNumber", EDataType.String, 40, procRadNumber);
-                dataProvider.AddParameter("@UserInteraction", EDataType.Integer, 4, (int)ETaskType.UserInteraction);
-                dataProvider.AddParameter("@Singleton", EDataType.Integer, 4, (int)ETaskType.Singleton);
-                dataProvider.AddParameter("@ManualTask", EDataType.Integer, 4, (int)ETaskType.ManualTask);
-                dataProvider.AddParameter("@ComplexGateway", EDataType.Integer, 4, (int)ETaskType.InclusiveGateway);
-                dataProvider.AddParameter("@ConditionalTask", EDataType.Integer, 4, (int)ETaskType.ConditionalTask);
+                dataProvider.AddParameter("@radNumber", EDataType.VarChar, 40, procRadNumber);
+                dataProvider.AddParameter("@UserInteraction", EDataType.Int, 4, (int)ETaskType.UserInteraction);
+                dataProvider.AddParameter("@Singleton", EDataType.Int, 4, (int)ETaskType.Singleton);
+                dataProvider.AddParameter("@ManualTask", EDataType.Int, 4, (int)ETaskType.ManualTask);
+                dataProvider.AddParameter("@ComplexGateway", EDataType.Int, 4, (int)ETaskType.ComplexGateway);
+                dataProvider.AddParameter("@ConditionalTask", EDataType.Int, 4, (int)ETaskType.ConditionalTask);
 
                 if (eventsAsTasks)
-                    dataProvider.AddParameter("@Event", EDataType.Integer, 4, (int)ETaskType.TimeEvent);
+                    dataProvider.AddParameter("@Event", EDataType.Int, 4, (int)ETaskType.Event);
 
                 if (isAutoTesting)
-                    dataProvider.AddParameter("@Wait", EDataType.Integer, 4, (int)ETaskType.Wait);
+                    dataProvider.AddParameter("@Wait", EDataType.Int, 4, (int)ETaskType.Wait);
 
                 if (onlyUserWorkItems)
-                    dataProvider.AddParameter("@idUser", EDataType.Integer, 4, userId);
+                    dataProvider.AddParameter("@idUser", EDataType.Int, 4, userId);
                 // Retrieve the result
                 return Convert.ToInt32(dataProvider.RunQueryScalar(sb.ToString()));
             }
@@ -1973,7 +1973,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" AND WORKITEM.idWorkItem IN ");
                 sbWI.Append("(" + _userDelegationManager.WorkItemsAvailableToUserByWfClassQuery(Credential.iUserId, 0) + " )");
                 sbWI.Append(" ORDER BY WORKFLOW.idWorkflow, WFCASE.idCase");
-                _oDataProvider.AddParameter("@idApp", EDataType.Integer, 0, iAppId);
+                _oDataProvider.AddParameter("@idApp", EDataType.Int, 0, iAppId);
 
                 // Run query
                 return _oDataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -2046,7 +2046,7 @@ namespace PrireNor.WFES.DA
                 // passed to that query and bound as @idWorkflow.
                 sbWI.Append("(" + _userDelegationManager.WorkItemsAvailableToUserByIdWorkflow(Credential.UserId, iProcDefId) + ") ");
                 sbWI.Append(" ORDER BY WFCASE.idCase");
-                _oDataProvider.AddParameter("@idWorkflow", EDataType.Integer, 0, iProcDefId);
+                _oDataProvider.AddParameter("@idWorkflow", EDataType.Int, 0, iProcDefId);
 
                 // Run query
                 return _oDataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -2115,7 +2115,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" CURRENTASSIGNEE ");
                 sbWI.Append(" ON WORKITEM.idWorkItem = CURRENTASSIGNEE.idWorkItem ");
                 sbWI.Append(" WHERE WORKITEM.idCase = @idCase");
-                _oDataProvider.AddParameter("@idCase", EDataType.Integer, 0, process.Id);
+                _oDataProvider.AddParameter("@idCase", EDataType.Int, 0, process.Id);
 
                 // Run query
                 return _oDataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -2149,7 +2149,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" ON WORKITEM.idWorkItem = CURRENTASSIGNEE.idWorkItem ");
                 sbWI.Append(" join WFCASE on WORKITEM.idCase = WFCASE.idCase ");
                 sbWI.Append(" WHERE WFCASE.radNumber = @radNumber");
-                dataProvider.AddParameter("@radNumber", EDataType.String, 40, radNUmber);
+                dataProvider.AddParameter("@radNumber", EDataType.VarChar, 40, radNUmber);
 
                 // Run query
                 return dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -2181,7 +2181,7 @@ namespace PrireNor.WFES.DA
                 // Children of a multi-instance parent are matched on wiParentMIId, which
                 // createWorkItem writes only for a positive parent id.
                 sbWI.Append(" WHERE WORKITEM.wiParentMIId = @wiParentMIId");
-                _oDataProvider.AddParameter("@wiParentMIId", EDataType.Integer, 8, idParentMultiInstanceWorkItem);
+                _oDataProvider.AddParameter("@wiParentMIId", EDataType.Int, 8, idParentMultiInstanceWorkItem);
 
                 return _oDataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
             }, BaseApplicationException.ENumberError.RUN_DB_ERROR_SELECTING);
@@ -2223,7 +2223,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" AND TASK.idTaskType = 12 ");
                 sbWI.Append(" AND WORKITEM.idWorkItem IN ");
                 sbWI.Append(" (SELECT idWorkItem FROM VWBA_WFE_CURRENTASSIGNEE CURRENTASSIGNEE WHERE idUser = @idUser )");
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
 
                 // Run query
                 return dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -2308,7 +2308,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" AND WORKITEM.idWorkItem IN ");
                 sbWI.Append("(" + _userDelegationManager.WorkItemsAvailableToUserByCaseRadNumberQuery(Credential.UserId, radNumber) + ") ))");
 
-                dataProvider.AddParameter("@radNumber", EDataType.String, 20, radNumber);
+                dataProvider.AddParameter("@radNumber", EDataType.VarChar, 20, radNumber);
 
                 // Run query
                 return dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -2345,7 +2345,7 @@ namespace PrireNor.WFES.DA
                 // Closes the two parentheses left open by the task-type condition above.
                 sbWI.Append("))");
 
-                dataProvider.AddParameter("@radNumber", EDataType.String, 20, radNumber);
+                dataProvider.AddParameter("@radNumber", EDataType.VarChar, 20, radNumber);
 
                 // Run query
                 return Convert.ToInt32(dataProvider.RunQueryScalar(sbWI.ToString()));
@@ -2392,8 +2392,8 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" AND TASK.idTaskType = 12 ");
                 sbWI.Append(" AND WORKITEM.idWorkItem IN ");
                 sbWI.Append(" (SELECT idWorkItem FROM VWBA_WFE_CURRENTASSIGNEE CURRENTASSIGNEE WHERE idUser = @idUser )");
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
 
                 // Run query
                 return dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -2489,7 +2489,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(_userDelegationManager.WorkItemsAvailableToUserByCaseIdQuery(Credential.UserId, iProcId));
                 sbWI.Append("))");
 
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 0, iProcId);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
 
                 // Run query
                 return dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -2629,8 +2629,8 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" AND TASK.idTaskType = 12 ");
                 sbWI.Append(" AND WORKITEM.idWorkItem IN ");
                 sbWI.Append(" (SELECT idWorkItem FROM VWBA_WFE_CURRENTASSIGNEE CURRENTASSIGNEE WHERE idUser = @idUser )");
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
-                dataProvider.AddParameter("@tskName", EDataType.String, 26, sEventName);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
+                dataProvider.AddParameter("@tskName", EDataType.VarChar, 26, sEventName);
 
                 // Run query
                 return dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -2680,7 +2680,7 @@ namespace PrireNor.WFES.DA
                 // Appended without parentheses, as with WorkItemsAvailableToUserByCaseIdQuery. The
                 // task name is both passed to that query and bound here as @tskName with size 26.
                 sbWI.Append(_userDelegationManager.WorkItemsAvailableToUserByTaskNameQuery(Credential.UserId, sEventName));
-                dataProvider.AddParameter("@tskName", EDataType.String, 26, sEventName);
+                dataProvider.AddParameter("@tskName", EDataType.VarChar, 26, sEventName);
 
                 // Run query
                 return dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -2726,8 +2726,8 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" AND TASK.idTaskType = 12 ");
                 sbWI.Append(" AND WORKITEM.idWorkItem IN ");
                 sbWI.Append(" (SELECT idWorkItem FROM VWBA_WFE_CURRENTASSIGNEE CURRENTASSIGNEE WHERE idUser = @idUser )");
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 0, iUserId);
-                dataProvider.AddParameter("@idTask", EDataType.Integer, 0, iTaskId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, iUserId);
+                dataProvider.AddParameter("@idTask", EDataType.Int, 0, iTaskId);
 
                 // Run query
                 return dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -2775,7 +2775,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" AND TASK.idTaskType = 12 ");
                 sbWI.Append(" AND WORKITEM.idWorkItem IN ");
                 sbWI.Append("( " + _userDelegationManager.WorkItemsAvailableToUserByIdTaskQuery(Credential.UserId, iTaskId) + ")");
-                dataProvider.AddParameter("@idTask", EDataType.Integer, 0, iTaskId);
+                dataProvider.AddParameter("@idTask", EDataType.Int, 0, iTaskId);
 
                 // Run query
                 return dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -2810,7 +2810,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" FROM VWBA_WFE_WORKITEMCL WORKITEMCL ");
                 sbWI.AppendFormat(" WHERE WORKITEMCL.idWorkItem = @idWorkitem ");
 
-                dataProvider.AddParameter("@idWorkitem", EDataType.Integer, 0, idWorkitem);
+                dataProvider.AddParameter("@idWorkitem", EDataType.Int, 0, idWorkitem);
 
                 return dataProvider.RunQuery(sbWI.ToString(), "WORKITEMCL").Tables["WORKITEMCL"];
             }
@@ -2873,21 +2873,21 @@ namespace PrireNor.WFES.DA
                 // Each parameter is bound under the same test that added its clause above, so
                 // every placeholder in the text has a value.
                 if (!UtilCommons.IsEmpty(filters.ProcessName))
-                    dataProvider.AddParameter("@ProcessName", EDataType.String, 26, filters.ProcessName);
+                    dataProvider.AddParameter("@ProcessName", EDataType.VarChar, 26, filters.ProcessName);
 
                 if (!UtilCommons.IsEmpty(filters.Domain))
-                    dataProvider.AddParameter("@Domain", EDataType.String, 25, filters.Domain);
+                    dataProvider.AddParameter("@Domain", EDataType.VarChar, 25, filters.Domain);
 
                 if (!UtilCommons.IsEmpty(filters.UserName))
-                    dataProvider.AddParameter("@UserName", EDataType.String, 100, filters.UserName);
+                    dataProvider.AddParameter("@UserName", EDataType.VarChar, 100, filters.UserName);
 
                 if (!UtilCommons.IsEmpty(filters.RadNumber))
-                    dataProvider.AddParameter("@RadNumber", EDataType.String, 20, filters.RadNumber);
+                    dataProvider.AddParameter("@RadNumber", EDataType.VarChar, 20, filters.RadNumber);
 
                 // IdCase arrives as text. A value that is not a whole number makes Convert.ToInt32
                 // throw FormatException, which is not translated.
                 if (!UtilCommons.IsEmpty(filters.IdCase))
-                    dataProvider.AddParameter("@IdCase", EDataType.Integer, 0, !string.IsNullOrEmpty(filters.IdCase) ? Convert.ToInt32(filters.IdCase) : 0);
+                    dataProvider.AddParameter("@IdCase", EDataType.Int, 0, !string.IsNullOrEmpty(filters.IdCase) ? Convert.ToInt32(filters.IdCase) : 0);
 
                 return dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
             }
@@ -2954,25 +2954,25 @@ namespace PrireNor.WFES.DA
                 sbWI.AppendFormat(" {0} ", sqlFilter);
 
                 if (!UtilCommons.IsEmpty(filters.ApplicationName))
-                    dataProvider.AddParameter("@ApplicationName", EDataType.String, 26, filters.ApplicationName);
+                    dataProvider.AddParameter("@ApplicationName", EDataType.VarChar, 26, filters.ApplicationName);
 
                 if (!UtilCommons.IsEmpty(filters.CategoryName))
-                    dataProvider.AddParameter("@CategoryName", EDataType.String, 26, filters.CategoryName);
+                    dataProvider.AddParameter("@CategoryName", EDataType.VarChar, 26, filters.CategoryName);
 
                 if (!UtilCommons.IsEmpty(filters.ProcessName))
-                    dataProvider.AddParameter("@ProcessName", EDataType.String, 26, filters.ProcessName);
+                    dataProvider.AddParameter("@ProcessName", EDataType.VarChar, 26, filters.ProcessName);
 
                 if (!UtilCommons.IsEmpty(filters.Domain))
-                    dataProvider.AddParameter("@Domain", EDataType.String, 25, filters.Domain);
+                    dataProvider.AddParameter("@Domain", EDataType.VarChar, 25, filters.Domain);
 
                 if (!UtilCommons.IsEmpty(filters.UserName))
-                    dataProvider.AddParameter("@UserName", EDataType.String, 100, filters.UserName);
+                    dataProvider.AddParameter("@UserName", EDataType.VarChar, 100, filters.UserName);
 
                 if (!UtilCommons.IsEmpty(filters.RadNumber))
-                    dataProvider.AddParameter("@RadNumber", EDataType.String, 20, filters.RadNumber);
+                    dataProvider.AddParameter("@RadNumber", EDataType.VarChar, 20, filters.RadNumber);
 
                 if (!UtilCommons.IsEmpty(filters.IdCase))
-                    dataProvider.AddParameter("@IdCase", EDataType.Integer, 0, !string.IsNullOrEmpty(filters.IdCase) ? Convert.ToInt32(filters.IdCase) : 0);
+                    dataProvider.AddParameter("@IdCase", EDataType.Int, 0, !string.IsNullOrEmpty(filters.IdCase) ? Convert.ToInt32(filters.IdCase) : 0);
 
                 if (filters.CreationFrom != DateTime.MinValue)
                     dataProvider.AddParameter("@CreationFrom", EDataType.DateTime, 8, filters.CreationFrom);
@@ -2989,7 +2989,7 @@ namespace PrireNor.WFES.DA
                 // Guid.Parse throws FormatException for text that is not a guid; that is not
                 // translated either.
                 if (!UtilCommons.IsEmpty(filters.IdActivity))
-                    dataProvider.AddParameter("@IdActivity", EDataType.GUID, 0, Guid.Parse(filters.IdActivity));
+                    dataProvider.AddParameter("@IdActivity", EDataType.Guid, 0, Guid.Parse(filters.IdActivity));
 
                 return dataProvider.RunQuery(sbWI.ToString(), "WORKITEM").Tables["WORKITEM"];
             }
@@ -3040,7 +3040,7 @@ namespace PrireNor.WFES.DA
                 sbWI.Append(" AND WORKFLOW.idWfClass = WFCLASS.idWfClass ");
                 sbWI.AppendFormat(" AND WORKITEMCL.idCase = @idCase ");
 
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 0, iCaseId);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, iCaseId);
 
                 return dataProvider.RunQuery(sbWI.ToString(), "WORKITEMCL").Tables["WORKITEMCL"];
             }
@@ -3080,9 +3080,9 @@ namespace PrireNor.WFES.DA
                                           "UNION ALL " +
                                         "SELECT idworkitem, 1 opt FROM VWBA_WFE_WORKITEM WHERE idCase = @idCase and idworkitem = @idWorkitem ) a ORDER BY opt ";
 
-                dataProvider.AddParameter("@idCase", EDataType.Integer, 0, idCase);
-                dataProvider.AddParameter("@idTask", EDataType.Integer, 0, idTask);
-                dataProvider.AddParameter("@idWorkitem", EDataType.Integer, 0, idWorkitem);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, idCase);
+                dataProvider.AddParameter("@idTask", EDataType.Int, 0, idTask);
+                dataProvider.AddParameter("@idWorkitem", EDataType.Int, 0, idWorkitem);
 
                 object result = dataProvider.RunQueryScalar(query);
 
@@ -3112,8 +3112,8 @@ namespace PrireNor.WFES.DA
 
                 // The item may sit in WORKITEM or in WORKITEMCL, so both tables are updated. The
                 // table that lacks it simply updates no row.
-                dataProvider.AddParameter("@idWorkitem", EDataType.Integer, 8, idWorkitem);
-                dataProvider.AddParameter("@idWorkitemScope", EDataType.Integer, 8, idNewScope);
+                dataProvider.AddParameter("@idWorkitem", EDataType.Int, 8, idWorkitem);
+                dataProvider.AddParameter("@idWorkitemScope", EDataType.Int, 8, idNewScope);
 
                 dataProvider.RunQuery(sb.ToString());
 
@@ -3125,8 +3125,8 @@ namespace PrireNor.WFES.DA
                 sb.AppendFormat("UPDATE WORKITEMCL SET idWorkitemScope = @idWorkitemScope " +
                                 "where idWorkitem = @idWorkitem ", idWorkitem, idNewScope);
 
-                dataProvider.AddParameter("@idWorkitem", EDataType.Integer, 8, idWorkitem);
-                dataProvider.AddParameter("@idWorkitemScope", EDataType.Integer, 8, idNewScope);
+                dataProvider.AddParameter("@idWorkitem", EDataType.Int, 8, idWorkitem);
+                dataProvider.AddParameter("@idWorkitemScope", EDataType.Int, 8, idNewScope);
 
                 dataProvider.RunQuery(sb.ToString());
             }
@@ -3155,7 +3155,7 @@ namespace PrireNor.WFES.DA
                 using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
                 {
 
-                    dataProvider.AddParameter("@idWorkItem", EDataType.Integer, 0, idWorkitem);
+                    dataProvider.AddParameter("@idWorkItem", EDataType.Int, 0, idWorkitem);
 
                     // QueryWorkitem reads the WORKITEM table itself, not a view. A closed item
                     // still in WORKITEM is returned; one found only in WORKITEMCL is not. An
@@ -3184,7 +3184,7 @@ namespace PrireNor.WFES.DA
             try
             {
                 dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
-                dataProvider.AddParameter("@guidWorkitem", EDataType.GUID, 0, guidWorkitem);
+                dataProvider.AddParameter("@guidWorkitem", EDataType.Guid, 0, guidWorkitem);
                 var result = dataProvider.RunQuery("select idCase from VWBA_WFE_WORKITEM where guidWorkitem=@guidWorkitem", "workitemTable");
                 // Returns null when no work item in the open view has this guid, and otherwise the
                 // case of the first row.

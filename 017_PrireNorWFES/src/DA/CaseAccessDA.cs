@@ -213,8 +213,8 @@ namespace PrireNor.WFES.DA {
             // by the other queries.
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider()) {
                 String query = "INSERT INTO BACaseAccessOpen (idCaseAccess, idUser) VALUES (@idCaseAccess, @idUser) ";
-                dataProvider.AddParameter("idCaseAccess", EDataType.NUMBER, 4, idCaseAccess);
-                dataProvider.AddParameter("idUser", EDataType.NUMBER, 4, idUser);
+                dataProvider.AddParameter("idCaseAccess", EDataType.Int, 4, idCaseAccess);
+                dataProvider.AddParameter("idUser", EDataType.Int, 4, idUser);
                 dataProvider.ExecuteQuery(query);
             }
         }
@@ -227,8 +227,8 @@ namespace PrireNor.WFES.DA {
         private void CreateCaseAccess(int idCaseAccess, int idUser) {
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider()) {
                 String query = "INSERT INTO BACaseAccess (idCaseAccess, idUser) VALUES (@idCaseAccess, @idUser) ";
-                dataProvider.AddParameter("idCaseAccess", EDataType.NUMBER, 4, idCaseAccess);
-                dataProvider.AddParameter("idUser", EDataType.NUMBER, 4, idUser);
+                dataProvider.AddParameter("idCaseAccess", EDataType.Int, 4, idCaseAccess);
+                dataProvider.AddParameter("idUser", EDataType.Int, 4, idUser);
                 dataProvider.ExecuteQuery(query);
             }
         }
@@ -267,7 +267,7 @@ namespace PrireNor.WFES.DA {
             // The @idCase parameter is added, but the query text has the case id inlined in place
             // of {IDCASE}.
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration)) {
-                dataProvider.AddParameter("@idCase", EDataType.NUMBER, 4, idCase);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 4, idCase);
                 // With an empty list the IN becomes (-1), so nothing is deleted.
                 string query = this.ProcessRevokeQuery(queryRevoke, idCase, usersList);
                 dataProvider.ExecuteQuery(query);
@@ -314,7 +314,7 @@ namespace PrireNor.WFES.DA {
         /// <param name="idCaseAccess">id del caseaccess</param>
         public void ClearCasePermissions(int idCaseAccess) {
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration)) {
-                dataProvider.AddParameter("@idCaseAccess", EDataType.NUMBER, 4, idCaseAccess);
+                dataProvider.AddParameter("@idCaseAccess", EDataType.Int, 4, idCaseAccess);
                 dataProvider.ExecuteQuery(queryClearCasePermissions);
             }
         }
@@ -396,7 +396,7 @@ namespace PrireNor.WFES.DA {
         public DataTable GetCaseAccessUsers(int idCase) {
             DataTable result = null;
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration)) {
-                dataProvider.AddParameter("@idCase", EDataType.NUMBER, 4, idCase);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 4, idCase);
                 // The UNION merges both tables and removes duplicates, so a user present in both
                 // appears once.
                 result = dataProvider.RunQuery(caseQueryGetUsersAuthorizedByIdcase, "CASEQUERYCONTEXT").Tables["CASEQUERYCONTEXT"];
@@ -413,7 +413,7 @@ namespace PrireNor.WFES.DA {
         public DataTable GetCaseAccessUsersByidCaseAccess(int idCaseAccess) {
             DataTable result = null;
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration)) {
-                dataProvider.AddParameter("@idCaseAccess", EDataType.NUMBER, 4, idCaseAccess);
+                dataProvider.AddParameter("@idCaseAccess", EDataType.Int, 4, idCaseAccess);
                 result = dataProvider.RunQuery(caseQueryGetUsersAuthorizedByIdcaseAccess, "CASEQUERYCONTEXT").Tables["CASEQUERYCONTEXT"];
             }
 
@@ -442,11 +442,11 @@ namespace PrireNor.WFES.DA {
                 // On Oracle the session is switched to binary sort and compare before the lookup,
                 // so the string match on the radicado number behaves the same on every provider.
                 // These settings apply to this provider's session only.
-                if (dataProvider.ProviderType == EProviderType.ORACLE) {
+                if (dataProvider.ProviderType == EProviderType.Oracle) {
                     dataProvider.ExecuteQuery("ALTER SESSION SET NLS_SORT=BINARY");
                     dataProvider.ExecuteQuery("ALTER SESSION SET NLS_COMP=BINARY");
                 }
-                dataProvider.AddParameter("@RadNumber", EDataType.TEXT, 200, radNumber);
+                dataProvider.AddParameter("@RadNumber", EDataType.Text, 200, radNumber);
                 // Only root cases match (idparentcase IS NULL). The LEFT JOINs keep the case even
                 // when its workflow, class, category or application is missing; those columns are
                 // then null.
@@ -463,7 +463,7 @@ namespace PrireNor.WFES.DA {
             DataTable result = null;
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration)) {
                 // The id is passed with a size of 200 rather than the 4 used for ints elsewhere.
-                dataProvider.AddParameter("@idCase", EDataType.NUMBER, 200, idCase);
+                dataProvider.AddParameter("@idCase", EDataType.Int, 200, idCase);
                 result = dataProvider.RunQuery(caseQueryContextByIdCase, "CASEQUERYCONTEXT").Tables["CASEQUERYCONTEXT"];
             }
 

@@ -20,7 +20,7 @@ namespace PrireNor.WFES.DA
         {
             switch (provider.ProviderType)
             {
-                case EProviderType.SQL:
+                case EProviderType.MSSqlClient:
                     return new InsertQueryBuilderSqlServer();
                 case EProviderType.Oracle:
                     return new InsertQueryBuilderOracle();

@@ -79,11 +79,11 @@ namespace PrireNor.WFES.DA
 
 				// @delaySecs is added on both paths even though the NULL variant never references
 				// it.
-				dp.AddParameter("@delaySecs", EDataType.Integer, 4, delayInSeconds);
-				dp.AddParameter("@idTask", EDataType.Integer, 4, task.IdTask);
+				dp.AddParameter("@delaySecs", EDataType.Int, 4, delayInSeconds);
+				dp.AddParameter("@idTask", EDataType.Int, 4, task.IdTask);
 				dp.AddParameter("@idCase", EDataType.BigInt, 8, task.IdCase);
 				dp.AddParameter("@idWorkitem", EDataType.BigInt, 8, task.IdWorkitem);
-				dp.AddParameter("@retryTime", EDataType.Integer, 4, task.RetryTime);
+				dp.AddParameter("@retryTime", EDataType.Int, 4, task.RetryTime);
 
 				var value = dp.RunQueryScalar(sql);
 				long returnValue;
@@ -105,7 +105,7 @@ namespace PrireNor.WFES.DA
 		{
 			using (IDataProvider dp = GetTransactionlessDataProvider())
 			{
-				dp.AddParameter("@idTask", EDataType.Integer, 4, task.IdTask);
+				dp.AddParameter("@idTask", EDataType.Int, 4, task.IdTask);
 				dp.AddParameter("@idCase", EDataType.BigInt, 8, task.IdCase);
 				// @idWorkitem is bound but not used in the WHERE clause; the delete matches on
 				// task and case only.
@@ -123,9 +123,9 @@ namespace PrireNor.WFES.DA
 		{
 			using (IDataProvider dp = GetTransactionlessDataProvider())
 			{
-				dp.AddParameter("nNumWIsToRetrive", EDataType.Integer, 0, numItems);
+				dp.AddParameter("nNumWIsToRetrive", EDataType.Int, 0, numItems);
 				// Fixed running timeout of 3600 seconds, i.e. one hour, passed to the procedure.
-				dp.AddParameter("iRunningTimeoutSecs", EDataType.Integer, 0, 3600);
+				dp.AddParameter("iRunningTimeoutSecs", EDataType.Int, 0, 3600);
 				var tasks = dp.RunProc("spBA_WFE_GetNextSynchTaskFRun", "TaskList", "out_data");
 
 				if (tasks != null)

@@ -22,19 +22,19 @@ namespace PrireNor.WFES.Definition
 
         public DataRuleException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public DataRuleException(ENumberError idError, string message)
             : base((BaseApplicationException.ENumberError)idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected DataRuleException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 }

@@ -57,7 +57,7 @@ namespace PrireNor.WFES.HealthCheck
         {
             // This result only informs and never fails. A count of -1 signals that its query
             // failed.
-            HealthCheckResult result = new HealthCheckResult(HealthCheckResultMode.Inform);
+            HealthCheckResult result = new HealthCheckResult(HealthCheckResultMode.Dictionary);
 
             result.AddData("AsychWorkItemsPendingCount", PendingCountAsychWorkitems());
 

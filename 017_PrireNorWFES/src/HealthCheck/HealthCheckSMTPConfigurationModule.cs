@@ -150,7 +150,7 @@ namespace PrireNor.WFES.HealthCheck
                 // Parameters are checked only once the configuration passes. A missing parameter
                 // throws instead of being written into the result.
                 if (!ValidateParams(hcParams))
-                    throw new HealthCheckException(HealthCheckExceptionType.InvalidHealthCheckData,
+                    throw new HealthCheckException(HealthCheckExceptionType.InvalidParameters,
                         "This test require paramaters: 'emailFrom' 'emailTo' ");
 
                 SMTPClient client = new SMTPClient();
@@ -164,7 +164,7 @@ namespace PrireNor.WFES.HealthCheck
                     // When the caller gives no subject or body, both default to the literal texts
                     // shown.
                     smtp.Send(from, to, hcParams.Get<string>("emailSubject","Hello"), hcParams.Get<string>("emailBody", "Hello world from Prirenor!!"));
-                    result.AddData("SMTPConnection", HealthCheckStatus.OK.ToString());
+                    result.AddData("SMTPConnection", HealthCheckStatus.Ok.ToString());
                 }
                 catch (Exception ex)
                 {

@@ -287,7 +287,7 @@ namespace PrireNor.WFES.Interfaces
         /// </summary>
         public List<CInterfaceInstanceParam> getInputParams()
         {
-            return this.getSpecifiedParams(EInterfaceParamDirection.In, false);
+            return this.getSpecifiedParams(EInterfaceParamDirection.Input, false);
         }
         
         /// <summary>
@@ -296,7 +296,7 @@ namespace PrireNor.WFES.Interfaces
         /// <returns></returns>
         public List<CInterfaceInstanceParam> getOutputParams()
         {
-            return this.getSpecifiedParams(EInterfaceParamDirection.Out, false);
+            return this.getSpecifiedParams(EInterfaceParamDirection.Output, false);
         }
         
         /// <summary>
@@ -304,12 +304,12 @@ namespace PrireNor.WFES.Interfaces
         /// </summary>
         public List<CInterfaceInstanceParam> getInputHeader()
         {
-            return this.getSpecifiedParams(EInterfaceParamDirection.InHeader, false);
+            return this.getSpecifiedParams(EInterfaceParamDirection.InputHeader, false);
         }
 
         public List<CInterfaceInstanceParam> getOutputHeader()
         {
-            return this.getSpecifiedParams(EInterfaceParamDirection.OutHeader, false);
+            return this.getSpecifiedParams(EInterfaceParamDirection.OutputHeader, false);
         }
         /// <summary>
         /// This is the list of parameters that are provided by Prirenor.
@@ -318,7 +318,7 @@ namespace PrireNor.WFES.Interfaces
         /// <returns></returns>
         public List<CInterfaceInstanceParam> getInputParamsAndInputHeader()
         {
-            return this.getSpecifiedParams(EInterfaceParamDirection.In, true);
+            return this.getSpecifiedParams(EInterfaceParamDirection.Input, true);
         }
 
         /// <summary>
@@ -328,17 +328,17 @@ namespace PrireNor.WFES.Interfaces
         /// <returns></returns>
         public List<CInterfaceInstanceParam> getOutputParamsAndOutputHeader()
         {
-            return this.getSpecifiedParams(EInterfaceParamDirection.Out, true);
+            return this.getSpecifiedParams(EInterfaceParamDirection.Output, true);
         }
 
         public List<CInterfaceInstanceParam> getQueryParams()
         {
-            return this.getSpecifiedParams(EInterfaceParamDirection.Query, false);
+            return this.getSpecifiedParams(EInterfaceParamDirection.QueryParam, false);
         }
 
         public List<CInterfaceInstanceParam> getInOutParams()
         {
-            return this.getSpecifiedParams(EInterfaceParamDirection.InOut, false);
+            return this.getSpecifiedParams(EInterfaceParamDirection.Both, false);
         }
 
 
@@ -361,8 +361,8 @@ namespace PrireNor.WFES.Interfaces
                     // InHeader, Out], the In request gives [In, InHeader] with headers and [In]
                     // without.
                     if (instParam.Direction == paramDirection || (getHeader &&
-                        ( (instParam.Direction == EInterfaceParamDirection.InHeader && paramDirection == EInterfaceParamDirection.In) ||
-                        (instParam.Direction == EInterfaceParamDirection.OutHeader && paramDirection == EInterfaceParamDirection.Out)
+                        ( (instParam.Direction == EInterfaceParamDirection.InputHeader && paramDirection == EInterfaceParamDirection.Input) ||
+                        (instParam.Direction == EInterfaceParamDirection.OutputHeader && paramDirection == EInterfaceParamDirection.Output)
                         )))
                     {
                         endParams.Add(instParam);

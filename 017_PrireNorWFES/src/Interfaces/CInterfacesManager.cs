@@ -273,7 +273,7 @@ namespace PrireNor.WFES.Interfaces
                     interfaceParamError.Action = (PrireNor.Defs.EInterfaceAction)Convert.ToInt32(drView["BAAction"]);
                 }
                 else
-                    interfaceParamError.Action = EInterfaceAction.ExecuteStandarError;
+                    interfaceParamError.Action = EInterfaceAction.ThrowEx;
 
                 if (!UtilCommons.IsNull(drView["idTransition"]))
                 {
@@ -309,7 +309,7 @@ namespace PrireNor.WFES.Interfaces
                 else
                 {
                     // When no direction is stored, the parameter is treated as Out.
-                    interfaceInstParam.Direction = EInterfaceParamDirection.Out;
+                    interfaceInstParam.Direction = EInterfaceParamDirection.Output;
                 }
                 if (!UtilCommons.IsNull(drParam["defaultValue"]))
                 {
@@ -701,7 +701,7 @@ namespace PrireNor.WFES.Interfaces
                     intInstance.OnErrorAction = (PrireNor.Defs.EInterfaceAction)Convert.ToInt32(dtIntData.Rows[0]["BAAction"]);
                 }
                 else
-                    intInstance.OnErrorAction = EInterfaceAction.ExecuteStandarError;
+                    intInstance.OnErrorAction = EInterfaceAction.ThrowEx;
 
                 if (!UtilCommons.IsNull(dtIntData.Rows[0]["idTransition"]))
                 {

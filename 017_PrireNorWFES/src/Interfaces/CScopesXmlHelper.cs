@@ -708,12 +708,12 @@ namespace PrireNor.WFES.Interfaces
 				//Set the Biz key attribute 
 				CAttribute attrib	= BACEntityManagerUtil.GetEMAttXPath(rootEntity, path);
 				CEntity[] entColl	= null;
-				if (attrib.Type == EDataType.String || attrib.Type == EDataType.MultiLineString || 
+				if (attrib.Type == EDataType.VarChar || attrib.Type == EDataType.MultiLineString || 
 					attrib.Type == EDataType.SingleLineString || attrib.Type == EDataType.ClearedSingleLineString ||
 					attrib.Type == EDataType.DateTime || attrib.Type == EDataType.Time || 
 					attrib.Type == EDataType.PredefinedList || attrib.Type == EDataType.List || 
 					attrib.Type == EDataType.MultilineMemo || attrib.Type == EDataType.RichText ||
-					attrib.Type == EDataType.Date)
+					attrib.Type == EDataType.SmallDateTime)
 				{
 					if (attrib.AttributeType.IsDateTime)
 						sValue	= Convert.ToDateTime(sValue).ToString();
@@ -903,7 +903,7 @@ namespace PrireNor.WFES.Interfaces
 									bkatt[num]							= attribute;
 									BKStrings[num]						= sValue;
 
-									if (attribute.Type == EDataType.String || attribute.Type == EDataType.DateTime)
+									if (attribute.Type == EDataType.VarChar || attribute.Type == EDataType.DateTime)
 									{
 										sValue = sValue != null ? sValue.Replace("'", "''") : null;
 										sSQLBK						    += " AND " + attribute.Source + " = '" + sValue + "'";
@@ -1010,7 +1010,7 @@ namespace PrireNor.WFES.Interfaces
 			{
 				sBizKey += " AND " + attrib.Name + " IS NULL";
 			}
-			else if (attrib.Type == EDataType.String || attrib.Type == EDataType.DateTime)
+			else if (attrib.Type == EDataType.VarChar || attrib.Type == EDataType.DateTime)
 			{
 				sBizKey += " AND " + attrib.Name + " = ''";
 			}
@@ -1098,7 +1098,7 @@ namespace PrireNor.WFES.Interfaces
 
 							switch (newFact.RelationType)
 							{
-								case FactRelationType.OneToOne:
+								case FactRelationType.Single_Single:
 									//Validate Key 
 									if (newNode.Attributes["key"] != null)
 									{
@@ -1205,7 +1205,7 @@ namespace PrireNor.WFES.Interfaces
                                         }
 									}
 									break;
-								case FactRelationType.OneToMany:
+								case FactRelationType.Single_Multiple:
 									//Validate Key 
 									if (newNode.Attributes["key"] != null)
 									{
@@ -1280,7 +1280,7 @@ namespace PrireNor.WFES.Interfaces
 												XpathToSet				= XpathToSet.Remove(XpathToSet.Length-1,1);
 												oneToManyFact			= PrireNor.PAL.Util.BACEntityManagerUtil.GetEMFactXPath (rootEntity, XpathToSet);
 												//verify fact Type is FactRelationType.OneToMany
-												if(XpathToSet != xpath && oneToManyFact != null && oneToManyFact.RelationType != FactRelationType.OneToMany)
+												if(XpathToSet != xpath && oneToManyFact != null && oneToManyFact.RelationType != FactRelationType.Single_Multiple)
 													break;
 											}
 											catch{}
@@ -1503,7 +1503,7 @@ namespace PrireNor.WFES.Interfaces
                     string sError = CResources.GetResourceString("CScopesXmlHelper_browseXmlError", "Error saving data");
                     loggerE.XPath = sXPath;
                     string sMessage = !(exc is Prirenor.DA.Exceptions.ProviderException) ? exc.Message : "";
-                    throw new BrowseXmlException(PrireNor.Defs.BaseApplicationException.ENumberError.EXWF896, string.Format("{0}: XPath = {1}. {2}", sError, sXPath, sMessage), exc);
+                    throw new BrowseXmlException(PrireNor.Defs.BaseApplicationException.ENumberError.e896, string.Format("{0}: XPath = {1}. {2}", sError, sXPath, sMessage), exc);
 				}
                 else
                     throw;
@@ -1579,7 +1579,7 @@ namespace PrireNor.WFES.Interfaces
 							foreach (CFact fact in facts.Values)
 							{
 								//Only apply this to RemoveWithChildren (not to other kind of relations)
-								if (fact.RelationType != FactRelationType.OneToManyUnidirectionalFK)
+								if (fact.RelationType != FactRelationType.Single_Multiple)
 								{
 									if (string.IsNullOrEmpty(sXPath))
 									{	
@@ -1621,7 +1621,7 @@ namespace PrireNor.WFES.Interfaces
 						foreach (CFact fact in facts.Values)
 						{
 							//Only apply this to RemoveWithChildren (not to other kind of relations)
-							if (fact.RelationType != FactRelationType.OneToManyUnidirectionalFK)
+							if (fact.RelationType != FactRelationType.Single_Multiple)
 							{	
 								if (string.IsNullOrEmpty(sXPath))
 								{	
@@ -1900,7 +1900,7 @@ namespace PrireNor.WFES.Interfaces
 				{
 					if (itemDef != null && itemDef.getItemType() == 1)
 					{
-						type = EDataType.LongInteger;
+						type = EDataType.BigInt;
 					}
 				}
 				//** END  INLINE ATTRIB TYPE/TYPE = "NotDataDefinition" 
@@ -1933,7 +1933,7 @@ namespace PrireNor.WFES.Interfaces
 			object oValue					= null;
 			switch (type)
 			{
-				case EDataType.LongInteger:
+				case EDataType.BigInt:
 					if (sValue.Length > 0)
 					{
 						oValue				= Convert.ToInt32(sValue);
@@ -1962,7 +1962,7 @@ namespace PrireNor.WFES.Interfaces
 					else
 						oValue				= null;
 					break;
-				case EDataType.Number:
+				case EDataType.Numeric:
 					if (sValue.Length > 0)
 					{
 						oValue				= Convert.ToDouble(
@@ -2010,7 +2010,7 @@ namespace PrireNor.WFES.Interfaces
 					else
 						oValue				= 0;
 					break;
-				case EDataType.Short:
+				case EDataType.SmallInt:
 					if (sValue.Length > 0)
 					{
 						oValue				= Convert.ToInt16(sValue);
@@ -2018,7 +2018,7 @@ namespace PrireNor.WFES.Interfaces
 					else
 						oValue				= null;
 					break;
-				case EDataType.Integer:
+				case EDataType.Int:
 					if (sValue.Length > 0)
 					{
 						oValue				= Convert.ToInt16(sValue);
@@ -2733,13 +2733,13 @@ namespace PrireNor.WFES.Interfaces
 									sValue			= Convert.ToBoolean(oValue) ? "1" : "0";
 									break;
 								case EDataType.DateTime:
-								case EDataType.Date:
+								case EDataType.SmallDateTime:
 									sValue			= System.Xml.XmlConvert.ToString(
 										Convert.ToDateTime(oValue), XmlDateTimeSerializationMode.Unspecified);
 									break;
 								// string List
 								case EDataType.PredefinedList:
-								case EDataType.String:
+								case EDataType.VarChar:
 								case EDataType.MultiLineString:
 								case EDataType.List:
 								case EDataType.SingleLineString:
@@ -2770,7 +2770,7 @@ namespace PrireNor.WFES.Interfaces
 									sValue				= sValue.Replace(",", ".");
 									break;
 								case EDataType.Money:
-								case EDataType.Number:
+								case EDataType.Numeric:
 									sValue			= Convert.ToDouble(oValue).ToString(PrireNor.WFES.Util.CCulture.CurrencyCulture);
 									sValue				= sValue.Replace(",", ".");
 									break;
@@ -2885,7 +2885,7 @@ namespace PrireNor.WFES.Interfaces
 			else
 			{
 				string sValue = string.Format(CResources.GetResourceString("CScopesXmlHelper_XmlAttributeNotFound", "XML Attribute {0} was not found."), key);
-				throw new XmlDataException(PrireNor.Defs.BaseApplicationException.ENumberError.EXWF824, sValue);
+				throw new XmlDataException(PrireNor.Defs.BaseApplicationException.ENumberError.e824, sValue);
 			}
 		}
 

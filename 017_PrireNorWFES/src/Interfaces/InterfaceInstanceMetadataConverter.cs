@@ -58,7 +58,7 @@ namespace PrireNor.WFES.Interfaces
                 // catalog xpath takes precedence over a plain XPath, and an empty string is used
                 // when neither is set.
                 if (interfaceParam.Direction == EInterfaceParamDirection.Input
-                    || interfaceParam.Direction == EInterfaceParamDirection.InOut
+                    || interfaceParam.Direction == EInterfaceParamDirection.Both
                     || interfaceParam.Direction == EInterfaceParamDirection.InStorage)
                 {
                     interfaceParamConvert.OutputXPath = (interfaceParam.CatalogXPath != null) ? interfaceParam.CatalogXPath.Xpath.BaXpath.Xpath : (!string.IsNullOrEmpty(interfaceParam.XPath)) ? interfaceParam.XPath : string.Empty;
@@ -132,7 +132,7 @@ namespace PrireNor.WFES.Interfaces
         private WebServiceType GetInterfaceType(InterfaceType interfaceType)
         {
             // Every interface type other than SOAP is treated as REST.
-            if (interfaceType == InterfaceType.SOAP)
+            if (interfaceType == InterfaceType.Soap)
             {
                 return WebServiceType.SOAP;
             }

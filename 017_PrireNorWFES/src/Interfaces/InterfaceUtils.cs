@@ -76,9 +76,9 @@ namespace PrireNor.WFES.Interfaces
                 if (item.IdEntity.HasValue)
                 {
                     isCollection = true;
-                    type = EntityDataType.Collection;
+                    type = EntityDataType.MasterEntity;
                 }
-                ClassTree childAttrib = GetEntityTree(item.IdEntity, type, item.Name, RenderType.NotDefined);
+                ClassTree childAttrib = GetEntityTree(item.IdEntity, type, item.Name, RenderType.None);
                 childAttrib.IsComplex = isCollection;
                 ct.Add(childAttrib);
             }
@@ -88,7 +88,7 @@ namespace PrireNor.WFES.Interfaces
         private EntityDataType GetEntityDataType(ScopeItemDefinition itemDef)
         {            
             EntityMapTableLoader loaderObj = new EntityMapTableLoader();
-            EAttributeType attribType = EAttributeType.String;
+            EAttributeType attribType = EAttributeType.VarChar;
             // Items with no data type are treated as String.
             if (itemDef.DataType.HasValue)
             {
@@ -103,36 +103,34 @@ namespace PrireNor.WFES.Interfaces
         {
             switch (dataType)
             {
-                case EntityDataType.EntityMaster:
+                case EntityDataType.None:
                     return null;
-                case EntityDataType.EntityApplication:
+                case EntityDataType.ApplicationEntity:
                     return "EntityApplication";
-                case EntityDataType.EntityCollection:
+                case EntityDataType.MasterEntity:
                     return "EntityMaster";
-                case EntityDataType.EntityParameter:
+                case EntityDataType.ParameterEntity:
                     return "EntityParameter";
-                case EntityDataType.EntityParameterAssociative:
+                case EntityDataType.SystemEntity:
                     return "EntitySystem";
-                case EntityDataType.Facts:
+                case EntityDataType.Fact:
                     return "Facts";
-                case EntityDataType.AttributeBool:
+                case EntityDataType.BoolAttribute:
                     return "AttributeBoolean";
-                case EntityDataType.AttributeImage:
+                case EntityDataType.CurrencyAttribute:
                     return "AttributeCurrency";
-                case EntityDataType.AttributeDateTime:
+                case EntityDataType.DateAttribute:
                     return "AttributeDate";
-                case EntityDataType.AttributeFile:
-                case EntityDataType.AttributeLongText:
+                case EntityDataType.FileAttribute:
+                case EntityDataType.FileData:
                     return "AttributeAttachment";
-                case EntityDataType.AttributeFloat:
+                case EntityDataType.FloatAttribute:
                     return "AttributeFloat";
-                case EntityDataType.AttributeText:
-                case EntityDataType.AttributeVariableText:
+                case EntityDataType.LetterAttribute:
                     return "AttributeLetter";
-                case EntityDataType.AttributeInteger:
+                case EntityDataType.NumberAttribute:
                     return "AttributeNumber";
-                case EntityDataType.AttributeDate:
-                case EntityDataType.AttributeSmallText:
+                case EntityDataType.StringAttribute:
                     return "AttributeString";
                 case EntityDataType.Attribute:
                     return "Attribute";

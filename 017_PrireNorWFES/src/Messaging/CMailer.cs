@@ -517,7 +517,7 @@ namespace PrireNor.WFES.Messaging
             if (CSettingsFactory.GetBoolean("EnableEmail", true))
             {
                 //Creates the new email sending object
-                var template = new CMessageTemplate(0, EMessageTemplateType.None, "", "");
+                var template = new CMessageTemplate(0, EMessageTemplateType.Default, "", "");
                 var message = new CMessageDeprecated(template, sRecipients, sRootEntityName, oSurrogateKey, resolveMethod);
                 message.SMTPServer = sSMTPServer;
                 message.From = sFrom;
@@ -677,7 +677,7 @@ namespace PrireNor.WFES.Messaging
         void IMailService.SendEmailWithAttachmentsAndFooter(string sRecipients, string sSubject, string sBody, string[] sAttachments, bool footer)
         {
             // organize the data
-            var template = new CMessageTemplate(0, EMessageTemplateType.None, sSubject, sBody);
+            var template = new CMessageTemplate(0, EMessageTemplateType.Default, sSubject, sBody);
 
             // This goes through the six-argument dispatcher. A CMessageTemplate with null root
             // entity and key selects the template-only branch.

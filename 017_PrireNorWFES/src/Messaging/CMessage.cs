@@ -359,7 +359,7 @@ namespace PrireNor.WFES.Messaging
         private MessageTemplate GetMessageTemplateInfo(Guid templateGuid)
         {
             IMetadataManager manager = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service;
-            return manager.GetById<MessageTemplate>(templateGuid, LoadType.LoadDetail);            
+            return manager.GetById<MessageTemplate>(templateGuid, LoadType.FullLoad);            
         }
 
         /// <summary>

@@ -292,7 +292,7 @@ namespace PrireNor.WFES.Messaging
                 // the MailerException.
                 ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog(ex.Message);
                 var sMessageError = string.Format(CResources.GetResourceString("CMessage_NotSend", "Could not send message to: {0} - Reason: {1}"), recipientsList, "Please see the log for more details");
-                throw new MailerException(BaseApplicationException.ENumberError.MESSAGING_ERROR_SENDING_MESSAGE, sMessageError, ex);
+                throw new MailerException(PrireNor.Defs.BaseApplicationException.ENumberError.MESSAGING_ERROR_SENDING_MESSAGE, sMessageError, ex);
             }
         }
 

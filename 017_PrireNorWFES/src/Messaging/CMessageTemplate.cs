@@ -423,7 +423,7 @@ namespace PrireNor.WFES.Messaging
 			{
 				switch(att.Type)
 				{
-					case EDataType.Currency:
+					case EDataType.Money:
 						sElemFormat = "Money";
 						break;
 					case EDataType.DateTime:
@@ -570,7 +570,7 @@ namespace PrireNor.WFES.Messaging
 
 			switch(eType)
 			{
-				case EDataType.Currency:
+				case EDataType.Money:
 					sFormat = "Money";
 					break;
 				default:

@@ -117,7 +117,7 @@ namespace PrireNor.WFES.ProcessEngine
             if (taskId == null)
             {
                 idTask = Prirenor.MD.Services.Util.GetObjectCompatibilityID(
-                    Prirenor.DA.CConfiguration.DefaultConfiguration,
+                    Vision.DA.CConfiguration.DefaultConfiguration,
                     Constants.TablesMD.TASK,
                     Constants.ColumnsMD.Task.idTask,
                     Constants.ColumnsMD.Task.guidTask,
@@ -164,7 +164,7 @@ namespace PrireNor.WFES.ProcessEngine
                     if (cachedValue == null)
                     {                        
                             result = Prirenor.MD.Services.Util.GetObjectCompatibilityID(
-                                    Prirenor.DA.CConfiguration.DefaultConfiguration,
+                                    Vision.DA.CConfiguration.DefaultConfiguration,
                                     Constants.TablesMD.WFCLASS,
                                     Constants.ColumnsMD.WfClass.idWfClass,
                                     Constants.ColumnsMD.WfClass.guidWFClass,
@@ -213,7 +213,7 @@ namespace PrireNor.WFES.ProcessEngine
                         // cast to EProcessType, so a column value with no matching enum member
                         // still comes back as that raw number.
                         result = Prirenor.MD.Services.Util.GetObjectCompatibilityID(
-                                Prirenor.DA.CConfiguration.DefaultConfiguration,
+                                Vision.DA.CConfiguration.DefaultConfiguration,
                                 Constants.TablesMD.WFCLASS,
                                 "idWfAccessType",
                                 Constants.ColumnsMD.WfClass.guidWFClass,
@@ -245,7 +245,7 @@ namespace PrireNor.WFES.ProcessEngine
             // The LEFT JOINs go from the class outward, so for a case id with no matching workflow
             // the lookup finds no row.
             return Prirenor.MD.Services.Util.GetObjectID(
-                Prirenor.DA.CConfiguration.DefaultConfiguration,
+                Vision.DA.CConfiguration.DefaultConfiguration,
                 "WFCLASS wfclass LEFT JOIN  WORKFLOW workflow ON wfclass.idWfClass = workflow.idWFClass\t" +
                 "LEFT JOIN  WFCASE wfcase ON  workflow.idWorkflow = wfcase.idWorkflow",
                 "wfcase.idCase",
@@ -277,7 +277,7 @@ namespace PrireNor.WFES.ProcessEngine
                 resultWorkId);
 
             return Prirenor.MD.Services.Util.GetObjectCompatibilityID(
-                Prirenor.DA.CConfiguration.DefaultConfiguration,
+                Vision.DA.CConfiguration.DefaultConfiguration,
                 Constants.TablesMD.WFCASE,
                 Constants.ColumnsMD.WfCase.idWorkflow,
                 "CaseGUID",
@@ -324,7 +324,7 @@ namespace PrireNor.WFES.ProcessEngine
         /// <returns>process entity identifier</returns>
         public int GetProcessEntityId(int idWfClass, ICredential credential)
         {
-            Entities.Process process = _workFlowManagerProxy.GetProcessDefinition(idWfClass, credential);
+            CProcessDefinition process = _workFlowManagerProxy.GetProcessDefinition(idWfClass, credential);
             return process.GetProcessEntityId();
         }
 
@@ -337,7 +337,7 @@ namespace PrireNor.WFES.ProcessEngine
         public int GetProcessEntityId(Guid idWfClass, ICredential credential)
         {
             int wfclass = GetIdWfClass(idWfClass);
-            Entities.Process process = _workFlowManagerProxy.GetProcessDefinition(wfclass, credential);
+            CProcessDefinition process = _workFlowManagerProxy.GetProcessDefinition(wfclass, credential);
             return process.GetProcessEntityId();
         }
 
@@ -357,16 +357,16 @@ namespace PrireNor.WFES.ProcessEngine
                 // null both give NoShow.
                 if (!dictProcessform.TryGetValue(idWfClass, out processFormStartInfo) || !processFormStartInfo.GuidStartForm.HasValue)
                 {
-                    return Entities.TypeForm.NoShow;
+                    return Entities.TypeForm.NoneStartFom;
                 }
                 else
                 {
-                    return Entities.TypeForm.HasStartForm;
+                    return Entities.TypeForm.StartForm;
                 }
             }
             else
             {
-                return Entities.TypeForm.NoShow;
+                return Entities.TypeForm.NoneStartFom;
             }
         }
 
@@ -964,7 +964,7 @@ namespace PrireNor.WFES.ProcessEngine
         {
             int idCase = 0;
             idCase = Prirenor.MD.Services.Util.GetObjectID(
-                Prirenor.DA.CConfiguration.DefaultConfiguration,
+                Vision.DA.CConfiguration.DefaultConfiguration,
                 idWorkItemint,
                 Constants.TablesMD.WORKITEM,
                 Constants.ColumnsMD.WorkItem.idWorkItem,
@@ -974,7 +974,7 @@ namespace PrireNor.WFES.ProcessEngine
             if (idCase == 0)
             {
                 idCase = Prirenor.MD.Services.Util.GetObjectID(
-                    Prirenor.DA.CConfiguration.DefaultConfiguration,
+                    Vision.DA.CConfiguration.DefaultConfiguration,
                     idWorkItemint,
                     Constants.TablesMD.WORKITEMCL,
                     Constants.ColumnsMD.WorkItem.idWorkItem,
@@ -1028,11 +1028,11 @@ namespace PrireNor.WFES.ProcessEngine
                 caseCreated = _workFlowManagerProxy.CreateProcess(
                     process,
                     EPriority.Normal,
-                    ESeverity.Information,
+                    ESeverity.Low,
                     idParentCase,
                     0,
                     0L,
-                    ESubProcessType.Workflows,
+                    ESubProcessType.StandAlone,
                     credential,
                     caseScope,
                     timerTask);
@@ -1130,11 +1130,11 @@ namespace PrireNor.WFES.ProcessEngine
                 caseCreated = _workFlowManagerProxy.CreateProcess(
                     process,
                     EPriority.Normal,
-                    ESeverity.Information,
+                    ESeverity.Low,
                     idParentCase,
                     0,
                     idParentWorkIttem,
-                    ESubProcessType.Workflows,
+                    ESubProcessType.StandAlone,
                     credential,
                     caseScope,
                     timerTask);

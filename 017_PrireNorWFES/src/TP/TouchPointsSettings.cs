@@ -594,8 +594,8 @@ namespace PrireNor.WFES.TP
         /// <summary>
         /// Values kept by the parameterless constructor: low priority and medium severity.
         /// </summary>
-        public PrireNor.Defs.EPriority priority = PrireNor.Defs.EPriority.low;
-        public PrireNor.Defs.ESeverity severity= PrireNor.Defs.ESeverity.medium ;
+        public PrireNor.Defs.EPriority priority = PrireNor.Defs.EPriority.Low;
+        public PrireNor.Defs.ESeverity severity= PrireNor.Defs.ESeverity.Normal ;
 
         #endregion
 

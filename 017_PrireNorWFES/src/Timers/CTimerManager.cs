@@ -58,13 +58,13 @@ namespace PrireNor.WFES.Timers
 			{
 				
 				CJobManager manager = new CJobManager();
-				JobParameters scheduledTimerJob = new JobParameters(sJobName, sJobDescription, JobType.Workflow, DateTime.Now, 
+				JobParameters scheduledTimerJob = new JobParameters(sJobName, sJobDescription, JobType.Wait, DateTime.Now, 
 					true, Option<int>.None, this.m_workItem.Process.Id, this.m_workItem.Id);
 				CJob job = manager.CreateJob(scheduledTimerJob);
 
 				manager.Dispose();
 
-				job.AddJobStep(sJobStepName, sJobStepDescription, sJobCode, (int)PrireNor.Scheduler.enumJobRunLimits.Unlimited, iOrder, OnEndStep.None, OnEndStep.FinishJobWorkflow);
+				job.AddJobStep(sJobStepName, sJobStepDescription, sJobCode, (int)PrireNor.Scheduler.enumJobRunLimits.Unlimited, iOrder, OnEndStep.QuitWithSuccess, OnEndStep.QuitWithFailure);
 				job.AddJobSchedule(sScheduleName, timer.Recurring, dtStartDate, iRecurrTime, timer.SchType);
 
 				jobId = job.Id;
@@ -170,7 +170,7 @@ namespace PrireNor.WFES.Timers
 					CTimer timer = new CTimer(Convert.ToInt32(row["idTaskEvent"]),
 											Convert.ToInt32(row["idRule"]),
 											Convert.ToInt32(row["tskEvTime"]),
-											SchType.Minute,
+											SchType.Minutely,
 											true);
 					arrTimers.Add(timer);
 				}

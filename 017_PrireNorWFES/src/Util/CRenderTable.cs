@@ -349,7 +349,7 @@ namespace PrireNor.WFES.Util
                 if (oParentEntity != null)
                 {
                     //Validate if is a form type
-                    if (Convert.ToInt16(rData["rdrType"]) == (int)RenderType.eForm)
+                    if (Convert.ToInt16(rData["rdrType"]) == (int)RenderType.Form)
                     {
                         //Get form information
                         int idform = Convert.ToInt16(rData["idDisplayForm"]);
@@ -610,7 +610,7 @@ namespace PrireNor.WFES.Util
                 //validate if it is a rdrtype different to form
                 if (oParentEntity != null)
                 {
-                    if (Convert.ToInt16(rData["rdrType"]) == (int)RenderType.eForm)
+                    if (Convert.ToInt16(rData["rdrType"]) == (int)RenderType.Form)
                     {
                         //Get form information
                         int idform = Convert.ToInt16(rData["idDisplayForm"]);
@@ -755,8 +755,8 @@ namespace PrireNor.WFES.Util
                     if (sValue != string.Empty)
                         switch (eType)
                         {
-                            case RenderType.eCheckBox:
-                            case RenderType.eSwitch:
+                            case RenderType.Check:
+                            case RenderType.YesNo:
                                 if (Convert.ToBoolean(oValue))
                                 {
                                     sValue = CResources.GetResourceString("CRTFRenderTable_Yes", "Yes");
@@ -766,18 +766,18 @@ namespace PrireNor.WFES.Util
                                     sValue = CResources.GetResourceString("CRTFRenderTable_No", "No");                                            
                                 }
                                 break;
-                            case RenderType.eCurrency:
+                            case RenderType.Money:
                                 // Currency uses the currency culture while dates use the UI
                                 // culture, so the two can differ.
                                 sValue = Convert.ToDouble(oValue).ToString("C", this.CurrencyCulture);
                                 break;
-                            case RenderType.eCalendar:
+                            case RenderType.Date:
                                 sValue = Convert.ToDateTime(oValue).ToString(this.CurrentUICulture.DateTimeFormat.ShortDatePattern);
                                 break;
-                            case RenderType.eCalendarTime:
+                            case RenderType.DateTime:
                                 sValue = Convert.ToDateTime(oValue).ToString(this.CurrentUICulture.DateTimeFormat.ShortDatePattern + " " + this.CurrentUICulture.DateTimeFormat.ShortTimePattern);
                                 break;
-                            case RenderType.eNumeric:
+                            case RenderType.Numeric:
                                 
                                 // Scope values arrive as boxed objects without a model type, so
                                 // the runtime type decides; otherwise the declared attribute type

@@ -1014,7 +1014,7 @@ namespace PrireNor.WFES.Util
 
                 if (attrib != null && !useRegionalSettings)
                 {
-                    if (attrib != null && attrib.Type == EDataType.Currency)
+                    if (attrib != null && attrib.Type == EDataType.Money)
                     {
                         return BAUtil.formatCurrency(Convert.ToDecimal(val), culture != null ? culture : CCulture.CurrencyCulture);
                     }
@@ -1145,7 +1145,7 @@ namespace PrireNor.WFES.Util
                     var actualAttrib = splittedPoint;
                     // A segment that names a related entity rather than an attribute is replaced
                     // by the attribute that points to that entity.
-                    if (entity.Type == EntityType.Normal && !entity.Attributes.ContainsKey(actualAttrib))
+                    if (entity.Type == EntityType.NORMAL && !entity.Attributes.ContainsKey(actualAttrib))
                     {
                         // Searching directly by internal name
                         foreach (CAttribute attrib in entity.Attributes.Values)
@@ -1215,7 +1215,7 @@ namespace PrireNor.WFES.Util
 
                     // The leading entity is stripped unless it is a non-normal entity with no
                     // context path. It is always stripped when it is the application entity.
-                    if (!(firstEntity.Type != EntityType.Normal && string.IsNullOrEmpty(ContextXPath)) ||
+                    if (!(firstEntity.Type != EntityType.NORMAL && string.IsNullOrEmpty(ContextXPath)) ||
                         AppEntity.GuidEnt.Equals(firstEntity.GuidEnt))
                     {
                         var xpath = mapXPath.Substring(mapXPath.IndexOf('.') + 1);

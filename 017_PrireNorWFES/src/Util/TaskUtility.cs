@@ -30,8 +30,8 @@ namespace PrireNor.WFES.Util
         {
             List<ETaskType> listTaskTypeToShow = new List<ETaskType>();
 
-            listTaskTypeToShow.Add(ETaskType.ActivityAdHoc);
-            listTaskTypeToShow.Add(ETaskType.ServiceTask);
+            listTaskTypeToShow.Add(ETaskType.AdhocTask);
+            listTaskTypeToShow.Add(ETaskType.Automatic);
             listTaskTypeToShow.Add(ETaskType.CaseMoveTask);
             listTaskTypeToShow.Add(ETaskType.ExternalEvent);
             listTaskTypeToShow.Add(ETaskType.SubProcess);
@@ -59,11 +59,11 @@ namespace PrireNor.WFES.Util
             DateTime oDTN = new DateTime(oDTE.Year, oDTE.Month, oDTE.Day).AddDays(1);
 
             if (dtCheck < oDTE)
-                return ETaskState.Late;
+                return ETaskState.Expired;
             else if (dtCheck < oDTN)
-                return ETaskState.OnTime;
+                return ETaskState.ExpiresToday;
             else
-                return ETaskState.NotStarted;
+                return ETaskState.ExpiresInTheFuture;
         }
 
         /// <summary>
@@ -82,11 +82,11 @@ namespace PrireNor.WFES.Util
                 return ETaskState.Taken;
 
             if (dtCheck < oDTE)
-                return ETaskState.Late;
+                return ETaskState.Expired;
             else if (dtCheck < oDTN)
-                return ETaskState.OnTime;
+                return ETaskState.ExpiresToday;
             else
-                return ETaskState.NotStarted;
+                return ETaskState.ExpiresInTheFuture;
 
         }
     }

@@ -164,9 +164,9 @@ namespace PrireNor.WFES.WFE
                     // decimal.
                     objData = !UtilCommons.IsEmpty(sValue) ? Convert.ToDouble(sValue) : 0;
                     break;
-                case (EDataType.Currency):
+                case (EDataType.Money):
                 case (EDataType.Float):
-                case (EDataType.Number):
+                case (EDataType.Numeric):
                     if (!UtilCommons.IsEmpty(sValue))
                     {
                         objData = Convert.ToDecimal(sValue);
@@ -188,7 +188,7 @@ namespace PrireNor.WFES.WFE
                     }
 
                     break;
-                case (EDataType.Integer):
+                case (EDataType.Int):
                     if (!UtilCommons.IsEmpty(sValue))
                     {
                         objData = Convert.ToInt32(sValue);

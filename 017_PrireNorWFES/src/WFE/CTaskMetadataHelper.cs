@@ -62,7 +62,7 @@ namespace PrireNor.WFES.WFE
         {
             // The cache key lower-cases the guid, so every form of the same id maps to one entry.
             return CCacheManager.GlobalCache.AddOrGetData<FlowElementCatalog>("TSK", $"TSK_CAT{taskId.ToString().ToLower()}", () =>
-            ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetById<FlowElementCatalog>(taskId, LoadType.Generic));
+            ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetById<FlowElementCatalog>(taskId, LoadType.FullLoad));
         }
 
         /// <summary>

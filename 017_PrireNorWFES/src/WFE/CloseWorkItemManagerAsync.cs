@@ -209,7 +209,7 @@ namespace PrireNor.WFES.WFE
                                    @" WHERE idWorkitem = @idWorkitem";
 
                     provider.AddParameter("@wiSolutionDate", EDataType.DateTime, 0, DateTime.Now);
-                    provider.AddParameter("@idWorkitem", EDataType.Long, 0, idWorkitem);
+                    provider.AddParameter("@idWorkitem", EDataType.BigInt, 0, idWorkitem);
 
                     provider.ExecuteQuery(query);
                 }
@@ -266,7 +266,7 @@ namespace PrireNor.WFES.WFE
                                " FROM WORKITEM WHERE idCase = @idCase AND" +
                                " wiClosed = 0";
 
-                provider.AddParameter("@idCase", EDataType.Long, 0, idCase);
+                provider.AddParameter("@idCase", EDataType.BigInt, 0, idCase);
                 var results = provider.RunQuery(query, "WORKITEMS").Tables["WORKITEMS"];
 
                 if (results.Rows.Count == 0)

@@ -114,14 +114,14 @@ namespace PrireNor.WFES.WFE
                 JobParameters parameters;
                 CJob action;
                 var _dtServerDate = DateTime.Now;
-                parameters = new JobParameters("FixSynchronizedTasks", "Description of FixSynchronizedTasks", JobType.Windows, _dtServerDate, true);
+                parameters = new JobParameters("FixSynchronizedTasks", "Description of FixSynchronizedTasks", JobType.System, _dtServerDate, true);
                 action = oJobManager.CreateJob(parameters);
 
                 var sCommand = "PrireNor.WFES.SynchAgentService.FixSynchronizedTasks();";
-                action.AddJobStep("Step1", sCommand, 1, OnEndStep.Quit, OnEndStep.ReportError);
+                action.AddJobStep("Step1", sCommand, 1, OnEndStep.QuitWithSuccess, OnEndStep.QuitWithFailure);
                 var bIsForever = true;
                 // Runs with no end date, once every minute.
-                action.AddJobSchedule("FixSynchronizedTasksSchedule", bIsForever, DateTime.Now, 1, SchType.MINUTE);
+                action.AddJobSchedule("FixSynchronizedTasksSchedule", bIsForever, DateTime.Now, 1, SchType.Minutely);
             }
         }
 

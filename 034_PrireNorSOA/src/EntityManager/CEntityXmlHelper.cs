@@ -17,8 +17,6 @@ using PrireNor.WFES;
 using PrireNor.WFES.Interfaces;
 using Prirenor.Metadata;
 
-using PrireNor.SOA.Workflow;
-using Prirenor.Log;
 using Prirenor.UtilCommon;
 using Prirenor.BusinessEntities.Entities;
 
@@ -656,7 +654,7 @@ namespace PrireNor.SOA.EntityManager
         /// <returns>XmlDocument contaning an xml representation of the CEntity object</returns>
         public static XmlDocument getEntitySchemaAsEntity(CEntity entity, bool bIncludeRelatedEntities, bool bIncludeFacts)
         {
-            return entity.GetXmlSchema(bIncludeRelatedEntities, bIncludeFacts);
+            return entity.GetXmlSchema(bIncludeRelatedEntities, bIncludeFacts, null);
         }
 
         /// <summary>
@@ -1129,33 +1127,32 @@ namespace PrireNor.SOA.EntityManager
         private static string getXsdType(CAttribute attrib)
         {
             string type;
-            // Every integer type of 32 bits or less maps to xs:integer. INT64 is grouped with the
-            // decimal types. Any type not listed, besides STRING, falls to xs:string.
+            // Every integer type of 32 bits or less maps to xs:integer. BigInt is grouped with the
+            // decimal types. Any type not listed, besides NVarChar, falls to xs:string.
             switch (attrib.Type)
             {
-                case Prirenor.DA.Defs.EDataType.BIT:
+                case Prirenor.DA.Defs.EDataType.Boolean:
                     type = "xs:boolean";
                     break;
-                case Prirenor.DA.Defs.EDataType.BYTE:
-                case Prirenor.DA.Defs.EDataType.INT8:
-                case Prirenor.DA.Defs.EDataType.INT16:
-                case Prirenor.DA.Defs.EDataType.INT32:
+                case Prirenor.DA.Defs.EDataType.TinyInt:
+                case Prirenor.DA.Defs.EDataType.SmallInt:
+                case Prirenor.DA.Defs.EDataType.Int:
                     type = "xs:integer";
                     break;
-                case Prirenor.DA.Defs.EDataType.NUMBER:
-                case Prirenor.DA.Defs.EDataType.FLOAT:
-                case Prirenor.DA.Defs.EDataType.DECIMAL:
-                case Prirenor.DA.Defs.EDataType.INT64:
-                case Prirenor.DA.Defs.EDataType.MONEY:
+                case Prirenor.DA.Defs.EDataType.Numeric:
+                case Prirenor.DA.Defs.EDataType.Float:
+                case Prirenor.DA.Defs.EDataType.Decimal:
+                case Prirenor.DA.Defs.EDataType.BigInt:
+                case Prirenor.DA.Defs.EDataType.Money:
                     type = "xs:decimal";
                     break;
-                case Prirenor.DA.Defs.EDataType.DATETIME:
-                case Prirenor.DA.Defs.EDataType.DATE:
+                case Prirenor.DA.Defs.EDataType.DateTime:
+                case Prirenor.DA.Defs.EDataType.DateTimeWithOutTime:
                     // DATE maps to xs:dateTime, not xs:date, so date-only values are typed as
                     // date-times in the schema.
                     type = "xs:dateTime";
                     break;
-                case Prirenor.DA.Defs.EDataType.STRING:
+                case Prirenor.DA.Defs.EDataType.NVarChar:
                 default:
                     type = "xs:string";
                     break;

@@ -29,6 +29,7 @@ using PrireNor.EntityManager.Entities;
 using PrireNor.Authentication.Service;
 using PrireNor.Defs.BL;
 using Prirenor.BusinessEntities.Entities;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.SOA.EntityManager
 {
@@ -164,7 +165,7 @@ namespace PrireNor.SOA.EntityManager
               }catch{}
               if (!(oValue is ArrayList) || oValue == null)
               {
-                EDataType type = (attribute != null)?attribute.Type:EDataType.DATATYPE_TYPE_OBJECT;
+                EDataType type = (attribute != null)?attribute.Type:EDataType.Object;
 
                 SetXmlValue(oValue, responseXPathNode, type, xmlResponse);
               }
@@ -202,7 +203,7 @@ namespace PrireNor.SOA.EntityManager
                   }
                   else if (!(aux is BaseEntity))
                   {
-                    EDataType type = (attribute != null) ? attribute.Type : EDataType.DATATYPE_TYPE_OBJECT;
+                    EDataType type = (attribute != null) ? attribute.Type : EDataType.Object;
 
                     SetXmlValue(aux, subitem, type, xmlResponse);
                   }
@@ -416,12 +417,12 @@ namespace PrireNor.SOA.EntityManager
     {
       if (oValue != null)
       {
-        if ((type == EDataType.DATATYPE_BLOB) || (type == EDataType.DATATYPE_LONGTEXT))
+        if ((type == EDataType.Image) || (type == EDataType.Text))
         {
           XmlCDataSection memoCData = xml.CreateCDataSection(Convert.ToString(oValue));
           responseXPathNode.AppendChild(memoCData);
         }
-        else if ((type == EDataType.DATATYPE_DATETIME) || (type == EDataType.DATATYPE_DATE))
+        else if ((type == EDataType.DateTime) || (type == EDataType.DateTimeWithOutTime))
         {
           responseXPathNode.InnerText =
             System.Xml.XmlConvert.ToString(Convert.ToDateTime(oValue), XmlDateTimeSerializationMode.Unspecified);

@@ -331,7 +331,7 @@ namespace PrireNor.SOA.EntityManager
 			// operation's cache rather than an earlier one.
 			CSOALogger log = CSOALogger.getSOALogger();
 			// The error logger is read but never kept; only the read itself happens here.
-			IErrorLogger Logger = log.ErrorLogger;
+			CSOALogger Logger = log.ErrorLogger;
 			// FlagSOA set to 1 marks the logger as running inside an SOA call for the rest of the
 			// operation.
 			log.FlagSOA = 1;
@@ -536,7 +536,7 @@ namespace PrireNor.SOA.EntityManager
 			//MD77242
 			CCacheManager.RegisterOperationCache();
 			CSOALogger log = CSOALogger.getSOALogger();
-			IErrorLogger Logger = log.ErrorLogger;
+			CSOALogger Logger = log.ErrorLogger;
 			log.FlagSOA = 1;
 		}
 

@@ -18,7 +18,7 @@ namespace PrireNor.SOA.ExceptionManagement
         {
             // Every constructor without a Prefix argument tags the error as belonging to the SOA
             // API.
-            this.Prefix = BaseApplicationException.EPrefix.SoaApi;
+            this.Prefix = BaseApplicationException.EPrefix.SOA;
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace PrireNor.SOA.ExceptionManagement
         public SOAException(ENumberError idError, String message)
             : base(idError, message)
         {
-            this.Prefix = BaseApplicationException.EPrefix.SoaApi;
+            this.Prefix = BaseApplicationException.EPrefix.SOA;
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace PrireNor.SOA.ExceptionManagement
         public SOAException(ENumberError idError, String message, Exception inner)
             : base(idError, message, inner)
         {
-            this.Prefix = BaseApplicationException.EPrefix.SoaApi;
+            this.Prefix = BaseApplicationException.EPrefix.SOA;
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace PrireNor.SOA.ExceptionManagement
         {
             // This runs after the base deserialisation, so Prefix is always SoaApi here, whatever
             // value was serialised.
-            this.Prefix = BaseApplicationException.EPrefix.SoaApi;
+            this.Prefix = BaseApplicationException.EPrefix.SOA;
         }
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace PrireNor.SOA.Logger
             get 
             {
                 return Prirenor.Settings.CPathManager.CombinePath(
-                        System.IO.Path.Combine(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(Prirenor.Settings.CPathManager.EProjectFolder.Temp),
+                        System.IO.Path.Combine(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(Prirenor.Settings.CPathManager.EProjectFolder.Temporary),
 
                                             "WeltarenApi"),
                                             "SOA"
@@ -51,7 +51,7 @@ namespace PrireNor.SOA.Logger
             get
             {
                 return Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(
-                    Prirenor.Settings.CPathManager.EProjectFolder.Temp
+                    Prirenor.Settings.CPathManager.EProjectFolder.Temporary
                     );
                 
             }
@@ -63,7 +63,7 @@ namespace PrireNor.SOA.Logger
             {
                 return Prirenor.Settings.CPathManager.CombinePath(
                     Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(
-                    Prirenor.Settings.CPathManager.EProjectFolder.Temp
+                    Prirenor.Settings.CPathManager.EProjectFolder.Temporary
                     ), "WeltarenApi");
             }
         }

@@ -39,7 +39,7 @@ namespace PrireNor.SOA.Logger
 
         public override string GetFilePath(SoaTraceProperties properties)
             => Prirenor.Settings.CPathManager.CombinePath(
-                Path.Combine(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(Prirenor.Settings.CPathManager.EProjectFolder.Temp), "WeltarenApi"),
+                Path.Combine(Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(Prirenor.Settings.CPathManager.EProjectFolder.Temporary), "WeltarenApi"),
                 "SOA");
 
         private void SetFormatLogHeader(string filePath)

@@ -8,7 +8,7 @@ namespace PrireNor.SOA.Logger
         /// <summary>
         /// The category name is taken once from the enum member's name ("G" format).
         /// </summary>
-        private static readonly string DefaultCategory = PrirenorTraceCategory.General.ToString("G");
+        private static readonly string DefaultCategory = PrirenorTraceCategory.Api.ToString("G");
 
         public SOALogManager.SOALogType LogType { get; set; }
 

@@ -24,6 +24,7 @@ using PrireNor.Authentication;
 using Prirenor.Injection;
 using PrireNor.Authentication.Service;
 using PrireNor.SOA.WorkFlowManager;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.SOA.Query
 {
@@ -56,7 +57,7 @@ namespace PrireNor.SOA.Query
         {
             keyValueList = new NameValueCollection();
             responseXML = new XmlDocument();
-            _soaLogger = new SOALogManager(TraceManager.GetTrace(PrireNorTraces.SOA));
+            _soaLogger = new SOALogManager(TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa));
         }
 
         public XmlDocument QueryCases(XmlDocument xml)
@@ -64,12 +65,12 @@ namespace PrireNor.SOA.Query
 			try
 			{
 			        InitSOALogger();
-				if(TraceManager.GetTrace(PrireNorTraces.SOA_REQUEST).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+				if(TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_Query_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
 				{
 				        _soaLogger.WriteSpecificInfo("QueryManager", "Request", "QueryCases", _soaLogger.ConvertXMLToString(xml));
 				}
-                XmlDocument response = processQuery(xml, EQueryClass.Cases);
-			    if (TraceManager.GetTrace(PrireNorTraces.SOA_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                XmlDocument response = processQuery(xml, EQueryClass.CASES);
+			    if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_Query_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
 			    {
 			        _soaLogger.WriteSpecificInfo("QueryManager", "Response", "QueryCases", _soaLogger.ConvertXMLToString(response));
 			    }
@@ -98,12 +99,12 @@ namespace PrireNor.SOA.Query
 			try
 			{
 				InitSOALogger();
-				if(TraceManager.GetTrace(PrireNorTraces.SOA_REQUEST).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+				if(TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_Query_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
 				{
 				        _soaLogger.WriteSpecificInfo("QueryManager", "Request", "QueryEntities", _soaLogger.ConvertXMLToString(xml));
 				}
-                XmlDocument response = processQuery(xml, EQueryClass.Entities);
-			    if (TraceManager.GetTrace(PrireNorTraces.SOA_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                XmlDocument response = processQuery(xml, EQueryClass.ENTITIES);
+			    if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_Query_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
 			    {
 			        _soaLogger.WriteSpecificInfo("QueryManager", "Response", "QueryEntities", _soaLogger.ConvertXMLToString(response));
 			    }
@@ -149,7 +150,7 @@ namespace PrireNor.SOA.Query
 
             //Executing and Filling the Output Data
             DataSet queryResult = ExecuteQuery(listType);
-            XmlDocument response = dataSetToXml(queryResult, listType == EQueryClass.Entities);
+            XmlDocument response = dataSetToXml(queryResult, listType == EQueryClass.ENTITIES);
             appendParametersNode(response);
             appendCountNode(response, queryResult);
             return response;
@@ -982,7 +983,7 @@ namespace PrireNor.SOA.Query
                 // information from the database
                 if (keyValueList["h_idQueryForm"] != null)
                 {
-                    currentQueryFormVO = new CQueryForm(Convert.ToInt32(keyValueList["h_idQueryForm"]), EQueryClass.Cases);
+                    currentQueryFormVO = new CQueryForm(Convert.ToInt32(keyValueList["h_idQueryForm"]), EQueryClass.CASES);
                     if (currentQueryFormVO.SearchAllUsers)
                     {
                         keyValueList.Add("I_Users", "ALL");
@@ -999,7 +1000,7 @@ namespace PrireNor.SOA.Query
             if (keyValueList["h_AllAppsSearch"] == null && keyValueList["h_idQueryForm"] != null)
             {
                 if (currentQueryFormVO == null)
-                    currentQueryFormVO = new CQueryForm(Convert.ToInt32(keyValueList["h_idQueryForm"]), EQueryClass.Cases);
+                    currentQueryFormVO = new CQueryForm(Convert.ToInt32(keyValueList["h_idQueryForm"]), EQueryClass.CASES);
 
                 if (currentQueryFormVO.AllAppsSearch)
                     keyValueList.Add("h_AllAppsSearch", "true");
@@ -1012,7 +1013,7 @@ namespace PrireNor.SOA.Query
             if (keyValueList["h_idEnt"] == null && keyValueList["h_idQueryForm"] != null)
             {
                 if (currentQueryFormVO == null)
-                    currentQueryFormVO = new CQueryForm(Convert.ToInt32(keyValueList["h_idQueryForm"]), EQueryClass.Cases);
+                    currentQueryFormVO = new CQueryForm(Convert.ToInt32(keyValueList["h_idQueryForm"]), EQueryClass.CASES);
 
                 keyValueList.Add("h_idEnt", currentQueryFormVO.idEnt.ToString());
             }
@@ -1041,7 +1042,7 @@ namespace PrireNor.SOA.Query
             }
 
             // When XPaths are being used we need to know the entity and the corresponding process
-            if (listType == EQueryClass.Cases && this.requestXML.SelectSingleNode("/PrireNorWSParam/QueryParams/XPaths") != null)
+            if (listType == EQueryClass.CASES && this.requestXML.SelectSingleNode("/PrireNorWSParam/QueryParams/XPaths") != null)
             {
                 if (keyValueList["h_idEnt"] == null)
                 {
@@ -1064,13 +1065,13 @@ namespace PrireNor.SOA.Query
             queryDefinition = new BasicQueryDefinition(this.keyValueList);
 
             // When it is a XML Query instance we show the disabled cases
-            if (listType == EQueryClass.Cases)
+            if (listType == EQueryClass.CASES)
             {
                 queryDefinition.Configuration.ShowDisabledInstances = true;
             }
 
             // In case of Entity query we need to force a OrderBy clause using the Id field, this way we will have consistent results.
-            if (listType == EQueryClass.Entities  && !SortSpecified(this.keyValueList))
+            if (listType == EQueryClass.ENTITIES  && !SortSpecified(this.keyValueList))
             {
                 queryDefinition.AddSortByColumn("id", true);
             }

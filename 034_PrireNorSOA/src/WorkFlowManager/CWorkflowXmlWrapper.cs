@@ -17,17 +17,16 @@ using PrireNor.EntityManager;
 using PrireNor.Cache;
 using PrireNor.SOA.ExceptionManagement;
 using Prirenor.Interfaces;
-using Prirenor.MD.Services.UserSession;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
 using PrireNor.Defs;
 using PrireNor.Defs.Authorization;
 using PrireNor.Defs.WFES;
 using PrireNor.WFES.Util;
-using PrireNor.WFES.CWorkflowManager;
+using static PrireNor.WFES.CWorkflowManager;
 using PrireNor.WFES.ExceptionManagement.DA;
-using Prirenor.BusinessEntities.User;
 using PrireNor.Log;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.SOA.WorkFlowManager
 {
@@ -254,8 +253,8 @@ namespace PrireNor.SOA.WorkFlowManager
         {
             Guid processGuid = CProcessDefinitionManager.getProcessDefinitionGuid(sProcessName);
             var authorizationManager = ServiceLocator.GlobalLazyComponentForLegacyCode<IWebAppAuthorizationManager>.Service;
-            var result = authorizationManager.IsPermissionGranted(Prirenor.Metadata.Authorization.AuthorizationObjectType.Process, processGuid, Prirenor.Metadata.Authorization.AuthorizationPermissionType.CreateNewCases, credential);
-            return result == Prirenor.Metadata.Authorization.AuthorizationJsonPermissionStatus.Granted;
+            var result = authorizationManager.IsPermissionGranted(Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType.WfClass, processGuid, Prirenor.MD.BusinessEntities.Security.AuthorizationPermissionType.NewCase, credential);
+            return result == Prirenor.MD.BusinessEntities.Security.AuthorizationJsonPermissionStatus.Allow;
         }
 
         /// <summary>
@@ -271,7 +270,7 @@ namespace PrireNor.SOA.WorkFlowManager
             var processID = CProcessDefinitionManager.getProcessDefinitionId(sProcessName);
 
             CSOALogger.getSOALogger();
-            return WfManager.createProcessInstance(credential, processID, EPriority.Normal, ESeverity.Normal, 0, 0, 0, ESubProcessType.None, bTran, null, null, xmlEntities, EChannel.Call).ProcessStateVO;
+            return WfManager.createProcessInstance(credential, processID, EPriority.Normal, ESeverity.Normal, 0, 0, 0, ESubProcessType.None, bTran, null, null, xmlEntities, EChannel.SOA).ProcessStateVO;
         }
 
         /// <summary>
@@ -493,7 +492,7 @@ namespace PrireNor.SOA.WorkFlowManager
                 }
                 else
                 {
-                    radCase = UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/radNumber", true);                 
+                    radCase = UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/radNumber", true, null);                 
                     if (string.IsNullOrEmpty(radCase))
                     {
                         throw new ApplicationException("radNumber is missing");

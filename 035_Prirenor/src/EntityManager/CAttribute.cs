@@ -147,7 +147,7 @@ namespace PrireNor.EntityManager
             }
         }
 
-        public PrireNor.EntityManager.MD.IAttributeTypeMD AttributeType { get { return m_AttSharedMD._attributeType; } }
+        public PrireNor.Defs.EntityManager.MD.IAttributeTypeMD AttributeType { get { return m_AttSharedMD._attributeType; } }
 
         public RenderType DisplayType
         {

@@ -6,6 +6,7 @@ using Prirenor.UtilCommon;
 using Prirenor.MD.Deployment;
 using PrireNor.Defs;
 using PrireNor.EntityManager.MD;
+using PrireNor.Defs.EntityManager.MD;
 using Prirenor.MD.Services;
 using PrireNor.EntityManager.MD.Migrator;
 using Prirenor.Metadata.ECM;

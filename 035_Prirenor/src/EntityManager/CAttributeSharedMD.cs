@@ -15,8 +15,8 @@ namespace PrireNor.EntityManager
 		internal string m_sDisplayName;
 		internal string m_sDescription;
 		internal string m_sHelpText;
-		internal PrireNor.EntityManager.MD.IAttributeTypeMD _attributeType;
-		internal PrireNor.EntityManager.MD.IAttributeTypeMD _attributeDataType;
+		internal PrireNor.Defs.EntityManager.MD.IAttributeTypeMD _attributeType;
+		internal PrireNor.Defs.EntityManager.MD.IAttributeTypeMD _attributeDataType;
 		internal int m_iMaxLength;
 		internal string m_sSource;
 		internal int m_idEntity;

@@ -118,6 +118,35 @@ namespace PrireNor.EntityManager
         }
 
         /// <summary>
+        /// The data types of the business key values of a row, one per column, from the column's CLR
+        /// type (the reverse of getType); text and any other type give NVarChar, as string keys do.
+        /// </summary>
+        public static EDataType[] GetBusinessKeysType(DataRow keyValues)
+        {
+            EDataType[] types = new EDataType[keyValues.Table.Columns.Count];
+            for (int i = 0; i < types.Length; i++)
+            {
+                Type type = keyValues.Table.Columns[i].DataType;
+                switch (Type.GetTypeCode(type))
+                {
+                    case TypeCode.Int64: types[i] = EDataType.BigInt; break;
+                    case TypeCode.Int32: types[i] = EDataType.Int; break;
+                    case TypeCode.Int16: types[i] = EDataType.SmallInt; break;
+                    case TypeCode.Byte: types[i] = EDataType.TinyInt; break;
+                    case TypeCode.Boolean: types[i] = EDataType.Boolean; break;
+                    case TypeCode.Decimal: types[i] = EDataType.Decimal; break;
+                    case TypeCode.Double: types[i] = EDataType.Float; break;
+                    case TypeCode.Single: types[i] = EDataType.Real; break;
+                    case TypeCode.DateTime: types[i] = EDataType.DateTime; break;
+                    default:
+                        types[i] = type == typeof(Guid) ? EDataType.Guid : type == typeof(byte[]) ? EDataType.VarBinary : EDataType.NVarChar;
+                        break;
+                }
+            }
+            return types;
+        }
+
+        /// <summary>
         /// The surrogate key value converted to the entity's key type; null and DBNull stay as they are.
         /// </summary>
         public static object CheckEntityKeyType(EntityKeyType keyType, object value, int idEntity)
@@ -139,10 +168,16 @@ namespace PrireNor.EntityManager
         }
 
         /// <summary>
-        /// The key type of an entity from the description of its surrogate key column (DATA_TYPE).
+        /// The key type of an entity from the description of its surrogate key column (DATA_TYPE); a
+        /// column with an identity seed (IDENTITY_SEED, which the attribute query reads) is Identity.
         /// </summary>
         public static EntityKeyType GetEntityKeyType(DataRow keyColumn)
         {
+            if (keyColumn.Table.Columns.Contains("IDENTITY_SEED") && keyColumn["IDENTITY_SEED"] != DBNull.Value)
+            {
+                return EntityKeyType.Identity;
+            }
+
             switch (keyColumn["DATA_TYPE"].ToString().ToLowerInvariant())
             {
                 case "int":

@@ -35,6 +35,7 @@ using PrireNor.EntityManager.Entity.ExternalSourceProperties;
 using PrireNor.EntityManager.EntityFacade;
 using PrireNor.EntityManager.Cryptography;
 using PrireNor.EntityManager.MD;
+using PrireNor.Defs.EntityManager.MD;
 using PrireNor.EntityManager.SharedMD.converters;
 using PrireNor.Commons.Logger.EventLogCore;
 using LanguageExt;

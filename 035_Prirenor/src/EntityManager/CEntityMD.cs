@@ -35,6 +35,7 @@ namespace PrireNor.EntityManager
 
 
     using MD;
+    using PrireNor.Defs.EntityManager.MD;
     using MD.Migrator;
     using PrireNor.EntityManager.DA;
     using PrireNor.EntityManager.EntityFacade;

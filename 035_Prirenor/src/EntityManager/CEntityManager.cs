@@ -31,8 +31,11 @@ namespace PrireNor.EntityManager
             public bool IsNewEntityKeyInfo;
         }
     
-        /// <summary>Entity metadata cache region (one entity definition per id).</summary>
-        private const string EntityCacheRegion = "EC";
+        /// <summary>
+        /// Entity metadata cache region (one entity definition per id). Its own region: CEntity keeps
+        /// the instance count under "EC" and the entity table under "ET", by the same id.
+        /// </summary>
+        private const string EntityCacheRegion = "EMD";
 
         /// <summary>Entity instance cache region (key: CEMUtil.GetEntityInstanceCacheKey).</summary>
         private const string InstanceCacheRegion = "EI";
@@ -47,8 +50,6 @@ namespace PrireNor.EntityManager
         /// batch updates").
         /// </summary>
         public static bool UpdateBatchEnabled { get; set; }
-
-        private static readonly List<ITransactionalProvider> _externalTransactions = new List<ITransactionalProvider>();
 
         #region Entity metadata
 
@@ -399,31 +400,19 @@ namespace PrireNor.EntityManager
 
         #region External transactions
 
-        /// <summary>Enlists a provider whose work is committed or rolled back with the entity manager's.</summary>
-        internal static void AddExternalTransaction(ITransactionalProvider provider)
-        {
-            lock (_externalTransactions)
-            {
-                _externalTransactions.Add(provider);
-            }
-        }
-
+        /// <summary>
+        /// Commits the external providers opened in this operation (CEntityAssemblyManager keeps them
+        /// in the operation cache).
+        /// </summary>
         public static void CommitExternalTransactions()
         {
-            lock (_externalTransactions)
-            {
-                _externalTransactions.ForEach(provider => provider.Commit());
-                _externalTransactions.Clear();
-            }
+            CEntityAssemblyManager.CommitExternalTransactions();
         }
 
+        /// <summary>Rolls back the external providers opened in this operation.</summary>
         public static void RollbackExternalTransactions()
         {
-            lock (_externalTransactions)
-            {
-                _externalTransactions.ForEach(provider => provider.Rollback());
-                _externalTransactions.Clear();
-            }
+            CEntityAssemblyManager.RollbackExternalTransactions();
         }
 
         #endregion

@@ -66,8 +66,9 @@ namespace PrireNor.EntityManager
             base.GetAttributesMetaData();
 
             // Any other key type stops the schema load, because the business key of such entities
-            // is built from external source columns.
-            if (SurrogateKeyType != EntityKeyType.CompositeReplicated)
+            // is built from external source columns. Composite is the key type GetCompositeKeyMetaData
+            // gives an entity whose key is its key attributes (nothing sets 070's CompositeReplicated).
+            if (SurrogateKeyType != EntityKeyType.Composite)
             {
                 throw new CEntityManagerException(BaseApplicationException.ENumberError.errUnableLoadEntSchema,
                     "CEntity - Entity with interface must have composite key: " + Name);

@@ -17,7 +17,7 @@ namespace PrireNor.EntityManager
             get;
         }
 
-        MD.IAttributeTypeMD AttributeType
+        PrireNor.Defs.EntityManager.MD.IAttributeTypeMD AttributeType
         {
             get;
         }

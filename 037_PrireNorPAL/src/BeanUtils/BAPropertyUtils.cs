@@ -111,6 +111,14 @@ namespace PrireNor.PAL.BeanUtils
         }
 
         /// <summary>
+        /// A JScript date (milliseconds since 1970-01-01 UTC) as a local .NET DateTime.
+        /// </summary>
+        public static DateTime DateObject2Net(Microsoft.JScript.DateObject date)
+        {
+            return new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(Microsoft.JScript.DatePrototype.getTime(date)).ToLocalTime();
+        }
+
+        /// <summary>
         /// The declared type of a bean's property, found by its method name.
         /// </summary>
         public static Type getPropertyClass(object bean, string name)

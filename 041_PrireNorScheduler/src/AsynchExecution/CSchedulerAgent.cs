@@ -12,12 +12,13 @@ using System.Globalization;
 using System.Threading;
 using System.Timers;
 using JSON = Prirenor.UtilCommon.JSON;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.AsynchExecution
 {
     /// <summary>
     /// Scheduler agent driven by a System.Timers.Timer: each tick refreshes the business culture
-    /// and hands the fixed task list to the current runner. Enabled means "has a runner" in Service
+    /// and hands the fixed task list to the current runner. Enabled means "has a runner" in RestService
     /// mode and "timer is ticking" in every other mode.
     /// </summary>
     public class CSchedulerAgent : ISchedulerAgent
@@ -60,13 +61,13 @@ namespace PrireNor.Scheduler.AsynchExecution
         {
             get
             {
-                // Service mode counts as enabled once a runner is attached, even while the timer
+                // RestService mode counts as enabled once a runner is attached, even while the timer
                 // is stopped by EnableSingleEvent.
                 switch (_instanceMode)
                 {
-                    case InstantiationMode.Service:
+                    case InstantiationMode.RestService:
                         return _runner != null;
-                    case InstantiationMode.Console:
+                    case InstantiationMode.WindowsService:
                     case InstantiationMode.WebAppService:
                         return this.timer != null && this.timer.Enabled;
                     default:
@@ -163,12 +164,12 @@ namespace PrireNor.Scheduler.AsynchExecution
                 Enabled = Enabled
             };
 
-            // Detail mirrors Enabled, so in Service mode it reports Running whenever a runner is
+            // Detail mirrors Enabled, so in RestService mode it reports Running whenever a runner is
             // set, whatever the timer state.
             if (IsSchedulerAgentRunning())
-                agentStatus.Detail = SchedulerAgentStatusDetail.Running;
+                agentStatus.Detail = SchedulerAgentStatusDetail.RUNNING;
             else
-                agentStatus.Detail = SchedulerAgentStatusDetail.NotRunning;
+                agentStatus.Detail = SchedulerAgentStatusDetail.STOPPED;
 
             agentStatus.AsyncTasksCreatedByMinute = statistics.AsyncTasksCreatedByMinute(fromDate, toDate);
             agentStatus.AsyncTasksProcessedByMinute = statistics.AsyncTasksProcessedByMinute(fromDate, toDate);
@@ -251,7 +252,7 @@ namespace PrireNor.Scheduler.AsynchExecution
                     string query = $"SELECT {fnToUse}(objContentResolved) FROM BABIZAGICATALOG WHERE objType = @objType";
                     
                     // Adding parameters
-                    connection.AddParameter("@objType", EDataType.Number, 4, variablesType);
+                    connection.AddParameter("@objType", EDataType.Int, 4, variablesType);
                     object resultQuery = connection.RunQueryScalar(query);
 
                     // Each value contains a a JSON
@@ -352,6 +353,21 @@ namespace PrireNor.Scheduler.AsynchExecution
         {
             timer.Enabled = true;
             return true;
+        }
+
+        /// <summary>
+        /// Nothing to do: the constructor already builds the timer and the task list.
+        /// </summary>
+        void ISchedulerAgent.Initialize()
+        {
+        }
+
+        /// <summary>
+        /// Not supported; callers get NotImplementedException (as the v1 agent).
+        /// </summary>
+        void ISchedulerAgent.UpdateSettings(object newValue)
+        {
+            throw new NotImplementedException();
         }
         #endregion
     }

@@ -21,6 +21,7 @@ using System.ServiceProcess;
 using System.Threading;
 using System.Threading.Tasks;
 using static LanguageExt.Prelude;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.AsynchExecution
 {    
@@ -197,7 +198,7 @@ namespace PrireNor.Scheduler.AsynchExecution
         {
             // The restart batch file sits in the schedulers project folder. If it is absent,
             // nothing happens and nothing is logged.
-            string fileName = Path.Combine(CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Schedulers), string.Empty), SCH_RESTART_FILE_NAME);
+            string fileName = Path.Combine(CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Scheduler), string.Empty), SCH_RESTART_FILE_NAME);
             if (File.Exists(fileName))
             {
                 try

@@ -7,7 +7,10 @@ namespace PrireNor.Scheduler.AsynchExecution
     {
         RestService,
         WindowsService,
-        WebAppService
+        WebAppService,
+        // Maintenance-window loads (CSchedulerService.ServiceInitialization); numbers not from the tree
+        ManagedWebAppService,
+        ManagedService
     }
     /// <summary>
     /// Selects how scheduled tasks are dispatched for execution.

@@ -18,6 +18,7 @@ using Prirenor.DependencyInjector;
 using Prirenor.Injection;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.Logger.EventLogCore;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.AsynchExecution
 {
@@ -71,8 +72,8 @@ namespace PrireNor.Scheduler.AsynchExecution
                 // Checked before any settings or engine work so that an unsupported database stops
                 // startup before anything touches it.
                 VerifyDBBuild();
-                CAppSettings.PrireNorApplicationContext = ePrireNorApplication.BWFScheduler;
-                TraceManager.ChangeApplicationContext(ePrireNorApplication.BWFScheduler, true);
+                CAppSettings.PrireNorApplicationContext = ePrireNorApplication.Scheduler;
+                TraceManager.ChangeApplicationContext(ePrireNorApplication.Scheduler, true);
 
                 // Blocks until the catalog is enabled, because the settings and metadata loaded
                 // next rely on it.
@@ -235,7 +236,7 @@ namespace PrireNor.Scheduler.AsynchExecution
         /// </summary>
         private void BuildRestartSchedulerExecutableFile()
         {
-            string scriptFile = CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Service);
+            string scriptFile = CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Scheduler);
             string projectPath = CPathManager.CombinePath(scriptFile, string.Empty);
             string path = Path.Combine(projectPath, "RestartSch.bat");
             // The script is only created when absent, so an edited existing file is kept.
@@ -361,7 +362,7 @@ namespace PrireNor.Scheduler.AsynchExecution
         {
             if (!CDatabaseVersions.IsDbVersionSupported(out string detailedMessage))
             {
-                throw new CDatabaseVersionException(BaseApplicationException.ENumberError.ERROR_DATABASE_VERSION_NOT_SUPPORTED, detailedMessage);
+                throw new CDatabaseVersionException(BaseApplicationException.ENumberError.NO_SUPPORTED_DB_VERSION, detailedMessage);
             }
         }
     }

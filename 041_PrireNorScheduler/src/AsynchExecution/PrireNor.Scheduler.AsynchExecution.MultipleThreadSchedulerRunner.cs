@@ -6,6 +6,7 @@ using PrireNor.Scheduler;
 using Prirenor.Injection;
 using Prirenor.Diagnostics.Collector;
 using System.Threading;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.AsynchExecution
 {

@@ -33,7 +33,7 @@ namespace PrireNor.Scheduler.AsynchExecution
                 new Prirenor.Scheduler.Framework.SchedulerFrameworkModule(),
                 new PrirenorSchedulerModule(),
                 new VisionTraceModule(),
-                new AuditLogModule(AuditLogModule.ClientType.SchedulerFacade)
+                new AuditLogModule(AuditLogModule.ClientType.Scheduler)
             });
 
             // Modules are deduplicated by their concrete type, so a module also supplied by the

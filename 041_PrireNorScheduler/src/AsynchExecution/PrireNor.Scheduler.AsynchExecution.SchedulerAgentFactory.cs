@@ -1,5 +1,6 @@
 using Prirenor.Injection;
 using Prirenor.Scheduler.Framework.Hangfire;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.AsynchExecution
 {
@@ -13,13 +14,13 @@ namespace PrireNor.Scheduler.AsynchExecution
         {
             switch (version)
             {
-                case SchedulerAgentVersion.V1:
+                case SchedulerAgentVersion.SchedulerAgentAsTimedService:
                 default:
-                    var configuration = SchedulerConfigurationBuilder.Build(ESchedulerConfigurationType.BulkRouteAssign_Default);
+                    var configuration = SchedulerConfigurationBuilder.Build(ESchedulerConfigurationType.FromConfigFile);
 
                     return new CSchedulerAgent(configuration, mode);    
 
-                case SchedulerAgentVersion.V2:
+                case SchedulerAgentVersion.HangfireImplementation:
                     return (ISchedulerAgent)ServiceLocator.GlobalLazyComponentForLegacyCode<IHangfireManager>.Service;
             }
         }

@@ -8,7 +8,7 @@ namespace PrireNor.Scheduler.AsynchExecution
     /// The agent is built lazily and thread-safely on first Run or GetStatus, and that first call
     /// also runs the full startup sequence.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Hierarchical)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class SchedulerAgentService : ISchedulerAgentService
     {
         readonly Lazy<CSchedulerAgent>_agent;
@@ -21,7 +21,7 @@ namespace PrireNor.Scheduler.AsynchExecution
 
                 helper.RunWOInjector();
 
-                var configuration = SchedulerConfigurationBuilder.Build(ESchedulerConfigurationType.BulkRouteAssign_Default);
+                var configuration = SchedulerConfigurationBuilder.Build(ESchedulerConfigurationType.FromConfigFile);
 
                 CSchedulerAgent agent = new CSchedulerAgent(configuration, InstantiationMode.RestService);
 

@@ -4,6 +4,7 @@ using System.Threading;
 
 using Prirenor.Injection;
 using Prirenor.Diagnostics.Collector;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.AsynchExecution
 {

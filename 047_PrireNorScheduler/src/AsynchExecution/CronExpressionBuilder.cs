@@ -433,9 +433,9 @@ namespace PrireNor.Scheduler.AsynchExecution
                         // forared execution from start to end hour, allow difference in minutes ? disregard seconds.
                         int calculated_end_hour = schedule.EndHour.Hours;
 
-                        // The last hour is dropped when the end minute is later than the start
-                        // minute. For example, 8:15 to 12:30 gives hours 8-11.
-                        if(schedule.StartHour.Minutes < schedule.EndHour.Minutes)
+                        // The last hour is dropped when its run (at the start minute) would fall
+                        // after the end minute. For example, 8:30 to 12:15 gives hours 8-11.
+                        if(schedule.StartHour.Minutes > schedule.EndHour.Minutes)
                         {
                             calculated_end_hour--;
                         }

@@ -108,6 +108,11 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
             throw new NotSupportedException();
         }
 
+        public void Execute(IOperationalRange drRange, Action<PrireNor.Scheduler.Migrators.MigrationProgressUpdate> updateFunction)
+        {
+            throw new NotSupportedException();
+        }
+
         private readonly IBusinessEnvironmentService _businessEnvironment;
         private readonly IEventLogService _eventLogService;
 
@@ -135,7 +140,7 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
                 var envType = _businessEnvironment.GetCurrentEnvironment().EnvType;
                 // Catalog tables are cleaned only in the Designer environment; in any other
                 // environment the job does nothing.
-                if (envType == EnvironmentType.Designer)
+                if (envType == EnvironmentType.DEVELOPMENT)
                 {
                     CleanCatalogTablesDA.CleanTables();
                 }
@@ -157,6 +162,11 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
         /// This job keeps no count of pending work (only the WFE close job reports one).
         /// </summary>
         public int GetAmountOfWorkToDo()
+        {
+            throw new NotSupportedException();
+        }
+
+        public void Execute(IOperationalRange drRange, Action<PrireNor.Scheduler.Migrators.MigrationProgressUpdate> updateFunction)
         {
             throw new NotSupportedException();
         }
@@ -232,6 +242,11 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
             throw new NotSupportedException();
         }
 
+        public void Execute(IOperationalRange drRange, Action<PrireNor.Scheduler.Migrators.MigrationProgressUpdate> updateFunction)
+        {
+            throw new NotSupportedException();
+        }
+
         private readonly IDataTriggerDataManager _dataTriggerDataManager;
 
         public DataTriggerCleanUp(IDataTriggerDataManager dataTriggerDataManager)
@@ -257,6 +272,11 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
         /// This job keeps no count of pending work (only the WFE close job reports one).
         /// </summary>
         public int GetAmountOfWorkToDo()
+        {
+            throw new NotSupportedException();
+        }
+
+        public void Execute(IOperationalRange drRange, Action<PrireNor.Scheduler.Migrators.MigrationProgressUpdate> updateFunction)
         {
             throw new NotSupportedException();
         }
@@ -319,6 +339,11 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
         /// This job keeps no count of pending work (only the WFE close job reports one).
         /// </summary>
         public int GetAmountOfWorkToDo()
+        {
+            throw new NotSupportedException();
+        }
+
+        public void Execute(IOperationalRange drRange, Action<PrireNor.Scheduler.Migrators.MigrationProgressUpdate> updateFunction)
         {
             throw new NotSupportedException();
         }

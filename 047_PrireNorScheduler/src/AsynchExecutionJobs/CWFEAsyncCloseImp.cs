@@ -46,6 +46,11 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
         private int _currentAction = 1;
 
         /// <summary>
+        /// Receives each finished cleanup action during Execute(timeRanges, updateFunction); null otherwise
+        /// </summary>
+        private Action<PrireNor.Scheduler.Migrators.MigrationProgressUpdate> _progressUpdate;
+
+        /// <summary>
         /// Assigns <see href="IEventLogService">IEventLogService</see> and  <see href="ISettingsValueService"> ISettingsValueService</see>
         /// </summary>
         /// <param name="eventLogService">The core service used to write in the windows event logs</param>
@@ -103,6 +108,23 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
             int iMaxRecords = GetMaxBlocks(200);
 
             WFEAsyncClose(timeRanges, iMaxRecords);
+        }
+
+        /// <summary>
+        /// Executes the implementation as Execute(timeRanges) does, reporting every cleanup action, once run,
+        /// to updateFunction (the clean-cases migrator's progress); a null updateFunction reports nothing.
+        /// </summary>
+        public void Execute(IOperationalRange timeRanges, Action<PrireNor.Scheduler.Migrators.MigrationProgressUpdate> updateFunction)
+        {
+            _progressUpdate = updateFunction;
+            try
+            {
+                Execute(timeRanges);
+            }
+            finally
+            {
+                _progressUpdate = null;
+            }
         }
 
         /// <summary>
@@ -228,6 +250,7 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
             // Advances even when the action threw, so the counter tracks attempted steps, not
             // successful ones.
             _currentAction++;
+            _progressUpdate?.Invoke(new PrireNor.Scheduler.Migrators.MigrationProgressUpdate { CurrentTask = dbAction.Name });
         }
 
         #region Variables
@@ -247,8 +270,8 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
     }
 
     /// <summary>
-    /// Pairs a display name with the delegate that performs one cleanup step. The name is kept for
-    /// identification only and is not read during execution.
+    /// Pairs a display name with the delegate that performs one cleanup step. The name is what a
+    /// progress report (Execute with an update function) shows for the step.
     /// </summary>
     internal class CleanupAction
     {

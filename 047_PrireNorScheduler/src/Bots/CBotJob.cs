@@ -24,6 +24,7 @@ using PrireNor.Web.Interfaces.ProcessEngine.Models;
 using Prirenor.Interfaces.Jobs;
 using Prirenor.UtilCommon.Scheduler.Enum;
 using PrireNor.Interop.Rpa;
+using PrireNor.Interop.Rpa.Logger;
 using Prirenor.Metadata.Configuration;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 using PrireNor.Web.Interfaces.Scheduler;
@@ -52,7 +53,7 @@ namespace PrireNor.Scheduler.Bots
         /// </summary>
         public static bool ExecuteJobBot(CJob oJob, CJobStep oStep, bool isRetry = false)
         {
-            IRpaLogManager logManager = InitializeLog();
+            IRpaLog logManager = InitializeLog();
 
             Dictionary<string, string> stepCode = JsonConvert.DeserializeObject<Dictionary<string, string>>(oStep.Code);
 
@@ -106,7 +107,7 @@ namespace PrireNor.Scheduler.Bots
         /// </summary>
         private static bool CheckRPA(Dictionary<string, string> stepCode, int idRule, CJob oJob, string idWorkItem, int idCase, JobVO jobSch2, bool isRetry)
         {
-            IRpaLogManager logManager = InitializeLog();
+            IRpaLog logManager = InitializeLog();
             var scope = ServiceLocator.GlobalLazyComponentForLegacyCode<IScopeManager>.Service.getCaseScope(idCase);
             Guid? appEntityGuid = new Guid?(scope.getBaseEntity(true).getGuidEnt());
             ResponseRpaCheck result = new ResponseRpaCheck();
@@ -233,7 +234,7 @@ namespace PrireNor.Scheduler.Bots
         /// </summary>
         private static bool ExecuteBot(IScopeable scope, Guid? appEntityGuid, CJob oJob, Dictionary<string, string> stepCode, int idRule)
         {
-            IRpaLogManager logManager = InitializeLog();
+            IRpaLog logManager = InitializeLog();
             Dictionary<string, string> result = null;
             long idWorkItem = oJob.idWorkitem;
             int idCase = oJob.ProcessId;
@@ -300,7 +301,7 @@ namespace PrireNor.Scheduler.Bots
             JobParameters jobParameters;
             if (scopeJob["rpaProvider"] != null && scopeJob["rpaProvider"] == Enum.GetName(typeof(Provider), Provider.AAE) && scopeJob.ContainsKey("callback"))
             {
-                jobParameters = new JobParameters($"Bot RPA {idWorkItem}", $"Bot Task Case {idCase}", JobType.Bot, DateTime.Now, false, Option<int>.None, idCase, idWorkItem, DateTime.MaxValue, null);
+                jobParameters = new JobParameters($"Bot RPA {idWorkItem}", $"Bot Task Case {idCase}", Prirenor.Interfaces.Jobs.JobType.Wait, DateTime.Now, false, Option<int>.None, idCase, idWorkItem, DateTime.MaxValue, null);
                 RegisterRPAJob(idWorkItem, jobParameters, scopeJob, DateTime.MaxValue, false);
             }
             else
@@ -308,7 +309,7 @@ namespace PrireNor.Scheduler.Bots
                 DateTime date = DateTime.Now;
                 date = date.AddSeconds(Convert.ToInt32(scopeJob["waitTime"]));
 
-                jobParameters = new JobParameters($"Bot RPA {idWorkItem}", $"Bot Task Case {idCase}", JobType.Bot, DateTime.Now, true, Option<int>.None, idCase, idWorkItem, date, null);
+                jobParameters = new JobParameters($"Bot RPA {idWorkItem}", $"Bot Task Case {idCase}", Prirenor.Interfaces.Jobs.JobType.Wait, DateTime.Now, true, Option<int>.None, idCase, idWorkItem, date, null);
                 RegisterRPAJob(idWorkItem, jobParameters, scopeJob, date);
             }
         }
@@ -329,7 +330,7 @@ namespace PrireNor.Scheduler.Bots
                 if (!string.IsNullOrWhiteSpace(schedulerType) && schedulerType == "2" && executeSched2)
                 {
                     var jobVO = job.ConvertToJobVO();
-                    ServiceLocator.GlobalLazyComponentForLegacyCode<IBackgroundJobExecutionWrapper>.Service.ExecuteJob(jobVO, JobContentType.Bot, dtRunDate);
+                    ServiceLocator.GlobalLazyComponentForLegacyCode<IBackgroundJobExecutionWrapper>.Service.ExecuteJob(jobVO, JobContentType.Data, dtRunDate);
                 }
 
                 jobManager.Dispose();
@@ -424,7 +425,7 @@ namespace PrireNor.Scheduler.Bots
 
         private static void ExecuteException(string Code, bool bRulRuleResult, CJob oJob, Exception exStepFailure, JobVO jobVo, Exception ex)
         {
-            IRpaLogManager logManager = InitializeLog();
+            IRpaLog logManager = InitializeLog();
             if (ConfigurationManager.AppSettings["Logging"] != null && ConfigurationManager.AppSettings["Logging"] == "1")
             {
                 string sFailure = "Job Step fails: " + Code;
@@ -473,7 +474,7 @@ namespace PrireNor.Scheduler.Bots
         /// </summary>
         private static void UpdateBotJob(CJob oJob, int idJob, string queueitemId, Dictionary<string, string> stepCode, bool isFinal = false, bool executeSched2 = true)
         {
-            IRpaLogManager logManager = InitializeLog();
+            IRpaLog logManager = InitializeLog();
             DateTime date = DateTime.Now;
             try
             {
@@ -495,7 +496,7 @@ namespace PrireNor.Scheduler.Bots
                 if (!string.IsNullOrWhiteSpace(schedulerType) && schedulerType == "2" && executeSched2)
                 {
                     var jobVO = oJob.ConvertToJobVO();
-                    ServiceLocator.GlobalLazyComponentForLegacyCode<IBackgroundJobExecutionWrapper>.Service.ExecuteJob(jobVO, JobContentType.Bot, date);
+                    ServiceLocator.GlobalLazyComponentForLegacyCode<IBackgroundJobExecutionWrapper>.Service.ExecuteJob(jobVO, JobContentType.Data, date);
                 }
             }
             catch (Exception e)
@@ -580,7 +581,7 @@ namespace PrireNor.Scheduler.Bots
             }
         }
 
-        private static void WriteSpecificMessageTypeInLog(IRpaLogManager log, ResponseRpaCheck rpaCheck, CJob oJob)
+        private static void WriteSpecificMessageTypeInLog(IRpaLog log, ResponseRpaCheck rpaCheck, CJob oJob)
         {
             // The log level is chosen by substring, and "Error" is checked before "Warning".
             if (rpaCheck.RpaMessage.Contains("Error"))
@@ -597,9 +598,9 @@ namespace PrireNor.Scheduler.Bots
             }
         }
 
-        private static IRpaLogManager InitializeLog()
+        private static IRpaLog InitializeLog()
         {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<IInteropRpaLoggerFacade>.Service.LogManager(ProviderName.SchedulerOpen);
+            return new RpaLogManager("SchedulerOpen", Prirenor.Trace.TraceManager.GetTrace(Prirenor.Trace.PrireNorTraces.RpaInterop));
         }
     }
 }

@@ -809,7 +809,7 @@ namespace PrireNor.Scheduler.DA
                         break;
 
                     // Manage Job
-                    CJobManager job = new CJobManager(isInternalJob ? JobContentType.Internal : JobContentType.Custom);
+                    CJobManager job = new CJobManager(isInternalJob ? JobContentType.Data : JobContentType.Metadata);
                     // If GetJob or the delete throws, the current job and the manager are not
                     // disposed, because they are not in a using block.
                     foreach (DataRow drJob in dataTable.Rows)

@@ -285,11 +285,11 @@ namespace PrireNor.Scheduler.DA
                             deleteWorkItem(workItemId);
 
                             //Logs the transition
-                            var logger = (CWorkItemStateLog)LogFactory.getLogger(LogType.WORKITEMSTATE);
+                            var logger = (CWorkItemStateLog)LogFactory.getLogger(LogType.WORKITEM_STATE_LOG);
                             // Writes a Closed state entry for each orphan after it has been
                             // closed, attributed to user 1 with a duration of 0.
                             logger.idWorkItem = workItemId;
-                            logger.workItemState = EWorkItemState.Closed;
+                            logger.workItemState = EWorkItemState.Completed;
                             logger.idUser = 1; //System user
                             logger.entryDate = DateTime.Now;
                             logger.duration = 0;
@@ -416,7 +416,7 @@ namespace PrireNor.Scheduler.DA
             provider.AddParameter("numRecords", EDataType.Int, 0, maxRecords);
             // RowsAffected receives SQL%ROWCOUNT from the DELETE, so it is the number of rows
             // removed from WORKITEM.
-            provider.AddParameter("RowsAffected", EDataType.Int, 0, 0, EParamDirection.Out);
+            provider.AddParameter("RowsAffected", EDataType.Int, 0, 0, EParamDirection.Output);
 
             provider.ExecuteQueryWithOutputParameters(q);
 

@@ -230,7 +230,7 @@ namespace PrireNor.Scheduler.DA
 					Prirenor.Metadata.Scheduler.Job job = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetById<Prirenor.Metadata.Scheduler.Job>(sched.GuidStartTimer, LoadType.FullLoad);
 
                     job.Enabled = sched.Enabled;
-                    ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.Save<Prirenor.Metadata.Scheduler.Job>(job);
+                    ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.Save(job);
 					return true;
 				}
 				catch (ProviderException pe) 
@@ -489,7 +489,7 @@ namespace PrireNor.Scheduler.DA
 			{
 				//Important Configuration Information for a Job
 				ScheduleExtendedInfo extInfo = new ScheduleExtendedInfo();
-				if (sched.ScheduleObjectType == ScheduleObjectType.Task) 
+				if (sched.ScheduleObjectType == ScheduleObjectType.StartTimer) 
 				{
 					using (IDataProvider dp = UtilServer.CreateDataProvider())
 					{

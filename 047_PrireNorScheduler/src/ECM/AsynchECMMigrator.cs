@@ -7,6 +7,7 @@ using PrireNor.Scheduler.Migrators;
 using System;
 using System.Linq.Expressions;
 using HangFireJobId = System.String;
+using ISchedulerExecution = Prirenor.Scheduler.Framework.Hangfire.IWrapperSchedulerExecution;
 
 namespace PrireNor.Scheduler.ECM
 {

@@ -11,7 +11,7 @@ namespace PrireNor.Scheduler.Email
     [Obsolete("Scheduler 1.0 Implementation")]
     public class EmailAccountBrowser : BaseSchedulableJobRunner
     {
-        private Tracer Trace = TraceManager.GetTrace(PrireNorTraces.EMAIL_BROWSER);
+        private Tracer Trace = TraceManager.GetTrace(PrireNorTraces.Scheduler_EmailIntegration);
 
         public EmailAccountBrowser(ISchedulerConfigurationService configuration)
             : base(configuration)
@@ -41,7 +41,7 @@ namespace PrireNor.Scheduler.Email
         {
             get
             {
-                return TraceManager.GetTrace(PrireNorTraces.EMAIL_BROWSER);
+                return TraceManager.GetTrace(PrireNorTraces.Scheduler_EmailIntegration);
             }
         }
         private readonly ISchedulerConfigurationService _configuration;

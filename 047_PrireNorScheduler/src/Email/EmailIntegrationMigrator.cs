@@ -12,6 +12,7 @@ using PrireNor.Scheduler.Migrators;
 using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.Scheduler;
 using PrireNor.Web.Interfaces.Integration.Messaging;
+using ISchedulerExecution = Prirenor.Scheduler.Framework.Hangfire.IWrapperSchedulerExecution;
 
 namespace PrireNor.Scheduler.Email
 {

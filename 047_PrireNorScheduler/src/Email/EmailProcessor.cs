@@ -13,7 +13,7 @@ namespace PrireNor.Scheduler.Email
         private readonly IEmailProcessor _emailProcessor;
         private Tracer Trace { get
         {
-            return TraceManager.GetTrace(PrireNorTraces.EMAIL_BROWSER);
+            return TraceManager.GetTrace(PrireNorTraces.Scheduler_EmailIntegration);
         }}
 
         public EmailProcessor(ISchedulerConfigurationService configuration)

@@ -29,7 +29,7 @@ namespace PrireNor.Scheduler.Email
         private const int SuccessStatus = 2;
         private const int ErrorStatus = 10;
 
-        private Tracer Trace => TraceManager.GetTrace(PrireNorTraces.EMAIL_PROCESSOR);
+        private Tracer Trace => TraceManager.GetTrace(PrireNorTraces.Scheduler_EmailIntegration);
 
         /// <summary>
         /// Reloads the stored e-mail by id, so the processing uses the persisted record rather than
@@ -38,7 +38,7 @@ namespace PrireNor.Scheduler.Email
         public object ProcessEmail(EmailData data)
         {
             var emailData = DataContext.EmailIntegration.GetEmailById(data.IdEmail);
-            return new l<string>(InternalProcessEmail(emailData).WorkItemGuid);
+            return InternalProcessEmail(emailData).WorkItemGuid;
         }
 
         public override EmailInfo ProcessEmail(EMailIntegrationData emaildata)

@@ -9,6 +9,8 @@ using Prirenor.UtilCommon.Scheduler.VO;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using PrireNor.Web.Interfaces.Scheduler;
 using PrireNor.EntityManager.DA;
+using Trigger = Prirenor.Interfaces.Scheduler.Triggers.Trigger;
+using IBackgroundTriggerExecution = Prirenor.Interfaces.Scheduler.Triggers.IBackgroundTriggerExecution;
 
 namespace PrireNor.Scheduler.Execution
 {
@@ -51,7 +53,7 @@ namespace PrireNor.Scheduler.Execution
 			}
 
 			// Entity jobs are logged by numeric id, all others by their GUID.
-			if (jobContentType == JobContentType.Entity)
+			if (jobContentType == JobContentType.Data)
 			{
 				_jobProcessorFactory.GetInstance(jobContentType).SetPrirenorJobLog(jobInfo.IdJob, backgroundJobId, startDate);
 			}

@@ -133,7 +133,7 @@ namespace PrireNor.Scheduler.Execution
                 bool disableTimer = true;
                 if (!string.IsNullOrEmpty(enableTimersOnError) && enableTimersOnError.ToLower() == "false")
                 {
-                    if (jobInfo.JobType == JobType.SystemRecurring)
+                    if (jobInfo.JobType == JobType.System)
                     {
                         disableTimer = false;
                     }
@@ -247,7 +247,7 @@ namespace PrireNor.Scheduler.Execution
                 bool disableTimer = true;
                 if (!string.IsNullOrEmpty(enableTimersOnError) && enableTimersOnError.ToLower() == "false")
                 {
-                    if (jobInfo.JobType == JobType.SystemRecurring)
+                    if (jobInfo.JobType == JobType.System)
                     {
                         disableTimer = false;
                     }
@@ -427,7 +427,7 @@ namespace PrireNor.Scheduler.Execution
         private void AddToExecutionLog(JobVO jobInfo, Exception ex)
         {
             CLogManager manager = CLogManager.getInstance();
-            CJobLog jobLog = (CJobLog)manager.getLogger(LogType.Job);
+            CJobLog jobLog = (CJobLog)manager.getLogger(LogType.JOBLOG);
 
             var disableJobSuccessfulExecutionLog = jobLog.DisablejobSuccessfulExecutionLog;
             // Failures are always written. Successful runs are written only when success logging
@@ -440,7 +440,7 @@ namespace PrireNor.Scheduler.Execution
                     // GuidJob must be a valid GUID string, because Guid.Parse throws otherwise.
                     jobLog.GuidJob = Guid.Parse(jobInfo.GuidJob);
                 }
-                jobLog.IsInternalJob = jobInfo.JobType != JobType.UserRecurring;
+                jobLog.IsInternalJob = jobInfo.JobType != JobType.User;
                 // A missing case or work item is stored as -1.
                 jobLog.idProcess = jobInfo.IdCase ?? -1;
                 jobLog.IdWorkitem = jobInfo.IdWorkItem ?? -1;
@@ -461,12 +461,12 @@ namespace PrireNor.Scheduler.Execution
             jobInfo.NextRunTime = GetNextRuntime(jobInfo);
 
             // User jobs are re-queued by id. Other jobs are re-queued with their full VO.
-            if (jobInfo.JobType == JobType.UserRecurring)
+            if (jobInfo.JobType == JobType.User)
             {
-                this._backGroundJobExecutionWrapper.ExecuteJob(jobInfo, JobContentType.ById, jobInfo.NextRunTime.Value);
+                this._backGroundJobExecutionWrapper.ExecuteJob(jobInfo, JobContentType.Data, jobInfo.NextRunTime.Value);
             } else
             {
-                this._backGroundJobExecutionWrapper.ExecuteJob(jobInfo, JobContentType.Vo, jobInfo.NextRunTime.Value);
+                this._backGroundJobExecutionWrapper.ExecuteJob(jobInfo, JobContentType.Metadata, jobInfo.NextRunTime.Value);
             }
         }
 
@@ -490,7 +490,7 @@ namespace PrireNor.Scheduler.Execution
                 {
                     // A disabled SystemRecurring job whose timers stay on after errors is
                     // re-enabled and set to run one minute from now.
-                    if (job.JobType == JobType.SystemRecurring && job.Enabled == false)
+                    if (job.JobType == JobType.System && job.Enabled == false)
                     {
                         enableJobsOnError = false;
                     }
@@ -581,10 +581,10 @@ namespace PrireNor.Scheduler.Execution
                                         // Only hours and minutes follow the working-time calendar,
                                         // with hours converted to minutes (2 hours gives 120).
                                         // Days, weeks and months use plain calendar arithmetic.
-                                        initialDateTime = Calendar.SolutionDate(initialDateTime, scheduling.Ocurrs.Value * 60, Organization);
+                                        initialDateTime = Calendar.SolutionDate(initialDateTime, scheduling.Ocurrs.Value * 60, Organization, null);
                                         break;
                                     case SchType.Minutely:
-                                        initialDateTime = Calendar.SolutionDate(initialDateTime, scheduling.Ocurrs.Value, Organization);
+                                        initialDateTime = Calendar.SolutionDate(initialDateTime, scheduling.Ocurrs.Value, Organization, null);
                                         break;
                                 }
                             }

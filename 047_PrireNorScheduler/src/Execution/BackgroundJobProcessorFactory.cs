@@ -31,8 +31,8 @@ namespace PrireNor.Scheduler.Execution
                 // A new dictionary is built on every read of this property.
                 return new Dictionary<JobContentType, TypeBinding<IBackgroundJobProcessor>>
                 {
-                    {JobContentType.Internal, Bind.To<InternalJobProcessor>()},
-                    {JobContentType.Custom, Bind.To<CustomJobProcessor>()}
+                    {JobContentType.Data, Bind.To<InternalJobProcessor>()},
+                    {JobContentType.Metadata, Bind.To<CustomJobProcessor>()}
                 };
             }
         }

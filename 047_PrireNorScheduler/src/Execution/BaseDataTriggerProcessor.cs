@@ -3,7 +3,7 @@ using Prirenor.Metadata.Scheduler.DataTrigger;
 using Prirenor.UtilCommon.Scheduler.VO;
 using PrireNor.PAL;
 using PrireNor.Scheduler.JobsMetadataExecution.DataTrigger;
-using Trigger = Prirenor.UtilCommon.Scheduler.VO.Trigger;
+using Trigger = Prirenor.Interfaces.Scheduler.Triggers.Trigger;
 
 namespace PrireNor.Scheduler.Execution
 {

@@ -9,7 +9,7 @@ using Prirenor.UtilCommon.Scheduler.VO;
 using PrireNor.PAL;
 using PrireNor.Scheduler.JobsMetadataExecution.DataTrigger;
 using PrireNor.Scheduler.JobsMetadataExecution.ProcessTrigger;
-using Trigger = Prirenor.UtilCommon.Scheduler.VO.Trigger;
+using Trigger = Prirenor.Interfaces.Scheduler.Triggers.Trigger;
 
 namespace PrireNor.Scheduler.Execution
 {

@@ -11,6 +11,7 @@ using Prirenor.Interfaces.Jobs;
 using Prirenor.Metadata;
 using PrireNor.Authentication;
 using Prirenor.DA;
+using ISchedulerExecution = Prirenor.Scheduler.Framework.Hangfire.IWrapperSchedulerExecution;
 #endregion Imports
 namespace PrireNor.Scheduler.Execution
 {

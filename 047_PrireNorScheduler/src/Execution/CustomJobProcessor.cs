@@ -22,7 +22,7 @@ namespace PrireNor.Scheduler.Execution
             IBackgroundJobExecutionWrapper backGroundJobExecutionWrapper) : base(jobFacade, loggerFacade,
             schExecutionFacade, backGroundJobExecutionWrapper)
         {
-            _jobDA = CJobFactory.CreateJobDA(JobContentType.Custom);
+            _jobDA = CJobFactory.CreateJobDA(JobContentType.Metadata);
             _metadataManager = metadataManager;
         }
 

@@ -2,6 +2,7 @@ using Prirenor.EntityManager.Services.Triggers;
 using Prirenor.UtilCommon.Scheduler.VO;
 using PrireNor.PAL;
 using PrireNor.Scheduler.JobsMetadataExecution.DataTrigger;
+using Trigger = Prirenor.Interfaces.Scheduler.Triggers.Trigger;
 
 namespace PrireNor.Scheduler.Execution
 {

@@ -6,6 +6,7 @@ using PrireNor.Scheduler.JobsMetadataExecution.DataTrigger;
 using PrireNor.Scheduler.JobsMetadataExecution.ProcessTrigger;
 using Prirenor.UtilCommon.Scheduler.VO;
 using PrireNor.PAL;
+using Trigger = Prirenor.Interfaces.Scheduler.Triggers.Trigger;
 
 namespace PrireNor.Scheduler.Execution
 {

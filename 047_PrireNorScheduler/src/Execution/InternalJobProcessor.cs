@@ -17,7 +17,7 @@ namespace PrireNor.Scheduler.Execution
             IBackgroundJobExecutionWrapper backGroundJobExecutionWrapper) : base(jobFacade, loggerFacade,
             schExecutionFacade, backGroundJobExecutionWrapper)
         {
-            _jobDA = CJobFactory.CreateJobDA(JobContentType.Internal);
+            _jobDA = CJobFactory.CreateJobDA(JobContentType.Data);
         }
 
         public override string GetBackgroundJobId(object jobId)

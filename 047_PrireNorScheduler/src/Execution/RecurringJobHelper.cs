@@ -23,7 +23,7 @@ namespace PrireNor.Scheduler.Execution
 		public void StartRecurringJob(JobVO jobInfo, string recurringJobId, string cronExpression)
 		{
 			// Any job type other than SystemObject is run as entity content.
-			var jobContentType = jobInfo.JobType == JobType.SystemObject ? JobContentType.SystemObject : JobContentType.Entity;
+			var jobContentType = jobInfo.JobType == JobType.System ? JobContentType.Metadata : JobContentType.Data;
 			_schedulerExecution.SetRecurringJob<IBackgroundJobExecution>(obj => obj.ExecuteJob(default(object), jobInfo, jobContentType), recurringJobId, cronExpression);
 		}
 

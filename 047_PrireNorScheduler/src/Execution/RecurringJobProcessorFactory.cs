@@ -58,7 +58,7 @@ namespace PrireNor.Scheduler.Execution
                             To<PrireNor.Scheduler.RecurringJobs.MoveClosedCasesRecurringService>()
                         },
                         {
-                            MaintenanceTaskType.CleanCasesDataRecurrentService,
+                            MaintenanceTaskType.CleanCasesData,
                             To<PrireNor.Scheduler.RecurringJobs.CleanCasesDataRecurringService>()
                         },
                         {

@@ -56,7 +56,7 @@ namespace PrireNor.Scheduler.Execution
                         Bind.To<TriggerMigrator>()
                     },
                     {
-                        MaintenanceTaskType.CasesSummaryMaintenance, Bind.To<CleanCasesMigrator>()
+                        MaintenanceTaskType.CleanCasesData, Bind.To<CleanCasesMigrator>()
                     },
                 };
             }

@@ -19,7 +19,7 @@ namespace PrireNor.Scheduler.Job
         {
             // A user-defined job must have job type Custom; the base constructor sets m_eType, so
             // this runs after it.
-            Trace.Assert(this.m_eType == JobType.Custom);
+            Trace.Assert(this.m_eType == JobType.User);
         }
 
         /// <summary>
@@ -30,7 +30,7 @@ namespace PrireNor.Scheduler.Job
             : base(idJob, sName, sDescription, eJobType, dCreationDate, bJobEnabled, idCreatorUser, dNextRunTime, iProcessId, idWorkitem)
         {
             // Same type rule when the job is built from stored values.
-            Trace.Assert(this.m_eType == JobType.Custom);
+            Trace.Assert(this.m_eType == JobType.User);
         }
 
         /// <summary>
@@ -59,7 +59,7 @@ namespace PrireNor.Scheduler.Job
         {
             // Overload that also carries rule ids and unique ids for the job and its success and
             // failure rules; those rule ids may be null.
-            Trace.Assert(this.m_eType == JobType.Custom);
+            Trace.Assert(this.m_eType == JobType.User);
         }
 
 
@@ -74,7 +74,7 @@ namespace PrireNor.Scheduler.Job
             m_oJobStepDA = new CCustomJobStepDA();
             m_oJobScheduleDA = new CCustomJobScheduleDA();
             // This value is what the factory asserts against after construction.
-            this.m_eContentType = JobContentType.Custom;
+            this.m_eContentType = JobContentType.Metadata;
         }
     }
 }

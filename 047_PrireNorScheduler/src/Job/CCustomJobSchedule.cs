@@ -34,7 +34,7 @@ namespace PrireNor.Scheduler.Job
             // A custom schedule uses only the Custom schedule data access object.
             m_oJobScheduleDA = new CCustomJobScheduleDA();
             // The factory checks this value after construction.
-            this.m_eContentType = JobContentType.Custom;
+            this.m_eContentType = JobContentType.Metadata;
         }
     }
 }

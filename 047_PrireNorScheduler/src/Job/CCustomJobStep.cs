@@ -50,7 +50,7 @@ namespace PrireNor.Scheduler.Job
             // A custom step uses only the Custom step data access object.
             m_oJobStepDA = new CCustomJobStepDA();
             // The factory checks this value after construction.
-            this.m_eContentType = JobContentType.Custom;
+            this.m_eContentType = JobContentType.Metadata;
         }
     }
 }

@@ -25,8 +25,8 @@ namespace PrireNor.Scheduler.Job
         {
             // A built-in job must be one of the three transaction or rule job types; the base
             // constructor has already set m_eType.
-            Trace.Assert(this.m_eType == JobType.StartMacroTransaction || this.m_eType == JobType.ExecuteRuleWithTransaction
-                || this.m_eType == JobType.ExecuteRuleWithNoTransaction);
+            Trace.Assert(this.m_eType == JobType.System || this.m_eType == JobType.Wait
+                || this.m_eType == JobType.Alarm);
         }
 
         /// <summary>
@@ -47,8 +47,8 @@ namespace PrireNor.Scheduler.Job
             : base(idJob, sName, sDescription, eJobType, dCreationDate, bJobEnabled, idCreatorUser, dNextRunTime, iProcessId, idWorkitem)
         {
             // Same job type rule when built from stored values.
-            Trace.Assert(this.m_eType == JobType.StartMacroTransaction || this.m_eType == JobType.ExecuteRuleWithTransaction
-                || this.m_eType == JobType.ExecuteRuleWithNoTransaction);
+            Trace.Assert(this.m_eType == JobType.System || this.m_eType == JobType.Wait
+                || this.m_eType == JobType.Alarm);
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace PrireNor.Scheduler.Job
             m_oJobDA = new CInternalJobDA();
             m_oJobStepDA = new CInternalJobStepDA();
             m_oJobScheduleDA = new CInternalJobScheduleDA();
-            this.m_eContentType = JobContentType.Internal;
+            this.m_eContentType = JobContentType.Data;
         }
 
         /// <summary>

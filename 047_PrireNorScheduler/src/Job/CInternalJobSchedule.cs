@@ -37,7 +37,7 @@ namespace PrireNor.Scheduler.Job
             // Built-in schedules read and write through the Internal schedule data access class.
             m_oJobScheduleDA = new CInternalJobScheduleDA();
             // The factory checks this value right after construction.
-            this.m_eContentType = JobContentType.Internal;
+            this.m_eContentType = JobContentType.Data;
         }
     }
 }

@@ -50,7 +50,7 @@ namespace PrireNor.Scheduler.Job
             // Built-in steps read and write through the Internal step data access class.
             m_oJobStepDA = new CInternalJobStepDA();
             // The factory checks this value right after construction.
-            this.m_eContentType = JobContentType.Internal;
+            this.m_eContentType = JobContentType.Data;
         }
     }
 }

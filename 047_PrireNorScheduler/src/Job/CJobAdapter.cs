@@ -63,7 +63,7 @@ namespace PrireNor.Scheduler.Job
         /// initializer value at that point.
         /// </summary>
         protected abstract void InitializeMembersInternal();
-        protected bool IsInternalJob => m_eContentType == JobContentType.CR_JOB;
+        protected bool IsInternalJob => m_eContentType == JobContentType.Data;
 
         #region Constructors
 
@@ -662,7 +662,7 @@ namespace PrireNor.Scheduler.Job
             CLogManager manager = CLogManager.getInstance();
             // The logger instance is shared, so every field is assigned before write to avoid
             // leftover values from an earlier entry.
-            CJobLog jobLog = (CJobLog)manager.getLogger(PrireNor.Defs.LogType.JOB);
+            CJobLog jobLog = (CJobLog)manager.getLogger(PrireNor.Defs.LogType.JOBLOG);
             jobLog.IsInternalJob = IsInternalJob;
             jobLog.idJob = m_idJob;
             jobLog.GuidJob = _guidJob;
@@ -684,7 +684,7 @@ namespace PrireNor.Scheduler.Job
             }
 
             var manager = CLogManager.getInstance();
-            var jobLog = (CJobLog)manager.getLogger(PrireNor.Defs.LogType.JOB);
+            var jobLog = (CJobLog)manager.getLogger(PrireNor.Defs.LogType.JOBLOG);
 
             // Only Save if the logging of successful executions isn't disabled
             if (!jobLog.DisablejobSuccessfulExecutionLog)
@@ -796,7 +796,7 @@ namespace PrireNor.Scheduler.Job
                 string disableTimersOnError = CSettingsFactory.Settings["DisableTimersOnError"];
 
                 // Disabled timer jobs are enabled again and fired in a minute
-                if (!string.IsNullOrEmpty(disableTimersOnError) && disableTimersOnError.ToLower() == "false" && Type == JobType.Timer && !m_bEnabled)
+                if (!string.IsNullOrEmpty(disableTimersOnError) && disableTimersOnError.ToLower() == "false" && Type == JobType.Wait && !m_bEnabled)
                 {
                     m_bEnabled = true;
                     schNextRunTime = GetCurrentTimeServer().AddMinutes(1);
@@ -1294,18 +1294,16 @@ namespace PrireNor.Scheduler.Job
             // Add schedule to Database
             int idSched = m_oJobScheduleDA.AddJobSchedule(new JobScheduleParameters(
                 idJob: m_idJob,
-                name: sSchName,
-                recurring: bSchRecurring,
-                startDate: dSchStartDate,
-                endDate: "",
-                numOccurs: iOccurs,
-                nextRun: null,
-                schType: iSchType,
-                calendar: null,
-                calendarFilter: null,
-                monthType: default,
-                monthday: default,
-                dayIndex: default
+                schName: sSchName,
+                schRecurring: bSchRecurring,
+                schStartDate: dSchStartDate,
+                weeklyMask: "",
+                schOccurs: iOccurs,
+                schEndDate: null,
+                idSchType: iSchType,
+                monthlyFrequency: default,
+                schTypeValue: default,
+                idMonthlyWeekday: default
             ));
 
 

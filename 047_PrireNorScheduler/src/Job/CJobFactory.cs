@@ -25,9 +25,9 @@ namespace PrireNor.Scheduler.Job
 
             // Internal maps to the built-in job class and Custom to the user-defined one; a new
             // content type must be added to every factory method here.
-            if (eJobContentType == JobContentType.Internal)
+            if (eJobContentType == JobContentType.Data)
                 oJob = new CInternalJob(idJob);
-            else if (eJobContentType == JobContentType.Custom)
+            else if (eJobContentType == JobContentType.Metadata)
                 oJob = new CCustomJob(idJob);
             else
                 Trace.Assert(false);
@@ -66,10 +66,10 @@ namespace PrireNor.Scheduler.Job
             // loaded, so no further lookup is needed to fill its fields.
             CJob oJob = null;
 
-            if (eJobContentType == JobContentType.Internal)
+            if (eJobContentType == JobContentType.Data)
                 oJob = new CInternalJob(idJob, sName, sDescription, eJobType, dCreationDate,
                             bJobEnabled, idCreatorUser, dNextRunTime, iProcessId, idWorkitem);
-            else if (eJobContentType == JobContentType.Custom)
+            else if (eJobContentType == JobContentType.Metadata)
                 oJob = new CCustomJob(idJob, sName, sDescription, eJobType, dCreationDate, bJobEnabled,
                             idCreatorUser, dNextRunTime, iProcessId, idWorkitem);
             else
@@ -93,9 +93,9 @@ namespace PrireNor.Scheduler.Job
             // created with the content type of its job.
             CJobSchedule oSchedule = null;
 
-            if (jobContentType == JobContentType.Internal)
+            if (jobContentType == JobContentType.Data)
                 oSchedule = new CInternalJobSchedule(idJobSchedule);
-            else if (jobContentType == JobContentType.Custom)
+            else if (jobContentType == JobContentType.Metadata)
                 oSchedule = new CCustomJobSchedule(idJobSchedule);
             else
                 Trace.Assert(false);
@@ -126,9 +126,9 @@ namespace PrireNor.Scheduler.Job
             // must match that job's.
             CJobSchedule oSchedule = null;
 
-            if (jobContentType == JobContentType.Internal)
+            if (jobContentType == JobContentType.Data)
                 oSchedule = new CInternalJobSchedule(idJobSchedule, idJob, sSchName, bSchRecurring, dSchStartDate, iOccurs, iSchType);
-            else if (jobContentType == JobContentType.Custom)
+            else if (jobContentType == JobContentType.Metadata)
                 oSchedule = new CCustomJobSchedule(idJobSchedule, idJob, sSchName, bSchRecurring, dSchStartDate, iOccurs, iSchType);
             else
                 Trace.Assert(false);
@@ -150,9 +150,9 @@ namespace PrireNor.Scheduler.Job
             // type.
             CJobStep oJobStep = null;
 
-            if (jobContentType == JobContentType.Internal)
+            if (jobContentType == JobContentType.Data)
                 oJobStep = new CInternalJobStep(idJobStep);
-            else if (jobContentType == JobContentType.Custom)
+            else if (jobContentType == JobContentType.Metadata)
                 oJobStep = new CCustomJobStep(idJobStep);
             else
                 Trace.Assert(false);
@@ -182,9 +182,9 @@ namespace PrireNor.Scheduler.Job
             // run order and end-of-step actions.
             CJobStep oJobStep = null;
 
-            if (jobContentType == JobContentType.Internal)
+            if (jobContentType == JobContentType.Data)
                 oJobStep = new CInternalJobStep(idJobStep, idJob, sName, sDescription, sCode, idRunAsUser, iOrder, OnStepSuccess, OnStepFailure);
-            else if (jobContentType == JobContentType.Custom)
+            else if (jobContentType == JobContentType.Metadata)
                 oJobStep = new CCustomJobStep(idJobStep, idJob, sName, sDescription, sCode, idRunAsUser, iOrder, OnStepSuccess, OnStepFailure);
             else
                 Trace.Assert(false);
@@ -202,9 +202,9 @@ namespace PrireNor.Scheduler.Job
         {
             CJobStep oJobStep = null;
 
-            if (jobContentType == JobContentType.Internal)
+            if (jobContentType == JobContentType.Data)
                 oJobStep = new CInternalJobStep(idJobStep, idJob, sName, sDescription, sCode, idRunAsUser, iOrder, OnStepSuccess, OnStepFailure, RuleGuid);
-            else if (jobContentType == JobContentType.Custom)
+            else if (jobContentType == JobContentType.Metadata)
                 oJobStep = new CCustomJobStep(idJobStep, idJob, sName, sDescription, sCode, idRunAsUser, iOrder, OnStepSuccess, OnStepFailure, RuleGuid);
             else
                 Trace.Assert(false);
@@ -223,9 +223,9 @@ namespace PrireNor.Scheduler.Job
             // one content type.
             CJobAdapterDA oJobDA = null;
 
-            if (jobContentType == JobContentType.Internal)
+            if (jobContentType == JobContentType.Data)
                 oJobDA = new CInternalJobDA();
-            else if (jobContentType == JobContentType.Custom)
+            else if (jobContentType == JobContentType.Metadata)
                 oJobDA = new CCustomJobDA();
             else
                 Trace.Assert(false);
@@ -248,9 +248,9 @@ namespace PrireNor.Scheduler.Job
             // schedule creates for itself.
             CJobScheduleAdapterDA oJobScheduleDA = null;
 
-            if (jobContentType == JobContentType.Internal)
+            if (jobContentType == JobContentType.Data)
                 oJobScheduleDA = new CInternalJobScheduleDA();
-            else if (jobContentType == JobContentType.Custom)
+            else if (jobContentType == JobContentType.Metadata)
                 oJobScheduleDA = new CCustomJobScheduleDA();
             else
                 Trace.Assert(false);
@@ -270,9 +270,9 @@ namespace PrireNor.Scheduler.Job
             // Step data access object for the given content type.
             CJobStepAdapterDA jobStepDA = null;
 
-            if (jobContentType == JobContentType.Internal)
+            if (jobContentType == JobContentType.Data)
                 jobStepDA = new CInternalJobStepDA();
-            else if (jobContentType == JobContentType.Custom)
+            else if (jobContentType == JobContentType.Metadata)
                 jobStepDA = new CCustomJobStepDA();
             else
                 Trace.Assert(false);
@@ -293,9 +293,9 @@ namespace PrireNor.Scheduler.Job
             // CJobAdapterDA, so callers choose which to use.
             CJobAdapterDA oJobDA = null;
 
-            if (eJobContentType == JobContentType.Internal)
+            if (eJobContentType == JobContentType.Data)
                 oJobDA = new CInternalJobDAImproved();
-            else if (eJobContentType == JobContentType.Custom)
+            else if (eJobContentType == JobContentType.Metadata)
                 oJobDA = new CCustomJobDAImproved();
             else
                 Trace.Assert(false);

@@ -251,7 +251,7 @@ namespace PrireNor.Scheduler.Job
 
                 // The dplyJobSchedule column is read only for custom content, so internal schedule
                 // rows need not have it.
-                if (ContentType == JobContentType.Custom)
+                if (ContentType == JobContentType.Metadata)
                 {
                     m_dplyJobSchedule = (!UtilCommons.IsNull(oRow["dplyJobSchedule"])) ? Convert.ToInt32(oRow["dplyJobSchedule"]) : 0;
                 }

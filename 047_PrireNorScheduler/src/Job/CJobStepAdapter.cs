@@ -301,7 +301,7 @@ namespace PrireNor.Scheduler.Job
                 m_eOnStepSuccess = (OnEndStep)(Convert.ToInt32(oRow["OnStepSuccess"].ToString()));
                 m_eOnStepFailure = (OnEndStep)(Convert.ToInt32(oRow["OnStepFailure"].ToString()));
 
-                if (ContentType == JobContentType.Custom)
+                if (ContentType == JobContentType.Metadata)
                 {
                     // Read only for custom content; Convert.ToByte throws on a null column or a
                     // value above 255.

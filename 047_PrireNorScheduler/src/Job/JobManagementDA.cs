@@ -48,9 +48,9 @@ namespace PrireNor.Scheduler.Job
             DataTable jobs = null;
             // Only REPORT jobs go through the custom adapter; every other type is read from JOB
             // directly.
-            JobContentType jobContentType = jobType != JobType.REPORT ? JobContentType.COMPILED : JobContentType.ASSEMBLY;
+            JobContentType jobContentType = jobType != JobType.User ? JobContentType.Data : JobContentType.Metadata;
 
-            if (jobContentType == JobContentType.COMPILED)
+            if (jobContentType == JobContentType.Data)
             {
                 using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
                 {
@@ -69,7 +69,7 @@ namespace PrireNor.Scheduler.Job
                             (int)jobType,
                             bExecuted ? " IS NULL " : " IS NOT NULL ",
                             "JOB",
-                            (jobType == JobType.REPORT ? string.Empty : "  AND jbs.DELETED<>1"),
+                            (jobType == JobType.User ? string.Empty : "  AND jbs.DELETED<>1"),
                             "JOBLOG",
                             bExecuted ? "jbl.jobExecutionDate DESC" : "jbs.jobCreationDate DESC",
                             bExecuted ? "OR TO_CHAR(jobNextRunTime, 'YYYY') =" : "AND TO_CHAR(jobNextRunTime, 'YYYY') <>",
@@ -91,7 +91,7 @@ namespace PrireNor.Scheduler.Job
                             (int)jobType,
                             bExecuted ? " IS NULL " : " IS NOT NULL ",
                             "JOB",
-                            (jobType == JobType.REPORT ? string.Empty : "  AND jbs.DELETED<>1"),
+                            (jobType == JobType.User ? string.Empty : "  AND jbs.DELETED<>1"),
                             "JOBLOG",
                             bExecuted ? "jbl.jobExecutionDate DESC" : "jbs.jobCreationDate DESC",
                             bExecuted ? "OR YEAR(jobNextRunTime) =" : "AND YEAR(jobNextRunTime) <>",
@@ -102,7 +102,7 @@ namespace PrireNor.Scheduler.Job
 
                 }
             }
-            else if (jobContentType == JobContentType.ASSEMBLY)
+            else if (jobContentType == JobContentType.Metadata)
             {
                 jobs = _customJobDA.GetJobs(bExecuted);
             }
@@ -129,9 +129,9 @@ namespace PrireNor.Scheduler.Job
             string strQuery = string.Empty;
             int year = DateTime.MaxValue.Year;
             DataTable jobs = null;
-            JobContentType jobContentType = jobType != JobType.REPORT ? JobContentType.COMPILED : JobContentType.ASSEMBLY;
+            JobContentType jobContentType = jobType != JobType.User ? JobContentType.Data : JobContentType.Metadata;
 
-            if (jobContentType == JobContentType.COMPILED)
+            if (jobContentType == JobContentType.Data)
             {
                 using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
                 {
@@ -157,7 +157,7 @@ namespace PrireNor.Scheduler.Job
                             (int)jobType,
                             bExecuted ? " IS NULL " : " IS NOT NULL ",
                             "JOB",
-                            (jobType == JobType.REPORT ? string.Empty : "  AND jbs.DELETED<>1 AND wi.idWorkItemState <> 4 "),
+                            (jobType == JobType.User ? string.Empty : "  AND jbs.DELETED<>1 AND wi.idWorkItemState <> 4 "),
                             "JOBLOG",
                             bExecuted ? "jbl.jobExecutionDate DESC" : "jbs.jobCreationDate DESC",
                             bExecuted ? "OR TO_CHAR(jobNextRunTime, 'YYYY') =" : "AND TO_CHAR(jobNextRunTime, 'YYYY') <>",
@@ -185,7 +185,7 @@ namespace PrireNor.Scheduler.Job
                             (int)jobType,
                             bExecuted ? " IS NULL " : " IS NOT NULL ",
                             "JOB",
-                            (jobType == JobType.REPORT ? string.Empty : "  AND jbs.DELETED<>1 AND wi.idWorkItemState <> 4 "),
+                            (jobType == JobType.User ? string.Empty : "  AND jbs.DELETED<>1 AND wi.idWorkItemState <> 4 "),
                             "JOBLOG",
                             bExecuted ? "jbl.jobExecutionDate DESC" : "jbs.jobCreationDate DESC",
                             bExecuted ? "OR YEAR(jobNextRunTime) =" : "AND YEAR(jobNextRunTime) <>",
@@ -197,7 +197,7 @@ namespace PrireNor.Scheduler.Job
 
                 }
             }
-            else if (jobContentType == JobContentType.ASSEMBLY)
+            else if (jobContentType == JobContentType.Metadata)
             {
                 jobs = _customJobDA.GetJobs(bExecuted);
             }
@@ -220,7 +220,7 @@ namespace PrireNor.Scheduler.Job
             string strQuery = string.Empty;
             int year = DateTime.MaxValue.Year;
             DataTable jobs = null;
-            JobType jobType = JobType.CUSTOM;
+            JobType jobType = JobType.User;
 
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
             {

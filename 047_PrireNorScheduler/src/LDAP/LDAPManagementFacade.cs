@@ -43,9 +43,9 @@ namespace PrireNor.Scheduler.LDAP
 
             if (string.IsNullOrWhiteSpace(sInfo) || sInfo != "2") return;
 
-            const AlarmType alarmType = AlarmType.RepeatDaily;
+            const SchType alarmType = SchType.Daily;
 
-            ILdapEnvironment ldapMergerConfiguration = _ldapMergerService.Configuration;
+            LdapEnvironment ldapMergerConfiguration = _ldapMergerService.Configuration;
             // The daily hour feeds the cron. For example, a SyncHour of 3 with RepeatDaily gives
             // one run each day in hour 3.
             int synchUnit = ldapMergerConfiguration.SyncHour;

@@ -180,7 +180,7 @@ namespace PrireNor.Scheduler.ManagementFacades
                 if (customJobs == null)
                     return 0;
 
-                var jobProcessor = _backgroundJobProcessorFactory.GetInstance(JobContentType.Custom);
+                var jobProcessor = _backgroundJobProcessorFactory.GetInstance(JobContentType.Metadata);
 
                 // Jobs whose next run falls on the date of DateTime.MaxValue are skipped entirely.
                 foreach (var job in customJobs.Where(el => el.NextRunTime.Date != DateTime.MaxValue.Date))
@@ -229,7 +229,7 @@ namespace PrireNor.Scheduler.ManagementFacades
                         nextRunTime = jobProcessor.GetNextRuntime(jobVo);
                     }
                     
-                    jobId = _backGroundJobExecutionWrapper.ExecuteJob(jobVo, JobContentType.Custom, nextRunTime);
+                    jobId = _backGroundJobExecutionWrapper.ExecuteJob(jobVo, JobContentType.Metadata, nextRunTime);
                     // Recorded so that a later failure in this pass can remove the jobs already
                     // queued by it.
                     jobIdList.Add(jobId);
@@ -281,7 +281,7 @@ namespace PrireNor.Scheduler.ManagementFacades
             {
                 if (recurringJob is ReplicationRecurringService || recurringJob is TimerStartEventRecurringService)
                 {
-                    dataList.AddRange(recurringJob.GetData());
+                    dataList.AddRange((IEnumerable<object>)recurringJob.GetData());
                 }
                 else
                 {

@@ -5,6 +5,7 @@ using Prirenor.Interfaces.Scheduler;
 using Prirenor.Injection.Attributes;
 using PrireNor.Scheduler.Migrators.DA;
 using Prirenor.UtilCommon;
+using ISchedulerExecution = Prirenor.Scheduler.Framework.Hangfire.IWrapperSchedulerExecution;
 
 namespace PrireNor.Scheduler.Migrators
 {
@@ -208,7 +209,7 @@ namespace PrireNor.Scheduler.Migrators
                 foreach (System.Data.DataRow row in table.Rows)
                 {
                     int idTask = Convert.ToInt32(row["idTask"]);
-                    var task = CTasksExtension.GetTask(idTask);
+                    var task = Prirenor.DataServices.DataContext.Processes.GetTask(idTask);
                     if (task != null)
                     {
 

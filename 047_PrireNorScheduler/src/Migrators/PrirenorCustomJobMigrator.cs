@@ -5,6 +5,7 @@ using PrireNor.Scheduler.ManagementFacades;
 using Prirenor.Interfaces.Jobs;
 using Prirenor.DA;
 using Prirenor.Interfaces.Scheduler.Management;
+using ISchedulerExecution = Prirenor.Scheduler.Framework.Hangfire.IWrapperSchedulerExecution;
 
 namespace PrireNor.Scheduler.Migrators
 {

@@ -9,6 +9,14 @@ using PrireNor.Scheduler.Migrators.DA;
 using PrireNor.Web.Interfaces.Scheduler;
 using PrireNor.Scheduler.Execution;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
+using JobVO = Prirenor.UtilCommon.Scheduler.VOs.JobVO;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
+using JobType = Prirenor.UtilCommon.Scheduler.Enum.JobType;
+using SchedulingVO = Prirenor.UtilCommon.Scheduler.VOs.SchedulingVO;
+using StepVO = Prirenor.UtilCommon.Scheduler.VOs.StepVO;
+using SchType = Prirenor.UtilCommon.Scheduler.Enum.SchType;
+using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
+using ISchedulerExecution = Prirenor.Scheduler.Framework.Hangfire.IWrapperSchedulerExecution;
 
 namespace PrireNor.Scheduler.Migrators
 {
@@ -270,14 +278,14 @@ namespace PrireNor.Scheduler.Migrators
                     }
                     else
                     {
-                        backgroundJobId = _schedulerExecution.ScheduleJob<IBackgroundJobExecution>(obj => obj.ExecuteJob(null, jobInfo, JobContentType.Workflow), schedulingStart.Value);
+                        backgroundJobId = _schedulerExecution.ScheduleJob<IBackgroundJobExecution>(obj => obj.ExecuteJob(null, jobInfo, JobContentType.Data), schedulingStart.Value);
                     }
 
                     // Tracked so a later failure in this batch removes the created job.
                     executionsCreated.Add(backgroundJobId);
 
                     // Gets the workflow job processor
-                    IBackgroundJobProcessor processor = _jobProcessorFactory.GetInstance(JobContentType.Workflow);
+                    IBackgroundJobProcessor processor = _jobProcessorFactory.GetInstance(JobContentType.Data);
                     // Writes the background job id and start time back to the job log; this is
                     // also what removes the job from the pending set for the next batch.
                     processor.SetPrirenorJobLog(jobInfo.IdJob, backgroundJobId, schedulingStart);

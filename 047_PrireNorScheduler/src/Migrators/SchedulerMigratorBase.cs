@@ -2,6 +2,7 @@ using Prirenor.DA;
 using Prirenor.Interfaces.Scheduler;
 using PrireNor.Scheduler.Execution;
 using System.Collections.Generic;
+using ISchedulerExecution = Prirenor.Scheduler.Framework.Hangfire.IWrapperSchedulerExecution;
 
 namespace PrireNor.Scheduler.Migrators
 {

@@ -45,7 +45,7 @@ namespace PrireNor.Scheduler.RecurringJobs
 			// Caps how many rows each table statement handles per run; the rest are handled on
 			// later runs.
 			var iMaxRecords = 100;
-			// The one-month range is measured back from the time of this run.
+			// The one-month range runs from the time of this run.
 			var timeRanges = new OperationalRange(DateTime.Now, RangeType.ONE_MONTH);
 			foreach (Action dbAction in new Action[] {
 											 () => CWFEAsyncCloseDA.DeleteTable("BACACHESYNC", "DELETED", iMaxRecords),

@@ -28,7 +28,7 @@ namespace PrireNor.Scheduler.RecurringJobs
         private readonly IMetadataManager _metadataManager;
         private readonly ISchedulerConfigurationService _configuration;
 
-        private readonly Tracer Trace = TraceManager.GetTrace(PrireNorTraces.Web);
+        private readonly Tracer Trace = TraceManager.GetTrace(PrireNorTraces.Scheduler_EmailIntegration);
         protected static string BackgroundJobName => "EmailBrowser";
         protected static Guid JobGuid => Guid.Parse("74485066-6B07-41D6-A1B4-CB9C9F2825FA");
         protected static MaintenanceTaskType JobType => MaintenanceTaskType.EmailBrowser;

@@ -87,7 +87,7 @@ namespace PrireNor.Scheduler.RecurringJobs
             // whichever routine runs.
             var scheduling = new SchedulingVO()
             {
-                SchType = SchType.EveryInterval,
+                SchType = SchType.Daily,
                 SynchUnit = _ldapMergerService.Configuration.SyncHour
             };
             var cronExpression = _schedulerProgrammer.GetCronExpression(scheduling);
@@ -162,7 +162,7 @@ namespace PrireNor.Scheduler.RecurringJobs
                 // interval keeps the previous one.
                 var cronExpression = _schedulerProgrammer.GetCronExpression(new SchedulingVO()
                 {
-                    SchType = SchType.EveryInterval,
+                    SchType = SchType.Daily,
                     SynchUnit = environment.SyncHour
                 });
 

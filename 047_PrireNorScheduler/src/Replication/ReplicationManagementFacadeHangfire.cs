@@ -65,7 +65,7 @@ namespace PrireNor.Scheduler.Replication
             // top of the recurring schedule. The one-off run is passed false as its last argument.
             if (replicationVO.ScheduleNowTime != null)
             {
-                _schedulerExecutor.ScheduleJobAndDelete<IRecurrentJobProcessorExecution>(
+                _schedulerExecutor.ScheduleJob<IRecurrentJobProcessorExecution>(
                     j => j.ExecuteRecurrentJob(replicationVO.Id,
                         Prirenor.UtilCommon.Scheduler.Enum.MaintenanceTaskType.Replication, false),
                     replicationVO.ScheduleNowTime.Value);

@@ -23,7 +23,7 @@ namespace PrireNor.Scheduler.Replication
 
         private Tracer ReplicationTracer
         {
-            get { return TraceManager.GetTrace(PrireNorTraces.PerfmonReplication); }
+            get { return TraceManager.GetTrace(PrireNorTraces.Replication); }
         }
 
         private static readonly CommonServices _commonServices = new CommonServices();

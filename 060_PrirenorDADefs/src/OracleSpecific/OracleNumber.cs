@@ -4,9 +4,9 @@ namespace Prirenor.DA.Defs.OracleSpecific
     /// An Oracle NUMBER value that does not fit a .NET decimal. This class does not reference
     /// Oracle.DataAccess, so code that only passes the value along needs no Oracle client; the
     /// Oracle data provider fills result columns with an implementation that does, and binds the
-    /// value through AsOracleParameter.
+    /// value through AsOracleParameter. Comparable, so a query range filter can take it as a bound.
     /// </summary>
-    public abstract class OracleNumber
+    public abstract class OracleNumber : System.IComparable
     {
         /// <summary>
         /// Size in bytes of an Oracle NUMBER: 21 data bytes plus the sign byte.
@@ -22,5 +22,7 @@ namespace Prirenor.DA.Defs.OracleSpecific
         /// The value to set on an Oracle parameter.
         /// </summary>
         public abstract object AsOracleParameter();
+
+        public abstract int CompareTo(object obj);
     }
 }

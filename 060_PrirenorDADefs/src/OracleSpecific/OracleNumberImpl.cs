@@ -25,6 +25,11 @@ namespace Prirenor.DA.Defs.OracleSpecific
             return m_oValue;
         }
 
+        public override int CompareTo(object obj)
+        {
+            return m_oValue.CompareTo(((OracleNumberImpl)obj).m_oValue);
+        }
+
         public override string ToString()
         {
             return m_oValue.ToString();

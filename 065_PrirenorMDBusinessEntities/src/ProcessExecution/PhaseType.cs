@@ -6,6 +6,10 @@ namespace Prirenor.MD.BusinessEntities.ProcessExecution
         /// Numbering starts at 1, so a default zero matches no phase.
         /// </summary>
         Radication = 1,
-        Flow = 2
+        Flow = 2,
+        // The live-process, SaaS and fixed phases 017 names; NUMBERS NOT FROM THE TREE.
+        AdhocPhase = 3,
+        SaaS = 4,
+        Fixed = 5
     }
 }

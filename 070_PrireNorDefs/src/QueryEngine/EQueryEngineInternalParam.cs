@@ -193,6 +193,9 @@ namespace PrireNor.Defs.QueryEngine {
         /// <summary>
         /// Guid of the task
         /// </summary>
-        Live_Task_Guid
+        Live_Task_Guid,
+        // Parameters the query engine (096) reads (WorkitemsQueryFacade); numbers not from the tree
+        VERALLTASKS,
+        IDUSERS
     }
 }

@@ -42,6 +42,9 @@ namespace PrireNor.Defs.Validations {
         PIPELINE,
         SAP,
         SAPCLOUD,
-        RPABOT
+        RPABOT,
+        // Rich text and state properties as 017's BaseMetaValueProcessor names them; appended (implicit numbers).
+        mptRichText,
+        MPTState
     }
 }

@@ -11,7 +11,7 @@ namespace PrireNor.Util.Catalog
         private static void EnableCatalog3()
         {
             // Any environment type other than Saas is treated as on-premise.
-            var isOnPremise = GlobalLazyComponentForLegacyCode<IBusinessEnvironmentService>.Service.GetCurrentEnvironment().EnvType != EnvironmentType.Saas;
+            var isOnPremise = GlobalLazyComponentForLegacyCode<IBusinessEnvironmentService>.Service.GetCurrentEnvironment().EnvType != EnvironmentType.SaaSClient;
             GlobalLazyComponentForLegacyCode<ICatalogQLSettingsManager>.Service.SetEngineOnPremiseCatalog3Settings(isOnPremise);
 
             var catalogQLManager = GlobalLazyComponentForLegacyCode<ICatalogQLClientServices>.Service;

@@ -11,25 +11,25 @@ namespace PrireNor.Util.ExceptionManagement
     {
         public UtilException()
         {
-            Prefix = EPrefix.EntityUtilException;
+            Prefix = EPrefix.Util;
         }
 
         public UtilException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.EntityUtilException;
+            Prefix = EPrefix.Util;
         }
 
         public UtilException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.EntityUtilException;
+            Prefix = EPrefix.Util;
         }
 
         protected UtilException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.EntityUtilException;
+            Prefix = EPrefix.Util;
         }
     }
 }

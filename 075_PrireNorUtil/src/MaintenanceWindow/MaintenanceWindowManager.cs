@@ -18,7 +18,7 @@ namespace PrireNor.Util.MaintenanceWindow
     /// <summary>
     /// Instance lifetime: each resolved manager builds its own poll object in the constructor.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     public class MaintenanceWindowManager : IMaintenanceWindowManager
     {
         private const string TYPE_MAINTENANCE_WINDOW = "MaintenanceWindow";

@@ -12,7 +12,7 @@ namespace PrireNor.Util.Sites
     /// Instance lifetime: each resolution gets its own data provider, and InsertSitesRole disposes
     /// it.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Transient)]
     public class CSitesManager : ISitesManager
     {
         const string SCRIPT_INSERT_INTO_ROLE = @"INSERT INTO ROLE (idRole, roleName, guidRole, roleDisplayName, roleDescription, dplyRole, finalEnt) 
@@ -53,7 +53,7 @@ namespace PrireNor.Util.Sites
 
         public virtual bool ExistsSitesEntity()
         {
-            return CEntityManager.ExistsEntityInstance(SITES_ID_ROLE, 9997);
+            return CEntityManager.ExistsEntityInstanceFast(SITES_ID_ROLE, 9997);
         }
 
         public virtual void InsertSitesRole()
@@ -61,13 +61,13 @@ namespace PrireNor.Util.Sites
             try
             {
                 // The id 9997 must match the id checked in ExistsSitesEntity.
-                _dataProvider.AddParameter("@idRole", EDataType.Integer, 4, 9997);
+                _dataProvider.AddParameter("@idRole", EDataType.Int, 4, 9997);
                 _dataProvider.AddParameter("@roleName", EDataType.NText, 26, SITES_BA_ROLE);
-                _dataProvider.AddParameter("@guidRole", EDataType.UniqueIdentifier, 36, new Guid(SITES_GUID_ROLE));
+                _dataProvider.AddParameter("@guidRole", EDataType.Guid, 36, new Guid(SITES_GUID_ROLE));
                 _dataProvider.AddParameter("@roleDisplayName", EDataType.NText, 40, SITES_DISPLAY_NAME);
                 _dataProvider.AddParameter("@roleDescription", EDataType.NText, 100, string.Empty);
-                _dataProvider.AddParameter("@dplyRole", EDataType.Integer, 4, 0);
-                _dataProvider.AddParameter("@finalEnt", EDataType.Integer, 4, SITES_ID_ROLE);
+                _dataProvider.AddParameter("@dplyRole", EDataType.Int, 4, 0);
+                _dataProvider.AddParameter("@finalEnt", EDataType.Int, 4, SITES_ID_ROLE);
 
                 // The final true argument is passed through to RunInsertIdentity together with the
                 // idRole identity column.

@@ -27,7 +27,7 @@ namespace PrireNor.Util.Traces
         {
             // The log project folder is the root. A null properties gives that folder itself.
             var projectFolder =
-                CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.PrireNorLog);
+                CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Trace);
             // The full name is combined and then its directory taken, so a FileName with
             // subfolders such as "a/b" resolves to "<log>/a".
             return properties == null ? projectFolder :

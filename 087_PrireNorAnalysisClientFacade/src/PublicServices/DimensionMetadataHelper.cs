@@ -26,7 +26,7 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
     /// <summary>
     /// Helper for user dimensions
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Old)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Default)]
     internal class DimensionMetadataHelper : IDimensionMetadataHelper
     {
         private readonly ICatalogServiceFacade _catalogServiceFacade;
@@ -89,12 +89,12 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
             var dataProvider = _configurationService.GetDataProvider();
             // The sizes passed here (100, 100, 200, 1024) are the column widths the provider is
             // told; longer input is not trimmed by this code.
-            dataProvider.AddParameter("@dimName", EDataType.String, 100, name);
-            dataProvider.AddParameter("@dimDisplayname", EDataType.String, 100, displayName);
-            dataProvider.AddParameter("@dimDescription", EDataType.String, 200, description);
-            dataProvider.AddParameter("@idWfClass", EDataType.Integer, 4, idWfClass);
-            dataProvider.AddParameter("@srcEntityPath", EDataType.String, 1024, srcEntityPath);
-            dataProvider.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+            dataProvider.AddParameter("@dimName", EDataType.VarChar, 100, name);
+            dataProvider.AddParameter("@dimDisplayname", EDataType.VarChar, 100, displayName);
+            dataProvider.AddParameter("@dimDescription", EDataType.VarChar, 200, description);
+            dataProvider.AddParameter("@idWfClass", EDataType.Int, 4, idWfClass);
+            dataProvider.AddParameter("@srcEntityPath", EDataType.VarChar, 1024, srcEntityPath);
+            dataProvider.AddParameter("@idUser", EDataType.Int, 4, idUser);
 
             // RunInsertIdentity returns the new idUserDimension of the GrUserDimension table,
             // which is then reloaded so the caller gets what the database stored.
@@ -232,7 +232,7 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
                     Where idUserDimension = @idDimension ";
 
             var dataProvider = _configurationService.GetDataProvider();
-            dataProvider.AddParameter("@idDimension", EDataType.Integer, 4, idDimension);
+            dataProvider.AddParameter("@idDimension", EDataType.Int, 4, idDimension);
 
             dataProvider.RunQuery(query);
         }
@@ -264,13 +264,13 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
 
 
             var dataProvider = _configurationService.GetDataProvider();
-            dataProvider.AddParameter("@dimName", EDataType.String, 100, name);
-            dataProvider.AddParameter("@dimDisplayName", EDataType.String, 100, displayName);
-            dataProvider.AddParameter("@dimDescription", EDataType.String, 200, description);
-            dataProvider.AddParameter("@idWfClass", EDataType.Integer, 4, idWfClass);
-            dataProvider.AddParameter("@idUser", EDataType.Integer, 4, idUser);
-            dataProvider.AddParameter("@srcEntityPath", EDataType.String, 1024, entityPath);
-            dataProvider.AddParameter("@idUserDimension", EDataType.Integer, 4, id);
+            dataProvider.AddParameter("@dimName", EDataType.VarChar, 100, name);
+            dataProvider.AddParameter("@dimDisplayName", EDataType.VarChar, 100, displayName);
+            dataProvider.AddParameter("@dimDescription", EDataType.VarChar, 200, description);
+            dataProvider.AddParameter("@idWfClass", EDataType.Int, 4, idWfClass);
+            dataProvider.AddParameter("@idUser", EDataType.Int, 4, idUser);
+            dataProvider.AddParameter("@srcEntityPath", EDataType.VarChar, 1024, entityPath);
+            dataProvider.AddParameter("@idUserDimension", EDataType.Int, 4, id);
             dataProvider.RunQuery(query);
             // The row is reloaded after the update. If the id matched no row, the result is an
             // empty model with Id -1.
@@ -284,7 +284,7 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
                  WHERE idApplication = @idApplication";
 
             var dataProvider = _configurationService.GetDataProvider();
-            dataProvider.AddParameter("@idApplication", EDataType.Integer, 4, idApplication);
+            dataProvider.AddParameter("@idApplication", EDataType.Int, 4, idApplication);
             var result = dataProvider.RunQuery(sqlQuery, "AppList");
 
             var table = result.Tables["AppList"];
@@ -383,8 +383,8 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
                                     AND idUser = @idUser ";
 
             var dataProvider = _configurationService.GetDataProvider();
-            dataProvider.AddParameter("@dimName", EDataType.String, 100, dimName);
-            dataProvider.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+            dataProvider.AddParameter("@dimName", EDataType.VarChar, 100, dimName);
+            dataProvider.AddParameter("@idUser", EDataType.Int, 4, idUser);
             var num = Convert.ToInt32(dataProvider.RunQueryScalar(query));
 
             return (num > 0);
@@ -407,9 +407,9 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
                                      AND idUser = @idUser ";
 
             var dataProvider = _configurationService.GetDataProvider();
-            dataProvider.AddParameter("@dimName", EDataType.String, 100, dimName);
-            dataProvider.AddParameter("@idDimension", EDataType.Integer, 4, idDimension);
-            dataProvider.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+            dataProvider.AddParameter("@dimName", EDataType.VarChar, 100, dimName);
+            dataProvider.AddParameter("@idDimension", EDataType.Int, 4, idDimension);
+            dataProvider.AddParameter("@idUser", EDataType.Int, 4, idUser);
             var num = Convert.ToInt32(dataProvider.RunQueryScalar(query));
 
             return (num > 0);
@@ -427,7 +427,7 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
                                    WHERE idUserDimension = @idDimension ";
 
             var dataProvider = _configurationService.GetDataProvider();
-            dataProvider.AddParameter("@idDimension", EDataType.Integer, 4, idDimension);
+            dataProvider.AddParameter("@idDimension", EDataType.Int, 4, idDimension);
             var result = dataProvider.RunQuery(query, "USERDIMENSION");
 
             var table = result.Tables["USERDIMENSION"];
@@ -457,7 +457,7 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
                    FROM GRUSERDIMENSION
                    WHERE idUser = @idUser ";
             var dataProvider = _configurationService.GetDataProvider();
-            dataProvider.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+            dataProvider.AddParameter("@idUser", EDataType.Int, 4, idUser);
             var result = dataProvider.RunQuery(query, "USERDIMENSIONS");
 
             return DimensionMetadataHelper.BuildDimensionModel(result.Tables["USERDIMENSIONS"]);
@@ -519,7 +519,7 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
                     var navEntMd = CEntityManagerMD.GetEntityMD(attMd.IdRelatedEntity);
                     // Replicated entities are offered only when EntReplicated is set; every other
                     // source type is allowed.
-                    if (navEntMd.SourceType != EntitySourceType.REPLICATED || navEntMd.EntReplicated)
+                    if (navEntMd.SourceType != EntitySourceType.ExternalSource || navEntMd.EntReplicated)
                     {
                         // Related entities with no surrogate key are left out, so the user cannot
                         // navigate into them.
@@ -528,7 +528,7 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
                             // Add entity into the model
                             var displayPath = (parentNode.NodeDisplayPath.Length > 0) ? parentNode.NodeDisplayPath + "." + attMd.Name : attMd.Name;
                             var path = parentNode.NodePath + "." + attMd.Source;
-                            var pathNodeType = (navEntMd.Type == EntityType.SYSTEM) ? "system_entity" : ((navEntMd.Type == EntityType.PARAMETER) ? "parameter_entity" : "master_entity");
+                            var pathNodeType = (navEntMd.Type == EntityType.System) ? "system_entity" : ((navEntMd.Type == EntityType.Parameter) ? "parameter_entity" : "master_entity");
                             var title = string.Format("{0} - {1}", navEntMd.Name, attMd.Name);
                             var childEnt = new EntityPathNode(navEntMd.Id, pathNodeType, path, displayPath, title);
                             childs.Add(childEnt);
@@ -540,7 +540,7 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
         }
 
         /// <summary>
-        /// Workflow_and_subprocess accepts two access types, Background adds no filter, and any
+        /// ProcessesAndSubProcesses accepts two access types, All adds no filter, and any
         /// other type filters on its own value. AddProcessParameters has to mirror these branches
         /// exactly.
         /// </summary>
@@ -548,11 +548,11 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
         {
             switch (processType)
             {
-                case EProcessType.Workflow_and_subprocess:
+                case EProcessType.ProcessesAndSubProcesses:
                     whereClause += " AND ( idwfAccessType = @accessTypeProcess " +
                                    " OR idwfAccessType =  @accesstypeOnlySubproces )";
                     break;
-                case EProcessType.Background:
+                case EProcessType.All:
                     break;
                 default:
                     whereClause +=
@@ -564,14 +564,14 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
 
         private static void AddProcessParameters(EProcessType processType, IDataProvider dataProvider)
         {
-            if (processType == EProcessType.Workflow_and_subprocess)
+            if (processType == EProcessType.ProcessesAndSubProcesses)
             {
-                dataProvider.AddParameter("@accessTypeProcess", EDataType.Integer, 0, Convert.ToInt32(EProcessType.Workflow));
-                dataProvider.AddParameter("@accesstypeOnlySubproces", EDataType.Integer, 0, Convert.ToInt32(EProcessType.Subprocess));
+                dataProvider.AddParameter("@accessTypeProcess", EDataType.Int, 0, Convert.ToInt32(EProcessType.Process));
+                dataProvider.AddParameter("@accesstypeOnlySubproces", EDataType.Int, 0, Convert.ToInt32(EProcessType.OnlySubProcess));
             }
-            else if (processType != EProcessType.Background)
+            else if (processType != EProcessType.All)
             {
-                dataProvider.AddParameter("@currentProcessType", EDataType.Integer, 0, Convert.ToInt32(processType));
+                dataProvider.AddParameter("@currentProcessType", EDataType.Int, 0, Convert.ToInt32(processType));
             }
         }
 
@@ -591,13 +591,13 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
             whereClause += @" AND wf.idWfClass = @idWfClass ";
             // Looking up a class by id ignores whether it has active workflows, but it still
             // requires a workflow or subprocess access type.
-            whereClause = DimensionMetadataHelper.GetProcessTypeClause(EProcessType.Workflow_and_subprocess, whereClause);
+            whereClause = DimensionMetadataHelper.GetProcessTypeClause(EProcessType.ProcessesAndSubProcesses, whereClause);
 
             sqlQuery = sqlQuery.Replace("{WHERE_CLAUSE}", whereClause);
 
             var dataProvider = _configurationService.GetDataProvider();
-            dataProvider.AddParameter("@idWfClass", EDataType.Integer, 4, idWfClass);
-            DimensionMetadataHelper.AddProcessParameters(EProcessType.Workflow_and_subprocess, dataProvider);
+            dataProvider.AddParameter("@idWfClass", EDataType.Int, 4, idWfClass);
+            DimensionMetadataHelper.AddProcessParameters(EProcessType.ProcessesAndSubProcesses, dataProvider);
             var result = dataProvider.RunQuery(sqlQuery, "ProcessList");
             var table = result.Tables["ProcessList"];
             return table.Rows.Count > 0 ? DimensionMetadataHelper.BuildWfClassModel(table)[0] : null;

@@ -13,7 +13,7 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
     /// <summary>
     ///     Public class for database metadata management
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Old)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Default)]
     public class MetadataManager : IAnalysisMetadataManager
     {
         private readonly IConfigurationService _configurationService;
@@ -49,7 +49,7 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
                     ) CASES
                  WHERE idCase = @idCase";
 
-                provider.AddParameter("@idCase", EDataType.Integer, 4, idCase);
+                provider.AddParameter("@idCase", EDataType.Int, 4, idCase);
                 // A case that is not found returns null, so ToString throws
                 // NullReferenceException. A case present in both tables returns whichever row
                 // comes first.
@@ -80,7 +80,7 @@ namespace PrireNor.Analysis.ClientFacade.PublicServices
             var dataProvider = _configurationService.GetDataProvider();
             // Bound as Nvarchar with length 26, which is the width the provider is told for the
             // entity source name.
-            dataProvider.AddParameter("@entSrc", EDataType.Nvarchar, 26, entSource);
+            dataProvider.AddParameter("@entSrc", EDataType.NVarChar, 26, entSource);
             var nullId = dataProvider.RunQueryScalar(sqlQuery);
             // -1 means no entity uses this source table.
             return !UtilCommons.IsNull(nullId) ? Convert.ToInt32(nullId) : -1;

@@ -5,7 +5,7 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.DataServices;
 using Prirenor.Injection.Attributes;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using PrireNor.Defs;
 using Newtonsoft.Json;
 
@@ -15,7 +15,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// Created per resolve, so no state is shared between callers; the class keeps no mutable
     /// fields beyond its injected services.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.MultipleInstances)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class AnalysisQueriesHelper : IAnalysisQueriesHelper
     {
         private readonly IMetadataHelper _metadataHelper;
@@ -106,7 +106,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             using (IDataProvider dataProvider = _configurationService.GetDataProvider())
             {
                 dataProvider.AddParameter("@name", EDataType.Text, 100, queryName);
-                dataProvider.AddParameter("@userId", EDataType.Integer, 4, userId);
+                dataProvider.AddParameter("@userId", EDataType.Int, 4, userId);
 
                 string commandText = @"
 SELECT COUNT(*) 
@@ -128,8 +128,8 @@ AND idUser = @userId ";
             using (IDataProvider dataProvider = _configurationService.GetDataProvider())
             {
                 dataProvider.AddParameter("@name", EDataType.Text, 100, queryName);
-                dataProvider.AddParameter("@userId", EDataType.Integer, 4, userId);
-                dataProvider.AddParameter("@queryId", EDataType.Integer, 4, queryId);
+                dataProvider.AddParameter("@userId", EDataType.Int, 4, userId);
+                dataProvider.AddParameter("@queryId", EDataType.Int, 4, queryId);
 
                 var commandText = @"
 SELECT COUNT(*) 
@@ -149,7 +149,7 @@ AND idQuery <> @queryId ";
         /// </summary>
         public ReportParameter ConvertOldAnalysisQuery(ReportParameter reportParameter)
         {
-            var odsDataProvider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Process, CConfiguration.DefaultConfiguration);
+            var odsDataProvider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Default, CConfiguration.DefaultConfiguration);
             var dataContext = DataContext.GetCustomDataContext(odsDataProvider.DatabaseConfiguration);
 
             var filters = new Filters();
@@ -244,12 +244,12 @@ AND idQuery <> @queryId ";
         public QueryParam GetNullableIntParameter(string name, int? value)
         {
             if (!value.HasValue)
-                return new QueryParam(name, EDataType.NullValue, 0, DBNull.Value);
+                return new QueryParam(name, EDataType.Int, 0, DBNull.Value);
 
             if (value == 0)
-                return new QueryParam(name, EDataType.NullValue, 0, DBNull.Value);
+                return new QueryParam(name, EDataType.Int, 0, DBNull.Value);
 
-            return new QueryParam(name, EDataType.Integer, 4, value);
+            return new QueryParam(name, EDataType.Int, 4, value);
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// <summary>
     /// A new instance is created per resolve.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.MultipleInstances)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class AnalysisQueriesManager : IAnalysisQueriesManager
     {
         private readonly IConfigurationService _configurationService;
@@ -62,7 +62,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 var stopwatchId = _analysisQueriesHelper.GetNullableIntParameter("@stopwatchId", parameters.StopwatchId);
                 var taskId = _analysisQueriesHelper.GetNullableIntParameter("@taskId", parameters.TaskId);
 
-                dataProvider.AddParameter("@userId", EDataType.Integer, 4, parameters.UserId);
+                dataProvider.AddParameter("@userId", EDataType.Int, 4, parameters.UserId);
                 dataProvider.AddParameter("@queryName", EDataType.Text, 100, parameters.Name);
                 dataProvider.AddParameter("@queryDescription", EDataType.Text, 400, parameters.Description);
                 dataProvider.AddParameter("@reportSetId", EDataType.Text, 400, (int)parameters.ReportSet);
@@ -70,20 +70,20 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 dataProvider.AddParameter(processId.Name, processId.DataType, processId.Size, processId.Value);
                 dataProvider.AddParameter(counterId.Name, counterId.DataType, counterId.Size, counterId.Value);
                 dataProvider.AddParameter(stopwatchId.Name, stopwatchId.DataType, stopwatchId.Size, stopwatchId.Value);
-                dataProvider.AddParameter("@fromOffsetType", EDataType.Integer, 4, DBNull.Value);
-                dataProvider.AddParameter("@fromOffsetLength", EDataType.Integer, 4, DBNull.Value);
-                dataProvider.AddParameter("@toOffsetType", EDataType.Integer, 4, DBNull.Value);
-                dataProvider.AddParameter("@toOffsetLength", EDataType.Integer, 4, DBNull.Value);
+                dataProvider.AddParameter("@fromOffsetType", EDataType.Int, 4, DBNull.Value);
+                dataProvider.AddParameter("@fromOffsetLength", EDataType.Int, 4, DBNull.Value);
+                dataProvider.AddParameter("@toOffsetType", EDataType.Int, 4, DBNull.Value);
+                dataProvider.AddParameter("@toOffsetLength", EDataType.Int, 4, DBNull.Value);
                 // The size is taken from the actual string length with a small margin, so the
                 // parameter never truncates the JSON.
-                dataProvider.AddParameter("@filters", EDataType.Varchar, parameters.DimensionParameters.Length + 10, parameters.DimensionParameters);
+                dataProvider.AddParameter("@filters", EDataType.VarChar, parameters.DimensionParameters.Length + 10, parameters.DimensionParameters);
                 dataProvider.AddParameter(taskId.Name, taskId.DataType, taskId.Size, taskId.Value);
 
                 var commandText = @"
     INSERT INTO GRUSERQUERY (idUser, qryName, qryDescription, idReportSet, idWorkflow, idWfClass, idStopwatch, idCounter, idFromOffsetType, fromOffsetLength, idToOffsetType, toOffsetLength, dimensionFilters, idTask) 
     VALUES (@userId, @queryName, @queryDescription, @reportSetId, @workflowId, @workflowClassId, @stopwatchId, @counterId, @fromOffsetType, @fromOffsetLength, @toOffsetType, @toOffsetLength, @filters, @taskId ) ";
 
-                dataProvider.RunInsertIdentity(commandText, new AppTablesSchema.AppTableIdentity("GrUserQuery", "idQuery"));
+                dataProvider.RunInsertIdentity(commandText, new Prirenor.DA.AppTablesSchema.AppTableIdentity("GrUserQuery", "idQuery"));
 
                 basicQueryModel.Status = true;
                 basicQueryModel.Message = "analysis query succesfully created";
@@ -112,8 +112,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
                 dataProvider.AddParameter("@queryDescription", EDataType.Text, 400, parameters.Description);
                 dataProvider.AddParameter("@queryName", EDataType.Text, 100, parameters.Name);
-                dataProvider.AddParameter("@queryId", EDataType.Integer, 4, parameters.Id);
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, credential.UserId);
+                dataProvider.AddParameter("@queryId", EDataType.Int, 4, parameters.Id);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, credential.UserId);
 
                 var commandText = @"
     UPDATE GRUSERQUERY 
@@ -138,8 +138,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         {
             using (IDataProvider dataProvider = _configurationService.GetDataProvider())
             {
-                dataProvider.AddParameter("@queryId", EDataType.Integer, 4, queryId);
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, credential.UserId);
+                dataProvider.AddParameter("@queryId", EDataType.Int, 4, queryId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, credential.UserId);
 
                 var commandText = @" DELETE FROM GRUSERQUERY 
  WHERE idQuery = @queryId and idUser = @idUser";
@@ -162,7 +162,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         {
             using (IDataProvider dataProvider = _configurationService.GetDataProvider())
             {
-                dataProvider.AddParameter("@idUser", EDataType.Integer, 4, credential.UserId);
+                dataProvider.AddParameter("@idUser", EDataType.Int, 4, credential.UserId);
 
                 var commandText = @"
     SELECT idQuery, idUser, qryName, qryDescription, idReportSet, idWorkflow, idWfClass, idFromOffsetType, fromOffsetLength, idToOffsetType, toOffsetLength, dimensionFilters, idStopwatch, idCounter, idTask 

@@ -1,5 +1,4 @@
-using Prirenor.Defs;
-using PrireNor.Analysis.ClientFacade.Reports.Model;
+using PrireNor.Defs;
 using PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses;
 using PrireNor.PAL.XPath.FileManager;
 

@@ -1,4 +1,3 @@
-using PrireNor.Analysis.ClientFacade.Reports.Utils;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

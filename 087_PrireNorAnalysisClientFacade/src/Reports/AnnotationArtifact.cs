@@ -1,5 +1,5 @@
 using Prirenor.BusinessEntities.Processes;
-using Newtonsoft.Json; 
+using Newtonsoft.Json;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {

@@ -7,7 +7,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// <summary>
     /// One instance per context, so the same TableAliasHelper is shared across the calls within it.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class BusinessSqlGenerator : ICustomizedColumnsSqlGenerator
     {
         private readonly IAppQueryPartGenerator _queryPartGenerator;

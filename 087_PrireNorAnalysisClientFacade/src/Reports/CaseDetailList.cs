@@ -2,7 +2,7 @@
 
 using System.Collections.Generic;
 using System.Data;
-using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query;
 
 #endregion
 

@@ -1,7 +1,7 @@
 using Aspose.Cells;
 using System;
 using System.Data;
-using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {

@@ -7,13 +7,11 @@ using PrireNor.Defs;
 using Newtonsoft.Json;
 using PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses;
 using PrireNor.Log;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using Prirenor.DA.Defs;
 using PrireNor.Analysis.ClientFacade.Reports;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection;
-using Prirenor.DA.Services.Sqlite.Defs;
-using Prirenor.DA.Services.SqlServer.Defs;
 using System.Security.Policy;
 using UtilCommon = Prirenor.UtilCommon;
 
@@ -23,7 +21,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// One instance per request, so the injected credential-independent configuration is not shared
     /// across requests.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class CaseIdentifierService: ICaseIdentifierService
     {
         readonly CConfiguration _dbConfig;
@@ -75,7 +73,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             {
                 // The id is sent as a 4-byte integer parameter rather than spliced into the SQL
                 // text.
-                connection.AddParameter("@processId", EDataType.Integer, 4, parameter.Id);
+                connection.AddParameter("@processId", EDataType.Int, 4, parameter.Id);
                 var query = $@"SELECT t.idTask, t.guidTask, t.idSubWorkflow, ew.guidWorkflow guidEmbeddedWorkflow, ew.idWorkflow idEmbeddedWorkflow, pw.guidWorkflow guidParentWorkflow, pw.idWorkflow idParentWorkflow, wfc.idwfAccessType FROM TASK t INNER JOIN WORKFLOW pw ON pw.idWorkflow = t.idWorkflow INNER JOIN WORKFLOW ew ON ew.idWorkflow = t.idSubWorkflow  INNER JOIN WFCLASS wfc ON wfc.idWfClass = ew.idWFClass WHERE 1=1 AND wfc.idwfAccessType = 2 AND t.idSubworkflow = @processId";
                 var dataSet = connection.RunQuery(query, "DATA");
 

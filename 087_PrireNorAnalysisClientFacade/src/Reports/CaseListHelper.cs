@@ -7,7 +7,8 @@ using PrireNor.Defs;
 using Prirenor.Metadata;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query;
+using Prirenor.MD.BusinessEntities.Security;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
@@ -15,7 +16,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// <summary>
     /// Helper used to parse the result dataset into a model my the AnalysisDetailListTable clients control property
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class CaseListHelper : ICaseListHelper
     {
         /// <summary>
@@ -127,7 +128,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             _datasetHelper.AddGraphicQueryLinks(data);
 
             // Admin case links need both a supported report and page access.
-            if (NeedAdminCasesColumn(reportName) && AuthorizationFacade.HasAccessToPage(credential, AuthorizationPages.AdminCases))
+            if (NeedAdminCasesColumn(reportName) && AuthorizationFacade.HasAccessToPage(credential, AuthorizationPages.CaseAdmin))
                 _datasetHelper.AddAdminCaseLinks(data);
 
             var model = new AnalysisDetailLisModel();

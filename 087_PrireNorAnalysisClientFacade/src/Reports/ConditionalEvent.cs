@@ -1,4 +1,3 @@
-using PrireNor.Metadata;
 using Prirenor.BusinessEntities.Processes;
 using Newtonsoft.Json;
 

@@ -9,7 +9,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// Concrete strategy used to read the configuration params
     /// Used as default when custom database is not defined
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class ConfigurationService : IConfigurationService
     {
         /// <summary>

@@ -8,7 +8,7 @@ using System.Globalization;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.ByDependencyResolution)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.InstancePerDependency)]
     class CustomColumnService : ICustomColumnService
     {
         private readonly ICustomizedColumnsSqlGenerator _customizedColumnsSqlGenerator;
@@ -110,7 +110,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
         private string WorkitemClause(EInstanceType instanceType)
         {
-            return instanceType == EInstanceType.Work
+            return instanceType == EInstanceType.Workitem
                 ? " inner join TASK t on wi.idTask = t.idTask "
                 : string.Empty;
         }

@@ -1,14 +1,13 @@
 using Prirenor.BusinessEntities.Processes;
 using Prirenor.DataServices;
-using Prirenor.Defs.AppDomains.Interfaces;
+using PrireNor.Defs.AppDomains.Interfaces;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata.Workportal.CustomColumns;
 using PrireNor.Analysis.ClientFacade.Reports.Services.CustomColums;
-using PrireNor.BL;
 using PrireNor.Defs;
-using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query;
 using PrireNor.WFES;
 using LanguageExt;
 using Newtonsoft.Json.Linq;
@@ -19,7 +18,7 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using static LanguageExt.Prelude;
-using static Prirenor.Injection.ServiceLocator;
+using Prirenor.Injection.ServiceLocator;
 using MetadataCustomColumn = Prirenor.Metadata.Workportal.CustomColumns.CustomColumn;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
@@ -33,7 +32,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         private readonly ICustomizedColumnsProcess _customizedColumnsProcess;
         private readonly ICustomColumnService _customColumService;
         private List<CustomColumn> calculatedCustomColumns;
-        public readonly HashSet<string> defaultCustomColumns = new HashSet<string> { "idCase", "caseClosed", "radNumber" };
+        public readonly System.Collections.Generic.HashSet<string> defaultCustomColumns = new System.Collections.Generic.HashSet<string> { "idCase", "caseClosed", "radNumber" };
 
         const string assigneesFromAndWhere = @" from currentassignee curass 
                                                inner join wfuser curassUser on curassUser.idUser = curass.idUser 
@@ -342,7 +341,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         {
             if (useCustomizedResults && WorkflowHasCustomResult(idWorkflow))
             {
-                string customSelect = GetSelectFields(idWorkflow, EInstanceType.WorkItem, reportName, false);
+                string customSelect = GetSelectFields(idWorkflow, EInstanceType.Workitem, reportName, false);
                 if (customSelect.Trim().Length > 0)
                 {
                     if (reportName.Equals("BAM.Task.TaskStatus", StringComparison.InvariantCultureIgnoreCase))
@@ -384,7 +383,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         {
             if (useCustomizedResults && WorkflowHasCustomResult(guidWorkflow))
             {
-                string customSelect = GetSelectFields(guidWorkflow, EInstanceType.WorkItem, reportName);
+                string customSelect = GetSelectFields(guidWorkflow, EInstanceType.Workitem, reportName);
                 if (customSelect.Trim().Length > 0)
                 {
                     customSelect = string.Format(@" c.idCase, wi.idWorkitem, t.idTaskType, t.idTask, {0} ", customSelect);
@@ -414,7 +413,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             string customJoins = string.Empty;
 
             // The default join brings in TASK as t, which the default work-item select reads.
-            customJoins += (useCustomizedResults && WorkflowHasCustomResult(idWorkflow)) ? GetSqlJoinPart(idWorkflow, casesType, EInstanceType.WorkItem, involvesClosedCases) : @" INNER JOIN TASK t ON t.idTask = wi.idTask ";
+            customJoins += (useCustomizedResults && WorkflowHasCustomResult(idWorkflow)) ? GetSqlJoinPart(idWorkflow, casesType, EInstanceType.Workitem, involvesClosedCases) : @" INNER JOIN TASK t ON t.idTask = wi.idTask ";
 
             return customJoins;
         }
@@ -423,7 +422,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         {
             string customJoins = string.Empty;
 
-            customJoins += (useCustomizedResults && WorkflowHasCustomResult(guidWorkflow)) ? GetSqlJoinPart(guidWorkflow, casesType, EInstanceType.WorkItem, involvesClosedCases) : @" INNER JOIN TASK t ON t.idTask = wi.idTask ";
+            customJoins += (useCustomizedResults && WorkflowHasCustomResult(guidWorkflow)) ? GetSqlJoinPart(guidWorkflow, casesType, EInstanceType.Workitem, involvesClosedCases) : @" INNER JOIN TASK t ON t.idTask = wi.idTask ";
 
             return customJoins;
         }
@@ -434,7 +433,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             // output-order properties.
             CreateWorkflowPath(data);
 
-            string[] defaultColumns = { "idcase", "taskstate", "radnumber", "baworkflowpath", "wfclsdisplayname", "currenttask", "wassignee", "CurrentFullName", "cascreationdate", "wiestimatedsolutiondate", "cassolutiondate" };
+            string[] defaultColumns = { "idcase", "taskstate", "radnumber", "baworkflowpath", "wfclsdisplayname", "currenttask", "wassignee", "currentfullname", "cascreationdate", "wiestimatedsolutiondate", "cassolutiondate" };
             Option<MetadataCustomColumn> cResult = LanguageExt.Prelude.None;
             if (useCustomizedResults && WorkflowHasCustomResult(idWorkflow))
             {
@@ -469,9 +468,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                     // Output order is the 1-based position in defaultColumns, and 0 means not
                     // listed. With "idcase" at index 0 the order is 1. The value must fit in a
                     // byte, so a list longer than 254 entries makes Convert.ToByte throw.
-                    // "CurrentFullName" in the default list is mixed-case and never equals a
-                    // lower-cased column name.
-                    int colIndex = Array.LastIndexOf(defaultColumns, column.ColumnName.ToLower());
+                    int colIndex = System.Array.LastIndexOf(defaultColumns, column.ColumnName.ToLower());
                     colIndex++;
                     // Add throws if the property already exists, so a DataSet must not be
                     // configured twice.
@@ -535,7 +532,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         {
             CreateWorkflowPath(data);
 
-            string[] defaultColumns = { "idcase", "taskstate", "radnumber", "baworkflowpath", "wfclsdisplayname", "currenttask", "wassignee", "CurrentFullName", "cascreationdate", "wiestimatedsolutiondate", "cassolutiondate" };
+            string[] defaultColumns = { "idcase", "taskstate", "radnumber", "baworkflowpath", "wfclsdisplayname", "currenttask", "wassignee", "currentfullname", "cascreationdate", "wiestimatedsolutiondate", "cassolutiondate" };
             if (useCustomizedResults && WorkflowHasCustomResult(guidWorkflow))
             {
                 List<string> queryColumns = new List<string>(GetSelectFields(guidWorkflow, instanceType, reportName).Split(','));
@@ -560,7 +557,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                         column.ColumnName = column.ColumnName.Replace("#*#", "?");
                     }
 
-                    int colIndex = Array.LastIndexOf(defaultColumns, column.ColumnName.ToLower());
+                    int colIndex = System.Array.LastIndexOf(defaultColumns, column.ColumnName.ToLower());
                     colIndex++;
                     column.ExtendedProperties.Add(QueryConsts.OutputOrderProperty, Convert.ToByte(colIndex));
                     column.ExtendedProperties[QueryConsts.AttributePathProperty] = column.ColumnName;
@@ -745,7 +742,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                     continue;
                 }
 
-                if (reportName.Equals("BAM.Process.LoadAnalysis", StringComparison.InvariantCultureIgnoreCase) || reportName.Equals("BAM.Process.CaseStatus", StringComparison.InvariantCultureIgnoreCase) || (reportName.Equals("BAM.Process.CasesGoingOverdue", StringComparison.InvariantCultureIgnoreCase) && instanceType == EInstanceType.WorkItem))
+                if (reportName.Equals("BAM.Process.LoadAnalysis", StringComparison.InvariantCultureIgnoreCase) || reportName.Equals("BAM.Process.CaseStatus", StringComparison.InvariantCultureIgnoreCase) || (reportName.Equals("BAM.Process.CasesGoingOverdue", StringComparison.InvariantCultureIgnoreCase) && instanceType == EInstanceType.Workitem))
                 {
                     containsUserField = true;
                     break;
@@ -886,7 +883,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                         || reportName.Equals("BAM.Task.LoadAnalysis", StringComparison.InvariantCultureIgnoreCase)
                         || reportName.Equals("BAM.Task.GoingOverdue", StringComparison.InvariantCultureIgnoreCase))
                     {
-                        if (instanceType == EInstanceType.WorkItem || instanceType == EInstanceType.Case)
+                        if (instanceType == EInstanceType.Workitem || instanceType == EInstanceType.Case)
                         {
                             return customColumn;
                         }
@@ -904,7 +901,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 case EInternalColumns.WI_ENTRYDATE:
                 case EInternalColumns.WI_ESTIMATESOLUTIONDATE:
                 case EInternalColumns.WI_ROUTEDATE:
-                    if (instanceType == EInstanceType.WorkItem)
+                    if (instanceType == EInstanceType.Workitem)
                     {
                         return customColumn;
                     }

@@ -1,9 +1,10 @@
 using Prirenor.BusinessEntities.Processes;
 using Prirenor.DataServices;
-using PrireNor.Web.Interfaces.QueryEngine;
+using PrireNor.WFES.Query.Facade;
 using Prirenor.Injection.Attributes;
 using System;
 using Prirenor.Metadata.Workportal.CustomColumns;
+using MetadataCustomColumn = Prirenor.Metadata.Workportal.CustomColumns.CustomColumn;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
@@ -27,7 +28,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         /// Custom columns belong to the workflow class, so the workflow is loaded only to reach its
         /// IdWorkflowClass.
         /// </summary>
-        public CustomColumn GetWorkflowCustomizedResult(int idWorkflow)
+        public MetadataCustomColumn GetWorkflowCustomizedResult(int idWorkflow)
 		{
             // A non-positive id returns null before any database lookup.
             if (idWorkflow <= 0)
@@ -40,7 +41,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 			return _customColumnFacade.GetProcessCustomizedResult(workflow.IdWorkflowClass);
 		}
 
-		public CustomColumn GetWorkflowCustomizedResult(Guid guidWorkflow)
+		public MetadataCustomColumn GetWorkflowCustomizedResult(Guid guidWorkflow)
 		{
 			// An empty Guid returns null before any lookup.
 			if (guidWorkflow == Guid.Empty)

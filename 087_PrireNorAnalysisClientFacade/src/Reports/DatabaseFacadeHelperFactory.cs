@@ -10,7 +10,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// Picks the SQL dialect helper by provider type. Any provider other than SQL Server or Oracle
     /// has no binding.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.THREADSAFE_SINGLETON)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class DatabaseFacadeHelperFactory : FactoryBase<EProviderType, IDatabaseHelper>, IDatabaseFacadeHelperFactory
     {
         public DatabaseFacadeHelperFactory(IDependencyInjector injector)
@@ -23,7 +23,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             {
                 return new Dictionary<EProviderType, Bind.TypeBinding<IDatabaseHelper>>
                 {
-                    {EProviderType.SQLServer, Bind.To<DatabaseHelperSqlServer>()},
+                    {EProviderType.SqlServer, Bind.To<DatabaseHelperSqlServer>()},
                     {EProviderType.Oracle, Bind.To<DatabaseHelperOracle>()}
                 };
             }

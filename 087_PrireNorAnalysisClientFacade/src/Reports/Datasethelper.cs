@@ -3,15 +3,14 @@
 using System;
 using System.Collections;
 using System.Data;
-using PrireNor.UI.WFBase;
-using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query;
 using Prirenor.Settings;
+using PrireNor.Defs.AppDomains.Interfaces;
 
 #endregion
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
-    using PrireNor.UI.XForms.Base;
 
     /// <summary>
     ///     Generic helper for case queries
@@ -60,7 +59,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             column.ExtendedProperties.Add(QueryConsts.OutputOrderProperty, (byte)200);
             column.ExtendedProperties.Add(QueryConsts.AttributePathProperty, "idCase AS idCase");
             column.ExtendedProperties.Add(QueryConsts.IgnoreLinkHeader, true);
-            column.ExtendedProperties.Add(QueryConsts.ColumnHeaderProperty, CResourceManager.RM.GetString("ColHeader_" + "GRAPHICQUERY"));
+            column.ExtendedProperties.Add(QueryConsts.ColumnHeaderProperty, ResourceCatalogServiceLocator.Service.GetResource("ColHeader_" + "GRAPHICQUERY"));
             column.ExtendedProperties.Add("VISIBLE", true);
             data.Tables[QueryConsts.CaseTable].Columns.Add(column);
 
@@ -84,7 +83,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             var column = new DataColumn("AdminCase", typeof(string));
 
             column.ExtendedProperties.Add(QueryConsts.OutputOrderProperty, (byte)210);
-            column.ExtendedProperties.Add(QueryConsts.ColumnHeaderProperty, CResourceManager.RM.GetString("ColHeader_" + "ADMINCASE"));
+            column.ExtendedProperties.Add(QueryConsts.ColumnHeaderProperty, ResourceCatalogServiceLocator.Service.GetResource("ColHeader_" + "ADMINCASE"));
             column.ExtendedProperties.Add(QueryConsts.AttributePathProperty, "idCase AS idCase");
             column.ExtendedProperties.Add(QueryConsts.IgnoreLinkHeader, true);
             column.ExtendedProperties.Add("VISIBLE", true);
@@ -150,7 +149,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
             if (sCaption == null)
             {
-                sCaption = CResourceManager.RM.GetString("ColHeader_" + sColumnName.ToUpper());
+                sCaption = ResourceCatalogServiceLocator.Service.GetResource("ColHeader_" + sColumnName.ToUpper());
             }
 
             if (sCaption == null)

@@ -6,7 +6,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 {
     using Prirenor.Injection.Attributes;
 
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.ByDependencyResolution)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.InstancePerDependency)]
     class DefaultStyle : ICellStyle
     {
         private Style _titleStyle;

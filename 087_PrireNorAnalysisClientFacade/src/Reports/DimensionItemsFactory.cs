@@ -10,7 +10,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// The key is the dimension type string sent by callers. "user" and "user-defined" both resolve
     /// to the same selector. Keys are matched as ordinal, case-sensitive dictionary keys.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.THREADSAFE_SINGLETON)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class DimensionItemsFactory : FactoryBase<string, IDimensionSelector>, IDimensionItemsFactory
     {
         public DimensionItemsFactory(IDependencyInjector injector)

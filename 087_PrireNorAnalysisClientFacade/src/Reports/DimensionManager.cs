@@ -2,11 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.UtilCommon.Extensions;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerService)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     class DimensionManager : IDimensionManager
     {
         private readonly IDimensionItemsFactory _factory;

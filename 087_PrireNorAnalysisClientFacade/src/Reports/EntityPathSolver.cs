@@ -58,7 +58,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             }
             else
             {
-                throw new BaseApplicationException(BaseApplicationException.ENumberError.cM_ENTITYNOTRegister, string.Format("CEntities - Entity {0} not found.", _path[0].ToString()));
+                throw new BaseApplicationException(BaseApplicationException.ENumberError.CEntityMD_MetadataNotFound, string.Format("CEntities - Entity {0} not found.", _path[0].ToString()));
             }
 
             object oLastObject = entityObject;

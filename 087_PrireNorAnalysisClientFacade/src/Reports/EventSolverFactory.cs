@@ -3,7 +3,7 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
 using Prirenor.Injection;
 using Prirenor.BusinessEntities.Processes;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {

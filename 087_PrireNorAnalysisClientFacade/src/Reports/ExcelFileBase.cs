@@ -78,16 +78,15 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         }
 
         /// <summary>
-        /// The key logic selector decides which facade resolves the name. Only
-        /// AddEmbeddedProcessKiller uses the embedded-processes facade; every other value falls
-        /// back to the standard facade.
+        /// The key logic selector decides which facade resolves the name. Only Enabled uses the
+        /// embedded-processes facade; every other value falls back to the standard facade.
         /// </summary>
         protected IQueryResolver GetQueryResolver(string name)
         {
             var keyFacade = ReportsKeyFacade.ReportsKeyLogicSelector.GetEmbeddedProcessKeyLogic();
             switch (keyFacade)
             {
-                case ReportsKeyFacade.EmbeddedProcessKeyLogic.AddEmbeddedProcessKiller:
+                case ReportsKeyFacade.EReportsEmbeddedProcessKeyType.Enabled:
                     return _embeddedProcessesQueryResolverFacade.GetInstance(name);
                 default:
                     return _facade.GetInstance(name);

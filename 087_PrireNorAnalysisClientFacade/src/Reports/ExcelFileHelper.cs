@@ -2,12 +2,12 @@ using System.Data;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
 using PrireNor.PAL.XPath.FileManager;
-using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query;
 using Aspose.Cells;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
-    [DefaultInterfaceImplementation(LifetimeScope= LifetimeScopeType.PerService)]
+    [DefaultInterfaceImplementation(LifetimeScope= LifetimeScopeType.Singleton)]
     class ExcelFileHelper : IExcelFileHelper
     {
         private readonly ICaseListHelper _caseListHelper;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
@@ -10,7 +10,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// Picks the Excel layout by key: "case" and "task" are the only bound keys. ExcelFileHelper
     /// passes the key that CaseListType returns.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerService)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     class ExcelFileTypeFactory : FactoryBase<string, IExcelFileType>, IExcelFileTypeFactory
     {
         public ExcelFileTypeFactory(Prirenor.Injection.IDependencyInjector dependencyInjector) : base(dependencyInjector)

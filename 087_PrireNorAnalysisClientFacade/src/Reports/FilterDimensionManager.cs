@@ -7,7 +7,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// Applies the filters in list order. Each one receives the query produced by the previous one,
     /// and an empty list returns the template unchanged.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class FilterDimensionManager : IFilterDimensionManager
     {
         private readonly IFilterResolverFactory _facadeFactory;

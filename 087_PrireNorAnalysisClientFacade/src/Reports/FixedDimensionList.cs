@@ -3,15 +3,12 @@ using System.Collections.Generic;
 using System.Data;
 using Prirenor.DA;
 using PrireNor.Analysis.ClientFacade.Reports.Services;
-using PrireNor.Authorization.Entities;
 using PrireNor.BusinessEntities;
 using PrireNor.Defs;
-using PrireNor.Entities;
 using PrireNor.EntityManager;
 using PrireNor.Log;
 using PrireNor.Organization;
 using PrireNor.Organization.Calendars;
-using PrireNor.Settings;
 using PrireNor.UI;
 using PrireNor.WFES;
 using System.Globalization;
@@ -74,6 +71,14 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 output.Add(currentModel);
             }
             return output;
+        }
+
+        /// <summary>
+        /// Fixed dimensions are looked up by guid.
+        /// </summary>
+        public List<DimensionItemValue> GetDimensionItemsByDimensionId(ICredential credential, int id)
+        {
+            throw new NotSupportedException("Fixed dimensions are looked up by guid.");
         }
 
         public List<DimensionItemValue> GetDimensionItemsByDimensionGuid(ICredential credential, string guid)

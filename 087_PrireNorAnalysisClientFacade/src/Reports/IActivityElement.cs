@@ -1,4 +1,3 @@
-using PrireNor.Metadata.Workportal.WorkflowDefinitions;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {

@@ -59,14 +59,14 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             bool useCustomizedResults, 
             int idWorkflow,
             string reportName, 
-            bool involvesClosedCases);
+            bool involvesClosedCases = false);
 
         string GetInvolvedCasesFromWorkitem(
             CasesType casesType, 
             bool useCustomizedResults,
             System.Guid guidWorkflow,
             string reportName,
-            bool involvesClosedCases);
+            bool involvesClosedCases = false);
 
         string GetCaseListSelectFields(
             bool useCustomizedResults, 
@@ -111,7 +111,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             int idWorkflow, 
             CasesType casesType,
             bool useCustomizedResults, 
-            bool involvesClosedCases);
+            bool involvesClosedCases = false);
 
         string GetWorkItemListInnerJoinPart(
             System.Guid guidWorkflow, 
@@ -127,6 +127,6 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             bool useCustomizedResults, 
             int idWorkflow,
             string reportName, 
-            bool involvesClosedCases);
+            bool involvesClosedCases = false);
     }
 }

@@ -1,5 +1,4 @@
 using System;
-using Prirenor.Metadata.Workportal.QueryObjectModel;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {

@@ -13,12 +13,12 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         /// idCounter is null on create; on update it holds the counter's own id so that counter
         /// does not clash with itself.
         /// </summary>
-        bool CounterNameExists(string Name, int userId, int idProcess, int? idCounter);
+        bool CounterNameExists(string Name, int userId, int idProcess, int? idCounter = null);
 
         /// <summary>
         /// idStopWatch follows the same rule as idCounter above.
         /// </summary>
-        bool StopWatchNameExists(string Name, int userId, int idProcess, int? idStopWatch);
+        bool StopWatchNameExists(string Name, int userId, int idProcess, int? idStopWatch = null);
 
         bool IsReplicatedTable(string tableName);
 

@@ -178,7 +178,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// Maps each internal column enum value to its part. Both CaseIdStep and OrganizationId map to
     /// the empty part.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.ByDependencyResolution)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.InstancePerDependency)]
     class InternalColumnFactory : Prirenor.Injection.Factories.FactoryBase<EInternalColumns, IInternalColumnPathElement>, IInternalColumnFactory
     {
 

@@ -6,7 +6,7 @@ using Prirenor.DA.Defs;
 using Prirenor.Injection.Attributes;
 using Prirenor.UtilCommon;
 using PrireNor.EntityManager;
-using PrireNor.WFES.CWorkflowManager;
+using PrireNor.WFES;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -88,7 +88,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 // the database lookup is used instead.
                 try
                 {
-                    return new EntityHelperModel(entity.Name, entity.Source, entity.SurrogateKey, entity.DisplayAttribute.Source, (int)entity.Type, entity.EntityKeySource, entity.Id);
+                    return new EntityHelperModel(entity.Name, entity.Source, entity.SurrogateKey, entity.Attributes[entity.DisplayAttrib].Source, (int)entity.Type, entity.EntityKeySource, entity.Id);
                 }
                 catch { }
             }
@@ -135,7 +135,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 		{
 			using (IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider(_dbConfig))
 			{
-				provider.AddParameter("@entName", EDataType.String, 50, entName);
+				provider.AddParameter("@entName", EDataType.VarChar, 50, entName);
                 
                 var sqlResult = provider.RunQuery("SELECT attribName FROM ATTRIB WHERE idEnt IN (   SELECT idEnt   FROM ENTITY   WHERE entName = @entName)", "Columns");
                 var tbResult = sqlResult.Tables["Columns"];
@@ -164,7 +164,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 		{
 			using (IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider(_dbConfig))
 			{
-				provider.AddParameter("@entName", EDataType.String, 50, tableName);
+				provider.AddParameter("@entName", EDataType.VarChar, 50, tableName);
                 var value = provider.RunQueryScalar("  SELECT ATTRIB.attribName   FROM ATTRIB   INNER JOIN ENTITYKEY ON ENTITYKEY.idAttrib = ATTRIB.idAttrib   WHERE ATTRIB.idEnt IN (\tSELECT idEnt                           FROM ENTITY                           WHERE entName = @entName) ");
 				return value.ToString();
 			}
@@ -174,7 +174,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 		{
 			using (IDataProvider provider = CDatabaseFactory.getDatabaseFactory().createDataProvider(_dbConfig))
 			{
-				provider.AddParameter("@entName", EDataType.String, 50, tableName);
+				provider.AddParameter("@entName", EDataType.VarChar, 50, tableName);
 
 				// Counts only rows with entType 2 and entReplicated 1; any match means replicated.
 				bool replicated = Convert.ToInt32(provider.RunQueryScalar("SELECT COUNT(*) FROM ENTITY WHERE entType = 2 AND entReplicated = 1 AND entName = @entName ")) > 0;
@@ -317,7 +317,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 + "INNER JOIN TASK t ON t.idTask = gr.idTask "
                 + "WHERE gr.counterName = @counterName AND t.idWorkflow = @idWorkflow AND gr.idUser = @idUser ";
 
-                provider.AddParameter("@counterName", EDataType.String, 100, Name);
+                provider.AddParameter("@counterName", EDataType.VarChar, 100, Name);
                 provider.AddParameter("@idWorkflow", EDataType.Int, 4, idProcess);
                 provider.AddParameter("@idUser", EDataType.Int, 4, userId);
 
@@ -352,7 +352,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 + " ON t.idTask = gr.idTaskFrom "
                 + "WHERE cphName = @stopWatchName AND t.idWorkflow = @idWorkflow AND idUser = @idUser ";
 
-                provider.AddParameter("@stopWatchName", EDataType.String, 100, Name);
+                provider.AddParameter("@stopWatchName", EDataType.VarChar, 100, Name);
                 provider.AddParameter("@idWorkflow", EDataType.Int, 4, idProcess);
                 provider.AddParameter("@idUser", EDataType.Int, 4, userId);
 

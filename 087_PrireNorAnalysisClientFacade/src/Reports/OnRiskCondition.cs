@@ -28,8 +28,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             var detailListClause = $" AND {conditionColumnName} >= @dateToday AND {conditionColumnName} < @dateRiskLimit ";
             var detailListParams = new List<QueryParam>
             {
-                new QueryParam("@dateToday", EDataType.Date, 8, DateTime.Now),
-                new QueryParam("@dateRiskLimit", EDataType.Date, 8, DateTime.Now.AddMinutes(_pkiServices.GetMinutesToAdd(processId)))
+                new QueryParam("@dateToday", EDataType.DateTime, 8, DateTime.Now),
+                new QueryParam("@dateRiskLimit", EDataType.DateTime, 8, DateTime.Now.AddMinutes(_pkiServices.GetMinutesToAdd(processId)))
             };
 
             return new DetailListModel()
@@ -48,8 +48,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             var detailListClause = $" AND {conditionColumnName} >= @dateToday AND {conditionColumnName} < @dateRiskLimit ";
             var detailListParams = new List<QueryParam>
             {
-                new QueryParam("@dateToday", EDataType.Date, 8, DateTime.Now),
-                new QueryParam("@dateRiskLimit", EDataType.Date, 8, DateTime.Now.AddMinutes(_pkiServices.GetMinutesToAdd(-1)))
+                new QueryParam("@dateToday", EDataType.DateTime, 8, DateTime.Now),
+                new QueryParam("@dateRiskLimit", EDataType.DateTime, 8, DateTime.Now.AddMinutes(_pkiServices.GetMinutesToAdd(-1)))
             };
 
             return new DetailListModel()

@@ -5,7 +5,7 @@ using System.Globalization;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.ByDependencyResolution)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.InstancePerDependency)]
     class PathPartGenerator : IPathPartGenerator
     {
         private readonly TableAliasHelper _tableAliasHelper;

@@ -1,5 +1,5 @@
 using Prirenor.DA;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -51,7 +51,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     ORDER  BY wfc.wfclsdisplayname, w.wfversion DESC "
                         .Replace("{0}", authorizationClause);
 
-                using (var odsConnection = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Processes,
+                using (var odsConnection = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Default,
                     CConfiguration.DefaultConfiguration))
                 {
                     var dataSet = odsConnection.RunQuery(query, "DATA");
@@ -102,7 +102,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     ORDER  BY wfc.wfclsdisplayname "
     .Replace("{0}", authorizationClause);
 
-                    using (var odsConnection = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Processes,
+                    using (var odsConnection = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Default,
                         CConfiguration.DefaultConfiguration))
                     {
                         var dataSet = odsConnection.RunQuery(query, "DATA");

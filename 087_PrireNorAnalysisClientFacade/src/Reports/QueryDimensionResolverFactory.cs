@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
@@ -10,7 +10,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// Chooses the filter resolver by the kind of query being filtered: process, open tasks or
     /// closed tasks.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class QueryDimensionResolverFactory : FactoryBase<string, IFilterResolver>, IFilterResolverFactory
     {
         public QueryDimensionResolverFactory(IDependencyInjector injector)

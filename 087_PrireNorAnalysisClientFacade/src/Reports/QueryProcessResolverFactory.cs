@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
@@ -10,7 +10,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// Process counterpart of the task solver factories. It uses the same dimension keys, and the
     /// two user Guids share a single solver.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class QueryProcessResolverFactory : FactoryBase<string, IDimensionFilterSolver>, IProcessResolverFactory
     {
         public QueryProcessResolverFactory(IDependencyInjector injector)

@@ -8,14 +8,14 @@ using PrireNor.Defs;
 using Prirenor.Injection;
 using Prirenor.Injection.Factories;
 using Prirenor.Injection.ServiceLocator;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
     /// <summary>
     /// Query resolver base
     /// </summary>
-    internal abstract class QueryResolverBase
+    internal abstract class QueryResolverBase : IQueryResolver
     {
         private readonly ILocalizationManager _manager;
         private readonly IAuthorizationManager _authManager;
@@ -23,7 +23,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         private readonly IFilterDimensionManager _dimensionSolver;
         private readonly IDetailListFactory _detailListFactory;
         private readonly ICustomizedColumnService _customizedColumnService;
-        private readonly Prirenor.Metadata.Metadata.IMetadataRelationalFacade _metadataRelationalFacade;
+        private readonly Prirenor.MD.Services.Metadata.IMetadataRelationalFacade _metadataRelationalFacade;
         #region Properties
 
         protected ILocalizationManager LocalizationManager => _manager;
@@ -36,7 +36,13 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
         protected abstract QuerySentence GetQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential);
         protected abstract IModel BuildModel(DataTable data);
-        protected abstract DataSet GetDetailsQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential);
+        /// <summary>
+        /// Reports without a detail list (trends, histograms) keep this: they have no detail rows.
+        /// </summary>
+        protected virtual DataSet GetDetailsQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
+        {
+            return null;
+        }
         #endregion
 
         public QueryResolverBase(IDatabaseFacadeHelperFactory factory,
@@ -55,9 +61,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         /// <summary>
         /// Turns every requested dimension into a filter on alias "c", column idCreatorUser. With
         /// null filters or no dimensions the list stays empty, but the query still goes through the
-        /// solver and its placeholders are still stripped.
+        /// solver and its placeholders are still stripped. Without a report type the filters are
+        /// those of processes; without the flag closed values are left out.
         /// </summary>
-        public string ApplyFilters(FilterParameter filters, string query, string reportType, bool includeClosedValues)
+        public string ApplyFilters(FilterParameter filters, string query, string reportType = "process", bool includeClosedValues = false)
         {
          
                var dimensionParams = new List<FilterMD>();

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
@@ -10,7 +10,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// Same keys as the open-task factory, bound to the closed-task solvers. User-defined and fixed
     /// dimensions reuse the same solvers for every query type.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class QueryTaskClosedResolverFactory : FactoryBase<string, IDimensionFilterSolver>, ITaskClosedResolverFactory
     {
         public QueryTaskClosedResolverFactory(IDependencyInjector injector)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
@@ -10,7 +10,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// Maps a dimension key to the solver for open tasks. Two Guids share the user solver. The keys
     /// must match the closed-task and process factories.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class QueryTaskOpenResolverFactory : FactoryBase<string, IDimensionFilterSolver>, ITaskOpenResolverFactory
     {
         public QueryTaskOpenResolverFactory(IDependencyInjector injector)

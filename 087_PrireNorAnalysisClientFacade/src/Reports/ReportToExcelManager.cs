@@ -3,7 +3,7 @@ using Prirenor.Injection.Attributes;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ReportToExcelManager : IReportToExcelManager
     {
         private readonly IReportToExcelFactory _factory;

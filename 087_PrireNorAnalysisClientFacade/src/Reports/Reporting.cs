@@ -761,7 +761,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 	/// <summary>
 	/// One factory instance lives per request scope.
 	/// </summary>
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
 	internal class ActivitySolverFactory : Prirenor.Injection.Factories.FactoryBase<TaskType, IActivityElement>, IActivitySolverFactory
 	{
 		#region Constructors

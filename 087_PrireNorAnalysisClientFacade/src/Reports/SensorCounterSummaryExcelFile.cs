@@ -1,5 +1,5 @@
 using System;
-using Prirenor.Defs;
+using PrireNor.Defs;
 using Prirenor.Injection.Factories;
 using PrireNor.Analysis.ClientFacade.Reports.Transactional;
 using PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses;

@@ -1,4 +1,4 @@
-using Prirenor.Defs;
+using PrireNor.Defs;
 using Prirenor.Injection.Factories;
 using PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses;
 using PrireNor.PAL.XPath.FileManager;

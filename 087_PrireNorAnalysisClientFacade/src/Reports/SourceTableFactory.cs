@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
     /// <summary>
     /// Maps each CasesType value to the source table generator that the injector builds for it.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerService)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     class SourceTableFactory : FactoryBase<CasesType, ISourceTableGenerator>, ISourceTableFactory
     {
         public SourceTableFactory(Prirenor.Injection.IDependencyInjector dependencyInjector) : base(dependencyInjector)

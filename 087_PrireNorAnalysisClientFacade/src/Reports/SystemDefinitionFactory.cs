@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
@@ -10,7 +10,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// Binds each fixed system dimension, keyed by its Guid string, to the definition that reads
     /// its items. A key must match the Guid exactly as written here.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerService)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     class SystemDefinitionFactory : FactoryBase<string, IFixedDimensionDefinition>, ISystemDefinitionFactory
     {
         public SystemDefinitionFactory(Prirenor.Injection.IDependencyInjector dependencyInjector) : base(dependencyInjector)

@@ -7,7 +7,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     using Prirenor.Injection.Attributes;
     using Prirenor.Injection.Factories;
 
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Session)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class SystemDefinitionManager : ISystemDefinitionManager
     {
         private readonly ISystemDefinitionFactory _factory;

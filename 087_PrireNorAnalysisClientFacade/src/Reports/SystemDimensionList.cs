@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Linq;
 using Prirenor.DA;
 using PrireNor.Analysis.ClientFacade.Reports.Services;
-using PrireNor.Authorization.Entities;
 using PrireNor.BusinessEntities;
 using PrireNor.Defs;
 using PrireNor.EntityManager;
@@ -55,6 +54,14 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 dimensions.Add(model);
             }
             return dimensions;
+        }
+
+        /// <summary>
+        /// System dimensions are looked up by guid.
+        /// </summary>
+        public List<DimensionItemValue> GetDimensionItemsByDimensionId(ICredential credential, int id)
+        {
+            throw new NotSupportedException("System dimensions are looked up by guid.");
         }
 
         public List<DimensionItemValue> GetDimensionItemsByDimensionGuid(Defs.ICredential credential,

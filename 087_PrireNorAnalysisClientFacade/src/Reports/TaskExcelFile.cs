@@ -5,7 +5,8 @@ using System.Linq;
 using Aspose.Cells;
 using Prirenor.Injection;
 using Prirenor.Injection.Factories;
-using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Prirenor.BusinessEntities.Processes;
-using PrireNor.BL.Processes;
 
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
@@ -55,7 +54,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             _definitionTypes.Add(TaskType.PendingUser, WorkflowDefinitionType.Activity);
             _definitionTypes.Add(TaskType.Code, WorkflowDefinitionType.Activity);
             _definitionTypes.Add(TaskType.Email, WorkflowDefinitionType.Activity);
-            _definitionTypes.Add(TaskType.Subprocess, WorkflowDefinitionType.Activity);
+            _definitionTypes.Add(TaskType.SubProcess, WorkflowDefinitionType.Activity);
             _definitionTypes.Add(TaskType.UserTask, WorkflowDefinitionType.Activity);
             _definitionTypes.Add(TaskType.Manual, WorkflowDefinitionType.Activity);
             // TaskType.Event is grouped as an Activity, not as an Event.

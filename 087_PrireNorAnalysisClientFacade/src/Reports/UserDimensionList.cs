@@ -5,10 +5,8 @@ using System.Globalization;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using PrireNor.Analysis.ClientFacade.Reports.Services;
-using PrireNor.Authorization.Entities;
 using PrireNor.BusinessEntities;
 using PrireNor.Defs;
-using PrireNor.Entities;
 using PrireNor.EntityManager;
 using PrireNor.Log;
 using PrireNor.UI;
@@ -50,8 +48,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             int idUser = credential.UserId;
             using (IDataProvider provider = CDatabaseFactory.getDatabaseFactory().createDataProvider(_dbConfig))
             {
-                provider.AddParameter("@idUser", EDataType.Integer, 4, idUser);
-                provider.AddParameter("@idWfClass", EDataType.Integer, 4, wfclassId);
+                provider.AddParameter("@idUser", EDataType.Int, 4, idUser);
+                provider.AddParameter("@idWfClass", EDataType.Int, 4, wfclassId);
                 string query = "SELECT idUserDimension, dimName, dimDisplayname, dimDescription " +
                 " FROM GRUSERDIMENSION " +
                 " WHERE idUser = @idUser " +
@@ -75,7 +73,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             int idUser = credential.UserId;
             using (IDataProvider provider = CDatabaseFactory.getDatabaseFactory().createDataProvider(_dbConfig))
             {
-                provider.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+                provider.AddParameter("@idUser", EDataType.Int, 4, idUser);
                 string query = "SELECT idUserDimension, dimName, dimDisplayname, dimDescription " +
                 " FROM GRUSERDIMENSION " +
                 " WHERE idUser = @idUser ";
@@ -105,6 +103,14 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             }
 
             return GetDimensionsWithoutProcess(credential);
+        }
+
+        /// <summary>
+        /// User-defined dimensions are looked up by id.
+        /// </summary>
+        public List<DimensionItemValue> GetDimensionItemsByDimensionGuid(ICredential credential, string guid)
+        {
+            throw new NotSupportedException("User-defined dimensions are looked up by id.");
         }
 
         /// <summary>

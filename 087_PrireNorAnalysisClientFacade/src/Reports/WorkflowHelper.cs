@@ -1,7 +1,7 @@
 #region
 
 using System.Collections.Generic;
-using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query;
 
 #endregion
 

@@ -1,5 +1,4 @@
 using System;
-using PrireNor.Authorization.Entities;
 using PrireNor.Organization;
 using PrireNor.Organization.Calendars;
 

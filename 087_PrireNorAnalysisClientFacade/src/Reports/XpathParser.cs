@@ -13,7 +13,7 @@ using Attribute = Prirenor.BusinessEntities.Entities.Attribute;
 namespace PrireNor.Analysis.ClientFacade.Reports
 {
 
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.ByDependencyResolution)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.InstancePerDependency)]
     class XpathParser : IXpathParser
     {
         /// <summary>

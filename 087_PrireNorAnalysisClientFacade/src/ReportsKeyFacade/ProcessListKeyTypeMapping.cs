@@ -7,7 +7,7 @@ namespace PrireNor.Analysis.ClientFacade.ReportsKeyFacade
     /// <summary>
     /// Key Type factory
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerSession)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class ProcessListKeyTypeMapping : FactoryBase<EReportsEmbeddedProcessKeyType, Reports.IProcessListManager>, IProcessListServiceFactory
     {
         public ProcessListKeyTypeMapping(Prirenor.Injection.IDependencyInjector injector)

@@ -8,7 +8,7 @@ namespace PrireNor.Analysis.ClientFacade.ReportsKeyFacade
     /// <summary>
     /// Business domain service class
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerSession)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class ProcessListService : IProcessListService
     {
         private readonly IProcessListManager _processListManager;

@@ -5,7 +5,7 @@ namespace PrireNor.Analysis.ClientFacade.ReportsKeyFacade
     /// <summary>
     /// PublicEmbeddedProcessesReportsKey
     /// </summary>
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.PerSession)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class PublicEmbeddedProcessesReportsKey
     {
         public PublicEmbeddedProcessesReportsKey()

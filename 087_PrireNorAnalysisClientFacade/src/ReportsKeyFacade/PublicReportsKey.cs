@@ -5,7 +5,7 @@ namespace PrireNor.Analysis.ClientFacade.ReportsKeyFacade
     /// <summary>
     /// Public Reports Key
     /// </summary>
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.PerSession)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class PublicReportsKey
     {
         public PublicReportsKey()

@@ -9,7 +9,7 @@ namespace PrireNor.Analysis.ClientFacade.ReportsKeyFacade
     /// <summary>
     /// Business domain service class
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerSession)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class ReportsService : IReportsService
     {
         private readonly IQueryResolverManager _queryResolverManager;

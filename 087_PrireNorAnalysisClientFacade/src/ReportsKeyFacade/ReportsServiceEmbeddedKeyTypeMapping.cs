@@ -10,7 +10,7 @@ namespace PrireNor.Analysis.ClientFacade.ReportsKeyFacade
     /// <summary>
     /// KeyType factory
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerSession)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class ReportsServiceEmbeddedKeyTypeMapping : FactoryBase<EReportsKeyType, IQueryResolverManager>, IReportsEmbeddedProcessesServiceFactory
     {
         public ReportsServiceEmbeddedKeyTypeMapping(Prirenor.Injection.IDependencyInjector injector)

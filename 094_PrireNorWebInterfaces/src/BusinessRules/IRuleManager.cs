@@ -32,6 +32,8 @@ namespace PrireNor.Web.Interfaces.BusinessRules
         /// Evaluates the rule against an XPath-navigable context.
         /// </summary>
         object ProcessRuleForXPathableContext(Guid ruleGuid, IXPathable ruleContext);
+        // With credential and API work item (022's RulesManager has it; 047's process triggers call it).
+        object ProcessRuleForXPathableContext(Guid ruleGuid, IXPathable ruleContext, object oCredential, object apiWorkItem);
 
         /// <summary>
         /// Same as above, with evaluation relative to the given XPath within the context.

@@ -16,6 +16,16 @@ namespace PrireNor.Web.Interfaces.PAL
         List<PrireNor.PAL.IBaseEntity> GetBaseEntity(EntityTemplateData templateData);
         string GetEntityName(System.Guid entityId);
         EDataType GetAttribType(System.Guid entityId, string sAttPath);
+        Model.AttributeVO GetAttribByXPath(System.Guid entityId, string sAttPath);
+        /// <summary>
+        /// The entity that holds the last attribute of the xpath, reached from the entity through the
+        /// relations and facts the xpath names before it.
+        /// </summary>
+        Model.QueryEntityVO GetQueryEntityById(int entityId, string xpath);
+        /// <summary>
+        /// The name of the entity's surrogate key column.
+        /// </summary>
+        string GetEntitySurrogateKey(int entityId);
         string GetAttribTypeAsString(System.Guid oEntity, string sAttPath);
         bool HasAttribRelatedEntity(System.Guid entityId, string sAttPath);
         string GetRelatedEntityDisplayName(System.Guid entityId, string sAttPath);

@@ -2,6 +2,8 @@ using System;
 using Prirenor.Interfaces.Jobs;
 using Prirenor.Interfaces.Scheduler;
 using Prirenor.Interfaces.Scheduler.Triggers;
+using JobVO = Prirenor.UtilCommon.Scheduler.VOs.JobVO;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
 
 namespace PrireNor.Web.Interfaces.Scheduler
 {

@@ -1,6 +1,7 @@
 using Prirenor.Interfaces.Scheduler;
 using Hangfire.Server;
 using System;
+using JobVO = Prirenor.UtilCommon.Scheduler.VOs.JobVO;
 
 namespace PrireNor.Web.Interfaces.Scheduler
 {

@@ -76,5 +76,8 @@ namespace PrireNor.Web.Interfaces.WorkflowEngine
         /// <param name="idCase">The id case.</param>
         /// <returns>The process instance in xml format.</returns>
         string GetProcessInstance(ICredential credential, int idCase);
+
+        // The work item as the rules see it (017's WorkflowEngineSchedulerFacade has it; 047's process triggers call it).
+        object GetAPIWorkItem(int idCase, long idWorkitem, ICredential credential);
     }
 }

@@ -3,7 +3,7 @@ using System.Data;
 using System.Text;
 using System;
 using Prirenor.DA;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using Prirenor.DA.Defs;
 
 namespace PrireNor.WFES.Query.DA
@@ -42,8 +42,8 @@ namespace PrireNor.WFES.Query.DA
                 todayDay = DateTime.Today.AddDays(1);
                 todayDay = todayDay.AddSeconds(-1);                            
 
-                dataProvider.AddParameter("@userId", EDataType.Integer, 0, iUserId);
-                dataProvider.AddParameter("@idTaskType", EDataType.Integer, 0, 12);
+                dataProvider.AddParameter("@userId", EDataType.Int, 0, iUserId);
+                dataProvider.AddParameter("@idTaskType", EDataType.Int, 0, 12);
                 dataProvider.AddParameter("@P1", EDataType.DateTime, 0, now);
                 dataProvider.AddParameter("@P2", EDataType.DateTime, 0, todayDay);
 
@@ -137,7 +137,7 @@ namespace PrireNor.WFES.Query.DA
                 if (roles.Count > 0)
                 {
                     //Add role list parameters
-                    var lstRoles = WFEODSDataExtensions.AddListParameters(dataProvider, EDataType.Integer, "@role", 10, roles);
+                    var lstRoles = WFEODSDataExtensions.AddListParameters(dataProvider, EDataType.Int, "@role", 10, roles);
 
                     sb.Append(" INNER JOIN USERROLE ");
                     sb.Append(" ON USERROLE.idUser = WFUSER.idUser ");
@@ -147,7 +147,7 @@ namespace PrireNor.WFES.Query.DA
                 if (skills.Count > 0)
                 {
                     //Add skills list parameters
-                    var lstSkills = WFEODSDataExtensions.AddListParameters(dataProvider, EDataType.Integer, "@skill", 10, skills);
+                    var lstSkills = WFEODSDataExtensions.AddListParameters(dataProvider, EDataType.Int, "@skill", 10, skills);
 
                      sb.Append(" INNER JOIN USERSKILL ");
                      sb.Append(" ON USERSKILL.idUser = WFUSER.idUser ");
@@ -157,7 +157,7 @@ namespace PrireNor.WFES.Query.DA
                 if (positions.Count > 0)
                 {
                     //Add positions list parameters
-                    var lstPositions = WFEODSDataExtensions.AddListParameters(dataProvider, EDataType.Integer, "@pos", 10, positions);
+                    var lstPositions = WFEODSDataExtensions.AddListParameters(dataProvider, EDataType.Int, "@pos", 10, positions);
                     var sPositions = String.Join(",", lstPositions);
 
                     sb.Append(" INNER JOIN USERPOSITION ");
@@ -173,7 +173,7 @@ namespace PrireNor.WFES.Query.DA
                 if (areas.Count > 0)
                 {
                     //Add areas list parameters
-                    var listAreas = WFEODSDataExtensions.AddListParameters(dataProvider, EDataType.Integer, "@area", 10, areas);
+                    var listAreas = WFEODSDataExtensions.AddListParameters(dataProvider, EDataType.Int, "@area", 10, areas);
 
                     // The first filter opens WHERE and later ones append AND; the order of these
                     // blocks does not change the result.
@@ -187,7 +187,7 @@ namespace PrireNor.WFES.Query.DA
                 if (locations.Count > 0)
                 {
                     // Add locations list parameters
-                    var lstLocations = WFEODSDataExtensions.AddListParameters(dataProvider, EDataType.Integer, "@loc", 10, locations);
+                    var lstLocations = WFEODSDataExtensions.AddListParameters(dataProvider, EDataType.Int, "@loc", 10, locations);
                     var sLocations = String.Join(",", lstLocations);
 
                     if (!filtered) sb.Append(" WHERE "); else sb.Append(" AND ");
@@ -206,7 +206,7 @@ namespace PrireNor.WFES.Query.DA
                     sb.Append("( WFUSER.idUser = @idBossUser OR WFUSER.idBossUser= @idBossUser )");
 
                     // Add parameters
-                    dataProvider.AddParameter("@idBossUser", EDataType.Integer, 0, idBossUser);
+                    dataProvider.AddParameter("@idBossUser", EDataType.Int, 0, idBossUser);
                 }
                
                 // executing query

@@ -33,12 +33,12 @@ namespace PrireNor.WFES.Query.DA
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
                 // Fill the dataWrapper
-                dataProvider.AddParameter("@idStoredQuery", EDataType.dtInteger, 4, cube.IdStoredQuery);
+                dataProvider.AddParameter("@idStoredQuery", EDataType.Int, 4, cube.IdStoredQuery);
                 // The name is sent with a declared size of 25 and is not cut here, unlike the
                 // dimension column in AddDimension.
-                dataProvider.AddParameter("@CubeName", EDataType.dtString, 25, cube.Name);
-                dataProvider.AddParameter("@CubeDescription", EDataType.dtString, 255, cube.Description);
-                dataProvider.AddParameter("@idStoredQueryForm", EDataType.dtInteger, 4, cube.IdStoredQueryForm);
+                dataProvider.AddParameter("@CubeName", EDataType.VarChar, 25, cube.Name);
+                dataProvider.AddParameter("@CubeDescription", EDataType.VarChar, 255, cube.Description);
+                dataProvider.AddParameter("@idStoredQueryForm", EDataType.Int, 4, cube.IdStoredQueryForm);
 
                 // The four values bind by position to the "?" markers, so the AddParameter calls
                 // above must stay in the same order as the column list.
@@ -72,13 +72,13 @@ namespace PrireNor.WFES.Query.DA
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
                 // Fill the dataWrapper
-                dataProvider.AddParameter("@idCube", EDataType.dtInteger, 4, idCube);
+                dataProvider.AddParameter("@idCube", EDataType.Int, 4, idCube);
                 // Column names longer than 26 characters are cut to their first 26, so a
                 // 30-character name is stored as characters 0 to 25. The declared size stays 40.
                 if (sDimensionColumn.Length > 26)
-                    dataProvider.AddParameter("@ColumnName", EDataType.dtString, 40, sDimensionColumn.Substring(0, 26));
+                    dataProvider.AddParameter("@ColumnName", EDataType.VarChar, 40, sDimensionColumn.Substring(0, 26));
                 else
-                    dataProvider.AddParameter("@ColumnName", EDataType.dtString, 40, sDimensionColumn);
+                    dataProvider.AddParameter("@ColumnName", EDataType.VarChar, 40, sDimensionColumn);
 
                 // The stored name may be the cut form, but the error message below shows the full
                 // name that was passed in.
@@ -108,10 +108,10 @@ namespace PrireNor.WFES.Query.DA
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
                 // Fill the dataWrapper
-                dataProvider.AddParameter("@idDimension", EDataType.dtInteger, 4, idDimension);
+                dataProvider.AddParameter("@idDimension", EDataType.Int, 4, idDimension);
                 // The filter value is sent as given with a declared size of 40, with no length
                 // check here.
-                dataProvider.AddParameter("@value", EDataType.dtString, 40, sFilterValue);
+                dataProvider.AddParameter("@value", EDataType.VarChar, 40, sFilterValue);
 
                 int idDimensionFilter = dataProvider.RunInsertIdentity("INSERT INTO BAGADimensionFilter" +
                     " ( idDimension, value )" +
@@ -139,10 +139,10 @@ namespace PrireNor.WFES.Query.DA
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
                 // Fill the dataWrapper
-                dataProvider.AddParameter("@idCube", EDataType.dtInteger, 4, idCube);
+                dataProvider.AddParameter("@idCube", EDataType.Int, 4, idCube);
                 // The measure column is not cut here, so a name longer than 26 characters is
                 // stored differently from the same name used as a dimension.
-                dataProvider.AddParameter("@ColumnName", EDataType.dtString, 40, sMeasureColumn);
+                dataProvider.AddParameter("@ColumnName", EDataType.VarChar, 40, sMeasureColumn);
 
                 int idMeasure = dataProvider.RunInsertIdentity("INSERT INTO BAGAMeasure" +
                     " ( idCube, ColumnName )" +
@@ -172,10 +172,10 @@ namespace PrireNor.WFES.Query.DA
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
                 // Fill the dataWrapper
-                dataProvider.AddParameter("@idMeasure", EDataType.dtInteger, 4, idMeasure);
+                dataProvider.AddParameter("@idMeasure", EDataType.Int, 4, idMeasure);
                 // The function name has a declared size of 10; when it is read back,
                 // GetAggregateFunction turns it into the aggregate value.
-                dataProvider.AddParameter("@sFunctionName", EDataType.dtString, 10, sFunctionName);
+                dataProvider.AddParameter("@sFunctionName", EDataType.VarChar, 10, sFunctionName);
 
                 // The column here is sFunctionName, and GetMeasureAggregates reads the same column
                 // name.
@@ -214,12 +214,12 @@ namespace PrireNor.WFES.Query.DA
                 if (isFrankensteinQuery)
                 {
                     query = "SELECT idCube FROM BAGACube WHERE idStoredQuery = ?";
-                    dataProvider.AddParameter("@idStoredQuery", EDataType.dtInteger, 4, idStoredQuery);
+                    dataProvider.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
                 }
                 else
                 {
                     query = "SELECT idCube FROM BAGACube WHERE idStoredQueryForm = ?";
-                    dataProvider.AddParameter("@idStoredQueryForm", EDataType.dtInteger, 4, idStoredQuery);
+                    dataProvider.AddParameter("@idStoredQueryForm", EDataType.Int, 4, idStoredQuery);
                 }
                 // The result table is named "CubeID", and the lookup below must use the same name.
                 DataSet dsIds = dataProvider.RunQuery(query, "CubeID");
@@ -279,7 +279,7 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter("@idCube", EDataType.dtInteger, 4, idCube);
+                dataProvider.AddParameter("@idCube", EDataType.Int, 4, idCube);
                 DataSet dsCubes = dataProvider.RunQuery("SELECT idCube, CubeName, CubeDescription, idStoredQuery, idStoredQueryForm" +
                     " FROM BAGACube WHERE idCube = ?", "Cube");
 
@@ -312,13 +312,13 @@ namespace PrireNor.WFES.Query.DA
                 {
                     query = "SELECT idCube, CubeName, CubeDescription, idStoredQuery, idStoredQueryForm" +
                         " FROM BAGACube WHERE idStoredQuery = ?";
-                    dataProvider.AddParameter("@idStoredQuery", EDataType.dtInteger, 4, idStoredQuery);
+                    dataProvider.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
                 }
                 else
                 {
                     query = "SELECT idCube, CubeName, CubeDescription, idStoredQuery, idStoredQueryForm" +
                         " FROM BAGACube WHERE idStoredQueryForm = ?";
-                    dataProvider.AddParameter("@idStoredQueryForm", EDataType.dtInteger, 4, idStoredQuery);
+                    dataProvider.AddParameter("@idStoredQueryForm", EDataType.Int, 4, idStoredQuery);
                 }
                 DataSet dsCubes = dataProvider.RunQuery(query,
                     "Cube");
@@ -347,7 +347,7 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter("@idCube", EDataType.dtInteger, 4, idCube);
+                dataProvider.AddParameter("@idCube", EDataType.Int, 4, idCube);
                 // The dimensions are ordered by id, which is insertion order, so callers get them
                 // in the order they were added.
                 DataSet dsDimensions = dataProvider.RunQuery("SELECT idDimension, ColumnName" +
@@ -380,7 +380,7 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter("@idCube", EDataType.dtInteger, 4, idCube);
+                dataProvider.AddParameter("@idCube", EDataType.Int, 4, idCube);
                 // No ORDER BY is given here, so the order of the measures is left to the database.
                 DataSet dsMeasures = dataProvider.RunQuery("SELECT idMeasure, ColumnName" +
                     " FROM BAGAMeasure WHERE idCube = ?", "Measure");
@@ -412,7 +412,7 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter("@idDimension", EDataType.dtInteger, 4, idDimension);
+                dataProvider.AddParameter("@idDimension", EDataType.Int, 4, idDimension);
                 DataSet dsDimensionFilters = dataProvider.RunQuery("SELECT idDimensionFilter, value" +
                     " FROM BAGADimensionFilter WHERE idDimension = ?", "DimensionFilter");
 
@@ -445,7 +445,7 @@ namespace PrireNor.WFES.Query.DA
             // UtilServer.CreateDataProvider.
             using (IOdsDataProvider dataProvider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Data, CConfiguration.DefaultConfiguration))
             {
-                dataProvider.AddParameter("@idMeasure", EDataType.dtInteger, 4, idMeasure);
+                dataProvider.AddParameter("@idMeasure", EDataType.Int, 4, idMeasure);
                 DataSet dsMeasureAggregate = dataProvider.RunQuery("SELECT idMeasureAggregate, sFunctionName" +
                     " FROM BAGAMeasureAggregate WHERE idMeasure = ?", "MeasureAggregate");
 
@@ -543,7 +543,7 @@ namespace PrireNor.WFES.Query.DA
             {
                 // This runs only after DeleteDimensions and DeleteMeasures, so no dimension or
                 // measure row still points to this cube when it is removed.
-                dataProvider.AddParameter("@idCube", EDataType.dtInteger, 4, idCube);
+                dataProvider.AddParameter("@idCube", EDataType.Int, 4, idCube);
                 // The statement uses the form "DELETE table WHERE ..." without FROM.
                 dataProvider.RunQuery("DELETE BAGACUBE WHERE idCube = ?");
             }
@@ -577,7 +577,7 @@ namespace PrireNor.WFES.Query.DA
             // Delete the dimension
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter("@idDimension", EDataType.dtInteger, 4, idDimension);
+                dataProvider.AddParameter("@idDimension", EDataType.Int, 4, idDimension);
                 // The filters are removed first by DeleteDimensionFilters, so no filter row still
                 // points to this dimension.
                 dataProvider.RunQuery("DELETE BAGADIMENSION WHERE idDimension = ?");
@@ -610,7 +610,7 @@ namespace PrireNor.WFES.Query.DA
             // Delete the measure
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter("@idMeasure", EDataType.dtInteger, 4, idMeasure);
+                dataProvider.AddParameter("@idMeasure", EDataType.Int, 4, idMeasure);
                 // The aggregates are removed first, so no aggregate row still points to this
                 // measure.
                 dataProvider.RunQuery("DELETE BAGAMEASURE WHERE idMeasure = ?");
@@ -625,7 +625,7 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter("@idMeasure", EDataType.dtInteger, 4, idMeasure);
+                dataProvider.AddParameter("@idMeasure", EDataType.Int, 4, idMeasure);
                 // This deletes every aggregate of the measure in one statement.
                 dataProvider.RunQuery("DELETE BAGAMEASUREAGGREGATE WHERE idMeasure = ?");
             }
@@ -639,7 +639,7 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter("@idDimension", EDataType.dtInteger, 4, idDimension);
+                dataProvider.AddParameter("@idDimension", EDataType.Int, 4, idDimension);
                 // This deletes every filter of the dimension in one statement.
                 dataProvider.RunQuery("DELETE BAGADIMENSIONFILTER WHERE idDimension = ?");
             }

@@ -60,7 +60,7 @@ namespace PrireNor.WFES.Query.DA
                 sbSql.Append(" FROM QUERYFORM INNER JOIN FORM ON QUERYFORM.idForm = FORM.idForm  INNER JOIN FORMCLASS ON FORM.idFormClass = FORMCLASS.idFormClass INNER JOIN ENTITY ON ENTITY.idEnt = FORMCLASS.idEnt ");
                 sbSql.Append(" WHERE QUERYFORM.idQueryForm = ?");
 
-                dataProvider.AddParameter("@idQueryForm", EDataType.dtInteger, 4, idQueryForm);
+                dataProvider.AddParameter("@idQueryForm", EDataType.Int, 4, idQueryForm);
                 DataSet dsResult = dataProvider.RunQuery(sbSql.ToString(), "QUERYFORMDATA");
                 return dsResult.Tables["QUERYFORMDATA"];
             }
@@ -77,7 +77,7 @@ namespace PrireNor.WFES.Query.DA
             // and delete methods.
             using (IOdsDataProvider dataProvider = OdsDataProviderUtils.GetOdsDataProvider(Prirenor.DA.Defs.EOdsType.Data, Prirenor.DA.CConfiguration.DefaultConfiguration))
             {
-                dataProvider.AddParameter("@idQueryForm", EDataType.dtInteger, 4, idQueryForm);
+                dataProvider.AddParameter("@idQueryForm", EDataType.Int, 4, idQueryForm);
                 // COUNT(*) is always a single number, so Convert.ToInt32 gets a value even when no
                 // row matches.
                 return Convert.ToInt32(dataProvider.RunQueryScalar("SELECT COUNT(*) FROM QUERYFORM WHERE idQueryForm = @idQueryForm")) > 0;
@@ -126,7 +126,7 @@ namespace PrireNor.WFES.Query.DA
 
                 // The object type is sent as the enum's hash code, which for an enum is its
                 // underlying integer value.
-                dataProvider.AddParameter("@objtype", EDataType.dtInteger, 0, Objects.Forms.GetHashCode());
+                dataProvider.AddParameter("@objtype", EDataType.Int, 0, Objects.Form.GetHashCode());
                 return dataProvider.RunQuery(sbSql.ToString(), "QUERYFORMS").Tables["QUERYFORMS"];
             }
         }
@@ -148,14 +148,14 @@ namespace PrireNor.WFES.Query.DA
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
                 // Insert the query form
-                dataProvider.AddParameter("@qfName", EDataType.dtString, 26, sName);
-                dataProvider.AddParameter("@qfDisplayName", EDataType.dtString, 50, sDisplayName);
-                dataProvider.AddParameter("@qfDescription", EDataType.dtString, 50, sDescription);
-                dataProvider.AddParameter("@qfHelpText", EDataType.dtString, 100, sHelpText);
-                dataProvider.AddParameter("@idForm", EDataType.dtInteger, 4, idForm);
+                dataProvider.AddParameter("@qfName", EDataType.VarChar, 26, sName);
+                dataProvider.AddParameter("@qfDisplayName", EDataType.VarChar, 50, sDisplayName);
+                dataProvider.AddParameter("@qfDescription", EDataType.VarChar, 50, sDescription);
+                dataProvider.AddParameter("@qfHelpText", EDataType.VarChar, 100, sHelpText);
+                dataProvider.AddParameter("@idForm", EDataType.Int, 4, idForm);
                 // The flag is sent as a plain bool here, while UpdateQueryForm passes it through
                 // CDAUtil.GetInsertValue.
-                dataProvider.AddParameter("@qfAllAppsSearch", EDataType.dtBoolean, 1, bAllAppsSearch);
+                dataProvider.AddParameter("@qfAllAppsSearch", EDataType.Boolean, 1, bAllAppsSearch);
 
                 int idBatch = dataProvider.RunInsertIdentity("INSERT INTO QUERYFORM ( qfName, qfDisplayName, qfDescription, qfHelpText, idForm, qfAllAppsSearch ) VALUES ( ?, ?, ?, ?, ?, ? )", new Prirenor.DA.AppTablesSchema.AppTableIdentity("QueryForm", "idQueryForm"));
                 if (idBatch > 0)
@@ -184,13 +184,13 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
-                dataProvider.AddParameter("@qfName", EDataType.dtString, 26, sName);
-                dataProvider.AddParameter("@qfDisplayName", EDataType.dtString, 50, sDisplayName);
-                dataProvider.AddParameter("@qfDescription", EDataType.dtString, 50, sDescription);
-                dataProvider.AddParameter("@qfHelpText", EDataType.dtString, 100, sHelpText);
-                dataProvider.AddParameter("@idForm", EDataType.dtInteger, 4, idForm);
-                dataProvider.AddParameter("@qfAllAppsSearch", EDataType.dtBoolean, 1, CDAUtil.GetInsertValue(bAllAppsSearch));
-                dataProvider.AddParameter("@idQueryForm", EDataType.dtInteger, 4, idQueryForm);
+                dataProvider.AddParameter("@qfName", EDataType.VarChar, 26, sName);
+                dataProvider.AddParameter("@qfDisplayName", EDataType.VarChar, 50, sDisplayName);
+                dataProvider.AddParameter("@qfDescription", EDataType.VarChar, 50, sDescription);
+                dataProvider.AddParameter("@qfHelpText", EDataType.VarChar, 100, sHelpText);
+                dataProvider.AddParameter("@idForm", EDataType.Int, 4, idForm);
+                dataProvider.AddParameter("@qfAllAppsSearch", EDataType.Boolean, 1, CDAUtil.GetInsertValue(bAllAppsSearch));
+                dataProvider.AddParameter("@idQueryForm", EDataType.Int, 4, idQueryForm);
                 // The seven parameters bind by position, so @idQueryForm must be added last to
                 // match the WHERE marker.
                 dataProvider.RunQuery("UPDATE QUERYFORM SET qfName = ?, qfDisplayName = ?, qfDescription = ?, qfHelpText = ?, idForm = ?, qfAllAppsSearch = ? WHERE idQueryForm = ?");
@@ -209,11 +209,11 @@ namespace PrireNor.WFES.Query.DA
             using (IDataProvider dataProvider = UtilServer.CreateDataProvider())
             {
                 // Deletes all Stored Queries and its values related to this QueryForm
-                dataProvider.AddParameter("@idStoredQuery1", EDataType.dtInteger, 4, idQueryForm);
+                dataProvider.AddParameter("@idStoredQuery1", EDataType.Int, 4, idQueryForm);
                 // The three parameters carry the same id, one for each "?" in the batch, because
                 // positional markers cannot be reused.
-                dataProvider.AddParameter("@idStoredQuery2", EDataType.dtInteger, 4, idQueryForm);
-                dataProvider.AddParameter("@idStoredQuery3", EDataType.dtInteger, 4, idQueryForm);
+                dataProvider.AddParameter("@idStoredQuery2", EDataType.Int, 4, idQueryForm);
+                dataProvider.AddParameter("@idStoredQuery3", EDataType.Int, 4, idQueryForm);
                 // The statements run in order: values, then stored queries, then the query form,
                 // so no child row still points to a deleted parent.
                 dataProvider.RunQuery("DELETE FROM STOREDQUERYVALUE " +
@@ -238,7 +238,7 @@ namespace PrireNor.WFES.Query.DA
             using (IOdsDataProvider dataProvider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Data, CConfiguration.DefaultConfiguration))
             {
                 // Obtains the id Form class from a render
-                dataProvider.AddParameter("@idRender", EDataType.dtInteger, 4, idRender);
+                dataProvider.AddParameter("@idRender", EDataType.Int, 4, idRender);
                 // If the render is unknown, the scalar is null and Convert.ToInt32 gives 0, so the
                 // join on idFormClass 0 matches no form.
                 int idFormClass = Convert.ToInt32(dataProvider.RunQueryScalar("SELECT FORM.idFormClass FROM FORM JOIN RENDER ON FORM.idForm = RENDER.idForm WHERE RENDER.idRender = @idRender"));
@@ -257,8 +257,8 @@ namespace PrireNor.WFES.Query.DA
                 // id.
                 sbSql.Append("LEFT OUTER JOIN RENDEREX ON RENDER.idRender = RENDEREX.idRender LEFT OUTER JOIN FORM ON FORM.idFormClass = @idFormClass WHERE RENDER.idRender = @idRender ORDER BY FORM.idForm");
 
-                dataProvider.AddParameter("@idFormClass", EDataType.dtInteger, 4, idFormClass);
-                dataProvider.AddParameter("@idRender", EDataType.dtInteger, 4, idRender);
+                dataProvider.AddParameter("@idFormClass", EDataType.Int, 4, idFormClass);
+                dataProvider.AddParameter("@idRender", EDataType.Int, 4, idRender);
                 DataSet adoResult = dataProvider.RunQuery(sbSql.ToString(), "FORMS");
                 return adoResult.Tables["FORMS"];
             }

@@ -61,7 +61,7 @@ namespace PrireNor.WFES.Query.DA
 				{
 					// Placeholders are positional, so parameters must be added in the same order
 					// as the question marks in the statement.
-					dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
+					dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
 
 					string query = 
 						"SELECT STOREDQUERY.idStoredQuery, " +
@@ -84,7 +84,7 @@ namespace PrireNor.WFES.Query.DA
             // that the other methods here use.
             using (IOdsDataProvider dp = Ods.OdsDataProviderUtils.GetOdsDataProvider(EOdsType.BASE, CConfiguration.DefaultConfiguration))
             {
-                dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
+                dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
 
                 string query =
                     "SELECT COUNT(*) FROM STOREDQUERY WHERE idStoredQuery = ?";
@@ -116,7 +116,7 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dp = UtilServer.CreateDataProvider())
             {
-                dp.AddParameter("@idQueryForm", EDataType.Integer, 4, idQueryForm);
+                dp.AddParameter("@idQueryForm", EDataType.Int, 4, idQueryForm);
 
                 string query =
                     "SELECT STOREDQUERY.idStoredQuery, " +
@@ -141,10 +141,10 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dp = UtilServer.CreateDataProvider())
             {
-                dp.AddParameter("@idQueryForm", EDataType.Integer, 4, idQueryForm);
+                dp.AddParameter("@idQueryForm", EDataType.Int, 4, idQueryForm);
                 // The user id goes through CDAUtil.GetQuotedValue before binding, while every
                 // other integer parameter in this class is bound as a plain int.
-                dp.AddParameter("@idUser", EDataType.Integer, 4, CDAUtil.GetQuotedValue(idUser));
+                dp.AddParameter("@idUser", EDataType.Int, 4, CDAUtil.GetQuotedValue(idUser));
 
                 string query =
                     "SELECT STOREDQUERY.idStoredQuery, " +
@@ -172,10 +172,10 @@ namespace PrireNor.WFES.Query.DA
 
 					// Names are bound with a size of 26 and descriptions with a size of 250;
 					// longer text depends on how the provider handles the declared size.
-					dp.AddParameter("@sqName", EDataType.String, 26,sName);
-					dp.AddParameter("@sqDescription", EDataType.String, 250, sDescription);
-					dp.AddParameter("@idUser", EDataType.Integer, 4, idUser);
-					dp.AddParameter("@idQueryForm", EDataType.Integer, 4, idQueryForm);	
+					dp.AddParameter("@sqName", EDataType.VarChar, 26,sName);
+					dp.AddParameter("@sqDescription", EDataType.VarChar, 250, sDescription);
+					dp.AddParameter("@idUser", EDataType.Int, 4, idUser);
+					dp.AddParameter("@idQueryForm", EDataType.Int, 4, idQueryForm);	
 
 					string query = 
 						"INSERT INTO STOREDQUERY " + 
@@ -211,11 +211,11 @@ namespace PrireNor.WFES.Query.DA
 		{
 			using (IDataProvider dp = UtilServer.CreateDataProvider())
 				{
-					dp.AddParameter("@sqName", EDataType.String, 26,sName);
-					dp.AddParameter("@sqDescription", EDataType.String, 250, sDescription);
-					dp.AddParameter("@idUser", EDataType.Integer, 4, idUser);
-					dp.AddParameter("@idQueryForm", EDataType.Integer, 4, idQueryForm);
-					dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);				
+					dp.AddParameter("@sqName", EDataType.VarChar, 26,sName);
+					dp.AddParameter("@sqDescription", EDataType.VarChar, 250, sDescription);
+					dp.AddParameter("@idUser", EDataType.Int, 4, idUser);
+					dp.AddParameter("@idQueryForm", EDataType.Int, 4, idQueryForm);
+					dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);				
 
 					string query = 
 						"UPDATE STOREDQUERY SET " +
@@ -238,8 +238,8 @@ namespace PrireNor.WFES.Query.DA
                 // A size of 0 is passed for the boolean and integer parameters here, while the
                 // other methods pass 4 for integers.
                 dp.AddParameter("@sqSearchAllUsers", EDataType.Boolean, 0, bSearchAllUsers);
-                dp.AddParameter("@sqProcessState", EDataType.Integer, 0, (int)processState);
-                dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
+                dp.AddParameter("@sqProcessState", EDataType.Int, 0, (int)processState);
+                dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
 
                 string query =
                     "UPDATE STOREDQUERY SET " +
@@ -266,7 +266,7 @@ namespace PrireNor.WFES.Query.DA
 			using (IDataProvider dp = UtilServer.CreateDataProvider())
 				{
 					//First we remove all the values of the stored query
-					dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
+					dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
 
 					string queryDeleteValues = 
 						"DELETE FROM STOREDQUERYVALUE " +
@@ -278,7 +278,7 @@ namespace PrireNor.WFES.Query.DA
 
 
 					//then we remove the stored query				
-					dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
+					dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
 
 					string queryDelete=
 						" DELETE FROM STOREDQUERY " +
@@ -298,7 +298,7 @@ namespace PrireNor.WFES.Query.DA
 		{
 			using (IDataProvider dp = UtilServer.CreateDataProvider())
 				{
-					dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
+					dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
 	
 					string query = 
 						"DELETE STOREDQUERYVALUE "+  
@@ -317,7 +317,7 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dp = UtilServer.CreateDataProvider())
             {
-                dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
+                dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
 
                 string query =
                     "SELECT STOREDQUERYUSER.idUser " +                    
@@ -332,7 +332,7 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dp = UtilServer.CreateDataProvider())
             {
-                dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
+                dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
 
                 string query =
                     "SELECT STOREDQUERYGROUP.guidUserGroup " +                    
@@ -351,8 +351,8 @@ namespace PrireNor.WFES.Query.DA
             using (IDataProvider dp = UtilServer.CreateDataProvider())
             {
 
-                dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
-                dp.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+                dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
+                dp.AddParameter("@idUser", EDataType.Int, 4, idUser);
 
                 string query =
                     "INSERT INTO STOREDQUERYUSER " +
@@ -379,8 +379,8 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dp = UtilServer.CreateDataProvider())
             {
-                dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
-                dp.AddParameter("@idUser", EDataType.Integer, 4, idUser);
+                dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
+                dp.AddParameter("@idUser", EDataType.Int, 4, idUser);
 
                 string query =
                     "DELETE FROM STOREDQUERYUSER " +
@@ -395,7 +395,7 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dp = UtilServer.CreateDataProvider())
             {
-                dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
+                dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
 
                 string query =
                     "DELETE FROM STOREDQUERYUSER " +
@@ -414,8 +414,8 @@ namespace PrireNor.WFES.Query.DA
             using (IDataProvider dp = UtilServer.CreateDataProvider())
             {
 
-                dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
-                dp.AddParameter("@idGroup", EDataType.Integer, 4, idGroup);
+                dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
+                dp.AddParameter("@idGroup", EDataType.Int, 4, idGroup);
 
                 string query =
                     "INSERT INTO STOREDQUERYGROUP " +
@@ -441,7 +441,7 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dp = UtilServer.CreateDataProvider())
             {
-                dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
+                dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
                 dp.AddParameter("@idGroup", EDataType.Guid, 36, idGroup);
 
                 string query =
@@ -457,7 +457,7 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dp = UtilServer.CreateDataProvider())
             {
-                dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
+                dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
 
                 string query =
                     "DELETE FROM STOREDQUERYGROUP " +
@@ -477,7 +477,7 @@ namespace PrireNor.WFES.Query.DA
         {
             using (IDataProvider dp = UtilServer.CreateDataProvider())
             {
-                dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
+                dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
                 // A missing row makes the scalar null; Convert.ToInt32 turns that into 0, so the
                 // method returns the enum value for 0 instead of failing.
                 return (EProcessState)(Convert.ToInt32(dp.RunQueryScalar("SELECT SQPROCESSSTATE FROM STOREDQUERY WHERE idStoredQuery = ?")));

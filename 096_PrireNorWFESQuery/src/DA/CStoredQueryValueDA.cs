@@ -53,7 +53,7 @@ namespace PrireNor.WFES.Query.DA
 		{
 			using (IDataProvider dp = UtilServer.CreateDataProvider())
 				{
-					dp.AddParameter("@idStoredQueryValue", EDataType.Integer, 4, idStoredQueryValue);
+					dp.AddParameter("@idStoredQueryValue", EDataType.Int, 4, idStoredQueryValue);
 
 					string query = 
 						"SELECT STOREDQUERYVALUE.idStoredQueryValue, " +
@@ -76,7 +76,7 @@ namespace PrireNor.WFES.Query.DA
 		{
 			using (IOdsDataProvider dp = Ods.OdsDataProviderUtils.GetOdsDataProvider(EOdsType.BASE, CConfiguration.DefaultConfiguration))
 				{
-					dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
+					dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
 
 					// This uses the named marker @idStoredQuery rather than "?", and goes through
 					// the ODS provider like ExistsStoredQuery.
@@ -102,16 +102,16 @@ namespace PrireNor.WFES.Query.DA
 		{
 			using (IDataProvider dp = UtilServer.CreateDataProvider())
 				{
-					dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
-					dp.AddParameter("@idRender", EDataType.Integer, 4, idRender);
+					dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
+					dp.AddParameter("@idRender", EDataType.Int, 4, idRender);
 					// A null value is stored as DBNull; any other value is stored through
 					// ToString(), with a declared size of 50.
-					dp.AddParameter("@sqvValue", EDataType.String, 50, oValue == null, (oValue == null)?(object)System.DBNull.Value:oValue.ToString());
+					dp.AddParameter("@sqvValue", EDataType.VarChar, 50, oValue == null, (oValue == null)?(object)System.DBNull.Value:oValue.ToString());
 					// Rule ids of zero or below are flagged as null by the extra boolean argument.
-					dp.AddParameter("@idRuleforValue", EDataType.Integer, 4, idRuleForValue <= 0, idRuleForValue);
+					dp.AddParameter("@idRuleforValue", EDataType.Int, 4, idRuleForValue <= 0, idRuleForValue);
 					// The short order fields are bound with a size of 1.
-					dp.AddParameter("@sqvOutputOrder", EDataType.Short, 1, iOutputOrder);
-					dp.AddParameter("@sqvSortOrder", EDataType.Short, 1, iSortOrder);
+					dp.AddParameter("@sqvOutputOrder", EDataType.SmallInt, 1, iOutputOrder);
+					dp.AddParameter("@sqvSortOrder", EDataType.SmallInt, 1, iSortOrder);
 					dp.AddParameter("@sqvInclude", EDataType.Boolean, 1, bInclude);
 
 					string query = 
@@ -149,16 +149,16 @@ namespace PrireNor.WFES.Query.DA
 		{
 			using (IDataProvider dp = UtilServer.CreateDataProvider())
 				{
-					dp.AddParameter("@idStoredQuery", EDataType.Integer, 4, idStoredQuery);
-					dp.AddParameter("@idRender", EDataType.Integer, 4, idRender);
+					dp.AddParameter("@idStoredQuery", EDataType.Int, 4, idStoredQuery);
+					dp.AddParameter("@idRender", EDataType.Int, 4, idRender);
 					// Here an empty string is also stored as null, while AddStoredQueryValue
 					// stores an empty string as it is.
-					dp.AddParameter("@sqvValue", EDataType.String, 50, UtilCommons.IsNull(oValue) || oValue.ToString().Length <= 0, UtilCommons.IsNull(oValue) || oValue.ToString().Length <= 0 ? (object)System.DBNull.Value : oValue.ToString() );
-					dp.AddParameter("@idRuleforValue", EDataType.Integer, 4, idRuleForValue <= 0, idRuleForValue );
-					dp.AddParameter("@sqvOutputOrder", EDataType.Short, 1, iOutputOrder);
-					dp.AddParameter("@sqvSortOrder", EDataType.Short, 1, iSortOrder);
+					dp.AddParameter("@sqvValue", EDataType.VarChar, 50, UtilCommons.IsNull(oValue) || oValue.ToString().Length <= 0, UtilCommons.IsNull(oValue) || oValue.ToString().Length <= 0 ? (object)System.DBNull.Value : oValue.ToString() );
+					dp.AddParameter("@idRuleforValue", EDataType.Int, 4, idRuleForValue <= 0, idRuleForValue );
+					dp.AddParameter("@sqvOutputOrder", EDataType.SmallInt, 1, iOutputOrder);
+					dp.AddParameter("@sqvSortOrder", EDataType.SmallInt, 1, iSortOrder);
 					dp.AddParameter("@sqvInclude", EDataType.Boolean, 1, bInclude);
-					dp.AddParameter("@idStoredQueryValue", EDataType.Integer, 4, idStoredQueryValue);
+					dp.AddParameter("@idStoredQueryValue", EDataType.Int, 4, idStoredQueryValue);
 
 					// The owning query id is rewritten as well, so a value row can be moved to
 					// another stored query.
@@ -184,7 +184,7 @@ namespace PrireNor.WFES.Query.DA
 			using (IDataProvider dp = UtilServer.CreateDataProvider())
 				{
 
-					dp.AddParameter("@idStoredQueryValue", EDataType.Integer, 4, idStoredQueryValue);
+					dp.AddParameter("@idStoredQueryValue", EDataType.Int, 4, idStoredQueryValue);
 
 					string query=
 						"DELETE FROM STOREDQUERYVALUE " +

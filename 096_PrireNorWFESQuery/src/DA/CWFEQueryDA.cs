@@ -9,6 +9,7 @@ using System.Data;
 using System.Text;
 using Prirenor.Injection;
 using PrireNor.WFES.Query.DA.Ods;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Query.DA
 {
@@ -46,7 +47,7 @@ namespace PrireNor.WFES.Query.DA
                     StringBuilder SQL = new StringBuilder(" SELECT WFCLASS.idWfClass FROM WFCASE, WORKFLOW, WFCLASS WHERE WFCASE.idWorkflow = WORKFLOW.idWorkflow AND WORKFLOW.idWFClass = WFCLASS.idWfClass AND WFCASE.idCase = @idCase ");
                     SQL.Append(" UNION SELECT WFCLASS.idWfClass FROM WFCASECL, WORKFLOW, WFCLASS WHERE WFCASECL.idWorkflow = WORKFLOW.idWorkflow AND WORKFLOW.idWFClass = WFCLASS.idWfClass AND WFCASECL.idCase = @idCase ");
 
-                    dataProvider.AddParameter("@idCase", EDataType.Integer, ParameterDirection.Input, iProcId);
+                    dataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
                     object result = dataProvider.RunQueryScalar(SQL.ToString());
 
                     if (result != null && result != DBNull.Value)
@@ -84,7 +85,7 @@ namespace PrireNor.WFES.Query.DA
                     // RunQueryScalar keeps only the first.
                     SQL.Append(" UNION ALL SELECT WORKFLOW.idWorkflow FROM VWBA_WFE_WFCASECL WFCASECL, WORKFLOW, WFCLASS WHERE WFCASECL.idWorkflow = WORKFLOW.idWorkflow AND WORKFLOW.idWFClass = WFCLASS.idWfClass AND WFCASECL.idCase = @idCase ");
 
-                    dataProvider.AddParameter("@idCase", EDataType.Integer, ParameterDirection.Input, iProcId);
+                    dataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
                     object result = dataProvider.RunQueryScalar(SQL.ToString());
 
                     if (result != null && result != DBNull.Value)
@@ -117,7 +118,7 @@ namespace PrireNor.WFES.Query.DA
                     // Ordered by horizontal diagram position, so phases come back left to right as
                     // drawn.
                     SQL.Append(" AND WORKFLOW.idWorkflow = @idWorkflow ORDER BY PHASE.DiagramXPos ");
-                    dataProvider.AddParameter("@idWorkflow", EDataType.Integer, ParameterDirection.Input, iWorkflowId);
+                    dataProvider.AddParameter("@idWorkflow", EDataType.Int, 0, iWorkflowId);
                     return dataProvider.RunQuery(SQL.ToString(), "PHASE").Tables["PHASE"];
                 }
             }
@@ -145,7 +146,7 @@ namespace PrireNor.WFES.Query.DA
                     // the lane itself.
                     SQL.Append(" AND WORKFLOW.idWfClass = WFCLASS.idWfClass AND WORKFLOW.idWorkflow = @idWorkflow AND WORKFLOW.idWfClass = WFCLASS.idWfClass ORDER BY FUNCTIONALAREAPOSITION.DiagramYPos ");
 
-                    dataProvider.AddParameter("@idWorkflow", EDataType.Integer, ParameterDirection.Input, iWorkflowId);
+                    dataProvider.AddParameter("@idWorkflow", EDataType.Int, 0, iWorkflowId);
                     return dataProvider.RunQuery(SQL.ToString(), "FUNCTIONALAREA").Tables["FUNCTIONALAREA"];
                 }
             }
@@ -174,7 +175,7 @@ namespace PrireNor.WFES.Query.DA
                     // Sorting on X and then Y gives a stable left-to-right, top-to-bottom order
                     // for the diagram.
                     SQL.Append(" WHERE w.idWorkflow = @idWorkflow ORDER BY t.DiagramXPos, t.DiagramYPos ");
-                    dataProvider.AddParameter("@idWorkflow", EDataType.Integer, ParameterDirection.Input, iWorkflowId);
+                    dataProvider.AddParameter("@idWorkflow", EDataType.Int, 0, iWorkflowId);
                     return dataProvider.RunQuery(SQL.ToString(), "TASK").Tables["TASK"];
                 }
             }
@@ -200,7 +201,7 @@ namespace PrireNor.WFES.Query.DA
                     StringBuilder SQL = new StringBuilder(" SELECT TRANSITION.* FROM WFCLASS, WORKFLOW, TRANSITION WHERE WFCLASS.idWfClass = WORKFLOW.idWfClass ");
                     SQL.Append(" AND WORKFLOW.idWorkflow = TRANSITION.idWorkflow AND WORKFLOW.idWorkflow = @idWorkflow ");
 
-                    dataProvider.AddParameter("@idWorkflow", EDataType.Integer, ParameterDirection.Input, iWorkflowId);
+                    dataProvider.AddParameter("@idWorkflow", EDataType.Int, 0, iWorkflowId);
                     return dataProvider.RunQuery(SQL.ToString(), "TRANSITION").Tables["TRANSITION"];
                 }
             }
@@ -221,7 +222,7 @@ namespace PrireNor.WFES.Query.DA
             {
                 using (IOdsDataProvider dataProvider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.PrireNorDb, CConfiguration.DefaultConfiguration))
                 {
-                    dataProvider.AddParameter("@iTransitionId", EDataType.Integer, ParameterDirection.Input, iTransitionId);
+                    dataProvider.AddParameter("@iTransitionId", EDataType.Int, 0, iTransitionId);
                     // DiagramOrder fixes the sequence of bend points along the transition line, so
                     // the path is drawn in the right order.
                     return dataProvider.RunQuery(" SELECT TRANSITIONDIAGRAM.* FROM TRANSITIONDIAGRAM WHERE TRANSITIONDIAGRAM.idTransition = @iTransitionId ORDER BY DiagramOrder ", "NODES").Tables["NODES"];
@@ -250,7 +251,7 @@ namespace PrireNor.WFES.Query.DA
                     SQL.Append(" FROM WORKFLOW, WFCLASS WHERE WORKFLOW.idWFClass = WFCLASS.idWFClass ");
                     SQL.Append(" AND WORKFLOW.idWorkflow = @iWorkflowId ");
 
-                    dataProvider.AddParameter("@iWorkflowId", EDataType.Integer, ParameterDirection.Input, iWorkflowId);
+                    dataProvider.AddParameter("@iWorkflowId", EDataType.Int, 0, iWorkflowId);
                     return dataProvider.RunQuery(SQL.ToString(), "WFCLASS").Tables["WFCLASS"];
                 }
             }
@@ -305,7 +306,7 @@ namespace PrireNor.WFES.Query.DA
             {
                 using (IOdsDataProvider dataProvider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.PrireNorDb, CConfiguration.DefaultConfiguration))
                 {
-                    dataProvider.AddParameter("@idCase", EDataType.Integer, ParameterDirection.Input, iCaseId);
+                    dataProvider.AddParameter("@idCase", EDataType.Int, 0, iCaseId);
                     // Reads the open work-item view only. Closed items are read by
                     // getFinalActivities and getClosedTasks.
                     return dataProvider.RunQuery(" SELECT WORKITEM.* FROM VWBA_WFE_WORKITEM WORKITEM WHERE WORKITEM.idCase = @idCase ", "WORKITEM").Tables["WORKITEM"];
@@ -332,7 +333,7 @@ namespace PrireNor.WFES.Query.DA
                     // Only closed work items whose task type is 6 or 17 are returned.
                     SQL.Append(" INNER JOIN TASKTYPE TT ON TT.idTaskType = T.idTaskType WHERE WICL.idcase = @iCaseId AND TT.idTaskType IN (6, 17)");
 
-                    dataProvider.AddParameter("@iCaseId", EDataType.Integer, ParameterDirection.Input, iCaseId);
+                    dataProvider.AddParameter("@iCaseId", EDataType.Int, 0, iCaseId);
                     return dataProvider.RunQuery(SQL.ToString(), "WORKITEM").Tables["WORKITEM"];
                 }
             }
@@ -353,7 +354,7 @@ namespace PrireNor.WFES.Query.DA
             {
                 using (IOdsDataProvider dataProvider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.PrireNorDb, CConfiguration.DefaultConfiguration))
                 {
-                    dataProvider.AddParameter("@idcase", EDataType.Integer, ParameterDirection.Input, iCaseId);
+                    dataProvider.AddParameter("@idcase", EDataType.Int, 0, iCaseId);
                     // Ordered by entry date, so the ids follow the order in which the tasks were
                     // entered. A task entered more than once appears once per closed work item.
                     return dataProvider.RunQuery(" SELECT WICL.idTask FROM VWBA_WFE_WORKITEMCL WICL INNER JOIN TASK T ON T.idTask = WICL.idTask WHERE WICL.idcase = @idcase ORDER BY WICL.wiEntryDate", "WORKITEM").Tables["WORKITEM"];
@@ -397,7 +398,7 @@ namespace PrireNor.WFES.Query.DA
 
                     // Work-item ids are 64-bit, so the parameter is BigInteger, unlike the Integer
                     // case ids.
-                    dataProvider.AddParameter("@idWorkitem", EDataType.BigInteger, ParameterDirection.Input, idWorkitem);
+                    dataProvider.AddParameter("@idWorkitem", EDataType.BigInt, 0, idWorkitem);
                     return dataProvider.RunQuery(SQL.ToString(), "ASSIGNEE").Tables["ASSIGNEE"];
                 }
             }
@@ -428,8 +429,8 @@ namespace PrireNor.WFES.Query.DA
                     // started from that task are returned.
                     SQL.Append(" LEFT JOIN TASK t on t.idTask = CASES.idParentTask LEFT JOIN WFUSER u on u.idUser = idCreatorUser WHERE CASES.idParentCase = @iParentCaseId AND CASES.idParentTask = @iParentTaskId ");
 
-                    dataProvider.AddParameter("@iParentCaseId", EDataType.Integer, ParameterDirection.Input, iParentCaseId);
-                    dataProvider.AddParameter("@iParentTaskId", EDataType.Integer, ParameterDirection.Input, iParentTaskId);
+                    dataProvider.AddParameter("@iParentCaseId", EDataType.Int, 0, iParentCaseId);
+                    dataProvider.AddParameter("@iParentTaskId", EDataType.Int, 0, iParentTaskId);
 
                     return dataProvider.RunQuery(SQL.ToString(), "PROCESS").Tables["PROCESS"];
                 }
@@ -458,7 +459,7 @@ namespace PrireNor.WFES.Query.DA
                     // appear twice.
                     SQL.Append(" LEFT JOIN WFUSER u on u.idUser = idCreatorUser WHERE CASES.idCase = @iCaseId ");
 
-                    dataProvider.AddParameter("@iCaseId", EDataType.Integer, ParameterDirection.Input, iCaseId);
+                    dataProvider.AddParameter("@iCaseId", EDataType.Int, 0, iCaseId);
                     return dataProvider.RunQuery(SQL.ToString(), "PROCESS").Tables["PROCESS"];
                 }
             }
@@ -484,7 +485,7 @@ namespace PrireNor.WFES.Query.DA
                     SQL.Append(" SELECT T.tskDisplayName, W.idWfClass, W.idWorkflow, WF.wfClsDisplayName FROM TASK T INNER JOIN WORKFLOW W ON T.idSubWorkflow = W.idWorkflow ");
                     SQL.Append(" INNER JOIN WFCLASS WF ON WF.idWfClass = W.idWfClass WHERE T.idTask = @idTask");
 
-                    dataProvider.AddParameter("@idTask", EDataType.Integer, ParameterDirection.Input, iParentTaskId);
+                    dataProvider.AddParameter("@idTask", EDataType.Int, 0, iParentTaskId);
                     // Taken by index 0 rather than by name. The row is empty when the task has no
                     // subworkflow, because of the inner join on idSubWorkflow.
                     DataTable parentQuery = dataProvider.RunQuery(SQL.ToString(), "TASK").Tables[0];
@@ -499,7 +500,7 @@ namespace PrireNor.WFES.Query.DA
                     SQL.Append(" SELECT CASES.idCase, CASES.radNumber, CASES.idCaseState, -1 as idParentCase, -1 as idParentTask,  'xxxxx' as tskDisplayName, -1 as idWfClass, -1 as idWorkflow, 'xxxxx' as wfClsDisplayName, u.userName, u.fullName, CASES.casCreationDate ");
                     SQL.Append(" FROM (SELECT * FROM WFCASE UNION ALL SELECT * FROM WFCASECL) CASES LEFT JOIN WFUSER u on u.idUser = idCreatorUser WHERE CASES.idCase = @iCaseId ");
 
-                    dataProvider.AddParameter("@iCaseId", EDataType.Integer, ParameterDirection.Input, iCaseId);
+                    dataProvider.AddParameter("@iCaseId", EDataType.Int, 0, iCaseId);
                     DataTable process = dataProvider.RunQuery(SQL.ToString(), "PROCESS").Tables["PROCESS"];
 
                     // If result exists, update fields needed, so transition can detect it is a subprocess from a parent        

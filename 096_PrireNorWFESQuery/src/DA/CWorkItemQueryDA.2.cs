@@ -5,27 +5,10 @@ using System.Data;
 using System.Linq;
 using PrireNor.Authentication;
 using PrireNor.Defs;
-using PrireNor.DefsExceptions;
 using PrireNor.Globalization;
-using PrireNor.Security;
-using PrireNor.UserException;
 using PrireNor.Web.Interfaces;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
-using PrireNor.Web.Interfaces.Setup;
-using PrireNor.Web.Interfaces.WFEngine.DA;
-using PrireNor.Web.Interfaces.WFEngine.Model;
-using PrireNor.Web.Interfaces.WFEngine.WFQueryService2;
-using PrireNor.Web.Interfaces.WFEngineManager.Exceptions;
-using PrireNor.Web.Interfaces.WorkflowRoute.Model;
 using PrireNor.WFES;
-using PrireNor.WFES.appCode;
-using PrireNor.WFES.appCode.DAO_WFEngine;
-using PrireNor.Workflow;
-using Prirenor.Context;
-using Prirenor.UtilCommon.Extensions;
-using Prirenor.UtilCommon.Extensions.Strings;
-using Prirenor.UtilCommon.Helpers;
-using Prirenor.UtilCommon.Types;
 using Prirenor.Interfaces;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
@@ -176,13 +159,13 @@ namespace PrireNor.WFES.Query.DA
                 m_sbClosedCasesWhere.AppendFormat(sOrganizationsExpression, "WFCASECL");
             }
 
-            EAddToClauses addClosedConditions = EAddToClauses.O_And_C;
+            EAddToClauses addClosedConditions = EAddToClauses.Both;
             if (bOpenCases && bClosedCases)
-                addClosedConditions = EAddToClauses.O_And_C;
+                addClosedConditions = EAddToClauses.Both;
             else if (bOpenCases && !bClosedCases)
-                addClosedConditions = EAddToClauses.O_Only;
+                addClosedConditions = EAddToClauses.Open;
             else
-                addClosedConditions = EAddToClauses.C_Only;
+                addClosedConditions = EAddToClauses.Closed;
             
 
             string sWFCASEUSERTableName, sAPPATTRIBUTEVALUEAssigneePosTableName, sAPPATTRIBUTEVALUEAssigneeLocTableName,
@@ -206,8 +189,8 @@ namespace PrireNor.WFES.Query.DA
             // Add join for application Id
             if (NeedsJoin(idApp))
             {
-                AddJoinClause(CatInfoTable, "idCategory", "WFCLASS", "idCategory", false, EAddToClauses.O_And_C);
-                AddJoinClause("APPLICATION", "idApplication", CatInfoTable, "idApplication", false, EAddToClauses.O_And_C);
+                AddJoinClause(CatInfoTable, "idCategory", "WFCLASS", "idCategory", false, EAddToClauses.Both);
+                AddJoinClause("APPLICATION", "idApplication", CatInfoTable, "idApplication", false, EAddToClauses.Both);
             }
 
             if (bJoinOnWorkitem && (NeedsJoin(ETaskState) || NeedsJoin(ExpiryDate) || NeedsJoin(ExtendedExpiryDate)
@@ -219,9 +202,9 @@ namespace PrireNor.WFES.Query.DA
                 || NeedsJoinWhenCasesQuery(idWorkitem) || NeedsJoinWhenCasesQuery(idTaskDisplay)
                 || NeedsJoin(wiEstimatedSolutionDate))
             {
-                AddJoinClause("VWBA_WFE_WORKITEM", "idCase", PVTableToken, "idCase", true, EAddToClauses.O_Only);
-                AddJoinClause("TASK", "idTask", "VWBA_WFE_WORKITEM", "idTask", false, EAddToClauses.O_Only);
-                AddJoinClause("BAACTIVITY", "guidActivity", "VWBA_WFE_WORKITEM", "guidActivity", false, EAddToClauses.O_Only);
+                AddJoinClause("VWBA_WFE_WORKITEM", "idCase", PVTableToken, "idCase", true, EAddToClauses.Open);
+                AddJoinClause("TASK", "idTask", "VWBA_WFE_WORKITEM", "idTask", false, EAddToClauses.Open);
+                AddJoinClause("BAACTIVITY", "guidActivity", "VWBA_WFE_WORKITEM", "guidActivity", false, EAddToClauses.Open);
 
                 // Add new query param for have all plan activity configurations eg: queue, creator workbasket
                 var planQueryParam = new CQueryParam
@@ -229,7 +212,7 @@ namespace PrireNor.WFES.Query.DA
                     DisplayAttrib = "activityPlanName",
                     OutputOrder = 0
                 };
-                AddSelectConditionClauses(openRedirector, planQueryParam, "VWBA_WFE_WORKITEM", EAddToClauses.O_Only, true);
+                AddSelectConditionClauses(openRedirector, planQueryParam, "VWBA_WFE_WORKITEM", EAddToClauses.Open, true);
 
                 //Add new query param for env. evaluation asociate the workitem
                 var evalQueryParam = new CQueryParam
@@ -237,15 +220,15 @@ namespace PrireNor.WFES.Query.DA
                     DisplayAttrib = "guidActivityPlan",
                     OutputOrder = 0
                 };
-                AddSelectConditionClauses(openRedirector, evalQueryParam, "VWBA_WFE_WORKITEM", EAddToClauses.O_Only, true);
+                AddSelectConditionClauses(openRedirector, evalQueryParam, "VWBA_WFE_WORKITEM", EAddToClauses.Open, true);
 
                 if (idWorkitem != null)
                 {
-                    AddSelectConditionClauses(openRedirector, idWorkitem, "VWBA_WFE_WORKITEM", EAddToClauses.O_Only, true);
+                    AddSelectConditionClauses(openRedirector, idWorkitem, "VWBA_WFE_WORKITEM", EAddToClauses.Open, true);
                 }
                 if (idTaskDisplay != null)
                 {
-                    AddSelectConditionClauses(openRedirector, idTaskDisplay, "TASK", EAddToClauses.O_Only, true);
+                    AddSelectConditionClauses(openRedirector, idTaskDisplay, "TASK", EAddToClauses.Open, true);
                 }
 
                 m_sbOpenWhere.Append(GetManualTaskClause(bJoinOnAssignees && !NeedsJoin(idPrevAssigned), bGetEventsAsTasks, queryType == EQuerySearchType.Cases));
@@ -260,8 +243,8 @@ namespace PrireNor.WFES.Query.DA
                                   || UserSkill.Count > 0 || UserLocations.Count > 0 ||
                                   m_sUserIDsExpression.Length > 0;
 
-                AddJoinClause("VWBA_WFE_CURRENTASSIGNEE", "idWorkItem", "VWBA_WFE_WORKITEM", "idWorkItem", bInnerJoin, EAddToClauses.O_Only);
-                sWFCASEUSERTableName = AddJoinClause("WFUSER", "idUser", "VWBA_WFE_CURRENTASSIGNEE", "idUser", bInnerJoin, EAddToClauses.O_Only);
+                AddJoinClause("VWBA_WFE_CURRENTASSIGNEE", "idWorkItem", "VWBA_WFE_WORKITEM", "idWorkItem", bInnerJoin, EAddToClauses.Open);
+                sWFCASEUSERTableName = AddJoinClause("WFUSER", "idUser", "VWBA_WFE_CURRENTASSIGNEE", "idUser", bInnerJoin, EAddToClauses.Open);
             }
 
 
@@ -269,19 +252,19 @@ namespace PrireNor.WFES.Query.DA
             if (NeedsJoin(idCreator) || NeedsJoin(CreatorLoginName) || NeedsJoin(CreatorFullName)
                 || NeedsJoin(CreatorPosition))
             {
-                sWFUSERCreatorTableName = AddJoinClause("WFUSER", "idUser", PVTableToken, "idCreatorUser", true, EAddToClauses.O_And_C);
+                sWFUSERCreatorTableName = AddJoinClause("WFUSER", "idUser", PVTableToken, "idCreatorUser", true, EAddToClauses.Both);
             }
             if (NeedsJoin(CreatorPosition))
             {
-                AddJoinClause("USERPOSITION", "idUser", sWFUSERCreatorTableName, "idUser", false, EAddToClauses.O_And_C);
-                sAPPATTRIBUTEVALUECreatorPosTableName = AddJoinClause("ORGPOSITION", "idPosition", "USERPOSITION", "idPosition", false, EAddToClauses.O_And_C);
+                AddJoinClause("USERPOSITION", "idUser", sWFUSERCreatorTableName, "idUser", false, EAddToClauses.Both);
+                sAPPATTRIBUTEVALUECreatorPosTableName = AddJoinClause("ORGPOSITION", "idPosition", "USERPOSITION", "idPosition", false, EAddToClauses.Both);
             }
 
             // Add joins clauses for assignees
             if (NeedsJoin(UserPosition))
             {
-                AddJoinClause("USERPOSITION", "idUser", sWFCASEUSERTableName, "idUser", false, EAddToClauses.O_Only);
-                sAPPATTRIBUTEVALUEAssigneePosTableName = AddJoinClause("ORGPOSITION", "idPosition", "USERPOSITION", "idPosition", false, EAddToClauses.O_Only);
+                AddJoinClause("USERPOSITION", "idUser", sWFCASEUSERTableName, "idUser", false, EAddToClauses.Open);
+                sAPPATTRIBUTEVALUEAssigneePosTableName = AddJoinClause("ORGPOSITION", "idPosition", "USERPOSITION", "idPosition", false, EAddToClauses.Open);
             }
 
             // Needed for securing use cases using the User Roles and Skills filters
@@ -289,17 +272,17 @@ namespace PrireNor.WFES.Query.DA
 
             if (NeedsJoin(UserRole))
             {
-                AddJoinClause("USERROLE", "idUser", sWFCASEUSERTableName, "idUser", false, EAddToClauses.O_Only);
-                sROLE_RoleTableName = AddJoinClause("ROLE", "idRole", "USERROLE", "idRole", false, EAddToClauses.O_Only);
+                AddJoinClause("USERROLE", "idUser", sWFCASEUSERTableName, "idUser", false, EAddToClauses.Open);
+                sROLE_RoleTableName = AddJoinClause("ROLE", "idRole", "USERROLE", "idRole", false, EAddToClauses.Open);
                 sSecurityFilterClause = " (" + GetORClause(UserRole,
                     string.Format("{0}.{1}", sROLE_RoleTableName, UserRole.AttributePath));
                 bAddedAnyRoleClause = true;
             }
             if (NeedsJoin(UserSkill))
             {
-                AddJoinClause("USERSKILL", "idUser", sWFCASEUSERTableName, "idUser", false, EAddToClauses.O_Only);
+                AddJoinClause("USERSKILL", "idUser", sWFCASEUSERTableName, "idUser", false, EAddToClauses.Open);
                 sSKILL_SkillTableName = AddJoinClause("SKILL", "idSkill", "USERSKILL", "idSkill", false,
-                                                      EAddToClauses.O_Only);
+                                                      EAddToClauses.Open);
 
                 if (!bAddedAnyRoleClause)
                 {
@@ -319,7 +302,7 @@ namespace PrireNor.WFES.Query.DA
             {
                 sWFUSER_LocationTableName = AddJoinClause("LOCATION", "idLocation",
                                                           sWFCASEUSERTableName, "idLocation", false,
-                                                          EAddToClauses.O_Only);
+                                                          EAddToClauses.Open);
 
                 if (!bAddedAnyRoleClause)
                 {
@@ -353,7 +336,7 @@ namespace PrireNor.WFES.Query.DA
                 {
                     AddJoinClause("VWBA_WFE_WORKITEMCL", "idCase", PVTableToken, "idCase", true,
                         m_sUserIDsExpression.Length > 0 || NeedsJoin(idPrevAssigned) || NeedsJoin(PrevAssignedLoginName)
-                        || NeedsJoin(PrevAssignedFullName) || NeedsJoin(PrevAssignedPosition) ? addClosedConditions : EAddToClauses.O_And_C);
+                        || NeedsJoin(PrevAssignedFullName) || NeedsJoin(PrevAssignedPosition) ? addClosedConditions : EAddToClauses.Both);
                 }
 
                 if (m_sUserIDsExpression.Length > 0 || NeedsJoin(idPrevAssigned) || NeedsJoin(PrevAssignedLoginName)
@@ -378,7 +361,7 @@ namespace PrireNor.WFES.Query.DA
                         m_sUserIDsExpression.Length > 0 || NeedsJoin(idPrevAssigned)
                         || NeedsJoin(PrevAssignedLoginName)
                         || NeedsJoin(PrevAssignedFullName) || NeedsJoin(PrevAssignedPosition)
-                            ? addClosedConditions : EAddToClauses.O_And_C);
+                            ? addClosedConditions : EAddToClauses.Both);
                 }
 
                 if (NeedsJoin(idPrevAssigned) || NeedsJoin(PrevAssignedLoginName)
@@ -399,42 +382,42 @@ namespace PrireNor.WFES.Query.DA
             if (NeedsJoin(UserLocation))
             {
                 sAPPATTRIBUTEVALUEAssigneeLocTableName = AddJoinClause("LOCATION", "idLocation",
-                                                                       sWFCASEUSERTableName, "idLocation", false, EAddToClauses.O_Only);
+                                                                       sWFCASEUSERTableName, "idLocation", false, EAddToClauses.Open);
             }
 
             if (m_sUserIDsExpression.Length > 0)
             {
-                AddJoinClause(UserIDsTempTable, "idUser", sWFCASEUSERTableName, "idUser", true, EAddToClauses.O_Only);
-                AddJoinClause(UserIDsTempTable, "idUser", "WISTATELOG", "idUser", true, EAddToClauses.C_Only);
+                AddJoinClause(UserIDsTempTable, "idUser", sWFCASEUSERTableName, "idUser", true, EAddToClauses.Open);
+                AddJoinClause(UserIDsTempTable, "idUser", "WISTATELOG", "idUser", true, EAddToClauses.Closed);
                 idUser.Clear();
                 idPrevAssigned.Clear();
             }
 
             // Add where clauses for the select parameters
             // First of all, we need to ensure that we don't join tables that are not needed (i.e. the one that the parameter is in the same as the parameter)
-            AddSelectConditionClauses(openRedirector, CaseClosed, PVTableToken, EAddToClauses.O_And_C, false);
-            AddSelectConditionClauses(openRedirector, CaseState, PVTableToken, EAddToClauses.O_And_C, false);
+            AddSelectConditionClauses(openRedirector, CaseClosed, PVTableToken, EAddToClauses.Both, false);
+            AddSelectConditionClauses(openRedirector, CaseState, PVTableToken, EAddToClauses.Both, false);
 
-            AddSelectConditionClauses(openRedirector, idCase, PVTableToken, EAddToClauses.O_And_C, false);
-            AddSelectConditionClauses(openRedirector, CaseGUID, PVTableToken, EAddToClauses.O_And_C, false);
-            AddSelectConditionClauses(openRedirector, RadNumber, PVTableToken, EAddToClauses.O_And_C, false);
-            AddSelectConditionClauses(openRedirector, Amount, PVTableToken, EAddToClauses.O_And_C, false);
-            AddSelectConditionClauses(openRedirector, CasePath, PVTableToken, EAddToClauses.O_And_C, false);
+            AddSelectConditionClauses(openRedirector, idCase, PVTableToken, EAddToClauses.Both, false);
+            AddSelectConditionClauses(openRedirector, CaseGUID, PVTableToken, EAddToClauses.Both, false);
+            AddSelectConditionClauses(openRedirector, RadNumber, PVTableToken, EAddToClauses.Both, false);
+            AddSelectConditionClauses(openRedirector, Amount, PVTableToken, EAddToClauses.Both, false);
+            AddSelectConditionClauses(openRedirector, CasePath, PVTableToken, EAddToClauses.Both, false);
 
-            AddSelectConditionClauses(openRedirector, idWorkflow, PVTableToken, EAddToClauses.O_And_C, false);
+            AddSelectConditionClauses(openRedirector, idWorkflow, PVTableToken, EAddToClauses.Both, false);
 
-            AddSelectConditionClauses(openRedirector, AncestorPath, PVTableToken, EAddToClauses.O_And_C, false);
+            AddSelectConditionClauses(openRedirector, AncestorPath, PVTableToken, EAddToClauses.Both, false);
 
-            AddSelectConditionClauses(openRedirector, idApp, "APPLICATION", EAddToClauses.O_And_C, false);
-            AddSelectConditionClauses(openRedirector, appName, "APPLICATION", EAddToClauses.O_And_C, false);
-            AddSelectConditionClauses(openRedirector, idWFClass, "WFCLASS", EAddToClauses.O_And_C, false);
+            AddSelectConditionClauses(openRedirector, idApp, "APPLICATION", EAddToClauses.Both, false);
+            AddSelectConditionClauses(openRedirector, appName, "APPLICATION", EAddToClauses.Both, false);
+            AddSelectConditionClauses(openRedirector, idWFClass, "WFCLASS", EAddToClauses.Both, false);
 
-            AddSelectConditionClauses(openRedirector, RadDate, PVTableToken, EAddToClauses.O_And_C, false);
-            AddSelectConditionClauses(openRedirector, SolutionDate, PVTableToken, EAddToClauses.O_And_C, false);
+            AddSelectConditionClauses(openRedirector, RadDate, PVTableToken, EAddToClauses.Both, false);
+            AddSelectConditionClauses(openRedirector, SolutionDate, PVTableToken, EAddToClauses.Both, false);
 
-            AddSelectConditionClauses(openRedirector, guidWFClass, "WFCLASS", EAddToClauses.O_And_C, false);
-            AddSelectConditionClauses(openRedirector, wfClsName, "WFCLASS", EAddToClauses.O_And_C, false);
-            AddSelectConditionClauses(openRedirector, wfClsDisplayName, "WFCLASS", EAddToClauses.O_And_C, false);
+            AddSelectConditionClauses(openRedirector, guidWFClass, "WFCLASS", EAddToClauses.Both, false);
+            AddSelectConditionClauses(openRedirector, wfClsName, "WFCLASS", EAddToClauses.Both, false);
+            AddSelectConditionClauses(openRedirector, wfClsDisplayName, "WFCLASS", EAddToClauses.Both, false);
 
             CQueryParam planName = new CQueryParam
             {
@@ -444,7 +427,7 @@ namespace PrireNor.WFES.Query.DA
                 DataType = EDataType.Text
             };
 
-            AddSelectConditionClauses(openRedirector, planName, "WFCASE", EAddToClauses.O_And_C, false);
+            AddSelectConditionClauses(openRedirector, planName, "WFCASE", EAddToClauses.Both, false);
 
             CQueryParam planId = new CQueryParam
             {
@@ -454,49 +437,49 @@ namespace PrireNor.WFES.Query.DA
                 DataType = EDataType.Text
             };
 
-            AddSelectConditionClauses(openRedirector, planId, "WFCASE", EAddToClauses.O_And_C, false);
+            AddSelectConditionClauses(openRedirector, planId, "WFCASE", EAddToClauses.Both, false);
 
             AddTaskStateClause(openRedirector, ETaskState, "VWBA_WFE_WORKITEM");
 
-            AddSelectConditionClauses(openRedirector, ExpiryDate, "VWBA_WFE_WORKITEM", EAddToClauses.O_Only, true);
-            AddSelectConditionClauses(openRedirector, ExtendedExpiryDate, "VWBA_WFE_WORKITEM", EAddToClauses.O_Only, true);
-            AddSelectConditionClauses(openRedirector, TaskCreationDate, "VWBA_WFE_WORKITEM", EAddToClauses.O_Only, true);
-            AddSelectConditionClauses(openRedirector, wiEstimatedSolutionDate, "VWBA_WFE_WORKITEM", EAddToClauses.O_Only, true);
+            AddSelectConditionClauses(openRedirector, ExpiryDate, "VWBA_WFE_WORKITEM", EAddToClauses.Open, true);
+            AddSelectConditionClauses(openRedirector, ExtendedExpiryDate, "VWBA_WFE_WORKITEM", EAddToClauses.Open, true);
+            AddSelectConditionClauses(openRedirector, TaskCreationDate, "VWBA_WFE_WORKITEM", EAddToClauses.Open, true);
+            AddSelectConditionClauses(openRedirector, wiEstimatedSolutionDate, "VWBA_WFE_WORKITEM", EAddToClauses.Open, true);
 
-            AddSelectConditionClauses(openRedirector, idTask, "TASK", EAddToClauses.O_Only, true);
+            AddSelectConditionClauses(openRedirector, idTask, "TASK", EAddToClauses.Open, true);
 
             if (CSettingsFactory.GetBoolean("DelegatesByProcess", false))
             {
                 if (idUserDelegates.Values.Count > 0)
                     AddSelectDelegatesClauses(openRedirector);
                 else
-                    AddSelectConditionClauses(openRedirector, idUser, sWFCASEUSERTableName, EAddToClauses.O_Only, true);
+                    AddSelectConditionClauses(openRedirector, idUser, sWFCASEUSERTableName, EAddToClauses.Open, true);
             }
             else
             {
                 // if not, we keep the old behavior
                 idUser.Values.AddRange(idUserDelegates.Values);
-                AddSelectConditionClauses(openRedirector, idUser, sWFCASEUSERTableName, EAddToClauses.O_Only, true);
+                AddSelectConditionClauses(openRedirector, idUser, sWFCASEUSERTableName, EAddToClauses.Open, true);
             }
 
-            AddLoginLikeClause(UserLoginName, sWFCASEUSERTableName, EAddToClauses.O_Only, queryType != EQuerySearchType.Workitems);
-            AddSelectConditionClauses(openRedirector, UserFullName, sWFCASEUSERTableName, EAddToClauses.O_Only, true);
-            AddSelectConditionClauses(openRedirector, UserPosition, sAPPATTRIBUTEVALUEAssigneePosTableName, EAddToClauses.O_Only, true);
-            AddSelectConditionClauses(openRedirector, UserLocation, sAPPATTRIBUTEVALUEAssigneeLocTableName, EAddToClauses.O_Only, true);
+            AddLoginLikeClause(UserLoginName, sWFCASEUSERTableName, EAddToClauses.Open, queryType != EQuerySearchType.Workitems);
+            AddSelectConditionClauses(openRedirector, UserFullName, sWFCASEUSERTableName, EAddToClauses.Open, true);
+            AddSelectConditionClauses(openRedirector, UserPosition, sAPPATTRIBUTEVALUEAssigneePosTableName, EAddToClauses.Open, true);
+            AddSelectConditionClauses(openRedirector, UserLocation, sAPPATTRIBUTEVALUEAssigneeLocTableName, EAddToClauses.Open, true);
 
-            AddSelectConditionClauses(openRedirector, guidTask, "TASK", EAddToClauses.O_Only, true);
+            AddSelectConditionClauses(openRedirector, guidTask, "TASK", EAddToClauses.Open, true);
 
-            AddSelectConditionClauses(openRedirector, idCreator, sWFUSERCreatorTableName, EAddToClauses.O_And_C, false);
-            AddLoginLikeClause(CreatorLoginName, sWFUSERCreatorTableName, EAddToClauses.O_And_C, false);
-            AddSelectConditionClauses(openRedirector, CreatorFullName, sWFUSERCreatorTableName, EAddToClauses.O_And_C, false);
-            AddSelectConditionClauses(openRedirector, CreatorPosition, sAPPATTRIBUTEVALUECreatorPosTableName, EAddToClauses.O_And_C, false);
+            AddSelectConditionClauses(openRedirector, idCreator, sWFUSERCreatorTableName, EAddToClauses.Both, false);
+            AddLoginLikeClause(CreatorLoginName, sWFUSERCreatorTableName, EAddToClauses.Both, false);
+            AddSelectConditionClauses(openRedirector, CreatorFullName, sWFUSERCreatorTableName, EAddToClauses.Both, false);
+            AddSelectConditionClauses(openRedirector, CreatorPosition, sAPPATTRIBUTEVALUECreatorPosTableName, EAddToClauses.Both, false);
 
             // any filter or rule to apply for Global State
             if (adRiskLambdaMin != null)
                 AddSelectConditionClauses(openRedirector, adRiskLambdaMin, "WORKFLOW", addClosedConditions, false);
 
-            AddSelectConditionClauses(openRedirector, idPrevTask, "VWBA_WFE_WORKITEMCL", EAddToClauses.O_And_C, false);
-            AddSelectConditionClauses(openRedirector, wiSolutionDate, "VWBA_WFE_WORKITEMCL", EAddToClauses.O_And_C, false);
+            AddSelectConditionClauses(openRedirector, idPrevTask, "VWBA_WFE_WORKITEMCL", EAddToClauses.Both, false);
+            AddSelectConditionClauses(openRedirector, wiSolutionDate, "VWBA_WFE_WORKITEMCL", EAddToClauses.Both, false);
 
             AddPrevAssignedClause(openRedirector, idPrevAssigned, sWFUSERAssigned2TableName, "VWBA_WFE_CURRENTASSIGNEE", addClosedConditions);
             AddLoginLikeClause(PrevAssignedLoginName, sWFUSERAssigned2TableName, addClosedConditions, false);
@@ -508,12 +491,12 @@ namespace PrireNor.WFES.Query.DA
                 DisplayAttrib = "guidAdhocTask"
             };
 
-            AddSelectConditionClauses(openRedirector, adhocTaskParam, "VWBA_WFE_WORKITEM", EAddToClauses.O_And_C, true);
+            AddSelectConditionClauses(openRedirector, adhocTaskParam, "VWBA_WFE_WORKITEM", EAddToClauses.Both, true);
 
             AddSelectConditionClauses(
-                openRedirector, liveProcessGuid, "WFCASE", EAddToClauses.O_Only, false);
+                openRedirector, liveProcessGuid, "WFCASE", EAddToClauses.Open, false);
             AddSelectConditionClauses(
-                openRedirector, liveProcessGuid, "WFCASECL", EAddToClauses.C_Only, false);
+                openRedirector, liveProcessGuid, "WFCASECL", EAddToClauses.Closed, false);
 
             var parentCaseParam = new CQueryParam
             {
@@ -521,9 +504,9 @@ namespace PrireNor.WFES.Query.DA
             };
 
             AddSelectConditionClauses(
-                openRedirector, parentCaseParam, "WFCASE", EAddToClauses.O_Only, false);
+                openRedirector, parentCaseParam, "WFCASE", EAddToClauses.Open, false);
             AddSelectConditionClauses(
-                openRedirector, parentCaseParam, "WFCASECL", EAddToClauses.C_Only, false);
+                openRedirector, parentCaseParam, "WFCASECL", EAddToClauses.Closed, false);
 
             // Add categories
             if (NeedsJoin(idCategory))

@@ -12,22 +12,14 @@ using PrireNor.WFES.Query.DA;
 using PrireNor.Web.Interfaces.QueryEngine;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 using PrireNor.WFES.Util;
-using PrireNor.WFES.Query.Entities;
-using PrireNor.WFES.Administration;
 
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using Prirenor.DA.Defs;
 using PrireNor.EntityManager.EntityFacade;
 using Prirenor.Injection;
-using PrireNor.Expression;
-using PrireNor.Expression.Nodes;
+using Prirenor.Expression;
 using System.Configuration;
-using PrireNor.Query.Filter.WQE.Managers;
-using PrireNor.QueryAdmin.QueryFilter.WQE.Managers;
-using PrireNor.QueryAdmin.QueryFilter.Managers;
-using PrireNor.Web.Interfaces.QueryEngine.Enums;
-using PrireNor.Security.ApplicationAuthentication;
-using PrireNor.Security.DataProtect;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Query.DA
 {
@@ -678,11 +670,11 @@ namespace PrireNor.WFES.Query.DA
 		protected virtual string GetCurrentCasesClause(bool bCasesForCurrentUser)
 		{
 			// Only rows with a case number are included. When restricted to the current user's
-			// cases, only the New, Execute and Suspended states are kept. The clause ends in " AND
+			// cases, only the Initiated, Running and Suspended states are kept. The clause ends in " AND
 			// ", so the caller must append a closing condition.
 			return "WFCASE.hasCaseNumber = 1 AND " + 
 				   (bCasesForCurrentUser?
-						String.Format("WFCASE.idCaseState IN ({0},{1},{2}) AND ", (int) ECaseState.New, (int) ECaseState.Execute, (int) ECaseState.Suspended)
+						String.Format("WFCASE.idCaseState IN ({0},{1},{2}) AND ", (int) EProcessState.Initiated, (int) EProcessState.Running, (int) EProcessState.Suspended)
 					:"");
 		}
 
@@ -742,14 +734,14 @@ namespace PrireNor.WFES.Query.DA
 				// A missing setting is not "1", so asynchronous work items are shown by default.
 				if (ConfigurationManager.AppSettings["HideAsynchWorkitems"] != "1")
 				{
-					strWfTypes = (int)ETaskType.ATTTask + "," + (int)ETaskType.DecRouting + "," +
-									 (int)ETaskType.EscalationTask + "," + (int)ETaskType.UserTask + "," +
-									 (int)ETaskType.InterNode + "," + (int)ETaskType.IntermediateEvent + "<TypeEvent>," +
-									 (int)ETaskType.NotificationTask + "," + (int)ETaskType.PDConnectorTask + "," +
+					strWfTypes = (int)ETaskType.ATTTask + "," + (int)ETaskType.Decision + "," +
+									 (int)ETaskType.EscalationTask + "," + (int)ETaskType.UserInteraction + "," +
+									 (int)ETaskType.InterNode + "," + (int)ETaskType.Event + "<TypeEvent>," +
+									 (int)ETaskType.Notification + "," + (int)ETaskType.PDConnectorTask + "," +
 									 (int)ETaskType.RetractTask + "," + (int)ETaskType.ScriptTask + "," +
-									 (int)ETaskType.ServiceTask + "," + (int)ETaskType.SubprocessTask;
+									 (int)ETaskType.Automatic + "," + (int)ETaskType.SubProcess;
 
-					strWfTypes += isCasesQuery ? "," + (int)ETaskType.SubprocessTask : "";
+					strWfTypes += isCasesQuery ? "," + (int)ETaskType.SubProcess : "";
 
 					// Manual tasks are included only when they are asynchronous.
 					sWorkItemsClause = String.Format("(TASK.idTaskType IN ({0}) OR (TASK.idTaskType = {1} AND TASK.tskIsAsynchTask = 1) OR  TASK.idTaskType IS NULL) AND ",
@@ -759,14 +751,14 @@ namespace PrireNor.WFES.Query.DA
 				{
 					// With HideAsynchWorkitems set to "1", script tasks and asynchronous manual
 					// tasks are left out of the list.
-					strWfTypes = (int)ETaskType.ATTTask + "," + (int)ETaskType.DecRouting + "," +
-									 (int)ETaskType.EscalationTask + "," + (int)ETaskType.UserTask + "," +
-									 (int)ETaskType.InterNode + "," + (int)ETaskType.IntermediateEvent + "<TypeEvent>," +
-									 (int)ETaskType.NotificationTask + "," + (int)ETaskType.PDConnectorTask + "," +
+					strWfTypes = (int)ETaskType.ATTTask + "," + (int)ETaskType.Decision + "," +
+									 (int)ETaskType.EscalationTask + "," + (int)ETaskType.UserInteraction + "," +
+									 (int)ETaskType.InterNode + "," + (int)ETaskType.Event + "<TypeEvent>," +
+									 (int)ETaskType.Notification + "," + (int)ETaskType.PDConnectorTask + "," +
 									 (int)ETaskType.RetractTask + "," +
-									 (int)ETaskType.ServiceTask + "," + (int)ETaskType.SubprocessTask;
+									 (int)ETaskType.Automatic + "," + (int)ETaskType.SubProcess;
 
-					strWfTypes += isCasesQuery ? "," + (int)ETaskType.SubprocessTask : "";
+					strWfTypes += isCasesQuery ? "," + (int)ETaskType.SubProcess : "";
 
 					sWorkItemsClause = String.Format("(TASK.idTaskType IN ({0})  OR TASK.idTaskType IS NULL) AND ",
 						strWfTypes);
@@ -777,7 +769,7 @@ namespace PrireNor.WFES.Query.DA
 			// Multi-instance tasks are kept only if they are user tasks or child instances with a
 			// positive parent id. Tasks that are not multi-instance always pass. This condition is
 			// appended in every branch.
-			strWiParens = String.Format("((TASK.idMultiinstanceProperty IS NULL) OR (TASK.IDTASKTYPE = {0}) OR ((VWBA_WFE_WORKITEM.wiParentMIId IS NOT NULL) AND (VWBA_WFE_WORKITEM.wiParentMIId > 0))) AND ", (int)ETaskType.UserTask);
+			strWiParens = String.Format("((TASK.idMultiinstanceProperty IS NULL) OR (TASK.IDTASKTYPE = {0}) OR ((VWBA_WFE_WORKITEM.wiParentMIId IS NOT NULL) AND (VWBA_WFE_WORKITEM.wiParentMIId > 0))) AND ", (int)ETaskType.UserInteraction);
 			sWorkItemsClause = sWorkItemsClause + strWiParens;
 
 			return sWorkItemsClause;

@@ -2,26 +2,18 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
-using PrireNor.Interfaz.DB;
 using Prirenor.DA.Defs;
 using Prirenor.DA;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 using System.Collections;
 using Prirenor.Metadata;
-using Prirenor.InternalSource;
-using PrireNor.WFES.Expressions;
-using Prirenor.DA.Defs.TempTable;
-using Prirenor.DA.Defs.TempTable.Entities;
 using System.Linq;
 using LanguageExt;
 using Prirenor.EntityManager;
 using PrireNor.EntityManager;
 using System.Security;
-using Prirenor.CommonLibrary.Utilities.Extensions;
-using Prirenor.ODS;
-using Prirenor.FilterDataManager;
+using PrireNor.WFES.Query.DA.Ods;
 using PrireNor.Rules;
-using PrireNor.EntityManager.Interfaces.DataAccess;
 using static PrireNor.WFES.Query.DA.CWorkItemQueryDA;
 using static Prirenor.DA.CDAUtil;
 
@@ -169,7 +161,7 @@ namespace PrireNor.WFES.Query.DA
 					if (eAddTo == EAddToClauses.Open)
 						_openSelect.Add(GetNextInternalIndex(_openSelect), "WFCASE.guidAdhocProcess");
 
-					if (eAddTo == EAddToClauses.Close)
+					if (eAddTo == EAddToClauses.Closed)
 						_closedSelect.Add(GetNextInternalIndex(_closedSelect), "WFCASECL.guidAdhocProcess");
 
 					_addedDoubled = true;
@@ -179,7 +171,7 @@ namespace PrireNor.WFES.Query.DA
 					if (eAddTo == EAddToClauses.Open)
 						_openSelect.Add(GetNextInternalIndex(_openSelect), "WFCASE.idParentCase");
 
-					if (eAddTo == EAddToClauses.Close)
+					if (eAddTo == EAddToClauses.Closed)
 						_closedSelect.Add(GetNextInternalIndex(_closedSelect), "WFCASECL.idParentCase");
 					break;
 			}
@@ -191,10 +183,10 @@ namespace PrireNor.WFES.Query.DA
 			{
 				if (!bIsTaskParam)
 				{
-					if (eAddTo == EAddToClauses.Open || eAddTo == EAddToClauses.Open_Closed)
+					if (eAddTo == EAddToClauses.Open || eAddTo == EAddToClauses.Both)
 						_openSelect.Add(oParam.OutputOrder, sAttribPath.Replace(PVTableToken, "WFCASE"));
 					
-					if (eAddTo == EAddToClauses.Close || eAddTo == EAddToClauses.Open_Closed)
+					if (eAddTo == EAddToClauses.Closed || eAddTo == EAddToClauses.Both)
 						_closedSelect.Add(oParam.OutputOrder, sAttribPath.Replace(PVTableToken, "WFCASECL"));
 				}
 				else
@@ -309,7 +301,7 @@ namespace PrireNor.WFES.Query.DA
 				}
 			}
 
-			if (eAddTo == EAddToClauses.Open || eAddTo == EAddToClauses.Open_Closed)
+			if (eAddTo == EAddToClauses.Open || eAddTo == EAddToClauses.Both)
 			{
 				if (_sCondType != string.Empty)
 				{
@@ -317,7 +309,7 @@ namespace PrireNor.WFES.Query.DA
 				}
 			}
 
-			if (eAddTo == EAddToClauses.Close || eAddTo == EAddToClauses.Open_Closed)
+			if (eAddTo == EAddToClauses.Closed || eAddTo == EAddToClauses.Both)
 			{
 				if (_sCondType != string.Empty)
 				{
@@ -436,7 +428,7 @@ namespace PrireNor.WFES.Query.DA
 							case ESearchType.Greater_Than:
 								// Only Values[0] is compared. Date comparisons drop the time part
 								// on both sides, so any time on the same day counts as that day.
-								if (oParam.DataType == EDataType.Date)
+								if (oParam.DataType == EDataType.DateTime)
 								{
 									if (CConfiguration.DefaultConfiguration.ProviderType == EProviderType.Oracle)
 										sCondType = string.Format("TRUNC({0}) > TRUNC({1}) AND ", sTableCol, GetSQLParameter(queryParams, oParam.Values[0], oParam.DataType, oParam.MaxLength));
@@ -450,7 +442,7 @@ namespace PrireNor.WFES.Query.DA
 								}
 								break;
 							case ESearchType.Greater_Than_or_Equal:
-								if (oParam.DataType == EDataType.Date)
+								if (oParam.DataType == EDataType.DateTime)
 								{
 									if (CConfiguration.DefaultConfiguration.ProviderType == EProviderType.Oracle)
 										sCondType = string.Format("TRUNC({0}) >= TRUNC({1}) AND ", sTableCol, GetSQLParameter(queryParams, oParam.Values[0], oParam.DataType, oParam.MaxLength));
@@ -465,7 +457,7 @@ namespace PrireNor.WFES.Query.DA
 								break;
 							case ESearchType.Less_Than:
 
-								if (oParam.DataType == EDataType.Date)
+								if (oParam.DataType == EDataType.DateTime)
 								{
 									if (CConfiguration.DefaultConfiguration.ProviderType == EProviderType.Oracle)
 										sCondType = string.Format("TRUNC({0}) < TRUNC({1}) AND ", sTableCol, GetSQLParameter(queryParams, oParam.Values[0], oParam.DataType, oParam.MaxLength));
@@ -480,7 +472,7 @@ namespace PrireNor.WFES.Query.DA
 
 								break;
 							case ESearchType.Less_Than_or_Equal:
-								if (oParam.DataType == EDataType.Date)
+								if (oParam.DataType == EDataType.DateTime)
 								{
 									if (CConfiguration.DefaultConfiguration.ProviderType == EProviderType.Oracle)
 										sCondType = string.Format("TRUNC({0}) <= TRUNC({1}) AND ", sTableCol, GetSQLParameter(queryParams, oParam.Values[0], oParam.DataType, oParam.MaxLength));
@@ -522,7 +514,7 @@ namespace PrireNor.WFES.Query.DA
 						}
 						break;
 					}
-				case EParamType.Report:
+				case EParamType.ReportExcel:
 					sCondType = GetInClauseReport(queryParams, oParam, sTableCol);
 					break;
 				case EParamType.Favorites:
@@ -571,7 +563,7 @@ namespace PrireNor.WFES.Query.DA
 			return 0;
 		}
 
-		protected virtual void AddSelectConditionClauses(CEntity oEntity, string sAlias, string sAttribute, CQueryParam oParam, bool bAllAppsSearch, HashSet<string> htAliases, CQueryParam idApps, VirtualKeyInfo virtualKeyInfo)
+		protected virtual void AddSelectConditionClauses(CEntity oEntity, string sAlias, string sAttribute, CQueryParam oParam, bool bAllAppsSearch, System.Collections.Generic.HashSet<string> htAliases, CQueryParam idApps, VirtualKeyInfo virtualKeyInfo)
 		{
 		}
 		#endregion

@@ -12,10 +12,9 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Expression;
 using PrireNor.Authentication;
-using PrireNor.Organization.Entities;
 using Prirenor.BusinessEntities;
 using Prirenor.Interfaces;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using PrireNor.WFES.Query.Engine;
 
 internal partial class CWorkItemQueryDA : IDisposable
@@ -62,9 +61,9 @@ internal partial class CWorkItemQueryDA : IDisposable
         // AddClauseToBuilders later rewrites per application. Otherwise the user's alias wins,
         // then the PV-prefixed name for public entities, then the source table.
         if (bAllAppsSearch)
-            sTable = oEntity.Type == Prirenor.Interfaces.Entities.EntityType.Public ? PVTableAlias : sAlias;
+            sTable = oEntity.Type == Prirenor.Interfaces.Entities.EntityType.Parameter ? PVTableAlias : sAlias;
         else
-            sTable = sAlias.Length > 0 ? sAlias : oEntity.Type == Prirenor.Interfaces.Entities.EntityType.Public ? PVPrefixToken + oEntity.Name : oEntity.Source;
+            sTable = sAlias.Length > 0 ? sAlias : oEntity.Type == Prirenor.Interfaces.Entities.EntityType.Parameter ? PVPrefixToken + oEntity.Name : oEntity.Source;
 
         // Columns that are neither output, sorted nor auxiliary skip the SELECT work entirely,
         // though they may still add a WHERE filter below.
@@ -137,7 +136,7 @@ internal partial class CWorkItemQueryDA : IDisposable
                                     oEntityIn.SurrogateKey,
                                     oEntityIn.SurrogateKeyType,
                                     oEntityIn.KeyAttributeColumns,
-                                    oEntity.Type != Prirenor.Interfaces.Entities.EntityType.Public ? sAlias : sTable + htIDs[key],
+                                    oEntity.Type != Prirenor.Interfaces.Entities.EntityType.Parameter ? sAlias : sTable + htIDs[key],
                                     oEntity.Attributes[sAttribute].Source, false, key /* Used for all-apps queries */);
 
                             
@@ -183,12 +182,12 @@ internal partial class CWorkItemQueryDA : IDisposable
 
             if (oParam.OutputOrder > 0)
             {
-                AddClauseToBuilders(sSelect, EClauseType.SELECT, oParam, bAllAppsSearch, idApps);
+                AddClauseToBuilders(sSelect, EClauseType.Select, oParam, bAllAppsSearch, idApps);
             }
 
             if (oParam.SortOrder > 0)
             {
-                AddClauseToBuilders(sSelect, EClauseType.ORDER, oParam, bAllAppsSearch, idApps);
+                AddClauseToBuilders(sSelect, EClauseType.Order, oParam, bAllAppsSearch, idApps);
             }
         }
 
@@ -203,7 +202,7 @@ internal partial class CWorkItemQueryDA : IDisposable
             if (oParam.Count > 0 && !oAttrib.AttributeType.IsEncrypted)
             {
                 string sWhere = CreateWhereExpressionFromQueryParameter(oAttrib, oParam, sTable);
-                AddClauseToBuilders(sWhere, EClauseType.WHERE, oParam, bAllAppsSearch, idApps);
+                AddClauseToBuilders(sWhere, EClauseType.Where, oParam, bAllAppsSearch, idApps);
             }
         }
     }
@@ -352,7 +351,7 @@ internal partial class CWorkItemQueryDA : IDisposable
         return sWhere;
     }
 
-    string BuildWhereExpressionFromQueryParameter(PrireNor.Web.Interfaces.PAL.Model.AttributeVO attrib, CQueryParam param, string alias)
+    string BuildWhereExpressionFromQueryParameter(CAttribute attrib, CQueryParam param, string alias)
     {
         var eDataType = attrib?.Type ?? param.DataType;
         var maxLength = attrib?.MaxLength ?? param.MaxLength;
@@ -386,7 +385,7 @@ internal partial class CWorkItemQueryDA : IDisposable
                             // comparison.
                             sWhere = $"({alias} IS NULL OR ";
                         }
-                        if (eDataType == EDataType.Integer || eDataType == EDataType.LongText)
+                        if (eDataType == EDataType.Int || eDataType == EDataType.LongText)
                         {
                             // Integer and long-text values use a leading-% LIKE on the first value
                             // only, instead of IN.
@@ -593,7 +592,7 @@ internal partial class CWorkItemQueryDA : IDisposable
         if (eDataType == EDataType.Text || eDataType == EDataType.LongText)
             return oValue.ToString().Replace("'", "''");
 
-        if (eDataType == EDataType.Bool)
+        if (eDataType == EDataType.Boolean)
         {
             if (Convert.ToBoolean(oValue))
                 return "1";
@@ -611,20 +610,20 @@ internal partial class CWorkItemQueryDA : IDisposable
     {
         // Each SELECT clause is keyed by OutputOrder in a SortedList, so two parameters with the
         // same output order throw on Add.
-        if (IsSingleSearchApp(bAllAppsSearch, idApps) || eClauseType == EClauseType.ORDER)
+        if (IsSingleSearchApp(bAllAppsSearch, idApps) || eClauseType == EClauseType.Order)
         {
             switch (eClauseType)
             {
-                case EClauseType.SELECT:
+                case EClauseType.Select:
                     m_slOpenSelect.Add(oParam.OutputOrder, sClause.Replace(PVPrefixToken, AppOpenTablePrefix));
                     m_slClosedSelect.Add(oParam.OutputOrder, sClause.Replace(PVPrefixToken, AppClosedTablePrefix));
                     break;
-                case EClauseType.WHERE:
+                case EClauseType.Where:
                     m_sbOpenWhere.Append(sClause.Replace(PVPrefixToken, AppOpenTablePrefix));
                     m_sbClosedWhere.Append(sClause.Replace(PVPrefixToken, AppClosedTablePrefix));
                     m_sbClosedCasesWhere.Append(sClause.Replace(PVPrefixToken, AppClosedTablePrefix));
                     break;
-                case EClauseType.ORDER:
+                case EClauseType.Order:
                     // Order is to add the display column only and is equal for both select statements.
                     int iAliasIdx = sClause.IndexOf(" AS ");
                     // Keeps only the text after the first " AS ", so the sort uses the column
@@ -656,16 +655,16 @@ internal partial class CWorkItemQueryDA : IDisposable
                 string sApplication = htSearchApps[key].ToString();
                 switch (eClauseType)
                 {
-                    case EClauseType.SELECT:
+                    case EClauseType.Select:
                         ((SortedList)m_htslOpenAppSelect[key]).Add(oParam.OutputOrder, sClause.Replace(PVPrefixToken, AppOpenTablePrefix + sApplication));
                         ((SortedList)m_htslClosedAppSelect[key]).Add(oParam.OutputOrder, sClause.Replace(PVPrefixToken, AppClosedTablePrefix + sApplication));
                         break;
-                    case EClauseType.WHERE:
+                    case EClauseType.Where:
                         ((StringBuilder)m_htsbOpenAppWhere[key]).Append(sClause.Replace(PVPrefixToken, AppOpenTablePrefix + sApplication));
                         ((StringBuilder)m_htsbClosedAppWhere[key]).Append(sClause.Replace(PVPrefixToken, AppClosedTablePrefix + sApplication));
                         ((StringBuilder)m_htsbClosedCasesAppWhere[key]).Append(sClause.Replace(PVPrefixToken, AppClosedTablePrefix + sApplication));
                         break;
-                    case EClauseType.ORDER:
+                    case EClauseType.Order:
                         // Order is to add the display column only and is equal for both select statements.
                         if (oParam.OutputOrder == 0)
                         {

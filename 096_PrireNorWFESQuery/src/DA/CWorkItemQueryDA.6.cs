@@ -10,7 +10,6 @@ using PrireNor.Defs;
 using PrireNor.WFES.Query.Engine;
 
 using PrireNor.Web.Interfaces.QueryEngine.Model;
-using PrireNor.Web.Interfaces.QueryEngine.Exceptions;
 
 namespace PrireNor.WFES.Query.DA
 {
@@ -36,19 +35,19 @@ namespace PrireNor.WFES.Query.DA
 
             // Query string
             builderQuery.AppendFormat("{0}(", oParam.Include ? string.Empty : "NOT ");
-            foreach (var item in oParam.CompositeFilter.Value)
+            foreach (Tuple<string, string> item in oParam.CompositeFilter.Value)
 			{
                 string field = oParam.CompositeFilter.Attribute;
 
                 builderQuery.Append("(");
-				builderQuery.AppendFormat("{0} = {1}", field, GetSQLParameter(queryParams, item.Item1, EDataType.String));
+				builderQuery.AppendFormat("{0} = {1}", field, GetSQLParameter(queryParams, item.Item1, EDataType.VarChar));
                 builderQuery.Append(" AND ");
 
                 // The second comparison uses the table prefix taken from sColName (text before the
                 // first dot) with the customized attribute, so both columns come from the same
                 // table alias.
                 field = sColName.Split('.')[0] + "." + oParam.CustomizedAttribFilter;
-                builderQuery.AppendFormat("{0} = {1}", field, GetSQLParameter(queryParams, item.Item2, EDataType.String));
+                builderQuery.AppendFormat("{0} = {1}", field, GetSQLParameter(queryParams, item.Item2, EDataType.VarChar));
                 // With an empty composite filter nothing lands between the parentheses and the
                 // clause becomes "()" or "NOT ()".
                 builderQuery.AppendFormat("){0}", i < oParam.CompositeFilter.Value.Count ? " OR " : string.Empty);
@@ -108,7 +107,7 @@ namespace PrireNor.WFES.Query.DA
 
             // CityType values also carry the type name into the parameter; every other type uses
             // the plain overload.
-            string value = report.type == EDataType.CityType
+            string value = report.type == EDataType.Table
                 ? GetSQLParameter(sqlParams, report.value, report.type, report.TypeName)
                 : GetSQLParameter(sqlParams, report.value, report.type);
 
@@ -300,7 +299,7 @@ namespace PrireNor.WFES.Query.DA
                 // Display filters swap in their own values and always compare as strings with no
                 // length limit.
                 values = oParam.DisplayAttribFilterValue;
-                type = EDataType.String;
+                type = EDataType.VarChar;
                 maxlength = 0;
             }
 
@@ -586,9 +585,9 @@ namespace PrireNor.WFES.Query.DA
 						sbSortStatement.Append("(");
 						sbSortStatement.Append(sTableName);
 						sbSortStatement.Append(".userName");
-						sbSortStatement.Append(((oParam.SearchType == ESearchType.Precise) ? sStatusOperator : sStatusLikeOperator));
+						sbSortStatement.Append(((oParam.SearchType == ESearchType.Exact) ? sStatusOperator : sStatusLikeOperator));
 						// Outside precise search a trailing % makes the user match a prefix match.
-						sbSortStatement.Append(GetSQLParameter(m_arrSQLParam, arrUser[0] + ((oParam.SearchType == ESearchType.Precise) ? string.Empty : "%"), oParam.DataType, oParam.MaxLength));
+						sbSortStatement.Append(GetSQLParameter(m_arrSQLParam, arrUser[0] + ((oParam.SearchType == ESearchType.Exact) ? string.Empty : "%"), oParam.DataType, oParam.MaxLength));
 						sbSortStatement.Append(") OR ");
 
 						break;
@@ -601,9 +600,9 @@ namespace PrireNor.WFES.Query.DA
 						sbSortStatement.Append(" AND ");
 						sbSortStatement.Append(sTableName);
 						sbSortStatement.Append(".userName");
-						sbSortStatement.Append(((oParam.SearchType == ESearchType.Precise) ? sStatusOperator : sStatusLikeOperator));
+						sbSortStatement.Append(((oParam.SearchType == ESearchType.Exact) ? sStatusOperator : sStatusLikeOperator));
 						sbSortStatement.Append("");
-						sbSortStatement.Append(GetSQLParameter(m_arrSQLParam, arrUser[1] + ((oParam.SearchType == ESearchType.Precise) ? string.Empty : "%"), oParam.DataType, oParam.MaxLength));
+						sbSortStatement.Append(GetSQLParameter(m_arrSQLParam, arrUser[1] + ((oParam.SearchType == ESearchType.Exact) ? string.Empty : "%"), oParam.DataType, oParam.MaxLength));
 						sbSortStatement.Append(") OR ");
 
 						break;
@@ -660,7 +659,7 @@ namespace PrireNor.WFES.Query.DA
 				string sProperty = string.Format("{0}.{1}", sTableName, oParam.AttributePath);
 				switch (eState)
 				{
-					case ETaskState.Exceeded:
+					case ETaskState.ExtendedExpired:
 						// Exceeded adds a condition only when extended durations are supported;
 						// otherwise it adds nothing.
 						if (CWorkflowManager.WfManager.ExtendedDurationSupported)
@@ -672,7 +671,7 @@ namespace PrireNor.WFES.Query.DA
 						}
 						break;
 
-					case ETaskState.Late:
+					case ETaskState.Expired:
 						// When extended durations are on, a task is late only if its due date has
 						// passed and its extended date is missing or not yet reached, so exceeded
 						// tasks are kept apart.
@@ -715,7 +714,7 @@ namespace PrireNor.WFES.Query.DA
 
 						break;
 
-					case ETaskState.ExpiresTomorrow:
+					case ETaskState.ExpiresInTheFuture:
 						sbSortStatement.Append("(");
 						sbSortStatement.Append(sProperty);
 						sbSortStatement.Append(" > ");
@@ -836,7 +835,7 @@ namespace PrireNor.WFES.Query.DA
 			// it.
 			StringBuilder sbBaseClause = new StringBuilder(bAppClausesAdded ? string.Empty : "INNER JOIN CATEGORY ON WFCLASS.idCategory = CATEGORY.idCategory "); //Join the wfCLASS
 
-			sbCategories.Append("cast(WFCLASS.idWfClass as varchar(100)) AS " + Web.Interfaces.QueryEngine.Model.QueryConsts.WorkflowPathColumn);
+			sbCategories.Append("cast(WFCLASS.idWfClass as varchar(100)) AS " + QueryConsts.WorkflowPathColumn);
 
 			string sCategoryTable;
 			string sPreviousCategoryTable = CatInfoTable;

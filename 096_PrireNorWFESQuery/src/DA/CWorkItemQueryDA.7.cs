@@ -10,19 +10,15 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Interfaces.Entities;
 using Prirenor.Injection;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using Prirenor.UtilCommon;
 using PrireNor.WFES.Query.Engine;
 using Prirenor.BusinessEntities.Entities;
 using Prirenor.Expression;
-using Prirenor.Expression.Bulder.Clause;
-using Prirenor.Expression.Bulder.Constants;
-using Prirenor.Expression.Bulder.Entities;
-using Prirenor.Expression.Bulder.Entities.Relationals;
-using Prirenor.Metadata.DataContract;
 using PrireNor.Globalization;
 using PrireNor.Web.Interfaces.PAL.Model;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Query.DA
 {
@@ -105,7 +101,7 @@ namespace PrireNor.WFES.Query.DA
                     {
                         AddClauseToBuilders(
                             column,
-                            EClauseType.OrderBy,
+                            EClauseType.Order,
                             oParam,
                             bAllAppsSearch,
                             idApps);
@@ -115,7 +111,7 @@ namespace PrireNor.WFES.Query.DA
                     {
                         AddClauseToBuilders(
                             column,
-                            EClauseType.Sort,
+                            EClauseType.Order,
                             oParam,
                             bAllAppsSearch,
                             idApps);
@@ -213,7 +209,7 @@ namespace PrireNor.WFES.Query.DA
 
                     if (oParam.OutputOrder > 0)
                     {
-                        AddClauseToBuilders(column, EClauseType.OrderBy, oParam, bAllAppsSearch, idApps);
+                        AddClauseToBuilders(column, EClauseType.Order, oParam, bAllAppsSearch, idApps);
                     }
 
                     if (oParam.SortOrder > 0)
@@ -225,7 +221,7 @@ namespace PrireNor.WFES.Query.DA
                         }
                         else
                         {
-                            AddClauseToBuilders(column, EClauseType.Sort, oParam, bAllAppsSearch, idApps);
+                            AddClauseToBuilders(column, EClauseType.Order, oParam, bAllAppsSearch, idApps);
                         }
                     }
                 }
@@ -376,7 +372,7 @@ namespace PrireNor.WFES.Query.DA
                 attribute.RelatedEntity.SurrogateKey,
                 attribute.RelatedEntity.SurrogateKeyType,
                 attribute.RelatedEntity.KeyAttributeColumns,
-                oFormerEntity.Type != EntityType.RegularEntity ? oFormerEntity.Source : PVPrefixToken + oFormerEntity.Name,
+                oFormerEntity.Type != EntityType.Parameter ? oFormerEntity.Source : PVPrefixToken + oFormerEntity.Name,
                 attribute.Source,
                 oParam.Values.Count > 0,
                 EAddToClauses.Both);
@@ -423,7 +419,7 @@ namespace PrireNor.WFES.Query.DA
             CFact oFact = oFormerEntity.Facts[sPart];
             switch (oFact.RelationType)
             {
-                case FactRelationType.ManyToMany:
+                case FactRelationType.Multiple_Multiple:
                     {
                         // Many-to-many facts cannot be searched and always raise an error naming
                         // the attribute path.
@@ -451,7 +447,7 @@ namespace PrireNor.WFES.Query.DA
                             EAddToClauses.Both);
                         break;
                     }
-                case FactRelationType.OneToMany:
+                case FactRelationType.Single_Multiple:
                     {
                         oEntity = oFact.RightEntity;
                         // One-to-many goes through two joins: first the fact link table on the
@@ -493,7 +489,7 @@ namespace PrireNor.WFES.Query.DA
             CFact oFact = oFormerEntity.Facts[sPart];
             switch (oFact.RelationType)
             {
-                case FactRelationType.ManyToMany:
+                case FactRelationType.Multiple_Multiple:
                     {
                         throw new ApplicationException(string.Format(CResources.GetResourceString(
                         "CWorkItemQueryDA_CannotSearchSSFact",
@@ -520,7 +516,7 @@ namespace PrireNor.WFES.Query.DA
                         }
                         break;
                     }
-                case FactRelationType.OneToMany:
+                case FactRelationType.Single_Multiple:
                     {
                         oEntity = oFact.RightEntity;
                         foreach (int idApp in htApps.Keys)
@@ -554,11 +550,11 @@ namespace PrireNor.WFES.Query.DA
 
         protected virtual string GetFactLeftEntitySource(CEntity oLeftEntity, string sCurrentAppName)
         {
-            if (oLeftEntity.Type != EntityType.RegularEntity)
+            if (oLeftEntity.Type != EntityType.Parameter)
             {
                 // String-keyed non-record entities join through their key source table, not their
                 // main source.
-                if (oLeftEntity.SurrogateKeyType == EntityKeyType.StringKey)
+                if (oLeftEntity.SurrogateKeyType == EntityKeyType.String)
                     return oLeftEntity.EntityKeySource;
 
                 return oLeftEntity.Source;
@@ -593,7 +589,7 @@ namespace PrireNor.WFES.Query.DA
             {
                 switch (eAddTo)
                 {
-                    case EAddToClauses.OpenCases:
+                    case EAddToClauses.Open:
                     case EAddToClauses.Both:
                         sSourceQuery = m_sbOpenFromJoin.ToString();
                         break;
@@ -601,7 +597,7 @@ namespace PrireNor.WFES.Query.DA
                         sSourceQuery = string.Empty;
                         break;
                 }
-                sDestinationQuery = eAddTo == EAddToClauses.ClosedCases || eAddTo == EAddToClauses.Both
+                sDestinationQuery = eAddTo == EAddToClauses.Closed || eAddTo == EAddToClauses.Both
                                         ? m_sbClosedFromJoin.ToString()
                                         : string.Empty;
             }
@@ -611,16 +607,16 @@ namespace PrireNor.WFES.Query.DA
             string sNewTable = sTable.Replace(PVPrefixToken,
                                               eAddTo == EAddToClauses.Both && sTable.StartsWith(PVPrefixToken)
                                                   ? PVPrefixToken
-                                                  : eAddTo == EAddToClauses.ClosedCases
+                                                  : eAddTo == EAddToClauses.Closed
                                                         ? AppClosedTablePrefix
                                                         : AppOpenTablePrefix);
             // The case table token resolves to WFCASECL only for closed-cases joins. Every other
             // mode resolves to WFCASE.
             string sNewFormer = sFormerTable.Replace(PVTableToken,
-                                                     eAddTo == EAddToClauses.ClosedCases
+                                                     eAddTo == EAddToClauses.Closed
                                                          ? "WFCASECL"
                                                          : "WFCASE").Replace(PVPrefixToken,
-                                                                             eAddTo == EAddToClauses.ClosedCases
+                                                                             eAddTo == EAddToClauses.Closed
                                                                                  ? AppClosedTablePrefix
                                                                                  : AppOpenTablePrefix);
             string sReturnValue = string.Empty;

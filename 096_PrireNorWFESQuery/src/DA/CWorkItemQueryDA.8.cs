@@ -7,7 +7,6 @@ using PrireNor.Web.Interfaces.QueryEngine.Model;
 using System.Data.Common;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using PrireNor.Web.Interfaces.QueryEngine.Interfaces;
 using Prirenor.DA;
 using System.Linq;
 
@@ -594,7 +593,7 @@ namespace PrireNor.WFES.Query.DA
         {
             // Any SQL Server provider whose subtype name does not contain "2008" counts as the
             // newer kind.
-            return CConfiguration.DefaultConfiguration.ProviderType.Equals(Prirenor.DA.Defs.EProviderType.SQLSERVER) && !provider.ProviderSubTypeName.Contains("2008");
+            return CConfiguration.DefaultConfiguration.ProviderType.Equals(Prirenor.DA.Defs.EProviderType.SqlServer) && !provider.ProviderSubTypeName.Contains("2008");
         }
 
         /// <summary>

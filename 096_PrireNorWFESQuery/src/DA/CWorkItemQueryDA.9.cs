@@ -12,15 +12,11 @@ using PrireNor.EntityManager;
 using PrireNor.Resources;
 using PrireNor.WFES.Query.DA.Helpers.Pagination;
 using PrireNor.WFES.Query.Engine;
-using PrireNor.Web.Interfaces.OIDGenerator;
-using PrireNor.Web.Interfaces.QueryEngine.Exceptions;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.DA.Exceptions;
-using Prirenor.DA.Query.Builder;
-using Prirenor.EntityManager.Query.Helpers;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
 
@@ -866,7 +862,7 @@ namespace PrireNor.WFES.Query.DA
                 _keyColumns = new List<ColumnKeyValue>();
                 // Columns are matched to values and types by position. keyValues must hold at
                 // least as many fields as keyColumns has names.
-                Prirenor.DA.Defs.EDataType[] eDataTypes = Prirenor.EntityManager.CEMUtil.GetBusinessKeysType(keyValues);
+                Prirenor.DA.Defs.EDataType[] eDataTypes = PrireNor.EntityManager.CEMUtil.GetBusinessKeysType(keyValues);
                 int i = 0;
 
                 foreach (string column in keyColumns)
@@ -930,7 +926,7 @@ namespace PrireNor.WFES.Query.DA
         {
             string fxExipiresAtRisk;
             var dataProvider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Query, CConfiguration.DefaultConfiguration).DatabaseConfiguration;
-            string paramDt = GetSQLParameter(queryParams, DateTime.Now, EDataType.StaticDate);
+            string paramDt = GetSQLParameter(queryParams, DateTime.Now, EDataType.DateTime);
             if (!dataProvider.ProviderType.Equals(EProviderType.Oracle))
             {
                 fxExipiresAtRisk = String.Concat("(dateadd(minute, WORKFLOW.atRiskTime, ", paramDt, "))");
@@ -945,7 +941,7 @@ namespace PrireNor.WFES.Query.DA
             // A null or zero at-risk time uses the end-of-today parameter. Otherwise the date is
             // now plus the at-risk minutes.
             return string.Format(@"(CASE WHEN (WORKFLOW.atRiskTime IS NULL OR WORKFLOW.atRiskTime = 0) THEN {0} ELSE {1} END )",
-            GetSQLParameter(queryParams, dtThisNight, EDataType.StaticDate), fxExipiresAtRisk);
+            GetSQLParameter(queryParams, dtThisNight, EDataType.DateTime), fxExipiresAtRisk);
         }
     }
 

@@ -1,17 +1,11 @@
 using PrireNor.Authentication;
 using PrireNor.EntityManager;
 using PrireNor.EntityManager.Interfaces.CustomSource;
-using PrireNor.EntityManager.Interfaces.IEntityDA;
-using PrireNor.EntityManager.Model.EntityQuery;
-using PrireNor.EntityManager.Model.Query;
 using PrireNor.Globalization;
-using PrireNor.Security;
-using PrireNor.UtilCommon;
+using Prirenor.UtilCommon;
 using PrireNor.WFES;
-using PrireNor.WFES.Core.Definitions.Utils;
 using PrireNor.WFES.Definition;
 using PrireNor.WFES.Query.Engine;
-using PrireNor.WFES.Rules.Definition.Utils;
 using Prirenor.BusinessEntities;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
@@ -19,17 +13,10 @@ using Prirenor.Expression;
 using Prirenor.Injection;
 using Prirenor.Interfaces;
 using Prirenor.Metadata;
-using Prirenor.ODS;
-using Prirenor.QueryForms;
-using Prirenor.Repository.Models.Entities;
-using Prirenor.Settings.Model;
-using Prirenor.Settings.Services;
+using PrireNor.WFES.Query.DA.Ods;
 using Prirenor.UtilCommon;
-using Prirenor.Web.Interfaces.ConfigurationService;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
-using PrireNor.WFES.Core.Definitions.Definition;
 using PrireNor.Organization.UserDelegate;
-using Prirenor.Settings.Model.Source;
 using LanguageExt;
 using System;
 using System.Collections;
@@ -39,6 +26,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading.Tasks;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 namespace PrireNor.WFES.Query.DA
 {
     /// <summary>
@@ -227,7 +215,7 @@ namespace PrireNor.WFES.Query.DA
         /// </summary>
         protected bool m_onlyInstancesFoundInExtSource = true;
 
-        private HashSet<int> htPVJoined = new HashSet<int>();
+        private System.Collections.Generic.HashSet<int> htPVJoined = new System.Collections.Generic.HashSet<int>();
 
         /// <summary>
         /// Variable que controla la creación de tablas temporales en la base de datos con alcance de la sesión
@@ -776,7 +764,7 @@ namespace PrireNor.WFES.Query.DA
             using(var _odsDP = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.PostgreSQL, CConfiguration.DefaultConfiguration)) // Always get application info
             {
                 // One parameter feeds both sides of the OR.
-                _odsDP.AddParameter("@idAttrib", EDataType.Number, ParameterDirection.Input, idAttrib);
+                _odsDP.AddParameter("@idAttrib", EDataType.Numeric, 0, idAttrib);
 
                 DataSet dsResult = _odsDP.RunQuery(sSQLQuery, "RENDERS");
                 return dsResult.Tables[0];
@@ -799,7 +787,7 @@ namespace PrireNor.WFES.Query.DA
 
             using (var _odsDP = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.PostgreSQL, CConfiguration.DefaultConfiguration)) // Always get application info
             {
-                _odsDP.AddParameter("@idAttrib", EDataType.Number, ParameterDirection.Input, idAttrib);
+                _odsDP.AddParameter("@idAttrib", EDataType.Numeric, 0, idAttrib);
 
                 DataSet dsResult = _odsDP.RunQuery(sSQLQuery, "CUSTOMIZEDRESULTCOLUMNS");
                 return dsResult.Tables[0];
@@ -822,7 +810,7 @@ namespace PrireNor.WFES.Query.DA
 
             using(var _odsDP = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.PostgreSQL, CConfiguration.DefaultConfiguration)) // Always get application info
             {
-                _odsDP.AddParameter("@idForm", EDataType.Number, ParameterDirection.Input, idForm);
+                _odsDP.AddParameter("@idForm", EDataType.Numeric, 0, idForm);
 
                 DataSet dsResult = _odsDP.RunQuery(sSQLQuery, "RENDERS");
                 DataTable dtRenders = dsResult.Tables[0];
@@ -900,7 +888,7 @@ namespace PrireNor.WFES.Query.DA
 
             using(var _odsDP = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.PostgreSQL, CConfiguration.DefaultConfiguration)) // Always get application info
             {
-                _odsDP.AddParameter("@idForm", EDataType.Number, ParameterDirection.Input, idForm);
+                _odsDP.AddParameter("@idForm", EDataType.Numeric, 0, idForm);
 
                 DataSet dsResult = _odsDP.RunQuery(sSQLQuery, "FORMS");
                 DataTable dt = dsResult.Tables[0];

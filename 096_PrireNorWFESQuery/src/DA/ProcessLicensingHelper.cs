@@ -3,7 +3,7 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.Licensing;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 
 namespace PrireNor.WFES.Query.DA
 {
@@ -25,7 +25,7 @@ namespace PrireNor.WFES.Query.DA
                 dataProvider.AddParameter("@wfActive", EDataType.Boolean, 0, true);
                 // Only classes with access type 1 are counted as licensed processes, together with
                 // the active flag set above.
-                dataProvider.AddParameter("@idwfAccessType", EDataType.Integer, 0, 1);
+                dataProvider.AddParameter("@idwfAccessType", EDataType.Int, 0, 1);
                 // Count(*) always returns one row, so the scalar is never empty; Convert.ToInt32
                 // handles the provider's numeric type.
                 return Convert.ToInt32(dataProvider.RunQueryScalar("SELECT Count(*) FROM Workflow w INNER JOIN WFCLASS c ON w.idWfClass = c.idWfClass WHERE w.WfActive = @wfActive AND c.idwfAccessType = @idwfAccessType"));        

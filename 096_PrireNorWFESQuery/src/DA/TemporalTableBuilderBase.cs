@@ -123,7 +123,7 @@ namespace PrireNor.WFES.Query.DA
                     if (query.IndexOf("@QP" + i) == -1)
                         continue;
 
-                    if (!parameter.oValue.IsNull())
+                    if (!UtilCommons.IsNull(parameter.oValue))
                     {
                         provider.AddParameter("@QP" + i, parameter.eDataType, parameter.iMaxLength, parameter.oValue);
                     }

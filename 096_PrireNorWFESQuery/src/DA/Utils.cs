@@ -46,11 +46,11 @@ namespace PrireNor.WFES.Query.DA
                 if (!arrParamUsed.Contains("@QP" + i))
                     continue;
 
-                if (!param.oValue.IsNull())
+                if (!UtilCommons.IsNull(param.oValue))
                 {
                     var databaseParam = GetDatabaseParam(i, param);
                     // Table-valued parameters need the database type name set before binding.
-                    if (param.eDataType == EDataType.TableType)
+                    if (param.eDataType == EDataType.Table)
                     {
                         databaseParam.TypeName = param.typeName;
                         var valuesTable = (DataTable) databaseParam.Value;

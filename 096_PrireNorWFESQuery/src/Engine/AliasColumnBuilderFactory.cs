@@ -28,7 +28,7 @@ namespace PrireNor.WFES.Query.Engine
 				{
 				return Builders[EColumnBuilderType.EncryptedColumn];
 				}
-			if (attributeType.BasicAttributeType.AttributeType == EAttributeType.ANText)
+			if (attributeType.BasicAttributeType.AttributeType == EAttributeType.NText)
 				{
 				return Builders[EColumnBuilderType.ExtendedText];
 				}

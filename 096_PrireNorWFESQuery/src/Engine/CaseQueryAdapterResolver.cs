@@ -13,7 +13,7 @@ namespace PrireNor.WFES.Query.Engine
     /// A new resolver is created per dependency, so the lazily built Oracle constants are never
     /// shared between resolvers.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.Dependency)]
+    [DefaultLifetimeScope(LifetimeScopeType.InstancePerDependency)]
     internal class CaseQueryAdapterResolver : LocalDestinationResolver
     {
         /// <summary>

@@ -1,6 +1,5 @@
 using PrireNor.Defs.EntityManager.MD;
 using PrireNor.EntityManager.MD;
-using PrireNor.EntityManager.MD.EntityTypeManagers;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 

@@ -4,6 +4,8 @@ namespace PrireNor.WFES.Query.Engine
     {
         Ods,
         External,
-        CaseQueryAdapter
+        CaseQueryAdapter,
+        // Names the callers of another version use; numbers not from the tree.
+        Local
     }
 }

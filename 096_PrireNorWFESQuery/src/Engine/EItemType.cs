@@ -14,6 +14,10 @@ namespace PrireNor.WFES.Query.Engine
         SHDisabled,
         CreatedTime,
         ModifiedTime,
-        None
+        None,
+		// Names the callers of another version use; numbers not from the tree.
+		Entity,
+		ManyToOneRelation,
+		OneToManyRelation
 	}
 }

@@ -5,7 +5,6 @@ using Prirenor.BusinessEntities.Entities;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Helpers;
 using Prirenor.Interfaces.Entities;
 using Prirenor.UtilCommon;
 using PrireNor.Defs;
@@ -118,7 +117,7 @@ namespace PrireNor.WFES.Query.Engine
             {
                 case EItemType.Relation:
                     {
-                        var att = _curEntity.GetAttributeByKey(xpathItem);
+                        var att = CEMUtil.GetAttributeByKey(_curEntity, xpathItem);
 
                         _curEntity = att.RelatedEntity;
                         _itemType = EItemType.Relation;
@@ -149,7 +148,7 @@ namespace PrireNor.WFES.Query.Engine
         /// </summary>
         public AttributeMetadata GetAttributeMetadata(string attribName)
         {
-            CAttribute att = _curEntity.GetAttributeByKey(attribName);
+            CAttribute att = CEMUtil.GetAttributeByKey(_curEntity, attribName);
 
             return new AttributeMetadata
             {
@@ -222,7 +221,7 @@ namespace PrireNor.WFES.Query.Engine
             }
 
             // An attribute with a related entity id greater than zero is treated as a relation.
-            var attribute = _curEntity.GetAttributeByKey(xpathItem);
+            var attribute = CEMUtil.GetAttributeByKey(_curEntity, xpathItem);
             if (!Equals(attribute, null))
             {
                 if (attribute.IdRelatedEntity > 0)
@@ -240,16 +239,16 @@ namespace PrireNor.WFES.Query.Engine
                 // falls through to None.
                 switch (_curEntity.Facts[xpathItem].RelationType)
                 {
-                    case FactRelationType.OneToOne:
+                    case FactRelationType.Single_Single:
                         throw new ApplicationException(String.Format(
                             GetResourceString("CWorkItemQueryDA_CannotSearchSSFact", "Cannot Search 1-1 Facts"),
                             xpathItem));
 
-                    case FactRelationType.OneToMany:
+                    case FactRelationType.Single_Multiple:
                         _itemType = EItemType.Fact1xN;
                         return _itemType;
 
-                    case FactRelationType.ManyToMany:
+                    case FactRelationType.Multiple_Multiple:
                         _itemType = EItemType.FactNxM;
                         return _itemType;
                 }
@@ -263,7 +262,7 @@ namespace PrireNor.WFES.Query.Engine
 
         public RelationMetadata GetRelationMetadata(string xpathItem)
         {
-            CAttribute att = _curEntity.GetAttributeByKey(xpathItem);
+            CAttribute att = CEMUtil.GetAttributeByKey(_curEntity, xpathItem);
             CEntity relEntity = att.RelatedEntity;
 
             string[] fkBizKey = _entityDestinationResolver.GetFKBusinessKey(att);
@@ -307,7 +306,7 @@ namespace PrireNor.WFES.Query.Engine
             CFact fact = _curEntity.Facts[xpathItem];
 
             CEntity rightEntity = fact.RightEntity;
-            CAttribute att = rightEntity.GetAttributeByKey(fact.Source);
+            CAttribute att = CEMUtil.GetAttributeByKey(rightEntity, fact.Source);
 
             return new RelationMetadata
             {

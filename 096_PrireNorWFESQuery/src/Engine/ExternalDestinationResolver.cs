@@ -5,7 +5,6 @@ using PrireNor.EntityManager;
 using PrireNor.EntityManager.Implementation.Adapters;
 using Prirenor.DA;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Services;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 using Prirenor.DA.Defs;
 using Prirenor.Injection.ServiceLocator;
@@ -14,7 +13,7 @@ using System.Linq;
 
 namespace PrireNor.WFES.Query.Engine
 {
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Scoped)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class ExternalDestinationResolver : IEntityDestinationResolver
     {
         private IQueryRunner _queryRunner;
@@ -197,7 +196,7 @@ namespace PrireNor.WFES.Query.Engine
                         {
                             ColumnName = bkColumnName,
                             ColumnAlias = bkColumnName,
-                            ColumnType = GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeType(Prirenor.DA.Defs.EDataType.BusinessKey)
+                            ColumnType = GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeType(Prirenor.DA.Defs.EDataType.Object)
                         }
                     };
                 }
@@ -306,7 +305,7 @@ namespace PrireNor.WFES.Query.Engine
                 var row = dtTable.Rows[0];
                 var data = new BusinessKeyData { IdEntity = idEntity, Id = id, Columns = new List<ColumnData>() };
 
-                foreach (var attribute in entity.KeyAttributesMetadata)
+                foreach (var attribute in ((IMetadataEntity)entity).KeyAttributesMetadata)
                 {
                     // A key that references another entity is replaced by that entity's own key
                     // values, loaded by the stored inner id.

@@ -5,15 +5,14 @@ using PrireNor.EntityManager;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Services;
 using Prirenor.Interfaces.Entities;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using System.Linq;
 
 namespace PrireNor.WFES.Query.Engine
 {
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Scoped)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class LocalDestinationResolver : IEntityDestinationResolver
     {
         private readonly IQueryDecryptor _decryptorService;

@@ -2,12 +2,11 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using PrireNor.EntityManager;
 using Prirenor.Injection.Attributes;
-using Prirenor.Injection.Services;
 using PrireNor.EntityManager.MD;
 
 namespace PrireNor.WFES.Query.Engine
 {
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Scoped)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class OdsDestinationResolver : LocalDestinationResolver
     {
         private readonly CConfiguration _originalConfiguration;

@@ -61,7 +61,7 @@ namespace PrireNor.WFES.Query.Engine
 
             // Case attribute info tables name a static field of CaseInfoQuery whose value is the
             // real FROM source; a name with no such field throws NullReferenceException.
-            if (table.Type == EntityType.CaseAttributeInfo)
+            if (table.Type == EntityType.CaseInfo)
             {
                 tableName = typeof(CaseInfoQuery).GetField(table.SelectQueryFromEK).GetValue(null).ToString();
             }
@@ -222,12 +222,12 @@ namespace PrireNor.WFES.Query.Engine
             string fkTable = relation.FKTable.SelectQueryFromEK;
             string pkTable = relation.PKTable.SelectQueryFromEK;
 
-            if (relation.FKTable.Type == EntityType.CaseAttributeInfo)
+            if (relation.FKTable.Type == EntityType.CaseInfo)
             {
                 fkTable = typeof(CaseInfoQuery).GetField(fkTable).GetValue(null).ToString();
             }
 
-            if (relation.PKTable.Type == EntityType.CaseAttributeInfo)
+            if (relation.PKTable.Type == EntityType.CaseInfo)
             {
                 pkTable = typeof(CaseInfoQuery).GetField(pkTable).GetValue(null).ToString();
             }

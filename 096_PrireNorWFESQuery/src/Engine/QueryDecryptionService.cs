@@ -6,6 +6,7 @@ namespace PrireNor.WFES.Query.Engine
     using PrireNor.Web.Interfaces.QueryEngine.Model;
     using Prirenor.DA.Defs;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     internal class QueryDecryptionService : IQueryDecryptionService
     {

@@ -6,7 +6,7 @@ using PrireNor.WFES.Query.Facade.Services;
 
 namespace PrireNor.WFES.Query.Engine
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class QueryEngineRunner : IQueryEngineRunner
     {
         private readonly IQueryParametersBuilder _queryParametersBuilder;

@@ -5,7 +5,7 @@ namespace PrireNor.WFES.Query.Engine
 {
     using System.Collections.Generic;
 
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Scoped)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class QueryFacadeFactoryKeyTypeMapping : FactoryBase<EEntityDestinationType, IEntityDestinationResolver>
         , IEntityDestinationResolverFactory
     {

@@ -217,7 +217,7 @@ namespace PrireNor.WFES.Query.Engine
                                         queryParams.Add(new SearchQueryParam
                                         {
                                             ParamName = paramName,
-                                            Type = ContainsLikeOperator(whereOperator) ? EDataType.TypeString : columnType.DataType,
+                                            Type = ContainsLikeOperator(whereOperator) ? EDataType.VarChar : columnType.DataType,
                                             MaxLength = ContainsLikeOperator(whereOperator) ? whereValue.Length : columnSize,
                                             Value = BuildParamValue(EItemType.Attribute, whereValue, whereOperator, columnType)
                                         });
@@ -449,16 +449,16 @@ namespace PrireNor.WFES.Query.Engine
                 string paramName2 = ParameterPrefix + (paramIndex++);
                 string paramName3 = ParameterPrefix + (paramIndex++);
                 string sNewWhere = string.Format("(({0} LIKE {1} OR {0} LIKE {2}) AND UPPER({0}) LIKE UPPER({3}))", sAttributeNameOnDb, paramName1, paramName2, paramName3);
-                parameters.Add(new SearchQueryParam { ParamName = paramName1, Value = char.ToUpper(firstChar) + "%", Type = EDataType.TypeString, MaxLength = 2 });
-                parameters.Add(new SearchQueryParam { ParamName = paramName2, Value = char.ToLower(firstChar) + "%", Type = EDataType.TypeString, MaxLength = 2 });
-                parameters.Add(new SearchQueryParam { ParamName = paramName3, Value = sValue, Type = EDataType.TypeString, MaxLength = sValue.Length });
+                parameters.Add(new SearchQueryParam { ParamName = paramName1, Value = char.ToUpper(firstChar) + "%", Type = EDataType.VarChar, MaxLength = 2 });
+                parameters.Add(new SearchQueryParam { ParamName = paramName2, Value = char.ToLower(firstChar) + "%", Type = EDataType.VarChar, MaxLength = 2 });
+                parameters.Add(new SearchQueryParam { ParamName = paramName3, Value = sValue, Type = EDataType.VarChar, MaxLength = sValue.Length });
 
                 return sNewWhere;
             }
 
             string paramName = ParameterPrefix + (paramIndex++);
             string sNewWhereWithParam = string.Format("(UPPER({0}) LIKE UPPER({1}))", sAttributeNameOnDb, paramName);
-            parameters.Add(new SearchQueryParam { ParamName = paramName, Value = sValue, Type = EDataType.TypeString, MaxLength = sValue.Length });
+            parameters.Add(new SearchQueryParam { ParamName = paramName, Value = sValue, Type = EDataType.VarChar, MaxLength = sValue.Length });
 
             return sNewWhereWithParam;
         }
@@ -535,7 +535,7 @@ namespace PrireNor.WFES.Query.Engine
 
                     value = parsedDate;
                 }
-                else if (!string.Equals(value.ToString(), "null", StringComparison.OrdinalIgnoreCase) && dataType.DataType == EDataType.TypeDecimal)
+                else if (!string.Equals(value.ToString(), "null", StringComparison.OrdinalIgnoreCase) && dataType.DataType == EDataType.Decimal)
                 {
                     value = Convert.ToDecimal(value, Thread.CurrentThread.CurrentUICulture);
                 }
@@ -564,7 +564,7 @@ namespace PrireNor.WFES.Query.Engine
                         value = value.ToString();
                     }
                 }
-                else if (!string.Equals(value.ToString(), "null", StringComparison.OrdinalIgnoreCase) && dataType.DataType == EDataType.TypeInt)
+                else if (!string.Equals(value.ToString(), "null", StringComparison.OrdinalIgnoreCase) && dataType.DataType == EDataType.Int)
                 {
                     value = Convert.ToInt32(value, Thread.CurrentThread.CurrentUICulture);
                 }

@@ -1,4 +1,3 @@
-using PrireNor.Defs.OutposClient;
 using PrireNor.EntityManager.MD;
 using Prirenor.Expression;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Prirenor.Cache;
+using PrireNor.Cache;
 using PrireNor.Defs;
 using PrireNor.Defs.QueryEngine;
 using PrireNor.Globalization;
@@ -391,8 +391,8 @@ internal class QueryParameterParser : IQueryParameterParser
 
     private bool IsNumericValueOrDateTime(EDataType dataType)
     {
-        return dataType == EDataType.Int16 || dataType == EDataType.Number || dataType == EDataType.Int32 || dataType == EDataType.Int64
-               || dataType == EDataType.Double || dataType == EDataType.Float || dataType == EDataType.Money || dataType == EDataType.DateTime || dataType == EDataType.Time;
+        return dataType == EDataType.SmallInt || dataType == EDataType.Numeric || dataType == EDataType.Int || dataType == EDataType.BigInt
+               || dataType == EDataType.Float || dataType == EDataType.Float || dataType == EDataType.Money || dataType == EDataType.DateTime || dataType == EDataType.Time;
     }
 
     private IExpression BuildRangeSearch(QueryMDParameter parameter, BetweenParameter filter, IEntityResolver resolver, CultureInformation culture, ICredential credential)
@@ -608,7 +608,7 @@ internal class QueryParameterParser : IQueryParameterParser
                 {
                     XPathType = eItemType,
                     IdEntity = relationEntityMetadata.IdEntity,
-                    DataType = EDataType.Number,
+                    DataType = EDataType.Numeric,
                     MaxSize = 0
                 };
 
@@ -618,7 +618,7 @@ internal class QueryParameterParser : IQueryParameterParser
                 {
                     XPathType = eItemType,
                     IdEntity = entityMetadata.IdEntity,
-                    DataType = EDataType.Number,
+                    DataType = EDataType.Numeric,
                     MaxSize = 0
                 };
 
@@ -737,8 +737,8 @@ internal class QueryParameterParser : IQueryParameterParser
     private static bool IsStringParameter(EDataType type)
     {
         return type == EDataType.Text
-            || type == EDataType.Memo
+            || type == EDataType.Text
             || type == EDataType.Guid
-            || type == EDataType.ServerFile;
+            || type == EDataType.File;
     }
 }

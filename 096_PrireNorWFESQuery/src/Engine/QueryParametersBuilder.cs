@@ -2,15 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Prirenor.Injection.Attributes;
-using PrireNor.Commons.Utilities;
 using PrireNor.Defs;
 using PrireNor.Defs.QueryEngine;
 using PrireNor.EntityManager;
 using PrireNor.WFES.Query.Facade;
 using PrireNor.WFES.Query.Facade.Services;
-using PrireNor.WFES.Rules.Business;
-using PrireNor.WFES.Tracking.Business;
-using PrireNor.WFES.Tracking.Data;
 
 namespace PrireNor.WFES.Query.Engine
 {

@@ -3,15 +3,13 @@ using Prirenor.DA.Defs;
 using Prirenor.Expression;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection;
-using PrireNor.EntityManager.EntityResolver;
 using PrireNor.EntityManager.MD;
 using PrireNor.Globalization;
-using PrireNor.WFES.Query.Engine.Resolver;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using PrireNor.EntityManager.MD.EntityTypeManagers;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Query.Engine
 {
@@ -19,7 +17,7 @@ namespace PrireNor.WFES.Query.Engine
     /// Resolved per scope request, so a single instance can serve every parse within that scope;
     /// the methods keep no state between calls.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerScopeRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class QueryParser : IQueryParser
     {
         /// <summary>
@@ -454,7 +452,7 @@ namespace PrireNor.WFES.Query.Engine
                             guidColumn = new ColumnMetadata()
                             {
                                 ColumnName = entity.GuidColumn,
-                                ColumnType = ServiceLocator.GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeType(EDataType.GUID),
+                                ColumnType = ServiceLocator.GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeType(EDataType.Guid),
                                 ParentTable = curNode.Table,
                                 MaxSize = 0
                             };
@@ -564,7 +562,7 @@ namespace PrireNor.WFES.Query.Engine
                             shDisabledColumn = new ColumnMetadata
                             {
                                 ColumnName = item,
-                                ColumnType = ServiceLocator.GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeType(EDataType.BOOL),
+                                ColumnType = ServiceLocator.GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeType(EDataType.Boolean),
                                 ParentTable = curNode.Table
                             };
                             curNode.Table.Columns.Add(shDisabledColumn);
@@ -600,7 +598,7 @@ namespace PrireNor.WFES.Query.Engine
                             {
                                 ColumnName = baCreatedTime,
                                 XPath = "CreatedTime",
-                                ColumnType = ServiceLocator.GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeType(EDataType.DATETIME),
+                                ColumnType = ServiceLocator.GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeType(EDataType.DateTime),
                                 ParentTable = curNode.Table
                             };
                             curNode.Table.Columns.Add(baCreatedTimeColumn);
@@ -634,7 +632,7 @@ namespace PrireNor.WFES.Query.Engine
                             {
                                 ColumnName = baModifiedTime,
                                 XPath = "ModifiedTime",
-                                ColumnType = ServiceLocator.GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeType(EDataType.DATETIME),
+                                ColumnType = ServiceLocator.GlobalLazyComponentForLegacyCode<IAttributeTypeManager>.Service.GetAttributeType(EDataType.DateTime),
                                 ParentTable = curNode.Table
                             };
                             curNode.Table.Columns.Add(baModifiedTimeColumn);

@@ -11,10 +11,9 @@ using PrireNor.EntityManager;
 using PrireNor.EntityManager.Implementation.Adapters;
 using PrireNor.EntityManager.Implementation.Ora;
 using PrireNor.EntityManager.Interfaces;
-using PrireNor.Web.Interfaces.QueryEngine.Exceptions;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 using PrireNor.WFES.Query.Facade.Services;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 
 namespace PrireNor.WFES.Query.Engine
 {
@@ -183,7 +182,7 @@ namespace PrireNor.WFES.Query.Engine
                 {
                     // Parameters with an undefined type are added without type or length, and the
                     // provider decides.
-                    if (searchQueryParam.Type == EDataType.Undefined)
+                    if (searchQueryParam.Type == EDataType.None)
                     {
                         dataProvider.AddParameter(searchQueryParam.ParamName, searchQueryParam.Value);
                     }

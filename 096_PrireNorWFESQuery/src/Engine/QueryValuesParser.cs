@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using System.Web;
 using PrireNor.Defs;
-using PrireNor.Web.Interfaces.QueryEngine.Exceptions;
 using Prirenor.DA.Defs;
 using Prirenor.DA.Defs.OracleSpecific;
 using Prirenor.Injection.Attributes;
@@ -144,7 +143,7 @@ namespace PrireNor.WFES.Query.Engine
             }
 
             //Check if the value contains "," and the expected type is not a decimal or text type (their values may contain "," and are not arrays)
-            if (dataType != EDataType.Real && dataType != EDataType.Currency && dataType != EDataType.Money && dataType != EDataType.Double && dataType != EDataType.Text && 
+            if (dataType != EDataType.Real && dataType != EDataType.Currency && dataType != EDataType.Money && dataType != EDataType.Float && dataType != EDataType.Text && 
                 value.ToString().IndexOf(",", StringComparison.Ordinal) != -1)
             {
                 outValues = value.ToString().Split(',').Cast<object>().ToArray();
@@ -233,7 +232,7 @@ namespace PrireNor.WFES.Query.Engine
                                     return new DateTime(2100, 12, 31);
                             }
                             break;
-                        case EDataType.Long:
+                        case EDataType.BigInt:
                             var intValue = Convert.ToInt64(value); //Parsing exception may occur
 
                             switch (typeRange)
@@ -273,7 +272,6 @@ namespace PrireNor.WFES.Query.Engine
                                     return Int32.MaxValue;
                             }
                             break;
-                        case EDataType.Bit:
                         case EDataType.SmallInt:
                             switch (typeRange)
                             {
@@ -313,7 +311,7 @@ namespace PrireNor.WFES.Query.Engine
                             }
                             break;
                         case EDataType.Real:
-                        case EDataType.Double:
+                        case EDataType.Float:
                             double doubleResult;
                             //Parsing exception may occur
                             if (cultureInformation.UseInvariantCulture)

@@ -161,7 +161,7 @@ namespace PrireNor.WFES.Query.Engine
                     filter.LeftArgument =
                         new ParameterArgument { Parameter = parameter, ExpectedType = oParam.DataType };
                     filter.Operator =
-                        new Operator { Type = oParam.Include ? EOperatorType.LessEqual : EOperatorType.LessThan };
+                        new Operator { Type = oParam.Include ? EOperatorType.LowerOrEqualsThan : EOperatorType.LowerThan };
 
                     filter.RightArgument = new DataArgument { Value = range.To, Type = oParam.DataType, Size = oParam.MaxLength };
 
@@ -174,7 +174,7 @@ namespace PrireNor.WFES.Query.Engine
                     filter.LeftArgument =
                         new ParameterArgument { Parameter = parameter, ExpectedType = oParam.DataType };
                     filter.Operator =
-                        new Operator { Type = oParam.Include ? EOperatorType.GreaterEqual : EOperatorType.GreaterThan };
+                        new Operator { Type = oParam.Include ? EOperatorType.GreaterOrEqualsThan : EOperatorType.GreaterThan };
                     filter.RightArgument = new DataArgument { Value = range.From, Type = oParam.DataType, Size = oParam.MaxLength };
 
                     list.Add(filter);
@@ -188,7 +188,7 @@ namespace PrireNor.WFES.Query.Engine
                 filter.Operator = new Operator { Type = oParam.Include ? EOperatorType.Between : EOperatorType.NotBetween };
 
                 // Date bounds are widened to whole days when they carry no time of day.
-                if (oParam.DataType == EDataType.Date || oParam.DataType == EDataType.DateTime)
+                if (oParam.DataType == EDataType.DateTime || oParam.DataType == EDataType.DateTime)
                 {
                     filter.RightArgument = new DataGroupArgument
                     {
@@ -288,7 +288,7 @@ namespace PrireNor.WFES.Query.Engine
         /// </returns>
         private static bool IsStringParameter(EDataType type)
         {
-            return type == EDataType.UniqueIdentifier ||
+            return type == EDataType.Guid ||
                    type == EDataType.Text ||
                    type == EDataType.LongText ||
                    type == EDataType.NText;

@@ -177,7 +177,7 @@ namespace PrireNor.WFES.Query.Engine
         /// </returns>
         public static bool IsStringArgument(EDataType type)
         {
-            return type == EDataType.UniqueIdentifier ||
+            return type == EDataType.Guid ||
                    type == EDataType.Text ||
                    type == EDataType.LongText ||
                    type == EDataType.NText;

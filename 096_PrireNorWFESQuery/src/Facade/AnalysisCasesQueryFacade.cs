@@ -3,7 +3,6 @@ using PrireNor.Authentication;
 using PrireNor.Defs;
 using PrireNor.WFES.Query.Facade.Localization;
 using PrireNor.WFES.Query.Processor;
-using PrireNor.WFES.Query.Util;
 using PrireNor.Web.Interfaces.QueryEngine;
 using PrireNor.Web.Interfaces.QueryEngine.Result;
 using System.Threading;
@@ -14,7 +13,7 @@ namespace PrireNor.WFES.Query.Facade
     /// Runs case-analysis searches through the ANALYSISCASES engine query using the standard
     /// parameter assembler.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.Dependent)]
+    [DefaultLifetimeScope(LifetimeScopeType.InstancePerDependency)]
     internal class AnalysisCasesQueryFacade : IInternalQueryFacade
     {
         private IBLAuthorization _auth;

@@ -13,7 +13,7 @@ namespace PrireNor.WFES.Query.Facade
     /// One instance per request, so the authorization service held here is the one for the current
     /// request.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.Request)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     internal class CaseQueryFacade : IInternalQueryFacade
     {
         private readonly IBLAuthorization _auth;

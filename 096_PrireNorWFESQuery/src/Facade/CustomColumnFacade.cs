@@ -1,7 +1,6 @@
 namespace PrireNor.WFES.Query.Facade
 {
 	using Prirenor.Injection.Attributes;
-	using Prirenor.Interfaces.Task;
 	using Prirenor.Metadata;
 	using Prirenor.Metadata.BusinessRules.Vocabularies;
 	using Prirenor.Metadata.Cache;
@@ -32,12 +31,11 @@ namespace PrireNor.WFES.Query.Facade
 	using System.Web;
     using PrireNor.Web.Interfaces.PAL;
     using PrireNor.Web.Interfaces.PAL.Model;
-    using Prirenor.UtilCommon.Extensions;
 
     /// <summary>
     /// custom column facade.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.HttpRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
 	internal class CustomColumnFacade : ICustomColumnFacade
 	{
 		/// <summary>
@@ -124,7 +122,7 @@ namespace PrireNor.WFES.Query.Facade
 
 				// In MyTasks the user login takes position 5, so the three date columns each move
 				// one place to the right.
-				if (oWIQuery.QuerySearchType == QuerySearchType.MyTasks)
+				if (oWIQuery.QuerySearchType == EQuerySearchType.MyTasks)
 				{
 					oWIQuery.UserLoginName.OutputOrder = 5;
 					oWIQuery.CreationDate.OutputOrder = 6;
@@ -667,7 +665,7 @@ namespace PrireNor.WFES.Query.Facade
 				customColumn = _cacheManager.GetData<CustomColumn>("RCLS", CWorkPortal.pfxPrirenor + "CustomColumn");
 				if (customColumn == null)
 				{
-					customColumn = _metadataManager.GetById<CustomColumn>(new Guid("A73D619D-4067-4FCB-A2F6-68895E2C17C8"), LoadType.Full);
+					customColumn = _metadataManager.GetById<CustomColumn>(new Guid("A73D619D-4067-4FCB-A2F6-68895E2C17C8"), LoadType.FullLoad);
 					_cacheManager.Add("RCLS", CWorkPortal.pfxPrirenor + "CustomColumn", customColumn);
 				}
 			}
@@ -930,7 +928,7 @@ namespace PrireNor.WFES.Query.Facade
 					}
 
 					// Add new CQueryParam as additional to perform a distinct query combined with OR and AND
-					if (queryParam.ParameterType != EParamType.Undefined && IsRequiredNewFilterParam(filterParam, queryParam))
+					if (queryParam.ParameterType != EParamType.None && IsRequiredNewFilterParam(filterParam, queryParam))
 					{
 						var additionalParam = new CQueryParam
 						{
@@ -1016,10 +1014,10 @@ namespace PrireNor.WFES.Query.Facade
 						case EInternalColumns.SolutionDate:
 							queryParam = oWIQuery.SolutionDate;
 							break;
-						case EInternalColumns.UserLoginName:
+						case EInternalColumns.CurrentUserName:
 							queryParam = oWIQuery.UserLoginName;
 							break;
-						case EInternalColumns.UserFullName:
+						case EInternalColumns.CurrentUserFullName:
 							queryParam = oWIQuery.UserFullName;
 							break;
 						case EInternalColumns.UserLocation:
@@ -1032,7 +1030,7 @@ namespace PrireNor.WFES.Query.Facade
 
 					// An internal param that already carries a search gets a chained param instead
 					// of being overwritten.
-					if (queryParam.SearchType != ESearchType.undefined && queryParam.ParameterType != EParamType.Undefined)
+					if (queryParam.SearchType != ESearchType.Undefined && queryParam.ParameterType != EParamType.None)
 					{
 						if (queryParam.AdditionalFilterQueryParam == null)
 						{
@@ -1109,21 +1107,21 @@ namespace PrireNor.WFES.Query.Facade
 							// Numeric, date, time and display-attribute filters test for NULL,
 							// because these types cannot hold an empty string. Text types test for
 							// empty instead.
-							queryParam.SearchType = (queryParam.DataType == EDataType.integer ||
-													queryParam.DataType == EDataType.date ||
-													queryParam.DataType == EDataType.datetime ||
-													queryParam.DataType == EDataType.time ||
-													queryParam.DataType == EDataType.numeric ||
-													queryParam.DataType == EDataType.currency ||
+							queryParam.SearchType = (queryParam.DataType == EDataType.Int ||
+													queryParam.DataType == EDataType.DateTime ||
+													queryParam.DataType == EDataType.DateTime ||
+													queryParam.DataType == EDataType.Time ||
+													queryParam.DataType == EDataType.Numeric ||
+													queryParam.DataType == EDataType.Currency ||
 													queryParam.UseDisplayAttribAsFilter) ? ESearchType.NullFilter : ESearchType.EmptyFilter;
 							break;
 						case "is-not-empty":
-							queryParam.SearchType = (queryParam.DataType == EDataType.integer ||
-													queryParam.DataType == EDataType.date ||
-													queryParam.DataType == EDataType.datetime ||
-													queryParam.DataType == EDataType.time ||
-													queryParam.DataType == EDataType.numeric ||
-													queryParam.DataType == EDataType.currency ||
+							queryParam.SearchType = (queryParam.DataType == EDataType.Int ||
+													queryParam.DataType == EDataType.DateTime ||
+													queryParam.DataType == EDataType.DateTime ||
+													queryParam.DataType == EDataType.Time ||
+													queryParam.DataType == EDataType.Numeric ||
+													queryParam.DataType == EDataType.Currency ||
 													queryParam.UseDisplayAttribAsFilter) ? ESearchType.NullFilter : ESearchType.NotEmptyFilter;
 							// Include is false for is-not-empty, which inverts the null test for
 							// the types that use NullFilter.
@@ -1309,7 +1307,7 @@ namespace PrireNor.WFES.Query.Facade
 				// For a normalized related entity, the column shows the entity's display attribute
 				// instead of its key. For example, "Customer" becomes "Customer." followed by that
 				// entity's display attribute name.
-				if (entity != null && entity.Id > 0 && entity.Type == Prirenor.Interfaces.Entities.EntityType.Normalized)
+				if (entity != null && entity.Id > 0 && entity.Type == Prirenor.Interfaces.Entities.EntityType.NORMAL)
 				{
 					decodeValue = customizedColumnResult.Attribute.Xpath + "." + entity.DisplayAttrib;
 				}
@@ -1409,12 +1407,12 @@ namespace PrireNor.WFES.Query.Facade
 					aux = oWIQuery.UserLocation;
 					break;
 
-				case EInternalColumns.UserFullName:
+				case EInternalColumns.CurrentUserFullName:
 					oWIQuery.UserFullName.OutputOrder = (short)(outputOrder + iCount);
 
 					if (includeAlias)
 					{
-						oWIQuery.UserFullName.InternalAlias = EInternalColumns.UserFullName.ToString();
+						oWIQuery.UserFullName.InternalAlias = EInternalColumns.CurrentUserFullName.ToString();
 					}
 
 					// Verify if this column is not showed, create a description "UserFullName"
@@ -1426,12 +1424,12 @@ namespace PrireNor.WFES.Query.Facade
 					aux = oWIQuery.UserFullName;
 					break;
 
-				case EInternalColumns.UserLoginName:
+				case EInternalColumns.CurrentUserName:
 					oWIQuery.UserLoginName.OutputOrder = (short)(outputOrder + iCount);
 
 					if (includeAlias)
 					{
-						oWIQuery.UserLoginName.InternalAlias = EInternalColumns.UserLoginName.ToString();
+						oWIQuery.UserLoginName.InternalAlias = EInternalColumns.CurrentUserName.ToString();
 					}
 
 					// Verify if this column is not showed, create a description "UserLoginName"
@@ -1443,7 +1441,7 @@ namespace PrireNor.WFES.Query.Facade
 					aux = oWIQuery.UserLoginName;
 					break;
 
-				case EInternalColumns.QueryGraphic:
+				case EInternalColumns.GraphicQuery:
 					// QueryGraphic only turns on the graphic column and returns null.
 					oWIQuery.ShowGraphicQueryColumn = true;
 					break;
@@ -1519,7 +1517,7 @@ namespace PrireNor.WFES.Query.Facade
 					aux = oWIQuery.idTask;
 
 					// Add user to end of query, if this option is selected 
-					if (oWIQuery.QuerySearchType == QuerySearchType.MyTasks)
+					if (oWIQuery.QuerySearchType == EQuerySearchType.MyTasks)
 					{
 						iCount += 1;
 						oWIQuery.UserLoginName.OutputOrder = (short)(outputOrder + iCount);
@@ -1663,6 +1661,16 @@ namespace PrireNor.WFES.Query.Facade
 		}
 
 		/// <summary>
+		/// Gets the attribute a customized column result points to, from its context entity and xpath.
+		/// </summary>
+		/// <param name="customizedColumn">The customized column result.</param>
+		/// <returns>The attribute.</returns>
+		public CAttribute GetAttribute(CustomizedColumnResult customizedColumn)
+		{
+			return this.GetAttribute(customizedColumn.Attribute.Xpath, CEntityManager.GetEntity(customizedColumn.Attribute.ContextEntity.Value));
+		}
+
+		/// <summary>
 		/// Gets the attribute.
 		/// </summary>
 		/// <param name="xpath">xpath from customized column result</param>
@@ -1722,7 +1730,7 @@ namespace PrireNor.WFES.Query.Facade
 
 			if (customColumns == null)
 			{
-				customColumns = _metadataManager.GetByParentId<CustomColumn>(guid, LoadType.Full);
+				customColumns = _metadataManager.GetByParentId<CustomColumn>(guid, LoadType.FullLoad);
 				_cacheManager.Add("RCLS", cacheKey, customColumns);
 			}
 
@@ -1745,7 +1753,7 @@ namespace PrireNor.WFES.Query.Facade
 			if (customColumns == null)
 			{
 				// A missing definition is cached as an empty list, so a miss is not fetched again.
-				customColumns = _metadataManager.GetByParentId<CustomColumn>(parentId, LoadType.Full) ?? new List<CustomColumn>();
+				customColumns = _metadataManager.GetByParentId<CustomColumn>(parentId, LoadType.FullLoad) ?? new List<CustomColumn>();
 				CCacheManager.GlobalCache.Add("RCLS", cacheKey, customColumns);
 			}
 

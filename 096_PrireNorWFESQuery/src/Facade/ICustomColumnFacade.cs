@@ -1,14 +1,13 @@
 using System;
 using System.Collections.Generic;
-using PrireNor.CustomCaches;
 using PrireNor.EntityManager;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.Workportal.CustomColumns;
-using PrireNor.WFES.Query.Database;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
 using PrireNor.EntityManager.Util;
-using Prirenor.Log;
+using PrireNor.Log;
+using PrireNor.Web.Interfaces.QueryEngine.Model;
 
 namespace PrireNor.WFES.Query.Facade
 {
@@ -17,7 +16,7 @@ namespace PrireNor.WFES.Query.Facade
     /// </summary>
     public interface ICustomColumnFacade
     {
-        void ConfigureColumns(CWorkItemQuery oWIQuery);
+        void ConfigureColumns(IWorkItemQuery oWIQuery);
         CAttribute GetAttribute(CustomizedColumnResult customizedColumn);
         CustomColumn GetCustomizedColumnResult(IQueryOutputResults oWIQuery);
         CustomColumn GetProcessCustomizedResult(int idProcess);
@@ -31,5 +30,6 @@ namespace PrireNor.WFES.Query.Facade
         /// </summary>
         CustomColumn GetProcessCustomizedResult(Guid guid, Guid guidApplication);
         CustomColumn GetApplication(Guid guidApplication);
+        string ResolveMultiLanguageSpecificColumnDisplayName(Guid attrib, string displayName);
     }
 }

@@ -17,7 +17,7 @@ namespace PrireNor.WFES.Query.Facade
     /// One instance per request; the static diacritics flag below is read once per process, so a
     /// settings change needs a restart.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.Request)]
+    [DefaultLifetimeScope(LifetimeScopeType.LifetimeScoped)]
     internal class NewEntitiesQueryFacade : IInternalQueryFacade
     {
         private readonly IQueryEngineRunner _engineRunner;

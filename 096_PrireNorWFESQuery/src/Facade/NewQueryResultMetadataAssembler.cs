@@ -3,7 +3,6 @@ using Prirenor.Interfaces;
 using Prirenor.Settings;
 using PrireNor.Defs;
 using PrireNor.EntityManager;
-using PrireNor.EntityManager.Interfaces.IEntityDA;
 using PrireNor.WFES.Query.Processor;
 using PrireNor.Web.Interfaces.QueryEngine;
 using PrireNor.Web.Interfaces.QueryEngine.Model;

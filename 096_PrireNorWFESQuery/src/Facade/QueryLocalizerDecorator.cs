@@ -14,7 +14,7 @@ using CCredential = PrireNor.Authentication.CCredential;
 using PrireNor.WFES.Query.Facade.Localization;
 using PrireNor.Web.Interfaces.QueryEngine;
 using PrireNor.EntityManager;
-using Prirenor.Globalization;
+using PrireNor.Globalization;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 
 namespace PrireNor.WFES.Query.Facade

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Prirenor.DA.Defs;
-using Prirenor.Interfaces.Assemblers.Query;
 using PrireNor.EntityManager;
 using PrireNor.WFES.Query.Processor;
 using PrireNor.Web.Interfaces.QueryEngine;
@@ -87,11 +86,11 @@ namespace PrireNor.WFES.Query.Facade
                 switch (dc.DataType.Name)
                 {
                     case "Boolean":
-                        result = EDataType.Bool;
+                        result = EDataType.Boolean;
                         break;
                     case "Byte":
                         // Byte columns are taken to be ODS primary keys, not small numbers.
-                        result = EDataType.OdsPrimaryKey;
+                        result = EDataType.TinyInt;
                         break;
                     case "Char":
                         result = EDataType.Char;
@@ -121,7 +120,7 @@ namespace PrireNor.WFES.Query.Facade
                         result = EDataType.Numeric;
                         break;
                     case "String":
-                        result = EDataType.Varchar;
+                        result = EDataType.VarChar;
                         break;
                     case "TimeSpan":
                         result = EDataType.DateTime;

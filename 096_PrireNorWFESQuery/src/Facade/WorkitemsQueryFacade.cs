@@ -12,16 +12,11 @@ using PrireNor.Defs.QueryEngine;
 using PrireNor.EntityManager;
 using PrireNor.WFES.Query.Facade.Localization;
 using PrireNor.WFES.Query.Processor;
-using PrireNor.WFES.Query.Util;
 using PrireNor.Web.Interfaces.QueryEngine;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 using PrireNor.Web.Interfaces.QueryEngine.Result;
-using Prirenor.QueryForms;
-using Prirenor.QueryForms.Aggregation;
-using Prirenor.QueryForms.Behavior.Sort;
 using CCredential = PrireNor.Authentication.CCredential;
-using Prirenor.Globalization;
-using Prirenor.QueryForms.Behavior;
+using PrireNor.Globalization;
 using PrireNor.PAL.Util;
 using Prirenor.UtilCommon.JSON;
 
@@ -31,7 +26,7 @@ namespace PrireNor.WFES.Query.Facade
     /// Runs work-item and case searches through the WORKITEMS engine query, then fills empty task
     /// and process display names and builds the result handler.
     /// </summary>
-    [DefaultLifetimeScope(LifetimeScopeType.Dependent)]
+    [DefaultLifetimeScope(LifetimeScopeType.InstancePerDependency)]
     internal class WorkitemsQueryFacade : IInternalQueryFacade
     {
         private readonly IBLAuthorization _auth;

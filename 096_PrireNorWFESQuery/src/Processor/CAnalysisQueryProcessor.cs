@@ -4,7 +4,6 @@ using System.Data;
 
 using PrireNor.Authentication;
 using PrireNor.Defs;
-using PrireNor.WFES.Query.Misc;
 
 namespace PrireNor.WFES.Query.Processor
 {

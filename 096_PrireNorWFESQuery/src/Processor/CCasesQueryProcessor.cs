@@ -1,24 +1,20 @@
 using PrireNor.Authentication;
 using PrireNor.Cache.Util;
 using PrireNor.Commons;
-using PrireNor.Datatypes;
 using PrireNor.Defs;
 using PrireNor.Defs.SmartInbox;
 using PrireNor.EntityManager;
 using PrireNor.Globalization;
 using PrireNor.Organization;
 using PrireNor.Organization.UserDelegate;
-using PrireNor.Settings;
+using Prirenor.Settings;
 using PrireNor.Web.Interfaces.QueryEngine;
-using PrireNor.Web.Interfaces.QueryEngine.Exceptions;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 using PrireNor.WFES;
-using PrireNor.WFES.QueryEngine.Cache;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
 using Prirenor.Interfaces.Settings;
-using Prirenor.QueryForms;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.JSON;
@@ -34,6 +30,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Xml;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Query.Processor
 {
@@ -831,7 +828,7 @@ namespace PrireNor.WFES.Query.Processor
 
                 if (rootEntity != relatedEntity && relatedEntity.Type == Prirenor.Interfaces.Entities.EntityType.Record)
                 {
-                    oParam.AttributeId = relatedEntity.DisplayAttribute.Id.ToString();
+                    oParam.AttributeId = relatedEntity.Attributes[relatedEntity.DisplayAttrib].Id.ToString();
                 }
             }
         }
@@ -994,8 +991,8 @@ namespace PrireNor.WFES.Query.Processor
         /// </summary>
         private static void RetrieveLiveProcessCasesOnly(CWorkItemQuery caseQuerySettings)
         {
-            caseQuerySettings.LiveProcessGuid.SearchType = ESearchType.EXACT;
-            caseQuerySettings.LiveProcessGuid.ParameterType = EParamType.INPUT;
+            caseQuerySettings.LiveProcessGuid.SearchType = ESearchType.Exact;
+            caseQuerySettings.LiveProcessGuid.ParameterType = EParamType.Input;
             caseQuerySettings.LiveProcessGuid.Add(null);
         }
 

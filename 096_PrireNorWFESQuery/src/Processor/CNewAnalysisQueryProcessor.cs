@@ -3,23 +3,15 @@ using System.Collections.Specialized;
 using System.Data;
 using System.Globalization;
 
-using PrireNor.WFES.Processesserverhelper.Cache;
+using ETypeOrder = PrireNor.Defs.EOrderAttributeDirection;
 
 using Prirenor.DA;
 using PrireNor.Defs;
 using Prirenor.Expression;
-using Prirenor.Localization;
-using PrireNor.Query;
-using PrireNor.Reports;
 using PrireNor.Resources;
-using Prirenor.Rules;
-using PrireNor.Security;
+using PrireNor.Rules;
 
-using Prirenor.Server;
-using Prirenor.Server.Globalization;
 using PrireNor.WFES.Query;
-using PrireNor.WFES.QueryFilter;
-using PrireNor.WFES.UDShared.DataAccess;
 
 namespace PrireNor.WFES.Query.Processor
 {

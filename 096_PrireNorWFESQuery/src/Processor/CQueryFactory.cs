@@ -1,19 +1,12 @@
 using System.Globalization;
-using Prirenor.Localization;
-using PrireNor.Query;
-using Prirenor.Rules;
-using PrireNor.Security;
+using PrireNor.Rules;
 using Prirenor.DA;
 using Prirenor.Expression;
 using PrireNor.Authentication;
 using PrireNor.Defs;
 using PrireNor.Resources;
 
-using Prirenor.Server;
-using Prirenor.Server.Globalization;
 using PrireNor.WFES.Query;
-using PrireNor.WFES.QueryFilter;
-using PrireNor.WFES.UDShared.DataAccess;
 
 namespace PrireNor.WFES.Query.Processor
 {

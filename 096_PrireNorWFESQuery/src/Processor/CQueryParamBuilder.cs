@@ -6,14 +6,12 @@ using PrireNor.Authentication;
 using PrireNor.Cache;
 using PrireNor.Defs;
 using PrireNor.Globalization.TimeZone;
-using PrireNor.WFES.Query.Misc;
-using PrireNor.Web.Interfaces.QueryEngine.Exceptions;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
-using PrireNor.UtilCommon;
+using Prirenor.UtilCommon;
 using Prirenor.DA.Defs.OracleSpecific;
 using System.Collections.Generic;
 using Prirenor.UtilCommon;
-using D = PrireNor.Web.Interfaces.QueryEngine.Model;
+using D = PrireNor.WFES.Query;
 using E = Prirenor.DA.Defs;
 using System.Web;
 
@@ -83,7 +81,7 @@ namespace PrireNor.WFES.Query.Processor
         {
 			// A value containing "%" is treated as a pattern, so the parameter's data type is
 			// switched to String for good, not only for this call.
-			if (sValue != null && sValue.Contains("%")) { oParam.DataType = E.EDataType.String; }
+			if (sValue != null && sValue.Contains("%")) { oParam.DataType = E.EDataType.VarChar; }
 
             if (sValue != null && sValue.Trim().Length > 0)
             {
@@ -118,7 +116,7 @@ namespace PrireNor.WFES.Query.Processor
                                 break;
                             }
 
-                        case E.EDataType.Int64:
+                        case E.EDataType.BigInt:
                             {
                                 var lAux = Convert.ToInt64(sValue);
 
@@ -133,7 +131,7 @@ namespace PrireNor.WFES.Query.Processor
                                 break;
                             }
 
-                        case E.EDataType.Int32:
+                        case E.EDataType.Int:
                             // Everything from the first comma onward is dropped, so "12,5" becomes
                             // 12 and ",5" becomes empty and returns null.
                             if (sValue.IndexOf(",") >= 0)
@@ -160,7 +158,7 @@ namespace PrireNor.WFES.Query.Processor
                                 break;
                             }
 
-                        case E.EDataType.Int16:
+                        case E.EDataType.SmallInt:
                             {
                                 short iAux = Convert.ToInt16(sValue);
 
@@ -175,7 +173,7 @@ namespace PrireNor.WFES.Query.Processor
                                 break;
                             }
 
-                        case E.EDataType.Byte:
+                        case E.EDataType.TinyInt:
                             {
                                 byte btAux = Convert.ToByte(sValue);
 
@@ -208,7 +206,6 @@ namespace PrireNor.WFES.Query.Processor
                                 break;
                             }
 
-                        case E.EDataType.Double:
                         case E.EDataType.Float:
                             {
                                 // A comma is turned into a dot before parsing, but double.Parse
@@ -240,20 +237,19 @@ namespace PrireNor.WFES.Query.Processor
 
                             return Convert.ToBoolean(sValue);
 
-                        case E.EDataType.String:
+                        case E.EDataType.VarChar:
                         case E.EDataType.Text:
                         case E.EDataType.Image:
-                        case E.EDataType.Blob:
                             return sValue;
 
-                        case E.EDataType.Number:
+                        case E.EDataType.Numeric:
                             return OracleNumberConverter.FromString(sValue);
 
                         default: // Unsupported data type
                             throw new CEntityManagerException(
                                 BaseApplicationException.ENumberError.InvalidArgumentException,
                                 $"GetTypedValue - Data Type not supported: {oParam.DataType}",
-                                BaseApplicationException.EPrefix.BEM);
+                                BaseApplicationException.EPrefix.EntityManager);
                     }
 
                     return null;
@@ -348,7 +344,7 @@ namespace PrireNor.WFES.Query.Processor
                                 break;
 
                             case "APPROX":
-                                oParam.SearchType = ESearchType.Aproximate;
+                                oParam.SearchType = ESearchType.Approx;
                                 break;
 
                             case "WILDCARD":
@@ -517,7 +513,7 @@ namespace PrireNor.WFES.Query.Processor
         /// <returns>Object value</returns>
         public IComparable GetTypedValue(CQueryParam oParam, string sValue)
         {
-			if (sValue != null && sValue.Contains("%")) { oParam.DataType = E.EDataType.String; }
+			if (sValue != null && sValue.Contains("%")) { oParam.DataType = E.EDataType.VarChar; }
 
             if (sValue != null && sValue.Trim().Length > 0)
             {
@@ -544,14 +540,14 @@ namespace PrireNor.WFES.Query.Processor
                                 return FormatInvariantDate(sValue);
                             }
                             
-                        case E.EDataType.Int64:
+                        case E.EDataType.BigInt:
                             // Integers are parsed through decimal with the invariant culture, so
                             // "12.0" is accepted. Convert then rounds to the nearest even value,
                             // so "2.5" becomes 2. Unlike the range overload, Byte here returns a
                             // short.
                             return Convert.ToInt64(decimal.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture));
 
-                        case E.EDataType.Int32:
+                        case E.EDataType.Int:
                             if (sValue.IndexOf(",") >= 0)
                             {
                                 sValue = sValue.Substring(0, sValue.IndexOf(","));
@@ -560,8 +556,8 @@ namespace PrireNor.WFES.Query.Processor
                                 return null;
                             return Convert.ToInt32(decimal.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture));
 
-                        case E.EDataType.Int16:
-                        case E.EDataType.Byte:
+                        case E.EDataType.SmallInt:
+                        case E.EDataType.TinyInt:
                             return Convert.ToInt16(decimal.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture));
 
                         case E.EDataType.Decimal:
@@ -569,7 +565,6 @@ namespace PrireNor.WFES.Query.Processor
                         case E.EDataType.Currency:
                             return Convert.ToDecimal(sValue, System.Globalization.CultureInfo.InvariantCulture);
 
-                        case E.EDataType.Double:
                         case E.EDataType.Float:
                             sValue = sValue.Replace(",", ".");
                             return double.Parse(sValue);
@@ -585,18 +580,17 @@ namespace PrireNor.WFES.Query.Processor
 
                             return Convert.ToBoolean(sValue);
 
-                        case E.EDataType.String:
+                        case E.EDataType.VarChar:
                         case E.EDataType.Text:
                         case E.EDataType.Image:
-                        case E.EDataType.Blob:
                             return sValue;
 
-                        case E.EDataType.Number:
+                        case E.EDataType.Numeric:
                             return OracleNumberConverter.FromString(sValue);
 
                         default: // Unsupported data type
                             throw new CEntityManagerException(BaseApplicationException.ENumberError.InvalidArgumentException,
-                                string.Format("GetTypedValue - Data Type not supported: {0}", oParam.DataType), BaseApplicationException.EPrefix.BEM);
+                                string.Format("GetTypedValue - Data Type not supported: {0}", oParam.DataType), BaseApplicationException.EPrefix.EntityManager);
                     }
                 }
                 catch (Exception ex)

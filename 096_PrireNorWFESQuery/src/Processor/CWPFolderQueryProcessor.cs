@@ -66,12 +66,11 @@ namespace PrireNor.WFES.Query.Processor
         public override DataSet ExecuteQuery(out CBaseQuery querySettings, NameValueCollection nvKeyValuesList)
         {
             // With no cache manager given, the null cache manager is passed on to the base query.
-            return base.ExecuteQuery(out querySettings, nvKeyValuesList, new NullQueryCacheManager<DataSet>(), false);
+            return base.ExecuteQuery(out querySettings, nvKeyValuesList, new NullQueryCacheManager<DataSet>());
         }
-        public override DataSet ExecuteQuery(out CBaseQuery querySettings, NameValueCollection nvKeyValuesList, IQueryCacheManager<DataSet> cacheManager, bool CasesOnlyForOData = false)
+        public override DataSet ExecuteQuery(out CBaseQuery querySettings, NameValueCollection nvKeyValuesList, IQueryCacheManager<DataSet> cacheManager)
         {
-            // The CasesOnlyForOData argument is ignored and false is always passed on.
-            return base.ExecuteQuery(out querySettings, nvKeyValuesList, cacheManager, false);
+            return base.ExecuteQuery(out querySettings, nvKeyValuesList, cacheManager);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace PrireNor.WFES.Query.Processor
                 return;
 
             var timeSpan = new TimeSpan(0, 0, lifeTimeInSeconds);
-            CCacheManager.GlobalCache.Add("QDS", prefix, key, timeSpan, CacheItemPriority.None);
+            CCacheManager.GlobalCache.Add("QDS", prefix, key, timeSpan, CacheItemPriority.Low);
         }
     }
 

@@ -1,6 +1,4 @@
 using Prirenor.DA.Defs;
-using PrireNor.WFES.Query.Database;
-using PrireNor.CustomCaches;
 using PrireNor.EntityManager;
 using System.Collections.Specialized;
 using PrireNor.EntityManager.Util;

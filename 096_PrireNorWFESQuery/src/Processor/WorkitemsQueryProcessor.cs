@@ -2,14 +2,14 @@ using PrireNor.Authentication;
 using PrireNor.Defs;
 using PrireNor.WFES.Query.Processor;
 using Prirenor.Injection;
-using PrireNor.WFES.Query.Facade.Config;
-using Prirenor.Resources;
+using PrireNor.Resources;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Data;
 using System.Globalization;
 using System.Linq;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Query.Processor
 {

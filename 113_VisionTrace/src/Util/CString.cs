@@ -55,5 +55,14 @@ namespace Vision.Util
         {
             return (text ?? string.Empty).Split(new[] { separator }, System.StringSplitOptions.None);
         }
+
+        /// <summary>
+        /// The position (from 0) of the last occurrence of a text, -1 when there is none (017's
+        /// CMessageTemplate takes the file name after the last path separator).
+        /// </summary>
+        public static int InStrRev(string text, string find)
+        {
+            return text.LastIndexOf(find, System.StringComparison.Ordinal);
+        }
     }
 }

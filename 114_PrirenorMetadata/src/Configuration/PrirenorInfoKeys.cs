@@ -42,6 +42,15 @@ namespace Prirenor.Metadata.Configuration
         // Keys 035 (the entity manager) reads; not known from the tree.
         EnvironmentName,
         Environmentvalue,
-        RuleExecutionLocation
+        RuleExecutionLocation,
+        // Keys 017 (the workflow engine) reads; not known from the tree.
+        BackgroundJobExecutionType,
+        MultitenancyScope,
+        SchedulerNodesEnabled,
+        SchedulerCreationStrategy,
+        ConnectionMode,
+        SchedulerSynchronizationMode,
+        SchedulerExecutionServiceType,
+        WindowsAgentBotsIncluded
     }
 }

@@ -14,6 +14,20 @@ namespace Prirenor.Metadata.Interfaces
             return metadataManager.GetByName<T>(name, null, LoadType.FullLoad);
         }
 
+        /// <summary>Under a parent, full load (017's CInterfacesManager reads schemas so).</summary>
+        public static T GetByName<T>(this IMetadataManager metadataManager, string name, System.Guid? parentId) where T : MetadataObjectAdapter
+        {
+            return metadataManager.GetByName<T>(name, parentId, LoadType.FullLoad);
+        }
+
+        /// <summary>
+        /// Read from the metadata store itself (075's maintenance window), not through a cache helper.
+        /// </summary>
+        public static T GetByNameWithoutCache<T>(this IMetadataManager metadataManager, string name) where T : MetadataObjectAdapter
+        {
+            return metadataManager.GetByName<T>(name, null, LoadType.FullLoad);
+        }
+
         public static List<T> GetAll<T>(this IMetadataManager metadataManager) where T : MetadataObjectAdapter
         {
             return metadataManager.GetAll<T>(LoadType.FullLoad);

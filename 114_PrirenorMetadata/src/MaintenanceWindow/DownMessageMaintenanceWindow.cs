@@ -5,5 +5,8 @@ namespace Prirenor.Metadata.MaintenanceWindow
     /// </summary>
     public class DownMessageMaintenanceWindow
     {
+        public string Title { get; set; }
+
+        public string Description { get; set; }
     }
 }

@@ -13,5 +13,10 @@ namespace Prirenor.Metadata.MaintenanceWindow
         {
             get { return Objects.MaintenanceWindow; }
         }
+
+        // The message shown while the environment is down, and the warning of an upcoming window (075).
+        public DownMessageMaintenanceWindow DownMessage { get; set; }
+
+        public AlertMessageMaintenanceWindow AlertMessage { get; set; }
     }
 }

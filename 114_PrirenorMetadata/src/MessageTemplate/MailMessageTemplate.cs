@@ -15,5 +15,8 @@ namespace Prirenor.Metadata.MessageTemplate
         public System.Guid? ContextEntity { get; set; }
 
         public System.Guid? SendCondition { get; set; }
+
+        /// <summary>The id of the mail in the older message-template tables (017 CMailer).</summary>
+        public string LegacyId { get; set; }
     }
 }

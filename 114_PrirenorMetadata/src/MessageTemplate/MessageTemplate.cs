@@ -36,5 +36,8 @@ namespace Prirenor.Metadata.MessageTemplate
         public System.Collections.Generic.List<GridMessageTemplate> Grids { get; set; } = new System.Collections.Generic.List<GridMessageTemplate>();
 
         public System.Collections.Generic.List<MailMessageTemplate> Mails { get; set; } = new System.Collections.Generic.List<MailMessageTemplate>();
+
+        /// <summary>The id of the template in the older message-template tables (017 CMailer looks templates up by it).</summary>
+        public string LegacyId { get; set; }
     }
 }

@@ -21,5 +21,7 @@ namespace Prirenor.Metadata.Organization
 
         /// <summary>The membership conditions of the group.</summary>
         public System.Collections.Generic.List<Condition> Conditions { get; set; }
+
+        public string Description { get; set; }
     }
 }

@@ -15,5 +15,8 @@ namespace Prirenor.Metadata.ProcessTriggers
         {
             get { return Objects.ProcessTrigger; }
         }
+
+        /// <summary>The rule whose result decides and feeds the trigger (017 CProcessTriggerTask, CConditionalTask).</summary>
+        public System.Guid Rule { get; set; }
     }
 }

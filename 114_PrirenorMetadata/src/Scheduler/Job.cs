@@ -79,15 +79,16 @@ namespace Prirenor.Metadata.Scheduler
 
     /// <summary>
     /// Days of a weekly schedule, as 047's CronExpressionBuilder writes them into a cron day-of-week field.
+    /// Bit flags (047 compares a day with 1 &lt;&lt; DayOfWeek; 035 sums them into the weekly interval mask).
     /// </summary>
     public enum DayOfTheWeek
     {
-        Sun,
-        Mon,
-        Tue,
-        Wed,
-        Thu,
-        Fri,
-        Sat
+        Sun = 1,
+        Mon = 2,
+        Tue = 4,
+        Wed = 8,
+        Thu = 16,
+        Fri = 32,
+        Sat = 64
     }
 }

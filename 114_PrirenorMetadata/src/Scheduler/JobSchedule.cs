@@ -19,7 +19,7 @@ namespace Prirenor.Metadata.Scheduler
 
         public Frequency Frequency { get; set; }
 
-        public List<DayOfWeek> DaysOfWeek { get; set; }
+        public List<DayOfTheWeek> DaysOfWeek { get; set; }
 
         public int DayOfMonth { get; set; }
 

@@ -14,6 +14,9 @@ namespace Prirenor.Metadata.Scheduler
         Hour,
         Minute,
         StartEnd,
-        Interval
+        Interval,
+        // Run at start / only on demand (047's JobMapper); not known from the tree.
+        AUTO_RUN,
+        ON_DEMAND
     }
 }

@@ -82,7 +82,7 @@ namespace PrireNor.WFES.Alerts.Util
 		/// </summary>
 		/// <param name="ruleParams"></param>
 		/// <returns></returns>
-		public ArrayList getArrayListUserIds(object[] ruleParams)
+		public ArrayList getArrayListUserIds(params object[] ruleParams)
 		{
 			ArrayList alReturn = new ArrayList();
 

@@ -249,11 +249,11 @@ namespace PrireNor.WFES.Connectors.DataServices
             // for example Stagging reads "environments.test".
             switch (environmentType)
             {
-                case Defs.EnvironmentType.Production:
+                case Defs.EnvironmentType.PRODUCTION:
                     return jsonConf.SelectToken("environments.prod");
-                case Defs.EnvironmentType.Stagging:
+                case Defs.EnvironmentType.STAGING:
                     return jsonConf.SelectToken("environments.test");
-                case Defs.EnvironmentType.Training:
+                case Defs.EnvironmentType.TEST:
                     return jsonConf.SelectToken("environments.dev");
             }
 

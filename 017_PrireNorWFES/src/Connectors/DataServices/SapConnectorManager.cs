@@ -83,7 +83,7 @@ namespace PrireNor.WFES.Connectors.DataServices
             _dataHandler = dataHandler;
             _sapTransactionManager = transactionManager;
             // The logger is created here rather than injected, always bound to the runtime tracer.
-            _sapConnectorLogger = new SapConnectorLogger(PrireNorTraces.SAPConnectorRuntimeTracer);
+            _sapConnectorLogger = new SapConnectorLogger(PrireNorTraces.Connectors_SAP);
         }
 
         #endregion Constructor

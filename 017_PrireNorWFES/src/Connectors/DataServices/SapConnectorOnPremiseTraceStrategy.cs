@@ -16,7 +16,7 @@ namespace PrireNor.WFES.Connectors.DataServices
         public override string GetFilePath(SapConnectorTraceProperties properties)
         {
             // Files always go to the project's Log folder, whatever the properties hold.
-            return PrireNorPaths.GetProjectFolder(EProjectFolder.Log);
+            return PrireNorPaths.GetProjectFolder(EProjectFolder.Trace);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace PrireNor.WFES.Connectors.DataServices
     /// </summary>
     public class SapConnectorTraceProperties : TracePropertiesBase
     {
-        private static readonly string DefaultCategory = PrirenorTraceCategory.Exceptions.ToString("G");
+        private static readonly string DefaultCategory = PrirenorTraceCategory.Connectors.ToString("G");
         public string RadNumber { get; set; }
         public string Function { get; set; }
         public string Title { get; set; }

@@ -46,8 +46,8 @@ namespace PrireNor.WFES.Connectors.DataServices
         /// </summary>
         public void OnTraceBeforeTransformation(string xmlMappingData, string jsonData)
         {
-            var importTrace = TraceManager.GetTrace(PrireNorTraces.SAPConnectorImportTracer);
-            var exportTrace = TraceManager.GetTrace(PrireNorTraces.SAPConnectorExportTracer);
+            var importTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_SAP_Import);
+            var exportTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_SAP_Export);
             if (this.Phase == SapPhase.Import && importTrace.IsLevelEnabled(TraceLevel.Info))
             {
                 this.Trace(ImportMessage, importTrace, xmlMappingData);
@@ -69,8 +69,8 @@ namespace PrireNor.WFES.Connectors.DataServices
         /// </summary>
         public void OnTraceAfterTransformation(string xmlMappingData, string jsonData)
         {
-            var importTrace = TraceManager.GetTrace(PrireNorTraces.SAPConnectorImportTransformedTracer);
-            var exportTrace = TraceManager.GetTrace(PrireNorTraces.SAPConnectorExportTransformedTracer);
+            var importTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_SAP_ImportTransformed);
+            var exportTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_SAP_ExportTransformed);
             if (this.Phase == SapPhase.Import && importTrace.IsLevelEnabled(TraceLevel.Info))
             {
                 this.Trace(ImportTrasnformedMessage, importTrace, xmlMappingData);
@@ -107,15 +107,15 @@ namespace PrireNor.WFES.Connectors.DataServices
         /// </summary>
         public bool ShouldTraceOnBeforeTransformation()
         {
-            var importTrace = TraceManager.GetTrace(PrireNorTraces.SAPConnectorImportTracer);
-            var exportTrace = TraceManager.GetTrace(PrireNorTraces.SAPConnectorExportTracer);
+            var importTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_SAP_Import);
+            var exportTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_SAP_Export);
             return importTrace.IsLevelEnabled(TraceLevel.Info) || exportTrace.IsLevelEnabled(TraceLevel.Info);
         }
 
         public bool ShouldTraceOnAfterTransformation()
         {
-            var importTrace = TraceManager.GetTrace(PrireNorTraces.SAPConnectorImportTransformedTracer);
-            var exportTrace = TraceManager.GetTrace(PrireNorTraces.SAPConnectorExportTransformedTracer);
+            var importTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_SAP_ImportTransformed);
+            var exportTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_SAP_ExportTransformed);
             return importTrace.IsLevelEnabled(TraceLevel.Info) || exportTrace.IsLevelEnabled(TraceLevel.Info);
         }
 

@@ -29,8 +29,8 @@ namespace PrireNor.WFES.Connectors.DataServices
         {
             _sapTransactionManager = sapTransactionManager;
             _transitionProvider = transitionProvider;
-            _sapConnectorLogger = new SapConnectorLogger(PrireNorTraces.WFESLogicExecution);
-            _trace = TraceManager.GetTrace(PrireNorTraces.WFESLogicExecution);
+            _sapConnectorLogger = new SapConnectorLogger(PrireNorTraces.Connectors_SAP);
+            _trace = TraceManager.GetTrace(PrireNorTraces.Connectors_SAP);
         }
 
         /// <summary>

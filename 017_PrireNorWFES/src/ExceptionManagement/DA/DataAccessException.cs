@@ -59,19 +59,19 @@ namespace PrireNor.WFES.ExceptionManagement.DA
         {
             // Each constructor of this type sets the WFEException prefix. By contrast,
             // ClosedWorkItemException above sets no prefix and keeps whatever the base assigns.
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public DataAccessException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public DataAccessException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         /// <summary>
@@ -81,7 +81,7 @@ namespace PrireNor.WFES.ExceptionManagement.DA
         protected DataAccessException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 }

@@ -16,19 +16,19 @@ namespace PrireNor.WFES.ExceptionManagement.Interfaces
         public BrowseXmlException()
         {
             // A parameterless constructor still needs the prefix, since no base arguments set it.
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public BrowseXmlException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix=EPrefix.WFEException;
+            Prefix=EPrefix.WFES;
         }
 
         public BrowseXmlException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix=EPrefix.WFEException;
+            Prefix=EPrefix.WFES;
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace PrireNor.WFES.ExceptionManagement.Interfaces
         protected BrowseXmlException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix=EPrefix.WFEException;
+            Prefix=EPrefix.WFES;
         }
     }
 
@@ -48,25 +48,25 @@ namespace PrireNor.WFES.ExceptionManagement.Interfaces
         // Constructors
         public EntityFromXPathException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public EntityFromXPathException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public EntityFromXPathException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected EntityFromXPathException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -76,25 +76,25 @@ namespace PrireNor.WFES.ExceptionManagement.Interfaces
         // Constructors
         public EntityToXmlException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public EntityToXmlException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public EntityToXmlException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected EntityToXmlException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -109,7 +109,7 @@ namespace PrireNor.WFES.ExceptionManagement.Interfaces
         public InterfaceParamException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         /// <summary>
@@ -118,7 +118,7 @@ namespace PrireNor.WFES.ExceptionManagement.Interfaces
         public InterfaceParamException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -128,25 +128,25 @@ namespace PrireNor.WFES.ExceptionManagement.Interfaces
         // Constructors
         public ResponseErrorException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public ResponseErrorException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public ResponseErrorException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected ResponseErrorException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -156,25 +156,25 @@ namespace PrireNor.WFES.ExceptionManagement.Interfaces
         // Constructors
         public ResponseValidationException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public ResponseValidationException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public ResponseValidationException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected ResponseValidationException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -188,25 +188,25 @@ namespace PrireNor.WFES.ExceptionManagement.Interfaces
         // Constructors
         public SapInvocationException()
         {
-            Prefix = EPrefix.WebServicesException;
+            Prefix = EPrefix.Interop;
         }
 
         public SapInvocationException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WebServicesException;
+            Prefix = EPrefix.Interop;
         }
 
         public SapInvocationException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WebServicesException;
+            Prefix = EPrefix.Interop;
         }
 
         protected SapInvocationException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WebServicesException;
+            Prefix = EPrefix.Interop;
         }
     }
 
@@ -216,25 +216,25 @@ namespace PrireNor.WFES.ExceptionManagement.Interfaces
         // Constructors
         public SapSystemException()
         {
-            Prefix = EPrefix.WebServicesException;
+            Prefix = EPrefix.Interop;
         }
 
         public SapSystemException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WebServicesException;
+            Prefix = EPrefix.Interop;
         }
 
         public SapSystemException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WebServicesException;
+            Prefix = EPrefix.Interop;
         }
 
         protected SapSystemException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WebServicesException;
+            Prefix = EPrefix.Interop;
         }
     }
 
@@ -247,25 +247,25 @@ namespace PrireNor.WFES.ExceptionManagement.Interfaces
         // Constructors
         public WebServiceInvocationException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public WebServiceInvocationException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public WebServiceInvocationException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected WebServiceInvocationException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -275,25 +275,25 @@ namespace PrireNor.WFES.ExceptionManagement.Interfaces
         // Constructors
         public XmlDataException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public XmlDataException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public XmlDataException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected XmlDataException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 }

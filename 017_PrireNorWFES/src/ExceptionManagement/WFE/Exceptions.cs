@@ -14,25 +14,25 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
         // Constructors
         public CaseNumberTooLongException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public CaseNumberTooLongException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public CaseNumberTooLongException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected CaseNumberTooLongException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -49,13 +49,13 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
             : base(ENumberError.CustomMessage, message)
         {
             // The single-argument form fixes the error number to CustomMessage.
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
         
         public CustomMessageException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -71,7 +71,7 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
         public InvalidPlanStateException() : base(ENumberError.WFE_InvalidPlanState,  
             "workportal-project-plan-message-invalid-next-action-because-is-pending")
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         /// <summary>
@@ -80,19 +80,19 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
         public InvalidPlanStateException(string message)
             : base(ENumberError.WFE_InvalidPlanState, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public InvalidPlanStateException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected InvalidPlanStateException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -102,25 +102,25 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
         // Constructors
         public PlanException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public PlanException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public PlanException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected PlanException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -135,25 +135,25 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
         public WaitForCompletionPlanException() : base(ENumberError.CustomMessage,
             "workportal-project-plan-message-wait-for-completion")
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public WaitForCompletionPlanException(string message)
             : base(ENumberError.CustomMessage, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public WaitForCompletionPlanException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected WaitForCompletionPlanException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -164,19 +164,19 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
         // Constructors
         public AssignationException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public AssignationException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public AssignationException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         /// <summary>
@@ -203,19 +203,19 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
         public AsynchWorkitemException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public AsynchWorkitemException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected AsynchWorkitemException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -233,19 +233,19 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
         public AuthorizationException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public AuthorizationException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected AuthorizationException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -255,25 +255,25 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
         // Constructors
         public CaseAccessException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public CaseAccessException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public CaseAccessException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected CaseAccessException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -282,25 +282,25 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
     {
         public MailerException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public MailerException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public MailerException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected MailerException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -310,25 +310,25 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
         // Constructors
         public ProcessException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public ProcessException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public ProcessException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected ProcessException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -337,25 +337,25 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
     {
         public ScopeNotFoundException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public ScopeNotFoundException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public ScopeNotFoundException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected ScopeNotFoundException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -365,25 +365,25 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
         // Constructors
         public WFESException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public WFESException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public WFESException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         protected WFESException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 
@@ -406,19 +406,19 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
         // Constructors
         public WorkflowException()
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public WorkflowException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         public WorkflowException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         /// <summary>
@@ -427,7 +427,7 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
         protected WorkflowException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
 
         /// <summary>
@@ -440,7 +440,7 @@ namespace PrireNor.WFES.ExceptionManagement.WFE
             // The process is stored before the prefix is set, and the two assignments are
             // independent of each other.
             m_sProcess = sProcess;
-            Prefix = EPrefix.WFEException;
+            Prefix = EPrefix.WFES;
         }
     }
 }

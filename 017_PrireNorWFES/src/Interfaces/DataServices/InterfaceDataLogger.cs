@@ -32,7 +32,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
 
 			    string projectFolder =
 			        Prirenor.Settings.CPathManager.PrireNorPaths.GetProjectFolder(Prirenor.Settings.CPathManager.
-			            EProjectFolder.Interfaces);
+			            EProjectFolder.SOA);
 			    string fullFileName =  Prirenor.Settings.CPathManager.CombinePath(projectFolder, _sFileName);
 			    // FileShare.None means a concurrent write to the same name fails; the catch below
 			    // drops that trace.

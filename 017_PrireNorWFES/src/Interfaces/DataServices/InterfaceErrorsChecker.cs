@@ -199,7 +199,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
             string message;
 
             // Checks if the error action is fail or has no transition associated
-            if (errorToCheck.Action == EInterfaceAction.Fail || errorToCheck.Transition == null)
+            if (errorToCheck.Action == EInterfaceAction.ThrowEx || errorToCheck.Transition == null)
             {
                 // Creates the exception message
                 if (!UtilServer.IsEmptyDB(errorToCheck.Xpathtodisplay))

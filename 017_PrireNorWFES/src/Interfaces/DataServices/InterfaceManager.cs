@@ -132,7 +132,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
             }
             else
             {
-                if (interfaceInstance.SoapVersion == SoapVersion.NotDefined)
+                if (interfaceInstance.SoapVersion == SoapVersion.NotSpecified)
                 {
                     // An error from the 1.2 attempt is discarded. Only a failure of the 1.1 retry
                     // reaches the transition lookup.
@@ -275,7 +275,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
 
             // Input mapping runs only when at least one parameter has direction In. Otherwise the
             // request JSON stays empty.
-            if (interfaceInstance.Serviceparams.Find(p => p.Direction == EInterfaceParamDirection.In) != null)
+            if (interfaceInstance.Serviceparams.Find(p => p.Direction == EInterfaceParamDirection.Input) != null)
             {
                 inputParamsJSON = ExtractData(dataModel, interfaceInstance);
             }
@@ -467,7 +467,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
                 // V1_0 output mappings are applied through the map-info store service using the
                 // mapping JSON. Any other version goes through the mapping controller with the
                 // entity's GUID and the mapping reference id.
-                if (interfaceInstance.OutputMappingVersion == PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.V1_0)
+                if (interfaceInstance.OutputMappingVersion == PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.Version01)
                 {   
                     Newtonsoft.Json.Linq.JObject jsonOfResponse = Newtonsoft.Json.Linq.JObject.Parse(responseJSON);
                     Newtonsoft.Json.Linq.JObject jsonOfMappingStore = Newtonsoft.Json.Linq.JObject.Parse(interfaceInstance.OutputMapping);
@@ -511,12 +511,12 @@ namespace PrireNor.WFES.Interfaces.DataServices
         private string ExtractData(InterfaceManagerDataModel dataModel, InterfaceInstance interfaceInstance)
         {
             string responseValues = string.Empty;
-            if (interfaceInstance.InputMappingVersion == PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.V1_0)
+            if (interfaceInstance.InputMappingVersion == PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.Version01)
             {
                 responseValues =  _mapInfoProvider.GetBusinessDataFromMapInfo(dataModel.Scopeable, dataModel.ContextXPath, interfaceInstance.InputMapping).ToString();
                 TraceRequestMapping(dataModel.RadicationNumber, interfaceInstance.InputMapping, "json");
             }
-            else if (interfaceInstance.InputMappingVersion >= PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.V2_0 && interfaceInstance.InputMappingRef != null)
+            else if (interfaceInstance.InputMappingVersion >= PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.Version02 && interfaceInstance.InputMappingRef != null)
             {
                 // The SOAP flag tells the controller which message shape to build. The final
                 // argument, true here and false for query params, tells the two extraction uses
@@ -765,7 +765,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
 
                 if (interfaceInstance.Interface.Interfacetype == InterfaceType.Soap)
                 {
-                    shouldUseXmlQualifiedName = interfaceInstance.InputMappingVersion >= PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.V2_0;
+                    shouldUseXmlQualifiedName = interfaceInstance.InputMappingVersion >= PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.Version02;
                     Dictionary<string, object> dict = _soapInvokator.Invoke(context, shouldUseXmlQualifiedName);
                     // The SOAP result dictionary is turned into JSON and then, for V2_0 and later
                     // output mappings, wrapped under the method name.
@@ -947,7 +947,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
         /// </summary>
         private string PutElementTypesInCollections(string jobject, InterfaceInstance interfaceInstance)
         {
-            if (interfaceInstance.OutputMappingVersion >= PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.V2_0)
+            if (interfaceInstance.OutputMappingVersion >= PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.Version02)
             {
                 XmlDocument xmlResponse = new XmlDocument();
                 // "$type" becomes "@type" so it turns into an XML attribute the XPath below can
@@ -1037,7 +1037,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
 
         private XmlNode ConvertRequestToNewImplementation(InterfaceInstance interfaceInstance, XmlDocument xml, string xmlNamespace)
         {
-            if (xml != null && interfaceInstance.InputMappingVersion >= PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.V2_0)
+            if (xml != null && interfaceInstance.InputMappingVersion >= PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.Version02)
             {
                 XmlDocument xmlOutput = new XmlDocument();
                 if (xml.FirstChild != null && xml.FirstChild.FirstChild != null)
@@ -1072,11 +1072,11 @@ namespace PrireNor.WFES.Interfaces.DataServices
             sbJsonResponse.Append("}");
             jsonOutput = sbJsonResponse.ToString();
 
-            if (interfaceInstance.OutputMappingVersion == PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.V1_0)
+            if (interfaceInstance.OutputMappingVersion == PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.Version01)
             {
                 jsonCheckForerrors = jsonOutput;
             }
-            if (interfaceInstance.OutputMappingVersion >= PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.V2_0)
+            if (interfaceInstance.OutputMappingVersion >= PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.Version02)
             {
                 return jsonOutput;
             }
@@ -1171,7 +1171,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
             // The version of the output mapping, not the input one, decides how the namespace is
             // found. For V2_0 and later, a REST method is required, and the namespace of the first
             // child of the first input root is used.
-            if(interfaceInstance.OutputMappingVersion >= PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.V2_0)
+            if(interfaceInstance.OutputMappingVersion >= PrireNor.Web.Interfaces.MappingComponent.Model.MappingVersion.Version02)
             {
                 var restFunction = interfaceInstance.Restmethod;
                 var inputParamsDefinition = interfaceInstance.InputParamsDefinition;

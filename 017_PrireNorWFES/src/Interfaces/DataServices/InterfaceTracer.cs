@@ -1,5 +1,5 @@
 using PrireNor.Defs.Traces;
-using PrireNor.Web.Interfaces.Interop.Model;
+using RestServiceVO = PrireNor.Interop.CRestService;
 using PrireNor.Web.Interfaces.MappingComponent.Model;
 using PrireNor.WFES.Interfaces.Trace;
 using Prirenor.Trace;
@@ -84,8 +84,8 @@ namespace PrireNor.WFES.Interfaces.DataServices
         /// </summary>
         public void OnTraceBeforeTransformation(string xmlMappingData, string jsonData, string ContentType)
         {
-            var requestTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_REQUEST_BEFORE_TRANSFORMATION);
-            var responseTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_RESPONSE_BEFORE_TRANSFORMATION);
+            var requestTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_Request);
+            var responseTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_Response);
 
             if (IsRequest && requestTrace.IsLevelEnabled(TraceLevel.Info))
             {
@@ -119,8 +119,8 @@ namespace PrireNor.WFES.Interfaces.DataServices
         /// </summary>
         public void OnTraceWhenErrorHappens(string request, string response, ServiceInvokatorContext context)
         {
-            var requestTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_REQUEST_BEFORE_TRANSFORMATION);
-            var responseTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_RESPONSE_BEFORE_TRANSFORMATION);
+            var requestTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_Request);
+            var responseTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_Response);
             if (requestTrace.IsLevelEnabled(TraceLevel.Info))
             {
                 // Request headers and body go into the trace file as they are, so whatever the
@@ -173,8 +173,8 @@ namespace PrireNor.WFES.Interfaces.DataServices
         /// </summary>
         public void OnTraceAfterTransformation(string xmlMappingData, string jsonData, string ContentType)
         {
-            var requestTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_REQUEST_AFTER_TRANSFORMATION);
-            var responseTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_RESPONSE_AFTER_TRANSFORMATION);
+            var requestTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_RequestTransformed);
+            var responseTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_ResponseTransformed);
 
             if (IsRequest && requestTrace.IsLevelEnabled(TraceLevel.Info))
             {
@@ -215,8 +215,8 @@ namespace PrireNor.WFES.Interfaces.DataServices
         /// <param name="jsonMappingMetadata">The json mapping metadata.</param>
         public void OnMappingMetadataLoad(string jsonMappingMetadata)
         {
-            var requestTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_V2_REQUEST_METADATA);
-            var responseTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_V2_RESPONSE_METADATA);
+            var requestTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_requestMapping);
+            var responseTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_responseMapping);
 
             if (IsRequest && requestTrace.IsLevelEnabled(TraceLevel.Info))
             {
@@ -233,8 +233,8 @@ namespace PrireNor.WFES.Interfaces.DataServices
         /// </summary>
         public bool ShouldTraceOnBeforeTransformation()
         {
-            var requestTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_REQUEST_BEFORE_TRANSFORMATION);
-            var responseTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_RESPONSE_BEFORE_TRANSFORMATION);
+            var requestTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_Request);
+            var responseTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_Response);
             return requestTrace.IsLevelEnabled(TraceLevel.Info) || responseTrace.IsLevelEnabled(TraceLevel.Info);
         }
 
@@ -243,8 +243,8 @@ namespace PrireNor.WFES.Interfaces.DataServices
         /// </summary>
         public bool ShouldTraceOnAfterTransformation()
         {
-            var requestTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_REQUEST_AFTER_TRANSFORMATION);
-            var responseTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_RESPONSE_AFTER_TRANSFORMATION);
+            var requestTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_RequestTransformed);
+            var responseTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_ResponseTransformed);
             return requestTrace.IsLevelEnabled(TraceLevel.Info) || responseTrace.IsLevelEnabled(TraceLevel.Info);
         }
 
@@ -254,8 +254,8 @@ namespace PrireNor.WFES.Interfaces.DataServices
         /// <returns>bool</returns>
         public bool ShouldTraceOnMetadataLoadTransformation()
         {
-            var requestTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_V2_REQUEST_METADATA);
-            var responseTrace = TraceManager.GetTrace(PrireNorTraces.INTERFACE_V2_RESPONSE_METADATA);
+            var requestTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_requestMapping);
+            var responseTrace = TraceManager.GetTrace(PrireNorTraces.Connectors_Interfaces_responseMapping);
             return requestTrace.IsLevelEnabled(TraceLevel.Info) || responseTrace.IsLevelEnabled(TraceLevel.Info);
         }
 

@@ -7,7 +7,7 @@ using Prirenor.BusinessEntities.Systems;
 using PrireNor.Defs;
 using PrireNor.PAL;
 using PrireNor.WFES.Interfaces.Model;
-using PrireNor.Web.Interfaces.Interop.Model;
+using RestServiceVO = PrireNor.Interop.CRestService;
 using PrireNor.Authentication;
 using PrireNor.Interop.ServiceInvokator;
 
@@ -44,7 +44,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
                 string content = GetContent(dataContext);
 
                 HttpMethod method = _utils.GetHpptMethod(interfaceInstance.Restmethod);
-                var queryStringParams = interfaceInstance.Serviceparams.FindAll(p => p.Direction == EInterfaceParamDirection.QueryString);
+                var queryStringParams = interfaceInstance.Serviceparams.FindAll(p => p.Direction == EInterfaceParamDirection.QueryParam);
 
                 var fullUrl = _utils.buildFullURL(scope, queryStringParams, dataContext.Url, interfaceInstance.Restserviceurl, contextXpath);
 

@@ -87,7 +87,7 @@ namespace PrireNor.WFES.Interfaces.Model
 
                 // A null, unknown or misspelled action is read as Error instead of failing
                 // deserialization. Matching ignores case.
-                this.Action = (System.Enum.TryParse(value, true, out action)) ? action : EInterfaceAction.Error;
+                this.Action = (System.Enum.TryParse(value, true, out action)) ? action : EInterfaceAction.ThrowEx;
             }
         }
 
@@ -121,7 +121,7 @@ namespace PrireNor.WFES.Interfaces.Model
                 SoapVersion soapVersion;
 
                 // A missing or unrecognised SOAP version becomes NA rather than throwing.
-                this.SoapVersion = System.Enum.TryParse(value, true, out soapVersion) ? soapVersion : SoapVersion.NA;
+                this.SoapVersion = System.Enum.TryParse(value, true, out soapVersion) ? soapVersion : SoapVersion.NotSpecified;
             }
         }
 

@@ -18,7 +18,9 @@ namespace PrireNor.WFES.Interfaces.Model
         {
             TaskEvent,
             OldRenderButton,
-            RenderButton
+            RenderButton,
+            // A business rule or a transfer (InterfaceManagerLegacy); not from the tree.
+            RuleOrTransfer
         }
 
         public Int32 IdInterfaceInstance { get; set; }

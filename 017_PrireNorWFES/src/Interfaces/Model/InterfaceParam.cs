@@ -66,7 +66,7 @@ namespace PrireNor.WFES.Interfaces.Model
 
                 // A missing or unrecognised direction falls back to Out, not In. A param with a
                 // mistyped direction is therefore treated as an output.
-                this.Direction = System.Enum.TryParse(value, true, out direction) ? direction : EInterfaceParamDirection.Out;
+                this.Direction = System.Enum.TryParse(value, true, out direction) ? direction : EInterfaceParamDirection.Output;
             }
         }
 
@@ -107,7 +107,7 @@ namespace PrireNor.WFES.Interfaces.Model
                 EInterfaceAction action;
 
                 // An unknown or missing action becomes Error.
-                this.Action = (System.Enum.TryParse(value, true, out action)) ? action : EInterfaceAction.Error;
+                this.Action = (System.Enum.TryParse(value, true, out action)) ? action : EInterfaceAction.ThrowEx;
             }
         }
 

@@ -27,7 +27,7 @@ namespace PrireNor.WFES.Interfaces.Model
                 InterfaceResourcesSecurityType type;
 
                 // A missing or unrecognised security type falls back to BASIC.
-                this.Type = System.Enum.TryParse(value, true, out type) ? type : InterfaceResourcesSecurityType.BASIC;
+                this.Type = System.Enum.TryParse(value, true, out type) ? type : InterfaceResourcesSecurityType.BasicHttpAuthentication;
             }
         }
 

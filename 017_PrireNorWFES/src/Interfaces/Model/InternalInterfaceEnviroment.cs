@@ -31,7 +31,7 @@ namespace PrireNor.WFES.Interfaces.Model
                 EnvironmentType result;
 
                 // A missing or unrecognised environment type is read as Production.
-                this.Environmenttype = System.Enum.TryParse(value, true, out result) ? result : EnvironmentType.Production;
+                this.Environmenttype = System.Enum.TryParse(value, true, out result) ? result : EnvironmentType.PRODUCTION;
             }
         }
 

@@ -18,7 +18,7 @@ namespace PrireNor.WFES.Interfaces.Model
         /// type for json deserialize
         /// </summary>
         [JsonProperty("type")]
-        private string TypeString { get { return Type.ToString(); } set { SOAPMessageSecurityType enumValue; Type = Enum.TryParse<SOAPMessageSecurityType>(value, true, out enumValue) ? enumValue : SOAPMessageSecurityType.NoneSecurity; } }
+        private string TypeString { get { return Type.ToString(); } set { SOAPMessageSecurityType enumValue; Type = Enum.TryParse<SOAPMessageSecurityType>(value, true, out enumValue) ? enumValue : SOAPMessageSecurityType.None; } }
 
         /// <summary>
         /// username

@@ -26,7 +26,7 @@ namespace PrireNor.WFES.Interfaces.Model
             {
                 ParamDefinitionType result;
                 // An unknown or missing param type becomes Default.
-                this.ParamType = System.Enum.TryParse(value, true, out result) ? result : ParamDefinitionType.Default;
+                this.ParamType = System.Enum.TryParse(value, true, out result) ? result : ParamDefinitionType.None;
             }
         }
         [JsonProperty("childs")]

@@ -46,7 +46,7 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
                 {
                     switch (errorToCheck.Operator)
                     {
-                        case EInterfaceOperator.Equal:
+                        case EInterfaceOperator.Equals:
                         // Any operator other than Different is treated as Equal.
                         default:
                             if (result == errorToCheck.ValueToCheck)
@@ -72,7 +72,7 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
         /// </summary>
         private void errorValueEval(CInterfaceParamError errorToCheck, string sErrorXPathValue, string messagePart)
         {
-            if (errorToCheck.Action == EInterfaceAction.throwError || errorToCheck.TransitionId == 0)
+            if (errorToCheck.Action == EInterfaceAction.ThrowEx || errorToCheck.TransitionId == 0)
             {
                 string message;
                 if (!UtilServer.IsEmptyDB(errorToCheck.XmlPathToDisplay))

@@ -43,7 +43,7 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
             CInterfaceInstanceParam param = _model.ActualParam;
             object result = _model.ActualResponseObject;
             // Nothing is written when there is no target path or the reply is null.
-            if (!UtilServer.IsEmptyDB(param.InputXPath) && result != null)
+            if (!Prirenor.DA.CDAUtil.IsEmptyDB(param.InputXPath) && result != null)
             {
                 string xPath = param.InputXPath;
                 string fileData = String.Empty;
@@ -108,7 +108,7 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
         {
             EntityManager.CAttribute attribute;
             BACEntityManagerUtil.TryGetEMAttXPath(_model.ContextEntity, savePath, out attribute);
-            return attribute != null && attribute.DisplayType == RenderType.renderImage;
+            return attribute != null && attribute.DisplayType == RenderType.Image;
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
             EntityManager.CEntity entity = BACEntityManagerUtil.GetEMEntityXPath(ent, xpath);
 
             //If the entity is an entity or action, then it will handle the responseValue 
-            if (entity.Type == Prirenor.Interfaces.Entities.EntityType.Entity || entity.Type == Prirenor.Interfaces.Entities.EntityType.EntityAction)
+            if (entity.Type == Prirenor.Interfaces.Entities.EntityType.Entity || entity.Type == Prirenor.Interfaces.Entities.EntityType.Action)
             {
                 fullXPath = fullXPath.Substring(0, fullXPath.LastIndexOf("."));
                 string attribute = xpath.Substring(xpath.LastIndexOf(".") + 1);

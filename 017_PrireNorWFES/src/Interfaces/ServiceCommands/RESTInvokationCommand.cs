@@ -5,10 +5,11 @@ using PrireNor.WFES.Interfaces.Model;
 using PrireNor.Defs;
 using Prirenor.Injection;
 using Prirenor.BusinessEntities.Systems;
-using PrireNor.Web.Interfaces.Interop.Model;
+using RestServiceVO = PrireNor.Interop.CRestService;
 using System.Net;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Interop.ServiceInvokator;
+using PrireNor.WFES.Interfaces.DataServices;
 
 namespace PrireNor.WFES.Interfaces.ServiceCommands
 {
@@ -65,7 +66,7 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
             {
                 // With a throwError action or no transition (id 0) the original error propagates;
                 // otherwise it becomes an interface exception carrying the transition id.
-                if (_model.InterfaceInstance.OnErrorAction == EInterfaceAction.throwError ||
+                if (_model.InterfaceInstance.OnErrorAction == EInterfaceAction.ThrowEx ||
                     _model.InterfaceInstance.TransitionId == 0)
                 {
                     throw ex;

@@ -43,7 +43,7 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
                 _model.ActualResponseObject = result;
                 _model.ActualParam = ccToCheck;
 
-                if (!UtilServer.IsEmptyDB(result))
+                if (!Prirenor.DA.CDAUtil.IsEmptyDB(result))
                 {
                     XmlDocument doc = new XmlDocument();
 

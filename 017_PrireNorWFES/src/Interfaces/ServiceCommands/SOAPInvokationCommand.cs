@@ -53,7 +53,7 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
             {
                 // With a throwError action or no transition (id 0) the original error propagates;
                 // otherwise it becomes an interface exception carrying the transition id.
-                if (_model.InterfaceInstance.OnErrorAction == EInterfaceAction.throwError ||
+                if (_model.InterfaceInstance.OnErrorAction == EInterfaceAction.ThrowEx ||
                     _model.InterfaceInstance.TransitionId == 0)
                 {
                     throw ex;

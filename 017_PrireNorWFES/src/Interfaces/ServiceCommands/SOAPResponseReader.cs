@@ -52,7 +52,7 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
                 ccToCheck = ccToVisit[i];
 
                 //Do if there is a result
-                if (!UtilServer.IsEmptyDB(result))
+                if (!Prirenor.DA.CDAUtil.IsEmptyDB(result))
                 {
                     XmlDocument doc = new XmlDocument();
 

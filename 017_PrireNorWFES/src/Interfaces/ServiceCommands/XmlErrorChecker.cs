@@ -59,7 +59,7 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
                         {
                             switch (errorToCheck.Operator)
                             {
-                                case EInterfaceOperator.Equal:
+                                case EInterfaceOperator.Equals:
                                 // Any operator other than Different is treated as Equal.
                                 default:
                                     if (sValueXPathError == errorToCheck.ValueToCheck)
@@ -85,7 +85,7 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
             // With a throwError action or no transition (id 0) this throws a
             // ResponseErrorException; otherwise it raises an interface exception carrying the
             // transition id.
-            if (errorToCheck.Action == EInterfaceAction.throwError || errorToCheck.TransitionId == 0)
+            if (errorToCheck.Action == EInterfaceAction.ThrowEx || errorToCheck.TransitionId == 0)
             {
                 string message;
                 if (!UtilServer.IsEmptyDB(errorToCheck.XmlPathToDisplay))

@@ -28,7 +28,7 @@ namespace PrireNor.WFES.Interfaces.Trace
         {
             // Every interface trace goes to the same project log folder, whatever the properties
             // hold.
-            return PrireNorPaths.GetProjectFolder(EProjectFolder.LogsINTERFACE);
+            return PrireNorPaths.GetProjectFolder(EProjectFolder.Trace);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace PrireNor.WFES.Interfaces.Trace
         /// <summary>
         /// default trace category
         /// </summary>
-        private static readonly string DefaultCategory = PrirenorTraceCategory.InterfaceTrace.ToString("G"); //Default category, can't be changed
+        private static readonly string DefaultCategory = PrirenorTraceCategory.Connectors.ToString("G"); //Default category, can't be changed
         
         public string NamePrefix { get; set; }
 

@@ -544,7 +544,7 @@ namespace PrireNor.WFES.Messaging.Util
         /// <returns> EData Type </returns>
         private EDataType GetEDataTypeForXPath(string xPath)
         {
-            EDataType attribType = EDataType.Alphabetic; //CreatorEmail - Message Template
+            EDataType attribType = EDataType.VarChar; //CreatorEmail - Message Template
             if (m_contextEntity != null)
             {
                 if (!xPath.Contains("."))
@@ -756,7 +756,7 @@ namespace PrireNor.WFES.Messaging.Util
 
             switch (attribType)
             {
-                case EDataType.Date:
+                case EDataType.DateTime:
                     DateTime currentDateTime = Convert.ToDateTime(oVal);
                     string formatDatePattern = this.getPattern(this.m_dateFormat); // Select the default initialize by generate Template Service
 
@@ -772,7 +772,7 @@ namespace PrireNor.WFES.Messaging.Util
                         oVal = BAUtil.formatDate(m_cultureInfo, currentDateTime, formatDatePattern);
                     break;
 
-                case EDataType.Currency:
+                case EDataType.Money:
                     if (!CSettingsFactory.GetBoolean("HideCurrencySymbolOnMessageTemplate", false))
                         oVal = BAUtil.formatCurrency(Convert.ToDecimal(oVal), m_currencyCulture);
                     else
@@ -794,9 +794,9 @@ namespace PrireNor.WFES.Messaging.Util
                     oVal = BAUtil.formatDecimal(Convert.ToDecimal(oVal), m_cultureInfo);
                     break;
 
-                case EDataType.Alphabetic:
-                case EDataType.FullText:
-                case EDataType.PhoneNumber:
+                case EDataType.VarChar:
+                case EDataType.Text:
+                case EDataType.Phone:
                 case EDataType.Email:
                     if (m_RenderType == RNT_RTF)
                     {

@@ -78,7 +78,7 @@ namespace PrireNor.WFES.ProcessEngine.ActionEvents
         {
             try
             {
-                var pipeline = _metadataManager.GetById<Prirenor.Metadata.ProcessEngine.Pipeline.Pipeline>(pipelineId, Prirenor.Metadata.LoadType.Full);
+                var pipeline = _metadataManager.GetById<Prirenor.Metadata.ProcessEngine.Pipeline.Pipeline>(pipelineId, Prirenor.Metadata.LoadType.FullLoad);
 
                 if (pipeline?.Actions is null)
                 {
@@ -263,7 +263,7 @@ namespace PrireNor.WFES.ProcessEngine.ActionEvents
 
                 if (item == null)
                 {
-                    item = _metadataManager.GetById<FlowElementCatalog>(taskId, Prirenor.Metadata.LoadType.Full);
+                    item = _metadataManager.GetById<FlowElementCatalog>(taskId, Prirenor.Metadata.LoadType.FullLoad);
                     // A missing catalog is not cached, so it is looked up again on each call.
                     if (item != null)
                     {
@@ -286,7 +286,7 @@ namespace PrireNor.WFES.ProcessEngine.ActionEvents
                 case ETaskEventType.OnEnter:
                     result = EventType.OnEnter;
                     break;
-                case ETaskEventType.OnFinish:
+                case ETaskEventType.OnTerminate:
                     result = EventType.OnFinish;
                     break;
                 case ETaskEventType.OnExit:

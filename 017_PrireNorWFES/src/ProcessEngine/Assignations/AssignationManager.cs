@@ -164,13 +164,13 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
         public bool GetSkippedAssignationsFlag(int processId)
         {
             var isDesignerOrigin = _businessEnvironmentService.GetCurrentEnvironment().EnvType ==
-                                   EnvironmentType.Designer;
+                                   Defs.EnvironmentType.DEVELOPMENT;
             return isDesignerOrigin && _dataFacade.HasSkippedAssignationsFlag(processId);
         }
 
         public bool RegisterFlagIfAssignationsSkipped(int creatorUserId, int processId, int processDefId, int parentProcessId)
         {
-            var isDesignerOrigin = _businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.Designer;
+            var isDesignerOrigin = _businessEnvironmentService.GetCurrentEnvironment().EnvType == Defs.EnvironmentType.DEVELOPMENT;
             if (!isDesignerOrigin) return false;
 
             // A subprocess inherits the flag from its parent process. A root process takes it from
@@ -274,7 +274,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
                 assignedIds.Clear();
                 assignedIds.Add(idTestAssignationUser);
             }
-            else if (_settings.GetCurrentEnvironmentType() == EnvironmentType.Designer && process.AssignationsSkipped)
+            else if (_settings.GetCurrentEnvironmentType() == Defs.EnvironmentType.DEVELOPMENT && process.AssignationsSkipped)
             {
                 assignedIds.Clear();
                 assignedIds.Add(process.Creator.Id);

@@ -62,7 +62,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
                         candidate = GetBestCandidates(preselectedUserIds, process);
 
                         //Refactor Log of assignation Logic 
-                        _logger.AddToAssignationLog(process.ProcessDefinition.Id, process.Id, task.Id, apiWorkItem.Id, candidate, DateTime.Now, Prirenor.UtilCommon.Interfaces.AssignationLog.EAssignationLogType.BEST_CANDIDATES);
+                        _logger.AddToAssignationLog(process.ProcessDefinition.Id, process.Id, task.Id, apiWorkItem.Id, candidate, DateTime.Now, Prirenor.UtilCommon.Interfaces.AssignationLog.EAssignationLogType.BESTCANDIDATES);
 
                     }
                     var idBetterUser = precondition.Method.Equals(AssignationMethod.LOAD) ? UserIdByLoad(candidate) : UserIdByFirstTaker(candidate);
@@ -109,7 +109,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
                         candidate = GetBestCandidates(preselectedUserIds, process);
 
                         // Log best candidates
-                        _logger.AddToAssignationLog(-1, process.Id, -1, apiWorkItem.Id, candidate, DateTime.Now, Prirenor.UtilCommon.Interfaces.AssignationLog.EAssignationLogType.BEST_CANDIDATES);
+                        _logger.AddToAssignationLog(-1, process.Id, -1, apiWorkItem.Id, candidate, DateTime.Now, Prirenor.UtilCommon.Interfaces.AssignationLog.EAssignationLogType.BESTCANDIDATES);
                     }
                     // Only LOAD reaches this point, so the first-taker branch is never taken for
                     // ad hoc tasks.

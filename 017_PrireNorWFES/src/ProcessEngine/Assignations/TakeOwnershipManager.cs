@@ -169,10 +169,10 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
             // The user must be an assignee or delegated by one, and the work item must be Enabled,
             // Opened, Accepted or Reserved. Any other state returns false even for a direct
             // assignee.
-            return isAssignee && (workItem.WorkItemState == EWorkItemState.Enabled
-                                  || workItem.WorkItemState == EWorkItemState.Opened
-                                  || workItem.WorkItemState == EWorkItemState.Accepted
-                                  || workItem.WorkItemState == EWorkItemState.Reserved);
+            return isAssignee && (workItem.WorkItemState == EWorkItemState.Active
+                                  || workItem.WorkItemState == EWorkItemState.Active
+                                  || workItem.WorkItemState == EWorkItemState.Assigned
+                                  || workItem.WorkItemState == EWorkItemState.Assigned);
         }
 
         private bool CanWorkOnThisTask(ICredential credential, CWorkItemFlat workItem)
@@ -192,10 +192,10 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
                 isAssignee = UserIsDelegatedByAnyAssignee(credential, workItem.Assignees);
             }
             // Same rule as the CWorkItem overload, read from WorkitemState on the flat item.
-            return isAssignee && (workItem.WorkitemState == EWorkItemState.Enabled
-                                  || workItem.WorkitemState == EWorkItemState.Opened
-                                  || workItem.WorkitemState == EWorkItemState.Accepted
-                                  || workItem.WorkitemState == EWorkItemState.Reserved);
+            return isAssignee && (workItem.WorkitemState == EWorkItemState.Active
+                                  || workItem.WorkitemState == EWorkItemState.Active
+                                  || workItem.WorkitemState == EWorkItemState.Assigned
+                                  || workItem.WorkitemState == EWorkItemState.Assigned);
         }
 
         /// <summary>

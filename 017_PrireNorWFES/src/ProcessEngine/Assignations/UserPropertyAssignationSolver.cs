@@ -186,7 +186,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
             // The post-table alias counter is passed back through parametersQuery, and an empty
             // string counts as 0.
             var postTableAlias = int.Parse(parametersQuery["postTableAlias"] == string.Empty ? "0" : parametersQuery["postTableAlias"]);
-            if (_userManager.GetRelationType(userProperty) == Prirenor.BusinessEntities.Entities.FactRelationType.N)
+            if (_userManager.GetRelationType(userProperty) == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Multiple)
             {
                 parametersQuery["tableName"] = _userManager.GetSourceRightEntityRelatedFact(userProperty);
             }
@@ -287,7 +287,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
                     var values = valueToCompare.Split('|').Select(int.Parse).ToList().Select(obj => obj).Distinct().ToList();
                     parameterKey = string.Format("@param{0}", parameterIndex);
                     var dataTable = TableParameter.CreateTableFromListParameterInt(values);
-                    provider.AddParameter(ParameterFactory.CreateParameter(parameterKey, EDataType.Integer, dataTable.Rows.Count, dataTable));
+                    provider.AddParameter(ParameterFactory.CreateParameter(parameterKey, EDataType.Int, dataTable.Rows.Count, dataTable));
                 }
                 else
                 {
@@ -315,7 +315,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
 
         bool IsNotEqualsOperatorAndMultipleMultipleRelation(CUserProperty userProperty, RuleOperator ruleOperator)
         {
-            return ruleOperator == RuleOperator.Different && _userManager.GetRelationType(userProperty) == Prirenor.BusinessEntities.Entities.FactRelationType.DoubleN;
+            return ruleOperator == RuleOperator.Different && _userManager.GetRelationType(userProperty) == Prirenor.BusinessEntities.Entities.FactRelationType.Multiple_Multiple;
         }
 
         /// <summary>

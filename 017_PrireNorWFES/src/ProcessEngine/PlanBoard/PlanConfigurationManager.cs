@@ -157,7 +157,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
 
                 var plan = GetPlan(activity.IdPlan);
                 // Only a running plan has a work item to keep in step with the activity.
-                if (plan != null && plan.CurrentState == PlanState.OnExecution)
+                if (plan != null && plan.CurrentState == PlanState.EXECUTING)
                 {
                     // The key combines the activity id with its edition flag and is upper-cased to
                     // match how the entry is stored.
@@ -338,7 +338,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
             guidPlan = Guid.Empty;
             templatePlan.ParentWorkItem = null;
             templatePlan.IdUserCreator = 0;
-            templatePlan.CurrentState = PlanState.Created;
+            templatePlan.CurrentState = PlanState.PENDING;
             templatePlan.StartDate = null;
             templatePlan.DueDate = null;
             templatePlan.CreationDate = DateTime.MinValue;

@@ -43,7 +43,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                 effectiveTransaction = _processEngineManager.BeginTransaction();
                 // Only a plan in the Created state is run; in any other state null is returned
                 // without committing.
-                if (plan != null && plan.CurrentState == PlanState.Created)
+                if (plan != null && plan.CurrentState == PlanState.PENDING)
                 {
                     var idParentTask = 0;
                     // A parent task id is passed only when the parent work item resolves to a
@@ -54,7 +54,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                         idParentTask = _processEngineManager.GetIdWorkFlow((Guid)plan.ParentWorkItem);
                     }
 
-                    plan.CurrentState = PlanState.OnExecution;
+                    plan.CurrentState = PlanState.EXECUTING;
 
                     var caseRes = _processEngineManager.CreatePlanCase(plan.Id, credential, idParentTask,
                         plan.ParentWorkItem ?? Guid.Empty);
@@ -98,7 +98,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                 }
 
                 var idsPlan = new List<Guid> { idPlan };
-                _planMetadataManager.ChangePlanState(idsPlan, PlanState.Finished);
+                _planMetadataManager.ChangePlanState(idsPlan, PlanState.CLOSED);
                 _planMetadataManager.ResetCachePlan(idPlan.ToString());
             }
             catch (Exception exc)
@@ -117,7 +117,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
         {
             // An unfinished plan has its cases and those of all descendants aborted in one
             // transaction; a finished one only changes state.
-            if (_planMetadataManager.GetPlan(idPlan).CurrentState != PlanState.Finished)
+            if (_planMetadataManager.GetPlan(idPlan).CurrentState != PlanState.CLOSED)
             {
                 var idsPlan = new List<Guid> { idPlan };
                 idsPlan = GetChildrenPlan(idsPlan);

@@ -17,7 +17,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
         {
             return workItem != null
                 && workItem.Task != null
-                && workItem.Task.TaskType == Defs.ETaskType.Activity;
+                && workItem.Task.TaskType == Defs.ETaskType.PlanActivity;
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
             var isCaseRunning = false;
             // The closed-activities check runs only for running plans; for any other state no work
             // item is created.
-            if (currentPlan.CurrentState == PlanState.Running)
+            if (currentPlan.CurrentState == PlanState.EXECUTING)
             {
                 // This check must run before the new activity is added. Afterwards the new,
                 // still-open activity would itself be part of the plan's activities.

@@ -51,19 +51,19 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
 
                 // The GUID is bound as Ascii with size 0, leaving the length to the provider. All
                 // guid columns in this class are bound the same way.
-                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, plan.Id);
+                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Guid, 0, plan.Id);
                 // Name is sent as given, with no null fallback. Whether a null name is rejected
                 // depends on the provider and the column.
-                provider.AddParameter("@name", Prirenor.DA.Defs.EDataType.AsciiVariable, 100, plan.Name);
+                provider.AddParameter("@name", Prirenor.DA.Defs.EDataType.VarChar, 100, plan.Name);
                 // Null optional values are sent as DBNull, since a null parameter value would not
                 // reach the database as a NULL.
-                provider.AddParameter("@description", Prirenor.DA.Defs.EDataType.AsciiVariable, 8000, plan.Description ?? (object)DBNull.Value);
+                provider.AddParameter("@description", Prirenor.DA.Defs.EDataType.VarChar, 8000, plan.Description ?? (object)DBNull.Value);
                 provider.AddParameter("@creationDate", Prirenor.DA.Defs.EDataType.DateTime, 0, plan.CreationDate);
-                provider.AddParameter("@currentState", Prirenor.DA.Defs.EDataType.Integer, 0, (int)plan.CurrentState);
-                provider.AddParameter("@parentWorkItem", Prirenor.DA.Defs.EDataType.Ascii, 0, plan.ParentWorkItem ?? (object)DBNull.Value);
+                provider.AddParameter("@currentState", Prirenor.DA.Defs.EDataType.Int, 0, (int)plan.CurrentState);
+                provider.AddParameter("@parentWorkItem", Prirenor.DA.Defs.EDataType.Guid, 0, plan.ParentWorkItem ?? (object)DBNull.Value);
                 provider.AddParameter("@startDate", Prirenor.DA.Defs.EDataType.DateTime, 0, plan.StartDate ?? (object)DBNull.Value);
                 provider.AddParameter("@dueDate", Prirenor.DA.Defs.EDataType.DateTime, 0, plan.DueDate ?? (object)DBNull.Value);
-                provider.AddParameter("@idUserCreator", Prirenor.DA.Defs.EDataType.Integer, 0, plan.IdUserCreator);
+                provider.AddParameter("@idUserCreator", Prirenor.DA.Defs.EDataType.Int, 0, plan.IdUserCreator);
                 // Booleans are sent as 0 or 1 integers under the Boolean type, and they read back
                 // through Convert.ToBoolean.
                 provider.AddParameter("@waitForCompletion", Prirenor.DA.Defs.EDataType.Boolean, 0, Convert.ToInt32(plan.WaitForCompletion));
@@ -112,10 +112,10 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                 // and inserts nothing.
                 foreach (ActivityTransition transition in transitionsPlan)
                 {
-                    provider.AddParameter("@guidTransitionPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, transition.Id);
-                    provider.AddParameter("@guidActivityFrom", Prirenor.DA.Defs.EDataType.Ascii, 0, transition.IdActivityFrom);
-                    provider.AddParameter("@guidActivityTo", Prirenor.DA.Defs.EDataType.Ascii, 0, transition.IdActivityTo);
-                    provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, transition.IdPlan);
+                    provider.AddParameter("@guidTransitionPlan", Prirenor.DA.Defs.EDataType.Guid, 0, transition.Id);
+                    provider.AddParameter("@guidActivityFrom", Prirenor.DA.Defs.EDataType.Guid, 0, transition.IdActivityFrom);
+                    provider.AddParameter("@guidActivityTo", Prirenor.DA.Defs.EDataType.Guid, 0, transition.IdActivityTo);
+                    provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Guid, 0, transition.IdPlan);
                     // Each row runs as its own statement. When a row fails, the rows inserted
                     // before it stay.
                     provider.RunQuery(query.ToString());
@@ -171,20 +171,20 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Ascii, 0, activity.Id);
-                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, activity.IdPlan);
-                provider.AddParameter("@description", Prirenor.DA.Defs.EDataType.AsciiVariable, 8000, activity.Description ?? (object)DBNull.Value);
-                provider.AddParameter("@name", Prirenor.DA.Defs.EDataType.AsciiVariable, 100, activity.Name ?? (object)DBNull.Value);
+                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Guid, 0, activity.Id);
+                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Guid, 0, activity.IdPlan);
+                provider.AddParameter("@description", Prirenor.DA.Defs.EDataType.VarChar, 8000, activity.Description ?? (object)DBNull.Value);
+                provider.AddParameter("@name", Prirenor.DA.Defs.EDataType.VarChar, 100, activity.Name ?? (object)DBNull.Value);
                 provider.AddParameter("@allowEdition", Prirenor.DA.Defs.EDataType.Boolean, 0, Convert.ToInt32(activity.AllowEdition));
-                provider.AddParameter("@idUser", Prirenor.DA.Defs.EDataType.Integer, 0, activity.UserAssigned);
-                provider.AddParameter("@duration", Prirenor.DA.Defs.EDataType.Integer, 0, activity.Duration ?? (object)DBNull.Value);
-                provider.AddParameter("@progress", Prirenor.DA.Defs.EDataType.Integer, 0, activity.Progress ?? (object)DBNull.Value);
+                provider.AddParameter("@idUser", Prirenor.DA.Defs.EDataType.Int, 0, activity.UserAssigned);
+                provider.AddParameter("@duration", Prirenor.DA.Defs.EDataType.Int, 0, activity.Duration ?? (object)DBNull.Value);
+                provider.AddParameter("@progress", Prirenor.DA.Defs.EDataType.Int, 0, activity.Progress ?? (object)DBNull.Value);
                 provider.AddParameter("@startDate", Prirenor.DA.Defs.EDataType.DateTime, 0, activity.StartDate ?? (object)DBNull.Value);
                 provider.AddParameter("@finishDate", Prirenor.DA.Defs.EDataType.DateTime, 0, activity.FinishDate ?? (object)DBNull.Value);
                 // Items are limited to 100000 characters by the declared parameter size.
-                provider.AddParameter("@items", Prirenor.DA.Defs.EDataType.Memo, 100000, stringItems);
+                provider.AddParameter("@items", Prirenor.DA.Defs.EDataType.Text, 100000, stringItems);
                 provider.AddParameter("@estimatedFinishDate", Prirenor.DA.Defs.EDataType.DateTime, 0, activity.EstimatedFinishDate ?? (object)DBNull.Value);
-                provider.AddParameter("@sendNotification", Prirenor.DA.Defs.EDataType.Integer, 0, activity.SendNotification);
+                provider.AddParameter("@sendNotification", Prirenor.DA.Defs.EDataType.Int, 0, activity.SendNotification);
                 provider.RunQuery(query.ToString());
 
             }
@@ -229,15 +229,15 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     );
 
                 // The parameter order does not need to match the SQL, since values bind by name.
-                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, plan.Id);
-                provider.AddParameter("@name", Prirenor.DA.Defs.EDataType.AsciiVariable, 100, plan.Name);
-                provider.AddParameter("@description", Prirenor.DA.Defs.EDataType.AsciiVariable, 8000, plan.Description ?? (object)DBNull.Value);
+                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Guid, 0, plan.Id);
+                provider.AddParameter("@name", Prirenor.DA.Defs.EDataType.VarChar, 100, plan.Name);
+                provider.AddParameter("@description", Prirenor.DA.Defs.EDataType.VarChar, 8000, plan.Description ?? (object)DBNull.Value);
                 provider.AddParameter("@creationDate", Prirenor.DA.Defs.EDataType.DateTime, 0, plan.CreationDate);
-                provider.AddParameter("@currentState", Prirenor.DA.Defs.EDataType.Integer, 0, (int)plan.CurrentState);
-                provider.AddParameter("@parentWorkItem", Prirenor.DA.Defs.EDataType.Ascii, 0, plan.ParentWorkItem ?? (object)DBNull.Value);
+                provider.AddParameter("@currentState", Prirenor.DA.Defs.EDataType.Int, 0, (int)plan.CurrentState);
+                provider.AddParameter("@parentWorkItem", Prirenor.DA.Defs.EDataType.Guid, 0, plan.ParentWorkItem ?? (object)DBNull.Value);
                 provider.AddParameter("@startDate", Prirenor.DA.Defs.EDataType.DateTime, 0, plan.StartDate ?? (object)DBNull.Value);
                 provider.AddParameter("@dueDate", Prirenor.DA.Defs.EDataType.DateTime, 0, plan.DueDate ?? (object)DBNull.Value);
-                provider.AddParameter("@idUserCreator", Prirenor.DA.Defs.EDataType.Integer, 0, plan.IdUserCreator);
+                provider.AddParameter("@idUserCreator", Prirenor.DA.Defs.EDataType.Int, 0, plan.IdUserCreator);
                 provider.AddParameter("@waitForCompletion", Prirenor.DA.Defs.EDataType.Boolean, 0, Convert.ToInt32(plan.WaitForCompletion));
                 provider.AddParameter("@contextualized", Prirenor.DA.Defs.EDataType.Boolean, 0, Convert.ToInt32(plan.Contextualized));
                 provider.RunQuery(query.ToString());
@@ -281,22 +281,22 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Ascii, 0, activity.Id);
-                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, activity.IdPlan);
-                provider.AddParameter("@description", Prirenor.DA.Defs.EDataType.AsciiVariable, 8000, activity.Description ?? (object)DBNull.Value);
-                provider.AddParameter("@name", Prirenor.DA.Defs.EDataType.AsciiVariable, 100, activity.Name ?? (object)DBNull.Value);
+                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Guid, 0, activity.Id);
+                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Guid, 0, activity.IdPlan);
+                provider.AddParameter("@description", Prirenor.DA.Defs.EDataType.VarChar, 8000, activity.Description ?? (object)DBNull.Value);
+                provider.AddParameter("@name", Prirenor.DA.Defs.EDataType.VarChar, 100, activity.Name ?? (object)DBNull.Value);
                 provider.AddParameter("@allowEdition", Prirenor.DA.Defs.EDataType.Boolean, 0, Convert.ToInt32(activity.AllowEdition));
                 provider.AddParameter("@sendNotification", Prirenor.DA.Defs.EDataType.Boolean, 0, Convert.ToInt32(activity.SendNotification));
-                provider.AddParameter("@idUser", Prirenor.DA.Defs.EDataType.Integer, 0, activity.UserAssigned);
-                provider.AddParameter("@duration", Prirenor.DA.Defs.EDataType.Integer, 0, activity.Duration ?? (object)DBNull.Value);
-                provider.AddParameter("@progress", Prirenor.DA.Defs.EDataType.Integer, 0, activity.Progress ?? (object)DBNull.Value);
+                provider.AddParameter("@idUser", Prirenor.DA.Defs.EDataType.Int, 0, activity.UserAssigned);
+                provider.AddParameter("@duration", Prirenor.DA.Defs.EDataType.Int, 0, activity.Duration ?? (object)DBNull.Value);
+                provider.AddParameter("@progress", Prirenor.DA.Defs.EDataType.Int, 0, activity.Progress ?? (object)DBNull.Value);
                 provider.AddParameter("@startDate", Prirenor.DA.Defs.EDataType.DateTime, 0, activity.StartDate ?? (object)DBNull.Value);
                 provider.AddParameter("@finishDate", Prirenor.DA.Defs.EDataType.DateTime, 0, activity.FinishDate ?? (object)DBNull.Value);
                 provider.AddParameter("@estimatedFinishDate", Prirenor.DA.Defs.EDataType.DateTime, 0, activity.EstimatedFinishDate ?? (object)DBNull.Value);
                 // Unlike the insert, this serializes with default settings, so items are stored
                 // with all of their properties, defaults included. A null list is stored as "[]"
                 // and is not written back to the activity.
-                provider.AddParameter("@items", Prirenor.DA.Defs.EDataType.Memo, 100000, JsonConvert.SerializeObject(activity.Items ?? new List<ActivityItem>()));
+                provider.AddParameter("@items", Prirenor.DA.Defs.EDataType.Text, 100000, JsonConvert.SerializeObject(activity.Items ?? new List<ActivityItem>()));
                 provider.RunQuery(query.ToString());
 
             }
@@ -336,10 +336,10 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Ascii, 0, idActivity);
+                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Guid, 0, idActivity);
                 // The JSON is stored as given, with no check. ConstructActivity deserializes it
                 // later as a list of ActivityItem.
-                provider.AddParameter("@items", Prirenor.DA.Defs.EDataType.Memo, 100000, items);
+                provider.AddParameter("@items", Prirenor.DA.Defs.EDataType.Text, 100000, items);
                 provider.RunQuery(query.ToString());
 
             }
@@ -378,7 +378,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Ascii, 0, guidActivity);
+                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Guid, 0, guidActivity);
                 provider.AddParameter("@allowEdition", Prirenor.DA.Defs.EDataType.Boolean, 0, Convert.ToInt32(allowEdition));
                 provider.RunQuery(query.ToString());
             }
@@ -424,7 +424,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                         for (int i = 0; i < idsPlan.Count; i++)
                         {
                             string paramName = string.Format("@idsPlan{0}", i);
-                            provider.AddParameter(paramName, Prirenor.DA.Defs.EDataType.Ascii, 0, idsPlan[i]);
+                            provider.AddParameter(paramName, Prirenor.DA.Defs.EDataType.Guid, 0, idsPlan[i]);
                             // The last id closes the parenthesis. Every earlier id is followed by
                             // a comma.
                             if (i == idsPlan.Count - 1)
@@ -437,7 +437,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                             }
                         }
 
-                        provider.AddParameter("@currentState", Prirenor.DA.Defs.EDataType.Integer, 0, (int)planState);
+                        provider.AddParameter("@currentState", Prirenor.DA.Defs.EDataType.Int, 0, (int)planState);
                         provider.RunQuery(query.ToString());
                     }
                     catch (Prirenor.DA.Exceptions.ProviderException ex)
@@ -475,13 +475,13 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                 // This removes every transition of the plan, not only the ones touching
                 // idActivity. Callers recreate the remaining transitions afterwards.
                 string query = "DELETE FROM BATRANSITIONPLAN WHERE guidPlan = @guidPlan ";
-                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan);
+                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan);
                 provider.RunQuery(query);
 
                 query = "DELETE FROM BAACTIVITY WHERE guidActivity = @guidActivity";
                 // The first parameter stays bound. The provider carries both @guidPlan and
                 // @guidActivity into this statement.
-                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Ascii, 0, idActivity);
+                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Guid, 0, idActivity);
                 provider.RunQuery(query);
             }
             catch (Prirenor.DA.Exceptions.ProviderException ex)
@@ -524,7 +524,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
 
                 // The argument is matched against guidPlan, so all transitions of that plan are
                 // removed, not one transition row.
-                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idTransitionPlan);
+                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idTransitionPlan);
                 provider.RunQuery("DELETE FROM BATRANSITIONPLAN WHERE guidPlan = @guidPlan ");
             }
             catch (Prirenor.DA.Exceptions.ProviderException ex)
@@ -558,7 +558,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan);
+                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan);
                 DataTable rdo = provider.RunQuery(@"SELECT * FROM WFPLAN WHERE guidPlan = @idPlan",
                     "PLAN").Tables["PLAN"];
 
@@ -605,7 +605,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Integer, 0, idCase);
+                provider.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Int, 0, idCase);
                 // Only the case's guidPlan is read here. A case without a plan returns null at
                 // once.
                 Guid? idPlan = UtilCommons.NullToNullableGuid(provider.RunQuery(query,
@@ -618,7 +618,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
 
                 query = "SELECT * FROM WFPLAN WHERE guidPlan = @idPlan";
                 // @idCase is still bound from the first query while this one runs.
-                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan.Value);
+                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan.Value);
                 DataTable rdo = provider.RunQuery(query, "PLAN").Tables["PLAN"];
 
                 if (rdo.Rows.Count > 0)
@@ -729,7 +729,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Integer, 0, idCase);
+                provider.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Int, 0, idCase);
 
                 DataTable rdo = provider.RunQuery(@" SELECT GuidPlan FROM WFCASE WHERE idCase = @idCase",
                     "CASE").Tables["CASE"];
@@ -774,7 +774,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan);
+                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan);
                 DataTable rdo = provider.RunQuery(@" SELECT * FROM BATRANSITIONPLAN WHERE guidPlan = @idPlan",
                     "BATRANSITIONPLAN").Tables["BATRANSITIONPLAN"];
 
@@ -828,7 +828,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan);
+                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan);
                 DataTable rdo = provider.RunQuery(query.ToString(),
                     "BAACTIVITY").Tables["BAACTIVITY"];
 
@@ -881,7 +881,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Ascii, 0, idActivity);
+                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Guid, 0, idActivity);
                 DataTable rdo = provider.RunQuery(query.ToString(),
                     "BAACTIVITY").Tables["BAACTIVITY"];
 
@@ -917,7 +917,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                 provider = Prirenor.DA.CDataServiceFactory
                     .getDatabaseFactory().createDataProvider(
                         Prirenor.DA.CConfiguration.DefaultConfiguration);
-                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan);
+                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan);
                 // Only open parent work items are joined, so a parent in WORKITEMCL yields an
                 // empty string.
                 DataTable dt = provider.RunQuery(sqlGetRadNumberParent.ToString(), "WORKITEM").Tables["WORKITEM"];
@@ -970,7 +970,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
 
             try
             {
-                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Ascii, 0, idActivity);
+                provider.AddParameter("@guidActivity", Prirenor.DA.Defs.EDataType.Guid, 0, idActivity);
 
                 DataTable rdo = provider.RunQuery(query.ToString(), 
                     "BAACTIVITY").Tables["BAACTIVITY"];
@@ -1014,7 +1014,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Integer, 0, idCase);
+                provider.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Int, 0, idCase);
                 DataTable rdo = provider.RunQuery(query.ToString(),
                     "WFPLAN").Tables["WFPLAN"];
 
@@ -1070,7 +1070,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan);
+                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan);
                 DataTable rdo = provider.RunQuery(query.ToString(),
                     "TASK").Tables["TASK"];
 
@@ -1134,10 +1134,10 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan);
+                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan);
                 // The Deleted state is bound as a parameter, not written into the text, so it
                 // follows the enum value.
-                provider.AddParameter("@currentStateDeleted", Prirenor.DA.Defs.EDataType.Integer, 0, (int)PlanState.Deleted);
+                provider.AddParameter("@currentStateDeleted", Prirenor.DA.Defs.EDataType.Int, 0, (int)PlanState.DELETED);
                 DataTable rdo = provider.RunQuery(query.ToString(),
                     "PLAN").Tables["PLAN"];
 
@@ -1195,7 +1195,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
 
                 // The work item id is bound as Incremental, the same type used in GetActivePlan.
                 // The UNION looks in both open and closed work items.
-                provider.AddParameter("@idWorkItem", Prirenor.DA.Defs.EDataType.Incremental, 0, idWorkitem);
+                provider.AddParameter("@idWorkItem", Prirenor.DA.Defs.EDataType.BigInt, 0, idWorkitem);
 
                 DataTable rdo = provider.RunQuery(query.ToString(),
                         "WORKITEM").Tables["WORKITEM"];
@@ -1240,7 +1240,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@parentPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, parentPlan);
+                provider.AddParameter("@parentPlan", Prirenor.DA.Defs.EDataType.Guid, 0, parentPlan);
                 DataTable rdo = provider.RunQuery(query.ToString(),
                         "WORKITEM").Tables["WORKITEM"];
 
@@ -1291,7 +1291,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
 
                 // The same two-table lookup as GetWorkItemPlan. After it, the plan comes from
                 // GetPlans instead of GetChildPlan, with the same result.
-                provider.AddParameter("@idWorkItem", Prirenor.DA.Defs.EDataType.Incremental, 0, idWorkitem);
+                provider.AddParameter("@idWorkItem", Prirenor.DA.Defs.EDataType.BigInt, 0, idWorkitem);
 
                 DataTable rdo = provider.RunQuery(query.ToString(),
                         "WORKITEM").Tables["WORKITEM"];
@@ -1389,7 +1389,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     .getDatabaseFactory()
                     .createDataProvider(Prirenor.DA.CConfiguration.DefaultConfiguration);
 
-                provider.AddParameter("@guidWorkitem", Prirenor.DA.Defs.EDataType.Ascii, 0, guidWorkitem);
+                provider.AddParameter("@guidWorkitem", Prirenor.DA.Defs.EDataType.Guid, 0, guidWorkitem);
 
                 DataTable rdo = provider.RunQuery(query.ToString(),
                         "WORKITEM").Tables["WORKITEM"];
@@ -1451,7 +1451,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan);
+                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan);
                 DataTable rdo = provider.RunQuery(query.ToString(), "SCOPE").Tables["SCOPE"];
 
                 // No row means the plan has no parent work item, or that work item has no case
@@ -1464,7 +1464,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                 // A parent work item in the Pending state reports the case-level scope from
                 // BASCOPE, the row with speScopeType 0. Any other state reports the work item's
                 // own idWorkItemScope.
-                if (Convert.ToInt32(rdo.Rows[0]["idWorkItemState"]) == (int)EWorkItemState.Pending)
+                if (Convert.ToInt32(rdo.Rows[0]["idWorkItemState"]) == (int)EWorkItemState.NotAssigned)
                 {
                     return Convert.ToInt64(rdo.Rows[0]["idScope"]);
                 }
@@ -1498,7 +1498,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     .getDatabaseFactory()
                     .createDataProvider(Prirenor.DA.CConfiguration.DefaultConfiguration);
 
-                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan);
+                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan);
 
                 DataTable rdo = provider.RunQuery(@" SELECT idCase FROM WFCASE WHERE guidPlan = @idPlan", "WFCASE").Tables["WFCASE"];
 
@@ -1544,15 +1544,15 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@idPlanTemplate", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlanTemplate);
-                provider.AddParameter("@description", Prirenor.DA.Defs.EDataType.AsciiVariable, 8000, descriptionTemplate ?? (object)DBNull.Value);
-                provider.AddParameter("@namePlan", Prirenor.DA.Defs.EDataType.AsciiVariable, 100, namePlan);
+                provider.AddParameter("@idPlanTemplate", Prirenor.DA.Defs.EDataType.Guid, 0, idPlanTemplate);
+                provider.AddParameter("@description", Prirenor.DA.Defs.EDataType.VarChar, 8000, descriptionTemplate ?? (object)DBNull.Value);
+                provider.AddParameter("@namePlan", Prirenor.DA.Defs.EDataType.VarChar, 100, namePlan);
                 // Template JSON is limited to 100000 characters by the declared size, like the
                 // activity items.
-                provider.AddParameter("@jsonTemplate", Prirenor.DA.Defs.EDataType.Memo, 100000, jsonTemplate);
+                provider.AddParameter("@jsonTemplate", Prirenor.DA.Defs.EDataType.Text, 100000, jsonTemplate);
                 // A null task stores NULL. GetPlansTemplate treats a NULL task template as general
                 // when it is also non-contextualized.
-                provider.AddParameter("@idtask", Prirenor.DA.Defs.EDataType.Ascii, 0, idtask ?? (object)DBNull.Value);
+                provider.AddParameter("@idtask", Prirenor.DA.Defs.EDataType.Guid, 0, idtask ?? (object)DBNull.Value);
                 provider.AddParameter("@isContextualized", Prirenor.DA.Defs.EDataType.Boolean, 0, Convert.ToInt32(isContextualized));
                 provider.RunQuery(query.ToString());
 
@@ -1601,7 +1601,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan);
+                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan);
                 DataTable rdo = provider.RunQuery(query.ToString(),
                     "PARENTINFO").Tables["PARENTINFO"];
 
@@ -1653,7 +1653,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan);
+                provider.AddParameter("@guidPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan);
                 DataTable rdo = provider.RunQuery(query.ToString(),
                     "PARENTINFO").Tables["PARENTINFO"];
 
@@ -1695,7 +1695,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@idPlanTemplate", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlanTemplate);
+                provider.AddParameter("@idPlanTemplate", Prirenor.DA.Defs.EDataType.Guid, 0, idPlanTemplate);
                 DataTable rdo = provider.RunQuery(@"SELECT * FROM BAPLANTEMPLATE WHERE idPlanTemplate = @idPlanTemplate",
                     "BAPLANTEMPLATE").Tables["BAPLANTEMPLATE"];
 
@@ -1745,7 +1745,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                 // it.
                 if (idTask != null)
                 {
-                    provider.AddParameter("@idTask", Prirenor.DA.Defs.EDataType.Ascii, 0, idTask);
+                    provider.AddParameter("@idTask", Prirenor.DA.Defs.EDataType.Guid, 0, idTask);
                 }
                 DataTable rdo = provider.RunQuery(query,
                     "BAPLANTEMPLATE").Tables["BAPLANTEMPLATE"];
@@ -1808,7 +1808,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan);
+                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan);
                 DataTable rdo = provider.RunQuery(query.ToString(),
                     "PLAN").Tables["PLAN"];
 
@@ -1854,7 +1854,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
         {
             // The table and column names are passed through to the shared lookup as given. Callers
             // choose the table, the id column and the guid column.
-            return Prirenor.MD.Services.Util.GetObjectID(Prirenor.DA.CConfiguration.DefaultConfiguration, 
+            return Prirenor.MD.Services.Util.GetObjectID(Vision.DA.CConfiguration.DefaultConfiguration, 
                                                     tableName, columnIdName, columnGuidName, id);
         }
 
@@ -1881,7 +1881,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     Prirenor.DA.CConfiguration.DefaultConfiguration
                     );
 
-                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Ascii, 0, idPlan);
+                provider.AddParameter("@idPlan", Prirenor.DA.Defs.EDataType.Guid, 0, idPlan);
 
                 DataTable rdo = provider.RunQuery(query, "CASE").Tables["CASE"];
                 // No row and a NULL idCase both give 0. That means 0 must never be a real case id.
@@ -1926,7 +1926,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     .getDatabaseFactory()
                     .createDataProvider(Prirenor.DA.CConfiguration.DefaultConfiguration);
 
-                provider.AddParameter("@parentWorkItem", Prirenor.DA.Defs.EDataType.Ascii, 0, parentWorkItem);
+                provider.AddParameter("@parentWorkItem", Prirenor.DA.Defs.EDataType.Guid, 0, parentWorkItem);
                 // One row comes back for each contextualized plan attached to the work item, and
                 // more again when it sits in both work item tables. An empty table means there is
                 // no contextualized plan under it.
@@ -1970,7 +1970,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     .getDatabaseFactory().createDataProvider(
                         Prirenor.DA.CConfiguration.DefaultConfiguration);
 
-                provider.AddParameter("@parentWorkItem", Prirenor.DA.Defs.EDataType.Ascii, 0, parentWorkItem);
+                provider.AddParameter("@parentWorkItem", Prirenor.DA.Defs.EDataType.Guid, 0, parentWorkItem);
                 return provider.RunQuery(query, "PLANTASK").Tables["PLANTASK"];
             }
             catch (Prirenor.DA.Exceptions.ProviderException ex)

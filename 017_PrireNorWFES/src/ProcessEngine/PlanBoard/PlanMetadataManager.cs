@@ -417,7 +417,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
         public bool AreActivitiesClosedForRunningPlan(Guid idPlan)
         {
             // Reads the database directly; a plan with no activities yields true.
-            return _planManagerDA.GetActivitiesPlan(idPlan).All(a => a.WorkItemState == EWorkItemState.WorkItemClosed);
+            return _planManagerDA.GetActivitiesPlan(idPlan).All(a => a.WorkItemState == EWorkItemState.Completed);
         }
 
         private Plan SanityPlan(Plan p){

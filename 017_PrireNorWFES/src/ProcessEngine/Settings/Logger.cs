@@ -23,7 +23,7 @@ namespace PrireNor.WFES.ProcessEngine.Settings
             get
             {
                 return TraceManager.GetTrace(
-                    PrireNorTraces.WFES_ASSIGNATION_PROCESS);
+                    PrireNorTraces.Workflow_Assignment);
             }
         }
 

@@ -13,7 +13,7 @@ namespace PrireNor.WFES.ProcessEngine.Trace
 
         public TraceManager()
         {
-            this._tracer = Prirenor.Trace.TraceManager.GetTrace(PrireNorTraces.WORKITEMS);
+            this._tracer = Prirenor.Trace.TraceManager.GetTrace(PrireNorTraces.Workflow);
         }
 
         #region ITraceManager Members

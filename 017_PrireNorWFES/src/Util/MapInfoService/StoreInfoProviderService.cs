@@ -415,7 +415,7 @@ namespace PrireNor.WFES.Util.MapInfoService
                     uploadInfo.Filename = result;
                 }
             }
-            else if (!string.IsNullOrEmpty(result) && entity != null && attribute != null && attribute.DisplayType == RenderType.HtmlEditor)
+            else if (!string.IsNullOrEmpty(result) && entity != null && attribute != null && attribute.DisplayType == RenderType.TextEx)
             {
                 //We need to identify if the rich txt is the image upload to save the value in another format
                 //This format doesn't care about the .fileName in the xpath.
@@ -435,7 +435,7 @@ namespace PrireNor.WFES.Util.MapInfoService
             }
 
             //Setting booleans
-            if (attribute != null && attribute.Type == EDataType.Bool && valueToScope != null)
+            if (attribute != null && attribute.Type == EDataType.Boolean && valueToScope != null)
             {
                 if (valueToScope.ToString() == "0")
                     valueToScope = "false";
@@ -447,7 +447,7 @@ namespace PrireNor.WFES.Util.MapInfoService
             {
                 //Changes made because of a bug where date-dependant rules would not be executed.
                 if (attribute != null)
-                    if (attribute.Type == EDataType.DateTime || attribute.Type == EDataType.Date)
+                    if (attribute.Type == EDataType.DateTime || attribute.Type == EDataType.SmallDateTime)
                     {
                         var date = Convert.ToDateTime(valueToScope, Thread.CurrentThread.CurrentUICulture);
                         valueToScope = XmlConvert.ToString(date, XmlDateTimeSerializationMode.Unspecified);

@@ -7,6 +7,7 @@ using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.AdhocTask
 {
+    using AdhocTask = Prirenor.Metadata.Process.AdHoc.AdhocTask;
     /// <summary>
     /// Join that fires only once enough incoming branches have arrived.
     /// </summary>

@@ -3,6 +3,7 @@ using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.AdhocTask
 {
+    using AdhocTask = Prirenor.Metadata.Process.AdHoc.AdhocTask;
     /// <summary>
     /// Parallel split: every successor is started, and the number of started branches is
     /// accumulated in the operation cache.

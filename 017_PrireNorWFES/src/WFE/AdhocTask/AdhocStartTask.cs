@@ -6,6 +6,7 @@ using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.WFE.AdhocTask
 {
+    using AdhocTask = Prirenor.Metadata.Process.AdHoc.AdhocTask;
     /// <summary>
     /// Start task of an ad-hoc process: registers the working user on the case, then follows the
     /// start task's successors.

@@ -36,7 +36,7 @@ namespace PrireNor.WFES.WFE.AsynchExecution
                 // enqueues jobs.
                 return new Dictionary<ESchedulerType, Prirenor.Injection.Factories.Bind.TypeBinding<IAsynchExecutionHelper>>
                 {
-                    { ESchedulerType.ScheduledTask, Prirenor.Injection.Factories.Bind.To<AsynchExecutionHelperV1>() },
+                    { ESchedulerType.OldVersion, Prirenor.Injection.Factories.Bind.To<AsynchExecutionHelperV1>() },
                     { ESchedulerType.Hangfire, Prirenor.Injection.Factories.Bind.To<DefaultAsynchExecutionHelper>() },
                 };
             }

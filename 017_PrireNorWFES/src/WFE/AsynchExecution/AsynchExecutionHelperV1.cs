@@ -28,7 +28,7 @@ namespace PrireNor.WFES.WFE.AsynchExecution
         public void EnableAsynchExecution(int idCase, long idWorkitem)
         {
             // The process instance is loaded only to map the workitem id to its asynch execution.
-            CTorleLinager torleLinager = CTorleLinager.getProcessInstance(null, idCase);
+            CProcess torleLinager = CTorleLinager.getProcessInstance(null, idCase);
             CAsynchExecution asynchExecution = torleLinager.getAsynchExecutionByWorkitem(idWorkitem);
             asynchExecution.enableAsynchWorkitem();
         }

@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using JobType = Prirenor.Interfaces.Jobs.JobType;
 using OnEndStep = Prirenor.UtilCommon.Scheduler.Enum.OnEndStep;
-using JobContentType = Prirenor.Interfaces.Jobs.JobContentType;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
 
 namespace PrireNor.WFES.WFE.Task
 {
@@ -94,12 +94,12 @@ namespace PrireNor.WFES.WFE.Task
                 dtRunDate = dtRunDate.AddSeconds(10);
                 var oJobParameters = new JobParameters($"Bot RPA START {workItem.Id}",
                     $"Bot Task Case {workItem.Process.Id}",
-                    JobType.Bot, DateTime.Now, enabled: true, isPeriodic: LanguageExt.Option<int>.None, processId: workItem.Process.Id,
-                    workItemId: workItem.Id, dtExecution: dtRunDate);
+                    JobType.System, DateTime.Now, jobEnabled: true, idCreatorUser: LanguageExt.Option<int>.None, caseId: workItem.Process.Id,
+                    idWorkitem: workItem.Id, nextRunTime: dtRunDate);
 
                 var jobManager = new CJobManager();
                 var job = jobManager.CreateJob(oJobParameters);
-                job.AddJobStep("BotTask", JsonConvert.SerializeObject(parameters), 1, OnEndStep.Quit, OnEndStep.ReportError);
+                job.AddJobStep("BotTask", JsonConvert.SerializeObject(parameters), 1, OnEndStep.QuitWithSuccess, OnEndStep.QuitWithFailure);
                 job.AddJobSchedule("BotTask", false, dtRunDate);
 
                 var setting = ServiceLocator.GlobalLazyComponentForLegacyCode<IPrirenorInfoManager>.Service.GetValue(PrirenorInfoKeys.WindowsAgentBotsIncluded);

@@ -34,10 +34,10 @@ namespace PrireNor.WFES.WFE.Validations
                 switch (type)
                 {
                     // Uses the current culture, and throws on text that is not a number.
-                    case MetadataPropertyType.mptDecimal:
+                    case MetadataPropertyType.DOUBLE:
                         result = Convert.ToDouble(metadataValue);
                         break;
-                    case MetadataPropertyType.mptDate:
+                    case MetadataPropertyType.DATE:
                         try
                         {
                             // Tries the JSON date-time format, then the JSON date format, then the
@@ -56,7 +56,7 @@ namespace PrireNor.WFES.WFE.Validations
                             }
                         }
                         break;
-                    case MetadataPropertyType.mptBoolean:
+                    case MetadataPropertyType.BOOLEAN:
                         // Accepts "0" and "1" as well as the words Convert.ToBoolean understands;
                         // anything else throws FormatException.
                         if (metadataValue == "0")
@@ -72,13 +72,13 @@ namespace PrireNor.WFES.WFE.Validations
                             result = Convert.ToBoolean(metadataValue);
                         }
                         break;
-                    case MetadataPropertyType.mptInteger:
+                    case MetadataPropertyType.INT:
                         result = Convert.ToInt32(metadataValue);
                         break;
-                    case MetadataPropertyType.mptXpath:
+                    case MetadataPropertyType.XPATH:
                         result = ProcessRule(credential, wi, metadataValue, xpathContext);
                         break;
-                    case MetadataPropertyType.mptString:
+                    case MetadataPropertyType.STRING:
                         result = metadataValue;
                         break;
                     case MetadataPropertyType.mptRichText:

@@ -6,6 +6,7 @@ using Prirenor.DA;
 using PrireNor.Defs;
 using PrireNor.EntityManager.Cryptography;
 using PrireNor.EntityManager.MD;
+using PrireNor.Defs.EntityManager.MD;
 
 namespace PrireNor.EntityManager.DA
 {

@@ -11,6 +11,7 @@ using Prirenor.Metadata;
 using Prirenor.Injection;
 using PrireNor.Cache;
 using PrireNor.EntityManager.MD;
+using PrireNor.Defs.EntityManager.MD;
 using PrireNor.ContentManager;
 using System.Collections.Generic;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
@@ -745,6 +746,32 @@ namespace PrireNor.EntityManager.DA
             }
 
             //Gets the attribute information
+            if (!attributes.ContainsKey(idAttribute))
+            {
+                throw new Exception("id Attribute doesn't exist");
+            }
+
+            return attributes[idAttribute];
+        }
+
+        /// <summary>
+        /// Gets the ATTRIB row of the attribute (idAttrib, attribName, attribDisplayName, attribType, idEnt,
+        /// idEntRelated, guidAttrib, dplyAttrib) from the global cache, reloaded like GetAttributeGuid's.
+        /// </summary>
+        public static DataRow GetAttributeRowInCache(int idAttribute)
+        {
+            string sGroupId = "AttribsRows";
+            Dictionary<int, DataRow> attributes = (Dictionary<int, DataRow>)CCacheManager.GlobalCache.GetData("ATTBROWS", sGroupId);
+            if ((attributes == null) || (!attributes.ContainsKey(idAttribute)))
+            {
+                attributes = new Dictionary<int, DataRow>();
+                foreach (DataRow oRow in CEntityDA.GetAllAttributesInfo().Rows)
+                {
+                    attributes[Convert.ToInt32(oRow["idAttrib"])] = oRow;
+                }
+                CCacheManager.GlobalCache.Add("ATTBROWS", sGroupId, attributes);
+            }
+
             if (!attributes.ContainsKey(idAttribute))
             {
                 throw new Exception("id Attribute doesn't exist");

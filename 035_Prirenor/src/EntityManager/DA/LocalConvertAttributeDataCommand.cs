@@ -5,6 +5,7 @@ using System.Data;
 using System.Linq;
 using PrireNor.Defs;
 using PrireNor.EntityManager.MD;
+using PrireNor.Defs.EntityManager.MD;
 using Prirenor.Injection;
 using Prirenor.Interfaces.Entities;
 using Prirenor.Metadata;

@@ -6,6 +6,7 @@ using Prirenor.BusinessEntities.Forms;
 using Prirenor.Injection.Attributes;
 
 using Defs = Prirenor.DA.Defs;
+using PrireNor.Defs.EntityManager.MD;
 
 namespace PrireNor.EntityManager.MD
 {
@@ -34,11 +35,17 @@ namespace PrireNor.EntityManager.MD
             EncryptableDataTypes = new List<Prirenor.DA.Defs.EAttributeType>
                 {Prirenor.DA.Defs.EAttributeType.CATTLONG, Prirenor.DA.Defs.EAttributeType.CATTBLOB, Prirenor.DA.Defs.EAttributeType.CATTBOOLEAN, Prirenor.DA.Defs.EAttributeType.CATTCHAR, Prirenor.DA.Defs.EAttributeType.CATTDATETIME, Prirenor.DA.Defs.EAttributeType.CATTMONEY, Prirenor.DA.Defs.EAttributeType.CATTDOUBLE, Prirenor.DA.Defs.EAttributeType.CATTXMLTEXT, Prirenor.DA.Defs.EAttributeType.CATTXML, Prirenor.DA.Defs.EAttributeType.CATTLONGINTEGER, Prirenor.DA.Defs.EAttributeType.CATTREAL, Prirenor.DA.Defs.EAttributeType.CATTEMAIL, Prirenor.DA.Defs.EAttributeType.CATTRICHTEXT, Prirenor.DA.Defs.EAttributeType.CATTNUMERIC, Prirenor.DA.Defs.EAttributeType.CATTSTRING, Prirenor.DA.Defs.EAttributeType.CATTFLOAT, Prirenor.DA.Defs.EAttributeType.CATTDATE, Prirenor.DA.Defs.EAttributeType.CATTSHORT, Prirenor.DA.Defs.EAttributeType.CATTLONGTEXT, Prirenor.DA.Defs.EAttributeType.CATTBYTE, Prirenor.DA.Defs.EAttributeType.CATTTIME, Prirenor.DA.Defs.EAttributeType.CATTTEXT};
 
-            // Enum.GetValues returns every member, so a new enum value must be added to one of the
-            // lists.
+            // 060's EAttributeType also holds the stored types (1-23 and 101-123, typed below by their
+            // number) and kinds that are no storage type (rule, form, mapping kinds): those get no instance.
             foreach (Prirenor.DA.Defs.EAttributeType attrType in Enum.GetValues(typeof(Prirenor.DA.Defs.EAttributeType)))
             {
-                _attributeTypeInstances.Add(attrType, InternalGetAttributeType(attrType));
+                try
+                {
+                    _attributeTypeInstances.Add(attrType, InternalGetAttributeType(attrType));
+                }
+                catch (InvalidAttributeTypeException)
+                {
+                }
             }
         }
 
@@ -101,6 +108,17 @@ namespace PrireNor.EntityManager.MD
             }
 
             if (EncryptableDataTypes.Contains(attrType))
+            {
+                return EncryptedAttributeTypeMD.GetAttributeType(attrType);
+            }
+
+            // A stored type (the attribute's data type number, or that number plus 100 when encrypted).
+            if ((int)attrType > 0 && (int)attrType <= 100)
+            {
+                return BasicAttributeTypeMD.GetAttributeType(attrType);
+            }
+
+            if ((int)attrType > 100 && (int)attrType <= 200)
             {
                 return EncryptedAttributeTypeMD.GetAttributeType(attrType);
             }

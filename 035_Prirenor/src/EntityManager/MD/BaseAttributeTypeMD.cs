@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Prirenor.DA.Defs;
+using PrireNor.Defs.EntityManager.MD;
 
 namespace PrireNor.EntityManager.MD
 {

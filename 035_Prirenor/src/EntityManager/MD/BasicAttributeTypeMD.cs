@@ -7,6 +7,7 @@ using Prirenor.DA.Defs;
 using Prirenor.BusinessEntities.Forms;
 
 using PrireNor.EntityManager.MD;
+using PrireNor.Defs.EntityManager.MD;
 using PrireNor.EntityManager.MD.Migrator;
 
 namespace PrireNor.EntityManager.MD

@@ -6,6 +6,7 @@ using Prirenor.DA.Defs;
 using Prirenor.BusinessEntities.Forms;
 
 using PrireNor.EntityManager.MD;
+using PrireNor.Defs.EntityManager.MD;
 using PrireNor.EntityManager.MD.Migrator;
 using PrireNor.EntityManager.Cryptography;
 

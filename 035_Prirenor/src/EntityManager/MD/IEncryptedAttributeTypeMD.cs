@@ -1,3 +1,5 @@
+using PrireNor.Defs.EntityManager.MD;
+
 namespace PrireNor.EntityManager.MD
 {
     /// <summary>

@@ -67,6 +67,67 @@ namespace PrireNor.EntityManager.PAL
         }
 
         /// <summary>
+        /// Gets the attribute at the xpath of the entity: its id, data type and related entity.
+        /// </summary>
+        /// <param name="entityId">Type entityId</param>
+        /// <param name="sAttPath">Type String</param>
+        /// <returns>The attribute, or null when the xpath names none.</returns>
+        public PrireNor.Web.Interfaces.PAL.Model.AttributeVO GetAttribByXPath(Guid entityId, String sAttPath)
+        {
+            CAttribute att = BACEntityManagerUtil.GetEMAttXPath(CEntityManager.GetEntity(entityId), sAttPath);
+            if (att == null)
+            {
+                return null;
+            }
+            return new PrireNor.Web.Interfaces.PAL.Model.AttributeVO { Id = att.Id, AttributeTypeInt = (int)att.Type, RelatedEntity = att.RelatedEntity };
+        }
+
+        /// <summary>
+        /// Gets the entity holding the last attribute of the xpath: each part before it is a relation
+        /// attribute (its related entity) or a fact (its right entity; a 1-1 fact cannot be searched).
+        /// </summary>
+        /// <param name="entityId">Type entityId</param>
+        /// <param name="xpath">Type String</param>
+        /// <returns>The entity's type.</returns>
+        public PrireNor.Web.Interfaces.PAL.Model.QueryEntityVO GetQueryEntityById(int entityId, String xpath)
+        {
+            CEntity entity = CEntityManager.GetEntity(entityId);
+            string[] names = xpath.Split('.');
+            for (int i = 0; i < names.Length - 1; i++)
+            {
+                CAttribute att = CEMUtil.GetAttributeByKey(entity, names[i]);
+                if (att != null)
+                {
+                    entity = att.RelatedEntity;
+                }
+                else if (entity.Facts.ContainsKey(names[i]))
+                {
+                    CFact fact = entity.Facts[names[i]];
+                    if (fact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Single)
+                    {
+                        throw new ApplicationException(string.Format(Prirenor.UtilCommon.CResources.GetResourceString("CWorkItemQueryDA_CannotSearchSSFact", "Cannot Search 1-1 Facts"), xpath));
+                    }
+                    entity = fact.RightEntity;
+                }
+                else
+                {
+                    throw new ApplicationException(string.Format(Prirenor.UtilCommon.CResources.GetResourceString("CWorkItemQueryDA_InvalidEntityPath", "Invalid Entity Path"), entity.Name, xpath));
+                }
+            }
+            return new PrireNor.Web.Interfaces.PAL.Model.QueryEntityVO { Type = entity.Type };
+        }
+
+        /// <summary>
+        /// Gets the name of the entity's surrogate key column.
+        /// </summary>
+        /// <param name="entityId">Type entityId</param>
+        /// <returns>returns String</returns>
+        public String GetEntitySurrogateKey(int entityId)
+        {
+            return CEntityManager.GetEntity(entityId).SurrogateKey;
+        }
+
+        /// <summary>
         /// Get the attribute type as String
         /// </summary>
         /// <param name="entityId">Type entityId</param>

@@ -66,6 +66,12 @@ namespace PrireNor.EntityManager.Util
             return "finish".Equals(GetMaintenanceWindowState(reload));
         }
 
+        /// <summary>Drops the cached scheduler version, so the next read goes to the database.</summary>
+        public static void ResetSchedulerVersionKey()
+        {
+            CCacheManager.GlobalCache.Remove(CacheRegion, "SchedulerVersion");
+        }
+
         private static string GetValue(string key, bool reload)
         {
             if (reload)

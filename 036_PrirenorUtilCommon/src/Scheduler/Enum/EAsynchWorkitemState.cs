@@ -29,5 +29,12 @@ namespace Prirenor.UtilCommon.Scheduler.Enum
         /// The created
         /// </summary>
         Created = 4,
+
+        // States 017 (the workflow engine) sets that no member above stands for; numbers not from the tree
+        Pending = 5,
+        Ready = 6,
+        Disabled = 7,
+        WaitingRestart = 8,
+        SupervisingProcess = 9,
     }
 }

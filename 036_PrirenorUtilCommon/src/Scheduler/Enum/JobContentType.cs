@@ -17,5 +17,14 @@ namespace Prirenor.UtilCommon.Scheduler.Enum
         /// The metadata
         /// </summary>
         Metadata = 2,
+        // The job processors 017's alarms, timers, bots and agents hand their jobs to (web call, notification,
+        // trigger, stored procedure, code, JS expression, read step); NUMBERS NOT FROM THE TREE.
+        WEB = 3,
+        Notify = 4,
+        Trigger = 5,
+        StoredProcedure = 6,
+        Code = 7,
+        JSEXPRESSION = 8,
+        ReadStep = 9,
     }
 }

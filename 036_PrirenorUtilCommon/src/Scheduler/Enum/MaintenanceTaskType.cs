@@ -99,5 +99,15 @@ namespace Prirenor.UtilCommon.Scheduler.Enum
         /// The clean catalog tables
         /// </summary>
         CleanCatalogTables = 18,
+
+        // Task types the scheduler part (047) binds and runs that this enum lacked; NUMBERS NOT FROM THE TREE.
+        CleanCasesData = 19,
+        CleanNotification = 20,
+        SfWorkItemDelayer = 21,
+        AsynchExecution = 22,
+        RemoteCommandQueue = 23,
+        SlowWorkflowExecution = 24,
+        FileSynchronization = 25,
+        TaskNotificationQueue = 26,
     }
 }

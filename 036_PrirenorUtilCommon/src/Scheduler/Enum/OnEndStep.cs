@@ -19,5 +19,8 @@ namespace Prirenor.UtilCommon.Scheduler.Enum
         /// The quit with failure
         /// </summary>
         QuitWithFailure = 3,
+
+        // Retry of the step (the catalog's OnEndStep.RETRY, 047's JobMapper); NUMBER NOT FROM THE TREE.
+        RetryCurrentStep = 4,
     }
 }

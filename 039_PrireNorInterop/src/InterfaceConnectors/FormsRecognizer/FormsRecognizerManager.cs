@@ -251,10 +251,10 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer
             PrireNor.Defs.EnvironmentType currentEnvType = _businessEnvironmentService.GetCurrentEnvironment().EnvType;
 
             // Converts an all-caps name to first-letter capitals, e.g. "DEVELOPMENT" becomes
-            // "Development", to match the metadata enum; Enum.Parse throws on a name with no
-            // match.
+            // "Development", and matches it to the metadata enum ignoring case; Enum.Parse throws
+            // on a name with no match.
             var environmentType = currentEnvType.ToString().Substring(0, 1) + currentEnvType.ToString().Substring(1).ToLower();
-            var envType = (Prirenor.Metadata.Configuration.Environment.EnvironmentType)Enum.Parse(typeof(Prirenor.Metadata.Configuration.Environment.EnvironmentType), environmentType);
+            var envType = (Prirenor.Metadata.Configuration.Environment.EnvironmentType)Enum.Parse(typeof(Prirenor.Metadata.Configuration.Environment.EnvironmentType), environmentType, true);
             var formsRecognizerConf = formsRecognizerConfiguration.Environments[envType];
 
             if (formsRecognizerConf == null || string.IsNullOrEmpty(formsRecognizerConf.FormsRecognizerEndpoint))

@@ -226,12 +226,12 @@ namespace PrireNor.Interop.InterfaceConnectors.SapCloud
         {
             var environment = _businessEnvironmentService.GetCurrentEnvironment().EnvType;
 
-            // The enum name is recased to match EnvironmentType. For example, "DEV" becomes "Dev".
-            // Enum.Parse throws if no member has that name.
+            // The enum name is recased, e.g. "DEVELOPMENT" becomes "Development", and matched to
+            // EnvironmentType ignoring case. Enum.Parse throws if no member has that name.
             string environmentName = environment.ToString().Substring(0, 1)
                               + environment.ToString().Substring(1).ToLower();
 
-            var env = (EnvironmentType)Enum.Parse(typeof(EnvironmentType), environmentName);
+            var env = (EnvironmentType)Enum.Parse(typeof(EnvironmentType), environmentName, true);
 
             var sapCPConf = sapCPConfiguration.Environments[env];
 

@@ -9,6 +9,7 @@ using PrireNor.Scheduler;
 using System;
 using System.Diagnostics;
 using System.Timers;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Scheduler.AsynchExecution.Agents
 {
@@ -91,6 +92,22 @@ namespace PrireNor.Scheduler.AsynchExecution.Agents
         }
 
         /// <summary>
+        /// Starts the maintenance windows agent: reads the configuration, hooks the timer and the
+        /// cache refresh event and starts ticking.
+        /// </summary>
+        public void Start()
+        {
+            SCH_CONNECTION = new Prirenor.DA.CConfiguration();
+            _configuration = SchedulerConfigurationBuilder.Build(ESchedulerConfigurationType.FromConfigFile);
+            CRemoteCache.ApplicationRefreshEvent += DeleteComponentLibraryFlag;
+            timer.Elapsed += onTimedEvent;
+            Interval = GetDefaultConfigurationInterval();
+            timer.AutoReset = AutoReset;
+            timer.Interval = Interval;
+            timer.Start();
+        }
+
+        /// <summary>
         /// Stop the scheduler execution
         /// </summary>
         public bool Stop()
@@ -111,11 +128,11 @@ namespace PrireNor.Scheduler.AsynchExecution.Agents
 
             if (this.Enabled)
             {
-                ret.Detail = SchedulerAgentStatusDetail.RestrictionsNoFailedTasks;
+                ret.Detail = SchedulerAgentStatusDetail.RUNNING;
             }
             else
             {
-                ret.Detail = SchedulerAgentStatusDetail.ProcessStopped;
+                ret.Detail = SchedulerAgentStatusDetail.STOPPED;
             }
 
             return ret;
@@ -228,7 +245,7 @@ namespace PrireNor.Scheduler.AsynchExecution.Agents
         /// <returns>Returns the value of default configuration interval.</returns>
         private int GetDefaultConfigurationInterval()
         {
-            if (ServiceLocator.GlobalLazyComponentForLegacyCode<IBusinessEnvironmentService>.Service.GetCurrentEnvironment().EnvType == EnvironmentType.Development)
+            if (ServiceLocator.GlobalLazyComponentForLegacyCode<IBusinessEnvironmentService>.Service.GetCurrentEnvironment().EnvType == EnvironmentType.DEVELOPMENT)
             {
                 // Development environments poll every second regardless of configuration.
                 return 1000;

@@ -10,8 +10,8 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
         /// Builds the successor of each close step. Every chain starts at FirstStep (delete the
         /// case's scheduled jobs). Version 1 (clean-cases mode other than on line, where the clean
         /// cases data job moves and deletes the case data) ends there. Version 2 (on line) goes on
-        /// through every step that has scripts, in step-number order (EnumExtensions.Next), and the
-        /// last one maps to null.
+        /// through every step that has scripts, in the order the script lists declare them, and
+        /// the last one maps to null.
         /// </summary>
         private static Dictionary<ECloseProcessNextStep, ECloseProcessNextStep?> CalculateNextSteps(int version)
         {
@@ -25,21 +25,16 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                 return nextSteps;
             }
 
-            // Both script lists hold the same steps.
-            var stepsWithScripts = _scriptListSqlServer.Keys.Where(s => s != firstStep).ToList();
-            ECloseProcessNextStep? step = stepsWithScripts.Min();
-            nextSteps[firstStep] = step;
-            while (step != null)
+            // Both script lists hold the same steps, declared in the order they run: cancelled
+            // events and work items are deleted before the case data is moved to the closed tables.
+            ECloseProcessNextStep previous = firstStep;
+            foreach (var step in _scriptListSqlServer.Keys.Where(s => s != firstStep))
             {
-                ECloseProcessNextStep? next = step.Value.Next();
-                while (next != null && !stepsWithScripts.Contains(next.Value))
-                {
-                    next = next.Value.Next();
-                }
-
-                nextSteps[step.Value] = next;
-                step = next;
+                nextSteps[previous] = step;
+                previous = step;
             }
+
+            nextSteps[previous] = null;
 
             return nextSteps;
         }

@@ -1,6 +1,8 @@
 using Prirenor.Injection.Attributes;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 using Prirenor.UtilCommon.Scheduler.VO;
+using Trigger = Prirenor.Interfaces.Scheduler.Triggers.Trigger;
+using IBackgroundTriggerExecution = Prirenor.Interfaces.Scheduler.Triggers.IBackgroundTriggerExecution;
 
 namespace PrireNor.Scheduler.Execution.Triggers
 {

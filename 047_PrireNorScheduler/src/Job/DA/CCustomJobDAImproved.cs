@@ -110,7 +110,7 @@ namespace PrireNor.Scheduler.Job.DA
 
         protected override void InitializeMembersInternal()
         {
-            m_eContentType = JobContentType.Custom;
+            m_eContentType = JobContentType.Metadata;
 
             m_sDBJobTableName = "CUSTOMJOB";
             m_sDBJobDataTableName = "CUSTOMJOBDATA";

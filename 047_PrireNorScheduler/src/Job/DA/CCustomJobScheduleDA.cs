@@ -23,7 +23,7 @@ namespace PrireNor.Scheduler.Job.DA
 
         protected override void InitializeMembersInternal()
         {
-            m_eContentType = JobContentType.Custom;
+            m_eContentType = JobContentType.Metadata;
             // Only the schedule table is needed by the schedule data access.
             m_sDBJobScheduleTableName = "CUSTOMJOBSCHEDULE";
         }

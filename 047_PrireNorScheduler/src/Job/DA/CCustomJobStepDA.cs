@@ -17,7 +17,7 @@ namespace PrireNor.Scheduler.Job.DA
 
         protected override void InitializeMembersInternal()
         {
-            m_eContentType = JobContentType.Custom;
+            m_eContentType = JobContentType.Metadata;
             // Only the step table is needed by the step data access.
             m_sDBJobStepTableName = "CUSTOMJOBSTEP";
         }

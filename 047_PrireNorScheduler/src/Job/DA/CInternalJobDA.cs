@@ -164,7 +164,7 @@ namespace PrireNor.Scheduler.Job.DA
 
         protected override void InitializeMembersInternal()
         {
-            m_eContentType = JobContentType.Internal;
+            m_eContentType = JobContentType.Data;
 
             m_sDBJobTableName = "JOB";
             // Built-in jobs have no separate data table.

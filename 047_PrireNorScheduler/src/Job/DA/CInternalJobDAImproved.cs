@@ -125,7 +125,7 @@ namespace PrireNor.Scheduler.Job.DA
 
         protected override void InitializeMembersInternal()
         {
-            m_eContentType = JobContentType.Internal;
+            m_eContentType = JobContentType.Data;
 
             m_sDBJobTableName = "JOB";
             m_sDBJobDataTableName = null;

@@ -25,7 +25,7 @@ namespace PrireNor.Scheduler.Job.DA
 
         protected override void InitializeMembersInternal()
         {
-            m_eContentType = JobContentType.Internal;
+            m_eContentType = JobContentType.Data;
 
             // Only the schedule table is set for built-in job schedules.
             m_sDBJobScheduleTableName = "JOBSCHEDULE";

@@ -17,7 +17,7 @@ namespace PrireNor.Scheduler.Job.DA
 
         protected override void InitializeMembersInternal()
         {
-            m_eContentType = JobContentType.Internal;
+            m_eContentType = JobContentType.Data;
 
             // Only the step table is set for built-in job steps.
             m_sDBJobStepTableName = "JOBSTEP";

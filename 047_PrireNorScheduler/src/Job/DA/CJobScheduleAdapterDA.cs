@@ -88,7 +88,7 @@ namespace PrireNor.Scheduler.Job.DA
 
             // Schedule content joins a second table into the FROM list; the query has no join
             // condition for it, so rows from both tables are combined.
-            if (ContentType == JobContentType.Schedule)
+            if (ContentType == JobContentType.Data)
             {
                 sAuxTable = ", dplyJobSchedule ";
             }

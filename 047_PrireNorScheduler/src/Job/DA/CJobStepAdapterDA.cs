@@ -71,7 +71,7 @@ namespace PrireNor.Scheduler.Job.DA
             string sAuxTable = string.Empty;
 
             // Schedule content adds a second table to the FROM list without a join condition.
-            if (ContentType == JobContentType.Schedule)
+            if (ContentType == JobContentType.Data)
             {
                 sAuxTable = ", dplyJobStep ";
             }

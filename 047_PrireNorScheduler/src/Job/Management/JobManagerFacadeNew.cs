@@ -9,11 +9,11 @@ using Prirenor.UtilCommon.Scheduler.Enum;
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using PrireNor.Web.Interfaces.Scheduler;
-using JobType = Prirenor.Interfaces.Jobs.JobType;
-using JobContentType = Prirenor.Interfaces.Jobs.JobContentType;
-using IJob = Prirenor.Interfaces.Jobs.IJob;
-using IJobSchedule = Prirenor.Interfaces.Jobs.IJobSchedule;
-using IJobStep = Prirenor.Interfaces.Jobs.IJobStep;
+using JobType = Prirenor.UtilCommon.Scheduler.Enum.JobType;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
+using IJob = Prirenor.UtilCommon.Scheduler.Interfaces.IJob;
+using IJobSchedule = Prirenor.UtilCommon.Scheduler.Interfaces.IJobSchedule;
+using IJobStep = Prirenor.UtilCommon.Scheduler.Interfaces.IJobStep;
 
 namespace PrireNor.Scheduler.Job.Management
 {
@@ -110,7 +110,7 @@ namespace PrireNor.Scheduler.Job.Management
                 job = new CJobManager().GetJob(jobState.Id);
                 // Any queued run is removed before rescheduling, so an updated job never keeps a
                 // stale entry beside the new one.
-                var jobId = _jobProcessorFactory.GetInstance(JobContentType.Regular).GetBackgroundJobId(jobState.Id);
+                var jobId = _jobProcessorFactory.GetInstance(JobContentType.Data).GetBackgroundJobId(jobState.Id);
 
                 if (jobId != null)
                 {
@@ -123,13 +123,13 @@ namespace PrireNor.Scheduler.Job.Management
                 // A disabled job is only taken off the queue and is not queued again.
                 if (jobState.Enabled)
                 {
-                    ReScheduleJob(job, JobContentType.Regular);
+                    ReScheduleJob(job, JobContentType.Data);
                 }
             }
             else
             {
                 job = _jobDA.GetCustomJob(jobState.Guid);
-                var jobId = _jobProcessorFactory.GetInstance(JobContentType.Custom).GetBackgroundJobId(jobState.Guid);
+                var jobId = _jobProcessorFactory.GetInstance(JobContentType.Metadata).GetBackgroundJobId(jobState.Guid);
 
                 if (jobId != null)
                 {
@@ -141,7 +141,7 @@ namespace PrireNor.Scheduler.Job.Management
 
                 if (jobState.Enabled)
                 {
-                    ReScheduleJob(job, JobContentType.Custom);
+                    ReScheduleJob(job, JobContentType.Metadata);
                 }
             }
         }
@@ -177,7 +177,7 @@ namespace PrireNor.Scheduler.Job.Management
         /// </summary>
         public void DeleteCustomJobData(Guid id)
         {
-            var jobId = _jobProcessorFactory.GetInstance(JobContentType.Custom).GetBackgroundJobId(id);
+            var jobId = _jobProcessorFactory.GetInstance(JobContentType.Metadata).GetBackgroundJobId(id);
 
             if (jobId != null)
             {

@@ -11,10 +11,10 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using JobType = Prirenor.Interfaces.Jobs.JobType;
-using IJob = Prirenor.Interfaces.Jobs.IJob;
-using IJobSchedule = Prirenor.Interfaces.Jobs.IJobSchedule;
-using IJobStep = Prirenor.Interfaces.Jobs.IJobStep;
+using JobType = Prirenor.UtilCommon.Scheduler.Enum.JobType;
+using IJob = Prirenor.UtilCommon.Scheduler.Interfaces.IJob;
+using IJobSchedule = Prirenor.UtilCommon.Scheduler.Interfaces.IJobSchedule;
+using IJobStep = Prirenor.UtilCommon.Scheduler.Interfaces.IJobStep;
 using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
 
 namespace PrireNor.Scheduler.Job.Management
@@ -45,7 +45,7 @@ namespace PrireNor.Scheduler.Job.Management
         public IJob GetJob(int jobId)
         {
             // Always uses Custom content, whatever the job's real type.
-            var x = new CJobManager(JobContentType.Custom);
+            var x = new CJobManager(JobContentType.Metadata);
             return x.GetJob(jobId);
         }
 
@@ -90,7 +90,7 @@ namespace PrireNor.Scheduler.Job.Management
                 var name = UtilCommons.NullToString(row["jobTypeName"], "");
                 var enabled = UtilCommons.NullToBool(row["jobTypeEnabled"], false);
                 // Only Executable maps to Schedule content; every other type maps to Custom.
-                var contentJobType = type == JobType.Executable ? JobContentType.Schedule : JobContentType.Custom;
+                var contentJobType = type == JobType.System ? JobContentType.Data : JobContentType.Metadata;
                 list.Add(new JobTypeInfo()
                 {
                     Type = type,

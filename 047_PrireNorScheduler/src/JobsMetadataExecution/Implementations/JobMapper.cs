@@ -181,7 +181,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
 
                 case ScheduleType.Monthly:
 
-                    oldScheduleParameters.Type = Convert.ToInt32(Prirenor.Interfaces.Jobs.ScheduleType.MonthlySpecificDay);
+                    oldScheduleParameters.Type = Convert.ToInt32(Prirenor.Interfaces.Jobs.ScheduleType.Monthly);
                     oldScheduleParameters.Interval = jobSchedule.DayOfMonth;
                     oldScheduleParameters.RecurrenceFactor = jobSchedule.Frequency.Recurrence;
 
@@ -211,7 +211,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
                                     DefaultValue,
                                     jobForExecution.Job.CatalogName,
                                     jobForExecution.Job.Description,
-                                    JobType.CustomJob,
+                                    JobType.User,
                                     jobForExecution.Job.CreationDate != null ? jobForExecution.Job.CreationDate.Value : DateTime.MinValue,
                                     jobForExecution.Job.Enabled,
                                     DefaultValue,
@@ -239,7 +239,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
                                     DefaultValue,
                                     jobForExecution.CatalogName,
                                     jobForExecution.Description,
-                                    JobType.CustomJob,
+                                    JobType.User,
                                     jobForExecution.CreationDate != null ? jobForExecution.CreationDate.Value : DateTime.MinValue,
                                     jobForExecution.Enabled,
                                     DefaultValue,

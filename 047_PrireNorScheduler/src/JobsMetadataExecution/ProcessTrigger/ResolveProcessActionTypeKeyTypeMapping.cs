@@ -25,8 +25,8 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.ProcessTrigger
             {
                 return new Dictionary<ETaskType, TypeBinding<IProcessActionExecution>>
                     {
-                        { ETaskType.EVENTPROCESS, Bind.To<ProcessTriggerConditionalEventProcessRunner>() },
-                        { ETaskType.TASKPROCESS, Bind.To<ProcessTriggerConditionalTaskProcessRunner>() },
+                        { ETaskType.ConditionalEvent, Bind.To<ProcessTriggerConditionalEventProcessRunner>() },
+                        { ETaskType.ConditionalTask, Bind.To<ProcessTriggerConditionalTaskProcessRunner>() },
                     };
             }
         }

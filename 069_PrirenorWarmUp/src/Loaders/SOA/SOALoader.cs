@@ -41,7 +41,7 @@ namespace Prirenor.WarmUp.Loaders.SOA
                 string[] source        = new[] { "" };
                 string[] sourceName    = new[] { "clase.cs" };
                 string[] references    = new[] { "System.dll", "System.Data.dll", "System.XML.dll", "System.Web.dll", "System.Web.Services.dll" };
-                string filePath        = CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Temp), "SOAinit.dll");
+                string filePath        = CPathManager.CombinePath(CPathManager.PrireNorPaths.GetProjectFolder(CPathManager.EProjectFolder.Temporary), "SOAinit.dll");
 
                 ListDictionary options = new ListDictionary
                 {

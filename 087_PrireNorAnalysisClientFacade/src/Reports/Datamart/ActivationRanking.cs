@@ -78,11 +78,11 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
                 .Replace("{WORKFLOWS_CONDITION}", this._workflowHelper.GetAuthorizedWorkflowGuidClause(allowedWfClassIds, "w")));
 
             DateTime dateFrom = Convert.ToDateTime(param.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
             // One day is added so cases created at any time on the last selected day still satisfy
             // the <= bound, e.g. DateTo 2020-03-31 becomes 2020-04-01 00:00.
             DateTime dateTo = Convert.ToDateTime(param.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
             return sentence;
         }
 
@@ -145,10 +145,10 @@ UNION ALL
             sentence.Params.Add(new QueryParam("@processGuid", EDataType.Guid, 36, wfClassGuid));
 
             DateTime dateFrom = Convert.ToDateTime(param.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
 
             DateTime dateTo = Convert.ToDateTime(param.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             DataTable table = this.GetData(sentence, "CASETABLE");
             table.Locale = CultureInfo.InvariantCulture;
@@ -159,7 +159,7 @@ UNION ALL
             dataSet.Tables.Add(table.Copy());
 
             // Applies the configured column layout to the result set before it is returned.
-            this.CustomizedColumnService.ConfigureResultList(dataSet, true, wfClassGuid, PrireNor.Defs.EInstanceType.DATASTORE, param.ReportFilters.DetailList.ReportName, credential);
+            this.CustomizedColumnService.ConfigureResultList(dataSet, true, wfClassGuid, PrireNor.Defs.EInstanceType.Case, param.ReportFilters.DetailList.ReportName, credential);
 
             return dataSet;
         }

@@ -132,13 +132,13 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
                   Params = 
                 { 
                       new QueryParam("@processGuid", EDataType.Guid, 36, new Guid(param.ReportFilters.Process.Guid)),
-                      new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom)
+                      new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom)
                 }
             };
 
             // The extra day makes the last selected day count in full.
             DateTime dateFilterTo = dateTo.AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateFilterTo));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateFilterTo));
             return sentence;
         }
 

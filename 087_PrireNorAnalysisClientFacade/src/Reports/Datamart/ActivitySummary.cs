@@ -1,6 +1,5 @@
 using PrireNor.EntityManager;
 using System;
-using PrireNor.Authorization.Defs;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using PrireNor.Defs;
@@ -150,16 +149,16 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
             QuerySentence sentence = new QuerySentence(this.ApplyFilters(param, query, "process", true))
             {
                 Params = {
-                      new QueryParam("@processId", EDataType.Integer, 4, param.ReportFilters.Process.Id),
+                      new QueryParam("@processId", EDataType.Int, 4, param.ReportFilters.Process.Id),
                       new QueryParam("@processGuid", EDataType.Guid, 36, new Guid(param.ReportFilters.Process.Guid)),
                 }
             };
 
             DateTime dateFrom = Convert.ToDateTime(param.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
             // One day is added so the last selected day is included in full.
             DateTime dateTo = Convert.ToDateTime(param.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             return sentence;
         }
@@ -226,17 +225,17 @@ UNION ALL
             sentence.Params.Add(new QueryParam("@processGuid", EDataType.Guid, 36, wfClassGuid));
 
             DateTime dateFrom = Convert.ToDateTime(param.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
 
             DateTime dateTo = Convert.ToDateTime(param.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             DataTable table = this.GetData(sentence, "CASETABLE");
             DataSet dataSet = new DataSet();
             dataSet.Locale = CultureInfo.InvariantCulture;
             dataSet.Tables.Add(table.Copy());
 
-            this.CustomizedColumnService.ConfigureResultList(dataSet, true, wfClassGuid, PrireNor.Defs.EInstanceType.DATASTORE, param.ReportFilters.DetailList.ReportName, credential);
+            this.CustomizedColumnService.ConfigureResultList(dataSet, true, wfClassGuid, PrireNor.Defs.EInstanceType.Case, param.ReportFilters.DetailList.ReportName, credential);
 
             return dataSet;
         }

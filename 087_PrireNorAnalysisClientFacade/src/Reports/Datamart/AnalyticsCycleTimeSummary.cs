@@ -1,6 +1,3 @@
-using PrireNor.Analysis.ClientFacade.Metadata;
-using PrireNor.Analysis.ClientFacade.Reports.Datamart.Model;
-using PrireNor.Analysis.ClientFacade.Reports.Model;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using PrireNor.Defs;
@@ -9,7 +6,7 @@ using Prirenor.Interfaces;
 using Prirenor.UtilCommon;
 using PrireNor.Authorization;
 using PrireNor.Log;
-using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query;
 using Newtonsoft.Json;
 using System;
 using System.Data;
@@ -173,13 +170,13 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
             var querySentence = new QuerySentence(querySlq);
 
             var dateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            querySentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            querySentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
 
             // One day is added so that cases solved at any time on the last selected date still
             // pass the <= test. A case solved exactly at midnight of the next day is also
             // included.
             var dateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            querySentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            querySentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             // Throws FormatException if the process guid string is not a valid Guid.
             querySentence.Params.Add(new QueryParam("@guidWorkflow", EDataType.Guid, 36, new Guid(filters.ReportFilters.Process.Guid)));
@@ -281,9 +278,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
             var querySentence = new QuerySentence(detailQuery);
             querySentence.Params.Add(new QueryParam("@processGuid", EDataType.Guid, 36, guidProcess));
             var dateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            querySentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            querySentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
             var dateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            querySentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            querySentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             var dtCaseList = GetData(querySentence, "CASETABLE");
 
@@ -297,7 +294,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
                 dsQuery,
                 true,
                 guidProcess,
-                EInstanceType.CaseInstance,
+                EInstanceType.Case,
                 filters.ReportFilters.DetailList.ReportName,
                 credential
             );

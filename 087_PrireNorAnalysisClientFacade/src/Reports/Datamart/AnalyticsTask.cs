@@ -1,6 +1,3 @@
-using PrireNor.Analysis.ClientFacade.Helper;
-using PrireNor.Analysis.ClientFacade.Reports.Datamart.Model;
-using PrireNor.Analysis.ClientFacade.Reports.Model;
 using Prirenor.BusinessEntities.Processes;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
@@ -9,10 +6,9 @@ using PrireNor.Defs;
 using Prirenor.Injection;
 using Prirenor.Interfaces;
 using Prirenor.UtilCommon;
-using Prirenor.Web.Interfaces.QueryEngine.ValueObject;
 using PrireNor.Authorization;
 using PrireNor.Log;
-using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query;
 using Newtonsoft.Json;
 using System;
 using System.Data;
@@ -259,7 +255,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
             var task = dataContext.Processes.GetTask(idTask);
             if (task.TaskType.HasValue)
             {
-                if (task.TaskType == TaskType.ReusableSubProcess)
+                if (task.TaskType == TaskType.ReusableSubprocess)
                 {
                     var model = new TaskTypeModel { Type = task.TaskType.ToString() };
                     if (task.IdSubWorkflow.HasValue)
@@ -268,7 +264,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
                         var subProccessWorkflowClass = dataContext.Processes.GetWorkflowClassById(subProccess.IdWorkflowClass);
                         var name = subProccessWorkflowClass.DisplayName;
                         name = LocalizationManager.GetResourceCatalog(subProccessWorkflowClass.Guid, "DisplayName", name);
-                        model.Process = new Metadata.ReusableProcess { Id = subProccess.Id, Guid = subProccess.Guid.ToString(), Name = name };
+                        model.Process = new ReusableProcess { Id = subProccess.Id, Guid = subProccess.Guid.ToString(), Name = name };
                     }
 
                     return model;
@@ -318,9 +314,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
             var querySentence = new QuerySentence(detailQuery);
             querySentence.Params.Add(new QueryParam("@taskGuid", EDataType.Guid, 36, guidTask));
             DateTime dateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            querySentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            querySentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
             DateTime dateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            querySentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            querySentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             var taskTable = GetData(querySentence, "TASKTABLE");
 
@@ -331,8 +327,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
 
             var caseQuery = new QuerySentence(sql);
             caseQuery.Params.Add(new QueryParam("@taskGuid", EDataType.Guid, 36, guidTask));
-            caseQuery.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
-            caseQuery.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            caseQuery.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
+            caseQuery.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
             caseQuery.Params.Add(new QueryParam("@caseTableValueParam", GetCaseIDList(taskTable), TableParameter.GetTableValuedIntegerListTypeName()));
 
             var dtCaseList = GetData(caseQuery, "CASETABLE");
@@ -349,7 +345,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
                 dsQuery,
                 true,
                 guidProcess,
-                EInstanceType.WorkItemInstance,
+                EInstanceType.Workitem,
                 filters.ReportFilters.DetailList.ReportName,
                 _credential
             );
@@ -369,9 +365,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
             var querySentence = new QuerySentence(countDetailQuery);
             querySentence.Params.Add(new QueryParam("@taskGuid", EDataType.Guid, 36, guidTask));
             DateTime dateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            querySentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            querySentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
             DateTime dateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            querySentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            querySentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             var dtCaseList = GetData(querySentence, QueryConsts.CaseTable);
 
@@ -384,7 +380,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
                 dsQuery,
                 true,
                 guidProcess,
-                EInstanceType.WorkItemInstance,
+                EInstanceType.Workitem,
                 filters.ReportFilters.DetailList.ReportName,
                 _credential
             );
@@ -423,10 +419,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
             };
 
             var dateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            querySentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            querySentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
 
             var dateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            querySentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            querySentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             return querySentence;
         }

@@ -110,16 +110,16 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
 
             QuerySentence sentence = new QuerySentence(ApplyFilters(filters, query, "process"))
             {
-                Params = { new QueryParam("@processGuid", EDataType.String, 36, new Guid(filters.ReportFilters.Process.Guid))}
+                Params = { new QueryParam("@processGuid", EDataType.VarChar, 36, new Guid(filters.ReportFilters.Process.Guid))}
             };
 
             DateTime DateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, DateFrom));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, DateFrom));
 
             // One day is added so that cases solved at any time on the last selected day still
             // pass the <= comparison.
             DateTime dateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             return sentence;
         }

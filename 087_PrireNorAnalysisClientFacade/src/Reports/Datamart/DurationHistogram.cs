@@ -60,15 +60,15 @@ SELECT  COUNT (c.guidcase ) as cases,
 
             QuerySentence sentence = new QuerySentence(ApplyFilters(filters, query, "process"))
             {
-                Params = { new QueryParam("@processGuid", EDataType.String, 36, new Guid(filters.ReportFilters.Process.Guid))}
+                Params = { new QueryParam("@processGuid", EDataType.VarChar, 36, new Guid(filters.ReportFilters.Process.Guid))}
             };
 
             DateTime DateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, DateFrom));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, DateFrom));
 
             // One day is added so that the whole of the final selected day is included.
             DateTime dateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
             sentence.Params.Add(new QueryParam("@expectedDuration", EDataType.Float, 8, WorkingTimeSchemaHelper.GetFactorConversionforDays()));
 
             return sentence;

@@ -82,15 +82,15 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
 
             QuerySentence sentence = new QuerySentence(sql)
             {
-                Params = { new QueryParam("@processId", EDataType.Integer, 4, filters.ReportFilters.Process.Id)}
+                Params = { new QueryParam("@processId", EDataType.Int, 4, filters.ReportFilters.Process.Id)}
             };
 
             DateTime DateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, DateFrom));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, DateFrom));
 
             // One day is added so that the whole final day is included.
             DateTime dateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             return sentence;
         }
@@ -205,7 +205,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
             ds.Tables.Add(dtTransitionHistory);
 
             var processGuid = new Guid(p.ReportFilters.Process.Guid);
-            this.CustomizedColumnService.ConfigureResultList(ds, true, processGuid, EInstanceType.Transactional, p.ReportFilters.DetailList.ReportName, credential);
+            this.CustomizedColumnService.ConfigureResultList(ds, true, processGuid, EInstanceType.Case, p.ReportFilters.DetailList.ReportName, credential);
 
             return ds;
         }

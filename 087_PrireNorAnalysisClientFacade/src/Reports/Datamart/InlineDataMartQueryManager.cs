@@ -2,7 +2,6 @@ using PrireNor.Defs;
 using Newtonsoft.Json;
 using PrireNor.Analysis.ClientFacade.Reports;
 using System.Data;
-using PrireNor.UI.ActivityMonitor.Contracts;
 using LanguageExt;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Datamart

@@ -1,13 +1,11 @@
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using PrireNor.Analysis.ClientFacade.Reports.Transactional;
 using System.Collections.Generic;
 using PrireNor.Defs;
-using PrireNor.Authorization.Contracts;
 using PrireNor.Analysis.ClientFacade.Reports;
-using PrireNor.Organization.Contracts;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
 {
@@ -15,7 +13,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
     /// A new factory is created per call, so the dictionary built by Types is not shared between
     /// requests.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerCall)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     class ReportFactory : FactoryBase<string, IQueryResolver>, IQueryResolverFacade
     {
         public ReportFactory(IDependencyInjector injector)

@@ -5,13 +5,12 @@ using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata;
-using Prirenor.Metadata.Entities.Common.Xpath.HandlerElements;
-using Prirenor.Metadata.Enums;
 using Prirenor.Metadata.Entities;
-using Prirenor.Metadata.Attributes;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Services
 {
+    using Dimension = Prirenor.Metadata.Analytics.Dimension;
+
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class CatalogServiceFacade : ICatalogServiceFacade
     {
@@ -34,7 +33,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Services
 
         public Dimension GetFixedDimensionById(System.Guid guid)
         {
-            return _metadataManager.GetById<Dimension>(guid, LoadType.Both);
+            return _metadataManager.GetById<Dimension>(guid, LoadType.FullLoad);
         }
 
         public List<Dimension> GetFixedDimensionByWorkflowClass(System.Guid wfclassGuid)
@@ -52,7 +51,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Services
             // Builds the path as "<entity source>.<xpath>", taking the entity from the dimension's
             // context entity.
             var fixedDimension = GetFixedDimensionById(guid);
-            return _metadataManager.GetById<Entity>(fixedDimension.EntityXpath.ContextEntity.Value, LoadType.Both).Source + "." + fixedDimension.EntityXpath.Xpath;
+            return _metadataManager.GetById<Entity>(fixedDimension.EntityXpath.ContextEntity.Value, LoadType.FullLoad).Source + "." + fixedDimension.EntityXpath.Xpath;
         }
 
 
@@ -65,12 +64,12 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Services
 
         public Dimension GetSystemDimensionById(System.Guid guid)
         {
-            return _metadataManager.GetById<Dimension>(guid, LoadType.Both);
+            return _metadataManager.GetById<Dimension>(guid, LoadType.FullLoad);
         }
 
         public string GetSystemDimensionEntityPathFromGuid(System.Guid guid)
         {
-            return _metadataManager.GetById<Dimension>(guid, LoadType.Both).EntityPath;
+            return _metadataManager.GetById<Dimension>(guid, LoadType.FullLoad).EntityPath;
         }
     }
 }

@@ -2,10 +2,7 @@ using System;
 using System.Data;
 using System.Globalization;
 using System.Linq;
-using PrireNor.Analysis.ClientFacade.Model;
-using PrireNor.Analysis.ClientFacade.Reports.Transactional.Model;
 using PrireNor.Defs;
-using PrireNor.Injection;
 using PrireNor.UI;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
@@ -109,13 +106,13 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                 Replace("{WORKFLOWS_CONDITION}", _workflowHelper.GetAuthorizedWorkflowGuidClause(idAllowedProcesses)));
 
             var dateFrom = Convert.ToDateTime(fParameters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            query.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            query.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
 
             // DateTo is pushed forward one day so that cases created at any time on the last
             // selected day still satisfy the <= comparison; for example, DateTo 2020-03-05 becomes
             // 2020-03-06 00:00.
             var dateTo = Convert.ToDateTime(fParameters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            query.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            query.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             return query;
         }
@@ -157,12 +154,12 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
             var query = new QuerySentence(detailQuery);
 
-            query.Params.Add(new QueryParam("@processId", EDataType.Integer, 4, fParameters.ReportFilters.Process.Id));
+            query.Params.Add(new QueryParam("@processId", EDataType.Int, 4, fParameters.ReportFilters.Process.Id));
             var dateFrom = Convert.ToDateTime(fParameters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            query.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            query.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
 
             var dateTo = Convert.ToDateTime(fParameters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            query.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            query.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             var dataTable = GetData(query, "CASETABLE");
             dataTable.Locale = CultureInfo.InvariantCulture;
@@ -171,7 +168,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             // The returned DataSet receives a copy of the table because a DataTable can belong to
             // only one DataSet at a time.
             data.Tables.Add(dataTable.Copy());
-            CustomizedColumnService.ConfigureResultList(data, true, fParameters.ReportFilters.Process.Id, EInstanceType.Process, fParameters.ReportFilters.DetailList.ReportName, credential);
+            CustomizedColumnService.ConfigureResultList(data, true, fParameters.ReportFilters.Process.Id, EInstanceType.Case, fParameters.ReportFilters.DetailList.ReportName, credential);
 
             return data;
         }

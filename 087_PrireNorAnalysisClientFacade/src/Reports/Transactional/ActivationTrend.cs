@@ -3,10 +3,6 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using Prirenor.Injection.Factories;
-using Prirenor.UI;
-using PrireNor.Analysis.Common.Reports.Transactional;
-using PrireNor.Authorization.Interfaces;
-using PrireNor.BL.Services.Interfaces;
 using Prirenor.DA.Defs;
 using Prirenor.DataServices;
 using PrireNor.Defs;
@@ -110,7 +106,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             _typeOfMeasure = GetTimeUnits(dateFrom, dateTo);
             SetBaseDate(dateFrom);
 
-            var conditionString = ApplyFilters(filter, query);
+            var conditionString = ApplyFilters(filter, query, "process", true);
 
             // Runs after ApplyFilters so the numbered placeholders are filled last; the empty
             // strings drop the optional MONTH and YEAR columns entirely.
@@ -126,7 +122,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             {
                 Params =
                 {
-                    new QueryParam("@processId", EDataType.Integer, 4, filter.ReportFilters.Process.Id), 
+                    new QueryParam("@processId", EDataType.Int, 4, filter.ReportFilters.Process.Id), 
                     new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom)
                 }
             };

@@ -3,11 +3,6 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using Prirenor.Injection.Factories;
-using Prirenor.UI;
-using PrireNor.Analysis.Common.Reports.Transactional;
-using PrireNor.Authorization.Interfaces;
-using PrireNor.BL.Services.Interfaces;
-using PrireNor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.DataServices;
 using PrireNor.Defs;
@@ -104,7 +99,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             var filter = (FilterParameter) parameters;
             var qSentence = new QuerySentence(ApplyFilters(filter, query))
             {
-                Params = {new QueryParam("@processId", EDataType.Integer, 4, filter.ReportFilters.Process.Id)}
+                Params = {new QueryParam("@processId", EDataType.Int, 4, filter.ReportFilters.Process.Id)}
             };
 
             var dateFrom = Convert.ToDateTime(filter.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
@@ -160,7 +155,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             detailQuery = detailQuery.Replace("{COLUMN_TYPE_CONDITION}", columnCondition);
             detailQuery = detailQuery.Replace("{STATE_CONDITION}", stateCondition);
             var query = new QuerySentence(detailQuery);
-            query.Params.Add(new QueryParam("@processId", EDataType.Integer, 4, filter.ReportFilters.Process.Id));
+            query.Params.Add(new QueryParam("@processId", EDataType.Int, 4, filter.ReportFilters.Process.Id));
 
             var dateFrom = Convert.ToDateTime(filter.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
             query.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));

@@ -1,8 +1,5 @@
-using Prirenor.BusinessEntities.Authorization;
 using Prirenor.DA.Defs;
 using Prirenor.Injection.Attributes;
-using PrireNor.Analysis.ClientFacade.Reports.FilterHelpers;
-using PrireNor.Analysis.ClientFacade.Reports.FilterHelpers.DetailListHelpers;
 using PrireNor.Authorization;
 using PrireNor.Defs;
 using System;
@@ -185,15 +182,15 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
             // Populate parameters
             var paramDateFrom = Convert.ToDateTime(filter.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.eDateTime, 8, paramDateFrom));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, paramDateFrom));
 
             var paramDateTo = Convert.ToDateTime(filter.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture);
             // One day is added so the "<= @dateTo" bound takes in the whole last selected day. For
             // example, a DateTo of 2.1 becomes 3.1 00:00.
             paramDateTo = paramDateTo.AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.eDateTime, 8, paramDateTo));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, paramDateTo));
 
-            sentence.Params.Add(new QueryParam("@idWorkflow", EDataType.eInteger, 4, filter.ReportFilters.Process.Id));
+            sentence.Params.Add(new QueryParam("@idWorkflow", EDataType.Int, 4, filter.ReportFilters.Process.Id));
 
             return sentence;
         }
@@ -277,14 +274,14 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             var sentence = new QuerySentence(this.detailQuery);
 
             //Populate parameters
-            sentence.Params.Add(new QueryParam("@processId", EDataType.eInteger, 4, filter.ReportFilters.Process.Id));
+            sentence.Params.Add(new QueryParam("@processId", EDataType.Int, 4, filter.ReportFilters.Process.Id));
 
             var paramDateFrom = Convert.ToDateTime(filter.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.eDateTime, 8, paramDateFrom));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, paramDateFrom));
 
             var paramDateTo = Convert.ToDateTime(filter.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture);
             paramDateTo = paramDateTo.AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.eDateTime, 8, paramDateTo));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, paramDateTo));
 
             var caseTable = this.GetData(sentence, "CASETABLE");
 
@@ -292,7 +289,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             result.Locale = CultureInfo.InvariantCulture;
             // The fetched table is copied because a DataTable can belong to only one DataSet.
             result.Tables.Add(caseTable.Copy());
-            this.CustomizedColumnService.ConfigureResultList(result, true, filter.ReportFilters.Process.Id, EInstanceType.Both, filter.ReportFilters.DetailList.ReportName, credential);
+            this.CustomizedColumnService.ConfigureResultList(result, true, filter.ReportFilters.Process.Id, EInstanceType.Case, filter.ReportFilters.DetailList.ReportName, credential);
 
             //Return results
             return result;

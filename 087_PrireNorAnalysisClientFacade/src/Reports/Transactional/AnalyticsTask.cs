@@ -1,13 +1,10 @@
 using System.Globalization;
-using PrireNor.Analysis.ClientFacade.Model;
 using System;
 using System.Data;
 using Prirenor.DA;
-using PrireNor.Analysis.ClientFacade.Reports.Transactional.Model;
 using PrireNor.Defs;
-using PrireNor.Injection;
 using PrireNor.UI;
-using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query;
 using Prirenor.BusinessEntities.Processes;
 using Prirenor.DA.Defs;
 using Prirenor.DataServices;
@@ -173,10 +170,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
             var query = new QuerySentence(detailQuery);
 
-            query.Params.Add(new QueryParam("@taskId", EDataType.Integer, 4, idTask));
-            query.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture)));
+            query.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, idTask));
+            query.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture)));
             var dateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            query.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            query.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
             var taskDataTable = GetData(query, "TASKTABLE");
 
             string getCasesFromWorkitemQuery = CustomizedColumnService.GetInvolvedCasesFromWorkitem(CasesType.ClosedOnly, true, filters.ReportFilters.Process.Id, filters.ReportFilters.DetailList.ReportName, true);
@@ -196,7 +193,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
             // This uses the credential stored by GetQuery, so it depends on GetQuery having run
             // earlier on the same instance.
-            CustomizedColumnService.ConfigureResultList(data, true, filters.ReportFilters.Process.Id, EInstanceType.Task, filters.ReportFilters.DetailList.ReportName, _credential);
+            CustomizedColumnService.ConfigureResultList(data, true, filters.ReportFilters.Process.Id, EInstanceType.Workitem, filters.ReportFilters.DetailList.ReportName, _credential);
 
             return data;
         }
@@ -210,16 +207,16 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
             var query = new QuerySentence(countDetailQuery);
 
-            query.Params.Add(new QueryParam("@taskId", EDataType.Integer, 4, idTask));
-            query.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture)));
+            query.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, idTask));
+            query.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture)));
             var dateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            query.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            query.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             var dataTable = GetData(query, QueryConsts.CaseTable);
 
             var data = new DataSet { Locale = CultureInfo.InvariantCulture };
             data.Tables.Add(dataTable.Copy());
-            CustomizedColumnService.ConfigureResultList(data, true, filters.ReportFilters.Process.Id, EInstanceType.Task, filters.ReportFilters.DetailList.ReportName, _credential);
+            CustomizedColumnService.ConfigureResultList(data, true, filters.ReportFilters.Process.Id, EInstanceType.Workitem, filters.ReportFilters.DetailList.ReportName, _credential);
             return data;
         }
 
@@ -235,12 +232,12 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                 ApplyFilters(fParameters, sqlQuery, "taskClosed", true)
                     .Replace("{SOLUTION_DATE_CLAUSE}", _solutionDateClause)
                     .Replace("{WORKFLOW_CASE_STATE_CLAUSE}", _workflowCaseStateClause)
-                    .Replace("{DURATION_CLAUSE}",helper.GetDurationClause())) { Params = { new QueryParam("@processId", EDataType.Integer, 4, fParameters.ReportFilters.Process.Id) } };
+                    .Replace("{DURATION_CLAUSE}",helper.GetDurationClause())) { Params = { new QueryParam("@processId", EDataType.Int, 4, fParameters.ReportFilters.Process.Id) } };
 
             var dateFrom = Convert.ToDateTime(fParameters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            query.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            query.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
             var dateTo = Convert.ToDateTime(fParameters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            query.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            query.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             return query;
         }

@@ -1,6 +1,4 @@
-using PrireNor.Analysis.ClientFacade.Model;
 using PrireNor.Defs;
-using PrireNor.Injection;
 using PrireNor.UI;
 using System.Collections;
 using System.Data;
@@ -110,13 +108,13 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             var query = new QuerySentence(
                 ApplyFilters(fParameters, sqlQuery, "process", true))
                 {
-                    Params = { new QueryParam("@processId", EDataType.Integer, 4, fParameters.ReportFilters.Process.Id) }
+                    Params = { new QueryParam("@processId", EDataType.Int, 4, fParameters.ReportFilters.Process.Id) }
                 };
 
             var dateFrom = Convert.ToDateTime(fParameters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            query.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            query.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
             var dateTo = Convert.ToDateTime(fParameters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            query.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            query.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             return query;
         }

@@ -55,15 +55,15 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             {
                 Params =
                     {
-                        new QueryParam("@processId", EDataType.Integer, 4, filters.ReportFilters.Process.Id),
+                        new QueryParam("@processId", EDataType.Int, 4, filters.ReportFilters.Process.Id),
                     }
             };
 
             var trueDateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, trueDateFrom));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, trueDateFrom));
 
             var trueDateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, trueDateTo));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, trueDateTo));
 
             return sentence;
         }
@@ -78,15 +78,15 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             {
                 Params =
                     {
-                        new QueryParam("@taskId", EDataType.Integer, 4, embedded.TaskId)
+                        new QueryParam("@taskId", EDataType.Int, 4, embedded.TaskId)
                     }
             };
 
             var trueDateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, trueDateFrom));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, trueDateFrom));
 
             var trueDateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, trueDateTo));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, trueDateTo));
 
             return sentence;
         }
@@ -94,8 +94,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
         protected override QuerySentence GetQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
         {
             var filters = (FilterParameter)parameters;
-            ReportsKeyLogic rLogic = ReportsKeyLogicSelector.GetEmbeddedProcessKeyLogic();
-            if (rLogic != ReportsKeyLogic.EmbeddedProcessesAnalysis) return this.GetProcessSentence(filters);
+            EReportsEmbeddedProcessKeyType rLogic = ReportsKeyLogicSelector.GetEmbeddedProcessKeyLogic();
+            if (rLogic != EReportsEmbeddedProcessKeyType.Enabled) return this.GetProcessSentence(filters);
             var embedded = _caseIdentifierService.GetEmbeddedProcess(credential, filters.ReportFilters.Process);
             return embedded == null ? this.GetProcessSentence(filters) : this.GetEmbeddedSentence(filters, embedded);
         }

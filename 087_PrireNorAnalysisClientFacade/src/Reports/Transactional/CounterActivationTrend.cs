@@ -288,13 +288,13 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             {
                 Params =
                     {
-                        new QueryParam("@dateFrom", EDataType.Date, 8, Convert.ToDateTime(_filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture)),                        
+                        new QueryParam("@dateFrom", EDataType.DateTime, 8, Convert.ToDateTime(_filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture)),                        
                     }
             };
 
             var trueDateTo = Convert.ToDateTime(_filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, trueDateTo));
-            sentence.Params.Add(new QueryParam("@userId", EDataType.Integer, 4, credential.UserId));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, trueDateTo));
+            sentence.Params.Add(new QueryParam("@userId", EDataType.Int, 4, credential.UserId));
 
             return sentence;
         }

@@ -114,7 +114,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
             using (var helper = _configurationService.GetDataProvider())
             {
-                helper.AddParameter("@idUser", EDataType.Integer, 4, credential.UserId);
+                helper.AddParameter("@idUser", EDataType.Int, 4, credential.UserId);
                 DataTable data = helper.RunQuery(sql, "DATA").Tables["DATA"];
                 var lastWorkflowId = -1;
 

@@ -4,10 +4,7 @@ using System.Globalization;
 using System.Linq;
 using PrireNor.Defs;
 using Prirenor.DA.Defs;
-using Prirenor.BusinessEntities.Resources.System;
 using Prirenor.DataServices;
-using PrireNor.Injection;
-using IResources = Prirenor.BusinessEntities.Resources.System.IResources;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 {
@@ -101,7 +98,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             _countCaseFactory = countCaseFactory;
         }
 
-        protected override QuerySentence GetQuery(IQueryParams parameters, Factories.IDatabaseHelper helper, ICredential credential)
+        protected override QuerySentence GetQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
         {
             var filters = (FilterParameter)parameters;
 
@@ -147,10 +144,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             var sentence = new QuerySentence(paramQuery);
 
             var dateFromTime = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFromTime));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFromTime));
             var dateToTime = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateToTime));
-            sentence.Params.Add(new QueryParam("@userId", EDataType.Integer, 4, credential.UserId));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateToTime));
+            sentence.Params.Add(new QueryParam("@userId", EDataType.Int, 4, credential.UserId));
 
             return sentence;
         }
@@ -181,16 +178,16 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             return model;
         }
 
-        protected override DataSet GetDetailsQuery(IQueryParams parameters, Factories.IDatabaseHelper helper, ICredential credential)
+        protected override DataSet GetDetailsQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
         {
             var filters = (FilterParameter)parameters;
             var builtQuery = new QuerySentence(BuildQueryForDetailList(filters));
-            builtQuery.Params.Add(new QueryParam("@counterId", EDataType.Integer, 4, filters.ReportFilters.Sensor.Id));
+            builtQuery.Params.Add(new QueryParam("@counterId", EDataType.Int, 4, filters.ReportFilters.Sensor.Id));
 
             var dateFromTime = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            builtQuery.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFromTime));
+            builtQuery.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFromTime));
             var dateToTime = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            builtQuery.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateToTime));
+            builtQuery.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateToTime));
 
             var resTable = GetData(builtQuery, "CASETABLE");
             var result = new DataSet
@@ -267,11 +264,11 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             query = ApplyFilters(filters, query, "process", true);
             query = query.Replace("{CUSTOMIZED_COLUMNS}", selection);
             var joinStr = this.CustomizedColumnService.GetCaseListCustomizedColumnJoins(filters.ReportFilters.Process.Id,
-                                                                                        Defs.CasesType.OpenOnly,
+                                                                                        CasesType.OpenOnly,
                                                                                         true,
                                                                                         true);
             var joinStrOpenCl = this.CustomizedColumnService.GetCaseListCustomizedColumnJoins(filters.ReportFilters.Process.Id, 
-                                                                                   Defs.CasesType.ClosedOnly,
+                                                                                   CasesType.ClosedOnly,
                                                                                    true,
                                                                                     true);
 

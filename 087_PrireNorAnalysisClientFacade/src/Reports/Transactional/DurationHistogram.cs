@@ -66,7 +66,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                 Params =
                 {
                     //Add parameters
-                    new QueryParam("@processId", EDataType.Integer, 4, filters.ReportFilters.Process.Id),
+                    new QueryParam("@processId", EDataType.Int, 4, filters.ReportFilters.Process.Id),
                 }
             };
 

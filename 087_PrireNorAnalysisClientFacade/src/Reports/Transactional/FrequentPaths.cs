@@ -11,13 +11,14 @@ using Prirenor.Interfaces.AssignationLog;
 using PrireNor.Log.Loggers.Assignation;
 using PrireNor.Analysis.ClientFacade.Reports;
 using PrireNor.Analysis.ClientFacade.Reports.Services;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
 using Prirenor.Injection.Factories;
 using PrireNor.Defs;
 using PrireNor.Log.DA.LocalSQL;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 {
@@ -94,7 +95,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
         {
             // Build Query with parameters
             var cloudLogStorageConnectionString = System.Configuration.ConfigurationManager.AppSettings["Cloud_LS_StorageConnectionString"];
-            IDataProvider dataProvider = UtilServer.CreateDataProvider(OdsDataProviderUtils.GetConfiguration(EOdsType.Transactional, CConfiguration.DefaultConfiguration));
+            IDataProvider dataProvider = UtilServer.CreateDataProvider(OdsDataProviderUtils.GetConfiguration(EOdsType.Default, CConfiguration.DefaultConfiguration));
             var dbHelper = _dbHelperFactory.GetInstance(dataProvider.ProviderType);
             DataTable data = null;
 
@@ -163,7 +164,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
                 var query = "SELECT idTransition FROM TRANSITION WHERE idWorkflow = @idWorkflow";
 
-                dp.AddParameter("@idWorkflow", EDataType.Integer, 0, idWorkflow);
+                dp.AddParameter("@idWorkflow", EDataType.Int, 0, idWorkflow);
 
                 var dtTransitions = dp.RunQuery(query.ToString(), "TRANSITION").Tables[0];
 
@@ -268,7 +269,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             {
                 Params =
                 {
-                    new QueryParam("@processId", EDataType.Integer, 4, filterParams.ReportFilters.Process.Id)
+                    new QueryParam("@processId", EDataType.Int, 4, filterParams.ReportFilters.Process.Id)
                 }
             };
       

@@ -1,10 +1,6 @@
 using System;
 using System.Data;
 using Prirenor.Injection.Factories;
-using Prirenor.UI;
-using PrireNor.Analysis.Common.Reports.Transactional;
-using PrireNor.Authorization.Interfaces;
-using PrireNor.BL.Services.Interfaces;
 using Prirenor.DA.Defs;
 using Prirenor.DataServices;
 using PrireNor.Defs;   
@@ -148,7 +144,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             var atRiskDate = GetAtRiskDate(_dateColumnPkiAtRiskService.GetMinutesToAdd(filter.ReportFilters.Process.Id));
 			var qSentece = new QuerySentence(string.Format(querySentence, helper.GetCurrentDateClause()))
 			{
-				Params = { new QueryParam("@processId", EDataType.Integer, 4, ((FilterParameter)parameters).ReportFilters.Process.Id),
+				Params = { new QueryParam("@processId", EDataType.Int, 4, ((FilterParameter)parameters).ReportFilters.Process.Id),
 						 new QueryParam("@atRiskDate", EDataType.DateTime, 8, atRiskDate)}
 			};
 
@@ -200,7 +196,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             // joins can repeat the workflow alias.
             detailQuery = RemoveDuplicatedTableAliasWorkflow(detailQuery);
             var querySentence = new QuerySentence(detailQuery);
-            querySentence.Params.Add(new QueryParam("@processId", EDataType.Integer, 4, filter.ReportFilters.Process.Id));
+            querySentence.Params.Add(new QueryParam("@processId", EDataType.Int, 4, filter.ReportFilters.Process.Id));
             querySentence.Params.AddRange(detailListItemInfo.Params);
 
             var cdata = GetData(querySentence, "CASETABLE");

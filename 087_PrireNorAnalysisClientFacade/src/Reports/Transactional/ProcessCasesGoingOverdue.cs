@@ -1,10 +1,6 @@
 using System;
 using System.Data;
 using Prirenor.Injection.Factories;
-using Prirenor.UI;
-using PrireNor.Analysis.Common.Reports.Transactional;
-using PrireNor.Authorization.Interfaces;
-using PrireNor.BL.Services.Interfaces;
 using Prirenor.DA.Defs;
 using Prirenor.DataServices;
 using PrireNor.Defs;
@@ -65,7 +61,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             this.query = string.Format(querySentence);
             return new QuerySentence(query)
             {
-                Params = { new QueryParam("@processId", EDataType.Integer, 4, ((FilterParameter)parameters).ReportFilters.Process.Id) }
+                Params = { new QueryParam("@processId", EDataType.Int, 4, ((FilterParameter)parameters).ReportFilters.Process.Id) }
             };
         }
 
@@ -113,7 +109,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             query = query.Replace("{FUTURE_DATE}", helper.GetFutureDatesClause("cassolutiondate"));
 
             var nquery = new QuerySentence(query);
-            nquery.Params.Add(new QueryParam("@processId", EDataType.Integer, 4, ((FilterParameter)parameters).ReportFilters.Process.Id));
+            nquery.Params.Add(new QueryParam("@processId", EDataType.Int, 4, ((FilterParameter)parameters).ReportFilters.Process.Id));
 
             var cdata = GetData(nquery, "CASETABLE");
 

@@ -188,7 +188,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             var sentence = new QuerySentence(execQuery);
 
             // Parameter collection
-            sentence.Params.Add(new QueryParam("@processId", EDataType.Integer, 4, reportParameters.ReportFilters.Process.Id));
+            sentence.Params.Add(new QueryParam("@processId", EDataType.Int, 4, reportParameters.ReportFilters.Process.Id));
 
             sentence.Params.AddRange(detailList.Params);
 

@@ -1,5 +1,4 @@
 using System.Data;
-using PrireNor.Analysis.ClientFacade.Reports.FilterHelpers.DetailListHelpers;
 using PrireNor.Defs;
 using Newtonsoft.Json;
 

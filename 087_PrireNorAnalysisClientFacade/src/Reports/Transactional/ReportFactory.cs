@@ -1,6 +1,6 @@
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using System.Collections.Generic;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional

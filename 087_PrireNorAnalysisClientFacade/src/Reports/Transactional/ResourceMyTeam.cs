@@ -129,8 +129,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             var sentence = new QuerySentence(detailQuery);
 
             // Parameter collection
-            sentence.Params.Add(new QueryParam("@taskId", EDataType.Integer, 4, taskId));
-            sentence.Params.Add(new QueryParam("@userId", EDataType.Integer, 4, reportParameters.ReportFilters.DetailList.User));
+            sentence.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, taskId));
+            sentence.Params.Add(new QueryParam("@userId", EDataType.Int, 4, reportParameters.ReportFilters.DetailList.User));
             sentence.Params.AddRange(detailList.Params);
 
             // The task rows are fetched first, because their case ids are passed below as a
@@ -143,8 +143,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             sentence = new QuerySentence(caseSql);
 
             // Parameter collection
-            sentence.Params.Add(new QueryParam("@taskId", EDataType.Integer, 4, taskId));
-            sentence.Params.Add(new QueryParam("@userId", EDataType.Integer, 4, reportParameters.ReportFilters.DetailList.User));
+            sentence.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, taskId));
+            sentence.Params.Add(new QueryParam("@userId", EDataType.Int, 4, reportParameters.ReportFilters.DetailList.User));
             sentence.Params.Add(new QueryParam("@caseTableValueParam", GetCaseIDList(dtTask), TableParameter.GetTableValuedIntegerListTypeName()));
             sentence.Params.AddRange(detailList.Params);
 
@@ -157,7 +157,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             ds.Tables.Add(dtCase.Copy());
             ds.Tables.Add(dtTask.Copy());
 
-            CustomizedColumnService.ConfigureResultList(ds, true, reportParameters.ReportFilters.Process.Id, EInstanceType.WorkItem, reportParameters.ReportFilters.DetailList.ReportName, credential);
+            CustomizedColumnService.ConfigureResultList(ds, true, reportParameters.ReportFilters.Process.Id, EInstanceType.Workitem, reportParameters.ReportFilters.DetailList.ReportName, credential);
 
             return ds;
         }

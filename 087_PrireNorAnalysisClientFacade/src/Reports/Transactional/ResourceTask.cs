@@ -152,7 +152,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             {
                 Params =
                 {
-                    filters.Task != null ? new QueryParam("@taskId", EDataType.String, 36, filters.Task.Guid) : new QueryParam("@processId", EDataType.Integer, 4, filters.Process.Id),
+                    filters.Task != null ? new QueryParam("@taskId", EDataType.VarChar, 36, filters.Task.Guid) : new QueryParam("@processId", EDataType.Int, 4, filters.Process.Id),
                     new QueryParam("@todayDate", EDataType.DateTime, 8, DateTime.Now),
                     new QueryParam("@atRiskDate", EDataType.DateTime, 8, atRiskDate),
                 }
@@ -217,8 +217,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             this.detailQuery = this.RemoveDuplicatedTableAliasWorkflow(this.detailQuery);
             
             var dataQuery = new QuerySentence(this.detailQuery);
-            dataQuery.Params.Add(new QueryParam("@taskId", EDataType.Integer, 4, taskId));
-            dataQuery.Params.Add(new QueryParam("@userId", EDataType.Integer, 4, filters.ReportFilters.DetailList.User));
+            dataQuery.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, taskId));
+            dataQuery.Params.Add(new QueryParam("@userId", EDataType.Int, 4, filters.ReportFilters.DetailList.User));
             dataQuery.Params.AddRange(timeClause.Params);
             
             var dataTable = this.GetData(dataQuery, "TASKTABLE");

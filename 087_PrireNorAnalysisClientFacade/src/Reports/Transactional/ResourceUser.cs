@@ -219,8 +219,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             this.detailQuery = this.RemoveDuplicatedTableAliasWorkflow(this.detailQuery);
 
             var dataQuery = new QuerySentence(this.detailQuery);
-            dataQuery.Params.Add(new QueryParam("@taskId", EDataType.Integer, 4, taskId));
-            dataQuery.Params.Add(new QueryParam("@userId", EDataType.Integer, 4, filters.ReportFilters.DetailList.User));
+            dataQuery.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, taskId));
+            dataQuery.Params.Add(new QueryParam("@userId", EDataType.Int, 4, filters.ReportFilters.DetailList.User));
             dataQuery.Params.AddRange(timeClause.Params);
 
             var dataTable = this.GetData(dataQuery, "TASKTABLE");

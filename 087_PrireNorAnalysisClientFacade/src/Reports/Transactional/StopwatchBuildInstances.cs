@@ -4,7 +4,7 @@ using System.Data.SqlClient;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Metadata;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 {
@@ -48,7 +48,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             int idUser)
         {
             using (IOdsDataProvider provider = OdsDataProviderUtils.GetOdsDataProvider(
-                EOdsType.Instance,
+                EOdsType.Default,
                 CConfiguration.DefaultConfiguration))
             {
                 string lockName = BuildLockName(idCustomPhase, idUser);
@@ -98,7 +98,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                      */
                     #region Batch instances updates
 
-                    if (provider.ProviderType == EProviderType.FDB)
+                    if (provider.ProviderType == EProviderType.Firebird)
                     {
                         this.SaveInstances(tableResult);
                     }
@@ -123,11 +123,11 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                          + " ) ";
             foreach (DataRow row in data.Rows)
             {
-                provider.AddParameter("@idCustomPhase", EDataType.Integer, 4, row["idCustomPhase"]);
-                provider.AddParameter("@idCase", EDataType.Integer, 4, row["idCase"]);
+                provider.AddParameter("@idCustomPhase", EDataType.Int, 4, row["idCustomPhase"]);
+                provider.AddParameter("@idCase", EDataType.Int, 4, row["idCase"]);
                 provider.AddParameter("@dateFrom", EDataType.DateTime, 8, row["dateFrom"]);
                 provider.AddParameter("@dateTo", EDataType.DateTime, 8, row["dateTo"]);
-                provider.AddParameter("@durationMinutes", EDataType.Integer, 4, row["durationMinutes"]);
+                provider.AddParameter("@durationMinutes", EDataType.Int, 4, row["durationMinutes"]);
                 provider.RunQuery(query);
             }
         }

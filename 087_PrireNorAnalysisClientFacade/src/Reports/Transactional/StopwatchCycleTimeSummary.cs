@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Linq;
-using PrireNor.Analysis.ProxyLayer.Reports.DTO.Reports.Filters;
 using PrireNor.Defs;
 using Prirenor.DA.Defs;
 using Prirenor.BusinessEntities.Analysis;
@@ -105,7 +104,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             sentence = sentence.Replace("{STDDEV_CLAUSE}", helper.GetStdDevClause("durationMinutes"));
 
             var result = new QuerySentence(sentence);
-            result.Params.Add(new QueryParam("@userId", EDataType.Integer, 4, credential.UserId));
+            result.Params.Add(new QueryParam("@userId", EDataType.Int, 4, credential.UserId));
             var dateFrom = Convert.ToDateTime(
                 reportParameters.ReportFilters.Time.DateFrom,
                 CultureInfo.InvariantCulture);
@@ -152,7 +151,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             stopwatchCalculator.BuildNewInstancesForuser(credential.UserId);
 
             var sentence = new QuerySentence(this.BuildQueryForDetailList(reportParameters));
-            sentence.Params.Add(new QueryParam("@stopwatchId", EDataType.Integer, 4, reportParameters.ReportFilters.Sensor.Id));
+            sentence.Params.Add(new QueryParam("@stopwatchId", EDataType.Int, 4, reportParameters.ReportFilters.Sensor.Id));
 
             var dateFrom = Convert.ToDateTime(
                 reportParameters.ReportFilters.Time.DateFrom,
@@ -173,7 +172,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             result.Tables.Add(data.Copy());
 
             //-- Use the customized column configuration for the detail list
-            this.CustomizedColumnService.ConfigureResultList(result, true, reportParameters.ReportFilters.Process.Id, EInstanceType.Process, reportParameters.ReportFilters.DetailList.ReportName, credential);
+            this.CustomizedColumnService.ConfigureResultList(result, true, reportParameters.ReportFilters.Process.Id, EInstanceType.Case, reportParameters.ReportFilters.DetailList.ReportName, credential);
 
             return result;
         }

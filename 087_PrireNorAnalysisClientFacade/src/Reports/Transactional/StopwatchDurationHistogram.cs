@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
-using PrireNor.Analysis.ProxyLayer.Reports.DTO.Reports.Filters;
 using Prirenor.DA.Defs;
 using PrireNor.Defs;
 using Prirenor.BusinessEntities.Analysis;
@@ -61,7 +60,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             sentence = sentence.Replace("{TIME_CONVERSION}", hourToDays.ToString(CultureInfo.InvariantCulture));
 
             var result = new QuerySentence(sentence);
-            result.Params.Add(new QueryParam("@userId", EDataType.Integer, 4, credential.UserId));
+            result.Params.Add(new QueryParam("@userId", EDataType.Int, 4, credential.UserId));
 
             var dateFrom = Convert.ToDateTime(
                 reportParameters.ReportFilters.Time.DateFrom,

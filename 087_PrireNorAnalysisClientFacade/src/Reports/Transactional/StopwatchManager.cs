@@ -140,7 +140,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             SensorListModel result = new SensorListModel();
             using (IDataProvider provider = this._configurationService.GetDataProvider())
             {
-                provider.AddParameter("@idUser", EDataType.Integer, 4, credential.UserId);
+                provider.AddParameter("@idUser", EDataType.Int, 4, credential.UserId);
 
                 object currentWorkflow = -1;
                 string query = "   SELECT "

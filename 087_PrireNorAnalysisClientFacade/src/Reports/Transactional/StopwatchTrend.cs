@@ -3,30 +3,18 @@ using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
 using System.Threading.Tasks;
-using Prirenor.BusinessEntities.Localization;
 using PrireNor.Analysis.ClientFacade.Reports.Transactional;
 using PrireNor.Defs;
-using PrireNor.Injection;
 using Prirenor.DA.Defs;
 using Prirenor.BusinessEntities.Analysis;
-using Prirenor.BusinessEntities.Defs;
-using Prirenor.BusinessEntities.Resources.System;
 using Prirenor.DataServices;
 using Prirenor.DataServices.Analysis;
-using Prirenor.DataServices.Authorization;
-using Prirenor.DataServices.ProcessModeling;
-using Prirenor.DataServices.ProcessModeling.EntityManager;
-using Prirenor.DataServices.Resources;
-using Prirenor.Interfaces.WFE;
 using PrireNor.Organization;
 using Prirenor.Settings;
 using Prirenor.DataServices.Organization;
-using PrireNor.DataServices.Resources;
-using Prirenor.Log;
 using Newtonsoft.Json;
 using PrireNor.Log;
-using PrireNor.UI.WFBase;
-using IResources = Prirenor.BusinessEntities.Resources.System.IResources;
+using PrireNor.Defs.AppDomains.Interfaces;
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 {
     /// <summary>
@@ -80,16 +68,16 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
             var helper = new StopwatchTrendHelper(query);
 
-            helper.AddParam(new QueryParam("@stopwatchId", EDataType.Integer, 4, filters.ReportFilters.Sensor.Id));
+            helper.AddParam(new QueryParam("@stopwatchId", EDataType.Int, 4, filters.ReportFilters.Sensor.Id));
 
             var dateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            helper.AddParam(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            helper.AddParam(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
 
             // One day is added so the whole last day is included; with DateTo 2024-03-10 the bound
             // becomes 2024-03-11 00:00, and the comparison is "<=", so an instance starting
             // exactly at that midnight also counts.
             var dateTo = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            helper.AddParam(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            helper.AddParam(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
             return helper.GetDataFromQuery();
         }
@@ -117,7 +105,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             return eventSeries;
         }
 
-        protected override QuerySentence GetQuery(IQueryParams parameters, Factories.IDatabaseHelper helper, ICredential credential)
+        protected override QuerySentence GetQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
         {
             var builder = new StopwatchBuildInstances();
             // Instances for this user are built before either query runs, so the queries read the
@@ -253,7 +241,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             return values;
         }
 
-        protected override QuerySentence GetQuery(IQueryParams parameters, Factories.IDatabaseHelper helper, ICredential credential)
+        protected override QuerySentence GetQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
         {
             var filters = (FilterParameter)parameters;
             var organization = COrganizationManager.GetInstance().GetUniqueOrganization();
@@ -291,13 +279,13 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             paramQuery = paramQuery.Replace("{TIME_CONVERSION}", percentageOfBusinessDay.ToString(CultureInfo.InvariantCulture));
 
             var sentence = new QuerySentence(paramQuery);
-            sentence.Params.Add(new QueryParam("@userId", EDataType.Integer, 4, credential.UserId));
+            sentence.Params.Add(new QueryParam("@userId", EDataType.Int, 4, credential.UserId));
             
             var dateFromTime = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFromTime));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFromTime));
 
             var dateToTime = Convert.ToDateTime(filters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateToTime));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateToTime));
             return sentence;
         }
 
@@ -305,7 +293,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
         {
             var helper = new StopwatchLevelHelper();
             var levelOfServicesTable = helper.GetLevelOfServicesTable(data, _stopwatches, false);
-            levelOfServicesTable.Columns["stopwatch"].Caption = CResourceManager.RM.GetString("Analytics_lbl_Fase");
+            levelOfServicesTable.Columns["stopwatch"].Caption = ResourceCatalogServiceLocator.Service.GetResource("Analytics_lbl_Fase");
 
             foreach (DataColumn col in levelOfServicesTable.Columns)
             {
@@ -316,10 +304,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
                     // Bucket 0 means under one day; the last column means more than int_part - 1
                     // days, so the final bucket is open-ended.
-                    var colname = int_part == 0 ? string.Format("< 1 {0}", CResourceManager.RM.GetString("Analytics_lbl_Day"))
-                        : int_part == 1 ? string.Format("1 {0}", CResourceManager.RM.GetString("Analytics_lbl_Day"))
-                        : col.Ordinal == (levelOfServicesTable.Columns.Count - 1) ? string.Format("> {0} {1}", int_part - 1, CResourceManager.RM.GetString("Analytics_lbl_Days"))
-                        : string.Format("{0} {1}", int_part, CResourceManager.RM.GetString("Analytics_lbl_Days"));
+                    var colname = int_part == 0 ? string.Format("< 1 {0}", ResourceCatalogServiceLocator.Service.GetResource("Analytics_lbl_Day"))
+                        : int_part == 1 ? string.Format("1 {0}", ResourceCatalogServiceLocator.Service.GetResource("Analytics_lbl_Day"))
+                        : col.Ordinal == (levelOfServicesTable.Columns.Count - 1) ? string.Format("> {0} {1}", int_part - 1, ResourceCatalogServiceLocator.Service.GetResource("Analytics_lbl_Days"))
+                        : string.Format("{0} {1}", int_part, ResourceCatalogServiceLocator.Service.GetResource("Analytics_lbl_Days"));
 
                     col.Caption = colname;
                     col.ExtendedProperties["units"] = int_part;

@@ -23,7 +23,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
         {
             // The query always runs against the default Oracle ODS provider, whatever the
             // configured database is. Parameters are added in the order they were registered.
-            using (var helper = Prirenor.ODS.OdsDataProviderUtils.GetOdsDataProvider(Prirenor.DA.Defs.EOdsType.eOracle, Prirenor.DA.CConfiguration.DefaultConfiguration))
+            using (var helper = PrireNor.WFES.Query.DA.Ods.OdsDataProviderUtils.GetOdsDataProvider(Prirenor.DA.Defs.EOdsType.Default, Prirenor.DA.CConfiguration.DefaultConfiguration))
             {
                 foreach (var param in _params)
                 {

@@ -3,11 +3,8 @@ using System.Data;
 using System.Linq;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using PrireNor.Analysis.ClientFacade.Filter.Dimensions;
 using PrireNor.Authorization;
 using Prirenor.Injection.Factories;
-using PrireNor.Web.Services.ODS.Services.SingleGoal;
-using PrireNor.Web.Services.ODS.Services.SingleGoal.ColumnPki;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 {
@@ -92,7 +89,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                     helper.GetDateDiffClause("wiestimatedsolutiondate"),
                     helper.GetCurrentDateWithoutHourClause("wiestimatedsolutiondate"),
                     helper.GetFutureDatesClause("wiestimatedsolutiondate")))
-                {Params = {new QueryParam("@processId", EDataType.Integer, 4, filterParameter.ReportFilters.Process.Id)}};
+                {Params = {new QueryParam("@processId", EDataType.Int, 4, filterParameter.ReportFilters.Process.Id)}};
 
             return sentence;
         }
@@ -195,7 +192,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             {
                 Params =
                 {
-                    new QueryParam("@processId", EDataType.Integer, 4,
+                    new QueryParam("@processId", EDataType.Int, 4,
                         ((FilterParameter) parameters).ReportFilters.Process.Id)
                 }
             };

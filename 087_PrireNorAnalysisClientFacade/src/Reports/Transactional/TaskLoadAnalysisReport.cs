@@ -4,13 +4,9 @@ using System.Data;
 using Prirenor.BusinessEntities.Processes;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using PrireNor.Analysis.ClientFacade.Filter.Dimensions;
 using PrireNor.Authorization;
 using Prirenor.DataServices;
 using Prirenor.Injection.Factories;
-using PrireNor.Metadata;
-using PrireNor.Web.Services.ODS.Services.SimultaneousGoal;
-using PrireNor.Web.Services.ODS.Services.SimultaneousGoal.ColumnPki;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 {
@@ -196,7 +192,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                 {
                     Params =
                     {
-                        new QueryParam("@processId", EDataType.Integer, 4, filterParameter.ReportFilters.Process.Id),
+                        new QueryParam("@processId", EDataType.Int, 4, filterParameter.ReportFilters.Process.Id),
                         new QueryParam("@todayDate", EDataType.DateTime, 8, DateTime.Now),
                         new QueryParam("@atRiskDate", EDataType.DateTime, 8, atRiskDate)
                     }
@@ -284,7 +280,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             detailQuery = detailQuery.Replace("{DATE_CONDITION}", dateClause.Clause);
 
             var querySentence = new QuerySentence(detailQuery);
-            querySentence.Params.Add(new QueryParam("@idTask", EDataType.Integer, 4, idTask));
+            querySentence.Params.Add(new QueryParam("@idTask", EDataType.Int, 4, idTask));
             // The date clause may carry its own parameters, which must travel with the query text
             // that uses them.
             querySentence.Params.AddRange(dateClause.Params);

@@ -3,11 +3,8 @@ using System.Data;
 using System.Linq;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using PrireNor.Analysis.ClientFacade.Filter.Dimensions;
 using PrireNor.Authorization;
 using Prirenor.Injection.Factories;
-using PrireNor.Web.Services.ODS.Services.ExclusiveGoal;
-using PrireNor.Web.Services.ODS.Services.ExclusiveGoal.ColumnPki;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 {
@@ -149,7 +146,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                 {
                     Params =
                     {
-                        new QueryParam("@processId", EDataType.Integer, 4,
+                        new QueryParam("@processId", EDataType.Int, 4,
                             ((FilterParameter) parameters).ReportFilters.Process.Id),
                             new QueryParam("@todayDate", EDataType.DateTime, 8,
                                 System.DateTime.Now),
@@ -219,7 +216,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             detailQuery = detailQuery.Replace("{DATE_CONDITION}", dateClause.Clause);
 
             var querySentence = new QuerySentence(detailQuery);
-            querySentence.Params.Add(new QueryParam("@processId", EDataType.Integer, 4, filterParameter.ReportFilters.Process.Id));
+            querySentence.Params.Add(new QueryParam("@processId", EDataType.Int, 4, filterParameter.ReportFilters.Process.Id));
             querySentence.Params.AddRange(dateClause.Params);
             var taskTableDataModel = GetData(querySentence, "TASKTABLE");
 

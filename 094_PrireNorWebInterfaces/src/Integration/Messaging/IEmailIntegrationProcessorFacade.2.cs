@@ -32,7 +32,10 @@ namespace PrireNor.Web.Interfaces.Integration.Messaging
     {
         Information = 0,
 
-        Error = 1
+        Error = 1,
+
+        // Used by the scheduler's email browser and processor (047); NUMBER NOT FROM THE TREE.
+        Warning = 2
     }
 
     /// <summary>

@@ -7,6 +7,10 @@ namespace PrireNor.Web.Interfaces.MappingComponent.Model
         /// </summary>
         Version01 = 1,
         Version02,
-        Version03
+        Version03,
+        // The versions 017 compares with (Version56, Static and later, Debug); appended, NUMBERS NOT FROM THE TREE.
+        Version56,
+        Static,
+        Debug
     }
 }

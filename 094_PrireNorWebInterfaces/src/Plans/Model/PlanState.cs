@@ -9,6 +9,9 @@ namespace PrireNor.Web.Interfaces.Plans.Model
         PENDING,
         EXECUTING,
         CLOSED,
-        DELETED
+        DELETED,
+        // States 017's plan board sets (CWorkflowManager, PlanExecutionManager); not from the tree
+        Aborted,
+        Avoided
     }
 }

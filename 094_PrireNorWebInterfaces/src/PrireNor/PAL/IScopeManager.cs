@@ -40,5 +40,12 @@ namespace PrireNor.PAL
         IScopeable CreateAdhocCaseScope(int caseNumber, Guid processGuid, long idScope);
 
         IScopeable CreateAdhocAutomaticScope(IScopeable parentScope, long idScope);
+        // The workflow engine's forms (017 CWorkItemManager, ProcessEngineManager): a new scope of a
+        // scope machine, a new automatic scope of a task, a new live-process automatic scope, and
+        // the child scopes of a scope.
+        IScopeable createScope(int idScopeMachine, IScopeable parentScope);
+        IScopeable createAutomaticScope(int idProcess, int idTask, IScopeable parentScope);
+        IScopeable CreateAdhocAutomaticScope(IScopeable parentScope);
+        System.Collections.Generic.List<IScopeable> GetChildsScopesByParentId(long idParentScope);
     }
 }

@@ -1,5 +1,5 @@
 using PrireNor.Commons.Collections;
-using PrireNor.Commons.Locks;
+using Prirenor.UtilCommon.Locks;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 

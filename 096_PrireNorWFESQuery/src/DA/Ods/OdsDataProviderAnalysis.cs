@@ -7,6 +7,7 @@ using PrireNor.EntityManager.Util;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Configuration.Environment;
 using Prirenor.Metadata.Interfaces;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Query.DA.Ods
 {
@@ -62,13 +63,10 @@ namespace PrireNor.WFES.Query.DA.Ods
         {
             var metadataManager = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service;
 
-            // The first environment object is taken, and it must exist; First throws on an empty
-            // list.
-            var metadataEnvironment = metadataManager.GetAll<EnvironmentObject>(LoadType.Full).First();
             var environmentType = (EnvironmentType)Enum.Parse(typeof(EnvironmentType), PrirenorInfoUtil.GetEnvironment());
             // A null result here makes the next line throw, so the running environment must be
             // listed in the metadata.
-            var environment = metadataEnvironment.Environments.Find(x => x.EnvironmentName == environmentType);
+            var environment = metadataManager.GetAll<Prirenor.Metadata.Configuration.Environment.Environment>(LoadType.FullLoad).FirstOrDefault(x => x.EnvironmentType == environmentType);
 
             var providerType = environment.Params.RepProviderType;
             var dsn = environment.Params.RepDsndb;

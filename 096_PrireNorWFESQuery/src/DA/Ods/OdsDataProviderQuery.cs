@@ -6,6 +6,7 @@ using PrireNor.EntityManager.Util;
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Configuration.Environment;
 using Prirenor.Metadata.Interfaces;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.WFES.Query.DA.Ods
 {
@@ -64,9 +65,8 @@ namespace PrireNor.WFES.Query.DA.Ods
         {
             // Environment metadata is loaded through the cache manager here, where the Analysis
             // source reads it with a full metadata load.
-            var metadataEnvironment = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.LoadEnvironmentConfiguration(ServiceLocator.GlobalLazyComponentForLegacyCode<ICacheManager>.Service);
             var environmentType = (EnvironmentType)Enum.Parse(typeof(EnvironmentType), PrirenorInfoUtil.GetEnvironment());
-            var environment = metadataEnvironment.Environments.Find(x => x.EnvironmentName == environmentType);
+            var environment = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.LoadEnvironmentConfiguration(ServiceLocator.GlobalLazyComponentForLegacyCode<ICacheManager>.Service, environmentType);
 
             var providerType = environment.Params.QueryEngineProviderType;
             var dsn = environment.Params.QueryEngineDSNDB;

@@ -1,7 +1,6 @@
 namespace PrireNor.WFES.Query.Facade.Localization
 {
 	using PrireNor.Web.Interfaces.QueryEngine;
-	using PrireNor.Web.Interfaces.QueryEngine.Exceptions;
 	using PrireNor.Web.Interfaces.QueryEngine.Model;
 	using PrireNor.WFES.Query.Engine;
 	using System.Collections.Generic;

@@ -54,10 +54,10 @@ namespace PrireNor.WFES.Query.Facade.Localization
 		{
 			switch (internalParam)
 			{
-				case EQueryEngineInternalParam.idWfClass:
+				case EQueryEngineInternalParam.WFClass_Id:
 					return "guidWFClass";
 
-				case EQueryEngineInternalParam.idTask:
+				case EQueryEngineInternalParam.Case_CurrentTask_Id:
 					return "guidTask";
 
 				default:

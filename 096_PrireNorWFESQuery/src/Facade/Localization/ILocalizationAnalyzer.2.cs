@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace PrireNor.WFES.Query.Facade.Localization
 {
-    internal interface ILocalizationAnalyzer<T> where T : IQueryDefinition
+    internal interface ILocalizationAnalyzer<T> : ILocalizationAnalyzer where T : IQueryDefinition
     {
         List<LocalizedParam> AnalizeQueryDefinition(T definition, IEntityResolver entityResolver, ILocalizationBuilder builder);
 

@@ -7,6 +7,7 @@ namespace PrireNor.WFES.Query.Facade.Localization
     using Prirenor.Injection;
     using System;
 	using System.Globalization;
+	using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 	/// <summary>
 	/// Builds keys and lookups from integer id columns. It is used in place of
@@ -44,10 +45,10 @@ namespace PrireNor.WFES.Query.Facade.Localization
 		{
 			switch (internalParam)
 			{
-				case EQueryEngineInternalParam.idWfClass:
+				case EQueryEngineInternalParam.WFClass_Id:
 					return "idWFClass";
 
-				case EQueryEngineInternalParam.idTask:
+				case EQueryEngineInternalParam.Case_CurrentTask_Id:
 					return "idTask";
 
 				default:

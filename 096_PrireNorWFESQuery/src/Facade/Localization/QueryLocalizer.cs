@@ -4,7 +4,7 @@ namespace PrireNor.WFES.Query.Facade.Localization
     using PrireNor.Defs.QueryEngine;
     using PrireNor.EntityManager;
     using PrireNor.EntityManager.DA;
-    using PrireNor.Metadata.Cache.Attributes;
+    using Prirenor.Metadata.Cache.Attributes;
     using PrireNor.Web.Interfaces.QueryEngine;
     using PrireNor.Web.Interfaces.QueryEngine.Model;
     using PrireNor.Web.Interfaces.QueryEngine.Result;
@@ -19,8 +19,9 @@ namespace PrireNor.WFES.Query.Facade.Localization
     using System.Globalization;
     using System.Linq;
     using Authentication;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerLegacyCall)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class QueryLocalizer : IQueryLocalizer
     {
         /// <summary>

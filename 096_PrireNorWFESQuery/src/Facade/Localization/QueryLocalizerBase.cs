@@ -13,7 +13,7 @@ namespace PrireNor.WFES.Query.Facade.Localization
 		protected void AddDefaultInternalXPaths(List<LocalizedParam> localizedParams, ILocalizationBuilder builder)
 		{
 			// Add param for loading wf class name
-			string internalParamName = builder.BuildKeyName(EQueryEngineInternalParam.idWfClass);
+			string internalParamName = builder.BuildKeyName(EQueryEngineInternalParam.WFClass_Id);
 
             localizedParams.Add(new LocalizedParam
 			{
@@ -25,7 +25,7 @@ namespace PrireNor.WFES.Query.Facade.Localization
 			});
 
 			// Add param for loading task name
-			internalParamName = builder.BuildKeyName(EQueryEngineInternalParam.idTask);
+			internalParamName = builder.BuildKeyName(EQueryEngineInternalParam.Case_CurrentTask_Id);
 
             localizedParams.Add(new LocalizedParam
 			{

@@ -3,7 +3,6 @@ using System.Collections.Specialized;
 using System.Linq;
 using Prirenor.DA.Defs;
 using Prirenor.Injection.Attributes;
-using Prirenor.QueryForms;
 using Prirenor.UtilCommon;
 using PrireNor.Defs;
 using PrireNor.EntityManager;
@@ -111,7 +110,7 @@ namespace PrireNor.WFES.Query.Facade.Services
 					}
 				}
 
-			var idForm = keyValuesList["h_idQueryForm"].NullToInt();
+			var idForm = UtilCommons.NullToInt(keyValuesList["h_idQueryForm"]);
 			var entityMetadataGuid = keyValuesList["h_entityGuid"] != null ? new System.Guid(keyValuesList["h_entityGuid"]) : System.Guid.Empty;
 
 			if (entityMetadataGuid != System.Guid.Empty)
@@ -120,7 +119,7 @@ namespace PrireNor.WFES.Query.Facade.Services
 				}
 			else
 				{
-				entityQueryParams.RootEntity = keyValuesList["h_idEnt"].NullToInt();
+				entityQueryParams.RootEntity = UtilCommons.NullToInt(keyValuesList["h_idEnt"]);
 				}
 
 			entityQueryParams.AditionalWhereClause = keyValuesList["h_additionalWhereClause"];
@@ -183,7 +182,7 @@ namespace PrireNor.WFES.Query.Facade.Services
 					if (sParamSort != MagicFormDefs.SortNone)
 						entityQueryParams.SortedXPaths.Add(new QuerySortInfo { Xpath = stParamInfo.sPath, IsSortAscending = sParamSort == MagicFormDefs.SortAscending });
 
-					if (queryParam.ParameterType != EParamType.Undefined)
+					if (queryParam.ParameterType != EParamType.None)
 						{
 						switch (queryParam.ParameterType)
 							{
@@ -310,7 +309,7 @@ namespace PrireNor.WFES.Query.Facade.Services
 				// Initialize query form
 				if (idQueryForm > 0)
 					{
-					var queryForm = new CQueryForm(idQueryForm);
+					var queryForm = new CQueryForm(idQueryForm, 0);
 					_idForm = queryForm.idForm;
 					}
 
@@ -335,10 +334,10 @@ namespace PrireNor.WFES.Query.Facade.Services
 					qpParam.SetColumnHeaderFromPath(stParamInfo, _idForm, idRootEntity);
 					}
 
-				if (qpParam.DataType != EDataType.AVarChar
-					&& qpParam.DataType != EDataType.ANText
-					&& qpParam.DataType != EDataType.Complex
-					&& qpParam.DataType != EDataType.AImage
+				if (qpParam.DataType != EDataType.VarChar
+					&& qpParam.DataType != EDataType.NText
+					&& qpParam.DataType != EDataType.Object
+					&& qpParam.DataType != EDataType.Image
 					&& arrsValues.Length == 1
 					&& arrsValues[0].IndexOf(",") != -1)
 					{

@@ -6,7 +6,6 @@ using PrireNor.Defs;
 using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.EntityManager;
 using PrireNor.Web.Interfaces.QueryEngine;
-using PrireNor.Web.Interfaces.QueryEngine.Exceptions;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 
 using Prirenor.Injection;
@@ -275,9 +274,9 @@ namespace PrireNor.WFES.Query.Facade.Services
                             if (bRangeTypesMatches)
                             {
                                 if (!UtilCommons.IsEmpty(drAttr["rdrDisplayName"]))
-                                    sColumnHeader = resourceCatalog.GetStringMetadata(eMetadataType.RenderDisplayName, "rdrDisplayName", Convert.ToInt32(drAttr["idRender"]), drAttr["rdrDisplayName"].ToString());
+                                    sColumnHeader = resourceCatalog.GetStringMetadata(eMetadataType.RENDER, "rdrDisplayName", Convert.ToInt32(drAttr["idRender"]), drAttr["rdrDisplayName"].ToString());
                                 else
-                                    sColumnHeader = resourceCatalog.GetStringMetadata(eMetadataType.AttribDisplayName, "attribDisplayName", Convert.ToInt32(drAttr["idAttrib"]), UtilCommons.NullToString(drAttr["attribDisplayName"], ""));
+                                    sColumnHeader = resourceCatalog.GetStringMetadata(eMetadataType.ATTRIB, "attribDisplayName", Convert.ToInt32(drAttr["idAttrib"]), UtilCommons.NullToString(drAttr["attribDisplayName"], ""));
                                 sDisplayAttribName = UtilCommons.NullToString(drAttr["DisplayAttribName"], "");
 
                                 //Si encontró render en xml devolverá sDisplayAttribName aunque sea vacio, si no busca en metadata
@@ -309,9 +308,9 @@ namespace PrireNor.WFES.Query.Facade.Services
                         (stParamInfo.sPath.ToLower() == template.ToLower() || stParamInfo.sPath.ToLower() + "." + UtilCommons.NullToString(drTemplate["DisplayAttribName"], "").ToLower() == template.ToLower()))
                     {
                         if (!UtilCommons.IsEmpty(drTemplate["rdrDisplayName"]))
-                            sColumnHeader = resourceCatalog.GetStringMetadata(eMetadataType.RenderDisplayName, "rdrDisplayName", Convert.ToInt32(drTemplate["idRender"]), drTemplate["rdrDisplayName"].ToString());
+                            sColumnHeader = resourceCatalog.GetStringMetadata(eMetadataType.RENDER, "rdrDisplayName", Convert.ToInt32(drTemplate["idRender"]), drTemplate["rdrDisplayName"].ToString());
                         else
-                            sColumnHeader = resourceCatalog.GetStringMetadata(eMetadataType.AttribDisplayName, "attribDisplayName", Convert.ToInt32(drTemplate["idAttrib"]), UtilCommons.NullToString(drTemplate["attribDisplayName"], ""));
+                            sColumnHeader = resourceCatalog.GetStringMetadata(eMetadataType.ATTRIB, "attribDisplayName", Convert.ToInt32(drTemplate["idAttrib"]), UtilCommons.NullToString(drTemplate["attribDisplayName"], ""));
                         sDisplayAttribName = UtilCommons.NullToString(drTemplate["DisplayAttribName"], "");
                         attrTemplateFound = true;
                         break;
@@ -334,9 +333,9 @@ namespace PrireNor.WFES.Query.Facade.Services
                         if (Convert.ToInt32(drAttr["idAttribute"]) == idAttrib && sAux.Length > 0 && string.Compare(sAux, stParamInfo.sPath, true) == 0)
                         {
                             if (!UtilCommons.IsEmpty(drAttr["custResultColumnDisplayName"]))
-                                sColumnHeader = resourceCatalog.GetStringMetadata(eMetadataType.CustomizedColumnDisplayName, "custResultColumnDisplayName", Convert.ToInt32(drAttr["idCustomizedResultColumn"]), drAttr["custResultColumnDisplayName"].ToString());
+                                sColumnHeader = resourceCatalog.GetStringMetadata(eMetadataType.CUSTOMIZEDRESULTCOLUMN, "custResultColumnDisplayName", Convert.ToInt32(drAttr["idCustomizedResultColumn"]), drAttr["custResultColumnDisplayName"].ToString());
                             else
-                                sColumnHeader = resourceCatalog.GetStringMetadata(eMetadataType.AttribDisplayName, "attribDisplayName", Convert.ToInt32(drAttr["idAttrib"]), UtilCommons.NullToString(drAttr["attribDisplayName"], ""));
+                                sColumnHeader = resourceCatalog.GetStringMetadata(eMetadataType.ATTRIB, "attribDisplayName", Convert.ToInt32(drAttr["idAttrib"]), UtilCommons.NullToString(drAttr["attribDisplayName"], ""));
                             sDisplayAttribName = UtilCommons.NullToString(drAttr["DisplayAttribName"], "");
                             attrTemplateFound = true;
                             break;

@@ -39,5 +39,11 @@ namespace Prirenor.Metadata.Configuration.Business
 
         /// <summary>Whether the inbox groups work items by case number (100 AuthenticationService, the user's client settings).</summary>
         public bool GroupByCaseNumber { get; set; }
+
+        /// <summary>Whether work items assigned to everyone open read-only until one user takes them (017 TakeOwnershipManager).</summary>
+        public bool EnableReadOnlyModeForAssignationTypeEveryone { get; set; }
+
+        /// <summary>Whether the release button stays enabled in that read-only mode (017 TakeOwnershipManager).</summary>
+        public bool AlwaysEnableReleaseButtonOnReadOnlyMode { get; set; }
     }
 }

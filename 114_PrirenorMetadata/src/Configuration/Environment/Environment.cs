@@ -56,5 +56,15 @@ namespace Prirenor.Metadata.Configuration.Environment
         public int SmsAttempts { get; set; }
         public int SmsCodeValidityTimeInMinutes { get; set; }
         public int SmsTimeAfterMaxAttempts { get; set; }
+
+        /// <summary>The database of the query engine (096 OdsDataProviderQuery): provider type name
+        /// (an EProviderType) and connection string; both blank: the default database.</summary>
+        public string QueryEngineProviderType { get; set; }
+        public string QueryEngineDSNDB { get; set; }
+
+        /// <summary>The reporting (analysis) database (096 OdsDataProviderAnalysis), the RepProviderType and
+        /// RepDSNDB settings: provider type name and connection string; both blank: the default database.</summary>
+        public string RepProviderType { get; set; }
+        public string RepDsndb { get; set; }
     }
 }

@@ -21,5 +21,15 @@ namespace Prirenor.Metadata.ProcessEngine.ActionEvents
             Func<TaskEvent> load = () => metadataManager.GetByParentId<TaskEvent>(guidTask, LoadType.FullLoad).FirstOrDefault(taskEvent => taskEvent.EventType == eventType);
             return useCache ? cacheManager.Get(TASK_EVENT_CACHE_PREFIX, guidTask + "_" + eventType, load) : load();
         }
+
+        /// <summary>
+        /// All the events of a bot task (017 runs its enter and exit events together). With useCache
+        /// the list is kept in the cache under the task.
+        /// </summary>
+        public static System.Collections.Generic.List<TaskEvent> FindTaskEventByBotTask(this IMetadataManager metadataManager, ICacheManager cacheManager, Guid guidTask, bool useCache)
+        {
+            Func<System.Collections.Generic.List<TaskEvent>> load = () => metadataManager.GetByParentId<TaskEvent>(guidTask, LoadType.FullLoad).ToList();
+            return useCache ? cacheManager.Get(TASK_EVENT_CACHE_PREFIX, guidTask + "_Bot", load) : load();
+        }
     }
 }

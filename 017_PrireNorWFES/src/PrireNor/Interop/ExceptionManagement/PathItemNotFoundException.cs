@@ -18,7 +18,7 @@ namespace PrireNor.Interop.ExceptionManagement
         {
             // Every constructor sets the path prefix, so all instances carry it whatever way they
             // are built.
-            this.Prefix = EPrefix.pfPath;
+            this.Prefix = EPrefix.Interop;
         }
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace PrireNor.Interop.ExceptionManagement
         public PathItemNotFoundException(ENumberError idError, String message)
             : base(idError, message)
         {
-            this.Prefix = EPrefix.pfPath;
+            this.Prefix = EPrefix.Interop;
         }
 
         /// <summary>
@@ -35,7 +35,7 @@ namespace PrireNor.Interop.ExceptionManagement
         /// </summary>
         public PathItemNotFoundException(ENumberError idError, String message, Exception inner) : base(idError, message, inner)
         {
-            this.Prefix = EPrefix.pfPath;
+            this.Prefix = EPrefix.Interop;
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace PrireNor.Interop.ExceptionManagement
         {
             // Set again after deserialization, so a deserialized instance also carries the path
             // prefix.
-            this.Prefix = EPrefix.pfPath;
+            this.Prefix = EPrefix.Interop;
         }
     }
 }

@@ -24,7 +24,7 @@ namespace PrireNor.WFES.ProcessEngine.ActionEvents.ExecuteActions
         {
             CultureInfo uiCulture = Thread.CurrentThread.CurrentUICulture;
 
-            if (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Server && CSettingsFactory.Settings["GlobalCulture"] != null)
+            if (CAppSettings.PrireNorApplicationContext == ePrireNorApplication.ServerOperationsService && CSettingsFactory.Settings["GlobalCulture"] != null)
             {
                 uiCulture = CCulture.CurrencyCulture;
             }

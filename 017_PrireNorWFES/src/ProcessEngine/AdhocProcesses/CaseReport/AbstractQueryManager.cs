@@ -371,10 +371,10 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
                 // The value 2 is treated as "in progress" and expands to Active plus Suspended.
                 // Any other value is cast directly to EProcessState.
                 if (this.Request.CaseState == 2)
-                    return new List<EProcessState> { EProcessState.Active, EProcessState.Suspended };
+                    return new List<EProcessState> { EProcessState.Running, EProcessState.Suspended };
                 return new List<EProcessState> { (EProcessState)this.Request.CaseState.Value };
             }
-            return new List<EProcessState> { EProcessState.Active, EProcessState.Suspended, EProcessState.Completed, EProcessState.Aborted };
+            return new List<EProcessState> { EProcessState.Running, EProcessState.Suspended, EProcessState.Completed, EProcessState.Aborted };
         }
     }
 }

@@ -23,11 +23,11 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
         /// </summary>
         private static readonly Dictionary<EDataType, int> ExcelFormat = new Dictionary<EDataType, int>
         {
-            { EDataType.eString, 0 },
-            { EDataType.eBool, 0 },
-            { EDataType.eDateTime, 22 },
-            { EDataType.eInteger, 6 },
-            { EDataType.eDouble, 2 }
+            { EDataType.VarChar, 0 },
+            { EDataType.Boolean, 0 },
+            { EDataType.DateTime, 22 },
+            { EDataType.Int, 6 },
+            { EDataType.Float, 2 }
         };
 
         private static readonly StyleFlag StyleFlag;
@@ -41,7 +41,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
 
         internal byte[] GenerateExcel(AdhocProcess currentProcess, LiveCaseQueryResult result)
         {
-            Workbook wb = new Workbook(FileFormatType.Excel2007Xlsx);
+            Workbook wb = new Workbook(FileFormatType.Xlsx);
             Worksheet sheet = wb.Worksheets[0];
             SetHeaders(sheet, result);
             SetRows(sheet, result);
@@ -106,7 +106,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
 
                 // Narrow date columns are set to 17.6, which becomes about 19.4 after the 1.1
                 // factor.
-                if (column.Type == EDataType.eDateTime && width < 19.36)
+                if (column.Type == EDataType.DateTime && width < 19.36)
                 {
                     width = 17.6;
                 }

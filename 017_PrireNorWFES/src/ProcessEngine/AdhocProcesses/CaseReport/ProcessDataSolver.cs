@@ -28,13 +28,13 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
         /// </summary>
         private static readonly IDictionary<AdhocPropertyType, EDataType> SupportedProperties = new Dictionary<AdhocPropertyType, EDataType>
             {
-                {AdhocPropertyType.Text, EDataType.eString},
-                {AdhocPropertyType.YesNo, EDataType.eBool},
-                {AdhocPropertyType.Date, EDataType.eDateTime},
-                {AdhocPropertyType.Integer, EDataType.eInteger},
-                {AdhocPropertyType.Float, EDataType.eDouble},
-                {AdhocPropertyType.CatalogList, EDataType.eString},
-                {AdhocPropertyType.Domain, EDataType.eString},
+                {AdhocPropertyType.Text, EDataType.VarChar},
+                {AdhocPropertyType.YesNo, EDataType.Boolean},
+                {AdhocPropertyType.Date, EDataType.DateTime},
+                {AdhocPropertyType.Integer, EDataType.Int},
+                {AdhocPropertyType.Float, EDataType.Float},
+                {AdhocPropertyType.CatalogList, EDataType.VarChar},
+                {AdhocPropertyType.Domain, EDataType.VarChar},
                 
             };
 
@@ -57,7 +57,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
             // Properties marked IsColumn are skipped; only supported types and resolvable catalog
             // or domain sources become process columns.
             Func<AdhocDataSchemaProperty, bool> isNotColumn = p => !p.IsColumn;
-            Func<AdhocDataSchemaProperty, bool> isSupportedType = p => SupportedProperties.ContainsKey(p.Type);
+            Func<AdhocDataSchemaProperty, bool> isSupportedType = p => SupportedProperties.ContainsKey(p.Type.Value);
             Func<AdhocDataSchemaProperty, bool> isSupportedCombo = p =>
                 {
                     bool isSupported = true;
@@ -69,8 +69,8 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
                         {
                             CEntity relatedEntity = GetCEntity(p);
                             isSupported = relatedEntity.DisplayAttrib != null &&
-                                          (relatedEntity.Type == EntityType.Domain ||
-                                          relatedEntity.Type == EntityType.Catalogue);
+                                          (relatedEntity.Type == EntityType.Parameter ||
+                                          relatedEntity.Type == EntityType.CATALOG);
                         }
                     }
                     return isSupported;
@@ -97,7 +97,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
         {
             foreach (var property in processProperties)
             {
-                headers.Add(new ResultHeader { Name = property.Name, DisplayName = property.DisplayName, Type = SupportedProperties[property.Type] });
+                headers.Add(new ResultHeader { Name = property.Name, DisplayName = property.DisplayName, Type = SupportedProperties[property.Type.Value] });
             }
         }
 

@@ -289,10 +289,10 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
 			object systemValue = null;
 			switch (systemColumnDefinition.DataType)
 			{
-				case EDataType.Date:
+				case EDataType.DateTime:
 					systemValue = SolveDateTime(credential, dataRow, systemColumnDefinition.ColumnName);
 					break;
-				case EDataType.String:
+				case EDataType.VarChar:
 					systemValue = SolveString(dataRow, systemColumnDefinition.ColumnName);
 					break;
 			}

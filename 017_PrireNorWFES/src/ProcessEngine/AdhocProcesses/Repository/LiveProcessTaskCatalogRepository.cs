@@ -124,7 +124,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Repository
                     if (processTasks == null)
                     {
                         var tasks = metadataManager.GetByParentId<AdhocTask>(processId,
-                            LoadType.LoadLevel2);
+                            LoadType.FullLoad);
                         IDictionary<Guid, AdhocTask> ts = new ConcurrentDictionary<Guid, AdhocTask>();
                         if (tasks != null && tasks.Any())
                         {

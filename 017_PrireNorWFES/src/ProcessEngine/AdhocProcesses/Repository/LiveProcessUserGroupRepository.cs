@@ -91,7 +91,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Repository
                     syncList = _cacheManager.GetData<IEnumerable<Guid>>(AdhocProcessCacheGroup, LIVE_PROCESS_USER_GROUP_SYNC_LIST);
                     if (syncList == null)
                     {
-                        var allUserGroups = _metadataManager.GetAll<UserGroup>(LoadType.Full);
+                        var allUserGroups = _metadataManager.GetAll<UserGroup>(LoadType.FullLoad);
                         // Deferred Select over allUserGroups; the cached value is this query, not
                         // a copied list.
                         syncList = allUserGroups.Select(ug => ug.Id.Value);
@@ -119,7 +119,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Repository
                     userGroup = _cacheManager.GetData<UserGroup>(UserGroupsCacheGroup, userGroupId.ToString());
                     if (userGroup == null)
                     {
-                        userGroup = _metadataManager.GetById<UserGroup>(userGroupId, LoadType.Full);
+                        userGroup = _metadataManager.GetById<UserGroup>(userGroupId, LoadType.FullLoad);
                         if (userGroup == null)
                         {
                             // An unknown id throws instead of returning null, so nothing is cached

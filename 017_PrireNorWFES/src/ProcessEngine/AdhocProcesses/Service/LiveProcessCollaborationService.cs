@@ -215,7 +215,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
             }
             // Reported as AddedUser only when the new list is longer or there was no old list.
             // Swapping users at the same count is logged as RemovedUser.
-            EventSubType.PermissionChanges eventSubType = newCollaboration.Collaborators == null || (newCollaboration.Collaborators.Count < rawCollab.Collaborators.Count) ? EventSubType.PermissionChanges.AddedUser : EventSubType.PermissionChanges.RemovedUser;
+            EventSubType.PermissionChanges eventSubType = newCollaboration.Collaborators == null || (newCollaboration.Collaborators.Count < rawCollab.Collaborators.Count) ? EventSubType.PermissionChanges.LPAddCollaborator : EventSubType.PermissionChanges.LPRemoveCollaborator;
             // The audit entry gets the old list before it is replaced on the next line.
             this.AddToAuditLog(credential, eventSubType, process.Id, newCollaboration.Collaborators, rawCollab.Collaborators);
             newCollaboration.Collaborators = rawCollab.Collaborators;
@@ -228,7 +228,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
             var reports = this.GetIdUsers(collaborationGuid.Reports);
             // Groups affect the subtype only when stored groups already exist. A null list of
             // report user uuids on the incoming object throws here.
-            EventSubType.PermissionChanges eventSubType = (newCollaboration.Reports == null || (newCollaboration.Reports.Count < collaborationGuid.Reports.Count || (newCollaboration.ReportUserGroups != null && newCollaboration.ReportUserGroups.Count < collaborationGuid.ReportUserGroups.Count))) ? EventSubType.PermissionChanges.AddedReport : EventSubType.PermissionChanges.RemovedReport;
+            EventSubType.PermissionChanges eventSubType = (newCollaboration.Reports == null || (newCollaboration.Reports.Count < collaborationGuid.Reports.Count || (newCollaboration.ReportUserGroups != null && newCollaboration.ReportUserGroups.Count < collaborationGuid.ReportUserGroups.Count))) ? EventSubType.PermissionChanges.LPAddUserReport : EventSubType.PermissionChanges.LPRemoveUserReport;
             this.AddToAuditLog(credential, eventSubType, process.Id, newCollaboration.Reports, reports, newCollaboration.ReportUserGroups, collaborationGuid.ReportUserGroups);
             newCollaboration.Reports = reports;
             newCollaboration.ReportUserGroups = collaborationGuid.ReportUserGroups;

@@ -54,7 +54,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 
                         // The surrogate key column is recognised only when its data type is GUID;
                         // a value column that shares the xpath name is caught by the next branch.
-                        if (_headerMapper.Equals(SurrogateGuidKey, StringComparison.InvariantCultureIgnoreCase) && _type == EDataType.DBTypeGUID)
+                        if (_headerMapper.Equals(SurrogateGuidKey, StringComparison.InvariantCultureIgnoreCase) && _type == EDataType.Guid)
                         {
                             _defaultValue.Guid =  GetSurrogateGuidKey(row, _columnName);
                         }
@@ -122,7 +122,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
                         }
 
                         var queryDefinition = CreateQueryDefinition(ent, xpath, attributeType, value, addSearchType);
-                        QueryResultsHandler resultsHandler = _queryFacade.ExecuteQuery(EQueryClass.Entity,
+                        QueryResultsHandler resultsHandler = _queryFacade.ExecuteQuery(EQueryClass.ENTITIES,
                                                                                        queryDefinition,
                                                                                        credential,
                                                                                        CultureInformation.InvariantCulture());
@@ -172,13 +172,13 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 
         private static void AddSearchType(QueryDefinition queryDefinition, EDataType attributeType, string xpath, string value)
         {
-            if (attributeType == EDataType.DBTypeVariable)
+            if (attributeType == EDataType.VarChar)
             {
                 // Variable text gets an approximate match, blobs a contains wildcard, and every
                 // other type an exact match.
                 queryDefinition.AddApproxSearchParameter(xpath, value, true);
             }
-            else if (attributeType == EDataType.DBTypeBlob)
+            else if (attributeType == EDataType.Image)
             {
                 queryDefinition.AddWildcardSearchParameter(xpath, $"%{value}%");
             }

@@ -69,7 +69,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 
         public List<TMetadataObject> GetByParentId<TMetadataObject>(Guid? parentId)
         {
-            return this.metadataManager.GetByParentId<TMetadataObject>(parentId, LoadType.Extended);
+            return this.metadataManager.GetByParentId<TMetadataObject>(parentId, LoadType.FullLoad);
         }
 
         public void SaveSequence(Sequence sequence)
@@ -103,7 +103,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
             {
                 // GetByName returning null would throw here; the result is cached even when its Id
                 // is null.
-                userPropertyUserId = this.metadataManager.GetByName<UserProperty>("UserId", new Guid?(), LoadType.Extended).Id;
+                userPropertyUserId = this.metadataManager.GetByName<UserProperty>("UserId", new Guid?(), LoadType.FullLoad).Id;
                 this.cacheManager.Add<Guid?>("ADHOCPROC", "UserId", userPropertyUserId);
                 return userPropertyUserId;
             }
@@ -119,8 +119,8 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
             if (predefinedAssignationGuids == null)
             {
                 predefinedAssignationGuids = new Dictionary<PredefinedAssignationType?, Guid?>();
-                predefinedAssignationGuids.Add(new PredefinedAssignationType?(PredefinedAssignationType.Radicator), this.metadataManager.GetByName<Rule>("Radicator", new Guid?(), LoadType.Extended).Id);
-                predefinedAssignationGuids.Add(new PredefinedAssignationType?(PredefinedAssignationType.CurrentAssigneeBoss), this.metadataManager.GetByName<Rule>("CurrentAssigneeBoss", new Guid?(), LoadType.Extended).Id);
+                predefinedAssignationGuids.Add(new PredefinedAssignationType?(PredefinedAssignationType.Radicator), this.metadataManager.GetByName<Rule>("Radicator", new Guid?(), LoadType.FullLoad).Id);
+                predefinedAssignationGuids.Add(new PredefinedAssignationType?(PredefinedAssignationType.CurrentAssigneeBoss), this.metadataManager.GetByName<Rule>("CurrentAssigneeBoss", new Guid?(), LoadType.FullLoad).Id);
                 // NoAssignee maps to a null Guid, not to a rule.
                 predefinedAssignationGuids.Add(new PredefinedAssignationType?(PredefinedAssignationType.NoAssignee), new Guid?());
             }
@@ -145,7 +145,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
             // A null id gives a null form instead of a metadata lookup.
             if (!summaryFormId.HasValue)
                 return null;
-            return this.metadataManager.GetById<Form>(summaryFormId.Value, LoadType.Extended);
+            return this.metadataManager.GetById<Form>(summaryFormId.Value, LoadType.FullLoad);
         }
 
         public List<CWorkflowClassVO> ListPrirenorProcesses()

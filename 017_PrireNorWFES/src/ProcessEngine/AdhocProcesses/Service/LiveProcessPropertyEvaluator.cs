@@ -63,7 +63,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
         }
         public static bool IsBasicProperty(AdhocDataSchemaProperty property)
         {
-            return adhocPropertyBasicTypes.Contains(property.Type);
+            return adhocPropertyBasicTypes.Contains(property.Type.Value);
         }
         public bool IsPropertyWithParametricOrsystemDataSource(AdhocDataSchemaProperty property)
         {
@@ -71,12 +71,12 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
             // A missing related entity counts as Guid.Empty and so never qualifies.
             var relatedEntity = property.RelatedEntity ?? Guid.Empty;
 
-            if (adhocPropertyDataSourceTypes.Contains(property.Type) && relatedEntity != Guid.Empty)
+            if (adhocPropertyDataSourceTypes.Contains(property.Type.Value) && relatedEntity != Guid.Empty)
             {
                 try
                 {
                     var propEntityType = _entityManagerUtil.GetEntityType(relatedEntity);
-                    isParametricOrSystemDataSourceProp = propEntityType == EntityType.Parametric || propEntityType == EntityType.System;
+                    isParametricOrSystemDataSourceProp = propEntityType == EntityType.Parameter || propEntityType == EntityType.System;
                 }
                 catch (Exception)
                 {
@@ -95,7 +95,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
         }
         public bool IsImageOrFile(AdhocDataSchemaProperty property)
         {
-            return adhocPropertyImageOrFileTypes.Contains(property.Type);
+            return adhocPropertyImageOrFileTypes.Contains(property.Type.Value);
         }
     }
 }

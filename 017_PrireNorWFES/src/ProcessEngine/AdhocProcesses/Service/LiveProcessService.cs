@@ -14,13 +14,13 @@ using Prirenor.Trace.Audit.Logs.Model.Business;
 using Prirenor.Trace.Audit.Logs.Model.Enums;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Newtonsoft.Json;
 using LanguageExt;
 using Prirenor.Metadata.ProcessEngine.CaseNumbering;
 using Prirenor.Metadata.ProcessEngine.Assignations;
 using Newtonsoft.Json.Linq;
 using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
-using Prirenor.MD.BusinessEntities.Security;
 
 
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
@@ -362,7 +362,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
             // When there is no earlier list, or the new list has more entries, the change is
             // logged as Enabled; any equal or smaller count is logged as Removed. A null newAuth
             // gives a null count, the comparison is false, and the event is Removed.
-            var eventType = auth?.Values == null || auth.Values.Count < newAuth?.Values.Count ? EventSubType.PermissionChanges.Enabled : EventSubType.PermissionChanges.Removed;
+            var eventType = auth?.Values == null || auth.Values.Count < newAuth?.Values.Count ? EventSubType.PermissionChanges.LPAddUser : EventSubType.PermissionChanges.LPRemoveUser;
             // The audit entry is written before the save, so it is recorded even if the change set
             // later fails.
             AddToAuditLog(credential, eventType, processId, auth.Values, newAuth?.Values);

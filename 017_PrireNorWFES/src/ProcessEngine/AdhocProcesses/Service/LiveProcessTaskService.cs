@@ -12,6 +12,7 @@ using System.Linq;
 using Prirenor.Metadata.ProcessEngine.Assignations;
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 {
+    using Assignations = Prirenor.Metadata.ProcessEngine.Assignations.Assignations;
     /// <summary>
     /// Transient scope, so each resolution gets its own instance; the only shared state is the
     /// static alarm-type list.

@@ -24,7 +24,6 @@ using Newtonsoft.Json;
 using Vision.Util;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
-using Prirenor.MD.BusinessEntities.Security;
 
 namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 {
@@ -315,14 +314,14 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
             // after it is made.
             userManagerDA.RemoveUserGroup(userId, groupId);
             liveProcessEngineClient.PurgeCategories();
-            AddToAuditLog(credential, EventSubType.PermissionChanges.LiveProcessRemovedUserFromGroup, groupId, userId);
+            AddToAuditLog(credential, EventSubType.PermissionChanges.LPRemoveGroupUser, groupId, userId);
         }
 
         public void AddUserToGroup(Guid groupId, int userId, ICredential credential)
         {
             userManagerDA.AddUserGroup(userId, groupId);
             liveProcessEngineClient.PurgeCategories();
-            AddToAuditLog(credential, EventSubType.PermissionChanges.LiveProcessAddedUserFromGroup, groupId, userId);
+            AddToAuditLog(credential, EventSubType.PermissionChanges.LPAddGroupUser, groupId, userId);
         }
 
         /// <summary>

@@ -99,14 +99,14 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
                 {
                     // Only user-facing activity types are returned; system and gateway tasks are
                     // left out.
-                    if ((workItem.Task.TaskType == PrireNor.Defs.ETaskType.TYPE_ACTIVITY_USER)
-                        || (workItem.Task.TaskType == PrireNor.Defs.ETaskType.TYPE_ACTIVITY_MOBILE_USER)
-                        || (workItem.Task.TaskType == PrireNor.Defs.ETaskType.TYPE_ACTIVITY_PRIVATE)
-                        || (workItem.Task.TaskType == PrireNor.Defs.ETaskType.TYPE_ACTIVITY_WEBFORM)
-                        || (workItem.Task.TaskType == PrireNor.Defs.ETaskType.TYPE_ACTIVITY_MOBILE_WEBFORM)
-                        || (workItem.Task.TaskType == PrireNor.Defs.ETaskType.TYPE_ACTIVITY_INDEXED_FORM))
+                    if ((workItem.Task.TaskType == PrireNor.Defs.ETaskType.UserInteraction)
+                        || (workItem.Task.TaskType == PrireNor.Defs.ETaskType.UserInteraction)
+                        || (workItem.Task.TaskType == PrireNor.Defs.ETaskType.UserInteraction)
+                        || (workItem.Task.TaskType == PrireNor.Defs.ETaskType.UserInteraction)
+                        || (workItem.Task.TaskType == PrireNor.Defs.ETaskType.UserInteraction)
+                        || (workItem.Task.TaskType == PrireNor.Defs.ETaskType.UserInteraction))
                     {
-                        if (workItem.WorkItemState != PrireNor.Defs.EWorkItemState.CLOSED)
+                        if (workItem.WorkItemState != PrireNor.Defs.EWorkItemState.Completed)
                         {
                             // The localized display name falls back to the task's own DisplayName
                             // when the catalog has no entry for it.

@@ -44,7 +44,7 @@ namespace Prirenor.WFES.ProcessEngine.Sequence.Data
                     string sqlCheck = "SELECT  COUNT(1) FROM BIZSEQUENCEVALUE WHERE guidSequence = @guidSequence";
                     // Parameters are added before every statement, so each query is read as taking
                     // a fresh set of parameters.
-                    _provider.AddParameter("@guidSequence", DataType.etGuid, 0, guidSequence);
+                    _provider.AddParameter("@guidSequence", DataType.Guid, 0, guidSequence);
                     // The count decides between insert and update. The lock serializes only
                     // threads in this process; other processes can still race between this check
                     // and the write.
@@ -56,7 +56,7 @@ namespace Prirenor.WFES.ProcessEngine.Sequence.Data
                         // A new row starts at the seed, so the first value handed out is the seed
                         // itself, not seed plus increment.
                         sqlCheck = "INSERT INTO BIZSEQUENCEVALUE (guidSequence,sequenceCurrentValue) VALUES (@guidSequence,@sequenceCurrentValue)";
-                        _provider.AddParameter("@guidSequence", DataType.etGuid, 0, guidSequence);
+                        _provider.AddParameter("@guidSequence", DataType.Guid, 0, guidSequence);
                         _provider.AddParameter("@sequenceCurrentValue", sequenceSeed);
                         _provider.RunQuery(sqlCheck);
                     }
@@ -65,14 +65,14 @@ namespace Prirenor.WFES.ProcessEngine.Sequence.Data
                         // The increment is applied in SQL to the stored value, so the new value
                         // depends on the row and not on a value read earlier.
                         sqlCheck = "UPDATE BIZSEQUENCEVALUE SET sequenceCurrentValue = sequenceCurrentValue + @sequenceIncrement WHERE guidSequence = @guidSequence";
-                        _provider.AddParameter("@guidSequence", DataType.etGuid, 0, guidSequence);
-                        _provider.AddParameter("@sequenceIncrement", DataType.etInt, 0, sequenceIncrement);
+                        _provider.AddParameter("@guidSequence", DataType.Guid, 0, guidSequence);
+                        _provider.AddParameter("@sequenceIncrement", DataType.Int, 0, sequenceIncrement);
                         _provider.RunQuery(sqlCheck);
                     }
 
                     // Get the new sequence value
                     sqlCheck = "SELECT  sequenceCurrentValue FROM BIZSEQUENCEVALUE WHERE guidSequence = @guidSequence";
-                    _provider.AddParameter("@guidSequence", DataType.etGuid, 0, guidSequence);
+                    _provider.AddParameter("@guidSequence", DataType.Guid, 0, guidSequence);
                     // Read back inside the same lock and transaction, so this thread gets the
                     // value it just wrote.
                     sequenceValue = Convert.ToInt32(_provider.RunQueryScalar(sqlCheck));
@@ -114,7 +114,7 @@ namespace Prirenor.WFES.ProcessEngine.Sequence.Data
                     string sqlCheck = "delete BIZSEQUENCEVALUE where guidSequence = @guidSequence";
                     // Deleting the row makes the next LoadNextSequenceValue insert it again at the
                     // seed. Deleting a sequence with no row has no effect.
-                    _provider.AddParameter("@guidSequence", DataType.etGuid, 0, guidSequence);
+                    _provider.AddParameter("@guidSequence", DataType.Guid, 0, guidSequence);
                     _provider.RunQuery(sqlCheck);
                 }
             }

@@ -15,6 +15,8 @@ namespace PrireNor.WFES.Util.MapInfoService.Model
         ArrayReplaceWithChildren = 4,
         Value = 5,
         ValueBinaryData = 6,
-        ValueBinaryFileName = 7
+        ValueBinaryFileName = 7,
+        // An array written over the records that already exist (StoreInfoProviderService groups it with the other arrays); NUMBER NOT FROM THE TREE.
+        ArrayExistingRecords = 8
     }
 }

@@ -10,7 +10,9 @@ namespace Prirenor.BusinessEntities.Entities
            Single_Single       = 3,
            // Used by the entity manager; the numbers are not from the tree (chosen clear of the others).
            None = 4,
-           Internal = 5
+           Internal = 5,
+           // The reverse of Single_Multiple, as the query engine (096) joins it; number not from the tree.
+           ManyToOne = 6
     }
 
 }

@@ -215,6 +215,28 @@ namespace Prirenor.BusinessEntities.Processes
         ExternalWebService = 54,
         Task = 55,
         ExternalStartEvent = 56,
-        EventOnlyReceive = 57
+        EventOnlyReceive = 57,
+
+        // Task kinds the analysis client facade (087) keys its dictionaries on; numbers not from the tree
+        // (they follow the other TaskType enum's 63). TaskTypeMapper's events, activities, gateways and artifacts:
+        ThrowMessage = 64, ErrorEvent = 65, Fail = 66, Finalization = 67, InterruptingEscalationCatch = 68, InterruptingMailReceiveEvent = 69,
+        InterruptingMessageReceiveEvent = 70, InterruptingTimerEvent = 71, NoneInterruptingEscalationCatch = 72,
+        NoneInterruptingEvent = 73, NoneInterruptingMailReceiveEvent = 74, NoneInterruptingMessageReceiveEvent = 75,
+        NoneInterruptingTimerEvent = 76, Message = 77, Timer = 78, Failure = 79, Pending = 80, PendingManual = 81,
+        PendingPhysicalMail = 82, PendingUser = 83, Code = 84, Email = 85, UserTask = 86, Manual = 87, PendingCode = 88,
+        ComplexBranch = 89, ComplexMerge = 90, EvaluateRule = 91, ExclusiveDataBasedGateway = 92, ExclusiveEventBasedGateway = 93,
+        InclusiveBranch = 94, InclusiveMerge = 95, ParallelBranch = 96, ParallelMerge = 97, Switch = 98, Text = 99,
+        TextObject = 100, Flowchart = 101, ProcessCompleter = 102, FrozenActivity = 103,
+        // The BPMN kinds 087's process viewer draws (its event, gateway, activity and artifact solver factories):
+        None = 104, NoneIntermedialEvent = 105, NoneEndEvent = 106, TimerIntermediateEvent = 107, MessageEvent = 108,
+        MessageIntermedialEvent = 109, SignalEvent = 110, SignalIntermediateEvent = 111, LinkIntermediateEvent = 112,
+        TerminateEndEvent = 113, CancelEndEvent = 114, CompensationIntermediateThrowCatchEvent = 115, CompensationIntermediateCatchEvent = 116,
+        ConditionalIntermediateEvent = 117, ExclusiveGateway = 118, ExclusiveDecisionGateway = 119, EventBasedStartGateway = 120,
+        EventBasedGateway = 121, InclusiveGateway = 122, ComplexDecisionGateway = 123, ParallelGateway = 124, ParallelStartGateway = 125,
+        EndScopeGateway = 126, Empty = 127, NoneTask = 128, ServiceTask = 129, Singletontask = 130, Parallelsingletontask = 131,
+        ReusableSubprocess = 132, Embebedsubprocess = 133, MultiinstanceSubprocess = 134, PrirenorGroup = 135,
+        Collapsed = 136,
+        // Kinds 087's task reports give a type model:
+        Activity = 137, ReusableProcess = 138
     }
 }

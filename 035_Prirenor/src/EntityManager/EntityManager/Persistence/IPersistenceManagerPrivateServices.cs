@@ -1,15 +1,15 @@
 using System.Collections;
+using PrireNor.EntityManager.Persistence;
 using PrireNor.PAL;
 
 namespace PrireNor.EntityManager.EntityManager.Persistence
 {
     /// <summary>
-    /// What the default persistence manager offers besides PersistenceManager (callers cast to
-    /// PersistenceManager for the rest): lookups by class and id, and reads that include disabled
-    /// instances (PersistenceManagerEM implements it). Written from its callers: the type was not
-    /// in the tree.
+    /// The default persistence manager: PersistenceManager plus lookups by class and id, and reads
+    /// that include disabled instances (PersistenceManagerEM implements it, and the module binds it
+    /// as its one interface). Written from its callers: the type was not in the tree.
     /// </summary>
-    public interface IPersistenceManagerPrivateServices
+    public interface IPersistenceManagerPrivateServices : PersistenceManager
     {
         IBaseEntity find(string className, long id);
 

@@ -2,6 +2,7 @@ using System;
 using Prirenor.MD.Services;
 using Prirenor.BusinessEntities.Entities;
 using Prirenor.DA.Defs;
+using PrireNor.Defs.EntityManager.MD;
 
 namespace PrireNor.EntityManager.MD.AttributeType
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PrireNor.EntityManager.MD;
+using PrireNor.Defs.EntityManager.MD;
 using PrireNor.PAL;
 
 namespace PrireNor.EntityManager.Replication.ReplicationCommands

@@ -19,6 +19,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Prirenor.Metadata.Scheduler.DataTrigger;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using ISchedulerExecution = Prirenor.Scheduler.Framework.Hangfire.IWrapperSchedulerExecution;
 
 namespace Prirenor.EntityManager.Services.Triggers
 {

@@ -1,6 +1,7 @@
 using System;
 using Prirenor.Metadata.Scheduler.DataTrigger;
 using Prirenor.UtilCommon.Scheduler.VO;
+using Trigger = Prirenor.Interfaces.Scheduler.Triggers.Trigger;
 
 #pragma warning disable SA1402 // File may only contain a single class
 #pragma warning disable SA1600 // Elements must be documented

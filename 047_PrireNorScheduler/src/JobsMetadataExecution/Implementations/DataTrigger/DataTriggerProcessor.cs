@@ -13,7 +13,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
     using Prirenor.Metadata.Scheduler;
     using Prirenor.UtilCommon;
     using DataTrigger = Prirenor.Metadata.Scheduler.DataTrigger.DataTrigger;
-    using Trigger = Prirenor.UtilCommon.Scheduler.VO.Trigger;
+    using Trigger = Prirenor.Interfaces.Scheduler.Triggers.Trigger;
     using PrireNor.Scheduler.JobsMetadataExecution.BusinessObjects;
 
     /// <summary>

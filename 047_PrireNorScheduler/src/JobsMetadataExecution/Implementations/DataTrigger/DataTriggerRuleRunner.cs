@@ -52,7 +52,10 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
             }
             catch (Exception)
             {
+                // The rule's changes are undone and the failure goes on to the trigger processor,
+                // which logs it and retries the trigger.
                 adminScope.RollBack();
+                throw;
             }
             finally
             {

@@ -98,7 +98,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
             if (!dataTriggers.Any()) return;
             
             // One processor instance is fetched per run and shared by every task started below.
-            var triggerProcessor = _triggerProcessorFactory.GetInstance(TriggerType.Data);
+            var triggerProcessor = _triggerProcessorFactory.GetInstance(TriggerType.DataTrigger);
 
             foreach (var dataTrigger in dataTriggers)
             {

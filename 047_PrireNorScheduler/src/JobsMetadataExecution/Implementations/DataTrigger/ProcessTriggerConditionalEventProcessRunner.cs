@@ -47,7 +47,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
         private readonly Dictionary<int, EWorkItemState> workItemsStates = new Dictionary<int, EWorkItemState>
                                                                     {
                                                                         {1, EWorkItemState.Completed },
-                                                                        {2, EWorkItemState.Open }
+                                                                        {2, EWorkItemState.Active }
                                                                     };
 
         public void RunAction(ProcessTriggerRegisterEnt processTrigger)

@@ -43,8 +43,8 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
         private readonly Dictionary<int, EWorkItemState> workItemsStates = new Dictionary<int, EWorkItemState>
                                                                     {
                                                                         {1, EWorkItemState.Completed },
-                                                                        {2, EWorkItemState.Open },
-                                                                        {3, EWorkItemState.Blocked }
+                                                                        {2, EWorkItemState.Active },
+                                                                        {3, EWorkItemState.Suspended }
                                                                     };
 
         public void RunAction(ProcessTriggerRegisterEnt processTrigger)
@@ -88,13 +88,13 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
 
             // Nothing is written when the work item already has the target state, e.g. true with
             // Open or false with Blocked.
-            if (isEnabled && workItemState.Equals(EWorkItemState.Open) ||
-                !isEnabled && workItemState.Equals(EWorkItemState.Blocked))
+            if (isEnabled && workItemState.Equals(EWorkItemState.Active) ||
+                !isEnabled && workItemState.Equals(EWorkItemState.Suspended))
             {
                 return;
             }
 
-            var targetState = isEnabled ? EWorkItemState.Open : EWorkItemState.Blocked;
+            var targetState = isEnabled ? EWorkItemState.Active : EWorkItemState.Suspended;
 
             // Only the task state changes; the register itself is not updated by this runner.
             _processEngineManager.UpdateConditionalTask(GetCredentials(),

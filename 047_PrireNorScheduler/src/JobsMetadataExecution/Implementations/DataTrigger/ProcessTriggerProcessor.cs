@@ -11,7 +11,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
     using PrireNor.Scheduler.JobsMetadataExecution.DataTrigger;
     using PrireNor.Scheduler.JobsMetadataExecution.ProcessTrigger;
     using Prirenor.UtilCommon.Scheduler.VO;
-    using Trigger = Prirenor.UtilCommon.Scheduler.VO.Trigger;
+    using Trigger = Prirenor.Interfaces.Scheduler.Triggers.Trigger;
 
     /// <summary>
     /// This class will be removed soon

@@ -91,7 +91,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.ProcessTrigge
                     // Each trigger is handed to a processor obtained from the factory for the
                     // Process trigger type. If one throws, the rest of the batch is not processed,
                     // although the whole batch is already marked running.
-                    _triggerProcessorFactory.GetInstance(Prirenor.Interfaces.Jobs.TriggerType.Process).ProcessTrigger(dataTrigger);
+                    _triggerProcessorFactory.GetInstance(Prirenor.Interfaces.Jobs.TriggerType.ProcessTrigger).ProcessTrigger(dataTrigger);
                 }
             }
         }

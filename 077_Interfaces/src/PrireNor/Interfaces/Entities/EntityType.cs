@@ -68,6 +68,17 @@ namespace Prirenor.Interfaces.Entities
         LETTER = 127,
         NORMAL = 128,
         Composite = 129,
-        PrireNorTable = 130
+        PrireNorTable = 130,
+        // Entity kinds the query engine (096) tests; numbers not from the tree
+        Horizontal = 131,
+        Shadow = 132,
+        Record = 133,
+        PropertyValues = 134,
+        Task = 135,
+        Action = 136,
+        // Entity kinds 017 tests (an entity with no table, the process entity, runtime relations); numbers not from the tree
+        NotTableEntity = 137,
+        Process = 138,
+        RutimeRelations = 139
     }
 }

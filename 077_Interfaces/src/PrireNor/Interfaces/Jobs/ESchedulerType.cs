@@ -10,6 +10,9 @@ namespace Prirenor.Interfaces.Jobs
         /// </summary>
         OldVersion = 1,
 
-        Hangfire = 2
+        Hangfire = 2,
+
+        // Both: the job is kept in the old scheduler and handed to Hangfire too (017's timer events); NUMBER NOT FROM THE TREE.
+        Dual = 3
     }
 }

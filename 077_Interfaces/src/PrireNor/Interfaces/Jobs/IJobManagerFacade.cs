@@ -14,13 +14,13 @@ namespace Prirenor.Interfaces.Jobs
         /// Disables a Job Type (ej: DataTrigger).
         /// </summary>
         /// <param name="jobType"> Field to tell what type of job the user wants to enable / disable </param>
-        void DisableJobType(JobType jobType);
+        void DisableJobType(Prirenor.UtilCommon.Scheduler.Enum.JobType jobType);
 
         /// <summary>
         /// Enables a Job Type (ej: DataTrigger).
         /// </summary>
         /// <param name="jobType"> Field to tell what type of job the user wants to enable / disable </param>
-        void EnableJobType(JobType jobType);
+        void EnableJobType(Prirenor.UtilCommon.Scheduler.Enum.JobType jobType);
 
         /// <summary>
         /// Get the jobs of a Job Type with the minimun necesary for the grilla in Manage Jobs.
@@ -28,7 +28,7 @@ namespace Prirenor.Interfaces.Jobs
         /// <param name="jobType"> Field to tell what type of job the user wants to enable / disable </param>
         /// <param name="bExecuted">Whether we want executed or not executed</param>
         /// <returns>The jobs with the minimun necesary for the grilla in Manage Jobs.</returns>
-        DataTable GetJobs(JobType jobType, bool bExecuted);
+        DataTable GetJobs(Prirenor.UtilCommon.Scheduler.Enum.JobType jobType, bool bExecuted);
 
         /// <summary>
         /// Get the jobs of a RPA Job Type with the minimun necesary for the grilla in Manage Jobs.
@@ -37,7 +37,7 @@ namespace Prirenor.Interfaces.Jobs
         /// <param name="bExecuted">Whether we want executed or not executed</param>
         /// <param name="enabled">IF we want enabled jobs or not</param>
         /// <returns>The jobs with the minimun necesary for the grilla in Manage Jobs.</returns>
-        DataTable GetRpaJobs(JobType jobType, bool bExecuted, bool enabled);
+        DataTable GetRpaJobs(Prirenor.UtilCommon.Scheduler.Enum.JobType jobType, bool bExecuted, bool enabled);
 
         /// <summary>
         /// Get the jobs of a RPA Job Type and for a specific Prirenor Task with the minimun necesary for the grilla in Manage Jobs.
@@ -56,7 +56,7 @@ namespace Prirenor.Interfaces.Jobs
         /// </summary>
         /// <param name="jobId"> Job Id </param>
         /// <returns> An Ijob with the job info </returns>
-        IJob GetJob(int jobId);
+        Prirenor.UtilCommon.Scheduler.Interfaces.IJob GetJob(int jobId);
 
         /// <summary>
         /// Updates a job.
@@ -69,21 +69,21 @@ namespace Prirenor.Interfaces.Jobs
         /// </summary>
         /// <param name="job">The job.</param>
         /// <returns>Execution log in a DataTable format.</returns>
-        DataTable GetExecutionLog(IJob job);
+        DataTable GetExecutionLog(Prirenor.UtilCommon.Scheduler.Interfaces.IJob job);
 
         /// <summary>
         /// Get the Scheduler of a job
         /// </summary>
         /// <param name="jobId"></param>
         /// <returns></returns>
-        Dictionary<string, IJobSchedule> GetJobSchedules(int jobId);
+        Dictionary<string, Prirenor.UtilCommon.Scheduler.Interfaces.IJobSchedule> GetJobSchedules(int jobId);
 
         /// <summary>
         /// Get the Step of a job.
         /// </summary>
         /// <param name="jobId"></param>
         /// <returns></returns>
-        Dictionary<string, IJobStep> GetJobSteps(int jobId);
+        Dictionary<string, Prirenor.UtilCommon.Scheduler.Interfaces.IJobStep> GetJobSteps(int jobId);
 
         /// <summary>
         /// Enables the Asynchronous RPA Jobs by Task.

@@ -28,7 +28,7 @@ namespace Prirenor.Interfaces.Jobs {
 		/// needs the concrete type to be resolved.
 		/// </summary>
 		[JsonProperty("schedules")]
-		public Dictionary<string, IJobSchedule> Schedules;
+		public Dictionary<string, Prirenor.UtilCommon.Scheduler.Interfaces.IJobSchedule> Schedules;
 
 		#endregion
 	}

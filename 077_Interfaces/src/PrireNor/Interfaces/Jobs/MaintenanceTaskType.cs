@@ -78,6 +78,8 @@ namespace Prirenor.Interfaces.Jobs
         /// <summary>
         /// Clean operational tables (jobs, background tasks)
         /// </summary>
-        CleanOperationalTables
+        CleanOperationalTables,
+        // The clean-cases task the scheduler part's (047) migrator factory binds; NUMBER NOT FROM THE TREE (as 036's copy).
+        CleanCasesData = 19
     }
 }

@@ -3,9 +3,9 @@ using System.Data;
 using System.Linq;
 using System.Globalization;
 using System.Collections.Generic;
-using Prirenor.Defs;
+using PrireNor.Defs;
 using Prirenor.DA.Defs;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
@@ -61,15 +61,15 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
             var result = new ProcessesRankingModel();
 
             // Create parameters
-            using (var provider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Transient, Prirenor.DA.CConfiguration.DefaultConfiguration))
+            using (var provider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Default, Prirenor.DA.CConfiguration.DefaultConfiguration))
             {
                 foreach (var embeddedProcess in embeddedParentProcessInfo)
                 {
                     var embeddedParentProcessRankingModel = new ProcessRankingModel();
 
                     provider.AddParameter("@idTask", EDataType.Int, 4, embeddedProcess.TaskId);
-                    provider.AddParameter("@dateFrom", EDataType.Date, 8, from);
-                    provider.AddParameter("@dateTo", EDataType.Date, 8, to);
+                    provider.AddParameter("@dateFrom", EDataType.DateTime, 8, from);
+                    provider.AddParameter("@dateTo", EDataType.DateTime, 8, to);
 
                     var data = provider.RunQuery(query, "DATA").Tables["DATA"];
 
@@ -126,11 +126,11 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
             sentence.Params.Add(new QueryParam("@idTask", EDataType.Int, 4, idTask));
 
             var from = Convert.ToDateTime(myParameters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, from));
+            sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, from));
 
             // One day is added so that the last selected day is included in full.
             var to = Convert.ToDateTime(myParameters.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            sentence.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, to));
+            sentence.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, to));
 
             var table = GetData(sentence, "CASETABLE");
             table.Locale = CultureInfo.InvariantCulture;
@@ -140,7 +140,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
             // The table is copied so that the returned DataSet owns its own instance before the
             // column configuration changes it.
             result.Tables.Add(table.Copy());
-            _customizedColumnService.ConfigureResultList(result, true, myParameters.ReportFilters.DetailList.Embedded.ParentProcess.Id, Prirenor.Defs.EInstanceType.Spawnable,
+            _customizedColumnService.ConfigureResultList(result, true, myParameters.ReportFilters.DetailList.Embedded.ParentProcess.Id, PrireNor.Defs.EInstanceType.Case,
                 myParameters.ReportFilters.DetailList.ReportName, credential);
 
             return result;

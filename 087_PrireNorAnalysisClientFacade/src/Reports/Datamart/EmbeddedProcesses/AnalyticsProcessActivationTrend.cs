@@ -6,7 +6,7 @@ using PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using PrireNor.Defs;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 {
@@ -100,10 +100,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 			// any time on the last selected day.
 			var dateToNextDay = dateTo.AddDays(1);
 			var activationModel = new ActivationTrendModel();
-			using (var hlp = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Analytics, CConfiguration.DefaultConfiguration))
+			using (var hlp = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Analysis, CConfiguration.DefaultConfiguration))
 			{
-				hlp.AddParameter("@dateFrom", EDataType.Date, 8, dateFrom);
-				hlp.AddParameter("@dateTo", EDataType.Date, 8, dateToNextDay);
+				hlp.AddParameter("@dateFrom", EDataType.DateTime, 8, dateFrom);
+				hlp.AddParameter("@dateTo", EDataType.DateTime, 8, dateToNextDay);
 				hlp.AddParameter("@taskId", EDataType.Int, 4, processItem.TaskId);
 
 				var dsResult = hlp.RunQuery(namedQuery, "DATA");

@@ -6,7 +6,7 @@ using PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using PrireNor.Defs;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 {
@@ -103,10 +103,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 			var dateTo = Convert.ToDateTime(param.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
 			var processItem = _caseIdentifierService.GetEmbeddedProcess(credential, param.ReportFilters.Process);
 			var activitySummaryModel = new ActivitySummaryModel();
-			using (var hlp = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Analytics, CConfiguration.DefaultConfiguration))
+			using (var hlp = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Analysis, CConfiguration.DefaultConfiguration))
 			{
-				hlp.AddParameter("@dateFrom", EDataType.Date, 8, dateFrom);
-				hlp.AddParameter("@dateTo", EDataType.Date, 8, dateTo);
+				hlp.AddParameter("@dateFrom", EDataType.DateTime, 8, dateFrom);
+				hlp.AddParameter("@dateTo", EDataType.DateTime, 8, dateTo);
 				hlp.AddParameter("@taskId", EDataType.Int, 4, processItem.TaskId);
 
 				var dsResult = hlp.RunQuery(namedQuery, "DATA");
@@ -166,9 +166,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 			var query = new QuerySentence(baseQuery);
 			query.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, param.ReportFilters.DetailList.Embedded.Task.Id));
 			var dateFrom = Convert.ToDateTime(param.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            query.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            query.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
 			var dateTo = Convert.ToDateTime(param.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            query.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            query.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 
 			var dataTable = GetData(query, "CASETABLE");
 			var result = new DataSet();
@@ -181,7 +181,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
                 result,
 				true,
 				param.ReportFilters.DetailList.Embedded.ParentProcess.Id,
-				EInstanceType.Work,
+				EInstanceType.Workitem,
 				param.ReportFilters.DetailList.ReportName,
 				credential);
 

@@ -6,7 +6,7 @@ using PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using PrireNor.Defs;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
 
@@ -137,10 +137,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 			_durationColumnName = helper.GetAverageDurationText(GetDurationColumn());
 			namedQuery = string.Format(CultureInfo.InvariantCulture, namedQuery, _durationColumnName);
 			var model = new CycleTimeModel();
-			using (var hlp = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Analytics, CConfiguration.DefaultConfiguration))
+			using (var hlp = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Analysis, CConfiguration.DefaultConfiguration))
 			{
-				hlp.AddParameter("@dateFrom", EDataType.Date, 8, dateFrom);
-				hlp.AddParameter("@dateTo", EDataType.Date, 8, dateTo);
+				hlp.AddParameter("@dateFrom", EDataType.DateTime, 8, dateFrom);
+				hlp.AddParameter("@dateTo", EDataType.DateTime, 8, dateTo);
 				hlp.AddParameter("@taskId", EDataType.Int, 4, processItem.TaskId);
 
 				var dsResult = hlp.RunQuery(namedQuery, "DATA");
@@ -227,9 +227,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 			var query = new QuerySentence(baseQuery);
 			query.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, param.ReportFilters.DetailList.Embedded.Task.Id));
 			var dateFrom = Convert.ToDateTime(param.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
-            query.Params.Add(new QueryParam("@dateFrom", EDataType.Date, 8, dateFrom));
+            query.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
 			var dateTo = Convert.ToDateTime(param.ReportFilters.Time.DateTo, CultureInfo.InvariantCulture).AddDays(1);
-            query.Params.Add(new QueryParam("@dateTo", EDataType.Date, 8, dateTo));
+            query.Params.Add(new QueryParam("@dateTo", EDataType.DateTime, 8, dateTo));
 			var dataTable = GetData(query, "CASETABLE");
 			var dataSet = new DataSet();
             dataSet.Locale = CultureInfo.InvariantCulture;
@@ -239,7 +239,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
                 dataSet,
 				true,
 				param.ReportFilters.DetailList.Embedded.ParentProcess.Id,
-				EInstanceType.Work,
+				EInstanceType.Workitem,
 				param.ReportFilters.DetailList.ReportName,
 				credential);
 

@@ -5,7 +5,7 @@ using System.Linq;
 using PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using PrireNor.Defs;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
@@ -71,14 +71,14 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
             _expectedDurationDays = estimateDurationInHours * WorkingTimeSchemaHelper.GetFactorConversionforDays();
 
             var model = new DurationHistogramModel();
-            using (var dataProvider = Prirenor.ODS.OdsDataProviderUtils.GetOdsDataProvider(EOdsType.SQL, CConfiguration.DefaultConfiguration))
+            using (var dataProvider = PrireNor.WFES.Query.DA.Ods.OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Default, CConfiguration.DefaultConfiguration))
             {
-                dataProvider.AddParameter("@dateFrom", EDataType.ftDateTime, 8, date1); // From 12:00:00.000 AM
-                dataProvider.AddParameter("@dateTo", EDataType.ftDateTime, 8, date2);
+                dataProvider.AddParameter("@dateFrom", EDataType.DateTime, 8, date1); // From 12:00:00.000 AM
+                dataProvider.AddParameter("@dateTo", EDataType.DateTime, 8, date2);
                 // The task id is bound as one integer, so the IN list in the query matches a
                 // single task.
-                dataProvider.AddParameter("@taskId", EDataType.ftInteger, 4, process.TaskId);
-                dataProvider.AddParameter("@expectedDuration", EDataType.ftFloat, 8, WorkingTimeSchemaHelper.GetFactorConversionforDays());
+                dataProvider.AddParameter("@taskId", EDataType.Int, 4, process.TaskId);
+                dataProvider.AddParameter("@expectedDuration", EDataType.Float, 8, WorkingTimeSchemaHelper.GetFactorConversionforDays());
                 
                 DataTable resultQuery = dataProvider.RunQuery(query, "DATA").Tables["DATA"];
                 model.Rows = resultQuery.Rows.Cast<DataRow>()

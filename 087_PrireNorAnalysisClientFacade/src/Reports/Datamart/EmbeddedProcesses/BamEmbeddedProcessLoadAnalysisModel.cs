@@ -1,5 +1,4 @@
 using PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses;
-using PrireNor.Analysis.ClientFacade.Plugins.Models;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 {

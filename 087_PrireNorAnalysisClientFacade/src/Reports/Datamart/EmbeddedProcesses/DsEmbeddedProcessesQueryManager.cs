@@ -1,5 +1,4 @@
-using PrireNor.Analysis.ClientFacade.UI;
-using Prirenor.Defs;
+using PrireNor.Defs;
 using Newtonsoft.Json;
 using System.Data;
 

@@ -1,11 +1,12 @@
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
+using static Prirenor.Injection.Factories.Bind;
 using System.Collections.Generic;
 using PrireNor.Analysis.ClientFacade.Reports.Transactional;
 using PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses;
 using TaskStatusReport = PrireNor.Analysis.ClientFacade.Reports.Transactional.TaskStatusReport;
+using ProcessCasesGoingOverdue = PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses.ProcessCasesGoingOverdue;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 {

@@ -7,7 +7,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
     /// <summary>
     /// Domain logic factory to provide solve lists for embedded process features (dm)
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerSession)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class EmbedeedProcessesSolverFactory : FactoryBase<string, IEmbeddedProcessSolver>, IEmbeddedProcessesSolverFacade
     {
         /// <summary>

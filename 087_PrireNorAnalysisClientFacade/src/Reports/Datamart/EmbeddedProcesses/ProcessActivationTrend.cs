@@ -1,8 +1,7 @@
 using System;
 using System.Data;
-using Prirenor.Defs;
+using PrireNor.Defs;
 using Prirenor.DA.Defs;
-using PrireNor.Analysis.ClientFacade.UI;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 {

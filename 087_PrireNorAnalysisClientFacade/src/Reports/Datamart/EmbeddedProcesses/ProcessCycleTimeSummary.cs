@@ -1,6 +1,5 @@
 using System.Data;
-using PrireNor.Analysis.ClientFacade.UI;
-using Prirenor.Defs;
+using PrireNor.Defs;
 using Prirenor.DA.Defs;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses

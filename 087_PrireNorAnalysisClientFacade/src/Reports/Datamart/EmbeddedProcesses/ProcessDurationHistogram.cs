@@ -1,6 +1,6 @@
 using System;
 using System.Data;
-using Prirenor.Defs;
+using PrireNor.Defs;
 using Prirenor.DA.Defs;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PrireNor.Analysis.ClientFacade.Plugins.Models;
 using Newtonsoft.Json;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses

@@ -7,7 +7,6 @@ using Prirenor.Injection.Plugins;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
 {
-    using PrireNor.Analysis.ClientFacade.Reports.Transactional.Process;
 
     /// <summary>
     /// Retrieve AnalyticsProcessActivationRanking report information
@@ -144,7 +143,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
                     var rankModel = new ProcessRankingModel();
                     // Parameters are added fresh for each process and cleared at the end of the
                     // loop, so they are never stacked across runs.
-                    dbProvider.AddParameter("@idTask", EDataType.Integer, 4, process.TaskId);
+                    dbProvider.AddParameter("@idTask", EDataType.Int, 4, process.TaskId);
                     dbProvider.AddParameter("@dateFrom", EDataType.DateTime, 8, dateFrom);
                     dbProvider.AddParameter("@dateTo", EDataType.DateTime, 8, dateTo);
                     var result = dbProvider.RunQuery(queryString, "DATA");
@@ -207,7 +206,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
 
             // Task.Id is bound as an integer, so the detail filter must carry the embedded task
             // id.
-            queryString.Params.Add(new QueryParam("@idTask", EDataType.Integer, 4, filterParameter.ReportFilters.DetailList.Embedded.Task.Id));
+            queryString.Params.Add(new QueryParam("@idTask", EDataType.Int, 4, filterParameter.ReportFilters.DetailList.Embedded.Task.Id));
 
             var dateFrom = Convert.ToDateTime(filterParameter.ReportFilters.Time.DateFrom, System.Globalization.CultureInfo.InvariantCulture);
             queryString.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
@@ -229,7 +228,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             _customizedColumnService.ConfigureResultList(finalDs,
                 true,
                 filterParameter.ReportFilters.DetailList.Embedded.ParentProcess.Id,
-                PrireNor.Defs.EInstanceType.KNOWLEDGE,
+                PrireNor.Defs.EInstanceType.Case,
                 filterParameter.ReportFilters.DetailList.ReportName,
                 credential);
 

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Data;
-using PrireNor.Analysis.ClientFacade.Bam;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 
@@ -142,7 +141,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             {
                 dataProvider.AddParameter("@dateFrom", EDataType.DateTime, 8, definitiveDateFrom);
                 dataProvider.AddParameter("@dateTo", EDataType.DateTime, 8, newDateTo);
-                dataProvider.AddParameter("@taskId", EDataType.Integer, 4, embeddedProcess.TaskId);
+                dataProvider.AddParameter("@taskId", EDataType.Int, 4, embeddedProcess.TaskId);
 
                 var table = dataProvider.RunQuery(query, "DATA").Tables["DATA"];
 

@@ -2,11 +2,10 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Globalization;
-using PrireNor.Analysis.ClientFacade.Reports.EmbeddedProcesses;
 using PrireNor.Defs;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
 {
@@ -106,7 +105,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             {
                 provider.AddParameter("@dateFrom", EDataType.DateTime, 8, dateFrom);
                 provider.AddParameter("@dateTo", EDataType.DateTime, 8, dateTo);
-                provider.AddParameter("@taskId", EDataType.Integer, 4, embeddedProcess.TaskId);
+                provider.AddParameter("@taskId", EDataType.Int, 4, embeddedProcess.TaskId);
                 DataTable data = provider.RunQuery(query, "DATA").Tables["DATA"];
 
                 // The outer SUM always yields one row. A count can still come back as DBNull if
@@ -147,7 +146,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
                                                         .Replace("{COLUMN_TYPE_CONDITION}", columnCondition)
                                                         .Replace("{STATE_CONDITION}", dateCondition)
                                                 );
-            sentence.Params.Add(new QueryParam("@taskId", EDataType.Integer, 4, filters.ReportFilters.DetailList.Embedded.Task.Id));
+            sentence.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, filters.ReportFilters.DetailList.Embedded.Task.Id));
 
             DateTime dateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
             sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));

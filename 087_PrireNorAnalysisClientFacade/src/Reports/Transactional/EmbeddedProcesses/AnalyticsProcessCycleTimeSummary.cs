@@ -2,13 +2,12 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Globalization;
-using PrireNor.Analysis.ClientFacade.Reports.EmbeddedProcesses;
 using PrireNor.Defs;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
@@ -139,7 +138,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             {
                 provider.AddParameter("@dateFrom", EDataType.DateTime, 8, dateFrom);
                 provider.AddParameter("@dateTo", EDataType.DateTime, 8, dateTo);
-                provider.AddParameter("@taskId", EDataType.Integer, 4, embeddedProcess.TaskId);
+                provider.AddParameter("@taskId", EDataType.Int, 4, embeddedProcess.TaskId);
                 DataTable data = provider.RunQuery(query, "DATA").Tables["DATA"];
                 var totalCases = data.Rows.Count;
 
@@ -211,7 +210,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
                                                             _customizedColumnService.GetCaseListCustomizedColumnJoins(filters.ReportFilters.DetailList.Embedded.ParentProcess.Id, CasesType.Both, true, true))
                                                         .Replace("{COLUMN_TYPE_CONDITION}", columnCondition)
                                                 );
-            sentence.Params.Add(new QueryParam("@taskId", EDataType.Integer, 4, filters.ReportFilters.DetailList.Embedded.Task.Id));
+            sentence.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, filters.ReportFilters.DetailList.Embedded.Task.Id));
 
             DateTime dateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
             sentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));

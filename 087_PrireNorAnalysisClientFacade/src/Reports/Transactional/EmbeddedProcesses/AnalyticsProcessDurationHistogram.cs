@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Globalization;
-using PrireNor.Analysis.ClientFacade.Reports.EmbeddedProcesses;
 using PrireNor.Defs;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
@@ -55,7 +54,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             {
                 provider.AddParameter("@dateFrom", EDataType.DateTime, 8, dateFrom);
                 provider.AddParameter("@dateTo", EDataType.DateTime, 8, dateTo);
-                provider.AddParameter("@taskId", EDataType.Integer, 4, embeddedProcess.TaskId);
+                provider.AddParameter("@taskId", EDataType.Int, 4, embeddedProcess.TaskId);
                 provider.AddParameter("@expectedDuration", EDataType.Float, 8, WorkingTimeSchemaHelper.GetFactorConversionforDays(null));
                 DataTable data = provider.RunQuery(query, "DATA").Tables["DATA"];
 

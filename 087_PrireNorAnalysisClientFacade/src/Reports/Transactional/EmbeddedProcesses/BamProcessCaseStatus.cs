@@ -2,8 +2,7 @@ using System;
 using System.Data;
 using PrireNor.Defs;
 using Prirenor.Metadata;
-using Prirenor.ODS;
-using PrireNor.Analysis.ClientFacade.Bam;
+using PrireNor.WFES.Query.DA.Ods;
 using Prirenor.Injection.Factories;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
@@ -156,13 +155,13 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             query = query.Replace("{WFC_AUTHORIZATION_CLAUSE}", _metadataHelper.GetWorkflowsClause(credential));
             query = query.Replace("{WF_ORDER_CLAUSE}", helper.GetOrderByClause());
             var model = new BamEmbeddedProcessesModel();
-            using (var dataProvider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Operational, CConfiguration.DefaultConfiguration))
+            using (var dataProvider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Default, CConfiguration.DefaultConfiguration))
             {
                 // The name's case differs from @atRiskDate in the SQL, so the match depends on how
                 // the provider compares parameter names.
                 dataProvider.AddParameter("@AtRiskDate", EDataType.DateTime, 8, atRisk);
-                dataProvider.AddParameter("@taskId", EDataType.Integer, 4, embeddedProcess.TaskId);
-                dataProvider.AddParameter("@processId", EDataType.Integer, 4,filterParameter.ReportFilters.Process.Id);
+                dataProvider.AddParameter("@taskId", EDataType.Int, 4, embeddedProcess.TaskId);
+                dataProvider.AddParameter("@processId", EDataType.Int, 4,filterParameter.ReportFilters.Process.Id);
                 var processModel = new BamEmbeddedProcessLoadAnalysisModel();
                 var table = dataProvider.RunQuery(query, "DATA").Tables["DATA"];
 
@@ -204,7 +203,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
                 .Replace("{CUSTOMIZED_COLUMNS_JOIN}", _customizedColumnService.GetCaseListCustomizedColumnJoins(filterParameter.ReportFilters.DetailList.Embedded.ParentProcess.Id, CasesType.Both, true, false))
                 .Replace("{DATE_CONDITION}", detailList.Clause);
             var queryRunner = new QuerySentence(query);
-            queryRunner.Params.Add(new QueryParam("@taskId", EDataType.Integer, 4, filterParameter.ReportFilters.DetailList.Embedded.Task.Id));
+            queryRunner.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, filterParameter.ReportFilters.DetailList.Embedded.Task.Id));
             // The strategy's own parameters must accompany its clause, or its placeholders stay
             // unbound.
             queryRunner.Params.AddRange(detailList.Params);
@@ -212,7 +211,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             var dataSet = new DataSet();
             dataSet.Tables.Add(table.Copy());
 
-            _customizedColumnService.ConfigureResultList(dataSet, true, filterParameter.ReportFilters.DetailList.Embedded.ParentProcess.Id, Defs.EInstanceType.Process, filterParameter.ReportFilters.DetailList.ReportName, credential);
+            _customizedColumnService.ConfigureResultList(dataSet, true, filterParameter.ReportFilters.DetailList.Embedded.ParentProcess.Id, Defs.EInstanceType.Case, filterParameter.ReportFilters.DetailList.ReportName, credential);
             return dataSet;
         }
     }

@@ -1,10 +1,8 @@
 using System;
 using System.Data;
-using PrireNor.Analysis.ClientFacade.Bam;
-using PrireNor.Analysis.ClientFacade.Reports.Common.DetailLists.Factories;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using Prirenor.Injection;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
@@ -92,11 +90,11 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
                 }
             };
 
-            using(var dataProvider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Operational, CConfiguration.DefaultConfiguration))
+            using(var dataProvider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Default, CConfiguration.DefaultConfiguration))
             {
                 // The task id is passed as a parameter rather than spliced into the SQL, unlike
                 // the clauses above.
-                dataProvider.AddParameter("@taskId", EDataType.Integer, 4, embeddedProcess.TaskId);
+                dataProvider.AddParameter("@taskId", EDataType.Int, 4, embeddedProcess.TaskId);
                 var dataSet = dataProvider.RunQuery(query, "DATA");
                 var table = dataSet.Tables["DATA"];
                 
@@ -136,13 +134,13 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             var queryRunner = new QuerySentence(query);
             // The task id comes from the detail-list filter, not from the embedded-process lookup
             // used by the summary.
-            queryRunner.Params.Add(new QueryParam("@taskId", EDataType.Integer, 4, ((FilterParameter)parameters).ReportFilters.DetailList.Embedded.Task.Id));
+            queryRunner.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, ((FilterParameter)parameters).ReportFilters.DetailList.Embedded.Task.Id));
             var table = GetData(queryRunner, "CASETABLE");
             var dataSet = new DataSet();
             // The table is copied because a DataTable can belong to only one DataSet.
             dataSet.Tables.Add(table.Copy());
 
-            _customizedColumnService.ConfigureResultList(dataSet, true, filterParameter.ReportFilters.DetailList.Embedded.ParentProcess.Id, Defs.EInstanceType.Process, filterParameter.ReportFilters.DetailList.ReportName, credential);
+            _customizedColumnService.ConfigureResultList(dataSet, true, filterParameter.ReportFilters.DetailList.Embedded.ParentProcess.Id, Defs.EInstanceType.Case, filterParameter.ReportFilters.DetailList.ReportName, credential);
             return dataSet;
         }
     }

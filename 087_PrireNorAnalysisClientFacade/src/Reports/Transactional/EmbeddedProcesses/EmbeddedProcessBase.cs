@@ -3,7 +3,7 @@ using System.Data;
 using System.Linq;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
 {
@@ -58,7 +58,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             DataTable data;
             // Detail lists run on the default ODS provider, not on the ConfigurationService
             // provider that the summaries use.
-            using (var provider = Prirenor.ODS.OdsDataProviderUtils.GetOdsDataProvider(EOdsType.DefaultODS, CConfiguration.DefaultConfiguration))
+            using (var provider = PrireNor.WFES.Query.DA.Ods.OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Default, CConfiguration.DefaultConfiguration))
             {
                 foreach (QueryParam param in sentence.Params)
                 {

@@ -1,5 +1,4 @@
 using System.Data;
-using PrireNor.Analysis.ClientFacade.Reports.Transactional.Process;
 using Prirenor.Injection.Factories;
 using Prirenor.Injection.Plugins;
 

@@ -1,9 +1,7 @@
 namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
 {
     using PrireNor.Analysis.ClientFacade.Reports.Transactional;
-    using Prirenor.BusinessEntities.Localization;
     using PrireNor.Defs;
-    using PrireNor.Injection;
     using System.Data;
 
     /// <summary>
@@ -28,7 +26,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             this._caseIdentifierService = caseIdentifierService;
         }
 
-        protected override QuerySentence GetQuery(IQueryParams parameters, Factories.IDatabaseHelper helper, ICredential credential)
+        protected override QuerySentence GetQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
         {
             var filters = (FilterParameter)parameters;
             var embeddedCases = _caseIdentifierService.GetEmbeddedProcess(credential, filters.ReportFilters.Process);

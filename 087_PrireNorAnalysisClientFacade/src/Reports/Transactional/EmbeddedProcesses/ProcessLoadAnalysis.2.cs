@@ -2,7 +2,7 @@ using PrireNor.Defs;
 using Prirenor.DA.Defs;
 using System.Collections.Generic;
 using System.Data;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using Prirenor.DA;
 using PrireNor.WFES;
 using Prirenor.Injection.Factories;

@@ -3,8 +3,7 @@ using Prirenor.DA.Defs;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using PrireNor.EntityManager.Exceptions;
-using Prirenor.ODS;
+using PrireNor.WFES.Query.DA.Ods;
 using Prirenor.DA;
 using Prirenor.Injection.Factories;
 
@@ -145,7 +144,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
                     // When a workflow has no at-risk time (NULL or 0), the at-risk limit defaults
                     // to the start of tomorrow.
                     provider.AddParameter("@riskTime", EDataType.DateTime, 8, DateTime.Today.AddDays(1));
-                    provider.AddParameter("@idTask", EDataType.Integer, 4, embeddedProcess.TaskId);
+                    provider.AddParameter("@idTask", EDataType.Int, 4, embeddedProcess.TaskId);
                     // The same query text is reused for every embedded process; only the
                     // parameters change.
                     var resultTable = provider.RunQuery(query, "DATA").Tables["DATA"];
@@ -203,14 +202,14 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
                 .Replace("{DATE_CONDITION}", dateClause.Clause));
             // The embedded task ID narrows the cases to those reached through that task. The
             // parent process ID selects the customised columns.
-            sentence.Params.Add(new QueryParam("@idTask", EDataType.Integer, 4, filter.ReportFilters.DetailList.Embedded.Task.Id));
+            sentence.Params.Add(new QueryParam("@idTask", EDataType.Int, 4, filter.ReportFilters.DetailList.Embedded.Task.Id));
             sentence.Params.AddRange(dateClause.Params);
             var data = GetData(sentence, "CASETABLE");
             var dataSet = new DataSet();
             // The table is copied because a DataTable that already belongs to another DataSet
             // cannot be added to a second one.
             dataSet.Tables.Add(data.Copy());
-            _customizedColumnService.ConfigureResultList(dataSet, true, filter.ReportFilters.DetailList.Embedded.ParentProcess.Id, EInstanceType.Cases, filter.ReportFilters.DetailList.ReportName, credential);
+            _customizedColumnService.ConfigureResultList(dataSet, true, filter.ReportFilters.DetailList.Embedded.ParentProcess.Id, EInstanceType.Case, filter.ReportFilters.DetailList.ReportName, credential);
             return dataSet;
         }
     }

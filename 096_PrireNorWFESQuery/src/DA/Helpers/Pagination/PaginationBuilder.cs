@@ -26,9 +26,9 @@ namespace PrireNor.WFES.Query.DA.Helpers.Pagination
         /// provider takes the OFFSET/FETCH form. The SQL text is upper-cased before paging, so the
         /// later regexes can match "SELECT" and ") A".
         /// </summary>
-        public static PaginationResponse GetPaginationQuery(double page, int pageSize, IDataProvider dataProvider, StringBuilder sbSQL, ref int countRows, StringBuilder clausuleOrderBy, List<PrireNor.Web.Interfaces.QueryEngine.Model.SQLQueryParam> m_arrSQLParam)
+        public static PaginationResponse GetPaginationQuery(double page, int pageSize, IDataProvider dataProvider, StringBuilder sbSQL, ref int countRows, StringBuilder clausuleOrderBy, List<PrireNor.WFES.Query.SQLQueryParam> m_arrSQLParam)
         {
-            if (CConfiguration.DefaultConfiguration.ProviderType.Equals(EProviderType.ORACLE))
+            if (CConfiguration.DefaultConfiguration.ProviderType.Equals(EProviderType.Oracle))
             {
                 return BuildPaginationQuery(page, pageSize, ref countRows, false, 
                     (validPage, PageSize) => OraclePaginationBuilder.BuildOraclePaginationQuery(validPage, PageSize, sbSQL.ToString().ToUpper()),

@@ -5,6 +5,7 @@ using System.Linq;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using PrireNor.EntityManager.MD;
+using PrireNor.Defs.EntityManager.MD;
 using PrireNor.EntityManager.Replication.ReplicationCommands;
 using PrireNor.PAL.Util;
 using BAInstanceVirtualState = PrireNor.Defs.InstanceVirtualStatus;

@@ -6,6 +6,7 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using PrireNor.EntityManager.Cryptography;
 using PrireNor.EntityManager.MD;
+using PrireNor.Defs.EntityManager.MD;
 using PrireNor.EntityManager.Replication.ReplicationCommands;
 
 namespace PrireNor.EntityManager.Replication.DA.BulkInsert

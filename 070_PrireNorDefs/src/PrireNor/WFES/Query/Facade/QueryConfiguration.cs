@@ -36,6 +36,11 @@ namespace PrireNor.WFES.Query.Facade
 		/// </summary>
 		public bool OnlyFavorites;
 
+		/// <summary>
+		/// Indicates if the query comes from a query form
+		/// </summary>
+		public bool IsQueryForm;
+
         /// <summary>
         /// Avoids to create temporal case table. This is used only for GetCurrentStatus process
         /// </summary>

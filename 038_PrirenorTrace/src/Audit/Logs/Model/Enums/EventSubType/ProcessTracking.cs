@@ -16,6 +16,11 @@ namespace Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType
 		BestCandidate,
 		ProcessWithoutAssignations,
 		Activator,
-		ReleaseActivity
+		ReleaseActivity,
+		// 017's CLogger: a finished task and the applicants/redirectors/escalators of an assignation; appended (implicit numbers).
+		TaskFinished,
+		TaskAssignmentApplicants,
+		TaskAssignmentRedirectors,
+		TaskAssignmentEscalations
 	}
 }

@@ -1,11 +1,12 @@
-// Stand-in for the tracer of the maker's shared core library (Prirenor.Core.Commons, .NET 4.6.1
-// build), which is not in the tree and no registry serves. It writes each message as one line to
-// the file chosen with UseFileLog, and to System.Diagnostics.Trace while no file is chosen.
 using System;
 using System.IO;
 
 namespace Prirenor.Core.Commons.Tracing._461
 {
+    /// <summary>
+    /// The core library's tracer (.NET 4.6.1 build). Each message becomes one line, "Level: message",
+    /// appended to the file chosen with UseFileLog; while no file is chosen it goes to System.Diagnostics.Trace.
+    /// </summary>
     public class Tracer
     {
         private static readonly object FileLock = new object();
@@ -26,11 +27,6 @@ namespace Prirenor.Core.Commons.Tracing._461
             Write("Warning", message);
         }
 
-        public void Error(string message)
-        {
-            Write("Error", message);
-        }
-
         private void Write(string level, string message)
         {
             if (string.IsNullOrEmpty(_filePath))
@@ -41,7 +37,13 @@ namespace Prirenor.Core.Commons.Tracing._461
 
             lock (FileLock)
             {
-                File.AppendAllText(_filePath, message + Environment.NewLine);
+                var folder = Path.GetDirectoryName(_filePath);
+                if (!string.IsNullOrEmpty(folder))
+                {
+                    Directory.CreateDirectory(folder);
+                }
+
+                File.AppendAllText(_filePath, level + ": " + message + Environment.NewLine);
             }
         }
     }

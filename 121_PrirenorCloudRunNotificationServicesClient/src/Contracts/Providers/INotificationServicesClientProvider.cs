@@ -1,0 +1,9 @@
+namespace Prirenor.Cloud.Run.NotificationServices.Client.Contracts.Providers
+{
+    public interface INotificationServicesClientProvider
+    {
+        IDevicesProvider Devices { get; }
+
+        INotificationsProvider Notifications { get; }
+    }
+}

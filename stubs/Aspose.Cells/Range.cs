@@ -1,0 +1,56 @@
+// Stand-in for Aspose.Cells' Range and StyleFlag (Aspose.Cells is not served by any registry): a
+// rectangle of cells that a style is applied to. The stand-in's StyleFlag knows only All, so
+// ApplyStyle sets the whole style on every cell of the range when All is set.
+namespace Aspose.Cells
+{
+    /// <summary>Which attributes of a style ApplyStyle copies.</summary>
+    public class StyleFlag
+    {
+        public bool All { get; set; }
+    }
+
+    public class Range
+    {
+        private readonly Cells _cells;
+
+        internal Range(Cells cells, int firstRow, int firstColumn, int totalRows, int totalColumns)
+        {
+            _cells = cells;
+            FirstRow = firstRow;
+            FirstColumn = firstColumn;
+            RowCount = totalRows;
+            ColumnCount = totalColumns;
+        }
+
+        public int FirstRow { get; private set; }
+
+        public int FirstColumn { get; private set; }
+
+        public int RowCount { get; private set; }
+
+        public int ColumnCount { get; private set; }
+
+        public void ApplyStyle(Style style, StyleFlag flag)
+        {
+            if (!flag.All)
+            {
+                return;
+            }
+            for (int row = FirstRow; row < FirstRow + RowCount; row++)
+            {
+                for (int column = FirstColumn; column < FirstColumn + ColumnCount; column++)
+                {
+                    _cells.GetCell(row, column).SetStyle(style);
+                }
+            }
+        }
+    }
+
+    public partial class Cells
+    {
+        public Range CreateRange(int firstRow, int firstColumn, int totalRows, int totalColumns)
+        {
+            return new Range(this, firstRow, firstColumn, totalRows, totalColumns);
+        }
+    }
+}
