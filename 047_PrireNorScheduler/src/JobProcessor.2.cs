@@ -235,7 +235,7 @@ namespace PrireNor.Scheduler
 
           break;
         case OnEndStep.QuitWithSuccess:
-          if (oJob.GuidSuccessRule != Guid.Empty)
+          if ((oJob.GuidSuccessRule ?? Guid.Empty) != Guid.Empty)
           {
             // The failure-path cases below run GuidFailureRule; this case runs GuidSuccessRule.
             _jobFacade.RunRule(oJob.GuidSuccessRule ?? Guid.Empty);
@@ -245,7 +245,7 @@ namespace PrireNor.Scheduler
 
           break;
         case OnEndStep.QuitWithFailure:
-          if (oJob.GuidFailureRule != Guid.Empty)
+          if ((oJob.GuidFailureRule ?? Guid.Empty) != Guid.Empty)
           {
             _jobFacade.RunRule(oJob.GuidFailureRule ?? Guid.Empty);
           }
@@ -261,7 +261,7 @@ namespace PrireNor.Scheduler
           break;
         // Any other OnEndStep value runs the failure rule but never rethrows.
         default:
-          if (oJob.GuidFailureRule != Guid.Empty)
+          if ((oJob.GuidFailureRule ?? Guid.Empty) != Guid.Empty)
           {
             _jobFacade.RunRule(oJob.GuidFailureRule ?? Guid.Empty);
           }

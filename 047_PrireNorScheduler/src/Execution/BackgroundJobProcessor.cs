@@ -352,9 +352,7 @@ namespace PrireNor.Scheduler.Execution
                     }
                     break;
                 case OnEndStep.QuitWithSuccess:
-                    // The condition is also true for a null GUID, so RunRule can then receive
-                    // Guid.Empty.
-                    if (jobInfo.GuidSuccessRule != Guid.Empty)
+                    if ((jobInfo.GuidSuccessRule ?? Guid.Empty) != Guid.Empty)
                     {
                         this._jobFacade.RunRule(jobInfo.GuidSuccessRule ?? Guid.Empty);
                     }
@@ -362,7 +360,7 @@ namespace PrireNor.Scheduler.Execution
                     responseExecutePostRule = true;
                     break;
                 case OnEndStep.QuitWithFailure:
-                    if (jobInfo.GuidFailureRule != Guid.Empty)
+                    if ((jobInfo.GuidFailureRule ?? Guid.Empty) != Guid.Empty)
                     {
                         this._jobFacade.RunRule(jobInfo.GuidFailureRule ?? Guid.Empty);
                     }
@@ -378,7 +376,7 @@ namespace PrireNor.Scheduler.Execution
                     break;
                 // Unlisted OnEndStep values run the failure rule but never throw.
                 default:
-                    if (jobInfo.GuidFailureRule != Guid.Empty)
+                    if ((jobInfo.GuidFailureRule ?? Guid.Empty) != Guid.Empty)
                     {
                         this._jobFacade.RunRule(jobInfo.GuidFailureRule ?? Guid.Empty);
                     }

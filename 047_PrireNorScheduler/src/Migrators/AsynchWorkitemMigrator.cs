@@ -6,6 +6,8 @@ using Prirenor.Injection.Attributes;
 using PrireNor.Scheduler.Migrators.DA;
 using Prirenor.UtilCommon;
 using ISchedulerExecution = Prirenor.Scheduler.Framework.Hangfire.IWrapperSchedulerExecution;
+using IWFBackgroundExecution = Prirenor.UtilCommon.Scheduler.Interfaces.IWFBackgroundExecution;
+using AsynchWorkitemVO = Prirenor.UtilCommon.Scheduler.VOs.AsynchWorkitemVO;
 
 namespace PrireNor.Scheduler.Migrators
 {
@@ -231,7 +233,7 @@ namespace PrireNor.Scheduler.Migrators
                         // The job is enqueued before the row stores its id; if the store fails,
                         // the id is already in the list and the job is removed below.
                         var backgroundJobId = _schedulerExecution.EnqueueJob<IWFBackgroundExecution>
-                            (x => x.doAsynchExecutionsJob(asyncWorkitemVO));
+                            (x => x.DoAsynchExecutionsJob(null, asyncWorkitemVO));
                         executionsCreated.Add(backgroundJobId);
 
                         SchedulerMigratorDA.SetBackgroundJobIdToAsynchWI(asyncWorkitemVO.IdAsynchWorkItem, backgroundJobId);
