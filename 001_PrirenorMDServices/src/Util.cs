@@ -41,6 +41,19 @@ namespace Prirenor.MD.Services
         }
 
         /// <summary>
+        /// As GetObjectID, for a bigint identifier (017's ProcessEngineManager: work items).
+        /// </summary>
+        public static Guid GetObjectID(CConfiguration db, string tableName, string intColumnName, string guidColumnName, long value)
+        {
+            using (IDataProvider dataProvider = GetDataProvider(db))
+            {
+                string viewName = string.Format("select {0} from {1} where {2} = {3}", guidColumnName, tableName, intColumnName, value);
+                object scalarData = dataProvider.RunQueryScalar(viewName);
+                return new Guid(scalarData.ToString());
+            }
+        }
+
+        /// <summary>
         /// Reverse of GetObjectID: looks up the integer id for a unique id, binding the Guid as a
         /// query parameter.
         /// </summary>
@@ -58,6 +71,36 @@ namespace Prirenor.MD.Services
                 // instead of an exception.
                 int scalarData = Convert.ToInt32(dataProvider.RunQueryScalar(sqlQuery));
                 return scalarData;
+            }
+        }
+
+        /// <summary>
+        /// As GetObjectCompatibilityID, for tables whose integer id is a bigint (work items: 017's
+        /// ProcessEngineManager).
+        /// </summary>
+        public static long GetObjectCompatibilityIDLong(CConfiguration db, string tableName, string intColumnName, string guidColumnName, Guid value)
+        {
+            using (IDataProvider dataProvider = GetDataProvider(db))
+            {
+                string sqlQuery = string.Format("select {0} from {1} where {2} = @guidTable", intColumnName, tableName, guidColumnName);
+                dataProvider.AddParameter("@guidTable", EDataType.Guid, 0, value);
+
+                return Convert.ToInt64(dataProvider.RunQueryScalar(sqlQuery));
+            }
+        }
+
+        /// <summary>
+        /// Reads an integer column of the row whose bigint id column has the value (017's
+        /// ProcessEngineManager: the case of a work item); 0 when there is no such row.
+        /// </summary>
+        public static int GetObjectID(CConfiguration db, long value, string tableName, string idColumnName, string resultColumnName)
+        {
+            using (IDataProvider dataProvider = GetDataProvider(db))
+            {
+                string sqlQuery = string.Format("select {0} from {1} where {2} = @idTable", resultColumnName, tableName, idColumnName);
+                dataProvider.AddParameter("@idTable", EDataType.BigInt, 0, value);
+
+                return Convert.ToInt32(dataProvider.RunQueryScalar(sqlQuery));
             }
         }
 

@@ -10,7 +10,7 @@ namespace PrireNor.WFES
   /// paths under a chosen node.
   /// </summary>
   public class CAPIScopeContext :
-    PrireNor.WFES.ICAPIScopeContext
+    PrireNor.WFES.ICAPIScopeContext, IScopeable
   {
 
     private string xpathContext;
@@ -304,6 +304,11 @@ namespace PrireNor.WFES
     public void RollBackAllActions()
     {
       scope.RollBackAllActions();
+    }
+
+    public void useInMemoryHistoryLog()
+    {
+      this.scope.useInMemoryHistoryLog();
     }
   }
 }

@@ -25,7 +25,7 @@ namespace PrireNor.WFES
     /// Process instance (the case) into WFE: its state as the case tables hold it (WFCASE, read by
     /// CTorleLinagerDA) and the engine operations that move its work items.
     /// </summary>
-    public class CProcess : IProcess, IDisposable
+    public class CProcess : CObservable, IProcess, IDisposable
     {
         #region Fields
 

@@ -584,8 +584,8 @@ namespace PrireNor.WFES
                             subProcessTransactionalTask.SubProcDefClassIdToCreate = iSubProcDefClassIdToCreate;
                             subProcessTransactionalTask.SubProcDefIdToCreate = iSubProcDefIdToCreate;
                             subProcessTransactionalTask.SubProcessTypeToCreate = subProcessTypeToCreate;
-                            subProcessTransactionalTask.SubProcessMappingTypeI = subProcessMappingTypeI;
-                            subProcessTransactionalTask.SubProcessMappingTypeO = subProcessMappingTypeO;
+                            ((CSubProcessTask)subProcessTransactionalTask).SubProcessMappingTypeI = subProcessMappingTypeI;
+                            ((CSubProcessTask)subProcessTransactionalTask).SubProcessMappingTypeO = subProcessMappingTypeO;
                             subProcessTransactionalTask.Transactional = transactional;
                             subProcessTransactionalTask.MobileAccess = mobileAccess;
                             subProcessTransactionalTask.MessageAfterProcess = messageAfterProcess;
@@ -718,7 +718,7 @@ namespace PrireNor.WFES
                     };
 
                 case ETaskType.SubProcessMultiInstance:
-                    CSubProcessTask subProcessMultiInstanceTask;
+                    CSubProcessMultiInstanceTask subProcessMultiInstanceTask;
 
                     // Zero means a fact-driven multi-instance that uses the fact and group-by
                     // attribute. A nonzero value gives a property-driven MultiInstanceTask that
@@ -811,10 +811,9 @@ namespace PrireNor.WFES
                             multiInstanceTask.ShowFeedback = bShowFeedback;
                             multiInstanceTask.TimeoutSeconds = iTimeoutSeconds;
                         }
-                        // The property-driven instance is returned through the
-                        // CSubProcessMultiInstanceTask variable, so both branches end in the same
-                        // return.
-                        subProcessMultiInstanceTask = multiInstanceTask;
+                        // The property-driven instance (a MultiInstanceTask, not a
+                        // CSubProcessMultiInstanceTask) is returned from this branch.
+                        return multiInstanceTask;
                     }
 
                     // Return task

@@ -114,7 +114,7 @@ namespace PrireNor.WFES
                     var jobInfo = job.ConvertToJobVO();
                     // Runs after the current engine work finishes, so the job is started after
                     // this work item is in place.
-                    ServiceLocator.GlobalLazyComponentForLegacyCode<IWFEDelayedActions>.Service.AddAction(()=> ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Web.Interfaces.Scheduler.IBackgroundJobExecutionWrapper>.Service.ExecuteJob(jobInfo, Prirenor.UtilCommon.Scheduler.Enum.JobContentType.Trigger, dtRunDate));
+                    ServiceLocator.GlobalLazyComponentForLegacyCode<IWFEDelayedActions>.Service.AddAction(()=> ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.Scheduler.IBackgroundJobExecutionWrapper>.Service.ExecuteJob(jobInfo, Prirenor.UtilCommon.Scheduler.Enum.JobContentType.Trigger, dtRunDate));
                 }
                 else
                 {

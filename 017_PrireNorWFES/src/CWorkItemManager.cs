@@ -782,7 +782,7 @@ namespace PrireNor.WFES {
 							// The workitem is reloaded with its case so the assignation manager
 							// resolves assignees against the current definition.
 							workItem = getWorkItemById(CTorleLinager.getProcessInstance((CCredential)credential, item.IdCase),  item.IdWorkitem);
-							ArrayList assignedArr = assignationManager.GetAssignees(workItem);
+							ArrayList assignedArr = assignationManager.GetAssignees(workItem, false, 0);
 							workItem.UpdateAssignedWorkItem(item.IdWorkitem, assignedArr);
 						}
 					}
@@ -1544,7 +1544,7 @@ namespace PrireNor.WFES {
 							filters.CreationFrom,
 							filters.CreationTo,
 							filters.ExpirationFrom,
-							filters.ExpirationTo) {
+							filters.ExpirationTo, filters.IsSOA) {
 								SubprocessLevel = iSubprocessLevel.ToString()
 							});
 						if (subProcessWIs.Items.Length > 0) {

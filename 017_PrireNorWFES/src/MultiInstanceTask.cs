@@ -719,7 +719,7 @@ namespace PrireNor.WFES
 		{
 			// The entity type name is built from the right-hand entity of the target collection
 			// fact, so ids must belong to that entity.
-			baseEntities.Add(persistenceManager.find("PrireNor.EntityManager.Entities." + subProcessCollection.RightEntity.Name, Convert.ToInt64(baseEntityId), null));
+			baseEntities.Add(persistenceManager.find("PrireNor.EntityManager.Entities." + subProcessCollection.RightEntity.Name, Convert.ToInt64(baseEntityId)));
             
 		}
 		

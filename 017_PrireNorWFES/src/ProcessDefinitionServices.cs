@@ -1190,7 +1190,7 @@ namespace PrireNor.WFES
             string urlHelp = string.Empty;
             ECaseAccessType accessType = ECaseAccessType.Public;
             Guid idCategory = Guid.Empty;
-            Guid guidWorkflow = process.Id;
+            Guid guidWorkflow = process.Id.GetValueOrDefault();
             return new CProcessDefinition(
                 idWorkflow,
                 idProcessDefinitionClass,

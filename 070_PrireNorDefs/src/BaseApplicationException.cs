@@ -868,7 +868,9 @@ namespace PrireNor.Defs
             // Named codes the util part (075) throws; their numbers are not known from the tree
             NewProcessFromRule, EntityAttribMultipleResults, InvalidSetXpathCaseInfo, SOAMethodError, PersonalInformationError,
             // Named codes the scheduler service part (041) throws; their numbers are not known from the tree
-            ERROR_AT_SCHEDULER_STARTUP
+            ERROR_AT_SCHEDULER_STARTUP,
+            // The workflow engine's (017) case start failure; number not known from the tree
+            WFProcessStartError
         }
 
 

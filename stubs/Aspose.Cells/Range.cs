@@ -1,4 +1,4 @@
-// Stand-in for Aspose.Cells' Range and StyleFlag (Aspose.Cells is not served by any registry): a
+// Stand-in for Aspose.Cells' Range, StyleFlag and the column-width calls of Cells (Aspose.Cells is not served by any registry): a
 // rectangle of cells that a style is applied to. The stand-in's StyleFlag knows only All, so
 // ApplyStyle sets the whole style on every cell of the range when All is set.
 namespace Aspose.Cells
@@ -51,6 +51,17 @@ namespace Aspose.Cells
         public Range CreateRange(int firstRow, int firstColumn, int totalRows, int totalColumns)
         {
             return new Range(this, firstRow, firstColumn, totalRows, totalColumns);
+        }
+
+        /// <summary>The width of the column (Columns[column].Width).</summary>
+        public double GetColumnWidth(int column)
+        {
+            return Columns[column].Width;
+        }
+
+        public void SetColumnWidth(int column, double width)
+        {
+            Columns[column].Width = width;
         }
     }
 }

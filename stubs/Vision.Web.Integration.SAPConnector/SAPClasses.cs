@@ -40,18 +40,6 @@ namespace Vision.Web.Integration.SAPConnector.SAPClasses
         public ConfigurationConector Configuration { get; private set; }
     }
 
-    /// <summary>An exception raised by the called ABAP function; Key is the exception name it raised.</summary>
-    public class ABAPException : Exception
-    {
-        public ABAPException(string key, string message)
-            : base(message)
-        {
-            Key = key;
-        }
-
-        public string Key { get; private set; }
-    }
-
     /// <summary>Calls remote-enabled functions of a SAP system.</summary>
     public interface ISAPConnectorFacade
     {
@@ -67,6 +55,8 @@ namespace Vision.Web.Integration.SAPConnector.SAPClasses
 
 namespace Vision.Web.Integration.SAPConnector.SAPClasses.VOs
 {
+    using System;
+
     /// <summary>Direction of a function parameter.</summary>
     public enum Direction
     {
@@ -82,6 +72,18 @@ namespace Vision.Web.Integration.SAPConnector.SAPClasses.VOs
         public string Name { get; set; }
 
         public Direction Direction { get; set; }
+    }
+
+    /// <summary>An exception raised by the called ABAP function; Key is the exception name it raised.</summary>
+    public class ABAPException : Exception
+    {
+        public ABAPException(string key, string message)
+            : base(message)
+        {
+            Key = key;
+        }
+
+        public string Key { get; private set; }
     }
 
     /// <summary>A parameter of a SAP function with its value (a plain value or a DataTable for tables/structures).</summary>

@@ -23,6 +23,7 @@ using System.Diagnostics;
 using System.Linq;
 using System.Text;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using Polly;
 
 namespace PrireNor.WFES.DA
 {

@@ -96,5 +96,45 @@ namespace PrireNor.WFES.DA
                 action(provider);
             }
         }
+
+        /// <summary>
+        /// Opens a provider on the default configuration (CAssignationCountDA:
+        /// NewDataProvider.ExecuteQueryAndProcessException(func, exceptionProcessor)).
+        /// </summary>
+        public static Func<IDataProvider> NewDataProvider
+        {
+            get { return () => CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration); }
+        }
+    }
+
+    /// <summary>
+    /// The provider helpers CAssignationCountDA calls in extension form.
+    /// </summary>
+    internal static class DataProviderFunctions
+    {
+        /// <summary>
+        /// Runs the function on a new provider, disposed afterwards; any exception is handed to
+        /// exceptionProcessor and the exception it returns is thrown.
+        /// </summary>
+        internal static T ExecuteQueryAndProcessException<T>(this Func<IDataProvider> newProvider, Func<IDataProvider, T> func, Func<Exception, Exception> exceptionProcessor)
+        {
+            using (IDataProvider provider = newProvider())
+            {
+                try
+                {
+                    return func(provider);
+                }
+                catch (Exception ex)
+                {
+                    throw exceptionProcessor(ex);
+                }
+            }
+        }
+
+        /// <summary>WFEDataExtensions.AddListParameters in extension form.</summary>
+        internal static System.Collections.Generic.List<string> AddListParameters(this IDataProvider provider, EDataType dataType, string prefixName, System.Collections.Generic.List<int> list)
+        {
+            return WFEDataExtensions.AddListParameters(provider, dataType, prefixName, list);
+        }
     }
 }

@@ -108,9 +108,6 @@ namespace PrireNor.WFES.HealthCheck
                     enableEmail ? HealthCheckStatus.Enabled.ToString() : HealthCheckStatus.Disabled.ToString());
             }
 
-            // By this point the result already holds "enableEmail", so IsValidConfiguration always
-            // sees data and returns false. The summary will read Error even when the server is
-            // set.
             if (!IsValidConfiguration(ref result))
             {
                 result.AddData("SMTPConfigurationSummary", HealthCheckStatus.Error.ToString());
@@ -136,8 +133,6 @@ namespace PrireNor.WFES.HealthCheck
                 result.AddData("enableEmail", HealthCheckStatus.Disabled.ToString());
             }
 
-            // Even with every setting correct, a prior "enableEmail" entry would already make this
-            // return false.
             if (!IsValidConfiguration(ref result))
             {
                 result.AddData("SMTPConfigurationSummary", HealthCheckStatus.Error.ToString());
@@ -187,16 +182,17 @@ namespace PrireNor.WFES.HealthCheck
         #region Private Methods
 
         /// <summary>
-        /// This passes if the result has no entries at all, not just no "smtpserver" entry. Any
-        /// data the caller added earlier counts as a failure.
+        /// The configuration is valid when the SMTP server is set; otherwise "smtpserver" is
+        /// reported invalid.
         /// </summary>
         private bool IsValidConfiguration(ref HealthCheckResult result)
         {
             if (string.IsNullOrEmpty(server))
             {
                 result.AddData("smtpserver", "invalid");
+                return false;
             }
-            return !result.AnyData();
+            return true;
         }
         /// <summary>
         /// Both checks always run. The result is true only when emailFrom and emailTo are both

@@ -466,7 +466,7 @@ namespace PrireNor.WFES.Interfaces
             // single-character context keeps the caller's scope.
             if (sXPathContext.Length > 1)
             {
-                scope = new PrireNor.WFES.Interfaces.CAPIScopeContext(scope, sXPathContext);
+                scope = new PrireNor.WFES.CAPIScopeContext(scope, sXPathContext);
             }
 
             return scope;

@@ -183,7 +183,7 @@ namespace PrireNor.WFES.Interfaces
 			}
 			
 			CEntity appEntity = BACEntityManagerUtil.GetEMEntityXPath(Me.Case.ApplicationEntity, sXPath);
-			fromXmlToEntityWithScopes (null, (sXPath == "")?Me.Scope:Me.Context, appEntity, entityInfo, bIgnoreKeyOrBizKeyXmlAttribs );
+			fromXmlToEntityWithScopes (null, (sXPath == "")?Me.Scope:(IScopeable)Me.Context, appEntity, entityInfo, bIgnoreKeyOrBizKeyXmlAttribs );
 
 		}
 		//*** End of Methodo: fromXmlToEntityWithScopes
@@ -455,7 +455,7 @@ namespace PrireNor.WFES.Interfaces
 
 			CEntity appEntity = BACEntityManagerUtil.GetEMEntityXPath(Me.Case.ApplicationEntity, token);
 
-			return toXml(sXPath, (token == "") ? Me.Scope : Me.Context, appEntity, xsd, xsl, true);
+			return toXml(sXPath, (token == "") ? Me.Scope : (IScopeable)Me.Context, appEntity, xsd, xsl, true);
 		}
 		//***** [END] Methodo: toXml(CAPIWorkItem, string, XmlDocument, XmlDocument) *****
 
@@ -1155,8 +1155,7 @@ namespace PrireNor.WFES.Interfaces
                                                 {
                                                     BaseEntity foundEntity = (BaseEntity)PersistenceManagerFactory.getPersistenceManager(scope).
                                                         find("PrireNor.EntityManager.Entities." + newFact.RightEntity.Name,
-                                                             (long)newIdByMultiKey,
-                                                             null);
+                                                             (long)newIdByMultiKey);
                                                     setXPath(foundEntity, scope, newFact.Source, parentEntity.getId());
                                                     browseXml(foundEntity, scope, CEntityManager.GetEntity(foundEntity.getEntityName()), newNode, "", true);
                                                     break;

@@ -172,7 +172,7 @@ namespace PrireNor.WFES.Interfaces
             return concatURLs(baseURL, newServiceURL);
         }
 
-        public void ThrowInterfaceException(int p, BaseApplicationException.ENumberError error, Exception exc)
+        public void ThrowInterfaceException(int p, BaseApplicationException.ENumberError error, Exception exc = null)
         {
             List<int> l = new List<int>();
             l.Add(p);

@@ -85,8 +85,8 @@ namespace PrireNor.WFES.Messaging
             {
                 return SendEmailByIdTemplateAndsRootEntityName;
             }
-            // Any non-null fourth argument matches here, including a string array.
-            if (parameter1 is string && parameter2 is string && parameter3 is string && parameter4 != null)
+            // A work item as the fourth argument: the template GUID form.
+            if (parameter1 is string && parameter2 is string && parameter3 is string && parameter4 is CAPIWorkItem)
             {
                 return SendEmailByGuid;
             }

@@ -280,7 +280,7 @@ namespace PrireNor.WFES.Messaging
         /// <param name="sEntityContext">Entity context</param>
         /// <param name="resolveMethod">Resolve method</param>
         public CMessage(Guid templateGuid, string sRecipients, string sEntityContext,
-            parseTemplate resolveMethod, bool bHTMLFormat, CWorkItem workItem, MessageTemplate messageLegacy = null)
+            parseTemplate resolveMethod = null, bool bHTMLFormat = true, CWorkItem workItem = null, MessageTemplate messageLegacy = null)
 
         {
             this.bHTMLFormat = bHTMLFormat;

@@ -263,14 +263,14 @@ namespace PrireNor.WFES.ProcessEngine
             // Three lookups are chained: work-item guid to numeric id, id to case guid through a
             // join with WFCASE, then case guid to idWorkflow.
             var resultWorkId = Prirenor.MD.Services.Util.GetObjectCompatibilityIDLong(
-                Prirenor.DA.CConfiguration.DefaultConfiguration,
+                Vision.DA.CConfiguration.DefaultConfiguration,
                 Constants.TablesMD.WORKITEM,
                 Constants.ColumnsMD.WorkItem.idWorkItem,
                 "guidWorkitem",
                 idWorkItem);
 
             var guidCase = Prirenor.MD.Services.Util.GetObjectID(
-                Prirenor.DA.CConfiguration.DefaultConfiguration,
+                Vision.DA.CConfiguration.DefaultConfiguration,
                 Constants.TablesMD.WORKITEM + " WI LEFT JOIN " + Constants.TablesMD.WFCASE + " WC ON " + "WI.idCase = WC.idCase",
                 " WI.idWorkItem",
                 "WC.CaseGUID",
@@ -742,7 +742,7 @@ namespace PrireNor.WFES.ProcessEngine
         /// <returns>Fetch the ProcessMap</returns>
         public List<ActivityMap> GetDataActivityMap(string radicationNumber)
         {
-            return this._metadataRelationalFacade.Process.GetDataActivityMap(radicationNumber);
+            return Prirenor.DataServices.DataContext.Processes.GetDataActivityMap(radicationNumber);
         }
 
         /// <summary>
@@ -752,7 +752,7 @@ namespace PrireNor.WFES.ProcessEngine
         /// <returns>Retrieves radication number</returns>
         public ActivitySummary GetDataActivitySummary(Guid guidWorkItem)
         {
-            return this._metadataRelationalFacade.Process.GetDataActivitySummary(guidWorkItem);
+            return Prirenor.DataServices.DataContext.Processes.GetDataActivitySummary(guidWorkItem);
         }
 
         /// <summary>
@@ -762,7 +762,7 @@ namespace PrireNor.WFES.ProcessEngine
         /// <returns>List of the process info</returns>
         public List<ProcessMap> GetDataProcesMap(string radicationNumber)
         {
-            return this._metadataRelationalFacade.Process.GetDataProcessMap(radicationNumber);
+            return Prirenor.DataServices.DataContext.Processes.GetDataProcessMap(radicationNumber);
         }
 
         /// <summary>
@@ -1063,7 +1063,7 @@ namespace PrireNor.WFES.ProcessEngine
                 RollBackCreateProces(caseCreated.Id, transactionCreated);
                 _tracemanager.TraceError(System.Diagnostics.TraceLevel.Error, ex.Message);
                 throw new WorkflowException(
-                    Prirenor.WFES.ExceptionManagement.ExceptionReference.WFProcessStartError,
+                    PrireNor.Defs.BaseApplicationException.ENumberError.WFProcessStartError,
                     ex.Message, 
                     ex,
                     process.DisplayName);
@@ -1151,7 +1151,7 @@ namespace PrireNor.WFES.ProcessEngine
                 RollBackCreateProces(caseCreated.Id, transactionCreated);
                 _tracemanager.TraceError(System.Diagnostics.TraceLevel.Error, ex.Message);
                 throw new WorkflowException(
-                    Prirenor.WFES.ExceptionManagement.ExceptionReference.WFProcessStartError,
+                    PrireNor.Defs.BaseApplicationException.ENumberError.WFProcessStartError,
                     ex.Message,
                     ex,
                     process.DisplayName);

@@ -64,7 +64,7 @@ namespace PrireNor.WFES.Timers
 
 				manager.Dispose();
 
-				job.AddJobStep(sJobStepName, sJobStepDescription, sJobCode, (int)PrireNor.Scheduler.enumJobRunLimits.Unlimited, iOrder, OnEndStep.QuitWithSuccess, OnEndStep.QuitWithFailure);
+				job.AddJobStep(sJobStepName, sJobStepDescription, sJobCode, -1, iOrder, OnEndStep.QuitWithSuccess, OnEndStep.QuitWithFailure);
 				job.AddJobSchedule(sScheduleName, timer.Recurring, dtStartDate, iRecurrTime, timer.SchType);
 
 				jobId = job.Id;

@@ -23,7 +23,7 @@ namespace PrireNor.WFES.WFE
                 GuidWfClass = processDefinition.GuidWfClass,
                 EstimatedDuration = processDefinition.EstimatedDuration,
                 ExtendedEstimatedDuration = processDefinition.ExtendedEstimatedDuration,
-                CaseAccessType = (CaseAccessType)processDefinition.CaseAccessType,
+                CaseAccessType = (ProcessEngine.Entities.CaseAccessType)processDefinition.CaseAccessType,
                 SupportsScopes = processDefinition.SupportsScopes,
                 DisplayName = processDefinition.DisplayName
             };

@@ -1713,6 +1713,15 @@ namespace PrireNor.EntityManager
         }
 
         /// <summary>
+        /// The attribute of that name, else the one with that source, else the one with that external
+        /// source (017's live-process default values); null when none has it.
+        /// </summary>
+        public CAttribute GetAttributeFromNameOrSourceOrExternalSource(string name)
+        {
+            return this.Attributes[name] ?? GetAttributeFromSource(name) ?? GetAttributeFromExtSource(name);
+        }
+
+        /// <summary>
         /// Indicates wether the specified column is part of the BizKey attributes.
         /// </summary>
         /// <param name="columnName">The name of the column being checked.</param>

@@ -306,6 +306,19 @@ namespace PrireNor.EntityManager
             return current;
         }
 
+        /// <summary>
+        /// The entity a DOT separated path leads to, its first segment naming the root entity and the
+        /// rest followed through attributes and facts (017's mapping facade); the root instance when
+        /// a key is given.
+        /// </summary>
+        public static CEntity GetEntityFromPathWithFacts(string path, object surrogateKeyValue)
+        {
+            int dot = path.IndexOf('.');
+            string entityName = dot < 0 ? path : path.Substring(0, dot);
+            CEntity root = surrogateKeyValue == null ? GetEntity(entityName) : GetEntity(entityName, surrogateKeyValue);
+            return dot < 0 ? root : PrireNor.PAL.Util.BACEntityManagerUtil.GetEMEntityXPath(root, path.Substring(dot + 1));
+        }
+
         /// <summary>The value at a DOT separated path of attributes of a stored instance.</summary>
         public static object getAttrib(string entityName, object surrogateKeyValue, string path)
         {

@@ -11,5 +11,8 @@ namespace PrireNor.Interop.ServiceInvokator
         public string UserName { get; set; }
 
         public string Password { get; set; }
+
+        /// <summary>How the service certificate is validated (as the interface's message security gives it).</summary>
+        public string Authenticationcertificatevalidationmode { get; set; }
     }
 }

@@ -22,5 +22,11 @@ namespace PrireNor.Web.Interfaces.BL
         /// than a formatted string.
         /// </summary>
         DateTime ServerDateToClientDateWithCulture(DateTime datetime, string timezone);
+
+        /// <summary>
+        /// The server date in the client's time zone when it has a time part; a plain date (midnight) is
+        /// returned as it is (017's ExpressionTagHandler and MapInfoProvider).
+        /// </summary>
+        DateTime ServerDateToClientDateWhenDateHasTime(DateTime datetime, string timezone);
     }
 }

@@ -39,6 +39,9 @@ namespace PrireNor.Web.Interfaces.Forms
         /// <param name="isStartForm"></param>
         bool HasOfflineForm(Guid idForm, bool isStartForm);
 
+        /// <summary>Whether the offline form is forced (the ForceOffline setting, for callers already offline; 031 implements it, 017 calls it).</summary>
+        bool GetForceOffline(bool isOffline);
+
         /// <summary>
         /// Counts actions for one result row. The row arrives as untyped values paired with its
         /// column metadata, together with the caller's credential, rather than as a case id.

@@ -31,5 +31,16 @@ namespace PrireNor.Web.Interfaces.MessageTemplate
         /// <param name="toAccount">To account.</param>
         /// <param name="bodyFormaters">The body formaters.</param>
         void ProcessMessage(Prirenor.Metadata.MessageTemplate.MessageTemplate message, IXPathable apiWorkItem, string mailAssigne, int caseId, int baseEntityId, string toAccount, List<IBodyFormater> bodyFormaters);
+
+        /// <summary>
+        /// Processes the message template sent from a rule (081's MessageTemplateRuleEvaluator).
+        /// </summary>
+        void ProcessMessageFromRule(Prirenor.Metadata.MessageTemplate.MessageTemplate message, IXPathable apiWorkItem, string mailAssigne, int caseId, int baseEntityId);
+
+        /// <summary>
+        /// The body of one of the template's conditions (0-based templateIndex), resolved in the given
+        /// context (081's MessageTemplateRuleEvaluator; 017's CMailer calls it without context and index).
+        /// </summary>
+        string GetTemplateBody(Prirenor.Metadata.MessageTemplate.MessageTemplate message, IXPathable apiWorkItem, int caseId, int baseEntityId, string context = "", int templateIndex = 0);
     }
 }

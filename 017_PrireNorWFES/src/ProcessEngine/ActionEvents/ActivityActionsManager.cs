@@ -94,7 +94,7 @@ namespace PrireNor.WFES.ProcessEngine.ActionEvents
                     // decides.
                     if (ruleGuid is not null)
                     {
-                        shouldExecute = PrireNor.Rules.CRuleManager.getRule(ruleGuid.Value).evalRule(apiWorkItem, apiWorkItem.RuleProperties);
+                        shouldExecute = PrireNor.Rules.CRuleManager.getRule(ruleGuid.Value).evalRule(new object[] { apiWorkItem, apiWorkItem.RuleProperties });
                     }
 
                     if (shouldExecute)

@@ -28,7 +28,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses
         /// </summary>
         void ExecuteChangeSet(Action action, Action success = null, Action fail = null);
 
-        List<TMetadataObject> GetByParentId<TMetadataObject>(Guid? parentId);
+        List<TMetadataObject> GetByParentId<TMetadataObject>(Guid? parentId) where TMetadataObject : Prirenor.Interfaces.MetadataManager.MetadataObjectAdapter;
 
         List<Defs.WFES.CWorkflowClassVO> ListPrirenorProcesses();
 

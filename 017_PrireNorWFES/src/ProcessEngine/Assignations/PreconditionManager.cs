@@ -74,7 +74,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
 
             // A precondition with no rule always applies. Otherwise its rule must evaluate to
             // true, or no user is returned.
-            if (!precondition.Rule.HasValue || _ruleManager.EvaluateRule(precondition.Rule.Value, apiWorkItem, process.ApplicationProperties))
+            if (!precondition.Rule.HasValue || _ruleManager.EvaluateRule(precondition.Rule.Value, new object[] { apiWorkItem, process.ApplicationProperties }))
             {
                 usersIdPrecondition = GetPreselectedUserIds(precondition, process, apiWorkItem);
                 // Removing the releasing user has to happen before logging and method selection,

@@ -147,7 +147,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
             {                
                 // If getting the default value also fails, the XPath text itself becomes the
                 // value.
-                return UserPropertyRuleUtil.ConvertObjectToString(_ruleManager.GetDefaultValue(assignationRule.DataBinding.Xpath, apiWorkItem, process), userProperty, _userManager);
+                return UserPropertyRuleUtil.ConvertObjectToString(_ruleManager.GetDefaultValue(assignationRule.DataBinding.Xpath, new object[] { apiWorkItem, process }), userProperty, _userManager);
             }
             catch
             {
@@ -172,7 +172,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
 
         public string GetValue(AssignationRule assignationRule, Process process, int totalParameters, ICAPIWorkItem apiWorkItem, CUserProperty userProperty)
         {
-            object valueToCompare = _ruleManager.GetValidationRule(assignationRule.Expression.Value, apiWorkItem, process.ApplicationProperties);
+            object valueToCompare = _ruleManager.GetValidationRule(assignationRule.Expression.Value, new object[] { apiWorkItem, process.ApplicationProperties });
             // An entity that was never generated gives an empty value, which the assignation
             // solver treats as unresolved.
             if (valueToCompare is NonGeneratedEntity)

@@ -34,7 +34,7 @@ namespace PrireNor.WFES.ProcessEngine.Settings
         public List<int> GetAssigneesIdsFromLog(int procId, int taskId)
         {
             var assignees = new List<int>();
-            foreach (var id in CLogger.getAssigneesIdsFromLog(procId, taskId))
+            foreach (int id in CLogger.getAssigneesIdsFromLog(procId, taskId))
             {
                 assignees.Add(id);
             }
@@ -54,7 +54,7 @@ namespace PrireNor.WFES.ProcessEngine.Settings
                 row["idUser"] = id;
                 usersTable.Rows.Add(row);
             }
-            foreach (var id in CLogger.getProcessAssignationNonCachedUsers(usersTable))
+            foreach (int id in CLogger.getProcessAssignationNonCachedUsers(usersTable))
             {
                 assignees.Add(id);
             }

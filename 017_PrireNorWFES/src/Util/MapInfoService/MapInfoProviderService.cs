@@ -40,7 +40,7 @@ namespace PrireNor.WFES.Util.MapInfoService
             if (string.IsNullOrEmpty(jsonMapping)) return new JObject();
             ArrayContainer arrayElements = new ArrayContainer();
             Dictionary<string, string> partialJson = new Dictionary<string, string>();
-            DataSourceMapping mappingInfo = _jsonToMappingService.Load(JObject.Parse(jsonMapping));
+            Mapping mappingInfo = _jsonToMappingService.Load(JObject.Parse(jsonMapping));
 
             // Only the last source of the mapping is read; elements of earlier sources are
             // ignored.
@@ -54,7 +54,7 @@ namespace PrireNor.WFES.Util.MapInfoService
                 // its field.
                 if (sourceElement.ElementType == DataSourceElementType.Value
                     && sourceElement.PortFromElement.ElementType == DataSourceElementType.Array
-                    && sourceElement.PortFromElement.Parent.Type == ParentType.BusinessData)
+                    && sourceElement.PortFromElement.Parent.Type == DataSourceTypes.PrirenorModel)
                 {
                     sourceElement.ElementType = DataSourceElementType.Array;
                     sourceElement.Field.FieldType = DataSourceElementType.Array;

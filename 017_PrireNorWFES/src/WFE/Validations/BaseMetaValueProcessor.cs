@@ -126,7 +126,7 @@ namespace PrireNor.WFES.WFE.Validations
                 cRule = CRuleManager.getRule(rule);
             }
             // When no rule is found, Guid.Empty is passed to the rule engine.
-            return CRuleEngine.processRule(cRule?.RuleGuid ?? Guid.Empty, contextXPath, credential, true, workItem.APIWorkItem);
+            return CRuleEngine.processRule(cRule?.RuleGuid ?? Guid.Empty, contextXPath, credential, true, workItem.APIWorkItem, 0);
         }
         #endregion
     }

@@ -35,7 +35,7 @@ namespace PrireNor.WFES.WFE.WaitTaskEstimaedSolutionDate
             // plain minutes, e.g. 90 gives now plus 1.5 hours.
             var considerHolidays = CSettingsFactory.GetBoolean("EnableWorkingTimeSchemaInWaits", true);
 
-            return considerHolidays ? calendarFacade.SolutionDate(now, newValue, process.Organization) : now.AddMinutes(Convert.ToDouble(newValue));
+            return considerHolidays ? calendarFacade.SolutionDate(now, newValue, process.Organization, null) : now.AddMinutes(Convert.ToDouble(newValue));
         }
     }
 
@@ -53,7 +53,7 @@ namespace PrireNor.WFES.WFE.WaitTaskEstimaedSolutionDate
             // An organisation with no time zone name is calculated in server time.
             if (!string.IsNullOrEmpty(process.Organization.TimeZoneName))
             {
-                var orgTimeZone = new TimeZone(process.Organization.TimeZoneName);
+                var orgTimeZone = new TimeZone(process.Organization.TimeZoneName, string.Empty);
                 // Converts to organisation time, calculates there, then converts the result back
                 // to server time.
                 var orgDatTime = orgTimeZone.ServerDateToClientDate(now);

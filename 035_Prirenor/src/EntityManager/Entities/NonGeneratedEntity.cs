@@ -73,6 +73,12 @@ namespace PrireNor.EntityManager.Entities
                    Try(() => base.containsAttribute(propertyName)).IfFail(false);
         }
 
+        /// <summary>Whether the entity has a fact (relation) of that name (017's MapInfoProvider).</summary>
+        public bool containsFact(string factName)
+        {
+            return metadata.Facts != null && metadata.Facts.ContainsKey(factName);
+        }
+
         public override Nullable<int> getEntityType()
         {
             return (int) this.metadata.Type;

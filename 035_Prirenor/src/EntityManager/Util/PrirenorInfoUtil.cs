@@ -72,6 +72,12 @@ namespace PrireNor.EntityManager.Util
             CCacheManager.GlobalCache.Remove(CacheRegion, "SchedulerVersion");
         }
 
+        /// <summary>The "DeleteTemporaryFiles" flag (017's CWorkflowManagerDA), read afresh each time.</summary>
+        public static string GetDeleteTemporaryFiles()
+        {
+            return GetValue("DeleteTemporaryFiles", true);
+        }
+
         private static string GetValue(string key, bool reload)
         {
             if (reload)

@@ -60,7 +60,7 @@ namespace PrireNor.Defs.Validations
         private void LoadValidations()
         {
             // Validations not managed as properties are skipped and never run.
-            BusEntities.Processes.BAActivityValidations baActivityValidations = DataContext.Processes.GetBAActivityValidationByTask(this._idTask);
+            System.Collections.Generic.List<BusEntities.Processes.BAActivityValidation> baActivityValidations = DataContext.Processes.GetBAActivityValidationByTask(this._idTask);
             
             foreach (BusEntities.Processes.BAActivityValidation baActivityValidation in baActivityValidations)
             {

@@ -197,7 +197,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 
                 // The xpath is normalised and written back into the form, so the returned form and
                 // the schema use the same name.
-                var propName = CString.FormatName(item["properties"]["xpathAdhoc"]["xpath"].Value<string>(), false);
+                var propName = CString.FormatName(item["properties"]["xpathAdhoc"]["xpath"].Value<string>());
                 item["properties"]["xpathAdhoc"]["xpath"] = propName;
                 // Grid columns are prefixed with the grid's xpath, for example "Orders" and
                 // "Amount" give "Orders.Amount".

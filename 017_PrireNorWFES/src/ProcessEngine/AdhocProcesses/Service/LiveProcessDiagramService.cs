@@ -60,12 +60,12 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 
             // The diagram save, the removal of deleted tasks and the task update run as one change
             // set; the clean action purges the diagram repository and this process's tasks.
-            liveProcessEngineClient.ExecuteChangeSet(saveAction: () =>
+            liveProcessEngineClient.ExecuteChangeSet(action: () =>
             {
                 diagramRepository.Save(diagram);
                 taskService.RemoveDeletedTasks(credential, (Guid) diagram.ParentId, diagramVO.Elements);
                 taskService.UpdateProcessTasks(credential, (Guid) diagram!.ParentId, elementsChanged);
-            }, initializeAction: null, cleanAction: () =>
+            }, success: null, fail: () =>
             {
                 var processId = (Guid) diagram.ParentId;
 

@@ -48,8 +48,8 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 
             // Repository caches are purged only when the catalog reports a change.
             liveProcessEngineClient.ExecuteChangeSet(
-                operationalChanges: () => emailRepository.Save(emailDefinition), 
-                catalogChanged: () => emailRepository.PurgeAll()
+                action: () => emailRepository.Save(emailDefinition), 
+                fail: () => emailRepository.PurgeAll()
             );
         }
 

@@ -67,7 +67,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
             AdhocMetadataManagerExtensions.ExecuteChangeSet(this.metadataManager, action, success, fail);
         }
 
-        public List<TMetadataObject> GetByParentId<TMetadataObject>(Guid? parentId)
+        public List<TMetadataObject> GetByParentId<TMetadataObject>(Guid? parentId) where TMetadataObject : Prirenor.Interfaces.MetadataManager.MetadataObjectAdapter
         {
             return this.metadataManager.GetByParentId<TMetadataObject>(parentId, LoadType.FullLoad);
         }
@@ -84,7 +84,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 
         public Guid GetWorkspaceId()
         {
-            return WorkspaceExtensions.GetWorkspaceId(this.metadataManager, this.cacheManager);
+            return Prirenor.Metadata.Cache.MetadataManagerCacheExtensions.GetWorkspaceId(this.metadataManager, this.cacheManager).GetValueOrDefault();
         }
 
         /// <summary>

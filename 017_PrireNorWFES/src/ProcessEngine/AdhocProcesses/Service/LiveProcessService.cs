@@ -864,7 +864,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
         {
             Guid newGuid = Guid.NewGuid();
             string name = string.Format("Form_{0}", newGuid);
-            Form newForm = new Form(newGuid, name, name);
+            Form newForm = new Form { Id = newGuid, CatalogName = name };
             newForm.Json = ChangeProcessGuid(parentProcessGuid, oldParentProcessGuid, form.Json);
             newForm.ParentId = parentObjectGuid;
             newForm.DeployOnParent = false;

@@ -67,7 +67,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations.EveryOne
 
         private bool RuleConditionIsTrue(CWorkItem workItem, Prirenor.Metadata.ProcessEngine.Assignations.Precondition precondition)
         {
-            return _ruleManager.EvaluateRule(precondition.Rule.Value, workItem.APIWorkItem, workItem.Process.Properties);
+            return _ruleManager.EvaluateRule(precondition.Rule.Value, new object[] { workItem.APIWorkItem, workItem.Process.Properties });
         }
 
         private bool IsEnableReadOnlyEveryOneAndReleaseButton()

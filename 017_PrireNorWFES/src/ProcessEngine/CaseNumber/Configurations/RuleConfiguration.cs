@@ -28,7 +28,7 @@ namespace Prirenor.WFES.ProcessEngine.CaseNumber.Configurations
             // application and its surrogate key; with it, against the scope and the work item.
             return !apiWorkItem.SupportScopes
                 ? _ruleManager.EvalRule((Guid) caseNumber.Rule, apiWorkItem.IdApplication, apiWorkItem.SurrogateKeyApplication, apiWorkItem.WorkingCredential).ToString()
-                : _ruleManager.EvalRule((Guid)caseNumber.Rule, apiWorkItem.Scope, String.Empty, apiWorkItem.WorkingCredential,apiWorkItem).ToString();
+                : _ruleManager.EvalRule((Guid)caseNumber.Rule, apiWorkItem.Scope, String.Empty, apiWorkItem.WorkingCredential,apiWorkItem, 0).ToString();
         }
     }
 }

@@ -102,6 +102,22 @@ namespace PrireNor.WFES.Query.Facade
 		}
 
 		/// <summary>
+		/// Adds wildcard query criteria: the value is the pattern itself (017's live-process default
+		/// values pass "%text%").
+		/// </summary>
+		/// <param name="xpath">The xpath to compare with value</param>
+		/// <param name="value">The pattern to be compared.</param>
+		public void AddWildcardSearchParameter(string xpath, object value)
+		{
+			var criteria = new WildcardQueryParam();
+
+			criteria.XPath = xpath;
+			criteria.Value = value;
+
+			_parameters.Add(criteria);
+		}
+
+		/// <summary>
 		/// Adds is null query criteria
 		/// </summary>
 		/// <param name="xpath">The xpath to compare with value</param>
