@@ -31,7 +31,7 @@ namespace PrireNor.Render.JQuery
             if (result == null)
             {
                 result = new PageCacheMap();
-                CCacheManager.GlobalCache.Add("PGCHMAP", key, result, new TimeSpan(0, expireTime, 0), CacheItemPriority.Default);
+                CCacheManager.GlobalCache.Add("PGCHMAP", key, result, new TimeSpan(0, expireTime, 0), CacheItemPriority.Low);
             }
             return result;
         }
@@ -45,7 +45,7 @@ namespace PrireNor.Render.JQuery
         {
             string key = context.Session.SessionID;
             int expireTime = PageCacheMap.GetPageCacheReleaseTimeMin();
-            CCacheManager.GlobalCache.Add("PGCHMAP", key, pageCacheMap, new TimeSpan(0, expireTime, 0), CacheItemPriority.Default);
+            CCacheManager.GlobalCache.Add("PGCHMAP", key, pageCacheMap, new TimeSpan(0, expireTime, 0), CacheItemPriority.Low);
         }
 
 

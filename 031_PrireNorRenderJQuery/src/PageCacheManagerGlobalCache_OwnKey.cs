@@ -58,7 +58,7 @@ namespace PrireNor.Render.JQuery
                 };
                 // The expiry is fixed at 15 minutes here, unlike the configurable time used by
                 // session-keyed global storage.
-                CCacheManager.GlobalCache.Add(PAGECACHE_PREFIX, globalCacheId, pageCacheMap, new TimeSpan(0, 15, 0), CacheItemPriority.Default);
+                CCacheManager.GlobalCache.Add(PAGECACHE_PREFIX, globalCacheId, pageCacheMap, new TimeSpan(0, 15, 0), CacheItemPriority.Low);
             }
             context.CurrentPageCacheContext = pageCacheGCContext;
 
@@ -68,7 +68,7 @@ namespace PrireNor.Render.JQuery
         private void UpdatePageCacheMap(PrireNorRenderContext context, PageCacheMap pageCacheMap)
         {
             string globalCacheId = (context.CurrentPageCacheContext as PageCacheGCContext).GlobalCacheId;
-            CCacheManager.GlobalCache.Add(PAGECACHE_PREFIX, globalCacheId, pageCacheMap, new TimeSpan(0, 15, 0), CacheItemPriority.Default);
+            CCacheManager.GlobalCache.Add(PAGECACHE_PREFIX, globalCacheId, pageCacheMap, new TimeSpan(0, 15, 0), CacheItemPriority.Low);
         }
 
         private String SerializeObject(PageCacheGCContext pageCacheGCContext)

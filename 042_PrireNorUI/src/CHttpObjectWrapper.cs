@@ -7,6 +7,7 @@ using System.Web.Caching;
 using System.IO;
 using PrireNor.Defs;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.UtilCommon.Security;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 using System.Collections.Generic;

@@ -1,8 +1,9 @@
 using System.Resources;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Defs.AppDomains.Interfaces;
 
-namespace PrireNor.UI
+namespace PrireNor.UI.WFBase
 {
 	public class CResourceManager : ResourceManager
 	{

@@ -4,7 +4,7 @@ using Prirenor.Injection.Registration;
 
 namespace PrireNor.UI
 {
-    public class LorbeRiaApplication : IApplication
+    public class LorbeRiaApplication : IApplication, PrireNor.Web.Injection.IRestApplication
     {
         private IWebAppPolicyManager _webPolicyManager;
         private IWebAppAuthorizationManager _authorizationManager;

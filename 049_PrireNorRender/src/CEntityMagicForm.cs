@@ -24,6 +24,7 @@ using Prirenor.Metadata;
 using Prirenor.UtilCommon;
 using Prirenor.DA.Defs;
 using Prirenor.Interfaces.Entities;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render
 {
@@ -71,17 +72,17 @@ namespace PrireNor.Render
                 {
                     if (m_sidSurrogateKey.Length == 0)
                     {
-                        return ERenderMode.renAdd;
+                        return ERenderMode.Add;
                     }
                     else
                     {
                         if (m_sidSurrogateKey == "-1")
                         {
-                            return ERenderMode.renAdd;
+                            return ERenderMode.Add;
                         }
                         else
                         {
-                            return ERenderMode.renEdit;
+                            return ERenderMode.Edit;
                         }
                     }
                 }
@@ -89,11 +90,11 @@ namespace PrireNor.Render
                 {
                     if (m_idSurrogateKey > 0)
                     {
-                        return ERenderMode.renEdit;
+                        return ERenderMode.Edit;
                     }
                     else
                     {
-                        return ERenderMode.renAdd;
+                        return ERenderMode.Add;
                     }
                 }
             }
@@ -515,7 +516,7 @@ namespace PrireNor.Render
                     else
                     {
                         string sDisplayName = "";
-                        string sFormat = (eRenderMode == ERenderMode.renAdd) ? CResourceManager.RM.GetString("AddEntity") : CResourceManager.RM.GetString("EditEntity");
+                        string sFormat = (eRenderMode == ERenderMode.Add) ? CResourceManager.RM.GetString("AddEntity") : CResourceManager.RM.GetString("EditEntity");
 
                         if (m_pInfo != null)
                         {
@@ -584,7 +585,7 @@ namespace PrireNor.Render
                     this.dHidden("BusinessKeys", sbBizKeyValues.ToString());
 
                     // Get business properties valkues to validate with ones in database by remote web service
-                    if (oEntity.SourceType == EntitySourceType.Remote && !oEntity.Replicated)
+                    if (oEntity.SourceType == EntitySourceType.ExternalSource && !oEntity.Replicated)
                     {
                         StringBuilder sbBizValues = new StringBuilder();
                         CAttributesHashTable htAtts = oEntity.Attributes;
@@ -885,7 +886,7 @@ namespace PrireNor.Render
                 }
                 else
                 {
-                    string sFormat = (this.RenderMode == ERenderMode.renAdd) ? CResourceManager.RM.GetString("AddEntity") : CResourceManager.RM.GetString("EditEntity");
+                    string sFormat = (this.RenderMode == ERenderMode.Add) ? CResourceManager.RM.GetString("AddEntity") : CResourceManager.RM.GetString("EditEntity");
                     string sDisplayName = "";
 
                     sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(CEntityManager.GetEntityGuidFromId(this.oEntity.Id), "DisplayName", this.oEntity.DisplayName);
@@ -987,7 +988,7 @@ namespace PrireNor.Render
 
         protected override void dPrintableVersion()
         {
-            if (m_oBLAuthorization.HasAccessToPage(m_oUser.Credential, AuthorizationPages.EXECUTIONFROMENTITY))
+            if (m_oBLAuthorization.HasAccessToPage(m_oUser.Credential, Prirenor.MD.BusinessEntities.Security.AuthorizationPages.PrintableVersion))
             {
                 H.W("<tr><td colspan=\"2\">");
 
@@ -1044,7 +1045,7 @@ namespace PrireNor.Render
                         object oValue = null;
                         if (sKey == oEntity.DisabledColumnName)
                         {
-                            oValue = this.FormatValue(sValue, EDataType.typeBoolean);
+                            oValue = this.FormatValue(sValue, EDataType.Boolean);
                             oEntity.Disabled = (bool)oValue;
                         }
                         else
@@ -1086,25 +1087,25 @@ namespace PrireNor.Render
             StringBuilder sbJS = new StringBuilder();
             switch (this.RenderMode)
             {
-                case ERenderMode.renEdit:
+                case ERenderMode.Edit:
                     {
                         switch (fieldType)
                         {
-                            case RenderType.renCombo:
+                            case RenderType.Combo:
                                 {
                                     sbJSOriginalValuesToCache.AppendFormat("\tif(!cache.ContainsKey('{0}')) {{ cache.Add('{0}', '{1}'); }}\r", sName, sValue);
                                     sbJSOriginalValuesFromCache.AppendFormat("\tForceSetValue(\"{0}\", cache.GetData('{0}'));\r", sName);
                                 }
                                 break;
 
-                            case RenderType.renRadioButton:
+                            case RenderType.Radio:
                                 {
                                     sbJSOriginalValuesToCache.AppendFormat("\tif(!(cache.ContainsKey('{0}'))) {{ cache.Add('{0}', '{1}'); }}\r", sName, sValue);
                                     sbJSOriginalValuesFromCache.AppendFormat("\tvar sFieldName = '{0}_' + cache.GetData('{0}'); GetObject(sFieldName).checked = true;\r", sName);
                                 }
                                 break;
 
-                            case RenderType.renYesNo:
+                            case RenderType.YesNo:
                                 {
                                     sbJSOriginalValuesToCache.AppendFormat("\tif(!(cache.ContainsKey('{0}'))) {{ cache.Add('{0}', '{1}'); }}\r", sName, sValue);
                                     sbJSOriginalValuesFromCache.AppendFormat("\tvar sValue = cache.GetData('{0}');\r", sName);
@@ -1114,8 +1115,8 @@ namespace PrireNor.Render
                                 }
                                 break;
 
-                            case RenderType.renText:
-                            case RenderType.renTextEx:
+                            case RenderType.Text:
+                            case RenderType.TextEx:
                                 {
                                     string sNewValue = sValue.Replace("\r\n", "\\r\\n").Replace("'", "\\'");
                                     sNewValue = sNewValue.Replace("\n", "\\n");
@@ -1386,37 +1387,37 @@ namespace PrireNor.Render
         {
             switch (dataType)
             {
-                case EDataType.typeBigInt:
-                case EDataType.typeInt:
-                case EDataType.typeSmallInt:
-                case EDataType.typeTinyInt:
-                    return (idEntRelated > 0 ? RenderType.renCombo : RenderType.renNumeric);
-                case EDataType.typeBoolean:
-                    return RenderType.renYesNo;
-                case EDataType.typeFloat:
-                case EDataType.typeReal:
-                    return RenderType.renNumeric;
-                case EDataType.typeMoney:
-                    return RenderType.renMoney;
-                case EDataType.typeDecimal:
-                case EDataType.typeNumeric:
-                    return RenderType.renNumeric;
-                case EDataType.typeDateTime:
-                case EDataType.typeSmallDateTime:
-                    return RenderType.renDateTime;
-                case EDataType.typeChar:
-                case EDataType.typeVarChar:
-                case EDataType.typeText:
-                case EDataType.typeBinary:
-                case EDataType.typeVarBinary:
-                case EDataType.typeImage:
-                    return RenderType.renText;
-                case EDataType.typeNChar:
-                case EDataType.typeNVarChar:
-                case EDataType.typeNText:
-                    return RenderType.renText;
+                case EDataType.BigInt:
+                case EDataType.Int:
+                case EDataType.SmallInt:
+                case EDataType.TinyInt:
+                    return (idEntRelated > 0 ? RenderType.Combo : RenderType.Numeric);
+                case EDataType.Boolean:
+                    return RenderType.YesNo;
+                case EDataType.Float:
+                case EDataType.Real:
+                    return RenderType.Numeric;
+                case EDataType.Money:
+                    return RenderType.Money;
+                case EDataType.Decimal:
+                case EDataType.Numeric:
+                    return RenderType.Numeric;
+                case EDataType.DateTime:
+                case EDataType.SmallDateTime:
+                    return RenderType.DateTime;
+                case EDataType.Char:
+                case EDataType.VarChar:
+                case EDataType.Text:
+                case EDataType.Binary:
+                case EDataType.VarBinary:
+                case EDataType.Image:
+                    return RenderType.Text;
+                case EDataType.NChar:
+                case EDataType.NVarChar:
+                case EDataType.NText:
+                    return RenderType.Text;
                 default:
-                    return RenderType.renText;
+                    return RenderType.Text;
             }
         }
 
@@ -1436,7 +1437,7 @@ namespace PrireNor.Render
             sPFReturnValue.sDisplayName = (!IsEmpty(sDisplayName)) ? sDisplayName : oAtt.Name;
             sPFReturnValue.sDescription = ServiceLocator.GlobalLazyComponentForLegacyCode<Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(oAtt.GuidAttrib, "DisplayName", oAtt.DisplayName);
             sPFReturnValue.sHelpText = ServiceLocator.GlobalLazyComponentForLegacyCode<Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(oAtt.GuidAttrib, "HelpText", oAtt.HelpText);
-            sPFReturnValue.iType = (int)((oAtt.GetDisplayType() != RenderType.renNone) ? oAtt.GetDisplayType() : MapRenderType(oAtt.Type, oAtt.IdRelatedEntity));
+            sPFReturnValue.iType = (int)((oAtt.GetDisplayType() != RenderType.None) ? oAtt.GetDisplayType() : MapRenderType(oAtt.Type, oAtt.IdRelatedEntity));
             sPFReturnValue.idEntRelated = (oAtt.IdRelatedEntity == 0) ? null : (object)oAtt.IdRelatedEntity;
             sPFReturnValue.iRequired = m_bEditable ? SystemRule.TRUE_GUID : SystemRule.FALSE_GUID;
             sPFReturnValue.isRequired = m_bEditable;
@@ -1476,7 +1477,7 @@ namespace PrireNor.Render
             sPFReturnValue.sDisplayName = CResourceManager.RM.GetString("DisabledEntityColumnName");
             sPFReturnValue.sDescription = sPFReturnValue.sDisplayName;
             sPFReturnValue.sHelpText = sPFReturnValue.sDisplayName;
-            sPFReturnValue.iType = (int)RenderType.renCheck;
+            sPFReturnValue.iType = (int)RenderType.Check;
             sPFReturnValue.idEntRelated = null;
             sPFReturnValue.iRequired = m_bEditable ? SystemRule.TRUE_GUID : SystemRule.FALSE_GUID;
             sPFReturnValue.isRequired = m_bEditable;
@@ -1731,12 +1732,12 @@ namespace PrireNor.Render
 
             switch (this.RenderMode)
             {
-                case ERenderMode.renAdd:
+                case ERenderMode.Add:
                     if (!IsNull(oCurrentValue))
                         oItemValue = oCurrentValue;
                     sFilterAttrib = IsNull(idWFClass) ? "" : idWFClass.ToString();
                     break;
-                case ERenderMode.renEdit:
+                case ERenderMode.Edit:
                     oItemValue = oCurrentValue;
                     if (!IsNull(sPF.sFilterAttrib))
                         sFilterAttrib = CRule.replaceExpression(sPF.sFilterAttrib.ToString(), dsCase.Tables["Case"]);
@@ -1757,17 +1758,17 @@ namespace PrireNor.Render
                 {
                     switch ((RenderType)Convert.ToInt32(sPF.iType))
                     {
-                        case RenderType.renText:
-                        case RenderType.renTextEx:
-                        case RenderType.renNumeric:
-                        case RenderType.renComboSearch: sText = oItemValue.ToString(); break;
-                        case RenderType.renDateTime: sText = oItemValue.ToString(); break;
-                        case RenderType.renTime: sText = oItemValue.ToString(); break;
-                        case RenderType.renMoney: sText = oItemValue.ToString(); bCommaInValue = true; break;
-                        case RenderType.renCheck: sText = (Convert.ToInt32(oItemValue) == 1) ? CResourceManager.RM.GetString("YesOption") : CResourceManager.RM.GetString("NoOption"); break;
-                        case RenderType.renYesNo: sText = (Convert.ToInt32(oItemValue) == 1) ? CResourceManager.RM.GetString("YesOption") : CResourceManager.RM.GetString("NoOption"); bCommaInValue = true; break;
-                        case RenderType.renLinkField: sText = "<a href=" + oItemValue + " target=\"_blank\">" + CResourceManager.RM.GetString("WatchDocument") + "</a>"; break;
-                        case RenderType.renUpload:
+                        case RenderType.Text:
+                        case RenderType.TextEx:
+                        case RenderType.Numeric:
+                        case RenderType.Search: sText = oItemValue.ToString(); break;
+                        case RenderType.Date: sText = oItemValue.ToString(); break;
+                        case RenderType.DateTime: sText = oItemValue.ToString(); break;
+                        case RenderType.Money: sText = oItemValue.ToString(); bCommaInValue = true; break;
+                        case RenderType.Check: sText = (Convert.ToInt32(oItemValue) == 1) ? CResourceManager.RM.GetString("YesOption") : CResourceManager.RM.GetString("NoOption"); break;
+                        case RenderType.YesNo: sText = (Convert.ToInt32(oItemValue) == 1) ? CResourceManager.RM.GetString("YesOption") : CResourceManager.RM.GetString("NoOption"); bCommaInValue = true; break;
+                        case RenderType.Link: sText = "<a href=" + oItemValue + " target=\"_blank\">" + CResourceManager.RM.GetString("WatchDocument") + "</a>"; break;
+                        case RenderType.Upload:
                             //Contemplate entity fields with null values                            
                             dUpload(sPF);
                             bMarkBottom = false;
@@ -1775,7 +1776,7 @@ namespace PrireNor.Render
                     }
                 }
 
-                if (Convert.ToInt32(sPF.iType) == (int)RenderType.renForm)
+                if (Convert.ToInt32(sPF.iType) == (int)RenderType.Form)
                 {
                     RenderPropertyDesc(dsCase.Tables["PF" + drPD["idDisplayForm"].ToString()], false, sEntityContext);
                     bMarkBottom = false;
@@ -1798,28 +1799,28 @@ namespace PrireNor.Render
                 H.W("<tr>");
                 switch ((RenderType)iType)
                 {
-                    case RenderType.renText: dText(sPF); break;
-                    case RenderType.renTextEx: dTextEx(sPF); break;
-                    case RenderType.renCombo: dCombo(ref sPF, sFilterAttrib); break;
-                    case RenderType.renRadioButton: dRadio(sPF, sFilterAttrib); break;
-                    case RenderType.renCheck: dCheck(sPF); break;
-                    case RenderType.renDateTime: dDateTime(ref sPF, false); break;
-                    case RenderType.renHidden: dHidden(sPF, oItemValue); break;
-                    case RenderType.renNumeric: dNumeric(ref sPF); break;
-                    case RenderType.renMoney: dMoney(ref sPF); break;
-                    case RenderType.renYesNo: dYesNo(sPF); break;
-                    case RenderType.renComboInput: dComboInput(sPF, sFilterAttrib); break;
-                    case RenderType.renUpload: dUpload(sPF); break;
-                    case RenderType.renTime: dDateTime(ref sPF, true); break;
-                    case RenderType.renLinkField: dLink(sPF, ""); break;
-                    case RenderType.renLetter: throw new ApplicationException(CResources.GetResourceString("CEntityMagicForm_Letters", "CEntityMagicForm - Letters in entity forms not implemented yet."));
-                    case RenderType.renLinkRecord: dComboFavorites(drPD["idRender"], sPF, sFilterAttrib); break;
-                    case RenderType.renComboboxDynamic: dComboDynamic(sPF, sFilterAttrib); break;
-                    case RenderType.renForm: RenderPropertyDesc(dsCase.Tables["PF" + drPD["idDisplayForm"].ToString()], Convert.ToBoolean(sPF.iEditable), sEntityContext); break;
-                    case RenderType.renComboSearch: dJoinSearchText(sPF); break;
-                    case RenderType.renLabel: throw new ApplicationException(CResources.GetResourceString("CEntityMagicForm_Labels", "CEntityMagicForm - Labels in entity forms not implemented yet."));
-                    case RenderType.renButton: throw new ApplicationException(CResources.GetResourceString("CEntityMagicForm_Buttons", "CEntityMagicForm - Butons in entity forms not implemented yet."));
-                    case RenderType.renJoinSearchDialog: throw new ApplicationException(CResources.GetResourceString("CEntityMagicForm_Join", "CEntityMagicForm - Join search dialogs in entity forms not implemented yet."));
+                    case RenderType.Text: dText(sPF); break;
+                    case RenderType.TextEx: dTextEx(sPF); break;
+                    case RenderType.Combo: dCombo(ref sPF, sFilterAttrib); break;
+                    case RenderType.Radio: dRadio(sPF, sFilterAttrib); break;
+                    case RenderType.Check: dCheck(sPF); break;
+                    case RenderType.Date: dDateTime(ref sPF, false); break;
+                    case RenderType.Hidden: dHidden(sPF, oItemValue); break;
+                    case RenderType.Numeric: dNumeric(ref sPF); break;
+                    case RenderType.Money: dMoney(ref sPF); break;
+                    case RenderType.YesNo: dYesNo(sPF); break;
+                    case RenderType.ComboInput: dComboInput(sPF, sFilterAttrib); break;
+                    case RenderType.Upload: dUpload(sPF); break;
+                    case RenderType.DateTime: dDateTime(ref sPF, true); break;
+                    case RenderType.Link: dLink(sPF, ""); break;
+                    case RenderType.Letter: throw new ApplicationException(CResources.GetResourceString("CEntityMagicForm_Letters", "CEntityMagicForm - Letters in entity forms not implemented yet."));
+                    case RenderType.ComboFavorites: dComboFavorites(drPD["idRender"], sPF, sFilterAttrib); break;
+                    case RenderType.ComboDynamic: dComboDynamic(sPF, sFilterAttrib); break;
+                    case RenderType.Form: RenderPropertyDesc(dsCase.Tables["PF" + drPD["idDisplayForm"].ToString()], Convert.ToBoolean(sPF.iEditable), sEntityContext); break;
+                    case RenderType.Search: dJoinSearchText(sPF); break;
+                    case RenderType.Label: throw new ApplicationException(CResources.GetResourceString("CEntityMagicForm_Labels", "CEntityMagicForm - Labels in entity forms not implemented yet."));
+                    case RenderType.Button: throw new ApplicationException(CResources.GetResourceString("CEntityMagicForm_Buttons", "CEntityMagicForm - Butons in entity forms not implemented yet."));
+                    case RenderType.JoinSearchDialog: throw new ApplicationException(CResources.GetResourceString("CEntityMagicForm_Join", "CEntityMagicForm - Join search dialogs in entity forms not implemented yet."));
                     default:
                     {
                         RenderUserField(sPF, drPD, drItem, dcItem);

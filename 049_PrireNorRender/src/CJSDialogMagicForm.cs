@@ -11,8 +11,6 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.JSON;
-using Prirenor.BusinessEntities.ODataService;
-using Prirenor.BusinessEntities.ODataService.Exceptions;
 using Prirenor.Metadata.BusinessRules.Rules;
 using Prirenor.UtilCommon.Security.RandomGenerator;
 using N2 = Aspose.Cells;
@@ -22,7 +20,7 @@ using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.Web.Interfaces.QueryEngine;
 using PrireNor.Render.Util;
 using PrireNor.BL;
-using PrireNor.DA;
+using Prirenor.DA;
 using PrireNor.EntityManager;
 using PrireNor.PAL;
 using PrireNor.PAL.Util;
@@ -31,9 +29,9 @@ using PrireNor.WFES.Query;
 using BBusinessEntities = Prirenor.BusinessEntities;
 using BBusinessEntitiesForms = Prirenor.BusinessEntities.Forms;
 using Prirenor.Injection;
-using Prirenor.Log.Tracing;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
-using PrireNor.Render.Metadata;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.WFES.Query.Facade;
 
 namespace PrireNor.Render
 {
@@ -66,51 +64,51 @@ namespace PrireNor.Render
         {
             switch (dataType)
             {
-                case EDataType.BIGINT:
-                case EDataType.INT:
-                case EDataType.SMALLINT:
-                case EDataType.TINYINT:
-                case EDataType.DECIMAL:
-                case EDataType.NUMERIC:
-                case EDataType.FLOAT:
-                case EDataType.REAL:
+                case EDataType.BigInt:
+                case EDataType.Int:
+                case EDataType.SmallInt:
+                case EDataType.TinyInt:
+                case EDataType.Decimal:
+                case EDataType.Numeric:
+                case EDataType.Float:
+                case EDataType.Real:
                     if (idEntRelated > 0)
                     {
-                        return BBusinessEntitiesForms.RenderType.DIALOG;
+                        return BBusinessEntitiesForms.RenderType.JoinSearchDialog;
                     }
-                    return BBusinessEntitiesForms.RenderType.NUMBER;
-                case EDataType.BOOLEAN:
-                    return BBusinessEntitiesForms.RenderType.BOOLEAN;
-                case EDataType.MONEY:
+                    return BBusinessEntitiesForms.RenderType.Numeric;
+                case EDataType.Boolean:
+                    return BBusinessEntitiesForms.RenderType.Check;
+                case EDataType.Money:
                     if (idEntRelated > 0)
                     {
-                        return BBusinessEntitiesForms.RenderType.DIALOG;
+                        return BBusinessEntitiesForms.RenderType.JoinSearchDialog;
                     }
-                    return BBusinessEntitiesForms.RenderType.MONEY;
-                case EDataType.DATETIME:
-                case EDataType.SMALLDATETIME:
-                    return BBusinessEntitiesForms.RenderType.DATE;
-                case EDataType.CHAR:
-                case EDataType.VARCHAR:
-                case EDataType.TEXT:
-                case EDataType.NCHAR:
-                case EDataType.NVARCHAR:
-                case EDataType.NTEXT:
+                    return BBusinessEntitiesForms.RenderType.Money;
+                case EDataType.DateTime:
+                case EDataType.SmallDateTime:
+                    return BBusinessEntitiesForms.RenderType.Date;
+                case EDataType.Char:
+                case EDataType.VarChar:
+                case EDataType.Text:
+                case EDataType.NChar:
+                case EDataType.NVarChar:
+                case EDataType.NText:
                     if (idEntRelated > 0)
                     {
-                        return BBusinessEntitiesForms.RenderType.DIALOG;
+                        return BBusinessEntitiesForms.RenderType.JoinSearchDialog;
                     }
-                    return BBusinessEntitiesForms.RenderType.TEXT;
-                case EDataType.BINARY:
-                case EDataType.VARBINARY:
-                case EDataType.IMAGE:
-                    return BBusinessEntitiesForms.RenderType.TEXT;
+                    return BBusinessEntitiesForms.RenderType.Text;
+                case EDataType.Binary:
+                case EDataType.VarBinary:
+                case EDataType.Image:
+                    return BBusinessEntitiesForms.RenderType.Text;
                 default:
                     if (idEntRelated > 0)
                     {
-                        return BBusinessEntitiesForms.RenderType.DIALOG;
+                        return BBusinessEntitiesForms.RenderType.JoinSearchDialog;
                     }
-                    return BBusinessEntitiesForms.RenderType.TEXT;
+                    return BBusinessEntitiesForms.RenderType.Text;
             }
         }
 
@@ -240,7 +238,7 @@ namespace PrireNor.Render
             }
             else
             {
-                sPF.iType = sPF.isEditable ? sPF.iType : (int)BBusinessEntitiesForms.RenderType.LABEL;
+                sPF.iType = sPF.isEditable ? sPF.iType : (int)BBusinessEntitiesForms.RenderType.Label;
                 drPD["IdRenderGroup"] = 1;
             }
 
@@ -444,7 +442,7 @@ namespace PrireNor.Render
                 oItemVal = GetAuxiliarFieldValue(sPF.sName);
                 return;
             }
-            if (sPF.sName.Length > 0 && sPF.iType != (int)BBusinessEntitiesForms.RenderType.LETTER && sPF.iType != (int)BBusinessEntitiesForms.RenderType.LINK && sPF.iType != (int)BBusinessEntitiesForms.RenderType.EXCEL)
+            if (sPF.sName.Length > 0 && sPF.iType != (int)BBusinessEntitiesForms.RenderType.Letter && sPF.iType != (int)BBusinessEntitiesForms.RenderType.Link && sPF.iType != (int)BBusinessEntitiesForms.RenderType.EXCEL)
             {
                 sPF.iMaxLength = this.GetAttMaxLength(this.sXpathPrefix + sPF.sNamePrefix + sPF.sName);
             }
@@ -530,7 +528,7 @@ namespace PrireNor.Render
 			{
 				this.dtResults = this.CalculateResults();
                 CCacheManager.GlobalCache.Remove("JSD", iOpenedNumber.ToString());
-                CCacheManager.GlobalCache.Add("JSD", iOpenedNumber.ToString(), this.dtResults, new TimeSpan(0, 3, 0), CacheItemPriority.None);
+                CCacheManager.GlobalCache.Add("JSD", iOpenedNumber.ToString(), this.dtResults, new TimeSpan(0, 3, 0), CacheItemPriority.Low);
 			}
         }
 
@@ -596,7 +594,7 @@ namespace PrireNor.Render
             if (m_IdAddForm <= 0)
             {
                 System.Guid guidForm = GetEntityMetaData(m_idEnt).IdAddForm;
-                m_IdAddForm = MetadataService.TryGetIdFormFromGuid(guidForm);
+                m_IdAddForm = Prirenor.DataServices.DataContext.Forms.TryGetIdFormFromGuid(guidForm);
             }
 
             this.H.W("function CreateNew(){\r");
@@ -617,7 +615,7 @@ namespace PrireNor.Render
             {
                 // Check if entity is literally in a request from entity/root
                 string sId;
-                if (oEntJsDialog.SourceType != EntitySourceType.PRIRENOR_ENTITY)
+                if (oEntJsDialog.SourceType != EntitySourceType.PrireNorInternal)
                 {
                     sId = e.drData.DataView.Table.Columns.Contains(this.oEntJsDialog.SurrogateKey) ? e.drData[this.oEntJsDialog.SurrogateKey].ToString() : e.drData["id"].ToString();
                 }
@@ -660,7 +658,7 @@ namespace PrireNor.Render
                         object oIdRemote;
                         CAttribute oRemoteAttrib = null;
                         // Check if entity is literally in a request from entity/root
-                        if (oEntJsDialog.SourceType != EntitySourceType.PRIRENOR_ENTITY)
+                        if (oEntJsDialog.SourceType != EntitySourceType.PrireNorInternal)
                         {
                             if (e.drData.Row.Table.Columns.Contains(oEntJsDialog.SurrogateKey))
                             {
@@ -744,7 +742,7 @@ namespace PrireNor.Render
 					{
 						String sBizAtt = jsonAtts.getString(0);
 						String sBizAttValue = jsonBizKeys.getString(sBizAtt);
-                        oSelectedInstanceKey = FormatValue(sBizAttValue, EDataType.INT);
+                        oSelectedInstanceKey = FormatValue(sBizAttValue, EDataType.Int);
 					}
 					else
 					{
@@ -813,7 +811,7 @@ namespace PrireNor.Render
             {
                 CAttribute oSearchAttrib = this.oEntJsDialog.Attributes[this.sSearchAttrib];
                 String sCaption = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                    eMetadataType.ATTRIBUTE,
+                    eMetadataType.ATTRIB,
                     "attribDisplayName",
                     oSearchAttrib.Id,
                     oSearchAttrib.DisplayName);
@@ -828,16 +826,16 @@ namespace PrireNor.Render
                 drPD["attribSrc"] = oSearchAttrib.Source;
                 drPD["rdrDisplayName"] = sCaption;
                 drPD["rdrDescription"] = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                   eMetadataType.ATTRIBUTE,
+                   eMetadataType.ATTRIB,
                    "attribDescription",
                    oSearchAttrib.Id,
                    oSearchAttrib.Description);
                 drPD["rdrHelpText"] = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                    eMetadataType.ATTRIBUTE,
+                    eMetadataType.ATTRIB,
                     "attribHelpText",
                     oSearchAttrib.Id,
                     oSearchAttrib.HelpText);
-                drPD["rdrType"] = (int)(oSearchAttrib.GetDisplayType() != BBusinessEntitiesForms.RenderType.NONE ? oSearchAttrib.GetDisplayType() : MapRenderType(oSearchAttrib.Type, oSearchAttrib.IdRelatedEntity));
+                drPD["rdrType"] = (int)(oSearchAttrib.GetDisplayType() != BBusinessEntitiesForms.RenderType.None ? oSearchAttrib.GetDisplayType() : MapRenderType(oSearchAttrib.Type, oSearchAttrib.IdRelatedEntity));
                 if (oSearchAttrib.IdRelatedEntity > 0)
                 {
                     drPD["idEntRelated"] = oSearchAttrib.IdRelatedEntity;
@@ -851,7 +849,7 @@ namespace PrireNor.Render
                 drPD["rdrLabelAlign"] = (byte)1;
                 drPD["rdrValueAlign"] = (byte)1;
                 drPD["XPath"] = oSearchAttrib.Name;
-                if (Prirenor.UtilCommon.UtilCommons.NullToInt(drPD["rdrType"]) == (int)BBusinessEntitiesForms.RenderType.DIALOG && oSearchAttrib.RelatedEntity.DisplayAttrib.Length == 0)
+                if (Prirenor.UtilCommon.UtilCommons.NullToInt(drPD["rdrType"]) == (int)BBusinessEntitiesForms.RenderType.JoinSearchDialog && oSearchAttrib.RelatedEntity.DisplayAttrib.Length == 0)
                 {
                     // Relation attribute without display attribute - cannot be displayed
                     return ds;
@@ -881,7 +879,7 @@ namespace PrireNor.Render
             {
                 CAttribute oSearchAttrib = (CAttribute)attributeEntry.Value;
                 String sCaption = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                    eMetadataType.ATTRIBUTE,
+                    eMetadataType.ATTRIB,
                     "attribDisplayName",
                     oSearchAttrib.Id,
                     oSearchAttrib.DisplayName);
@@ -896,16 +894,16 @@ namespace PrireNor.Render
                 drPD["attribSrc"] = oSearchAttrib.Source;
                 drPD["rdrDisplayName"] = sCaption;
                 drPD["rdrDescription"] = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                    eMetadataType.ATTRIBUTE,
+                    eMetadataType.ATTRIB,
                     "attribDescription",
                     oSearchAttrib.Id,
                     oSearchAttrib.Description);
                 drPD["rdrHelpText"] = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                    eMetadataType.ATTRIBUTE,
+                    eMetadataType.ATTRIB,
                     "attribHelpText",
                     oSearchAttrib.Id,
                     oSearchAttrib.HelpText);
-                drPD["rdrType"] = (int)(oSearchAttrib.GetDisplayType() != BBusinessEntitiesForms.RenderType.NONE ? oSearchAttrib.GetDisplayType() : MapRenderType(oSearchAttrib.Type, oSearchAttrib.IdRelatedEntity));
+                drPD["rdrType"] = (int)(oSearchAttrib.GetDisplayType() != BBusinessEntitiesForms.RenderType.None ? oSearchAttrib.GetDisplayType() : MapRenderType(oSearchAttrib.Type, oSearchAttrib.IdRelatedEntity));
                 if (oSearchAttrib.IdRelatedEntity > 0)
                 {
                     drPD["idEntRelated"] = oSearchAttrib.IdRelatedEntity;
@@ -964,7 +962,7 @@ namespace PrireNor.Render
                     if (IsEmpty(drPD["rdrDisplayName"]))
                     {
                         sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                            eMetadataType.ATTRIBUTE,
+                            eMetadataType.ATTRIB,
                             "attribDisplayName",
                             Convert.ToInt32(drPD["idAttrib"]),
                             drPD["attribDisplayName"].ToString());
@@ -983,8 +981,8 @@ namespace PrireNor.Render
                         sDisplayName,
                         dtResults.Columns[sSource],
                         oParam,
-                        EGridColumnAlign.eLeft,
-                        EGridColumnVAlign.eTop,
+                        EGridColumnAlign.Left,
+                        EGridColumnVAlign.Top,
                         oAttrib.Type);
                     oGrid.AddColumn(oGridColumn);
                 }
@@ -1076,7 +1074,7 @@ namespace PrireNor.Render
             // Where Clause is added as custom filter, since filters with like cannot be resolved at BL-Level
             if (entityQuery.AdditionalWhereClause != null)
             {
-                if (oEntMain.SourceType == EntitySourceType.PRIRENOR_ENTITY)
+                if (oEntMain.SourceType == EntitySourceType.PrireNorInternal)
                 {
                     Dictionary<String, object> dValues = new Dictionary<string, object>();
                     Dictionary<String, string> dMapValues = new Dictionary<string, string>();
@@ -1109,7 +1107,7 @@ namespace PrireNor.Render
                 entityQuery.AddSortByColumn(sOrderByColumn, true);
             }
 
-            dtAux = ServiceLocator.GlobalLazyComponentForLegacyCode<IQueryFacade>.Service.ExecuteQuery(EQueryClass.JoinForm, entityQuery, null, CultureInformation.CurrentCulture(), null).Data.Tables[0];
+            dtAux = ServiceLocator.GlobalLazyComponentForLegacyCode<IQueryFacade>.Service.ExecuteQuery(EQueryClass.ENTITIES, entityQuery, null, CultureInformation.CurrentCulture(), null).Data.Tables[0];
             
             foreach (DataColumn column in dtAux.Columns)
             {

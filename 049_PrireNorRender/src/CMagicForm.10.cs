@@ -319,15 +319,15 @@ namespace PrireNor.Render
             sbHTMLValue.AppendFormat("<input type = \"hidden\" id = \"CCancelCheckOutToolTip\" value = \"{0}\" />", CResourceManager.RM.GetString("CancelCheckOutToolTip"));
 
             //Write action status
-            sbHTMLValue.AppendFormat("<input type = \"hidden\" id = \"A_CancelCheckOut\" value = \"{0}\" />", ((int) (CECMOperations.ECMOperations.CancelCheckoutWorkItem)).ToString());
+            sbHTMLValue.AppendFormat("<input type = \"hidden\" id = \"A_CancelCheckOut\" value = \"{0}\" />", ((int) (CECMOperations.ECMOperations.CancelCheckout)).ToString());
             sbHTMLValue.AppendFormat("<input type = \"hidden\" id = \"A_CheckOut\" value = \"{0}\" />", ((int) (CECMOperations.ECMOperations.Checkout)).ToString());
 
-            sbHTMLValue.AppendFormat("<input type = \"hidden\" id = \"A_UpdateContent\" value = \"{0}\" />", ((int) (CECMOperations.ECMOperations.UpdateContent)).ToString());
+            sbHTMLValue.AppendFormat("<input type = \"hidden\" id = \"A_UpdateContent\" value = \"{0}\" />", ((int) (CECMOperations.ECMOperations.UploadContent)).ToString());
             sbHTMLValue.AppendFormat("<input type = \"hidden\" id = \"A_Edit\" value = \"{0}\" />", ((int) (CECMOperations.ECMOperations.Edit)).ToString());
             sbHTMLValue.AppendFormat("<input type = \"hidden\" id = \"A_Delete\" value = \"{0}\" />", ((int) (CECMOperations.ECMOperations.Delete)).ToString());
-            sbHTMLValue.AppendFormat("<input type = \"hidden\" id = \"A_UpdateMetadata\" value = \"{0}\" />", ((int) (CECMOperations.ECMOperations.UpdateMetadata)).ToString());
+            sbHTMLValue.AppendFormat("<input type = \"hidden\" id = \"A_UpdateMetadata\" value = \"{0}\" />", ((int) (CECMOperations.ECMOperations.ShowEditMetadataForm)).ToString());
             sbHTMLValue.AppendFormat("<input type = \"hidden\" id = \"A_ViewFile\" value = \"{0}\" />", ((int) (CECMOperations.ECMOperations.ViewFile)).ToString());
-            sbHTMLValue.AppendFormat("<input type = \"hidden\" id = \"A_UploadFile\" value = \"{0}\" />", ((int) (CECMOperations.ECMOperations.UploadFile)).ToString());
+            sbHTMLValue.AppendFormat("<input type = \"hidden\" id = \"A_UploadFile\" value = \"{0}\" />", ((int) (CECMOperations.ECMOperations.Upload)).ToString());
         }
 
         /// <summary>
@@ -359,7 +359,7 @@ namespace PrireNor.Render
                 {
                     record.getFileName();
                     CContentManagerActionResponse actionResponse = null;
-                    CECMStatus.ECMStatus status = CECMStatus.ECMStatus.ECMUnknown;
+                    CECMStatus.ECMStatus status = CECMStatus.ECMStatus.UNDEFINED;
                     status = record.getEcmStatus();
                     long? idOwner = record.getIdCheckoutWorkitem();
                     if(!idOwner.HasValue)
@@ -384,7 +384,7 @@ namespace PrireNor.Render
                     }
 
                     bool allowEdit = m_oBLContentManager.isWebDavEnabled()
-                                && (status != CECMStatus.ECMStatus.ECMCheckedOutByMe);
+                                && (status != CECMStatus.ECMStatus.CHECKEDOUT);
 
                     //Readonly logic
                     tempActionResponse.setVisible(true);
@@ -413,10 +413,10 @@ namespace PrireNor.Render
                         workItemId = m_idWorkItem;
 
                     FileUploadConfiguration newFile = RenderUtil.GetFileUploadConfiguration
-                       (CECMOperations.ECMOperations.UploadFile, fullAttXpath, metadataXpath,
+                       (CECMOperations.ECMOperations.Upload, fullAttXpath, metadataXpath,
                        renderName, sPF.idRender, record, tempActionResponse, m_Scope.Id, workItemId);
 
-                    int tempStatus = (int) CECMStatus.ECMStatus.ECM;
+                    int tempStatus = (int) CECMStatus.ECMStatus.PERSISTED;
                     if(sPF.isEditable)
                     {
                         tempStatus = (int) record.getEcmStatus();
@@ -437,14 +437,14 @@ namespace PrireNor.Render
         {
             //ECM 
             string metadata = string.Format("ShowBAWindowModal('PrireNor',500,350,'../Upload/FrmUploadECM.aspx?{0}={1}&{2}={3}&{4}={5}&{6}={7}&{8}={9}&{10}={11}&{12}={13}&{14}={15}', null);",
-                /* '{0}' = */"h_action", /* '{1}' = */CECMOperations.ECMOperations.AddFile,
+                /* '{0}' = */"h_action", /* '{1}' = */CECMOperations.ECMOperations.ShowUploadForm,
                 /* '{2}' = */"h_idattrib", /* '{3}' = */sEntAttrib,
                 /* '{4}' = */"h_idScope", /* '{5}' = */m_Scope.Id,
                 /* '{6}' = */"h_attribXpath", /* '{7}' = */sFullAttXpath,
                 /* '{8}' = */"h_idRender", /* '{9}' = */idRender,
                 /* '{10}' = */"h_xpathContext", /* '{11}' = */sMetadataXPath,
                 /* '{12}' = */"h_renderName", /* '{13}' = */renderName,
-                /* '{14}' = */"h_ecmStatus", /* '{15}' = */(int) CECMStatus.ECMStatus.ECM);
+                /* '{14}' = */"h_ecmStatus", /* '{15}' = */(int) CECMStatus.ECMStatus.PERSISTED);
 
             string toolTipText = CResourceManager.RM.GetString("ECMUpload_AltAdd");
 
@@ -499,8 +499,8 @@ namespace PrireNor.Render
         protected virtual DataTable GetComboDataTable(EntityManager.CEntity oEnt, object idDisplayAttrib, object idOrderAttrib, string sFilterValueCombo, Object oValue, bool bSelectValuesFromFirst, SPropertyForm sPF)
         {
             string sDisplayColumn = string.Empty;
-            Prirenor.DA.Defs.EDataType DisplayAttribType = Prirenor.DA.Defs.EDataType.Undefined;
-            Prirenor.DA.Defs.EDataType AdditionalDisplayAttribType = Prirenor.DA.Defs.EDataType.Undefined;
+            Prirenor.DA.Defs.EDataType DisplayAttribType = Prirenor.DA.Defs.EDataType.None;
+            Prirenor.DA.Defs.EDataType AdditionalDisplayAttribType = Prirenor.DA.Defs.EDataType.None;
             return GetComboDataTable(oEnt, idDisplayAttrib, idOrderAttrib, sFilterValueCombo, oValue, bSelectValuesFromFirst, ref sDisplayColumn, sPF, ref DisplayAttribType, ref AdditionalDisplayAttribType);
         }
 

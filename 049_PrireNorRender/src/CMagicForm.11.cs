@@ -10,37 +10,28 @@ using System.Linq;
 
 using PrireNor.Defs;
 using PrireNor.Defs.AppDomains.Interfaces;
-using PrireNor.BL.MetaData;
 using PrireNor.BL.Item;
 using PrireNor.BL.User;
-using PrireNor.BL.TransitionCenter;
 using PrireNor.EntityManager;
-using PrireNor.UI.Util.Grid;
 using PrireNor.WFES;
 using PrireNor.UI.Util;
 using PrireNor.Organization;
 using PrireNor.Log;
-using PrireNor.Web.ContentManager;
-using PrireNor.Web.ContentManager.Util;
 using PrireNor.BL;
 using PrireNor.Cache;
 using Prirenor.Trace;
 using Prirenor.UtilCommon;
 using Prirenor.BusinessEntities;
-using Prirenor.BusinessEntities.Custom;
 using Prirenor.BusinessEntities.Forms;
 using Prirenor.Interfaces.Entities;
 using PrireNor.Render.Util;
 using Prirenor.DA.Defs;
 using PrireNor.PAL.Util;
 using PrireNor.PAL.BeanUtils;
-using PrireNor.UI.Util.Controls;
-using PrireNor.UI.Util.HTML;
 using PrireNor.Rules;
 using PrireNor.PAL;
-using PrireNor.PAL.Home;
-using PrireNor.UI.Util.Core;
-using PrireNor.Injection;
+using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render
 {
@@ -251,8 +242,8 @@ namespace PrireNor.Render
 		protected DataTable GetComboDataTable(SPropertyForm sPF, string sFilterValueCombo, object oValue)
 		{
 			string sDisplayColumn = string.Empty;
-			EDataType DisplayAttribType = EDataType.BA_UNKNOWN;
-			EDataType AdditionalDisplayAttribType = EDataType.BA_UNKNOWN;
+			EDataType DisplayAttribType = EDataType.None;
+			EDataType AdditionalDisplayAttribType = EDataType.None;
 
 			return this.GetComboDataTable(sPF, sFilterValueCombo, oValue,
 					ref sDisplayColumn,

@@ -9,7 +9,6 @@ using PrireNor.Render;
 using PrireNor.Render.Util;
 using PrireNor.Render.ExceptionManagement;
 
-using PrireNor.PAL.Javascript;
 using PrireNor.Util;
 using PrireNor.PAL.Util;
 using PrireNor.BL;
@@ -21,20 +20,11 @@ using PrireNor.EntityManager.Entities;
 
 using XPathSupport = PrireNor.PAL.Util.BACEntityManagerUtil;
 using System.Text.RegularExpressions;
-using PrireNor.Render.BAWeb.Controls;
 using Prirenor.DA.Defs;
 using Prirenor.UtilCommon;
-using PrireNor.EntityManager.CEntityManagerAux;
 using System.Data;
 using System.Net.Mail;
-using PrireNor.Render.SessionManagement;
-using PrireNor.Util.Index;
 using Prirenor.Interfaces.Entities;
-using PrireNor.PALII.Core;
-using PrireNor.PALII.Logging;
-using UtilLog = PrireNor.Util.Core.Log;
-using PrireNor.PALII.CustomExceptions;
-using Prirenor.Rules.AaplicationLogic;
 using PrireNor.Defs.AppDomains.Interfaces;
 using Prirenor.Injection;
 using Prirenor.Injection.ServiceLocator;
@@ -74,8 +64,8 @@ namespace PrireNor.Render
 				if (sPF.isEditable)
 				{
 					string sValue = string.Empty;
-					EDataType eValueType2 = EDataType.String;
-					EDataType eValueType = EDataType.String;
+					EDataType eValueType2 = EDataType.VarChar;
+					EDataType eValueType = EDataType.VarChar;
 					DataView drCur;
 
 					CEntity entity = GetEntityInstance(Convert.ToInt32(sPF.idEntRelated), null);
@@ -234,7 +224,7 @@ namespace PrireNor.Render
 					}
 					else
 					{
-						string sValue = string.Empty; EDataType eValueType2 = EDataType.String; EDataType eValueType = EDataType.String;
+						string sValue = string.Empty; EDataType eValueType2 = EDataType.VarChar; EDataType eValueType = EDataType.VarChar;
 						dt = GetComboDataTableUsingXPath(sPF, sFilterValueCombo, oValue, ref sValue, ref eValueType2, ref eValueType).Table;
 					}
 					int nAditionalDisplayIndex = GetAdditionalAttribDisplayIndex(sPF, dt);
@@ -376,9 +366,9 @@ namespace PrireNor.Render
 			}
 
 			// Server culture para all
-			if (oValue != null && sPF.idEntRelated != null && sPF.idDisplayAttrib != null && !(sPF.idDisplayAttrib is DBNull) && GetEntityInstance(Convert.ToInt32(sPF.idEntRelated), null).AttributesID[sPF.idDisplayAttrib].Type == Prirenor.DA.Defs.EDataType.Double)
+			if (oValue != null && sPF.idEntRelated != null && sPF.idDisplayAttrib != null && !(sPF.idDisplayAttrib is DBNull) && GetEntityInstance(Convert.ToInt32(sPF.idEntRelated), null).AttributesID[sPF.idDisplayAttrib].Type == Prirenor.DA.Defs.EDataType.Float)
 				sFormatedValue = FormatValueToRender(sFormatedValue,
-						Prirenor.DA.Defs.EDataType.Double, true, true).ToString();
+						Prirenor.DA.Defs.EDataType.Float, true, true).ToString();
 
 			return sFormatedValue;
 		}
@@ -595,10 +585,10 @@ namespace PrireNor.Render
 
 					renderAssoc.Append("<tr>");
 					string sLabel = GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service
-												.GetStringMetadata(eMetadataType.Render, "leftLabel", sPF.idRender, leftFact.Label);
+												.GetStringMetadata(eMetadataType.RENDER, "leftLabel", sPF.idRender, leftFact.Label);
 					renderAssoc.Append(String.Format("<td><b>{0}</b></td>", leftFact.Label == null ? "" : HtmlEncode(sLabel)));
 					string sLabel2 = GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service
-												.GetStringMetadata(eMetadataType.Render, "rightLabel", sPF.idRender, rightFact.Label);
+												.GetStringMetadata(eMetadataType.RENDER, "rightLabel", sPF.idRender, rightFact.Label);
 					renderAssoc.Append(String.Format("<td><b>{0}</b></td>", rightFact.Label == null ? "" : HtmlEncode(sLabel2)));
 					renderAssoc.Append("</tr>");
 

@@ -14,10 +14,8 @@ using PrireNor.Defs;
 using PrireNor.Log;
 using PrireNor.Util;
 using PrireNor.Web.Interfaces;
-using PrireNor.Web.Util;
 using PrireNor.UI.Util;
 using PrireNor.BL;
-using PrireNor.BL.Definitions;
 using PrireNor.PAL;
 using DA = Prirenor.DA;
 using Defs = Prirenor.DA.Defs;
@@ -28,37 +26,21 @@ using PrireNor.Authentication;
 using PrireNor.Cache;
 using PrireNor.Render;
 using PrireNor.Render.Util;
-using PX = PrireNor.Persistence.PX;
-using PXDefs = PrireNor.Persistence.Defs;
 using PrireNor.EntityManager;
 
 using PrireNor.EntityManager.Entities;
-using PrireNor.PAL.BABussinessEntities.Metadata.Transactions;
-using PrireNor.PAL.BABussinessEntities.Metadata.Transactions.Models;
-using PrireNor.PAL.BABussinessEntities.Metadata;
 
 using Prirenor.UtilCommon;
-using PrireNor.Render.XML;
 using Prirenor.Trace;
-using PrireNor.PAL.BABussinessEntities.Metadata.Util;
 using Prirenor.Settings;
-using Prirenor.Metadata.Types;
 
-using PrireNor.BL.Definitions.PA;
-using PrireNor.PAL.Presentation;
-using Vision.Util.String;
 using BAUtil = PrireNor.PAL.Util.BAUtil;
 
-using Prirenor.Log.Scopes;
 using Prirenor.Util;
-using Prirenor.Common;
 using System.Diagnostics;
-using Prirenor.BL;
-using Prirenor.Defs;
-using Prirenor.ODS;
+using PrireNor.Defs;
 using Prirenor.DataServices;
 using Aspose.Cells;
-using Prirenor.Utils.Extensions;
 
 
 namespace PrireNor.Render
@@ -533,18 +515,18 @@ namespace PrireNor.Render
                     Prirenor.DA.Defs.EDataType attTtype = GetAttType(this.sXpathMetadataPrefix + attNamePrefix + "__" + attValue);
                     switch (attTtype)
                     {
-                        case DEF.EDataType.lDate:
-                        case DEF.EDataType.lDateTime:
-                        case DEF.EDataType.lXMLFile:
+                        case DEF.EDataType.DateTimeWithOutTime:
+                        case DEF.EDataType.DateTime:
+                        case DEF.EDataType.Text:
                             readOnly = " READONLY";
                             break;
                     }
 
-                    if (attTtype == DEF.EDataType.lInt ||
-                        attTtype == DEF.EDataType.lLong ||
-                        attTtype == DEF.EDataType.lShort ||
-                        attTtype == DEF.EDataType.lTinyInt ||
-                        attTtype == DEF.EDataType.lNumeric)
+                    if (attTtype == DEF.EDataType.Int ||
+                        attTtype == DEF.EDataType.BigInt ||
+                        attTtype == DEF.EDataType.SmallInt ||
+                        attTtype == DEF.EDataType.TinyInt ||
+                        attTtype == DEF.EDataType.Numeric)
                     {
                         string sPreset = "number";
                         try
@@ -557,10 +539,10 @@ namespace PrireNor.Render
 
                         html.Append("<input" + readOnly + " id=\"" + hdnJSDialogName + "\" name=\"" + hdnJSDialogName + "\" Value=\"" + HttpUtility.HtmlAttributeEncode(defaultValue) + "\"" + GetJSHelpCtrl(sPF) + size + " CLASS=\"mask BgInput jsf" + sPF.sDisplayName + "\" preset=\"" + sPreset + "\" " + GetJSPropChangeCtrl(sPF) + ">&nbsp;&nbsp;");
                     }
-                    else if (attTtype == DEF.EDataType.lFloat ||
-                             attTtype == DEF.EDataType.lMoney ||
-                             attTtype == DEF.EDataType.lReal ||
-                             attTtype == DEF.EDataType.lDecimal)
+                    else if (attTtype == DEF.EDataType.Float ||
+                             attTtype == DEF.EDataType.Money ||
+                             attTtype == DEF.EDataType.Real ||
+                             attTtype == DEF.EDataType.Decimal)
                     {
                         string sPreset = GetAttPreset(ref sPF);
                         if (sPreset == "currency")

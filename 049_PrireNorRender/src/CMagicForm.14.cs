@@ -18,6 +18,7 @@ using PrireNor.Defs;
 using PrireNor.PAL;
 using PrireNor.BL.ExceptionManagement;
 using PrireNor.Defs.AppDomains.Interfaces;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render
 {
@@ -108,8 +109,8 @@ namespace PrireNor.Render
 
             oSB.Append(H.WPButtonCode("button",
                                       MagicFormDefs.pfxButton + sPF.idRender.ToString(),
-                                      sPF.RenderEx.ContainsKey("ButtonTitle") ? ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.MD_TYPE_RENDEREX, "ButtonTitle", (long)sPF.idRender, sPF.RenderEx["ButtonTitle"].ToString()) : string.Empty,
-                                      sPF.RenderEx.ContainsKey("ButtonTitle") ? ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.MD_TYPE_RENDEREX, "ButtonTitle", (long)sPF.idRender, sPF.RenderEx["ButtonTitle"].ToString()) : string.Empty,
+                                      sPF.RenderEx.ContainsKey("ButtonTitle") ? ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDEREX, "ButtonTitle", (long)sPF.idRender, sPF.RenderEx["ButtonTitle"].ToString()) : string.Empty,
+                                      sPF.RenderEx.ContainsKey("ButtonTitle") ? ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDEREX, "ButtonTitle", (long)sPF.idRender, sPF.RenderEx["ButtonTitle"].ToString()) : string.Empty,
                                       "sbttn",
                                       sAction));
 
@@ -357,7 +358,7 @@ namespace PrireNor.Render
                 }
                 oFactMD = PrireNor.PAL.Util.BACEntityManagerUtil.GetEMFactXPath(GetEMEntityXPath(sXpathExecutionPrefix), PrireNor.PAL.Util.BAUtil.BuildXPath(sRelatedAttribFullName));
 
-                if (oFactMD.RelationType == FactRelationType.ManyToMany)
+                if (oFactMD.RelationType == FactRelationType.Multiple_Multiple)
                 {
                     oEntRelated = oFactMD.RightEntity;
                 }
@@ -369,14 +370,14 @@ namespace PrireNor.Render
                 // Checks if there's a display name, if not use the factMD one
                 if ((sPF.sDisplayName == null) || (sPF.sDisplayName == string.Empty))
                 {
-                    sPF.sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.MD_TYPE_FACT, "factDisplayName", oFactMD.Id, oFactMD.DisplayName);
+                    sPF.sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.FACT, "factDisplayName", oFactMD.Id, oFactMD.DisplayName);
                 }
 
                 //Sets the default display attribute if it's not defined
                 sRelatedAttribFullName = (sPF.idDisplayAttrib != System.DBNull.Value) ? oEntRelated.AttributesID[sPF.idDisplayAttrib].Name : oEntRelated.DisplayAttrib;
                 sFilterColumn = (sEntityContext != string.Empty ? sEntityContext + "__" : string.Empty) + sFilterColumn + "__";
 
-                sFilterColumn += oFactMD.RelationType == FactRelationType.OneToMany ? oFactMD.RightEntity.AttributesID[Convert.ToInt32(sPF.RenderEx["idRalationAttrib"])].Name : "Multiple";
+                sFilterColumn += oFactMD.RelationType == FactRelationType.Single_Multiple ? oFactMD.RightEntity.AttributesID[Convert.ToInt32(sPF.RenderEx["idRalationAttrib"])].Name : "Multiple";
 
                 DataTable dtResult = null;
                 string strSurrogateKey = null;
@@ -468,7 +469,7 @@ namespace PrireNor.Render
             //Render simple list only for enabled
             if (DisplayValue(sPF) && sPF.isEditable && sPF.idRender != 0)
             {
-                string sTitle = (sPF.RenderEx.ContainsKey("ButtonTitle")) ? ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.MD_TYPE_RENDEREX, "ButtonTitle", (long)sPF.idRender, sPF.RenderEx["ButtonTitle"].ToString()) : string.Empty;
+                string sTitle = (sPF.RenderEx.ContainsKey("ButtonTitle")) ? ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDEREX, "ButtonTitle", (long)sPF.idRender, sPF.RenderEx["ButtonTitle"].ToString()) : string.Empty;
 
                 if (sTitle == string.Empty)
                 {

@@ -7,11 +7,7 @@ using PrireNor.PAL;
 using PrireNor.PAL.Util;
 using PrireNor.Util;
 using Prirenor.UtilCommon;
-using PrireNor.Render.Controls;
-using PrireNor.Render.Control;
-using PrireNor.Render.Controls.Xforms;
 using System.Web;
-using PrireNor.Render.Form;
 using PrireNor.Cache;
 using System.Data;
 using PrireNor.BL.Item;
@@ -19,17 +15,10 @@ using PrireNor.EntityManager;
 using PrireNor.BL.User;
 using PrireNor.WFES;
 using PrireNor.ContentManager;
-using PrireNor.EMAC;
-using PrireNor.Defs.View;
-using PrireNor.Defs.Entity;
 using PrireNor.Rules;
 using PrireNor.UI.Util;
 using PrireNor.PALII;
 using System.Text.RegularExpressions;
-using PrireNor.Rules.Controller.Attachments;
-using PrireNor.Render.DataAccess;
-using PrireNor.Render.Util.Forms;
-using Prirenor.Interfaces.WebForms;
 using Prirenor.Metadata.BusinessRules;
 using ResourceCatalog = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>;
 
@@ -183,7 +172,7 @@ namespace PrireNor.Render
                     else
                         joinParams.idAddForm = joinParams.idEditForm;
 
-                    if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.MULTIPLE)
+                    if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Multiple)
                     {
                         oGrid.AddColumn(new CGridColumn(-3, "Include", CResourceManager.RM.GetString("LnkInclude"), null));
 
@@ -198,7 +187,7 @@ namespace PrireNor.Render
                 // Rederization parameters				
                 joinParams.oRightEntity = oFact.RightEntity;
 
-                if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.SIMPLE)
+                if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Single)
                 {
                     // SIMPLE JOIN
                     object oIdScopeReferenced = null;
@@ -263,7 +252,7 @@ namespace PrireNor.Render
                         dtGridData = new DataTable();
                     }
                 }
-                else if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.MULTIPLE)
+                else if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Multiple)
                 {
                     // MULTIPLE JOIN
                     m_bRenderingMultipleMultiple = true;
@@ -318,7 +307,7 @@ namespace PrireNor.Render
                         CAttribute oAttribute = (CAttribute)oEntry.Value;
                         if (oAttribute.Source != oLeftEntityFact.FactsID[sPF.idFact].Source)
                         {
-                            string sAttributeDisplayName = ResourceCatalog.Service.GetStringMetadata(eMetadataType.PALAttribute, "attribDisplayName", oAttribute.Id, oAttribute.DisplayName);
+                            string sAttributeDisplayName = ResourceCatalog.Service.GetStringMetadata(eMetadataType.ATTRIB, "attribDisplayName", oAttribute.Id, oAttribute.DisplayName);
                             oGrid.AddColumn(new CGridColumn(oAttribute.Id, oAttribute.Name, sAttributeDisplayName, dtGridData.Columns[oAttribute.Source], oAttribute));
                         }
                     }
@@ -376,7 +365,7 @@ namespace PrireNor.Render
                             {
                                 AddNestedData(sXpathPrefix + sEntityContext + (sEntityContext.Length > 0 ? "__" : "") + oFact.Name, dtGridData, fi.sPF, drPD["attribSrc"].ToString(), drPD["attribName"].ToString(), oLeftEntityFact, aAttribsColumns, iActualPage, oGrid.iSize);
                             }
-                            if (oRenderType == Prirenor.BusinessEntities.Forms.RenderType.RENDER_JGRID)
+                            if (oRenderType == Prirenor.BusinessEntities.Forms.RenderType.JoinGrid)
                             {
                                 if (UtilCommons.IsNull(fi.sPF.idEntRelated))
                                     fi.sPF.idEntRelated = idEnt;
@@ -392,7 +381,7 @@ namespace PrireNor.Render
                                 AddNestedData(sEntityContextLocal, dtGridData, fi.sPF, drPD["attribSrc"].ToString(), drPD["attribName"].ToString(), oLeftEntityFact, aAttribsColumns, iActualPage, iSizeNested);
                                 AddNestedColumns(sEntityContextLocal, oGrid, fi.sPF, drPD["attribName"].ToString(), drPD["attribSrc"].ToString(), dtGridData, oLeftEntityFact, aAttribsColumns, iActualPage, iSizeNested);
                             }
-                            else if (oRenderType != Prirenor.BusinessEntities.Forms.RenderType.RENDER_FILE_UPLOAD &&
+                            else if (oRenderType != Prirenor.BusinessEntities.Forms.RenderType.Upload &&
                                      oRenderType != Prirenor.BusinessEntities.Forms.RenderType.RENDER_LINWK &&
                                      oRenderType != Prirenor.BusinessEntities.Forms.RenderType.RENDER_LIFOR &&
                                      oRenderType != Prirenor.BusinessEntities.Forms.RenderType.RENDER_LIFUL)
@@ -405,18 +394,18 @@ namespace PrireNor.Render
                                 {
                                     if (!IsEmpty(drPD["rdrDisplayName"]))
                                     {
-                                        sDisplayColumn = ResourceCatalog.Service.GetStringMetadata(eMetadataType.PALRender, "rdrDisplayName", Convert.ToInt32(fi.sPF.idRender), drPD["rdrDisplayName"].ToString());
+                                        sDisplayColumn = ResourceCatalog.Service.GetStringMetadata(eMetadataType.RENDER, "rdrDisplayName", Convert.ToInt32(fi.sPF.idRender), drPD["rdrDisplayName"].ToString());
                                     }
                                     else if ((fi.sPF.sXPath != null) && fi.sPF.sXPath.Length > 0)
                                     {
                                         string sAttributeContext = GetSPFXPath(sPF) + "__" + fi.sPF.sXPath;
                                         sAttributeContext = sAttributeContext.Replace(".", "__");
                                         CAttribute oCurrentAttribute = BACEntityManagerUtil.GetEMAttXPath(oEntity, sAttributeContext, true);
-                                        sDisplayColumn = ResourceCatalog.Service.GetStringMetadata(eMetadataType.PALAttribute, "attribDisplayName", Convert.ToInt32(fi.sPF.idAttrib), oCurrentAttribute.DisplayName);
+                                        sDisplayColumn = ResourceCatalog.Service.GetStringMetadata(eMetadataType.ATTRIB, "attribDisplayName", Convert.ToInt32(fi.sPF.idAttrib), oCurrentAttribute.DisplayName);
                                     }
                                     else
                                     {
-                                        sDisplayColumn = ResourceCatalog.Service.GetStringMetadata(eMetadataType.PALAttribute, "attribDisplayName", UtilCommons.NullToInt(fi.sPF.idAttrib, 0), UtilCommons.NullToString(drPD["attribDisplayName"], ""));
+                                        sDisplayColumn = ResourceCatalog.Service.GetStringMetadata(eMetadataType.ATTRIB, "attribDisplayName", UtilCommons.NullToInt(fi.sPF.idAttrib, 0), UtilCommons.NullToString(drPD["attribDisplayName"], ""));
                                     }
                                 }
 
@@ -446,9 +435,9 @@ namespace PrireNor.Render
                                 }
                                 else
                                 {
-                                    if (oRenderType == Prirenor.BusinessEntities.Forms.RenderType.RENDER_BUTTON ||
-                                        oRenderType == Prirenor.BusinessEntities.Forms.RenderType.RENDER_LABEL ||
-                                        oRenderType == Prirenor.BusinessEntities.Forms.RenderType.RENDER_HYPERLINK)
+                                    if (oRenderType == Prirenor.BusinessEntities.Forms.RenderType.Button ||
+                                        oRenderType == Prirenor.BusinessEntities.Forms.RenderType.Label ||
+                                        oRenderType == Prirenor.BusinessEntities.Forms.RenderType.Link)
                                     {
                                         oGrid.AddColumn(new CGridColumn(Convert.ToInt32(drPD["idRender"]), drPD["idRender"].ToString(), sDisplayColumn, null, fi, Align));
                                     }
@@ -524,7 +513,7 @@ namespace PrireNor.Render
                 CCacheManager.OperationCache.Add("UEDGR", "VisibleGrids", aGrids);
 
                 // Print inclusion link
-                if (sPF.isEditable && oFact.RelationType != Prirenor.BusinessEntities.Entities.FactRelationType.MULTIPLE)
+                if (sPF.isEditable && oFact.RelationType != Prirenor.BusinessEntities.Entities.FactRelationType.Single_Multiple)
                 {
                     H.W("</td></tr><tr><td colspan=2>");
 
@@ -579,12 +568,12 @@ namespace PrireNor.Render
                     }
 
                     if (joinParams.sPFJoinGrid.RenderEx != null && joinParams.sPFJoinGrid.RenderEx.ContainsKey("JGAddLabel"))
-                        sAdd = CFormatUtil.getHTMLEncondedName(ResourceCatalog.Service.GetStringMetadata(eMetadataType.PALRender, "JGAddLabel", joinParams.idRender, joinParams.sPFJoinGrid.RenderEx["JGAddLabel"].ToString()));
+                        sAdd = CFormatUtil.getHTMLEncondedName(ResourceCatalog.Service.GetStringMetadata(eMetadataType.RENDER, "JGAddLabel", joinParams.idRender, joinParams.sPFJoinGrid.RenderEx["JGAddLabel"].ToString()));
 
                     // When no label exist for adding,  Use the right entity display name
                     if (sAdd.Length == 0)
                     {
-                        string RighEntity = ResourceCatalog.Service.GetStringMetadata(eMetadataType.PALEntity, "entDisplayName",
+                        string RighEntity = ResourceCatalog.Service.GetStringMetadata(eMetadataType.ENTITY, "entDisplayName",
                                               oLeftEntityFact.FactsID[sPF.idFact].RightEntity.Id, oLeftEntityFact.FactsID[sPF.idFact].RightEntity.DisplayName);
                         sAdd = string.Format(CResourceManager.RM.GetString("AddEntity"), RighEntity);
                     }
@@ -670,7 +659,7 @@ namespace PrireNor.Render
                         AddNestedData(sEntityContext, dtGridData, fi.sPF, drPD["attribSrc"].ToString(), drPD["attribName"].ToString(), oEntityContext, htAttributeColumns, iActualPage, iSize);
                     }
 
-                    if (oRenderType == Prirenor.BusinessEntities.Forms.RenderType.RENDER_JGRID)
+                    if (oRenderType == Prirenor.BusinessEntities.Forms.RenderType.JoinGrid)
                     {
                         if (UtilCommons.IsNull(fi.sPF.idEntRelated))
                             fi.sPF.idEntRelated = sPF.idEntRelated;
@@ -684,7 +673,7 @@ namespace PrireNor.Render
                     else
                     {
                         Prirenor.BusinessEntities.Forms.RenderType oGridColumnRenderType = (Prirenor.BusinessEntities.Forms.RenderType)fi.sPF.iType;
-                        if (!(oGridColumnRenderType == Prirenor.BusinessEntities.Forms.RenderType.RENDER_FILE_UPLOAD ||
+                        if (!(oGridColumnRenderType == Prirenor.BusinessEntities.Forms.RenderType.Upload ||
                                      oGridColumnRenderType == Prirenor.BusinessEntities.Forms.RenderType.RENDER_LINWK ||
                                      oGridColumnRenderType == Prirenor.BusinessEntities.Forms.RenderType.RENDER_LIFOR ||
                                      oGridColumnRenderType == Prirenor.BusinessEntities.Forms.RenderType.RENDER_LIFUL))
@@ -694,9 +683,9 @@ namespace PrireNor.Render
 
                             // Displayed text
                             if (!IsEmpty(drPD["rdrDisplayName"]))
-                                sDisplayColumn = ResourceCatalog.Service.GetStringMetadata(eMetadataType.PALRender, "rdrDisplayName", Convert.ToInt32(drPD["idRender"]), drPD["rdrDisplayName"].ToString());
+                                sDisplayColumn = ResourceCatalog.Service.GetStringMetadata(eMetadataType.RENDER, "rdrDisplayName", Convert.ToInt32(drPD["idRender"]), drPD["rdrDisplayName"].ToString());
                             else
-                                sDisplayColumn = ResourceCatalog.Service.GetStringMetadata(eMetadataType.PALAttribute, "attribDisplayName", Convert.ToInt32(drPD["idAttrib"]), drPD["attribDisplayName"].ToString());
+                                sDisplayColumn = ResourceCatalog.Service.GetStringMetadata(eMetadataType.ATTRIB, "attribDisplayName", Convert.ToInt32(drPD["idAttrib"]), drPD["attribDisplayName"].ToString());
 
                             // The value column is align
                             PrireNor.Defs.EGridColumnAlign Align = (PrireNor.Defs.EGridColumnAlign)(byte)Convert.ToInt32(drPD["rdrValueAlign"]);
@@ -716,8 +705,8 @@ namespace PrireNor.Render
                             }
                             else
                             {
-                                if (oGridColumnRenderType == Prirenor.BusinessEntities.Forms.RenderType.RENDER_BUTTON ||
-                                    oGridColumnRenderType == Prirenor.BusinessEntities.Forms.RenderType.RENDER_HYPERLINK)
+                                if (oGridColumnRenderType == Prirenor.BusinessEntities.Forms.RenderType.Button ||
+                                    oGridColumnRenderType == Prirenor.BusinessEntities.Forms.RenderType.Link)
                                 {
                                     oGrid.AddColumn(new CGridColumn(Convert.ToInt32(drPD["idRender"]), drPD["idRender"].ToString(), sDisplayColumn, null, fi, Align));
                                 }

@@ -9,60 +9,23 @@ using PrireNor.Defs;
 using PrireNor.Render.Util;
 using PrireNor.BL;
 using PrireNor.BL.Item;
-using PrireNor.FuncionesComunes;
 using PrireNor.ContentManager;
 using PrireNor.EntityManager;
 using PrireNor.EntityManager.Entities;
 using PrireNor.PAL;
 using PrireNor.PAL.BeanUtils;
-using PrireNor.PAL.Composer;
-using PrireNor.PAL.ContentHandler;
-using PrireNor.PAL.Containers;
-using PrireNor.PAL.Groupers;
 using PrireNor.PAL.Util;
-using PrireNor.PAL.Wizards;
-using PrireNor.PAL.impl;
-using PrireNor.ConnectorLibrary;
-using US = PrireNor.User;
 
-using DAQueryForms = PrireNor.DA.QueryForms;
-using DefaultQueryHandler = PrireNor.PAL.QueryForms.DefaultQueryHandler;
 using System.Xml.Linq;
-using PrireNor.Defs.AppDomains.Diagram;
 using PrireNor.Defs.AppDomains.Interfaces;
-using PrireNor.Defs.BusinessEntities;
-using PrireNor.BL.Common;
-using PrireNor.BL.Widget;
-using Prirenor.Session;
-using PrireNor.Render.Controls;
-using PrireNor.Render.Controls.Models;
 using Prirenor.UtilCommon;
-using Prirenor.Interfaces.Tenant;
-using Vision.Util.String;
-using Prirenor.Workflow.Acl.Datasources.Listeners;
-using Prirenor.Workflow.Acl.Datasources;
 using PrireNor.Render.Old;
-using PrireNor.Render.Old.ImageSize;
-using Prirenor.Loggin;
-using Prirenor.Loggin.Enum;
-using PrireNor.Agent.Controls.Base;
-using PrireNor.BL.EntityManager;
-using PrireNor.Agent.Controls;
-using PrireNor.BL.Wf;
-using Prirenor.QueryForms.Common;
 using PrireNor.Web.Interfaces;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
-using Prirenor.ContentManager.Control.Controls.Models;
 using PrireNor.WFES;
-using PrireNor.PalEds;
-using Prirenor.Render.DataAccesLayer;
-using PrireNor.RuleResult.GuidePaths.DataObjects;
-using PrireNor.Render.Settings;
-using Prirenor.Prenderer;
-using Prirenor.Prenderer.Helpers;
-using Prirenor.Prenderer.Controls;
-using PrireNor.Render.Card.Utilities;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.WFES.Query;
 
 namespace PrireNor.Render
 {
@@ -428,18 +391,18 @@ namespace PrireNor.Render
                         case "CREATORFULLNAME":
                         case "PREVASSIGNEDLOGINNAME":
                         case "PREVASSIGNEDFULLNAME":
-                            sPF.iType = (int)PrireNor.Defs.MagicFormDefs.eFormFieldTypes.Text;
+                            sPF.iType = (int)Prirenor.BusinessEntities.Forms.RenderType.Text;
                             break;
                         case "IDCASE":
                         case "EXPIREDDAYS":
-                            sPF.iType = (int)PrireNor.Defs.MagicFormDefs.eFormFieldTypes.Number;
+                            sPF.iType = (int)Prirenor.BusinessEntities.Forms.RenderType.Numeric;
                             break;
                         case "CREATIONDATE":
                         case "SOLUTIONDATE":
                         case "EXPIRYDATE":
                         case "TASKCREATIONDATE":
                         case "WISOLUTIONDATE":
-                            sPF.iType = (int)PrireNor.Defs.MagicFormDefs.eFormFieldTypes.DateField;
+                            sPF.iType = (int)Prirenor.BusinessEntities.Forms.RenderType.Date;
                             break;
                         case "CREATORPOSITION":
                         case "USERPOSITION":
@@ -493,7 +456,7 @@ namespace PrireNor.Render
                     }
                     else
                     {
-                        sPF.iType = (int)PrireNor.Defs.MagicFormDefs.eFormFieldTypes.Hidden;
+                        sPF.iType = (int)Prirenor.BusinessEntities.Forms.RenderType.Hidden;
                     }
                 }
 
@@ -517,7 +480,7 @@ namespace PrireNor.Render
         {
             // Internal paths with a picker or their own control are not basic fields; any other
             // internal path is. Non-internal fields are never basic here.
-            if (sPF.iType == (int)PrireNor.Defs.MagicFormDefs.eFormFieldTypes.Internal)
+            if (sPF.iType == (int)Prirenor.BusinessEntities.Forms.RenderType.InternalField)
             {
                 QueryParamInfo oInfo = GetRenderQueryParamInfo(sPF, true);
                 switch (oInfo.sPath)
@@ -711,7 +674,7 @@ namespace PrireNor.Render
                     int iIdApp = Convert.ToInt32(row["idApplication"]);
 
                     string sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                        eMetadataType.Entity,
+                        eMetadataType.ENTITY,
                         "appDisplayName",
                         iIdApp,
                         row["appDisplayName"].ToString());
@@ -781,7 +744,7 @@ namespace PrireNor.Render
                     }
                     sbHtml.Append(">");
                     sbHtml.Append(ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                        eMetadataType.Category,
+                        eMetadataType.CATEGORY,
                         "wfClsDisplayName",
                         Convert.ToInt32(row["idCategory"]),
                         row["catDisplayName"].ToString()));
@@ -799,7 +762,7 @@ namespace PrireNor.Render
                     // through the resource catalog, with the stored name as fallback.
                     shown = m_oItem.GetCategory(-1, false).Tables["CATEGORY"].Select("idCategory = " + UtilCommons.NullToInt(oItemVal, 0))[0]["catDisplayName"].ToString();
                     shown = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                        eMetadataType.Category,
+                        eMetadataType.CATEGORY,
                         "wfClsDisplayName",
                         Convert.ToInt32(oItemVal),
                         shown);
@@ -893,7 +856,7 @@ namespace PrireNor.Render
                     sbHtml.Append(">");
 
                     string sTaskDisplay = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                        eMetadataType.Procedure,
+                        eMetadataType.WFCLASS,
                         "tskDisplayName",
                         Convert.ToInt32(row["idTask"]),
                         row["tskDisplayName"].ToString());
@@ -911,7 +874,7 @@ namespace PrireNor.Render
                     else if (iIdApplication > 0)
                     {
                         string sWfNameDisplay = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                            eMetadataType.Category,
+                            eMetadataType.CATEGORY,
                             "wfClsDisplayName",
                             Convert.ToInt32(row["idWFClass"]),
                             row["wfClsDisplayName"].ToString());
@@ -925,12 +888,12 @@ namespace PrireNor.Render
                         // the id is positive.
                         iIdApplication = Convert.ToInt32(row["idApplication"]);
                         string sAppNameDisplay = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                            eMetadataType.Entity,
+                            eMetadataType.ENTITY,
                             "appDisplayName",
                             iIdApplication,
                             row["appDisplayName"].ToString());
                         string sWfNameDisplay = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(
-                            eMetadataType.Category,
+                            eMetadataType.CATEGORY,
                             "wfClsDisplayName",
                             Convert.ToInt32(row["idWFClass"]),
                             row["wfClsDisplayName"].ToString());

@@ -13,17 +13,15 @@ using PrireNor.Defs;
 using PrireNor.EntityManager;
 using PrireNor.Render.Util;
 using PrireNor.WFES;
-using PrireNor.BL.WF;
 using PrireNor.BL.Item;
 using PrireNor.BL.User;
 using PrireNor.Organization;
-using PrireNor.BL.Administration;
-using PrireNor.BL.AttachDocs;
 using PrireNor.PAL;
 using PrireNor.PAL.Util;
 
 using Prirenor.Injection;
 using Prirenor.UtilCommon;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render {
 	public partial class CMagicForm:IMagicForm, IDisposable {
@@ -129,7 +127,7 @@ namespace PrireNor.Render {
 							sb.Append(" SELECTED");
 					sb.Append(">");
 					// Se agregan metadatos a estas opciones del lookup
-					string sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.POSITION, "posDisplayName", pos.Id, pos.DisplayName);
+					string sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.ORGPOSITION, "posDisplayName", pos.Id, pos.DisplayName);
 					sb.Append(sDisplayName);
 				}
 				sb.Append("</select>");
@@ -160,9 +158,9 @@ namespace PrireNor.Render {
 		/// <param name="sPF"></param>
 		/// <param name="bThrowException"></param>
 		/// <returns></returns>
-		protected virtual PrireNor.Web.Interfaces.QueryEngine.Model.QueryParamInfo GetRenderQueryParamInfo(SPropertyForm sPF, bool bThrowException)
+		protected virtual PrireNor.WFES.Query.QueryParamInfo GetRenderQueryParamInfo(SPropertyForm sPF, bool bThrowException)
 		{
-			PrireNor.Web.Interfaces.QueryEngine.Model.QueryParamInfo qpiParameters = new PrireNor.Web.Interfaces.QueryEngine.Model.QueryParamInfo();
+			PrireNor.WFES.Query.QueryParamInfo qpiParameters = new PrireNor.WFES.Query.QueryParamInfo();
 			try
 			{
 				qpiParameters.sPath = sPF.RenderEx.Contains("InternalName") ? sPF.RenderEx["InternalName"].ToString().ToUpper() : string.Empty;
@@ -190,7 +188,7 @@ namespace PrireNor.Render {
 		/// <returns></returns>
 		protected virtual object GetInternalFieldValue(ref SPropertyForm sPF)
 		{
-			PrireNor.Web.Interfaces.QueryEngine.Model.QueryParamInfo qpiParameters = this.GetRenderQueryParamInfo(sPF, true);
+			PrireNor.WFES.Query.QueryParamInfo qpiParameters = this.GetRenderQueryParamInfo(sPF, true);
 			StringBuilder sb;
 			switch (qpiParameters.sPath)
 			{
@@ -227,7 +225,7 @@ namespace PrireNor.Render {
 							sb = new StringBuilder();
 							foreach (CWorkItem workitem in m_pInfo.CurrentWorkItems)
 							{
-								if (workitem.Task.TaskType == ETaskType.ACTIVITY || workitem.Task.TaskType == ETaskType.INTERMEDIATE_TASK)
+								if (workitem.Task.TaskType == ETaskType.UserInteraction || workitem.Task.TaskType == ETaskType.Event)
 								{
 									sb.Append(workitem.Task.DisplayName);
 									switch (qpiParameters.sPath)
@@ -260,7 +258,7 @@ namespace PrireNor.Render {
 				case "IDWFCLASS":
 					{
 						// Se agregan metadatos a DisplayName de la clase de flujo
-						string sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WORKFLOW, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
+						string sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
 						return sDisplayName;
 					}
 				case "IDUSER":
@@ -271,7 +269,7 @@ namespace PrireNor.Render {
 						sb = new StringBuilder();
 						foreach (CWorkItem workitem in m_pInfo.CurrentWorkItems)
 						{
-							if (workitem.Task.TaskType == ETaskType.ACTIVITY || workitem.Task.TaskType == ETaskType.INTERMEDIATE_TASK)
+							if (workitem.Task.TaskType == ETaskType.UserInteraction || workitem.Task.TaskType == ETaskType.Event)
 							{
 								foreach (PrireNor.Organization.CUser user in workitem.Assignees)
 								{
@@ -368,21 +366,21 @@ namespace PrireNor.Render {
 		/// <returns></returns>
 		protected virtual string GetTimeStateString(DateTime dtCheck, EWorkItemState eState)
 		{
-			if (eState == EWorkItemState.ALREADY_DONE)
+			if (eState == EWorkItemState.Completed)
 			{
 				return CResourceManager.RM.GetString("AltAlreadyDone");
 			}
 			switch (PrireNor.WFES.Util.TaskUtility.GetTaskState(dtCheck))
 			{
-				case ETaskState.TIME_EXPIRED:
+				case ETaskState.Expired:
 					{
 						return CResourceManager.RM.GetString("AltExpired");
 					}
-				case ETaskState.TODAY_EXPIRATION:
+				case ETaskState.ExpiresToday:
 					{
 						return CResourceManager.RM.GetString("AltTodayExpiration");
 					}
-				case ETaskState.FUTURE_EXPIRATION:
+				case ETaskState.ExpiresInTheFuture:
 					{
 						return CResourceManager.RM.GetString("AltFutureExpiration");
 					}
@@ -423,7 +421,7 @@ namespace PrireNor.Render {
 			//we add the 'focus' parameter
 			htQS["focus"] = idRender;
 
-			if (m_pInfo == null || m_pInfo.ProcessState != EProcessState.FINISHED)
+			if (m_pInfo == null || m_pInfo.ProcessState != EProcessState.Completed)
 			{
 				htQS["idWorkItem"] = m_idWorkItem;
 			}
@@ -563,8 +561,8 @@ namespace PrireNor.Render {
 				if (!bRes)
 				{
 					m_iControlFocus = fValidator.idRenderError;
-					string sErrorMessage = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDER_VALIDATION, "rdrValMessage", fValidator.idRenderValidationError, fValidator.sErrorMessage);
-					throw new PrireNor.Defs.CValidationException(PrireNor.Defs.BaseApplicationException.ENumberError.ValidationError, sErrorMessage, false);
+					string sErrorMessage = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDERVALIDATION, "rdrValMessage", fValidator.idRenderValidationError, fValidator.sErrorMessage);
+					throw new PrireNor.Defs.CValidationException(PrireNor.Defs.BaseApplicationException.ENumberError.VALIDATION_ERROR, sErrorMessage, false);
 				}
 			}
 			return bRes;

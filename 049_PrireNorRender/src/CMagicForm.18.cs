@@ -22,6 +22,7 @@ using Prirenor.Injection;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
 using Vision.Util;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render
 {
@@ -136,10 +137,10 @@ namespace PrireNor.Render
             {
                 try
                 {
-                    RenderVersion iVersion = RenderVersion.Version3;
+                    PrireNor.Defs.Render.RenderVersion iVersion = PrireNor.Defs.Render.RenderVersion.XML;
                     switch (iVersion)
                     {
-                        case RenderVersion.Version3:
+                        case PrireNor.Defs.Render.RenderVersion.XML:
                             idCase = NewCase(m_oUser, new System.Collections.Hashtable(), idWFClass);
                             //Register the test case
                             CHelper.RegisterTest(idCase, A.ReadQFInt("BATest"));
@@ -151,7 +152,7 @@ namespace PrireNor.Render
                                 m_PageContext.Response.Redirect("../ListaDetalle/Detalle.aspx?PostBack=1&idCase=" + idCase);
                             break;
 
-                        case RenderVersion.Version2:
+                        case PrireNor.Defs.Render.RenderVersion.JQUERY:
                             m_PageContext.Response.Redirect("../Render/RenderHandler.aspx?h_action=NEWCASE&h_idwfclass=" + idWFClass);
                             break;
                     }
@@ -243,7 +244,7 @@ namespace PrireNor.Render
                 }
 
 
-                if ((sPagUp.IndexOf("radicar") > 0) && (!bWFEException) && m_pInfo.ProcessState == EProcessState.Radicated)
+                if ((sPagUp.IndexOf("radicar") > 0) && (!bWFEException) && m_pInfo.ProcessState == EProcessState.Initiated)
                 {
                     if (!_isJQuery)
                         dRadicatedItem();
@@ -290,7 +291,7 @@ namespace PrireNor.Render
                             {
                                 String sDisplayName = wi.Task.DisplayName;
 
-                                sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Task, "tskDisplayName", wi.Task.Id, sDisplayName);
+                                sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TASK, "tskDisplayName", wi.Task.Id, sDisplayName);
 
                                 H.W("<B>" + sDisplayName + "</B>");
 
@@ -303,15 +304,15 @@ namespace PrireNor.Render
                             H.W("<tr><td>" + string.Format(CResourceManager.RM.GetString("ClickHereToQueryCase"), m_PageContext.Request.ServerVariables["SCRIPT_NAME"], idCase.ToString()));
                         }
                     }
-                    else if (m_pInfo.ProcessState != EProcessState.CancelledCompensation && m_pInfo.ProcessState != EProcessState.CancelledByException)
+                    else if (m_pInfo.ProcessState != EProcessState.CancelledByCompensation && m_pInfo.ProcessState != EProcessState.CancelledByException)
                     {
                         if (!_isJQuery)
                         {
                             String sTitle = "";
 
-                            sTitle = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Application, "appDisplayName", m_pInfo.ProcessDefinition.Category.Application.Id, m_pInfo.ProcessDefinition.Category.Application.DisplayName);
+                            sTitle = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.APPLICATION, "appDisplayName", m_pInfo.ProcessDefinition.Category.Application.Id, m_pInfo.ProcessDefinition.Category.Application.DisplayName);
                             sTitle += " - ";
-                            sTitle += ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WorkflowClass, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
+                            sTitle += ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
 
                             sTitle = sTitle + " " + CResourceManager.RM.GetString("ClosedCase");
                             this.RenderLocation(sTitle, true);
@@ -367,21 +368,21 @@ namespace PrireNor.Render
             if (m_pInfo == null)
                 m_pInfo = m_oItem.GetProcessInfo(m_oUser, idCase);
 
-            if (m_pInfo.ProcessState == EProcessState.CancelledCompensation ||
+            if (m_pInfo.ProcessState == EProcessState.CancelledByCompensation ||
                 m_pInfo.ProcessState == EProcessState.CancelledByException)
             {
                 if (!_isJQuery)
                 {
-                    String sTitle = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WorkflowClass, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
+                    String sTitle = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
                     H.W("<tr><td class=\"header\">");
                     H.W(m_pInfo.ProcessDefinition.Category.Application.DisplayName + " - ");
                     H.W(sTitle);
-                    H.W(" " + CResourceManager.RM.GetString(m_pInfo.ProcessState == EProcessState.CancelledCompensation ? "CancelledByCompensationCase" : "CancelledByExceptionCase"));
+                    H.W(" " + CResourceManager.RM.GetString(m_pInfo.ProcessState == EProcessState.CancelledByCompensation ? "CancelledByCompensationCase" : "CancelledByExceptionCase"));
                     H.W("</td></tr>");
                     if (m_pInfo.ParentProcessId > 0)
                     {
                         var parentProcess = m_oItem.GetProcessInfo(m_oUser, m_pInfo.ParentProcessId);
-                        sTitle = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WorkflowClass, "wfClsDisplayName", parentProcess.ProcessDefinition.ProcDefClassId, parentProcess.ProcessDefinition.DisplayName);
+                        sTitle = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", parentProcess.ProcessDefinition.ProcDefClassId, parentProcess.ProcessDefinition.DisplayName);
                         H.W("<tr><td>" + CResourceManager.RM.GetString("ParentProcess") + ":&nbsp;&nbsp;");
                         if (!CSettingsFactory.GetBoolean("DisableParentCaseLink", false))
                             H.W("<a href=\"../ListaDetalle/Detalle.aspx?idCase=" + m_pInfo.ParentProcessId + "\">" + parentProcess.RadicationNumber + "</a>&nbsp;&nbsp;" + sTitle + "</td></tr>");
@@ -404,7 +405,7 @@ namespace PrireNor.Render
                 // PROCESAMIENTO DE UN CASO NUEVO
                 //---------------------------------
 
-                if (m_pInfo == null || (m_pInfo != null && m_pInfo.ProcessState != EProcessState.Closed))
+                if (m_pInfo == null || (m_pInfo != null && m_pInfo.ProcessState != EProcessState.Completed))
                 {
                     if (idCase > 0)
                     {
@@ -423,7 +424,7 @@ namespace PrireNor.Render
 
                         // EL WORKITEM SELECCIONADO NO CORRESPONDE
                         // CON EL CONCEPTO DE TRABAJO ACTIVIDAD E INFORME
-                        if (wi != null && (wi.Task.TaskType != ETaskType.Activity))
+                        if (wi != null && (wi.Task.TaskType != ETaskType.UserInteraction))
                         {
                             wi = null;
                         }
@@ -531,7 +532,7 @@ namespace PrireNor.Render
                     if (bIsSave)
                         m_oItem.SaveCase(m_oUser, new Hashtable(), idCase, m_idWorkItem);
 
-                    if (m_pInfo.ProcessState == EProcessState.Committed || m_pInfo.ProcessState == EProcessState.Radicated)
+                    if (m_pInfo.ProcessState == EProcessState.Completed || m_pInfo.ProcessState == EProcessState.Initiated)
                     {
                         if (m_pInfo.CurrentWorkItems.Count > 0 && (!isAssignee(m_oUser.idUser) && isDelegateOfCurrentAssignee(usersWhoDelegateToUser)))
                         {
@@ -775,7 +776,7 @@ namespace PrireNor.Render
                 var iType = GetAttType(sXpathMetadataPrefix + sAllKey);
                 object oValue = FormatValue(sValue, iType);
 
-                if (iType == Prirenor.DA.Defs.EDataType.Datetime && oValue != System.DBNull.Value)
+                if (iType == Prirenor.DA.Defs.EDataType.DateTime && oValue != System.DBNull.Value)
                 {
                     if (Convert.ToDateTime(oValue).Hour != 0 &&
                         Convert.ToDateTime(oValue).Minute != 0 &&

@@ -49,11 +49,11 @@ namespace PrireNor.Render
                             if (oTransition.DisplayName.Trim().Length == 0)
                             {
                                 CTask oDestinyTask = m_oItem.GetTaskInfo(oTransition.TaskIdTo);
-                                sDisplayname = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TaskDisplayName, "tskDisplayName", oDestinyTask.Id, oDestinyTask.DisplayName);
+                                sDisplayname = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TASK, "tskDisplayName", oDestinyTask.Id, oDestinyTask.DisplayName);
                             }
                             else
                             {//this is a transition, h_UserBasedRouting contains de idTransition
-                                sDisplayname = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Transition, "trDisplayName", oTransition.Id, oTransition.DisplayName);
+                                sDisplayname = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TRANSITION, "trDisplayName", oTransition.Id, oTransition.DisplayName);
                             }
 
                             H.W("<option value=\"" + oTransition.Id + "\" " + (oTransition.IsDefaultOption ? " SELECTED" : "") + ">"
@@ -299,7 +299,7 @@ namespace PrireNor.Render
             if (IsEmpty(oEnt.DisplayAttrib))
             {
                 string entityName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(
-                        PrireNor.Defs.eMetadataType.Entity, "entDisplayName", oEnt.Id, oEnt.DisplayName);
+                        PrireNor.Defs.eMetadataType.ENTITY, "entDisplayName", oEnt.Id, oEnt.DisplayName);
                 throw new Exception(String.Format(
                     "Unable to find display attrib for entity '{0}' in render {1}",
                     entityName, sPF.idRender));
@@ -343,7 +343,7 @@ namespace PrireNor.Render
                 // Get the display attrib
                 string displayname = complexResultValue == null ? String.Empty : complexResultValue;
                 string dispAttribValue = string.Empty;
-                if (sPF.iType == (int)Prirenor.BusinessEntities.Forms.RenderType.RenderTextBox || sPF.iType == (int)Prirenor.BusinessEntities.Forms.RenderType.DropDown)
+                if (sPF.iType == (int)Prirenor.BusinessEntities.Forms.RenderType.Text || sPF.iType == (int)Prirenor.BusinessEntities.Forms.RenderType.Combo)
                 {
                     if (!IsNull(sPF.idDisplayAttrib))
                         dispAttribValue = GetDisplayAttribute(sPF, sPF.idDisplayAttrib);
@@ -513,8 +513,8 @@ namespace PrireNor.Render
             {
                 sVal = sPF.RenderEx["DefaultValue"].ToString();
 
-                if ((sPF.iType == Convert.ToInt32(Prirenor.BusinessEntities.Forms.RenderType.RenderDate) ||
-                    sPF.iType == Convert.ToInt32(Prirenor.BusinessEntities.Forms.RenderType.RenderDateTime)) &&
+                if ((sPF.iType == Convert.ToInt32(Prirenor.BusinessEntities.Forms.RenderType.Date) ||
+                    sPF.iType == Convert.ToInt32(Prirenor.BusinessEntities.Forms.RenderType.DateTime)) &&
                     !sVal.ToUpper().StartsWith("<RULE:"))
                 {
                     //problems with culture setting #26791 - BusinessRulesUtil.deserializeDateTimeValue handles different date format cultures
@@ -574,8 +574,8 @@ namespace PrireNor.Render
 
                     //Bug #19042 Hyperlink Control Render
                     //Bug #20519 Display a hyperlink render with default value from rule
-                    if (sPF.iType != Convert.ToInt32(Prirenor.BusinessEntities.Forms.RenderType.Hyperlink)
-                        && sPF.iType != Convert.ToInt32(Prirenor.BusinessEntities.Forms.RenderType.HyperlinkPresentationMode))
+                    if (sPF.iType != Convert.ToInt32(Prirenor.BusinessEntities.Forms.RenderType.Link)
+                        && sPF.iType != Convert.ToInt32(Prirenor.BusinessEntities.Forms.RenderType.Link))
                     {
                         if ((sPF.RenderEx != null) && (sPF.RenderEx.ContainsKey("Size")))
                         {

@@ -2,7 +2,6 @@ namespace PrireNor.Render
 {
     using PrireNor.Authentication;
     using PrireNor.Defs;
-    using PrireNor.Defs.AppDomains.Entities;
     using PrireNor.EntityManager;
     using Prirenor.Injection;
     using PrireNor.PAL;
@@ -16,6 +15,7 @@ namespace PrireNor.Render
     using System.Collections.Specialized;
     using System.Data;
     using System.Text;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     public partial class CMagicForm : PrireNor.Defs.IMagicForm, System.IDisposable
     {
@@ -67,26 +67,26 @@ namespace PrireNor.Render
                 }
 
                 //Display name
-                string sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMT_RENDERS, "rdrDisplayName", sPF.idRender, drPD["rdrDisplayName"].ToString());
+                string sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDER, "rdrDisplayName", sPF.idRender, drPD["rdrDisplayName"].ToString());
                 if (IsEmpty(sValue))
                 {
-                    sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMT_ATTRIBS, "attribDisplayName", sPF.idAttrib, drPD["attribDisplayName"].ToString());
+                    sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.ATTRIB, "attribDisplayName", sPF.idAttrib, drPD["attribDisplayName"].ToString());
                 }
                 sPF.sDisplayName = sValue;
 
                 //Description
-                sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMT_RENDERS, "rdrDescription", sPF.idRender, drPD["rdrDescription"].ToString());
+                sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDER, "rdrDescription", sPF.idRender, drPD["rdrDescription"].ToString());
                 if (IsEmpty(sValue))
                 {
-                    sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMT_ATTRIBS, "attribDescription", sPF.idAttrib, drPD["attribDescription"].ToString());
+                    sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.ATTRIB, "attribDescription", sPF.idAttrib, drPD["attribDescription"].ToString());
                 }
                 sPF.sDescription = sValue;
 
                 //Helptext
-                sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMT_RENDERS, "rdrHelpText", sPF.idRender, drPD["rdrHelpText"].ToString());
+                sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDER, "rdrHelpText", sPF.idRender, drPD["rdrHelpText"].ToString());
                 if (IsEmpty(sValue))
                 {
-                    sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMT_ATTRIBS, "attribHelpText", sPF.idAttrib, drPD["attribHelpText"].ToString());
+                    sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.ATTRIB, "attribHelpText", sPF.idAttrib, drPD["attribHelpText"].ToString());
                 }
                 sPF.sHelpText = sValue;
 
@@ -100,26 +100,26 @@ namespace PrireNor.Render
                 sPF.sName = drPD["sidName"].ToString();
 
                 //Display name
-                string sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMT_RENDERS, "rdrDisplayName", sPF.idRender, drPD["rdrDisplayName"].ToString());
+                string sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDER, "rdrDisplayName", sPF.idRender, drPD["rdrDisplayName"].ToString());
                 if (IsEmpty(sValue))
                 {
-                    sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMT_SCOPEITEMDEFS, "sidDisplayName", sPF.idScopeItemDef, drPD["sidDisplayName"].ToString());
+                    sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.BASCOPEITEMDEF, "sidDisplayName", sPF.idScopeItemDef, drPD["sidDisplayName"].ToString());
                 }
                 sPF.sDisplayName = sValue;
 
                 //Description
-                sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMT_RENDERS, "rdrDescription", sPF.idRender, drPD["rdrDescription"].ToString());
+                sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDER, "rdrDescription", sPF.idRender, drPD["rdrDescription"].ToString());
                 if (IsEmpty(sValue))
                 {
-                    sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMT_SCOPEITEMDEFS, "sidDescription", sPF.idScopeItemDef, drPD["sidDescription"].ToString());
+                    sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.BASCOPEITEMDEF, "sidDescription", sPF.idScopeItemDef, drPD["sidDescription"].ToString());
                 }
                 sPF.sDescription = sValue;
 
                 //Helptext
-                sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMT_RENDERS, "rdrHelpText", sPF.idRender, drPD["rdrHelpText"].ToString());
+                sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDER, "rdrHelpText", sPF.idRender, drPD["rdrHelpText"].ToString());
                 if (IsEmpty(sValue))
                 {
-                    sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMT_SCOPEITEMDEFS, "sidHelpText", sPF.idScopeItemDef, drPD["sidHelpText"].ToString());
+                    sValue = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(eMetadataType.BASCOPEITEMDEF, "sidHelpText", sPF.idScopeItemDef, drPD["sidHelpText"].ToString());
                 }
                 sPF.sHelpText = sValue;
 
@@ -183,8 +183,8 @@ namespace PrireNor.Render
             sPF.iRequired = (drPD["guidRdrRequired"] != null && !drPD["guidRdrRequired"].ToString().Equals(string.Empty)) ? (Guid.Parse(drPD["guidRdrRequired"].ToString())) : Guid.Empty;
             sPF.iEditable = (drPD["guidRdrEditable"] != null && !drPD["guidRdrEditable"].ToString().Equals(string.Empty)) ? (Guid.Parse(drPD["guidRdrEditable"].ToString())) : Guid.Empty;
             sPF.iVisible = (drPD["guidRdrVisible"] != null && !drPD["guidRdrVisible"].ToString().Equals(string.Empty)) ? (Guid.Parse(drPD["guidRdrVisible"].ToString())) : Guid.Empty;
-            sPF.iLineBreak = System.Convert.ToInt32(IsNull(drPD["rdrLineBreak"]) ? EDisplayTristate.INHERIT : drPD["rdrLineBreak"]);
-            sPF.iSubmitOnChange = System.Convert.ToInt32(IsNull(drPD["rdrSubmitOnChange"]) ? EDisplayTristate.FALSE : drPD["rdrSubmitOnChange"]);
+            sPF.iLineBreak = System.Convert.ToInt32(IsNull(drPD["rdrLineBreak"]) ? EDisplayTristate.UseFormula : drPD["rdrLineBreak"]);
+            sPF.iSubmitOnChange = System.Convert.ToInt32(IsNull(drPD["rdrSubmitOnChange"]) ? EDisplayTristate.False : drPD["rdrSubmitOnChange"]);
             // Label and value alignment have no null check, so a DBNull here throws.
             sPF.iLabelAlign = System.Convert.ToByte(drPD["rdrLabelAlign"]);
             sPF.iValueAlign = System.Convert.ToByte(drPD["rdrValueAlign"]);

@@ -26,9 +26,7 @@ using Prirenor.DA.Defs;
 using Prirenor.Settings;
 
 using PrireNor.Util;
-using PrireNor.EntityManager.UnidentProp;
 using PrireNor.Log.Extended;
-using PrireNor.Rules.RuleProfiler;
 using Prirenor.Interfaces.Entities;
 using HttpContext = System.Web.HttpContext;
 using System.Linq;
@@ -36,6 +34,7 @@ using Prirenor.Injection;
 using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.Defs.WFES;
 using System.Data.SqlClient;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render
 {
@@ -307,7 +306,7 @@ namespace PrireNor.Render
 			ArrayList c_entities = CHelper.GetValueAsCollection(PersistenceManagerFactory.getPersistenceManager(getScope()).getEntities(entityXpath.Name, sFilter));
 
             
-			if (entityXpath.Type == Prirenor.Interfaces.Entities.EntityType.List)
+			if (entityXpath.Type == Prirenor.Interfaces.Entities.EntityType.entityType_List)
 			{
 				//Filter by disable
 				ArrayList filteredEntities = new ArrayList();
@@ -331,7 +330,7 @@ namespace PrireNor.Render
 			}
 
 
-			if ((!IsNull(oValue)) && entityXpath.Type == Prirenor.Interfaces.Entities.EntityType.List)
+			if ((!IsNull(oValue)) && entityXpath.Type == Prirenor.Interfaces.Entities.EntityType.entityType_List)
 			{
 				//Ensure the current value is available
 				int quant = Convert.ToInt32(oValue);
@@ -410,7 +409,7 @@ namespace PrireNor.Render
 
 			// Localize if the datatable columns are entity names 
 
-			if (htIdColumnToAttribName.Count > 0 && entityXpath.Type == Prirenor.Interfaces.Entities.EntityType.List)
+			if (htIdColumnToAttribName.Count > 0 && entityXpath.Type == Prirenor.Interfaces.Entities.EntityType.entityType_List)
 			{
 
 				var resourceService = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service;
@@ -539,7 +538,7 @@ namespace PrireNor.Render
 			//Aqui van los tipos para dentro del grid.
 			switch (oType)
 			{
-				case EDataType.Bigint:
+				case EDataType.BigInt:
 					sGridPreset = "bigint";
 					sPF.iMaxLength = 20;
 					break;
@@ -549,12 +548,12 @@ namespace PrireNor.Render
 					sPF.iMaxLength = 11;
 					break;
 
-				case EDataType.Smallint:
+				case EDataType.SmallInt:
 					sGridPreset = "smallint";
 					sPF.iMaxLength = 6;
 					break;
 
-				case EDataType.Tinyint:
+				case EDataType.TinyInt:
 					sGridPreset = "tinyint";
 					sPF.iMaxLength = 3;
 					break;
@@ -609,10 +608,10 @@ namespace PrireNor.Render
 				{
 					var workitem = (CWorkItem)m_pInfo.CurrentWorkItems[0];
 					string sApplication = workitem.Process.ProcessDefinition.Category.Application.DisplayName;
-					sApplication = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.appDisplayName, "appDisplayName", workitem.Process.ProcessDefinition.Category.Application.Id, sApplication);
+					sApplication = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.APPLICATION, "appDisplayName", workitem.Process.ProcessDefinition.Category.Application.Id, sApplication);
 					location = sApplication + " - ";
 				}
-				location += ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.wfClsDisplayName, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
+				location += ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
 
 				RenderLocation(location, true);
 				H.W("");
@@ -630,11 +629,11 @@ namespace PrireNor.Render
 					if (oWi.Task.Id == m_idTask)
 					{
 
-						this.sDescription = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.tskDisplayName, "tskDescription", oWi.Task.Id, oWi.Task.Description);
-						sHelpText = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.tskDisplayName, "tskHelpText", oWi.Task.Id, oWi.Task.HelpText);
-						string strLocationTaskSection = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.appDisplayName, "appDisplayName", oWi.Process.ProcessDefinition.Category.Application.Id, oWi.Process.ProcessDefinition.Category.Application.DisplayName) + " - ";
-						strLocationTaskSection += ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.wfClsDisplayName, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName) + " - ";
-						strLocationTaskSection += ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.tskDisplayName, "tskDisplayName", oWi.Task.Id, oWi.Task.DisplayName);
+						this.sDescription = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TASK, "tskDescription", oWi.Task.Id, oWi.Task.Description);
+						sHelpText = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TASK, "tskHelpText", oWi.Task.Id, oWi.Task.HelpText);
+						string strLocationTaskSection = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.APPLICATION, "appDisplayName", oWi.Process.ProcessDefinition.Category.Application.Id, oWi.Process.ProcessDefinition.Category.Application.DisplayName) + " - ";
+						strLocationTaskSection += ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName) + " - ";
+						strLocationTaskSection += ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TASK, "tskDisplayName", oWi.Task.Id, oWi.Task.DisplayName);
 						if (sHelpText.Length > 0)
 						{
 							H.RenderFormHelpText(sHelpText);

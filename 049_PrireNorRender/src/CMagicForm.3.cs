@@ -11,17 +11,13 @@ using PrireNor.Render.Util;
 using PrireNor.PAL.Util;
 
 using PrireNor.Defs;
-using PrireNor.Defs.MagicForm;
 
 using PrireNor.PAL;
 using Prirenor.Metadata.BusinessRules.Rules;
-using Prirenor.Defs.EntityMetadata.Interfaces;
 using PrireNor.Defs.AppDomains.Interfaces;
-using Prirenor.Metadata.Component;
 using Prirenor.Metadata.BusinessRules;
 
 using Util = PrireNor.Render.Util;
-using FieldProperty = Prirenor.Metadata.BusinessRules.Rules.FieldPropertyRule;
 
 namespace PrireNor.Render
 {

@@ -15,20 +15,15 @@ using System.Security.Principal;
 using PrireNor.EntityManager;
 using PrireNor.Defs;
 using PrireNor.UI.Util;
-using Prirenor.Log.tools;
 using PrireNor.PAL;
 using PrireNor.PAL.Util;
 using PrireNor.WFES;
-using Prirenor.Defs;
+using PrireNor.Defs;
 using PrireNor.Render.ExceptionManagement;
-using Prirenor.EntityManager.BusinessEntities;
 using Prirenor.BusinessEntities.Forms;
-using PrireNor.DA.Pagging;
-using Prirenor.DataServices.Pagging;
-using Prirenor.Render;
+using PrireNor.Render;
 using Prirenor.Metadata.BusinessRules.Rules;
 using Prirenor.Injection;
-using Prirenor.Rules.Condition;
 using System.Runtime.InteropServices;
 
 namespace PrireNor.Render
@@ -190,7 +185,7 @@ namespace PrireNor.Render
                         String sSeparatorVal = drPD["rdrGrpdisplayName"].ToString();
 
                         var resourceCatalog = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service;
-                        sSeparatorVal = resourceCatalog.GetStringMetadata(PrireNor.Defs.eMetadataType.Render, "rdrGrpDisplayName", m_iLastIdRenderGroup, sSeparatorVal);
+                        sSeparatorVal = resourceCatalog.GetStringMetadata(PrireNor.Defs.eMetadataType.RENDER, "rdrGrpDisplayName", m_iLastIdRenderGroup, sSeparatorVal);
 
                         H.W(GetItemSeparator(sSeparatorKey, HttpUtility.HtmlDecode(GetFormattedName(sSeparatorVal))));
                     }
@@ -312,26 +307,26 @@ namespace PrireNor.Render
             {
                 switch (iRenderType)
                 {
-                    case RenderType.RenderText:
-                    case RenderType.RenderTextArea:
-                    case RenderType.RenderCombo:
-                    case RenderType.RenderRadio:
-                    case RenderType.RenderCheck:
-                    case RenderType.RenderDate:
-                    case RenderType.RenderHidden:
-                    case RenderType.RenderNumber:
-                    case RenderType.RenderMoney:
-                    case RenderType.RenderYesNo:
-                    case RenderType.RenderComboInput:
-                    case RenderType.RenderUploadFile:
-                    case RenderType.RenderHour:
-                    case RenderType.RenderLink:
-                    case RenderType.RenderFavoritesMultiSelect:
-                    case RenderType.RenderList:
-                    case RenderType.RenderJoinSearchText:
-                    case RenderType.RenderJoinSearchNumber:
-                    case RenderType.RenderJoinSearch:
-                    case RenderType.RenderUserField:
+                    case RenderType.Text:
+                    case RenderType.TextEx:
+                    case RenderType.Combo:
+                    case RenderType.Radio:
+                    case RenderType.Check:
+                    case RenderType.Date:
+                    case RenderType.Hidden:
+                    case RenderType.Numeric:
+                    case RenderType.Money:
+                    case RenderType.YesNo:
+                    case RenderType.ComboInput:
+                    case RenderType.Upload:
+                    case RenderType.DateTime:
+                    case RenderType.Link:
+                    case RenderType.ComboFavorites:
+                    case RenderType.List:
+                    case RenderType.JoinSearchField:
+                    case RenderType.JoinSearchNumber:
+                    case RenderType.JoinSearchDialog:
+                    case RenderType.UserField:
 
                         sPF.sNamePrefix = sEntityContext.Length == 0 ? "" : sEntityContext + "__";
                         break;
@@ -366,7 +361,7 @@ namespace PrireNor.Render
             {
                 sPF.sNamePrefix = sEntityContext.Length == 0 ? "" : sEntityContext + "__";
             }
-            else if (iRenderType == RenderType.RenderAssociation)
+            else if (iRenderType == RenderType.Association)
             {
                 sPF.sNamePrefix = sEntityContext.Length == 0 ? "" : sEntityContext + "__";
             }
@@ -391,16 +386,16 @@ namespace PrireNor.Render
 
             }
             #endregion
-            if (iRenderType == RenderType.RenderJoinSearchText || iRenderType == RenderType.RenderJoinSearchNumber)
+            if (iRenderType == RenderType.JoinSearchField || iRenderType == RenderType.JoinSearchNumber)
             {
                 CAttribute oAtt = CEntityManager.GetEntity((Convert.ToInt32(sPF.idEntRelated))).Attributes[GetDisplayAttribute(sPF, sPF.idDisplayAttrib)];
                 if (oAtt.AttributeType.IsNumeric)
                 {
-                    iRenderType = RenderType.RenderJoinSearchNumber;
+                    iRenderType = RenderType.JoinSearchNumber;
                 }
                 else if (oAtt.AttributeType.IsText)
                 {
-                    iRenderType = RenderType.RenderJoinSearchText;
+                    iRenderType = RenderType.JoinSearchField;
                 }
 
                 sPF.iType = (int)iRenderType;
@@ -435,19 +430,19 @@ namespace PrireNor.Render
             }
 
             if (sPF.isEditable && DisplayValue(sPF)
-                && iRenderType != RenderType.RenderLink
+                && iRenderType != RenderType.Link
                 && iRenderType != RenderType.RenderModal
-                && iRenderType != RenderType.RenderLabel
-                && iRenderType != RenderType.RenderGrid
-                && iRenderType != RenderType.RenderInternal
-                && iRenderType != RenderType.RenderHidden
-                && iRenderType != RenderType.RenderButton
-                && iRenderType != RenderType.RenderUserField
-                && iRenderType != RenderType.RenderSearchList
-                && iRenderType != RenderType.RenderAssociation)
+                && iRenderType != RenderType.Label
+                && iRenderType != RenderType.JoinGrid
+                && iRenderType != RenderType.InternalField
+                && iRenderType != RenderType.Hidden
+                && iRenderType != RenderType.Button
+                && iRenderType != RenderType.UserField
+                && iRenderType != RenderType.SearchList
+                && iRenderType != RenderType.Association)
             {
                 string key = sPF.sNamePrefix + sPF.sName;
-                if (m_htFormFields.Contains(key) && sPF.iType != Convert.ToInt32(RenderType.RenderJoinSearch))
+                if (m_htFormFields.Contains(key) && sPF.iType != Convert.ToInt32(RenderType.JoinSearchField))
                 {
                     if (!bAllowDuplicatedFields)
                     {
@@ -465,65 +460,65 @@ namespace PrireNor.Render
 
             switch (iRenderType)
             {
-                case RenderType.RenderText:
+                case RenderType.Text:
                     dText(sPF);
                     break;
 
-                case RenderType.RenderTextArea:
+                case RenderType.TextEx:
                     dTextEx(sPF);
                     break;
 
-                case RenderType.RenderCombo:
+                case RenderType.Combo:
                     dCombo(ref sPF, sFilterAttrib);
                     break;
 
-                case RenderType.RenderRadio:
+                case RenderType.Radio:
                     dRadio(sPF, sFilterAttrib);
                     break;
 
-                case RenderType.RenderCheck:
+                case RenderType.Check:
                     dCheck(sPF);
                     break;
 
-                case RenderType.RenderDate:
+                case RenderType.Date:
                     dDateTime(ref sPF, false);
                     break;
 
-                case RenderType.RenderHidden:
+                case RenderType.Hidden:
                     H.W("<td>");
                     dHidden(sPF, GetAttValue(ref sPF));
                     H.W("");
                     break;
 
-                case RenderType.RenderNumber:
+                case RenderType.Numeric:
                     dNumeric(ref sPF);
                     break;
 
-                case RenderType.RenderMoney:
+                case RenderType.Money:
                     dMoney(ref sPF);
                     break;
 
-                case RenderType.RenderYesNo:
+                case RenderType.YesNo:
                     dYesNo(sPF);
                     break;
 
-                case RenderType.RenderComboInput:
+                case RenderType.ComboInput:
                     dComboInput(sPF, sFilterAttrib);
                     break;
 
-                case RenderType.RenderUploadFile:
+                case RenderType.Upload:
                     dUpload_Main(sPF);
                     break;
 
-                case RenderType.RenderHour:
+                case RenderType.DateTime:
                     dDateTime(ref sPF, true);
                     break;
 
-                case RenderType.RenderLink:
+                case RenderType.Link:
                     dLink(sPF, sEntityContext);
                     break;
 
-                case RenderType.RenderLetter:
+                case RenderType.Letter:
                     {
 
                         // Check if must render letterEditor (editable) or DropDownList				
@@ -535,12 +530,12 @@ namespace PrireNor.Render
                     }
                     break;
 
-                case RenderType.RenderFavoritesMultiSelect:
+                case RenderType.ComboFavorites:
                     dComboFavorites(sPF.idRender, sPF, sFilterAttrib);
                     break;
 
                 // Dynamic combobox
-                case RenderType.RenderList:
+                case RenderType.List:
                     dComboDynamic(sPF, sFilterAttrib);
                     break;
 
@@ -549,43 +544,43 @@ namespace PrireNor.Render
                     dNestedForm(sPF, sEntityContext);
                     break;
 
-                case RenderType.RenderJoinSearchText:
+                case RenderType.JoinSearchField:
                     dJoinSearchText(sPF);
                     break;
 
-                case RenderType.RenderJoinSearchNumber:
+                case RenderType.JoinSearchNumber:
                     dJoinSearchNumber(sPF);
                     break;
 
-                case RenderType.RenderLabel:
+                case RenderType.Label:
                     dLabel(sPF);
                     break;
 
-                case RenderType.RenderButton:
+                case RenderType.Button:
                     dButton(sPF, sEntityContext);
                     break;
 
-                case RenderType.RenderUserField:
+                case RenderType.UserField:
                     dUserField(sPF, dcItem, sEntityContext);
                     break;
-                case RenderType.RenderJoinSearch:
+                case RenderType.JoinSearchDialog:
                     dJoinSearchDialog(sPF);
                     break;
 
-                case RenderType.RenderGrid:
+                case RenderType.JoinGrid:
                     this.dJoinGrid(sPF, sEntityContext);
                     break;
 
-                case RenderType.RenderSearchList:
+                case RenderType.SearchList:
                     this.dSearchList(sPF, oItemVal, sEntityContext);
                     break;
-                case RenderType.RenderInternal:
+                case RenderType.InternalField:
                 {
                     dInternalField(ref sPF, drPD, drItem, dcItem, oItemVal);
-                    sPF.iType = (int)RenderType.RenderInternal;
+                    sPF.iType = (int)RenderType.InternalField;
                     break;
                 }
-                case RenderType.RenderAssociation:
+                case RenderType.Association:
                     dAssociation(ref sPF);
                     break;
                 default:
@@ -645,11 +640,11 @@ namespace PrireNor.Render
             get
             {
                 if (idCase == 0)
-                    return ERenderMode.Create;
+                    return ERenderMode.Add;
                 else if (idCase > 0)
                     return ERenderMode.Edit;
                 else
-                    return ERenderMode.Create;
+                    return ERenderMode.Add;
             }
         }
 

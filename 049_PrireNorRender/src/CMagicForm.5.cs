@@ -35,7 +35,7 @@ namespace PrireNor.Render {
 
                 // Scopes are not used for a case that has closed successfully, even when scopes
                 // are enabled.
-                bool supportScopes = this.GetScopeEnabled() && this.m_pInfo.ProcessState != EProcessState.evsClosedSuccessful;
+                bool supportScopes = this.GetScopeEnabled() && this.m_pInfo.ProcessState != EProcessState.Completed;
                 SUserFieldInfo fieldInfo = new SUserFieldInfo();
                 fieldInfo.m_sPropertyForm = sPF;
                 fieldInfo.Value = oValue;
@@ -154,7 +154,7 @@ namespace PrireNor.Render {
                 foreach(DataRow drRule in dt.Select(arrsFilter[0])) {
                     String sValidation = ParseRenderExpression(sPF, drRule["rdrValExpression"].ToString());
                     String sMessage = H.ParseStringJS((string)Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service
-                                                          .GetStringMetadata(eMetadataType.metaMagicForm, "rdrValMessage", Convert.ToInt32(drRule["idRenderValidation"]), drRule["rdrValMessage"].ToString()));
+                                                          .GetStringMetadata(eMetadataType.FORM, "rdrValMessage", Convert.ToInt32(drRule["idRenderValidation"]), drRule["rdrValMessage"].ToString()));
                     sPF.arrUserValScript.Add(string.Format("if ({0}) {{ SetErrorMsg(\"{1}\"); BASetFocus(\"{2}\"); return false; }}",
                         sValidation, sMessage, sPF.sNamePrefix + sPF.sName));
                 }
@@ -416,13 +416,13 @@ namespace PrireNor.Render {
         protected virtual CEntity GetEntityInstance(String sAttribPath, bool bAddEntity, CEntity oRootEntity) {
             //The attribute path must have entities and attributes defined only, not tables
             sAttribPath = BACEntityManagerUtil.convertXPathToMetadata(BAUtil.BuildXPath(sAttribPath));
-            String[] arrsAttribPath = this.GetAttribPathArray(sAttribPath);
+            String[] arrsAttribPath = GetAttribPathArray(sAttribPath);
             CEntity oEntityInstance = (oRootEntity == null ? oEntity : oRootEntity);
 
             //If the entity is not saved, save to ensure all object attributes are defined
-            if(this.IsNull(oEntityInstance.SurrogateKeyValue) & bAddEntity) {
+            if(IsNull(oEntityInstance.SurrogateKeyValue) & bAddEntity) {
                 // If the entity has a "Name" attribute, set to null.
-                if(oEntityInstance.DisplayAttrib.Length > 0 && this.IsNull(oEntityInstance.Attributes[oEntityInstance.DisplayAttrib].Value)) {
+                if(oEntityInstance.DisplayAttrib.Length > 0 && IsNull(oEntityInstance.Attributes[oEntityInstance.DisplayAttrib].Value)) {
                     oEntityInstance.Attributes[oEntityInstance.DisplayAttrib].Value = System.DBNull.Value;
                 }
                 oEntityInstance.Add(true);
@@ -438,10 +438,10 @@ namespace PrireNor.Render {
 
                     //If this isn't the latest attribute in the path and is a relation
                     if(iIdx < arrsAttribPath.Length - 1 && oAttribute.IdRelatedEntity > 0) {
-                        oCurrentEntity = this.GetEntityInstance(oAttribute.IdRelatedEntity, oAttribute.Value);
+                        oCurrentEntity = GetEntityInstance(oAttribute.IdRelatedEntity, oAttribute.Value);
 
                         //If the entity is not saved, save to ensure all object attributes are defined
-                        if(this.IsNull(oCurrentEntity.SurrogateKeyValue) & bAddEntity) {
+                        if(IsNull(oCurrentEntity.SurrogateKeyValue) & bAddEntity) {
                             // If the entity has a "Name" attribute, set to null.
                             CEntity oChildEntity = CEntityManager.GetEntity(oAttribute.IdRelatedEntity);
                             if(oChildEntity.DisplayAttrib.Length > 0) {

@@ -28,6 +28,7 @@ using PrireNor.PAL;
 using PrireNor.PAL.Util;
 using Prirenor.Metadata.BusinessRules.Rules;
 using Prirenor.Metadata;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render
 {
@@ -53,9 +54,8 @@ namespace PrireNor.Render
                 {
                     case EDataType.Int:
                     case EDataType.Float:
-                    case EDataType.Long:
-                    case EDataType.LongInt:
-                    case EDataType.ShortInt:
+                    case EDataType.BigInt:
+                    case EDataType.SmallInt:
                         {
                             sFormatedValue = GetFormattedNumericValue(oValue, -1);
                             break;
@@ -63,7 +63,7 @@ namespace PrireNor.Render
                     case EDataType.Currency:
                         sFormatedValue = GetFormattedCurrencyValue(Convert.ToDouble(oValue), bShowCurrencySymbol, -1);
                         break;
-                    case EDataType.Date:
+                    case EDataType.DateTimeWithOutTime:
                         sFormatedValue = Convert.ToDateTime(oValue).ToString(this.m_PageContext.CurrentUICulture.DateTimeFormat.ShortDatePattern) +
                             (bHour ? (" " + Convert.ToDateTime(oValue).ToString(this.m_PageContext.CurrentUICulture.DateTimeFormat.ShortTimePattern)) : "");
                         break;
@@ -112,7 +112,7 @@ namespace PrireNor.Render
         /// <param name="htCase">The ht case.</param>
         /// <param name="idWFClass">The id WF class.</param>
         /// <returns></returns>
-        protected virtual int NewCase(CUser poUser, Hashtable htCase, int idWFClass)
+        protected virtual int NewCase(PrireNor.BL.User.CUser poUser, Hashtable htCase, int idWFClass)
         {
             if (poUser.Credential.Organizations.Count > 1)
             {
@@ -177,7 +177,7 @@ namespace PrireNor.Render
                 }
                 else
                 {
-                    if (m_pInfo == null || m_pInfo.ProcessState != EProcessState.Finished && m_pInfo.ProcessState != EProcessState.Stopped)
+                    if (m_pInfo == null || m_pInfo.ProcessState != EProcessState.Completed && m_pInfo.ProcessState != EProcessState.Suspended)
                     {
                         if (!newCase)
                             oEntity.Update();
@@ -224,7 +224,7 @@ namespace PrireNor.Render
 
             for (i = 0; i < m_alPrpTab.Count; i++)
             {
-                string displayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Tab, "rdrTabDisplayName", ((PropertyTab)m_alPrpTab[i]).idRenderTab, ((PropertyTab)m_alPrpTab[i]).srdrTabDisplayName);
+                string displayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDERTAB, "rdrTabDisplayName", ((PropertyTab)m_alPrpTab[i]).idRenderTab, ((PropertyTab)m_alPrpTab[i]).srdrTabDisplayName);
                 H.W("TabNames[" + i + "]='" + HtmlEncode(displayName) + "';");
             }
 
@@ -288,7 +288,7 @@ namespace PrireNor.Render
                         prpTab.idRenderTab = Convert.ToInt32(dr["idRenderTab"]);
                         if (!defaulTab)
                         {
-                            string displayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Tab, "rdrTabDisplayName", Convert.ToInt32(dr["idRenderTab"]), dr["rdrTabdisplayName"].ToString());
+                            string displayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDERTAB, "rdrTabDisplayName", Convert.ToInt32(dr["idRenderTab"]), dr["rdrTabdisplayName"].ToString());
                             prpTab.srdrTabDisplayName = displayName;
                             prpTab.srdrTabDisplayOrder = dr["rdrTabdisplayOrder"].ToString();
                             prpTab.prirenorTab = false;
@@ -439,7 +439,7 @@ namespace PrireNor.Render
             {
                 object oIdPart;
                 oIdPart = null;
-                if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.OneToMany)
+                if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Multiple)
                 {
                     oIdPart = dt.Rows[i][sPropertyName];
                 }
@@ -459,7 +459,7 @@ namespace PrireNor.Render
                     }
                     else
                     {
-                        if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.OneToMany)
+                        if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Multiple)
                         {
                             oFact.ChildEntities[dt.Rows[i][oFact.RightEntity.SurrogateKey]].Delete();
                         }
@@ -475,7 +475,7 @@ namespace PrireNor.Render
             //Add all new remaining items in the list of selected items.
             for (int i = 0; i < aLstRelactions.Count; i++)
             {
-                if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.OneToMany)
+                if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Multiple)
                 {
                     PrireNor.EntityManager.CEntity oNewEntity = PrireNor.EntityManager.CEntityManager.GetEntity(oFact.RightEntity.Id);
                     oNewEntity.Attributes[oFact.Source].Value = oEntity.SurrogateKeyValue;
@@ -651,7 +651,7 @@ namespace PrireNor.Render
             foreach (CWorkItem oWorkItem in m_aUserWorkItem)
             {
                 //Excluye event notification type
-                if (oWorkItem.Task.TaskType != ETaskType.EventNotification)
+                if (oWorkItem.Task.TaskType != ETaskType.Notification)
                 {
                     if (!bIdTaskSelectionIsGateway)
                         //La primera tarea en la lista, normalmente coincide con la primera consultada en la base de datos ReadActivitiesRipped

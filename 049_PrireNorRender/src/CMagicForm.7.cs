@@ -41,8 +41,8 @@ namespace PrireNor.Render
 				if (!_isJQuery)
 				{
 					var oApp = m_pInfo.ProcessDefinition.Category.Application;
-                    var strAppDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Application, "appDisplayName", oApp.Id, oApp.DisplayName);
-                    var strProcDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WorkflowClass, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
+                    var strAppDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.APPLICATION, "appDisplayName", oApp.Id, oApp.DisplayName);
+                    var strProcDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
                     H.W(strAppDisplayName + " - " + strProcDisplayName);
 					H.W("");
 					m_PageContext.Ballon(CResourceManager.RM.GetString("CaseInformation"), "", "merlin1.gif", 1);
@@ -97,7 +97,7 @@ namespace PrireNor.Render
                         }
 					}
 
-					if(idTask == 0 && m_idTask == 0 || m_pInfo.ProcessState == EProcessState.Suspendido)
+					if(idTask == 0 && m_idTask == 0 || m_pInfo.ProcessState == EProcessState.Suspended)
 					{
 						//Single or no access
 						bDefaultForm = true;
@@ -108,8 +108,8 @@ namespace PrireNor.Render
 							if (!_isJQuery)
 							{
 								CTask oTask = m_oItem.GetTaskInfo(nIdTask);
-                                var strProcDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WorkflowClass, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
-                                var strTaskDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Task, "tskDisplayName", oTask.Id, oTask.DisplayName);
+                                var strProcDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
+                                var strTaskDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TASK, "tskDisplayName", oTask.Id, oTask.DisplayName);
 
 								String messageText = string.Format(CResourceManager.RM.GetString("ActivityFinalizedSuccessfully"), strProcDisplayName,
                                    strTaskDisplayName);
@@ -130,13 +130,13 @@ namespace PrireNor.Render
 
 							}
 						}
-						else if (m_aUserWorkItem.Count == 0 || m_pInfo.ProcessState == EProcessState.Suspendido)
+						else if (m_aUserWorkItem.Count == 0 || m_pInfo.ProcessState == EProcessState.Suspended)
 						{
 							// Read only access
 							if (!_isJQuery)
 							{
 
-                                if (m_pInfo.ProcessState == EProcessState.Suspendido)
+                                if (m_pInfo.ProcessState == EProcessState.Suspended)
 								{
 									H.W(CResourceManager.RM.GetString("SuspendedCase") + " - ");
 								}
@@ -146,7 +146,7 @@ namespace PrireNor.Render
 								{
 									CWorkItem oCurrentWorkItem = (CWorkItem)m_pInfo.CurrentWorkItems[0];
 									string strDisplay = oCurrentWorkItem.Process.ProcessDefinition.Category.Application.DisplayName;
-                                    strDisplay = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Application, "appDisplayName", oCurrentWorkItem.Process.ProcessDefinition.Category.Application.Id, strDisplay);
+                                    strDisplay = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.APPLICATION, "appDisplayName", oCurrentWorkItem.Process.ProcessDefinition.Category.Application.Id, strDisplay);
 									H.W(strDisplay + " - ");
 								}
 							}
@@ -157,7 +157,7 @@ namespace PrireNor.Render
 
 							if (!_isJQuery)
 							{
-                                var strProcDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WorkflowClass, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
+                                var strProcDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
                                 H.W(strProcDisplayName);
 								H.W("");
 								if (this.CaseEditable)
@@ -171,7 +171,7 @@ namespace PrireNor.Render
 							// multiple access
 							if (!_isJQuery)
 							{
-                                var strProcDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WorkflowClass, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
+                                var strProcDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
                                 RenderLocation(strProcDisplayName, true);
                                 H.W(strProcDisplayName);
 							}
@@ -196,13 +196,13 @@ namespace PrireNor.Render
 						//Single access & no task selected
 						m_idTask = oWorkItem.Task.Id;
 						m_idWorkItem = oWorkItem.Id;
-                        sDescription = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Task, "tskDescription", oWorkItem.Task.Id, oWorkItem.Task.Description);
-                        sHelpText = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Task, "tskHelpText", oWorkItem.Task.Id, oWorkItem.Task.HelpText);
+                        sDescription = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TASK, "tskDescription", oWorkItem.Task.Id, oWorkItem.Task.Description);
+                        sHelpText = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TASK, "tskHelpText", oWorkItem.Task.Id, oWorkItem.Task.HelpText);
 
                         var oApp = oWorkItem.Process.ProcessDefinition.Category.Application;
-                        var strAppDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Application, "appDisplayName", oApp.Id, oApp.DisplayName);
-                        var strProcDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WorkflowClass, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
-                        var strTaskDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Task, "tskDisplayName", oWorkItem.Task.Id, oWorkItem.Task.DisplayName);
+                        var strAppDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.APPLICATION, "appDisplayName", oApp.Id, oApp.DisplayName);
+                        var strProcDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
+                        var strTaskDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TASK, "tskDisplayName", oWorkItem.Task.Id, oWorkItem.Task.DisplayName);
 
                         var location = strAppDisplayName + " - " + strProcDisplayName + " - " + strTaskDisplayName + @"";
 										 
@@ -232,18 +232,18 @@ namespace PrireNor.Render
 					string process_state;
 					switch (m_pInfo.ProcessState)
 					{
-						case EProcessState.Abortado:
+						case EProcessState.Aborted:
 							process_state = "AbortedCase"; break;
-						case EProcessState.CanceladoPorCompensacion:
+						case EProcessState.CancelledByCompensation:
 							process_state = "CancelledByCompensationCase"; break;
-						case EProcessState.CanceladoPorExcepcion:
+						case EProcessState.CancelledByException:
 							process_state = "CancelledByExceptionCase"; break;
 						default:
 							process_state = "ClosedCase"; break;
 					}
 								   
-                    String sLocation = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Application, "appDisplayName", m_pInfo.ProcessDefinition.Category.Application.Id, m_pInfo.ProcessDefinition.Category.Application.DisplayName) + " - ";
-                    sLocation += Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WorkflowClass, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
+                    String sLocation = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.APPLICATION, "appDisplayName", m_pInfo.ProcessDefinition.Category.Application.Id, m_pInfo.ProcessDefinition.Category.Application.DisplayName) + " - ";
+                    sLocation += Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
 					sLocation = sLocation + " " + CResourceManager.RM.GetString(process_state);
 					if (GetScopeEnabled())
 					{
@@ -838,7 +838,7 @@ namespace PrireNor.Render
 
 		private void OpenLineBreakTagTable(DataRow drPD, SPropertyForm sPF, RenderType eType)
 		{
-			if (eType != RenderType.Grid && m_bLineBreakTagTable == false && m_bPreviousLineBreak && !IsInternalBasicField(sPF))
+			if (eType != RenderType.JoinGrid && m_bLineBreakTagTable == false && m_bPreviousLineBreak && !IsInternalBasicField(sPF))
 			{
 				if (sPF.iLineBreak == 0)
 				{

@@ -34,7 +34,7 @@ namespace PrireNor.Render
 							if (bEvents)
 							{
 								// Search for the tasks that receives an event
-								if (oWorkitem.Task.TaskType  == PrireNor.Defs.ETaskType.ETSendMessage)
+								if (oWorkitem.Task.TaskType  == PrireNor.Defs.ETaskType.SendTask)
 								{
 									firstUser = oUser.FullName;
 									foundUsers.Add(userName, firstUser);
@@ -43,7 +43,7 @@ namespace PrireNor.Render
 							else
 							{
 								// Has to search for tasks that don't receives an event
-								if (oWorkitem.Task.TaskType  != PrireNor.Defs.ETaskType.ETSendMessage)
+								if (oWorkitem.Task.TaskType  != PrireNor.Defs.ETaskType.SendTask)
 								{
 									firstUser = oUser.FullName;
 									foundUsers.Add(userName, firstUser);
@@ -82,7 +82,7 @@ namespace PrireNor.Render
 
 		protected virtual void dLogs()
 		{
-			if (m_oBLAuthorization.HasAccessToPage(m_oUser.Credential, Prirenor.Metadata.AuthorizationPages.AP_STATECASELOG))
+			if (m_oBLAuthorization.HasAccessToPage(m_oUser.Credential, Prirenor.MD.BusinessEntities.Security.AuthorizationPages.StateLog))
 			{
 				m_PageContext.RespWrite("<a href=\"../Log/log.aspx?idCase=" + idCase + "&logtype=s&ReturnURL=");
 				m_PageContext.RespWrite(BuildReturnURL(0));
@@ -111,7 +111,7 @@ namespace PrireNor.Render
 		}
 		protected virtual void dPrintableVersion()
 		{
-			if (m_oBLAuthorization.HasAccessToPage(m_oUser.Credential, Prirenor.Metadata.AuthorizationPages.AP_CASEASEARCH))
+			if (m_oBLAuthorization.HasAccessToPage(m_oUser.Credential, Prirenor.MD.BusinessEntities.Security.AuthorizationPages.CaseSearch))
 			{
 				m_PageContext.RespWrite("<a href=\"javascript:void(0)\" onClick=\"openWindow('../ListaDetalle/PrintVersion.aspx" + A.BuildQueryStringFromCollection(m_PageContext.Request.QueryString) + "',800, 600 ,1 ,1 ,0 ,0 ,1 ,10 ,10 );\">");
 				m_PageContext.RespWrite("<img src=\"../../img/WorkPortal/PrintableIcon.png\" border=\"0\" alt=\"" + Util.CResourceManager.RM.GetString("PrintableVersion") + "\">");
@@ -140,7 +140,7 @@ namespace PrireNor.Render
 		public void ConfigWorkItemQuery(PrireNor.Web.Interfaces.QueryEngine.Model.IWorkItemQuery oWIQuery)
 		{
 			oWIQuery.OpenCases = oWIQuery.ClosedCases = true;
-			oWIQuery.idCase.SortOrder = (short)PrireNor.QueryForms.SortOrder.ASC;
+			oWIQuery.idCase.SortOrder = 1;
 			oWIQuery.AllAppsSearch = true;
 			oWIQuery.IsSubProcess = true;
 			oWIQuery.Page = UtilCommons.IsEmpty(m_PageContext.Request.QueryString["pag"]) ? oWIQuery.Page :
@@ -195,18 +195,18 @@ namespace PrireNor.Render
 			sLabelAlign += this.GetLabelWidth(sPF);
 			switch (sPF.iLabelAlign)
 			{
-				case (int)PrireNor.Defs.eAlignType.TPED_UNKNOWN:
+				case (int)PrireNor.Defs.EGridColumnAlign.Default:
 					break;
-				case (int)PrireNor.Defs.eAlignType.TPED_LEFT:
+				case (int)PrireNor.Defs.EGridColumnAlign.Left:
 					sLabelAlign += " align=\"left\"";
 					break;
-				case (int)PrireNor.Defs.eAlignType.TPED_CENTER:
+				case (int)PrireNor.Defs.EGridColumnAlign.Center:
 					sLabelAlign += " align=\"center\"";
 					break;
-				case (int)PrireNor.Defs.eAlignType.TPED_RIGHT:
+				case (int)PrireNor.Defs.EGridColumnAlign.Right:
 					sLabelAlign += " align=\"right\"";
 					break;
-				case (int)PrireNor.Defs.eAlignType.TPED_JUSTIFY:
+				case (int)PrireNor.Defs.EGridColumnAlign.Justify:
 					sLabelAlign += " align=\"justify\"";
 					break;
 			}
@@ -214,18 +214,18 @@ namespace PrireNor.Render
 			sValueAlign += this.GetValueWidth(sPF);
 			switch (sPF.iValueAlign)
 			{
-				case (int)PrireNor.Defs.eAlignType.TPED_UNKNOWN:
+				case (int)PrireNor.Defs.EGridColumnAlign.Default:
 					break;
-				case (int)PrireNor.Defs.eAlignType.TPED_LEFT:
+				case (int)PrireNor.Defs.EGridColumnAlign.Left:
 					sValueAlign += " align=\"left\"";
 					break;
-				case (int)PrireNor.Defs.eAlignType.TPED_CENTER:
+				case (int)PrireNor.Defs.EGridColumnAlign.Center:
 					sValueAlign += " align=\"center\"";
 					break;
-				case (int)PrireNor.Defs.eAlignType.TPED_RIGHT:
+				case (int)PrireNor.Defs.EGridColumnAlign.Right:
 					sValueAlign += " align=\"right\"";
 					break;
-				case (int)PrireNor.Defs.eAlignType.TPED_JUSTIFY:
+				case (int)PrireNor.Defs.EGridColumnAlign.Justify:
 					sValueAlign += " align=\"justify\"";
 					break;
 			}
@@ -251,21 +251,21 @@ namespace PrireNor.Render
 
 			switch (sPF.iTypeDisplayField)
 			{
-				case (int)PrireNor.Defs.eDisplayType.TDIS_FIELDWITHLABEL:
+				case (int)Prirenor.BusinessEntities.Forms.DisplayType.Both:
 					this.RenderFieldLabel(sPF, sLabelAlign);
 					H.W("<td" + sValueAlign + ">" + sbHTMLValue + "");
 					break;
-				case (int)PrireNor.Defs.eDisplayType.TDIS_FIELDWITHOUTLABEL:
+				case (int)Prirenor.BusinessEntities.Forms.DisplayType.Label:
 					H.W("<td" + sLabelAlign + ">" + this.GetFieldLabel(sPF));
 					break;
-				case (int)PrireNor.Defs.eDisplayType.TDIS_ONLYFIELD:
+				case (int)Prirenor.BusinessEntities.Forms.DisplayType.Value:
 					// Line break table
 					if (!m_bLineBreakTagTable)
 					{
 						if (colspan == 0) sValueAlign += " colspan=2";
 					}
 					// Printer Friendly
-					if (m_bPrinterFriendly && sPF.iType == (int)PrireNor.Defs.ePFormType.TPF_BOOL)
+					if (m_bPrinterFriendly && sPF.iType == (int)Prirenor.BusinessEntities.Forms.RenderType.Check)
 					{
 						H.W("<td" + sValueAlign + ">" + (sPF.isVisible ? sbHTMLValue.ToString().Replace(" ", "") : null) + "");
 					}
@@ -274,11 +274,11 @@ namespace PrireNor.Render
 						H.W("<td" + sValueAlign + ">" + (sPF.isVisible ? sbHTMLValue : null) + "");
 					}
 					break;
-				case (int)PrireNor.Defs.eDisplayType.TDIS_FIELDWITHLABELAFTER:
+				case (int)Prirenor.BusinessEntities.Forms.DisplayType.Reversed:
 					H.W("<td" + sValueAlign + ">" + sbHTMLValue.ToString() + "</td>");
 					H.W("<td" + sLabelAlign + ">" + this.GetFieldLabel(sPF));
 					break;
-				case (int)PrireNor.Defs.eDisplayType.TDIS_FIELDLABELAFTER:
+				case (int)Prirenor.BusinessEntities.Forms.DisplayType.Vertical:
 					H.W("<td" + sLabelAlign + colspanS + "  ><table>");
 					H.W("<tr><td" + sLabelAlign + ">" + GetFieldLabel(sPF) + "</td></tr>");
 					H.W("<tr><td" + sValueAlign + ">" + sbHTMLValue + "</td></tr></table>");
@@ -329,8 +329,8 @@ namespace PrireNor.Render
 		/// <param name="sLabelTDProp">Label html properties</param>
 		protected virtual void RenderFieldLabel(PrireNor.Defs.SPropertyForm sPF, string sLabelTDProp)
 		{
-			if (sPF.iTypeDisplayField == (int)PrireNor.Defs.eDisplayType.TDIS_FIELDWITHLABEL ||
-				sPF.iTypeDisplayField == (int)PrireNor.Defs.eDisplayType.TDIS_FIELDWITHOUTLABEL)
+			if (sPF.iTypeDisplayField == (int)Prirenor.BusinessEntities.Forms.DisplayType.Both ||
+				sPF.iTypeDisplayField == (int)Prirenor.BusinessEntities.Forms.DisplayType.Label)
 			{
 				H.W("<td" + sLabelTDProp + ">" + GetFieldLabel(sPF) + "</td>");
 			}
@@ -345,7 +345,7 @@ namespace PrireNor.Render
 		/// <returns>Wether the value is going to be rendered</returns>
 		protected virtual bool DisplayValue(PrireNor.Defs.SPropertyForm sPF)
 		{
-			return (sPF.iTypeDisplayField != (int)PrireNor.Defs.eDisplayType.TDIS_FIELDWITHOUTLABEL);
+			return (sPF.iTypeDisplayField != (int)Prirenor.BusinessEntities.Forms.DisplayType.Label);
 		}
 
 
@@ -404,7 +404,7 @@ namespace PrireNor.Render
 
 				SetFirstFocableRender(sPF.sNamePrefix + sPF.sName, sPF.idRender);
 
-				if (!GetScopeEnabled()) sb.Append(AppendOVScript(sPF.sNamePrefix + sPF.sName, (!IsNull(oValue) ? oValue.ToString() : ""), Prirenor.BusinessEntities.Forms.RenderType.Writable));
+				if (!GetScopeEnabled()) sb.Append(AppendOVScript(sPF.sNamePrefix + sPF.sName, (!IsNull(oValue) ? oValue.ToString() : ""), Prirenor.BusinessEntities.Forms.RenderType.Text));
 			}
 			else
 			{
@@ -414,13 +414,13 @@ namespace PrireNor.Render
 					string sAlign = "";
 					switch( sPF.iValueAlign )
 					{
-						case (int)PrireNor.Defs.eAlignType.TPED_CENTER:
+						case (int)PrireNor.Defs.EGridColumnAlign.Center:
 							sAlign = "text-align: center";
 							break;
-						case (int)PrireNor.Defs.eAlignType.TPED_RIGHT:
+						case (int)PrireNor.Defs.EGridColumnAlign.Right:
 							sAlign = "text-align: right";
 							break;
-						case (int)PrireNor.Defs.eAlignType.TPED_JUSTIFY:
+						case (int)PrireNor.Defs.EGridColumnAlign.Justify:
 							sAlign = "text-align: justify";
 							break;
 						default:
@@ -491,7 +491,7 @@ namespace PrireNor.Render
 				}
 				SetFirstFocableRender(sPF.sNamePrefix + sPF.sName, sPF.idRender);
 
-				if (!GetScopeEnabled()) sb.Append(AppendOVScript(sPF.sNamePrefix + sPF.sName, (!IsNull(oValue) ? oValue.ToString() : ""), Prirenor.BusinessEntities.Forms.RenderType.WritableMultilne));
+				if (!GetScopeEnabled()) sb.Append(AppendOVScript(sPF.sNamePrefix + sPF.sName, (!IsNull(oValue) ? oValue.ToString() : ""), Prirenor.BusinessEntities.Forms.RenderType.TextEx));
 			}
 			else
 			{

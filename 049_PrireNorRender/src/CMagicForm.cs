@@ -20,7 +20,6 @@ namespace PrireNor.Render
     using PrireNor.Cache;
     using PrireNor.BL.Item;
     using PrireNor.BL.User;	
-    using PrireNor.BL.Document;	
     using PrireNor.BL;
     using PrireNor.PAL.Util;
     using PrireNor.PAL.historylog;
@@ -28,14 +27,11 @@ namespace PrireNor.Render
     using Prirenor.Trace;
     using Prirenor.UtilCommon;
     using Prirenor.UtilCommon.Logger.EventLogCore;
-    using Prirenor.Diagnostics.LoggingManager;
     using Prirenor.Injection;
     using Prirenor.BusinessEntities.Forms;
-    using PrireNor.Authentication.ProviderWeb;
     using PrireNor.WFES;
     using PrireNor.PAL;
     using PrireNor.Organization.UserDelegate;
-    using MetadataEngineFacade;
 
     public partial class CMagicForm : IMagicForm, IDisposable
     {
@@ -164,8 +160,8 @@ namespace PrireNor.Render
             m_arrsRenderValidationScripts = new Dictionary<string, string>();
             m_arrsRequiredActionRenders = new StringCollection();
 
-            _oTraceWf = TraceManager.GetTrace(PrireNorTraces.TRACEWF);
-            _oTrace = TraceManager.GetTrace(PrireNorTraces.TRACEMagicFormG);
+            _oTraceWf = TraceManager.GetTrace(PrireNorTraces.Workflow);
+            _oTrace = TraceManager.GetTrace(PrireNorTraces.Render_Forms);
         }
 
         protected Util.CFormatUtil formatUtil
@@ -196,7 +192,7 @@ namespace PrireNor.Render
             get
             {
                 return dsCase != null && dsCase.Tables.Contains("FORM") && dsCase.Tables["FORM"].Rows.Count > 0 ?
-                        IsNull(dsCase.Tables["FORM"].Rows[0]["frmPromptUsrConf"]) ? m_pInfo != null && m_pInfo.ProcessState == EProcessState.INITIATED : Convert.ToBoolean(dsCase.Tables["FORM"].Rows[0]["frmPromptUsrConf"])
+                        IsNull(dsCase.Tables["FORM"].Rows[0]["frmPromptUsrConf"]) ? m_pInfo != null && m_pInfo.ProcessState == EProcessState.Initiated : Convert.ToBoolean(dsCase.Tables["FORM"].Rows[0]["frmPromptUsrConf"])
                         : false;
             }
         }
@@ -288,7 +284,7 @@ namespace PrireNor.Render
                 if (m_pInfo == null)
                     return false;
                 else
-                    return m_pInfo.ProcessState != EProcessState.FINALIZADO && m_pInfo.ProcessState != EProcessState.CANCELLED && m_pInfo.ProcessState != EProcessState.CANCELADO && m_pInfo.ProcessState != EProcessState.REMOVED;
+                    return m_pInfo.ProcessState != EProcessState.Completed && m_pInfo.ProcessState != EProcessState.Aborted && m_pInfo.ProcessState != EProcessState.Aborted && m_pInfo.ProcessState != EProcessState.Aborted;
             }
         }
         protected virtual bool CaseEditable
@@ -297,7 +293,7 @@ namespace PrireNor.Render
             {
                 if (m_pInfo == null)
                     return false;
-                return this.CaseOpen && !(m_pInfo.ProcessState == EProcessState.INWORK);
+                return this.CaseOpen && !(m_pInfo.ProcessState == EProcessState.Running);
             }
         }
 
@@ -380,7 +376,7 @@ namespace PrireNor.Render
 
                 Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog(gError);
 
-                throw new CMagicFormException(859, "Error on ProcessForm", e, this.getParameters());
+                throw new CMagicFormException(BaseApplicationException.ENumberError.e859, "Error on ProcessForm", e, this.getParameters());
             }
                 #endregion catch
             finally
@@ -487,7 +483,7 @@ namespace PrireNor.Render
                 }
                 catch (Exception e)
                 {
-                    throw new CMagicFormException(860, string.Format(CResources.GetResourceString("CEntityMagicForm_ErrorRenderingField", "Error Render={0}, on Xpath={1}, Type={2}; \r{3}"), (sPF.sDisplayName != null ? sPF.sDisplayName : string.Empty), (sPF.sXPath != null ? sPF.sXPath : string.Empty), ((RenderType)sPF.iType).ToString(), e.Message), e, this.getParameters());
+                    throw new CMagicFormException(BaseApplicationException.ENumberError.e860, string.Format(CResources.GetResourceString("CEntityMagicForm_ErrorRenderingField", "Error Render={0}, on Xpath={1}, Type={2}; \r{3}"), (sPF.sDisplayName != null ? sPF.sDisplayName : string.Empty), (sPF.sXPath != null ? sPF.sXPath : string.Empty), ((RenderType)sPF.iType).ToString(), e.Message), e, this.getParameters());
                 }
             }
         }
@@ -495,7 +491,7 @@ namespace PrireNor.Render
         private bool isRenderCombo(RenderType RenderType)
         {
 
-            if (RenderType == RenderType.Combo || RenderType == RenderType.EntityList || RenderType == RenderType.RadioTable || RenderType == RenderType.HTMLRadioButton)
+            if (RenderType == RenderType.Combo || RenderType == RenderType.List || RenderType == RenderType.Radio)
             {
                 return true;
             }
@@ -552,7 +548,7 @@ namespace PrireNor.Render
                 }
                 catch (Exception e)
                 {
-                    throw new CMagicFormException(860, String.Format(CResources.GetResourceString("CEntityMagicForm_ErrorRenderingField", "Error Render={0}, on Xpath={1}, Type={2}; \r{3}"), sPF.sDisplayName != null ? sPF.sDisplayName : string.Empty, sPF.sXPath != null ? sPF.sXPath : string.Empty, ((RenderType)sPF.iType).ToString(), e.Message), e, this.getParameters());
+                    throw new CMagicFormException(BaseApplicationException.ENumberError.e860, String.Format(CResources.GetResourceString("CEntityMagicForm_ErrorRenderingField", "Error Render={0}, on Xpath={1}, Type={2}; \r{3}"), sPF.sDisplayName != null ? sPF.sDisplayName : string.Empty, sPF.sXPath != null ? sPF.sXPath : string.Empty, ((RenderType)sPF.iType).ToString(), e.Message), e, this.getParameters());
                 }
                 this.AppendVerifyScript(ref sPF);
             }

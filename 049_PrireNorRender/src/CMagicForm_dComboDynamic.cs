@@ -12,6 +12,7 @@ using Prirenor.UtilCommon;
 using Prirenor.Injection;
 
 using Prirenor.DA.Defs;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render
 {
@@ -71,19 +72,19 @@ namespace PrireNor.Render
                     sLabelAlign += this.GetLabelWidth(sPF);
                     switch (sPF.iLabelAlign)
                     {
-                        case LabelAlign.Left:
+                        case (byte)EGridColumnAlign.Left:
                             sLabelAlign += " align=\"left\"";
                             break;
-                        case LabelAlign.Center :
+                        case (byte)EGridColumnAlign.Center :
                             sLabelAlign += " align=\"center\"";
                             break;
-                        case LabelAlign.Right:
+                        case (byte)EGridColumnAlign.Right:
                             sLabelAlign += " align=\"right\"";
                             break;
-                        case LabelAlign.Justified :
+                        case (byte)EGridColumnAlign.Justify :
                             sLabelAlign += " align=\"justify\"";
                             break;
-                        case LabelAlign.Auto :
+                        case (byte)EGridColumnAlign.Default :
                             break;
                     }
 
@@ -94,7 +95,7 @@ namespace PrireNor.Render
                     if (i > 0)
                     {
                         string sLngEntName = ServiceLocator.GlobalLazyComponentForLegacyCode<Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(
-                            eMetadataType.Entity,
+                            eMetadataType.ENTITY,
                             "entDisplayName",
                             oEntityRelation.Id,
                             oEntityRelation.DisplayName);
@@ -117,19 +118,19 @@ namespace PrireNor.Render
                     sValueAlign += this.GetValueWidth(sPF);
                     switch (sPF.iValueAlign)
                     {
-                        case ValueAlign.Left:
+                        case (byte)EGridColumnAlign.Left:
                             sValueAlign += " align=\"left\"";
                             break;
-                        case ValueAlign.Center:
+                        case (byte)EGridColumnAlign.Center:
                             sValueAlign += " align=\"center\"";
                             break;
-                        case ValueAlign.Right:
+                        case (byte)EGridColumnAlign.Right:
                             sValueAlign += " align=\"right\"";
                             break;
-                        case ValueAlign.Justified:
+                        case (byte)EGridColumnAlign.Justify:
                             sValueAlign += " align=\"justify\"";
                             break;
-                        case ValueAlign.Auto:
+                        case (byte)EGridColumnAlign.Default:
                             break;
                     }
                     H.W("<td " + sValueAlign + " id=\"RR_" + sPF.sNamePrefix + sPF.sName + "\" name=\"RR_" + sPF.sNamePrefix + sPF.sName + "\">");
@@ -187,7 +188,7 @@ namespace PrireNor.Render
                             CEntity oEnt = (CEntity)lEntityParentList[i];
 
                             string LngEntityName = ServiceLocator.GlobalLazyComponentForLegacyCode<Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(
-                                     eMetadataType.Entity,
+                                     eMetadataType.ENTITY,
                                      "entDisplayName",
                                      oEnt.Id,
                                      oEnt.DisplayName);

@@ -10,6 +10,7 @@ using PrireNor.PAL.Util;
 using PrireNor.Render.Util;
 using Prirenor.Interfaces.Entities;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render
 {
@@ -109,7 +110,7 @@ namespace PrireNor.Render
                 if (IsEmpty(oEntity.DisplayAttrib))
                 {
                     string sLngEntName = ServiceLocator.GlobalLazyComponentForLegacyCode<Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(
-                        eMetadataType.Entity,
+                        eMetadataType.ENTITY,
                         "entDisplayName",
                         oEntity.Id,
                         oEntity.DisplayName);
@@ -253,7 +254,7 @@ namespace PrireNor.Render
                     {
                         CEntity oEntityRelation = (CEntity)entityParentList[i];
                         string sLngEntName = ServiceLocator.GlobalLazyComponentForLegacyCode<Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(
-                            eMetadataType.Entity,
+                            eMetadataType.ENTITY,
                             "entDisplayName",
                             oEntityRelation.Id,
                             oEntityRelation.DisplayName);
@@ -293,7 +294,7 @@ namespace PrireNor.Render
                         CEntity oEntity = (CEntity)entityParentList[i];
 
                         string sLngEntName = ServiceLocator.GlobalLazyComponentForLegacyCode<Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(
-                            eMetadataType.Entity,
+                            eMetadataType.ENTITY,
                             "entDisplayName",
                             oEntity.Id,
                             oEntity.DisplayName);

@@ -43,8 +43,8 @@ namespace PrireNor.Render
                     // unless the Horizontal parameter is passed
                     var useHorizontalLayout = sPF.RenderEx.Contains("Horizontal") && UtilCommons.ReadBoolean(sPF.RenderEx["Horizontal"].ToString());
                     var GETDisplayValue = string.Empty;
-                    var getIdtype = EDataType.Number;
-                    var getDisplayValueDataType = EDataType.Number;
+                    var getIdtype = EDataType.Numeric;
+                    var getDisplayValueDataType = EDataType.Numeric;
                     var getDataTable = GetComboDataTable(sPF, sFilterValueCombo, oAttId, ref GETDisplayValue, ref getIdtype, ref getDisplayValueDataType);
                     foreach (DataRow dr in getDataTable.Rows)
                     {
@@ -92,7 +92,7 @@ namespace PrireNor.Render
                         strContent.Append(
                             AppendOVScript(sPF.sNamePrefix + sPF.sName,
                             !IsNull(oAttId) ? oAttId.ToString() : "",
-                            RenderType.TypeRadio)
+                            RenderType.Radio)
                             );
                     }
                 }

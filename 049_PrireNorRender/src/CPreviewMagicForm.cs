@@ -12,7 +12,6 @@ using PrireNor.EntityManager;
 using PrireNor.EntityManager.Entities;
 using PrireNor.Render.Util;
 using PrireNor.Util;
-using PrireNor.Util.Tokens;
 using PrireNor.Web.Interfaces;
 using Prirenor.BusinessEntities.Entities;
 using Prirenor.Injection;
@@ -20,6 +19,7 @@ using Prirenor.Metadata.BusinessRules.Rules;
 using Prirenor.UtilCommon;
 using CResourceManager = PrireNor.Render.Util.CResourceManager;
 using System.Collections;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render
 {
@@ -209,7 +209,7 @@ namespace PrireNor.Render
                else
                    gp.bAllowDelete = false;
 
-               if (oRule.RelationType == FactRelationType.OneToManyExtension)
+               if (oRule.RelationType == FactRelationType.Single_Multiple)
                {
                     oGrd.AddColumn(new CGridColumn(-3, "Include", CResourceManager.RM.GetString("LnkInclude"), null));
                }
@@ -245,7 +245,7 @@ namespace PrireNor.Render
                        CAttribute cA = (CAttribute)de.Value;
                        if (cA.Source != oRelInst.FactsID[sPF.idFact].Source)
                        {                         
-                           string sAttribDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.ATTRIBUTE, "attribDisplayName", cA.Id, cA.DisplayName);
+                           string sAttribDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.ATTRIB, "attribDisplayName", cA.Id, cA.DisplayName);
                            oGrd.AddColumn(new CGridColumn(cA.Id, cA.Name, sAttribDisplayName, relInstance.Columns[cA.Source]));
                        }
                    }
@@ -269,7 +269,7 @@ namespace PrireNor.Render
                 }
                 else
                 {
-                                sDisplayName =ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.ATTRIBUTE, "attribDisplayName", Convert.ToInt32(drDef["idAttrib"]), drDef["attribDisplayName"].ToString());
+                                sDisplayName =ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.ATTRIB, "attribDisplayName", Convert.ToInt32(drDef["idAttrib"]), drDef["attribDisplayName"].ToString());
                             }
                            
                             oGrd.AddColumn(new CGridColumn(Convert.ToInt32(drDef["idAttrib"]), drDef["attribName"].ToString(), sDisplayName, relInstance.Columns[drDef["attribSrc"].ToString()],sPF1));

@@ -14,11 +14,12 @@ using PrireNor.Render.ExceptionManagement;
 using PrireNor.Render.Util;
 using Prirenor.Injection;
 using Prirenor.Interfaces.Entities;
-using Prirenor.QueryForms;
 using PrireNor.Util;
 using Prirenor.UtilCommon;
 using PrireNor.Web.Interfaces.QueryEngine;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render
 {
@@ -155,7 +156,7 @@ namespace PrireNor.Render
                 if (!isStoredQuery)
                 {
                     Ballon(CResourceManager.RM.GetString("BtnSearch"), CResourceManager.RM.GetString("QueryFormsHelp"));
-                    sPagUp = oQueryForm.EntType == EntityType.Case ? "ListaItems.aspx" : "EntityListaItems.aspx";
+                    sPagUp = oQueryForm.EntType == EntityType.CaseInfo ? "ListaItems.aspx" : "EntityListaItems.aspx";
 
                     Header();
                 }
@@ -173,7 +174,7 @@ namespace PrireNor.Render
                 H.W("<td align=\"right\" style=\"padding-right:50px\"><!--</td><TD align=right class=\"GroupHeaderRight\">-->" + CResourceManager.RM.GetString("UnselectedOption") + "<input type='checkbox' onClick='checkAll(this)'><br/>" + CResourceManager.RM.GetString("AddToList") + "</TD></tr>");
                 H.W("<!-- formContents --><tr><td colspan=3><div id=\"formContents\" style=\"width:100%\"><table width=\"100%\">");
 
-                if (m_QueryForm.EntType == EntityType.Case) {
+                if (m_QueryForm.EntType == EntityType.CaseInfo) {
                     CheckCaseStateRender();
 
                     if (UtilCommons.NullToBool(dsCase.Tables["FORM"].Rows[0]["qfSearchAllUsers"], false)) {
@@ -289,7 +290,7 @@ namespace PrireNor.Render
                     DataRow drValue = null;
                     string sValUniqueName = "";
 
-                    if (eRenderType == RenderType.PROCESSSTATE)
+                    if (eRenderType == RenderType.QueryCaseState)
                     {
                         sValUniqueName = sPF.RenderEx["InternalName"].ToString();
                         if (sValUniqueName == "PROCESSSTATE")
@@ -353,7 +354,7 @@ namespace PrireNor.Render
 
                     if (drValue != null && dcValues_Cols_SValUniqueName != null)
                     {
-                        RenderField(ref sPF, drPD, drValue, dcValues_Cols_SValUniqueName, eRenderType == RenderType.PROCESSSTATE ? GetInternalFieldValue(ref sPF, drValue[dcValues_Cols_SValUniqueName]) : drValue[dcValues_Cols_SValUniqueName], sEntityContext);
+                        RenderField(ref sPF, drPD, drValue, dcValues_Cols_SValUniqueName, eRenderType == RenderType.QueryCaseState ? GetInternalFieldValue(ref sPF, drValue[dcValues_Cols_SValUniqueName]) : drValue[dcValues_Cols_SValUniqueName], sEntityContext);
                     }
                     else
                     {
@@ -402,7 +403,7 @@ namespace PrireNor.Render
         protected override void PreRenderField(ref SPropertyForm sPF, ref object oItemVal, string sEntityContext)
         {
             var eRenderType = (RenderType)sPF.iType;
-            if (eRenderType == RenderType.INTERDATE || eRenderType == RenderType.INTERHOURDATE)
+            if (eRenderType == RenderType.Date || eRenderType == RenderType.DateTime)
             {
                 throw new ApplicationException(
                         String.Format(CResources.GetResourceString("CQueryMagicForm_NotRenderType", "Render type not supported in query forms: {0}."),
@@ -415,11 +416,11 @@ namespace PrireNor.Render
 
             // Replace sNamePrefix with prefix and search type to get right field name
             // Update prefix or external name with __EXACT__ or __APPROX__
-            if (eRenderType != RenderType.PROCESSSTATE && qpi.sRangeType != "NONE")
+            if (eRenderType != RenderType.QueryCaseState && qpi.sRangeType != "NONE")
             {
                 sPF.sNamePrefix = sPF.sNamePrefix == MagicFormDefs.pfxInternal ? sPF.sNamePrefix + qpi.sRangeType + "__" : qpi.sRangeType + "__" + sPF.sNamePrefix;
             }
-            if (eRenderType != RenderType.PROCESSSTATE && qpi.sSearchType != "EXACT")
+            if (eRenderType != RenderType.QueryCaseState && qpi.sSearchType != "EXACT")
             {
                 sPF.sNamePrefix = sPF.sNamePrefix == MagicFormDefs.pfxInternal ? sPF.sNamePrefix + qpi.sSearchType + "__" : qpi.sSearchType + "__" + sPF.sNamePrefix;
             }
@@ -497,7 +498,7 @@ namespace PrireNor.Render
             this.H.W("function " + "VerifyForm" + "(sBtn) { \r");
             this.H.W("\tif (bOnSubmit) { alert(\"" + CResourceManager.RM.GetString("ProcessingPleaseWait") + "\"); return false; }\r");
 
-            if (this.m_QueryForm.EntType == EntityType.Entity || this.m_QueryForm.EntType == EntityType.Compound)
+            if (this.m_QueryForm.EntType == EntityType.Entity || this.m_QueryForm.EntType == EntityType.Composite)
             {//if is a dynamic entity query, then we have to check at least one field
                 this.H.W("\r if(!IsAnyChecked()){");
                 this.H.W("setHelp(\"" + CResourceManager.RM.GetString("CheckAtLeastOneField") + "\", \"" + CResourceManager.RM.GetString("CheckAtLeastOneField") + "\", 3);\r");
@@ -692,7 +693,7 @@ namespace PrireNor.Render
                     case "CREATORLOGINNAME":
                     case "CREATORFULLNAME":
                     case "EXPIREDDAYS":
-                        if (renderType == RenderType.PROCESSSTATE)
+                        if (renderType == RenderType.QueryCaseState)
                         {
                             return !IsInternalBasicField(sPF);
                         }
@@ -724,8 +725,8 @@ namespace PrireNor.Render
         {
             var oRenderType = (RenderType)sPF.iType;
             // Verify if the control is a blank control. These controls never get a checkbox.
-            if (oRenderType == RenderType.CUSTOM || oRenderType == RenderType.GROUPLABEL || oRenderType == RenderType.LABEL || oRenderType == RenderType.NESTEDFORM ||
-                oRenderType == RenderType.LABELNOTE || sPF.iType == 23)
+            if (oRenderType == RenderType.CUSTOM || oRenderType == RenderType.Group || oRenderType == RenderType.Label || oRenderType == RenderType.Form ||
+                oRenderType == RenderType.Label || sPF.iType == 23)
             {
                 return false;
             }
@@ -778,7 +779,7 @@ namespace PrireNor.Render
                 var sPF = FillPropertyVars(drPD, false, true, "");
                 var oRenderType = (RenderType)sPF.iType;
 
-                if (oRenderType == RenderType.PROCESSSTATE)
+                if (oRenderType == RenderType.QueryCaseState)
                 {
                     // Search PROCESSSTATE
                     if (sPF.RenderEx.Contains("InternalName"))
@@ -791,7 +792,7 @@ namespace PrireNor.Render
                         }
                     }
                 }
-                else if (oRenderType == RenderType.NESTEDFORM)
+                else if (oRenderType == RenderType.Form)
                 {
                     //Search in Display Forms
                     if (!CHelper.IsNull(sPF.idDisplayForm))
@@ -813,7 +814,7 @@ namespace PrireNor.Render
                 row1["idForm"] = m_idQueryForm;
                 row1["rdrDisplayName"] = CResources.GetResourceString("CQueryMagicForm_DefaultProcessState", "Process State");
                 row1["rdrDisplayOrder"] = -1;
-                row1["rdrType"] = (int)RenderType.PROCESSSTATE;
+                row1["rdrType"] = (int)RenderType.QueryCaseState;
                 row1["guidRdrEditable"] = SystemRule.TRUE_GUID;
                 row1["guidRdrVisible"] = SystemRule.TRUE_GUID;
                 row1["guidRdrRequired"] = SystemRule.FALSE_GUID;
@@ -838,7 +839,7 @@ namespace PrireNor.Render
                     var sPF2 = FillPropertyVars(drPD2, false, true, "");
                     var oRenderType = (RenderType)sPF2.iType;
 
-                    if (oRenderType == RenderType.PROCESSSTATE)
+                    if (oRenderType == RenderType.QueryCaseState)
                     {
                         // Search field
                         if (sPF2.RenderEx.Contains("InternalName"))
@@ -851,7 +852,7 @@ namespace PrireNor.Render
                             }
                         }
                     }
-                    else if (oRenderType == RenderType.NESTEDFORM)
+                    else if (oRenderType == RenderType.Form)
                     {
                         //Search in Display Forms
                         if (!CHelper.IsNull(sPF2.idDisplayForm))
@@ -879,7 +880,7 @@ namespace PrireNor.Render
                 var sPF = FillPropertyVars(drPD, false, true, "");
                 var oRenderType = (RenderType)sPF.iType;
 
-                if (oRenderType == RenderType.PROCESSSTATE)
+                if (oRenderType == RenderType.QueryCaseState)
                 {
                     // Search field
                     if (sPF.RenderEx.Contains("InternalName"))
@@ -891,7 +892,7 @@ namespace PrireNor.Render
                         }
                     }
                 }
-                else if (oRenderType == RenderType.NESTEDFORM)
+                else if (oRenderType == RenderType.Form)
                 {
                     //Search in Display Forms
                     if (!CHelper.IsNull(sPF.idDisplayForm))
@@ -913,7 +914,7 @@ namespace PrireNor.Render
                 row1["idForm"] = m_idQueryForm;
                 row1["rdrDisplayName"] = "Users";
                 row1["rdrDisplayOrder"] = -1;
-                row1["rdrType"] = (int)RenderType.PROCESSSTATE;
+                row1["rdrType"] = (int)RenderType.QueryCaseState;
                 row1["guidRdrEditable"] = SystemRule.TRUE_GUID;
                 row1["guidRdrVisible"] = SystemRule.TRUE_GUID;
                 row1["guidRdrRequired"] = SystemRule.FALSE_GUID;

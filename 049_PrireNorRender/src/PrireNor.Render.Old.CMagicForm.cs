@@ -9,7 +9,6 @@ using System.Globalization;
 using PrireNor.Defs;
 using PrireNor.Render.Util;
 using PrireNor.Util;
-using PrireNor.Template.Template8;
 using PrireNor.PAL.Util;
 using Prirenor.UtilCommon;
 using PrireNor.UI.Util;
@@ -19,7 +18,6 @@ using PrireNor.EntityManager.Entities;
 using PrireNor.EntityManager.Util;
 
 using Prirenor.BusinessEntities.Forms;
-using Prirenor.BusinessEntities.I18N;
 using Prirenor.BusinessEntities.Rules.Policies;
 
 namespace PrireNor.Render
@@ -398,7 +396,7 @@ namespace PrireNor.Render
 					DateTimeValidateScript(ref sPF, dtMaxValue, bHour, true, bFormated);
 					if (!this.GetScopeEnabled())
 					{
-						sbRender.Append(AppendOVScript(sPF.sNamePrefix + sPF.sName, sRenderDateTimeValue, Prirenor.BusinessEntities.Forms.RenderType.FullDate));
+						sbRender.Append(AppendOVScript(sPF.sNamePrefix + sPF.sName, sRenderDateTimeValue, Prirenor.BusinessEntities.Forms.RenderType.Date));
 					}
 				}
 				else
@@ -418,7 +416,7 @@ namespace PrireNor.Render
 							oCloneCulture.DateTimeFormat.DateSeparator = sSeparator;
 						}
 
-						if (sPF.iType == (int)Prirenor.BusinessEntities.Forms.RenderType.FullDate && sPF.RenderEx.ContainsKey("TimeFormat"))
+						if (sPF.iType == (int)Prirenor.BusinessEntities.Forms.RenderType.Date && sPF.RenderEx.ContainsKey("TimeFormat"))
 						{
 							sDateFormat += " " + sPF.RenderEx["TimeFormat"].ToString();
 						}

@@ -23,6 +23,7 @@ using PrireNor.WFES;
 using PrireNor.Log.Extended;
 using PrireNor.Organization.UserDelegate;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.Render
@@ -47,7 +48,7 @@ namespace PrireNor.Render
 				// Show task subtitle
 				if (m_idTask > 0)
 				{
-					Ballon("", ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Tasks, "tskHelpText", Convert.ToInt32(m_idTask), ((CTask)m_oItem.GetTaskInfo(m_idTask)).HelpText));
+					Ballon("", ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TASK, "tskHelpText", Convert.ToInt32(m_idTask), ((CTask)m_oItem.GetTaskInfo(m_idTask)).HelpText));
 					m_sTaskHelpURL = ((CTask)m_oItem.GetTaskInfo(m_idTask)).HelpURL;
 				}
 				// Show Wizard
@@ -63,7 +64,7 @@ namespace PrireNor.Render
 					{
 						if (i > 0) H.W(" -> ");
 						if (i == m_iWStep) H.W("<b>");
-						H.W(ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Renders, "rdrDisplayName", Convert.ToInt32(dr["idRender"]), dr["rdrDisplayName"].ToString()));
+						H.W(ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDER, "rdrDisplayName", Convert.ToInt32(dr["idRender"]), dr["rdrDisplayName"].ToString()));
 						if (i == m_iWStep) H.W("</b>");
 						i++;
 					}
@@ -71,7 +72,7 @@ namespace PrireNor.Render
 					DataRow drWiz = dsCase.Tables["PDWIZARD"].Rows[m_iWStep];
 					if (!IsEmpty(drWiz["rdrDescription"]))
 					{
-						string sRdrDesc = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Renders, "rdrDescription", Convert.ToInt32(drWiz["idRender"]), drWiz["rdrDescription"].ToString());
+						string sRdrDesc = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDER, "rdrDescription", Convert.ToInt32(drWiz["idRender"]), drWiz["rdrDescription"].ToString());
 						H.W("<br>" + sRdrDesc);
 					}
 				}
@@ -164,7 +165,7 @@ namespace PrireNor.Render
 				{
 					if (!IsNull(idCase) && idCase>0)
 					{
-						if (m_pInfo.ProcessState == EProcessState.Pending)
+						if (m_pInfo.ProcessState == EProcessState.NotInitiated)
 						{
 							if (m_pInfo.AllowsBack)
 							{
@@ -272,7 +273,7 @@ namespace PrireNor.Render
 							H.W("<b>" + CResourceManager.RM.GetString("UpperActivities") + "</b><BR>");
 							bTitle = true;
 						}
-						string sTaskName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Tasks, "tskDisplayName", wi.Task.Id, wi.Task.DisplayName);
+						string sTaskName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TASK, "tskDisplayName", wi.Task.Id, wi.Task.DisplayName);
 						H.W("&nbsp;&nbsp;<a href=\"" + m_PageContext.Request.ServerVariables["SCRIPT_NAME"] + "?idCase=" + idCase.ToString() +
 							"&idTask=" + wi.Task.Id.ToString() + "&idWorkitem=" + wi.Id.ToString() + "\">" + sTaskName + "</a>");
 						H.W("<BR>");
@@ -297,7 +298,7 @@ namespace PrireNor.Render
 						H.W("<b>" + CResourceManager.RM.GetString("UpperEvents") + "</b><BR>");
 						bTitle = true;
 					}
-					string sEventName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Tasks, "tskDisplayName", wi.Task.Id, wi.Task.DisplayName);
+					string sEventName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TASK, "tskDisplayName", wi.Task.Id, wi.Task.DisplayName);
 					arrQueryString["idTask"] = wi.Task.Id;
 					arrQueryString["idWorkitem"] = wi.Id;
 					H.W("&nbsp;&nbsp;<a href=\"" + m_PageContext.Request.ServerVariables["SCRIPT_NAME"] + A.BuildQueryString(arrQueryString) + "\">" + sEventName + "</a>");
@@ -416,7 +417,7 @@ namespace PrireNor.Render
 		{
 			if (!_isJQuery)
 			{
-				if ((m_pInfo == null) || (m_pInfo != null && m_pInfo.ProcessState != EProcessState.Pending))
+				if ((m_pInfo == null) || (m_pInfo != null && m_pInfo.ProcessState != EProcessState.NotInitiated))
 				{
 					dCaseInformation();
 					if (Prirenor.Settings.CSettingsFactory.Settings["ShowExtraCaseInformation"] != "0")
@@ -490,7 +491,7 @@ namespace PrireNor.Render
 				H.W("<tr><td>" + CResourceManager.RM.GetString("RadicatedBy") + ":</td>");
 				H.W("<td>" + HttpUtility.HtmlEncode(m_pInfo.Creator.FullName) + "</td></tr>");
 
-				if (m_pInfo.ProcessState == EProcessState.Closed)
+				if (m_pInfo.ProcessState == EProcessState.Completed)
 				{
 					H.W("<tr><td colspan=100>" + CResourceManager.RM.GetString("ClosedCase") + "</td></tr>");
 				}
@@ -515,7 +516,7 @@ namespace PrireNor.Render
 				{
 					CProcess pParentInfo = m_oItem.GetProcessInfo(m_oUser, m_pInfo.ParentProcessId);
 					H.W("<tr><td>" + CResourceManager.RM.GetString("ParentProcess") + ":</td>");
-					string sClassParent = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WorkflowClasses, "wfClsDisplayName", pParentInfo.ProcessDefinition.ProcDefClassId, pParentInfo.ProcessDefinition.DisplayName);
+					string sClassParent = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", pParentInfo.ProcessDefinition.ProcDefClassId, pParentInfo.ProcessDefinition.DisplayName);
 					if (!Prirenor.Settings.CSettingsFactory.GetBoolean("DisableParentCaseLink", false))
 						H.W("<td><a href=\"../ListaDetalle/Detalle.aspx?idCase=" + m_pInfo.ParentProcessId + "\">" + pParentInfo.RadicationNumber + "</a>&nbsp;&nbsp;" + sClassParent + "</td></tr>");
 					else
@@ -523,13 +524,13 @@ namespace PrireNor.Render
 					pParentInfo.Dispose();
 				}
 				H.W("<tr><td>" + CResourceManager.RM.GetString("ColHeader_BAWORKFLOWPATH") + ":</td>");
-				string sClass = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WorkflowClasses, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
+				string sClass = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
 				int idWorkItem = 0;
 				string sState = string.Empty;
 				CWorkItem wiInfo = SelectCurrentWorkitem(ref idWorkItem);
 				if (wiInfo != null)
 				{
-					sState = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Tasks, "tskDisplayName", wiInfo.Task.Id, wiInfo.Task.DisplayName);
+					sState = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.TASK, "tskDisplayName", wiInfo.Task.Id, wiInfo.Task.DisplayName);
 				}
 				H.W("<td>" + CApplicationUtils.GetElementPath(m_pInfo.ProcessDefinition.WorkflowClassVO.WorkflowClassId, true) + sClass + "/" + sState + "</td></tr>");
 				H.W("");

@@ -20,6 +20,8 @@ namespace Prirenor.DA.Defs
         PostgreSQL,
         Read,
         RE,
-        Task
+        Task,
+        // The development ODS the web services (072) and 087 name; number not from the tree
+        Development
     }
 }

@@ -870,7 +870,16 @@ namespace PrireNor.Defs
             // Named codes the scheduler service part (041) throws; their numbers are not known from the tree
             ERROR_AT_SCHEDULER_STARTUP,
             // The workflow engine's (017) case start failure; number not known from the tree
-            WFProcessStartError
+            WFProcessStartError,
+            // Named codes the render part (049) throws; their numbers are not known from the tree
+            erGeneral, erCodError, eItemNotFoundInMagicForm, INVALID_RULE, CEntityMagicForm_ErrorEntityRendering_packaged,
+            CEntityMagicForm_ErrorRenderingFieldDisabled_packaged, CreateCaseError, ExecuteRuleError, INVALID_XPATH,
+            RenderGenericError_FormDesigner, UnDefinedFrm, UnknowMagicFormException, cCMagicForm_SerializeScopeData,
+            eFormRecursiveFound, eGenericUserError, erNone,
+            // Named codes the jQuery render part (031) throws; their numbers are not known from the tree
+            BPM_Render_Error, CPAL_ErrorInRuleNode, CommandTimeOut, InvalidUserAttributeFormat, BondariesOfUsers, ERR_USER_CUSTOMIZED,
+            // Named codes the web services part (072) throws; their numbers are not known from the tree
+            CREATE_EXCEL_TEMPLATE, DuplicatedQueryName, ENTITY_UPLOAD_INVALID_ENV, ENTITY_UPLOAD_INVALID_FILE_FORMAT, ENTITY_UPLOAD_INVALID_SHEET_NAME, EXCEL_INVALID_FILE, EXCEL_INVALID_TEMPLATE, GENERAL_XML, INVALID_ENTITY_EXCEL_FILE, NO_REASSIGN_DISABLED_USER, NoMultilanguageResourcesFoundForCurrentCulture
         }
 
 

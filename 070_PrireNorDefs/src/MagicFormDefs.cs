@@ -48,5 +48,12 @@ namespace PrireNor.Defs
         public const string StateAll = "ALL";
         public const string UserInteractionTaskTypes = "USERINTERACTION";
         public const string sKeyBA = "BA";
+        /// <summary>
+        /// IDs of the join grid's action columns (the render part adds them as CGridColumn(-1, "Edit"),
+        /// (-2, "Delete") and (-3, "Include")).
+        /// </summary>
+        public static int iGridColumnId_Edit = -1;
+        public static int iGridColumnId_Delete = -2;
+        public static int iGridColumnId_Restrict = -3;
     }
 }

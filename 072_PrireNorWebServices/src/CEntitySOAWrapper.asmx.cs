@@ -26,7 +26,7 @@ namespace PrireNor.Web.Services {
 		/// instance per request.
 		/// </summary>
 		public CEntitySOAWrapper() {
-			_soaLogger = new SOALogManager(TraceManager.GetTrace(PrireNorTraces.EM_ServicesTrace));
+			_soaLogger = new SOALogManager(TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager));
 		}
 
 		#region StringApi
@@ -141,7 +141,7 @@ namespace PrireNor.Web.Services {
 			try {
 				// Request and response bodies are written only when the dedicated request/response
 				// traces are at Info level; the plain WriteInfo call above always runs.
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesRequestTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Request).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Request",
 						"getEntitySchema",
@@ -154,7 +154,7 @@ namespace PrireNor.Web.Services {
 				docEntities.XmlResolver = null;
 				docEntities.LoadXml(entity.GetEntitySchema(entityName));
 
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesResponseTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Response).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Response",
 						"getEntitySchema",
@@ -201,7 +201,7 @@ namespace PrireNor.Web.Services {
 			// facade receives the re-serialized document rather than the raw caller text.
 			var cache = entitiesInfo.OuterXml;
 			try {
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesRequestTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Request).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Request",
 						"GetEntities",
@@ -216,7 +216,7 @@ namespace PrireNor.Web.Services {
 				var entities = new XmlDocument();
 				entities.LoadXml(sEntities);
 
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesResponseTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Response).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager", "Response", "GetEntities", sEntities);
 
 				return entities;
@@ -245,7 +245,7 @@ namespace PrireNor.Web.Services {
 			var cacheEntityInfo = entitiesInfo.OuterXml;
 			var cacheSchema = schema.OuterXml;
 			try {
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesRequestTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Request).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Request",
 						"GetEntitiesUsingSchemaLogic",
@@ -257,7 +257,7 @@ namespace PrireNor.Web.Services {
 				sEntities = SOAOperationUtils.ReplaceEmojisChars(sEntities);
 				docEntities.LoadXml(sEntities);
 
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesResponseTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Response).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Response",
 						"GetEntitiesUsingSchemaLogic",
@@ -286,7 +286,7 @@ namespace PrireNor.Web.Services {
 			var cacheEntityInfo = entityInfo.OuterXml;
 
 			try {
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesRequestTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Request).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Request",
 						"SaveEntityLogic",
@@ -298,7 +298,7 @@ namespace PrireNor.Web.Services {
 				sEntities = SOAOperationUtils.ReplaceEmojisChars(sEntities);
 				docEntities.LoadXml(sEntities);
 
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesResponseTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Response).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager", "Response", "SaveEntityLogic", sEntities);
 
 				return docEntities;
@@ -311,7 +311,7 @@ namespace PrireNor.Web.Services {
 
 		private XmlDocument CleanTestDataLogic(string stestCaseInfo) {
 			try {
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesRequestTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Request).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Request",
 						"CleanTestDataLogic",
@@ -322,7 +322,7 @@ namespace PrireNor.Web.Services {
 				IEntitySOA entity = new EntityFacade();
 				XmlDocument entities = entity.cleanTestData(oTestCaseInfo);
 
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesResponseTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Response).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Response",
 						"CleanTestDataLogic",
@@ -378,7 +378,7 @@ namespace PrireNor.Web.Services {
 
 		private XmlDocument GetCaseDataUsingSchemaLiteLogic(int idCase, string xsd) {
 			try {
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesRequestTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Request).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Request",
 						"GetCaseDataUsingSchemaLiteLogic",
@@ -389,7 +389,7 @@ namespace PrireNor.Web.Services {
 				IEntitySOA entity = new EntityFacade();
 				XmlDocument oOutput = entity.GetScopeEntities(idCase, false, oxsd);
 
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesResponseTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Response).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Response",
 						"GetCaseDataUsingSchemaLiteLogic",
@@ -413,7 +413,7 @@ namespace PrireNor.Web.Services {
 			try {
 				XmlDocument oOutput = new XmlDocument();
 
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesRequestTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Request).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Request",
 						"GetCaseDataUsingSchemaLogic",
@@ -431,7 +431,7 @@ namespace PrireNor.Web.Services {
 				else
 					oOutput = new EntityFacade().GetScopeEntities(Convert.ToInt32(idCase), true, oxsd);
 
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesResponseTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Response).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Response",
 						"GetCaseDataUsingSchemaLogic",
@@ -454,7 +454,7 @@ namespace PrireNor.Web.Services {
 
 		private XmlDocument getCaseDataUsingXPaths(string xml) {
 			try {
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesRequestTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Request).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Request",
 						"getCaseDataUsingXPaths",
@@ -465,7 +465,7 @@ namespace PrireNor.Web.Services {
 				IEntitySOA entity = new EntityFacade();
 				XmlDocument xoutput = entity.getCaseDataUsingXPaths(xdocumentData);
 
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesResponseTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Response).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Response",
 						"getCaseDataUsingXPaths",
@@ -488,7 +488,7 @@ namespace PrireNor.Web.Services {
 		private XmlDocument SaveEntityWithKeyLogic(object oEntityKey, string entityInfo) {
 			CCacheManager.CheckCacheSynchronization();
 			try {
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesRequestTrace).IsLevelEnabled(TraceLevel.Info)) {
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Request).IsLevelEnabled(TraceLevel.Info)) {
 					// The key is an arbitrary object from the SOAP body, so it is serialized to
 					// JSON only for the request trace; the facade receives the object itself.
 					string oEntityKeySerializado = JsonConvert.SerializeObject(oEntityKey);
@@ -505,7 +505,7 @@ namespace PrireNor.Web.Services {
 				var docEntities = new XmlDocument();
 				var sEntities = entity.SaveEntity(oEntityInfo.OuterXml, oEntityKey);
 
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesResponseTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Response).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager", "Response", "SaveEntityWithKeyLogic", sEntities);
 
 				// Loaded after the response trace so an unparseable reply is still logged before
@@ -537,7 +537,7 @@ namespace PrireNor.Web.Services {
 		private XmlDocument CreateUserLogic(XmlDocument userInfo) {
 			var cacheOUserInfo = userInfo.OuterXml;
 			try {
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesRequestTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Request).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Request",
 						"CreateUserLogic",
@@ -551,7 +551,7 @@ namespace PrireNor.Web.Services {
 				// still appears in the response trace before LoadXml throws.
 				var sEntities = entity.CreateUser(cacheOUserInfo);
 
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesResponseTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Response).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager", "Response", "CreateUserLogic", sEntities);
 
 				docEntities.LoadXml(sEntities);
@@ -627,7 +627,7 @@ namespace PrireNor.Web.Services {
 
 			_soaLogger.WriteInfo("EntityManager", "replicateEntity", "");
 			try {
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesRequestTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Request).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager", "Request", "replicateEntity", entityName);
 
 				// Cache synchronization is checked before replicating so the facade works from
@@ -637,7 +637,7 @@ namespace PrireNor.Web.Services {
 				IEntitySOA entity = new EntityFacade();
 				entity.ReplicateEntity(entityName);
 
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesResponseTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Response).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Response",
 						"replicateEntity",
@@ -662,7 +662,7 @@ namespace PrireNor.Web.Services {
 
 			_soaLogger.WriteInfo("EntityManager", "replicateAll", "");
 			try {
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesRequestTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Request).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager", "Request", "replicateAll", "no body required");
 
 				CCacheManager.CheckCacheSynchronization();
@@ -670,7 +670,7 @@ namespace PrireNor.Web.Services {
 				IEntitySOA entity = new EntityFacade();
 				entity.ReplicateAll();
 
-				if (TraceManager.GetTrace(PrireNorTraces.EM_ServicesResponseTrace).IsLevelEnabled(TraceLevel.Info))
+				if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_EntityManager_Response).IsLevelEnabled(TraceLevel.Info))
 					_soaLogger.WriteSpecificInfo("EntityManager",
 						"Response",
 						"replicateAll",

@@ -24,7 +24,7 @@ namespace PrireNor.Web.Services
         {
             // The logger is bound to the SOAQUERY trace, so every call from this wrapper goes to
             // that trace.
-            _soaLogger = new SOALogManager(TraceManager.GetTrace(PrireNorTraces.SOAQUERY));
+            _soaLogger = new SOALogManager(TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_Query));
         }
 
         /// <summary>

@@ -17,6 +17,7 @@ using Prirenor.UtilCommon;
 using PrireNor.BL.Archiving;
 using PrireNor.BL;
 using PrireNor.Render.JQuery.Metadata;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services
 {

@@ -15,6 +15,7 @@ using PrireNor.Defs.AppDomains.Interfaces;
 
 using Prirenor.Trace;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services {
     public class CWSCache : CWebService, ISecureCacheSOA{

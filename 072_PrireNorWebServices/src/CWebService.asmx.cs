@@ -8,6 +8,7 @@ using System.Web;
 using PrireNor.Defs.Authentication;
 using PrireNor.Defs.BAEnvironment;
 using Prirenor.Settings;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services
 {

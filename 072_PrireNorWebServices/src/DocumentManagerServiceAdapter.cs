@@ -25,7 +25,7 @@ namespace PrireNor.Web.Services
     /// <summary>
     /// ICloudStorageAdapter implementation for DM service storage system
     /// </summary>
-    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.Hierarchy)]
+    [DefaultLifetimeScope(Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class DocumentManagerServiceAdapter : ICloudStorageAdapter
     {
         /// <summary>

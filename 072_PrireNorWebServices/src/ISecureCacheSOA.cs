@@ -1,6 +1,6 @@
 using System;
 using System.ServiceModel;
-using CWSCache;
+using static PrireNor.Web.Services.CWSCache;
 
 namespace PrireNor.Web.Services
 {

@@ -9,7 +9,7 @@ using System.Web;
 
 namespace PrireNor.Web.Services
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Hierarchy)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class ServiceHost : IServiceHost
     {
         /// <summary>

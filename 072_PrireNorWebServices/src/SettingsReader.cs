@@ -10,7 +10,7 @@ namespace PrireNor.Web.Services
     /// <summary>
     /// Clase que se encarga de obtener las configuraciones de los servicios web
     /// </summary>
-    [Prirenor.Injection.Attributes.DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Hierarchy)]
+    [Prirenor.Injection.Attributes.DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     public class SettingsReader : ISettingsReader
     {
         /// <summary>

@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 
 using PrireNor.Defs;
 using PrireNor.Defs.WFES;
-using PrireNor.Defs.WFES.IO;
 
 using Prirenor.Injection;
 using PrireNor.Authentication;
@@ -26,6 +25,7 @@ using PrireNor.WFES.ExceptionManagement.WFE;
 using PrireNor.SOA.WorkFlowManager;
 using PrireNor.Web.Services.Util;
 using PrireNor.SOA.Logger;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services
 {
@@ -37,7 +37,7 @@ namespace PrireNor.Web.Services
         readonly ISOALog _soaLogger;
         public CWorkflowSOAWrapper()
         {
-            _soaLogger = new SOALogManager(TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE));
+            _soaLogger = new SOALogManager(TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine));
         }
 
         /// <summary>
@@ -746,7 +746,7 @@ namespace PrireNor.Web.Services
         {
             XmlDocument xmlDoc; //Document response
             // Trace Request
-            if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+            if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
             {
                 _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "createCases", _soaLogger.ConvertXMLToString(casesInfo));
             }
@@ -759,7 +759,7 @@ namespace PrireNor.Web.Services
                 xmlDoc = Prirenor.UtilCommon.UtilCommons.ToXmlDocument(CXmlAssembler.CProcessStateCollectionToXml(workflow.createCases(casesInfoStr)));
 
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "createCases", _soaLogger.ConvertXMLToString(xmlDoc));
                 }
@@ -806,7 +806,7 @@ namespace PrireNor.Web.Services
             {
 
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "performActivity", _soaLogger.ConvertXMLToString(activityInfo));
                 }
@@ -815,7 +815,7 @@ namespace PrireNor.Web.Services
                 IWokflowSOA workflow = new WorkflowFacade();
                 XmlDocument xmlDoc = Prirenor.UtilCommon.UtilCommons.ToXmlDocument(CXmlAssembler.CProcessStateCollectionToXml(workflow.performActivity(activityInfoStr)));
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "performActivity", _soaLogger.ConvertXMLToString(xmlDoc));
                 }
@@ -868,7 +868,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "setEvent", _soaLogger.ConvertXMLToString(eventInfo));
                 }
@@ -881,7 +881,7 @@ namespace PrireNor.Web.Services
                 XmlDocument xmlDoc = Prirenor.UtilCommon.UtilCommons.ToXmlDocument(CXmlAssembler.CProcessStateCollectionToXml(processState));
 
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "pefonmActivity", _soaLogger.ConvertXMLToString(xmlDoc));
                 }
@@ -936,7 +936,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "getCases", _soaLogger.ConvertXMLToString(casesFilters));
                 }
@@ -951,7 +951,7 @@ namespace PrireNor.Web.Services
                 XmlDocument xmlDoc = Prirenor.UtilCommon.UtilCommons.ToXmlDocument(serializer, processState);
 
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "getCases", _soaLogger.ConvertXMLToString(xmlDoc));
                 }
@@ -1006,7 +1006,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "saveActivity", _soaLogger.ConvertXMLToString(activityInfo));
                 }
@@ -1020,7 +1020,7 @@ namespace PrireNor.Web.Services
                 XmlDocument xmlDoc = Prirenor.UtilCommon.UtilCommons.ToXmlDocument(serializer, processState);
 
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "saveActivity", _soaLogger.ConvertXMLToString(xmlDoc));
                 }
@@ -1075,7 +1075,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "getActivities", _soaLogger.ConvertXMLToString(activitiesFilters));
                 }
@@ -1086,7 +1086,7 @@ namespace PrireNor.Web.Services
                 xmlDoc = Prirenor.UtilCommon.UtilCommons.ToXmlDocument(serializer, workflow.getActivities(activitiesFilters));
 
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "getActivities", _soaLogger.ConvertXMLToString(xmlDoc));
                 }
@@ -1134,7 +1134,7 @@ namespace PrireNor.Web.Services
         private XmlDocument SuspendCasesLogic(XmlDocument cases)
         {
             // Trace Request
-            if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+            if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
             {
                 _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "suspendCases", _soaLogger.ConvertXMLToString(cases));
             }
@@ -1145,7 +1145,7 @@ namespace PrireNor.Web.Services
             XmlDocument xmlDoc = Prirenor.UtilCommon.UtilCommons.ToXmlDocument(serializer, workflow.suspendCases(cases));
 
             // Trace Response
-            if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+            if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
             {
                 _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "suspendCases", _soaLogger.ConvertXMLToString(xmlDoc));
             }
@@ -1187,7 +1187,7 @@ namespace PrireNor.Web.Services
         private XmlDocument ResumeCasesLogic(XmlDocument cases)
         {
             // Trace Request
-            if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+            if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
             {
                 _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "resumeCases", _soaLogger.ConvertXMLToString(cases));
             }
@@ -1197,7 +1197,7 @@ namespace PrireNor.Web.Services
             XmlSerializer serializer = new XmlSerializer(typeof(CProcessCollection));
             XmlDocument xmlDoc = Prirenor.UtilCommon.UtilCommons.ToXmlDocument(serializer, workflow.resumeCases(cases));
             // Trace Response
-            if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+            if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
             {
                 _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "resumeCases", _soaLogger.ConvertXMLToString(xmlDoc));
             }
@@ -1242,7 +1242,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "gGetClosedActivities", _soaLogger.ConvertXMLToString(caseInfo));
                 }
@@ -1251,7 +1251,7 @@ namespace PrireNor.Web.Services
                 XmlSerializer serializer = new XmlSerializer(typeof(CWorkItemCollection));
                 XmlDocument xmlDoc = Prirenor.UtilCommon.UtilCommons.ToXmlDocument(serializer, workflow.getClosedActivities(caseInfo));
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "gGetClosedActivities", _soaLogger.ConvertXMLToString(xmlDoc));
                 }
@@ -1302,7 +1302,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "getEvents", _soaLogger.ConvertXMLToString(activitiesFilters));
                 }
@@ -1316,7 +1316,7 @@ namespace PrireNor.Web.Services
                 XmlDocument xmlDoc = Prirenor.UtilCommon.UtilCommons.ToXmlDocument(serializer, resultEvents);
 
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "getEvents", _soaLogger.ConvertXMLToString(xmlDoc));
                 }
@@ -1369,7 +1369,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "getWorkflowCases", _soaLogger.ConvertXMLToString(category));
                 }
@@ -1379,7 +1379,7 @@ namespace PrireNor.Web.Services
                 string categoryName = Prirenor.UtilCommon.UtilCommons.GetParamFromXml(category, "/PrireNorWSParam/category");
                 XmlDocument xmlRtnValue = getWorkflowClasses2(categoryName);
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "getWorkflowCases", _soaLogger.ConvertXMLToString(xmlRtnValue));
                 }
@@ -1436,7 +1436,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "getCategories", _soaLogger.ConvertXMLToString(application));
                 }
@@ -1446,7 +1446,7 @@ namespace PrireNor.Web.Services
 
                 XmlDocument xmlRtnValue = getCategoriesLocalized(applicationName, cultureName);
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "getCategories", _soaLogger.ConvertXMLToString(xmlRtnValue));
                 }
@@ -1501,7 +1501,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "abortCases", _soaLogger.ConvertXMLToString(casesInfo));
                 }
@@ -1514,7 +1514,7 @@ namespace PrireNor.Web.Services
 
                 XmlDocument xmlDoc = Prirenor.UtilCommon.UtilCommons.ToXmlDocument(serializer, processCollection);
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "abortCases", _soaLogger.ConvertXMLToString(xmlDoc));
                 }
@@ -1567,7 +1567,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "getAssignation", _soaLogger.ConvertXMLToString(caseInfo));
                 }
@@ -1577,7 +1577,7 @@ namespace PrireNor.Web.Services
                 XmlDocument xmlDoc = workflow.getAssignationLog(caseInfo);
 
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "getAssignation", _soaLogger.ConvertXMLToString(xmlDoc));
                 }
@@ -1642,7 +1642,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "assignActivity", _soaLogger.ConvertXMLToString(xmlDoc));
                 }
@@ -1709,7 +1709,7 @@ namespace PrireNor.Web.Services
                 responseXmlDoc = new XmlDocument();
                 responseXmlDoc.LoadXml(string.Format("<PrireNorWSResponse>{0}</PrireNorWSResponse>", "Reassign sucessfull"));
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "assignActivity", _soaLogger.ConvertXMLToString(responseXmlDoc));
                 }
@@ -1742,7 +1742,7 @@ namespace PrireNor.Web.Services
             try
             {
 
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "GrantCaseAccess", caseAccessXML);
                 }
@@ -1797,7 +1797,7 @@ namespace PrireNor.Web.Services
 
                         }
                     } // Finaliza el foreach a lo cases
-                    if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                    if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                     {
                         _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "GrantCaseAccess", _soaLogger.ConvertXMLToString(rspXmlDoc));
                     }
@@ -1843,7 +1843,7 @@ namespace PrireNor.Web.Services
 
             try
             {
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "RevokeCaseAccess", caseAccessXML);
                 }
@@ -1899,7 +1899,7 @@ namespace PrireNor.Web.Services
                     }
 
                     // Traceo de la respuesta
-                    if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                    if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                     {
                         _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "RevokeCaseAccess", _soaLogger.ConvertXMLToString(rspXmlDoc));
                     }
@@ -1935,7 +1935,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "evalRule", _soaLogger.ConvertXMLToString(assertionInfo));
                 }
@@ -1948,7 +1948,7 @@ namespace PrireNor.Web.Services
                 xmlDoc = new XmlDocument();
                 xmlDoc.LoadXml(string.Format("<PrireNorWSResponse>{0}</PrireNorWSResponse>", workflow.evalRule(assertionInfo) ? "True" : "False"));
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "evalRule", _soaLogger.ConvertXMLToString(xmlDoc));
                 }
@@ -1978,7 +1978,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "rollbackCase", caseInfo);
                 }
@@ -1990,7 +1990,7 @@ namespace PrireNor.Web.Services
                 XmlDocument resultDoc = new XmlDocument();
                 resultDoc.LoadXml(string.Format("<PrireNorWSResponse>{0}</PrireNorWSResponse>", workflow.rollbackCase(xmlDoc).ToString()));
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "rollbackCase", _soaLogger.ConvertXMLToString(resultDoc));
                 }
@@ -2058,7 +2058,7 @@ namespace PrireNor.Web.Services
             try
             {
                 // Trace Request
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RAW_CONTENT).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Request).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Request", "GetWorkflowClasses2", categoryName);
                 }
@@ -2071,7 +2071,7 @@ namespace PrireNor.Web.Services
                 XmlSerializer serializer = new XmlSerializer(typeof(CWorkflowClassesCollection));
                 XmlDocument xmlDoc = Prirenor.UtilCommon.UtilCommons.ToXmlDocument(serializer, resultclass);
                 // Trace Response
-                if (TraceManager.GetTrace(PrireNorTraces.WEB_WORKFLOW_SERVICE_RESPONSE).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
+                if (TraceManager.GetTrace(PrireNorTraces.PrirenorApi_Soa_WorkflowEngine_Response).IsLevelEnabled(System.Diagnostics.TraceLevel.Info))
                 {
                     _soaLogger.WriteSpecificInfo("WorkflowManager", "Response", "GetWorkflowClasses2", _soaLogger.ConvertXMLToString(xmlDoc));
                 }

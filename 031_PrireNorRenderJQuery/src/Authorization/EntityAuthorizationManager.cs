@@ -3,24 +3,22 @@ using Prirenor.Metadata;
 using Prirenor.Metadata.Authorization;
 using PrireNor.Defs;
 using PrireNor.Defs.Authorization;
-using PrireNor.WFEngine.Tasks;
-using PrireNor.WFEngine.Tasks.Services;
 using PrireNor.Render.JQuery.Model;
 using Prirenor.Injection.Attributes;
-using PrireNor.Authorization.Exceptions;
 using Prirenor.Interfaces.Entities;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.View;
 using PrireNor.Authorization.Services;
-using PrireNor.Authorization.Resources;
 using Prirenor.Injection;
+using Prirenor.MD.BusinessEntities.Security;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Authorization
 {
     /// <summary>
     /// Entity authorization manager to verify
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class EntityAuthorizationManager : IEntityAuthorizationManager
     {
         /// <summary>

@@ -1,6 +1,5 @@
 using Prirenor.Metadata;
 using PrireNor.Defs;
-using PrireNor.WFEngine.Tasks;
 using PrireNor.Render.JQuery.Model;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.View;

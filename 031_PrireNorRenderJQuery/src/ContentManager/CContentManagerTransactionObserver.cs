@@ -6,6 +6,7 @@ using PrireNor.Defs;
 using PrireNor.ContentManager;
 using Prirenor.Injection;
 using ECMStatus = PrireNor.Defs.CECMStatus.ECMStatus;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.ContentManager {
 /**

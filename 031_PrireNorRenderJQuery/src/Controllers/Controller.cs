@@ -41,6 +41,8 @@ using Prirenor.Injection;
 using Prirenor.Settings;
 using Prirenor.UtilCommon.JSON;
 using Prirenor.UtilCommon.Logger.EventLogCore;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using BaseException = PrireNor.Render.JQuery.ExceptionManagement.BaseException;
 
 namespace PrireNor.Render.JQuery.Controllers
 {

@@ -14,6 +14,7 @@ using PrireNor.Render.Util;
 using Prirenor.Settings;
 using System.Web;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Controllers
 {

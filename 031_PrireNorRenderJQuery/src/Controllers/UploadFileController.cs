@@ -19,6 +19,7 @@ using Prirenor.BusinessEntities.Forms;
 using Prirenor.Injection;
 using PrireNor.Defs.AppDomains.Interfaces;
 using Prirenor.Settings;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Controllers
 {

@@ -1,4 +1,3 @@
-using PrireNor.Render.JQuery.Model.Session;
 using System.Xml.XPath;
 
 namespace PrireNor.Render.JQuery.Facade

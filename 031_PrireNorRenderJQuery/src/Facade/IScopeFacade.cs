@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using PrireNor.Render.JQuery.Model.Session;
 using PrireNor.Render.JQuery.Model;
 using PrireNor.Render.JQuery.Model.Data;
 using PrireNor.Render.JQuery.Model.Request;

@@ -9,11 +9,11 @@ using PrireNor.Defs.Validations;
 using PrireNor.PAL;
 using PrireNor.PAL.historylog;
 using PrireNor.Cache;
-using PrireNor.Defs.LogHistory;
 using PrireNor.Render.JQuery.Model.Response;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Facade
 {

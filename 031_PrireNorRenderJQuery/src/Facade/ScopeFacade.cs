@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using PrireNor.Util;
-using PrireNor.Util.Operation;
 using PrireNor.PAL;
 using PrireNor.Cache;
 

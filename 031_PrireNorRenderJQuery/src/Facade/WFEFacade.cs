@@ -11,7 +11,6 @@ using PrireNor.Cache;
 using PrireNor.Authentication;
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.Render.JQuery.Model.ActionProcessors;
-using Prirenor.BusinessEntities.Base;
 using PrireNor.Defs;
 using PrireNor.Defs.Validations;
 using PrireNor.Organization;
@@ -20,7 +19,6 @@ using PrireNor.Render.JQuery.Model.Response;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model;
 using PrireNor.EntityManager;
-using PrireNor.Defs.LogHistory;
 using Newtonsoft.Json;
 using PrireNor.Rules;
 using PrireNor.Rules.ExceptionManagement;
@@ -28,10 +26,10 @@ using Prirenor.BusinessEntities.Forms;
 using Prirenor.DataServices;
 using PrireNor.WFES.ProcessEngine;
 using PrireNor.Render.JQuery.ExceptionManagement;
-using Prirenor.BusinessEntities.System;
 using Prirenor.BusinessEntities;
 using PrireNor.Globalization;
 using PrireNor.Web.Interfaces.Entities.Model;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Facade
 {

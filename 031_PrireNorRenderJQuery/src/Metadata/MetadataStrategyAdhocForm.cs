@@ -2,6 +2,7 @@ using System;
 using Prirenor.Injection;
 using PrireNor.Web.Interfaces.AdhocProcesses;
 using Prirenor.Metadata.Forms;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Metadata
 {

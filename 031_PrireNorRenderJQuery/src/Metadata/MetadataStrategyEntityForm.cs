@@ -6,9 +6,8 @@ using Prirenor.Metadata.Forms;
 using Newtonsoft.Json.Linq;
 using LanguageExt;
 using static LanguageExt.Prelude;
-using Prirenor.Metadata.Forms.Model.Json;
-using Prirenor.Metadata.Forms.Components;
 using LanguageExt.ClassInstances;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Metadata
 {

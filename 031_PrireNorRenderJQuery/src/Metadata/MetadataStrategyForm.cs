@@ -4,6 +4,7 @@ using Prirenor.Metadata.Forms;
 using PrireNor.Defs.WFES;
 using PrireNor.Defs.AppDomains.Interfaces;
 using Newtonsoft.Json.Linq;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Metadata
 {

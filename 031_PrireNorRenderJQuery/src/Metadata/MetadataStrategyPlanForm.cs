@@ -1,6 +1,7 @@
 using System;
 using Prirenor.Injection;
 using Prirenor.Metadata.Forms;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Metadata
 {

@@ -1,6 +1,7 @@
 using Prirenor.Injection;
 using Prirenor.Metadata.Forms;
 using System;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Metadata
 {

@@ -3,6 +3,7 @@ using Prirenor.Injection;
 using Prirenor.Metadata.Forms;
 using PrireNor.Web.Interfaces.Forms;
 using LanguageExt;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Metadata
 {

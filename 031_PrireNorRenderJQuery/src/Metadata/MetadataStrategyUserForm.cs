@@ -2,6 +2,7 @@ using System;
 using Prirenor.Injection;
 using Prirenor.Metadata.Forms;
 using Prirenor.MD.Services.Forms;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Metadata
 {

@@ -3,6 +3,7 @@ using Prirenor.UtilCommon.JSON;
 using PrireNor.EntityManager.EntityFacade;
 using Prirenor.Injection;
 using Prirenor.Metadata.Forms;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 namespace PrireNor.Render.JQuery.Metadata
 {
     /// <summary>

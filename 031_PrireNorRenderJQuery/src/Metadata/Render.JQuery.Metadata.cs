@@ -1,6 +1,5 @@
 using System;
 using System.Web;
-using PrireNor.Defs.Common;
 using PrireNor.Defs.Render;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Web.Interfaces.Render;
@@ -15,6 +14,7 @@ using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Process.Catalog;
 using Newtonsoft.Json.Linq;
 using LanguageExt;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Metadata
 {

@@ -149,7 +149,10 @@ namespace PrireNor.Render.JQuery.Model
         INVALIDATEPAGECACHE,
         NEXTWITHOUTVALIDATIONS,
         TRYSAVE,
-        TRYNEXT
+        TRYNEXT,
+        // Actions the controllers name that the list lacked (J21: partial start form, file delete); numbers not from the tree.
+        LOADSTARTFORMPARTIAL,
+        DELETEFILE
     }
 
     /// <summary>
@@ -164,7 +167,12 @@ namespace PrireNor.Render.JQuery.Model
         ENTITYMANAGEMENT,
         METADATA,
         START,
-        ENTITYTEMPLATE
+        ENTITYTEMPLATE,
+        // Context types AbstractModel.GetModelFacade names (they share the JSON facade); numbers not from the tree.
+        Json,
+        Portal,
+        CMCase,
+        DM
     }
 
 }

@@ -1,11 +1,11 @@
 using System;
 using Prirenor.BusinessEntities.Forms;
-using BARenderCache = Prirenor.DataServices.DataContext.BARenderCache;
 using Prirenor.BusinessEntities;
 using System.Collections.Generic;
 
 namespace PrireNor.Render.JQuery.Model
 {
+    using static Prirenor.DataServices.DataContext; // BARenderCache: the data context's facade (the 030 class of that name is written in full)
     /// <summary>
     /// Thin static pass-through to the BARenderCache data context for render cache, render data,
     /// offline change sets and offline access records; it adds no checks or caching.

@@ -5,7 +5,7 @@ using Prirenor.MD.Services;
 using Prirenor.MD.Services.Rendering;
 using Prirenor.MD.BusinessEntities.Rendering;
 using System.Collections.Generic;
-using RenderingProperties = Prirenor.MD.BusinessEntities.Rendering.Properties;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.RuntimeGenerator
 {

@@ -5,6 +5,7 @@ using Prirenor.MD.BusinessEntities.Rendering;
 using Prirenor.MD.Services.Rendering;
 using PrireNor.Cache;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.RuntimeGenerator
 {

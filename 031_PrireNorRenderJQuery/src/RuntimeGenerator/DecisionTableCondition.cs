@@ -15,7 +15,6 @@ using System.Web;
 
 using Prirenor.Trace;
 
-using Prirenor.UtilCommon.Hashlib;
 
 namespace PrireNor.Render.JQuery.RuntimeGenerator
 {

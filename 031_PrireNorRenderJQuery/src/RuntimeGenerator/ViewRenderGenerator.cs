@@ -1,7 +1,5 @@
 using PrireNor.Render.JQuery.Model.Controls;
-using PrireNor.Render.JQuery.Model.Entities;
 using PrireNor.Render.JQuery.Trace;
-using PrireNorCommon;
 using PrireNor.WFES;
 using Prirenor.UtilCommon.JSON;
 using System.Web;

@@ -1,6 +1,5 @@
 using PrireNor.Authentication;
 using PrireNor.Cache;
-using PrireNor.Globalization.Settings;
 using PrireNor.PAL.historylog;
 using PrireNor.Render.JQuery.Facade;
 using PrireNor.Render.JQuery.Trace;

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Web;
 using PrireNor.Util;
-using Prirenor.Settings.CPathManager;
+using static Prirenor.Settings.CPathManager;
 using System.Configuration;
 
 namespace PrireNor.Render.JQuery.Trace

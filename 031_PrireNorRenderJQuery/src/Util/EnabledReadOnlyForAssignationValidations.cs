@@ -5,6 +5,7 @@ using Prirenor.Metadata.ProcessEngine.Assignations;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Util
 {

@@ -25,6 +25,9 @@ namespace PrireNor.Render.JQuery.View
     using PrireNor.Resources;
     using PrireNor.Web.Interfaces.Entities.Model;
     using PrireNor.WFES.Query.Facade;
+    using BaseException = PrireNor.Render.JQuery.ExceptionManagement.BaseException;
+    using PrireNor.Render.JQuery.Metadata.Entities;
+    using PrireNor.Render.JQuery.Model.Response.Ajax;
 
     /// <summary>
     /// Format utility
@@ -834,9 +837,9 @@ namespace PrireNor.Render.JQuery.View
                     formatedValue = OracleNumberConverter.FromString(value);
                     break;
 
-                case EDataType.Grid:
-                case EDataType.Entity:
-                case EDataType.GeoLocation:
+                case EDataType.Table:
+                case EDataType.Object:
+                case EDataType.Geolocation:
                 case EDataType.BusinessKeyCollection:
                     // Null or malformed text throws from the JSON parser.
                     formatedValue = new JSONObject(value);

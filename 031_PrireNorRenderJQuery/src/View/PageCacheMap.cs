@@ -7,6 +7,7 @@ namespace PrireNor.Render.JQuery.View
 	using Prirenor.Injection;
 	using Prirenor.Settings;
 	using PrireNor.Authentication.Service;
+	using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 	/// <summary>
     /// Supports storing active PageCaches

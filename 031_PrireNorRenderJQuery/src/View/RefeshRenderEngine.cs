@@ -10,9 +10,7 @@ namespace PrireNor.Render.JQuery.View
     using PrireNor.Render.JQuery.Model.Request;
     using PrireNor.Render.JQuery.Model.Response;
     using PrireNor.Render.JQuery.Model.Response.Context;
-    using PrireNor.Render.JQuery.Tools;
     using PrireNor.Render.JQuery.Trace;
-    using PrireNor.Render.XML.Control;
     using Prirenor.BusinessEntities.Forms;
 
     public class RefeshRenderEngine : IRenderEngine
@@ -300,7 +298,7 @@ namespace PrireNor.Render.JQuery.View
             if (isContainerControl)
             {
                 xpathContext = "";
-                if (((ContainerControl)control).RenderType == RenderType.Grid)
+                if (((ContainerControl)control).RenderType == RenderType.GRID)
                 {
                     xpathContext = (string)(XPathPropertyValue)control.GetPropertyValue("xpath");
                 }

@@ -21,6 +21,7 @@ using System.Text;
 using Prirenor.Injection;
 using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.Authentication.Service;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.View
 {
@@ -34,10 +35,10 @@ namespace PrireNor.Render.JQuery.View
 		public static EDataType GetControlDataType(BasicControl control)
 		{
 			_log.LogParameters("getControlDataType", control);
-			EDataType dataType = EDataType.NONE;
+			EDataType dataType = EDataType.None;
 			int? intDataType = null;
 
-			// A missing property yields EDataType.NONE; a value that is not numeric makes
+			// A missing property yields EDataType.None; a value that is not numeric makes
 			// Convert.ToInt32 throw.
 			Object dataTypeObject = control.GetPropertyValue("dataType");
 			if (dataTypeObject != null)

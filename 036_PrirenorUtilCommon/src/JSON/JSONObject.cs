@@ -82,6 +82,9 @@ namespace Prirenor.UtilCommon.JSON
             return value;
         }
 
+        /// <summary>The value of the key (as get: throws JSONException when the key is not present).</summary>
+        public object this[string key] => this.get(key);
+
         /// <summary>
         /// A string value as it is; any other value as its JSON text; null stays null.
         /// </summary>

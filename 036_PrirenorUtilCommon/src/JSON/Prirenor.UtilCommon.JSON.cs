@@ -193,6 +193,8 @@ namespace Prirenor.UtilCommon.JSON
         {
             return this.items[index];
         }
+        /// <summary>The value at the index (as get).</summary>
+        public object this[int index] => this.get(index);
         public JSONArray getJSONArray(int index)
         {
             return (JSONArray)this.get(index);

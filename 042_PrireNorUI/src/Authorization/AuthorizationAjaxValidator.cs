@@ -3,6 +3,7 @@ using PrireNor.Authorization.Services;
 using PrireNor.Defs;
 using Prirenor.Injection.Attributes;
 using Prirenor.Metadata;
+using Prirenor.MD.BusinessEntities.Security;
 using System;
 using System.Web;
 
@@ -12,7 +13,7 @@ namespace PrireNor.UI.Authorization
     /// Transient lifetime, so each resolution yields a new validator; it holds no state between
     /// calls.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifeTimeScopeTransient)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class AuthorizationAjaxValidator : IAuthorizationAjaxValidator
     {
         public void CheckUserAuthorization(IHttpResponse response, Func<AuthorizationPageLogInfo> authorizationLogInfoProvider, params AuthorizationPages[] pages)

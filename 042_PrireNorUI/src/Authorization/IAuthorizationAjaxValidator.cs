@@ -1,4 +1,5 @@
 using PrireNor.Authorization.Services;
+using Prirenor.MD.BusinessEntities.Security;
 using PrireNor.Defs;
 using Prirenor.Metadata;
 using System;

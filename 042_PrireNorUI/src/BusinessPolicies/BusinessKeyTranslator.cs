@@ -8,7 +8,6 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Prirenor.MD.BusinessEntities;
-using PrireNor.Commons.Extensions;
 
 using static LanguageExt.Prelude;
 

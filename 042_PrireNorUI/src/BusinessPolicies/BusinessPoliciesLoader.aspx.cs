@@ -2,7 +2,6 @@ using System;
 using System.Web;
 using System.Web.Security;
 using PrireNor.UI.WFBase;
-using PrireNor.UI.WFBiz.WPControls.Util;
 using PrireNor.Defs.WFES;
 using PrireNor.UI.BusinessPolicies.Node;
 using Prirenor.Metadata;
@@ -26,7 +25,7 @@ namespace PrireNor.UI.BusinessPolicies
         {
             // The authorisation check runs before any lookup, so an unauthorised caller gets no
             // data for any node type.
-            CheckUserAuthorization(Prirenor.Metadata.AuthorizationPages.BPRules);
+            CheckUserAuthorization(Prirenor.MD.BusinessEntities.Security.AuthorizationPages.BusinessPolicies);
             String response = string.Empty;
 
             switch (typeNode)

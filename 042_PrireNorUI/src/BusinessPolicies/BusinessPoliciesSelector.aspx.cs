@@ -5,7 +5,6 @@ using System.Web;
 using System.Web.Security;
 using PrireNor.UI.BusinessPolicies.Node;
 using PrireNor.UI.WFBiz.WPControls;
-using PrireNor.UI.WFBiz.WPControls.Util;
 using PrireNor.Defs.WFES;
 using PrireNor.WFES.ExceptionManagement.WFE;
 using PrireNor.Render.Util;
@@ -25,7 +24,7 @@ namespace PrireNor.UI.BusinessPolicies
         /// <returns>Tree XML string</returns>
         public string GetSelectorTreeHTML()
         {
-            CheckUserAuthorization(Prirenor.Metadata.AuthorizationPages.BPRules);
+            CheckUserAuthorization(Prirenor.MD.BusinessEntities.Security.AuthorizationPages.BusinessPolicies);
             // This must be set before GetApplications runs, because every application node takes
             // this directory.
             BASE_IMAGE_DIRECTORY = sDots + "img/BusinessPolicies/";

@@ -30,7 +30,7 @@ namespace PrireNor.UI.BusinessPolicies
         /// </summary>
         protected virtual void Page_LoadBase(object sender, System.EventArgs e){
             
-            CheckUserAuthorization(Prirenor.Metadata.AuthorizationPages.BPRules);
+            CheckUserAuthorization(Prirenor.MD.BusinessEntities.Security.AuthorizationPages.BusinessPolicies);
             Guid idPolicyDocumentation = A.ReadQFGuid("idPolicyDocumentation");
             int bAttachment = A.ReadQFInt("getAttachment", 0);
 

@@ -11,14 +11,11 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Net.Mime;
 using PrireNor.Render.Util;
-using PrireNor.UI.WFBiz.WPControls.Util;
 using Prirenor.BusinessEntities.Rules.Policies;
 using PrireNor.Defs.WFES;
 using Prirenor.Metadata.BusinessRules.Policies;
 using Prirenor.Metadata;
 using PrireNor.UI.BusinessPolicies.Control;
-using Prirenor.Metadata.BusinessRules.ActiveRules;
-using PrireNor.UI.WFBiz.ControlIntegration;
 using PrireNor.UI.WFBiz.WPControls;
 
 namespace PrireNor.UI.BusinessPolicies
@@ -68,7 +65,7 @@ namespace PrireNor.UI.BusinessPolicies
         /// </summary>
         private void Page_Load(object sender, System.EventArgs e)
         {
-            CheckUserAuthorization(Prirenor.Metadata.AuthorizationPages.BPRules);
+            CheckUserAuthorization(Prirenor.MD.BusinessEntities.Security.AuthorizationPages.BusinessPolicies);
             idPolicy = A.ReadQFGuid("idPolicy");
             // Guid.Empty means the item has no parent precondition and sits directly under the
             // policy version.

@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Net.Mime;
 using PrireNor.UI.WFBase;
-using PrireNor.UI.WFBiz.WPControls.Util;
 using PrireNor.Defs.WFES;
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.Metadata.BusinessRules.Policies;

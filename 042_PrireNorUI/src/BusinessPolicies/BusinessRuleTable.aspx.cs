@@ -11,7 +11,6 @@ using System.Xml;
 
 using Prirenor.Metadata;
 using PrireNor.UI.WFBase;
-using PrireNor.UI.WFBiz.WPControls.Util;
 using PrireNor.Defs.WFES;
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.Metadata.BusinessRules.Policies;

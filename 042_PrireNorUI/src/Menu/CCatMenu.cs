@@ -111,7 +111,7 @@ namespace PrireNor.UI.Menu
 			{
 				if (Convert.ToInt32(dr["iswfClass"]) == 1)
 				{
-					string sDesc = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.Category, "catDescription", Convert.ToInt32(dr["idCategory"]), dr["catDescription"].ToString());
+					string sDesc = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.CATEGORY, "catDescription", Convert.ToInt32(dr["idCategory"]), dr["catDescription"].ToString());
 					string sDescEncoded = m_pContext.Server.HtmlEncode(sDesc);
 					string s = " bm_Desc[" + dr["idCategory"].ToString() + "] "+
 							" = \"" + sDescEncoded + "\";";
@@ -132,7 +132,7 @@ namespace PrireNor.UI.Menu
 			{
 				if (Convert.ToInt32(dr["iswfClass"]) == 1)
 				{
-                    string sHelp = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.Category, "catHelpText", Convert.ToInt32(dr["idCategory"]), dr["catHelpText"].ToString());
+                    string sHelp = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.CATEGORY, "catHelpText", Convert.ToInt32(dr["idCategory"]), dr["catHelpText"].ToString());
 					string sHelpEncoded = m_pContext.Server.HtmlEncode(sHelp);
 					string s = " bm_Help[" + dr["idCategory"].ToString() + "] "+
 						" = \"" + sHelpEncoded + "\";";

@@ -4,7 +4,6 @@ using PrireNor.Defs.BL;
 using PrireNor.Defs;
 using PrireNor.UI.Log;
 using Prirenor.Persistence;
-using PrireNor.ComponentLibrary.Unity;
 
 namespace PrireNor.UI.Util
 {

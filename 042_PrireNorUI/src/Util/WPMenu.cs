@@ -3,6 +3,7 @@ using PrireNor.Defs;
 using PrireNor.Authentication;
 using PrireNor.Render.Util;
 using Prirenor.Metadata;
+using Prirenor.MD.BusinessEntities.Security;
 using System.Text;
 
 namespace PrireNor.UI.Util
@@ -31,23 +32,23 @@ namespace PrireNor.UI.Util
 			sOutput.Append("<iframe  id=\"MenuIFrame\" src=\"\" scrolling=\"no\" frameborder=\"0\" style=\"position:absolute; top:0px; left:0px; display:none;\"></iframe>\n");
 			
 			// Cases Menu
-			WPMenuItem[] oCasesItems = { new WPMenuItem( sApplicationPath + "/App/Radicar/application.aspx", "Menu_NewCase", AuthorizationPages.NotDefined, this.sApplicationPath),
-										   new WPMenuItem(sApplicationPath + "/App/ListaDetalle/listaitems.aspx?I_processState=Running", "Menu_Pending", AuthorizationPages.NotDefined, this.sApplicationPath),
-										   new WPMenuItem(sApplicationPath + "/App/ListaDetalle/listaitems.aspx?I_ProcessState=Completed", "Menu_Closed", AuthorizationPages.NotDefined, this.sApplicationPath)};
+			WPMenuItem[] oCasesItems = { new WPMenuItem( sApplicationPath + "/App/Radicar/application.aspx", "Menu_NewCase", AuthorizationPages.None, this.sApplicationPath),
+										   new WPMenuItem(sApplicationPath + "/App/ListaDetalle/listaitems.aspx?I_processState=Running", "Menu_Pending", AuthorizationPages.None, this.sApplicationPath),
+										   new WPMenuItem(sApplicationPath + "/App/ListaDetalle/listaitems.aspx?I_ProcessState=Completed", "Menu_Closed", AuthorizationPages.None, this.sApplicationPath)};
 			sOutput.Append(CreateMenu("MenuCases", "140", "61", oCasesItems));
 			
 			// Admin Menu
-			if (oBLAuthorization.HasAccessToPage(this.oCredential, AuthorizationPages.AdminMenu))
+			if (oBLAuthorization.HasAccessToPage(this.oCredential, AuthorizationPages.Admin))
 			{
 				WPMenuItem[] oAdminItems = { new WPMenuItem(sApplicationPath + "/App/Admin/ListUsers.aspx", "Users", AuthorizationPages.Users, this.sApplicationPath), 
 											 new WPMenuItem(sApplicationPath + "/App/Admin/Stakeholder.aspx", "Stakeholders", AuthorizationPages.Stakeholders, this.sApplicationPath),
 											 new WPMenuItem(sApplicationPath + "/App/Admin/Entity.aspx", "Entities", AuthorizationPages.Entities, this.sApplicationPath),
 											 new WPMenuItem(sApplicationPath + "/App/Admin/CaseSearch.aspx", "Cases", AuthorizationPages.Cases, this.sApplicationPath),
-											 new WPMenuItem(sApplicationPath + "/App/Admin/AlarmsAdmin.aspx", "Alarms", AuthorizationPages.Alarms, this.sApplicationPath),
-											 new WPMenuItem(sApplicationPath + "/App/Admin/Encrypt.aspx", "Password Encryption", AuthorizationPages.Encrypt, this.sApplicationPath),
+											 new WPMenuItem(sApplicationPath + "/App/Admin/AlarmsAdmin.aspx", "Alarms", AuthorizationPages.AlarmAdmin, this.sApplicationPath),
+											 new WPMenuItem(sApplicationPath + "/App/Admin/Encrypt.aspx", "Password Encryption", AuthorizationPages.EncryptionAdmin, this.sApplicationPath),
                                              new WPMenuItem(sApplicationPath + "/App/Admin/AsynchDisabledWorkitems.aspx", "AsynchDisabledWorkitems_Header", AuthorizationPages.AsyncCasesRewrite, this.sApplicationPath),
 											 new WPMenuItem(sApplicationPath + "/App/Admin/CasesMonitor.aspx", "Cases Monitor", AuthorizationPages.CasesMonitor, this.sApplicationPath),
-											 new WPMenuItem(sApplicationPath + "/App/MobileUpdates/default.aspx", "Mobile Updates", AuthorizationPages.MobileUpdates, this.sApplicationPath)};
+											 new WPMenuItem(sApplicationPath + "/App/MobileUpdates/default.aspx", "Mobile Updates", AuthorizationPages.MobileUpdatesAdmin, this.sApplicationPath)};
 				sOutput.Append(CreateMenu("MenuAdmin", "250", "0", oAdminItems));
 			}
 			
@@ -76,7 +77,7 @@ namespace PrireNor.UI.Util
 
 				for(int i=0; i<oItems.Length; i++)
 				{
-					if( oItems[i].oAuthorizationNeeded == AuthorizationPages.NotDefined || oBLAuthorization.HasAccessToPage(oCredential, oItems[i].oAuthorizationNeeded) )
+					if( oItems[i].oAuthorizationNeeded == AuthorizationPages.None || oBLAuthorization.HasAccessToPage(oCredential, oItems[i].oAuthorizationNeeded) )
 					{
 						nHeight = nHeight + 20.8;
 						string sResult = oItems[i].GetHTML();
@@ -103,7 +104,7 @@ namespace PrireNor.UI.Util
 
 	public class WPMenuItem
 	{
-		public  AuthorizationPages oAuthorizationNeeded = AuthorizationPages.NotDefined;
+		public  AuthorizationPages oAuthorizationNeeded = AuthorizationPages.None;
 		private string sHRef = string.Empty;
 		private string sText = string.Empty;
 		private string sApplicationPath = String.Empty;

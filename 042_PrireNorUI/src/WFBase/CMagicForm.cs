@@ -5,6 +5,7 @@ using System.Data;
 using System.Resources;
 using System.Web;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Defs;
 using PrireNor.Render;
 using PrireNor.Render.Util;
@@ -362,7 +363,7 @@ namespace PrireNor.UI.WFBase
         {
             var initialApplication = ((CSite)PageContext).oItem.GetApplication(idOrg);
             if (initialApplication.Tables["ApplicationMainProcess"].Rows.Count == 0)
-                throw new WebIntf.QueryEngine.Exceptions.CNoApplicationException();
+                throw new PrireNor.WFES.Query.CNoApplicationException();
 
             //Return applications according to services method as result of permissions
             return GetAllowedApplicationsData(initialApplication, idOrg, PageContext, m_oUser.Credential, m_oBLAuthorization);
@@ -411,7 +412,7 @@ namespace PrireNor.UI.WFBase
                         @"RedirectPage('category.aspx?idApp={0}')",
                         new string[] { "idApplication" }, true);
             }
-            catch (WebIntf.QueryEngine.Exceptions.CNoApplicationException)
+            catch (PrireNor.WFES.Query.CNoApplicationException)
             {
                 ((CSite)PageContext).H.W(CResourceManager.RM.GetString("ApplicationNotDefined"));
             }

@@ -5,6 +5,7 @@ using System.Web.UI;
 using System.Resources;
 using System.ComponentModel;
 using PrireNor.Defs;
+using ISite = PrireNor.Defs.ISite;
 
 namespace PrireNor.UI.WFBase
 {

@@ -13,16 +13,11 @@ using System.IO;
 using PrireNor.Render;
 using PrireNor.Defs;
 
-using PrireNor.UI.Enviroment;
 using PrireNor.UI.WFBiz;
 
-using PrireNor.UI.Forms;
-using PrireNor.ComponentLibrary.Navigator;
-using PrireNor.ComponentLibrary.Navigator.Models;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
-using PrireNor.UI.Enviroment.Interfaces;
 using PrireNor.Defs.AppDomains.Interfaces;
 #endregion
 

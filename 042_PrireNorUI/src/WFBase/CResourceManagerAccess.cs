@@ -7,7 +7,7 @@ namespace PrireNor.UI.WFBase
     /// <summary>
     /// Facade to access to resource manager from a new environment
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Instance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class CResourceManagerAccess : IResourceManagerUi
     {
         /// <summary>

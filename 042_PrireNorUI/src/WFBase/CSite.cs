@@ -17,16 +17,6 @@ using PrireNor.BL;
 using PrireNor.Defs;
 using PrireNor.UI.Util;
 using PrireNor.BL.Item;
-using PrireNor.BL.Entity;
-using PrireNor.BL.Data;
-using PrireNor.BL.Alarms;
-using PrireNor.BL.Log;
-using PrireNor.BL.Global;
-using PrireNor.BL.Rule;
-using PrireNor.BL.WorkPortal;
-using PrireNor.BL.Authorization;
-using PrireNor.BL.ContentManager;
-using PrireNor.BL.BusinessPolicies;
 using PrireNor.Authentication;
 using PrireNor.Authentication.Service;
 
@@ -34,11 +24,12 @@ using PrireNor.Authentication.Service;
 using PrireNor.Defs.BL.Organization.UserProperty;
 using PrireNor.Defs.Organization;
 using PrireNor.Render.Util;
+using CHTML = PrireNor.UI.Util.CHTML;
+using CASP = PrireNor.UI.Util.CASP;
 using PrireNor.Authentication.ExceptionManagement;
 using Prirenor.Metadata;
 using PrireNor.Defs.BL;
 using PrireNor.BL.Archiving;
-using PrireNor.BL.Organization.UserProperty;
 using Prirenor.Interfaces.Jobs;
 using Prirenor.Metadata.Cache;
 
@@ -132,7 +123,7 @@ namespace PrireNor.UI.WFBase
 
         // Relative path to the base directory from the executing assembly.
         protected string sDots;
-        protected Prirenor.Metadata.AuthorizationPages m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.None;
+        protected Prirenor.MD.BusinessEntities.Security.AuthorizationPages m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.None;
         //URI path to login page
         protected string sLoginResource = @"/App/Inicio/Login.aspx";
         //URI path to start page
@@ -303,6 +294,14 @@ namespace PrireNor.UI.WFBase
                 return this.m_A;
             }
         }
+        /// <summary>
+        /// Query string / form readers of the pages (CLogin, CGetFile, ...): the CASP helper's, through A.
+        /// </summary>
+        protected string ReadQFString(string sKey) { return A.ReadQFString(sKey); }
+        protected string ReadQFString(string sKey, string sDefault) { return A.ReadQFString(sKey, sDefault); }
+        protected int ReadQFInt(string sKey) { return A.ReadQFInt(sKey); }
+        protected int ReadQFInt(string sKey, int vDefault, string sAltKey) { return A.ReadQFInt(sKey, vDefault, sAltKey); }
+        protected long ReadQFLong(string sKey) { return A.ReadQFLong(sKey); }
         public virtual CGrid GD
         {
             get
@@ -1522,22 +1521,22 @@ namespace PrireNor.UI.WFBase
                     //user authorization needed
                     if (String.Compare(sCurrentPage, vpath + @"/App/Cockpit/MenuAnalyzer.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.ANALYZER;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.ProcessAnalyzer;
                     }
                     //new pages
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Cockpit/MenuCockPit.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.COCKPIT;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.CockPit;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/ListUsers.aspx", true) == 0)
                     {
                         if (this.A.ReadQFString("WorkItemAdmin", string.Empty) != string.Empty)
                         {
-                            m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.None;
+                            m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.None;
                         }
                         else
                         {
-                            m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.USERLISTED;
+                            m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.USERLISTED;
                         }
 
                     }
@@ -1545,75 +1544,75 @@ namespace PrireNor.UI.WFBase
                     {
                         string userAdminAction = this.A.ReadQFString("UserAdminAction", string.Empty);
                         if (userAdminAction != "2" && userAdminAction != "3")
-                            m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.USERADMIN;
+                            m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.UserAdmin;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/CaseSearch.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.USERLISTED;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.USERLISTED;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/AlarmsAdmin.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.ALARMSADMIN;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.AlarmAdmin;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/CurrentUser.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.CURRENTUSER;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.CurrentUserAdministration;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/BusinessPoliciesAdmin.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.BUSINESSPOLICIESADMIN;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.BusinessPolicies;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/Encrypt.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.ENCRYPT;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.EncryptionAdmin;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Log/Log.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.LOG;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.StateLog;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/ListaDetalle/PrintVersion.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.PRINTVERSION;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.PrintableVersion;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/UserPendingRequests.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.USERPENDINGREQUESTS;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.UserPendingRequests;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/AuthLogQuery.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.CYCLECALENDAR;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.CYCLECALENDAR;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/CasesMonitor.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.CASESMONITOR;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.CasesMonitor;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/AsynchDisabledWorkitems.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.ASYNCHDISABLEDWORKITEMS;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.AsynchronousWorkitemRetries;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/UserPendingRequests.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.USERPENDINGREQUESTS;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.UserPendingRequests;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/AuthLogQuery.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.CYCLECALENDAR;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.CYCLECALENDAR;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/default.aspx", true) == 0
                         && sReferer.EndsWith(vpath + @"/themebuilder/", StringComparison.OrdinalIgnoreCase))
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.THEMEBUILDER;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.ThemeBuilder;
                     }
                     else if (String.Compare(sCurrentPage, vpath + "/index.html", true) == 0
                                 && sReferer.EndsWith(vpath + @"/themebuilder/", StringComparison.OrdinalIgnoreCase))
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.THEMEBUILDER;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.ThemeBuilder;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/MobileUpdates/default.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.Metadata.AuthorizationPages.SMARTPHONEDEVICE;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.SMARTPHONEDEVICE;
                     }
-                    if (this.m_eAuthorizationNeeded != Prirenor.Metadata.AuthorizationPages.None)
+                    if (this.m_eAuthorizationNeeded != Prirenor.MD.BusinessEntities.Security.AuthorizationPages.None)
                     {
                         //validate if the user has access to the page
                         if (!this.oBLAuthorization.HasAccessToPage(this.oUser.Credential, m_eAuthorizationNeeded))

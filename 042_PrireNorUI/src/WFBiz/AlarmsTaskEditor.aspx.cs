@@ -210,8 +210,8 @@ namespace PrireNor.UI.WFBiz{
 
 				// Build Task Information String using Resouces
 				string localTskDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<global::PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(Defs.eMetadataType.CoreTasks,"tskDisplayName", iTaskId, tableTasks.Rows[0]["tskDisplayName"].ToString());
-				string localAppDisplayName =      Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<global::PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(Defs.eMetadataType.Applications,"appDisplayName",Convert.ToInt32(tableTasks.Rows[0]["idApplication"]), tableTasks.Rows[0]["appDisplayName"].ToString());
-				string localWfClsDisplayName =    Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<global::PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(Defs.eMetadataType.WorkflowClasses,"wfClsDisplayName", Convert.ToInt32(tableTasks.Rows[0]["idWfClass"]),tableTasks.Rows[0]["wfClsDisplayName"].ToString());
+				string localAppDisplayName =      Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<global::PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(Defs.eMetadataType.APPLICATION,"appDisplayName",Convert.ToInt32(tableTasks.Rows[0]["idApplication"]), tableTasks.Rows[0]["appDisplayName"].ToString());
+				string localWfClsDisplayName =    Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<global::PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(Defs.eMetadataType.WFCLASS,"wfClsDisplayName", Convert.ToInt32(tableTasks.Rows[0]["idWfClass"]),tableTasks.Rows[0]["wfClsDisplayName"].ToString());
 
 				this.sTaskDisplayName = localAppDisplayName + " > " + localWfClsDisplayName + " > " + tableTasks.Rows[0]["wfVersion"] + " > " + localTskDisplayName;
                 
@@ -911,22 +911,22 @@ namespace PrireNor.UI.WFBiz{
 			Prirenor.UtilCommon.Scheduler.Enum.SchType schType = (Prirenor.UtilCommon.Scheduler.Enum.SchType) Convert.ToInt32(oIdSchType);
 			switch(schType)
 			{
-				case(Prirenor.UtilCommon.Scheduler.Enum.SchType.Null):
+				case(Prirenor.UtilCommon.Scheduler.Enum.SchType.None):
 					sceName = CResourceManager.RM.GetString("AlarmNone");
 					break;
-				case(Prirenor.UtilCommon.Scheduler.Enum.SchType.Day):
+				case(Prirenor.UtilCommon.Scheduler.Enum.SchType.Daily):
 					sceName = CResourceManager.RM.GetString("AlarmDays");
 					break;
-				case(Prirenor.UtilCommon.Scheduler.Enum.SchType.Week):
+				case(Prirenor.UtilCommon.Scheduler.Enum.SchType.Weekly):
 					sceName = CResourceManager.RM.GetString("AlarmWeek");
 					break;
-				case(Prirenor.UtilCommon.Scheduler.Enum.SchType.Month):
+				case(Prirenor.UtilCommon.Scheduler.Enum.SchType.Monthly):
 					sceName = CResourceManager.RM.GetString("AlarmMonths");
 					break;
-				case(Prirenor.UtilCommon.Scheduler.Enum.SchType.Hour):
+				case(Prirenor.UtilCommon.Scheduler.Enum.SchType.Hourly):
 					sceName = CResourceManager.RM.GetString("AlarmHours");
 					break;
-				case(Prirenor.UtilCommon.Scheduler.Enum.SchType.Minute):
+				case(Prirenor.UtilCommon.Scheduler.Enum.SchType.Minutely):
 					sceName = CResourceManager.RM.GetString("AlarmMinutes");
 					break;
 			}
@@ -944,22 +944,22 @@ namespace PrireNor.UI.WFBiz{
 			int iMinutes = 0;
 			switch (schType)
 			{
-				case Prirenor.UtilCommon.Scheduler.Enum.SchType.Null:
+				case Prirenor.UtilCommon.Scheduler.Enum.SchType.None:
 					iMinutes = System.TimeSpan.FromMinutes(0).Minutes;
 					break;
-				case Prirenor.UtilCommon.Scheduler.Enum.SchType.Day:
+				case Prirenor.UtilCommon.Scheduler.Enum.SchType.Daily:
 					iMinutes = (int)System.TimeSpan.FromDays(iTimeStamp).TotalMinutes;
 					break;
-				case Prirenor.UtilCommon.Scheduler.Enum.SchType.Week:
+				case Prirenor.UtilCommon.Scheduler.Enum.SchType.Weekly:
 					iMinutes = (int)System.TimeSpan.FromDays(iTimeStamp * 7).TotalMinutes;
 					break;
-				case Prirenor.UtilCommon.Scheduler.Enum.SchType.Month:
+				case Prirenor.UtilCommon.Scheduler.Enum.SchType.Monthly:
 					iMinutes = (int)System.TimeSpan.FromDays(iTimeStamp * 30).TotalMinutes;
 					break;
-				case Prirenor.UtilCommon.Scheduler.Enum.SchType.Hour:
+				case Prirenor.UtilCommon.Scheduler.Enum.SchType.Hourly:
 					iMinutes = (int)System.TimeSpan.FromHours(iTimeStamp).TotalMinutes;
 					break;
-				case Prirenor.UtilCommon.Scheduler.Enum.SchType.Minute:
+				case Prirenor.UtilCommon.Scheduler.Enum.SchType.Minutely:
 					iMinutes = (int)System.TimeSpan.FromMinutes(iTimeStamp).TotalMinutes;
 					break;
 				default:

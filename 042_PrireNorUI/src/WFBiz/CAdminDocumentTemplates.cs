@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 using PrireNor.UI.WFBase;
 using PrireNor.Web.Interfaces.DocumentTemplates;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata.Interop.DocumentTemplates;
 

@@ -11,6 +11,7 @@ namespace PrireNor.UI.WFBiz
 
 	using PrireNor.UI.Util;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     /// <summary>
 	/// Clase que me sirve de soporte para presentar la información a lo relacionado 

@@ -10,6 +10,7 @@ using PrireNor.Cache;
 using System.Collections;
 using Prirenor.Settings;
 using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 
 
 namespace PrireNor.UI.WFBiz
@@ -110,7 +111,7 @@ namespace PrireNor.UI.WFBiz
                 if (cacheResult == null)
                 {
                     arrayListReturn = oBLAuthorization.GetWFClassAuthorizedItemsWithoutInheritance(this.oUser.Credential,
-                                                                                    AuthorizationPermissionType.View,
+                                                                                    AuthorizationPermissionType.ViewData,
                                                                                     AuthorizationObjectType.WorkflowClassConfiguration);
                     CCacheManager.GlobalCache.Add("WFCLSAUTH_AsyncWI", this.oUser.idUser.ToString(), arrayListReturn);
 

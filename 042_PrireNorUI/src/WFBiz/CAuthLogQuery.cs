@@ -233,11 +233,11 @@ namespace PrireNor.UI.WFBiz
         public void DrawCalendars()
         {
             H.W("<tr>");
-            Render.Util.CCalendar.dCal(CResourceManager.RM.GetString("AuthLogQuery_FromDate"), "authLogFromDate", A.ReadQFString("authLogFromDate", ""), true, this);
+            PrireNor.Render.Util.CCalendar.dCal(CResourceManager.RM.GetString("AuthLogQuery_FromDate"), "authLogFromDate", A.ReadQFString("authLogFromDate", ""), true, this);
             H.W("");
 
             H.W("<tr>");
-            Render.Util.CCalendar.dCal(CResourceManager.RM.GetString("AuthLogQuery_ToDate"), "authLogToDate", A.ReadQFString("authLogToDate", ""), true, this);
+            PrireNor.Render.Util.CCalendar.dCal(CResourceManager.RM.GetString("AuthLogQuery_ToDate"), "authLogToDate", A.ReadQFString("authLogToDate", ""), true, this);
             H.W("");
         }
 

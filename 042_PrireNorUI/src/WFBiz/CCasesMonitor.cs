@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Web.UI;
 using System.Web;
 using System.Web.UI.WebControls;
 using PrireNor.Defs;
@@ -11,6 +12,8 @@ using System.Web.UI.HtmlControls;
 using Prirenor;
 using PrireNor.UI.WFBase;
 using System.Text;
+using CGrid = PrireNor.UI.WFBase.CGrid;
+using CResourceManager = PrireNor.UI.WFBase.CResourceManager;
 
 namespace PrireNor.UI.WFBiz
 {

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Data;
 using System.Web;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 using PrireNor.Commons;
 using PrireNor.BL;

@@ -7,6 +7,7 @@ using PrireNor.Cache;
 using PrireNor.PAL;
 
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.UI.WFBiz
 {

@@ -1,5 +1,4 @@
 using PrireNor.Authorization;
-using PrireNor.Defs.RunningCases;
 using PrireNor.UI.WFBase;
 using System;
 

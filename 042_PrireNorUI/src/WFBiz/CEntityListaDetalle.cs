@@ -6,7 +6,6 @@ using PrireNor.Render.CaseList;
 using PrireNor.Defs;
 using PrireNor.WFES.Query;
 using Prirenor.UtilCommon;
-using PrireNor.Rules.Forms;
 using PrireNor.PALII;
 
 namespace PrireNor.UI.WFBiz{
@@ -21,7 +20,7 @@ namespace PrireNor.UI.WFBiz{
 		/// </summary>
 		public override ICaseList GetCaseListInstance()
 		{
-            return PrireNor.Render.CaseList.CCaseListFactory.getCaseListFactory().getCaseList(EQueryClass.EntityQuery, this);
+            return PrireNor.Render.CaseList.CCaseListFactory.getCaseListFactory().getCaseList(EQueryClass.ENTITIES, this);
 		}
 	}
 }

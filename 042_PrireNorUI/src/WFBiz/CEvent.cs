@@ -2,6 +2,7 @@ using System.Data;
 using PrireNor.UI.WFBase;
 using System;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Defs.AppDomains.Interfaces;
 
 namespace PrireNor.UI.WFBiz

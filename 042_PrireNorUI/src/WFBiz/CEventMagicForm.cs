@@ -4,6 +4,7 @@ using System.Data;
 using System.Collections.Specialized;
 
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 
@@ -11,14 +12,8 @@ using PrireNor.Commons;
 using PrireNor.Defs;
 using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.Defs.BL;
-using PrireNor.Defs.BL.AttributeTypes;
-using PrireNor.Defs.CP;
-using PrireNor.Defs.Globalization;
-using PrireNor.Defs.Ids;
-using PrireNor.Defs.Rules;
 using PrireNor.PALII;
 using PrireNor.Render;
-using PrireNor.Render.Grid;
 using PrireNor.Render.Util;
 using PrireNor.UI.Util;
 
@@ -126,9 +121,9 @@ namespace PrireNor.UI.WFBiz
 				SPropertyForm PropertyFormVar = FillPropertyVars(dr,false,true,string.Empty);
 				string sCaption;
 				if(PrireNor.Render.CMagicForm.IsEmpty(dr["rdrDisplayName"]))
-					sCaption = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.METADATA_ATTRIBUTE,"attribDisplayName",Convert.ToInt32(dr["idAttrib"]),dr["attribDisplayName"].ToString()); 
+					sCaption = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.ATTRIB,"attribDisplayName",Convert.ToInt32(dr["idAttrib"]),dr["attribDisplayName"].ToString()); 
 				else
-					sCaption = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.METADATA_RENDER,"rdrDisplayName",Convert.ToInt32(dr["idRender"]),dr["rdrDisplayName"].ToString()); 
+					sCaption = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDER,"rdrDisplayName",Convert.ToInt32(dr["idRender"]),dr["rdrDisplayName"].ToString()); 
 				gdi.AddColumn(new CGridColumn(Convert.ToInt32(dr["idAttrib"]),dr["attribName"].ToString(),sCaption,null,PropertyFormVar));
 			}
 			H.W("<table>");
@@ -182,7 +177,7 @@ namespace PrireNor.UI.WFBiz
             {	
                 IDataProvider cm = CDataServiceFactory.getDatabaseFactory().createDataProvider();
                 
-                cm.AddParameter("@idCase",EDataType.TYPE_NUMBER,sizeof(int),e.drData["idCase"]);
+                cm.AddParameter("@idCase",EDataType.Numeric,sizeof(int),e.drData["idCase"]);
 				m_dsCaseCache = cm.RunQuery("Select * from PV" + m_oItem.GetCaseAppName(Convert.ToInt32(e.drData["idCase"])) + " where idCase = @idCase","Case",false);
             }
 

@@ -16,6 +16,7 @@ using PrireNor.UI.WFBase;
 using PrireNor.Commons;
 using Prirenor.UtilCommon;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.UI.WFBiz
 {

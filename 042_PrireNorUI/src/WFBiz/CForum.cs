@@ -1,6 +1,7 @@
 using System.Collections;
 
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 using PrireNor.Commons;
 using PrireNor.Defs.Mail;

@@ -11,8 +11,8 @@ using System.Web.SessionState;
 using PrireNor.Defs;
 using PrireNor.Configuration.Web.Uri;
 using System.Linq;
-using PrireNor.Attachment;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using System.Collections.Concurrent;
 using PrireNor.Commons;
 using PrireNor.Authentication.Service;
@@ -24,7 +24,6 @@ using Prirenor.Diagnostics.Collector;
 using Prirenor.Trace;
 using System.Diagnostics.CodeAnalysis;
 using PrireNor.Configuration.Web.Headers;
-using Prirenor.Injection.Interface;
 using System.Web.Security;
 using Prirenor.Settings;
 using PrireNor.Util;
@@ -32,10 +31,8 @@ using Prirenor.UtilCommon.Logger.EventLogCore;
 using PrireNor.Configuration.Assembly;
 using System.Threading.Tasks;
 using PrireNor.Web.Interfaces.Operations;
-using PrireNor.DependencyInjector;
 using Prirenor.DependencyInjector;
 using Prirenor.UtilCommon.Licenses;
-using static PrireNor.Commons.Enum.Licenses;
 using PrireNor.Defs.Validations.Url;
 using PrireNor.Configuration.Web.Settings;
 using PrireNor.Configuration.Web.Cookies;
@@ -300,8 +297,8 @@ namespace PrireNor.UI.WFBiz
 
                 if (ex != null)
                 {
-                    CCacheManager.GlobalCache.Add("WKPL", "LastException" + rnd.ToString(), ex, CacheItemPriority.Default);
-                    CCacheManager.GlobalCache.Add("WKPL", "UrlError" + rnd.ToString(), Request.Url.ToString(), CacheItemPriority.Default);
+                    CCacheManager.GlobalCache.Add("WKPL", "LastException" + rnd.ToString(), ex, CacheItemPriority.Normal);
+                    CCacheManager.GlobalCache.Add("WKPL", "UrlError" + rnd.ToString(), Request.Url.ToString(), CacheItemPriority.Normal);
                 }
 
                 Server.ClearError();

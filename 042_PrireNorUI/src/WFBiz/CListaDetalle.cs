@@ -7,7 +7,6 @@ using System.Web.UI.WebControls;
 using PrireNor.WFES.Query;
 using Prirenor.Diagnostics.Collector;
 using PrireNor.Defs;
-using PrireNor.Rules.Forms;
 using PrireNor.PALII;
 
 namespace PrireNor.UI.WFBiz {

@@ -3,7 +3,6 @@ using System.Text;
 
 using PrireNor.Defs;
 using PrireNor.Render;
-using PrireNor.Rules.UI;
 
 namespace PrireNor.UI.WFBiz
 {

@@ -1,6 +1,5 @@
 using PrireNor.Defs;
 using PrireNor.Render;
-using PrireNor.Rules.UI;
 
 namespace PrireNor.UI.WFBiz
 {

@@ -11,6 +11,7 @@ using PrireNor.Organization;
 using PrireNor.UI.WFBase;
 using Prirenor.UtilCommon;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.UI.WFBiz
 {

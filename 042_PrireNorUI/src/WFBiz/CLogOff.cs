@@ -6,6 +6,7 @@ using PrireNor.Defs.Authentication;
 using PrireNor.Defs.BAEnvironment;
 using PrireNor.Defs.Clustering;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.MD.Services.Forms;
 
 namespace PrireNor.UI.WFBiz;

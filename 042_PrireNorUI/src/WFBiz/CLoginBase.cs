@@ -164,7 +164,7 @@ namespace PrireNor.UI.WFBiz
         {
             switch (ex.InvalidPolicy)
             {
-                case Defs.EInvalidPolicy.InvalidMinimumLength:
+                case Defs.EInvalidPolicy.MinimumPasswordLength:
                     {
                         var minlength = string.Empty;
                         PrirenorOptions authType = AuthenticationService.GetAuthenticationOptions<PrirenorOptions>();
@@ -175,13 +175,13 @@ namespace PrireNor.UI.WFBiz
                         return minlength;
                     }
 
-                case Defs.EInvalidPolicy.InvalidMaximunLength:
+                case Defs.EInvalidPolicy.MaximumPasswordLength:
                     return string.Format(CResourceManager.RM.GetString("CAuthenticManager_InvalidPolicyMaximumLength"), this.PasswordMaxLength);
 
-                case Defs.EInvalidPolicy.RequiredLetter:
+                case Defs.EInvalidPolicy.MustHaveLetters:
                     return CResourceManager.RM.GetString("CAuthenticManager_RequiredLetter");
 
-                case Defs.EInvalidPolicy.RequiredNumber:
+                case Defs.EInvalidPolicy.MustHaveNumbers:
                     return CResourceManager.RM.GetString("CAuthenticManager_RequiredNumber");
 
                 case Defs.EInvalidPolicy.VerifyPasswordSecuences:

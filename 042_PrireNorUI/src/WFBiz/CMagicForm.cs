@@ -3,7 +3,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using PrireNor.Defs;
 using Prirenor.Metadata;
-using PrireNor.PMenu;
 using Prirenor.UtilCommon;
 using PrireNor.UI.WFBase;
 

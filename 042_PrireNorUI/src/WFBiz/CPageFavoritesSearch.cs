@@ -5,6 +5,7 @@ using PrireNor.EntityManager;
 using PrireNor.Defs;
 using Prirenor.UtilCommon;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Defs.AppDomains.Interfaces;
 
 namespace PrireNor.UI.WFBiz

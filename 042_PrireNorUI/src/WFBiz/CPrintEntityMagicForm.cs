@@ -5,7 +5,6 @@ using PrireNor.Defs;
 using PrireNor.Render;
 using System.Web;
 using System.Data;
-using PrireNor.Rules.UI;
 using Prirenor.UtilCommon;
 
 namespace 	PrireNor.UI.WFBiz 
@@ -99,7 +98,7 @@ namespace 	PrireNor.UI.WFBiz
 
 		protected override void FooterCase(bool bDisplayForm)
 		{
-			if (m_pInfo == null || (m_pInfo !=null && m_pInfo.ProcessState != EProcessState.Finished))
+			if (m_pInfo == null || (m_pInfo !=null && m_pInfo.ProcessState != EProcessState.Completed))
 			{
 				dCaseInformation();
 			}

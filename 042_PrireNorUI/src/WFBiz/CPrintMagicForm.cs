@@ -15,6 +15,7 @@ using PrireNor.UI.WFBase;
 using PrireNor.UI.Util.ContentManagement;
 using Prirenor.UtilCommon;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Util;
 using PrireNor.WFES;
 using Newtonsoft.Json;
@@ -215,11 +216,11 @@ namespace PrireNor.UI.WFBiz
                 H.W("<tr><td>" + CResourceManager.RM.GetString("RadicatedBy") + ":</td>");
                 H.W("<td>" + m_pInfo.Creator.FullName + "</td></tr>");
 
-                if (m_pInfo.ProcessState == EProcessState.StateClosed)
+                if (m_pInfo.ProcessState == EProcessState.Completed)
                 {
                     H.W("<tr><td colspan=2>" + CResourceManager.RM.GetString("ClosedCase") + "</td></tr>");
                 }
-                else if (m_pInfo.ProcessState == EProcessState.StateAborted)
+                else if (m_pInfo.ProcessState == EProcessState.Aborted)
                 {
                     H.W("<tr><td>" + CResourceManager.RM.GetString("AbortedCase") + ", " + CResourceManager.RM.GetString("AbortCasesReason") + ":</td>");
                     H.W("<td>" + m_pInfo.AbortReason + "</td></tr>");
@@ -254,7 +255,7 @@ namespace PrireNor.UI.WFBiz
                 {
                     CProcess oProcess = m_oItem.GetProcessInfo(m_oUser, m_pInfo.ParentProcessId);
                     H.W("<tr><td>" + PrireNor.Render.Util.CResourceManager.RM.GetString("ParentProcess") + ":</td>");
-                    string sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.WorkflowClass, "wfClsDisplayName", oProcess.ProcessDefinition.ProcDefClassId, oProcess.ProcessDefinition.DisplayName);
+                    string sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.WFCLASS, "wfClsDisplayName", oProcess.ProcessDefinition.ProcDefClassId, oProcess.ProcessDefinition.DisplayName);
 
                     if (CSettingsFactory.GetBoolean("DisableParentCaseLink", false))
                         H.W("<td>" + oProcess.RadicationNumber + "&nbsp;&nbsp;" + sDisplayName + "</td></tr>");
@@ -265,14 +266,14 @@ namespace PrireNor.UI.WFBiz
                 }
                 //Agregamos el path del proceso - Workitempath
                 H.W("<tr><td>" + PrireNor.Render.Util.CResourceManager.RM.GetString("ColHeader_BAWORKFLOWPATH") + ":</td>");
-                string entityDisplay = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.WorkflowClass, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
+                string entityDisplay = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.WFCLASS, "wfClsDisplayName", m_pInfo.ProcessDefinition.ProcDefClassId, m_pInfo.ProcessDefinition.DisplayName);
                 int iCount = 0;
                 string activityDisplay = string.Empty;
                 CWorkItem oMyWorkItem = this.SelectCurrentWorkitem( ref iCount);
 
                 if (oMyWorkItem != null)
                 {
-                    activityDisplay = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.Task, "tskDisplayName", oMyWorkItem.Task.Id, oMyWorkItem.Task.DisplayName);
+                    activityDisplay = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.TASK, "tskDisplayName", oMyWorkItem.Task.Id, oMyWorkItem.Task.DisplayName);
                 }
                 
                 H.W("<td>" + PrireNor.WFES.CApplicationUtils.GetElementPath(m_pInfo.ProcessDefinition.WorkflowClassVO.WorkflowClassId, true) + entityDisplay + "/" + activityDisplay + "</td></tr>");
@@ -456,7 +457,7 @@ namespace PrireNor.UI.WFBiz
             CFact oFact = oBaseEntity.FactsID[sPF.idFact];
 
             if (sPF.sDisplayName.Length == 0)
-                sPF.sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.Fact, "factDisplayName", oFact.Id, oFact.DisplayName);
+                sPF.sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.FACT, "factDisplayName", oFact.Id, oFact.DisplayName);
 
             RenderFieldLabel(sPF, "");
 
@@ -482,7 +483,7 @@ namespace PrireNor.UI.WFBiz
                 oUserParam.bAllowDelete = (false);
 
                 // Manage secondary facts
-                if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.MultipleMultiple)
+                if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Multiple_Multiple)
                 {
                     grid.AddColumn(new CGridColumn(-3, "Include", CResourceManager.RM.GetString("LnkInclude"), null));
                 
@@ -494,7 +495,7 @@ namespace PrireNor.UI.WFBiz
 
                 oUserParam.oRightEntity = oFact.RightEntity;
 
-                if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.OneToMany)
+                if (oFact.RelationType == Prirenor.BusinessEntities.Entities.FactRelationType.Single_Multiple)
                 {
                     //Check if the grid is inside a modal dialog - In that case,
                     //we must check if the subentity has an id to show the information
@@ -595,7 +596,7 @@ namespace PrireNor.UI.WFBiz
                         PrireNor.EntityManager.CAttribute oAttrib = (PrireNor.EntityManager.CAttribute)de.Value;
                         if (oAttrib.Source != oBaseEntity.FactsID[sPF.idFact].Source)
                         {
-                            var sAttribName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.Attribute, "attribDisplayName", oAttrib.Id, oAttrib.DisplayName);
+                            var sAttribName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.ATTRIB, "attribDisplayName", oAttrib.Id, oAttrib.DisplayName);
                             grid.AddColumn(new CGridColumn(oAttrib.Id, oAttrib.Name, sAttribName, dt.Columns[oAttrib.Source]));
                         }
                     }
@@ -655,9 +656,9 @@ namespace PrireNor.UI.WFBiz
                                 if (drPD["idAttrib"] != DBNull.Value || iRenderType == RenderType.DataField)
                                 {
                                     if (IsEmpty(drPD["rdrDisplayName"]))
-                                        sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.Attribute, "attribDisplayName", Convert.ToInt32(drPD["idAttrib"]), drPD["attribDisplayName"].ToString());
+                                        sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.ATTRIB, "attribDisplayName", Convert.ToInt32(drPD["idAttrib"]), drPD["attribDisplayName"].ToString());
                                     else
-                                        sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.Render, "rdrDisplayName", Convert.ToInt32(drPD["idRender"]), drPD["rdrDisplayName"].ToString());
+                                        sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.RENDER, "rdrDisplayName", Convert.ToInt32(drPD["idRender"]), drPD["rdrDisplayName"].ToString());
 
                                     if (Guid.Parse(drPD["guidRdrVisible"].ToString()).Equals(SystemRule.TRUE_GUID))
                                     {
@@ -694,7 +695,7 @@ namespace PrireNor.UI.WFBiz
                     {
                         url = "../Admin/Entity.aspx?idEntity=" + oBaseEntity.FactsID[sPF.idFact].IdRightEntity + "&idSurrogateKey=-1&idForm=" + oUserParam.idAddForm + "&idFact=" + sPF.idFact + "&idLeftEntityFact=" + oBaseEntity.Id + "&isScopeEnabled=0&idLeftEntityFactKey=" + oBaseEntity.SurrogateKeyValue + "&sEntityContext=" + contextParams + "&sFactName=" + oFact.Name + "&Action=New&idWorkItem=" + m_idWorkItem + "&idCase=" + idCase + "&ReturnURL=" + BuildReturnURL(sPF.idRender, urlParams);
                     }
-                    var entityDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.Entity, "entDisplayName", oBaseEntity.FactsID[sPF.idFact].RightEntity.Id, oBaseEntity.FactsID[sPF.idFact].RightEntity.DisplayName);
+                    var entityDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.ENTITY, "entDisplayName", oBaseEntity.FactsID[sPF.idFact].RightEntity.Id, oBaseEntity.FactsID[sPF.idFact].RightEntity.DisplayName);
                     H.W("<a href=\"javascript:SetValue('" + MagicFormDefs.pfxHidden + "URL', '" + url + "');SetValue('" + CMagicForm.pfxHidden + "Button', '" + sBtnSave + "');document.frm.submit();\">" +
                             String.Format(CResourceManager.RM.GetString("AddEntity"), entityDisplayName) + "</a>");
                 }
@@ -1078,13 +1079,13 @@ namespace PrireNor.UI.WFBiz
                         case CECMStatus.ECMStatus.New:
                             image = "added.png";
                             break;
-                        case CECMStatus.ECMStatus.CheckedOut:
+                        case CECMStatus.ECMStatus.CHECKEDOUT:
                             image = "unlock.png";
                             break;
-                        case CECMStatus.ECMStatus.ReadOnly:
+                        case CECMStatus.ECMStatus.READONLY:
                             image = "ReadOnly.png";
                             break;
-                        case CECMStatus.ECMStatus.CheckedIn:
+                        case CECMStatus.ECMStatus.Checkedin:
                             image = "lock.png";
                             break;
                         default:

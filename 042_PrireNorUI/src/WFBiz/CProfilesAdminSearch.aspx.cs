@@ -16,11 +16,13 @@ using PrireNor.PALII;
 
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Metadata.Organization;
 using Prirenor.UtilCommon.Scheduler.VOs;
 
 using UserGroup = Prirenor.Metadata.Organization.UserGroup;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Defs.AppDomains.Interfaces;
 
 public class CProfilesAdminSearch : CSite
@@ -76,7 +78,7 @@ public class CProfilesAdminSearch : CSite
                     array.Add(((CSkill)arrProfiles[i]).GuidSkill);
                     break;
 
-                case AuthorizationObjectType.Group:
+                case AuthorizationObjectType.UserGroup:
                     var groupProfile = (UserGroup)arrProfiles[i];
 
                     oGuidSource = groupProfile.Id.Value;
@@ -103,9 +105,9 @@ public class CProfilesAdminSearch : CSite
             bool bIsAllowed = false;
 
             // Validate permission read
-            var grantedPermissionStatus = oBLAuthorization.IsPermissionGranted(oObjectType, oGuidSource, AuthorizationPermissionType.Visible, oUser.Credential);
+            var grantedPermissionStatus = oBLAuthorization.IsPermissionGranted(oObjectType, oGuidSource, AuthorizationPermissionType.ModuleVisibility, oUser.Credential);
 
-            bIsAllowed = (grantedPermissionStatus == AuthorizationJsonPermissionStatus.Allowed);
+            bIsAllowed = (grantedPermissionStatus == AuthorizationJsonPermissionStatus.Allow);
 
             if (!bIsAllowed && grantedPermissionStatus != AuthorizationJsonPermissionStatus.ByOwnership)
                 bIsAllowed = false;

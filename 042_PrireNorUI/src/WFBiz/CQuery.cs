@@ -8,11 +8,13 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.DataServices;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Interfaces.Entities;
 using Prirenor.Metadata;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.JSON;
+using PrireNor.Web.Interfaces.QueryEngine.Model;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -25,6 +27,8 @@ using System.Threading;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
+using Prirenor.MD.BusinessEntities.Security;
+using CResourceManager = PrireNor.UI.WFBase.CResourceManager;
 using CMagicForm = PrireNor.UI.WFBase.CMagicForm;
 
 namespace PrireNor.UI.WFBiz
@@ -53,7 +57,7 @@ namespace PrireNor.UI.WFBiz
         #region Native Events
         protected virtual void Page_Load(object sender, EventArgs e)
         {
-            CheckUserAuthorization(AuthorizationPages.QueryForm);
+            CheckUserAuthorization(AuthorizationPages.PrirenorQueries);
 
             m_guidQueryForm = A.ReadQFGuid("guidQueryForm", Guid.Empty);
             m_queryDefinition = A.ReadQFString("queryDefinition", "");
@@ -65,13 +69,13 @@ namespace PrireNor.UI.WFBiz
             if (m_idQueryForm == -1 && m_idStoredQuery > 0)
             {
                 // Edition from Graphic Analysis
-                Prirenor.QueryForms.CStoredQuery oSQ = new Prirenor.QueryForms.CStoredQuery(m_idStoredQuery);
+                PrireNor.WFES.Query.CStoredQuery oSQ = new PrireNor.WFES.Query.CStoredQuery(m_idStoredQuery);
                 m_idQueryForm = oSQ.idForm;
             }
             else if (m_idQueryForm == -1 && m_idStoredQueryDel > 0)
             {
                 // Deletion from Graphic Analysis
-                Prirenor.QueryForms.CStoredQuery oSQ = new Prirenor.QueryForms.CStoredQuery(m_idStoredQueryDel);
+                PrireNor.WFES.Query.CStoredQuery oSQ = new PrireNor.WFES.Query.CStoredQuery(m_idStoredQueryDel);
                 m_idQueryForm = oSQ.idForm;
             }
 
@@ -157,13 +161,13 @@ namespace PrireNor.UI.WFBiz
 
         public virtual System.Web.UI.Control RenderQueryForm()
         {
-            Prirenor.QueryForms.CQueryForm oQF = new Prirenor.QueryForms.CQueryForm(m_idQueryForm, oUser.idUser);
+            PrireNor.WFES.Query.CQueryForm oQF = new PrireNor.WFES.Query.CQueryForm(m_idQueryForm, oUser.idUser);
             m_oMF.RenderQueryForm(oQF, m_idStoredQuery);
             m_oMF.Dispose();
             return BuildControl();
         }
 
-        public StringBuilder RenderQueryFormSingle(Prirenor.QueryForms.CQueryForm oQF)
+        public StringBuilder RenderQueryFormSingle(PrireNor.WFES.Query.CQueryForm oQF)
         {
             StringBuilder str = m_sbResponse;
 
@@ -178,7 +182,7 @@ namespace PrireNor.UI.WFBiz
 
         public virtual System.Web.UI.Control RenderQueryFormsList()
         {
-            DataView queryFormList = Prirenor.QueryForms.CQueryForm.GetAllQueryForms(false);
+            DataView queryFormList = PrireNor.WFES.Query.CQueryForm.GetAllQueryForms(false);
 
             if (queryFormList.Count > 0)
             {
@@ -320,11 +324,11 @@ namespace PrireNor.UI.WFBiz
             {
                 string sv_Name = string.Empty;
                 string sv_Desc = string.Empty;
-                Prirenor.QueryForms.CStoredQuery oSQ = null;
+                PrireNor.WFES.Query.CStoredQuery oSQ = null;
 
                 if (m_idStoredQuery > 0)
                 {
-                    oSQ = new Prirenor.QueryForms.CStoredQuery(m_idStoredQuery);
+                    oSQ = new PrireNor.WFES.Query.CStoredQuery(m_idStoredQuery);
 
                     if (oSQ.idUser == oUser.idUser)
                     {
@@ -427,14 +431,14 @@ namespace PrireNor.UI.WFBiz
                 H.W("</table>");
                 H.W("");
 
-                Prirenor.QueryForms.CQueryForm oQF = null;
+                PrireNor.WFES.Query.CQueryForm oQF = null;
                 if ((m_idQueryForm > 0) && (m_idStoredQuery > 0) && (!m_IsGraphicAnalysis))
                 {
                     H.W("");
                     H.W("<table width=\"580px\" align=\"left\" border=\"0\">");
                     H.W("");
                     H.W("<!-- Form contents -->");
-                    oQF = new Prirenor.QueryForms.CQueryForm(m_idQueryForm, oUser.idUser);
+                    oQF = new PrireNor.WFES.Query.CQueryForm(m_idQueryForm, oUser.idUser);
                     H.W(RenderQueryFormSingle(oQF).ToString());
                     H.W("<!-- Form contents END-->");
                     H.W("</table>");
@@ -550,11 +554,11 @@ namespace PrireNor.UI.WFBiz
             {
                 string sv_Name = string.Empty;
                 string sv_Desc = string.Empty;
-                Prirenor.QueryForms.CStoredQuery oSQ = null;
+                PrireNor.WFES.Query.CStoredQuery oSQ = null;
 
                 if (m_idStoredQuery > 0)
                 {
-                    oSQ = new Prirenor.QueryForms.CStoredQuery(m_idStoredQuery);
+                    oSQ = new PrireNor.WFES.Query.CStoredQuery(m_idStoredQuery);
 
                     if (oSQ.idUser == oUser.idUser)
                     {
@@ -649,14 +653,14 @@ namespace PrireNor.UI.WFBiz
                 H.W("</table>");
                 H.W("");
 
-                Prirenor.QueryForms.CQueryForm oQF = null;
+                PrireNor.WFES.Query.CQueryForm oQF = null;
                 if ((m_idQueryForm > 0) && (m_idStoredQuery > 0) && (!m_IsGraphicAnalysis))
                 {
                     H.W("");
                     H.W("<table width=\"580px\" align=\"left\" border=\"0\">");
                     H.W("");
                     H.W("<!-- Form contents -->");
-                    oQF = new Prirenor.QueryForms.CQueryForm(m_idQueryForm, oUser.idUser);
+                    oQF = new PrireNor.WFES.Query.CQueryForm(m_idQueryForm, oUser.idUser);
                     H.W(RenderQueryFormSingle(oQF).ToString());
                     H.W("<!-- Form contents END-->");
                     H.W("</table>");
@@ -1279,8 +1283,8 @@ namespace PrireNor.UI.WFBiz
 
         public virtual void SaveQuery()
         {
-            Prirenor.QueryForms.CQueryForm oQF = new Prirenor.QueryForms.CQueryForm(m_idQueryForm, oUser.idUser);
-            Prirenor.QueryForms.CStoredQuery oSQ;
+            PrireNor.WFES.Query.CQueryForm oQF = new PrireNor.WFES.Query.CQueryForm(m_idQueryForm, oUser.idUser);
+            PrireNor.WFES.Query.CStoredQuery oSQ;
 
             bool bSearchAllUsers = false;
             PrireNor.Defs.EProcessState processState = EProcessState.Running;
@@ -1294,7 +1298,7 @@ namespace PrireNor.UI.WFBiz
             }
             else
             {
-                oSQ = new Prirenor.QueryForms.CStoredQuery(m_idStoredQuery);
+                oSQ = new PrireNor.WFES.Query.CStoredQuery(m_idStoredQuery);
 
                 bool bAddAsNew = false;
                 if (A.ReadQFInt("h_saveasnew", 0) == 1)
@@ -1543,7 +1547,7 @@ namespace PrireNor.UI.WFBiz
             Response.Redirect(String.Format("../GraphicAnalysis/GraphicalAnalysisWizard.aspx?h_guidQueryForm={0}&h_idStoredQuery={1}", oNewQF.Id, oSQ.Id));
         }
 
-        private void SaveStoredQueryValues(Prirenor.QueryForms.CQueryForm oQF, Prirenor.QueryForms.CStoredQuery oSQ, ref bool bSearchAllUsers, ref PrireNor.Defs.EProcessState processState)
+        private void SaveStoredQueryValues(PrireNor.WFES.Query.CQueryForm oQF, PrireNor.WFES.Query.CStoredQuery oSQ, ref bool bSearchAllUsers, ref PrireNor.Defs.EProcessState processState)
         {
             var parameterServices = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.QueryEngine.IParameterUtilServices>.Service;
 
@@ -1609,8 +1613,8 @@ namespace PrireNor.UI.WFBiz
                     var queryParamInfo = parameterServices.GetQueryParamInfoFromName(sPrefix, sQueryPath);
                     RenderType iRenderType = RenderType.Text;
                     int idRender = this.GetRenderIDFromParam(sPrefix, queryParamInfo, oQF.idForm, oQF.idEnt, ref iRenderType);
-                    Prirenor.QueryForms.CStoredQueryValue oSQV;
-                    oSQV = (oSQ.QueryValues.Contains(idRender)) ? (Prirenor.QueryForms.CStoredQueryValue)oSQ.QueryValues[idRender] : oSQ.AddValue(idRender);
+                    PrireNor.WFES.Query.CStoredQueryValue oSQV;
+                    oSQV = (oSQ.QueryValues.Contains(idRender)) ? (PrireNor.WFES.Query.CStoredQueryValue)oSQ.QueryValues[idRender] : oSQ.AddValue(idRender);
 
                     if (sPrefix == CMagicForm.pfxOutput || sPrefix == CMagicForm.pfxInternalOutput)
                         oSQV.OutputOrder = iOutputOrder;
@@ -1619,7 +1623,7 @@ namespace PrireNor.UI.WFBiz
                     else
                     {
                         object oValue = alKeyValues[skey];
-                        if (iRenderType == RenderType.Date || iRenderType == RenderType.DateWithTime)
+                        if (iRenderType == RenderType.Date || iRenderType == RenderType.DateTime)
                         {
                             if (!IsEmpty(oValue))
                                 oValue = DateTime.Parse(oValue.ToString(), CurrentUICulture, DateTimeStyles.NoCurrentDateDefault);
@@ -1636,7 +1640,7 @@ namespace PrireNor.UI.WFBiz
                 iOutputOrder++;
             }
         }
-        private void UpdateStoredQueryValues(Prirenor.QueryForms.CQueryForm oQF, Prirenor.QueryForms.CStoredQuery oSQ, ref bool bSearchAllUsers, ref PrireNor.Defs.EProcessState processState)
+        private void UpdateStoredQueryValues(PrireNor.WFES.Query.CQueryForm oQF, PrireNor.WFES.Query.CStoredQuery oSQ, ref bool bSearchAllUsers, ref PrireNor.Defs.EProcessState processState)
         {
             var parameterServices = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.QueryEngine.IParameterUtilServices>.Service;
 
@@ -1650,11 +1654,11 @@ namespace PrireNor.UI.WFBiz
             if (!m_IsGraphicAnalysis)
             {
                 // Cube Manager
-                Prirenor.QueryForms.GraphicAnalysis.CGraphicAnalysisManager cbManager = new Prirenor.QueryForms.GraphicAnalysis.CGraphicAnalysisManager();
+                PrireNor.WFES.Query.GraphicAnalysis.CGraphicAnalysisManager cbManager = new PrireNor.WFES.Query.GraphicAnalysis.CGraphicAnalysisManager();
                 // Deleting original saved associated cubes. They will be saved again if the user decides to
                 cbManager.DeleteCubes(oSQ.Id, true);
                 // Deleting original saved stored query values
-                new Prirenor.QueryForms.CStoredQueryDA().DeleteAllStoredQueryValues(m_idStoredQuery);
+                new PrireNor.WFES.Query.DA.CStoredQueryDA().DeleteAllStoredQueryValues(m_idStoredQuery);
                 if (oSQ.QueryValues.Values.Count > 0)
                     oSQ.QueryValues.Clear();
 
@@ -1714,7 +1718,7 @@ namespace PrireNor.UI.WFBiz
                         RenderType iRenderType = RenderType.Text;
                         int idRender = this.GetRenderIDFromParam(sPrefix, queryParamInfo, oQF.idForm, oQF.idEnt, ref iRenderType);
 
-                        Prirenor.QueryForms.CStoredQueryValue oSQV;
+                        PrireNor.WFES.Query.CStoredQueryValue oSQV;
                         oSQV = this.GetStoredQueryValueForRender(oSQ, idRender, (!bHasQueryValue) && (bHasEmptyQueryValue));
 
                         if (oSQV == null)
@@ -1732,7 +1736,7 @@ namespace PrireNor.UI.WFBiz
                         else
                         {
                             object oValue = alKeyValues[sKey];
-                            if (iRenderType == RenderType.Date || iRenderType == RenderType.DateWithTime)
+                            if (iRenderType == RenderType.Date || iRenderType == RenderType.DateTime)
                             {
                                 if (!IsEmpty(oValue))
                                     oValue = DateTime.Parse(oValue.ToString().Replace("%2f", "/"), CurrentUICulture, DateTimeStyles.NoCurrentDateDefault);
@@ -1773,12 +1777,12 @@ namespace PrireNor.UI.WFBiz
 
                 foreach (object oSQVToDelete in alStoredValuesToDelete)
                 {
-                    ((Prirenor.QueryForms.CStoredQueryValue)oSQVToDelete).Delete();
+                    ((PrireNor.WFES.Query.CStoredQueryValue)oSQVToDelete).Delete();
                 }
             }
         }
 
-        private ArrayList GetStoredQueryValuesRemoved(Prirenor.QueryForms.CQueryForm oQF, Prirenor.QueryForms.CStoredQuery oSQ, NameValueCollection request, ArrayList alStoredValuesToDelete, ArrayList alEmptyCheckFields)
+        private ArrayList GetStoredQueryValuesRemoved(PrireNor.WFES.Query.CQueryForm oQF, PrireNor.WFES.Query.CStoredQuery oSQ, NameValueCollection request, ArrayList alStoredValuesToDelete, ArrayList alEmptyCheckFields)
         {
             string sPrefix = string.Empty;
             string sQueryPath = string.Empty;
@@ -1793,7 +1797,7 @@ namespace PrireNor.UI.WFBiz
                     
                     RenderType iRenderType = RenderType.Text;
                     int idRender = this.GetRenderIDFromParam(sPrefix, queryParamInfo, oQF.idForm, oQF.idEnt, ref iRenderType);
-                    Prirenor.QueryForms.CStoredQueryValue oSQV = this.GetStoredQueryValueForRender(oSQ, idRender, true);
+                    PrireNor.WFES.Query.CStoredQueryValue oSQV = this.GetStoredQueryValueForRender(oSQ, idRender, true);
 
                     if (oSQV != null && IsNull(oSQV.Value) && !IsIncludeInResultsChecked(request, sKey))
                     {
@@ -1812,15 +1816,15 @@ namespace PrireNor.UI.WFBiz
             sPrefix = sKey.Substring(0, 2);
             sQueryPath = sKey.Substring(2);
 
-            return (!this.IsNull(request[CMagicForm.pfxOutput + sQueryPath])
-                || !this.IsNull(request[CMagicForm.pfxOutput + sKey])
-                || !this.IsNull(request[CMagicForm.pfxInternalOutput + sQueryPath])
-                || !this.IsNull(request[CMagicForm.pfxInternalOutput + sKey])
+            return (!IsNull(request[CMagicForm.pfxOutput + sQueryPath])
+                || !IsNull(request[CMagicForm.pfxOutput + sKey])
+                || !IsNull(request[CMagicForm.pfxInternalOutput + sQueryPath])
+                || !IsNull(request[CMagicForm.pfxInternalOutput + sKey])
                 );
         }
-        private Prirenor.QueryForms.CStoredQueryValue GetStoredQueryValueForRender(Prirenor.QueryForms.CStoredQuery oSQ, int idRender, bool bIsEmptyQueryValue)
+        private PrireNor.WFES.Query.CStoredQueryValue GetStoredQueryValueForRender(PrireNor.WFES.Query.CStoredQuery oSQ, int idRender, bool bIsEmptyQueryValue)
         {
-            foreach (Prirenor.QueryForms.CStoredQueryValue oSQV in (System.Collections.ICollection)oSQ.QueryValues.Values)
+            foreach (PrireNor.WFES.Query.CStoredQueryValue oSQV in (System.Collections.ICollection)oSQ.QueryValues.Values)
             {
                 if (oSQV.idRender == idRender)
                 {
@@ -1840,11 +1844,11 @@ namespace PrireNor.UI.WFBiz
 
         public void SaveGraphicAnalysis(string sCubeName, string sCubeDescription, System.Collections.Specialized.NameValueCollection keyValuesList, int idStoredQuery, bool isFrankensteinQuery)
         {
-            Prirenor.QueryForms.GraphicAnalysis.CGraphicAnalysisManager GAmanager = new Prirenor.QueryForms.GraphicAnalysis.CGraphicAnalysisManager();
+            PrireNor.WFES.Query.GraphicAnalysis.CGraphicAnalysisManager GAmanager = new PrireNor.WFES.Query.GraphicAnalysis.CGraphicAnalysisManager();
             GAmanager.AddGraphicAnalysis(sCubeName, sCubeDescription, keyValuesList, idStoredQuery, isFrankensteinQuery);
         }
 
-        private void SaveSharedUsersAndGroups(Prirenor.QueryForms.CStoredQuery oSQ)
+        private void SaveSharedUsersAndGroups(PrireNor.WFES.Query.CStoredQuery oSQ)
         {
             // Shares the query with users
             string sFinalUsers = A.ReadQFString("h_FinalUsers", string.Empty);
@@ -1902,12 +1906,12 @@ namespace PrireNor.UI.WFBiz
          
         public virtual void PerformStoredQuery()
         {
-            Prirenor.QueryForms.CStoredQuery oSQ = new Prirenor.QueryForms.CStoredQuery(m_idStoredQuery);
-            Prirenor.QueryForms.CQueryForm oQF = new Prirenor.QueryForms.CQueryForm(oSQ.idForm, oUser.idUser);
+            PrireNor.WFES.Query.CStoredQuery oSQ = new PrireNor.WFES.Query.CStoredQuery(m_idStoredQuery);
+            PrireNor.WFES.Query.CQueryForm oQF = new PrireNor.WFES.Query.CQueryForm(oSQ.idForm, oUser.idUser);
             StringBuilder sbQueryString = new StringBuilder();
             string sqfName;
 
-            foreach (Prirenor.QueryForms.CStoredQueryValue oSQV in oSQ.QueryValues.Values)
+            foreach (PrireNor.WFES.Query.CStoredQueryValue oSQV in oSQ.QueryValues.Values)
             {
                 // Transform idRender to render path
                 string sQueryPath = string.Empty;
@@ -1930,7 +1934,7 @@ namespace PrireNor.UI.WFBiz
                     
                     // If the value contain's a date then normalize the date
                     RenderType iRenderType = this.GetRenderTypeFromRenderID(oSQV.idRender, sQueryPath);
-                    if (iRenderType == RenderType.Date || iRenderType == RenderType.DateWithTime)
+                    if (iRenderType == RenderType.Date || iRenderType == RenderType.DateTime)
                     {
                         if (!IsEmpty(value))
                             value = Convert.ToDateTime(value).ToString(CurrentUICulture.DateTimeFormat.ShortDatePattern);
@@ -2024,10 +2028,10 @@ namespace PrireNor.UI.WFBiz
         {
             this.CleanGlobalQueryCache(oUser.idUser);
 
-            Prirenor.QueryForms.GraphicAnalysis.CGraphicAnalysisManager cbManager = new Prirenor.QueryForms.GraphicAnalysis.CGraphicAnalysisManager();
+            PrireNor.WFES.Query.GraphicAnalysis.CGraphicAnalysisManager cbManager = new PrireNor.WFES.Query.GraphicAnalysis.CGraphicAnalysisManager();
             cbManager.DeleteCubes(m_idStoredQueryDel, true);
 
-            Prirenor.QueryForms.CQueryForm oQF = new Prirenor.QueryForms.CQueryForm(m_idQueryForm, oUser.idUser);
+            PrireNor.WFES.Query.CQueryForm oQF = new PrireNor.WFES.Query.CQueryForm(m_idQueryForm, oUser.idUser);
             oQF.DeleteStoredQuery(m_idStoredQueryDel);
             Response.Redirect(String.Format("QueryForm.aspx?idQueryForm={0}", oQF.Id));
         }
@@ -2044,7 +2048,7 @@ namespace PrireNor.UI.WFBiz
             return spn;
         }
 
-        protected virtual void RenderStoredQueries(Prirenor.QueryForms.CQueryForm oQF)
+        protected virtual void RenderStoredQueries(PrireNor.WFES.Query.CQueryForm oQF)
         {
             string queryName = ServiceLocator.GlobalLazyComponentForLegacyCode<Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(oQF.Guid, "DisplayName", oQF.DisplayName);
             H.W(@"<table width=""100%""><tr><td colspan=4 class=""header"">" + CResourceManager.RM.GetString("StoredQueries") + " - " + queryName + @"</td></tr>");
@@ -2052,11 +2056,11 @@ namespace PrireNor.UI.WFBiz
             {
                 H.W(@"<tr><td width=""5%""></td><td width=""20%""><b>" + CResourceManager.RM.GetString("SaveQuery_Name") + @"</b></td><td width=""65%""><b>" + CResourceManager.RM.GetString("SaveQuery_Description") + @"</b></td><td width=""10%"" align=""right"">&nbsp;</td></tr>");
 
-                foreach (Prirenor.QueryForms.CStoredQuery oSQ in oQF.StoredQueries.Values)
+                foreach (PrireNor.WFES.Query.CStoredQuery oSQ in oQF.StoredQueries.Values)
                 {
                     H.W(@"<tr>");
 
-                    Prirenor.QueryForms.GraphicAnalysis.CGraphicAnalysisManager cbManager = new Prirenor.QueryForms.GraphicAnalysis.CGraphicAnalysisManager();
+                    PrireNor.WFES.Query.GraphicAnalysis.CGraphicAnalysisManager cbManager = new PrireNor.WFES.Query.GraphicAnalysis.CGraphicAnalysisManager();
                     ArrayList cbIDs = cbManager.GetCubesIDs(oSQ.Id, true);
                     H.W(@"<td width=""5%"">");
                     foreach (int idCube in cbIDs)
@@ -2118,7 +2122,7 @@ namespace PrireNor.UI.WFBiz
             string sSQL = "SELECT rdrType FROM RENDER WHERE idRender = {0}";
             RenderType iRenderType = (RenderType)Convert.ToInt32(PrireNor.Defs.UtilServer.CreateDataProvider().RunQueryScalar(string.Format(sSQL, idRender)));
 
-            if (iRenderType == RenderType.Internal)
+            if (iRenderType == RenderType.InternalField)
             {
                 // This is necesary when internal, it could me: iduser, users, processstate and others
                 if (sQueryPath.IndexOf("_") > 0)
@@ -2134,7 +2138,7 @@ namespace PrireNor.UI.WFBiz
         /// </summary>
         /// <param name="stParamInfo"></param>
         /// <returns></returns>
-        protected virtual int GetRenderIDFromParam(string sPrefix, PrireNor.Web.Interfaces.QueryEngine.Model.QueryParamInfo stParamInfo, int idQueryForm, int idQueryFormEntity, ref RenderType renderType)
+        protected virtual int GetRenderIDFromParam(string sPrefix, PrireNor.WFES.Query.QueryParamInfo stParamInfo, int idQueryForm, int idQueryFormEntity, ref RenderType renderType)
         {
             int idRender = 0;
             int idAttribQF = 0;
@@ -2147,8 +2151,8 @@ namespace PrireNor.UI.WFBiz
             IDataProvider dp = UtilServer.CreateDataProvider();
             // 1. If the query parameter is a render's xPath, this code solves the reference
             string sQuery = "SELECT idRender, rdrType FROM RENDER WHERE xPath = @xPath AND idForm = @idForm";
-            dp.AddParameter("@xPath", EDataType.TEXT, 4000, stParamInfo.sPath);
-            dp.AddParameter("@idForm", EDataType.INT, 0, idQueryForm);
+            dp.AddParameter("@xPath", EDataType.Text, 4000, stParamInfo.sPath);
+            dp.AddParameter("@idForm", EDataType.Int, 0, idQueryForm);
             DataTable dtRenders = dp.RunQuery(sQuery, "RENDERS").Tables[0];
             dp.ClearParameters();
 
@@ -2173,7 +2177,7 @@ WHERE (idAttrib = @idAttrib OR idDisplayAttrib = @idAttrib)"
 FROM RENDER 
 INNER JOIN RENDEREX ON RENDER.idRender = RENDEREX.idRender
 WHERE (idAttrib = @idAttrib OR idDisplayAttrib = @idAttrib)");
-            dp.AddParameter("@idAttrib", EDataType.INT, 0, idAttribQF);
+            dp.AddParameter("@idAttrib", EDataType.Int, 0, idAttribQF);
             dtRenders = dp.RunQuery(sQuery, "RENDERS").Tables[0];
             if (dtRenders.Rows.Count > 1)
             {
@@ -2226,7 +2230,7 @@ WHERE (idAttrib = @idAttrib OR idDisplayAttrib = @idAttrib)");
             if (null == dtForms)
             {
                 dtForms = PC.RunQuery(string.Format(@"SELECT idForm FROM RENDER WHERE idDisplayForm = {0}", idForm), "FORMS").Tables[0];
-                PrireNor.Cache.CCacheManager.GlobalCache.Add("IsContainingForm", idForm.ToString(), dtForms, PrireNor.Cache.CacheItemPriority.Default);
+                PrireNor.Cache.CCacheManager.GlobalCache.Add("IsContainingForm", idForm.ToString(), dtForms, PrireNor.Cache.CacheItemPriority.Normal);
             }
 
             if (dtForms.Rows.Count > 0)
@@ -2266,7 +2270,7 @@ WHERE (idAttrib = @idAttrib OR idDisplayAttrib = @idAttrib)");
             if (null == dtForms)
             {
                 dtForms = PC.RunQuery(string.Format(@"SELECT idForm, XPATH FROM RENDER WHERE idDisplayForm = {0}", idForm), "FORMS").Tables[0];
-                PrireNor.Cache.CCacheManager.GlobalCache.Add("IsContainingForm", idForm.ToString(), dtForms, PrireNor.Cache.CacheItemPriority.Default);
+                PrireNor.Cache.CCacheManager.GlobalCache.Add("IsContainingForm", idForm.ToString(), dtForms, PrireNor.Cache.CacheItemPriority.Normal);
             }
 
             if (dtForms.Rows.Count > 0)
@@ -2305,7 +2309,7 @@ WHERE (idAttrib = @idAttrib OR idDisplayAttrib = @idAttrib)");
         /// </summary>
         /// <param name="stParamInfo"></param>
         /// <returns></returns>
-        protected virtual int GetRenderForInternalParam(PrireNor.Web.Interfaces.QueryEngine.Model.QueryParamInfo stParamInfo, int idQueryForm, ref RenderType renderType)
+        protected virtual int GetRenderForInternalParam(PrireNor.WFES.Query.QueryParamInfo stParamInfo, int idQueryForm, ref RenderType renderType)
         {
             int idRender = 0;
 
@@ -2315,8 +2319,8 @@ FROM RENDER
 INNER JOIN RENDEREX ON RENDER.idRender = RENDEREX.idRender 
 WHERE idForm = @idForm AND idAttrib IS NULL AND idFact IS NULL AND rdrType <> @rdrType";
 
-            dp.AddParameter("@idForm", EDataType.INT, 0, idQueryForm);
-            dp.AddParameter("@rdrType", EDataType.INT, 0, 21);
+            dp.AddParameter("@idForm", EDataType.Int, 0, idQueryForm);
+            dp.AddParameter("@rdrType", EDataType.Int, 0, 21);
             DataTable dtRenders = dp.RunQuery(sQuery, "RENDERS").Tables[0];
             dp.ClearParameters();
 
@@ -2333,7 +2337,7 @@ WHERE idForm = @idForm AND idAttrib IS NULL AND idFact IS NULL AND rdrType <> @r
             }
 
             sQuery = "SELECT idRender, rdrType, idDisplayForm FROM RENDER WHERE idForm = @idQueryForm AND idDisplayForm IS NOT NULL";
-            dp.AddParameter("@idQueryForm", EDataType.INT, 0, idQueryForm);
+            dp.AddParameter("@idQueryForm", EDataType.Int, 0, idQueryForm);
             dtRenders = dp.RunQuery(sQuery, "RENDERS").Tables[0];
 
             foreach (DataRow dr in dtRenders.Rows)
@@ -2370,7 +2374,7 @@ WHERE idForm = @idForm AND idAttrib IS NULL AND idFact IS NULL AND rdrType <> @r
                 case "EXPIRYDATE":
                 case "TASKCREATIONDATE":
                 case "WISOLUTIONDATE":
-                    return RenderType.DateWithTime;
+                    return RenderType.DateTime;
                 case "USERS":
                     return RenderType.CheckList;
                 case "PROCESSSTATE":
@@ -2395,7 +2399,7 @@ WHERE idForm = @idForm AND idAttrib IS NULL AND idFact IS NULL AND rdrType <> @r
         /// <param name="stParamInfo"></param>
         /// <param name="oRenderEx"></param>
         /// <returns></returns>
-        protected virtual bool IsRenderEx(PrireNor.Web.Interfaces.QueryEngine.Model.QueryParamInfo stParamInfo, object oRenderEx)
+        protected virtual bool IsRenderEx(PrireNor.WFES.Query.QueryParamInfo stParamInfo, object oRenderEx)
         {
             if (oRenderEx != null)
             {
@@ -2445,7 +2449,7 @@ WHERE idForm = @idForm AND idAttrib IS NULL AND idFact IS NULL AND rdrType <> @r
                 iRenderType = (RenderType)renderTypeObject;
 
             // Add the internal tag if the render is internal
-            if (iRenderType == RenderType.Internal)
+            if (iRenderType == RenderType.InternalField)
                 sbPath.Append(CMagicForm.pfxInternal);
 
             if (htRenderEx["RangeType"] != null && htRenderEx["RangeType"].ToString().ToUpper() != "NONE")
@@ -2460,7 +2464,7 @@ WHERE idForm = @idForm AND idAttrib IS NULL AND idFact IS NULL AND rdrType <> @r
             }
 
             // Builds internal renders
-            if (iRenderType == RenderType.Internal)
+            if (iRenderType == RenderType.InternalField)
             {
                 sbPath.Append(htRenderEx["InternalName"].ToString().ToUpper());
                 return sbPath.ToString();

@@ -10,8 +10,8 @@ using PrireNor.Authorization;
 using Prirenor.UtilCommon;
 using System.Text;
 using PrireNor.UI.WFBase;
-using PrireNor.Rules.Forms;
 using PrireNor.Defs;
+using Prirenor.MD.BusinessEntities.Security;
 
 namespace PrireNor.UI.WFBiz{
 	/// <summary>
@@ -29,7 +29,7 @@ namespace PrireNor.UI.WFBiz{
 	    protected override void Page_Load(object sender, EventArgs e)
 		{
 		    SanitizeKeys(this.Request);
-			CheckUserAuthorization(AuthorizationPages.SaveQuery); // check if the user has the authorization to view the page
+			CheckUserAuthorization(AuthorizationPages.PrirenorQueries); // check if the user has the authorization to view the page
             string guidQueryForm = this.Request.Form["h_guidQueryForm"];
             
 			sNoNameMsg = CResourceManager.RM.GetString("SaveQuery_NoName");
@@ -83,14 +83,14 @@ namespace PrireNor.UI.WFBiz{
 	            sAction = this.A.ReadQFString("h_Action");
 	        }
 
-	        Prirenor.QueryForms.CStoredQuery oSQ = null;
+	        PrireNor.WFES.Query.CStoredQuery oSQ = null;
 	        if (m_idStoredQuery > 0)
 	        {
 	            // A stored query that cannot be loaded resets the id to 0, so the page continues
 	            // as if no stored query was given.
 	            try
 	            {
-	                oSQ = new Prirenor.QueryForms.CStoredQuery(m_idStoredQuery);
+	                oSQ = new PrireNor.WFES.Query.CStoredQuery(m_idStoredQuery);
 	            }
 	            catch (Exception)
 	            {

@@ -13,9 +13,9 @@ using Prirenor.Metadata;
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata.Organization;
 using Prirenor.Diagnostics;
-using Prirenor.Metadata.Implementation.Base;
 
 namespace PrireNor.UI.WFBiz
 {
@@ -39,7 +39,7 @@ namespace PrireNor.UI.WFBiz
 		/// </summary>
 		public string GetGroups()
 		{
-			List<UserGroup> userGroupList = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetAll<UserGroup>( LoadType.Defaults);
+			List<UserGroup> userGroupList = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetAll<UserGroup>( LoadType.FullLoad);
 			StringBuilder sbOptions = new StringBuilder();
 
 			foreach (UserGroup group in userGroupList)

@@ -8,16 +8,15 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
-using PrireNor.UI.AppServices;
 using PrireNor.Commons;
 
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.UI.Util;
 using PrireNor.UI.WFBase;
 
 using PrireNor.Organization;
 using PrireNor.BL.ExceptionManagement;
-using PrireNor.BL.Defs;
 
 using PrireNor.Defs;
 using PrireNor.Defs.Mail;

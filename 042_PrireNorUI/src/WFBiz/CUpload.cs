@@ -10,9 +10,7 @@ using System.Data.SqlClient;
 using System.Web.Configuration;
 using Prirenor.UtilCommon;
 using Prirenor;
-using Prirenor.Log.BLL;
 using PrireNor.Defs;
-using Prirenor.Log;
 
 namespace PrireNor.UI.WFBiz{
 	/// <summary>

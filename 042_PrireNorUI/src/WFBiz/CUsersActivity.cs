@@ -2,13 +2,8 @@ using System;
 using System.Collections;
 using System.Data;
 using System.Threading;
-using Prirenor.Authentication.BLL;
-using Prirenor.Authentication.OldStructure.DataAccess;
 using Prirenor.Metadata;
-using PrireNor.Util.Configuration;
 using PrireNor.Util;
-using Prirenor.Authentication.OldStructure.BusinessLogic;
-using Prirenor.Authentication.OldStructure.Entities;
 using System.Web;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
@@ -19,7 +14,6 @@ using PrireNor.WFES.Query;
 using System.Xml.XPath;
 using System.Data.SqlClient;
 using Prirenor.Diagnostics;
-using Prirenor.Log.BLL;
 
 
 namespace PrireNor.UI.WFBiz

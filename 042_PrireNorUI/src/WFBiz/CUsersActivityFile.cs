@@ -4,7 +4,6 @@ using PrireNor.UI.WFBase;
 using System;
 using System.Text;
 using Prirenor.UtilCommon;
-using Prirenor.Authentication.OldStructure.BusinessLogic;
 
 namespace PrireNor.UI.WFBiz{
 	/// <summary>

@@ -6,9 +6,9 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 
-using PrireNor.UI.AppServices;
 
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.UI.Util;
 using PrireNor.UI.WFBase;
 using PrireNor.Defs;

@@ -18,7 +18,6 @@ namespace PrireNor.UI.WFBiz{
 	using PrireNor.BL.User;
 	using PrireNor.Log;
 
-	using PrireNor.BL.Workflow;
 	using PrireNor.Configuration;
 
 	using PrireNor.BL;
@@ -241,9 +240,9 @@ namespace PrireNor.UI.WFBiz{
 				if(showChild)
 				{
 					if (!bIsFolder)
-						sNodeUrl = String.Format("../ListaDetalle/listaitems.aspx?h_Location=" + sLocation +"&{0}={1}&{2}={3}&{4}={5}{6}", PrireNor.UI.WFBase.CMagicForm.pfxInternal + "PROCESSSTATE", EProcessState.Active, PrireNor.UI.WFBase.CMagicForm.pfxInternal + "ANCESTORPATH", sAncestorPath, PrireNor.UI.WFBase.CMagicForm.pfxInternal + "TASKSTATE", sGrouping, type);
+						sNodeUrl = String.Format("../ListaDetalle/listaitems.aspx?h_Location=" + sLocation +"&{0}={1}&{2}={3}&{4}={5}{6}", PrireNor.UI.WFBase.CMagicForm.pfxInternal + "PROCESSSTATE", EProcessState.Running, PrireNor.UI.WFBase.CMagicForm.pfxInternal + "ANCESTORPATH", sAncestorPath, PrireNor.UI.WFBase.CMagicForm.pfxInternal + "TASKSTATE", sGrouping, type);
 					else
-						sNodeUrl = String.Format("../ListaDetalle/listaitems.aspx?h_Location=" + sLocation +"&{0}={1}&{2}={3}{4}", PrireNor.UI.WFBase.CMagicForm.pfxInternal + "PROCESSSTATE", EProcessState.Active, PrireNor.UI.WFBase.CMagicForm.pfxInternal + "TASKSTATE", sGrouping, type);
+						sNodeUrl = String.Format("../ListaDetalle/listaitems.aspx?h_Location=" + sLocation +"&{0}={1}&{2}={3}{4}", PrireNor.UI.WFBase.CMagicForm.pfxInternal + "PROCESSSTATE", EProcessState.Running, PrireNor.UI.WFBase.CMagicForm.pfxInternal + "TASKSTATE", sGrouping, type);
 				}
 
 				if (bSummarize && iLevel > 1 )
@@ -281,13 +280,13 @@ namespace PrireNor.UI.WFBiz{
 				switch(sGrouping)
 				{
 					case "6-VENCIDO EXTENDIDO":
-						return ETaskState.Overdue_expired.ToString();
+						return ETaskState.ExtendedExpired.ToString();
 					case "1-VENCIDO":
-						return ETaskState.Overdue.ToString();
+						return ETaskState.Expired.ToString();
 					case "2-HOY":
-						return ETaskState.Expires_today.ToString();
+						return ETaskState.ExpiresToday.ToString();
 					case "7-FUTURO":
-						return ETaskState.Expires_in_the_future.ToString();
+						return ETaskState.ExpiresInTheFuture.ToString();
 					default:
 						break;
 				}

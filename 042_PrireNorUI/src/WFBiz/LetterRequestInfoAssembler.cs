@@ -2,7 +2,6 @@ namespace PrireNor.UI.WFBiz
 {
     using System;
 
-    using PrireNor.Bars;
     using PrireNor.Cache;
     using PrireNor.Defs;
     using PrireNor.Defs.AppDomains.Interfaces;
@@ -76,7 +75,7 @@ namespace PrireNor.UI.WFBiz
                     }
 
                     // Si es una carta obtiene la informacion asociada a la carta
-                    if (attribute.AttributeType.AttributeType == EAttributetype.aLetter)
+                    if (attribute.AttributeType.AttributeType == Prirenor.DA.Defs.EAttributeType.Letter)
                     {
                         var value = scope.getXPath(requestInfo.Xpath);
                         // A letter value is either an upload record, whose template id is used, or

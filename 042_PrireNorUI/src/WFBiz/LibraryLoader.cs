@@ -3,7 +3,6 @@ namespace PrireNor.UI.WFBiz
     using System.Web.SessionState;
     using PrireNor.ComponentLibrary;
     using PrireNor.Defs.BAEnvironment;
-    using PrireNor.Injection;
     using PrireNor.UI.WFBiz.WorkPortal;
     
     /// <summary>

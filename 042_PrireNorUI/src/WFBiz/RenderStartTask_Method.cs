@@ -1,18 +1,11 @@
 using System.Web;
 
 using PrireNor.BL;
-using PrireNor.DataAccess;
-using PrireNor.DataAccess.Util;
-using PrireNor.WFBiz;
-using PrireNor.WFBiz.Services;
-using PrireNor.WFBiz.Facade;
 using PrireNor.WFES;
 using PrireNor.UI.Util;
 using System.Resources;
 using System.Web.SessionState;
 using PrireNor.UI.Controls;
-using Prirenor.Util.Common;
-using RuleProcessor = PrireNor.Rules.Respositories.RuleProcessor;
 
 namespace PrireNor.UI.WFBiz
 {

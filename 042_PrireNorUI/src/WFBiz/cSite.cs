@@ -1,31 +1,27 @@
 namespace PrireNor.UI.WFBiz
 {
-    using PrireNor.Authentication.Context;
-    using PrireNor.Authorization.Context;
     using PrireNor.Authorization.Services;
     using PrireNor.Cache;
     using PrireNor.Defs;
-    using PrireNor.Injection;
     using PrireNor.Log;
     using PrireNor.Organization;
     using PrireNor.PALII;
     using PrireNor.Render.Util;
-    using PrireNor.Render.Web;
     using PrireNor.Rules;
     using PrireNor.UI.Authorization;
     using PrireNor.UI.WFBase;
     using PrireNor.UI.WFBiz.WorkPortal;
 
-    using Prirenor.Authorization;
-    using Prirenor.Authorization.Interfaces;
     using Prirenor.BusinessEntities.Forms;
     using Prirenor.DA;
     using Prirenor.DataServices;
     using Prirenor.Diagnostics.Collector;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
     using Prirenor.Metadata;
-    using Prirenor.QueryForms;
-    using Prirenor.QueryForms.GraphicAnalysis;
+    using Prirenor.MD.BusinessEntities.Security;
+    using PrireNor.WFES.Query;
+    using PrireNor.WFES.Query.GraphicAnalysis;
 
 
     /// <summary>

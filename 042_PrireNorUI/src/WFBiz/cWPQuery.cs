@@ -1,6 +1,7 @@
 namespace PrireNor.UI.WFBiz
 {
     using System;
+    using System.Data;
     using System.Collections;
     using System.Collections.Generic;
     using System.Configuration;
@@ -11,7 +12,6 @@ namespace PrireNor.UI.WFBiz
     using PrireNor.Cache;
     using PrireNor.Defs;
     using PrireNor.Defs.AppDomains.Interfaces;
-    using PrireNor.Injection;
     using PrireNor.Render.Util;
     using PrireNor.Rules;
     using PrireNor.UI.WFBase;
@@ -21,10 +21,14 @@ namespace PrireNor.UI.WFBiz
     using Prirenor.BusinessEntities.Forms;
     using Prirenor.DataServices;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
     using Prirenor.Metadata;
     using Prirenor.Organization;
-    using Prirenor.QueryForms;
-    using Prirenor.QueryForms.GraphicAnalysis;
+    using PrireNor.WFES.Query;
+    using PrireNor.WFES.Query.GraphicAnalysis;
+    using Prirenor.MD.BusinessEntities.Security;
+    using CResourceManager = PrireNor.UI.WFBase.CResourceManager;
+    using EEntityType = PrireNor.BusinessEntities.Entities.EEntityType;
 
     /// <summary>
     /// Builds the query tree for the work portal: all-apps searches, business entity apps, other
@@ -119,14 +123,14 @@ namespace PrireNor.UI.WFBiz
             {
                 // The context menu id must match a menu id built in GetNodeContextMenu for a menu
                 // to appear. SharedQuery has no menu there, so shared nodes get none.
-                case EWPQueryFormsNodeType.MyQuery:
-                    WPNode.setContextMenuId(EWPQueryFormsNodeType.MyQuery.ToString());
+                case EWPQueryFormsNodeType.MyStoredQuery:
+                    WPNode.setContextMenuId(EWPQueryFormsNodeType.MyStoredQuery.ToString());
                     break;
                 case EWPQueryFormsNodeType.SharedQuery:
                     WPNode.setContextMenuId(EWPQueryFormsNodeType.SharedQuery.ToString());
                     break;
-                case EWPQueryFormsNodeType.Graph:
-                    WPNode.setContextMenuId(EWPQueryFormsNodeType.Graph.ToString());
+                case EWPQueryFormsNodeType.Cube:
+                    WPNode.setContextMenuId(EWPQueryFormsNodeType.Cube.ToString());
                     break;
                 default:
                     WPNode.setContextMenuId("");
@@ -157,13 +161,13 @@ namespace PrireNor.UI.WFBiz
             StringBuilder sContextMenuHTML = new StringBuilder();
 
             // Menus are keyed by node type name, matching the ids that CreateNode sets.
-            WPContextMenu cMenu = new WPContextMenu(EWPQueryFormsNodeType.MyQuery.ToString());
+            WPContextMenu cMenu = new WPContextMenu(EWPQueryFormsNodeType.MyStoredQuery.ToString());
             cMenu.AddItem(new WPContextMenuItem("Edit", "../../img/WorkPortal/ContextMenu/CMEdit.png", "editStoredQuery();"));
 
             cMenu.AddItem(new WPContextMenuItem("Delete", "../../img/WorkPortal/ContextMenu/CMEdit.png", "deleteStoredQuery();"));
             sContextMenuHTML.Append(cMenu.GetHTML());
 
-            cMenu = new WPContextMenu(EWPQueryFormsNodeType.Graph.ToString());
+            cMenu = new WPContextMenu(EWPQueryFormsNodeType.Cube.ToString());
             cMenu.AddItem(new WPContextMenuItem("Delete", "../../img/WorkPortal/ContextMenu/CMEdit.png", "deleteCube();"));
             sContextMenuHTML.Append(cMenu.GetHTML());
 
@@ -369,14 +373,14 @@ namespace PrireNor.UI.WFBiz
             }
 
             // === Apps ===
-            oQueryForms.RowFilter = "qfAllAppsSearch = false AND entType = " + (int)EEntityType.BusinessEntity;
+            oQueryForms.RowFilter = "qfAllAppsSearch = false AND entType = " + (int)EEntityType.CASE;
             // This check is repeated inside, so the inner check never changes the outcome.
             if (oQueryForms.Count > 0)
             {
                 sAppDisplay = sAppLastDisplay = string.Empty;
                 if (oQueryForms.Count > 0)
                 {
-                    oReturn.Add(new WPQueryFormsTO(GetNextTreeIndex(), -1, CResourceManager.RM.GetString("AppEntities"), string.Empty, "AppEntities.png", EWPQueryFormsNodeType.AppGroup, -1));
+                    oReturn.Add(new WPQueryFormsTO(GetNextTreeIndex(), -1, CResourceManager.RM.GetString("AppEntities"), string.Empty, "AppEntities.png", EWPQueryFormsNodeType.App, -1));
                     int iParentBusiness = m_treeIndex;
                     foreach (DataRowView oRow in oQueryForms)
                     {
@@ -392,7 +396,7 @@ namespace PrireNor.UI.WFBiz
                             // not, the same entity gets several group nodes.
                             if (sAppDisplay != sAppLastDisplay)
                             {
-                                oReturn.Add(new WPQueryFormsTO(GetNextTreeIndex(), iParentBusiness, sAppDisplay, "", "App.gif", EWPQueryFormsNodeType.AppGroup, -1));
+                                oReturn.Add(new WPQueryFormsTO(GetNextTreeIndex(), iParentBusiness, sAppDisplay, "", "App.gif", EWPQueryFormsNodeType.App, -1));
                                 // idCurrentParent carries over between rows, so later query forms
                                 // of the same entity go under this node.
                                 idCurrentParent = m_treeIndex;
@@ -422,7 +426,7 @@ namespace PrireNor.UI.WFBiz
                 if (oQueryForms.Count > 0)
                 {
                     // Master and abstract entities share one "Other entities" root.
-                    oReturn.Add(new WPQueryFormsTO(GetNextTreeIndex(), -1, CResourceManager.RM.GetString("OtherEntities"), string.Empty, "Entities.gif", EWPQueryFormsNodeType.AppGroup, -1));
+                    oReturn.Add(new WPQueryFormsTO(GetNextTreeIndex(), -1, CResourceManager.RM.GetString("OtherEntities"), string.Empty, "Entities.gif", EWPQueryFormsNodeType.App, -1));
                     int iParentOther = m_treeIndex;
                     foreach (DataRowView oRow in oQueryForms)
                     {
@@ -435,7 +439,7 @@ namespace PrireNor.UI.WFBiz
                             sAppDisplay = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(Guid.Parse(oRow["guidEnt"].ToString()), "DisplayName", oRow["entDisplayName"].ToString());
                             if (sAppDisplay != sAppLastDisplay)
                             {
-                                oReturn.Add(new WPQueryFormsTO(GetNextTreeIndex(), iParentOther, sAppDisplay, "", "Entity.gif", EWPQueryFormsNodeType.AppGroup, -1));
+                                oReturn.Add(new WPQueryFormsTO(GetNextTreeIndex(), iParentOther, sAppDisplay, "", "Entity.gif", EWPQueryFormsNodeType.App, -1));
                                 idCurrentParent = m_treeIndex;
                             }
 
@@ -464,7 +468,7 @@ namespace PrireNor.UI.WFBiz
         /// <param name="queryForm"></param>
         /// <param name="idParentNode"></param>
         /// <returns></returns>
-        private ArrayList GetMyStoredQueries(Prirenor.QueryForms.CQueryForm queryForm, int idParentNode)
+        private ArrayList GetMyStoredQueries(PrireNor.WFES.Query.CQueryForm queryForm, int idParentNode)
         {
             ArrayList locQueriesItems = new ArrayList();
             if (queryForm.StoredQueries.Count > 0)
@@ -477,7 +481,7 @@ namespace PrireNor.UI.WFBiz
                         q.Name,
                         "../ListaDetalle/QueryForm.aspx?idQueryForm=" + queryForm.Id + "&idStoredQuery=" + q.Id + "&QFCaption=" + q.Name,
                         "MyStoredQuery.gif",
-                        EWPQueryFormsNodeType.MyQuery,
+                        EWPQueryFormsNodeType.MyStoredQuery,
                         queryForm.Id
                     );
                     locQueriesItems.Add(storedQuery);
@@ -491,7 +495,7 @@ namespace PrireNor.UI.WFBiz
                         // A cube without a name shows its id instead.
                         var cubeName = cube.Name ?? cube.IdCube.ToString();
                         var queryFormUrl = "../ListaDetalle/QueryForm.aspx?idQueryForm=" + queryForm.Id + "&idStoredQuery=" + q.Id + "&idCube=" + cube.IdCube + "&QFCaption=" + cubeName;
-                        locQueriesItems.Add(new WPQueryFormsTO(prefix_Cube + cube.IdCube, storedQuery.getId(), cubeName, queryFormUrl, "cube.gif", EWPQueryFormsNodeType.Graph, queryForm.Id));
+                        locQueriesItems.Add(new WPQueryFormsTO(prefix_Cube + cube.IdCube, storedQuery.getId(), cubeName, queryFormUrl, "cube.gif", EWPQueryFormsNodeType.Cube, queryForm.Id));
                     }
                 }
             }
@@ -506,7 +510,7 @@ namespace PrireNor.UI.WFBiz
         /// <param name="idParentNode"></param>
         /// <param name="idUser"></param>
         /// <returns></returns>
-        private ArrayList GetSharedQueries(Prirenor.QueryForms.CQueryForm queryForm, int idParentNode, int idUser)
+        private ArrayList GetSharedQueries(PrireNor.WFES.Query.CQueryForm queryForm, int idParentNode, int idUser)
         {
             ArrayList locQueriesItems = new ArrayList();
             if (queryForm.StoredQueriesForAllUsers.Count > 0)
@@ -538,7 +542,7 @@ namespace PrireNor.UI.WFBiz
                             {
                                 var queryFormUrl = "../ListaDetalle/QueryForm.aspx?idQueryForm=" + queryForm.Id + "&idStoredQuery=" + q.Id + "&idCube=" + cube.IdCube;
                                 var cubeName = cube.Name ?? cube.IdCube.ToString();
-                                locQueriesItems.Add(new WPQueryFormsTO(prefix_SharedCube + cube.IdCube, storedQuery.getId(), cubeName, queryFormUrl, "cube.gif", EWPQueryFormsNodeType.ShardedGraph, queryForm.Id));
+                                locQueriesItems.Add(new WPQueryFormsTO(prefix_SharedCube + cube.IdCube, storedQuery.getId(), cubeName, queryFormUrl, "cube.gif", EWPQueryFormsNodeType.SharedCube, queryForm.Id));
                             }
                         }
                     }

@@ -8,7 +8,6 @@ namespace PrireNor.UI.WFBiz
 	using PrireNor.Defs;
 	using PrireNor.WFES;
 	using PrireNor.Commons;
-	using PrireNor.Commons.Validations;
 	using PrireNor.Authorization;
 	using PrireNor.Cache;
 	using PrireNor.EntityManager;
@@ -492,7 +491,7 @@ namespace PrireNor.UI.WFBiz
 			
 			// Obtains instances
 			sSql = @"SELECT attribDisplayName FROM ATTRIB WHERE idAttrib = @idAttrib";
-			oAction.AddParameter("@idAttrib", Prirenor.DA.Defs.EDataType.INTEGER, 0, m_letterRequestInfo.IdAttrib);
+			oAction.AddParameter("@idAttrib", Prirenor.DA.Defs.EDataType.Int, 0, m_letterRequestInfo.IdAttrib);
 			object oFileName = oAction.RunQueryScalar(sSql);
 			if (!Prirenor.UtilCommon.UtilCommons.IsNull(oFileName))
 				return oFileName.ToString();

@@ -9,17 +9,12 @@ using System.IO;
 using System.Text;
 
 using PrireNor.UI.WFBase;
-using PrireNor.UI.BLEntity;
-using PrireNor.DA;
 using Prirenor.DA;
 using PrireNor.Util;
 using PrireNor.Defs;
 
-using PrireNor.DA.Defs;
 using PrireNor.Log;
 using PrireNor.UI;
-using PrireNor.UI.WFBase.Security;
-using Prirenor.Util.Properties;
 
 namespace PrireNor.UI.WFBiz
 {

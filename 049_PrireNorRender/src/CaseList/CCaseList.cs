@@ -12,14 +12,13 @@ using PrireNor.BL.User;
 using PrireNor.Render.Util;
 using PrireNor.Util;
 using PrireNor.Web.Interfaces.QueryEngine;
-using PrireNor.Web.Interfaces.QueryEngine.Exceptions;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 using PrireNor.Web.Interfaces.QueryEngine.Result;
-using PrireNor.WFES.Query.DA.Helper;
 using Prirenor.Injection;
 using Prirenor.Metadata;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.CaseList{
     /// <summary>
@@ -128,7 +127,7 @@ namespace PrireNor.Render.CaseList{
                     var parameters = GetKeyValueList();
                     parameters.Add("h_PageSize", pageSize.ToString());
                     PrireNor.Cache.CCacheManager.OperationCache.Add("QINF", "isOldQueryForm", true);
-                    var result =  QueryFacade.ExecuteQuery(_queryType, new Web.Interfaces.QueryEngine.Model.BasicQueryDefinition(parameters), Credential, Culture);
+                    var result =  QueryFacade.ExecuteQuery(_queryType, new PrireNor.WFES.Query.Facade.BasicQueryDefinition(parameters), Credential, Culture);
                     dsCase = result.Data;
                     WIQuery = result.WIQuery;
                 }
@@ -158,13 +157,13 @@ namespace PrireNor.Render.CaseList{
                 
                 if (A.ReadQFInt("analysis", 0) == 1 || WIQuery.ShowGraphicQueryColumn ) {
                     // Add column for graphic query
-                    if (m_pageContext.oBLAuthorization.HasAccessToPage(m_oUser.Credential, AuthorizationPages.GraphicQuery)) {
+                    if (m_pageContext.oBLAuthorization.HasAccessToPage(m_oUser.Credential, Prirenor.MD.BusinessEntities.Security.AuthorizationPages.GraphicQuery)) {
                         this.AddGraphicQueryLinks(dsCase);
                     }
                 }
 
                 if (A.ReadQFInt("analysis", 0) == 1 && A.ReadQFInt("history", 0) == 0 && !analysisUtil.IsAnalysisDatabase() &&
-                    m_pageContext.oBLAuthorization.HasAccessToPage(m_oUser.Credential, AuthorizationPages.Administrative)) {
+                    m_pageContext.oBLAuthorization.HasAccessToPage(m_oUser.Credential, Prirenor.MD.BusinessEntities.Security.AuthorizationPages.Admin)) {
                     // Add link to reassign case
                     this.AddAdminCaseLinks(dsCase);
                 }
@@ -588,13 +587,13 @@ namespace PrireNor.Render.CaseList{
             ICaseList l_oReturn = null;
             switch (caseListType)
             {
-                case EQueryClass.Process:
+                case EQueryClass.CASES:
                     l_oReturn = new CCaseList(pageContext, caseListType);
                     break;
-                case EQueryClass.Entity:
+                case EQueryClass.ENTITIES:
                     l_oReturn = new CEntityCaseList(pageContext, caseListType);
                     break;
-                case EQueryClass.WPFolder:
+                case EQueryClass.WPCASES:
                     l_oReturn = new CWPFolderCaseList(pageContext, caseListType);
                     break;
             }

@@ -8,6 +8,7 @@ using PrireNor.PAL.historylog.listeners;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.ContentManager
 {
@@ -28,7 +29,7 @@ namespace PrireNor.Render.ContentManager
 		{
 			IDataProvider dp = CDataServiceFactory.getDatabaseFactory().createDataProvider();
 			String sSql = "SELECT ENTITY.idEnt FROM ENTITY INNER JOIN ATTRIB ON ENTITY.IDENT = ATTRIB.IDENT WHERE ATTRIB.IDATTRIB = ?";
-			dp.AddParameter("IDATTRIB", EDataType.Integer, 4, idAttrib);
+			dp.AddParameter("IDATTRIB", EDataType.Int, 4, idAttrib);
 			return Convert.ToInt32(dp.RunQueryScalar(sSql));
 		}
 
@@ -43,14 +44,14 @@ namespace PrireNor.Render.ContentManager
             
 			foreach (ScopeActionTO actionTO in actionList)
 			{
-				if (actionTO.getActionType().Equals(ScopeActionType.ATTRIBUTE_MODIFICATION) &&
+				if (actionTO.getActionType().Equals(ScopeActionType.SETXPATHACTION) &&
 					actionTO.getEntityClassName() != null &&
 					actionTO.getEntityClassName().EndsWith(ECMFileClassName) &&
 					actionTO.getAttributeName() != null &&
 					actionTO.getAttributeName().Equals(ECMStatusAttribute))
 				{
 					CECMStatus.ECMStatus actionTaken = (CECMStatus.ECMStatus) actionTO.getNewValue();
-					if (actionTaken.Equals(CECMStatus.ECMStatus.CHECKED_OUT) || actionTaken.Equals(CECMStatus.ECMStatus.CHECKED_IN))
+					if (actionTaken.Equals(CECMStatus.ECMStatus.CHECKEDOUT) || actionTaken.Equals(CECMStatus.ECMStatus.Checkedin))
 					{
 						int idUploadedFile = Convert.ToInt32(actionTO.getEntityPK());
 						mapIdToAction.Add(idUploadedFile, actionTaken);
@@ -69,7 +70,7 @@ namespace PrireNor.Render.ContentManager
 					var baFile = fileDa.findBAFileUpload(idUploadedFile);
 
 					String sResult = null;
-					if (actionTaken == CECMStatus.ECMStatus.CHECKED_IN)
+					if (actionTaken == CECMStatus.ECMStatus.Checkedin)
 					{
 						//Check the document out again (undo checkin)
 						sResult = ServiceLocator.GlobalLazyComponentForLegacyCode<IContentManagerFacade>.Service.CheckoutFile(
@@ -78,7 +79,7 @@ namespace PrireNor.Render.ContentManager
 						//Update the file information with the last operation
 						fileDa.updateUploadRecord(idUploadedFile, sResult);
 					}
-					else if (actionTaken == CECMStatus.ECMStatus.CHECKED_OUT)
+					else if (actionTaken == CECMStatus.ECMStatus.CHECKEDOUT)
 					{
 						//Restore the checked out document to its previous state
                         

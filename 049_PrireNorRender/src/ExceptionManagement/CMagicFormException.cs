@@ -36,17 +36,17 @@ namespace PrireNor.Render.ExceptionManagement
         #region Constructors
         public CMagicFormException()
         {
-            Prefix = EPrefix.MagicForms;
+            Prefix = EPrefix.Render;
         }
         public CMagicFormException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.MagicForms;
+            Prefix = EPrefix.Render;
         }       
         public CMagicFormException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.MagicForms;
+            Prefix = EPrefix.Render;
         }
         public CMagicFormException(ENumberError idError, string message, Exception inner, NameValueCollection parameters)
             : base(idError, message, inner)
@@ -57,12 +57,12 @@ namespace PrireNor.Render.ExceptionManagement
                 m_sTask = parameters["Task"];
                 m_Form = parameters["Form"];
             }
-            Prefix = EPrefix.MagicForms; ;
+            Prefix = EPrefix.Render; ;
         }          
         protected CMagicFormException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.MagicForms; ;
+            Prefix = EPrefix.Render; ;
         }
         #endregion
         #region Methods

@@ -15,7 +15,8 @@ using Prirenor.DA.Exceptions;
 using System.Text;
 using PrireNor.WFES;
 using PrireNor.WFES.Util;
-using Prirenor.ODS;
+using PrireNor.WFES.Query;
+using PrireNor.WFES.Query.DA.Ods;
 
 namespace PrireNor.Render.Util
 {
@@ -110,14 +111,14 @@ namespace PrireNor.Render.Util
 		{
 			try 
 			{
-				using (IOdsDataProvider dataProvider = OdsDataProviderUtils.GetOdsDataProvider (EOdsType.Cases, CConfiguration.DefaultConfiguration)) 
+				using (IOdsDataProvider dataProvider = OdsDataProviderUtils.GetOdsDataProvider (EOdsType.Query, CConfiguration.DefaultConfiguration)) 
 				{
 					var caseQuery = new StringBuilder (" SELECT WORKFLOW.idWorkflow FROM VWBA_WFE_WFCASE WFCASE, WORKFLOW, WFCLASS ");
 					caseQuery.Append (" WHERE WFCASE.idWorkflow = WORKFLOW.idWorkflow AND WORKFLOW.idWFClass = WFCLASS.idWfClass AND WFCASE.idCase = @idCase ");
 					caseQuery.Append (" UNION ALL SELECT WORKFLOW.idWorkflow FROM VWBA_WFE_WFCASECL WFCASECL, WORKFLOW, WFCLASS ");
 					caseQuery.Append (" WHERE WFCASECL.idWorkflow = WORKFLOW.idWorkflow AND WORKFLOW.idWFClass = WFCLASS.idWfClass AND WFCASECL.idCase = @idCase ");
 
-					dataProvider.AddParameter ("@idCase", EDataType.Number, 0, iProcId);
+					dataProvider.AddParameter ("@idCase", EDataType.Numeric, 0, iProcId);
 					object value = dataProvider.RunQueryScalar (caseQuery.ToString ());
 
 					if (value != null && value != DBNull.Value) {
@@ -188,7 +189,7 @@ namespace PrireNor.Render.Util
 								" radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" + 
 								" idCase=\"" + e.drData["idCase"].ToString() + "\" " + sScriptCaseSumary + "</div>");
                         }
-                        else if (Convert.ToInt32(e.drData["idCaseState"]) == Convert.ToInt32(EProcessState.Cancelled))
+                        else if (Convert.ToInt32(e.drData["idCaseState"]) == Convert.ToInt32(EProcessState.Aborted))
                         {
                             H.W("<div style=\"width:16px;height:16px;background-image:url(../../img/lista/cancelledCompen.gif);cursor:pointer\" " + 
 								" radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" +
@@ -283,7 +284,7 @@ namespace PrireNor.Render.Util
 								" radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" + 
 								" idCase=\"" + e.drData["idCase"].ToString() + "\" " + sScriptCaseSumary + "</div>");
                         }
-                        else if (Convert.ToInt32(e.drData["idCaseState"]) == Convert.ToInt32(EProcessState.Cancelled))
+                        else if (Convert.ToInt32(e.drData["idCaseState"]) == Convert.ToInt32(EProcessState.Aborted))
                         {
                             H.W("<div style=\"width:16px;height:16px;background-image:url(../../img/lista/cancelledCompen.gif);cursor:pointer\" " + 
 								" radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" +
@@ -380,25 +381,25 @@ namespace PrireNor.Render.Util
 										H.W("<td class=\"current-task-state\">");
 										switch(TaskUtility.GetTaskState(UtilCommons.NullToDateTime(workitem["TaskState"]), extDate))
 										{
-											case ETaskState.Late:
+											case ETaskState.Expired:
                                                 H.W("<div class= \"icon \" style=\"background-image:url(../../img/lista/CaseBlack.png);cursor:pointer\"      " + 
 													"radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" +
 													" idCase=\"" + workitem["idCase"].ToString() + "\" " + sScriptCaseSumary + "</div>");
 												break;
 
-											case ETaskState.Open:
+											case ETaskState.Taken:
                                                 H.W("<div class= \"icon \" style=\"background-image:url(../../img/lista/CaseRed.png);cursor:pointer\"        " + 
 													"radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" +
 													" idCase=\"" + workitem["idCase"].ToString() + "\" " + sScriptCaseSumary + "</div>");
 												break;
 
-											case ETaskState.Urgent:
+											case ETaskState.ExpiresToday:
                                                 H.W("<div class= \"icon \" style=\"background-image:url(../../img/lista/CaseYellow.png);cursor:pointer\"     " + 
 													"radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" +
 													" idCase=\"" + workitem["idCase"].ToString() + "\" " + sScriptCaseSumary + "</div>");
 												break;
 												
-											case ETaskState.Normal:
+											case ETaskState.ExpiresInTheFuture:
                                                  H.W("<div class= \"icon \" style=\"background-image:url(../../img/lista/CaseGreen.png);cursor:pointer\"      " + 
 													"radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" +
 													" idCase=\"" + workitem["idCase"].ToString() + "\" " + sScriptCaseSumary + "</div>");
@@ -624,7 +625,7 @@ namespace PrireNor.Render.Util
 								" radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" + 
 								" idCase=\"" + e.drData["idCase"].ToString() + "\" " + sScriptCaseSumary + "</div>");
                         }
-                        else if (Convert.ToInt32(e.drData["idCaseState"]) == Convert.ToInt32(EProcessState.Cancelled))
+                        else if (Convert.ToInt32(e.drData["idCaseState"]) == Convert.ToInt32(EProcessState.Aborted))
                         {
                             H.W("<div style=\"width:16px;height:16px;background-image:url(../../img/lista/cancelledCompen.gif);cursor:pointer\" " + 
 								" radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" +
@@ -764,25 +765,25 @@ namespace PrireNor.Render.Util
 									H.W("<li class=\"case-item-field-item current-task-state\">");
 									switch(TaskUtility.GetTaskState(UtilCommons.NullToDateTime(workitem["TaskState"]), extDate))
 									{
-										case ETaskState.Late:
+										case ETaskState.Expired:
 											H.W("<div class= \"icon \" style=\"background-image:url(../../img/lista/CaseBlack.png);cursor:pointer\"      " + 
 												"radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" +
 												" idCase=\"" + workitem["idCase"].ToString() + "\" " + sScriptCaseSumary + "</div>");
 											break;
 
-										case ETaskState.Open:
+										case ETaskState.Taken:
 											H.W("<div class= \"icon \" style=\"background-image:url(../../img/lista/CaseRed.png);cursor:pointer\"        " + 
 												"radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" +
 												" idCase=\"" + workitem["idCase"].ToString() + "\" " + sScriptCaseSumary + "</div>");
 											break;
 
-										case ETaskState.Urgent:
+										case ETaskState.ExpiresToday:
 											H.W("<div class= \"icon \" style=\"background-image:url(../../img/lista/CaseYellow.png);cursor:pointer\"     " + 
 												"radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" +
 												" idCase=\"" + workitem["idCase"].ToString() + "\" " + sScriptCaseSumary + "</div>");
 											break;
 												
-										case ETaskState.Normal:
+										case ETaskState.ExpiresInTheFuture:
 											H.W("<div class= \"icon \" style=\"background-image:url(../../img/lista/CaseGreen.png);cursor:pointer\"      " + 
 												"radNumber=\"" + EncodeHtml(e.drData["radNumber"]) + "\"" +
 												" idCase=\"" + workitem["idCase"].ToString() + "\" " + sScriptCaseSumary + "</div>");

@@ -9,7 +9,8 @@ using System.Text;
 using PrireNor.Organization;
 using Prirenor.UtilCommon.Scheduler.VOs;
 using Prirenor.Injection;
-using Prirenor.Defs.AppDomains.Interfaces;
+using PrireNor.Defs.AppDomains.Interfaces;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.Util
 {
@@ -93,14 +94,14 @@ namespace PrireNor.Render.Util
 
             if (Convert.ToInt32(category["iswfClass"]) == 0)
             {
-                name = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.CAT, "catDisplayName", Convert.ToInt32(category["idCategory"]), category["catDisplayName"].ToString());
-                description = (category["catHelpText"] == DBNull.Value ? "" : CFormatUtil.getHTMLEncondedName(ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.CAT, "catHelpText", Convert.ToInt32(category["idCategory"]), category["catHelpText"].ToString())));
+                name = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.CATEGORY, "catDisplayName", Convert.ToInt32(category["idCategory"]), category["catDisplayName"].ToString());
+                description = (category["catHelpText"] == DBNull.Value ? "" : CFormatUtil.getHTMLEncondedName(ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.CATEGORY, "catHelpText", Convert.ToInt32(category["idCategory"]), category["catHelpText"].ToString())));
                 H.W(String.Format("    <a id=\"BACat{0}\" href=\"javascript:{2}({0});\"><img src=\"../../img/WorkPortal/Category/Category.gif\" align=\"top\" >&nbsp;{1}</a>", category["idCategory"], CFormatUtil.getHTMLEncondedName(name), selectFunction));
             }
             else
             {
-                name = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLS, "wfClsDisplayName", Convert.ToInt32(category["idCategory"]), category["catDisplayName"].ToString());
-                description = (category["catHelpText"] == DBNull.Value ? "" : CFormatUtil.getHTMLEncondedName(ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLS, "wfClsHelpText", Convert.ToInt32(category["idCategory"]), category["catHelpText"].ToString())));
+                name = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", Convert.ToInt32(category["idCategory"]), category["catDisplayName"].ToString());
+                description = (category["catHelpText"] == DBNull.Value ? "" : CFormatUtil.getHTMLEncondedName(ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsHelpText", Convert.ToInt32(category["idCategory"]), category["catHelpText"].ToString())));
                 H.W(String.Format("    <a id=\"BAWFClass{0}\" href=\"javascript:{2}({0},'{1}','{3}');\"><img src=\"../../img/WorkPortal/Category/WFClass.gif\" align=\"top\" >&nbsp;{4}</a>",
                     category["idCategory"], ToScriptArgument(CFormatUtil.getHTMLEncondedName(name)), selectFunction, ToScriptArgument(description), CFormatUtil.getHTMLEncondedName(name)));
             }

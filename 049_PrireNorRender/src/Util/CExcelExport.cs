@@ -11,7 +11,6 @@ using System.Resources;
 using Prirenor.UtilCommon;
 using Prirenor.Settings;
 using PrireNor.Defs;
-using PrireNor.Render.UI;
 using PrireNor.Render.CaseList;
 using PrireNor.Util;
 
@@ -202,7 +201,7 @@ namespace PrireNor.Render.Util
                             case "CurrentFullName":
                             case "CurrentPosition":
                                 strHeaderName = string.Empty;
-                                currentTasks  = row.GetChildRows(PrireNor.Web.Interfaces.QueryEngine.Model.QueryConsts.CaseTaskRelation);
+                                currentTasks  = row.GetChildRows(PrireNor.WFES.Query.QueryConsts.CaseTaskRelation);
                                 hTask         = new Hashtable();
                                 for (int i = 0; i < currentTasks.Length; i++)
                                 {
@@ -221,7 +220,7 @@ namespace PrireNor.Render.Util
                             case "wiEstimatedSolutionDate":
                             case "wiEntryDate":
                                 strHeaderName = string.Empty;
-                                currentTasks  = row.GetChildRows(PrireNor.Web.Interfaces.QueryEngine.Model.QueryConsts.CaseTaskRelation);
+                                currentTasks  = row.GetChildRows(PrireNor.WFES.Query.QueryConsts.CaseTaskRelation);
                                 hTask         = new Hashtable();
                                 for (int i = 0; i < currentTasks.Length; i++)
                                 {
@@ -483,7 +482,7 @@ namespace PrireNor.Render.Util
                             case "TaskState":
                             case "TASKSTATE":
                                 sHeaderName = string.Empty;
-                                taskChildRows = row.GetChildRows(PrireNor.Web.Interfaces.QueryEngine.Model.QueryConsts.CaseTaskRelation);
+                                taskChildRows = row.GetChildRows(PrireNor.WFES.Query.QueryConsts.CaseTaskRelation);
                                 //This piece of code will calculeate correctly only if the TASK query is attached. If the task query is not being seeing is because
                                 //the TASK object is not listed, then in order to correctly get the Task state. Check if the length of the objectXml length is 0
                                 if (taskChildRows.Length > 0)
@@ -498,19 +497,19 @@ namespace PrireNor.Render.Util
                                             // add nothing, but the task is still marked as seen.
                                             switch (PrireNor.WFES.Util.TaskUtility.GetTaskState(Convert.ToDateTime(taskChildRows[i]["TaskState"]), DateTime.MinValue))
                                             {
-                                                case ETaskState.Expired_AltExtended:
+                                                case ETaskState.ExtendedExpired:
                                                     sHeaderName = sHeaderName + CResourceManager.RM.GetString("AltExtendedExpired") + LINE_BREAK;
                                                     break;
 
-                                                case ETaskState.Epired:
+                                                case ETaskState.Expired:
                                                     sHeaderName = sHeaderName + CResourceManager.RM.GetString("AltExpired") + LINE_BREAK;
                                                     break;
 
-                                                case ETaskState.TodayExpRd:
+                                                case ETaskState.ExpiresToday:
                                                     sHeaderName = sHeaderName + CResourceManager.RM.GetString("AltTodayExpiration") + LINE_BREAK;
                                                     break;
 
-                                                case ETaskState.FutureExpRd:
+                                                case ETaskState.ExpiresInTheFuture:
                                                     sHeaderName = sHeaderName + CResourceManager.RM.GetString("AltFutureExpiration") + LINE_BREAK;
                                                     break;
                                             }
@@ -527,11 +526,11 @@ namespace PrireNor.Render.Util
                                     {
                                         sHeaderName = CResourceManager.RM.GetString("AltAborted");
                                     }
-                                    else if (Convert.ToInt32(row["idCaseState"]) == Convert.ToInt32(EProcessState.Cancelled))
+                                    else if (Convert.ToInt32(row["idCaseState"]) == Convert.ToInt32(EProcessState.Aborted))
                                     {
                                         sHeaderName = CResourceManager.RM.GetString("AltCancelled");
                                     }
-                                    else if (Convert.ToInt32(row["idCaseState"]) == Convert.ToInt32(EProcessState.Compensated))
+                                    else if (Convert.ToInt32(row["idCaseState"]) == Convert.ToInt32(EProcessState.CancelledByCompensation))
                                     {
                                         sHeaderName = CResourceManager.RM.GetString("AltCompensated");
                                     }
@@ -565,7 +564,7 @@ namespace PrireNor.Render.Util
                             // non-empty values only, separated by " - ".
                             case "wassignee":
                                 sHeaderName = string.Empty;
-                                taskChildRows = row.GetChildRows(PrireNor.Web.Interfaces.QueryEngine.Model.QueryConsts.CaseTaskRelation);
+                                taskChildRows = row.GetChildRows(PrireNor.WFES.Query.QueryConsts.CaseTaskRelation);
                                 hTask = new Hashtable();
                                 for (int i = 0; i < taskChildRows.Length; i++)
                                 {
@@ -582,7 +581,7 @@ namespace PrireNor.Render.Util
                             case "wiEstimatedSolutionDate":
                             case "WIESTIMATEDSOLUTIONDATE":
                                 sHeaderName = string.Empty;
-                                taskChildRows = row.GetChildRows(PrireNor.Web.Interfaces.QueryEngine.Model.QueryConsts.CaseTaskRelation);
+                                taskChildRows = row.GetChildRows(PrireNor.WFES.Query.QueryConsts.CaseTaskRelation);
                                 hTask = new Hashtable();
                                 for (int i = 0; i < taskChildRows.Length; i++)
                                 {
@@ -601,7 +600,7 @@ namespace PrireNor.Render.Util
                             case "wiEntryDate":
                             case "WIENTRYDATE":
                                 sHeaderName = string.Empty;
-                                taskChildRows = row.GetChildRows(PrireNor.Web.Interfaces.QueryEngine.Model.QueryConsts.CaseTaskRelation);
+                                taskChildRows = row.GetChildRows(PrireNor.WFES.Query.QueryConsts.CaseTaskRelation);
                                 hTask = new Hashtable();
                                 for (int i = 0; i < taskChildRows.Length; i++)
                                 {

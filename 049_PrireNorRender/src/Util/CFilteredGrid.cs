@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Text;
 using System.Web;
 using Prirenor.DA;
-using Prirenor.UI.Common.Defs;
 using PrireNor.Defs;
 using PrireNor.EntityManager;
 using PrireNor.Rules;
@@ -240,6 +239,19 @@ namespace PrireNor.Render.Util
                 throw new Exception();
             }
 			return sFilter;
+        }
+
+        /// <summary>
+        /// The attribute a join grid column shows: the CAttribute the column carries, else the attribute of
+        /// the grid's right entity stored in the column; null when there is none (the data column's type is used).
+        /// </summary>
+        protected CAttribute GetRelatedAttribute(CMagicForm.JoinGridParam data, DataColumn dcData, object oUserData)
+        {
+            if (oUserData is CAttribute)
+                return (CAttribute)oUserData;
+            if (dcData == null || data.oRightEntity == null)
+                return null;
+            return data.oRightEntity.GetAttributeFromSource(dcData.ColumnName);
         }
 
         protected Type GetColumnType(DataColumn dcData, CGridColumn oGridColumn, ref CAttribute oRelatedAttribute)

@@ -625,7 +625,7 @@ namespace PrireNor.Render.Util
 							CFact oFact = oEntity.FactsID[oRenderValidation.m_idFact];
 							CEntity oRelatedEntity = oFact.RightEntity;
 							string szFactSource = oFact.Source;
-							string szRelationKey = oFact.LeftEntitySurrogateKey;
+							string szRelationKey = Convert.ToString(oFact.LeftEntitySurrogateKey);
 							dtFact = oFact.ChildEntities.GetDataTable();
 
 							if(oRenderValidation.m_sNestedAttribs != null)

@@ -5,9 +5,7 @@ using Prirenor.DA.Defs;
 using Prirenor.UtilCommon;
 using PrireNor.Util;
 
-using CUICommonResources = Prirenor.UI.Common.Defs.CResourceManager;
 using EDataTypes = Prirenor.DA.Defs.EDataType;
-using RMS = Prirenor.UI.Common.Defs.ResourceManagerStrings;
 
 namespace PrireNor.Render.Util
 {
@@ -38,14 +36,14 @@ namespace PrireNor.Render.Util
 			 */
 			
 			object oValue = null;
-			if (eDataType == EDataTypes.Unknown)
+			if (eDataType == EDataTypes.None)
 			{
-				eDataType = EDataTypes.Int32;
+				eDataType = EDataTypes.Int;
 			}
 			switch (eDataType)
 			{
 				case EDataTypes.Float: 
-				case EDataTypes.Double:
+				case EDataTypes.Real:
 					if (!IsEmpty(sValue))
 					{
 						oValue = Convert.ToDouble(sValue,this.CurrencyCulture);
@@ -56,7 +54,6 @@ namespace PrireNor.Render.Util
 					}
 					break;
 				case EDataTypes.Decimal:
-				case EDataTypes.SmallMoney:
 				case EDataTypes.Money:
 					if (!IsEmpty(sValue))
 					{
@@ -67,7 +64,7 @@ namespace PrireNor.Render.Util
 						oValue = System.DBNull.Value;
 					}
 					break;
-				case EDataTypes.Bool:
+				case EDataTypes.Boolean:
 					if (sValue.ToUpper() == "TRUE") sValue = "1";
 					if (sValue.ToUpper() == "FALSE") sValue = "0";
 					if (sValue.ToUpper() == "ON") sValue = "1";
@@ -80,7 +77,7 @@ namespace PrireNor.Render.Util
 						oValue = System.DBNull.Value;
 					}
 					break;
-				case EDataTypes.Int16:
+				case EDataTypes.SmallInt:
 				case EDataTypes.TinyInt:
 					if (!IsEmpty(sValue)) {
 						short i;
@@ -100,7 +97,7 @@ namespace PrireNor.Render.Util
 						oValue = System.DBNull.Value;
 					}
 					break;
-				case EDataTypes.Int32:
+				case EDataTypes.Int:
 					if (!IsEmpty(sValue)) {
 						int i;
 						if (Int32.TryParse(sValue, out i))
@@ -119,7 +116,7 @@ namespace PrireNor.Render.Util
 						oValue = System.DBNull.Value;
 					}
 					break;
-				case EDataTypes.Int64:
+				case EDataTypes.BigInt:
 					if (!IsEmpty(sValue)) {
 						try
 						{

@@ -9,17 +9,16 @@ using Prirenor.DA;
 using Prirenor.DA.Defs;
 using Prirenor.DataServices;
 using Prirenor.Metadata.Entities;
-using Prirenor.Metadata.Properties;
-using Prirenor.Metadata.Properties.Simples;
 using Prirenor.Settings;
 using Prirenor.UtilCommon;
 using PrireNor.Defs;
 using PrireNor.PALII;
-using PrireNor.Render.CMagicForm;
 using PrireNor.Render.Old.Util;
 using PrireNor.Render.Util.DA;
+using static PrireNor.Render.CMagicForm;
 using PrireNor.Util;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
+using PrireNor.WFES.Query;
 
 
 
@@ -766,7 +765,7 @@ namespace PrireNor.Render.Util
 
                         int idAttrib = -1;
 
-                        RenderType iType = RenderType.TYPERENDER_NOTHING;
+                        RenderType iType = RenderType.None;
 
                         if (GridCol.UserData != null)
                         {
@@ -796,7 +795,7 @@ namespace PrireNor.Render.Util
                                     {
                                         bCanTotalize = true;
                                     }
-                                    else if (eTotalOp == ETotalizeOperations.COUNT_OP)
+                                    else if (eTotalOp == ETotalizeOperations.COUNT)
                                     {
                                         bCanTotalize = true;
                                     }
@@ -807,16 +806,16 @@ namespace PrireNor.Render.Util
                                         string sTotalize;
                                         switch (eTotalOp)
                                         {
-                                            case ETotalizeOperations.AVG_OP:
+                                            case ETotalizeOperations.AVG:
                                                 sTotalize = "AVG";
                                                 break;
-                                            case ETotalizeOperations.MAX_OP:
+                                            case ETotalizeOperations.MAX:
                                                 sTotalize = "MAX";
                                                 break;
-                                            case ETotalizeOperations.MIN_OP:
+                                            case ETotalizeOperations.MIN:
                                                 sTotalize = "MIN";
                                                 break;
-                                            case ETotalizeOperations.COUNT_OP:
+                                            case ETotalizeOperations.COUNT:
                                                 sTotalize = "COUNT";
                                                 break;
                                             default:
@@ -832,9 +831,9 @@ namespace PrireNor.Render.Util
                                         }
                                         else
                                         {
-                                            if (eTotalOp != ETotalizeOperations.COUNT_OP)
+                                            if (eTotalOp != ETotalizeOperations.COUNT)
                                             {
-                                                if (iType == RenderType.TYPERENDER_CURRENCY)
+                                                if (iType == RenderType.Money)
                                                 {
                                                     total = Convert.ToDecimal(total).ToString("C", m_PageContext.CurrencyCulture);
                                                 }
@@ -845,7 +844,7 @@ namespace PrireNor.Render.Util
                                             }
                                             bTotalizeFooterRendered = true;
 
-                                            if (m_bPrinterFriendly && iType == RenderType.TYPERENDER_CURRENCY)
+                                            if (m_bPrinterFriendly && iType == RenderType.Money)
                                             {
                                                 //Solo se necesitan los espacios el el final cuando es currency                                            
                                                 if (sCaption != null && sCaption.Length > 0)
@@ -967,7 +966,7 @@ namespace PrireNor.Render.Util
 
                                 sAlignAttribute = GetAlignAttribute(joinGridFields.sPF.iLabelAlign);
 
-                                if (iType == (int)RenderType.TYPERENDER_NOT_EDITABLE)
+                                if (iType == (int)RenderType.ReadOnly)
                                 {
                                     IsNotEditable = true;
                                 }
@@ -1274,7 +1273,7 @@ namespace PrireNor.Render.Util
                         && GridCol.GridDataColumn.ExtendedProperties[QueryConsts.AttributeDataTypeProperty] != null)
                         eType = (Prirenor.DA.Defs.EDataType)GridCol.GridDataColumn.ExtendedProperties[QueryConsts.AttributeDataTypeProperty];
 
-                    if (eType == EDataType.Bool)
+                    if (eType == EDataType.Boolean)
                     {
                         //Render boolean fields with an 'X' if equals true
                         if (drData[dcData.Ordinal] != DBNull.Value)
@@ -1464,7 +1463,7 @@ namespace PrireNor.Render.Util
                                             && GridCol.GridDataColumn.ExtendedProperties[QueryConsts.AttributeDataTypeProperty] != null)
                                             eType = (Prirenor.DA.Defs.EDataType)GridCol.GridDataColumn.ExtendedProperties[QueryConsts.AttributeDataTypeProperty];
 
-                                        if (eType == EDataType.Bool)
+                                        if (eType == EDataType.Boolean)
                                         {
                                             //Render boolean fields with an 'X' if equals true
                                             if (drData[dcData.Ordinal] != DBNull.Value)

@@ -134,6 +134,19 @@ namespace Prirenor.MD.BusinessEntities.Security
         TheConfigurationMassiveAssignment = 168, TimeoutDiagnosis = 169, UserAuthorization = 170,
         UserInformation = 171, UserMigration = 172, Users = 173, UsersManagement = 174, WebService = 175,
         WorkCenter = 176, WorkManager = 177, WorkPortal = 178, Worklist = 179, Workspace = 180,
-        Workspaces = 181
+        Workspaces = 181,
+        // Management console pages the web services (072) check; numbers not from the tree
+        AccessControl = 182, ActiveApplication = 183, AuthenticationConfig = 184, BAProperties = 185, BusinessModelPage = 186,
+        BusinessRules = 187, CaseAdministration = 188, ClientAdministration = 189, Compile = 190, ConfigurationMenu = 191,
+        Connectivity = 192, DecisionTables = 193, DefaultSchedule = 194, Defaults = 195, Delegates = 196,
+        DistributionModel = 197, EntityAdministration = 198, ErrorLogs = 199, Expressions = 200, FormRendering = 201,
+        FormTemplates = 202, FormTemplatesFucntionalGroups = 203, FormTemplatesListByAlphabet = 204, FormTemplatesQueries = 205, FormTemplatesSearch = 206,
+        GenerateScripts = 207, ImportExportMenu = 208, LocalizationMenu = 209, ManageAlerts = 210, ManageForms = 211,
+        ManageTasks = 212, MappedProjectConfiguration = 213, MessageServiceConfiguration = 214, Monitoring = 215, MonitoringAlarms = 216,
+        MonitoringCases = 217, MonitoringWorkload = 218, OAuth2Applications = 219, OAuth2Configuration = 220, Plugins = 221,
+        ProfilesAdministration = 222, QueryManagement = 223, RemoteSynchronization = 224, ReportsAdHoc = 225, RuleLibraries = 226,
+        RulesAudit = 227, RulesManagement = 228, SOAServices = 229, Scheduler = 230, SecurityConfiguration = 231,
+        SmartInboxForms = 232, UpdateDatabase = 233, UserAdministration = 234, Vocabularies = 235, WebServices = 236,
+        XmlEditor = 237, WORKPORTAL_DESIGNER_MANAGER = 238, WRITE_SHARED = 239
     }
 }

@@ -45,6 +45,8 @@ namespace PrireNor.Defs.Validations {
         RPABOT,
         // Rich text and state properties as 017's BaseMetaValueProcessor names them; appended (implicit numbers).
         mptRichText,
-        MPTState
+        MPTState,
+        // Property types the jQuery render (031) names; appended (implicit numbers, not from the tree).
+        COMPLEX, XpathToResourceList, XpathQueryFilterTypeProperty, Validation, Valid, UserfieldRule, Time, Resource, RawResourceWithEntities, RawResource, PropertyRuleValue, PropertyRuleCondition, ProcessId, PROPERTYTYPE_BUSINESSRULE, NamespacedErrors, Menu, JsonXpathBasedProperty, Hint, Hidden, Error, Dynamic, DateTime, DateRange, ComputedProperty, Command
     }
 }

@@ -9,7 +9,7 @@ using Prirenor.Web.RestServices.Framework.AshxRedirection.ConcreteAshxHandlers.I
 
 namespace PrireNor.Web.Services.AshxRedirection
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.ExecutionContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class AshxHandlersFactory : FactoryBase<Type, IAshxHandler>, IAshxHandlersFactory
     {
         public AshxHandlersFactory(IDependencyInjector inyector)

@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
-using Prirenor.Injection.Factories.Bind;
-using Prirenor.Web.RestServices.Framework.Serializers.Interfaces;
+using static Prirenor.Injection.Factories.Bind;
 using Prirenor.Web.RestServices.Framework.ValueObjects;
 
 namespace PrireNor.Web.Services.Rest

@@ -12,11 +12,11 @@ using Prirenor.DA.Exceptions;
 
 // PrireNor Configuration
 using Prirenor.Settings;
-using Prirenor.ODS; 
 
 // PrireNor SOA
 using PrireNor.Web.Services.Model;
 using PrireNor.Web.Services.Rest.CaseHandler.Model.ValueObject;
+using PrireNor.WFES.Query.DA.Ods;
 
 namespace PrireNor.Web.Services.Util
 {
@@ -46,7 +46,7 @@ namespace PrireNor.Web.Services.Util
 					query.Append(" AND WORKFLOW.idWorkflow = @idWorkflow ORDER BY PHASE.DiagramXPos ");
 					// The workflow id is passed as a bound parameter and is never concatenated
 					// into the SQL text.
-					provider.AddParameter("@idWorkflow", EDataType.Int32, 0, iWorkflowId);
+					provider.AddParameter("@idWorkflow", EDataType.Int, 0, iWorkflowId);
 					DataSet ds = provider.RunQuery(query.ToString(), "PHASE");
 					// The returned table is named after the name given to RunQuery, so that name
 					// and this lookup key must stay equal.
@@ -83,7 +83,7 @@ namespace PrireNor.Web.Services.Util
 					// Tasks are sorted by X position first and then by Y position, so tasks in the
 					// same column come out top to bottom.
 					query.Append(" WHERE w.idWorkflow = @idWorkflow ORDER BY t.DiagramXPos, t.DiagramYPos ");
-					provider.AddParameter("@idWorkflow", EDataType.Int32, 0, iWorkflowId);
+					provider.AddParameter("@idWorkflow", EDataType.Int, 0, iWorkflowId);
 					DataSet ds = provider.RunQuery(query.ToString(), "TASK");
 					return ds.Tables["TASK"];
 				}
@@ -109,7 +109,7 @@ namespace PrireNor.Web.Services.Util
 					// Transitions are returned unordered, unlike phases and tasks.
 					StringBuilder query = new StringBuilder(" SELECT TRANSITION.* FROM WFCLASS, WORKFLOW, TRANSITION WHERE WFCLASS.idWfClass = WORKFLOW.idWfClass ");
 					query.Append(" AND WORKFLOW.idWorkflow = TRANSITION.idWorkflow AND WORKFLOW.idWorkflow = @idWorkflow ");
-					provider.AddParameter("@idWorkflow", EDataType.Int32, 0, iWorkflowId);
+					provider.AddParameter("@idWorkflow", EDataType.Int, 0, iWorkflowId);
 					DataSet ds = provider.RunQuery(query.ToString(), "TRANSITION");
 					return ds.Tables["TRANSITION"];
 				}
@@ -131,7 +131,7 @@ namespace PrireNor.Web.Services.Util
 
 				using (IOdsDataProvider provider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Development, CConfiguration.DefaultConfiguration))
 				{
-					provider.AddParameter("@iTransitionId", EDataType.Int32, 0, iTransitionId);
+					provider.AddParameter("@iTransitionId", EDataType.Int, 0, iTransitionId);
 					// Nodes are ordered by DiagramOrder so that the points of a transition's path
 					// are read in drawing order.
 					DataSet ds = provider.RunQuery(" SELECT TRANSITIONDIAGRAM.* FROM TRANSITIONDIAGRAM WHERE TRANSITIONDIAGRAM.idTransition = @iTransitionId ORDER BY DiagramOrder ", "NODES");
@@ -159,7 +159,7 @@ namespace PrireNor.Web.Services.Util
 					StringBuilder query = new StringBuilder(" SELECT WFCLASS.*, WORKFLOW.idWorkflow, WORKFLOW.wfVersion, WORKFLOW.wfCreationDate, WORKFLOW.wfEstimatedDuration, WORKFLOW.guidWorkflow, WORKFLOW.idGlobalForm, WORKFLOW.idSummaryForm ");
 					query.Append(" FROM WORKFLOW, WFCLASS WHERE WORKFLOW.idWFClass = WFCLASS.idWFClass ");
 					query.Append(" AND WORKFLOW.idWorkflow = @iWorkflowId ");
-					provider.AddParameter("@iWorkflowId", EDataType.Int32, 0, iWorkflowId);
+					provider.AddParameter("@iWorkflowId", EDataType.Int, 0, iWorkflowId);
 					DataSet ds = provider.RunQuery(query.ToString(), "WFCLASS");
 					return ds.Tables["WFCLASS"];
 				}
@@ -183,7 +183,7 @@ namespace PrireNor.Web.Services.Util
 
 				using (IOdsDataProvider provider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Development, CConfiguration.DefaultConfiguration))
 				{
-					provider.AddParameter("@idCase", EDataType.Int32, 0, iCaseId);
+					provider.AddParameter("@idCase", EDataType.Int, 0, iCaseId);
 					// Only open work items are read here; the view can return several rows when a
 					// case is in parallel branches, and none once the case is closed.
 					DataSet ds = provider.RunQuery(" SELECT WORKITEM.* FROM VWBA_WFE_WORKITEM WORKITEM WHERE WORKITEM.idCase = @idCase ", "WORKITEM");
@@ -212,7 +212,7 @@ namespace PrireNor.Web.Services.Util
 					// Only closed work items whose task type id is 6 or 17 are counted as final
 					// activities.
 					query.Append(" INNER JOIN TASKTYPE TT ON TT.idTaskType = T.idTaskType WHERE WICL.idcase = @iCaseId AND TT.idTaskType IN (6, 17)");
-					provider.AddParameter("@iCaseId", EDataType.Int32, 0, iCaseId);
+					provider.AddParameter("@iCaseId", EDataType.Int, 0, iCaseId);
 					DataSet ds = provider.RunQuery(query.ToString(), "WORKITEM");
 					return ds.Tables["WORKITEM"];
 				}
@@ -235,7 +235,7 @@ namespace PrireNor.Web.Services.Util
 
 				using (IOdsDataProvider provider = OdsDataProviderUtils.GetOdsDataProvider(EOdsType.Development, CConfiguration.DefaultConfiguration))
 				{
-					provider.AddParameter("@idcase", EDataType.Int32, 0, iCaseId);
+					provider.AddParameter("@idcase", EDataType.Int, 0, iCaseId);
 					// Returns only task ids, in the order the work items were entered, so the list
 					// is the path the case took; a task appears once for every visit.
 					DataSet ds = provider.RunQuery(" SELECT WICL.idTask FROM VWBA_WFE_WORKITEMCL WICL INNER JOIN TASK T ON T.idTask = WICL.idTask WHERE WICL.idcase = @idcase ORDER BY WICL.wiEntryDate", "WORKITEM");
@@ -265,7 +265,7 @@ namespace PrireNor.Web.Services.Util
 					// Assignees flagged as deleted are left out; a user with several positions
 					// produces one row per position.
 					query.Append(" Left outer Join USERPOSITION up on up.idUser = u.idUser Left outer Join ORGPOSITION op on op.idPosition = up.idPosition Where ca.idWorkItem= @idWorkitem and ca.deleted = 0 ");
-					provider.AddParameter("@idWorkitem", EDataType.Long, 0, idWorkitem);
+					provider.AddParameter("@idWorkitem", EDataType.BigInt, 0, idWorkitem);
 					DataSet ds = provider.RunQuery(query.ToString(), "ASSIGNEE");
 					return ds.Tables["ASSIGNEE"];
 				}
@@ -295,8 +295,8 @@ namespace PrireNor.Web.Services.Util
 					// Children are matched on both the parent case and the parent task, so
 					// subprocesses started from other tasks of the same parent are not returned.
 					query.Append(" LEFT JOIN TASK t on t.idTask = CASES.idParentTask LEFT JOIN WFUSER u on u.idUser = idCreatorUser WHERE CASES.idParentCase = @iParentCaseId AND CASES.idParentTask = @iParentTaskId ");
-					provider.AddParameter("@iParentCaseId", EDataType.Int32, 0, iParentCaseId);
-					provider.AddParameter("@iParentTaskId", EDataType.Int32, 0, iParentTaskId);
+					provider.AddParameter("@iParentCaseId", EDataType.Int, 0, iParentCaseId);
+					provider.AddParameter("@iParentTaskId", EDataType.Int, 0, iParentTaskId);
 
 					DataSet ds = provider.RunQuery(query.ToString(), "PROCESS");
                     return ds.Tables["PROCESS"];
@@ -325,7 +325,7 @@ namespace PrireNor.Web.Services.Util
 					query.Append(" INNER JOIN WFCLASS ON WFCLASS.idWfClass = WORKFLOW.idWfClass LEFT JOIN TASK t on t.idTask = CASES.idParentTask ");
 					// Returns at most one row for the case, whether it is open or closed.
 					query.Append(" LEFT JOIN WFUSER u on u.idUser = idCreatorUser WHERE CASES.idCase = @iCaseId ");
-					provider.AddParameter("@iCaseId", EDataType.Int32, 0, iCaseId);
+					provider.AddParameter("@iCaseId", EDataType.Int, 0, iCaseId);
 					DataSet ds = provider.RunQuery(query.ToString(), "PROCESS");
                     return ds.Tables["PROCESS"];
                 }
@@ -352,7 +352,7 @@ namespace PrireNor.Web.Services.Util
                     StringBuilder query = new StringBuilder();
                     query.Append(" SELECT T.tskDisplayName, W.idWfClass, W.idWorkflow, WF.wfClsDisplayName FROM TASK T INNER JOIN WORKFLOW W ON T.idSubWorkflow = W.idWorkflow ");
                     query.Append(" INNER JOIN WFCLASS WF ON WF.idWfClass = W.idWfClass WHERE T.idTask = @idTask");
-                    provider.AddParameter("@idTask", EDataType.Int32, 0, iParentTaskId);
+                    provider.AddParameter("@idTask", EDataType.Int, 0, iParentTaskId);
                     // The sub-workflow's task name, class and workflow are looked up through the
                     // parent task's idSubWorkflow.
                     DataTable taskInfo = provider.RunQuery(query.ToString(), "TASK").Tables[0];
@@ -363,7 +363,7 @@ namespace PrireNor.Web.Services.Util
                     query2.Append(" FROM (SELECT * FROM WFCASE UNION ALL SELECT * FROM WFCASECL) CASES LEFT JOIN WFUSER u on u.idUser = idCreatorUser WHERE CASES.idCase = @iCaseId ");
                     // Both queries share one provider, so @idTask stays added as a parameter when
                     // the second query runs.
-                    provider.AddParameter("@iCaseId", EDataType.Int32, 0, iCaseId);
+                    provider.AddParameter("@iCaseId", EDataType.Int, 0, iCaseId);
                     DataTable processInfo = provider.RunQuery(query2.ToString(), "PROCESS").Tables["PROCESS"];
 
                     // If either lookup finds nothing, the placeholder values are returned

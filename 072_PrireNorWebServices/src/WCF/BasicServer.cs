@@ -10,7 +10,7 @@ using Prirenor.Injection.Attributes;
 
 namespace PrireNor.Web.Services.WCF
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Hierarchy)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     class BasicServer : IBasicServer
     {
         

@@ -6,7 +6,7 @@ using System.ServiceModel.Description;
 
 namespace PrireNor.Web.Services.WCF
 {
-   [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+   [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class BasicServerQuerySOA : IBasicServerQuerySOA
     {
         public void Init()
@@ -15,7 +15,7 @@ namespace PrireNor.Web.Services.WCF
             // every host this runs on.
             var wsUri = new Uri("http://" + Environment.MachineName + "/" + UtilServer.GetApplicationName() + "/WebServices/QuerySOA.svc");
 
-            var host = new ServiceHost(typeof(CQuerySOAWrapper), new Uri[] { wsUri });
+            var host = new System.ServiceModel.ServiceHost(typeof(CQuerySOAWrapper), new Uri[] { wsUri });
             var smb = new ServiceMetadataBehavior();
             smb.HttpGetEnabled = true;
             host.Description.Behaviors.Add(smb);

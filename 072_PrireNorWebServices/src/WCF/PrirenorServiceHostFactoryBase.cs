@@ -12,6 +12,7 @@ using PrireNor.Web.Services.Util;
 using PrireNor.Web.Services.WCF.Behaviors;
 using Prirenor.Injection;
 using Prirenor.Settings;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 
@@ -27,7 +28,7 @@ namespace PrireNor.Web.Services.WCF
         /// fails host creation. T is the contract exposed on the single endpoint, whose address is
         /// relative to the base address.
         /// </summary>
-        protected override ServiceHost CreateServiceHost(Type serviceType, Uri[] baseAddresses)
+        protected override System.ServiceModel.ServiceHost CreateServiceHost(Type serviceType, Uri[] baseAddresses)
         {
             var settings = CSettingsFactory.Settings;
             var certificateName = settings["WsSecurityX509CertFindValue"];

@@ -11,7 +11,7 @@ using System.ServiceModel.Security;
 
 namespace PrireNor.Web.Services.WCF
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class SecureServer : ISecureServer
     {
         #region Properties
@@ -40,23 +40,23 @@ namespace PrireNor.Web.Services.WCF
 			// ".../WebServices/QuerySOA.svc", the endpoint is ".../WebServices/secureQuerySOA.svc"
 			// and the contract is "PrireNor.Web.Services.ISecureQuerySOA".
 			var wsUri = new Uri(UtilServer.GetPrirenorUrl(false) + "/WebServices/" + service.ToString() + ".svc");
-			ServiceHost host;
+			System.ServiceModel.ServiceHost host;
             if (service == WCFService.BamSOA)
             {
-				host = new ServiceHost(typeof(CWorkflowSOAWrapper), new Uri[] { wsUri });
+				host = new System.ServiceModel.ServiceHost(typeof(CWorkflowSOAWrapper), new Uri[] { wsUri });
 			}
 			else if (service == WCFService.EntityManagerSOA)
 			{
-				host = new ServiceHost(typeof(CEntitySOAWrapper), new Uri[] { wsUri });
+				host = new System.ServiceModel.ServiceHost(typeof(CEntitySOAWrapper), new Uri[] { wsUri });
 			}
 			else if (service == WCFService.QuerySOA)
 			{
-				host = new ServiceHost(typeof(CQuerySOAWrapper), new Uri[] { wsUri });
+				host = new System.ServiceModel.ServiceHost(typeof(CQuerySOAWrapper), new Uri[] { wsUri });
 			}
 			else
 			{
 				// Every member not matched above is hosted by CWSCache.
-				host = new ServiceHost(typeof(CWSCache), new Uri[] { wsUri });
+				host = new System.ServiceModel.ServiceHost(typeof(CWSCache), new Uri[] { wsUri });
 			}
             
 			var smb = new ServiceMetadataBehavior();

@@ -32,5 +32,10 @@ namespace PrireNor.Web.Interfaces.CloudStorage
         /// <param name="fileId">File unique identifier.</param>
         /// <param name="filename">Name of the file.</param>
         void UploadBlob(Stream fileContents, string fileId, string filename);
+
+        /// <summary>
+        /// Tells whether a blob with the specified fileId exists.
+        /// </summary>
+        bool ExistsBlob(string fileId);
     }
 }

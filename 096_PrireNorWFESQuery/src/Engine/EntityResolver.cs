@@ -273,7 +273,7 @@ namespace PrireNor.WFES.Query.Engine
             {
                 // For master-detail relations, the left entity is joined on the related entity's
                 // own business key columns.
-                case EntityDataType.MasterDetail:
+                case EAttributeType.ARRAY:
                     //Set the FK BusinessKeys as the PK ones in the left entity
                     fkBizKey = pkBizKey;
                     break;
@@ -586,7 +586,7 @@ namespace PrireNor.WFES.Query.Engine
                 foreach (CAttribute attribute in idEntity.Attributes.Values)
                 {
                     //specify only non master-detail attribs that belong to specific entity 
-                    if (attribute.AttributeType.AttributeType != EntityDataType.MasterDetail && attribute.IdEnt == idEntity.Id)
+                    if (attribute.AttributeType.AttributeType != EAttributeType.ARRAY && attribute.IdEnt == idEntity.Id)
                     {
                         stlQuery.Add(idEntity.Source + "." + attribute.Source);
                     }

@@ -295,16 +295,17 @@ namespace PrireNor.WFES.Query.Engine
 
             if (!string.IsNullOrWhiteSpace(curNode.Table.Filter))
             {
-                // The table's filter is rewritten with a map from its alias to its table name
-                // before being added to the WHERE clause.
+                // The table's filter is rewritten with a map from its table name to its alias (the
+                // name the FROM clause gives it) and, like an external filter, added in parentheses
+                // so its own OR terms cannot escape the AND joining all filters.
                 var convertedFilter = this._sqlParser.TransformWhereExpression(curNode.Table.Filter, new Dictionary<string, string>
                                                                                                 {
                                                                                                     {
-                                                                                                        curNode.Table.Alias,
-                                                                                                        curNode.Table.TableName
+                                                                                                        curNode.Table.TableName,
+                                                                                                        curNode.Table.Alias
                                                                                                     },
                                                                                                 });
-                statements.Add(convertedFilter);
+                statements.Add("(" + convertedFilter + ")");
             }
 
             if (curNode.Relations != null)

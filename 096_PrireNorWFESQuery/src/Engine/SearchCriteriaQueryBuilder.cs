@@ -123,10 +123,10 @@ namespace PrireNor.WFES.Query.Engine
                     // Translate to upper if needed
                     if (dbProperties.CaseSensitive)
                     {
-                        // For IN / NOT IN the stored value itself is transformed. For other
-                        // operators the value is wrapped as a SQL text fragment, and that fragment
-                        // becomes the stored parameter value.
-                        if (previousOperator == EOperatorType.In || previousOperator == EOperatorType.NotIn)
+                        // For IN / NOT IN (also NOT IN OR NULL) the stored value itself is
+                        // transformed. For other operators the value is wrapped as a SQL text
+                        // fragment, and that fragment becomes the stored parameter value.
+                        if (previousOperator == EOperatorType.In || previousOperator == EOperatorType.NotIn || previousOperator == EOperatorType.NotInOrNull)
                         {
                             tempValue = TraslateToUpperCaseWithOutLabelUpper(dbProperties, tempValue, excludeDiacritics);
                         }

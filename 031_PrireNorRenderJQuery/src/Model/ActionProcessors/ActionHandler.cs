@@ -1,8 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using PrireNor.Render.JQuery.Facade;
-using PrireNor.Render.JQuery.Model.Exceptions;
 using PrireNor.Render.JQuery.Model.Request;
-using PrireNor.Render.JQuery.Model.Response.Entities;
 using PrireNor.Render.JQuery.Trace;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors {

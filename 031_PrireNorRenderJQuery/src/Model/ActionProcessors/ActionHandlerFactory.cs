@@ -5,11 +5,11 @@ using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Facade;
 using Prirenor.Injection;
 using PrireNor.Authentication;
-using PrireNor.PAL.Plans;
 using PrireNor.PAL;
 using PrireNor.Cache;
 using Newtonsoft.Json;
 using Prirenor.UtilCommon;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {

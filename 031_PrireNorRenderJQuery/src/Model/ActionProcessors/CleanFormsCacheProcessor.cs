@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Prirenor.Catalog;
-using Prirenor.Catalog.Repository.Fbs.Selectors;
-using Prirenor.DataServices.DataContext;
+using static Prirenor.DataServices.DataContext;
 using Prirenor.Injection;
 using Prirenor.Metadata.Interfaces;
 using PrireNor.Cache;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {

@@ -9,10 +9,10 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
     using PrireNor.Organization;
     using PrireNor.PAL.Util;
     using PrireNor.Organization.UserDelegate;
-    using PrireNor.Render.JQuery.Model.Authentication;
     using PrireNor.Render.JQuery.Model.Request;
     using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
     using PrireNor.Render.JQuery.Trace;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     /// <summary>
     /// Clears the delegation and user caches after a user or user-preference save made from an

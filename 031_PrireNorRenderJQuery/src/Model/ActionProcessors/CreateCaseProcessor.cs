@@ -10,6 +10,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
     using PrireNor.WFES.ProcessEngine.Entities;
     using PrireNor.PAL.Util;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     /// <summary>
     /// Creates a case in the process engine scenario.

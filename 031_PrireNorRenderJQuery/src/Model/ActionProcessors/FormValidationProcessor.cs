@@ -12,6 +12,8 @@ using PrireNor.WFES;
 using PrireNor.WFES.ProcessEngine.PlanBoard;
 using Prirenor.Injection;
 using PrireNor.Web.Interfaces.BusinessRules;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.Authentication;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {

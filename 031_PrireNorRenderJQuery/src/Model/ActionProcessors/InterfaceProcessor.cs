@@ -4,7 +4,6 @@ using PrireNor.Render.JQuery.Model.processor;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Trace;
-using Prirenor.UtilCommon.Processes;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {

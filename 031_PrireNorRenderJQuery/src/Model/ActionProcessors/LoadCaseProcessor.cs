@@ -6,6 +6,7 @@ using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.Render.JQuery.View;
 using PrireNor.WFES.ProcessEngine.PlanBoard;
+using PrireNor.WFES;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {

@@ -2,8 +2,8 @@ using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.PAL;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Trace;
-using Prirenor.UtilCommon.Processes;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {

@@ -6,7 +6,6 @@ using Prirenor.DataServices.Processes;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Trace;
-using Prirenor.UtilCommon.Processes;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {

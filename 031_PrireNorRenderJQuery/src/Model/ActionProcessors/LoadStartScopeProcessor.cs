@@ -7,6 +7,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
     using PrireNor.WFES;
     using System.Collections.Generic;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     /// <summary>
     /// Loads the scope of the start form

@@ -1,8 +1,9 @@
 using Prirenor.Metadata.Forms;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Trace;
-using Prirenor.UtilCommon.Processes;
 using Prirenor.Injection;
+using Prirenor.MD.Services.Forms;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {

@@ -3,7 +3,6 @@ using PrireNor.Cache;
 using PrireNor.Defs;
 using PrireNor.Render.JQuery.ExceptionManagement;
 using PrireNor.Render.JQuery.Facade;
-using PrireNor.Render.JQuery.Model.Authentication;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Trace;
@@ -17,6 +16,7 @@ using System.Collections.Generic;
 using System;
 using Prirenor.Diagnostics.Collector;
 using PrireNor.WFES.WFE.Share;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {

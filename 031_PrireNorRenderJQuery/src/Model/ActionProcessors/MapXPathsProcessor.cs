@@ -13,6 +13,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
     using PrireNor.WFES;
     using PrireNor.Defs.WFES;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     internal class MapXPathsProcessor: ActionHandler
     {

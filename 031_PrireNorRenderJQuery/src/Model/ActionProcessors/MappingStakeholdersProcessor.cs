@@ -11,6 +11,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
     using PrireNor.WFES.ProcessEngine;
 
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     /// <summary>
     /// Maps the stakeholders of the current user into the start scope

@@ -4,9 +4,7 @@ using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.Web.Interfaces.BL;
 using PrireNor.Web.Interfaces.Interop;
-using PrireNor.Web.Interfaces.Interop.Interfaces.PushNotification;
-using PrireNor.Web.Interfaces.Interop.Model;
-using PrireNor.Web.Interfaces.Interop.Model.Enums;
+using PrireNor.Interop.PushNotifications;
 using PrireNor.Web.Interfaces.Process.Models;
 using PrireNor.Web.Interfaces.QueryEngine;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
@@ -19,6 +17,8 @@ using PrireNor.WFES.Query;
 using PrireNor.Web.Interfaces.QueryEngine.Result;
 using System.Data;
 using Prirenor.Settings;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.WFES.Query.Facade;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {
@@ -30,7 +30,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
 
         private static RenderTrace log = new RenderTrace(typeof(UpdateDataContextProcessor)); 
         
-        private readonly IInteropMobileNotificationFacade _interopMobileNotificacionFacade;
+        private readonly INotificationsManager _interopMobileNotificacionFacade;
         private ICaseStateManager _caseStateManager;
         private IQueryFacade _queryFacade;
 
@@ -41,7 +41,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
         /// </summary>
         public MobileNotificationProcessor()
         {
-            _interopMobileNotificacionFacade = ServiceLocator.GlobalLazyComponentForLegacyCode<IInteropMobileNotificationFacade>.Service;
+            _interopMobileNotificacionFacade = ServiceLocator.GlobalLazyComponentForLegacyCode<INotificationsManager>.Service;
             _caseStateManager = ServiceLocator.GlobalLazyComponentForLegacyCode<ICaseStateManager>.Service;
             _queryFacade = ServiceLocator.GlobalLazyComponentForLegacyCode<IQueryFacade>.Service;
         }
@@ -66,7 +66,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
         private void SendMobileNotification(RequestInfo requestInfo)
         {
             // Sends a follow low immediately
-            _interopMobileNotificacionFacade.SendPushNotification(SendNotification(requestInfo), MobileNotificationType.Favorite);
+            _interopMobileNotificacionFacade.SendPushNotification(SendNotification(requestInfo), MobileNotificationType.FAVORITE);
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
                     {
                         // The key is environment:user:favorite, e.g. "env:guid:favorite". It is
                         // used to skip duplicates when several rows match the same user.
-                        var toSend = environmentToken + ":" + user.GuidUser + ":" + MobileNotificationType.Favorite.ToString().ToLower();
+                        var toSend = environmentToken + ":" + user.GuidUser + ":" + MobileNotificationType.FAVORITE.ToString().ToLower();
 
                         if (!sendedGUIDS.Contains(toSend))
                         {

@@ -1,12 +1,12 @@
 using System.Collections;
 using PrireNor.PAL;
-using PrireNor.Render.JQuery.Cache;
 using PrireNor.Render.JQuery.Model.Data;
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.Render.JQuery.XPath;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {
+    using Util = PrireNor.Render.JQuery.XPath.Util; // not the namespace PrireNor.Render.JQuery.Util
     internal class MxMUnidirectionalRelationshipDataStorer : AbstractDataStorer
     {
         public override void SaveData(IXPathable xpathable, IValueTO valueTO)

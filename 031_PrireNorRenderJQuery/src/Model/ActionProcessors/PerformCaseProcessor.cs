@@ -20,6 +20,7 @@ using PrireNor.Defs;
 using PrireNor.Render.JQuery.ExceptionManagement;
 using PrireNor.EntityManager;
 using PrireNor.Web.Interfaces.Plans.Model;
+using BaseException = PrireNor.Render.JQuery.ExceptionManagement.BaseException;
 #endregion using
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors

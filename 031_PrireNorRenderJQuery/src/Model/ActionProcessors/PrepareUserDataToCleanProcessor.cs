@@ -10,12 +10,11 @@ using Prirenor.Trace.Audit.Logs.Model.Business;
 using Newtonsoft.Json;
 using Prirenor.Injection;
 using PrireNor.Organization.UserDelegate;
-using Prirenor.Metadata.Interfaces.ExtensibleAttributes;
 using System.Linq;
 using System.Data;
 using PrireNor.Defs.QueryEngine;
 using PrireNor.WFES.Query;
-using PrireNor.Util.QueryEngine;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {

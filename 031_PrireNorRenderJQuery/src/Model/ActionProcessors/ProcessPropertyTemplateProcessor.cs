@@ -1,4 +1,3 @@
-using Prirenor.BusinessEntities.Applications.Actions;
 using PrireNor.PAL;
 using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Model.processor;

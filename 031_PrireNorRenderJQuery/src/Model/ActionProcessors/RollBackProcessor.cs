@@ -1,4 +1,3 @@
-using PrireNor.Render.JQuery.Cache;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Trace;

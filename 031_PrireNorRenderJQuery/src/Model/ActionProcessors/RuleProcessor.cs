@@ -1,20 +1,8 @@
 using PrireNor.PAL;
-using PrireNor.Render.JQuery.Model.Layout.BusinessEntity.Items.MultipleForm;
-using PrireNor.Render.JQuery.Model.Processors;
-using PrireNor.Render.JQuery.Model.Processors.Attachments;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Trace;
-using PrireNor.Render.JQuery.Utilities;
-using PrireNor.Render.XML.Model.Processor;
 using PrireNor.WFES;
-using PrireNor.EntityManager.Entities.Util;
-using PrireNor.Util.FileTransmission;
-using PrireNor.Render.JQuery.Model.Response.ExtensionalControls;
-using PrireNor.Util.MobileDevice;
-using PrireNor.Render.JQuery.Model.Processors.WFESProcessors;
-using Prirenor.Render.JQuery.Model.Processors.AttachmentHandlers;
-using PrireNor.WFES.Base.Interfaces.Search;
 
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors {

@@ -1,20 +1,16 @@
-using Prirenor.BusinessEntities.Applications.Actions;
 using Prirenor.DA.Defs;
 using PrireNor.EntityManager;
-using PrireNor.DataAccess;
 using PrireNor.Defs;
-using PrireNor.Defs.BasicTypes;
 using PrireNor.Defs.Metadata;
 using PrireNor.PAL;
 using PrireNor.Render.JQuery.Model.Data;
 using PrireNor.Render.JQuery.Model.Controls;
-using PrireNor.Trace;
+using Prirenor.Trace;
 using PrireNor.Util;
 using PrireNor.WFES;
 using PrireNor.WFES.Query;
 using PrireNor.Authentication;
-using Prirenor.DataServices.DataContext;
-using PrireNor.Util.QueryEngine;
+using static Prirenor.DataServices.DataContext;
 
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;

@@ -12,13 +12,10 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
     using PrireNor.Web.Interfaces.AdhocProcesses;
     using Prirenor.Injection;
     using Prirenor.Metadata.Process.AdHoc;
-    using EntityManager.Persistence;
-    using EntityManager.ContextManager;
-    using EntityManager.EntityManager.Entities;
-    using EntityManager;
     using System.Linq;
     using System.Collections.Generic;
     using System.Text.RegularExpressions;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 	/// <summary>
 	/// Class for process a SaveData action

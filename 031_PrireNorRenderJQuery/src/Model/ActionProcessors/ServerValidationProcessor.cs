@@ -12,6 +12,7 @@ using System;
 using PrireNor.WFES.ProcessEngine.PlanBoard;
 using System.Threading;
 using PrireNor.WFES;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {

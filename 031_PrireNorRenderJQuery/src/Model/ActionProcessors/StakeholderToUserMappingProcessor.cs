@@ -2,6 +2,7 @@ using Prirenor.MD.Services.Organizations;
 using Prirenor.Injection;
 using System;
 using PrireNor.Render.JQuery.Model.Request;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors

@@ -4,15 +4,12 @@ using System.Linq;
 
 using PrireNor.PAL;
 using PrireNor.PAL.XPath;
-using PrireNor.Defs.BasicTypes;
 using PrireNor.Render.JQuery.Model.Data;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
-using PrireNor.Render.JQuery.Model.Translate.XFormTranslate.Controls;
 using PrireNor.Render.JQuery.Trace;
 
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Controls;
-using PrireNor.Render.JQuery.Model.controlProcessorFactory;
 
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors

@@ -8,6 +8,7 @@ using PrireNor.Web.Interfaces.Rest.Licenses;
 using Prirenor.Interfaces.AuthLog;
 using PrireNor.PAL;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {

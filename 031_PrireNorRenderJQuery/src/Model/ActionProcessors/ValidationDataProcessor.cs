@@ -16,7 +16,6 @@ using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.Render.JQuery.Validations.Format;
-using Prirenor.UtilCommon.Processes;
 using PrireNor.Defs.AppDomains.Interfaces;
 using Prirenor.DA.Defs;
 using PrireNor.EntityManager;
@@ -28,9 +27,10 @@ using Prirenor.Interfaces.Licensing;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Authorization;
 using Prirenor.MD.Services.Forms;
-using PrireNor.Authentication.Service.Authentication;
 using Prirenor.Metadata.Forms;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using BaseException = PrireNor.Render.JQuery.ExceptionManagement.BaseException;
 
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {

@@ -5,6 +5,7 @@ using PrireNor.Render.JQuery.Metadata;
 using PrireNor.Render.JQuery.Trace;
 using Prirenor.Injection;
 using Prirenor.Metadata.Forms;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.Render.JQuery.Model.Controls
@@ -240,7 +241,7 @@ namespace PrireNor.Render.JQuery.Model.Controls
             foreach (string propertyName in _propertiesHash.Keys)
             {
                 var property = GetControlProperty(propertyName);
-                if (property.Type == MetadataPropertyType.XPath || property.Name.Equals(ControlDefinitions.XPATH_PROPERTYNAME, StringComparison.OrdinalIgnoreCase))
+                if (property.Type == MetadataPropertyType.XPATH || property.Name.Equals(ControlDefinitions.XPATH_PROPERTYNAME, StringComparison.OrdinalIgnoreCase))
                     result.Add(property);
             }
             return result;

@@ -68,17 +68,17 @@ namespace PrireNor.Render.JQuery.Model.Controls
 
             // A null definition means ProcessDefinition adds nothing, so the caption and actions
             // below are the only properties the button has.
-            RenderControl controlButton = new RenderControl(buttonGuid,RenderType.BUTTON, null);           
+            RenderControl controlButton = new RenderControl(buttonGuid,RenderType.Button, null);           
                         
             if (caption != null)
             {
-                controlButton.AddProperty("caption", MetadataPropertyType.String, caption);
+                controlButton.AddProperty("caption", MetadataPropertyType.STRING, caption);
             }
             if (actions != null)
             {
                 var js = new System.Web.Script.Serialization.JavaScriptSerializer();
                 // The actions are stored as a JSON array string, for example ["back","routing"].
-                controlButton.AddProperty("actions", MetadataPropertyType.Json, js.Serialize(actions));
+                controlButton.AddProperty("actions", MetadataPropertyType.JSON, js.Serialize(actions));
 
             }
             

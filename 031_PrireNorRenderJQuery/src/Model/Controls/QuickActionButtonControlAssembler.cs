@@ -21,20 +21,20 @@ namespace PrireNor.Render.JQuery.Model.Controls
         public static RenderControl GetButtonToRule(string caption, string[] actions, string idRender, Guid? guidRuleButtonRule) {
             RenderControl control = guidRuleButtonRule != null ? new RenderControl(guidRuleButtonRule.ToString(), RenderType.QuickActions) : new RenderControl(idRender, RenderType.QuickActions);            if (caption != null)
             {
-                control.AddProperty("caption", MetadataPropertyType.String, caption);
+                control.AddProperty("caption", MetadataPropertyType.STRING, caption);
             }
             if (actions != null)
             {
                 JavaScriptSerializer serializer = new JavaScriptSerializer();
-                control.AddProperty("actions", MetadataPropertyType.List, serializer.Serialize(actions));
+                control.AddProperty("actions", MetadataPropertyType.LIST, serializer.Serialize(actions));
             }
 
 
 
             if (guidRuleButtonRule != null)
             {
-                control.AddProperty("buttonRule", MetadataPropertyType.Rule, guidRuleButtonRule.ToString(), true);
-                control.AddProperty("hasRule", MetadataPropertyType.Boolean, "true");
+                control.AddProperty("buttonRule", MetadataPropertyType.RULE, guidRuleButtonRule.ToString(), true);
+                control.AddProperty("hasRule", MetadataPropertyType.BOOLEAN, "true");
             }
 
             control.AddProperty("type", MetadataPropertyType.Hidden, "quickactions");

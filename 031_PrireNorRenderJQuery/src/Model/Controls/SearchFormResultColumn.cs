@@ -3,6 +3,7 @@ using System;
 using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.Defs.Metadata;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Controls
 {

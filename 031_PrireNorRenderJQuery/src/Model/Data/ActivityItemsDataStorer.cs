@@ -5,6 +5,7 @@ namespace PrireNor.Render.JQuery.Model.Data
     using PrireNor.PAL;
     using PrireNor.Web.Interfaces.Plans;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     /// <summary>
     /// Data storer for activity items

@@ -36,19 +36,19 @@ namespace PrireNor.Render.JQuery.Model.Data
 
             switch (dataType)
             {
-                case EDataType.MxM:
+                case EDataType.MxMBidirectionalRelationship:
                     valueTO = GetMxMBidirectionalRelationValueTO(xpathContext, value);
                     break;
-                case EDataType.UnidirectionalMxM:
+                case EDataType.MxMUnidirectionalRelationship:
                     valueTO = GetMxMUnidirectionalRelationValueTO(xpathContext, xpath, value);
                     break;
-                case EDataType.DisabledEntity:
+                case EDataType.EntityDisabled:
                     valueTO = GetEntityDisabledValueTO(value);
                     break;
                 case EDataType.UserAuth:
                     valueTO = GetUserAuthValueTO(xpathContext, xpath, value);
                     break;
-                case EDataType.UnidirectionalMxMWithouthFilter:
+                case EDataType.MxMUnidirectionalRelationshipWithoutFilter:
                     valueTO = GetMxMUnidirectionalRelationshipWithoutFilter(xpathContext, xpath, value);
                     break;
                 case EDataType.ActivityItems:

@@ -1,4 +1,3 @@
-using PrireNor.EntityManager.CORE.Metadata;
 using System;
 using PrireNor.Authentication;
 

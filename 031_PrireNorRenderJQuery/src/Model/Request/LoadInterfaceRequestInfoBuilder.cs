@@ -1,4 +1,3 @@
-using PrireNor.EntityManager.CORE.Metadata;
 using System;
 
 namespace PrireNor.Render.JQuery.Model.Request

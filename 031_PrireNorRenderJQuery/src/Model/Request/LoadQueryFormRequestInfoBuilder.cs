@@ -1,5 +1,3 @@
-using PrireNor.Defs.Forms;
-using PrireNor.EntityManager.CORE.Metadata;
 using System;
 
 namespace PrireNor.Render.JQuery.Model.Request

@@ -1,4 +1,3 @@
-using PrireNor.EntityManager.CORE.Metadata;
 using PrireNor.WFES.ProcessEngine;
 using Prirenor.Injection;
 using System;
@@ -7,6 +6,7 @@ using System.Collections.Generic;
 namespace PrireNor.Render.JQuery.Model.Request
 {
     using PrireNor.Authentication;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     /// <summary>
     /// Request Info with the necessary information for loading start form(s)

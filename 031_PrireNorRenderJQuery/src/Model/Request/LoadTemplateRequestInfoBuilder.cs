@@ -1,4 +1,3 @@
-using PrireNor.EntityManager.CORE.Metadata;
 using Prirenor.MD.Services.Forms.AutoGenerate.Model;
 using System;
 

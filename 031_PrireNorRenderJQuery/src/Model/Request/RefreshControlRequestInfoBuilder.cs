@@ -1,4 +1,3 @@
-using PrireNor.EntityManager.CORE.Metadata;
 using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using System;

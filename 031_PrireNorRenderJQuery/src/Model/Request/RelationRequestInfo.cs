@@ -1,7 +1,6 @@
 using System;
 using PrireNor.Authentication;
 using PrireNor.EntityManager.Entities;
-using PrireNor.Render.JQuery.Diagnostics;
 
 namespace PrireNor.Render.JQuery.Model.Request
 {

@@ -104,7 +104,7 @@ namespace PrireNor.Render.JQuery.Model.Request
                 // Without a dedicated builder, process contexts get the process builder and every
                 // other context type falls back to the entity builder.
                 default:
-                    if (type == ContextType.Process)
+                    if (type == ContextType.PROCESS)
                     {
                         result = new ProcessRequestInfoBuilder(type, action);
                     }

@@ -5,7 +5,6 @@ using System.Linq;
 using PrireNor.Authentication;
 using PrireNor.Defs.Validations.Runtime;
 using PrireNor.Render.JQuery.Model.Controls;
-using PrireNor.Render.JQuery.Diagnostics;
 using PrireNor.Render.JQuery.Model.Data;
 using PrireNor.Render.JQuery.Model.Request.Context;
 using PrireNor.Render.JQuery.Trace;

@@ -1,5 +1,4 @@
 using PrireNor.Authentication;
-using PrireNor.Render.JQuery.Diagnostics;
 using PrireNor.Render.JQuery.Model.Request.Context;
 using System;
 

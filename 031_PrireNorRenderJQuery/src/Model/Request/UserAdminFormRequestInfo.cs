@@ -1,8 +1,6 @@
 using System;
 using PrireNor.Authentication;
 using PrireNor.Render.JQuery.Model.Request.Context;
-using PrireNor.Render.JQuery.Diagnostics;
-using PrireNor.Render.JQuery.Controller.Helper;
 
 namespace PrireNor.Render.JQuery.Model.Request
 {

@@ -1,6 +1,5 @@
 using PrireNor.Authentication;
 using PrireNor.Render.JQuery.Model.Request.Context;
-using PrireNor.Render.JQuery.Diagnostics;
 
 namespace PrireNor.Render.JQuery.Model.Request
 {

@@ -22,7 +22,7 @@ using Prirenor.Trace;
 using Prirenor.UtilCommon;
 using Prirenor.UtilCommon.JSON;
 using Prirenor.BusinessEntities.Forms;
-using PrireNor.Render.JQuery.Model.Controls.PageControls.BannerControls;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {

@@ -4,9 +4,7 @@ using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Model.Response.Context;
-using PrireNor.Application;
 using PrireNor.Cache;
-using PrireNor.Authentication.Exceptions;
 using PrireNor.Util;
 using PrireNor.Authorization;
 using System.Collections.Generic;
@@ -18,6 +16,7 @@ using LanguageExt;
 using static LanguageExt.Prelude;
 using System.Linq;
 using System;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {

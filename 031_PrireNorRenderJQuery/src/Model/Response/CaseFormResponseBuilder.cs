@@ -5,9 +5,7 @@ using PrireNor.Defs;
 using PrireNor.Defs.Validations;
 using PrireNor.PAL;
 using PrireNor.Render.JQuery.Metadata;
-using PrireNor.Render.JQuery.Model.AsynchExecutors.Directly;
 using PrireNor.Render.JQuery.Model.Controls;
-using PrireNor.Render.JQuery.Model.Helpers;
 using PrireNor.Render.JQuery.Model.processor;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
@@ -15,9 +13,9 @@ using PrireNor.Render.JQuery.Trace;
 using PrireNor.Organization;
 using PrireNor.Web.Interfaces.Render;
 using PrireNor.WFES;
-using PrireNor.Render.JQuery.Model.log;
 using PrireNor.Organization.UserDelegate;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {

@@ -9,19 +9,13 @@ using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Model.processor;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
-using PrireNor.Render.JQuery.Model.Request.RulesEngine;
 using PrireNor.Render.JQuery.Model.Response.Context;
 using PrireNor.Render.JQuery.Services;
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.Render.JQuery.Util;
-using PrireNor.Render.JQuery.Util.Request;
-using PrireNor.Render.JQuery.Util.Request.Context.RulesEngine;
 using PrireNor.Util.ExceptionManagement;
-using PrireNor.Util.Response.Context;
 using PrireNor.Web.Interfaces.Forms;
 using PrireNor.Web.Interfaces.Render;
-using PrireNor.Web.Services.Render.Responder;
-using PrireNor.Web.Services.Responder;
 using PrireNor.WFES;
 using Prirenor.BusinessEntities;
 using Prirenor.BusinessEntities.Forms;
@@ -37,8 +31,7 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Hosting;
-using ConstRuleType = PrireNor.Defs.Rules.Runtime.Enums.Type;
-using ExceptionHandler = PrireNor.PAL.ExceptionManagement.ExceptionHandler;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {
@@ -142,7 +135,7 @@ namespace PrireNor.Render.JQuery.Model.Response
             
             // This relies on GetDisplayContainer having set _mainContainer, so it has to run after
             // BuildForm.
-            _mainContainer.AddProperty("xpathContext", MetadataPropertyType.String, null).Value = 
+            _mainContainer.AddProperty("xpathContext", MetadataPropertyType.STRING, null).Value = 
                 RequestInfo.XPathContext;
         }
 
@@ -316,7 +309,7 @@ namespace PrireNor.Render.JQuery.Model.Response
             // Direct children of a grid get the grid row xpath as their inner xpath when they have
             // none of their own.
             if (control.ParentControl is ContainerControl &&
-                (control.ParentControl as ContainerControl).RenderType == RenderType.Grid &&
+                (control.ParentControl as ContainerControl).RenderType == RenderType.GRID &&
                 metadataContainerXPath.Length > 0 && innerFormXPath.Length == 0)
             {
                 innerFormXPath = metadataContainerXPath;
@@ -342,7 +335,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 
                 // Inside a grid, the inner xpath restarts, and the grid's own xpath is passed down
                 // as the metadata container path.
-                if (container.RenderType == RenderType.Grid)
+                if (container.RenderType == RenderType.GRID)
                 {
                     innerFormXPath =
                         "";

@@ -7,14 +7,12 @@ using System.Xml.XPath;
 using PrireNor.EntityManager;
 using PrireNor.Globalization;
 using PrireNor.Render.JQuery.ExceptionManagement;
-using PrireNor.Render.JQuery.GlobalForm;
 using PrireNor.Render.JQuery.Metadata;
 using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Model.processor;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using Prirenor.Settings;
-using PrireNor.Application;
 using Prirenor.Trace;
 using PrireNor.Render.JQuery.Model.Response.Context;
 using PrireNor.Resources;
@@ -391,7 +389,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 			_performanceLogger.StartTime("processor.Process:" + controlRenderId);
 			// Direct children of a grid inherit the grid's metadata xpath when no inner form xpath
 			// is present yet.
-			if (control.ParentControl is ContainerControl && ((ContainerControl) control.ParentControl).RenderType == RenderType.Grid)
+			if (control.ParentControl is ContainerControl && ((ContainerControl) control.ParentControl).RenderType == RenderType.GRID)
 			{
 				if (!string.IsNullOrEmpty(metadataContainerXPath) && string.IsNullOrEmpty(innerFormXPath))
 					innerFormXPath = metadataContainerXPath;
@@ -413,7 +411,7 @@ namespace PrireNor.Render.JQuery.Model.Response
                         metadataContainerXPath = XPathUtil.ConcatXPath(metadataContainerXPath, xpath);
                     }
                 }
-                if (controlContainer.RenderType == RenderType.Grid)
+                if (controlContainer.RenderType == RenderType.GRID)
                 {
                     // A grid restarts the inner path, and its children are resolved relative to
                     // the grid xpath plus its filter.

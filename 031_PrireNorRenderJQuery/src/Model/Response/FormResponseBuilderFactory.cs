@@ -1,7 +1,6 @@
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.Render.JQuery.Util;
 using PrireNor.Render.JQuery.Model.Request;
-using PrireNor.Util.Request;
 using Prirenor.Settings;
 
 namespace PrireNor.Render.JQuery.Model.Response

@@ -8,7 +8,6 @@ using PrireNor.Defs.Validations.Runtime;
 using PrireNor.EntityManager;
 using PrireNor.PAL;
 using PrireNor.PAL.XPath;
-using PrireNor.PAL.XPath.Values;
 using PrireNor.Render.JQuery.Metadata;
 using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Model.processor;
@@ -23,7 +22,6 @@ using Prirenor.UtilCommon.JSON;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {
-    using PrireNor.Render.JQuery.Model.log;
 
     /// <summary>
     /// Form Page Builder
@@ -70,7 +68,7 @@ namespace PrireNor.Render.JQuery.Model.Response
             this.BuildForm();
             // Keeps the built container so BuildResponseContext can later attach the XPath context
             // to it.
-            form = this.ResponseInfo.Container;
+            form = ((ResponseInfo)this.ResponseInfo).Container;
 
             // If definition exit and correspond to a container, add the button save, next
             ContainerControl form = this.form as ContainerControl;
@@ -149,7 +147,7 @@ namespace PrireNor.Render.JQuery.Model.Response
             var definition = GetForm();
             if (definition != null)
             {
-                this.ResponseInfo.Container = definition;
+                ((ResponseInfo)this.ResponseInfo).Container = definition;
             }
         }
 

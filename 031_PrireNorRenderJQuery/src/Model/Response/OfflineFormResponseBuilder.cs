@@ -3,26 +3,24 @@ using System.Collections.Generic;
 using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.ExceptionManagement;
-using PrireNor.Render.JQuery.Model.Utilities;
 using PrireNor.Render.JQuery.Util;
 using PrireNor.Defs;
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.Render.JQuery.Metadata;
 using PrireNor.Render.JQuery.Model.processor;
-using PrireNor.Injection;
+using Prirenor.Injection;
 using PrireNor.EntityManager;
 using PrireNor.Cache;
 using PrireNor.PAL;
 using PrireNor.WFES;
 using PrireNor.Web.Interfaces.Render;
-using PrireNor.Errors;
 using PrireNor.PAL.XPath;
 using Prirenor.Injection;
 using Prirenor.Metadata;
 using Prirenor.Trace;
 using Prirenor.BusinessEntities;
 using Prirenor.BusinessEntities.Forms;
-using Prirenor.Defs;
+using PrireNor.Defs;
 using Prirenor.Interfaces;
 using Prirenor.MD.BusinessEntities;
 using Prirenor.Diagnostics.Collector;
@@ -199,7 +197,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 
                 // A grid replaces the accumulated path with its own grid XPath instead of
                 // appending to it, so its rows bind relative to the grid.
-                if (container.RenderType == RenderType.Grid) {
+                if (container.RenderType == RenderType.GRID) {
                     innerFormXPath = GetGridXpath(control);
                 }
 

@@ -9,6 +9,7 @@ using PrireNor.Render.JQuery.Model.Response.Context;
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.WFES;
 using Prirenor.Diagnostics.Collector;
+using PrireNor.Render.JQuery.Model.Response.Ajax;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {

@@ -97,7 +97,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 
                 // A grid replaces the accumulated path with its own xpath plus filter instead of
                 // appending to it.
-                if (innerContainer.RenderType == RenderType.grid)
+                if (innerContainer.RenderType == RenderType.GRID)
                 {
                     innerFormXPath = GetGridXpath(control);
                 }
@@ -135,7 +135,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 
             // Grids are skipped because their editable state applies to rows rather than to child
             // controls.
-            if (container.RenderType != RenderType.grid)
+            if (container.RenderType != RenderType.GRID)
             {
                 var editable = container.GetControlProperty("editable");
 
@@ -270,10 +270,10 @@ namespace PrireNor.Render.JQuery.Model.Response
         {
             var property = control.GetControlProperty("editable");
 
-            if (control.RenderType != RenderType.table)
+            if (control.RenderType != RenderType.TABLE)
             {
                 var value = "0";
-                if (control.RenderType == RenderType.tabs)
+                if (control.RenderType == RenderType.TABS)
                 {
                     // Tabs get editable set to 1 instead of 0, so the tab container itself stays
                     // editable while its children are locked.
@@ -282,7 +282,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 
                 if (property == null)
                 {
-                    control.AddProperty("editable", MetadataPropertyType.Boolean, value);
+                    control.AddProperty("editable", MetadataPropertyType.BOOLEAN, value);
                 }
                 else
                 {

@@ -8,6 +8,7 @@ using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Model.Request.Context;
 using PrireNor.Render.JQuery.Model.Response.Context;
 using PrireNor.Render.JQuery.Trace;
+using PrireNor.Render.JQuery.Model.Response.Ajax;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {

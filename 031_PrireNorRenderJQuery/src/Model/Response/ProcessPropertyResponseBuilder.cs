@@ -7,6 +7,7 @@ using PrireNor.Render.JQuery.ExceptionManagement;
 using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.WFES;
+using PrireNor.Render.JQuery.Model.Response.Ajax;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {

@@ -8,6 +8,7 @@ using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.WFES;
 using PrireNor.WFES.ProcessEngine.PlanBoard;
+using PrireNor.Render.JQuery.Model.Response.Ajax;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {

@@ -9,19 +9,13 @@ using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Model.processor;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
-using PrireNor.Render.JQuery.Model.Request.RulesEngine;
 using PrireNor.Render.JQuery.Model.Response.Context;
 using PrireNor.Render.JQuery.Services;
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.Render.JQuery.Util;
-using PrireNor.Render.JQuery.Util.Request;
-using PrireNor.Render.JQuery.Util.Request.Context.RulesEngine;
 using PrireNor.Util.ExceptionManagement;
-using PrireNor.Util.Response.Context;
 using PrireNor.Web.Interfaces.Forms;
 using PrireNor.Web.Interfaces.Render;
-using PrireNor.Web.Services.Render.Responder;
-using PrireNor.Web.Services.Responder;
 using PrireNor.WFES;
 using Prirenor.BusinessEntities;
 using Prirenor.DataServices;
@@ -36,7 +30,7 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Hosting;
-using ConstRuleType = PrireNor.Defs.Rules.Runtime.Enums.Type;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {

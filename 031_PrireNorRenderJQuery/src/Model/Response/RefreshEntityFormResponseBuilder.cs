@@ -6,8 +6,6 @@ using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Response.Context;
 using PrireNor.Render.JQuery.ExceptionManagement;
-using PrireNor.Render.JQuery.Model.Util;
-using PrireNor.Render.JQuery.Model.Utilities;
 using PrireNor.Render.JQuery.Util;
 using PrireNor.Defs;
 using PrireNor.Defs.Metadata;
@@ -16,9 +14,8 @@ using PrireNor.Defs.Validations.Runtime;
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.PAL.XPath;
 using PrireNor.Render.JQuery.Metadata;
-using PrireNor.Errors;
 using PrireNor.Render.JQuery.Model.processor;
-using PrireNor.Injection;
+using Prirenor.Injection;
 using PrireNor.EntityManager;
 using PrireNor.Cache;
 using PrireNor.PAL;
@@ -31,12 +28,13 @@ using Prirenor.Metadata;
 using Prirenor.Trace;
 using Prirenor.BusinessEntities;
 using Prirenor.BusinessEntities.Forms;
-using Prirenor.Defs;
+using PrireNor.Defs;
 using Prirenor.Interfaces;
 using Prirenor.MD.BusinessEntities;
 using Prirenor.Settings;
 using Prirenor.Diagnostics.Collector;
 using Prirenor.UtilCommon.JSON;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {
@@ -434,7 +432,7 @@ namespace PrireNor.Render.JQuery.Model.Response
             _performanceLogger.StartTime("ProcessControl:" + code);
             _performanceLogger.StartTime("processor.Process:" + code);
             //Process control itself
-            if (control.ParentControl is ContainerControl && (control.ParentControl as ContainerControl).RenderType == RenderType.Grid && metadataContainerXPath.Length > 0 && innerFormXPath.Length == 0)
+            if (control.ParentControl is ContainerControl && (control.ParentControl as ContainerControl).RenderType == RenderType.GRID && metadataContainerXPath.Length > 0 && innerFormXPath.Length == 0)
             {
                 //After a refresh of a control we lost the correct metadataContainerXPath
                 innerFormXPath = metadataContainerXPath;
@@ -460,7 +458,7 @@ namespace PrireNor.Render.JQuery.Model.Response
                     }
                 }
 
-                if (container.RenderType == RenderType.Grid)
+                if (container.RenderType == RenderType.GRID)
                 {
                     // Inside a grid, children bind relative to the row: the inner path resets to
                     // empty and the grid XPath is kept as metadata context.

@@ -5,8 +5,6 @@ using Prirenor.Metadata.Forms;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Settings;
 using Prirenor.UtilCommon.JSON;
-using Prirenor.XMLMetaData;
-using PrireNor.Authorization.Cache;
 using PrireNor.BL.Item;
 using PrireNor.Cache;
 using PrireNor.Defs;
@@ -17,24 +15,19 @@ using PrireNor.Defs.WFES;
 using PrireNor.PAL;
 using PrireNor.Render.JQuery.ExceptionManagement;
 using PrireNor.Render.JQuery.Metadata;
-using PrireNor.Render.JQuery.Metadata.Simulation;
 using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Model.processor;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Model.Response.Context;
-using PrireNor.Render.JQuery.Operations;
-using PrireNor.Render.JQuery.PerformanceManagement.Operations;
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.Render.JQuery.Util;
 using PrireNor.Render.JQuery.View;
-using PrireNor.Web.Interfaces.DiagnosticManager;
 using PrireNor.Web.Interfaces.Forms;
 using PrireNor.Web.Interfaces.QuickAction;
 using PrireNor.Web.Interfaces.Render;
 using PrireNor.WFES;
-using PrireNor.WFES.Extensions;
 using PrireNor.WFES.ProcessEngine.Assignations;
 using PrireNor.WFES.ProcessEngine.Entities;
 using PrireNor.WFES.ProcessEngine.PlanBoard;
@@ -43,6 +36,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {
@@ -465,7 +459,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 			{
 				// The request's XPath context is sent back on the form so later requests can carry
 				// it again.
-				this._mainContainer.AddProperty("xpathContext", MetadataPropertyType.String).Value = this.RequestInfo.XPathContext;
+				this._mainContainer.AddProperty("xpathContext", MetadataPropertyType.STRING).Value = this.RequestInfo.XPathContext;
 			}
 		}
 
@@ -867,7 +861,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 
 			// Verify container's construction operation
 			string containerXpath = string.Empty;
-			if (this.RequestInfo.Action == PrireNor.Render.JQuery.Model.Request.Actions.REFRESH)
+			if (this.RequestInfo.Action == PrireNor.Render.JQuery.Model.Actions.REFRESH)
 			{
 				RefreshControlRequestInfo refreshControlRequestInfo = this.RequestInfo as RefreshControlRequestInfo;
 
@@ -1024,7 +1018,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 			{
 				scope = _cprocess.caseScope;
 				// Only the case-level form, with no workitem, is tagged as Summary or Global.
-				mainContainer.AddProperty("typeForm", MetadataPropertyType.String, type.ToString());
+				mainContainer.AddProperty("typeForm", MetadataPropertyType.STRING, type.ToString());
 			}
 
 			// Force read only mode

@@ -9,6 +9,7 @@ using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Model.Response.Context;
 using PrireNor.WFES;
+using PrireNor.Render.JQuery.Model.Response.Ajax;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {
@@ -62,7 +63,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 
             //envuelve los tipos datetime en un valor complejo
             if (this.controlProperty.Type == MetadataPropertyType.DateTime ||
-                this.controlProperty.Type == MetadataPropertyType.Date ||
+                this.controlProperty.Type == MetadataPropertyType.DATE ||
                 this.controlProperty.Type == MetadataPropertyType.Time ||
                 this.controlProperty.Type == MetadataPropertyType.DateRange)
             {

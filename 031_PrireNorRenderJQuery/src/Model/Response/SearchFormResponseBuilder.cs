@@ -97,7 +97,7 @@ namespace PrireNor.Render.JQuery.Model.Response
             ResponseInfo.ResponseContext = rc;
 
             //Replace xpathContext attribute
-            _mainContainer.AddProperty("xpathContext", MetadataPropertyType.String, null).Value = RequestInfo.XPathContext;
+            _mainContainer.AddProperty("xpathContext", MetadataPropertyType.STRING, null).Value = RequestInfo.XPathContext;
         }
 
 

@@ -1,4 +1,3 @@
-using Prirenor.BusinessEntities.Offline;
 using PrireNor.EntityManager;
 using PrireNor.PAL;
 using PrireNor.Render.JQuery.Metadata;
@@ -20,6 +19,7 @@ using static LanguageExt.Prelude;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {

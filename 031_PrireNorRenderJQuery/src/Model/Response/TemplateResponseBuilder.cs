@@ -4,19 +4,16 @@ using PrireNor.EntityManager;
 using PrireNor.PAL;
 using PrireNor.Render.JQuery.ExceptionManagement;
 using PrireNor.Render.JQuery.Metadata;
-using PrireNor.Render.JQuery.Metadata.Builder;
 using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Model.processor;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Model.Response.Context;
 using PrireNor.Render.JQuery.Trace;
-using PrireNor.Util.Json;
 using PrireNor.WFES;
 using Prirenor.UtilCommon.JSON;
 using Prirenor.Metadata.Forms;
 using PrireNor.PAL.XPath;
-using PrireNor.Metadata.Util;
 using PrireNor.Defs.Metadata;
 using PrireNor.Defs.Validations;
 using PrireNor.Defs.Validations.Runtime;
@@ -156,7 +153,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 
             // Depends on _mainContainer being set by GetDisplayContainer; the xpath context is
             // attached as a string property so the client can resolve field paths.
-            this._mainContainer.AddProperty("xpathContext", MetadataPropertyType.String, null).Value = this.RequestInfo.XPathContext;
+            this._mainContainer.AddProperty("xpathContext", MetadataPropertyType.STRING, null).Value = this.RequestInfo.XPathContext;
         }
 
         /// <summary>

@@ -14,6 +14,7 @@ using PrireNor.Web.Interfaces.Render;
 using PrireNor.WFES;
 using Prirenor.Injection;
 using Prirenor.UtilCommon.JSON;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PrireNor.Render.JQuery.Model.Request;
+using PrireNor.Render.JQuery.Model.Response.Ajax;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {

@@ -8,9 +8,11 @@ using PrireNor.PAL.XPath;
 using PrireNor.Render.JQuery.XPath;
 using PrireNor.Render.JQuery.Trace;
 using System;
+using PrireNor.Render.JQuery.Metadata.Entities;
 
 namespace PrireNor.Render.JQuery.Model.Processor
 {
+    using Util = PrireNor.Render.JQuery.XPath.Util; // not the namespace PrireNor.Render.JQuery.Util
     internal class ProcessorUtil
     {
         private static RenderTrace _log = new RenderTrace(typeof(ProcessorUtil));

@@ -9,7 +9,6 @@ using PrireNor.Render.JQuery.Metadata;
 using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.Render.JQuery.ExceptionManagement;
-using PrireNor.Util.Extensions;
 using PrireNor.WFES;
 using PrireNor.WFES.Connectors.DataServices;
 using PrireNor.WFES.Connectors.Model;
@@ -34,7 +33,6 @@ using System.Globalization;
 using System.Threading;
 using PrireNor.Render.JQuery.View;
 using PrireNor.Util;
-using PrireNor.Logging;
 using Prirenor.BusinessEntities.Forms;
 using Prirenor.MD.Services.Forms.AutoGenerate.Model;
 using PrireNor.Render.JQuery.Model.Processor.ProcessorPropetry;
@@ -42,6 +40,10 @@ using PrireNor.Defs.EntityManager;
 using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.Web.Interfaces.SapCloud;
 using PrireNor.Web.Interfaces.Connectors;
+using PrireNor.Render.JQuery.Metadata.Entities;
+using Prirenor.Metadata.Forms;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using BaseException = PrireNor.Render.JQuery.ExceptionManagement.BaseException;
 
 namespace PrireNor.Render.JQuery.Model.processor
 {
@@ -149,13 +151,13 @@ namespace PrireNor.Render.JQuery.Model.processor
 						case PrireNor.Defs.Validations.MetadataPropertyType.UserfieldRule:
 							value = ProcessRule(metadataValue, baseXPathContext, string.Empty);
 							break;
-						case PrireNor.Defs.Validations.MetadataPropertyType.UserfieldCode:
+						case PrireNor.Defs.Validations.MetadataPropertyType.USERFIELDCODE:
 							value = ProcessUserfieldCode(metadataValue, baseXPathContext, containerXPath);
 							break;
-                        case PrireNor.Defs.Validations.MetadataPropertyType.Rule:
+                        case PrireNor.Defs.Validations.MetadataPropertyType.RULE:
 							value = ProcessRule(metadataValue, baseXPathContext, containerXPath);
                             break;
-					    case PrireNor.Defs.Validations.MetadataPropertyType.XPathValue:
+					    case PrireNor.Defs.Validations.MetadataPropertyType.XPATHVALUE:
 							{
 								try
 								{
@@ -167,10 +169,10 @@ namespace PrireNor.Render.JQuery.Model.processor
 								}
 								break;
 							}
-						case PrireNor.Defs.Validations.MetadataPropertyType.List:
+						case PrireNor.Defs.Validations.MetadataPropertyType.LIST:
 							value = ProcessList(metadataValue, baseXPathContext, containerXPath);
 							break;
-						case PrireNor.Defs.Validations.MetadataPropertyType.XpathList:
+						case PrireNor.Defs.Validations.MetadataPropertyType.XPATHLIST:
 							// An "@Context" base is dropped only for metadata or stakeholder
 							// paths, which are evaluated without the case context; other paths
 							// keep it.
@@ -216,7 +218,7 @@ namespace PrireNor.Render.JQuery.Model.processor
 								break;
 							}
 
-						case PrireNor.Defs.Validations.MetadataPropertyType.XPath:
+						case PrireNor.Defs.Validations.MetadataPropertyType.XPATH:
 							if (baseXPathContext.StartsWith("@Context"))
 							{
 								baseXPathContext = string.Empty;
@@ -225,33 +227,33 @@ namespace PrireNor.Render.JQuery.Model.processor
 							value = ProcessXPath(metadataValue, baseXPathContext, containerXPath);
 							
 							break;
-						case PrireNor.Defs.Validations.MetadataPropertyType.JsonList:
+						case PrireNor.Defs.Validations.MetadataPropertyType.JSONLIST:
 							value = ProcessJsonList(metadataValue);
 							break;
-						case PrireNor.Defs.Validations.MetadataPropertyType.Json:
+						case PrireNor.Defs.Validations.MetadataPropertyType.JSON:
 							value = ProcessJson(metadataValue);
 							break;
-						case PrireNor.Defs.Validations.MetadataPropertyType.Pipeline:
+						case PrireNor.Defs.Validations.MetadataPropertyType.PIPELINE:
 							// Pipeline, interface, connector and policy settings run an action for
 							// its side effects and always leave the property value null.
 							ProcessPipeline(metadataValue);
 							break;
-						case PrireNor.Defs.Validations.MetadataPropertyType.Interface:
+						case PrireNor.Defs.Validations.MetadataPropertyType.INTERFACE:
 							ProcessInterface(metadataValue, baseXPathContext, containerXPath);
 							break;
-						case MetadataPropertyType.SapConnector:
+						case MetadataPropertyType.SAP:
 							ProcessSapConnector(metadataValue, baseXPathContext, containerXPath);
 							break;
-						case MetadataPropertyType.SapCloudConnector:
+						case MetadataPropertyType.SAPCLOUD:
 							ProcessSapCloudConnector(metadataValue, baseXPathContext, containerXPath);
 							break;
-						case PrireNor.Defs.Validations.MetadataPropertyType.Policy:
+						case PrireNor.Defs.Validations.MetadataPropertyType.POLICY:
 							ProcessPolicy(metadataValue, baseXPathContext, containerXPath);
 							break;
 						case PrireNor.Defs.Validations.MetadataPropertyType.Resource:
 							value = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetFormResourceOrDefault(metadataValue);
 							break;
-						case PrireNor.Defs.Validations.MetadataPropertyType.CaseId:
+						case PrireNor.Defs.Validations.MetadataPropertyType.CASE_ID:
 
 			                if (Workitem != null)
 			                {
@@ -289,10 +291,10 @@ namespace PrireNor.Render.JQuery.Model.processor
 			                }
 
 			                break;
-						case PrireNor.Defs.Validations.MetadataPropertyType.Orientation:
+						case PrireNor.Defs.Validations.MetadataPropertyType.ORIENTATION:
 							value = processOrientation(metadataValue);
 							break;
-						case PrireNor.Defs.Validations.MetadataPropertyType.XpathQueryProperty:
+						case PrireNor.Defs.Validations.MetadataPropertyType.QUERYXPATHVALUE:
 						case PrireNor.Defs.Validations.MetadataPropertyType.XpathQueryFilterTypeProperty:
                             try
                             {
@@ -303,7 +305,7 @@ namespace PrireNor.Render.JQuery.Model.processor
                                 throw new BaseException("Unable to find xpath value:" + metadataValue + ". " + exception.Message, exception);
                             }
 							break;
-                        case PrireNor.Defs.Validations.MetadataPropertyType.IncludeProperty:
+                        case PrireNor.Defs.Validations.MetadataPropertyType.INCLUDEDVALUE:
                             try
                             {
                                 value = ProcessQueryValues(metadataValue, _storedQueryForm, baseXPathContext, containerXPath, "included", searchType);
@@ -313,7 +315,7 @@ namespace PrireNor.Render.JQuery.Model.processor
                                 throw new BaseException("Unable to find include value:" + metadataValue + ". " + exception.Message, exception);
                             }
 							break;
-                        case PrireNor.Defs.Validations.MetadataPropertyType.XpathQueryListProperty:
+                        case PrireNor.Defs.Validations.MetadataPropertyType.QUERYLIST:
                             value = (_storedQueryForm != null) ? ProcessQueryList(metadataValue, _storedQueryForm.Definition) : null;
 
 							break;
@@ -325,10 +327,10 @@ namespace PrireNor.Render.JQuery.Model.processor
                             value = ProcessList(metadataValue, baseXPathContext, containerXPath);
                             value = LocalizeList(value);
 							break;
-                        case PrireNor.Defs.Validations.MetadataPropertyType.LayoutCss:
+                        case PrireNor.Defs.Validations.MetadataPropertyType.LAYOUTCSS:
                             value = this.GetLayoutCSSBasedOnDeviceType(metadataValue);
                             break;
-                        case PrireNor.Defs.Validations.MetadataPropertyType.FilterTypeProperty:
+                        case PrireNor.Defs.Validations.MetadataPropertyType.FILTERTYPEVALUE:
                             try
                             {
                                 value = ProcessQueryValues(metadataValue, _storedQueryForm, baseXPathContext, containerXPath, "filterType", searchType);
@@ -352,7 +354,7 @@ namespace PrireNor.Render.JQuery.Model.processor
 				// still resolves to the container path itself rather than null.
 				if (metadataValue != null
 					&& metadataValue == string.Empty
-					&& type == PrireNor.Defs.Validations.MetadataPropertyType.XPath)
+					&& type == PrireNor.Defs.Validations.MetadataPropertyType.XPATH)
 				{
 					value = XPathUtil.ConcatXPath(containerXPath, metadataValue);
 				}
@@ -801,7 +803,7 @@ namespace PrireNor.Render.JQuery.Model.processor
         {
             // Besides the named combo types, the listed numeric render type values are treated as
             // combo-like controls as well.
-            return (control as RenderControl).RenderType == RenderType.COMBO
+            return (control as RenderControl).RenderType == RenderType.Combo
                     || (control as RenderControl).RenderType == RenderType.COMBO_STATIC
                     || (control as RenderControl).RenderType == RenderType.MATRIX
                     || (control as RenderControl).RenderType == RenderType.SWITCH
@@ -828,7 +830,7 @@ namespace PrireNor.Render.JQuery.Model.processor
 		private bool IsDataPropertyAndListType(string propertyName, MetadataPropertyType propertyType)
         {
 	        return (DATA_PROPERTY_NAME.Equals(propertyName)
-	               && propertyType == MetadataPropertyType.List);
+	               && propertyType == MetadataPropertyType.LIST);
         }
         
         private void SetProperty(
@@ -1283,7 +1285,7 @@ namespace PrireNor.Render.JQuery.Model.processor
 			if (definitionJson.has("value"))
             {
                 JSONObject valueJSONString = definitionJson.getJSONObject("value");
-                object value = ProcessMetaValue(valueJSONString.ToString(), MetadataPropertyType.XPathValue, containerXPath, baseXPath, string.Empty, string.Empty);
+                object value = ProcessMetaValue(valueJSONString.ToString(), MetadataPropertyType.XPATHVALUE, containerXPath, baseXPath, string.Empty, string.Empty);
 				jsonObject.put("Value", value);
             }
 

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using PrireNor.Render.JQuery.Metadata;
+using PrireNor.Render.JQuery.Metadata.Entities;
 
 namespace PrireNor.Render.JQuery.Model.Processor
 {

@@ -4,7 +4,7 @@ using Prirenor.Injection.Attributes;
 
 namespace PrireNor.Render.JQuery.Validations.Format
 {
-	[DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.TransientPerWebRequest)]
+	[DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
 	public class ValidatorFormat : IValidatorFormat
 	{
 		#region Private Attributes

@@ -2,6 +2,7 @@ using System;
 using PrireNor.Defs.Validations.Runtime;
 using Prirenor.UtilCommon.JSON;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 
 namespace PrireNor.Render.JQuery.Validations.JsonParser

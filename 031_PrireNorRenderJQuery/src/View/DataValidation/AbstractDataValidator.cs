@@ -42,10 +42,10 @@ namespace PrireNor.Render.JQuery.View.DataValidation
             AbstractDataValidator _validator = null;
             switch (dataType)
             {
-                case EDataType.M_TO_M_RELATION:
+                case EDataType.MxMBidirectionalRelationship:
                     _validator = new MxMBidirectionalRelationValidator();
                     break;
-                case EDataType.M_TO_M_REF_RELATION:
+                case EDataType.MxMUnidirectionalRelationship:
                     _validator = new MxMUnidirectionalRelationValidator();
                     break;
             }

@@ -47,17 +47,17 @@ namespace PrireNor.Render.JQuery.View.JQuery
                     case RenderType.GRID:
                     case RenderType.GROUPBOX:
                     case RenderType.MULTIRELATION:
-                    case RenderType.FORM:
+                    case RenderType.Form:
                     case RenderType.TAB:
                     case RenderType.TABLEGRID:
-                    case RenderType.PANEL:
+                    case RenderType.Panel:
                     case RenderType.XVTABLEGRID:
                     case RenderType.INFINITESCROLLGRID:
                     case RenderType.HORIZONTAL:
                     case RenderType.ACCORDION:
                     case RenderType.ACCORDIONITEM:
                     case RenderType.TABITEM:
-                    case RenderType.COLLECTIONNAVIGATOR:
+                    case RenderType.CollectionNavigator:
                         output = new JqueryContainerControl(control, "container");
                         break;
                     case RenderType.RENDERFORM:
@@ -67,7 +67,7 @@ namespace PrireNor.Render.JQuery.View.JQuery
                         throw new Exception("Invalid container type");
                 }
             }
-            else if (((RenderControl)control).RenderType == RenderType.LINK || ((RenderControl)control).RenderType == RenderType.BUTTON || ((RenderControl)control).RenderType == RenderType.ICON)
+            else if (((RenderControl)control).RenderType == RenderType.Link || ((RenderControl)control).RenderType == RenderType.Button || ((RenderControl)control).RenderType == RenderType.ICON)
                 output = new JqueryControl(control, "button");
             else 
                 output = new JqueryControl(control, "render");

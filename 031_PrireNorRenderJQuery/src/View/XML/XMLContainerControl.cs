@@ -6,7 +6,6 @@ using PrireNor.Render.JQuery.Model.Response.Context;
 using PrireNor.Render.JQuery.View;
 using PrireNor.Render.JQuery.View.XML;
 using PrireNor.Render.JQuery.Trace;
-using PrireNor.Render.JQuery.Utilities;
 using PrireNor.Render.JQuery.Model.Data;
 using PrireNor.Render.JQuery.Model;
 using System;

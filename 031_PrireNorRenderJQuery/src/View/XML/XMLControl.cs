@@ -16,6 +16,7 @@ using Prirenor.BusinessEntities.Forms;
 using PrireNor.PAL;
 using PrireNor.Render.JQuery.Model;
 using Prirenor.UtilCommon.JSON;
+using PrireNor.Render.JQuery.Metadata.Entities;
 namespace PrireNor.Render.JQuery.View.XML
 {
     /// <summary>
@@ -230,7 +231,7 @@ namespace PrireNor.Render.JQuery.View.XML
                     case RenderType.CheckDatePicker:
                         nodeName = "Date";
                         break;
-                    case RenderType.Tab:
+                    case RenderType.TAB:
                         nodeName = "Tab";
                         break;
                     default:
@@ -353,7 +354,7 @@ namespace PrireNor.Render.JQuery.View.XML
                                         // entries go out through ToString.
                                         if (node is DateTime)
                                         {
-                                            resultado = FormatUtil.FormatToXML(node, EDataType.Datetime);
+                                            resultado = FormatUtil.FormatToXML(node, EDataType.DateTime);
                                         }
                                         xmlContext.WriteCDATA(resultado);
                                     }

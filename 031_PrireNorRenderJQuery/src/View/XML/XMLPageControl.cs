@@ -10,6 +10,7 @@ using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Defs.Validations.Runtime;
 using PrireNor.Defs.Validations;
 using PrireNor.PAL.XPath;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.View.XML
 {

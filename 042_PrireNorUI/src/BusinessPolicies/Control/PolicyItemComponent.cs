@@ -8,6 +8,7 @@ namespace PrireNor.UI.BusinessPolicies.Control
     using PrireNor.Defs;
     using PrireNor.UI.WFBase;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     /// <summary>
     /// Collapsible tab of the policy item toolbox

@@ -3,6 +3,7 @@ using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.MD.BusinessEntities.Policies;
 using PrireNor.UI.WFBase;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Defs.AppDomains.Interfaces;
 
 namespace PrireNor.UI.BusinessPolicies.Node
@@ -31,7 +32,7 @@ namespace PrireNor.UI.BusinessPolicies.Node
 			onClickSentence = "editConstantDefinition(this, \"" + definition.Guid + "\")";
 			// These fields drive the override marker and identify the object for override actions.
 			this._inOverride = definition.InOverride;
-			this._objectType = EOverridablePolicyObject.constantDefinition;
+			this._objectType = EOverridablePolicyObject.Definition;
 			this._guidObject = definition.Guid;
 
 		}

@@ -25,7 +25,7 @@ namespace PrireNor.UI.BusinessPolicies.Node
 			onClickSentence = "location.href = \"BusinessDecisionTable.aspx?idPolicy=" + decisionTable.PolicyVersion.GuidPolicy + "&idPolicyVersion=" + decisionTable.PolicyVersion.Guid + "&idParentPrecondition=" + decisionTable.GuidParentPrecondition + "&idPolicyItem=" + decisionTable.Guid + "\"";
 			this.decisionTable = decisionTable;
 			this.sElementID = decisionTable.Guid.ToString();
-			this._objectType = EOverridablePolicyObject.decisionTable;
+			this._objectType = EOverridablePolicyObject.DecisionTable;
 			this._inOverride = decisionTable.InOverride;
 			this._guidObject = decisionTable.Guid;
 			// _idPolicy is set from the version Guid and _guidPolicyVersion from the policy Guid.

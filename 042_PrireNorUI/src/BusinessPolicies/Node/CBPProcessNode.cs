@@ -10,6 +10,7 @@ namespace PrireNor.UI.BusinessPolicies.Node
     using PrireNor.UI.WFBiz.WPControls;
     using Prirenor.BusinessEntities.Rules.Policies;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
     using Prirenor.Settings;
 
     /// <summary>

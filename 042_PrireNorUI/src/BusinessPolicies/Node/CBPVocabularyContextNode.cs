@@ -7,6 +7,7 @@ namespace PrireNor.UI.BusinessPolicies.Node
     using PrireNor.UI.WFBiz.WPControls;
     using Prirenor.BusinessEntities.Rules.Policies;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
     /// <summary>
     /// Business policies tree node for a vocabulary context

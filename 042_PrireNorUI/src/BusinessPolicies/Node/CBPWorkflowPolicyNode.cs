@@ -9,6 +9,7 @@ namespace PrireNor.UI.BusinessPolicies.Node
     using PrireNor.UI.WFBiz.WPControls;
     using Prirenor.BusinessEntities.Rules.Policies;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
     using Prirenor.MD.BusinessEntities.Policies;
     using Prirenor.Settings;
 
@@ -41,7 +42,7 @@ namespace PrireNor.UI.BusinessPolicies.Node
             // policy is looked up by its numeric id instead of its Guid.
             displayName = MULTILANGUAGE
                 ? ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(policy.Guid, "DisplayName", policy.DisplayName)
-                : ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.Policy, "policyDisplayName", (long)policy.Id, policy.DisplayName);
+                : ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.BAPOLICY, "policyDisplayName", (long)policy.Id, policy.DisplayName);
             displayName = displayName != null ? HttpUtility.HtmlEncode(displayName) : displayName;
             this.policy = policy;
             imagePath = sImageBaseDirectory + "BusinessPolicy.gif";

@@ -6,6 +6,7 @@ using PrireNor.UI.BusinessPolicies.Node;
 using PrireNor.UI.WFBase;
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Defs.AppDomains.Interfaces;
 
 namespace PrireNor.UI.BusinessPolicies.Tree
@@ -66,7 +67,7 @@ namespace PrireNor.UI.BusinessPolicies.Tree
                     DefinitionVO definition = new DefinitionVO(oVocabularyDefinition.Id,oVocabularyDefinition.Name,oVocabularyDefinition.DisplayName,oVocabularyDefinition.Description,oVocabularyDefinition.DataType,oVocabularyDefinition.Use, oVocabularyDefinition.IdRelatedEntity);
                     definition.Guid = oVocabularyDefinition.Guid;
                     definition.InOverride = oVocabularyDefinition.InOverride;
-                    if (definition.Use == EDestinationUse.preCondition)
+                    if (definition.Use == EDestinationUse.Get)
                     {
                         CBPDefinitionNode oCBPDefinitionNodePre = new CBPDefinitionNode(oPageContext, vocabularyContextNode, definition, sImageBaseDirectory);
                         vocabularyContextNode.Add(oCBPDefinitionNodePre);
@@ -78,7 +79,7 @@ namespace PrireNor.UI.BusinessPolicies.Tree
                     DefinitionVO definition = new DefinitionVO(oVocabularyDefinition.Id, oVocabularyDefinition.Name, oVocabularyDefinition.DisplayName, oVocabularyDefinition.Description, oVocabularyDefinition.DataType, oVocabularyDefinition.Use, oVocabularyDefinition.IdRelatedEntity);
                     definition.Guid = oVocabularyDefinition.Guid;
                     definition.InOverride = oVocabularyDefinition.InOverride;
-                    if (definition.Use == EDestinationUse.postCondition)
+                    if (definition.Use == EDestinationUse.Set)
                     {
                         CBPDefinitionNode oCBPDefinitionNodePost = new CBPDefinitionNode(oPageContext, vocabularyContextNode, definition, sImageBaseDirectory);
                         vocabularyContextNode.Add(oCBPDefinitionNodePost);

@@ -7,6 +7,8 @@ using PrireNor.UI.BusinessPolicies.Node;
 using PrireNor.UI.WFBase;
 using Prirenor.Injection;
 using PrireNor.Defs.AppDomains.Interfaces;
+using EDefinitionType = Prirenor.BusinessEntities.Rules.Policies.EDefinitionType;
+using EDestinationUse = Prirenor.BusinessEntities.Rules.Policies.EDestinationUse;
 
 namespace PrireNor.UI.BusinessPolicies.Tree
 {
@@ -72,7 +74,7 @@ namespace PrireNor.UI.BusinessPolicies.Tree
             // from LoadDefinitions. XPath definitions with any other use are dropped.
             foreach (DefinitionVO constantDefinition in alDefinitions_XPath)
             {
-                if (constantDefinition.Use == EDestinationUse.preCondition)
+                if (constantDefinition.Use == EDestinationUse.Get)
                 {
                     CBPDefinitionNode oCBPDefinitionNode_Constant = new CBPDefinitionNode(oPageContext, xpathDefinitionRootNode,
                                                                              constantDefinition, sImageBaseDirectory);
@@ -82,7 +84,7 @@ namespace PrireNor.UI.BusinessPolicies.Tree
 
             foreach (DefinitionVO constantDefinition in alDefinitions_XPath)
             {
-                if (constantDefinition.Use == EDestinationUse.postCondition)
+                if (constantDefinition.Use == EDestinationUse.Set)
                 {
                     CBPDefinitionNode oCBPDefinitionNode_Constant = new CBPDefinitionNode(oPageContext, xpathDefinitionRootNode,
                                                                              constantDefinition, sImageBaseDirectory);
@@ -127,7 +129,7 @@ namespace PrireNor.UI.BusinessPolicies.Tree
                     belDefintion.Guid = definition.Guid;
                     belDefintion.InOverride = definition.InOverride;
                     // Any definition type other than constant is put in the XPath group.
-                    if (definition.DefinitionType == EDefinitionType.constant)
+                    if (definition.DefinitionType == EDefinitionType.Constant)
                     {
                         alDefinitions_Constant.Add(belDefintion);
 

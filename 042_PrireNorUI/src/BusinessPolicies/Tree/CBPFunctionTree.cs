@@ -4,6 +4,7 @@ using PrireNor.UI.BusinessPolicies.Node;
 using PrireNor.UI.WFBase;
 
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Interfaces.Rules;
 using PrireNor.UI.WFBiz.WPControls;
 

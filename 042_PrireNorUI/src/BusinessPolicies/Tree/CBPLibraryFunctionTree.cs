@@ -2,6 +2,7 @@ using System;
 
 using PrireNor.Defs.WFES;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.UI.BusinessPolicies.Node;
 using PrireNor.UI.WFBase;
 

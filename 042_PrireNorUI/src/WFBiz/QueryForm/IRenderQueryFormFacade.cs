@@ -3,17 +3,9 @@ using System.Web;
 using System.Resources;
 using System.Globalization;
 
-using PrireNor.WFBiz;
-using PrireNor.Xml;
 using PrireNor.UI.Util;
-using PrireNor.QueryForms;
 using PrireNor.UI.Controls;
-using PrireNor.DataAccess;
-using PrireNor.WebApplication;
-using AbstractDataAccess;
 using PrireNor.PAL;
-using PrireNor.BL.Caching;
-using PrireNor.Commons.NLayer.Business.Definitions;
 
 namespace PrireNor.UI.WFBiz.QueryForm
 { 

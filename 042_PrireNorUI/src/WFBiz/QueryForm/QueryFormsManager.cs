@@ -1,18 +1,15 @@
 namespace PrireNor.UI.WFBiz.QueryForm
 {
     using PrireNor.Authentication;
-    using PrireNor.Authorization.Interfaces;
     using PrireNor.BL;
     using PrireNor.Cache;
     using PrireNor.Commons;
     using PrireNor.Configuration;
     using PrireNor.Defs;
     using PrireNor.Defs.AppDomains.Interfaces;
-    using PrireNor.Defs.Log;
     using PrireNor.Defs.QueryEngine;
     using PrireNor.EntityManager;
     using PrireNor.Log;
-    using PrireNor.Organization.Interfaces;
     using PrireNor.PAL;
     using PrireNor.PAL.Util;
     using PrireNor.PAL.XPath;
@@ -20,8 +17,6 @@ namespace PrireNor.UI.WFBiz.QueryForm
     using PrireNor.WFES;
     using PrireNor.WFES.Query;
     using PrireNor.WFES.Query.Facade;
-    using PrireNor.Web.Interfaces.Authorization;
-    using PrireNor.Web.Interfaces.EntityManager;
     using PrireNor.Web.Interfaces.Forms.Model;
     using PrireNor.Web.Interfaces.Forms.QueryForms;
     using PrireNor.Web.Interfaces.QueryEngine;
@@ -30,6 +25,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
     using Prirenor.BusinessEntities.Entities;
     using Prirenor.DA.Defs;
     using Prirenor.Injection;
+    using ServiceLocator = Prirenor.Injection.ServiceLocator;
     using Prirenor.Injection.Attributes;
     using Prirenor.Interfaces.Templates.Model;
     using Prirenor.Metadata;
@@ -45,9 +41,11 @@ namespace PrireNor.UI.WFBiz.QueryForm
     using System.Globalization;
     using System.Linq;
     using System.Threading;
+    using Prirenor.MD.BusinessEntities.Security;
+    using ConfigurationManager = System.Configuration.ConfigurationManager;
     using Attribute = Prirenor.BusinessEntities.Entities.Attribute;
 
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal partial class QueryFormsManager : IQueryFormsManager
     {
         #region Variables
@@ -99,7 +97,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
         {
             var queryResults = new QueryFormResponse();
 
-            if (queryType == EQueryClass.Entity)
+            if (queryType == EQueryClass.ENTITIES)
             {
                 queryResults = this.SearchEntities(pageSize, pageNumber, entityGuid, parameterList, credential, onlyLocalResults, includeRecompileOption, showDisabledInstances);
             }
@@ -125,7 +123,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
         {
             var queryResults = new QueryFormResponse();
 
-            if (queryType == EQueryClass.Entity)
+            if (queryType == EQueryClass.ENTITIES)
             {
                 queryResults = this.SearchEntities(0, 1, entityGuid, parameterList, credential, false);
             }
@@ -150,7 +148,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
         {
             var queryResults = new QueryFormResponse();
 
-            if (queryType == EQueryClass.Entity)
+            if (queryType == EQueryClass.ENTITIES)
             {
                 // A page size of -1 is below zero, so the result is never cut into a page here.
                 // The last argument returns disabled instances as well.
@@ -191,7 +189,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
 
             QueryDefinition query = null;
 
-            if (queryType == EQueryClass.Case)
+            if (queryType == EQueryClass.CASES)
             {
                 // For case queries the caller's list may be changed: a case-state parameter and a
                 // case-number sort can be appended.
@@ -232,7 +230,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
 
             var results = _queryFacade.ExecuteQuery(queryType, query, credential, CultureInformation.InvariantCulture(), null);
 
-            if (queryType == EQueryClass.Entity)
+            if (queryType == EQueryClass.ENTITIES)
             {
                 // Only entity results get localized headers. Case results take theirs from the
                 // column extended properties when the header is built.
@@ -278,7 +276,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
 
             parameters.Add(this.CreateAvoidLiveProcessesParameter());
 
-            return this.GetQueryResult(pageSize, pageNumber, entityGuid, EQueryClass.Case, includeAllUsers, parameters, credential, false, includeRecompileOption, showDisabledInstances, onlyForOData);
+            return this.GetQueryResult(pageSize, pageNumber, entityGuid, EQueryClass.CASES, includeAllUsers, parameters, credential, false, includeRecompileOption, showDisabledInstances, onlyForOData);
         }
 
         /// <summary>
@@ -340,19 +338,19 @@ namespace PrireNor.UI.WFBiz.QueryForm
                 // condition on this path.
                 switch (parameter.SearchType)
                 {
-                    case ComparisonType.ApproximateMatch:
+                    case ComparisonType.Approx:
                         queryDefinition.AddApproxSearchParameter(parameter.Xpath, parameter.Value, true);
                         break;
 
-                    case ComparisonType.StartIn:
+                    case ComparisonType.From:
                         queryDefinition.AddBetweenParameterFrom(parameter.Xpath, parameter.Value);
                         break;
 
-                    case ComparisonType.FinishIn:
+                    case ComparisonType.To:
                         queryDefinition.AddBetweenParameterTo(parameter.Xpath, parameter.Value);
                         break;
 
-                    case ComparisonType.ExactMatch:
+                    case ComparisonType.Exact:
                         // Exact matches may arrive as a URL-encoded business key, optionally
                         // wrapped in an indented JSON array. In that case only the key value is
                         // compared.
@@ -360,7 +358,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
                         queryDefinition.AddExactSearchParameter(parameter.Xpath, onlyValue);
                         break;
 
-                    case ComparisonType.Between:
+                    case ComparisonType.Range:
                         // Expects a JSON object with "min" and "max". Anything that is not an
                         // object adds no condition, but a missing key makes values[...] null and
                         // throws.
@@ -372,12 +370,12 @@ namespace PrireNor.UI.WFBiz.QueryForm
                         }
                         break;
 
-                    case ComparisonType.IsNull:
+                    case ComparisonType.Nullable:
                         // IsNull and IsNotNull ignore the parameter value.
                         queryDefinition.AddIsNullSearchParameter(parameter.Xpath, null);
                         break;
 
-                    case ComparisonType.IsNotNull:
+                    case ComparisonType.NotNullable:
                         queryDefinition.AddIsNotNullSearchParameter(parameter.Xpath, null);
                         break;
                 }
@@ -388,7 +386,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
             var sortParameters = parameters.Where(p => p.OrderType != OrderDirection.None);
             foreach (var parameter in sortParameters)
             {
-                queryDefinition.AddSortByColumn(parameter.Xpath, parameter.OrderType == OrderDirection.Descending);
+                queryDefinition.AddSortByColumn(parameter.Xpath, parameter.OrderType == OrderDirection.Desc);
             }
         }
 
@@ -416,6 +414,32 @@ namespace PrireNor.UI.WFBiz.QueryForm
             }
 
             return value;
+        }
+
+        /// <summary>
+        /// A parameter whose value is a JSON object with an "id" (a selected item sent by the
+        /// portal) is given that id as its value; other values are left as they are.
+        /// </summary>
+        private static void ExtractIdIfParameterValueIsJson(ref List<ParameterVo> parameterList)
+        {
+            if (parameterList == null)
+            {
+                return;
+            }
+
+            foreach (var parameter in parameterList)
+            {
+                string value = (parameter.Value as string)?.Trim();
+                if (value != null && value.StartsWith("{") && value.EndsWith("}"))
+                {
+                    var json = JsonConvert.DeserializeObject(value) as JObject;
+                    JToken id;
+                    if (json != null && json.TryGetValue("id", StringComparison.OrdinalIgnoreCase, out id))
+                    {
+                        parameter.Value = id.Type == JTokenType.Null ? null : id.ToString();
+                    }
+                }
+            }
         }
 
         private static bool IsStringArray(string value)
@@ -606,12 +630,12 @@ namespace PrireNor.UI.WFBiz.QueryForm
         {
             // The value -1 is only there so the value is not null. IsNull ignores it, and the
             // effect comes from the AvoidPlans flag set when this parameter is processed.
-            return new ParameterVo { OrderType = OrderDirection.None, Xpath = GUIDPLAN_XPATH, SearchType = ComparisonType.IsNull, Value = -1 };
+            return new ParameterVo { OrderType = OrderDirection.None, Xpath = GUIDPLAN_XPATH, SearchType = ComparisonType.Nullable, Value = -1 };
         }
 
         private ParameterVo CreateAvoidLiveProcessesParameter()
         {
-            return new ParameterVo { OrderType = OrderDirection.None, Xpath = GUIDADHOCPROCESS_XPATH, SearchType = ComparisonType.IsNull, Value = -1 };
+            return new ParameterVo { OrderType = OrderDirection.None, Xpath = GUIDADHOCPROCESS_XPATH, SearchType = ComparisonType.Nullable, Value = -1 };
         }
 
         private QueryFormResponse SearchCases(int pageSize, int pageNumber, Guid entityGuid, bool includeAllUsers, List<ParameterVo> parameters, ICredential credential, bool showDisabledInstances = false)
@@ -640,7 +664,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
         {
             // This overload's last argument is onlyLocalResults, so the recompile flag is passed
             // in that position here.
-            QueryResultsHandler queryResult = this.GetQueryResult(pageSize, pageNumber, entityGuid, EQueryClass.Case, includeAllUsers, parameters, credential, includeRecompileOption);
+            QueryResultsHandler queryResult = this.GetQueryResult(pageSize, pageNumber, entityGuid, EQueryClass.CASES, includeAllUsers, parameters, credential, includeRecompileOption);
 
             // The total is counted before paging, so TotalRecords covers every matching case
             // rather than only the current page.
@@ -694,7 +718,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
         /// </summary>
         private QueryFormResponse SearchEntities(int pageSize, int pageNumber, Guid entityGuid, List<ParameterVo> parameters, ICredential credential, bool onlyLocalResults = false, bool includeRecompileOption = false, bool showDisabledInstances = false)
         {
-            var queryResult = this.GetQueryResult(pageSize, pageNumber, entityGuid, EQueryClass.Entity, false, parameters, credential, onlyLocalResults, includeRecompileOption, showDisabledInstances, false);
+            var queryResult = this.GetQueryResult(pageSize, pageNumber, entityGuid, EQueryClass.ENTITIES, false, parameters, credential, onlyLocalResults, includeRecompileOption, showDisabledInstances, false);
 
             if (pageSize > 0)
             {
@@ -1190,12 +1214,12 @@ namespace PrireNor.UI.WFBiz.QueryForm
 
         private ParameterVo CreateCaseStateParameter()
         {
-            return new ParameterVo { Included = false, OrderType = OrderDirection.None, SearchType = ComparisonType.ExactMatch, Value = "ALL", Xpath = CASE_STATE_XPATH };
+            return new ParameterVo { Included = false, OrderType = OrderDirection.None, SearchType = ComparisonType.Exact, Value = "ALL", Xpath = CASE_STATE_XPATH };
         }
 
         private ParameterVo CreateRadNumberParameter()
         {
-            return new ParameterVo { OrderType = OrderDirection.Descending, Xpath = CASE_RADNUMBER_XPATH };
+            return new ParameterVo { OrderType = OrderDirection.Desc, Xpath = CASE_RADNUMBER_XPATH };
         }
 
         /// <summary>
@@ -1209,7 +1233,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
 
             if (parameter.OrderType != OrderDirection.None)
             {
-                queryDefinition.AddSortByColumn(parameter.Xpath, parameter.OrderType == OrderDirection.Descending);
+                queryDefinition.AddSortByColumn(parameter.Xpath, parameter.OrderType == OrderDirection.Desc);
             }
 
             if (parameter.Included)
@@ -1243,22 +1267,22 @@ namespace PrireNor.UI.WFBiz.QueryForm
 
                 switch (parameter.SearchType)
                 {
-                    case ComparisonType.ApproximateMatch:
+                    case ComparisonType.Approx:
                         queryDefinition.AddApproxSearchParameter(parameter.Xpath, parameter.Value, true);
                         break;
 
-                    case ComparisonType.StartIn:
+                    case ComparisonType.From:
                         queryDefinition.AddBetweenParameterFrom(parameter.Xpath, parameter.Value);
                         break;
 
-                    case ComparisonType.FinishIn:
+                    case ComparisonType.To:
                         queryDefinition.AddBetweenParameterTo(parameter.Xpath, parameter.Value);
                         break;
 
                     // ComparisonType.None is treated as an exact match. Search types not listed
                     // add no condition.
                     case ComparisonType.None:
-                    case ComparisonType.ExactMatch:
+                    case ComparisonType.Exact:
                         queryDefinition.AddExactSearchParameter(parameter.Xpath, parameter.Value);
                         break;
 
@@ -1340,12 +1364,12 @@ namespace PrireNor.UI.WFBiz.QueryForm
 
         private static bool IsAvoidLiveProcessParameter(ParameterVo parameter)
         {
-            return parameter.SearchType == ComparisonType.IsNull && parameter.Xpath == GUIDADHOCPROCESS_XPATH;
+            return parameter.SearchType == ComparisonType.Nullable && parameter.Xpath == GUIDADHOCPROCESS_XPATH;
         }
 
         private static bool IsAvoidPlanParameter(ParameterVo parameter)
         {
-            return parameter.SearchType == ComparisonType.IsNull && parameter.Xpath == GUIDPLAN_XPATH;
+            return parameter.SearchType == ComparisonType.Nullable && parameter.Xpath == GUIDPLAN_XPATH;
         }
 
         #endregion

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Web;
 using Prirenor.DA.Defs;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Injection.Attributes;
 using PrireNor.Authentication;
 using PrireNor.Defs;
@@ -17,6 +18,7 @@ using PrireNor.Render.Util;
 using PrireNor.Web.Interfaces.Forms.Model;
 using PrireNor.Web.Interfaces.Forms.QueryForms;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
+using QueryConsts = PrireNor.WFES.Query.QueryConsts;
 using PrireNor.WFES;
 using PrireNor.WFES.Query.Facade;
 using Prirenor.UtilCommon.JSON;
@@ -196,7 +198,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
         public Prirenor.DA.Defs.EDataType ExtractColumnDataType(DataColumn column)
         {
             // Exctract the column datatype
-            EDataType dataType = EDataType.INTEGER;
+            EDataType dataType = EDataType.Int;
             // A stored ATTRIBDATATYPE takes priority and must be an EDataType member name, or
             // Enum.Parse throws.
             if (column.ExtendedProperties["ATTRIBDATATYPE"] != null)
@@ -210,7 +212,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
                 switch (column.DataType.Name)
                 {
                     case "Boolean":
-                        dataType = EDataType.BIT;
+                        dataType = EDataType.Boolean;
                         break;
                     case "Byte":
                         dataType = EDataType.PICKLISTMULTI;
@@ -219,43 +221,43 @@ namespace PrireNor.UI.WFBiz.QueryForm
                         dataType = EDataType.COLLECTION;
                         break;
                     case "DateTime":
-                        dataType = EDataType.DATETIME;
+                        dataType = EDataType.DateTime;
                         break;
                     case "Decimal":
-                        dataType = EDataType.FLOAT;
+                        dataType = EDataType.Float;
                         break;
                     case "Double":
-                        dataType = EDataType.FLOAT;
+                        dataType = EDataType.Float;
                         break;
                     case "Int16":
-                        dataType = EDataType.INTEGER;
+                        dataType = EDataType.Int;
                         break;
                     case "Int32":
-                        dataType = EDataType.INTEGER;
+                        dataType = EDataType.Int;
                         break;
                     case "Int64":
-                        dataType = EDataType.INTEGER;
+                        dataType = EDataType.Int;
                         break;
                     case "SByte":
-                        dataType = EDataType.INTEGER;
+                        dataType = EDataType.Int;
                         break;
                     case "Single":
-                        dataType = EDataType.INTEGER;
+                        dataType = EDataType.Int;
                         break;
                     case "String":
-                        dataType = EDataType.VARCHAR;
+                        dataType = EDataType.VarChar;
                         break;
                     case "TimeSpan":
-                        dataType = EDataType.DATETIME;
+                        dataType = EDataType.DateTime;
                         break;
                     case "UInt16":
-                        dataType = EDataType.INTEGER;
+                        dataType = EDataType.Int;
                         break;
                     case "UInt32":
-                        dataType = EDataType.INTEGER;
+                        dataType = EDataType.Int;
                         break;
                     case "UInt64":
-                        dataType = EDataType.INTEGER;
+                        dataType = EDataType.Int;
                         break;
                 }
             }
@@ -324,76 +326,76 @@ namespace PrireNor.UI.WFBiz.QueryForm
             switch (colName)
             {
                 case "@METADATA.APPLICATIONS":
-                    colName = EQueryEngineInternalParam.application.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Application_DisplayName.ToString(FORMAT);
                     break;
                 case "@METADATA.PROCESSES":
-                    colName = EQueryEngineInternalParam.processDisplayName.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.WFClass_DisplayName.ToString(FORMAT);
                     break;
                 case "@METADATA.CASES.CASECREATIONDATE":
-                    colName = EQueryEngineInternalParam.casCreationDate.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_CreationDate.ToString(FORMAT);
                     break;
                 case "@METADATA.CASES.CASENUMBER":
-                    colName = EQueryEngineInternalParam.radNumber.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_RadNumber.ToString(FORMAT);
                     break;
                 case "@METADATA.CASES.CASECREATOR":
-                    colName = EQueryEngineInternalParam.Creator.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_CreatorUser_Id.ToString(FORMAT);
                     break;
                 case "@METADATA.CASES.CASEID":
-                    colName = EQueryEngineInternalParam.casEntityId.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_Id.ToString(FORMAT);
                     break;
                 case "@METADATA.CASES.CASESOLUTIONDATE":
-                    colName = EQueryEngineInternalParam.casSolutionDate.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_SolutionDate.ToString(FORMAT);
                     break;
                 case "@METADATA.CASES.CASESTATE":
-                    colName = EQueryEngineInternalParam.casState.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_State.ToString(FORMAT);
                     break;
                 case "@CONTEXT.CREATOR.FULLNAME":
-                    colName = EQueryEngineInternalParam.CreatorFullName.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_CreatorUser_FullName.ToString(FORMAT);
                     break;
                 case "@CONTEXT.CREATOR.POSITION":
-                    colName = EQueryEngineInternalParam.CreatorPosition.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_CreatorUser_Position_DisplayName.ToString(FORMAT);
                     break;
                 case "@CONTEXT.CREATOR.USERNAME":
-                    colName = EQueryEngineInternalParam.CreatorUserName.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_CreatorUser_UserName.ToString(FORMAT);
                     break;
                 case "@CONTEXT.CURRENTUSER":
-                    colName = EQueryEngineInternalParam.CurrentUser.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_CurrentUser_Id.ToString(FORMAT);
                     break;
                 case "@CONTEXT.CURRENTUSER.FULLNAME":
-                    colName = EQueryEngineInternalParam.CurrentFullName.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_CurrentUser_FullName.ToString(FORMAT);
                     break;
                 case "@CONTEXT.CURRENTUSER.POSITION":
-                    colName = EQueryEngineInternalParam.CurrentPosition.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_CurrentUser_Position_DisplayName.ToString(FORMAT);
                     break;
                 case "@CONTEXT.CURRENTUSER.USERNAME":
-                    colName = EQueryEngineInternalParam.CurrentUserName.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_CurrentUser_UserName.ToString(FORMAT);
                     break;
                 case "@CONTEXT.PREVIOUSUSER":
-                    colName = EQueryEngineInternalParam.PreviousUser.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_Previous_Id.ToString(FORMAT);
                     break;
                 case "@CONTEXT.PREVIOUSUSER.FULLNAME":
-                    colName = EQueryEngineInternalParam.PreviousFullName.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_PreviousUser_FullName.ToString(FORMAT);
                     break;
                 case "@CONTEXT.PREVIOUSUSER.POSITION":
-                    colName = EQueryEngineInternalParam.PreviousPosition.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_PreviousUser_Position_Name.ToString(FORMAT);
                     break;
                 case "@CONTEXT.PREVIOUSUSER.USERNAME":
-                    colName = EQueryEngineInternalParam.PreviousUserName.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_PreviousUser_UserName.ToString(FORMAT);
                     break;
                 case "@METADATA.TASK.CURRENTTASK":
-                    colName = EQueryEngineInternalParam.CurrentTask.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_CurrentTask_DisplayName.ToString(FORMAT);
                     break;
                 case "@METADATA.TASK.PREVIOUSTASK":
-                    colName = EQueryEngineInternalParam.PreviousTask.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_PreviousTask_Id.ToString(FORMAT);
                     break;
                 case "@METADATA.TASK.ENTRYDATE":
-                    colName = EQueryEngineInternalParam.wiEntryDate.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_CurrentTask_CreationDate.ToString(FORMAT);
                     break;
                 case "@METADATA.TASK.EXPIRYDATE":
-                    colName = EQueryEngineInternalParam.wiEstimatedSolutionDate.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_CurrentTask_ExpiryDate.ToString(FORMAT);
                     break;
                 case "@METADATA.TASK.TASKSTATE":
-                    colName = EQueryEngineInternalParam.wiState.ToString(FORMAT);
+                    colName = EQueryEngineInternalParam.Case_CurrentTask_State.ToString(FORMAT);
                     break;
                 default:
                     colName = xpath;

@@ -5,6 +5,7 @@ using System.Text;
 using System.Web;
 using System.Web.SessionState;
 using System.Web.Security;
+using PrireNor.UI.WFBiz.WorkPortal;
 using System.IO;
 
 #endregion

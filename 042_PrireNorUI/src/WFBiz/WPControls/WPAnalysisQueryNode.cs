@@ -3,6 +3,7 @@
 using System.Web;
 using System.Web.SessionState;
 using System.Web.Security;
+using PrireNor.UI.WFBiz.WorkPortal;
 #endregion
 
 namespace PrireNor.UI.WFBiz.WPControls

@@ -14,6 +14,7 @@ using System.Web.UI.HtmlControls;
 using PrireNor.Render.Util;
 using PrireNor.Defs;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 #endregion
 
@@ -62,11 +63,11 @@ namespace PrireNor.UI.WFBiz.WorkPortal
             ArrayList idWfClassA = new ArrayList();
             if (Request.QueryString["h_AdminDefaultAssign"] == "1")
             {
-                idWfClassA = ServiceLocator.GlobalLazyComponentForLegacyCode<IBLAuthorization>.Service.GetWfClassAuthorizedItems(oUser.Credential, Prirenor.Metadata.Authorization.AuthorizationPermissionType.TasksWorkdone, Prirenor.Metadata.Authorization.AuthorizationObjectType.Workflow);
+                idWfClassA = ServiceLocator.GlobalLazyComponentForLegacyCode<IBLAuthorization>.Service.GetWfClassAuthorizedItems(oUser.Credential, Prirenor.MD.BusinessEntities.Security.AuthorizationPermissionType.TasksWorkdone, Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType.WfClass);
             }
             else
             {
-                idWfClassA = ServiceLocator.GlobalLazyComponentForLegacyCode<IBLAuthorization>.Service.GetWfClassAuthorizedItems(oUser.Credential, Prirenor.Metadata.Authorization.AuthorizationPermissionType.TasksWorkdone, Prirenor.Metadata.Authorization.AuthorizationObjectType.Process, true, false);
+                idWfClassA = ServiceLocator.GlobalLazyComponentForLegacyCode<IBLAuthorization>.Service.GetWfClassAuthorizedItems(oUser.Credential, Prirenor.MD.BusinessEntities.Security.AuthorizationPermissionType.TasksWorkdone, Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType.WfClass, true, false);
             }
 
             for (int i = 0; i < dsCat.Tables[0].Rows.Count; i++)

@@ -97,21 +97,21 @@ namespace PrireNor.UI.WFBiz.WorkPortal
             object fValue = null;
             switch (dataType)
             {
-                case Prirenor.DA.Defs.EDataType.date:
+                case Prirenor.DA.Defs.EDataType.DateTimeWithOutTime:
                     fValue = formatUtil.FormatValue(sValue, dataType);
                     result = Convert.ToDateTime(fValue).ToString(formatUtil.getCurrentUICulture().DateTimeFormat.ShortDatePattern);
                     break;
-                case Prirenor.DA.Defs.EDataType.currency:
+                case Prirenor.DA.Defs.EDataType.Money:
                     fValue = formatUtil.FormatValue(sValue, dataType);
                     result = formatUtil.GetFormattedCurrencyValue(fValue, true);
                     break;
-                case Prirenor.DA.Defs.EDataType.integer:
-                case Prirenor.DA.Defs.EDataType.floatingPoint:
-                case Prirenor.DA.Defs.EDataType.numeric:
-                case Prirenor.DA.Defs.EDataType.realFloatingPoint:
-                case Prirenor.DA.Defs.EDataType.realNumeric:
+                case Prirenor.DA.Defs.EDataType.Int:
+                case Prirenor.DA.Defs.EDataType.Float:
+                case Prirenor.DA.Defs.EDataType.Numeric:
+                case Prirenor.DA.Defs.EDataType.Real:
+                case Prirenor.DA.Defs.EDataType.Decimal:
                     CEntity comboEntity = null;
-                        if (dataType == Prirenor.DA.Defs.EDataType.integer)
+                        if (dataType == Prirenor.DA.Defs.EDataType.Int)
                         comboEntity = GetComboEntity(dataEntry);
 
                     if (comboEntity == null)
@@ -153,7 +153,7 @@ namespace PrireNor.UI.WFBiz.WorkPortal
         }
         protected override EDataType GetCurrentDataType()
         {
-            EDataType eDataType = Prirenor.DA.Defs.EDataType.unknown;
+            EDataType eDataType = Prirenor.DA.Defs.EDataType.None;
             if (this.dataEntry != null)
                 eDataType = this.dataEntry.getExpressionDataType();
             return eDataType;
@@ -224,9 +224,9 @@ namespace PrireNor.UI.WFBiz.WorkPortal
             EDataType dataType = this.GetCurrentDataType();
             switch (dataType)
             {
-                case Prirenor.DA.Defs.EDataType.boolean:
+                case Prirenor.DA.Defs.EDataType.Boolean:
                     return CreateYesNoControl(iControlIndex, sValue);
-                case Prirenor.DA.Defs.EDataType.date:
+                case Prirenor.DA.Defs.EDataType.DateTimeWithOutTime:
                     return CreateDateTimeControl(iControlIndex, sValue, false);
 
                 default:
@@ -287,7 +287,7 @@ namespace PrireNor.UI.WFBiz.WorkPortal
         }
         protected override bool IsMultiValue(string sVariable)
         {
-            if (sVariable == string.Empty || this.GetCurrentDataType() == EDataType.boolean)
+            if (sVariable == string.Empty || this.GetCurrentDataType() == EDataType.Boolean)
                 return false;
             return true;
         }

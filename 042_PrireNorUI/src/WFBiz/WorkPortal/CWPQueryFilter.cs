@@ -16,7 +16,6 @@ using PrireNor.Defs;
 using PrireNor.EntityManager;
 using PrireNor.WFES;
 using PrireNor.WorkPortal.ValueObject;
-using PrireNor.BL.Defs;
 using PrireNor.BL.ExceptionManagement;
 using PrireNor.UI.WFBase;
 
@@ -59,7 +58,7 @@ namespace PrireNor.UI.WFBiz.WorkPortal
         #region Event Args
         protected HtmlControl CreateInputControl(int iControlIndex, string sValue)
         {
-            return CreateInputControl(iControlIndex, sValue, Prirenor.DA.Defs.EDataType.unknown);
+            return CreateInputControl(iControlIndex, sValue, Prirenor.DA.Defs.EDataType.None);
         }
         protected CFormatUtil formatUtil
         {
@@ -78,56 +77,56 @@ namespace PrireNor.UI.WFBiz.WorkPortal
             int iMax = -1;
             switch (oDataType)
             {
-                case EDataType.text:
-                case Prirenor.DA.Defs.EDataType.unknown:
-                case Prirenor.DA.Defs.EDataType.xml:
-                case Prirenor.DA.Defs.EDataType.rtf:
-                case Prirenor.DA.Defs.EDataType.BLOB:
-                case Prirenor.DA.Defs.EDataType.memo:
+                case EDataType.Text:
+                case Prirenor.DA.Defs.EDataType.None:
+                case Prirenor.DA.Defs.EDataType.Xml:
+                case Prirenor.DA.Defs.EDataType.RichText:
+                case Prirenor.DA.Defs.EDataType.Image:
+                case Prirenor.DA.Defs.EDataType.LongText:
                     sTipo = "texto";
                     break;
 
-                case Prirenor.DA.Defs.EDataType.bigInteger:
+                case Prirenor.DA.Defs.EDataType.BigInt:
                     sTipo = "bigint";
                     iMax = 15;
                     break;
 
-                case Prirenor.DA.Defs.EDataType.integer:
+                case Prirenor.DA.Defs.EDataType.Int:
                     sTipo = "int";
                     iMax = 10;
                     break;
 
-                case Prirenor.DA.Defs.EDataType.smallInteger:
+                case Prirenor.DA.Defs.EDataType.SmallInt:
                     sTipo = "smallint";
                     iMax = 5;
                     break;
 
-                case Prirenor.DA.Defs.EDataType.tinyInteger:
+                case Prirenor.DA.Defs.EDataType.TinyInt:
                     sTipo = "tinyint";
                     iMax = 3;
                     break;
 
-                case Prirenor.DA.Defs.EDataType.floatingPoint:
+                case Prirenor.DA.Defs.EDataType.Float:
                     sTipo = "decimal";
                     iMax = 13;
                     break;
 
-                case Prirenor.DA.Defs.EDataType.numeric:
+                case Prirenor.DA.Defs.EDataType.Numeric:
                     sTipo = "numeric";
                     iMax = 13;
                     break;
 
-                case Prirenor.DA.Defs.EDataType.realFloatingPoint:
+                case Prirenor.DA.Defs.EDataType.Real:
                     sTipo = "float";
                     iMax = 13;
                     break;
 
-                case Prirenor.DA.Defs.EDataType.realNumeric:
+                case Prirenor.DA.Defs.EDataType.Decimal:
                     sTipo = "real";
                     iMax = 13;
                     break;
 
-                case Prirenor.DA.Defs.EDataType.currency:
+                case Prirenor.DA.Defs.EDataType.Money:
                     sTipo = "currency";
                     break;
             }
@@ -269,7 +268,7 @@ namespace PrireNor.UI.WFBiz.WorkPortal
                         try
                         {
                             value=this.formatUtil.FormatValue(sControlvalue,this.GetCurrentDataType());
-                            if (value == DBNull.Value && this.GetCurrentDataType()== EDataType.boolean)
+                            if (value == DBNull.Value && this.GetCurrentDataType()== EDataType.Boolean)
                                 value = false;
                         }
                         catch
@@ -294,7 +293,7 @@ namespace PrireNor.UI.WFBiz.WorkPortal
         /// <returns>Valid data type</returns>
         protected virtual EDataType GetCurrentDataType()
         {
-            return EDataType.unknown;
+            return EDataType.None;
 
         }
 

@@ -1,6 +1,7 @@
 using PrireNor.Defs;
 using PrireNor.Defs.AppDomains.Interfaces;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -113,13 +114,13 @@ namespace PrireNor.UI.WFBiz.WorkPortal
             {
 
                 case "IDAPPLICATION":
-                    sRes = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.mdtApplication, "appDisplayName", (long)iSurrogateKey, sDefaultValue);
+                    sRes = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.APPLICATION, "appDisplayName", (long)iSurrogateKey, sDefaultValue);
                     break;
                 case "IDCATEGORY":
-                    sRes = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.mdtCategory, "catDisplayName", (long)iSurrogateKey, sDefaultValue);
+                    sRes = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.CATEGORY, "catDisplayName", (long)iSurrogateKey, sDefaultValue);
                     break;
                 case "IDWFCLASS":
-                    sRes = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.mdtWFClass, "wfClsDisplayName", (long)iSurrogateKey, sDefaultValue);
+                    sRes = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.WFCLASS, "wfClsDisplayName", (long)iSurrogateKey, sDefaultValue);
                     break;
             }
             return sRes;

@@ -8,6 +8,7 @@ using PrireNor.Organization;
 using PrireNor.Organization.UserDelegate;
 using PrireNor.Render.Util;
 using System.Data.SqlClient;
+using CResourceManager = PrireNor.UI.WFBase.CResourceManager;
 
 namespace PrireNor.UI.WFBiz.WorkPortal
 {

@@ -8,12 +8,9 @@ using PrireNor.WFES;
 using PrireNor.EntityManager.Entities;
 using PrireNor.EntityManager;
 using PrireNor.EntityManager.Persistence;
-using PrireNor.EntityManager.Action.Interfaces;
-using PrireNor.BL.Action;
 using System;
 
 using Prirenor.DA;
-using PrireNor.EntityManager.Helpers;
 
 namespace PrireNor.Render.Old.Metadata
 {

@@ -6,7 +6,7 @@ using Prirenor.DataServices;
 namespace PrireNor.Render.Old.Util {
     internal class RenderVersionUtil {
         public static RenderVersion GetRenderVersion(int idWfClass) {
-            RenderVersion version = RenderVersion.Old;
+            RenderVersion version = RenderVersion.HTML;
             object oVersion = CCacheManager.GlobalCache.GetData("UIRVS", Convert.ToString(idWfClass));
             if (oVersion == null) {
                 foreach (Prirenor.BusinessEntities.Processes.Workflow workflow in Prirenor.DataServices.DataContext.Processes.GetWorkflowsByWorkflowClass(idWfClass)) {

@@ -37,7 +37,7 @@ namespace PrireNor.Render.Util.DA {
 
             /* Create a query to get all sub forms which live into the parent form */
             sSql = " SELECT idDisplayForm, idAttrib, RENDER.XPATH " +
-                " FROM RENDER WHERE rdrType = " + Convert.ToInt16(RenderType.SubFormWrapper) +
+                " FROM RENDER WHERE rdrType = " + Convert.ToInt16(RenderType.Form) +
                 " AND idForm = " + idForm + " AND guidRdrVisible != null " +
                 " AND RENDER.guidRdrVisible != '" + SystemRule.FALSE_GUID + "'";
             dataProvider.RunQuery(sSql, "CHILDFORMS", false, ds);
@@ -56,7 +56,7 @@ namespace PrireNor.Render.Util.DA {
         public bool IsValidForm(int iIdForm) {
             IDataProvider dataProvider = UtilServer.CreateDataProvider();
             String sSql = "SELECT COUNT(idForm) FROM FORM WHERE idForm = @idForm";
-            dataProvider.AddParameter("@idForm", EDataType.Integer, 0, iIdForm);
+            dataProvider.AddParameter("@idForm", EDataType.Int, 0, iIdForm);
             return (Convert.ToInt32(dataProvider.RunQueryScalar(sSql)) > 0);
         }
         /// <summary>
@@ -67,7 +67,7 @@ namespace PrireNor.Render.Util.DA {
         public bool IsValidBAForm(int iIdForm) {
             IDataProvider dataProvider = UtilServer.CreateDataProvider();
             String sSql = "SELECT COUNT(idBAForm) FROM BAFORM WHERE idBAForm = @idForm";
-            dataProvider.AddParameter("@idForm", EDataType.Integer, 0, iIdForm);
+            dataProvider.AddParameter("@idForm", EDataType.Int, 0, iIdForm);
             return (Convert.ToInt32(dataProvider.RunQueryScalar(sSql)) > 0);
         }
         /// <summary>

@@ -22,7 +22,7 @@ namespace PrireNor.Render.Util.DA {
             string sSql = "INSERT INTO BARETURNURL(ReturnURL) VALUES (@ReturnURL)";
             byte[] bytes = Encoding.UTF8.GetBytes(sReturnURL);
             using (var dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider()) {
-                dataProvider.AddParameter("@ReturnURL", EDataType.BinaryData, bytes.Length == 0 ? 1 : bytes.Length, bytes);
+                dataProvider.AddParameter("@ReturnURL", EDataType.Image, bytes.Length == 0 ? 1 : bytes.Length, bytes);
                 return Convert.ToInt32(dataProvider.RunInsertIdentity(sSql, new AppTableIdentity("BAReturnURL", "idBAReturnURL")));
             }
         }
@@ -36,7 +36,7 @@ namespace PrireNor.Render.Util.DA {
         {
             string sSQL = "SELECT ReturnURL FROM BARETURNURL WHERE idBAReturnURL = @ReturnURL";
             using (var dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider()) {
-                dataProvider.AddParameter("@ReturnURL", EDataType.Integer, 0, iId);
+                dataProvider.AddParameter("@ReturnURL", EDataType.Int, 0, iId);
                 DataRow dr = dataProvider.RunQuery(sSQL, "TReturnURL").Tables[0].Rows[0];
                 return Encoding.UTF8.GetString((byte[])dr["ReturnURL"]);
             }

@@ -4,7 +4,6 @@ using Prirenor.Web.RestServices.Framework.AshxRedirection.ConcreteAshxHandlers.I
 using Prirenor.Web.RestServices.Framework.GenericRestHandler.Attributes;
 using PrireNor.Authentication.CustomAttributes;
 using PrireNor.Cache;
-using PrireNor.Cache.Impl;
 using PrireNor.OAuth2.CustomAttributes;
 using PrireNor.Web.Services.Rest.MetadataHandler.Ashx.Controller;
 using PrireNor.Web.Services.Rest.MetadataHandler.Controller;

@@ -11,7 +11,6 @@ using Prirenor.Injection;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 using PrireNor.BL;
 using PrireNor.Cache;
-using PrireNor.Cache.Impl;
 using PrireNor.Defs;
 using PrireNor.Defs.Extensions;
 using PrireNor.Render.JQuery.Controllers;
@@ -19,10 +18,10 @@ using PrireNor.UI.WFBiz;
 using PrireNor.Render.JQuery.Model;
 using PrireNor.Render.JQuery.View;
 using PrireNor.Web.Services.Rest.ExceptionManagement;
-using PrireNor.Render.JQuery.View.Cache;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PrireNor.Authentication.Service;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.AshxRedirection.MultiAction
 {

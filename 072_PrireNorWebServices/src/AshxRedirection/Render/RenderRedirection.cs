@@ -23,6 +23,8 @@ using Prirenor.BusinessEntities.Systems;
 using PrireNor.Defs;
 using PrireNor.OAuth2.CustomAttributes;
 using PrireNor.Cache;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.Authentication.Service;
 
 
 namespace PrireNor.Web.Services.AshxRedirection.Render

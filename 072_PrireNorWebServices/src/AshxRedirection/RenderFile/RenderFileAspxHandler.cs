@@ -11,6 +11,7 @@ using PrireNor.Render.JQuery.Model;
 using PrireNor.Render.JQuery.View;
 using PrireNor.Authentication.Service;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.AshxRedirection.RenderFile
 {

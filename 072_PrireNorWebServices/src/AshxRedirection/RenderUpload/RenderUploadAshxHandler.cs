@@ -9,6 +9,7 @@ using PrireNor.UI.WFBiz;
 using PrireNor.Render.JQuery.Model;
 using PrireNor.Render.JQuery.View;
 using PrireNor.Web.Services.Rest.ExceptionManagement;
+using PrireNor.Authentication.Service;
 
 namespace PrireNor.Web.Services.AshxRedirection.RenderUpload
 {

@@ -13,6 +13,8 @@ using Prirenor.Diagnostics.Collector;
 using Prirenor.Injection;
 using Prirenor.UtilCommon.JSON;
 using Newtonsoft.Json.Linq;
+using JSONException = PrireNor.Web.Services.Rest.ExceptionManagement.JSONException;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.Base
 {

@@ -4,6 +4,7 @@ using PrireNor.Defs;
 using Prirenor.Web.RestServices.Framework.GenericRestHandler.Models;
 using PrireNor.Authentication.Service;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.Base
 {

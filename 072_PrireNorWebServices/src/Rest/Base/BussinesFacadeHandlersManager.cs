@@ -4,6 +4,7 @@ using PrireNor.Web.Services.Rest.ProcessesHandler.Facade;
 using PrireNor.Web.Services.Rest.QueryHandler.Facade;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.Base
 {

@@ -9,7 +9,7 @@ namespace PrireNor.Web.Services.Rest.DataMartHandler
     /// Registered per request, so each request gets its own facade and the managers injected into
     /// it.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class DataMartHandlerFacade : IDataMartHandlerFacade
     {
         /// <summary>The _data mart handler facade</summary>

@@ -13,24 +13,24 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel
         {
             // Every constructor tags the error with the entity-update prefix unless one is passed
             // in explicitly.
-            Prefix = BaseApplicationException.EPrefix.EntityUpdateExcelPath;
+            Prefix = BaseApplicationException.EPrefix.Web;
         }
 
         public CEntityUpdateExcelException(BaseApplicationException.ENumberError idError, string sMessage) : base(idError, sMessage)
         {
-            Prefix = BaseApplicationException.EPrefix.EntityUpdateExcelPath;
+            Prefix = BaseApplicationException.EPrefix.Web;
         }
 
         public CEntityUpdateExcelException(BaseApplicationException.ENumberError idError, string sMessage, Exception inner) : base(idError, sMessage, inner)
         {
-            Prefix = BaseApplicationException.EPrefix.EntityUpdateExcelPath;
+            Prefix = BaseApplicationException.EPrefix.Web;
         }
         /// <summary>
         /// Serialization constructor; the prefix is set again after the base restores its state.
         /// </summary>
         protected CEntityUpdateExcelException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
-            Prefix = BaseApplicationException.EPrefix.EntityUpdateExcelPath;
+            Prefix = BaseApplicationException.EPrefix.Web;
         }
         public CEntityUpdateExcelException(ENumberError idError, string message, EPrefix sPrefix) : base(idError, message)
         {

@@ -9,7 +9,7 @@ namespace PrireNor.Web.Services.Rest.FeatureHandler
     /// <summary>
     /// Feature Manager Service
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Behavior)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     public class FeatureManager : IFeatureManager
     {
         /// <summary>

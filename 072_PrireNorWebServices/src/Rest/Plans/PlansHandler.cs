@@ -3,6 +3,7 @@ using System.Net;
 using System.Web.Http;
 using Prirenor.Injection;
 using PrireNor.Web.Services.Rest.CaseHandler.Facade;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.Plans
 {
@@ -13,7 +14,7 @@ namespace PrireNor.Web.Services.Rest.Plans
     using PrireNor.Web.Interfaces.Plans.Model;
 	using PrireNor.WFES.DA;
 
-	[DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerRequest)]
+	[DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
 	public class PlansHandler : IPlansHandler
 	{
 		private readonly IPlanManager _planManager;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Data;
 using System;
 using System.Diagnostics;
-using Prirenor.Trace.Services;
 using System.Globalization;
 using Prirenor.Crypto;
 using System.Threading;

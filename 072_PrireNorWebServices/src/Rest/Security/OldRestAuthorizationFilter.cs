@@ -5,7 +5,6 @@ using PrireNor.Authentication.Service;
 using PrireNor.Cache;
 using PrireNor.OAuth2.CustomAttributes;
 using Prirenor.Web.RestServices.Framework.UrlResolution.Definitions.Models;
-using PrireNor.Web.Services.Core;
 using PrireNor.Web.Services.Rest.Security.Errors;
 using PrireNor.Web.Services.Rest.Security.Rules;
 using System;

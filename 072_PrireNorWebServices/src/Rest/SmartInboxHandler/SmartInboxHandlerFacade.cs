@@ -13,12 +13,9 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.Entities;
 using Prirenor.Metadata;
 using Prirenor.Metadata.BusinessRules.Vocabularies;
-using Prirenor.Metadata.Described.Entities;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.Organization;
 using Prirenor.Metadata.Workportal.CustomColumns;
-using Prirenor.Metadata.Workportal.SmartInboxes;
-using Prirenor.Metadata.Workportal.SmartInboxes.Access;
 using Prirenor.Organization;
 using Prirenor.UtilCommon;
 using PrireNor.Authentication;
@@ -27,15 +24,12 @@ using PrireNor.Authorization;
 using PrireNor.Cache;
 using PrireNor.Defs;
 using PrireNor.Defs.AppDomains.Interfaces;
-using PrireNor.Defs.ClassProperty.CWEntityManager;
 using PrireNor.Defs.EntityManager.Entities;
 using PrireNor.Defs.Mail;
 using PrireNor.Defs.SmartInbox;
-using PrireNor.Defs.SmartInbox.CustomColumn;
 using PrireNor.Defs.WFES;
 using PrireNor.EntityManager;
 using PrireNor.EntityManager.EntityFacade;
-using PrireNor.EntityManager.EntityFacade.ClassGenerator.Interfaces;
 using PrireNor.Organization;
 using PrireNor.Organization.DA;
 using PrireNor.Organization.DataCatalog;
@@ -46,17 +40,18 @@ using PrireNor.Web.Interfaces.PAL;
 using PrireNor.Web.Interfaces.PAL.Model;
 using PrireNor.Web.Interfaces.QueryEngine;
 using PrireNor.WFES;
-using PrireNor.WFES.CaseSolution;
 using PrireNor.WFES.Messaging;
-using PrireNor.WFES.QueryEngine;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using IResourceCatalog = PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog;
 using ParameterMetadata = PrireNor.Defs.SmartInbox.ParameterMetadata;
+using PrireNor.WFES.Query.Facade;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using Prirenor.MD.BusinessEntities.Security;
 
 namespace PrireNor.Web.Services.Rest.SmartInboxHandler
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Session)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class SmartInboxHandlerFacade : ISmartInboxHandlerFacade
     {
         private static readonly object _lockObject = new object();
@@ -143,7 +138,7 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
 
                     userSmartInboxData.Add(newContent);
                     var dataAccess = new BinaryDataCatalogDA();
-                    dataAccess.MergeUserDataCatalog(userId, EDataCatalogSetting.SMART_INBOX.ToString(), JsonConvert.SerializeObject(userSmartInboxData));
+                    dataAccess.MergeUserDataCatalog(userId, EDataCatalogSetting.SmartInbox_User.ToString(), JsonConvert.SerializeObject(userSmartInboxData));
                     CCacheManager.GlobalCache.Remove("SMART_INBOX", string.Format("{0}", userId));
                     return true;
                 }
@@ -178,9 +173,9 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
                 lock (_lockAdminSmartInbox)
                 {
                     var dataAccess = new BinaryDataCatalogDA();
-                    dataAccess.MergeUserDataCatalog(smartInboxId, EDataCatalogSetting.SMART_INBOX_ADMIN.ToString(), JsonConvert.SerializeObject(newContent));
+                    dataAccess.MergeUserDataCatalog(smartInboxId, EDataCatalogSetting.SmartInbox_Default.ToString(), JsonConvert.SerializeObject(newContent));
                     CCacheManager.GlobalCache.Remove("SMART_INBOX", smartInboxId.ToString());
-                    CCacheManager.GlobalCache.Remove("SMART_INBOX", EDataCatalogSetting.SMART_INBOX_ADMIN.ToString());
+                    CCacheManager.GlobalCache.Remove("SMART_INBOX", EDataCatalogSetting.SmartInbox_Default.ToString());
                 }
 
                 return true;
@@ -230,7 +225,7 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
                     userSmartInboxData.Add(newContent);
                 }
                 var dataAccess = new BinaryDataCatalogDA();
-                dataAccess.MergeUserDataCatalog(userId, EDataCatalogSetting.SMART_INBOX.ToString(), JsonConvert.SerializeObject(userSmartInboxData));
+                dataAccess.MergeUserDataCatalog(userId, EDataCatalogSetting.SmartInbox_User.ToString(), JsonConvert.SerializeObject(userSmartInboxData));
                 CCacheManager.GlobalCache.Remove("SMART_INBOX", string.Format("{0}", userId));
                 return true;
             }
@@ -256,9 +251,9 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
 
                     lock (_lockAdminSmartInbox)
                     {
-                        dataAccess.DeleteUserDataCatalog(smartInboxId, EDataCatalogSetting.SMART_INBOX_ADMIN.ToString());
+                        dataAccess.DeleteUserDataCatalog(smartInboxId, EDataCatalogSetting.SmartInbox_Default.ToString());
                         CCacheManager.GlobalCache.Remove("SMART_INBOX", smartInboxId.ToString());
-                        CCacheManager.GlobalCache.Remove("SMART_INBOX", EDataCatalogSetting.SMART_INBOX_ADMIN.ToString());
+                        CCacheManager.GlobalCache.Remove("SMART_INBOX", EDataCatalogSetting.SmartInbox_Default.ToString());
                     }
                     return true;
                 }
@@ -273,7 +268,7 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
                     {
                         var smartInbox = userSmartInboxData.Where(obj => Guid.Parse(obj.Value<string>("id")) == smartInboxId).FirstOrDefault();
                         userSmartInboxData.Remove(smartInbox);
-                        dataAccess.MergeUserDataCatalog(userId, EDataCatalogSetting.SMART_INBOX.ToString(), JsonConvert.SerializeObject(userSmartInboxData));
+                        dataAccess.MergeUserDataCatalog(userId, EDataCatalogSetting.SmartInbox_User.ToString(), JsonConvert.SerializeObject(userSmartInboxData));
                         CCacheManager.GlobalCache.Remove("SMART_INBOX", string.Format("{0}", userId));
                         return true;
                     }
@@ -479,12 +474,12 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
                         AddColumns(process, columnFacade.Id.Value, columnFacade.Columns, columnsResult, addedColumns);
                     }
                 }
-                AddDefaultColumn(CCaseList.GetColumnCaption("RADNUMBER"), EInternalColumns.RADNUMBER, true, false, columnsResult);
-                AddDefaultColumn(CCaseList.GetColumnCaption("WFCLSDISPLAYNAME"), EInternalColumns.WFCLSDISPLAYNAME, false, false, columnsResult);
-                AddDefaultColumn(CCaseList.GetColumnCaption("CURRENTTASK"), EInternalColumns.CURRENTTASK, true, false, columnsResult);
-                AddDefaultColumn(CCaseList.GetColumnCaption("CASCREATIONDATE"), EInternalColumns.CASCREATIONDATE, false, true, columnsResult);
-                AddDefaultColumn(CCaseList.GetColumnCaption("CASSOLUTIONDATE"), EInternalColumns.CASSOLUTIONDATE, false, true, columnsResult);
-                AddDefaultColumn(CCaseList.GetColumnCaption("WIESTIMATEDSOLUTIONDATE"), EInternalColumns.WIESTIMATEDSOLUTIONDATE, false, true, columnsResult);
+                AddDefaultColumn(CCaseList.GetColumnCaption("RADNUMBER"), EInternalColumns.CaseRadNumber, true, false, columnsResult);
+                AddDefaultColumn(CCaseList.GetColumnCaption("WFCLSDISPLAYNAME"), EInternalColumns.CaseBAWorkflowClass, false, false, columnsResult);
+                AddDefaultColumn(CCaseList.GetColumnCaption("CURRENTTASK"), EInternalColumns.CurrentTask, true, false, columnsResult);
+                AddDefaultColumn(CCaseList.GetColumnCaption("CASCREATIONDATE"), EInternalColumns.CaseCreationDate, false, true, columnsResult);
+                AddDefaultColumn(CCaseList.GetColumnCaption("CASSOLUTIONDATE"), EInternalColumns.CaseSolutionDate, false, true, columnsResult);
+                AddDefaultColumn(CCaseList.GetColumnCaption("WIESTIMATEDSOLUTIONDATE"), EInternalColumns.WiEstimatedSolutionDate, false, true, columnsResult);
             }
 
             return columnsResult.Select(obj => obj.Value).ToList();
@@ -942,18 +937,18 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
         {
             switch (internalColumn)
             {
-                case EInternalColumns.CASCREATIONDATE:
-                case EInternalColumns.CASSOLUTIONDATE:
+                case EInternalColumns.CaseCreationDate:
+                case EInternalColumns.CaseSolutionDate:
                 case EInternalColumns.REQUESTEDCASSOLUTIONDATE:
-                case EInternalColumns.WIESTIMATEDSOLUTIONDATE:
-                    return EDataType.LocalDateTime.ToString();
+                case EInternalColumns.WiEstimatedSolutionDate:
+                    return EDataType.DateTime.ToString();
                 case EInternalColumns.CASESLABEL:
-                case EInternalColumns.RADNUMBER:
-                case EInternalColumns.WFCLSDISPLAYNAME:
-                case EInternalColumns.CURRENTTASK:
-                    return EDataType.String.ToString();
+                case EInternalColumns.CaseRadNumber:
+                case EInternalColumns.CaseBAWorkflowClass:
+                case EInternalColumns.CurrentTask:
+                    return EDataType.VarChar.ToString();
                 default:
-                    return EDataType.String.ToString();
+                    return EDataType.VarChar.ToString();
             }
         } 
 
@@ -1086,9 +1081,9 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
             lock (_lockAdminSmartInbox)
             {
                 var dataAccess = new BinaryDataCatalogDA();
-                dataAccess.MergeUserDataCatalog(smartInboxId, EDataCatalogSetting.SMART_INBOX_ADMIN.ToString(), JsonConvert.SerializeObject(smartInbox));
+                dataAccess.MergeUserDataCatalog(smartInboxId, EDataCatalogSetting.SmartInbox_Default.ToString(), JsonConvert.SerializeObject(smartInbox));
                 CCacheManager.GlobalCache.Remove("SMART_INBOX", smartInboxId.ToString());
-                CCacheManager.GlobalCache.Remove("SMART_INBOX", EDataCatalogSetting.SMART_INBOX_ADMIN.ToString());
+                CCacheManager.GlobalCache.Remove("SMART_INBOX", EDataCatalogSetting.SmartInbox_Default.ToString());
             }
             return true;
         }
@@ -1121,7 +1116,7 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
             if (result == null)
             {
                 var dataAccess = new BinaryDataCatalogDA();
-                var resultCatalog = dataAccess.GetUserDataCatalog(owner, EDataCatalogSetting.SMART_INBOX.ToString());
+                var resultCatalog = dataAccess.GetUserDataCatalog(owner, EDataCatalogSetting.SmartInbox_User.ToString());
                 if (!string.IsNullOrEmpty(resultCatalog))
                 {
                     result = JArray.Parse(resultCatalog);
@@ -1138,7 +1133,7 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
             if (result == null)
             {
                 var dataAccess = new BinaryDataCatalogDA();
-                string resultCatalog = dataAccess.GetUserDataCatalog(smartInboxGuid, EDataCatalogSetting.SMART_INBOX_ADMIN.ToString());
+                string resultCatalog = dataAccess.GetUserDataCatalog(smartInboxGuid, EDataCatalogSetting.SmartInbox_Default.ToString());
                 if (!string.IsNullOrEmpty(resultCatalog))
                 {
                     result = JObject.Parse(resultCatalog);
@@ -1155,12 +1150,12 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
             var smartInboxList = new List<JObject>();
             lock (_lockAdminSmartInbox)
             {
-                var guidCollection = (List<Guid>)CCacheManager.GlobalCache.GetData("SMART_INBOX", EDataCatalogSetting.SMART_INBOX_ADMIN.ToString());
+                var guidCollection = (List<Guid>)CCacheManager.GlobalCache.GetData("SMART_INBOX", EDataCatalogSetting.SmartInbox_Default.ToString());
                 if (guidCollection == null)
                 {
                     guidCollection = new List<Guid>();
                     var dataAccess = new BinaryDataCatalogDA();
-                    var smartInboxCollection = dataAccess.GetUserDataCatalogByType(EDataCatalogSetting.SMART_INBOX_ADMIN.ToString());
+                    var smartInboxCollection = dataAccess.GetUserDataCatalogByType(EDataCatalogSetting.SmartInbox_Default.ToString());
                     foreach (string smartInboxContent in smartInboxCollection)
                     {
                         var smartInbox = JObject.Parse(smartInboxContent);
@@ -1168,7 +1163,7 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
                         smartInboxList.Add(smartInbox);
                         CCacheManager.GlobalCache.Add("SMART_INBOX", smartInbox["id"].ToString(), smartInbox, new TimeSpan(0, 30, 0));
                     }
-                    CCacheManager.GlobalCache.Add("SMART_INBOX", EDataCatalogSetting.SMART_INBOX_ADMIN.ToString(), guidCollection, new TimeSpan(0, 30, 0));
+                    CCacheManager.GlobalCache.Add("SMART_INBOX", EDataCatalogSetting.SmartInbox_Default.ToString(), guidCollection, new TimeSpan(0, 30, 0));
                     dataAccess.Dispose();
                 }
                 else
@@ -1450,7 +1445,7 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
             if (metadata.IsInternalColumn)
             {
                 var columnEnum = (EInternalColumns)Enum.Parse(typeof(EInternalColumns), metadata.Xpath);
-                param.UseDisplayAttribAsFilter = (columnEnum == EInternalColumns.CASESLABEL || columnEnum == EInternalColumns.WFCLSDISPLAYNAME || (columnEnum == EInternalColumns.CURRENTTASK && param.SearchType != SearchType.@in.ToString() && param.SearchType != "not-in"));
+                param.UseDisplayAttribAsFilter = (columnEnum == EInternalColumns.CASESLABEL || columnEnum == EInternalColumns.CaseBAWorkflowClass || (columnEnum == EInternalColumns.CurrentTask && param.SearchType != SearchType.@in.ToString() && param.SearchType != "not-in"));
             }
 
             return param;

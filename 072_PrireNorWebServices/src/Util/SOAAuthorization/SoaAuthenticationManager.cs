@@ -25,7 +25,7 @@ namespace PrireNor.Web.Services.Util.SOAAuthorization
     /// <summary>
     /// Handles the HttpRequests for all the SOA Services 
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.HttpRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class SoaAuthenticationManager : ISoaAuthenticationManager
     {
         private readonly IAuthenticationService _authentication;

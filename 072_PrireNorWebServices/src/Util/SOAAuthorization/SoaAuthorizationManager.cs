@@ -8,7 +8,7 @@ using System;
 
 namespace PrireNor.Web.Services.Util.SOAAuthorization
 {    
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.HttpRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class SoaAuthorizationManager : ISoaAuthorizationManager
     {
         private readonly IAuthorizationHandlerFacade _authorizationFacade;

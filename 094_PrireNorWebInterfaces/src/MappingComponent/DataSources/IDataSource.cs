@@ -12,6 +12,7 @@ namespace PrireNor.Web.Interfaces.MappingComponent.DataSources
         /// </summary>
         string ExtractByXsd(IScopeable scope, string contextXpath, Guid appEntityGuid, XmlDocument xsd);
         string ExtractByXsd(IScopeable scope, string contextXpath, Guid appEntityGuid, string xsd);
+        string ExtractByXsd(IScopeable scope, string contextXpath, Guid appEntityGuid, string xsd, bool handleBooleanAsByte);
         void StoreByXsd(IScopeable scope, string contextXpath, Guid appEntityGuid, XmlDocument xmlData);
         void StoreByXsd(IScopeable scope, string contextXpath, Guid appEntityGuid, string xsd);
     }

@@ -9,6 +9,6 @@ namespace PrireNor.Web.Interfaces.Rest.EntityUpdate
         /// Reads the upload from an HttpContext, so it needs a live ASP.NET request.
         /// </summary>
         EntityData ReadExcelFile(HttpContext httpContext);
-        byte[] GenerateExcelFile(EntityData entityData);
+        byte[] GenerateExcelFile(EntityData entityData, PrireNor.Defs.ICredential credential);
     }
 }

@@ -77,7 +77,7 @@ namespace PrireNor.WFES.Query.Facade.Localization
 		/// <returns></returns>
 		private static int FindFirstApplicationEntity()
 		{
-			using (var dt = CApplicationUtils.GetApplicationData())
+			using (var dt = CApplicationUtils.GetApplicationData(-1))
 			{
 				if (dt == null || dt.Rows.Count == 0)
 				{

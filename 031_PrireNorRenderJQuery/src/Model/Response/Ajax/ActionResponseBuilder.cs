@@ -1,5 +1,4 @@
 using System;
-using PrireNor.Application;
 using PrireNor.Render.JQuery.Model.Request;
 using Prirenor.Injection;
 using PrireNor.Web.Interfaces.Forms;
@@ -7,6 +6,7 @@ using Prirenor.Trace;
 using PrireNor.Defs.WFES;
 using PrireNor.EntityManager.Entities;
 using PrireNor.PAL;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Response.Ajax
 {

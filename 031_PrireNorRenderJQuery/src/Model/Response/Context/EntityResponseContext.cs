@@ -3,6 +3,7 @@ using PrireNor.EntityManager;
 using Prirenor.Injection;
 using PrireNor.PAL;
 using PrireNor.WFES;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Response.Context
 {

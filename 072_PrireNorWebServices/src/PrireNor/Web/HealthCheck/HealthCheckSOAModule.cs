@@ -67,7 +67,7 @@ namespace PrireNor.Web.HealthCheck
         [HealthCheckTestMethod(id: "8f6337cd-e63f-4061-911c-cf0b63bbea27",
             name: "CheckSOAConfiguration",
             Description = "",
-            Architecture = HealthCheckArchitecture.Portable, Scope = HealthCheckScope.None)]
+            Architecture = HealthCheckArchitecture.OnPremisesCloud, Scope = HealthCheckScope.EngineScheduler)]
         public PrireNor.Defs.HealthCheck.Elements.HealthCheckResult CheckSOAConfiguration(PrireNor.Defs.HealthCheck.Elements.HealthCheckParams hcParams)
         {
             // This always reports Ok and only echoes the two flags read in PrepareModule; it does
@@ -81,7 +81,7 @@ namespace PrireNor.Web.HealthCheck
         [HealthCheckTestMethod(id: "e7eb7027-c9bc-4315-9923-a31e0937db1f",
             name: "CheckWsSecurityConfiguration",
             Description = "",
-            Architecture = HealthCheckArchitecture.Portable, Scope = HealthCheckScope.None)]
+            Architecture = HealthCheckArchitecture.OnPremisesCloud, Scope = HealthCheckScope.EngineScheduler)]
         public PrireNor.Defs.HealthCheck.Elements.HealthCheckResult CheckWsSecurityConfiguration(PrireNor.Defs.HealthCheck.Elements.HealthCheckParams hcParams)
         {
             HealthCheckResult hcResponse = new HealthCheckResult(HealthCheckResultMode.Ok);

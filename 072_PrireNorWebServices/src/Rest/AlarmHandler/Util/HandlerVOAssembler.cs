@@ -11,6 +11,7 @@ using Prirenor.UtilCommon.Scheduler.Enum;
 using PrireNor.Defs;
 using PrireNor.Organization;
 using PrireNor.WFES;
+using PrireNor.UI;
 
 namespace PrireNor.Web.Services.Rest.AlarmHandler.Util
 {

@@ -1,3 +1,4 @@
+using Prirenor.MD.BusinessEntities.Security;
 namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
 {
     #region Namespaces
@@ -6,7 +7,6 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
     using System.Collections.Generic;
     using Prirenor.BusinessEntities;
     using Prirenor.Injection.Attributes;
-    using Prirenor.Injection.Enumerations;
     using Prirenor.Metadata.Authorization;
 
     using Defs;
@@ -23,7 +23,7 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
     /// Implementation's logic of a set of methods that retrieves all the information required to build a tree of all the workflows and applications
     /// defined in PrireNor, also includes methods to retrieve baisc information of the applications.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerLifetimeManager)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class ApplicationHandlerFacade : IApplicationHandlerFacade
     {
         #region Properties
@@ -237,7 +237,7 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
                 idParentCategory, 
                 onlyProcess,
                 filterStartEvent, 
-                AuthorizationPermissionType.Create | AuthorizationPermissionType.Read | AuthorizationPermissionType.Execute,
+                AuthorizationPermissionType.Create | AuthorizationPermissionType.ViewData | AuthorizationPermissionType.Use,
                 authObjectType);
         }
 

@@ -4,10 +4,8 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Metadata.Authorization;
 using Prirenor.UtilCommon;
 using PrireNor.Authentication;
-using PrireNor.Commons.Utilities;
 using PrireNor.Defs;
 using PrireNor.Defs.WFES;
-using PrireNor.Web.Helpers;
 using PrireNor.Web.Interfaces.Operations;
 using PrireNor.Web.Interfaces.Operations.Model;
 using PrireNor.Web.Services.Rest.ApplicationHandler.Model;
@@ -16,11 +14,11 @@ using PrireNor.Web.Services.Rest.CaseSecurity.Facade;
 using PrireNor.Web.Services.Rest.CaseSecurity.Model;
 using PrireNor.WFES;
 using PrireNor.WFES.ProcessEngine;
-using PrireNor.WFES.ProcessEngineLibrary;
 using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Prirenor.MD.BusinessEntities.Security;
 
 namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
 {
@@ -206,8 +204,8 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
             // The operation is registered as Running before the transaction opens. Each exit then
             // moves it to Failure or Completed. On Failure, progress stays at 0, and on Completed
             // it is 100.
-            var operation = _operationFacade.StartOperationStatus(credentialCurrentUser, OperationType.TransferPermissionsAllProcess);
-            _operationFacade.UpdateOperationStatus(operation, OperationStatus.Runing, 0, $"TransferPermissionsAllProcesses IdUserSource:{request.IdUserSource} IdUserTarget: {request.IdUserTarget}");
+            var operation = _operationFacade.StartOperationStatus(credentialCurrentUser, OperationType.CaseSecurityTransferPermissions);
+            _operationFacade.UpdateOperationStatus(operation, OperationStatus.InProgress, 0, $"TransferPermissionsAllProcesses IdUserSource:{request.IdUserSource} IdUserTarget: {request.IdUserTarget}");
             dataProvider.BeginTransaction();
             try
             {
@@ -251,13 +249,13 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
                 dataProvider.Rollback(true);
                 response.Message = ex.ToString();
                 response.Status = false;
-                _operationFacade.UpdateOperationStatus(operation, OperationStatus.Failure, 0, $"Error: TransferPermissionsAllProcesses IdUserSource:{request.IdUserSource} IdUserTarget: {request.IdUserTarget} error: {ex.Message}");
+                _operationFacade.UpdateOperationStatus(operation, OperationStatus.Error, 0, $"Error: TransferPermissionsAllProcesses IdUserSource:{request.IdUserSource} IdUserTarget: {request.IdUserTarget} error: {ex.Message}");
                 return response;
             }
             // Commit sits outside the try block. An exception thrown by Commit propagates to the
             // caller, and no Completed or Failure status is written for the operation.
             dataProvider.Commit();
-            _operationFacade.UpdateOperationStatus(operation, OperationStatus.Completed, 100, $"TransferPermissionsAllProcesses IdUserSource:{request.IdUserSource} IdUserTarget: {request.IdUserTarget} QuantityModifiedCases: {response.QuantityModifiedCases}");
+            _operationFacade.UpdateOperationStatus(operation, OperationStatus.Finished, 100, $"TransferPermissionsAllProcesses IdUserSource:{request.IdUserSource} IdUserTarget: {request.IdUserTarget} QuantityModifiedCases: {response.QuantityModifiedCases}");
             return response;
         }
 
@@ -276,8 +274,8 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
             var response = new CaseSecurityResponse();
             // The operation starts with OperationType.TransferPermissionsAllProcess, the same type
             // used by the all-processes transfer.
-            var operation = _operationFacade.StartOperationStatus(credential, OperationType.TransferPermissionsAllProcess);
-            _operationFacade.UpdateOperationStatus(operation, OperationStatus.Runing, 0, $"TransferPermissionsProcess IdUserSource:{request.IdUserSource} IdUserTarget: {request.IdUserTarget} idProcess: {idProcess}");
+            var operation = _operationFacade.StartOperationStatus(credential, OperationType.CaseSecurityTransferPermissions);
+            _operationFacade.UpdateOperationStatus(operation, OperationStatus.InProgress, 0, $"TransferPermissionsProcess IdUserSource:{request.IdUserSource} IdUserTarget: {request.IdUserTarget} idProcess: {idProcess}");
             dataProvider.BeginTransaction();
             try
             {
@@ -314,11 +312,11 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
                 dataProvider.Rollback(true);
                 response.Message = ex.ToString();
                 response.Status = false;
-                _operationFacade.UpdateOperationStatus(operation, OperationStatus.Failure, 0, $"TransferPermissionsProcess IdUserSource:{request.IdUserSource} IdUserTarget: {request.IdUserTarget} idProcess: {idProcess} error: {ex.Message}");
+                _operationFacade.UpdateOperationStatus(operation, OperationStatus.Error, 0, $"TransferPermissionsProcess IdUserSource:{request.IdUserSource} IdUserTarget: {request.IdUserTarget} idProcess: {idProcess} error: {ex.Message}");
                 return response;
             }
             dataProvider.Commit();
-            _operationFacade.UpdateOperationStatus(operation, OperationStatus.Completed, 100, $"TransferPermissionsProcess IdUserSource:{request.IdUserSource} IdUserTarget: {request.IdUserTarget} idProcess: {idProcess} QuantityModifiedCases: {response.QuantityModifiedCases}");
+            _operationFacade.UpdateOperationStatus(operation, OperationStatus.Finished, 100, $"TransferPermissionsProcess IdUserSource:{request.IdUserSource} IdUserTarget: {request.IdUserTarget} idProcess: {idProcess} QuantityModifiedCases: {response.QuantityModifiedCases}");
             return response;
         }
 
@@ -334,8 +332,8 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
             var dataProvider = GetDataprovider();
             var rowsAffected = 0;
             var response = new CaseSecurityResponse();
-            var operation = _operationFacade.StartOperationStatus(credential, OperationType.RevokePermissionsProcess);
-            _operationFacade.UpdateOperationStatus(operation, OperationStatus.Runing, 0, $"RevokePermissionsProcess IdUserSource:{request.IdUserSource} idProcess: {idProcess}");
+            var operation = _operationFacade.StartOperationStatus(credential, OperationType.CaseSecurityRevokePermissions);
+            _operationFacade.UpdateOperationStatus(operation, OperationStatus.InProgress, 0, $"RevokePermissionsProcess IdUserSource:{request.IdUserSource} idProcess: {idProcess}");
             dataProvider.BeginTransaction();
             try
             {
@@ -353,11 +351,11 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
                 dataProvider.Rollback(true);
                 response.Message = ex.ToString();
                 response.Status = false;
-                _operationFacade.UpdateOperationStatus(operation, OperationStatus.Failure, 0, $"RevokePermissionsProcess IdUserSource:{request.IdUserSource} idProcess: {idProcess} Error: {ex.Message}");
+                _operationFacade.UpdateOperationStatus(operation, OperationStatus.Error, 0, $"RevokePermissionsProcess IdUserSource:{request.IdUserSource} idProcess: {idProcess} Error: {ex.Message}");
                 return response;
             }
             dataProvider.Commit();
-            _operationFacade.UpdateOperationStatus(operation, OperationStatus.Completed, 100, $"RevokePermissionsProcess IdUserSource:{request.IdUserSource} idProcess: {idProcess}  QuantityModifiedCases: {response.QuantityModifiedCases}");
+            _operationFacade.UpdateOperationStatus(operation, OperationStatus.Finished, 100, $"RevokePermissionsProcess IdUserSource:{request.IdUserSource} idProcess: {idProcess}  QuantityModifiedCases: {response.QuantityModifiedCases}");
             // Status is set to true only after the commit and the Completed status update have
             // both run.
             response.Status = true;
@@ -378,8 +376,8 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
             var processed = getUserProcesses(credential).Map(p => p.Id).ToArray();
             var rowsAffected = 0;
             var response = new CaseSecurityResponse();
-            var operation = _operationFacade.StartOperationStatus(credential, OperationType.RevokePermissionsProcess);
-            _operationFacade.UpdateOperationStatus(operation, OperationStatus.Runing, 0, $"RevokerPermissionsAllProcesses IdUserSource:{request.IdUserSource}");
+            var operation = _operationFacade.StartOperationStatus(credential, OperationType.CaseSecurityRevokePermissions);
+            _operationFacade.UpdateOperationStatus(operation, OperationStatus.InProgress, 0, $"RevokerPermissionsAllProcesses IdUserSource:{request.IdUserSource}");
             dataProvider.BeginTransaction();
             try
             {
@@ -396,11 +394,11 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
                 dataProvider.Rollback(true);
                 response.Message = ex.ToString();
                 response.Status = false;
-                _operationFacade.UpdateOperationStatus(operation, OperationStatus.Failure, 0, $"RevokerPermissionsAllProcesses IdUserSource:{request.IdUserSource} Error: {ex.Message}");
+                _operationFacade.UpdateOperationStatus(operation, OperationStatus.Error, 0, $"RevokerPermissionsAllProcesses IdUserSource:{request.IdUserSource} Error: {ex.Message}");
                 return response;
             }
             dataProvider.Commit();
-            _operationFacade.UpdateOperationStatus(operation, OperationStatus.Completed, 100, $"RevokerPermissionsAllProcesses IdUserSource:{request.IdUserSource} QuantityModifiedCases: {response.QuantityModifiedCases}");
+            _operationFacade.UpdateOperationStatus(operation, OperationStatus.Finished, 100, $"RevokerPermissionsAllProcesses IdUserSource:{request.IdUserSource} QuantityModifiedCases: {response.QuantityModifiedCases}");
             return response;
         }
 
@@ -508,7 +506,7 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
         {
             // Filtering to case-security-on processes for a non case manager asks only for Execute
             // permission. Every other combination asks for ExecuteAndCreate.
-            var permissionType = filterOnlyCasesSecurityON && !isCaseManager ? AuthorizationPermissionType.Execute : AuthorizationPermissionType.ExecuteAndCreate;
+            var permissionType = filterOnlyCasesSecurityON && !isCaseManager ? AuthorizationPermissionType.Use : AuthorizationPermissionType.ExecuteAndCreate;
             return AuthorizationFacade.GetUserCategoriesWithCaseSecurity(credential, idApplication, idParentCategory, onlyProcess, filterStartEvent, permissionType, authObjectType);
         }
 

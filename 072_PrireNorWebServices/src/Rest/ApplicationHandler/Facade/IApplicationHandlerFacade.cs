@@ -4,6 +4,7 @@ using PrireNor.Defs;
 using PrireNor.Defs.WFES;
 using PrireNor.Web.Services.Rest.ApplicationHandler.Model;
 using Prirenor.Metadata.Authorization;
+using Prirenor.MD.BusinessEntities.Security;
 
 namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
 {

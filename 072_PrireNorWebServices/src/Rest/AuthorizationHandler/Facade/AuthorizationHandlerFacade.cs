@@ -23,11 +23,13 @@ using Prirenor.Settings;
 using Prirenor.Trace.Audit.Logs;
 using Prirenor.Trace.Audit.Logs.Model.Business;
 using Newtonsoft.Json;
+using Prirenor.MD.BusinessEntities.Security;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.AuthorizationHandler.Facade
 {
     [DefaultInterfaceImplementation(
-        LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerOwinRequest)]
+        LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal partial class AuthorizationHandlerFacade : IAuthorizationHandlerFacade
     {
         private readonly IAuthenticationService _authenticationService;

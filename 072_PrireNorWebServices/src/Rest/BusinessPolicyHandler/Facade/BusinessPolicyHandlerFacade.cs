@@ -8,7 +8,7 @@ namespace PrireNor.Web.Services.Rest.BusinessPolicyHandler.Facade
 	/// <summary>
 	/// Registered as the default IBusinessPolicyHandlerFacade with dependency lifetime scope.
 	/// </summary>
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Dependency)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerDependency)]
 	internal class BusinessPolicyHandlerFacade : IBusinessPolicyHandlerFacade
 	{
 		#region Fields

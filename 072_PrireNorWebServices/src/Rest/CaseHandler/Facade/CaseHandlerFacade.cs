@@ -34,10 +34,8 @@ using PrireNor.Web.Interfaces.QueryEngine;
 using PrireNor.Web.Interfaces.Scheduler;
 using PrireNor.Web.Services.Rest.Base.ValueObject;
 using PrireNor.Web.Services.Rest.CaseHandler.Model;
-using PrireNor.Web.Services.Rest.CaseHandler.Model.StateLogInfo;
 using PrireNor.Web.Services.Rest.CaseHandler.Model.ValueObject;
 using PrireNor.Web.Services.Rest.CaseHandler.Util;
-using PrireNor.Web.Services.Rest.Facade.Base;
 using PrireNor.Web.Services.Rest.ProcessesHandler.Facade;
 using PrireNor.Web.Services.Rest.ProcessesHandler.Model.ValueObject;
 using PrireNor.Web.Services.Rest.QueryHandler.Util;
@@ -70,7 +68,12 @@ using System.Linq;
 using System.Text;
 using System.Web;
 using CUser = PrireNor.BL.User.CUser;
-using ExtendedCasesInformation = PrireNor.Web.Services.Rest.QueryHandler.ValueObject.ExtendedCasesInformation;
+using IJobSchedule = Prirenor.UtilCommon.Scheduler.Interfaces.IJobSchedule;
+using IJobStep = Prirenor.UtilCommon.Scheduler.Interfaces.IJobStep;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using Prirenor.MD.BusinessEntities.Security;
+using JobContentType = Prirenor.UtilCommon.Scheduler.Enum.JobContentType;
+using JobType = Prirenor.UtilCommon.Scheduler.Enum.JobType;
 
 namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
 {
@@ -118,7 +121,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <summary>
         /// The query facade
         /// </summary>
-        private readonly Interfaces.QueryEngine.IQueryFacade _queryFacade;
+        private readonly PrireNor.WFES.Query.IQueryFacade _queryFacade;
 
         /// <summary>
         /// The processes data facade
@@ -138,7 +141,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <summary>
         /// The push notification facade
         /// </summary>
-        private readonly Interfaces.Interop.PushNotifications.IPushNotificationFacade _pushNotificationFacade;
+        private readonly PrireNor.Interop.PushNotifications.Contracts.IPushNotificationFacade _pushNotificationFacade;
 
         /// <summary>
         /// The autorization
@@ -213,7 +216,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <summary>
         /// The custom column facade
         /// </summary>
-        private readonly Interfaces.QueryEngine.ICustomColumnFacade _customColumnFacade;
+        private readonly PrireNor.WFES.Query.Facade.ICustomColumnFacade _customColumnFacade;
 
         /// <summary>
         /// Background job processor factory.
@@ -319,10 +322,10 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             ICaseManager caseManager,
             Interfaces.Plans.IPlanManager planManager,
             IUserManagerFactory userManagerFactory,
-            Interfaces.QueryEngine.IQueryFacade queryFacade,
+            PrireNor.WFES.Query.IQueryFacade queryFacade,
             ICasesAssembler cassesAssembler,
             IUserHandlerFacade userHandlerFacade,
-            Interfaces.Interop.PushNotifications.IPushNotificationFacade pushNotificationFacade,
+            PrireNor.Interop.PushNotifications.Contracts.IPushNotificationFacade pushNotificationFacade,
             Prirenor.Metadata.Settings.ISettingsFactory settings,
             IBLAuthorization autorization,
             IBLWFES blWFES,
@@ -333,7 +336,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             ITorleLinagerFacade torleLinagerFacade,
             ICaseAccessServices caseAccessManagerServices,
             ISpecificFormService specificFormService,
-            Interfaces.QueryEngine.ICustomColumnFacade customColumnFacade,
+            PrireNor.WFES.Query.Facade.ICustomColumnFacade customColumnFacade,
             IBackgroundJobProcessorFactory jobProcessorFactory,
             IResourceFactory resourceFactory,
             IMessageFactory messageFactory,
@@ -750,7 +753,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             DataSet dsCases = this.GetAllCases(credential, idCase, onlyUserWorkItems, eventsAsTasks, false, isAutoTesting);
 
             // If the case not exist on the cache
-            if (dsCases.Tables[Web.Interfaces.QueryEngine.Model.QueryConsts.CaseTable].Rows.Count == 0)
+            if (dsCases.Tables[PrireNor.WFES.Query.QueryConsts.CaseTable].Rows.Count == 0)
             {
                 DataRow casesInfoRow = this._itemWfBiz.GetCaseInfo(idCase);
 
@@ -784,7 +787,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             DataSet dsCases = this.GetAllCases(credential, guid, onlyUserWorkItems, eventsAsTasks, false);
 
             // If the case not exist on the cache
-            if (dsCases.Tables[Web.Interfaces.QueryEngine.Model.QueryConsts.CaseTable].Rows.Count == 0)
+            if (dsCases.Tables[PrireNor.WFES.Query.QueryConsts.CaseTable].Rows.Count == 0)
             {
                 DataRow casesInfoRow = this._itemWfBiz.GetCaseInfo(guid);
 
@@ -950,15 +953,15 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                         LocalizeCasesTable(dtCases, queryResults);
                         foreach (DataColumn column in dtCases.Columns)
                         {
-                            if (column.ExtendedProperties.Contains(Web.Interfaces.QueryEngine.Model.QueryConsts.ColumnHeaderProperty) &&
-                                !Prirenor.UtilCommon.UtilCommons.IsEmpty(column.ExtendedProperties[Web.Interfaces.QueryEngine.Model.QueryConsts.ColumnHeaderProperty]))
+                            if (column.ExtendedProperties.Contains(PrireNor.WFES.Query.QueryConsts.ColumnHeaderProperty) &&
+                                !Prirenor.UtilCommon.UtilCommons.IsEmpty(column.ExtendedProperties[PrireNor.WFES.Query.QueryConsts.ColumnHeaderProperty]))
                             {
                                 var value = GetValue(column.ColumnName, idSubCase, dtCases);
                                 customCustomizedSubProcessInfoList.Add(new CustomizedSubProcessInfo(
                                     idSubCase,
                                     column.ColumnName,
-                                    column.ExtendedProperties[Web.Interfaces.QueryEngine.Model.QueryConsts.ColumnHeaderProperty].ToString(),
-                                    column.ExtendedProperties[Web.Interfaces.QueryEngine.Model.QueryConsts.AttributeDataTypeProperty].ToString(),
+                                    column.ExtendedProperties[PrireNor.WFES.Query.QueryConsts.ColumnHeaderProperty].ToString(),
+                                    column.ExtendedProperties[PrireNor.WFES.Query.QueryConsts.AttributeDataTypeProperty].ToString(),
                                     value));
                             }
                         }
@@ -2173,13 +2176,13 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             int batchSize = 100;
             int percentage = 0;
 
-            var status = this._operationFacade.StartOperationStatus(credential, Interfaces.Operations.Model.OperationType.CancelCase);
+            var status = this._operationFacade.StartOperationStatus(credential, Interfaces.Operations.Model.OperationType.InvalidateCases);
             this._operationFacade.UpdateOperationStatus(status, Interfaces.Operations.Model.OperationStatus.InProgress, percentage, string.Format(this.CANCEL_CASE_IN_PROGRESS, totalCasesProcessed));
             int totalInitialCases = this.WorkflowEngineFacade.GetTotalCasesCount(idProcess);
 
             ArrayList al = this._autorization.GetWfClassAuthorizedItems(
                     credential,
-                    AuthorizationPermissionType.Read,
+                    AuthorizationPermissionType.ViewData,
                     AuthorizationObjectType.WorkflowClass);
 
             do
@@ -2200,7 +2203,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
 
                 if (hasCasesNotCanceled)
                 {
-                    this._operationFacade.UpdateOperationStatus(status, Interfaces.Operations.Model.OperationStatus.Failed, percentage, string.Format(this.CANCEL_CASE_ERROR, result.Where(item => !item.Item2).Select(detail => detail.Item1).FirstOrDefault(), totalCasesProcessed));
+                    this._operationFacade.UpdateOperationStatus(status, Interfaces.Operations.Model.OperationStatus.Error, percentage, string.Format(this.CANCEL_CASE_ERROR, result.Where(item => !item.Item2).Select(detail => detail.Item1).FirstOrDefault(), totalCasesProcessed));
                     return;
                 }
             }
@@ -2311,7 +2314,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <param name="caseId">The case unique identifier</param>
         /// <param name="caseNumber">The case number</param>
         /// <param name="workitem">The work item</param>
-        private Func<PrireNor.Web.Interfaces.Interop.PushNotifications.ITaskMessage> TaskAllocationMessageSupplier(
+        private Func<PrireNor.Interop.PushNotifications.Contracts.ITaskMessage> TaskAllocationMessageSupplier(
             int idNewUser,
             int caseId,
             string caseNumber,
@@ -2494,16 +2497,16 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             }
 
             var result = new Dictionary<int, bool>();
-            var filters = new PrireNor.Web.Interfaces.QueryEngine.Model.CaseQueryDefinition();
-            filters.AddExactSearchParameter(EQueryEngineInternalParam.PFilterState, "Running");
-            filters.AddExactSearchParameter(EQueryEngineInternalParam.PFilterRequesterUser, true);
+            var filters = new PrireNor.WFES.Query.Facade.CaseQueryDefinition();
+            filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_State, "Running");
+            filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_CreatorUser_Id, true);
             filters.Configuration.Page = 1;
             filters.Configuration.PageSize = 1000;
-            filters.AddExactSearchParameter(EQueryEngineInternalParam.PFilterRoleForCase, roles);
-            filters.AddExactSearchParameter(EQueryEngineInternalParam.PFilterSkillForCase, skills);
-            filters.AddExactSearchParameter(EQueryEngineInternalParam.PFilterLocationForCase, locations);
+            filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentUser_Role_Id, roles);
+            filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentUser_Skill_Id, skills);
+            filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentUser_Location_Id, locations);
 
-            var queryResult = this._queryFacade.ExecuteQuery(EQueryClass.WorkItem, filters, credential);
+            var queryResult = this._queryFacade.ExecuteQuery(EQueryClass.WORKITEMS, filters, credential);
 
             PaginationInfo paginator = new PaginationInfo(1, 1000, -1);
 
@@ -3011,7 +3014,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
 
         private DataSet GetAllCases(CCredential credential, int idCase, bool onlyUserWorkItems, bool eventsAsTasks, bool loadCompleteSubprocessesInfo, bool isAutoTesting)
         {
-            Web.Interfaces.QueryEngine.Model.QueryDefinition filters = new Web.Interfaces.QueryEngine.Model.CaseQueryDefinition();
+            PrireNor.WFES.Query.Facade.QueryDefinition filters = new PrireNor.WFES.Query.Facade.CaseQueryDefinition();
             CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
             int countCurrentWorkItems = 0;
             CWorkItemManagerDA dao = new CWorkItemManagerDA();
@@ -3038,25 +3041,25 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
 
             if (this._itemWfBiz.IsCaseOpen(idCase) && countCurrentWorkItems > 0)
             {
-                filters.AddExactSearchParameter(EQueryEngineInternalParam.PFilterState, "Running");
+                filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_State, "Running");
             }
             else
             {
-                filters.AddExactSearchParameter(EQueryEngineInternalParam.PFilterState, "ALL");
+                filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_State, "ALL");
             }
 
             if (!onlyUserWorkItems | isAutoTesting)
             {
-                filters.AddExactSearchParameter(EQueryEngineInternalParam.PFilterRequesterUser, true);
+                filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_CreatorUser_Id, true);
             }
 
             filters.Configuration.PageSize = 10;
             filters.Configuration.Page = 1;
-            filters.AddExactSearchParameter(EQueryEngineInternalParam.PFilterRadNumber, idCase.ToString());
+            filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_RadNumber, idCase.ToString());
             AddApplicationIdParameter(filters, process);
             filters.Configuration.ShowEventsAsTasks = eventsAsTasks;
             filters.Configuration.AvoidCreateTemporalCaseTable = true;
-            return this._queryFacade.ExecuteQuery(EQueryClass.WorkItem, filters, credential).Data;
+            return this._queryFacade.ExecuteQuery(EQueryClass.WORKITEMS, filters, credential).Data;
         }
 
         /// <summary>
@@ -3070,7 +3073,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <returns></returns>
         private DataSet GetAllCases(CCredential credential, Guid guid, bool onlyUserWorkItems, bool eventsAsTasks, bool loadCompleteSubprocessesInfo)
         {
-            Web.Interfaces.QueryEngine.Model.QueryDefinition filters = new Web.Interfaces.QueryEngine.Model.CaseQueryDefinition();
+            PrireNor.WFES.Query.Facade.QueryDefinition filters = new PrireNor.WFES.Query.Facade.CaseQueryDefinition();
 
             WorkItems workitemsCase = this.GetCurrentWorkItems(credential, guid, true, onlyUserWorkItems, eventsAsTasks, false, -1, -1, loadCompleteSubprocessesInfo, false);
 
@@ -3087,27 +3090,27 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
 
             if (this._itemWfBiz.IsCaseOpen(guid) && currentWorkItems > 0)
             {
-                filters.AddExactSearchParameter(EQueryEngineInternalParam.PFilterState, "Running");
+                filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_State, "Running");
             }
             else
             {
-                filters.AddExactSearchParameter(EQueryEngineInternalParam.PFilterState, "ALL");
+                filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_State, "ALL");
             }
 
             if (!onlyUserWorkItems)
             {
-                filters.AddExactSearchParameter(EQueryEngineInternalParam.PFilterRequesterUser, true);
+                filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_CreatorUser_Id, true);
             }
 
             filters.Configuration.PageSize = 10;
             filters.Configuration.Page = 1;
-            filters.AddExactSearchParameter(EQueryEngineInternalParam.PFilterRadNumber, guid.ToString());
+            filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_RadNumber, guid.ToString());
             AddApplicationIdParameter(filters, process);
             filters.Configuration.ShowEventsAsTasks = eventsAsTasks;
-            return this._queryFacade.ExecuteQuery(EQueryClass.WorkItem, filters, credential).Data;
+            return this._queryFacade.ExecuteQuery(EQueryClass.WORKITEMS, filters, credential).Data;
         }
 
-        private static void AddApplicationIdParameter(Web.Interfaces.QueryEngine.Model.QueryDefinition def, CProcess process)
+        private static void AddApplicationIdParameter(PrireNor.WFES.Query.Facade.QueryDefinition def, CProcess process)
         {
             if (process.IdPlan != Guid.Empty)
             {
@@ -3136,7 +3139,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
 
             if (appId.HasValue && appId > 0)
             {
-                def.AddExactSearchParameter(EQueryEngineInternalParam.PFilterIdApp, appId);
+                def.AddExactSearchParameter(EQueryEngineInternalParam.Application_Id, appId);
             }
         }
 
@@ -3193,8 +3196,8 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                         // Filter events, if workitem is skipped is not added
                         else if (((workItem.Task.TaskType == ETaskType.UserInteraction) ||
                         (workItem.Task.TaskType == ETaskType.IntermediateEvent) ||
-                        (workItem.Task.TaskType == ETaskType.TimerEvent) ||
-                        (workItem.Task.TaskType == ETaskType.Activity) ||
+                        (workItem.Task.TaskType == ETaskType.Event) ||
+                        (workItem.Task.TaskType == ETaskType.PlanActivity) ||
                         (this.IsAsyncTask(workItem, process, onlyRunning)) ||
                         (eventsAsTasks && workItem.Task.TaskType == ETaskType.Event) ||
                         (workItem.Task.TaskType == ETaskType.Exception)) &&
@@ -3210,7 +3213,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
 
                             workItem.forceOffline = forceOffline;
                             workItem.Task.DisplayName = this._resourceCatalog.GetStringMetadata(workItem.Task.Guid, "DisplayName", workItem.Task.DisplayName);
-                            if (workItem.Task.TaskType == ETaskType.Activity)
+                            if (workItem.Task.TaskType == ETaskType.PlanActivity)
                             {
                                 workItem.Task.MobileAccess = true;
                             }
@@ -3434,7 +3437,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                 return false;
             }
 
-            return wi.Task.TaskType == ETaskType.WaitCondition;
+            return wi.Task.TaskType == ETaskType.Wait;
         }
 
         /// <summary>
@@ -3961,7 +3964,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             List<usersAssignees> infoUserAssignees = new List<usersAssignees>();
 
             // Eliminate unassigned user, because it is not necessary show it.
-            var filteredTrainInfo = trailInfo.Select(string.Format("idWorkItemState<>{0}", (int)EWorkItemState.Unassigned));
+            var filteredTrainInfo = trailInfo.Select(string.Format("idWorkItemState<>{0}", (int)EWorkItemState.NotAssigned));
             trailInfo = filteredTrainInfo.Count() > 0 ? filteredTrainInfo.CopyToDataTable() : trailInfo;
 
             List<DataRow> workItems = trailInfo.Select("guidTaskTo ='" + guidTask + "'").ToList();

@@ -11,6 +11,8 @@ using PrireNor.Web.Services.Rest.QueryHandler.ValueObject;
 
 using Prirenor.UtilCommon.Scheduler.Interfaces;
 using Prirenor.Interfaces.Jobs;
+using IJobSchedule = Prirenor.UtilCommon.Scheduler.Interfaces.IJobSchedule;
+using IJobStep = Prirenor.UtilCommon.Scheduler.Interfaces.IJobStep;
 
 namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
 {

@@ -17,14 +17,12 @@ using PrireNor.Defs.Extensions;
 using PrireNor.WFES.WFE;
 using PrireNor.Web.Services.Rest.Base.ValueObject;
 using PrireNor.Web.Services.Rest.CaseHandler.Model.ValueObject;
-using PrireNor.Web.Services.Rest.CaseHandler.Service.Assemblers;
 using PrireNor.Web.Services.Rest.FavoritesHandler.Facade;
 using PrireNor.Web.Services.Rest.FavoritesHandler.Model.ValueObject;
 using PrireNor.Web.Services.Rest.FavoritesHandler.Util;
 using PrireNor.Web.Services.Rest.QueryHandler.Util;
 using PrireNor.Web.Services.Rest.QueryHandler.ValueObject;
 using PrireNor.Defs.AppDomains.Interfaces;
-using Prirenor.MD.Services.ProcessCategories;
 using PrireNor.WFES;
 using PrireNor.WFES.DA;
 using PrireNor.WFES.WFE.Share;
@@ -36,9 +34,11 @@ using PrireNor.Web.Interfaces.QueryEngine.Model;
 using PrireNor.Web.Interfaces.Entities.Model;
 using PrireNor.Web.Interfaces.AdhocProcesses;
 using Prirenor.Metadata;
-using Prirenor.Catalog.Core.Entities;
 using Prirenor.UtilCommon;
 using LanguageExt;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.UI;
+using PrireNor.WFES.Query;
 
 namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 {
@@ -49,7 +49,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 		PrireNor.Web.Services.Rest.FavoritesHandler.Facade.FavoritesHandlerFacade fac;
 		private readonly CaseUtil _caseUtil;
 		private PrireNor.Web.Interfaces.Plans.IPlanManager _planManager;
-		private PrireNor.Web.Interfaces.AdhocProcesses.ILiveProcessTaskService _liveProcessTaskService;
+		private PrireNor.WFES.ProcessEngine.AdhocProcesses.ILiveProcessTaskService _liveProcessTaskService;
 		private readonly PrireNor.Organization.UserDelegate.IUserDelegationManager _userDelegationManager;
 		private CBLGlobalization _globalization = null;
 		private PrireNor.Web.Services.Rest.QueryHandler.Util.Util _util;
@@ -65,7 +65,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 			fac = new PrireNor.Web.Services.Rest.FavoritesHandler.Facade.FavoritesHandlerFacade();
 			_caseUtil = new CaseUtil();
 			_planManager = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.Plans.IPlanManager>.Service;
-			_liveProcessTaskService = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.AdhocProcesses.ILiveProcessTaskService>.Service;
+			_liveProcessTaskService = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.WFES.ProcessEngine.AdhocProcesses.ILiveProcessTaskService>.Service;
 			_userDelegationManager = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Organization.UserDelegate.IUserDelegationManager>.Service;
 			SetGlobalization();
 			_util = new PrireNor.Web.Services.Rest.QueryHandler.Util.Util();
@@ -349,7 +349,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 				}
 				else
 				{
-					taskDescription = item.Task.TaskType == ETaskType.ActivityManual ? item.Task.Description : GetTaskDescription(item.Task);
+					taskDescription = item.Task.TaskType == ETaskType.ManualTask ? item.Task.Description : GetTaskDescription(item.Task);
 					taskURL = GetTaskUrl(item.Task);
 					int idWorkflow = item.IdWorkflow;
 					// Without a workflow id, the state text stays empty instead of being computed.
@@ -841,7 +841,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 						// hoc task types are dropped.
 						insert = false;
 						assignee.IsEvent = (adhocTask.TaskType == ETaskType.Event || adhocTask.TaskType == ETaskType.AttachedEvent);
-						if (adhocTask.TaskType == ETaskType.Activity || adhocTask.TaskType == ETaskType.AttachedEvent)
+						if (adhocTask.TaskType == ETaskType.PlanActivity || adhocTask.TaskType == ETaskType.AttachedEvent)
 						{
 							insert = true;
 							assignee.TaskName = adhocProcess.GetAdhocTask(Guid.Parse(row["guidAdhocTask"].ToString())).DisplayName;
@@ -1666,7 +1666,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 					// Manual plan activities take their name and description from the plan
 					// activity, and their task id is 0. This branch requires a "guidActivityPlan"
 					// column on the task row.
-					if (taskType == ETaskType.ActivityManual)
+					if (taskType == ETaskType.ManualTask)
 					{
 						PrireNor.Web.Interfaces.Plans.Model.Activity plan =
 							_planManager.GetActivity(Guid.Parse(currentDrTask["guidActivityPlan"].ToString()));
@@ -1968,7 +1968,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 
 					var reassign = task.AllowsReassign && iamInWorkitem;
 
-					if (taskType == ETaskType.ActivityManual)
+					if (taskType == ETaskType.ManualTask)
 					{
 						PrireNor.Web.Interfaces.Plans.Model.Activity plan =
 							_planManager.GetActivity(Guid.Parse(currentDrTask["guidActivityPlan"].ToString()));
@@ -2250,8 +2250,8 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 				case ETaskType.SubProcessAttachedEvent:
 				case ETaskType.Plain:
 				case ETaskType.SubProcess:
-				case ETaskType.Activity:
-				case ETaskType.SubProcessCall:
+				case ETaskType.PlanActivity:
+				case ETaskType.Module:
 					return true;
 				default: return false;
 			}
@@ -2370,7 +2370,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 		{
 			// Only running or not-started cases with current work items can count as delegated,
 			// and only when the user is not an assignee.
-			if (process.ProcessState == EProcessState.Running || process.ProcessState == EProcessState.NotStarted)
+			if (process.ProcessState == EProcessState.Running || process.ProcessState == EProcessState.NotInitiated)
 			{
 				if (process.CurrentWorkItems.Count > 0 && !this.isAssignee(_credential.UserId, process))
 				{

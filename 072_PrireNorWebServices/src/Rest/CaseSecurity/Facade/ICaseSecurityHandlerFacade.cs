@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using PrireNor.Web.Services.Rest.ApplicationHandler.Model;
 using Prirenor.Metadata.Authorization;
 using PrireNor.Web.Services.Rest.CaseSecurity.Model;
+using Prirenor.MD.BusinessEntities.Security;
 
 namespace PrireNor.Web.Services.Rest.CaseSecurity.Facade
 {

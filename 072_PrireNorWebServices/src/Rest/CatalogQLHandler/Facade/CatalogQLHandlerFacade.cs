@@ -1,5 +1,3 @@
-using PrireNor.Web.Services.Rest.CatalogQLHandler.ValueObjects;
-using Prirenor.Catalog.ValueObjects;
 using Prirenor.Catalog.Interfaces;
 using Newtonsoft.Json;
 using Prirenor.Injection.Attributes;
@@ -9,7 +7,7 @@ namespace PrireNor.Web.Services.Rest.CatalogQLHandler.Facade
     /// <summary>
     /// One facade per request, sharing that request's catalog client services.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class CatalogQLHandlerFacade : ICatalogQLHandlerFacade
     {
         /// <summary>

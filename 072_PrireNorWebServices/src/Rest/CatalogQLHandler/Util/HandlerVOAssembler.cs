@@ -1,5 +1,3 @@
-using PrireNor.Web.Services.Rest.CatalogQLHandler.ValueObjects;
-using Prirenor.Catalog.ValueObjects;
 
 namespace PrireNor.Web.Services.Rest.CatalogQLHandler.Util 
 {

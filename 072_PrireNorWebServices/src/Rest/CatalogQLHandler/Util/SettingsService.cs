@@ -2,7 +2,7 @@ using Prirenor.Injection.Attributes;
 
 namespace PrireNor.Web.Services.Rest.CatalogQLHandler.Util
 {
-    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class SettingsService : ISettingsService
     {
         public bool IsCatalogQLSettingEnabled()

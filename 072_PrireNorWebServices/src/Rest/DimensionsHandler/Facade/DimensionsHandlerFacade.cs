@@ -10,7 +10,7 @@ namespace PrireNor.Web.Services.Rest.DimensionsHandler.Facade
     /// <summary>
     /// One instance per request. It is a thin wrapper over the dimension metadata helper.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class DimensionsHandlerFacade : IDimensionsHandlerFacade
     {
         private readonly IDimensionMetadataHelper _dimensionMetadataHelper;

@@ -26,7 +26,7 @@ namespace PrireNor.Web.Services.Rest.DocumentTemplatesHandler.Facade
     /// <summary>
     /// One instance per request, so the injected services are not shared across requests.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class DocumentTemplatesHandlerFacade : IDocumentTemplatesHandlerFacade
     {
         private readonly IDocumentTemplatesFacade _documentTemplatesFacade;

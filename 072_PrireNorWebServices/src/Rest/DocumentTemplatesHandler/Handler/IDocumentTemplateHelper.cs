@@ -17,7 +17,7 @@ namespace PrireNor.Web.Services.Rest.DocumentTemplatesHandler.Handler
     /// <summary>
     /// Reads and checks the request parameters, then hands the work to the facade.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.InstancePerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class DocumentTemplateHelper : IDocumentTemplateHelper
     {
 

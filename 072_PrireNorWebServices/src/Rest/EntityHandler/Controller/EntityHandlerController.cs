@@ -20,6 +20,7 @@ using PrireNor.EntityManager.Entities;
 using PrireNor.EntityManager.Persistence;
 using PrireNor.UI.WFBase;
 using Prirenor.UtilCommon.JSON;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.EntityHandler.Controller
 {
@@ -245,7 +246,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Controller
             int idEntity = helper.GetHttpValue(EntityHandlerController.IDENTITY_PARAMETER_NAME, true, 0).Value;
             requestInfo.IdEntity = idEntity;
             requestInfo.IncludeParentInformation = false;
-            requestInfo.RequestedPermission = Prirenor.Metadata.Authorization.AuthorizationPermissionType.Search;
+            requestInfo.RequestedPermission = Prirenor.MD.BusinessEntities.Security.AuthorizationPermissionType.Search;
             requestInfo.LocalizeValules = helper.GetHttpValue(EntityHandlerController.LOCALIZE_PARAMETER_NAME, false, false).Value;
 
             // Local variables
@@ -310,9 +311,9 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Controller
             try
             {
                 // Convert to enum and asign
-                Prirenor.Metadata.Authorization.AuthorizationPermissionType requestedPermission =
-                            (Prirenor.Metadata.Authorization.AuthorizationPermissionType)Enum.Parse(
-                                typeof(Prirenor.Metadata.Authorization.AuthorizationPermissionType),
+                Prirenor.MD.BusinessEntities.Security.AuthorizationPermissionType requestedPermission =
+                            (Prirenor.MD.BusinessEntities.Security.AuthorizationPermissionType)Enum.Parse(
+                                typeof(Prirenor.MD.BusinessEntities.Security.AuthorizationPermissionType),
                                 permissionString,
                                 true);
                 requestInfo.RequestedPermission = requestedPermission;
@@ -362,7 +363,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Controller
                 oBLAuthorization.GetEntityPermissions(this.oUser.Credential, idEntity, Prirenor.Metadata.Authorization.AuthorizationObjectType.Tab);
                 CEntity entity = EntityManager.CEntityManager.GetEntity(idEntity);
                 IDataProvider dp = UtilServer.CreateDataProvider();
-                dp.AddParameter("@idEntity", EDataType.Integer, 0, idEntity);
+                dp.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
                 Guid guidForm = UtilCommons.NullToGuid(dp.RunQuery("select idEnt,entName,entDisplayName,entType,entSrc,entSrcType,entSurrogateKey,entDisplayAttrib,guidEnt,idParentEnt,idDisplayForm,idEditForm,idAddForm,AllowDelete,entSrcCacheTimeOut,guidSrcClass,entDescription,entAdministrable,entSrcSystem,entContentType,entExtSrc,entSrcGlobalTimeOut,entLogged,entReplicated,guidReplication,dplyEnt,guidSrcProvider from entity where idEnt = @idEntity", "E").Tables[0].Rows[0]["idDisplayForm"]);
                 DataSet currentForm = this.oItem.GetFormInfo(guidForm, null);
                 JSONObject json = new JSONObject();

@@ -16,7 +16,6 @@ using PrireNor.Web.Services.Rest.EntityHandler.Model.ValueObject;
 using PrireNor.Web.Services.Rest.EntityHandler.Util;
 using PrireNor.Web.Services.Rest.Base.ValueObject;
 using PrireNor.WFES.Query.Facade;
-using PrireNor.WFES.Query.ValueObject;
 using PrireNor.Web.Services.Rest.EntityHandler.Model.Request;
 using PrireNor.Web.Services.Rest.EntityHandler.Model.Response;
 using PrireNor.Defs.AppDomains.Interfaces;
@@ -34,6 +33,10 @@ using Prirenor.Metadata.Authorization;
 using Prirenor.Metadata.Entities;
 using Prirenor.Metadata.Forms;
 using Prirenor.Metadata.Interfaces;
+using Prirenor.MD.BusinessEntities.Security;
+using PrireNor.Web.Interfaces.Entities.Model;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.UI;
 
 namespace PrireNor.Web.Services.Rest.EntityHandler.Facade
 {
@@ -52,7 +55,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Facade
         private readonly IMappingManager _mappingManager;
         private readonly IResourceCatalog _resourceCatalog;
         private readonly IMetadataManager _metadataManager;
-        private readonly Interfaces.QueryEngine.IQueryFacade _queryFacade;
+        private readonly PrireNor.WFES.Query.IQueryFacade _queryFacade;
         private readonly IBusinessEnvironmentService _businessEnvironmentService;
         private readonly IBACEntityManagerUtilServices _entityManagerUtil;
 
@@ -93,7 +96,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Facade
             IMappingManager mappingManager,
             IResourceCatalog resourceCatalog,
             IMetadataManager metadataManager,
-            Interfaces.QueryEngine.IQueryFacade queryFacade,
+            PrireNor.WFES.Query.IQueryFacade queryFacade,
             IBusinessEnvironmentService businessEnvironmentService,
             IBACEntityManagerUtilServices entityManagerUtil)
         {

@@ -6,7 +6,6 @@ using PrireNor.Web.Services.Rest.Base.ValueObject;
 using PrireNor.Web.Services.Rest.EntityHandler.Model.Request;
 using PrireNor.Web.Services.Rest.EntityHandler.Model.Response;
 using PrireNor.Web.Services.Rest.EntityHandler.Model.ValueObject;
-using PrireNor.Web.Services.Rest.Executions.Model;
 using System;
 using System.Collections.Generic;
 using System.Web;

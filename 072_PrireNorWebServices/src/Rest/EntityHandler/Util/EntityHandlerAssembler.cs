@@ -21,11 +21,12 @@ using PrireNor.Web.Services.Rest.EntityHandler.Model.ValueObject;
 using Prirenor.Interfaces.Entities;
 
 using Prirenor.Metadata.Authorization;
-using Prirenor.Metadata.Criteria;
 using Prirenor.Metadata.Entities;
 using PrireNor.PAL;
 using PrireNor.UI.AJAX;
 using PrireNor.UI.WFBase;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.UI;
 
 namespace PrireNor.Web.Services.Rest.EntityHandler.Util
 {
@@ -594,7 +595,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Util
             int k = 0;
 
             // to avoid calling services in a loop
-            var oEntAttributes = _metadataManager.GetByParentId<Attrib>(oEnt.GuidEnt, LoadType.Full);
+            var oEntAttributes = _metadataManager.GetByParentId<Attrib>(oEnt.GuidEnt, LoadType.FullLoad);
             var attsCache = new Dictionary<Guid, List<Attrib>>();
             // With bAllRecords every row up to the total is processed by absolute index; otherwise
             // only the rows of the current page.
@@ -669,7 +670,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Util
             {
                 return attsCache[relatedEntity.GuidEnt];
             }
-            var attributes = _metadataManager.GetByParentId<Attrib>(relatedEntity.GuidEnt, LoadType.Full);
+            var attributes = _metadataManager.GetByParentId<Attrib>(relatedEntity.GuidEnt, LoadType.FullLoad);
             attsCache.Add(relatedEntity.GuidEnt, attributes);
             return attributes;
         }
@@ -706,7 +707,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Util
                 // The metadata is loaded only when the caller passes none.
                 if (relatedEntityAttributes == null)
                 {
-                    relatedEntityAttributes = _metadataManager.GetByParentId<Attrib>(entRelated.GuidEnt, LoadType.Full);
+                    relatedEntityAttributes = _metadataManager.GetByParentId<Attrib>(entRelated.GuidEnt, LoadType.FullLoad);
                 }
 
                 newdtInstances.Rows[index][name] = getLocalizeResource(relatedEntityAttributes, relatedAttDisplayAttrib.GuidAttrib, entRelated.GUID, relatedAttDisplayAttrib.Name, relatedAttDisplayAttrib.Value.ToString());

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using Prirenor.BusinessEntities.Log;
 using Prirenor.DA.Defs;
 
 
@@ -70,8 +69,8 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Util
                 {
                     if (filters[i].Value != null && filters[i].Value.ToString().Contains("'"))
                     {
-                        if (filters[i].DataType == EDataType.String || filters[i].DataType == EDataType.XMLSmallString || filters[i].DataType == EDataType.LongString ||
-                            filters[i].DataType == EDataType.XMLLongString || filters[i].DataType == EDataType.SmallString || filters[i].DataType == EDataType.XMLString)
+                        if (filters[i].DataType == EDataType.VarChar || filters[i].DataType == EDataType.XML || filters[i].DataType == EDataType.LongText ||
+                            filters[i].DataType == EDataType.XML_TEXT || filters[i].DataType == EDataType.VarChar || filters[i].DataType == EDataType.Xml)
                         {
                             filters[i].Value = filters[i].Value.ToString().Replace("'", "''");
                         }
@@ -125,16 +124,15 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Util
         {
             switch (dataType)
             {
-                case EDataType.SmallString:
-                case EDataType.String:
-                case EDataType.LongString:
-                case EDataType.XMLString:
-                case EDataType.XMLSmallString:
-                case EDataType.XMLLongString:
+                case EDataType.VarChar:
+                case EDataType.LongText:
+                case EDataType.Xml:
+                case EDataType.XML:
+                case EDataType.XML_TEXT:
                     return string.Format("'{0}'", value);
-                case EDataType.Date:
+                case EDataType.DateTime:
                     return string.Format("#{0}#", Interfaces.Rest.Util.DateConverter.ObjectToServerDate(value)?.ToShortDateString());
-                case EDataType.OnlyDate:
+                case EDataType.DateTimeWithOutTime:
                     return string.Format("#{0}#", Interfaces.Rest.Util.DateConverter.ObjectOnlyDateToServerDate(value)?.ToShortDateString());
                 default:
                     return value;

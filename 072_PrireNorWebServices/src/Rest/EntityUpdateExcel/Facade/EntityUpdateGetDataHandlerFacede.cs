@@ -25,7 +25,7 @@ using Prirenor.Interfaces.Entities;
 
 namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.ByExecutionSession)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class EntityUpdateGetDataHandlerFacede : IEntityUpdateGetDataHandlerFacede
     {
         private readonly IAuthenticationService _authenticationService;

@@ -20,7 +20,7 @@ using Newtonsoft.Json.Linq;
 
 namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.ByExecutionSession)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class EntityUpdateHandlerFacade : IEntityUpdateHandlerFacade
     {
 
@@ -67,20 +67,20 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
                         var excel = _processorExcelFile.GenerateExcelFile(entitiesData, credential);
                         if (excel == null)
                         {
-                            throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnExpected,
+                            throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnknownError,
                                 _resourceCatalog.GetResource("update-entity-excel-filecontainscannotgenerated"));
                         }
 
                         return new ExcelStream() { Content = excel };
                     }
-                    throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnExpected,
+                    throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnknownError,
                         _resourceCatalog.GetResource("update-entity-excel-filecontainscannotgenerated"));
                 }
-                throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnExpected, _resourceCatalog.GetResource("update-entity-excel-notauthorized"));
+                throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnknownError, _resourceCatalog.GetResource("update-entity-excel-notauthorized"));
             }
             catch (Exception exception)
             {
-                throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnExpected, exception.Message, exception.InnerException);
+                throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnknownError, exception.Message, exception.InnerException);
             }
         }
 
@@ -88,7 +88,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
         {
             EntityUpdateResponse response;
             var credential = _authenticationService.GetCurrentCredential(HttpContext.Current);
-            var operation = _operationFacade.StartOperationStatus(credential, OperationType.UploadExcelEntity);
+            var operation = _operationFacade.StartOperationStatus(credential, OperationType.UpdateEntitiesFromExcel);
             try
             {
                 Log(guidEntity, operation, "Start Upload File", LogUpdateExcelStatus.Start);
@@ -107,7 +107,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
                         }
                         Log(guidEntity, operation, $"Total errors: {lstErrors.Count}", LogUpdateExcelStatus.Validating);
                         Log(guidEntity, operation, "Format validation finished with errors", LogUpdateExcelStatus.Validating);
-                        throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnExpected, "The process did not finish, review the errors");
+                        throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnknownError, "The process did not finish, review the errors");
                     }
                     Log(guidEntity, operation, "Format validation finished", LogUpdateExcelStatus.InProgress);
                     if (entityData.EntitiesDataRows.Count > 0)
@@ -125,14 +125,14 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
                     }
                     else
                     {
-                        throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnExpected, "The process did not finish, review the errors");
+                        throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnknownError, "The process did not finish, review the errors");
                     }
                 }
                 else
                 {
                     Log(guidEntity, operation, "The loaded file does't have entries to update", LogUpdateExcelStatus.Error);
                     Log(guidEntity, operation, "The process did not finish, review the errors", LogUpdateExcelStatus.Finished);
-                    throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnExpected, "The process did not finish, review the errors");
+                    throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnknownError, "The process did not finish, review the errors");
                 }
             }
             catch (EvaluateException e)
@@ -140,13 +140,13 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
                 Log(guidEntity, operation, e.Message ?? "", LogUpdateExcelStatus.InProgress);
                 Log(guidEntity, operation, "Format validation finished with errors", LogUpdateExcelStatus.Validating);
                 Log(guidEntity, operation, "The process did not finish, review the errors and exceptions", LogUpdateExcelStatus.Finished);
-                throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnExpected, e.Message, e.InnerException);
+                throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnknownError, e.Message, e.InnerException);
             }
             catch (Exception e)
             {
                 Log(guidEntity, operation, "Exception: " + e.Message, LogUpdateExcelStatus.InProgress);
                 Log(guidEntity, operation, "The process did not finish, review the errors and exceptions", LogUpdateExcelStatus.Finished);
-                throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnExpected, e.Message, e.InnerException);
+                throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.UnknownError, e.Message, e.InnerException);
             }
             return response;
         }
@@ -172,7 +172,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
             }
             if (typeComplete.Contains(type))
             {
-                _operationFacade.UpdateOperationStatus(operation, OperationStatus.Complete, 100, idFile + message);
+                _operationFacade.UpdateOperationStatus(operation, OperationStatus.Finished, 100, idFile + message);
             }
         }
 
@@ -197,7 +197,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
 
         public JObject GetStateExcel(Guid guidEntity)
         {
-            var load = _operationFacade.LoadByTypeAndEntity(OperationType.UploadExcelEntity, guidEntity.ToString());
+            var load = _operationFacade.LoadByTypeAndEntity(OperationType.UpdateEntitiesFromExcel, guidEntity.ToString());
             return load.IdOperation != 0
                 ? JObject.FromObject(new { percent = load.Percentage, status = load.State.ToString(), detailsProccess = "" })
                 : new JObject();
@@ -205,7 +205,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
 
         public TxtStream GetLogExcel(Guid guidEntity, out string fileName)
         {
-            var validationOperation = _operationFacade.LoadByTypeAndEntity(OperationType.UploadExcelEntity, guidEntity.ToString());
+            var validationOperation = _operationFacade.LoadByTypeAndEntity(OperationType.UpdateEntitiesFromExcel, guidEntity.ToString());
             if (validationOperation.IdOperation == 0)
             {
                 fileName = "Empty";
@@ -219,7 +219,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
 
         public JObject GetLogExistsExcel(Guid guidEntity)
         {
-            var obj = _operationFacade.LoadByTypeAndEntity(OperationType.UploadExcelEntity, guidEntity.ToString());
+            var obj = _operationFacade.LoadByTypeAndEntity(OperationType.UpdateEntitiesFromExcel, guidEntity.ToString());
 
             return JObject.FromObject(new { availableLog = obj.IdOperation != 0 });
         }

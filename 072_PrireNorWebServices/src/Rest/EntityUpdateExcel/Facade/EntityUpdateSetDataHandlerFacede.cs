@@ -64,16 +64,16 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
 
             _logUpdateEntity.AddLogMessage(guidEntity, string.Format("{0}", idOperation),
                 $"Data update started. The entity '{data.NameEntity}' has {data.EntitiesDataRows.Count} pending records to upload", credential.UserName, "InProgress");
-            var operation = _operationFacade.LoadByTypeAndEntity(OperationType.ElreVexxcelEntityUpdate, guidEntity.ToString());
+            var operation = _operationFacade.LoadByTypeAndEntity(OperationType.UpdateEntitiesFromExcel, guidEntity.ToString());
 
             try
             {
                 int index = 1;
                 foreach (EntityDataRow entity in data.EntitiesDataRows)
                 {
-                    var typeOperation = entity.Status == EntityDataStatus.Created ? "Create" : "Update";
+                    var typeOperation = entity.Status == EntityDataStatus.Create ? "Create" : "Update";
                     double percent = (double)index / totalRowDataForUpdate;
-                    if (entity.Status == EntityDataStatus.Created)
+                    if (entity.Status == EntityDataStatus.Create)
                     {
                         CreateEntity(entity, data);
                         typeOperation = "Create";
@@ -100,7 +100,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
                     $"Problems Updating {guidEntity} - TotalRows {data.EntitiesDataRows.Count}", credential.UserName, "ERROR");
                 _logUpdateEntity.AddLogMessage(guidEntity, string.Format("{0}", idOperation),
                     "Business key not found: " + ex.Message, credential.UserName, "ERROR");
-                throw new CResourceException(BaseApplicationException.ENumberError.General, "IntegrityConstraintException");
+                throw new CResourceException(BaseApplicationException.ENumberError.UnknownError, "IntegrityConstraintException");
             }
             catch (Exception ex)
             {
@@ -109,7 +109,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
                     $"Problems Updating {guidEntity} - TotalRows {data.EntitiesDataRows.Count}", credential.UserName, "ERROR");
                 _logUpdateEntity.AddLogMessage(guidEntity, string.Format("{0}", idOperation),
                     "InnerException: " + ex.Message, credential.UserName, "ERROR");
-                throw new CResourceException(BaseApplicationException.ENumberError.General, "No Entities available");
+                throw new CResourceException(BaseApplicationException.ENumberError.UnknownError, "No Entities available");
             }
         }
 
@@ -406,7 +406,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
 
         private void FilterDataForUpdate(EntityData data)
         {
-            data.EntitiesDataRows.RemoveAll(s => s.Status == EntityDataStatus.NoActionRequired);
+            data.EntitiesDataRows.RemoveAll(s => s.Status == EntityDataStatus.None);
         }
 
         private bool UpdateEntity(EntityDataRow entity, EntityData metadata)
@@ -490,8 +490,8 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
             {
                 case Prirenor.DA.Defs.EDataType.Char:
                 case Prirenor.DA.Defs.EDataType.VarChar:
-                case Prirenor.DA.Defs.EDataType.VarCharUnicode:
-                case Prirenor.DA.Defs.EDataType.CharUnicode:
+                case Prirenor.DA.Defs.EDataType.NVarChar:
+                case Prirenor.DA.Defs.EDataType.NChar:
                 case Prirenor.DA.Defs.EDataType.Text:
                     return true;
                 default:
@@ -511,28 +511,24 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
                 case EDataType.Boolean:
                     result = ValidatorData.IsBool(sValue);
                     break;
-                case EDataType.Date:
                 case EDataType.DateTime:
                     result = ValidatorData.IsDate(sValue);
                     break;
-                case EDataType.Double:
                 case EDataType.Float:
                 case EDataType.Currency:
                 case EDataType.Decimal:
                     result = ValidatorData.IsNumber(sValue);
                     break;
-                case EDataType.Integer:
-                case EDataType.LongInteger:
-                case EDataType.Short:
-                case EDataType.ShortInteger:
+                case EDataType.Int:
+                case EDataType.BigInt:
+                case EDataType.SmallInt:
                 case EDataType.Chart:
                     result = ValidatorData.IsInt(sValue);
                     break;
                 case EDataType.Char:
                 case EDataType.VarChar:
-                case EDataType.VarCharUnicode:
-                case EDataType.CharUnicode:
-                case EDataType.String:
+                case EDataType.NVarChar:
+                case EDataType.NChar:
                 case EDataType.Text:
                     result = ValidatorData.IsString(sValue);
                     break;

@@ -17,13 +17,14 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Web;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
 {
     /// <summary>
-    /// Processor of Excel's file used to read and <see cref="Model.EntityData"/> per file and generate a excel file per <see cref="Model.EntityData"/>
+    /// Processor of Excel's file used to read and <see cref="PrireNor.Web.Interfaces.Entities.Model.Excel.EntityData"/> per file and generate a excel file per <see cref="PrireNor.Web.Interfaces.Entities.Model.Excel.EntityData"/>
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Poolable)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class ProcessorExcelFile : IProcessorExcelFile
     {
         private readonly IEntityUpdateGetDataHandlerFacede _entityUpdateGetDataHandlerFacede;
@@ -44,7 +45,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         }
 
         /// <inheritdoc/>
-        public Model.EntityData ReadExcelFile(HttpContext httpContext) 
+        public PrireNor.Web.Interfaces.Entities.Model.Excel.EntityData ReadExcelFile(HttpContext httpContext) 
         {
             var byteFile = ExtractFileFromRequest(ref httpContext);
 
@@ -52,7 +53,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         }
 
         /// <inheritdoc/>
-        public byte[] GenerateExcelFile(Model.EntityData entityData, ICredential credential)
+        public byte[] GenerateExcelFile(PrireNor.Web.Interfaces.Entities.Model.Excel.EntityData entityData, ICredential credential)
         {
             if (entityData == null)
             {
@@ -73,7 +74,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// <returns>
         /// Workbook with the data
         /// </returns>
-        private Workbook CreateEntitiesDataWorkBook(Model.EntityData entityData, ICredential credential)
+        private Workbook CreateEntitiesDataWorkBook(PrireNor.Web.Interfaces.Entities.Model.Excel.EntityData entityData, ICredential credential)
         {
             //Init a new workbook
             Workbook workbook = SaveExcelOutputUtil.BuildExcelXLSXWorkbook();
@@ -155,7 +156,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// <param name="item">The item.</param>
         /// <param name="columnsDate">The columns date.</param>
         /// <param name="formatDate">The format date.</param>
-        private void AdjustColumnsDate(Model.EntityDataRow item, List<Guid> columnsDate, string formatDate, ICredential credential)
+        private void AdjustColumnsDate(PrireNor.Web.Interfaces.Entities.Model.Excel.EntityDataRow item, List<Guid> columnsDate, string formatDate, ICredential credential)
         {
             if (columnsDate.Count > 0)
             {
@@ -197,7 +198,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// </summary>
         /// <param name="entitiesMetadata">The entities metadata.</param>
         /// <returns></returns>
-        private List<Guid> GetColumnsDate(List<Model.EntityMetadataColumn> entitiesMetadata) 
+        private List<Guid> GetColumnsDate(List<PrireNor.Web.Interfaces.Entities.Model.Excel.EntityMetadataColumn> entitiesMetadata) 
         {
             var columns = new List<Guid>();
             foreach (var column in entitiesMetadata)
@@ -217,7 +218,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// <param name="sheetData">Sheet data of excel.</param>
         /// <param name="sheetList">Sheet list of excel.</param>
         /// <param name="entityData">processed entity.</param>
-        private void AddValitationToExcel(Worksheet sheetData, Worksheet sheetList, Model.EntityData entityData)
+        private void AddValitationToExcel(Worksheet sheetData, Worksheet sheetList, PrireNor.Web.Interfaces.Entities.Model.Excel.EntityData entityData)
         {
             //Columns to start valitation at list columns.
             var indexSumary = 0;
@@ -237,7 +238,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// <param name="sheetList">Sheet list of excel.</param>
         /// <param name="entityData">processed entity.</param>
         /// <param name="index">The index last unlocated column.</param>
-        private void AddReferences(Worksheet sheetData, Worksheet sheetList, Model.EntityData entityData, int index)
+        private void AddReferences(Worksheet sheetData, Worksheet sheetList, PrireNor.Web.Interfaces.Entities.Model.Excel.EntityData entityData, int index)
         {
             //Add routine validation for each columns and related with system entity and add valition.
             foreach (var column in entityData.EntitiesMetadata.Where(col => GuidCollection.entitySystemWithList.Contains(col.GuidRelatedEntity)))
@@ -288,7 +289,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// </summary>
         /// <param name="entityData">The processing entity.</param>
         /// <returns>Return column name for corresponding "AttDisable".</returns>
-        private string FindDisableColumn(Model.EntityData entityData)
+        private string FindDisableColumn(PrireNor.Web.Interfaces.Entities.Model.Excel.EntityData entityData)
         {
              var _disabledColumnName = EntityManager.CEntityManager.GetEntity(entityData.NameEntity).DisabledColumnName;
 
@@ -301,7 +302,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// </summary>
         /// <param name="sheetData">The sheet data.</param>
         /// <param name="item">The item.</param>
-        private void FillHeadersWithVitualColumn(Worksheet sheetData, List<Model.EntityMetadataColumn> item)
+        private void FillHeadersWithVitualColumn(Worksheet sheetData, List<PrireNor.Web.Interfaces.Entities.Model.Excel.EntityMetadataColumn> item)
         {
             var arrayList = new ArrayList(GetHeaderFromItem(item));
             arrayList.AddRange(new ArrayList() { EntityUpdateExcelConstant.NAMEHASHCOLUMN, EntityUpdateExcelConstant.VALUEHASHCOLUMN });
@@ -317,7 +318,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// </summary>
         /// <param name="item">The item.</param>
         /// <returns></returns>
-        private static List<string> GetHeaderFromItem(List<Model.EntityMetadataColumn> item)
+        private static List<string> GetHeaderFromItem(List<PrireNor.Web.Interfaces.Entities.Model.Excel.EntityMetadataColumn> item)
         {
             return item.Select(s => s.DisplayName).ToList();
         }
@@ -328,7 +329,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// </summary>
         /// <param name="items">The item.</param>
         /// <returns>List of columns</returns>
-        private static List<object> GetDataFromItem(Model.EntityDataRow items)
+        private static List<object> GetDataFromItem(PrireNor.Web.Interfaces.Entities.Model.Excel.EntityDataRow items)
         {
             var data = ((Dictionary<Guid, object>)items.Values)
                 .Select<KeyValuePair<Guid, object>, object>(x => x.Value ?? EntityUpdateExcelConstant.WILDCARD )
@@ -348,7 +349,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// <param name="sheetConfiguration">The sheet configuration.</param>
         /// <param name="sheetData">The sheet data.</param>
         /// <param name="item">The item.</param>
-        private void FillConfigurationSheet(Worksheet sheetConfiguration, Worksheet sheetData, Model.EntityData item)
+        private void FillConfigurationSheet(Worksheet sheetConfiguration, Worksheet sheetData, PrireNor.Web.Interfaces.Entities.Model.Excel.EntityData item)
         {
             //Fill data sheet with entities's metadata.
             FillMetadataEntity(sheetConfiguration, sheetData, item);
@@ -364,7 +365,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// <param name="sheetConfiguration">The sheet configuration.</param>
         /// <param name="sheetData">The sheet data.</param>
         /// <param name="item">The item.</param>
-        private void FillMetadataEntity(Worksheet sheetConfiguration, Worksheet sheetData, Model.EntityData item)
+        private void FillMetadataEntity(Worksheet sheetConfiguration, Worksheet sheetData, PrireNor.Web.Interfaces.Entities.Model.Excel.EntityData item)
         {
             var envType = ServiceLocator.GlobalLazyComponentForLegacyCode<IBusinessEnvironmentService>.Service.GetCurrentEnvironment().EnvType;
             //Fill and data Sheet with threa headers position, title, data.
@@ -395,7 +396,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// <param name="sheetConfiguration">The sheet configuration.</param>
         /// <param name="sheetData">The sheet data.</param>
         /// <param name="item">The item.</param>
-        private void FillMetadataAttributes(Worksheet sheetConfiguration, Worksheet sheetData, List<Model.EntityMetadataColumn> item)
+        private void FillMetadataAttributes(Worksheet sheetConfiguration, Worksheet sheetData, List<PrireNor.Web.Interfaces.Entities.Model.Excel.EntityMetadataColumn> item)
         {
             var index = 1;
             const int FIRSTCOLUMN = 3;
@@ -443,9 +444,9 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// </summary>
         /// <param name="lastColumn">The last column.</param>
         /// <returns></returns>
-        private Model.EntityMetadataColumn AddVirtualHashDataValue(int lastColumn) 
+        private PrireNor.Web.Interfaces.Entities.Model.Excel.EntityMetadataColumn AddVirtualHashDataValue(int lastColumn) 
         {
-            return new Model.EntityMetadataColumn() {
+            return new PrireNor.Web.Interfaces.Entities.Model.Excel.EntityMetadataColumn() {
                 DisplayName = EntityUpdateExcelConstant.NAMEHASHCOLUMN,
                 NameAttribute = EntityUpdateExcelConstant.NAMEHASHCOLUMN,
                 GuidAttribute = GuidCollection.VirtualId,
@@ -460,7 +461,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// </summary>
         /// <param name="data">The data.</param>
         /// <returns>EntityData master with configuration, metadata and data with all info of file.</returns>
-        private Model.EntityData GetEntityFileContent(ref byte[] data)
+        private PrireNor.Web.Interfaces.Entities.Model.Excel.EntityData GetEntityFileContent(ref byte[] data)
         {
             MemoryStream memStream = new MemoryStream();
 
@@ -482,7 +483,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
             //+2 because file contain header and start at 1.
             for (int rowSheet = 2; rowSheet <= cells.MaxDataRow + 1; rowSheet++)
             {
-                var itemEntity = new Model.EntityDataRow()
+                var itemEntity = new PrireNor.Web.Interfaces.Entities.Model.Excel.EntityDataRow()
                 {
                     Values = new Dictionary<Guid, object>(),
                     RowName = rowSheet.ToString()
@@ -550,16 +551,16 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// </summary>
         /// <param name="entityDataRow">The entity data row.</param>
         /// <returns></returns>
-        private static Model.EntityDataStatus GetStatusRow(Model.EntityDataRow entityDataRow)
+        private static PrireNor.Web.Interfaces.Entities.Model.Excel.EntityDataStatus GetStatusRow(PrireNor.Web.Interfaces.Entities.Model.Excel.EntityDataRow entityDataRow)
         {
             if (entityDataRow.Values.Last().Value?.ToString() != DataExcelHelper.GetHash((Dictionary<Guid, object>)entityDataRow.Values))
             {
                 if (entityDataRow.Values.Last().Value == null)
-                    return Model.EntityDataStatus.New;
+                    return PrireNor.Web.Interfaces.Entities.Model.Excel.EntityDataStatus.Create;
 
-                return Model.EntityDataStatus.Modified;
+                return PrireNor.Web.Interfaces.Entities.Model.Excel.EntityDataStatus.Update;
             }
-            return Model.EntityDataStatus.Original;
+            return PrireNor.Web.Interfaces.Entities.Model.Excel.EntityDataStatus.None;
         }
 
         /// <summary>
@@ -613,14 +614,14 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
         /// </summary>
         /// <param name="worksheet">The worksheet.</param>
         /// <returns>Entity Data wirh config</returns>
-        private Model.EntityData GetConfigurationFormExcelFile(Worksheet worksheet)
+        private PrireNor.Web.Interfaces.Entities.Model.Excel.EntityData GetConfigurationFormExcelFile(Worksheet worksheet)
         {
             //Create Master container.
-            var entityData = new Model.EntityData()
+            var entityData = new PrireNor.Web.Interfaces.Entities.Model.Excel.EntityData()
             {
-                EntitiesDataRows = new List<Model.EntityDataRow>(),
-                EntitiesMetadata = new List<Model.EntityMetadataColumn>(),
-                EntitiesReference = new List<Model.EntityReference>()
+                EntitiesDataRows = new List<PrireNor.Web.Interfaces.Entities.Model.Excel.EntityDataRow>(),
+                EntitiesMetadata = new List<PrireNor.Web.Interfaces.Entities.Model.Excel.EntityMetadataColumn>(),
+                EntitiesReference = new List<PrireNor.Web.Interfaces.Entities.Model.Excel.EntityReference>()
             };
 
             var cells = worksheet.Cells;
@@ -634,7 +635,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
                 rowSheet <= cells.MaxRow &&
                 !string.IsNullOrEmpty(cells[rowSheet, 3].Value.ToString()); rowSheet++) //MAGIC NUMBER COLUMNS START METADATA
             {
-                entityData.EntitiesMetadata.Add(new Model.EntityMetadataColumn()
+                entityData.EntitiesMetadata.Add(new PrireNor.Web.Interfaces.Entities.Model.Excel.EntityMetadataColumn()
                 {
                     DisplayName = cells[rowSheet, 3].Value.ToString(),
                     NameAttribute = cells[rowSheet, 4].Value.ToString(),

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 
 namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
 {
-	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Poolable)]
+	[DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
 	public class TransformationData : ITransformationData
 	{
 		/// <summary>

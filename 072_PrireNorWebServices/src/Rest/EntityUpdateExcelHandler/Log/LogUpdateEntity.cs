@@ -1,9 +1,6 @@
 using PrireNor.Defs;
 using Prirenor.Injection.Attributes;
 using Prirenor.Settings;
-using PrireNor.Web.Interfaces.Entities.Log;
-using PrireNor.Web.Services.Entities.Metadata;
-using PrireNor.Web.Services.Exceptions;
 using System;
 using System.IO;
 using System.Web;
@@ -13,7 +10,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcelHandler.Log
     /// <summary>
     /// Class where the operations with log files are indicated
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Behavior)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     public class LogUpdateEntity : ILogUpdateEntity
     {
         /* Path principal Directory */

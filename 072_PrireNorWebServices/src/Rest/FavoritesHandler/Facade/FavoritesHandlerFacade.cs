@@ -156,7 +156,7 @@ namespace PrireNor.Web.Services.Rest.FavoritesHandler.Facade
             {
                 using (IDataProvider provider = CDatabaseFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
                 {
-                    provider.AddParameter("@idUser", EDataType.Varchar, 4001, userId + "");
+                    provider.AddParameter("@idUser", EDataType.VarChar, 4001, userId + "");
 
                     var counter = 0;
 
@@ -165,13 +165,13 @@ namespace PrireNor.Web.Services.Rest.FavoritesHandler.Facade
                     foreach (var cs in patch.ToList())
                     {
 
-                        provider.AddParameter("@caseId" + counter, EDataType.Varchar, 4001, cs + "");
+                        provider.AddParameter("@caseId" + counter, EDataType.VarChar, 4001, cs + "");
                         sqlCaseIn.Add("@caseId" + counter);
 
                         counter++;
                     }
 
-                    var sql = "select caseTag.tagValue as idCase, caseTag.guidTaggedObject from batags userTag inner join batags caseTag on userTag.guidTaggedObject = caseTag.guidTaggedObject where userTag.IdTagDefinition = '" + (int)TagsTypes.Favorites + "' and userTag.TagValue = @idUser and caseTag.IdTagDefinition = '" + (int)TagsTypes.WFCases + "' and caseTag.tagValue in (" + string.Join(",", sqlCaseIn) + ") ";
+                    var sql = "select caseTag.tagValue as idCase, caseTag.guidTaggedObject from batags userTag inner join batags caseTag on userTag.guidTaggedObject = caseTag.guidTaggedObject where userTag.IdTagDefinition = '" + (int)TagsTypes.Favorites + "' and userTag.TagValue = @idUser and caseTag.IdTagDefinition = '" + (int)TagsTypes.CASES + "' and caseTag.tagValue in (" + string.Join(",", sqlCaseIn) + ") ";
 
                     DataSet resultSet = provider.RunQuery(sql, "favorites");
 
@@ -199,10 +199,10 @@ namespace PrireNor.Web.Services.Rest.FavoritesHandler.Facade
                    foreach (var cs in patch)
                    {
                        counter++;
-                       provider.AddParameter("@processId" + counter, EDataType.Varchar, 4001, cs.ToString());
+                       provider.AddParameter("@processId" + counter, EDataType.VarChar, 4001, cs.ToString());
                        sqlProcessIn.Add("@processId" + counter);
                    }
-                   string sql = "SELECT * FROM bafavorites WHERE guidFavorite IN (SELECT guidtaggedobject FROM batags b WHERE b.idtagdefinition = '" + (int)TagsTypes.WFClass + "' AND b.tagvalue in (" + string.Join(",", sqlProcessIn) + ") )";
+                   string sql = "SELECT * FROM bafavorites WHERE guidFavorite IN (SELECT guidtaggedobject FROM batags b WHERE b.idtagdefinition = '" + (int)TagsTypes.WFCLASS + "' AND b.tagvalue in (" + string.Join(",", sqlProcessIn) + ") )";
                    DataTable dt = provider.RunQuery(sql, "BAFAVORITES").Tables[0];
 
                    //Columns
@@ -269,9 +269,9 @@ namespace PrireNor.Web.Services.Rest.FavoritesHandler.Facade
             switch (type)
             {
                 case FavoritesTypes.CASES:
-                    return TagsTypes.WFCases;
+                    return TagsTypes.CASES;
                 case FavoritesTypes.WFCLASS:
-                    return TagsTypes.WFClass;
+                    return TagsTypes.WFCLASS;
                 default:
                     throw new BaseHandlerException(500, "Could Not Convert the Type");
             }

@@ -6,7 +6,6 @@ using PrireNor.UI.Analysis.DataAnalyzer.VO;
 using Prirenor.UtilCommon.JSON;
 
 using PrireNor.Web.Services.Rest.ExceptionManagement;
-using Prirenor.QueryForms.GraphicAnalysis;
 
 namespace PrireNor.Web.Services.Rest.GraphicAnalysisHandler.Util
 {

@@ -7,13 +7,14 @@ using PrireNor.Web.Services.Rest.HomeHandler.Model.ValueObject;
 using PrireNor.Web.Services.Rest.HomeHandler.Utils;
 using PrireNor.Web.Services.Rest.ProcessesHandler.Facade;
 using PrireNor.WFES.Query;
+using PrireNor.WFES.Query.Facade;
 
 namespace PrireNor.Web.Services.Rest.HomeHandler.Facade
 {
     /// <summary>
     /// A new ProcessUtil is created per facade instance, so scope follows the Behavior lifetime.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Behavior)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class HomeHandlerFacade : IHomeHandlerFacade
     {
         // Attributes
@@ -39,8 +40,8 @@ namespace PrireNor.Web.Services.Rest.HomeHandler.Facade
 
             // Favourites are the user's running cases flagged as favourite; the count uses the
             // same filter as MyFavorites.
-            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.QEICASEFAVORITE, credential.UserId);
-            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.QEISTATECASE, "Running");
+            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_UserFavorites, credential.UserId);
+            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_State, "Running");
 
             var queryResults = _queryFacade.ExecuteQuery(EQueryClass.MyCases, queryDefinition, credential, CultureInformation.CurrentCulture());
 
@@ -56,8 +57,8 @@ namespace PrireNor.Web.Services.Rest.HomeHandler.Facade
             queryDefinition.Configuration.PageSize = pageSize;
             queryDefinition.Configuration.Page = page;
 
-            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.QEICASEFAVORITE, credential.UserId);
-            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.QEISTATECASE, "Running");
+            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_UserFavorites, credential.UserId);
+            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_State, "Running");
 
             var queryResults = _queryFacade.ExecuteQuery(EQueryClass.MyCases, queryDefinition, credential, CultureInformation.CurrentCulture());
 

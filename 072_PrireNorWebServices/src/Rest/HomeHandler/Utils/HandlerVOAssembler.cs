@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System;
 using System.Globalization;
+using PrireNor.WFES.Query;
 
 namespace PrireNor.Web.Services.Rest.HomeHandler.Utils
 {

@@ -1,6 +1,5 @@
 using PrireNor.Defs;
 using Prirenor.DA.Defs;
-using PrireNor.Defs.Security;
 using PrireNor.Render.Util;
 using PrireNor.WFES;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
@@ -9,6 +8,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Resources;
+using PrireNor.WFES.Query;
 
 namespace PrireNor.Web.Services.Rest.HomeHandler.Utils
 {
@@ -144,7 +144,7 @@ namespace PrireNor.Web.Services.Rest.HomeHandler.Utils
         /// <returns>Column datatype</returns>
         public EDataType ExtractColumnDataType(DataColumn column)
         {
-            var dataType = EDataType.DTNumeric;
+            var dataType = EDataType.Numeric;
             // An explicit ATTRIBDATATYPE wins; Enum.Parse throws if its text is not an EDataType
             // name.
             if (column.ExtendedProperties["ATTRIBDATATYPE"] != null)
@@ -158,67 +158,67 @@ namespace PrireNor.Web.Services.Rest.HomeHandler.Utils
                 switch (column.DataType.Name)
                 {
                     case "Boolean":
-                        dataType = EDataType.DTBool;
+                        dataType = EDataType.Boolean;
                         break;
 
                     case "Byte":
-                        dataType = EDataType.DTBinary;
+                        dataType = EDataType.Binary;
                         break;
 
                     case "Char":
-                        dataType = EDataType.DTMemo;
+                        dataType = EDataType.Text;
                         break;
 
                     case "DateTime":
-                        dataType = EDataType.DTDateTime;
+                        dataType = EDataType.DateTime;
                         break;
 
                     case "Decimal":
-                        dataType = EDataType.DTMoney;
+                        dataType = EDataType.Money;
                         break;
 
                     case "Double":
-                        dataType = EDataType.DTMoney;
+                        dataType = EDataType.Money;
                         break;
 
                     case "Int16":
-                        dataType = EDataType.DTNumeric;
+                        dataType = EDataType.Numeric;
                         break;
 
                     case "Int32":
-                        dataType = EDataType.DTNumeric;
+                        dataType = EDataType.Numeric;
                         break;
 
                     case "Int64":
-                        dataType = EDataType.DTNumeric;
+                        dataType = EDataType.Numeric;
                         break;
 
                     case "SByte":
-                        dataType = EDataType.DTNumeric;
+                        dataType = EDataType.Numeric;
                         break;
 
                     case "Single":
-                        dataType = EDataType.DTNumeric;
+                        dataType = EDataType.Numeric;
                         break;
 
                     case "String":
-                        dataType = EDataType.DTString;
+                        dataType = EDataType.VarChar;
                         break;
 
                     case "TimeSpan":
-                        dataType = EDataType.DTDateTime;
+                        dataType = EDataType.DateTime;
                         break;
 
                     case "UInt16":
-                        dataType = EDataType.DTNumeric;
+                        dataType = EDataType.Numeric;
                         break;
 
                     case "UInt32":
-                        dataType = EDataType.DTNumeric;
+                        dataType = EDataType.Numeric;
                         break;
 
                     case "UInt64":
-                        dataType = EDataType.DTNumeric;
+                        dataType = EDataType.Numeric;
                         break;
                 }
             }
@@ -262,7 +262,7 @@ namespace PrireNor.Web.Services.Rest.HomeHandler.Utils
                     result = "cancelled";
                     break;
 
-                case EProcessState.Compensation:
+                case EProcessState.CancelledByCompensation:
                     result = "compensation";
                     break;
 

@@ -6,13 +6,13 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.Licensing;
 using Prirenor.Interfaces.Licensing.Model;
 using Prirenor.UtilCommon.JSON;
-using PrireNor.Authorization.Interface;
 using PrireNor.Commons;
 using PrireNor.Defs;
 using PrireNor.Defs.Licensing.ExceptionManagement;
 using PrireNor.UI.WFBase;
 using PrireNor.Web.Interfaces.Rest.Licenses;
 using PrireNor.Web.Services.Rest.LicenseHandler.Util;
+using PrireNor.UI;
 
 namespace PrireNor.Web.Services.Rest.LicenseHandler.Facade
 {

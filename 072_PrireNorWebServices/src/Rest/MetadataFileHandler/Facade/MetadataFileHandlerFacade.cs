@@ -13,7 +13,6 @@ using PrireNor.Render.JQuery.View;
 using PrireNor.Web.Services.Rest.CaseHandler.Facade;
 using PrireNor.Web.Services.Rest.MetadataHandler.Model.ValueObject;
 using PrireNor.WFES.DA;
-using PrireNor.CommonPrireNorLogger;
 
 namespace PrireNor.Web.Services.Rest.MetadataFileHandler.Facade
 {

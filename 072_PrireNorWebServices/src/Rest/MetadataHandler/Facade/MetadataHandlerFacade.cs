@@ -6,8 +6,8 @@ using System.Web;
 using PrireNor.Authentication;
 using PrireNor.Defs;
 using PrireNor.Defs.BL;
-using PrireNor.Defs.CECMOperations;
-using PrireNor.Defs.CECMStatus;
+using static PrireNor.Defs.CECMOperations;
+using static PrireNor.Defs.CECMStatus;
 using PrireNor.EntityManager.Entities;
 using PrireNor.Render.JQuery;
 using PrireNor.Render.JQuery.Model.Response.Context;
@@ -21,6 +21,7 @@ using Prirenor.Injection;
 using PrireNor.Cache;
 using System.Web.Caching;
 using System.Data;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.MetadataHandler.Facade
 {

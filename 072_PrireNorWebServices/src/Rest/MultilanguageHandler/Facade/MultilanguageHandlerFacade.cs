@@ -16,7 +16,6 @@ using PrireNor.Web.Services.Rest.MultilanguageHandler.Model.ValueObject;
 using Prirenor.BusinessEntities.Globalization;
 using Prirenor.Interfaces.Multilanguage;
 using Prirenor.Interfaces.Multilanguage.Model;
-using Prirenor.Metadata.Metadata;
 using Prirenor.Settings;
 using Prirenor.Trace.Audit.Logs;
 using Prirenor.Trace.Audit.Logs.Model.Business;
@@ -25,6 +24,8 @@ using Prirenor.UtilCommon.JSON;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
+using Prirenor.MD.Services.Metadata;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 
 namespace PrireNor.Web.Services.Rest.MultilanguageHandler.Facade
 {
@@ -36,7 +37,7 @@ namespace PrireNor.Web.Services.Rest.MultilanguageHandler.Facade
     /// Implements the <see cref="IMultilanguageHandlerFacade" />
     /// </summary>
     /// <seealso cref="IMultilanguageHandlerFacade" />
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class MultilanguageHandlerFacade : IMultilanguageHandlerFacade
     {
         #region Constructors

@@ -17,10 +17,12 @@ using PrireNor.Web.Interfaces.User.Model;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.UtilCommon.Licenses;
+using Range = Aspose.Cells.Range;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.MultilanguageHandler.Util
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.RequestInstance)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ExcelResources : IExcelResources
     {
         #region Constants

@@ -47,7 +47,7 @@ namespace PrireNor.Web.Services.Rest.OperationHandler.Facade
 						{
 							IdUser = credential.UserId,
 							OpType = opType,
-							State = OperationStatus.OnLoading,
+							State = OperationStatus.InProgress,
 							Percentage = 0,
 							Result = string.Empty,
 							CreationDate = DateTime.Now,
@@ -159,7 +159,7 @@ namespace PrireNor.Web.Services.Rest.OperationHandler.Facade
 					SQLOper = "SELECT TOP 1 * FROM BAOPERATION WHERE " + entityQuery + " ORDER BY idOperation DESC";
 				}
 
-				oDB.AddParameter("@opType", EDataType.Integer, 0, (int)operationType);
+				oDB.AddParameter("@opType", EDataType.Int, 0, (int)operationType);
 				if (entity != null)
 				{
 					oDB.AddParameter("@entity", EDataType.VarChar, 0, "%Entity-" + entity + "%");
@@ -183,7 +183,7 @@ namespace PrireNor.Web.Services.Rest.OperationHandler.Facade
 				// Open with database
 				IDataProvider oDB = PrireNor.Defs.UtilServer.CreateDataProvider();
 
-				oDB.AddParameter("@id", EDataType.Integer, 0, id);
+				oDB.AddParameter("@id", EDataType.Int, 0, id);
 
 				return oDB.RunQuery(SQLOper, "Operation").Tables[0];
 			}
@@ -228,7 +228,7 @@ namespace PrireNor.Web.Services.Rest.OperationHandler.Facade
 				IDataProvider oDB = PrireNor.Defs.UtilServer.CreateDataProvider();
 
 				SetParameters(operation, oDB);
-				oDB.AddParameter("@idOperation", EDataType.Integer, 0, operation.IdOperation);
+				oDB.AddParameter("@idOperation", EDataType.Int, 0, operation.IdOperation);
 
 				// The id is returned whether or not a row matched; no affected-row count is
 				// checked.
@@ -244,10 +244,10 @@ namespace PrireNor.Web.Services.Rest.OperationHandler.Facade
 
 		private static void SetParameters(Operation operation, IDataProvider oDB)
 		{
-			oDB.AddParameter("@idUser", EDataType.Integer, 0, operation.IdUser);
-			oDB.AddParameter("@opType", EDataType.Integer, 0, (int)operation.OpType);
-			oDB.AddParameter("@state", EDataType.Integer, 0, (int)operation.State);
-			oDB.AddParameter("@percentage", EDataType.Integer, 0, operation.Percentage);
+			oDB.AddParameter("@idUser", EDataType.Int, 0, operation.IdUser);
+			oDB.AddParameter("@opType", EDataType.Int, 0, (int)operation.OpType);
+			oDB.AddParameter("@state", EDataType.Int, 0, (int)operation.State);
+			oDB.AddParameter("@percentage", EDataType.Int, 0, operation.Percentage);
 			// Result is sent with a length of 4000, and the entity lookup searches inside this
 			// text, so it must keep the "Entity-" marker for those lookups to match.
 			oDB.AddParameter("@result", EDataType.Text, 4000, operation.Result);

@@ -7,6 +7,7 @@ using PrireNor.Web.Services.Rest.ProcessesHandler.Model.ValueObject;
 using System.Collections.Generic;
 using System.Data.Common;
 using System.Web;
+using PrireNor.WFES.Query.Facade;
 
 namespace PrireNor.Web.Services.Rest.ProcessesHandler.Facade
 {

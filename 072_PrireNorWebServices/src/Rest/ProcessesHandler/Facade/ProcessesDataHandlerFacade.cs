@@ -6,7 +6,6 @@ using System.ServiceModel;
 using System.Web;
 using PrireNor.Defs;
 using PrireNor.Web.Interfaces.BL;
-using PrireNor.Web.Interfaces.Entities.DataServices;
 using Prirenor.Injection.Attributes;
 
 namespace PrireNor.Web.Services.Rest.ProcessesHandler.Facade
@@ -32,7 +31,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Facade
         public const string ALL_STATE = "all";
     }
 
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerClientCallPersistent)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class ProcessesDataHandlerFacade : IProcessesDataHandlerFacade
     {
        

@@ -1,3 +1,5 @@
+using PrireNor.WFES.Query.Facade;
+using PrireNor.WFES.Query;
 namespace PrireNor.Web.Services.Rest.ProcessesHandler.Facade
 {
     using System;
@@ -29,7 +31,6 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Facade
     using PrireNor.WFES;
     using PrireNor.WFES.ProcessEngine;
     using PrireNor.WFES.ProcessEngine.Entities;
-    using PrireNor.Web.Services.Rest.Handler.Facade;
     using PrireNor.Web.Interfaces.Forms;
     using PrireNor.Web.Services.Rest.ProcessesHandler.Model;
 using PrireNor.Web.Services.Rest.CaseHandler.Facade;
@@ -45,7 +46,7 @@ using PrireNor.Web.Services.Rest.CaseHandler.Facade;
     /// One instance is created for each lifetime affinity scope, and the fields are kept for that
     /// scope's lifetime.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerAffinity)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ProcessesHandlerFacade : IProcessesHandlerFacade
     {
         readonly IBLAuthorization _authorizationFacade;
@@ -59,7 +60,7 @@ using PrireNor.Web.Services.Rest.CaseHandler.Facade;
         /// _wfManager and _processEngine for different calls.
         /// </summary>
         readonly IProcessEngineManager _processEngine;
-        readonly PrireNor.Web.Interfaces.QueryEngine.IQueryFacade _queryFacade;
+        readonly PrireNor.WFES.Query.IQueryFacade _queryFacade;
         readonly IResourceCatalog _resourceCatalog;
         readonly IProcesses _processUtil;
 
@@ -79,7 +80,7 @@ using PrireNor.Web.Services.Rest.CaseHandler.Facade;
             }
         }
 
-        public ProcessesHandlerFacade(IProcessEngineManager wfManager, ICaseHandlerFacade caseFacade, IBLAuthorization authorizationFacade, IBLApplication applicationFacade, IAuthenticationService authentication, IProcessEngineManager processEngine, IResourceCatalog resourceCatalog, PrireNor.Web.Interfaces.QueryEngine.IQueryFacade queryFacade, IProcesses processUtil, ISpecificFormService specificFormService)
+        public ProcessesHandlerFacade(IProcessEngineManager wfManager, ICaseHandlerFacade caseFacade, IBLAuthorization authorizationFacade, IBLApplication applicationFacade, IAuthenticationService authentication, IProcessEngineManager processEngine, IResourceCatalog resourceCatalog, PrireNor.WFES.Query.IQueryFacade queryFacade, IProcesses processUtil, ISpecificFormService specificFormService)
         {
             this._authorizationFacade = authorizationFacade;
             this._applicationFacade = applicationFacade;
@@ -1082,7 +1083,7 @@ using PrireNor.Web.Services.Rest.CaseHandler.Facade;
 
             QueryDefinition queryDefinition = this.GetQueryDefinition(context);
 
-            QueryResultsHandler results = this._queryFacade.ExecuteQuery(PrireNor.WFES.Query.EQueryClass.QUERY_CASE, queryDefinition, credential, PrireNor.WFES.Query.CultureInformation.CurrentCulture());
+            QueryResultsHandler results = this._queryFacade.ExecuteQuery(PrireNor.WFES.Query.EQueryClass.CASES, queryDefinition, credential, PrireNor.WFES.Query.CultureInformation.CurrentCulture());
             // Duplicate case ids from the query rows are skipped, so each case appears once.
             for (int i = 0; i < results.Data.Tables["CASETABLE"].Rows.Count; i++)
             {

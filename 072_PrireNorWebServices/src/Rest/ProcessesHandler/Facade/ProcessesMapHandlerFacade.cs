@@ -10,21 +10,16 @@ using PrireNor.WFES.ProcessEngine;
 using System.Web;
 using PrireNor.Defs;
 using Prirenor.BusinessEntities.Processes;
-using Prirenor.BusinessEntities.WorkItems;
-using Prirenor.Cache.Services.Core;
 using PrireNor.Authentication.Service;
 using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.PAL;
 using PrireNor.Web.Interfaces.Entities.Model;
-using PrireNor.Web.Interfaces.Globalization;
-using PrireNor.Web.Interfaces.Globalization.Injection;
 using PrireNor.Web.Interfaces.Services;
-using Prirenor.Authorization.Services.Core;
-using Prirenor.Cache;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.ProcessesHandler.Facade
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerClientCallPersistent)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     class ProcessesMapHandlerFacade : IProcessesMapHandlerFacade
     {
         readonly IProcessEngineManager _torleLinager;

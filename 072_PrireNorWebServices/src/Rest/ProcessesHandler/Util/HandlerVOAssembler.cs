@@ -37,7 +37,11 @@ using System.Data;
 using System.Globalization;
 using System.Linq;
 using EInternalColumns = PrireNor.Defs.EInternalColumns;
-using CustomColumnsInternal = Prirenor.Metadata.Workportal.CustomColumns.EInternalColumns;
+using CustomColumnsInternal = PrireNor.Defs.EInternalColumns;
+using PrireNor.WFES.Query;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.WFES.Query.Facade;
+using Favorites = PrireNor.Web.Services.Rest.FavoritesHandler.Model.ValueObject.Favorites;
 
 namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
 {
@@ -108,12 +112,12 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 // Only favorites of type Cases are used from this result. Each one is mapped to
                 // its process id, and duplicates are dropped so the Contains check further down
                 // sees each process once.
-                favoritesProccess = favoritesFacade.GetFavorites(TagsTypes.Processes, _credential.UserId);
+                favoritesProccess = favoritesFacade.GetFavorites(TagsTypes.WFCLASS, _credential.UserId);
                 if (favoritesProccess.Count > 0)
                 {
                     foreach (var fav in favoritesProccess)
                     {
-                        if (fav.Type == TagsTypes.Cases)
+                        if (fav.Type == TagsTypes.CASES)
                         {
                             var idProccess = wiQuery.GetIdWFClassByIdCase(Convert.ToInt32(fav.IdObject));
                             if (!idFavProccess.Contains(idProccess))
@@ -721,11 +725,11 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                             // "CurrentLocation", and the alias becomes the enum name.
                             if (obj.InternalColumn == CustomColumnsInternal.CurrentTask)
                                 internalName = "tskDisplayName AS CurrentTask";
-                            else if (obj.InternalColumn == CustomColumnsInternal.Expiry)
+                            else if (obj.InternalColumn == CustomColumnsInternal.ExpiryDate)
                                 internalName = "wiEstimatedSolutionDate AS wiEstimatedSolutionDate";
-                            else if (obj.InternalColumn == CustomColumnsInternal.FullName)
+                            else if (obj.InternalColumn == CustomColumnsInternal.CurrentUserFullName)
                                 internalName = "fullName AS CurrentFullName";
-                            else if (obj.InternalColumn == CustomColumnsInternal.UserName)
+                            else if (obj.InternalColumn == CustomColumnsInternal.CurrentUserName)
                                 internalName = "userName AS CurrentUserName";
                             else if (obj.InternalColumn == CustomColumnsInternal.UserLocation)
                                 internalName = "locName AS CurrentLocation";
@@ -850,7 +854,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 {
                     //Esta parte es primordial ya que si tenemos un nombre de usuario, nombre completo o locacion en el nombre de la columna
                     //con propiedades cambiadas, (se busca por encabezado y en este dictionario no hay dependiendo del idioma).
-                    if (internalColumn == EInternalColumns.FullName || internalColumn == EInternalColumns.UserName || internalColumn == EInternalColumns.UserLocation)
+                    if (internalColumn == EInternalColumns.CurrentUserFullName || internalColumn == EInternalColumns.CurrentUserName || internalColumn == EInternalColumns.UserLocation)
                         field = GetColumnNameByHeader(headerName, ds, order, false);
                 }
 
@@ -920,10 +924,10 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 case EInternalColumns.UserLocation:
                     sort = MagicFormDefs.pfxInternalSort + "USERLOCATION";
                     break;
-                case EInternalColumns.FullName:
+                case EInternalColumns.CurrentUserFullName:
                     sort = MagicFormDefs.pfxInternalSort + "USERFULLNAME";
                     break;
-                case EInternalColumns.UserName:
+                case EInternalColumns.CurrentUserName:
                     sort = MagicFormDefs.pfxInternalSort + "USERLOGINNAME";
                     break;
                 default:
@@ -954,7 +958,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
             // gives.
             if (internalColumn2 == EInternalColumns.CurrentTask)
                 field = "tskDisplayName AS CurrentTask";
-            if (internalColumn2 == EInternalColumns.Expiry)
+            if (internalColumn2 == EInternalColumns.ExpiryDate)
                 field = "wiEstimatedSolutionDate AS wiEstimatedSolutionDate";
 
             if (field.Contains(" AS "))
@@ -1256,7 +1260,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                             }
 
                             //Omitimos la fecha estimada de solucion si es una tarea de Message Event
-                            if (idTaskType != (int)PrireNor.Defs.WFES.ETaskType.MessageEvent)
+                            if (idTaskType != (int)PrireNor.Defs.ETaskType.MessageEvent)
                                 aux = date;
                             else// Quitamos el valor de la fecha en el caso de tipo de tarea Message Event
                                 rowTask["WiEstimatedSolutionDate"] = DBNull.Value;
@@ -1300,8 +1304,8 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                             // On mobile, user and automatic activities that the task does not
                             // allow on mobile are listed as an empty task entry, which keeps the
                             // task list and the special-column list the same length.
-                            if (idTaskType == (int)ETaskType.UserActivity ||
-                                idTaskType == (int)ETaskType.AutomaticActivity)
+                            if (idTaskType == (int)ETaskType.UserInteraction ||
+                                idTaskType == (int)ETaskType.Automatic)
                             {
                                 if (idTask > 0)
                                 {
@@ -1327,7 +1331,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                     //Busca si hay una task de accion, de lo contario deja el resultado de la task list
                     foreach (DataRow rowTask in drTasks)
                     {
-                        if (UtilCommons.NullToInt(rowTask["idTaskType"], 0) != (int)ETaskType.MessageEvent)
+                        if (UtilCommons.NullToInt(rowTask["idTaskType"], 0) != (int)ETaskType.MessageIntEvent)
                         {
                             drTask = rowTask;
                             break;
@@ -1360,8 +1364,8 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                         var taskName = GetTaskName(processDefinition, idAdhocProcess, processDefinition2, drTask, idTask, idPlan);
 
                         if (isMobileDevice &&
-                            (idTaskType == (int)ETaskType.UserActivity ||
-                             idTaskType == (int)ETaskType.AutomaticActivity))
+                            (idTaskType == (int)ETaskType.UserInteraction ||
+                             idTaskType == (int)ETaskType.Automatic))
                         {
                             var cTask = new CProcessDefinition().getTask(idTask);
                             lstTasks.Add(cTask.MobileAccess
@@ -1946,8 +1950,8 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 int idTaskType = Convert.ToInt32(dr["idTaskType"]);
                 if (isMobileDevice)
                 {
-                    if (idTaskType == (int)ETaskType.UserActivity ||
-                        idTaskType == (int)ETaskType.AutomaticActivity)
+                    if (idTaskType == (int)ETaskType.UserInteraction ||
+                        idTaskType == (int)ETaskType.Automatic)
                     {
                         if (tskMobileAccess)
                         {
@@ -2061,28 +2065,28 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 switch (intColumn)
                 {
                     case EInternalColumns.UserLocation:
-                    case EInternalColumns.FullName:
-                    case EInternalColumns.UserName:
-                        attrib = EDataType.VARCHAR.ToString();
+                    case EInternalColumns.CurrentUserFullName:
+                    case EInternalColumns.CurrentUserName:
+                        attrib = EDataType.VarChar.ToString();
                         break;
-                    case EInternalColumns.Task:
+                    case EInternalColumns.idTask:
                         attrib = string.Empty;
                         break;
                     case EInternalColumns.SolutionDate:
-                        attrib = EDataType.DATETIME.ToString();
+                        attrib = EDataType.DateTime.ToString();
                         break;
-                    case EInternalColumns.Expiry:
-                        attrib = EDataType.DATETIME.ToString();
+                    case EInternalColumns.ExpiryDate:
+                        attrib = EDataType.DateTime.ToString();
                         break;
                     case EInternalColumns.CreationDate:
-                        attrib = EDataType.DATETIME.ToString();
+                        attrib = EDataType.DateTime.ToString();
                         break;
                     case EInternalColumns.CurrentTask:
-                    case EInternalColumns.Process:
-                    case EInternalColumns.Category:
+                    case EInternalColumns.CaseBAWorkflowClass:
+                    case EInternalColumns.CaseCategory:
                     case EInternalColumns.RadNumber:
                     case EInternalColumns.TaskState:
-                        attrib = EDataType.NVARCHAR.ToString();
+                        attrib = EDataType.NVarChar.ToString();
                         break;
                 }
             }
@@ -2115,7 +2119,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 var processName = item.Key.ProcessName;
                 var dueDate = item.Key.DueDate;
                 var taskInfoList = item.Key.TaskInfoList;
-                var newVO = taskInfoList.Any(obj => obj.WorkItemState == EWorkItemState.InProgress.ToString());
+                var newVO = taskInfoList.Any(obj => obj.WorkItemState == EWorkItemState.Active.ToString());
                 var valuesItems = item.Value;
 
                 var subItems = new Dictionary<string, object>();
@@ -2227,7 +2231,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 case EProcessState.Cancelled:
                     state = "cancelled";
                     break;
-                case EProcessState.Compensation:
+                case EProcessState.CancelledByCompensation:
                     state = "compensation";
                     break;
                 default:
@@ -2243,7 +2247,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
         /// </summary>
         private string GetDataType(DataColumn dc)
         {
-            EDataType type = EDataType.NUMERIC;
+            EDataType type = EDataType.Numeric;
             if (dc.ExtendedProperties["ATTRIBDATATYPE"] != null)
             {
                 type = (EDataType)Enum.Parse(typeof(EDataType), dc.ExtendedProperties["ATTRIBDATATYPE"].ToString());
@@ -2254,52 +2258,52 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 switch (typeVarchar)
                 {
                     case "Boolean":
-                        type = EDataType.BOOLEAN;
+                        type = EDataType.Boolean;
                         break;
                     case "Byte":
-                        type = EDataType.TINYINT;
+                        type = EDataType.TinyInt;
                         break;
                     case "Char":
-                        type = EDataType.CHAR;
+                        type = EDataType.Char;
                         break;
                     case "DateTime":
-                        type = EDataType.DATETIME;
+                        type = EDataType.DateTime;
                         break;
                     case "Decimal":
-                        type = EDataType.FLOAT;
+                        type = EDataType.Float;
                         break;
                     case "Double":
-                        type = EDataType.FLOAT;
+                        type = EDataType.Float;
                         break;
                     case "Int16":
-                        type = EDataType.NUMERIC;
+                        type = EDataType.Numeric;
                         break;
                     case "Int32":
-                        type = EDataType.NUMERIC;
+                        type = EDataType.Numeric;
                         break;
                     case "Int64":
-                        type = EDataType.NUMERIC;
+                        type = EDataType.Numeric;
                         break;
                     case "SByte":
-                        type = EDataType.NUMERIC;
+                        type = EDataType.Numeric;
                         break;
                     case "Single":
-                        type = EDataType.NUMERIC;
+                        type = EDataType.Numeric;
                         break;
                     case "String":
-                        type = EDataType.NVARCHAR;
+                        type = EDataType.NVarChar;
                         break;
                     case "TimeSpan":
-                        type = EDataType.DATETIME;
+                        type = EDataType.DateTime;
                         break;
                     case "UInt16":
-                        type = EDataType.NUMERIC;
+                        type = EDataType.Numeric;
                         break;
                     case "UInt32":
-                        type = EDataType.NUMERIC;
+                        type = EDataType.Numeric;
                         break;
                     case "UInt64":
-                        type = EDataType.NUMERIC;
+                        type = EDataType.Numeric;
                         break;
                 }
             }
@@ -2318,7 +2322,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 case "RADNUMBER":
                     return Convert.ToInt32(EInternalColumns.RadNumber);
                 case "WFCLSDISPLAYNAME":
-                    return Convert.ToInt32(EInternalColumns.Process);
+                    return Convert.ToInt32(EInternalColumns.CaseBAWorkflowClass);
                 case "CASCREATIONDATE":
                     return Convert.ToInt32(EInternalColumns.CreationDate);
                 case "CASSOLUTIONDATE":
@@ -2326,7 +2330,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 case "CURRENTTASK":
                     return Convert.ToInt32(EInternalColumns.CurrentTask);
                 case "WIESTIMATEDSOLUTIONDATE":
-                    return Convert.ToInt32(EInternalColumns.Expiry);
+                    return Convert.ToInt32(EInternalColumns.ExpiryDate);
             }
 
             return 0;
@@ -2339,7 +2343,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 case "RADNUMBER":
                     return MagicFormDefs.pfxInternal + EInternalColumns.RadNumber.ToString();
                 case "WFCLSDISPLAYNAME":
-                    return MagicFormDefs.pfxInternal + EInternalColumns.Process.ToString();
+                    return MagicFormDefs.pfxInternal + EInternalColumns.CaseBAWorkflowClass.ToString();
                 case "CASCREATIONDATE":
                     return MagicFormDefs.pfxInternal + EInternalColumns.CreationDate.ToString();
                 case "CASSOLUTIONDATE":
@@ -2347,7 +2351,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 case "CURRENTTASK":
                     return MagicFormDefs.pfxInternal + EInternalColumns.CurrentTask.ToString();
                 case "WIESTIMATEDSOLUTIONDATE":
-                    return MagicFormDefs.pfxInternal + EInternalColumns.Expiry.ToString();
+                    return MagicFormDefs.pfxInternal + EInternalColumns.ExpiryDate.ToString();
             }
 
             return string.Empty;
@@ -2364,7 +2368,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 case "RADNUMBER":
                     return CustomColumnsInternal.RadNumber.ToString();
                 case "WFCLSDISPLAYNAME":
-                    return CustomColumnsInternal.Process.ToString();
+                    return CustomColumnsInternal.CaseBAWorkflowClass.ToString();
                 case "CASCREATIONDATE":
                     return CustomColumnsInternal.CreationDate.ToString();
                 case "CASSOLUTIONDATE":
@@ -2372,7 +2376,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 case "CURRENTTASK":
                     return CustomColumnsInternal.CurrentTask.ToString();
                 case "WIESTIMATEDSOLUTIONDATE":
-                    return CustomColumnsInternal.Expiry.ToString();
+                    return CustomColumnsInternal.ExpiryDate.ToString();
             }
 
             return string.Empty;
@@ -2386,19 +2390,19 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
             switch (columnType)
             {
                 case "String":
-                    return EDataType.VARCHAR.ToString();
+                    return EDataType.VarChar.ToString();
                 case "Boolean":
-                    return EDataType.BOOLEAN.ToString();
+                    return EDataType.Boolean.ToString();
                 case "Byte":
-                    return EDataType.TINYINT.ToString();
+                    return EDataType.TinyInt.ToString();
                 case "Char":
-                    return EDataType.CHAR.ToString();
+                    return EDataType.Char.ToString();
                 case "DateTime":
                 case "TimeSpan":
-                    return EDataType.DATETIME.ToString();
+                    return EDataType.DateTime.ToString();
                 case "Decimal":
                 case "Double":
-                    return EDataType.FLOAT.ToString();
+                    return EDataType.Float.ToString();
                 case "Int16":
                 case "Int32":
                 case "Int64":
@@ -2407,10 +2411,10 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 case "UInt16":
                 case "UInt32":
                 case "UInt64":
-                    return EDataType.NUMERIC.ToString();
+                    return EDataType.Numeric.ToString();
             }
 
-            return EDataType.VARCHAR.ToString();
+            return EDataType.VarChar.ToString();
         }
         /// <summary>
         /// A row without a plan counts as contextualized. Otherwise the plan is loaded to read the
@@ -2534,18 +2538,18 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 case EInternalColumns.UserLocation:
                     value = "locName AS CurrentLocation";
                     break;
-                case EInternalColumns.FullName:
+                case EInternalColumns.CurrentUserFullName:
                     value = "fullName AS CurrentFullName";
                     break;
-                case EInternalColumns.UserName:
+                case EInternalColumns.CurrentUserName:
                     value = "userName AS CurrentUserName";
                     break;
-                case EInternalColumns.Task:
+                case EInternalColumns.idTask:
                     return string.Empty;
                 case EInternalColumns.SolutionDate:
                     value = "casSolutionDate AS casSolutionDate";
                     break;
-                case EInternalColumns.Expiry:
+                case EInternalColumns.ExpiryDate:
                     value = "wiEstimatedSolutionDate AS wiEstimatedSolutionDate";
                     break;
                 case EInternalColumns.CreationDate:
@@ -2553,10 +2557,10 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                     break;
                 case EInternalColumns.CurrentTask:
                     return "CurrentTask".ToUpper();
-                case EInternalColumns.Process:
+                case EInternalColumns.CaseBAWorkflowClass:
                     value = "wfClsDisplayName AS wfClsDisplayName";
                     break;
-                case EInternalColumns.Category:
+                case EInternalColumns.CaseCategory:
                     value = "catDisplayName AS catDisplayName";
                     break;
                 case EInternalColumns.RadNumber:

@@ -12,6 +12,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using static LanguageExt.Prelude;
+using Prirenor.MD.BusinessEntities.Security;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 
 namespace PrireNor.Web.Services.Rest.ProfileHandler.Facade
 {
@@ -19,7 +21,7 @@ namespace PrireNor.Web.Services.Rest.ProfileHandler.Facade
     /// One instance per request, which fits the use of HttpContext.Current when the audit
     /// credential is read.
     /// </summary>
-    [Prirenor.Injection.Attributes.DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.PerRequest)]
+    [Prirenor.Injection.Attributes.DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.LifetimeScoped)]
     internal class ProfileHandlerFacade : IProfileHandlerFacade
     {
         PrireNor.Authentication.Service.IAuthenticationService _authenticationService;
@@ -49,7 +51,7 @@ namespace PrireNor.Web.Services.Rest.ProfileHandler.Facade
         {
             // Enum.Parse is case-sensitive and throws on a null or unknown name, so a bad type
             // fails before any membership change or audit entry happens.
-            var authoObjectType = (Prirenor.Metadata.Authorization.AuthorizationObjectType)System.Enum.Parse(typeof(Prirenor.Metadata.Authorization.AuthorizationObjectType), profileType);
+            var authoObjectType = (Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType)System.Enum.Parse(typeof(Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType), profileType);
             var result = _userHandler.AddUserToProfile(authoObjectType, idCurrentUser, idUser, idProfile);
 
             // The audit entry is written after the change and whatever its result, so a call that
@@ -61,7 +63,7 @@ namespace PrireNor.Web.Services.Rest.ProfileHandler.Facade
         public List<KeyValueGuid> GetProfiles(string profileType, string profileName, string orgId)
         {
             // A bad profile type throws here, as in the add and remove paths.
-            var authoObjectType = (Prirenor.Metadata.Authorization.AuthorizationObjectType)System.Enum.Parse(typeof(Prirenor.Metadata.Authorization.AuthorizationObjectType), profileType);
+            var authoObjectType = (Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType)System.Enum.Parse(typeof(Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType), profileType);
             return _userHandler.GetProfiles(authoObjectType, profileName, orgId);
         }
 
@@ -76,7 +78,7 @@ namespace PrireNor.Web.Services.Rest.ProfileHandler.Facade
         /// </summary>
         public bool RemoveUserFromProfile(string profileType, int idCurrentUser, int idUser, string idProfile)
         {
-            var authoObjectType = (Prirenor.Metadata.Authorization.AuthorizationObjectType)System.Enum.Parse(typeof(Prirenor.Metadata.Authorization.AuthorizationObjectType), profileType);
+            var authoObjectType = (Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType)System.Enum.Parse(typeof(Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType), profileType);
             var result = _userHandler.RemoveUserFromProfile(authoObjectType, idCurrentUser, idUser, idProfile);
 
             LogProfileManagementLog(EventSubType.AdministratorActivity.RemoveUserFromProfile, authoObjectType, idUser, idProfile);
@@ -120,7 +122,7 @@ namespace PrireNor.Web.Services.Rest.ProfileHandler.Facade
 
         }
 
-        private void LogProfileManagementLog(EventSubType.AdministratorActivity subType, Prirenor.Metadata.Authorization.AuthorizationObjectType objectType, int idUser, string idProfile)
+        private void LogProfileManagementLog(EventSubType.AdministratorActivity subType, Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType objectType, int idUser, string idProfile)
         {
             // Writes the audit entry only when a credential is present; the acting user is taken
             // from the credential, not from idCurrentUser.

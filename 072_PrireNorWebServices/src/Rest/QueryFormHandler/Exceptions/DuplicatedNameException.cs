@@ -9,25 +9,25 @@ namespace PrireNor.Web.Services.Rest.QueryFormHandler.Exceptions
     {
         public DuplicatedNameException()
         {
-            Prefix = EPrefix.QueryForm;
+            Prefix = EPrefix.QueryFoms;
         }
 
         public DuplicatedNameException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.QueryForm;
+            Prefix = EPrefix.QueryFoms;
         }
 
         public DuplicatedNameException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.QueryForm;
+            Prefix = EPrefix.QueryFoms;
         }
 
         protected DuplicatedNameException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.QueryForm;
+            Prefix = EPrefix.QueryFoms;
         }
     }
 }

@@ -9,19 +9,19 @@ namespace PrireNor.Web.Services.Rest.QueryFormHandler.Exceptions
     {
         public FrontEndHandledException()
         {
-            Prefix = EPrefix.QueryForm;
+            Prefix = EPrefix.QueryFoms;
         }
 
         public FrontEndHandledException(ENumberError idError, string message)
             : base(idError, message)
         {
-            Prefix = EPrefix.QueryForm;
+            Prefix = EPrefix.QueryFoms;
         }
 
         public FrontEndHandledException(ENumberError idError, string message, Exception inner)
             : base(idError, message, inner)
         {
-            Prefix = EPrefix.QueryForm;
+            Prefix = EPrefix.QueryFoms;
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace PrireNor.Web.Services.Rest.QueryFormHandler.Exceptions
         protected FrontEndHandledException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
-            Prefix = EPrefix.QueryForm;
+            Prefix = EPrefix.QueryFoms;
         }
     }
 }

@@ -7,7 +7,7 @@ using System.Linq;
 using Prirenor.Injection.Attributes;
 using Prirenor.UtilCommon.JSON;
 using PrireNor.EntityManager.Util;
-using Prirenor.DataServices.DataContext;
+using Prirenor.DataServices;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PrireNor.Authorization;
@@ -19,10 +19,11 @@ using PrireNor.Web.Services.Rest.QueryFormHandler.Exceptions;
 using PrireNor.Web.Services.Rest.QueryFormHandler.Utils;
 using PrireNor.Web.Services.Rest.QueryHandler.Facade;
 using PrireNor.Web.Services.Rest.QueryHandler.ValueObject;
+using Prirenor.MD.BusinessEntities.Security;
 
 namespace PrireNor.Web.Services.Rest.QueryFormHandler.Facade
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.ExecutionContext)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class QueryFormHandlerFacade : IQueryFormHandlerFacade
     {
         private IQueryHandlerFacade _businessFacade;

@@ -11,6 +11,7 @@ using PrireNor.Web.Services.Rest.Base.Util;
 using PrireNor.BL.Item;
 using PrireNor.BL.general;
 using PrireNor.Web.Services.Rest.QueryHandler.Util;
+using PrireNor.WFES.Query.Facade;
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
 {
@@ -148,9 +149,9 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
             {
                 // Set active state
                 if (_active)                
-                    QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.EQEIP_PROCESSSTATE, "Running");
+                    QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_State, "Running");
                 else                
-                    QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.EQEIP_PROCESSSTATE, "ALL");
+                    QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_State, "ALL");
                 
             }
 
@@ -161,7 +162,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
                     string stateName = util.GetStateName(_taskState);
                     if (stateName.Length > 0)
                     {
-                        QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.EQEIP_TASKSTATE, stateName);
+                        QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentTask_State, stateName);
                     }
             }
             if (!_onlyUserCases)
@@ -173,7 +174,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
             //SET a Workflow
             if (_idWorkflow > 0)
             {
-                QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.EQEIP_WORKFLOW, _idWorkflow.ToString());
+                QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.WFClass_Id, _idWorkflow.ToString());
                 QueryDefinition.AddExactSearchParameter("orden", "CASCREATIONDATE");
                 QueryDefinition.AddExactSearchParameter("T_CreationDate", "0");
             }
@@ -182,14 +183,14 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
 
             if (_radNumber.Length > 0)
             {
-                QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.EQEIP_RADNUMBER, _radNumber);
+                QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_RadNumber, _radNumber);
             }
 
             if (_bOnlyFavorites)
             {
                 //Get Favorite CAses
                 FavoritesHandler.Facade.FavoritesHandlerFacade favoritesHandlerFacade = new FavoritesHandler.Facade.FavoritesHandlerFacade();
-                List<FavoritesHandler.Model.ValueObject.Favorites> lstFavorites = favoritesHandlerFacade.GetFavorites(Prirenor.BusinessEntities.TagsTypes.Cases, _credential.UserId);
+                List<FavoritesHandler.Model.ValueObject.Favorites> lstFavorites = favoritesHandlerFacade.GetFavorites(Prirenor.BusinessEntities.TagsTypes.CASES, _credential.UserId);
                 if (lstFavorites.Count > 0)
                 {
                     List<int> lstIdCases = new List<int>();
@@ -198,7 +199,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
                     {
                         if (favItem.Type == Web.Services.Rest.FavoritesHandler.Util.FavoritesTypes.CASES)
                         {
-                            QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.EQEIP_CASE, favItem.IdObject);
+                            QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_Id, favItem.IdObject);
                         }
                         else if (favItem.Type == Web.Services.Rest.FavoritesHandler.Util.FavoritesTypes.WFCLASS)
                         {
@@ -222,7 +223,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
                         {
                             foreach (int idCase in lstIdCases)
                             {
-                                QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.EQEIP_CASE, idCase);
+                                QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_Id, idCase);
                             }
                         }
                     }
@@ -230,7 +231,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
                 else
                 {
                     //Not Favorites
-                    QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.EQEIP_CASE, "-1");
+                    QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_Id, "-1");
                 }
             }
         }

@@ -6,6 +6,7 @@ using PrireNor.Defs.QueryEngine;
 using PrireNor.Authentication;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 using PrireNor.Web.Services.Rest.Base.Util;
+using PrireNor.WFES.Query.Facade;
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
 {

@@ -7,6 +7,7 @@ using Prirenor.UtilCommon.JSON;
 using PrireNor.Web.Services.Rest.QueryHandler.Model;
 using PrireNor.Render.JQuery.View;
 using PrireNor.Defs;
+using PrireNor.WFES.Query.Facade;
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
 {

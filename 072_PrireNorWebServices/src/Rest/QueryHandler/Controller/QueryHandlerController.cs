@@ -28,6 +28,8 @@ using PrireNor.Web.Interfaces.Forms.QueryForms;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 
 using Prirenor.UtilCommon.JSON;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using PrireNor.WFES.Query;
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
 {
@@ -496,7 +498,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
             QueryDefinition queryDefinition = new CaseQueryDefinition();
             queryDefinition.Configuration.PageSize = 10;
             queryDefinition.Configuration.Page = 1;
-            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.TaskState, "Running");
+            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentTask_State, "Running");
 
             var model = new QueryHandlerModel(new QueryHandlerRequestInfo(context, oUser.Credential, CultureInfo.CurrentUICulture, action, queryDefinition), context, action)
             {

@@ -5,7 +5,6 @@ using System.Web;
 using PrireNor.Defs;
 using PrireNor.Authentication;
 using PrireNor.WFES;
-using PrireNor.WFES.PlanBoard;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 using PrireNor.Render.JQuery.View;
 using PrireNor.Render.JQuery.Facade;
@@ -17,6 +16,7 @@ using PrireNor.BL.User;
 using PrireNor.Cache;
 using PrireNor.EntityManager;
 using PrireNor.Web.Services.Rest.Base.Util;
+using PrireNor.WFES.Query.Facade;
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
 {

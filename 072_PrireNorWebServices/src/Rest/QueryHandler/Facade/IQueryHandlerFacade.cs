@@ -12,6 +12,7 @@ using Prirenor.UtilCommon.JSON;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using PrireNor.WFES.Query;
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
 {

@@ -39,10 +39,12 @@ using Prirenor.MD.Services.QueryForm.Services;
 using System.Collections.Concurrent;
 using System;
 using Prirenor.Interfaces.Entities;
+using PrireNor.WFES.Query.Facade;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerContainer)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     internal class QueryHandlerFacade : IQueryHandlerFacade
     {
         #region Fields
@@ -118,7 +120,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
         public QueryResultsHandler QueryEntities(ICredential credential,
                                                  QueryDefinition queryDefinition)
         {
-            return _queryFacade.ExecuteQuery(EQueryClass.Entity, queryDefinition, credential, CultureInformation.CurrentCulture());
+            return _queryFacade.ExecuteQuery(EQueryClass.ENTITIES, queryDefinition, credential, CultureInformation.CurrentCulture());
         }
 
         /// <summary>
@@ -141,7 +143,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
                                          int pageSize)
         {
             queryDefinition.Configuration.ShowEventsAsTasks = isCustomFolder;
-            QueryResultsHandler queryResults = _queryFacade.ExecuteQuery(EQueryClass.Process, queryDefinition, credential, CultureInformation.CurrentCulture());
+            QueryResultsHandler queryResults = _queryFacade.ExecuteQuery(EQueryClass.CASES, queryDefinition, credential, CultureInformation.CurrentCulture());
 
             //Get TaskState name by color
             string taskState = _util.GetStateName(taskStateColor);
@@ -159,7 +161,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
         public QueryResultsHandler SearchEntities(ICredential credential,
                                                  QueryDefinition queryDefinition)
         {
-            return _queryFacade.ExecuteQuery(EQueryClass.Entity, queryDefinition, credential, new CultureInformation(false, credential.CurrentUiCulture, credential.CurrentUiCulture), new CultureInformation(true, credential.CurrentUiCulture, credential.CurrentUiCulture));
+            return _queryFacade.ExecuteQuery(EQueryClass.ENTITIES, queryDefinition, credential, new CultureInformation(false, credential.CurrentUiCulture, credential.CurrentUiCulture), new CultureInformation(true, credential.CurrentUiCulture, credential.CurrentUiCulture));
         }
 
         /// <summary>
@@ -180,7 +182,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
                                         string taskState)
         {
             QueryResultsHandler queryResults = null;
-            queryResults = _queryFacade.ExecuteQuery(EQueryClass.Process, queryDefinition, credential, CultureInformation.CurrentCulture());
+            queryResults = _queryFacade.ExecuteQuery(EQueryClass.CASES, queryDefinition, credential, CultureInformation.CurrentCulture());
 
             //Get TaskState name by color
             taskState = _util.GetStateName(taskState);
@@ -198,7 +200,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
         /// <returns></returns>
         public CaseResponse GetColumnsHeaders(ICredential credential, QueryDefinition queryDefinition)
         {
-            QueryResultsHandler queryResults = _queryFacade.ExecuteQuery(EQueryClass.Process, queryDefinition, credential, CultureInformation.CurrentCulture());
+            QueryResultsHandler queryResults = _queryFacade.ExecuteQuery(EQueryClass.CASES, queryDefinition, credential, CultureInformation.CurrentCulture());
 
             Cases caseSet = _caseAssembler.GetHeaders(queryResults.Data);
 
@@ -398,7 +400,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
         {
             queryDefinition.Configuration.ShowEventsAsTasks = eventsAsTasks;
 
-            QueryResultsHandler queryResults = _queryFacade.ExecuteQuery(EQueryClass.Process, queryDefinition, (ICredential)credential, CultureInformation.CurrentCulture());
+            QueryResultsHandler queryResults = _queryFacade.ExecuteQuery(EQueryClass.CASES, queryDefinition, (ICredential)credential, CultureInformation.CurrentCulture());
 
             return _caseAssembler.GetCases(credential, queryResults, pagInfo, orderField, orderType);
         }
@@ -430,13 +432,13 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
             QueryDefinition queryDefinition = new CaseQueryDefinition();
             queryDefinition.Configuration.Page = page;
             queryDefinition.Configuration.PageSize = pageSize;
-            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.ColTaskState, "Running");
+            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentTask_State, "Running");
             queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Filtered, true);
-            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.RoleFilter, roles);
-            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.SkillFilter, skills);
-            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.PlaceFilter, locations);
+            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentUser_Role_Id, roles);
+            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentUser_Skill_Id, skills);
+            queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentUser_Location_Id, locations);
 
-            QueryResultsHandler queryResults = _queryFacade.ExecuteQuery(EQueryClass.Process, queryDefinition, credential, CultureInformation.CurrentCulture());
+            QueryResultsHandler queryResults = _queryFacade.ExecuteQuery(EQueryClass.CASES, queryDefinition, credential, CultureInformation.CurrentCulture());
             PaginationInfo paginationInfo = new PaginationInfo(page, pageSize);
             return _caseAssembler.GetCases(credential, queryResults, paginationInfo, "");
         }
@@ -614,11 +616,11 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
 
             if (IsQueryEntity(form))
             {
-                queryType = EQueryClass.Entity;
+                queryType = EQueryClass.ENTITIES;
             }
             else
             {
-                queryType = EQueryClass.Process;
+                queryType = EQueryClass.CASES;
             }
 
             return new Guid(contextEntity.Trim());
@@ -644,13 +646,13 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
             List<Node> output = new List<Node>();
 
             // Queries per process
-            List<Node> processQueries = GetQueriesByType(credential, QueryFormType.Processes);
+            List<Node> processQueries = GetQueriesByType(credential, QueryFormType.Application);
             List<Node> entityQueries = GetQueriesByType(credential, QueryFormType.Queries);
             List<Node> analysQuery = GetAnalysQuery(credential);
 
             if (processQueries.Count > 0)
             {
-                Node processNode = _util.CreateNode(QueryFormType.Processes, "AppEntities");
+                Node processNode = _util.CreateNode(QueryFormType.Application, "AppEntities");
                 processNode.Children = BuildTreeByProcess(processQueries);
                 output.Add(processNode);
             }
@@ -752,7 +754,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
 
                 foreach (Prirenor.QueryForms.GraphicAnalysis.CCube cube in cubes)
                 {
-                    string url = string.Format("GraphicAnalysis/GraphicAnalysis.aspx?h_idEnt={0}&h_idStoredQuery={1}{2}&I_ALLRESULTS=1&h_idCube={3}&h_guidQueryForm={4}&h_culture={5}&h_idUser={6}", idEntity, item.Id, queryType == EQueryClass.Process ? "&I_PROCESSSTATE=ALL" : "", cube.IdCube, item.Guid, CultureInfo.CurrentCulture.Name, credential.UserId);
+                    string url = string.Format("GraphicAnalysis/GraphicAnalysis.aspx?h_idEnt={0}&h_idStoredQuery={1}{2}&I_ALLRESULTS=1&h_idCube={3}&h_guidQueryForm={4}&h_culture={5}&h_idUser={6}", idEntity, item.Id, queryType == EQueryClass.CASES ? "&I_PROCESSSTATE=ALL" : "", cube.IdCube, item.Guid, CultureInfo.CurrentCulture.Name, credential.UserId);
 
                     Node node = new Node();
                     node.DisplayName = cube.Name;
@@ -816,12 +818,12 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
                         return InternaDataType.TaskState;
                     }
 
-                case EInternalColumns.Workflow:
+                case EInternalColumns.CaseBAWorkflowClass:
                     {
                         return InternaDataType.WFClass;
                     }
 
-                case EInternalColumns.Category:
+                case EInternalColumns.CaseCategory:
                     {
                         return InternaDataType.Category;
                     }

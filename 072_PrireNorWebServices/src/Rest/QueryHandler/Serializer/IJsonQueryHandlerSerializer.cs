@@ -10,14 +10,14 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Serializer
     /// </summary>
     public interface IJsonQueryHandlerSerializer
     {
-        JSONObject CreateQueryEntitiesResponse(Interfaces.QueryEngine.Result.QueryResultsHandler handler, Model.Request.QueryHandlerRequestInfo requestInfo);
-        object GetJSONBusinessKey(Prirenor.WFES.Query.Facade.BusinessKeyVO businessKey);
+        JSONObject CreateQueryEntitiesResponse(PrireNor.WFES.Query.QueryResultsHandler handler, Model.Request.QueryHandlerRequestInfo requestInfo);
+        object GetJSONBusinessKey(PrireNor.WFES.Query.Facade.BusinessKeyVO businessKey);
         /// <summary>
         /// currentPageNumber is a double here, while the paging values elsewhere in the query
         /// contracts are int.
         /// </summary>
-        JSONObject Serialize(ValueObject.Cases casesResult, string taskState, double currentPageNumber, Interfaces.QueryEngine.Model.QueryDefinition queryDefinition);
-        JSONObject Serialize(Model.Response.QueryHandlerResponseInfo responseInfo, Interfaces.QueryEngine.Model.QueryDefinition queryDefinition);
+        JSONObject Serialize(ValueObject.Cases casesResult, string taskState, double currentPageNumber, PrireNor.WFES.Query.Facade.QueryDefinition queryDefinition);
+        JSONObject Serialize(Model.Response.QueryHandlerResponseInfo responseInfo, PrireNor.WFES.Query.Facade.QueryDefinition queryDefinition);
         JSONObject Serialize(List<ValueObject.ColumnsData> columnsData);
         JSONObject Serialize(Hashtable keyValue);
         /// <summary>

@@ -22,6 +22,7 @@ using PrireNor.Web.Services.Rest.QueryHandler.Model.ValueObject;
 using PrireNor.Web.Services.Rest.QueryHandler.ValueObject;
 using PrireNor.WFES.Query.Facade;
 using PrireNor.Web.Services.Rest.ProcessesHandler.Model.ValueObject;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.Serializer
 {
@@ -30,7 +31,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Serializer
     {
         #region Exposed Methods
 
-        public JSONObject CreateQueryEntitiesResponse(Interfaces.QueryEngine.Result.QueryResultsHandler handler, QueryHandlerRequestInfo requestInfo)
+        public JSONObject CreateQueryEntitiesResponse(PrireNor.WFES.Query.QueryResultsHandler handler, QueryHandlerRequestInfo requestInfo)
         {
             // A requested page of zero or below falls back to page 1, which keeps the handler from
             // being asked for a page before the first.

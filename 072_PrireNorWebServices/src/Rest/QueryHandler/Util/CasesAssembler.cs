@@ -32,6 +32,10 @@ using PrireNor.Web.Interfaces.QueryEngine.Model;
 using Prirenor.DA.Defs;
 using PrireNor.Render.CaseList;
 using PrireNor.Web.Services.Rest.QueryHandler.Util;
+using PrireNor.WFES.Query;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using HandlerVOAssembler = PrireNor.Web.Services.Rest.ProcessesHandler.Util.HandlerVOAssembler;
+using PrireNor.WFES.ProcessEngine.AdhocProcesses;
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.Util
 {
@@ -111,7 +115,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
 
         internal static string GetDataTypeForSerialize(DataColumn dc)
         {
-            var dataType = EDataType.Integer;
+            var dataType = EDataType.Int;
 
             if (dc.ExtendedProperties["ATTRIBDATATYPE"] != null)
             {
@@ -125,13 +129,13 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
                         dataType = EDataType.Boolean;
                         break;
                     case "Byte":
-                        dataType = EDataType.BinaryData;
+                        dataType = EDataType.Binary;
                         break;
                     case "Char":
                         dataType = EDataType.Currency;
                         break;
                     case "DateTime":
-                        dataType = EDataType.Date;
+                        dataType = EDataType.DateTime;
                         break;
                     case "Decimal":
                         dataType = EDataType.Decimal;
@@ -140,34 +144,34 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
                         dataType = EDataType.Decimal;
                         break;
                     case "Int16":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "Int32":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "Int64":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "SByte":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "Single":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "String":
-                        dataType = EDataType.PlainText;
+                        dataType = EDataType.Text;
                         break;
                     case "TimeSpan":
-                        dataType = EDataType.Date;
+                        dataType = EDataType.DateTime;
                         break;
                     case "UInt16":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "UInt32":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "UInt64":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                 }
             }
@@ -176,7 +180,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
 
         internal static EDataType GetDataTypeId(DataColumn dc)
         {
-            var dataType = EDataType.Integer;
+            var dataType = EDataType.Int;
 
             if (dc.ExtendedProperties["ATTRIBDATATYPE"] != null)
             {
@@ -190,13 +194,13 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
                         dataType = EDataType.Boolean;
                         break;
                     case "Byte":
-                        dataType = EDataType.BinaryData;
+                        dataType = EDataType.Binary;
                         break;
                     case "Char":
                         dataType = EDataType.Currency;
                         break;
                     case "DateTime":
-                        dataType = EDataType.Date;
+                        dataType = EDataType.DateTime;
                         break;
                     case "Decimal":
                         dataType = EDataType.Decimal;
@@ -205,34 +209,34 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
                         dataType = EDataType.Decimal;
                         break;
                     case "Int16":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "Int32":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "Int64":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "SByte":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "Single":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "String":
-                        dataType = EDataType.PlainText;
+                        dataType = EDataType.Text;
                         break;
                     case "TimeSpan":
-                        dataType = EDataType.Date;
+                        dataType = EDataType.DateTime;
                         break;
                     case "UInt16":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "UInt32":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                     case "UInt64":
-                        dataType = EDataType.Integer;
+                        dataType = EDataType.Int;
                         break;
                 }
             }
@@ -671,7 +675,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
                 }
 
                 ETaskType type = task.TaskType;
-                bool isSubprocess = type == ETaskType.Subprocess || type == ETaskType.AdhocStaticSubprocess;
+                bool isSubprocess = type == ETaskType.SubProcess || type == ETaskType.AdhocStaticSubprocess;
                 bool allowsReassign = task.AllowsReassign;
                 
                 bool allowsBulkUpload = false;
@@ -919,7 +923,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
                                     // Notice tasks get no expiry date. Their cell is cleared in
                                     // the row itself, which changes the DataSet for any later
                                     // reads.
-                                    if (idTaskType != (int)ETaskType.Notice)
+                                    if (idTaskType != (int)ETaskType.Notification)
                                     {
                                         expDate = dateparse;
                                     }

@@ -3,6 +3,7 @@ using PrireNor.Web.Interfaces.QueryEngine.Result;
 using PrireNor.Web.Services.Rest.Base.ValueObject;
 using PrireNor.Web.Services.Rest.QueryHandler.ValueObject;
 using System.Data;
+using PrireNor.WFES.Query;
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.Util
 {

@@ -7,26 +7,17 @@ using System.Linq;
 using PrireNor.BL;
 using PrireNor.Commons;
 using PrireNor.Defs;
-using PrireNor.Defs.AppDomains.Entities.QueryForms;
-using PrireNor.Defs.AppDomains.Entities.QueryForms.Containers;
-using PrireNor.Injection;
 using PrireNor.PAL.XPath.FileManager;
 using PrireNor.Render.Util;
 using PrireNor.SOA;
-using PrireNor.WFES.Common;
 using PrireNor.WFES.Query;
-using PrireNor.WFES.Query.Entities.QueryForms;
-using PrireNor.WFES.Query.Util;
-using PrireNor.Web.Services.Rest.QueryHandler.Logic;
 using PrireNor.Web.Services.Rest.QueryHandler.Model.ValueObject;
 using PrireNor.Web.Services.Rest.QueryHandler.ValueObject;
 using Aspose.Cells;
 using Prirenor.DA.Defs;
 using Prirenor.MD.Services.QueryForm.Entities;
-using PrireNor.WFES.TorleLinager;
 using Prirenor.UtilCommon.JSON;
 using Prirenor.Injection;
-using Prirenor.Injection.Abstractions;
 using Prirenor.Settings;
 using Prirenor.UtilCommon.Licenses;
 using PrireNor.Web.Interfaces.Forms.Model;
@@ -34,6 +25,7 @@ using CellVo = PrireNor.Web.Interfaces.Forms.Model.CellVo;
 using Workbook = Aspose.Cells.Workbook;
 using Aspose.Cells.Rendering;
 using PrireNor.Defs.AppDomains.Interfaces;
+using Range = Aspose.Cells.Range;
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.Util
 {
@@ -584,13 +576,13 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
             {
                 switch (nodeState)
                 {
-                    case EProcessState.ABORTED:
+                    case EProcessState.Aborted:
                         taskState = ABORTED_TASK_STATE;
                         break;
-                    case EProcessState.WITHFATALERROR:
+                    case EProcessState.CancelledByException:
                         taskState = CANCELLED_TASK_STATE;
                         break;
-                    case EProcessState.ABORTING:
+                    case EProcessState.CancelledByCompensation:
                         taskState = COMPENSATION_TASK_STATE;
                         break;
                     default:
@@ -831,7 +823,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
                             cells[i + 1, j + extraColumns].PutValue(rows[i, j].Value ?? rows[i, j].CustomValue); // Wonderful "??" operator saves me lines of code...
                             this.ApplyStyle(this.GetDetailStyle(cells, i, MONEY_CELL_STYLE, useForegroundColor), cells[i + 1, j + extraColumns]);
                             break;
-                        case EDataType.Integer:
+                        case EDataType.Int:
                         case EDataType.Decimal:
                         case EDataType.Float:
                             cells[i + 1, j + extraColumns].PutValue(rows[i, j].Value ?? rows[i, j].CustomValue); // Wonderful "??" operator saves me lines of code...

@@ -1,5 +1,6 @@
 using PrireNor.Web.Services.Rest.Base.ValueObject;
 using PrireNor.Web.Interfaces.QueryEngine.Result;
+using PrireNor.WFES.Query;
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.ValueObject
 {

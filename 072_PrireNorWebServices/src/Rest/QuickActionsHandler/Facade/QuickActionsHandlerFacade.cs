@@ -13,7 +13,7 @@ using Prirenor.Metadata.Rules.QuickActions;
 using PrireNor.WFES;
 
 namespace PrireNor.Web.Services.Rest.QuickActionsHandler.Facade {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class QuickActionsHandlerFacade : IQuickActionManager {
         // Get Acitities for List Task guid
         private IQuickActionsServices _quickActionsServices;

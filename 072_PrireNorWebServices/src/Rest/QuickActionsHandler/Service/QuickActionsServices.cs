@@ -13,9 +13,10 @@ using PrireNor.Render.JQuery.Facade;
 using PrireNor.Render.JQuery.View;
 using PrireNor.Web.Services.Rest.QuickActionsHandler.Util;
 using PrireNor.WFES;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.QuickActionsHandler.Service {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class QuickActionsServices : IQuickActionsServices {
         private readonly IWFEFacade _wfeFacade;
         private readonly CProcessDefinition _processDefinition;
@@ -54,13 +55,13 @@ namespace PrireNor.Web.Services.Rest.QuickActionsHandler.Service {
         public FlowElementCatalog GetFlowElementCatalogFromGuidTask(Guid guidTask) {
             // Get FlowElementCatalog
             return ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service
-                .GetById<FlowElementCatalog>(guidTask, LoadType.Full);
+                .GetById<FlowElementCatalog>(guidTask, LoadType.FullLoad);
         }
 
         public List<ActivityQuickAction> GetActivityActions(Guid guidFlowElement) {
             // Get ActivityQuickAction bz GuidElement
             return ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service
-                .GetByParentId<ActivityQuickAction>(guidFlowElement, LoadType.Full);
+                .GetByParentId<ActivityQuickAction>(guidFlowElement, LoadType.FullLoad);
         }
 
         public string GetResourceFromQuickAction(ActivityQuickAction activitiesQuick, QuickAction activity) {

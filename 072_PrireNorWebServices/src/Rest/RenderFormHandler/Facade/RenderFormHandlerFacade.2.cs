@@ -20,7 +20,6 @@ using PrireNor.WFES;
 using PrireNor.Web.Services.Rest.ProcessesHandler.Facade;
 using PrireNor.Web.Services.Rest.RenderFormHandler.Model.ValueObject;
 using PrireNor.Web.Services.Rest.UserHandler.Model.ValueObject;
-using Prirenor.BusinessEntities.Admin;
 using Prirenor.BusinessEntities.Forms;
 using Prirenor.BusinessEntities.Organization;
 using Prirenor.DataServices;
@@ -35,7 +34,7 @@ namespace PrireNor.Web.Services.Rest.RenderFormHandler.Facade
     /// One instance per request; the lock object is static so renders across requests and instances
     /// are serialized.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class RenderFormHandlerFacade : IRenderFormHandlerFacade
     {
         private static Object thisLock = new Object();
@@ -80,8 +79,8 @@ namespace PrireNor.Web.Services.Rest.RenderFormHandler.Facade
                     changeSetVO.IdWFClass = render.IdWFClass;
                 }
                 //Is type grant access or deprecated access
-                else if (offlineChangeSetRequested.ChangeSetType == ChangeSetType.GrantAccess
-                    || offlineChangeSetRequested.ChangeSetType == ChangeSetType.DeprecatedAccess)
+                else if (offlineChangeSetRequested.ChangeSetType == ChangeSetType.grantAccess
+                    || offlineChangeSetRequested.ChangeSetType == ChangeSetType.removeAccess)
                 {
                     // Grant and deprecate both resolve the access row through the change set id,
                     // not its number.
@@ -90,7 +89,7 @@ namespace PrireNor.Web.Services.Rest.RenderFormHandler.Facade
                     changeSetVO.IdWFClass = offAccess.IdWFClass;
                     changeSetVO.ProcessPath = CApplicationUtils.GetElementPath(changeSetVO.IdWFClass, true);
                     //Is granting access, retrieve process information only in this case
-                    if (offlineChangeSetRequested.ChangeSetType == ChangeSetType.GrantAccess)
+                    if (offlineChangeSetRequested.ChangeSetType == ChangeSetType.grantAccess)
                     {
                         // Process details are fetched only when granting, so a withdrawn process
                         // is not looked up.
@@ -252,7 +251,7 @@ namespace PrireNor.Web.Services.Rest.RenderFormHandler.Facade
 
                                     // A previous withdrawal is closed first so the user has a
                                     // single active access row.
-                                    if (offChangeSet != null && offChangeSet.ChangeSetType == ChangeSetType.DeprecatedAccess)
+                                    if (offChangeSet != null && offChangeSet.ChangeSetType == ChangeSetType.removeAccess)
                                     {
                                         access.Active = false;
                                         BAFormFacade.CreateOrUpdateBAAccess(access);
@@ -270,7 +269,7 @@ namespace PrireNor.Web.Services.Rest.RenderFormHandler.Facade
                                 {
                                     IdUser = userChangeSet.IdUser,
                                     Active = true,
-                                    ChangeSetType = ChangeSetType.GrantAccess,
+                                    ChangeSetType = ChangeSetType.grantAccess,
                                     ChangeSet = BAFormFacade.GetNextChangeSetUser(userChangeSet.IdUser.Value)
                                 };
                                 BAFormFacade.CreateOrUpdateBAOfflineChangeSet(grantAccessChangeSet);
@@ -289,12 +288,12 @@ namespace PrireNor.Web.Services.Rest.RenderFormHandler.Facade
                         //Only create a new change sent if the last one is different from the Deprecated one
                         //User knows that this is offline, if grant and desapear
                         //dont send unnecessary trace
-                        if (lastOffline.ChangeSetType == ChangeSetType.DeprecatedAccess) continue;
+                        if (lastOffline.ChangeSetType == ChangeSetType.removeAccess) continue;
                         lastOffline.Active = false;
                         BAFormFacade.CreateOrUpdateBAOfflineChangeSet(lastOffline);
                         var deprecatedOffline = new BAOfflineChangeSet()
                         {
-                            ChangeSetType = ChangeSetType.DeprecatedAccess,
+                            ChangeSetType = ChangeSetType.removeAccess,
                             IdUser = lastOffline.IdUser,
                             Active = true,
                             ChangeSet = BAFormFacade.GetNextChangeSetUser(lastOffline.IdUser.Value)

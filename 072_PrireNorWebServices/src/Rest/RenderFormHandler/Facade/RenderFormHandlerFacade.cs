@@ -1,6 +1,7 @@
 using PrireNor.Web.Interfaces.Forms;
 using PrireNor.Web.Interfaces.Forms.OfflineForms;
 using Prirenor.Injection.Attributes;
+using Prirenor.BlobStorage;
 
 namespace PrireNor.Web.Services.Rest.RenderFormHandler.Facade
 {
@@ -14,7 +15,6 @@ namespace PrireNor.Web.Services.Rest.RenderFormHandler.Facade
     using PrireNor.BL;
     using PrireNor.Commons;
     using PrireNor.Defs;
-    using Prirenor.BlobStorage;
     using Prirenor.BusinessEntities.Forms;
 
     using Newtonsoft.Json;

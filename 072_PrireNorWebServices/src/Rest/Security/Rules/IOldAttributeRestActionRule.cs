@@ -1,4 +1,3 @@
-using PrireNor.Defs.Authentication.Attributes.Model;
 using PrireNor.Defs.Authentication.OAuth2.Model;
 using System.Collections.Generic;
 

@@ -9,7 +9,6 @@ using System.Linq;
 using System.Reflection;
 using System.Web;
 using System.Web.Http;
-using PrireNor.Web.Services.Core;
 using PrireNor.Web.Services.Rest.Security;
 
 namespace PrireNor.Web.Services.Rest.Security.Rules

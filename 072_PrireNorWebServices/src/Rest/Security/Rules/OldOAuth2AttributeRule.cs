@@ -1,10 +1,10 @@
 using PrireNor.Authentication.SessionValidationMethod;
 using PrireNor.OAuth2.Errors;
-using PrireNor.Web.Interfaces.Authentication.OAuth2;
 using System;
 using System.Collections.Generic;
 using System.Web;
 using PrireNor.Web.Services.Rest.Security;
+using PrireNor.OAuth2;
 
 namespace PrireNor.Web.Services.Rest.Security.Rules
 {

@@ -8,7 +8,6 @@ using PrireNor.Web.Services.Rest.SmartFoldersHandler.Model.Request;
 using PrireNor.Web.Services.Rest.SmartFoldersHandler.Model.Response;
 using PrireNor.Web.Services.Rest.SmartFoldersHandler.Serializer;
 using System.Globalization;
-using Prirenor.Injection.Manager;
 using Prirenor.UtilCommon.JSON;
 
 namespace PrireNor.Web.Services.Rest.SmartFoldersHandler.Controller

@@ -20,10 +20,11 @@ using PrireNor.Web.Interfaces.Entities.Model;
 using PrireNor.Web.Interfaces.Facts.Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using Prirenor.Interfaces.Templates;
 
 namespace PrireNor.Web.Services.Rest.StakeholderHandler.Util
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal partial class EntityTemplateHelper : IEntityTemplateHelper
     {
         private readonly ITemplates _templates;

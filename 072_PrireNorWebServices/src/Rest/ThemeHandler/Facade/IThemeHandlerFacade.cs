@@ -1,7 +1,7 @@
 using PrireNor.Web.Services.Rest.ThemeHandler.Model;
-using Prirenor.Metadata.Workportal.Themes;
 using System;
 using System.Collections.Generic;
+using Prirenor.MD.BusinessEntities.Themes;
 
 namespace PrireNor.Web.Services.Rest.ThemeHandler.Facade
 {

@@ -6,14 +6,13 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Metadata.Workportal.Predefined;
-using Prirenor.Metadata.Workportal.Themes;
 using Prirenor.Metadata.Workspace;
 using PrireNor.Web.Services.Rest.ThemeHandler.Model;
+using Prirenor.MD.BusinessEntities.Themes;
 
 namespace PrireNor.Web.Services.Rest.ThemeHandler.Facade
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class ThemeHandlerFacade : IThemeHandlerFacade
     {
         private readonly IMetadataManager _metadataManager;

@@ -8,7 +8,7 @@ namespace PrireNor.Web.Services.Rest.UserAuthorizationReportHandler.Facade
     /// <summary>
     /// Created once per request, so the injected services are shared only within a single request.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Request)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class UserAuthorizationReportHandlerFacade : IUserAuthorizationReportHandlerFacade
     {
         private IProcessorExcelFileUserAuth _processorExcelFile;

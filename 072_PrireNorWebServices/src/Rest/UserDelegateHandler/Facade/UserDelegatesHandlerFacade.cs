@@ -12,10 +12,11 @@ using PrireNor.Organization.UserDelegate;
 using PrireNor.WFES;
 using Prirenor.UtilCommon;
 using Prirenor.Injection.Attributes;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Web.Services.Rest.UserDelegateHandler.Facade
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.SessionLifetime)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class UserDelegatesHandlerFacade : IUserDelegatesHandlerFacade
     {        
         private readonly UserDelegatesService _userDelegateService;

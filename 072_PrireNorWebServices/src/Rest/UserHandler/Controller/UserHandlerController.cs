@@ -28,11 +28,14 @@ using Prirenor.Injection;
 using Prirenor.Interfaces.AuthLog;
 using Prirenor.Metadata.Authorization;
 using Prirenor.Metadata.Interfaces;
-using Prirenor.Metadata.Metadata;
 using Prirenor.Metadata.Settings;
 using Prirenor.Organization;
 using Prirenor.UtilCommon.JSON;
 using Prirenor.UtilCommon.Logger.EventLogCore;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using Prirenor.MD.Services.Metadata;
+using Prirenor.MD.BusinessEntities.Security;
+using PaginationInfo = PrireNor.Web.Services.Rest.Base.ValueObject.PaginationInfo;
 
 namespace PrireNor.Web.Services.Rest.UserHandler.Controller
 {

@@ -21,6 +21,8 @@ using System.Threading.Tasks;
 using Prirenor.Web.RestServices.Framework.ValueObjects;
 using PrireNor.Authorization;
 using PrireNor.Cache;
+using Prirenor.MD.BusinessEntities.Security;
+using PaginationInfo = PrireNor.Web.Services.Rest.Base.ValueObject.PaginationInfo;
 
 namespace PrireNor.Web.Services.Rest.UserHandler.Facade
 {

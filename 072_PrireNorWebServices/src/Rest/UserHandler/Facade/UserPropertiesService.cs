@@ -18,7 +18,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
     /// Defines a class that provides the excel template
     /// for user properties
     /// </summary>  
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.PerSoaRequest)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     public class UserPropertiesService : IUserPropertiesService
     {
         #region Vars

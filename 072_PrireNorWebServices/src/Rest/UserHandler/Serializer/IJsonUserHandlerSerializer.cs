@@ -1,7 +1,6 @@
 using PrireNor.Defs;
 using PrireNor.Organization;
 using PrireNor.Web.Interfaces.Services;
-using PrireNor.Web.Interfaces.Workitem.Model;
 using PrireNor.Web.Services.Rest.UserHandler.Model.ValueObject;
 using PrireNor.Web.Services.Rest.UtilHandler.Model.ValueObject;
 using Prirenor.Interfaces.AuthLog;

@@ -1,6 +1,5 @@
 using Prirenor.Injection.Attributes;
 using PrireNor.Authentication.Service;
-using PrireNor.Defs.AuthLog;
 using PrireNor.EntityManager.Util;
 using PrireNor.Globalization;
 using PrireNor.Organization;

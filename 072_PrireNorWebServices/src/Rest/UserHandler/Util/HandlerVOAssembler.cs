@@ -13,6 +13,8 @@ using UserVO = PrireNor.Web.Services.Rest.UserHandler.Model.ValueObject.UserVO;
 using UserLogColumns = PrireNor.Web.Services.Rest.UserHandler.Model.ValueObject.UserLogColumns;
 using Prirenor.UtilCommon.JSON;
 using Prirenor.Interfaces.AuthLog;
+using PaginationInfo = PrireNor.Web.Services.Rest.Base.ValueObject.PaginationInfo;
+using PrireNor.UI;
 
 namespace PrireNor.Web.Services.Rest.UserHandler.Util
 {

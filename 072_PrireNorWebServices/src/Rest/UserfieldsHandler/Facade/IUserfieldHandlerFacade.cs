@@ -1,28 +1,15 @@
 using PrireNor.Commons;
 using PrireNor.Organization;
-using PrireNor.Rules.Client.Expression;
-using PrireNor.Rules.Client.Expression.Dependency;
-using PrireNor.Rules.Client.Expression.Evaluator.Clause;
-using PrireNor.Rules.Client.Service.Model;
-using PrireNor.WFES.FormLibrary.Client.User;
-using PrireNor.WFES.FormLibrary.Service.Model.ValueObjects;
-using PrireNor.Web.Interfaces.Workitem.Model;
 using PrireNor.Web.Services.Rest.UserfieldsHandler.Model.ValueObject;
-using PrireNor.WFES.FormLibrary.Service.Model.DatabaseEntity;
 using System;
 using System.ServiceModel;
 using PrireNor.Defs;
 using PrireNor.Rules;
 using PrireNor.Web.Services.Rest.UtilHandler.Model.ValueObject;
 using System.Collections.Generic;
-using PrireNor.WFES.FormLibrary.Client;
-using PrireNor.WFES.FormLibrary.Service.Client;
-using PrireNor.WFES.FormLibrary.Service.Model.Caller;
-using PrireNor.WFES.FormLibrary.Service.Model.Caller.Handler;
-using PrireNor.Web.Interfaces.Workitem;
 using Prirenor.Metadata.Authorization;
 using Prirenor.Web.RestServices.Framework.ValueObjects;
-using Prirenor.UtilCommon.UtilCommons;
+using static Prirenor.UtilCommon.UtilCommons;
 
 namespace PrireNor.Web.Services.Rest.UserfieldsHandler.Facade
 {

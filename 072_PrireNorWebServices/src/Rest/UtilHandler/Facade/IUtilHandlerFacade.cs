@@ -1,7 +1,6 @@
 using PrireNor.Defs;
 using PrireNor.Rules;
 using PrireNor.Web.Interfaces.Operations.Model;
-using PrireNor.Web.Interfaces.TaskManager.Model;
 using PrireNor.Web.Services.Rest.UserHandler.Model.ValueObject;
 using System.Collections.Generic;
 

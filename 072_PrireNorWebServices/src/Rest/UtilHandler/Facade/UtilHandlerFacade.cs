@@ -14,10 +14,12 @@ using PrireNor.Web.Services.Rest.Base.ValueObject;
 using Prirenor.Settings;
 using Prirenor.Crypto;
 using PrireNor.Web.Services.Rest.UtilHandler.Model.ValueObject;
+using ECryptType = Prirenor.Crypto.ECryptType;
+using Encryption = PrireNor.Commons.Encryption;
 
 namespace PrireNor.Web.Services.Rest.UtilHandler.Facade
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class UtilHandlerFacade : IUtilHandlerFacade
     {
         #region Variables

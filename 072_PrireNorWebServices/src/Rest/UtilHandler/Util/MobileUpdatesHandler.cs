@@ -9,7 +9,7 @@ using Prirenor.Injection.Attributes;
 
 namespace PrireNor.Web.Services.Rest.UtilHandler.Util
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class MobileUpdatesHandler : IMobileUpdatesHandler
     {
         #region Variables

@@ -5,13 +5,13 @@ using PrireNor.Defs;
 using PrireNor.EntityManager;
 using PrireNor.PAL;
 using PrireNor.Render.JQuery.ExceptionManagement;
-using PrireNor.Render.JQuery.Model.Scopes;
 using PrireNor.WFES;
 using PrireNor.WFES.ProcessEngine.PlanBoard;
 using Prirenor.Injection;
 using PrireNor.Render.JQuery.Trace;
 using PrireNor.Render.JQuery.View;
 using PrireNor.Render.JQuery.Facade;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Request.Context.ScopeContext
 {

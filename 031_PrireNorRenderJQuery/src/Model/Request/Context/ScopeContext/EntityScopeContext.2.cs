@@ -5,34 +5,11 @@ using PrireNor.EntityManager;
 using PrireNor.PAL;
 using PrireNor.Render.JQuery.ExceptionManagement;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Request.Context.ScopeContext
 {
-    /// <summary>
-    /// Represent the context save by the process
-    /// </summary>
-    [Serializable]
-    public class EntityScopeContext : MetadataScopeContext
-    {
-        /// <summary>
-        /// Gets or sets the Entity.
-        /// </summary>
-        /// <value>The Entity.</value>
-        public int IdEntity { get; set; }
-
-        /// <summary>
-        /// Gets or sets the surrogate key.
-        /// </summary>
-        /// <value>The surrogate key.</value>
-        public int? SurrogateKey { get; set; }
-
-        /// <summary>
-        /// Gets or sets the name of the load form action.
-        /// </summary>
-        /// <value>The name of the load form action.</value>
-        public string LoadFormAction { get; set; }
-    }
-
+    // EntityScopeContext: another version of the class EntityScopeContext.cs declares (that one is used: IdScope, Entity; not a MetadataScopeContext).
 
     /// <summary>
     /// Build an Entity scope Context

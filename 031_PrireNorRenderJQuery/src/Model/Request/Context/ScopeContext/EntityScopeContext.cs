@@ -1,6 +1,5 @@
 using System;
 using PrireNor.PAL;
-using PrireNor.Render.JQuery.Diagnostics;
 using PrireNor.WFES;
 using PrireNor.EntityManager;
 using Prirenor.Injection;

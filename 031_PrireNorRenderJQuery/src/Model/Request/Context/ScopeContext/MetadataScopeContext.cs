@@ -1,7 +1,6 @@
 using System;
 using PrireNor.PAL;
 using PrireNor.Render.JQuery.ExceptionManagement;
-using PrireNor.Render.JQuery.Model.Scopes;
 using PrireNor.WFES;
 using PrireNor.Render.JQuery.Facade;
 

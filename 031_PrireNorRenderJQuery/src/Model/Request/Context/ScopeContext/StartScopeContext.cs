@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using PrireNor.PAL;
 using PrireNor.Render.JQuery.ExceptionManagement;
-using PrireNor.Render.JQuery.Model.Scopes;
 using PrireNor.WFES;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.JQuery.Model.Request.Context.ScopeContext
 {

@@ -12,6 +12,7 @@ using PrireNor.Web.Services.Rest.EntityHandler.Controller;
 
 using System.Globalization;
 using System.Web;
+using Prirenor.MD.BusinessEntities.Security;
 
 #endregion
 
@@ -46,8 +47,8 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Model.Request
             set { _filter = value; }
         }
 
-        private Prirenor.Metadata.Authorization.AuthorizationPermissionType _requestedPermission;
-        public Prirenor.Metadata.Authorization.AuthorizationPermissionType RequestedPermission
+        private Prirenor.MD.BusinessEntities.Security.AuthorizationPermissionType _requestedPermission;
+        public Prirenor.MD.BusinessEntities.Security.AuthorizationPermissionType RequestedPermission
         {
             get { return _requestedPermission; }
             set { _requestedPermission = value; }

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Security.Cryptography;
+using Range = Aspose.Cells.Range;
 
 namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util.Excel
 {

@@ -13,7 +13,7 @@ using PrireNor.Web.Services.Rest.MetadataFileHandler.Ashx.Model.Request;
 using PrireNor.Web.Services.Rest.MetadataFileHandler.Ashx.Model.Response;
 using PrireNor.Defs;
 using PrireNor.Web.Services.Rest.MetadataHandler.Model.ValueObject;
-using PrireNor.Web.Services.Rest.MetadataFileHandler.Model;
+using CSite = PrireNor.UI.WFBiz.CSite;
 
 namespace PrireNor.Web.Services.Rest.MetadataFileHandler.Ashx.Controller
 {

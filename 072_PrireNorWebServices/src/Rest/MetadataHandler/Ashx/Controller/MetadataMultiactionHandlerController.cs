@@ -1,4 +1,3 @@
-using Prirenor.QueryForms.Extensions;
 using Prirenor.UtilCommon.JSON;
 using PrireNor.Defs;
 using PrireNor.Defs.Extensions;

@@ -6,6 +6,7 @@ using PrireNor.Web.Services.Rest.QueryHandler.Controller;
 using PrireNor.Web.Interfaces.QueryEngine.Model;
 using PrireNor.Web.Services.Rest.QueryHandler.ValueObject;
 using PrireNor.Web.Services.Rest.Base.ValueObject;
+using PrireNor.WFES.Query.Facade;
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.Model.Request
 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using PrireNor.Web.Interfaces.QueryEngine.Result;
 using PrireNor.Web.Services.Rest.QueryHandler.ValueObject;
 using PrireNor.Web.Services.Rest.Base;
+using PrireNor.WFES.Query;
 
 
 namespace PrireNor.Web.Services.Rest.QueryHandler.Model.Response

@@ -1,5 +1,4 @@
 using PrireNor.Authentication;
-using PrireNor.Metadata.Authorization;
 using PrireNor.Web.Services.Rest.Base;
 using PrireNor.Web.Services.Rest.Base.ValueObject;
 using PrireNor.Web.Services.Rest.UserHandler.Controller;
@@ -8,6 +7,8 @@ using Prirenor.Interfaces.AuthLog;
 using System;
 using System.Globalization;
 using System.Web;
+using Prirenor.MD.BusinessEntities.Security;
+using PaginationInfo = PrireNor.Web.Services.Rest.Base.ValueObject.PaginationInfo;
 
 namespace PrireNor.Web.Services.Rest.UserHandler.Model.Request
 {

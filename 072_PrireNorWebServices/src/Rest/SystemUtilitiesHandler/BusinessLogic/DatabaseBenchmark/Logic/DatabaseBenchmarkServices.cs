@@ -9,7 +9,7 @@ using Prirenor.Injection.Attributes;
 
 namespace PrireNor.Web.Services.Rest.SystemUtilitiesHandler.BusinessLogic.DatabaseBenchmark.Logic
 {
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Scope)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class DatabaseBenchmarkServices : IDatabaseBenchmarkServices
     {
         /// <summary>
@@ -174,7 +174,7 @@ namespace PrireNor.Web.Services.Rest.SystemUtilitiesHandler.BusinessLogic.Databa
 
             string sqlText = "INSERT INTO BADPLYDATABLOBS (bContents) VALUES (@bContents)";
             var dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(databaseConfiguration);
-            dataProvider.AddParameter("@bContents", EDataType.Blob, byteData.Length, byteData);
+            dataProvider.AddParameter("@bContents", EDataType.Image, byteData.Length, byteData);
 
             // Returns the identity of the new row in BADplyDataBlobs, needed to read and delete it
             // later.
@@ -230,7 +230,7 @@ namespace PrireNor.Web.Services.Rest.SystemUtilitiesHandler.BusinessLogic.Databa
         {
             string sqlText = "select bContents from BADPLYDATABLOBS where idDplyDataBlob = @idDplyDataBlob";
             var dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(databaseConfiguration);
-            dataProvider.AddParameter("@idDplyDataBlob", EDataType.Integer, 4, insertedId);
+            dataProvider.AddParameter("@idDplyDataBlob", EDataType.Int, 4, insertedId);
 
             byte[] byteData = (byte[])dataProvider.RunQueryScalar(sqlText);
             // A missing blob or a length other than kilobytesSize * 1000 bytes is only traced; the
@@ -270,7 +270,7 @@ namespace PrireNor.Web.Services.Rest.SystemUtilitiesHandler.BusinessLogic.Databa
         {
             string sqlText = "delete BADPLYDATABLOBS where idDplyDataBlob = @idDplyDataBlob";
             var dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(databaseConfiguration);
-            dataProvider.AddParameter("@idDplyDataBlob", EDataType.Integer, 4, insertedId);
+            dataProvider.AddParameter("@idDplyDataBlob", EDataType.Int, 4, insertedId);
 
             // Expects exactly one row per id; zero or more rows are only traced, and cleanup
             // continues with the next id.

@@ -1,0 +1,135 @@
+using System;
+using System.Collections;
+using PrireNor.Authentication;
+using PrireNor.Authentication.Service;
+using PrireNor.Organization;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
+
+namespace PrireNor.BL.User
+{
+    /// <summary>
+    /// The user of the current session: the credential that 100's authentication service loads
+    /// for a domain and user name, with the names the web pages read from it.
+    /// </summary>
+    public class CUser : IDisposable
+    {
+        /// <summary>
+        /// The credential of the loaded user (null until LoadUser is called).
+        /// </summary>
+        public CCredential Credential { get; protected set; }
+
+        public int idUser
+        {
+            get { return Credential != null ? Credential.iUserId : -1; }
+        }
+
+        public Guid guiUser
+        {
+            get { return Credential.GuidUser; }
+        }
+
+        public string Domain
+        {
+            get { return Credential.Domain; }
+        }
+
+        public string Username
+        {
+            get { return Credential.UserName; }
+        }
+
+        /// <summary>
+        /// "domain\username".
+        /// </summary>
+        public string sSAMAccountName
+        {
+            get { return Credential.Domain + "\\" + Credential.UserName; }
+        }
+
+        public string sSAMAccount
+        {
+            get { return sSAMAccountName; }
+        }
+
+        public string FullName
+        {
+            get { return Credential.FullName; }
+        }
+
+        public string sArea
+        {
+            get { return Credential.sAreaName; }
+        }
+
+        public string sPositionName
+        {
+            get { return Credential.sPosName; }
+        }
+
+        public string sPositionDisplayName
+        {
+            get { return Credential.sPosDisplayName; }
+        }
+
+        public ArrayList Roles
+        {
+            get { return Credential.Roles; }
+        }
+
+        public string TimeZoneName
+        {
+            get { return Credential.TimeZoneName; }
+        }
+
+        public bool OfflineForms
+        {
+            get { return Credential.OfflineForms; }
+        }
+
+        public int IdDelegate
+        {
+            get { return Credential.IdDelegate; }
+        }
+
+        /// <summary>
+        /// Full name of the user's delegate; empty when there is none.
+        /// </summary>
+        public string DelegateName
+        {
+            get
+            {
+                if (Credential.IdDelegate <= 0)
+                {
+                    return string.Empty;
+                }
+                using (IUserManager userManager = ServiceLocator.GlobalLazyComponentForLegacyCode<IUserManagerFactory>.Service.CreateUserManager())
+                {
+                    PrireNor.Organization.CUser delegateUser = userManager.getUser(Credential.IdDelegate);
+                    return delegateUser != null ? delegateUser.FullName : string.Empty;
+                }
+            }
+        }
+
+        public bool IsInRole(Guid roleId)
+        {
+            return Credential.IsInRole(roleId);
+        }
+
+        /// <summary>
+        /// Loads the user named "domain\username".
+        /// </summary>
+        public void LoadUser(string sSAMAccountName)
+        {
+            Credential = (CCredential)ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.LoadCredential(sSAMAccountName);
+        }
+
+        public void LoadUser(string domain, string userName)
+        {
+            Credential = (CCredential)ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.LoadCredential(domain, userName);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
