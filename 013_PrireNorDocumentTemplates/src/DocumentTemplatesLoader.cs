@@ -131,9 +131,9 @@ namespace PrireNor.DocumentTemplates
         {
             // The stored binding is read rather than the imported one, so keys for mappings that
             // the import replaces are still found. A binding that does not exist yet yields null
-            // here.
+            // here and has nothing cached.
             var bindingDb = this._metadataAdapterService.GetById(binding.Id.Value, Prirenor.Metadata.LoadType.FullLoad) as DocumentTemplatesBindingJson;
-            foreach (var configuration in bindingDb.Configurations)
+            foreach (var configuration in bindingDb?.Configurations ?? new System.Collections.Generic.List<DocumentTemplatesConfigurationJson>())
             {
                 if (configuration.Mapping != null)
                 {
@@ -141,7 +141,7 @@ namespace PrireNor.DocumentTemplates
                     var item = CCacheManager.GlobalCache.GetItem("DTDOCS", cacheKey);
                     if (item.Value != null)
                     {
-                        CCacheManager.GlobalCache.Remove("DTBIDNG", cacheKey);
+                        CCacheManager.GlobalCache.Remove("DTDOCS", cacheKey);
                     }
                 }
             }

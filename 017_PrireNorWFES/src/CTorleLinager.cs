@@ -1494,7 +1494,7 @@ namespace PrireNor.WFES
                                         string sAncestorPath, Hashtable htProperties,
                                         CEntity appEntity, XmlNode xmlEntities, IScopeable scope, int idOrganization, Guid idPlan, Guid? idAdhocProcess = null)
         {
-            using (DiagnosticEvent t = new BATime("PrirenorOperation").Define("Operation", "CreateProcess").Define("ProcessName", procDef.DisplayName))
+            using (DiagnosticEvent t = new BATime("PrirenorOperation").Define("Operation", "CreateProcess").Define("ProcessName", procDef?.DisplayName))
             {
                 CProcess oProcess = null;
                 int idExecutorUser = credential.UserId;

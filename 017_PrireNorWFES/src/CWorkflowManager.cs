@@ -628,9 +628,7 @@ namespace PrireNor.WFES
                 if (Tracer.IsLevelEnabled(TraceLevel.Error))
                     Tracer.TraceError(ex.Message);
 
-                // When the failure happens before a case exists, process is null here and this
-                // line throws NullReferenceException in place of the WorkflowException.
-                throw new WorkflowException(BaseApplicationException.ENumberError.UnknownError, ex.Message, ex, process.ProcessVO.WorkflowClass.DisplayName);
+                throw new WorkflowException(BaseApplicationException.ENumberError.UnknownError, ex.Message, ex, process != null ? process.ProcessVO.WorkflowClass.DisplayName : "(unknown)");
             }
             finally
             {
@@ -740,7 +738,7 @@ namespace PrireNor.WFES
                 if (Tracer.IsLevelEnabled(TraceLevel.Error))
                     Tracer.TraceError(ex.Message);
 
-                throw new WorkflowException(BaseApplicationException.ENumberError.UnknownError, ex.Message, ex, process.ProcessVO.WorkflowClass.DisplayName);
+                throw new WorkflowException(BaseApplicationException.ENumberError.UnknownError, ex.Message, ex, process != null ? process.ProcessVO.WorkflowClass.DisplayName : "(unknown)");
             }
             finally
             {
@@ -907,7 +905,7 @@ namespace PrireNor.WFES
                 if (Tracer.IsLevelEnabled(TraceLevel.Error))
                     Tracer.TraceError(ex.Message);
 
-                throw new WorkflowException(BaseApplicationException.ENumberError.UnknownError, ex.Message, ex, process.ProcessVO.WorkflowClass.DisplayName);
+                throw new WorkflowException(BaseApplicationException.ENumberError.UnknownError, ex.Message, ex, process != null ? process.ProcessVO.WorkflowClass.DisplayName : "(unknown)");
             }
             finally
             {
@@ -1008,7 +1006,7 @@ namespace PrireNor.WFES
                 if (Tracer.IsLevelEnabled(TraceLevel.Error))
                     Tracer.TraceError(ex.Message);
 
-                throw new WorkflowException(BaseApplicationException.ENumberError.UnknownError, ex.Message, ex, process.ProcessVO.WorkflowClass.DisplayName);
+                throw new WorkflowException(BaseApplicationException.ENumberError.UnknownError, ex.Message, ex, process != null ? process.ProcessVO.WorkflowClass.DisplayName : "(unknown)");
             }
             finally
             {

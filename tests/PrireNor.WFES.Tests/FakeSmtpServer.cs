@@ -85,6 +85,10 @@ namespace PrireNor.WFES.Tests
             catch (IOException)
             {
             }
+            catch (InvalidOperationException)
+            {
+                // stopped before the first accept
+            }
         }
 
         public void Dispose()

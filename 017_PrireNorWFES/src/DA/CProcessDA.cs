@@ -788,13 +788,12 @@ namespace PrireNor.WFES.DA
 				queryString.Append(" idSubProcType = @idSubProcType, ");
 				queryString.Append(" idCasePath = @idCasePath, ");
 				queryString.Append(" amount = @amount, ");
-				queryString.Append(" duration = @duration, ");
+				queryString.Append(" duration = @duration ");
 
-                // When extended duration is not supported, the SET list ends with the trailing
-                // comma after duration. The column is added only when the setting is on.
+                // The column is added only when extended duration is supported.
                 if (CWorkflowManager.WfManager.ExtendedDurationSupported)
                 {
-                    queryString.Append(" casExtEstimatedSolutionDate = @casExtEstimatedSolutionDate ");
+                    queryString.Append(" , casExtEstimatedSolutionDate = @casExtEstimatedSolutionDate ");
                 }
                 queryString.Append(" WHERE idCase = @idCase ");
 				

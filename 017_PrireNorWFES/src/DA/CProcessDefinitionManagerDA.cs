@@ -102,11 +102,11 @@ namespace PrireNor.WFES.DA
             sSql.Append(" WFCLASS.wfClsDescription, WFCLASS.wfClsHelpText, VWBA_WORKFLOW.idGlobalForm, VWBA_WORKFLOW.idSummaryForm, VWBA_WORKFLOW.formsVersion, ");
             sSql.Append(" VWBA_WORKFLOW.wfCreationDate, WFCLASS.idAllocPrinciple, WFCLASS.idwfAccessType, ");
             sSql.Append(" VWBA_WORKFLOW.wfActive, ");
-            // The extended-duration fragment brings its own leading and trailing commas, so the
-            // selected column list stays joined when the extended column is included. The same
+            // The extended-duration fragment brings its own leading and trailing commas, or a
+            // single comma without the extended column, so the column list stays joined. The same
             // pattern recurs in every process-definition query below, and each copy must keep the
             // same shape.
-            sSql.Append(" VWBA_WORKFLOW.wfVersion, " + "VWBA_WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", VWBA_WORKFLOW.wfExtEstimatedDuration,", "") + "");
+            sSql.Append(" VWBA_WORKFLOW.wfVersion, " + "VWBA_WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", VWBA_WORKFLOW.wfExtEstimatedDuration,", ",") + "");
             sSql.Append(" VWBA_WORKFLOW.wfSupportsScopes, ");
             sSql.Append(" VWBA_WORKFLOW.wfCaseAccessType, ");
             sSql.Append(" WFCLASS.wfClsUseParentRadNumber, WFCLASS.display, WFCLASS.wfClsDisplayOrder, ");
@@ -133,7 +133,7 @@ namespace PrireNor.WFES.DA
                 sSql.Append(" WFCLASS.wfClsDescription, WFCLASS.wfClsHelpText, VWBA_WORKFLOW.idGlobalForm, VWBA_WORKFLOW.idSummaryForm, VWBA_WORKFLOW.formsVersion, ");
                 sSql.Append(" VWBA_WORKFLOW.wfCreationDate, WFCLASS.idAllocPrinciple, WFCLASS.idwfAccessType, ");
                 sSql.Append(" VWBA_WORKFLOW.wfActive, ");
-                sSql.Append(" VWBA_WORKFLOW.wfVersion, " + "VWBA_WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", VWBA_WORKFLOW.wfExtEstimatedDuration,", "") + "");
+                sSql.Append(" VWBA_WORKFLOW.wfVersion, " + "VWBA_WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", VWBA_WORKFLOW.wfExtEstimatedDuration,", ",") + "");
                 sSql.Append(" VWBA_WORKFLOW.wfSupportsScopes, ");
                 sSql.Append(" VWBA_WORKFLOW.wfCaseAccessType, ");
                 sSql.Append(" WFCLASS.wfClsUseParentRadNumber, ");
@@ -180,7 +180,7 @@ namespace PrireNor.WFES.DA
                 sSql.Append(" WFCLASS.wfClsDescription, WFCLASS.wfClsHelpText, VWBA_WORKFLOW.idGlobalForm, VWBA_WORKFLOW.idSummaryForm, VWBA_WORKFLOW.formsVersion, ");
                 sSql.Append(" VWBA_WORKFLOW.wfCreationDate, WFCLASS.idAllocPrinciple, WFCLASS.idwfAccessType, ");
                 sSql.Append(" VWBA_WORKFLOW.wfActive, ");
-                sSql.Append(" VWBA_WORKFLOW.wfVersion, " + "VWBA_WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", VWBA_WORKFLOW.wfExtEstimatedDuration,", "") + "");
+                sSql.Append(" VWBA_WORKFLOW.wfVersion, " + "VWBA_WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", VWBA_WORKFLOW.wfExtEstimatedDuration,", ",") + "");
                 sSql.Append(" VWBA_WORKFLOW.wfSupportsScopes, ");
                 sSql.Append(" VWBA_WORKFLOW.wfCaseAccessType, ");
                 sSql.Append(" WFCLASS.wfClsUseParentRadNumber, ");
@@ -229,7 +229,7 @@ namespace PrireNor.WFES.DA
                 sSql.Append(" WFCLASS.wfClsDescription, WFCLASS.wfClsHelpText, WORKFLOW.idGlobalForm, WORKFLOW.idSummaryForm, WORKFLOW.formsVersion, ");
                 sSql.Append(" WORKFLOW.wfCreationDate, WFCLASS.idAllocPrinciple, WFCLASS.idwfAccessType, ");
                 sSql.Append(" WORKFLOW.wfActive, ");
-                sSql.Append(" WORKFLOW.wfVersion, " + "WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", WORKFLOW.wfExtEstimatedDuration,", "") + "");
+                sSql.Append(" WORKFLOW.wfVersion, " + "WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", WORKFLOW.wfExtEstimatedDuration,", ",") + "");
                 sSql.Append(" WORKFLOW.wfSupportsScopes, ");
                 sSql.Append(" WORKFLOW.wfCaseAccessType, ");
                 sSql.Append(" WFCLASS.wfClsUseParentRadNumber, ");
@@ -274,7 +274,7 @@ namespace PrireNor.WFES.DA
                 sSql.Append(" WFCLASS.wfClsDescription, WFCLASS.wfClsHelpText, WORKFLOW.idGlobalForm, WORKFLOW.idSummaryForm, WORKFLOW.formsVersion, ");
                 sSql.Append(" WORKFLOW.wfCreationDate, WFCLASS.idAllocPrinciple, WFCLASS.idwfAccessType, ");
                 sSql.Append(" WORKFLOW.wfActive, ");
-                sSql.Append(" WORKFLOW.wfVersion, " + "WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", WORKFLOW.wfExtEstimatedDuration,", "") + "");
+                sSql.Append(" WORKFLOW.wfVersion, " + "WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", WORKFLOW.wfExtEstimatedDuration,", ",") + "");
                 sSql.Append(" WORKFLOW.wfSupportsScopes, ");
                 sSql.Append(" WORKFLOW.wfCaseAccessType, ");
                 sSql.Append(" WFCLASS.wfClsUseParentRadNumber, ");
@@ -317,7 +317,7 @@ namespace PrireNor.WFES.DA
                 sSql.Append(" WFCLASS.wfClsDescription, WFCLASS.wfClsHelpText, WORKFLOW.idGlobalForm, WORKFLOW.idSummaryForm, WORKFLOW.formsVersion,  ");
                 sSql.Append(" WORKFLOW.wfCreationDate, WFCLASS.idAllocPrinciple, WFCLASS.idwfAccessType, ");
                 sSql.Append(" WORKFLOW.wfActive, ");
-                sSql.Append(" WORKFLOW.wfVersion, " + "WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", WORKFLOW.wfExtEstimatedDuration,", "") + "");
+                sSql.Append(" WORKFLOW.wfVersion, " + "WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", WORKFLOW.wfExtEstimatedDuration,", ",") + "");
                 sSql.Append(" WORKFLOW.wfSupportsScopes, ");
                 sSql.Append(" WORKFLOW.wfCaseAccessType, ");
                 sSql.Append(" WFCLASS.wfClsUseParentRadNumber, ");
@@ -365,7 +365,7 @@ namespace PrireNor.WFES.DA
                 sSql.Append(" WFCLASS.wfClsDescription, WFCLASS.wfClsHelpText, WORKFLOW.idGlobalForm, WORKFLOW.idSummaryForm, WORKFLOW.formsVersion,  ");
                 sSql.Append(" WORKFLOW.wfCreationDate, WFCLASS.idAllocPrinciple, WFCLASS.idwfAccessType, ");
                 sSql.Append(" WORKFLOW.wfActive, ");
-                sSql.Append(" WORKFLOW.wfVersion, " + "WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", WORKFLOW.wfExtEstimatedDuration,", "") + "");
+                sSql.Append(" WORKFLOW.wfVersion, " + "WORKFLOW.wfEstimatedDuration " + CWorkflowManager.WfManager.IIfExtendedDurationSupported(@", WORKFLOW.wfExtEstimatedDuration,", ",") + "");
                 sSql.Append(" WORKFLOW.wfSupportsScopes, ");
                 sSql.Append(" WORKFLOW.wfCaseAccessType, ");
                 sSql.Append(" WFCLASS.wfClsUseParentRadNumber, ");

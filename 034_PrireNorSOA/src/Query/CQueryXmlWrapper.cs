@@ -983,7 +983,7 @@ namespace PrireNor.SOA.Query
                 // information from the database
                 if (keyValueList["h_idQueryForm"] != null)
                 {
-                    currentQueryFormVO = new CQueryForm(Convert.ToInt32(keyValueList["h_idQueryForm"]), EQueryClass.CASES);
+                    currentQueryFormVO = new CQueryForm(Convert.ToInt32(keyValueList["h_idQueryForm"]), 0);
                     if (currentQueryFormVO.SearchAllUsers)
                     {
                         keyValueList.Add("I_Users", "ALL");
@@ -1000,7 +1000,7 @@ namespace PrireNor.SOA.Query
             if (keyValueList["h_AllAppsSearch"] == null && keyValueList["h_idQueryForm"] != null)
             {
                 if (currentQueryFormVO == null)
-                    currentQueryFormVO = new CQueryForm(Convert.ToInt32(keyValueList["h_idQueryForm"]), EQueryClass.CASES);
+                    currentQueryFormVO = new CQueryForm(Convert.ToInt32(keyValueList["h_idQueryForm"]), 0);
 
                 if (currentQueryFormVO.AllAppsSearch)
                     keyValueList.Add("h_AllAppsSearch", "true");
@@ -1013,7 +1013,7 @@ namespace PrireNor.SOA.Query
             if (keyValueList["h_idEnt"] == null && keyValueList["h_idQueryForm"] != null)
             {
                 if (currentQueryFormVO == null)
-                    currentQueryFormVO = new CQueryForm(Convert.ToInt32(keyValueList["h_idQueryForm"]), EQueryClass.CASES);
+                    currentQueryFormVO = new CQueryForm(Convert.ToInt32(keyValueList["h_idQueryForm"]), 0);
 
                 keyValueList.Add("h_idEnt", currentQueryFormVO.idEnt.ToString());
             }

@@ -158,10 +158,10 @@ namespace PrireNor.SOA.WorkFlowManager
             }
             CSOALogger logger = CSOALogger.getSOALogger();
 
-            var domain = UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/domain");
-            var username = UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/userName");
+            var domain = UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/domain", false, string.Empty);
+            var username = UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/userName", false, string.Empty);
 
-            if (UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/test") == "1")
+            if (UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/test", false, string.Empty) == "1")
             {
                 logger.TesterFlag = 1;
             }
@@ -182,10 +182,10 @@ namespace PrireNor.SOA.WorkFlowManager
             {
                 if (xmlNode.NodeType != XmlNodeType.Element) continue;
                 CCredential custom = null;
-                var processName = UtilCommons.GetParamFromXml(xmlNode, "Process");
-                var domainXml = UtilCommons.GetParamFromXml(xmlNode, "domain");
-                var userNameXml = UtilCommons.GetParamFromXml(xmlNode, "userName");
-                var organization = UtilCommons.GetParamFromXml(xmlNode, "Organization");
+                var processName = UtilCommons.GetParamFromXml(xmlNode, "Process", false, string.Empty);
+                var domainXml = UtilCommons.GetParamFromXml(xmlNode, "domain", false, string.Empty);
+                var userNameXml = UtilCommons.GetParamFromXml(xmlNode, "userName", false, string.Empty);
+                var organization = UtilCommons.GetParamFromXml(xmlNode, "Organization", false, string.Empty);
 
                 if (domainXml.Length > 0 && userNameXml.Length > 0)
                 {
@@ -281,13 +281,13 @@ namespace PrireNor.SOA.WorkFlowManager
         public CProcessStateCollection getCases(XmlDocument casesFilters)
         {
             // Get filters
-            var domain = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/domain");
-            var username = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/userName");
-            var caseRadNumber = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/radNumber");
-            var caseIdCase = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/idCase");
-            var appName = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/applicationName");
-            var categoryName = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/categoryName");
-            var processName = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/processName");
+            var domain = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/domain", false, string.Empty);
+            var username = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/userName", false, string.Empty);
+            var caseRadNumber = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/radNumber", false, string.Empty);
+            var caseIdCase = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/idCase", false, string.Empty);
+            var appName = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/applicationName", false, string.Empty);
+            var categoryName = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/categoryName", false, string.Empty);
+            var processName = UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/processName", false, string.Empty);
             var fromCreationDate = Convert.ToDateTime(UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/creationDate/From", false, DateTime.MinValue.ToString()));
             var toCreationDate = Convert.ToDateTime(UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/creationDate/To", false, DateTime.MinValue.ToString()));
             var fromDueDate = Convert.ToDateTime(UtilCommons.GetParamFromXml(casesFilters, "/PrireNorWSParam/expirationDate/From", false, DateTime.MinValue.ToString()));
@@ -315,8 +315,8 @@ namespace PrireNor.SOA.WorkFlowManager
             var xmlCases = new XmlDocument {XmlResolver = null};
             xmlCases.LoadXml(scasesInfo);
 
-            var domain = UtilCommons.GetParamFromXml(xmlCases, "/PrireNorWSParam/domain");
-            var username = UtilCommons.GetParamFromXml(xmlCases, "/PrireNorWSParam/userName");
+            var domain = UtilCommons.GetParamFromXml(xmlCases, "/PrireNorWSParam/domain", false, string.Empty);
+            var username = UtilCommons.GetParamFromXml(xmlCases, "/PrireNorWSParam/userName", false, string.Empty);
 
             if (domain.Length == 0 && username.Length == 0)
             {
@@ -335,9 +335,9 @@ namespace PrireNor.SOA.WorkFlowManager
             {
                 if (node.NodeType != XmlNodeType.Element) continue;
 
-                string radNumber = UtilCommons.GetParamFromXml(node, "radNumber");
-                var idCase = UtilCommons.GetParamFromXml(node, "idCase");
-                var abortReason = UtilCommons.GetParamFromXml(node, "abortReason");
+                string radNumber = UtilCommons.GetParamFromXml(node, "radNumber", false, string.Empty);
+                var idCase = UtilCommons.GetParamFromXml(node, "idCase", false, string.Empty);
+                var abortReason = UtilCommons.GetParamFromXml(node, "abortReason", false, string.Empty);
 
                 try
                 {
@@ -394,8 +394,8 @@ namespace PrireNor.SOA.WorkFlowManager
         /// <returns>True in case of rollback is successfull, false otherwise</returns>
         public bool rollbackCase(XmlDocument caseInfo)
         {
-            var domain = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/domain");
-            var username = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/userName");
+            var domain = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/domain", false, string.Empty);
+            var username = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/userName", false, string.Empty);
 
             if (domain.Length == 0 && username.Length == 0)
             {
@@ -459,8 +459,8 @@ namespace PrireNor.SOA.WorkFlowManager
                 var logger = CSOALogger.getSOALogger();
 
                 // Gets credential
-                var domain = UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/domain");
-                var username = UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/userName");
+                var domain = UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/domain", false, string.Empty);
+                var username = UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/userName", false, string.Empty);
 
                 // If is an anonymous instance, assigns a user
                 if (domain.Length == 0 && username.Length == 0)
@@ -477,18 +477,18 @@ namespace PrireNor.SOA.WorkFlowManager
                 string taskID = "";
                 string workItemid = "";
 
-                if (UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/taskName") != "")
+                if (UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/taskName", false, string.Empty) != "")
                 {
-                    taskName = UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/taskName");                    
+                    taskName = UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/taskName", false, string.Empty);                    
                 }                
                 else
                 {
-                    taskID = UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/taskId");                    
+                    taskID = UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/taskId", false, string.Empty);                    
                 }
 
-                if (UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/idCase") != "")
+                if (UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/idCase", false, string.Empty) != "")
                 {
-                    idCase = UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/idCase");                    
+                    idCase = UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/idCase", false, string.Empty);                    
                 }
                 else
                 {
@@ -499,9 +499,9 @@ namespace PrireNor.SOA.WorkFlowManager
                     }
                 }
 
-                if (UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/idWorkItem") != "")
+                if (UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/idWorkItem", false, string.Empty) != "")
                 {
-                    workItemid = UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/idWorkItem");
+                    workItemid = UtilCommons.GetParamFromXml(xmlDoc, "PrireNorWSParam/ActivityData/idWorkItem", false, string.Empty);
                 }
 
                 if (taskID == string.Empty && taskName == string.Empty && workItemid == string.Empty)
@@ -654,8 +654,8 @@ namespace PrireNor.SOA.WorkFlowManager
             var logger = CSOALogger.getSOALogger();
 
             // Gets credential
-            var domain = UtilCommons.GetParamFromXml(activityInfo, "/PrireNorWSParam/domain");
-            var username = UtilCommons.GetParamFromXml(activityInfo, "/PrireNorWSParam/userName");
+            var domain = UtilCommons.GetParamFromXml(activityInfo, "/PrireNorWSParam/domain", false, string.Empty);
+            var username = UtilCommons.GetParamFromXml(activityInfo, "/PrireNorWSParam/userName", false, string.Empty);
 
             // Anonimous instance
             if (domain.Length == 0 && username.Length == 0)
@@ -667,10 +667,10 @@ namespace PrireNor.SOA.WorkFlowManager
             CCredential credential = LoadUser(domain, username);
 
             // Gets parameters
-            var radNumber = UtilCommons.GetParamFromXml(activityInfo, "PrireNorWSParam/ActivityData/radNumber");
-            var taskName = UtilCommons.GetParamFromXml(activityInfo, "PrireNorWSParam/ActivityData/taskName");
-            var idCase = UtilCommons.GetParamFromXml(activityInfo, "PrireNorWSParam/ActivityData/idCase");
-            var idWorkItem = UtilCommons.GetParamFromXml(activityInfo, "PrireNorWSParam/ActivityData/idWorkItem");
+            var radNumber = UtilCommons.GetParamFromXml(activityInfo, "PrireNorWSParam/ActivityData/radNumber", false, string.Empty);
+            var taskName = UtilCommons.GetParamFromXml(activityInfo, "PrireNorWSParam/ActivityData/taskName", false, string.Empty);
+            var idCase = UtilCommons.GetParamFromXml(activityInfo, "PrireNorWSParam/ActivityData/idCase", false, string.Empty);
+            var idWorkItem = UtilCommons.GetParamFromXml(activityInfo, "PrireNorWSParam/ActivityData/idWorkItem", false, string.Empty);
 
             CProcessStateVO xmlCase;
 
@@ -702,13 +702,13 @@ namespace PrireNor.SOA.WorkFlowManager
         /// <returns></returns>
         public CWorkItemCollection getActivities(XmlDocument activitiesFilters)
         {
-            var domain = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/domain");
-            var username = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/userName");
-            var caseRadNumber = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/radNumber");
-            var appName = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/applicationName");
-            var categoryName = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/categoryName");
-            var processName = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/processName");
-            var workflowClassName = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/idCase");
+            var domain = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/domain", false, string.Empty);
+            var username = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/userName", false, string.Empty);
+            var caseRadNumber = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/radNumber", false, string.Empty);
+            var appName = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/applicationName", false, string.Empty);
+            var categoryName = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/categoryName", false, string.Empty);
+            var processName = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/processName", false, string.Empty);
+            var workflowClassName = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/idCase", false, string.Empty);
             var subprocessLevel = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/subprocessDepth");
             var fromCreationDate = Convert.ToDateTime(
                                     UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/creationDate/From", false,
@@ -736,11 +736,11 @@ namespace PrireNor.SOA.WorkFlowManager
         /// <returns></returns>
         public CWorkItemCollection getEvents(XmlDocument activitiesFilters)
         {
-            var domain = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/domain");
-            var username = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/userName");
-            var caseRadNumber = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/radNumber");
-            var workflowClassName = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/idCase");            
-            var processName = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/processName");
+            var domain = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/domain", false, string.Empty);
+            var username = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/userName", false, string.Empty);
+            var caseRadNumber = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/radNumber", false, string.Empty);
+            var workflowClassName = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/idCase", false, string.Empty);            
+            var processName = UtilCommons.GetParamFromXml(activitiesFilters, "/PrireNorWSParam/processName", false, string.Empty);
 
             var filters = new CWorkItemFilters(domain, username, workflowClassName, caseRadNumber, "", "", processName, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, DateTime.MinValue, false);
 
@@ -755,7 +755,7 @@ namespace PrireNor.SOA.WorkFlowManager
         /// <returns>Activities xml</returns>
         public CWorkItemCollection getClosedActivities(XmlDocument caseInfo)
         {
-            var idCase = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/idCase");
+            var idCase = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/idCase", false, string.Empty);
             var subprocessDepth = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/subprocessDepth");
 
             var filters = new CWorkItemFilters();
@@ -808,8 +808,8 @@ namespace PrireNor.SOA.WorkFlowManager
             var logger = CSOALogger.getSOALogger();
 
             // Gets credential
-            var domain = UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/domain");
-            var username = UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/userName");
+            var domain = UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/domain", false, string.Empty);
+            var username = UtilCommons.GetParamFromXml(xmlDoc, "/PrireNorWSParam/userName", false, string.Empty);
 
             // Anonimous instance
             if (domain.Length == 0 && username.Length == 0)
@@ -832,25 +832,25 @@ namespace PrireNor.SOA.WorkFlowManager
                 string idCase = "";
                 string eventName = "";
                 string taskId = "";
-                if (UtilCommons.GetParamFromXml(node, "EventData/eventName") != "")
+                if (UtilCommons.GetParamFromXml(node, "EventData/eventName", false, string.Empty) != "")
                 {
-                    eventName = UtilCommons.GetParamFromXml(node, "EventData/eventName");                    
+                    eventName = UtilCommons.GetParamFromXml(node, "EventData/eventName", false, string.Empty);                    
                 }                
                 else
                 {
-                    taskId = UtilCommons.GetParamFromXml(node, "EventData/idTask");                    
+                    taskId = UtilCommons.GetParamFromXml(node, "EventData/idTask", false, string.Empty);                    
                 }
 
-                if (UtilCommons.GetParamFromXml(node, "EventData/idCase") != "")
+                if (UtilCommons.GetParamFromXml(node, "EventData/idCase", false, string.Empty) != "")
                 {
-                    idCase = UtilCommons.GetParamFromXml(node, "EventData/idCase");                    
+                    idCase = UtilCommons.GetParamFromXml(node, "EventData/idCase", false, string.Empty);                    
                 }
                 else
                 {
-                    radNumber = UtilCommons.GetParamFromXml(node, "EventData/radNumber");
+                    radNumber = UtilCommons.GetParamFromXml(node, "EventData/radNumber", false, string.Empty);
                 }
 
-                UtilCommons.GetParamFromXml(node, "Process");
+                UtilCommons.GetParamFromXml(node, "Process", false, string.Empty);
                 CProcess currentProcess = null;
                 int idActivity = -1;
                 // Executes event on specific radNumber process
@@ -962,8 +962,8 @@ namespace PrireNor.SOA.WorkFlowManager
         public bool cleanTestData(XmlDocument caseInfo)
         {
             int idcase = 0;
-            var domain = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/domain");
-            var username = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/userName");
+            var domain = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/domain", false, string.Empty);
+            var username = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/userName", false, string.Empty);
 
             if (domain.Length == 0 && username.Length == 0)
             {
@@ -972,7 +972,7 @@ namespace PrireNor.SOA.WorkFlowManager
             }
 
             var credential = LoadUser(domain, username);
-            var caseId = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/idCase");
+            var caseId = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/idCase", false, string.Empty);
 
             if (caseId.Length != 0)
             {
@@ -992,8 +992,8 @@ namespace PrireNor.SOA.WorkFlowManager
             int idworkitemcase = 0;
             long idworkitem = 0;
 
-            var domain = UtilCommons.GetParamFromXml(assertionInfo, "/PrireNorWSParam/domain");
-            var username = UtilCommons.GetParamFromXml(assertionInfo, "/PrireNorWSParam/userName");
+            var domain = UtilCommons.GetParamFromXml(assertionInfo, "/PrireNorWSParam/domain", false, string.Empty);
+            var username = UtilCommons.GetParamFromXml(assertionInfo, "/PrireNorWSParam/userName", false, string.Empty);
 
             if (domain.Length == 0 && username.Length == 0)
             {
@@ -1002,10 +1002,10 @@ namespace PrireNor.SOA.WorkFlowManager
             }
 
             var credential = LoadUser(domain, username);
-            var caseId = UtilCommons.GetParamFromXml(assertionInfo, "/PrireNorWSParam/idCase");
-            var workitemcase = UtilCommons.GetParamFromXml(assertionInfo, "/PrireNorWSParam/idTask");
-            var workitem = UtilCommons.GetParamFromXml(assertionInfo, "/PrireNorWSParam/idWorkItem");
-            var ruleCode = UtilCommons.GetParamFromXml(assertionInfo, "/PrireNorWSParam/ruleCode");
+            var caseId = UtilCommons.GetParamFromXml(assertionInfo, "/PrireNorWSParam/idCase", false, string.Empty);
+            var workitemcase = UtilCommons.GetParamFromXml(assertionInfo, "/PrireNorWSParam/idTask", false, string.Empty);
+            var workitem = UtilCommons.GetParamFromXml(assertionInfo, "/PrireNorWSParam/idWorkItem", false, string.Empty);
+            var ruleCode = UtilCommons.GetParamFromXml(assertionInfo, "/PrireNorWSParam/ruleCode", false, string.Empty);
 
             if (caseId.Length != 0)
             {
@@ -1039,9 +1039,9 @@ namespace PrireNor.SOA.WorkFlowManager
             var idcase = 0;
             var idworkitemcase = 0;
             long idworkitem = 0;
-            var caseId = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/idCase");
-            var workitemcase = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/idTask");
-            var workitem = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/idWorkItem");
+            var caseId = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/idCase", false, string.Empty);
+            var workitemcase = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/idTask", false, string.Empty);
+            var workitem = UtilCommons.GetParamFromXml(caseInfo, "/PrireNorWSParam/idWorkItem", false, string.Empty);
 
             if (caseId.Length != 0)
                 idcase = Convert.ToInt32(caseId);

@@ -6,6 +6,7 @@ using Prirenor.Injection.Attributes;
 using Prirenor.Interfaces.MetadataManager;
 using Prirenor.Metadata.Workportal.CustomColumns;
 using PrireNor.Analysis.ClientFacade.Reports.Services.CustomColums;
+using PrireNor.BL;
 using PrireNor.Defs;
 using PrireNor.WFES.Query;
 using PrireNor.WFES;

@@ -33,6 +33,11 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         /// <summary>
         /// The Resources report
         /// </summary>
-        BAMResource = 6
+        BAMResource = 6,
+
+        // Older case/process report sets AnalysisQueriesHelper.IsDateTimeReport gives a time range; numbers not from the tree
+        Case = 7,
+        Process = 8,
+        CaseByProcess = 9
     }
 }

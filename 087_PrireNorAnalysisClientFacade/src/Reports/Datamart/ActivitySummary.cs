@@ -176,7 +176,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
             // The ratio is rounded to two decimals before scaling, so the result is always a whole
             // percentage, e.g. 7 closed of 9 new gives 0.78 and then 78; zero new cases gives 0
             // instead of a division by zero.
-            result.Effectiveness = Math.Round(result.NewCases == 0 ? 0 : Convert.ToDouble(result.ClosedCases) / Convert.ToDouble(result.NewCases), 2) * 100;
+            result.Effectiveness = Math.Round(Math.Round(result.NewCases == 0 ? 0 : Convert.ToDouble(result.ClosedCases) / Convert.ToDouble(result.NewCases), 2) * 100);
 
             return result;
         }

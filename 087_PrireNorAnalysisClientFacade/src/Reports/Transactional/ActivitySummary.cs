@@ -127,7 +127,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             // Closed cases as a percentage of new cases, rounded to two decimals before scaling.
             // Example: 7 closed of 9 new is 0.777, rounded to 0.78, giving 78. With no new cases
             // it is 0 rather than a division by zero.
-            result.Effectiveness = Math.Round(result.NewCases == 0 ? 0 : Convert.ToDouble(result.ClosedCases) / Convert.ToDouble(result.NewCases), 2) * 100;
+            result.Effectiveness = Math.Round(Math.Round(result.NewCases == 0 ? 0 : Convert.ToDouble(result.ClosedCases) / Convert.ToDouble(result.NewCases), 2) * 100);
 
             return result;
         }

@@ -118,7 +118,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
                 // whole percentage. For example, 7 closed out of 9 new gives 0.777, then 0.78,
                 // then 78. The value can exceed 100 when more cases close than open in the range.
                 // Zero new cases gives 0.
-                result.Effectiveness = Math.Round(result.NewCases == 0 ? 0 : Convert.ToDouble(result.ClosedCases) / Convert.ToDouble(result.NewCases), 2) * 100;
+                result.Effectiveness = Math.Round(Math.Round(result.NewCases == 0 ? 0 : Convert.ToDouble(result.ClosedCases) / Convert.ToDouble(result.NewCases), 2) * 100);
                 result.Embedded = new EmbeddedInfo
                 {
                     Embedded = true,

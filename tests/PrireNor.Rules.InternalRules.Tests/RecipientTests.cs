@@ -1,0 +1,111 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using Prirenor.DependencyInjector;
+using Prirenor.Injection.ServiceLocator;
+using Prirenor.Metadata.BusinessRules.Rules;
+using PrireNor.Authentication;
+using PrireNor.Cache;
+using PrireNor.Defs;
+using PrireNor.Organization;
+using PrireNor.Organization.UserDelegate;
+using PrireNor.PAL;
+using PrireNor.WFES;
+using PrireNor.WFES.Messaging;
+using Xunit;
+
+namespace PrireNor.Rules.InternalRules.Tests
+{
+    /// <summary>
+    /// J100, the recipients of a task: the work flow runs the assignation rule with the work item
+    /// (CAPIWorkItem over the 017 work item and case). The users come from 101's user cache, the
+    /// step before the database; the system rule guids come from SystemRuleManager's table (whose
+    /// fixed values are not in the tree, so the test fills it as the program's table would be).
+    /// </summary>
+    public class RecipientTests
+    {
+        // Assignees 10 and 20; 10 has no boss, 20's boss is 21, whose boss is 22. The case creator is 30.
+        private static readonly CUser Assignee10 = User(10, 0);
+        private static readonly CUser Assignee20 = User(20, 21);
+
+        static RecipientTests()
+        {
+            var rules = (IDictionary)typeof(SystemRuleManager)
+                .GetField("_rules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var names = new List<string> { "CurrentAssignee", "CurrentAssigneeBoss", "Radicator" };
+            for (int level = 2; level <= 10; level++) names.Add("CurrentAssigneeBoss_Level" + level);
+            foreach (var name in names)
+            {
+                rules["Assignation" + name] = new SystemRule("Assignation" + name, Guid.NewGuid());
+            }
+            foreach (var user in new[] { User(21, 22), User(22, 0), User(40, 0) })
+            {
+                CCacheManager.GlobalCache.Add("USR", user.Id.ToString(), user);
+            }
+
+            var injector = new SimpleInjectorImplementation();
+            injector.RegisterInstance<IUserDelegationManager>(new Fake<IUserDelegationManager>().Object);
+            injector.RegisterInstance<ISystemMessagesService>(new Fake<ISystemMessagesService>().Object);
+            injector.RegisterInstance<IScopeManager>(new Fake<IScopeManager>().Object);
+            ServiceLocatorInstance.Instance.Injector = injector;
+        }
+
+        private static CUser User(int id, int bossId)
+        {
+            return new CUser(id, "User " + id, "user" + id, "domain", "", 0, 0, true, bossId, true, false);
+        }
+
+        private static Guid RuleGuid(string name) => SystemRuleManager.Get("Assignation" + name).RuleGuid;
+
+        private static CAPIWorkItem WorkItem(ArrayList assignees, int workingUserId = 0)
+        {
+            var credential = new CCredential(workingUserId, Guid.Empty, "worker", "Worker", 0, "", "", new ArrayList(), new ArrayList(), 0, "", 0, 0, "", true);
+            var process = new CProcess(1, DateTime.Now, DateTime.Now, default(EPriority), default(ESeverity), 1, 30, 1, default(EProcessState),
+                0, 0, 0, "R-1", default(ESubProcessType), credential, DateTime.Now, false, 0, "", 0m, false, 0, null, Guid.NewGuid().ToString());
+            process.Creator = User(30, 0);
+            var workItem = new CWorkItem(1, Guid.NewGuid(), DateTime.Now, 0, DateTime.Now, EWorkItemState.Assigned, 0, null, process,
+                0, 0, 0, 0, null, 0, DateTime.Now, true, null, false, 0, assignees);
+            return new CAPIWorkItem(workItem, process);
+        }
+
+        private static object Recipients(string ruleName, CAPIWorkItem workItem)
+        {
+            var rule = new CAssignationRule((Guid?)RuleGuid(ruleName), ruleName, ruleName, "", "");
+            return rule.processRule(new object[] { workItem, null });
+        }
+
+        [Theory]
+        [InlineData("CurrentAssignee", "10,20")]
+        [InlineData("CurrentAssigneeBoss", "21")]
+        [InlineData("CurrentAssigneeBoss_Level2", "22")]
+        [InlineData("Radicator", "30")]
+        public void WorkItemRecipientsFollowTheSystemRule(string ruleName, string expected)
+        {
+            var recipients = Recipients(ruleName, WorkItem(new ArrayList { Assignee10, Assignee20 }));
+
+            Assert.Equal(expected, string.Join(",", ((ArrayList)recipients).ToArray()));
+        }
+
+        [Fact]
+        public void BossBeyondTheChainGivesNoRecipient()
+        {
+            // 20 -> 21 -> 22 -> none: level 3 reaches no one, so nobody is named.
+            Assert.Empty((ArrayList)Recipients("CurrentAssigneeBoss_Level3", WorkItem(new ArrayList { Assignee10, Assignee20 })));
+        }
+
+        [Fact]
+        public void WorkItemWithoutAssigneesUsesTheWorkingUser()
+        {
+            Assert.Equal(new object[] { 40 }, ((ArrayList)Recipients("CurrentAssignee", WorkItem(new ArrayList(), 40))).ToArray());
+        }
+
+        [Fact]
+        public void RuleGuidOfNoSystemRuleGivesAnEmptyList()
+        {
+            var rule = new CAssignationRule((Guid?)Guid.NewGuid(), "Other", "Other", "", "");
+
+            Assert.Empty((ArrayList)rule.processRule(new object[] { WorkItem(new ArrayList { Assignee10 }), null }));
+        }
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Linq;
+using System.Xml;
+using PrireNor.SOA.EntityManager;
+using Prirenor.Settings;
+using Xunit;
+using static PrireNor.SOA.Tests.FakeDatabase;
+
+namespace PrireNor.SOA.Tests
+{
+    /// <summary>
+    /// J48 Entity Manager SOA: the XML requests CEntitySOAWrapper (072) hands to EntityFacade.
+    /// </summary>
+    public class EntitySoaTests : IDisposable
+    {
+        private readonly FakeDatabase _db = FakeDatabase.Instance;
+
+        public EntitySoaTests()
+        {
+            _db.Reset();
+        }
+
+        public void Dispose()
+        {
+            CSettingsFactory.Clean();
+        }
+
+        private static XmlDocument Xml(string xml)
+        {
+            var doc = new XmlDocument();
+            doc.LoadXml(xml);
+            return doc;
+        }
+
+        [Fact]
+        public void GetEntityLogAnswersTheCaseLogOfTheWorkItem()
+        {
+            _db.Answer = s => Table("attribName oldValue newValue", new object[] { "Amount", "10", "20" });
+
+            var log = new EntityFacade().getEntityLog(Xml("<PrireNorWSParam><idCase>12</idCase><idTask>4</idTask><idWorkItem>77</idWorkItem></PrireNorWSParam>"));
+
+            // The closed work items' log, then the open ones'.
+            Assert.Equal(2, log.SelectNodes("//newValue[.='20']").Count);
+            Assert.All(_db.Statements, s => Assert.Contains("idCase = 12 AND WORKITEM.idTask = 4  AND WORKITEM.idWorkItem = 77", s.Sql.Replace("WORKITEMCL.", "WORKITEM.")));
+        }
+
+        // A request whose ids are not numbers is answered with the error XML, nothing is read.
+        [Theory]
+        [InlineData("getCaseLog")]
+        [InlineData("getEntityLog")]
+        public void LogRequestWithABadIdAnswersTheErrorXml(string method)
+        {
+            var request = Xml("<PrireNorWSParam><idCase>twelve</idCase></PrireNorWSParam>");
+            var facade = new EntityFacade();
+
+            var answer = method == "getCaseLog" ? facade.getCaseLog(request) : facade.getEntityLog(request);
+
+            Assert.Equal("PrireNorWSError", answer.DocumentElement.LocalName);
+            Assert.Equal("1", answer.DocumentElement["ErrorCode"].InnerText);
+            Assert.Empty(_db.Statements);
+        }
+    }
+}
