@@ -405,6 +405,18 @@ namespace PrireNor.WFES
             return CWorkItemManager.getWorkItemById(this, idWorkitem);
         }
 
+        public CWorkItem getWorkItemById(long idWorkitem, bool addToCache)
+        {
+            return CWorkItemManager.getWorkItemById(this, idWorkitem, addToCache);
+        }
+
+        /// <summary>Whether the work item may go back (049's Return button).</summary>
+        public bool isRollBackEnabled(long idWorkitem)
+        {
+            CWorkItem workItem = getWorkItemById(idWorkitem);
+            return workItem != null && workItem.AllowsBack;
+        }
+
         /// <summary>
         /// The current work item with that id, read without loading its task instance; null when the
         /// case has no such current work item.

@@ -374,14 +374,14 @@ namespace PrireNor.WFES
         {
             object data = CCacheManager.OperationCache.GetData("STARTTIMER", "STARTTIMER");
 
-            return createProcessInstance(credential, iProcDefClassId, priority, severity, iParentProcessId, iParentTaskId, idParentWorkItem, subProcessType, bTran, htProperties, appEntity, xmlEntities, data != null ? EChannel.Portal : EChannel.NotDefined);
+            return createProcessInstance(credential, iProcDefClassId, priority, severity, iParentProcessId, iParentTaskId, idParentWorkItem, subProcessType, bTran, htProperties, appEntity, xmlEntities, data != null ? EChannel.SOA : EChannel.WebSite);
         }
 
         public CProcess createProcessInstance(CCredential credential, int iProcDefClassId, EPriority priority, ESeverity severity, int iParentProcessId, int iParentTaskId, long idParentWorkItem, ESubProcessType subProcessType, bool bTran, Hashtable htProperties, CEntity appEntity, XmlNode xmlEntities, int idWorkflow, bool isOffline = false)
         {
             object data = CCacheManager.OperationCache.GetData("STARTTIMER", "STARTTIMER");
 
-            return createProcessInstance(credential, iProcDefClassId, priority, severity, iParentProcessId, iParentTaskId, idParentWorkItem, subProcessType, bTran, htProperties, appEntity, xmlEntities, data != null ? EChannel.Portal : EChannel.NotDefined, idWorkflow, isOffline);
+            return createProcessInstance(credential, iProcDefClassId, priority, severity, iParentProcessId, iParentTaskId, idParentWorkItem, subProcessType, bTran, htProperties, appEntity, xmlEntities, data != null ? EChannel.SOA : EChannel.WebSite, idWorkflow, isOffline);
         }
 
         /// <summary>
@@ -437,8 +437,8 @@ namespace PrireNor.WFES
                 // Move and process to set the activity phases
                 if (process != null)
                 {
-                    // The channel picks the initial task. The overload at 359 passes Portal when a
-                    // "STARTTIMER" entry is cached, and NotDefined otherwise.
+                    // The channel picks the initial task. The overload at 359 passes SOA (whose query
+                    // reads the cached start timer) when a "STARTTIMER" entry is cached, and WebSite otherwise.
                     process.goToTask(0, process.ProcessDefinition.getInitialTaskId(channel), 0, 0, false, false);
                 }
 

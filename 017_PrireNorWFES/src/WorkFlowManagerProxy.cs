@@ -270,9 +270,9 @@ namespace PrireNor.WFES
 		public void GoToTask(object timerTask, Defs.ICredential credential, Case caseCreated)
 		{
 			var processInstance = CTorleLinager.getProcessInstance((CCredential)credential, caseCreated.Id);
-			// The initial task depends on the channel: Timer when a timer task is given, Web
-			// otherwise.
-			processInstance.goToTask(0, processInstance.ProcessDefinition.getInitialTaskId(timerTask != null ? Defs.EChannel.Scheduler : Defs.EChannel.WebSite),
+			// The initial task depends on the channel: SOA (whose query reads the cached start timer)
+			// when a timer task is given, WebSite otherwise.
+			processInstance.goToTask(0, processInstance.ProcessDefinition.getInitialTaskId(timerTask != null ? Defs.EChannel.SOA : Defs.EChannel.WebSite),
 									0, 0, false, false, false);
 			// Copies the radication number onto the Case because it is read again after the case
 			// moves to its first task.

@@ -3,8 +3,7 @@ using System.Data.OleDb;
 using System.Data.SqlClient;
 using System.Web;
 
-using Prirenor.Log;
-using Prirenor.Log.Tracing;
+using PrireNor.Log;
 using Prirenor.Trace;
 using Prirenor.Metadata.Adapter.Interfaces;
 using Prirenor.Metadata;

@@ -88,7 +88,7 @@ namespace PrireNor.Web.Modules
 				new PrirenorCatalogServerModule(),
 				new UtilStringServicesModule(),
 				new DummyModule(),
-				new MetadataServicesModule(),
+				new MetadataServicesModule(Vision.DA.CConfiguration.DefaultConfiguration, Prirenor.Injection.MapFactory.Bind.To<GlobalXPathParser>()),
 				new MetadataBusinessLogicModule(),
 				new WebAppAuthorizationManagerModule(),
 				new Prirenor.Web.RestServices.Framework.RestServicesFrameworkModule(),

@@ -1195,7 +1195,7 @@ namespace PrireNor.Render
                         if (IsNull(this.oEntity.SurrogateKeyValue)) // New
                         {
                             // Evaluate if the entity key is not an identity value and holds a value from querystring
-                            if (this.oEntity.SurrogateKeyType != EntityKeyType.Dentity)
+                            if (this.oEntity.SurrogateKeyType != EntityKeyType.Identity)
                             {
                                 string sAttName = this.A.ReadQFString(this.oEntity.SurrogateKey);
                                 if (sAttName != string.Empty)

@@ -1246,7 +1246,7 @@ namespace PrireNor.Render
             Hashtable htResult = new Hashtable();
             for (int i = 0; i < count; i++)
             {
-                string sId = oRemoteEntity.SurrogateKeyType == EntityKeyType.ALPHA ? dtAux.Rows[i][oRemoteEntity.SurrogateKey].ToString() : Convert.ToInt32(dtAux.Rows[i][oRemoteEntity.SurrogateKey]).ToString();
+                string sId = oRemoteEntity.SurrogateKeyType == EntityKeyType.String ? dtAux.Rows[i][oRemoteEntity.SurrogateKey].ToString() : Convert.ToInt32(dtAux.Rows[i][oRemoteEntity.SurrogateKey]).ToString();
                 htResult.Add(sId, dtAux.Rows[i][sRemoteAttrib]);
             }
 

@@ -278,7 +278,7 @@ namespace PrireNor.Render
 
                     strGridFilter = PrireNor.Render.Util.CFilteredGrid.GetGridFilter(sOperation, e.oValue, oDataType, sDisplayAttribName, m_PageContext.CurrentUICulture);
                 }
-                else if (oPF != null && (oPF.sPF.sXPath.Length > 0))
+                else if (oPF.sPF.sXPath.Length > 0)
                 {
                     oEntity = CEntityManager.GetEntity(CEntityManagerMD.GetAttributeMD(oPF.sPF.idAttrib).IdEntity);
 
@@ -387,7 +387,7 @@ namespace PrireNor.Render
                     //Brings the database info
                     if (oFactMD.ChildEntities != null)
                     {
-                        dtResult = oFactMD.ChildEntities.GetDataTable(-1);
+                        dtResult = oFactMD.ChildEntities.GetDataTable(-1, null, false);
                     }
                     strSurrogateKey = oFactMD.RightEntity.SurrogateKey;
                 }

@@ -296,7 +296,7 @@ namespace PrireNor.Render
                                 H.W("<B>" + sDisplayName + "</B>");
 
                                 if (wi.Assignees.Count > 0)
-                                    H.W(" - " + wi.Assignees[0].FullName + " (" + wi.Assignees[0].UserName + ")");
+                                    H.W(" - " + ((PrireNor.Organization.CUser)wi.Assignees[0]).FullName + " (" + ((PrireNor.Organization.CUser)wi.Assignees[0]).UserName + ")");
 
                                 H.W("<BR>");
                             }

@@ -177,7 +177,7 @@ namespace PrireNor.Render
             sPF.idDisplayAttrib = UtilCommons.IsNull(drPD["idDisplayAttrib"]) ? DBNull.Value : (object) System.Convert.ToInt32(drPD["idDisplayAttrib"]);
             sPF.sFilterAttrib = drPD["filterAttrib"].ToString().Trim();
             sPF.idOrderByAttrib = UtilCommons.IsNull(drPD["idOrderByAttrib"]) ? DBNull.Value : (object) System.Convert.ToInt32(drPD["idOrderByAttrib"]);
-            sPF.iTypeDisplayField = System.Convert.ToInt32(IsNull(drPD["rdrTypeDisplayField"]) ? Prirenor.BusinessEntities.Forms.DisplayType.Name : drPD["rdrTypeDisplayField"]);
+            sPF.iTypeDisplayField = System.Convert.ToInt32(IsNull(drPD["rdrTypeDisplayField"]) ? Prirenor.BusinessEntities.Forms.DisplayType.Both : drPD["rdrTypeDisplayField"]);
             // An empty or null rule id becomes Guid.Empty; a non-empty value must parse as a Guid
             // or this throws.
             sPF.iRequired = (drPD["guidRdrRequired"] != null && !drPD["guidRdrRequired"].ToString().Equals(string.Empty)) ? (Guid.Parse(drPD["guidRdrRequired"].ToString())) : Guid.Empty;

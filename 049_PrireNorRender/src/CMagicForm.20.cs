@@ -347,7 +347,7 @@ namespace PrireNor.Render
 
 				if (!contains)
 				{
-					BaseEntity refValue = (BaseEntity)PersistenceManagerFactory.getPersistenceManager(getScope()).find("PrireNor.EntityManager.Entities." + oEntity.Name, quant, (ArrayList)null);
+					BaseEntity refValue = (BaseEntity)PersistenceManagerFactory.getPersistenceManager(getScope()).find("PrireNor.EntityManager.Entities." + oEntity.Name, quant);
 					object disabled = refValue.Disabled;
 
 					if (disabled != null && (bool)disabled)

@@ -113,7 +113,7 @@ namespace PrireNor.Render
 
                     if ((oJoinGridParam.sPFJoinGrid.RenderEx != null)
                         && (oJoinGridParam.sPFJoinGrid.RenderEx.ContainsKey("JGEditLabel")))
-                        sLabel = CFormatUtil.getHTMLEncondedName(Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMetadataType_ArrayLoc, "JGEditLabel", oJoinGridParam.idRender, oJoinGridParam.sPFJoinGrid.RenderEx["JGEditLabel"].ToString()));
+                        sLabel = CFormatUtil.getHTMLEncondedName(Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDEREX, "JGEditLabel", oJoinGridParam.idRender, oJoinGridParam.sPFJoinGrid.RenderEx["JGEditLabel"].ToString()));
 
                     // An empty localized label falls back to the stock "LnkView" text and adds no
                     // Caption; a custom label is passed as Caption with '&' removed so it cannot
@@ -183,7 +183,7 @@ namespace PrireNor.Render
 
                     if ((oJoinGridParam.sPFJoinGrid.RenderEx != null)
                         && (oJoinGridParam.sPFJoinGrid.RenderEx.ContainsKey("JGDeleteLabel")))
-                        sLabel = CFormatUtil.getHTMLEncondedName(Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.eMetadataType_ArrayLoc, "JGDeleteLabel", oJoinGridParam.idRender, oJoinGridParam.sPFJoinGrid.RenderEx["JGDeleteLabel"].ToString()));
+                        sLabel = CFormatUtil.getHTMLEncondedName(Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(eMetadataType.RENDEREX, "JGDeleteLabel", oJoinGridParam.idRender, oJoinGridParam.sPFJoinGrid.RenderEx["JGDeleteLabel"].ToString()));
 
                     if (sLabel.Length == 0)
                         sLabel = (string)CResourceManager.RM.GetString("LnkDelete");
@@ -270,7 +270,7 @@ namespace PrireNor.Render
                 else
                     oJGInfo.sPF.sEntityContext = sLocalPF.sEntityContext;
 
-                if (sLocalPF.iType == (int)TypeField.Memo)
+                if (sLocalPF.iType == (int)Prirenor.BusinessEntities.Forms.RenderType.TextEx)
                     H.W("<table style=\"width: 100%\">");
                 else
                     H.W("<table>");
@@ -281,7 +281,7 @@ namespace PrireNor.Render
                 {
                     // Metadata-table fields take their value from the row's first column; other
                     // fixed values come from this cell's column.
-                    if (sLocalPF.iType == (int)TypeField.TableMetadata)
+                    if (sLocalPF.iType == (int)Prirenor.BusinessEntities.Forms.RenderType.TableMetadata)
                         sLocalPF.oValue = e.drData[0];
                     else
                         sLocalPF.oValue = e.drData[e.dcData.Ordinal];
@@ -378,7 +378,7 @@ namespace PrireNor.Render
 
             if (drItem != null && dcItem != null)
                 // Get value form sPF object instead of drItem. 
-                RenderField(ref sPF, drPD, drItem, dcItem, sPF.iType == (int)TypeField.PictureUrl ? GetInternalFieldValue(ref sPF) : drItem[dcItem], sEntityContext);
+                RenderField(ref sPF, drPD, drItem, dcItem, sPF.iType == (int)Prirenor.BusinessEntities.Forms.RenderType.InternalField ? GetInternalFieldValue(ref sPF) : drItem[dcItem], sEntityContext);
             else
                 // Get value form sPF object instead of drItem.
                 RenderField(ref sPF, drPD, drItem, dcItem, null, sEntityContext);

@@ -524,7 +524,7 @@ namespace PrireNor.Render
                         // Check if must render letterEditor (editable) or DropDownList				
                         m_bLetterEditable = true;
                         if (drPD != null && !IsNull(drPD["guidRdrEditable"]))
-                            m_bLetterEditable = Convert.ToInt32(drPD["guidRdrEditable"]) == (int)EDisplayTristate.TRUE_VALUE_INDEX;
+                            m_bLetterEditable = Convert.ToInt32(drPD["guidRdrEditable"]) == (int)EDisplayTristate.True;
 
                         dLetter(sPF, sPF.idAttrib, sEntityContext);
                     }

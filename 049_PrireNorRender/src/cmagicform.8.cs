@@ -199,10 +199,10 @@ namespace PrireNor.Render
 									if (m_pInfo != null)
 										OrganizationRequestPart = "&I_ORGANIZATION=" + m_pInfo.Organization.Id;
 									else
-										OrganizationRequestPart = "&I_ORGANIZATION=" + m_oUser.Credential.Organizations[0].Id;
+										OrganizationRequestPart = "&I_ORGANIZATION=" + ((PrireNor.Organization.COrganization)m_oUser.Credential.Organizations[0]).Id;
 								}
 
-								H.WPButtonCell("button", "btnReassign", m_PageContext.Server.HtmlEncode(sBtnReassign), "", "sbttn", "onclick='location.href=\"../Admin/ListUsers.aspx?WorkItemAdmin=" + idCase + "|" + idWorkItemToReasing + "|" + oTask.Name + "&UserAdminAction=" + (int)(EAdminActionAction.Assign) + OrganizationRequestPart + "\"'");
+								H.WPButtonCell("button", "btnReassign", m_PageContext.Server.HtmlEncode(sBtnReassign), "", "sbttn", "onclick='location.href=\"../Admin/ListUsers.aspx?WorkItemAdmin=" + idCase + "|" + idWorkItemToReasing + "|" + oTask.Name + "&UserAdminAction=" + (int)(UserAdminAction.Reassign) + OrganizationRequestPart + "\"'");
 							}
 							// Save button
 							H.WPButtonCell("button", "btnGuardar", m_PageContext.Server.HtmlEncode(sBtnSave), "", "sbttn", "onclick='VerifyForm(this);'");

@@ -18,6 +18,9 @@ namespace Prirenor.Settings
         /// </summary>
         Unknown = 99,
         // Used by the entity manager's data provider factory; the number is not from the tree (chosen clear of the others).
-        Webservice = 6
+        Webservice = 6,
+        // Contexts in which the web app registers placeholder services (025 DummyModule); numbers not from the tree.
+        BPMONLINE = 7,
+        DCMS = 8
     }
 }

@@ -24,12 +24,7 @@ namespace PrireNor.Defs
 		/// <summary>
 		/// Scheduler
 		/// </summary>
-		Scheduler = 3,
-		// Channels 017 (the workflow engine) starts cases from; numbers not from the tree
-		Portal,
-		WorkPortal,
-		ApplicationRules,
-		NotDefined
+		Scheduler = 3
 	}
 
 	/// <summary>
@@ -967,7 +962,10 @@ namespace PrireNor.Defs
 	public enum ERenderMode
 	{
 		Add = 1,
-		Edit = 2
+		Edit = 2,
+		// numbers not from the tree (049, the legacy forms renderer, names them)
+		Query = 3,
+		Data = 4
 	}
 
 	public enum ERuleCategory

@@ -74,6 +74,9 @@ namespace PrireNor.Defs
         EscalationTask = 63,
         InterNode = 64,
         PDConnectorTask = 65,
-        RetractTask = 66
+        RetractTask = 66,
+        // numbers not from the tree (049, the legacy forms renderer, names them)
+        Others = 67,
+        ttFreeRouting = 68
     }
 }

@@ -30,6 +30,8 @@ namespace PrireNor.Defs
         NOT_SHOWN = 22,
         // Key kinds the query engine (096) joins on; numbers not from the tree
         EntityKey = 23,
-        NoEntityKey = 24
+        NoEntityKey = 24,
+        // numbers not from the tree (049, the legacy forms renderer, names them)
+        tpdSearchKeys = 25
     }
 }

@@ -29,6 +29,8 @@ namespace PrireNor.Defs
         Virtual = 13,
         ExecutableStatement = 14,
         // Image entities, whose paths the analysis reports (087 XpathParser) do not follow; number not from the tree
-        Image = 15
+        Image = 15,
+        // numbers not from the tree (049, the legacy forms renderer, names them)
+        eForm = 16
     }
 }

@@ -20,6 +20,9 @@ namespace PrireNor.Defs
         CACHED = 103,
         Updated = 104,
         FullyReconstructed = 105,
-        Inexistent = 106
+        Inexistent = 106,
+        // numbers not from the tree (049, the legacy forms renderer, names them)
+        isOut = 107,
+        DisabledInstance = 108
     }
 }

@@ -1,15 +1,15 @@
 // Stand-in for Aspose.Cells' Range, StyleFlag and the column-width calls of Cells (Aspose.Cells is not served by any registry): a
-// rectangle of cells that a style is applied to. The stand-in's StyleFlag knows only All, so
-// ApplyStyle sets the whole style on every cell of the range when All is set.
+// rectangle of cells that a style is applied to. ApplyStyle sets the whole style on every cell of the range when
+// All is set, else only the attributes whose flags are set (ExportStyles.cs).
 namespace Aspose.Cells
 {
     /// <summary>Which attributes of a style ApplyStyle copies.</summary>
-    public class StyleFlag
+    public partial class StyleFlag
     {
         public bool All { get; set; }
     }
 
-    public class Range
+    public partial class Range
     {
         private readonly Cells _cells;
 
@@ -34,6 +34,7 @@ namespace Aspose.Cells
         {
             if (!flag.All)
             {
+                ApplyFlagged(style, flag);
                 return;
             }
             for (int row = FirstRow; row < FirstRow + RowCount; row++)

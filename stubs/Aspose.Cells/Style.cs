@@ -41,7 +41,8 @@ namespace Aspose.Cells
     {
         General,
         Center,
-        Right
+        Right,
+        Top
     }
 
     public class Border

@@ -17,7 +17,8 @@ namespace Aspose.Cells
     {
         Xlsx,
         Pdf,
-        Excel97To2003
+        Excel97To2003,
+        Html
     }
 
     public enum LookAtType
@@ -134,6 +135,11 @@ namespace Aspose.Cells
 
         public void Save(Stream stream, SaveFormat saveFormat)
         {
+            if (saveFormat == SaveFormat.Html)
+            {
+                SaveHtml(stream);
+                return;
+            }
             if (saveFormat != SaveFormat.Xlsx)
                 throw new NotSupportedException("Aspose.Cells stand-in: " + saveFormat + " output needs Aspose's rendering engine.");
             byte[] package = Package();

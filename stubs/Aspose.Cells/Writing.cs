@@ -175,7 +175,7 @@ namespace Aspose.Cells
         }
     }
 
-    public class RowCollection
+    public partial class RowCollection
     {
         private readonly Cells _cells;
 
@@ -204,7 +204,7 @@ namespace Aspose.Cells
         public Cell this[int column] { get { return _cells.GetCell(Index, column); } }
     }
 
-    public class ColumnCollection
+    public partial class ColumnCollection
     {
         private readonly Cells _cells;
         private readonly System.Collections.Generic.SortedDictionary<int, Column> _columns = new System.Collections.Generic.SortedDictionary<int, Column>();

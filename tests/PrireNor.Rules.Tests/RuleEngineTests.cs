@@ -19,6 +19,7 @@ namespace PrireNor.Rules.Tests
     /// installed libraries. The rule context is compiled with Microsoft.JScript, which Mono does
     /// not ship, so a rule that reaches the script fails there.
     /// </summary>
+    [Collection("Rules")]
     public class RuleEngineTests : IDisposable
     {
         private readonly string _dir = Path.Combine(Path.GetTempPath(), "rules-" + Guid.NewGuid().ToString("N"));

@@ -166,7 +166,7 @@ namespace PrireNor.WFES.DA
 				dp = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
 
 				//Channel WorkPortal Cases get initial task 
-				if (channel == EChannel.WorkPortal)
+				if (channel == EChannel.WebSite)
 				{
 					sSQL = String.Format(@" SELECT idTask 
 						FROM VWBA_TASK 
@@ -192,7 +192,7 @@ namespace PrireNor.WFES.DA
 					}
 
 				}
-				else if (channel == EChannel.ApplicationRules) //Channel Library Rules
+				else if (channel == EChannel.Scheduler) //Channel Library Rules
 				{
 					sSQL = String.Format(@" SELECT idTask 
 						FROM VWBA_TASK 

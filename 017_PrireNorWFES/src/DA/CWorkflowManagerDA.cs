@@ -108,9 +108,9 @@ namespace PrireNor.WFES.DA
         /// <returns>Boolean value of the flag</returns>
         public bool VerifyDeleteTemoraryFilesFlag()
         {
-            // The stored setting is converted with Convert.ToBoolean, so its value must be a form
-            // that conversion accepts.
-            return Convert.ToBoolean(PrireNor.EntityManager.Util.PrirenorInfoUtil.GetDeleteTemporaryFiles());
+            // The setting is stored as '1'/'0' (DisableDeleteTemporaryFilesFlag writes '0') or as true/false.
+            string value = PrireNor.EntityManager.Util.PrirenorInfoUtil.GetDeleteTemporaryFiles();
+            return value == "1" || (bool.TryParse(value, out bool flag) && flag);
         }
 
         /// <summary>

@@ -273,6 +273,18 @@ namespace PrireNor.EntityManager
             return CEntityDA.ExistsEntityInstance(entityName, columnName, value) ? 1 : 0;
         }
 
+        /// <summary>Counts the instances of the entity whose attribute's column holds that value (049's forms).</summary>
+        public static int ExistsEntityInstance(int idEntity, int idAttribute, object value)
+        {
+            return CEntityDA.ExistsEntityInstance(GetEntityForMetadata(idEntity).Source, CEntityManagerMD.GetAttributeMD(idAttribute).Source, value) ? 1 : 0;
+        }
+
+        /// <summary>The stored instance of the entity (by id) whose attribute (column) holds that value.</summary>
+        public static CEntity GetEntity(int idEntity, string attributeSource, object value)
+        {
+            return GetEntity(GetEntityForMetadata(idEntity).Name, attributeSource, value);
+        }
+
         public static bool ExistsEntityInstanceFast(int idEntity, object surrogateKeyValue)
         {
             return GetEntityForMetadata(idEntity).ExistsEntityInstanceFast(surrogateKeyValue);

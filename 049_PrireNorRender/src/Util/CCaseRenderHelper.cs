@@ -534,10 +534,10 @@ namespace PrireNor.Render.Util
 				return;
 			}
 
-			if(e.GridColumn.GridColumnType != EGridColumnType.Normal)
+			if(e.GridColumn.GridColumnType != EGridColumnType.DATA)
 			switch (e.GridColumn.GridColumnType)
 			{
-				case EGridColumnType.Percentage:
+				case EGridColumnType.BARGRAPHICS:
 					CPercentageColumnArgs args = (CPercentageColumnArgs)e.GridColumn.UserData;
 					int iVal = IsNull(e.drData[args.sColumnName]) ? 0 : Convert.ToInt32(e.drData[args.sColumnName]);
 					int iWeight = args.iTopValue > 0 ? Convert.ToInt32(100 * iVal/args.iTopValue): 0;
@@ -546,7 +546,7 @@ namespace PrireNor.Render.Util
 						"</td></tr></table>");
 					e.bFieldRendered = true;
 					break;
-				case EGridColumnType.StringFormat:
+				case EGridColumnType.HTMLLINKBUTTON:
 					CStringDataColumnArgs strArgs = (CStringDataColumnArgs)e.GridColumn.UserData;
 					string strVal = strArgs.sStringData;
 					if(strArgs.oColumnsData.Count > 0) 
@@ -914,10 +914,10 @@ namespace PrireNor.Render.Util
 				return;
 			}
 
-			if (e.GridColumn.GridColumnType != EGridColumnType.Normal)
+			if (e.GridColumn.GridColumnType != EGridColumnType.DATA)
 			switch (e.GridColumn.GridColumnType)
 			{
-				case EGridColumnType.Percentage:
+				case EGridColumnType.BARGRAPHICS:
 					CPercentageColumnArgs args = (CPercentageColumnArgs)e.GridColumn.UserData;
 					int iVal = IsNull(e.drData[args.sColumnName]) ? 0 : Convert.ToInt32(e.drData[args.sColumnName]);
 					int iWeight = args.iTopValue > 0 ? Convert.ToInt32(100 * iVal/args.iTopValue): 0;
@@ -926,7 +926,7 @@ namespace PrireNor.Render.Util
 						"</td></tr></table>");
 					e.bFieldRendered = true;
 					break;
-				case EGridColumnType.StringFormat:
+				case EGridColumnType.HTMLLINKBUTTON:
 					CStringDataColumnArgs strArgs = (CStringDataColumnArgs)e.GridColumn.UserData;
 					string strVal = strArgs.sStringData;
 					if(strArgs.oColumnsData.Count > 0) 

@@ -298,10 +298,9 @@ namespace PrireNor.Rules.BooleanExpressions
 						   valueObject.Id, valueObject.DisplayName, ex.Message));
                 logger.addEvent(ex.StackTrace);                
                 
-                // The wrapper takes the related rule's name from a lookup by Id. If that lookup
-                // returns null, it throws NullReferenceException from inside this catch and the
-                // original exception is lost.
-                IRule relatedRule = PrireNor.Rules.CRuleManager.getRule(this.Id);
+                // The related rule is this expression: catalog expressions carry no numeric Id, and
+                // a lookup by Id 0 would name the built-in "False" rule.
+                IRule relatedRule = this;
                 throw new Rules.ExceptionManagement.RuleException(BaseApplicationException.ENumberError.E_EVAL_RULE_ERROR,
                     string.Format("[ERROR Evaluating Boolean Expression {0} - {1} --> {2}]", valueObject.Id, valueObject.DisplayName, ex.Message),
                     ex, relatedRule.Name);

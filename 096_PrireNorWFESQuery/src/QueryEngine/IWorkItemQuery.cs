@@ -14,5 +14,6 @@ namespace PrireNor.Web.Interfaces.QueryEngine.Model
         bool ClosedCases { get; set; }
         bool AllAppsSearch { get; set; }
         bool IsSubProcess { get; set; }
+        double Page { get; set; }
     }
 }

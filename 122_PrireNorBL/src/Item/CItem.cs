@@ -97,7 +97,7 @@ namespace PrireNor.BL.Item
 
         public DataSet GetApplication(int idOrg)
         {
-            throw new NotImplementedException();
+            return CApplicationUtils.GetApplication(idOrg);
         }
 
         public DataSet GetCategory(int idApplication)
@@ -107,7 +107,7 @@ namespace PrireNor.BL.Item
 
         public DataSet GetCategory(int idApplication, bool bGetCategories)
         {
-            throw new NotImplementedException();
+            return CApplicationUtils.GetCategory(idApplication, bGetCategories);
         }
 
         public DataTable GetTaskList(int idWorkflow, int idWFClass, int idApplication)
@@ -117,7 +117,7 @@ namespace PrireNor.BL.Item
 
         public CTask GetTaskInfo(int idTask)
         {
-            throw new NotImplementedException();
+            return CProcessDefinition.getTaskDefinition(idTask);
         }
 
         public int GetTaskForm(int idTask, int idCase)

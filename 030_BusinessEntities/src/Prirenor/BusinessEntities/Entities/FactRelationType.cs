@@ -12,7 +12,10 @@ namespace Prirenor.BusinessEntities.Entities
            None = 4,
            Internal = 5,
            // The reverse of Single_Multiple, as the query engine (096) joins it; number not from the tree.
-           ManyToOne = 6
+           ManyToOne = 6,
+           // numbers not from the tree (049, the legacy forms renderer, names them)
+           Dependence = 7,
+           AssociationMasterDetail = 8
     }
 
 }

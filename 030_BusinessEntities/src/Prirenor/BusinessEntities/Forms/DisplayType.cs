@@ -27,5 +27,8 @@ namespace Prirenor.BusinessEntities.Forms
         /// Label & Value, but must be vertical
         /// </summary>
         Vertical = 5,
+        // numbers not from the tree (049, the legacy forms renderer, names them)
+        CaseLinks = 6,
+        WorkflowDigram = 7
     }
 }

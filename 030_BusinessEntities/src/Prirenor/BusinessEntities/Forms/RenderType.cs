@@ -817,6 +817,18 @@ namespace Prirenor.BusinessEntities.Forms
         COMBO_STATIC = 759,
         CHECKBOX = 760,
         AUTOSUGGESTGRID = 761,
-        ACCORDIONITEM = 762
+        ACCORDIONITEM = 762,
+        // numbers not from the tree (049, the legacy forms renderer, names them)
+        CUSTOM = 763,
+        Design = 764,
+        EXCEL = 765,
+        LookupRenderType = 766,
+        RenderModal = 767,
+        SimpleListSelector = 768,
+        RENDER_DFIELD = 769,
+        RENDER_LINWK = 770,
+        RENDER_LIFOR = 771,
+        RENDER_LIFUL = 772,
+        TableMetadata = 773
     }
 }

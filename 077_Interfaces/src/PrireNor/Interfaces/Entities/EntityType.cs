@@ -79,6 +79,14 @@ namespace Prirenor.Interfaces.Entities
         // Entity kinds 017 tests (an entity with no table, the process entity, runtime relations); numbers not from the tree
         NotTableEntity = 137,
         Process = 138,
-        RutimeRelations = 139
+        RutimeRelations = 139,
+        // numbers not from the tree (049, the legacy forms renderer, names them)
+        BA_LIST_SINGLE_ENTITY = 140,
+        MASTER_DETAIL = 141,
+        Notification = 142,
+        PropertyXAttribute = 143,
+        SPLIT = 144,
+        StatusEntityType = 145,
+        VersionsInstances = 146
     }
 }
