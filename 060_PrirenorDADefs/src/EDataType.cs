@@ -135,5 +135,13 @@ namespace Prirenor.DA.Defs
         ClearedSingleLineString = 328,
         MultilineMemo = 329,
         RichText = 330,
+        // Data types the jQuery renderer (031) switches on beside Int/Real/Text in the same cases
+        // (other conversions), and its posted activity items; NUMBERS NOT FROM THE TREE.
+        Int32 = 331,
+        Double = 332,
+        FilledText = 333,
+        KeyBoolean = 334,
+        BusinessKeyCollection = 335,
+        ActivityItems = 336,
     }   // End of EDataType enumeration
 }   // End of Prirenor.DA.Defs namespace

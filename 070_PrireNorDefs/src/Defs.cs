@@ -918,7 +918,13 @@ namespace PrireNor.Defs
 		Completed = 5,
 		NotInitiated = 6,
 		CancelledByCompensation = 7,
-		CancelledByException = 8
+		CancelledByException = 8,
+		// States the jQuery renderer (031) checks beside Running/Suspended in one switch, where they do
+		// nothing while Suspended throws; NUMBERS NOT FROM THE TREE.
+		UNKNOWN = 9,
+		SUSPENDING = 10,
+		// A state the web services (072) name ("cancelled"); number not from the tree
+		Cancelled = 11
 	}
 
 	public enum EProcessSuspendResumeOptions

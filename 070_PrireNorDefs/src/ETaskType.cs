@@ -77,6 +77,13 @@ namespace PrireNor.Defs
         RetractTask = 66,
         // numbers not from the tree (049, the legacy forms renderer, names them)
         Others = 67,
-        ttFreeRouting = 68
+        ttFreeRouting = 68,
+        // Task types the web services (072) name that no member above stands for; numbers not from the tree
+        AttachedEvent = 69,
+        Exception = 70,
+        Plain = 71,
+        IntermediateEvent = 72,
+        SubProcessAttachedEvent = 73,
+        AdhocStaticSubprocess = 74
     }
 }

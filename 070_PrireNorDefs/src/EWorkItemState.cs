@@ -24,6 +24,15 @@ namespace PrireNor.Defs
         AbortedByCompensation = 11,
         CancelledBySubprocessException = 12,
         CancelledByEventBasedException = 13,
-        StandBy = 14
+        StandBy = 14,
+
+        /// <summary>
+        /// Checked by the jQuery renderer (031) beside Aborted; NUMBER NOT FROM THE TREE.
+        /// </summary>
+        READY = 15,
+
+        // Work item states the web services (072) test; numbers not from the tree
+        Skipped = 16,
+        Readed = 17
     }
 }

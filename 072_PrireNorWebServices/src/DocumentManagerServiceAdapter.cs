@@ -33,7 +33,7 @@ namespace PrireNor.Web.Services
         /// </summary>
         private static string _curEnvironment;
         private static Guid? _curEnvironmentId;
-        private readonly Policy<HttpResponseMessage> _policy;
+        private readonly AsyncPolicy<HttpResponseMessage> _policy;
         private AuthenticationInfo _authInfo;
         #region ICloudStorageAdapter
 
@@ -315,7 +315,7 @@ namespace PrireNor.Web.Services
         /// <summary>
         /// Define the Async policy definition to be able to retry in case of error
         /// </summary>              
-        private Policy<HttpResponseMessage> DefinePolicyDefinitionAsync()
+        private AsyncPolicy<HttpResponseMessage> DefinePolicyDefinitionAsync()
         {
             var retryPolicy = Policy.HandleResult<HttpResponseMessage>(r => !r.IsSuccessStatusCode && !_breakerStatusCodes.Any(bc => bc == r.StatusCode)).Or<Exception>()
                  .WaitAndRetryAsync(retryCount: 3, sleepDurationProvider: retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt)));

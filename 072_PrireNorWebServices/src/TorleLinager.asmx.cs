@@ -1691,7 +1691,7 @@ namespace PrireNor.Web.Services
                     {
                         throw new InvalidWebServiceRequest("User does not exist");
                     }
-                    if (((CWorkItemVO)workItem).WorkItemState != EWorkItemState.Readed && ((CWorkItemVO)workItem).WorkItemState != EWorkItemState.Ready)
+                    if (((CWorkItemVO)workItem).WorkItemState != EWorkItemState.Readed && ((CWorkItemVO)workItem).WorkItemState != EWorkItemState.READY)
                     {
                         throw new InvalidWebServiceRequest("WorkItem is not active");
                     }

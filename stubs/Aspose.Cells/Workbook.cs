@@ -168,7 +168,7 @@ namespace Aspose.Cells
         }
     }
 
-    public class WorksheetCollection : IEnumerable
+    public partial class WorksheetCollection : IEnumerable
     {
         private readonly List<Worksheet> _sheets = new List<Worksheet>();
 

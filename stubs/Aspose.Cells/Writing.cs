@@ -188,7 +188,7 @@ namespace Aspose.Cells
         public Row this[int rowIndex] { get { return new Row(_cells, rowIndex); } }
     }
 
-    public class Row
+    public partial class Row
     {
         private readonly Cells _cells;
 
@@ -230,7 +230,7 @@ namespace Aspose.Cells
         internal System.Collections.Generic.IEnumerable<Column> Sized { get { return _columns.Values.Where(c => c.CustomWidth.HasValue); } }
     }
 
-    public class Column
+    public partial class Column
     {
         private readonly Cells _cells;
         private double? _width;

@@ -27,7 +27,7 @@ internal class CContentManagerTransactionObserver : ScopeTransactionEventListene
             {
                 // Only ecmStatus changes on file upload records are considered; other rolled-back
                 // actions are ignored.
-                if (action.getActionType().Equals(ScopeActionType.ATTRIBUTE_CHANGE) && 
+                if (action.getActionType().Equals(ScopeActionType.SETXPATHACTION) && 
                     action.getEntityClassName() != null && 
                     action.getEntityClassName().EndsWith(ECMFileClassName) && 
                     action.getAttributeName() != null &&
@@ -35,7 +35,7 @@ internal class CContentManagerTransactionObserver : ScopeTransactionEventListene
                 {
                     ECMStatus newStatus = (ECMStatus)action.getNewValue();
                     // Sólo existen estos estados que requieren revertir el flujo ECM
-                    if (newStatus.Equals(ECMStatus.Pre_HC_Edition) || newStatus.Equals(ECMStatus.Pre_HC)) 
+                    if (newStatus.Equals(ECMStatus.ToBeEdited) || newStatus.Equals(ECMStatus.ToBeCreated)) 
                     {
                         int idfileupload = System.Convert.ToInt32(action.getEntityPK());
                         // Add throws if the same file has two qualifying status changes in one
@@ -57,13 +57,13 @@ internal class CContentManagerTransactionObserver : ScopeTransactionEventListene
                     string ecmfileid = null;
                     switch (status)
                     {
-                        case ECMStatus.Pre_HC:
+                        case ECMStatus.ToBeCreated:
                             // A file rolled back from Pre_HC is checked out again and the record
                             // gets the returned ECM file id.
                             ecmfileid = ServiceLocator.GlobalLazyComponentForLegacyCode<IContentManagerFacade>.Service.CheckoutFile(file.getIdContentType().GetValueOrDefault(), file.getEcmFileId());
                             fileDA.updateUploadRecord(fileuploadId, ecmfileid);
                             break;
-                        case ECMStatus.Pre_HC_Edition:
+                        case ECMStatus.ToBeEdited:
                             var fileContext = EntityManager.Entities.ECMFileContextAssembler.getECMFileContext(file);
                             ecmfileid = ServiceLocator.GlobalLazyComponentForLegacyCode<IContentManagerFacade>.Service.CancelCheckOut(file.getIdContentType().GetValueOrDefault(), 
                                                                                         file.getEcmFileId(), file.getFileName(), fileContext);

@@ -1026,7 +1026,7 @@ namespace PrireNor.Render.JQuery.Controllers
                                 }
 
                                 //Add parameters, used in cross controls
-                                List<ParameterState> parametersState = pageCache.ParametersState;
+                                IReadOnlyList<ParameterState> parametersState = pageCache.ParametersState;
                                 foreach (var parameterState in parametersState)
                                 {
                                     string internalName = "p_" + parameterState.ControlGuid + "_" + parameterState.Name;

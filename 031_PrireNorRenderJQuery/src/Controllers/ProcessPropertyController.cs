@@ -270,7 +270,7 @@ namespace PrireNor.Render.JQuery.Controllers
 
             if (control is ContainerControl)
             {
-                foreach (var childControl in ((ContainerControl)control).ChildControls)
+                foreach (RenderControl childControl in ((ContainerControl)control).ChildControls)
                 {
                     var propertyName = childControl.Properties.FirstOrDefault(property => property.Name == "xpath-column");
                     // A column counts as hidden through either a columnVisible property or a

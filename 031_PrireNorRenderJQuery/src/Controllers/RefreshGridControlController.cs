@@ -63,7 +63,7 @@ namespace PrireNor.Render.JQuery.Controllers
             foreach (var column in gridControl.ChildControls)
             {
                 // find the column renderizationId in the grid childControls
-                if (column.GuidRender.Equals(contextValues[renderizationColumnId].ToString()))
+                if (((RenderControl)column).GuidRender.Equals(contextValues[renderizationColumnId].ToString()))
                 {
                     var columnXpath = column.GetPropertyValue("xpath");
                     // Add throws on a duplicate key, so at most one column may match the guid.

@@ -261,9 +261,9 @@ namespace PrireNor.Render.JQuery.Facade
 				throw new ArgumentException("Invalid Workitem", ex);
 			}
 
-			// A work item that exists but is no longer Running is treated the same as a missing
+			// A work item that exists but is no longer Active is treated the same as a missing
 			// one.
-			if (workItem == null || workItem.WorkItemState != EWorkItemState.Running )
+			if (workItem == null || workItem.WorkItemState != EWorkItemState.Active )
 			{
 				throw new ArgumentException("Invalid Workitem. The work item does not exist or is closed for the given idCase and user.");
 			}

@@ -220,7 +220,7 @@ namespace PrireNor.Render.JQuery.RuntimeGenerator
                 if (entity == null)
                     return false;
 
-                return (entity.Type == Prirenor.Interfaces.Entities.EntityType.Catalog || entity.Type == Prirenor.Interfaces.Entities.EntityType.MasterDetail);
+                return (entity.Type == Prirenor.Interfaces.Entities.EntityType.CATALOG || entity.Type == Prirenor.Interfaces.Entities.EntityType.MASTER_DETAIL);
             }
             return false;
         }

@@ -13,6 +13,7 @@ using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Forms;
 using Prirenor.Metadata.Interfaces;
 using System;
+using MetadataType = Prirenor.Catalog.Objects;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -23,7 +23,7 @@ namespace PrireNor.Render.JQuery.Trace
 
         ///Log
         [NonSerialized]
-        private Tracer _log = TraceManager.GetTrace(PrireNorTraces.RENDER_CLIENT);
+        private Tracer _log = TraceManager.GetTrace(PrireNorTraces.Render);
 
         /// <summary>
         /// Constructor of the Trace
@@ -43,7 +43,7 @@ namespace PrireNor.Render.JQuery.Trace
             {
                 if (_log == null)
                 {
-                    _log = TraceManager.GetTrace(PrireNorTraces.RENDER_CLIENT);
+                    _log = TraceManager.GetTrace(PrireNorTraces.Render);
                 }
 
                 return _log;

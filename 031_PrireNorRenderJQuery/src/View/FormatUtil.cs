@@ -231,9 +231,9 @@ namespace PrireNor.Render.JQuery.View
                 switch (dataType)
                 {
                     case EDataType.Int:
-                    case EDataType.Int16:
+                    case EDataType.SmallInt:
                     case EDataType.Int32:
-                    case EDataType.Int64:
+                    case EDataType.BigInt:
                     case EDataType.Decimal:
                     case EDataType.Float:
                     case EDataType.Currency:
@@ -242,7 +242,7 @@ namespace PrireNor.Render.JQuery.View
                         result = value.ToString();
                         break;
 
-                    case EDataType.Date:
+                    case EDataType.SmallDateTime:
                     case EDataType.DateTime:
                         result = ((DateTime)value).ToString(PrireNor.Defs.DateTimeDefinitions.xmlDateFormat);
                         break;
@@ -250,7 +250,7 @@ namespace PrireNor.Render.JQuery.View
                     case EDataType.Text:
                     case EDataType.FilledText:
                     case EDataType.File:
-                    case EDataType.Bool:
+                    case EDataType.Boolean:
                         result = value.ToString();
                         break;
                 }
@@ -774,11 +774,11 @@ namespace PrireNor.Render.JQuery.View
                 case EDataType.FilledText:
                 case EDataType.File:
                 case EDataType.Image:
-                case EDataType.LargeText:
+                case EDataType.LongText:
                     formatedValue = value;
                     break;
 
-                case EDataType.Bool:
+                case EDataType.Boolean:
                 case EDataType.KeyBoolean:
                     // Null input throws here for boolean types; anything other than "1" or "true"
                     // (any case) means false.
@@ -794,9 +794,9 @@ namespace PrireNor.Render.JQuery.View
                     break;
 
                 case EDataType.Int:
-                case EDataType.Int16:
+                case EDataType.SmallInt:
                 case EDataType.Int32:
-                case EDataType.Int64:
+                case EDataType.BigInt:
                 case EDataType.Currency:
                 case EDataType.Float:
                 case EDataType.Decimal:
@@ -805,7 +805,7 @@ namespace PrireNor.Render.JQuery.View
                     formatedValue = ParseNumberOrCastWFUser(dataType, value);
                     break;
 
-                case EDataType.Date:
+                case EDataType.SmallDateTime:
                 case EDataType.DateTime:
                     // Called without index or guid, so for a join grid only a positive index could
                     // match; this returns false there.

@@ -18,9 +18,9 @@ namespace PrireNor.Render.JQuery.View
                 switch (dataType)
                 {
                     case EDataType.Int:
-                    case EDataType.Int16:
+                    case EDataType.SmallInt:
                     case EDataType.Int32:
-                    case EDataType.Int64:
+                    case EDataType.BigInt:
                     case EDataType.Float:
                     case EDataType.Double:
                     case EDataType.Decimal:
@@ -85,9 +85,9 @@ namespace PrireNor.Render.JQuery.View
                         result = Convert.ToInt32(result);
                         break;
 
-                    case EDataType.Int16:
-                    case EDataType.Int64:
-                        // Int64 goes through ToInt16 here, so values outside -32768..32767
+                    case EDataType.SmallInt:
+                    case EDataType.BigInt:
+                        // BigInt goes through ToInt16 here, so values outside -32768..32767
                         // overflow.
                         result = Convert.ToInt16(result);
                         break;

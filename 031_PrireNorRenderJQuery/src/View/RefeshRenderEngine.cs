@@ -71,7 +71,7 @@ namespace PrireNor.Render.JQuery.View
 
                 string xpathContext = context.Model.RequestInfo.XPathContext;
 
-                if (_renderEngineType == RenderEngineType.XHTML)
+                if (_renderEngineType == RenderEngineType.JQUERY)
                 {
                     PrireNorRenderContext PrireNorContext = (PrireNorRenderContext)context;
                     UpdatePageCache(PrireNorContext, xpathContext, formDesc);

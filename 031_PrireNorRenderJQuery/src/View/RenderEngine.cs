@@ -64,9 +64,9 @@ namespace PrireNor.Render.JQuery.View
 
             // Update information in PageCache
             string xpathContext = context.Model.RequestInfo.XPathContext;
-            // Page cache bookkeeping only happens for the HTML engine; other engine types skip it
+            // Page cache bookkeeping only happens for the jQuery (HTML) engine; other engine types skip it
             // and the context is not cast to PrireNorRenderContext.
-            if (_renderEngineType == RenderEngineType.HTML)
+            if (_renderEngineType == RenderEngineType.JQUERY)
             {
                 PrireNorRenderContext prireNorRenderContext = (PrireNorRenderContext)context;
 

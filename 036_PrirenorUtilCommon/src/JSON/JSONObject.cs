@@ -85,6 +85,9 @@ namespace Prirenor.UtilCommon.JSON
         /// <summary>The value of the key (as get: throws JSONException when the key is not present).</summary>
         public object this[string key] => this.get(key);
 
+        /// <summary>Whether the key holds a JSONObject (throws JSONException when the key is not present, as get).</summary>
+        public bool isJSONObject(string key) => this.get(key) is JSONObject;
+
         /// <summary>
         /// A string value as it is; any other value as its JSON text; null stays null.
         /// </summary>

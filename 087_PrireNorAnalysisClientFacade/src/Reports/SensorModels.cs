@@ -8,6 +8,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports
     /// </summary>
     public class SensorParameters
     {
+        public SensorParameters() { }
+
+        public SensorParameters(string json) { JsonConvert.PopulateObject(json, this); }
+
         [JsonProperty(PropertyName = "sensorItem")]
         public SensorItem SensorItem { get; set; }
     }

@@ -47,5 +47,8 @@ namespace PrireNor.Web.Interfaces.Forms
         /// column metadata, together with the caller's credential, rather than as a case id.
         /// </summary>
         int GetActionsCountFromWorkItemHistoryLog(ICredential credential, List<ResultColumnMetadata> columns, List<object> row);
+
+        /// <summary>The same count for one work item of a case (031 implements it; 031's builders and 072 call it).</summary>
+        int? GetActionsCountFromWorkItemHistoryLog(ICredential credential, int idProcess, int idworkitem);
     }
 }

@@ -15,5 +15,8 @@ namespace Prirenor.Metadata.Forms
 
         /// <summary>The form definition as JSON.</summary>
         public string Json { get; set; }
+
+        /// <summary>A shallow copy (031's strategies change the copy's Json).</summary>
+        public object Clone() { return MemberwiseClone(); }
     }
 }

@@ -7,6 +7,8 @@ namespace Prirenor.MD.Services.QueryForm.Entities
     {
         All = 0,
         Application = 1,
-        Entity = 2
+        Entity = 2,
+        // The analytics node of the web services' query tree (072); number not from the tree
+        Analytics = 3
     }
 }

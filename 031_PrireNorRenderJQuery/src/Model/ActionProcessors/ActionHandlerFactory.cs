@@ -273,7 +273,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
                 return false;
             }
 
-            return scopeContext.CurrentScope?.ScopeType == EScopeType.Admin;
+            return scopeContext.CurrentScope?.ScopeType == EScopeType.ADMIN;
         }
 
         private IActionHandler GetSaveFileActionProcessor(RequestInfo requestInfo, IHistoryLogFacade historyLogFacade, IWFEFacade wfeFacade, CCredential credential)

@@ -69,12 +69,12 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
             }
 
             // Check if the workitem is opened, closed, aborted or suspended
-            if (workItem.WorkItemState == EWorkItemState.COMMITTED || workItem.WorkItemState == EWorkItemState.SUSPENDED || workItem.WorkItemState == EWorkItemState.CLOSED_TRUE)
+            if (workItem.WorkItemState == EWorkItemState.Completed || workItem.WorkItemState == EWorkItemState.Suspended || workItem.WorkItemState == EWorkItemState.Completed)
             {
                 throw new InvalidCaseStateException(caseDestination.IdCase.GetValueOrDefault(), InvalidCaseStateException.CAUSES.WORKITEM_CLOSED);
             }
 
-            if (workItem.WorkItemState == EWorkItemState.ABORTED || workItem.WorkItemState == EWorkItemState.READY)
+            if (workItem.WorkItemState == EWorkItemState.Aborted || workItem.WorkItemState == EWorkItemState.READY)
             {
                 throw new InvalidCaseStateException(caseDestination.IdCase.GetValueOrDefault(), InvalidCaseStateException.CAUSES.WORKITEM_ABORTED);
             }
@@ -102,16 +102,16 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
             switch (workItem.Process.ProcessState)
             {
                 case EProcessState.UNKNOWN:
-                case EProcessState.ACTIVE:
+                case EProcessState.Running:
                 case EProcessState.SUSPENDING:
 
                     // do nothing
                     break;
 
-                case EProcessState.SUSPENDED:
+                case EProcessState.Suspended:
                     throw new InvalidCaseStateException(caseDestination.IdCase.GetValueOrDefault(), InvalidCaseStateException.CAUSES.CASE_SUSPENDED);
 
-                case EProcessState.CLOSED:
+                case EProcessState.Completed:
                     throw new InvalidCaseStateException(caseDestination.IdCase.GetValueOrDefault(), InvalidCaseStateException.CAUSES.CASE_CLOSED);
             }
 

@@ -103,7 +103,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
                         if (!sendedGUIDS.Contains(toSend))
                         {
                             sendedGUIDS.Add(toSend);
-                            notifications.Add(ServiceLocator.GlobalLazyComponentForLegacyCode<IMobileNotificationBuilder>.Service.BuildFavoriteNotification(idCase.ToString(), idWorkItem.ToString(), user.GuidUser, toSend, environmentToken));
+                            notifications.Add(MobileNotificationBuilder.BuildFavoriteNotification(idCase.ToString(), idWorkItem.ToString(), user.GuidUser, toSend, environmentToken));
                         }
                     }
                 }

@@ -22,7 +22,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
             }
 
             // Add each one
-            ArrayList relList = mxmValueTO.Value;
+            System.Collections.Generic.List<int> relList = mxmValueTO.Value;
             foreach (int idRelatedEntity in relList)
             {
                 xpathable.addRelation(mxmValueTO.Xpath, idRelatedEntity);

@@ -192,7 +192,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
             }
 
             // The scope must be an adhoc case scope; the cast throws otherwise.
-            var adhocProperty = ServiceLocator.GlobalLazyComponentForLegacyCode<ILiveProcessDataSchemaService>().Service.FindBy(((IAdhocCaseScope)scope).GuidAdhocProcess).Properties.FirstOrDefault(x => x.Name == xpath);
+            var adhocProperty = ServiceLocator.GlobalLazyComponentForLegacyCode<ILiveProcessDataSchemaService>.Service.FindBy(((IAdhocCaseScope)scope).GuidAdhocProcess).Properties.FirstOrDefault(x => x.Name == xpath);
             // Only relational properties get their value replaced by an entity instance; any other
             // value is returned unchanged.
             if (adhocProperty != null && (adhocProperty.Type == AdhocPropertyType.Entity || adhocProperty.Type == AdhocPropertyType.MasterDetail || adhocProperty.Type == AdhocPropertyType.List))

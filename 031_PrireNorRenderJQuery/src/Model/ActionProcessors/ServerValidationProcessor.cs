@@ -114,7 +114,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
             if (Convert.ToBoolean(XPathUtil.evaluateXPath(scope,
 				baXpathXpression, xpathContext, false)))
 			{
-                string errorMessage = RuntimeValidationUtil.GetLocalizedMessage(validation, ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>().Service, Thread.CurrentThread.CurrentUICulture);
+                string errorMessage = RuntimeValidationUtil.GetLocalizedMessage(validation, ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service, Thread.CurrentThread.CurrentUICulture);
                 throw new CValidationException(BaseApplicationException.ENumberError.CommandTimeOut, errorMessage, false);
 			}
 		}

@@ -45,13 +45,13 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
                 // Lock and expiry changes are written to the authentication log with the client
                 // IP. The log uses the locked event type even when the account is unlocked.
                 string IpSource = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.GetHostIpFromRequest(HttpContext.Current.Request);
-                ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.AddToAuthenticationLog(idUser, userCredential.Domain, userCredential.UserName, IpSource, AuthenticationLogEventType.AccountLocked, AuthenticationLogEventSubType.Unknown, false);
+                ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.AddToAuthenticationLog(idUser, userCredential.Domain, userCredential.UserName, IpSource, AuthenticationLogEventType.OnLockAccount, AuthenticationLogEventSubType.None, false);
             }
             else if (valueProperty.Xpath.EndsWith("expiredAccount"))
             {
                 authenticationInfo.Expired = Convert.ToBoolean(valueProperty.Value);
                 string IpSource = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.GetHostIpFromRequest(HttpContext.Current.Request);
-                ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.AddToAuthenticationLog(idUser, userCredential.Domain, userCredential.UserName, IpSource, AuthenticationLogEventType.PasswordExpired, AuthenticationLogEventSubType.ExpiredByUser, false);
+                ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.AddToAuthenticationLog(idUser, userCredential.Domain, userCredential.UserName, IpSource, AuthenticationLogEventType.OnExpireAccount, AuthenticationLogEventSubType.ExpiredAccount, false);
             }
 
             // This runs for every xpath, including ones that match no branch, which write the

@@ -100,7 +100,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
                     // The user record is loaded only under password authentication and only when
                     // editing an existing user; otherwise it stays null and the expired-account
                     // flag is left as sent.
-                    if (ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.GetCurrentAuthenticationType() == EAuthenticationType.Password
+                    if (ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.GetCurrentAuthenticationType() == EAuthenticationType.PrireNor
                         && entityScopeContext.SurrogateKey.HasValue)
                         user = _oUserManager.getUser(entityScopeContext.SurrogateKey.Value);
 

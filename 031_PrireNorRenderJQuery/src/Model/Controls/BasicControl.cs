@@ -5,6 +5,7 @@ using PrireNor.Render.JQuery.Metadata;
 using PrireNor.Render.JQuery.Trace;
 using Prirenor.Injection;
 using Prirenor.Metadata.Forms;
+using Prirenor.MD.Services.Forms;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 

@@ -261,7 +261,7 @@ namespace PrireNor.Render.JQuery.Model.Controls
                 def.Entity = form.Entity;
             }
 
-            SearchFormDefinition searchForm = renderDef as SearchFormDefinition;
+            PrireNor.Defs.Metadata.SearchFormDefinition searchForm = renderDef as PrireNor.Defs.Metadata.SearchFormDefinition;
             if (searchForm != null)
             {
                 def.Entity = searchForm.Entity;

@@ -19,7 +19,7 @@ namespace PrireNor.Render.JQuery.Model.Controls
 
 
         public static RenderControl GetButtonToRule(string caption, string[] actions, string idRender, Guid? guidRuleButtonRule) {
-            RenderControl control = guidRuleButtonRule != null ? new RenderControl(guidRuleButtonRule.ToString(), RenderType.QuickActions) : new RenderControl(idRender, RenderType.QuickActions);            if (caption != null)
+            RenderControl control = guidRuleButtonRule != null ? new RenderControl(guidRuleButtonRule.ToString(), RenderType.QuickActions, null) : new RenderControl(idRender, RenderType.QuickActions, null);            if (caption != null)
             {
                 control.AddProperty("caption", MetadataPropertyType.STRING, caption);
             }

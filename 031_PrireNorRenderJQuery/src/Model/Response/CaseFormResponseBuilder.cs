@@ -57,10 +57,10 @@ namespace PrireNor.Render.JQuery.Model.Response
             // builder needs a case scope.
             Process = ((CaseScopeContext)requestInfo.RequestContext.CurrentScopeContext)
                 .Process;
-            // The case has just moved from INPROCESS to OPEN, meaning the creation step has
+            // The case has just moved from Initiated to Running, meaning the creation step has
             // finished. Later, BuildForm skips the form and GetFormButtons adds no buttons.
             if (((requestInfo.RequestContext.CurrentScopeContext as CaseScopeContext).PreviousProcessState
-                 == EProcessState.INPROCESS) && Process.ProcessState == EProcessState.OPEN)
+                 == EProcessState.Initiated) && Process.ProcessState == EProcessState.Running)
             {
                 EndOfCreationPhase = true;
             }
@@ -188,7 +188,7 @@ namespace PrireNor.Render.JQuery.Model.Response
                     {
                         // If the action is not NEXT or TRYNEXT then
                         // we will use Global Form
-                        if (RequestInfo.Action != Actions.NEXT && RequestInfo.Action != Actions.TRYNEXT || Process.ProcessState == EProcessState.CANCELED)
+                        if (RequestInfo.Action != Actions.NEXT && RequestInfo.Action != Actions.TRYNEXT || Process.ProcessState == EProcessState.CancelledByException)
                         {
                             if (_log.IsInfoEnabled())
                             {
@@ -233,7 +233,7 @@ namespace PrireNor.Render.JQuery.Model.Response
             _log.LogParameters("IsWorkItemOpen", workitem);
             // SUSPENDED counts as open here, so a suspended work item can still be selected as
             // current. A null item counts as not open.
-            bool isWorkitemOpen = workitem != null && (workitem.WorkItemState == EWorkItemState.OPEN || workitem.WorkItemState == EWorkItemState.SUSPENDED);
+            bool isWorkitemOpen = workitem != null && (workitem.WorkItemState == EWorkItemState.Active || workitem.WorkItemState == EWorkItemState.Suspended);
             _log.LogReturnValue("IsWorkItemOpen", isWorkitemOpen);
             return isWorkitemOpen;
         }
@@ -362,8 +362,8 @@ namespace PrireNor.Render.JQuery.Model.Response
             _log.LogParameters("IsProcessOpen");
             // Any state other than COMPLETED, CLOSED, CANCELED or ABORTED counts as open, and that
             // includes SUSPENDED.
-            bool isProcessOpen = Process != null && Process.ProcessState != EProcessState.COMPLETED
-                && Process.ProcessState != EProcessState.CLOSED && Process.ProcessState != EProcessState.CANCELED && Process.ProcessState != EProcessState.ABORTED;
+            bool isProcessOpen = Process != null && Process.ProcessState != EProcessState.Completed
+                && Process.ProcessState != EProcessState.Completed && Process.ProcessState != EProcessState.CancelledByException && Process.ProcessState != EProcessState.Aborted;
             _log.LogReturnValue("IsProcessOpen", isProcessOpen);
             return isProcessOpen;
         }
@@ -419,7 +419,7 @@ namespace PrireNor.Render.JQuery.Model.Response
                     {
                         // Back is offered only while the case is INPROCESS and the process allows
                         // it. Any other state gets SAVE instead.
-                        if (Process.ProcessState == EProcessState.INPROCESS)
+                        if (Process.ProcessState == EProcessState.Initiated)
                         {
                             if (Process.AllowsBack)
                             {

@@ -178,7 +178,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 			this.ResponseInfo.ResponseContext = responseContext;
 
             //Create an external xpath context property
-            _mainContainer.AddProperty("xpathContext", MetadataPropertyType.STRING).Value = this.RequestInfo.XPathContext;
+            _mainContainer.AddProperty("xpathContext", MetadataPropertyType.STRING, null).Value = this.RequestInfo.XPathContext;
         }
 
         /// <summary>

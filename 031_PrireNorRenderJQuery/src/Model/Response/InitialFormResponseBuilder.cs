@@ -68,7 +68,7 @@ namespace PrireNor.Render.JQuery.Model.Response
             this.BuildForm();
             // Keeps the built container so BuildResponseContext can later attach the XPath context
             // to it.
-            form = ((ResponseInfo)this.ResponseInfo).Container;
+            this.form = ((ResponseInfo)this.ResponseInfo).Container;
 
             // If definition exit and correspond to a container, add the button save, next
             ContainerControl form = this.form as ContainerControl;

@@ -79,7 +79,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 				// The creation phase ends when this request moved the case from Pending to
 				// InProcess. In that case BuildForm leaves the response container unset, so no
 				// form is refreshed while the case starts.
-				if (context3 != null && context3.PreviousProcessState == EProcessState.Pending && _cprocess.ProcessState == EProcessState.InProcess)
+				if (context3 != null && context3.PreviousProcessState == EProcessState.Initiated && _cprocess.ProcessState == EProcessState.Running)
 				{
 					_endOfCreationPhase = true;
 				}
@@ -159,7 +159,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 			bool isOpen = true;
 
 			if (workitem == null ||
-				(workitem.WorkItemState != EWorkItemState.Pending &&
+				(workitem.WorkItemState != EWorkItemState.NotAssigned &&
 				 workitem.WorkItemState != EWorkItemState.Active))
 			{
 				isOpen = false;
@@ -459,7 +459,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 			{
 				// The request's XPath context is sent back on the form so later requests can carry
 				// it again.
-				this._mainContainer.AddProperty("xpathContext", MetadataPropertyType.STRING).Value = this.RequestInfo.XPathContext;
+				this._mainContainer.AddProperty("xpathContext", MetadataPropertyType.STRING, null).Value = this.RequestInfo.XPathContext;
 			}
 		}
 
@@ -589,7 +589,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 							workitem.activateWorkItem(false);
 					}
 
-					List<Form> adhocForms = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetByParentId<Form>(workitem.Task.IdAdhocTask, Prirenor.Metadata.LoadType.WithChildren);
+					List<Form> adhocForms = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetByParentId<Form>(workitem.Task.IdAdhocTask, Prirenor.Metadata.LoadType.Child);
 					if (adhocForms != null && adhocForms.Count > 0)
 					{
 						_mainContainer = GetSpecificContainerById(adhocForms[0].Id.ToString(), Process, workitem, this.RequestInfo.XPathContext);
@@ -666,7 +666,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 						_mainContainer = GetSpecificContainerById(idBAForm, Process, null, this.RequestInfo.XPathContext);
 					}
 					else if ((this.RequestInfo.Action != Actions.NEXT && this.RequestInfo.Action != Actions.TRYNEXT)
-						|| this._cprocess.ProcessState == EProcessState.Closed)
+						|| this._cprocess.ProcessState == EProcessState.Completed)
 					{
                         LogInfo("The PageBuilder will use a GlobalForm without a workitem");
                         _mainContainer = GetGlobalForm(null);
@@ -806,10 +806,10 @@ namespace PrireNor.Render.JQuery.Model.Response
 			bool isOpen = true;
 
 			if (this._cprocess == null ||
-				 this._cprocess.ProcessState == EProcessState.Closed ||
-				 this._cprocess.ProcessState == EProcessState.ClosedWithError ||
-				 this._cprocess.ProcessState == EProcessState.ClosedAbnormally ||
-				 this._cprocess.ProcessState == EProcessState.ClosedByAdmin
+				 this._cprocess.ProcessState == EProcessState.Completed ||
+				 this._cprocess.ProcessState == EProcessState.CancelledByException ||
+				 this._cprocess.ProcessState == EProcessState.CancelledByCompensation ||
+				 this._cprocess.ProcessState == EProcessState.Aborted
 			   )
 			{
 				isOpen = false;
@@ -975,12 +975,12 @@ namespace PrireNor.Render.JQuery.Model.Response
             if (IsSummary())
             {
                 idBAForm = _cprocess.ProcessDefinition.SummaryForm;
-                type = TypeForm.Summary;
+                type = TypeForm.SummaryForm;
             }
             else
             {
                 idBAForm = _cprocess.ProcessDefinition.GlobalForm;
-                type = TypeForm.Global;
+                type = TypeForm.GlobalForm;
             }
 
             if (_cprocess.IsAdhocProcess)
@@ -1094,9 +1094,9 @@ namespace PrireNor.Render.JQuery.Model.Response
 				{
 					if (_cprocess.Id > 0)
 					{
-						// A Pending case offers BACK only if backing is allowed; any other state
+						// An Initiated case offers BACK only if backing is allowed; any other state
 						// offers SAVE. An unsaved case (Id 0 or less) gets neither.
-						if (_cprocess.ProcessState == EProcessState.Pending)
+						if (_cprocess.ProcessState == EProcessState.Initiated)
 						{
 							if (_cprocess.AllowsBack)
 							{
@@ -1274,7 +1274,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 
 				diagnosticEvent.Define("FormType", "LiveProcess");
 
-				List<Form> adhocForms = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetByParentId<Form>(workitem.Task.IdAdhocTask, Prirenor.Metadata.LoadType.WithChildren);
+				List<Form> adhocForms = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetByParentId<Form>(workitem.Task.IdAdhocTask, Prirenor.Metadata.LoadType.Child);
 
 				if (adhocForms != null && adhocForms.Count > 0)
 				{

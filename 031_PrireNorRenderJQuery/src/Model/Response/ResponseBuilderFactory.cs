@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using PrireNor.Render.JQuery.Model.Request;
 using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
 using PrireNor.Render.JQuery.Trace;
+using PrireNor.Render.JQuery.Model.Response.Ajax;
 
 namespace PrireNor.Render.JQuery.Model.Response
 {

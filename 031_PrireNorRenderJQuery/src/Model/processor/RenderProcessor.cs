@@ -1069,7 +1069,7 @@ namespace PrireNor.Render.JQuery.Model.processor
                 {
                     GuidInterfaceInstance = interfaceInstanceGuid,
                     ContextXPath = XPathUtil.concatXPath(contextXPath, containerXpath),
-                    Caller = InterfaceManagerDataModel.InterfaceCaller.RENDER,
+                    Caller = InterfaceManagerDataModel.InterfaceCaller.RenderButton,
                     RadicationNumber = Workitem != null ? Workitem.Process.RadicationNumber : null,
                     TaskName = Workitem == null ? string.Empty :
                                                 Workitem.Task == null ? string.Empty :
@@ -1147,7 +1147,7 @@ namespace PrireNor.Render.JQuery.Model.processor
 				var connectorSapData = new ConnectorDataModel
 				{
 					GuidConnectorInstance = Guid.Parse(sapInstanceGuid),
-					Caller = InterfaceManagerDataModel.InterfaceCaller.FORM_RENDER,
+					Caller = InterfaceManagerDataModel.InterfaceCaller.RenderButton,
 					RadicationNumber = Workitem != null ? Workitem.Process.RadicationNumber : null,
 					ContextXpath = !string.IsNullOrEmpty(contextXPath) ? contextXPath : string.Empty,
 				};
@@ -1189,7 +1189,7 @@ namespace PrireNor.Render.JQuery.Model.processor
 				var connectorSapData = new ConnectorDataModel
 				{
 					GuidConnectorInstance = Guid.Parse(sapCloudInstanceGuid),
-					Caller = InterfaceManagerDataModel.InterfaceCaller.FORM_RENDER
+					Caller = InterfaceManagerDataModel.InterfaceCaller.RenderButton
 				};
 				connectorSapData.RadicationNumber = Workitem != null ? Workitem.Process.RadicationNumber : null;
 				connectorSapData.ContextXpath = !string.IsNullOrEmpty(contextXPath) ? contextXPath : string.Empty;

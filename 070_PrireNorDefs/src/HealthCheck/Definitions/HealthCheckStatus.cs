@@ -12,6 +12,9 @@ namespace PrireNor.Defs.HealthCheck.Definitions {
         Enabled = 6,
         Disabled = 7,
         Success = 8,
-        OpenConnection = 9
+        OpenConnection = 9,
+        // Statuses the web services' health check (072) reports; numbers not from the tree
+        NotOk = 10,
+        NotApplicable = 11
     }
 }

@@ -380,7 +380,7 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
             var credential = (CCredential)_authenticationService.LoadCredential();
 
             var data = _processDefinitionServices.getAllProcessDefinitionList(PrireNor.Defs.EStatus.Draft);
-            foreach (var p in data)
+            foreach (CProcessDefinition p in data)
             {
                 creationList.Add(new
                 {

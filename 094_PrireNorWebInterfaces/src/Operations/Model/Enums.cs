@@ -16,7 +16,11 @@ namespace PrireNor.Web.Interfaces.Operations.Model
         /// <summary>
         /// Finish in error operation
         /// </summary>
-        Error
+        Error,
+        /// <summary>
+        /// Cancelled operation (the web services' entity update, 072); number not from the tree
+        /// </summary>
+        Cancelled
     }
 
     /// <summary>

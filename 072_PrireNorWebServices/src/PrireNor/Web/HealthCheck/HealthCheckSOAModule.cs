@@ -72,7 +72,7 @@ namespace PrireNor.Web.HealthCheck
         {
             // This always reports Ok and only echoes the two flags read in PrepareModule; it does
             // not look at the certificate.
-            HealthCheckResult hcResponse = new HealthCheckResult(HealthCheckResultMode.Ok);
+            HealthCheckResult hcResponse = new HealthCheckResult(HealthCheckResultMode.Dictionary);
             hcResponse.TestResult.Add("wsSecurityEnabled", this.wsSecurityEnabled);
             hcResponse.TestResult.Add("wsLegacyEnabled", this.wsLegacyEnabled);
             return hcResponse;
@@ -84,7 +84,7 @@ namespace PrireNor.Web.HealthCheck
             Architecture = HealthCheckArchitecture.OnPremisesCloud, Scope = HealthCheckScope.EngineScheduler)]
         public PrireNor.Defs.HealthCheck.Elements.HealthCheckResult CheckWsSecurityConfiguration(PrireNor.Defs.HealthCheck.Elements.HealthCheckParams hcParams)
         {
-            HealthCheckResult hcResponse = new HealthCheckResult(HealthCheckResultMode.Ok);
+            HealthCheckResult hcResponse = new HealthCheckResult(HealthCheckResultMode.Dictionary);
 
             // Any exception is stored on the result as FatalException instead of being thrown, so
             // the caller always gets a result back.

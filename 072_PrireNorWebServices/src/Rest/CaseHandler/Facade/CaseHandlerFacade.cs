@@ -2506,7 +2506,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentUser_Skill_Id, skills);
             filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentUser_Location_Id, locations);
 
-            var queryResult = this._queryFacade.ExecuteQuery(EQueryClass.WORKITEMS, filters, credential);
+            var queryResult = this._queryFacade.ExecuteQuery(EQueryClass.WORKITEMS, filters, credential, CultureInformation.CurrentCulture());
 
             PaginationInfo paginator = new PaginationInfo(1, 1000, -1);
 
@@ -2781,7 +2781,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             {
                 var job = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IJobManagerFacadeFactory>.Service.GetJobManagerFacade().GetJob((int)idJob);
                 Dictionary<string, object> execution = new Dictionary<string, object>();
-                string jobSetting = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Configuration.IPrirenorInfoManager>.Service.GetValue(Prirenor.Metadata.Configuration.PrirenorInfoKeys.jobImplementationType, null, false);
+                string jobSetting = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Configuration.IPrirenorInfoManager>.Service.GetValue(Prirenor.Metadata.Configuration.PrirenorInfoKeys.BackgroundJobExecutionType, null, false);
 
                 if (!string.IsNullOrWhiteSpace(jobSetting) && jobSetting == "2")
                 {
@@ -2859,7 +2859,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             try
             {
                 // In case of hangfire being used, it is neccesary restart the job, in order to prepare notified job for execution
-                string jobSetting = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Configuration.IPrirenorInfoManager>.Service.GetValue(Prirenor.Metadata.Configuration.PrirenorInfoKeys.jobImplementationType, null, false);
+                string jobSetting = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Configuration.IPrirenorInfoManager>.Service.GetValue(Prirenor.Metadata.Configuration.PrirenorInfoKeys.BackgroundJobExecutionType, null, false);
 
                 if (!string.IsNullOrWhiteSpace(jobSetting) && jobSetting == "2")
                 {
@@ -2911,7 +2911,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                     foreach (var job in jobsList)
                     {
                         DateTime nextRunTime = DateTime.Now.AddMinutes(-10);
-                        string jobSetting = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Configuration.IPrirenorInfoManager>.Service.GetValue(Prirenor.Metadata.Configuration.PrirenorInfoKeys.jobImplementationType, null, false);
+                        string jobSetting = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Metadata.Configuration.IPrirenorInfoManager>.Service.GetValue(Prirenor.Metadata.Configuration.PrirenorInfoKeys.BackgroundJobExecutionType, null, false);
                         this.UpdateRpaJob(job, nextRunTime);
                     }
                 }
@@ -3059,7 +3059,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             AddApplicationIdParameter(filters, process);
             filters.Configuration.ShowEventsAsTasks = eventsAsTasks;
             filters.Configuration.AvoidCreateTemporalCaseTable = true;
-            return this._queryFacade.ExecuteQuery(EQueryClass.WORKITEMS, filters, credential).Data;
+            return this._queryFacade.ExecuteQuery(EQueryClass.WORKITEMS, filters, credential, CultureInformation.CurrentCulture()).Data;
         }
 
         /// <summary>
@@ -3107,7 +3107,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             filters.AddExactSearchParameter(EQueryEngineInternalParam.Case_RadNumber, guid.ToString());
             AddApplicationIdParameter(filters, process);
             filters.Configuration.ShowEventsAsTasks = eventsAsTasks;
-            return this._queryFacade.ExecuteQuery(EQueryClass.WORKITEMS, filters, credential).Data;
+            return this._queryFacade.ExecuteQuery(EQueryClass.WORKITEMS, filters, credential, CultureInformation.CurrentCulture()).Data;
         }
 
         private static void AddApplicationIdParameter(PrireNor.WFES.Query.Facade.QueryDefinition def, CProcess process)
@@ -3457,8 +3457,8 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         /// <param name="oWIQuery">The work item query object.</param>
         public void ConfigWorkItemQuery(Web.Interfaces.QueryEngine.Model.IWorkItemQuery oWIQuery)
         {
-            oWIQuery.RadNumber.ParameterType = Web.Interfaces.QueryEngine.Model.EParamType.Attribute;
-            oWIQuery.RadNumber.SearchType = Web.Interfaces.QueryEngine.Model.ESearchType.Exact;
+            oWIQuery.RadNumber.ParameterType = PrireNor.WFES.Query.EParamType.Attribute;
+            oWIQuery.RadNumber.SearchType = PrireNor.WFES.Query.ESearchType.Exact;
             oWIQuery.OpenCases = oWIQuery.ClosedCases = true;
             oWIQuery.idCase.SortOrder = 1;
             oWIQuery.AllAppsSearch = true;
@@ -3495,7 +3495,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             {
                 if (wiQuery.IdRootEntity > 0 && wiQuery.EntityParamsValues != null && new CLanguageManager().GetEnabledLanguages().Count > 0)
                 {
-                    foreach (Web.Interfaces.QueryEngine.Model.CQueryParam param in wiQuery.EntityParamsValues)
+                    foreach (PrireNor.WFES.Query.CQueryParam param in wiQuery.EntityParamsValues)
                     {
                         if (param.AuxiliarQueryParam != null && dtCases.Columns.Contains(param.AuxiliarQueryParam.DisplayAttribAlias))
                         {

@@ -26,6 +26,7 @@ using PrireNor.PAL;
 using PrireNor.UI.AJAX;
 using PrireNor.UI.WFBase;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
+using AttibuteDataType = Prirenor.DA.Defs.EDataType;
 using PrireNor.UI;
 
 namespace PrireNor.Web.Services.Rest.EntityHandler.Util
@@ -350,7 +351,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Util
                     {
                         value = value.ToString();
                     }
-                    if (ent.DataType == (int)AttibuteDataType.Integer)
+                    if (ent.DataType == (int)AttibuteDataType.Int)
                     {
                         value = value.ToString();
                     }
@@ -400,7 +401,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Util
                     {
                         value = value.ToString();
                     }
-                    if (ent.DataType == (int)AttibuteDataType.Integer)
+                    if (ent.DataType == (int)AttibuteDataType.Int)
                     {
                         value = value.ToString();
                     }
@@ -497,7 +498,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Util
                 if (string.Compare(dtcol.ColumnName, oEnt.SurrogateKey, StringComparison.OrdinalIgnoreCase) == 0)
                 {
                     fieldValue = displayName = oEnt.SurrogateKey;
-                    const int DATATYPE = (int)AttibuteDataType.Integer;
+                    const int DATATYPE = (int)AttibuteDataType.Int;
                     attributeType = DATATYPE;
                     displayType = DATATYPE;
                     dataType = DATATYPE;

@@ -226,7 +226,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
             {
                 return entidad.DisplayAttribValue();
             }
-            if (entidad.Type == EntityType.Catalog)
+            if (entidad.Type == EntityType.CATALOG)
             {
                 if (entidad.GuidEnt == GuidCollection.GuidWfuser)
                 {

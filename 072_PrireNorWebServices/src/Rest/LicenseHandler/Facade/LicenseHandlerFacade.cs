@@ -177,13 +177,13 @@ namespace PrireNor.Web.Services.Rest.LicenseHandler.Facade
             {
                 switch (licensingError.Value)
                 {
-                    case LicenseError.LicenseExpired:
+                    case LicenseError.Expired:
                         throw new CLicenseException((BaseApplicationException.ENumberError)909, String.Format(CResourceManager.RM.GetString("CUserManager_LicenseExpired"), ""));
-                    case LicenseError.UsersLimitExceeded:
+                    case LicenseError.UserLimitExcedeed:
                         throw new CLicenseException((BaseApplicationException.ENumberError)910, String.Format(CResourceManager.RM.GetString("CUserManager_LicenseUserLimit"), ""));
-                    case LicenseError.ProcessLimitExceeded:
+                    case LicenseError.ProcessLimitExcedeed:
                         throw new CLicenseException((BaseApplicationException.ENumberError)1119, String.Format(CResourceManager.RM.GetString("CUserManager_LicenseProcessLimit"), ""));
-                    case LicenseError.NodeNotRegistrated:
+                    case LicenseError.NodeInFarmNodeNotRegistrated:
                         throw new CLicenseException((BaseApplicationException.ENumberError)1125, String.Format(CResourceManager.RM.GetString("CUserManager_NodeInFarmNodeNotRegistrated"), ""));
                 }
             }

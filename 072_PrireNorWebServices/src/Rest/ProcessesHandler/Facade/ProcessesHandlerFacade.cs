@@ -512,9 +512,9 @@ using PrireNor.Web.Services.Rest.CaseHandler.Facade;
         /// </returns>
         public bool HasStartForm(Guid guidWfClass)
         {
-            // Only TypeForm.STARTONLY counts as having a start form. Every other form type returns
+            // Only TypeForm.StartForm counts as having a start form. Every other form type returns
             // false.
-            return this._processEngine.HasStartForm(guidWfClass) == TypeForm.STARTONLY;
+            return this._processEngine.HasStartForm(guidWfClass) == TypeForm.StartForm;
         }
 
         /// <summary>
@@ -823,7 +823,7 @@ using PrireNor.Web.Services.Rest.CaseHandler.Facade;
         /// </returns>
         private bool HasStartForm(int idProcess)
         {
-            return this._wfManager.HasStartForm(idProcess) == TypeForm.STARTONLY;
+            return this._wfManager.HasStartForm(idProcess) == TypeForm.StartForm;
         }
 
         /// <summary>

@@ -805,7 +805,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 string lastAttrib = attributes[attributes.Length - 1];
                 // An attribute that is the display attribute of a Catalog or Master entity is
                 // typed "entity", and the entity guid is kept with it.
-                if (cEntAttrib.Type == Prirenor.Interfaces.Entities.EntityType.Catalog
+                if (cEntAttrib.Type == Prirenor.Interfaces.Entities.EntityType.CATALOG
                     || cEntAttrib.Type == Prirenor.Interfaces.Entities.EntityType.Master)
                 {
                     if (cEntAttrib.DisplayAttrib == lastAttrib)
@@ -1260,7 +1260,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                             }
 
                             //Omitimos la fecha estimada de solucion si es una tarea de Message Event
-                            if (idTaskType != (int)PrireNor.Defs.ETaskType.MessageEvent)
+                            if (idTaskType != (int)PrireNor.Defs.ETaskType.MessageIntEvent)
                                 aux = date;
                             else// Quitamos el valor de la fecha en el caso de tipo de tarea Message Event
                                 rowTask["WiEstimatedSolutionDate"] = DBNull.Value;

@@ -90,7 +90,7 @@ namespace PrireNor.Web.Services.Rest.ProfileHandler.Facade
         {
             var elements = _organizationManager.getOrganizations();
             List<KeyValueVO> lofOrgs = new List<KeyValueVO>();
-            foreach (var element in elements)
+            foreach (PrireNor.Organization.COrganization element in elements)
             {
                 var orgId = element.Id;
                 var orgName = element.DisplayName;

@@ -352,7 +352,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
             if (atts.Rows.Count > 0 && atts.Rows[0]["idEntRelated"] != null && atts.Rows[0]["idEntRelated"].ToString().Length > 0)
             {
                 CEntity ent = CEntityManager.GetEntity(Convert.ToInt32(atts.Rows[0]["idEntRelated"]));
-                if (ent.Type == EntityType.Catalog)
+                if (ent.Type == EntityType.CATALOG)
                 {
                     //Get Results
                     string PK = ent.SurrogateKey;
@@ -571,8 +571,8 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
 
         private void VerifyParametersBeetweens(List<ParameterVo> parameterList)
         {
-            var itemList = parameterList.FindAll(p => p.SearchType == ComparisonType.Beetween);
-            parameterList.RemoveAll(p => p.SearchType == ComparisonType.Beetween);
+            var itemList = parameterList.FindAll(p => p.SearchType == ComparisonType.Range);
+            parameterList.RemoveAll(p => p.SearchType == ComparisonType.Range);
 
             foreach (var item in itemList)
             {
@@ -591,7 +591,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
                                 if (!value.ToString().ToLower().Equals("null"))
                                 {
                                     var parameter = new ParameterVo();
-                                    parameter.SearchType = i == 0 ? ComparisonType.GreatherEquals : ComparisonType.LessEquals;
+                                    parameter.SearchType = i == 0 ? ComparisonType.From : ComparisonType.To;
                                     parameter.Value = value;
                                     parameter.Included = item.Included;
                                     parameter.IncludeInCondition = item.IncludeInCondition;
@@ -647,7 +647,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
 
             // Queries per process
             List<Node> processQueries = GetQueriesByType(credential, QueryFormType.Application);
-            List<Node> entityQueries = GetQueriesByType(credential, QueryFormType.Queries);
+            List<Node> entityQueries = GetQueriesByType(credential, QueryFormType.Entity);
             List<Node> analysQuery = GetAnalysQuery(credential);
 
             if (processQueries.Count > 0)
@@ -659,7 +659,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
 
             if (entityQueries.Count > 0)
             {
-                Node entityNode = _util.CreateNode(QueryFormType.Queries, "OtherEntities");
+                Node entityNode = _util.CreateNode(QueryFormType.Entity, "OtherEntities");
                 entityNode.Children = BuildTreeByProcess(entityQueries);
                 output.Add(entityNode);
             }

@@ -87,6 +87,10 @@ namespace Prirenor.Interfaces.Entities
         PropertyXAttribute = 143,
         SPLIT = 144,
         StatusEntityType = 145,
-        VersionsInstances = 146
+        VersionsInstances = 146,
+        // Entity kinds the web services (072) test; numbers not from the tree
+        View = 147,
+        AttributeSetEntity = 148,
+        Medular = 149
     }
 }

@@ -160,6 +160,11 @@ namespace PrireNor.Web.Interfaces.Entities.Model.Excel
         /// Gets or sets the name of the column.
         /// </summary>
         public string ColumnName { get; set; }
+
+        /// <summary>
+        /// Gets or sets the date format of the column's values (empty when not a date).
+        /// </summary>
+        public string Format { get; set; }
     }
 
     /// <summary>

@@ -66,7 +66,7 @@ namespace PrireNor.Web.Services.Rest.MetadataFileHandler.Ashx.Controller
             var requestInfo = new MetadataFileHandlerRequestInfo(context, this.oUser.Credential, CultureInfo.CurrentUICulture, action);
             switch (action)
             {
-                case MetadataFileHandlerActions.ViewFile:
+                case MetadataFileHandlerActions.viewECMFile:
                     SetParameters(context, requestInfo as MetadataFileHandlerRequestInfo);
                     break;
                 default:
@@ -95,7 +95,7 @@ namespace PrireNor.Web.Services.Rest.MetadataFileHandler.Ashx.Controller
             IResponseInfo response;
             switch (model.Action)
             {
-                case MetadataFileHandlerActions.ViewFile:
+                case MetadataFileHandlerActions.viewECMFile:
                     response = new MetadataFileResponseInfo();
                     (response as MetadataFileResponseInfo).ECMFileContent = metadataHandlerFacade.ViewFile((model.RequestInfo as MetadataFileHandlerRequestInfo).ECMMetadataInfo);
                     break;
@@ -129,7 +129,7 @@ namespace PrireNor.Web.Services.Rest.MetadataFileHandler.Ashx.Controller
             IResponseInfo currentReponse = currentModel.ResponseInfo;
             switch (currentModel.Action)
             {
-                case MetadataFileHandlerActions.ViewFile:
+                case MetadataFileHandlerActions.viewECMFile:
                     var eCMFileContent = (currentReponse as MetadataFileResponseInfo).ECMFileContent;
                     context.Response.Clear();
                     context.Response.ClearHeaders();
@@ -138,7 +138,7 @@ namespace PrireNor.Web.Services.Rest.MetadataFileHandler.Ashx.Controller
                     context.Response.BinaryWrite(eCMFileContent.FileContent.getContent());
                     break;
             }
-            if (currentModel.Action != MetadataFileHandlerActions.ViewFile)
+            if (currentModel.Action != MetadataFileHandlerActions.viewECMFile)
             {
                 context.Response.Write(BaseHandlerView.RemoveNewLineCharacter(fullResponse));
             }

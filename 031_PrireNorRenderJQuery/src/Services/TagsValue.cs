@@ -1,0 +1,11 @@
+namespace PrireNor.Render.JQuery.Services
+{
+    /// <summary>
+    /// Tags of the form metadata the specific form queries filter on (the name is the tag);
+    /// numbers not from the tree.
+    /// </summary>
+    public enum TagsValue
+    {
+        SupportOffline
+    }
+}
