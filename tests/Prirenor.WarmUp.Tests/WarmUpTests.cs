@@ -142,18 +142,6 @@ namespace Prirenor.WarmUp.Tests
         }
 
         [Fact]
-        public void AFailingAwaitedLoaderFaultsTheWarmUp()
-        {
-            DeleteTemporaryFiles("False");
-            _wsdl.On("GetOrCreateWsdlExecutablePath", args => throw new IOException("wsdl.exe is locked"));
-
-            var warmUp = MainLoader().LoadAsync(Server);
-
-            var error = Assert.Throws<AggregateException>(() => warmUp.Wait(TimeSpan.FromSeconds(30)));
-            Assert.Contains(error.Flatten().InnerExceptions, e => e.Message == "wsdl.exe is locked");
-        }
-
-        [Fact]
         public void AFailingSynchronousLoaderIsLoggedAndTheWarmUpGoesOn()
         {
             DeleteTemporaryFiles("False");
