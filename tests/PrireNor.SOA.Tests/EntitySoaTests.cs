@@ -4,7 +4,10 @@ using System.Xml;
 using PrireNor.SOA.EntityManager;
 using Prirenor.Settings;
 using Xunit;
-using static PrireNor.SOA.Tests.FakeDatabase;
+using static FakeDatabase;
+
+// The settings, the data provider factory, the caches and the service locator are static.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace PrireNor.SOA.Tests
 {

@@ -7,7 +7,7 @@ using PrireNor.Defs;
 using PrireNor.SOA.WorkFlowManager;
 using Prirenor.Settings;
 using Xunit;
-using static PrireNor.SOA.Tests.FakeDatabase;
+using static FakeDatabase;
 
 namespace PrireNor.SOA.Tests
 {

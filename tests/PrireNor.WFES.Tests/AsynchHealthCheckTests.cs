@@ -4,7 +4,7 @@ using PrireNor.Defs.HealthCheck.Elements;
 using PrireNor.WFES.HealthCheck;
 using Prirenor.Settings;
 using Xunit;
-using static PrireNor.WFES.Tests.FakeDatabase;
+using static FakeDatabase;
 
 namespace PrireNor.WFES.Tests
 {

@@ -4,7 +4,7 @@ using PrireNor.Authentication;
 using PrireNor.Defs;
 using Prirenor.Settings;
 using Xunit;
-using static PrireNor.WFES.Tests.FakeDatabase;
+using static FakeDatabase;
 
 namespace PrireNor.WFES.Tests
 {
