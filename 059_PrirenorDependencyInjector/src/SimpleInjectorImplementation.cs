@@ -24,7 +24,8 @@ namespace Prirenor.DependencyInjector
 
         // Every scope other than Transient becomes Singleton (RegisterType below), so singletons that hold
         // transients are the design here: the container must not refuse them as lifestyle mismatches.
-        public SimpleInjectorImplementation() : this(new Container { Options = { SuppressLifestyleMismatchVerification = true } })
+        // Default implementations may have internal constructors (OnlyConstructorBehavior).
+        public SimpleInjectorImplementation() : this(new Container { Options = { SuppressLifestyleMismatchVerification = true, ConstructorResolutionBehavior = new OnlyConstructorBehavior() } })
         {
         }
 

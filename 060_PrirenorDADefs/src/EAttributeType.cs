@@ -222,5 +222,8 @@ namespace Prirenor.DA.Defs
         att_ECM = 2033,
         // XML document attributes, which the analysis reports (087 CustomColumnExtension) cast to text; number not from the tree
         TypeXmlDocument = 2034,
+        // URL and IPv4 text attributes (031 ValidationDataProcessor cleans them with the other text kinds); numbers not from the tree
+        ATTURL = 2035,
+        ATTIPV4 = 2036,
     }   // End of EAttributeType enumeration
 }   // End of Prirenor.DA.Defs namespace

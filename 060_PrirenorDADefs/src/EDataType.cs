@@ -143,5 +143,8 @@ namespace Prirenor.DA.Defs
         KeyBoolean = 334,
         BusinessKeyCollection = 335,
         ActivityItems = 336,
+        // Data types the work portal's query forms (042 QueryFormsUtil) map columns to; NUMBERS NOT FROM THE TREE.
+        PICKLISTMULTI = 337,
+        COLLECTION = 338,
     }   // End of EDataType enumeration
 }   // End of Prirenor.DA.Defs namespace

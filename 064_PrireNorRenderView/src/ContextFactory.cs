@@ -1,4 +1,5 @@
 using PrireNor.Render.Controls;
+using PrireNor.Render.View.Xml;
 
 namespace PrireNor.Render.View
 {

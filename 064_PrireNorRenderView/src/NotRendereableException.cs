@@ -1,4 +1,5 @@
 using PrireNor.Defs;
+using ENumberError = PrireNor.Defs.BaseApplicationException.ENumberError;
 
 namespace PrireNor.Render.View
 {

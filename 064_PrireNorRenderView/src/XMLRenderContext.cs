@@ -3,7 +3,7 @@ using System.Text;
 using System.IO;
 using System.Xml;
 
-namespace PrireNor.Render.View
+namespace PrireNor.Render.View.Xml
 {
     /// <summary>
     /// Render context that writes XML into an in-memory UTF-8 buffer. Elements must be opened and

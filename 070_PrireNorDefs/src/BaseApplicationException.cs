@@ -879,7 +879,11 @@ namespace PrireNor.Defs
             // Named codes the jQuery render part (031) throws; their numbers are not known from the tree
             BPM_Render_Error, CPAL_ErrorInRuleNode, CommandTimeOut, InvalidUserAttributeFormat, BondariesOfUsers, ERR_USER_CUSTOMIZED,
             // Named codes the web services part (072) throws; their numbers are not known from the tree
-            CREATE_EXCEL_TEMPLATE, DuplicatedQueryName, ENTITY_UPLOAD_INVALID_ENV, ENTITY_UPLOAD_INVALID_FILE_FORMAT, ENTITY_UPLOAD_INVALID_SHEET_NAME, EXCEL_INVALID_FILE, EXCEL_INVALID_TEMPLATE, GENERAL_XML, INVALID_ENTITY_EXCEL_FILE, NO_REASSIGN_DISABLED_USER, NoMultilanguageResourcesFoundForCurrentCulture
+            CREATE_EXCEL_TEMPLATE, DuplicatedQueryName, ENTITY_UPLOAD_INVALID_ENV, ENTITY_UPLOAD_INVALID_FILE_FORMAT, ENTITY_UPLOAD_INVALID_SHEET_NAME, EXCEL_INVALID_FILE, EXCEL_INVALID_TEMPLATE, GENERAL_XML, INVALID_ENTITY_EXCEL_FILE, NO_REASSIGN_DISABLED_USER, NoMultilanguageResourcesFoundForCurrentCulture,
+            // Named code the XML render part (064) throws; its number is not known from the tree
+            RenderException,
+            // Named codes the analysis UI part (046) throws; their numbers are not known from the tree
+            DCT_ERR_NOSOLVINGCOLUMN, DATAANALYZER_FIELDLIST_INVALID, DATAANALYZER_SELECT_NO_COLUMNNAMES, DATAANALYZER_FIELDLIST_RELATION_NOT_PERMITTED
         }
 
 

@@ -924,7 +924,9 @@ namespace PrireNor.Defs
 		UNKNOWN = 9,
 		SUSPENDING = 10,
 		// A state the web services (072) name ("cancelled"); number not from the tree
-		Cancelled = 11
+		Cancelled = 11,
+		// States the work portal (042 CPrintMagicForm, QueryFormsUtil) names; numbers not from the tree
+		StateSimulating = 12, Lock = 13
 	}
 
 	public enum EProcessSuspendResumeOptions
@@ -943,7 +945,9 @@ namespace PrireNor.Defs
 		ProcessesAndSubProcesses = 4,
 		All = 5,
 		// 017's default process type (WorkFlowManagerProxy); NUMBER NOT FROM THE TREE.
-		Parallel = 6
+		Parallel = 6,
+		// The work portal's category lists (042 CMagicForm); NUMBERS NOT FROM THE TREE.
+		UserPortalServices = 7, UserPortalAndAllForms = 8, UserAndAdminServices = 9
 	}
 
 	public enum ERadicationNumberConfiguration

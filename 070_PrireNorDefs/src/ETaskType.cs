@@ -84,6 +84,8 @@ namespace PrireNor.Defs
         Plain = 71,
         IntermediateEvent = 72,
         SubProcessAttachedEvent = 73,
-        AdhocStaticSubprocess = 74
+        AdhocStaticSubprocess = 74,
+        // A task type the work portal's query forms (042 QueryFormsManager) skip; number not from the tree
+        Emulated = 75
     }
 }

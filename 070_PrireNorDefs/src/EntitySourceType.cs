@@ -31,6 +31,8 @@ namespace PrireNor.Defs
         // Image entities, whose paths the analysis reports (087 XpathParser) do not follow; number not from the tree
         Image = 15,
         // numbers not from the tree (049, the legacy forms renderer, names them)
-        eForm = 16
+        eForm = 16,
+        // A static SQL source (042 CWPQueryBusinessFilter); number not from the tree
+        staticSql = 17
     }
 }

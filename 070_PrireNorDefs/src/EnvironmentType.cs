@@ -23,6 +23,8 @@ namespace PrireNor.Defs
         StateFull,
         RelationalDatabase,
         // A plug-in environment (017 CTorleLinager); number not known from the tree
-        Plugin
+        Plugin,
+        // Environments the work portal's login/logoff pages (042) test; numbers not known from the tree
+        ClickOnce, WLS
     }
 }

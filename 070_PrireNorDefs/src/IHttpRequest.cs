@@ -43,6 +43,11 @@ namespace PrireNor.Defs {
                 Uri UrlReferrer { get; }
 
                 /// <summary>
+                /// Gets the URL of the current request
+                /// </summary>
+                Uri Url { get; }
+
+                /// <summary>
                 /// Valid user input
                 /// </summary>
                 void ValidateInput();

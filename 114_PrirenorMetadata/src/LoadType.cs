@@ -12,6 +12,12 @@ namespace Prirenor.Metadata
         NoRelations,
 
         /// <summary>The object with its child objects.</summary>
-        Child
+        Child,
+
+        /// <summary>The object with its field set (072's user properties).</summary>
+        FieldSet,
+
+        /// <summary>The object as an entity (072's entity values).</summary>
+        Entity
     }
 }

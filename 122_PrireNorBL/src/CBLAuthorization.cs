@@ -126,12 +126,12 @@ namespace PrireNor.BL
 
         public int getDefaultAssignationUserToAllProcess(int idWFClass, int idOrganization)
         {
-            throw new NotImplementedException();
+            return CTorleLinager.getDefaultAssignationUserToProcess(idWFClass, idOrganization);
         }
 
         public void setDefaultAssignationUserToProcess(int idWfClass, int idUser, int idOrganization)
         {
-            throw new NotImplementedException();
+            CTorleLinager.setDefaultAssignationUserToProcess(idWfClass, idUser, idOrganization);
         }
 
         public void setDefaultAssignationUserToProcess(int idWfClass, Guid? guidUser, int idOrganization)

@@ -124,6 +124,15 @@ namespace PrireNor.BL
             return CEntityManager.GetEntity(iIdEnt).GetDataTable(displaycolumns, null, null, orderAttrib, filter);
         }
 
+        /// <summary>A new instance of the entity from its business-key and other attribute values (055's InsertBusinessKeyAction); returns its surrogate key.</summary>
+        public int AddEntity(int idEntity, System.Collections.Hashtable htLogicalKeys, System.Collections.Hashtable htBusinessValues)
+        {
+            CEntity entity = CEntityManager.GetEntity(idEntity);
+            foreach (System.Collections.DictionaryEntry key in htLogicalKeys) entity.Attributes[(string)key.Key].Value = key.Value;
+            foreach (System.Collections.DictionaryEntry value in htBusinessValues) entity.Attributes[(string)value.Key].Value = value.Value;
+            return Convert.ToInt32(entity.Add());
+        }
+
         public void Dispose()
         {
         }

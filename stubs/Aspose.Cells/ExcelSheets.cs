@@ -237,5 +237,13 @@ namespace Aspose.Cells
             _sheets.Insert(index, sheet);
             return sheet;
         }
+
+        /// <summary>Appends a new empty sheet and returns its index.</summary>
+        public int Add()
+        {
+            var sheet = new Worksheet("Sheet" + (Count + 1).ToString(CultureInfo.InvariantCulture), Count);
+            _sheets.Add(sheet);
+            return sheet.Index;
+        }
     }
 }

@@ -61,13 +61,39 @@ namespace Aspose.Cells
     {
         /// <summary>Rights-managed (RMS) files are not recognised by the stand-in: always false.</summary>
         public bool IsProtectedByRMS { get { return false; } }
+
+        /// <summary>Read from the file's first bytes: a zip package is .xlsx, an OLE compound file .xls.</summary>
+        public LoadFormat LoadFormat { get; internal set; }
     }
 
     public static class FileFormatUtil
     {
         public static FileFormatInfo DetectFileFormat(Stream stream)
         {
-            return new FileFormatInfo();
+            var header = new byte[4];
+            long position = stream.Position;
+            int read = stream.Read(header, 0, header.Length);
+            stream.Position = position;
+            var format = LoadFormat.Unknown;
+            if (read == 4 && header[0] == 0x50 && header[1] == 0x4B && header[2] == 0x03 && header[3] == 0x04)
+                format = LoadFormat.Xlsx;
+            else if (read == 4 && header[0] == 0xD0 && header[1] == 0xCF && header[2] == 0x11 && header[3] == 0xE0)
+                format = LoadFormat.Excel97To2003;
+            return new FileFormatInfo { LoadFormat = format };
+        }
+
+        /// <summary>File extension of a load format, with its dot (".xlsx"); empty for an unknown format.</summary>
+        public static string LoadFormatToExtension(LoadFormat loadFormat)
+        {
+            switch (loadFormat)
+            {
+                case LoadFormat.Xlsx: return ".xlsx";
+                case LoadFormat.Excel97To2003: return ".xls";
+                case LoadFormat.Ods: return ".ods";
+                case LoadFormat.SpreadsheetML: return ".xml";
+                case LoadFormat.Xlsb: return ".xlsb";
+                default: return string.Empty;
+            }
         }
     }
 

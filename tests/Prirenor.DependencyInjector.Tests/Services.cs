@@ -8,8 +8,9 @@ namespace Prirenor.DependencyInjector.Tests.Services
 
     public interface IStore { }
 
+    // An internal constructor, as 001's facades have: only the container creates them.
     [DefaultInterfaceImplementation]
-    public class Clock : IClock { }
+    public class Clock : IClock { internal Clock() { } }
 
     [DefaultInterfaceImplementation(typeof(IStore), LifetimeScopeType.Singleton)]
     public class Store : IStore { }

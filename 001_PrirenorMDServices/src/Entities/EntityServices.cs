@@ -232,6 +232,26 @@ namespace Prirenor.MD.Services.Entities
                return DataContext.ECM.GetECMAttributeById(attributeId) != null;
           }
 
+          public Prirenor.BusinessEntities.Entities.Attribute GetAttributeFromXpath(string xpath, int entityId)
+          {
+               // Each step before the last is a fact of the current entity, whose right entity
+               // the next step starts from; the last step is the attribute's name.
+               string[] steps = xpath.Split('.');
+               int idEntity = entityId;
+               for (int i = 0; i < steps.Length - 1; i++)
+               {
+                    Prirenor.BusinessEntities.Entities.Fact fact = Prirenor.DataServices.DataContext.Entities.GetFactsByEntity(idEntity)
+                         .Find(f => string.Equals(f.Name, steps[i], StringComparison.OrdinalIgnoreCase));
+                    if (fact == null)
+                    {
+                         return null;
+                    }
+                    idEntity = fact.IdRightEntity;
+               }
+
+               return Prirenor.DataServices.DataContext.Entities.GetEntityAttribute(idEntity, steps[steps.Length - 1]);
+          }
+
           public int GetProcessEntityForScopeDef(int idScopeDef)
           {
                return DataContext.Entities.GetProcessEntityForScopeDef(idScopeDef);

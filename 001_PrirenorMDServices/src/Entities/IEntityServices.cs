@@ -68,5 +68,11 @@ namespace Prirenor.MD.Services.Entities
         /// Tells whether the attribute with this unique id is an ECM attribute.
         /// </summary>
         bool IsEcmAttribute(Guid guidAttrib);
+
+        /// <summary>
+        /// Returns the attribute an xpath of the entity names (facts followed by dots, then the
+        /// attribute), or null when a step is not found. (042 QueryFormsManager.)
+        /// </summary>
+        Prirenor.BusinessEntities.Entities.Attribute GetAttributeFromXpath(string xpath, int entityId);
     }
 }

@@ -1,5 +1,8 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.IO;
+using System.Text.RegularExpressions;
+using PrireNor.WFES.Messaging.Util;
 
 namespace Vision.RTF
 {
@@ -12,6 +15,11 @@ namespace Vision.RTF
     /// </summary>
     public class RTFUtils
     {
+        /// <summary>
+        /// Renders the value of one template tag (the tag's text without its angle brackets).
+        /// </summary>
+        public delegate string RenderTag(string sKey);
+
         private readonly List<Color> _colors = new List<Color>();
         private readonly List<string> _fonts = new List<string>();
 
@@ -35,6 +43,22 @@ namespace Vision.RTF
                 index = _fonts.Count - 1;
             }
             return index;
+        }
+
+        /// <summary>
+        /// Writes the RTF template with each of its tags (MessageTemplate's tag patterns) replaced
+        /// by the value the handler renders for it (the letter page, 042 lecture.aspx).
+        /// </summary>
+        public void RTFFromTemplate(string sTemplateFile, string sOutputFile, RenderTag tagHandler, bool bEditable)
+        {
+            string template = File.ReadAllText(sTemplateFile);
+            string rtf = Regex.Replace(template, MessageTemplate.BASIC_PATTERN + "|" + MessageTemplate.GRID_PATTERN,
+                match => tagHandler(match.Value.Substring(1, match.Value.Length - 2)));
+            File.WriteAllText(sOutputFile, rtf);
+        }
+
+        public void Dispose()
+        {
         }
     }
 }

@@ -118,6 +118,19 @@ namespace Prirenor.UtilCommon.JSON
             }
         }
 
+        public long getLong(string key)
+        {
+            object value = this.get(key);
+            try
+            {
+                return Convert.ToInt64(value, CultureInfo.InvariantCulture);
+            }
+            catch (Exception e)
+            {
+                throw new JSONException("JSONObject[" + quote(key) + "] is not a number.", e);
+            }
+        }
+
         public bool getBoolean(string key)
         {
             object value = this.get(key);

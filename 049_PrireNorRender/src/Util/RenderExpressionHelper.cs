@@ -10,6 +10,7 @@ namespace PrireNor.Render.Util
     {
 
         private static string m_sTempEntContext;
+        private static System.Collections.Generic.Dictionary<string, string> m_htRenderXpaths;
         /// <summary>
         /// Method in charge of parsing the render expression. This method manages the recursive ion
         /// of render expressions validating constants and creating a bizobject expression.
@@ -26,6 +27,17 @@ namespace PrireNor.Render.Util
             Regex renderreg = new Regex(@"<?""?[A-Za-z][ \w]+(\.[A-Za-z][\w]+)*""?>?", RegexOptions.Compiled);
 			// Play with a MatchEvaluator
 			return renderreg.Replace(sExpression,new MatchEvaluator(RenderExpressionHelper.ReplaceRender));
+        }
+
+        /// <summary>
+        /// Same as Parse, but an attribute gets the prefix only when the prefixed path is one of the
+        /// rendered xpaths (the keys of htRenderXpaths); other paths stay as written.
+        /// </summary>
+        public static string Parse(string sNamePrefix, string sExpression, System.Collections.Generic.Dictionary<string, string> htRenderXpaths)
+        {
+            m_htRenderXpaths = htRenderXpaths;
+            try { return Parse(sNamePrefix, sExpression); }
+            finally { m_htRenderXpaths = null; }
         }
 
         protected static string ReplaceRender(Match matchRender)
@@ -58,7 +70,9 @@ namespace PrireNor.Render.Util
   							  (sReplaced == "BAIsFalse") ||
   							  (sReplaced == "BADate");
 
-            return (isConstant || isPredefinedFunction)
+            bool isNotRendered = m_htRenderXpaths != null && !m_htRenderXpaths.ContainsKey(m_sTempEntContext + sReplaced.Trim());
+
+            return (isConstant || isPredefinedFunction || isNotRendered)
                 ? sReplaced + (isExpressionEnd ? ">" : "")
                 : string.Format("{0}{1} {2}", m_sTempEntContext, sReplaced, isExpressionEnd ? ">" : "");
         }

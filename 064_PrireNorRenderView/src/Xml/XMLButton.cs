@@ -1,6 +1,5 @@
 using System;
 using PrireNor.Render.Controls;
-using PrireNor.Render.View.Resources;
 
 namespace PrireNor.Render.View.Xml
 {

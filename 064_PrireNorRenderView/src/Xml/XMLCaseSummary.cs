@@ -42,7 +42,7 @@ namespace PrireNor.Render.View.Xml
             renderContext.WriteSingleElement("RadicationNumber", Convert.ToString(caseInfo.RadicationNumber));
             // Date formatting is delegated to XMLUtil. A value that formats to blank drops the
             // element.
-            renderContext.WriteSingleElement("SolutionDate", XMLUtil.FormatToXML(caseInfo.SolutionDate, EDataType.Date));
+            renderContext.WriteSingleElement("SolutionDate", XMLUtil.FormatToXML(caseInfo.SolutionDate, EDataType.DateTime));
 
             // Rendering Creator Data
             this.RenderUserSummary(renderContext, caseInfo.CreatorInfo);
@@ -93,7 +93,7 @@ namespace PrireNor.Render.View.Xml
                 // Boolean ToString gives "True" or "False", so this element is always present when
                 // the summary exists.
                 renderContext.WriteSingleElement("AllowsReassign", taskSummary.AllowsReassign.ToString());
-                renderContext.WriteSingleElement("WIEstimatedSolutionDate", XMLUtil.FormatToXML(taskSummary.WIEstimatedSolutionDate, EDataType.Date));
+                renderContext.WriteSingleElement("WIEstimatedSolutionDate", XMLUtil.FormatToXML(taskSummary.WIEstimatedSolutionDate, EDataType.DateTime));
             }
 
             renderContext.EndElement();

@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using PrireNor.Render.Controls;
-using PrireNor.Render.View.Resources;
 
 using PrireNor.EntityManager.Entities;
 using Prirenor.BusinessEntities;
 using Prirenor.DA.Defs;
 using PrireNor.Render.Model;
-using PrireNor.Render.ResourceHandling;
 
 
 namespace PrireNor.Render.View.Xml

@@ -1,5 +1,4 @@
 using PrireNor.Render.Controls;
-using PrireNor.Render.View.Resources;
 
 namespace PrireNor.Render.View.Xml
 {

@@ -353,10 +353,6 @@ namespace PrireNor.Render.View.Xml
                     align = "right";
                     break;
 
-                case DisplayAlign.Top :
-                    align = "center";
-                    break;
-
                 case DisplayAlign.Justify:
                     align = "justify";
                     break;

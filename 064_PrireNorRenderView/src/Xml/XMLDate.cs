@@ -40,8 +40,8 @@ namespace PrireNor.Render.View.Xml
 		public override string FormatValue(object valueToFormat)
 		{
 			// XMLInput uses this for Value, MinValue and MaxValue. XMLDateTime inherits it, so
-			// date-time values are formatted as EDataType.DATE too.
-			return XMLUtil.FormatToXML(valueToFormat, EDataType.DATE);
+			// date-time values are formatted as EDataType.DateTime too.
+			return XMLUtil.FormatToXML(valueToFormat, EDataType.DateTime);
 		}
 	}
 }

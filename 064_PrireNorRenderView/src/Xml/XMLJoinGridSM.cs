@@ -11,6 +11,7 @@ using PrireNor.Render.Model;
 using PrireNor.Rules;
 using PrireNor.WFES;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata.BusinessRules.Rules;
 using PrireNor.Defs.AppDomains.Interfaces;
 namespace PrireNor.Render.View.Xml

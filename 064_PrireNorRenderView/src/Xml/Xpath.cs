@@ -614,12 +614,12 @@ namespace PrireNor.Render.View.Xml {
                     case  Prirenor.DA.Defs.EDataType.Double:
                     case  Prirenor.DA.Defs.EDataType.File:
                     case  Prirenor.DA.Defs.EDataType.Image:
-                    case  Prirenor.DA.Defs.EDataType.Integer:
+                    case  Prirenor.DA.Defs.EDataType.Int:
                     case  Prirenor.DA.Defs.EDataType.LongText:
-                    case  Prirenor.DA.Defs.EDataType.Memo:
+                    case  Prirenor.DA.Defs.EDataType.MultilineMemo:
                     case  Prirenor.DA.Defs.EDataType.Money:
-                    case  Prirenor.DA.Defs.EDataType.Number:
-                    case  Prirenor.DA.Defs.EDataType.PhoneNumber:
+                    case  Prirenor.DA.Defs.EDataType.Numeric:
+                    case  Prirenor.DA.Defs.EDataType.Phone:
                     case  Prirenor.DA.Defs.EDataType.Text:
                         // ToString uses the current culture for Decimal, Double, Money and Number.
                         // For example, 2.5 may come out as "2,5".

@@ -7,6 +7,8 @@ namespace Prirenor.MD.BusinessEntities.Security
     {
         NoDefined,
         Allow,
-        Deny
+        Deny,
+        // Granted to the owner only (042 CProfilesAdminSearch); number not from the tree
+        ByOwnership
     }
 }

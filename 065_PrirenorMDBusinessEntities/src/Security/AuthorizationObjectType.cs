@@ -82,7 +82,9 @@ namespace Prirenor.MD.BusinessEntities.Security
         /// </summary>
         ModuleVisibility = 11,
         // Process filters (057 CProcessAuthorizationManager); number not known from the tree
-        ViewProcessFilter = 12
+        ViewProcessFilter = 12,
+        // Processes whose tasks a user may work on (042 CSelectCategoryItem); number not from the tree
+        TasksWorkdone = 13
     }
    
 }

@@ -147,6 +147,10 @@ namespace Prirenor.MD.BusinessEntities.Security
         ProfilesAdministration = 222, QueryManagement = 223, RemoteSynchronization = 224, ReportsAdHoc = 225, RuleLibraries = 226,
         RulesAudit = 227, RulesManagement = 228, SOAServices = 229, Scheduler = 230, SecurityConfiguration = 231,
         SmartInboxForms = 232, UpdateDatabase = 233, UserAdministration = 234, Vocabularies = 235, WebServices = 236,
-        XmlEditor = 237, WORKPORTAL_DESIGNER_MANAGER = 238, WRITE_SHARED = 239
+        XmlEditor = 237, WORKPORTAL_DESIGNER_MANAGER = 238, WRITE_SHARED = 239,
+        // Pages the work portal (042 CSite, WPMenu, QueryFormsManager) checks; numbers not from the tree
+        USERLISTED = 240, Stakeholders = 241, UserPortalViewCase = 242,
+        // The render forms' AJAX actions (055 SearchUserAction); number not from the tree
+        RenderActions = 243
     }
 }

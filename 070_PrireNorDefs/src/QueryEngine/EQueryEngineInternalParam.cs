@@ -196,6 +196,8 @@ namespace PrireNor.Defs.QueryEngine {
         Live_Task_Guid,
         // Parameters the query engine (096) reads (WorkitemsQueryFacade); numbers not from the tree
         VERALLTASKS,
-        IDUSERS
+        IDUSERS,
+        // The templates entity filter of the work portal's query forms (042 QueryFormsManager); number not from the tree
+        EntityId
     }
 }

@@ -42,6 +42,11 @@ namespace Prirenor.Metadata.Entities
     /// </summary>
     public class WhenEntityAction
     {
+        /// <summary>Whether the action is offered only in the listed processes (072's filter).</summary>
+        public bool ShowInProcesses { get; set; }
+
+        /// <summary>Guids of the process classes the action is offered in.</summary>
+        public System.Collections.Generic.List<System.Guid> Processes { get; set; }
     }
 
     /// <summary>
@@ -49,6 +54,8 @@ namespace Prirenor.Metadata.Entities
     /// </summary>
     public class WhoEntityAction
     {
+        /// <summary>Guids of the stakeholders the action is offered to; none means everyone (072's filter).</summary>
+        public System.Collections.Generic.List<System.Guid> Stakeholders { get; set; }
     }
 
     /// <summary>

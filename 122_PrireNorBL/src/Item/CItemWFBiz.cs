@@ -73,6 +73,41 @@ namespace PrireNor.BL.Item
             throw new NotImplementedException();
         }
 
+        public DataRow GetCaseInfoView(int idCase, ref bool isCaseOpen)
+        {
+            throw new NotImplementedException();
+        }
+
+        public DataRow GetCaseInfoView(int idCase, bool isCaseOpen)
+        {
+            throw new NotImplementedException();
+        }
+
+        public DataTable GetCaseRows(string commaSeparatedCaseIds)
+        {
+            throw new NotImplementedException();
+        }
+
+        public DataTable GetTaskInfoTable(int idCase, int idUser)
+        {
+            throw new NotImplementedException();
+        }
+
+        public DataRow GetTaskInfo(int idCase, int idWfClass, int idUser)
+        {
+            throw new NotImplementedException();
+        }
+
+        public string GetWFClassNameByCase(int idCase)
+        {
+            throw new NotImplementedException();
+        }
+
+        public DataTable GetWorkItemAssignees(long idWorkitem)
+        {
+            throw new NotImplementedException();
+        }
+
         public DataTable GetEventsByIdCase(int idCase, CUser user, bool isAutoTesting)
         {
             throw new NotImplementedException();

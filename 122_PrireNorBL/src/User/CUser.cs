@@ -1,5 +1,7 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using PrireNor.Defs.EntityManager.Entities;
 using PrireNor.Authentication;
 using PrireNor.Authentication.Service;
 using PrireNor.Organization;
@@ -98,6 +100,10 @@ namespace PrireNor.BL.User
         {
             get
             {
+                if (_delegateName != null)
+                {
+                    return _delegateName;
+                }
                 if (Credential.IdDelegate <= 0)
                 {
                     return string.Empty;
@@ -108,6 +114,25 @@ namespace PrireNor.BL.User
                     return delegateUser != null ? delegateUser.FullName : string.Empty;
                 }
             }
+            set { _delegateName = value; }
+        }
+
+        private string _delegateName;
+
+        /// <summary>
+        /// Stakeholders associated with the user (072's current-user data).
+        /// </summary>
+        public IEnumerable<StakeholderAssociatedUser> StakeholderAssociated
+        {
+            get { throw new NotImplementedException(); }
+        }
+
+        /// <summary>
+        /// The user's picture (072's current-user data).
+        /// </summary>
+        public byte[] UserPicture
+        {
+            get { throw new NotImplementedException(); }
         }
 
         public bool IsInRole(Guid roleId)

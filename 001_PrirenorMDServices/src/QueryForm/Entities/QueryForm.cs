@@ -52,6 +52,9 @@ namespace Prirenor.MD.Services.QueryForm.Entities
         {
             get { return Objects.QueryForm; }
         }
+
+        // The query type tag ("entity" for entity queries), read by 046 and 072 when no queryType property is set.
+        public string queryType { get; set; }
         #endregion
 
         #region Methods

@@ -79,7 +79,7 @@ namespace PrireNor.EntityManager.PAL
             {
                 return null;
             }
-            return new PrireNor.Web.Interfaces.PAL.Model.AttributeVO { Id = att.Id, AttributeTypeInt = (int)att.Type, RelatedEntity = att.RelatedEntity };
+            return new PrireNor.Web.Interfaces.PAL.Model.AttributeVO { Id = att.Id, AttributeTypeInt = (int)att.Type, RelatedEntity = att.RelatedEntity, IdEnt = att.IdEnt, AttributeTypeString = att.Type.ToString() };
         }
 
         /// <summary>

@@ -36,7 +36,11 @@ namespace PrireNor.Web.Interfaces.Forms.Model
         /// <summary>
         /// NotNullable inequality
         /// </summary>
-        NotNullable
+        NotNullable,
+        // Query-form search kinds the work portal (042 QueryFormsManager) adds; added after the others
+        QueryFormWildcardSearch,
+        QueryFormNotExactSearch,
+        QueryFormNotExactOrNullSearch
     }
 
     /// <summary>

@@ -45,6 +45,8 @@ namespace PrireNor.Web.Interfaces.Forms.Model
 
         public EElementType ElementType { get; set; }
 
+        public Prirenor.DA.Defs.EDataType ElementSubType { get; set; }
+
         public string DisplayHeader { get; set; }
 
         public string RenderId { get; set; }

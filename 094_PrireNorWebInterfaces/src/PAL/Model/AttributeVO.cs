@@ -11,5 +11,11 @@ namespace PrireNor.Web.Interfaces.PAL.Model
         public int AttributeTypeInt { get; set; }
 
         public object RelatedEntity { get; set; }
+
+        /// <summary>Id of the attribute's entity.</summary>
+        public int IdEnt { get; set; }
+
+        /// <summary>The data type's name (the EDataType member).</summary>
+        public string AttributeTypeString { get; set; }
     }
 }

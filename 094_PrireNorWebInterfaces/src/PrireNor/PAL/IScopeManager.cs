@@ -47,5 +47,12 @@ namespace PrireNor.PAL
         IScopeable createAutomaticScope(int idProcess, int idTask, IScopeable parentScope);
         IScopeable CreateAdhocAutomaticScope(IScopeable parentScope);
         System.Collections.Generic.List<IScopeable> GetChildsScopesByParentId(long idParentScope);
+        // The admin scope of a user (042 CCurrentUserImage, 072 UserHandlerFacade).
+        IScopeable GetUserAdminScope(int idUser);
+        // The committable admin scope of an entity record, recovered by entity guid or id, and an admin scope under a
+        // work item's scope (031 EntityScopeContext, EntityResponseContext, EntityScopeContextBuilder).
+        IScopeable RecoverAdminScopeCommittable(long idScope, Guid entity, int? surrogateKey);
+        IScopeable RecoverAdminScopeCommittable(long idScope, int idEntity, int? surrogateKey);
+        IScopeable CreateAdminScope(Guid entity, long? surrogateKey, long idParentScope);
     }
 }

@@ -829,6 +829,10 @@ namespace Prirenor.BusinessEntities.Forms
         RENDER_LINWK = 770,
         RENDER_LIFOR = 771,
         RENDER_LIFUL = 772,
-        TableMetadata = 773
+        TableMetadata = 773,
+        // numbers not from the tree (042, the work portal's query and print pages, names them)
+        CheckList = 774,
+        TextUserList = 775,
+        Subentity = 776
     }
 }

@@ -118,6 +118,36 @@ namespace PrireNor.WFES.Query.Facade
 		}
 
 		/// <summary>
+		/// Adds not exact query criteria
+		/// </summary>
+		/// <param name="xpath">The xpath to compare with value</param>
+		/// <param name="value">The value to be compared.</param>
+		public void AddNotExactSearchParameter(string xpath, object value)
+		{
+			var criteria = new NotExactQueryParam();
+
+			criteria.XPath = xpath;
+			criteria.Value = value;
+
+			_parameters.Add(criteria);
+		}
+
+		/// <summary>
+		/// Adds not exact or null query criteria
+		/// </summary>
+		/// <param name="xpath">The xpath to compare with value</param>
+		/// <param name="value">The value to be compared.</param>
+		public void AddNotExactOrNullSearchParameter(string xpath, object value)
+		{
+			var criteria = new NotExactOrNullQueryParam();
+
+			criteria.XPath = xpath;
+			criteria.Value = value;
+
+			_parameters.Add(criteria);
+		}
+
+		/// <summary>
 		/// Adds is null query criteria
 		/// </summary>
 		/// <param name="xpath">The xpath to compare with value</param>

@@ -16,6 +16,8 @@ namespace Prirenor.Interfaces.Templates.Model
         /// numbers.
         /// </summary>
         Label, Text, Image, Datetime, Number, Money,
-        Entity, Link, Placeholder, Boolean, Upload
+        Entity, Link, Placeholder, Boolean, Upload,
+        // Query-form elements the work portal (042 QueryFormsManager) names; added after the others
+        Dropdown, GridComboBox
     }
 }

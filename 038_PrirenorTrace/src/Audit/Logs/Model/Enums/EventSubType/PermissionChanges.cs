@@ -21,6 +21,8 @@ namespace Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType
         /// to avoid them.
         /// </summary>
         AdministratorChange = 14,
-        AdministratorChangeError = 15
+        AdministratorChangeError = 15,
+        // Changes made by the system, not by a user (031 PrepareUserDataToCleanProcessor); number not from the tree
+        Automatic = 16
     }
 }
