@@ -81,9 +81,9 @@ namespace PrireNor.UI
         {
             get { return this.m_Request.QueryString.Count; }
         }
-        public string Url
+        public Uri Url
         {
-            get { return this.m_Request.Url.ToString(); }
+            get { return this.m_Request.Url; }
         }
         public Uri UrlReferrer
         {

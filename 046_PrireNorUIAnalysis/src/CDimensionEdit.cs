@@ -12,17 +12,10 @@ using PrireNor.UI.WFBase;
 using PrireNor.WFES.Query;
 using PrireNor.WFES.Query.Facade;
 using PrireNor.WFES.Query.GraphicAnalysis;
-using PrireNor.WFES.Query.GraphicAnalysis.Engine;
-using PrireNor.WFES.Query.Server.LocalFacades;
 using PrireNor.Analysis.ClientFacade.PublicServices;
 using PrireNor.Defs;
 using PrireNor.Render.CaseList;
-using Prirenor.MD.BusinessEntities.Base;
 using Newtonsoft.Json.Linq;
-using Prirenor.MD.ViewModel.Base;
-using Prirenor.MD.Services.WFEngine.WFProcess;
-using Prirenor.MD.ViewModel.WFEngine.WFProcess;
-using Prirenor.MD.BusinessEntities.WFEngine.WFProcess;
 
 namespace PrireNor.UI.Analysis
 {
@@ -93,8 +86,8 @@ namespace PrireNor.UI.Analysis
 
 		private void FillWorkflowFilter()
 		{
-			// Lists only active workflow classes of type PROCESO.
-			WfClassModel[] procesos = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IDimensionMetadataHelper>.Service.GetActiveWfClasses(EProcessType.PROCESO);
+			// Lists only active workflow classes of type Process.
+			WfClassModel[] procesos = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IDimensionMetadataHelper>.Service.GetActiveWfClasses(EProcessType.Process);
 			DataTable wfClassTable = new DataTable();
 			wfClassTable.Columns.Add("idWfClass", typeof(string));
 			wfClassTable.Columns.Add("wfDisplayName", typeof(string));
@@ -178,7 +171,7 @@ namespace PrireNor.UI.Analysis.ExceptionManagement
 		{	
 			// Every constructor, including the serialization one, sets the same prefix, so a
 			// deserialized exception keeps it.
-			this.Prefix = EPrefix.UIAnalysisException;
+			this.Prefix = EPrefix.UIAnalysis;
 		}
 		/// <summary>
 		/// Constructor with idexception & message
@@ -188,7 +181,7 @@ namespace PrireNor.UI.Analysis.ExceptionManagement
 		public UIAnalysisException(ENumberError idError,string message) 
 			: base(idError,message)
 		{
-			this.Prefix = EPrefix.UIAnalysisException;
+			this.Prefix = EPrefix.UIAnalysis;
 		}
 		/// <summary>
 		/// Constructor with idexception, message & inner exception
@@ -199,7 +192,7 @@ namespace PrireNor.UI.Analysis.ExceptionManagement
 		public UIAnalysisException(ENumberError idError,string message,Exception inner)
 			:base(idError,message,inner)
 		{
-			this.Prefix = EPrefix.UIAnalysisException;
+			this.Prefix = EPrefix.UIAnalysis;
 		}
 
 		/// <summary>
@@ -210,7 +203,7 @@ namespace PrireNor.UI.Analysis.ExceptionManagement
 		protected UIAnalysisException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) 
 			: base(info, context)
 		{
-			this.Prefix = EPrefix.UIAnalysisException;
+			this.Prefix = EPrefix.UIAnalysis;
 		}
 
 		private static bool isCurrentException(Exception inner , Type exceptionToManage)
@@ -305,7 +298,7 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
 			PrireNor.UI.Analysis.DataAnalyzer.VO.DataAnalyzerQueryInformation queryInfo = new PrireNor.UI.Analysis.DataAnalyzer.VO.DataAnalyzerQueryInformation();
 
 			// Generates Dimensions objects
-			PrireNor.WFES.Query.GraphicAnalysis.CDimension[] dimensionsArray = cube.GetDimensions();
+			PrireNor.WFES.Query.GraphicAnalysis.CDimension[] dimensionsArray = (PrireNor.WFES.Query.GraphicAnalysis.CDimension[])cube.GetDimensions().ToArray(typeof(PrireNor.WFES.Query.GraphicAnalysis.CDimension));
 
 			PrireNor.UI.Analysis.DataAnalyzer.VO.DataAnalyzerVOAssembler voAssembler = new PrireNor.UI.Analysis.DataAnalyzer.VO.DataAnalyzerVOAssembler();
 			foreach (PrireNor.WFES.Query.GraphicAnalysis.CDimension dimension in dimensionsArray)
@@ -317,7 +310,7 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
 			}
 
 			// Generates Measures objects
-			PrireNor.WFES.Query.GraphicAnalysis.CMeasure[] measuresArray = cube.GetMeasures();
+			PrireNor.WFES.Query.GraphicAnalysis.CMeasure[] measuresArray = (PrireNor.WFES.Query.GraphicAnalysis.CMeasure[])cube.GetMeasures().ToArray(typeof(PrireNor.WFES.Query.GraphicAnalysis.CMeasure));
 
 			foreach (PrireNor.WFES.Query.GraphicAnalysis.CMeasure measure in measuresArray)
 			{
@@ -406,7 +399,7 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
 					queryFormGuid = new System.Guid(keyValues["h_guidQueryForm"]);
 
 				// Set the query class
-				EQueryClass queryClass =  (sFullKey.Replace("&I_ALLRESULTS=1","").IndexOf("I_") < 0) ? EQueryClass.ENTITYQUERY : EQueryClass.CASEQUERY;
+				EQueryClass queryClass =  (sFullKey.Replace("&I_ALLRESULTS=1","").IndexOf("I_") < 0) ? EQueryClass.ENTITIES : EQueryClass.CASES;
 				
 
 				if (queryFormGuid != System.Guid.Empty)
@@ -454,17 +447,17 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
 					// from the key above.
 					if (IsQueryEntity(queryForm))
 					{
-						queryClass = EQueryClass.ENTITYQUERY;
+						queryClass = EQueryClass.ENTITIES;
 					}
 					else
 					{
-						queryClass = EQueryClass.CASEQUERY;
+						queryClass = EQueryClass.CASES;
 					}
                     // The plan and live-process exclusion applies only to case queries. Entity
                     // queries always go through GetQueryResult.
-                    if (excludePlansAndLiveProcesses && queryClass == EQueryClass.CASEQUERY)
+                    if (excludePlansAndLiveProcesses && queryClass == EQueryClass.CASES)
                     {
-                        results = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.Forms.QueryForms.IQueryFormsManager>.Service.SearchCasesWithAvoidPlanAndLiveProcesses(-1, 0, contextEntity, includeAllUsers, parameterList, userCredential);
+                        results = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.Forms.QueryForms.IQueryFormsManager>.Service.SearchCasesWithAvoidPlanAndLiveProcesses(-1, 0, contextEntity, includeAllUsers, parameterList, userCredential, false);
                     }
                     else
                     {

@@ -1,11 +1,13 @@
 using System;
 using System.Collections;
 using Prirenor.Metadata;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.UtilCommon.JSON;
 using PrireNor.UI.Authorization;
 using PrireNor.UI.WFBase;
 using Prirenor.Util;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Authorization.Services;
 
 namespace PrireNor.UI.AJAX

@@ -31,10 +31,10 @@ namespace PrireNor.Render.JQuery.Authorization
             switch (EntityInfo.Entity.Type)
             {
                 case EntityType.Entity:
-                case EntityType.Class:
+                case EntityType.Application:
                 case EntityType.View:
                     break;
-                case EntityType.SystemEntity:
+                case EntityType.System:
                     ret = VerifySystemEntityAuthorizationBy(action, scopeContext, EntityInfo, userCredential);
                     break;
             }
@@ -73,13 +73,13 @@ namespace PrireNor.Render.JQuery.Authorization
                 }
                 else
                 {
-                    ret = VerifyUserAcessResource(AuthorizationPages.USER_ADMIN, userCredential); 
+                    ret = VerifyUserAcessResource(AuthorizationPages.UserAdmin, userCredential); 
                 }
                
             }
             else if (action.Equals(Actions.LOADUSERPREFERENCESFORM) || action.Equals(Actions.SAVEUSERPREFERENCES))
             {
-                ret = VerifyUserAcessResource(AuthorizationPages.USER_PREFERENCES, userCredential);
+                ret = VerifyUserAcessResource(AuthorizationPages.CurrentUserAdministration, userCredential);
             }
             return ret;
         }
@@ -90,10 +90,10 @@ namespace PrireNor.Render.JQuery.Authorization
 
             var resourceId = GetIdPageBy(currentPage);
 
-            // Only an explicit Grant on QueryForm allows access; any other status denies it.
+            // Only an explicit Allow on Use allows access; any other status denies it.
             if (ServiceLocator.GlobalLazyComponentForLegacyCode<IWebAppAuthorizationManager>.Service.IsPermissionGranted(
-                AuthorizationObjectType.Resource, resourceId, AuthorizationPermissionType.QueryForm, userCredential)
-                .Equals(AuthorizationJsonPermissionStatus.Grant))
+                AuthorizationObjectType.Pages, resourceId, AuthorizationPermissionType.Use, userCredential)
+                .Equals(AuthorizationJsonPermissionStatus.Allow))
             {
                 allowQuery = true;
             }

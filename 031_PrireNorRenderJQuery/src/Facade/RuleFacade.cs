@@ -175,7 +175,7 @@ namespace PrireNor.Render.JQuery.Facade
 				// A name not found in the workflow falls back to Guid.Empty, which is still passed
 				// on to the engine.
 				Guid ruleGuid = CRuleManager.getRule(ruleName, idWorkflow)?.RuleGuid ?? Guid.Empty;
-				ret = CRuleEngine.processRule(ruleGuid, containerXpath, baseXpath, credential, false, apiWorkItem);
+				ret = CRuleEngine.processRule(ruleGuid, containerXpath, baseXpath, credential, false, apiWorkItem, apiWorkItem.Case.ApplicationEntity.Id);
 			}
 			catch (CValidationException)
 			{
@@ -215,7 +215,7 @@ namespace PrireNor.Render.JQuery.Facade
 
 				// Search Rule
 				Guid ruleGuid = CRuleManager.getRule(idRule)?.RuleGuid ?? Guid.Empty;
-				ret = CRuleEngine.evalRule(ruleGuid, apiWorkItem.Scope, containerXpath, baseXpath, credential, apiWorkItem);
+				ret = CRuleEngine.evalRule(ruleGuid, apiWorkItem.Scope, containerXpath, baseXpath, credential, apiWorkItem, apiWorkItem.Case.ApplicationEntity.Id);
 			}
 			catch (CValidationException)
 			{
@@ -261,7 +261,7 @@ namespace PrireNor.Render.JQuery.Facade
 					throw new RuleException(BaseApplicationException.ENumberError.CPAL_ErrorInRuleNode, "Rule does not exist.");
 				}
 
-				ret = CRuleEngine.evalRule(rule, apiWorkItem.Scope, containerXpath, baseXpath, credential, apiWorkItem);
+				ret = CRuleEngine.evalRule(rule, apiWorkItem.Scope, containerXpath, baseXpath, credential, apiWorkItem, apiWorkItem.Case.ApplicationEntity.Id);
 			}
 			catch (CValidationException)
 			{
@@ -295,7 +295,7 @@ namespace PrireNor.Render.JQuery.Facade
 
 				// Button rules do not push the work item or user into the operation cache before
 				// running.
-				ret = CRuleEngine.processRule(idRule, xPathBase, containerXpath, Credential,false,apiWorkItem);
+				ret = CRuleEngine.processRule(idRule, xPathBase, containerXpath, Credential,false,apiWorkItem, ((ICAPIWorkItem)apiWorkItem).Case.ApplicationEntity.Id);
 			}
 			catch (CValidationException)
 			{

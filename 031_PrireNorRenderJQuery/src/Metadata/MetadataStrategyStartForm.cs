@@ -39,13 +39,13 @@ namespace PrireNor.Render.JQuery.Metadata
             {
                 var error = false;
                 _key = ServiceLocator.GlobalLazyComponentForLegacyCode<ISpecificFormService>.Service.GetOffLineFormIdByType(_key,
-                    GetDeviceTypeOffline(_formType), _hardwareCode, onlyFormsWithApproval:true,specificExceptionForms:out  error);
+                    GetDeviceTypeOffline(_formType), _hardwareCode, IsStartForm: true, hasFoundForm: out error);
                 // When the offline lookup reports no exception, the key is resolved a second time
                 // by type and the offline form is generated. Otherwise the regular form is loaded
                 // for the key that the offline lookup returned.
                 if (error == false)
                 {
-                    _key = ServiceLocator.GlobalLazyComponentForLegacyCode<ISpecificFormService>.Service.GetFormIdByType(_key, _formType, _hardwareCode, onlyFormsWithApproval: true);
+                    _key = ServiceLocator.GlobalLazyComponentForLegacyCode<ISpecificFormService>.Service.GetFormIdByType(_key, _formType, _hardwareCode, IsStartForm: true);
                     form = ServiceLocator.GlobalLazyComponentForLegacyCode<IFormsMetadataFacade>.Service.GenerateOfflineForm(_key);
                 }
                 else

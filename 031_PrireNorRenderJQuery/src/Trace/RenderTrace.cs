@@ -225,6 +225,23 @@ namespace PrireNor.Render.JQuery.Trace
         }
 
         /// <summary>
+        /// The trace.LogVariable
+        /// </summary>
+        /// <param name="variableName"></param>
+        /// <param name="value"></param>
+        public void LogVariable(string variableName,
+            object value)
+        {
+            if (this.IsInfoEnabled())
+            {
+                string traceMessage = string.Format(" Variable {0}.{1} [{2}]", className, variableName,
+                    value == null ? "null" : value.ToString());
+
+                Log.TraceInformation(traceMessage);
+            }
+        }
+
+        /// <summary>
         /// IsInfoEnabled
         /// </summary>
         /// <returns></returns>

@@ -86,10 +86,11 @@ namespace PrireNor.Render.JQuery.View
                         break;
 
                     case EDataType.SmallInt:
-                    case EDataType.BigInt:
-                        // BigInt goes through ToInt16 here, so values outside -32768..32767
-                        // overflow.
                         result = Convert.ToInt16(result);
+                        break;
+
+                    case EDataType.BigInt:
+                        result = Convert.ToInt64(result);
                         break;
                 }
 

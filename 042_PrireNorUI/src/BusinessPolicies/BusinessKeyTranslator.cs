@@ -82,7 +82,7 @@ namespace PrireNor.UI.BusinessPolicies
             policyRule.RuleCode.Conditions?.Iter(condition => TraslateCondition(condition, traslator));
             // Only Set statements carry an argument to translate. Other statement types are left
             // as they are.
-            policyRule.RuleCode.ExecutionStatements.FindAll(x => x.StatementType == EExecutionStatementType.SetStatement)?.Iter(execution => TraslateExecutionStatement(execution, traslator));
+            policyRule.RuleCode.ExecutionStatements.FindAll(x => x.StatementType == EExecutionStatementType.Set)?.Iter(execution => TraslateExecutionStatement(execution, traslator));
         }
 
         private static void TraslateCondition(IConditionVO condition, Func<ArgumentVO, ArgumentVO> traslator)

@@ -46,7 +46,7 @@ namespace PrireNor.UI.Util
 											 new WPMenuItem(sApplicationPath + "/App/Admin/CaseSearch.aspx", "Cases", AuthorizationPages.Cases, this.sApplicationPath),
 											 new WPMenuItem(sApplicationPath + "/App/Admin/AlarmsAdmin.aspx", "Alarms", AuthorizationPages.AlarmAdmin, this.sApplicationPath),
 											 new WPMenuItem(sApplicationPath + "/App/Admin/Encrypt.aspx", "Password Encryption", AuthorizationPages.EncryptionAdmin, this.sApplicationPath),
-                                             new WPMenuItem(sApplicationPath + "/App/Admin/AsynchDisabledWorkitems.aspx", "AsynchDisabledWorkitems_Header", AuthorizationPages.AsyncCasesRewrite, this.sApplicationPath),
+                                             new WPMenuItem(sApplicationPath + "/App/Admin/AsynchDisabledWorkitems.aspx", "AsynchDisabledWorkitems_Header", AuthorizationPages.AsynchronousWorkitemRetries, this.sApplicationPath),
 											 new WPMenuItem(sApplicationPath + "/App/Admin/CasesMonitor.aspx", "Cases Monitor", AuthorizationPages.CasesMonitor, this.sApplicationPath),
 											 new WPMenuItem(sApplicationPath + "/App/MobileUpdates/default.aspx", "Mobile Updates", AuthorizationPages.MobileUpdatesAdmin, this.sApplicationPath)};
 				sOutput.Append(CreateMenu("MenuAdmin", "250", "0", oAdminItems));

@@ -540,7 +540,7 @@ namespace PrireNor.UI.WFBase
             {
                 if (this.m_oBLAuthorization == null)
                 {
-                    m_oBLAuthorization = new CBLAuthorization(null, null, null, null, null);
+                    m_oBLAuthorization = new CBLAuthorization();
                 }
                 return m_oBLAuthorization;
             }
@@ -1082,7 +1082,7 @@ namespace PrireNor.UI.WFBase
             if (this.Context.Application != null && this.Context.Application["Application_StartErrorException"] != null)
             {
                 Exception ex = this.Context.Application["Application_StartErrorException"] as Exception;
-                throw new UIBaseException(BaseApplicationException.ENumberError.kFatalError, "Application start failed. You may need to update the project. ", ex);
+                throw new UIBaseException(BaseApplicationException.ENumberError.FatalSystemErr, "Application start failed. You may need to update the project. ", ex);
             }
 
             this.AuthenticationService.WriteRedirectIfUserSessionIsInvalid(CurrentHttpContext);
@@ -1204,7 +1204,7 @@ namespace PrireNor.UI.WFBase
             {
                 if (this.oUser != null)
                 {
-                    PrireNor.Log.CUserAccessLog log = (PrireNor.Log.CUserAccessLog)PrireNor.Log.CLogManager.getInstance().getLogger(PrireNor.Defs.LogType.ETypeUserAccess);
+                    PrireNor.Log.CUserAccessLog log = (PrireNor.Log.CUserAccessLog)PrireNor.Log.CLogManager.getInstance().getLogger(PrireNor.Defs.LogType.USERACCESS_LOG);
                     log.idUser = this.oUser.idUser;
                     log.accessedPage = Request.ServerVariables["URL"];
                     log.commit();
@@ -1580,7 +1580,7 @@ namespace PrireNor.UI.WFBase
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/AuthLogQuery.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.CYCLECALENDAR;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.AuthenticationLogQuery;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/CasesMonitor.aspx", true) == 0)
                     {
@@ -1596,7 +1596,7 @@ namespace PrireNor.UI.WFBase
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/Admin/AuthLogQuery.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.CYCLECALENDAR;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.AuthenticationLogQuery;
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/default.aspx", true) == 0
                         && sReferer.EndsWith(vpath + @"/themebuilder/", StringComparison.OrdinalIgnoreCase))
@@ -1610,7 +1610,7 @@ namespace PrireNor.UI.WFBase
                     }
                     else if (String.Compare(sCurrentPage, vpath + @"/App/MobileUpdates/default.aspx", true) == 0)
                     {
-                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.SMARTPHONEDEVICE;
+                        m_eAuthorizationNeeded = Prirenor.MD.BusinessEntities.Security.AuthorizationPages.MobileUpdatesAdmin;
                     }
                     if (this.m_eAuthorizationNeeded != Prirenor.MD.BusinessEntities.Security.AuthorizationPages.None)
                     {

@@ -209,7 +209,7 @@ namespace PrireNor.UI.WFBiz{
 				}
 
 				// Build Task Information String using Resouces
-				string localTskDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<global::PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(Defs.eMetadataType.CoreTasks,"tskDisplayName", iTaskId, tableTasks.Rows[0]["tskDisplayName"].ToString());
+				string localTskDisplayName = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<global::PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(Defs.eMetadataType.TASK,"tskDisplayName", iTaskId, tableTasks.Rows[0]["tskDisplayName"].ToString());
 				string localAppDisplayName =      Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<global::PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(Defs.eMetadataType.APPLICATION,"appDisplayName",Convert.ToInt32(tableTasks.Rows[0]["idApplication"]), tableTasks.Rows[0]["appDisplayName"].ToString());
 				string localWfClsDisplayName =    Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<global::PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(Defs.eMetadataType.WFCLASS,"wfClsDisplayName", Convert.ToInt32(tableTasks.Rows[0]["idWfClass"]),tableTasks.Rows[0]["wfClsDisplayName"].ToString());
 

@@ -112,7 +112,7 @@ namespace PrireNor.UI.WFBiz
                 {
                     arrayListReturn = oBLAuthorization.GetWFClassAuthorizedItemsWithoutInheritance(this.oUser.Credential,
                                                                                     AuthorizationPermissionType.ViewData,
-                                                                                    AuthorizationObjectType.WorkflowClassConfiguration);
+                                                                                    AuthorizationObjectType.WfClass);
                     CCacheManager.GlobalCache.Add("WFCLSAUTH_AsyncWI", this.oUser.idUser.ToString(), arrayListReturn);
 
                 }

@@ -224,7 +224,7 @@ namespace PrireNor.UI.WFBiz
             oGridColumn = new CGridColumn(0, "PercentageColumn", string.Empty, dtData.Columns["PercentageColumn"],
                 new CPercentageColumnArgs(CSite.IsNull(objTotal) ? 0 : Convert.ToInt32(objTotal), "UserAssignCount"));
             oGridColumn.AllowOrdering = false;
-            oGridColumn.GridColumnType = EGridColumnType.PercentageBox;
+            oGridColumn.GridColumnType = EGridColumnType.BARGRAPHICS;
             this.GDI.m_GridColumns.Add(oGridColumn);
 
             //Add the column for the detail cases monitor
@@ -235,7 +235,7 @@ namespace PrireNor.UI.WFBiz
             oGridColumn = new CGridColumn(0, "DetailColumn", CResourceManager.RM.GetString("HeaderCasesMonitorDetail"), dtData.Columns["DetailColumn"],
                 new CStringDataColumnArgs("javascript:openWindowModal('CasesMonitorDetail.aspx?idUser={0}&idTime=" + System.DateTime.Now.Ticks + "',600,600,1,0,0);GoToSearch();", aProperties));
             oGridColumn.AllowOrdering = false;
-            oGridColumn.GridColumnType = EGridColumnType.StringBox;
+            oGridColumn.GridColumnType = EGridColumnType.HTMLLINKBUTTON;
             this.GDI.m_GridColumns.Add(oGridColumn);
 
             this.GDI.Draw(dtData);

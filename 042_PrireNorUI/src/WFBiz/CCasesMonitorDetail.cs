@@ -255,7 +255,7 @@ namespace PrireNor.UI.WFBiz
 					GDI.m_GridColumns.Add(gridcol);
 					gridcol = new CGridColumn(0,"PercentageColumn",string.Empty,dtGridData.Columns["PercentageColumn"], new CPercentageColumnArgs(iMax,"Cases"));
 					gridcol.AllowOrdering = false;
-					gridcol.GridColumnType = EGridColumnType.TYPE_PERCENTAGE;
+					gridcol.GridColumnType = EGridColumnType.BARGRAPHICS;
 					GDI.m_GridColumns.Add(gridcol);
 
 					if (ExtendedDurationEnabled)

@@ -83,7 +83,7 @@ namespace PrireNor.UI.WFBiz
             {
                 if (idApp != int.Parse(dr["idApplication"].ToString()))
                 {
-                    string appDisplayName= ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.enmtApplicationDisplayName, "appDisplayName", (long) Convert.ToInt32(dr["idApplication"]), dr["appDisplayName"].ToString());
+                    string appDisplayName= ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.APPLICATION, "appDisplayName", (long) Convert.ToInt32(dr["idApplication"]), dr["appDisplayName"].ToString());
                     H.W("<tr><td class=\"header\">" + CResourceManager.RM.GetString("Events") + " " + appDisplayName + "</td></tr>");
                     idApp = int.Parse(dr["idApplication"].ToString());
                 }
@@ -99,7 +99,7 @@ namespace PrireNor.UI.WFBiz
                     RenderTaskEvent(idTask, tskName, tskDisplayName, iCount);
                     idTask = int.Parse(dr["idTask"].ToString());
                     tskName = dr["tskName"].ToString();
-                    tskDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.enmtTaskDisplayName, "tskDisplayName", (long) idTask, dr["tskDisplayName"].ToString());
+                    tskDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.TASK, "tskDisplayName", (long) idTask, dr["tskDisplayName"].ToString());
                     iCount = 0;
                 }
                 else

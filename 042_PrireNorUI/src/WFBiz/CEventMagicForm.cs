@@ -114,7 +114,7 @@ namespace PrireNor.UI.WFBiz
 			gdi.bShowFooter = false;
 			gdi.EFieldRenderHook += new PrireNor.Render.Util.CGrid.FieldRenderHook(FieldRenderEvent);
 			DataSet dsItemInfo = m_oItem.GetFormInfo(m_oItem.GetTaskForm(m_idTask,idCase));
-			gdi.AddColumn(new CGridColumn(0,"","*"));
+			gdi.AddColumn(new CGridColumn(0,"","*", null));
 
 			foreach(DataRow dr in dsItemInfo.Tables["PD"].Rows)
 			{

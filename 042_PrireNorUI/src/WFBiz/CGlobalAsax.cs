@@ -278,7 +278,7 @@ namespace PrireNor.UI.WFBiz
 
 
                 if (ex as SecurityTokenException != null)
-                    TraceManager.GetTrace(PrireNorTraces.AUTHENTICATION_TRACE).TraceError(sError);
+                    TraceManager.GetTrace(PrireNorTraces.Authentication).TraceError(sError);
 
 
                 DiagnosticEvent.DiagnoseException(ex);
@@ -315,7 +315,7 @@ namespace PrireNor.UI.WFBiz
                                 string sessionNumber = "sessionNumber-" + rnd;
                                 string errorDescription = CResourceManager.RM.GetString("workportal-general-error-see-system-log");
 
-                                if (ex as SecurityTokenException is SecurityTokenException && ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.GetCurrentAuthenticationType() == EAuthenticationType.NTLMFormsAuthentication)
+                                if (ex as SecurityTokenException is SecurityTokenException && ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.GetCurrentAuthenticationType() == EAuthenticationType.Mixed)
                                 {
                                     string otof = CResourceManager.RM.GetString("workportal-general-error-1151");
                                     if (!string.IsNullOrEmpty(otof))
@@ -327,7 +327,7 @@ namespace PrireNor.UI.WFBiz
                                 else if (HttpContext.Current.Items[AuthenticationErrors.AuthenticationUserNotEnabledCode] != null)
                                 {
                                     string domain = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.ExtractDomain((string)HttpContext.Current.Items[AuthenticationErrors.AuthenticationUserNotFoundCode]);
-                                    sessionNumber = BaseApplicationException.ENumberError.AuthenticationUserNotEnabled.ToString();
+                                    sessionNumber = BaseApplicationException.ENumberError.userNotEnabled.ToString();
                                     if (!ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.HideDetailedAuthenticationMessage(domain))
                                     {
                                         errorDescription = CResourceManager.RM.GetString("workportal-general-error-122");
@@ -342,7 +342,7 @@ namespace PrireNor.UI.WFBiz
                                 else if (HttpContext.Current.Items[AuthenticationErrors.AuthenticationUserNotFoundCode] != null)
                                 {
                                     string domain = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.ExtractDomain((string)HttpContext.Current.Items[AuthenticationErrors.AuthenticationUserNotFoundCode]);
-                                    sessionNumber = BaseApplicationException.ENumberError.AuthenticationUserNotfound.ToString();
+                                    sessionNumber = BaseApplicationException.ENumberError.userNotFoundException.ToString();
                                     if (!ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.HideDetailedAuthenticationMessage(domain))
                                     {
                                         errorDescription = CResourceManager.RM.GetString("workportal-general-error-1150");

@@ -24,7 +24,7 @@ namespace PrireNor.UI.WFBiz {
 		}
 
 		public virtual ICaseList GetCaseListInstance() {
-            return PrireNor.Render.CaseList.CCaseListFactory.getCaseListFactory().getCaseList(EQueryClass.ListDetails, this);
+            return PrireNor.Render.CaseList.CCaseListFactory.getCaseListFactory().getCaseList(EQueryClass.CASES, this);
 		}
 
 		/// <summary>

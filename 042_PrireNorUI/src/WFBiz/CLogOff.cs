@@ -57,7 +57,7 @@ public class CLogOff : System.Web.UI.Page
 
 	protected bool NeedsAuthentication()
 	{
-		if (AuthenticationService.GetCurrentAuthenticationType() == EAuthenticationType.NT || AuthenticationService.GetCurrentAuthenticationType() == EAuthenticationType.OAuth)
+		if (AuthenticationService.GetCurrentAuthenticationType() == EAuthenticationType.Windows || AuthenticationService.GetCurrentAuthenticationType() == EAuthenticationType.OAuth2)
 		{
 			return false;
 		}

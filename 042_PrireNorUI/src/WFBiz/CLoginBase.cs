@@ -157,7 +157,7 @@ namespace PrireNor.UI.WFBiz
                 sErrorMessage = ex.Message;
             }
 
-            return HttpUtility.HtmlEncode(sErrorMessage);
+            return sErrorMessage;
         }
 
         protected string GetInvalidPolicyMessage(UserChangePasswordException ex)

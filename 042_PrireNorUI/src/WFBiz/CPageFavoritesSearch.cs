@@ -87,7 +87,7 @@ namespace PrireNor.UI.WFBiz
                 String sDisabledColumnName = string.Empty;
 
                 CEntity entity = CEntityManager.GetEntity(m_idEntity);
-                if (entity.Type == Prirenor.Interfaces.Entities.EntityType.MasterChild)
+                if (entity.Type == Prirenor.Interfaces.Entities.EntityType.MASTER_DETAIL)
                 {
                     sDisabledColumnName = entity.DisabledColumnName;
                 }
@@ -102,7 +102,7 @@ namespace PrireNor.UI.WFBiz
 
                 if (dt.Rows.Count > 0)
                 {
-                    if (entity.Type == Prirenor.Interfaces.Entities.EntityType.MasterChild)
+                    if (entity.Type == Prirenor.Interfaces.Entities.EntityType.MASTER_DETAIL)
                     {
                         System.Collections.Hashtable aliases = new System.Collections.Hashtable();
 

@@ -156,7 +156,7 @@ namespace 	PrireNor.UI.WFBiz
 			if (DisplayValue(sPF))
 			{
 				System.String sReg					= null;
-				System.Boolean setReg				= sPF.iTypeDisplayField != 3 && sPF.idDisplayForm > 0;
+				System.Boolean setReg				= sPF.iTypeDisplayField != 3 && sPF.idDisplayForm is int idForm && idForm > 0;
 
 				if (!CMagicForm.IsNull(sPF.idDisplayForm))
 				{

@@ -232,7 +232,7 @@ namespace PrireNor.UI.WFBiz
                     Hashtable users = new Hashtable();
                     foreach (CWorkItem wi in m_pInfo.CurrentWorkItems)
                     {
-                        if (wi.Assignees.Count > 0 && wi.Task.TaskType != ETaskType.CaseInitiation)
+                        if (wi.Assignees.Count > 0 && wi.Task.TaskType != ETaskType.Start)
                         {
                             string userName = ((PrireNor.Organization.CUser)wi.Assignees[0]).UserName;
                             if (!users.Contains(userName))
@@ -321,7 +321,7 @@ namespace PrireNor.UI.WFBiz
                 bool bMyTaskWITaskFound = false;
                 foreach (CWorkItem wi in m_aUserWorkItem)
                 {
-                    if (wi.Task.TaskType != ETaskType.CaseInitiation)
+                    if (wi.Task.TaskType != ETaskType.Start)
                     {
                         if (!bMyTaskWITaskFound)
                         {
@@ -653,7 +653,7 @@ namespace PrireNor.UI.WFBiz
                                 break;
                             default:
                                 string sDisplayName = string.Empty;
-                                if (drPD["idAttrib"] != DBNull.Value || iRenderType == RenderType.DataField)
+                                if (drPD["idAttrib"] != DBNull.Value || iRenderType == RenderType.RENDER_DFIELD)
                                 {
                                     if (IsEmpty(drPD["rdrDisplayName"]))
                                         sDisplayName = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.ATTRIB, "attribDisplayName", Convert.ToInt32(drPD["idAttrib"]), drPD["attribDisplayName"].ToString());
@@ -666,7 +666,7 @@ namespace PrireNor.UI.WFBiz
                                         {
                                             grid.AddColumn(new CGridColumn(Convert.ToInt32(drPD["idAttrib"]), drPD["attribName"].ToString(), sDisplayName, dt.Columns[drPD["attribSrc"].ToString()], oGridFieldInfo));
                                         }
-                                        else if (iRenderType == RenderType.DataField)
+                                        else if (iRenderType == RenderType.RENDER_DFIELD)
                                         {
                                             grid.AddColumn(new CGridColumn(Convert.ToInt32(drPD["idRender"]), drPD["idRender"].ToString(), sDisplayName, null, oGridFieldInfo));
                                         }

@@ -39,7 +39,7 @@ public class CProfilesAdminSearch : CSite
         dt.Columns.Add("Id");
         dt.Columns.Add(alInfoProperty[0].ToString());
         dt.Columns.Add(alInfoProperty[1].ToString());
-        if (oObjectType != AuthorizationObjectType.Layer)
+        if (oObjectType != AuthorizationObjectType.Organization)
             dt.Columns.Add(alInfoProperty[3].ToString());
 
         ArrayList array = new ArrayList();
@@ -91,7 +91,7 @@ public class CProfilesAdminSearch : CSite
 
                     break;
 
-                case AuthorizationObjectType.Layer:
+                case AuthorizationObjectType.Organization:
                     oGuidSource = ((COrganizationVO)arrProfiles[i]).OrganitaionGuid;
 
                     array.Add(((COrganizationVO)arrProfiles[i]).OrganitaionGuid);

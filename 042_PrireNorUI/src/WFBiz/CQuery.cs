@@ -216,7 +216,7 @@ namespace PrireNor.UI.WFBiz
                     //Busca las entidades por aplicación
                     foreach (int idApp in oBLAuthorization.GetAuthorizedApplications(oUser.Credential))
                     {
-                        WorkFlowBD.Entity oEnt = PrireNor.WFES.CApplicationUtils.GetApplicationEntity(idApp);
+                        PrireNor.EntityManager.CEntity oEnt = PrireNor.WFES.CApplicationUtils.GetApplicationEntity(idApp);
                         int entityId = oEnt.Id;
                         
                         if (!applicationEntities.Contains(entityId))
@@ -1577,7 +1577,7 @@ namespace PrireNor.UI.WFBiz
 
             string sJavascript = "";
             var rURL = new CReturnURL();
-            alKeyValues = rURL.ResolveParameterList(alKeyValues, out sJavascript);
+            alKeyValues = rURL.ResolveParameterList(alKeyValues, ref sJavascript);
 
             foreach (string skey in alKeyValues)
             {
@@ -2384,7 +2384,7 @@ WHERE idForm = @idForm AND idAttrib IS NULL AND idFact IS NULL AND rdrType <> @r
                 case "IDWFCLASS":
                 case "IDTASK":
                 case "IDPREVTASK":
-                    return RenderType.Select;
+                    return RenderType.Combo;
                 case "IDCREATOR":
                 case "IDUSER":
                 case "IDPREVASSIGNED":
@@ -2490,7 +2490,7 @@ WHERE idForm = @idForm AND idAttrib IS NULL AND idFact IS NULL AND rdrType <> @r
                 {
                     switch (iRenderType)
                     {
-                        case RenderType.Select:
+                        case RenderType.Combo:
                         case (RenderType)17:
                         case (RenderType)16:
                         case (RenderType)11:

@@ -146,13 +146,13 @@ namespace PrireNor.UI.WFBiz
             // Validate that the user has contact email...
             if (contactEmail.Length == 0)
             {
-                throw new BLException(BaseApplicationException.ENumberError.USER_EMPTY_EMAIL, CResources.GetResourceString("CUserPropertiesFacade_EmptyContactEmail", "Email is empty, fill \"To\" field with a valid value."));
+                throw new BLException(BaseApplicationException.ENumberError.e899_UserAdmon_EmptyContactEmail, CResources.GetResourceString("CUserPropertiesFacade_EmptyContactEmail", "Email is empty, fill \"To\" field with a valid value."));
             }
 
             // ...and is valid
             if (contactEmail.Length > 0 && !Regex.IsMatch(contactEmail, "([a-z]|[A-Z]|[0-9]|_|-)+([a-z]|[A-Z]|[0-9]|_|-|\\.)*@([a-z]|[A-Z]|[0-9]|_|-|\\.)+"))
             {
-                throw new BLException(BaseApplicationException.ENumberError.USER_INVALID_EMAIL, CResources.GetResourceString("CUserPropertiesFacade_InvalidContactEmail", "Email on \"To\" is invalid, write a valid email."));
+                throw new BLException(BaseApplicationException.ENumberError.e900_UserAdmon_InvalidContactEmail, CResources.GetResourceString("CUserPropertiesFacade_InvalidContactEmail", "Email on \"To\" is invalid, write a valid email."));
             }
         }
 

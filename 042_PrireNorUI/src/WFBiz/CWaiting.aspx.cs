@@ -45,7 +45,7 @@ namespace PrireNor.UI.WFBiz
             {
                 string taskDisplayName = this.asynchExecution.TaskDisplayName;
                 var resourceCatalog = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service;
-                taskDisplayName = resourceCatalog.GetStringMetadata(PrireNor.Defs.eMetadataType.metadataActivity, "tskDisplayName", this.asynchExecution.IdTask, taskDisplayName);
+                taskDisplayName = resourceCatalog.GetStringMetadata(PrireNor.Defs.eMetadataType.TASK, "tskDisplayName", this.asynchExecution.IdTask, taskDisplayName);
                 string waitingNoshow = WAITING_STRING + taskDisplayName;
                 Response.Write(waitingNoshow);
             }

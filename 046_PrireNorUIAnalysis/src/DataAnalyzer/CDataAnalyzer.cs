@@ -6,7 +6,6 @@ using System.Data;
 using System.Globalization;
 using System.Web;
 
-using PrireNor.Analysis.ClientFacade.Themes;
 using PrireNor.UI.Analysis.ExceptionManagement;
 using PrireNor.WFES.Query;
 using Prirenor.UtilCommon;
@@ -690,13 +689,11 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
 		{
 			NameValueCollection res = new NameValueCollection(measures);
 			
-			int countMeasures = 0;
-			// The loop runs once per key but reads the key at countMeasures, which only advances
-			// while the current key equals the first key; since res is a separate copy, removing
-			// and re-adding entries there does not change measures.
+			// res is a separate copy, so removing and re-adding entries there does not change
+			// the keys of measures read here.
 			for(int i = 0; i < measures.Count; i++)
 			{	
-				string measureName = measures.Keys[countMeasures].ToString();
+				string measureName = measures.Keys[i].ToString();
 				foreach (DataColumn dCol in m_table.Columns)
 				{
 					if (dCol.ExtendedProperties[QueryConsts.ColumnHeaderProperty] != null)
@@ -717,8 +714,6 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
 						}
 					}
 				}
-				if(measureName == measures.Keys[0].ToString())
-					countMeasures++;
 			}
 			return res;
 		}

@@ -19,8 +19,6 @@ using PrireNor.UI.Analysis.DataAnalyzer.VO;
 
 using PrireNor.UI.Analysis.ExceptionManagement;
 
-using PrireNor.UI.Analysis.DataAnalyzer.VO.VOWrappers;
-using PrireNor.UI.Analysis.DataAnalyzer.VO.VOWrappers.V_Beta_1;
 
 using PrireNor.UI.WFBase;
 using PrireNor.BL.User;
@@ -29,6 +27,10 @@ using PrireNor.Util;
 using PrireNor.WFES.Query;
 using PrireNor.WFES.Query.GraphicAnalysis;
 using Prirenor.UtilCommon.JSON;
+using CASP = PrireNor.UI.Util.CASP;
+using CHTML = PrireNor.UI.Util.CHTML;
+using CResourceManager = PrireNor.UI.WFBase.CResourceManager;
+using SecurityUtils = PrireNor.Util.SecurityUtils;
 using System.Linq;
 
 namespace PrireNor.UI.Analysis.DataAnalyzer
@@ -437,7 +439,7 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
                 if (dcFix.DataType.Name.Equals("Decimal") || dcFix.DataType.Name.Equals("Int16"))
                     //Only fix columns that are supposed to be boolean on PrireNor
                     if (dcFix.ExtendedProperties.Contains(QueryConsts.AttributeDataTypeProperty))
-                        if ((Prirenor.DA.Defs.EDataType)(dcFix.ExtendedProperties[QueryConsts.AttributeDataTypeProperty]) == Prirenor.DA.Defs.EDataType.Bool)
+                        if ((Prirenor.DA.Defs.EDataType)(dcFix.ExtendedProperties[QueryConsts.AttributeDataTypeProperty]) == Prirenor.DA.Defs.EDataType.Boolean)
                             columnsToFix.Add(dcFix.ColumnName);
             }
             foreach (string fix in columnsToFix)

@@ -3,7 +3,6 @@ using System.Data;
 using System.Collections;
 using Prirenor.MD.Services;
 using Prirenor.MD.BusinessEntities;
-using Prirenor.MD.PresentationContexts;
 using PrireNor.WFES.Query;
 using PrireNor.Cache;
 using PrireNor.UI.WFBase;
@@ -17,7 +16,7 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
     {
         public DataSet GetDataSet(string sFullKey, PrireNor.UI.WFBase.CSite context, bool excludePlansAndLiveProcesses = false)
         {
-            return new DataAnalyzerFacade().GetQueryDataSet(sFullKey, context.oBLAuthorization, context.GetUserObject().Credential, context.CurrentUICulture, context.CurrencyCulture, excludePlansAndLiveProcesses);
+            return new DataAnalyzerFacade().GetQueryDataSet(sFullKey, context.oBLAuthorization, ((PrireNor.BL.User.CUser)context.GetUserObject()).Credential, context.CurrentUICulture, context.CurrencyCulture, excludePlansAndLiveProcesses);
         }
 
         public Hashtable GetCasePathTable()

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data;
-using Prirenor.MD.Services.ProcessQuery;
 using PrireNor.WFES.Query;
 using PrireNor.UI.WFBase;
 
@@ -126,7 +125,7 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
         }
 
         /// <summary>
-        /// Only Decimal or Int16 columns tagged with the Bit attribute type are converted. Names
+        /// Only Decimal or Int16 columns tagged with the Boolean attribute type are converted. Names
         /// are collected first because the column collection cannot change during its own
         /// enumeration.
         /// </summary>
@@ -137,7 +136,7 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
             {
                 if (dColumn.DataType.Name.Equals("Decimal") || dColumn.DataType.Name.Equals("Int16"))
                 {
-                    if (dColumn.ExtendedProperties.Contains(QueryConsts.AttributeDataTypeProperty) && (Prirenor.DA.Defs.EDataType)dColumn.ExtendedProperties[QueryConsts.AttributeDataTypeProperty] == Prirenor.DA.Defs.EDataType.Bit)
+                    if (dColumn.ExtendedProperties.Contains(QueryConsts.AttributeDataTypeProperty) && (Prirenor.DA.Defs.EDataType)dColumn.ExtendedProperties[QueryConsts.AttributeDataTypeProperty] == Prirenor.DA.Defs.EDataType.Boolean)
                     {
                         columnsToFix.Add(dColumn.ColumnName);
                     }

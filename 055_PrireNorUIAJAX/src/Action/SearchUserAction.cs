@@ -8,6 +8,7 @@ using Prirenor.UtilCommon.JSON;
 using Prirenor.UtilCommon.Logger;
 using PrireNor.WorkPortal.ValueObject;
 using Prirenor.Metadata;
+using Prirenor.MD.BusinessEntities.Security;
 
 namespace PrireNor.UI.AJAX.Action
 {

@@ -31,5 +31,7 @@ namespace PrireNor.WFES.Query.Facade
         CustomColumn GetProcessCustomizedResult(Guid guid, Guid guidApplication);
         CustomColumn GetApplication(Guid guidApplication);
         string ResolveMultiLanguageSpecificColumnDisplayName(Guid attrib, string displayName);
+        CustomColumn GetCustomizedColumn(Guid wfClassGuid, bool isSmartInbox);
+        bool HasCustomizedColumnsConfigured(Guid wfClassGuid);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Prirenor.Catalog;
+using Prirenor.Catalog.Interfaces;
 using static Prirenor.DataServices.DataContext;
 using Prirenor.Injection;
 using Prirenor.Metadata.Interfaces;
@@ -45,7 +46,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
 
         private static IEnumerable<Guid> GetFormsWithReferencesToEntity(Guid guidEntity)
         {
-            return  ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetSourceObjectReferences(guidEntity).Where(co => co.Type == Objects.Form)
+            return  ServiceLocator.GlobalLazyComponentForLegacyCode<ICatalogQLClientServices>.Service.GetSourceObjectReferences(guidEntity).Where(co => co.Type == Objects.Form)
                                 .Select(co => co.Id);
         }
 

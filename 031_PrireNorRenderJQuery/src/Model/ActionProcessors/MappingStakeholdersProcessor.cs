@@ -1,6 +1,6 @@
 namespace PrireNor.Render.JQuery.Model.ActionProcessors
 {
-    using PrireNor.Defs.EntityManager.Entities;
+    using PrireNor.EntityManager.EntityManager.Entities;
     using PrireNor.EntityManager.EntityFacade;
     using PrireNor.PAL;
     using PrireNor.PAL.Util;

@@ -119,13 +119,13 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
         {
             QueryDefinition definition = new CaseQueryDefinition();
             // It indicates that we want to get only the instances for generate the alerts when is appropriate
-            definition.AddExactSearchParameter(EQueryEngineInternalParam.QUERYTYPE, "ALL");
+            definition.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentUser_AllUsers, "ALL");
             // It prevents that some row be present many times because the user have many roles with permissions over the case
-            definition.AddExactSearchParameter(EQueryEngineInternalParam.IDUSER, userId);
+            definition.AddExactSearchParameter(EQueryEngineInternalParam.IDUSERS, userId);
             // It indicates that we are interested in favorites cases
-            definition.AddExactSearchParameter(EQueryEngineInternalParam.FOLLOWLOW, true);
+            definition.AddExactSearchParameter(EQueryEngineInternalParam.Case_UserFavorites, true);
 
-            return _queryFacade.ExecuteQuery(EQueryClass.Other, definition, credential, WFES.Query.CultureInformation.CurrentCulture());
+            return _queryFacade.ExecuteQuery(EQueryClass.CASES, definition, credential, WFES.Query.CultureInformation.CurrentCulture());
         }
 
         #endregion

@@ -176,7 +176,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
             var strGuidUser = string.Empty;
             try
             {
-                var wfUsers = CEntityManager.GetEntity("WFUSER").GetEntityList("idUser", idUser);
+                var wfUsers = CEntityManager.GetEntity("WFUSER").GetEntityList("idUser", idUser, "", "");
                 if (wfUsers != null && wfUsers.Length > 0)
                 {
                     guidUser = wfUsers[0].GUID;

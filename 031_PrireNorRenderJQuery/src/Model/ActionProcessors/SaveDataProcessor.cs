@@ -6,6 +6,10 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
 	using PrireNor.Render.JQuery.Model.Data;
 	using PrireNor.Render.JQuery.Model.Request;
 	using PrireNor.Render.JQuery.Model.Request.Context.ScopeContext;
+	using PrireNor.Render.JQuery.Model.Request.Context;
+	using PrireNor.EntityManager;
+	using PrireNor.EntityManager.Persistence;
+	using PrireNor.EntityManager.EntityManager.Entities;
 	using PrireNor.Render.JQuery.ExceptionManagement;
 	using PrireNor.Render.JQuery.Trace;
 	using PrireNor.Cache;

@@ -29,6 +29,7 @@ using Prirenor.Metadata.Authorization;
 using Prirenor.MD.Services.Forms;
 using Prirenor.Metadata.Forms;
 using Prirenor.Injection;
+using Prirenor.MD.BusinessEntities.Security;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using BaseException = PrireNor.Render.JQuery.ExceptionManagement.BaseException;
 
@@ -307,12 +308,12 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
 
         private static bool IsUserHasUserAdminPermissions(RequestInfo requestInfo)
         {
-            Guid usersAdminPageGuid = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthorizationPagesService>.Service.GetGuidPageBy(AuthorizationPages.UsersAdmin);
+            Guid usersAdminPageGuid = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthorizationPagesService>.Service.GetGuidPageBy(AuthorizationPages.UserAdmin);
             return ServiceLocator.GlobalLazyComponentForLegacyCode<IWebAppAuthorizationManager>.Service
-                .IsPermissionGranted(AuthorizationObjectType.Workportal,
+                .IsPermissionGranted(AuthorizationObjectType.Pages,
                 usersAdminPageGuid,
-                AuthorizationPermissionType.Edit,
-                requestInfo.Credential) != AuthorizationJsonPermissionStatus.Allowed;
+                AuthorizationPermissionType.Modify,
+                requestInfo.Credential) != AuthorizationJsonPermissionStatus.Allow;
         }
         #endregion
 
@@ -347,11 +348,11 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
                 cAttribute = cEntity.Attributes[sXpath];
                 if (cAttribute != null)
                 {
-                    if (cAttribute.AttributeType.AttributeType == EAttributeType.ltString ||
-                        cAttribute.AttributeType.AttributeType == EAttributeType.ltText ||
-                        cAttribute.AttributeType.AttributeType == EAttributeType.ltEMail ||
-                        cAttribute.AttributeType.AttributeType == EAttributeType.ltURL ||
-                        cAttribute.AttributeType.AttributeType == EAttributeType.ltIPV4)
+                    if (cAttribute.AttributeType.AttributeType == EAttributeType.ATTSTRING ||
+                        cAttribute.AttributeType.AttributeType == EAttributeType.ATTTEXT ||
+                        cAttribute.AttributeType.AttributeType == EAttributeType.ATTEMAIL ||
+                        cAttribute.AttributeType.AttributeType == EAttributeType.ATTURL ||
+                        cAttribute.AttributeType.AttributeType == EAttributeType.ATTIPV4)
                     {
                         isTextAttribute = true;
                     }

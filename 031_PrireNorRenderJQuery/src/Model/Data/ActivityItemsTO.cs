@@ -10,6 +10,9 @@ namespace PrireNor.Render.JQuery.Model.Data
     [Serializable]
     public class ActivityItemsTO : IValueTO
     {
+        /// <summary>Data-type prefix of a posted collection (see IValueTO)</summary>
+        public string DataType { get; set; }
+
         /// <summary>
         /// Gets or sets the activity id.
         /// </summary>

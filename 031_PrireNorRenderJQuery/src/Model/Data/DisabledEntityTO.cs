@@ -9,6 +9,9 @@ namespace PrireNor.Render.JQuery.Model.Data
     [Serializable]
     public class DisabledEntityTO : IValueTO
     {
+        /// <summary>Data-type prefix of a posted collection (see IValueTO)</summary>
+        public string DataType { get; set; }
+
         /// <summary>
         /// Raw checkbox value posted by the disabled entity control; no xpath is kept.
         /// </summary>

@@ -6,5 +6,9 @@ namespace PrireNor.Render.JQuery.Model.Data
     /// </summary>
     public interface IValueTO
     {
+        /// <summary>
+        /// Data-type prefix of the posted collection (XPathConstant.PREFIX_XPATH_*); null for a plain control value.
+        /// </summary>
+        string DataType { get; }
     }
 }

@@ -9,6 +9,9 @@ namespace PrireNor.Render.JQuery.Model.Data
     [Serializable]
     public class MxMBidirectionalRelationValueTO : IValueTO
     {
+        /// <summary>Data-type prefix of a posted collection (see IValueTO)</summary>
+        public string DataType { get; set; }
+
         private RelationMetadataTO _leftRelationshipMetadata = new RelationMetadataTO();
 
         private RelationMetadataTO _rightRelationshipMetadata = new RelationMetadataTO();

@@ -9,6 +9,9 @@ namespace PrireNor.Render.JQuery.Model.Data
     [Serializable]
     internal class MxMUnidirectionalRelationWithoutFilterValueTO : IValueTO
     {
+        /// <summary>Data-type prefix of a posted collection (see IValueTO)</summary>
+        public string DataType { get; set; }
+
         public System.Collections.Generic.List<int> Value
         {
             get { return _value; }

@@ -9,6 +9,9 @@ namespace PrireNor.Render.JQuery.Model.Data
     [Serializable]
     public class UserAuthTO : IValueTO
     {
+        /// <summary>Data-type prefix of a posted collection (see IValueTO)</summary>
+        public string DataType { get; set; }
+
         /// <summary>
         /// Raw value posted by the user authentication control, stored as received without
         /// conversion.

@@ -8,6 +8,9 @@ namespace PrireNor.Render.JQuery.Model.Data
     [Serializable]
     public class ValueTO : IValueTO
     {
+        /// <summary>Data-type prefix of a posted collection (see IValueTO)</summary>
+        public string DataType { get; set; }
+
         /// <summary>
         /// Full xpath of the control, already joined with the form context by the factory.
         /// </summary>

@@ -165,10 +165,10 @@ namespace PrireNor.Render.JQuery.Model.Response
                         }
 
                         // Getting the parent global form guid
-                        if (workitem.Task.TaskType != ETaskType.BIZAGIFORM)
+                        if (workitem.Task.TaskType != ETaskType.Form)
                         {
                             // When the task has no form and none was requested, the global form is
-                            // used instead, except for BIZAGIFORM tasks, which keep a null guid.
+                            // used instead, except for Form tasks, which keep a null guid.
                             guid = this.GetGlobalFormGuid(workitem);
                         }
                     }

@@ -1167,7 +1167,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 			}
 
 			//Set transitions only for gateways
-			if (workitem.Task.TaskType == ETaskType.Gateway && workitem.Task.Transitions.Count > 0)
+			if (workitem.Task.TaskType == ETaskType.Decision && workitem.Task.Transitions.Count > 0)
 			{
 				foreach (CTransition transition in workitem.Task.Transitions)
 				{

@@ -46,7 +46,7 @@ namespace PrireNor.UI.BusinessPolicies.Node
 			// In multilanguage mode the name is looked up by Guid. Otherwise it is looked up by
 			// the numeric Id under the policyDisplayName key, with the stored name as the
 			// fallback.
-			displayName = MULTILANGUAGE ? Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(policy.Guid, "DisplayName", policy.DisplayName) : Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.ePersistedRendererGuid, "policyDisplayName", policy.Id, policy.DisplayName);
+			displayName = MULTILANGUAGE ? Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(policy.Guid, "DisplayName", policy.DisplayName) : Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>.Service.GetStringMetadata(PrireNor.Defs.eMetadataType.BAPOLICY, "policyDisplayName", policy.Id, policy.DisplayName);
 
             // The base constructor encoded policy.DisplayName, but that value was replaced here,
             // so the new name is encoded again.

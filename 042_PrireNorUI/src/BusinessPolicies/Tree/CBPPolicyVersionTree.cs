@@ -132,7 +132,7 @@ namespace PrireNor.UI.BusinessPolicies.Tree
         {
             // This is a separate permission lookup on every call, using the current user's
             // credential.
-            PolicyPermissionsVO permission = oPageContext.oBLBusinessPolicy.getPolicyPermissions(idPolicy, (ICredential)oPageContext.oUser.Credential);
+            PolicyPermissions permission = oPageContext.oBLBusinessPolicy.getPolicyPermissions(idPolicy, (ICredential)oPageContext.oUser.Credential);
             return permission.bCanModifyRecords;
         }
     }

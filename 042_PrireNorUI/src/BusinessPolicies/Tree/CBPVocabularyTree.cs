@@ -94,14 +94,14 @@ namespace PrireNor.UI.BusinessPolicies.Tree
 		{
 			// IsEditable and IsVisible each make their own permission lookup, so calling both
 			// makes two requests.
-			VocabularyPermissionsVO permission = oPageContext.oBLBusinessPolicy.getVocabularyPermissions(
+			VocabularyPermissions permission = oPageContext.oBLBusinessPolicy.getVocabularyPermissions(
                 this.idApplication, this.idProcess, this.idWorkflow, (ICredential)oPageContext.oUser.Credential);
 			return permission.bCanModifyRecords;
 		}
 
 		public bool IsVisible()
 		{
-			VocabularyPermissionsVO permission = oPageContext.oBLBusinessPolicy.getVocabularyPermissions(
+			VocabularyPermissions permission = oPageContext.oBLBusinessPolicy.getVocabularyPermissions(
                 this.idApplication, this.idProcess, this.idWorkflow, (ICredential)oPageContext.oUser.Credential);
 			return permission.bCanViewData;
 		}

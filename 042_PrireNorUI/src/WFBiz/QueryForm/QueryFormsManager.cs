@@ -386,7 +386,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
             var sortParameters = parameters.Where(p => p.OrderType != OrderDirection.None);
             foreach (var parameter in sortParameters)
             {
-                queryDefinition.AddSortByColumn(parameter.Xpath, parameter.OrderType == OrderDirection.Desc);
+                queryDefinition.AddSortByColumn(parameter.Xpath, parameter.OrderType == OrderDirection.Asc);
             }
         }
 
@@ -470,7 +470,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
 
         private static object ExtractBusinesKeyValue(string jsonValue)
         {
-            var formatUtil = new PrireNor.Render.JQuery.View.FormatUtil();
+            var formatUtil = new PrireNor.Render.JQuery.View.FormatUtil(null, null);
             return formatUtil.ProcessJSONBusinessKeyValue(Uri.UnescapeDataString(jsonValue));
         }
 
@@ -540,7 +540,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
             {
                 switch (parameterVo[index].ElementType)
                 {
-                    case EElementType.Date:
+                    case EElementType.Datetime:
                         // When every value is DBNull, DefaultIfEmpty yields DateTime.MinValue, so
                         // Min and Max both become that value.
                         IEnumerable<DateTime> dates = handler.Data.Tables[0].AsEnumerable().Where(row => row[columns.ColumnName] != DBNull.Value).Select(row => row.Field<DateTime>(columns.ColumnName)).DefaultIfEmpty();
@@ -548,7 +548,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
                         data.Max = dates.Max().ToString(CultureInfo.InvariantCulture);
                         break;
                     case EElementType.Text:
-                    case EElementType.Numeric:
+                    case EElementType.Number:
                         IEnumerable<double> numerics = handler.Data.Tables[0].AsEnumerable().Where(row => row[columns.ColumnName] != DBNull.Value).Select(row => Convert.ToDouble(row[columns.ColumnName])).DefaultIfEmpty();
                         data.Min = numerics.Min().ToString(CultureInfo.InvariantCulture);
                         data.Max = numerics.Max().ToString(CultureInfo.InvariantCulture);
@@ -766,11 +766,11 @@ namespace PrireNor.UI.WFBiz.QueryForm
 
             if (includeAllUsers)
             {
-                query.AddExactSearchParameter(EQueryEngineInternalParam.UserId, "ALL");
+                query.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentUser_Id, "ALL");
             }
             else
             {
-                query.AddExactSearchParameter(EQueryEngineInternalParam.UserId, userId);
+                query.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentUser_Id, userId);
             }
 
             // The case-number sort is added only when the GroupByCaseNumber setting is exactly
@@ -1233,7 +1233,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
 
             if (parameter.OrderType != OrderDirection.None)
             {
-                queryDefinition.AddSortByColumn(parameter.Xpath, parameter.OrderType == OrderDirection.Desc);
+                queryDefinition.AddSortByColumn(parameter.Xpath, parameter.OrderType == OrderDirection.Asc);
             }
 
             if (parameter.Included)
@@ -1260,7 +1260,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
                 long idRad = 0;
                 // A value recognized as a business key is replaced by its numeric id before the
                 // condition is added.
-                if (_util.IsBusinessKey(parameter.Value, out idRad))
+                if (_util.IsBusinessKey(parameter.Value, ref idRad))
                 {
                     parameter.Value = idRad;
                 }

@@ -303,7 +303,7 @@ namespace PrireNor.UI.WFBiz.QueryForm
                     return PROCESS_STATE_ABORTED;
                 case EProcessState.Cancelled:
                     return PROCESS_STATE_CANCELLED;
-                case EProcessState.Compensation:
+                case EProcessState.CancelledByCompensation:
                     return PROCESS_STATE_COMPENSATION;
                 case EProcessState.Lock:
                 // Running, Lock and any other state are all reported as lock.

@@ -184,7 +184,7 @@ namespace PrireNor.UI.WFBiz.WorkPortal
                     }
                     if (entity != null)
                     {
-                        if (entity.Type == Prirenor.Interfaces.Entities.EntityType.finite || entity.Type == Prirenor.Interfaces.Entities.EntityType.cataloguePlace)
+                        if (entity.Type == Prirenor.Interfaces.Entities.EntityType.Parameter || entity.Type == Prirenor.Interfaces.Entities.EntityType.CATALOG)
                         {
                             if (entity.SourceType != PrireNor.Defs.EntitySourceType.staticSql)
                             {

@@ -99,7 +99,7 @@ namespace PrireNor.UI.WFBiz.WorkPortal
         /// </summary>
         public override ICaseList GetCaseListInstance()
         {             
-            return CCaseListFactory.getCaseListFactory().getCaseList(EQueryClass.esqtPersonalizedWP, this);
+            return CCaseListFactory.getCaseListFactory().getCaseList(EQueryClass.WPCASES, this);
         }
     }
 }

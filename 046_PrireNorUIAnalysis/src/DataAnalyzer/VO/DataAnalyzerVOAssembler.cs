@@ -5,13 +5,10 @@ using System.Text;
 using System.Data;
 using PrireNor.WFES.Query.GraphicAnalysis;
 using PrireNor.UI.Analysis.ExceptionManagement;
-using PrireNor.WFES.Query.GraphicAnalysis.Cube;
 using Newtonsoft.Json.Linq;
-using PrireNor.WFES.Query.DataInstance;
 using Newtonsoft.Json;
 using PrireNor.Defs;
 using PrireNor.WFES.Query;
-using PrireNor.WFES.Query.Configuration;
 
 namespace PrireNor.UI.Analysis.DataAnalyzer.VO
 {

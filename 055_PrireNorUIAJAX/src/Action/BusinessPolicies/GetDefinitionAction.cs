@@ -1,5 +1,6 @@
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.Metadata;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.UtilCommon.JSON;
 
 using System;
@@ -27,7 +28,7 @@ namespace PrireNor.UI.AJAX.Action.BusinessPolicies
         public override JSONObject execute(Hashtable htParams)
         {
             // Check if the user has permissions to administer vocabulary
-            CheckUserAuthorization(AuthorizationPages.AdministrationVocabularyAdmin);
+            CheckUserAuthorization(AuthorizationPages.Vocabularies);
 
             // Get parameters from request
             Guid idDefinition = Guid.Empty;

@@ -1,5 +1,6 @@
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.Metadata;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.UtilCommon.JSON;
 
 using System;
@@ -26,7 +27,7 @@ namespace PrireNor.UI.AJAX.Action.BusinessPolicies
         public override JSONObject execute(Hashtable htParams)
         {
             // Check user permissions
-            CheckUserAuthorization(AuthorizationPages.AdministrationVocabularyAdmin);
+            CheckUserAuthorization(AuthorizationPages.Vocabularies);
 
             //Get parameters from request
             int idOperator = 0;

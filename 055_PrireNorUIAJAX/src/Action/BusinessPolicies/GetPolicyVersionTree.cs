@@ -1,4 +1,5 @@
 using Prirenor.Metadata;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.UtilCommon.JSON;
 
 using System;
@@ -26,7 +27,7 @@ namespace PrireNor.UI.AJAX.Action.BusinessPolicies
         public override JSONObject execute(Hashtable htParams)
         {
             // Check permissions
-            CheckUserAuthorization(AuthorizationPages.AdministrationVocabularyAdmin);
+            CheckUserAuthorization(AuthorizationPages.Vocabularies);
 
             Guid idPolicy = System.Guid.Empty;
             Guid idPolicyVersion = System.Guid.Empty;

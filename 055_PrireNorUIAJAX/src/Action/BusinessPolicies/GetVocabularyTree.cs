@@ -1,4 +1,5 @@
 using Prirenor.Metadata;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.UtilCommon.JSON;
 
 using System.Collections;
@@ -25,7 +26,7 @@ namespace PrireNor.UI.AJAX.Action.BusinessPolicies
         public override JSONObject execute(Hashtable htParams)
         {
             // Check Permissions
-            CheckUserAuthorization(AuthorizationPages.AdministrationVocabularyAdmin);
+            CheckUserAuthorization(AuthorizationPages.Vocabularies);
 
             int idApplication = 0;
             int idProcess = 0;

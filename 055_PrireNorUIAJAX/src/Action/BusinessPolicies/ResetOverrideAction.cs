@@ -1,11 +1,14 @@
 using Prirenor.BusinessEntities.Rules.Policies;
 using PrireNor.Defs;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata;
+using Prirenor.MD.BusinessEntities.Security;
 using Prirenor.Metadata.BusinessRules.Vocabularies;
 using Prirenor.Trace.Audit.Logs;
 using Prirenor.Trace.Audit.Logs.Model.Business;
 using Prirenor.Trace.Audit.Logs.Model.Enums;
+using EventSubType = Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType;
 using PrireNor.UI.WFBase;
 using Prirenor.UtilCommon.JSON;
 
@@ -38,7 +41,7 @@ namespace PrireNor.UI.AJAX.Action.BusinessPolicies
         public override JSONObject execute(Hashtable htParams)
         {
             // Check user permissions
-            CheckUserAuthorization(AuthorizationPages.AdministrationVocabularyAdmin);
+            CheckUserAuthorization(AuthorizationPages.Vocabularies);
 
             // Get parameters from request
             EOverridablePolicyObject objectType = EOverridablePolicyObject.None;
@@ -188,7 +191,7 @@ namespace PrireNor.UI.AJAX.Action.BusinessPolicies
                  .GlobalLazyComponentForLegacyCode<PrireNor.Authentication.Service.IAuthenticationService>.Service
                  .GetCurrentCredential(HttpContext.Current);
 
-            var activity = new AdministratorActivityEvent(EventSubType.AdministratorActivity.VocabularyChange,
+            var activity = new AdministratorActivityEvent(EventSubType.AdministratorActivity.VocabulariesUpdate,
                 JsonConvert.SerializeObject(new
                 {
                     IdVocabulary = definition.GuidVocabulary,

@@ -240,7 +240,7 @@ namespace PrireNor.UI.AJAX.Action.ContentManager
 
 
               //When ECM is in operating state, the Edit button should be disabled, is statesless
-              bool allowedit=context.oBLContentManager.isWebDavEnabled() && (Status != CECMStatus.ECMStatus.Operating);
+              bool allowedit=context.oBLContentManager.isWebDavEnabled() && (Status != CECMStatus.ECMStatus.Busy);
 
               visibilityOptions.setAllowEdit(allowedit);
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Prirenor.UtilCommon.JSON;
 using Prirenor.UtilCommon.Logger;
-using Prirenor.QueryForms.GraphicAnalysis;
+using PrireNor.WFES.Query.GraphicAnalysis;
 using PrireNor.UI.WFBase;
 
 namespace PrireNor.UI.AJAX.Action.GraphicAnalysis

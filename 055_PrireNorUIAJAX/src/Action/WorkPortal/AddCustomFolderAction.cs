@@ -46,9 +46,9 @@ namespace PrireNor.UI.AJAX.Action.WorkPortal
 
 			// messages
 			switch(status){
-				case PrireNor.Defs.EAddFolderStatus.Success:				
+				case PrireNor.Defs.EAddFolderStatus.OK:				
 					break;
-				case PrireNor.Defs.EAddFolderStatus.Repeated:
+				case PrireNor.Defs.EAddFolderStatus.AlreayAdded:
 					message = CResourceManager.RM.GetString("WPAddCaseErrorRepeated");
 					break;
 				case PrireNor.Defs.EAddFolderStatus.Error:

@@ -6,6 +6,7 @@ using Prirenor.UtilCommon.Logger;
 using Prirenor.Util;
 using System.Web;
 using Prirenor.Injection;
+using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using PrireNor.Authentication.Service;
 using PrireNor.Authentication.Model;
 

@@ -31,7 +31,7 @@ namespace PrireNor.UI.AJAX.Action.WorkPortal
 				idFolder = this.getIntParam(htParams,"idCustomFolder",-1);
 				// delete action
 				oBLWorkportal = context.oBLWorkPortal;
-				oBLWorkportal.DeleteWPCustomFolder(idFolder);
+				if(!oBLWorkportal.DeleteWPCustomFolder(idFolder)) throw new AJAXActionException("Custom folder " + idFolder + " was not deleted");
 			}catch(Exception ex){
 				done = false;
 				message = CResourceManager.RM.GetString("WPDeleteFolderError");

@@ -40,7 +40,7 @@ namespace PrireNor.UI.AJAX.Action.WorkPortal
 		{
 			try
 			{
-				oBLWorkPortal.DeleteWPSmartFolder(idSmartFolder, idUser);
+				if (!oBLWorkPortal.DeleteWPSmartFolder(idSmartFolder, idUser)) throw new AJAXActionException("Smart folder " + idSmartFolder + " was not deleted");
 
 				// Remove cached object to ensure downloading updated folders
 				PrireNor.Cache.CCacheManager.GlobalCache.Remove("WKPLSF", idUser.ToString());					

@@ -1,9 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using PrireNor.Defs.Validations;
 using PrireNor.PAL;
 using PrireNor.PAL.XPath;
 using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.Metadata;
+using PrireNor.Render.JQuery.Metadata.Entities;
 
 namespace PrireNor.Render.JQuery.Model.Processor.ProcessorPropetry
 {
@@ -64,16 +66,20 @@ namespace PrireNor.Render.JQuery.Model.Processor.ProcessorPropetry
         /// </summary>
         private void AssignDefaultValueListToScope(string fullXpathContext, ControlProperty value, ControlProperty defaultValue, ControlProperty data, string xpath)
         {
-            var isListEmpty = value.Value == null || !value.Value.Any();
-            var hasDefaultValue = defaultValue.Value != null && defaultValue.Value.Any();
+            // List control properties hold their items as List<ListItemData> (as XMLControl reads them)
+            var values = value.Value as List<ListItemData>;
+            var defaultValues = defaultValue.Value as List<ListItemData>;
+            var dataItems = data.Value as List<ListItemData>;
+            var isListEmpty = values == null || !values.Any();
+            var hasDefaultValue = defaultValues != null && defaultValues.Any();
 
             if (isListEmpty && hasDefaultValue)
             {
-                var idDefaultValue = defaultValue.Value.FirstOrDefault();
+                var idDefaultValue = defaultValues.FirstOrDefault();
                 if (idDefaultValue != null)
                 {
                     // Check if the current options has the item as a value
-                    if (data.Value != null && data.Value.Exists(x => x.Id.Equals(idDefaultValue.Id)))
+                    if (dataItems != null && dataItems.Exists(x => x.Id.Equals(idDefaultValue.Id)))
                     {
                         var xpathFull = XPathUtil.ConcatXPath(fullXpathContext, xpath);
                         if (_scope.getXPath(xpathFull) == null)

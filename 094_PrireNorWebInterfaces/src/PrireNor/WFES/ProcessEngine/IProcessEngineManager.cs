@@ -366,5 +366,10 @@ namespace PrireNor.WFES.ProcessEngine
         /// <param name="credential">The credential.</param>
         /// <returns></returns>
         Case CreateAdhocProcessCase(System.Guid idAdhocProcess, ICredential credential);
+
+        /// <summary>
+        /// Whether the form must be shown offline (017's engine asks the specific form service).
+        /// </summary>
+        bool GetForceOffline(bool isOffline);
     }
 }

@@ -1,0 +1,16 @@
+using System;
+
+namespace PrireNor.Render.JQuery.View
+{
+    /// <summary>
+    /// Null test of the values the view reads (credential properties); the extension was not in the tree.
+    /// </summary>
+    internal static class ObjectExtensions
+    {
+        /// <summary>Null and DBNull are null.</summary>
+        public static bool IsNull(this object value)
+        {
+            return value == null || value == DBNull.Value;
+        }
+    }
+}
