@@ -26,8 +26,7 @@ namespace PrireNor.UI.Tests
             var context = Request("App/Inicio/Login.aspx");
             if (redirectCookie != null)
             {
-                // a path of this site is written out whole, as the browser sends it back
-                context.Request.Cookies.Add(new HttpCookie("redirect", new Uri(context.Request.Url, redirectCookie).ToString()));
+                context.Request.Cookies.Add(new HttpCookie("redirect", redirectCookie));
             }
 
             var domains = new Fake<IUserManager>().On("getAvailableDomains", a => new ArrayList { "DOM" });

@@ -19,8 +19,8 @@ namespace Prirenor.UtilCommon.Security
                     return false;
                 }
             }
-            // Result stays null for relative input, which skips the host check.
-            if (result != null)
+            // Relative input skips the host check (Mono's TryCreate takes "/home" as a file URI, which is not well formed).
+            if (result != null && Uri.IsWellFormedUriString(urlDest, UriKind.Absolute))
             {
                 if (!String.Equals(result.Host, hostBase, StringComparison.OrdinalIgnoreCase)
                     || !result.Port.Equals(portBase))
