@@ -2083,7 +2083,9 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
         /// <summary>
         /// The information.
         /// </summary>
-        Information = 3
+        Information = 3,
+        // The task is allocated to another user (072 CaseHandlerFacade.TakeOwnership); number not from the tree
+        AnotherAssignee = 4
 	}
 }
 namespace PrireNor.WFES.ProcessEngine.Assignations.EveryOne

@@ -24,8 +24,9 @@ namespace Prirenor.DependencyInjector
 
         // Every scope other than Transient becomes Singleton (RegisterType below), so singletons that hold
         // transients are the design here: the container must not refuse them as lifestyle mismatches.
-        // Default implementations may have internal constructors (OnlyConstructorBehavior).
-        public SimpleInjectorImplementation() : this(new Container { Options = { SuppressLifestyleMismatchVerification = true, ConstructorResolutionBehavior = new OnlyConstructorBehavior() } })
+        // Default implementations may have internal constructors (OnlyConstructorBehavior). Modules bind the same
+        // interfaces on purpose (001's module and the catalog modules, for one): the last registration wins.
+        public SimpleInjectorImplementation() : this(new Container { Options = { SuppressLifestyleMismatchVerification = true, AllowOverridingRegistrations = true, ConstructorResolutionBehavior = new OnlyConstructorBehavior() } })
         {
         }
 
@@ -38,7 +39,7 @@ namespace Prirenor.DependencyInjector
         public void RegisterDefaultInterfaceImplementations(Assembly assembly, params string[] nameSpaces)
         {
             // Types are gathered first, so a namespace given twice or nested in another yields
-            // duplicates, and the duplicate registration is then rejected by the container.
+            // duplicates; the later registration replaces the earlier one.
             var types = new List<Type>();
             foreach (var nameSpace in nameSpaces)
             {

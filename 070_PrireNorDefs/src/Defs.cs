@@ -643,7 +643,9 @@ namespace PrireNor.Defs
 		His_Count_Absolute_ActivationTrend_Single = 31,
 		Onl_Res_WorkInProgress = 32,
 		Onl_Res_WorkInProgressByUser = 33,
-		Onl_Res_WorkInProgressByUserMyTeam = 34
+		Onl_Res_WorkInProgressByUserMyTeam = 34,
+		// The default report of the web services' case analysis (072 QueryHandlerController); number not from the tree
+		CasesByProcess = 35
 	}
 
 	public enum EChartReportSet
@@ -653,7 +655,9 @@ namespace PrireNor.Defs
 		AnalyticsProcess = 3,
 		AnalyticsTask = 4,
 		AnalyticsSensor = 5,
-		ResourceBAM = 6
+		ResourceBAM = 6,
+		// The default report set of the web services' case analysis (072 QueryHandlerController); number not from the tree
+		Apex4GeneralReports = 7
 	}
 
 	public enum EChartResultType
@@ -836,7 +840,10 @@ namespace PrireNor.Defs
 		WI_ELECTRONICFILEREFID = -1028,
 		WI_ENTRYDATE = -1029,
 		WI_ESTIMATESOLUTIONDATE = -1030,
-		WI_ROUTEDATE = -1031
+		WI_ROUTEDATE = -1031,
+		// Internal columns the smart inbox (072 SmartInboxHandlerFacade) parses by name
+		CASESLABEL = -1032,
+		REQUESTEDCASSOLUTIONDATE = -1033
 	}
 
 	/// <summary>

@@ -15,5 +15,9 @@ namespace PrireNor.Defs
         SIGNAL_EVENT = 7,
         OneInstanceNotBlocking = 8,
         Wait = 9,
+        // Subprocess kinds the web services (072 CaseHandlerFacade, CasesAssembler) test; numbers not from the tree
+        Thread = 10,
+        Adhoc = 11,
+        Default = 12,
     }
 }

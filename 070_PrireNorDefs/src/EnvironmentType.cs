@@ -25,6 +25,8 @@ namespace PrireNor.Defs
         // A plug-in environment (017 CTorleLinager); number not known from the tree
         Plugin,
         // Environments the work portal's login/logoff pages (042) test; numbers not known from the tree
-        ClickOnce, WLS
+        ClickOnce, WLS,
+        // A business-unit workspace (072 EntityHandlerFacade); number not known from the tree
+        BusinessUnit
     }
 }

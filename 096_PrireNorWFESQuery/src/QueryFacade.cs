@@ -25,7 +25,7 @@ namespace PrireNor.WFES.Query
     /// per-query state, so one shared instance serves all callers.
     /// </summary>
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
-    internal class QueryFacade : IQueryFacade
+    internal class QueryFacade : IQueryFacade, IWorkItemQueryFacade
     {
         private readonly IInternalQueryFacadeFactory _facadeFactory;
 

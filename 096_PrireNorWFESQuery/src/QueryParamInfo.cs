@@ -24,7 +24,8 @@ namespace PrireNor.WFES.Query
         Scalar,
         Simple,
         Simple_Filter,
-        Sort
+        Sort,
+        Attribute
     }
 
     /// <summary>

@@ -116,6 +116,14 @@ namespace PrireNor.Render.JQuery.Metadata
             return control;
         }
 
+        /// <summary>
+        /// The form's numeric id from its guid (-1 when it is not found), as the data services give it.
+        /// </summary>
+        public static int TryGetIdFormFromGuid(Guid guidForm)
+        {
+            return Prirenor.DataServices.DataContext.Forms.TryGetIdFormFromGuid(guidForm);
+        }
+
         static T GetDefinition<T>(Guid guidForm, string json) where T : ContainerDefinition
         {
             Dictionary<Guid, Guid> referencedGuid = new Dictionary<Guid, Guid>();

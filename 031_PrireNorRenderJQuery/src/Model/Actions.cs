@@ -152,7 +152,11 @@ namespace PrireNor.Render.JQuery.Model
         TRYNEXT,
         // Actions the controllers name that the list lacked (J21: partial start form, file delete); numbers not from the tree.
         LOADSTARTFORMPARTIAL,
-        DELETEFILE
+        DELETEFILE,
+        // Actions 072's letter/render handlers parse from the request by name; numbers not from the tree.
+        EDITLETTER,
+        GENERATELETTERSTATUS,
+        ADDCASE
     }
 
     /// <summary>

@@ -63,6 +63,9 @@ namespace PrireNor.EntityManager
 
         public string Name { get { return m_AttSharedMD.m_sName; } }
 
+        /// <summary>Whether the attribute's values are localized (read from its metadata).</summary>
+        public bool Localizable { get { return new CEntityMD(null, m_oEntity.Id).Attributes[Name]?.Localizable ?? false; } }
+
         public string DisplayName { get { return m_AttSharedMD.m_sDisplayName; } }
 
         public string Description { get { return m_AttSharedMD.m_sDescription; } }

@@ -626,6 +626,18 @@ namespace PrireNor.EntityManager
             get { return this.Attributes[this.DisplayAttrib]?.ValueLocalized?.ToString() ?? string.Empty; }
         }
 
+        /// <summary>Gets the display attribute (the attribute DisplayAttrib names).</summary>
+        public CAttribute DisplayAttribute
+        {
+            get { return this.Attributes[this.DisplayAttrib]; }
+        }
+
+        /// <summary>Gets the attributes' metadata in their display order.</summary>
+        public IEnumerable<CAttributeMD> AttributesSortedByDisplayOrder
+        {
+            get { return new CEntityMD(null, this.m_EntitySharedMD.m_idEntity).Attributes.Values.Cast<CAttributeMD>().OrderBy(a => a.DisplayOrder); }
+        }
+
         /// <summary>Gets the entity admin flag.</summary>
         /// <value>The entity admin flag.</value>
         public virtual bool Administrable

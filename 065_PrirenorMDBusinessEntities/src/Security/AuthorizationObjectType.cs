@@ -39,7 +39,9 @@ namespace Prirenor.MD.BusinessEntities.Security
         /// </summary>
         Modules = 22,
         // Process filters (057 CProcessAuthorizationManager); number not known from the tree
-        ProcessFilter = 23
+        ProcessFilter = 23,
+        // Entity tabs (072 EntityHandlerController); number not known from the tree
+        Tab = 24
     }
 
     /// <summary>

@@ -198,6 +198,8 @@ namespace PrireNor.Defs.QueryEngine {
         VERALLTASKS,
         IDUSERS,
         // The templates entity filter of the work portal's query forms (042 QueryFormsManager); number not from the tree
-        EntityId
+        EntityId,
+        // The organization filter of the web services' case analysis (072 QueryHandlerFacade); number not from the tree
+        Filtered
     }
 }

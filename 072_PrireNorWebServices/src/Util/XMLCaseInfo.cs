@@ -1,5 +1,6 @@
 using PrireNor.Render.JQuery.View;
 using PrireNor.Render.View.Xml;
+using XMLRenderContext = PrireNor.Render.View.Xml.XMLRenderContext;
 using PrireNor.Web.Services.Rest.CaseHandler.Model.ValueObject;
 
 namespace PrireNor.Web.Services.Util

@@ -41,7 +41,7 @@ namespace PrireNor.Web.Services.WCF
 			// and the contract is "PrireNor.Web.Services.ISecureQuerySOA".
 			var wsUri = new Uri(UtilServer.GetPrirenorUrl(false) + "/WebServices/" + service.ToString() + ".svc");
 			System.ServiceModel.ServiceHost host;
-            if (service == WCFService.BamSOA)
+            if (service == WCFService.WorkflowEngineSOA)
             {
 				host = new System.ServiceModel.ServiceHost(typeof(CWorkflowSOAWrapper), new Uri[] { wsUri });
 			}

@@ -20,7 +20,10 @@ namespace PrireNor.WorkPortal.ValueObject
         StoredQuery = 5,
 
         Cube = 6,
-        SharedCube = 7
+        SharedCube = 7,
+        // Node kinds the web services' query tree (072 QueryHandlerFacade) tests; numbers not from the tree
+        Analytical = 8,
+        Category = 9
 
     }
         #endregion

@@ -60,6 +60,11 @@ namespace PrireNor.Web.Interfaces.CaseResources
         int GetCountFiles(string globalParent);
 
         /// <summary>
+        /// Tells whether the global parent (a case number or id, 072's CaseHandlerFacade) has discussions or comments.
+        /// </summary>
+        bool HasDiscussionsOrComment(string globalParent);
+
+        /// <summary>
         /// Gets the list of files by parameters
         /// </summary>
         /// <param name="globalParent">The global parent</param>

@@ -46,5 +46,9 @@ namespace PrireNor.Web.Interfaces.PAL
         /// Accepts a null process entity id.
         /// </summary>
         object GetProcessEntity(int? processEntityId);
+        /// <summary>
+        /// Name and content of an uploaded file of an entity instance.
+        /// </summary>
+        PrireNor.WFES.Query.Facade.FileDataVO GetFileData(int idEnt, long surrogateKey, long fileUploadId);
     }
 }

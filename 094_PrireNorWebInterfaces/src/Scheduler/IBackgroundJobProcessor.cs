@@ -20,5 +20,9 @@ namespace PrireNor.Web.Interfaces.Scheduler
         void SetPrirenorJobLog(object jobId, string backgroundJobId, DateTime? dNextRunTime = null);
         string GetBackgroundJobId(object jobId);
         DateTime GetNextRuntime(JobVO job);
+        /// <summary>
+        /// Retries an RPA job (072's CaseHandlerFacade); gives "result" and "rpaMessage".
+        /// </summary>
+        System.Collections.Generic.Dictionary<string, object> RetryProcessRPAJob(PerformContext backgroundJobContext, JobVO jobInfo, Prirenor.UtilCommon.Scheduler.Interfaces.CJob oJob);
     }
 }

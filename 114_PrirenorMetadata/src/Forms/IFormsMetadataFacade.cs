@@ -10,5 +10,8 @@ namespace Prirenor.Metadata.Forms
     public interface IFormsMetadataFacade
     {
         IList<Form> GetByParentId(Guid parentId, Objects type, LoadType loadType);
+
+        /// <summary>The form version of the entity (072's EntityHandlerFacade.MigratedEntity).</summary>
+        int GetFormVersion(Guid entityGuid);
     }
 }

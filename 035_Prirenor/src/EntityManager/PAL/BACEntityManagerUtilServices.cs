@@ -314,5 +314,23 @@ namespace PrireNor.EntityManager.PAL
             return BAPropertyUtils.createEntityInstance(CEntityManager.GetEntity(processEntityId.Value).Name);
         }
 
+        /// <summary>
+        /// Reads the upload record of the instance as 096's EntityManagerFacade.GetFileData does: the
+        /// instance through the default persistence manager, the file through the data-access object of
+        /// the upload's content type.
+        /// </summary>
+        public PrireNor.WFES.Query.Facade.FileDataVO GetFileData(int idEnt, long surrogateKey, long fileUploadId)
+        {
+            CEntityMD entityMD = CEntityManagerMD.GetEntityMD(idEnt);
+            var pm = (PrireNor.EntityManager.Persistence.PersistenceManager)PrireNor.EntityManager.Persistence.PersistenceManagerFactory.getDefaultPersistenceManager();
+            var entity = (PrireNor.EntityManager.Entities.BaseEntity)pm.find("PrireNor.EntityManager.Entities." + entityMD.Name, surrogateKey);
+            var dataAccess = PrireNor.EntityManager.Entities.DA.FileUploadDAFactory.getFileUploadDA(PrireNor.EntityManager.Entities.DA.FileUploadDAFactory.getFileUploadDA().findBAFileUpload(fileUploadId).getIdContentType());
+            var record = dataAccess.recoverUploadRecordById(entity, fileUploadId);
+            return new PrireNor.WFES.Query.Facade.FileDataVO
+            {
+                FileConent = Prirenor.UtilCommon.UtilCommons.ArrayConvertToByte(record.getData()),
+                FileName = record.getFileName()
+            };
+        }
     }
 }

@@ -26,5 +26,8 @@ namespace Prirenor.UtilCommon.Scheduler.Enum
         Code = 7,
         JSEXPRESSION = 8,
         ReadStep = 9,
+        // The processors 072's CaseHandlerFacade retries RPA jobs with (no binding in 047's factory); numbers not from the tree
+        Bot = 10,
+        Automatic = 11,
     }
 }

@@ -50,7 +50,7 @@ namespace PrireNor.Web.Services.AshxRedirection.Render
                 return;
             }
 
-            IgnoreReferer = true;
+            m_bIgnoreReferer = true;
             base.OnInit(e);
         }
 
@@ -83,7 +83,7 @@ namespace PrireNor.Web.Services.AshxRedirection.Render
 
                 }
 
-                IgnoreReferer = true;
+                m_bIgnoreReferer = true;
                 // The page initialisation runs again here, and that repeats the session check.
                 OnInit(EventArgs.Empty);
 

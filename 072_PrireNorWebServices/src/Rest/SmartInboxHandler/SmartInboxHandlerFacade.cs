@@ -918,7 +918,7 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
             int metadataType = 0;
             if (column.InternalColumn != null)
             {
-                return GetInternalColumnType(column.InternalColumn.Value);
+                return GetInternalColumnType((EInternalColumns)column.InternalColumn.Value);
             }
 
             if (column.Attribute != null)
@@ -1193,7 +1193,7 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
                     else if (entity.Facts.ContainsKey(name))
                     {
                         var item = entity.Facts[name];
-                        if (item.RelationType != FactRelationType.OneToOne)
+                        if (item.RelationType != FactRelationType.Single_Single)
                         {
                             entity = item.RightEntity;
                         }
@@ -1344,11 +1344,11 @@ namespace PrireNor.Web.Services.Rest.SmartInboxHandler
                             int? rootEntity = null;
                             if (customColumnDescription.InternalColumn != null)
                             {
-                                if (addedInternalColumns.Contains(customColumnDescription.InternalColumn.Value))
+                                if (addedInternalColumns.Contains((EInternalColumns)customColumnDescription.InternalColumn.Value))
                                 {
                                     continue;
                                 }
-                                addedInternalColumns.Add(customColumnDescription.InternalColumn.Value);
+                                addedInternalColumns.Add((EInternalColumns)customColumnDescription.InternalColumn.Value);
                             }
                             else
                             {

@@ -110,7 +110,7 @@ namespace PrireNor.Web.Services.Util.SOAAuthorization
 
         /// <summary>
         /// Sets the http response code based on the exception
-        /// 403 = Forbidden Request (AuthorizationException)
+        /// 401/403 = the code the AuthorizationException carries (no credentials / Forbidden Request)
         /// 501 = Not Found
         /// 401 = User not found or insufficient credentials
         /// </summary>
@@ -130,7 +130,7 @@ namespace PrireNor.Web.Services.Util.SOAAuthorization
             }
             else if (ex is AuthorizationException)
             {
-                context.Response.StatusCode = 403;
+                context.Response.StatusCode = ((AuthorizationException)ex).GetHttpCode();
             }           
         }
 
@@ -195,9 +195,7 @@ namespace PrireNor.Web.Services.Util.SOAAuthorization
 
                     if (index > -1)
                     {
-                        // Substring(43) takes the text from a fixed position and does not use the
-                        // index that was just found.
-                        action = context.Request.Headers["Content-Type"].Substring(43);
+                        action = context.Request.Headers["Content-Type"].Substring(index + 7);
                     }
                 }
 

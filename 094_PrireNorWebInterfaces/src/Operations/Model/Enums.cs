@@ -47,6 +47,8 @@ namespace PrireNor.Web.Interfaces.Operations.Model
         /// <summary>
         ///  Update entities from excel operation type
         /// </summary>
-        UpdateEntitiesFromExcel
+        UpdateEntitiesFromExcel,
+        // The type 072's OperationFacade.LoadById gives its operation; number not from the tree
+        Area
     }
 }

@@ -9,6 +9,8 @@ namespace Prirenor.Metadata.Configuration.Environment
         DEVELOPMENT = 1,
         TEST = 3,
         STAGING = 5,
-        PRODUCTION = 8
+        PRODUCTION = 8,
+        // The environment-independent feature settings (072's FeatureManager); number not from the tree
+        Generic
     }
 }

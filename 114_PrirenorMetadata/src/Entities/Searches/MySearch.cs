@@ -13,5 +13,8 @@ namespace Prirenor.Metadata.Entities.Searches
         {
             get { return Objects.MySearch; }
         }
+
+        /// <summary>The query form the search was saved from (072's QueryHandlerFacade leaves those out of the shared list).</summary>
+        public System.Guid? Form { get; set; }
     }
 }

@@ -833,6 +833,9 @@ namespace Prirenor.BusinessEntities.Forms
         // numbers not from the tree (042, the work portal's query and print pages, names them)
         CheckList = 774,
         TextUserList = 775,
-        Subentity = 776
+        Subentity = 776,
+        // numbers not from the tree (072, the entity update from Excel, names them)
+        RelationshipControlTable = 777,
+        RelationShipControl = 778
     }
 }

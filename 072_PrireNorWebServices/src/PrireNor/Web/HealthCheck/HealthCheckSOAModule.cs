@@ -137,7 +137,7 @@ namespace PrireNor.Web.HealthCheck
                     hcResponse.TestResult.Add("ConfigurationSummary", configurationValid? HealthCheckStatus.Ok.ToString(): HealthCheckStatus.NotOk.ToString());
                 }
                 else
-                    hcResponse.TestResult.Add("CongiurationSummary", HealthCheckStatus.NotApplicable.ToString());
+                    hcResponse.TestResult.Add("ConfigurationSummary", HealthCheckStatus.NotApplicable.ToString());
             }
             catch (Exception ex)
             {

@@ -132,7 +132,7 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
         {
             // Start-event filtering is on, and only processes with ExecuteAndCreate permission are
             // returned.
-            var userCategories = AuthorizationFacade.GetUserCategoriesWithCaseSecurity(credential, appId, parentCategoryId, false, true, AuthorizationPermissionType.ExecuteAndCreate, objectType: AuthorizationObjectType.Processes);
+            var userCategories = AuthorizationFacade.GetUserCategoriesWithCaseSecurity(credential, appId, parentCategoryId, false, true, AuthorizationPermissionType.NewCase, authObjecttype: AuthorizationObjectType.WfClass);
             foreach (var category in userCategories)
             {
                 if (category.IsWFClass)
@@ -506,7 +506,7 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
         {
             // Filtering to case-security-on processes for a non case manager asks only for Execute
             // permission. Every other combination asks for ExecuteAndCreate.
-            var permissionType = filterOnlyCasesSecurityON && !isCaseManager ? AuthorizationPermissionType.Use : AuthorizationPermissionType.ExecuteAndCreate;
+            var permissionType = filterOnlyCasesSecurityON && !isCaseManager ? AuthorizationPermissionType.Use : AuthorizationPermissionType.NewCase;
             return AuthorizationFacade.GetUserCategoriesWithCaseSecurity(credential, idApplication, idParentCategory, onlyProcess, filterStartEvent, permissionType, authObjectType);
         }
 

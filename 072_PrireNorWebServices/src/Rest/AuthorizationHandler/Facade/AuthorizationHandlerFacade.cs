@@ -116,7 +116,7 @@ namespace PrireNor.Web.Services.Rest.AuthorizationHandler.Facade
             }
 
             // LogOut is offered to every non-anonymous session, with no page check.
-            if (AuthenticationService.GetCurrentAuthenticationType() != Prirenor.MD.Services.Forms.EAuthenticationType.Anonymous)
+            if (AuthenticationService.GetCurrentAuthenticationType() != Prirenor.MD.Services.Forms.EAuthenticationType.None)
             {
                 menues.Add(new MenuList("LogOut", null));
             }
@@ -345,13 +345,13 @@ namespace PrireNor.Web.Services.Rest.AuthorizationHandler.Facade
             // Credential members are read with ?. so a null credential still produces a log entry
             // with empty user fields.
             var log = new AuthorizationEvent(
-                Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType.Authorization.NotAuthorized,
-                eventDescription: JsonConvert.SerializeObject(new
+                Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType.Authorization.AuthorizationNotAllowed,
+                eventContent: JsonConvert.SerializeObject(new
                 {
                     Service = service.ToString()
                 }),
-                userCaseId: credential?.UserName,
-                userCasDomain: credential?.Domain);
+                userName: credential?.UserName,
+                domain: credential?.Domain);
 
             ServiceLocator.GlobalLazyComponentForLegacyCode<IAuditLogger>.Service.Log(log);
         }
@@ -361,16 +361,16 @@ namespace PrireNor.Web.Services.Rest.AuthorizationHandler.Facade
             var attributes = (RouteAttribute[])method.GetCustomAttributes(typeof(RouteAttribute), true);
 
             var log = new AuthorizationEvent(
-                Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType.Authorization.NotAuthorized,
-                eventDescription: JsonConvert.SerializeObject(new
+                Prirenor.Trace.Audit.Logs.Model.Enums.EventSubType.Authorization.AuthorizationNotAllowed,
+                eventContent: JsonConvert.SerializeObject(new
                 {
                     ObjectType = auth.ObjectType,
                     PermissionType = auth.PermissionType,
                     Controller = method.ReflectedType?.FullName,
                     Route = attributes?.FirstOrDefault()?.Template
                 }),
-                userCaseId: credential?.UserName,
-                userCasDomain: credential?.Domain);
+                userName: credential?.UserName,
+                domain: credential?.Domain);
 
             ServiceLocator.GlobalLazyComponentForLegacyCode<IAuditLogger>.Service.Log(log);
         }
@@ -386,7 +386,7 @@ namespace PrireNor.Web.Services.Rest.AuthorizationHandler.Facade
             return new PermissionResponseInfo
             {
                 Id = idWfClass,
-                PermissionType = PrireNor.MD.BusinessEntities.Security.AuthorizationPermissionType.Execute,
+                PermissionType = Prirenor.MD.BusinessEntities.Security.AuthorizationPermissionType.Use,
                 Authorized = authorized
             };
         }
@@ -589,8 +589,8 @@ namespace PrireNor.Web.Services.Rest.AuthorizationHandler.Facade
         {
             // Asks the environment service twice; both reads are expected to return the same
             // environment.
-            return _businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.ProductionEnvironment ||
-                _businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.PreproductionEnvironment;
+            return _businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.PRODUCTION ||
+                _businessEnvironmentService.GetCurrentEnvironment().EnvType == EnvironmentType.STAGING;
         }
 
         /// <summary>

@@ -943,12 +943,12 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                         string radNumber = Convert.ToString(row["radNumber"]);
                         int idSubWorfkpace = Convert.ToInt32(row["idWFClass"].ToString());
 
-                        Web.Interfaces.QueryEngine.Model.IWorkItemQuery filterCasesQuery = this._queryFacade.CreateWorkItemQuery();
+                        Web.Interfaces.QueryEngine.Model.IWorkItemQuery filterCasesQuery = ((IWorkItemQueryFacade)this._queryFacade).CreateWorkItemQuery();
                         filterCasesQuery.idCase.Add(idSubCase);
                         filterCasesQuery.RadNumber.Add(radNumber);
                         filterCasesQuery.idWFClass.Add(idSubWorfkpace);
                         this.ConfigWorkItemQuery(filterCasesQuery);
-                        var queryResults = this._queryFacade.WIQuery(filterCasesQuery);
+                        var queryResults = ((IWorkItemQueryFacade)this._queryFacade).WIQuery(filterCasesQuery);
                         DataTable dtCases = queryResults.Result.Tables[0];
                         LocalizeCasesTable(dtCases, queryResults);
                         foreach (DataColumn column in dtCases.Columns)
@@ -1733,7 +1733,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                         caseInfo.Add(key, value);
                     }
                 }
-                Case newCase = this._caseManager.CreateCase(idWfClass, credential, idOrganization, entitiesContext, idParentCase, caseInfo);
+                Case newCase = this._caseManager.CreateCase(idWfClass, credential, idOrganization, entitiesContext, idParentCase);
                 return this.GetCurrentWorkItems(credential, newCase.Id);
             }
             finally
@@ -2183,7 +2183,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             ArrayList al = this._autorization.GetWfClassAuthorizedItems(
                     credential,
                     AuthorizationPermissionType.ViewData,
-                    AuthorizationObjectType.WorkflowClass);
+                    AuthorizationObjectType.WfClass);
 
             do
             {
@@ -2565,9 +2565,9 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             }
             catch (Exception ex)
             {
-                if (ex.Message.Contains(ReleaseActivityResponseType.ReleaseNotConfigured.ToString()))
+                if (ex.Message.Contains(ReleaseActivityResponseType.ConfigurationError.ToString()))
                 {
-                    response.Status = ReleaseActivityResponseType.ReleaseNotConfigured.ToString();
+                    response.Status = ReleaseActivityResponseType.ConfigurationError.ToString();
                     response.Message = "The activity " + idWorkitem + " is not configured for release";
                 }
                 else
@@ -2589,7 +2589,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         {
             HandlerVOAssembler assembler = new HandlerVOAssembler(credential);
             CProcess process = CTorleLinager.getProcessInstance(credential, idCase);
-            EFormsRenderVersion defaultFormsRenderVersion = (process.IdPlan != Guid.Empty || process.IsAdhocProcess) ? EFormsRenderVersion.Last : this._itemWfBiz.GetCaseFormsRenderVersion(idCase);
+            EFormsRenderVersion defaultFormsRenderVersion = (process.IdPlan != Guid.Empty || process.IsAdhocProcess) ? EFormsRenderVersion.Dynamic : this._itemWfBiz.GetCaseFormsRenderVersion(idCase);
             return assembler.GetFormsRenderVersion(defaultFormsRenderVersion);
         }
 
@@ -2603,7 +2603,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         {
             HandlerVOAssembler assembler = new HandlerVOAssembler(credential);
             CProcess process = CTorleLinager.getProcessInstance(credential, guid);
-            EFormsRenderVersion defaultFormsRenderVersion = (process.IdPlan != Guid.Empty || process.IsAdhocProcess) ? EFormsRenderVersion.Last : this._itemWfBiz.GetCaseFormsRenderVersion(guid);
+            EFormsRenderVersion defaultFormsRenderVersion = (process.IdPlan != Guid.Empty || process.IsAdhocProcess) ? EFormsRenderVersion.Dynamic : this._itemWfBiz.GetCaseFormsRenderVersion(guid);
             return assembler.GetFormsRenderVersion(defaultFormsRenderVersion);
         }
 
@@ -2705,7 +2705,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         {
             HandlerVOAssembler assembler = new HandlerVOAssembler(credential);
             DataTable rpaJobs = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IJobManagerFacadeFactory>.Service.GetJobManagerFacade()
-                .GetRpaJobs(Prirenor.UtilCommon.Scheduler.Enum.JobType.Automatic, true, false);
+                .GetRpaJobs(Prirenor.UtilCommon.Scheduler.Enum.JobType.Wait, true, false);
 
             var pagInfo = new PaginationInfo(page, pageSize, -1);
 
@@ -2793,7 +2793,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                 }
                 else
                 {
-                    execution = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IGenericJobProcessor>.Service.RetrySingleJobRPA(
+                    execution = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Scheduler.IGenericJobProcessor>.Service.RetrySingleJobRPA(
                         job as CJob);
                 }
 

@@ -2103,7 +2103,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 					using (var caseAccess = new CaseAccessManager())
 					{
 						// Unlimited access types skip the per-user grant check.
-						if (parentProcessVO.ProcessDefinition.CaseAccessType != ECaseAccessType.Unlimited)
+						if (parentProcessVO.ProcessDefinition.CaseAccessType != ECaseAccessType.Public)
 						{
 							if (!caseAccess.IsAccessGranted(parentProcessVO.IdCaseAccess, credential.UserId))
 								canAccess = false;

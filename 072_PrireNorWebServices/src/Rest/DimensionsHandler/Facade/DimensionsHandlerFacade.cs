@@ -23,7 +23,7 @@ namespace PrireNor.Web.Services.Rest.DimensionsHandler.Facade
         public WfClassModel[] GetActiveWFClasses()
         {
             // Only case-type workflow classes are returned.
-            return _dimensionMetadataHelper.GetActiveWfClasses(EProcessType.Case);
+            return _dimensionMetadataHelper.GetActiveWfClasses(EProcessType.Process);
         }
         public List<DimensionModel> GetDimensions(ICredential credential)
         {

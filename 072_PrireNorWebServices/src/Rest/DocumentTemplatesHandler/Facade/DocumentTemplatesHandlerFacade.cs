@@ -115,9 +115,9 @@ namespace PrireNor.Web.Services.Rest.DocumentTemplatesHandler.Facade
                 PrireNorRenderContext clientContext = new PrireNorRenderContext(context, credential);
                 PageCache pageContext = PageCacheFactory.GetCurrentManager().GetPreviousPageCache(clientContext);
 
-                // Only the PAL storage type recreates a missing page cache. With other storage
+                // Only the data cache storage type recreates a missing page cache. With other storage
                 // types a missing cache is not recreated here.
-                if (PageCacheFactory.GetStorageType().Equals(PageCacheFactory.EPageCacheStorageType.PrirenorPAL)
+                if (PageCacheFactory.GetStorageType().Equals(PageCacheFactory.EPageCacheStorageType.DataCacheAsAlternateStorage)
                     && pageContext == null)
                 {
                     PageCacheFactory.GetCurrentManager().RecreatePageCache(clientContext);

@@ -246,7 +246,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Controller
             int idEntity = helper.GetHttpValue(EntityHandlerController.IDENTITY_PARAMETER_NAME, true, 0).Value;
             requestInfo.IdEntity = idEntity;
             requestInfo.IncludeParentInformation = false;
-            requestInfo.RequestedPermission = Prirenor.MD.BusinessEntities.Security.AuthorizationPermissionType.Search;
+            requestInfo.RequestedPermission = Prirenor.MD.BusinessEntities.Security.AuthorizationPermissionType.ViewData;
             requestInfo.LocalizeValules = helper.GetHttpValue(EntityHandlerController.LOCALIZE_PARAMETER_NAME, false, false).Value;
 
             // Local variables
@@ -360,7 +360,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Controller
             if (kind == "entitiesData")
             {
                 int idEntity = Convert.ToInt32(context.Request["idEntity"]);
-                oBLAuthorization.GetEntityPermissions(this.oUser.Credential, idEntity, Prirenor.Metadata.Authorization.AuthorizationObjectType.Tab);
+                oBLAuthorization.GetEntityPermissions(this.oUser.Credential, idEntity, Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType.Tab);
                 CEntity entity = EntityManager.CEntityManager.GetEntity(idEntity);
                 IDataProvider dp = UtilServer.CreateDataProvider();
                 dp.AddParameter("@idEntity", EDataType.Int, 0, idEntity);
@@ -426,16 +426,16 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Controller
                             case RenderType.Hidden:
                                 type = "columnHidden";
                                 break;
-                            case RenderType.Number:
+                            case RenderType.Numeric:
                                 type = "columnNumber";
                                 break;
                             case RenderType.Date:
                                 type = "columnDate";
                                 break;
-                            case RenderType.CheckListBox:
+                            case RenderType.Check:
                                 type = "columnBoolean";
                                 break;
-                            case RenderType.ComboBox:
+                            case RenderType.Combo:
                                 type = "columnCombo";
                                 break;
                         }

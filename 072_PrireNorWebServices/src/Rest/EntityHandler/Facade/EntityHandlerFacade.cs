@@ -124,7 +124,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Facade
         /// <param name="collectionType">collection type</param> 
         public List<Mapping> GetMappedActions(ICredential credential, Guid guidEntity, AccumulatedContext accumulatedContext, string xpathContext, Guid collectionId, string collectionType)
         {            
-            return _mappingManager.GetMappedActions(credential, guidEntity, accumulatedContext, xpathContext, collectionId, collectionType);            
+            return _mappingManager.GetMappedActions(credential, guidEntity, accumulatedContext, xpathContext);            
         }
 
         /// <summary>
@@ -380,7 +380,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Facade
         {
             var queryDefinition = BuildQueryDefinitionForGetEntities(guidEntity, guidAttribute);
 
-            var queryResults = _queryFacade.ExecuteQuery(EQueryClass.ELEMENTSBROWSER, queryDefinition, credential, CultureInformation.InvariantCulture(), null);
+            var queryResults = _queryFacade.ExecuteQuery(EQueryClass.NEWENTITIES, queryDefinition, credential, CultureInformation.InvariantCulture(), null);
 
             return GetEntityMetadataList(queryResults, displayAttribFilter, allData);
         }
@@ -389,7 +389,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Facade
         {
             var queryDefinition = BuildQueryDefinitionForGetEntities(guidEntity, guidAttribute);
 
-            var queryResults = _queryFacade.ExecuteQuery(EQueryClass.ELEMENTSBROWSER, queryDefinition, credential, CultureInformation.InvariantCulture(), null);
+            var queryResults = _queryFacade.ExecuteQuery(EQueryClass.NEWENTITIES, queryDefinition, credential, CultureInformation.InvariantCulture(), null);
 
             return BuildEntityInstancesCountResponse(guidAttribute, queryResults);
         }
@@ -532,7 +532,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Facade
             var authorizationResult = AuthorizationFacade.IsPermissionGranted(authorizationObjectType, entityVO.SurrogateKeyValue, requestInfo.RequestedPermission, requestInfo.Credential);
             // Only an explicit Authorized status grants access. Every other status, including
             // NoDefined, yields false.
-            isAuthorized = authorizationResult == AuthorizationJsonPermissionStatus.Authorized;
+            isAuthorized = authorizationResult == AuthorizationJsonPermissionStatus.Allow;
 
             if (!isAuthorized && authorizationResult != AuthorizationJsonPermissionStatus.NoDefined)
             {
@@ -786,7 +786,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Facade
             // The attribute's parent entity is the one queried, and the target entity is reached
             // through the attribute's source path. For example, a source "Customer" with surrogate
             // key "idCustomer" yields the XPath "Customer.idCustomer".
-            var attribute = _metadataManager.GetById<Attrib>(guidAttribute, LoadType.OnlyMetadata);
+            var attribute = _metadataManager.GetById<Attrib>(guidAttribute, LoadType.NoRelations);
 
             var parentEntityId = CEntityManager.GetEntityIdFromGuid(attribute.ParentId.Value);
 

@@ -27,6 +27,7 @@ using PrireNor.UI.AJAX;
 using PrireNor.UI.WFBase;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
 using AttibuteDataType = Prirenor.DA.Defs.EDataType;
+using AttributeType = Prirenor.DA.Defs.EAttributeType;
 using PrireNor.UI;
 
 namespace PrireNor.Web.Services.Rest.EntityHandler.Util
@@ -324,7 +325,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Util
                             {
                                 //Get the files number
                                 var xPath = ServiceLocator.GlobalLazyComponentForLegacyCode<IScopeManager>.Service
-                                    .createAdminScope(entityGuid, dtRow[0]).getXPath(ent.FieldValue);
+                                    .createAdminScope(entityGuid, Convert.ToInt64(dtRow[0])).getXPath(ent.FieldValue);
 
                                 value = false;
                                 if (xPath != null)
@@ -473,7 +474,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Util
                     guidAttribute = att.GuidAttrib;
 
                     // File-upload attributes are shown as plain NVarChar text in the grid.
-                    if (attributeType == (int)AttributeType.FileUpload)
+                    if (attributeType == (int)AttributeType.Upload)
                     {
                         dataType = (int)AttibuteDataType.NVarChar;
                         attributeType = (int)AttibuteDataType.NVarChar;
@@ -519,7 +520,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Util
                     RelatedEntity = idRelatedEntity,
                     AttributeType = attributeType,
                     GuidAttribute = guidAttribute,
-                    MaxLength = attributeType == (int) AttributeType.LongText ? att.MaxLength : 0,
+                    MaxLength = attributeType == (int) AttributeType.LargeText ? att.MaxLength : 0,
                     
                     MasterEntity = bEntMaster,
                     isSurrogateKey = isSurrogateKey,

@@ -199,7 +199,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
                             values.Add(attribute.GuidAttribute.GetValueOrDefault(), GetBusinessKey(attribute.RelatedEntity.GetValueOrDefault(), value.ToString()));
                         }
                     }
-                    else if (attribute.dataType == (int)EAttributeType.Bool)
+                    else if (attribute.dataType == (int)EAttributeType.Boolean)
                     {
                         values.Add(attribute.GuidAttribute.GetValueOrDefault(), GetBooleanValue(value));
                     }

@@ -436,7 +436,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
             }
             catch (CEntityManagerException c)
             {
-                throw new CEntityUpdateExcelException(Prirenor.DA.Defs.Errors.QueryExecutionError,
+                throw new CEntityUpdateExcelException(BaseApplicationException.ENumberError.DB_QUERYNOTEXECUTED,
                     $"CEntity (table {tableName} Key {idSurrogate}) - Entity data not found.", c.InnerException);
             }
         }
@@ -522,7 +522,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Facade
                 case EDataType.Int:
                 case EDataType.BigInt:
                 case EDataType.SmallInt:
-                case EDataType.Chart:
+                case EDataType.TinyInt:
                     result = ValidatorData.IsInt(sValue);
                     break;
                 case EDataType.Char:

@@ -64,7 +64,7 @@ namespace PrireNor.Web.Services.Rest.FavoritesHandler.Facade
             // Get the user favorites
             List<Favorites> favoritesList = new List<Favorites>(); //obtains the favorites List
             FavoritesDataFacade favoritesDataFacade = DataContext.GetCustomDataContext().Favorites;
-            List<Favorite> favorites = favoritesDataFacade.GetFavoritesTags(idUser.ToString(), TagsTypes.Favorites, tagsType);
+            List<Favorite> favorites = favoritesDataFacade.GetFavoritesTags(idUser.ToString(), TagsTypes.IDUSER, tagsType);
 
             foreach (Favorite favorite in favorites)
             {
@@ -171,7 +171,7 @@ namespace PrireNor.Web.Services.Rest.FavoritesHandler.Facade
                         counter++;
                     }
 
-                    var sql = "select caseTag.tagValue as idCase, caseTag.guidTaggedObject from batags userTag inner join batags caseTag on userTag.guidTaggedObject = caseTag.guidTaggedObject where userTag.IdTagDefinition = '" + (int)TagsTypes.Favorites + "' and userTag.TagValue = @idUser and caseTag.IdTagDefinition = '" + (int)TagsTypes.CASES + "' and caseTag.tagValue in (" + string.Join(",", sqlCaseIn) + ") ";
+                    var sql = "select caseTag.tagValue as idCase, caseTag.guidTaggedObject from batags userTag inner join batags caseTag on userTag.guidTaggedObject = caseTag.guidTaggedObject where userTag.IdTagDefinition = '" + (int)TagsTypes.IDUSER + "' and userTag.TagValue = @idUser and caseTag.IdTagDefinition = '" + (int)TagsTypes.CASES + "' and caseTag.tagValue in (" + string.Join(",", sqlCaseIn) + ") ";
 
                     DataSet resultSet = provider.RunQuery(sql, "favorites");
 

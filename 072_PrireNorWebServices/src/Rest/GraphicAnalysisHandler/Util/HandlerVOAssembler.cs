@@ -6,6 +6,7 @@ using PrireNor.UI.Analysis.DataAnalyzer.VO;
 using Prirenor.UtilCommon.JSON;
 
 using PrireNor.Web.Services.Rest.ExceptionManagement;
+using PrireNor.WFES.Query.GraphicAnalysis;
 
 namespace PrireNor.Web.Services.Rest.GraphicAnalysisHandler.Util
 {

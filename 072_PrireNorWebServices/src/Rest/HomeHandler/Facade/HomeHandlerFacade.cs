@@ -43,7 +43,7 @@ namespace PrireNor.Web.Services.Rest.HomeHandler.Facade
             queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_UserFavorites, credential.UserId);
             queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_State, "Running");
 
-            var queryResults = _queryFacade.ExecuteQuery(EQueryClass.MyCases, queryDefinition, credential, CultureInformation.CurrentCulture());
+            var queryResults = _queryFacade.ExecuteQuery(EQueryClass.CASES, queryDefinition, credential, CultureInformation.CurrentCulture());
 
             return queryResults.Count;
         }
@@ -60,7 +60,7 @@ namespace PrireNor.Web.Services.Rest.HomeHandler.Facade
             queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_UserFavorites, credential.UserId);
             queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_State, "Running");
 
-            var queryResults = _queryFacade.ExecuteQuery(EQueryClass.MyCases, queryDefinition, credential, CultureInformation.CurrentCulture());
+            var queryResults = _queryFacade.ExecuteQuery(EQueryClass.CASES, queryDefinition, credential, CultureInformation.CurrentCulture());
 
             // With pageSize zero or less every returned case is assembled into the response.
             if (pageSize > 0)

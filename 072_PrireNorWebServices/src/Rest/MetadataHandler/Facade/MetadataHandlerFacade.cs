@@ -276,7 +276,8 @@ namespace PrireNor.Web.Services.Rest.MetadataHandler.Facade
 
             UploadInfo.IdFileUpload = Convert.ToInt32(this.ContentManagerFacade.UploadFile(UploadInfo, request, UploadInfo.FileName, fileBytes, ecmMetadata));
 
-            ECMStatus ecmStatus = ECMStatus.UPLOADING;
+            // The file was just handed to the content manager: busy (nothing offered) until it is stored.
+            ECMStatus ecmStatus = ECMStatus.Busy;
 
             return this.GetJSON(UploadInfo, request, ecmStatus);
         }

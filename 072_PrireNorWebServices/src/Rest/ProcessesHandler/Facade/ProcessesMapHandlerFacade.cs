@@ -164,7 +164,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Facade
         /// </summary>
         private string GetUserPicture(int idUser, int width = 50, int height = 50)
         {
-            return _userPictureService.GetUserPicture(idUser, width, height).Picture;
+            return _userPictureService.GetUserPicture(idUser, width, height, false).Picture;
         }
     }
 }

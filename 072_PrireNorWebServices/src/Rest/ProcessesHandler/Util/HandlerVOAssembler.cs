@@ -117,7 +117,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 {
                     foreach (var fav in favoritesProccess)
                     {
-                        if (fav.Type == TagsTypes.CASES)
+                        if (fav.Type == FavoritesTypes.CASES)
                         {
                             var idProccess = wiQuery.GetIdWFClassByIdCase(Convert.ToInt32(fav.IdObject));
                             if (!idFavProccess.Contains(idProccess))
@@ -723,15 +723,15 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                             // Internal custom columns must point at the alias the query gives
                             // them. For example "locName AS CurrentLocation" becomes FieldValue
                             // "CurrentLocation", and the alias becomes the enum name.
-                            if (obj.InternalColumn == CustomColumnsInternal.CurrentTask)
+                            if ((CustomColumnsInternal?)obj.InternalColumn == CustomColumnsInternal.CurrentTask)
                                 internalName = "tskDisplayName AS CurrentTask";
-                            else if (obj.InternalColumn == CustomColumnsInternal.ExpiryDate)
+                            else if ((CustomColumnsInternal?)obj.InternalColumn == CustomColumnsInternal.ExpiryDate)
                                 internalName = "wiEstimatedSolutionDate AS wiEstimatedSolutionDate";
-                            else if (obj.InternalColumn == CustomColumnsInternal.CurrentUserFullName)
+                            else if ((CustomColumnsInternal?)obj.InternalColumn == CustomColumnsInternal.CurrentUserFullName)
                                 internalName = "fullName AS CurrentFullName";
-                            else if (obj.InternalColumn == CustomColumnsInternal.CurrentUserName)
+                            else if ((CustomColumnsInternal?)obj.InternalColumn == CustomColumnsInternal.CurrentUserName)
                                 internalName = "userName AS CurrentUserName";
-                            else if (obj.InternalColumn == CustomColumnsInternal.UserLocation)
+                            else if ((CustomColumnsInternal?)obj.InternalColumn == CustomColumnsInternal.UserLocation)
                                 internalName = "locName AS CurrentLocation";
 
                             if (internalName.Contains(" AS "))

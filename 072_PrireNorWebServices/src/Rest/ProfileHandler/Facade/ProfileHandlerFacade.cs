@@ -56,7 +56,7 @@ namespace PrireNor.Web.Services.Rest.ProfileHandler.Facade
 
             // The audit entry is written after the change and whatever its result, so a call that
             // returns false is still recorded.
-            LogProfileManagementLog(EventSubType.AdministratorActivity.AddUserToProfile, authoObjectType, idUser, idProfile.ToString());
+            LogProfileManagementLog(EventSubType.AdministratorActivity.ProfileAssignment, authoObjectType, idUser, idProfile.ToString());
             return result;
         }
 
@@ -81,7 +81,7 @@ namespace PrireNor.Web.Services.Rest.ProfileHandler.Facade
             var authoObjectType = (Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType)System.Enum.Parse(typeof(Prirenor.MD.BusinessEntities.Security.AuthorizationObjectType), profileType);
             var result = _userHandler.RemoveUserFromProfile(authoObjectType, idCurrentUser, idUser, idProfile);
 
-            LogProfileManagementLog(EventSubType.AdministratorActivity.RemoveUserFromProfile, authoObjectType, idUser, idProfile);
+            LogProfileManagementLog(EventSubType.AdministratorActivity.ProfileRemoval, authoObjectType, idUser, idProfile);
 
             return result;
         }
@@ -149,11 +149,11 @@ namespace PrireNor.Web.Services.Rest.ProfileHandler.Facade
         void LogAdministratorActivityEvent(EventSubType.AdministratorActivity subType, string eventContent, ICredential credential)
         {
             var auditEvent = new AdministratorActivityEvent(
-                eventType: subType,
+                eventSubType: subType,
                 eventContent: eventContent,
                 userName: credential.UserName,
-                userDomain: credential.Domain,
-                eventDate: null);
+                domain: credential.Domain,
+                date: null);
             _auditLogger.Log(auditEvent);
         }
 

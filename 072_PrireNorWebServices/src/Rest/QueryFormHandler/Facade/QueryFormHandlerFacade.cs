@@ -224,7 +224,7 @@ namespace PrireNor.Web.Services.Rest.QueryFormHandler.Facade
 
         private List<StoredQueryForm> GetNoMigratedStoredQueries(ICredential credential)
         {
-            var stored = _businessFacade.GetQuerys(credential, isHumanResourceEnabledConfigValue: true);
+            var stored = _businessFacade.GetQuerys(credential);
             // Both prefixes are matched case-insensitively anywhere in the tree. Own queries come
             // first, then shared ones.
             var myQueries = GetNodesByPrefix(stored, "prefix_MyStoredQuery");

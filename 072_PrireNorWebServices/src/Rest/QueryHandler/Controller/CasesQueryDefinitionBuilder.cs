@@ -9,7 +9,6 @@ using PrireNor.Web.Interfaces.QueryEngine.Model;
 using System.Data;
 using PrireNor.Web.Services.Rest.Base.Util;
 using PrireNor.BL.Item;
-using PrireNor.BL.general;
 using PrireNor.Web.Services.Rest.QueryHandler.Util;
 using PrireNor.WFES.Query.Facade;
 
@@ -167,7 +166,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Controller
             }
             if (!_onlyUserCases)
             {
-                QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.EQEIP_SHOWALLCASES, true);
+                QueryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentUser_AllUsers, true);
             }
 
             CItemWFBiz itemWfBiz = new CItemWFBiz();

@@ -217,7 +217,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
         {
             var queryFormList = new List<QueryObject>();
             var queryObjects = new CWPQuery().GetQueryNodesByUser(credential.UserId, unMigrated);
-            foreach (var item in queryObjects)
+            foreach (WPQueryFormsTO item in queryObjects)
             {
                 int id = item.getId();
                 int idParentItem = item.getIdParent();
@@ -439,8 +439,8 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
             queryDefinition.AddExactSearchParameter(EQueryEngineInternalParam.Case_CurrentUser_Location_Id, locations);
 
             QueryResultsHandler queryResults = _queryFacade.ExecuteQuery(EQueryClass.CASES, queryDefinition, credential, CultureInformation.CurrentCulture());
-            PaginationInfo paginationInfo = new PaginationInfo(page, pageSize);
-            return _caseAssembler.GetCases(credential, queryResults, paginationInfo, "");
+            PaginationInfo paginationInfo = new PaginationInfo(page, pageSize, -1);
+            return _caseAssembler.GetCases(credential, queryResults, paginationInfo, "", -1);
         }
 
         /// <summary>
@@ -752,7 +752,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
                 var contextEntityFromQueryFormGuid = GetContextEntityFromQueryFormGuid(item.Guid, out queryType);
                 int idEntity = CEntityManager.GetEntityIdFromGuid(contextEntityFromQueryFormGuid);
 
-                foreach (Prirenor.QueryForms.GraphicAnalysis.CCube cube in cubes)
+                foreach (PrireNor.WFES.Query.GraphicAnalysis.CCube cube in cubes)
                 {
                     string url = string.Format("GraphicAnalysis/GraphicAnalysis.aspx?h_idEnt={0}&h_idStoredQuery={1}{2}&I_ALLRESULTS=1&h_idCube={3}&h_guidQueryForm={4}&h_culture={5}&h_idUser={6}", idEntity, item.Id, queryType == EQueryClass.CASES ? "&I_PROCESSSTATE=ALL" : "", cube.IdCube, item.Guid, CultureInfo.CurrentCulture.Name, credential.UserId);
 

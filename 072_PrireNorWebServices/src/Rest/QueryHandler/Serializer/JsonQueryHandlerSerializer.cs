@@ -68,7 +68,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Serializer
                     {
                         jsonValue = GetJSONBusinessKey((BusinessKeyVO) value);
                     }
-                    jsonValue = new FormatUtil().GetJSONValue(jsonValue);
+                    jsonValue = new FormatUtil((System.Globalization.CultureInfo)null, (CCredential)null).GetJSONValue(jsonValue);
                     jsonRow.put(jsonValue);
                 }
 
@@ -297,7 +297,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Serializer
             }
 
             var result = new JSONObject();
-            var fortmat = new FormatUtil();
+            var fortmat = new FormatUtil((System.Globalization.CultureInfo)null, (CCredential)null);
             //"headers"
             var headers = new JSONArray();
             foreach (var _h in analysisCasesData.Headers)
@@ -345,8 +345,8 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Serializer
 
                                 if (taskValue.Assignees != null && taskValue.Assignees.Count == 1)
                                 {
-                                    c.put("assignee", $"{taskValue.Assignees[0].Domain}\\{taskValue.Assignees[0].UserName}");
-                                    c.put("assigneeFullName", taskValue.Assignees[0].FullName);
+                                    c.put("assignee", $"{((PrireNor.Organization.CUser)taskValue.Assignees[0]).Domain}\\{((PrireNor.Organization.CUser)taskValue.Assignees[0]).UserName}");
+                                    c.put("assigneeFullName", ((PrireNor.Organization.CUser)taskValue.Assignees[0]).FullName);
                                 }
                                 if (taskValue.Assignees != null && taskValue.Assignees.Count > 1)
                                 {
@@ -444,7 +444,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Serializer
                     {
                         value = GetJSONBusinessKey((BusinessKeyVO)_col);
                     }
-                    value = new FormatUtil().GetJSONValue(value);
+                    value = new FormatUtil((System.Globalization.CultureInfo)null, (CCredential)null).GetJSONValue(value);
                     fields.put(value);
                 }
 

@@ -68,7 +68,7 @@ namespace PrireNor.Web.Services.Rest.RenderFormHandler.Facade
                 changeSetVO.ChangeSetType = offlineChangeSetRequested.ChangeSetType;
 
                 //Is type updated
-                if (offlineChangeSetRequested.ChangeSetType == ChangeSetType.Updated)
+                if (offlineChangeSetRequested.ChangeSetType == ChangeSetType.form)
                 {
                     var render = BAFormFacade.GetBAOfflineChangeSetByIdChangeSet(
                         offlineChangeSetRequested.ChangeSet, credential.UserId);
@@ -502,7 +502,7 @@ namespace PrireNor.Web.Services.Rest.RenderFormHandler.Facade
             var changeSet = new BAOfflineChangeSet()
             {
                 ChangeSet = BAFormFacade.GetNextChangeSetUser(userId),
-                ChangeSetType = ChangeSetType.Updated
+                ChangeSetType = ChangeSetType.form
             };
 
             return changeSet;

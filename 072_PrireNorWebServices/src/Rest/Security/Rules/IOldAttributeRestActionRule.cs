@@ -1,4 +1,4 @@
-using PrireNor.Defs.Authentication.OAuth2.Model;
+using PrireNor.OAuth2.Model;
 using System.Collections.Generic;
 
 namespace PrireNor.Web.Services.Rest.Security.Rules

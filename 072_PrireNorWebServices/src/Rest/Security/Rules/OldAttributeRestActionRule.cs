@@ -1,5 +1,5 @@
 using PrireNor.Authentication.CustomAttributes;
-using PrireNor.Defs.Authentication.OAuth2.Model;
+using PrireNor.OAuth2.Model;
 using PrireNor.OAuth2.CustomAttributes;
 using Prirenor.Web.RestServices.Framework.UrlResolution.Definitions.Models;
 using Prirenor.DA;

@@ -51,7 +51,7 @@ namespace PrireNor.Web.Services.Rest.Security.Rules
             if (_ruleTool.HasOAuth2Attribute(enviromentRule) && _ruleTool.HasPrincipalInRequest() &&
                 ValidationMethod.ApiOAuth2Token.Equals(_ruleTool.ValidationMethodUsed()))
             {
-                List<PrireNor.Defs.Authentication.OAuth2.Model.OAuth2Scope> scopes = GetScopes(enviromentRule);
+                List<PrireNor.OAuth2.Model.OAuth2Scope> scopes = GetScopes(enviromentRule);
                 if (_authorizationServer.HasAccessTokenSufficientScope(_ruleTool.CurrentOAuth2AccessToken(), scopes))
                 {
                     return true;
@@ -79,9 +79,9 @@ namespace PrireNor.Web.Services.Rest.Security.Rules
             response.End();
         }
 
-        private List<PrireNor.Defs.Authentication.OAuth2.Model.OAuth2Scope> GetScopes(IOldAttributeRestActionRule enviromentRule)
+        private List<PrireNor.OAuth2.Model.OAuth2Scope> GetScopes(IOldAttributeRestActionRule enviromentRule)
         {
-            List<PrireNor.Defs.Authentication.OAuth2.Model.OAuth2Scope> scopes = new List<PrireNor.Defs.Authentication.OAuth2.Model.OAuth2Scope>();
+            List<PrireNor.OAuth2.Model.OAuth2Scope> scopes = new List<PrireNor.OAuth2.Model.OAuth2Scope>();
 
             if (enviromentRule.HasOAuth2ScopeMethodAttribute)
             {

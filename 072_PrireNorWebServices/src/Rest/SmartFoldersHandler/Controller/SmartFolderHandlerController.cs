@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using PrireNor.Defs;
 using PrireNor.UI.WFBiz;
 using PrireNor.Web.Services.Rest.Base;
 using PrireNor.Web.Services.Rest.SmartFoldersHandler.Facade;

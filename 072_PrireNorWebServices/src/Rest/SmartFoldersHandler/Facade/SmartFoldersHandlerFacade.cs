@@ -51,7 +51,7 @@ namespace PrireNor.Web.Services.Rest.SmartFoldersHandler.Facade
         {
             idUser = credential.UserId;
             string errorMessage = "";
-            bool deleteResult = RemoveSmartFolderAction.DeleteWPSmartFolder(idSmartFolder, idUser, _workPortalFacade, ref errorMessage);
+            bool deleteResult = RemoveSmartFolderAction.DeleteWPSmartFolder(idSmartFolder, idUser, _workPortalFacade, out errorMessage);
 
             SmartFoldersRemoveResult result = new SmartFoldersRemoveResult()
             {

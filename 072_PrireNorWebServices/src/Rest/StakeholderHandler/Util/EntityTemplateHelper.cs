@@ -20,7 +20,6 @@ using PrireNor.Web.Interfaces.Entities.Model;
 using PrireNor.Web.Interfaces.Facts.Model;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
-using Prirenor.Interfaces.Templates;
 
 namespace PrireNor.Web.Services.Rest.StakeholderHandler.Util
 {

@@ -1,7 +1,7 @@
 using PrireNor.Web.Services.Rest.ThemeHandler.Model;
 using System;
 using System.Collections.Generic;
-using Prirenor.MD.BusinessEntities.Themes;
+using Prirenor.Metadata.Workportal.Themes;
 
 namespace PrireNor.Web.Services.Rest.ThemeHandler.Facade
 {

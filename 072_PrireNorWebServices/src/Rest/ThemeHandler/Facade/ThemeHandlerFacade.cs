@@ -8,7 +8,8 @@ using Prirenor.Metadata.Cache;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.Workspace;
 using PrireNor.Web.Services.Rest.ThemeHandler.Model;
-using Prirenor.MD.BusinessEntities.Themes;
+using Prirenor.Metadata.Workportal.Predefined;
+using Prirenor.Metadata.Workportal.Themes;
 
 namespace PrireNor.Web.Services.Rest.ThemeHandler.Facade
 {
@@ -141,7 +142,7 @@ namespace PrireNor.Web.Services.Rest.ThemeHandler.Facade
         /// </summary>
         public void DeleteTheme(Guid id)
         {
-            _metadataManager.Delete(id);
+            _metadataManager.Delete(id, false);
             var current = GetCurrentTheme();
             
             if (current is not null && current.Id == id)

@@ -97,7 +97,7 @@ namespace PrireNor.Web.Services.Rest.UserAuthorizationReportHandler.Util
             // The Find lookups use each leaf's raw page type name, not the localized caption shown
             // in the sheet.
             var data = GetColumnsFromDataWithAllow(headerLeafs, userAuthorizationMetadata,
-                TypeAuthorizationData.PagesNodes);
+                TypeAuthorizationData.PageAuthorizations);
             // The depth is also the zero-based row index of the first data row. With two header
             // rows (category and page), user data starts at the third row.
             FillWorksheet(workbook, numSheet, data, GetDepthHeader(headers));
@@ -122,7 +122,7 @@ namespace PrireNor.Web.Services.Rest.UserAuthorizationReportHandler.Util
             var headers = GetHeadersGroupsFromData(userAuthorizationMetadata.AllRoles);
             FillHeadersWorksheet(workbook, numSheet, headers);
             var depthHeader = GetDepthHeader(headers);
-            var data = GetColumnsFromDataWithInclude(headers, userAuthorizationMetadata, TypeAuthorizationData.Profiles);
+            var data = GetColumnsFromDataWithInclude(headers, userAuthorizationMetadata, TypeAuthorizationData.Roles);
             FillWorksheet(workbook, numSheet, data, GetDepthHeader(headers));
             FreezeAndFilterColumns(workbook, numSheet, headers, depthHeader);
         }

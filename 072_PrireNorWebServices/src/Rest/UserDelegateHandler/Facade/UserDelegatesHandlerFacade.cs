@@ -170,7 +170,7 @@ namespace PrireNor.Web.Services.Rest.UserDelegateHandler.Facade
             var userDelegator = user.getUser(delegationInfo.IdUser);
 
             var credential = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.LoadCredential(delegationInfo.IdDelegate);
-            var processDef = (CProcessDefinition)CWorkflowManager.WfManager.getProcessDefinitionList(null, delegationInfo.IdProcess, PrireNor.Defs.EStatus.IS_PUBLISHED)[0];
+            var processDef = (CProcessDefinition)CWorkflowManager.WfManager.getProcessDefinitionList(null, delegationInfo.IdProcess, PrireNor.Defs.EStatus.Active)[0];
 
             var nameProcess = processDef.DisplayName;
             var emailUser = userDelegate.UserPreferences.ContactEmail;
@@ -200,7 +200,7 @@ namespace PrireNor.Web.Services.Rest.UserDelegateHandler.Facade
             var listProcess = new List<string>();
             foreach (var id in idsProcess)
             {
-                var processDef = (CProcessDefinition)CWorkflowManager.WfManager.getProcessDefinitionList(null, Int32.Parse(id), PrireNor.Defs.EStatus.IS_PUBLISHED)[0];
+                var processDef = (CProcessDefinition)CWorkflowManager.WfManager.getProcessDefinitionList(null, Int32.Parse(id), PrireNor.Defs.EStatus.Active)[0];
                 listProcess.Add(processDef.DisplayName);
             }
 
@@ -224,7 +224,7 @@ namespace PrireNor.Web.Services.Rest.UserDelegateHandler.Facade
             var userDelegator = user.getUser(idDelegator);
 
             var credential = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.LoadCredential(idDelegate);
-            var processDef = (CProcessDefinition)CWorkflowManager.WfManager.getProcessDefinitionList(null, idProcess, PrireNor.Defs.EStatus.IS_PUBLISHED)[0];
+            var processDef = (CProcessDefinition)CWorkflowManager.WfManager.getProcessDefinitionList(null, idProcess, PrireNor.Defs.EStatus.Active)[0];
 
             var nameProcess = processDef.DisplayName;
             var emailUser = userDelegate.UserPreferences.ContactEmail;
@@ -323,7 +323,7 @@ namespace PrireNor.Web.Services.Rest.UserDelegateHandler.Facade
                     if (idReference != 0)
                     {
                         var processDefinition = (CProcessDefinition)CWorkflowManager.WfManager
-                            .getProcessDefinitionList(null, idProcess, PrireNor.Defs.EStatus.IS_PUBLISHED)[0];
+                            .getProcessDefinitionList(null, idProcess, PrireNor.Defs.EStatus.Active)[0];
                         processWithCircularReference += processDefinition.DisplayName + ", ";
                     }
                 }                

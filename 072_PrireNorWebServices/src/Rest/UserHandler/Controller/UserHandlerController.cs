@@ -506,7 +506,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Controller
             var fullName = GetString(context, "userFullName", false);
             var domainName = GetString(context, "domain", false);
 
-            requestInfo.UserParameters = new UserParameters(userName, fullName, domainName);
+            requestInfo.UserParameters = new UserParameters(userName, fullName, domainName, null);
         }
 
         // Get Params - Action authenticateUser
@@ -549,7 +549,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Controller
             }
             var pag = GetInteger(context, "pag", false, 1);
             var pagSize = GetInteger(context, "pagSize", false, 10);
-            requestInfo.PagInfo = new PaginationInfo(pag, pagSize);
+            requestInfo.PagInfo = new PaginationInfo(pag, pagSize, -1);
         }
 
         // Get Params - Action DisableDelegateUser

@@ -64,6 +64,7 @@ using Prirenor.Interfaces.AuthLog;
 using Prirenor.Metadata;
 using Prirenor.Metadata.Authorization;
 using Prirenor.Metadata.Entities;
+using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.Entities.UserProperties;
 using Prirenor.Metadata.Entities.Values;
 using Prirenor.Metadata.Organization;
@@ -339,7 +340,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
                 userData.StakeholderAssociatedUser = _voAssembler.GetStakeholderAssociatedUser(user.StakeholderAssociated, _resourceCatalog, culture);
                 userData.UserPicture = _voAssembler.GetPhotoAsString(user.UserPicture);
 
-                var timeZoneManager = new CTimeZoneManager(credential.TimeZoneName);
+                var timeZoneManager = new CTimeZoneManager(credential.TimeZoneName, string.Empty);
                 userData.TimeZoneName = timeZoneManager.UserTimeZoneName ?? timeZoneManager.ServerTimeZoneName;
 
                 userData.XSRFToken = AuthenticationService.GetXSRFToken(httpContext);
@@ -426,7 +427,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
         {
             var credential = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.GetCurrentCredential(HttpContext.Current);
             if (credential != null) {
-                var auditLog = new ObjectAccessEvent(EventSubType.ObjectAccess.UserSearch, JsonConvert.SerializeObject(new { users = users.Select(user => user.GuidUser).ToList() }), credential.UserName, credential.Domain);
+                var auditLog = new ObjectAccessEvent(EventSubType.ObjectAccess.QueryUsers, JsonConvert.SerializeObject(new { users = users.Select(user => user.GuidUser).ToList() }), credential.UserName, credential.Domain);
                 ServiceLocator.GlobalLazyComponentForLegacyCode<Prirenor.Trace.Audit.Logs.IAuditLogger>.Service.Log(auditLog);
             }
         }
@@ -777,7 +778,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
                 parameters.UserFiltersInfo.Locations,
                 parameters.UserFiltersInfo.Roles,
                 parameters.UserFiltersInfo.Skills,
-                parameters.UserFiltersInfo.Positions);
+                parameters.UserFiltersInfo.Positions, -1);
 
             return _voAssembler.GetUserList(users);
         }
@@ -825,7 +826,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
             {
                 try
                 {
-                    UserManager.modifyUser(user.Id, user.FullName, user.UserName, user.Domain, user.Email, 0, user.Area?.Id ?? -1, user.Location?.Id ?? -1, user.Enabled, user.BossId, user.UserPreferences.ContactEmail, usersDelegated[0], user.EnabledForAssignation);
+                    UserManager.modifyUser(user.Id, user.FullName, user.UserName, user.Domain, user.Email, 0, user.Area?.Id ?? -1, user.Location?.Id ?? -1, user.Enabled, user.BossId, user.UserPreferences.ContactEmail, usersDelegated[0], user.EnabledForAssignation, false);
 
                  
                     
@@ -925,7 +926,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
         {
             try
             {
-                AuthorizationFacade.setDefaultAssignationUserToProcess(idWfClass, idUser);
+                AuthorizationFacade.setDefaultAssignationUserToProcess(idWfClass, idUser, COrganizationManager.GetInstance().getOrganizationEx().Id);
             }
             catch
             {
@@ -938,7 +939,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
         {
             try
             {
-                AuthorizationFacade.setDefaultAssignationUserToProcess(idWfClass, idUser);
+                AuthorizationFacade.setDefaultAssignationUserToProcess(idWfClass, idUser, COrganizationManager.GetInstance().getOrganizationEx().Id);
             }
             catch
             {
@@ -951,7 +952,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
         {
             try
             {
-                AuthorizationFacade.setDefaultAssignationUserToProcess(idWfClass, guidUser);
+                AuthorizationFacade.setDefaultAssignationUserToProcess(idWfClass, guidUser, COrganizationManager.GetInstance().getOrganizationEx().Id);
             }
             catch
             {
@@ -962,7 +963,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
 
         public UserVO GetDefaultAssignationUserToProcess(int idWfClass)
         {
-            var id = AuthorizationFacade.getDefaultAssignationUserToAllProcess(idWfClass);
+            var id = AuthorizationFacade.getDefaultAssignationUserToAllProcess(idWfClass, COrganizationManager.GetInstance().getOrganizationEx().Id);
 
             if(id < 1)
                 return null;
@@ -1090,7 +1091,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
 
             // Get options to set users'password
             PrirenorOptions authOption = null;
-            if (AuthenticationService.GetCurrentAuthenticationType() == EAuthenticationType.MASSIVE)
+            if (AuthenticationService.GetCurrentAuthenticationType() == EAuthenticationType.Multiple)
             {
                 if (!AuthenticationService.TryGetAuthenticationOptionsForMultipleAuthentication<PrirenorOptions>(user?.Domain, out authOption))
                     authOption = AuthenticationService.GetAuthenticationOptions<PrirenorOptions>();
@@ -1233,7 +1234,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
                 GetFactId(profileType),
                 GetProfileId(profileType, guidProfile),
                 idCurrentUser,
-                (int)changeType == (int)LogUserProfileChangeAction.Add ? FactLogType.Create : FactLogType.Delete,
+                (int)changeType == (int)LogUserProfileChangeAction.Add ? FactLogType.Add : FactLogType.Delete,
                 idUser
             );
         }
@@ -1537,7 +1538,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
                 if (user.Language != null && user.Language != "")
                 {
                     // Get the language by its name
-                    LocalizationLanguage language = _languageServiceFacade.GetLanguageByName(user.Language);
+                    var language = _languageServiceFacade.GetLanguageByName(user.Language);
                     userScope.setXPath("Language", language.Id);
                 }
 
@@ -1830,9 +1831,9 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
                             var password = users.Rows[users.Rows.Count - 1]["password"].ToString();
                             userAuthentication.Rows.Add(
                                 maxIdUser.ToString(),                                
-                                _encryptionService.EncryptData(password, ECryptType.MDX_128MD5),
-                                _encryptionService.EncryptData(string.Empty, ECryptType.Rijndael),
-                                _encryptionService.EncryptData(string.Empty, ECryptType.MDX_128MD5));
+                                _encryptionService.EncryptData(password, ECryptType.CRYPT_2_PRIRENOR),
+                                _encryptionService.EncryptData(string.Empty, ECryptType.CRYPT_4_PRIRENOR),
+                                _encryptionService.EncryptData(string.Empty, ECryptType.CRYPT_2_PRIRENOR));
                         }
                     }
                 }

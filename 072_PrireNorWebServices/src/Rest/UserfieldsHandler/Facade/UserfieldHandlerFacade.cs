@@ -55,13 +55,13 @@ namespace PrireNor.Web.Services.Rest.UserfieldsHandler.Facade
 
             switch (type)
             {
-                case ImageType.Gif:
+                case ImageType.GIF:
                     streamImage = new ImageGif() { Content = image.Image };
                     break;
-                case ImageType.Jpg:
+                case ImageType.JPEG:
                     streamImage = new ImageJpg() { Content = image.Image };
                     break;
-                case ImageType.Png:
+                case ImageType.PNG:
                     streamImage = new ImagePng() { Content = image.Image };
                     break;
                 // Any format other than gif, jpg or png is rejected, so the caller never receives

@@ -62,12 +62,12 @@ namespace PrireNor.Web.Services.Rest.UtilHandler.Facade
         }
 
         /// <summary>
-        ///     Computes an MD5 hash
+        ///     Computes a one-way hash: the hashing type of Prirenor.Crypto (CRYPT_2, SHA-512), which has no MD5
         /// </summary>
         public string EncriptString(string entry)
         {
-            // An MD5 hash cannot be reversed, so DecryptString cannot undo this result.
-            return CAppSettings.EncryptString(entry, ECryptType.md5);
+            // A hash cannot be reversed, so DecryptString cannot undo this result.
+            return CAppSettings.EncryptString(entry, ECryptType.CRYPT_2);
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ namespace Prirenor.Web.RestServices.Framework.AshxRedirection.UrlResolution.Defi
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Reflection;
     using Prirenor.UtilCommon;
     using PrireNor.Commons.Collections;
     using ConcreteAshxHandlers.Interfaces.AshxHandlers;

@@ -1,0 +1,10 @@
+namespace PrireNor.Web.Services.Rest.EntityHandler
+{
+    /// <summary>
+    /// Data display kinds EntityHandlerFacade leaves out of the keys listing; number not from the tree.
+    /// </summary>
+    public enum BAFormInstanceDataType
+    {
+        CheckBox = 1004
+    }
+}

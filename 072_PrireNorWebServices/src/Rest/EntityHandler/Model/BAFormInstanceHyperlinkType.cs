@@ -1,0 +1,10 @@
+namespace PrireNor.Web.Services.Rest.EntityHandler
+{
+    /// <summary>
+    /// Hyperlink display kinds EntityHandlerFacade leaves out of the keys listing; number not from the tree.
+    /// </summary>
+    public enum BAFormInstanceHyperlinkType
+    {
+        Banner = 1003
+    }
+}

@@ -1,0 +1,13 @@
+namespace Prirenor.Metadata.Workportal.Predefined
+{
+    /// <summary>
+    /// The message codes of a theme image upload (072's ThemeHandlerFacade.GetFileData sends them
+    /// as ints); numbers not from the tree.
+    /// </summary>
+    public enum PredefinedThemeResponses
+    {
+        FileUploadSuccess,
+        FileTooBig,
+        FileTypeNotValid
+    }
+}
