@@ -109,8 +109,8 @@ namespace PrireNor.Scheduler.AsynchExecution
         protected override void OnStart(string[] args)
         {
             // Asks the Service Control Manager for 60 s to match the startup wait below, so a slow
-            // start is not killed as hung.
-            RequestAdditionalTime(60000);
+            // start is not killed as hung. Mono's mono-service has no such manager and does not implement the call.
+            try { RequestAdditionalTime(60000); } catch (NotImplementedException) { }
             CSchedulerService thisService = this;
             // OnStart blocks for at most 60 s. Initialization keeps going on its long-running
             // thread after that, and reads the delay task to tell a late start from a normal one.
@@ -530,7 +530,7 @@ namespace PrireNor.Scheduler.AsynchExecution
             // Manager for more time on each pass. An exception here is not caught.
             while (_schedulerAgent != null && !_schedulerAgent.Stop())
             {
-                RequestAdditionalTime(3000);
+                try { RequestAdditionalTime(3000); } catch (NotImplementedException) { }
                 CHelperTrace.LogSchedulerInfo(string.Format("Prirenor Scheduler Service - Waiting 3 more seconds. Thread amount {0}, left {1} async workitems to process",
                     CAsynchWIRunnerThreadCounter.ThreadsCounter,
                     CAsyncImmediateProcessingQueue.Count));

@@ -160,8 +160,9 @@ namespace PrireNor.UI.WFBiz
         protected Task ApplicationStartAsync()
         {
             /* Enables resource monitoring for the application domain.
-             * More Info https://msdn.microsoft.com/en-us/library/dd554635(v=vs.110).aspx*/
-            AppDomain.MonitoringIsEnabled = true;
+             * More Info https://msdn.microsoft.com/en-us/library/dd554635(v=vs.110).aspx
+             * Mono does not implement it (NotImplementedException): there the start goes on without it. */
+            try { AppDomain.MonitoringIsEnabled = true; } catch (NotImplementedException) { }
 
             #region Licensing library
             var licensingTask = LicenseManager.Instance.LicenseDocumentGeneratorComponentAsync();
