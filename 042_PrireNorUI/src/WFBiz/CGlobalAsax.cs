@@ -306,7 +306,7 @@ namespace PrireNor.UI.WFBiz
 
                 try
                 {
-                    var canRedirectOrWrite = !Response.HeadersWritten;
+                    var canRedirectOrWrite = !ResponseHeadersWritten();
                     if (canRedirectOrWrite)
                     {
                         if (!bIsFileNotFoundException)
@@ -327,7 +327,7 @@ namespace PrireNor.UI.WFBiz
                                 }
                                 else if (HttpContext.Current.Items[AuthenticationErrors.AuthenticationUserNotEnabledCode] != null)
                                 {
-                                    string domain = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.ExtractDomain((string)HttpContext.Current.Items[AuthenticationErrors.AuthenticationUserNotFoundCode]);
+                                    string domain = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.ExtractDomain((string)HttpContext.Current.Items[AuthenticationErrors.AuthenticationUserNotEnabledCode]);
                                     sessionNumber = BaseApplicationException.ENumberError.userNotEnabled.ToString();
                                     if (!ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.HideDetailedAuthenticationMessage(domain))
                                     {
@@ -394,6 +394,17 @@ namespace PrireNor.UI.WFBiz
                 }
             }
         }
+
+        /// <summary>
+        /// Mono's System.Web has no HttpResponse.HeadersWritten (MissingMethodException when the call is compiled):
+        /// there the headers count as not written, and a redirect after them fails as it would otherwise.
+        /// </summary>
+        private bool ResponseHeadersWritten()
+        {
+            try { return HeadersWritten(); } catch (MissingMethodException) { return false; }
+        }
+
+        private bool HeadersWritten() => Response.HeadersWritten;
 
         private string GetErrorBasedInHttpCode(int httpCode)
         {
