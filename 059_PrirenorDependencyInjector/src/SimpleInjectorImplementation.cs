@@ -6,6 +6,8 @@ using System.Reflection;
 using Prirenor.Injection;
 using Prirenor.Injection.Attributes;
 using Prirenor.Injection.Factories;
+using Prirenor.Injection.MapKeys;
+using Castle.DynamicProxy;
 
 namespace Prirenor.DependencyInjector
 {
@@ -50,7 +52,34 @@ namespace Prirenor.DependencyInjector
             {
                 RegisterDefaultInterfaceImplementation(type);
                 RegisterDefaultScope(type);
+                RegisterDefaultMapProvider(type);
             }
+        }
+
+        /// <summary>
+        /// Proxy types are generated once per map provider interface and shared by every container.
+        /// </summary>
+        static readonly ProxyGenerator MapProviderProxyGenerator = new ProxyGenerator();
+
+        /// <summary>
+        /// If <paramref name="type"/> is decorated by means of the <see cref="DefaultMapProviderKeyTypeMappingDefinitionAttribute"/>,
+        /// its key-type mapping is read once and <see cref="DefaultMapProviderKeyTypeMappingDefinitionAttribute.MapProviderType"/>
+        /// is registered as a singleton (as factories are) that resolves the mapped types from this injector.
+        /// </summary>
+        void RegisterDefaultMapProvider(Type type)
+        {
+            var attr = ReflectionUtil.GetCustomAttribute<DefaultMapProviderKeyTypeMappingDefinitionAttribute>(type);
+
+            if (attr == null)
+            {
+                return;
+            }
+
+            // The mapping class needs a parameterless constructor; its map is typed by the attribute's KeyType and BaseType.
+            var keyTypeMapping = typeof(IKeyTypeMapping<,>).MakeGenericType(attr.KeyType, attr.BaseType);
+            var map = keyTypeMapping.GetMethod("GetKeyTypeMapping").Invoke(Activator.CreateInstance(type), null);
+            var provider = Activator.CreateInstance(typeof(DefaultMapObjectProvider<,>).MakeGenericType(attr.KeyType, attr.BaseType), map, this);
+            _injector.RegisterSingleton(attr.MapProviderType, MapProviderProxyGenerator.CreateInterfaceProxyWithoutTarget(attr.MapProviderType, new MapProviderInterceptor(provider)));
         }
 
         /// <summary>

@@ -43,7 +43,8 @@ namespace PrireNor.UI.Tests
         {
             var app = App("Default.aspx");
 
-            app.Start();
+            // Waited for, as Application_Start does: Catalog 3 is enabled on a task of its own.
+            app.Start().Wait();
 
             Assert.True(CSettingsFactory.GetBoolean("EngineRunningInCloud", false));
             Assert.Equal(new[] { "ValidateDBBuildVersion", "ValidateIntegratedPipeline" }, _checks);

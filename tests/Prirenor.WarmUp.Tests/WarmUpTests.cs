@@ -55,6 +55,8 @@ namespace Prirenor.WarmUp.Tests
                 { "WorkingPath", WorkingPath }, { "IsLocally", "true" },
             };
             CSettingsFactory.Initialize(new Hashtable(_settings));
+            // Read once here, as the web start has read them before the warm-up: the loaders run side by side.
+            Assert.Equal("MSSqlClient", CSettingsFactory.Settings["PROVIDERTYPE"]);
             _configuration.On("GetEnvironmentParams", args => new Prirenor.Metadata.Configuration.Environment.Environment { Customs = _settings });
             _wsdl.On("GetOrCreateWsdlExecutablePath", args => Path.Combine(WorkingPath, "wsdl.exe"));
             _db.Services[typeof(IConfigurationManager)] = _configuration.Object;

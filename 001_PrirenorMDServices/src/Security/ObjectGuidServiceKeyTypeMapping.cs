@@ -8,6 +8,7 @@ using PrireNor.DataServices;
 
 namespace Prirenor.MD.Services.Security
 {
+	[DefaultMapProviderKeyTypeMappingDefinition(KeyType = typeof(AuthorizationObjectType), BaseType = typeof(IObjectGuidService), MapProviderType = typeof(IObjectGuidServiceFactory))]
 	internal class ObjectGuidServiceKeyTypeMapping : IKeyTypeMapping<AuthorizationObjectType, IObjectGuidService>
 	{
 		#region IKeyTypeMapping

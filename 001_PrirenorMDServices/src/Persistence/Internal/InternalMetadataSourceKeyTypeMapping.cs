@@ -16,12 +16,15 @@ using Prirenor.MD.Services.Persistence.Util;
 using Prirenor.MD.Services.Persistence.Internal;
 using Prirenor.Injection.MapFactory;
 using Prirenor.Injection.MapKeys;
+using Prirenor.Injection.Attributes;
+using Prirenor.MD.Services.Persistence.Initialization;
 
 namespace Prirenor.MD.Services.Persistence.Internal
 {
     /// <summary>
     /// Initializes the runtime data metadata sources
     /// </summary>
+    [DefaultMapProviderKeyTypeMappingDefinition(KeyType = typeof(Objects), BaseType = typeof(IMetadataSource), MapProviderType = typeof(IInternalMetadataSourceProvider))]
     internal class InternalMetadataSourceKeyTypeMapping : BaseMetadataSourceKeyTypeMapping, IKeyTypeMapping<Objects, IMetadataSource>
     {
         #region Key Type Mapping

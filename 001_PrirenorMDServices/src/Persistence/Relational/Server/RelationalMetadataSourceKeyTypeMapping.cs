@@ -1,6 +1,8 @@
 using Prirenor.Catalog;
 using Prirenor.Injection.MapFactory;
 using Prirenor.Injection.MapKeys;
+using Prirenor.Injection.Attributes;
+using Prirenor.MD.Services.Persistence.Initialization;
 using Prirenor.MD.Persistence;
 using Prirenor.MD.BusinessEntities.Entities;
 using Prirenor.MD.Services.Entities;
@@ -28,6 +30,7 @@ namespace Prirenor.MD.Services.Persistence.Relational.Server
     /// pairs an object type with its source interface; each kind should be registered once, as the
     /// map is keyed on the object kind.
     /// </summary>
+    [DefaultMapProviderKeyTypeMappingDefinition(KeyType = typeof(Objects), BaseType = typeof(IMetadataSource), MapProviderType = typeof(IRelationalMetadataSourceProvider))]
     class RelationalMetadataSourceKeyTypeMapping : BaseMetadataSourceKeyTypeMapping, IKeyTypeMapping<Objects, IMetadataSource>
     {
         #region IKeyTypeMapping Members

@@ -588,7 +588,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
                             {
                                 var value = jsonArray.get(i);
 
-                                if (!value.ToString().ToLower().Equals("null"))
+                                if (value != null && !value.ToString().ToLower().Equals("null"))
                                 {
                                     var parameter = new ParameterVo();
                                     parameter.SearchType = i == 0 ? ComparisonType.From : ComparisonType.To;

@@ -12,20 +12,19 @@ namespace Prirenor.Web.RestServices.Framework.GenericRestHandler.Implementation
     /// <summary>
     /// The web application's entry for "/Handlers/*" (registered in web.config): hands the request to the
     /// configured <see cref="IRestServicesHandler"/> with the configured authorization filter, and writes
-    /// its response unless the handler already wrote it (a custom response).
+    /// its response unless the handler already wrote it (a custom response). It is a site page, as the
+    /// handlers' controllers take their business objects from the request's current handler (a CSite).
     /// </summary>
-    public class RestServicesHttpHandler : IHttpHandler, IRequiresSessionState
+    public class RestServicesHttpHandler : PrireNor.UI.WFBiz.CSite, IHttpHandler, IRequiresSessionState
     {
-        public bool IsReusable => true;
-
-        public void ProcessRequest(HttpContext context)
+        public override void ProcessRequest(HttpContext context)
         {
             var request = context.Request;
             var requestModel = new HttpRequestModel
             {
                 HttpMethod = request.HttpMethod,
                 // "~/Handlers/Render" -> "/Handlers/Render", whatever the application's virtual path.
-                UrlPath = request.AppRelativeCurrentExecutionFilePath.Substring(1),
+                UrlPath = VirtualPathUtility.ToAppRelative(request.Path, request.ApplicationPath).Substring(1),
                 Body = new Lazy<string>(() => new StreamReader(request.InputStream, request.ContentEncoding).ReadToEnd()),
                 Form = new Lazy<System.Collections.Specialized.NameValueCollection>(() => request.Form),
                 QueryString = new Lazy<System.Collections.Specialized.NameValueCollection>(() => request.QueryString),
