@@ -95,7 +95,6 @@ namespace PrireNor.Analysis.ClientFacade.Tests
             // Data and process triggers run rules and processes (parts above this one): none here.
             var container = (SimpleInjector.Container)typeof(SimpleInjectorImplementation).GetField("_injector", BindingFlags.Instance | BindingFlags.NonPublic)
                 .GetValue(Injector);
-            container.Options.AllowOverridingRegistrations = true;
             // Services of other parts no module here registers (policies, user preferences, ...): defaults.
             container.ResolveUnregisteredType += (sender, e) =>
             {

@@ -66,8 +66,7 @@ namespace PrireNor.Authentication.Tests
         {
             CCacheManager.GlobalCache.Flush();
             var container = (Container)typeof(SimpleInjectorImplementation).GetField("_injector", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Injector);
-            // A test's seams may replace what the module binds (the MFA store, the SMS sub-types).
-            container.Options.AllowOverridingRegistrations = true;
+            // A test's seams may replace what the module binds (the MFA store, the SMS sub-types): the container allows it.
             container.ResolveUnregisteredType += (sender, e) =>
             {
                 if (!e.Handled && e.UnregisteredServiceType.IsInterface)

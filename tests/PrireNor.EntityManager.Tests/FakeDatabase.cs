@@ -78,8 +78,6 @@ namespace PrireNor.EntityManager.Tests
             // Display names as defined (no translations).
             Injector.RegisterInstance<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>(new ProxyGenerator().CreateInterfaceProxyWithoutTarget<PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog>(new Defaults(this)));
             // Data and process triggers run rules and processes (parts above this one): none here.
-            ((SimpleInjector.Container)typeof(SimpleInjectorImplementation).GetField("_injector", BindingFlags.Instance | BindingFlags.NonPublic)
-                .GetValue(Injector)).Options.AllowOverridingRegistrations = true;
             Injector.RegisterInstance<Prirenor.EntityManager.Services.Triggers.ITriggerManager>(new ProxyGenerator().CreateInterfaceProxyWithoutTarget<Prirenor.EntityManager.Services.Triggers.ITriggerManager>(new Defaults(this)));
             ServiceLocatorInstance.Instance.Injector = Injector;
             // Nothing read for another test stays cached (entity metadata, attribute tables, counts).

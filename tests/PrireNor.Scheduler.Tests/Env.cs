@@ -90,7 +90,6 @@ namespace PrireNor.Scheduler.Tests
             env.Injector = new SimpleInjectorImplementation();
             var container = (SimpleInjector.Container)typeof(SimpleInjectorImplementation)
                 .GetField("_injector", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(env.Injector);
-            container.Options.AllowOverridingRegistrations = true;
             new PrirenorSchedulerModule().Configure(env.Injector);
             new Prirenor.Scheduler.Framework.SchedulerFrameworkModule().Configure(env.Injector);
             env.Injector.RegisterInstance(typeof(CConfiguration), CConfiguration.DefaultConfiguration);
