@@ -71,7 +71,7 @@ namespace PrireNor.Authentication.Tests
             {
                 if (!e.Handled && e.UnregisteredServiceType.IsInterface)
                 {
-                    object fake = new Fake(e.UnregisteredServiceType).Object;
+                    object fake = ((System.Runtime.Remoting.Proxies.RealProxy)Activator.CreateInstance(typeof(Fake<>).MakeGenericType(e.UnregisteredServiceType))).GetTransparentProxy();
                     e.Register(() => fake);
                 }
             };
@@ -79,8 +79,8 @@ namespace PrireNor.Authentication.Tests
             new CacheModule().Configure(Injector);
             new CommonUtilitesModule().Configure(Injector);
             new AuthenticationModule().Configure(Injector);
-            Injector.RegisterInstance<IMetadataRelationalFacade>(Fake.Of<IMetadataRelationalFacade>().On("get_AuthenticationServices", a => Rows).As<IMetadataRelationalFacade>());
-            Injector.RegisterInstance<AuthLogService>(Fake.Of<AuthLogService>()
+            Injector.RegisterInstance<IMetadataRelationalFacade>(new Fake<IMetadataRelationalFacade>().On("get_AuthenticationServices", a => Rows).Object);
+            Injector.RegisterInstance<AuthLogService>(new Fake<AuthLogService>()
                 .On("AddToAuthenticationLog", a =>
                 {
                     AuthLog.Add(new AuthLogInfo { IdUser = (int)a[0], Date = DateTime.Now, IdAuthLogEventType = (int)(AuthenticationLogEventType)a[4], IdAuthLogEventSubType = (int)(AuthenticationLogEventSubType)a[5] });
@@ -89,11 +89,11 @@ namespace PrireNor.Authentication.Tests
                 .On("GetLastLockedAccountEventByUser", a => AuthLog.LastOrDefault(e => e.IdUser == (int)a[0] && e.AuthenticationLogEventType == AuthenticationLogEventType.OnLockAccount))
                 .On("GetLastFailedLoginByUser", a => AuthLog.Where(e => e.IdUser == (int)a[0] && e.AuthenticationLogEventType == AuthenticationLogEventType.OnFailedLogin
                                                                         && e.AuthenticationLogEventSubType == AuthenticationLogEventSubType.InvalidPassword).Reverse().ToList())
-                .As<AuthLogService>());
-            Injector.RegisterInstance<IBLApplicationSettings>(Fake.Of<IBLApplicationSettings>().On("GetAppSetting", a => a.Length > 1 ? a[1] : string.Empty).As<IBLApplicationSettings>());
-            Injector.RegisterInstance<IAuditLogger>(Fake.Of<IAuditLogger>().On("Log", a => null).As<IAuditLogger>());
-            Injector.RegisterInstance<IBusinessEnvironmentService>(Fake.Of<IBusinessEnvironmentService>()
-                .On("GetCurrentEnvironment", a => new BusinessEnvironment(1, "Production", PrireNor.Defs.EnvironmentType.PRODUCTION, true)).As<IBusinessEnvironmentService>());
+                .Object);
+            Injector.RegisterInstance<IBLApplicationSettings>(new Fake<IBLApplicationSettings>().On("GetAppSetting", a => a.Length > 1 ? a[1] : string.Empty).Object);
+            Injector.RegisterInstance<IAuditLogger>(new Fake<IAuditLogger>().On("Log", a => null).Object);
+            Injector.RegisterInstance<IBusinessEnvironmentService>(new Fake<IBusinessEnvironmentService>()
+                .On("GetCurrentEnvironment", a => new BusinessEnvironment(1, "Production", PrireNor.Defs.EnvironmentType.PRODUCTION, true)).Object);
             seams?.Invoke(Injector);
             ServiceLocatorInstance.Instance.Injector = Injector;
 

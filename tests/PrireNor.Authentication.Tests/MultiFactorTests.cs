@@ -42,15 +42,15 @@ namespace PrireNor.Authentication.Tests
                 PasswordExpirationTime = 90
             }, injector =>
             {
-                injector.RegisterInstance<IMFAVerificationDA>(Fake.Of<IMFAVerificationDA>()
+                injector.RegisterInstance<IMFAVerificationDA>(new Fake<IMFAVerificationDA>()
                     .On("InsertMFAVerification", a => { _verifications.Add((MFAVerification)a[0]); return null; })
                     .On("GetMFAVerificationsByUser", a => _verifications.Where(v => v.Username == (string)a[0] && v.Domain == (string)a[1]).ToList())
                     .On("DeleteMFAVerificationByUser", a => { _verifications.RemoveAll(v => v.Username == (string)a[0] && v.Domain == (string)a[1]); return null; })
-                    .As<IMFAVerificationDA>());
-                injector.RegisterInstance<IMailService>(Fake.Of<IMailService>().On("SendEmailBasic", a => { _mails.Add((string)a[0]); return null; }).As<IMailService>());
-                injector.RegisterInstance<ISMSSubTypesFactory>(Fake.Of<ISMSSubTypesFactory>().As<ISMSSubTypesFactory>());
-                injector.RegisterInstance<IConfigurationManager>(Fake.Of<IConfigurationManager>().On("GetEnvironmentParams", a => environment).As<IConfigurationManager>());
-                injector.RegisterInstance<IResourceCatalog>(Fake.Of<IResourceCatalog>().On("GetResource", a => a[a.Length - 1]).As<IResourceCatalog>());
+                    .Object);
+                injector.RegisterInstance<IMailService>(new Fake<IMailService>().On("SendEmailBasic", a => { _mails.Add((string)a[0]); return null; }).Object);
+                injector.RegisterInstance<ISMSSubTypesFactory>(new Fake<ISMSSubTypesFactory>().Object);
+                injector.RegisterInstance<IConfigurationManager>(new Fake<IConfigurationManager>().On("GetEnvironmentParams", a => environment).Object);
+                injector.RegisterInstance<IResourceCatalog>(new Fake<IResourceCatalog>().On("GetResource", a => a[a.Length - 1]).Object);
             });
             _host.AddUser(7, "corp", "ana", "Secret#2024", "ana@corp.test");
         }

@@ -77,21 +77,21 @@ namespace PrireNor.Authentication.Tests
 
             _host = new AuthenticationHost(new PrirenorOptions(EAuthenticationType.PrireNor, EAuthenticationSubType.Unknown), injector =>
             {
-                injector.RegisterInstance<IAssertionSessionHandlerDataAccess>(Fake.Of<IAssertionSessionHandlerDataAccess>()
+                injector.RegisterInstance<IAssertionSessionHandlerDataAccess>(new Fake<IAssertionSessionHandlerDataAccess>()
                     .On("Create", a => { _sessions.Add((AssertionSessionHandler)a[0]); return 1; })
                     .On("RemoveBySessionIndex", a => { _endedSessionIndexes.Add((string)a[0]); return 1; })
-                    .As<IAssertionSessionHandlerDataAccess>());
+                    .Object);
                 // The session cookie: forms-authentication tickets need the web host's machine key.
-                var cookieSession = Fake.Of<ISessionValidationMethod>().On("AuthenticateRequest", a =>
+                var cookieSession = new Fake<ISessionValidationMethod>().On("AuthenticateRequest", a =>
                 {
                     var cookie = new HttpCookie(PrirenorCookies.BZAUTH);
                     cookie.Values["value"] = "ticket-" + ((CredentialsFromUser)a[0]).UserName;
                     ((HttpContext)a[3]).Response.Cookies.Add(cookie);
                     return null;
-                }).On("InvalidateSession", a => null).As<ISessionValidationMethod>();
-                injector.RegisterInstance<ISubTypeAuthenticatorSessionValidationMethodResolver>(Fake.Of<ISubTypeAuthenticatorSessionValidationMethodResolver>()
-                    .On("GetInstance", a => (EAuthenticationSubType)a[0] == EAuthenticationSubType.Saml2 ? cookieSession : null).As<ISubTypeAuthenticatorSessionValidationMethodResolver>());
-                injector.RegisterInstance<IBLApplicationSettings>(Fake.Of<IBLApplicationSettings>().On("GetAppSetting", a => a[1]).As<IBLApplicationSettings>());
+                }).On("InvalidateSession", a => null).Object;
+                injector.RegisterInstance<ISubTypeAuthenticatorSessionValidationMethodResolver>(new Fake<ISubTypeAuthenticatorSessionValidationMethodResolver>()
+                    .On("GetInstance", a => (EAuthenticationSubType)a[0] == EAuthenticationSubType.Saml2 ? cookieSession : null).Object);
+                injector.RegisterInstance<IBLApplicationSettings>(new Fake<IBLApplicationSettings>().On("GetAppSetting", a => a[1]).Object);
             });
             // The options the catalog gives the SAML2 method, where the authenticator reads them.
             CCacheManager.GlobalCache.Add("AUTHOPT", "SAMLAUTHOPT", options);

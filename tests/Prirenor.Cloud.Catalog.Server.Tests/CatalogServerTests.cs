@@ -38,7 +38,7 @@ namespace Prirenor.Cloud.Catalog.Server.Tests
 
         private static List<object[]> CallsOf(Fake<ICatalogPersister> fake, string name)
         {
-            return fake.Calls.Where(c => c.Key == name).Select(c => c.Value).ToList();
+            return fake.Arguments.Where((a, i) => fake.Calls[i] == name).ToList();
         }
 
         [Fact]

@@ -7,7 +7,7 @@ using System.Runtime.Remoting.Proxies;
 /// A seam of the program (an interface it resolves or takes in its constructor) answered by
 /// the test: each method the test names gets a handler over the call's arguments (out and ref
 /// arguments are written back from the array); any other call fails, so a test shows which
-/// seams its path really uses.
+/// seams its path really uses. Create gives one handler (method name, arguments) all calls.
 /// </summary>
 internal sealed class Fake<T> : RealProxy where T : class
 {
@@ -15,11 +15,22 @@ internal sealed class Fake<T> : RealProxy where T : class
 
     public readonly List<string> Calls = new List<string>();
 
+    /// <summary>The arguments of each call in Calls, at the same index.</summary>
+    public readonly List<object[]> Arguments = new List<object[]>();
+
+    private Func<string, object[], object> _all;
+
     public Fake() : base(typeof(T))
     {
     }
 
     public T Object => (T)GetTransparentProxy();
+
+    public static T Create(Func<string, object[], object> handler, out Fake<T> fake)
+    {
+        fake = new Fake<T> { _all = handler };
+        return fake.Object;
+    }
 
     public Fake<T> On(string method, Func<object[], object> handler)
     {
@@ -31,7 +42,8 @@ internal sealed class Fake<T> : RealProxy where T : class
     {
         var call = (IMethodCallMessage)msg;
         Calls.Add(call.MethodName);
-        if (!_handlers.TryGetValue(call.MethodName, out var handler))
+        Arguments.Add(call.Args);
+        if (!_handlers.TryGetValue(call.MethodName, out var handler) && _all == null)
         {
             return new ReturnMessage(new NotSupportedException(typeof(T).Name + "." + call.MethodName + " is not on this test's path"), call);
         }
@@ -39,7 +51,7 @@ internal sealed class Fake<T> : RealProxy where T : class
         var args = call.Args;
         try
         {
-            var result = handler(args);
+            var result = handler != null ? handler(args) : _all(call.MethodName, args);
             return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
         }
         catch (Exception e)
