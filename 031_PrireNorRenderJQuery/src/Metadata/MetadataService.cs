@@ -93,8 +93,7 @@ namespace PrireNor.Render.JQuery.Metadata
         public ContainerControl GetFormByGuid(string idForm)
         {
             Guid guidForm = new Guid(idForm);
-            ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.LoadSpecificResources(guidForm);
-            Form form = ServiceLocator.GlobalLazyComponentForLegacyCode<IFormsMetadataManager>.Service.GetForm<Form>(guidForm, "FCMt");
+            Form form = MetadataStrategy.GetFormById(guidForm);
             return BuildControl(GetDefinition<FormDefinition>(guidForm, form.Json));
         }
 

@@ -26,7 +26,7 @@ namespace PrireNor.Render.JQuery.Metadata
         /// Resources for the form are loaded into the catalog before the form is fetched, so the
         /// metadata manager can resolve the form against them.
         /// </summary>
-        internal Form GetFormById(Guid guidForm)
+        internal static Form GetFormById(Guid guidForm)
         {
             ServiceLocator.GlobalLazyComponentForLegacyCode<IResourceCatalog>.Service.LoadSpecificResources(guidForm);
             return
