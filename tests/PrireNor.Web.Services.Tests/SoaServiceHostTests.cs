@@ -1,6 +1,8 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using PrireNor.Defs.BL;
 using PrireNor.Web.Services.WCF;
@@ -69,8 +71,18 @@ namespace PrireNor.Web.Services.Tests
         public void NoHostIsMadeWithoutItsSettingsAndCertificate(string storeLocation, Type error)
         {
             Settings(storeLocation);
+            EmptyUserStore();
 
             Assert.IsType(error, Record.Exception(() => new CacheHostFactory().Create("https://host/app/WebServices/secureCacheSOA.svc")));
+        }
+
+        // The user's "My" store, empty, in the test's output folder: on .NET it always opens; Mono keeps
+        // it under the user's configuration folder, which a new machine does not have yet.
+        private static void EmptyUserStore()
+        {
+            if (Type.GetType("Mono.Runtime") == null) return;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "config"));
+            using (var store = new X509Store(StoreName.My, StoreLocation.CurrentUser)) store.Open(OpenFlags.ReadWrite);
         }
 
         private static object Private(string method, bool useSsl) => typeof(PrirenorServiceHostFactoryBase<ISecureCacheSOA>)
