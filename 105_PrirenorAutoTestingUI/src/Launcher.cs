@@ -35,6 +35,7 @@ namespace Prirenor.AutoTesting.UI
             }
 
             Launch(input);
+            WaitForCommand();
         }
 
         /// <summary>

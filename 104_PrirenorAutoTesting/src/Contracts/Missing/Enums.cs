@@ -49,7 +49,8 @@ namespace Prirenor.AutoTesting.Scenario.Runner.Caller
 
     public enum RequestVerb { Get, Post }
 
-    public enum ActionType { Cycle }
+    // A single request, or one repeated until its stop condition holds (ActionManager.Execute).
+    public enum ActionType { Single, Cycle }
 }
 
 namespace Prirenor.AutoTesting.Scenario.Model.ExecutionOptions

@@ -49,6 +49,7 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.Implementation
             }
             // Providers and lazy objects built by this injector resolve through it.
             _container.RegisterInstance(typeof(IDependencyInjector), null, this, new ExternallyControlledLifetimeManager());
+            _container.RegisterInstance(typeof(Prirenor.Injection.IDependencyInjector), null, new InjectionDependencyInjector(this), new ExternallyControlledLifetimeManager());
         }
 
         public IDependencyInjectorInternal Parent
