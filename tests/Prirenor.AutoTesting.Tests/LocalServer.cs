@@ -9,8 +9,9 @@ using System.Threading.Tasks;
 namespace Prirenor.AutoTesting.Tests
 {
     /// <summary>
-    /// A local HTTP server on 127.0.0.1 (a free port) that records each request and answers every
-    /// one with the given body. It stops when disposed, or by itself after 30 seconds.
+    /// A local HTTP server on 127.0.0.1 (a free port) that records each request and answers it with
+    /// the given body, or the body the given function makes of it. It stops when disposed, or by
+    /// itself after 30 seconds.
     /// </summary>
     internal sealed class LocalServer : IDisposable
     {
@@ -24,12 +25,16 @@ namespace Prirenor.AutoTesting.Tests
         }
 
         private readonly HttpListener listener = new HttpListener();
-        private readonly string answer;
+        private readonly Func<Request, string> answer;
         private readonly string answerType;
         public readonly List<Request> Requests = new List<Request>();
         public string Address { get; }
 
-        public LocalServer(string answer, string answerType)
+        public LocalServer(string answer, string answerType) : this(request => answer, answerType)
+        {
+        }
+
+        public LocalServer(Func<Request, string> answer, string answerType)
         {
             this.answer = answer;
             this.answerType = answerType;
@@ -57,9 +62,10 @@ namespace Prirenor.AutoTesting.Tests
                     string body;
                     using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
                         body = reader.ReadToEnd();
+                    var request = new Request { Method = context.Request.HttpMethod, Path = context.Request.Url.AbsolutePath, ContentType = context.Request.ContentType, Headers = (WebHeaderCollection)context.Request.Headers, Body = body };
                     lock (Requests)
-                        Requests.Add(new Request { Method = context.Request.HttpMethod, Path = context.Request.Url.AbsolutePath, ContentType = context.Request.ContentType, Headers = (WebHeaderCollection)context.Request.Headers, Body = body });
-                    var bytes = Encoding.UTF8.GetBytes(answer);
+                        Requests.Add(request);
+                    var bytes = Encoding.UTF8.GetBytes(answer(request));
                     context.Response.ContentType = answerType;
                     context.Response.ContentLength64 = bytes.Length;
                     context.Response.OutputStream.Write(bytes, 0, bytes.Length);

@@ -11,9 +11,9 @@ using Assert = Xunit.Assert;
 namespace Prirenor.AutoTesting.Tests
 {
     /// <summary>
-    /// J111: a recorded scenario request is replayed by the part's callers against a local server,
-    /// and its workflow assert is checked on the answer. (AutoTestingFacade.RunScenario itself needs
-    /// the embedded ActionsMetadata resource, which is not in the tree.)
+    /// J111's callers: a scenario request is replayed by the REST and SOAP callers against a local
+    /// server, and its workflow assert is checked on the answer (the whole run through the facade is
+    /// in Prirenor.AutoTesting.UI.Tests).
     /// </summary>
     public class ScenarioReplayTests
     {
@@ -29,25 +29,6 @@ namespace Prirenor.AutoTesting.Tests
             var caller = new RestCaller(new RequestWrapper());
             var text = caller.Invoke(RequestVerb.Post, request.Host, section.Url, section.InputParams, request.Cookie, request.Timeout);
             return new ResponseModel(text);
-        }
-
-        [Fact]
-        public void RestScenarioRequestIsReplayedAndItsWorkflowAssertHolds()
-        {
-            using (var server = new LocalServer("{\"status\":\"success\",\"idCase\":42,\"radNumber\":\"CASE-42\"}", "application/json"))
-            {
-                var response = Replay(server, out var request);
-                new ExecuteWorkflowAssert().Execute(request, response, null);
-
-                var sent = server.Requests.Single();
-                Assert.Equal("POST", sent.Method);
-                Assert.Equal("/Rest/Cases/NewCase", sent.Path);
-                Assert.Equal("application/x-www-form-urlencoded", sent.ContentType);
-                Assert.Equal("en-us", sent.Headers["Accept-Language"]);
-                Assert.Equal("idWfClass=3&user=admin", sent.Body);
-                Assert.Equal("42", response.Query("idCase"));
-                Assert.Equal("CASE-42", response.Query("radNumber"));
-            }
         }
 
         [Fact]

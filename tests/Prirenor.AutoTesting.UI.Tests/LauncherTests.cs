@@ -19,6 +19,7 @@ namespace Prirenor.AutoTesting.UI.Tests
             var start = new ProcessStartInfo("mono", "\"" + exe + "\" exit")
             {
                 UseShellExecute = false,
+                RedirectStandardInput = true,
                 RedirectStandardOutput = true,
                 RedirectStandardError = true,
                 WorkingDirectory = TempFolder.Create()
@@ -26,6 +27,8 @@ namespace Prirenor.AutoTesting.UI.Tests
 
             using (var process = Process.Start(start))
             {
+                // A Debug build waits for one more command; none comes.
+                process.StandardInput.Close();
                 var output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
                 Assert.True(process.WaitForExit(60000));
                 Assert.True(process.ExitCode == 0, output);
@@ -56,11 +59,10 @@ namespace Prirenor.AutoTesting.UI.Tests
         public void Main_InvalidArguments_ShowsHelp(string line)
         {
             var args = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            StandInResourceManager.Install(typeof(Resources.Resources), new Dictionary<string, string> { { "HelpText", "<help>" }, { "AppInfo", "<info>" } });
             using (var console = new ConsoleCapture())
             {
                 Main.Invoke(null, new object[] { args });
-                Assert.StartsWith("<help>", console.Text);
+                Assert.StartsWith("Usage: ", console.Text);
             }
         }
 
@@ -68,11 +70,10 @@ namespace Prirenor.AutoTesting.UI.Tests
         [Fact]
         public void Main_ShowTopic_ShowsAppInfoWithParsedOptions()
         {
-            StandInResourceManager.Install(typeof(Resources.Resources), new Dictionary<string, string> { { "HelpText", "<help>" }, { "AppInfo", "<info>" } });
             using (var console = new ConsoleCapture())
             {
                 Main.Invoke(null, new object[] { new[] { "/ShowTopic", "/all", "/H", "http://portal" } });
-                Assert.StartsWith("<info>", console.Text);
+                Assert.StartsWith("Visual Studio / AutoTesting.UI.exe  runs the AutoTesting feature", console.Text);
             }
             Assert.Equal(AutoTestingOptions.StartMode.ShowTopic, Launcher.Options.Mode);
             Assert.Equal("http://portal/", Launcher.Options.HostUrl);

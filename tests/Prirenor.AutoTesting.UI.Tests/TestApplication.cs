@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
-using System.Reflection;
-using System.Resources;
+using Prirenor.MD.Services.Rendering;
 using PrireNor.Commons.DependencyInjection.Applications;
 using Prirenor.Injection.Registration;
 using Xunit;
@@ -15,14 +13,15 @@ namespace Prirenor.AutoTesting.UI.Tests
 {
     /// <summary>
     /// Builds the tool's application as the launcher does, with the modules of the auto-testing
-    /// engine and of this tool only (the launcher's builder, with the metadata and persistence
-    /// modules, is built in LauncherTests).
+    /// engine and of this tool; the catalog's render definitions, which the data extractors read
+    /// from the database, come from the test (none: no control of the answers has test data). The
+    /// launcher's own builder, with the metadata and persistence modules, is run from Main.
     /// </summary>
     internal class TestApplicationBuilder : IApplicationBuilder<AutoTestingApplication>
     {
         public List<PrireNor.Commons.DependencyInjection.Modules.IModule> GetApplicationModules()
         {
-            return new List<IModule> { new AutoTestingModule(), new AutoTestingUIModule() }
+            return new List<IModule> { new AutoTestingModule(), new AutoTestingUIModule(), new RenderDefinitionsModule() }
                 .ConvertAll(InjectionModuleAdapter.Adapt);
         }
 
@@ -32,6 +31,15 @@ namespace Prirenor.AutoTesting.UI.Tests
             Launcher.Options = new AutoTestingOptions { FolderForExecutionLog = TempFolder.Create(), FolderForRecordingLog = TempFolder.Create() };
             Launcher.Application = ApplicationFactory.Instance.BuildApplication(new TestApplicationBuilder());
             return Launcher.Application;
+        }
+
+        private class RenderDefinitionsModule : IModule
+        {
+            public void Configure(IBinder binder)
+            {
+                var renderings = new Fake<IRenderingFacade>().On("GetRenderTestDefinition", args => "[]");
+                binder.RegisterInstance<IRenderingFacade>(renderings.Object);
+            }
         }
     }
 
@@ -45,45 +53,17 @@ namespace Prirenor.AutoTesting.UI.Tests
         }
     }
 
-    /// <summary>
-    /// The .resx files of the tool are not in the tree; the generated resource classes are given
-    /// this manager, which answers only the test's own values and null for the rest.
-    /// </summary>
-    internal class StandInResourceManager : ResourceManager
-    {
-        private readonly Dictionary<string, string> _strings;
-
-        private StandInResourceManager(Dictionary<string, string> strings)
-        {
-            _strings = strings;
-        }
-
-        public override string GetString(string name, CultureInfo culture)
-        {
-            string value;
-            return _strings.TryGetValue(name, out value) ? value : null;
-        }
-
-        public override object GetObject(string name, CultureInfo culture)
-        {
-            return GetString(name, culture);
-        }
-
-        internal static void Install(Type resourcesClass, Dictionary<string, string> strings = null)
-        {
-            resourcesClass.GetField("resourceMan", BindingFlags.Static | BindingFlags.NonPublic)
-                .SetValue(null, new StandInResourceManager(strings ?? new Dictionary<string, string>()));
-        }
-    }
-
     internal sealed class ConsoleCapture : IDisposable
     {
         private readonly TextWriter _original = Console.Out;
+        private readonly TextReader _input = Console.In;
         private readonly StringWriter _writer = new StringWriter();
 
+        /// <summary>Also gives the launcher's wait for a further command (Debug builds) an empty input.</summary>
         internal ConsoleCapture()
         {
             Console.SetOut(_writer);
+            Console.SetIn(new StringReader(string.Empty));
         }
 
         internal string Text => _writer.ToString();
@@ -91,6 +71,7 @@ namespace Prirenor.AutoTesting.UI.Tests
         public void Dispose()
         {
             Console.SetOut(_original);
+            Console.SetIn(_input);
         }
     }
 }

@@ -1,19 +1,69 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.ServiceModel;
+using System.Threading;
 using System.Windows.Forms;
+using Prirenor.AutoTesting.Tests;
 using Prirenor.AutoTesting.UI.ConsoleTestRunner;
 using Prirenor.AutoTesting.UI.RecorderService;
+using Prirenor.AutoTesting.UI.Tool.View.WinForms;
 using Prirenor.AutoTesting.UI.Tool.View.WinForms.Controls;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Prirenor.AutoTesting.UI.Tests
 {
     public class ToolTests
     {
+        private const string Database = "Server=127.0.0.1;Database=none;User Id=u;Password=p";
+
+        /// <summary>A scenario whose requests need no render definitions from the catalog database.</summary>
+        private const string EventsScenario =
+            "{\"name\":\"Events\",\"type\":\"process\",\"version\":\"1.2\",\"requests\":[" +
+            "{\"taskName\":\"\",\"action\":\"QUICKLOGIN\",\"url\":\"Rest/Users/QuickLogin\",\"params\":{\"userName\":\"domain\\\\admon\"},\"assert\":[],\"requestCount\":1}," +
+            "{\"taskName\":\"\",\"action\":\"GETEVENTS\",\"url\":\"Rest/Cases/101/Events\",\"params\":{\"idCase\":\"101\"},\"assert\":[{\"type\":\"workflow\",\"elements\":[{\"equals\":{\"type\":\"success\"}}]}],\"requestCount\":2}]}";
+
+        private static readonly MethodInfo Main = typeof(Launcher).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
+
+        /// <summary>
+        /// J113 console runner, from the built exe: the scenarios of a folder run against the portal
+        /// the command line names, and the run is written to the log folder its configuration names.
+        /// </summary>
+        [Fact]
+        public void Exe_ConsoleMode_RunsTheFolderScenariosAndLogsTheRun()
+        {
+            // A path that starts with "/" reads as an option, so the folder is given relative to the
+            // working folder.
+            var work = TempFolder.Create();
+            Directory.CreateDirectory(Path.Combine(work, "scenarios"));
+            File.WriteAllText(Path.Combine(work, "scenarios", "events.test"), EventsScenario);
+            using (var server = new LocalServer("{\"status\":\"success\"}", "application/json"))
+            {
+                var arguments = string.Format("\"{0}\" console scenarios /H {1} /PROVIDER MSSqlClient /DSN \"{2}\"", typeof(Launcher).Assembly.Location, server.Address, Database);
+                var start = new ProcessStartInfo("mono", arguments) { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = work };
+                using (var process = Process.Start(start))
+                {
+                    process.StandardInput.Close();
+                    var output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                    Assert.True(process.WaitForExit(60000));
+
+                    Assert.Contains("Scenario Completed: Events IdCase: UNDEFINED", output);
+                    Assert.Contains("TEST RUN FINISHED", output);
+                }
+                Assert.Equal(new[] { "/Rest/Users/QuickLogin", "/Rest/Cases/101/Events" }, server.Requests.Select(r => r.Path));
+                Assert.Equal("domain=domain&user=admon", server.Requests[0].Body);
+            }
+            var log = Directory.GetFiles(Path.Combine(work, "Log"), "*.log", SearchOption.AllDirectories).Select(File.ReadAllText).ToList();
+            Assert.Contains(log, text => text.Contains("Rest/Cases/101/Events"));
+        }
+
         /// <summary>J113 console runner: a folder without scenarios runs through the real facade and finishes.</summary>
         [Fact]
         public void TestRunner_EmptyScenarioFolder_RunsThroughFacadeAndFinishes()
@@ -55,34 +105,101 @@ namespace Prirenor.AutoTesting.UI.Tests
             }
         }
 
-        /// <summary>J113 window: MainView is built with its WinForms views and shown (under Xvfb), then closed.</summary>
+        /// <summary>
+        /// P3: Main opens the window (under Xvfb); its Open folder button, answered with a folder of
+        /// scenarios, lists them and shows the selected one's summary.
+        /// </summary>
         [Fact]
-        public void MainView_IsCreatedWithItsViewsAndShown()
+        public void Main_WindowMode_OpensTheWindowAndListsTheScenariosOfAFolder()
         {
-            StandInResourceManager.Install(typeof(Properties.Resources));
-            AppDomain.CurrentDomain.ResourceResolve += EmptyMainViewResources;
-            var app = TestApplicationBuilder.Build(ApplicationType.Windows);
+            var folder = TempFolder.Create();
+            File.WriteAllText(Path.Combine(folder, "events.test"), EventsScenario);
+            File.WriteAllText(Path.Combine(folder, "second.test"), EventsScenario.Replace("\"Events\"", "\"Second\""));
+            List<string> listed = null;
+            string requestCount = null;
+            Exception error = null;
 
+            var thread = new Thread(() =>
+            {
+                EventHandler opened = null;
+                opened = (sender, e) =>
+                {
+                    var window = Application.OpenForms.OfType<MainView>().FirstOrDefault();
+                    if (window == null) return;
+                    Application.Idle -= opened;
+                    try
+                    {
+                        ((FolderBrowserDialog)Field(window, "FolderBrowserDialog")).SelectedPath = folder;
+                        EventHandler answer = null;
+                        answer = (s, a) =>
+                        {
+                            var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != window && f.Visible);
+                            if (dialog == null) return;
+                            Application.Idle -= answer;
+                            dialog.DialogResult = DialogResult.OK;
+                        };
+                        Application.Idle += answer;
+                        ((Button)Field(window, "BtnOpenDir")).PerformClick();
+                        listed = AllControls(window).OfType<ScenarioListView>().Single().Scenarios;
+                        requestCount = AllControls(window).OfType<SummaryView>().Single().RequestCount;
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
+                    window.Close();
+                };
+                Application.Idle += opened;
+                using (new ConsoleCapture())
+                {
+                    Main.Invoke(null, new object[] { new[] { "win", "/all", "/H", "http://127.0.0.1:1/", "/PROVIDER", "MSSqlClient", "/DSN", Database } });
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+
+            Assert.True(thread.Join(60000));
+            Assert.Null(error);
+            Assert.Equal(new[] { "events.test", "second.test" }, listed.OrderBy(n => n));
+            Assert.Equal("2", requestCount);
+        }
+
+        /// <summary>
+        /// J113 recorder: its WCF host answers on this machine; recorded requests posted to it are
+        /// built into a scenario file.
+        /// </summary>
+        [Fact]
+        public void ServiceLauncher_RecordedRequestsPostedToTheHost_AreSavedAsAScenario()
+        {
+            TestApplicationBuilder.Build(ApplicationType.Console);
+            var launcher = new ServiceLauncher { Options = new AutoTestingOptions { HostUrl = "http://portal/" } };
+            var currentDirectory = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = TempFolder.Create();
             try
             {
-                using (var window = app.MainWindow)
+                using (new ConsoleCapture())
                 {
-                    window.Show();
-                    Application.DoEvents();
-
-                    Assert.True(window.Visible);
-                    var controls = AllControls(window).ToList();
-                    Assert.Contains(controls, c => c is SummaryView);
-                    Assert.Contains(controls, c => c is ScenarioListView);
-                    Assert.Contains(controls, c => c is TasksView);
-                    Assert.Contains(controls, c => c is DataAssertView);
-                    Assert.Contains(controls, c => c is MessagesView);
-                    window.Close();
+                    launcher.LaunchRecorder();
                 }
+                var header = Uri.EscapeDataString("{\"name\":\"RegisterRequest\",\"type\":\"process\"}");
+                string answer;
+                using (var client = new WebClient())
+                {
+                    client.Headers[HttpRequestHeader.ContentType] = "application/json";
+                    answer = client.UploadString("http://localhost/AutoTesting.svc/Recorder/SendRecordedRequests?header=" + header,
+                        JsonConvert.ToString(ScenarioRunTests.Recording.Replace('\'', '"')));
+                }
+
+                var location = (string)JObject.Parse(answer)["location"];
+                Assert.StartsWith("RegisterRequest_", (string)JObject.Parse(answer)["fileName"]);
+                var scenario = JObject.Parse(File.ReadAllText(location));
+                Assert.Equal("RegisterRequest", (string)scenario["name"]);
+                Assert.Equal(4, ((JArray)scenario["requests"]).Count);
             }
             finally
             {
-                AppDomain.CurrentDomain.ResourceResolve -= EmptyMainViewResources;
+                Environment.CurrentDirectory = currentDirectory;
+                ((ServiceHost)Field(launcher, "_recorderHost"))?.Close();
             }
         }
 
@@ -116,9 +233,9 @@ namespace Prirenor.AutoTesting.UI.Tests
             Assert.DoesNotContain(messages, m => m.StartsWith("Launching Recorder Interface"));
         }
 
-        private static System.Reflection.Assembly EmptyMainViewResources(object sender, ResolveEventArgs e)
+        private static object Field(object owner, string name)
         {
-            return e.Name == "Prirenor.AutoTesting.UI.Tool.View.WinForms.MainView.resources" ? typeof(ToolTests).Assembly : null;
+            return owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
 
         private static IEnumerable<Control> AllControls(Control parent)
