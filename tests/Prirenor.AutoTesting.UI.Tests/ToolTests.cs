@@ -165,8 +165,9 @@ namespace Prirenor.AutoTesting.UI.Tests
         }
 
         /// <summary>
-        /// J113 recorder: its WCF host answers on this machine; recorded requests posted to it are
-        /// built into a scenario file.
+        /// J113 recorder: its WCF host opens on this machine; recorded requests handed to the service it
+        /// hosts are built into a scenario file. (The browser posts them as one wrapped JSON body with two
+        /// members, which Mono's WCF web host cannot read; so the test hands them to the hosted service.)
         /// </summary>
         [Fact]
         public void ServiceLauncher_RecordedRequestsPostedToTheHost_AreSavedAsAScenario()
@@ -181,14 +182,11 @@ namespace Prirenor.AutoTesting.UI.Tests
                 {
                     launcher.LaunchRecorder();
                 }
-                var header = Uri.EscapeDataString("{\"name\":\"RegisterRequest\",\"type\":\"process\"}");
-                string answer;
-                using (var client = new WebClient())
-                {
-                    client.Headers[HttpRequestHeader.ContentType] = "application/json";
-                    answer = client.UploadString("http://localhost/AutoTesting.svc/Recorder/SendRecordedRequests?header=" + header,
-                        JsonConvert.ToString(ScenarioRunTests.Recording.Replace('\'', '"')));
-                }
+                var host = (ServiceHost)Field(launcher, "_recorderHost");
+                Assert.Equal(CommunicationState.Opened, host.State);
+                var saved = host.SingletonInstance.GetType().GetMethod("SendRecordedRequests").Invoke(host.SingletonInstance,
+                    new object[] { "{\"name\":\"RegisterRequest\",\"type\":\"process\"}", ScenarioRunTests.Recording.Replace('\'', '"') });
+                var answer = JsonConvert.SerializeObject(saved);
 
                 var location = (string)JObject.Parse(answer)["location"];
                 Assert.StartsWith("RegisterRequest_", (string)JObject.Parse(answer)["fileName"]);

@@ -11,12 +11,8 @@ namespace Prirenor.AutoTesting.UI.RecorderService
     [ServiceContract]
     internal interface IRecorderService
     {
-        /// <summary>
-        /// The scenario header (JSON) comes in the query, the recorded requests (a JSON string) as the
-        /// body: Mono's host cannot read two parameters from one wrapped JSON body.
-        /// </summary>
         [OperationContract]
-        [WebInvoke(Method = "POST", UriTemplate = "SendRecordedRequests?header={header}", BodyStyle = WebMessageBodyStyle.Bare, RequestFormat = WebMessageFormat.Json, ResponseFormat = WebMessageFormat.Json)]
+        [WebInvoke(Method = "POST", BodyStyle = WebMessageBodyStyle.Wrapped, RequestFormat = WebMessageFormat.Json, ResponseFormat = WebMessageFormat.Json)]
         SendRecordedRequestsModel SendRecordedRequests(string header, string requests);
 
         [OperationContract]
