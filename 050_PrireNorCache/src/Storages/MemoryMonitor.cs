@@ -37,7 +37,21 @@ namespace PrireNor.Cache.Storages
             MemoryStatusEx memStatus = new MemoryStatusEx();
             // The native call requires the struct size in its first field, otherwise it fails.
             memStatus.length = (Int32)Marshal.SizeOf(memStatus);
-            if (!GlobalMemoryStatusEx(ref memStatus))
+            bool available;
+            try
+            {
+                available = GlobalMemoryStatusEx(ref memStatus);
+            }
+            catch (EntryPointNotFoundException)
+            {
+                // No kernel32 (Mono on Linux): the same figures from /proc/meminfo.
+                available = ReadProcMemInfo(ref memStatus);
+            }
+            catch (DllNotFoundException)
+            {
+                available = ReadProcMemInfo(ref memStatus);
+            }
+            if (!available)
             {
                 // The exception is raised on the timer thread, outside any caller's try block.
                 throw new CCacheException(BaseApplicationException.ENumberError.AUTHENTICATOR_MACHINE_NO_INTHEPOOL, string.Format(Prirenor.UtilCommon.CResources.GetResourceString("WMImemoryMonitor_Err", "MemoryMonitor: Memory info not available, error code {0}"), Marshal.GetLastWin32Error()));
@@ -73,6 +87,40 @@ namespace PrireNor.Cache.Storages
         /// </summary>
         void IDisposable.Dispose()
         {
+        }
+
+        /// <summary>
+        /// The page-file figures of Linux: memory and swap together as the total, what is still
+        /// available of both as the available part. False where there is no /proc/meminfo.
+        /// </summary>
+        private static bool ReadProcMemInfo(ref MemoryStatusEx status)
+        {
+            const string memInfo = "/proc/meminfo";
+            if (!System.IO.File.Exists(memInfo))
+            {
+                return false;
+            }
+            ulong total = 0, available = 0;
+            foreach (var line in System.IO.File.ReadAllLines(memInfo))
+            {
+                var parts = line.Split(new[] { ':', ' ' }, StringSplitOptions.RemoveEmptyEntries);
+                ulong kilobytes;
+                if (parts.Length < 2 || !ulong.TryParse(parts[1], out kilobytes))
+                {
+                    continue;
+                }
+                if (parts[0] == "MemTotal" || parts[0] == "SwapTotal")
+                {
+                    total += kilobytes * 1024;
+                }
+                else if (parts[0] == "MemAvailable" || parts[0] == "SwapFree")
+                {
+                    available += kilobytes * 1024;
+                }
+            }
+            status.totalPageFile = total;
+            status.availPageFile = available;
+            return total > 0;
         }
 
         [DllImport("kernel32.dll", SetLastError = true)]

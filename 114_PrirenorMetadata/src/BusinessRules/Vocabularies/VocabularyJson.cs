@@ -1,3 +1,5 @@
+using Prirenor.Catalog;
+
 namespace Prirenor.Metadata.BusinessRules.Vocabularies
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace Prirenor.Metadata.BusinessRules.Vocabularies
     /// </summary>
     public class VocabularyJson : Prirenor.Interfaces.MetadataManager.MetadataObjectAdapter
     {
+        public override Objects Type => Objects.VocabularyJson;
     }
 }
