@@ -295,4 +295,31 @@ namespace PrireNor.Cache.Tests
             Assert.Throws<CCacheException>(() => Urls.Build(server, project, false));
         }
     }
+
+    public class MemoryMonitorTests
+    {
+        /// <summary>
+        /// The memory monitor's minute check (the storages start it): where kernel32 is missing (Mono on
+        /// Linux) it reads the figures from /proc/meminfo instead of ending the process, and reports
+        /// the limit only when the available part is under it.
+        /// </summary>
+        [Theory]
+        [InlineData(101, true)]
+        [InlineData(0, false)]
+        public void MemoryMonitor_ReportsTheLimitOnlyUnderIt(int limit, bool reached)
+        {
+            var monitor = new MemoryMonitor((byte)limit);
+            MonitoringMemoryEventArgs reported = null;
+            monitor.MemoryLimitReached += (sender, e) => reported = e;
+
+            typeof(MemoryMonitor).GetMethod("MonitorMemory", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(monitor, new object[] { null });
+
+            Assert.Equal(reached, reported != null);
+            if (reached)
+            {
+                Assert.InRange(reported.AvailableMemoryPercentage, 1, 100);
+            }
+        }
+    }
 }

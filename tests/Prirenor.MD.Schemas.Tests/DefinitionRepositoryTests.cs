@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Reflection;
-using System.Resources;
+using System.IO;
+using System.Linq;
+using System.Xml.Schema;
 using Prirenor.Catalog;
 using Prirenor.Catalog.Tags.Entities;
 using Prirenor.MD.Schemas;
@@ -16,25 +16,6 @@ namespace Prirenor.MD.Schemas.Tests
     /// </summary>
     public class DefinitionRepositoryTests
     {
-        /// <summary>
-        /// The schema texts (Schemas/Definitions.resx) are not in the tree: the test hands the
-        /// generated resource class a manager that answers each name with a small stand-in XSD.
-        /// </summary>
-        private class StandInDefinitions : ResourceManager
-        {
-            public override string GetString(string name, CultureInfo culture)
-            {
-                return "<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\"><xs:element name=\"" + name + "\"/></xs:schema>";
-            }
-        }
-
-        static DefinitionRepositoryTests()
-        {
-            typeof(DefinitionRepository).Assembly.GetType("Prirenor.MD.Schemas.Schemas.Definitions")
-                .GetField("resourceMan", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, new StandInDefinitions());
-        }
-
         private static TagDefinition Tag(Guid id, string name, string source)
         {
             return new TagReference(id, name, source);
@@ -62,6 +43,25 @@ namespace Prirenor.MD.Schemas.Tests
             Assert.Equal(typeof(double), repository.LoadTagDefinitionByName(Objects.OfflineForm, "Version").DataType);
             Assert.Equal(0, repository.GetSchemaVersion(Objects.Form));
             Assert.Null(repository.LoadTagDefinitionByName(Objects.DecisionTable, "NoSuchTag"));
+        }
+
+        /// <summary>
+        /// Every schema of the resource (the kinds with none have an empty text) is an XSD: those of an
+        /// object kind declare its root element, the common one (shared by many kinds) none.
+        /// </summary>
+        [Fact]
+        public void EverySchemaTextIsAnXsdOfItsRootElement()
+        {
+            var all = new DefinitionRepository().LoadAllSchemas();
+
+            foreach (var schema in all.Values.Where(s => s.Items.Single().Content.Length > 0))
+            {
+                var xsd = XmlSchema.Read(new StringReader(schema.Items.Single().Content), null);
+                Assert.True(xsd.Items.Count <= 1);
+            }
+            var policy = XmlSchema.Read(new StringReader(all[Objects.Policy].Items[0].Content), null);
+            Assert.Equal("Policy", ((XmlSchemaElement)policy.Items[0]).Name);
+            Assert.Empty(XmlSchema.Read(new StringReader(all[Objects.Menu].Items[0].Content), null).Items);
         }
 
         [Fact]
