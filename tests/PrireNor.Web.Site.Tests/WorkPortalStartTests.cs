@@ -6,7 +6,8 @@ namespace PrireNor.Web.Site.Tests
     /// <summary>
     /// J01 (P5): the portal under xsp4 with no database server on this machine. Global.asax's
     /// application class (CGlobalAsax with the BuildInjector override) compiles and its start runs on the
-    /// first request; the start stops with an exception, and the answer is the error page of that start.
+    /// first request: it builds the application and stops at the database build-version check, the
+    /// first step that needs the server; the answer is the error page of that start.
     /// </summary>
     public class WorkPortalStartTests
     {
@@ -20,7 +21,9 @@ namespace PrireNor.Web.Site.Tests
                 Assert.True(first.Status == 500, "status " + first.Status + ":\n" + first.Body + "\n" + site.Log);
                 Assert.Contains("PrireNor.UI.WFBiz.CGlobalAsax.ApplicationStartAsync", first.Body);
                 Assert.Contains("PrireNor.UI.WFBiz.CGlobalAsax.Application_Start", first.Body);
+                Assert.Contains("CIntegrityServiceValidator.ValidateDBBuildVersion", first.Body);
                 var error = ExceptionOf(first.Body);
+                Assert.Equal("PrireNor.Defs.CDatabaseVersionException", error);
 
                 // No page is served past a failed start: a page that does not exist gets the same error, not a 404.
                 var page = site.Send("GET", "/index.html");
