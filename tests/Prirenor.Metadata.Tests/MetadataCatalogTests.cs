@@ -10,7 +10,11 @@ using Prirenor.Metadata;
 using Prirenor.Metadata.Authorization;
 using Prirenor.Metadata.BusinessRules.Policies;
 using Prirenor.Metadata.BusinessRules.Vocabularies;
+using Prirenor.Metadata.Cache;
+using Prirenor.Metadata.Cache.Entities;
 using Prirenor.Metadata.Catalog.Adapter.Facade;
+using Prirenor.Metadata.Entities;
+using Prirenor.Metadata.Forms;
 using Prirenor.Metadata.Interfaces;
 using Prirenor.Metadata.Multilanguage;
 using Xunit;
@@ -148,6 +152,39 @@ namespace Prirenor.Metadata.Tests
             facade.ResetPersonalization();
             Assert.Empty(catalogResources.GetExtendedResources());
             Assert.Single(catalogResources.GetDefaultResources());
+        }
+
+        [Fact]
+        public void A_form_is_its_json_and_an_entitys_form_version_is_read_from_the_entity()
+        {
+            var entity = Guid.NewGuid();
+            _manager.Save(new Entity { Id = entity, CatalogName = "Customer", FormsVersion = 2 });
+            _manager.Save(new Forms.Form { Id = Guid.NewGuid(), CatalogName = "CustomerForm", ParentId = entity, Json = "{\"type\":\"form\"}" });
+            var forms = new FormsMetadataFacade(_catalog, new MetadataSerializer(), _manager);
+
+            var form = Assert.Single(forms.GetByParentId(entity, Objects.Form, LoadType.FullLoad));
+            Assert.Equal("{\"type\":\"form\"}", form.Json);
+            Assert.Equal("{\"type\":\"form\"}", _stored[form.Id.Value].Content);
+            Assert.Equal(2, forms.GetFormVersion(entity));
+            Assert.Equal(0, forms.GetFormVersion(Guid.NewGuid()));
+        }
+
+        [Fact]
+        public void An_entitys_virtual_members_are_those_of_the_entity_it_extends()
+        {
+            var person = Guid.NewGuid();
+            var customer = Guid.NewGuid();
+            _manager.Save(new Entity { Id = person, CatalogName = "Person" });
+            _manager.Save(new Entity { Id = customer, CatalogName = "Customer", ExtendsFrom = person });
+            _manager.Save(new Attrib { Id = Guid.NewGuid(), CatalogName = "Name", ParentId = person });
+            _manager.Save(new Attrib { Id = Guid.NewGuid(), CatalogName = "Code", ParentId = customer });
+            var cache = new EntityCache(_manager, Fake<ICacheManager>.Create((method, args) => ((Delegate)args[2]).DynamicInvoke(), out _));
+
+            Assert.Single(cache.GetAttributes(customer));
+            Assert.Equal(person, cache.GetAttributeWithVirtual(customer, "name").ParentId);
+            Assert.Null(cache.GetAttributeWithVirtual(person, "Code"));
+            Assert.Null(cache.GetFactWithVirtual(customer, "Orders"));
+            Assert.Equal(2, cache.GetAllEntitiesByName().Count);
         }
     }
 }

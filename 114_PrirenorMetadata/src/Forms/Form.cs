@@ -13,7 +13,8 @@ namespace Prirenor.Metadata.Forms
             get { return Objects.Form; }
         }
 
-        /// <summary>The form definition as JSON.</summary>
+        /// <summary>The form definition as JSON: the catalog object's content itself.</summary>
+        [Metadata(PropertyType = PropertyType.Content)]
         public string Json { get; set; }
 
         /// <summary>A shallow copy (031's strategies change the copy's Json).</summary>

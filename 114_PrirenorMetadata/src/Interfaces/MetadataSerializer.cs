@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Reflection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -12,7 +13,8 @@ namespace Prirenor.Metadata.Interfaces
     /// A metadata object and its catalog object: the properties its [Metadata] attribute marks as the
     /// catalog's own (id, name, parent, deploy-on-parent, override flag, type) are the catalog object's
     /// fields, the others (and those marked Ignore left out) are its JSON content, as 026's CatalogQL
-    /// serializer stores the objects it handles.
+    /// serializer stores the objects it handles; a property marked Content holds the content itself
+    /// (a form's JSON).
     /// </summary>
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
     public class MetadataSerializer : IMetadataSerializer
@@ -42,8 +44,16 @@ namespace Prirenor.Metadata.Interfaces
 
         internal static MetadataObjectAdapter Deserialize(Type type, string content)
         {
-            var metadataObject = string.IsNullOrWhiteSpace(content) ? null : JsonConvert.DeserializeObject(content, type, ContentSettings);
-            return (MetadataObjectAdapter)(metadataObject ?? Activator.CreateInstance(type));
+            var contentProperty = ContentProperty(type);
+            var metadataObject = string.IsNullOrWhiteSpace(content) || contentProperty != null ? null : JsonConvert.DeserializeObject(content, type, ContentSettings);
+            var result = (MetadataObjectAdapter)(metadataObject ?? Activator.CreateInstance(type));
+            contentProperty?.SetValue(result, content);
+            return result;
+        }
+
+        private static PropertyInfo ContentProperty(Type type)
+        {
+            return type.GetProperties().FirstOrDefault(p => p.GetCustomAttribute<MetadataAttribute>(true)?.PropertyType == PropertyType.Content);
         }
 
         /// <summary>
@@ -59,7 +69,9 @@ namespace Prirenor.Metadata.Interfaces
                 Type = type,
                 DeployOnParent = metadataObject.DeployOnParent ?? false,
                 HasOverride = metadataObject.HasOverride,
-                Content = JsonConvert.SerializeObject(metadataObject, ContentSettings)
+                Content = ContentProperty(metadataObject.GetType()) is PropertyInfo content
+                    ? (string)content.GetValue(metadataObject)
+                    : JsonConvert.SerializeObject(metadataObject, ContentSettings)
             };
         }
 
@@ -73,7 +85,7 @@ namespace Prirenor.Metadata.Interfaces
                 var property = base.CreateProperty(member, memberSerialization);
                 var metadata = member.GetCustomAttribute<MetadataAttribute>(true);
                 if (metadata != null && metadata.PropertyType != PropertyType.None && metadata.PropertyType != PropertyType.Reference
-                    && metadata.PropertyType != PropertyType.Content && metadata.PropertyType != PropertyType.Children)
+                    && metadata.PropertyType != PropertyType.Children)
                 {
                     property.Ignored = true;
                 }
