@@ -399,7 +399,6 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         EndEvent,
         ExpandedSubprocess,
         FormattedTextAnnotation,
-        Header,
         IntermediateEvent,
         LinkIntermediateEvent,
         StartEvent,
@@ -420,5 +419,8 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         Gateway, GenericEvent, Label, LibraryItem, MessageTask, MessageVisibleKind, NonInterruptingCatchingIntermediateCatchEvent,
         NonInterruptingCatchingIntermediateThrowEvent, NonInterruptingCatchingStartEvent, ProcessGroup, Role, SequenceEvent,
         TopLevelSubProcessCollapsed, TopLevelSubProcessExpanded,
+
+        // The stencil and the XPDL 2.2 reader name the header artifact Header: the same kind as HeaderArtifact.
+        Header = HeaderArtifact,
     }
 }
