@@ -491,6 +491,8 @@ namespace PrireNor.PM.UI
             this.rbScenario = new DevComponents.DotNetBar.RibbonBar();
             this.btnManageScenarios = new DevComponents.DotNetBar.ButtonItem();
             this.btnScenarioProperties = new DevComponents.DotNetBar.ButtonItem();
+            this.barStatus = new DevComponents.DotNetBar.Bar();
+            this.notificationsControl = new PrireNor.PM.UI.Controls.Collaboration.Notifications.NotificationsControl();
             this.SuspendLayout();
             this.Controls.Add(this.mainRibbon);
             this.Controls.Add(this.dockSiteTop1);

@@ -62,15 +62,16 @@ namespace PrireNor.PM.UI
     }
 
     /// <summary>
-    /// Registers the default interface implementations of the BPSim UI controls
+    /// Registers the default interface implementations of the BPSim UI controls (the simulation
+    /// views, presenters and their factories of PrireNor.PM.UI.Controls)
     /// </summary>
     internal class BPSimUIControlsModule : IModule
     {
         public void Configure(IBinder binder)
         {
             binder.RegisterDefaultInterfaceImplementations(
-                Assembly.GetAssembly(typeof(BPSimUIControlsModule)),
-                new[] { typeof(BPSimUIControlsModule).Namespace + ".Simulation" });
+                Assembly.GetAssembly(typeof(PrireNor.PM.UI.Controls.BpmnStencil)),
+                new[] { typeof(PrireNor.PM.UI.Controls.BpmnStencil).Namespace + ".Simulation" });
         }
     }
 }

@@ -57,10 +57,9 @@ namespace PrireNor.PM.Persistence.Preferences.Providers
             {
                 SettingsPropertyValue value = new SettingsPropertyValue(property);
                 XElement element = document.Root.Element(property.Name);
-                if (element != null)
-                {
-                    value.SerializedValue = element.Value;
-                }
+                // A setting the file does not hold yet starts from its DefaultSettingValue, which is
+                // also what a save writes back for it.
+                value.SerializedValue = element != null ? element.Value : property.DefaultValue;
                 value.IsDirty = false;
                 values.Add(value);
             }

@@ -65,12 +65,19 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.View
 			this.ResumeLayout(false);
 		}
 
-		internal ElementParametersEditorView(
+		public ElementParametersEditorView()
+		{
+			this.InitializeComponent();
+		}
+
+		/// <summary>
+		/// View dependencies, set by the injector (IElementParametersEditorViewInitializer) after construction
+		/// </summary>
+		[DependencyInjectionMethodAssisted]
+		internal void InitializeDependencies(
 			IElementParametersEditorPresenterFactory presenterFactory,
 			ObjectProvider<IElementParametersEvents> elementParametersEventHandlers)
 		{
-			this.InitializeComponent();
-
 			this._presenter = presenterFactory.Create(this);
 
 			//Registering handlers
