@@ -32,6 +32,8 @@ namespace PrireNor.Commons.DependencyInjection.Applications
             // Modules are registered in the order the builder returns them, all before the
             // application is resolved.
             applicationBuilder.GetApplicationModules().ForEach(module => dependencyInjector.RegisterModule(module));
+            // The legacy code of the application reaches this container through the service locator.
+            Prirenor.Injection.ServiceLocator.ServiceLocatorInstance.Instance.Injector = new LegacyServiceLocatorInjector(dependencyInjector);
             TApplication application = dependencyInjector.Resolve<TApplication>();
             // Keyed by the application instance; building applications that resolve to an equal
             // key throws ArgumentException. The dictionary is not locked, so concurrent builds are
