@@ -32,6 +32,9 @@ namespace DevComponents.DotNetBar
                 foreach (Control c in Panel.Parent.Controls) if (c is RibbonPanel) c.Visible = c == Panel;
             Panel.Visible = true;
         }
+
+        /// <summary>A click on the tab selects it.</summary>
+        public override void RaiseClick() { Select(); base.RaiseClick(); }
     }
 
     public class PanelDockContainer : PanelEx
@@ -84,6 +87,7 @@ namespace DevComponents.DotNetBar
         void System.ComponentModel.ISupportInitialize.EndInit() { }
 
         private readonly SubItemsCollection _quickToolbarItems = new SubItemsCollection();
+        private readonly SubItemsCollection _items = new SubItemsCollection();
         private readonly ItemStrip _qat;
         private bool _expanded = true;
 
@@ -91,8 +95,12 @@ namespace DevComponents.DotNetBar
         {
             _qat = new ItemStrip(_quickToolbarItems, false) { Dock = DockStyle.Top };
             Controls.Add(_qat);
+            // The tab items, in a strip under the quick-access toolbar; the ribbon's panels fill the rest.
+            Controls.Add(new ItemStrip(_items, false) { Dock = DockStyle.Top });
             Dock = DockStyle.Top;
         }
+
+        public SubItemsCollection Items { get { return _items; } }
 
         public SubItemsCollection QuickToolbarItems { get { return _quickToolbarItems; } }
         public string QatLayout { get; set; }
