@@ -6,9 +6,8 @@ namespace PrireNor.Web.Services.Tests
 {
     /// <summary>
     /// J49 Query SOA: CQuerySOAWrapper re-parses the request safely and hands it to the query engine
-    /// (034), which validates it against the QuerySOA schema first. That schema is a resource not in
-    /// the tree, so here every query stops there and must come back as the engine's error XML, with
-    /// no query run.
+    /// (034), which validates it against the QuerySOA schema first: a request the schema refuses
+    /// (here an element it does not know) must come back as the engine's error XML, with no query run.
     /// </summary>
     public class SoaQueryTests : IDisposable
     {
@@ -24,7 +23,7 @@ namespace PrireNor.Web.Services.Tests
         public void Dispose() => SoaSettings.ForTheCache();
 
         [Fact]
-        public void QueryCasesAnswersTheEngineErrorAndRunsNoQuery()
+        public void ARequestTheSchemaRefusesAnswersTheEngineErrorAndRunsNoQuery()
         {
             var request = new XmlDocument();
             request.LoadXml("<PrireNorWSParam><domain>d</domain><userName>ana</userName><h_idQueryForm>3</h_idQueryForm><Parameters/></PrireNorWSParam>");

@@ -171,12 +171,15 @@ namespace PrireNor.SOA.Query
             String schema = PrireNor.SOA.Resources.Schemas.QuerySOA;
             XmlSchema myschema = XmlSchema.Read(new XmlTextReader(new MemoryStream(UTF8Encoding.UTF8.GetBytes(schema))), null);
 
-            //Making the validator instance and loading schema into that
-            XmlValidatingReader myValidater = new XmlValidatingReader(xmlreader);
-            myValidater.XmlResolver = null;
-            myValidater.ValidationType = ValidationType.Schema;
-            myValidater.Schemas.Add(myschema);
-            myValidater.ValidationEventHandler += new ValidationEventHandler(ValidationXmlXsdCallBack);
+            //Making the validator instance and loading schema into that (reader settings: Mono's
+            //XmlValidatingReader finds no schema once its XmlResolver is null)
+            XmlReaderSettings settings = new XmlReaderSettings();
+            settings.XmlResolver = null;
+            settings.ValidationType = ValidationType.Schema;
+            settings.Schemas.XmlResolver = null;
+            settings.Schemas.Add(myschema);
+            settings.ValidationEventHandler += new ValidationEventHandler(ValidationXmlXsdCallBack);
+            XmlReader myValidater = XmlReader.Create(xmlreader, settings);
 
             //Validating the query xsd
             while (myValidater.Read())
