@@ -116,6 +116,19 @@ namespace PrireNor.PL.Entities.Tests
             Assert.Equal(5, badChar.CharPositionInLine);
         }
 
+        // TryParsing does not throw on a malformed xpath: it answers false with the part's parsing
+        // message (PrirenorObjectsErrorMessages) naming the xpath.
+        [Fact]
+        public void ComplexXPath_TryParsingAMalformedXPath_ReportsTheParsingError()
+        {
+            var errors = new AdviseDictionary();
+            INode root;
+
+            Assert.False(XPathComplexHelper.TryParsing("id in (1, 2", null, null, null, null, null, errors, null, out root));
+
+            Assert.Equal("There was an error while parsing the xpath complex xml: id in (1, 2", errors.Values.Single().Name);
+        }
+
         private static object Parse(string xpath)
         {
             var tokens = new CommonTokenStream(new PrirenorComplexXPathLexer(new ANTLRStringStream(xpath)));
