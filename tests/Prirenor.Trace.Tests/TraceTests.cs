@@ -84,6 +84,27 @@ namespace Prirenor.Trace.Tests
             TraceManager.ModifyTrace(vo.Id, vo);
         }
 
+        // The web and scheduler contexts keep their trace settings in the database (BATrace); when
+        // it cannot be reached, the store says which trace operation failed (TraceRsc).
+        [Fact]
+        public void CreatingTheWebTraceWithoutItsDatabaseSaysWhatFailed()
+        {
+            CSettingsFactory.Initialize(new Hashtable { { "WorkingPath", _home.Dir }, { "PROVIDERTYPE", "MSSqlClient" }, { "DSNDB", "Data Source=localhost,1;Initial Catalog=BPM;Connect Timeout=2" } });
+            CConfiguration.Reset();
+            TraceManager.ChangeApplicationContext(ePrireNorApplication.Web, true);
+            try
+            {
+                var ex = Assert.ThrowsAny<Exception>(() => TraceManager.CreateDefaultTrace());
+
+                Assert.StartsWith("Could not create trace with id = {0}", ex.Message);
+            }
+            finally
+            {
+                TraceManager.ChangeApplicationContext(ePrireNorApplication.Unknown, true);
+                Configure();
+            }
+        }
+
         private static string ReadLog(string path)
         {
             using (var stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))

@@ -129,5 +129,19 @@ namespace Vision.Trace.Tests
             Assert.True(common.All(execution.Contains) && common.All(configuration.Contains));
             Assert.Same(oTrace.Settings.TraceSettings, TraceManager.GetSpecificSettings(oTrace, TraceSet.All));
         }
+
+        // The web and scheduler contexts keep their trace settings in the database (BATrace);
+        // when it cannot be reached, saving says which trace operation failed (TraceRsc).
+        [Fact]
+        public void SavingTheWebTraceWithoutItsDatabaseSaysWhatFailed()
+        {
+            CSettingsFactory.Clean();
+            CSettingsFactory.Initialize(new Hashtable { { "WorkingPath", WorkingPath }, { "PROVIDERTYPE", "MSSqlClient" }, { "DSNDB", "Data Source=localhost,1;Initial Catalog=BPM;Connect Timeout=2" } });
+            TraceManager.ChangeApplicationContext(ePrireNorApplication.Web, true);
+
+            var ex = Assert.ThrowsAny<Exception>(() => TraceManager.CreateDefaultTrace());
+
+            Assert.StartsWith("Création de la trace : getTraceDAById()", ex.Message);
+        }
     }
 }
