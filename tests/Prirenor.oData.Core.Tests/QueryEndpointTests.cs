@@ -44,26 +44,6 @@ namespace Prirenor.oData.Core.Tests
     /// <summary>J54: the catch-all GetData endpoint, as Web API calls it.</summary>
     public class QueryEndpointTests
     {
-        /// <summary>
-        /// The model's XML templates live in MetadataBuilderResources.resx, which is not in the tree, so
-        /// the MetadataModel constructor cannot run; the model is built by the part's MetadataBuilder and
-        /// registered in MetadataManager, skipping only the XML (used by $metadata alone).
-        /// </summary>
-        static QueryEndpointTests()
-        {
-            var asm = typeof(oDataController).Assembly;
-            const BindingFlags all = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic;
-            var builder = Activator.CreateInstance(asm.GetType("Prirenor.oData.Core.Metadata.MetadataBuilder"), ItemsController.Descriptor);
-            var modelType = asm.GetType("Prirenor.oData.Core.Metadata.MetadataModel");
-            var model = FormatterServices.GetUninitializedObject(modelType);
-            modelType.GetField("_metadata", all).SetValue(model, builder.GetType().GetProperty("Metadata", all).GetValue(builder));
-            modelType.GetField("_targetsForUrls", all).SetValue(model, new Dictionary<string, string>());
-            var managerType = asm.GetType("Prirenor.oData.Core.Metadata.MetadataManager");
-            var manager = managerType.GetProperty("Instance", all).GetValue(null);
-            var models = (System.Collections.IDictionary)managerType.GetField("_models", all).GetValue(manager);
-            models["api/odatatest"] = model;
-        }
-
         static JObject Get(ItemsController controller, string pathAndQuery)
         {
             controller.Request = new HttpRequestMessage(HttpMethod.Get, "http://localhost/api/odatatest/" + pathAndQuery);
