@@ -120,5 +120,23 @@ namespace PrireNor.MappingComponent.Tests
 
             Assert.Equal(expected, Controller(mappingGuid, XsltMapping(version)).GetVersion(mappingGuid));
         }
+
+        // An input that is no JSON stops the transformation with the message of its section
+        // (Vision.Resources' Mapping texts), which the tracer also receives.
+        [Fact]
+        public void AnInputThatIsNoJsonIsRefusedWithItsSectionsMessage()
+        {
+            Guid mappingGuid = Guid.NewGuid();
+            string traced = null;
+            var tracer = new Fake<IMappingTracer>()
+                .On("ShouldTraceOnMetadataLoadTransformation", a => false)
+                .On("ShouldTraceOnBeforeTransformation", a => false)
+                .On("OnMappingError", a => { traced = (string)a[0]; return null; }).Object;
+
+            var ex = Assert.Throws<ApplicationException>(() => Controller(mappingGuid, XsltMapping()).Transform(mappingGuid, "{ not json", tracer));
+
+            Assert.Equal("The input JSON could not be parsed.", ex.Message);
+            Assert.Equal(ex.Message, traced);
+        }
     }
 }
