@@ -138,5 +138,16 @@ namespace Prirenor.Catalog.Tests
             var first = Assert.ThrowsAny<ArgumentException>(() => repository.LoadSchema(Objects.Entity));
             Assert.Same(first, Assert.ThrowsAny<ArgumentException>(() => repository.LoadSchema(Objects.Process)));
         }
+
+        // Without a definitions file in the settings, the definitions the part ships (its Resource
+        // RepositoryDefinition, which names no type) give every type an empty schema.
+        [Fact]
+        public void WithoutADefinitionsFileEveryTypeHasAnEmptySchema()
+        {
+            var repository = new FileDefinitionRepository(new Settings(null));
+
+            Assert.Empty(repository.LoadAllSchemas());
+            Assert.Empty(repository.LoadSchema(Objects.Entity).Tags);
+        }
     }
 }
