@@ -437,7 +437,7 @@ namespace PrireNor.BL.Item
         /// The open work items of the inbox (the task types 017 counts as the user's work) with their
         /// process and category: the user's own, or with allItems those of every user.
         /// </summary>
-        private static DataTable UserWorkItems(int idUser, bool allItems, bool isMobileDevice)
+        internal static DataTable UserWorkItems(int idUser, bool allItems, bool isMobileDevice)
         {
             List<object> parameters = new List<object>();
             string sql = "SELECT DISTINCT WORKITEM.idWorkItem, WORKITEM.idCase, WORKITEM.wiEstimatedSolutionDate, WORKITEM.wiExtEstimatedSolutionDate,"
