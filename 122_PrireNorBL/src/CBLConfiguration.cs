@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Prirenor.BusinessEntities.Processes;
+using PrireNor.Authentication.Service;
 using PrireNor.Configuration;
 using PrireNor.Defs;
 using Prirenor.MD.PersistenceServices.Util;
@@ -13,9 +14,8 @@ namespace PrireNor.BL
 {
     /// <summary>
     /// Business-logic facade of the configuration: loads the business and environment options
-    /// (066's configuration manager) into the application settings (051).
-    /// Members whose work is not known from the tree throw NotImplementedException (see the
-    /// part's notes).
+    /// (066's configuration manager) into the application settings (051); keeps the remote user and
+    /// the single-user login that 100's authentication reads from those settings.
     /// </summary>
     public class CBLConfiguration : IBLConfiguration
     {
@@ -45,12 +45,13 @@ namespace PrireNor.BL
 
         public bool UseDefaultRemoteUserParam()
         {
-            throw new NotImplementedException();
+            return !_remoteUserForced;
         }
 
         public bool CanUseRemoteUserInternalParam()
         {
-            throw new NotImplementedException();
+            // Only users kept by the product itself (its own authentication, 100) can be signed in as the remote user.
+            return ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.GetCurrentAuthenticationType() == Prirenor.MD.Services.Forms.EAuthenticationType.PrireNor;
         }
 
         public void LoadSettingsForAppWeb(System.Web.HttpServerUtility oServer)
@@ -70,17 +71,27 @@ namespace PrireNor.BL
 
         public void CheckDefaultRemoteUserParam(System.Web.HttpServerUtility oServer)
         {
-            throw new NotImplementedException();
+            // Remembers the configured remote user; unless another one is forced, the settings hold it.
+            RememberDefaultRemoteUser();
+            if (!_remoteUserForced)
+            {
+                CSettingsFactory.Settings[RemoteUserKey] = _defaultRemoteUser;
+            }
         }
 
         public void OverrideDefaultRemoteUserParam(string fullUserName, System.Web.HttpServerUtility oServer)
         {
-            throw new NotImplementedException();
+            // The user ("domain\\name", or empty for none) 100's authentication signs in from now on.
+            RememberDefaultRemoteUser();
+            CSettingsFactory.Settings[RemoteUserKey] = fullUserName;
+            _remoteUserForced = true;
         }
 
         public void RemoveRemoteUserForced()
         {
-            throw new NotImplementedException();
+            RememberDefaultRemoteUser();
+            CSettingsFactory.Settings[RemoteUserKey] = _defaultRemoteUser;
+            _remoteUserForced = false;
         }
 
         public Hashtable SetParametersToHashTable(BusinessConfiguration businessOptions, Prirenor.Metadata.Configuration.Environment.Environment environmentOptions)
@@ -125,11 +136,28 @@ namespace PrireNor.BL
 
         public void UpdateByPassLogin()
         {
-            throw new NotImplementedException();
+            // With a single enabled user the login is skipped (100 reads ONE_USER_IN_DATABASE).
+            int enabledUsers = BLData.Int("SELECT COUNT(*) FROM WFUSER WHERE enabled = @enabled", "@enabled", 1);
+            CSettingsFactory.Settings["ONE_USER_IN_DATABASE"] = (enabledUsers == 1).ToString().ToLowerInvariant();
         }
 
         public void Dispose()
         {
+        }
+
+        /// <summary>The application setting 100's authentication signs the remote user in from.</summary>
+        private const string RemoteUserKey = "REMOTE_USER";
+
+        private static string _defaultRemoteUser;
+
+        private static bool _remoteUserForced;
+
+        private static void RememberDefaultRemoteUser()
+        {
+            if (_defaultRemoteUser == null)
+            {
+                _defaultRemoteUser = CSettingsFactory.Settings[RemoteUserKey] ?? string.Empty;
+            }
         }
     }
 }

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
+using System.Text;
 using PrireNor.Authentication;
 using Prirenor.DA.Defs;
 using PrireNor.Defs;
@@ -13,9 +15,7 @@ namespace PrireNor.BL
 {
     /// <summary>
     /// Business-logic facade of the workflow engine: hands each call on to 017's
-    /// <see cref="CWorkflowManager.WfManager"/>.
-    /// Members whose work is not known from the tree throw NotImplementedException (see the
-    /// part's notes).
+    /// <see cref="CWorkflowManager.WfManager"/>; case counts and lists read WFCASE with parameters.
     /// </summary>
     public class CBLWFES : IBLWFES
     {
@@ -35,12 +35,22 @@ namespace PrireNor.BL
 
         public int GetTotalCasesCount(string idProcess)
         {
-            throw new NotImplementedException();
+            // The open cases of the process (017's WFCASE).
+            return BLData.Int("SELECT COUNT(*) FROM WFCASE INNER JOIN WORKFLOW ON WORKFLOW.idWorkflow = WFCASE.idWorkflow WHERE WORKFLOW.idWfClass = @idWfClass", "@idWfClass", Convert.ToInt32(idProcess));
         }
 
         public DataTable GetTotalCases(string idProcess, ArrayList wfClassIds, int top)
         {
-            throw new NotImplementedException();
+            // The next open cases of the process, at most top of them, when the process is among the given ones.
+            List<object> parameters = new List<object> { "@idWfClass", Convert.ToInt32(idProcess) };
+            string ids = BLData.InList("authorized", wfClassIds.Cast<object>().Select(Convert.ToInt32), parameters);
+            DataTable cases = BLData.Table("SELECT WFCASE.idCase FROM WFCASE INNER JOIN WORKFLOW ON WORKFLOW.idWorkflow = WFCASE.idWorkflow"
+                + " WHERE WORKFLOW.idWfClass = @idWfClass AND WORKFLOW.idWfClass IN (" + ids + ") ORDER BY WFCASE.idCase", parameters.ToArray());
+            while (cases.Rows.Count > top)
+            {
+                cases.Rows.RemoveAt(cases.Rows.Count - 1);
+            }
+            return cases;
         }
 
         public string GetRadNumber(int idCase)
@@ -50,12 +60,36 @@ namespace PrireNor.BL
 
         public List<Tuple<string,bool>> AbortAdhocProcessInstances(ICredential credential, System.Guid idAdhocProcess)
         {
-            throw new NotImplementedException();
+            // Every open case of the ad hoc process is aborted (017); each case number says whether it was.
+            List<Tuple<string, bool>> results = new List<Tuple<string, bool>>();
+            foreach (DataRow row in BLData.Table("SELECT idCase, radNumber FROM VWBA_WFE_WFCASE WHERE guidAdhocProcess = @guidAdhocProcess", "@guidAdhocProcess", idAdhocProcess).Rows)
+            {
+                try
+                {
+                    CWorkflowManager.WfManager.abortProcessInstance((CCredential)credential, Convert.ToInt32(row["idCase"]), string.Empty);
+                    results.Add(Tuple.Create(row["radNumber"].ToString(), true));
+                }
+                catch (Exception)
+                {
+                    results.Add(Tuple.Create(row["radNumber"].ToString(), false));
+                }
+            }
+            return results;
         }
 
         public string GetWorkItemsInfo(string sWorkItemsIDs, System.Object cred)
         {
-            throw new NotImplementedException();
+            // Each work item's task and its assignees' boss, as XML.
+            List<object> parameters = new List<object>();
+            string ids = BLData.InList("idWorkItem", (sWorkItemsIDs ?? string.Empty).Split(',', ';').Select(id => id.Trim()).Where(id => id.Length > 0).Select(long.Parse), parameters);
+            StringBuilder xml = new StringBuilder("<WorkItems>");
+            foreach (DataRow row in BLData.Table("SELECT WORKITEM.idWorkItem, WORKITEM.idTask, WFUSER.idBossUser FROM VWBA_WFE_WORKITEM WORKITEM"
+                + " LEFT JOIN VWBA_WFE_CURRENTASSIGNEE CURRENTASSIGNEE ON CURRENTASSIGNEE.idWorkItem = WORKITEM.idWorkItem LEFT JOIN WFUSER ON WFUSER.idUser = CURRENTASSIGNEE.idUser"
+                + " WHERE WORKITEM.idWorkItem IN (" + ids + ")", parameters.ToArray()).Rows)
+            {
+                xml.AppendFormat("<WorkItem idWorkItem=\"{0}\" idTask=\"{1}\" idBossUser=\"{2}\" />", row["idWorkItem"], row["idTask"], row["idBossUser"]);
+            }
+            return xml.Append("</WorkItems>").ToString();
         }
 
         public Defs.WFES.CWorkItemVO assignWorkItemById(System.Object credential, int iProcId, long idWorkitem, int iNewUserId, bool bReplace, bool validateRequesterUser = false, bool logAssignation = true)
@@ -204,7 +238,8 @@ namespace PrireNor.BL
 
         public int GetCasesCacheExpiration()
         {
-            throw new NotImplementedException();
+            // Minutes a case kept in the application cache stays valid (setting CasesCacheExpiration; 0 keeps none).
+            return CSettingsFactory.GetValue<int>("CasesCacheExpiration", 0);
         }
 
         public void Dispose()

@@ -5,8 +5,7 @@ namespace PrireNor.BL.Semaphore
 {
     /// <summary>
     /// The due-date semaphore of a process (072's cases assembler): the process definition of a
-    /// case decides where "today" ends. Members whose work is not known from the tree throw
-    /// <see cref="NotImplementedException"/> (listed in the part's notes).
+    /// case decides where "today" ends.
     /// </summary>
     public class SemaphoreHelper
     {
@@ -20,11 +19,15 @@ namespace PrireNor.BL.Semaphore
 
         /// <summary>
         /// End of the current day for the process definition (072 passes false as the second
-        /// argument; what it selects is not shown by the tree).
+        /// argument, which changes nothing here).
         /// </summary>
         public DateTime GetEndDay(Guid guidWorkflow, bool option)
         {
-            throw new NotImplementedException();
+            // As 096's task-state query: today ends at midnight, or after the workflow's at-risk
+            // time (WORKFLOW.atRiskTime, minutes) when it has one.
+            object atRiskTime = BLData.Scalar("SELECT atRiskTime FROM WORKFLOW WHERE guidWorkflow = @guidWorkflow", "@guidWorkflow", guidWorkflow);
+            int minutes = atRiskTime == null || atRiskTime == DBNull.Value ? 0 : Convert.ToInt32(atRiskTime);
+            return minutes > 0 ? DateTime.Now.AddMinutes(minutes) : DateTime.Today.AddDays(1).AddSeconds(-1);
         }
     }
 }

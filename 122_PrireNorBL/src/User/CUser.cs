@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using PrireNor.Defs.EntityManager.Entities;
 using PrireNor.Authentication;
 using PrireNor.Authentication.Service;
@@ -120,19 +121,23 @@ namespace PrireNor.BL.User
         private string _delegateName;
 
         /// <summary>
-        /// Stakeholders associated with the user (072's current-user data).
+        /// Stakeholders associated with the user (072's current-user data), from 035's stakeholder facade.
         /// </summary>
         public IEnumerable<StakeholderAssociatedUser> StakeholderAssociated
         {
-            get { throw new NotImplementedException(); }
+            get
+            {
+                return ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.EntityManager.EntityFacade.IStakeHolderFacade>.Service.GetStakeHolderAssociatedUser(idUser)
+                    .Select(user => new StakeholderAssociatedUser(user.IdUser, user.IdEntity, user.IdStakeHolder, user.EntityName, user.GuidEntity, user.GuidUser, user.Disabled, user.DisplayName)).ToList();
+            }
         }
 
         /// <summary>
-        /// The user's picture (072's current-user data).
+        /// The user's picture (072's current-user data), from 035's user picture service at its own size.
         /// </summary>
         public byte[] UserPicture
         {
-            get { throw new NotImplementedException(); }
+            get { return ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Web.Interfaces.Services.IUserPictureService>.Service.GetUserPicture(idUser, 0, 0, false).BytesData; }
         }
 
         public bool IsInRole(Guid roleId)
