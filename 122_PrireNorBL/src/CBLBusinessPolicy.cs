@@ -18,7 +18,8 @@ namespace PrireNor.BL
     /// <summary>
     /// Business-logic facade of the business policies and vocabularies (042's pages, 072's policy
     /// handler): policies, their items and vocabularies are handed on to 081's
-    /// <see cref="IWebAppPolicyManager"/>, the user's permissions to 057's <see cref="UserAuthorization"/>
+    /// <see cref="IWebAppPolicyManager"/>, the user's permissions to 057's policy and vocabulary
+    /// authorization managers (as its UserAuthorization does)
     /// and the applications to 017's <see cref="CProcessDefinitionManager"/>.
     /// </summary>
     public class CBLBusinessPolicy : IBLBusinessPolicy
@@ -31,7 +32,7 @@ namespace PrireNor.BL
         /// <summary>Whether the user may change the policy's items (its modify permission).</summary>
         private static bool CanModify(Guid idPolicy, ICredential credential)
         {
-            return new UserAuthorization(credential).GetPolicyPermissions(idPolicy).bCanModifyRecords;
+            return new CPolicyAuthorizationManager(idPolicy).GetPolicyPermissions(credential).bCanModifyRecords;
         }
 
         /// <summary>An item as the user sees it: editable when the user may change its policy.</summary>
@@ -58,9 +59,12 @@ namespace PrireNor.BL
         {
             // The policies the user may view (057), as their value objects.
             ArrayList policies = new ArrayList();
-            foreach (CPolicy policy in new UserAuthorization(oCredential).GetAuthorizedPolicies(Policies.GetPolicies(idProcess, idApplication, idWorkflow, isNeccesaryLoadAllPolicies)))
+            foreach (CPolicy policy in Policies.GetPolicies(idProcess, idApplication, idWorkflow, isNeccesaryLoadAllPolicies))
             {
-                policies.Add(policy.VO);
+                if (getPolicyPermissions(policy.VO.Guid, oCredential).bCanViewData)
+                {
+                    policies.Add(policy.VO);
+                }
             }
             return policies;
         }
@@ -231,7 +235,7 @@ namespace PrireNor.BL
 
         public VocabularyPermissions GetVocabularyPermissions(Guid vocabulary, ICredential oCredential)
         {
-            return new UserAuthorization(oCredential).GetVocabularyPermissions(vocabulary);
+            return new CVocabularyAuthorizationManager(vocabulary).GetVocabularyPermissions(oCredential);
         }
 
         public void updateConstantDefinition(VocabularyDefinition definition, int idUser)
@@ -317,7 +321,7 @@ namespace PrireNor.BL
 
         public PolicyPermissions getPolicyPermissions(Guid guidPolicy, ICredential oCredential)
         {
-            return new UserAuthorization(oCredential).GetPolicyPermissions(guidPolicy);
+            return new CPolicyAuthorizationManager(guidPolicy).GetPolicyPermissions(oCredential);
         }
 
         public bool resetOverride(EOverridablePolicyObject objectType, Guid idObject, int idUser)
