@@ -35,6 +35,7 @@ namespace PrireNor.BL
             binder.RegisterType<IBLClassGenerator, CBLClassGenerator>();
             binder.RegisterType<IUserPropertiesFacade, CUserPropertiesFacade>();
             binder.RegisterType<IProcessUtil, ProcessUtil>();
+            binder.RegisterType<PrireNor.BL.Archiving.IDataLogFacade, PrireNor.BL.Archiving.DataLogFacade>();
         }
     }
 }

@@ -156,5 +156,22 @@ namespace PrireNor.Web.Services.Tests
             Assert.All(db.Statements, s => Assert.Equal(7, s.Parameters["@idForm"]));
             Assert.Contains("RENDERACTIONTARGET", db.Statements.Last().Sql);
         }
+
+        [Fact]
+        public void J51_the_trail_of_a_case_comes_from_the_transition_log_with_the_columns_of_its_sql()
+        {
+            var db = Database();
+            var log = new Fake<PrireNor.Log.Loggers.Assignation.TransitionLogService>().On("GetTrailInfo", a => new System.Collections.Generic.List<Prirenor.Interfaces.AssignationLog.TransitionTrailLogInfo>
+            {
+                new Prirenor.Interfaces.AssignationLog.TransitionTrailLogInfo { IdTransitionLog = 5, IdTransitionTr = 9, IdUserTo = 7, PosDisplayName = "Clerk", TskNameTo = "Approve" }
+            });
+            db.Services[typeof(PrireNor.Log.Loggers.Assignation.TransitionLogService)] = log.Object;
+
+            var trail = ((PrireNor.BL.Archiving.ITrailInfoFacade)new PrireNor.BL.Archiving.DataLogFacade()).GetTrailInfo(42);
+
+            var row = trail.Rows.Cast<System.Data.DataRow>().Single();
+            Assert.Equal(new object[] { 5L, 9, 7, "Clerk", "Approve" }, new[] { "idTransitionLog", "idTransition", "iduser", "posDisplayName", "tskNameTo" }.Select(c => row[c]));
+            Assert.Equal(42, log.Arguments.Single()[0]);
+        }
     }
 }
