@@ -1313,7 +1313,7 @@ namespace PrireNor.WFES
         /// <param name="credential"> user credential </param>
         /// <param name="idCase"> process identifier </param>
         /// <returns> The parent process of the case given </returns>
-        private int GetParentParentCase(CCredential credential, int idCase, string radNumber)
+        internal int GetParentParentCase(CCredential credential, int idCase, string radNumber)
         {
             int idParentCase = CTorleLinager.FindIdParentCase(idCase);
             CProcess parentProcess = null;

@@ -524,7 +524,7 @@ namespace PrireNor.WFES
 		/// <param name="OrganizationIdNewCase">The organization identifier new case.</param>
 		/// <returns></returns>
 		/// <exception cref="System.Exception"></exception>
-		private int ValidateIfOrganizationIdExist(CCredential credential, int OrganizationIdNewCase)
+		internal static int ValidateIfOrganizationIdExist(CCredential credential, int OrganizationIdNewCase)
 		{
 			// Zero or less picks the first organization, and throws when the credential has no
 			// organizations.

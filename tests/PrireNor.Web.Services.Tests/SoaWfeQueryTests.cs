@@ -25,7 +25,7 @@ namespace PrireNor.Web.Services.Tests
 
         public void Dispose() => SoaSettings.ForTheCache();
 
-        [Fact(Skip = "096's OdsDataProviderFactory maps no EOdsType.Development, the ODS every WorkflowUtil query names")]
+        [Fact]
         public void GetProcDefInfoAnswersTheProcessDefinition()
         {
             var guidClass = Guid.NewGuid();

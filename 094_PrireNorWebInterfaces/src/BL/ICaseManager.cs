@@ -1,3 +1,4 @@
+using System.Collections;
 using PrireNor.Defs;
 using PrireNor.WFES.ProcessEngine.Entities;
 
@@ -18,6 +19,11 @@ namespace PrireNor.Web.Interfaces.BL
         /// <param name="idParentCase">The id parent case.</param>
         /// <returns></returns>
         Case CreateCase(int idWFClass, ICredential credential, int idOrganization, string entitiesContext, int idParentCase);
+
+        /// <summary>
+        /// Creates the case with its first data: attribute XPaths and their values (072's case facade).
+        /// </summary>
+        Case CreateCase(int idWFClass, ICredential credential, int idOrganization, string entitiesContext, int idParentCase, Hashtable caseInfo);
 
         /// <summary>
         /// Gets the parent of the parent case.

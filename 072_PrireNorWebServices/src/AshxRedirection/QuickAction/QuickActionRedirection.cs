@@ -43,13 +43,31 @@ namespace PrireNor.Web.Services.AshxRedirection.QuickAction
         {
             // The request form is read-only; reflection unlocks it for editing and writes it back
             // to the request's _form field so later reads see the change.
-            MethodInfo miMakeReadWrite = context.Request.Form.GetType().GetMethod("MakeReadWrite", BindingFlags.Instance | BindingFlags.NonPublic);
-            MethodInfo miMakeReadonly = context.Request.Form.GetType().GetMethod("MakeReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
-            FieldInfo formBackUpField = context.Request.GetType().GetField("_form", BindingFlags.Instance | BindingFlags.NonPublic);
+            MethodInfo miMakeReadWrite = FormMethod(context, "MakeReadWrite", "Unprotect");
+            MethodInfo miMakeReadonly = FormMethod(context, "MakeReadOnly", "Protect");
+            FieldInfo formBackUpField = FormField(context);
             miMakeReadWrite.Invoke(context.Request.Form, null);
             SetNextRequest(context,guidPageCache);
             formBackUpField.SetValue(context.Request, context.Request.Form);
             miMakeReadonly.Invoke(context.Request.Form, null);
+        }
+
+        /// <summary>
+        /// The form's unlocking (locking) method: .NET's HttpValueCollection has it under the first
+        /// name, Mono's WebROCollection under the second.
+        /// </summary>
+        private static MethodInfo FormMethod(HttpContext context, string name, string monoName)
+        {
+            System.Type form = context.Request.Form.GetType();
+            return form.GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic)
+                ?? form.GetMethod(monoName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+        }
+
+        /// <summary>The request's form field: "_form" on .NET, "form" on Mono.</summary>
+        private static FieldInfo FormField(HttpContext context)
+        {
+            return context.Request.GetType().GetField("_form", BindingFlags.Instance | BindingFlags.NonPublic)
+                ?? context.Request.GetType().GetField("form", BindingFlags.Instance | BindingFlags.NonPublic);
         }
 
         private void SetNextRequest(HttpContext context, string guidPageCache)
@@ -73,9 +91,9 @@ namespace PrireNor.Web.Services.AshxRedirection.QuickAction
 
         private void ModificatedRequestForRender(HttpContext context)
         {
-            MethodInfo miMakeReadWrite = context.Request.Form.GetType().GetMethod("MakeReadWrite", BindingFlags.Instance | BindingFlags.NonPublic);
-            MethodInfo miMakeReadonly = context.Request.Form.GetType().GetMethod("MakeReadOnly", BindingFlags.Instance | BindingFlags.NonPublic);
-            FieldInfo formBackUpField = context.Request.GetType().GetField("_form", BindingFlags.Instance | BindingFlags.NonPublic);
+            MethodInfo miMakeReadWrite = FormMethod(context, "MakeReadWrite", "Unprotect");
+            MethodInfo miMakeReadonly = FormMethod(context, "MakeReadOnly", "Protect");
+            FieldInfo formBackUpField = FormField(context);
             miMakeReadWrite.Invoke(context.Request.Form, null);
             SaveNextRequest(context);
             CleanNextRequest(context);

@@ -35,7 +35,11 @@ namespace PrireNor.WFES.Query.DA.Ods
             new Dictionary<EOdsType, Func<OdsDataProviderBase>>
             {
                 {EOdsType.Analysis, () => new OdsDataProviderAnalysis(_configuration)},
-                {EOdsType.Query, () => new OdsDataProviderQuery(_configuration)}
+                {EOdsType.Query, () => new OdsDataProviderQuery(_configuration)},
+                {EOdsType.Default, () => new OdsDataProviderDefault(_configuration)},
+                {EOdsType.Development, () => new OdsDataProviderDefault(_configuration)},
+                {EOdsType.System, () => new OdsDataProviderDefault(_configuration)},
+                {EOdsType.Data, () => new OdsDataProviderDefault(_configuration)}
             };
     }
 }

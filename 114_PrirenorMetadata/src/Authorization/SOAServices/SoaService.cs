@@ -14,5 +14,10 @@ namespace Prirenor.Metadata.Authorization.SOAServices
         {
             get { return Objects.SoaService; }
         }
+
+        /// <summary>The service and the action (web method) this definition authorizes.</summary>
+        public SoaServicesCategoryType SoaServicesCategory { get; set; }
+
+        public SoaServiceType SoaServiceType { get; set; }
     }
 }

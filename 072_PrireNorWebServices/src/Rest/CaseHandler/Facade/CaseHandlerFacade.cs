@@ -1733,7 +1733,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                         caseInfo.Add(key, value);
                     }
                 }
-                Case newCase = this._caseManager.CreateCase(idWfClass, credential, idOrganization, entitiesContext, idParentCase);
+                Case newCase = this._caseManager.CreateCase(idWfClass, credential, idOrganization, entitiesContext, idParentCase, caseInfo);
                 return this.GetCurrentWorkItems(credential, newCase.Id);
             }
             finally
