@@ -33,6 +33,12 @@ public class CProcessUserPendingRequest : CSite
 
     private readonly IEncryptionService _encryptionService;
 
+    /// <summary>ASP.NET builds a page through its parameterless constructor: the service comes from the container.</summary>
+    public CProcessUserPendingRequest()
+        : this(Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IEncryptionService>.Service)
+    {
+    }
+
     public CProcessUserPendingRequest(IEncryptionService encryptionService)
     {
         _encryptionService = encryptionService;

@@ -1,0 +1,2 @@
+<%@ Page Language="C#" Inherits="PrireNor.UI.BusinessPolicies.CBusinessPoliciesSelector, PrireNor.UI" %>
+<%= GetSelectorTreeHTML() %>

@@ -1,0 +1,2 @@
+<%@ Control Language="C#" AutoEventWireup="false" Inherits="PrireNor.UI.BusinessPolicies.Control.CPolicyItemVocabularyContext, PrireNor.UI" %>
+<%= GetVocabularyContextTree() %>

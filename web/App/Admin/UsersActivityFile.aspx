@@ -1,0 +1,1 @@
+<%@ Page Language="C#" Inherits="PrireNor.UI.WFBiz.CUsersActivityFile, PrireNor.UI" %>

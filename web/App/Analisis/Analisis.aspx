@@ -1,0 +1,2 @@
+<%@ Page Language="C#" Inherits="PrireNor.UI.WFBiz.CAnalisis, PrireNor.UI" %>
+<% DrawForm(); %>

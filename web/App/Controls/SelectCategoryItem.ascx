@@ -1,0 +1,2 @@
+<%@ Control Language="C#" Inherits="PrireNor.UI.WFBiz.WorkPortal.CSelectCategoryItem, PrireNor.UI" %>
+<%= GetCategoryContainers() %>

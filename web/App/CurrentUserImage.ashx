@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="PrireNor.UI.WFBiz.CCurrentUserImage, PrireNor.UI" %>

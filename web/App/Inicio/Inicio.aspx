@@ -1,0 +1,2 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="PrireNor.UI.WFBiz.CInicio, PrireNor.UI" %>
+<%= sFolderTree %>

@@ -1,0 +1,2 @@
+<%@ Page Language="C#" Inherits="PrireNor.UI.WFBiz.CEvent, PrireNor.UI" %>
+<% RenderEvent(); %>

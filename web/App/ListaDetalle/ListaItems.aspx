@@ -1,0 +1,2 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="PrireNor.UI.WFBiz.CListaDetalle, PrireNor.UI" %>
+<% DrawGrid(); %>

@@ -1,0 +1,2 @@
+<%@ Page Language="C#" Inherits="PrireNor.Render.Old.RenderController, PrireNor.Render" %>
+<% ProcessRequest(); %>

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="false" Inherits="PrireNor.UI.WFBiz.CDefaultPage, PrireNor.UI" %>
