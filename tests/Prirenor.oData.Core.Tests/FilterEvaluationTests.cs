@@ -8,9 +8,9 @@ using Xunit;
 namespace Prirenor.oData.Core.Tests
 {
     /// <summary>
-    /// $filter evaluation. The compiled grammar (Grammars.resx: FilterGrammar/SearchGrammar) is not in the
-    /// tree, so the trees are built here with ElementFactory the way FilterParser builds them from the
-    /// grammar's reductions, and evaluated by FilterEvaluatorExtension.Eval as FilterAction does.
+    /// $filter evaluation rules. The trees are built here with ElementFactory the way FilterParser builds
+    /// them from the grammar's reductions (QueryEndpointTests parses through the grammar), and evaluated by
+    /// FilterEvaluatorExtension.Eval as FilterAction does.
     /// </summary>
     public class FilterEvaluationTests
     {

@@ -86,6 +86,24 @@ namespace Prirenor.oData.Core.Tests
             Assert.Contains("$skip=3", (string)result["@odata.nextLink"]);
         }
 
+        [Fact]
+        public void GetData_FiltersAndSearchesThroughTheGrammars()
+        {
+            var filtered = Get(new ItemsController(), "Items?$filter=Id%20gt%201%20and%20startswith(Name,'B')%20or%20Name%20eq%20'Dee'");
+            var searched = Get(new ItemsController(), "Items?$search=ann%20OR%20(Cid%20AND%20NOT%20Bob)");
+
+            Assert.Equal(new[] { "Bob", "Dee" }, filtered["value"].Select(v => (string)v["Name"]));
+            Assert.Equal(new[] { "Ann", "Cid" }, searched["value"].Select(v => (string)v["Name"]));
+        }
+
+        [Fact]
+        public void GetData_FilterWithASyntaxError_IsRejected()
+        {
+            var ex = Record.Exception(() => Get(new ItemsController(), "Items?$filter=Id%20gt"));
+
+            Assert.IsType<oDataParsingInvalidExpressionException>(ex);
+        }
+
         [Theory]
         [InlineData("Items?$top=abc", typeof(oDataRouteInvalidQueryOptionArgument))]
         [InlineData("Items?$skip=x", typeof(oDataRouteInvalidQueryOptionArgument))]
