@@ -119,6 +119,17 @@ namespace PrireNor.Rules.DynamicTracer.Tests
         }
 
         [Fact]
+        public void AScriptRuleIsOfferedWithTheInterruptionPointsOfItsStatements()
+        {
+            var rule = Add(new Rule { CatalogName = "render", RuleCategory = RuleCategory.Script, SerializerInformation = new SerializerInformation(), Content = "var a = <Client.Age>;\r\nif (a > 0) {\r\n    a = a + 1\r\n}" });
+
+            var offered = Services.GetRulesByGuid(rule.Id.Value);
+
+            Assert.Equal("1,2", offered.InterruptionPoints);
+            Assert.Equal(rule.Content, offered.Code);
+        }
+
+        [Fact]
         public void AnUnknownRuleGivesAnEmptyRuleNotNull()
         {
             var rule = Services.GetRulesByGuid(Guid.NewGuid());

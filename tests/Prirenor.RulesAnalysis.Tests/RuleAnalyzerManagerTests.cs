@@ -9,9 +9,9 @@ using Xunit;
 
 namespace Prirenor.RulesAnalysis.Tests
 {
-    // J102: boolean rule analysis and rule synthesis through RuleAnalyzerManager. Scripting-rule
-    // analysis and RuleInjectionManager need the compiled JavaScript grammar tables
-    // (PrirenorJavaScriptGrammar.egt), which are not in the tree, so they are not run here.
+    // J102: boolean and scripting rule analysis and rule synthesis through RuleAnalyzerManager; J103's
+    // code injection through RuleInjectionManager. Script rules are parsed with the grammar table the
+    // build writes from PrirenorJavaScriptGrammar.grm.
     public class RuleAnalyzerManagerTests
     {
         private static readonly Guid XPathContext = new Guid("11111111-1111-1111-1111-111111111111");
@@ -75,6 +75,50 @@ namespace Prirenor.RulesAnalysis.Tests
             Assert.Empty(result.References);
             Assert.True(result.EndedWithWarnings);
             Assert.Equal(new[] { "unknown xpath Client.Age", "no rule 9" }, result.Details.Select(d => d.Message));
+        }
+
+        private const string Script =
+            "var total = <Client.Name>;\r\n" +
+            "if (total != null) {\r\n" +
+            "    <Client.Name> = total + 1 // no semicolon\r\n" +
+            "} else {\r\n" +
+            "    Me.setXPath(\"Client.Name\", 0);\r\n" +
+            "}\r\n";
+
+        [Fact]
+        public void AnalyzeScriptingRuleReplacesTheDataPathsOfTheScript()
+        {
+            var result = Manager(new Solvers()).AnalyzeScriptingRule(new RuleContext { Entity = XPathContext }, Script);
+
+            var first = Script.IndexOf("<Client.Name>");
+            var second = Script.IndexOf("<Client.Name>", first + 1);
+            var expected = Script.Substring(0, first) + "<{xpath:0}>" + Script.Substring(first + 13, second - first - 13) + "<{xpath:1}>" + Script.Substring(second + 13);
+            Assert.Equal(expected, result.CodeToSave);
+            Assert.Equal(new[] { "Client.Name", "Client.Name" }, result.XPaths.Select(x => x.Value));
+            Assert.All(result.XPaths, x => Assert.Equal(XPathRef, x.reference));
+        }
+
+        [Fact]
+        public void ScriptWithASyntaxErrorIsKeptWithOneErrorAtItsPosition()
+        {
+            var result = Manager(new Solvers()).AnalyzeScriptingRule(new RuleContext(), "var a = 1;\r\nif (a > ) { a = 2; }");
+
+            Assert.Equal("var a = 1;\r\nif (a > ) { a = 2; }", result.CodeToSave);
+            var error = result.Details.Single();
+            Assert.Equal(ResultLevel.Error, error.ResultType);
+            Assert.Equal(1, error.Line);
+        }
+
+        [Fact]
+        public void InjectionMarksEachStatementAndScopesItsVariables()
+        {
+            var result = new RuleInjectionManager().InjectionScriptingRule(Script);
+
+            // var statements hold no interruption point; the if, and a statement in each branch do
+            Assert.Equal("1,2,4", result.InterrumptionsPoints);
+            Assert.Equal("total", result.Variables.Single().Name);
+            Assert.False(result.EndedWithWarnings);
+            Assert.EndsWith("CHelper.ThrowValidationError(\"EndOfTracer\");", result.CodeToSave);
         }
 
         [Fact]

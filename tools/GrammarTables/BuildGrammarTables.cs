@@ -13,7 +13,7 @@
 // A bare word or quoted text in a rule that names no terminal defines one that matches that text.
 // Whitespace is noise; with comment lines, line ends (NewLine) are noise too. Where two terminals
 // accept the same text, one defined by fixed text wins over one defined by a pattern. Shift/reduce
-// conflicts are resolved by shifting and reported as warnings; reduce/reduce conflicts fail the build.
+// conflicts are resolved by shifting and logged; reduce/reduce conflicts fail the build.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -37,7 +37,10 @@ public class BuildGrammarTables : Task
             try
             {
                 var grammar = GrammarReader.Read(File.ReadAllText(item.ItemSpec, Encoding.UTF8));
-                var tables = new TableBuilder(grammar, w => Log.LogWarning("{0}: {1}", item.ItemSpec, w)).Build();
+                var conflicts = 0;
+                var tables = new TableBuilder(grammar, c => { conflicts++; Log.LogMessage(MessageImportance.Low, "{0}: {1}", item.ItemSpec, c); }).Build();
+                if (conflicts > 0)
+                    Log.LogMessage(MessageImportance.Normal, "{0}: {1} shift-reduce conflicts resolved by shifting", item.ItemSpec, conflicts);
                 using (var stream = File.Create(output))
                     EgtWriter.Write(stream, grammar, tables);
                 Log.LogMessage(MessageImportance.Normal, "{0} -> {1}: {2} symbols, {3} rules, {4} DFA and {5} LALR states",
@@ -539,13 +542,13 @@ public class Tables
 public class TableBuilder
 {
     readonly Grammar g;
-    readonly Action<string> warn;
+    readonly Action<string> conflict;
     readonly Tables tables = new Tables();
 
-    public TableBuilder(Grammar grammar, Action<string> warning)
+    public TableBuilder(Grammar grammar, Action<string> shiftReduceConflict)
     {
         g = grammar;
-        warn = warning;
+        conflict = shiftReduceConflict;
     }
 
     public Tables Build()
@@ -795,7 +798,7 @@ public class TableBuilder
                         if (existing.Key == ActionKind.Shift)
                         {
                             conflicts++;
-                            warn("shift-reduce conflict on " + g.Symbols[t].Name + " in state " + s + ": shift is taken over " + Text(prods[kv.Key.Prod]));
+                            conflict("shift-reduce conflict on " + g.Symbols[t].Name + " in state " + s + ": shift is taken over " + Text(prods[kv.Key.Prod]));
                             continue;
                         }
                         throw new GrammarException("reduce-reduce conflict on " + g.Symbols[t].Name + " in state " + s + ": " + Text(prods[existing.Value]) + " and " + Text(prods[kv.Key.Prod]));
