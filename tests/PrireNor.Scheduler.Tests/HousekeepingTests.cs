@@ -78,6 +78,22 @@ namespace PrireNor.Scheduler.Tests
         }
 
         [Fact]
+        public void CleanCasesDataHandsItsHoursToTheCaseDataCleanUp()
+        {
+            // J68, scheduler 2.0's CleanCasesData job: its definition's hours go to the WFE close
+            // job (the factory's job for the type), whose clean-up steps reach the repository.
+            _env.Answers["IMetadataManager.GetById"] = args => new Job { Enabled = true, Schedules = new List<JobSchedule>
+                { new JobSchedule { StartHour = TimeSpan.Zero, EndHour = new TimeSpan(23, 59, 59), Frequency = new Frequency { Type = ScheduleType.StartEnd } } } };
+            _env.Affected = sql => 0;
+
+            _env.Get<IRecurrentJobProcessorFactory>().GetInstance(MaintenanceTaskType.CleanCasesData).ExecuteJob(null);
+
+            Assert.Contains(_env.Statements, s => s.Sql.Contains("DELETE TOP (200) FROM BASCOPE"));
+            Assert.Contains(_env.Statements, s => s.Sql.Contains("SequenceValue > @warnValueLimit"));
+            Assert.Empty(_env.CallsTo("WriteErrorInEventLog"));
+        }
+
+        [Fact]
         public void QueueJobsWithoutImplementationStopTheOldSchedulerStart()
         {
             // J66: the metadata cache, remote command, slow workflow, file synchronisation and task

@@ -89,6 +89,16 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
             {
                 EAsynchJobType.CleanCatalogTables,
                 Bind.To<CleanCatalogImp>()
+            },
+            // The case data clean-up (v2's CleanCasesData job and its v1 name CleanWFEData share
+            // one job definition) is the WFE close job's work, as the clean-cases migrator runs it.
+            {
+                EAsynchJobType.CleanWFEData,
+                Bind.To<CWFEAsyncCloseImp>()
+            },
+            {
+                EAsynchJobType.CleanCasesDataJob,
+                Bind.To<CWFEAsyncCloseImp>()
             }
         };
 
@@ -101,16 +111,20 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
     public class CleanCatalogImp : IAsynchExecutionJobs
     {
         /// <summary>
-        /// This job keeps no count of pending work (only the WFE close job reports one).
+        /// The job is one step: the run that Execute(drRange, updateFunction) reports.
         /// </summary>
         public int GetAmountOfWorkToDo()
         {
-            throw new NotSupportedException();
+            return 1;
         }
 
+        /// <summary>
+        /// Runs as Execute(drRange) does, then reports the step to updateFunction (null: no report).
+        /// </summary>
         public void Execute(IOperationalRange drRange, Action<PrireNor.Scheduler.Migrators.MigrationProgressUpdate> updateFunction)
         {
-            throw new NotSupportedException();
+            Execute(drRange);
+            updateFunction?.Invoke(new PrireNor.Scheduler.Migrators.MigrationProgressUpdate { CurrentTask = "Clean catalog tables" });
         }
 
         private readonly IBusinessEnvironmentService _businessEnvironment;
@@ -159,16 +173,20 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
     public class DataStoreRunner : IAsynchExecutionJobs
     {
         /// <summary>
-        /// This job keeps no count of pending work (only the WFE close job reports one).
+        /// The job is one step: the run that Execute(drRange, updateFunction) reports.
         /// </summary>
         public int GetAmountOfWorkToDo()
         {
-            throw new NotSupportedException();
+            return 1;
         }
 
+        /// <summary>
+        /// Runs as Execute(drRange) does, then reports the step to updateFunction (null: no report).
+        /// </summary>
         public void Execute(IOperationalRange drRange, Action<PrireNor.Scheduler.Migrators.MigrationProgressUpdate> updateFunction)
         {
-            throw new NotSupportedException();
+            Execute(drRange);
+            updateFunction?.Invoke(new PrireNor.Scheduler.Migrators.MigrationProgressUpdate { CurrentTask = "Data store extraction" });
         }
 
         private readonly IExtractManager _extractManager;
@@ -235,16 +253,20 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
         }
 
         /// <summary>
-        /// This job keeps no count of pending work (only the WFE close job reports one).
+        /// The job is one step: the run that Execute(drRange, updateFunction) reports.
         /// </summary>
         public int GetAmountOfWorkToDo()
         {
-            throw new NotSupportedException();
+            return 1;
         }
 
+        /// <summary>
+        /// Runs as Execute(drRange) does, then reports the step to updateFunction (null: no report).
+        /// </summary>
         public void Execute(IOperationalRange drRange, Action<PrireNor.Scheduler.Migrators.MigrationProgressUpdate> updateFunction)
         {
-            throw new NotSupportedException();
+            Execute(drRange);
+            updateFunction?.Invoke(new PrireNor.Scheduler.Migrators.MigrationProgressUpdate { CurrentTask = "Clean data trigger logs" });
         }
 
         private readonly IDataTriggerDataManager _dataTriggerDataManager;
@@ -269,16 +291,20 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
     public class DeleteCaseResourcesJob : IAsynchExecutionJobs
     {        
         /// <summary>
-        /// This job keeps no count of pending work (only the WFE close job reports one).
+        /// The job is one step: the run that Execute(drRange, updateFunction) reports.
         /// </summary>
         public int GetAmountOfWorkToDo()
         {
-            throw new NotSupportedException();
+            return 1;
         }
 
+        /// <summary>
+        /// Runs as Execute(drRange) does, then reports the step to updateFunction (null: no report).
+        /// </summary>
         public void Execute(IOperationalRange drRange, Action<PrireNor.Scheduler.Migrators.MigrationProgressUpdate> updateFunction)
         {
-            throw new NotSupportedException();
+            Execute(drRange);
+            updateFunction?.Invoke(new PrireNor.Scheduler.Migrators.MigrationProgressUpdate { CurrentTask = "Delete case resources" });
         }
 
         private readonly IEventLogService _eventLogService;
@@ -336,16 +362,20 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
     public class CAsynchUpdateOfflineFormsImpl : IAsynchExecutionJobs
     {
         /// <summary>
-        /// This job keeps no count of pending work (only the WFE close job reports one).
+        /// The job is one step: the run that Execute(drRange, updateFunction) reports.
         /// </summary>
         public int GetAmountOfWorkToDo()
         {
-            throw new NotSupportedException();
+            return 1;
         }
 
+        /// <summary>
+        /// Runs as Execute(drRange) does, then reports the step to updateFunction (null: no report).
+        /// </summary>
         public void Execute(IOperationalRange drRange, Action<PrireNor.Scheduler.Migrators.MigrationProgressUpdate> updateFunction)
         {
-            throw new NotSupportedException();
+            Execute(drRange);
+            updateFunction?.Invoke(new PrireNor.Scheduler.Migrators.MigrationProgressUpdate { CurrentTask = "Update offline forms metadata cache" });
         }
 
         /// <summary>
