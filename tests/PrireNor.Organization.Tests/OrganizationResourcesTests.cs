@@ -34,10 +34,8 @@ namespace PrireNor.Organization.Tests
         }
 
         // J85: an identity provider reads the service provider configuration and the User resource
-        // type; both name this application's address and the configured filter limit. The service's
-        // constructor builds 054's filter parser, whose compiled grammar (Grammars.resx) comes with
-        // its own issue: drop the Skip once it is merged.
-        [Fact(Skip = "SCIMv2Service needs 054's Grammars.resx (its own issue)")]
+        // type; both name this application's address and the configured filter limit.
+        [Fact]
         public void ScimAnswersItsConfigurationAndTheUserResourceType()
         {
             var scim = Scim();
