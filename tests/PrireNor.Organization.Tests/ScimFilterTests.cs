@@ -20,8 +20,10 @@ namespace PrireNor.Organization.Tests
     /// </summary>
     public class ScimFilterTests
     {
-        [Fact]
-        public void GetUsers_ParsesTheFilterIntoParameterisedSql()
+        [Theory]
+        [InlineData("emails eq \"jd@corp.example\" and enabled eq true", "contactEmail = @parameter1 and  enabled = @parameter2")]
+        [InlineData("(emails eq \"jd@corp.example\") or (enabled eq true)", " (contactEmail = @parameter1)  or  ( enabled = @parameter2) ")]
+        public void GetUsers_ParsesTheFilterIntoParameterisedSql(string filter, string sql)
         {
             ParametrizedSQL where = null;
             var manager = new Fake<IUserManager>().On("GetUsersForScim", args =>
@@ -36,10 +38,10 @@ namespace PrireNor.Organization.Tests
             var service = new SCIMv2Service(factory.Object, catalog.Object, null, new SCIMErrors(), new SCIMUtil(catalog.Object),
                 new AttributesRequest(), settings.Object, null, null);
 
-            var response = service.GetUsers("emails eq \"jd@corp.example\" and enabled eq true", null, 1, null, "userName", "ascending", null);
+            var response = service.GetUsers(filter, null, 1, null, "userName", "ascending", null);
 
             Assert.Null(response.Error);
-            Assert.Equal(" WHERE (contactMessenger <> 'true' OR contactMessenger is NULL) AND contactEmail = @parameter1 and  enabled = @parameter2 ", where.Query.ToString());
+            Assert.Equal(" WHERE (contactMessenger <> 'true' OR contactMessenger is NULL) AND " + sql + " ", where.Query.ToString());
             Assert.Equal(new object[] { "jd@corp.example", "True" }, where.NamesAndParameters.Select(p => p.Item2));
         }
     }

@@ -99,6 +99,7 @@ namespace Prirenor.Util.Rest.QueryFilter
                         idxFirstHasParenthesis = true;
                         numberOfParenthesisIdxFirst++;
                         strWhere.Append(" (");
+                        left = element.Children[firstIndex];
                     }
                     if (idxFirstHasParenthesis || (left.HasChildren && left.Type == "BinaryOperator") || (left.HasChildren && left.Type == "Function"))
                     {
@@ -132,12 +133,14 @@ namespace Prirenor.Util.Rest.QueryFilter
 
 
                     strWhere.Append(operatorAux);
+                    right = element.Children[secondIndex];
                     while (right.Token == "(")
                     {
                         secondIndex++;
                         numberOfParenthesisIdxSecond++;
                         idxSecondHasParenthesis = true;
                         strWhere.Append(" (");
+                        right = element.Children[secondIndex];
                     }
 
                     strWhere.Append(" ");
@@ -201,6 +204,7 @@ namespace Prirenor.Util.Rest.QueryFilter
                         idxFirstHasParenthesis = true;
                         numberOfParenthesisIdxFirst++;
                         strWhere.Append(" (");
+                        left = element.Children[firstIndex];
                     }
                     BuildWhere(strWhere, left, parametrizedSQL);
                     if (idxFirstHasParenthesis)
@@ -209,12 +213,14 @@ namespace Prirenor.Util.Rest.QueryFilter
                     }
                     strWhere.Append(" " + element.Token + " ");
 
+                    right = element.Children[secondIndex];
                     while (right.Token == "(")
                     {
                         secondIndex++;
                         idxSecondHasParenthesis = true;
                         numberOfParenthesisIdxSecond++;
                         strWhere.Append(" (");
+                        right = element.Children[secondIndex];
                     }
                     strWhere.Append(" ");
                     BuildWhere(strWhere, right, parametrizedSQL);
