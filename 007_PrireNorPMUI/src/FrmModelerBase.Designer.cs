@@ -1551,6 +1551,13 @@ namespace PrireNor.PM.UI
             this.zoomSlider.Dock = System.Windows.Forms.DockStyle.Right;
             this.barStatus.Controls.Add(this.zoomSlider);
             this.TabControlDocuments.Dock = System.Windows.Forms.DockStyle.Fill;
+            // The diagram browser is the documents' last tab; diagrams open in tabs before it.
+            this.DiagramBrowser.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.panDiagramBrowser.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.panDiagramBrowser.Controls.Add(this.DiagramBrowser);
+            this.TabItemDiagramBrowser.AttachedControl = this.panDiagramBrowser;
+            this.TabControlDocuments.Controls.Add(this.panDiagramBrowser);
+            this.TabControlDocuments.Tabs.Add(this.TabItemDiagramBrowser);
             this.TabControlSimulation.Dock = System.Windows.Forms.DockStyle.Fill;
             this.TabControlSimulation.Visible = false;
             this.WarningControl.Dock = System.Windows.Forms.DockStyle.Top;
