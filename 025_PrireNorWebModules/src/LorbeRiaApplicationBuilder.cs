@@ -143,7 +143,8 @@ namespace PrireNor.Web.Modules
 				new BlobStorageModule(),
 				new WarmUpModule(),
 				new DefsModule(),
-				new PrirenorSchedulerModule()
+				new PrirenorSchedulerModule(),
+				new Prirenor.Trace.Audit.Logs.AuditLogModule(Prirenor.Trace.Audit.Logs.AuditLogModule.ClientType.Engine)
 			};
 		}
 	}

@@ -18,6 +18,9 @@ namespace PrireNor.WFES.Query
             // Any type in this assembly and namespace marked as a default implementation,
             // QueryEngineAdapter for example, is registered without being listed here.
             binder.RegisterDefaultInterfaceImplementations(currentType.Assembly, currentType.Namespace);
+            // The query facade is registered above by its most derived contract (IWorkItemQueryFacade);
+            // its callers (072's facades, 031) take it as IQueryFacade.
+            binder.RegisterType<IQueryFacade, QueryFacade>(Prirenor.Injection.Attributes.LifetimeScopeType.Singleton);
         }
     }
 }

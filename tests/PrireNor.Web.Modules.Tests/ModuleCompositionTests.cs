@@ -61,7 +61,7 @@ namespace PrireNor.Web.Modules.Tests
         {
             var modules = Modules();
 
-            Assert.Equal(60, modules.Count);
+            Assert.Equal(61, modules.Count);
             Assert.Equal(modules.Count, modules.Select(m => m.GetType()).Distinct().Count());
             Assert.Contains(modules, m => m is Prirenor.Licensing.LicensingModule);
             Assert.Contains(modules, m => m is BlobStorageModule);
@@ -133,6 +133,43 @@ namespace PrireNor.Web.Modules.Tests
             }
         }
 
+        /// <summary>
+        /// J29-J53: the case, process, entity, action, multilanguage, Excel-update, report and data-mart
+        /// facades and the SOA authorization are built by the composition, their contracts of issue 39
+        /// (case and case-state managers, case resources, processes, entity and action managers, the
+        /// workflow engine query, SOA service definitions, the query facade) now implemented; the
+        /// contracts other parts still lack, and the resources the tree lacks, are answered here.
+        /// </summary>
+        [Theory]
+        [InlineData("Rest.CaseHandler.Facade.ICaseHandlerFacade")]
+        [InlineData("Rest.ProcessesHandler.Facade.IProcessesHandlerFacade")]
+        [InlineData("Rest.ProcessesHandler.Facade.IProcessesDataHandlerFacade")]
+        [InlineData("Rest.EntityHandler.Facade.IEntityHandlerFacade")]
+        [InlineData("Rest.ActionHandler.Facade.IActionHandlerFacade")]
+        [InlineData("Rest.MultilanguageHandler.Facade.IMultilanguageHandlerFacade")]
+        [InlineData("Rest.EntityUpdateExcel.Facade.IEntityUpdateHandlerFacade")]
+        [InlineData("Rest.ReportsHandler.IReportsHandlerFacade")]
+        [InlineData("Rest.DataMartHandler.IDataMartHandlerFacade")]
+        [InlineData("Util.SOAAuthorization.ISoaAuthorizationManager")]
+        public void The_web_services_facades_are_built_by_the_composition(string facade)
+        {
+            // The Aspose licence resource is not in the tree: the first licensing run fails and is not retried.
+            try { Prirenor.UtilCommon.Licenses.LicenseManager.Instance.LicenseDocumentGeneratorComponent(); } catch (AggregateException) { }
+            var type = typeof(PrireNor.Web.Services.Util.SOAAuthorization.ISoaAuthorizationManager).Assembly.GetType("PrireNor.Web.Services." + facade, true);
+            var modules = Modules();
+            modules.Add(new Seams(typeof(Prirenor.Metadata.Interfaces.IMetadataManager), typeof(Prirenor.Metadata.Forms.IFormsMetadataFacade), typeof(PrireNor.PAL.IScopeManager),
+                typeof(Prirenor.Metadata.Catalog.Adapter.Facade.IMetadataAdapterService), typeof(Prirenor.MD.Persistence.IWorkSpaceManager),
+                typeof(PrireNor.BL.Archiving.IDataLogFacade), typeof(PrireNor.BL.Entity.IActionExecutorFactory), typeof(PrireNor.BL.EntityTemplates.ITemplates),
+                typeof(PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog), typeof(PrireNor.Web.Interfaces.Interop.PushNotifications.IMessageFactory),
+                typeof(PrireNor.Web.Interfaces.Interop.PushNotifications.IPayloadFactory), typeof(PrireNor.Web.Interfaces.Interop.PushNotifications.IResourceFactory),
+                // 011's schema definitions and 032's XPath grammar read resources the tree lacks.
+                typeof(Prirenor.Catalog.BackwardCompatibility.Interfaces.IRepository), typeof(Prirenor.MD.Persistence.IGlobalXPathParser)));
+            using (var injector = Compose(modules))
+            {
+                Assert.NotNull(injector.Resolve(type));
+            }
+        }
+
         [Theory]
         [InlineData(ePrireNorApplication.BPMONLINE, true)]
         [InlineData(ePrireNorApplication.DCMS, true)]
@@ -156,10 +193,19 @@ namespace PrireNor.Web.Modules.Tests
 
         private class Seams : IModule
         {
+            private readonly Type[] _more;
+
+            public Seams(params Type[] more) => _more = more;
+
             public void Configure(IBinder binder)
             {
                 binder.RegisterInstance<IProxyGeneratorFacade>(new Fake<IProxyGeneratorFacade>().Object);
                 binder.RegisterInstance<IProxyUtil>(new Fake<IProxyUtil>().Object);
+                foreach (var type in _more)
+                {
+                    var fake = Activator.CreateInstance(typeof(Fake<>).MakeGenericType(type));
+                    binder.RegisterInstance(type, fake.GetType().GetProperty("Object").GetValue(fake));
+                }
             }
         }
     }

@@ -120,6 +120,13 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler
         /// <summary>The user's work items (the user's own unless all users' are asked), as JSON rows.</summary>
         public string GetActivitiesAsJson(ICredential credential, string radNumber, string expirationDateMin, string expirationDateMax, bool? isFavorite, int? idWfClass, string taskStateColor, int page, int pageSize, int? idCase = null, bool allUsersWorkItems = false)
         {
+            return ActivitiesAsJson(_queryFacade, credential, radNumber, expirationDateMin, expirationDateMax, isFavorite, idWfClass, taskStateColor, page, pageSize, idCase, allUsersWorkItems, null, null);
+        }
+
+        /// <summary>The work items query (072's Processes asks it too, with its order).</summary>
+        internal static string ActivitiesAsJson(IQueryFacade queryFacade, ICredential credential, string radNumber, string expirationDateMin, string expirationDateMax, bool? isFavorite, int? idWfClass,
+            string taskStateColor, int page, int pageSize, int? idCase, bool allUsersWorkItems, string orderField, string order)
+        {
             var definition = Definition(radNumber, isFavorite, idWfClass, taskStateColor, page, pageSize, idCase, credential);
             if (!string.IsNullOrEmpty(expirationDateMin) || !string.IsNullOrEmpty(expirationDateMax))
             {
@@ -128,7 +135,8 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler
 
             definition.AddExactSearchParameter(allUsersWorkItems ? EQueryEngineInternalParam.Case_CurrentUser_AllUsers : EQueryEngineInternalParam.Case_CurrentUser_Id,
                 allUsersWorkItems ? (object)"ALL" : credential.UserId);
-            return Json(GetCases(credential, EQueryClass.WORKITEMS, definition));
+            if (!string.IsNullOrEmpty(orderField)) definition.AddSortByColumn(orderField, !"desc".Equals(order, StringComparison.OrdinalIgnoreCase));
+            return Json(queryFacade.ExecuteQuery(EQueryClass.WORKITEMS, definition, credential, CultureInformation.CurrentCulture()));
         }
 
         public string GetCasesAsJson(ICredential credential, string radNumber, string expirationDateMin, string expirationDateMax, bool? isFavorite, int? idWfClass, string taskStateColor, int page, int pageSize, int? idCase = null, bool CasesOnlyForOData = false)

@@ -26,20 +26,18 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler
     /// queries through the query engine (096's IQueryFacade), whose cases table and query the
     /// processes' HandlerVOAssembler turns into customized columns and their data; the user's
     /// applications (122's authorization facade); the cases of a simple smart folder
-    /// (BASIMPLESMARTFOLDER and its filters); work items as JSON through the case state manager.
+    /// (BASIMPLESMARTFOLDER and its filters); work items as JSON as the case state manager reads them.
     /// </summary>
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.LifetimeScoped)]
     internal class Processes : IProcesses
     {
         private readonly IQueryFacade _queryFacade;
         private readonly IBLAuthorization _authorization;
-        private readonly ICaseStateManager _caseState;
 
-        public Processes(IQueryFacade queryFacade, IBLAuthorization authorization, ICaseStateManager caseState)
+        public Processes(IQueryFacade queryFacade, IBLAuthorization authorization)
         {
             _queryFacade = queryFacade;
             _authorization = authorization;
-            _caseState = caseState;
         }
 
         /// <summary>
@@ -135,7 +133,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler
 
         public string GetActivitiesAsJson(HttpContext context, CCredential credential, string radNumber, string expirationDateMin, string expirationDateMax, bool? isFavorite, bool? mobileDevice, int? idWfClass, string taskStateColor, int page, int pageSize, int? idCase, bool allUsersWorkItems, string orderField, string order, string orderType)
         {
-            return _caseState.GetActivitiesAsJson(credential, radNumber, expirationDateMin, expirationDateMax, isFavorite, idWfClass, taskStateColor, page, pageSize, idCase, allUsersWorkItems);
+            return CaseStateManager.ActivitiesAsJson(_queryFacade, credential, radNumber, expirationDateMin, expirationDateMax, isFavorite, idWfClass, taskStateColor, page, pageSize, idCase, allUsersWorkItems, orderField, order);
         }
 
         /// <summary>The inbox: the user's cases of every process (or of one), with their customized columns.</summary>
