@@ -104,6 +104,47 @@ namespace PrireNor.Web.Services.Tests
             Assert.Equal(new object[] { release, takeOwnership, cancel }, new[] { flag("allowRelease"), flag("allowTakeOwnership"), flag("allowCancel") });
         }
 
+        [Fact]
+        public void A_new_case_is_created_with_its_first_values_its_entities_context_and_parent()
+        {
+            WebServices.EnsureSettings();
+            FacadeSeams.Unlicensed();
+            object[] created = null;
+            var manager = new Fake<PrireNor.Web.Interfaces.BL.ICaseManager>().On("CreateCase", a =>
+            {
+                created = a;
+                throw new InvalidOperationException("created");
+            });
+            var credential = new PrireNor.Authentication.CCredential("jane", "1", "DOM");
+            var users = new Fake<IUserManagerFactory>().On("CreateUserManager", a => new Fake<IUserManager>().Object);
+            var cases = FacadeSeams.Create<ICaseHandlerFacade>("PrireNor.Web.Services.Rest.CaseHandler.Facade.CaseHandlerFacade", manager.Object, users.Object);
+
+            Assert.Throws<InvalidOperationException>(() => cases.AddNewCase(credential, 3, 1,
+                "[{\"xpath\":\"Request.Amount\",\"value\":\"100\"},{\"xpath\":\"Request.Note\",\"value\":\"a%20b\"}]", 9, "<Entities/>", 41));
+
+            Assert.Equal(new object[] { 3, credential, 9, "<Entities/>", 41 }, created.Take(5));
+            var values = (System.Collections.Hashtable)created[5];
+            Assert.Equal("100", values["Request.Amount"]);
+            Assert.Equal("a b", values["Request.Note"]);
+        }
+
+        [Fact]
+        public void A_deleted_case_resource_marks_its_comments_and_its_attachments_deleted()
+        {
+            var db = FakeDatabase.Instance;
+            db.Reset();
+            db.Locate();
+            var discussion = Guid.NewGuid();
+            var attachment = Guid.NewGuid();
+
+            new Prirenor.CaseResources.CaseResourceRepository().Delete(discussion, new List<Guid> { attachment });
+
+            Assert.Equal(new[] { "UPDATE BACASERESOURCE SET isDeleted = 1 WHERE idCaseRes = @id OR idParent = @id", "UPDATE BACASEATTACHMENT SET isDeleted = @isDeleted WHERE idCaseAttach = @id" },
+                db.Statements.Select(s => s.Sql));
+            Assert.Equal(discussion, db.Statements[0].Parameters["@id"]);
+            Assert.Equal(new object[] { true, attachment }, new[] { db.Statements[1].Parameters["@isDeleted"], db.Statements[1].Parameters["@id"] });
+        }
+
         private static IPlansHandler Plans(ParentCaseInfo parent, bool access, List<int> checkedCases)
         {
             var db = FakeDatabase.Instance;

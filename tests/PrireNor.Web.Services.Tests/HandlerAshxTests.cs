@@ -98,6 +98,19 @@ namespace PrireNor.Web.Services.Tests
         }
 
         [Fact]
+        public void J23_a_quick_action_renders_then_runs_its_second_actions_as_a_batch()
+        {
+            // The render (here a page-cache release) answers nothing; the request's form is then rewritten
+            // to the second action and its batch, which the batch handler answers.
+            Send("/Handlers/QuickAction", null, "h_action=invalidatePageCache&h_secondaction=multiaction&h_secondactions=[]", true, out string body);
+
+            Assert.Equal("[]", body);
+            Assert.Equal("multiaction", LastContext.Request.Form["h_action"]);
+            Assert.Null(LastContext.Request.Form["h_secondaction"]);
+            Assert.Empty(Logged);
+        }
+
+        [Fact]
         public void J24_a_file_is_served_only_for_a_numeric_or_guid_file_id()
         {
             Send("/Handlers/RenderFile", "p_fileid=..%2Fweb.config", null, true, out string body);

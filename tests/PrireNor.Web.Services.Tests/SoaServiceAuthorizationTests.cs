@@ -45,9 +45,9 @@ namespace PrireNor.Web.Services.Tests
             _definitions.On("GetBySoaServiceDefinition", a => { definition = a; return _service; });
             _configured.On("GetAuthorizationConfigurationId", a => { asked = a; return new List<AuthorizationJsonItem>(new AuthorizationJsonItem[configurations]); });
 
-            Assert.Equal(expected, Manager().ConfigurationExists("Cache", "0"));
+            Assert.Equal(expected, Manager().ConfigurationExists("Cache", "cleanupcache"));
 
-            Assert.Equal(new object[] { SoaServicesCategoryType.CacheServices, (SoaServiceType)0 }, definition);
+            Assert.Equal(new object[] { SoaServicesCategoryType.CacheServices, SoaServiceType.CleanUpCache }, definition);
             Assert.Equal(new object[] { AuthorizationObjectType.SoaServices, _service.Id.Value }, asked);
         }
 
@@ -59,21 +59,48 @@ namespace PrireNor.Web.Services.Tests
             _definitions.On("GetBySoaServiceDefinition", a => _service);
             _authorization.On("ValidateServiceAuthorization", a => { validated = a; return null; });
 
-            Manager().ValidateServiceAuthorization(credential, "cache", "0");
+            Manager().ValidateServiceAuthorization(credential, "cache", "cleanupcache");
 
             Assert.Same(credential, validated[0]);
             Assert.Same(_service, validated[1]);
         }
 
-        // A name that parses but has no stored definition is "not found" too, and nobody is asked.
-        [Fact]
-        public void AServiceWithoutADefinitionIsNotFound()
+        // A name that parses but has no stored definition is "not found" too, and nobody is asked; so is
+        // an action the service does not have.
+        [Theory]
+        [InlineData("cache", "cleanupcache")]
+        [InlineData("querysoa", "nosuchmethod")]
+        public void AServiceWithoutADefinitionIsNotFound(string service, string action)
         {
             _definitions.On("GetBySoaServiceDefinition", a => null);
 
-            Assert.Equal("Service not found", Assert.Throws<FormatException>(() => Manager().ValidateServiceAuthorization(null, "cache", "0")).Message);
+            Assert.Equal("Service not found", Assert.Throws<FormatException>(() => Manager().ValidateServiceAuthorization(null, service, action)).Message);
             Assert.Empty(_authorization.Calls);
             Assert.Empty(_configured.Calls);
+        }
+
+        // J47: a workflow engine SOA call (lower-cased .asmx name and web method from the URL) finds the
+        // catalog's definition of that service's method, the catalog read once.
+        [Fact]
+        public void AWebMethodCallFindsItsServicesDefinitionInTheCatalog()
+        {
+            var getCases = new SoaService { Id = Guid.NewGuid(), SoaServicesCategory = SoaServicesCategoryType.WorkflowEngineSOA, SoaServiceType = SoaServiceType.getCases };
+            var catalog = new Fake<Prirenor.Metadata.Interfaces.IMetadataManager>().On("GetAll", a => new List<SoaService>
+            {
+                new SoaService { Id = Guid.NewGuid(), SoaServicesCategory = SoaServicesCategoryType.QuerySOA, SoaServiceType = SoaServiceType.getCases },
+                new SoaService { Id = Guid.NewGuid(), SoaServicesCategory = SoaServicesCategoryType.WorkflowEngineSOA, SoaServiceType = SoaServiceType.getCasesAsString },
+                getCases
+            });
+            object[] asked = null;
+            _configured.On("GetAuthorizationConfigurationId", a => { asked = a; return new List<AuthorizationJsonItem>(); });
+            var manager = WebServices.Create<ISoaAuthorizationManager>("PrireNor.Web.Services.Util.SOAAuthorization.SoaAuthorizationManager",
+                _authorization.Object, new PrireNor.Authorization.Services.AuthorizationSoaServices(catalog.Object));
+
+            Assert.False(manager.ConfigurationExists("workflowenginesoa", "getcases"));
+            Assert.False(manager.ConfigurationExists("workflowenginesoa", "getcases"));
+
+            Assert.Equal(getCases.Id.Value, asked[1]);
+            Assert.Single(catalog.Calls);
         }
 
         // The header names domain, user and password; the user is loaded only when the password is
