@@ -110,7 +110,7 @@ namespace PrireNor.Web.Site.Tests
             return port;
         }
 
-        private static string FindWorkTree()
+        internal static string FindWorkTree()
         {
             var given = Environment.GetEnvironmentVariable("PRIRENOR_ROOT");
             if (!string.IsNullOrEmpty(given))
@@ -131,7 +131,7 @@ namespace PrireNor.Web.Site.Tests
             return dir.FullName;
         }
 
-        private static void CopyDirectory(string from, string to, params string[] skip)
+        internal static void CopyDirectory(string from, string to, params string[] skip)
         {
             Directory.CreateDirectory(to);
             foreach (var file in Directory.GetFiles(from))

@@ -93,7 +93,8 @@ namespace PrireNor.UI.WFBiz
 		/// <returns></returns>
 		private byte[] GetDefaultImage(System.Web.HttpContext context)
 		{			
-			String img_path = context.Server.MapPath("~\\img\\WorkPortal\\Folders\\avatar.png");
+			// Forward slashes: Mono's MapPath takes "~\" for a physical path and returns it unmapped.
+			String img_path = context.Server.MapPath("~/img/WorkPortal/Folders/avatar.png");
 			Image Img = Image.FromFile(img_path);
 
 			byte[] buffer;

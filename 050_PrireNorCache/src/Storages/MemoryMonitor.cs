@@ -37,7 +37,19 @@ namespace PrireNor.Cache.Storages
             MemoryStatusEx memStatus = new MemoryStatusEx();
             // The native call requires the struct size in its first field, otherwise it fails.
             memStatus.length = (Int32)Marshal.SizeOf(memStatus);
-            if (!GlobalMemoryStatusEx(ref memStatus))
+            bool bAvailable;
+            try
+            {
+                bAvailable = GlobalMemoryStatusEx(ref memStatus);
+            }
+            catch (Exception e) when (e is EntryPointNotFoundException || e is DllNotFoundException)
+            {
+                // No kernel32 (Mono on Linux): there is no memory information to check, and an exception
+                // here would end the process; the checks stop.
+                memTimer.Dispose();
+                return;
+            }
+            if (!bAvailable)
             {
                 // The exception is raised on the timer thread, outside any caller's try block.
                 throw new CCacheException(BaseApplicationException.ENumberError.AUTHENTICATOR_MACHINE_NO_INTHEPOOL, string.Format(Prirenor.UtilCommon.CResources.GetResourceString("WMImemoryMonitor_Err", "MemoryMonitor: Memory info not available, error code {0}"), Marshal.GetLastWin32Error()));

@@ -17,7 +17,8 @@ namespace PrireNor.UI.WFBiz.WorkPortal
 	/// </summary>
 	public class WPStatusBar : CSite
 	{
-        private IUserDelegationManager _userDelegationManager;
+        // CSite keeps its own copy private: the status bar takes the service from the container as CSite does.
+        private IUserDelegationManager _userDelegationManager = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IUserDelegationManager>.Service;
 
         /// <summary>
         /// Returns an empty string when the user delegates to nobody; with several delegates only

@@ -1,0 +1,212 @@
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+
+namespace PrireNor.Web.Site.Tests
+{
+    /// <summary>
+    /// J08-J19: each page family requested through ASP.NET's pipeline: the page is compiled from its markup
+    /// under web/, runs its life cycle with the signed-in user, renders the controls its code-behind declares
+    /// and sends its first statements to the database (recorded, with no rows unless a test gives them).
+    /// Where the tree does not show a member's work yet (122's business layer, 096's ODS map) a page stops
+    /// there: its test names that member as the alternative to the statements.
+    /// </summary>
+    [Collection("Pages")]
+    public class PortalPagesTests
+    {
+        private readonly PageHost _site;
+
+        public PortalPagesTests(PortalPages pages)
+        {
+            _site = pages.Host;
+            _site.Reset();
+        }
+
+        [Fact]
+        public void J08_TheSignInPageShowsItsFormAndItsPostReachesTheAuthenticator()
+        {
+            var page = _site.Send("GET", "App/Inicio/Login.aspx");
+
+            Assert.True(page.Status == 200, page.ToString());
+            AssertControls(page, "txtUsername", "txtPassword", "cbDomains", "btnLogin", "lnkForgotPassword", "rbAskAlways");
+            Assert.Matches("<option[^>]*value=\"DOM\">DOM</option>", page.Body);
+
+            var post = _site.Send("POST", "App/Inicio/Login.aspx", "", Form(page, "txtUsername=jane", "txtPassword=secret", "cbDomains=DOM", "btnLogin="));
+
+            Assert.Equal(new[] { "DOM\\jane:secret" }, _site.SignIns);
+            Assert.True(post.Status == 200, post.ToString());
+            Assert.Matches("id=\"lblErrorMessage\"[^>]*>CAuthenticManager_InvalidCredential<", post.Body);
+        }
+
+        [Fact]
+        public void J09_TheStatusBarLooksUpTheDelegateAndTheErrorPageRenders()
+        {
+            _site.Delegates(42);
+
+            var bar = _site.Send("GET", "WorkPortal/WPStatusBar.aspx");
+
+            Assert.Contains("SELECT WFUSER.* FROM WFUSER  WHERE WFUSER.idUser = @iUserId @iUserId=42", bar.Statements);
+
+            var error = _site.Send("GET", "ErrorMessage.aspx", "idError=1001");
+
+            Assert.True(error.Status == 200, error.ToString());
+            AssertControls(error, "lblTitle", "lblError");
+        }
+
+        [Fact]
+        public void J10_TheSmartFoldersTreeReadsTheUsersQueries()
+        {
+            var page = _site.Send("GET", "App/WorkPortal/WPSmartFolders.aspx");
+
+            Assert.True(page.Status == 200, page.ToString());
+            Assert.Equal("SELECT * FROM BAWPQUERY WHERE idUser = 7", page.Statements.First());
+            Assert.Contains("<DIV id=\"ContentTree\"", page.Body);
+        }
+
+        [Fact]
+        public void J11_TheSearchPageListsTheApplicationsInItsCategoryControl()
+        {
+            _site.Answer("FROM APPLICATION ORDER BY", "idApplication guidApplication appDisplayName", new object[] { 3, "0b1a5a2e-6d4c-4f55-9d57-1c1c2b3a4d5e", "Claims" });
+
+            var page = _site.Send("GET", "App/Search/Search.aspx");
+
+            Assert.True(page.Status == 200, page.ToString());
+            Assert.Matches("<table id=\"SCAPP\"[^>]*><tr><td>.*Claims", page.Body);
+        }
+
+        [Fact]
+        public void J12_TheQueryFormPageLoadsItsFormFromTheQueryDatabase()
+        {
+            var page = _site.Send("GET", "App/ListaDetalle/QueryForm.aspx", "idQueryForm=4");
+
+            ReachesTheDatabase(page, "PrireNor.WFES.Query.DA.CQueryFormDA.GetQueryFormMetaData", "OdsDataProviderFactory.GetDataProvider");
+        }
+
+        [Fact]
+        public void J13_TheAttachmentsPageRendersItsFormTheLetterPageReadsItsAttributeAndThePhotoHandlerAnswers()
+        {
+            var docs = _site.Send("GET", "App/Upload/SendAttachedDocs.aspx", "idCase=12");
+
+            Assert.True(docs.Status == 200, docs.ToString());
+            AssertControls(docs, "fileUpload", "btnUpload", "txtTo", "txtSubject", "txtMessage", "btnSend", "hdnIdAttrib");
+            Assert.Contains("enctype=\"multipart/form-data\" id=\"SaveAttachedDocs\"", docs.Body);
+
+            var letter = _site.Send("GET", "App/Cartas/EditarCarta.aspx", "idCase=12&idAttrib=5&idWFClass=2");
+
+            Assert.Contains("SELECT attribDisplayName FROM ATTRIB WHERE idAttrib = @idAttrib @idAttrib=5", letter.Statements);
+
+            // The user photo handler: a user without a photo gets the default image.
+            var photo = _site.Send("GET", "App/CurrentUserImage.ashx", "idUser=7");
+
+            Assert.True(photo.Status == 200, photo.ToString());
+            Assert.StartsWith("\uFFFDPNG", photo.Body);
+        }
+
+        [Fact]
+        public void J14_TheUsersActivityPageReadsTheActivityPeriods()
+        {
+            var page = _site.Send("GET", "App/Admin/UsersActivity.aspx");
+
+            Assert.True(page.Status == 200, page.ToString());
+            Assert.StartsWith("SELECT EntryDate FROM BAUSERSACTIVITY WHERE EntryDate <= @dateend", page.Statements.Single());
+            AssertControls(page, "btnView", "btnGetFile");
+        }
+
+        [Fact]
+        public void J15_TheEventPageReadsTheTasksWorkItems()
+        {
+            var page = _site.Send("GET", "App/ListaDetalle/Event.aspx", "idTask=3");
+
+            Assert.Contains(page.Statements, s => s.StartsWith("SELECT WORKITEM.idWorkItem"));
+            Assert.Contains("CEvent.RenderEvent", page.Body);
+        }
+
+        [Fact]
+        public void J16_TheResourcesPageReleasesTheResourcesOnItsButton()
+        {
+            var page = _site.Send("GET", "App/Admin/AdminLocResources.aspx");
+
+            Assert.True(page.Status == 200, page.ToString());
+            AssertControls(page, "frmAdminLocRes", "BtnRestartRes");
+            Assert.DoesNotContain("IResourceCatalog.ReleaseResources", _site.Calls);
+
+            var post = _site.Send("POST", "App/Admin/AdminLocResources.aspx", "", Form(page, "BtnRestartRes=x"));
+
+            Assert.True(post.Status == 200, post.ToString());
+            Assert.Contains("IResourceCatalog.ReleaseResources", _site.Calls);
+        }
+
+        [Fact]
+        public void J17_ThePoliciesSelectorAsksForTheApplications()
+        {
+            var page = _site.Send("GET", "App/Admin/BusinessPolicies/BusinessPoliciesSelector.aspx");
+
+            ReachesTheDatabase(page, "PrireNor.UI.BusinessPolicies.CBusinessPoliciesSelector.GetSelectorTreeHTML", "PrireNor.BL.CBLBusinessPolicy.getAllApplications");
+        }
+
+        [Fact]
+        public void J18_TheDimensionsPageListsTheActiveProcesses()
+        {
+            _site.ActiveProcesses(17, "Claims");
+
+            var page = _site.Send("GET", "App/GraphicAnalysis/DimensionEdit.aspx");
+
+            Assert.True(page.Status == 200, page.ToString());
+            AssertControls(page, "ddlProcess", "btnNewDimension", "hidMsgConfirmDelete");
+            // The value is the process and its entity as JSON.
+            Assert.Contains("<option value=\"{&quot;IdWfClass&quot;:17,&quot;IdProcessEntity&quot;:10017}\">Claims</option>", page.Body);
+        }
+
+        [Fact]
+        public void J19_TheLegacyFormControllerLoadsTheCase()
+        {
+            var page = _site.Send("GET", "App/Render/RenderController.aspx", "idCase=12&idWorkitem=3&idForm=5");
+
+            Assert.Contains("SELECT WFCASE.*  FROM VWBA_WFE_WFCASE WFCASE  WHERE WFCASE.idCase = @idCase @idCase=12", page.Statements);
+            Assert.Contains("PrireNor.Render.Old.RenderController.ProcessRequest", page.Body);
+        }
+
+        [Fact]
+        public void EveryViewCompilesFromItsMarkupOverTheClassItNames()
+        {
+            var web = Path.Combine(WorkPortalSite.FindWorkTree(), "web");
+            var views = Directory.GetFiles(web, "*.as?x", SearchOption.AllDirectories)
+                .Where(f => f.EndsWith(".aspx") || f.EndsWith(".ascx")).ToList();
+            Assert.True(views.Count > 70, string.Join("\n", views));
+
+            var wrong = views.Select(f => new
+            {
+                View = "~/" + f.Substring(web.Length + 1),
+                Class = Regex.Match(File.ReadAllText(f), "Inherits=\"([\\w.]+),").Groups[1].Value,
+            }).Select(v => v.View + ": " + v.Class + " / " + _site.Compile(v.View)).Where(v => !v.EndsWith(v.Split(' ')[1] + " / " + v.Split(' ')[1]));
+
+            Assert.Empty(wrong);
+        }
+
+        /// <summary>Each control is rendered with its id.</summary>
+        private static void AssertControls(Answer page, params string[] ids)
+        {
+            foreach (var id in ids)
+                Assert.True(Regex.IsMatch(page.Body, "id=\"" + id + "\""), id + " not rendered:\n" + page);
+        }
+
+        /// <summary>
+        /// The page ran through <paramref name="caller"/> into its first database access: either its statements
+        /// went out, or it stopped at <paramref name="blocker"/>, which the tree does not show the work of.
+        /// </summary>
+        private static void ReachesTheDatabase(Answer page, string caller, string blocker)
+        {
+            Assert.True(page.Statements.Length > 0 || (page.Body.Contains(caller) && page.Body.Contains(blocker)), page.ToString());
+        }
+
+        /// <summary>A post back of <paramref name="page"/>: its hidden fields and the fields given.</summary>
+        private static string Form(Answer page, params string[] fields)
+        {
+            var hidden = Regex.Matches(page.Body, "<input type=\"hidden\" name=\"(__\\w+)\" id=\"\\w+\" value=\"([^\"]*)\"")
+                .Cast<Match>().Select(m => m.Groups[1].Value + "=" + HttpUtility.UrlEncode(HttpUtility.HtmlDecode(m.Groups[2].Value)));
+            return string.Join("&", hidden.Concat(fields.Select(f => f.Split('=')[0] + "=" + HttpUtility.UrlEncode(f.Substring(f.IndexOf('=') + 1)))));
+        }
+    }
+}
