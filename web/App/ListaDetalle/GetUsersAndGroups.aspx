@@ -1,2 +1,2 @@
 <%@ Page Language="C#" AutoEventWireup="false" Inherits="PrireNor.UI.WFBiz.CSaveQueryUsersAndGroups, PrireNor.UI" %>
-<%= GetGroups() %>
+<select><%= GetGroups() %></select>
