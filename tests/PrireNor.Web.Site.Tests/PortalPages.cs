@@ -51,7 +51,7 @@ namespace PrireNor.Web.Site.Tests
 
         public void Dispose()
         {
-            try { AppDomain.Unload(_domain); } catch (CannotUnloadAppDomainException) { }
+            try { AppDomain.Unload(_domain); } catch (SystemException) { }
             try { Directory.Delete(_site, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
         }
     }
