@@ -62,5 +62,27 @@ namespace PrireNor.SOA.Tests
             Assert.Equal("1", answer.DocumentElement["ErrorCode"].InnerText);
             Assert.Empty(_db.Statements);
         }
+
+        [Fact]
+        public void CleanTestDataDeletesTheApplicationRowOfTheTestCasesCase()
+        {
+            // The test case's case (BATESTWFCASE), then the application of the case (open cases).
+            _db.Scalar = s => s.Sql.Contains("FROM BATESTWFCASE WHERE idTestCase = 9") ? 42
+                : s.Sql.Contains("FROM WFCASE INNER JOIN") && s.Sql.Contains("WFCASE.idCase = 42") ? (object)"Sales" : null;
+
+            var answer = new EntityFacade().cleanTestData(Xml("<PrireNorWSParam><idTestCase>9</idTestCase></PrireNorWSParam>"));
+
+            Assert.Equal("42", answer.SelectSingleNode("/Entities/Sales/@idCase").Value);
+            Assert.Equal("DELETE Sales WHERE idCase = 42;", _db.Statements.Last().Sql);
+        }
+
+        [Fact]
+        public void CleanTestDataOfATestCaseWithoutCaseDeletesNothing()
+        {
+            var answer = new EntityFacade().cleanTestData(Xml("<PrireNorWSParam><idTestCase>9</idTestCase></PrireNorWSParam>"));
+
+            Assert.Empty(answer.DocumentElement.ChildNodes);
+            Assert.DoesNotContain(_db.Statements, s => s.Sql.StartsWith("DELETE"));
+        }
     }
 }

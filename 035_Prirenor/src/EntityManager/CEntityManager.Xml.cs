@@ -124,12 +124,29 @@ namespace PrireNor.EntityManager
         }
 
         /// <summary>
-        /// Which rows a test case left is recorded nowhere in the tree (CEntityDA.CleanTestData takes
-        /// "table|column|value" items), so this cannot be written from it: it reports so.
+        /// Deletes the entity data a test case's run left: its case (BATESTWFCASE) keeps its data in
+        /// the row of the application's entity whose idCase is that case. Answers the rows deleted,
+        /// as &lt;Entities&gt;&lt;APPNAME idCase='n'/&gt;&lt;/Entities&gt; (none when the test case has no case).
         /// </summary>
         public static XmlDocument CleanTestData(int idTestCase)
         {
-            throw new NotSupportedException("Cleaning the data of test case " + idTestCase + " is not available: the rows a test case leaves are not known.");
+            CEntityDA entityDA = new CEntityDA();
+            int idCase = entityDA.getCaseId(idTestCase);
+            string appEntity = idCase > 0 ? entityDA.getApplicationEntityName(idCase) : string.Empty;
+
+            XmlDocument response = new XmlDocument();
+            response.XmlResolver = null;
+            XmlElement root = response.CreateElement("Entities");
+            response.AppendChild(root);
+            if (appEntity.Length > 0)
+            {
+                entityDA.CleanTestData(new System.Collections.ArrayList { appEntity + "|idCase|" + idCase });
+                XmlElement cleaned = response.CreateElement(appEntity);
+                cleaned.SetAttribute("idCase", Convert.ToString(idCase));
+                root.AppendChild(cleaned);
+            }
+
+            return response;
         }
 
         private static bool HasKey(XmlElement node, object oKey)

@@ -287,14 +287,16 @@ public class FileUploadRecord : BaseEntity, ISerializable, IFileUploadRecord
         return Guid.Empty;
     }
 
+    /// <summary>
+    /// A file upload owns no fact collection (as the stakeholder and key-value records).</summary>
     public override string GetFactOwnerAttribute(string factKey)
     {
-        throw new NotImplementedException();
+        throw new InvalidOperationException("Operation GetFactOwnerAttribute is not allowed in this context.");
     }
 
     public override bool ExistsFactOwnerAttribute(string factKey)
     {
-        throw new NotImplementedException();
+        throw new InvalidOperationException("Operation ExistsFactOwnerAttribute is not allowed in this context");
     }
 
     /// <summary>
