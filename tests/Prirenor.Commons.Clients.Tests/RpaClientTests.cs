@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using System.Net;
 using Newtonsoft.Json.Linq;
@@ -77,6 +78,23 @@ namespace Prirenor.Commons.Clients.Tests
                 Assert.Equal("POST /v3/wlm/queues/7/workitems", add.Method + " " + add.PathAndQuery);
                 Assert.Equal("aa-tok", add.Headers["X-Authorization"]);
                 Assert.Equal("12", (string)JObject.Parse(add.Body)["workItems"][0]["json"]["amount"]);
+            }
+        }
+
+        [Fact]
+        public void AaeA2019_FilesOfAFolderComeFromTheV2RepositoryList()
+        {
+            using (var server = new LocalServer((200, @"{""list"":[{""id"":5},{""id"":6}]}")))
+            {
+                var service = new AaeService_a2019(server.Address + "v1/", "A2019");
+
+                var files = service.GetFiles("aa-tok", 12);
+
+                Assert.Equal(2, files.Length);
+                var list = server.Requests.Single();
+                Assert.Equal("POST /v2/repository/folders/12/list", list.Method + " " + list.PathAndQuery);
+                Assert.Equal("aa-tok", list.Headers["X-Authorization"]);
+                Assert.Equal(JObject.Parse(@"{""filter"":{""operator"":""eq"",""field"":""folder"",""value"":""false""}}").ToString(), JObject.Parse(list.Body).ToString());
             }
         }
 

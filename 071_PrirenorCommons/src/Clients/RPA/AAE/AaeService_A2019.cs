@@ -103,26 +103,45 @@ namespace Prirenor.Commons.Clients.RPA.AAE
             return JsonConvert.DeserializeObject<FileContent>(result.Content);
         }
 
-        // The 11.3 directory and file browsing calls have no A2019 counterpart here; as with the
-        // 11.3 client's unsupported members, callers must handle NotSupportedException.
+        /// <summary>
+        /// The folders of the public workspace (directory 0 or less) or of that folder, through the
+        /// v2 repository list with a "folder" filter, as the bot list is read.
+        /// </summary>
         public override Directory[] GetDirectories(string token, int directory = -1)
         {
-            throw new NotSupportedException();
+            var path = directory > 0 ? $"v2/repository/folders/{directory}/list" : "v2/repository/workspaces/public/files/list";
+            return ListRepository<Directory>(token, path, "folder", "true");
         }
 
+        /// <summary>
+        /// The folder with that id (null when the workspace has none).
+        /// </summary>
         public override Directory GetDirectory(string token, int directory)
         {
-            throw new NotSupportedException();
+            return ListRepository<Directory>(token, "v2/repository/workspaces/public/files/list", "id", directory.ToString()).FirstOrDefault();
         }
 
+        /// <summary>
+        /// The files (not folders) of that folder.
+        /// </summary>
         public override File[] GetFiles(string token, int directory)
         {
-            throw new NotSupportedException();
+            return ListRepository<File>(token, $"v2/repository/folders/{directory}/list", "folder", "false");
         }
 
+        /// <summary>
+        /// The file with that id (null when the workspace has none).
+        /// </summary>
         public override File GetFile(string token, int file)
         {
-            throw new NotSupportedException();
+            return ListRepository<File>(token, "v2/repository/workspaces/public/files/list", "id", file.ToString()).FirstOrDefault();
+        }
+
+        private T[] ListRepository<T>(string token, string path, string field, string value)
+        {
+            var result = Task.Run(() => ListRepositoryAsync(token, path, field, value)).GetAwaiter().GetResult();
+            ValidateResponse(result);
+            return JsonConvert.DeserializeObject<ApiV2Response<T[]>>(result.Content).List ?? new T[0];
         }
 
         /// <summary>
@@ -416,6 +435,15 @@ namespace Prirenor.Commons.Clients.RPA.AAE
             var baseAddressApiV3 = BaseAddress.Substring(0, BaseAddress.Length - 3);
             // StringContent without a media type is sent as text/plain with UTF-8 encoding.
             var response = await HttpClient.PostAsync(new Uri(baseAddressApiV3 + $"v3/wlm/queues/{queue}/workitems"), new StringContent(JsonConvert.SerializeObject(model)));
+            return await SetResponse(response);
+        }
+
+        private async Task<Response> ListRepositoryAsync(string token, string path, string field, string value)
+        {
+            var model = new Dictionary<string, object> { { "filter", new Dictionary<string, string> { { "operator", "eq" }, { "field", field }, { "value", value } } } };
+            SetDefaultRequestHeaders(token);
+            var baseAddressApiV2 = BaseAddress.Substring(0, BaseAddress.Length - 3);
+            var response = await HttpClient.PostAsync(new Uri(baseAddressApiV2 + path), new StringContent(JsonConvert.SerializeObject(model)));
             return await SetResponse(response);
         }
 
