@@ -61,6 +61,10 @@ namespace Prirenor.Cloud.Catalog.Proxy
 
         private const string OBJECTS_BY_TYPES_ENDPOINT = "api/objectsbytypes/{0}";
 
+        private const string SOURCE_OBJECT_REFERENCES_ENDPOINT = "api/sourceObjectReferences/{0}/";
+
+        private const string TARGET_OBJECT_REFERENCES_ENDPOINT = "api/targetObjectReferences/{0}/";
+
         private const string OBJECT_DEFINITION_ENDPOINT = "api/objectdefinition/{0}?dataVersion={1}";
 
         private const string SYNCHRONIZE_INDEXES_ENDPOINT = "api/syncindexes/{0}/{1}";
@@ -246,6 +250,16 @@ namespace Prirenor.Cloud.Catalog.Proxy
             if (configuration.GetObjectsByTypesEndPoint == null)
             {
                 configuration.GetObjectsByTypesEndPoint = OBJECTS_BY_TYPES_ENDPOINT;
+            }
+
+            if (configuration.SourceObjectReferencesEndPoint == null)
+            {
+                configuration.SourceObjectReferencesEndPoint = SOURCE_OBJECT_REFERENCES_ENDPOINT;
+            }
+
+            if (configuration.TargetObjectReferencesEndPoint == null)
+            {
+                configuration.TargetObjectReferencesEndPoint = TARGET_OBJECT_REFERENCES_ENDPOINT;
             }
 
             if (configuration.ObjectDefinitionEndpoint == null)

@@ -156,6 +156,14 @@ namespace Prirenor.Cloud.Catalog.Proxy
         public string GetObjectsByTypesEndPoint { get; set; }
 
         /// <summary>
+        /// The endpoints of the objects that reference the given objects (source) and of the
+        /// objects they reference (target), as the catalog client (014) names them.
+        /// </summary>
+        public string SourceObjectReferencesEndPoint { get; set; }
+
+        public string TargetObjectReferencesEndPoint { get; set; }
+
+        /// <summary>
         /// Gets or sets the object definition endpoint.
         /// </summary>
         /// <value>

@@ -67,6 +67,28 @@ namespace Prirenor.Cloud.Catalog.Proxy.Tests
             }
         }
 
+        // J78: the gateway asks the catalog server for the objects that reference the given ones,
+        // and for those they reference, with the id list as the body.
+        [Fact]
+        public void ReferencesComeFromTheServer()
+        {
+            Guid root = Guid.NewGuid(), form = Guid.NewGuid(), rule = Guid.NewGuid();
+            using (var server = new FakeCatalogServer(r => Ok("{\"objects\":[" + Obj(r.PathAndQuery.Contains("source") ? rule : form, "Form", "Invoice") + "]}")))
+            {
+                var proxy = new CatalogProxy(Config(server));
+
+                var sources = proxy.GetSourceObjectReferences(new[] { form }, root);
+                var targets = proxy.GetTargetObjectReferences(new[] { rule }, root);
+
+                Assert.Equal(rule, sources.Single().Id);
+                Assert.Equal(form, targets.Single().Id);
+                var requests = server.All();
+                Assert.Equal(new[] { "PUT /api/sourceObjectReferences/" + root + "/", "PUT /api/targetObjectReferences/" + root + "/" },
+                    requests.Select(r => r.Method + " " + r.PathAndQuery));
+                Assert.Contains(form.ToString(), requests[0].Body);
+            }
+        }
+
         [Theory]
         [InlineData(false, 401, "", null, typeof(CatalogServerUnauthorizedException))]
         [InlineData(false, 403, "", null, typeof(CatalogServerUnauthorizedException))]

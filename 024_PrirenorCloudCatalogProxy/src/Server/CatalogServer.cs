@@ -440,6 +440,36 @@ namespace Prirenor.Cloud.Catalog.Proxy.Server
             }, root);
         }
 
+        /// <summary>
+        /// The objects that reference the given ones, from the server (a PUT of the id list, as
+        /// the catalog client asks for them).
+        /// </summary>
+        public List<CatalogObject> GetSourceObjectReferences(IList<Guid> guidObjects, Guid root)
+        {
+            return GetObjectReferences(_configuration.SourceObjectReferencesEndPoint, guidObjects, root);
+        }
+
+        /// <summary>
+        /// The objects the given ones reference, from the server.
+        /// </summary>
+        public List<CatalogObject> GetTargetObjectReferences(IList<Guid> guidObjects, Guid root)
+        {
+            return GetObjectReferences(_configuration.TargetObjectReferencesEndPoint, guidObjects, root);
+        }
+
+        private List<CatalogObject> GetObjectReferences(string endPoint, IList<Guid> guidObjects, Guid root)
+        {
+            var json = JsonSerializer.DeserializeFromString<JsonObject>(ExecuteRequest(client =>
+            {
+                var content = new StringContent(JsonSerializer.SerializeToString(guidObjects), Encoding.UTF8, "text/plain");
+
+                return client.PutAsync(string.Format(endPoint, root), content);
+
+            }, root));
+
+            return DeserializeObjectList(json.Get<List<JsonObject>>("objects"));
+        }
+
         #region Not implemented in remote mode
 
         // These methods work only for on-premises execution (CatalogLocalServer), as in the catalog client's CatalogServer.
@@ -454,16 +484,6 @@ namespace Prirenor.Cloud.Catalog.Proxy.Server
         }
 
         public ChildrenTreeResponse GetDirectChildrenByType(Guid root, Guid parent, List<string> lists)
-        {
-            throw new NotImplementedException("This method can be used only for on-premise projects");
-        }
-
-        public List<CatalogObject> GetSourceObjectReferences(IList<Guid> guidObjects, Guid root)
-        {
-            throw new NotImplementedException("This method can be used only for on-premise projects");
-        }
-
-        public List<CatalogObject> GetTargetObjectReferences(IList<Guid> guidObjects, Guid root)
         {
             throw new NotImplementedException("This method can be used only for on-premise projects");
         }

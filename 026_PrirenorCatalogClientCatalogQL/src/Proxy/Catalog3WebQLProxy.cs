@@ -178,9 +178,16 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             throw new NotImplementedException();
         }
 
+        /// <summary>
+        /// The workspace's package with only the objects of those types (the gateway's package
+        /// has no type filter; the desktop client asks its server for one).
+        /// </summary>
         public ExportImportPackage GetPackageByTypes(List<Objects> objTypes)
         {
-            throw new NotImplementedException();
+            var types = objTypes.Select(type => (int)type).ToList();
+            var package = Newtonsoft.Json.JsonConvert.DeserializeObject<ExportImportPackage>(Newtonsoft.Json.JsonConvert.SerializeObject(_catalogProxy.Value.GetPackage(_workSpace.Value)));
+            package.Objects = (package.Objects ?? new List<ExportImportObject>()).Where(item => item.ObjectType.HasValue && types.Contains(item.ObjectType.Value)).ToList();
+            return package;
         }
 
         /// <summary>
