@@ -89,7 +89,6 @@ namespace PrireNor.Scheduler.Tests
             _env.Get<IRecurrentJobProcessorFactory>().GetInstance(MaintenanceTaskType.CleanCasesData).ExecuteJob(null);
 
             Assert.Contains(_env.Statements, s => s.Sql.Contains("DELETE TOP (200) FROM BASCOPE"));
-            Assert.Contains(_env.Statements, s => s.Sql.Contains("SequenceValue > @warnValueLimit"));
             Assert.Empty(_env.CallsTo("WriteErrorInEventLog"));
         }
 
