@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Data;
 using Prirenor.Catalog.Interfaces;
@@ -9,15 +10,19 @@ using Prirenor.MD.Persistence;
 namespace Prirenor.MD.PersistenceServices.Catalog
 {
     /// <summary>
-    /// The catalog's database (026's CatalogQL client and settings) through 068's data provider of the
-    /// application's database configuration. A transaction keeps its data provider until it is
-    /// committed or rolled back, so the statements run between are part of it.
+    /// The application's database as the catalog QL client (026) sees it: its connection string and
+    /// kind for the catalog settings, and the transaction a change set and its PreChangeset handlers
+    /// share. One data provider is kept for the instance's calls, as SystemMetadataPersister keeps its
+    /// own, so BeginTransaction, the statements and Commit/RollBack run on one connection.
     /// </summary>
-    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
+    [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Transient)]
     internal class ConnectionProvider : IConnectionProvider
     {
         private readonly IDataProviderFactory _dataProviderFactory;
-        private IDataProvider _transaction;
+        private IDataProvider _dataProvider;
+
+        private IDataProvider DataProvider =>
+            _dataProvider ?? (_dataProvider = _dataProviderFactory.GetDataProvider());
 
         public ConnectionProvider(IDataProviderFactory dataProviderFactory)
         {
@@ -26,75 +31,77 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 
         public string GetConnectionString()
         {
-            return _dataProviderFactory.GetConfiguration().ConnectionString;
+            return DataProvider.ConnectionString;
         }
 
         public bool IsOracleDb()
         {
-            return _dataProviderFactory.GetConfiguration().ProviderType == EProviderType.Oracle;
+            return DataProvider.ProviderType == EProviderType.Oracle;
         }
 
         public void RunQuery(string query)
         {
-            DataProvider().RunQuery(query);
+            DataProvider.RunQuery(query);
         }
 
+        /// <summary>
+        /// The timeout (seconds) holds for this statement only.
+        /// </summary>
         public void RunQuery(string query, int timeOut)
         {
-            var dataProvider = DataProvider();
-            dataProvider.CommandTimeout = timeOut;
-            dataProvider.RunQuery(query);
+            var previous = DataProvider.CommandTimeout;
+            DataProvider.CommandTimeout = timeOut;
+            try
+            {
+                DataProvider.RunQuery(query);
+            }
+            finally
+            {
+                DataProvider.CommandTimeout = previous;
+            }
         }
 
         public void RunProc(string procName, List<IDataParameter> parameters)
         {
-            var dataProvider = DataProvider();
-            foreach (var parameter in parameters)
+            foreach (var parameter in parameters ?? new List<IDataParameter>())
             {
-                dataProvider.AddParameter(parameter.ParameterName, parameter.Value);
+                DataProvider.AddParameter(parameter.ParameterName, parameter.Value);
             }
-            dataProvider.RunProc(procName);
+            DataProvider.RunProc(procName);
         }
 
         public void BeginTransaction()
         {
-            var dataProvider = _dataProviderFactory.GetDataProvider();
-            dataProvider.BeginTransaction();
-            _transaction = dataProvider;
+            DataProvider.BeginTransaction();
         }
 
         public void Commit()
         {
-            var dataProvider = _transaction;
-            _transaction = null;
-            dataProvider?.Commit();
+            DataProvider.Commit();
         }
 
         public void RollBack()
         {
-            var dataProvider = _transaction;
-            _transaction = null;
-            dataProvider?.Rollback();
+            DataProvider.Rollback(true);
         }
 
         public void BulkCopy(DataTable originTable, string targetTable, bool deleteExistentData = false)
         {
-            DataProvider().BulkCopy(originTable, targetTable, deleteExistentData);
+            DataProvider.BulkCopy(originTable, targetTable, deleteExistentData);
         }
 
         public bool IsInTransaction()
         {
-            return _transaction != null;
+            return DataProvider.InTransaction;
         }
 
+        /// <summary>
+        /// The first column of the first row, converted to T (default when there is none).
+        /// </summary>
         public T RunScalar<T>(string query)
         {
-            return (T)System.Convert.ChangeType(DataProvider().RunQueryScalar(query), typeof(T));
-        }
-
-        private IDataProvider DataProvider()
-        {
-            return _transaction ?? _dataProviderFactory.GetDataProvider();
+            var value = DataProvider.RunQueryScalar(query);
+            return value == null || value == DBNull.Value ? default(T) : (T)Convert.ChangeType(value, typeof(T));
         }
     }
 }
