@@ -163,5 +163,16 @@ namespace PrireNor.ContentManager.Tests
 
             Assert.Throws<ECMConfigurationException>(() => manager.GetFileContent("doc-1"));
         }
+
+        // A document's content type comes from its extension (ECMMimetype's list, then the
+        // ContentTypes setting); an extension the list does not know is sent as binary.
+        [Fact]
+        public void ADocumentsContentTypeComesFromItsExtension()
+        {
+            var mimes = new PrireNor.ContentManager.CMimeTypesManager();
+
+            Assert.Equal("application/vnd.openxmlformats-officedocument.wordprocessingml.document", mimes.getMimeType("contract.docx"));
+            Assert.Equal("application/octet-stream", mimes.getMimeType("contract.xyz"));
+        }
     }
 }

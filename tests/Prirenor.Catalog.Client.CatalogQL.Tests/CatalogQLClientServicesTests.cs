@@ -92,5 +92,18 @@ namespace Prirenor.Catalog.Client.CatalogQL.Tests
                 }
             }
         }
+
+        // The system objects bundled with the client (Resources/SystemMetadata, the ones the
+        // server ships) are read by type without the server.
+        [Fact]
+        public void TheBundledSystemObjectsAreReadByType()
+        {
+            using (var server = new FakeCatalogService(500, ""))
+            {
+                var languages = Services(server, out _).QueryJsonFromFile(Objects.Language);
+
+                Assert.Equal("Language", Assert.Single(languages).Name);
+            }
+        }
     }
 }

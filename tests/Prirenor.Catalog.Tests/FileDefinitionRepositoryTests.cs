@@ -140,13 +140,14 @@ namespace Prirenor.Catalog.Tests
         }
 
         // Without a definitions file in the settings, the definitions the part ships (its Resource
-        // RepositoryDefinition, which names no type) give every type an empty schema.
+        // RepositoryDefinition) name every catalog type at version 0, with no tags of its own.
         [Fact]
-        public void WithoutADefinitionsFileEveryTypeHasAnEmptySchema()
+        public void WithoutADefinitionsFileThePartsDefinitionsNameEveryType()
         {
             var repository = new FileDefinitionRepository(new Settings(null));
 
-            Assert.Empty(repository.LoadAllSchemas());
+            Assert.Contains(Objects.Entity, repository.LoadAllSchemas().Keys);
+            Assert.Equal(0, repository.LoadSchema(Objects.Entity).Version);
             Assert.Empty(repository.LoadSchema(Objects.Entity).Tags);
         }
     }
