@@ -7,11 +7,35 @@ using Xunit;
 namespace Prirenor.Cloud.Catalog.Server.Exporter.Tests
 {
     /// <summary>
-    /// Exporter.Export itself needs SQL Server and its query texts from ExporterResources.resx,
-    /// which is not in the tree; these tests run the readers Export hands each result set to.
+    /// Exporter.Export reads its query texts from ExporterResources and runs them on SQL Server; the
+    /// first test keeps the statements it sends, the others run the readers it hands each result to.
     /// </summary>
     public class ExportReaderTests
     {
+        // J79 export: objects and tags come from the given change set on, index entries and
+        // references by root only; each statement takes the root and the change set as parameters.
+        [Fact]
+        public void Export_QueriesTheRootsObjectsTagsIndexesAndReferences()
+        {
+            var sent = new System.Collections.Generic.List<string>();
+            var adapter = Fake<Prirenor.Cloud.Catalog.Server.Store.Sql.ISQLAdapter>.Create((name, args) =>
+            {
+                sent.Add((string)args[0]);
+                Assert.Equal(new[] { "rootObject", "changeSetId" }, System.Array.ConvertAll((Prirenor.Cloud.Catalog.Common.Persistence.DatabaseQueryParameter[])args[2], p => p.Name));
+                return ((Delegate)args[1]).DynamicInvoke(new DataTable().CreateDataReader());
+            }, out _);
+            var exporter = new Exporter(null);
+            typeof(Exporter).GetField("_dataAdapter", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .SetValue(exporter, new Lazy<Prirenor.Cloud.Catalog.Server.Store.Sql.ISQLAdapter>(() => adapter));
+
+            exporter.Export(Guid.NewGuid(), 5);
+
+            Assert.Equal(4, sent.Count);
+            Assert.Contains("rdos.changeSetId >= (SELECT changeSetId FROM params)", sent[0]);
+            Assert.Contains("gt.changeset >= (SELECT changeSetId FROM params)", sent[1]);
+            Assert.All(sent.GetRange(2, 2), sql => Assert.Contains("where oi.targetGuid = @rootObject", sql));
+        }
+
         [Fact]
         public void GetObjectList_ReadsRowsAndDecodesStoredContent()
         {
