@@ -44,5 +44,14 @@ namespace Prirenor.Interfaces.Tests
             Assert.Equal("prirenor-objects-type-rule", metadata.Key);
             Assert.Equal("Rule", metadata.DisplayName);
         }
+
+        // The name shown for a type comes from Vision.Resources.Multilanguage.Messages; types
+        // that share a message (process and workflow class) show the same one.
+        [Fact]
+        public void DisplayName_is_the_types_message()
+        {
+            Assert.Equal("Process", new LocalizableMetadata(Objects.Workflow, null).DisplayName);
+            Assert.Equal("Position", new LocalizableMetadata(Objects.Entity, LocalizableMetadataSubType.Position).DisplayName);
+        }
     }
 }
