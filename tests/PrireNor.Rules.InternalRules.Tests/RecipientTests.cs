@@ -1,10 +1,16 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
-using System.Reflection;
+using System.IO;
+using System.Linq;
+using System.Text;
+using Prirenor.Catalog.Client.CatalogQL.Serialization;
+using Prirenor.Catalog.Interfaces;
+using Prirenor.Catalog.Server.SystemMetadata.Resources;
 using Prirenor.DependencyInjector;
 using Prirenor.Injection.ServiceLocator;
 using Prirenor.Metadata.BusinessRules.Rules;
+using Prirenor.Metadata.Cache;
+using Prirenor.Metadata.Interfaces;
 using PrireNor.Authentication;
 using PrireNor.Cache;
 using PrireNor.Defs;
@@ -20,8 +26,8 @@ namespace PrireNor.Rules.InternalRules.Tests
     /// <summary>
     /// J100, the recipients of a task: the work flow runs the assignation rule with the work item
     /// (CAPIWorkItem over the 017 work item and case). The users come from 101's user cache, the
-    /// step before the database; the system rule guids come from SystemRuleManager's table (whose
-    /// fixed values are not in the tree, so the test fills it as the program's table would be).
+    /// step before the database; the system rule guids come from SystemRuleManager's table, and the
+    /// catalog (114's metadata manager) answers with 099's system metadata, where the same rules stand.
     /// </summary>
     public class RecipientTests
     {
@@ -31,14 +37,6 @@ namespace PrireNor.Rules.InternalRules.Tests
 
         static RecipientTests()
         {
-            var rules = (IDictionary)typeof(SystemRuleManager)
-                .GetField("_rules", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            var names = new List<string> { "CurrentAssignee", "CurrentAssigneeBoss", "Radicator" };
-            for (int level = 2; level <= 10; level++) names.Add("CurrentAssigneeBoss_Level" + level);
-            foreach (var name in names)
-            {
-                rules["Assignation" + name] = new SystemRule("Assignation" + name, Guid.NewGuid());
-            }
             foreach (var user in new[] { User(21, 22), User(22, 0), User(40, 0) })
             {
                 CCacheManager.GlobalCache.Add("USR", user.Id.ToString(), user);
@@ -48,6 +46,11 @@ namespace PrireNor.Rules.InternalRules.Tests
             injector.RegisterInstance<IUserDelegationManager>(new Fake<IUserDelegationManager>().Object);
             injector.RegisterInstance<ISystemMessagesService>(new Fake<ISystemMessagesService>().Object);
             injector.RegisterInstance<IScopeManager>(new Fake<IScopeManager>().Object);
+            // The catalog server's store holds the system objects its loader reads from 099's resources.
+            var systemRules = new JsonQueryResultDeserializer().Deserialize(Encoding.UTF8.GetString(SystemMetadataResources.BR_Rule));
+            var catalog = new Fake<ICatalogQLClientServices>().On("Load", a => systemRules.FirstOrDefault(o => a[1] is Guid id && o.Id == id));
+            injector.RegisterInstance<IMetadataManager>(new MetadataManager(catalog.Object, new MetadataSerializer()));
+            injector.RegisterInstance<ICacheManager>(new Fake<ICacheManager>().On("Get", a => ((Delegate)a[2]).DynamicInvoke()).Object);
             ServiceLocatorInstance.Instance.Injector = injector;
         }
 
@@ -73,6 +76,46 @@ namespace PrireNor.Rules.InternalRules.Tests
         {
             var rule = new CAssignationRule((Guid?)RuleGuid(ruleName), ruleName, ruleName, "", "");
             return rule.processRule(new object[] { workItem, null });
+        }
+
+        [Fact]
+        public void RuleManagerRunsTheBuiltInRuleItLooksUpByGuid()
+        {
+            // 081 loads PrireNor.Rules.InternalRules.dll from the application's folder (as a program's, it ends in a separator).
+            var setup = new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(CAssignationRule).Assembly.Location) + Path.DirectorySeparatorChar };
+            var domain = AppDomain.CreateDomain("J100", null, setup);
+            try
+            {
+                domain.DoCallBack(RadicatorThroughTheRuleManager);
+
+                Assert.Equal("CAssignationRule AssignationRadicator: 30", domain.GetData("J100"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void RadicatorThroughTheRuleManager()
+        {
+            IRule rule = CRuleManager.getRule(SystemRule.RADICATOR_GUID);
+            var recipients = (ArrayList)rule?.processRule(new object[] { WorkItem(new ArrayList { Assignee10 }), null });
+            AppDomain.CurrentDomain.SetData("J100", rule?.GetType().Name + " " + rule?.Name + ": " + string.Join(",", recipients?.ToArray() ?? new object[0]));
+        }
+
+        [Fact]
+        public void EveryBuiltInRuleStandsInTheCatalogUnderItsTableGuid()
+        {
+            var system = new JsonQueryResultDeserializer().Deserialize(Encoding.UTF8.GetString(SystemMetadataResources.BR_Rule))
+                .Concat(new JsonQueryResultDeserializer().Deserialize(Encoding.UTF8.GetString(SystemMetadataResources.BR_RuleFamily)))
+                .ToDictionary(o => o.Name, o => o.Id);
+            var names = new[] { "True", "False", "AssignationCurrentAssignee", "AssignationCurrentAssigneeBoss", "AssignationRadicator", "DefaultPrirenorFamily" }
+                .Concat(Enumerable.Range(2, 9).Select(level => "AssignationCurrentAssigneeBoss_Level" + level)).ToList();
+
+            Assert.Equal(names.OrderBy(n => n), system.Keys.OrderBy(n => n));
+            Assert.All(names, name => Assert.Equal(SystemRuleManager.Get(name).RuleGuid, system[name]));
+            Assert.Equal(SystemRuleManager.GetGuidDefaultFamily(), system["DefaultPrirenorFamily"]);
+            Assert.DoesNotContain(names, name => SystemRuleManager.IsSystemRuleAssignation(system[name]) != name.StartsWith("Assignation"));
         }
 
         [Theory]

@@ -6,8 +6,7 @@ namespace Prirenor.Metadata.BusinessRules.Rules
     /// The guids of the built-in assignation rules (062's CAssignationRule: current assignee, the
     /// current assignee's boss at levels 1 to 10, the radicator), read from SystemRuleManager's table
     /// under "Assignation" plus the name of 070's EInternalRule member, so that
-    /// SystemRuleManager.IsSystemRuleAssignation knows them. The fixed values are not in this tree,
-    /// so these throw until that table is filled in.
+    /// SystemRuleManager.IsSystemRuleAssignation knows them.
     /// </summary>
     public partial class SystemRule
     {

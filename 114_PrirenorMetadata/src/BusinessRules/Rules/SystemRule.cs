@@ -19,8 +19,7 @@ namespace Prirenor.Metadata.BusinessRules.Rules
 
         /// <summary>
         /// The guids of the built-in "True" and "False" rules (render visible/editable/required
-        /// flags), read from SystemRuleManager's table: the fixed values are not in this tree, so
-        /// these throw until that table is filled in.
+        /// flags), read from SystemRuleManager's table.
         /// </summary>
         public static Guid TRUE_GUID => SystemRuleManager.Get("True").RuleGuid;
 
