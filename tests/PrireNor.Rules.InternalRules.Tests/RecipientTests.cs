@@ -116,6 +116,9 @@ namespace PrireNor.Rules.InternalRules.Tests
             Assert.All(names, name => Assert.Equal(SystemRuleManager.Get(name).RuleGuid, system[name]));
             Assert.Equal(SystemRuleManager.GetGuidDefaultFamily(), system["DefaultPrirenorFamily"]);
             Assert.DoesNotContain(names, name => SystemRuleManager.IsSystemRuleAssignation(system[name]) != name.StartsWith("Assignation"));
+            // 081 answers the render flags' and transitions' True/False guids with its own rules.
+            Assert.Equal("True", CRuleManager.getRule(SystemRule.TRUE_GUID).Name);
+            Assert.Equal("False", CRuleManager.getRule(SystemRule.FALSE_GUID).Name);
         }
 
         [Theory]
