@@ -26,7 +26,7 @@ namespace PrireNor.Web.Modules.Tests
     /// services the start and each request then ask the service locator for come from its container.
     /// </summary>
     [Collection("Settings")]
-    public class WebApplicationTests : IDisposable
+    public partial class WebApplicationTests : IDisposable
     {
         private const string Dsn = "Data Source=127.0.0.1,1;Initial Catalog=Portal;User ID=portal;Password=portal;Connect Timeout=2";
         private readonly LorbeRiaApplication _application;

@@ -1,0 +1,28 @@
+using System;
+using Prirenor.MD.BusinessEntities.Processes;
+using Prirenor.MD.Catalog;
+using Prirenor.MD.Persistence;
+using Prirenor.MD.Services.Persistence.Relational;
+using Xunit;
+
+namespace PrireNor.Web.Modules.Tests
+{
+    public partial class WebApplicationTests
+    {
+        /// <summary>
+        /// J120: the application's metadata stores come from 028's store factory, which the container
+        /// makes from 001's key-type mapping; the relational store takes each kind's source from the
+        /// container's map of relational sources, and the category source reads the CATEGORY table
+        /// through 086 and the database of the settings (none runs here).
+        /// </summary>
+        [Fact]
+        public void J120_the_relational_metadata_store_reads_its_source_from_the_database()
+        {
+            var store = Service<IMetadataStoreFactory>().GetInstance(MetadataStoreType.Relational);
+
+            Assert.IsType<RelationalDataStore>(store);
+            var error = Assert.ThrowsAny<Exception>(() => store.Load<Category>(EMetadataItem.All));
+            Assert.Contains("FROM CATEGORY", error.Message);
+        }
+    }
+}
