@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using PrireNor.Defs;
+using Prirenor.Metadata.BusinessRules.Rules;
 using PrireNor.Web.Services.Rest.AlarmHandler.Facade;
 using PrireNor.Web.Services.Rest.AlarmHandler.Model.ValueObject;
 using PrireNor.Web.Services.Rest.UserHandler.Model.ValueObject;
@@ -51,6 +52,21 @@ namespace PrireNor.Web.Services.Tests
             Assert.Empty(alarms.Calls);
             Assert.False(facade.AddAlarm(NewAlarm()));
             Assert.False(facade.DeleteAlarm(31));
+        }
+
+        // The recipients an alarm can name: 122's business layer lists 114's built-in assignation rules.
+        [Fact]
+        public void The_boss_levels_are_the_built_in_assignation_rules_by_their_guids()
+        {
+            var facade = FacadeSeams.Create<IAlarmHandlerFacade>("PrireNor.Web.Services.Rest.AlarmHandler.Facade.AlarmHandlerFacade", new PrireNor.BL.CBLAlarm(null));
+
+            var levels = facade.GetBossLevel();
+
+            Assert.Equal(12, levels.Count);
+            Assert.Equal(SystemRule.CURRENT_ASSIGNEE_GUID, levels[0].Guid);
+            Assert.Equal(SystemRule.CURRENT_ASSIGNEE_BOSS_LEVEL10_GUID, levels[10].Guid);
+            Assert.Equal("AssignationRadicator", levels[11].DisplayName);
+            Assert.All(levels, level => Assert.True(SystemRuleManager.IsSystemRuleAssignation(level.Guid.Value)));
         }
     }
 }
