@@ -10,8 +10,6 @@ namespace PrireNor.Web.Site.Tests
     /// J08-J19: each page family requested through ASP.NET's pipeline: the page is compiled from its markup
     /// under web/, runs its life cycle with the signed-in user, renders the controls its code-behind declares
     /// and sends its first statements to the database (recorded, with no rows unless a test gives them).
-    /// Where the tree does not show a member's work yet (122's business layer, 096's ODS map) a page stops
-    /// there: its test names that member as the alternative to the statements.
     /// </summary>
     [Collection("Pages")]
     public class PortalPagesTests
@@ -41,8 +39,13 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J09_TheStatusBarLooksUpTheDelegateAndTheErrorPageRenders()
+        public void J09_TheHomePageCountsTheUsersWorkTheStatusBarLooksUpTheDelegateAndTheErrorPageRenders()
         {
+            var home = _site.Send("GET", "App/Inicio/Inicio.aspx");
+
+            Assert.True(home.Status == 200, home.ToString());
+            Assert.EndsWith("WHERE TASK.idTaskType IN (@type0, @type1, @type2, @type3, @type4) AND CURRENTASSIGNEE.idUser = @idUser @type0=2 @type1=21 @type2=39 @type3=23 @type4=43 @idUser=7", home.Statements.Single());
+
             _site.Delegates(42);
 
             var bar = _site.Send("GET", "WorkPortal/WPStatusBar.aspx");
@@ -81,7 +84,10 @@ namespace PrireNor.Web.Site.Tests
         {
             var page = _site.Send("GET", "App/ListaDetalle/QueryForm.aspx", "idQueryForm=4");
 
-            ReachesTheDatabase(page, "PrireNor.WFES.Query.DA.CQueryFormDA.GetQueryFormMetaData", "OdsDataProviderFactory.GetDataProvider");
+            // The form's metadata is read from the data store; with no row the query form is not found.
+            Assert.StartsWith("SELECT QUERYFORM.idQueryForm", page.Statements.First());
+            Assert.EndsWith("FROM QUERYFORM INNER JOIN FORM ON QUERYFORM.idForm = FORM.idForm  INNER JOIN FORMCLASS ON FORM.idFormClass = FORMCLASS.idFormClass INNER JOIN ENTITY ON ENTITY.idEnt = FORMCLASS.idEnt  WHERE QUERYFORM.idQueryForm = ? @idQueryForm=4", page.Statements.First());
+            Assert.True(page.Error == "PrireNor.WFES.Query.CWIQueryException", page.ToString());
         }
 
         [Fact]
@@ -105,13 +111,18 @@ namespace PrireNor.Web.Site.Tests
         }
 
         [Fact]
-        public void J14_TheUsersActivityPageReadsTheActivityPeriods()
+        public void J14_TheUsersActivityPageReadsTheActivityPeriodsAndTheCasesMonitorItsCounts()
         {
             var page = _site.Send("GET", "App/Admin/UsersActivity.aspx");
 
             Assert.True(page.Status == 200, page.ToString());
             Assert.StartsWith("SELECT EntryDate FROM BAUSERSACTIVITY WHERE EntryDate <= @dateend", page.Statements.Single());
             AssertControls(page, "btnView", "btnGetFile");
+
+            // The cases monitor's detail counts the user's work items by due state in the process-analytics store.
+            var detail = _site.Send("GET", "App/Admin/CasesMonitorDetail.aspx", "idUser=9");
+
+            Assert.Contains(detail.Statements, s => s.Contains("FROM VWBA_WFE_CURRENTASSIGNEE CURRENTASSIGNEE") && s.Contains("@userId=9 @idTaskType=12"));
         }
 
         [Fact]
@@ -141,9 +152,15 @@ namespace PrireNor.Web.Site.Tests
         [Fact]
         public void J17_ThePoliciesSelectorAsksForTheApplications()
         {
+            _site.Answer("FROM VWBA_APPLICATION", "idApplication guidApplication appName appDisplayName appCreationDate idOrg idAllocPrinciple",
+                new object[] { 3, "0b1a5a2e-6d4c-4f55-9d57-1c1c2b3a4d5e", "Claims", "Claims app", "2026-01-05", 1, 1 });
+
             var page = _site.Send("GET", "App/Admin/BusinessPolicies/BusinessPoliciesSelector.aspx");
 
-            ReachesTheDatabase(page, "PrireNor.UI.BusinessPolicies.CBusinessPoliciesSelector.GetSelectorTreeHTML", "PrireNor.BL.CBLBusinessPolicy.getAllApplications");
+            // The tree: the global vocabulary, then each application.
+            Assert.True(page.Status == 200, page.ToString());
+            Assert.Equal(new[] { "SELECT VWBA_APPLICATION.*  FROM VWBA_APPLICATION" }, page.Statements);
+            Assert.Matches("(?s)BusinessPolicies_GlobalVocabulary<.*>\\s*Claims app<", page.Body);
         }
 
         [Fact]
@@ -190,15 +207,6 @@ namespace PrireNor.Web.Site.Tests
         {
             foreach (var id in ids)
                 Assert.True(Regex.IsMatch(page.Body, "id=\"" + id + "\""), id + " not rendered:\n" + page);
-        }
-
-        /// <summary>
-        /// The page ran through <paramref name="caller"/> into its first database access: either its statements
-        /// went out, or it stopped at <paramref name="blocker"/>, which the tree does not show the work of.
-        /// </summary>
-        private static void ReachesTheDatabase(Answer page, string caller, string blocker)
-        {
-            Assert.True(page.Statements.Length > 0 || (page.Body.Contains(caller) && page.Body.Contains(blocker)), page.ToString());
         }
 
         /// <summary>A post back of <paramref name="page"/>: its hidden fields and the fields given.</summary>

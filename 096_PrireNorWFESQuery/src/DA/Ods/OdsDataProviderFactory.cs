@@ -39,7 +39,8 @@ namespace PrireNor.WFES.Query.DA.Ods
                 {EOdsType.Default, () => new OdsDataProviderDefault(_configuration)},
                 {EOdsType.Development, () => new OdsDataProviderDefault(_configuration)},
                 {EOdsType.System, () => new OdsDataProviderDefault(_configuration)},
-                {EOdsType.Data, () => new OdsDataProviderDefault(_configuration)}
+                {EOdsType.Data, () => new OdsDataProviderDefault(_configuration)},
+                {EOdsType.ProcessAnalytics, () => new OdsDataProviderDefault(_configuration)}
             };
     }
 }
