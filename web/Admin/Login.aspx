@@ -1,7 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="false" Inherits="PrireNor.UI.Login.CAdminLogin, PrireNor.UI" %>
 <%@ Register TagPrefix="pn" Namespace="PrireNor.UI.WFBase" Assembly="PrireNor.UI" %>
 <form id="form1" runat="server">
-<pn:CImageLink id="lnkBackToLogin" runat="server" Url="../App/Inicio/Login.aspx" />
+<pn:CImageLink id="lnkBackToLogin" runat="server" />
 <pn:CLabel id="lblUsername1" runat="server" />
 <pn:CLabel id="lblPassword1" runat="server" />
 <pn:CLabel id="lblDomain1" runat="server" />
@@ -13,9 +13,9 @@
 <asp:RequiredFieldValidator id="usernameValidator" runat="server" ControlToValidate="txtUsername" />
 <asp:RequiredFieldValidator id="passwordValidator" runat="server" ControlToValidate="txtPassword" />
 <asp:ValidationSummary id="loginValidationSummary" runat="server" />
-<pn:CImageLink id="lnkChangePassword" runat="server" Url="../App/Inicio/ChangeAccountPassword.aspx" />
-<pn:CImageLink id="lnkForgotPassword" runat="server" Url="../App/Inicio/ForgotPassword.aspx" />
-<pn:CImageLink id="lnkLockedAccount" runat="server" Url="../App/Inicio/LockedAccount.aspx" />
+<pn:CImageLink id="lnkChangePassword" runat="server" />
+<pn:CImageLink id="lnkForgotPassword" runat="server" />
+<pn:CImageLink id="lnkLockedAccount" runat="server" />
 <pn:CLabel id="lblUsername" runat="server" />
 <pn:CLabel id="lblPassword" runat="server" />
 <pn:CLabel id="lblChangePassword" runat="server" />

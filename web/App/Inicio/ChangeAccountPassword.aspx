@@ -11,7 +11,7 @@
 <pn:CLabel id="lblNewPasswordConfirmation" runat="server" />
 <pn:CLabel id="lblChangePasswordLink" runat="server" />
 <pn:CLabel id="lblDomain" runat="server" />
-<pn:CImageLink id="lnkBackToLogin" runat="server" Url="Login.aspx" />
+<pn:CImageLink id="lnkBackToLogin" runat="server" />
 <pn:CButtonLogin id="btnChangePassword" runat="server" />
 <asp:TextBox id="txtUsername" runat="server" />
 <asp:DropDownList id="cbDomains" runat="server" />

@@ -8,11 +8,11 @@
 <asp:DropDownList id="cbDomains" runat="server" />
 <pn:CLabel id="lblSecretQuestion" runat="server" />
 <pn:CLabel id="lblSecretAnswer" runat="server" />
-<pn:CImageLink id="lnkBackToLogin" runat="server" Url="Login.aspx" />
+<pn:CImageLink id="lnkBackToLogin" runat="server" />
 <pn:CButtonLogin id="btnRecoverPassword" runat="server" />
 <pn:CButtonLogin id="btnLookupSecretQuestion" runat="server" />
-<table><tr id="trSecretQuestionField" runat="server"><td><asp:TextBox id="txtSecretQuestion" runat="server" /></td></tr></table>
-<table><tr id="trSecretAnswerField" runat="server"><td><asp:TextBox id="txtSecretAnswer" runat="server" /><asp:RequiredFieldValidator id="secretAnswerValidator" runat="server" ControlToValidate="txtSecretAnswer" /></td></tr></table>
+<tr id="trSecretQuestionField" runat="server"><td><asp:TextBox id="txtSecretQuestion" runat="server" /></td></tr>
+<tr id="trSecretAnswerField" runat="server"><td><asp:TextBox id="txtSecretAnswer" runat="server" /><asp:RequiredFieldValidator id="secretAnswerValidator" runat="server" ControlToValidate="txtSecretAnswer" /></td></tr>
 <asp:ValidationSummary id="forgotPasswordValidationSummary" runat="server" />
 <asp:RequiredFieldValidator id="usernameValidator" runat="server" ControlToValidate="txtUsername" />
 <asp:Label id="lblErrorMessage" runat="server" />

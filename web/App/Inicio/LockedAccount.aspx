@@ -10,7 +10,7 @@
 <asp:TextBox id="txtPassword" runat="server" />
 <pn:CLabel id="lblObservation" runat="server" />
 <asp:TextBox id="txtObservation" runat="server" />
-<pn:CImageLink id="lnkBackToLogin" runat="server" Url="Login.aspx" />
+<pn:CImageLink id="lnkBackToLogin" runat="server" />
 <pn:CButtonLogin id="btnUnlockAccount" runat="server" />
 <asp:RequiredFieldValidator id="usernameValidator" runat="server" ControlToValidate="txtUsername" />
 <asp:RequiredFieldValidator id="observationValidator" runat="server" ControlToValidate="txtObservation" />

@@ -12,9 +12,9 @@
 <asp:RequiredFieldValidator id="usernameValidator" runat="server" ControlToValidate="txtUsername" />
 <asp:RequiredFieldValidator id="passwordValidator" runat="server" ControlToValidate="txtPassword" />
 <asp:ValidationSummary id="loginValidationSummary" runat="server" />
-<pn:CImageLink id="lnkChangePassword" runat="server" Url="ChangeAccountPassword.aspx" />
-<pn:CImageLink id="lnkForgotPassword" runat="server" Url="ForgotPassword.aspx" />
-<pn:CImageLink id="lnkLockedAccount" runat="server" Url="LockedAccount.aspx" />
+<pn:CImageLink id="lnkChangePassword" runat="server" />
+<pn:CImageLink id="lnkForgotPassword" runat="server" />
+<pn:CImageLink id="lnkLockedAccount" runat="server" />
 <pn:CLabel id="lblUsername" runat="server" />
 <pn:CLabel id="lblPassword" runat="server" />
 <pn:CLabel id="lblChangePassword" runat="server" />

@@ -1,5 +1,3 @@
 <%@ Page Language="C#" Inherits="PrireNor.UI.WFBiz.CSearch, PrireNor.UI" %>
 <%@ Register TagPrefix="uc" TagName="CSelectCategoryItem" Src="~/App/Controls/SelectCategoryItem.ascx" %>
-<form id="form1" runat="server">
 <uc:CSelectCategoryItem id="selectCategoryControl" runat="server" />
-</form>
