@@ -788,16 +788,22 @@ namespace PrireNor.WFES
 
         #region Case state
 
+        /// <summary>
+        /// The new case's scope (a new scope id; the case's workflow gives its definition).
+        /// </summary>
         public void createCaseScope()
         {
             scope = IdAdhocProcess.HasValue
                 ? _scopeManager.CreateAdhocCaseScope(iId, IdAdhocProcess.Value, 0)
-                : _scopeManager.getCaseScope(iId);
+                : _scopeManager.createCaseScope(0, iId, ProcessDefinition.Id);
         }
 
         public void createCaseScope(IScopeable startScope)
         {
-            scope = startScope ?? _scopeManager.getCaseScope(iId);
+            if (startScope == null)
+                createCaseScope();
+            else
+                scope = startScope;
         }
 
         public void setProperties(Hashtable htProperties)

@@ -532,6 +532,22 @@ namespace PrireNor.ContextManager
 		#endregion
 
 		/// <summary>
+		/// The workflow (version) of a process class that a new case of it gets: the active one, the
+		/// newest first. Throws ArgumentException for a class without workflows.
+		/// </summary>
+		internal static int getIdWorkflowOfClass(int idWfClass)
+		{
+			IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
+			provider.AddParameter("idWfClass", idWfClass);
+			DataSet ds = provider.RunQuery("SELECT idWorkflow FROM WORKFLOW WHERE idWFClass = ? ORDER BY wfActive DESC, idWorkflow DESC", "workflow");
+			if (ds.Tables[0].Rows.Count == 0)
+			{
+				throw new ArgumentException("The process class " + idWfClass + " has no workflow.");
+			}
+			return Convert.ToInt32(ds.Tables[0].Rows[0]["idWorkflow"]);
+		}
+
+		/// <summary>
 		/// Return a specific application name
 		/// </summary>
 		/// <param name="idWorkflow">Workflow Id</param>
@@ -621,9 +637,10 @@ namespace PrireNor.ContextManager
 			byte[] abObject = getObjectAsBytes(obj);
 
 			// Add parameters
-			provider.AddParameter("SPESCOPEVER", ScopeVersion.Version4);
-			// The stored version is always V_004_BEAN_UTILS. The reader picks its deserializer
-			// from this value, so the content format must match it.
+			provider.AddParameter("SPESCOPEVER", ScopeVersion.Version5);
+			// The reader picks its deserializer from this value, so the content format must match
+			// it: the fields serialize writes (a long parent id, the ad hoc scopes) are read by the
+			// version 5 readers; the version 4 map has no reader for the ad hoc scopes.
 			provider.AddParameter("CONTENT", EDataType.Image, abObject.Length, abObject);
 			provider.AddParameter("IDSCOPE", idScope);
 
@@ -644,7 +661,7 @@ namespace PrireNor.ContextManager
 			IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();
 			provider.AddParameter("IDSCOPE", idScope);
 			provider.AddParameter("speCONTENT", EDataType.Image, abObject.Length, abObject);
-			provider.AddParameter("SPESCOPEVER", ScopeVersion.Version4);
+			provider.AddParameter("SPESCOPEVER", ScopeVersion.Version5);
 
 			// The type tests run in order and only the first match sets the scope type.
 			if (obj is AutomaticScope)
@@ -711,7 +728,7 @@ namespace PrireNor.ContextManager
 			provider.ExecuteQuery(query);
 		}
 
-		private static void persistDeleteScope(long idScope, GenericScope obj)
+		internal static void persistDeleteScope(long idScope, GenericScope obj)
 		{
 			// Add parameters
 			IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider();

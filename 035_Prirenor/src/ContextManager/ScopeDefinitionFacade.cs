@@ -1,3 +1,4 @@
+using System;
 using PrireNor.PAL;
 using PrireNor.Web.Interfaces.ContextManager;
 
@@ -5,27 +6,33 @@ namespace PrireNor.ContextManager
 {
     /// <summary>
     /// Gives the scope definitions of workflows and tasks (ScopeDA when it loads a scope; 085 for an
-    /// item's definition). Written from the callers: the class was not in the tree, nor is where the
-    /// definitions are stored. ASSUMED until that storage is known: a workflow's definition holds the
-    /// workflow id and no items (MergeAttributes then adds nothing and the scope keeps its serialized
-    /// values, as for a workflow id of 0), and no item definition is found.
+    /// item's definition). Written from the callers: the class was not in the tree. The definitions are
+    /// those ScopeDA reads from BAScopeDef/BAScopeItemDef (with a workflow's process variables).
     /// </summary>
     public class ScopeDefinitionFacade
     {
         public ScopeDefinition getCaseScopeDefinition(int idWorkflow)
         {
-            ScopeDefinition definition = new ScopeDefinition();
-            definition.setIdWorkflow(idWorkflow);
-            return definition;
+            return ScopeDA.getCaseScopeDefinition(idWorkflow);
         }
 
         public ScopeDefinition getAutomaticScopeDefinition(int idWorkflow, int idTask)
         {
-            return getCaseScopeDefinition(idWorkflow);
+            return ScopeDA.getAutomaticScopeDefinition(idWorkflow, idTask);
         }
 
+        /// <summary>
+        /// The item of a scope definition by name (case ignored, as a scope looks its items up), or null.
+        /// </summary>
         public static IScopeItemDefinition getScopeItemDefinition(int idScopeDefinition, string name)
         {
+            foreach (ScopeItemDefinition item in ScopeDA.getScopeItemDefinitions(idScopeDefinition))
+            {
+                if (string.Equals(item.getName(), name, StringComparison.OrdinalIgnoreCase))
+                {
+                    return item;
+                }
+            }
             return null;
         }
     }

@@ -24,18 +24,21 @@ namespace PrireNor.PAL
 
         void persistScopesInUse();
 
-        // Scope creation and recovery as the entity manager's scope deserializers call them (035).
+        // Scope creation and recovery as the entity manager's scope deserializers call them (035); an idScope
+        // of 0 asks for a new scope id. The numbers are those 035's ScopeDA writes for each kind of scope:
+        // a scope's workflow (scope machine), an initial scope's process class and parent case, a case
+        // scope's case and workflow, an automatic scope's workflow and task, an admin scope's entity and key.
         void addToOperationalCache(IScopeable scope);
 
         IScopeable createScope(long idScope, int idScopeMachine, IScopeable parentScope, bool recovered);
 
-        IScopeable createIntitialProcessScope(int idProcess, long idScope, long idParentScope);
+        IScopeable createIntitialProcessScope(int idWfClass, long idScope, long idParentCase);
 
-        IScopeable createCaseScope(long idScope, int idTask, int caseNumber);
+        IScopeable createCaseScope(long idScope, int idCase, int idWorkflow);
 
-        IScopeable createAutomaticScope(long idScope, int idTask, int caseNumber, IScopeable parentScope);
+        IScopeable createAutomaticScope(long idScope, int idWorkflow, int idTask, IScopeable parentScope);
 
-        IScopeable RecoverAdminScope(long idScope, Guid entity, int treeNode);
+        IScopeable RecoverAdminScope(long idScope, Guid entity, int surrogateKey);
 
         IScopeable CreateAdhocCaseScope(int caseNumber, Guid processGuid, long idScope);
 
