@@ -45,13 +45,17 @@ namespace PrireNor.ContextManager
 			}
 		}
 
+		/// <summary>
+		/// The case scope of a case: a scope of exactly that type (the scopes under it share its case,
+		/// and admin and metadata scopes have none).
+		/// </summary>
 		public object getByIdCase(int idCase)
 		{
 			lock (sync)
 			{
 				foreach (var item in items.Values)
 				{
-					if (item.getValue() is IScopeable scope && scope.IdCase == idCase)
+					if (item.getValue() is CaseScope scope && scope.GetType() == typeof(CaseScope) && scope.IdCase == idCase)
 					{
 						item.refresh();
 						return scope;
