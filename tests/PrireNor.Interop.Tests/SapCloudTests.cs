@@ -27,8 +27,7 @@ namespace PrireNor.Interop.Tests
     /// UrlWebAppConnector, here a local endpoint) whether it is up, posts the action for the
     /// current environment's destination and maps the answer back into the case. Seams: the
     /// SAP CP metadata cache, the data (mapping) manager, the case scope, the current business
-    /// environment, and the HTTP helper (no implementation in the tree: here plain HttpClient
-    /// calls, the post data as a form).
+    /// environment.
     /// </summary>
     [Collection("Interop")]
     public class SapCloudTests : IDisposable
@@ -50,7 +49,7 @@ namespace PrireNor.Interop.Tests
         public SapCloudTests()
         {
             Env.Settings("UrlWebAppConnector", WebApp.Url + "connector/");
-            _injector = Env.Injector();
+            _injector = Env.Injector("PrireNor.Interop.Utils");
             _injector.RegisterType(typeof(ISapCloudManager), typeof(ISapCloudManager).Assembly.GetType("PrireNor.Interop.InterfaceConnectors.SapCloud.SapCloudManager"));
             _injector.RegisterInstance<ISapCloudCacheManager>(new Fake<ISapCloudCacheManager>()
                 .On("GetSapCloudInstance", a => new SapActionInstance { Id = InstanceId, DisplayName = "Partners", SapCloudAction = ActionId, InputMapping = InputMapping, OutputMapping = OutputMapping })
@@ -70,14 +69,8 @@ namespace PrireNor.Interop.Tests
                 .On("SetJsonDataToPrirenor", a => { _mappedOut.Add((string)a[4]); return null; }).Object);
             _injector.RegisterInstance<IBusinessEnvironmentService>(new Fake<IBusinessEnvironmentService>()
                 .On("GetCurrentEnvironment", a => new BusinessEnvironment(1, "Development", PrireNor.Defs.EnvironmentType.DEVELOPMENT, true)).Object);
-            _injector.RegisterInstance<IHttpClientHelper>(new Fake<IHttpClientHelper>()
-                .On("GetAsync", a => Http.GetAsync((string)a[0]))
-                .On("PostAsync", a => Http.PostAsync((string)a[0], new FormUrlEncodedContent((Dictionary<string, string>)a[2]))).Object);
-            _injector.RegisterInstance<IProxyUtil>(new Fake<IProxyUtil>().On("GetProxy", a => null).Object);
             _injector.RegisterInstance<IEventLogService>(new Fake<IEventLogService>().On("WriteErrorInEventLog", a => null).Object);
         }
-
-        private static readonly HttpClient Http = new HttpClient();
 
         public void Dispose() => Env.Release(_injector);
 
@@ -103,9 +96,29 @@ namespace PrireNor.Interop.Tests
             Assert.Equal("/sap/opu/odata/sap/API_BUSINESS_PARTNER/A_BusinessPartner", posted["path"]);
             Assert.Equal("GET", posted["method"]);
             Assert.Equal("17", (string)JObject.Parse(posted["body"])["d"]["BusinessPartner"]);
+            Assert.Null(posted["proxy"]);
             var mapped = JObject.Parse(Assert.Single(_mappedOut));
             Assert.Equal("ACME", (string)mapped["A_BusinessPartner"]["outputs"]["output"]["A_BusinessPartner"]["results"][0]["Name"]);
             Assert.Single(applied);
+        }
+
+        // With the environment's proxy set (ProxyEnabled, ProxyAddress, ...), the post hands the
+        // connector web app the proxy to reach SAP CP through, with the hosts reached without it.
+        [Fact]
+        public void AnEnabledProxyGoesWithThePost()
+        {
+            Env.Settings("UrlWebAppConnector", WebApp.Url + "connector/", "ProxyEnabled", "true", "ProxyAddress", "proxy.example.com",
+                "ProxyPort", "3128", "ProxyUserName", "svc", "ProxyAllowedDomains", "s4.example.com, intranet");
+            var entity = new Fake<IBaseEntity>().On("getHistoryLog", a => null).On("applyChanges", a => null).Object;
+            var scope = new Fake<IScopeable>().On("get_IdCase", a => 17).On("getBaseEntity", a => entity).Object;
+            var before = WebApp.Requests.Count;
+
+            ServiceLocatorInstance.Instance.GetInstance<ISapCloudManager>().ExecuteSapCloudAction(scope, Guid.NewGuid(), InstanceId);
+
+            var proxy = JObject.Parse(HttpUtility.ParseQueryString(WebApp.Requests.Skip(before).Last().Body)["proxy"]);
+            Assert.True((bool)proxy["IsEnable"]);
+            Assert.Equal("proxy.example.com:3128:svc", proxy["Address"] + ":" + proxy["Port"] + ":" + proxy["UserName"]);
+            Assert.Equal(new[] { "s4.example.com", "intranet" }, proxy["AllowedDomains"].Select(d => (string)d));
         }
     }
 }

@@ -13,7 +13,8 @@ namespace PrireNor.Interop.Tests
 {
     /// <summary>
     /// J92 calls to outside services: CWebService's REST entry points and CRestService against a
-    /// local HTTP endpoint. Seams: IProxyUtil (no proxy) and IEventLogService (errors logged).
+    /// local HTTP endpoint, with the program's proxy settings (none set: no proxy). Seam:
+    /// IEventLogService (errors logged).
     /// </summary>
     [Collection("Interop")]
     public class ServiceInvocationTests : IDisposable
@@ -24,8 +25,7 @@ namespace PrireNor.Interop.Tests
         public ServiceInvocationTests()
         {
             Env.Settings();
-            _injector = Env.Injector();
-            _injector.RegisterInstance<IProxyUtil>(new Fake<IProxyUtil>().On("GetWebProxy", a => null).Object);
+            _injector = Env.Injector("PrireNor.Interop.Utils");
             _injector.RegisterInstance<IEventLogService>(_eventLog.On("WriteErrorInEventLog", a => null).Object);
         }
 

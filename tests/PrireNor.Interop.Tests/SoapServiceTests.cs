@@ -1,6 +1,10 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using Prirenor.Injection.ServiceLocator;
+using PrireNor.Defs.BAEnvironment;
+using PrireNor.Interop.ServiceInvokator;
 using Prirenor.DependencyInjector;
 using Prirenor.UtilCommon.Logger.EventLogCore;
 using PrireNor.Cache;
@@ -114,6 +118,51 @@ namespace PrireNor.Interop.Tests
                 Assert.DoesNotContain("mustUnderstand", call);
             }
         }
+        // J92 through the interface engine's invokator (the WCF path): the proxy generator the
+        // program registers reads the WSDL from the endpoint, generates the client and its
+        // configuration (the endpoint at the service's address) and keeps the metadata read in the
+        // context. Mono has no ConfigurationChannelFactory, so there the call ends at the client.
+        [Fact]
+        public void IntegrationInvokator_GeneratesTheWcfClientOfTheService()
+        {
+            LocalServer server = null;
+            server = new LocalServer(r => r.Method == "GET"
+                ? LocalServer.Answer(200, Wsdl.Replace("ADDRESS", server.Url + "calc.asmx"), "text/xml")
+                : LocalServer.Answer(200, AddResponse, "text/xml; charset=utf-8"));
+            using (server)
+            {
+                Env.Settings();
+                var injector = Env.Injector("PrireNor.Interop", "Vision.Web");
+                injector.RegisterInstance<IBusinessEnvironmentService>(new Fake<IBusinessEnvironmentService>()
+                    .On("GetCurrentEnvironment", a => new BusinessEnvironment(1, "Development", EnvironmentType.DEVELOPMENT, true)).Object);
+                injector.RegisterInstance<Prirenor.Metadata.Configuration.IPrirenorInfoManager>(new Fake<Prirenor.Metadata.Configuration.IPrirenorInfoManager>().On("GetValue", a => null).Object);
+                try
+                {
+                    var context = new ServiceInvokatorContext
+                    {
+                        Url = server.Url + "calc.asmx", MethodName = "Add", ProjectName = "J92", TimeOut = 10,
+                        InputParamsJSON = "{\"a\":2,\"b\":3}", MessageSecuritySettings = new List<MessageSecuritySettings>()
+                    };
+                    try
+                    {
+                        var answer = ServiceLocatorInstance.Instance.GetInstance<IIntegrationServiceInvokator>().Invoke(context, false);
+                        Assert.Equal("5", Convert.ToString(answer.Values.First()));
+                    }
+                    catch (TypeLoadException e) when (Type.GetType("Mono.Runtime") != null && e.Message.Contains("ConfigurationChannelFactory"))
+                    {
+                    }
+
+                    Assert.Contains("urn:calc", context.ResourceXml);
+                    var config = Directory.GetFiles(Env.WorkingPath, "SOA*calc_asmx.config", SearchOption.AllDirectories).Single();
+                    Assert.Contains("address=\"" + server.Url + "calc.asmx\"", File.ReadAllText(config));
+                    Assert.Contains("contract=\"CalcSoap\"", File.ReadAllText(config));
+                }
+                finally
+                {
+                    Env.Release(injector);
+                }
+            }
+        }
     }
 
     /// <summary>Calls CWebService.invokeWS inside its own application domain, over the program's settings and seams there.</summary>
@@ -127,7 +176,7 @@ namespace PrireNor.Interop.Tests
                 File.Delete(proxy);
             }
 
-            var injector = Env.Injector();
+            var injector = Env.Injector("PrireNor.Interop.Utils");
             try
             {
                 if (headerTokenUser != null)
@@ -140,7 +189,6 @@ namespace PrireNor.Interop.Tests
                     injector.RegisterInstance<IEncryptionService>(new Fake<IEncryptionService>().On("DecryptData", a => ((string)a[0]).Replace("enc:", string.Empty)).Object);
                 }
 
-                injector.RegisterInstance<IProxyUtil>(new Fake<IProxyUtil>().On("GetWebProxy", a => null).Object);
                 injector.RegisterInstance<IWsdlUtil>(new Fake<IWsdlUtil>().On("GetOrCreateWsdlExecutablePath", a => Env.WorkingPath).Object);
                 injector.RegisterInstance<IEventLogService>(new Fake<IEventLogService>().On("WriteErrorInEventLog", a => throw new InvalidOperationException((string)a[0])).Object);
                 return Convert.ToString(CWebService.invokeWS(url, method, parameters));

@@ -296,9 +296,7 @@ namespace PrireNor.Interop.ServiceInvokator
         /// <param name="configPath">Proxy configuration file path.</param>
         private void SetOtherVariablesToConfig(ServiceInvokatorContext context, string configPath)
         {
-            // The config path must contain a backslash; with none, LastIndexOf returns -1 and
-            // Substring throws.
-            string proxyProjectFolder = configPath.Substring(0, configPath.LastIndexOf("\\"));
+            string proxyProjectFolder = Path.GetDirectoryName(configPath);
             string verificationFile = Path.Combine(proxyProjectFolder, "config.flag");
             string verificationLockFile = Path.Combine(proxyProjectFolder, "configprocessing.flag");
             bool existLockedFile = false;
