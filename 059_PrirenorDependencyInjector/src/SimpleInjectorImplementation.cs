@@ -35,7 +35,13 @@ namespace Prirenor.DependencyInjector
         /// <summary>
         /// The container is owned by this object and disposed with it.
         /// </summary>
-        SimpleInjectorImplementation(Container container) => this._injector = container;
+        SimpleInjectorImplementation(Container container)
+        {
+            this._injector = container;
+            // The key-type factories built on FactoryBase take the injector itself, as 097's Unity
+            // container gives it.
+            this._injector.RegisterSingleton<IDependencyInjector>(this);
+        }
 
         /// <inheritdoc />
         public void RegisterDefaultInterfaceImplementations(Assembly assembly, params string[] nameSpaces)

@@ -80,7 +80,7 @@ namespace PrireNor.Interop.Tests
                 .On("GetByParentId", a => (Guid)a[0] == TaskGuid
                     ? new List<DoNextOnWfCase> { new DoNextOnWfCase { Id = MessageGuid, Enable = true, IdMessageTemplate = TemplateGuid } }
                     : new List<DoNextOnWfCase>()).Object);
-            _injector.RegisterInstance<IEmailProtocolFactory>(new Fake<IEmailProtocolFactory>().Object);
+            _injector.RegisterType(typeof(IEmailProtocolFactory), typeof(IEmailServicesUtil).Assembly.GetType("PrireNor.Interop.EmailServices.EmailProtocolFactory"));
             _injector.RegisterInstance<IEmailExecutionActionsFactory>(new Fake<IEmailExecutionActionsFactory>().Object);
             _injector.RegisterInstance<ICacheManager>(new Fake<ICacheManager>().Object);
             _injector.RegisterInstance<IMessageTemplateFacade>(_templates.Object);
@@ -223,6 +223,33 @@ namespace PrireNor.Interop.Tests
 
             Assert.Null(email.ActionMetadata);
             Assert.Null(email.CaseGuid);
+        }
+
+        // J62: the mailbox browser reads the account of the protocol the setting names; POP3 is
+        // read through its connector (the settings' host, port and user) and each mail comes back
+        // as integration data.
+        [Fact]
+        public void CheckForNewEmails_ReadsThePop3Mailbox()
+        {
+            using (var mailbox = new LocalPop3Server("From: ana@example.com\r\nTo: process@example.com\r\nSubject: [Approve] Purchase 17\r\nMessage-ID: <1@example.com>\r\n\r\nApproved\r\n"))
+            {
+                Env.Settings("EmailIntegrationHost", "127.0.0.1", "EmailIntegrationPort", mailbox.Port.ToString(), "EmailIntegrationEnableSSL", "false", "EmailIntegrationUsername", "process");
+
+                var mail = Assert.Single(ServiceLocatorInstance.Instance.GetInstance<IEmailIntegrationProcessorFacade>().CheckForNewEmails(Prirenor.MD.BusinessLogic.EmailIntegration.EmailProtocol.POP3));
+
+                Assert.Equal("[Approve] Purchase 17", mail.Subject);
+                Assert.Equal("ana@example.com", mail.FromAddress);
+                Assert.StartsWith("Approved", Encoding.UTF8.GetString(mail.Body));
+                Assert.Contains("USER process", mailbox.Commands);
+                Assert.Contains("RETR 1", mailbox.Commands);
+            }
+        }
+
+        // A protocol with no connector in the tree (IMAP) is refused before any mailbox is read.
+        [Fact]
+        public void CheckForNewEmails_RefusesAProtocolWithoutConnector()
+        {
+            Assert.Throws<KeyNotFoundException>(() => ServiceLocatorInstance.Instance.GetInstance<IEmailIntegrationProcessorFacade>().CheckForNewEmails(Prirenor.MD.BusinessLogic.EmailIntegration.EmailProtocol.IMAP));
         }
     }
 }

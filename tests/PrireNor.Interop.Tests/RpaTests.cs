@@ -47,7 +47,6 @@ namespace PrireNor.Interop.Tests
             var interop = typeof(IRpaManager).Assembly;
             _injector.RegisterType(typeof(IRpaFacade), interop.GetType("PrireNor.Interop.Rpa.RpaFacade"));
             _injector.RegisterType(typeof(IRpaManagersFactory), interop.GetType("PrireNor.Interop.Rpa.Factory.RpaManagersFactory"));
-            _injector.RegisterInstance<Prirenor.Injection.IDependencyInjector>(_injector);
 
             _catalog[InstanceId] = _instance;
             _catalog[ProcessId] = new RpaUiPathProcess { Id = ProcessId, ParentId = ConnectionId };
