@@ -46,6 +46,15 @@ namespace PrireNor.Interop.PushNotifications.Models
         }
 
         /// <summary>
+        /// Recipients by their guids, taken as given (017's assignation manager has already kept
+        /// the users notified by messenger).
+        /// </summary>
+        public static ITaskMessage CreateAllocation(long workItemId, IAllocationPayload payload, IReadOnlyList<Guid> users)
+        {
+            return new TaskMessage(workItemId, ALLOCATION_VALUE, payload, users);
+        }
+
+        /// <summary>
         /// Recipients are taken as given, with no NotifByMessenger filter.
         /// </summary>
         public static ITaskMessage CreateDeAllocation(long workItemId, IDeAllocationPayload payload, IReadOnlyList<Guid> users)
