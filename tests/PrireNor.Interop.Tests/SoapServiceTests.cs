@@ -153,7 +153,7 @@ namespace PrireNor.Interop.Tests
                     }
 
                     Assert.Contains("urn:calc", context.ResourceXml);
-                    var config = Directory.GetFiles(Env.WorkingPath, "SOA*_" + server.Port + "_calc_asmx.config", SearchOption.AllDirectories).Single();
+                    var config = Directory.GetFiles(Env.WorkingPath, "WCF*_" + server.Port + "_calc_asmx.config", SearchOption.AllDirectories).Single();
                     Assert.Contains("address=\"" + server.Url + "calc.asmx\"", File.ReadAllText(config));
                     Assert.Contains("contract=\"CalcSoap\"", File.ReadAllText(config));
                 }

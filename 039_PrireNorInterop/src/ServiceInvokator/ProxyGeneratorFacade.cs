@@ -55,7 +55,7 @@ namespace Vision.Web
         private static Assembly Generate(string url, NetworkCredential credentials, ref string resourceXml, string pathToGeneratedFiles,
             out string proxyConfigPath, bool forceGeneration, string proxyNamespace, bool downloadResources, IWebProxy webProxy)
         {
-            var name = "SOA" + Regex.Replace(url, "[^A-Za-z0-9]", "_");
+            var name = "WCF" + Regex.Replace(url, "[^A-Za-z0-9]", "_");
             var folder = Path.Combine(pathToGeneratedFiles, name);
             var assemblyPath = Path.Combine(folder, name + ".dll");
             proxyConfigPath = Path.Combine(folder, name + ".config");
