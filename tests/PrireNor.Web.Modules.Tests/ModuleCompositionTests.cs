@@ -10,9 +10,7 @@ using Prirenor.Interfaces.Licensing;
 using Prirenor.Interfaces.Licensing.Model;
 using Prirenor.Settings;
 using PrireNor.Interop.ServiceInvokator;
-using PrireNor.Interop.Utils;
 using PrireNor.Web.Modules;
-using Vision.Web;
 using Xunit;
 
 namespace PrireNor.Web.Modules.Tests
@@ -124,12 +122,29 @@ namespace PrireNor.Web.Modules.Tests
         [Fact]
         public void Integration_service_invokator_is_bound_once_by_the_composition()
         {
-            // The proxy generator and the proxy settings have no implementation in the tree; the test answers them.
-            var modules = Modules();
-            modules.Add(new Seams());
-            using (var injector = Compose(modules))
+            // The invokator takes the proxy generator (039's ProxyGeneratorModule) and the proxy settings.
+            using (var injector = Compose(Modules()))
             {
                 Assert.IsType<IntegrationServiceInvokator>(injector.Resolve<IIntegrationServiceInvokator>());
+            }
+        }
+
+        // The contracts the engine's messaging, push and interface calls take are found by the
+        // composition (they used to have no implementation).
+        [Theory]
+        [InlineData(typeof(PrireNor.WFES.Messaging.ISystemMessagesService))]
+        [InlineData(typeof(PrireNor.Web.Interfaces.Interop.PushNotifications.IMessageFactory))]
+        [InlineData(typeof(PrireNor.Web.Interfaces.Interop.IInteropSoapTraceFacade))]
+        [InlineData(typeof(PrireNor.Web.Interfaces.Interop.Interfaces.IInterfaceErrorLogger))]
+        [InlineData(typeof(PrireNor.Interop.EmailServices.IEmailProtocolFactory))]
+        [InlineData(typeof(PrireNor.Interop.Utils.Helper.IHttpClientHelper))]
+        [InlineData(typeof(Prirenor.Interfaces.Util.IFileUtil))]
+        [InlineData(typeof(Prirenor.RulesAnalysis.Loaders.IObjNameLoader))]
+        public void Engine_contracts_are_bound_by_the_composition(Type contract)
+        {
+            using (var injector = Compose(Modules()))
+            {
+                Assert.IsAssignableFrom(contract, injector.Resolve(contract));
             }
         }
 
@@ -151,15 +166,6 @@ namespace PrireNor.Web.Modules.Tests
                 {
                     Assert.ThrowsAny<Exception>(() => injector.Resolve<Prirenor.MD.Persistence.IWorkSpaceManager>());
                 }
-            }
-        }
-
-        private class Seams : IModule
-        {
-            public void Configure(IBinder binder)
-            {
-                binder.RegisterInstance<IProxyGeneratorFacade>(new Fake<IProxyGeneratorFacade>().Object);
-                binder.RegisterInstance<IProxyUtil>(new Fake<IProxyUtil>().Object);
             }
         }
     }
