@@ -87,6 +87,9 @@ namespace PrireNor.Scheduler.Tests
             env.Scalar = sql => null;
             env.Identity = 100;
             env.Affected = sql => 1;
+            // The generator-table check runs once a day per process; each test starts before it ran.
+            typeof(PrirenorSchedulerModule).Assembly.GetType("PrireNor.Scheduler.AsynchExecutionJobs.ReachingKeyLimit")
+                .GetField("lastExecution", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, default(DateTime));
             env.Injector = new SimpleInjectorImplementation();
             var container = (SimpleInjector.Container)typeof(SimpleInjectorImplementation)
                 .GetField("_injector", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(env.Injector);
