@@ -2,8 +2,8 @@ namespace PrireNor.PAL.XPath.Parser
 {
 using Antlr.Runtime;
 
-// The constructor of decision 91, the token decision whose tables are in xpathLexer.6/.7, and the
-// keyword decisions 40, 49, 56, 57, 59, 60 and 61, whose prediction tables are not in the tree.
+// The constructor and prediction of decision 91, the token decision whose tables in xpathLexer.6/.7
+// are incomplete, and the keyword decisions 40, 49, 56, 57, 59, 60 and 61, whose prediction tables are not in the tree.
 // Each keyword decision only chooses between spellings of one keyword, so the choice is made by
 // comparing the input with each spelling; the alternative numbers are the case labels the rules
 // switch on.
@@ -135,7 +135,61 @@ public partial class xpathLexer
         {
             get { return "1:1: Tokens"; }
         }
+
+        /// <summary>
+        /// The token decision. Its tables (xpathLexer.6/.7) hold only a few transitions, so each token
+        /// rule is tried from the current character instead: the rule that matches the longest text
+        /// wins, and on a tie the rule listed first (the lower alternative) wins, so "count(" is a
+        /// COUNTEXPR while "counter" is an ATTR and "Orders.count" one XPATH.
+        /// </summary>
+        public override int Predict(IIntStream input)
+        {
+            var lexer = (xpathLexer)recognizer;
+            if (lexer.trialAlternative != 0)
+            {
+                return lexer.trialAlternative;
+            }
+            int start = input.Index;
+            int best = 0;
+            int bestLength = 0;
+            for (int alt = 1; alt <= TokenRuleCount; alt++)
+            {
+                int marker = input.Mark();
+                lexer.trialAlternative = alt;
+                try
+                {
+                    lexer.mTokens();
+                    if (input.Index - start > bestLength)
+                    {
+                        best = alt;
+                        bestLength = input.Index - start;
+                    }
+                }
+                catch (RecognitionException)
+                {
+                    // this rule does not match here
+                }
+                finally
+                {
+                    lexer.trialAlternative = 0;
+                    input.Rewind(marker);
+                }
+            }
+            if (best == 0)
+            {
+                NoViableAltException nvae = new NoViableAltException(Description, decisionNumber, 0, input);
+                Error(nvae);
+                throw nvae;
+            }
+            return best;
+        }
+
+        /// <summary>The alternatives of mTokens: one a token rule, WS last.</summary>
+        private const int TokenRuleCount = 128;
     }
+
+    /// <summary>Set while DFA91 tries one token rule: mTokens then runs that rule.</summary>
+    private int trialAlternative;
 
     #endregion DFA
 }
