@@ -17,7 +17,7 @@ namespace PrireNor.PAL.XPath.Parser
     /// <code>
     /// eval       : expression EOF
     /// expression : primary ( FUNCTION_PO arguments | XPATH_PO | ATTR_PO )*
-    /// primary    : FUNCTION arguments | XPATH | ATTR | XPATH_PO | ATTR_PO
+    /// primary    : FUNCTION arguments | XPATH arguments? | ATTR | XPATH_PO arguments? | ATTR_PO
     ///            | STRING | INT | NUMBER | BOOLEAN_VALUE | NULLEXPR
     ///            | WITHEXPR expression LBRAK WITHNAME expression ( COMMA WITHNAME expression )* RBRAK
     ///            | CASECONTEXT ( LPARENT RPARENT )?
@@ -25,7 +25,8 @@ namespace PrireNor.PAL.XPath.Parser
     /// </code>
     /// A function is a keyword (sum, equals, is-empty, and, entity-list...); its postfix form
     /// (".sum", ".equals"...) takes the value before it as its first argument, as a ".path" after a
-    /// value is read on that value (sort(Orders, 'Date').page(1, 10)). Each construct is evaluated as
+    /// value is read on that value (sort(Orders, 'Date').page(1, 10)); a path that ends in a postfix
+    /// function takes its arguments the same way (Orders.count()). Each construct is evaluated as
     /// it is recognised, through the factory handed in: 035's ExpressionFactory evaluates on the case
     /// data, 031's builds the browser's validation conditions, 085's writes the references back.
     /// </summary>
@@ -110,11 +111,11 @@ namespace PrireNor.PAL.XPath.Parser
                 case xpathLexer.XPATH:
                 case xpathLexer.ATTR:
                     input.Consume();
-                    return Path(objBase, token.Text, xpathContext);
+                    return PathOrPostOrder(objBase, token.Text, xpathContext);
                 case xpathLexer.XPATH_PO:
                 case xpathLexer.ATTR_PO:
                     input.Consume();
-                    return Path(relativeBase, token.Text.Substring(1), relativeContext);
+                    return PathOrPostOrder(relativeBase, token.Text.Substring(1), relativeContext);
                 case xpathLexer.STRING:
                     input.Consume();
                     return Constant(token.Text);
@@ -185,6 +186,32 @@ namespace PrireNor.PAL.XPath.Parser
             }
             Match(input, xpathLexer.RBRAK, null);
             return result;
+        }
+
+        /// <summary>
+        /// A path whose last step is a postfix function and that is followed by its arguments
+        /// (Customer.Orders.count(), as the new parser reads it): the lexer takes the whole text as
+        /// one path, so it is parted here; the path before the function is its first argument.
+        /// </summary>
+        private object PathOrPostOrder(object target, string path, string context)
+        {
+            int dot = path.LastIndexOf('.');
+            Function function;
+            if (dot > 0 && input.LA(1) == xpathLexer.LPARENT && PostfixFunctions.TryGetValue(TokenTypeOf(path.Substring(dot)), out function))
+            {
+                var args = new Arguments { new Argument(Path(target, path.Substring(0, dot), context), null) };
+                arguments(args);
+                return Call(function, args, true);
+            }
+            return Path(target, path, context);
+        }
+
+        /// <summary>The type of the one token a text is, 0 when it is more than one</summary>
+        private static int TokenTypeOf(string text)
+        {
+            var lexer = new xpathLexer(new ANTLRStringStream(text));
+            int type = lexer.NextToken().Type;
+            return lexer.NextToken().Type == xpathLexer.EOF ? type : 0;
         }
 
         private void arguments(Arguments args)
