@@ -81,7 +81,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Sql
                     ContentWithReferences = contentExpandedColumn != null ? ReadContent(catalogObjectBuilder, reader, provider, contentExpandedColumn.Value, contentFormatColumn.Value) : null,
                     Format = CatalogObject.ContentFormat.Text,
                     Tags = tags.Any() ? tags : null,
-                    HasOverride = isOverrideColumn != null && !reader.IsDBNull(isOverrideColumn.Value) && Convert.ToBoolean(reader.GetValue(isOverrideColumn.Value)),
+                    HasOverride = isOverrideColumn != null && !reader.IsDBNull(isOverrideColumn.Value) && Convert.ToString(reader.GetValue(isOverrideColumn.Value)) == "1",
                     DeployOnParent = deployOnParentColumn != null && !reader.IsDBNull(deployOnParentColumn.Value) && reader.GetBoolean(deployOnParentColumn.Value),
                     ModifiedDate = modifiedDateColumn != null ? reader.GetDateTime(modifiedDateColumn.Value) : DateTime.MinValue,
                     ModifiedByUser = modifiedByUserColumn != null && !reader.IsDBNull(modifiedByUserColumn.Value) ? reader.GetString(modifiedByUserColumn.Value) : null,
