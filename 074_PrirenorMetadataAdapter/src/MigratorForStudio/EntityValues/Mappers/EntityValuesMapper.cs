@@ -82,14 +82,14 @@ namespace Prirenor.Metadata.Adapter.MigratorForStudio.EntityValues.Mappers
             var guidFinalEntity = string.Empty;
 
             // When FinalEnt equals IdEntityParent, the parent guid is the final entity. Otherwise
-            // its guid is queried by the parent guid. A null query result makes ToString throw.
+            // its guid is queried by its id. A null query result makes ToString throw.
             if (entityValueRelational.FinalEnt != entityValueRelational.IdEntityParent)
             {
                 var finalEntityFunction = _dataProviderFactory.CreateDataProvider(configuration)
                                                               .RunQueryScalar(
                                                                 string.Format(
                                                                    EntityValuesResources.Select_GuidEntityByIdEnt
-                                                                   , entityValueRelational.GuidEntityParent));
+                                                                   , entityValueRelational.FinalEnt));
 
                 guidFinalEntity = finalEntityFunction.ToString();
 
