@@ -197,6 +197,17 @@ namespace Prirenor.MD.Services.Persistence
 
             RegisterInCatalog(Objects.Navigation);
             RegisterInCatalog(Objects.Tooltip);
+
+            // The kinds whose sources the internal store's map provider holds
+            // (InternalMetadataSourceKeyTypeMapping): built-in definitions, no database.
+            RegisterInInternal(Objects.WebPage);
+            RegisterInInternal(Objects.ApplicationContainer);
+            RegisterInInternal(Objects.EntityContainer);
+            RegisterInInternal(Objects.InternalFunction);
+            RegisterInInternal(Objects.RenderDefinition);
+            RegisterInInternal(Objects.PropertiesDefinition);
+            RegisterInInternal(Objects.LayoutDefinition);
+            RegisterInInternal(Objects.XpathNodeDefinition);
             #endregion
         }
         #endregion

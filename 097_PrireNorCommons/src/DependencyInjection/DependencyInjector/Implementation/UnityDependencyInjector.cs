@@ -47,9 +47,11 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.Implementation
                 _container.RegisterType(typeof(ObjectProvider<>), typeof(DefaultObjectProvider<>), null, new TransientLifetimeManager());
                 _container.RegisterType(typeof(LazyObject<>), typeof(DefaultLazyObject<>), null, new TransientLifetimeManager());
             }
-            // Providers and lazy objects built by this injector resolve through it.
+            // Providers and lazy objects built by this injector resolve through it. The container
+            // holds its Prirenor.Injection view itself: nothing else does, and a weakly held one
+            // would be rebuilt after a collection on a new, empty injector.
             _container.RegisterInstance(typeof(IDependencyInjector), null, this, new ExternallyControlledLifetimeManager());
-            _container.RegisterInstance(typeof(Prirenor.Injection.IDependencyInjector), null, new InjectionDependencyInjector(this), new ExternallyControlledLifetimeManager());
+            _container.RegisterInstance(typeof(Prirenor.Injection.IDependencyInjector), null, new InjectionDependencyInjector(this), new ContainerControlledLifetimeManager());
         }
 
         public IDependencyInjectorInternal Parent
