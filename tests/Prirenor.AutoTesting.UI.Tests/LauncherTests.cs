@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
+using Prirenor.AutoTesting.Scenario.Model;
+using Prirenor.AutoTesting.Scenario.Model.ExecutionOptions;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Prirenor.AutoTesting.UI.Tests
@@ -48,6 +51,27 @@ namespace Prirenor.AutoTesting.UI.Tests
 
             Assert.NotNull(Launcher.Application.ConsoleView);
             Assert.Equal("Prirenor.AutoTesting.AutoTestingFacade", Launcher.Application.AutoTestingFacade.GetType().FullName);
+        }
+
+        /// <summary>
+        /// J111 on the launcher's application: a recording's new case and work items are built
+        /// through the catalog's data store, whose persister factory takes Prirenor.Injection's
+        /// injector from the container; a collection in between must not leave it an empty one.
+        /// </summary>
+        [Fact]
+        public void BuildApplication_AfterACollection_BuildsARecordingThroughTheCatalogServices()
+        {
+            Launcher.Options = new AutoTestingOptions();
+            Launcher.RestartApplication(ApplicationType.Console, "MSSqlClient", "Server=nowhere.invalid;Database=none;User Id=u;Password=p");
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+
+            var header = new ScenarioHeaderModel { Name = "RegisterRequest", Type = ScenarioType.Process };
+            var options = new OptionsModel { FolderForExecutionLog = TempFolder.Create(), FolderForRecordingLog = TempFolder.Create() };
+            var scenario = JObject.Parse(Launcher.Application.AutoTestingFacade.BuildScenario(header, ScenarioRunTests.Recording.Replace('\'', '"'), options));
+
+            Assert.Equal("101", (string)scenario["requests"][1]["params"]["idCase"]);
+            Assert.Equal("GETWORKITEMS", (string)scenario["requests"][2]["action"]);
         }
 
         /// <summary>An option line the parser rejects shows the general help (the HelpText resource).</summary>

@@ -9,6 +9,7 @@ using System.Reflection;
 using System.ServiceModel;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using Prirenor.AutoTesting.Tests;
 using Prirenor.AutoTesting.UI.ConsoleTestRunner;
 using Prirenor.AutoTesting.UI.RecorderService;
@@ -32,9 +33,32 @@ namespace Prirenor.AutoTesting.UI.Tests
 
         private static readonly MethodInfo Main = typeof(Launcher).GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
 
+        /// <summary>A recorded run: a new case, its work items and the next step (ids 101 and 501, mapped on replay).</summary>
+        private const string RegisterScenario =
+            "{\"name\":\"RegisterRequest\",\"type\":\"process\",\"version\":\"1.2\",\"requests\":[" +
+            "{\"taskName\":\"\",\"action\":\"NEWCASE\",\"url\":\"Handlers/Render\",\"params\":{\"h_action\":\"NEWCASE\",\"idWfClass\":\"3\",\"idCase\":\"101\"},\"assert\":[{\"type\":\"workflow\",\"elements\":[{\"equals\":{\"type\":\"Success\"}}]}],\"requestCount\":1}," +
+            "{\"taskName\":\"Register\",\"action\":\"GETWORKITEMS\",\"url\":\"Rest/Cases/101/WorkItems\",\"params\":{\"idCase\":\"101\",\"workItems\":\"[{\\\"idWorkItem\\\":501,\\\"idTask\\\":7}]\"},\"assert\":[],\"requestCount\":2}," +
+            "{\"taskName\":\"Register\",\"action\":\"NEXT\",\"url\":\"Handlers/Render\",\"params\":{\"h_action\":\"NEXT\",\"h_idCase\":\"101\",\"h_idWorkitem\":\"501\"},\"assert\":[],\"requestCount\":3}]}";
+
+        /// <summary>Runs the built exe in a working folder and gives back what it printed.</summary>
+        private static string RunExe(string work, string arguments)
+        {
+            var start = new ProcessStartInfo("mono", "\"" + typeof(Launcher).Assembly.Location + "\" " + arguments)
+                { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = work };
+            start.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (var process = Process.Start(start))
+            {
+                process.StandardInput.Close();
+                var output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                Assert.True(process.WaitForExit(60000));
+                return output;
+            }
+        }
+
         /// <summary>
         /// J113 console runner, from the built exe: the scenarios of a folder run against the portal
-        /// the command line names, and the run is written to the log folder its configuration names.
+        /// the command line names, the recorded case and work item are mapped to the new ones, and the
+        /// run is written to the log folder its configuration names.
         /// </summary>
         [Fact]
         public void Exe_ConsoleMode_RunsTheFolderScenariosAndLogsTheRun()
@@ -43,25 +67,56 @@ namespace Prirenor.AutoTesting.UI.Tests
             // working folder.
             var work = TempFolder.Create();
             Directory.CreateDirectory(Path.Combine(work, "scenarios"));
-            File.WriteAllText(Path.Combine(work, "scenarios", "events.test"), EventsScenario);
-            using (var server = new LocalServer("{\"status\":\"success\"}", "application/json"))
+            File.WriteAllText(Path.Combine(work, "scenarios", "register.test"), RegisterScenario);
+            using (var server = new LocalServer(ScenarioRunTests.Portal, "application/json"))
             {
-                var arguments = string.Format("\"{0}\" console scenarios /H {1} /PROVIDER MSSqlClient /DSN \"{2}\"", typeof(Launcher).Assembly.Location, server.Address, Database);
-                var start = new ProcessStartInfo("mono", arguments) { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = work };
-                using (var process = Process.Start(start))
-                {
-                    process.StandardInput.Close();
-                    var output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
-                    Assert.True(process.WaitForExit(60000));
+                var output = RunExe(work, string.Format("console scenarios /H {0} /PROVIDER MSSqlClient /DSN \"{1}\"", server.Address, Database));
 
-                    Assert.Contains("Scenario Completed: Events IdCase: UNDEFINED", output);
-                    Assert.Contains("TEST RUN FINISHED", output);
-                }
-                Assert.Equal(new[] { "/Rest/Users/QuickLogin", "/Rest/Cases/101/Events" }, server.Requests.Select(r => r.Path));
-                Assert.Equal("domain=domain&user=admon", server.Requests[0].Body);
+                Assert.Contains("Scenario Completed: RegisterRequest IdCase: 202", output);
+                Assert.Contains("TEST RUN FINISHED", output);
+                Assert.Equal(new[] { "/Handlers/Render", "/Rest/Cases/202/WorkItems", "/Handlers/Render" }, server.Requests.Select(r => r.Path));
+                Assert.Equal("h_action=NEXT&h_idCase=202&h_idWorkitem=602", server.Requests[2].Body);
             }
             var log = Directory.GetFiles(Path.Combine(work, "Log"), "*.log", SearchOption.AllDirectories).Select(File.ReadAllText).ToList();
-            Assert.Contains(log, text => text.Contains("Rest/Cases/101/Events"));
+            Assert.Contains(log, text => text.Contains("Rest/Cases/202/WorkItems"));
+        }
+
+        /// <summary>
+        /// J113 console /all, from the built exe: the program's daily-build list (its
+        /// Resources/RunAllScenarios.xml, pointed at the local portal) runs the scenarios of its
+        /// project's folder; a failing scenario stops the daily build and says why.
+        /// </summary>
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void Exe_ConsoleAll_RunsTheScenariosOfTheDailyBuildList(bool portalAnswers)
+        {
+            var work = TempFolder.Create();
+            var list = XDocument.Load(Path.Combine(Path.GetDirectoryName(typeof(Launcher).Assembly.Location), "Resources", "RunAllScenarios.xml"));
+            var project = list.Descendants("TestProject").Single();
+            var folder = Path.Combine(work, "Resources", "Scenarios", project.Attribute("AutoTestFilesFolder").Value);
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "register.test"), RegisterScenario);
+            using (var server = new LocalServer(r => portalAnswers ? ScenarioRunTests.Portal(r) : "{\"status\":\"error\",\"message\":\"No such class\"}", "application/json"))
+            {
+                project.SetAttributeValue("WebAppUrl", server.Address);
+                list.Save(Path.Combine(work, "Resources", "RunAllScenarios.xml"));
+
+                var output = RunExe(work, "console /all /PROVIDER MSSqlClient /DSN \"" + Database + "\"");
+
+                Assert.Contains("Running Project " + project.Attribute("ProjectName").Value, output);
+                if (portalAnswers)
+                {
+                    Assert.Contains("All Test Scenarios Ok", output);
+                    Assert.Equal("/Rest/Cases/202/WorkItems", server.Requests[1].Path);
+                }
+                else
+                {
+                    Assert.DoesNotContain("All Test Scenarios Ok", output);
+                    Assert.Contains("No such class", output);
+                    Assert.Single(server.Requests);
+                }
+            }
         }
 
         /// <summary>J113 console runner: a folder without scenarios runs through the real facade and finishes.</summary>
