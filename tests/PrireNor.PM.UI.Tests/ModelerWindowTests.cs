@@ -31,6 +31,7 @@ namespace PrireNor.PM.UI.Tests
 
         public void Dispose()
         {
+            _answerer?.Dispose();
             try { Directory.Delete(_home, true); } catch (IOException) { }
         }
 
@@ -54,11 +55,26 @@ namespace PrireNor.PM.UI.Tests
         /// <summary>Texts of the message windows the modeler showed; each is cancelled (the first start asks the user to register).</summary>
         private readonly System.Collections.Generic.List<string> _messages = new System.Collections.Generic.List<string>();
 
+        /// <summary>What the user picks in the next file or folder dialogs, in turn.</summary>
+        private readonly System.Collections.Generic.Queue<string> _picks = new System.Collections.Generic.Queue<string>();
+
+        /// <summary>Windows that the test looks at while they are open (the form, then its texts).</summary>
+        private readonly System.Collections.Generic.List<Form> _seen = new System.Collections.Generic.List<Form>();
+
+        /// <summary>What the user does in a window of the given type while it is open; answered windows are not cancelled.</summary>
+        private readonly System.Collections.Generic.Dictionary<string, Action<Form>> _answers = new System.Collections.Generic.Dictionary<string, Action<Form>>();
+
         private static string Texts(Control c) => c.Text + " " + string.Join(" ", c.Controls.Cast<Control>().Select(Texts));
 
-        private FrmModeler Open()
+        /// <summary>
+        /// Answers the modal windows as a user would: a file dialog (Mono's dialogs are forms owned by
+        /// their CommonDialog) gets the next picked path typed in and its Open/Save button pressed, a folder
+        /// dialog the next picked folder and OK; a window with an answer set for
+        /// its type gets it; any other window (messages, the first start's registration) is read and cancelled.
+        /// </summary>
+        private void AnswerDialogs()
         {
-            var answer = new Timer { Interval = 300 };
+            var answer = _answerer = new Timer { Interval = 300 };
             bool busy = false;
             answer.Tick += (s, e) =>
             {
@@ -66,7 +82,31 @@ namespace PrireNor.PM.UI.Tests
                 busy = true;
                 foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
                 {
-                    if (open.Modal)
+                    if (!open.Modal || !open.Visible || _seen.Contains(open)) continue;
+                    FieldInfo owner = open.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic);
+                    var dialog = owner?.GetValue(open) as CommonDialog;
+                    if (dialog != null)
+                    {
+                        _messages.Add(open.Text);
+                        if (dialog is FileDialog)
+                        {
+                            // The user types the file's name and presses Open (or Save).
+                            Field<ComboBox>(dialog, "fileNameComboBox").Text = _picks.Dequeue();
+                            Field<Button>(dialog, "openSaveButton").PerformClick();
+                        }
+                        else
+                        {
+                            ((FolderBrowserDialog)dialog).SelectedPath = _picks.Dequeue();
+                            open.DialogResult = DialogResult.OK;
+                        }
+                    }
+                    else if (_answers.TryGetValue(open.GetType().Name, out Action<Form> act))
+                    {
+                        _seen.Add(open);
+                        _messages.Add(Texts(open).Trim());
+                        act(open);
+                    }
+                    else
                     {
                         _messages.Add(Texts(open).Trim());
                         open.DialogResult = DialogResult.Cancel;
@@ -75,10 +115,42 @@ namespace PrireNor.PM.UI.Tests
                 busy = false;
             };
             answer.Start();
+        }
+
+        private Timer _answerer;
+
+        private FrmModeler Open()
+        {
+            if (_answerer == null) AnswerDialogs();
             var form = new FrmModeler();
             form.Show();
             Application.DoEvents();
             return form;
+        }
+
+        /// <summary>A new model (the New button) whose diagram holds two user tasks joined by a sequence flow, drawn through the window's commands.</summary>
+        private static Collaboration NewModelWithTwoTasks(FrmModeler form)
+        {
+            Click(form, "btnNew");
+            Collaboration diagram = form.DiagramModel.Diagrams[0];
+            MethodInfo execute = typeof(FrmModeler).GetMethod("OnExecutingCommand", BindingFlags.Instance | BindingFlags.NonPublic);
+            Func<float, GraphicalElementEventArgs> task = x =>
+            {
+                var add = new GraphicalElementEventArgs(CommandType.AddElement.ToString(), diagram.Id);
+                add.ElementType = new ElementDescriptor { Type = ElementType.UserTask };
+                add.GraphicalProperties = new GraphicalProperties { X = x, Y = 100, Width = 90, Height = 60 };
+                return add;
+            };
+            execute.Invoke(form, new object[] { task(100) });
+            execute.Invoke(form, new object[] { task(300) });
+            UserTask[] tasks = BPMN20ModelUtil.GetElements(diagram).OfType<UserTask>().ToArray();
+            var flow = new ConnectingObjectEventArgs(CommandType.AddElement.ToString(), diagram.Id);
+            flow.ElementType = new ElementDescriptor { Type = ElementType.SequenceFlow };
+            flow.GraphicalProperties = new GraphicalProperties();
+            flow.StartElementId = tasks[0].Id;
+            flow.EndElementId = tasks[1].Id;
+            execute.Invoke(form, new object[] { flow });
+            return diagram;
         }
 
         [Fact]
@@ -107,32 +179,10 @@ namespace PrireNor.PM.UI.Tests
             Guid diagramId;
             using (FrmModeler form = Open())
             {
-                Click(form, "btnNew");
+                Collaboration diagram = NewModelWithTwoTasks(form);
                 DiagramModel model = form.DiagramModel;
-                Assert.NotNull(model);
-                Collaboration diagram = model.Diagrams[0];
                 diagramId = diagram.Id;
-
-                // Two tasks dropped from the stencil and a sequence flow drawn between them: the
-                // commands the diagram raises to the window.
-                MethodInfo execute = typeof(FrmModeler).GetMethod("OnExecutingCommand", BindingFlags.Instance | BindingFlags.NonPublic);
-                Func<float, GraphicalElementEventArgs> task = x =>
-                {
-                    var add = new GraphicalElementEventArgs(CommandType.AddElement.ToString(), diagram.Id);
-                    add.ElementType = new ElementDescriptor { Type = ElementType.UserTask };
-                    add.GraphicalProperties = new GraphicalProperties { X = x, Y = 100, Width = 90, Height = 60 };
-                    return add;
-                };
-                execute.Invoke(form, new object[] { task(100) });
-                execute.Invoke(form, new object[] { task(300) });
-                UserTask[] tasks = BPMN20ModelUtil.GetElements(diagram).OfType<UserTask>().ToArray();
-                Assert.Equal(2, tasks.Length);
-                var flow = new ConnectingObjectEventArgs(CommandType.AddElement.ToString(), diagram.Id);
-                flow.ElementType = new ElementDescriptor { Type = ElementType.SequenceFlow };
-                flow.GraphicalProperties = new GraphicalProperties();
-                flow.StartElementId = tasks[0].Id;
-                flow.EndElementId = tasks[1].Id;
-                execute.Invoke(form, new object[] { flow });
+                Assert.Equal(2, BPMN20ModelUtil.GetElements(diagram).OfType<UserTask>().Count());
                 Assert.Single(BPMN20ModelUtil.GetElements(diagram).OfType<SequenceFlow>());
 
                 Click(form, "btnUndo");
@@ -140,9 +190,10 @@ namespace PrireNor.PM.UI.Tests
                 Click(form, "btnRedo");
                 Assert.Single(BPMN20ModelUtil.GetElements(diagram).OfType<SequenceFlow>());
 
-                // Saved where the model says (the Save As dialog sets the path the first time).
-                model.Path = file;
+                // The first save asks where (the Save As dialog, with the project file filter).
+                _picks.Enqueue(file);
                 Click(form, "btnSave");
+                Assert.Equal(file, model.Path);
                 Assert.True(File.Exists(file));
             }
 
@@ -155,6 +206,40 @@ namespace PrireNor.PM.UI.Tests
                 Collaboration reopened = form.DiagramModel.Diagrams.Single(d => d.Id == diagramId);
                 Assert.Equal(2, BPMN20ModelUtil.GetElements(reopened).OfType<UserTask>().Count());
                 Assert.Single(BPMN20ModelUtil.GetElements(reopened).OfType<SequenceFlow>());
+            }
+        }
+
+        [Fact]
+        public void J105_ModelExportedToXpdlAndImportedIntoAnotherModelFromTheRibbon()
+        {
+            string folder = Path.Combine(_home, "xpdl");
+            Directory.CreateDirectory(folder);
+            Guid exportedId;
+            string file;
+            using (FrmModeler form = Open())
+            {
+                Collaboration diagram = NewModelWithTwoTasks(form);
+                exportedId = diagram.Id;
+
+                _picks.Enqueue(folder);
+                Click(form, "btnExportXPDL");
+                string[] files = Directory.GetFiles(folder, "*.xpdl", SearchOption.AllDirectories);
+                Assert.True(files.Length == 1, string.Join(" | ", _messages));
+                file = files[0];
+                Assert.Contains(_messages, m => m.Contains(folder));
+                Assert.Contains("XPDLVersion>2.2<", File.ReadAllText(file));
+            }
+
+            using (FrmModeler form = Open())
+            {
+                Click(form, "btnNew");
+                _picks.Enqueue(file);
+                Click(form, "btnImportXPDL");
+                Collaboration imported = form.DiagramModel.Diagrams[exportedId];
+                Assert.True(imported != null, string.Join(" | ", _messages));
+                Assert.Equal(2, form.DiagramModel.Diagrams.Count);
+                Assert.Equal(2, BPMN20ModelUtil.GetElements(imported).OfType<UserTask>().Count());
+                Assert.Single(BPMN20ModelUtil.GetElements(imported).OfType<SequenceFlow>());
             }
         }
     }
