@@ -64,6 +64,8 @@ namespace PrireNor.PM.UI.Tests
         /// <summary>What the user does in a window of the given type while it is open; answered windows are not cancelled.</summary>
         private readonly System.Collections.Generic.Dictionary<string, Action<Form>> _answers = new System.Collections.Generic.Dictionary<string, Action<Form>>();
 
+        private static System.Collections.Generic.IEnumerable<Control> AllControls(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(AllControls));
+
         private static string Texts(Control c) => c.Text + " " + string.Join(" ", c.Controls.Cast<Control>().Select(Texts));
 
         /// <summary>
@@ -240,6 +242,38 @@ namespace PrireNor.PM.UI.Tests
                 Assert.Equal(2, form.DiagramModel.Diagrams.Count);
                 Assert.Equal(2, BPMN20ModelUtil.GetElements(imported).OfType<UserTask>().Count());
                 Assert.Single(BPMN20ModelUtil.GetElements(imported).OfType<SequenceFlow>());
+            }
+        }
+
+        [Fact]
+        public void J106_VisioImportAndExportFromTheRibbonSayThatVisioIsNotInstalled()
+        {
+            string drawing = Path.Combine(_home, "orders.vsd");
+            File.WriteAllText(drawing, string.Empty);
+            using (FrmModeler form = Open())
+            {
+                NewModelWithTwoTasks(form);
+                _answers["ProgressForm"] = progress => { };
+
+                // Import: the stencil chooser (the default stencil of the settings, found in the stencil mapping), then the drawing.
+                string stencil = null;
+                _answers["ControlDialog"] = dialog =>
+                {
+                    var chooser = dialog.Controls.Cast<Control>().SelectMany(AllControls).OfType<PrireNor.PM.UI.Controls.VisioStenciManager.ChooseStencil>().Single();
+                    stencil = chooser.DefaultStencil.Name;
+                    dialog.DialogResult = DialogResult.OK;
+                };
+                _picks.Enqueue(drawing);
+                Click(form, "btnImportVisio");
+                Assert.Equal("Visio Basic Flowchart", stencil);
+                Assert.Contains(_messages, m => m.Contains("Microsoft Visio is not installed"));
+                Assert.Single(form.DiagramModel.Diagrams.Cast<Collaboration>());
+
+                _messages.Clear();
+                _picks.Enqueue(Path.Combine(_home, "orders-export.vsd"));
+                Click(form, "btnExportVisio");
+                Assert.Contains(_messages, m => m.Contains("could not be exported to Visio: Microsoft Visio is not installed"));
+                Assert.False(File.Exists(Path.Combine(_home, "orders-export.vsd")));
             }
         }
     }
