@@ -104,9 +104,15 @@ namespace PrireNor.PM.UI.Tests
                     }
                     else if (_answers.TryGetValue(open.GetType().Name, out Action<Form> act))
                     {
+                        // Run after this tick, so that the windows the answer opens are answered too.
                         _seen.Add(open);
                         _messages.Add(Texts(open).Trim());
-                        act(open);
+                        Form window = open;
+                        window.BeginInvoke((Action)(() =>
+                        {
+                            try { act(window); }
+                            catch (Exception ex) { _messages.Add(ex.ToString()); window.DialogResult = DialogResult.Cancel; }
+                        }));
                     }
                     else
                     {
@@ -120,6 +126,22 @@ namespace PrireNor.PM.UI.Tests
         }
 
         private Timer _answerer;
+
+        /// <summary>
+        /// What the user does in a documentation wizard: on each page everything offered is chosen
+        /// ("Go all": the diagrams, then each diagram's elements), Next; then Finish.
+        /// </summary>
+        private static void NextAndFinish(Form wizard)
+        {
+            Func<string, Button[]> buttons = name => AllControls(wizard).OfType<Button>().Where(b => b.Name == name && b.Visible).ToArray();
+            for (int page = 0; page < 5; page++)
+            {
+                foreach (Button all in buttons("btnGoAll")) all.PerformClick();
+                if (buttons("btnNext").Length == 0 || !buttons("btnNext")[0].Enabled) break;
+                buttons("btnNext")[0].PerformClick();
+            }
+            buttons("btnFinish")[0].PerformClick();
+        }
 
         private FrmModeler Open()
         {
@@ -274,6 +296,50 @@ namespace PrireNor.PM.UI.Tests
                 Click(form, "btnExportVisio");
                 Assert.Contains(_messages, m => m.Contains("could not be exported to Visio: Microsoft Visio is not installed"));
                 Assert.False(File.Exists(Path.Combine(_home, "orders-export.vsd")));
+            }
+        }
+
+        [Fact]
+        public void J107_HtmlAndWordDocumentationFromTheRibbon()
+        {
+            string site = Path.Combine(_home, "site");
+            string word = Path.Combine(_home, "Orders.doc");
+            using (FrmModeler form = Open())
+            {
+                Collaboration diagram = NewModelWithTwoTasks(form);
+                diagram.DisplayName = "Order intake";
+                _answers["ProgressForm"] = progress => { };
+
+                // HTML: the publishing wizard, its export folder typed in the last step.
+                _answers["FrmHtmlWizard"] = wizard =>
+                {
+                    ((PrireNor.PM.UI.Controls.Property.Wizards.Html.FrmHtmlWizard)wizard).ExportPath = site;
+                    NextAndFinish(wizard);
+                };
+                Click(form, "btnExportHTML");
+                Assert.True(File.Exists(Path.Combine(site, "default.htm")), string.Join(" | ", _messages));
+                string index = File.ReadAllText(Path.Combine(site, "default.htm"));
+                Assert.Contains("<a href=\"Order intake.htm\">", index);
+                string page = File.ReadAllText(Path.Combine(site, "Order intake.htm"));
+                Assert.Contains("<img src=\"diagrams/Order intake.png\" usemap=\"#diagmap\"", page);
+                Assert.Contains("<area shape=", page);
+                Assert.Contains("<title>New project - Order intake</title>", page);
+                Assert.True(File.Exists(Path.Combine(site, "diagrams", "Order intake.png")));
+                Assert.True(File.Exists(Path.Combine(site, "css", "main.css")));
+
+                // Word: the documentation wizard, its file typed in the last step; Aspose.Words' stand-in writes it.
+                _answers["FrmDocumentation"] = wizard =>
+                {
+                    ((PrireNor.PM.UI.Controls.Property.Wizards.FrmDocumentation)wizard).FileName = word;
+                    NextAndFinish(wizard);
+                };
+                Click(form, "btnExportWord");
+                Assert.True(File.Exists(word), string.Join(" | ", _messages));
+                using (var package = System.IO.Compression.ZipFile.OpenRead(word))
+                using (var reader = new StreamReader(package.GetEntry("word/document.xml").Open()))
+                {
+                    Assert.Contains("Order intake", reader.ReadToEnd());
+                }
             }
         }
     }

@@ -169,7 +169,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                 string filePath = string.Format("{0}diagrams", ExportPath);
                 CreateDirIfNotExist(filePath);
                 filePath = string.Format("{0}\\{1}", filePath, fileName);
-                img.Save(filePath, ImageFormat.Png);
+                SaveImage(img, filePath, ImageFormat.Png);
                 imgWidth = img.Width;
                 imgHeight = img.Height;
 
@@ -1082,6 +1082,19 @@ namespace PrireNor.PM.BusinessLogic.Documentation
             return tpath;
         }
 
+        /// <summary>
+        /// Saves an image through a file stream, so that its path goes through the framework's file
+        /// API like the pages' paths (under Mono, MONO_IOMAP maps their backslashes; the native image
+        /// encoder would take them as part of the file name).
+        /// </summary>
+        private static void SaveImage(Image image, string path, ImageFormat format)
+        {
+            using (FileStream file = File.Create(path))
+            {
+                image.Save(file, format);
+            }
+        }
+
         private string CreateLocalizedHomeString()
         {
             string outputString = string.Empty;
@@ -1169,7 +1182,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                 string filePath = string.Format("{0}diagrams", ExportPath);
                 CreateDirIfNotExist(filePath);
                 filePath = string.Format("{0}\\{1}", filePath, fileName);
-                img.Save(filePath, ImageFormat.Png);
+                SaveImage(img, filePath, ImageFormat.Png);
                 imgWidthSource = img.Width;
                 imgHeightSource = img.Height;
 
@@ -1526,26 +1539,26 @@ namespace PrireNor.PM.BusinessLogic.Documentation
             string cssFilePath = ExportPath + "css\\";
             CreateDirIfNotExist(cssFilePath);
 
-            PrireNor.PM.Resources.HTML.Templates.PrireNorProcessModeler.Save(cssFilePath + "PrireNorProcessModeler.png", ImageFormat.Png);
-            PrireNor.PM.Resources.HTML.Templates.boxgridArrow.Save(cssFilePath + "boxgridArrow.png", ImageFormat.Png);
-            PrireNor.PM.Resources.HTML.Templates.coverflow.Save(cssFilePath + "coverflow.gif", ImageFormat.Gif);
-            PrireNor.PM.Resources.HTML.Templates.mosaic.Save(cssFilePath + "mosaic.gif", ImageFormat.Gif);
-            PrireNor.PM.Resources.HTML.Templates.button_left.Save(cssFilePath + "button_left.png", ImageFormat.Png);
-            PrireNor.PM.Resources.HTML.Templates.button_right.Save(cssFilePath + "button_right.png", ImageFormat.Png);
-            PrireNor.PM.Resources.HTML.Templates.slider.Save(cssFilePath + "slider.png", ImageFormat.Png);
-            PrireNor.PM.Resources.HTML.Templates.slider_dark.Save(cssFilePath + "slider_dark.png", ImageFormat.Png);
-            PrireNor.PM.Resources.HTML.Templates.ac_resulttop.Save(cssFilePath + "ac_resulttop.png", ImageFormat.Png);
-            PrireNor.PM.Resources.HTML.Templates.bgdes.Save(cssFilePath + "bgdes.png", ImageFormat.Png);
-            PrireNor.PM.Resources.HTML.Templates.close.Save(cssFilePath + "close.gif", ImageFormat.Gif);
-            PrireNor.PM.Resources.HTML.Templates.createProcess.Save(cssFilePath + "createProcess.gif", ImageFormat.Gif);
-            PrireNor.PM.Resources.HTML.Templates.createProcessArrow.Save(cssFilePath + "createProcessArrow.gif", ImageFormat.Gif);
-            PrireNor.PM.Resources.HTML.Templates.home.Save(cssFilePath + "home.gif", ImageFormat.Gif);
-            PrireNor.PM.Resources.HTML.Templates.searchBar.Save(cssFilePath + "searchBar.png", ImageFormat.Png);
-            PrireNor.PM.Resources.HTML.Templates.view.Save(cssFilePath + "view.gif", ImageFormat.Gif);
-            PrireNor.PM.Resources.HTML.Templates.prevtab.Save(cssFilePath + "prevtab.gif", ImageFormat.Gif);
-            PrireNor.PM.Resources.HTML.Templates.nexttab.Save(cssFilePath + "nexttab.gif", ImageFormat.Gif);
-            PrireNor.PM.Resources.HTML.Templates.LinkBtn.Save(cssFilePath + "LinkBtn.gif", ImageFormat.Gif);
-            PrireNor.PM.Resources.HTML.Templates.LinkIcon.Save(cssFilePath + "LinkIcon.gif", ImageFormat.Gif);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.PrireNorProcessModeler, cssFilePath + "PrireNorProcessModeler.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.boxgridArrow, cssFilePath + "boxgridArrow.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.coverflow, cssFilePath + "coverflow.gif", ImageFormat.Gif);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.mosaic, cssFilePath + "mosaic.gif", ImageFormat.Gif);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.button_left, cssFilePath + "button_left.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.button_right, cssFilePath + "button_right.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.slider, cssFilePath + "slider.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.slider_dark, cssFilePath + "slider_dark.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ac_resulttop, cssFilePath + "ac_resulttop.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.bgdes, cssFilePath + "bgdes.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.close, cssFilePath + "close.gif", ImageFormat.Gif);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.createProcess, cssFilePath + "createProcess.gif", ImageFormat.Gif);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.createProcessArrow, cssFilePath + "createProcessArrow.gif", ImageFormat.Gif);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.home, cssFilePath + "home.gif", ImageFormat.Gif);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.searchBar, cssFilePath + "searchBar.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.view, cssFilePath + "view.gif", ImageFormat.Gif);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.prevtab, cssFilePath + "prevtab.gif", ImageFormat.Gif);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.nexttab, cssFilePath + "nexttab.gif", ImageFormat.Gif);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.LinkBtn, cssFilePath + "LinkBtn.gif", ImageFormat.Gif);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.LinkIcon, cssFilePath + "LinkIcon.gif", ImageFormat.Gif);
 
 
 
@@ -1565,35 +1578,35 @@ namespace PrireNor.PM.BusinessLogic.Documentation
 
             CreateFileFromText(themeFilePath + "jquery-ui-1.7.2.custom.css", PrireNor.PM.Resources.HTML.Templates.jquery_ui_1_7_2_custom_css);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_bg_flat_0_aaaaaa_40x100.Save(imgFilePath + "ui-bg_flat_0_aaaaaa_40x100.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_bg_flat_0_aaaaaa_40x100, imgFilePath + "ui-bg_flat_0_aaaaaa_40x100.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_bg_flat_55_fbec88_40x100.Save(imgFilePath + "ui-bg_flat_55_fbec88_40x100.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_bg_flat_55_fbec88_40x100, imgFilePath + "ui-bg_flat_55_fbec88_40x100.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_bg_glass_75_d0e5f5_1x400.Save(imgFilePath + "ui-bg_glass_75_d0e5f5_1x400.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_bg_glass_75_d0e5f5_1x400, imgFilePath + "ui-bg_glass_75_d0e5f5_1x400.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_bg_glass_85_dfeffc_1x400.Save(imgFilePath + "ui-bg_glass_85_dfeffc_1x400.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_bg_glass_85_dfeffc_1x400, imgFilePath + "ui-bg_glass_85_dfeffc_1x400.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_bg_glass_95_fef1ec_1x400.Save(imgFilePath + "ui-bg_glass_95_fef1ec_1x400.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_bg_glass_95_fef1ec_1x400, imgFilePath + "ui-bg_glass_95_fef1ec_1x400.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_bg_gloss_wave_55_5c9ccc_500x100.Save(imgFilePath + "ui-bg_gloss-wave_55_5c9ccc_500x100.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_bg_gloss_wave_55_5c9ccc_500x100, imgFilePath + "ui-bg_gloss-wave_55_5c9ccc_500x100.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_bg_inset_hard_100_f5f8f9_1x100.Save(imgFilePath + "ui-bg_inset-hard_100_f5f8f9_1x100.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_bg_inset_hard_100_f5f8f9_1x100, imgFilePath + "ui-bg_inset-hard_100_f5f8f9_1x100.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_bg_inset_hard_100_fcfdfd_1x100.Save(imgFilePath + "ui-bg_inset-hard_100_fcfdfd_1x100.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_bg_inset_hard_100_fcfdfd_1x100, imgFilePath + "ui-bg_inset-hard_100_fcfdfd_1x100.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_icons_217bc0_256x240.Save(imgFilePath + "ui-icons_217bc0_256x240.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_icons_217bc0_256x240, imgFilePath + "ui-icons_217bc0_256x240.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_icons_2e83ff_256x240.Save(imgFilePath + "ui-icons_2e83ff_256x240.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_icons_2e83ff_256x240, imgFilePath + "ui-icons_2e83ff_256x240.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_icons_469bdd_256x240.Save(imgFilePath + "ui-icons_469bdd_256x240.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_icons_469bdd_256x240, imgFilePath + "ui-icons_469bdd_256x240.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_icons_6da8d5_256x240.Save(imgFilePath + "ui-icons_6da8d5_256x240.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_icons_6da8d5_256x240, imgFilePath + "ui-icons_6da8d5_256x240.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_icons_cd0a0a_256x240.Save(imgFilePath + "ui-icons_cd0a0a_256x240.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_icons_cd0a0a_256x240, imgFilePath + "ui-icons_cd0a0a_256x240.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_icons_d8e7f3_256x240.Save(imgFilePath + "ui-icons_d8e7f3_256x240.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_icons_d8e7f3_256x240, imgFilePath + "ui-icons_d8e7f3_256x240.png", ImageFormat.Png);
 
-            PrireNor.PM.Resources.HTML.Templates.ui_icons_f9bd01_256x240.Save(imgFilePath + "ui-icons_f9bd01_256x240.png", ImageFormat.Png);
+            SaveImage(PrireNor.PM.Resources.HTML.Templates.ui_icons_f9bd01_256x240, imgFilePath + "ui-icons_f9bd01_256x240.png", ImageFormat.Png);
         }
 
 
@@ -1646,7 +1659,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                     imgLogoFilePath.Replace(" ", string.Empty);
                     imgLogoFilePath.Replace(".", string.Empty);
                     imgLogoFilePath.Append(".png");
-                    DocLogoManager.CustomLogo.Save(cssPath + imgLogoFilePath.ToString(), ImageFormat.Png);
+                    SaveImage(DocLogoManager.CustomLogo, cssPath + imgLogoFilePath.ToString(), ImageFormat.Png);
 
                     logo_ModelerStyle.Append("\n\t height:" + DocLogoManager.CustomLogo.Height.ToString() + "px;");
                     logo_ModelerStyle.Append("\n\t width:" + DocLogoManager.CustomLogo.Width.ToString() + "px;");

@@ -258,6 +258,13 @@ namespace PrireNor.PM.UI.Controls
                         // Remove all unused contents
                         using (var bitmapCropped = new Bitmap(contentRect.Width, contentRect.Height))
                         {
+                            // Mono's GDI+ gives a new bitmap no resolution (Windows gives the screen's),
+                            // which SetResolution below refuses; it then takes the diagram bitmap's.
+                            if (bitmapCropped.VerticalResolution <= 0)
+                            {
+                                bitmapCropped.SetResolution(bitmapUnit.HorizontalResolution, bitmapUnit.VerticalResolution);
+                            }
+
                             using (Graphics gC = Graphics.FromImage(bitmapCropped))
                             {
                                 gC.DrawImage(bitmapUnit, -contentRect.X, -contentRect.Y);
