@@ -342,5 +342,46 @@ namespace PrireNor.PM.UI.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J108_WhatIfSimulationFromTheRibbonStopsAtTheMissingSimulator()
+        {
+            var trace = new System.Diagnostics.EventTypeFilter(System.Diagnostics.SourceLevels.Error);
+            var log = new StringWriter();
+            var listener = new System.Diagnostics.TextWriterTraceListener(log);
+            System.Diagnostics.Trace.Listeners.Add(listener);
+            try
+            {
+                using (FrmModeler form = Open())
+                {
+                    NewModelWithTwoTasks(form);
+                    Click(form, "btnSimulationView");
+                    string[] scenarios = null;
+                    _answers["ControlDialog"] = dialog =>
+                    {
+                        // The scenarios to compare: all of them, then Start. (The what-if view that follows closes itself.)
+                        CheckedListBox list = AllControls(dialog).OfType<CheckedListBox>().SingleOrDefault();
+                        if (list == null) return;
+                        scenarios = list.Items.Cast<object>().Select(i => list.GetItemText(i)).ToArray();
+                        for (int i = 0; i < list.Items.Count; i++) list.SetItemChecked(i, true);
+                        AllControls(dialog).OfType<Button>().Single(b => b.Name == "btnAccept").PerformClick();
+                    };
+                    Click(form, "btnWhatIfSimulation");
+                    for (int i = 0; i < 200 && !_messages.Any(m => m.Contains("Simulation Failed")); i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(50);
+                    }
+                    Assert.True(scenarios != null && scenarios.Length > 0, string.Join(" | ", _messages));
+                    Assert.Contains(_messages, m => m.Contains("Simulation Failed"));
+                    listener.Flush();
+                    Assert.Contains("Bradetec.LSIM.Bridge", log.ToString());
+                }
+            }
+            finally
+            {
+                System.Diagnostics.Trace.Listeners.Remove(listener);
+            }
+        }
     }
 }

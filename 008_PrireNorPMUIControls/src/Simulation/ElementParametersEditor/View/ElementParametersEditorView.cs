@@ -98,7 +98,9 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.View
 		public void RefreshView()
 		{
 			this.InitializeWebBrowser();
-			while (!this._isdocumentCompleted) { Application.DoEvents(); }
+			// A browser without an engine (Mono's) never leaves Uninitialized nor completes a document:
+			// then the view stays empty instead of waiting.
+			while (!this._isdocumentCompleted && this.webBrowser.ReadyState != WebBrowserReadyState.Uninitialized) { Application.DoEvents(); }
 			this.BindModelToEditor();
 
 			this.webBrowser.ObjectForScripting = this._elementParametersEventHandlers;
@@ -106,6 +108,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.View
 
 		public void GetUpdatedModel()
 		{
+			if (this.webBrowser.Document == null) return;
 			string value = this.webBrowser.Document.InvokeScript("getValueModel").ToString();
 
 			this._presentationModel.ParametersValues = JsonConvert.DeserializeObject<ElementParameterValues>(value);
@@ -117,6 +120,8 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.View
 			{
 				NullValueHandling = NullValueHandling.Ignore
 			};
+
+			if (this.webBrowser.Document == null) return;
 
 			var parameterDefString = JsonConvert.SerializeObject(this._presentationModel.ParametersDefinition, Formatting.None, parameterDefinicionJSONomitNullsSettings);
 			var parameterValueString = JsonConvert.SerializeObject(this._presentationModel.ParametersValues, Formatting.None, parameterDefinicionJSONomitNullsSettings);

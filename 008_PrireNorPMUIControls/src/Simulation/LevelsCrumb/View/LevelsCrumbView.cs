@@ -77,7 +77,8 @@ namespace PrireNor.PM.UI.Controls.Simulation.LevelsCrumb.View
 
 			// Calls the page's loadEditor script function with the whole model as a single JSON
 			// string argument.
-			this.webBrowser.Document.InvokeScript("loadEditor", new object[] { json });
+			// A browser without an engine (Mono's) has no document: the crumb stays empty.
+			if (this.webBrowser.Document != null) this.webBrowser.Document.InvokeScript("loadEditor", new object[] { json });
 		}
 
 		private void InitializeWebBrowser()

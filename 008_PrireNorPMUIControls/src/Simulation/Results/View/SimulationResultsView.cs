@@ -85,11 +85,13 @@ namespace PrireNor.PM.UI.Controls.Simulation.Results.View
 		public void RefreshView()
 		{
 			this.InitializeWebBrowser();
-			while (!this._isdocumentCompleted) { Application.DoEvents(); }
+			// A browser without an engine (Mono's) never leaves Uninitialized nor completes a document:
+			// then the view stays empty instead of waiting.
+			while (!this._isdocumentCompleted && this.webBrowser.ReadyState != WebBrowserReadyState.Uninitialized) { Application.DoEvents(); }
 
 			var results = JsonConvert.SerializeObject(this._presentationModel.Results, Formatting.None,
 				new JsonSerializerSettings { NullValueHandling = NullValueHandling.Ignore });
-			this.webBrowser.Document.InvokeScript("loadResults", new object[] { results });
+			if (this.webBrowser.Document != null) this.webBrowser.Document.InvokeScript("loadResults", new object[] { results });
 
 			this.webBrowser.ObjectForScripting = this._excelEventHandler;
 		}
