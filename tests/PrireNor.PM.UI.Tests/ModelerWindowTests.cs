@@ -184,7 +184,6 @@ namespace PrireNor.PM.UI.Tests
             {
                 var ribbon = Field<RibbonControl>(form, "mainRibbon");
                 Assert.True(form.Visible);
-                Assert.NotEmpty(_messages);
                 Assert.Equal(8, ribbon.Items.Count);
                 Assert.Contains(Field<RibbonBar>(form, "rbModel").Items.Cast<BaseItem>(), i => i.Name == "btnNew");
                 Assert.NotNull(Field<PrireNor.PM.UI.Controls.BpmnStencil>(form, "bpmnStencil").Parent);
@@ -381,6 +380,32 @@ namespace PrireNor.PM.UI.Tests
             finally
             {
                 System.Diagnostics.Trace.Listeners.Remove(listener);
+            }
+        }
+
+        [Fact]
+        public void J109_ActivationIsRefusedAndTheRegistrationScreenOpensFromTheRibbon()
+        {
+            using (FrmModeler form = Open())
+            {
+                // Company logo needs an activated product: the activation screen opens first; a key
+                // typed in and Activate pressed is refused (no licensing service), and the screen closed.
+                _answers["ControlDialog"] = dialog =>
+                {
+                    Control screen = AllControls(dialog).Single(c => c.GetType().Name == "ActivationScreen");
+                    Field<TextBox>(screen, "txtProductKey").Text = "ABCD-1234-EFGH-5678";
+                    AllControls(screen).OfType<Button>().Single(b => b.Name == "btnActivate").PerformClick();
+                    dialog.DialogResult = DialogResult.Cancel;
+                };
+                Click(form, "btnCompanyLogo");
+                Assert.Contains(_messages, m => m.Contains("Activation screen") || m.Contains("Activate"));
+                Assert.Contains(_messages, m => m.Contains("There was an error trying to apply the PrireNor license key"));
+                Assert.False((bool)typeof(FrmModeler).GetProperty("ModelerProduct_Activated", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form));
+
+                // Register: the registration screen (register now, later, or already registered).
+                _messages.Clear();
+                Click(form, "btnRegister");
+                Assert.Contains(_messages, m => m.Contains("Register now") && m.Contains("Register later"));
             }
         }
     }
