@@ -133,7 +133,7 @@ namespace PrireNor.PM.UI.Tests
         /// </summary>
         private static void NextAndFinish(Form wizard)
         {
-            Func<string, Button[]> buttons = name => AllControls(wizard).OfType<Button>().Where(b => b.Name == name && b.Visible).ToArray();
+            Func<string, Button[]> buttons = name => AllControls(wizard).OfType<Button>().Where(b => b.Name.EndsWith(name, StringComparison.OrdinalIgnoreCase) && b.Visible).ToArray();
             for (int page = 0; page < 5; page++)
             {
                 foreach (Button all in buttons("btnGoAll")) all.PerformClick();
@@ -406,6 +406,38 @@ namespace PrireNor.PM.UI.Tests
                 _messages.Clear();
                 Click(form, "btnRegister");
                 Assert.Contains(_messages, m => m.Contains("Register now") && m.Contains("Register later"));
+
+                // Check for updates: the update service is not reachable here, so none is available.
+                _messages.Clear();
+                Click(form, "btnCheckForUpdates");
+                Assert.Contains(_messages, m => m.Contains("No updates available"));
+            }
+        }
+
+        [Fact]
+        public void J110_ModelSharedByTheWizardAndItsCommentsShownFromTheRibbon()
+        {
+            string shared = Path.Combine(_home, "Orders.bpmc");
+            using (FrmModeler form = Open())
+            {
+                NewModelWithTwoTasks(form);
+
+                // Share model: the wizard asks where the shared model goes (typed in), then Finish.
+                _answers["FrmShareModelWizard"] = wizard =>
+                {
+                    Control step = AllControls(wizard).Single(c => c.GetType().Name == "ShareModelSelectPathStep");
+                    Field<TextBox>(step, "txbModelPath").Text = shared;
+                    NextAndFinish(wizard);
+                };
+                Click(form, "btnShareModel");
+                Assert.True(File.Exists(shared), string.Join(" | ", _messages));
+                Assert.Equal(shared, form.DiagramModel.Path);
+                Assert.True(form.DiagramModel.ModelInfo.IsInCollaboration);
+
+                // Comments: the comments panel is shown for the shared model.
+                Click(form, "btnComments");
+                Control comments = AllControls(form).Single(c => c.GetType().Name == "CommentsControl");
+                Assert.True(comments.Visible, string.Join(" | ", _messages));
             }
         }
     }
