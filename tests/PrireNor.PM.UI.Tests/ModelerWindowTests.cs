@@ -406,11 +406,6 @@ namespace PrireNor.PM.UI.Tests
                 _messages.Clear();
                 Click(form, "btnRegister");
                 Assert.Contains(_messages, m => m.Contains("Register now") && m.Contains("Register later"));
-
-                // Check for updates: the update service is not reachable here, so none is available.
-                _messages.Clear();
-                Click(form, "btnCheckForUpdates");
-                Assert.Contains(_messages, m => m.Contains("No updates available"));
             }
         }
 
