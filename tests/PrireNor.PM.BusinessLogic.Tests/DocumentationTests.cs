@@ -19,7 +19,6 @@ namespace PrireNor.PM.BusinessLogic.Tests
         [Fact]
         public void HtmlDocumentation_WritesTheStartPageIntoTheExportFolder()
         {
-            KeyEchoResourceManager.Install();
             string folder = Path.Combine(Path.GetTempPath(), "pm-doc-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
 

@@ -91,7 +91,6 @@ namespace PrireNor.PM.BusinessLogic.Tests
         /// </summary>
         private static void InstallMosaicTemplate()
         {
-            KeyEchoResourceManager.Install();
             typeof(PrireNor.PM.Resources.Wiki.Templates)
                 .GetField("resourceMan", BindingFlags.Static | BindingFlags.NonPublic)
                 .SetValue(null, new MosaicResourceManager());
