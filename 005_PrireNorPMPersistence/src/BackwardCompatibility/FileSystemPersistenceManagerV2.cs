@@ -38,23 +38,18 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         }
 
         /// <summary>
-        /// Provides the folder of the version 2 layout, rooted at the project's temp folder.
+        /// Provides the folder of the version 2 layout, rooted at the project's temp folder: each folder
+        /// is named after its kind, the header and footer images excepted. Kinds that version 2 files do
+        /// not hold (users, notifications, categories...) name a folder that the extracted file lacks.
         /// </summary>
         public static string GetFolderPath(Project model, ModelerSpecialFolder specialFolder)
         {
             switch (specialFolder)
             {
-                case ModelerSpecialFolder.Actions:
-                case ModelerSpecialFolder.Attachments:
-                case ModelerSpecialFolder.Documentation:
-                case ModelerSpecialFolder.ImageArtifactImages:
-                case ModelerSpecialFolder.Thumbnails:
-                    return Path.Combine(model.GetTempPath(), specialFolder.ToString());
                 case ModelerSpecialFolder.HeaderFooterImages:
                     return Path.Combine(model.GetTempPath(), "ImagesHeaderFooter");
                 default:
-                    throw new NotImplementedException(
-                        string.Format("GetFolderPath method not implemented for special \"{0}\" folder", specialFolder));
+                    return Path.Combine(model.GetTempPath(), specialFolder.ToString());
             }
         }
 
