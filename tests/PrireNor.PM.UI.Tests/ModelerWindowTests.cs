@@ -321,7 +321,8 @@ namespace PrireNor.PM.UI.Tests
                 Assert.Contains("<a href=\"Order intake.htm\">", index);
                 string page = File.ReadAllText(Path.Combine(site, "Order intake.htm"));
                 Assert.Contains("<img src=\"diagrams/Order intake.png\" usemap=\"#diagmap\"", page);
-                Assert.Contains("<area shape=", page);
+                // The elements chosen in the wizard: their areas on the image link to their documentation.
+                Assert.Contains("<area shape=\"rect\" class=\"diagelem\" coords=\"220,55,310,115\"", page);
                 Assert.Contains("<title>New project - Order intake</title>", page);
                 Assert.True(File.Exists(Path.Combine(site, "diagrams", "Order intake.png")));
                 Assert.True(File.Exists(Path.Combine(site, "css", "main.css")));
@@ -337,7 +338,9 @@ namespace PrireNor.PM.UI.Tests
                 using (var package = System.IO.Compression.ZipFile.OpenRead(word))
                 using (var reader = new StreamReader(package.GetEntry("word/document.xml").Open()))
                 {
-                    Assert.Contains("Order intake", reader.ReadToEnd());
+                    string document = reader.ReadToEnd();
+                    Assert.Contains("Order intake", document);
+                    Assert.Contains("Main pool", document);
                 }
             }
         }

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Security.Permissions;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.Interfaces;
 using PrireNor.PM.Persistence;
@@ -120,6 +121,12 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                 _generator.OpenDiagram(diagram);
                 _generator.SetDiagramDocumentation(project, diagram, images, tempImagesPath, Namespace, bounds);
                 _generator.CloseDiagram();
+
+                DiagramDocumentationSettings diagramSettings;
+                if (documentationSettings != null && documentationSettings.TryGetValue(diagramId, out diagramSettings) && diagramSettings != null)
+                {
+                    WriteProcesses(project, diagram, diagramSettings, bounds, tempImagesPath);
+                }
                 written++;
 
                 if (ProgressTracker != null)
@@ -146,6 +153,90 @@ namespace PrireNor.PM.BusinessLogic.Documentation
 
             // Only the generators that publish (SharePoint, Wiki) do anything here.
             _generator.Publish(Server, User, Password, Namespace);
+        }
+
+        /// <summary>
+        /// The processes (pools and subprocesses) chosen for a diagram and, of each, the elements chosen:
+        /// title and icon, their area on the diagram image (image coordinates: the diagram's bounds are its
+        /// origin), description and documentation properties. Pools and elements follow the diagram, under
+        /// its Processes, where the pages and documents look for them.
+        /// </summary>
+        private void WriteProcesses(DiagramModel project, Collaboration diagram, DiagramDocumentationSettings settings,
+            RectangleF bounds, string tempImagesPath)
+        {
+            string diagramId = diagram.Id.ToString();
+            _generator.OpenProcesses();
+            foreach (ProcessDocSettings process in settings.Settings)
+            {
+                if (process.Process == null || process.Elements.Count == 0)
+                {
+                    continue;
+                }
+
+                bool embedded = process.Process is SubProcess;
+                _generator.OpenProcess(diagramId, process.ProcessId, embedded, diagram.DisplayName);
+                _generator.SetProcessTitle(NameOf(process.Process), SaveIcon(process.Process, tempImagesPath));
+                if (!embedded)
+                {
+                    WriteArea(process.Process, bounds);
+                }
+                _generator.CloseProcess();
+
+                _generator.OpenElements();
+                foreach (IGraphicalElement element in process.Elements)
+                {
+                    _generator.OpenElement(diagramId, embedded ? process.ProcessId : null);
+                    _generator.SetElementTitle(NameOf(element), SaveIcon(element, tempImagesPath), element.Id.ToString());
+                    WriteArea(element, bounds);
+                    BaseElement baseElement = element as BaseElement;
+                    if (baseElement != null && !string.IsNullOrEmpty(baseElement.Documentation))
+                    {
+                        _generator.OpenDescription();
+                        _generator.SetDescription(Messages.DescriptionText, baseElement.Documentation);
+                        _generator.CloseDescription();
+                    }
+                    DocumentationUtil.ProcessDocumentation(_generator, element, project, false);
+                    _generator.CloseElement();
+                }
+                _generator.CloseElements();
+            }
+            _generator.CloseProcesses();
+        }
+
+        private static string NameOf(IGraphicalElement element)
+        {
+            BaseElement baseElement = element as BaseElement;
+            string name = baseElement == null ? null : baseElement.DisplayName;
+            return string.IsNullOrEmpty(name) ? Messages.DefaultElementName : name;
+        }
+
+        private void WriteArea(IGraphicalElement element, RectangleF bounds)
+        {
+            GraphicalProperties properties = element.GraphicalProperties;
+            if (properties == null)
+            {
+                return;
+            }
+            float x = properties.X - bounds.X;
+            float y = properties.Y - bounds.Y;
+            _generator.SetGraphicalProperties(x, y, x + properties.Width, y + properties.Height,
+                NameOf(element), element.GetType().FullName, element.Id.ToString());
+        }
+
+        /// <summary>
+        /// The element kind's 16-pixel icon, saved in the run's temporary folder (the pages copy it).
+        /// </summary>
+        private static string SaveIcon(IGraphicalElement element, string tempImagesPath)
+        {
+            GraphicalElementBase graphical = element as GraphicalElementBase;
+            string path = System.IO.Path.Combine(tempImagesPath, element.Id + ".png");
+            Bitmap icon = graphical == null ? null : PrireNor.PM.Resources.General.ShapeTypeUtil.Load16(new ElementDescriptor { Type = graphical.ElementType });
+            using (Bitmap image = icon == null ? new Bitmap(16, 16) : new Bitmap(icon))
+            using (System.IO.FileStream file = System.IO.File.Create(path))
+            {
+                image.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return path;
         }
     }
 }
