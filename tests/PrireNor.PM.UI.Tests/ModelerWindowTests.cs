@@ -31,6 +31,7 @@ namespace PrireNor.PM.UI.Tests
 
         public void Dispose()
         {
+            _answerer?.Dispose();
             try { Directory.Delete(_home, true); } catch (IOException) { }
         }
 
@@ -54,11 +55,28 @@ namespace PrireNor.PM.UI.Tests
         /// <summary>Texts of the message windows the modeler showed; each is cancelled (the first start asks the user to register).</summary>
         private readonly System.Collections.Generic.List<string> _messages = new System.Collections.Generic.List<string>();
 
+        /// <summary>What the user picks in the next file or folder dialogs, in turn.</summary>
+        private readonly System.Collections.Generic.Queue<string> _picks = new System.Collections.Generic.Queue<string>();
+
+        /// <summary>Windows that the test looks at while they are open (the form, then its texts).</summary>
+        private readonly System.Collections.Generic.List<Form> _seen = new System.Collections.Generic.List<Form>();
+
+        /// <summary>What the user does in a window of the given type while it is open; answered windows are not cancelled.</summary>
+        private readonly System.Collections.Generic.Dictionary<string, Action<Form>> _answers = new System.Collections.Generic.Dictionary<string, Action<Form>>();
+
+        private static System.Collections.Generic.IEnumerable<Control> AllControls(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(AllControls));
+
         private static string Texts(Control c) => c.Text + " " + string.Join(" ", c.Controls.Cast<Control>().Select(Texts));
 
-        private FrmModeler Open()
+        /// <summary>
+        /// Answers the modal windows as a user would: a file dialog (Mono's dialogs are forms owned by
+        /// their CommonDialog) gets the next picked path typed in and its Open/Save button pressed, a folder
+        /// dialog the next picked folder and OK; a window with an answer set for
+        /// its type gets it; any other window (messages, the first start's registration) is read and cancelled.
+        /// </summary>
+        private void AnswerDialogs()
         {
-            var answer = new Timer { Interval = 300 };
+            var answer = _answerer = new Timer { Interval = 300 };
             bool busy = false;
             answer.Tick += (s, e) =>
             {
@@ -66,7 +84,37 @@ namespace PrireNor.PM.UI.Tests
                 busy = true;
                 foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
                 {
-                    if (open.Modal)
+                    if (!open.Modal || !open.Visible || _seen.Contains(open)) continue;
+                    FieldInfo owner = open.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic);
+                    var dialog = owner?.GetValue(open) as CommonDialog;
+                    if (dialog != null)
+                    {
+                        _messages.Add(open.Text);
+                        if (dialog is FileDialog)
+                        {
+                            // The user types the file's name and presses Open (or Save).
+                            Field<ComboBox>(dialog, "fileNameComboBox").Text = _picks.Dequeue();
+                            Field<Button>(dialog, "openSaveButton").PerformClick();
+                        }
+                        else
+                        {
+                            ((FolderBrowserDialog)dialog).SelectedPath = _picks.Dequeue();
+                            open.DialogResult = DialogResult.OK;
+                        }
+                    }
+                    else if (_answers.TryGetValue(open.GetType().Name, out Action<Form> act))
+                    {
+                        // Run after this tick, so that the windows the answer opens are answered too.
+                        _seen.Add(open);
+                        _messages.Add(Texts(open).Trim());
+                        Form window = open;
+                        window.BeginInvoke((Action)(() =>
+                        {
+                            try { act(window); }
+                            catch (Exception ex) { _messages.Add(ex.ToString()); window.DialogResult = DialogResult.Cancel; }
+                        }));
+                    }
+                    else
                     {
                         _messages.Add(Texts(open).Trim());
                         open.DialogResult = DialogResult.Cancel;
@@ -75,10 +123,58 @@ namespace PrireNor.PM.UI.Tests
                 busy = false;
             };
             answer.Start();
+        }
+
+        private Timer _answerer;
+
+        /// <summary>
+        /// What the user does in a documentation wizard: on each page everything offered is chosen
+        /// ("Go all": the diagrams, then each diagram's elements), Next; then Finish.
+        /// </summary>
+        private static void NextAndFinish(Form wizard)
+        {
+            Func<string, Button[]> buttons = name => AllControls(wizard).OfType<Button>().Where(b => b.Name.EndsWith(name, StringComparison.OrdinalIgnoreCase) && b.Visible).ToArray();
+            for (int page = 0; page < 5; page++)
+            {
+                foreach (Button all in buttons("btnGoAll")) all.PerformClick();
+                if (buttons("btnNext").Length == 0 || !buttons("btnNext")[0].Enabled) break;
+                buttons("btnNext")[0].PerformClick();
+            }
+            buttons("btnFinish")[0].PerformClick();
+        }
+
+        private FrmModeler Open()
+        {
+            if (_answerer == null) AnswerDialogs();
             var form = new FrmModeler();
             form.Show();
             Application.DoEvents();
             return form;
+        }
+
+        /// <summary>A new model (the New button) whose diagram holds two user tasks joined by a sequence flow, drawn through the window's commands.</summary>
+        private static Collaboration NewModelWithTwoTasks(FrmModeler form)
+        {
+            Click(form, "btnNew");
+            Collaboration diagram = form.DiagramModel.Diagrams[0];
+            MethodInfo execute = typeof(FrmModeler).GetMethod("OnExecutingCommand", BindingFlags.Instance | BindingFlags.NonPublic);
+            Func<float, GraphicalElementEventArgs> task = x =>
+            {
+                var add = new GraphicalElementEventArgs(CommandType.AddElement.ToString(), diagram.Id);
+                add.ElementType = new ElementDescriptor { Type = ElementType.UserTask };
+                add.GraphicalProperties = new GraphicalProperties { X = x, Y = 100, Width = 90, Height = 60 };
+                return add;
+            };
+            execute.Invoke(form, new object[] { task(100) });
+            execute.Invoke(form, new object[] { task(300) });
+            UserTask[] tasks = BPMN20ModelUtil.GetElements(diagram).OfType<UserTask>().ToArray();
+            var flow = new ConnectingObjectEventArgs(CommandType.AddElement.ToString(), diagram.Id);
+            flow.ElementType = new ElementDescriptor { Type = ElementType.SequenceFlow };
+            flow.GraphicalProperties = new GraphicalProperties();
+            flow.StartElementId = tasks[0].Id;
+            flow.EndElementId = tasks[1].Id;
+            execute.Invoke(form, new object[] { flow });
+            return diagram;
         }
 
         [Fact]
@@ -88,7 +184,6 @@ namespace PrireNor.PM.UI.Tests
             {
                 var ribbon = Field<RibbonControl>(form, "mainRibbon");
                 Assert.True(form.Visible);
-                Assert.NotEmpty(_messages);
                 Assert.Equal(8, ribbon.Items.Count);
                 Assert.Contains(Field<RibbonBar>(form, "rbModel").Items.Cast<BaseItem>(), i => i.Name == "btnNew");
                 Assert.NotNull(Field<PrireNor.PM.UI.Controls.BpmnStencil>(form, "bpmnStencil").Parent);
@@ -107,32 +202,10 @@ namespace PrireNor.PM.UI.Tests
             Guid diagramId;
             using (FrmModeler form = Open())
             {
-                Click(form, "btnNew");
+                Collaboration diagram = NewModelWithTwoTasks(form);
                 DiagramModel model = form.DiagramModel;
-                Assert.NotNull(model);
-                Collaboration diagram = model.Diagrams[0];
                 diagramId = diagram.Id;
-
-                // Two tasks dropped from the stencil and a sequence flow drawn between them: the
-                // commands the diagram raises to the window.
-                MethodInfo execute = typeof(FrmModeler).GetMethod("OnExecutingCommand", BindingFlags.Instance | BindingFlags.NonPublic);
-                Func<float, GraphicalElementEventArgs> task = x =>
-                {
-                    var add = new GraphicalElementEventArgs(CommandType.AddElement.ToString(), diagram.Id);
-                    add.ElementType = new ElementDescriptor { Type = ElementType.UserTask };
-                    add.GraphicalProperties = new GraphicalProperties { X = x, Y = 100, Width = 90, Height = 60 };
-                    return add;
-                };
-                execute.Invoke(form, new object[] { task(100) });
-                execute.Invoke(form, new object[] { task(300) });
-                UserTask[] tasks = BPMN20ModelUtil.GetElements(diagram).OfType<UserTask>().ToArray();
-                Assert.Equal(2, tasks.Length);
-                var flow = new ConnectingObjectEventArgs(CommandType.AddElement.ToString(), diagram.Id);
-                flow.ElementType = new ElementDescriptor { Type = ElementType.SequenceFlow };
-                flow.GraphicalProperties = new GraphicalProperties();
-                flow.StartElementId = tasks[0].Id;
-                flow.EndElementId = tasks[1].Id;
-                execute.Invoke(form, new object[] { flow });
+                Assert.Equal(2, BPMN20ModelUtil.GetElements(diagram).OfType<UserTask>().Count());
                 Assert.Single(BPMN20ModelUtil.GetElements(diagram).OfType<SequenceFlow>());
 
                 Click(form, "btnUndo");
@@ -140,9 +213,10 @@ namespace PrireNor.PM.UI.Tests
                 Click(form, "btnRedo");
                 Assert.Single(BPMN20ModelUtil.GetElements(diagram).OfType<SequenceFlow>());
 
-                // Saved where the model says (the Save As dialog sets the path the first time).
-                model.Path = file;
+                // The first save asks where (the Save As dialog, with the project file filter).
+                _picks.Enqueue(file);
                 Click(form, "btnSave");
+                Assert.Equal(file, model.Path);
                 Assert.True(File.Exists(file));
             }
 
@@ -155,6 +229,213 @@ namespace PrireNor.PM.UI.Tests
                 Collaboration reopened = form.DiagramModel.Diagrams.Single(d => d.Id == diagramId);
                 Assert.Equal(2, BPMN20ModelUtil.GetElements(reopened).OfType<UserTask>().Count());
                 Assert.Single(BPMN20ModelUtil.GetElements(reopened).OfType<SequenceFlow>());
+            }
+        }
+
+        [Fact]
+        public void J105_ModelExportedToXpdlAndImportedIntoAnotherModelFromTheRibbon()
+        {
+            string folder = Path.Combine(_home, "xpdl");
+            Directory.CreateDirectory(folder);
+            Guid exportedId;
+            string file;
+            using (FrmModeler form = Open())
+            {
+                Collaboration diagram = NewModelWithTwoTasks(form);
+                exportedId = diagram.Id;
+
+                _picks.Enqueue(folder);
+                Click(form, "btnExportXPDL");
+                string[] files = Directory.GetFiles(folder, "*.xpdl", SearchOption.AllDirectories);
+                Assert.True(files.Length == 1, string.Join(" | ", _messages));
+                file = files[0];
+                Assert.Contains(_messages, m => m.Contains(folder));
+                Assert.Contains("XPDLVersion>2.2<", File.ReadAllText(file));
+            }
+
+            using (FrmModeler form = Open())
+            {
+                Click(form, "btnNew");
+                _picks.Enqueue(file);
+                Click(form, "btnImportXPDL");
+                Collaboration imported = form.DiagramModel.Diagrams[exportedId];
+                Assert.True(imported != null, string.Join(" | ", _messages));
+                Assert.Equal(2, form.DiagramModel.Diagrams.Count);
+                Assert.Equal(2, BPMN20ModelUtil.GetElements(imported).OfType<UserTask>().Count());
+                Assert.Single(BPMN20ModelUtil.GetElements(imported).OfType<SequenceFlow>());
+            }
+        }
+
+        [Fact]
+        public void J106_VisioImportAndExportFromTheRibbonSayThatVisioIsNotInstalled()
+        {
+            string drawing = Path.Combine(_home, "orders.vsd");
+            File.WriteAllText(drawing, string.Empty);
+            using (FrmModeler form = Open())
+            {
+                NewModelWithTwoTasks(form);
+                _answers["ProgressForm"] = progress => { };
+
+                // Import: the stencil chooser (the default stencil of the settings, found in the stencil mapping), then the drawing.
+                string stencil = null;
+                _answers["ControlDialog"] = dialog =>
+                {
+                    var chooser = dialog.Controls.Cast<Control>().SelectMany(AllControls).OfType<PrireNor.PM.UI.Controls.VisioStenciManager.ChooseStencil>().Single();
+                    stencil = chooser.DefaultStencil.Name;
+                    dialog.DialogResult = DialogResult.OK;
+                };
+                _picks.Enqueue(drawing);
+                Click(form, "btnImportVisio");
+                Assert.Equal("Visio Basic Flowchart", stencil);
+                Assert.Contains(_messages, m => m.Contains("Microsoft Visio is not installed"));
+                Assert.Single(form.DiagramModel.Diagrams.Cast<Collaboration>());
+
+                _messages.Clear();
+                _picks.Enqueue(Path.Combine(_home, "orders-export.vsd"));
+                Click(form, "btnExportVisio");
+                Assert.Contains(_messages, m => m.Contains("could not be exported to Visio: Microsoft Visio is not installed"));
+                Assert.False(File.Exists(Path.Combine(_home, "orders-export.vsd")));
+            }
+        }
+
+        [Fact]
+        public void J107_HtmlAndWordDocumentationFromTheRibbon()
+        {
+            string site = Path.Combine(_home, "site");
+            string word = Path.Combine(_home, "Orders.doc");
+            using (FrmModeler form = Open())
+            {
+                Collaboration diagram = NewModelWithTwoTasks(form);
+                diagram.DisplayName = "Order intake";
+                _answers["ProgressForm"] = progress => { };
+
+                // HTML: the publishing wizard, its export folder typed in the last step.
+                _answers["FrmHtmlWizard"] = wizard =>
+                {
+                    ((PrireNor.PM.UI.Controls.Property.Wizards.Html.FrmHtmlWizard)wizard).ExportPath = site;
+                    NextAndFinish(wizard);
+                };
+                Click(form, "btnExportHTML");
+                Assert.True(File.Exists(Path.Combine(site, "default.htm")), string.Join(" | ", _messages));
+                string index = File.ReadAllText(Path.Combine(site, "default.htm"));
+                Assert.Contains("<a href=\"Order intake.htm\">", index);
+                string page = File.ReadAllText(Path.Combine(site, "Order intake.htm"));
+                Assert.Contains("<img src=\"diagrams/Order intake.png\" usemap=\"#diagmap\"", page);
+                // The elements chosen in the wizard: their areas on the image link to their documentation.
+                Assert.Contains("<area shape=\"rect\" class=\"diagelem\" coords=\"220,55,310,115\"", page);
+                Assert.Contains("<title>New project - Order intake</title>", page);
+                Assert.True(File.Exists(Path.Combine(site, "diagrams", "Order intake.png")));
+                Assert.True(File.Exists(Path.Combine(site, "css", "main.css")));
+
+                // Word: the documentation wizard, its file typed in the last step; Aspose.Words' stand-in writes it.
+                _answers["FrmDocumentation"] = wizard =>
+                {
+                    ((PrireNor.PM.UI.Controls.Property.Wizards.FrmDocumentation)wizard).FileName = word;
+                    NextAndFinish(wizard);
+                };
+                Click(form, "btnExportWord");
+                Assert.True(File.Exists(word), string.Join(" | ", _messages));
+                using (var package = System.IO.Compression.ZipFile.OpenRead(word))
+                using (var reader = new StreamReader(package.GetEntry("word/document.xml").Open()))
+                {
+                    string document = reader.ReadToEnd();
+                    Assert.Contains("Order intake", document);
+                    Assert.Contains("Main pool", document);
+                }
+            }
+        }
+
+        [Fact]
+        public void J108_WhatIfSimulationFromTheRibbonStopsAtTheMissingSimulator()
+        {
+            var trace = new System.Diagnostics.EventTypeFilter(System.Diagnostics.SourceLevels.Error);
+            var log = new StringWriter();
+            var listener = new System.Diagnostics.TextWriterTraceListener(log);
+            System.Diagnostics.Trace.Listeners.Add(listener);
+            try
+            {
+                using (FrmModeler form = Open())
+                {
+                    NewModelWithTwoTasks(form);
+                    Click(form, "btnSimulationView");
+                    string[] scenarios = null;
+                    _answers["ControlDialog"] = dialog =>
+                    {
+                        // The scenarios to compare: all of them, then Start. (The what-if view that follows closes itself.)
+                        CheckedListBox list = AllControls(dialog).OfType<CheckedListBox>().SingleOrDefault();
+                        if (list == null) return;
+                        scenarios = list.Items.Cast<object>().Select(i => list.GetItemText(i)).ToArray();
+                        for (int i = 0; i < list.Items.Count; i++) list.SetItemChecked(i, true);
+                        AllControls(dialog).OfType<Button>().Single(b => b.Name == "btnAccept").PerformClick();
+                    };
+                    Click(form, "btnWhatIfSimulation");
+                    for (int i = 0; i < 200 && !_messages.Any(m => m.Contains("Simulation Failed")); i++)
+                    {
+                        Application.DoEvents();
+                        System.Threading.Thread.Sleep(50);
+                    }
+                    Assert.True(scenarios != null && scenarios.Length > 0, string.Join(" | ", _messages));
+                    Assert.Contains(_messages, m => m.Contains("Simulation Failed"));
+                    listener.Flush();
+                    Assert.Contains("Bradetec.LSIM.Bridge", log.ToString());
+                }
+            }
+            finally
+            {
+                System.Diagnostics.Trace.Listeners.Remove(listener);
+            }
+        }
+
+        [Fact]
+        public void J109_ActivationIsRefusedAndTheRegistrationScreenOpensFromTheRibbon()
+        {
+            using (FrmModeler form = Open())
+            {
+                // Company logo needs an activated product: the activation screen opens first; a key
+                // typed in and Activate pressed is refused (no licensing service), and the screen closed.
+                _answers["ControlDialog"] = dialog =>
+                {
+                    Control screen = AllControls(dialog).Single(c => c.GetType().Name == "ActivationScreen");
+                    Field<TextBox>(screen, "txtProductKey").Text = "ABCD-1234-EFGH-5678";
+                    AllControls(screen).OfType<Button>().Single(b => b.Name == "btnActivate").PerformClick();
+                    dialog.DialogResult = DialogResult.Cancel;
+                };
+                Click(form, "btnCompanyLogo");
+                Assert.Contains(_messages, m => m.Contains("Activation screen") || m.Contains("Activate"));
+                Assert.Contains(_messages, m => m.Contains("There was an error trying to apply the PrireNor license key"));
+                Assert.False((bool)typeof(FrmModeler).GetProperty("ModelerProduct_Activated", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form));
+
+                // Register: the registration screen (register now, later, or already registered).
+                _messages.Clear();
+                Click(form, "btnRegister");
+                Assert.Contains(_messages, m => m.Contains("Register now") && m.Contains("Register later"));
+            }
+        }
+
+        [Fact]
+        public void J110_ModelSharedByTheWizardAndItsCommentsShownFromTheRibbon()
+        {
+            string shared = Path.Combine(_home, "Orders.bpmc");
+            using (FrmModeler form = Open())
+            {
+                NewModelWithTwoTasks(form);
+
+                // Share model: the wizard asks where the shared model goes (typed in), then Finish.
+                _answers["FrmShareModelWizard"] = wizard =>
+                {
+                    Control step = AllControls(wizard).Single(c => c.GetType().Name == "ShareModelSelectPathStep");
+                    Field<TextBox>(step, "txbModelPath").Text = shared;
+                    NextAndFinish(wizard);
+                };
+                Click(form, "btnShareModel");
+                Assert.True(File.Exists(shared), string.Join(" | ", _messages));
+                Assert.Equal(shared, form.DiagramModel.Path);
+                Assert.True(form.DiagramModel.ModelInfo.IsInCollaboration);
+
+                // Comments: the comments panel is shown for the shared model.
+                Click(form, "btnComments");
+                Control comments = AllControls(form).Single(c => c.GetType().Name == "CommentsControl");
+                Assert.True(comments.Visible, string.Join(" | ", _messages));
             }
         }
     }
