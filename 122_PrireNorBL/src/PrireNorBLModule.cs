@@ -36,6 +36,8 @@ namespace PrireNor.BL
             binder.RegisterType<IUserPropertiesFacade, CUserPropertiesFacade>();
             binder.RegisterType<IProcessUtil, ProcessUtil>();
             binder.RegisterType<PrireNor.BL.Archiving.IDataLogFacade, PrireNor.BL.Archiving.DataLogFacade>();
+            binder.RegisterFactory<PrireNor.BL.Entity.IActionExecutorFactory, PrireNor.BL.Entity.ActionExecutorFactory>();
+            binder.RegisterType<PrireNor.BL.EntityTemplates.ITemplates, PrireNor.BL.EntityTemplates.Templates>();
         }
     }
 }

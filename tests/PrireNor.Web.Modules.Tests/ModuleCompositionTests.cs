@@ -137,8 +137,9 @@ namespace PrireNor.Web.Modules.Tests
         /// J29-J53: the case, process, entity, action, multilanguage, Excel-update, report and data-mart
         /// facades and the SOA authorization are built by the composition, their contracts of issue 39
         /// (case and case-state managers, case resources, processes, entity and action managers, the
-        /// workflow engine query, SOA service definitions, the query facade) now implemented; the
-        /// contracts other parts still lack, and the resources the tree lacks, are answered here.
+        /// workflow engine query, SOA service definitions, the query facade, the action executors and
+        /// entity templates) now implemented; only the contracts other parts still lack (the scope
+        /// manager, the push-notification factories) are answered here.
         /// </summary>
         [Theory]
         [InlineData("Rest.CaseHandler.Facade.ICaseHandlerFacade")]
@@ -157,13 +158,9 @@ namespace PrireNor.Web.Modules.Tests
             try { Prirenor.UtilCommon.Licenses.LicenseManager.Instance.LicenseDocumentGeneratorComponent(); } catch (AggregateException) { }
             var type = typeof(PrireNor.Web.Services.Util.SOAAuthorization.ISoaAuthorizationManager).Assembly.GetType("PrireNor.Web.Services." + facade, true);
             var modules = Modules();
-            modules.Add(new Seams(typeof(Prirenor.Metadata.Interfaces.IMetadataManager), typeof(Prirenor.Metadata.Forms.IFormsMetadataFacade), typeof(PrireNor.PAL.IScopeManager),
-                typeof(Prirenor.Metadata.Catalog.Adapter.Facade.IMetadataAdapterService), typeof(Prirenor.MD.Persistence.IWorkSpaceManager),
-                typeof(PrireNor.BL.Archiving.IDataLogFacade), typeof(PrireNor.BL.Entity.IActionExecutorFactory), typeof(PrireNor.BL.EntityTemplates.ITemplates),
-                typeof(PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog), typeof(PrireNor.Web.Interfaces.Interop.PushNotifications.IMessageFactory),
-                typeof(PrireNor.Web.Interfaces.Interop.PushNotifications.IPayloadFactory), typeof(PrireNor.Web.Interfaces.Interop.PushNotifications.IResourceFactory),
-                // 011's schema definitions and 032's XPath grammar read resources the tree lacks.
-                typeof(Prirenor.Catalog.BackwardCompatibility.Interfaces.IRepository), typeof(Prirenor.MD.Persistence.IGlobalXPathParser)));
+            modules.Add(new Seams(typeof(PrireNor.PAL.IScopeManager),
+                typeof(PrireNor.Web.Interfaces.Interop.PushNotifications.IMessageFactory),
+                typeof(PrireNor.Web.Interfaces.Interop.PushNotifications.IPayloadFactory), typeof(PrireNor.Web.Interfaces.Interop.PushNotifications.IResourceFactory)));
             using (var injector = Compose(modules))
             {
                 Assert.NotNull(injector.Resolve(type));
