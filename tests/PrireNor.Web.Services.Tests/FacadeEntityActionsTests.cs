@@ -57,7 +57,7 @@ namespace PrireNor.Web.Services.Tests
             When = new WhenEntityAction { ShowInProcesses = processes.Length > 0, Processes = processes.ToList() }
         };
 
-        private static IActionManager Actions(List<EntityAction> actions, Fake<IActionExecutorFactory> executors = null)
+        private static IActionManager Actions(List<EntityAction> actions, IActionExecutorFactory executors = null)
         {
             var metadata = new Fake<IMetadataManager>()
                 .On("GetByParentId", a => actions)
@@ -66,7 +66,7 @@ namespace PrireNor.Web.Services.Tests
                 ? new List<StakeholderAssociatedUser> { new StakeholderAssociatedUser(7, 20, 1, "Manager", Manager, Guid.NewGuid()) } : new List<StakeholderAssociatedUser>());
             var engine = new Fake<IProcessEngineManager>().On("GetGuidWfClass", a => (int)a[0] == 40 ? Claims : Guid.NewGuid());
             return WebServices.Create<IActionManager>("PrireNor.Web.Services.Rest.ActionHandler.ActionManager", metadata.Object,
-                (executors ?? new Fake<IActionExecutorFactory>()).Object, stakeholders.Object, engine.Object,
+                executors ?? new Fake<IActionExecutorFactory>().Object, stakeholders.Object, engine.Object,
                 new Fake<Web.Interfaces.BusinessRules.IRuleManager>().Object, new Fake<IScopeManager>().Object);
         }
 
@@ -89,19 +89,30 @@ namespace PrireNor.Web.Services.Tests
             Assert.Equal(offered, string.Join(",", actions.Select(a => a.DisplayName)));
         }
 
+        // The executor of an Update action (122's, bound by its module) starts a case of the process
+        // the action references, on the instance's scope, under the parent work item and its case.
         [Fact]
-        public void An_action_runs_by_the_executor_of_its_kind_on_its_reference_in_the_scope_given()
+        public void An_action_starts_a_case_of_its_process_on_the_scope_under_the_parent_work_item()
         {
             var action = Action("approve", true, new Guid[0], new Guid[0]);
-            object[] ran = null;
-            var executor = new Fake<IActionExecutor>().On("Execute", a => { ran = a; return null; });
-            var executors = new Fake<IActionExecutorFactory>().On("GetInstance", a => (EnumEntityActionType)a[0] == EnumEntityActionType.Update ? executor.Object : null);
+            object[] created = null;
+            var engine = new Fake<IProcessEngineManager>()
+                .On("GetIdWfClass", a => (Guid)a[0] == action.Action.Reference ? 12 : 0)
+                .On("GetIdCaseByIdWorkItem", a => (long)a[0] == 77 ? 40 : 0)
+                .On("CreateCaseWithParent", a => { created = a; return null; });
+            var entityActions = new Fake<Prirenor.WFES.ProcessEngine.EntityActions.IEntityActionsFactory>()
+                .On("GetInstance", a => new Prirenor.WFES.ProcessEngine.EntityActions.LaunchCreateCase(engine.Object));
             var scope = new Fake<IScopeable>().Object;
-            var parameters = new Dictionary<string, string> { { "idParentWorkitem", "0" } };
+            using (var injector = new Prirenor.DependencyInjector.SimpleInjectorImplementation())
+            {
+                injector.RegisterInstance(engine.Object);
+                injector.RegisterInstance(entityActions.Object);
+                new PrireNor.BL.PrireNorBLModule().Configure(injector);
 
-            Actions(new List<EntityAction> { action }, executors).Execute(action.Id.Value, parameters, _user, scope);
+                Actions(new List<EntityAction> { action }, injector.Resolve<IActionExecutorFactory>()).Execute(action.Id.Value, new Dictionary<string, string> { { "idParentWorkitem", "77" } }, _user, scope);
+            }
 
-            Assert.Equal(new object[] { action.Action.Reference, scope, null, _user, parameters }, ran);
+            Assert.Equal(new object[] { 12, _user, scope, 40, 77L }, created);
         }
     }
 }

@@ -6,7 +6,7 @@ namespace Prirenor.Metadata.Entities
     public class EntityActionType
     {
         public EnumEntityActionType Type { get; set; }
-        // The form the action opens (035's EntityActionsExpression lists it).
+        // The process the action starts, by its class's guid (122's executors start a case of it; 035's EntityActionsExpression lists it).
         public System.Guid Reference { get; set; }
     }
 
