@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="PrireNor.Web.Services.CWFEQuery, PrireNor.Web.Services" %>

@@ -1,0 +1,1 @@
+<%@ WebService Language="C#" Class="PrireNor.Web.Services.CWSVirtualTest, PrireNor.Web.Services" %>
