@@ -133,8 +133,8 @@ namespace PrireNor.Web.Modules.Tests
         /// J29-J53: the case, process, entity, action, multilanguage, Excel-update, report and data-mart
         /// facades and the SOA authorization are built by the composition, their contracts of issue 39
         /// (case and case-state managers, case resources, processes, entity and action managers, the
-        /// workflow engine query, SOA service definitions, the query facade) now implemented; the
-        /// contracts other parts still lack, and the resources the tree lacks, are answered here.
+        /// workflow engine query, SOA service definitions, the query facade, the action executors and
+        /// entity templates) now implemented.
         /// </summary>
         [Theory]
         [InlineData("Rest.CaseHandler.Facade.ICaseHandlerFacade")]
@@ -152,15 +152,7 @@ namespace PrireNor.Web.Modules.Tests
             // The Aspose licence resource is not in the tree: the first licensing run fails and is not retried.
             try { Prirenor.UtilCommon.Licenses.LicenseManager.Instance.LicenseDocumentGeneratorComponent(); } catch (AggregateException) { }
             var type = typeof(PrireNor.Web.Services.Util.SOAAuthorization.ISoaAuthorizationManager).Assembly.GetType("PrireNor.Web.Services." + facade, true);
-            var modules = Modules();
-            modules.Add(new Seams(typeof(Prirenor.Metadata.Interfaces.IMetadataManager), typeof(Prirenor.Metadata.Forms.IFormsMetadataFacade), typeof(PrireNor.PAL.IScopeManager),
-                typeof(Prirenor.Metadata.Catalog.Adapter.Facade.IMetadataAdapterService), typeof(Prirenor.MD.Persistence.IWorkSpaceManager),
-                typeof(PrireNor.BL.Archiving.IDataLogFacade), typeof(PrireNor.BL.Entity.IActionExecutorFactory), typeof(PrireNor.BL.EntityTemplates.ITemplates),
-                typeof(PrireNor.Defs.AppDomains.Interfaces.IResourceCatalog), typeof(PrireNor.Web.Interfaces.Interop.PushNotifications.IMessageFactory),
-                typeof(PrireNor.Web.Interfaces.Interop.PushNotifications.IPayloadFactory), typeof(PrireNor.Web.Interfaces.Interop.PushNotifications.IResourceFactory),
-                // 011's schema definitions and 032's XPath grammar read resources the tree lacks.
-                typeof(Prirenor.Catalog.BackwardCompatibility.Interfaces.IRepository), typeof(Prirenor.MD.Persistence.IGlobalXPathParser)));
-            using (var injector = Compose(modules))
+            using (var injector = Compose(Modules()))
             {
                 Assert.NotNull(injector.Resolve(type));
             }
@@ -205,20 +197,5 @@ namespace PrireNor.Web.Modules.Tests
                 }
             }
         }
-
-        private class Seams : IModule
-        {
-            private readonly Type[] _more;
-
-            public Seams(params Type[] more) => _more = more;
-
-            public void Configure(IBinder binder)
-            {
-                foreach (var type in _more)
-                {
-                    var fake = Activator.CreateInstance(typeof(Fake<>).MakeGenericType(type));
-                    binder.RegisterInstance(type, fake.GetType().GetProperty("Object").GetValue(fake));
-                }
-            }
-        }    }
+    }
 }
