@@ -197,6 +197,11 @@ namespace Prirenor.MD.Services.Persistence
 
             RegisterInCatalog(Objects.Navigation);
             RegisterInCatalog(Objects.Tooltip);
+            // The user fields' widgets (RenderServices saves and loads them by parent).
+            RegisterInCatalog(Objects.UserfieldDescriptor);
+            RegisterInCatalog(Objects.UserfieldRenderDefinition);
+            RegisterInCatalog(Objects.UserfieldFile);
+            RegisterInCatalog(Objects.UserfieldImageFile);
 
             // The kinds whose sources the internal store's map provider holds
             // (InternalMetadataSourceKeyTypeMapping): built-in definitions, no database.

@@ -160,6 +160,14 @@ namespace PrireNor.Render.JQuery.Model.Controls
                 case RenderType.AUTOSUGGESTGRID:
                 case RenderType.RADIATORLIST:
                 case RenderType.LINKPARAMSCONTAINER:
+                // The form controls' containers, which the jQuery view draws as containers
+                case RenderType.GROUPBOX:
+                case RenderType.Panel:
+                case RenderType.HORIZONTAL:
+                case RenderType.TAB:
+                case RenderType.TABITEM:
+                case RenderType.CollectionNavigator:
+                case RenderType.Form:
                     isContainer = true;
                     break;
             }
