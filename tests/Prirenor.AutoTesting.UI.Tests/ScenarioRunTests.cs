@@ -123,6 +123,47 @@ namespace Prirenor.AutoTesting.UI.Tests
             }
         }
 
+        /// <summary>A task's form loaded with a data assert on the value of its text control (recorded case 101, work item 501).</summary>
+        private const string LoadScenario =
+            "{'name':'ReviewRequest','type':'process','version':'1.2','requests':[" +
+            "{'taskName':'','action':'NEWCASE','url':'Handlers/Render','params':{'h_action':'NEWCASE','idWfClass':'3','idCase':'101'},'assert':[],'requestCount':1}," +
+            "{'taskName':'Review','action':'GETWORKITEMS','url':'Rest/Cases/101/WorkItems','params':{'idCase':'101','workItems':'[{\\'idWorkItem\\':501,\\'idTask\\':7}]'},'assert':[],'requestCount':2}," +
+            "{'taskName':'Review','action':'LOAD','url':'Handlers/Render','params':{'h_action':'LOAD','h_idCase':'101','h_idWorkitem':'501'}," +
+            "'assert':[{'type':'data','elements':[{'equals':{'Request.Name':'Ann'}}]}],'requestCount':3}]}";
+
+        /// <summary>The portal's form for the loaded work item: a text control whose value is the given name.</summary>
+        private static string Form(string name)
+        {
+            return "{\"form\":{\"properties\":{\"type\":\"form\"},\"elements\":[{\"render\":{\"properties\":" +
+                   "{\"id\":\"a0000000-0000-0000-0000-000000000001\",\"type\":\"text\",\"xpath\":\"Request.Name\",\"value\":\"" + name + "\"}}}]}}";
+        }
+
+        /// <summary>
+        /// J111 LOAD: a form's data assert reads the value of each control of the answer where the
+        /// render catalogue's definition of its type points (001's MetadataRender through the
+        /// rendering facade); another value than the asserted one fails the scenario.
+        /// </summary>
+        [Theory]
+        [InlineData("Ann", true)]
+        [InlineData("Bob", false)]
+        public void LoadWithADataAssertChecksTheValueOfTheFormsControl(string name, bool passes)
+        {
+            var facade = TestApplicationBuilder.Build(ApplicationType.Console).AutoTestingFacade;
+
+            using (var server = new LocalServer(r => HttpUtility.ParseQueryString(r.Body)["h_action"] == "LOAD" ? Form(name) : Portal(r), "application/json"))
+            {
+                var completed = Run(facade, LoadScenario.Replace('\'', '"'), server, out var failed);
+
+                Assert.Equal(passes ? 1 : 0, completed.Count);
+                Assert.Equal(passes ? 0 : 1, failed.Count);
+                if (!passes)
+                {
+                    Assert.Contains("supposed to have a value \"EQUALS\" to \"Ann\", but has a \"Bob\" value", failed.Single().Error);
+                }
+                Assert.Equal("h_action=LOAD&h_idCase=202&h_idWorkitem=602", server.Requests[2].Body);
+            }
+        }
+
         /// <summary>J112: a UI assert renders the answer in a browser through Selenium; there is none here, and the run says so.</summary>
         [Fact]
         public void UiAssertWithoutABrowserDriverFailsTheScenarioSayingSo()

@@ -1,6 +1,12 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using Prirenor.Catalog.XPath;
+using SimpleInjectorImplementation = Prirenor.DependencyInjector.SimpleInjectorImplementation;
+using Prirenor.Injection.MapFactory;
+using Prirenor.MD.Persistence;
+using Prirenor.MD.Services;
 using Prirenor.MD.Services.Rendering;
 using PrireNor.Commons.DependencyInjection.Applications;
 using Prirenor.Injection.Registration;
@@ -13,9 +19,10 @@ namespace Prirenor.AutoTesting.UI.Tests
 {
     /// <summary>
     /// Builds the tool's application as the launcher does, with the modules of the auto-testing
-    /// engine and of this tool; the catalog's render definitions, which the data extractors read
-    /// from the database, come from the test (none: no control of the answers has test data). The
-    /// launcher's own builder, with the metadata and persistence modules, is run from Main.
+    /// engine and of this tool; the render definitions the data extractors read come from 001's
+    /// rendering facade (its built-in catalogue), built by 001's module, whose user-field widgets
+    /// live in the catalog database (none here: it holds no widget). The launcher's own builder,
+    /// with the metadata and persistence modules on the database of its options, is run from Main.
     /// </summary>
     internal class TestApplicationBuilder : IApplicationBuilder<AutoTestingApplication>
     {
@@ -37,9 +44,29 @@ namespace Prirenor.AutoTesting.UI.Tests
         {
             public void Configure(IBinder binder)
             {
-                var renderings = new Fake<IRenderingFacade>().On("GetRenderTestDefinition", args => "[]");
-                binder.RegisterInstance<IRenderingFacade>(renderings.Object);
+                binder.RegisterInstance<IRenderingFacade>(Renderings.Value);
             }
+        }
+
+        private static readonly Lazy<IRenderingFacade> Renderings = new Lazy<IRenderingFacade>(() =>
+        {
+            // The metadata tracer keeps its settings under the working folder (the exe's config names it).
+            Vision.Settings.CSettingsFactory.DefaultSettingsType = Vision.Settings.EAppSettingsSource.AppConfigFile;
+            Vision.Settings.CSettingsFactory.Initialize(new Hashtable { { "WorkingPath", TempFolder.Create() } });
+            var stores = Metadata();
+            IMetadataStoreFactory factory = stores.Resolve<IMetadataStoreFactory>();
+            IMetadataStore database = new Fake<IMetadataStore>().On("Load", args => null).Object;
+            var metadata = Metadata();
+            metadata.RegisterInstance<IMetadataStoreFactory>(new Fake<IMetadataStoreFactory>().On("GetInstance",
+                args => (MetadataStoreType)args[0] == MetadataStoreType.Catalog ? database : factory.GetInstance((MetadataStoreType)args[0])).Object);
+            return metadata.Resolve<IRenderingFacade>();
+        });
+
+        private static SimpleInjectorImplementation Metadata()
+        {
+            var injector = new SimpleInjectorImplementation();
+            new MetadataServicesModule(new Vision.DA.CConfiguration("MSSqlClient", "Data Source=localhost,1"), Bind.To<GlobalXPathParser>()).Configure(injector);
+            return injector;
         }
     }
 
