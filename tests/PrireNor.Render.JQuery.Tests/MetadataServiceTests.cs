@@ -103,12 +103,13 @@ namespace PrireNor.Render.JQuery.Tests
                 Control("group", "a0000000-0000-0000-0000-000000000003", "\"displayName\":\"Details\"",
                     Control("number", "a0000000-0000-0000-0000-000000000004", "\"xpath\":\"Request.Amount\"")) + "," +
                 Control("grid", "a0000000-0000-0000-0000-000000000005", "\"xpath\":\"Request.Lines\"",
-                    Control("columntext", "a0000000-0000-0000-0000-000000000006", "\"xpath\":\"Product\"")));
+                    Control("columntext", "a0000000-0000-0000-0000-000000000006", "\"xpath\":\"Product\"")) + "," +
+                Control("search", "a0000000-0000-0000-0000-000000000007", "\"xpath\":\"Request.Customer\""));
 
             ContainerControl form = ServiceFor(json).GetForm<FormDefinition>();
 
             var controls = form.ChildControls.Cast<RenderControl>().ToList();
-            Assert.Equal(new[] { RenderType.Text, RenderType.Combo, RenderType.GROUPBOX, RenderType.GRID }, controls.Select(c => c.RenderType).ToArray());
+            Assert.Equal(new[] { RenderType.Text, RenderType.Combo, RenderType.GROUPBOX, RenderType.GRID, RenderType.Search }, controls.Select(c => c.RenderType).ToArray());
             Assert.Equal(new[] { "type", "displayName", "xpath", "value" }, controls[0].Properties.Select(p => p.Name).ToArray());
             Assert.Equal("Request.Name", controls[0].GetControlProperty("xpath").Definition);
             Assert.Equal("{\"xpath\":\"Request.Country\"}", controls[1].GetControlProperty("value").Definition);
@@ -120,7 +121,7 @@ namespace PrireNor.Render.JQuery.Tests
             // The answer to the browser: the jQuery view of the tree (the LOAD's processors fill the values in from the case).
             JObject answer = JObject.Parse(JsonOf(form));
             var elements = (JArray)answer["form"]["elements"];
-            Assert.Equal(new[] { "render", "render", "container", "container" }, elements.Select(e => ((JProperty)e.First).Name).ToArray());
+            Assert.Equal(new[] { "render", "render", "container", "container", "render" }, elements.Select(e => ((JProperty)e.First).Name).ToArray());
             Assert.Equal(new[] { "id", "type", "displayName", "xpath", "value" }, Names(elements[0]["render"]["properties"]));
             Assert.Equal("a0000000-0000-0000-0000-000000000004", (string)elements[2]["container"]["elements"][0]["render"]["properties"]["id"]);
             Assert.Equal(new[] { "id", "type", "xpath" }, Names(elements[3]["container"]["properties"]));

@@ -152,7 +152,7 @@ namespace PrireNor.Render.JQuery.Model.Controls
                 case RenderType.GRID_TABLET:
                 case RenderType.NAVIGATION_HOMEMENU:
                 case RenderType.NAVIGATION_HOMEMENU_TABLET:
-                case RenderType.Search:
+                case RenderType.SEARCH:
                 case RenderType.GRIDPLACEHOLDER:
                 case RenderType.TABS:
                 case RenderType.RULEDESIGNER:

@@ -836,6 +836,9 @@ namespace Prirenor.BusinessEntities.Forms
         Subentity = 776,
         // numbers not from the tree (072, the entity update from Excel, names them)
         RelationshipControlTable = 777,
-        RelationShipControl = 778
+        RelationShipControl = 778,
+        // number not from the tree: the web pages' search container 031's ControlFactory names, apart from
+        // Search, the form's search field (a name parsed ignoring case gives Search)
+        SEARCH = 779
     }
 }
