@@ -3,6 +3,7 @@ using Prirenor.MD.BusinessEntities.Processes;
 using Prirenor.MD.Catalog;
 using Prirenor.MD.Persistence;
 using Prirenor.MD.Services.Persistence.Relational;
+using Prirenor.MD.Services.Rendering;
 using Xunit;
 
 namespace PrireNor.Web.Modules.Tests
@@ -23,6 +24,22 @@ namespace PrireNor.Web.Modules.Tests
             Assert.IsType<RelationalDataStore>(store);
             var error = Assert.ThrowsAny<Exception>(() => store.Load<Category>(EMetadataItem.All));
             Assert.Contains("FROM CATEGORY", error.Message);
+        }
+
+        /// <summary>
+        /// J21: the forms' control definitions come from the application's rendering facade: the
+        /// built-in render catalogue (001's internal store) and the user-field widgets, which the
+        /// catalog store reads from the database of the settings (none runs here).
+        /// </summary>
+        [Fact]
+        public void J21_the_render_definitions_are_the_catalogue_and_the_widgets_of_the_database()
+        {
+            var renderings = Service<IRenderingFacade>();
+
+            Assert.Contains("{\"name\":\"layout50_50\"}", renderings.GetLayouts());
+            Assert.Contains("{\"name\":\"xpath\"}", renderings.GetPropertiesDefinition());
+            var error = Assert.ThrowsAny<Exception>(() => renderings.GetAllRenderDefinition());
+            Assert.Equal("ProviderException", error.GetType().Name);
         }
     }
 }
