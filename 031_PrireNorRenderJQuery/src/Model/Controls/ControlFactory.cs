@@ -152,7 +152,7 @@ namespace PrireNor.Render.JQuery.Model.Controls
                 case RenderType.GRID_TABLET:
                 case RenderType.NAVIGATION_HOMEMENU:
                 case RenderType.NAVIGATION_HOMEMENU_TABLET:
-                case RenderType.Search:
+                case RenderType.SEARCH:
                 case RenderType.GRIDPLACEHOLDER:
                 case RenderType.TABS:
                 case RenderType.RULEDESIGNER:
@@ -160,6 +160,14 @@ namespace PrireNor.Render.JQuery.Model.Controls
                 case RenderType.AUTOSUGGESTGRID:
                 case RenderType.RADIATORLIST:
                 case RenderType.LINKPARAMSCONTAINER:
+                // The form controls' containers, which the jQuery view draws as containers
+                case RenderType.GROUPBOX:
+                case RenderType.Panel:
+                case RenderType.HORIZONTAL:
+                case RenderType.TAB:
+                case RenderType.TABITEM:
+                case RenderType.CollectionNavigator:
+                case RenderType.Form:
                     isContainer = true;
                     break;
             }
