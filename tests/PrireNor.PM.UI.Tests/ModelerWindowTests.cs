@@ -387,6 +387,39 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
+        public void J108_ScenarioCalendarsEditedFromTheSimulationRibbon()
+        {
+            using (FrmModeler form = Open())
+            {
+                Collaboration diagram = NewModelWithTwoTasks(form);
+                Click(form, "btnSimulationView");
+                var scenario = diagram.BPSimData.GetActiveScenario();
+                // A calendar as a model's BPSim data holds it: working days from 8:00 for 8 hours, 20 times.
+                string workDays = "BEGIN:VCALENDAR\r\nBEGIN:VEVENT\r\nDTSTART:20240101T080000\r\nDTEND:20240101T160000\r\n"
+                    + "RRULE:FREQ=WEEKLY;INTERVAL=1;WKST=SU;BYDAY=MO,TU,WE,TH,FR;COUNT=20\r\nEND:VEVENT\r\nEND:VCALENDAR\r\n";
+                scenario.Calendars.Add(new Prirenor.PM.BusinessEntities.Simulation.BPSim.Calendar { Id = "cal1", Name = "Work days", Value = workDays });
+
+                // The editor: the user adds a calendar (the page's Add calls the view's events object), then Ok.
+                _answers["ControlDialog"] = dialog =>
+                {
+                    Control view = AllControls(dialog).Single(c => c.GetType().Name == "CalendarsEditorView");
+                    object events = view.GetType().GetField("_webBrowserEventHandler", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(view);
+                    events.GetType().GetMethod("AddNewCalendar").Invoke(events, null);
+                    dialog.DialogResult = DialogResult.OK;
+                };
+                Click(form, "btnCalendars");
+                var calendars = diagram.BPSimData.GetActiveScenario().Calendars;
+                Assert.True(calendars.Count == 2, string.Join(" | ", _messages));
+                Assert.Equal(new[] { "Work days", "NewCalendar_1" }, calendars.Select(c => c.Name).ToArray());
+                string[] lines = calendars[0].Value.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                Assert.Contains("DTSTART:20240101T080000", lines);
+                Assert.Contains("DTEND:20240101T160000", lines);
+                Assert.Contains("RRULE:FREQ=WEEKLY;INTERVAL=1;WKST=SU;BYDAY=MO,TU,WE,TH,FR;COUNT=20", lines);
+                Assert.Contains("RRULE:FREQ=DAILY;INTERVAL=1", calendars[1].Value);
+            }
+        }
+
+        [Fact]
         public void J109_ActivationIsRefusedAndTheRegistrationScreenOpensFromTheRibbon()
         {
             using (FrmModeler form = Open())
@@ -409,6 +442,11 @@ namespace PrireNor.PM.UI.Tests
                 _messages.Clear();
                 Click(form, "btnRegister");
                 Assert.Contains(_messages, m => m.Contains("Register now") && m.Contains("Register later"));
+
+                // Check for updates: no update service here (DDay.Update's stand-in), so no upgrade screen: the window says so.
+                _messages.Clear();
+                Click(form, "btnCheckForUpdates");
+                Assert.Contains("No updates available", Assert.Single(_messages));
             }
         }
 

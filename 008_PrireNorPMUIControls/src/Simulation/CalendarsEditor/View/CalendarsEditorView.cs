@@ -125,7 +125,9 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.View
         public void GetUpdatedModel()
         {
             // Fails if the page is not loaded or getValueModel returns null; the page must expose
-            // getValueModel returning a JSON string.
+            // getValueModel returning a JSON string. A browser without an engine (Mono's) has no
+            // document: the model stays as mapped.
+            if (webBrowser.Document == null) return;
             string strUpdatedJSON = webBrowser.Document.InvokeScript("getValueModel").ToString();
             _presentationModel.CalendarsModel = JsonConvert.DeserializeObject<CalendarsModel>(strUpdatedJSON);
         }
@@ -144,7 +146,8 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.View
             var calendarModel = JsonConvert.SerializeObject(_presentationModel.CalendarsModel, Formatting.None, settings);
             var templateTexts = JsonConvert.SerializeObject(_presentationModel.TemplateTexts, Formatting.None, settings);
 
-            webBrowser.Document.InvokeScript("loadEditor", new object[] { calendarModel, templateTexts });
+            // A browser without an engine (Mono's) has no document: the editor stays empty.
+            if (webBrowser.Document != null) webBrowser.Document.InvokeScript("loadEditor", new object[] { calendarModel, templateTexts });
         }
 
         /// <summary>
