@@ -377,7 +377,9 @@ namespace PrireNor.PM.UI.Simulation.Controller
                         var whatIfSimulationView = this._whatIfSimulationViewFactory.Create();
 
                         // Simulations are started before the dialog is shown, so the view has its
-                        // data when it opens.
+                        // data when it opens. Its handle is made first: a run that ends at once then
+                        // reports through Invoke on this thread, not from the simulation's thread.
+                        IntPtr viewHandle = ((Control)whatIfSimulationView).Handle;
                         whatIfSimulationView.Presenter.LoadScenariosAndStartSimulation(this._elementManager.DiagramModel, this.ActiveDiagram.EditedDiagram, selectedScenarios);
 
                         // Add simulation diagram view to the form
