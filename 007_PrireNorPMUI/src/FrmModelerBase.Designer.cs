@@ -1592,6 +1592,9 @@ namespace PrireNor.PM.UI
             this.dockSiteLeft.Dock = System.Windows.Forms.DockStyle.Left;
             this.dockSiteLeft.Width = 190;
             this.bpmnStencil.Dock = System.Windows.Forms.DockStyle.Fill;
+            // An item pressed on the stencil starts dragging its element onto the diagram.
+            this.bpmnStencil.ItemMouseDown += new System.EventHandler<PrireNor.PM.UI.Controls.StencilItemEventArgs>(this.OnStencilItemMouseDown);
+            this.bpmnStencil.NewCustomArtifactTypeClick += new System.EventHandler(this.OnStencilNewCustomArtifactTypeClick);
             this.panStencil.Controls.Add(this.bpmnStencil);
             this.panStencil.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dciStencil.Control = this.panStencil;
@@ -1629,6 +1632,10 @@ namespace PrireNor.PM.UI
             this.TabControlDocuments.Dock = System.Windows.Forms.DockStyle.Fill;
             // The diagram browser is the documents' last tab; diagrams open in tabs before it.
             this.DiagramBrowser.Dock = System.Windows.Forms.DockStyle.Fill;
+            // The browser's thumbnails open a diagram, add one, or remove one.
+            this.DiagramBrowser.DiagramThumbnailClick += new System.EventHandler<PrireNor.PM.BusinessEntities.EventArgs.DiagramEventArgs>(this.OnDiagramBrowserDiagramThumbnailClick);
+            this.DiagramBrowser.NewDiagramThumbnailClick += new System.EventHandler(this.OnDiagramBrowserNewDiagramThumbnailClick);
+            this.DiagramBrowser.RemoveDiagramActionClick += new System.EventHandler<PrireNor.PM.BusinessEntities.EventArgs.DiagramEventArgs>(this.OnDiagramBrowserRemoveDiagramActionClick);
             this.panDiagramBrowser.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panDiagramBrowser.Controls.Add(this.DiagramBrowser);
             this.TabItemDiagramBrowser.AttachedControl = this.panDiagramBrowser;

@@ -196,6 +196,31 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
+        public void J104_ArtifactsDrawnOnTheDiagramGetTheirArtifactShapes()
+        {
+            string picture = Path.Combine(_home, "logo.png");
+            using (var bitmap = new System.Drawing.Bitmap(40, 30)) bitmap.Save(picture, System.Drawing.Imaging.ImageFormat.Png);
+            using (FrmModeler form = Open())
+            {
+                Collaboration diagram = NewModelWithTwoTasks(form);
+                MethodInfo execute = typeof(FrmModeler).GetMethod("OnExecutingCommand", BindingFlags.Instance | BindingFlags.NonPublic);
+                // The stencil's formatted text, header and image (the picture the diagram asks for) dropped on the diagram.
+                foreach (ElementType type in new[] { ElementType.FormattedTextArtifact, ElementType.Header, ElementType.ImageArtifact })
+                {
+                    var add = new GraphicalElementEventArgs(CommandType.AddElement.ToString(), diagram.Id);
+                    add.ElementType = new ElementDescriptor { Type = type };
+                    add.GraphicalProperties = new GraphicalProperties { X = 100, Y = 300, Width = 90, Height = 60 };
+                    add.ImageArtifactPath = picture;
+                    execute.Invoke(form, new object[] { add });
+                }
+                object chart = typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+                var shapes = ((System.Collections.IEnumerable)chart.GetType().GetProperty("Shapes").GetValue(chart)).Cast<System.Collections.DictionaryEntry>()
+                    .Select(e => e.Value).OfType<PrireNor.PM.UI.Shapes20.PrireNorArtifactShape>().Select(a => a.GetType().Name);
+                Assert.Equal(new[] { "FormattedTextArtifactShape", "HeaderArtifactShape", "ImageArtifactShape" }, shapes.OrderBy(n => n).ToArray());
+            }
+        }
+
+        [Fact]
         public void J104_NewModelEditedUndoneRedoneSavedAndOpenedAgain()
         {
             string file = Path.Combine(_home, "Orders.bpm");

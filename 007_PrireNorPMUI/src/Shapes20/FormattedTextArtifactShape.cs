@@ -147,8 +147,9 @@ namespace PrireNor.PM.UI.Shapes20
                 // same RTF is assigned again.
                 if (RichTextBox.Rtf != value)
                 {
-                    // Does not use the default Z-Graph Text because the rendering for rich text is custom
-                    RichTextBox.Rtf = value;
+                    // Does not use the default Z-Graph Text because the rendering for rich text is custom.
+                    // A new artifact has no text yet: it is set as empty (Mono's RichTextBox refuses null).
+                    RichTextBox.Rtf = value ?? string.Empty;
 
                     // Updates the text box image that will be rendered by RenderAction()
                     UpdateBackgroundImage();

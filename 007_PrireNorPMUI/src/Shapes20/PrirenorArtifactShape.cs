@@ -8,16 +8,16 @@ namespace PrireNor.PM.UI.Shapes20
 {
 	/// <summary>
 	/// Base type for every shape that represents
-	/// Prirenor artifact element
+	/// Prirenor artifact element (the artifact shape of PrireNorArtifactShape's name)
 	/// </summary>
 	[Serializable()]
-	public abstract class PrirenorArtifactShape : ArtifactShape
+	public abstract class PrirenorArtifactShape : PrireNorArtifactShape
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PrirenorArtifactShape" /> class.
 		/// </summary>
 		/// <param name="bpmnElement">The BPMN element.</param>
-		protected PrirenorArtifactShape(PrireNorArtifact bpmnElement) : base((Artifact)bpmnElement)
+		protected PrirenorArtifactShape(PrireNorArtifact bpmnElement) : base(bpmnElement)
 		{
 			//Nothing to do
 		}
