@@ -1347,6 +1347,82 @@ namespace PrireNor.PM.UI
             this.btnManageScenarios.Text = "Manage scenarios";
             this.btnScenarioProperties.Name = "btnScenarioProperties";
             this.btnScenarioProperties.Text = "Scenario properties";
+            // The commands ExecuteToolBarCommand names that had no item: the ribbon's options (style, mode,
+            // language), the start menu's page setup and update check, Support's feedback, help and update check.
+            DevComponents.DotNetBar.RibbonBar rbOptions = new DevComponents.DotNetBar.RibbonBar();
+            this.btnCheckForUpdates = new DevComponents.DotNetBar.ButtonItem();
+            this.btnCheckForUpdates.Name = "btnCheckForUpdates";
+            this.btnCheckForUpdates.Text = "Check for updates";
+            this.btnCheckForUpdates.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnCheckForUpdatesStart = new DevComponents.DotNetBar.ButtonItem();
+            this.btnCheckForUpdatesStart.Name = "btnCheckForUpdatesStart";
+            this.btnCheckForUpdatesStart.Text = "Check for updates";
+            this.btnCheckForUpdatesStart.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnPageSetupStart = new DevComponents.DotNetBar.ButtonItem();
+            this.btnPageSetupStart.Name = "btnPageSetupStart";
+            this.btnPageSetupStart.Text = "Page setup";
+            this.btnPageSetupStart.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnWelcomeScreen = new DevComponents.DotNetBar.ButtonItem();
+            this.btnWelcomeScreen.Name = "btnWelcomeScreen";
+            this.btnWelcomeScreen.Text = "Welcome screen";
+            this.btnWelcomeScreen.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnFeedback = new DevComponents.DotNetBar.ButtonItem();
+            this.btnFeedback.Name = "btnFeedback";
+            this.btnFeedback.Text = "Feedback";
+            this.btnFeedback.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnEasyBPMN = new DevComponents.DotNetBar.ButtonItem();
+            this.btnEasyBPMN.Name = "btnEasyBPMN";
+            this.btnEasyBPMN.Text = "Easy BPMN";
+            this.btnEasyBPMN.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnUserGuide = new DevComponents.DotNetBar.ButtonItem();
+            this.btnUserGuide.Name = "btnUserGuide";
+            this.btnUserGuide.Text = "User guide";
+            this.btnUserGuide.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnBlueStyle = new DevComponents.DotNetBar.ButtonItem();
+            this.btnBlueStyle.Name = "btnBlueStyle";
+            this.btnBlueStyle.Text = "Blue";
+            this.btnBlueStyle.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnDarkStyle = new DevComponents.DotNetBar.ButtonItem();
+            this.btnDarkStyle.Name = "btnDarkStyle";
+            this.btnDarkStyle.Text = "Dark";
+            this.btnDarkStyle.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnSilverStyle = new DevComponents.DotNetBar.ButtonItem();
+            this.btnSilverStyle.Name = "btnSilverStyle";
+            this.btnSilverStyle.Text = "Silver";
+            this.btnSilverStyle.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnCoreMode = new DevComponents.DotNetBar.ButtonItem();
+            this.btnCoreMode.Name = "btnCoreMode";
+            this.btnCoreMode.Text = "Core mode";
+            this.btnCoreMode.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnExtendedMode = new DevComponents.DotNetBar.ButtonItem();
+            this.btnExtendedMode.Name = "btnExtendedMode";
+            this.btnExtendedMode.Text = "Extended mode";
+            this.btnExtendedMode.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnEnglishLanguage = new DevComponents.DotNetBar.ButtonItem();
+            this.btnEnglishLanguage.Name = "btnEnglishLanguage";
+            this.btnEnglishLanguage.Text = "English";
+            this.btnEnglishLanguage.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnSpanishLanguage = new DevComponents.DotNetBar.ButtonItem();
+            this.btnSpanishLanguage.Name = "btnSpanishLanguage";
+            this.btnSpanishLanguage.Text = "Spanish";
+            this.btnSpanishLanguage.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnDeutschLanguage = new DevComponents.DotNetBar.ButtonItem();
+            this.btnDeutschLanguage.Name = "btnDeutschLanguage";
+            this.btnDeutschLanguage.Text = "Deutsch";
+            this.btnDeutschLanguage.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnFrancaisLanguage = new DevComponents.DotNetBar.ButtonItem();
+            this.btnFrancaisLanguage.Name = "btnFrancaisLanguage";
+            this.btnFrancaisLanguage.Text = "Francais";
+            this.btnFrancaisLanguage.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnPortugueseLanguage = new DevComponents.DotNetBar.ButtonItem();
+            this.btnPortugueseLanguage.Name = "btnPortugueseLanguage";
+            this.btnPortugueseLanguage.Text = "Portuguese";
+            this.btnPortugueseLanguage.Click += new System.EventHandler(this.OnToolbarElementClick);
+            rbOptions.Name = "rbOptions";
+            rbOptions.Text = "Options";
+            rbOptions.Dock = System.Windows.Forms.DockStyle.Left;
+            rbOptions.Width = 240;
+            rbOptions.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnBlueStyle, this.btnDarkStyle, this.btnSilverStyle, this.btnCoreMode, this.btnExtendedMode, this.btnEnglishLanguage, this.btnSpanishLanguage, this.btnDeutschLanguage, this.btnFrancaisLanguage, this.btnPortugueseLanguage });
             // The ribbon: one panel per tab, its bars side by side, each bar's commands.
             this.rbClipboard.Name = "rbClipboard";
             this.rbClipboard.Text = "Clipboard";
@@ -1432,17 +1508,17 @@ namespace PrireNor.PM.UI
             this.rbSupport.Text = "Support";
             this.rbSupport.Dock = System.Windows.Forms.DockStyle.Left;
             this.rbSupport.Width = 180;
-            this.rbSupport.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnRegister, this.btnTellFriend, this.btnSupport, this.btnDemo, this.btnOnlineLearning });
+            this.rbSupport.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnRegister, this.btnTellFriend, this.btnSupport, this.btnDemo, this.btnOnlineLearning, this.btnFeedback });
             this.rbAbout.Name = "rbAbout";
             this.rbAbout.Text = "About";
             this.rbAbout.Dock = System.Windows.Forms.DockStyle.Left;
             this.rbAbout.Width = 120;
-            this.rbAbout.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnReleaseNotes, this.btnAbout });
+            this.rbAbout.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnReleaseNotes, this.btnCheckForUpdates, this.btnAbout });
             this.rbHelp.Name = "rbHelp";
             this.rbHelp.Text = "Help";
             this.rbHelp.Dock = System.Windows.Forms.DockStyle.Left;
             this.rbHelp.Width = 120;
-            this.rbHelp.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnProcessCentral, this.btnDownloadHelp, this.btnHelp });
+            this.rbHelp.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnProcessCentral, this.btnDownloadHelp, this.btnHelp, this.btnUserGuide, this.btnEasyBPMN, this.btnWelcomeScreen });
             this.rbSimulation.Name = "rbSimulation";
             this.rbSimulation.Text = "Simulation";
             this.rbSimulation.Dock = System.Windows.Forms.DockStyle.Left;
@@ -1464,7 +1540,7 @@ namespace PrireNor.PM.UI
             this.btnAlign.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnAlignHorizontal, this.btnAlignVertical, this.btnAlignTop, this.btnAlignBottom, this.btnAlignLeft, this.btnAlignRight });
             this.btnTextAlignment.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnTextAlignmentLeft, this.btnTextAlignmentCenter, this.btnTextAlignmentRight });
             this.btnTextAlignment2.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnTextAlignmentLeft2, this.btnTextAlignmentCenter2, this.btnTextAlignmentRight2 });
-            this.startButton.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnNewStart, this.btnOpenStart, this.btnSaveStart, this.btnPrintStart, this.btnExitStart, this.btnPrintPreviewStart, this.btnSaveAsStart, this.btnRecentProject1, this.btnRecentProject2, this.btnRecentProject3, this.btnRecentProject4, this.btnRecentProject5, this.btnRecentProject6, this.btnRecentProject7, this.btnRecentProject8, this.btnRecentProject9, this.btnRecentProject10, this.btnSendbyMailStart, this.btnSendXPDLStart, this.btnSendImagesStart, this.btnRegisterStart, this.btnPrintStart2, this.btnQuickPrintStart, this.btnImportStart, this.btnExportStart, this.btnImportVisioStart, this.btnImportXPDLStart, this.btnImportAttributesStart, this.btnExportImageStart, this.btnExportWordStart, this.btnExportPDFStart, this.btnExportVisioStart, this.btnExportXPDLStart, this.btnExportAttributesStart, this.btnSendbyMailStart2, this.btnPublishStart, this.btnExportHTMLStart, this.btnExportSharepointStart, this.btnExportWikiStart });
+            this.startButton.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnNewStart, this.btnOpenStart, this.btnSaveStart, this.btnPrintStart, this.btnExitStart, this.btnPrintPreviewStart, this.btnPageSetupStart, this.btnSaveAsStart, this.btnRecentProject1, this.btnRecentProject2, this.btnRecentProject3, this.btnRecentProject4, this.btnRecentProject5, this.btnRecentProject6, this.btnRecentProject7, this.btnRecentProject8, this.btnRecentProject9, this.btnRecentProject10, this.btnSendbyMailStart, this.btnSendXPDLStart, this.btnSendImagesStart, this.btnRegisterStart, this.btnCheckForUpdatesStart, this.btnPrintStart2, this.btnQuickPrintStart, this.btnImportStart, this.btnExportStart, this.btnImportVisioStart, this.btnImportXPDLStart, this.btnImportAttributesStart, this.btnExportImageStart, this.btnExportWordStart, this.btnExportPDFStart, this.btnExportVisioStart, this.btnExportXPDLStart, this.btnExportAttributesStart, this.btnSendbyMailStart2, this.btnPublishStart, this.btnExportHTMLStart, this.btnExportSharepointStart, this.btnExportWikiStart });
             this.mainRibbon.Height = 150;
             this.panHome.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panHome.Visible = false;
@@ -1495,7 +1571,7 @@ namespace PrireNor.PM.UI
             this.mainRibbon.Controls.Add(this.panPublish);
             this.panTools.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panTools.Visible = false;
-            this.panTools.Controls.AddRange(new System.Windows.Forms.Control[] { this.rbToolsCollaboration, this.rbTools });
+            this.panTools.Controls.AddRange(new System.Windows.Forms.Control[] { this.rbToolsCollaboration, rbOptions, this.rbTools });
             this.rtiTools.Panel = this.panTools;
             this.mainRibbon.Controls.Add(this.panTools);
             DevComponents.DotNetBar.RibbonPanel panSupport = new DevComponents.DotNetBar.RibbonPanel();
@@ -1516,6 +1592,9 @@ namespace PrireNor.PM.UI
             this.dockSiteLeft.Dock = System.Windows.Forms.DockStyle.Left;
             this.dockSiteLeft.Width = 190;
             this.bpmnStencil.Dock = System.Windows.Forms.DockStyle.Fill;
+            // An item pressed on the stencil starts dragging its element onto the diagram.
+            this.bpmnStencil.ItemMouseDown += new System.EventHandler<PrireNor.PM.UI.Controls.StencilItemEventArgs>(this.OnStencilItemMouseDown);
+            this.bpmnStencil.NewCustomArtifactTypeClick += new System.EventHandler(this.OnStencilNewCustomArtifactTypeClick);
             this.panStencil.Controls.Add(this.bpmnStencil);
             this.panStencil.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dciStencil.Control = this.panStencil;
@@ -1553,6 +1632,10 @@ namespace PrireNor.PM.UI
             this.TabControlDocuments.Dock = System.Windows.Forms.DockStyle.Fill;
             // The diagram browser is the documents' last tab; diagrams open in tabs before it.
             this.DiagramBrowser.Dock = System.Windows.Forms.DockStyle.Fill;
+            // The browser's thumbnails open a diagram, add one, or remove one.
+            this.DiagramBrowser.DiagramThumbnailClick += new System.EventHandler<PrireNor.PM.BusinessEntities.EventArgs.DiagramEventArgs>(this.OnDiagramBrowserDiagramThumbnailClick);
+            this.DiagramBrowser.NewDiagramThumbnailClick += new System.EventHandler(this.OnDiagramBrowserNewDiagramThumbnailClick);
+            this.DiagramBrowser.RemoveDiagramActionClick += new System.EventHandler<PrireNor.PM.BusinessEntities.EventArgs.DiagramEventArgs>(this.OnDiagramBrowserRemoveDiagramActionClick);
             this.panDiagramBrowser.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panDiagramBrowser.Controls.Add(this.DiagramBrowser);
             this.TabItemDiagramBrowser.AttachedControl = this.panDiagramBrowser;
@@ -1585,5 +1668,24 @@ namespace PrireNor.PM.UI
             this.TabControlSimulation.BringToFront();
             this.ResumeLayout(false);
         }
+
+        // Items of the commands that the form's fields do not declare.
+        private DevComponents.DotNetBar.ButtonItem btnCheckForUpdates;
+        private DevComponents.DotNetBar.ButtonItem btnCheckForUpdatesStart;
+        private DevComponents.DotNetBar.ButtonItem btnPageSetupStart;
+        private DevComponents.DotNetBar.ButtonItem btnWelcomeScreen;
+        private DevComponents.DotNetBar.ButtonItem btnFeedback;
+        private DevComponents.DotNetBar.ButtonItem btnEasyBPMN;
+        private DevComponents.DotNetBar.ButtonItem btnUserGuide;
+        private DevComponents.DotNetBar.ButtonItem btnBlueStyle;
+        private DevComponents.DotNetBar.ButtonItem btnDarkStyle;
+        private DevComponents.DotNetBar.ButtonItem btnSilverStyle;
+        private DevComponents.DotNetBar.ButtonItem btnCoreMode;
+        private DevComponents.DotNetBar.ButtonItem btnExtendedMode;
+        private DevComponents.DotNetBar.ButtonItem btnEnglishLanguage;
+        private DevComponents.DotNetBar.ButtonItem btnSpanishLanguage;
+        private DevComponents.DotNetBar.ButtonItem btnDeutschLanguage;
+        private DevComponents.DotNetBar.ButtonItem btnFrancaisLanguage;
+        private DevComponents.DotNetBar.ButtonItem btnPortugueseLanguage;
     }
 }
