@@ -95,7 +95,7 @@ namespace PrireNor.Scheduler
             }
         }
 
-        private static CCredential GetSchedulerCredentials()
+        internal static CCredential GetSchedulerCredentials()
         {
             // An empty REMOTE_USER falls back to the admin credential; otherwise domain and user
             // name are split out of the setting value.

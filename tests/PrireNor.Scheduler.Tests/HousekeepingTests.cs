@@ -93,13 +93,23 @@ namespace PrireNor.Scheduler.Tests
         }
 
         [Fact]
-        public void QueueJobsWithoutImplementationStopTheOldSchedulerStart()
+        public void TheOldSchedulerTaskListHasItsFiveQueueJobs()
         {
             // J66: the metadata cache, remote command, slow workflow, file synchronisation and task
-            // notification queues have no job class in the tree (no binding in the factory): the
-            // scheduler 1.0 task list cannot be built.
-            Assert.Throws<KeyNotFoundException>(() => new SchedulableTaskFactory(_env.Get<ISchedulerConfigurationService>()).GetAllTasks());
-            Assert.Throws<KeyNotFoundException>(() => _env.Get<IAsynchExecutionJobFactory>().GetInstance(EAsynchJobType.AsynchMetadataCache));
+            // notification queues have their jobs: the scheduler 1.0 task list is built.
+            var tasks = new SchedulableTaskFactory(_env.Get<ISchedulerConfigurationService>()).GetAllTasks();
+
+            Assert.Equal(5, tasks.OfType<AsynchExecuteJobsAdapter>().Count());
+        }
+
+        [Fact]
+        public void SlowWorkflowQueueHandsOnToTheWorkflowEngine()
+        {
+            // J66: one pass of the workflow engine over its pending asynchronous executions.
+            _env.Get<IAsynchExecutionJobFactory>().GetInstance(EAsynchJobType.AsynchSlowWorkflow).Execute(TimeSpan.Zero, TimeSpan.FromHours(24));
+
+            Assert.False((bool)_env.CallsTo("DoAsynchExecutionsJob").Single().Args[1]);
+            Assert.Empty(_env.CallsTo("WriteErrorInEventLog"));
         }
     }
 }

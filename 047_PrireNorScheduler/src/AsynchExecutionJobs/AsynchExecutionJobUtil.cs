@@ -99,6 +99,27 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
             {
                 EAsynchJobType.CleanCasesDataJob,
                 Bind.To<CWFEAsyncCloseImp>()
+            },
+            // The queue jobs of the v1 task list (SchedulableTaskFactory), see AsynchQueueJobs.cs.
+            {
+                EAsynchJobType.AsynchMetadataCache,
+                Bind.To<AsynchMetadataCacheJob>()
+            },
+            {
+                EAsynchJobType.AsynchRemoteCommand,
+                Bind.To<AsynchRemoteCommandJob>()
+            },
+            {
+                EAsynchJobType.AsynchSlowWorkflow,
+                Bind.To<AsynchSlowWorkflowJob>()
+            },
+            {
+                EAsynchJobType.AsynchFileSynchronization,
+                Bind.To<AsynchFileSynchronizationJob>()
+            },
+            {
+                EAsynchJobType.AsynchTaskNotification,
+                Bind.To<AsynchTaskNotificationJob>()
             }
         };
 
