@@ -19,7 +19,7 @@ namespace PrireNor.Web.Services.Tests
     {
         private static readonly Guid Order = Guid.NewGuid(), OrderTemplate = Guid.NewGuid(), Total = Guid.NewGuid();
 
-        private const string TemplateJson = @"{""type"":""template"",""elements"":[
+        private const string TemplateJson = @"{""type"":""template"",""ModifiedDate"":""1970-01-01T00:02:00"",""elements"":[
             {""type"":""layoutLabel"",""properties"":{""displayName"":""Order""}},
             {""type"":""layout"",""elements"":[
                 {""type"":""layoutText"",""properties"":{""xpath"":{""xpath"":""Customer.Name""}}},
@@ -31,8 +31,7 @@ namespace PrireNor.Web.Services.Tests
             var catalog = new Fake<ICatalogQLClientServices>().On("LoadByParent", a => (Objects)a[0] == Objects.Template && (Guid?)a[1] == Order && withTemplate
                 ? new List<CatalogObject> { new CatalogObject(OrderTemplate, "OrderCard", Objects.Template) { ParentId = Order, Content = TemplateJson } }
                 : new List<CatalogObject>());
-            var metadata = new Fake<IMetadataManager>().On("GetById", a => (Guid)a[0] == OrderTemplate ? (object)new Template { ModifiedDate = new DateTime(1970, 1, 1, 0, 2, 0) }
-                : (Guid)a[0] == Order ? new Prirenor.Metadata.Entities.Entity { DisplayAttribute = Total } : new Attrib { CatalogName = "Total" });
+            var metadata = new Fake<IMetadataManager>().On("GetById", a => (Guid)a[0] == Order ? (object)new Prirenor.Metadata.Entities.Entity { DisplayAttribute = Total } : new Attrib { CatalogName = "Total" });
             return new Templates(catalog.Object, new MetadataSerializer(), metadata.Object);
         }
 

@@ -10,6 +10,7 @@ using PrireNor.Defs;
 using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.Render.Controls;
 using PrireNor.Render.View;
+using static Prirenor.UtilCommon.UtilCommons;
 using ServiceLocator = Prirenor.Injection.ServiceLocator;
 
 namespace PrireNor.Render.Model
@@ -263,7 +264,7 @@ namespace PrireNor.Render.Model
 
         private static Guid Rule(object value)
         {
-            return IsNull(value) || value.ToString().Length == 0 ? Guid.Empty : Guid.Parse(value.ToString());
+            return IsEmpty(value) ? Guid.Empty : Guid.Parse(value.ToString());
         }
 
         /// <summary>The row's value of the column, DBNull when its table has no such column (each schema version names its own).</summary>
@@ -275,11 +276,6 @@ namespace PrireNor.Render.Model
         private static string Text(object value)
         {
             return IsNull(value) ? null : value.ToString();
-        }
-
-        private static bool IsNull(object value)
-        {
-            return value == null || value == DBNull.Value;
         }
     }
 }

@@ -93,12 +93,13 @@ namespace PrireNor.BL.EntityTemplates
         /// <summary>The entity's own template of that type with its XPaths, change time and guid; else its default template.</summary>
         private ProcessEntityTemplateXPath EntityTemplateXPaths(Guid entityGuid, Objects type, bool isProcessData)
         {
-            Form template = EntityTemplates(entityGuid, type).FirstOrDefault();
-            if (template == null)
+            CatalogObject stored = _catalog.LoadByParent(type, entityGuid).FirstOrDefault();
+            if (stored == null)
             {
                 return new ProcessEntityTemplateXPath(true, GetEntityDefaultTemplateXPaths(entityGuid, isProcessData), 0, null);
             }
-            DateTime? modified = type == Objects.Template ? _metadataManager.GetById<Template>(template.Id.Value)?.ModifiedDate : null;
+            Form template = _serializer.Deserialize<Form>(stored);
+            DateTime? modified = type == Objects.Template ? _serializer.Deserialize<Template>(stored).ModifiedDate : null;
             int timestamp = modified.HasValue ? (int)(modified.Value - new DateTime(1970, 1, 1)).TotalSeconds : 0;
             return new ProcessEntityTemplateXPath(false, XPaths(template), timestamp, template.Id);
         }

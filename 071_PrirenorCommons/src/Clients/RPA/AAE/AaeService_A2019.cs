@@ -447,19 +447,10 @@ namespace Prirenor.Commons.Clients.RPA.AAE
             return await SetResponse(response);
         }
 
-        private async Task<Response> GetBotsFromRepositoryAsync(string token)
+        private Task<Response> GetBotsFromRepositoryAsync(string token)
         {
-            Dictionary<string, object> model = new Dictionary<string, object>();
-            Dictionary<string, string> filter = new Dictionary<string, string>();
             // The filter excludes folders, so only file entries come back.
-            filter.Add("operator", "eq");
-            filter.Add("field", "folder");
-            filter.Add("value", "false");
-            model.Add("filter",filter);
-            SetDefaultRequestHeaders(token);
-            var baseAddressApiV2 = BaseAddress.Substring(0, BaseAddress.Length - 3);
-            var response = await HttpClient.PostAsync(new Uri(baseAddressApiV2 + "v2/repository/workspaces/public/files/list"), new StringContent(JsonConvert.SerializeObject(model)));
-            return await SetResponse(response);
+            return ListRepositoryAsync(token, "v2/repository/workspaces/public/files/list", "folder", "false");
         }
 
         private async Task<Response> GetQueueWorkItemAsync(string token, int queue, int workItem)
