@@ -233,10 +233,13 @@ namespace Infragistics.Win.AppStyling.Runtime
         public Infragistics.Win.DefaultableBoolean Enabled { get; }
     }
 
-    public class InboxControlStyler : Component
+    public class InboxControlStyler : Component, ISupportInitialize
     {
         public InboxControlStyler() { }
         public InboxControlStyler(IContainer container) { container?.Add(this); }
+
+        void ISupportInitialize.BeginInit() { }
+        void ISupportInitialize.EndInit() { }
 
         public void SetStyleSettings(Control control, InboxControlStyleSettings settings) { }
     }

@@ -56,7 +56,6 @@ namespace NHunspell
         {
             get
             {
-                if (IsDisposed) throw new ObjectDisposedException("Hunspell");
                 if (_wordList == null) throw new InvalidOperationException("Dictionary is not loaded");
                 return _wordList;
             }

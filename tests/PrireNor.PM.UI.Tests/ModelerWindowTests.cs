@@ -258,6 +258,41 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
+        public void J104_CheckSpellingListsTheMisspeltTaskNameAndReplacesItByTheDictionarysSuggestion()
+        {
+            using (FrmModeler form = Open())
+            {
+                UserTask[] tasks = BPMN20ModelUtil.GetElements(NewModelWithTwoTasks(form)).OfType<UserTask>().ToArray();
+                tasks[0].DisplayName = "Recieve order";
+                tasks[1].DisplayName = "Approve order";
+
+                // The check spelling window: the user picks the listed word, reads its suggestions, replaces
+                // it by the first one and closes the window.
+                string[] listed = null, suggested = null;
+                int? left = null;
+                _answers["CheckSpellForm"] = check =>
+                {
+                    ListBox words = Field<ListBox>(check, "lstMispelledWords");
+                    listed = words.Items.Cast<object>().Select(words.GetItemText).ToArray();
+                    words.SelectedIndex = 0;
+                    ListBox suggestions = Field<ListBox>(check, "lstSuggestions");
+                    suggested = suggestions.Items.Cast<object>().Select(suggestions.GetItemText).ToArray();
+                    suggestions.SelectedIndex = 0;
+                    Field<ButtonX>(check, "btnReplace").PerformClick();
+                    left = words.Items.Count;
+                    Field<ButtonX>(check, "btnCancel").PerformClick();
+                };
+                Click(form, "btnCheckSpelling");
+                Assert.True(left != null, string.Join(" | ", _messages));
+                Assert.Equal(new[] { "Recieve" }, listed);
+                Assert.Equal("Receive", suggested[0]);
+                Assert.Equal(0, left);
+                Assert.Equal("Receive order", tasks[0].DisplayName);
+                Assert.True(form.Enabled);
+            }
+        }
+
+        [Fact]
         public void J105_ModelExportedToXpdlAndImportedIntoAnotherModelFromTheRibbon()
         {
             string folder = Path.Combine(_home, "xpdl");

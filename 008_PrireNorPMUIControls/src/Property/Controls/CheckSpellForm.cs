@@ -381,6 +381,9 @@ namespace PrireNor.PM.UI.Controls.Property.Controls {
         /// Binds the mispelled word list.
         /// </summary>
         private void DataBindMispelledWords() {
+            // Entries are removed from the bound list itself, which tells its currency manager
+            // nothing; refreshed, it no longer points past the end of the list.
+            ((CurrencyManager)lstMispelledWords.BindingContext[Speller.SpellingElements]).Refresh();
             // The selection and the old data source are cleared before Items.Clear, because a
             // ListBox refuses Items.Clear while it is data bound.
             lstMispelledWords.SelectedItem = null;
@@ -426,8 +429,12 @@ namespace PrireNor.PM.UI.Controls.Property.Controls {
         /// Handles the FormClosing event of the CheckSpellForm control.
         /// </summary>
         private void OnCheckSpellFormFormClosing(object sender, FormClosingEventArgs e) {
-            // Closing is cancelled and the form only hidden, so the same instance, with its
-            // speller and language, can be shown again.
+            // Shown modally (the modeler's ShowDialog), the form closes: Mono leaves the owner
+            // disabled when a modal form is only hidden. Otherwise closing is cancelled and the
+            // form only hidden, so the same instance, with its speller and language, can be
+            // shown again.
+            if (this.Modal)
+                return;
             e.Cancel = true;
             this.Hide();
         }
@@ -436,7 +443,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls {
         /// Handles the Click event of the btnCancel control.
         /// </summary>
         private void OnBtnCancelClick(object sender, EventArgs e) {
-            this.Hide();
+            this.Close();
         }
         #endregion "Form"
 
