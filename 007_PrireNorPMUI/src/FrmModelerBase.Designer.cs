@@ -1325,6 +1325,7 @@ namespace PrireNor.PM.UI
             this.btnRunSimulation.Text = "Run simulation";
             this.rtiSimulation.Name = "rtiSimulation";
             this.rtiSimulation.Text = "Simulation";
+            this.rtiSimulation.Visible = false;
             this.btnWhatIfSimulation.Name = "btnWhatIfSimulation";
             this.btnWhatIfSimulation.Text = "What if simulation";
             this.btnCalendars.Name = "btnCalendars";
@@ -1469,11 +1470,12 @@ namespace PrireNor.PM.UI
             this.rbZoom.Dock = System.Windows.Forms.DockStyle.Left;
             this.rbZoom.Width = 270;
             this.rbZoom.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnZoom100, this.btnFit, this.btnZoom11, this.btnZoomToSelection2, this.btnPan, this.btnZoomOut, this.cbZoomTo, this.btnZoomIn });
+            // Simulation view enters the simulation mode, whose tab is shown in that mode only.
             this.rbShowHide.Name = "rbShowHide";
             this.rbShowHide.Text = "Show hide";
             this.rbShowHide.Dock = System.Windows.Forms.DockStyle.Left;
             this.rbShowHide.Width = 270;
-            this.rbShowHide.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.chkShowGrid, this.chkBlackWhite, this.chkComments, this.btnPresentation, this.chkShadowForElements, this.chkGradientForElements, this.chkAlignToGrid, this.chkSmartAlign, this.chkMisspelledWords });
+            this.rbShowHide.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.chkShowGrid, this.chkBlackWhite, this.chkComments, this.btnPresentation, this.btnSimulationView, this.chkShadowForElements, this.chkGradientForElements, this.chkAlignToGrid, this.chkSmartAlign, this.chkMisspelledWords });
             this.rbLock.Name = "rbLock";
             this.rbLock.Text = "Lock";
             this.rbLock.Dock = System.Windows.Forms.DockStyle.Left;
@@ -1523,12 +1525,12 @@ namespace PrireNor.PM.UI
             this.rbSimulation.Text = "Simulation";
             this.rbSimulation.Dock = System.Windows.Forms.DockStyle.Left;
             this.rbSimulation.Width = 120;
-            this.rbSimulation.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnRunSimulation, this.btnWhatIfSimulation, this.btnSimulationView });
+            this.rbSimulation.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnRunSimulation, this.btnWhatIfSimulation, this.btnCalendars, this.btnSimulationResources, this.btnManageScenarios, this.btnScenarioProperties });
+            // The scenarios' bar lists the model's scenarios (SimulationRibbonView fills it); their commands are on the simulation bar.
             this.rbScenario.Name = "rbScenario";
             this.rbScenario.Text = "Scenario";
             this.rbScenario.Dock = System.Windows.Forms.DockStyle.Left;
             this.rbScenario.Width = 180;
-            this.rbScenario.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnCalendars, this.btnSimulationResources, this.btnManageScenarios, this.btnScenarioProperties });
             this.rbClose.Name = "rbClose";
             this.rbClose.Text = "Close";
             this.rbClose.Dock = System.Windows.Forms.DockStyle.Left;
@@ -1540,7 +1542,21 @@ namespace PrireNor.PM.UI
             this.btnAlign.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnAlignHorizontal, this.btnAlignVertical, this.btnAlignTop, this.btnAlignBottom, this.btnAlignLeft, this.btnAlignRight });
             this.btnTextAlignment.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnTextAlignmentLeft, this.btnTextAlignmentCenter, this.btnTextAlignmentRight });
             this.btnTextAlignment2.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnTextAlignmentLeft2, this.btnTextAlignmentCenter2, this.btnTextAlignmentRight2 });
-            this.startButton.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnNewStart, this.btnOpenStart, this.btnSaveStart, this.btnPrintStart, this.btnExitStart, this.btnPrintPreviewStart, this.btnPageSetupStart, this.btnSaveAsStart, this.btnRecentProject1, this.btnRecentProject2, this.btnRecentProject3, this.btnRecentProject4, this.btnRecentProject5, this.btnRecentProject6, this.btnRecentProject7, this.btnRecentProject8, this.btnRecentProject9, this.btnRecentProject10, this.btnSendbyMailStart, this.btnSendXPDLStart, this.btnSendImagesStart, this.btnRegisterStart, this.btnCheckForUpdatesStart, this.btnPrintStart2, this.btnQuickPrintStart, this.btnImportStart, this.btnExportStart, this.btnImportVisioStart, this.btnImportXPDLStart, this.btnImportAttributesStart, this.btnExportImageStart, this.btnExportWordStart, this.btnExportPDFStart, this.btnExportVisioStart, this.btnExportXPDLStart, this.btnExportAttributesStart, this.btnSendbyMailStart2, this.btnPublishStart, this.btnExportHTMLStart, this.btnExportSharepointStart, this.btnExportWikiStart });
+            // The start menu: the file commands; print, import, export, send and publish, each opening its
+            // own commands; register, updates; the recent projects; exit. It is the quick-access toolbar's first item.
+            this.itemContainer22.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.lblPrintTitleStart, this.btnPrintStart, this.btnQuickPrintStart, this.btnPrintPreviewStart, this.btnPageSetupStart });
+            this.btnPrintStart2.SubItems.Add(this.itemContainer22);
+            this.itemContainer21.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.lblImportTitleStart, this.btnImportVisioStart, this.btnImportXPDLStart, this.btnImportAttributesStart });
+            this.btnImportStart.SubItems.Add(this.itemContainer21);
+            this.itemContainer24.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.lblExportTitleStart, this.btnExportImageStart, this.btnExportWordStart, this.btnExportPDFStart, this.btnExportVisioStart, this.btnExportXPDLStart, this.btnExportAttributesStart });
+            this.btnExportStart.SubItems.Add(this.itemContainer24);
+            this.itemContainer23.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.lblSendTitleStart, this.btnSendbyMailStart, this.btnSendXPDLStart, this.btnSendImagesStart });
+            this.btnSendbyMailStart2.SubItems.Add(this.itemContainer23);
+            this.itemContainer27.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.lblPublishTitleStart, this.btnExportHTMLStart, this.btnExportSharepointStart, this.btnExportWikiStart });
+            this.btnPublishStart.SubItems.Add(this.itemContainer27);
+            this.icRecentDocuments.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.liRecentProjects, this.btnRecentProject1, this.btnRecentProject2, this.btnRecentProject3, this.btnRecentProject4, this.btnRecentProject5, this.btnRecentProject6, this.btnRecentProject7, this.btnRecentProject8, this.btnRecentProject9, this.btnRecentProject10 });
+            this.startButton.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnNewStart, this.btnOpenStart, this.btnSaveStart, this.btnSaveAsStart, this.btnPrintStart2, this.btnImportStart, this.btnExportStart, this.btnSendbyMailStart2, this.btnPublishStart, this.btnRegisterStart, this.btnCheckForUpdatesStart, this.icRecentDocuments, this.btnExitStart });
+            this.mainRibbon.QuickToolbarItems.Add(this.startButton);
             this.mainRibbon.Height = 150;
             this.panHome.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panHome.Visible = false;
@@ -1587,6 +1603,13 @@ namespace PrireNor.PM.UI
             this.mainRibbon.Controls.Add(this.panSimulation);
             this.mainRibbon.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.rtiHome, this.rtiFormat, this.rtiView, this.rtiExportImport, this.rtiPublish, this.rtiTools, this.rtiSupport, this.rtiSimulation });
             this.rtiHome.Select();
+            // The dock sites where their names say; an empty one takes no room.
+            this.dockSiteTop1.Dock = System.Windows.Forms.DockStyle.Top;
+            this.dockSiteLeft2.Dock = System.Windows.Forms.DockStyle.Left;
+            this.dockSiteRight2.Dock = System.Windows.Forms.DockStyle.Right;
+            this.dockSiteTop2.Dock = System.Windows.Forms.DockStyle.Top;
+            this.dockSiteBottom2.Dock = System.Windows.Forms.DockStyle.Bottom;
+            this.dockSiteDocuments.Dock = System.Windows.Forms.DockStyle.Fill;
             // The docked windows: the stencil on the left, the element properties on the right, validations,
             // comments and notifications below, the diagrams in the middle.
             this.dockSiteLeft.Dock = System.Windows.Forms.DockStyle.Left;

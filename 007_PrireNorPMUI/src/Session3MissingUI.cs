@@ -112,6 +112,15 @@ namespace PrireNor.PM.UI
         {
             Controls.Add(_links);
             Controls.Add(_showAgain);
+            // The screen's own choices come first; the recent projects and examples follow them.
+            Size = new Size(360, 240);
+            BorderStyle = BorderStyle.FixedSingle;
+            _showAgain.Text = "Show at start";
+            AddLink("Create a new model", null, () => CreateProject);
+            AddLink("Open a model", null, () => OpenProject);
+            AddLink("Support", null, () => Support);
+            AddLink("See a demo", null, () => SeeDemo);
+            AddLink("Learn BPMN", null, () => LearnBpmn);
         }
 
         public bool ShowAgain { get { return _showAgain.Checked; } }

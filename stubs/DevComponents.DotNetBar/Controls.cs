@@ -26,7 +26,40 @@ namespace DevComponents.DotNetBar
         public RibbonBar()
         {
             _strip = new ItemStrip(_items, false);
+            _strip.LayoutCompleted += (s, e) => FitWidth();
             Controls.Add(_strip);
+        }
+
+        /// <summary>
+        /// The bar takes the width its shown items need when they flow in rows within its height, as
+        /// DotNetBar's ribbon bars size themselves to their items.
+        /// </summary>
+        private void FitWidth()
+        {
+            if (LayoutOrientation == eOrientation.Vertical || _strip.Height <= 0) return;
+            int height = _strip.DisplayRectangle.Height, widest = 0, all = 0;
+            foreach (ToolStripItem item in _strip.Items)
+                if (item.Available) { int w = item.GetPreferredSize(Size.Empty).Width + item.Margin.Horizontal; widest = Math.Max(widest, w); all += w; }
+            int width = widest;
+            while (width < all && RowsHeight(width) > height) width += 8;
+            width = Math.Min(width, all) + _strip.Width - _strip.DisplayRectangle.Width;
+            if (width != Width) Width = width;
+        }
+
+        /// <summary>The height the shown items take flowed in rows of the width given.</summary>
+        private int RowsHeight(int width)
+        {
+            int x = 0, row = 0, rows = 0;
+            foreach (ToolStripItem item in _strip.Items)
+            {
+                if (!item.Available) continue;
+                Size size = item.GetPreferredSize(Size.Empty);
+                int w = size.Width + item.Margin.Horizontal;
+                if (x > 0 && width - x < w) { rows += row; x = 0; row = 0; }
+                x += w;
+                row = Math.Max(row, size.Height + item.Margin.Vertical);
+            }
+            return rows + row;
         }
 
         public SubItemsCollection Items { get { return _items; } }

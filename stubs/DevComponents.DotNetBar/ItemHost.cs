@@ -1,6 +1,7 @@
 // Stand-in for how DotNetBar's item hosts (RibbonBar, Bar, ItemPanel) show their items (DevComponents
 // DotNetBar is not served by any registry): each host keeps a WinForms ToolStrip whose buttons mirror
-// the items (text, image, checked, visible; containers are laid out flat) and raise the item's events.
+// the items (text, image, checked, visible; containers are laid out flat, an item's sub-items open as
+// its menu) and raise the item's events.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -20,35 +21,64 @@ namespace DevComponents.DotNetBar
             _items.Changed += (s, e) => Rebuild();
         }
 
+        private bool _inLayout, _resized;
+
+        /// <summary>
+        /// Lays the items out again when the host resized the strip while they were laid out (a ribbon bar
+        /// takes the width its items need), as a layout asked for during one is dropped.
+        /// </summary>
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            _inLayout = true;
+            try { do { _resized = false; base.OnLayout(e); } while (_resized); }
+            finally { _inLayout = false; }
+        }
+
+        protected override void OnSizeChanged(EventArgs e)
+        {
+            base.OnSizeChanged(e);
+            if (_inLayout) _resized = true;
+        }
+
         public void Rebuild()
         {
             Items.Clear();
-            foreach (BaseItem item in _items) Add(item);
+            foreach (BaseItem item in _items) Add(Items, item, false);
         }
 
-        private void Add(BaseItem item)
+        private void Add(ToolStripItemCollection into, BaseItem item, bool menu)
         {
+            item.SubItems.Changed -= OnChildChanged;
+            item.SubItems.Changed += OnChildChanged;
             if (item is ItemContainer)
             {
-                item.SubItems.Changed -= OnChildChanged;
-                item.SubItems.Changed += OnChildChanged;
-                foreach (BaseItem child in item.SubItems) Add(child);
+                foreach (BaseItem child in item.SubItems) Add(into, child, menu);
                 return;
             }
             ToolStripItem shown;
             if (item is ComboBoxItem combo) shown = new ToolStripControlHost(combo.ComboBoxEx);
             else if (item is ControlContainerItem host && host.Control != null) shown = new ToolStripControlHost(host.Control);
             else if (item is LabelItem) shown = new ToolStripLabel();
+            else if (item.SubItems.Count > 0)
+            {
+                // An item with sub-items opens them as a menu (a sub-menu within a menu); one with a
+                // command of its own is a split button, its arrow opening the menu.
+                ToolStripDropDownItem drop = menu ? new ToolStripMenuItem() : item.HasClick ? new ToolStripSplitButton() : (ToolStripDropDownItem)new ToolStripDropDownButton();
+                foreach (BaseItem child in item.SubItems) Add(drop.DropDownItems, child, true);
+                shown = drop;
+            }
+            else if (menu) shown = new ToolStripMenuItem();
             else shown = new ToolStripButton();
             Mirror(item, shown);
             item.Changed += (s, e) => Mirror(item, shown);
-            shown.Click += (s, e) => item.RaiseClick();
+            if (shown is ToolStripSplitButton split) split.ButtonClick += (s, e) => item.RaiseClick();
+            else shown.Click += (s, e) => item.RaiseClick();
             shown.DoubleClick += (s, e) => item.RaiseDoubleClick();
             shown.MouseDown += (s, e) => item.RaiseMouseDown(e);
             shown.MouseUp += (s, e) => item.RaiseMouseUp(e);
             shown.MouseHover += (s, e) => item.RaiseMouseHover();
             shown.MouseLeave += (s, e) => item.RaiseMouseLeave();
-            Items.Add(shown);
+            into.Add(shown);
         }
 
         private void OnChildChanged(object sender, EventArgs e) { Rebuild(); }
@@ -61,7 +91,9 @@ namespace DevComponents.DotNetBar
             shown.ToolTipText = item.Tooltip;
             shown.Visible = item.Visible;
             shown.Enabled = item.Enabled;
-            if (shown is ToolStripButton button && item is ButtonItem b) button.Checked = b.Checked;
+            bool check = item is ButtonItem b ? b.Checked : item is CheckBoxItem c ? c.Checked : item is RibbonTabItem t && t.Checked;
+            if (shown is ToolStripButton button) button.Checked = check;
+            if (shown is ToolStripMenuItem entry) entry.Checked = check;
         }
     }
 }

@@ -54,6 +54,9 @@ namespace DevComponents.DotNetBar
 
         protected void OnChanged() { Changed?.Invoke(this, EventArgs.Empty); }
 
+        /// <summary>Whether the item has a command of its own (a Click handler).</summary>
+        internal bool HasClick { get { return Click != null; } }
+
         /// <summary>Runs the item's click as a press on it would.</summary>
         public virtual void RaiseClick() { OnClick(EventArgs.Empty); }
 
@@ -143,10 +146,14 @@ namespace DevComponents.DotNetBar
         public bool ResizeItemsToFit { get; set; }
     }
 
-    /// <summary>The item a CheckBoxX shows; carries its checked state for the change event.</summary>
+    /// <summary>The item a CheckBoxX shows; carries its checked state for the change event. A click toggles it.</summary>
     public class CheckBoxItem : BaseItem
     {
-        public bool Checked { get; set; }
+        private bool _checked;
+
+        public bool Checked { get { return _checked; } set { _checked = value; OnChanged(); } }
+
+        protected override void OnClick(EventArgs e) { Checked = !Checked; base.OnClick(e); }
     }
 
     /// <summary>An item hosting a WinForms control (its Control is shown in the host's strip).</summary>

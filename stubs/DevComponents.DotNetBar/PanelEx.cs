@@ -1,5 +1,6 @@
 // Stand-in for DotNetBar's PanelEx (DevComponents DotNetBar is not served by any registry): a plain
-// WinForms Panel that keeps its style values and its Text (Panel hides Text from the designer only).
+// WinForms Panel that keeps its style values, draws its style's border and its Text (Panel hides Text
+// from the designer only).
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -35,10 +36,12 @@ namespace DevComponents.DotNetBar
             Invalidate();
         }
 
-        /// <summary>Shows the panel's Text centred, in the style's fore colour.</summary>
+        /// <summary>Draws the style's border and shows the panel's Text centred, in the style's fore colour.</summary>
         protected override void OnPaint(PaintEventArgs e)
         {
             base.OnPaint(e);
+            if (_style.Border == eBorderType.SingleLine) ControlPaint.DrawBorder(e.Graphics, ClientRectangle, SystemColors.ControlDark, ButtonBorderStyle.Solid);
+            else if (_style.Border != eBorderType.None) ControlPaint.DrawBorder3D(e.Graphics, ClientRectangle, Border3DStyle.Etched);
             if (string.IsNullOrEmpty(Text)) return;
             Color fore = _style.ForeColor.Color.IsEmpty ? ForeColor : _style.ForeColor.Color;
             TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, fore, TextFormatFlags.HorizontalCenter | TextFormatFlags.VerticalCenter | TextFormatFlags.WordBreak);

@@ -1,7 +1,7 @@
 // Stand-in for DotNetBar's ribbon and docking (RibbonControl, RibbonTabItem, RibbonPanel,
 // Office2007RibbonForm, DockSite, DockContainerItem, PanelDockContainer, Document(Dock|Bar)Container;
 // DevComponents DotNetBar is not served by any registry): WinForms panels and a form; a tab item
-// selected shows its panel, a dock container item shows its control.
+// selected shows its panel, a dock container item shows its control, an empty dock site is hidden.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -9,8 +9,26 @@ using System.Windows.Forms;
 
 namespace DevComponents.DotNetBar
 {
+    /// <summary>
+    /// The ribbon's form. Maximized, it also covers the screen's working area when loaded, as the platform
+    /// may leave it at its normal size (X with no window manager; Mono tells the state only later).
+    /// </summary>
     public class Office2007RibbonForm : Form
     {
+        private bool _maximized;
+
+        public new FormWindowState WindowState
+        {
+            get { return base.WindowState; }
+            set { _maximized = value == FormWindowState.Maximized; base.WindowState = value; }
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            Rectangle screen = Screen.FromControl(this).WorkingArea;
+            if (_maximized && Bounds != screen) Bounds = screen;
+            base.OnLoad(e);
+        }
     }
 
     public class RibbonPanel : Panel, System.ComponentModel.ISupportInitialize
@@ -22,15 +40,22 @@ namespace DevComponents.DotNetBar
 
     public class RibbonTabItem : BaseItem
     {
+        private bool _checked;
+
         public RibbonPanel Panel { get; set; }
 
-        /// <summary>Shows this tab's panel and hides its siblings'.</summary>
+        /// <summary>Whether this is the ribbon's selected tab.</summary>
+        public bool Checked { get { return _checked; } private set { _checked = value; OnChanged(); } }
+
+        /// <summary>Shows this tab's panel and hides its siblings', and marks this tab the selected one.</summary>
         public void Select()
         {
             if (Panel == null) return;
             if (Panel.Parent != null)
                 foreach (Control c in Panel.Parent.Controls) if (c is RibbonPanel) c.Visible = c == Panel;
             Panel.Visible = true;
+            if (Panel.Parent is RibbonControl ribbon)
+                foreach (BaseItem item in ribbon.Items) if (item is RibbonTabItem tab) tab.Checked = tab == this;
         }
 
         /// <summary>A click on the tab selects it.</summary>
@@ -54,11 +79,19 @@ namespace DevComponents.DotNetBar
         }
     }
 
+    /// <summary>A dock site: shown while it holds a window, so an empty one takes no room.</summary>
     public class DockSite : Panel, System.ComponentModel.ISupportInitialize
     {
         void System.ComponentModel.ISupportInitialize.BeginInit() { }
         void System.ComponentModel.ISupportInitialize.EndInit() { }
 
+        private bool _shown = true;
+
+        public DockSite() { base.SetVisibleCore(false); }
+
+        protected override void SetVisibleCore(bool value) { _shown = value; base.SetVisibleCore(value && Controls.Count > 0); }
+        protected override void OnControlAdded(ControlEventArgs e) { base.OnControlAdded(e); base.SetVisibleCore(_shown); }
+        protected override void OnControlRemoved(ControlEventArgs e) { base.OnControlRemoved(e); base.SetVisibleCore(_shown && Controls.Count > 0); }
     }
 
     public class DocumentBaseContainer
@@ -93,11 +126,19 @@ namespace DevComponents.DotNetBar
 
         public RibbonControl()
         {
+            // The tab items, in a strip under the quick-access toolbar (whose first item is the start
+            // button); the ribbon's panels fill the rest.
+            Controls.Add(new ItemStrip(_items, false) { Dock = DockStyle.Top });
             _qat = new ItemStrip(_quickToolbarItems, false) { Dock = DockStyle.Top };
             Controls.Add(_qat);
-            // The tab items, in a strip under the quick-access toolbar; the ribbon's panels fill the rest.
-            Controls.Add(new ItemStrip(_items, false) { Dock = DockStyle.Top });
             Dock = DockStyle.Top;
+        }
+
+        /// <summary>A panel added goes to the front, so that docking gives it the room under the strips.</summary>
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            if (e.Control is RibbonPanel) e.Control.BringToFront();
         }
 
         public SubItemsCollection Items { get { return _items; } }

@@ -66,6 +66,9 @@ namespace PrireNor.PM.UI.Tests
 
         private static System.Collections.Generic.IEnumerable<Control> AllControls(Control c) => new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(AllControls));
 
+        /// <summary>Whether a rectangle on the screen lies within the control and every window holding it, so it is seen.</summary>
+        private static bool Seen(Control c, System.Drawing.Rectangle r) => c == null || c.RectangleToScreen(c.ClientRectangle).Contains(r) && Seen(c.Parent, r);
+
         private static string Texts(Control c) => c.Text + " " + string.Join(" ", c.Controls.Cast<Control>().Select(Texts));
 
         /// <summary>
@@ -192,6 +195,48 @@ namespace PrireNor.PM.UI.Tests
                 Click(form, "rtiView");
                 Assert.True(Field<RibbonPanel>(form, "panView").Visible);
                 Assert.False(Field<RibbonPanel>(form, "panHome").Visible);
+            }
+        }
+
+        [Fact]
+        public void P4_FirstStartPromptShowsItsChoicesAndEveryRibbonCommandIsOnScreenWhenItsTabIsChosen()
+        {
+            // The first start's registration prompt: its three choices and the reminder lie within it;
+            // Register later and Accept open the window. (The settings are read again from the new, empty
+            // folder, as the tests before may have put the prompt off in this process.)
+            PrireNor.PM.Persistence.Properties.Settings.Default.Reload();
+            var shownChoices = new System.Collections.Generic.List<string>();
+            _answers["BasicForm"] = prompt =>
+            {
+                shownChoices.AddRange(AllControls(prompt).Where(c => (c is CheckBox || c.Name == "ucmbOptions") && c.Visible && Seen(c.Parent, c.RectangleToScreen(c.ClientRectangle))).Select(c => c.Name));
+                AllControls(prompt).OfType<CheckBox>().Single(c => c.Name == "rbtnRegisterLater").Checked = true;
+                AllControls(prompt).OfType<Button>().Single(b => b.Name == "btnAccept").PerformClick();
+            };
+            using (FrmModeler form = Open())
+            {
+                Assert.Equal(new[] { "rbtnRegisterLater", "rbtnRegisterNow", "rbtnRegistered", "ucmbOptions" }, shownChoices.OrderBy(n => n, StringComparer.Ordinal).ToArray());
+                Assert.True(form.Visible);
+
+                // Each tab shown, chosen by a click, shows every command of its bars within the window; the
+                // simulation tab is shown in the simulation view of a new model.
+                var ribbon = Field<RibbonControl>(form, "mainRibbon");
+                Action allCommandsShown = () =>
+                {
+                    ToolStrip tabs = ribbon.Controls.OfType<ToolStrip>().Single(s => s.Items.ContainsKey("rtiHome"));
+                    foreach (ToolStripItem tab in tabs.Items.Cast<ToolStripItem>().Where(t => t.Available))
+                    {
+                        tab.PerformClick();
+                        Application.DoEvents();
+                        foreach (ToolStrip bar in AllControls(Field<RibbonTabItem>(form, tab.Name).Panel).OfType<ToolStrip>().Where(s => s.Visible))
+                            foreach (ToolStripItem item in bar.Items.Cast<ToolStripItem>().Where(i => i.Available))
+                                Assert.True(Seen(bar, bar.RectangleToScreen(item.Bounds)), tab.Text + ": " + item.Text);
+                    }
+                };
+                allCommandsShown();
+                Click(form, "btnNew");
+                Click(form, "btnSimulationView");
+                Assert.True(Field<RibbonTabItem>(form, "rtiSimulation").Visible);
+                allCommandsShown();
             }
         }
 
