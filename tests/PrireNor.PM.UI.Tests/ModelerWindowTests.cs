@@ -346,7 +346,8 @@ namespace PrireNor.PM.UI.Tests
                 Assert.Contains("<a href=\"Order intake.htm\">", index);
                 string page = File.ReadAllText(Path.Combine(site, "Order intake.htm"));
                 Assert.Contains("<img src=\"diagrams/Order intake.png\" usemap=\"#diagmap\"", page);
-                // The elements chosen in the wizard: their areas on the image link to their documentation.
+                // The elements chosen in the wizard (both tasks): their areas on the image link to their documentation.
+                Assert.Contains("<area shape=\"rect\" class=\"diagelem\" coords=\"20,55,110,115\"", page);
                 Assert.Contains("<area shape=\"rect\" class=\"diagelem\" coords=\"220,55,310,115\"", page);
                 Assert.Contains("<title>New project - Order intake</title>", page);
                 Assert.True(File.Exists(Path.Combine(site, "diagrams", "Order intake.png")));

@@ -234,6 +234,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
             this.lstDiagrams.SelectedIndexChanged += this.LstDiagrams_SelectedIndexChanged;
             this.lstProcesses.Dock = DockStyle.Fill;
             this.lstProcesses.Name = "lstProcesses";
+            this.lstProcesses.FormattingEnabled = true;
             this.lstProcesses.Format += (s, e) =>
             {
                 ProcessDocSettings process = e.ListItem as ProcessDocSettings;

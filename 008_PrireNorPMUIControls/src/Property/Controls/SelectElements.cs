@@ -196,6 +196,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                         // Keys are the element Id, so an element already in the control is
                         // replaced and shows once, at its latest position.
                         UltraListViewItem item = new UltraListViewItem(element.Id.ToString());
+                        item.Key = element.Id.ToString();
                         item.Value = displayName;
                         item.Appearance.Image = getImage(element);
                         item.Tag = element;

@@ -306,6 +306,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                     }
 
                     UltraListViewItem list1 = new UltraListViewItem(item.Id.ToString());
+                    list1.Key = item.Id.ToString();
                     list1.Value = displayName;
                     list1.Appearance.Image = ShapeTypeImages.Diagram_16;
                     // The tag is looked up in _diagrams by Id rather than taken from the incoming
