@@ -10,6 +10,7 @@ namespace Prirenor.DataStore.Tests
     /// The data store's restore of a SQL Server backup (the part's Resources script), up to the
     /// statements the database receives.
     /// </summary>
+    [Collection("Settings")] // it cleans the settings the extract tests set
     public class RestoreTests
     {
         [Fact]
