@@ -271,9 +271,9 @@ namespace PrireNor.PM.UI
 
         protected override void OnBeginElementDrag(ElementDescriptor elementType)
         {
-            // Dragging from the stencil is only allowed in Work mode with an active diagram, and
+            // Dragging from the stencil is only allowed in Edition mode with an active diagram, and
             // only for element types the current diagram context accepts.
-            if (this._mode == ViewMode.Work && this.ActiveDiagram != null)
+            if (this._mode == ViewMode.Edition && this.ActiveDiagram != null)
             {
                 if (!this.ActiveDiagram.DiagramContext.IsValid(elementType))
                 {

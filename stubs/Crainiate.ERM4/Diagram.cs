@@ -1,9 +1,11 @@
 // Stand-in for the Crainiate ERM4 diagramming control (not served by any registry): a WinForms
 // scrollable control that holds the model's shapes and lines and really draws them with
 // System.Drawing, at a zoom in percent. The element classes follow ERM4's: Element (key, colours,
-// path), SolidElement (location, size, label), Shape/ComplexShape, Port, Line/Connector between two
-// Origins with Markers at their ends. Only the members the program calls; the diagram's own
-// subclass in the modeler window adds its editing on the virtual members.
+// path), SolidElement (location, size, label; its outline and label in its own units, drawn from its
+// location), Shape/ComplexShape, Port, Line/Connector between two Origins with Markers at their ends.
+// The diagram takes an element dragged onto it and follows it with the mouse until it is dropped.
+// Only the members the program calls; the diagram's own subclass in the modeler window adds its
+// editing on the virtual members.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -299,8 +301,22 @@ namespace Crainiate.ERM4
 
         public virtual bool Contains(PointF location) { return Rectangle.Contains(location); }
 
-        /// <summary>Draws the element on graphics already scaled to diagram units.</summary>
+        /// <summary>Draws the element on graphics already scaled to diagram units (a solid element's origin at its location).</summary>
         protected internal virtual void Render(Graphics graphics, IRender render) { }
+
+        /// <summary>
+        /// Draws the element where it sits: a solid element draws in its own units (its outline, label
+        /// and marks from 0,0), so the origin is moved to its location first; a line draws its points as they are.
+        /// </summary>
+        internal void RenderAt(Graphics graphics, IRender render)
+        {
+            SolidElement solid = this as SolidElement;
+            if (solid == null) { Render(graphics, render); return; }
+            GraphicsState state = graphics.Save();
+            graphics.TranslateTransform(solid.X, solid.Y);
+            Render(graphics, render);
+            graphics.Restore(state);
+        }
 
         protected virtual void OnElementInvalid() { (Container as Control)?.Invalidate(); }
 
@@ -374,9 +390,16 @@ namespace Crainiate.ERM4
 
         internal GraphicsPath _customPath;
 
-        /// <summary>Gives the element its own outline (in diagram units); GetPath returns it from then on.</summary>
+        /// <summary>Gives the element its own outline (in its own units, from 0,0); GetPath returns it from then on.</summary>
         public virtual void SetPath(GraphicsPath path) { _customPath = path; OnElementInvalid(); }
-        public override GraphicsPath GetPath() { return _customPath != null ? (GraphicsPath)_customPath.Clone() : base.GetPath(); }
+        /// <summary>The outline in the element's own units (its rectangle at 0,0 unless SetPath gave another).</summary>
+        public override GraphicsPath GetPath()
+        {
+            if (_customPath != null) return (GraphicsPath)_customPath.Clone();
+            GraphicsPath p = new GraphicsPath();
+            p.AddRectangle(new RectangleF(PointF.Empty, _size));
+            return p;
+        }
 
         /// <summary>The rectangle the element is drawn in, after its transform (here: its rectangle).</summary>
         public RectangleF TransformRectangle { get { return Rectangle; } }
@@ -387,7 +410,8 @@ namespace Crainiate.ERM4
         protected virtual void OnSizeChanged(RectangleF rect) { SizeChanged?.Invoke(this, new SizeChangedEventArgs(rect)); }
 
         public virtual SizeF GetLabelSize() { return _size; }
-        public virtual PointF GetLabelLocation() { return _location; }
+        /// <summary>Where the label's box starts, in the element's own units.</summary>
+        public virtual PointF GetLabelLocation() { return PointF.Empty; }
 
         /// <summary>Moves and sizes the element by the factors given (resizing a group scales its members).</summary>
         public virtual void Scale(float x, float y, float dx, float dy, bool maintainAspect)
@@ -397,9 +421,10 @@ namespace Crainiate.ERM4
             Size = new SizeF(_size.Width * x, _size.Height * y);
         }
 
+        /// <summary>Draws the element in its own units (RenderAt puts the origin at its location).</summary>
         protected internal override void Render(Graphics graphics, IRender render)
         {
-            RectangleF r = Rectangle;
+            RectangleF r = new RectangleF(PointF.Empty, _size);
             using (GraphicsPath path = GetPath())
             {
                 if (DrawShadow && Layer != null && Layer.DrawShadows)
@@ -448,7 +473,7 @@ namespace Crainiate.ERM4
         public override GraphicsPath GetPath()
         {
             if (_customPath != null) return base.GetPath();
-            RectangleF r = Rectangle;
+            RectangleF r = new RectangleF(PointF.Empty, Size);
             GraphicsPath p = new GraphicsPath();
             switch (StencilStyle)
             {
@@ -470,7 +495,14 @@ namespace Crainiate.ERM4
         protected internal override void Render(Graphics graphics, IRender render)
         {
             base.Render(graphics, render);
-            foreach (Port port in Ports) if (port.Visible) port.Render(graphics, render);
+            foreach (Port port in Ports)
+                if (port.Visible)
+                {
+                    GraphicsState state = graphics.Save();
+                    graphics.TranslateTransform(port.X - X, port.Y - Y);
+                    port.Render(graphics, render);
+                    graphics.Restore(state);
+                }
         }
     }
 
@@ -542,9 +574,10 @@ namespace Crainiate.ERM4
         /// <summary>Draws the port highlighted (while a line is docked on it).</summary>
         protected virtual void RenderHighlight(Graphics graphics, IRender render, IRenderDesign renderDesign) { }
 
+        /// <summary>Draws the port's box centred on its origin (its location).</summary>
         protected internal override void Render(Graphics graphics, IRender render)
         {
-            using (Pen pen = new Pen(BorderColor)) graphics.DrawRectangle(pen, Rectangle.X, Rectangle.Y, Rectangle.Width, Rectangle.Height);
+            using (Pen pen = new Pen(BorderColor)) graphics.DrawRectangle(pen, -Width / 2, -Height / 2, Width, Height);
         }
     }
 
@@ -853,7 +886,7 @@ namespace Crainiate.ERM4
         {
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
             CreateRenderList(RenderRectangle, true);
-            foreach (Element e in _renderList) e.Render(graphics, this);
+            foreach (Element e in _renderList) e.RenderAt(graphics, this);
             OnPostRender(graphics);
         }
 
@@ -870,6 +903,8 @@ namespace Crainiate.ERM4
         public Diagram()
         {
             AutoScroll = true;
+            // Elements dragged from the stencil are dropped on the diagram.
+            AllowDrop = true;
             BackColor = Color.White;
             DoubleBuffered = true;
             Shapes.Owner = this;
@@ -993,7 +1028,11 @@ namespace Crainiate.ERM4
         /// <summary>Room kept around the elements when the diagram grows.</summary>
         public SizeF Spacing { get; set; } = new SizeF(40, 40);
         public Color WorkspaceColor { get; set; } = SystemColors.AppWorkspace;
-        /// <summary>The element being dragged, if any.</summary>
+        /// <summary>
+        /// The element being dragged onto the diagram, if any: the element the drag brings, followed by the
+        /// mouse (a shape is centred on it in diagram units; a line's middle is put on it in control pixels,
+        /// where the drop reads its ends) and drawn there until the drop or until the drag leaves.
+        /// </summary>
         public Element DragElement { get; set; }
 
         protected virtual void OnSelectedChanged() { SelectedChanged?.Invoke(this, EventArgs.Empty); }
@@ -1087,6 +1126,53 @@ namespace Crainiate.ERM4
             return new PointF((p.X - AutoScrollPosition.X) * 100f / _zoom, (p.Y - AutoScrollPosition.Y) * 100f / _zoom);
         }
 
+        protected override void OnDragEnter(DragEventArgs drgevent)
+        {
+            DragElement = null;
+            foreach (string format in drgevent.Data.GetFormats())
+                if ((DragElement = drgevent.Data.GetData(format) as Element) != null) break;
+            drgevent.Effect = DragElement == null ? DragDropEffects.None : DragDropEffects.Copy;
+            base.OnDragEnter(drgevent);
+        }
+
+        protected override void OnDragOver(DragEventArgs drgevent)
+        {
+            base.OnDragOver(drgevent);
+            drgevent.Effect = DragElement == null ? DragDropEffects.None : DragDropEffects.Copy;
+            if (DragElement == null) return;
+            Point point = PointToClient(new Point(drgevent.X, drgevent.Y));
+            SolidElement solid = DragElement as SolidElement;
+            Line line = DragElement as Line;
+            if (solid != null)
+            {
+                PointF centre = PointToDiagram(point);
+                solid.Location = new PointF(centre.X - solid.Width / 2, centre.Y - solid.Height / 2);
+            }
+            else if (line != null)
+            {
+                PointF start = line.Start.Location, end = line.End.Location;
+                float dx = point.X - (start.X + end.X) / 2, dy = point.Y - (start.Y + end.Y) / 2;
+                line.Start.Location = new PointF(start.X + dx, start.Y + dy);
+                line.End.Location = new PointF(end.X + dx, end.Y + dy);
+                for (int i = 0; i < line.Points.Count; i++) { PointF p = (PointF)line.Points[i]; line.Points[i] = new PointF(p.X + dx, p.Y + dy); }
+            }
+            Invalidate();
+        }
+
+        protected override void OnDragLeave(EventArgs e)
+        {
+            DragElement = null;
+            Invalidate();
+            base.OnDragLeave(e);
+        }
+
+        protected override void OnDragDrop(DragEventArgs drgevent)
+        {
+            base.OnDragDrop(drgevent);
+            DragElement = null;
+            Invalidate();
+        }
+
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
@@ -1119,7 +1205,7 @@ namespace Crainiate.ERM4
         {
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
             foreach (Element line in Lines.Values) if (line.Visible) line.Render(graphics, _render);
-            foreach (Element shape in Shapes.Values) if (shape.Visible) shape.Render(graphics, _render);
+            foreach (Element shape in Shapes.Values) if (shape.Visible) shape.RenderAt(graphics, _render);
         }
 
         /// <summary>The diagram drawn at actual size on a bitmap, written in the format given.</summary>
@@ -1151,7 +1237,9 @@ namespace Crainiate.ERM4
             _render.Zoom = _zoom;
             _render.RenderRectangle = RectangleF.Empty;
             _render.Render(e.Graphics);
+            if (DragElement is SolidElement) DragElement.RenderAt(e.Graphics, _render);
             e.Graphics.Restore(state);
+            if (DragElement is Line) DragElement.Render(e.Graphics, _render);
         }
     }
 }

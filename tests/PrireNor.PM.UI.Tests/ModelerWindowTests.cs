@@ -257,6 +257,55 @@ namespace PrireNor.PM.UI.Tests
             }
         }
 
+        /// <summary>
+        /// What a person's drag from the stencil does on the diagram: the element the stencil drags (the shape
+        /// factory's, for the item pressed) enters the diagram, is moved over it and dropped at a point.
+        /// </summary>
+        private static void Drop(PrireNor.PM.UI.Controls.DiagramFlowChart chart, ElementType type, int x, int y)
+        {
+            var data = new System.Windows.Forms.DataObject(chart.ModelerRuntime.CreateShapeFactory().Create(new ElementDescriptor { Type = type }));
+            System.Drawing.Point screen = chart.PointToScreen(new System.Drawing.Point(x, y));
+            foreach (string step in new[] { "OnDragEnter", "OnDragOver", "OnDragDrop" })
+                typeof(Control).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(chart, new object[] { new DragEventArgs(data, 0, screen.X, screen.Y, DragDropEffects.All, DragDropEffects.None) });
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void J104_StencilEventAndTaskDroppedJoinedByADroppedFlowAndOpenedOnTheDiagram()
+        {
+            string file = Path.Combine(_home, "Drawn.bpm");
+            using (FrmModeler form = Open())
+            {
+                Click(form, "btnNew");
+                var chart = (PrireNor.PM.UI.Controls.DiagramFlowChart)typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+                // A start event and a task dropped where the mouse lets go; a sequence flow dropped so that
+                // its ends fall on the two shapes.
+                Drop(chart, ElementType.NoneStart, 100, 100);
+                Drop(chart, ElementType.AbstractTask, 210, 170);
+                Drop(chart, ElementType.SequenceFlow, 155, 135);
+
+                Collaboration diagram = form.DiagramModel.Diagrams[0];
+                GraphicalProperties task = BPMN20ModelUtil.GetElements(diagram).OfType<Task>().Single().GraphicalProperties;
+                Assert.Equal(new System.Drawing.PointF(210, 170), new System.Drawing.PointF(task.X + task.Width / 2, task.Y + task.Height / 2));
+                SequenceFlow flow = BPMN20ModelUtil.GetElements(diagram).OfType<SequenceFlow>().Single();
+                Assert.IsAssignableFrom<StartEvent>(flow.Source);
+                Assert.IsAssignableFrom<Task>(flow.Target);
+                _picks.Enqueue(file);
+                Click(form, "btnSave");
+            }
+
+            using (FrmModeler form = Open())
+            {
+                // Open shows the saved diagram with its shapes and its flow.
+                _picks.Enqueue(file);
+                Click(form, "btnOpen");
+                var chart = (PrireNor.PM.UI.Controls.DiagramFlowChart)typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+                Assert.Equal(2, chart.Shapes.Values.OfType<PrireNor.PM.UI.Shapes20.FlowObjectShape>().Count());
+                Assert.Single(chart.Lines.Values.OfType<PrireNor.PM.UI.Shapes20.ConnectingShape>());
+            }
+        }
+
         [Fact]
         public void J105_ModelExportedToXpdlAndImportedIntoAnotherModelFromTheRibbon()
         {

@@ -19,6 +19,6 @@ namespace PrireNor.PM.BusinessEntities.Common
 		Presentation,
 
 		// Added: the modes the modeler window (PrireNor.PM.UI) names that none above stands for.
-		Simulating, Work, AuditSimulation, ModelExplorer, Bamp
+		Simulating, AuditSimulation, ModelExplorer, Bamp
 	}
 }

@@ -50,8 +50,12 @@ namespace PrireNor.PM.UI.Controls
         protected virtual void OnInitialize()
         {
             this._diagramContext = new DiagramContext(this._editedDiagram, this._editedSubProcess);
+            // The runtime docks lines by the diagram's rules and edits labels in the modeler's editor.
+            this.Runtime = this.ModelerRuntime.CreateFlowChartRuntime();
             this._menuManager = new DiagramMenuManager();
             this._persistenceManager = this.ModelerRuntime.CreatePersistenceManager();
+            // The canvas shows the elements the edited diagram already holds.
+            this.LoadDiagram();
         }
 
         /// <summary>

@@ -96,8 +96,21 @@ namespace PrireNor.PM.UI.Shapes20
 				case ElementType.ExclusiveGateway:
 				case ElementType.InclusiveGateway:
 				case ElementType.ParallelGateway:
+				case ElementType.EventBasedGatewayParallel:
 					result = new GatewayShape(bpmnElementType);
 					break;
+				// The stencil's start, intermediate and end events that EventShape draws.
+				case ElementType.NoneStart:
+				case ElementType.MessageStart:
+				case ElementType.TimerStart:
+				case ElementType.EscalationStart:
+				case ElementType.ConditionalStart:
+				case ElementType.SignalStart:
+				case ElementType.MultipleStart:
+				case ElementType.NoneIntermediate:
+				case ElementType.EscalationIntermediate:
+				case ElementType.NoneEnd:
+				case ElementType.EscalationEnd:
 				case ElementType.SequenceEvent:	
 				case ElementType.CancelIntermediate:
 				case ElementType.CompensationIntermediate:
