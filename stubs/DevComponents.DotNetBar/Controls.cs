@@ -32,11 +32,12 @@ namespace DevComponents.DotNetBar
 
         /// <summary>
         /// The bar takes the width its shown items need when they flow in rows within its height, as
-        /// DotNetBar's ribbon bars size themselves to their items.
+        /// DotNetBar's ribbon bars size themselves to their items; a bar docked across its parent keeps the
+        /// parent's width.
         /// </summary>
         private void FitWidth()
         {
-            if (LayoutOrientation == eOrientation.Vertical || _strip.Height <= 0) return;
+            if (LayoutOrientation == eOrientation.Vertical || _strip.Height <= 0 || Dock == DockStyle.Top || Dock == DockStyle.Bottom || Dock == DockStyle.Fill) return;
             int height = _strip.DisplayRectangle.Height, widest = 0, all = 0;
             foreach (ToolStripItem item in _strip.Items)
                 if (item.Available) { int w = item.GetPreferredSize(Size.Empty).Width + item.Margin.Horizontal; widest = Math.Max(widest, w); all += w; }
