@@ -4,6 +4,8 @@
 // path), SolidElement (location, size, label; its outline and label in its own units, drawn from its
 // location), Shape/ComplexShape, Port, Line/Connector between two Origins with Markers at their ends.
 // The diagram takes an element dragged onto it and follows it with the mouse until it is dropped.
+// A press selects the element under the mouse; dragging selected shapes moves them (copies follow the
+// mouse, the release moves the shapes and routes their connectors again); a label is edited in place.
 // Only the members the program calls; the diagram's own subclass in the modeler window adds its
 // editing on the virtual members.
 using System;
@@ -261,11 +263,11 @@ namespace Crainiate.ERM4
         protected virtual void CreateHandles() { }
         /// <summary>The element's handles, made by CreateHandles.</summary>
         public List<Handle> Handles { get; } = new List<Handle>();
-        /// <summary>The handle under a point in diagram units, or null.</summary>
+        /// <summary>The handle under a point in diagram units; elsewhere the element's body (dragging it moves the element).</summary>
         public virtual Handle Handle(PointF location)
         {
             foreach (Handle handle in Handles) if (handle.Path != null && handle.Path.IsVisible(location)) return handle;
-            return null;
+            return new Handle(null, HandleType.Shape);
         }
         public bool AllowMove { get; set; } = true;
         /// <summary>When set, changes of the element raise no events.</summary>
@@ -941,7 +943,11 @@ namespace Crainiate.ERM4
         public bool DrawGrid { get; set; } = true;
         public bool AlignGrid { get; set; }
         private TextLabel _editedLabel;
-        /// <summary>Starts editing the label in place: the runtime's label editor is put first among the child controls.</summary>
+        private PointF _mouseDownPoint;
+        /// <summary>
+        /// Starts editing the label in place: the runtime's label editor is put first among the child controls,
+        /// over the label's box (zoomed and scrolled) in the label's font, and takes the keyboard.
+        /// </summary>
         public virtual ILabelEdit StartEdit(TextLabel label)
         {
             StopEdit();
@@ -951,24 +957,43 @@ namespace Crainiate.ERM4
             if (control != null)
             {
                 _editedLabel = label;
+                control.Bounds = LabelBounds(label);
+                control.Font = new Font(label.FontName, label.FontSize * _zoom / 100f, label.FontStyle);
                 Controls.Add(control);
                 Controls.SetChildIndex(control, 0);
                 control.Focus();
             }
             return edit;
         }
-        /// <summary>Ends label editing: the edited text goes back to the label and the editor is removed.</summary>
+        /// <summary>
+        /// Ends label editing: the editor is removed and the edited text goes back to the label (after the
+        /// removal, so what the new text sets off finds no editor left to stop).
+        /// </summary>
         public virtual void StopEdit()
         {
             ILabelEdit edit = Controls.Count > 0 ? Controls[0] as ILabelEdit : null;
+            TextLabel label = _editedLabel;
+            _editedLabel = null;
             if (edit != null)
             {
-                if (_editedLabel != null) _editedLabel.Text = edit.Text;
                 Control control = (Control)edit;
                 Controls.Remove(control);
+                if (label != null) label.Text = edit.Text;
                 control.Dispose();
             }
-            _editedLabel = null;
+        }
+        /// <summary>Where a label sits on screen: the label box of the shape holding it, at the zoom and scroll position.</summary>
+        private Rectangle LabelBounds(TextLabel label)
+        {
+            foreach (Element element in Shapes.Values)
+            {
+                SolidElement solid = element as SolidElement;
+                if (solid == null || solid.Label != label) continue;
+                PointF offset = solid.GetLabelLocation();
+                SizeF size = solid.GetLabelSize();
+                return new Rectangle(DiagramToPoint(new PointF(solid.X + offset.X, solid.Y + offset.Y)), new Size((int)(size.Width * _zoom / 100f), (int)(size.Height * _zoom / 100f)));
+            }
+            return Rectangle.Empty;
         }
 
         /// <summary>The current render pass and its list of elements to draw.</summary>
@@ -1044,6 +1069,7 @@ namespace Crainiate.ERM4
         protected virtual void OnElementMouseUp(Element element, MouseEventArgs e) { }
         protected virtual void OnDiagramMouseDown(MouseEventArgs e) { }
         protected virtual void OnDiagramMouseUp(MouseEventArgs e) { }
+        protected virtual void OnElementDoubleClick(Element element) { }
 
         private int _suspendCount;
 
@@ -1173,20 +1199,83 @@ namespace Crainiate.ERM4
             Invalidate();
         }
 
+        /// <summary>
+        /// A press ends a label edit and selects the element under the mouse (alone, or with Ctrl besides the
+        /// others; on the diagram itself it clears the selection); a selected element pressed keeps the
+        /// selection, so dragging it moves every selected shape.
+        /// </summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
-            Element element = ElementAt(ToDiagram(e.Location));
+            StopEdit();
+            _mouseDownPoint = ToDiagram(e.Location);
+            Element element = ElementAt(_mouseDownPoint);
             CurrentMouseElements = new MouseElements { MouseStartElement = element, MouseMoveElement = element, MouseStartSelectable = element, MouseMoveSelectable = element };
+            if (element == null || !element.Selected)
+            {
+                if (element == null || (ModifierKeys & Keys.Control) == 0) foreach (Element selected in Elements) selected.Selected = false;
+                if (element != null) element.Selected = true;
+                OnSelectedChanged();
+            }
             if (element != null) OnElementMouseDown(element, e); else OnDiagramMouseDown(e);
         }
 
+        /// <summary>
+        /// Follows the element under the mouse; while a selected shape is dragged, each selected shape that
+        /// may move has a copy (its UpdateElement) moved with the mouse and drawn there.
+        /// </summary>
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            PointF point = ToDiagram(e.Location);
+            CurrentMouseElements.MouseMoveElement = CurrentMouseElements.MouseMoveSelectable = ElementAt(point);
+            Element start = CurrentMouseElements.MouseStartElement;
+            if (e.Button != MouseButtons.Left || !(start is SolidElement) || !start.Selected) return;
+            foreach (Element element in Shapes.Values)
+            {
+                SolidElement shape = element as SolidElement;
+                if (shape == null || !shape.Selected || !shape.AllowMove) continue;
+                if (shape.UpdateElement == null) shape.UpdateElement = (Element)shape.Clone();
+                ((SolidElement)shape.UpdateElement).Location = new PointF(shape.X + point.X - _mouseDownPoint.X, shape.Y + point.Y - _mouseDownPoint.Y);
+            }
+            Invalidate();
+        }
+
+        /// <summary>
+        /// The release ends a move: each moved shape takes its copy's place and the connectors docked on the
+        /// moved shapes are routed again, before the element (or the diagram) is told of the release.
+        /// </summary>
         protected override void OnMouseUp(MouseEventArgs e)
         {
             base.OnMouseUp(e);
+            List<Element> moved = new List<Element>();
+            foreach (Element shape in Shapes.Values)
+            {
+                SolidElement update = shape.UpdateElement as SolidElement;
+                if (update == null) continue;
+                shape.UpdateElement = null;
+                ((SolidElement)shape).Location = update.Location;
+                moved.Add(shape);
+            }
+            foreach (Element line in Lines.Values)
+            {
+                Connector connector = line as Connector;
+                if (connector != null && (moved.Contains(DockedShape(connector.Start)) || moved.Contains(DockedShape(connector.End)))) connector.Route();
+            }
             Element element = ElementAt(ToDiagram(e.Location));
             if (element != null) OnElementMouseUp(element, e); else OnDiagramMouseUp(e);
         }
+
+        /// <summary>A double click on an element is the element's.</summary>
+        protected override void OnMouseDoubleClick(MouseEventArgs e)
+        {
+            base.OnMouseDoubleClick(e);
+            Element element = ElementAt(ToDiagram(e.Location));
+            if (element != null) OnElementDoubleClick(element);
+        }
+
+        /// <summary>The shape an origin is docked on (through its port, if any), or null.</summary>
+        private static Element DockedShape(Origin origin) { return origin.Port != null ? origin.Port.Parent : origin.Shape; }
 
         private Runtime _runtime;
         /// <summary>The runtime of the diagram (its Diagram points back here).</summary>
@@ -1237,6 +1326,7 @@ namespace Crainiate.ERM4
             _render.Zoom = _zoom;
             _render.RenderRectangle = RectangleF.Empty;
             _render.Render(e.Graphics);
+            foreach (Element shape in Shapes.Values) if (shape.UpdateElement != null) shape.UpdateElement.RenderAt(e.Graphics, _render);
             if (DragElement is SolidElement) DragElement.RenderAt(e.Graphics, _render);
             e.Graphics.Restore(state);
             if (DragElement is Line) DragElement.Render(e.Graphics, _render);

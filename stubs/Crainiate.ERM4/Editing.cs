@@ -1,7 +1,7 @@
 // Stand-in for Crainiate ERM4's in-place label editor (Crainiate.ERM4.Editing.LabelEdit; not served by
 // any registry): a WinForms control that holds the edited text and a selection (start/end), takes
-// characters, deletes, moves the caret, measures each character's box in its font and draws the text
-// with the selection highlighted.
+// characters (Ctrl+Enter a new line), deletes, moves the caret, measures each character's box in its font
+// and draws the text with the selection highlighted; Enter or leaving it ends the edit on its diagram.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -115,8 +115,16 @@ namespace Crainiate.ERM4.Editing
                 if (Low == High && Low > 0) _start = Low - 1;
                 SendDelete();
             }
-            else if (!char.IsControl(e.KeyChar) || e.KeyChar == '\r') SendCharacter(e.KeyChar == '\r' ? '\n' : e.KeyChar);
+            else if (e.KeyChar == '\r') (Parent as Diagram)?.StopEdit();
+            else if (!char.IsControl(e.KeyChar) || e.KeyChar == '\n') SendCharacter(e.KeyChar);
             e.Handled = true;
+        }
+
+        /// <summary>Leaving the editor ends the edit (the text goes to the label).</summary>
+        protected override void OnLostFocus(EventArgs e)
+        {
+            base.OnLostFocus(e);
+            (Parent as Diagram)?.StopEdit();
         }
 
         protected override void OnKeyDown(KeyEventArgs e)

@@ -351,6 +351,52 @@ namespace PrireNor.PM.UI.Tests
             }
         }
 
+        /// <summary>What the mouse or the keyboard does to a control: the control's handler (OnMouseDown, OnKeyPress, ...) gets the event.</summary>
+        private static void Send(Control control, string step, EventArgs e)
+        {
+            typeof(Control).GetMethod(step, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { e });
+            Application.DoEvents();
+        }
+
+        [Fact]
+        public void J104_DroppedTaskNamedInItsLabelEditorAndDraggedElsewhereIsSoInTheModelAndTheFileOpened()
+        {
+            string file = Path.Combine(_home, "Moved.bpm");
+            System.Drawing.PointF moved;
+            using (FrmModeler form = Open())
+            {
+                Click(form, "btnNew");
+                var chart = (PrireNor.PM.UI.Controls.DiagramFlowChart)typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+                Drop(chart, ElementType.AbstractTask, 150, 120);
+                Task task = BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).OfType<Task>().Single();
+                System.Drawing.PointF before = task.GraphicalProperties.Location;
+
+                // The drop opens the name editor over the task; the name typed there and Enter rename the task.
+                Control editor = chart.Controls[0];
+                Assert.True(editor.Bounds.Contains(150, 120), editor.Bounds.ToString());
+                foreach (char key in "Ship order\r") Send(editor, "OnKeyPress", new KeyPressEventArgs(key));
+                Assert.Equal("Ship order", task.DisplayName);
+
+                // The task dragged 100 pixels right and 80 down.
+                Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 150, 120, 0));
+                Send(chart, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 250, 200, 0));
+                Send(chart, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 250, 200, 0));
+                moved = new System.Drawing.PointF(before.X + 100 * 100 / chart.Zoom, before.Y + 80 * 100 / chart.Zoom);
+                Assert.Equal(moved, task.GraphicalProperties.Location);
+                _picks.Enqueue(file);
+                Click(form, "btnSave");
+            }
+
+            using (FrmModeler form = Open())
+            {
+                _picks.Enqueue(file);
+                Click(form, "btnOpen");
+                Task saved = BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).OfType<Task>().Single();
+                Assert.Equal("Ship order", saved.DisplayName);
+                Assert.Equal(moved, saved.GraphicalProperties.Location);
+            }
+        }
+
         [Fact]
         public void J104_CheckSpellingListsTheMisspeltTaskNameAndReplacesItByTheDictionarysSuggestion()
         {

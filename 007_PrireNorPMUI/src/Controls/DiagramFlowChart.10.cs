@@ -1,5 +1,6 @@
 #region Imports
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Drawing;
 using PrireNor.PM.BusinessLogic.Command;
@@ -23,6 +24,37 @@ namespace PrireNor.PM.UI.Controls
         #region methods
 
         #region DiagramFlowChart
+
+        /// <summary>
+        /// Records what a mouse move (or an align) changed, as one command: the location of each
+        /// shape or label, and the connectors of the moved shapes. Nothing is sent when nothing moved.
+        /// </summary>
+        protected override void OnElementsInvalid(List<Element> selectedElements)
+        {
+            var collectionEventArgs = new CollectionCommandEventArgs(CommandType.CollectionCommand.ToString(), _editedDiagram.Id);
+            if (_editedSubProcess != null)
+                collectionEventArgs.SubProcessId = _editedSubProcess.Id;
+
+            var connectors = new List<ConnectingShape>();
+            foreach (Element element in selectedElements)
+            {
+                var editableShape = element as BaseEditableShape;
+                var baseShape = element as BaseShape;
+                if (editableShape != null)
+                    collectionEventArgs.SubCommandEventArgs.Add(GetShapeLocationChangedEventArgs(editableShape));
+                if (baseShape != null)
+                    connectors.AddRange(baseShape.InConnectors.Concat(baseShape.OutConnectors));
+                else if (element is ConnectingShape)
+                    connectors.Add((ConnectingShape)element);
+            }
+
+            foreach (ConnectingShape connector in connectors.Distinct())
+                collectionEventArgs.SubCommandEventArgs.Add(GetConnectorInvalidEventArgs(connector));
+
+            collectionEventArgs.SubCommandEventArgs.RemoveAll(args => args == null);
+            if (collectionEventArgs.SubCommandEventArgs.Count > 0)
+                this.OnExecutingCommand(collectionEventArgs);
+        }
 
         /// <summary>
         /// Gets the connector invalid.
@@ -385,6 +417,7 @@ namespace PrireNor.PM.UI.Controls
                 }
 
                 args.GraphicalElement.GraphicalProperties.TextLocation = tShape.Location;
+                args.GraphicalProperties = args.GraphicalElement.GraphicalProperties;
 
                 return args;
             }
@@ -570,8 +603,8 @@ namespace PrireNor.PM.UI.Controls
         /// </param>
         private void OnElementTextChanged(object sender, EventArgs e)
         {
-            // Renames use the ElementTextLocationChanged command type as well.
-            var args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementLocation);
+            // A rename changes the element's properties (a clone with the new name).
+            var args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
             
             BaseShape shape = null;
             var textShape = sender as TextShape;

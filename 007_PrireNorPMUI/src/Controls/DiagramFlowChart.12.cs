@@ -175,7 +175,7 @@ namespace PrireNor.PM.UI.Controls
         /// <summary>
         /// A double click on an element edits its text.
         /// </summary>
-        protected virtual void OnElementDoubleClick(Element element)
+        protected override void OnElementDoubleClick(Element element)
         {
             EditElementText(element);
         }
