@@ -837,7 +837,8 @@ namespace PrireNor.PM.UI.Controls
 
             lane.DisplayName = laneShape.Text;
 
-            var args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementLocation);
+            // A rename changes the lane's properties, as an element's does.
+            var args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
             
             args.GraphicalElement = lane;
 
