@@ -1,7 +1,7 @@
 // Stand-in for how DotNetBar's item hosts (RibbonBar, Bar, ItemPanel) show their items (DevComponents
 // DotNetBar is not served by any registry): each host keeps a WinForms ToolStrip whose buttons mirror
-// the items (text, image, checked, visible; containers are laid out flat, an item's sub-items open as
-// its menu) and raise the item's events.
+// the items (text and tooltip without DotNetBar's markup, image, checked, visible; containers are laid
+// out flat, an item's sub-items open as its menu) and raise the item's events.
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -86,9 +86,9 @@ namespace DevComponents.DotNetBar
         private static void Mirror(BaseItem item, ToolStripItem shown)
         {
             shown.Name = item.Name;
-            if (!(shown is ToolStripControlHost)) shown.Text = item.Text;
+            if (!(shown is ToolStripControlHost)) shown.Text = Markup.Plain(item.Text);
             shown.Image = item.Image;
-            shown.ToolTipText = item.Tooltip;
+            shown.ToolTipText = Markup.Plain(item.Tooltip);
             shown.Visible = item.Visible;
             shown.Enabled = item.Enabled;
             bool check = item is ButtonItem b ? b.Checked : item is CheckBoxItem c ? c.Checked : item is RibbonTabItem t && t.Checked;

@@ -1,5 +1,5 @@
 // Stand-in for DotNetBar's LabelX (DevComponents DotNetBar is not served by any registry): a plain
-// WinForms Label whose left padding maps onto Padding.
+// WinForms Label whose left padding maps onto Padding; a text in DotNetBar's markup shows without its tags.
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -42,6 +42,27 @@ namespace DevComponents.DotNetBar
         {
             int col = (int)_textAlignment, row = (int)_textLineAlignment;
             return (ContentAlignment)(1 << (row * 4 + col));
+        }
+
+        private bool _showing;
+
+        /// <summary>The text as set (markup and all); while the label paints or measures it, the text it shows.</summary>
+        public override string Text
+        {
+            get { return _showing ? Markup.Plain(base.Text) : base.Text; }
+            set { base.Text = value; }
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            _showing = true;
+            try { base.OnPaint(e); } finally { _showing = false; }
+        }
+
+        public override Size GetPreferredSize(Size proposedSize)
+        {
+            _showing = true;
+            try { return base.GetPreferredSize(proposedSize); } finally { _showing = false; }
         }
 
         /// <summary>Raised by a click on the label when its text holds a link (&lt;a href="..."&gt;).</summary>

@@ -173,8 +173,8 @@ namespace DevComponents.DotNetBar
 
 namespace DevComponents.DotNetBar.Controls
 {
-    /// <summary>A warning strip: its text shown next to a warning icon.</summary>
-    public class WarningBox : Label, System.ComponentModel.ISupportInitialize
+    /// <summary>A warning strip: its text (DotNetBar's markup, shown as a label shows it) next to a warning icon.</summary>
+    public class WarningBox : LabelX, System.ComponentModel.ISupportInitialize
     {
         void System.ComponentModel.ISupportInitialize.BeginInit() { }
         void System.ComponentModel.ISupportInitialize.EndInit() { }

@@ -1,5 +1,5 @@
 // Stand-in for DotNetBar's SuperTooltip and BalloonTip (DevComponents DotNetBar is not served by any
-// registry): they hand their texts to a WinForms ToolTip, so a hover shows them.
+// registry): they hand their texts (without DotNetBar's markup) to a WinForms ToolTip, so a hover shows them.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -107,7 +107,7 @@ namespace DevComponents.DotNetBar
 
         private static string Join(SuperTooltipInfo info)
         {
-            return string.Join(Environment.NewLine, new[] { info.HeaderText, info.BodyText, info.FooterText }.WhereNotEmpty());
+            return Markup.Plain(string.Join(Environment.NewLine, new[] { info.HeaderText, info.BodyText, info.FooterText }.WhereNotEmpty()));
         }
 
         protected override void Dispose(bool disposing)

@@ -483,12 +483,16 @@ namespace PrireNor.PM.UI.Tests
                 Assert.True(File.Exists(Path.Combine(site, "css", "main.css")));
 
                 // Word: the documentation wizard, its file typed in the last step; Aspose.Words' stand-in writes it.
+                // Its template step offers the program's Word template, the one the user settings name.
+                string template = null;
                 _answers["FrmDocumentation"] = wizard =>
                 {
+                    template = ((PrireNor.PM.UI.Controls.Property.Wizards.FrmDocumentation)wizard).SelectedWordTemplate;
                     ((PrireNor.PM.UI.Controls.Property.Wizards.FrmDocumentation)wizard).FileName = word;
                     NextAndFinish(wizard);
                 };
                 Click(form, "btnExportWord");
+                Assert.Equal("ModelerTemplate.dot", template);
                 Assert.True(File.Exists(word), string.Join(" | ", _messages));
                 using (var package = System.IO.Compression.ZipFile.OpenRead(word))
                 using (var reader = new StreamReader(package.GetEntry("word/document.xml").Open()))

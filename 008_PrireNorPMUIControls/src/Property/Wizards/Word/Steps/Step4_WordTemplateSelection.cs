@@ -88,6 +88,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Word.Steps
             this.EnabledCancel = true;
             this.EnabledNext = true;
             this.Name = "Step4_WordTemplateSelection";
+            this.Title = "Please select a Word template";
             this.pnlPageContents.ResumeLayout(false);
             this.ResumeLayout(false);
         }
