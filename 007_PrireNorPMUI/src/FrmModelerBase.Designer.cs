@@ -499,7 +499,7 @@ namespace PrireNor.PM.UI
             this.rtiHome.Name = "rtiHome";
             this.rtiHome.Text = "Home";
             this.startButton.Name = "startButton";
-            this.startButton.Text = "Start button";
+            this.startButton.Text = "File";
             this.dciStencil.Name = "dciStencil";
             this.dciStencil.Text = "Stencil";
             this.rtiExportImport.Name = "rtiExportImport";
@@ -599,7 +599,7 @@ namespace PrireNor.PM.UI
             this.btnCut.Text = "Cut";
             this.btnCut.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnSendbyMailStart.Name = "btnSendbyMailStart";
-            this.btnSendbyMailStart.Text = "Sendby mail";
+            this.btnSendbyMailStart.Text = "Send by mail";
             this.btnSendbyMailStart.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnSendXPDLStart.Name = "btnSendXPDLStart";
             this.btnSendXPDLStart.Text = "Send xpdl";
@@ -697,7 +697,7 @@ namespace PrireNor.PM.UI
             this.chkBlackWhite.Text = "Black white";
             this.chkBlackWhite.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnPrintStart2.Name = "btnPrintStart2";
-            this.btnPrintStart2.Text = "Print start2";
+            this.btnPrintStart2.Text = "Print";
             this.btnPrintStart2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnQuickPrintStart.Name = "btnQuickPrintStart";
             this.btnQuickPrintStart.Text = "Quick print";
@@ -765,7 +765,7 @@ namespace PrireNor.PM.UI
             this.rtiFormat.Name = "rtiFormat";
             this.rtiFormat.Text = "Format";
             this.btnSendbyMailStart2.Name = "btnSendbyMailStart2";
-            this.btnSendbyMailStart2.Text = "Sendby mail start2";
+            this.btnSendbyMailStart2.Text = "Send";
             this.btnSendbyMailStart2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.itemContainer4.Name = "itemContainer4";
             this.cbFont.Name = "cbFont";
@@ -879,7 +879,7 @@ namespace PrireNor.PM.UI
             this.cpddFontColor.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.itemContainer21.Name = "itemContainer21";
             this.lblImportTitleStart.Name = "lblImportTitleStart";
-            this.lblImportTitleStart.Text = "Import title";
+            this.lblImportTitleStart.Text = "Import a model or its attributes";
             this.itemContainer7.Name = "itemContainer7";
             this.cbFont2.Name = "cbFont2";
             this.cbFontSize2.Name = "cbFontSize2";
@@ -892,11 +892,11 @@ namespace PrireNor.PM.UI
             this.btnDecreaseFontSize2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.itemContainer22.Name = "itemContainer22";
             this.lblPrintTitleStart.Name = "lblPrintTitleStart";
-            this.lblPrintTitleStart.Text = "Print title";
+            this.lblPrintTitleStart.Text = "Preview and print the diagram";
             this.lblSendTitleStart.Name = "lblSendTitleStart";
-            this.lblSendTitleStart.Text = "Send title";
+            this.lblSendTitleStart.Text = "Send a copy of the model";
             this.lblExportTitleStart.Name = "lblExportTitleStart";
-            this.lblExportTitleStart.Text = "Export title";
+            this.lblExportTitleStart.Text = "Export the model to another format";
             this.itemContainer23.Name = "itemContainer23";
             this.itemContainer24.Name = "itemContainer24";
             this.btnVistaGlassStyleSC.Name = "btnVistaGlassStyleSC";
@@ -951,7 +951,7 @@ namespace PrireNor.PM.UI
             this.ckBrowse1.Name = "ckBrowse1";
             this.ckBrowse1.Text = "Browse1";
             this.btnPrireNorSuite.Name = "btnPrireNorSuite";
-            this.btnPrireNorSuite.Text = "Prire nor suite";
+            this.btnPrireNorSuite.Text = "Prirenor Suite";
             this.btnPrireNorSuite.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.itemContainer26.Name = "itemContainer26";
             this.btnBack.Name = "btnBack";
@@ -960,7 +960,7 @@ namespace PrireNor.PM.UI
             this.btnPublishStart.Text = "Publish";
             this.itemContainer27.Name = "itemContainer27";
             this.lblPublishTitleStart.Name = "lblPublishTitleStart";
-            this.lblPublishTitleStart.Text = "Publish title";
+            this.lblPublishTitleStart.Text = "Publish the model's documentation";
             this.btnExportHTMLStart.Name = "btnExportHTMLStart";
             this.btnExportHTMLStart.Text = "Export html";
             this.btnExportHTMLStart.Click += new System.EventHandler(this.OnToolbarElementClick);
@@ -978,7 +978,7 @@ namespace PrireNor.PM.UI
             this.btnDiagrams2.Text = "Diagrams2";
             this.btnDiagrams2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.TabItemDiagramBrowser.Name = "TabItemDiagramBrowser";
-            this.TabItemDiagramBrowser.Text = "Tab item diagram browser";
+            this.TabItemDiagramBrowser.Text = "Diagrams";
             this.stabPrint.Name = "stabPrint";
             this.stabPrint.Text = "Print";
             this.stabNewProject.Name = "stabNewProject";
@@ -1497,7 +1497,7 @@ namespace PrireNor.PM.UI
             this.rbPublish.Width = 120;
             this.rbPublish.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnExportHTML, this.btnExportSharepoint, this.btnExportWiki });
             this.rbPrireNorSuite.Name = "rbPrireNorSuite";
-            this.rbPrireNorSuite.Text = "Prire nor suite";
+            this.rbPrireNorSuite.Text = "Prirenor Suite";
             this.rbPrireNorSuite.Dock = System.Windows.Forms.DockStyle.Left;
             this.rbPrireNorSuite.Width = 120;
             this.rbPrireNorSuite.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnPrireNorSuite });

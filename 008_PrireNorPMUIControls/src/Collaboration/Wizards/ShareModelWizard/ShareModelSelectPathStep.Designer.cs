@@ -108,7 +108,7 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Wizards.ShareModelWizard
             resources.ApplyResources(this.labTitle, "labTitle");
             this.labTitle.BackgroundStyle.CornerType = DevComponents.DotNetBar.eCornerType.Square;
             this.ErrorProviderInfo.SetError(this.labTitle, resources.GetString("labTitle.Error"));
-            this.labTitle.ForeColor = System.Drawing.SystemColors.ActiveCaptionText;
+            this.labTitle.ForeColor = System.Drawing.SystemColors.ControlText;
             this.ErrorProviderInfo.SetIconAlignment(this.labTitle, ((System.Windows.Forms.ErrorIconAlignment)(resources.GetObject("labTitle.IconAlignment"))));
             this.ErrorProviderInfo.SetIconPadding(this.labTitle, ((int)(resources.GetObject("labTitle.IconPadding"))));
             this.labTitle.Name = "labTitle";
