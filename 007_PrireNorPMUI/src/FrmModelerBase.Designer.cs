@@ -1449,7 +1449,13 @@ namespace PrireNor.PM.UI
             this.rbReview.Text = "Review";
             this.rbReview.Dock = System.Windows.Forms.DockStyle.Left;
             this.rbReview.Width = 120;
-            this.rbReview.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnClearComments, this.btnCategories });
+            // The comment tools work on a shared model's comments: they sit on the collaboration tools bar,
+            // which the window shows only for a shared model.
+            this.rbToolsCollaboration.Name = "rbToolsCollaboration";
+            this.rbToolsCollaboration.Text = "Collaboration";
+            this.rbToolsCollaboration.Dock = System.Windows.Forms.DockStyle.Left;
+            this.rbToolsCollaboration.Width = 120;
+            this.rbToolsCollaboration.Items.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnClearComments, this.btnCategories });
             this.rbFormatting.Name = "rbFormatting";
             this.rbFormatting.Text = "Formatting";
             this.rbFormatting.Dock = System.Windows.Forms.DockStyle.Left;
@@ -1560,7 +1566,7 @@ namespace PrireNor.PM.UI
             this.mainRibbon.Height = 150;
             this.panHome.Dock = System.Windows.Forms.DockStyle.Fill;
             this.panHome.Visible = false;
-            this.panHome.Controls.AddRange(new System.Windows.Forms.Control[] { this.rbReview, this.rbCollaboration, this.rbEditing, this.rbModel, this.rbClipboard });
+            this.panHome.Controls.AddRange(new System.Windows.Forms.Control[] { this.rbCollaboration, this.rbEditing, this.rbModel, this.rbClipboard });
             this.rtiHome.Panel = this.panHome;
             this.mainRibbon.Controls.Add(this.panHome);
             DevComponents.DotNetBar.RibbonPanel panFormat = new DevComponents.DotNetBar.RibbonPanel();
