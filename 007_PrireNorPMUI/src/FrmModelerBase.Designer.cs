@@ -251,6 +251,7 @@ namespace PrireNor.PM.UI
             this.btnExportSharepointStart = new DevComponents.DotNetBar.ButtonItem();
             this.btnExportWikiStart = new DevComponents.DotNetBar.ButtonItem();
             this.dciElementProperties = new DevComponents.DotNetBar.DockContainerItem();
+            this.barElementProperties = new DevComponents.DotNetBar.Bar();
             this.liRecentProjects = new DevComponents.DotNetBar.LabelItem();
             this.pdcElementProperties = new DevComponents.DotNetBar.PanelDockContainer();
             this.tcpNewDocument = new DevComponents.DotNetBar.SuperTabControlPanel();
@@ -1624,10 +1625,18 @@ namespace PrireNor.PM.UI
             this.barStencil.Items.Add(this.dciStencil);
             this.dockSiteLeft.Controls.Add(this.panStencil);
             this.dockSiteRight.Dock = System.Windows.Forms.DockStyle.Right;
-            this.dockSiteRight.Width = 280;
+            // As wide as the element properties' panel needs (350) with its scroll bar.
+            this.dockSiteRight.Width = 370;
+            // The element properties sit in the bar the window's manager knows, as the window finds
+            // the properties' bar to tell whether they are shown.
             this.pdcElementProperties.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dciElementProperties.Control = this.pdcElementProperties;
-            this.dockSiteRight.Controls.Add(this.pdcElementProperties);
+            this.barElementProperties.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.barElementProperties.Items.Add(this.dciElementProperties);
+            this.barElementProperties.Controls.Add(this.pdcElementProperties);
+            this.pdcElementProperties.BringToFront();
+            this.barManager.Bars.Add(this.barElementProperties);
+            this.dockSiteRight.Controls.Add(this.barElementProperties);
             this.dockSiteBottom.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.dockSiteBottom.Height = 150;
             this.diagramValidator.Dock = System.Windows.Forms.DockStyle.Fill;

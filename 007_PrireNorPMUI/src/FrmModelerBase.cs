@@ -370,6 +370,7 @@ namespace PrireNor.PM.UI
         private DevComponents.DotNetBar.ButtonItem btnExportSharepointStart;
         private DevComponents.DotNetBar.ButtonItem btnExportWikiStart;
         protected DevComponents.DotNetBar.DockContainerItem dciElementProperties;
+        private DevComponents.DotNetBar.Bar barElementProperties;
         protected DevComponents.DotNetBar.LabelItem liRecentProjects;
         protected DevComponents.DotNetBar.PanelDockContainer pdcElementProperties;
         private DevComponents.DotNetBar.SuperTabControlPanel tcpNewDocument;

@@ -4,8 +4,9 @@
 // path), SolidElement (location, size, label; its outline and label in its own units, drawn from its
 // location), Shape/ComplexShape, Port, Line/Connector between two Origins with Markers at their ends.
 // The diagram takes an element dragged onto it and follows it with the mouse until it is dropped.
-// A press selects the element under the mouse; dragging selected shapes moves them (copies follow the
-// mouse, the release moves the shapes and routes their connectors again); a label is edited in place.
+// A press takes the focus and selects the element under the mouse (the selected elements are drawn with
+// their handles); dragging selected shapes moves them (copies follow the mouse, the release moves the
+// shapes and routes their connectors again); a label is edited in place.
 // Only the members the program calls; the diagram's own subclass in the modeler window adds its
 // editing on the virtual members.
 using System;
@@ -263,11 +264,28 @@ namespace Crainiate.ERM4
         protected virtual void CreateHandles() { }
         /// <summary>The element's handles, made by CreateHandles.</summary>
         public List<Handle> Handles { get; } = new List<Handle>();
-        /// <summary>The handle under a point in diagram units; elsewhere the element's body (dragging it moves the element).</summary>
+        /// <summary>
+        /// The handle under a point in diagram units (the handles' paths are in the element's own units, from
+        /// the corner of its rectangle); elsewhere the element's body (dragging it moves the element).
+        /// </summary>
         public virtual Handle Handle(PointF location)
         {
-            foreach (Handle handle in Handles) if (handle.Path != null && handle.Path.IsVisible(location)) return handle;
+            PointF local = new PointF(location.X - Rectangle.X, location.Y - Rectangle.Y);
+            foreach (Handle handle in Handles) if (handle.Path != null && handle.Path.IsVisible(local)) return handle;
             return new Handle(null, HandleType.Shape);
+        }
+
+        /// <summary>Draws the selected element's handles, made anew by CreateHandles, over it (on graphics in diagram units).</summary>
+        protected internal virtual void RenderSelection(Graphics graphics, IRender render)
+        {
+            CreateHandles();
+            GraphicsState state = graphics.Save();
+            graphics.TranslateTransform(Rectangle.X, Rectangle.Y);
+            using (Brush fill = new SolidBrush(Color.White))
+            using (Pen pen = new Pen(Color.SteelBlue, 1f))
+                foreach (Handle handle in Handles)
+                    if (handle.Path != null) { graphics.FillPath(fill, handle.Path); graphics.DrawPath(pen, handle.Path); }
+            graphics.Restore(state);
         }
         public bool AllowMove { get; set; } = true;
         /// <summary>When set, changes of the element raise no events.</summary>
@@ -405,6 +423,26 @@ namespace Crainiate.ERM4
 
         /// <summary>The rectangle the element is drawn in, after its transform (here: its rectangle).</summary>
         public RectangleF TransformRectangle { get { return Rectangle; } }
+
+        /// <summary>Handles at the corners of the element's rectangle and, unless it keeps its aspect, at the middle of its sides.</summary>
+        protected override void CreateHandles()
+        {
+            SetHandles(new Handles());
+            float w = _size.Width, h = _size.Height;
+            AddHandle(0, 0, HandleType.TopLeft); AddHandle(w, 0, HandleType.TopRight);
+            AddHandle(0, h, HandleType.BottomLeft); AddHandle(w, h, HandleType.BottomRight);
+            if (KeepAspect) return;
+            AddHandle(w / 2, 0, HandleType.Top); AddHandle(w / 2, h, HandleType.Bottom);
+            AddHandle(0, h / 2, HandleType.Left); AddHandle(w, h / 2, HandleType.Right);
+        }
+
+        /// <summary>Adds a handle of the default outline centred on a point of the element's own units.</summary>
+        private void AddHandle(float x, float y, HandleType type)
+        {
+            GraphicsPath path = (GraphicsPath)Component.Instance.DefaultHandlePath.Clone();
+            using (Matrix m = new Matrix()) { m.Translate(x, y); path.Transform(m); }
+            Handles.Add(new Handle(path, type));
+        }
 
         /// <summary>Draws the element's action marks (design-time pass) over the element.</summary>
         protected virtual void RenderAction(Graphics graphics, IRender render, IRenderDesign renderDesign) { }
@@ -598,7 +636,7 @@ namespace Crainiate.ERM4
     public enum PortAlignment { Half, Start, End }
 
     /// <summary>What dragging a handle does.</summary>
-    public enum HandleType { Shape, Cutout, Magenta, Rotate, Bottom, BottomRight, Right, ConnectorPoint, ConnectorPointEnd }
+    public enum HandleType { Shape, Cutout, Magenta, Rotate, TopLeft, Top, TopRight, Left, BottomLeft, Bottom, BottomRight, Right, ConnectorPoint, ConnectorPointEnd }
 
     /// <summary>A handle of a selected element: its outline in diagram units and what dragging it does.</summary>
     public class Handle
@@ -889,6 +927,7 @@ namespace Crainiate.ERM4
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
             CreateRenderList(RenderRectangle, true);
             foreach (Element e in _renderList) e.RenderAt(graphics, this);
+            if (DrawSelections) foreach (Element e in _renderList) if (e.Selected && e.DrawSelected) e.RenderSelection(graphics, this);
             OnPostRender(graphics);
         }
 
@@ -1200,14 +1239,17 @@ namespace Crainiate.ERM4
         }
 
         /// <summary>
-        /// A press ends a label edit and selects the element under the mouse (alone, or with Ctrl besides the
-        /// others; on the diagram itself it clears the selection); a selected element pressed keeps the
-        /// selection, so dragging it moves every selected shape.
+        /// A press ends a label edit, makes the diagram the window's active control (the control left is told
+        /// it was left) with the keyboard focus, and selects the element under the mouse (alone, or with Ctrl
+        /// besides the others; on the diagram itself it clears the selection); a selected element pressed keeps
+        /// the selection, so dragging it moves every selected shape.
         /// </summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
             base.OnMouseDown(e);
             StopEdit();
+            Select();
+            Focus();
             _mouseDownPoint = ToDiagram(e.Location);
             Element element = ElementAt(_mouseDownPoint);
             CurrentMouseElements = new MouseElements { MouseStartElement = element, MouseMoveElement = element, MouseStartSelectable = element, MouseMoveSelectable = element };
@@ -1243,11 +1285,11 @@ namespace Crainiate.ERM4
 
         /// <summary>
         /// The release ends a move: each moved shape takes its copy's place and the connectors docked on the
-        /// moved shapes are routed again, before the element (or the diagram) is told of the release.
+        /// moved shapes are routed again, before the element (or the diagram) is told of the release; the
+        /// diagram's MouseUp comes last.
         /// </summary>
         protected override void OnMouseUp(MouseEventArgs e)
         {
-            base.OnMouseUp(e);
             List<Element> moved = new List<Element>();
             foreach (Element shape in Shapes.Values)
             {
@@ -1264,6 +1306,7 @@ namespace Crainiate.ERM4
             }
             Element element = ElementAt(ToDiagram(e.Location));
             if (element != null) OnElementMouseUp(element, e); else OnDiagramMouseUp(e);
+            base.OnMouseUp(e);
         }
 
         /// <summary>A double click on an element is the element's.</summary>

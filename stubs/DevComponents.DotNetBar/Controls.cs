@@ -175,6 +175,13 @@ namespace DevComponents.DotNetBar
             _title.Click += (s, e) => Expanded = !Expanded;
         }
 
+        /// <summary>The title stays the last child, so it docks first along the top and the panel's content goes below it.</summary>
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            if (e.Control != _title) _title.SendToBack();
+        }
+
         public ItemStyle TitleStyle { get { return _titleStyle; } }
         public string TitleText { get { return _title.Text; } set { _title.Text = value; } }
 
@@ -206,7 +213,9 @@ namespace DevComponents.DotNetBar
         public string Name { get; set; }
         public string Text { get; set; }
         public object Tag { get; set; }
-        public bool Visible { get; set; } = true;
+        private bool _visible = true;
+        /// <summary>Whether the tab shows in its control's header (a hidden selected tab gives way to the first shown one).</summary>
+        public bool Visible { get { return _visible; } set { _visible = value; Owner?.OnTabsChanged(); } }
         public Color BackColor { get; set; }
         public Color BackColor2 { get; set; }
         public eTabItemColor PredefinedColor { get; set; }
@@ -310,6 +319,7 @@ namespace DevComponents.DotNetBar
                 _header.Items.Add(b);
             }
             if (_selected == null && _tabs.Count > 0) _selected = _tabs[0];
+            if (_selected != null && !_selected.Visible) foreach (TabItem tab in _tabs) if (tab.Visible) { SelectedTab = tab; return; }
             ShowSelected();
         }
 

@@ -44,10 +44,10 @@ namespace Itenso.Rtf.Converter.Html
 
         public IRtfDocument RtfDocument { get { return _document; } }
 
-        /// <summary>Converts the document to (X)HTML.</summary>
+        /// <summary>Converts the document to an (X)HTML document: its content in the html's body.</summary>
         public string Convert()
         {
-            return RtfPipe.Rtf.ToHtml(_document.Rtf);
+            return "<html><body>" + RtfPipe.Rtf.ToHtml(_document.Rtf) + "</body></html>";
         }
     }
 }

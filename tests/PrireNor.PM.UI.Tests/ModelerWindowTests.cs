@@ -398,6 +398,33 @@ namespace PrireNor.PM.UI.Tests
         }
 
         [Fact]
+        public void J104_TaskPressedOnTheDiagramShowsItsNameInThePropertiesAndIsRenamedThere()
+        {
+            using (FrmModeler form = Open())
+            {
+                Click(form, "btnNew");
+                var chart = (PrireNor.PM.UI.Controls.DiagramFlowChart)typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+                Drop(chart, ElementType.AbstractTask, 150, 120);
+                Task task = BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).OfType<Task>().Single();
+
+                // A press on the diagram's empty part (ending the name editor), then on the task.
+                foreach (int x in new[] { 400, 150 })
+                {
+                    Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, x, 120, 0));
+                    Send(chart, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, x, 120, 0));
+                }
+                Control name = AllControls(Field<Control>(form, "_elementProperties")).Single(c => c.Name == "uteName");
+                Assert.Equal(task.DisplayName, name.Text);
+
+                // A new name typed in the panel's Name box; a press on the diagram leaves the panel.
+                name.Focus();
+                name.Text = "Ship goods";
+                Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 400, 120, 0));
+                Assert.Equal("Ship goods", task.DisplayName);
+            }
+        }
+
+        [Fact]
         public void J104_CheckSpellingListsTheMisspeltTaskNameAndReplacesItByTheDictionarysSuggestion()
         {
             using (FrmModeler form = Open())

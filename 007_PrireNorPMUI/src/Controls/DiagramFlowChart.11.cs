@@ -83,9 +83,9 @@ namespace PrireNor.PM.UI.Controls
 
             oldMilestone.DisplayName = milestoneShape.Text;
             
-            // The new name travels as an ElementPropertiesChanged command on the cloned milestone;
+            // The new name travels as a ChangeElementProperties command on the cloned milestone;
             // listeners of ExecutingCommand decide whether it is applied.
-            GraphicalElementEventArgs args = this.CreateGraphicalElementEventArgs(CommandType.ElementPropertiesChanged);
+            GraphicalElementEventArgs args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
             args.GraphicalElement = oldMilestone;
 
             this.OnExecutingCommand(args);
@@ -142,7 +142,7 @@ namespace PrireNor.PM.UI.Controls
                 case CommandType.ChangeElementLocation:
                     DoElementLocationChanged((GraphicalElementEventArgs)args);
                     break;
-                case CommandType.ElementPropertiesChanged:
+                case CommandType.ChangeElementProperties:
                     DoElementPropertiesChanged((GraphicalElementEventArgs)args);
                     break;
                 case CommandType.ChangeElementSize:

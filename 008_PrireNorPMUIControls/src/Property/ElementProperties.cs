@@ -238,7 +238,7 @@ namespace PrireNor.PM.UI.Controls.Property
                 {
                     var eventArgs =
                         this.CreateGraphicalElementEventArgs(
-                         CommandType.ElementPropertiesChanged);
+                         CommandType.ChangeElementProperties);
                     eventArgs.GraphicalElement = element;
                     // When the element is the subprocess whose contents are open,
                     // CreateGraphicalElementEventArgs has scoped the command to that subprocess
@@ -301,7 +301,7 @@ namespace PrireNor.PM.UI.Controls.Property
                                 clonedActivity.OutgoingSequenceFlows.Add(sequenceFlow);
                                 clonedActivity.OutgoingSequenceFlows.AddRange(clonedSequenceFlows);
                                 var eventAtr = this.CreateGraphicalElementEventArgs(
-                         CommandType.ElementPropertiesChanged);
+                         CommandType.ChangeElementProperties);
                                 eventAtr.SubProcessId = eventArgs.SubProcessId;
                                 eventAtr.GraphicalElement = clonedActivity;
                                 this.OnExecutingCommand(eventAtr);
@@ -2277,7 +2277,7 @@ namespace PrireNor.PM.UI.Controls.Property
                         this.DoDiagramPropertiesChanged((DiagramEventArgs)args);
                     }
                     break;
-                case CommandType.ElementPropertiesChanged:
+                case CommandType.ChangeElementProperties:
                     if (!this.Focused)
                     {
                         this.DoElementPropertiesChanged((GraphicalElementEventArgs)args);
