@@ -1186,11 +1186,6 @@ namespace Crainiate.ERM4
             return null;
         }
 
-        private PointF ToDiagram(Point p)
-        {
-            return new PointF((p.X - AutoScrollPosition.X) * 100f / _zoom, (p.Y - AutoScrollPosition.Y) * 100f / _zoom);
-        }
-
         protected override void OnDragEnter(DragEventArgs drgevent)
         {
             DragElement = null;
@@ -1250,7 +1245,7 @@ namespace Crainiate.ERM4
             StopEdit();
             Select();
             Focus();
-            _mouseDownPoint = ToDiagram(e.Location);
+            _mouseDownPoint = PointToDiagram(e.Location);
             Element element = ElementAt(_mouseDownPoint);
             CurrentMouseElements = new MouseElements { MouseStartElement = element, MouseMoveElement = element, MouseStartSelectable = element, MouseMoveSelectable = element };
             if (element == null || !element.Selected)
@@ -1269,7 +1264,7 @@ namespace Crainiate.ERM4
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
-            PointF point = ToDiagram(e.Location);
+            PointF point = PointToDiagram(e.Location);
             CurrentMouseElements.MouseMoveElement = CurrentMouseElements.MouseMoveSelectable = ElementAt(point);
             Element start = CurrentMouseElements.MouseStartElement;
             if (e.Button != MouseButtons.Left || !(start is SolidElement) || !start.Selected) return;
@@ -1304,7 +1299,7 @@ namespace Crainiate.ERM4
                 Connector connector = line as Connector;
                 if (connector != null && (moved.Contains(DockedShape(connector.Start)) || moved.Contains(DockedShape(connector.End)))) connector.Route();
             }
-            Element element = ElementAt(ToDiagram(e.Location));
+            Element element = ElementAt(PointToDiagram(e.Location));
             if (element != null) OnElementMouseUp(element, e); else OnDiagramMouseUp(e);
             base.OnMouseUp(e);
         }
@@ -1313,7 +1308,7 @@ namespace Crainiate.ERM4
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
             base.OnMouseDoubleClick(e);
-            Element element = ElementAt(ToDiagram(e.Location));
+            Element element = ElementAt(PointToDiagram(e.Location));
             if (element != null) OnElementDoubleClick(element);
         }
 
