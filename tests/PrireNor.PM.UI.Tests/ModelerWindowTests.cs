@@ -19,7 +19,7 @@ namespace PrireNor.PM.UI.Tests
     /// The modeler window as Main builds it (P4), and its model jobs run from its ribbon commands (J104).
     /// The user's settings folder is a temporary one (XDG_DATA_HOME).
     /// </summary>
-    public class ModelerWindowTests : IDisposable
+    public partial class ModelerWindowTests : IDisposable
     {
         private readonly string _home = Path.Combine(Path.GetTempPath(), "modeler-" + Guid.NewGuid().ToString("N"));
 
