@@ -965,11 +965,12 @@ namespace Crainiate.ERM4
         public Rectangle PageRectangle { get { return new Rectangle(Point.Empty, DiagramSize); } }
         public new Margin Margin { get; set; } = new Margin(0, 0, 0, 0);
         public List<Element> Elements { get { List<Element> all = new List<Element>(Shapes.Values); all.AddRange(Lines.Values); return all; } }
-        /// <summary>Scrolls the diagram so the element is in view.</summary>
+        /// <summary>Scrolls the diagram so the element is in view (an element in view already stays where it is).</summary>
         public void ScrollToElement(Element element)
         {
             if (element == null) return;
             RectangleF r = element.Rectangle;
+            if (ClientRectangle.Contains(new Rectangle(DiagramToPoint(r.Location), Size.Round(new SizeF(r.Width * _zoom / 100f, r.Height * _zoom / 100f))))) return;
             AutoScrollPosition = new Point((int)(r.X * _zoom / 100f), (int)(r.Y * _zoom / 100f));
         }
         /// <summary>Removes the shape or line from the diagram.</summary>

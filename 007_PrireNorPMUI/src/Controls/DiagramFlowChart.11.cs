@@ -328,10 +328,11 @@ namespace PrireNor.PM.UI.Controls
             get
             {
                 // The format name is the full type name of List<Object>, the same key that
-                // WriteToClipBoard uses when it stores the list.
+                // WriteToClipBoard uses when it stores the list. Mono answers no data object at
+                // all for an empty clipboard (.NET an empty one).
                 DataFormats.Format format = DataFormats.GetFormat(typeof(List<Object>).FullName);
                 IDataObject dataObj = Clipboard.GetDataObject();
-                return dataObj.GetDataPresent(format.Name);
+                return dataObj != null && dataObj.GetDataPresent(format.Name);
             }
         }
 
@@ -378,9 +379,14 @@ namespace PrireNor.PM.UI.Controls
 
             IDataObject dataObject = new System.Windows.Forms.DataObject();
             // Stored under the type's own name so other instances of the application can read the
-            // elements back; the bitmap copy lets other programs paste a picture.
+            // elements back; the bitmap copy lets other programs paste a picture. There is none
+            // when the selection's image could not be made, and Mono's clipboard takes a null
+            // entry for a clear of the whole clipboard, elements too, so it is then left out.
             dataObject.SetData(clipboardData);
-            dataObject.SetData(DataFormats.Bitmap, selectedElementsImage);
+            if (selectedElementsImage != null)
+            {
+                dataObject.SetData(DataFormats.Bitmap, selectedElementsImage);
+            }
             // The true argument keeps the data on the clipboard after the application exits.
             Clipboard.SetDataObject(dataObject, true);
         }

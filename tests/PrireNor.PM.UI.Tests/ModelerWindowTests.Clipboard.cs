@@ -1,0 +1,97 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.Util;
+using Xunit;
+
+namespace PrireNor.PM.UI.Tests
+{
+    /// <summary>
+    /// The diagram's context menu, Copy and Paste, and Find (issue 50), on a new model holding a start
+    /// event and a task joined by a sequence flow, all dropped from the stencil.
+    /// </summary>
+    public partial class ModelerWindowTests
+    {
+        private static PrireNor.PM.UI.Controls.DiagramFlowChart NewModelWithEventAndTask(FrmModeler form)
+        {
+            Click(form, "btnNew");
+            var chart = (PrireNor.PM.UI.Controls.DiagramFlowChart)typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+            Drop(chart, ElementType.NoneStart, 100, 100);
+            Drop(chart, ElementType.AbstractTask, 210, 170);
+            Drop(chart, ElementType.SequenceFlow, 155, 135);
+            // A press on the diagram's empty part ends the name editor of the last drop.
+            Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 500, 400, 0));
+            Send(chart, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 500, 400, 0));
+            return chart;
+        }
+
+        /// <summary>The context menus open on the screen.</summary>
+        private static ContextMenuStrip[] OpenMenus()
+        {
+            var strips = (System.Collections.IEnumerable)typeof(ToolStripManager).GetField("toolstrips", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            return strips.Cast<object>().Select(s => s is WeakReference w ? w.Target : s).OfType<ContextMenuStrip>().Where(m => m.Visible).ToArray();
+        }
+
+        [Fact]
+        public void J104_RightClickOnTheDiagramOpensItsContextMenu()
+        {
+            using (FrmModeler form = Open())
+            {
+                var chart = NewModelWithEventAndTask(form);
+                // A right click on the empty diagram, nothing copied: the menu without Paste.
+                Clipboard.Clear();
+                Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, 500, 400, 0));
+                Send(chart, "OnMouseUp", new MouseEventArgs(MouseButtons.Right, 1, 500, 400, 0));
+                ContextMenuStrip menu = Assert.Single(OpenMenus());
+                Assert.Equal(new[] { "Pool properties", "", "Diagram properties" }, menu.Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray());
+                menu.Close();
+            }
+        }
+
+        [Fact]
+        public void J104_TaskCopiedAndPastedFromTheRibbonIsAddedToTheDiagram()
+        {
+            using (FrmModeler form = Open())
+            {
+                var chart = NewModelWithEventAndTask(form);
+                Collaboration diagram = form.DiagramModel.Diagrams[0];
+                Task task = BPMN20ModelUtil.GetElements(diagram).OfType<Task>().Single();
+                task.DisplayName = "Check order";
+
+                // The task pressed, then Home's Copy and Paste.
+                Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 210, 170, 0));
+                Send(chart, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 210, 170, 0));
+                Click(form, "btnCopy");
+                Click(form, "btnPaste");
+                Task[] tasks = BPMN20ModelUtil.GetElements(diagram).OfType<Task>().ToArray();
+                Assert.True(tasks.Length == 2, string.Join(" | ", _messages));
+                Assert.NotEqual(tasks[0].Id, tasks[1].Id);
+                Assert.All(tasks, t => Assert.Equal("Check order", t.DisplayName));
+            }
+        }
+
+        [Fact]
+        public void J104_FindFromTheRibbonSelectsTheTaskFoundByItsName()
+        {
+            using (FrmModeler form = Open())
+            {
+                var chart = NewModelWithEventAndTask(form);
+                Task task = BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).OfType<Task>().Single();
+                task.DisplayName = "Check order";
+
+                // Find: the name typed in the Find window's box, then Find next.
+                Click(form, "btnFind");
+                Form find = Application.OpenForms.Cast<Form>().Single(f => f.Name == "FindReplaceForm");
+                Assert.True(find.Visible, string.Join(" | ", _messages));
+                Field<Control>(find, "uteFind1").Text = "check";
+                Field<DevComponents.DotNetBar.ButtonX>(find, "btnFindNext1").PerformClick();
+                Application.DoEvents();
+                var selected = chart.GetSelectedShapes().OfType<PrireNor.PM.UI.Shapes20.BaseShape>().Select(s => s.BpmnElement.Id).ToArray();
+                Assert.Equal(new[] { task.Id }, selected);
+                find.Close();
+            }
+        }
+    }
+}
