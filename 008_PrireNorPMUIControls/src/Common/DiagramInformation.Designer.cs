@@ -67,6 +67,7 @@ namespace PrireNor.PM.UI.Controls.Common
             resources.ApplyResources(this.ulvHistory, "ulvHistory");
             this.ulvHistory.Name = "ulvHistory";
             this.ulvHistory.View = Infragistics.Win.UltraWinListView.UltraListViewStyle.Details;
+            this.ulvHistory.MainColumn.Width = 386;
             this.ulvHistory.ViewSettingsList.ColumnWidth = 386;
             this.ulvHistory.ViewSettingsList.MultiColumn = false;
             // 

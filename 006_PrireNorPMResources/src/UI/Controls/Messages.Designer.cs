@@ -307,7 +307,7 @@ namespace PrireNor.PM.Resources.UI.Controls {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to By.
+        ///   Looks up a localized string similar to {0} By {1}.
         /// </summary>
         public static string History_By {
             get {

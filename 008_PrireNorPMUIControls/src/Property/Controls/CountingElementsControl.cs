@@ -19,6 +19,9 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
             _list.Columns.Add("", 200);
             _list.Columns.Add("", 80);
             Controls.Add(_list);
+            // The ControlDialog that shows it is sized from this size: wide enough for both
+            // columns and its Ok button.
+            Size = new System.Drawing.Size(400, 300);
         }
 
         public DiagramModel DiagramModel
