@@ -477,6 +477,14 @@ namespace PrireNor.PM.UI.Controls
 
 		private void UpdateThumbnailActions()
 		{
+			// Each diagram's tile carries the Delete action that Thumbnail_ActionClick handles.
+			foreach (ThumbnailControl thumbnail in _thumbnails.Values)
+			{
+				if (thumbnail.GetAction(DeleteActionName) == null)
+				{
+					thumbnail.AddAction(new ThumbnailAction(DeleteActionName, Resources.UI.Controls.Images.Delete));
+				}
+			}
 		}
 		#endregion
 
@@ -590,7 +598,7 @@ namespace PrireNor.PM.UI.Controls
 			CommandType command = (CommandType)Enum.Parse(typeof(CommandType), args.CommandName);
 			switch (command)
 			{
-				case CommandType.AddDiagramCommand:
+				case CommandType.AddDiagram:
 					if (diagramEventArgs != null)
 					{
 						AddDiagramThumbnail(diagramEventArgs.Diagram);
@@ -609,13 +617,13 @@ namespace PrireNor.PM.UI.Controls
 				case CommandType.SelectDiagramCommand:
 				case CommandType.AddSubprocessCommand:
 					break;
-				case CommandType.ModifyDiagramCommand:
+				case CommandType.ChangeDiagramProperties:
 					if (diagramEventArgs != null)
 					{
 						ChangeThumbnailProperties(diagramEventArgs.Diagram);
 					}
 					break;
-				case CommandType.RemoveDiagramCommand:
+				case CommandType.RemoveDiagram:
 					if (diagramEventArgs != null)
 					{
 						RemoveDiagramThumbnail(diagramEventArgs.Diagram);

@@ -51,7 +51,6 @@ namespace PrireNor.PM.BusinessLogic.Command
         CollectionCommand,
 
         // Added: the commands the diagram browser and the properties panel of PrireNor.PM.UI.Controls name.
-        AddDiagramCommand,
         DeleteElement,
         ElementPropertiesChanged,
         GeneralPropertiesChanged,
@@ -62,7 +61,6 @@ namespace PrireNor.PM.BusinessLogic.Command
         ConnectItemDiagramCommand,
         CutSubprocessCommand,
         DisconnectItemDiagramCommand,
-        ModifyDiagramCommand,
         MoveDiagramRootDownCommand,
         MoveDiagramRootUpCommand,
         MoveDiagramSubprocessDownCommand,
@@ -70,7 +68,6 @@ namespace PrireNor.PM.BusinessLogic.Command
         MoveSubprocessDownCommand,
         MoveSubprocessUpCommand,
         MoveTerminateCommand,
-        RemoveDiagramCommand,
         RemoveHandleDiagramCommand,
         RenameElementCommand,
         SelectDiagramCommand,
