@@ -303,9 +303,7 @@ namespace DevComponents.DotNetBar
         public int SelectedTabIndex
         {
             get { return _selected == null ? -1 : _tabs.IndexOf(_selected); }
-            // An index outside the tabs leaves the selected tab as it is: a control with tabs
-            // always has one selected (FindReplaceForm asks for index 2 of its two tabs).
-            set { if (value >= 0 && value < _tabs.Count) SelectedTab = _tabs[value]; }
+            set { SelectedTab = value >= 0 && value < _tabs.Count ? _tabs[value] : null; }
         }
 
         public event TabStrip.SelectedTabChangedEventHandler SelectedTabChanged;

@@ -79,7 +79,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
             {
                 if (value)
                 {
-                    tabControl.SelectedTabIndex = 2;
+                    tabControl.SelectedTabIndex = 0;
                 }
                 else
                 {
