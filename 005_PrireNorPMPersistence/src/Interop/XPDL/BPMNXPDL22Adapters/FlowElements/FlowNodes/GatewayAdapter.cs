@@ -218,7 +218,7 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                 throw new ArgumentNullException("xpdlRoute");
             }
 
-            if (xpdlRoute.GatewayType == RouteGatewayType.Inclusive)
+            if (xpdlRoute.GatewayType == RouteGatewayType.INCLUSIVE)
             {
                 return typeof(InclusiveGateway);
             }
@@ -237,16 +237,16 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
                     : typeof(ParallelGateway);
             }
 
-            // Exclusive routes need an ExclusiveType of DataBased or EventBased; any other value
+            // Exclusive routes need an ExclusiveType of Data or Event; any other value
             // throws.
             if (xpdlRoute.GatewayType == RouteGatewayType.Exclusive)
             {
-                if (xpdlRoute.ExclusiveType == RouteExclusiveType.DataBased)
+                if (xpdlRoute.ExclusiveType == RouteExclusiveType.Data)
                 {
                     return typeof(ExclusiveGateway);
                 }
 
-                if (xpdlRoute.ExclusiveType == RouteExclusiveType.EventBased)
+                if (xpdlRoute.ExclusiveType == RouteExclusiveType.Event)
                 {
                     return typeof(EventBasedGateway);
                 }
