@@ -762,7 +762,7 @@ namespace PrireNor.PM.UI
             this.btnRestoreColor.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.cpddColor.Name = "cpddColor";
             this.cpddColor.Text = "Color";
-            this.cpddColor.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.cpddColor.SelectedColorChanged += new System.EventHandler(this.OnToolbarElementClick);
             this.rtiFormat.Name = "rtiFormat";
             this.rtiFormat.Text = "Format";
             this.btnSendbyMailStart2.Name = "btnSendbyMailStart2";
@@ -831,8 +831,8 @@ namespace PrireNor.PM.UI
             this.btnRestoreColor2.Text = "Restore color";
             this.btnRestoreColor2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.cpddColor2.Name = "cpddColor2";
-            this.cpddColor2.Text = "Color2";
-            this.cpddColor2.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.cpddColor2.Text = "Color";
+            this.cpddColor2.SelectedColorChanged += new System.EventHandler(this.OnToolbarElementClick);
             this.itemContainer17.Name = "itemContainer17";
             this.btnTextAlignment2.Name = "btnTextAlignment2";
             this.btnTextAlignment2.Text = "Text alignment";
@@ -1549,6 +1549,9 @@ namespace PrireNor.PM.UI
             this.btnAlign.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnAlignHorizontal, this.btnAlignVertical, this.btnAlignTop, this.btnAlignBottom, this.btnAlignLeft, this.btnAlignRight });
             this.btnTextAlignment.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnTextAlignmentLeft, this.btnTextAlignmentCenter, this.btnTextAlignmentRight });
             this.btnTextAlignment2.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnTextAlignmentLeft2, this.btnTextAlignmentCenter2, this.btnTextAlignmentRight2 });
+            // Color opens its colour picker; the colour chosen there colours the selected elements.
+            this.btnColor.SubItems.Add(this.cpddColor);
+            this.btnColor2.SubItems.Add(this.cpddColor2);
             // The start menu: the file commands; print, import, export, send and publish, each opening its
             // own commands; register, updates; the recent projects; exit. It is the quick-access toolbar's first item.
             this.itemContainer22.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.lblPrintTitleStart, this.btnPrintStart, this.btnQuickPrintStart, this.btnPrintPreviewStart, this.btnPageSetupStart });
@@ -1650,13 +1653,26 @@ namespace PrireNor.PM.UI
             this.pdcValidations.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dciValidations.Control = this.pdcValidations;
             this.barValidations.Items.Add(this.dciValidations);
-            this.dockSiteBottom.Controls.Add(this.pdcValidations);
+            // The validations and the comments sit in their bars of the bar manager, as the element properties
+            // do, so that Comments finds its bar and shows it; the comments' bar, hidden until then, docks on
+            // the right of the validations.
+            this.barValidations.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.barValidations.Controls.Add(this.pdcValidations);
+            this.pdcValidations.BringToFront();
+            this.barManager.Bars.Add(this.barValidations);
+            this.dockSiteBottom.Controls.Add(this.barValidations);
             this.commentsControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.pdcComments.Controls.Add(this.commentsControl);
             this.pdcComments.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dciComments.Control = this.pdcComments;
             this.barComments.Items.Add(this.dciComments);
-            this.dockSiteBottom.Controls.Add(this.pdcComments);
+            this.barComments.Dock = System.Windows.Forms.DockStyle.Right;
+            this.barComments.Width = 480;
+            this.barComments.Visible = false;
+            this.barComments.Controls.Add(this.pdcComments);
+            this.pdcComments.BringToFront();
+            this.barManager.Bars.Add(this.barComments);
+            this.dockSiteBottom.Controls.Add(this.barComments);
             this.notificationsControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.pdcNotifications.Controls.Add(this.notificationsControl);
             this.pdcNotifications.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -1684,6 +1700,8 @@ namespace PrireNor.PM.UI
             this.WarningControl.Dock = System.Windows.Forms.DockStyle.Top;
             this.WarningControl.Visible = false;
             this.Text = "Process Modeler";
+            // F11 switches the presentation (full screen) on and off, Escape leaves it.
+            this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.OnFormKeyUp);
             this.ClientSize = new System.Drawing.Size(1200, 800);
             this.SuspendLayout();
             this.Controls.Add(this.mainRibbon);

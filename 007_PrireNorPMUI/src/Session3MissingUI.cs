@@ -153,7 +153,8 @@ namespace PrireNor.PM.UI
         private void AddLink(string text, string path, Func<EventHandler> handler)
         {
             var link = new LinkLabel { Text = text, AutoSize = true, Enabled = false };
-            link.LinkClicked += (s, e) => { SelectedPath = path; var h = handler(); if (h != null) h(this, EventArgs.Empty); };
+            // A recent project's or an example's link raises its event with the file's path as the sender, as the window reads it.
+            link.LinkClicked += (s, e) => { SelectedPath = path; var h = handler(); if (h != null) h((object)path ?? this, EventArgs.Empty); };
             _links.Controls.Add(link);
         }
     }

@@ -54,7 +54,7 @@ namespace PrireNor.PM.UI.Controls
 
             if (selectedElements.Count > 0)
             {
-                CollectionCommandEventArgs collectionEventArgs = new CollectionCommandEventArgs(CommandType.ChangeElementColor.ToString(), _editedDiagram.Id);
+                CollectionCommandEventArgs collectionEventArgs = new CollectionCommandEventArgs(CommandType.CollectionCommand.ToString(), _editedDiagram.Id);
 
                 //Set subprocess id
                 if (_editedSubProcess != null)
@@ -180,7 +180,7 @@ namespace PrireNor.PM.UI.Controls
                         }
                     }
                 }
-                // All changes go out as one UpdateColour collection command, so the whole
+                // All changes go out as one collection command, so the whole
                 // selection changes together; nothing is sent when no selected item maps to an
                 // element.
                 if (collectionEventArgs.SubCommandEventArgs.Count > 0)
@@ -235,7 +235,7 @@ namespace PrireNor.PM.UI.Controls
                 color.G - 80 > 0 ? color.G - 80 : 0,
                 color.B - 80 > 0 ? color.B - 80 : 0);
 
-            CollectionCommandEventArgs collectionEventArgs = new CollectionCommandEventArgs(CommandType.ChangeElementColor.ToString(), _editedDiagram.Id);
+            CollectionCommandEventArgs collectionEventArgs = new CollectionCommandEventArgs(CommandType.CollectionCommand.ToString(), _editedDiagram.Id);
             
             //Set subprocess id
             if (_editedSubProcess != null)

@@ -337,7 +337,7 @@ namespace PrireNor.PM.UI.Controls
                 graphicalProperties.BorderColor = bordercolor;
                 graphicalProperties.BackgroundColor = backgroundColor;
 
-                GraphicalElementEventArgs args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementProperties);
+                GraphicalElementEventArgs args = this.CreateGraphicalElementEventArgs(CommandType.ChangeElementColor);
 
                 Element tempElement = element as Element;
                 TextShape textShape = element as TextShape;

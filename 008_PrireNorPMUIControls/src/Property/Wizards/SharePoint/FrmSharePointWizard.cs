@@ -28,6 +28,8 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.SharePoint
             this.Text = CaptionStrings.PublishToSharePoint;
             this.MaximizeBox = false;
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
+            // The size of its twin, the wiki wizard, so that its pages show whole.
+            this.ClientSize = new System.Drawing.Size(842, 590);
 
             m_step1 = new Step1_SortDiagrams();
             m_step2 = new Step2_SelectElements();

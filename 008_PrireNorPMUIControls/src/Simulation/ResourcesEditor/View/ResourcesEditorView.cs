@@ -115,9 +115,10 @@ namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.View
 		{
 			this.InitializeWebBrowser();
 			// Spins the message loop until DocumentCompleted fires, so the script functions exist
-			// before loadEditor is invoked. If navigation never completes, this call never
-			// returns. The flag is never reset, so later refreshes skip the wait.
-			while (!this._isdocumentCompleted) { Application.DoEvents(); }
+			// before loadEditor is invoked. The flag is never reset, so later refreshes skip the wait.
+			// A browser without an engine (Mono's) never leaves Uninitialized nor completes a document:
+			// then the view stays empty instead of waiting.
+			while (!this._isdocumentCompleted && this.webBrowser.ReadyState != WebBrowserReadyState.Uninitialized) { Application.DoEvents(); }
 			this.BindModelToEditor();
 			
 			// Set after binding, so the page's script can raise the calendar and resource events
@@ -127,6 +128,8 @@ namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.View
 
 		public ResourcesSimulationParametersValue GetCurrentParameterValues()
 		{
+			// Without a document (Mono's engine-less browser) the values stay as they were.
+			if (this.webBrowser.Document == null) return this._presentationModel.ParametersValues;
 			// The page returns the edited values as a JSON string; a null result from the script
 			// would throw here.
 			string value = this.webBrowser.Document.InvokeScript("getValueModel").ToString();
@@ -150,7 +153,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.View
 
 			// The page's loadEditor receives the definitions first and the values second, both as
 			// strings.
-			this.webBrowser.Document.InvokeScript("loadEditor", new object[] { parameterDefString, parameterValueString });
+			if (this.webBrowser.Document != null) this.webBrowser.Document.InvokeScript("loadEditor", new object[] { parameterDefString, parameterValueString });
 		}
 
 		#region webBrowser element handling
