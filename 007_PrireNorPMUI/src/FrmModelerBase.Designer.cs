@@ -762,7 +762,7 @@ namespace PrireNor.PM.UI
             this.btnRestoreColor.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.cpddColor.Name = "cpddColor";
             this.cpddColor.Text = "Color";
-            this.cpddColor.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.cpddColor.SelectedColorChanged += new System.EventHandler(this.OnToolbarElementClick);
             this.rtiFormat.Name = "rtiFormat";
             this.rtiFormat.Text = "Format";
             this.btnSendbyMailStart2.Name = "btnSendbyMailStart2";
@@ -812,41 +812,41 @@ namespace PrireNor.PM.UI
             this.itemContainer13.Name = "itemContainer13";
             this.itemContainer14.Name = "itemContainer14";
             this.btnBold2.Name = "btnBold2";
-            this.btnBold2.Text = "Bold2";
+            this.btnBold2.Text = "Bold";
             this.btnBold2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnItalic2.Name = "btnItalic2";
-            this.btnItalic2.Text = "Italic2";
+            this.btnItalic2.Text = "Italic";
             this.btnItalic2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnUnderline2.Name = "btnUnderline2";
-            this.btnUnderline2.Text = "Underline2";
+            this.btnUnderline2.Text = "Underline";
             this.btnUnderline2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnStrikethrough2.Name = "btnStrikethrough2";
-            this.btnStrikethrough2.Text = "Strikethrough2";
+            this.btnStrikethrough2.Text = "Strikethrough";
             this.btnStrikethrough2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.itemContainer15.Name = "itemContainer15";
             this.itemContainer16.Name = "itemContainer16";
             this.btnColor2.Name = "btnColor2";
-            this.btnColor2.Text = "Color2";
+            this.btnColor2.Text = "Color";
             this.btnRestoreColor2.Name = "btnRestoreColor2";
-            this.btnRestoreColor2.Text = "Restore color2";
+            this.btnRestoreColor2.Text = "Restore color";
             this.btnRestoreColor2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.cpddColor2.Name = "cpddColor2";
-            this.cpddColor2.Text = "Color2";
-            this.cpddColor2.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.cpddColor2.Text = "Color";
+            this.cpddColor2.SelectedColorChanged += new System.EventHandler(this.OnToolbarElementClick);
             this.itemContainer17.Name = "itemContainer17";
             this.btnTextAlignment2.Name = "btnTextAlignment2";
-            this.btnTextAlignment2.Text = "Text alignment2";
+            this.btnTextAlignment2.Text = "Text alignment";
             this.btnTextAlignmentLeft2.Name = "btnTextAlignmentLeft2";
-            this.btnTextAlignmentLeft2.Text = "Text alignment left2";
+            this.btnTextAlignmentLeft2.Text = "Text alignment left";
             this.btnTextAlignmentLeft2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnTextAlignmentCenter2.Name = "btnTextAlignmentCenter2";
-            this.btnTextAlignmentCenter2.Text = "Text alignment center2";
+            this.btnTextAlignmentCenter2.Text = "Text alignment center";
             this.btnTextAlignmentCenter2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnTextAlignmentRight2.Name = "btnTextAlignmentRight2";
-            this.btnTextAlignmentRight2.Text = "Text alignment right2";
+            this.btnTextAlignmentRight2.Text = "Text alignment right";
             this.btnTextAlignmentRight2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnClearFormatting2.Name = "btnClearFormatting2";
-            this.btnClearFormatting2.Text = "Clear formatting2";
+            this.btnClearFormatting2.Text = "Clear formatting";
             this.btnClearFormatting2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnHelpSC.Name = "btnHelpSC";
             this.btnHelpSC.Text = "Help";
@@ -886,10 +886,10 @@ namespace PrireNor.PM.UI
             this.cbFontSize2.Name = "cbFontSize2";
             this.itemContainer12.Name = "itemContainer12";
             this.btnIncreaseFontSize2.Name = "btnIncreaseFontSize2";
-            this.btnIncreaseFontSize2.Text = "Increase font size2";
+            this.btnIncreaseFontSize2.Text = "Increase font size";
             this.btnIncreaseFontSize2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnDecreaseFontSize2.Name = "btnDecreaseFontSize2";
-            this.btnDecreaseFontSize2.Text = "Decrease font size2";
+            this.btnDecreaseFontSize2.Text = "Decrease font size";
             this.btnDecreaseFontSize2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.itemContainer22.Name = "itemContainer22";
             this.lblPrintTitleStart.Name = "lblPrintTitleStart";
@@ -1253,10 +1253,10 @@ namespace PrireNor.PM.UI
             this.rtiPublish.Name = "rtiPublish";
             this.rtiPublish.Text = "Publish";
             this.btnFit2.Name = "btnFit2";
-            this.btnFit2.Text = "Fit2";
+            this.btnFit2.Text = "Fit";
             this.btnFit2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnPan2.Name = "btnPan2";
-            this.btnPan2.Text = "Pan2";
+            this.btnPan2.Text = "Pan";
             this.btnPan2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnPresentation.Name = "btnPresentation";
             this.btnPresentation.Text = "Presentation";
@@ -1267,16 +1267,16 @@ namespace PrireNor.PM.UI
             this.lblInfo.Name = "lblInfo";
             this.lblInfo.Text = "Info";
             this.btnZoom100.Name = "btnZoom100";
-            this.btnZoom100.Text = "Zoom100";
+            this.btnZoom100.Text = "Zoom 100%";
             this.btnZoom100.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnFit.Name = "btnFit";
             this.btnFit.Text = "Fit";
             this.btnFit.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnZoom11.Name = "btnZoom11";
-            this.btnZoom11.Text = "Zoom11";
+            this.btnZoom11.Text = "Zoom 1:1";
             this.btnZoom11.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnZoomToSelection2.Name = "btnZoomToSelection2";
-            this.btnZoomToSelection2.Text = "Zoom to selection2";
+            this.btnZoomToSelection2.Text = "Zoom to selection";
             this.btnZoomToSelection2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.btnPan.Name = "btnPan";
             this.btnPan.Text = "Pan";
@@ -1549,6 +1549,9 @@ namespace PrireNor.PM.UI
             this.btnAlign.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnAlignHorizontal, this.btnAlignVertical, this.btnAlignTop, this.btnAlignBottom, this.btnAlignLeft, this.btnAlignRight });
             this.btnTextAlignment.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnTextAlignmentLeft, this.btnTextAlignmentCenter, this.btnTextAlignmentRight });
             this.btnTextAlignment2.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.btnTextAlignmentLeft2, this.btnTextAlignmentCenter2, this.btnTextAlignmentRight2 });
+            // Color opens its colour picker; the colour chosen there colours the selected elements.
+            this.btnColor.SubItems.Add(this.cpddColor);
+            this.btnColor2.SubItems.Add(this.cpddColor2);
             // The start menu: the file commands; print, import, export, send and publish, each opening its
             // own commands; register, updates; the recent projects; exit. It is the quick-access toolbar's first item.
             this.itemContainer22.SubItems.AddRange(new DevComponents.DotNetBar.BaseItem[] { this.lblPrintTitleStart, this.btnPrintStart, this.btnQuickPrintStart, this.btnPrintPreviewStart, this.btnPageSetupStart });
@@ -1650,13 +1653,26 @@ namespace PrireNor.PM.UI
             this.pdcValidations.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dciValidations.Control = this.pdcValidations;
             this.barValidations.Items.Add(this.dciValidations);
-            this.dockSiteBottom.Controls.Add(this.pdcValidations);
+            // The validations and the comments sit in their bars of the bar manager, as the element properties
+            // do, so that Comments finds its bar and shows it; the comments' bar, hidden until then, docks on
+            // the right of the validations.
+            this.barValidations.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.barValidations.Controls.Add(this.pdcValidations);
+            this.pdcValidations.BringToFront();
+            this.barManager.Bars.Add(this.barValidations);
+            this.dockSiteBottom.Controls.Add(this.barValidations);
             this.commentsControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.pdcComments.Controls.Add(this.commentsControl);
             this.pdcComments.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dciComments.Control = this.pdcComments;
             this.barComments.Items.Add(this.dciComments);
-            this.dockSiteBottom.Controls.Add(this.pdcComments);
+            this.barComments.Dock = System.Windows.Forms.DockStyle.Right;
+            this.barComments.Width = 480;
+            this.barComments.Visible = false;
+            this.barComments.Controls.Add(this.pdcComments);
+            this.pdcComments.BringToFront();
+            this.barManager.Bars.Add(this.barComments);
+            this.dockSiteBottom.Controls.Add(this.barComments);
             this.notificationsControl.Dock = System.Windows.Forms.DockStyle.Fill;
             this.pdcNotifications.Controls.Add(this.notificationsControl);
             this.pdcNotifications.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -1684,6 +1700,8 @@ namespace PrireNor.PM.UI
             this.WarningControl.Dock = System.Windows.Forms.DockStyle.Top;
             this.WarningControl.Visible = false;
             this.Text = "Process Modeler";
+            // F11 switches the presentation (full screen) on and off, Escape leaves it.
+            this.KeyUp += new System.Windows.Forms.KeyEventHandler(this.OnFormKeyUp);
             this.ClientSize = new System.Drawing.Size(1200, 800);
             this.SuspendLayout();
             this.Controls.Add(this.mainRibbon);
