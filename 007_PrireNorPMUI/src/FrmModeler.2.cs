@@ -115,12 +115,13 @@ namespace PrireNor.PM.UI
                         }
 
                         // The new font goes into the shared element configuration and then onto
-                        // the active diagram, so that diagram redraws with it straight away.
+                        // the active diagram (when one is open), so that diagram redraws with it straight away.
                         if (optionsScreenControl.DefaultElementFontChanged)
                         {
                             this._modelerRuntime.ElementConfiguration.ElementFont = optionsScreenControl.DefaultElementFont;
 
-                            this.ActiveDiagram.ElementsFont = this._modelerRuntime.ElementConfiguration.ElementFont;
+                            if (this.ActiveDiagram != null)
+                                this.ActiveDiagram.ElementsFont = this._modelerRuntime.ElementConfiguration.ElementFont;
                             this.RefreshFontCombos();
                         }
                     }

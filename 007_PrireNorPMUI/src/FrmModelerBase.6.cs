@@ -19,6 +19,11 @@ namespace PrireNor.PM.UI
         private bool _formattingFromSecondRibbon;
 
         /// <summary>
+        /// Set while ShowFormattingInfo puts a selection's font in the font boxes: their change then runs no command.
+        /// </summary>
+        private bool _showingFormatting;
+
+        /// <summary>
         /// Checks the language button of the culture (the cultures ExecuteToolBarCommand sets).
         /// </summary>
         protected virtual void ShowLanguage(string culture)
@@ -89,7 +94,7 @@ namespace PrireNor.PM.UI
         protected void OnToolbarElementClick(object sender, EventArgs e)
         {
             BaseItem item = sender as BaseItem;
-            if (item != null)
+            if (item != null && !_showingFormatting)
             {
                 ExecuteToolBarCommand(item.Name, sender);
             }
@@ -133,8 +138,10 @@ namespace PrireNor.PM.UI
         /// </summary>
         protected virtual void ShowFormattingInfo(Formatting format)
         {
+            _showingFormatting = true;
             cbFont.Text = cbFont2.Text = format.FontName;
             cbFontSize.Text = cbFontSize2.Text = format.SizeFont.ToString();
+            _showingFormatting = false;
             btnBold.Checked = btnBold2.Checked = format.Bold;
             btnItalic.Checked = btnItalic2.Checked = format.Italic;
             btnUnderline.Checked = btnUnderline2.Checked = format.Underline;

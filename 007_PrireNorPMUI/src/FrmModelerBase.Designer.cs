@@ -770,7 +770,11 @@ namespace PrireNor.PM.UI
             this.btnSendbyMailStart2.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.itemContainer4.Name = "itemContainer4";
             this.cbFont.Name = "cbFont";
+            this.cbFont.FontCombo = true;
+            this.cbFont.DropDownWidth = 200;
+            this.cbFont.SelectedIndexChanged += new System.EventHandler(this.OnToolbarElementClick);
             this.cbFontSize.Name = "cbFontSize";
+            this.cbFontSize.SelectedIndexChanged += new System.EventHandler(this.OnToolbarElementClick);
             this.btnIncreaseFontSize.Name = "btnIncreaseFontSize";
             this.btnIncreaseFontSize.Text = "Increase font size";
             this.btnIncreaseFontSize.Click += new System.EventHandler(this.OnToolbarElementClick);
@@ -883,7 +887,11 @@ namespace PrireNor.PM.UI
             this.lblImportTitleStart.Text = "Import a model or its attributes";
             this.itemContainer7.Name = "itemContainer7";
             this.cbFont2.Name = "cbFont2";
+            this.cbFont2.FontCombo = true;
+            this.cbFont2.DropDownWidth = 200;
+            this.cbFont2.SelectedIndexChanged += new System.EventHandler(this.OnToolbarElementClick);
             this.cbFontSize2.Name = "cbFontSize2";
+            this.cbFontSize2.SelectedIndexChanged += new System.EventHandler(this.OnToolbarElementClick);
             this.itemContainer12.Name = "itemContainer12";
             this.btnIncreaseFontSize2.Name = "btnIncreaseFontSize2";
             this.btnIncreaseFontSize2.Text = "Increase font size";

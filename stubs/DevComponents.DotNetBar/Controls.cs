@@ -120,6 +120,13 @@ namespace DevComponents.DotNetBar
         public eDotNetBarStyle Style { get; set; }
 
         public void RecalcLayout() { _strip.Rebuild(); }
+
+        /// <summary>A bar shown puts its item strip behind the window docked in it (the strip's window, made last, lay over it).</summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            base.OnVisibleChanged(e);
+            if (Visible) _strip.SendToBack();
+        }
     }
 
     public class ColorPickerButton : ButtonX

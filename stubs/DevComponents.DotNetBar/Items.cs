@@ -168,7 +168,8 @@ namespace DevComponents.DotNetBar
 
     public class ComboBoxItem : BaseItem
     {
-        private readonly ComboBox _comboBox = new ComboBox();
+        private readonly ComboBox _comboBox = new DevComponents.DotNetBar.Controls.ComboBoxEx();
+        private bool _fontCombo;
 
         public ComboBoxItem()
         {
@@ -182,8 +183,16 @@ namespace DevComponents.DotNetBar
         public ComboBox ComboBoxEx { get { return _comboBox; } }
         public int ComboWidth { get; set; }
         public int DropDownHeight { get; set; }
-        public int DropDownWidth { get; set; }
-        public bool FontCombo { get; set; }
+        public int DropDownWidth { get { return _comboBox.DropDownWidth; } set { _comboBox.DropDownWidth = value; } }
+        /// <summary>A font box: its list is an entry per installed font family.</summary>
+        public bool FontCombo
+        {
+            get { return _fontCombo; }
+            set { _fontCombo = value; if (value) ((DevComponents.DotNetBar.Controls.ComboBoxEx)_comboBox).LoadFonts(); }
+        }
+
+        /// <summary>The box's text: the entry chosen or typed in it.</summary>
+        public override string Text { get { return _comboBox.Text; } set { _comboBox.Text = value; } }
         public int ItemHeight { get; set; }
         public bool PreventEnterBeep { get; set; }
         public ComboBox.ObjectCollection Items { get { return _comboBox.Items; } }

@@ -276,9 +276,11 @@ namespace PrireNor.PM.UI.Controls.ModelerOptions
                     fontName = fontItem.Text;
                 }
             }
-            // A size must be selected here. The entries hold only whole numbers, so parsing does
+            // With no size selected (the list is filled on Load, after the size was preset) the
+            // default size stays. The entries hold only whole numbers, so parsing does
             // not depend on the culture's decimal separator.
-            fontSize = float.Parse(cbDefaultFontSize.SelectedItem.ToString());
+            if (cbDefaultFontSize.SelectedItem != null)
+                fontSize = float.Parse(cbDefaultFontSize.SelectedItem.ToString());
             return new Font(fontName, fontSize);
         }
 

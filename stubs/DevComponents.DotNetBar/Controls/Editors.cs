@@ -95,11 +95,20 @@ namespace DevComponents.DotNetBar.Controls
         void System.ComponentModel.ISupportInitialize.BeginInit() { }
         void System.ComponentModel.ISupportInitialize.EndInit() { }
 
-        /// <summary>Fills the list with the installed font families' names.</summary>
+        /// <summary>Fills the list with an entry per installed font family (its Text and FontName the family's name).</summary>
         public void LoadFonts()
         {
             Items.Clear();
-            foreach (FontFamily family in FontFamily.Families) Items.Add(family.Name);
+            foreach (FontFamily family in FontFamily.Families) Items.Add(new DevComponents.Editors.ComboItem(family.Name) { FontName = family.Name });
+        }
+
+        /// <summary>Draws an entry as its text: the program sets an owner-drawn mode and leaves the drawing to the box.</summary>
+        protected override void OnDrawItem(DrawItemEventArgs e)
+        {
+            e.DrawBackground();
+            if (e.Index >= 0) TextRenderer.DrawText(e.Graphics, GetItemText(Items[e.Index]), e.Font, e.Bounds, e.ForeColor, TextFormatFlags.Left | TextFormatFlags.VerticalCenter);
+            e.DrawFocusRectangle();
+            base.OnDrawItem(e);
         }
 
         public eDotNetBarStyle Style { get; set; }

@@ -30,6 +30,8 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.SharePoint
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             // The size of its twin, the wiki wizard, so that its pages show whole.
             this.ClientSize = new System.Drawing.Size(842, 590);
+            // As in the wiki wizard, no help icon: it lay over the first letters of the page titles.
+            this.IsHelpIconVisible = false;
 
             m_step1 = new Step1_SortDiagrams();
             m_step2 = new Step2_SelectElements();
