@@ -325,15 +325,15 @@ namespace Crainiate.ERM4
         protected internal virtual void Render(Graphics graphics, IRender render) { }
 
         /// <summary>
-        /// Draws the element where it sits: a solid element draws in its own units (its outline, label
-        /// and marks from 0,0), so the origin is moved to its location first; a line draws its points as they are.
+        /// Draws the element where it sits: an element draws in its own units (its outline, label and marks
+        /// from 0,0), so the origin is moved to its location first (a line's: the corner of its rectangle).
         /// </summary>
         internal void RenderAt(Graphics graphics, IRender render)
         {
             SolidElement solid = this as SolidElement;
-            if (solid == null) { Render(graphics, render); return; }
+            PointF origin = solid != null ? solid.Location : Rectangle.Location;
             GraphicsState state = graphics.Save();
-            graphics.TranslateTransform(solid.X, solid.Y);
+            graphics.TranslateTransform(origin.X, origin.Y);
             Render(graphics, render);
             graphics.Restore(state);
         }
@@ -393,7 +393,9 @@ namespace Crainiate.ERM4
             get { return _size; }
             set
             {
-                _size = new SizeF(Math.Max(MinimumSize.Width, Math.Min(MaximumSize.Width, value.Width)), Math.Max(MinimumSize.Height, Math.Min(MaximumSize.Height, value.Height)));
+                // An empty MaximumSize (the gateways' and data objects' elements give one) sets no limit.
+                SizeF maximum = MaximumSize.IsEmpty ? value : MaximumSize;
+                _size = new SizeF(Math.Max(MinimumSize.Width, Math.Min(maximum.Width, value.Width)), Math.Max(MinimumSize.Height, Math.Min(maximum.Height, value.Height)));
                 OnSizeChanged(Rectangle);
                 OnElementInvalid();
             }
@@ -741,8 +743,15 @@ namespace Crainiate.ERM4
             Start = new Origin(prototype.Start.Location); End = new Origin(prototype.End.Location);
             Points = (ArrayList)prototype.Points.Clone(); Label = prototype.Label == null ? null : new TextLabel(prototype.Label);
         }
-        /// <summary>Sets the line's route points.</summary>
-        protected void SetPoints(ArrayList points) { Points = points ?? new ArrayList(); OnElementInvalid(); }
+        /// <summary>Sets the line's route points; its outline then follows them (SetPath with the route's own outline).</summary>
+        protected void SetPoints(ArrayList points)
+        {
+            Points = points ?? new ArrayList();
+            _settingRoute = true;
+            try { SetPath(GetPath()); } finally { _settingRoute = false; }
+            OnElementInvalid();
+        }
+        private bool _settingRoute;
 
         public Origin Start { get; set; }
         public Origin End { get; set; }
@@ -758,6 +767,7 @@ namespace Crainiate.ERM4
         /// <summary>Sets the line's points from a path (its first and last point are the ends).</summary>
         public virtual void SetPath(GraphicsPath path)
         {
+            if (_settingRoute) return;
             Points = new ArrayList();
             PointF[] pts = path.PathPoints;
             for (int i = 1; i < pts.Length - 1; i++) Points.Add(pts[i]);
@@ -800,16 +810,23 @@ namespace Crainiate.ERM4
             }
         }
 
+        /// <summary>The line's outline in its own units, from the corner of its rectangle (as its handles and marks).</summary>
         public override GraphicsPath GetPath()
         {
             GraphicsPath path = new GraphicsPath();
-            path.AddLines(PathPoints);
+            path.AddLines(LocalPoints());
             return path;
+        }
+
+        private PointF[] LocalPoints()
+        {
+            RectangleF r = Rectangle;
+            return Array.ConvertAll(PathPoints, p => new PointF(p.X - r.X, p.Y - r.Y));
         }
 
         protected internal override void Render(Graphics graphics, IRender render)
         {
-            PointF[] pts = PathPoints;
+            PointF[] pts = LocalPoints();
             if (pts.Length < 2) return;
             using (Pen pen = new Pen(BorderColor, BorderWidth) { DashStyle = BorderStyle }) graphics.DrawLines(pen, pts);
             End.Marker?.Render(graphics, pts[pts.Length - 1], pts[pts.Length - 2], BorderColor, BorderWidth);
@@ -1332,7 +1349,7 @@ namespace Crainiate.ERM4
         public void RenderElements(Graphics graphics)
         {
             graphics.SmoothingMode = SmoothingMode.AntiAlias;
-            foreach (Element line in Lines.Values) if (line.Visible) line.Render(graphics, _render);
+            foreach (Element line in Lines.Values) if (line.Visible) line.RenderAt(graphics, _render);
             foreach (Element shape in Shapes.Values) if (shape.Visible) shape.RenderAt(graphics, _render);
         }
 
@@ -1368,7 +1385,7 @@ namespace Crainiate.ERM4
             foreach (Element shape in Shapes.Values) if (shape.UpdateElement != null) shape.UpdateElement.RenderAt(e.Graphics, _render);
             if (DragElement is SolidElement) DragElement.RenderAt(e.Graphics, _render);
             e.Graphics.Restore(state);
-            if (DragElement is Line) DragElement.Render(e.Graphics, _render);
+            if (DragElement is Line) DragElement.RenderAt(e.Graphics, _render);
         }
     }
 }

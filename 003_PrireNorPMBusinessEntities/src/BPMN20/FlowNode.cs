@@ -17,16 +17,20 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         [XmlElement("outgoing")]
         public System.Xml.XmlQualifiedName[] Outgoing { get; set; }
 
+        // A private setter, as CloneUtil copies only properties it can read and write: a clone keeps the
+        // node's flows (in its own list, the setter not being public).
         [XmlIgnore]
         public List<SequenceFlow> IncomingSequenceFlows
         {
             get { return _incoming; }
+            private set { _incoming = value; }
         }
 
         [XmlIgnore]
         public List<SequenceFlow> OutgoingSequenceFlows
         {
             get { return _outgoing; }
+            private set { _outgoing = value; }
         }
 
         [XmlIgnore]

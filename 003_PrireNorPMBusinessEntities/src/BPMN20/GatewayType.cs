@@ -33,11 +33,14 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         /// Parallel gateway.
         /// </summary>
         Parallel,
-        EventBasedExclusiveInstantiate,
-        EventBasedExclusiveNonInstantiate,
         ExclusiveDataBased,
         ExclusiveEventBased,
         ExclusiveMerge,
         Unspecified,
+
+        // The XPDL 2.2 adapter and the SVG export name the event-based kinds by whether they instantiate:
+        // the same kinds as EventBasedExclusive (instantiating) and EventBased (not instantiating).
+        EventBasedExclusiveInstantiate = EventBasedExclusive,
+        EventBasedExclusiveNonInstantiate = EventBased,
     }
 }

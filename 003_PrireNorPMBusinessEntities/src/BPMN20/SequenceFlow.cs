@@ -29,10 +29,14 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
         [XmlIgnore]
         public bool IsImmediateSpecified { get; set; }
 
+        // The ends are references, as a message flow's and an association's: a clone does not clone them
+        // (else cloning a gateway never ends: its default flow's clone clones the gateway, which clones the flow...).
         [XmlIgnore]
+        [Cloneable(CloneType.CopyReference)]
         public GraphicalElementBase Source { get; set; }
 
         [XmlIgnore]
+        [Cloneable(CloneType.CopyReference)]
         public GraphicalElementBase Target { get; set; }
 
         [XmlIgnore]

@@ -222,7 +222,9 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                         ModelOptions.BindingInterrupt;
                 }
                 case ElementType.ParallelGateway:
+                case ElementType.EventBasedGateway:
                 case ElementType.EventBasedGatewayExclusive:
+                case ElementType.EventBasedGatewayParallel:
                 case ElementType.InclusiveGateway:
                 {
                     if ((elementType.Options & ModelOptions.BindingContext) ==

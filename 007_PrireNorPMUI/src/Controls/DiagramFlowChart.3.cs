@@ -150,6 +150,22 @@ namespace PrireNor.PM.UI.Controls
                 _menuManager.ShowContextMenu(this);
         }
 
+        /// <summary>
+        /// A right click on a connector or a shape opens its own context menu, as one on the diagram opens the
+        /// diagram's (the element released is the active element by then).
+        /// </summary>
+        protected override void OnElementMouseUp(Element element, MouseEventArgs e)
+        {
+            base.OnElementMouseUp(element, e);
+            if (e.Button == MouseButtons.Right && CanEdit && _editedDiagram != null)
+            {
+                if (element is ConnectingShape)
+                    _menuManager.ShowContextMenu(this, (ConnectingShape)element);
+                else if (element is BaseShape)
+                    _menuManager.ShowContextMenu(this, (BaseShape)element);
+            }
+        }
+
         protected override void OnDragDrop(DragEventArgs drgevent)
         {
             // File drops go to the base handler and skip all of the BPMN element handling below.

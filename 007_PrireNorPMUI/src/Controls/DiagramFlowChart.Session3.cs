@@ -56,16 +56,16 @@ using Participant = PrireNor.PM.BusinessEntities.BPMN20.Participant;
     public partial class DiagramFlowChart
     {
         /// <summary>
-        /// Redraws the shape of an element whose properties changed; a flow object's shape shows the
-        /// element's name (as it takes it when configured)
+        /// Redraws the shape of an element whose properties changed; a flow object's or a pool's shape shows
+        /// the element's name (as it takes it when configured; a pool in its band)
         /// </summary>
         private void DoElementPropertiesChanged(PrireNor.PM.BusinessEntities.EventArgs.GraphicalElementEventArgs args)
         {
             if (args == null || args.GraphicalElement == null)
                 return;
-            FlowObjectShape flowObjectShape = this[args.GraphicalElement.Id] as FlowObjectShape;
-            if (flowObjectShape != null && args.GraphicalElement.DisplayName != null)
-                flowObjectShape.Text = args.GraphicalElement.DisplayName;
+            BaseShape shape = this[args.GraphicalElement.Id] as BaseShape;
+            if ((shape is FlowObjectShape || shape is ParticipantShape) && args.GraphicalElement.DisplayName != null)
+                shape.Text = args.GraphicalElement.DisplayName;
             if (this[args.GraphicalElement.Id] != null)
                 this.Invalidate();
         }

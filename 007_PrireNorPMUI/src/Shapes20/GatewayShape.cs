@@ -203,7 +203,7 @@ namespace PrireNor.PM.UI.Shapes20
                 bpnmElementType.Type == ElementType.ExclusiveGateway ||
                 bpnmElementType.Type == ElementType.InclusiveGateway ||
                 bpnmElementType.Type == ElementType.ParallelGateway ||
-                bpnmElementType.Type == ElementType.ExclusiveGateway ||
+                bpnmElementType.Type == ElementType.EventBasedGatewayExclusive ||
                 bpnmElementType.Type == ElementType.EventBasedGatewayParallel)
                 return true;
 

@@ -1009,8 +1009,8 @@ namespace PrireNor.PM.UI.Shapes20
         /// <returns>True if the element is valid otherwise false</returns>
         protected override bool ValidateBpmnElementType(ElementDescriptor bpnmElementType)
         {
-            // Only the BusinessProcessDiagram type is accepted for this shape.
-            if (bpnmElementType.Type == PrireNor.PM.BusinessEntities.BPMN20.ElementType.Collaboration)
+            // Only the Participant (pool) type is accepted for this shape.
+            if (bpnmElementType.Type == PrireNor.PM.BusinessEntities.BPMN20.ElementType.Participant)
             {
                 return true;
             }

@@ -97,6 +97,7 @@ namespace PrireNor.PM.UI.Shapes20
 				case ElementType.InclusiveGateway:
 				case ElementType.ParallelGateway:
 				case ElementType.EventBasedGatewayParallel:
+				case ElementType.EventBasedGatewayExclusive:
 					result = new GatewayShape(bpmnElementType);
 					break;
 				// The stencil's start, intermediate and end events that EventShape draws.

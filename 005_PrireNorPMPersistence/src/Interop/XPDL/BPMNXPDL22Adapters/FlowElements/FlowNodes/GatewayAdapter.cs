@@ -229,8 +229,8 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters.FlowElements.F
             }
 
             // A parallel route with ParallelEventBased set is an event-based gateway, not a
-            // parallel one.
-            if (xpdlRoute.GatewayType == RouteGatewayType.Parallel)
+            // parallel one; so is the Event route EventBasedGatewayAdapter writes for it.
+            if (xpdlRoute.GatewayType == RouteGatewayType.Parallel || xpdlRoute.GatewayType == RouteGatewayType.Event)
             {
                 return xpdlRoute.ParallelEventBased
                     ? typeof(EventBasedGateway)
