@@ -419,6 +419,11 @@ namespace PrireNor.PM.UI {
 				} else {
 					this.OnCreateModel();
 				}
+			} else if(_modelerRuntime.Preferences.UserPrefs.ShowWelcomeScreen) {
+				// The welcome screen (its Show at start) creates or opens a model, or a new one when closed
+				ShowWelcomeScreen();
+			} else {
+				this.OnCreateModel();
 			}
 
 			//Resumes usual layout logic.

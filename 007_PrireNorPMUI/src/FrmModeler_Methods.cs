@@ -384,8 +384,9 @@ namespace PrireNor.PM.UI
             screen.OpenProject += delegate(object o, EventArgs e) {
                 this._modelerRuntime.Preferences.UserPrefs.ShowWelcomeScreen = screen.ShowAgain;
                 form.Close();
-                cancel = false;
                 this.OnOpenProject();
+                // An open that is cancelled, with no model open yet, counts as closing the screen.
+                cancel = this._elementManager.DiagramModel == null;
             };
 
             screen.OpenRecentProject += delegate(object o, EventArgs e) {

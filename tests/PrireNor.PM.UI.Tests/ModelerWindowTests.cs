@@ -93,7 +93,12 @@ namespace PrireNor.PM.UI.Tests
                     if (dialog != null)
                     {
                         _messages.Add(open.Text);
-                        if (dialog is FileDialog)
+                        if (_picks.Count == 0)
+                        {
+                            // Nothing picked: the user cancels the dialog.
+                            open.DialogResult = DialogResult.Cancel;
+                        }
+                        else if (dialog is FileDialog)
                         {
                             // The user types the file's name and presses Open (or Save).
                             Field<ComboBox>(dialog, "fileNameComboBox").Text = _picks.Dequeue();
@@ -208,6 +213,8 @@ namespace PrireNor.PM.UI.Tests
             var shownChoices = new System.Collections.Generic.List<string>();
             _answers["BasicForm"] = prompt =>
             {
+                // The welcome screen that follows is closed.
+                if (!AllControls(prompt).Any(c => c.Name == "rbtnRegisterLater")) { prompt.DialogResult = DialogResult.Cancel; return; }
                 shownChoices.AddRange(AllControls(prompt).Where(c => (c is CheckBox || c.Name == "ucmbOptions") && c.Visible && Seen(c.Parent, c.RectangleToScreen(c.ClientRectangle))).Select(c => c.Name));
                 AllControls(prompt).OfType<CheckBox>().Single(c => c.Name == "rbtnRegisterLater").Checked = true;
                 AllControls(prompt).OfType<Button>().Single(b => b.Name == "btnAccept").PerformClick();
