@@ -592,9 +592,11 @@ namespace PrireNor.PM.UI
             this.btnPaste.Name = "btnPaste";
             this.btnPaste.Text = "Paste";
             this.btnPaste.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnPaste.Shortcuts.Add(DevComponents.DotNetBar.eShortcut.CtrlV);
             this.btnCopy.Name = "btnCopy";
             this.btnCopy.Text = "Copy";
             this.btnCopy.Click += new System.EventHandler(this.OnToolbarElementClick);
+            this.btnCopy.Shortcuts.Add(DevComponents.DotNetBar.eShortcut.CtrlC);
             this.itemContainer1.Name = "itemContainer1";
             this.btnCut.Name = "btnCut";
             this.btnCut.Text = "Cut";

@@ -27,7 +27,7 @@ namespace DevComponents.DotNetBar
     public enum eVerticalItemsAlignment { Top, Middle, Bottom }
     public enum eImagePosition { Left, Right, Top, Bottom, Far }
     public enum ePopupAnimation { ManagerControlled, Default, None, Slide, Fade }
-    public enum eShortcut { None = 0, CtrlB = (int)(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.B), CtrlI = (int)(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.I), CtrlU = (int)(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.U) }
+    public enum eShortcut { None = 0, CtrlB = (int)(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.B), CtrlI = (int)(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.I), CtrlU = (int)(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.U), CtrlC = (int)(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.C), CtrlV = (int)(System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V) }
     public enum eTabItemColor { Default, Blue, Yellow, Green, Orange, Red, Purple }
     public enum eTabLayoutType { FitContainer, FixedWithNavigationBox, MultiLine, MultilineNoNavigationBox, MultilineWithNavigationBox }
     public enum eTabStripStyle { Flat, Office2007Dock, Office2007Document, Metro, VS2005, SimulatedTheme }

@@ -130,6 +130,7 @@ namespace DevComponents.DotNetBar
     {
         public eShortcut this[int index] { get { return (eShortcut)List[index]; } }
         public int Add(eShortcut shortcut) { return List.Add(shortcut); }
+        public bool Contains(eShortcut shortcut) { return List.Contains(shortcut); }
     }
 
     public class ItemContainer : BaseItem

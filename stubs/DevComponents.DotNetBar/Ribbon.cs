@@ -152,6 +152,56 @@ namespace DevComponents.DotNetBar
             get { return _expanded; }
             set { _expanded = value; foreach (Control c in Controls) if (c != _qat) c.Visible = value; }
         }
+
+        /// <summary>
+        /// An item's shortcut keys, pressed anywhere in the ribbon's window (its form previews the keys),
+        /// run the item as a click does, whichever tab shows; a text box keeps its own keys.
+        /// </summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            base.OnHandleCreated(e);
+            Form form = FindForm();
+            if (form == null) return;
+            form.KeyDown -= OnFormKeyDown;
+            form.KeyDown += OnFormKeyDown;
+        }
+
+        private void OnFormKeyDown(object sender, KeyEventArgs e)
+        {
+            Control focused = (Control)sender;
+            while (focused is ContainerControl && ((ContainerControl)focused).ActiveControl != null) focused = ((ContainerControl)focused).ActiveControl;
+            if (e.Handled || focused is TextBoxBase) return;
+            foreach (RibbonBar bar in Bars(this))
+            {
+                if (!bar.Enabled) continue;
+                BaseItem item = WithShortcut(bar.Items, (eShortcut)e.KeyData);
+                if (item == null) continue;
+                e.Handled = true;
+                item.RaiseClick();
+                return;
+            }
+        }
+
+        private static IEnumerable<RibbonBar> Bars(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c is RibbonBar) yield return (RibbonBar)c;
+                foreach (RibbonBar bar in Bars(c)) yield return bar;
+            }
+        }
+
+        private static BaseItem WithShortcut(SubItemsCollection items, eShortcut key)
+        {
+            foreach (BaseItem item in items)
+            {
+                if (!item.Visible || !item.Enabled) continue;
+                if (item.Shortcuts.Contains(key)) return item;
+                BaseItem sub = WithShortcut(item.SubItems, key);
+                if (sub != null) return sub;
+            }
+            return null;
+        }
     }
 
     /// <summary>The quick-access toolbar's customize entry (a plain item here).</summary>
