@@ -1649,6 +1649,8 @@ namespace PrireNor.PM.UI
             this.pdcElementProperties.Dock = System.Windows.Forms.DockStyle.Fill;
             this.dciElementProperties.Control = this.pdcElementProperties;
             this.barElementProperties.Dock = System.Windows.Forms.DockStyle.Fill;
+            // The bar's width, which its dock site takes again when the bar is shown after the site was emptied.
+            this.barElementProperties.MinimumSize = new System.Drawing.Size(370, 0);
             this.barElementProperties.Items.Add(this.dciElementProperties);
             this.barElementProperties.Controls.Add(this.pdcElementProperties);
             this.pdcElementProperties.BringToFront();

@@ -68,6 +68,8 @@ namespace PrireNor.PM.UI.Logic
         private DiagramFlowChart _activeDiagram;
         private SimulationDiagramView _activeSimulationFlowChart;
         private IElementParametersEditorViewFactory _elementParametersEditorViewFactory;
+        // The docked panels simulation mode closed, shown again when it is left.
+        private List<DockContainerItem> _closedDockContainerItems = new List<DockContainerItem>();
 
         /// <summary>
         /// Setting either mode flag reapplies the whole layout at once, even when the value has not
@@ -277,18 +279,22 @@ namespace PrireNor.PM.UI.Logic
                 if (_frmModelerBase.IsDockContainerItemVisible(_dciElementProperties))
                 {
                     _frmModelerBase.CloseDockContainerItem(_dciElementProperties);
+                    _closedDockContainerItems.Add(_dciElementProperties);
                 }
                 if (_frmModelerBase.IsDockContainerItemVisible(_dciComments))
                 {
                     _frmModelerBase.CloseDockContainerItem(_dciComments);
+                    _closedDockContainerItems.Add(_dciComments);
                 }
                 if (_frmModelerBase.IsDockContainerItemVisible(_dciNotifications))
                 {
                     _frmModelerBase.CloseDockContainerItem(_dciNotifications);
+                    _closedDockContainerItems.Add(_dciNotifications);
                 }
                 if (_frmModelerBase.IsDockContainerItemVisible(_dciValidations))
                 {
                     _frmModelerBase.CloseDockContainerItem(_dciValidations);
+                    _closedDockContainerItems.Add(_dciValidations);
                 }
                 
                 if (_btnNotifications.Visible)
@@ -319,6 +325,11 @@ namespace PrireNor.PM.UI.Logic
             else
             {
                 _frmModelerBase.ShowDockContainerItem(_dciStencil, true);
+                foreach (DockContainerItem dockContainerItem in _closedDockContainerItems)
+                {
+                    _frmModelerBase.ShowDockContainerItem(dockContainerItem, false);
+                }
+                _closedDockContainerItems.Clear();
                 // Notifications and Save All are brought back only in collaboration mode; in plain
                 // design mode they keep whatever visibility they had.
                 if (_colaborationModeOn)
