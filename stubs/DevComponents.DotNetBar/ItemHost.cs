@@ -40,6 +40,17 @@ namespace DevComponents.DotNetBar
             if (_inLayout) _resized = true;
         }
 
+        /// <summary>
+        /// A press on a split button's arrow opens or closes its menu and is no press of the item (Mono's split
+        /// button finds its arrow on the strip's first row only: its arrow's bounds start at 0, the press is the strip's).
+        /// </summary>
+        protected override void OnMouseDown(MouseEventArgs mea)
+        {
+            ToolStripSplitButton split = GetItemAt(mea.Location) as ToolStripSplitButton;
+            if (split == null || mea.X < split.Bounds.Right - split.DropDownButtonWidth) { base.OnMouseDown(mea); return; }
+            if (split.DropDown.Visible) split.HideDropDown(); else split.ShowDropDown();
+        }
+
         public void Rebuild()
         {
             Items.Clear();
@@ -74,7 +85,9 @@ namespace DevComponents.DotNetBar
             if (shown is ToolStripSplitButton split) split.ButtonClick += (s, e) => item.RaiseClick();
             else shown.Click += (s, e) => item.RaiseClick();
             shown.DoubleClick += (s, e) => item.RaiseDoubleClick();
-            shown.MouseDown += (s, e) => item.RaiseMouseDown(e);
+            // A menu item whose press is released before its MouseDown returns (a drag started from it, ended
+            // by the drop) gets no click to close its menu, so the menu closes here.
+            shown.MouseDown += (s, e) => { item.RaiseMouseDown(e); if (menu && Control.MouseButtons == MouseButtons.None) (shown.Owner as ToolStripDropDown)?.Close(); };
             shown.MouseUp += (s, e) => item.RaiseMouseUp(e);
             shown.MouseHover += (s, e) => item.RaiseMouseHover();
             shown.MouseLeave += (s, e) => item.RaiseMouseLeave();
