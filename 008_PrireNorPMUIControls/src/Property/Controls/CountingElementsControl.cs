@@ -16,8 +16,8 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
 
         public CountingElementsControl()
         {
-            _list.Columns.Add("", 200);
-            _list.Columns.Add("", 80);
+            _list.Columns.Add(PrireNor.PM.Resources.Simulation.ResultTexts.ElementTypeDisplayName, 200);
+            _list.Columns.Add(PrireNor.PM.Resources.Simulation.CaptionStrings.Quantity, 80);
             Controls.Add(_list);
             // The ControlDialog that shows it is sized from this size: wide enough for both
             // columns and its Ok button.
