@@ -146,6 +146,10 @@ namespace PrireNor.PM.UI.Controls.ModelerOptions
         public OptionsScreen()
         {
             InitializeComponent();
+            // The lists are filled here, before the caller presets the Selected* values and
+            // calls ResetOptionsChangeState (filled on Load, they lost the preset values and
+            // selected their first entries, which Accept then saved).
+            InitializeControls();
         }
 
         /// <summary>
@@ -276,7 +280,7 @@ namespace PrireNor.PM.UI.Controls.ModelerOptions
                     fontName = fontItem.Text;
                 }
             }
-            // With no size selected (the list is filled on Load, after the size was preset) the
+            // With no size selected (a preset size with no entry) the
             // default size stays. The entries hold only whole numbers, so parsing does
             // not depend on the culture's decimal separator.
             if (cbDefaultFontSize.SelectedItem != null)
@@ -335,10 +339,6 @@ namespace PrireNor.PM.UI.Controls.ModelerOptions
         {
             tacOptions.SelectedTab = tabGeneral;
             selectTabButton(btnGeneral);
-            // The lists are filled only on Load, so the value setters must be called after Load.
-            // Before that, the combos are empty, the getters have no SelectedValue to cast, and
-            // SelectedWordTemplate is ignored.
-            InitializeControls();
         }
 
         private void lnkConfigureLogo_LinkClicked(object sender, LinkLabelLinkClickedEventArgs e)

@@ -1,0 +1,45 @@
+using System.Linq;
+using System.Windows.Forms;
+using PrireNor.PM.BusinessEntities.UI.Common;
+using Xunit;
+
+namespace PrireNor.PM.UI.Tests
+{
+    /// <summary>Tools > Options (J104): the options screen shows the user's settings and Accept keeps them.</summary>
+    public partial class ModelerWindowTests
+    {
+        [Fact]
+        public void J104_OptionsAcceptedUnchangedShowAndKeepTheStyleModeAndLanguageSetBefore()
+        {
+            string[] shown = null;
+            // Options: the style, mode and language boxes read, then Accept with nothing changed.
+            _answers["ControlDialog"] = dialog =>
+            {
+                shown = new[] { "cboStyle", "cboMode", "cboLanguage" }.Select(n => AllControls(dialog).OfType<ComboBox>().Single(c => c.Name == n).Text).ToArray();
+                AllControls(dialog).OfType<Button>().Single(b => b.Name == "btnAccept").PerformClick();
+            };
+            using (FrmModeler form = Open())
+            {
+                var prefs = Field<PrireNor.PM.UI.Logic.IModelerRuntime>(form, "_modelerRuntime").Preferences.UserPrefs;
+                try
+                {
+                    Click(form, "btnDarkStyle");
+                    Click(form, "btnExtendedMode");
+                    Click(form, "btnSpanishLanguage");
+                    Click(form, "btnOptions");
+                    Assert.Equal(new[] { "Black", "Extended", "Spanish language" }, shown);
+                    Assert.Equal(EVisualStyle.Dark, prefs.VisualStyle);
+                    Assert.Equal(UserMode.Advanced, prefs.UserMode);
+                    Assert.Equal("es", prefs.Culture);
+                }
+                finally
+                {
+                    // The settings are the process's: the next tests start from the first ones again.
+                    Click(form, "btnBlueStyle");
+                    Click(form, "btnCoreMode");
+                    Click(form, "btnEnglishLanguage");
+                }
+            }
+        }
+    }
+}
