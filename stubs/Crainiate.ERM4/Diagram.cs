@@ -380,7 +380,9 @@ namespace Crainiate.ERM4
         /// <summary>The area inside the outline that holds the label and image.</summary>
         public virtual RectangleF InternalRectangle { get { return Rectangle; } }
         public virtual SizeF MinimumSize { get; set; } = new SizeF(8, 8);
-        public virtual SizeF MaximumSize { get; set; } = new SizeF(10000, 10000);
+        private SizeF _maximumSize = new SizeF(10000, 10000);
+        /// <summary>An empty size (the gateways' and data objects' elements give one) sets no limit: the default stays.</summary>
+        public virtual SizeF MaximumSize { get { return _maximumSize; } set { _maximumSize = value.IsEmpty ? new SizeF(10000, 10000) : value; } }
 
         public PointF Location
         {
@@ -393,7 +395,7 @@ namespace Crainiate.ERM4
             get { return _size; }
             set
             {
-                // An empty MaximumSize (the gateways' and data objects' elements give one) sets no limit.
+                // An empty MaximumSize (a shape's override may give one) sets no limit.
                 SizeF maximum = MaximumSize.IsEmpty ? value : MaximumSize;
                 _size = new SizeF(Math.Max(MinimumSize.Width, Math.Min(maximum.Width, value.Width)), Math.Max(MinimumSize.Height, Math.Min(maximum.Height, value.Height)));
                 OnSizeChanged(Rectangle);

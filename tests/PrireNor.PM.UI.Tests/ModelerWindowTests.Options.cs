@@ -41,5 +41,32 @@ namespace PrireNor.PM.UI.Tests
                 }
             }
         }
+
+        [Fact]
+        public void J104_OptionsConfigureSizesShowsTheSampleElementsAndTheirSizeFields()
+        {
+            int shapes = 0;
+            string[] shown = null;
+            // Options: its Configure sizes link; in the sizes window the elements and the fields are looked at, then Cancel.
+            _answers["ControlDialog"] = dialog =>
+            {
+                LinkLabel sizes = AllControls(dialog).OfType<LinkLabel>().FirstOrDefault(l => l.Name == "lnkConfigureSizes");
+                if (sizes != null)
+                    typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                        .Invoke(sizes, new object[] { new LinkLabelLinkClickedEventArgs(sizes.Links[0]) });
+                else
+                {
+                    shapes = AllControls(dialog).OfType<Crainiate.ERM4.Diagram>().Single().Shapes.Count;
+                    shown = AllControls(dialog).Where(c => (c is NumericUpDown || c is Label) && Seen(c.Parent, c.RectangleToScreen(c.ClientRectangle))).Select(c => c.Name).OrderBy(n => n, System.StringComparer.Ordinal).ToArray();
+                }
+                dialog.DialogResult = DialogResult.Cancel;
+            };
+            using (FrmModeler form = Open())
+            {
+                Click(form, "btnOptions");
+                Assert.True(shapes >= 10, string.Join(" | ", _messages));
+                Assert.Equal(new[] { "lbl_height", "lbl_info", "lbl_width", "lnk_restoreAll", "nud_height", "nud_width" }, shown);
+            }
+        }
     }
 }

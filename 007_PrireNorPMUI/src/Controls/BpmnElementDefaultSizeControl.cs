@@ -118,7 +118,7 @@ namespace PrireNor.PM.UI.Controls
             _flowChart.Shapes.Add(Guid.NewGuid().ToString(), taskUser);
 
             //Create subProcess collapsed
-            elementDescriptor = new ElementDescriptor(ElementType.SubProcessCollapsed);
+            elementDescriptor = new ElementDescriptor(ElementType.SubProcess);
             SubProcessShape subProcessCollapsed = (SubProcessShape)ModelerRuntime.CreateShapeFactory().Create(elementDescriptor);
             subProcessCollapsed.Location = new PointF(taskUser.Rectangle.Right + 150.0f, taskUser.Location.Y);
             subProcessCollapsed.SizeChanged += new SizeChangedEventHandler(shape_SizeChanged);
@@ -176,7 +176,7 @@ namespace PrireNor.PM.UI.Controls
             _flowChart.Shapes.Add(Guid.NewGuid().ToString(), ann);
 
             //Create formatted text annotation
-            elementDescriptor = new ElementDescriptor(ElementType.FormattedTextAnnotation);
+            elementDescriptor = new ElementDescriptor(ElementType.FormattedTextArtifact);
             FormattedTextArtifactShape fAnn = (FormattedTextArtifactShape)ModelerRuntime.CreateShapeFactory().Create(elementDescriptor);
             fAnn.Location = new PointF(subProcessCollapsed.Location.X, ann.Location.Y);
             fAnn.Text = @"{\rtf1\ansi\ansicpg1252\deff0\deflang9226{\fonttbl{\f0\fnil\fcharset0 Segoe UI;}}" +
@@ -203,10 +203,10 @@ namespace PrireNor.PM.UI.Controls
 
             //subProcessCollapsed -> dataObject
             createConnector(subProcessCollapsed,
-                            dataObject, ElementType.DataAssociation);
+                            dataObject, ElementType.Association);
 
             //inclusiveDecistion -> dataStore
-            createConnector(inclusiveDecision, dataStore, ElementType.DataAssociation);
+            createConnector(inclusiveDecision, dataStore, ElementType.Association);
 
             // Preselects the start event so the panel opens with an element selected.
             messageStart.Selected = true;
@@ -222,7 +222,7 @@ namespace PrireNor.PM.UI.Controls
         {
             // Only the three flow connector types are built. Any other type is ignored and no line
             // is added.
-            if ( ConnectorType == ElementType.SequenceFlow || ConnectorType == ElementType.DataAssociation || ConnectorType == ElementType.SequenceFlow)
+            if ( ConnectorType == ElementType.SequenceFlow || ConnectorType == ElementType.Association || ConnectorType == ElementType.SequenceFlow)
             {
                 ElementDescriptor elementDescriptor = new ElementDescriptor(ConnectorType);
                 ConnectingShape connector = (ConnectingShape)ModelerRuntime.CreateShapeFactory().Create(elementDescriptor);
