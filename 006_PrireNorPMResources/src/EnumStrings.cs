@@ -204,8 +204,8 @@ namespace PrireNor.PM.Resources
         }       
 
         /// <summary>
-        /// Localized name of a template field type. Each member of ExtendedAttributeType that
-        /// should be shown translated needs its own case here.
+        /// Localized name of a template field type: a case here, or a TemplateFieldType_<member>
+        /// text in EnumerationStrings.
         /// </summary>
         public static string GetExtendedAttributeTypeName(PrireNor.PM.BusinessEntities.Documentation.ExtendedAttributeType eType)
         {
@@ -236,9 +236,9 @@ namespace PrireNor.PM.Resources
                 case PrireNor.PM.BusinessEntities.Documentation.ExtendedAttributeType.Table:
                     return PrireNor.PM.Resources.General.EnumerationStrings.TemplateFieldType_Table;
             }
-            // A field type added to the enumeration without a case above is displayed by its raw
-            // member name.
-            return eType.ToString();
+            // The other field types take their text from the resource named after the member
+            // (TemplateFieldType_<member>); one with no such text is displayed by its raw member name.
+            return PrireNor.PM.Resources.General.EnumerationStrings.ResourceManager.GetString("TemplateFieldType_" + eType, PrireNor.PM.Resources.General.EnumerationStrings.Culture) ?? eType.ToString();
         }
 
     }
