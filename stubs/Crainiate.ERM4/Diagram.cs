@@ -1170,8 +1170,9 @@ namespace Crainiate.ERM4
         {
             switch (format)
             {
-                case SaveFormat.Svg:
-                case SaveFormat.SvgXml: ExportToSvg(stream); break;
+                case SaveFormat.Svg: ExportToSvg(stream); break;
+                // Its one caller (the picture Copy puts on the clipboard) reads it back as a Bitmap.
+                case SaveFormat.SvgXml: ExportToPicture(stream, ImageFormat.Png); break;
                 case SaveFormat.Jpeg: ExportToPicture(stream, ImageFormat.Jpeg); break;
                 case SaveFormat.Bmp: ExportToPicture(stream, ImageFormat.Bmp); break;
                 default: ExportToPicture(stream, ImageFormat.Png); break;

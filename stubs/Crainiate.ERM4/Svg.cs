@@ -12,7 +12,9 @@ namespace Crainiate.ERM4.Svg
 {
     public class SvgDocument : XmlDocument
     {
-        private const string SvgNs = "http://www.w3.org/2000/svg";
+        // No namespace: the program finds the nodes by plain paths (/svg, /svg/defs) and sets the SVG
+        // namespace on the root itself (its xmlns attribute, written to the file).
+        private const string SvgNs = "";
         private readonly XmlElement _defs;
         private readonly XmlElement _style;
         private readonly StringWriterLines _classes = new StringWriterLines();
