@@ -1296,6 +1296,17 @@ namespace PrireNor.PM.UI
             this.btnZoomOut.Text = "Zoom out";
             this.btnZoomOut.Click += new System.EventHandler(this.OnToolbarElementClick);
             this.cbZoomTo.Name = "cbZoomTo";
+            // The zoom box lists zooms within the slider's 10% to 400%; its eighth entry is the fit one (the zoom
+            // command and InitializeLocalizations take index 7 for it).
+            this.comboItem1.Text = "400%";
+            this.comboItem2.Text = "300%";
+            this.comboItem3.Text = "200%";
+            this.comboItem4.Text = "150%";
+            this.comboItem5.Text = "100%";
+            this.comboItem6.Text = "75%";
+            this.comboItem7.Text = "50%";
+            this.comboItem8.Text = "Fit";
+            this.cbZoomTo.Items.AddRange(new object[] { this.comboItem1, this.comboItem2, this.comboItem3, this.comboItem4, this.comboItem5, this.comboItem6, this.comboItem7, this.comboItem8 });
             this.btnZoomIn.Name = "btnZoomIn";
             this.btnZoomIn.Text = "Zoom in";
             this.btnZoomIn.Click += new System.EventHandler(this.OnToolbarElementClick);

@@ -230,19 +230,20 @@ namespace PrireNor.PM.UI.Controls
         }
 
         /// <summary>
-        /// Zooms in or out one step of 10%.
+        /// Zooms in or out one step of 10%, within the 10% to 400% of the window's zoom slider.
         /// </summary>
         public void DoZoom(bool zoomIn)
         {
             float zoom = this.Zoom + (zoomIn ? 10 : -10);
-            if (zoom >= 10)
+            if (zoom >= 10 && zoom <= 400)
             {
                 this.Zoom = zoom;
             }
         }
 
         /// <summary>
-        /// Zooms to "Fit", "ToSelection" or a percentage such as "150%" or "150".
+        /// Zooms to "Fit", "ToSelection" or a percentage such as "150%" or "150": a whole percent from 10 to
+        /// 400, as the window's zoom slider and zoom box show it.
         /// </summary>
         public void DoZoom(string zoom)
         {
@@ -253,14 +254,14 @@ namespace PrireNor.PM.UI.Controls
                 if (bounds.Width > 0 && bounds.Height > 0)
                 {
                     float fit = Math.Min(this.ClientSize.Width / (bounds.Right + 20), this.ClientSize.Height / (bounds.Bottom + 20)) * 100;
-                    this.Zoom = Math.Max(10, (float)Math.Floor(fit));
+                    this.Zoom = Math.Min(400, Math.Max(10, (float)Math.Floor(fit)));
                 }
                 return;
             }
             float percent;
             if (float.TryParse(zoom.Replace("%", string.Empty).Trim(), out percent) && percent > 0)
             {
-                this.Zoom = percent;
+                this.Zoom = Math.Min(400, Math.Max(10, (float)Math.Round(percent)));
             }
         }
 

@@ -151,7 +151,8 @@ namespace Infragistics.Win.UltraWinEditors
         public UIElementButtonStyle ButtonStyle { get; set; }
         public EmbeddableElementDisplayStyle DisplayStyle { get; set; }
         public IFormatProvider FormatProvider { get; set; }
-        public string MaskInput { get { return CustomFormat; } set { Format = DateTimePickerFormat.Custom; CustomFormat = value; } }
+        /// <summary>The input mask; its {date} token stands for the short date pattern of the editor's culture.</summary>
+        public string MaskInput { get { return CustomFormat; } set { Format = DateTimePickerFormat.Custom; CustomFormat = value.Replace("{date}", ((FormatProvider as CultureInfo) ?? CultureInfo.CurrentCulture).DateTimeFormat.ShortDatePattern); } }
         public ButtonAlignment SpinButtonAlignment { get; set; }
         public new object Value { get { return base.Value; } set { if (value is DateTime d) base.Value = d; } }
         public DateTime DateTime { get { return base.Value; } set { base.Value = value; } }
