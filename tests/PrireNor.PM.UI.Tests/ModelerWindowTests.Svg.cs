@@ -22,9 +22,7 @@ namespace PrireNor.PM.UI.Tests
                 NewModelWithEventAndTask(form);
                 var elements = BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).ToArray();
 
-                // Export image, the .svg name typed in the save dialog. (Mono's dialog opens in the last folder
-                // of its settings, shared by all runs, else in a Desktop folder; either may be gone: it opens here.)
-                typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig").GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", _home });
+                // Export image, the .svg name typed in the save dialog.
                 _picks.Enqueue(file);
                 Click(form, "btnExportImage");
                 Assert.True(File.Exists(file) && File.ReadAllText(file).Contains("<polyline"), string.Join(" | ", _messages));

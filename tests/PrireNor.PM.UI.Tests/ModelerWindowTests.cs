@@ -154,6 +154,9 @@ namespace PrireNor.PM.UI.Tests
         private FrmModeler Open()
         {
             if (_answerer == null) AnswerDialogs();
+            // Mono's file dialogs open in the last folder of their settings, shared by all runs, else in a
+            // Desktop folder; either may be gone (then the dialog asks for a folder first): they open here.
+            typeof(Form).Assembly.GetType("System.Windows.Forms.MWFConfig")?.GetMethod("SetValue").Invoke(null, new object[] { "FileDialog", "LastFolder", _home });
             var form = new FrmModeler();
             form.Show();
             Application.DoEvents();
