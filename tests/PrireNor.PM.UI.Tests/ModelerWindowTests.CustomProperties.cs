@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinEditors;
 using PrireNor.PM.BusinessEntities.BPMN20;
@@ -18,7 +17,7 @@ namespace PrireNor.PM.UI.Tests
             using (FrmModeler form = Open())
             {
                 Click(form, "btnNew");
-                var chart = (PrireNor.PM.UI.Controls.DiagramFlowChart)typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+                var chart = ActiveChart(form);
                 Drop(chart, ElementType.AbstractTask, 150, 120);
                 Task task = BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).OfType<Task>().Single();
                 foreach (int x in new[] { 400, 150 })
@@ -39,9 +38,7 @@ namespace PrireNor.PM.UI.Tests
                     type.SelectedItem = type.Items.Cast<Infragistics.Win.ValueListItem>().Single(i => Equals(i.Tag, ExtendedAttributeType.SimpleText));
                     ((Button)AllControls(dialog).Single(c => c.Name == "btnAccept")).PerformClick();
                 };
-                ((LinkLabel)AllControls(panel).Single(c => c.Name == "linkLabelAddField")).GetType()
-                    .GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(AllControls(panel).Single(c => c.Name == "linkLabelAddField"), new object[] { new LinkLabelLinkClickedEventArgs(null) });
+                ClickLink((LinkLabel)AllControls(panel).Single(c => c.Name == "linkLabelAddField"));
                 Application.DoEvents();
 
                 // The row shows its name and, under it, its value field, both below the Add field link.

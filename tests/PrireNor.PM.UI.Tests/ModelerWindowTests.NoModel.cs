@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -21,8 +20,7 @@ namespace PrireNor.PM.UI.Tests
                 LinkLabel open = AllControls(window).OfType<LinkLabel>().FirstOrDefault(l => l.Text == "Open a model");
                 if (open == null) { window.DialogResult = DialogResult.Cancel; return; }
                 welcomed = true;
-                typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic)
-                    .Invoke(open, new object[] { new LinkLabelLinkClickedEventArgs(open.Links[0]) });
+                ClickLink(open);
             };
             using (FrmModeler form = Open())
             {

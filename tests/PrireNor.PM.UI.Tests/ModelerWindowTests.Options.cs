@@ -52,8 +52,7 @@ namespace PrireNor.PM.UI.Tests
             {
                 LinkLabel sizes = AllControls(dialog).OfType<LinkLabel>().FirstOrDefault(l => l.Name == "lnkConfigureSizes");
                 if (sizes != null)
-                    typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                        .Invoke(sizes, new object[] { new LinkLabelLinkClickedEventArgs(sizes.Links[0]) });
+                    ClickLink(sizes);
                 else
                 {
                     shapes = AllControls(dialog).OfType<Crainiate.ERM4.Diagram>().Single().Shapes.Count;

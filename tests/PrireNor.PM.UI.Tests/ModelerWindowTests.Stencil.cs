@@ -17,7 +17,7 @@ namespace PrireNor.PM.UI.Tests
     /// </summary>
     public partial class ModelerWindowTests
     {
-        private static PrireNor.PM.UI.Controls.DiagramFlowChart StencilChart(FrmModeler form)
+        private static PrireNor.PM.UI.Controls.DiagramFlowChart ActiveChart(FrmModeler form)
         {
             return (PrireNor.PM.UI.Controls.DiagramFlowChart)typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
         }
@@ -37,7 +37,7 @@ namespace PrireNor.PM.UI.Tests
             using (FrmModeler form = Open())
             {
                 Click(form, "btnNew");
-                var chart = StencilChart(form);
+                var chart = ActiveChart(form);
                 // Two pools (700 by 350, from the diagram's left edge) dropped one below the other; a message flow
                 // dropped between them.
                 Drop(chart, ElementType.Participant, 300, 200);
@@ -62,7 +62,7 @@ namespace PrireNor.PM.UI.Tests
             {
                 _picks.Enqueue(file);
                 Click(form, "btnOpen");
-                var chart = StencilChart(form);
+                var chart = ActiveChart(form);
                 Assert.Equal(2, chart.Shapes.Values.OfType<ParticipantShape>().Count());
                 Assert.Single(chart.Lines.Values.OfType<ConnectingShape>(), l => l.BpmnConnectingObjectType == ConnectingObjectType.MessageFlow);
             }
@@ -76,7 +76,7 @@ namespace PrireNor.PM.UI.Tests
             using (FrmModeler form = Open())
             {
                 Click(form, "btnNew");
-                var chart = StencilChart(form);
+                var chart = ActiveChart(form);
                 // The event-based gateway between a start event and a task, joined by dropped flows; the
                 // instantiating exclusive and parallel ones beside them.
                 Drop(chart, ElementType.NoneStart, 100, 100);
@@ -102,7 +102,7 @@ namespace PrireNor.PM.UI.Tests
             {
                 _picks.Enqueue(file);
                 Click(form, "btnOpen");
-                var chart = StencilChart(form);
+                var chart = ActiveChart(form);
                 Assert.Equal(kinds, chart.Shapes.Values.OfType<GatewayShape>().Select(g => g.BpmnElementType.Type).ToArray());
                 Assert.Equal(2, chart.Lines.Values.OfType<ConnectingShape>().Count());
             }
@@ -116,7 +116,7 @@ namespace PrireNor.PM.UI.Tests
             using (FrmModeler form = Open())
             {
                 Click(form, "btnNew");
-                var chart = StencilChart(form);
+                var chart = ActiveChart(form);
                 // An exclusive gateway joined to a task, the task dragged up, then joined to a second task.
                 Drop(chart, ElementType.ExclusiveGateway, 150, 200);
                 Drop(chart, ElementType.AbstractTask, 270, 240);
@@ -150,7 +150,7 @@ namespace PrireNor.PM.UI.Tests
             {
                 _picks.Enqueue(file);
                 Click(form, "btnOpen");
-                var chart = StencilChart(form);
+                var chart = ActiveChart(form);
                 ExclusiveGateway gateway = BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).OfType<ExclusiveGateway>().Single();
                 Assert.Equal(defaultFlowId, gateway.DefaultSequenceFlow.Id.ToString());
                 ConnectingShape marked = Assert.Single(chart.Lines.Values.OfType<ConnectingShape>(), l => l.IsDefault);

@@ -95,8 +95,7 @@ namespace PrireNor.PM.UI.Tests
                 {
                     LinkLabel recent = AllControls(window).OfType<LinkLabel>().SingleOrDefault(l => l.Text == "Orders");
                     if (recent == null) { window.DialogResult = DialogResult.Cancel; return; }
-                    typeof(LinkLabel).GetMethod("OnLinkClicked", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-                        .Invoke(recent, new object[] { new LinkLabelLinkClickedEventArgs(recent.Links[0]) });
+                    ClickLink(recent);
                 };
                 Click(form, "btnWelcomeScreen");
                 for (int i = 0; i < 30 && form.DiagramModel.Name != "Orders"; i++) { Application.DoEvents(); System.Threading.Thread.Sleep(100); }

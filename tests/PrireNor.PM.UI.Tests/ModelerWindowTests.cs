@@ -368,6 +368,12 @@ namespace PrireNor.PM.UI.Tests
             Application.DoEvents();
         }
 
+        /// <summary>A click on a link: the link's handler gets it.</summary>
+        private static void ClickLink(LinkLabel link)
+        {
+            typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+        }
+
         [Fact]
         public void J104_DroppedTaskNamedInItsLabelEditorAndDraggedElsewhereIsSoInTheModelAndTheFileOpened()
         {
