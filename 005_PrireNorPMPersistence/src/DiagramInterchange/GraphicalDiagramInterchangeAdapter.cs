@@ -366,10 +366,6 @@ namespace PrireNor.PM.Persistence.DiagramInterchange
             // PrireNorArtifact elements are left out of the diagram, as are null elements.
             if (graphicalElement != null && !(graphicalElement is PrireNorArtifact))
             {
-                // The element's Name is overwritten as its element type and id joined by an
-                // underscore, for example "Task_7". This changes the model as a side effect of
-                // serializing it.
-                graphicalElement.Name = string.Format("{0}_{1}", graphicalElement.ElementType.ToString(), graphicalElement.Id.ToString());
                 IConnectingObject connector = graphicalElement as IConnectingObject;
 
                 if (connector != null)

@@ -216,7 +216,7 @@ namespace PrireNor.PM.Resources.Simulation {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Scenario {0}.
+        ///   Looks up a localized string similar to Scenario.
         /// </summary>
         public static string ScenarioManagement_Scenario {
             get {
