@@ -6,7 +6,8 @@
 // The diagram takes an element dragged onto it and follows it with the mouse until it is dropped.
 // A press takes the focus and selects the element under the mouse (the selected elements are drawn with
 // their handles); dragging selected shapes moves them (copies follow the mouse, the release moves the
-// shapes and routes their connectors again); a label is edited in place.
+// shapes and routes their connectors again); a selected line's end handle dragged moves that end and,
+// released on a shape the runtime lets it dock on, docks it there; a label is edited in place.
 // Only the members the program calls; the diagram's own subclass in the modeler window adds its
 // editing on the virtual members.
 using System;
@@ -211,12 +212,12 @@ namespace Crainiate.ERM4
     {
         private static readonly Component _instance = new Component();
         public static Component Instance { get { return _instance; } }
-        /// <summary>Outline of a sizing handle (a 6x6 square centred on 0,0).</summary>
+        /// <summary>Outline of a sizing handle: a 6x6 square from 0,0 (the program moves it back by half its size to centre it).</summary>
         public GraphicsPath DefaultHandlePath { get; } = CreateHandlePath();
         public Pen HighlightPen { get; } = new Pen(Color.Red, 2f);
         /// <summary>Whether exports are clipped to the drawing.</summary>
         public bool ClipExport { get; set; } = true;
-        private static GraphicsPath CreateHandlePath() { GraphicsPath p = new GraphicsPath(); p.AddRectangle(new RectangleF(-3, -3, 6, 6)); return p; }
+        private static GraphicsPath CreateHandlePath() { GraphicsPath p = new GraphicsPath(); p.AddRectangle(new RectangleF(0, 0, 6, 6)); return p; }
     }
 
     /// <summary>A picture shown inside a shape.</summary>
@@ -444,7 +445,7 @@ namespace Crainiate.ERM4
         private void AddHandle(float x, float y, HandleType type)
         {
             GraphicsPath path = (GraphicsPath)Component.Instance.DefaultHandlePath.Clone();
-            using (Matrix m = new Matrix()) { m.Translate(x, y); path.Transform(m); }
+            using (Matrix m = new Matrix()) { m.Translate(x - 3, y - 3); path.Transform(m); }
             Handles.Add(new Handle(path, type));
         }
 
@@ -1003,6 +1004,8 @@ namespace Crainiate.ERM4
         public bool AlignGrid { get; set; }
         private TextLabel _editedLabel;
         private PointF _mouseDownPoint;
+        /// <summary>The end of a selected line being dragged by its handle, else null.</summary>
+        private Origin _draggedOrigin;
         /// <summary>
         /// Starts editing the label in place: the runtime's label editor is put first among the child controls,
         /// over the label's box (zoomed and scrolled) in the label's font, and takes the keyboard.
@@ -1268,7 +1271,17 @@ namespace Crainiate.ERM4
             Focus();
             _mouseDownPoint = PointToDiagram(e.Location);
             Element element = ElementAt(_mouseDownPoint);
-            CurrentMouseElements = new MouseElements { MouseStartElement = element, MouseMoveElement = element, MouseStartSelectable = element, MouseMoveSelectable = element };
+            _draggedOrigin = null;
+            foreach (Element selected in Lines.Values)
+            {
+                Connector line = selected as Connector;
+                int index = line == null || !line.Selected ? -1 : line.Handles.IndexOf(line.Handle(_mouseDownPoint));
+                if (index < 0 || !line.Handles[index].CanDock || (index != 0 && index != line.Handles.Count - 1)) continue;
+                _draggedOrigin = index == 0 ? line.Start : line.End;
+                element = line;
+                break;
+            }
+            CurrentMouseElements = new MouseElements { MouseStartElement = element, MouseMoveElement = element, MouseStartSelectable = element, MouseMoveSelectable = element, MouseStartOrigin = _draggedOrigin };
             if (element == null || !element.Selected)
             {
                 if (element == null || (ModifierKeys & Keys.Control) == 0) foreach (Element selected in Elements) selected.Selected = false;
@@ -1288,6 +1301,13 @@ namespace Crainiate.ERM4
             PointF point = PointToDiagram(e.Location);
             CurrentMouseElements.MouseMoveElement = CurrentMouseElements.MouseMoveSelectable = ElementAt(point);
             Element start = CurrentMouseElements.MouseStartElement;
+            if (_draggedOrigin != null && e.Button == MouseButtons.Left)
+            {
+                _draggedOrigin.Location = point;
+                ((Connector)start).Route();
+                Invalidate();
+                return;
+            }
             if (e.Button != MouseButtons.Left || !(start is SolidElement) || !start.Selected) return;
             foreach (Element element in Shapes.Values)
             {
@@ -1321,6 +1341,17 @@ namespace Crainiate.ERM4
                 if (connector != null && (moved.Contains(DockedShape(connector.Start)) || moved.Contains(DockedShape(connector.End)))) connector.Route();
             }
             Element element = ElementAt(PointToDiagram(e.Location));
+            if (_draggedOrigin != null)
+            {
+                // The dragged end docks on the shape under it when the runtime allows it; the line is
+                // the element released.
+                Shape target = element as Shape;
+                CurrentMouseElements.MouseMoveElement = CurrentMouseElements.MouseMoveSelectable = element;
+                if (target != null && Runtime.CanDock(CurrentMouseElements)) _draggedOrigin.Shape = target;
+                element = CurrentMouseElements.MouseStartElement;
+                ((Connector)element).Route();
+                _draggedOrigin = null;
+            }
             if (element != null) OnElementMouseUp(element, e); else OnDiagramMouseUp(e);
             base.OnMouseUp(e);
         }
