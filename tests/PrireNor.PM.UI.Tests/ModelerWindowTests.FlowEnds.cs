@@ -22,10 +22,11 @@ namespace PrireNor.PM.UI.Tests
                 Drop(chart, ElementType.AbstractTask, 400, 300);
                 Drop(chart, ElementType.SequenceFlow, 250, 500);
                 var line = chart.Lines.Values.OfType<ConnectingShape>().Single();
+                Collaboration diagram = form.DiagramModel.Diagrams[0];
                 // The model's flow (each change puts a new copy in the model).
-                System.Func<SequenceFlow> flow = () => BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).OfType<SequenceFlow>().Single();
-                Point start = chart.DiagramToPoint(BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).OfType<StartEvent>().Single().GraphicalProperties.Center);
-                Point task = chart.DiagramToPoint(BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).OfType<Task>().Single().GraphicalProperties.Center);
+                System.Func<SequenceFlow> flow = () => BPMN20ModelUtil.GetElements(diagram).OfType<SequenceFlow>().Single();
+                Point start = chart.DiagramToPoint(BPMN20ModelUtil.GetElements(diagram).OfType<StartEvent>().Single().GraphicalProperties.Center);
+                Point task = chart.DiagramToPoint(BPMN20ModelUtil.GetElements(diagram).OfType<Task>().Single().GraphicalProperties.Center);
                 // The flow pressed (selected, its handles drawn), then a handle dragged to a point.
                 System.Action<bool, Point> dragEnd = (first, to) =>
                 {

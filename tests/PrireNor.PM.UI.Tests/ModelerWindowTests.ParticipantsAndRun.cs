@@ -45,6 +45,22 @@ namespace PrireNor.PM.UI.Tests
             }
         }
 
+        /// <summary>
+        /// In the simulation view's dialog: its Start simulation, then the wait until the window has said
+        /// "Simulation Failed" (the run ends at the missing simulator). Returns the view.
+        /// </summary>
+        private Control StartSimulationUntilItFails(Form dialog)
+        {
+            Control view = AllControls(dialog).Single(c => c.GetType().Name == "SimulationView");
+            Field<BaseItem>(view, "BtnStartSimulation").RaiseClick();
+            for (int i = 0; i < 200 && !_messages.Any(m => m.Contains("Simulation Failed")); i++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+            }
+            return view;
+        }
+
         [Fact]
         public void J108_RunSimulationOpensItsViewAndTheRunStopsAtTheMissingSimulator()
         {
@@ -61,13 +77,7 @@ namespace PrireNor.PM.UI.Tests
                     // In the simulation view: Start simulation; when the window has said how the run went, the view is closed.
                     _answers["ControlDialog"] = dialog =>
                     {
-                        Control view = AllControls(dialog).Single(c => c.GetType().Name == "SimulationView");
-                        Field<BaseItem>(view, "BtnStartSimulation").RaiseClick();
-                        for (int i = 0; i < 200 && !_messages.Any(m => m.Contains("Simulation Failed")); i++)
-                        {
-                            Application.DoEvents();
-                            System.Threading.Thread.Sleep(50);
-                        }
+                        Control view = StartSimulationUntilItFails(dialog);
                         object chart = Field<object>(view, "ChartResources");
                         titles = ((System.Collections.IEnumerable)chart.GetType().GetProperty("Titles").GetValue(chart)).Cast<object>()
                             .Select(t => (string)t.GetType().GetProperty("Text").GetValue(t)).ToArray();

@@ -2,7 +2,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using DevComponents.DotNetBar;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Util;
 using Xunit;
@@ -28,13 +27,7 @@ namespace PrireNor.PM.UI.Tests
                 Assert.Equal("Scenario 1", diagram.BPSimData.Scenarios[0].Name);
                 _answers["ControlDialog"] = dialog =>
                 {
-                    Control view = AllControls(dialog).Single(c => c.GetType().Name == "SimulationView");
-                    Field<BaseItem>(view, "BtnStartSimulation").RaiseClick();
-                    for (int i = 0; i < 200 && !_messages.Any(m => m.Contains("Simulation Failed")); i++)
-                    {
-                        Application.DoEvents();
-                        System.Threading.Thread.Sleep(50);
-                    }
+                    StartSimulationUntilItFails(dialog);
                     dialog.DialogResult = DialogResult.Cancel;
                 };
                 Click(form, "btnRunSimulation");

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using DevComponents.DotNetBar;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;
 using PrireNor.PM.BusinessEntities.EventArgs;
@@ -68,13 +67,7 @@ namespace PrireNor.PM.UI.Tests
                     Click(form, "btnSimulationView");
                     _answers["ControlDialog"] = dialog =>
                     {
-                        Control view = AllControls(dialog).Single(c => c.GetType().Name == "SimulationView");
-                        Field<BaseItem>(view, "BtnStartSimulation").RaiseClick();
-                        for (int i = 0; i < 200 && !_messages.Any(m => m.Contains("Simulation Failed")); i++)
-                        {
-                            Application.DoEvents();
-                            System.Threading.Thread.Sleep(50);
-                        }
+                        StartSimulationUntilItFails(dialog);
                         dialog.DialogResult = DialogResult.Cancel;
                     };
                     Click(form, "btnRunSimulation");
