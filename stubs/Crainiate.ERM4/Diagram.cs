@@ -993,11 +993,12 @@ namespace Crainiate.ERM4
             if (ClientRectangle.Contains(new Rectangle(DiagramToPoint(r.Location), Size.Round(new SizeF(r.Width * _zoom / 100f, r.Height * _zoom / 100f))))) return;
             AutoScrollPosition = new Point((int)(r.X * _zoom / 100f), (int)(r.Y * _zoom / 100f));
         }
-        /// <summary>Removes the shape or line from the diagram.</summary>
+        /// <summary>Removes the shape or line from the diagram, which is then told of it.</summary>
         public virtual void RemoveElement(Element element)
         {
             if (element == null) return;
             if (element is Line) Lines.Remove(element.Key); else Shapes.Remove(element.Key);
+            OnElementRemoved(element);
         }
         /// <summary>Whether the grid is drawn / shapes snap to it (drawing and snapping not modelled).</summary>
         public bool DrawGrid { get; set; } = true;
@@ -1292,14 +1293,16 @@ namespace Crainiate.ERM4
         }
 
         /// <summary>
-        /// Follows the element under the mouse; while a selected shape is dragged, each selected shape that
+        /// Follows the element under the mouse (an element the mouse moves onto is entered); while a selected shape is dragged, each selected shape that
         /// may move has a copy (its UpdateElement) moved with the mouse and drawn there.
         /// </summary>
         protected override void OnMouseMove(MouseEventArgs e)
         {
             base.OnMouseMove(e);
             PointF point = PointToDiagram(e.Location);
+            Element previous = CurrentMouseElements.MouseMoveElement;
             CurrentMouseElements.MouseMoveElement = CurrentMouseElements.MouseMoveSelectable = ElementAt(point);
+            if (CurrentMouseElements.MouseMoveElement != null && CurrentMouseElements.MouseMoveElement != previous) OnElementEnter(CurrentMouseElements.MouseMoveElement);
             Element start = CurrentMouseElements.MouseStartElement;
             if (_draggedOrigin != null && e.Button == MouseButtons.Left)
             {

@@ -125,14 +125,18 @@ namespace PrireNor.PM.BusinessLogic.Runtime
             switch (elementParameterType)
             {
                 case ElementParameterType.Time:
+                case ElementParameterType.TimeParameters:
                     return GetValidTimeParameters(element);
                 case ElementParameterType.Control:
+                case ElementParameterType.ControlParameters:
                     return GetValidControlParameters(element);
                 case ElementParameterType.Cost:
+                case ElementParameterType.CostParameters:
                     return GetValidCostParameters(element);
                 case ElementParameterType.Priority:
                     return GetValidPriorityParameters(element);
                 case ElementParameterType.Resource:
+                case ElementParameterType.ResourceParameters:
                     return GetValidResourcesParameters(element);
             }
 

@@ -29,7 +29,7 @@ namespace PrireNor.PM.BusinessLogic.Simulation
 
             // FindLast means that with several common start events only the last one in element
             // order gets the default.
-            StartEvent startEvent = elements.FindLast(element => element is StartEvent && element.ElementType == ElementType.StartEvent) as StartEvent;
+            StartEvent startEvent = elements.FindLast(element => element is StartEvent && element.ElementType == ElementType.NoneStart) as StartEvent;
             if (startEvent != null)
             {
                 // Matching on BpmnId with ordinal CompareTo is case-sensitive, so ids that differ
@@ -89,7 +89,7 @@ namespace PrireNor.PM.BusinessLogic.Simulation
         {
             List<GraphicalElementBase> elements = BPMN20ModelUtil.GetElementsWithoutSubprocesElements(collaboration, false);
 
-            StartEvent startEvent = elements.FindLast(element => element is StartEvent && element.ElementType == ElementType.StartEvent) as StartEvent;
+            StartEvent startEvent = elements.FindLast(element => element is StartEvent && element.ElementType == ElementType.NoneStart) as StartEvent;
             if (startEvent != null)
             {
                 // Only the presence of items is checked, not their value, so a trigger count of 0

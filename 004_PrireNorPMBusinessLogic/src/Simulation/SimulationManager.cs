@@ -229,7 +229,7 @@ namespace PrireNor.PM.BusinessLogic.Simulation
         #region Methods
         /// <summary>
         /// ISimulationManager (003) names the run level with Interfaces.SimulationLevel (Level1..Level4); its
-        /// values stand in the order of the BPSim level (LevelOne, Low, Medium, High) the run uses.
+        /// values stand in the order of the BPSim level (Low, Medium, High, Custom) the run uses.
         /// </summary>
         void ISimulationManager.StartSimulation(DiagramModel diagramModel, Collaboration collaboration, PrireNor.PM.BusinessEntities.Interfaces.SimulationLevel simulationLevel, Scenario scenario)
         {

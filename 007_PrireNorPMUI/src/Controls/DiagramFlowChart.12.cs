@@ -45,13 +45,15 @@ namespace PrireNor.PM.UI.Controls
         public Color OneColorColor { get { return _oneColorColor; } }
 
         /// <summary>
-        /// Creates the diagram context, the context menus and the persistence manager of the canvas.
+        /// Creates the diagram context, the runtime, the render, the context menus and the persistence manager of the canvas.
         /// </summary>
         protected virtual void OnInitialize()
         {
             this._diagramContext = new DiagramContext(this._editedDiagram, this._editedSubProcess);
             // The runtime docks lines by the diagram's rules and edits labels in the modeler's editor.
             this.Runtime = this.ModelerRuntime.CreateFlowChartRuntime();
+            // Its render draws the pie menu and the shapes' icons over the elements.
+            this.SetRender(this.ModelerRuntime.CreateFlowChartRender(this));
             this._menuManager = new DiagramMenuManager();
             this._persistenceManager = this.ModelerRuntime.CreatePersistenceManager();
             // The canvas shows the elements the edited diagram already holds.
@@ -362,6 +364,22 @@ namespace PrireNor.PM.UI.Controls
         {
             LastClickedPoint = PointToDiagram(e.X, e.Y);
             base.OnMouseDown(e);
+        }
+
+        /// <summary>
+        /// A press on an element icon of the pie menu, while editing, starts the drag of the shape the icon
+        /// makes, as a drag from the stencil does; the drop joins it to the selected shape.
+        /// </summary>
+        protected override void OnPieMenuIconMouseDown(PrireNor.PM.UI.Pie.PieMenuIcon icon)
+        {
+            base.OnPieMenuIconMouseDown(icon);
+            PrireNor.PM.UI.Pie.BpmnElementPieMenuIcon elementIcon = icon as PrireNor.PM.UI.Pie.BpmnElementPieMenuIcon;
+            BaseShape shape = elementIcon != null && CanEdit ? ShapeFactory.Create(elementIcon.BpmnElementType) as BaseShape : null;
+            if (shape != null)
+            {
+                DraggingFromPieMenu = true;
+                DoDragDrop(shape, DragDropEffects.Copy);
+            }
         }
 
         protected override void OnMouseClick(MouseEventArgs e)

@@ -529,6 +529,11 @@ namespace PrireNor.PM.UI.Controls
 
 		protected override void OnMouseDown (MouseEventArgs e)
 		{
+			// A press on a pie menu icon is the icon's
+			if (this.PieMenu.IsMouseDown (this.PointToDiagram (e))) {
+				return;
+			}
+
 			// The press point is stored before the Shift check, so MoveConnector measures from
 			// here in every case.
 			this._mouseDownPoint = this.PointToDiagram (e);

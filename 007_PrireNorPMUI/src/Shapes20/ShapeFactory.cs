@@ -100,6 +100,14 @@ namespace PrireNor.PM.UI.Shapes20
 				case ElementType.EventBasedGatewayExclusive:
 					result = new GatewayShape(bpmnElementType);
 					break;
+				// The pie menu's plain gateway and event are the stencil's main ones: a data-based
+				// gateway and a none intermediate event.
+				case ElementType.Gateway:
+					result = new GatewayShape(new ElementDescriptor { Type = ElementType.ExclusiveGateway });
+					break;
+				case ElementType.GenericEvent:
+					result = new EventShape(new ElementDescriptor { Type = ElementType.NoneIntermediate, Options = bpmnElementType.Options });
+					break;
 				// The stencil's start, intermediate and end events that EventShape draws.
 				case ElementType.NoneStart:
 				case ElementType.MessageStart:

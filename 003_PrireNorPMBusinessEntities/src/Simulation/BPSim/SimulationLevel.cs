@@ -3,11 +3,13 @@ namespace Prirenor.PM.BusinessEntities.Simulation.BPSim
     /// <summary>
     /// Simulation level stored with a diagram's BPSim data (as its name) and used to pick the
     /// element parameters a level offers. LevelOne is the level a new diagram starts at.
+    /// LevelOne and the crumb's Level1..Level4 are other names of Low..Custom, whose values
+    /// stand at the positions of Interfaces.SimulationLevel's Level1..Level4.
     /// </summary>
     public enum SimulationLevel
     {
         LevelOne,
-        Low,
+        Low = LevelOne,
         Medium,
         High,
         Custom,
@@ -20,14 +22,16 @@ namespace Prirenor.PM.BusinessEntities.Simulation.BPSim
         Process,
         Elements,
         ProcessLevel,
-        Level1,
-        Level2,
-        Level3,
-        Level4,
         Scenario,
         TorleLinager,
 
         // Added: the levels the simulation presenters of PrireNor.PM.UI name.
-        Start, Activity, TotalTime, AverageTime, All
+        Start, Activity, TotalTime, AverageTime, All,
+
+        // The levels crumb's four levels, in their order: other names of Low, Medium, High and Custom.
+        Level1 = Low,
+        Level2,
+        Level3,
+        Level4
     }
 }

@@ -65,13 +65,17 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.View
 			this.ResumeLayout(false);
 		}
 
-		public ElementParametersEditorView()
+		/// <summary>
+		/// The view as its factory (IElementParametersEditorViewFactory) builds it, with its dependencies from the injector.
+		/// </summary>
+		public ElementParametersEditorView(IElementParametersEditorPresenterFactory presenterFactory, ObjectProvider<IElementParametersEvents> elementParametersEventHandlers)
 		{
 			this.InitializeComponent();
+			this.InitializeDependencies(presenterFactory, elementParametersEventHandlers);
 		}
 
 		/// <summary>
-		/// View dependencies, set by the injector (IElementParametersEditorViewInitializer) after construction
+		/// View dependencies, set on construction (or by the injector's IElementParametersEditorViewInitializer)
 		/// </summary>
 		[DependencyInjectionMethodAssisted]
 		internal void InitializeDependencies(

@@ -1,0 +1,133 @@
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.Util;
+using PrireNor.PM.UI.Controls;
+using PrireNor.PM.UI.Shapes20;
+using Xunit;
+
+namespace PrireNor.PM.UI.Tests
+{
+    /// <summary>
+    /// The pie menu around the shape under the mouse: in edit mode its element icons drag a new element joined to the
+    /// selected shape (J104); in the simulation view its parameter icons open the element's parameters (J108); and a
+    /// run at the diagram's level keeps the parameters that level offers.
+    /// </summary>
+    public partial class ModelerWindowTests
+    {
+        /// <summary>A start event and a task joined by a sequence flow, dropped from the stencil on a new model's diagram.</summary>
+        private static DiagramFlowChart NewModelWithAStartEventAndATask(FrmModeler form)
+        {
+            Click(form, "btnNew");
+            var chart = ActiveChart(form);
+            Drop(chart, ElementType.NoneStart, 100, 100);
+            Drop(chart, ElementType.AbstractTask, 210, 170);
+            Drop(chart, ElementType.SequenceFlow, 155, 135);
+            return chart;
+        }
+
+        /// <summary>The mouse moved onto the shape and pressed there: its pie menu shows around it; the point of the icon.</summary>
+        private static Point PieMenuIcon(DiagramFlowChart chart, BaseShape shape, int icon)
+        {
+            Point at = chart.DiagramToPoint(shape.Center);
+            Send(chart, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, at.X, at.Y, 0));
+            StencilPress(chart, MouseButtons.Left, at, at);
+            Assert.True(chart.PieMenu.Visible && chart.PieMenu.ShowIcons);
+            Pie.PieMenuIcon item = chart.PieMenu.Icons[icon];
+            return chart.DiagramToPoint(new PointF(chart.PieMenu.X + item.X + item.Width / 2, chart.PieMenu.Y + item.Y + item.Height / 2));
+        }
+
+        [Fact]
+        public void J104_TheGatewayIconOfASelectedTasksPieMenuDraggedToTheSideAddsAGatewayJoinedToTheTask()
+        {
+            using (FrmModeler form = Open())
+            {
+                var chart = NewModelWithAStartEventAndATask(form);
+                Collaboration diagram = form.DiagramModel.Diagrams[0];
+                TaskShape task = chart.Shapes.Values.OfType<TaskShape>().Single();
+                // The task's icons: task, gateway, event, end event, data object, annotation.
+                Point icon = PieMenuIcon(chart, task, 1);
+                // The mouse pressed on the icon and let go 200 to the right of the task: the drag follows the
+                // pointer; once the diagram has said it takes the dragged element, the pointer moves on a pixel
+                // and the button is let go there.
+                Cursor.Position = chart.PointToScreen(chart.DiagramToPoint(new PointF(task.Center.X + 200, task.Center.Y)));
+                bool accepted = false, released = false;
+                GiveFeedbackEventHandler feedback = (s, e) =>
+                {
+                    if (accepted || e.Effect == DragDropEffects.None) return;
+                    accepted = true;
+                    Cursor.Position = new Point(Cursor.Position.X + 1, Cursor.Position.Y);
+                };
+                QueryContinueDragEventHandler release = (s, e) =>
+                {
+                    if (accepted && !released) { released = true; e.Action = DragAction.Drop; }
+                };
+                chart.GiveFeedback += feedback;
+                chart.QueryContinueDrag += release;
+                Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, icon.X, icon.Y, 0));
+                chart.QueryContinueDrag -= release;
+                chart.GiveFeedback -= feedback;
+                Send(chart.Controls.Count > 0 ? chart.Controls[0] : chart, "OnKeyPress", new KeyPressEventArgs('\r'));
+
+                Gateway gateway = Assert.Single(BPMN20ModelUtil.GetElements(diagram).OfType<Gateway>());
+                Assert.IsAssignableFrom<Task>(Assert.Single(gateway.IncomingSequenceFlows).Source);
+                // Beside the task, on its line.
+                Assert.Equal(task.Center.Y, gateway.GraphicalProperties.Center.Y, 0);
+                Assert.True(gateway.GraphicalProperties.Center.X > task.Center.X + 100);
+                Click(form, "btnUndo");
+                Click(form, "btnUndo");
+                Assert.Empty(BPMN20ModelUtil.GetElements(diagram).OfType<Gateway>());
+            }
+        }
+
+        [Fact]
+        public void J108_ThePieMenusControlIconOfAStartEventInTheSimulationViewOpensItsParameters()
+        {
+            using (FrmModeler form = Open())
+            {
+                NewModelWithAStartEventAndATask(form);
+                Click(form, "btnSimulationView");
+                Control view = AllControls(form).Single(c => c.GetType().Name == "SimulationDiagramView");
+                DiagramFlowChart chart = AllControls(view).OfType<DiagramFlowChart>().Single();
+                EventShape start = chart.Shapes.Values.OfType<EventShape>().Single();
+                // A start event's only icon: its control parameters (the trigger count).
+                Point icon = PieMenuIcon(chart, start, 0);
+                Assert.Equal(PrireNor.PM.UI.Controls.Simulation.UIElementParameterType.Control, chart.PieMenu.Icons.Single().Tag);
+                bool editor = false;
+                _answers["ControlDialog"] = dialog =>
+                {
+                    editor = AllControls(dialog).Any(c => c.GetType().Name == "ElementParametersEditorView");
+                    dialog.DialogResult = DialogResult.Cancel;
+                };
+                Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, icon.X, icon.Y, 0));
+                Assert.True(editor, string.Join(" | ", _messages));
+                Assert.IsType<StartEvent>(Field<GraphicalElementBase>(view, "_selectedElement"));
+            }
+        }
+
+        [Fact]
+        public void J108_ARunAtTheDiagramsLevelHandsTheSimulationTheStartEventsTriggerCount()
+        {
+            string input = Path.Combine(PrireNor.PM.BusinessEntities.DiagramModel.TEMP_PATH, "BPSim", "Input.xml");
+            File.Delete(input);
+            using (FrmModeler form = Open())
+            {
+                NewModelWithAStartEventAndATask(form);
+                Click(form, "btnSimulationView");
+                _answers["ControlDialog"] = dialog =>
+                {
+                    StartSimulationUntilItFails(dialog);
+                    dialog.DialogResult = DialogResult.Cancel;
+                };
+                Click(form, "btnRunSimulation");
+                Assert.Contains(_messages, m => m.Contains("Simulation Failed"));
+            }
+
+            // The input the run wrote for the simulator: the start event's parameters hold its trigger count.
+            var doc = System.Xml.Linq.XDocument.Load(input);
+            Assert.Contains(doc.Descendants(), e => e.Name.LocalName == "TriggerCount" && e.Parent.Parent.Name.LocalName == "ElementParameters");
+        }
+    }
+}
