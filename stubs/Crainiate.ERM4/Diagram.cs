@@ -1300,9 +1300,9 @@ namespace Crainiate.ERM4
         {
             base.OnMouseMove(e);
             PointF point = PointToDiagram(e.Location);
-            Element previous = CurrentMouseElements.MouseMoveElement;
-            CurrentMouseElements.MouseMoveElement = CurrentMouseElements.MouseMoveSelectable = ElementAt(point);
-            if (CurrentMouseElements.MouseMoveElement != null && CurrentMouseElements.MouseMoveElement != previous) OnElementEnter(CurrentMouseElements.MouseMoveElement);
+            Element previous = CurrentMouseElements.MouseMoveElement, over = ElementAt(point);
+            CurrentMouseElements.MouseMoveElement = CurrentMouseElements.MouseMoveSelectable = over;
+            if (over != null && over != previous) OnElementEnter(over);
             Element start = CurrentMouseElements.MouseStartElement;
             if (_draggedOrigin != null && e.Button == MouseButtons.Left)
             {

@@ -17,7 +17,7 @@ namespace PrireNor.PM.UI.Tests
         private static PrireNor.PM.UI.Controls.DiagramFlowChart NewModelWithEventAndTask(FrmModeler form)
         {
             Click(form, "btnNew");
-            var chart = (PrireNor.PM.UI.Controls.DiagramFlowChart)typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+            var chart = ActiveChart(form);
             Drop(chart, ElementType.NoneStart, 100, 100);
             Drop(chart, ElementType.AbstractTask, 210, 170);
             Drop(chart, ElementType.SequenceFlow, 155, 135);

@@ -17,17 +17,6 @@ namespace PrireNor.PM.UI.Tests
     /// </summary>
     public partial class ModelerWindowTests
     {
-        /// <summary>A start event and a task joined by a sequence flow, dropped from the stencil on a new model's diagram.</summary>
-        private static DiagramFlowChart NewModelWithAStartEventAndATask(FrmModeler form)
-        {
-            Click(form, "btnNew");
-            var chart = ActiveChart(form);
-            Drop(chart, ElementType.NoneStart, 100, 100);
-            Drop(chart, ElementType.AbstractTask, 210, 170);
-            Drop(chart, ElementType.SequenceFlow, 155, 135);
-            return chart;
-        }
-
         /// <summary>The mouse moved onto the shape and pressed there: its pie menu shows around it; the point of the icon.</summary>
         private static Point PieMenuIcon(DiagramFlowChart chart, BaseShape shape, int icon)
         {
@@ -69,7 +58,7 @@ namespace PrireNor.PM.UI.Tests
                 Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, icon.X, icon.Y, 0));
                 chart.QueryContinueDrag -= release;
                 chart.GiveFeedback -= feedback;
-                Send(chart.Controls.Count > 0 ? chart.Controls[0] : chart, "OnKeyPress", new KeyPressEventArgs('\r'));
+                Send(chart.Controls[0], "OnKeyPress", new KeyPressEventArgs('\r'));
 
                 Gateway gateway = Assert.Single(BPMN20ModelUtil.GetElements(diagram).OfType<Gateway>());
                 Assert.IsAssignableFrom<Task>(Assert.Single(gateway.IncomingSequenceFlows).Source);

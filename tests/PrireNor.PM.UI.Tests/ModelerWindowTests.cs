@@ -268,9 +268,7 @@ namespace PrireNor.PM.UI.Tests
                     add.ImageArtifactPath = picture;
                     execute.Invoke(form, new object[] { add });
                 }
-                object chart = typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
-                var shapes = ((System.Collections.IEnumerable)chart.GetType().GetProperty("Shapes").GetValue(chart)).Cast<System.Collections.DictionaryEntry>()
-                    .Select(e => e.Value).OfType<PrireNor.PM.UI.Shapes20.PrireNorArtifactShape>().Select(a => a.GetType().Name);
+                var shapes = ActiveChart(form).Shapes.Values.OfType<PrireNor.PM.UI.Shapes20.PrireNorArtifactShape>().Select(a => a.GetType().Name);
                 Assert.Equal(new[] { "FormattedTextArtifactShape", "HeaderArtifactShape", "ImageArtifactShape" }, shapes.OrderBy(n => n).ToArray());
             }
         }
@@ -326,19 +324,26 @@ namespace PrireNor.PM.UI.Tests
             Application.DoEvents();
         }
 
+        /// <summary>A start event and a task joined by a sequence flow, dropped from the stencil on a new model's diagram.</summary>
+        private static PrireNor.PM.UI.Controls.DiagramFlowChart NewModelWithAStartEventAndATask(FrmModeler form)
+        {
+            Click(form, "btnNew");
+            var chart = ActiveChart(form);
+            Drop(chart, ElementType.NoneStart, 100, 100);
+            Drop(chart, ElementType.AbstractTask, 210, 170);
+            Drop(chart, ElementType.SequenceFlow, 155, 135);
+            return chart;
+        }
+
         [Fact]
         public void J104_StencilEventAndTaskDroppedJoinedByADroppedFlowAndOpenedOnTheDiagram()
         {
             string file = Path.Combine(_home, "Drawn.bpm");
             using (FrmModeler form = Open())
             {
-                Click(form, "btnNew");
-                var chart = (PrireNor.PM.UI.Controls.DiagramFlowChart)typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
                 // A start event and a task dropped where the mouse lets go; a sequence flow dropped so that
                 // its ends fall on the two shapes.
-                Drop(chart, ElementType.NoneStart, 100, 100);
-                Drop(chart, ElementType.AbstractTask, 210, 170);
-                Drop(chart, ElementType.SequenceFlow, 155, 135);
+                NewModelWithAStartEventAndATask(form);
 
                 Collaboration diagram = form.DiagramModel.Diagrams[0];
                 GraphicalProperties task = BPMN20ModelUtil.GetElements(diagram).OfType<Task>().Single().GraphicalProperties;
@@ -355,7 +360,7 @@ namespace PrireNor.PM.UI.Tests
                 // Open shows the saved diagram with its shapes and its flow.
                 _picks.Enqueue(file);
                 Click(form, "btnOpen");
-                var chart = (PrireNor.PM.UI.Controls.DiagramFlowChart)typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+                var chart = ActiveChart(form);
                 Assert.Equal(2, chart.Shapes.Values.OfType<PrireNor.PM.UI.Shapes20.FlowObjectShape>().Count());
                 Assert.Single(chart.Lines.Values.OfType<PrireNor.PM.UI.Shapes20.ConnectingShape>());
             }
@@ -382,7 +387,7 @@ namespace PrireNor.PM.UI.Tests
             using (FrmModeler form = Open())
             {
                 Click(form, "btnNew");
-                var chart = (PrireNor.PM.UI.Controls.DiagramFlowChart)typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+                var chart = ActiveChart(form);
                 Drop(chart, ElementType.AbstractTask, 150, 120);
                 Task task = BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).OfType<Task>().Single();
                 System.Drawing.PointF before = task.GraphicalProperties.Location;
@@ -419,7 +424,7 @@ namespace PrireNor.PM.UI.Tests
             using (FrmModeler form = Open())
             {
                 Click(form, "btnNew");
-                var chart = (PrireNor.PM.UI.Controls.DiagramFlowChart)typeof(FrmModeler).GetProperty("ActiveDiagram", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(form);
+                var chart = ActiveChart(form);
                 Drop(chart, ElementType.AbstractTask, 150, 120);
                 Task task = BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).OfType<Task>().Single();
 
