@@ -831,7 +831,9 @@ namespace Crainiate.ERM4
         {
             PointF[] pts = LocalPoints();
             if (pts.Length < 2) return;
-            using (Pen pen = new Pen(BorderColor, BorderWidth) { DashStyle = BorderStyle }) graphics.DrawLines(pen, pts);
+            // A line the program gives its own pen (a message flow's dashes, an association's dots) is drawn with it.
+            if (CustomPen != null) graphics.DrawLines(CustomPen, pts);
+            else using (Pen pen = new Pen(BorderColor, BorderWidth) { DashStyle = BorderStyle }) graphics.DrawLines(pen, pts);
             End.Marker?.Render(graphics, pts[pts.Length - 1], pts[pts.Length - 2], BorderColor, BorderWidth);
             Start.Marker?.Render(graphics, pts[0], pts[1], BorderColor, BorderWidth);
         }

@@ -17,15 +17,51 @@ namespace PrireNor.PM.UI.Tests
     /// </summary>
     public partial class ModelerWindowTests
     {
-        /// <summary>The mouse moved onto the shape and pressed there: its pie menu shows around it; the point of the icon.</summary>
-        private static Point PieMenuIcon(DiagramFlowChart chart, BaseShape shape, int icon)
+        /// <summary>
+        /// The shape pressed (to select it), then the mouse moved from the diagram's corner onto it: its pie menu shows
+        /// around it; the point of the icon.
+        /// </summary>
+        private static Point PieMenuIcon(DiagramFlowChart chart, BaseShape shape, int icon, bool select = true)
         {
             Point at = chart.DiagramToPoint(shape.Center);
+            // The pointer itself is put there too, so that no move of it that the window reports elsewhere follows.
+            Cursor.Position = chart.PointToScreen(at);
+            if (select) StencilPress(chart, MouseButtons.Left, at, at);
+            // The diagram's thumbnail, drawn a moment after a change, hides the pie menu until the mouse comes onto a
+            // shape again.
+            for (System.DateTime end = System.DateTime.Now.AddMilliseconds(300); System.DateTime.Now < end;) Application.DoEvents();
+            Send(chart, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 0, 0, 0));
             Send(chart, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, at.X, at.Y, 0));
-            StencilPress(chart, MouseButtons.Left, at, at);
             Assert.True(chart.PieMenu.Visible && chart.PieMenu.ShowIcons);
             Pie.PieMenuIcon item = chart.PieMenu.Icons[icon];
             return chart.DiagramToPoint(new PointF(chart.PieMenu.X + item.X + item.Width / 2, chart.PieMenu.Y + item.Y + item.Height / 2));
+        }
+
+        /// <summary>
+        /// The shape selected, the mouse pressed on its pie menu's icon and let go at a point: the drag follows the
+        /// pointer; once the diagram has said it takes the dragged element, the pointer moves on a pixel and the
+        /// button is let go there.
+        /// </summary>
+        private static void DragPieMenuIcon(DiagramFlowChart chart, BaseShape shape, int icon, PointF to)
+        {
+            Point at = PieMenuIcon(chart, shape, icon);
+            Cursor.Position = chart.PointToScreen(chart.DiagramToPoint(to));
+            bool accepted = false, released = false;
+            GiveFeedbackEventHandler feedback = (s, e) =>
+            {
+                if (accepted || e.Effect == DragDropEffects.None) return;
+                accepted = true;
+                Cursor.Position = new Point(Cursor.Position.X + 1, Cursor.Position.Y);
+            };
+            QueryContinueDragEventHandler release = (s, e) =>
+            {
+                if (accepted && !released) { released = true; e.Action = DragAction.Drop; }
+            };
+            chart.GiveFeedback += feedback;
+            chart.QueryContinueDrag += release;
+            Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, at.X, at.Y, 0));
+            chart.QueryContinueDrag -= release;
+            chart.GiveFeedback -= feedback;
         }
 
         [Fact]
@@ -37,27 +73,7 @@ namespace PrireNor.PM.UI.Tests
                 Collaboration diagram = form.DiagramModel.Diagrams[0];
                 TaskShape task = chart.Shapes.Values.OfType<TaskShape>().Single();
                 // The task's icons: task, gateway, event, end event, data object, annotation.
-                Point icon = PieMenuIcon(chart, task, 1);
-                // The mouse pressed on the icon and let go 200 to the right of the task: the drag follows the
-                // pointer; once the diagram has said it takes the dragged element, the pointer moves on a pixel
-                // and the button is let go there.
-                Cursor.Position = chart.PointToScreen(chart.DiagramToPoint(new PointF(task.Center.X + 200, task.Center.Y)));
-                bool accepted = false, released = false;
-                GiveFeedbackEventHandler feedback = (s, e) =>
-                {
-                    if (accepted || e.Effect == DragDropEffects.None) return;
-                    accepted = true;
-                    Cursor.Position = new Point(Cursor.Position.X + 1, Cursor.Position.Y);
-                };
-                QueryContinueDragEventHandler release = (s, e) =>
-                {
-                    if (accepted && !released) { released = true; e.Action = DragAction.Drop; }
-                };
-                chart.GiveFeedback += feedback;
-                chart.QueryContinueDrag += release;
-                Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, icon.X, icon.Y, 0));
-                chart.QueryContinueDrag -= release;
-                chart.GiveFeedback -= feedback;
+                DragPieMenuIcon(chart, task, 1, new PointF(task.Center.X + 200, task.Center.Y));
                 Send(chart.Controls[0], "OnKeyPress", new KeyPressEventArgs('\r'));
 
                 Gateway gateway = Assert.Single(BPMN20ModelUtil.GetElements(diagram).OfType<Gateway>());
@@ -117,6 +133,68 @@ namespace PrireNor.PM.UI.Tests
             // The input the run wrote for the simulator: the start event's parameters hold its trigger count.
             var doc = System.Xml.Linq.XDocument.Load(input);
             Assert.Contains(doc.Descendants(), e => e.Name.LocalName == "TriggerCount" && e.Parent.Parent.Name.LocalName == "ElementParameters");
+        }
+
+        [Fact]
+        public void J104_TheEndEventAndDataObjectIconsOfASelectedTasksPieMenuDraggedAsideAddThemJoinedToTheTask()
+        {
+            using (FrmModeler form = Open())
+            {
+                var chart = NewModelWithAStartEventAndATask(form);
+                Collaboration diagram = form.DiagramModel.Diagrams[0];
+                TaskShape task = chart.Shapes.Values.OfType<TaskShape>().Single();
+
+                // The end event icon dragged to the right: a none end event joined to the task by a sequence flow.
+                DragPieMenuIcon(chart, task, 3, new PointF(task.Center.X + 200, task.Center.Y));
+                Send(chart.Controls[0], "OnKeyPress", new KeyPressEventArgs('\r'));
+                EndEvent end = Assert.Single(BPMN20ModelUtil.GetElements(diagram).OfType<EndEvent>());
+                Assert.Equal(ElementType.NoneEnd, PrireNor.PM.BusinessLogic.ElementFactory.GetElementFactory().GetElementType(end).Type);
+                Assert.IsAssignableFrom<Task>(Assert.Single(end.IncomingSequenceFlows).Source);
+
+                // The data object icon dragged below: the data object joined to the task by an association, its
+                // name editor open.
+                DragPieMenuIcon(chart, task, 4, new PointF(task.Center.X, task.Center.Y + 150));
+                foreach (char key in "Invoice\r") Send(chart.Controls[0], "OnKeyPress", new KeyPressEventArgs(key));
+                var data = Assert.Single(BPMN20ModelUtil.GetElements(diagram).OfType<PrireNor.PM.BusinessEntities.BPMN20.DataObject>());
+                Assert.Equal("Invoice", data.DisplayName);
+                var association = (Association)Assert.Single(chart.Lines.Values.OfType<ConnectingShape>(), l => l.BpmnConnectingObject is Association).BpmnConnectingObject;
+                Assert.Equal(new GraphicalElementBase[] { task.BpmnElement, data }, new[] { association.Source, association.Target });
+            }
+        }
+
+        [Fact]
+        public void J108_AfterARunTheControlIconOfTheStartEventUnderTheMouseOpensItsParametersWithTheTriggerCount()
+        {
+            using (FrmModeler form = Open())
+            {
+                NewModelWithAStartEventAndATask(form);
+                Click(form, "btnSimulationView");
+                _answers["ControlDialog"] = dialog =>
+                {
+                    StartSimulationUntilItFails(dialog);
+                    dialog.DialogResult = DialogResult.Cancel;
+                };
+                Click(form, "btnRunSimulation");
+                Control view = AllControls(form).Single(c => c.GetType().Name == "SimulationDiagramView");
+                DiagramFlowChart chart = AllControls(view).OfType<DiagramFlowChart>().Single();
+                EventShape start = chart.Shapes.Values.OfType<EventShape>().Single();
+
+                // The mouse moved onto the start event shows its icon without a click; a press on it opens the
+                // editor with the trigger count the run gave the start event.
+                Point icon = PieMenuIcon(chart, start, 0, select: false);
+                string values = null;
+                _answers["ControlDialog"] = dialog =>
+                {
+                    Control editor = AllControls(dialog).Single(c => c.GetType().Name == "ElementParametersEditorView");
+                    object model = Field<object>(editor, "_presentationModel");
+                    values = Newtonsoft.Json.JsonConvert.SerializeObject(model.GetType().GetProperty("ParametersValues").GetValue(model));
+                    dialog.DialogResult = DialogResult.Cancel;
+                };
+                Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, icon.X, icon.Y, 0));
+                Assert.True(values != null, string.Join(" | ", _messages));
+                Assert.Contains("TriggerCount", values);
+                Assert.Contains("\"1000\"", values);
+            }
         }
     }
 }

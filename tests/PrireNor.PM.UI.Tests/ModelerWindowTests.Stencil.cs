@@ -168,5 +168,23 @@ namespace PrireNor.PM.UI.Tests
                 Assert.False(marked.IsDefault);
             }
         }
+
+        [Fact]
+        public void J104_AStencilDataObjectDroppedAndPressedShowsItsNameAndItsDataObjectGroup()
+        {
+            using (FrmModeler form = Open())
+            {
+                Click(form, "btnNew");
+                var chart = ActiveChart(form);
+                Drop(chart, ElementType.DataObject, 150, 120);
+                var data = Assert.Single(BPMN20ModelUtil.GetElements(form.DiagramModel.Diagrams[0]).OfType<PrireNor.PM.BusinessEntities.BPMN20.DataObject>());
+                Point empty = new Point(400, 120), on = new Point(150, 120);
+                StencilPress(chart, MouseButtons.Left, empty, empty);
+                StencilPress(chart, MouseButtons.Left, on, on);
+                Control panel = Field<Control>(form, "_elementProperties");
+                Assert.Equal(data.DisplayName, AllControls(panel).Single(c => c.Name == "uteName").Text);
+                Assert.Single(AllControls(panel).OfType<PrireNor.PM.UI.Controls.Property.BPMNProperties.DataObjectProperties>());
+            }
+        }
     }
 }

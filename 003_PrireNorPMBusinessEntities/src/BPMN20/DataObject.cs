@@ -14,6 +14,14 @@ namespace PrireNor.PM.BusinessEntities.BPMN20
     [XmlRoot("dataObject", Namespace = Namespaces.BPMN20, IsNullable = false)]
     public class DataObject : FlowElement, IItemAwareElement, IElement
     {
+        /// <summary>
+        /// A data object starts with an empty data state, as a data store does.
+        /// </summary>
+        public DataObject()
+        {
+            DataState = new DataState();
+        }
+
         [XmlElement("dataState")]
         public DataState DataState { get; set; }
 

@@ -62,22 +62,18 @@ namespace PrireNor.PM.UI.Controls
 
         /// <summary>
         /// The connector kind that joins the two shapes: an association when either is an
-        /// artifact, a data association when either is a data element, else a sequence flow, or a
-        /// message flow where the diagram rules refuse a sequence flow (shapes of other pools).
-        /// validConnection tells whether the rules accept the kind returned.
+        /// artifact or a data element (the diagram rules dock data to an association), else a
+        /// sequence flow, or a message flow where the diagram rules refuse a sequence flow (shapes
+        /// of other pools). validConnection tells whether the rules accept the kind returned.
         /// </summary>
         private ConnectingObjectType GetConnectingObjectType(BaseShape source, BaseShape target, ref bool validConnection)
         {
             GraphicalElementBase sourceElement = source.BpmnElement;
             GraphicalElementBase targetElement = target.BpmnElement;
             ConnectingObjectType type;
-            if (sourceElement is Artifact || targetElement is Artifact)
+            if (sourceElement is Artifact || targetElement is Artifact || sourceElement is IItemAwareElement || targetElement is IItemAwareElement)
             {
                 type = ConnectingObjectType.Association;
-            }
-            else if (IsDataElement(sourceElement) || IsDataElement(targetElement))
-            {
-                type = ConnectingObjectType.DataAssociation;
             }
             else if (DiagramContext.CanDock(ConnectingObjectType.SequenceFlow, sourceElement, targetElement))
             {
@@ -89,13 +85,6 @@ namespace PrireNor.PM.UI.Controls
             }
             validConnection = DiagramContext.CanDock(type, sourceElement, targetElement);
             return type;
-        }
-
-        private static bool IsDataElement(GraphicalElementBase element)
-        {
-            ElementType type = element.ElementType;
-            return type == ElementType.DataObject || type == ElementType.DataObjectReference || type == ElementType.DataStoreReference
-                || type == ElementType.DataInput || type == ElementType.DataOutput;
         }
 
         /// <summary>

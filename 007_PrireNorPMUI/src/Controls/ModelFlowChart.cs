@@ -773,6 +773,13 @@ namespace PrireNor.PM.UI.Controls
 
 		protected virtual void OnPieMenuIconMouseDown (PieMenuIcon icon)
 		{
+			// The icons are the pie shape's: outside edit mode they show on hover, so a press on
+			// one selects that shape alone.
+			if (PieMenu.Shape != null && !PieMenu.Shape.Selected) {
+				this.SelectElements (false);
+				this.SelectElement (PieMenu.Shape, false);
+			}
+
 			if (this.PieMenuIconClick != null) {
 				this.PieMenuIconClick (this, new ItemEventArgs<PieMenuIcon> (icon));
 			}

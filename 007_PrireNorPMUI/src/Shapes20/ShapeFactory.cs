@@ -100,13 +100,16 @@ namespace PrireNor.PM.UI.Shapes20
 				case ElementType.EventBasedGatewayExclusive:
 					result = new GatewayShape(bpmnElementType);
 					break;
-				// The pie menu's plain gateway and event are the stencil's main ones: a data-based
-				// gateway and a none intermediate event.
+				// The pie menu's plain gateway, event and end event are the stencil's main ones: a
+				// data-based gateway, a none intermediate event and a none end event.
 				case ElementType.Gateway:
 					result = new GatewayShape(new ElementDescriptor { Type = ElementType.ExclusiveGateway });
 					break;
 				case ElementType.GenericEvent:
 					result = new EventShape(new ElementDescriptor { Type = ElementType.NoneIntermediate, Options = bpmnElementType.Options });
+					break;
+				case ElementType.EndEvent:
+					result = new EventShape(new ElementDescriptor { Type = ElementType.NoneEnd });
 					break;
 				// The stencil's start, intermediate and end events that EventShape draws.
 				case ElementType.NoneStart:
@@ -136,7 +139,6 @@ namespace PrireNor.PM.UI.Shapes20
 				case ElementType.CancelEnd:
 				case ElementType.CompensationEnd:
 				case ElementType.ErrorEnd:
-				case ElementType.EndEvent:
 				case ElementType.MessageEnd:
 				case ElementType.MultipleEnd:
 				case ElementType.SignalEnd:

@@ -5,8 +5,8 @@ using System.Xml.Serialization;
 namespace Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants
 {  
 	/// <summary>
-	/// Each value is a distinct power of two, so types can be combined with bitwise OR to form a
-	/// set of allowed kinds. A new member needs the next free bit, 1L<<56.
+	/// Each kind is a distinct power of two, so types can be combined with bitwise OR to form a
+	/// set of allowed kinds. A new kind needs the next free bit, 1L<<56.
 	/// </summary>
 	[Flags]
 	public enum ParameterValueType : long
@@ -33,22 +33,24 @@ namespace Prirenor.PM.BusinessEntities.Simulation.BPSim.Constants
 		WeibullDistribution=262144,
 		Enum=524288,
 		Expression=1048576,
-		// Added: the kinds the element parameters editor of PrireNor.PM.UI.Controls names (its page reads them by name).
-		Beta=1L<<21,
-		Binomial=1L<<22,
-		Erlang=1L<<23,
-		Gamma=1L<<24,
-		LogNormal=1L<<25,
-		NegativeExponential=1L<<26,
-		Normal=1L<<27,
-		Poisson=1L<<28,
-		Triangular=1L<<29,
-		TruncatedNormal=1L<<30,
-		Uniform=1L<<31,
-		User=1L<<32,
-		Weibull=1L<<33,
-		Enumeration=1L<<34,
-		Numerical=1L<<35,
+		// Added: the kinds the element parameters editor of PrireNor.PM.UI.Controls names (its page reads them by name);
+		// its value mapper names the parameters' own kinds (Numeric, NormalDistribution, ...) Numerical, Normal, ...,
+		// so those are other names of the same values.
+		Beta=BetaDistribution,
+		Binomial=BinomialDistribution,
+		Erlang=ErlangDistribution,
+		Gamma=GammaDistribution,
+		LogNormal=LogNormalDistribution,
+		NegativeExponential=NegativeExponentialDistribution,
+		Normal=NormalDistribution,
+		Poisson=PoissonDistribution,
+		Triangular=TriangularDistribution,
+		TruncatedNormal=TruncatedNormalDistribution,
+		Uniform=UniformDistribution,
+		User=UserDistribution,
+		Weibull=WeibullDistribution,
+		Enumeration=Enum,
+		Numerical=Numeric,
 		Constant=1L<<36,
 		Double=1L<<37,
 		ExponentialDistribution=1L<<38,

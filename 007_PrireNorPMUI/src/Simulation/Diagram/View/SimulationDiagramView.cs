@@ -177,6 +177,7 @@ namespace PrireNor.PM.UI.Simulation.Diagram.View
             _flowChart.IsReadOnly = true;
             _flowChart.Location = new Point(0, 0);
             _flowChart.PieMenu.ShowIcons = true;
+            _flowChart.ViewMode = BusinessEntities.Common.ViewMode.Simulating;
             _flowChart.PieMenu.IconController = _pieMenuIconController;
             _flowChart.PieMenuIconClick += FlowChart_PieMenuIconClick;
             _flowChart.ZoomChanged += OnZoomChanged;

@@ -36,7 +36,10 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
             {
                 case ElementParameterDefinitionType.Duration:
                 case ElementParameterDefinitionType.Cost:                
+                case ElementParameterDefinitionType.FixedCost:
+                case ElementParameterDefinitionType.UnitCost:
                 case ElementParameterDefinitionType.Processing:
+                case ElementParameterDefinitionType.ProcessingTime:
                 case ElementParameterDefinitionType.ProcessingAndQueueTime:
                 case ElementParameterDefinitionType.QueueTime:
                 case ElementParameterDefinitionType.WaitTime:
@@ -50,6 +53,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
                     break;
 
                 case ElementParameterDefinitionType.Quantity:
+                case ElementParameterDefinitionType.TriggerCount:
                 case ElementParameterDefinitionType.ResultSetLimit:
 
                     // Counts take only Numeric constants among the constants, but still allow all
@@ -69,6 +73,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
                     break;
 
                 case ElementParameterDefinitionType.AssignmentPriority:
+                case ElementParameterDefinitionType.Priority:
 
                     CreateConstantsGroup(ParameterValueType.Floating | ParameterValueType.Numeric, parameterGroups);
                     CreateDistributionsGroup(GetContinueDistributionsParameterValueType(), parameterGroups);
@@ -77,12 +82,16 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter.M
                     break;
 
                 case ElementParameterDefinitionType.DestinationProbability:
+                case ElementParameterDefinitionType.Probability:
 
                     CreateConstantsGroup(ParameterValueType.Floating, parameterGroups);
 
                     break;
 
                 case ElementParameterDefinitionType.ConditionProbability:
+                case ElementParameterDefinitionType.Condition:
+                case ElementParameterDefinitionType.Interruptible:
+                case ElementParameterDefinitionType.Availability:
 
                     CreateConstantsGroup(ParameterValueType.Boolean, parameterGroups);
 
