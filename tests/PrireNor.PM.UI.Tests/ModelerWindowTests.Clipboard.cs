@@ -16,11 +16,7 @@ namespace PrireNor.PM.UI.Tests
     {
         private static PrireNor.PM.UI.Controls.DiagramFlowChart NewModelWithEventAndTask(FrmModeler form)
         {
-            Click(form, "btnNew");
-            var chart = ActiveChart(form);
-            Drop(chart, ElementType.NoneStart, 100, 100);
-            Drop(chart, ElementType.AbstractTask, 210, 170);
-            Drop(chart, ElementType.SequenceFlow, 155, 135);
+            var chart = NewModelWithAStartEventAndATask(form);
             // A press on the diagram's empty part ends the name editor of the last drop.
             Send(chart, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 500, 400, 0));
             Send(chart, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 500, 400, 0));
