@@ -151,6 +151,7 @@ namespace Prirenor.MD.Services.DocumentTemplates
 						exceptionMessageErrorTemp += documentTemplateBindingConfiguration.Name+" : "+ Ex.Message + ". " + exceptionInnerMessageError + "\n";
 						if (!string.IsNullOrEmpty(exceptionMessageErrorTemp))
 						{
+							this.RollbackAdd(documentTemplateBinding);
 							throw new Exception(exceptionMessageErrorTemp);
 						}
 					}
