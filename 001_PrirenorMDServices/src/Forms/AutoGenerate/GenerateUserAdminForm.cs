@@ -410,9 +410,8 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate
             var actionRequired = _userPropertiesService.GetActionsRequired(_guidEntity.ToString(), "DelegateEnabled", "idDelegate");
             Actions.Add(actionRequired);
 
-            // True only for PrireNor; Mixed gives false here, so the password actions below are
-            // added only for PrireNor even though the name mentions Mixed.
-            var isAuthPrirenorOrMixed = _authType == EAuthenticationType.PrireNor ? true : false;
+            // True for PrireNor and Mixed, so the password actions below are added for both.
+            var isAuthPrirenorOrMixed = _authType == EAuthenticationType.PrireNor || _authType == EAuthenticationType.Mixed;
             var actionEmail = _userPropertiesService.GetActionsEmail(_guidEntity.ToString(), isAuthPrirenorOrMixed);
             Actions.Add(actionEmail);
 
@@ -427,9 +426,8 @@ namespace Prirenor.MD.Services.Forms.AutoGenerate
             {
                 var actionPassword = _userPropertiesService.GetActionsPassword(_guidEntity.ToString());
                 Actions.Add(actionPassword);
-                // Unlike IsExpirePassDisable, this cast assumes ForcePasswordChange is set; a
-                // missing key gives null and the unboxing cast throws.
-                if ((Boolean)_authOptions["ForcePasswordChange"])
+                // A missing ForcePasswordChange option is treated as false.
+                if (IsExpirePassDisable())
                 {
                     var actionForcePassword = _userPropertiesService.GetEnforcePassword(_guidEntity.ToString());
                     Actions.Add(actionForcePassword);
