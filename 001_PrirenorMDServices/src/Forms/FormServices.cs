@@ -123,6 +123,8 @@ namespace Prirenor.MD.Services.Forms
         {
 
             Form newForm = GetById(idForm);
+            newForm.Id = Guid.NewGuid();
+            newForm.Json = newForm.Json.Replace(idForm.ToString(), newForm.Id.ToString());
             ChangeFormDisplayName(newForm);
             // Control guids are regenerated only when the ChangeControlsGuid setting is exactly
             // "1".
@@ -133,10 +135,9 @@ namespace Prirenor.MD.Services.Forms
                 newForm.Json = ChangeControlsGuid(newForm.Json);
             }
 
-            // The copy is written with Update over the same id, and the same id is returned, so no
-            // second form record is created here.
-            Update(newForm);
-            return idForm;
+            // The copy is added as a new form record under its own id, and that id is returned.
+            Add(newForm);
+            return newForm.Id;
         }
 
         /// <summary>
