@@ -26,8 +26,11 @@ namespace Prirenor.MD.Services.Entities
 
 
                Prirenor.BusinessEntities.Entities.Entity entity = DataContext.Entities.GetObjectByGuid<Prirenor.BusinessEntities.Entities.Entity>(id);
-               // The legacy lookup result is passed on unchecked; GetEntity reads its members
-               // straight away.
+               // An entity not found yields null.
+               if (entity == null)
+               {
+                    return null;
+               }
                var ret = GetEntity(entity);
                return ret;
           }

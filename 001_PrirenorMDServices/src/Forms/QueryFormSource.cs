@@ -56,6 +56,10 @@ namespace Prirenor.MD.Services.Forms
             // The form is read through the data context by its Guid and then converted to the new
             // entity type.
             var oldQueryForm = DataContext.Forms.GetObjectByGuid<Prirenor.BusinessEntities.Forms.QueryForm>(id);
+            if (oldQueryForm == null)
+            {
+                return null;
+            }
             var queryForm = this.GetQueryForm(oldQueryForm);
 
             return queryForm;

@@ -47,6 +47,8 @@ namespace Prirenor.MD.Services.Globalization
                 throw new ArgumentException("id");
 
             PrireNor.BusinessEntities.Globalization.LocalizationLanguage xmlElement = DataContext.Globalization.GetObjectByGuid<PrireNor.BusinessEntities.Globalization.LocalizationLanguage>(id);
+            if (xmlElement == null)
+                return null;
             BusinessEntities.Multilanguage.Globalization globalization = GetLanguage(xmlElement);
 
             return globalization;

@@ -29,6 +29,10 @@ namespace Prirenor.MD.Services.Organizations
                 throw new ArgumentException("id");
             }
             var oldArea = DataContext.Globalization.GetObjectByGuid<PrireNor.PL.Entities.PrireNorObjects.Organizations.Area>(id);
+            if (oldArea == null)
+            {
+                return null;
+            }
             var newArea = GetArea(oldArea);
             return newArea;
         }

@@ -44,6 +44,10 @@ namespace Prirenor.MD.Services.Organizations
                 throw new ArgumentException("id");
             }
             var oldArea = DataContext.Globalization.GetObjectByGuid<PrireNor.PL.Entities.PrireNorObjects.Organizations.Location>(id);
+            if (oldArea == null)
+            {
+                return null;
+            }
             var newArea = GetLocation(oldArea);
             return newArea;
         }

@@ -59,6 +59,9 @@ namespace Prirenor.MD.Services.Organizations
             }
 
             var oldOrg = DataContext.Organization.GetObjectByGuid<PrireNor.BusinessEntities.Organization.Organization>(id);
+            if (oldOrg == null) {
+                return null;
+            }
             var newOrg = new Organization(oldOrg.Guid, oldOrg.Name);
 
             return newOrg;

@@ -25,6 +25,10 @@ namespace Prirenor.MD.Services.Organizations
             }
 
             var oldPosition = DataContext.Organization.GetObjectByGuid<PrireNor.PL.Entities.PrireNorObjects.Organizations.OrganizationPosition>(id);
+            if (oldPosition == null)
+            {
+                return null;
+            }
             var newPosition = new Position(oldPosition.Guid, oldPosition.Name, oldPosition.DisplayName);
 
             return newPosition;

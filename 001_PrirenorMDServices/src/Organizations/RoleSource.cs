@@ -41,6 +41,9 @@ namespace Prirenor.MD.Services.Organizations
             }
 
             var oldRole = DataContext.Organization.GetObjectByGuid<PrireNor.BusinessEntities.Organization.Role>(id);
+            if (oldRole == null) {
+                return null;
+            }
             var newRole = this.GetRole(oldRole);
 
             return newRole;

@@ -41,6 +41,9 @@ namespace Prirenor.MD.Services.Organizations
             }
 
             var oldSkill = DataContext.Organization.GetObjectByGuid<PrireNor.BusinessEntities.Organization.Skill>(id);
+            if (oldSkill == null) {
+                return null;
+            }
             var newSkill = this.GetSkill(oldSkill);
 
             return newSkill;

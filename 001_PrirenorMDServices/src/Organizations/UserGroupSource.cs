@@ -41,6 +41,9 @@ namespace Prirenor.MD.Services.Organizations
             }
 
             var oldUserGroup = DataContext.Organization.GetObjectByGuid<PrireNor.BusinessEntities.Organization.UserGroup>(id);
+            if (oldUserGroup == null) {
+                return null;
+            }
             var newUserGroup = this.GetUserGroup(oldUserGroup);
 
             return newUserGroup;

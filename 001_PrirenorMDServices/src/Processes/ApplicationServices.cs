@@ -422,8 +422,9 @@ namespace Prirenor.MD.Services.Processes
             // An empty guid is rejected before any lookup.
             if (id == Guid.Empty) throw new ArgumentException("id");
 
-            // A guid with no matching application makes the next line throw.
+            // A guid with no matching application yields null.
             var oldApplication = PrireNor.DataServices.DataContext.Processes.GetObjectByGuid<Prirenor.BusinessEntities.Processes.Application>(id);
+            if (oldApplication == null) return null;
             var application = GetApplication(oldApplication);
             application.Processes = _processClassServices.GetByApplication(oldApplication.Id);
             application.Policies = _policyServices.GetByParentId(application.Id);

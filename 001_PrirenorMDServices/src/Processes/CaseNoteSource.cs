@@ -43,6 +43,10 @@ namespace Prirenor.MD.Services.Processes
             // The lookup goes through the Organization data context, not Processes, even though
             // the entity type is a process case note.
             var oldSCaseNote = PrireNor.DataServices.DataContext.Organization.GetObjectByGuid<PrireNor.BusinessEntities.Processes.CaseNote>(id);
+            if (oldSCaseNote == null)
+            {
+                return null;
+            }
             var response = GetCaseNote(oldSCaseNote);
 
             return response;

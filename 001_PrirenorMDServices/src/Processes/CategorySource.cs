@@ -30,6 +30,10 @@ namespace Prirenor.MD.Services.Processes
                 throw new ArgumentException("id");
             }
             var category = OldDataContext.Globalization.GetObjectByGuid<OldCategory>(id);
+            if (category == null)
+            {
+                return null;
+            }
             var newCategory = GetCategory(category);
             return newCategory;
         }

@@ -34,6 +34,10 @@ namespace Prirenor.MD.Services.Processes
             }
 
             var oldWorkflowClass = DataContext.Processes.GetObjectByGuid<WorkflowClass>(id);
+            if (oldWorkflowClass == null)
+            {
+                return null;
+            }
             var response = GetProcess(oldWorkflowClass);
 
             return response;

@@ -39,9 +39,11 @@ namespace Prirenor.MD.Services.Processes
 			if (id == System.Guid.Empty)
 				throw new System.ArgumentException("id");
 
-			// The workflow class is read from the workflow's IdWorkflowClass, so the workflow must
-			// exist for this id.
+			// The workflow class is read from the workflow's IdWorkflowClass; a workflow not found
+			// yields null.
 			var workflow = DataContext.Processes.GetObjectByGuid<PrireNor.BusinessEntities.Processes.Workflow>(id);
+			if (workflow == null)
+				return null;
 			var workflowClass = DataContext.Processes.GetObjectById<PrireNor.BusinessEntities.Processes.WorkflowClass>(workflow.IdWorkflowClass);
 
 			var result = GetProcessVersion(workflow);

@@ -41,6 +41,8 @@ namespace Prirenor.MD.Services.Rules
 				throw new System.ArgumentException("id");
 
 			PrireNor.BusinessEntities.Rules.Rule oldRule = DataContext.Rules.GetObjectByGuid<PrireNor.BusinessEntities.Rules.Rule>(id);
+			if (oldRule == null)
+				return null;
 			Rule newRule = GetRule(oldRule);
 
 			return newRule;
