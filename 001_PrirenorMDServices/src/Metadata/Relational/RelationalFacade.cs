@@ -52,9 +52,9 @@ namespace Prirenor.MD.Services.Metadata.Relational
         {
             var prirenorInfo = _dataContext.Projects.GetPrireNorInfo(PrireNorInfoKey.Version);
             var version = new Version(prirenorInfo.Value);
-            // Each part is compared on its own, not as an ordered tuple. For example, 10.5.0
-            // counts as old, and so does 9.3.0, but 9.6.0 does not, because 6 is greater than 5.
-            var isOldProject = (version.Major <= 10 && version.Minor <= 5 && version.Build < 1);
+            // Versions are compared as an ordered tuple. For example, 10.5.0 counts as old, and so
+            // do 9.3.0 and 9.6.0, but 10.5.1 does not.
+            var isOldProject = version < new Version(10, 5, 1);
             return isOldProject;
         }
 
