@@ -169,15 +169,17 @@ namespace Prirenor.MD.Services.Policies
                         int_Part = -1 * int_Part;
                     }
 
+                    string sIntPart = isMinus && int_Part == 0 ? "-0" : int_Part.ToString();
+
                     if (dec_Part == 0)
                     {
-                        return INT_TAG + int_Part + DEC_TAG + "0";
+                        return INT_TAG + sIntPart + DEC_TAG + "0";
                     }
                     else
                     {
                         // Substring(2) drops the leading "0" and the one-character separator. For
                         // 0.25, it keeps "25".
-                        return INT_TAG + int_Part + DEC_TAG + dec_Part.ToString().Substring(2);
+                        return INT_TAG + sIntPart + DEC_TAG + dec_Part.ToString("0.###############", System.Globalization.CultureInfo.InvariantCulture).Substring(2);
                     }
                 }
             }

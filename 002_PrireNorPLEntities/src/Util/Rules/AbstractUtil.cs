@@ -484,17 +484,19 @@ namespace PrireNor.PL.Entities.Util.Rules
                     dblInt = dblInt * -1;
                 }
 
+                // A negative value above -1 keeps its sign as "-0".
+                string sInt = neg && dblInt == 0 ? "-0" : dblInt.ToString();
+
                 if (dblDec == 0)
                 {
                     // Whole numbers are written with a fraction of 0, e.g. "int:7,dec:0".
-                    return INT_TAG + dblInt + ",dec:0";
+                    return INT_TAG + sInt + ",dec:0";
                 }
                 else
                 {
                     // Substring(2) drops the leading "0." of the fraction, e.g. 0.25 gives
-                    // "int:3,dec:25" for 3.25. It assumes the fraction prints as "0" followed by
-                    // one separator character, with no exponent form.
-                    return INT_TAG + dblInt + DEC_TAG + dblDec.ToString().Substring(2);
+                    // "int:3,dec:25" for 3.25. The fraction is written without exponent form.
+                    return INT_TAG + sInt + DEC_TAG + dblDec.ToString("0.###############", CultureInfo.InvariantCulture).Substring(2);
                 }
             }
             else

@@ -187,19 +187,19 @@ namespace PrireNor.BusinessEntities.Rules.Policies
                 if(isNegative)
                 {
                     // Negative values keep the sign on the integer part only: -3.25 becomes
-                    // "int:-3,dec:25"; values between -1 and 0 lose their sign because -0 prints
-                    // as "0".
+                    // "int:-3,dec:25", and -0.5 becomes "int:-0,dec:5".
                     intPart = 0 - intPart;
                 }
 
+                string intText = isNegative && intPart == 0 ? "-0" : intPart.ToString();
+
                 if (decPart == 0)
                 {
-                    return INT_TAG + intPart + DEC_TAG + "0";
+                    return INT_TAG + intText + DEC_TAG + "0";
                 }
 
-                // Substring(2) drops the leading "0." of the fraction; this relies on ToString
-                // giving that two-character prefix in the current culture.
-                return INT_TAG + intPart + DEC_TAG + decPart.ToString().Substring(2);
+                // Substring(2) drops the leading "0." of the fraction, written without exponent.
+                return INT_TAG + intText + DEC_TAG + decPart.ToString("0.###############", CultureInfo.InvariantCulture).Substring(2);
             }
             return sValue;
         }

@@ -204,14 +204,16 @@ namespace Prirenor.BusinessEntities.Rules.Policies {
                     dblInt = 0 - dblInt;
                 }
 
+                string intText = isNegative && dblInt == 0 ? "-0" : dblInt.ToString();
+
                 if (dblDec == 0) {
-                    return INT_TAG + dblInt + DEC_TAG + "0";
+                    return INT_TAG + intText + DEC_TAG + "0";
                 }
 
                 else {
-                    // Substring(2) removes the leading "0." or "0,"; example: 12.25 gives
+                    // Substring(2) removes the leading "0."; example: 12.25 gives
                     // "int:12,dec:25".
-                    return INT_TAG + dblInt + DEC_TAG + dblDec.ToString().Substring(2);
+                    return INT_TAG + intText + DEC_TAG + dblDec.ToString("0.###############", CultureInfo.InvariantCulture).Substring(2);
                 }
             }
 
