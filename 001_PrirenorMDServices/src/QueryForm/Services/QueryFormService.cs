@@ -295,7 +295,7 @@ namespace Prirenor.MD.Services.QueryForm.Services
 				Id = queryForm.Id,
 				Name = queryForm.Name,
 				ParentId = queryForm.ParentId,
-				Type = queryForm.Type,
+				Type = Objects.Query,
 				Content = queryForm.Json,
 			};
 
