@@ -556,6 +556,12 @@ namespace Prirenor.MD.Services.Rendering
                 _metadataServices.Delete<UserfieldFile>(file.Id);
             }
 
+            List<UserfieldImageFile> imageFiles = _metadataServices.LoadByParentId<UserfieldImageFile>(guid);
+            foreach (UserfieldImageFile imageFile in imageFiles)
+            {
+                _metadataServices.Delete<UserfieldImageFile>(imageFile.Id);
+            }
+
             //Delete all renders
             List<UserfieldRenderDefinition> renders = _metadataServices.LoadByParentId<UserfieldRenderDefinition>(guid);
             foreach (UserfieldRenderDefinition ufrd in renders)
@@ -766,6 +772,7 @@ namespace Prirenor.MD.Services.Rendering
         {
             // The expected shape is toolbar-icon -> density -> size -> path. Each density value
             // must be a JSON object, or the cast throws.
+            HashSet<string> savedPaths = new HashSet<string>();
             foreach (JProperty jp in iconNode.Properties())
             {
                 JObject subDensity = (JObject)jp.Value;
@@ -776,13 +783,18 @@ namespace Prirenor.MD.Services.Rendering
                     // image name. GetUserfieldIcon finds the icon by this name.
                     string path = jp2.Value.ToString().ToLower(); //resource path
 
+                    if (!savedPaths.Add(path))
+                    {
+                        continue;
+                    }
+
                     // A path that is not in the zip throws KeyNotFoundException.
                     byte[] content = filesMap[path];
 
                     UserfieldImageFile uImg;
 
-                    // An icon path shared by several density or size entries is saved only once as
-                    // new. After that it is rewritten with the same content.
+                    // An icon path shared by several density or size entries is saved only once.
+                    // Later entries with the same path are skipped.
                     if (previousFiles.ContainsKey(path))
                     {
                         uImg = (UserfieldImageFile)previousFiles[path];
