@@ -50,8 +50,7 @@ namespace Prirenor.MD.Services.Systems
 
         
         /// <summary>
-        /// Reads by Guid; a system not found is passed on to GetSystem, which dereferences it and
-        /// throws.
+        /// Reads by Guid; a system not found yields null.
         /// </summary>
         protected override PrirenorSystem OverrideLoad(Guid id)
         {
@@ -61,6 +60,10 @@ namespace Prirenor.MD.Services.Systems
             }
 
             PrireNorSystem oldSystem = DataContext.Systems.GetObjectByGuid<PrireNorSystem>(id); 
+            if (oldSystem == null)
+            {
+                return null;
+            }
 
             PrirenorSystem metSystem = GetSystem(oldSystem);
 
