@@ -109,9 +109,9 @@ namespace PrireNor.PL.Entities.Commons.ExpressionGenerator
                             List<int> idRelated = parameter.idRelated;
 
 
-                            // Every entry is written with the outer function's name, so a nested
-                            // call is also written under that name rather than its own.
-                            expresion.Append(function.Name.ToLower() + "(");
+                            // Every entry is written with the name of its own function, so a
+                            // nested call appears under its own name.
+                            expresion.Append(GetFunction(id, functions).Name.ToLower() + "(");
 
                             // Each entry is assumed to hold exactly two parameters, ordered by the
                             // digit prefix of the target field; an entry with fewer would throw on
@@ -149,7 +149,7 @@ namespace PrireNor.PL.Entities.Commons.ExpressionGenerator
                             {
                                 //Message
                                 var messageParam = (MapMessageField) parametersMappings[0];
-                                expresion.Append(messageParam.PvName + "." + messageParam.PropertyName);
+                                expresion.Append(messageParam.PvName.Length == 0 ? messageParam.PropertyName : messageParam.PvName + "." + messageParam.PropertyName);
                                 expresion.Append(",");
                             }
                             else if ((parametersMappings[0]) is MapPrireNorField)
@@ -190,7 +190,7 @@ namespace PrireNor.PL.Entities.Commons.ExpressionGenerator
                             {
                                 //Message
                                 var messageParam = (MapMessageField) parametersMappings[1];
-                                expresion.Append(messageParam.PvName + "." + messageParam.PropertyName);
+                                expresion.Append(messageParam.PvName.Length == 0 ? messageParam.PropertyName : messageParam.PvName + "." + messageParam.PropertyName);
                                 expresion.Append("),");
                             }
                             else if ((parametersMappings[1]) is MapPrireNorField)
