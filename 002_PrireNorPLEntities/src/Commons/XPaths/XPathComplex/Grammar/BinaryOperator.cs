@@ -32,6 +32,8 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.Grammar
                     return "=";
                 case BinaryOperatorType.NotEquals:
                     return "!=";
+                case BinaryOperatorType.Like:
+                    return "like";
                 default:
                     return null;
             }
