@@ -314,8 +314,8 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.ManagerVOs
                         break;
                     }
                 
-                // An absolute path restarts from the global context entity. The id and file flags
-                // are then copied back so an enclosing operator can see them.
+                // An absolute path restarts from the global context entity. The resolved entity and
+                // the id and file flags are then copied back so an enclosing operator can see them.
                 case GrammarNodeType.XPathRoot: 
                     {
                         Context newContext = new Context(curContext.GlobalContextEntity, 
@@ -333,6 +333,7 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathComplex.ManagerVOs
                         // substitution.
                         curContext.HasEntityId = newContext.HasEntityId;
                         curContext.HasFileAttributeId = newContext.HasFileAttributeId;
+                        curContext.ContextEntity = newContext.ContextEntity;
 
                         break;
                     }
