@@ -131,9 +131,16 @@ namespace PrireNor.PL.Entities.Commons.XPaths.XPathSimple.ManagerVOs
                     }
 
                     simpleXPathItems.Add(simpleXPathItem);
-                    // Unlike the scoped manager, a fact with no right entity leaves the context
-                    // null, and the next step or the return below then runs with a null entity.
-                    entityContext = fact.RightEntity;
+                    // A fact with a right entity makes it the new context entity; a fact without
+                    // one stops the walk, like an attribute without a related entity.
+                    if (fact.RightEntity != null)
+                    {
+                        entityContext = fact.RightEntity;
+                    }
+                    else
+                    {
+                        break;
+                    }
                 }
                 else
                 {
