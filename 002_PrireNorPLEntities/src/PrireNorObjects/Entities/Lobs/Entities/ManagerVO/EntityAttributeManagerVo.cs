@@ -63,8 +63,8 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Entities.Lobs.Entities.ManagerVO
 
         public String Serialize(EntityAttributeVo valueObject)
         {
-            // Throws if valueObject is null, unlike the fact manager, which maps null to null.
-            return valueObject.Attribute.Name;
+            // Maps a null valueObject to null, like the fact manager.
+            return valueObject == null ? null : valueObject.Attribute.Name;
         }
 
         #endregion
