@@ -95,7 +95,10 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.ManagerVOs
 								nodeName = xmlReader.Name;
 							}
 
-							depth++;
+							if (!xmlReader.IsEmptyElement)
+							{
+								depth++;
+							}
 
 							break;
 						case XmlNodeType.EndElement:
@@ -857,6 +860,13 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.ManagerVOs
 		/// <returns></returns>
 		private static XPathComplexWrapper ReadRelativeXPath(string value, RenderExtended businessObject, XPathComplexWrapper baseXPath, IPersistenceManager persistenceManager, AdviseDictionary errorList)
 		{
+			if (baseXPath == null)
+			{
+				errorList.Add(new Error(string.Format(PrirenorObjectsErrorMessages.RenderExXmlManager_ErrorScopeObjectNotFound, value, businessObject.Id)));
+
+				return null;
+			}
+
 			Entity context = PrireNor.PL.Entities.Commons.XPaths.Commons.CommonXPathUtil.GetCurrentContext(baseXPath);
 
 			var log = new Information { Name = string.Format(PrirenorObjectsErrorMessages.RenderExXmlManager_XPathInformation, businessObject.Id, value) };
@@ -1257,6 +1267,11 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms.Lobs.Form.ManagerVOs
 				// The ?? binds tighter than ?:, so this is (AutoSelect ?? false) ? "1" : "0".
 				var b = vo.AutoSelect ?? false ? "1" : "0";
 				xmlWriter.WriteElementString("AutoSelect", b);
+			}
+
+			if (vo.OpenAsPopUp != null)
+			{
+				xmlWriter.WriteElementString("OpenAsPopUp", WriteBoolean(vo.OpenAsPopUp));
 			}
 		}
 
