@@ -85,7 +85,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Forms
 		/// RenderTypeTable.UserField.
 		/// </summary>
 		[CompositionSingleRelationOwner(true,"idUserField")]
-		public abstract UserField RenderTypeTableOwner
+		public abstract RenderTypeTable RenderTypeTableOwner
 		{
 			get;
 			set;
