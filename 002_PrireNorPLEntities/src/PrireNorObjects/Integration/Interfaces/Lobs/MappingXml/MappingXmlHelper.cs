@@ -706,7 +706,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Integration.Interfaces.Lobs.Mappi
                 provider.ClearParameters();
 
                 Guid parentGuid = Guid.Empty;
-                if (dataset.Tables["CATALOG"].Rows.Count > 0)
+                if (dataset.Tables["CATALOG"].Rows.Count > 0 && !Convert.IsDBNull(dataset.Tables["CATALOG"].Rows[0]["guidObjectParent"]))
                 {
                     parentGuid = new Guid(Convert.ToString(dataset.Tables["CATALOG"].Rows[0]["guidObjectParent"]));
                 }
