@@ -37,6 +37,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Comm
         /// the same id gets the first parsed result.
         /// </summary>
         static Dictionary<int, MessageXMLMappingVO> _cacheXmlMapping;
+        static readonly object _cacheLock = new object();
 
         public XMLMappingParser(IPersistenceManager persistenceManager, AdviseDictionary errorList)
         {
@@ -55,11 +56,13 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Comm
 
         /// <summary>
         /// A cache hit returns the stored object without reading xml. On a miss the result is
-        /// stored only when SaveCache is true. Dictionary.Add throws if another caller stored the
-        /// same id in between.
+        /// stored only when SaveCache is true. If another caller stored the same id in between,
+        /// its entry is kept and returned.
         /// </summary>
         public MessageXMLMappingVO ParseXML(MessageTaskDef taskMessageDef, string xml, bool SaveCache)
         {
+            lock (_cacheLock)
+            {
             if (_cacheXmlMapping != null)
             {
                 if (_cacheXmlMapping.ContainsKey(taskMessageDef.Id))
@@ -71,10 +74,18 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Comm
             {
                 _cacheXmlMapping = new Dictionary<int, MessageXMLMappingVO>();
             }
+            }
             MessageXMLMappingVO parsedMapping = this.ParseXML(taskMessageDef, xml);
             if (SaveCache)
             {
-                _cacheXmlMapping.Add(taskMessageDef.Id, parsedMapping);
+                lock (_cacheLock)
+                {
+                    if (_cacheXmlMapping.ContainsKey(taskMessageDef.Id))
+                    {
+                        return _cacheXmlMapping[taskMessageDef.Id];
+                    }
+                    _cacheXmlMapping.Add(taskMessageDef.Id, parsedMapping);
+                }
             }
             return parsedMapping;
         }
@@ -115,8 +126,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Comm
 
         /// <summary>
         /// Writes the layout that GetLayout reads and then a Mapping element with Functions and
-        /// Links. Values are inserted as raw text, so a field containing quotes or angle brackets
-        /// produces malformed XML.
+        /// Links. Names and field values are escaped as XML text before they are inserted.
         /// </summary>
         public string GenerateXML(MessageXMLMappingVO xmlMapping)
         {
@@ -132,7 +142,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Comm
                 serialize.Append("<Functions>");
                 foreach (Functions function in xmlMapping.Functions)
                 {
-                    serialize.Append(String.Format("<Function name=\"{0}\" id=\"{1}\" />", function.Name, function.Id));
+                    serialize.Append(String.Format("<Function name=\"{0}\" id=\"{1}\" />", EscapeXml(function.Name), function.Id));
                 }
                 serialize.Append("</Functions>");
             }
@@ -160,28 +170,22 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Comm
                     {
                         // Written as prefix:PV.xpath, for example "in:Order.Customer.Name".
                         // GetMapData splits on the first ':' and then on the first '.'.
-                        fromMap = field.Prefix + ":" + field.PV + "." + strxPath;
+                        fromMap = EscapeXml(field.Prefix) + ":" + EscapeXml(field.PV) + "." + EscapeXml(strxPath);
                     }
                 }
                 else if (map.FromField is MapMessageField)
                 {
                     MapMessageField field = (MapMessageField)map.FromField;
-                    fromMap = field.Prefix + ":" + field.PvName + "." + field.PropertyName;
+                    fromMap = EscapeXml(field.Prefix) + ":" + EscapeXml(field.PvName) + "." + EscapeXml(field.PropertyName);
                 }
                 else if (map.FromField is MapFunctionField)
                 {
                     MapFunctionField field = (MapFunctionField)map.FromField;
-                    // A quoted literal such as "\"abc\"" becomes &quot;abc&quot;. The quotes then
-                    // survive as entity text in the attribute instead of closing it early.
-                    if (field.OutFunction.StartsWith("\"") && field.OutFunction.EndsWith("\""))
-                    {
-                        // This assignment changes the caller's VO in place, so serializing the
-                        // same object again leaves the text already escaped.
-                        field.OutFunction = field.OutFunction.Replace("\"", "&quot;");
-                    }
+                    // A quoted literal such as "\"abc\"" is written as &quot;abc&quot;, so the
+                    // quotes survive as entity text in the attribute instead of closing it early.
                     // The closing quote and fromId are appended here. The Format call that follows
                     // supplies the quote after the id, giving fromField="p:x" fromId="7".
-                    fromMap = field.Prefix + ":" + field.OutFunction + "\" fromId=\"" + field.Id;
+                    fromMap = EscapeXml(field.Prefix) + ":" + EscapeXml(field.OutFunction) + "\" fromId=\"" + field.Id;
                 }
 
                 if (map.ToField is MapPrireNorField)
@@ -195,24 +199,20 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Comm
                     } //Another mapping
                     else
                     {
-                        toMap = field.Prefix + ":" + field.PV + "." + strxPath;
+                        toMap = EscapeXml(field.Prefix) + ":" + EscapeXml(field.PV) + "." + EscapeXml(strxPath);
                     }
                 }
                 else if (map.ToField is MapMessageField)
                 {
                     MapMessageField field = (MapMessageField)map.ToField;
-                    toMap = field.Prefix + ":" + field.PvName + "." + field.PropertyName;
+                    toMap = EscapeXml(field.Prefix) + ":" + EscapeXml(field.PvName) + "." + EscapeXml(field.PropertyName);
                 }
                 else if (map.ToField is MapFunctionField)
                 {
                     MapFunctionField field = (MapFunctionField)map.ToField;
-                    if (field.OutFunction.StartsWith("\"") && field.OutFunction.EndsWith("\""))
-                    {
-                        field.OutFunction = field.OutFunction.Replace("\"", "&quot;");
-                    }
                     // Same attribute injection as fromId. GetMappings reads toId to tell function
                     // endpoints from field endpoints.
-                    toMap = field.Prefix + ":" + field.OutFunction + "\" toId=\"" + field.Id;
+                    toMap = EscapeXml(field.Prefix) + ":" + EscapeXml(field.OutFunction) + "\" toId=\"" + field.Id;
                 }
 
                 serialize.Append(String.Format("<Map fromField=\"{0}\" toField=\"{1}\"/>", fromMap, toMap));
@@ -470,6 +470,11 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Comm
             mapData.PVName = pv;
             mapData.XPath = xpath;
             return mapData;
+        }
+
+        private static string EscapeXml(string value)
+        {
+            return System.Security.SecurityElement.Escape(value);
         }
 
         private void setError(string strError)
