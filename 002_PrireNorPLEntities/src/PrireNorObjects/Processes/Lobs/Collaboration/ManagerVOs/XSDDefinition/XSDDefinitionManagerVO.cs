@@ -66,6 +66,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Mana
         /// changes.
         /// </summary>
         static Dictionary<int, MessageXSDDefinitionVO> _cacheXsdDefinitionVO;
+        static readonly object _cacheLock = new object();
         #endregion
 
         #region Constructor
@@ -89,6 +90,8 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Mana
         public MessageXSDDefinitionVO ParseXSD(string xsd, MessageDefinition messageDef)
         {
 
+            lock (_cacheLock)
+            {
             if (_cacheXsdDefinitionVO != null)
             {
                 // On a cache hit the xsd argument is not read at all.
@@ -100,6 +103,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Mana
             else
             {
                 _cacheXsdDefinitionVO = new Dictionary<int, MessageXSDDefinitionVO>();
+            }
             }
 
             //Read the schema
@@ -141,8 +145,15 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Mana
             //Save the xsdDefinitionVO in the cache
             messageXsdDefVO.MessageDef = messageDef;
             messageXsdDefVO.Elements = lstElements;
-            // Add throws if the same Id is already present.
-            _cacheXsdDefinitionVO.Add(messageDef.Id, messageXsdDefVO);
+            // When another caller cached the same Id meanwhile, its entry is kept and returned.
+            lock (_cacheLock)
+            {
+                if (_cacheXsdDefinitionVO.ContainsKey(messageDef.Id))
+                {
+                    return _cacheXsdDefinitionVO[messageDef.Id];
+                }
+                _cacheXsdDefinitionVO.Add(messageDef.Id, messageXsdDefVO);
+            }
             return messageXsdDefVO;
         }
 
