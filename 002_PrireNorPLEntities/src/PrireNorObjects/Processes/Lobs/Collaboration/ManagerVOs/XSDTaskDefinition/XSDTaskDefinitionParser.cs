@@ -189,10 +189,8 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Mana
 						abstractNode.NodeError = new InvalidNode( id, element.Name );
 					}
 				} else {
-					// A missing attribute definition yields a FactNode, so the AttributeNode cast
-					// below fails for an ATTRIB element with a typed SchemaTypeName whose id is
-					// not found.
-					abstractNode = new FactNode( new InvalidNode( id, element.Name ) );
+					// A missing attribute definition yields an AttributeNode flagged as invalid.
+					abstractNode = new AttributeNode( new InvalidNode( id, element.Name ) );
 				}
 
 				// Only typed attributes get an XsdType; an attribute with an inline complex type
