@@ -125,6 +125,10 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Mana
 					// Descends one level per XPath item by child name. For example, items A and B
 					// reach root, then A, then B.
 					parentTable = parentTable.GetChild(scopeItem.ValueItem) as TableNode;
+					if(parentTable == null)
+					{
+						return new TableNode(0, "x", TableType.None);
+					}
 				}
 				return parentTable;
 			}
@@ -133,7 +137,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Processes.Lobs.Collaboration.Mana
 			if (mapField is MapMessageField)
 			{
 				string propertyName = ((MapMessageField)mapField).PropertyName;
-				return parentTable.GetChild(propertyName) as TableNode;
+				return (parentTable.GetChild(propertyName) as TableNode) ?? new TableNode(0, "x", TableType.None);
 			}
 
 			// is a function field
