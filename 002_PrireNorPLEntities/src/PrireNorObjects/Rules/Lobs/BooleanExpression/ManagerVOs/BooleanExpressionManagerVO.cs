@@ -227,15 +227,15 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.Mana
 								newElement.AddAttributes(xmlRelatedEntity);
 
 								//System Entity Type
-								if (entity.ContentType == 1 && childNode.Name.Equals("element"))
+								if (entity != null && entity.ContentType == 1 && childNode.Name.Equals("element") && childNode.Attributes["value"] != null)
 								{
 									int valueId = Convert.ToInt32(childNode.Attributes["value"].Value);
 									var systemEntity = GetSystemEntity(idEntity, valueId);
 									var xmlSystemEntity = new XmlAttributeSystemEntityVO(systemEntity);
 									xmlSystemEntity.Name = "value";
-									// The value attribute of this element was already added as
-									// plain text earlier in the loop. It is replaced in place,
-									// which keeps the attribute order.
+									// If the value attribute of this element was already added as
+									// plain text earlier in the loop, it is replaced in place,
+									// which keeps the attribute order. Otherwise it is appended.
 									UpdateElementValueAttribute(newElement, xmlSystemEntity);
 								}
 							}
@@ -254,7 +254,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.Mana
 							newElement.AddAttributes(xmlAttributeCollectionEntity);
 						}
 					}
-					else
+					else if (!(xmlAttribute.Name.Equals("value") && newElement.Attributes.Any(a => a is XmlAttributeSystemEntityVO)))
 					{
 						var xmlAttributeVO = new XmlAttributeVO();
 						xmlAttributeVO.Name = xmlAttribute.Name;
@@ -292,8 +292,8 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.Mana
 		}
 
 		/// <summary>
-		/// Replaces the first attribute named "value". If there is none, i ends equal to Count and
-		/// the indexer is out of range.
+		/// Replaces the first attribute named "value". If there is none, the new attribute is
+		/// appended.
 		/// </summary>
 		private void UpdateElementValueAttribute(XmlElementVO newElement, XmlAttributeSystemEntityVO newSystemAttribute)
 		{
@@ -306,7 +306,10 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.BooleanExpression.Mana
 				}
 				i++;
 			}
-			newElement.Attributes[i] = newSystemAttribute;
+			if (i < newElement.Attributes.Count)
+				newElement.Attributes[i] = newSystemAttribute;
+			else
+				newElement.AddAttributes(newSystemAttribute);
 		}
 
 		/// <summary>
