@@ -30,7 +30,7 @@ namespace Prirenor.Metadata.BusinessRules.Policies
             IFunctionSerializer functionSerializer = _factory.GetFunctionSerializer();
 
             string xmlCadena = "<argument dataType=\"" + ((int)argument.DataType) + "\" " +
-                                "displayName=\"" + argument.DisplayName + "\" >";
+                                "displayName=\"" + System.Web.HttpUtility.HtmlEncode(argument.DisplayName) + "\" >";
 
             if (argument.Definition != null)
             {

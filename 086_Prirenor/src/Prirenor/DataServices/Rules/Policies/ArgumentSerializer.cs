@@ -28,7 +28,7 @@ namespace PrireNor.DataServices.Rules.Policies
             IFunctionSerializer functionSerializer = _factory.GetFunctionSerializer();
 
             string xmlCadena = "<argument dataType=\"" + ((int)argument.DataType) + "\" " +
-                                "displayName=\"" + argument.DisplayName + "\" >";
+                                "displayName=\"" + System.Web.HttpUtility.HtmlEncode(argument.DisplayName) + "\" >";
 
             if (argument.Definition != null)
             {

@@ -18,7 +18,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
         public string getXML(ArgumentItem argument, List<ColumnItem> columns, int order)
         {
             // Exactly one body is written: a definition, else a function, else a literal element.
-            string xmlArgument = "<argument dataType=\"" + (int)argument.DataType + "\" displayName=\"" + argument.DisplayName + "\">";
+            string xmlArgument = "<argument dataType=\"" + (int)argument.DataType + "\" displayName=\"" + HttpUtility.HtmlEncode(argument.DisplayName) + "\">";
             if (argument.Definition != null)
             {
                 DefinitionParserItem definitionParser = new DefinitionParserItem();
