@@ -8,7 +8,7 @@ using Prirenor.DA.Defs;
 namespace Prirenor.Metadata.BusinessRules.Policies
 {
 	/// <summary>
-	/// The factory is not used. Attribute values are written without XML escaping.
+	/// The factory is not used. The name and display name are HTML-encoded for their attributes.
 	/// </summary>
 	public class DefinitionSerializer_Old : IDefinitionSerializer
 	{
@@ -19,8 +19,8 @@ namespace Prirenor.Metadata.BusinessRules.Policies
 		public string GetXmlCode(DefinitionVO definition)
 		{
 			string xml = "<definition id=\"" + definition.Id + 
-				"\" name=\"" + definition.Name + 
-				"\" displayName=\"" + definition.DisplayName + 
+				"\" name=\"" + System.Web.HttpUtility.HtmlEncode(definition.Name) + 
+				"\" displayName=\"" + System.Web.HttpUtility.HtmlEncode(definition.DisplayName) + 
 				"\" dataType=\"" + ((int)definition.DataType) + 
 				"\" use=\"" + ((int)definition.Use) + 
 				"\" idRelatedEntity=\"" + definition.IdRelatedEntity + 

@@ -6,7 +6,7 @@ using Vision.Defs;
 namespace PrireNor.DataServices.Rules.Policies
 {
 	/// <summary>
-	/// The factory is not used. Attribute values are written without XML escaping.
+	/// The factory is not used. The name and display name are HTML-encoded for their attributes.
 	/// </summary>
 	public class DefinitionSerializer_Old : IDefinitionSerializer
 	{
@@ -17,8 +17,8 @@ namespace PrireNor.DataServices.Rules.Policies
 		public string GetXmlCode(DefinitionVO definition)
 		{
 			string xml = "<definition id=\"" + definition.Id + 
-				"\" name=\"" + definition.Name + 
-				"\" displayName=\"" + definition.DisplayName + 
+				"\" name=\"" + System.Web.HttpUtility.HtmlEncode(definition.Name) + 
+				"\" displayName=\"" + System.Web.HttpUtility.HtmlEncode(definition.DisplayName) + 
 				"\" dataType=\"" + ((int)definition.DataType) + 
 				"\" use=\"" + ((int)definition.Use) + 
 				"\" idRelatedEntity=\"" + definition.IdRelatedEntity + 
