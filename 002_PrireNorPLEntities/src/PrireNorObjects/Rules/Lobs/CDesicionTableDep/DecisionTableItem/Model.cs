@@ -18,10 +18,9 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CDesicionTableDep.Deci
     public class Model
     {
         /// <summary>
-        /// This field is static, so building a new Model replaces the persistence manager used by
-        /// every instance.
+        /// Persistence manager used by this instance for loading definitions and records.
         /// </summary>
-        private static IPersistenceManager _persistenceManager;
+        private IPersistenceManager _persistenceManager;
         private AdviseDictionary _errorList;
 
         public Model(IPersistenceManager persistenceManager, AdviseDictionary errorList)

@@ -31,12 +31,12 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPolicyRuleDe
         private int _conditionsOperator;
 
         /// <summary>
-        /// Static, so every new Model replaces the persistence manager and error list used by all
-        /// instances, including by the static loaders below.
+        /// Per instance; the loaders below use the persistence manager and error list passed to
+        /// this instance's constructor.
         /// </summary>
-        private static IPersistenceManager _persistenceManager;
+        private IPersistenceManager _persistenceManager;
 
-        private static AdviseDictionary _errorList;
+        private AdviseDictionary _errorList;
 
         public List<IConditionItem> Conditions
         {
@@ -250,7 +250,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPolicyRuleDe
         /// One-parameter conditions have only an argument and an operator, as the first two
         /// children.
         /// </summary>
-        private static IConditionItem LoadOneParameterCondition(OneParameterConditionItem conditionVO, XmlNode conditionNode,AdviseDictionary errors)
+        private IConditionItem LoadOneParameterCondition(OneParameterConditionItem conditionVO, XmlNode conditionNode,AdviseDictionary errors)
         {
             conditionVO.Argument1 = AbstractUtil.LoadArgument(conditionNode.ChildNodes[0], _persistenceManager, errors);
             conditionVO.Operator = AbstractUtil.LoadOperator(conditionNode.ChildNodes[1]);
@@ -282,10 +282,9 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPolicyRuleDe
 
 
         /// <summary>
-        /// Static so it can be called without an instance, but it relies on the static error list
-        /// set by the last Model constructed.
+        /// Uses the persistence manager and error list of this instance.
         /// </summary>
-        public static IExecutionStatementItem LoadExecutionStatement(XmlNode executionStatementNode)
+        public IExecutionStatementItem LoadExecutionStatement(XmlNode executionStatementNode)
         {
             EExecutionStatementType type = getExecutionStatementType(executionStatementNode);
             IExecutionStatementItem executionStatement = ExecutionStatementFactory.CreateExecutionStatement(type);
@@ -304,7 +303,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPolicyRuleDe
             return executionStatement;
         }
 
-        private static SetExecutionStatementItem LoadSetExecutionStatement(SetExecutionStatementItem executionStatementItem, XmlNode executionStatementNode, AdviseDictionary errors)
+        private SetExecutionStatementItem LoadSetExecutionStatement(SetExecutionStatementItem executionStatementItem, XmlNode executionStatementNode, AdviseDictionary errors)
         {
             executionStatementItem.Definition = AbstractUtil.LoadDefinition(executionStatementNode.ChildNodes[0], _persistenceManager, errors);
             executionStatementItem.Argument = AbstractUtil.LoadArgument(executionStatementNode.ChildNodes[1], _persistenceManager,errors);
@@ -317,8 +316,8 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPolicyRuleDe
                     executionStatementItem.Argument.RelatedEntity.ContentType == (int)EntityContentType.Metadata)
                 {
                     int valueLob = Convert.ToInt32(executionStatementItem.Argument.Value.Value);
-                    // Errors go to the static list, not to the errors parameter used for the
-                    // definition and argument.
+                    // Errors go to the instance's list, the same list passed as the errors
+                    // parameter used for the definition and argument.
                     IPrireNorSystemEntityInstance instanceOfRelatedEntity = ReturnCorrespondentSystemEntity(executionStatementItem.Argument.RelatedEntity, _persistenceManager, valueLob.ToString(), _errorList);
                     ICustomValue customValue = null;
                     if (instanceOfRelatedEntity != null)
@@ -334,7 +333,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPolicyRuleDe
         /// <summary>
         /// An action statement holds a single function, read from its first child.
         /// </summary>
-        private static ActionExecutionStatement LoadActionExecutionStatement(ActionExecutionStatement executionStatementItem, XmlNode executionStatementNode, AdviseDictionary errors)
+        private ActionExecutionStatement LoadActionExecutionStatement(ActionExecutionStatement executionStatementItem, XmlNode executionStatementNode, AdviseDictionary errors)
         {
             executionStatementItem.Function = AbstractUtil.LoadFunction(executionStatementNode.ChildNodes[0], _persistenceManager, errors);
             return executionStatementItem;
