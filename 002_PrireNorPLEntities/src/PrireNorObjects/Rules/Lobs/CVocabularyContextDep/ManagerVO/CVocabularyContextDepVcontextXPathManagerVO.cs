@@ -57,8 +57,16 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Lobs.CVocabularyContextDep.
         }
         public string Serialize(CVocabularyContextDepVcontextXPathVO valueObject)
         {
-            // Has no null check. A null value object, or one whose VContextXPath is null, throws
-            // here.
+            // A null value object gives null, and one without an expression gives empty text,
+            // matching what Deserialize accepts.
+            if (valueObject == null)
+            {
+                return null;
+            }
+            if (valueObject.VContextXPath == null)
+            {
+                return string.Empty;
+            }
             return valueObject.VContextXPath.Value;
         }
         #endregion
