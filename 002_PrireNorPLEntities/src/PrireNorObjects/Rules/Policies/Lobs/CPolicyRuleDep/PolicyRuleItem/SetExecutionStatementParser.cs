@@ -28,10 +28,10 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPolicyRuleDe
 
             // -1 is written when the definition has no related entity.
             int idRelatedEntity = executionStatementVO.Definition.IdRelatedEntity != null ? executionStatementVO.Definition.IdRelatedEntity.Id : -1;
-            // Attribute values are concatenated without XML escaping.
+            // Text attribute values are XML-escaped before being concatenated.
             xml += "<definition id=\"" + executionStatementVO.Definition.Definition.idBADefinition + "\"" +
-                                " name=\"" + executionStatementVO.Definition.Definition.definitionName + "\""+
-                                " displayName=\"" + executionStatementVO.Definition.DisplayName + "\"" +
+                                " name=\"" + System.Security.SecurityElement.Escape(executionStatementVO.Definition.Definition.definitionName) + "\""+
+                                " displayName=\"" + System.Security.SecurityElement.Escape(executionStatementVO.Definition.DisplayName) + "\"" +
                                 " dataType=\"" + (int)executionStatementVO.Definition.DataType + "\"" +
                                 " use=\"" + (int)executionStatementVO.Definition.Use + "\"" +
                                 " idRelatedEntity=\"" + idRelatedEntity + "\"" +
