@@ -23,11 +23,13 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPrecondition
 		#region variables
 
 		/// <summary>
-		/// Static, so every instance shares the last persistence manager and error list passed to
-		/// any constructor; the static loader methods depend on that.
+		/// Per instance; the loader methods use the persistence manager and error list passed to
+		/// this instance's constructor.
 		/// </summary>
-		private static IPersistenceManager _persistenceManager;
-		private static AdviseDictionary _errorList;
+		[NonSerialized]
+		private IPersistenceManager _persistenceManager;
+		[NonSerialized]
+		private AdviseDictionary _errorList;
 
 		#endregion
 		#region Constructor
@@ -178,7 +180,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.Rules.Policies.Lobs.CPrecondition
 		/// </summary>
 		/// <param name="conditionVO">PreconditionItem where data will be stored</param>
 		/// <param name="conditionNode">xml node where the data is</param>
-		private static IConditionItem LoadOneParameterCondition(OneParameterConditionItem conditionVO, XmlNode conditionNode)
+		private IConditionItem LoadOneParameterCondition(OneParameterConditionItem conditionVO, XmlNode conditionNode)
 		{
 			//Load Argument1
 			conditionVO.Argument1 = AbstractUtil.LoadArgument(conditionNode.ChildNodes[0], _persistenceManager, _errorList);
