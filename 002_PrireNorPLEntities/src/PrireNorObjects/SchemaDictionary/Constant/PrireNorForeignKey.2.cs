@@ -7,6 +7,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
     /// </summary>
     public partial class PrireNorForeignKey
     {
+        private static readonly object _constantsLock = new object();
 
         /// <summary>
         /// Obtiene las constantes de la base de datos
@@ -17,15 +18,18 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
             // dictionary instance.
             get
             {
+                lock (_constantsLock)
+                {
                 // A null field is the only trigger for building. If it is non-null, even with
                 // partial contents, the fill below is skipped.
                 if (_constants == null)
                 {
                     #region Carga las cosntantes de BD en un diccionario
 
-                    // The field is assigned before any entry is added. Any read of Constants that
-                    // reaches this getter while the entries below are being added would see a
-                    // non-null, partly filled dictionary and return it as is.
+                    // The field is assigned before any entry is added. Other threads wait on the
+                    // lock, but a read of Constants on this same thread that reaches this getter
+                    // while the entries below are being added would see a non-null, partly filled
+                    // dictionary and return it as is.
                     _constants = new CDictionary<int, PrireNorForeignKey>();
                     // Each entry is keyed by the Id of the very constant stored as its value, so a
                     // lookup by key always yields an object whose Id equals that key. A new
@@ -579,6 +583,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
                 // remove from it changes what every other caller sees, because the list above is
                 // never rebuilt once the field is non-null.
                 return _constants;
+                }
             }
         }
     }
