@@ -23,6 +23,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
         /// List of constants
         /// </summary>
         private static Dictionary<string, PrireNorInfo> _constants;
+        private static readonly object _constantsSyncRoot = new object();
 
         /// <summary>
         /// Id
@@ -53,8 +54,10 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
         {
             get
             {
-                // Built lazily on first read, with no lock; two threads reading at once can each
-                // build a dictionary, and the last assignment wins.
+                // Built lazily on first read, under a lock, so a second thread waits for the
+                // filled dictionary.
+                lock (_constantsSyncRoot)
+                {
                 if (_constants == null)
                 {
                     // Keys repeat each entry's id, so Constants["Version"] returns the same
@@ -70,6 +73,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
                     _constants.Add("SP", SP);
                     _constants.Add("UnicodeSupport", UnicodeSupport);
                     _constants.Add("Version", Version);
+                }
                 }
 
                 return _constants;

@@ -7,6 +7,8 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
 	{
 		#region Define methods and indexer
 
+		private static readonly object _constantsSyncRoot = new object();
+
 		/// <summary>
 		/// Lookup of the built-in system tables, keyed by each table's own Id. Callers get the same
 		/// instance on every read once it has been built, so additions made through it persist for
@@ -18,6 +20,8 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
 			{
 				// The table is built only on the first read that finds it null. Later reads skip
 				// straight to the return and reuse the stored lookup.
+				lock (_constantsSyncRoot)
+				{
 				if (_constants == null)
 				{
 					// The field is assigned before any entry is added. Until the Add calls below
@@ -391,6 +395,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
 					_constants.Add(BACORRELATIONPROPERTY.Id, BACORRELATIONPROPERTY);
 					_constants.Add(BACORRELATIONPROPBINDING.Id, BACORRELATIONPROPBINDING);
 					_constants.Add(BACORRELATIONSUBSCRIPTION.Id, BACORRELATIONSUBSCRIPTION);
+				}
 				}
 
 				// Returns the stored lookup itself, not a copy, whether it was built on this call
