@@ -15,6 +15,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
     /// entries".
     /// </summary>
     private static CDictionary<int, UnicodeException> _constants = null;
+    private static readonly object _constantsSyncRoot = new object();
     private int _id;
     private string _tableName;
     private string _columnName;
@@ -35,6 +36,8 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
       // because static field initializers finish before any static member of the class is used.
       // The Add calls therefore never receive a null entry. If an entry were moved into a lazily
       // created field, that ordering would no longer cover it.
+      lock ( _constantsSyncRoot )
+      {
       if ( _constants == null )
         {
           // The Add order follows the declaration order under Instances. The Ids are not
@@ -110,6 +113,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
           _constants.Add( BAUNICODEEXCEPTION_columnName.Id, BAUNICODEEXCEPTION_columnName );
           _constants.Add( BAUNICODEEXCEPTION_fixedDataType.Id, BAUNICODEEXCEPTION_fixedDataType );
         }
+      }
         return _constants;
       }
     }
@@ -222,8 +226,8 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
     public static readonly UnicodeException BAGENERATORTABLE_sequenceName = new UnicodeException( 32, "BAGENERATORTABLE", "sequenceName", "VARCHAR", "BAGENERATORTABLE_sequenceName", UnicodeExceptionDefinition.BAGENERATORTABLE_sequenceName );
     public static readonly UnicodeException BAIMPLEMENTATIONJS_BAImplementationText = new UnicodeException( 33, "BAIMPLEMENTATIONJS", "BAImplementationText", "VARCHAR", "BAIMPLEMENTATIONJS_BAImplementationText", UnicodeExceptionDefinition.BAIMPLEMENTATIONJS_BAImplementationText );
     public static readonly UnicodeException BAINTERFACEPARAMS_paramName = new UnicodeException( 34, "BAINTERFACEPARAMS", "paramName", "VARCHAR", "BAINTERFACEPARAMS_paramName", UnicodeExceptionDefinition.BAINTERFACEPARAMS_paramName );
-    public static readonly UnicodeException BAMACROWIZARD_userName = new UnicodeException(35, "BAMACROWIZARD", "userName", "VARCHAR", "BAMACROWIZARD_userName", UnicodeExceptionDefinition.BAENVPARAMVALUEENTITYEX_paramValue);
-    public static readonly UnicodeException BAPOLICY_policyName = new UnicodeException(36, "BAPOLICY", "policyName", "VARCHAR", "BAPOLICY_policyName", UnicodeExceptionDefinition.BAENVPARAMVALUEINT_paramValue);
+    public static readonly UnicodeException BAMACROWIZARD_userName = new UnicodeException(35, "BAMACROWIZARD", "userName", "VARCHAR", "BAMACROWIZARD_userName", UnicodeExceptionDefinition.BAMACROWIZARD_userName);
+    public static readonly UnicodeException BAPOLICY_policyName = new UnicodeException(36, "BAPOLICY", "policyName", "VARCHAR", "BAPOLICY_policyName", UnicodeExceptionDefinition.BAPOLICY_policyName);
     /// <summary>
     /// The six BASTRONGDEPENDREL entries cover the table and key-name columns of both sides of a
     /// relation. Each one is a separate row with its own Id, 38 to 43.
@@ -246,7 +250,7 @@ namespace PrireNor.PL.Entities.PrireNorObjects.SchemaDictionary.Constant
     /// </summary>
     public static readonly UnicodeException ENTITY_entName = new UnicodeException(51, "ENTITY", "entName", "VARCHAR", "ENTITY_entName", UnicodeExceptionDefinition.ENTITY_entName);
     public static readonly UnicodeException ENTITY_entSrc = new UnicodeException(52, "ENTITY", "entSrc", "VARCHAR", "ENTITY_entSrc", UnicodeExceptionDefinition.ENTITY_entSrc);
-    public static readonly UnicodeException FORM_frmJS = new UnicodeException(53, "FORM", "frmJS", "VARCHAR", "FORM_frmJS", UnicodeExceptionDefinition.BASTRONGDEPENDREL_columnPrimaryKey);
+    public static readonly UnicodeException FORM_frmJS = new UnicodeException(53, "FORM", "frmJS", "VARCHAR", "FORM_frmJS", UnicodeExceptionDefinition.FORM_frmJS);
     public static readonly UnicodeException LOCATION_ancestorPath = new UnicodeException(55, "LOCATION", "ancestorPath", "VARCHAR", "LOCATION_ancestorPath", UnicodeExceptionDefinition.LOCATION_ancestorPath);
     public static readonly UnicodeException ORGPOSITION_ancestorPath = new UnicodeException(56, "ORGPOSITION", "ancestorPath", "VARCHAR", "ORGPOSITION_ancestorPath", UnicodeExceptionDefinition.ORGPOSITION_ancestorPath);
     public static readonly UnicodeException USERAUTHHISTORY_userName = new UnicodeException(57, "USERAUTHHISTORY", "userName", "VARCHAR", "USERAUTHHISTORY_userName", UnicodeExceptionDefinition.USERAUTHHISTORY_userName);
