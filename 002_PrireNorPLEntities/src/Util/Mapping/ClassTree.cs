@@ -595,7 +595,7 @@ namespace PrireNor.PL.Entities.Util.Mapping
         /// <summary>
         /// Returns a string representation of the current node 
         /// </summary>
-        public string ToString()
+        public override string ToString()
         {
             return this.Name;
         }

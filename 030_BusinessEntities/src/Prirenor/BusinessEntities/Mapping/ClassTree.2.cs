@@ -768,10 +768,9 @@ namespace PrireNor.BusinessEntities.Mapping
         #endregion
 
         /// <summary>
-        /// Hides object.ToString rather than overriding it, so a call through an object reference
-        /// still uses the default.
+        /// Returns the node name.
         /// </summary>
-        public string ToString()
+        public override string ToString()
         {
             return Name;
         }

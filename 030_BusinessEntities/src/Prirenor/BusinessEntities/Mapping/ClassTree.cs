@@ -570,10 +570,9 @@ namespace Prirenor.BusinessEntities.Mapping
         }
 
         /// <summary>
-        /// Declared without override, so it hides Object.ToString and only runs when called through
-        /// a ClassTree reference.
+        /// Returns the node name.
         /// </summary>
-        public string ToString()
+        public override string ToString()
         {
             return this.Name;
         }
