@@ -12,6 +12,7 @@ namespace PrireNor.PL.Entities.Util.Mapping
         private List<TableNode> _linkedParentRightNodes = new List<TableNode>();
         private List<TableNode> _functions = new List<TableNode>();
         private List<Link> _links = new List<Link>();
+        private List<bool> _linkIsParent = new List<bool>();
         private TableNode _sourceTable;
         private TableNode _destinyTable;
         /// <summary>
@@ -97,8 +98,9 @@ namespace PrireNor.PL.Entities.Util.Mapping
         {
             _links.Add(link);
             // The right node is recorded in parallel with the link. Removing or clearing links
-            // does not change _linkedRightNodes or _linkedParentRightNodes.
+            // also updates _linkedRightNodes and _linkedParentRightNodes.
             _linkedRightNodes.Add(link.RightNode);
+            _linkIsParent.Add(rightNodeIsParent);
 
             if(rightNodeIsParent)
                  _linkedParentRightNodes.Add(link.RightNode);
@@ -106,10 +108,17 @@ namespace PrireNor.PL.Entities.Util.Mapping
         public void RemoveLinkAt(int index)
         {
             _links.RemoveAt(index);
+            if (_linkIsParent[index])
+                _linkedParentRightNodes.Remove(_linkedRightNodes[index]);
+            _linkIsParent.RemoveAt(index);
+            _linkedRightNodes.RemoveAt(index);
         }
         public void ClearLinks()
         {
             _links.Clear();
+            _linkIsParent.Clear();
+            _linkedRightNodes.Clear();
+            _linkedParentRightNodes.Clear();
         }
         public void AddFunction(TableNode functionTable)
         {

@@ -28,8 +28,8 @@ namespace PrireNor.BusinessEntities.Mapping {
         private bool _substringMapIsValid = true;
 
         /// <summary>
-        /// These lists are only ever added to; RemoveLinkAt and ClearLinks touch _links only, so
-        /// they can still hold nodes from removed links.
+        /// These lists follow _links: RemoveLinkAt and ClearLinks remove the nodes of removed
+        /// links too.
         /// </summary>
         private List<TableNode> _linkedRightNodes = new List<TableNode>();
         private List<TableNode> _linkedParentRightNodes = new List<TableNode>();
@@ -221,9 +221,10 @@ namespace PrireNor.BusinessEntities.Mapping {
         /// </summary>
         /// <param name="index">Posición</param>
         public void RemoveLinkAt(int index) {
-            // Only the link list shrinks; the right-node lists keep their entries, so indices no
-            // longer match between them.
+            // The right node recorded by AddLink at the same index goes with the link.
             _links.RemoveAt(index);
+            _linkedParentRightNodes.Remove(_linkedRightNodes[index]);
+            _linkedRightNodes.RemoveAt(index);
         }
 
         /// <summary>
@@ -231,6 +232,8 @@ namespace PrireNor.BusinessEntities.Mapping {
         /// </summary>
         public void ClearLinks() {
             _links.Clear();
+            _linkedRightNodes.Clear();
+            _linkedParentRightNodes.Clear();
         }
 
         /// <summary>

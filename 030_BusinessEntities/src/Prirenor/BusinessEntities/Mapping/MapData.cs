@@ -243,10 +243,10 @@ namespace Prirenor.BusinessEntities.Mapping
         /// <param name="index"></param>
         public void RemoveLinkAt(int index)
         {
-            // Only the link list shrinks; the right node recorded by AddLink stays in
-            // LinkedRightNodes and LinkedParentRightNodes, so those lists can name nodes that no
-            // longer have a link.
+            // The right node recorded by AddLink at the same index goes with the link.
             _links.RemoveAt(index);
+            _linkedParentRightNodes.Remove(_linkedRightNodes[index]);
+            _linkedRightNodes.RemoveAt(index);
         }
 
         /// <summary>
@@ -254,9 +254,11 @@ namespace Prirenor.BusinessEntities.Mapping
         /// </summary>
         public void ClearLinks()
         {
-            // As with RemoveLinkAt, the linked right node lists are left as they are, and the
-            // links' own nodes keep their references to the removed links.
+            // As with RemoveLinkAt, the linked right node lists are cleared too; the links' own
+            // nodes keep their references to the removed links.
             _links.Clear();
+            _linkedRightNodes.Clear();
+            _linkedParentRightNodes.Clear();
         }
 
         /// <summary>
