@@ -290,7 +290,7 @@ namespace PrireNor.PL.Entities.Validations.Advise
                     list.Add(adise);
                 }
 
-                if (adise.AdviseShowIn == showIn)
+                else if (adise.AdviseShowIn == showIn)
                 {
                     list.Add(adise);
                 }

@@ -119,7 +119,7 @@ namespace Prirenor.MD.Deployment.Advise
                     result.Add(advise);
                 }
 
-                if (advise.AdviseShowIn == showIn)
+                else if (advise.AdviseShowIn == showIn)
                 {
                     result.Add(advise);
                 }
