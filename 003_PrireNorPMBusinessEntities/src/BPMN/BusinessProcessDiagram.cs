@@ -611,12 +611,12 @@ namespace PrireNor.PM.BusinessEntities.BPMN
             {
                 foreach (GraphicalElement graphicalElement in pool.ProcessRef.GraphicalElements)
                 {
-                    // With recursive false nothing is added at all, not even top-level embedded
-                    // subprocesses, so the result is always empty.
-                    if (recursive && graphicalElement is EmbeddedSubProcess)
+                    // With recursive false only top-level embedded subprocesses are added.
+                    if (graphicalElement is EmbeddedSubProcess)
                     {
                         collection.Add((EmbeddedSubProcess)graphicalElement);
-                        ((EmbeddedSubProcess)graphicalElement).GetEmbeddedSubProcesses(collection);
+                        if (recursive)
+                            ((EmbeddedSubProcess)graphicalElement).GetEmbeddedSubProcesses(collection);
                     }
                 }
             }
