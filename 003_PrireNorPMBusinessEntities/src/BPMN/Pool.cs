@@ -308,6 +308,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN
                         if (this.Lanes[i].Id.CompareTo(lane.Id) == 0)
                         {
                             this.Lanes[i].CopyFrom(lane);
+                            this.Lanes[i].ParentPool = this;
                         }
                     }
                 }
@@ -334,6 +335,7 @@ namespace PrireNor.PM.BusinessEntities.BPMN
                         if (milestone.Id.CompareTo(milest.Id) == 0)
                         {
                             milestone.CopyFrom(milest);
+                            milestone.ParentPool = this;
                         }
                     }
                 }
