@@ -313,17 +313,17 @@ namespace PrireNor.PM.BusinessEntities.BackwardCompatibility
 			}
 			else
 			{
-				// contProc indexes the incoming list in step with the stored one. The loop assumes
-				// the incoming list has at least as many entries as the stored one whenever it is
-				// non-empty.
+				// contProc indexes the incoming list in step with the stored one. A non-empty
+				// incoming list with fewer entries than the stored one counts as a change.
 				Int32 contProc = 0;
 				foreach (ProcessDocSettings ds in this.OldDocumentationSettings[foundIndex].Settings)
 				{
 					if (docSettings.Settings.Count > 0)
 					{
-                        // Only a different element count marks the settings as changed. Same-size
-                        // lists with different elements do not raise the flag.
-                        if (ds.Elements.Count != docSettings.Settings[contProc].Elements.Count)
+                        // Only a missing entry or a different element count marks the settings as
+                        // changed. Same-size lists with different elements do not raise the flag.
+                        if (contProc >= docSettings.Settings.Count ||
+                            ds.Elements.Count != docSettings.Settings[contProc].Elements.Count)
 						{
 							_changeDocumentationSettings = true;
 							break;
