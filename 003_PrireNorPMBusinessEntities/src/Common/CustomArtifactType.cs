@@ -73,7 +73,7 @@ namespace PrireNor.PM.BusinessEntities.Common
 				Image newImage = new Bitmap(this.Image.Width, this.Image.Height, PixelFormat.Format32bppPArgb);
 				using (Graphics g = Graphics.FromImage(newImage))
 				{
-					g.DrawImage(this.Image, 0, 0);
+					g.DrawImage(this.Image, 0, 0, this.Image.Width, this.Image.Height);
 				}
 				using (newImage)
 				using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
@@ -93,7 +93,10 @@ namespace PrireNor.PM.BusinessEntities.Common
 
 				using (System.IO.MemoryStream ms = new System.IO.MemoryStream(value))
 				{
-					this.Image = new Bitmap(ms);
+					using (Bitmap loaded = new Bitmap(ms))
+					{
+						this.Image = new Bitmap(loaded);
+					}
 				}
 			}
 		}
