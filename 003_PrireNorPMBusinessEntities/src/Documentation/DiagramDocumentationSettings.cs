@@ -101,6 +101,7 @@ namespace PrireNor.PM.BusinessEntities.Documentation
                 // The element is shared by reference, while each process setting is cloned so the
                 // two objects never share setting instances.
                 this._element = prototype._element;
+                this._elementId = prototype._elementId;
                 // Cleared first, so copying replaces this object's settings rather than appending
                 // to them.
                 this.Settings.Clear();
@@ -120,8 +121,8 @@ namespace PrireNor.PM.BusinessEntities.Documentation
         /// </summary>
         public object Clone()
         {
-            // Cloning goes through CopyFrom, so the clone stores the element but not a bare
-            // _elementId; when no element is linked, ElementId reads null on the clone.
+            // Cloning goes through CopyFrom, so the clone stores both the element and the bare
+            // _elementId; when no element is linked, ElementId reads the copied id on the clone.
             DiagramDocumentationSettings cloned = new DiagramDocumentationSettings();
             cloned.CopyFrom(this);
             return cloned;

@@ -83,6 +83,7 @@ namespace PrireNor.PM.BusinessEntities.Documentation {
             var settings = obj as ProcessDocSettings;
             if (settings != null) {
                 _process = settings._process;
+                _processId = settings._processId;
                 foreach (IGraphicalElement element in settings.Elements) {
                     var existsElement =
                         BPMN20ModelUtil.ExistGraphicalElement(_process, element);
@@ -94,7 +95,7 @@ namespace PrireNor.PM.BusinessEntities.Documentation {
         }
 
         /// <summary>
-        /// The clone gets only the process and the surviving elements; the stored process id and
+        /// The clone gets the process, the stored process id and the surviving elements; the stored
         /// element ids are not carried over.
         /// </summary>
         public object Clone() {
