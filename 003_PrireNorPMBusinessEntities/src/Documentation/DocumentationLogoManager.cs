@@ -107,7 +107,10 @@ namespace PrireNor.PM.BusinessEntities.Documentation
                 {
                     using (FileStream fs = new FileStream(files[0].FullName, FileMode.Open, FileAccess.Read))
                     {
-                        _customLogo = (Drawing.Bitmap)Drawing.Image.FromStream(fs);
+                        using (Drawing.Image img = Drawing.Image.FromStream(fs))
+                        {
+                            _customLogo = new Drawing.Bitmap(img);
+                        }
                         _customLogoName = files[0].Name;
                     }
                 }
@@ -144,18 +147,9 @@ namespace PrireNor.PM.BusinessEntities.Documentation
             Drawing.Bitmap auxBitmap = null;
             if (_customLogo.Width > 190 || _customLogo.Height > 60)
             {
-                if (_customLogo.Height > _customLogo.Width)
-                {
-                    newHeight = 60;
-                    actualSize = (float)60 / _customLogo.Height;
-                    newWidth = newWidth * actualSize;
-                }
-                else if (_customLogo.Width > 190)
-                {
-                    newWidth = 190;
-                    actualSize = (float)190 / _customLogo.Width;
-                    newHeight = newHeight * actualSize;
-                }
+                actualSize = Math.Min((float)190 / _customLogo.Width, (float)60 / _customLogo.Height);
+                newWidth = newWidth * actualSize;
+                newHeight = newHeight * actualSize;
             }
             // A new bitmap is always created, even when no scaling is needed.
             auxBitmap = new Drawing.Bitmap(_customLogo, (int)newWidth, (int)newHeight);
@@ -194,7 +188,10 @@ namespace PrireNor.PM.BusinessEntities.Documentation
                     CleanCustomLogoDirectory();
                     using (FileStream fs = new FileStream(sourceFilePath, FileMode.Open, FileAccess.Read))
                     {
-                        _customLogo = (Drawing.Bitmap)Drawing.Image.FromStream(fs);
+                        using (Drawing.Image img = Drawing.Image.FromStream(fs))
+                        {
+                            _customLogo = new Drawing.Bitmap(img);
+                        }
                         _customLogoName = sourceFileInfo.Name;
                     }
                     resizeCustomImageLogoToDefaultSize();
