@@ -375,11 +375,11 @@ namespace PrireNor.PM.BusinessEntities
                 int i = 0;
 
                 // The change flag is set only when the element count of some process differs by
-                // position. The same counts with different elements do not set it. Indexing the
-                // new list by position assumes it has at least as many entries as the old one.
+                // position. The same counts with different elements do not set it. A new list with
+                // fewer entries than the old one also sets it.
                 foreach (ProcessDocSettings docset in DocumentationSettings[pos].Settings)
                 {
-                    if (docset.Elements.Count != docSettings.Settings[i].Elements.Count)
+                    if (i >= docSettings.Settings.Count || docset.Elements.Count != docSettings.Settings[i].Elements.Count)
                     {
                         //Change state of documentation Settings
                         this.changeDocumentationSettings = true;
@@ -476,9 +476,9 @@ namespace PrireNor.PM.BusinessEntities
         /// <returns>true if exist documentation settings</returns>
         public bool HaveDocumentationSettings(DocumentationSettings settings)
         {
-            // This reads the field directly, not the property, so documentationSettings must
-            // already have been created before this is called.
-            foreach (DocumentationSettings docset in documentationSettings)
+            // This reads the property, so documentationSettings is created if it does not exist
+            // yet.
+            foreach (DocumentationSettings docset in DocumentationSettings)
             {
                 if (docset.Element is BusinessProcessDiagram && settings.Element is BusinessProcessDiagram)
                 {
