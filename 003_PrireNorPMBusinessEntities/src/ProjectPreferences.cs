@@ -225,6 +225,7 @@ namespace PrireNor.PM.BusinessEntities
     /// <summary>
     /// Class for the Margins
     /// </summary>
+    [Serializable]
     public class Margins
     {
 
@@ -278,6 +279,7 @@ namespace PrireNor.PM.BusinessEntities
     /// <summary>
     /// Class for Watermark
     /// </summary>
+    [Serializable]
     public class Watermark
     {
 
