@@ -107,7 +107,7 @@ namespace PrireNor.PM.BusinessEntities.User
                     // Draw the picture inside the bitmap.
                     using (Graphics g = Graphics.FromImage(bitmap))
                     {
-                        g.DrawImage(this.Picture, 0, 0);
+                        g.DrawImage(this.Picture, 0, 0, this.Picture.Width, this.Picture.Height);
                     }
 
                     // Serialize to PNG.
@@ -130,8 +130,9 @@ namespace PrireNor.PM.BusinessEntities.User
                 }
 
                 using (MemoryStream stream = new MemoryStream(value))
+                using (Bitmap loaded = new Bitmap(stream))
                 {
-                    this.Picture = new Bitmap(stream);
+                    this.Picture = new Bitmap(loaded);
                 }
             }
         }
