@@ -187,7 +187,7 @@ namespace PrireNor.PM.BusinessEntities.Util {
 
             foreach (var targetProperty in targetProperties) {
                 // Read-only and write-only properties are skipped.
-                bool copyable = targetProperty.CanRead && targetProperty.CanWrite;
+                bool copyable = targetProperty.CanRead && targetProperty.CanWrite && targetProperty.GetIndexParameters().Length == 0;
 
                 if (!copyable) {
                     continue;
