@@ -22,6 +22,7 @@ public class TriggerTimer
     /// from or is written as. Both names map to the same ExpressionType, so the type alone cannot
     /// pick the name; set this together with Item whenever Item changes.
     /// </summary>
+    [System.Xml.Serialization.XmlIgnore()]
     public ItemChoiceType ItemElementName;
 
     /// <summary>
