@@ -465,7 +465,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                             }
                             // Without its own name, the artifact shows the name of its custom
                             // type.
-                            if (string.IsNullOrEmpty(customArtifact.DisplayName))
+                            if (string.IsNullOrEmpty(customArtifact.DisplayName) && CommandArgs.CustomArtifactType != null)
                             {
                                 customArtifact.DisplayName = CommandArgs.CustomArtifactType.Name;
                             }
