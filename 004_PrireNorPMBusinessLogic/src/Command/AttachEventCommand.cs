@@ -102,6 +102,11 @@ namespace PrireNor.PM.BusinessLogic.Command
 
                 element = ElementFactory.GetElementFactory().Create(elementDescriptor) as BoundaryEvent;
 
+                if (element == null)
+                {
+                    return false;
+                }
+
                 //Default interrupting flag is false, check the element type options.
                 if ((CommandArgs.ElementType.Options & ElementTypeOptions.IsNonInterruptingEvent)
                     == ElementTypeOptions.IsNonInterruptingEvent)
@@ -111,8 +116,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                     element.IsInterrupting = false;
                 }
                 
-                // This uses element before the null check below, so a factory result that is not a
-                // BoundaryEvent throws here instead of returning false.
+                // A factory result that is not a BoundaryEvent has already returned false above.
                 element.GraphicalProperties.Location = CommandArgs.GraphicalProperties.Location;
 
                 if (element == null)
