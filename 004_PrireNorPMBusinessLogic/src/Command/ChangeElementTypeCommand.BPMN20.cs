@@ -113,7 +113,7 @@ namespace PrireNor.PM.BusinessLogic.Command
 					// instantiating with that gateway type. Any other descriptor makes it
 					// non-instantiating.
 					ElementDescriptor desc = args.ElementType;
-					if (desc.Type == ElementType.EventBasedGateway)
+					if (desc.Type == ElementType.EventBasedGatewayParallel)
 					{
 						gateway.Instantiate = true;
 						gateway.EventGatewayType = BusinessEntities.BPMN20.EventBasedGatewayType.Parallel;
