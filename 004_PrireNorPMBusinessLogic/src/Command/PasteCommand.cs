@@ -463,6 +463,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                             }
                             else
                             {
+                                connectingObject.Target = null;
                                 attachCommand.CommandArgs.EndElementId = null;
                                 attachCommand.CommandArgs.EndPort = null;
                             }
