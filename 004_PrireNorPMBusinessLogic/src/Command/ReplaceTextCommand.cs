@@ -293,7 +293,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                 if (decodedHtml.ToLower().Contains(args.OldText.ToLower()))
                 {
 
-                    html = html.Replace(WebUtility.HtmlEncode(args.OldText), args.NewText);
+                    html = html.Replace(WebUtility.HtmlEncode(args.OldText), WebUtility.HtmlEncode(args.NewText));
                 }
             }
             else
@@ -301,7 +301,7 @@ namespace PrireNor.PM.BusinessLogic.Command
                 // Move to new value
                 if (decodedHtml.ToLower().Contains(args.NewText.ToLower()))
                 {
-                    html = html.Replace(WebUtility.HtmlEncode(args.NewText), args.OldText);
+                    html = html.Replace(WebUtility.HtmlEncode(args.NewText), WebUtility.HtmlEncode(args.OldText));
                 }
             }
 
