@@ -113,7 +113,8 @@ namespace PrireNor.PM.BusinessLogic.Command
                                     // searched, so only the first occurrence is replaced. For
                                     // example, "teh cat teh" with OldText "teh" gives startIndex 0
                                     // and a count of 3. The match is case-sensitive.
-                                    imageReplacement.Replace(args.OldText, args.NewText, 0, length);
+                                    if (startIndex >= 0)
+                                        imageReplacement.Replace(args.OldText, args.NewText, 0, length);
                                     
                                     //Save changes
                                     ((TextAnnotation)element).Text.Content = imageReplacement.ToString();
@@ -163,7 +164,8 @@ namespace PrireNor.PM.BusinessLogic.Command
                                     int length = startIndex + args.OldText.Length;
                                     // This is the same first-occurrence rule as for annotations,
                                     // applied to the element name.
-                                    imageReplacement.Replace(args.OldText, args.NewText, 0, length);
+                                    if (startIndex >= 0)
+                                        imageReplacement.Replace(args.OldText, args.NewText, 0, length);
                                     
                                     //Save changes
                                     ((BaseElement)element).DisplayName = imageReplacement.ToString();
