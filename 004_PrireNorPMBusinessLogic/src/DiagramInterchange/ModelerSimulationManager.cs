@@ -77,6 +77,7 @@ namespace PrireNor.PM.BusinessLogic.DiagramInterchange
 
                     // Save Model
                     document.Save(simDataFile);
+                    result = document;
 
                 }
                 catch (Exception ex)
