@@ -133,13 +133,12 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                 {
                     // Only element counts are compared, position by position; a change that keeps
                     // every count the same is not reported as a change.
-                    if ((docSettings.Settings.Count > 0) && (processDocSetting.Elements.Count != docSettings.Settings[i].Elements.Count))
+                    if ((docSettings.Settings.Count > 0) && (i >= docSettings.Settings.Count || processDocSetting.Elements.Count != docSettings.Settings[i].Elements.Count))
                     {
                         flagChanged = true;
                         break;
                     }
-                    // Positions past the end of the new list are not checked before indexing, so
-                    // the new list is expected to be at least as long as the stored one.
+                    // A non-empty new list shorter than the stored one is reported as a change.
                     i++;
                 }
 
