@@ -314,7 +314,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                     if (node.Attributes["diagName"] != null)
                     {
                         diagramHtml.Replace(HTML_DIAGRAM_TITLE_IN_DOC_TOKEN, SecurityElement.Escape(node.Attributes["diagName"].Value));
-                        diagramHtml.Replace(HTML_DIAGRAM_BACK_TO_PARENT_TOKEN, string.Format("<a href=\"{0}.htm\">{1}</a>", EscapeNameForFile(node.Attributes["diagId"].Value), PrireNor.PM.Resources.HTML.Messages.BackToParentProcess));
+                        diagramHtml.Replace(HTML_DIAGRAM_BACK_TO_PARENT_TOKEN, string.Format("<a href=\"{0}.htm\">{1}</a>", EscapeNameForFile(node.Attributes["diagName"].Value), PrireNor.PM.Resources.HTML.Messages.BackToParentProcess));
                     }
                 }
                 else if (containerType == "Diagram")
@@ -808,7 +808,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                 if (imageElement != null)
                 {
                     var imageBpmnPath = AddToDocImages(imageElement.InnerText);
-                    var imageBpmnWidth = imageElement.Attributes["width"].Value;
+                    var imageBpmnWidth = imageElement.Attributes["width"] != null ? imageElement.Attributes["width"].Value : string.Empty;
 
                     string img = string.Format("<img width=\"{1}\" class=\"imageform\" src=\"{0}\" />", imageBpmnPath, imageBpmnWidth);
                     imageFile.AppendFormat("<p>{0}</p>", img);
@@ -888,7 +888,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                         else if (element.SelectSingleNode("Image") != null)
                         {
                             string img_path = AddToDocImages(element.SelectSingleNode("Image").InnerText);
-                            string img_width = element.SelectSingleNode("Image").Attributes["width"].Value;
+                            string img_width = element.SelectSingleNode("Image").Attributes["width"] != null ? element.SelectSingleNode("Image").Attributes["width"].Value : string.Empty;
 
                             contents += string.Format("<img width=\"{1}\" class=\"imageform\" src=\"{0}\" />",
                                                        img_path, img_width);
@@ -1228,7 +1228,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                 if (File.Exists(tfvContent))
                 {
                     int imageWidth = GetImageWidth(tfvContent);
-                    xmlContent.AppendFormat("<Image{1}>{0}</Image>", tfvContent, imageWidth == 0 ? string.Empty : " width=\"" + imageWidth + "\"");
+                    xmlContent.AppendFormat("<Image{1}>{0}</Image>", SecurityElement.Escape(tfvContent), imageWidth == 0 ? string.Empty : " width=\"" + imageWidth + "\"");
                 }
             }
         }
@@ -1490,7 +1490,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                 //get image width
                 int imageWidth = GetImageWidth(path);
 
-                xmlContent.AppendFormat("<ImageArtifactImage{1}>{0}</ImageArtifactImage>", path, imageWidth == 0 ? string.Empty : " width=\"" + imageWidth + "\"");
+                xmlContent.AppendFormat("<ImageArtifactImage{1}>{0}</ImageArtifactImage>", SecurityElement.Escape(path), imageWidth == 0 ? string.Empty : " width=\"" + imageWidth + "\"");
             }
         }
 
