@@ -506,11 +506,17 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
             // Processes are level 2, element groups (SetElementsTitle) level 3, and single
             // elements (SetElementTitle) level 4.
             text = text.Replace("\r", string.Empty).Replace("\n", string.Empty);
-            //Marker for the TOC
-            this.SetMarkerForTOC(text, this._pageRectangle, null, titleNumeration);
+            RectangleF titleBookmark = this._pageRectangle;
+            int titlePage = this._pdfDocument.CurrentPage;
 
             var fullPageRectangle = this._pdfDocument.PageRectangle;
             this._pageRectangle = RenderComplexTitle(titleNumeration.Trim(), text, null, this._processTitleFont, Brushes.Black, this._pageRectangle, fullPageRectangle);
+            if (this._pdfDocument.CurrentPage != titlePage)
+            {
+                titleBookmark.Y = fullPageRectangle.Top + Math.Abs(this._pageMargins.Height);
+            }
+            //Marker for the TOC
+            this.SetMarkerForTOC(text, titleBookmark, null, titleNumeration);
             if (!string.IsNullOrEmpty(imgFilePath))
             {
                 this._pageRectangle = this.RenderImage(this.GetImage(imgFilePath), this._pageRectangle, fullPageRectangle, ContentAlignment.MiddleCenter);
@@ -539,11 +545,17 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
         {
             string titleNumeration = PDFTitleNumerator.GetH3Numerator();
             text = text.Replace("\r", string.Empty).Replace("\n", string.Empty);
-            //Marker for the TOC
-            this.SetMarkerForTOC(text, this._pageRectangle, null, titleNumeration);
+            RectangleF titleBookmark = this._pageRectangle;
+            int titlePage = this._pdfDocument.CurrentPage;
 
             var fullPageRectangle = this._pdfDocument.PageRectangle;
             this._pageRectangle = RenderComplexTitle(titleNumeration.Trim(), text, null, this._boldFont, Brushes.Black, this._pageRectangle, fullPageRectangle);
+            if (this._pdfDocument.CurrentPage != titlePage)
+            {
+                titleBookmark.Y = fullPageRectangle.Top + Math.Abs(this._pageMargins.Height);
+            }
+            //Marker for the TOC
+            this.SetMarkerForTOC(text, titleBookmark, null, titleNumeration);
             this.InsertLineBreak();
         }
 
@@ -556,11 +568,17 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
         {
             string titleNumeration = PDFTitleNumerator.GetH4Numerator();
             text = text.Replace("\r", string.Empty).Replace("\n", string.Empty);
-            //Marker for the TOC, we pass the image to keep it in the TOC
-            this.SetMarkerForTOC(text, this._pageRectangle, this.GetImage(imgFilePath), titleNumeration);
+            RectangleF titleBookmark = this._pageRectangle;
+            int titlePage = this._pdfDocument.CurrentPage;
 
             RectangleF fullPageRectangle = this._pdfDocument.PageRectangle;
             this._pageRectangle = RenderComplexTitle(titleNumeration.Trim(), text, this.GetImage(imgFilePath), this._boldFont, Brushes.Black, this._pageRectangle, fullPageRectangle);
+            if (this._pdfDocument.CurrentPage != titlePage)
+            {
+                titleBookmark.Y = fullPageRectangle.Top + Math.Abs(this._pageMargins.Height);
+            }
+            //Marker for the TOC, we pass the image to keep it in the TOC
+            this.SetMarkerForTOC(text, titleBookmark, this.GetImage(imgFilePath), titleNumeration);
             this.InsertLineBreak();
         }
 
@@ -1533,7 +1551,10 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
             // none of the callers catch this.
             using (FileStream stream = new FileStream(imagePath, FileMode.Open, FileAccess.Read))
             {
-                image = Image.FromStream(stream);
+                using (Image loadedImage = Image.FromStream(stream))
+                {
+                    image = new Bitmap(loadedImage);
+                }
             }
             return image;
         }
@@ -1600,8 +1621,8 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
         /// <param name="elementNumeration">The element numeration.</param>
         private void SetMarkerForTOC(string elementContent, RectangleF targetBookmark, Image titleImage, string elementNumeration)
         {
-            // The entry records whatever page is current when it is called. Callers call this
-            // before rendering the title, so it uses the page and position from before any page
+            // The entry records whatever page is current when it is called. A caller that calls
+            // this before rendering the title gets the page and position from before any page
             // break the title may cause.
             int currentPage = _pdfDocument.CurrentPage;
             Image tocImage = titleImage;
