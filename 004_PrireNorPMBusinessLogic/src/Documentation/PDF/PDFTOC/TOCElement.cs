@@ -129,7 +129,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF.PDFTOC
             }
 
             //Measure block size trunking contents to draw
-            SizeF sizeToRenderBlock = this.PDFDocument.MeasureString(this._elementContent, font, rect.Width - sizeElementNumber.Width - ElementImage.Width);
+            SizeF sizeToRenderBlock = this.PDFDocument.MeasureString(this._elementContent, font, rect.Width - sizeElementNumber.Width - ElementImage.Width - sizePageNumber.Width - 10);
             rect.Height = sizeToRenderBlock.Height;
 
             //Measure full content size
@@ -140,7 +140,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF.PDFTOC
             RectangleF rectImageElement = new RectangleF(rectElementNumber.Right, rectElementNumber.Y, ElementImage.Width, ElementImage.Height);
             // The content rectangle is narrowed by the page-number width plus 10 so that wrapped
             // text stops short of the right-aligned page number.
-            RectangleF rectElementContent = new RectangleF(rectImageElement.Right + 5, rectElementNumber.Y, sizeToRenderBlock.Width - sizePageNumber.Width - 10, sizeToRenderBlock.Height);
+            RectangleF rectElementContent = new RectangleF(rectImageElement.Right + 5, rectElementNumber.Y, rect.Width - sizeElementNumber.Width - ElementImage.Width - sizePageNumber.Width - 10, sizeToRenderBlock.Height);
             // The page number is aligned to the bottom of the wrapped block, so a multi-line entry
             // shows its number on the last line, beside the dot leader.
             RectangleF rectPageNumber = new RectangleF(rect.Right - sizePageNumber.Width, rectElementNumber.Y + sizeToRenderBlock.Height - sizePageNumber.Height, sizePageNumber.Width, sizePageNumber.Height);
