@@ -214,9 +214,12 @@ namespace PrireNor.PM.BusinessLogic.Documentation
             if (this.currentDiagramContent != null)
             {
                 // The previous diagram's page is only stored here, once the next diagram opens, or
-                // in OpenParticipants. Dictionary.Add throws when two diagrams share a display
-                // name, and it also throws if OpenParticipants already stored the same diagram.
-                this.diagramsContent.Add(string.Format("{0}-{1}", project.Name, this.currentDiagram.DisplayName), this.currentDiagramContent.ToString());
+                // in OpenParticipants. Diagrams that share a display name share one page, and their
+                // contents are appended in order.
+                string pageKey = string.Format("{0}-{1}", project.Name, this.currentDiagram.DisplayName);
+                string existingContent;
+                this.diagramsContent.TryGetValue(pageKey, out existingContent);
+                this.diagramsContent[pageKey] = existingContent + this.currentDiagramContent.ToString();
             }
 
             // The current diagram changes only after the previous content has been stored, because
@@ -703,9 +706,12 @@ namespace PrireNor.PM.BusinessLogic.Documentation
         public void OpenParticipants()
         {
             // This stores the last diagram's page. Without this call the final diagram's content
-            // is never added to Content. OpenDiagram must not be called again for that same
-            // diagram afterwards, or Add throws on the duplicate key.
-            this.diagramsContent.Add(string.Format("{0}-{1}", project.Name, this.currentDiagram.DisplayName), this.currentDiagramContent.ToString());
+            // is never added to Content. Content for a display name that is already stored is
+            // appended to that page.
+            string pageKey = string.Format("{0}-{1}", project.Name, this.currentDiagram.DisplayName);
+            string existingContent;
+            this.diagramsContent.TryGetValue(pageKey, out existingContent);
+            this.diagramsContent[pageKey] = existingContent + this.currentDiagramContent.ToString();
             this.currentDiagramContent = new StringBuilder();
         }
 
