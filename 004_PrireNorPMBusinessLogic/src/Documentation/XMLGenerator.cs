@@ -1099,6 +1099,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
 				string origiPath = DiagramModel.TEMP_PATH + Guid.NewGuid().ToString();
 				newPath = DiagramModel.TEMP_PATH + Guid.NewGuid().ToString();
 
+				CreateDirIfNotExist(DiagramModel.TEMP_PATH);
 				File.Copy(imagePath, origiPath);
 
 				using (Image img = Image.FromFile(origiPath))
