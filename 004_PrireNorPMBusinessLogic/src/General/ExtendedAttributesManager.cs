@@ -152,8 +152,11 @@ namespace PrireNor.PM.BusinessLogic.General {
                 foreach (ExtendedAttribute<ElementType> manEA in existingEAs)
                 {
                     // Runs for every definition the model held before the import, taken from the
-                    // copy made before the clear. This includes Ids that were imported again.
-                    persistenceManager.RemoveExtendedAttribute(model, manEA.Id);
+                    // copy made before the clear. Ids that were imported again are skipped.
+                    if (model.ExtendedAttributes.Definitions[manEA.Id] == null)
+                    {
+                        persistenceManager.RemoveExtendedAttribute(model, manEA.Id);
+                    }
                 }
             }
 
