@@ -61,7 +61,8 @@ namespace PrireNor.PM.BusinessLogic
                     }
                     else
                     {
-                        return 0;
+                        // Any other connector sorts after a plain shape.
+                        return 1;
                     }
                 }
             }
