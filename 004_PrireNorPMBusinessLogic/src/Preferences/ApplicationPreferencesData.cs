@@ -245,10 +245,9 @@ namespace PrireNor.PM.BusinessLogic.Preferences
                 // add one.
                 _config.AppSettings.Settings[SKIP_UPDATE_KEY].Value = value.ToString();
 
-                // Section groups are cleared before the save, so the written file holds only the
-                // sections that are left, saved in full mode.
-                _config.SectionGroups.Clear();
-                _config.Save(ConfigurationSaveMode.Full);
+                // Only the modified entries are written, so the other sections and section groups
+                // in the file are kept as they are.
+                _config.Save(ConfigurationSaveMode.Modified);
             }
         }
         /// <summary>
