@@ -48,7 +48,7 @@ namespace PrireNor.PM.BusinessLogic.Runtime
                     // Two non-sequence connecting objects are treated as equal.
                     return 0;
                 }
-                return 0;
+                return 1;
             }
             else
             {
