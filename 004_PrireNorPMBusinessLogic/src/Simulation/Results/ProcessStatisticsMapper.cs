@@ -94,10 +94,10 @@ namespace PrireNor.PM.BusinessLogic.Simulation.Results
                     processStatistics.StandardDeviationTime = Math.Round(Convert.ToDouble(processNode.Attributes["standardDeviationTime"].Value), 2);
                 }
 
-                if (processNode.Attributes["totalTimeBusy"] != null)
+                if (processNode.Attributes["totalTime"] != null)
                 {
-                    // TotalTime is filled from the same attribute as TotalTimeBusy.
-                    processStatistics.TotalTime = Math.Round(Convert.ToDouble(processNode.Attributes["totalTimeBusy"].Value), 2);
+                    // TotalTime is filled from its own attribute, separate from TotalTimeBusy.
+                    processStatistics.TotalTime = Math.Round(Convert.ToDouble(processNode.Attributes["totalTime"].Value), 2);
                 }
 
                 if (processNode.Attributes["totalTimeBusy"] != null)
