@@ -115,6 +115,8 @@ namespace PrireNor.PM.BusinessLogic.Simulation
                         }
                         else
                         {
+                            _model.ElementStatisticsChangedEvent -= new EventHandler<StatisticsChangedEventArgs>(this.Model_ElementStatisticsChangedEvent);
+                            _model.TokenMovement -= new EventHandler<TokenMovementEventArgs>(this.Model_TokenMovement);
                             _model.ElementStatisticsChangedEvent += new EventHandler<StatisticsChangedEventArgs>(this.Model_ElementStatisticsChangedEvent);
                             _model.TokenMovement += new EventHandler<TokenMovementEventArgs>(this.Model_TokenMovement);
 
