@@ -23,16 +23,15 @@ namespace PrireNor.PM.BusinessLogic.Spelling
             SpellElementCollection spellingElements,
             GraphicalElementBase graphicalElement)
         {
-            // An empty documentation returns before the subprocess branch, so inner elements of a
-            // subprocess without its own description are not spelled, and its old description
-            // results are kept.
-            if (string.IsNullOrEmpty(graphicalElement.Documentation))
+            // An empty documentation gives an empty text, so inner elements of a subprocess
+            // without its own description are still spelled, and its old description results
+            // are removed.
+            string sourceText = string.Empty;
+            if (!string.IsNullOrEmpty(graphicalElement.Documentation))
             {
-                return;
+                // Get text on element
+                sourceText = XHTMLUtil.GetDecodedPlainText( graphicalElement.Documentation );
             }
-
-            // Get text on element
-            string sourceText = XHTMLUtil.GetDecodedPlainText( graphicalElement.Documentation );
             // Line breaks and tabs become spaces so words on separate lines are not joined when
             // spelled.
             sourceText = sourceText.Replace("\n", " ");
