@@ -216,9 +216,9 @@ namespace PrireNor.PM.BusinessLogic.Util
                     {
                         foreach (ExpressionParameter expression in expresions)
                         {
-                            // Matching is by substring, so an id that merely contains the removed
-                            // resource's BpmnId also triggers evaluation.
-                            if (expression.Value.Contains(resource.BpmnId))
+                            // Matching is by the quoted BpmnId, so an id that merely contains the
+                            // removed resource's BpmnId does not trigger evaluation.
+                            if (expression.Value.Contains("\"" + resource.BpmnId + "\""))
                             {
                                 expression.Value = EvaluateExpression(expression.Value, resource.BpmnId);
                                 // An empty result means the selection no longer names any
@@ -278,8 +278,12 @@ namespace PrireNor.PM.BusinessLogic.Util
                 string[] resources = param.Substring(startSel2 + 1, endSel2 - startSel2 - 1).Split(',');
                 string resourceName = "\"" + resourceBpmnId + "\"";
                 int index = param.IndexOf(resourceName);
+                if (index == -1)
+                {
+                    return ope + expression;
+                }
                 //if is the last resource in the list
-                if (resources[resources.Length - 1].Contains(resourceBpmnId))
+                if (resources[resources.Length - 1].Trim() == resourceName)
                 {
                     param = param.Remove(index - 1, resourceName.Length + 1);
                 }
@@ -335,11 +339,11 @@ namespace PrireNor.PM.BusinessLogic.Util
                     foreach (Activity activity in activities)
                     {
                         // Only roles whose first item is an XmlQualifiedName are considered, and
-                        // the old id is matched as a substring of its Name.
+                        // the old id must equal its Name.
                         List<ResourceRole> resourcesRoles = activity.ResourceRoles.FindAll(
                         resourceRole => resourceRole.Items != null && resourceRole.Items.Length > 0
                             && resourceRole.Items[0] is XmlQualifiedName
-                            && ((XmlQualifiedName)resourceRole.Items[0]).Name.Contains(oldBpmnId));
+                            && ((XmlQualifiedName)resourceRole.Items[0]).Name.Equals(oldBpmnId));
 
                         foreach (ResourceRole resourceRole in resourcesRoles)
                         {
@@ -362,9 +366,9 @@ namespace PrireNor.PM.BusinessLogic.Util
         {
             foreach (ElementParameters elementParameterItem in elementParameters)
             {
-                // Replace rewrites every occurrence of the old id, including ones inside a longer
-                // ElementRef that merely contains it.
-                if (elementParameterItem.ElementRef.Contains(oldBpmnId))
+                // Only an ElementRef equal to the old id is rewritten; a longer ElementRef that
+                // merely contains it is left as it is.
+                if (oldBpmnId.Equals(elementParameterItem.ElementRef))
                 {
                     elementParameterItem.ElementRef = elementParameterItem.ElementRef.Replace(oldBpmnId, newBpmnId);
                 }
@@ -383,11 +387,10 @@ namespace PrireNor.PM.BusinessLogic.Util
 
             foreach (ExpressionParameter expression in expressions)
             {
-                if (expression.Value.Contains(oldBpmnId))
+                if (expression.Value.Contains("\"" + oldBpmnId + "\""))
                 {
-                    // As with ElementRef, every substring occurrence of the old id in the
-                    // expression text is replaced.
-                    expression.Value = expression.Value.Replace(oldBpmnId, newBpmnId);
+                    // Every quoted occurrence of the old id in the expression text is replaced.
+                    expression.Value = expression.Value.Replace("\"" + oldBpmnId + "\"", "\"" + newBpmnId + "\"");
                 }
             }
         }
