@@ -334,7 +334,7 @@ namespace PrireNor.PM.BusinessLogic.Util
                     }
                 }
                 // The using blocks have already closed the request stream. GetResponse completes
-                // the PUT and throws WebException on an error status, so false is never returned.
+                // the PUT and throws WebException on an error status, which is reported as false.
                 WebResponse response = request.GetResponse();
                 response.Close();
                 // The metadata update needs fileInfo.m_listInfo and the m_listService set by
@@ -368,7 +368,7 @@ namespace PrireNor.PM.BusinessLogic.Util
             }
             catch (WebException wex)
             {
-                throw;
+                return false;
             }
         }
 
@@ -443,7 +443,7 @@ namespace PrireNor.PM.BusinessLogic.Util
             StreamReader sReader;
             string wsdlString;
 
-            if (fileInfo.Extension == "sWsdl")
+            if (fileInfo.Extension == ".wsdl")
             {
                 using (FileStream fstream = new FileStream(fileFullPathName, FileMode.Open, FileAccess.Read))
                 {
@@ -520,7 +520,8 @@ namespace PrireNor.PM.BusinessLogic.Util
                 fileName = fileName.Replace("&", string.Empty);
 
                 //Se reemplaza en la cadena origina
-                text = text.Replace(completeName, fileName);
+                auxText[auxText.Length - 1] = fileName;
+                text = string.Join("/", auxText);
             }
 
             return text;
