@@ -43,10 +43,11 @@ namespace PrireNor.PM.BusinessLogic.Visio
 					// The CurVer default value names the current ProgID; its CLSID subkey holds
 					// the class id used to find the LocalServer32 path.
 					RegistryKey temporalKey = Registry.ClassesRoot.OpenSubKey(visioKey.GetValue("") + @"\CLSID");
-					// On 64-bit Windows the lookup goes through Wow6432Node. A missing key here
-					// makes temporalKey or pathKey null and throws NullReferenceException, not
-					// VisioException.
-					RegistryKey pathKey = Registry.ClassesRoot.OpenSubKey(@"Wow6432Node\CLSID\" + temporalKey.GetValue("") + @"\LocalServer32");
+					// On 64-bit Windows the lookup goes through Wow6432Node (32-bit Visio) and then
+					// the native CLSID branch (64-bit Visio). A missing key here makes temporalKey
+					// or pathKey null and throws NullReferenceException, not VisioException.
+					RegistryKey pathKey = Registry.ClassesRoot.OpenSubKey(@"Wow6432Node\CLSID\" + temporalKey.GetValue("") + @"\LocalServer32")
+						?? Registry.ClassesRoot.OpenSubKey(@"CLSID\" + temporalKey.GetValue("") + @"\LocalServer32");
 
 					visioPath = pathKey.GetValue("").ToString();
 				}

@@ -336,7 +336,11 @@ namespace PrireNor.PM.BusinessLogic.Visio.Deprecated
             {
                 // Any earlier document is closed first so only one working document is kept per
                 // application instance.
-                workingDocument.Document.Close();
+                try
+                {
+                    workingDocument.Document.Close();
+                }
+                catch { }
                 workingDocument = null;
             }
 
@@ -450,7 +454,8 @@ namespace PrireNor.PM.BusinessLogic.Visio.Deprecated
                 // On 64-bit Windows the class is looked up under the Wow6432Node branch, which
                 // holds the entries of 32-bit COM servers.
                 RegistryKey clsid = Registry.ClassesRoot.OpenSubKey(visioCurVer.GetValue("") + "\\CLSID");
-                RegistryKey localServer32 = Registry.ClassesRoot.OpenSubKey(@"Wow6432Node\CLSID\" + clsid.GetValue("") + @"\LocalServer32");
+                RegistryKey localServer32 = Registry.ClassesRoot.OpenSubKey(@"Wow6432Node\CLSID\" + clsid.GetValue("") + @"\LocalServer32")
+                    ?? Registry.ClassesRoot.OpenSubKey(@"CLSID\" + clsid.GetValue("") + @"\LocalServer32");
 
                 visioAppPath = localServer32.GetValue("").ToString();
             }
