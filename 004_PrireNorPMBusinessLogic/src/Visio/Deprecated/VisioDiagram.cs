@@ -289,7 +289,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Deprecated
         /// Builds the model in a fixed order: pools, lanes, milestones, other shapes, then
         /// connectors. Each later step looks up results from the earlier ones. It expects the
         /// import step to have run, and it throws if called twice, because the pool correlation is
-        /// never cleared.
+        /// only cleared by the import step.
         /// </summary>
         public Collaboration GetDiagram()
         {
@@ -814,6 +814,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Deprecated
             this.milestones.Clear();
             this.shapes.Clear();
             this.lines.Clear();
+            this.poolCorrelation.Clear();
         }
 
         /// <summary>
@@ -913,7 +914,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Deprecated
                                             master,
                                             element.Name,
                                             new Point(
-                                                (int)element.GraphicalProperties.Location.X,
+                                                (int)element.GraphicalProperties.Location.X + (int)(element.GraphicalProperties.Size.Width / 2),
                                                 this.Size.Height - (int)element.GraphicalProperties.Location.Y - (int)(element.GraphicalProperties.Size.Height / 2)),
                                             new Size((int)element.GraphicalProperties.Size.Width, (int)element.GraphicalProperties.Size.Height));
 
