@@ -109,12 +109,12 @@ namespace   PrireNor.PM.BusinessLogic.Visio.Deprecated
                     page = visioApp.VisioApp.ActivePage;
                     if( page == null )
                     {
-                        page = document.Pages[0];
+                        page = document.Pages[1];
                     }
                 }
                 else
                 {
-                    page = document.Pages[index];
+                    page = document.Pages[index + 1];
                 }
                 if( page != null )
                 {
@@ -181,7 +181,7 @@ namespace   PrireNor.PM.BusinessLogic.Visio.Deprecated
                     }
                     else
                     {
-                        page = document.Pages[index];
+                        page = document.Pages[index + 1];
                     }
                     if( page != null )
                     {
