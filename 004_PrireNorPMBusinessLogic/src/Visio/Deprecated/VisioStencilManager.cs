@@ -512,10 +512,9 @@ namespace PrireNor.PM.BusinessLogic.Visio.Deprecated
 			try
 			{
 				StringBuilder stdString = new StringBuilder();
-				// Values are inserted into the XML text as they are, so a quote, ampersand or
-				// angle bracket in a name or path makes LoadXml throw before the file is opened,
-				// and the existing file stays unchanged.
-				stdString.AppendFormat("<mapping defaultStencil=\"{0}\">", DefaultVisioStencilName);
+				// Values are escaped before they are inserted into the XML text, so a quote,
+				// ampersand or angle bracket in a name or path is kept as text.
+				stdString.AppendFormat("<mapping defaultStencil=\"{0}\">", System.Security.SecurityElement.Escape(DefaultVisioStencilName));
 
 				foreach (VisioStencil stencil in this.VisioStencils)
 				{
@@ -528,14 +527,14 @@ namespace PrireNor.PM.BusinessLogic.Visio.Deprecated
 					}
 					else
 					{
-						stdString.AppendFormat("<stencil name=\"{0}\" stencilPath=\"{1}\" templatePath=\"{2}\">", stencil.Name, stencil.StencilPath, stencil.TemplatePath);
+						stdString.AppendFormat("<stencil name=\"{0}\" stencilPath=\"{1}\" templatePath=\"{2}\">", System.Security.SecurityElement.Escape(stencil.Name), System.Security.SecurityElement.Escape(stencil.StencilPath), System.Security.SecurityElement.Escape(stencil.TemplatePath));
 					}
 					
 					stdString.Append("<import>");
 					foreach (var element in stencil.ImportMapping)
 					{
 						stdString.AppendFormat("<element source=\"{0}\" target=\"{1}\" />",
-							element.Value.Source, element.Value.Target);
+							System.Security.SecurityElement.Escape(element.Value.Source), System.Security.SecurityElement.Escape(element.Value.Target));
 					}
 					stdString.Append("</import>");
 
@@ -543,7 +542,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Deprecated
 					foreach (var element in stencil.ExportMapping)
 					{
 						stdString.AppendFormat("<element source=\"{0}\" target=\"{1}\" />",
-							element.Value.Source, element.Value.Target);
+							System.Security.SecurityElement.Escape(element.Value.Source), System.Security.SecurityElement.Escape(element.Value.Target));
 					}
 					stdString.Append("</export>");
 
@@ -606,17 +605,16 @@ namespace PrireNor.PM.BusinessLogic.Visio.Deprecated
 
 			if (defaultVisioStencil.Name == VISIO_BASIC_FLOWCHART_STENCIL_NAME)
 			{
-				// The dot has already been cut off above, so the tests that include a trailing dot
-				// never match.
+				// The dot has already been cut off above, so names are compared without the suffix.
 				if (masterName.StartsWith("Conector dinámico"))
 				{
 					masterName = "Dynamic connector";
 				}
-				else if (masterName.StartsWith("Proceso."))
+				else if (masterName == "Proceso")
 				{
 					masterName = "Process";
 				}
-				else if (masterName.StartsWith("Proceso predefinido."))
+				else if (masterName == "Proceso predefinido")
 				{
 					masterName = "Predefined process";
 				}
@@ -624,7 +622,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Deprecated
 				{
 					masterName = "Document";
 				}
-				else if (masterName.StartsWith("Documento."))
+				else if (masterName == "Documento")
 				{
 					masterName = "Document";
 				}
