@@ -88,16 +88,16 @@ namespace PrireNor.PM.BusinessLogic.Visio.Deprecated
                 if (startShape != null)
                 {
                     Cell beginX = Shape.get_CellsSRC((short)VisSectionIndices.visSectionObject, (short)VisRowIndices.visRowXForm1D, (short)VisCellIndices.vis12DBeginX);
-                    // The connector's begin point is glued to the end cell of the start shape, so
+                    // The connector's begin point is glued to the pin of the start shape, so
                     // it follows that shape when it moves.
-                    beginX.GlueTo(startShape.get_CellsSRC((short)VisSectionIndices.visSectionObject, (short)VisRowIndices.visRowXForm1D, (short)VisCellIndices.vis12DEndX));
+                    beginX.GlueTo(startShape.get_CellsSRC((short)VisSectionIndices.visSectionObject, (short)VisRowIndices.visRowXFormOut, (short)VisCellIndices.visXFormPinX));
                 }
                 if (endShape != null)
                 {
                     Cell endX = Shape.get_CellsSRC((short)VisSectionIndices.visSectionObject, (short)VisRowIndices.visRowXForm1D, (short)VisCellIndices.vis12DEndX);
-                    // The end point is glued to the begin cell of the target shape, which mirrors
+                    // The end point is glued to the pin of the target shape, which mirrors
                     // the begin-side glue.
-                    endX.GlueTo(endShape.get_CellsSRC((short)VisSectionIndices.visSectionObject, (short)VisRowIndices.visRowXForm1D, (short)VisCellIndices.vis12DBeginX));
+                    endX.GlueTo(endShape.get_CellsSRC((short)VisSectionIndices.visSectionObject, (short)VisRowIndices.visRowXFormOut, (short)VisCellIndices.visXFormPinX));
                 }
             }
             catch { }
