@@ -62,9 +62,8 @@ namespace PrireNor.PM.BusinessLogic.Visio.Export
 
                 visioShapeWidth.set_ResultFromInt(VisUnitCodes.visPoints, shape.Width);
 				visioShapeHeight.set_ResultFromInt(VisUnitCodes.visPoints, shape.Height);
-				// X is written straight to PinX, so the source X is treated as the horizontal
-				// centre, not the left edge.
-				visioShapePinX.set_ResultFromInt(VisUnitCodes.visPoints, shape.X);
+				// Source X names the shape's left edge, while PinX is the horizontal centre.
+				visioShapePinX.set_ResultFromInt(VisUnitCodes.visPoints, shape.X + shape.Width / 2);
 				visioShapePinY.set_ResultFromInt(VisUnitCodes.visPoints, y);
 			}
 
