@@ -86,7 +86,12 @@ namespace PrireNor.PM.BusinessLogic.Visio.Export
             }
 
             // Opens the functional stencil
-            Microsoft.Office.Interop.Visio.Document doc_FUNC = application.Documents.OpenEx(System.IO.Path.Combine(visioPathdir, "XFUNC_M.VSS"),
+            string funcStencilPath = System.IO.Path.Combine(visioPathdir, "XFUNC_M.VSS");
+            if (!File.Exists(funcStencilPath))
+            {
+                funcStencilPath = System.IO.Path.Combine(visioPathdir, "XFUNC_U.VSS");
+            }
+            Microsoft.Office.Interop.Visio.Document doc_FUNC = application.Documents.OpenEx(funcStencilPath,
                                        (short)VisOpenSaveArgs.visOpenHidden);
             if (doc_FUNC != null)
             {
