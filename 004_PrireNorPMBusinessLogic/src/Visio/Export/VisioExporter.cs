@@ -87,8 +87,8 @@ namespace PrireNor.PM.BusinessLogic.Visio.Export
             // whole points as well.
             int dPageHeight = visioPageHeight.get_ResultInt(VisUnitCodes.visPoints, 2); //Obtains the dimention of the page destination
 
-            // X is passed to PinX unchanged, with no half-width shift, unlike Y.
-            double shapeX       = shape.X;
+            // X is shifted by half the width, like Y, because PinX is the shape's centre.
+            double shapeX       = shape.X + (shape.Width / 2);
             // Visio measures PinY upward from the bottom of the page while the diagram's Y grows
             // downward, so Y is flipped against the page height. The half height is subtracted
             // because PinY is the shape's centre. Example: page height 792, Y 100, height 60 gives
