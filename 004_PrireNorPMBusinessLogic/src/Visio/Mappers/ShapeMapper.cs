@@ -87,6 +87,7 @@ namespace PrireNor.PM.BusinessLogic.Visio.Mappers
                     // the generic looped task master. TaskTypeFormula still records the kind so
                     // the shape can show it.
                     Task task = (Task)graphicalElement;
+                    shapeVO.LoopType = task.LoopType.ToString();
                     if (task.LoopType == LoopType.MultiInstance)
                     {
                         shapeVO.Master = Items["AbstractTaskMultiInstanceLoop"].Target;
