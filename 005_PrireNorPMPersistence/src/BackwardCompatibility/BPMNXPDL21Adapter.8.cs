@@ -241,11 +241,10 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                 if (bpmnTask is PrireNor.PM.BusinessEntities.BPMN.ReferenceTask)
                                 {
                                    Guid activityId = ((PrireNor.PM.BusinessEntities.BPMN.BPMNElement)bpmnTask).Id;
-                                   // The BPMN Id string is compared with the raw XPDL activity Id,
-                                   // so only activities whose ids were already valid Guids in
-                                   // lowercase hyphenated form can match here; activities mapped
-                                   // through _relationId are not found by this comparison.
-                                   if (activityId.ToString().Equals(activity.Id))
+                                   // The BPMN Id is compared with the XPDL activity Id resolved
+                                   // through getId, so activities whose ids were mapped through
+                                   // _relationId also match here.
+                                   if (activityId.Equals(getId(activity.Id)))
                                    {
                                        foreach (PrireNor.PM.BusinessEntities.BPMN.Task task in tasks)
                                        {
@@ -328,7 +327,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                 Guid activityId = bpmnSubProcess.Id;
                                 // Only ReferenceSubProcess instances receive a link; other
                                 // subprocesses sharing the id are skipped.
-                                if (activityId.ToString().Equals(activity.Id)
+                                if (activityId.Equals(getId(activity.Id))
                                     && bpmnSubProcess is PrireNor.PM.BusinessEntities.BPMN.ReferenceSubProcess)
                                 {
                                     foreach (PrireNor.PM.BusinessEntities.BPMN.SubProcess referencedSubProcess in subProcesses)
