@@ -119,8 +119,8 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 							bpmnActivity.MultiInstanceLoop.MI_Condition = new Expression();
 							bpmnActivity.MultiInstanceLoop.MI_Condition.ExpressionBody = multiInstance.MI_Condition.Text[0];
 						}
-						//we only have to convert this properties on sequential 
-						if (bpmnActivity.MultiInstanceLoop.MI_Ordering == MI_Ordering.Sequential)
+						//we only have to convert this properties on parallel 
+						if (bpmnActivity.MultiInstanceLoop.MI_Ordering == MI_Ordering.Parallel)
 						{
 							bpmnActivity.MultiInstanceLoop.MI_FlowCondition = GetMI_FlowCondition(multiInstance.MI_FlowCondition);
 							//We only have to include a complex mi condition if the loop type is complex
