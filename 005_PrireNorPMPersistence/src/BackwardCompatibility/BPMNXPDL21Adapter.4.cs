@@ -251,10 +251,10 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                     xpdlExtendedAttribute.Value = vals[vals.Length - 1];
                                 }
                                 // A trailing '|' is dropped so the stored value has no separator
-                                // at the end, e.g. "a|b|" is written as "a|b". The value is
-                                // non-empty here because the content check above passed and a file
-                                // value keeps at least its last path segment.
-                                if (xpdlExtendedAttribute.Value[xpdlExtendedAttribute.Value.Length - 1].CompareTo('|') == 0)
+                                // at the end, e.g. "a|b|" is written as "a|b". A file value ending
+                                // in a backslash leaves an empty last segment, so the length is
+                                // checked first.
+                                if (xpdlExtendedAttribute.Value.Length > 0 && xpdlExtendedAttribute.Value[xpdlExtendedAttribute.Value.Length - 1].CompareTo('|') == 0)
                                 {
                                     xpdlExtendedAttribute.Value =
                                         xpdlExtendedAttribute.Value.Remove(

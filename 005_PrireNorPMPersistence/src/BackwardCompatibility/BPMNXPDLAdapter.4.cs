@@ -274,9 +274,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 								}
 
 								// Strips one trailing '|' so stored values do not end with the
-								// separator, e.g. "a|b|" is written as "a|b". Content is non-empty
-								// here, so indexing the last character cannot go out of range.
-								if (extendedAttribute.Value[extendedAttribute.Value.Length - 1].CompareTo('|') == 0)
+								// separator, e.g. "a|b|" is written as "a|b". The value may be empty
+								// here (a path ending in a backslash), so its length is checked first.
+								if (extendedAttribute.Value.Length > 0 && extendedAttribute.Value[extendedAttribute.Value.Length - 1].CompareTo('|') == 0)
 								{
 									extendedAttribute.Value = extendedAttribute.Value.Remove(extendedAttribute.Value.Length - 1);
 								}
@@ -532,10 +532,10 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 									if (bpmnActivity.MultiInstanceLoop.MI_Condition != null)
 										loopMultiInstance.MI_Condition.Text[0] = bpmnActivity.MultiInstanceLoop.MI_Condition.ExpressionBody;
 								}
-								// A flow condition is written only for sequential ordering. With
+								// A flow condition is written only for parallel ordering. With
 								// COMPLEX, a fresh expression replaces any existing complex
 								// condition.
-								if (loopMultiInstance.MI_Ordering == PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_Ordering.Sequential)
+								if (loopMultiInstance.MI_Ordering == PrireNor.PM.BusinessEntities.XPDL.LoopMultiInstanceMI_Ordering.Parallel)
 								{
 									if (bpmnActivity.MultiInstanceLoop != null)
 									{
@@ -545,7 +545,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 									{
 										loopMultiInstance.ComplexMI_FlowCondition = new PrireNor.PM.BusinessEntities.XPDL22.ExpressionType();
 										loopMultiInstance.ComplexMI_FlowCondition.Text = new string[1];
-										if (bpmnActivity.MultiInstanceLoop != null)
+										if (bpmnActivity.MultiInstanceLoop != null && bpmnActivity.MultiInstanceLoop.ComplexMI_FlowCondition != null)
 										{
 											loopMultiInstance.ComplexMI_FlowCondition.Text[0] = bpmnActivity.MultiInstanceLoop.ComplexMI_FlowCondition.ExpressionBody;
 										}

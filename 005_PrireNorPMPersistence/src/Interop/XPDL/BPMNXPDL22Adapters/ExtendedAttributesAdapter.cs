@@ -64,9 +64,9 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
                                 }
 
                                 // One trailing '|' is removed, so "x|y|" is exported as "x|y".
-                                // This check runs only on non-empty content, though an upload path
-                                // ending in a backslash leaves an empty value here.
-                                if (xpdlExtendedAttribute.Value[xpdlExtendedAttribute.Value.Length - 1].CompareTo('|') == 0)
+                                // An upload path ending in a backslash leaves an empty value here,
+                                // so the length is checked first.
+                                if (xpdlExtendedAttribute.Value.Length > 0 && xpdlExtendedAttribute.Value[xpdlExtendedAttribute.Value.Length - 1].CompareTo('|') == 0)
                                 {
                                     xpdlExtendedAttribute.Value = xpdlExtendedAttribute.Value.Remove(xpdlExtendedAttribute.Value.Length - 1);
                                 }
