@@ -299,10 +299,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                                 if (aTask is ReferenceTask)
                                 {
                                     Guid btId = aTask.Id;
-                                    // This compares against activity.Id as written. A non-Guid
-                                    // activity id never equals a Guid string, so its ReferenceTask
-                                    // is not linked here.
-                                    if (btId.ToString() == activity.Id)
+                                    // The activity id is resolved through getId, so non-Guid ids
+                                    // map to the Guid assigned during conversion.
+                                    if (btId == getId(activity.Id))
                                     {
                                         foreach (Task bTask in tasks)
                                         {
@@ -380,7 +379,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                             foreach (SubProcess aSubProcess in subProcesses)
                             {
                                 Guid aSubProcessId = aSubProcess.Id;
-                                if (aSubProcessId.ToString() == activity.Id &&
+                                if (aSubProcessId == getId(activity.Id) &&
                                     aSubProcess is ReferenceSubProcess)
                                 {
                                     foreach (SubProcess bSubProcess in subProcesses)
