@@ -122,9 +122,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                             bpmnActivity.MultiInstanceLoop.MI_Condition.ExpressionBody = loopMultiInstance.MI_Condition.Text[0];
                         }
 
-                        // The flow condition is copied only for sequential ordering. Parallel
+                        // The flow condition is copied only for parallel ordering. Sequential
                         // instances keep whatever default MultiInstanceLoop has.
-                        if (bpmnActivity.MultiInstanceLoop.MI_Ordering == MI_Ordering.Sequential)
+                        if (bpmnActivity.MultiInstanceLoop.MI_Ordering != MI_Ordering.Sequential)
                         {
                             bpmnActivity.MultiInstanceLoop.MI_FlowCondition = GetMI_FlowCondition(loopMultiInstance.MI_FlowCondition);
 
