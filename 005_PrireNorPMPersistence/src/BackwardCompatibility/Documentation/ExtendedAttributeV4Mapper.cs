@@ -354,6 +354,8 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility.Documentation
             // Swimlane and Pool order entries are skipped, so no order list is built or cleared
             // for those types during upgrade. Attributes linked to them keep whatever default
             // order linking produced.
+            HashSet<AttributeElementTypeItem<PM.BusinessEntities.BPMN20.ElementType>> clearedItems =
+                new HashSet<AttributeElementTypeItem<PM.BusinessEntities.BPMN20.ElementType>>();
             foreach (ExtendedAttributeOrder<PM.BusinessEntities.BPMN.ElementType> extendedAttributeOrder 
                 in oldExtendedAttributesOrder.Where(e => e.ElementType.ElementType != PM.BusinessEntities.BPMN.ElementType.Swimlane && e.ElementType.ElementType != PM.BusinessEntities.BPMN.ElementType.Pool))
             {
@@ -372,7 +374,8 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility.Documentation
                 // Clearing drops the default order built while linking, so the stored order wins.
                 // Attributes that are linked but missing from the stored order drop out of this
                 // order list.
-                newETI.AttributesOrder.ExtendedAttributes.Clear();
+                if (clearedItems.Add(newETI))
+                    newETI.AttributesOrder.ExtendedAttributes.Clear();
 
 
                 foreach (ExtendedAttribute<PM.BusinessEntities.BPMN.ElementType> extendedAttribute in extendedAttributeOrder.ExtendedAttributes)
@@ -381,7 +384,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility.Documentation
                     // instead of failing the load.
                     ExtendedAttribute<ElementType> upgradedExtendedAttribute = newAttributesCollection[extendedAttribute.Id];
 
-                    if (upgradedExtendedAttribute != null)
+                    if (upgradedExtendedAttribute != null && !newETI.AttributesOrder.ExtendedAttributes.Contains(upgradedExtendedAttribute))
                     {
                         newETI.AttributesOrder.ExtendedAttributes.Add(upgradedExtendedAttribute);
                     }
