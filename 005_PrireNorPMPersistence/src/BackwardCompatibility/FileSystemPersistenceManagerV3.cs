@@ -1099,7 +1099,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
         /// <summary>
         /// In collaboration mode, valid order files are copied from the shared folder first. Valid
         /// names are "&lt;ElementType&gt;.order" or "CustomArtifact_&lt;guid&gt;.order"; others are
-        /// ignored. File.Copy here does not overwrite, so an existing local copy makes it throw.
+        /// ignored. File.Copy here overwrites, so the shared copy replaces an existing local one.
         /// </summary>
         private void LoadExtendedAttributesOrder(DiagramModelV3 model)
         {
@@ -1143,7 +1143,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                     if(success)
                     {
-                        File.Copy(file.FullName, Path.Combine(folderPath, file.Name));
+                        File.Copy(file.FullName, Path.Combine(folderPath, file.Name), true);
                     }
                 }
             }
@@ -1212,10 +1212,11 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                         {
                             // The picture is built from a stream that is closed right after, so
                             // the file is not held open; GDI+ images built from a stream can need
-                            // that stream later.
+                            // that stream later, so an independent copy is kept instead.
                             using(stream = new FileStream(aImageFile.FullName, FileMode.Open, FileAccess.Read))
+                            using(Image loadedImage = Image.FromStream(stream))
                             {
-                                image.Picture = (Bitmap)Image.FromStream(stream);
+                                image.Picture = new Bitmap(loadedImage);
                             }
                             break;
                         }
