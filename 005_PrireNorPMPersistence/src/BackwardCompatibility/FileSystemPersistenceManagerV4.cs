@@ -506,9 +506,9 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
 
                         if (canBeCopied)
                         {
-                            // File.Copy does not overwrite here, so a local order file with the
-                            // same name throws.
-                            File.Copy(artifactTypeFolder.FullName, Path.Combine(localFolder, artifactTypeFolder.Name));
+                            // File.Copy overwrites here, so a local order file with the same
+                            // name is replaced by the shared one.
+                            File.Copy(artifactTypeFolder.FullName, Path.Combine(localFolder, artifactTypeFolder.Name), true);
                         }
                     }
                 }
@@ -572,7 +572,10 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                             using (FileStream fs = new FileStream(imageFile.FullName, FileMode.Open, FileAccess.Read))
                             {
                                 // The file stream is closed when the using block ends.
-                                imageArtifact.Picture = (Bitmap)Image.FromStream(fs);
+                                using (Image img = Image.FromStream(fs))
+                                {
+                                    imageArtifact.Picture = new Bitmap(img);
+                                }
                                 break;
                             }
                         }
@@ -1061,7 +1064,7 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
             model.Users.Clear();
             foreach (string folder in Directory.GetDirectories(usersFolder))
             {
-                string userName = Path.GetFileNameWithoutExtension(folder);
+                string userName = Path.GetFileName(folder);
                 // The Default folder holds shared preferences, not a user, so it is skipped.
                 if (string.Compare(userName, "Default", true) != 0)
                 {
@@ -1141,8 +1144,8 @@ namespace PrireNor.PM.Persistence.BackwardCompatibility
                 string tempFolder = model.GetTempPath();
                 if (Directory.Exists(tempFolder))
                 {
-                    // This delete is not recursive, so it throws if the folder still has contents.
-                    Directory.Delete(tempFolder);
+                    // The delete is recursive, so leftover contents are removed with the folder.
+                    Directory.Delete(tempFolder, true);
                 }
 
                 // Fix for issue: #3450: Diagram could not open if old validation version and save to current version
