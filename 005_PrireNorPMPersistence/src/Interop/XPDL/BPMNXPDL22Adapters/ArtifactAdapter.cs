@@ -216,6 +216,10 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
 					var group = new PrireNor.PM.BusinessEntities.BPMN20.Group();
 					group.Id = this._elementIdAdapter.GetId(xpdlArtifact.Group.Id);
 					group.DisplayName = xpdlArtifact.Group.Name;
+					if (xpdlArtifact.Documentation != null)
+					{
+						group.Documentation = xpdlArtifact.Documentation.Value;
+					}
 					// Unlike the other loaders, this call stores the adapter's return value and
 					// passes true as the last argument.
 					group.GraphicalProperties = this._elementGraphicsInfoAdapter.Load(group.GraphicalProperties, xpdlArtifact.NodeGraphicsInfos, group.DefaultGraphicalProperties, true);
