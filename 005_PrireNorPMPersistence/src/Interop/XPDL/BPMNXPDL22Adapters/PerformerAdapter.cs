@@ -96,9 +96,9 @@ namespace PrireNor.PM.Persistence.Interop.XPDL.BPMNXPDL22Adapters
             var resource = new Resource();
             resource.Id = _elementIdAdapter.GetId(participant.Id);
             resource.DisplayName = participant.Name;
-            // Participant.Description must not be null here; Persist always writes one, but other
+            // Participant.Description may be null here; Persist always writes one, but other
             // XPDL sources may not.
-            resource.Documentation = participant.Description.Value;
+            resource.Documentation = participant.Description != null ? participant.Description.Value : null;
 
             if (participant.ParticipantType != null)
             {
