@@ -48,9 +48,10 @@ namespace PrireNor.PM.Persistence.Interop.XPDL
 				int i = 1;
 				foreach (DirectoryInfo dir in di.GetDirectories())
 				{
-					// Splitting on the separator means a project name that itself contains "_"
-					// never matches subDir[0], so its numbered folders are not counted.
-					string[] subDir = dir.Name.Split(char.Parse(XPDL22InteropManager.SEPARATOR));
+					// Splitting on the last separator keeps a project name that itself contains "_"
+					// whole in subDir[0], so its numbered folders are counted.
+					int separatorIndex = dir.Name.LastIndexOf(XPDL22InteropManager.SEPARATOR);
+					string[] subDir = separatorIndex < 0 ? null : new string[] { dir.Name.Substring(0, separatorIndex), dir.Name.Substring(separatorIndex + 1) };
 					if ((subDir != null) && (subDir.Length >= 2))
 					{
 						int number;
@@ -336,14 +337,14 @@ namespace PrireNor.PM.Persistence.Interop.XPDL
 	            doc.XmlResolver = null;
 	            doc.Load(filePath);
 
-	            // Node 0 is expected to be the XML declaration and node 1 the Package element; a
-	            // file with no declaration or with a leading comment breaks this check.
-	            if (doc.ChildNodes.Count < 2)
+	            // The root element is expected to be the Package element, whatever declaration
+	            // or comments come before it.
+	            if (doc.DocumentElement == null)
 	            {
 	                throw new ApplicationException("Xpdl document sintax error. Document is incorrectly formed.");
 	            }
 
-	            var packageNode = doc.ChildNodes[1];
+	            var packageNode = doc.DocumentElement;
 	            var namespaceURI = packageNode.NamespaceURI;
 	            var prefix = packageNode.GetPrefixOfNamespace(namespaceURI);
 	            if (string.IsNullOrEmpty(prefix))
@@ -484,7 +485,13 @@ namespace PrireNor.PM.Persistence.Interop.XPDL
 					//
 					// 8) Get fileName unique and store this file.
 					//
-					string fileName = path + GenerateUniqueFileName(packageType.Name);
+					string baseFileName = GenerateUniqueFileName(packageType.Name);
+					string fileName = path + baseFileName;
+					int fileNumber = 1;
+					while (File.Exists(fileName))
+					{
+						fileName = path + baseFileName.Insert(baseFileName.Length - ".xpdl".Length, XPDL22InteropManager.SEPARATOR + fileNumber++);
+					}
 					SerializeInXml(packageType, fileName);
 				}
 			}
