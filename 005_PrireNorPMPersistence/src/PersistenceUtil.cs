@@ -533,9 +533,8 @@ namespace PrireNor.PM.Persistence
 		[DebuggerHidden]
 		public static T DeserializeFromXmlString<T>(string xml)
 		{
-			// Characters outside ASCII become '?' before parsing, so non-ASCII text in the XML is
-			// altered.
-			byte[] bytesXml = Encoding.ASCII.GetBytes(xml);
+			// The string is encoded as UTF-8 before parsing, so non-ASCII text in the XML is kept.
+			byte[] bytesXml = Encoding.UTF8.GetBytes(xml);
 			using (Stream xmlStream = new MemoryStream(bytesXml))
 			{
 				XmlSerializer serializer = new XmlSerializer(typeof(T));
