@@ -88,7 +88,8 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Flo
             //collects all elements that are of event type
             List<Bpmn20.GraphicalElementBase> events = allElements.FindAll(graphicalElement => graphicalElement.ElementType == Bpmn20.ElementType.EndEvent ||
                                                                                         graphicalElement.ElementType == Bpmn20.ElementType.BoundaryEvent ||
-                                                                                        graphicalElement.ElementType == Bpmn20.ElementType.StartEvent);
+                                                                                        graphicalElement.ElementType == Bpmn20.ElementType.StartEvent ||
+                                                                                        graphicalElement.ElementType == Bpmn20.ElementType.IntermediateEvent);
 
             foreach (Bpmn20.Event item in events)
             {
