@@ -62,7 +62,7 @@ namespace PrireNor.PM.Persistence.Providers.Bpmn20Bpmn12Mapping.FlowElements.Flo
             if (bpmn12Gateway == null)
                 throw new ArgumentException("The parameter must be a valid Gateway");
 
-            if (bpmn12Gateway.GatewayType != BusinessEntities.BPMN.GatewayType.Inclusive)
+            if (bpmn12Gateway.GatewayType != BusinessEntities.BPMN.GatewayType.Complex)
                 throw new ArgumentException("The parameter must be a valid Complex Gateway");
 
             var complexGateway = (BusinessEntities.BPMN.ComplexGateway)bpmn12Gateway;
