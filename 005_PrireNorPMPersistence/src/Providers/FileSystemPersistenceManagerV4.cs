@@ -251,7 +251,7 @@ namespace PrireNor.PM.Persistence.Providers
                 string tempModelFolderPath = model.GetTempPath();
                 if (Directory.Exists(tempModelFolderPath))
                 {
-                    Directory.Delete(tempModelFolderPath);
+                    Directory.Delete(tempModelFolderPath, true);
                 }
 
                 // A short pause before the folder is created again after a delete.
@@ -2266,7 +2266,10 @@ namespace PrireNor.PM.Persistence.Providers
                         {
                             using (FileStream tempFile = new FileStream(file.FullName, FileMode.Open, FileAccess.Read))
                             {
-                                imageArtifact.Picture = (Bitmap)Image.FromStream(tempFile);
+                                using (Image streamImage = Image.FromStream(tempFile))
+                                {
+                                    imageArtifact.Picture = new Bitmap(streamImage);
+                                }
                                 break;
                             }
                         }
