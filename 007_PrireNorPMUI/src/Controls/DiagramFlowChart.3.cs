@@ -181,7 +181,7 @@ namespace PrireNor.PM.UI.Controls
             // The drag state is ended before the drop is processed, so every early return below
             // leaves it ended.
             this.OnDragLeave(EventArgs.Empty);
-            if (_editedDiagram != null || IsReadOnly)
+            if (_editedDiagram != null && !IsReadOnly)
             {
                 GraphicalProperties graphicalProperties = new GraphicalProperties();
                 //eventArgs corresponding to command to be executed
