@@ -364,7 +364,19 @@ namespace PrireNor.PM.UI.Controls
                             {
                                 return true;
                             }
-                            connectedElement = ((BaseShape)(((ConnectingShape)(lineToConnect)).End.DockedElement)).BpmnElement;
+                            BaseShape dockedShape = (((ConnectingShape)(lineToConnect)).End.DockedElement as BaseShape);
+                            if (dockedShape != null)
+                            {
+                                connectedElement = dockedShape.BpmnElement;
+                            }
+                            else
+                            {
+                                ConnectingShape dockedConnection = (((ConnectingShape)(lineToConnect)).End.DockedElement as ConnectingShape);
+                                if (dockedConnection != null)
+                                {
+                                    connectedElement = dockedConnection.BpmnConnectingObject;
+                                }
+                            }
                         }
                         else if (object.ReferenceEquals(toDockOrigin, lineToConnect.End))
                         {
@@ -372,7 +384,19 @@ namespace PrireNor.PM.UI.Controls
                             {
                                 return true;
                             }
-                            connectedElement = ((BaseShape)(((ConnectingShape)(lineToConnect)).Start.DockedElement)).BpmnElement;
+                            BaseShape dockedShape = (((ConnectingShape)(lineToConnect)).Start.DockedElement as BaseShape);
+                            if (dockedShape != null)
+                            {
+                                connectedElement = dockedShape.BpmnElement;
+                            }
+                            else
+                            {
+                                ConnectingShape dockedConnection = (((ConnectingShape)(lineToConnect)).Start.DockedElement as ConnectingShape);
+                                if (dockedConnection != null)
+                                {
+                                    connectedElement = dockedConnection.BpmnConnectingObject;
+                                }
+                            }
                         }
                         // The far end of the data link must be free or data-aware.
                         if (connectedElement == null || connectedElement is IItemAwareElement) return true;
