@@ -157,9 +157,9 @@ namespace PrireNor.PM.UI.Controls
             // and the caller gets null.
             var oldRenderList = Render;
             Image render = null;
+            bool oldValUsePrireNorLogo = _usePrireNorLogo;
             try
             {
-                bool oldValUsePrireNorLogo = _usePrireNorLogo;
                 // The logo is forced on only for the online modeler and off otherwise. The
                 // caller's setting comes back from oldValUsePrireNorLogo once the save completes.
                 _usePrireNorLogo = ModelerRuntime.ApplicationType == ApplicationType.ModelerOnLine; /*UsePrireNorLogo is only for ModelerOnLine*/
@@ -186,6 +186,8 @@ namespace PrireNor.PM.UI.Controls
             }
             catch
             {
+                _usePrireNorLogo = oldValUsePrireNorLogo;
+                RestoreSelection();
                 SetRender(oldRenderList);
             }
             finally
