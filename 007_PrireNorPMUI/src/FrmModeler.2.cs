@@ -285,6 +285,7 @@ namespace PrireNor.PM.UI
             if (this._elementManager.DiagramModel != null)
             {
                 bool installed = false;
+                string originalPath = null;
 
                 try
                 {
@@ -298,7 +299,7 @@ namespace PrireNor.PM.UI
                     if (installed)
                     {
                         // Persist a temporary copy of the model to be imported
-                        string originalPath = this._elementManager.DiagramModel.Path;
+                        originalPath = this._elementManager.DiagramModel.Path;
                         // Example: a model named Orders is written to TEMP_PATH + "Orders.bpm".
                         string tempPath = DiagramModel.TEMP_PATH + this._elementManager.DiagramModel.Name + ".bpm";
                         this._elementManager.DiagramModel.Path = tempPath;
@@ -322,6 +323,13 @@ namespace PrireNor.PM.UI
                 }
                 catch (Exception ex)
                 {
+                    // A model not saved yet has no path, so installed (not originalPath) tells
+                    // whether Path was switched to the temporary copy.
+                    if (installed)
+                    {
+                        this._elementManager.DiagramModel.Path = originalPath;
+                    }
+
                     _modelerRuntime.Log.LogException(ex);
                 }
 
