@@ -183,7 +183,9 @@ namespace PrireNor.PM.UI {
 			    (!barStencil.Visible && !barStencil.AutoHide)) {
 			    // In case there is something wrong en barDocuments or barStencil,
 			    // the docking layout must not be exported.
-			    System.Diagnostics.Debugger.Break();
+			    if (System.Diagnostics.Debugger.IsAttached) {
+			      System.Diagnostics.Debugger.Break();
+			    }
 			  } else {
 			    _modelerRuntime.Preferences.AppPrefs.DockingLayout =
 			      barManager.LayoutDefinition;
