@@ -509,8 +509,8 @@ using Image = System.Drawing.Image;
                 return;
             }
 
-            // The user is looked up by ModifiedBy before the switch. The Created branch
-            // dereferences userInfo, so that lookup must find a user there.
+            // The user is looked up by ModifiedBy before the switch. The lookup may not find a
+            // user, so userInfo can be null.
             UserInfo userInfo =  this._elementManager.DiagramModel.Users[diagram.ModifiedBy];
             Notification notification = null;
             EditableTabItem tab = null;
@@ -543,7 +543,7 @@ using Image = System.Drawing.Image;
                     
                     // Diagrams created by the current user raise no notification, so the method
                     // returns before AddNotification.
-                    if(userInfo.Name == UserInfo.CurrentUserName)
+                    if((userInfo != null ? userInfo.Name : diagram.ModifiedBy) == UserInfo.CurrentUserName)
                     {
                         return;
                     }
