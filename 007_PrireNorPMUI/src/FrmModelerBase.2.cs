@@ -97,10 +97,9 @@ namespace PrireNor.PM.UI {
 
 			//Filling font size combo box
 			foreach (float fontSize in this._modelerRuntime.ElementConfiguration.FontSizes) {
-				using (ComboItem item = new ComboItem(fontSize.ToString())) {
-					this.cbFontSize.Items.Add(item);
-					this.cbFontSize2.Items.Add(item);
-				}
+				ComboItem item = new ComboItem(fontSize.ToString());
+				this.cbFontSize.Items.Add(item);
+				this.cbFontSize2.Items.Add(item);
 			}
 
 			//Inizializing dictionaries
@@ -122,7 +121,8 @@ namespace PrireNor.PM.UI {
 		}
 
 		private void CreateDictionaryButtonItem(System.Globalization.CultureInfo culture) {
-			using (ButtonItem item = new ButtonItem()) {
+			ButtonItem item = new ButtonItem();
+			{
 				// Capitalizes the first letter of the native name using that culture's casing
 				// rules. For example, "español" becomes "Español".
 				item.Text = string.Format("{0}{1}", culture.NativeName.Substring(0, 1).ToUpper(culture), culture.NativeName.Substring(1));
@@ -591,7 +591,7 @@ namespace PrireNor.PM.UI {
 			// The handler is detached while the value is set, so moving the slider in code does
 			// not fire the zoom command again.
 			this.zoomSlider.ValueChanged -= new EventHandler(this.OnToolbarElementClick);
-			this.zoomSlider.Value = this.zoomSlider.ConvertValue(int.Parse(zoom.ToString()));
+			this.zoomSlider.Value = this.zoomSlider.ConvertValue((int) Math.Round(zoom));
 			this.zoomSlider.ValueChanged += new EventHandler(this.OnToolbarElementClick);
 		}
 		protected virtual void SetZoomText(float zoom) {
