@@ -735,7 +735,7 @@ namespace PrireNor.PM.UI
                         }
                     }
 
-                    this.UpdateElementPropertiesControl(baseElement, false);
+                    this.UpdateElementPropertiesControl(baseElement, forceVisiblePropertiesControl);
                 }
             }
         }
