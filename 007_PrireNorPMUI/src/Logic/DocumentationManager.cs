@@ -79,8 +79,8 @@ namespace PrireNor.PM.UI.Logic
                     //Get images
                     Dictionary<string, RectangleF> imageBounds = new Dictionary<string, RectangleF>();
                     // GetDocumentationImages walks SelectedDiagramsInDocumentation, so the
-                    // selection must be refreshed above before this call or keys missing from the
-                    // settings dictionary would throw.
+                    // selection must be refreshed above before this call or diagrams missing from
+                    // the selection would be left out.
                     Hashtable images = this.GetDocumentationImages(project,
                         null,
 						documentationSettings,
@@ -364,11 +364,11 @@ namespace PrireNor.PM.UI.Logic
         {
             Hashtable images = new Hashtable();
 
-            // Iterates the project's stored selection, not the dictionary keys, so every selected
-            // key must exist in documentationSettings or the indexer throws KeyNotFoundException.
+            // Iterates the project's stored selection, not the dictionary keys, so selected keys
+            // missing from documentationSettings are skipped.
             foreach (string key in project.DocumentationSettings.SelectedDiagramsInDocumentation)
             {
-                if (documentationSettings[key] != null)
+                if (documentationSettings.ContainsKey(key) && documentationSettings[key] != null)
                 {
                     DiagramDocumentationSettings diagramDocSettings = documentationSettings[key];
 
