@@ -84,7 +84,7 @@ namespace PrireNor.PM.UI.Logic
                     // If X not selected and Y not selected
                     if (!selectedX.Selected && !selectedY.Selected)
                     {
-                        return 1;
+                        return 0;
                     }
 
                     // If X selected and Y not selected
@@ -104,7 +104,7 @@ namespace PrireNor.PM.UI.Logic
                     // If X and Y selected
                     if (selectedX.Selected && selectedX.Selected)
                     {
-                        return 1;
+                        return 0;
                     }
                 }
             }
