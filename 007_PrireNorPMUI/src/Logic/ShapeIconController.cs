@@ -85,17 +85,17 @@ namespace PrireNor.PM.UI.Logic
 
                 //Evaluates the icons
                 ShapeIcon[] icons = baseShape.Icons.ToArray();
-                // Icons before the hit are reset to Normal, but icons after it and on later shapes
-                // keep their previous state.
+                // Every icon on this shape other than the hit is reset to Normal, but icons on later
+                // shapes keep their previous state.
                 foreach(ShapeIcon icon in icons)
                 {
-                    if (icon.Contains(point))
+                    if (!isOver && icon.Contains(point))
                     {
                         icon.IconState = ShapeIconState.Over;
                         currentShape = baseShape;
                         currentIcon = icon;
                         isOver = true;
-                        break;
+                        continue;
                     }
                     else
                         icon.IconState = ShapeIconState.Normal;
