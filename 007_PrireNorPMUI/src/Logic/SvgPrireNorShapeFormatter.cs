@@ -2265,10 +2265,12 @@ namespace PrireNor.PM.UI.Logic
             SizeF textSizeF = new SizeF(0, 0);
             // A 1×1 bitmap is enough to get a Graphics object whose text metrics match
             // anti-aliased rendering.
-            Bitmap MyBitmap = new Bitmap(1, 1);
-            Graphics graph = Graphics.FromImage(MyBitmap);
-            graph.TextRenderingHint = TextRenderingHint.AntiAlias;
-            textSizeF = graph.MeasureString(text, font);
+            using (Bitmap MyBitmap = new Bitmap(1, 1))
+            using (Graphics graph = Graphics.FromImage(MyBitmap))
+            {
+                graph.TextRenderingHint = TextRenderingHint.AntiAlias;
+                textSizeF = graph.MeasureString(text, font);
+            }
             //Substract 2 of the height which is not needed for the given stringsize.
             textSizeF.Height -= 2;
             return textSizeF;
@@ -2279,8 +2281,8 @@ namespace PrireNor.PM.UI.Logic
             try
             {
                 using (Bitmap MyBitmap = new Bitmap(1, 1))
+                using (Graphics graph = Graphics.FromImage(MyBitmap))
                 {
-                    Graphics graph = Graphics.FromImage(MyBitmap);
                     graph.TextRenderingHint = TextRenderingHint.AntiAlias;
                     // Measuring with a width limit gives the height of the text once wrapped to
                     // that width. The width is floored to whole pixels.
