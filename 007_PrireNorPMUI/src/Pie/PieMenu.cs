@@ -272,7 +272,10 @@ namespace PrireNor.PM.UI.Pie
         {
             if (_visible && _path != null)
             {
-                graphics.DrawPath(_pen, _path);
+                if (_pen != null)
+                {
+                    graphics.DrawPath(_pen, _path);
+                }
                 if (_showIcons && _icons != null) 
                 {
                     for (int i = 0; i < _icons.Count; i++) 
