@@ -197,10 +197,9 @@ namespace PrireNor.PM.UI.Preferences
                 // Only an existing key can be updated this way. If SkipUpdate is absent from the
                 // file, the indexer returns null and this line throws.
                 _config.AppSettings.Settings[SKIP_UPDATE_KEY].Value = value.ToString();
-                _config.SectionGroups.Clear();
-                // Full mode writes every setting of the opened file back out, not only the changed
-                // key.
-                _config.Save(ConfigurationSaveMode.Full);
+                // Modified mode writes back only the changed key and leaves the rest of the file
+                // as it is.
+                _config.Save(ConfigurationSaveMode.Modified);
             }
         }
 
