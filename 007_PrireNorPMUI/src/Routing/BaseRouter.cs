@@ -780,7 +780,7 @@ namespace PrireNor.PM.UI.Routing
 				{
 					return true;
 				}
-				if (point.X == (int)rectangle.Right && point.Y == (int)rectangle.Y + (int)(rectangle.Height / 2f))
+				if (point.X == (int)rectangle.X + (int)rectangle.Width && point.Y == (int)rectangle.Y + (int)(rectangle.Height / 2f))
 				{
 					return true;
 				}
@@ -788,7 +788,7 @@ namespace PrireNor.PM.UI.Routing
 				{
 					return true;
 				}
-				if (point.Y == (int)rectangle.Bottom && point.X == (int)rectangle.X + (int)(rectangle.Width / 2f))
+				if (point.Y == (int)rectangle.Y + (int)rectangle.Height && point.X == (int)rectangle.X + (int)(rectangle.Width / 2f))
 				{
 					return true;
 				}
