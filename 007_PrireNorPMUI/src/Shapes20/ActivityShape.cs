@@ -273,9 +273,9 @@ namespace PrireNor.PM.UI.Shapes20
                         BoundaryEvent boundaryEvent;
                         boundaryEvent = ((IConnectingObject)connectorShape.BpmnConnectingObject).Source as BoundaryEvent;
 
-                        // When not filtering, every such connector is added and
-                        // eventDefinitionType is ignored.
-                        if (!useEventDefinitionType || boundaryEvent.EventDefinitions.EventDefinitionType == eventDefinitionType)
+                        // When not filtering, every such connector whose source is a boundary
+                        // event is added and eventDefinitionType is ignored.
+                        if (null != boundaryEvent && (!useEventDefinitionType || boundaryEvent.EventDefinitions.EventDefinitionType == eventDefinitionType))
                             attachedEventConnectors.Add(connectorShape);
                     }
                 }
