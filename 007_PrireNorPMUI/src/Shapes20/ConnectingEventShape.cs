@@ -31,6 +31,14 @@ namespace PrireNor.PM.UI.Shapes20
 
         public ConnectingEventShape(ConnectingShape prototype) : base(prototype)
         {
+            _eventDetailMarker = new EventDefinitionMarker();
+            _eventDetailMarker.Size = new SizeF(20, 20);
+
+            ConnectingEventShape eventPrototype = prototype as ConnectingEventShape;
+            if (eventPrototype != null && eventPrototype.BpmnEvent != null)
+            {
+                BpmnEvent = eventPrototype.BpmnEvent;
+            }
         }
 
         public BoundaryEvent BpmnEvent

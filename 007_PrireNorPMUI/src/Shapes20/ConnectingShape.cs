@@ -139,6 +139,9 @@ namespace PrireNor.PM.UI.Shapes20
         public ConnectingShape(ConnectingShape prototype)
             : base(prototype)
         {
+            _bpmnConnectingObjectType = prototype._bpmnConnectingObjectType;
+            _bpmnConnectingObject = prototype._bpmnConnectingObject;
+
             // The label is copied and its event is subscribed again, so TextChanged is raised by
             // the copy's own label.
             Label = new TextLabel(prototype.Label);
