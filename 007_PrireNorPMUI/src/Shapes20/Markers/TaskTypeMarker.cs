@@ -492,13 +492,16 @@ namespace PrireNor.PM.UI.Shapes20.Markers
 
             graphics.TranslateTransform(this.X, this.Y);
 			
-            // Replaces _markerPath without disposing the cached path, and leaves the last built
+            // Replaces _markerPath after disposing the cached path, and leaves the last built
             // path in the cache, so MarkerPath later returns it.
+            if (this._markerPath != null)
+                this._markerPath.Dispose();
             this._markerPath = CreateUserHairPath();
             graphics.DrawPath(this.DefaultPen, this._markerPath);
             // Hair is filled with the border colour; the body after it is only outlined.
             graphics.FillPath(new SolidBrush(this.BorderColor), this.MarkerPath);
 
+            this._markerPath.Dispose();
             this._markerPath = CreateUserPath();
             graphics.DrawPath(this.DefaultPen, this._markerPath);
 
@@ -513,11 +516,14 @@ namespace PrireNor.PM.UI.Shapes20.Markers
 
             // Like RenderUserPath, this overwrites the cache directly each render instead of using
             // NewMarkerPath.
+            if (this._markerPath != null)
+                this._markerPath.Dispose();
             this._markerPath = CreateFilledRectanglePath();
             graphics.DrawPath(this.DefaultPen, this._markerPath);
             // The header bar has a fixed grey fill, independent of BorderColor.
             graphics.FillPath(new SolidBrush(Color.FromArgb(190, 191, 194)), this.MarkerPath);
 
+            this._markerPath.Dispose();
             this._markerPath = CreateMatrixPath();
             graphics.DrawPath(this.DefaultPen, this._markerPath);
 
