@@ -54,12 +54,12 @@ namespace PrireNor.PM.UI.Shapes20
             // with the prototype.
             foreach (LaneShape laneShape in prototype._lanes)
             {
-                this._lanes.Add((LaneShape)laneShape.Clone());
+                InsertLane(this._lanes.Count, (LaneShape)laneShape.Clone());
             }
 
             foreach (MilestoneShape milestoneShape in prototype._milestones)
             {
-                this._milestones.Add((MilestoneShape)milestoneShape.Clone());
+                InsertMilestone(this._milestones.Count, (MilestoneShape)milestoneShape.Clone());
             }
         }
 
