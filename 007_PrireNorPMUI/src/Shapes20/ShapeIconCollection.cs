@@ -49,8 +49,16 @@ namespace PrireNor.PM.UI.Shapes20
 		{
 			get
 			{
-				// This is the number of slots, so it is 8 whatever the number of icons added.
-				return _icons.Length;
+				// Counts only the occupied slots, so it is the number of icons added.
+				int count = 0;
+				for (int i = 0; i < _icons.Length; i++)
+				{
+					if (_icons[i] != null)
+					{
+						count++;
+					}
+				}
+				return count;
 			}
 		}
 
