@@ -511,6 +511,7 @@ namespace PrireNor.PM.UI.Simulation.RTD.Presenter
         {
             var _isMouseLocationContained = false;
 
+            lock (this)
             if (_presentationModel.StaticsticsContainersRectangles != null)
             {
                 foreach (KeyValuePair<Guid, StatisticRectangle> container in _presentationModel.StaticsticsContainersRectangles)
@@ -909,6 +910,7 @@ namespace PrireNor.PM.UI.Simulation.RTD.Presenter
         {
             // Rectangles are built only for participants and top-level process elements that
             // already have result values. Elements without values get no rectangle.
+            lock (this)
             foreach (Participant participant in _presentationModel.PublicModel.Diagram.Participants)
             {
                 if (_presentationModel.Results.ResultValues.ContainsKey(participant.Id))
