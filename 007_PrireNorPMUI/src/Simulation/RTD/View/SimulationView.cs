@@ -188,9 +188,12 @@ namespace PrireNor.PM.UI.Simulation.RTD.View
         /// </summary>
         private void RefreshViewControls()
         {
-            // This assumes the flow chart exists. The render timer and the display combo can call
-            // this before the first UpdateView has built it.
-            this._flowChart.Refresh();
+            // The render timer and the display combo can call this before the first UpdateView
+            // has built the flow chart, so it is only refreshed once it exists.
+            if (this._flowChart != null)
+            {
+                this._flowChart.Refresh();
+            }
 
             if (_presentationModel != null)
             {
