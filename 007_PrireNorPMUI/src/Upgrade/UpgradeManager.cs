@@ -74,9 +74,8 @@ namespace PrireNor.PM.UI.Upgrade
                 CreateMutex();
 
                 // A zero timeout makes this a non-blocking try. When another process or thread
-                // holds the mutex, the check is skipped instead of waited for. The thread that
-                // created the mutex with initial ownership also passes here, because mutex
-                // ownership is recursive.
+                // holds the mutex, the check is skipped instead of waited for. The mutex is
+                // created without initial ownership, so this call is what takes it.
                 if (applicationMutex.WaitOne(0, false))
                 {
                     // On any feed or parse failure this returns an info object with default
@@ -131,6 +130,7 @@ namespace PrireNor.PM.UI.Upgrade
                     // We need to release the mutex so that others can take it
                     applicationMutex.ReleaseMutex();
                     applicationMutex.Close();
+                    applicationMutex = null;
                 }
                 else
                 {
@@ -417,9 +417,10 @@ namespace PrireNor.PM.UI.Upgrade
                     pManager.AppPrefs.NewVersionFound = upgradeInfo.IsNewVersionAvailable;
 
                     applicationMutex.ReleaseMutex();
-                    // Close disposes the handle but leaves the field set, so a later call reuses
-                    // the closed instance.
+                    // Close disposes the handle and the field is cleared, so a later call creates
+                    // a new instance.
                     applicationMutex.Close();
+                    applicationMutex = null;
                 }
             }
             catch { }
@@ -575,7 +576,7 @@ namespace PrireNor.PM.UI.Upgrade
             {
                 // The "Local\" prefix limits the mutex to the current session. The name is the
                 // assembly GUID followed by "1".
-                applicationMutex = new Mutex(true, @"Local\" + id + "1");
+                applicationMutex = new Mutex(false, @"Local\" + id + "1");
             }
         }
 
