@@ -114,9 +114,9 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Comments
                             _categories.Add(category);
                         }
 
-                        // Text is only overwritten when the label differs from the default
-                        // resource text; a label showing the default leaves Text as it was.
-                        if (category.ResourceText.CompareTo(label.Text) != 0)
+                        // Text is overwritten when the label differs from the default resource
+                        // text; a label showing the default leaves an empty Text as it was.
+                        if (category.ResourceText.CompareTo(label.Text) != 0 || !string.IsNullOrEmpty(category.Text))
                             category.Text = label.Text;
                     }
                 }
