@@ -405,6 +405,7 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Comments
                 if (panelRelatedElement.Visible && _relatedElement == null)
                 {
                     CloseRelatedElementPanel();
+                    _comments = comments;
                 }
 
                 string commentsJson = Newtonsoft.Json.JsonConvert.SerializeObject(comments, Newtonsoft.Json.Formatting.Indented);
@@ -459,6 +460,11 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Comments
         public void ShowNewComments(string text)
         {
             InitializeWebBrowser();
+
+            if (webBrowser.Document == null)
+            {
+                return;
+            }
 
             // -1 with empty text puts the filter button back to no category, as SetCategory(null)
             // does.
@@ -849,7 +855,10 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Comments
                 CloseLinkPanel();
             }
 
-            webBrowser.Document.InvokeScript("changeFilterButtonColor", new object[] { -1, "" });
+            if (webBrowser.Document != null)
+            {
+                webBrowser.Document.InvokeScript("changeFilterButtonColor", new object[] { -1, "" });
+            }
         }
 
         private void CloseReplyPanel()
@@ -934,8 +943,8 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Comments
                 HttpWebRequest request = WebRequest.Create(_link) as HttpWebRequest;
                 if (request != null)
                 {
-                    // Sends the current Windows credentials with the request.
-                    request.UseDefaultCredentials = true;
+                    // Sends no Windows credentials with the request.
+                    request.UseDefaultCredentials = false;
 
                     HttpWebResponse response = null;
                     try
@@ -954,7 +963,7 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Comments
                     {
                         Uri url = new Uri(_link);
 
-                        web.UseDefaultCredentials = true;
+                        web.UseDefaultCredentials = false;
                         string title = web.DownloadString(_link);
 
                         // The lookarounds keep the tags out of the match, so "<title>Home</title>"
