@@ -62,14 +62,12 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Notifications
 
             if (_notification.User != null && !string.IsNullOrEmpty(_notification.User.DisplayName))
             {
-                // The description text is used as a format string: {0} takes the user link and {1}
-                // the diagram link. Any other braces in the message would make string.Format
-                // throw.
-                lblDescription.Text = string.Format("{0}" + _notification.Description + "{1}", LinkTag + _notification.User.DisplayName + EndLinkTag, LinkTag + _notification.TargetName + EndLinkTag);
+                // The description text is placed between the user link and the diagram link.
+                lblDescription.Text = LinkTag + _notification.User.DisplayName + EndLinkTag + _notification.Description + LinkTag + _notification.TargetName + EndLinkTag;
             }
             else
             {
-                lblDescription.Text = string.Format("{0}" + _notification.Description, LinkTag + _notification.TargetName + EndLinkTag);
+                lblDescription.Text = LinkTag + _notification.TargetName + EndLinkTag + _notification.Description;
             }
 
             string userPicture = String.Empty;
@@ -93,7 +91,8 @@ namespace PrireNor.PM.UI.Controls.Collaboration.Notifications
             // The image is read through a stream that is closed straight away, so the file is not
             // held open.
             using (FileStream fs = new FileStream(userPicture, FileMode.Open, FileAccess.Read))
-                pbAlert.Image = System.Drawing.Image.FromStream(fs);
+            using (System.Drawing.Image img = System.Drawing.Image.FromStream(fs))
+                pbAlert.Image = new Bitmap(img);
 
             //refresh
             this.Show(false);
