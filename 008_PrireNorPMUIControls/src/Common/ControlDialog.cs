@@ -115,7 +115,7 @@ namespace PrireNor.PM.UI.Controls.Common
 
         /// <summary>
         /// Both Accept and the auxiliary button close with DialogResult.OK, so this flag is how
-        /// callers tell them apart. It is never reset once set.
+        /// callers tell them apart. It is cleared when a close with OK is cancelled.
         /// </summary>
         public bool ClickButtonAuxiliary
         {
@@ -161,6 +161,8 @@ namespace PrireNor.PM.UI.Controls.Common
                 //Cancel when Validate returns false
                 if (validableControl != null)
                     e.Cancel = !validableControl.Validate();
+                if (e.Cancel)
+                    this.clickButtonAuxiliary = false;
             }
             else
             {
@@ -183,8 +185,8 @@ namespace PrireNor.PM.UI.Controls.Common
 
         private void btnAuxiliary_Click(object sender, EventArgs e)
         {
-            // Closing still goes through Validate. If it fails, the form stays open, and both the
-            // flag and the auxiliary AcceptButton stay set.
+            // Closing still goes through Validate. If it fails, the form stays open, the flag is
+            // cleared, and the auxiliary AcceptButton stays set.
             this.AcceptButton = this.btnAuxiliary;
             this.clickButtonAuxiliary = true;
             this.DialogResult = DialogResult.OK;
