@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Linq;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Common;
@@ -130,6 +131,44 @@ namespace PrireNor.PM.BusinessLogic.Tests
             var factory = ElementFactory.GetElementFactory();
             GraphicalElementBase element = factory.Create(new ElementDescriptor(type));
             Assert.Equal(type, factory.GetElementType(element).Type);
+        }
+
+        [Theory]
+        [InlineData(ElementType.EventBasedGatewayParallel)]
+        [InlineData(ElementType.EventBasedGateway)]
+        public void ChangeElementType_ToAnEventBasedGateway_GivesTheChosenKind(ElementType type)
+        {
+            UserTask task;
+            var diagram = NewDiagram(out task);
+            var gateway = new ExclusiveGateway();
+            diagram.Participants[0].Process.FlowElements.Add(gateway);
+            var manager = NewManager(diagram);
+
+            var args = new GraphicalElementEventArgs(CommandType.ChangeElementType.ToString(), diagram.Id);
+            args.GraphicalElement = gateway;
+            args.ElementType = new ElementDescriptor(type);
+            manager.ExecuteCommand(args);
+
+            EventBasedGateway changed = diagram.Participants[0].Process.FlowElements.OfType<EventBasedGateway>().Single();
+            Assert.Equal(type, changed.ElementType);
+        }
+
+        [Fact]
+        public void ReplaceTextSpell_WordNotInTheName_LeavesTheNameAsItIs()
+        {
+            UserTask task;
+            var diagram = NewDiagram(out task);
+            task.DisplayName = "Task";
+            var manager = NewManager(diagram);
+
+            var args = new GraphicalElementEventArgs(CommandType.ReplaceElementTextSpell.ToString(), diagram.Id);
+            args.ReplaceType = ReplaceType.Description;
+            args.OldText = "Aproval";
+            args.NewText = "Approval";
+            args.ElementsToReplace.Add(task);
+            manager.ExecuteCommand(args);
+
+            Assert.Equal("Task", task.DisplayName);
         }
     }
 }

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessLogic.Documentation;
 using PrireNor.PM.BusinessLogic.Documentation.PDF;
 using Xunit;
@@ -65,6 +66,23 @@ namespace PrireNor.PM.BusinessLogic.Tests
         {
             Assert.Throws<NotImplementedException>(() =>
                 new DocumentationGeneratorFactory().createDocumentationGenerator(DocumentationGenerationType.FTP, null, false));
+        }
+
+        [Fact]
+        public void AddOrReplaceDocumentationSettings_FewerProcessesThanStored_IsAChangeAndReplacesTheEntry()
+        {
+            var diagram = new Collaboration { DisplayName = "D" };
+            var stored = new DiagramDocumentationSettings { Element = diagram };
+            stored.Settings.Add(new ProcessDocSettings());
+            stored.Settings.Add(new ProcessDocSettings());
+            var modelSettings = new DocumentationSettings();
+            modelSettings.DiagramDocumentationSettings.Add(stored);
+
+            var chosen = new DiagramDocumentationSettings { Element = diagram };
+            chosen.Settings.Add(new ProcessDocSettings());
+
+            Assert.True(DocumentationUtil.AddOrReplaceDocumentationSettings(chosen, modelSettings));
+            Assert.Same(chosen, modelSettings.DiagramDocumentationSettings[0]);
         }
     }
 }

@@ -56,5 +56,17 @@ namespace PrireNor.PM.BusinessLogic.Tests
 
             Assert.Throws<FormatException>(() => new IntermediateEventStatisticsMapper().GetStatistics(document.DocumentElement));
         }
+
+        [Fact]
+        public void ProcessMapper_ReadsTotalTimeFromItsOwnAttribute()
+        {
+            var document = new XmlDocument();
+            document.LoadXml("<process totalTime='120.5' totalTimeBusy='30'/>");
+
+            var statistics = (ProcessStatistics)new ProcessStatisticsMapper().GetStatistics(document.DocumentElement);
+
+            Assert.Equal(120.5, statistics.TotalTime);
+            Assert.Equal(30, statistics.TotalTimeBusy);
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Xml;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
 using PrireNor.PM.BusinessEntities.Interfaces;
@@ -128,6 +129,79 @@ namespace PrireNor.PM.Persistence.Tests
             {
                 File.Delete(file);
             }
+        }
+
+        // An XPDL 2.2 file written without an XML declaration is a valid package and imports.
+        [Fact]
+        public void Xpdl22FileWithoutXmlDeclarationImports()
+        {
+            string file = TempFile(".xpdl");
+            DiagramModel model = NewModel(TempFile(".bpm"));
+            model.Diagrams.Clear();
+            Collaboration diagram = NewDiagram();
+            model.Diagrams.Add(diagram);
+            XPDL22InteropManager interop = new XPDL22InteropManager() { ApplicationType = ApplicationType.Modeler };
+            try
+            {
+                interop.Export(model, file, diagram);
+                XmlDocument doc = new XmlDocument();
+                doc.Load(file);
+                File.WriteAllText(file, doc.DocumentElement.OuterXml);
+
+                Collaboration imported = interop.Import(file, NewModel(TempFile(".bpm")));
+
+                Assert.Equal(new[] { "Order received", "Check order" },
+                    MainParticipant(imported).Process.FlowElements.ConvertAll(e => e.DisplayName));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        // A participant without a Description (other tools leave it out) is still imported as a performer.
+        [Fact]
+        public void Xpdl22ParticipantWithoutDescriptionImports()
+        {
+            string file = TempFile(".xpdl");
+            DiagramModel model = NewModel(TempFile(".bpm"));
+            model.Diagrams.Clear();
+            Collaboration diagram = NewDiagram();
+            model.Diagrams.Add(diagram);
+            model.Resources.Add(new Resource { Id = Guid.NewGuid(), DisplayName = "Clerk", BpmnId = "Clerk" });
+            XPDL22InteropManager interop = new XPDL22InteropManager() { ApplicationType = ApplicationType.Modeler };
+            try
+            {
+                interop.Export(model, file, diagram);
+                XmlDocument doc = new XmlDocument();
+                doc.Load(file);
+                XmlNamespaceManager ns = new XmlNamespaceManager(doc.NameTable);
+                ns.AddNamespace("x", "http://www.wfmc.org/2009/XPDL2.2");
+                XmlNodeList descriptions = doc.SelectNodes("//x:Participant/x:Description", ns);
+                Assert.NotEqual(0, descriptions.Count);
+                foreach (XmlNode description in descriptions)
+                {
+                    description.ParentNode.RemoveChild(description);
+                }
+                doc.Save(file);
+
+                DiagramModel target = NewModel(TempFile(".bpm"));
+                interop.Import(file, target);
+
+                Assert.Contains(target.Resources, r => r.DisplayName == "Clerk");
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        // Accented text survives deserialization from an XML string.
+        [Fact]
+        public void XmlStringDeserializationKeepsAccents()
+        {
+            Assert.Equal("Se\u00f1ora M\u00fcller",
+                PersistenceUtil.DeserializeFromXmlString<string>("<?xml version=\"1.0\" encoding=\"utf-8\"?><string>Se\u00f1ora M\u00fcller</string>"));
         }
     }
 }

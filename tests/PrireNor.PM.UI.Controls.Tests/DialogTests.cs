@@ -1,8 +1,12 @@
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Windows.Forms;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.User;
 using PrireNor.PM.BusinessLogic.Licensing;
+using PrireNor.PM.Resources.UI.Controls;
+using PrireNor.PM.UI.Controls.Collaboration.Notifications;
 using PrireNor.PM.UI.Controls.ModelerActivation;
 using PrireNor.PM.UI.Controls.Property.Controls;
 using Xunit;
@@ -52,6 +56,27 @@ namespace PrireNor.PM.UI.Controls.Tests
             Assert.Equal("The licensing service is not available.", verify.Message);
             Assert.Equal(EResponseType.Error, activate.ResponseType);
             Assert.False(manager.AddLicense(out message, "ANY-KEY"));
+        }
+
+        [Fact]
+        public void DiagramUpdateAlertShowsTheUserAndTheDiagram()
+        {
+            using (var owner = new Form())
+            using (var alert = new Alert { FrmModeler = owner, BarStatus = new DevComponents.DotNetBar.Bar() })
+            {
+                // A user without a picture: the text is set, and the balloon is not shown.
+                alert.Notification = new Notification
+                {
+                    User = new UserInfo { DisplayName = "Ann" },
+                    Description = Messages.Notification_DiagramUpdated,
+                    TargetName = "Orders",
+                };
+
+                string text = ((Control)typeof(Alert).GetField("lblDescription", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .GetValue(alert)).Text;
+                Assert.StartsWith(Alert.LinkTag + "Ann" + Alert.EndLinkTag, text);
+                Assert.EndsWith(Alert.LinkTag + "Orders" + Alert.EndLinkTag, text);
+            }
         }
     }
 }
