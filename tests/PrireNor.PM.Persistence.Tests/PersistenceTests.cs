@@ -49,6 +49,15 @@ namespace PrireNor.PM.Persistence.Tests
             return diagram;
         }
 
+        // A model holding only the diagram given.
+        private static DiagramModel NewModel(string path, Collaboration diagram)
+        {
+            DiagramModel model = NewModel(path);
+            model.Diagrams.Clear();
+            model.Diagrams.Add(diagram);
+            return model;
+        }
+
         private static Participant MainParticipant(Collaboration diagram)
         {
             return diagram.Participants.Find(p => p.IsMainParticipant);
@@ -59,10 +68,8 @@ namespace PrireNor.PM.Persistence.Tests
         public void SavedModelLoadsBack()
         {
             string file = TempFile(".bpm");
-            DiagramModel model = NewModel(file);
-            model.Diagrams.Clear();
             Collaboration diagram = NewDiagram();
-            model.Diagrams.Add(diagram);
+            DiagramModel model = NewModel(file, diagram);
 
             IPersistenceManager<DiagramModel, ElementType> manager = new DefaultPersistenceFactory().CreatePersistenceManager(ApplicationType.Modeler);
             manager.UserManager = new TestUserManager();
@@ -95,10 +102,8 @@ namespace PrireNor.PM.Persistence.Tests
         public void Xpdl22ExportImportKeepsProcess()
         {
             string file = TempFile(".xpdl");
-            DiagramModel model = NewModel(TempFile(".bpm"));
-            model.Diagrams.Clear();
             Collaboration diagram = NewDiagram();
-            model.Diagrams.Add(diagram);
+            DiagramModel model = NewModel(TempFile(".bpm"), diagram);
             XPDL22InteropManager interop = new XPDL22InteropManager() { ApplicationType = ApplicationType.Modeler };
             try
             {
@@ -136,10 +141,8 @@ namespace PrireNor.PM.Persistence.Tests
         public void Xpdl22FileWithoutXmlDeclarationImports()
         {
             string file = TempFile(".xpdl");
-            DiagramModel model = NewModel(TempFile(".bpm"));
-            model.Diagrams.Clear();
             Collaboration diagram = NewDiagram();
-            model.Diagrams.Add(diagram);
+            DiagramModel model = NewModel(TempFile(".bpm"), diagram);
             XPDL22InteropManager interop = new XPDL22InteropManager() { ApplicationType = ApplicationType.Modeler };
             try
             {
@@ -164,10 +167,8 @@ namespace PrireNor.PM.Persistence.Tests
         public void Xpdl22ParticipantWithoutDescriptionImports()
         {
             string file = TempFile(".xpdl");
-            DiagramModel model = NewModel(TempFile(".bpm"));
-            model.Diagrams.Clear();
             Collaboration diagram = NewDiagram();
-            model.Diagrams.Add(diagram);
+            DiagramModel model = NewModel(TempFile(".bpm"), diagram);
             model.Resources.Add(new Resource { Id = Guid.NewGuid(), DisplayName = "Clerk", BpmnId = "Clerk" });
             XPDL22InteropManager interop = new XPDL22InteropManager() { ApplicationType = ApplicationType.Modeler };
             try

@@ -216,10 +216,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation
                 // The previous diagram's page is only stored here, once the next diagram opens, or
                 // in OpenParticipants. Diagrams that share a display name share one page, and their
                 // contents are appended in order.
-                string pageKey = string.Format("{0}-{1}", project.Name, this.currentDiagram.DisplayName);
-                string existingContent;
-                this.diagramsContent.TryGetValue(pageKey, out existingContent);
-                this.diagramsContent[pageKey] = existingContent + this.currentDiagramContent.ToString();
+                this.StoreCurrentDiagramPage();
             }
 
             // The current diagram changes only after the previous content has been stored, because
@@ -708,11 +705,20 @@ namespace PrireNor.PM.BusinessLogic.Documentation
             // This stores the last diagram's page. Without this call the final diagram's content
             // is never added to Content. Content for a display name that is already stored is
             // appended to that page.
+            this.StoreCurrentDiagramPage();
+            this.currentDiagramContent = new StringBuilder();
+        }
+
+        /// <summary>
+        /// Stores the current diagram's content under its page key; content for a page already
+        /// stored (a diagram of the same display name) is appended to it.
+        /// </summary>
+        private void StoreCurrentDiagramPage()
+        {
             string pageKey = string.Format("{0}-{1}", project.Name, this.currentDiagram.DisplayName);
             string existingContent;
             this.diagramsContent.TryGetValue(pageKey, out existingContent);
             this.diagramsContent[pageKey] = existingContent + this.currentDiagramContent.ToString();
-            this.currentDiagramContent = new StringBuilder();
         }
 
         /// <summary>

@@ -297,19 +297,7 @@ namespace PrireNor.PM.UI.Controls
                         {
                             return true;
                         }
-                        BaseShape dockedShape = (((ConnectingShape)(lineToConnect)).End.DockedElement as BaseShape);
-                        if (dockedShape != null)
-                        {
-                            connectedElement = dockedShape.BpmnElement;
-                        }
-                        else
-                        {
-                            ConnectingShape dockedConnection = (((ConnectingShape)(lineToConnect)).End.DockedElement as ConnectingShape);
-                            if (dockedConnection != null)
-                            {
-                                connectedElement = dockedConnection.BpmnConnectingObject;
-                            }
-                        }
+                        connectedElement = GetDockedBpmnElement(((ConnectingShape)(lineToConnect)).End.DockedElement);
                     }
                     else if (object.ReferenceEquals(toDockOrigin, lineToConnect.End))
                     {
@@ -317,19 +305,7 @@ namespace PrireNor.PM.UI.Controls
                         {
                             return true;
                         }
-                        BaseShape dockedShape = (((ConnectingShape)(lineToConnect)).Start.DockedElement as BaseShape);
-                        if (dockedShape != null)
-                        {
-                            connectedElement = dockedShape.BpmnElement;
-                        }
-                        else
-                        {
-                            ConnectingShape dockedConnection = (((ConnectingShape)(lineToConnect)).Start.DockedElement as ConnectingShape);
-                            if (dockedConnection != null)
-                            {
-                                connectedElement = dockedConnection.BpmnConnectingObject;
-                            }
-                        }
+                        connectedElement = GetDockedBpmnElement(((ConnectingShape)(lineToConnect)).Start.DockedElement);
                     }
                     // At least one side must carry data (an item-aware element) or be an artifact.
                     // A link between two plain activities is rejected.
@@ -364,19 +340,7 @@ namespace PrireNor.PM.UI.Controls
                             {
                                 return true;
                             }
-                            BaseShape dockedShape = (((ConnectingShape)(lineToConnect)).End.DockedElement as BaseShape);
-                            if (dockedShape != null)
-                            {
-                                connectedElement = dockedShape.BpmnElement;
-                            }
-                            else
-                            {
-                                ConnectingShape dockedConnection = (((ConnectingShape)(lineToConnect)).End.DockedElement as ConnectingShape);
-                                if (dockedConnection != null)
-                                {
-                                    connectedElement = dockedConnection.BpmnConnectingObject;
-                                }
-                            }
+                            connectedElement = GetDockedBpmnElement(((ConnectingShape)(lineToConnect)).End.DockedElement);
                         }
                         else if (object.ReferenceEquals(toDockOrigin, lineToConnect.End))
                         {
@@ -384,19 +348,7 @@ namespace PrireNor.PM.UI.Controls
                             {
                                 return true;
                             }
-                            BaseShape dockedShape = (((ConnectingShape)(lineToConnect)).Start.DockedElement as BaseShape);
-                            if (dockedShape != null)
-                            {
-                                connectedElement = dockedShape.BpmnElement;
-                            }
-                            else
-                            {
-                                ConnectingShape dockedConnection = (((ConnectingShape)(lineToConnect)).Start.DockedElement as ConnectingShape);
-                                if (dockedConnection != null)
-                                {
-                                    connectedElement = dockedConnection.BpmnConnectingObject;
-                                }
-                            }
+                            connectedElement = GetDockedBpmnElement(((ConnectingShape)(lineToConnect)).Start.DockedElement);
                         }
                         // The far end of the data link must be free or data-aware.
                         if (connectedElement == null || connectedElement is IItemAwareElement) return true;
@@ -535,6 +487,21 @@ namespace PrireNor.PM.UI.Controls
                 }
             }
             return false;
+        }
+
+        /// <summary>
+        /// The BPMN element a line end is docked to: a shape's BPMN element or a connector's BPMN
+        /// object; null when it is docked to neither.
+        /// </summary>
+        private static GraphicalElementBase GetDockedBpmnElement(Element dockedElement)
+        {
+            BaseShape dockedShape = dockedElement as BaseShape;
+            if (dockedShape != null)
+            {
+                return dockedShape.BpmnElement;
+            }
+            ConnectingShape dockedConnection = dockedElement as ConnectingShape;
+            return dockedConnection != null ? dockedConnection.BpmnConnectingObject : null;
         }
 
         /// <summary>

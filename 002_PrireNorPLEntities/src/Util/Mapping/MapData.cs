@@ -12,7 +12,6 @@ namespace PrireNor.PL.Entities.Util.Mapping
         private List<TableNode> _linkedParentRightNodes = new List<TableNode>();
         private List<TableNode> _functions = new List<TableNode>();
         private List<Link> _links = new List<Link>();
-        private List<bool> _linkIsParent = new List<bool>();
         private TableNode _sourceTable;
         private TableNode _destinyTable;
         /// <summary>
@@ -100,23 +99,20 @@ namespace PrireNor.PL.Entities.Util.Mapping
             // The right node is recorded in parallel with the link. Removing or clearing links
             // also updates _linkedRightNodes and _linkedParentRightNodes.
             _linkedRightNodes.Add(link.RightNode);
-            _linkIsParent.Add(rightNodeIsParent);
 
             if(rightNodeIsParent)
                  _linkedParentRightNodes.Add(link.RightNode);
         }
         public void RemoveLinkAt(int index)
         {
+            // The right node recorded by AddLink at the same index goes with the link.
             _links.RemoveAt(index);
-            if (_linkIsParent[index])
-                _linkedParentRightNodes.Remove(_linkedRightNodes[index]);
-            _linkIsParent.RemoveAt(index);
+            _linkedParentRightNodes.Remove(_linkedRightNodes[index]);
             _linkedRightNodes.RemoveAt(index);
         }
         public void ClearLinks()
         {
             _links.Clear();
-            _linkIsParent.Clear();
             _linkedRightNodes.Clear();
             _linkedParentRightNodes.Clear();
         }

@@ -506,17 +506,8 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
             // Processes are level 2, element groups (SetElementsTitle) level 3, and single
             // elements (SetElementTitle) level 4.
             text = text.Replace("\r", string.Empty).Replace("\n", string.Empty);
-            RectangleF titleBookmark = this._pageRectangle;
-            int titlePage = this._pdfDocument.CurrentPage;
-
             var fullPageRectangle = this._pdfDocument.PageRectangle;
-            this._pageRectangle = RenderComplexTitle(titleNumeration.Trim(), text, null, this._processTitleFont, Brushes.Black, this._pageRectangle, fullPageRectangle);
-            if (this._pdfDocument.CurrentPage != titlePage)
-            {
-                titleBookmark.Y = fullPageRectangle.Top + Math.Abs(this._pageMargins.Height);
-            }
-            //Marker for the TOC
-            this.SetMarkerForTOC(text, titleBookmark, null, titleNumeration);
+            this.RenderTitleWithMarker(titleNumeration, text, null, this._processTitleFont);
             if (!string.IsNullOrEmpty(imgFilePath))
             {
                 this._pageRectangle = this.RenderImage(this.GetImage(imgFilePath), this._pageRectangle, fullPageRectangle, ContentAlignment.MiddleCenter);
@@ -545,17 +536,7 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
         {
             string titleNumeration = PDFTitleNumerator.GetH3Numerator();
             text = text.Replace("\r", string.Empty).Replace("\n", string.Empty);
-            RectangleF titleBookmark = this._pageRectangle;
-            int titlePage = this._pdfDocument.CurrentPage;
-
-            var fullPageRectangle = this._pdfDocument.PageRectangle;
-            this._pageRectangle = RenderComplexTitle(titleNumeration.Trim(), text, null, this._boldFont, Brushes.Black, this._pageRectangle, fullPageRectangle);
-            if (this._pdfDocument.CurrentPage != titlePage)
-            {
-                titleBookmark.Y = fullPageRectangle.Top + Math.Abs(this._pageMargins.Height);
-            }
-            //Marker for the TOC
-            this.SetMarkerForTOC(text, titleBookmark, null, titleNumeration);
+            this.RenderTitleWithMarker(titleNumeration, text, null, this._boldFont);
             this.InsertLineBreak();
         }
 
@@ -568,17 +549,8 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
         {
             string titleNumeration = PDFTitleNumerator.GetH4Numerator();
             text = text.Replace("\r", string.Empty).Replace("\n", string.Empty);
-            RectangleF titleBookmark = this._pageRectangle;
-            int titlePage = this._pdfDocument.CurrentPage;
-
-            RectangleF fullPageRectangle = this._pdfDocument.PageRectangle;
-            this._pageRectangle = RenderComplexTitle(titleNumeration.Trim(), text, this.GetImage(imgFilePath), this._boldFont, Brushes.Black, this._pageRectangle, fullPageRectangle);
-            if (this._pdfDocument.CurrentPage != titlePage)
-            {
-                titleBookmark.Y = fullPageRectangle.Top + Math.Abs(this._pageMargins.Height);
-            }
             //Marker for the TOC, we pass the image to keep it in the TOC
-            this.SetMarkerForTOC(text, titleBookmark, this.GetImage(imgFilePath), titleNumeration);
+            this.RenderTitleWithMarker(titleNumeration, text, this.GetImage(imgFilePath), this._boldFont);
             this.InsertLineBreak();
         }
 
@@ -1610,6 +1582,24 @@ namespace PrireNor.PM.BusinessLogic.Documentation.PDF
                 }
                 pageIndex++;
             }
+        }
+
+        /// <summary>
+        /// Renders a title and then adds its TOC entry, pointing at the page and position where
+        /// the title was drawn: the top of a new page when it did not fit on the current one.
+        /// </summary>
+        private void RenderTitleWithMarker(string titleNumeration, string text, Image titleImage, Font font)
+        {
+            RectangleF titleBookmark = this._pageRectangle;
+            int titlePage = this._pdfDocument.CurrentPage;
+
+            RectangleF fullPageRectangle = this._pdfDocument.PageRectangle;
+            this._pageRectangle = RenderComplexTitle(titleNumeration.Trim(), text, titleImage, font, Brushes.Black, this._pageRectangle, fullPageRectangle);
+            if (this._pdfDocument.CurrentPage != titlePage)
+            {
+                titleBookmark.Y = fullPageRectangle.Top + Math.Abs(this._pageMargins.Height);
+            }
+            this.SetMarkerForTOC(text, titleBookmark, titleImage, titleNumeration);
         }
 
         /// <summary>
