@@ -300,7 +300,7 @@ namespace PrireNor.PM.UI.Controls.Common
         {
             base.OnClosing(e);
             //Allow validate the data before close
-            if (this.btnAccept.Text.CompareTo("Accept") == 0)
+            if (this.btnAccept.Text.CompareTo(CaptionStrings.Documentation_Accept) == 0)
             {
                 bool validation = true;
                 if (DialogResult == DialogResult.OK)
