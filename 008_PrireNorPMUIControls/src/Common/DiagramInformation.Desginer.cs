@@ -88,7 +88,7 @@ namespace PrireNor.PM.UI.Controls.Common
             // History
             if (copyModifications.Count > 6)
             {
-                copyModifications.RemoveRange(5, copyModifications.Count - 6);
+                copyModifications.RemoveRange(6, copyModifications.Count - 6);
             }
 
             foreach (Modification modification in copyModifications)
