@@ -655,7 +655,10 @@ namespace PrireNor.PM.UI.Controls.Common
             }
 
             StringBuilder bb = new StringBuilder();
-            bb.Append("<img align=\"middle\" style=\"width:" + imageArtifact.Picture.Size.Width + "px; height:" + imageArtifact.Picture.Size.Height + "px;\" src=\"" + imagePath + "\"/><br/><br/>");
+            if (imageArtifact.Picture != null)
+            {
+                bb.Append("<img align=\"middle\" style=\"width:" + imageArtifact.Picture.Size.Width + "px; height:" + imageArtifact.Picture.Size.Height + "px;\" src=\"" + imagePath + "\"/><br/><br/>");
+            }
 
             return bb.ToString();
         }
