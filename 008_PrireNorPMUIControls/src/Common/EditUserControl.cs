@@ -48,8 +48,8 @@ namespace PrireNor.PM.UI.Controls.Common
         [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public UserInfo User
         {
-            // Reading this property has side effects: it copies the editor texts and the shown
-            // picture into the user and returns that same instance.
+            // Reading this property has side effects: it copies the editor texts (in edit mode)
+            // and the shown picture into the user and returns that same instance.
             get
             {
                 UpdateUserProperties();
@@ -95,8 +95,11 @@ namespace PrireNor.PM.UI.Controls.Common
             {
                 _user = new UserInfo();
             }
-            _user.FullName = uteName.Text;
-            _user.DisplayName = uteDisplayName.Text;
+            if (!_isReadOnly)
+            {
+                _user.FullName = uteName.Text;
+                _user.DisplayName = uteDisplayName.Text;
+            }
             // The Bitmap shown in the picture box is stored as is, not copied.
             _user.Picture = (Bitmap)pbUser.Image;
         }
@@ -173,7 +176,10 @@ namespace PrireNor.PM.UI.Controls.Common
                 // The user is told and the current picture stays.
                 try
                 {
-                    image = (Bitmap)Image.FromStream(stream);
+                    using (var loaded = Image.FromStream(stream))
+                    {
+                        image = new Bitmap(loaded);
+                    }
                 }
                 catch (ArgumentException)
                 {
