@@ -389,19 +389,18 @@ namespace PrireNor.PM.UI.Controls.Common
 
         private void richTextBox_KeyDown(object sender, KeyEventArgs e)
         {
-            // The paste is done by hand: the text after the caret is cut off, then the clipboard
-            // text and that tail are appended. Example: "abcd", caret at 2, clipboard "XY" gives
-            // "abXYcd", and the caret goes to 6 - 2 = 4, just after "XY".
+            // The paste is done by hand: the clipboard text replaces the current selection, the
+            // rest of the document keeps its formatting, and the caret goes just after the
+            // inserted text.
             if (e.Control && e.KeyCode == Keys.V)
             {
                 this.richTextBox.SuspendLayout();
-                int start = this.richTextBox.SelectionStart;
-                string textToMove = this.richTextBox.Text.Substring(start);
-                this.richTextBox.Text = this.richTextBox.Text.Substring(0, start);
-                // GetData returns null when no text is present, and string concatenation treats
-                // null as empty, so nothing is inserted in that case.
-                this.richTextBox.Text += (string)Clipboard.GetData(DataFormats.Text) + textToMove;
-                this.richTextBox.SelectionStart = this.richTextBox.TextLength - textToMove.Length;
+                // GetData returns null when no text is present, so nothing is inserted in that case.
+                string pastedText = (string)Clipboard.GetData(DataFormats.Text);
+                if (pastedText != null)
+                {
+                    this.richTextBox.SelectedText = pastedText;
+                }
                 this.richTextBox.ResumeLayout();
 
                 //avoid paste normal
