@@ -134,8 +134,8 @@ namespace PrireNor.PM.UI.Controls.Common.Wizard
 		/// <param name="shortcut"></param>
 		public void AddButtonCommand(string cmdKey, string cmdText, EventHandler handler, int ImageIndex, Shortcut shortcut)
 		{
-			// ImageIndex is not used here; the command is added with no image.
-			AddButtonCommand(cmdKey, cmdText, handler, null, shortcut);
+			// ImageIndex is passed as the appearance image, an index into the small image list.
+			AddButtonCommand(cmdKey, cmdText, handler, (object)ImageIndex, shortcut);
 		}
 
 		/// <summary>
@@ -211,8 +211,8 @@ namespace PrireNor.PM.UI.Controls.Common.Wizard
 		public void AddStateButtonCommand(string cmdKey,string cmdText, EventHandler handler,bool bChecked,
 			int ImageIndex, Shortcut shortcut)
 		{
-			// ImageIndex is not used here either; the state button is added with no image.
-			AddStateButtonCommand(cmdKey, cmdText, handler, bChecked, null, shortcut);
+			// ImageIndex is passed as the appearance image, an index into the small image list.
+			AddStateButtonCommand(cmdKey, cmdText, handler, bChecked, (object)ImageIndex, shortcut);
 		}
 		/// <summary>
 		/// add state button with especific image
