@@ -897,7 +897,7 @@ namespace PrireNor.PM.UI.Controls.Common.Wizard {
             } else {
                 // On the last index there is no next page. Otherwise FindNextPageByIndex may still
                 // return null when every later page is disabled.
-                if (CurrentPageIndex < Pages.Count - 1) {
+                if (Pages.IndexOf(_oCurrentPage) < Pages.Count - 1) {
                     _oPage = FindNextPageByIndex(_oCurrentPage);
                 }
             }
@@ -935,7 +935,7 @@ namespace PrireNor.PM.UI.Controls.Common.Wizard {
                     _oPage = this.CurrentPage.PreviousPage;
                 }
             } else {
-                if (CurrentPageIndex > 0) {
+                if (Pages.IndexOf(_oCurrentPage) > 0) {
                     _oPage = FindBackPageByIndex(_oCurrentPage);
                 }
             }
