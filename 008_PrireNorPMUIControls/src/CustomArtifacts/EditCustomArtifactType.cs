@@ -92,7 +92,8 @@ namespace PrireNor.PM.UI.Controls.CustomArtifacts
                     try
                     {
                         // Create and image object
-                        bitmapImage = (Bitmap)Bitmap.FromStream(fs);
+                        using (Image streamImage = Bitmap.FromStream(fs))
+                            bitmapImage = new Bitmap(streamImage);
                     }
                     catch (ArgumentException)
                     {  
