@@ -516,11 +516,12 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
             if (chkRelativeUrl.Checked)
             {
                 //make relative
-                if (_attachment.Content.StartsWith(modelPath))
+                string modelPrefix = modelPath.EndsWith(Path.DirectorySeparatorChar.ToString()) ? modelPath : modelPath + Path.DirectorySeparatorChar;
+                if (_attachment.Content.StartsWith(modelPrefix))
                 {
                     // This drops the folder and one separator. Example: with model "C:\M\x.bpm"
                     // and Content "C:\M\d\f.pdf", the result is "d\f.pdf".
-                    _attachment.Content = _attachment.Content.Substring(modelPath.Length + 1, _attachment.Content.Length - modelPath.Length - 1);
+                    _attachment.Content = _attachment.Content.Substring(modelPrefix.Length);
 
                     if (ulvFiles.Items.Count > 0)
                     {
@@ -631,7 +632,7 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
                             // A file inside the model folder is pre-checked as relative,
                             // case-insensitively. The checkbox handler only fires if this changes
                             // the state.
-                            chkRelativeUrl.Checked = _attachment.Content.ToLower().StartsWith(modelFolder);
+                            chkRelativeUrl.Checked = _attachment.Content.ToLower().StartsWith(modelFolder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar);
                         }
                     }
 
