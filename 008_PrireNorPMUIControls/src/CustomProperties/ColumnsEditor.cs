@@ -145,10 +145,14 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
             ExtendedAttribute<ElementType> sel = this.customPropertyEditor1.Value;
             if (sel != null)
             {
-                // The lookup uses the name still shown in the editor, so it has to run before
-                // either name is changed.
-                ExtendedAttribute<ElementType> currentColumn = this.GetCustomProperty(sel.Name);
-                currentColumn.Name = newName;
+                // The lookup uses the shown column's Id, then the name still shown in the editor,
+                // so it has to run before either name is changed.
+                ExtendedAttribute<ElementType> currentColumn = this.columns.Find(c => c.Id.Equals(sel.Id))
+                    ?? this.GetCustomProperty(sel.Name);
+                if (currentColumn != null)
+                {
+                    currentColumn.Name = newName;
+                }
                 // The editor's copy is renamed too, so the clone below and later lookups by the
                 // editor's name match the stored column.
                 sel.Name = newName;
@@ -240,9 +244,9 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
             // This needs columns to be set first. The loop does not check it for null.
             foreach (ExtendedAttribute<ElementType> column in this.columns)
             {
-                // Only the stored name is trimmed. The comparison is culture-sensitive and
+                // Both names are trimmed. The comparison is culture-sensitive and
                 // case-sensitive, and with duplicate names the first column wins.
-                if (column.Name.Trim().CompareTo(name) == 0)
+                if (column.Name.Trim().CompareTo(name.Trim()) == 0)
                 {
                     return column;
                 }
