@@ -199,6 +199,8 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
             // Only one type-specific editor is kept. The Value accessors and the validators always
             // read it as panelControl.Controls[0].
             this.panelControl.Controls.Clear();
+            this.panelExLabel.Controls.Clear();
+            this.panelDocumentation.Controls.Clear();
             this.panelDocumentation.Visible = false;
             //if change to number editor
             if (((Infragistics.Win.UltraWinEditors.UltraComboEditor)sender).SelectedItem.Tag.ToString() == ExtendedAttributeType.NumberEditor.ToString())
@@ -276,6 +278,7 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
             // Clears the name and description. The selection goes to the first enum value, which
             // rebuilds the type-specific editor through the selection handler when the index
             // changes.
+            _field = new ExtendedAttribute<ElementType>();
             this.uteName.Text = "";
             this.uteDescription.Text = "";
             this.uceType.SelectedIndex = 0;
