@@ -66,11 +66,14 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
 
 						try
 						{
-							// Parsing tries the current culture, then the invariant culture, then
-							// every installed Windows culture, and keeps the first that succeeds.
-							// An ambiguous string such as 03/04/2020 therefore follows the current
-							// culture.
-							fechaHora = DateTime.Parse(value, CultureInfo.CurrentCulture);
+							// Parsing tries the display format (MM/dd/yyyy), then the current culture,
+							// then the invariant culture, then every installed Windows culture, and
+							// keeps the first that succeeds. An ambiguous string such as 03/04/2020
+							// therefore follows the display format.
+							if (!DateTime.TryParseExact(value, "MM/dd/yyyy", CultureInfo.CurrentCulture, DateTimeStyles.None, out fechaHora))
+							{
+								fechaHora = DateTime.Parse(value, CultureInfo.CurrentCulture);
+							}
 						}
 						catch (Exception)
 						{
@@ -112,7 +115,7 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
 						}
 					    else
 						{
-							uccDate.Text = fechaHora.ToString();
+							uccDate.DateTime = fechaHora;
 						}
 					}
 					catch (Exception )
