@@ -7,6 +7,10 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
 {
     public partial class FormattedTextControl : UserControl
     {
+        // True while the toolbar is being brought in line with the caret style, so the combo
+        // handlers do not apply that style back to the selection.
+        private bool updatingToolbar;
+
         #region Constructors
         public FormattedTextControl()
         {
@@ -155,7 +159,7 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
         {
             ComboItem comboItem = null;
 
-            if ((this.cbFonts.SelectedItem != null) && this.cbFonts.SelectedItem is ComboItem)
+            if (!this.updatingToolbar && (this.cbFonts.SelectedItem != null) && this.cbFonts.SelectedItem is ComboItem)
             {
                 comboItem = (ComboItem)this.cbFonts.SelectedItem;
                 this.utfeField.EditInfo.ApplyStyle("font-family:" + comboItem.FontName, false);
@@ -166,7 +170,7 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
         {
             ComboItem comboItem = null;
 
-            if ((this.cbSizes.SelectedItem != null) && this.cbSizes.SelectedItem is ComboItem)
+            if (!this.updatingToolbar && (this.cbSizes.SelectedItem != null) && this.cbSizes.SelectedItem is ComboItem)
             {
                 comboItem = (ComboItem)this.cbSizes.SelectedItem;
                 this.utfeField.EditInfo.ApplyStyle("font-size:" + comboItem.Text + "pt", false);
@@ -257,17 +261,25 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
             this.btnRight.Checked = (styleInfo.LineAlignment == Infragistics.Win.FormattedLinkLabel.LineAlignment.Right);
             this.btnJustify.Checked = (styleInfo.LineAlignment == Infragistics.Win.FormattedLinkLabel.LineAlignment.Justify);
 
-            // "Default" or null means no explicit font, so the initial default is shown.
-            if (styleInfo.Appearance.FontData.Name == "Default" || styleInfo.Appearance.FontData.Name == null)
-                this.SelectFont("Segoe UI");
-            else
-                this.SelectFont(styleInfo.Appearance.FontData.Name);
+            this.updatingToolbar = true;
+            try
+            {
+                // "Default" or null means no explicit font, so the initial default is shown.
+                if (styleInfo.Appearance.FontData.Name == "Default" || styleInfo.Appearance.FontData.Name == null)
+                    this.SelectFont("Segoe UI");
+                else
+                    this.SelectFont(styleInfo.Appearance.FontData.Name);
 
-            // When the size prints as this value, the 8 pt default is shown instead.
-            if (styleInfo.FontSize.Size.ToString() == "-3.402823E+38")
-                this.SelectFontSize("8");
-            else
-                this.SelectFontSize(styleInfo.FontSize.Size.ToString());
+                // When the size prints as this value, the 8 pt default is shown instead.
+                if (styleInfo.FontSize.Size.ToString() == "-3.402823E+38")
+                    this.SelectFontSize("8");
+                else
+                    this.SelectFontSize(styleInfo.FontSize.Size.ToString());
+            }
+            finally
+            {
+                this.updatingToolbar = false;
+            }
         }
 
         private void utfeField_PreviewKeyDown(object sender, PreviewKeyDownEventArgs e)
