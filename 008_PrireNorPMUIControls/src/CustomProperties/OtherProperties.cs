@@ -46,7 +46,8 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
                 if (value != null)
                 {
                     list = value;
-                    // fillList appends to the label's current text rather than replacing it.
+                    // fillList appends to the label's current text, so the label is emptied first.
+                    this.lblList.Text = string.Empty;
                     this.fillList(value);
                 }
             }
@@ -64,10 +65,12 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
             }
             set
             {
-                // Null is ignored. Columns are added to the existing list as Clone() results, not
+                // Null is ignored. Columns replace the existing ones as Clone() results, not
                 // as the caller's instances.
                 if (value != null)
                 {
+                    this.lblList.Text = string.Empty;
+                    columns = new List<ExtendedAttribute<ElementType>>();
                     List<string> nameColumns = new List<string>();
                     foreach (ExtendedAttribute<ElementType> column in value)
                     {
