@@ -703,8 +703,8 @@ namespace PrireNor.PM.UI.Controls.Editing
             int i = 0;
 
             // A space is inserted after every line feed that is followed by a non-space character.
-            // This changes the label text: "ab\ncd" becomes "ab\n cd". The index is bumped twice
-            // so it follows the longer string.
+            // Only the local copy changes, and the label text is left as it is: "ab\ncd" gives
+            // "ab\n cd". The index is bumped twice so it follows the longer string.
             foreach (char c in this.Text)
             {
                 if (c.CompareTo((char)(32)) != 0 && lastC.CompareTo((char)(10)) == 0)
@@ -716,8 +716,6 @@ namespace PrireNor.PM.UI.Controls.Editing
                 i++;
                 lastC = c;
             }
-
-            this.Text = text;
 
             text = ChangeText(this.Text.Substring(0, SelectionStart));
 
