@@ -302,6 +302,7 @@ namespace PrireNor.PM.UI.Controls.Editing
                         tName = tName.Substring(0, tName.Length - 1);
                         realSize = g.MeasureString(tName, base.GetTabFont());
                     }
+                    g.Dispose();
                 }
             }
             Text = tName;
