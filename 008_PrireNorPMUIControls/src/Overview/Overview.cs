@@ -79,7 +79,7 @@ namespace PrireNor.PM.UI.Controls.Overview {
 
 			if (Diagram != null) {
 				if (e.Button == MouseButtons.Left) {
-					base.PositionDiagram(e);
+					this.PositionDiagram(e);
 				}
 			}
 		}
@@ -89,7 +89,7 @@ namespace PrireNor.PM.UI.Controls.Overview {
 
 			if (Diagram != null) {
 				if (e.Button == MouseButtons.Left) {
-					base.PositionDiagram(e);
+					this.PositionDiagram(e);
 				}
 			}
 		}
