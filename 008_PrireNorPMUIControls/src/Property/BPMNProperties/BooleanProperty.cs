@@ -155,7 +155,7 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
             // uceBoolean
             // 
             this.uceBoolean.DisplayStyle = Infragistics.Win.EmbeddableElementDisplayStyle.Office2007;
-            this.uceBoolean.DropDownStyle = Infragistics.Win.DropDownStyle.DropDown;
+            this.uceBoolean.DropDownStyle = Infragistics.Win.DropDownStyle.DropDownList;
             this.uceBoolean.Location = new System.Drawing.Point(130, 3);
             this.uceBoolean.Name = "uceBoolean";
             this.uceBoolean.Size = new System.Drawing.Size(130, 24);
