@@ -214,7 +214,7 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
             resources.ApplyResources(this.uceAdHocOrdering, "uceAdHocOrdering");
             this.uceAdHocOrdering.BackgroundImage = null;
             this.uceAdHocOrdering.DisplayStyle = Infragistics.Win.EmbeddableElementDisplayStyle.Office2007;
-            this.uceAdHocOrdering.DropDownStyle = Infragistics.Win.DropDownStyle.DropDown;
+            this.uceAdHocOrdering.DropDownStyle = Infragistics.Win.DropDownStyle.DropDownList;
             this.uceAdHocOrdering.Font = null;
             this.uceAdHocOrdering.Name = "uceAdHocOrdering";
             // 
