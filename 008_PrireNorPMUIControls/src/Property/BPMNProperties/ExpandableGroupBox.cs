@@ -165,8 +165,8 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
         /// </summary>
         private void Control_SizeChanged(object sender, EventArgs e)
         {
-            // Whichever child raised the event, the height always follows Controls[0].
-            if (this.Height != this.expandablePanel.Controls[0].Height + _minimunHeight)
+            // While expanded, whichever child raised the event, the height follows Controls[0].
+            if (expandablePanel.Expanded && this.Height != this.expandablePanel.Controls[0].Height + _minimunHeight)
             {
                 this.Height = this.expandablePanel.Controls[0].Height + _minimunHeight;
             }
