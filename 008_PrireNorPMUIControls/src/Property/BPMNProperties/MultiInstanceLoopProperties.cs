@@ -195,11 +195,12 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
                 }
             }
 
-            // The flow-condition row is shown whatever the ordering is, and the height is not
+            // The flow-condition row is shown only for parallel ordering, and the height is not
             // changed here.
-            this.ulFlowCondition.Visible = true;
-            this.uceFlowCondition.Visible = true;
-            this.upbFlowCondition.Visible = true;
+            bool isParallel = !this.IsSequential;
+            this.ulFlowCondition.Visible = isParallel;
+            this.uceFlowCondition.Visible = isParallel;
+            this.upbFlowCondition.Visible = isParallel;
         }
 
         /// <summary>
