@@ -32,7 +32,7 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
         {
             get
             {
-                return (SubProcess)this.uceSubProcess.SelectedItem.Tag;
+                return this.uceSubProcess.SelectedItem != null ? (SubProcess)this.uceSubProcess.SelectedItem.Tag : null;
             }
 
             set
