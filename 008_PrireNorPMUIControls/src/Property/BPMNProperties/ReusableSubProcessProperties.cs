@@ -69,9 +69,9 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
 		{
 			get
 			{
-                // Throws if nothing is selected, for example after the user clears the text,
+                // Returns null if nothing is selected, for example after the user clears the text,
                 // because SelectedItem is then null.
-                return (BusinessProcessDiagram)uceDiagrams.SelectedItem.Tag;
+                return uceDiagrams.SelectedItem == null ? null : (BusinessProcessDiagram)uceDiagrams.SelectedItem.Tag;
 			}
 			set
 			{
@@ -88,9 +88,9 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
         {
             get
             {
-                // Valid only after a diagram has filled the process list; the "(none)" item has no
+                // Returns null while nothing is selected in the process list; the "(none)" item has no
                 // tag, so null comes back.
-                return (Process)uceProcess.SelectedItem.Tag;
+                return uceProcess.SelectedItem == null ? null : (Process)uceProcess.SelectedItem.Tag;
             }
 
 			set
@@ -113,7 +113,8 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
             uceProcess.Items.Add("(none)");
             uceProcess.SelectedIndex = 0;
             
-            BusinessProcessDiagram diagram = (BusinessProcessDiagram)((Infragistics.Win.UltraWinEditors.UltraComboEditor)sender).SelectedItem.Tag;
+            ValueListItem selectedItem = ((Infragistics.Win.UltraWinEditors.UltraComboEditor)sender).SelectedItem;
+            BusinessProcessDiagram diagram = selectedItem == null ? null : (BusinessProcessDiagram)selectedItem.Tag;
 			
             if (diagram != null)
             {
