@@ -50,6 +50,8 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
                     element = value;
                     if (element.ConditionExpression != null && element.ConditionExpression.Text != null)
                         ConditionExpression.Expression = element.ConditionExpression;
+                    else
+                        ConditionExpression.Expression = null;
                     var elementSource = element.Source;
                     
                     // The choices depend on the source. A DataObject source with type None offers
