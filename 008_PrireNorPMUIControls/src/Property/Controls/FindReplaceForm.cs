@@ -187,7 +187,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
 
         private void uteReplace_TextChanged(object sender, EventArgs e)
         {
-            if (uteReplace.Text.Length > 0)
+            if (uteFind2.Text.Length > 0)
             {
                 btnReplace.Enabled = true;
                 btnReplaceAll.Enabled = true;
@@ -383,11 +383,14 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
 
         private void FindReplaceForm_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // The close is cancelled and the form only hidden, so the cancel buttons and the close
+            // A user close is cancelled and the form only hidden, so the cancel buttons and the close
             // box keep the form, its text boxes and its search position for the next time it is
             // shown.
-            e.Cancel = true;
-            this.Visible = false;
+            if (e.CloseReason == CloseReason.UserClosing)
+            {
+                e.Cancel = true;
+                this.Visible = false;
+            }
         }
 
 
