@@ -108,7 +108,16 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
             {
                 // The file is opened here only to confirm that it loads as an image. It is
                 // disposed at once, and the preview uses DocLogoManager.CustomLogo instead.
-                using (Image img = Image.FromFile(ofdOpenImage.FileName))
+                Image img;
+                try
+                {
+                    img = Image.FromFile(ofdOpenImage.FileName);
+                }
+                catch (OutOfMemoryException)
+                {
+                    return;
+                }
+                using (img)
                 {
                     if (img != null)
                     {
