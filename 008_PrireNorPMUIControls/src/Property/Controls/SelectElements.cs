@@ -208,9 +208,9 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                     }
                 }
 
-                // select counts rows in the control, and a value at or past list.Count selects
-                // nothing. Example: with 5 elements, 0 selects the first row and 6 selects none.
-                if (list.Count > 0 && select < list.Count)
+                // select counts rows in the control, and a value at or past the row count selects
+                // nothing. Example: with 5 rows, 0 selects the first row and 6 selects none.
+                if (control.Items.Count > 0 && select < control.Items.Count)
                 {
                     UltraListViewItem item = (UltraListViewItem)control.Items.GetItem(select);
                     control.SelectedItems.Clear();
@@ -407,11 +407,14 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                     this.ulvResult.Items.RemoveAt(index);
                     this.InsertItem(item);
 
-                    this.activeListView.SelectedItems.Clear();
-                    this.activeListView.SelectedItems.Add(this.activeListView.Items[item.Key]);                    
-                    this.activeListView.ItemSettings.HideSelection = false;
-                    this.activeListView.ActiveItem = this.activeListView.Items[item.Key];
-                    this.activeListView.Refresh();
+                    if (this.activeListView.Items.Exists(item.Key))
+                    {
+                        this.activeListView.SelectedItems.Clear();
+                        this.activeListView.SelectedItems.Add(this.activeListView.Items[item.Key]);                    
+                        this.activeListView.ItemSettings.HideSelection = false;
+                        this.activeListView.ActiveItem = this.activeListView.Items[item.Key];
+                        this.activeListView.Refresh();
+                    }
                     
                     if (this.settings.Elements.Contains((IGraphicalElement)item.Tag))
                     {
