@@ -160,7 +160,7 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
                     AllParticipants = addInfo.Value;
-                    Value = _resourceRoles;
+                    Value = RenameResourceRoles(_resourceRoles, addInfo.ResourcesChanged);
                     ModelResourceRolesToRemove = addInfo.ResourceRolesRemoved;
                     ModelResourceBmpnIdChanged = addInfo.ResourcesChanged;
                 }
@@ -169,6 +169,29 @@ namespace PrireNor.PM.UI.Controls.Property.Controls
 
         #endregion
         #region private methods
+        private static List<ResourceRole> RenameResourceRoles(List<ResourceRole> roles, Dictionary<string, string> changed)
+        {
+            if (roles == null || changed == null)
+            {
+                return roles;
+            }
+            var result = new List<ResourceRole>();
+            foreach (var role in roles)
+            {
+                var bpmnId = BPMN20ModelUtil.GetResourceBpmnId(role);
+                string newId;
+                if (!string.IsNullOrEmpty(bpmnId) && changed.TryGetValue(bpmnId, out newId))
+                {
+                    result.Add(new ResourceRole { Items = new object[] { new System.Xml.XmlQualifiedName(newId) } });
+                }
+                else
+                {
+                    result.Add(role);
+                }
+            }
+            return result;
+        }
+
         /// <summary>
         /// Matches by BpmnId, and roles without an id never match. It is only reached after the
         /// Value setter has stored a non-null list.
