@@ -593,12 +593,17 @@ namespace PrireNor.PM.UI.Controls.Property
         protected virtual void ClearControls()
         {
             // Removed controls - component's tabs.
-            foreach (Control control in this.utcProperties.Controls)
+            foreach (Control control in this.utcProperties.Controls.Cast<Control>().ToList())
             {
                 // Tab panels made by InitializeComponent all have names; only the unnamed ones
                 // created by SetControls are removed.
                 if (control is DevComponents.DotNetBar.TabControlPanel && control.Name == string.Empty)
                 {
+                    var tabItem = ((DevComponents.DotNetBar.TabControlPanel)control).TabItem;
+                    if (tabItem != null)
+                    {
+                        this.utcProperties.Tabs.Remove(tabItem);
+                    }
                     this.utcProperties.Controls.Remove(control);
                 }
             }
@@ -1695,7 +1700,7 @@ namespace PrireNor.PM.UI.Controls.Property
                     {
                         var participant =
                             col.Participants.Find(
-                                candidate => candidate.Process.Id.ToString().CompareTo(processId) == 0);
+                                candidate => candidate.Process != null && candidate.Process.Id.ToString().CompareTo(processId) == 0);
                         if (participant != null)
                         {
                             collaboration = col;
@@ -2000,7 +2005,7 @@ namespace PrireNor.PM.UI.Controls.Property
             {
                 foreach (Control control in this.panelEx.Controls)
                 {
-                    if (control is ChangeParticipants)
+                    if (control is ChangeParticipants && ((Participant)_element).Process != null)
                     {
                         ((Participant)_element).Process.ResourceRoles = new ElementCollection<ResourceRole>(((ChangeParticipants)control).Value);
                     }
