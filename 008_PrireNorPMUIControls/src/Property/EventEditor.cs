@@ -216,6 +216,8 @@ namespace PrireNor.PM.UI.Controls.Property
                                 ulvEventDetail.Items.Add(item_2.EventDetailType.ToString(), element.DisplayName).Appearance.Image = Images.Intermediate_Event_Conditional_24;
                             if (item_2.EventDetailType == EventDetailType.Signal)
                                 ulvEventDetail.Items.Add(item_2.EventDetailType.ToString(), element.DisplayName).Appearance.Image = Images.Intermediate_Event_Signal_24;
+                            if (item_2.EventDetailType == EventDetailType.Link)
+                                ulvEventDetail.Items.Add(item_2.EventDetailType.ToString(), element.DisplayName).Appearance.Image = Images.Intermediate_Event_Link_24;
                         }
                     }
                     #endregion
@@ -570,6 +572,15 @@ namespace PrireNor.PM.UI.Controls.Property
         {
             if (true)
             {
+                btnCancel.Visible = false;
+                btnTerminate.Visible = false;
+                btnCompensate.Visible = false;
+                btnConditional.Visible = false;
+                btnError.Visible = false;
+                btnMessage.Visible = false;
+                btnSignal.Visible = false;
+                btnTimer.Visible = false;
+                btnLink.Visible = ulvEventDetail.Tag is IntermediateEvent && !ulvEventDetail.Items.Exists(EventDetailType.Link.ToString());
                 foreach (EventDetailType item in GetTypesEventDetail())
                 {
                     // A listed or allowed Terminate hides Cancel. Because this branch comes first,
