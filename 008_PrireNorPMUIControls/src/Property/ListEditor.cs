@@ -78,6 +78,7 @@ namespace PrireNor.PM.UI.Controls.Property {
 						MessageBoxButtons.OK, 
 						MessageBoxIcon.Information);
 					(this.ulvList.Items.GetItem(e.Item.Index) as UltraListViewItem).Value = value;
+					break;
 				}
 			}
 		}
