@@ -22,15 +22,15 @@ namespace PrireNor.PM.UI.Controls.Property.Logic
                 // Organize elements positions on Y axis using bubble algorithm sortting
                 workArea = SortByYPosition(workArea);
                 List<GraphicalElementBase> auxArea = new List<GraphicalElementBase>();
-                float position = 0;
+                float position = float.NaN;
 
                 // Organize elements positions on X axis using bubble algorithm sortting
                 List<GraphicalElementBase> auxList = new List<GraphicalElementBase>();
 
                 foreach (GraphicalElementBase item in workArea)
                 {
-                    // A new Y value starts a new row; position starts at 0, so the first shape at
-                    // Y = 0 joins a row without a previous row shape.
+                    // A new Y value starts a new row; position starts as NaN, so the first shape
+                    // always starts a row.
                     if (item.GraphicalProperties.Y != position)
                     {
                         // Just if the list is not empty do the sorting action
