@@ -74,6 +74,8 @@ namespace PrireNor.PM.UI.Controls.Property.PAF {
         /// </summary>
         /// <param name="costParameters">The cost parameters.</param>
         public void SetCostParameters(CostParameters costParameters) {
+            fpcFixedCost.Clean();
+            fpcUnitCost.Clean();
             _costParameters = costParameters;
             if (_costParameters != null) {
                 // Missing FixedCost, UnitCost or Items are filled in on the caller's object, so it
