@@ -66,6 +66,7 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
             this.expandablePanel.TitleText = "Title Bar";
             this.expandablePanel.ExpandedChanged += new DevComponents.DotNetBar.ExpandChangeEventHandler(this.expandablePanel_ExpandedChanged);
             this.expandablePanel.ControlAdded += new System.Windows.Forms.ControlEventHandler(this.expandablePanel_ControlAdded);
+            this.expandablePanel.ControlRemoved += new System.Windows.Forms.ControlEventHandler(this.expandablePanel_ControlRemoved);
             // 
             // ExpandableGroupBox
             // 
@@ -158,6 +159,15 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
             // tracked through SizeChanged.
             this.Height = e.Control.Height + _minimunHeight;
             e.Control.SizeChanged += new EventHandler(Control_SizeChanged);
+        }
+
+        /// <summary>
+        /// Se retira el control
+        /// </summary>
+        private void expandablePanel_ControlRemoved(object sender, ControlEventArgs e)
+        {
+            // A control moved to another group no longer resizes this one, which may be disposed.
+            e.Control.SizeChanged -= new EventHandler(Control_SizeChanged);
         }
         
         /// <summary>

@@ -285,7 +285,7 @@ namespace PrireNor.PM.UI.Controls.Property.PAF
             _panParameters.SuspendLayout();
             // Clearing removes the groups but keeps the editor instances in their fields. Later
             // SetModel calls reuse them instead of creating new ones.
-            _panParameters.Controls.Clear();
+            ClearAndDisposeGroups();
             CleanControls();
 
             // Each category is shown only if the context accepts it for this element. The context
@@ -311,6 +311,19 @@ namespace PrireNor.PM.UI.Controls.Property.PAF
                 AddPropertyParametersEditor();
             }
             _panParameters.ResumeLayout();
+        }
+
+        private void ClearAndDisposeGroups()
+        {
+            Control[] editors = { _controlParametersEditor, _costParametersEditor, _priorityParametersEditor, _propertyParametersEditor, _timeParametersEditor };
+            foreach (Control editor in editors)
+            {
+                if (editor != null && editor.Parent != null) editor.Parent.Controls.Remove(editor);
+            }
+            List<Control> groups = new List<Control>();
+            foreach (Control group in _panParameters.Controls) groups.Add(group);
+            _panParameters.Controls.Clear();
+            foreach (Control group in groups) group.Dispose();
         }
 
         private bool ContainsControlParameterValue()
