@@ -67,6 +67,7 @@ namespace PrireNor.PM.UI.Controls.Property.PAF
                 // Values are cleared in every cached editor before the combo is filled for the new
                 // set of types.
                 Clean();
+                uceParameterType.Items.Clear();
                 //set combo options.
                 ShowParameterComboOptions ();
             }
