@@ -24,8 +24,8 @@ namespace PrireNor.PM.UI.Controls.Property.PAF
         public void Clean()
         {    
 
-            // Until SetInstanceParameters is called again, the control holds no list.
-            _instanceParameters = null;
+            // Until SetInstanceParameters is called again, the control holds an empty list.
+            _instanceParameters = new List<InstanceParameters>();
             this.panelEx.Controls.Clear();
             // The control is first reset to the base height. Shrinking panelEx then raises
             // panelEx_SizeChanged, which adds the list height back.
@@ -144,7 +144,7 @@ namespace PrireNor.PM.UI.Controls.Property.PAF
                     return oldName;
 
                 //Check if name is correct
-                bool validName = IsValidName(stringControl.Text);
+                bool validName = !string.IsNullOrEmpty(stringControl.Text) && IsValidName(stringControl.Text);
                 if (!validName)
                 {
                     using (FrmMessageBox messageBox = new FrmMessageBox(this, ParameterFields.PropertyParameters_InvalidName, ParameterFields.PropertyParameters_Title,
