@@ -55,8 +55,9 @@ namespace PrireNor.PM.UI.Controls.Property
                 // control.
                 if (value != null)
                 {
+                    Resource[] items = value.ToArray();
                     this.list.Clear();
-                    this.list.AddRange(value);
+                    this.list.AddRange(items);
                     this.copyListToControl(0);
 
                     // Assigning Value starts a new baseline, so removals and renames recorded so
