@@ -235,7 +235,25 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
             else
             {
                 // Get file and paths
-                FileInfo fi = new FileInfo(this.filePath);
+                FileInfo fi;
+                try
+                {
+                    fi = new FileInfo(this.filePath);
+                }
+                catch (Exception )
+                {
+                    FrmMessageBox frmMessageBox = new FrmMessageBox(this, PrireNor.PM.Resources.UI.Controls.Messages.Step3_FilePath_FilesError,
+                        PrireNor.PM.Resources.UI.Messages.ApplicationTitle,
+                        MessageBoxButtons.OK,
+                        MessageBoxIcon.Asterisk,
+                        MessageBoxDefaultButton.Button1,
+                        MessageBoxOptions.DefaultDesktopOnly
+                        );
+                    frmMessageBox.ShowDialog();
+
+                    e.Cancel = true;
+                    return;
+                }
 
                 // An existing file is only confirmed, not deleted here; answering No or closing
                 // the message keeps the page open.
@@ -263,7 +281,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
                 {
                     // GetDirectoryName returns null for a bare root, and DirectoryInfo then
                     // throws; a relative path is resolved against the current directory.
-                    DirectoryInfo di = new DirectoryInfo(Path.GetDirectoryName(this.filePath));
+                    DirectoryInfo di = new DirectoryInfo(Path.GetDirectoryName(fi.FullName));
 
                     if (!di.Exists) 
                     {
