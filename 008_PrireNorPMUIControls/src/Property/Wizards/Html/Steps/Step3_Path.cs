@@ -87,7 +87,21 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
                 return;
             }
 
-            DirectoryInfo directory = new DirectoryInfo(directoryPath);
+            DirectoryInfo directory;
+            try
+            {
+                directory = new DirectoryInfo(directoryPath);
+            }
+            catch (Exception)
+            {
+                FrmMessageBox frm = new FrmMessageBox(this,
+                    Messages.Step3_FilePath_PathError, PrireNor.PM.Resources.UI.Messages.ApplicationTitle,
+                    MessageBoxButtons.OK, MessageBoxIcon.Information,
+                    MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                frm.ShowDialog();
+                e.Cancel = true;
+                return;
+            }
             // A missing folder is created here. Any exception from Create shows the path error and
             // cancels Finish, so the wizard stays on this page.
             if (!directory.Exists)
