@@ -289,10 +289,10 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.SharePoint.Steps
 									// each folder appears only once.
 									if (!parentNode.Nodes.Exists(fullPath))
 									{
-										// The Tag holds the full server path the node was first
-										// built from. Path and CreateFolderSP read this Tag, not
-										// the key.
-										parentNode.Nodes.Add(fullPath, nodeNames[i]).Tag = nodeName;
+										// The Tag holds the server path up to this folder, taken
+										// from the path the node was first built from. Path and
+										// CreateFolderSP read this Tag, not the key.
+										parentNode.Nodes.Add(fullPath, nodeNames[i]).Tag = string.Join("/", nodeNames, 0, i + 1);
 										parentNode.Nodes.Override.NodeStyle = NodeStyle.OptionSet;
 										parentNode.Nodes[fullPath].LeftImages.Add(Resources.UI.Images.Examples);
 									}
