@@ -127,6 +127,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Wiki.Steps
                 dialog.ShowDialog();
                 // Setting Cancel keeps the wizard on this page instead of finishing.
                 e.Cancel = true;
+                return;
             }
             else if (String.IsNullOrEmpty(this.uteUser.Text))
             {
@@ -134,6 +135,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Wiki.Steps
                     MessageBoxButtons.OK, MessageBoxIcon.Information, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                 dialog.ShowDialog();
                 e.Cancel = true;
+                return;
             }
 
             try
