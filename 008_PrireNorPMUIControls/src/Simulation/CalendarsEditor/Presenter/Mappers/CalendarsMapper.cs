@@ -91,9 +91,9 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers
                 Uid = Trim(vCalendar.Uid),
                 StartDateTime = new CalendarDateTimeModel
                 {
-                    Year = startDate.ToString("yyyy"),
-                    Month = startDate.ToString("MM"),
-                    Day = startDate.ToString("dd"),
+                    Year = startDate.ToString("yyyy", System.Globalization.CultureInfo.InvariantCulture),
+                    Month = startDate.ToString("MM", System.Globalization.CultureInfo.InvariantCulture),
+                    Day = startDate.ToString("dd", System.Globalization.CultureInfo.InvariantCulture),
                     Hours = startDate.ToString("HH"),
                     Minutes = startDate.ToString("mm"),
                     Seconds = startDate.ToString("ss")

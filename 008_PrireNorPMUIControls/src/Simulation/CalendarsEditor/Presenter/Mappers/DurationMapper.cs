@@ -184,7 +184,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers
 
             var end = start.Add(durationTimeSpan);
 
-            return end.ToString("yyyyMMddTHHmmss");
+            return end.ToString("yyyyMMddTHHmmss", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using PrireNor.Commons.DependencyInjection;
 using PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.PresentationModel;
@@ -95,7 +96,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers
 		private CalendarDateTimeModel GetDefaultDateTimeViewModel()
 		{
 			var someDate = DateTime.Now.AddMonths(1);
-			return GetDateTimePresentaionModel(someDate.ToString("yyyyMMddTHHmmss"));
+			return GetDateTimePresentaionModel(someDate.ToString("yyyyMMddTHHmmss", CultureInfo.InvariantCulture));
 		}
 
 		private CalendarRecurrenceRange GetEmptyViewModel()
@@ -117,7 +118,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers
 			// month "13".
 			var intDate = new DateTime(Convert.ToInt32(untilDateTime.Year), Convert.ToInt32(untilDateTime.Month), Convert.ToInt32(untilDateTime.Day), Convert.ToInt32(untilDateTime.Hours), Convert.ToInt32(untilDateTime.Minutes), Convert.ToInt32(untilDateTime.Seconds));
 
-			return intDate.ToString("yyyyMMddTHHmmss");
+			return intDate.ToString("yyyyMMddTHHmmss", CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>

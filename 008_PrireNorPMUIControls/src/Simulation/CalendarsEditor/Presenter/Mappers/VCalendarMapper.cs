@@ -239,7 +239,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers
         {
             // Basic ISO 8601 form with no separators and no zone suffix, for example 2024-03-05
             // 08:30:00 gives 20240305T083000.
-            return sourceDate.ToString("yyyyMMddTHHmmss");
+            return sourceDate.ToString("yyyyMMddTHHmmss", System.Globalization.CultureInfo.InvariantCulture);
         }
     }
 }
