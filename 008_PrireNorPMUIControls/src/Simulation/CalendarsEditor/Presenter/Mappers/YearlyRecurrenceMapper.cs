@@ -43,9 +43,9 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter.Mappers
             else
             {
                 var rruleParts = rrule.Split(';').ToList();
-                // Decides which month field BYMONTH fills; BYMONTH= alone does not match this,
-                // since "BYMONTH=" does not contain "BYMONTHDAY=".
-                var createByMonthDay = GetRulePart(rruleParts, BYMONTHDAY) != null;
+                // Decides which month field BYMONTH fills; it follows the selected rule, which stays
+                // month-day unless a BYDAY part exists.
+                var createByMonthDay = GetRulePart(rruleParts, BYDAY) == null;
 
                 SetYearsInterval(yearlyRecurrence, rruleParts);
                 // Order matters: this sets the rule to BYMONTHDAY, and the next step overrides it
