@@ -248,8 +248,14 @@ namespace PrireNor.PM.UI.Controls.Simulation.ElementParametersEditor.Presenter
         /// </summary>
         private List<T> UpdateListParameters<T>(UIElementParameterType parameterType, List<T> currentPropertyParameters, List<T> newPropertyParameters)
         {
-            // If either list is missing, the whole group becomes null in the scenario.
-            if (currentPropertyParameters == null || newPropertyParameters == null)
+            // With no stored list the edited list is taken as is. If the edited list is missing,
+            // the whole group becomes null in the scenario.
+            if (currentPropertyParameters == null)
+            {
+                return newPropertyParameters;
+            }
+
+            if (newPropertyParameters == null)
             {
                 return null;
             }
