@@ -122,7 +122,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.View
 
             // Argument order has to match the script function's signature: the selected value,
             // then the parameter types, then the template texts.
-            this.webBrowser.Document.InvokeScript("loadEditor", 
+            if (this.webBrowser.Document != null) this.webBrowser.Document.InvokeScript("loadEditor", 
                 new object[] { singleValueJsonString, simulationPolicyJsonString, templateTexts });
         }
 
@@ -139,6 +139,10 @@ namespace PrireNor.PM.UI.Controls.Simulation.ParameterTypeSelector.View
                 var url = Path.Combine(baseDir, @"Web\parameterTypeSelectorView.htm");
 
 	            webBrowser.Navigate(new Uri(url));
+	            while (webBrowser.Document == null && webBrowser.ReadyState != WebBrowserReadyState.Uninitialized)
+	            {
+	                Application.DoEvents();
+	            }
 	            if (webBrowser.Document != null)
 	            {
 	                // This spins the message loop until the document body exists, so the script
