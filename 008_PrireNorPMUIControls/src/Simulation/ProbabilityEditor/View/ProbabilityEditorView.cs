@@ -122,7 +122,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.View
             string JSONTemplateTexts = JsonConvert.SerializeObject(_presentationModel.TemplateTexts, Formatting.None, settings).ToString();
 
             // The model and template texts go to loadEditor as two JSON strings, in that order.
-            webBrowser.Document.InvokeScript("loadEditor", new object[] { JSONProbabilityModel, JSONTemplateTexts });
+            if (webBrowser.Document != null) webBrowser.Document.InvokeScript("loadEditor", new object[] { JSONProbabilityModel, JSONTemplateTexts });
         }
 
         private void InitializeWebBrowser()
@@ -142,6 +142,8 @@ namespace PrireNor.PM.UI.Controls.Simulation.ProbabilityEditor.View
                 webBrowser.Navigate(new Uri(bodyHTMLPath));
 
                 //hack para se esperar hasta que la página se haya cargado
+                while (webBrowser.Document == null && webBrowser.ReadyState != WebBrowserReadyState.Uninitialized)
+                    Application.DoEvents();
                 if (webBrowser.Document != null)
                 {
                     // Navigate returns before the page loads, so this pumps messages until the
