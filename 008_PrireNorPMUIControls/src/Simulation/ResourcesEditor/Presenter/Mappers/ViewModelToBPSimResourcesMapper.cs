@@ -174,6 +174,15 @@ namespace PrireNor.PM.UI.Controls.Simulation.ResourcesEditor.Presenter.Mappers
             }
             else if (numericParameter != null)
             {
+                VerifyResourceParameters(epResource);
+                if (epResource.ResourceParameters.Quantity == null)
+                {
+                    epResource.ResourceParameters.Quantity = new Parameter();
+                }
+                if (!_activeScenario.ElementParameters.Contains(epResource))
+                {
+                    _activeScenario.ElementParameters.Add(epResource);
+                }
                 epResource.ResourceParameters.Quantity.Items.Add(numericParameter);
             }
         }
