@@ -552,7 +552,7 @@ namespace PrireNor.PM.UI.Controls.Simulation
         /// </summary>
         private void ShowDurationParameter()
         {
-            if (_scenario.ScenarioParameters.Duration == null)
+            if (_scenario.ScenarioParameters.Duration == null || _scenario.ScenarioParameters.Duration.Items.Count == 0)
             {
                 return;
             }
