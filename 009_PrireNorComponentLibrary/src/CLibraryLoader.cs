@@ -1137,7 +1137,7 @@ namespace PrireNor.ComponentLibrary
 
                     StringBuilder sbQuery = new StringBuilder("SELECT  v.idenvparamint,  V.paramvalue, I.IntName, I.idInterface ");
                     sbQuery.AppendFormat("FROM BAENVPARAMVALUEINT V inner join BAINTERFACE I ON V.idInterface = I.idInterface ");
-                    sbQuery.AppendFormat("WHERE idBAEnvironment = {0} AND I.WSType = 0", idBAEnvironment);
+                    sbQuery.AppendFormat("WHERE idBAEnvironment = {0} AND I.WSType = 0 ", idBAEnvironment);
                     // Ordering by interface and parameter id keeps each interface's parameters
                     // together and in sequence. The row offsets below depend on that.
                     sbQuery.AppendFormat("ORDER BY V.idInterface, V.idEnvParamInt");
@@ -1926,7 +1926,7 @@ namespace PrireNor.ComponentLibrary
         }
 
         /// <summary>
-        /// Throws a validation exception when the marker appears after the start of the inner
+        /// Throws a validation exception when the marker appears anywhere in the inner
         /// message. It shows the message as an alert when the wrapped cause asks for that, and
         /// otherwise uses the message from the marker onward. JScript errors are converted.
         /// Anything else returns, and the caller rethrows the original.
@@ -1934,7 +1934,7 @@ namespace PrireNor.ComponentLibrary
         private void getValideException(Exception ex)
         {
             if (ex != null && ex.InnerException != null) {
-                if (ex.InnerException?.Message?.IndexOf(CValidationException.ValidationExceptionMessage) > 0) {
+                if (ex.InnerException?.Message?.IndexOf(CValidationException.ValidationExceptionMessage) >= 0) {
                     if (ex.InnerException?.InnerException is CValidationException) {
                         var iException = ex.InnerException?.InnerException as CValidationException;
                         if (iException != null && iException.ShowMessagesAsAlert) {
