@@ -30,8 +30,8 @@ namespace PrireNor.Resources {
 			this.m_sCountry = string.Empty;
 			this.m_sLanguage = string.Empty;
 			// The default constructor fills the culture eagerly, so the lazy branch in Culture
-			// only runs for instances made with the full constructor or after Culture is set to
-			// null.
+			// only runs for instances made with the full constructor, after CultureName is set,
+			// or after Culture is set to null.
 			this.m_culture = CultureInfo.CreateSpecificCulture(string.Empty);
 		}
 
@@ -69,7 +69,7 @@ namespace PrireNor.Resources {
 		public string CultureName 
 		{
 			get { return m_sCultureName; }
-			set { this.m_sCultureName = value; }
+			set { this.m_sCultureName = value; this.m_culture = null; }
 		}
 
 		/// <summary>
