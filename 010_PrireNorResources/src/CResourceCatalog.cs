@@ -394,12 +394,12 @@ namespace PrireNor.Resources
             var keyValue = $"{guid}:{property}";
             // The lookup runs against the whole resource set of the culture's language, keyed as
             // "<guid>:<property>".
-            if (_resourcesMultilanguage.GetResourcesByLanguage(culture.Name).TryGetValue(keyValue, out value)
-                && !string.IsNullOrEmpty(value.Value))
+            if (_resourcesMultilanguage.GetResourcesByLanguage(culture.Name).TryGetValue(keyValue, out var found)
+                && !string.IsNullOrEmpty(found.Value))
             {
-                return value;
+                return found;
             }
-            return value;
+            return found ?? value;
         }
 
         /// <summary>
