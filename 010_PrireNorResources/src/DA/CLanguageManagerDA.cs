@@ -196,7 +196,7 @@ namespace PrireNor.Resources.DA
 
             int iReturn = 0;
 
-            string sSql = "UPDATE LGLANGUAGE SET  LANGUAGENAME = '" + EscapeSqlLiteral(sLangName) + "', LANGUAGECODE = '" + EscapeSqlLiteral(sLangCode) + "' WHERE IDLGLANGUAGE = " + iIdLanguage;
+            string sSql = "UPDATE LGLANGUAGE SET  LANGUAGE = '" + EscapeSqlLiteral(sLangName) + "', COUNTRY = '" + EscapeSqlLiteral(sLangCode) + "' WHERE IDLGLANGUAGE = " + iIdLanguage;
 
             iReturn = Convert.ToInt32(dataProvider.ExecuteQuery(sSql));
             DisposeDataProvider(dataProvider);
@@ -851,7 +851,7 @@ namespace PrireNor.Resources.DA
         {
             IDataProvider dataProvider = GetDataprovider();
 
-            string sSql = "SELECT COUNT(*) FROM LGLANGUAGE WHERE LANGUAGECODE = '" + EscapeSqlLiteral(sLangCode) + "' AND IDLGLANGUAGE <> " + iIdLanguage;
+            string sSql = "SELECT COUNT(*) FROM LGLANGUAGE WHERE COUNTRY = '" + EscapeSqlLiteral(sLangCode) + "' AND IDLGLANGUAGE <> " + iIdLanguage;
 
             int iExist = Convert.ToInt32(dataProvider.RunQueryScalar(sSql));
             DisposeDataProvider(dataProvider);
