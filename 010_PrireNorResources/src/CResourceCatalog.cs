@@ -426,6 +426,7 @@ namespace PrireNor.Resources
                 {
                     foreach (DataRow drRow in dtLocalizedTable.Rows)
                     {
+                        if (drRow.RowState == DataRowState.Deleted) continue;
                         // Rows whose GUID column is DBNull keep their neutral value. Any other
                         // value must be text in GUID format, or the Guid constructor throws a
                         // FormatException.
@@ -513,6 +514,7 @@ namespace PrireNor.Resources
                 {
                     foreach (DataRow drRow in dtLocalizedTable.Rows)
                     {
+                        if (drRow.RowState == DataRowState.Deleted) continue;
                         // Rows are translated only when the GUID column exists. A DBNull or
                         // malformed GUID value makes the Guid constructor throw.
                         if (dtLocalizedTable.Columns.Contains(guidColumn))

@@ -83,6 +83,7 @@ namespace PrireNor.Resources.Legacy
                 {
                     foreach (DataRow row in dt.Rows)
                     {
+                        if (row.RowState == DataRowState.Deleted) continue;
                         row[s] = GetStringMetadata(eMDType, s, Convert.ToInt32(row[sColumnIdName]), row[s].ToString());
                     }
                 }
@@ -139,6 +140,7 @@ namespace PrireNor.Resources.Legacy
                 // Localize all values for selected columns                   
                 foreach (DataRow row in dtNeutralTable.Rows)
                 {
+                    if (row.RowState == DataRowState.Deleted) continue;
                     //Check if the value is not empty or null and is not a date
                     if (row[columnName] != DBNull.Value &&
                         row[columnName] != null &&
