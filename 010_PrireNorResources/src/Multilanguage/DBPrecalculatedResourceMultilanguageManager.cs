@@ -236,7 +236,7 @@ namespace PrireNor.Resources.Multilanguage
                             // Rebuilds every language, not only this one; if the language still
                             // has no dictionary afterwards, the mapping pointed at a language that
                             // is never built.
-                            BuildResourcesForLanguage(mappedLanguage);
+                            RebuildAllResources(cachedValue != null);
                             cachedValue = _multilanguagePreloader.GetResourceValueDictionary(Context, mappedLanguage);
                             if (cachedValue == null)
                             {
@@ -393,7 +393,7 @@ namespace PrireNor.Resources.Multilanguage
             public void UpdateResources(IEnumerable<string> affectedLanguages, List<Resource> affectedResources)
             {
                 _manager.RefreshContext();
-                _manager.RebuildAllResources();
+                _manager.RebuildAllResources(true);
                 _manager.ReleaseResources();
             }
         }
