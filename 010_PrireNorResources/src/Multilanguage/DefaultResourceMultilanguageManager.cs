@@ -545,6 +545,7 @@ namespace PrireNor.Resources.Multilanguage
         public JObject GetClientResources(string languageCode, IEnumerable<string> categories)
         {
             var languageName = this.GetMappedLanguage(languageCode);
+            this.LoadDefaultResources();
             var clientResources = this.GetResourcesByCategory(languageName, categories);
 
             // Cultures are cached in the global cache per mapped language. A null result from
@@ -568,12 +569,12 @@ namespace PrireNor.Resources.Multilanguage
                 // A format is sent to the client only if it serialises to a non-empty string with
                 // the shared settings. The same contract resolver is used so the property names
                 // match.
-                if (!string.IsNullOrEmpty(JsonConvert.SerializeObject(cultureInfo.NumericFormat, Settings)))
+                if (cultureInfo.NumericFormat != null && !string.IsNullOrEmpty(JsonConvert.SerializeObject(cultureInfo.NumericFormat, Settings)))
                 {
                     clientResources.Add("numericFormat", JObject.FromObject(cultureInfo.NumericFormat, new JsonSerializer { ContractResolver = Settings.ContractResolver }));
                 }
 
-                if (!string.IsNullOrEmpty(JsonConvert.SerializeObject(cultureInfo.DatePickerRegional, Settings)))
+                if (cultureInfo.DatePickerRegional != null && !string.IsNullOrEmpty(JsonConvert.SerializeObject(cultureInfo.DatePickerRegional, Settings)))
                 {
                     clientResources.Add("datePickerRegional", JObject.FromObject(cultureInfo.DatePickerRegional, new JsonSerializer { ContractResolver = Settings.ContractResolver }));
                 }
@@ -597,8 +598,8 @@ namespace PrireNor.Resources.Multilanguage
             {
                 foreach (var r in this.GetResources(languageName, null))
                 {
-                    // JObject.Add throws on a duplicate key, so a resource that shows up under two
-                    // requested categories makes this call fail.
+                    // JObject.Add throws on a duplicate key; the "ALL" view holds each resource
+                    // once, so no duplicate arises here.
                     resources.Add(r.Key, r.Value);
                 }
 
@@ -609,7 +610,7 @@ namespace PrireNor.Resources.Multilanguage
             {
                 foreach (var r in this.GetResources(languageName, c))
                 {
-                    resources.Add(r.Key, r.Value);
+                    resources[r.Key] = r.Value;
                 }
             }
 
