@@ -38,9 +38,8 @@ namespace PrireNor.Resources.Multilanguage
                     var categoryName = category.Key;
                     var oldCategoryResources = resourceHelper.GetResources(languageName, categoryName);
 
-                    // Reflects only the last category processed, since each iteration overwrites
-                    // it.
-                    doUpdateResources = oldCategoryResources.Count > 0;
+                    // True when any category processed so far has existing resources.
+                    doUpdateResources |= oldCategoryResources.Count > 0;
                     var changedResources = GetChangedItems(oldCategoryResources, category.Value);
 
                     if (changedResources.Count > 0)
