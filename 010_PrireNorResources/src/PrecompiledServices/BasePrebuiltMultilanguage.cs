@@ -139,9 +139,8 @@ namespace PrireNor.Resources.PrecompiledServices
                 result.Value.Add("dateFormat", culture.DateFormat);
                 result.Value.Add("timeFormat", culture.TimeFormat);
 
-                // Serializing a null object gives "null", not an empty string, so this check
-                // passes for null too, and JObject.FromObject would then throw.
-                if (!string.IsNullOrEmpty(JsonConvert.SerializeObject(culture.NumericFormat, CultureSettings)))
+                // A null object is skipped, since JObject.FromObject would throw for it.
+                if (culture.NumericFormat != null && !string.IsNullOrEmpty(JsonConvert.SerializeObject(culture.NumericFormat, CultureSettings)))
                 {
                     result.Value.Add("numericFormat", JObject.FromObject(
                         culture.NumericFormat,
@@ -151,7 +150,7 @@ namespace PrireNor.Resources.PrecompiledServices
                         }));
                 }
 
-                if (!string.IsNullOrEmpty(JsonConvert.SerializeObject(culture.DatePickerRegional, CultureSettings)))
+                if (culture.DatePickerRegional != null && !string.IsNullOrEmpty(JsonConvert.SerializeObject(culture.DatePickerRegional, CultureSettings)))
                 {
                     result.Value.Add("datePickerRegional", JObject.FromObject(
                         culture.DatePickerRegional,

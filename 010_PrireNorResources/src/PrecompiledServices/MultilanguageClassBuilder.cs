@@ -168,12 +168,12 @@ public class ResourceManager : MarshalByRefObject, IResourcesMultilanguage {
                     l.Value.Add("dateFormat", new JValue(culture.DateFormat));
                     l.Value.Add("timeFormat", new JValue(culture.TimeFormat));
 
-                    if (!string.IsNullOrEmpty(JsonConvert.SerializeObject(culture.NumericFormat, Settings)))
+                    if (culture.NumericFormat != null && !string.IsNullOrEmpty(JsonConvert.SerializeObject(culture.NumericFormat, Settings)))
                     {
                         l.Value.Add("numericFormat", JObject.FromObject(culture.NumericFormat));
                     }
 
-                    if (!string.IsNullOrEmpty(JsonConvert.SerializeObject(culture.DatePickerRegional, Settings)))
+                    if (culture.DatePickerRegional != null && !string.IsNullOrEmpty(JsonConvert.SerializeObject(culture.DatePickerRegional, Settings)))
                     {
                         l.Value.Add("datePickerRegional", JObject.FromObject(culture.DatePickerRegional));
                     }
