@@ -30,16 +30,15 @@ namespace PrireNor.Resources.PrecompiledServices
         private static readonly string DefaultResourcesName = "MLResources-Default";
     
         /// <summary>
-        /// The existence check and update match on SettingName alone, while the load query also
-        /// filters by OwnerId.
+        /// The existence check and update match on SettingName and OwnerId, as the load query does.
         /// </summary>
-        private static readonly string SaveResourcesQuerySqlServer = @"IF EXISTS(SELECT 1 FROM BADATACATALOG WHERE SettingName = @name) UPDATE BADATACATALOG SET SettingContent = @data WHERE SettingName = @name ELSE INSERT INTO BADATACATALOG (OwnerId, SettingName, SettingContent) VALUES(@ownerId, @name, @data)";
+        private static readonly string SaveResourcesQuerySqlServer = @"IF EXISTS(SELECT 1 FROM BADATACATALOG WHERE SettingName = @name AND OwnerId = @ownerId) UPDATE BADATACATALOG SET SettingContent = @data WHERE SettingName = @name AND OwnerId = @ownerId ELSE INSERT INTO BADATACATALOG (OwnerId, SettingName, SettingContent) VALUES(@ownerId, @name, @data)";
 
         /// <summary>
         /// Oracle path: MERGE inserts a placeholder row only when none exists, then the UPDATE
         /// always writes the text converted from CLOB to BLOB.
         /// </summary>
-        private static readonly string SaveResourcesQueryOracle = @"BEGIN MERGE INTO BADATACATALOG USING dual ON( SettingName = @name ) WHEN NOT MATCHED THEN INSERT(OwnerId, SettingName, SettingContent) VALUES(@ownerId, @name, HEXTORAW(0)); UPDATE BADATACATALOG SET SettingContent = ""FNBA_DB_CLOBTOBLOB""(@text) WHERE SettingName = @name; END; ";
+        private static readonly string SaveResourcesQueryOracle = @"BEGIN MERGE INTO BADATACATALOG USING dual ON( SettingName = @name AND OwnerId = @ownerId ) WHEN NOT MATCHED THEN INSERT(OwnerId, SettingName, SettingContent) VALUES(@ownerId, @name, HEXTORAW(0)); UPDATE BADATACATALOG SET SettingContent = ""FNBA_DB_CLOBTOBLOB""(@text) WHERE SettingName = @name AND OwnerId = @ownerId; END; ";
 
         private static readonly string LoadResourcesQuerySqlServer = @"SELECT SettingContent FROM BADATACATALOG WHERE SettingName = @name1 AND OwnerId = @ownerId ";
 
