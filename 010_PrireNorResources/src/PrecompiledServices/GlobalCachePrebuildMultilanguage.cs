@@ -38,16 +38,16 @@ namespace PrireNor.Resources.PrecompiledServices
         {
             var languageKey = "PREBUILT_DEFAULT";
 
-            // A cache miss gives null, which StringReader rejects, so this direct lookup throws
-            // instead of returning null; the chain avoids it by using the raw getter.
-            return BuildResourceValueDictionary(new StringReader(GetFromGlobalCache(languageKey)));
+            var data = GetFromGlobalCache(languageKey);
+            return data == null ? null : BuildResourceValueDictionary(new StringReader(data));
         }
 
         public ReadOnlyDictionary<string, string> GetResourceValueDictionary(LanguageContext context, string languageCode)
         {
             var languageKey = $"PREBUILT_{languageCode}";
 
-            return BuildResourceValueDictionary(new StringReader(GetFromGlobalCache(languageKey)));
+            var data = GetFromGlobalCache(languageKey);
+            return data == null ? null : BuildResourceValueDictionary(new StringReader(data));
         }
 
         public void SaveClientResources(LanguageContext context, IResourceConverterHelper converter, IEnumerable<CatalogResource> allResources, IEnumerable<string> languagesToBuild, IEnumerable<string> categories)
