@@ -440,9 +440,8 @@ namespace PrireNor.DocumentTemplates
         /// <returns>The converted string</returns>
         private static string ToXmlString(string value)
         {
-            // & is replaced after < and > have already been escaped, so "<" comes out as
-            // "&amp;lt;".
-            return value.Replace("<", "&lt;").Replace(">", "&gt;").Replace("&", "&amp;").Replace("\"", "&quot;");
+            // & is replaced before < and > are escaped, so "<" comes out as "&lt;".
+            return value.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;");
         }
         #endregion
     }
