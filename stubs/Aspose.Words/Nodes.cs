@@ -167,6 +167,12 @@ namespace Aspose.Words
 
         public Node this[int index] { get { return _nodes[index]; } }
 
+        /// <summary>A copy of the nodes, so nodes can be removed while it is walked.</summary>
+        public Node[] ToArray()
+        {
+            return _nodes.ToArray();
+        }
+
         public IEnumerator GetEnumerator()
         {
             return _nodes.GetEnumerator();

@@ -217,7 +217,7 @@ namespace PrireNor.DocumentTemplates.Docx
     private void RemoveEmptyTables(Document newDocument)
     {
       //Remove empty tables
-      foreach (var tableAux in newDocument.GetChildNodes(NodeType.Table, true))
+      foreach (var tableAux in newDocument.GetChildNodes(NodeType.Table, true).ToArray())
       {
         var table = tableAux as Aspose.Words.Tables.Table;
         if (table != null && VerificateEmptyTable(table))
