@@ -170,7 +170,8 @@ namespace PrireNor.DocumentTemplates.Txt
             if (stringValue != null)
             {
                 var valueToReplace = text.ToString();
-                result = regex.Replace(valueToReplace, stringValue.Value.ToString());
+                var replacement = stringValue.Value.ToString();
+                result = regex.Replace(valueToReplace, match => replacement);
             }
 
             // For images, this replacement is reserved
