@@ -71,7 +71,14 @@ namespace PrireNor.DocumentTemplates.Xlsx
 
                 _document.Save(tempSourceFile);// Save temp file in to server.
 
-                return new Workbook(tempSourceFile);
+                try
+                {
+                    return new Workbook(tempSourceFile);
+                }
+                finally
+                {
+                    File.Delete(tempSourceFile);
+                }
             }
         }
 
