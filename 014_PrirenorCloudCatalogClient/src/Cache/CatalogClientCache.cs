@@ -9,8 +9,8 @@ using Prirenor.Cloud.Catalog.Common.SystemMetadata;
 namespace Prirenor.Cloud.Catalog.Client.Cache
 {
     /// <summary>
-    /// Keeps one RootCache per root, each backed by that root's store instance. The plain
-    /// Dictionary is not synchronized, so concurrent GetCache calls can race.
+    /// Keeps one RootCache per root, each backed by that root's store instance. GetCache
+    /// locks the Dictionary, so concurrent calls share one cache per root.
     /// </summary>
     public class CatalogClientCache : ICatalogClientCache
     {
@@ -30,11 +30,14 @@ namespace Prirenor.Cloud.Catalog.Client.Cache
         /// </summary>
         public IRootCache GetCache(Guid root, SystemObjects systemObjects = null)
         {
-            if (_caches.ContainsKey(root))
-                return _caches[root];
-            var cache = new RootCache(root, this._configuration, _storeManager.GetInstance(root));
-            _caches.Add(root, cache);
-            return cache;
+            lock (_caches)
+            {
+                if (_caches.ContainsKey(root))
+                    return _caches[root];
+                var cache = new RootCache(root, this._configuration, _storeManager.GetInstance(root));
+                _caches.Add(root, cache);
+                return cache;
+            }
         }
 
         public IRootCache this[Guid root]
