@@ -23,17 +23,15 @@ namespace Prirenor.Cloud.Catalog.Client.Cache
             _server = server;
         }
         /// <summary>
-        /// Two racing callers can each build a cache. TryAdd keeps only the first one, but the
-        /// loser still returns its own unstored instance.
+        /// Two racing callers can each build a cache. GetOrAdd keeps only the first one, and
+        /// both callers return the stored instance.
         /// </summary>
         public IRootCache GetCache(Guid root, SystemObjects systemObjects = null)
         {
             if (_caches.ContainsKey(root))
                 return _caches[root];
             var cache = new RootLocalServerCache(root, this._configuration, _server, systemObjects);
-            if (!_caches.ContainsKey(root))
-                _caches.TryAdd(root, cache);
-            return cache;
+            return _caches.GetOrAdd(root, cache);
         }
 
         public IRootCache this[Guid root]
