@@ -206,6 +206,12 @@ namespace Prirenor.Cloud.Catalog.Client.Cache
 
             if (cacheObject.TypeId == ENTITY_TYPE_ID || cacheObject.TypeId == VIRTUAL_ENTITY_TYPE_ID)
             {
+                var previousName = entityCacheByName.FirstOrDefault(o => o.Value == cacheObject.Id && o.Key != catalogObject.Name).Key;
+                if (previousName != null)
+                {
+                    entityCacheByName.Remove(previousName);
+                }
+
                 if (!entityCacheByName.ContainsKey(catalogObject.Name))
                 {
                     entityCacheByName.Add(catalogObject.Name, cacheObject.Id);

@@ -296,6 +296,12 @@ namespace Prirenor.Cloud.Catalog.Client.Cache
 
             if (rootCacheObject.TypeId == ENTITY_TYPE_ID || rootCacheObject.TypeId == VIRTUAL_ENTITY_TYPE_ID)
             {
+                var previousName = _entityCacheByName.FirstOrDefault(o => o.Value == rootCacheObject.Id && o.Key != catalogObject.Name).Key;
+                if (previousName != null)
+                {
+                    _entityCacheByName.Remove(previousName);
+                }
+
                 if (!_entityCacheByName.ContainsKey(catalogObject.Name))
                 {
                     _entityCacheByName.Add(catalogObject.Name, rootCacheObject.Id);
