@@ -160,7 +160,10 @@ namespace Prirenor.Cloud.Catalog.Client.Cache
 
                 // The server tree and the system objects are combined into one list before
                 // indexing.
-                treeFromServer = _systemMetadata.MergeObjects(treeFromServer, systemObjects).Objects;
+                if (_systemMetadata != null)
+                {
+                    treeFromServer = _systemMetadata.MergeObjects(treeFromServer, systemObjects).Objects;
+                }
             }
 
             foreach (var catalogObjectInTree in treeFromServer)
@@ -803,7 +806,7 @@ namespace Prirenor.Cloud.Catalog.Client.Cache
 
             var obj = _server.GetObjectsByIds(root, new List<Guid>() { id }).FirstOrDefault();
 
-            if (obj == null)
+            if (obj == null && _systemMetadata != null && _systemMetadata.ObjectsById.ContainsKey(id))
             {
                 // System objects are the second source, after the server and before the pending
                 // changeset list.
