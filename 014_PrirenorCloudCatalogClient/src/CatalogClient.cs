@@ -83,14 +83,15 @@ namespace Prirenor.Cloud.Catalog.Client
       
 
         /// <summary>
-        /// This constructor always builds the local provider from injected parts. It leaves
-        /// _configuration and _objectBuilder unset, so tracing stays off for instances built this
-        /// way.
+        /// This constructor always builds the local provider from injected parts. It does not
+        /// set up the trace log file for instances built this way.
         /// </summary>
         internal CatalogClient(CatalogClientConfiguration configuration, ObjectDefinitionManager objectDefinitionManager, ICatalogServiceProxy catalogServiceProxy, ITagProcessor tagProcessor, IIndexProcessor indexProcessor, IXPathProcessor xpathProcessor, ICatalogLocalStoreManager storeManager, ICatalogClientCache clientCache)
         {
             _catalogClientProvider = new CatalogClientLocalProvider(configuration, objectDefinitionManager, catalogServiceProxy, tagProcessor, indexProcessor, xpathProcessor, storeManager, clientCache);
             _proxy = catalogServiceProxy;
+            _configuration = configuration;
+            _objectBuilder = CatalogObjectBuilder.ForClient(objectDefinitionManager);
 
         }
 
