@@ -613,6 +613,13 @@ namespace Prirenor.Cloud.Catalog.Client.Persistence
 
             var result = _persister.Query(queryString, Array.Empty<DatabaseQueryParameter>());
 
+            if (full)
+            {
+                return result.AsEnumerable()
+                    .Select<DataRow, CatalogObject>(ConvertRowToCatalogObject)
+                    .ToList();
+            }
+
             return result.AsEnumerable()
                 .Select<DataRow, CatalogObject>(ConvertRowToCatalogObjectJustHeader)
                 .ToList();
