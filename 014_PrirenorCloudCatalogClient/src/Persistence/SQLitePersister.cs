@@ -466,8 +466,9 @@ namespace Prirenor.Cloud.Catalog.Client.Persistence
                 sql = sql.Replace(tableName, auxTable);
                 cmd.CommandText = sql;
 
-                // Parameters are added to the shared command on every pass and never cleared, so
-                // the collection grows with each object.
+                // Parameters are cleared on the shared command on every pass, so each object binds
+                // only its own values.
+                cmd.Parameters.Clear();
                 if (query is ParameterizedQuery)
                 {
                     AddParametersToCommand(cmd, ((ParameterizedQuery)query).Parameters.ToArray());
@@ -485,6 +486,7 @@ namespace Prirenor.Cloud.Catalog.Client.Persistence
                 var query = sqlMapping(enumerator.Current);
                 var sql = query.Sql;
                 cmd.CommandText = sql;
+                cmd.Parameters.Clear();
 
                 if (query is ParameterizedQuery)
                 {
