@@ -104,13 +104,30 @@ namespace Prirenor.Cloud.Catalog.Client.Processor
             }
 
             // An object of the Source type whose direct parent has the same type is indexed by
-            // that parent instead of itself; only one level is checked, and this lookup is not
-            // wrapped.
+            // that parent instead of itself; only one level is checked, and this lookup fails the
+            // same way as the climb above.
             if (catalogObject.Type == index.Source)
             {
                 if (catalogObject.ParentId.HasValue)
                 {
-                    var parentCatalogObject = cacheByRoot.Get(root, catalogObject.ParentId.Value);
+                    RootCacheObject parentCatalogObject;
+                    try
+                    {
+                        parentCatalogObject = cacheByRoot.Get(root, catalogObject.ParentId.Value);
+                    }
+                    catch (CatalogClientException ex)
+                    {
+                        if (fromReindexation)
+                        {
+                            return null;
+                        }
+
+                        throw new CatalogCannotCalculateIndexException(catalogObject.Id, ex);
+                    }
+                    catch (Exception ex)
+                    {
+                        throw new CatalogCannotCalculateIndexException(catalogObject.Id, ex);
+                    }
                     if (catalogObject.Type == parentCatalogObject.Type)
                     {
                         parentObject = parentCatalogObject;
