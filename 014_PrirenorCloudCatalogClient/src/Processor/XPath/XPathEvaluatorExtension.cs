@@ -67,6 +67,7 @@ namespace Prirenor.Cloud.Catalog.Client.Processor.XPath
 			// Starts a fresh list for every evaluation, so references gathered by an earlier
 			// expression on the same parameters are dropped.
 			parameters.ReferencedObjects = new List<Guid>();
+			parameters.IgnoreAllRemainingParts = false;
 			_synchronizeContentAction = synchronizeContentAction;
 			XPathElement root = parser.Parse(expression);
 			return Eval(parser, root, context, parameters, changesetObjects);
