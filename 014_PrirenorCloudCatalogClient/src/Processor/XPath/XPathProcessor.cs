@@ -135,7 +135,7 @@ namespace Prirenor.Cloud.Catalog.Client.Processor.XPath
             else
             {
               string filter = match.Groups[3].Value;
-              return ReplaceBAFilters(root, synchronizeContentAction, changesetObjects, filter, context);
+              return ReplaceBAFilters(root, synchronizeContentAction, changesetObjects, filter, match.Groups[4].Value, context);
             }
           }));
     }
@@ -157,7 +157,7 @@ namespace Prirenor.Cloud.Catalog.Client.Processor.XPath
             else
             {
               string filter = match.Groups[5].Value;
-              return ReplaceBAFilters(root, synchronizeContentAction, changesetObjects, filter, context);
+              return ReplaceBAFilters(root, synchronizeContentAction, changesetObjects, filter, match.Groups[2].Value, context);
             }
           }));
     }
@@ -215,6 +215,7 @@ namespace Prirenor.Cloud.Catalog.Client.Processor.XPath
       Action<Guid, int, Dictionary<Guid, CatalogObject>> synchronizeContentAction, 
       List<CatalogObject> changesetObjects,
       string filter, 
+      string filterType,
       string context)
     {
       try
@@ -250,7 +251,7 @@ namespace Prirenor.Cloud.Catalog.Client.Processor.XPath
         dynamic bafilter = new System.Dynamic.ExpandoObject();
         bafilter.bafilter = new System.Dynamic.ExpandoObject();
         bafilter.bafilter.filter = parser.GetExpression(true);
-        bafilter.bafilter.contextentity = context;
+        ((IDictionary<string, object>)bafilter.bafilter)[filterType] = context;
         bafilter.bafilter.references = parameters.ReferencedObjects;
         return ServiceStack.Text.JsonSerializer.SerializeToString(bafilter);
       }
