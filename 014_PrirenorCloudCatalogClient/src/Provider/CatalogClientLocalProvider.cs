@@ -53,6 +53,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
         private static bool _isSyncing = false;
         private int _lastSyncIsValidFor_InMiliSeconds = 5000; //5 seconds
         private SynchronizeTreeResponse _lastSynchronizeResponse;
+        private Guid _lastSynchronizeRoot;
         private Action<ExecuteChangesetStateType, string, Exception> _raiseExecuteChangesetStateChanged;
         private SystemObjects _systemObjects;
         
@@ -340,7 +341,6 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
 
         public void MarkMetadata(IList<Guid> guidObjects, Guid root, int metadataState, bool unMark = false)
         {
-            _autoSaveTimer.Stop();
             // The workspace root must be in the list; this is checked before any store work.
             if (!guidObjects.Contains(root))
             {
@@ -351,6 +351,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                 throw new Exception(string.Format("The value {0} is not a valid Metadata state", metadataState));
             }
 
+            _autoSaveTimer.Stop();
             ICatalogStore store = GetStore(root);
             lock (store)
             {
@@ -835,13 +836,13 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
 
         public void ExecuteChangesetSync(Guid root, List<CatalogObject> objects, bool validateXpaths = true, bool executeInBatch = false)
         {
-            // The timer is paused so autosave cannot send while this change set is in flight; it
-            // restarts in finally, including after the empty-input exception.
-            _autoSaveTimer.Stop();
             if (objects == null || objects.Count == 0)
             {
                 throw new CatalogNoObjectsFoundInChangesetException();
             }
+            // The timer is paused so autosave cannot send while this change set is in flight; it
+            // restarts in finally.
+            _autoSaveTimer.Stop();
 
             ICatalogStore store = GetStore(root);
             lock (store)
@@ -1009,6 +1010,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                 finally
                 {
                     store.EndSession();
+                    _runningChangeset = false;
                     _autoSaveTimer.Start();
                 }
             }
@@ -1258,7 +1260,8 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
 
             // A batch is held back only while all three limits are under their thresholds: object
             // count, time since the last insertion, and time since the last server call. Any
-            // single limit being reached flushes the whole pending queue. Example: with an object
+            // single limit being reached flushes every pending set of the first queued root.
+            // Example: with an object
             // threshold of 50, 10 pending objects and 200 ms since the last insertion against a
             // 1000 ms time threshold, the method returns null unless the max pending time has also
             // passed.
@@ -1276,10 +1279,21 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
             var mergeChangeset = new ClientChangeset { ChangesetId = int.MaxValue };
             lock (_pendingQueue)
             {
+                var mergeRoot = _pendingQueue.Peek().Root;
+                var otherRoots = new List<ClientChangeset>();
                 while (_pendingQueue.Count > 0)
                 {
-                    mergeChangeset = MergeObjects(mergeChangeset, _pendingQueue.Dequeue());
+                    var changeset = _pendingQueue.Dequeue();
+                    if (changeset.Root == mergeRoot)
+                    {
+                        mergeChangeset = MergeObjects(mergeChangeset, changeset);
+                    }
+                    else
+                    {
+                        otherRoots.Add(changeset);
+                    }
                 }
+                otherRoots.ForEach(_pendingQueue.Enqueue);
             }
             return mergeChangeset;
         }
@@ -1364,8 +1378,8 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
             }
             finally
             {
-                // Every server helper clears the shared flag in finally, so callers that set it
-                // before entering a helper must not rely on it staying set afterwards.
+                // The change set, mark and index helpers clear the shared flag in finally, so
+                // callers that set it before entering one must not rely on it staying set afterwards.
                 _runningChangeset = false;
             }
         }
@@ -1434,10 +1448,6 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
             {
                 throw;
             }
-            finally
-            {
-                _runningChangeset = false;
-            }
         }
 
         private string GetObjectDefinitionServer(Guid rootObject, string hash, DateTime dataVersion)
@@ -1459,40 +1469,48 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
             {
                 throw;
             }
-            finally
-            {
-                _runningChangeset = false;
-            }
         }
 
         private void autosavetimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             // Skips the tick while any send or sync holds the static flag, so the timer never
-            // sends concurrently with a foreground change set. The check and the set are not
-            // atomic.
-            if (_runningChangeset)
+            // sends concurrently with a foreground change set. The check and the set happen under
+            // the queue lock.
+            lock (_pendingQueue)
             {
-                return;
-            }
-            _runningChangeset = true;
-            // A new batch is built only after the ready queue is empty, so at most one merged set
-            // is waiting to be sent at a time.
-            if (_readyToSendQueue.Count == 0 && _pendingQueue.Count > 0)
-            {
-                var mergeChangeset = PrepareBatchChangeset();
-                if (mergeChangeset != null)
+                if (_runningChangeset)
                 {
-                    _readyToSendQueue.Enqueue(mergeChangeset);
+                    return;
+                }
+                _runningChangeset = true;
+                // A new batch is built only after the ready queue is empty, so at most one merged set
+                // is waiting to be sent at a time.
+                if (_readyToSendQueue.Count == 0 && _pendingQueue.Count > 0)
+                {
+                    var mergeChangeset = PrepareBatchChangeset();
+                    if (mergeChangeset != null)
+                    {
+                        _readyToSendQueue.Enqueue(mergeChangeset);
+                    }
                 }
             }
 
             if (_readyToSendQueue.Count > 0)
             {
-                var changeset = _readyToSendQueue.Dequeue();
+                var changeset = _readyToSendQueue.Peek();
                 var store = GetStore(changeset.Root);
-                lock (store)
+                // A busy store leaves the set queued for a later tick or a foreground flush.
+                if (Monitor.TryEnter(store))
                 {
-                    ExecuteChangesetServer(changeset.Root, changeset.ChangesetId, changeset.Objects, store);
+                    try
+                    {
+                        _readyToSendQueue.Dequeue();
+                        ExecuteChangesetServer(changeset.Root, changeset.ChangesetId, changeset.Objects, store);
+                    }
+                    finally
+                    {
+                        Monitor.Exit(store);
+                    }
                 }
             }
 
@@ -1509,9 +1527,9 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
         private SynchronizeTreeResponse SynchronizeTree(Guid root, bool forceSync = true)
         {
             // Without forcing, a call made within the validity window of a previous sync reuses
-            // the cached response instead of calling the server. The flag is static and shared by
-            // every root and instance, so the cached response may belong to a different root.
-            if (!forceSync && _isSyncing)
+            // the cached response instead of calling the server. The cached response is reused
+            // only for the root it was fetched for.
+            if (!forceSync && _isSyncing && _lastSynchronizeRoot == root)
             {
                 return _lastSynchronizeResponse;
             }
@@ -1523,6 +1541,7 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                 {
                     var response = InternalSynchronizeTree(store, root);
                     _lastSynchronizeResponse = response;
+                    _lastSynchronizeRoot = root;
                     return response;
                 }
                 finally
@@ -1678,17 +1697,18 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
         private void CleanChangesetQueue(ICatalogStore store)
         {
             // Flushes previously prepared and pending async change sets before a synchronous
-            // operation, so the server receives changes in order. The async sets are sent through
-            // the store passed in, even if they belong to another root.
+            // operation, so the server receives changes in order. Each async set is sent through
+            // the store of its own root.
             while (_readyToSendQueue.Count > 0)
             {
                 var changeset = _readyToSendQueue.Dequeue();
-                ExecuteChangesetServer(changeset.Root, changeset.ChangesetId, changeset.Objects, store);
+                ExecuteChangesetServer(changeset.Root, changeset.ChangesetId, changeset.Objects, GetStore(changeset.Root));
             }
             var mergeChangeset = PrepareBatchChangeset();
-            if (mergeChangeset != null)
+            while (mergeChangeset != null)
             {
-                ExecuteChangesetServer(mergeChangeset.Root, mergeChangeset.ChangesetId, mergeChangeset.Objects, store);
+                ExecuteChangesetServer(mergeChangeset.Root, mergeChangeset.ChangesetId, mergeChangeset.Objects, GetStore(mergeChangeset.Root));
+                mergeChangeset = PrepareBatchChangeset();
             }
                 
             // Reset here because the queues have just been drained. Note that
