@@ -140,6 +140,8 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                 {
                     // A root the server does not return is reported as EMPTY, not as an error.
                     response.Add(root, "EMPTY");
+                    _configuration.InstancePerRootCreated += ValidateIndexesAndTags;
+                    _autoSaveTimer.Start();
                     return response;
                 }
                 rootObject.ChangeSetId = newChangesetId;
