@@ -526,9 +526,9 @@ namespace Prirenor.Cloud.Catalog.Client.Proxy
 			{
 				// Any failure of the load by name falls back to a path under the application base
 				// directory. The path is plain concatenation, so it depends on BaseDirectory
-				// ending in a separator, and no file extension is added. If this load also fails,
+				// ending in a separator, and the .dll extension is appended. If this load also fails,
 				// its exception reaches the caller of whichever public method was running.
-				catalogServerLoaded = Assembly.LoadFrom(AppDomain.CurrentDomain.BaseDirectory + "Prirenor.Cloud.Catalog.Server");
+				catalogServerLoaded = Assembly.LoadFrom(AppDomain.CurrentDomain.BaseDirectory + "Prirenor.Cloud.Catalog.Server.dll");
 			}
 
 			// GetType returns null when the type name is not found. Activator.CreateInstance then
