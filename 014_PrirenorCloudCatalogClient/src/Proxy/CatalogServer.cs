@@ -225,11 +225,9 @@ namespace Prirenor.Cloud.Catalog.Client.Proxy
         public async Task<ExportImportPackage> GetPackage(Guid rootObject, int changesetId, bool includeDeletedObjects,
             int? page, List<int> includeObjectTypes = null, List<int> excludeObjectTypes = null, int? objectByPackage = null)
         {
-            // Every parameter after page is joined with '&'. A well-formed query string therefore
-            // needs page to be set whenever any of the other filters is set, since otherwise the
-            // query would start with '&' instead of '?'. Note that includeDeletedObjects is never
-            // sent by this method.
-            string queryParams = (page != null ? $"?page={page.Value}" : "") + (includeObjectTypes != null ? $"&includeObjectTypes={string.Join(",", includeObjectTypes)}" : "") + (excludeObjectTypes != null ? $"&excludeObjectTypes={string.Join(",", excludeObjectTypes)}" : "") + (objectByPackage != null ? $"&objectByPackage={objectByPackage}": "");
+            // includeDeletedObjects always opens the query string with '?', and every later
+            // parameter is joined with '&'.
+            string queryParams = $"?includeDeletedObjects={includeDeletedObjects}" + (page != null ? $"&page={page.Value}" : "") + (includeObjectTypes != null ? $"&includeObjectTypes={string.Join(",", includeObjectTypes)}" : "") + (excludeObjectTypes != null ? $"&excludeObjectTypes={string.Join(",", excludeObjectTypes)}" : "") + (objectByPackage != null ? $"&objectByPackage={objectByPackage}": "");
 
             var packageStr = await ExecuteRequest(CreateHttpRequestConfiguration(RequestMethod.GET, string.Format(_configuration.GetPackageEndpoint, rootObject, changesetId, queryParams)));
  
@@ -602,7 +600,7 @@ namespace Prirenor.Cloud.Catalog.Client.Proxy
         {
             // A body that does not look like a JSON object is wrapped as a plain message, so HTML
             // or text error pages still produce an exception with readable text.
-            if (!content.StartsWith("{") || !content.EndsWith("}"))
+            if (content == null || !content.StartsWith("{") || !content.EndsWith("}"))
             {
                 return new CatalogExceptionResponse
                 {
@@ -614,7 +612,7 @@ namespace Prirenor.Cloud.Catalog.Client.Proxy
                 JsonSerializer.DeserializeFromString<CatalogExceptionResponse>(content);
 
             //fix for nested exceptions
-            while (tempException.Message.StartsWith("{") && tempException.Message.EndsWith("}"))
+            while (tempException.Message != null && tempException.Message.StartsWith("{") && tempException.Message.EndsWith("}"))
             {
                 tempException = JsonSerializer.DeserializeFromString<CatalogExceptionResponse>(tempException.Message);
             }
@@ -665,16 +663,15 @@ namespace Prirenor.Cloud.Catalog.Client.Proxy
 
                     // The work runs on a separate task that is waited on synchronously. Exceptions
                     // from inside it, including the 401 and the transport errors, reach this
-                    // method wrapped in AggregateException, so the specific catch clauses below
-                    // never see them and the general clause rethrows.
+                    // method unwrapped, so the specific catch clauses below see them.
                     Task.Factory.StartNew(() =>
                     {
                         using (var client = CreateHttpClient())
-                        using (var response = client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead).Result)
+                        using (var response = client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead).GetAwaiter().GetResult())
                         {
                             ProcessStreamResult(response);
 
-                            using (Stream streamToReadFrom = response.Content.ReadAsStreamAsync().Result)
+                            using (Stream streamToReadFrom = response.Content.ReadAsStreamAsync().GetAwaiter().GetResult())
                             using (StreamReader readStream = new StreamReader(streamToReadFrom))
                             using (JsonTextReader reader = new JsonTextReader(readStream))
                             {
@@ -682,7 +679,7 @@ namespace Prirenor.Cloud.Catalog.Client.Proxy
                                 package = packageReader.ReadFromJsonReader(reader);
                             }
                         }
-                    }).Wait();
+                    }).GetAwaiter().GetResult();
 
                     return package;
                 }
@@ -709,21 +706,26 @@ namespace Prirenor.Cloud.Catalog.Client.Proxy
         //Stream Implementation
         private HttpClient CreateHttpClient()
         {
-            // A ServerTimeout of zero gives this client a zero timeout rather than the default,
-            // unlike the shared service, which keeps its default in that case.
+            // A ServerTimeout of zero or less keeps this client's default timeout, like the
+            // shared service.
             var CLIENT_TIMEOUT = _configuration.ServerTimeout;
 
             HttpClient client = new HttpClient
             {
-                BaseAddress = new Uri(_configuration.BaseUrl),
-                Timeout = new TimeSpan(0, 0, 0, 0, CLIENT_TIMEOUT)
+                BaseAddress = new Uri(_configuration.BaseUrl)
             };
+            if (CLIENT_TIMEOUT > 0)
+                client.Timeout = new TimeSpan(0, 0, 0, 0, CLIENT_TIMEOUT);
 
-            // Custom request headers are not applied to streamed requests. Only the Authorization
-            // header is set here.
+            // The Authorization header and the custom request headers are set here.
             if (_configuration.AuthorizationTokenType != null && _configuration.AuthorizationToken != null)
             {
                 client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue(_configuration.AuthorizationTokenType, _configuration.AuthorizationToken);
+            }
+
+            foreach (var header in _configuration.CustomRequestHeaders)
+            {
+                client.DefaultRequestHeaders.TryAddWithoutValidation(header.Key, header.Value);
             }
 
             return client;
