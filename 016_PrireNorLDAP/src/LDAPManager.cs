@@ -94,7 +94,16 @@ namespace Prirenor.LDAP
             asyncCacheManager.BeginProcess();
 
             // Load general and LDAP configuration
-            var curConfiguration = Configuration;
+            LdapEnvironment curConfiguration;
+            try
+            {
+                curConfiguration = Configuration;
+            }
+            catch
+            {
+                asyncCacheManager.EndProcess();
+                throw;
+            }
             
             // Validates ldap path
             var error = ValidateLdapPath(curConfiguration);
