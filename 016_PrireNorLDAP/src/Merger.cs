@@ -340,7 +340,7 @@ namespace Prirenor.LDAP
 
                 string filter = Configuration.Filter;
                 // Set directorySearcher filter
-                if (filter.StartsWith("F:"))
+                if (filter != null && filter.StartsWith("F:"))
                 {
                     filter = filter.Substring(2);
                 }
@@ -920,7 +920,7 @@ namespace Prirenor.LDAP
                 if (userSearchResults.ContainsKey(userName + "|" + domain) ||
                     (rowItem["username"].ToString().ToLower() == "admon" && rowItem["domain"].ToString().ToLower() == "domain") ||
                     !Convert.ToBoolean(rowItem["enabled"]) ||
-                    !domain.Equals(Configuration.Domain.ToLower()))
+                    !domain.Equals(Configuration.Domain?.ToLower()))
                 {
                     disableUser = false;
                 }
