@@ -84,7 +84,7 @@ namespace Prirenor.LDAP.Services
         /// </summary>
         public Dictionary<string, ILDAPUser> GetUserSearchResults(IList<ILDAPUser> ldapUsers, LdapEnvironment curConfiguration)
         {
-            var results = new Dictionary<string, ILDAPUser>();
+            var results = new Dictionary<string, ILDAPUser>(StringComparer.OrdinalIgnoreCase);
             var notDomainUsers = new List<string>();
 
             if (ldapUsers != null)
@@ -167,7 +167,7 @@ namespace Prirenor.LDAP.Services
                     userSearchResults.ContainsKey(username + DELIMITER + domain)
                     || drPrireNorUser["username"].ToString().ToLower() == "admon" && drPrireNorUser["domain"].ToString().ToLower() == "domain"
                     || !Convert.ToBoolean(drPrireNorUser["enabled"])
-                    || !domain.Equals(Configuration.Domain)
+                    || !string.Equals(domain, Configuration.Domain, StringComparison.OrdinalIgnoreCase)
                  )
                 {
                     doPrireNorUserHasToBeDisabled = false;
