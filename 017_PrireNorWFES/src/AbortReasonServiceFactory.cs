@@ -178,9 +178,9 @@ namespace PrireNor.WFES
             var result = JsonUtil.SelectTokens(jsonCase, path);
             if (result != null && result.Count > 0)
             {
-                // Throws if the first match is an object or array instead of a value, or if the
-                // value is null.
-                return (result[0] as JValue).Value.ToString();
+                // Throws if the first match is an object or array instead of a value; a null
+                // value gives null.
+                return (result[0] as JValue).Value?.ToString();
             }
             return null;
         }
