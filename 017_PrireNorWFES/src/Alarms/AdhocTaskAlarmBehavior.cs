@@ -93,9 +93,11 @@ namespace PrireNor.WFES.Alarms
 
 		public override void unregisterAlarms()
 		{
-			// Zero means no alarm job entry exists for this workitem.
-			int adhocAlarmJobEntry = getAdhocAlarmJobEntry(workItem.Process.Id, workItem.Id);
-			if (adhocAlarmJobEntry != 0)
+			// Each enabled alarm logged its own job for this workitem, so every logged job is removed.
+			var adhocAlarmJobEntries = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Log.Loggers.Jobs.JobLogService>.Service.GetAlarmJobLogInfoQueryResult()
+				.Where(log => log.IdCase == workItem.Process.Id && log.IdWorkItem == workItem.Id && log.IdJob != 0)
+				.Select(log => log.IdJob).Distinct().ToList();
+			foreach (int adhocAlarmJobEntry in adhocAlarmJobEntries)
 			{
 				removeJob(adhocAlarmJobEntry);
 			}

@@ -107,9 +107,12 @@ namespace PrireNor.WFES.Alerts
 
         public override void unregisterAlarms()
         {
-            // 0 means no alarm job is logged for this work item.
-            int idJob = getAdhocAlarmJobEntry(workItem.Process.Id, workItem.Id);
-            if (idJob != 0)
+            // Each enabled alarm logged its own job for this work item, and removing a job leaves
+            // its log row, so every logged job is read from the log and removed.
+            var idJobs = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Log.Loggers.Jobs.JobLogService>.Service.GetAlarmJobLogInfoQueryResult()
+                .Where(log => log.IdCase == workItem.Process.Id && log.IdWorkItem == workItem.Id && log.IdJob != 0)
+                .Select(log => log.IdJob).Distinct().ToList();
+            foreach (int idJob in idJobs)
             {
                 removeJob(idJob);
             }
