@@ -174,6 +174,10 @@ namespace PrireNor.WFES
                     assignees = assignees.Remove(assignees.Length - 2, 1);
 
                 sText = sText.Replace("<Assignees>", assignees);
+                // Subject and text go into single-quoted literals of the job script, so
+                // backslashes, single quotes and line breaks are escaped.
+                sSubject = sSubject.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
+                sText = sText.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
 
                 sbCommand.Append("CMailer.sendMessageToDelegates([")
                         .Append(strRecipientIds.ToString()).Append("], [")

@@ -199,8 +199,12 @@ namespace PrireNor.WFES.Alerts
                     sAssignees = sAssignees.Remove(sAssignees.Length - 2, 1);
                 }
                 title = title.Replace("<Assignees>", sAssignees);
+                // Subject and body go into single-quoted literals of the job script, so
+                // backslashes, single quotes and line breaks are escaped.
+                htmlTemplate = htmlTemplate.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
+                title = title.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
                 
-                psbQuery.Append("CMailer.sendMessageToDelegates([").Append(psbRecipientIds.ToString()).Append("], [").Append(psbRecipientDelIds.ToString()).Append("], ").Append("null, ").
+                psbQuery.Append("CMailer.sendMessageToDelegates([").Append(psbRecipientIds.ToString()).Append("], [").Append(psbRecipientDelIds.ToString()).Append("], ").Append("null, '").
                     Append(htmlTemplate).Append("', '").Append(title).Append("');");
 
                 // register job
