@@ -250,11 +250,10 @@ namespace PrireNor.WFES.Alerts
             subject = subject.Replace("<RecipientFullName>", recipientsFullNamesWithSeparator);
             body = body.Replace("<Assignees>", currentAssigneeFullName);
 
-            // Single quotes are escaped because subject and body are embedded in single-quoted
-            // string literals in the generated script; backslashes and line breaks are not
-            // escaped.
-            subject = subject.Replace("'", "\\'");
-            body = body.Replace("'", "\\'");
+            // Backslashes, single quotes and line breaks are escaped because subject and body are
+            // embedded in single-quoted string literals in the generated script.
+            subject = subject.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\u2028", "\\u2028").Replace("\u2029", "\\u2029");
+            body = body.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\u2028", "\\u2028").Replace("\u2029", "\\u2029");
 
             string jsCodeFromAPIJS = "CMailer.sendMessageToDelegates(" + allRecipientsWithDelegatesList + "," + allRecipientsWithAssigneesAndDelegatesList + ", null, '" + subject + "', '" + body + "');";
             return new JobMessageData(jsCodeFromAPIJS, allRecipientsWithAssigneesList);
