@@ -353,9 +353,10 @@ namespace PrireNor.WFES.Util
 					fromsql.Append(" , USERROLE, ROLE ");
 					wheresql.Append(" AND WFUSER.idUser = USERROLE.idUser AND USERROLE.idRole = ROLE.idRole ");
 					// Column 0 of the set array decides the operator for every filter: 1 (include)
-					// gives "=", 0 (exclude) gives "<>", so one flag flips all criteria of the set
-					// together.
-					paramsql.AppendFormat(" AND ROLE.idRole {0} {1} ", (int)users[0] == 0?"<>":"=", users[1]);
+					// gives "=", 0 (exclude) gives "<>" or NOT IN, so one flag flips all criteria of the
+					// set together; the role, skill and position filters check all roles, skills and
+					// positions of the user.
+					paramsql.AppendFormat((int)users[0] == 0?" AND WFUSER.idUser NOT IN (SELECT USERROLE.idUser FROM USERROLE WHERE USERROLE.idRole = @idRole) ":" AND ROLE.idRole = {0} ", users[1]);
 				}
 
 				// Si viene radical con skill
@@ -363,7 +364,7 @@ namespace PrireNor.WFES.Util
 				{
 					fromsql.Append(" , USERSKILL, SKILL ");
 					wheresql.Append(" AND WFUSER.idUser = USERSKILL.idUser AND USERSKILL.idSkill = SKILL.idSkill ");
-					paramsql.AppendFormat(" AND SKILL.idSkill {0} {1} ", (int)users[0] == 0?"<>":"=", users[2]);
+					paramsql.AppendFormat((int)users[0] == 0?" AND WFUSER.idUser NOT IN (SELECT USERSKILL.idUser FROM USERSKILL WHERE USERSKILL.idSkill = @idSkill) ":" AND SKILL.idSkill = {0} ", users[2]);
 				}
 
 				// Si viene el radical con una posición
@@ -371,7 +372,7 @@ namespace PrireNor.WFES.Util
 				{
 					fromsql.Append(" , USERPOSITION, ORGPOSITION ");
 					wheresql.Append(" AND WFUSER.idUser = USERPOSITION.idUser AND USERPOSITION.idPosition = ORGPOSITION.idPosition ");
-					paramsql.AppendFormat(" AND ORGPOSITION.idPosition {0} {1} ", (int)users[0] == 0?"<>":"=", users[3]);
+					paramsql.AppendFormat((int)users[0] == 0?" AND WFUSER.idUser NOT IN (SELECT USERPOSITION.idUser FROM USERPOSITION WHERE USERPOSITION.idPosition = @idPosition) ":" AND ORGPOSITION.idPosition = {0} ", users[3]);
 				}
 
 				// Si se envia el radical con un area
@@ -407,15 +408,20 @@ namespace PrireNor.WFES.Util
 				sql.Append(wheresql.ToString());
 				sql.Append(paramsql.ToString());
 
-				// When no filter was added the query is still the bare base, so this appends an
-				// always-false condition; an empty user set then matches nobody instead of every
-				// enabled user.
-				if(sql.ToString() == " SELECT WFUSER.idUser " + " FROM WFUSER " + " WHERE WFUSER.enabledForAssignation = 1 ")
+				// When no filter was added this appends an always-false condition; an empty user
+				// set then matches nobody instead of every enabled user.
+				if(paramsql.Length == 0)
 					sql.Append(" AND 1 <> 1 ");
 
 				// Ejecuta el Query
 				using(IDataProvider ldata = PrireNor.Defs.UtilServer.CreateDataProvider())
 				{
+					if((int)users[0] == 0 && (int)users[1] != 0)
+						ldata.AddParameter("@idRole", users[1]);
+					if((int)users[0] == 0 && (int)users[2] != 0)
+						ldata.AddParameter("@idSkill", users[2]);
+					if((int)users[0] == 0 && (int)users[3] != 0)
+						ldata.AddParameter("@idPosition", users[3]);
 					DataTable resultTable = ldata.RunQuery(sql.ToString(), "USERID").Tables["USERID"];
 					return resultTable;
 				}

@@ -91,20 +91,21 @@ namespace PrireNor.WFES.Alerts.Util
 					sFrom.Append(" , USERROLE, ROLE ");
 					sWhere.Append(" AND WFUSER.idUser = USERROLE.idUser AND USERROLE.idRole = ROLE.idRole ");
 					// In an exclude set every active filter becomes "<>" or NOT IN, matched
-					// against each joined row of the user.
-					sSubFilter.AppendFormat(" AND ROLE.idRole {0} {1} ", ((int)users[0] == 0? "<>" : "="), users[1]);
+					// against each joined row of the user; the role, skill and position filters check
+					// all roles, skills and positions of the user.
+					sSubFilter.AppendFormat(((int)users[0] == 0? " AND WFUSER.idUser NOT IN (SELECT USERROLE.idUser FROM USERROLE WHERE USERROLE.idRole = @idRole) " : " AND ROLE.idRole = {0} "), users[1]);
 				}
 				if((int)users[2] != 0)
 				{
 					sFrom .Append(" , USERSKILL, SKILL ");
 					sWhere.Append(" AND WFUSER.idUser = USERSKILL.idUser AND USERSKILL.idSkill = SKILL.idSkill ");
-					sSubFilter.AppendFormat(" AND SKILL.idSkill {0} {1} ", ((int)users[0] == 0? "<>" : "="), users[2]);
+					sSubFilter.AppendFormat(((int)users[0] == 0? " AND WFUSER.idUser NOT IN (SELECT USERSKILL.idUser FROM USERSKILL WHERE USERSKILL.idSkill = @idSkill) " : " AND SKILL.idSkill = {0} "), users[2]);
 				}
 				if((int)users[3] != 0)
 				{
 					sFrom .Append(" , USERPOSITION, ORGPOSITION ");
 					sWhere.Append(" AND WFUSER.idUser = USERPOSITION.idUser AND USERPOSITION.idPosition = ORGPOSITION.idPosition ");
-					sSubFilter.AppendFormat(" AND ORGPOSITION.idPosition {0} {1} ", ((int)users[0] == 0? "<>" : "="), users[3]);
+					sSubFilter.AppendFormat(((int)users[0] == 0? " AND WFUSER.idUser NOT IN (SELECT USERPOSITION.idUser FROM USERPOSITION WHERE USERPOSITION.idPosition = @idPosition) " : " AND ORGPOSITION.idPosition = {0} "), users[3]);
 				}
 				if((int)users[4] != 0)
 				{
@@ -133,13 +134,19 @@ namespace PrireNor.WFES.Alerts.Util
 				sQueryString.Append(sSubFilter.ToString());
 				// A set with no active filter would match every enabled user; the always-false
 				// condition makes it match nobody.
-				if(sQueryString.ToString() == " SELECT WFUSER.idUser  FROM WFUSER  WHERE WFUSER.enabledForAssignation = 1 ")
+				if(sSubFilter.Length == 0)
 				{
 					sQueryString.Append(" AND 1 <> 1 ");
 				}
 
 				using(IDataProvider dataProvider = UtilServer.CreateDataProvider())
 				{
+					if((int)users[0] == 0 && (int)users[1] != 0)
+						dataProvider.AddParameter("@idRole", users[1]);
+					if((int)users[0] == 0 && (int)users[2] != 0)
+						dataProvider.AddParameter("@idSkill", users[2]);
+					if((int)users[0] == 0 && (int)users[3] != 0)
+						dataProvider.AddParameter("@idPosition", users[3]);
 					return dataProvider.RunQuery(sQueryString.ToString(), "USERID").Tables["USERID"];
 				}
 			}
