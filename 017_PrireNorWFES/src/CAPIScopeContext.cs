@@ -263,8 +263,8 @@ namespace PrireNor.WFES
     
     public IBaseEntity getBaseEntity(bool throwOnError  = true)
     {
-      // Always passes true to the scope, whatever the caller supplies.
-      return this.scope.getBaseEntity(true);
+      // Passes the caller's choice on to the scope.
+      return this.scope.getBaseEntity(throwOnError);
     }
 
     public void ExecuteWithoutPV(Action method)
