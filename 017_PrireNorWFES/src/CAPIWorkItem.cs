@@ -222,8 +222,7 @@ namespace PrireNor.WFES
 
     public override int IdApplication
     {
-      // Relies on the process field, which only the CProcess-only constructor sets; the other
-      // constructors leave it null.
+      // Relies on the process field, which every constructor sets.
       get { return this.process.ApplicationEntity.Id; }
     }
 
@@ -294,6 +293,7 @@ namespace PrireNor.WFES
       : base(workItem.Scope)
     {
       this.workItem = workItem;
+      this.process = process;
       this._apiTask = new CAPITask(workItem.Task);
       this._apiCase = new CAPICase(process);
     }
@@ -307,6 +307,7 @@ namespace PrireNor.WFES
     {
       this.workItem = workItem;
       this._apiTask = new CAPITask(workItem.Task);
+      this.process = workItem.Process;
       this._apiCase = new CAPICase(workItem.Process);
     }
 
@@ -317,7 +318,7 @@ namespace PrireNor.WFES
     public CAPIWorkItem(CProcess process)
       : base(process.caseScope)
     {
-      // Only this constructor sets process; Task is null here.
+      // Task is null here.
       this.process = process;
       this.workItem = null;
       this._apiTask = null;
