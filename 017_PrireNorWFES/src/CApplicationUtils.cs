@@ -150,10 +150,11 @@ namespace PrireNor.WFES
                             Query.Append(" AND TASK.idTaskType = 1 ");
                     }
 
-                    // This is appended with AND even when no WHERE has been written before it.
+                    // This uses AND when a WHERE has been written before it, and WHERE otherwise.
                     if (bOnlyCasesSecurityON)
                     {
-                        Query.Append(" AND workflow.wfCaseAccessType in (2,3) ");
+                        Query.Append((idApplication > 0 || !bGetInactives) ? " AND " : " WHERE ");
+                        Query.Append(" workflow.wfCaseAccessType in (2,3) ");
                     }
 
                     Query.Append(" Order By catDisplayOrder, catDisplayName ");
@@ -441,7 +442,7 @@ namespace PrireNor.WFES
         public static DataSet GetApplication(int idOrg)
         {
             // Compounds the cache key
-            DataSet ds = (DataSet)CCacheManager.GlobalCache.GetData("APPD", "APPD");
+            DataSet ds = (DataSet)CCacheManager.GlobalCache.GetData("APPD", "APPD" + idOrg.ToString());
             if (ds == null)
             {
                 ds = new DataSet();
@@ -466,7 +467,7 @@ namespace PrireNor.WFES
                         strsql = strsql + "AND idOrg = " + idOrg.ToString();
                     }
                     dp.RunQuery(strsql, "ApplicationMainProcess", false, ds);
-                    CCacheManager.GlobalCache.Add("APPD", "APPD", ds);
+                    CCacheManager.GlobalCache.Add("APPD", "APPD" + idOrg.ToString(), ds);
                 }
             }
             return ds;
