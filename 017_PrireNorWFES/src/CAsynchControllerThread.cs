@@ -136,6 +136,7 @@ namespace PrireNor.WFES
                 if (t.IsAlive)
                 {
                     t.Abort();
+                    t.Join();
                 }
 
                 string errorMessage = string.Format(CResources.GetResourceString("CAsynchWorkitem_Timeout", "The Asynch workitem has timed out, Workitem id {0}"), asynchExecution.IdWorkitem);
