@@ -347,8 +347,8 @@ namespace PrireNor.WFES
             // The counter counts attempts: a value above 1 means at least one retry, which is
             // logged only in the scheduler context.
             var AsynchWorkitemRetryNumber = 0;
-            // ExecuteAndCapture does not rethrow; if every retry fails, the failure is only
-            // visible in the result, which is logged.
+            // ExecuteAndCapture does not rethrow; if every retry fails, the failure is logged
+            // and then thrown to the caller.
             var result = AsynchWorkitemRetryPolicy.ExecuteAndCapture(() => {
                 AsynchWorkitemRetryNumber++;
                 asynchExecutionDA.modifyAsynchExecution(Id, dbState, asTransactionless);
@@ -356,6 +356,10 @@ namespace PrireNor.WFES
             if (AsynchWorkitemRetryNumber > 1 && CAppSettings.PrireNorApplicationContext == ePrireNorApplication.Scheduler)
             {
                 UtilCommons.WriteErrorInEventLog(UtilServer.GetSchedulerServiceName(), $"IdAsynchExecution:{Id} - dbState:{dbState} - AsynchWorkitemRetryNumber:{AsynchWorkitemRetryNumber} - Result:{result.Outcome.ToString()}");
+            }
+            if (result.Outcome == OutcomeType.Failure)
+            {
+                throw result.FinalException;
             }
         }
 
