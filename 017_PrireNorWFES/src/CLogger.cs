@@ -299,10 +299,8 @@ namespace PrireNor.WFES
 
 		public static void addToAssignationLog(int iProcDefId, int iProcId, int iTaskId, long idWorkitem, int iUserId, DateTime dtEntryDate)
 		{
+			// The call below also writes the tracking event.
 			addToAssignationLog(iProcDefId, iProcId, iTaskId, idWorkitem, iUserId, dtEntryDate, EAssignationLogType.ASSIGNEES);
-			// This overload writes the tracking event twice: once inside the call above and once
-			// here.
-			LogProcessTrackingEvent(iProcDefId, iProcId, iTaskId, idWorkitem, iUserId, dtEntryDate, EAssignationLogType.ASSIGNEES);
 		}
 
 		public static void addToAssignationLog(int iProcDefId, int iProcId, int iTaskId, long idWorkitem, int iUserId, DateTime dtEntryDate, EAssignationLogType assignationLogType)
@@ -605,7 +603,7 @@ namespace PrireNor.WFES
 						// While there are records with the same work item and type of assignation log
 						while (true)
 						{
-							sb.AppendFormat("<user><idUser>{0}</idUser><fullName>{1}</fullName><entryDate>{2}</entryDate></user>", dt.Rows[i]["idUser"], dt.Rows[i]["fullName"], dt.Rows[i]["alEntryDate"]);
+							sb.AppendFormat("<user><idUser>{0}</idUser><fullName>{1}</fullName><entryDate>{2}</entryDate></user>", dt.Rows[i]["idUser"], System.Security.SecurityElement.Escape(Convert.ToString(dt.Rows[i]["fullName"])), dt.Rows[i]["alEntryDate"]);
 
 							// When there is no next row, or its type is null, the next type is
 							// taken as ASSIGNEES for the comparison below.
@@ -613,6 +611,7 @@ namespace PrireNor.WFES
 
 							// Next element is the same work item and assignation log type
 							if (i + 1 < dt.Rows.Count
+								&& Convert.ToInt64(dt.Rows[i + 1]["idWorkItem"]) == currentWorkItem
 								&& !(dt.Rows[i]["idAssignationLogType"] == DBNull.Value && currentAssignationLogType == (int)EAssignationLogType.ASSIGNEES)
 								&& nextAssignationLogType == currentAssignationLogType)
 							{
@@ -644,8 +643,7 @@ namespace PrireNor.WFES
 			sb.Append("</AssignationLog>");
 
 			XmlDocument xmlDocument = new XmlDocument();
-			// The user names and dates are inserted without escaping, so LoadXml throws if any
-			// value holds markup characters such as '<' or '&'.
+			// The user names are escaped before insertion; the dates are inserted as they are.
 			xmlDocument.LoadXml(sb.ToString());
 
 			return xmlDocument;
