@@ -160,8 +160,10 @@ namespace PrireNor.WFES
                     strDelegateUserIds.Append(string.Join(",", delegates)).Append(",");
                 }
 
-                strRecipientIds.Remove(strRecipientIds.Length - 1, 1);
-                strDelegateUserIds.Remove(strDelegateUserIds.Length - 1, 1);
+                if (strRecipientIds.Length > 0)
+                    strRecipientIds.Remove(strRecipientIds.Length - 1, 1);
+                if (strDelegateUserIds.Length > 0)
+                    strDelegateUserIds.Remove(strDelegateUserIds.Length - 1, 1);
                 // Get the assignees
                 var assignees = string.Empty;
                 foreach (CWorkItem workItem in this.process.CurrentWorkItems)
@@ -182,7 +184,7 @@ namespace PrireNor.WFES
                 sbCommand.Append("CMailer.sendMessageToDelegates([")
                         .Append(strRecipientIds.ToString()).Append("], [")
                         .Append(strDelegateUserIds.ToString()).Append("], ")
-                        .Append("null, ")
+                        .Append("null, '")
                         .Append(sSubject)
                         .Append("', '")
                         .Append(sText)
