@@ -225,9 +225,9 @@ namespace PrireNor.WFES
             Guid guidWFClass,
             Guid idPlan,
             int idWorkFlowParentPlan)
+            : base(iWorkflowClassId, guidWFClass, sName, sDisplayName, sDescription, sHelpText, iDisplayOrder, dtCreationDate, iGlobalFormId, allocationPrinciple, processType, bDisplay, bUseParentRadicationNumber, bSupportsScopes, sHelpURL, caseAccessType)
         {
-            // This plan-based constructor does not pass the class values to the base constructor,
-            // and it leaves IdAdhocProcess null.
+            // This plan-based constructor leaves IdAdhocProcess null.
             this.iId = iId;
             Guid = guid;
             this.sVersion = sVersion;
@@ -662,7 +662,7 @@ namespace PrireNor.WFES
                 .Cast<CAttribute>()
                 .FirstOrDefault(attr => attr.IdRelatedEntity == processEntity.Id);
 
-            return attribute.Name;
+            return attribute != null ? attribute.Name : string.Empty;
         }
 
         /// <summary>
