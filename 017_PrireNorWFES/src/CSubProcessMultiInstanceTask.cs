@@ -306,6 +306,7 @@ namespace PrireNor.WFES
 				}
 				// Unlike the ungrouped path, MultiInstanceEnded is not reset here.
 				workItem.MultiInstanceCurrentCount = to;
+				workItem.persistWorkItem(false);
 
 				for (int icnt = from; icnt < to; icnt++)
 				{
