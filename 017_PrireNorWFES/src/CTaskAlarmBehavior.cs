@@ -267,6 +267,9 @@ namespace PrireNor.WFES
             subject = subject.Replace("'", "\\'");
             body = body.Replace("'", "\\'");
 
+            subject = subject.Replace("\r", "\\r").Replace("\n", "\\n");
+            body = body.Replace("\r", "\\r").Replace("\n", "\\n");
+
             // Subject and body go into single-quoted JS literals, which is why both were escaped
             // above.
             var jsCode = $"CMailer.sendMessageToDelegates({recipientIdsJs},{delegateUsersIdsJs}, null, '{subject}', '{body}');";
