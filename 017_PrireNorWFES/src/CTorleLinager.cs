@@ -961,7 +961,7 @@ namespace PrireNor.WFES
                         var parent = torleLinagerDA.getProcess(iProcId);
                         if (parent.Rows.Count > 0)
                         {
-                            iParentProcId = int.Parse(parent.Rows[0]["idParentCase"].ToString());
+                            iParentProcId = UtilCommons.NullToInt(parent.Rows[0]["idParentCase"], 0);
                         }
                     }
                 }
