@@ -393,10 +393,9 @@ namespace PrireNor.WFES
 
                         try
                         {
-                            // The duration is measured from now to the caller's value, not to the
-                            // clamped date. Using the clamped date would leave a past value
-                            // yielding a negative or zero duration.
-                            iDuration = (int)calendarFacade.EfectiveDuration(DateTime.Now, value, process.Organization, null);
+                            // The duration is measured from now to the clamped date, so a past
+                            // value still yields a duration consistent with the stored date.
+                            iDuration = (int)calendarFacade.EfectiveDuration(DateTime.Now, dtEstimatedSolutionDate, process.Organization, null);
                             // When the target lands outside working time, one minute is added so
                             // the wait still covers the boundary.
                             if(!calendarFacade.IsWorkingMinute(dtEstimatedSolutionDate,process.Organization))
@@ -424,7 +423,8 @@ namespace PrireNor.WFES
                                 {
                                     var timeZoneManager = new CTimeZoneManager(cultureName, string.Empty);
                                     var clientEntryDate = timeZoneManager.ServerDateToClientDate(dtEntryDate);
-                                    iDuration = (int)calendarFacade.EfectiveDuration(clientEntryDate, value, Assignees, process.Organization);
+                                    var clientSolutionDate = timeZoneManager.ServerDateToClientDate(value);
+                                    iDuration = (int)calendarFacade.EfectiveDuration(clientEntryDate, clientSolutionDate, Assignees, process.Organization);
                                 }
                                 else
                                 {
@@ -1259,7 +1259,7 @@ namespace PrireNor.WFES
                 {
                     // The scope type is compared by full type name. The base Scope type is never
                     // checkpointed, only derived scopes are.
-                    if ((Process.ProcessDefinition.SupportsScopes) && (!Scope.GetType().ToString().Equals("PrireNor.ContextManager.Scope")))
+                    if ((Process.ProcessDefinition.SupportsScopes) && Scope != null && (!Scope.GetType().ToString().Equals("PrireNor.ContextManager.Scope")))
                     { // MainScope, shouldn't be checkpointed by entities now.
                         Scope.checkPoint();
                     }
@@ -1891,7 +1891,7 @@ namespace PrireNor.WFES
             {
                 // An empty result with no plan activity assigns nobody and leaves the work item
                 // unassigned.
-                var assignee = (CUser)allAssignees[0];
+                var assignee = allAssignees.Count > 0 ? (CUser)allAssignees[0] : null;
 
                 if (Task.IdActivity != Guid.Empty)
                 {
@@ -2755,11 +2755,12 @@ namespace PrireNor.WFES
         {
             cWorkItemDA.clearCurrentAssignees(idWorkitem);
 
-            // More than one user goes through the multi-user path, which writes against this
-            // instance's iId and not against idWorkitem. An empty list throws on users[0].
+            // More than one user goes through the multi-user write against idWorkitem. An empty
+            // list throws on users[0].
             if (users.Count > 1)
             {
-                persistAssignation_multiUser(users, false);
+                string strIdUsersAssigned = string.Join(",", users.Cast<CUser>().Select(u => u.Id).Distinct());
+                cWorkItemDA.setAssignee_multiUser(idWorkitem, strIdUsersAssigned, (int)task.TaskType, false);
             }
             else
             {
@@ -2841,14 +2842,13 @@ namespace PrireNor.WFES
 
         public void SetAttribute(string path, object value)
         {
-            // This uses m_scope directly and does not go through Scope, so a scope that is not
-            // loaded yet is not resolved here.
-            m_scope.setXPath(path, value);
+            // This goes through Scope, so a scope that is not loaded yet is resolved here.
+            Scope.setXPath(path, value);
         }
 
         public object GetAttribute(string path)
         {
-            return m_scope.getXPath(path);
+            return Scope.getXPath(path);
         }
 
         #region Cache Service
