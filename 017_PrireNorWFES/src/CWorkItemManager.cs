@@ -88,7 +88,7 @@ namespace PrireNor.WFES {
 
 					//If current workitem is an automatic task, we have to create an automatic scope
 					//based on its caller's scope ( in this case, the bpmgeneric or activityguid)
-					if (parentScope.GetType().Name.Equals("AutomaticScope"))
+					if (parentScope != null && parentScope.GetType().Name.Equals("AutomaticScope"))
 					{
 						parentScope = parentScope.ParentScope;
 						// Required to commit previous automatic scope and its related workitem
@@ -573,7 +573,7 @@ namespace PrireNor.WFES {
 
 					if (t is UserActivityMultiInstance) {
 						foreach (DataRow item in dtWorkItems.Rows) {
-							if (item["wiparentmiid"] != null && Convert.ToInt64(item["wiparentmiid"]) > 0) {
+							if (item["wiparentmiid"] != null && item["wiparentmiid"] != DBNull.Value && Convert.ToInt64(item["wiparentmiid"]) > 0) {
 								drWorkItem = item;
 								break;
 							}
