@@ -143,8 +143,8 @@ namespace PrireNor.WFES.Connectors.DataServices
         ///<returns>string jsonReturn</returns>
         public string BuildJsonForMappingControl(List<SAPParameterValue> parameterValues)
         {
-            // The JSON is built by hand. Values are inserted without escaping, so quotes or
-            // backslashes inside a value end up unescaped in the output.
+            // The JSON is built by hand. Values are escaped as JSON strings, so quotes or
+            // backslashes inside a value stay part of it.
             var sb = new StringBuilder(@"{ ""ELEMENTS"" :{");
 
             foreach (var sapParameter in parameterValues)
@@ -203,7 +203,7 @@ namespace PrireNor.WFES.Connectors.DataServices
                         else
                         {
                             object formattedFieldValue = FormatValue(dataColumn, dataRow);
-                            sb.AppendFormat(@"""{0}"": ""{1}""", dataColumn.ColumnName, formattedFieldValue);
+                            sb.AppendFormat(@"""{0}"": ""{1}""", dataColumn.ColumnName, HttpUtility.JavaScriptStringEncode(formattedFieldValue.ToString()));
                             sb.Append(",");
                         }
                     }
@@ -235,7 +235,7 @@ namespace PrireNor.WFES.Connectors.DataServices
             {
                 if (fieldValue != null)
                 {
-                    sb.AppendFormat(@"""{0}"": ""{1}"",", fieldName, fieldValue.ToString());
+                    sb.AppendFormat(@"""{0}"": ""{1}"",", fieldName, HttpUtility.JavaScriptStringEncode(fieldValue.ToString()));
                 }
             }
         }
