@@ -65,14 +65,22 @@ namespace PrireNor.WFES.DA {
                 var updateQuery = new StringBuilder("UPDATE USERASSIGNCOUNT ");
                 // The variance is put into the SQL as text with its sign. Example: 3 gives
                 // "UserAssignCount +3", -2 gives "UserAssignCount -2", and 0 gives
-                // "UserAssignCount 0".
+                // "UserAssignCount +0".
                 updateQuery.AppendFormat(" SET UserAssignCount = UserAssignCount {0} ",
-                                                            userAssignCountVariance > 0 ? "+" + userAssignCountVariance : userAssignCountVariance.ToString());
+                                                            userAssignCountVariance >= 0 ? "+" + userAssignCountVariance : userAssignCountVariance.ToString());
                 updateQuery.AppendFormat(" WHERE idUser = @idUser ");
 
                 dataProvider.AddParameter("@idUser", EDataType.Int, 0, userId);
-                // A user with no USERASSIGNCOUNT row is not inserted; the update changes no rows.
+                // A user with no USERASSIGNCOUNT row gets one holding the variance.
                 dataProvider.RunQuery(updateQuery.ToString());
+                // Each run clears the bound parameters, so @idUser is bound again.
+                dataProvider.AddParameter("@idUser", EDataType.Int, 0, userId);
+                var existingRows = dataProvider.RunQueryScalar("SELECT COUNT(*) FROM USERASSIGNCOUNT WHERE idUser = @idUser");
+                if (Convert.ToInt32(existingRows) == 0) {
+                    dataProvider.AddParameter("@idUser", EDataType.Int, 0, userId);
+                    dataProvider.AddParameter("@userAssignCount", EDataType.Int, 0, userAssignCountVariance);
+                    dataProvider.RunQuery("INSERT INTO USERASSIGNCOUNT (idUser, UserAssignCount) VALUES (@idUser, @userAssignCount)");
+                }
 
                 return 0;
             });
