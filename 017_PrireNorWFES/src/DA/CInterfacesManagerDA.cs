@@ -515,8 +515,7 @@ namespace PrireNor.WFES.DA
         /// <summary>
         /// Deletes an interface and its instances, clearing TASKEVENT rows that refer to each
         /// instance first. Children are removed before the rows they reference. Any exception is
-        /// swallowed, so callers cannot tell when the delete did not finish, and the steps are not
-        /// run inside one transaction.
+        /// passed on to the caller, and the steps are not run inside one transaction.
         /// </summary>
         public void deleteInterfaceMD(int iId)
         {
@@ -551,6 +550,7 @@ namespace PrireNor.WFES.DA
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
@@ -720,9 +720,9 @@ namespace PrireNor.WFES.DA
                     }
 
                     // This block has no try, so a failure here propagates and the parameter is not
-                    // inserted. When both an output schema and an input stylesheet exist,
-                    // idEntitySchema is overwritten with the empty schema made here, and the
-                    // parameter is linked to that one.
+                    // inserted. When an output schema was already copied, the input stylesheet is
+                    // stored under it; otherwise an empty schema is made here and the parameter is
+                    // linked to that one.
                     if (!PrireNor.Defs.UtilServer.IsEmptyDB(param.InputXSL))
                     {
                         // Obtain idEnt from the sent idInterfaceParams in param.ID
@@ -735,7 +735,10 @@ namespace PrireNor.WFES.DA
                             idEnt = Convert.ToInt32(idObj);
 
                             // Insert in table entityschema empty xml
-                            idEntitySchema = CreateXSD(string.Empty, idEnt, param.Name);
+                            if (idEntitySchema == 0)
+                            {
+                                idEntitySchema = CreateXSD(string.Empty, idEnt, param.Name);
+                            }
 
                             // Insert in table entityschemaxsl xsl file
                             idEntitySchemaXslIn = CreateXSL(param.InputXSL, idEntitySchema, param.Name, 1);
