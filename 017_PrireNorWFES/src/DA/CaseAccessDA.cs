@@ -190,16 +190,12 @@ namespace PrireNor.WFES.DA {
         /// <param name="users">lista de usuarios a los que se les concede permisos</param>
         public void GrantCaseAccess(int idCaseAccess, List<int> users) {
             // Unlike the single-user overload, this one does no user check and uses plain inserts;
-            // any failure for one user, a duplicate included, is ignored and the loop moves on to
-            // the next user.
+            // a duplicate row for one user is ignored, while any other failure is thrown.
             foreach (int user in users) {
-                try {
-                    // The open row is inserted first; if it fails, the BACaseAccess insert for
-                    // that user is skipped as well.
-                    this.CreateCaseAccessOpen(idCaseAccess, user);
-                    this.CreateCaseAccess(idCaseAccess, user);
-                } catch (Exception) {
-                }
+                // Each table is handled on its own, so a row that already exists in one table
+                // does not stop the insert into the other.
+                ExecuteAndIgnorePKViolatedError("BACASEACCESSOPEN_PK", () => this.CreateCaseAccessOpen(idCaseAccess, user));
+                ExecuteAndIgnorePKViolatedError("BACASEACCESS_PK", () => this.CreateCaseAccess(idCaseAccess, user));
             }
         }
 
