@@ -146,8 +146,8 @@ namespace PrireNor.WFES.DA
             foreach (var param in mappers)
             {
                 // Only the first row is read, so this path expects a single-row insert; the value
-                // is looked up by OutputParam, which must match the output column name.
-                object value = executionResult.Tables[0].Rows[0][param.OutputParam];
+                // is looked up by OutputColumn, the name the OUTPUT clause gives the result column.
+                object value = executionResult.Tables[0].Rows[0][param.OutputColumn];
                 param.Mapper(value);
             }
         }
