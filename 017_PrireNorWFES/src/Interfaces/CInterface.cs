@@ -66,7 +66,7 @@ namespace PrireNor.WFES.Interfaces
 			{
 				this.m_iId = value;
 				// Also update the AllEnvsIntsParamValues if stored
-				if (!this.m_bLoadOnlyCurrEnvParams)
+				if (!this.m_bLoadOnlyCurrEnvParams && this.AllEnvsIntParamValues != null)
 					this.AllEnvsIntParamValues.IdInterface = value;
                     
 			}
