@@ -720,7 +720,7 @@ namespace PrireNor.WFES.Interfaces
 					entColl	= entity.GetEntityList("", "", attrib.Name + " = '" + (sValue != null ? sValue.Replace("'", "''") : null) + "'", "");
 				}
 				else
-					entColl	= entity.GetEntityList("", "", attrib.Name + " = " + sValue, "");
+					entColl	= entity.GetEntityList("", "", attrib.Name + " = " + ToSqlLiteral(sValue), "");
 				if (entColl.Length == 1)
 				{
 					sValue	= entColl[0].SurrogateKeyValue.ToString();
@@ -739,6 +739,14 @@ namespace PrireNor.WFES.Interfaces
 				entColl	= null;
 			}
 		}//end getBizKeyValue
+
+		private static string ToSqlLiteral(string sValue)
+		{
+			decimal dummy;
+			if (sValue != null && decimal.TryParse(sValue.Trim(), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out dummy))
+				return sValue.Trim();
+			return "'" + (sValue != null ? sValue.Replace("'", "''") : null) + "'";
+		}
 
 		private BaseEntity addRelation(BaseEntity baseEnt, IScopeable scope, string sXPath)
 		{
@@ -909,7 +917,7 @@ namespace PrireNor.WFES.Interfaces
 										sSQLBK						    += " AND " + attribute.Source + " = '" + sValue + "'";
 									}
 									else
-										sSQLBK							+= " AND " + attribute.Source + " = " + sValue;
+										sSQLBK							+= " AND " + attribute.Source + " = " + ToSqlLiteral(sValue);
 								}
 							}
 						}
