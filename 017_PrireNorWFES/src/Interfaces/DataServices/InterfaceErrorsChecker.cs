@@ -125,7 +125,10 @@ namespace PrireNor.WFES.Interfaces.DataServices
                                 {
                                     //Se completa la ruta del mapping
                                     errorToCheckFromXPath.Xpathtocheck = "/*/" + errorToCheckFromXPath.Xpathtocheck;
-                                    errorToCheckFromXPath.Xpathtodisplay = "/*/" + errorToCheckFromXPath.Xpathtodisplay;
+                                    if (!UtilServer.IsEmptyDB(errorToCheckFromXPath.Xpathtodisplay))
+                                    {
+                                        errorToCheckFromXPath.Xpathtodisplay = "/*/" + errorToCheckFromXPath.Xpathtodisplay;
+                                    }
                                 }
 
                                 StringBuilder errorSaved = new StringBuilder();
