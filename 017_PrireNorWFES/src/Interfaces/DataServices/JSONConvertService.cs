@@ -131,8 +131,8 @@ namespace PrireNor.WFES.Interfaces.DataServices
                 node.Name = node.Name.LocalName;
 
                 // Text such as "ns1:Code" loses a declared prefix here too. Node.Value joins all
-                // descendant text, so setting it on a parent replaces its child elements.
-                if (!string.IsNullOrEmpty(node.Value))
+                // descendant text, so only elements without child elements are changed.
+                if (!node.HasElements && !string.IsNullOrEmpty(node.Value))
                 {
                     int semicolon = node.Value.IndexOf(':');
                     if (semicolon != -1 && namespacePrefixs.Contains(node.Value.Substring(0, semicolon)))
