@@ -47,7 +47,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
         {
             string pathItem = pathWalker.Current.ToString();
             // Public instance properties are tried before fields of the same name. A null
-            // intermediate value gives an empty string; a null final value fails in ToString.
+            // intermediate or final value gives an empty string.
             Type t = targetObject.GetType();
 
             PropertyInfo property = t.GetProperty(pathItem, BindingFlags.Public | BindingFlags.Instance);
@@ -55,7 +55,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
             {
                 if (!pathWalker.MoveNext())
                 {
-                    return property.GetValue(targetObject, null).ToString();
+                    return Convert.ToString(property.GetValue(targetObject, null));
                 }
                 else
                 {
@@ -73,7 +73,7 @@ namespace PrireNor.WFES.Interfaces.DataServices
             {
                 if (!pathWalker.MoveNext())
                 {
-                    return field.GetValue(targetObject).ToString();
+                    return Convert.ToString(field.GetValue(targetObject));
                 }
                 else
                 {
