@@ -423,10 +423,10 @@ namespace PrireNor.WFES.Interfaces.DataServices
             jsonBuilder.Append(key);
             jsonBuilder.Append("\" :");
             JObject jobject = JToken.Parse(json) as JObject;
-            // An object with several properties is nested whole under the key. A single-property
+            // An object with several properties, or a JSON array, is nested whole under the key. A single-property
             // object keeps only the text after its first colon, so its own wrapper name is dropped
             // and its closing brace closes the outer object.
-            if (jobject != null && jobject.Count > 1)
+            if ((jobject != null && jobject.Count > 1) || json.StartsWith("["))
             {
                 jsonBuilder.Append(json + "}");
             }
