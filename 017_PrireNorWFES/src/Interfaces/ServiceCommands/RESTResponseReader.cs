@@ -33,11 +33,11 @@ namespace PrireNor.WFES.Interfaces.ServiceCommands
             CInterfaceInstanceParam ccToCheck = null;
 
             object result = null;
-            // Relies on ResponseValues holding at least as many entries as there are output
-            // parameters; the REST invoker adds only one.
+            // ResponseValues may hold fewer entries than there are output parameters (the REST
+            // invoker adds only one); parameters without a matching entry are skipped.
             for (int i = 0; i < ccToVisit.Count; i++)
             {
-                result = _model.ResponseValues[i];
+                result = i < _model.ResponseValues.Count ? _model.ResponseValues[i] : null;
                 ccToCheck = ccToVisit[i];
 
                 _model.ActualResponseObject = result;
