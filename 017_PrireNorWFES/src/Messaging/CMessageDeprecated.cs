@@ -214,6 +214,9 @@ namespace PrireNor.WFES.Messaging
                 if (messageTemplate != null)
                     messageTemplate.Dispose();
 
+                if (message != null)
+                    message.Dispose();
+
                 message = null;
                 disposed = true;
             }
@@ -224,6 +227,8 @@ namespace PrireNor.WFES.Messaging
         /// </summary>
         public void send()
         {
+            if (message != null)
+                message.Dispose();
             message = new MailMessage();
             // Parsing From and opening attachments happen outside the try, so their errors are not
             // logged or wrapped.
@@ -291,6 +296,7 @@ namespace PrireNor.WFES.Messaging
                 // Only the top-level exception message is logged; the inner exception travels in
                 // the MailerException.
                 ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog(ex.Message);
+                message.Dispose();
                 var sMessageError = string.Format(CResources.GetResourceString("CMessage_NotSend", "Could not send message to: {0} - Reason: {1}"), recipientsList, "Please see the log for more details");
                 throw new MailerException(PrireNor.Defs.BaseApplicationException.ENumberError.MESSAGING_ERROR_SENDING_MESSAGE, sMessageError, ex);
             }
