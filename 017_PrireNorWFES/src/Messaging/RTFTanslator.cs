@@ -735,7 +735,7 @@ namespace PrireNor.WFES.Messaging
             if (fieldText.Contains("HYPERLINK"))
             {
                 this.currentstate.IsInLinkGroup = true;
-                this.currentstate.LinkHREF = fieldText.Replace("HYPERLINK", "").Trim();
+                this.currentstate.LinkHREF = fieldText.Replace("HYPERLINK", "").Trim().Trim('"');
             }
         }
 
@@ -1681,7 +1681,7 @@ namespace PrireNor.WFES.Messaging
         /// </summary>
         private void GetAllImagesExtension()
         {
-            string sPattern = @"\\pict([a-zA-z0-9{}_*:.\/ ]{0,10})\\([a-zA-Z]{3,4})blip";
+            string sPattern = @"\\pict([a-zA-Z0-9{}_*:.\/ ]{0,10})\\([a-zA-Z]{3,4})blip";
             ImageExtensionPattern(sPattern);
         }
 
@@ -1698,7 +1698,7 @@ namespace PrireNor.WFES.Messaging
         private void GetAllImagesExtensionOld()
         {
             imageFileExtesion.Clear();
-            string sPattern = @"\\pict([a-zA-z0-9{}_*:.\/ ]*)\\([a-zA-Z]{3,4})blip";
+            string sPattern = @"\\pict((?:(?!\\pict)[a-zA-Z0-9{}_*:.\\/ ])*?)\\([a-zA-Z]{3,4})blip";
             ImageExtensionPattern(sPattern);
         }
 

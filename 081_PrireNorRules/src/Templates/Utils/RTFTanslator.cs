@@ -825,7 +825,7 @@ namespace PrireNor.Rules.Templates.Utils
 			if (linkvalue.Contains("HYPERLINK"))
 			{
 				currentstate.IsInLinkGroup = true;
-				currentstate.LinkHREF = linkvalue.Replace("HYPERLINK", "").Trim();
+				currentstate.LinkHREF = linkvalue.Replace("HYPERLINK", "").Trim().Trim('"');
 				return;
 			}
 		}
