@@ -143,7 +143,7 @@ namespace PrireNor.WFES.Messaging.Util
             m_Editable = editable;
             m_userTimeZoneName = userTimeZoneName;
 
-            if (useOrganizationTimeZoneForMessageTemplate()) {
+            if (useOrganizationTimeZoneForMessageTemplate() && workItem != null) {
 
                 m_userTimeZoneName = ((Prirenor.UtilCommon.Scheduler.VOs.COrganizationVO)((CAPICase)workItem.APIWorkItem.Case).Organization).TimeZoneName; // Expediting Message - Alert Message Template
             }
@@ -162,12 +162,13 @@ namespace PrireNor.WFES.Messaging.Util
                 m_contextEntity = m_pvEntity;
                 m_idEntity = m_contextEntity.Id;
 
-                m_idEntityKey = (m_contextEntity.SurrogateKeyValue is long) ?
-                                    (long)m_contextEntity.SurrogateKeyValue :
-                                    (int)m_contextEntity.SurrogateKeyValue;
+                if (!UtilCommons.IsNull(m_contextEntity.SurrogateKeyValue))
+                    m_idEntityKey = (m_contextEntity.SurrogateKeyValue is long) ?
+                                        (long)m_contextEntity.SurrogateKeyValue :
+                                        (int)m_contextEntity.SurrogateKeyValue;
 
                 if (!m_process.ProcessDefinition.SupportsScopes && !UtilCommons.IsNull(m_contextEntity.SurrogateKeyValue))
-                    m_idEntityKey = (int)m_contextEntity.SurrogateKeyValue;
+                    m_idEntityKey = Convert.ToInt64(m_contextEntity.SurrogateKeyValue);
             }
 
             //in rule the path is passed by simbol "."
@@ -292,7 +293,7 @@ namespace PrireNor.WFES.Messaging.Util
             if (elementType == ELM_CASCREATIONDATE)
                 value = ConvertAndFormatDate(m_process.CreationDate);
 
-            if (elementType == ELM_TASKENTRYDATE)
+            if (elementType == ELM_TASKENTRYDATE && m_workItem != null)
                 value = ConvertAndFormatDate(m_workItem.EntryDate);
 
             // Case:CategoryDisplayName Entities_Category.Catg_DisplayName
@@ -419,12 +420,12 @@ namespace PrireNor.WFES.Messaging.Util
                     if (!resolved)
                     {
                         if (!string.IsNullOrEmpty(m_xpathContext))
-                            sEntityContext = m_xpathContext.Substring(0, m_xpathContext.LastIndexOf('.'));
+                            sEntityContext = m_xpathContext.Substring(0, Math.Max(0, m_xpathContext.LastIndexOf('.')));
 
                         m_contextEntity = BACEntityManagerUtil.GetEMEntityXPath(m_pvEntity, BACEntityManagerUtil.convertXPathToMetadata(sEntityContext));
                         sEntityContext = m_contextEntity.Name;
                         tmpKey = sEntityContext + "." + sKey;
-                        value = m_workItem.Scope.getXPath(tmpKey);
+                        value = owner.getXPath(tmpKey);
                     }
                 }
                 else
@@ -484,7 +485,7 @@ namespace PrireNor.WFES.Messaging.Util
                 }
                 else
                 {
-                    value = m_workItem.Task.Phase.DisplayName.Replace('\r', ' ').Replace('\n', ' ');
+                    value = string.Empty;
                 }
             }
 
@@ -612,7 +613,7 @@ namespace PrireNor.WFES.Messaging.Util
                     bool supportScopes = m_process.ProcessDefinition.SupportsScopes;
                     int idCase = m_process.Id;
                     int processClassId = m_process.ProcessDefinition.WorkflowClassId;
-                    string letterXpath = sEntityContext + ((sEntityContext.Length > 0) ? "." : "") + sKey.Substring(sKey.IndexOf(":") + 1);
+                    string letterXpath = (string.IsNullOrEmpty(sEntityContext) ? "" : sEntityContext + ".") + sKey.Substring(sKey.IndexOf(":") + 1);
 
                     //Get entity context
                     string idEntityContext;
