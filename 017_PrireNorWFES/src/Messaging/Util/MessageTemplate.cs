@@ -206,8 +206,8 @@ namespace PrireNor.WFES.Messaging.Util
                 m_sResultantSubject = replaceExpressions(m_sResultantSubject, sEntityContext);
             }
             
-            m_sResultantBody = replaceExpressions(m_sTemplateBody, sEntityContext);
-            if(m_sTemplateBody.StartsWith("<Rule:"))
+            m_sResultantBody = m_sTemplateBody == null ? null : replaceExpressions(m_sTemplateBody, sEntityContext);
+            if(m_sTemplateBody != null && m_sTemplateBody.StartsWith("<Rule:"))
             {
                 m_sResultantBody = replaceExpressions(m_sResultantBody, sEntityContext);
             }
