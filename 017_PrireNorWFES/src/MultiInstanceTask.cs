@@ -886,7 +886,7 @@ namespace PrireNor.WFES
 					// A null value sorts first in both directions, since this check comes before
 					// direction is applied.
 					if (vX == null) { 
-						return -1 ; 
+						return vY == null ? 0 : -1 ; 
 					} else if (vY == null) { 
 						return 1 ; 
 					} else {
