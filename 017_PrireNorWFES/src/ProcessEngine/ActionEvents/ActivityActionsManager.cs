@@ -201,8 +201,7 @@ namespace PrireNor.WFES.ProcessEngine.ActionEvents
             {
                 WFESTracer.getCurrentTracer().Add("Begin:CBotTask.CInterfaceException");
 
-                // With no transition ids the exception is swallowed and the bot stage ends
-                // quietly.
+                // With no transition ids the exception is rethrown to the caller.
                 if (exc.TransitionIds.Count > 0)
                 {
                     // Only the first transition id is used for the error transition.
@@ -211,6 +210,8 @@ namespace PrireNor.WFES.ProcessEngine.ActionEvents
                     // advance it again.
                     throw new TransitionAlreadyMadeException();
                 }
+
+                throw;
             }
             catch (DoTransitionException exc)
             {
