@@ -308,7 +308,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.CaseReport
 		{
 			var dateUtillity = new DatesUtillity();
 			dateUtillity.Credential = (Authentication.CCredential)credential;
-			if (columnName != null && dataRow.Table.Columns.Contains(columnName))
+			if (columnName != null && dataRow.Table.Columns.Contains(columnName) && !dataRow.IsNull(columnName))
 			{
 				string value = dateUtillity.FormatDate(DateTime.Parse(dataRow[columnName].ToString()));
 				return DateTime.Parse(value);
