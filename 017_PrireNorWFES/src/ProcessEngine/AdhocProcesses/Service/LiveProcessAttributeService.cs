@@ -46,9 +46,9 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
         private List<object> GetRows(IList<AdhocDataSchemaProperty> attributes)
         {
             var rows = new List<object>();
-            // The cast throws InvalidCastException unless the caller passes an actual List<T>. The
-            // sort reorders the caller's own list in place, not a copy.
-            List<AdhocDataSchemaProperty> attrs = (List<AdhocDataSchemaProperty>)attributes;
+            // The attributes are copied, so the sort reorders the copy and not the caller's own
+            // collection.
+            List<AdhocDataSchemaProperty> attrs = new List<AdhocDataSchemaProperty>(attributes);
             // CompareTo is culture-sensitive, and a null Name on the left-hand item throws
             // NullReferenceException.
             attrs.Sort((p, q) => p.Name.CompareTo(q.Name));
