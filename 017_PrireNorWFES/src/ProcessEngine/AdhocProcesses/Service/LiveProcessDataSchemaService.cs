@@ -178,9 +178,9 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
                 {
                     // A datasource holding values but no related entity and no type is marked
                     // "predefined", so GetAdhocPropertySourceType later reads it as Predefined.
-                    if (String.IsNullOrEmpty(item["properties"]?["xpathAdhoc"]?["relatedEntity"].ToString()) && datasource.HasValues && datasource["type"] == null)
+                    if (String.IsNullOrEmpty(item["properties"]?["xpathAdhoc"]?["relatedEntity"]?.ToString()) && datasource.HasValues && datasource["type"] == null)
                     {
-                        ((JToken)datasource["values"].Parent).AddAfterSelf(new JProperty("type", "predefined"));
+                        ((JToken)datasource["values"]?.Parent)?.AddAfterSelf(new JProperty("type", "predefined"));
                     }
                 }
 
