@@ -663,7 +663,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 
                     for (int k = 0; k < subElements.Length(); k++)
                     {
-                        if (IsAdhoccolumnlinkAndContainsXPath(attributeXpath, subElements, k) || subElements[k]["properties"]["xpathAdhoc"]["xpath"].ToString() == attributeXpath)
+                        if (IsAdhoccolumnlinkAndContainsXPath(attributeXpath, subElements, k) || subElements[k]["properties"]["xpathAdhoc"]?["xpath"]?.ToString() == attributeXpath)
                         {
                             if (!dependences.Any(dependence => dependence.name == adhocTaskDisplayName))
                             {
