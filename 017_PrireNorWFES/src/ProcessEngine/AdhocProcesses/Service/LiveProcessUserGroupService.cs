@@ -283,7 +283,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
         private static bool IsCatalogException(Exception ex)
         {
             return ex is DeleteReferencedElementsException ||
-               (ex.GetType().Name.Equals(NAME_CATALOG_SERVICE_EXCEPTION) &&
+               (ex != null && ex.GetType().Name.Equals(NAME_CATALOG_SERVICE_EXCEPTION) &&
                 ex.Message.Contains(ERROR_CATALOG_DELETING_OBJECT_WITH_REFERENCES));
         }
 
