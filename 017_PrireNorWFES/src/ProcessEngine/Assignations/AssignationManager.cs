@@ -190,7 +190,7 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
             // If any precondition is Everyone, the skip user is dropped so the releasing user is
             // still one of "everyone". This also turns off the assignee clearing and the
             // release-skip logic further down.
-            if (assignations != null && assignations.Preconditions.Any(precondition => precondition.Method == AssignationMethod.Everyone))
+            if (assignations != null && assignations.Preconditions != null && assignations.Preconditions.Any(precondition => precondition.Method == AssignationMethod.Everyone))
                 idUserToSkip = _idUserToSkipEmpty;
 
             // When going back, the assignees are read from the assignation log, not re-evaluated
@@ -343,6 +343,8 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
                 // Picks the precondition matching SelectedPerformerType. List.Find returns null
                 // when none matches.
                 var precondition = FindPreconditionSelected(assignations);
+                if (precondition == null)
+                    return;
 
                 usersIdByPrecondition = _preconditionManager.GetPreconditionUserIds(precondition, process, task, apiWorkItem, idUserToSkip);
 

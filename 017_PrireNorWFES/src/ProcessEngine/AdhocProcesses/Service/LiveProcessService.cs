@@ -558,7 +558,7 @@ namespace PrireNor.WFES.ProcessEngine.AdhocProcesses.Service
 
         private Precondition FindPreconditionProperty(Assignations assignations)
         {
-            return assignations.Preconditions.Find(f => f.Type == PerformersType.aditionalAttribute);
+            return assignations.Preconditions?.Find(f => f.Type == PerformersType.aditionalAttribute);
         }
 
         private void FindDependencesInAssignations(Assignations assignation, string attribute, List<DependencesDetailsVO> dependencesAllocations, List<DependencesDetailsVO> dependencesAllocationsUnused, AdhocTask adhocTask)
