@@ -182,13 +182,13 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
             // aliases.
             var parametersAssignationRule = CreateDicAssingationRuleParameters(parametersPrecondition[POS_TABLE_ALIAS]);
 
+            var groupStart = parametersPrecondition[FILTER_PREC].Length;
             parametersPrecondition[FILTER_PREC] += "(";
             var cant = 0;
             // cantTotal is one less than the number of children when Conditions is null. With
             // children it equals Rules.Count + Conditions.Count, so the last child still gets an
-            // operator, which the trailing-operator trim below removes. Rules must not be null
-            // here, or this line throws before the null check on Rules.
-            var cantTotal = condition.Rules.Count + (condition.Conditions != null ? condition.Conditions.Count : -1);
+            // operator, which the trailing-operator trim below removes. A null Rules counts as zero.
+            var cantTotal = (condition.Rules != null ? condition.Rules.Count : 0) + (condition.Conditions != null ? condition.Conditions.Count : -1);
 
             //Rules
             if (condition.Rules != null)
@@ -209,11 +209,15 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
             {
                 foreach (var conditionChild in condition.Conditions)
                 {
+                    var lengthBeforeChild = parametersPrecondition[FILTER_PREC].Length;
                     parametersPrecondition = ResolveConditions(conditionChild, process, apiWorkItem, parametersPrecondition, false, parameters);
                     cant++;
-                    // The operator is appended after each child condition, including the last one,
-                    // and is trimmed just below.
-                    parametersPrecondition[FILTER_PREC] += (cant <= cantTotal ? GetConditionOperatorName(condition.Operator) : "");
+                    // The operator is appended after each non-empty child condition, including the
+                    // last one, and is trimmed just below.
+                    if (parametersPrecondition[FILTER_PREC].Length > lengthBeforeChild)
+                    {
+                        parametersPrecondition[FILTER_PREC] += (cant <= cantTotal ? GetConditionOperatorName(condition.Operator) : "");
+                    }
                 }
             }
 
@@ -226,15 +230,15 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
             }
             parametersPrecondition = ModifyFilter(condition, parametersPrecondition, isTopOfTree);
 
-            // A length of 1 or less means only "(" was written. The whole group is then dropped,
+            // If nothing follows this group's "(", the whole group is dropped,
             // so empty conditions add nothing to the SQL.
-            if (parametersPrecondition[FILTER_PREC].Length > 1)
+            if (parametersPrecondition[FILTER_PREC].Length > groupStart + 1)
             {
                 parametersPrecondition[FILTER_PREC] += ")";
             }
             else
             {
-                parametersPrecondition[FILTER_PREC] = string.Empty;
+                parametersPrecondition[FILTER_PREC] = parametersPrecondition[FILTER_PREC].Substring(0, groupStart);
             }
 
             return parametersPrecondition;
