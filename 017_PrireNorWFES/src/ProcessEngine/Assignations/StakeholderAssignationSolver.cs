@@ -36,14 +36,14 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
         {
             var dataProvider = _settings.GetDataProvider();
             // With no rule value the stakeholder id is bound as a parameter and its name goes into
-            // the SQL. With a rule value, that value is bound but the stakeholder id text is
-            // returned and placed into the SQL directly.
+            // the SQL. With a rule value, that value is bound and its parameter name goes into
+            // the SQL.
             var value = assignationRule.Value != null ? assignationRule.Value.ToString() : valueToCompare;
             var paramNumber = parameters != null ? parameters.Count : 0;
             // Numbered after the parameters already collected, as in the ad hoc solver, to keep
             // names unique.
             var paramName = "@param" + paramNumber;
-            var compareValue = assignationRule.Value != null ? valueToCompare : paramName;
+            var compareValue = paramName;
 
             dataProvider.AddParameter(paramName, value);
             parameters.AddRange(dataProvider.Parameters);
