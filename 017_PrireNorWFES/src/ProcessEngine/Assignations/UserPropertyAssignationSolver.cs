@@ -260,8 +260,13 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
         /// <returns> the string value to be included in the filter </returns>
         string AddParameterToQuery(AssignationRule assignationRule, string valueToCompare, List<IParameter> parameters)
         {
+            // IS NULL takes no value, so no parameter is bound or appended.
+            if (assignationRule.Operator.Equals(RuleOperator.Empty))
+                return string.Empty;
             var provider = _settings.GetDataProvider();
-            var valuesAreCastables = assignationRule.Value.HasValue;
+            // Only a Value rule's text is the entity subquery (GetSQLToFIndIdEntityValue) that reads
+            // the bound Value; a variable or expression value is bound itself below.
+            var valuesAreCastables = assignationRule.Value.HasValue && assignationRule.Type == AssignationRuleType.Value;
             string parameterValue;
             string parameterKey;
             // The parameter name comes from the number already collected, for example "@param3"
