@@ -54,8 +54,9 @@ namespace PrireNor.WFES.ProcessEngine.Cache
         /// </summary>
         public T Get<T>(string prefix, string key, Func<T> valueLoader)
         {
-            var cacheData = GetData<T>(prefix, key);
-            if (cacheData == null)
+            var cached = CCacheManager.GlobalCache.GetData(prefix, key);
+            var cacheData = cached == null ? default(T) : (T)(UnboxResult<T>(cached));
+            if (cached == null)
             {
                 cacheData = valueLoader.Invoke();
                 if (cacheData != null)
