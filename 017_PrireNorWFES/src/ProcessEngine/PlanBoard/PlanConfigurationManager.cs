@@ -171,9 +171,9 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
             }
             catch
             {
-                // The exception is swallowed after rollback, so callers are not told the edit
-                // failed.
+                // The exception is rethrown after rollback, so callers are told the edit failed.
                 _processEngineManager.RollBackTransaction(0, transactionId);
+                throw;
             }
         }
 
