@@ -70,6 +70,7 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                     return caseRes;
                 }
 
+                _processEngineManager.RollBackTransaction(0, effectiveTransaction);
                 return null;
             }
             catch (Exception exc)
