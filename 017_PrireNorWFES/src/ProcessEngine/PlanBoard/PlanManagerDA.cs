@@ -608,8 +608,8 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                 provider.AddParameter("@idCase", Prirenor.DA.Defs.EDataType.Int, 0, idCase);
                 // Only the case's guidPlan is read here. A case without a plan returns null at
                 // once.
-                Guid? idPlan = UtilCommons.NullToNullableGuid(provider.RunQuery(query,
-                    "CASE").Tables["CASE"].Rows[0]["GuidPlan"]);
+                DataTable rdoCase = provider.RunQuery(query, "CASE").Tables["CASE"];
+                Guid? idPlan = rdoCase.Rows.Count > 0 ? UtilCommons.NullToNullableGuid(rdoCase.Rows[0]["GuidPlan"]) : null;
 
                 if (!idPlan.HasValue)
                 {
@@ -1202,6 +1202,10 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
 
                 // The first row's guidWorkitem is passed to GetChildPlan, which returns the first
                 // plan whose parentWorkItem matches it, or null.
+                if (rdo.Rows.Count <= 0)
+                {
+                    return null;
+                }
                 return GetChildPlan(rdo.Rows[0]["guidWorkitem"].ToString());
             }
             catch (Prirenor.DA.Exceptions.ProviderException ex)
@@ -1299,6 +1303,10 @@ namespace PrireNor.WFES.ProcessEngine.PlanBoard
                 // The work item id is turned into its GUID here, and the first plan whose
                 // parentWorkItem equals that GUID is returned. The filter has no Operator, so it
                 // relies on what a blank operator yields in GetPlans.
+                if (rdo.Rows.Count <= 0)
+                {
+                    return null;
+                }
                 var filters = new List<PrireNor.Web.Interfaces.Rest.Filter>();
                 filters.Add(new PrireNor.Web.Interfaces.Rest.Filter
                 {
