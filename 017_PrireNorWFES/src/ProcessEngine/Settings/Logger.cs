@@ -45,8 +45,8 @@ namespace PrireNor.WFES.ProcessEngine.Settings
         {
             var assignees = new List<int>();
             var usersTable = new DataTable();
-            // The column type is the Type of the TypeCode enum value, not of Int32.
-            usersTable.Columns.Add("idUser", TypeCode.Int32.GetType());
+            // The column type is Int32.
+            usersTable.Columns.Add("idUser", typeof(int));
             // One row per id, duplicates included; an empty list sends an empty table.
             foreach (var id in users)
             {
