@@ -84,7 +84,11 @@ namespace PrireNor.WFES.TP
 
             foreach(XmlNode node in section.ChildNodes)
             {
-                // Every child node must carry an assemblyName attribute, or ConfigHelper throws
+                if (node.NodeType == XmlNodeType.Comment)
+                {
+                    continue;
+                }
+                // Every child node other than a comment must carry an assemblyName attribute, or ConfigHelper throws
                 // and the section cannot be read. Entries keep the config order, which is also the
                 // order in which listeners register.
                 string sAssemblyName = ConfigHelper.GetStringValue(node,"assemblyName");
