@@ -109,8 +109,12 @@ namespace PrireNor.WFES.Util
                 {
                     // Only the first group size is replaced; any further sizes of the culture stay
                     // as they were.
-                    ciReturn.NumberFormat.CurrencyGroupSizes[0] = Convert.ToInt32(sCurrencyGroupSize);
-                    ciReturn.NumberFormat.NumberGroupSizes[0] = Convert.ToInt32(sCurrencyGroupSize);
+                    int[] aiCurrencyGroupSizes = ciReturn.NumberFormat.CurrencyGroupSizes;
+                    aiCurrencyGroupSizes[0] = Convert.ToInt32(sCurrencyGroupSize);
+                    ciReturn.NumberFormat.CurrencyGroupSizes = aiCurrencyGroupSizes;
+                    int[] aiNumberGroupSizes = ciReturn.NumberFormat.NumberGroupSizes;
+                    aiNumberGroupSizes[0] = Convert.ToInt32(sCurrencyGroupSize);
+                    ciReturn.NumberFormat.NumberGroupSizes = aiNumberGroupSizes;
                 }
                 else if (sCultureName.Length != 0)
                 {

@@ -2403,8 +2403,12 @@ namespace PrireNor.Authentication.Service
                 string currencyCurrencyGroupSize = this.ReadAppSettings("CurrencyCulture_CurrencyGroupSize", "3");
                 if (currencyCurrencyGroupSize != "")
                 {
-                    ci.NumberFormat.CurrencyGroupSizes[0] = Convert.ToInt32(currencyCurrencyGroupSize);
-                    ci.NumberFormat.NumberGroupSizes[0] = Convert.ToInt32(currencyCurrencyGroupSize);
+                    int[] currencyGroupSizes = ci.NumberFormat.CurrencyGroupSizes;
+                    currencyGroupSizes[0] = Convert.ToInt32(currencyCurrencyGroupSize);
+                    ci.NumberFormat.CurrencyGroupSizes = currencyGroupSizes;
+                    int[] numberGroupSizes = ci.NumberFormat.NumberGroupSizes;
+                    numberGroupSizes[0] = Convert.ToInt32(currencyCurrencyGroupSize);
+                    ci.NumberFormat.NumberGroupSizes = numberGroupSizes;
                 }
                 else if (globalCulture.Length != 0)
                 {
