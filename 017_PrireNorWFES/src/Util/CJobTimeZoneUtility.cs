@@ -50,8 +50,8 @@ namespace PrireNor.WFES.Util
             if (usersAssignees != null)
             {
                 var users = usersAssignees.Cast<CUser>();
-                // Reads UserPreferences without a null check, unlike the time zone filter below.
-                var workingTimeSchemaFilter = users.Select(user => user.UserPreferences.WorkingTimeSchemaId).Distinct();
+                // An assignee without preferences counts as a schema of its own.
+                var workingTimeSchemaFilter = users.Select(user => user.UserPreferences?.WorkingTimeSchemaId).Distinct();
                 var timeZoneFilter = users.Where(user => user.UserPreferences != null && !string.IsNullOrEmpty(user.UserPreferences.TimeZoneName)).Select(user => user.UserPreferences.TimeZoneName).Distinct();
                 if (workingTimeSchemaFilter.Distinct().Count() == 1 && timeZoneFilter.Count() == 1)
                 {
