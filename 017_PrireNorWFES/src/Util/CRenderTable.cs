@@ -487,7 +487,7 @@ namespace PrireNor.WFES.Util
                                     if (oNewParent != null)
                                         sValue = oNewParent.getXPath(oaEntity.DisplayAttrib).ToString();
                                 }
-                                else
+                                else if (oNewParent != null)
                                 {
                                     oaEntity = CEntityManager.GetEntity(oaEntity.Id, oNewParent.getId());
 
