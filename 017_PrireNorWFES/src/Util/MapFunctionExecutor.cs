@@ -469,15 +469,15 @@ namespace PrireNor.WFES.Util
         {
             var culture = _culture;
             // Unless a specific language was asked for, the user's UI culture from the credential
-            // is used, and the culture passed in is ignored. The one exception is "es-US", which
-            // is swapped for CCulture.CurrencyCulture. This path needs both _culture and
-            // _credential to be non-null.
+            // is used when a credential is given, and the culture passed in is ignored. The one
+            // exception is "es-US", which is swapped for CCulture.CurrencyCulture. This path needs
+            // _culture to be non-null; with no credential, the culture passed in is kept.
             if (!_mapInSpecificLanguage)
             {
                 //Validates if the culture is Spanish US and parse to  Esp. Mexico of the application is in Spanish US 
                 if (culture.Name == "es-US")
                     culture = CCulture.CurrencyCulture;
-                else
+                else if (_credential != null)
                     culture = _credential.CurrentUiCulture;
             }
             return culture;
