@@ -57,6 +57,18 @@ namespace PrireNor.DocumentTemplates.Tests
             }
         }
 
+        // A case value is written as it is, also where it holds a '$' (a price, say).
+        [Fact]
+        public void TextTemplateWritesAValueWithADollarSignAsItIs()
+        {
+            IDocumentTemplateServer server = DocumentTemplateFactory.Instance.CreateDocumentTemplate("TXT");
+            server.Load(Encoding.UTF8.GetBytes("Price: [Price]"));
+
+            IDocument document = server.ReplaceTags(new Dictionary<ITag, IValue> { { new LiteralTag("Price"), new StringValue("$0.99") } });
+
+            Assert.Equal("Price: $0.99", Encoding.UTF8.GetString(document.Export(DocumentTemplatesExportFormats.NATIVE)));
+        }
+
         [Theory]
         [InlineData("DOCX")]
         [InlineData("XLSX")]

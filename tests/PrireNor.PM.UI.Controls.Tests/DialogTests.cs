@@ -1,15 +1,26 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Threading;
 using System.Windows.Forms;
+using Infragistics.Win.UltraWinListView;
 using PrireNor.PM.BusinessEntities;
 using PrireNor.PM.BusinessEntities.BPMN20;
+using PrireNor.PM.BusinessEntities.Documentation;
 using PrireNor.PM.BusinessEntities.User;
 using PrireNor.PM.BusinessLogic.Licensing;
 using PrireNor.PM.Resources.UI.Controls;
 using PrireNor.PM.UI.Controls.Collaboration.Notifications;
+using PrireNor.PM.UI.Controls.CustomProperties;
+using PrireNor.PM.UI.Controls.Editing;
 using PrireNor.PM.UI.Controls.ModelerActivation;
 using PrireNor.PM.UI.Controls.Property.Controls;
 using Xunit;
+
+// The dialogs' test classes draw through Mono's libgdiplus, which does not bear two classes drawing at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace PrireNor.PM.UI.Controls.Tests
 {
@@ -76,6 +87,70 @@ namespace PrireNor.PM.UI.Controls.Tests
                     .GetValue(alert)).Text;
                 Assert.StartsWith(Alert.LinkTag + "Ann" + Alert.EndLinkTag, text);
                 Assert.EndsWith(Alert.LinkTag + "Orders" + Alert.EndLinkTag, text);
+            }
+        }
+
+        [Fact]
+        public void DatePropertyKeepsDayAndMonthWhenItsTextIsSetBack()
+        {
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                // A day-first culture; the custom property panel reads Text and sets it back when
+                // it rebuilds its fields.
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("en-GB");
+                using (var date = new DateProperty())
+                {
+                    date.CreateControl();
+                    date.DateTime = new DateTime(2020, 3, 4);
+                    string text = date.Text;
+                    date.Text = text;
+
+                    Assert.Equal(new DateTime(2020, 3, 4), date.DateTime.Date);
+                    Assert.Equal(text, date.Text);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void HomeInAMultiLineLabelKeepsItsTextAndGoesToTheLineStart()
+        {
+            using (var label = new EditableLabelEdit { Text = "ab\ncd" })
+            {
+                label.SelectionStart = label.SelectionEnd = 5;
+                var key = new System.Windows.Forms.Message { Msg = 0x100 };
+                typeof(EditableLabelEdit).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(label, new object[] { key, Keys.Home });
+
+                Assert.Equal("ab\ncd", label.Text);
+                Assert.Equal(3, label.SelectionStart);
+            }
+        }
+
+        [Fact]
+        public void RenamingATableColumnRenamesTheColumnShownInTheEditor()
+        {
+            using (var editor = new ColumnsEditor())
+            {
+                var amount = new ExtendedAttribute<ElementType> { Id = Guid.NewGuid(), Name = "Amount" };
+                var due = new ExtendedAttribute<ElementType> { Id = Guid.NewGuid(), Name = "Due" };
+                editor.Columns = new List<ExtendedAttribute<ElementType>> { amount, due };
+                var list = (ColumnListEditor)typeof(ColumnsEditor).GetField("columnListEditor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+                var fields = (CustomPropertyEditor)typeof(ColumnsEditor).GetField("customPropertyEditor1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+                MethodInfo Raise(string name) => typeof(ColumnListEditor).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic);
+
+                // The first column is activated, its name is typed anew in the editor, and then the
+                // list row is renamed in place.
+                Raise("OnUpdatePropertyControl").Invoke(list, new object[] { list, new ItemActivatedEventArgs(new UltraListViewItem("Amount")) });
+                ((Control)typeof(CustomPropertyEditor).GetField("uteName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fields)).Text = "Total";
+                Raise("OnChangePropertyName").Invoke(list, new object[] { list, new ItemActivatedEventArgs(new UltraListViewItem("Total")) });
+
+                Assert.Equal("Total", amount.Name);
+                Assert.Equal("Due", due.Name);
             }
         }
     }

@@ -117,6 +117,62 @@ namespace PrireNor.Resources.Tests
             Assert.Null(resources.GetResourceValue("GREETING", "en"));
         }
 
+        /// <summary>
+        /// A language whose regional formats give its date and time formats but no numeric or date
+        /// picker settings.
+        /// </summary>
+        private class DateOnlyCultureConverter : IResourceConverterHelper
+        {
+            private readonly Converter _texts = new Converter();
+
+            public string ConvertToValue(CatalogResource resource, string language, string defaultLanguage, Guid workspaceId)
+            {
+                return _texts.ConvertToValue(resource, language, defaultLanguage, workspaceId);
+            }
+
+            public string ConvertToDefaultValue(CatalogResource resource, string language, string defaultLanguage, Guid workspaceId)
+            {
+                return _texts.ConvertToDefaultValue(resource, language, defaultLanguage, workspaceId);
+            }
+
+            public Culture GetCulture(string cultureName)
+            {
+                return new Culture { LanguageName = cultureName, DateFormat = "dd/MM/yyyy", TimeFormat = "HH:mm" };
+            }
+
+            public string ConvertToClientValue(CatalogResource resource, string language, string defaultLanguage, Guid workspaceId)
+            {
+                return _texts.ConvertToClientValue(resource, language, defaultLanguage, workspaceId);
+            }
+        }
+
+        [Fact]
+        public void ClientResourcesAreBuiltForACultureWithoutNumericOrDatePickerFormats()
+        {
+            var converter = new DateOnlyCultureConverter();
+            var greeting = Resource("greeting", "client.workportal", "Hi", "es", "Hola");
+
+            // The prebuilt client bundle, as a rebuild of all resources stores it (here in files).
+            var context = new PrireNor.Resources.Multilanguage.LanguageContext(new[] { "es" }, "en", Guid.NewGuid(), 7);
+            var store = new FileStoredPrebuiltMultilanguage();
+            store.SaveClientResources(context, converter, new[] { greeting }, new[] { "es" }, new[] { "client.workportal" });
+            var bundle = JObject.Parse(store.GetClientResources(context, "es"));
+            File.Delete(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Multilanguage", "ClientResources-es.json"));
+            Assert.Equal("Hola", (string)bundle["greeting"]);
+            Assert.Equal("dd/MM/yyyy", (string)bundle["dateFormat"]);
+            Assert.Null(bundle["numericFormat"]);
+
+            // The compiled multilanguage assembly's client bundle.
+            var builder = new MultilanguageClassBuilder();
+            var source = builder.BuildClass(converter, new[] { greeting }, new[] { "es" }, "en", Guid.NewGuid());
+            string path = builder.CompileMultilanguageAssembly(Path.Combine(Root, "Multilanguage" + Guid.NewGuid().ToString("N")), source);
+            var compiled = (IResourcesMultilanguage)Activator.CreateInstance(Assembly.Load(File.ReadAllBytes(path)).GetType("PrireNor.Resources.Multilanguage.ResourceManager"));
+            bundle = JObject.Parse(compiled.GetClientResources("es"));
+            Assert.Equal("Hola", (string)bundle["greeting"]);
+            Assert.Equal("HH:mm", (string)bundle["timeFormat"]);
+            Assert.Null(bundle["datePickerRegional"]);
+        }
+
         [Fact]
         public void J120_CompilesTheMetadataResourceAssemblies()
         {

@@ -50,5 +50,17 @@ namespace PrireNor.WFES.Tests
             Assert.Equal("Case R-12 due <Case:Date>", template.ResultantSubject);
             Assert.Equal("Dear <User>, see <Case:Link>.", template.ResultantBody);
         }
+
+        // A hyperlink field of an RTF body (Word writes its target in double quotes) becomes a
+        // link to that target in the mail's HTML.
+        [Fact]
+        public void AnRtfHyperlinkBecomesALinkToItsTarget()
+        {
+            string rtf = @"{\rtf1\ansi{\fonttbl{\f0 Arial;}}\f0\fs20 See {\field{\*\fldinst HYPERLINK ""https://portal.example/case/12""}{\fldrslt case 12}} now.\par}";
+
+            string html = new RTFTanslator(rtf).GetHTML();
+
+            Assert.Contains("<a href=\"https://portal.example/case/12\" >", html);
+        }
     }
 }

@@ -67,6 +67,31 @@ namespace PrireNor.WFES.Tests
             Assert.DoesNotContain(_plans.Calls, c => c.StartsWith("ChangePlanState"));
         }
 
+        // A plan that is not pending is not run; the transaction begun for it is rolled back, not
+        // left open.
+        [Fact]
+        public void ExecutePlanOfAPlanNotPendingRollsBackItsTransaction()
+        {
+            _engine.On("BeginTransaction", a => (bool?)true);
+
+            Assert.Null(Execution().ExecutePlan(new Plan { Id = P, CurrentState = PlanState.EXECUTING }, null));
+
+            Assert.Equal(new[] { "BeginTransaction()", "RollBackTransaction(0, True)" }, _engine.Calls);
+        }
+
+        // A failed activity edit is rolled back and reported to the caller, not taken for done.
+        [Fact]
+        public void AFailedActivityEditRollsBackAndIsReported()
+        {
+            _plans.On("UpdateActivityPlan", a => throw new InvalidOperationException("locked"));
+            _engine.On("BeginTransaction", a => (bool?)true);
+
+            var ex = Assert.Throws<InvalidOperationException>(() => new PlanConfigurationManager(_plans.Object, _engine.Object).EditActivity(new Activity { Id = C, IdPlan = P }));
+
+            Assert.Equal("locked", ex.Message);
+            Assert.Equal(new[] { "BeginTransaction()", "RollBackTransaction(0, True)" }, _engine.Calls);
+        }
+
         [Fact]
         public void APlanGeneratedFromATemplateGetsNewActivitiesLinkedAsInTheTemplate()
         {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Globalization;
+using System.Linq;
 using PrireNor.Defs;
 using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.WFES.Messaging;
@@ -79,6 +80,45 @@ namespace PrireNor.WFES.Tests
 
             Assert.Equal("Alarma del caso R-14", subject);
             Assert.StartsWith("The case R-14", body);
+        }
+
+        // Job: a case alarm is registered as a scheduled job whose script mails the alarm text:
+        // the subject (here a translation with an apostrophe) and the body (with its line
+        // breaks) are each one quoted literal of the script.
+        [Fact]
+        public void TheCaseAlarmJobCarriesItsTextAsQuotedLiterals()
+        {
+            _catalog.On("GetResource", a => (string)a[0] == "SystemMessages_ProcessAlarmSubject" ? "Alarme de l'affaire <CaseNumber>" : a[2]);
+            _db.Locate();
+            _db.Services[typeof(ISystemMessagesService)] = _injector.Resolve<ISystemMessagesService>();
+            _db.Services[typeof(PrireNor.Organization.UserDelegate.IUserDelegationManager)] = new Fake<PrireNor.Organization.UserDelegate.IUserDelegationManager>()
+                .On("GetUsersDelegatedByUser", a => new System.Collections.Generic.List<int>()).Object;
+            var definition = _db.Answer;
+            _db.Answer = s => s.Sql.Contains("FROM WFCONFIG") ? Table("idWFConfig enableTaskLogging enablePropertyLogging enableAlarms enableNotifications", new object[] { 1, false, false, true, false }) :
+                s.Sql.Contains("FROM ALARM WHERE") ? Table("idAlarm idAlarmRecurMode idLapseMode alarmTime recurrTime sendToCurrAssignee idRecurrSchType", new object[] { 8, (int)EAlarmRecurrMode.None, (int)EAlarmLapseMode.OnExpiration, 0, 0, false, DBNull.Value }) :
+                s.Sql.Contains("FROM ALARMRECIPIENT") ? Table("idAlarmRecipient idAlarm idRole idSkill idPosition idArea idLocation guidRule include", new object[] { 1, 8, 3, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, DBNull.Value, true }) :
+                s.Sql.Contains("SELECT WFUSER.idUser") ? Table("idUser", new object[] { 5 }) :
+                definition(s);
+
+            // The definition and its configuration are read afresh and not left cached for the
+            // other tests.
+            PrireNor.Cache.CCacheManager.GlobalCache.Remove("PDF", "7");
+            PrireNor.Cache.CCacheManager.GlobalCache.Remove("PCN", "7");
+            try
+            {
+                Case14().registerAlarms();
+            }
+            finally
+            {
+                PrireNor.Cache.CCacheManager.GlobalCache.Remove("PDF", "7");
+                PrireNor.Cache.CCacheManager.GlobalCache.Remove("PCN", "7");
+            }
+
+            var code = (string)_db.Statements.Single(s => s.Sql.Contains("INSERT INTO JOBSTEP")).Parameters["@JsCode"];
+            Assert.StartsWith("CMailer.sendMessageToDelegates([5], [], null, 'Alarme de l\\'affaire R-14', 'The case R-14 of the process Claims is due on ", code);
+            Assert.Contains(".\\nAssigned to: \\nOpen the case: ", code);
+            Assert.EndsWith("idCase=14');", code);
+            Assert.DoesNotContain("\n", code);
         }
     }
 }

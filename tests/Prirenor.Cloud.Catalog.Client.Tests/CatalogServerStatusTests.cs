@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -49,6 +50,37 @@ namespace Prirenor.Cloud.Catalog.Client.Tests
                     Assert.IsType(expected, ex);
                 }
                 Assert.True(serve.Wait(10000));
+            }
+        }
+
+        // A package asked for without a page but with type filters: the filters and the deleted
+        // objects flag go in the query string.
+        [Fact]
+        public async Task GetPackageSendsItsFiltersInTheQueryString()
+        {
+            var port = FreePort();
+            var root = Guid.NewGuid();
+            using (var listener = new HttpListener())
+            {
+                listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                listener.Start();
+                string asked = null;
+                var serve = Task.Run(async () =>
+                {
+                    var ctx = await listener.GetContextAsync();
+                    asked = ctx.Request.RawUrl;
+                    var bytes = Encoding.UTF8.GetBytes("{}");
+                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                    ctx.Response.Close();
+                });
+
+                var config = new CatalogClientConfiguration("http://127.0.0.1:" + port + "/", null) { ServerTimeout = 10000 };
+                var server = new CatalogServer(config, new ObjectDefinitionManager("[]", DateTime.Now));
+
+                await server.GetPackage(root, 5, false, null, new List<int> { 8, 487 });
+
+                Assert.True(serve.Wait(10000));
+                Assert.Equal("/api/getPackage/" + root + "/5?includeDeletedObjects=False&includeObjectTypes=8,487", asked);
             }
         }
 

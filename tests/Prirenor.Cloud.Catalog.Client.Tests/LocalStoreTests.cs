@@ -91,6 +91,23 @@ namespace Prirenor.Cloud.Catalog.Client.Tests
             Assert.Equal("{}", found[_entity].Content);
         }
 
+        // Cloning at DeployOnParent level reads the object and the children deployed with it, with
+        // their contents.
+        [Fact]
+        public void DeployOnParentDependenciesAreReadWithTheirContents()
+        {
+            var store = Open();
+            var tree = Tree();
+            tree[1].Content = "{\"name\":\"Customer\"}";
+            tree[2].Content = "{\"name\":\"Code\"}";
+            store.UpdateObjectsWithContent(5, tree);
+
+            var found = store.GetDeployOnParentDependencies(new List<Guid> { _entity }, full: true).ToDictionary(o => o.Id);
+
+            Assert.Equal(new[] { _entity, _attribute }.OrderBy(g => g), found.Keys.OrderBy(g => g));
+            Assert.Equal(new[] { "{\"name\":\"Customer\"}", "{\"name\":\"Code\"}" }, new[] { found[_entity].Content, found[_attribute].Content });
+        }
+
         // Local changes wait as pending objects (a deleted one keeps its header) until the server
         // accepts their changeset; then they take its number and the deleted one goes.
         [Fact]

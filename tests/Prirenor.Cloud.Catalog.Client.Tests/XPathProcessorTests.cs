@@ -27,6 +27,11 @@ namespace Prirenor.Cloud.Catalog.Client.Tests
 
         private static CatalogObject Process(string xpath)
         {
+            return ProcessContent("{\"control\":{\"baxpath\":{\"xpath\":\"" + xpath + "\",\"contextentity\":\"" + Case + "\"}}}");
+        }
+
+        private static CatalogObject ProcessContent(string content)
+        {
             var validator = new Fake<IContextValidator>()
                 .On("GetChildByName", args => Objects.TryGetValue((string)args[2], out var id) ? new XPathFinding { ElementFound = id } : null)
                 .On("GetRelatedEntity", args => (Guid?)Guid.NewGuid());
@@ -34,7 +39,7 @@ namespace Prirenor.Cloud.Catalog.Client.Tests
             var form = new CatalogObject
             {
                 Type = "Form",
-                Content = "{\"control\":{\"baxpath\":{\"xpath\":\"" + xpath + "\",\"contextentity\":\"" + Case + "\"}}}"
+                Content = content
             };
 
             new XPathProcessor(definitions, validator.Object).Process(Root, form, null, new List<CatalogObject>());
@@ -49,6 +54,18 @@ namespace Prirenor.Cloud.Catalog.Client.Tests
             var ids = string.Format("{0:N}.{1:N}[{2:N} > 10].{3:N}", Objects["Customer"], Objects["Orders"], Objects["Amount"], Objects["Total"]);
             Assert.Contains("\"xpath\":\"" + ids + "\"", form.ContentWithReferences);
             Assert.Contains("\"references\":[", form.ContentWithReferences);
+        }
+
+        // A filter bound to a scope definition keeps that key, in either key order.
+        [Theory]
+        [InlineData("{{\"bafilter\":{{\"filter\":\"Amount > 10\",\"scopedefinition\":\"{0}\"}}}}")]
+        [InlineData("{{\"bafilter\":{{\"scopedefinition\":\"{0}\",\"filter\":\"Amount > 10\"}}}}")]
+        public void AFilterKeepsItsScopeDefinition(string filter)
+        {
+            var form = ProcessContent("{\"control\":" + string.Format(filter, Case) + "}");
+
+            Assert.Contains("\"scopedefinition\":\"" + Case + "\"", form.ContentWithReferences);
+            Assert.DoesNotContain("contextentity", form.ContentWithReferences);
         }
 
         [Fact]
