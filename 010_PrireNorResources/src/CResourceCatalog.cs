@@ -393,12 +393,8 @@ namespace PrireNor.Resources
 
             var keyValue = $"{guid}:{property}";
             // The lookup runs against the whole resource set of the culture's language, keyed as
-            // "<guid>:<property>".
-            if (_resourcesMultilanguage.GetResourcesByLanguage(culture.Name).TryGetValue(keyValue, out var found)
-                && !string.IsNullOrEmpty(found.Value))
-            {
-                return found;
-            }
+            // "<guid>:<property>". A key found with an empty value still returns that resource.
+            _resourcesMultilanguage.GetResourcesByLanguage(culture.Name).TryGetValue(keyValue, out var found);
             return found ?? value;
         }
 

@@ -82,25 +82,10 @@ namespace Prirenor.Cloud.Catalog.Client.Processor
             // object counts, so an object of the Source type stops at once.
             while (parentObject.Type != index.Source && parentObject.ParentId.HasValue)
             {
-                try
+                if (!TryGetAncestor(root, cacheByRoot, catalogObject, parentObject.ParentId.Value, fromReindexation, out parentObject))
                 {
-                    parentObject = cacheByRoot.Get(root, parentObject.ParentId.Value);
+                    return null;
                 }
-                catch (CatalogClientException ex)
-                {
-                    // During reindexation a missing ancestor only drops this index; otherwise any
-                    // failure becomes CatalogCannotCalculateIndexException.
-                    if (fromReindexation)
-                    {
-                        return null;
-                    }
-
-                    throw new CatalogCannotCalculateIndexException(catalogObject.Id, ex);
-                }
-                catch (Exception ex)
-                {
-                    throw new CatalogCannotCalculateIndexException(catalogObject.Id, ex);
-                }             
             }
 
             // An object of the Source type whose direct parent has the same type is indexed by
@@ -111,22 +96,9 @@ namespace Prirenor.Cloud.Catalog.Client.Processor
                 if (catalogObject.ParentId.HasValue)
                 {
                     RootCacheObject parentCatalogObject;
-                    try
+                    if (!TryGetAncestor(root, cacheByRoot, catalogObject, catalogObject.ParentId.Value, fromReindexation, out parentCatalogObject))
                     {
-                        parentCatalogObject = cacheByRoot.Get(root, catalogObject.ParentId.Value);
-                    }
-                    catch (CatalogClientException ex)
-                    {
-                        if (fromReindexation)
-                        {
-                            return null;
-                        }
-
-                        throw new CatalogCannotCalculateIndexException(catalogObject.Id, ex);
-                    }
-                    catch (Exception ex)
-                    {
-                        throw new CatalogCannotCalculateIndexException(catalogObject.Id, ex);
+                        return null;
                     }
                     if (catalogObject.Type == parentCatalogObject.Type)
                     {
@@ -145,6 +117,34 @@ namespace Prirenor.Cloud.Catalog.Client.Processor
             }
 
             return null;
-        }    
+        }
+
+        /// <summary>
+        /// Reads an ancestor of the indexed object from the cache. False when it is missing during
+        /// reindexation, which only drops this index; otherwise any failure becomes
+        /// CatalogCannotCalculateIndexException.
+        /// </summary>
+        private static bool TryGetAncestor(Guid root, IRootCache cacheByRoot, CatalogObject catalogObject, Guid ancestorId, bool fromReindexation, out RootCacheObject ancestor)
+        {
+            try
+            {
+                ancestor = cacheByRoot.Get(root, ancestorId);
+                return true;
+            }
+            catch (CatalogClientException ex)
+            {
+                if (fromReindexation)
+                {
+                    ancestor = null;
+                    return false;
+                }
+
+                throw new CatalogCannotCalculateIndexException(catalogObject.Id, ex);
+            }
+            catch (Exception ex)
+            {
+                throw new CatalogCannotCalculateIndexException(catalogObject.Id, ex);
+            }
+        }
     }
 }

@@ -43,13 +43,12 @@ namespace PrireNor.WFES.ProcessEngine.Assignations
             // Numbered after the parameters already collected, as in the ad hoc solver, to keep
             // names unique.
             var paramName = "@param" + paramNumber;
-            var compareValue = paramName;
 
             dataProvider.AddParameter(paramName, value);
             parameters.AddRange(dataProvider.Parameters);
             // Cleared after copying so the provider carries no parameters into later calls.
             dataProvider.Parameters.Clear();
-            return compareValue;
+            return paramName;
         }
     }
 }

@@ -54,15 +54,17 @@ namespace PrireNor.WFES.ProcessEngine.Cache
         /// </summary>
         public T Get<T>(string prefix, string key, Func<T> valueLoader)
         {
+            // The raw entry tells a miss from a stored default value, which GetData cannot.
             var cached = CCacheManager.GlobalCache.GetData(prefix, key);
-            var cacheData = cached == null ? default(T) : (T)(UnboxResult<T>(cached));
-            if (cached == null)
+            if (cached != null)
             {
-                cacheData = valueLoader.Invoke();
-                if (cacheData != null)
-                {
-                    Add(prefix, key, cacheData);
-                }
+                return (T)(UnboxResult<T>(cached));
+            }
+
+            var cacheData = valueLoader.Invoke();
+            if (cacheData != null)
+            {
+                Add(prefix, key, cacheData);
             }
 
             return cacheData;

@@ -242,16 +242,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
                 }
                 catch (Exception )
                 {
-                    FrmMessageBox frmMessageBox = new FrmMessageBox(this, PrireNor.PM.Resources.UI.Controls.Messages.Step3_FilePath_FilesError,
-                        PrireNor.PM.Resources.UI.Messages.ApplicationTitle,
-                        MessageBoxButtons.OK,
-                        MessageBoxIcon.Asterisk,
-                        MessageBoxDefaultButton.Button1,
-                        MessageBoxOptions.DefaultDesktopOnly
-                        );
-                    frmMessageBox.ShowDialog();
-
-                    e.Cancel = true;
+                    RefuseFilePath(e);
                     return;
                 }
 
@@ -293,20 +284,29 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
                         }
                         catch (Exception ) 
                         {
-                            FrmMessageBox frmMessageBox = new FrmMessageBox(this, PrireNor.PM.Resources.UI.Controls.Messages.Step3_FilePath_FilesError,
-                                PrireNor.PM.Resources.UI.Messages.ApplicationTitle,
-                                MessageBoxButtons.OK,
-                                MessageBoxIcon.Asterisk,
-                                MessageBoxDefaultButton.Button1,
-                                MessageBoxOptions.DefaultDesktopOnly
-                                );
-                            frmMessageBox.ShowDialog();
-                            
-                            e.Cancel = true;
+                            RefuseFilePath(e);
                         }
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Tells the user the file cannot be written at the typed path, and keeps the wizard on
+        /// this page.
+        /// </summary>
+        private void RefuseFilePath(CancelEventArgs e)
+        {
+            FrmMessageBox frmMessageBox = new FrmMessageBox(this, PrireNor.PM.Resources.UI.Controls.Messages.Step3_FilePath_FilesError,
+                PrireNor.PM.Resources.UI.Messages.ApplicationTitle,
+                MessageBoxButtons.OK,
+                MessageBoxIcon.Asterisk,
+                MessageBoxDefaultButton.Button1,
+                MessageBoxOptions.DefaultDesktopOnly
+                );
+            frmMessageBox.ShowDialog();
+
+            e.Cancel = true;
         }
 
         /// <summary>

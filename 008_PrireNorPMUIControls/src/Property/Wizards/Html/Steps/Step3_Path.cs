@@ -94,12 +94,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
             }
             catch (Exception)
             {
-                FrmMessageBox frm = new FrmMessageBox(this,
-                    Messages.Step3_FilePath_PathError, PrireNor.PM.Resources.UI.Messages.ApplicationTitle,
-                    MessageBoxButtons.OK, MessageBoxIcon.Information,
-                    MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
-                frm.ShowDialog();
-                e.Cancel = true;
+                RefusePath(e);
                 return;
             }
             // A missing folder is created here. Any exception from Create shows the path error and
@@ -112,12 +107,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
                 }
                 catch (Exception)
                 {
-                    FrmMessageBox frm = new FrmMessageBox(this,
-                        Messages.Step3_FilePath_PathError, PrireNor.PM.Resources.UI.Messages.ApplicationTitle,
-                        MessageBoxButtons.OK, MessageBoxIcon.Information,
-                        MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
-                    frm.ShowDialog();
-                    e.Cancel = true;
+                    RefusePath(e);
                 }
             }
             else
@@ -153,6 +143,19 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Tells the user the folder cannot be used, and keeps the wizard on this page.
+        /// </summary>
+        private void RefusePath(CancelEventArgs e)
+        {
+            FrmMessageBox frm = new FrmMessageBox(this,
+                Messages.Step3_FilePath_PathError, PrireNor.PM.Resources.UI.Messages.ApplicationTitle,
+                MessageBoxButtons.OK, MessageBoxIcon.Information,
+                MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+            frm.ShowDialog();
+            e.Cancel = true;
         }
 
         #endregion Events
