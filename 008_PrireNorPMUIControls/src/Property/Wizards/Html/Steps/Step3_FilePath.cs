@@ -220,17 +220,8 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
             //Validate file path
             if (string.IsNullOrEmpty(this.filePath))
             {
-                FrmMessageBox frmMessageBox = new FrmMessageBox(this, PrireNor.PM.Resources.UI.Controls.Messages.Step3_FilePath_FileEmpty,
-                    PrireNor.PM.Resources.UI.Messages.ApplicationTitle,
-                    MessageBoxButtons.OK,
-                    MessageBoxIcon.Asterisk,
-                    MessageBoxDefaultButton.Button1,
-                    MessageBoxOptions.DefaultDesktopOnly
-                    );
-                frmMessageBox.ShowDialog();
-
                 // Cancelling keeps the wizard on this page so the user can enter a path.
-                e.Cancel = true;
+                RefuseFilePath(e, PrireNor.PM.Resources.UI.Controls.Messages.Step3_FilePath_FileEmpty);
             }
             else
             {
@@ -242,7 +233,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
                 }
                 catch (Exception )
                 {
-                    RefuseFilePath(e);
+                    RefuseFilePath(e, PrireNor.PM.Resources.UI.Controls.Messages.Step3_FilePath_FilesError);
                     return;
                 }
 
@@ -284,7 +275,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
                         }
                         catch (Exception ) 
                         {
-                            RefuseFilePath(e);
+                            RefuseFilePath(e, PrireNor.PM.Resources.UI.Controls.Messages.Step3_FilePath_FilesError);
                         }
                     }
                 }
@@ -292,12 +283,11 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
         }
 
         /// <summary>
-        /// Tells the user the file cannot be written at the typed path, and keeps the wizard on
-        /// this page.
+        /// Tells the user why the typed path cannot be used, and keeps the wizard on this page.
         /// </summary>
-        private void RefuseFilePath(CancelEventArgs e)
+        private void RefuseFilePath(CancelEventArgs e, string message)
         {
-            FrmMessageBox frmMessageBox = new FrmMessageBox(this, PrireNor.PM.Resources.UI.Controls.Messages.Step3_FilePath_FilesError,
+            FrmMessageBox frmMessageBox = new FrmMessageBox(this, message,
                 PrireNor.PM.Resources.UI.Messages.ApplicationTitle,
                 MessageBoxButtons.OK,
                 MessageBoxIcon.Asterisk,

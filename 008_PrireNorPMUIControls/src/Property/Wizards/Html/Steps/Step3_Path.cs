@@ -78,12 +78,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
             directoryPath = utePath.Text;
             if (string.IsNullOrEmpty(directoryPath))
             {
-                FrmMessageBox frm = new FrmMessageBox(this,
-                    Messages.Wizard_PathEmpty, PrireNor.PM.Resources.UI.Messages.ApplicationTitle,
-                    MessageBoxButtons.OK, MessageBoxIcon.Information,
-                    MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
-                frm.ShowDialog();
-                e.Cancel = true;
+                RefusePath(e, Messages.Wizard_PathEmpty);
                 return;
             }
 
@@ -94,7 +89,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
             }
             catch (Exception)
             {
-                RefusePath(e);
+                RefusePath(e, Messages.Step3_FilePath_PathError);
                 return;
             }
             // A missing folder is created here. Any exception from Create shows the path error and
@@ -107,7 +102,7 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
                 }
                 catch (Exception)
                 {
-                    RefusePath(e);
+                    RefusePath(e, Messages.Step3_FilePath_PathError);
                 }
             }
             else
@@ -146,12 +141,12 @@ namespace PrireNor.PM.UI.Controls.Property.Wizards.Html.Steps
         }
 
         /// <summary>
-        /// Tells the user the folder cannot be used, and keeps the wizard on this page.
+        /// Tells the user why the folder cannot be used, and keeps the wizard on this page.
         /// </summary>
-        private void RefusePath(CancelEventArgs e)
+        private void RefusePath(CancelEventArgs e, string message)
         {
             FrmMessageBox frm = new FrmMessageBox(this,
-                Messages.Step3_FilePath_PathError, PrireNor.PM.Resources.UI.Messages.ApplicationTitle,
+                message, PrireNor.PM.Resources.UI.Messages.ApplicationTitle,
                 MessageBoxButtons.OK, MessageBoxIcon.Information,
                 MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
             frm.ShowDialog();
