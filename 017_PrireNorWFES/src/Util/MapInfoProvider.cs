@@ -245,6 +245,8 @@ namespace PrireNor.WFES.Util
             ref bool resolvingArrayElement)
         {
             var isFact = false;
+            newBaseEntityList = baseEntities;
+            newJSONArrayElementList = jsonArrayElements;
 
             object value = null;
             // Create node
