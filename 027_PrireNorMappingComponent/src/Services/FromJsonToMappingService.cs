@@ -157,6 +157,11 @@ namespace PrireNor.MappingComponent.Services
         /// </summary>
         private void FixImageOrFileToValues(JToken json)
         {
+            if (json.SelectToken("mapping.links") == null)
+            {
+                return;
+            }
+
             foreach (JValue tofieldFieldType in json.SelectToken("mapping.links").Select(t => t.SelectToken("tofield.fieldtype")))
             {
                 switch (tofieldFieldType.Value.ToString())

@@ -65,6 +65,9 @@ namespace PrireNor.WFES.Util.MapInfoService
             // Appends ".fileName" or ".data" to the model xpath of binary fields. Both ends of a
             // link are changed so the same xpath reference matches on each side; a link lacking a
             // fieldtype or that xpath throws.
+            if (json.SelectToken("mapping.links") == null)
+                return;
+
             var tofieldBinaries = from t in json.SelectToken("mapping.links")
                                   select t.SelectToken("tofield.fieldtype");
 
