@@ -136,8 +136,8 @@ namespace PrireNor.WFES.Util.MapInfoService
             if (fieldArrayLiteralXpath != null && fieldArrayLiteralXpath.Value != null &&
                 fieldLiteralXpath != null && fieldLiteralXpath.Value != null)
             {
-                var subProperty = fieldLiteralXpath.Value.Substring(fieldLiteralXpath.Value.IndexOf(fieldArrayLiteralXpath.Value) +
-                    fieldArrayLiteralXpath.Value.Length + 1);
+                var subProperty = fieldLiteralXpath.Value.Substring(Math.Min(fieldLiteralXpath.Value.IndexOf(fieldArrayLiteralXpath.Value) +
+                    fieldArrayLiteralXpath.Value.Length + 1, fieldLiteralXpath.Value.Length));
 
                 System.Text.RegularExpressions.Regex pattern = new System.Text.RegularExpressions.Regex(@"\.\((\w)*\)|\((\w)*\)");
 
@@ -316,7 +316,7 @@ namespace PrireNor.WFES.Util.MapInfoService
             // the last segment is.
             if (literalField.Value.Contains(jsonPropertyArrayWitOutIndex))
             {
-                newLiteralFieldProperty = literalField.Value.Substring(jsonPropertyArrayWitOutIndex.Length + 1);
+                newLiteralFieldProperty = literalField.Value.Substring(literalField.Value.IndexOf(jsonPropertyArrayWitOutIndex) + jsonPropertyArrayWitOutIndex.Length).TrimStart('.');
             }
             else
             {
@@ -436,8 +436,13 @@ namespace PrireNor.WFES.Util.MapInfoService
                 resultXpath.AppendFormat("{0}.", xpathElements[i]);
             }
 
-            // A token that has no parent property gives an empty builder, and trimming its last
-            // character would fail.
+            // A token that has no parent property gives an empty builder, which yields an empty
+            // path.
+            if (resultXpath.Length == 0)
+            {
+                return string.Empty;
+            }
+
             return resultXpath.ToString().Substring(0, resultXpath.Length - 1);
         }
         #endregion Common
