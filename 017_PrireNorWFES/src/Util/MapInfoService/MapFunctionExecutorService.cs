@@ -6,8 +6,8 @@ using System.Collections.Generic;
 namespace PrireNor.WFES.Util.MapInfoService
 {
     /// <summary>
-    /// Registered as a single instance, so its function fields and arguments are shared and keep
-    /// building up across calls.
+    /// Registered as a single instance, so its function fields and arguments are shared across
+    /// calls.
     /// </summary>
     [DefaultInterfaceImplementation(LifetimeScope = Prirenor.Injection.Attributes.LifetimeScopeType.SingleInstance)]
     class MapFunctionExecutorService:IMapFunctionExecutorService
@@ -52,8 +52,7 @@ namespace PrireNor.WFES.Util.MapInfoService
         }
 
         /// <summary>
-        /// Holds the concat result between calls; it is never reset, so later concatenations append
-        /// to earlier results.
+        /// Holds the concat result; it is reset at the start of each common function execution.
         /// </summary>
         private object ExecutionResult = null;
 
@@ -69,6 +68,7 @@ namespace PrireNor.WFES.Util.MapInfoService
             this.functionId = functionId;
             this.functionName = functionName;
             this.process = process;
+            arguments.Clear();
         }
 
         /// <summary>
@@ -165,6 +165,7 @@ namespace PrireNor.WFES.Util.MapInfoService
         {
             // Parameters are applied in numeric order, so "param10" comes after "param2" even
             // though that is not their text order.
+            ExecutionResult = null;
             foreach (int paramIndex in GetParamNumbersSorted())
             {
                 functionPointer(arguments["param" + paramIndex.ToString()]);
