@@ -53,6 +53,7 @@ namespace PrireNor.WFES.Util.MapInfoService
                 // here. This changes the loaded mapping model in place, on both the element and
                 // its field.
                 if (sourceElement.ElementType == DataSourceElementType.Value
+                    && sourceElement.PortFromElement != null
                     && sourceElement.PortFromElement.ElementType == DataSourceElementType.Array
                     && sourceElement.PortFromElement.Parent.Type == DataSourceTypes.PrirenorModel)
                 {
@@ -393,7 +394,7 @@ namespace PrireNor.WFES.Util.MapInfoService
             int minorLength = xpath1Array.Length < xpath2Array.Length ? xpath1Array.Length : xpath2Array.Length;
             for (int xpath2elementIndex = 0; xpath2elementIndex < minorLength; xpath2elementIndex++)
             {
-                if ((result = xpath1Array[xpath2elementIndex].CompareTo(xpath2Array[xpath2elementIndex])) != 0)
+                if ((result = CompareJsonXpathSegments(xpath1Array[xpath2elementIndex], xpath2Array[xpath2elementIndex])) != 0)
                     break;
             }
             if (result == 0 && xpath1Array.Length != xpath2Array.Length)
@@ -401,6 +402,28 @@ namespace PrireNor.WFES.Util.MapInfoService
                 result = xpath1Array.Length.CompareTo(xpath2Array.Length);
             }
             return result;
+        }
+
+        /// <summary>
+        /// Compares two xpath segments, ordering array indices of the same name by number
+        /// </summary>
+        /// <param name="segment1"></param>
+        /// <param name="segment2"></param>
+        /// <returns></returns>
+        private int CompareJsonXpathSegments(string segment1, string segment2)
+        {
+            int bracket1 = segment1.IndexOf('[');
+            int bracket2 = segment2.IndexOf('[');
+            int index1, index2;
+            if (bracket1 != -1 && bracket1 == bracket2
+                && segment1.EndsWith("]") && segment2.EndsWith("]")
+                && string.CompareOrdinal(segment1, 0, segment2, 0, bracket1) == 0
+                && int.TryParse(segment1.Substring(bracket1 + 1, segment1.Length - bracket1 - 2), out index1)
+                && int.TryParse(segment2.Substring(bracket2 + 1, segment2.Length - bracket2 - 2), out index2))
+            {
+                return index1.CompareTo(index2);
+            }
+            return segment1.CompareTo(segment2);
         }
 
         /// <summary>
