@@ -182,10 +182,10 @@ namespace PrireNor.WFES.Util.MapInfoService
                 {
                     sbyte[] temporalField = null;
 
-                    // Only the first element of a list is taken; an empty list would throw here.
+                    // Only the first element of a list is taken; an empty list resolves to null.
                     if (propertyField is ArrayList)
                     {
-                        temporalField = (propertyField as ArrayList)[0] as sbyte[];
+                        temporalField = (propertyField as ArrayList).Count > 0 ? (propertyField as ArrayList)[0] as sbyte[] : null;
                     } else
                     {
                         temporalField = propertyField as sbyte[];
@@ -194,11 +194,12 @@ namespace PrireNor.WFES.Util.MapInfoService
                     var byteResult = temporalField != null ? UtilCommons.ArrayConvertToByte(temporalField) : null;
                     // When the value is not binary, the plain text form is returned instead of
                     // null.
-                    result = byteResult != null ? Convert.ToBase64String(byteResult) : propertyField.ToString();
+                    result = byteResult != null ? Convert.ToBase64String(byteResult) :
+                        (propertyField is ArrayList && (propertyField as ArrayList).Count == 0 ? null : propertyField.ToString());
                 }
                 else if (propertyField is ArrayList && grammaticXpath.EndsWith(".fileName"))
                 {
-                    result = (propertyField as ArrayList)[0].ToString();
+                    result = (propertyField as ArrayList).Count > 0 ? (propertyField as ArrayList)[0].ToString() : null;
                 }
                 else
                 {
@@ -255,8 +256,8 @@ namespace PrireNor.WFES.Util.MapInfoService
             {
                 // Takes the part after the array xpath and the following separator, for example
                 // "Order.Items.Price" under "Order.Items" gives "Price".
-                var subProperty = fieldPrirenorXpath.PrirenorXpath.Xpath.Substring(fieldPrirenorXpath.PrirenorXpath.Xpath.IndexOf(fieldArrayPrirenorXpath.PrirenorXpath.Xpath) +
-                    fieldArrayPrirenorXpath.PrirenorXpath.Xpath.Length + 1);
+                var subProperty = fieldPrirenorXpath.PrirenorXpath.Xpath.Substring(Math.Min(fieldPrirenorXpath.PrirenorXpath.Xpath.IndexOf(fieldArrayPrirenorXpath.PrirenorXpath.Xpath) +
+                    fieldArrayPrirenorXpath.PrirenorXpath.Xpath.Length + 1, fieldPrirenorXpath.PrirenorXpath.Xpath.Length));
 
                 // Strips parenthesised segments, with or without a leading dot, so only plain
                 // property names remain.
