@@ -56,8 +56,7 @@ namespace PrireNor.MappingComponent.Services
             DataSourceElement child1 = GetDataSourceElement(element.Parent, "param1");
             DataSourceElement child2 = GetDataSourceElement(element.Parent, "param2");
             
-            // The lookup falls back to the last element when no name matches, so these checks only
-            // fail on a source with no elements.
+            // An input with no link gives null, and then the concat yields null.
             if (child1 != null && child2 != null)
 			{
 				DataSourceElement child1Element = child1.PortFromElement;
@@ -89,8 +88,7 @@ namespace PrireNor.MappingComponent.Services
         }
 
         /// <summary>
-        /// Returns the element whose literal value equals fieldName, or the last element if none
-        /// does; null only for an empty list.
+        /// Returns the element whose literal value equals fieldName, or null if none does.
         /// </summary>
         private DataSourceElement GetDataSourceElement(DataSource source, string fieldName)
         {
@@ -99,12 +97,12 @@ namespace PrireNor.MappingComponent.Services
             foreach (DataSourceElement child in source.Elements)
             {
 
-                dSourceElement = child;
-                if (dSourceElement.Field is DataSourceElementFieldLiteralXpath)
+                if (child.Field is DataSourceElementFieldLiteralXpath)
                 {
-                    var dsFileldElement = (dSourceElement.Field as DataSourceElementFieldLiteralXpath);
+                    var dsFileldElement = (child.Field as DataSourceElementFieldLiteralXpath);
                     if (dsFileldElement.Value.Equals(fieldName))
                     {
+                        dSourceElement = child;
                         break;
                     }
                 }

@@ -51,13 +51,12 @@ namespace PrireNor.MappingComponent.Services
                 throw new InvalidOperationException("Data source must be a Substring Function");
             }
 
-            // The lookup falls back to the last element when no name matches, so the three may be
-            // the same element.
+            // An input with no link gives null; for the length that means constant(0) below.
             DataSourceElement firstChild = GetDataSourceElement(element.Parent, "string");
             DataSourceElement secondChild = GetDataSourceElement(element.Parent, "start");
             DataSourceElement thirdChild = GetDataSourceElement(element.Parent, "length");
 	        
-            if (firstChild != null && secondChild != null && thirdChild != null)
+            if (firstChild != null && secondChild != null)
 			{
 				DataSourceElement child1Element = firstChild.PortFromElement;
 				string firstChildProccesResult = child1Element == null
@@ -73,7 +72,7 @@ namespace PrireNor.MappingComponent.Services
 				                                  		DataSourceProcessorMapService.GetProcessor(child2Element.Parent)).
 				                                  		Process(child2Element, context);
 
-				DataSourceElement child3Element = thirdChild.PortFromElement;
+				DataSourceElement child3Element = thirdChild?.PortFromElement;
                 // An unwired length defaults to constant(0), while an unwired string or start
                 // makes the result null.
                 string thirdChildProccesResult = child3Element == null
@@ -101,8 +100,7 @@ namespace PrireNor.MappingComponent.Services
 
 
         /// <summary>
-        /// Same lookup as in Concat: an exact match, else the last element, else null for an empty
-        /// list.
+        /// Same lookup as in Concat: an exact match, else null.
         /// </summary>
         private DataSourceElement GetDataSourceElement(DataSource source, string fieldName)
         {
@@ -110,12 +108,12 @@ namespace PrireNor.MappingComponent.Services
 
             foreach (DataSourceElement child in source.Elements)
             {
-                dSourceElement = child;
-                if (dSourceElement.Field is DataSourceElementFieldLiteralXpath)
+                if (child.Field is DataSourceElementFieldLiteralXpath)
                 {
-                    var dsFileldElement = (dSourceElement.Field as DataSourceElementFieldLiteralXpath);
+                    var dsFileldElement = (child.Field as DataSourceElementFieldLiteralXpath);
                     if (dsFileldElement.Value.Equals(fieldName))
                     {
+                        dSourceElement = child;
                         break;
                     }
                 }

@@ -98,19 +98,18 @@ namespace PrireNor.WFES.Util.MapInfoService
         }
 
         /// <summary>
-        /// When no element matches, the loop still leaves the last element in srcElem, so the
-        /// caller only gets null when the source has no elements at all.
+        /// When no element matches, the caller gets null.
         /// </summary>
         private DataSourceElement GetDataSourceElement(DataSource source, string fieldName)
         {
             DataSourceElement srcElem = null;
             foreach (DataSourceElement sourceElement in source.Elements)
             {
-                srcElem = sourceElement;
                 var fieldLit = sourceElement.Field as DataSourceElementFieldLiteralXpath;
                 // A literal field with a null Value throws here.
                 if (fieldLit != null && fieldLit.Value.Equals(fieldName))
                 {
+                    srcElem = sourceElement;
                     break;
                 }
             }
@@ -185,9 +184,8 @@ namespace PrireNor.WFES.Util.MapInfoService
                 var startPortEl = startEl.PortFromElement;
                 var startExpression = startPortEl != null ? _sourceProcessorFactory.GetInstance(DataSourceProcessorMapService.GetProcessor(startPortEl.Parent)).Process(startPortEl, xpathContext) : null;
                 var lengthPortEl = lengthEl.PortFromElement;
-                // The length operand is resolved with a null context, so a model path here is not
-                // prefixed, unlike the string and start operands.
-                var lengthExpression = lengthPortEl != null ? _sourceProcessorFactory.GetInstance(DataSourceProcessorMapService.GetProcessor(lengthPortEl.Parent)).Process(lengthPortEl, null) : null;
+                // The length operand is resolved with the same context as the string and start operands.
+                var lengthExpression = lengthPortEl != null ? _sourceProcessorFactory.GetInstance(DataSourceProcessorMapService.GetProcessor(lengthPortEl.Parent)).Process(lengthPortEl, xpathContext) : null;
                 if (stringExpression != null && startExpression != null && lengthExpression != null)
                 {
                     result = string.Format("substring({0},{1},{2})", stringExpression, startExpression, lengthExpression);
@@ -198,17 +196,17 @@ namespace PrireNor.WFES.Util.MapInfoService
         }
 
         /// <summary>
-        /// Same search as in the concat processor: no match falls back to the last element.
+        /// Same search as in the concat processor: no match gives null.
         /// </summary>
         private DataSourceElement GetDataSourceElement(DataSource source, string fieldName)
         {
             DataSourceElement srcElem = null;
             foreach (DataSourceElement sourceElement in source.Elements)
             {
-                srcElem = sourceElement;
                 var fieldLit = sourceElement.Field as DataSourceElementFieldLiteralXpath;
                 if (fieldLit != null && fieldLit.Value.Equals(fieldName))
                 {
+                    srcElem = sourceElement;
                     break;
                 }
             }
