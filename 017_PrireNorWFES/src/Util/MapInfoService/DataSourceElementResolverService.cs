@@ -27,11 +27,12 @@ namespace PrireNor.WFES.Util.MapInfoService
         {
             if (arrayElement==null) throw new ArgumentNullException("arrayElement");
             if (element == null) throw new ArgumentNullException("element");
-            // Only the three array kinds are accepted. A plain value element fails here before any
+            // Only the four array kinds are accepted. A plain value element fails here before any
             // resolver is looked up.
             if (arrayElement.Field.FieldType != DataSourceElementType.Array 
                 && arrayElement.Field.FieldType != DataSourceElementType.ArrayReplace
-                && arrayElement.Field.FieldType != DataSourceElementType.ArrayAppend) 
+                && arrayElement.Field.FieldType != DataSourceElementType.ArrayAppend
+                && arrayElement.Field.FieldType != DataSourceElementType.ArrayReplaceWithChildren) 
                 throw new ArgumentException("argument arrayElement is not an array");
 
             // The resolver is chosen from the array element's own field, not from the child

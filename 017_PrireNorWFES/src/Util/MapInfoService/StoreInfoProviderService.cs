@@ -122,7 +122,7 @@ namespace PrireNor.WFES.Util.MapInfoService
             arrayJsonXpath = string.IsNullOrEmpty(fieldXpathContext) && !string.IsNullOrEmpty(xpathContext) && !arrayJsonXpath.StartsWith(xpathContext) ? string.Format("{0}.{1}", xpathContext, arrayJsonXpath) : arrayJsonXpath;
 
             Entity arrayEntity = _entityManagerService.GetEntityFromPath(arrayJsonXpath);
-            if (GetArrayOperation(arrayElement) == ArrayOperation.RemoveRelation)
+            if (GetArrayOperation(arrayElement) == ArrayOperation.RemoveRelation || GetArrayOperation(arrayElement) == ArrayOperation.RemoveRelationWithChildren)
             {
                 if (scope.getXPath(!completePrirenorArrayXpath.StartsWith(xpathContext) ? string.Format("{0}.{1}", xpathContext, completePrirenorArrayXpath) : completePrirenorArrayXpath) != null)
                 {
@@ -160,7 +160,8 @@ namespace PrireNor.WFES.Util.MapInfoService
                                     if (_entityManagerService.IsDirectAttribute(arrayEntity, elementPrirenorJsonXpath.Substring(arrayParentFieldPrirenorXpath.Length + 1)))
                                     {
                                         var currentFullArrayXpath = RemoveArrayXpathParameter(string.Format("{0}.{1}", currentArrayXpath, elementPrirenorJsonXpath.Substring(arrayParentFieldPrirenorXpath.Length + 1)));
-                                        string result = scope.getXPath(GetDataFromElementArrayValue(mapping, jsonData, currentCollectionValues, arrayIndex, element).ToString()) as string;
+                                        var mappingValue = GetDataFromElementArrayValue(mapping, jsonData, currentCollectionValues, arrayIndex, element) as string;
+                                        string result = mappingValue != null ? scope.getXPath(mappingValue) as string : null;
                                         SetDataToPrirenor(scope, xpathContext, businessKeys, result, currentFullArrayXpath, uploadFileDatas, true);
                                     }
                                 }
@@ -351,7 +352,7 @@ namespace PrireNor.WFES.Util.MapInfoService
 
             //Resolve the mapping expression against the scope
             string mappingValue = value as string;
-            string result = scope.getXPath(mappingValue) as string;
+            string result = mappingValue != null ? scope.getXPath(mappingValue) as string : null;
 
             SetDataToPrirenor(scope, xpathContext, businessKeys, result, jsonXpath, uploadFileDatas, false);
         }
