@@ -415,7 +415,7 @@ namespace PrireNor.WFES.Util
         {
 
             // Compile a regular expression with a string
-            Regex regex = new Regex("^([a-zA-ZÑñ@\\[\\]./,_*+/0-9 \n\r{}]|-)+$");
+            Regex regex = new Regex("^([a-zA-ZÑñ@\\[\\]./,_*+/0-9 \n\r]|-)+$");
 
             StringBuilder outputText = new StringBuilder();
 
@@ -476,8 +476,8 @@ namespace PrireNor.WFES.Util
             foreach (DataRow drData in m_dtData.Rows)
             {
                 //Write Header Font and align
-                sbRtf.Append(GetFontAttributes(this.m_htBodyStyles));
                 sbRtf.Append("\\pard");
+                sbRtf.Append(GetFontAttributes(this.m_htBodyStyles));
 
                 //Write the cells
                 for (int i = 0; i < m_dtData.Columns.Count; i++)
@@ -485,7 +485,7 @@ namespace PrireNor.WFES.Util
                     sbRtf.Append("\\intbl ");
                     if (drData[i] != DBNull.Value)
                     {
-                        // Only body cell text is escaped. Header text is appended raw.
+                        // Cell text is escaped before it is written.
                         sbRtf.Append(ConvertToRTF(drData[i].ToString()));
                     }
                     else
@@ -532,15 +532,14 @@ namespace PrireNor.WFES.Util
                 //Write the cells
                 foreach (DataColumn dc in m_dtData.Columns)
                 {
-                    // Header names and display names go in without RTF escaping, so braces,
-                    // backslashes or non-ASCII text in them reach the RTF as they are.
-                    sbRtf.Append(@"\pard\intbl ");
+                    // Header names and display names are escaped like body cell text.
+                    sbRtf.Append(@"\pard\intbl " + GetFontAttributes(this.m_htHeaderStyles));
                     string sHeader = dc.ColumnName;
                     if (dc.ExtendedProperties.ContainsKey("DisplayName"))
                     {
                         sHeader = dc.ExtendedProperties["DisplayName"].ToString();
                     }
-                    sbRtf.Append(sHeader);
+                    sbRtf.Append(ConvertToRTF(sHeader));
                     sbRtf.Append("\\cell{\\nonesttables\\par}");
                 }
 
