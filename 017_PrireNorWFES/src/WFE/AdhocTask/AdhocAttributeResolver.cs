@@ -106,10 +106,10 @@ namespace PrireNor.WFES.WFE.AdhocTask
             {
                 var schema = GetAdhocDataSchemaFromWorkItem(workItem);
                 AdhocDataSchemaProperty property = null;
-                // If no schema property matches the name, property stays null and the next line
-                // throws.
+                // If no schema property matches the name, property stays null and the value stays
+                // an empty string.
                 property = GetDataSchemaProperty(AttributeName, schema, property);
-                if (property.Type != AdhocPropertyType.File && property.Type != AdhocPropertyType.Image)
+                if (property != null && property.Type != AdhocPropertyType.File && property.Type != AdhocPropertyType.Image)
                 {
                     // Workflow user entities resolve to their contactEmail only when solving
                     // addresses; otherwise they fall through to the later branches.
@@ -151,11 +151,11 @@ namespace PrireNor.WFES.WFE.AdhocTask
                 property = GetDataSchemaProperty(AttributeName, schema, property);
 
                 // Images are a single record, while files are a list of records.
-                if (property.Type == AdhocPropertyType.Image)
+                if (property != null && property.Type == AdhocPropertyType.Image)
                 {
                     AddImageToAttachmentList(files, attribute);
                 }
-                else if (property.Type == AdhocPropertyType.File)
+                else if (property != null && property.Type == AdhocPropertyType.File)
                 {
                     AddFileToAttachmentList(workItem, AttributeName, files, attribute);
                 }
