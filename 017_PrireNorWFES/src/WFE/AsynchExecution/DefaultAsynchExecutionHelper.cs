@@ -46,9 +46,9 @@ namespace PrireNor.WFES.WFE.AsynchExecution
             }
             catch (Exception) 
             {
-                // Exceptions are swallowed after rollback, so callers get no failure signal and
-                // the workitem stays unscheduled.
+                // Exceptions are rethrown after rollback, so callers get the failure signal.
                 provider.Rollback(true);
+                throw;
             }
         }
 
@@ -75,6 +75,7 @@ namespace PrireNor.WFES.WFE.AsynchExecution
             catch (Exception)
             {
                 provider.Rollback(true);
+                throw;
             }
         }
 
@@ -110,6 +111,7 @@ namespace PrireNor.WFES.WFE.AsynchExecution
             catch (Exception)
             {
                 provider.Rollback(true);
+                throw;
             }
         }
 
