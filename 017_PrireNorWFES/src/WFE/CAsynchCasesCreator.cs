@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using PrireNor.Authentication;
@@ -162,14 +163,14 @@ namespace PrireNor.WFES.WFE
                 case (EDataType.Decimal):
                     // Decimal is converted to double, while Currency, Float and Number become
                     // decimal.
-                    objData = !UtilCommons.IsEmpty(sValue) ? Convert.ToDouble(sValue) : 0;
+                    objData = !UtilCommons.IsEmpty(sValue) ? Convert.ToDouble(sValue, CultureInfo.InvariantCulture) : 0;
                     break;
                 case (EDataType.Money):
                 case (EDataType.Float):
                 case (EDataType.Numeric):
                     if (!UtilCommons.IsEmpty(sValue))
                     {
-                        objData = Convert.ToDecimal(sValue);
+                        objData = Convert.ToDecimal(sValue, CultureInfo.InvariantCulture);
                     }
                     else
                     {
@@ -201,7 +202,7 @@ namespace PrireNor.WFES.WFE
                 case (EDataType.DateTime):
                     if (!UtilCommons.IsEmpty(sValue))
                     {
-                        objData = DateTime.Parse(sValue);
+                        objData = DateTime.Parse(sValue, CultureInfo.InvariantCulture);
                     }
                     else
                     {
