@@ -34,7 +34,7 @@ namespace PrireNor.WFES.WFE
         private Thread _managerThreadRetry;
         private readonly bool _isEnabledRetry;
         /// <summary>
-        /// These queues are used by the caller and both threads without locking.
+        /// These queues are used by the caller and both threads, each under a lock on itself.
         /// </summary>
         private Queue<long> _workItemsForClose;
         private Queue<long> _workItemsForCloseRetry;
@@ -67,7 +67,10 @@ namespace PrireNor.WFES.WFE
             {
                 // The ids are read when queued; items closed meanwhile are still updated again,
                 // which is harmless since the update only sets them closed.
-                notClosedWorkitemsForCase.ForEach(cw => _workItemsForClose.Enqueue(cw));
+                lock (_workItemsForClose)
+                {
+                    notClosedWorkitemsForCase.ForEach(cw => _workItemsForClose.Enqueue(cw));
+                }
             }
         }
 
@@ -104,8 +107,8 @@ namespace PrireNor.WFES.WFE
         }
 
         /// <summary>
-        /// Any exception leaves the loop and ends the thread for good. After that, the main queue
-        /// is no longer drained.
+        /// An exception while processing is logged and the loop goes on, so the main queue keeps
+        /// being drained.
         /// </summary>
         private  void Run()
         {
@@ -118,7 +121,15 @@ namespace PrireNor.WFES.WFE
                         break;
                     }
                     Thread.Sleep(1000);
-                    ProcessWorkitems();
+                    try
+                    {
+                        ProcessWorkitems();
+                    }
+                    catch (Exception ex)
+                    {
+                        ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog(
+                            String.Format("Error closing workitems.\n Exception: {0}.", Defs.UtilServer.ExtractException(ex)));
+                    }
                 }
             }
             catch (Exception ex)
@@ -138,7 +149,15 @@ namespace PrireNor.WFES.WFE
                         break;
                     }
                     Thread.Sleep(2000);
-                    ProcessWorkitemsRetry();
+                    try
+                    {
+                        ProcessWorkitemsRetry();
+                    }
+                    catch (Exception ex)
+                    {
+                        ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog(
+                            String.Format("Error retrying close of workitems.\n Exception: {0}.", Defs.UtilServer.ExtractException(ex)));
+                    }
                 }
             }
             catch (Exception ex)
@@ -153,10 +172,15 @@ namespace PrireNor.WFES.WFE
             {
                 // Takes at most 50 ids per second and updates them in groups of 10. A deadlocked
                 // group moves whole to the retry queue.
-                var chunkCount = _workItemsForClose.Count > 50 ? 50 : _workItemsForClose.Count;
-                // This is lazy: ChunkBy's ToList is what actually dequeues the items.
-                var chunkToProcess = Enumerable.Range(0, chunkCount).Select(i => _workItemsForClose.Dequeue()); 
-                foreach (var chunk in ChunkBy(chunkToProcess,10))
+                List<List<long>> chunks;
+                lock (_workItemsForClose)
+                {
+                    var chunkCount = _workItemsForClose.Count > 50 ? 50 : _workItemsForClose.Count;
+                    // This is lazy: ChunkBy's ToList is what actually dequeues the items.
+                    var chunkToProcess = Enumerable.Range(0, chunkCount).Select(i => _workItemsForClose.Dequeue()); 
+                    chunks = ChunkBy(chunkToProcess,10);
+                }
+                foreach (var chunk in chunks)
                 {
                     
                     //Deadlock could occur due to parallel close. In this case on replyer we'll try to close workitems once again
@@ -166,7 +190,10 @@ namespace PrireNor.WFES.WFE
                     }
                     catch (DeadLockException)
                     {
-                        chunk.ForEach(b => _workItemsForCloseRetry.Enqueue(b));
+                        lock (_workItemsForCloseRetry)
+                        {
+                            chunk.ForEach(b => _workItemsForCloseRetry.Enqueue(b));
+                        }
                     }
                     
                 }
@@ -181,8 +208,12 @@ namespace PrireNor.WFES.WFE
         {
             if (_workItemsForCloseRetry.Count > 0)
             {
-                var chunkCount = _workItemsForCloseRetry.Count > 10 ? 10 : _workItemsForCloseRetry.Count;
-                var chunkToProcess = Enumerable.Range(0, chunkCount).Select(i => _workItemsForCloseRetry.Dequeue()); 
+                List<long> chunkToProcess;
+                lock (_workItemsForCloseRetry)
+                {
+                    var chunkCount = _workItemsForCloseRetry.Count > 10 ? 10 : _workItemsForCloseRetry.Count;
+                    chunkToProcess = Enumerable.Range(0, chunkCount).Select(i => _workItemsForCloseRetry.Dequeue()).ToList(); 
+                }
                 foreach (var idWorkitem in chunkToProcess)
                 {
                     try
