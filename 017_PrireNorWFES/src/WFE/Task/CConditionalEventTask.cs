@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using PrireNor.Defs;
 using Prirenor.Injection;
 using PrireNor.Web.Interfaces.Entities;
@@ -30,8 +31,12 @@ namespace PrireNor.WFES.WFE.Task
                 // Entities are resolved again from the trigger rule, and only the first one is
                 // passed to the immediate evaluation.
                 var entities = GetEntitiesProcessTriggers(processTrigger, workItem);
-                var manager = ServiceLocator.GlobalLazyComponentForLegacyCode<ITriggerManager>.Service;
-                manager.EvaluateProcessTrigger(entities[0].Guid, Convert.ToInt64(entities[0].SurrogateKey));
+                var first = entities.FirstOrDefault();
+                if (first != null)
+                {
+                    var manager = ServiceLocator.GlobalLazyComponentForLegacyCode<ITriggerManager>.Service;
+                    manager.EvaluateProcessTrigger(first.Guid, Convert.ToInt64(first.SurrogateKey));
+                }
             }
         }
 
