@@ -139,7 +139,13 @@ namespace PrireNor.WFES.WFE.Task.Synchronization
                 }
                 // The timer stops after a full sweep and is restarted only when a work item is
                 // added. An exception skips this stop, so the sweep runs again on the next tick.
-                timer.Stop();
+                lock (TIMER_INIT_LOCK)
+                {
+                    if (monitorList.IsEmpty)
+                    {
+                        timer.Stop();
+                    }
+                }
             }
             catch (Exception e)
             {
@@ -180,6 +186,7 @@ namespace PrireNor.WFES.WFE.Task.Synchronization
                 catch (Exception e)
                 {
                     ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteEntryServiceInEventLog("PrireNor", e.Message + "\n" + e.StackTrace, System.Diagnostics.EventLogEntryType.Error);
+                    UpdateRetryValueAndMonitorList(key, null);
                 }
             }
         }
