@@ -172,6 +172,11 @@ namespace PrireNor.WFES
             CCredential credentials = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.LoadCredential(domain, userName) as CCredential;
             WorkflowCase wfCase = DataContext.Processes.GetWorkflowCaseByGuid(caseGuid);
             WorkItem wierWorkItem = DataContext.Processes.GetObjectByGuid<WorkItem>(workItemGuid);
+            if (wfCase == null || wierWorkItem == null)
+            {
+                throw new ClosedWorkItemException(BaseApplicationException.ENumberError.EXPIREDWORKITEM,
+                    "Closed Work Item, guid: " + workItemGuid.ToString());
+            }
             CProcess workItemCase = CTorleLinager.getProcessInstance(credentials, wfCase.Id);
             CWorkItem wkItem = workItemCase.getWorkItemById(wierWorkItem.Id);
             // Only a work item that is not closed is completed. A closed one raises
