@@ -179,8 +179,9 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
 
             
             // The stored value is unquoted and HTML-decoded for display in the editor. This
-            // assumes Element and its Value are not null.
-            value = System.Web.HttpUtility.HtmlDecode(BusinessRulesUtil.unquoteString(argumentBE.Element.Value.ToString()));
+            // assumes Element is not null; a null Value leaves the value empty.
+            if (argumentBE.Element.Value != null)
+                value = System.Web.HttpUtility.HtmlDecode(BusinessRulesUtil.unquoteString(argumentBE.Element.Value.ToString()));
 
             if (argumentBE.DataType != EDataType.T_DATE)
             {
