@@ -84,8 +84,8 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
 
             ((MetadataObjectAdapter)policyBE).ParentId = guidParent;
 
-            // GuidPolicyDocumentation must have a value here, or reading Value throws.
-            policyBE.Documentation = GetPolicyDocumentationIdByParent(legacyPolicy.GuidPolicyDocumentation.Value);
+            // The documentation is looked up under the policy's own Guid.
+            policyBE.Documentation = GetPolicyDocumentationIdByParent(((MetadataObjectAdapter)policyBE).Id.Value);
                                  
             return policyBE;
         }
