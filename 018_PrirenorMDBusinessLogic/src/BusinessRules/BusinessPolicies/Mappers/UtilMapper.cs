@@ -21,8 +21,11 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
         /// <returns>System.Int32.</returns>
         public static int GetIdEntity(Guid guid)
         {
-            var result = CDatabaseFactory.getDatabaseFactory().createDataProvider().RunQueryScalar(string.Format("SELECT idEnt from ENTITY where guidEnt = '{0}'", guid));
-            return Convert.ToInt32(result);
+            using (IDataProvider dp = CDatabaseFactory.getDatabaseFactory().createDataProvider())
+            {
+                var result = dp.RunQueryScalar(string.Format("SELECT idEnt from ENTITY where guidEnt = '{0}'", guid));
+                return Convert.ToInt32(result);
+            }
         }
 
         /// <summary>
@@ -35,9 +38,11 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             if (id == 0 || id == -1)
                 return Guid.Empty;
 
-            IDataProvider dp = CDatabaseFactory.getDatabaseFactory().createDataProvider();
-            var result = Convert.ToString(dp.RunQueryScalar("SELECT guidEnt from ENTITY where idEnt = " + id));
-            return new Guid(result);
+            using (IDataProvider dp = CDatabaseFactory.getDatabaseFactory().createDataProvider())
+            {
+                var result = Convert.ToString(dp.RunQueryScalar("SELECT guidEnt from ENTITY where idEnt = " + id));
+                return new Guid(result);
+            }
         }
 
         /// <summary>
@@ -131,8 +136,11 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
         /// <returns>System.Int32.</returns>
         public static int GetIdApplication(Guid guid)
         {
-            var result = CDatabaseFactory.getDatabaseFactory().createDataProvider().RunQueryScalar(string.Format("SELECT idApplication from APPLICATION where guidApplication = '{0}'", guid));
-            return Convert.ToInt32(result);
+            using (IDataProvider dp = CDatabaseFactory.getDatabaseFactory().createDataProvider())
+            {
+                var result = dp.RunQueryScalar(string.Format("SELECT idApplication from APPLICATION where guidApplication = '{0}'", guid));
+                return Convert.ToInt32(result);
+            }
         }
 
         /// <summary>
@@ -142,8 +150,11 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
         /// <returns>System.Int32.</returns>
         public static int GetIdWfClass(Guid guid)
         {
-            var result = CDatabaseFactory.getDatabaseFactory().createDataProvider().RunQueryScalar(string.Format("SELECT idWfClass from WFCLASS where guidWFClass = '{0}'", guid));
-            return Convert.ToInt32(result);
+            using (IDataProvider dp = CDatabaseFactory.getDatabaseFactory().createDataProvider())
+            {
+                var result = dp.RunQueryScalar(string.Format("SELECT idWfClass from WFCLASS where guidWFClass = '{0}'", guid));
+                return Convert.ToInt32(result);
+            }
         }
     }
 }
