@@ -135,15 +135,20 @@ namespace Prirenor.MD.BusinessLogic.DocumentRecognition
 		/// <returns>Image</returns>
 		private Stream GetBlock(Stream image, RecognitionBlock recognitionBlock)
 		{
+			// Every block reads the same stream, so it is read again from its start.
+			if (image.CanSeek) image.Position = 0;
 			Bitmap bitImage = new Bitmap(image);
 			Rectangle areaToSlice = new Rectangle(recognitionBlock.X, recognitionBlock.Y, recognitionBlock.Width, recognitionBlock.Height);
 			PixelFormat format = bitImage.PixelFormat;
 
 			Bitmap cropedImage = bitImage.Clone(areaToSlice, format);
 			var ms = new MemoryStream();
-			// Re-encoded as JPEG before barcode reading; the stream is returned at its end
+			// Re-encoded as JPEG before barcode reading; the stream is returned at its start
 			// position.
 			cropedImage.Save(ms, ImageFormat.Jpeg);
+			cropedImage.Dispose();
+			bitImage.Dispose();
+			ms.Position = 0;
 			return ms;
 
 		}
