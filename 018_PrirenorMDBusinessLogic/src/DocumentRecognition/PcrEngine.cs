@@ -23,11 +23,14 @@ namespace Prirenor.MD.BusinessLogic.DocumentRecognition
 		public IList<RecognitionResult> Process(List<RecognitionBlock> recognitionBlocks, Stream image)
 		{
 			var result = new List<RecognitionResult>();
+			// The caller hands the same stream to every engine, so it is read from its start.
+			if (image.CanSeek) image.Position = 0;
+			var imageBytes = ReadFully(image);
 			foreach (var recognitionBlock in recognitionBlocks)
 			{
 			    // PCR blocks are not decoded; the result's Value is the cropped region as a base64
 			    // JPEG string.
-			    string blockImage = GetBlock(image, recognitionBlock);
+			    string blockImage = GetBlock(new MemoryStream(imageBytes), recognitionBlock);
 				var pdfResult = new RecognitionResult { Key = recognitionBlock.Name, Value = blockImage };
 				result.Add(pdfResult);
 			}
@@ -46,14 +49,18 @@ namespace Prirenor.MD.BusinessLogic.DocumentRecognition
 		/// <param name="recognitionBlock">The recognition block.</param>
         private string GetBlock(Stream image, RecognitionBlock recognitionBlock)
         {
-            var bitImage = new Bitmap(image);
-            // The rectangle must lie inside the image, or Clone throws and the whole batch fails.
-            var areaToSlice = new Rectangle(recognitionBlock.X, recognitionBlock.Y, recognitionBlock.Width, recognitionBlock.Height);
-            var format = bitImage.PixelFormat;
-            var cropedImage = bitImage.Clone(areaToSlice, format);
-            var ms = new MemoryStream();
-            cropedImage.Save(ms, ImageFormat.Jpeg);
-            return Convert.ToBase64String(ms.ToArray());
+            using (var bitImage = new Bitmap(image))
+            {
+                // The rectangle must lie inside the image, or Clone throws and the whole batch fails.
+                var areaToSlice = new Rectangle(recognitionBlock.X, recognitionBlock.Y, recognitionBlock.Width, recognitionBlock.Height);
+                var format = bitImage.PixelFormat;
+                using (var cropedImage = bitImage.Clone(areaToSlice, format))
+                using (var ms = new MemoryStream())
+                {
+                    cropedImage.Save(ms, ImageFormat.Jpeg);
+                    return Convert.ToBase64String(ms.ToArray());
+                }
+            }
         }
 
         /// <summary>
