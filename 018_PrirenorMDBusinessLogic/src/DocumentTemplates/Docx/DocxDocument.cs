@@ -142,13 +142,13 @@ namespace Prirenor.MD.BusinessLogic.DocumentTemplates.Docx
 
 			for (int i = 0; i < _document.PageCount; i++)
 			{
-				using (MemoryStream memoryImage = new MemoryStream())
+				MemoryStream memoryImage = new MemoryStream();
 				{
 					options.PageCount = 1;
 					options.PageIndex = i;
 					_document.Save(memoryImage, options);
-					// The stream is disposed right after Image.FromStream; GDI+ images read lazily
-					// from their stream, so callers may see failures on later use.
+					// The stream is left open after Image.FromStream; GDI+ images read lazily
+					// from their stream, so it must stay open for the image lifetime.
 					images.Add(Image.FromStream(memoryImage));
 				}
 			}
