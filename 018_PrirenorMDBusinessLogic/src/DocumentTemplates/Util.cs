@@ -46,7 +46,7 @@ namespace Prirenor.MD.BusinessLogic.DocumentTemplates
 				var requestLink = contextEntityName;
 				// When CaseNumber or CaseId functions exist, they are merged into one CaseInfo
 				// function so every such link points at a single reused id.
-				if (mapping.Functions.Contains(FUNCTION_CaseNumber) || mapping.Functions.Contains(FUNCTION_CaseId))
+				if (mapping.Functions != null && (mapping.Functions.Contains(FUNCTION_CaseNumber) || mapping.Functions.Contains(FUNCTION_CaseId)))
 				{
 					UpdateMapping(out idsCaseNumber, out idsCaseId, mapping, out FUNCTIONS, out LAYOUT, out idToReuse);
 				}
@@ -57,8 +57,8 @@ namespace Prirenor.MD.BusinessLogic.DocumentTemplates
 				}
 
 				// The metadata caches are rebuilt on every call, so lookups are shared only within
-				// one conversion; the fields are static, so concurrent calls share and replace
-				// them.
+				// one conversion; the fields are per thread, so concurrent calls on other threads
+				// do not share or replace them.
 				factIndex = new Dictionary<System.Guid,List<Fact>>();
 				AttribIndex = new Dictionary<System.Guid,List<Attrib>>();
 
@@ -266,8 +266,10 @@ namespace Prirenor.MD.BusinessLogic.DocumentTemplates
 			return a;
 		}
 
+		[System.ThreadStatic]
 		private static Dictionary<System.Guid, List<Fact>> factIndex;
 
+		[System.ThreadStatic]
 		private static Dictionary<System.Guid, List<Attrib>> AttribIndex;
 
 
