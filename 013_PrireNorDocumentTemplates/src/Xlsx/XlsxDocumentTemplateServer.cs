@@ -721,7 +721,7 @@ namespace PrireNor.DocumentTemplates.Xlsx
             var regEx = CreateRegexByTagTypeReservedWords();
 
             FindOptions options = new FindOptions();
-            options.LookAtType = LookAtType.EntireContent;
+            options.LookAtType = LookAtType.Contains;
             options.LookInType = LookInType.Values;
             options.SearchNext = true;
             options.RegexKey = true;

@@ -47,7 +47,7 @@ namespace Prirenor.MD.BusinessLogic.DocumentTemplates.Xlsx
 
 			var regularExpression = this.CreateRegexByTagType();
 
-			var options = new FindOptions { LookAtType = LookAtType.EntireContent, LookInType = LookInType.Values, SearchNext = true,  RegexKey = true};
+			var options = new FindOptions { LookAtType = LookAtType.Contains, LookInType = LookInType.Values, SearchNext = true,  RegexKey = true};
 
 			foreach (Worksheet workSheet in this._document.Worksheets)
 			{
