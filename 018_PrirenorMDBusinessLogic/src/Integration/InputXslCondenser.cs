@@ -125,7 +125,7 @@ namespace Prirenor.MD.BusinessLogic.Integration
                         childNodesClone.Add(childNode.CloneNode(true));
                     }
 
-                    tempRootElement.RemoveAll();
+                    while (tempRootElement.HasChildNodes) tempRootElement.RemoveChild(tempRootElement.FirstChild);
 
                     foreach (string xPathItem in contextXPath.Split('.'))
                     {
