@@ -660,7 +660,7 @@ namespace Prirenor.MD.BusinessLogic.Integration
             XmlAttribute nameAttribute = root.OwnerDocument.CreateAttribute("name");
             XmlAttribute selectAttribute = root.OwnerDocument.CreateAttribute("select");
             nameAttribute.Value = childTree.VariableName;
-            selectAttribute.Value = childTree.Name;
+            selectAttribute.Value = childTree.SelectValue;
 
             variableElement.Attributes.Append(nameAttribute);
             variableElement.Attributes.Append(selectAttribute);
