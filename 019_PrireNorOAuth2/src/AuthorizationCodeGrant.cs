@@ -268,8 +268,8 @@ namespace PrireNor.OAuth2
             IdToken idToken = new IdToken();
             idToken.ISS = "https://www.issuer.example/" + application.ClientId;
             idToken.SUB = user.Id.ToString();
-            // The audience is the redirect address from the request rather than the client id.
-            idToken.AUD = redirectUri;
+            // The audience is the client id.
+            idToken.AUD = application.ClientId;
             // Expiry of the identity token is now plus the access token's seconds left, so both
             // end at about the same moment.
             idToken.EXP = ToUnixTime(expiresIn);
