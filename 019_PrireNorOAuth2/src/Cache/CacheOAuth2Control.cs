@@ -448,7 +448,7 @@ namespace PrireNor.OAuth2.Cache
                 // The time is twice the token lifetime from now; for example, 30 minutes gives now
                 // plus 60 minutes.
                 utcNow = utcNow.AddMinutes(expirationTimeInMinutes * 2);
-                utcTimeSpan = TimeSpan.FromTicks(utcNow.Ticks);
+                utcTimeSpan = utcNow - DateTime.UtcNow;
                 CCacheManager.DataCache.Put("OAuth2EncryptedDataAccessToken", accessToken, hashedData, utcTimeSpan);
             }
         }

@@ -53,7 +53,7 @@ namespace PrireNor.Authentication.Cache
 
 			var ex1 = DateTime.UtcNow;
 			ex1 = ex1.AddMinutes(expirationTimeInMinutes * 2);
-			var ex2 = TimeSpan.FromTicks(ex1.Ticks);
+			var ex2 = ex1 - DateTime.UtcNow;
 			CCacheManager.DataCache.Put("UAUTHUserPrincipalEncryptDataCookie", encryptedData, domainAdnUsername, ex2);
 
 		}
@@ -77,7 +77,7 @@ namespace PrireNor.Authentication.Cache
 
 			var ex1 = DateTime.UtcNow;
 			ex1 = ex1.AddMinutes(expirationTimeInMinutes * 2);
-			var ex2 = TimeSpan.FromTicks(ex1.Ticks);
+			var ex2 = ex1 - DateTime.UtcNow;
 			CCacheManager.DataCache.Put("UAUTHUserPrincipalEncryptDataCookie", CacheKeyGuidUser(userGuid), domainAndUsername, ex2);
 		}
 		public void RemoveUserPrincipalByUserGuid(string userGuid)
@@ -794,7 +794,7 @@ namespace PrireNor.Authentication.Cache
 
 			var ex1 = DateTime.UtcNow;
 			ex1 = ex1.AddMinutes(expirationTimeInMinutes * 2);
-			var ex2 = TimeSpan.FromTicks(ex1.Ticks);
+			var ex2 = ex1 - DateTime.UtcNow;
 			CCacheManager.DataCache.Put("UAUTHDecryptedDataCookie", encryptedData, decryptedData, ex2);
 		}
 		public void RemoveDecryptedDataByCookieEncryptedData(string encryptedData)
@@ -827,7 +827,7 @@ namespace PrireNor.Authentication.Cache
 
 			var ex1 = DateTime.UtcNow;
 			ex1 = ex1.AddMinutes(expirationTimeInMinutes * 2);
-			var ex2 = TimeSpan.FromTicks(ex1.Ticks);
+			var ex2 = ex1 - DateTime.UtcNow;
 			// A null domainAndUsername throws on ToLower, because only encryptedData is checked.
 			CCacheManager.DataCache.Put("UAUTHEncryptedDataDomainAndUsername", domainAndUsername.ToLower(), encryptedData, ex2);
 		}
@@ -881,7 +881,7 @@ namespace PrireNor.Authentication.Cache
 			if (!string.IsNullOrEmpty(encryptedData))
 			{
 				// The cache entry is given sixty minutes beyond the expiration it records.
-				var ex2 = TimeSpan.FromTicks(expirationTimeInMinutes.AddMinutes(60).Ticks);
+				var ex2 = expirationTimeInMinutes.AddMinutes(60) - DateTime.UtcNow;
 				CCacheManager.DataCache.Put("UAUTHAuthenticationCookieExpiration", encryptedData, expirationTimeInMinutes, ex2);
 			}
 		}
