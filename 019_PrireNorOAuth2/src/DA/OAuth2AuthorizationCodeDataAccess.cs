@@ -249,7 +249,7 @@ namespace PrireNor.OAuth2.DA
                 {
                     StringBuilder sqlBuilder = new StringBuilder();
                     sqlBuilder.Append("INSERT INTO " + TABLE_NAME);
-                    sqlBuilder.Append("(assertionId, ");
+                    sqlBuilder.Append("(idOAuthAuthorizationCode, assertionId, ");
                     sqlBuilder.Append("authorizationCode, ");
                     sqlBuilder.Append("responseType, ");
                     sqlBuilder.Append("clientId, ");
@@ -259,11 +259,12 @@ namespace PrireNor.OAuth2.DA
                     sqlBuilder.Append("expirationTime, ");
                     sqlBuilder.Append("creationTime) ");
                     sqlBuilder.Append("VALUES ");
-                    sqlBuilder.Append("(@paramB, @paramC, @paramD, @paramE, @paramF, @paramG, @paramH, @paramI, @paramJ)");
+                    sqlBuilder.Append("(@paramA, @paramB, @paramC, @paramD, @paramE, @paramF, @paramG, @paramH, @paramI, @paramJ)");
 
                     // The generated key is written onto the caller's entity, so the caller sees
                     // the new Id after this call. It is assigned before any parameter is bound.
                     oauthAuthCode.Id = BAKeyGenerator.getKey(TABLE_NAME);
+                    dataProvider.AddParameter("@paramA", EDataType.Numeric, 0, oauthAuthCode.Id.Value);
 
                     // Empty and null strings are stored as SQL NULL. On reading, NULL text columns
                     // come back as empty strings, so "" and null are not told apart.
