@@ -22,9 +22,9 @@ namespace PrireNor.OAuth2.DA.Provisioning
         /// </summary>
         public OAuth2ServerApp Supply(OAuth2ServerApp application)
         {
-            // OpenWebConfiguration(null) opens the root web configuration. The cast assumes the
+            // OpenWebConfiguration("~") opens the application's web configuration. The cast assumes the
             // machineKey section is there.
-            var machineKey = (MachineKeySection)WebConfigurationManager.OpenWebConfiguration(null).GetSection("system.web/machineKey");
+            var machineKey = (MachineKeySection)WebConfigurationManager.OpenWebConfiguration("~").GetSection("system.web/machineKey");
 
             application.ClientId = machineKey.DecryptionKey;
             application.ClientSecret = machineKey.ValidationKey;
