@@ -381,8 +381,7 @@ namespace PrireNor.OAuth2.Errors
         }
 
         /// <summary>
-        /// The status is 202 Accepted, a success code, so callers checking only the status will not
-        /// see this as an error.
+        /// The status is 401 Unauthorized, as for the other errors about the user signing in.
         /// </summary>
         public AuthErrorResponse EmailDuplicate
         {
@@ -392,7 +391,7 @@ namespace PrireNor.OAuth2.Errors
                 {
                     Name = "invalid_user",
                     ErrorDescription = "The email account is assigned to more than one user",
-                    HttpStatusCode = HttpStatusCode.Accepted
+                    HttpStatusCode = HttpStatusCode.Unauthorized
                 };
             }
         }
