@@ -27,26 +27,25 @@ namespace PrireNor.OAuth2.Model
         /// </summary>
         public Dictionary<string, string> ClientStates { get; set; }
         /// <summary>
-        /// Throws KeyNotFoundException if the dictionary is not empty but lacks the state key.
+        /// Empty if the dictionary is missing or lacks the state key.
         /// </summary>
         public string State {
             get {
                 var _state = string.Empty;
-                if (ClientStates != null && ClientStates.Count > 0) {
+                if (ClientStates != null && ClientStates.ContainsKey(OAuth2Constants.STATE)) {
                     _state = ClientStates[OAuth2Constants.STATE];
                 }
                 return _state;
             }
         }
         /// <summary>
-        /// Looked up only when there are two or more entries, on the assumption that a second entry
-        /// means the nonce key is present; with two entries but no nonce key, the lookup throws.
+        /// Empty if the dictionary is missing or lacks the nonce key.
         /// </summary>
         public string Nonce {
             get
             {
                 var _nonce = string.Empty;
-                if (ClientStates != null && ClientStates.Count >= 2)
+                if (ClientStates != null && ClientStates.ContainsKey(OAuth2Constants.NONCE))
                 {
                     _nonce = ClientStates[OAuth2Constants.NONCE];
                 }
@@ -54,14 +53,13 @@ namespace PrireNor.OAuth2.Model
             }
         }
         /// <summary>
-        /// Uses the same count test as Nonce, so a dictionary holding state and nonce but no error
-        /// page key throws here.
+        /// Empty if the dictionary is missing or lacks the error page key.
         /// </summary>
         public string ErrorPage {
             get
             {
                 var _errorPage = string.Empty;
-                if (ClientStates != null && ClientStates.Count >= 2)
+                if (ClientStates != null && ClientStates.ContainsKey(OAuth2Constants.ERROR_PAGE))
                 {
                     _errorPage = ClientStates[OAuth2Constants.ERROR_PAGE];
                 }
@@ -84,8 +82,7 @@ namespace PrireNor.OAuth2.Model
         public string Content { get; set; }
         public AccessTokenResponse OriginalAccessTokenResponse { get; set; }
         /// <summary>
-        /// The read-only State, Nonce and ErrorPage are serialised too, so ToJson throws whenever
-        /// one of their lookups would throw.
+        /// The read-only State, Nonce and ErrorPage are serialised too.
         /// </summary>
         public JObject ToJson()
         {

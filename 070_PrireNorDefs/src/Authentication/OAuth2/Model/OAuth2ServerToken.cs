@@ -36,15 +36,14 @@ namespace PrireNor.Defs.Authentication.OAuth2.Model
         public Dictionary<string, string> ClientStates { get; set; }
 
         /// <summary>
-        /// Any non-empty ClientStates must contain the "state" key; otherwise the indexer throws
-        /// KeyNotFoundException.
+        /// Empty if ClientStates is missing or lacks the "state" key.
         /// </summary>
         public string State
         {
             get
             {
                 string result = string.Empty;
-                if(ClientStates != null && ClientStates.Count > 0)
+                if(ClientStates != null && ClientStates.ContainsKey(OAuth2Constants.STATE))
                 {
                     result = ClientStates[OAuth2Constants.STATE];
                 }
@@ -53,15 +52,14 @@ namespace PrireNor.Defs.Authentication.OAuth2.Model
         }
 
         /// <summary>
-        /// Reads the nonce only when there are at least two entries, and then the "nonce" key must
-        /// be present or the indexer throws.
+        /// Empty if ClientStates is missing or lacks the "nonce" key.
         /// </summary>
         public string Nonce
         {
             get
             {
                 string result = string.Empty;
-                if (ClientStates != null && ClientStates.Count >= 2)
+                if (ClientStates != null && ClientStates.ContainsKey(OAuth2Constants.NONCE))
                 {
                     result = ClientStates[OAuth2Constants.NONCE];
                 }
@@ -70,15 +68,14 @@ namespace PrireNor.Defs.Authentication.OAuth2.Model
         }
 
         /// <summary>
-        /// Uses the same two-entry check as Nonce, so a dictionary with state and nonce but no
-        /// "errorPage" key throws here.
+        /// Empty if ClientStates is missing or lacks the "errorPage" key.
         /// </summary>
         public string ErrorPage
         {
             get
             {
                 string result = string.Empty;
-                if (ClientStates != null && ClientStates.Count >= 2)
+                if (ClientStates != null && ClientStates.ContainsKey(OAuth2Constants.ERROR_PAGE))
                 {
                     result = ClientStates[OAuth2Constants.ERROR_PAGE];
                 }
