@@ -156,7 +156,7 @@ namespace PrireNor.OAuth2
 
 					// For the mobile title-bar browser strategy, the client is sent back to this
 					// server's own approval page instead of the redirect URI stored with the code.
-					if( oAuth2ServerApp.RedirectUriStrategy.Equals(CallbackUriStrategy.MobileTitleBarBrowser.Key) )
+					if( CallbackUriStrategy.MobileTitleBarBrowser.Key.Equals(oAuth2ServerApp.RedirectUriStrategy) )
 					{
 						String serverUrl = GetApplicationUrl(HttpContext.Current);
 
