@@ -699,7 +699,9 @@ namespace PrireNor.OAuth2
                 isValid = (application.RedirectUri != null ? application.RedirectUri.Split(REDIRECT_URI_SEPARATOR) : new string[0]).Any(url => url.Equals(redirectUri));
                 if (OAuth2NativeApp.PRIRENOR_WORKPORTAL_APPLICATION_ID.Equals(application.Id))
                 {
-                    isValid = true;
+                    isValid = isValid || (redirectUri != null && HttpContext.Current != null
+                        && Uri.TryCreate(HttpContext.Current.Request.Url, redirectUri, out Uri workportalTarget)
+                        && Uri.Compare(workportalTarget, HttpContext.Current.Request.Url, UriComponents.SchemeAndServer, UriFormat.Unescaped, StringComparison.OrdinalIgnoreCase) == 0);
                 }
             }
 
