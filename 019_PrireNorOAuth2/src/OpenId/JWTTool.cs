@@ -94,10 +94,10 @@ namespace PrireNor.OAuth2.OpenId
                 XmlEncSha256DigestUri);
 
             /* convert array to string */
-            string positionsString = JArray.Parse(JsonConvert.SerializeObject(userProfile.Positions)).ToObject<string>();
+            string positionsString = JArray.Parse(JsonConvert.SerializeObject(userProfile.Positions)).ToString(Formatting.None);
             // Positions and roles are serialised to JSON arrays and converted to single strings so
             // each fits in one claim.
-            string rolesString = JArray.Parse(JsonConvert.SerializeObject(userProfile.Roles)).ToObject<string>();
+            string rolesString = JArray.Parse(JsonConvert.SerializeObject(userProfile.Roles)).ToString(Formatting.None);
 
             // Email is added even when empty here, unlike the id-token overload.
             var identity = new ClaimsIdentity(new List<Claim>
@@ -208,10 +208,14 @@ namespace PrireNor.OAuth2.OpenId
                 _logBuilder.Append(claim.Type);
                 _logBuilder.Append("\":\"");
                 string sClaimValue = claim.Value;
-                // Only backslashes are escaped; double quotes in claim values are not.
+                // Backslashes and double quotes in claim values are escaped.
                 if (sClaimValue.Contains(@"\"))
                 {
                     sClaimValue = sClaimValue.Replace(@"\",@"\\");
+                }
+                if (sClaimValue.Contains("\""))
+                {
+                    sClaimValue = sClaimValue.Replace("\"", "\\\"");
                 }                
                 _logBuilder.Append(sClaimValue);
                 _logBuilder.Append("\"");
