@@ -207,13 +207,8 @@ namespace Prirenor.Crypto.Encrypt.Implementation.Symmetrical
 
             using (MemoryStream ms = new MemoryStream())
             {
-                using (StreamWriter sw = new StreamWriter(ms))
-                {
-                    sw.Write(new StreamReader(cryptoStreamDecr).ReadToEnd());
-                    sw.Flush();
-                    sw.Close();
-                    return ms.ToArray();
-                }
+                cryptoStreamDecr.CopyTo(ms);
+                return ms.ToArray();
             }
         }
 

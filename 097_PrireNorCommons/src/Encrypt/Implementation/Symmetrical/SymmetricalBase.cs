@@ -185,13 +185,8 @@ namespace PrireNor.Commons.Encrypt.Implementation.Symmetrical
             var csDecrypt = new CryptoStream(new MemoryStream(bPlain), encryptor, CryptoStreamMode.Read);
             using (var msDecrypt = new MemoryStream())
             {
-                using (var swDecrypt = new StreamWriter(msDecrypt))
-                {
-                    swDecrypt.Write(new StreamReader(csDecrypt).ReadToEnd());
-                    swDecrypt.Flush();
-                    swDecrypt.Close();
-                    return msDecrypt.ToArray();
-                }
+                csDecrypt.CopyTo(msDecrypt);
+                return msDecrypt.ToArray();
             }
         }
 
