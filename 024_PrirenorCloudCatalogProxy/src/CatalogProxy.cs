@@ -553,7 +553,7 @@ namespace Prirenor.Cloud.Catalog.Proxy
         /// <returns></returns>
         public List<CatalogObject> GetParentsListAsObjects(Guid root, Guid guidObject, string objTypeName)
         {
-            return this.GetParentsList(root, guidObject, "");
+            return this.GetParentsList(root, guidObject, objTypeName);
         }
 
         /// <summary>
