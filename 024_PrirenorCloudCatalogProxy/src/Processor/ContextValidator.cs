@@ -150,14 +150,14 @@ namespace Prirenor.Cloud.Catalog.Proxy.Processor
         {
             var childFinding = GetChildByName(root, context.Value, name, synchronizeContentAction, changesetObjects);
 
-            if (childFinding == null)
+            if (childFinding == null || childFinding.ElementFound == null)
             {
                 return null;
             }
 
             Guid? result = null;
-            // ElementFound is null when the finding is a surrogate key, so .Value throws for a
-            // surrogate key name.
+            // ElementFound is null when the finding is a surrogate key; that case returned null
+            // above, as a surrogate key has no related entity.
             var idElementLookfor = childFinding.ElementFound.Value;
             var child = _server.GetObjectsByIds(root, new List<Guid> { idElementLookfor }).FirstOrDefault();
             if (child == null)

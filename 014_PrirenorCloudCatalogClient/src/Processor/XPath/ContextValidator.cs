@@ -56,12 +56,12 @@ namespace Prirenor.Cloud.Catalog.Client.Processor.XPath
 
             var objectParent = rootCache.GetChildElementByName(root,context.Value, name, synchronizeContentAction, changesetObjects);
 
-            if (objectParent == null)
+            // A surrogate key finding has no ElementFound and no related entity.
+            if (objectParent == null || objectParent.ElementFound == null)
             {
                 return null;
             }
 
-            // Assumes a found child always has ElementFound set.
             return rootCache.GetRelatedEntityForObject(root, objectParent.ElementFound.Value, synchronizeContentAction, changesetObjects);
         }
     }
