@@ -272,8 +272,8 @@ namespace Prirenor.Cloud.Catalog.Proxy.Server
             catch
             {
                 // BaseDirectory usually ends with a separator, so the path becomes
-                // "<base>bin\Prirenor.Cloud.Catalog.Server", with no file extension added.
-                assembly = Assembly.LoadFrom($"{AppDomain.CurrentDomain.BaseDirectory}bin\\Prirenor.Cloud.Catalog.Server");
+                // "<base>bin\Prirenor.Cloud.Catalog.Server.dll".
+                assembly = Assembly.LoadFrom($"{AppDomain.CurrentDomain.BaseDirectory}bin\\Prirenor.Cloud.Catalog.Server.dll");
             }
             // GetType returns null when the type name is not found, and CreateInstance then fails,
             // so nothing is cached and the next call tries again.
