@@ -429,9 +429,9 @@ namespace Prirenor.Cloud.Catalog.Proxy.Server
                 }
                 var request = new RestRequest(changeSetEndpoint, Method.POST);
 
-                // Every call sends a freshly generated transactionGuid; the transactionGuid
-                // argument is not sent.
-                request.AddHeader("transactionGuid", Guid.NewGuid().ToString());
+                // The transactionGuid argument is sent as a header, binding the change set to
+                // the caller's transaction.
+                request.AddHeader("transactionGuid", transactionGuid.ToString());
 
                 request.AddParameter("text/plain", changeSet, ParameterType.RequestBody);
 
