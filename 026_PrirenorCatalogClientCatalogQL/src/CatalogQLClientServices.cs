@@ -758,6 +758,10 @@ namespace Prirenor.Catalog.Client.CatalogQL
                 {
                     ids = da.Ids;
                 }
+                else if (da.Id != null)
+                {
+                    ids = new[] { da.Id };
+                }
 
                 Array.Resize(ref ids, ids.Length + 1);
                 ids[ids.Length - 1] = id.ToString();
@@ -805,7 +809,7 @@ namespace Prirenor.Catalog.Client.CatalogQL
                 }
 
                 var result = GetProxy().QueryJsonContent(jsonQuery);
-                _catalogProfiler.EndEvent(profileEvent, result.Length, true);
+                _catalogProfiler.EndEvent(profileEvent, result?.Length ?? 0, true);
                 return result;
             }
             catch
@@ -862,7 +866,7 @@ namespace Prirenor.Catalog.Client.CatalogQL
                 }
 
                 // The length is counted in characters, not encoded bytes.
-                _catalogProfiler.EndEvent(profileEvent, sizeInBytes.Length, true);
+                _catalogProfiler.EndEvent(profileEvent, sizeInBytes?.Length ?? 0, true);
 
                 return result;
             }
@@ -900,9 +904,8 @@ namespace Prirenor.Catalog.Client.CatalogQL
                     }
                 }
 
-                // json may be null here, in which case .Length throws and the profiler records the
-                // query as failed.
-                _catalogProfiler.EndEvent(profileEvent, json.Length, true);
+                // json may be null here, in which case the profiler records size 0.
+                _catalogProfiler.EndEvent(profileEvent, json?.Length ?? 0, true);
 
                 return result;
             }
