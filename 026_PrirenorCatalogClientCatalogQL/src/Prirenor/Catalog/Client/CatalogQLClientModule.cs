@@ -485,6 +485,19 @@ namespace Prirenor.Catalog.Client.CatalogQL
             }
             else
             {
+                // The entry for the previous type, name and parent is dropped first, so a renamed
+                // or moved object is no longer found under its old name.
+                var previous = _cache[catalogObject.Id.ToString()] as CatalogObject;
+                Dictionary<Guid, Guid> previousNames;
+                Guid previousId;
+                if (previous != null
+                    && _metadataObjectNames.TryGetValue(GetKeyForDictionaryByNames(previous), out previousNames)
+                    && previousNames.TryGetValue(GetParentId(previous.ParentId), out previousId)
+                    && previousId == previous.Id)
+                {
+                    this.RemoveFromDictionaryByNames(previous);
+                }
+
                 _cache[catalogObject.Id.ToString()] = catalogObject;
             }
 
