@@ -220,7 +220,8 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
                 {
                     ex = JsonConvert.DeserializeObject<Exception>((JsonConvert.DeserializeObject<JObject>(response.Response).Property("message").Value).ToString(), new JsonSerializerSettings
                     {
-                        TypeNameHandling = TypeNameHandling.All
+                        TypeNameHandling = TypeNameHandling.All,
+                        SerializationBinder = new ExceptionTypesBinder()
                     });
                 }
                 catch (Exception)
@@ -270,7 +271,8 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
                 {
                     ex = JsonConvert.DeserializeObject<Exception>((JsonConvert.DeserializeObject<JObject>(response.Response).Property("message").Value).ToString(), new JsonSerializerSettings
                     {
-                        TypeNameHandling = TypeNameHandling.All
+                        TypeNameHandling = TypeNameHandling.All,
+                        SerializationBinder = new ExceptionTypesBinder()
                     });
                 }
                 catch (Exception)
@@ -284,6 +286,26 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
             }
 
             throw new Exception("Unknown error " + response.ErrorDescription);
+        }
+
+        /// <summary>
+        /// Resolves only exception types and the type of an exception's Data, so the type names in
+        /// an error reply cannot make the client build any other kind of object.
+        /// </summary>
+        private sealed class ExceptionTypesBinder : Newtonsoft.Json.Serialization.DefaultSerializationBinder
+        {
+            private static readonly Type DataType = new Exception().Data.GetType();
+
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                var type = base.BindToType(assemblyName, typeName);
+                if (!typeof(Exception).IsAssignableFrom(type) && type != DataType)
+                {
+                    throw new JsonSerializationException("The type " + typeName + " is not an exception.");
+                }
+
+                return type;
+            }
         }
     }
 }
