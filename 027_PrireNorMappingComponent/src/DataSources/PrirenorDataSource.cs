@@ -219,6 +219,11 @@ namespace PrireNor.MappingComponent.DataSources
                 foreach (var item in tokenToRemove)
                 {
                     JValue jValue = null;
+                    if (booleanTypes.Contains(item.Value) && string.IsNullOrEmpty(item.Key.Value<string>()))
+                    {
+                        continue;
+                    }
+
                     if (booleanTypes.Contains(item.Value))
                     {
                         bool result = false;
@@ -307,7 +312,7 @@ namespace PrireNor.MappingComponent.DataSources
         {
             var nodeToRemove = new List<XmlNode>();
 
-            foreach (XmlNode item in data.ChildNodes)
+            foreach (XmlNode item in data.ChildNodes.Cast<XmlNode>().ToList())
             {
                 if (item.Name.Equals("File") && item.Attributes["fileName"] != null)
                 {
