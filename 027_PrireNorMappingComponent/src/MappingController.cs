@@ -431,8 +431,7 @@ namespace PrireNor.MappingComponent
                     || (fileNameNode.NextSibling != null && fileNameNode.NextSibling.Name.Equals("data")))
                 {
                     XmlNode oldNodeParent = fileNameNode.ParentNode;
-                    // The preceding sibling wins whenever one exists, even if only the following
-                    // sibling is named "data".
+                    // The preceding sibling wins when both adjacent siblings are named "data".
                     XmlNode oldNodeData = GetDataNode(fileNameNode);
 
                     XmlNode newNodeChild = xml.CreateElement("File");
@@ -528,7 +527,7 @@ namespace PrireNor.MappingComponent
         private static XmlNode GetDataNode(XmlNode fileNameNode)
         {
             XmlNode node;
-            if (fileNameNode.PreviousSibling != null)
+            if (fileNameNode.PreviousSibling != null && fileNameNode.PreviousSibling.Name.Equals("data"))
             {
                 node = fileNameNode.PreviousSibling;
             }
