@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using PrireNor.MappingComponent.Model;
 
 namespace PrireNor.MappingComponent.Services
@@ -46,9 +47,9 @@ namespace PrireNor.MappingComponent.Services
                 return null;
             }
 
-            // The decoded value must parse as a double under the current culture, or this throws;
+            // The decoded value must parse as a double under the invariant culture, or this throws;
             // "-2[{dot}]5" decodes to -2.5 and sets the flag.
-            context.IsNumberNegative = Convert.ToDouble(DecodeMappingValueText(elementField.Value.Replace("\"", ""))) < 0;
+            context.IsNumberNegative = Convert.ToDouble(DecodeMappingValueText(elementField.Value.Replace("\"", "")), CultureInfo.InvariantCulture) < 0;
 
             // The expression keeps the encoded text; only the quotes are removed.
             return string.Format("constant({0})", elementField.Value.Replace("\"", ""));
