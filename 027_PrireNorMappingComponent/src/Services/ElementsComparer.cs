@@ -28,10 +28,9 @@ namespace PrireNor.MappingComponent.Services
             var s2 = _dataSourceElementResolverService.GetJsonCompletePropertyName(y.Field);
             var items1 = s1.Split(new char[] { '.' });
             var items2 = s2.Split(new char[] { '.' });
-            // At equal depth an Array y always makes x rank greater, even if x is an Array too. So
-            // this pair ordering is not symmetric.
-            if (items1.Length == items2.Length && y.ElementType == DataSourceElementType.Array)
-                return 1;
+            // At equal depth an Array y makes a non-Array x rank greater, so Arrays come first.
+            if (items1.Length == items2.Length && x.ElementType != y.ElementType)
+                return y.ElementType == DataSourceElementType.Array ? 1 : (x.ElementType == DataSourceElementType.Array ? -1 : 0);
             return items1.Length.CompareTo(items2.Length);
         }
     }
