@@ -245,7 +245,8 @@ namespace PrireNor.MappingComponent.Services
                 }
                 else if (retrievedValue.ToString().Contains("{Value}"))
                 {
-                    retrievedValue = retrievedValue.SelectToken("{Value}").ToString().Replace("\"", "\\\"");
+                    var valueToken = retrievedValue.SelectToken("{Value}");
+                    retrievedValue = valueToken != null ? (JToken)valueToken.ToString() : null;
                 }
 
                 if (retrievedValue != null && retrievedValue is JValue)
@@ -370,8 +371,8 @@ namespace PrireNor.MappingComponent.Services
         private static JToken FindToken(string[] xpaths, JToken jsonData, ref int currentXpathPosition)
         {
             // Depth-first search for the current segment; a property whose name contains dots
-            // matches when it equals that many following segments joined, and then advances the
-            // position past them.
+            // matches when it equals that many following segments joined, and then moves the
+            // position to the last of them.
             JProperty element = null;
 
             if(jsonData.SelectToken(xpaths[currentXpathPosition]) != null)
@@ -390,15 +391,15 @@ namespace PrireNor.MappingComponent.Services
                     string referenceName = xpaths[currentXpathPosition];
 
                     int i;
-                    // Reads past the array when the name has more dots than segments remain.
-                    for (i = 1; i <= numDots; i++)
+                    // Stops when the name has more dots than segments remain.
+                    for (i = 1; i <= numDots && currentXpathPosition + i < xpaths.Length; i++)
                     {
                         referenceName += string.Format(".{0}", xpaths[currentXpathPosition + i]);
                     }
 
                     if (element.Name.Equals(referenceName))
                     {
-                        currentXpathPosition += i;
+                        currentXpathPosition += numDots;
                         return element.Value;
                     }
                 }
