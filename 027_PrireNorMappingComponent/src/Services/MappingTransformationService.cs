@@ -720,7 +720,7 @@ namespace PrireNor.MappingComponent.Services
             }
 
             object result;
-            if (!string.IsNullOrEmpty(grammarResult) && grammarResult.ToLower() == "constant(null)")
+            if (grammarResult == null || grammarResult.ToLower() == "constant(null)")
             {
                 result = null;
             }
@@ -984,8 +984,8 @@ namespace PrireNor.MappingComponent.Services
 
             // Null dates are dropped too; tostringdate over a null constant would not evaluate to
             // anything meaningful.
-            if (!string.IsNullOrEmpty(grammarResult)
-                && (grammarResult.ToLower() == "constant(null)"
+            if (grammarResult == null
+                || (grammarResult.ToLower() == "constant(null)"
                     || grammarResult.ToLower().StartsWith("tostringdate(constant(null)")))
             {
                 result = null;
@@ -1195,7 +1195,7 @@ namespace PrireNor.MappingComponent.Services
                 // the flag becomes false, so the two negations cancel. Example: flag true and
                 // value -5 gives false, and the leading minus is not stripped, so the result stays
                 // -5.
-                isNumberAndNegative = !isNumberAndNegative && Convert.ToDouble(resolveValue) < 0;
+                isNumberAndNegative = isNumberAndNegative ^ (Convert.ToDouble(resolveValue) < 0);
                 // When the flag is now set, the leading minus is stripped here and applied again
                 // later in EvaluateNumberAndNegativeValue. Example: -3.5 becomes "constant(3.5)"
                 // and is multiplied by -1 after evaluation.
