@@ -159,11 +159,10 @@ namespace PrireNor.MappingComponent.Services
                 }
 
 
-                // The type is set on the newly built node, so when the last segment already exists
-                // the type lands on a discarded object and the existing node keeps its earlier
-                // type.
+                // The type is set on the node held in the tree, so when the last segment already
+                // exists the existing node receives the type.
                 if (i == xpathNodes.Length - 1)
-                    node.XsdType = xpathData.Type;
+                    pointer.XsdType = xpathData.Type;
             }
 
             // The pointer is rewound to the root so the next path starts merging from the top.
