@@ -14,7 +14,7 @@ namespace PrireNor.BusinessEntities.Catalog
 		/// </summary>
 		private Guid referencepointer = Guid.NewGuid();
 
-		[Column(Name="guidPointer")]
+		[Column(Name="guidPointer", IsPrimaryKey=true)]
 		public Guid ReferencePointerGuid
 		{
 			get { return referencepointer; }
@@ -70,9 +70,9 @@ namespace PrireNor.BusinessEntities.Catalog
         private CatalogEntry _referer;
 
         /// <summary>
-        /// ThisKey and OtherKey name database columns rather than member names.
+        /// ThisKey and OtherKey name entity members rather than database columns.
         /// </summary>
-        [Association(ThisKey = "guidObjectRef", OtherKey = "guidObject")]
+        [Association(ThisKey = "RefererObjectGuid", OtherKey = "GuidObject")]
         public CatalogEntry Referer
         {
             get { return _referer; }
@@ -81,7 +81,7 @@ namespace PrireNor.BusinessEntities.Catalog
 
         private CatalogEntry _referenced;
 
-        [Association(ThisKey = "guidObjectTarget", OtherKey = "guidObject")]
+        [Association(ThisKey = "ReferencedObjectGuid", OtherKey = "GuidObject")]
         public CatalogEntry Referenced
         {
             get { return _referenced; }
