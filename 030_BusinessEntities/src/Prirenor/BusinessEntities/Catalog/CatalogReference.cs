@@ -50,7 +50,7 @@ namespace Prirenor.BusinessEntities.Catalog
             return "Referer:" + refererobject.ToString() + " , Referenced:" + referencedobject.ToString() ;
         }
         
-        [Column(Name="guidPointer")]
+        [Column(Name="guidPointer", IsPrimaryKey=true)]
         public Guid ReferencePointerGuid
         {
             get
@@ -99,12 +99,12 @@ namespace Prirenor.BusinessEntities.Catalog
         private Guid referencedobject = Guid.NewGuid();
 
         /// <summary>
-        /// Association keys name the column guidObjectRef, joined to the catalog entry's guidObject
-        /// column.
+        /// Association keys name the member RefererObjectGuid, joined to the catalog entry's GuidObject
+        /// member.
         /// </summary>
-        [Association(ThisKey="guidObjectRef", OtherKey="guidObject")]
+        [Association(ThisKey="RefererObjectGuid", OtherKey="GuidObject")]
         public CatalogEntry Referer{get{return _referer;}set{_referer = value;}}
-        [Association(ThisKey="guidObjectTarget", OtherKey="guidObject")]
+        [Association(ThisKey="ReferencedObjectGuid", OtherKey="GuidObject")]
         public CatalogEntry Referenced { get { return _referenced; } set { _referenced = value; } }
 
     }
