@@ -17,7 +17,7 @@ namespace PrireNor.BusinessEntities.Deployment {
 
         private string _stringValue;
 
-        private System.DateTime _dateValue;
+        private System.DateTime _dateValue = System.Data.SqlTypes.SqlDateTime.MinValue.Value;
 
         public EnvironmentOption()
         {
@@ -84,8 +84,8 @@ namespace PrireNor.BusinessEntities.Deployment {
         }
 
         /// <summary>
-        /// Non-nullable; an option with no date still writes DateTime.MinValue, which SQL Server's
-        /// datetime type rejects.
+        /// Non-nullable; an option with no date still writes SqlDateTime.MinValue, the earliest value
+        /// SQL Server's datetime type accepts.
         /// </summary>
         [Column(Name = "eoDateValue")]
         public System.DateTime DateValue
