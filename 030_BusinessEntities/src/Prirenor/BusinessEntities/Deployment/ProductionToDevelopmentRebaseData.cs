@@ -43,7 +43,7 @@ namespace PrireNor.BusinessEntities.Deployment
         /// <summary>
         /// ThisKey names a member of this class and OtherKey names Id on the Owner property's type.
         /// </summary>
-        [Association(ThisKey = "IdProductionToDevelopmentRebaseData", OtherKey = "Id")]
+        [Association(ThisKey = "IdProductionToDevelopmentRebase", OtherKey = "Id")]
         public ProductionToDevelopmentRebaseData Owner
         {
             get { return _owner; }
