@@ -533,7 +533,7 @@ namespace PrireNor.BusinessEntities.Forms
         /// <value>
         /// The render ex.
         /// </value>
-        [Association(ThisKey = "IdRender", OtherKey = "IdRender")]
+        [Association(ThisKey = "Id", OtherKey = "IdRender")]
         public RenderEx RenderEx
         {
             get { return this._renderEx; }
@@ -631,7 +631,7 @@ namespace PrireNor.BusinessEntities.Forms
         /// <value>
         /// The localization resources.
         /// </value>
-        [Association(ThisKey = "idRender", OtherKey = "idSurrogateKey")]
+        [Association(ThisKey = "Id", OtherKey = "idSurrogateKey")]
         public List<LocalizationResourceMDData> LocalizationResources
         {
             get { return _localizationresources; }

@@ -337,10 +337,9 @@ namespace Prirenor.BusinessEntities.Forms
         }
 
         /// <summary>
-        /// ThisKey names IdRender, which Render does not define, so this key is resolved
-        /// differently from the other associations that leave ThisKey out.
+        /// ThisKey names Id, the primary key of Render, joined against RenderEx.IdRender.
         /// </summary>
-        [AssociationAttribute(ThisKey = "IdRender", OtherKey = "IdRender")]
+        [AssociationAttribute(ThisKey = "Id", OtherKey = "IdRender")]
         public RenderEx RenderEx
         {
             get { return _renderEx; }
@@ -390,10 +389,10 @@ namespace Prirenor.BusinessEntities.Forms
         }
 
         /// <summary>
-        /// ThisKey "idRender" differs in case from the Id property; joins to
+        /// ThisKey names the Id property; joins to
         /// LocalizationResourceMDData on idSurrogateKey.
         /// </summary>
-        [AssociationAttribute(ThisKey = "idRender", OtherKey = "idSurrogateKey")]
+        [AssociationAttribute(ThisKey = "Id", OtherKey = "idSurrogateKey")]
         public List<LocalizationResourceMDData> LocalizationResources
         {
             get { return _localizationresources; }
