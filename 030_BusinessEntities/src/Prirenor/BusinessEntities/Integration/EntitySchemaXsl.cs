@@ -40,17 +40,13 @@ namespace Prirenor.BusinessEntities.Integration
         [Column(Name = "guidEntitySchemaXsl")]
         public Guid Guid { get => _guid; set => _guid = value; }
         /// <summary>
-        /// Output parameters join on IdEntitySchemaXslOut, input parameters on IdEntitySchema, so
-        /// the two lists are matched by different columns.
+        /// Output parameters join on IdEntitySchemaXslOut, input parameters on IdEntitySchemaXslIn,
+        /// both against this XSL's Id.
         /// </summary>
         [Association(OtherKey = "IdEntitySchemaXslOut")]
         public List<InterfaceParameter> RelatedOutputParameters { get => _relatedOutputParameters; }
 
-        /// <summary>
-        /// With no ThisKey the join uses this class's primary key, so this compares the XSL id with
-        /// the parameters' IdEntitySchema column.
-        /// </summary>
-        [Association(OtherKey = "IdEntitySchema")]
+        [Association(OtherKey = "IdEntitySchemaXslIn")]
         public List<InterfaceParameter> RelatedInputParameters { get => _relatedInputParameters; }
     }
 }
