@@ -34,7 +34,7 @@ namespace PrireNor.BusinessEntities.Mapping
         protected bool rebuildPath = true;
         /// <summary>
         /// Cache flags for Path and Level; only Add, InsertBeforeMe, Remove, Clear and RemoveAt set
-        /// them again, and only on the node they are called on.
+        /// them again, on the node they are called on and, for Add, on the added subtree.
         /// </summary>
         protected bool rebuildLevel = true;
 
@@ -99,8 +99,8 @@ namespace PrireNor.BusinessEntities.Mapping
         /// </summary>
         public string Path
         {
-            // The cached path is rebuilt only when this node's flag is set. Renaming or moving an
-            // ancestor does not reset it, so descendants can return a stale path.
+            // The cached path is rebuilt only when this node's flag is set. Renaming an ancestor
+            // does not reset it, so descendants can return a stale path.
             get
             {                
                 // Check if it is needed rebuild the path
@@ -459,6 +459,7 @@ namespace PrireNor.BusinessEntities.Mapping
 
             // Set current instance as a parent for node added
             value.Parent = this;
+            InvalidateCache(value);
             _mainList.Add(value);
 
             // Set flags to rebuild path and level
@@ -467,6 +468,14 @@ namespace PrireNor.BusinessEntities.Mapping
 
             // Sort lista when is setted
             if (this.Sorted) _mainList.Sort();
+        }
+
+        private static void InvalidateCache(ClassTree node)
+        {
+            node.rebuildPath = true;
+            node.rebuildLevel = true;
+            foreach (ClassTree child in node._mainList)
+                InvalidateCache(child);
         }
 
         /// <summary>
