@@ -28,8 +28,7 @@ namespace PrireNor.PL.Entities.Util.Mapping
 		protected XmlSchemaAnnotation _annotation;
 	 	/// <summary>
 	 	/// These flags start true so the first read of Path or Level computes the value. Add,
-	 	/// Remove, RemoveAt and Clear set them on this node only, so children keep their cached
-	 	/// values.
+	 	/// Remove, RemoveAt and Clear set them on this node, and Add also on the added subtree.
 	 	/// </summary>
 	 	protected bool rebuildPath = true;
 	 	protected bool rebuildLevel = true;
@@ -92,7 +91,7 @@ namespace PrireNor.PL.Entities.Util.Mapping
             get
             {
                 // The cached path is not invalidated when Parent or Name changes directly. Only
-                // changes to this node's own child list reset the flag.
+                // changes to its own child list, or adding it or an ancestor, reset the flag.
                 if (rebuildPath)
                 {
                     rebuildPath = false;
@@ -346,6 +345,7 @@ namespace PrireNor.PL.Entities.Util.Mapping
             // The parent is set before sorting so the child is fully linked whatever position Sort
             // puts it in.
             value.Parent = this;
+            InvalidateCache(value);
             _mainList.Add(value);
 		 	rebuildPath = true;
 		 	rebuildLevel = true;
@@ -356,6 +356,14 @@ namespace PrireNor.PL.Entities.Util.Mapping
 				// DisplayName will throw during the sort.
 				_mainList.Sort();
 			}
+		}
+
+		private static void InvalidateCache(ClassTree node)
+		{
+			node.rebuildPath = true;
+			node.rebuildLevel = true;
+			foreach (ClassTree child in node._mainList)
+				InvalidateCache(child);
 		}
 
 		/// <summary>

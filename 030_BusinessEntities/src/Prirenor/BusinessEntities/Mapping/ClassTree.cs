@@ -86,8 +86,8 @@ namespace Prirenor.BusinessEntities.Mapping
         {
             get
             {
-                // The cache is cleared only on this node by Add, Remove, Clear and RemoveAt, so a
-                // node moved elsewhere or a renamed ancestor can leave a stale path.
+                // The cache is cleared on this node by Add, Remove, Clear and RemoveAt, and on the
+                // added subtree by Add, so a renamed ancestor can leave a stale path.
                 if (rebuildPath)
                 {
                     rebuildPath = false;
@@ -349,6 +349,7 @@ namespace Prirenor.BusinessEntities.Mapping
             _branchesCount++;
             // Re-parents the child without removing it from any previous parent's list.
             value.Parent = this;
+            InvalidateCache(value);
 
             _mainList.Add(value);
 
@@ -359,6 +360,14 @@ namespace Prirenor.BusinessEntities.Mapping
             // DisplayName throws.
             if (Sorted)
                 _mainList.Sort();
+        }
+
+        private static void InvalidateCache(ClassTree node)
+        {
+            node.rebuildPath = true;
+            node.rebuildLevel = true;
+            foreach (ClassTree child in node._mainList)
+                InvalidateCache(child);
         }
 
         public virtual bool InsertBeforeMe(ClassTree newBranch)
