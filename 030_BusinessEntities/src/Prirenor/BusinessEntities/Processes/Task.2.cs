@@ -161,7 +161,7 @@ namespace PrireNor.BusinessEntities.Processes
 
 		private WorkflowClass _subWorkflowClass;
 		[Obsolete("Backward compatibility. Use the SubWorkflow property")]
-		[Association(ThisKey = "IdSubWorkflowClass", OtherKey = "Id")]
+		[Association(ThisKey = "IdSubWorkfowClass", OtherKey = "Id")]
 		public WorkflowClass SubWorkflowClass
 		{
 			get { return _subWorkflowClass; }
