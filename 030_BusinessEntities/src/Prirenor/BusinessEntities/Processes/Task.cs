@@ -599,7 +599,7 @@ namespace Prirenor.BusinessEntities.Processes
 		}
 		/// <remarks>Backward compatibility. Use the SubWorkflow property</remarks>
 		[Obsolete ("Backward compatibility. Use the SubWorkflow property")]
-		[Association (ThisKey="IdSubWorkflowClass", OtherKey="Id")]
+		[Association (ThisKey="IdSubWorkfowClass", OtherKey="Id")]
 		public WorkflowClass SubWorkflowClass 
 		{
 			get {return _subWorkflowClass;} 
