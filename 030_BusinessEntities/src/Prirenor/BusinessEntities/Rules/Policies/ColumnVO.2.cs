@@ -1,6 +1,7 @@
 using System;
 namespace PrireNor.BusinessEntities.Rules.Policies
 {
+    [Serializable]
     public class GenericColumnVO
     {
         #region Attributes

@@ -3,6 +3,7 @@ namespace Prirenor.BusinessEntities.Rules.Policies
     /// <summary>
     /// Base class for a column in a conditions table
     /// </summary>
+    [System.Serializable]
     public class GenericColumnVO
     {
         /// <summary>
