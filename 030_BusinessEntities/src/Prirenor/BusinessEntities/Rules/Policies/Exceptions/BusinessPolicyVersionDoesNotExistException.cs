@@ -1,12 +1,14 @@
+using System;
 using System.Runtime.Serialization;
 using System.Security.Permissions;
 
 namespace Prirenor.BusinessEntities.Rules.Policies.Exceptions
 {
     /// <summary>
-    /// There is no [Serializable] attribute, so even though it overrides GetObjectData, the runtime
-    /// serializers refuse it.
+    /// It carries the [Serializable] attribute and overrides GetObjectData, so the runtime
+    /// serializers accept it.
     /// </summary>
+    [Serializable]
     public class BusinessPolicyVersionDoesNotExistException : BusinessPolicyException
     {
         private int idPolicy;
