@@ -2284,8 +2284,8 @@ namespace PrireNor.BusinessEntities.Rules.Policies.Exceptions
         private NameValueCollection additionalInformation = new NameValueCollection();
         /// <summary>
         /// This is a public field. It is set only by subclasses such as
-        /// BusinessPolicyDoesNotExistException, and it is not written by GetObjectData, so it does
-        /// not survive serialization.
+        /// BusinessPolicyDoesNotExistException, and it is written by GetObjectData, so it
+        /// survives serialization.
         /// </summary>
         public EPrefix Prefix;
         /// <summary>
@@ -2295,8 +2295,8 @@ namespace PrireNor.BusinessEntities.Rules.Policies.Exceptions
         public int idError;
         /// <summary>
         /// This holds the ENumberError value converted to int, for example ENumberError.e120
-        /// becomes 120. It stays 0 for the parameterless constructor and after deserialization,
-        /// because it is not part of the serialized data.
+        /// becomes 120. It stays 0 for the parameterless constructor, and it is restored from the
+        /// serialized data on deserialization.
         /// </summary>
         private int CodError;
         #endregion
@@ -2413,9 +2413,14 @@ namespace PrireNor.BusinessEntities.Rules.Policies.Exceptions
             appDomainName = info.GetString("appDomainName");
             threadIdentity = info.GetString("threadIdentity");
             windowsIdentity = info.GetString("windowsIdentity");
-            // Prefix, idError and CodError are not read here because GetObjectData never writes
-            // them. A deserialized instance therefore reports codError 0.
+            // Prefix and CodError are read when present; streams written without them keep the
+            // defaults. idError is not serialized.
             additionalInformation = (NameValueCollection)info.GetValue("additionalInformation", typeof(NameValueCollection));
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == "codError") CodError = Convert.ToInt32(entry.Value);
+                else if (entry.Name == "prefix") Prefix = (EPrefix)Convert.ToInt32(entry.Value);
+            }
         }
         #endregion
 
@@ -2437,6 +2442,8 @@ namespace PrireNor.BusinessEntities.Rules.Policies.Exceptions
             info.AddValue("threadIdentity", threadIdentity, typeof(string));
             info.AddValue("windowsIdentity", windowsIdentity, typeof(string));
             info.AddValue("additionalInformation", additionalInformation, typeof(NameValueCollection));
+            info.AddValue("codError", CodError);
+            info.AddValue("prefix", (int)Prefix);
 
             // Serialize the base class info and the base class will store the stack trace. This is needed to maintain
             //the depth of the exception.
