@@ -980,6 +980,11 @@ namespace PrireNor.Defs
             windowsIdentity = info.GetString("windowsIdentity");
             additionalInformation = (NameValueCollection)info.GetValue(
                 "additionalInformation", typeof(NameValueCollection));
+            // codError is read when present; streams written without it keep 0.
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == "codError") CodError = Convert.ToInt32(entry.Value);
+            }
         }
 
         #endregion
@@ -1051,6 +1056,7 @@ namespace PrireNor.Defs
             info.AddValue("appDomainName", appDomainName, typeof(string));
             info.AddValue("threadIdentity", threadIdentity, typeof(string));
             info.AddValue("windowsIdentity", windowsIdentity, typeof(string));
+            info.AddValue("codError", CodError);
             info.AddValue("additionalInformation",
                additionalInformation, typeof(NameValueCollection));
             // The base call adds the message, inner exception and stack data; the restoring

@@ -49,8 +49,7 @@ namespace PrireNor.BusinessEntities.Rules.Policies.Exceptions
             // The idError argument is ignored. This constructor always reports e118 with its fixed
             // message.
             this.idPolicy = idPolicy;
-            // Prefix is reassigned in every constructor, including the serialization one, because
-            // the base class does not persist it.
+            // Prefix is reassigned in every constructor, including the serialization one.
             this.Prefix = EPrefix.Defs;
         }
 
@@ -75,8 +74,7 @@ namespace PrireNor.BusinessEntities.Rules.Policies.Exceptions
         {
             idPolicy = info.GetInt32("idPolicy");
             policyName = info.GetString("policyName");
-            // Prefix is restored as a constant because it is never serialized. The base codError
-            // still comes back as 0.
+            // Prefix is set as in the other constructors; the base restores codError.
             this.Prefix = EPrefix.Defs;
         }
 

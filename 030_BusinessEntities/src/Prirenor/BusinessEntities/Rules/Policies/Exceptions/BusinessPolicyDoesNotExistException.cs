@@ -46,8 +46,8 @@ namespace Prirenor.BusinessEntities.Rules.Policies.Exceptions
             StreamingContext context)
             : base(info, context)
         {
-            // Keys match the ones written in GetObjectData. Prefix is not serialized, so it is set
-            // again here.
+            // Keys match the ones written in GetObjectData. Prefix is set again here, as in the
+            // other constructors.
             this.idPolicy = info.GetInt32("idPolicy");
             this.policyName = info.GetString("policyName");
             this.Prefix = PoliciesBaseApplicationException.EPrefix.Defs;

@@ -620,13 +620,13 @@ namespace Prirenor.BusinessEntities.Rules.Policies.Exceptions
         public int idError;
         /// <summary>
         /// This is left at its default value unless a derived type assigns it, as
-        /// BusinessPolicyDoesNotExistException does with Defs. It is not written by GetObjectData,
-        /// so it is lost in a serialization round trip.
+        /// BusinessPolicyDoesNotExistException does with Defs. It is written by GetObjectData
+        /// and read back by the serialization constructor.
         /// </summary>
         public EPrefix Prefix;
         /// <summary>
-        /// Holds the ENumberError value as an int. It is not serialized, so after deserialization
-        /// codError reads 0.
+        /// Holds the ENumberError value as an int. It is serialized, so after deserialization
+        /// codError keeps its value.
         /// </summary>
         int CodError;
 
@@ -719,6 +719,13 @@ namespace Prirenor.BusinessEntities.Rules.Policies.Exceptions
             additionalInformation = (NameValueCollection) info.GetValue("additionalInformation",
 
                 typeof(NameValueCollection));
+            // codError and prefix are read when present; streams written without them keep the
+            // defaults.
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == "codError") CodError = Convert.ToInt32(entry.Value);
+                else if (entry.Name == "prefix") Prefix = (EPrefix)Convert.ToInt32(entry.Value);
+            }
         }
         #endregion
 
@@ -735,6 +742,8 @@ namespace Prirenor.BusinessEntities.Rules.Policies.Exceptions
             info.AddValue("appDomainName",appDomainName,typeof(string));
             info.AddValue("threadIdentity",threadIdentity,typeof(string));
             info.AddValue("windowsIdentity",windowsIdentity,typeof(string));
+            info.AddValue("codError",CodError);
+            info.AddValue("prefix",Prefix,typeof(EPrefix));
             info.AddValue("additionalInformation",additionalInformation, typeof(NameValueCollection));
             base.GetObjectData(info,context);
         }
