@@ -132,8 +132,8 @@ namespace PrireNor.BusinessEntities.Rules.Policies
 
         public string getStringValue()
         {
-            // The opening "( " adds two characters. With no arguments, Substring strips exactly
-            // those two, so a function named "Now" renders as "Now)".
+            // The opening "( " adds two characters. With no arguments, only the space is stripped,
+            // so a function named "Now" renders as "Now()".
             string exp = displayName + "( ";
             foreach (ArgumentVO p in arguments)
             {
@@ -141,7 +141,7 @@ namespace PrireNor.BusinessEntities.Rules.Policies
             }
             // This removes the trailing ", " after the last argument. For example, "Max( a, b, "
             // becomes "Max( a, b".
-            exp = exp.Substring(0, exp.Length - 2);
+            exp = exp.Substring(0, exp.Length - (arguments.Count > 0 ? 2 : 1));
             exp += ")";
             return exp;
         }
