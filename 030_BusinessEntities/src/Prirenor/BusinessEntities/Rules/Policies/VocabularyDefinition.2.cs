@@ -154,8 +154,7 @@ namespace PrireNor.BusinessEntities.Rules.Policies
             this.dataType = dataType;
             // This stores an empty string directly, bypassing getConstantValue, so ConstantValue
             // here is "" rather than the null that XPath definitions get from the other
-            // constructors. FormattedConstantValue then returns "" only through the default branch
-            // or the text branch.
+            // constructors. FormattedConstantValue then returns "" for it.
             this.constantValue = "";
             this.idRelatedEntity = 0;
             this.use = EDestinationUse.Get;
@@ -466,7 +465,7 @@ namespace PrireNor.BusinessEntities.Rules.Policies
         /// <returns>Value formatted</returns>
         private string getFormattedConstantValue()
         {
-            if (this.constantValue == null)
+            if (this.constantValue == null || "".Equals(this.constantValue))
             {
                 return "";
             }
@@ -478,10 +477,9 @@ namespace PrireNor.BusinessEntities.Rules.Policies
 
                 case EDataType.SmallDateTime:
                 case EDataType.DateTime:
-                    // The time is shown only when hour, minute and second are all non-zero. For
-                    // example, 10:30:00 has Second 0, so only the date is shown. The cast assumes
+                    // The time is shown unless it is exactly midnight. The cast assumes
                     // getConstantValue produced a DateTime.
-                    if ((((DateTime)this.constantValue).Hour > 0) && (((DateTime)this.constantValue).Minute > 0) && (((DateTime)this.constantValue).Second > 0))
+                    if (((DateTime)this.constantValue).TimeOfDay != TimeSpan.Zero)
                     {
                         DateTime date = Convert.ToDateTime(this.constantValue);
                         // The pattern is the culture's short date and short time joined by a

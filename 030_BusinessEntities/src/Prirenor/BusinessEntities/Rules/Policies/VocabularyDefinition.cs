@@ -316,7 +316,7 @@ namespace Prirenor.BusinessEntities.Rules.Policies
         /// <returns></returns>
         private string getFormattedConstantValue()
         {
-            if (constantValue == null) return "";
+            if (constantValue == null || "".Equals(constantValue)) return "";
             switch (dataType)
             {
                 case EDataType.Boolean:
