@@ -22,11 +22,13 @@ namespace PrireNor.Render.JQuery.Controllers
         /// <summary>
         /// List Contains Display Names of control
         /// </summary>
+        [ThreadStatic]
         private static List<string> listTotalDisplayNames;
 
         /// <summary>
         /// List Contains Data Types of control
         /// </summary>
+        [ThreadStatic]
         private static List<string> listTotalDataTypes;
 
         /// <summary>
@@ -262,8 +264,8 @@ namespace PrireNor.Render.JQuery.Controllers
         /// <returns></returns>
         private static Dictionary<string, string> GetColumnsToRemove(RenderControl control)
         {
-            // The static total lists are reset on every call and shared by all instances and
-            // threads.
+            // The static total lists are reset on every call and shared by all instances on the
+            // same thread.
             var columsToRemove = new Dictionary<string, string>();
             listTotalDisplayNames = new List<string>();
             listTotalDataTypes = new List<string>();
