@@ -106,8 +106,8 @@ namespace PrireNor.Render.JQuery.Metadata
 
         private bool ContainsElementOfType(JArray elements, string type)
         {
-            // Any element without a "type" makes Value return null, and Equals then throws.
-            return elements.SelectTokens("[*]").Find(t => t.Value<string>("type").Equals(type)).IsSome;
+            // Any element without a "type" makes Value return null, which matches no type.
+            return elements.SelectTokens("[*]").Find(t => string.Equals(t.Value<string>("type"), type)).IsSome;
         }
     }
 }
