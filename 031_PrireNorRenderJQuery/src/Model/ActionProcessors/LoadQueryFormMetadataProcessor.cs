@@ -34,7 +34,7 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
             log.LogReturnValue("LoadQueryFormMetadataProcessor", requestInfo);
 
             // return result
-            return queryFormrequestInfo;
+            return requestInfo;
         }
 
         private static RenderTrace log = new RenderTrace(typeof(NewCaseProcessor));
