@@ -82,12 +82,12 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
         {
             var columnGuid = GetColumnGUIDFromContextValues(request.RequestContext.ContextValues);
             // A missing column leaves the xpath null. A column without an xpath-column property
-            // makes FirstOrDefault return null, and reading its Definition throws.
+            // also leaves the xpath null.
             var xpath = ((ContainerControl)request.GridDataProperty.Parent)?
                                                .ChildControls?
                                                .Cast<RenderControl>()
                                                .FirstOrDefault(x => x.GuidRender == columnGuid.ToString())?
-                                               .Properties.FirstOrDefault(e => e.Name == "xpath-column").Definition;
+                                               .Properties.FirstOrDefault(e => e.Name == "xpath-column")?.Definition;
             if (!string.IsNullOrEmpty(xpath) && xpath.StartsWith("with "))
             {
                 xpath = '\'' + xpath + '\'';
