@@ -103,10 +103,10 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
 				
 				// Evaluate if value has changed for ex/entity
 				if ((xpathable is IGenericBaseEntity || xpathable is IAdhocCaseScope) &&
-                    requestInfo.Action != Actions.ADDFILE && requestInfo.Action!=Actions.SAVEFILE)
+                    requestInfo.Action != Actions.ADDFILE && requestInfo.Action!=Actions.SAVEFILE &&
+                    valueTO is ValueTO)
 				{
-					// This cast assumes every value here is a plain ValueTO; other types yield
-					// null and the next line throws.
+					// Only plain ValueTO values reach this point, so the cast always succeeds.
 					ValueTO propValueTO = valueTO as ValueTO;
 
 					string pureXpath = propValueTO.Xpath;
