@@ -326,10 +326,13 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
             string strResult = value;
             if (IsTextAttribute(sXpath))
             {
-                Regex sX = new Regex("</script>|<script>|<SCRIPT>|</SCRIPT>|<|>|<|>|eval\\(|eval\\u0028");
-                foreach (Match match in sX.Matches(value))
+                Regex sX = new Regex("</script>|<script>|<SCRIPT>|</SCRIPT>|<|>|<|>|eval\\(|eval\\u0028", RegexOptions.IgnoreCase);
+                while (sX.IsMatch(strResult))
                 {
-                    strResult = strResult.Replace(match.Value, "");
+                    foreach (Match match in sX.Matches(strResult))
+                    {
+                        strResult = strResult.Replace(match.Value, "");
+                    }
                 }
             }
             return strResult;
