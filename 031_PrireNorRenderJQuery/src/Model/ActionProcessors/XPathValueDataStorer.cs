@@ -37,6 +37,10 @@ namespace PrireNor.Render.JQuery.Model.ActionProcessors
                     foreach(string value in values)
                     {
                         string value2 = value.Replace("[","").Replace("]","");
+                        if (string.IsNullOrEmpty(value2.Trim()))
+                        {
+                            continue;
+                        }
                         BaseEntity entity= (BaseEntity)( xpathable.addRelation(xpath1, int.Parse(value2)));
                     }                                       
                 }
