@@ -122,6 +122,7 @@ namespace PrireNor.Render.JQuery.Model.Controls
 
         internal ControlProperty(BasicControl parent, ControlPropertyDefinition definition)
         {
+            _parentControl = parent;
             _name = definition.Name;
             string type = definition.Type;
             _type = MetadataUtil.ParsePropertyType(type);
