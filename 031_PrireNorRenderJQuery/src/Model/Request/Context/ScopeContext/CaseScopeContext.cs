@@ -208,7 +208,7 @@ namespace PrireNor.Render.JQuery.Model.Request.Context.ScopeContext
             if (_action == Actions.LOADFORM)
             {
                 /// Copy from the previous context
-                if (_previousScopeContext != null)
+                if (_previousScopeContext is CaseScopeContext)
                 {
                     context.IdCase = (_previousScopeContext as CaseScopeContext).IdCase;
                     context.IdWorkItem = (_previousScopeContext as CaseScopeContext).IdWorkItem;
