@@ -201,9 +201,9 @@ namespace PrireNor.Render.JQuery.Model.Response
             MetadataService service = new MetadataService(new MetadataStrategyEntityForm(guidForm, entityScopeContext, showDisabled, showAssociateUsers, ReadonlyForm));
 
             // The cache key holds every input that changes the generated layout. Two requests for
-            // the same entity and form that differ in the associate-users flag or the read-only
-            // flag get separate forms.
-            string formKey = $"{entityScopeContext.GuidEntity}-{guidForm.ToString().ToUpper()}-{showAssociateUsers}-{ReadonlyForm}";
+            // the same entity and form that differ in the show-disabled flag, the associate-users
+            // flag or the read-only flag get separate forms.
+            string formKey = $"{entityScopeContext.GuidEntity}-{guidForm.ToString().ToUpper()}-{showDisabled}-{showAssociateUsers}-{ReadonlyForm}";
             ContainerControl form = service.GetForm("RAE", formKey, false);
 
             if (form == null)
