@@ -51,7 +51,7 @@ namespace PrireNor.Render.JQuery.Model.Response
             _performanceLogger.StartTime("processor.Process:" + controlId);
 
             Dictionary<string, object> parameters = new Dictionary<string, object>();
-            // A control-specific parameter added first wins over an all_ parameter with the same
+            // A control-specific parameter wins over an all_ parameter with the same
             // stripped name.
             foreach (KeyValuePair<string, object> param in _requestInfo.RequestContext.ContextValues)
             {
@@ -60,7 +60,7 @@ namespace PrireNor.Render.JQuery.Model.Response
                 // of the prefix inside the name.
                 if (param.Key.StartsWith(paramKey))
                 {
-                    parameters.Add(param.Key.Replace(paramKey, string.Empty), param.Value);
+                    parameters[param.Key.Replace(paramKey, string.Empty)] = param.Value;
                 }
                 if (param.Key.Contains(ALL_TYPE_PARAMETER_PREFIX))
                 {
