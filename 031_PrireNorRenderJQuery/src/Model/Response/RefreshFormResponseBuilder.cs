@@ -559,6 +559,7 @@ namespace PrireNor.Render.JQuery.Model.Response
 		private void SetMainContainer(CWorkItem workitem)
 		{
 			string idBAForm = null;
+			bool lockTaken = false;
 
 			try
             {
@@ -626,8 +627,10 @@ namespace PrireNor.Render.JQuery.Model.Response
                                 if (CCacheManager.GlobalCache.GetData("CWI_LOCK", workitem.Id.ToString())==null)
                                 {
                                     CCacheManager.GlobalCache.Add("CWI_LOCK", workitem.Id.ToString(), workitem.Id.ToString());
+                                    lockTaken = true;
                                     workitem.activateWorkItem(false);
                                     CCacheManager.GlobalCache.Remove("CWI_LOCK", workitem.Id.ToString());
+                                    lockTaken = false;
 
                                 }
                                 else
@@ -684,12 +687,11 @@ namespace PrireNor.Render.JQuery.Model.Response
             }
             finally
             {
-                if (workitem != null)
+                if (workitem != null && lockTaken)
                 {
                     // Clears the lock marker on every exit path, including when activation throws,
-                    // so a failed request cannot leave the workitem locked. Removing a marker this
-                    // request never added is harmless here, since the same key is removed either
-                    // way.
+                    // so a failed request cannot leave the workitem locked. Only a marker this
+                    // request added and still holds is removed, so another request's lock stays.
                     CCacheManager.GlobalCache.Remove("CWI_LOCK", workitem.Id.ToString());
                 }
             }

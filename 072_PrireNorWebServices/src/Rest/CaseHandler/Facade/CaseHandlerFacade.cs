@@ -2348,6 +2348,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
         public ActivityResponse TakeOwnership(CCredential credential, int idCase, long idWorkItem)
         {
             ActivityResponse response = new ActivityResponse();
+            bool lockTaken = false;
             try
             {
                 var cprocess = CTorleLinager.getProcessInstance(credential, idCase);
@@ -2362,6 +2363,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                     if (CCacheManager.GlobalCache.GetData("CWI_LOCK", idWorkItem.ToString()) == null)
                     {
                         CCacheManager.GlobalCache.Add("CWI_LOCK", idWorkItem.ToString(), idWorkItem.ToString());
+                        lockTaken = true;
                         workitem.activateWorkItem(true);
                         response.Status = ReleaseActivityResponseType.Success.ToString();
                         response.Message = string.Format("the activity {0} was taked by you", idWorkItem);
@@ -2380,7 +2382,10 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
             }
             finally
             {
-                CCacheManager.GlobalCache.Remove("CWI_LOCK", idWorkItem.ToString());
+                if (lockTaken)
+                {
+                    CCacheManager.GlobalCache.Remove("CWI_LOCK", idWorkItem.ToString());
+                }
             }
             return response;
         }
