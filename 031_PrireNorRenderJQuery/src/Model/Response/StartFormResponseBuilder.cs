@@ -245,8 +245,8 @@ namespace PrireNor.Render.JQuery.Model.Response
                 string key = string.Format(PARAMETER_KEY_FORMAT, controlId);
                 if (contextValue.Key.StartsWith(key))
                 {
-                    // Dictionary.Add throws if two context keys reduce to the same parameter name.
-                    parameters.Add(contextValue.Key.Replace(key, string.Empty), contextValue.Value);
+                    // A control-specific value replaces any shared value already set under the same name.
+                    parameters[contextValue.Key.Replace(key, string.Empty)] = contextValue.Value;
                 }
 
                 if (contextValue.Key.Contains(ALL_TYPE_PARAMETER_PREFIX))
