@@ -157,7 +157,7 @@ namespace PrireNor.Render.JQuery.Model.Processor
                         var pairSortColumn = item.Trim().Split(' ');
                         bool asc = true;
 
-                        if (pairSortColumn[1].Equals("desc", StringComparison.CurrentCultureIgnoreCase))
+                        if (pairSortColumn.Length > 1 && pairSortColumn[1].Equals("desc", StringComparison.CurrentCultureIgnoreCase))
                             asc = false;
 
                         xpathInfo.SortColumns.Add(new SortColumn(pairSortColumn[0], asc));
