@@ -1207,7 +1207,7 @@ namespace PrireNor.Render.JQuery.Model.processor
 					Scope as IScopeable,
 					Guid.Parse(sapCloudInstanceGuid),
 					entityId,
-					Workitem.Id);
+					Workitem != null ? Workitem.Id : default);
 			}
 			catch (Exception ex)
 			{
@@ -1238,7 +1238,7 @@ namespace PrireNor.Render.JQuery.Model.processor
 					entityId,
 					workItemId,
 					culture,
-					Workitem.Id);
+					Workitem != null ? Workitem.Id : default);
 			}
 			catch (Exception ex)
 			{
