@@ -43,6 +43,11 @@ namespace PrireNor.Render.JQuery
                 (context.CurrentPageCacheContext as PageCacheGCContext).GlobalCacheId = globalCacheId;
 
                 pageCacheMap = (PageCacheMap)CCacheManager.GlobalCache.GetData(PAGECACHE_PREFIX, globalCacheId);
+                if (pageCacheMap == null)
+                {
+                    pageCacheMap = new PageCacheMap();
+                    CCacheManager.GlobalCache.Add(PAGECACHE_PREFIX, globalCacheId, pageCacheMap, new TimeSpan(0, 15, 0), CacheItemPriority.Low);
+                }
                
             }
             else
