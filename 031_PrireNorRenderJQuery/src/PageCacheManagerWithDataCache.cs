@@ -203,8 +203,12 @@ namespace PrireNor.Render.JQuery
             while (pcdAux.ParentPageCacheId != null && pcdAux.Id != pcdAux.ParentPageCacheId)
             {
                 // If an ancestor snapshot has expired from the cache this returns null and the
-                // next loop test dereferences it.
+                // walk stops at the last snapshot found.
                 pcdAux = GetPageCacheData(pcdAux.ParentPageCacheId);
+                if (pcdAux == null)
+                {
+                    break;
+                }
                 list.Add(pcdAux);
             }
 
