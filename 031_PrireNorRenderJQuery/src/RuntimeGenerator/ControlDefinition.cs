@@ -423,7 +423,7 @@ namespace PrireNor.Render.JQuery.RuntimeGenerator
 
             // A <children:runtime> tag gives the JavaScript empty string '' when there are no
             // children; otherwise the tag is kept to be solved later.
-            if (parts[1].Equals("runtime"))
+            if (parts[1].TrimEnd('>').Equals("runtime"))
             {
                 // solve <children:runtime> tag
                 if (children.Length == 0)
