@@ -16,6 +16,8 @@ namespace PrireNor.Render.JQuery.RuntimeGenerator
         /// </summary>
         private Dictionary<string, ControlDefinition> definitions = new Dictionary<string, ControlDefinition>();
 
+        private readonly object syncRoot = new object();
+
         private static ControlDefinitionsCache defaultinstance;
         public static ControlDefinitionsCache DefaultInstance
         {
@@ -77,18 +79,21 @@ namespace PrireNor.Render.JQuery.RuntimeGenerator
         {
             string defName = controlDefinition.ToLower();
 
-            // Check if cache has erased some items of Control definitions
-            if (CCacheManager.GlobalCache.GetData(
-                                        "CONTROLDEF",
-                                        "ControlDefs") == null)
+            lock (syncRoot)
             {
-                definitions.Clear();
-                LoadControlDefinitions();
-            }
+                // Check if cache has erased some items of Control definitions
+                if (CCacheManager.GlobalCache.GetData(
+                                            "CONTROLDEF",
+                                            "ControlDefs") == null)
+                {
+                    definitions.Clear();
+                    LoadControlDefinitions();
+                }
 
-            if (definitions.ContainsKey(defName))
-            {
-                return definitions[defName];
+                if (definitions.ContainsKey(defName))
+                {
+                    return definitions[defName];
+                }
             }
 
             // An unknown name gives null rather than an error.
