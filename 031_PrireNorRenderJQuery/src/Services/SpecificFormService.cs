@@ -63,9 +63,9 @@ namespace PrireNor.Render.JQuery.Services
             hardwareCode.IfSome(hc =>
             {
                 string hash = $"{deviceType.IfNone(hc)}_{hc}";
-                // This shares the "SpecificForm_" cache region and key with GetFormIdByType, so
-                // whichever call fills an entry first decides the value the other one reads.
-                result = CCacheManager.GlobalCache.AddOrGetData($"SpecificForm_{parentFormId.ToString().ToUpper()}", hash, () =>
+                // This uses its own "SpecificOfflineForm_" cache region, apart from the one that
+                // GetFormIdByType fills.
+                result = CCacheManager.GlobalCache.AddOrGetData($"SpecificOfflineForm_{parentFormId.ToString().ToUpper()}", hash, () =>
                 {
                     return GetSpecificOfflineFormId(parentFormId, deviceType, hc, IsStartForm);
                 });
