@@ -248,12 +248,12 @@ namespace PrireNor.Render.JQuery.Trace
         public bool IsInfoEnabled()
         {
             // Test if log is health or disabled
-            if (_isInfoEnabled == null && _log != null)
+            if (_isInfoEnabled == null && Log != null)
             {
                 _isInfoEnabled = false;
             }
 
-            // If the flag is still null here, because _log was null on the first call, the cast
+            // If the flag is still null here, because no trace could be obtained, the cast
             // throws InvalidOperationException.
             return (bool)_isInfoEnabled;
         }
