@@ -269,7 +269,7 @@ namespace PrireNor.Render.JQuery.Validations.JsonParser
                 }
                 else
                 {
-                    builder.put("renderId", actionCommand.RenderId);
+                    builder.put("renderId", renderId);
                 }
             }
 
