@@ -301,8 +301,8 @@ namespace PrireNor.Render.JQuery.View
                     }
                     else
                     {
-                        // Throws if no child has the requested guid, since Find returns null.
-                        result = children.Find(x => ((RenderControl)x).GuidRender == guidRequest).GetPropertyValue("showTime");
+                        // Yields false if no child has the requested guid, since Find returns null.
+                        result = children.Find(x => ((RenderControl)x).GuidRender == guidRequest)?.GetPropertyValue("showTime");
                     }
                 }
                 else
