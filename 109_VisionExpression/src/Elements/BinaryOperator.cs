@@ -322,6 +322,7 @@ namespace Vision.Expression.Elements.Binary {
 
             if( rightOperand is NumericLiteral || rightOperand is StringLiteral ){
                 rightOperand = new InClauseLiteral (rightOperand.Token);
+                rightOperand.Context = context;
             }
 
         }
@@ -543,11 +544,11 @@ namespace Vision.Expression.Elements.Binary {
                 return base.GetExpression( useAlias );
             }
 
-            if( this.leftOperand is NullLiteral ) {
+            if( this.leftOperand is NullLiteral && context.AliasProvider != null ) {
                 return UnaryOperator.GetExpression ( rightOperand, useAlias, false, context.AliasProvider.IsNotNull);
             }
 
-            if( this.rightOperand is NullLiteral ) {
+            if( this.rightOperand is NullLiteral && context.AliasProvider != null ) {
                 return UnaryOperator.GetExpression ( leftOperand, useAlias, false, context.AliasProvider.IsNotNull);
             }
 

@@ -37,10 +37,10 @@ namespace Prirenor.Expression.Elements.Binary
             // null = null keeps the plain form.
             if (leftOperand is NullLiteral && rightOperand is NullLiteral)
                 return base.GetExpression(useAlias);
-            else if (leftOperand is NullLiteral)
+            else if (leftOperand is NullLiteral && context.AliasProvider != null)
                 return UnaryOperator.GetExpression(rightOperand, useAlias, false,
                     context.AliasProvider.IsNull);
-            else if (rightOperand is NullLiteral)
+            else if (rightOperand is NullLiteral && context.AliasProvider != null)
                 return UnaryOperator.GetExpression(leftOperand, useAlias, false,
                     context.AliasProvider.IsNull);
 
@@ -96,11 +96,15 @@ namespace Prirenor.Expression.Elements.Binary
 
         public override void BuildSQLExpression(System.Text.StringBuilder sbSQL, bool isBetweenAnd = false)
         {
-            // Only a right-hand null becomes "x IS NULL"; a null on the left takes the normal
-            // path.
+            // A null on either side becomes "x IS NULL" on the other operand.
             if (rightOperand is NullLiteral)
             {
                 leftOperand.BuildSQLExpression(sbSQL);
+                sbSQL.Append(SQL_OPERATOR);
+            }
+            else if (leftOperand is NullLiteral)
+            {
+                rightOperand.BuildSQLExpression(sbSQL);
                 sbSQL.Append(SQL_OPERATOR);
             }
             else

@@ -127,7 +127,7 @@ namespace Vision.Expression.Elements.Binary {
 
         /// <summary>
         /// Renders comparison with null as an is-null form on the other operand, e.g. "x = null"
-        /// prints via the IsNull word. Requires a non-null AliasProvider, unlike GetAlias.
+        /// prints via the IsNull word. Without an AliasProvider the plain form is kept.
         /// </summary>
         public override String GetExpression( Boolean useAlias ) {
 
@@ -136,11 +136,11 @@ namespace Vision.Expression.Elements.Binary {
                 return base.GetExpression( useAlias );
             }
 
-            if( this.leftOperand is NullLiteral ) {
+            if( this.leftOperand is NullLiteral && context.AliasProvider != null ) {
                 return UnaryOperator.GetExpression ( rightOperand, useAlias, false, context.AliasProvider.IsNull);
             }
 
-            if( this.rightOperand is NullLiteral ) {
+            if( this.rightOperand is NullLiteral && context.AliasProvider != null ) {
                 return UnaryOperator.GetExpression ( leftOperand, useAlias, false, context.AliasProvider.IsNull);
             }
 

@@ -23,8 +23,8 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Elements.Binary
         }
 
         /// <summary>
-        /// A comparison with null is rendered in the unary is-null form, which needs a non-null
-        /// AliasProvider.
+        /// A comparison with null is rendered in the unary is-null form when an AliasProvider is
+        /// set.
         /// </summary>
         public override string GetExpression(bool useAlias)
         {
@@ -35,11 +35,11 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Elements.Binary
                 return base.GetExpression(useAlias);
             }
            
-            if (leftOperand is NullLiteral)
+            if (leftOperand is NullLiteral && context.AliasProvider != null)
             {
                 return UnaryOperator.GetExpression(rightOperand, useAlias, false, context.AliasProvider.IsNull);
             }
-            if (rightOperand is NullLiteral)
+            if (rightOperand is NullLiteral && context.AliasProvider != null)
             {
                 return UnaryOperator.GetExpression(leftOperand, useAlias, false, context.AliasProvider.IsNull);
             }

@@ -26,14 +26,14 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Elements.Binary
                 return base.GetExpression(useAlias);
             }
 
-            if (leftOperand is NullLiteral)
+            if (leftOperand is NullLiteral && context.AliasProvider != null)
             {
                 // Null on the left: the right operand is tested with the alias provider's not-null
                 // form.
                 return UnaryOperator.GetExpression(rightOperand, useAlias, false, context.AliasProvider.IsNotNull);
             }
 
-            if (rightOperand is NullLiteral)
+            if (rightOperand is NullLiteral && context.AliasProvider != null)
             {
                 return UnaryOperator.GetExpression(leftOperand, useAlias, false, context.AliasProvider.IsNotNull);
             }
