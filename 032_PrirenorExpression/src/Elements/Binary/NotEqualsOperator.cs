@@ -38,15 +38,13 @@ namespace Prirenor.Expression.Elements.Binary
             }
 
             // A comparison against null is rendered as an "is not null" test on the other operand.
-            // This reads AliasProvider without a null check, so a provider must be set for this
-            // path.
-            if (leftOperand is NullLiteral) {
+            if (leftOperand is NullLiteral && context.AliasProvider != null) {
                 return UnaryOperator.GetExpression(
                     rightOperand, useAlias, false, context.AliasProvider.IsNotNull
                 );
             }
 
-            if (rightOperand is NullLiteral) {
+            if (rightOperand is NullLiteral && context.AliasProvider != null) {
                 return UnaryOperator.GetExpression(
                     leftOperand, useAlias, false, context.AliasProvider.IsNotNull
                 );
@@ -146,6 +144,13 @@ namespace Prirenor.Expression.Elements.Binary
             if (rightOperand is NullLiteral)
             {
                 leftOperand.BuildSQLExpression(sbSQL, false);
+                sbSQL.Append(SQL_OPERATOR);
+                return;
+            }
+
+            if (leftOperand is NullLiteral)
+            {
+                rightOperand.BuildSQLExpression(sbSQL, false);
                 sbSQL.Append(SQL_OPERATOR);
                 return;
             }
