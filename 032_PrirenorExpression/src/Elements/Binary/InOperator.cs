@@ -63,6 +63,7 @@ namespace Prirenor.Expression.Elements.Binary
                 throw new ExpressionParserException(string.Format("Cannot parse {0} as an IN argument",
                     rightOperand.GetExpression(false)));
             }
+            rightOperand.Context = context;
         }
 
         public override string GetExpression(bool useAlias)

@@ -55,6 +55,7 @@ namespace Prirenor.Expression.Elements.Binary
                 // Any other right operand cannot form a list, so parsing stops here.
                 throw new ExpressionParserException(String.Format("Cannot parse {0} as an NOT IN argument", rightOperand.GetExpression(false)));
             }
+            rightOperand.Context = context;
         }
 
         /// <summary>

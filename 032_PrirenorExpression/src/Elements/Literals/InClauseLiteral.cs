@@ -12,8 +12,15 @@ namespace Prirenor.Expression.Elements.Literals
     public class InClauseLiteral : Literal
     {
         private readonly List<Literal> innerLiterals = new List<Literal>();
+        private readonly bool reentry;
+        private bool innerLiteralsBuilt;
 
         public InClauseLiteral(Token token, bool reentry = false) : base(token)
+        {
+            this.reentry = reentry;
+        }
+
+        private void BuildInnerLiterals()
         {
             // The token is split on commas into one literal per element, so "'A', 'B'" yields two
             // inner literals.
@@ -26,6 +33,7 @@ namespace Prirenor.Expression.Elements.Literals
             foreach (var tok in splittedElements)
                 if (!reentry) innerLiterals.Add(LiteralFactory.CreateLiteral(tok, context, true));
                 else if (tok != token) innerLiterals.Add(LiteralFactory.CreateLiteral(tok, context, reentry));
+            innerLiteralsBuilt = true;
         }
 
         public override void Print()
@@ -35,6 +43,7 @@ namespace Prirenor.Expression.Elements.Literals
 
         public override object Resolve()
         {
+            if (!innerLiteralsBuilt) BuildInnerLiterals();
             return innerLiterals;
         }
 

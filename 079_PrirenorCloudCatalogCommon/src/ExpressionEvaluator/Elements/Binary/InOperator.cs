@@ -30,6 +30,7 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Elements.Binary
                 // A number or quoted text becomes the value list here, so Resolve can rely on an
                 // InClauseLiteral.
                 rightOperand = new InClauseLiteral(rightOperand.Token);
+                rightOperand.Context = context;
             }
         }
 

@@ -12,16 +12,10 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Elements.Literals
     /// </summary>
     public class InClauseLiteral : Literal
     {
-        List<Literal> innerLiterals = new List<Literal>();
+        List<Literal> innerLiterals;
 
         public InClauseLiteral(Token token):base(token)
         {
-            // Items are created in token order, so the list keeps the order written in the query.
-            SimpleCommaTokenizer commaTokenizer = new SimpleCommaTokenizer(token.ToString());
-            foreach (Token t in commaTokenizer)
-            {
-                innerLiterals.Add(LiteralFactory.CreateLiteral(t, context));
-            }
         }
 
         public override void Print()
@@ -34,6 +28,17 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Elements.Literals
         /// </summary>
         public override Object Resolve()
         {
+            // The list is built on first use, once the context has been set.
+            if (innerLiterals == null)
+            {
+                innerLiterals = new List<Literal>();
+                // Items are created in token order, so the list keeps the order written in the query.
+                SimpleCommaTokenizer commaTokenizer = new SimpleCommaTokenizer(token.ToString());
+                foreach (Token t in commaTokenizer)
+                {
+                    innerLiterals.Add(LiteralFactory.CreateLiteral(t, context));
+                }
+            }
             return innerLiterals;
         }
     }
