@@ -153,6 +153,7 @@ namespace Prirenor.Expression.Elements.Literals
 
         public bool ResolveBoolean()
         {
+            if (internalValue == null) throw new UndeclaredVariableException(token);
             try
             {
                 // Only an InvalidCastException is turned into a type error; a FormatException from

@@ -77,6 +77,10 @@ namespace Vision.Expression.Elements.Literals
 
 		public bool ResolveBoolean()
 		{
+			if (internalValue == null)
+			{
+				throw new UndeclaredVariableException(token);
+			}
 			try
 			{
 				return Convert.ToBoolean(internalValue);
