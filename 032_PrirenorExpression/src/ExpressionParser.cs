@@ -81,6 +81,7 @@ namespace Prirenor.Expression
 				{
 					if (skipException)
 					{
+						IsParseable = false;
 						return;
 					}
 					else
