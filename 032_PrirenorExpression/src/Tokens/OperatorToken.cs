@@ -42,14 +42,16 @@ namespace Prirenor.Expression.Tokens
         #region IComparable Members
 
         /// <summary>
-        /// An int argument is compared as a raw hash sum. Any other object, including another
-        /// token, is compared against this token's own sum, which gives 0.
+        /// An int argument is compared as a raw hash sum. Another operator token is compared by its
+        /// own sum. Any other object is compared against this token's own sum, which gives 0.
         /// </summary>
         public int CompareTo(object obj)
         {
             long lvalue;
             if (obj is int)
                 lvalue = (int)obj;
+            else if (obj is OperatorToken)
+                lvalue = ((OperatorToken)obj).GetTokenHashCode();
             else
                 lvalue = this.GetTokenHashCode();
 

@@ -38,6 +38,10 @@ namespace Vision.Expression.Tokens
 			{
 				toCompareWith = (int)obj;
 			}
+			else if (obj is OperatorToken)
+			{
+				toCompareWith = ((OperatorToken)obj).GetTokenHashCode();
+			}
 			else
 			{
 				toCompareWith = GetTokenHashCode();

@@ -19,8 +19,8 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Tokens
 			return (int)(GetTokenHashCode() % int.MaxValue);
 		}
 		/// <summary>
-		/// An int argument is compared with this token's hash; any other argument makes the result
-		/// always 0.
+		/// An int argument is compared with this token's hash and another operator token with its
+		/// own hash; any other argument makes the result always 0.
 		/// </summary>
 		public int CompareTo(object obj)
 		{
@@ -28,6 +28,10 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Tokens
 			if (obj is int)
 			{
 				compareValue = (int)obj;
+			}
+			else if (obj is OperatorToken)
+			{
+				compareValue = ((OperatorToken)obj).GetTokenHashCode();
 			}
 			else
 			{
