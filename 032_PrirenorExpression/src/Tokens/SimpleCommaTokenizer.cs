@@ -19,6 +19,7 @@ namespace Prirenor.Expression.Tokens
         private Token currentToken;
         private int iIndex;
         private int iLength;
+        private IEnumerator<Token> innerEnumerator;
 
 
         public String Expression
@@ -136,18 +137,20 @@ namespace Prirenor.Expression.Tokens
         }
 
         /// <summary>
-        /// This does not advance. It only reports whether GetEnumerator has unread input left.
+        /// Advances through the tokens produced by GetEnumerator and sets Current.
         /// </summary>
         bool System.Collections.IEnumerator.MoveNext()
         {
-            return (iIndex < this.iLength);  
+            if (innerEnumerator == null)
+                innerEnumerator = GetEnumerator();
+            return innerEnumerator.MoveNext();
         }
 
         void System.Collections.IEnumerator.Reset()
         {
-            // Setting the index to -1 would make the next read of expChars throw. Reset is not a
-            // usable way to restart.
-            this.iIndex = -1;
+            // Sets the index to 0, so a later scan from this state begins at the first character.
+            this.iIndex = 0;
+            this.innerEnumerator = null;
         }
 
         #endregion

@@ -20,6 +20,7 @@ namespace Vision.Expression.Tokens
         private Token currentToken;
         private int iIndex;
         private int iLength;
+        private IEnumerator<Token> innerEnumerator;
 
         public string Expression { get { return sExpression; } }
         public Token Current { get { return currentToken; } }
@@ -122,16 +123,19 @@ namespace Vision.Expression.Tokens
         #region IEnumerator Members
 
         /// <summary>
-        /// This path only reports whether characters remain; it does not advance or set Current.
+        /// Advances through the tokens produced by GetEnumerator and sets Current.
         /// </summary>
         bool System.Collections.IEnumerator.MoveNext()
         {
-            return iIndex < iLength;
+            if (innerEnumerator == null)
+                innerEnumerator = GetEnumerator();
+            return innerEnumerator.MoveNext();
         }
 
         void System.Collections.IEnumerator.Reset()
         {
-            iIndex = -1;
+            iIndex = 0;
+            innerEnumerator = null;
         }
 
         #endregion

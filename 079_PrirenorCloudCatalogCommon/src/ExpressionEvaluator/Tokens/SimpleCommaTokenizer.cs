@@ -22,6 +22,7 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Tokens
 	    private Token currentToken;
 		private int iIndex = 0;
 		private int iLength;
+		private IEnumerator<Token> innerEnumerator;
 		public SimpleCommaTokenizer(string sExpression) 
 		{
 			this.sExpression = sExpression;
@@ -91,16 +92,18 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Tokens
         {
         }
         /// <summary>
-        /// Reports remaining input but never advances; enumeration is meant to go through
-        /// GetEnumerator.
+        /// Advances through the tokens produced by GetEnumerator and sets Current.
         /// </summary>
         bool IEnumerator.MoveNext()
         {
-            return iIndex < iLength;
+            if (innerEnumerator == null)
+                innerEnumerator = GetEnumerator();
+            return innerEnumerator.MoveNext();
         }
         void IEnumerator.Reset()
         {
-            iIndex = -1;
+            iIndex = 0;
+            innerEnumerator = null;
         }
         #endregion
         private static char[] getCharBuffer (List<char> charBufferList, int length) 
