@@ -129,12 +129,12 @@ namespace Prirenor.Expression.Tokens
         }
 
         /// <summary>
-        /// Equals returns true only when obj is this token's own character array. Two distinct
+        /// Equals returns true only when obj is this same token instance. Two distinct
         /// tokens with the same text are not Equals.
         /// </summary>
         public override bool Equals(object obj)
         {
-            if (Object.ReferenceEquals(representation, obj))
+            if (Object.ReferenceEquals(this, obj))
                 return true;
 
             return false;

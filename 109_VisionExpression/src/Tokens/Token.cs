@@ -46,12 +46,12 @@ namespace Vision.Expression.Tokens
 		}
 
 		/// <summary>
-		/// This compares the character array with obj by reference, so two Tokens with equal text
-		/// are never equal.
+		/// Equals returns true only when obj is this same token instance, so two Tokens with equal
+		/// text are never equal.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
-			if ((object)this.representation == obj)
+			if ((object)this == obj)
 			{
 				return true;
 			}

@@ -39,12 +39,12 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Tokens
 		}
 
 		/// <summary>
-		/// True only when obj is this token's own character array; another token or a string with
-		/// the same text returns false.
+		/// True only when obj is this same token instance; another token or a string with the same
+		/// text returns false.
 		/// </summary>
 		public override bool Equals(object obj)
 		{
-			if (this.representation == obj)
+			if ((object)this == obj)
 			{
 				return true;
 			}
