@@ -29,6 +29,7 @@ namespace Prirenor.Expression.Tokens
 		private bool isOperator;
 		private int iIndex;
 		private int iLength;
+		private IEnumerator<Token> tokenEnumerator;
 
 		/// <summary>
 		/// Expression property
@@ -323,7 +324,14 @@ namespace Prirenor.Expression.Tokens
 		/// <returns>true if exists an incoming token</returns>
 		bool IEnumerator.MoveNext()
 		{
-			return this.iIndex < this.iLength;
+			if (this.tokenEnumerator == null)
+				this.tokenEnumerator = GetEnumerator();
+			if (this.tokenEnumerator.MoveNext())
+			{
+				this.currentToken = this.tokenEnumerator.Current;
+				return true;
+			}
+			return false;
 		}
 
 		/// <summary>
@@ -331,9 +339,10 @@ namespace Prirenor.Expression.Tokens
 		/// </summary>
 		void IEnumerator.Reset()
 		{
-			// Sets the index to -1, so a later scan from this state begins by reading
-			// expChars[-1].
-			this.iIndex = -1;
+			// Sets the index to 0, so a later scan from this state begins at the first
+			// character.
+			this.iIndex = 0;
+			this.tokenEnumerator = null;
 		}
 
 		/// <summary>

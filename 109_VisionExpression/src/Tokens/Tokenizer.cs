@@ -24,6 +24,7 @@ namespace Vision.Expression.Tokens
         private bool isOperator = false;
         private int iIndex;
         private int iLength;
+        private IEnumerator<Token> tokenEnumerator;
 
         public string Expression { get { return sExpression; } }
         public bool IsOperator { get { return isOperator; } }
@@ -261,12 +262,20 @@ namespace Vision.Expression.Tokens
 
         bool System.Collections.IEnumerator.MoveNext()
         {
-            return iIndex < iLength;
+            if (tokenEnumerator == null)
+                tokenEnumerator = GetEnumerator();
+            if (tokenEnumerator.MoveNext())
+            {
+                currentToken = tokenEnumerator.Current;
+                return true;
+            }
+            return false;
         }
 
         void System.Collections.IEnumerator.Reset()
         {
-            iIndex = -1;
+            iIndex = 0;
+            tokenEnumerator = null;
         }
 
         #endregion

@@ -38,6 +38,7 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Tokens
         /// </summary>
         private int iIndex = 0;
         private int iLength = 0;
+        private IEnumerator<Token> tokenEnumerator;
 
         private static OperatorTokenHashTable opTokenHashTable = OperatorTokenHashTable.Instance;
 
@@ -382,9 +383,14 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Tokens
         /// <returns>True if move did not reach the end, othewise False</returns>
         bool IEnumerator.MoveNext()
         {
-            // Explicit MoveNext reports only whether characters remain and does not advance;
-            // iteration goes through GetEnumerator.
-            return this.iIndex < this.iLength;
+            if (this.tokenEnumerator == null)
+                this.tokenEnumerator = GetEnumerator();
+            if (this.tokenEnumerator.MoveNext())
+            {
+                this.currentToken = this.tokenEnumerator.Current;
+                return true;
+            }
+            return false;
         }
 
         /// <summary>
@@ -392,9 +398,10 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Tokens
         /// </summary>
         void IEnumerator.Reset()
         {
-            // Sets the index to -1, not 0; the GetEnumerator loop reads expChars at the current
-            // index.
-            this.iIndex = -1;
+            // Sets the index to 0, so a later scan from this state begins at the first
+            // character.
+            this.iIndex = 0;
+            this.tokenEnumerator = null;
         }
 
 
