@@ -95,8 +95,11 @@ namespace Prirenor.Expression.Util
 
                 char key = charBuffer[i];
 
-                // Indexing with a char above 255 throws IndexOutOfRangeException, because every
-                // trie level has only 256 slots.
+                // Every trie level has only 256 slots, so a char above 255 cannot be part of an
+                // operator.
+                if (key >= nodeArray.Length)
+                    return false;
+
                 CharNode node = nodeArray[key];
 
                 if (node == null)
@@ -122,6 +125,9 @@ namespace Prirenor.Expression.Util
             {
 
                 char key = charBuffer[i];
+
+                if (key >= nodeArray.Length)
+                    return null;
 
                 node = nodeArray[key];
 
@@ -163,11 +169,11 @@ namespace Prirenor.Expression.Util
                 {
                     if (binaryArray[j] == 0)
                     {
-                        tempArray[j] = Char.ToLower(tempArray[j]);
+                        tempArray[j] = Char.ToLowerInvariant(tempArray[j]);
                     }
                     else
                     {
-                        tempArray[j] = Char.ToUpper(tempArray[j]);
+                        tempArray[j] = Char.ToUpperInvariant(tempArray[j]);
                     }
                 }
 

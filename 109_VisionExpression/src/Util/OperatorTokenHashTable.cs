@@ -141,11 +141,11 @@ namespace Vision.Expression.Util
                 {
                     if(bin[j] == 0)
                     {
-                        newChars[j] = Char.ToLower(newChars[j]);
+                        newChars[j] = Char.ToLowerInvariant(newChars[j]);
                     }
                     else
                     {
-                        newChars[j] = Char.ToUpper(newChars[j]);
+                        newChars[j] = Char.ToUpperInvariant(newChars[j]);
                     }
                 }
                 this.AddOperatorToken(new OperatorToken(new Token(newChars), operatorToken.Precedence, operatorToken.OperatorCreationCode));

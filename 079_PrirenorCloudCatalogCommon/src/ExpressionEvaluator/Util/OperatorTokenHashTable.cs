@@ -72,11 +72,15 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Util
 				return false;
 			}
 			// Characters are used directly as indexes into 256-slot arrays, so a character at or
-			// above 256 throws IndexOutOfRangeException.
+			// above 256 cannot be part of an operator.
 			CharNode[] hashNode = array;
 			for (int i = 0; i < charBuffer.Length; i++)
 			{
 				char c = charBuffer[i];
+				if (c >= hashNode.Length)
+				{
+					return false;
+				}
 				CharNode cNode =  hashNode[c];
 				if (cNode == null) 
 				{
@@ -100,6 +104,10 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Util
 			for (int i = 0; i < charBuffer.Length; i++) 
 			{
 				char c = charBuffer[i];
+				if (c >= hashNode.Length)
+				{
+					return null;
+				}
 				cNode = hashNode[c];
 				if (cNode == null)
 				{
@@ -131,11 +139,11 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Util
 				{
 					if (binaryNum[j] == 0) 
 					{
-						copyCharacters[j] = char.ToLower(copyCharacters[j]);
+						copyCharacters[j] = char.ToLowerInvariant(copyCharacters[j]);
 					} 
 					else 
 					{
-						copyCharacters[j] = char.ToUpper(copyCharacters[j]);
+						copyCharacters[j] = char.ToUpperInvariant(copyCharacters[j]);
 					}
 				}
 				AddOperatorToken(new OperatorToken(new Token(copyCharacters), operatorToken.Precedence, operatorToken.OperatorCreationCode));
