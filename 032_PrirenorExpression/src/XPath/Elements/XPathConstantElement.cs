@@ -15,9 +15,8 @@ namespace Prirenor.Expression.XPath.Elements
                 if (Type == XPathElementTypes.StringConstant)
                 {
                     var token = Token;
-                    // Unescapes repeatedly until no backslash is left, so nested escaping is fully
-                    // undone. A literal backslash that survives unescaping cannot be represented.
-                    while (token.Contains("\\"))
+                    // Unescapes once, so an escaped backslash becomes a literal backslash.
+                    if (token.Contains("\\"))
                     {
                         token = Regex.Unescape(token);
                     }
@@ -27,11 +26,11 @@ namespace Prirenor.Expression.XPath.Elements
                 }
                 if (Type == XPathElementTypes.NumberConstant)
                 {
-                    // Convert uses the current culture, so decimal parsing of "1.5" depends on the
-                    // thread culture.
+                    // Decimal numbers are parsed with the invariant culture, so "1.5" does not
+                    // depend on the thread culture.
                     if (Token.Contains("."))
                     {
-                        return Convert.ToDouble(Token);
+                        return Convert.ToDouble(Token, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     
                     // Numbers without a '.' are Int64 and throw OverflowException beyond its

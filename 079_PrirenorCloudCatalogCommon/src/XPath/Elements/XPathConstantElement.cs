@@ -21,9 +21,9 @@ namespace Prirenor.Cloud.Catalog.Common.XPath.Elements
                 }
                 if (Type == XPathElementTypes.NumberConstant)
                 {
-                    // A token with a dot becomes a double and any other becomes a long. Convert
-                    // uses the current culture, so the decimal separator depends on the locale.
-                    return Token.Contains(".") ? (object)System.Convert.ToDouble(Token) : System.Convert.ToInt64(Token);
+                    // A token with a dot becomes a double and any other becomes a long. Decimal
+                    // numbers are parsed with the invariant culture, whatever the locale.
+                    return Token.Contains(".") ? (object)System.Convert.ToDouble(Token, System.Globalization.CultureInfo.InvariantCulture) : System.Convert.ToInt64(Token);
                 }
                 if (Type == XPathElementTypes.BooleanConstant)
                 {
