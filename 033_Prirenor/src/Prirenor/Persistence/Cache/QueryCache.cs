@@ -63,12 +63,11 @@ namespace Prirenor.Persistence.Cache
 		 #region IEqualityComparer<QueryCacheKey> Members
 
 		/// <summary>
-		/// Keys count as equal whenever their hash sums match. Type and query type are not compared
-		/// on their own.
+		/// Keys count as equal when both the type and the query type match.
 		/// </summary>
 		public bool Equals(QueryCacheKey x, QueryCacheKey y)
 		{
-			return x.GetHashCode() == y.GetHashCode(); 
+			return x.QueryType == y.QueryType && x.Type == y.Type;
 		}
 
 		public int GetHashCode(QueryCacheKey obj)
@@ -99,8 +98,9 @@ namespace Prirenor.Persistence.Cache
         public void Add(int queryType, Type type, string sQuery)
 		{
 			QueryCacheKey key = new QueryCacheKey(queryType, type);
-			// Replacing an existing entry skips the lock. Only inserts are locked, and the check
+			// Both replacing and inserting are done under the lock, and the check
 			// is repeated inside so a concurrent add of the same key does not throw on Add.
+			lock (cache)
 			if (cache.ContainsKey(key))
 			{
 				cache[key] = sQuery;
@@ -136,7 +136,10 @@ namespace Prirenor.Persistence.Cache
 			QueryCacheKey key = new QueryCacheKey(queryType, type);
 
 			// Returns null when no query was cached for this pair.
-			cache.TryGetValue(key, out sQuery);
+			lock (cache)
+			{
+				cache.TryGetValue(key, out sQuery);
+			}
 			return sQuery;
 		
 		}

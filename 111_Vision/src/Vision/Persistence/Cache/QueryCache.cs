@@ -66,9 +66,8 @@ namespace Vision.Persistence.Cache
         /// <returns>True if both objects are the same. False otherwise</returns>
         public bool Equals(QueryCacheKey x, QueryCacheKey y)
         {
-            // Keys compare equal whenever their hash codes match, so a hash collision between two
-            // type and query pairs makes them share one cache slot.
-            return x.GetHashCode() == y.GetHashCode();
+            // Keys compare equal when both the type and the query type match.
+            return x.QueryType == y.QueryType && x.Type == y.Type;
         }
 
         /// <summary>
@@ -101,8 +100,8 @@ namespace Vision.Persistence.Cache
         public void Add(int queryType, Type type, String sQuery)
         {
             QueryCacheKey key = new QueryCacheKey(queryType, type);
-            // This first check runs outside the lock, so an existing entry is overwritten without
-            // locking.
+            // Both replacing and inserting are done under the lock.
+            lock (cache)
             if (cache.ContainsKey(key))
             {
                 cache[key] = sQuery;
@@ -150,7 +149,10 @@ namespace Vision.Persistence.Cache
             
             QueryCacheKey key = new QueryCacheKey(queryType, type);
             // TryGetValue leaves value null on a miss, which is what Get returns.
-            cache.TryGetValue(key, out value);
+            lock (cache)
+            {
+                cache.TryGetValue(key, out value);
+            }
 
             return value;
         }
