@@ -174,13 +174,13 @@ namespace Vision.DA
 				{
 					//yep, that happened... wait to allow clock to change
 					bool bContinue = false;
-					// Once the 16-bit counter reaches its maximum, this waits until at least 1000
-					// ticks past the last time base, sleeping a second at a time, and then
-					// restarts the counter at Int16.MinValue.
+					// Once the 16-bit counter reaches its maximum, this waits until at least 65536
+					// ticks past the last time base, so the new keys cannot repeat the old ones,
+					// sleeping a second at a time, and then restarts the counter at Int16.MinValue.
 					while (!bContinue)
 					{
 						long iLocalTime = DateTime.Now.Ticks;
-						if (iLocalTime < m_iLastTime + (1000))
+						if (iLocalTime < m_iLastTime + (65536))
 						{
 							// throttle...
 							System.Threading.Thread.Sleep(1000);

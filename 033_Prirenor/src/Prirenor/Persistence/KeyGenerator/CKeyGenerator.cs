@@ -124,7 +124,7 @@ namespace Prirenor.Persistence.KeyGenerator
 
                 if (m_iLastCount == Int16.MaxValue)
                 {
-                    // When the per-tick counter is used up, this waits until at least 1000 ticks
+                    // When the per-tick counter is used up, this waits until at least 65536 ticks
                     // have passed since the last stamp, then restarts the counter at
                     // short.MinValue.
                     bool IsOk = false;
@@ -133,9 +133,9 @@ namespace Prirenor.Persistence.KeyGenerator
                     {
                         // Espera por mil milisegundos en caso de tenerse el ritmo de los ticks
                         long l_actiongTime = DateTime.Now.Ticks;
-                        // 1000 ticks is 0.1 ms, so a single one-second sleep is normally enough to
-                        // pass this check.
-                        if (l_actiongTime < m_iLastTime + 1000)
+                        // 65536 ticks is about 6.6 ms, so a single one-second sleep is normally
+                        // enough to pass this check.
+                        if (l_actiongTime < m_iLastTime + 65536)
                         {
                             System.Threading.Thread.Sleep(1000);
                         }
@@ -183,7 +183,10 @@ namespace Prirenor.Persistence.KeyGenerator
         /// </summary>
         public static void ResetKeyGenerator()
         {
-            m_odKeys.Clear();
+            using (new CWriteLock(m_oRWLockMgr))
+            {
+                m_odKeys.Clear();
+            }
         }
 
         /// <summary>
