@@ -91,9 +91,9 @@ namespace Prirenor.Persistence.KeyGenerator
                 }
 
                     
-                    // After 65535 keys within one time slot, wait until at least 1000 ticks (0.1
-                    // ms) have passed since the slot began, then start a new slot with the counter
-                    // reset.
+                    // After 65535 keys within one time slot, wait until at least 65535 ticks have
+                    // passed since the slot began, so the new slot's keys cannot repeat the old
+                    // slot's keys, then start a new slot with the counter reset.
                     if (_hostOnlySeqLastCount >= Int16.MaxValue)
                     {
                         // If counter exceeds, wait until new time is available
@@ -103,9 +103,9 @@ namespace Prirenor.Persistence.KeyGenerator
                         while (!generated)
                         {
                             long now = DateTime.Now.Ticks;
-                            if (now < _hostOnlySeqLastTime + 1000)
+                            if (now < _hostOnlySeqLastTime + (Int16.MaxValue - Int16.MinValue))
                             {
-                                // The sleep is much longer than the 1000-tick threshold, so the
+                                // The sleep is much longer than the 65535-tick threshold, so the
                                 // loop almost always ends after one sleep.
                                 Thread.Sleep(1000);
                             }
