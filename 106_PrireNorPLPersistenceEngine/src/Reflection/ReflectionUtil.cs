@@ -407,9 +407,12 @@ namespace PrireNor.PL.PersistenceEngine.Reflection {
 
 		private TableInfo getTableInfo(Type type) {
 			TableInfo tableInfo;
-			// The first lookup takes no lock. The repeat lookup under the mutex means a type
-			// missed by several threads at once is only built by the first to get the lock.
-			tablesCache.TryGetValue(type, out tableInfo);
+			// The first lookup takes only a short lock on the cache. The repeat lookup under the
+			// mutex means a type missed by several threads at once is only built by the first to
+			// get the lock.
+			lock (tablesCache) {
+				tablesCache.TryGetValue(type, out tableInfo);
+			}
 			if (tableInfo != null)
 				return tableInfo;
 
@@ -478,7 +481,9 @@ namespace PrireNor.PL.PersistenceEngine.Reflection {
 
 			// This runs only under the mutex taken in getTableInfo, so two threads cannot add the
 			// same type.
-			tablesCache.Add(type, tableInfo);
+			lock (tablesCache) {
+				tablesCache.Add(type, tableInfo);
+			}
 			return tableInfo;
 		}
 

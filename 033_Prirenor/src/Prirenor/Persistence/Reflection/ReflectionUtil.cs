@@ -34,8 +34,8 @@ namespace Prirenor.Persistence.Reflection
         private Dictionary<Type, Dictionary<string, ColumnInfo>> columnsinfo = new Dictionary<Type, Dictionary<string, ColumnInfo>>();
         private Dictionary<Type, TableInfo> tablesCache = new Dictionary<Type, TableInfo>();
         /// <summary>
-        /// One process-wide lock guards creation of cache entries. Reads take no lock, so an entry
-        /// must be complete before it is added.
+        /// One process-wide lock guards creation of cache entries. Reads and adds also lock the
+        /// cache dictionary briefly, and an entry must be complete before it is added.
         /// </summary>
         protected static System.Threading.Mutex mutex = new System.Threading.Mutex();
 
@@ -116,8 +116,9 @@ namespace Prirenor.Persistence.Reflection
                 string sKeyColumn = this.GetKeyColumn(type);
                 // Keys are looked up by column name lower-cased, so this only succeeds when the
                 // key column name matches its property name ignoring case. The fallback "id"+table
-                // name has no entry, and the indexer then throws.
-                if (this.getTableInfo(type).Columns[sKeyColumn.ToLower()].DataType == EDataType.Guid)
+                // name has no entry, and the result is then null.
+                ColumnInfo keyColumnInfo;
+                if (this.getTableInfo(type).Columns.TryGetValue(sKeyColumn.ToLower(), out keyColumnInfo) && keyColumnInfo.DataType == EDataType.Guid)
                 {
                     sGuidColummn = sKeyColumn;
                 }
@@ -518,7 +519,16 @@ namespace Prirenor.Persistence.Reflection
         public EDataType GetKeyDataType(object obj)
         {
             Type type = obj.GetType();
-            return FormatUtil.SuggestDataType(getTableInfo(type).KeyPropertyDescriptor.PropertyType);
+            PropertyDescriptor keyPropertyDescriptor = getTableInfo(type).KeyPropertyDescriptor;
+
+            if (keyPropertyDescriptor == null)
+            {
+                keyPropertyDescriptor = this.getTableInfo(type).Columns.ContainsKey("id") ? this.getTableInfo(type).Columns["id"].PropertyDescriptor : null;
+                if (keyPropertyDescriptor == null)
+                    throw new ReflectionOperationException("The class has no primary key column defined");
+            }
+
+            return FormatUtil.SuggestDataType(keyPropertyDescriptor.PropertyType);
         }
 
         /// <summary>
@@ -564,7 +574,10 @@ namespace Prirenor.Persistence.Reflection
         {
             TableInfo tableInfo = null;
             //Try read from memory cache
-            this.tablesCache.TryGetValue(type, out tableInfo);
+            lock (this.tablesCache)
+            {
+                this.tablesCache.TryGetValue(type, out tableInfo);
+            }
 
             if (tableInfo != null)
                 return tableInfo;
@@ -638,7 +651,10 @@ namespace Prirenor.Persistence.Reflection
                 tableInfo.Key = "id" + tableInfo.Name;
             }
 
-            this.tablesCache.Add(type, tableInfo);
+            lock (this.tablesCache)
+            {
+                this.tablesCache.Add(type, tableInfo);
+            }
             return tableInfo;
         }
 

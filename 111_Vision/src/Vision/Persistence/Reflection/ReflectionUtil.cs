@@ -114,12 +114,12 @@ namespace Vision.Persistence.Reflection
 			{
 				// If Guid Column was not found, the Key Column will be checked
 				string SurrogString = GetKeyColumn( type );
-				// Column lookups use lower-cased property names; this throws when the key name is
-				// the "id" + table fallback and no such property exists.
-				ColumnInfo SurrogColumn = (ColumnInfo)getTableInfo( type ).Columns[ SurrogString.ToLower() ];
+				// Column lookups use lower-cased property names; when the key name is the "id" +
+				// table fallback and no such property exists, the result is null.
+				ColumnInfo SurrogColumn;
 
 				// The Guid will be the Surrogate Key if it's a string
-                if (SurrogColumn.DataType == EDataType.Guid)
+                if (getTableInfo( type ).Columns.TryGetValue( SurrogString.ToLower(), out SurrogColumn ) && SurrogColumn.DataType == EDataType.Guid)
                 {
 					guidColumn = SurrogString;
 				}
@@ -570,7 +570,16 @@ namespace Vision.Persistence.Reflection
 		public EDataType GetKeyDataType( object obj )
 		{
 			Type objectType = obj.GetType();
-			return FormatUtil.SuggestDataType( getTableInfo( objectType ).KeyPropertyDescriptor.PropertyType );
+			PropertyDescriptor propertyDescriptor = getTableInfo( objectType ).KeyPropertyDescriptor;
+			if( propertyDescriptor == null )
+			{
+				propertyDescriptor = getTableInfo( objectType ).Columns.ContainsKey( "id" ) ? ( (ColumnInfo) getTableInfo( objectType ).Columns[ "id" ] ).PropertyDescriptor : null;
+				if( propertyDescriptor == null )
+				{
+					throw new ReflectionOperationException( "The class has no primary key column defined" );
+				}
+			}
+			return FormatUtil.SuggestDataType( propertyDescriptor.PropertyType );
 		}
 
 		public bool IsEmptykeyValue( object keyValue )
@@ -615,9 +624,12 @@ namespace Vision.Persistence.Reflection
 		public TableInfo getTableInfo( Type type )
 		{
 			TableInfo tableInfo;
-			// The lookup runs without the mutex so cached types are returned cheaply; only a miss
-			// takes the lock to build the entry.
-			tablesCache.TryGetValue( type, out tableInfo );
+			// The lookup takes only a short lock on the cache; only a miss takes the mutex to build
+			// the entry.
+			lock( tablesCache )
+			{
+				tablesCache.TryGetValue( type, out tableInfo );
+			}
 			if( tableInfo != null )
 			{
 				return tableInfo;
@@ -698,7 +710,10 @@ namespace Vision.Persistence.Reflection
 
 			// The entry is cached only after every column, association and key field is filled, so
 			// a thread that finds it here reads it complete.
-			tablesCache.Add( type, tableInfo );
+			lock( tablesCache )
+			{
+				tablesCache.Add( type, tableInfo );
+			}
 			return tableInfo;
 		}
 
