@@ -236,7 +236,7 @@ namespace PrireNor.SOA
         {
             // Matches a single simple element such as "<a>text</a>" whose text has no '<', '&',
             // '|' or '^'; the alternation inside the class is literal characters.
-            string patern = @"<\w+>([^<|^&]+)*</\w+>";
+            string patern = @"<\w+>([^<|^&]*)</\w+>";
             if (valueTag != null)
             {
                 var surroundingTemplate = "<" + tag + ">{0}</" + tag + ">";
