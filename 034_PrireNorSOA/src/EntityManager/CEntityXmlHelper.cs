@@ -286,10 +286,10 @@ namespace PrireNor.SOA.EntityManager
                 // wrapped, and the output is then left as it is.
                 if (resXML.OuterXml.IndexOf("PrireNorWSResponse") < 0)
                 {
-                    // InnerXml drops the XML declaration. The wrapped result therefore starts
-                    // straight at PrireNorWSResponse, for example
+                    // DocumentElement.OuterXml drops the XML declaration. The wrapped result
+                    // therefore starts straight at PrireNorWSResponse, for example
                     // "<PrireNorWSResponse><Entities><Case/></Entities></PrireNorWSResponse>".
-                    resultXML = resXML.InnerXml;
+                    resultXML = resXML.DocumentElement.OuterXml;
                     resultXML = resultXML.Insert(0, "<PrireNorWSResponse><Entities>");
                     resultXML = resultXML.Insert(resultXML.Length, "</Entities></PrireNorWSResponse>");
                 }
@@ -980,11 +980,10 @@ namespace PrireNor.SOA.EntityManager
 
                 // lock and check if an existing transform already exists in the cache
                 XslCompiledTransform xsltransform;
-                // A cache hit returns without taking the lock, so only the first request for a key
-                // pays for the lock and the stylesheet compile. The lookup here leaves
-                // xsltransform null on a miss, and that null is what sends the call into the
-                // locked block.
-                compiledTransforms.TryGetValue(cacheKey, out xsltransform);
+                // Only the first request for a key pays for the stylesheet compile. The lookup
+                // here leaves xsltransform null on a miss, and that null is what sends the call
+                // into the locked block.
+                lock (compiledTransforms) { compiledTransforms.TryGetValue(cacheKey, out xsltransform); }
 
                 if (xsltransform == null)
                 {
