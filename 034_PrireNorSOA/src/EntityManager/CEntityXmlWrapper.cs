@@ -678,13 +678,14 @@ namespace PrireNor.SOA.EntityManager
 
                 int iCase=Convert.ToInt32(sCaseAux);
 
-                if(idtask == String.Empty)
+                if(idtaskAux == String.Empty)
                 {
                     process = CTorleLinager.getProcessInstance(null,iCase);
                     contextEntity = process.ApplicationEntity;
                 }
                 else
                 {
+                    process = null;
                     wi = CWorkflowManager.WfManager.getWorkItem(null,iCase, Convert.ToInt32(idtaskAux));
                     contextEntity = wi.Process.ApplicationEntity;
                 }
