@@ -49,7 +49,7 @@ namespace PrireNor.SOA
             StreamReader xmlStream = null;
             Encoding xmlEncoding;
 
-            // A declared encoding wins over the request encoding, which wins over Encoding.Default
+            // A declared encoding wins over the request encoding, which wins over Encoding.UTF8
             // with byte-order-mark detection.
             if (HasEncodingTag(XmlInfo, out xmlEncoding))
                 xmlStream = new StreamReader(
@@ -68,7 +68,7 @@ namespace PrireNor.SOA
                     xmlEncoding);
             else
                 xmlStream = new StreamReader(
-                    new MemoryStream(Encoding.Default.GetBytes(XmlInfo.Trim())), true);
+                    new MemoryStream(Encoding.UTF8.GetBytes(XmlInfo.Trim())), true);
 
             // The per-thread request encoding is cleared after every parse so a later request
             // served on the same thread does not inherit it.
