@@ -174,6 +174,7 @@ namespace PrireNor.SOA.WorkFlowManager
 
             var credential = LoadUser(domain, username);
 
+            var defaultOrganization = credential.idOrganizationForNewCase;
             var cases = xmlDoc.SelectSingleNode("/PrireNorWSParam/Cases").ChildNodes;
             var retValue = new CProcessStateCollection();
 
@@ -194,6 +195,7 @@ namespace PrireNor.SOA.WorkFlowManager
                 else
                 {
                     custom = credential;
+                    custom.idOrganizationForNewCase = defaultOrganization;
                 }
 
                 if (organization.Length > 0)
