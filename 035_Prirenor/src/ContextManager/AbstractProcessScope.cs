@@ -1206,7 +1206,7 @@ namespace PrireNor.ContextManager
                             items[i] = RefreshEntity(entity, histories);
                         }
 
-                        newList.Add(item);
+                        newList.Add(items[i]);
                     }
                     scopeAttribute.setOValue(newList);
                 }
