@@ -203,8 +203,10 @@ namespace PrireNor.ContextManager
             }
             catch (BABeanUtilsException)
             {
-                // A bean utilities failure makes this return null, so callers that dereference the
-                // result will fail there.
+                // With throwOnError false a bean utilities failure makes this return null, so
+                // callers that dereference the result will fail there.
+                if (throwOnError)
+                    throw;
                 return null;
             }
         }

@@ -91,6 +91,8 @@ namespace PrireNor.EntityManager.ContextManager
             }
             catch (BABeanUtilsException ex)
             {
+                if (throwOnError)
+                    throw;
                 return null;
             }
         }
