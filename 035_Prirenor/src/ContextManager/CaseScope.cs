@@ -206,11 +206,16 @@ namespace PrireNor.ContextManager
         /// <param name="action">The delegate</param>
         public override void ExecuteWithoutPV(Action action)
         {
-            // The flag is not reset if the action throws, and getBaseEntity keeps failing until
-            // another call completes.
+            // The flag is reset when the action ends, whether it completes or throws.
             _pvCreated = false;
-            action();
-            _pvCreated = true;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                _pvCreated = true;
+            }
         }
 
         /// <summary>
