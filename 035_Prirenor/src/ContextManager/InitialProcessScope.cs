@@ -176,7 +176,10 @@ namespace PrireNor.ContextManager
                     "TTT2",
                     "PrireNor.EntityManager.Entities." + this.Definition.getApplication() + this.Id,
                     cachedBase);
-                return cachedBase;
+                IBaseEntity newEntity = cachedBase.clone(new Hashtable());
+                newEntity.setPersistenceManager(pm);
+                newEntity.setHistoryLog(historyLog);
+                return newEntity;
             }
             catch (MissingMethodException ex)
             {
