@@ -723,7 +723,7 @@ namespace PrireNor.EntityManager
                             continue;
                         }
 
-                        if (currentAttrib.ExternalSource == splittedExternalSource[index]) {
+                        if (currentAttrib.ExternalSource == splittedExternalSource[index].Trim()) {
                             if (!UtilCommons.IsNull(Value)) {
                                 // Position index in the external source must line up with the
                                 // related entity's key attributes.
