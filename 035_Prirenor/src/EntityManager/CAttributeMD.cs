@@ -176,10 +176,8 @@ namespace PrireNor.EntityManager
 						m_sOldSource,
 						m_oOldDefaultValue,
 						DBNull.Value);
-					// When the default is meant to stay the same, both values are cleared here, so
-					// the default-change check below sees no difference and does not run.
-					if (m_oOldDefaultValue.Equals(m_oDefaultValue))
-						m_oDefaultValue = DBNull.Value;
+					// When the default is meant to stay the same, the current value is kept, so
+					// the default-change check below applies it again to the altered column.
 
 					// The old default is now recorded as absent, so a later rollback or default
 					// change does not try to drop it a second time.
@@ -346,7 +344,8 @@ namespace PrireNor.EntityManager
 			{
 				// Disposes the data access object only once, and only after the object has been
 				// constructed with one.
-				m_oAttributeDA.Dispose();
+				if (m_oAttributeDA != null)
+					m_oAttributeDA.Dispose();
 
 				m_bDisposed = true;
 			}
