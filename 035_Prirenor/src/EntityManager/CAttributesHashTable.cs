@@ -138,8 +138,9 @@ namespace PrireNor.EntityManager
         /// <returns></returns>
         public bool TryGetValue(Object oKey, out CAttribute result)
         {
-            // This does not call AssureAreLoaded, so on a table that has not been cloned yet it
+            // The clone must happen before the lookup, otherwise a cloned table
             // reports missing entries.
+            AssureAreLoaded();
             var attribute = ((CAttribute)base[oKey]);
             bool exists = (attribute != null);
             result = exists ? attribute : null;
