@@ -402,9 +402,9 @@ namespace PrireNor.EntityManager
                 // External transactions are committed only after the cache has been cleared. Any
                 // failure before that rolls back everything done for this entity.
                 CEntityManager.RollbackExternalTransactions();
-                // If GetEntity throws, oEnt is still null at this point and building the message
-                // throws a NullReferenceException, which hides the first error.
-                throw new CEntityManagerException(BaseApplicationException.ENumberError.EXTERNAL_ENTITY_RETREIVE, "For Entity: '" + oEnt.Name + "' SurrogateKey: '" + oEnt.SurrogateKey + "' " + ex.Message + " " + ex.InnerException);
+                // If GetEntity throws, oEnt is still null at this point, so the message uses the
+                // entity id instead.
+                throw new CEntityManagerException(BaseApplicationException.ENumberError.EXTERNAL_ENTITY_RETREIVE, (oEnt != null ? "For Entity: '" + oEnt.Name + "' SurrogateKey: '" + oEnt.SurrogateKey + "' " : "For Entity: '" + idEnt + "' ") + ex.Message + " " + ex.InnerException);
             }
             finally
             {
