@@ -727,10 +727,13 @@ namespace PrireNor.MappingComponent.Services
             else if (grammarResult.StartsWith("constant(\""))
             {
                 // The ")constant" suffix written by GenerateConstantValueExpression marks where a
-                // string constant ends. Stripping it together with the prefix leaves the raw text.
+                // string constant ends. Stripping it together with the prefix leaves the text. The
+                // backslashes it doubled in a resolved value are halved again; the text of a
+                // Constant function (grammarXpath) was not doubled and is kept as typed.
                 result = DecodeMappingValueText(grammarResult)
                     .Replace("constant(\"", "")
-                    .Replace("\")constant", "").ToString();
+                    .Replace("\")constant", "")
+                    .Replace(@"\\", grammarXpath.StartsWith("constant(\"") ? @"\\" : @"\").ToString();
 
                 // Values from ".data" paths skip quote unescaping, so binary or base64 content is
                 // passed through unchanged.
@@ -992,9 +995,11 @@ namespace PrireNor.MappingComponent.Services
             }
             else if (grammarResult.StartsWith("constant(\""))
             {
+                // As above: backslashes doubled in a resolved value are halved again.
                 result = DecodeMappingValueText(grammarResult)
                     .Replace("constant(\"", "")
-                    .Replace("\")constant", "").ToString();
+                    .Replace("\")constant", "")
+                    .Replace(@"\\", grammarXpath.StartsWith("constant(\"") ? @"\\" : @"\").ToString();
 
                 if (!grammarResult.EndsWith(".data") && result is string)
                 {

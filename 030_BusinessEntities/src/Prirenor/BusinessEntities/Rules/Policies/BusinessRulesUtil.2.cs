@@ -60,8 +60,13 @@ namespace PrireNor.BusinessEntities.Rules.Policies
 
         public static string UnParseNewLineString(string sText)
         {
-            // Removes every apostrophe, including any inside the text itself.
-            return sText.Replace(" + Environment.NewLine + ", "\n").Replace("'", string.Empty);            
+            // Removes the quotes placed around the pieces, keeping quotes inside the text.
+            string resultText = sText.Replace("' + Environment.NewLine + '", "\n");
+            if (resultText.Length > 1 && resultText.StartsWith("'") && resultText.EndsWith("'"))
+            {
+                resultText = resultText.Substring(1, resultText.Length - 2);
+            }
+            return resultText;
         }
 
         public static string quoteString(string text)

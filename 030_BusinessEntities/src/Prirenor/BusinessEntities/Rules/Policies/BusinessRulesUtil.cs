@@ -49,8 +49,12 @@ namespace Prirenor.BusinessEntities.Rules.Policies {
         /// <param name="sText">Input string</param>
         /// <returns>New parsed string</returns>
         public static string UnParseNewLineString(string sText) {
-            // Removes every single quote, including ones that were part of the text.
-            return sText.Replace(" + Environment.NewLine + ", "\n").Replace("'", string.Empty);
+            // Removes the quotes placed around the pieces, keeping quotes inside the text.
+            string sResult = sText.Replace("' + Environment.NewLine + '", "\n");
+            if (sResult.Length > 1 && sResult.StartsWith("'") && sResult.EndsWith("'")) {
+                sResult = sResult.Substring(1, sResult.Length - 2);
+            }
+            return sResult;
         }
 
         /// <summary>
@@ -84,13 +88,8 @@ namespace Prirenor.BusinessEntities.Rules.Policies {
         }
 
         public static string EscapeBackSlash(string text) {
-            // We replace all existing occurrences of '\' with a placeholder,
-            // then escape the backslash using C# and .NET escaping
-            // and finally substitute the placeholder with '\'.
-            text = text.Replace(@"\", ALREADY_ESCAPED_PLACEHOLDER);
-            text = text.Replace(@"\", EscapedBackSlash);
-            text = text.Replace(ALREADY_ESCAPED_PLACEHOLDER, @"\");
-            return text;
+            // Every '\' is escaped using C# and .NET escaping, so '\' becomes '\\'.
+            return text.Replace(@"\", EscapedBackSlash);
         }
 
         public static string EscapeSingleQuote(string text) {
