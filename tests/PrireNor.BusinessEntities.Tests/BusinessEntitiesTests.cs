@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Prirenor.BusinessEntities.Integration;
 using Prirenor.BusinessEntities.Mapping;
 using Prirenor.DA;
 using Prirenor.DA.Defs;
@@ -19,8 +20,8 @@ using Attribute = Prirenor.BusinessEntities.Entities.Attribute;
 namespace PrireNor.BusinessEntities.Tests
 {
     /// <summary>
-    /// The schema dictionary entities (ATTRIB/ENTITY) as 033's persistence layer maps and queries
-    /// them, and the mapping node rule that picks a function type.
+    /// The schema dictionary entities (ATTRIB/ENTITY) and the interface XSLs as 033's persistence
+    /// layer maps and queries them, and the mapping tree's nodes.
     /// </summary>
     public class BusinessEntitiesTests : IDisposable
     {
@@ -62,6 +63,42 @@ namespace PrireNor.BusinessEntities.Tests
             var ex = Assert.Throws<DatabaseOperationException>(() =>
                 PersistenceManagerFactory.CreatePersistenceManager().Query<Attribute>("Name = 'Amount'"));
             Assert.Contains("FROM ATTRIB a", ex.Message);
+        }
+
+        // Job: deleting an interface instance deletes its XSLs through their parameters
+        // (IntegrationDataFacade.DeleteInterfaceInstance); an input parameter names its XSL in
+        // idEntitySchemaXslIn, as an output parameter does in idEntitySchemaXslOut.
+        [Fact]
+        public void EntitySchemaXsl_InputParametersJoinOnTheXslTheyName()
+        {
+            List<VisionParameter> ps = null;
+            Mapping.ParseWhereFilter(typeof(EntitySchemaXSL), "RelatedInputParameters.IdInterfaceInstance = 5", CultureInfo.InvariantCulture,
+                out string where, out List<VisionJoinInfo> from, ref ps);
+            Assert.Equal("ENTITYSCHEMAXSL a LEFT OUTER JOIN BAINTERFACEPARAMS b ON b.idEntitySchemaXslIn = a.idEntitySchemaXsl ", FormatUtil.GetFromClause(from));
+        }
+
+        // Mapping tree: a node read before it (or its parent) is added under another node
+        // reports the path and level from its new root.
+        [Fact]
+        public void ClassTree_AddingABranchRefreshesThePathsBelowIt()
+        {
+            var child = new ClassTree("B");
+            var grandChild = new ClassTree("C");
+            child.Add(grandChild);
+            Assert.Equal("B.C", grandChild.Path);
+            new ClassTree("A").Add(child);
+            Assert.Equal("A.B", child.Path);
+            Assert.Equal("A.B.C", grandChild.Path);
+            Assert.Equal(2, grandChild.Level);
+
+            var child2 = new global::PrireNor.BusinessEntities.Mapping.ClassTree("B");
+            var grandChild2 = new global::PrireNor.BusinessEntities.Mapping.ClassTree("C");
+            child2.Add(grandChild2);
+            Assert.Equal("B.C", grandChild2.Path);
+            new global::PrireNor.BusinessEntities.Mapping.ClassTree("A").Add(child2);
+            Assert.Equal("A.B", child2.Path);
+            Assert.Equal("A.B.C", grandChild2.Path);
+            Assert.Equal(2, grandChild2.Level);
         }
 
         // Rules: a mapping node's function type follows its operation; both "today" date

@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using PrireNor.Defs.Authentication.OAuth2;
 using PrireNor.OAuth2.Model;
 using PrireNor.OAuth2.OpenId;
 using Xunit;
@@ -20,6 +22,19 @@ namespace PrireNor.OAuth2.Tests
             Assert.Equal("ann", (string)decoded["payload"][IdToken.USER_NAME_NAME]);
             Assert.Equal("n-1", (string)decoded["payload"][IdToken.NONCE_NAME]);
             Assert.Null(decoded["payload"][IdToken.EMAIL_NAME]);
+        }
+
+        // A user profile token carries the positions and roles as JSON arrays, and decodes back.
+        [Fact]
+        public void AProfileTokenCarriesThePositionsAndRolesAndDecodes()
+        {
+            var tool = new JWTTool();
+            var profile = new OAuth2UserProfile { Domain = "domain", UserName = "ann", Scope = "login", IsEnabled = true, Email = "ann@mail.example", Positions = new ArrayList { "Clerk" }, Roles = new ArrayList { "Approver", "Auditor" } };
+
+            var payload = tool.decode(tool.createJWT(profile, "https://app/", "https://issuer/"))["payload"];
+
+            Assert.Equal("[\"Clerk\"]", (string)payload[OAuth2UserProfile.POSITIONS_NAME]);
+            Assert.Equal("[\"Approver\",\"Auditor\"]", (string)payload[OAuth2UserProfile.ROLES_NAME]);
         }
 
         [Fact]

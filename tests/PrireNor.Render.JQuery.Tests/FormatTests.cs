@@ -1,6 +1,9 @@
 using System;
+using System.Globalization;
 using Prirenor.DA.Defs;
+using PrireNor.Render.JQuery.Model.Controls;
 using PrireNor.Render.JQuery.View;
+using RenderType = Prirenor.BusinessEntities.Forms.RenderType;
 using Xunit;
 
 namespace PrireNor.Render.JQuery.Tests
@@ -56,6 +59,17 @@ namespace PrireNor.Render.JQuery.Tests
             Assert.Equal("0", NumericFormatter.Format(EDataType.Currency, "  "));
             Assert.Equal(string.Empty, NumericFormatter.Format(EDataType.Text, null));
             Assert.Throws<ArgumentException>(() => NumericFormatter.Format(EDataType.Text, "a"));
+        }
+
+        [Fact]
+        public void ADatePostedForAJoinGridIsKeptAsTheClientSentIt()
+        {
+            var joinGrid = new ContainerControl("j1", RenderType.Join, null);
+            joinGrid.addControl(new RenderControl("c1", RenderType.Date, null));
+
+            object value = new FormatUtil(CultureInfo.InvariantCulture, null).FormatFromHTML(EDataType.DateTime, "2024-03-05T00:00:00", joinGrid);
+
+            Assert.Equal("2024-03-05T00:00:00", value);
         }
     }
 }

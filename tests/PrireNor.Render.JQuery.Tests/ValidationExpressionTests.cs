@@ -1,4 +1,5 @@
 using System;
+using PrireNor.Defs.Validations.Runtime;
 using PrireNor.Render.JQuery.Validations.JsonParser;
 using Xunit;
 
@@ -31,6 +32,17 @@ namespace PrireNor.Render.JQuery.Tests
         public void AFunctionTheBrowserCannotRun_FailsTheParse()
         {
             Assert.Throws<InvalidOperationException>(() => ValidationParser.ParseExpression("count(Orders)", "Customer"));
+        }
+
+        [Fact]
+        public void AnActionCommandWithNoTargetOfItsOwn_ActsOnTheActionsControl()
+        {
+            var action = new RuntimeAction { Condition = new RuntimeCondition { Operator = "true" }, Render = "b0000000-0000-0000-0000-000000000001" };
+            action.Commands.Add(new RuntimeActionCommand(null, "disable", null, null, null, null));
+
+            var command = new ValidationParser().ParseAction(action).getJSONArray("commands").getJSONObject(0);
+
+            Assert.Equal("b0000000-0000-0000-0000-000000000001", command.getString("renderId"));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Net;
 using Newtonsoft.Json;
 using Prirenor.Catalog.Client.CatalogQL.Proxy;
 using Prirenor.Catalog.Client.CatalogQL.Serialization;
@@ -91,6 +92,44 @@ namespace Prirenor.Catalog.Client.CatalogQL.Tests
                     Assert.StartsWith("Unknown error", ex.Message);
                 }
             }
+        }
+
+        // A reply with no content reads back as no objects, through either query.
+        [Fact]
+        public void AReplyWithNoContentIsAnEmptyList()
+        {
+            var reader = new Settings("http://127.0.0.1/");
+            var settings = new CatalogQLSettingsManager(reader, null, null) { CatalogUsageType = CatalogType.Catalog2Rest };
+            var proxy = new Catalog2RestQLProxy(new NoContent(), settings, new ResponseValidator());
+            var services = new CatalogQLClientServices(new CatalogClientCache(), null, new JsonQueryResultDeserializer(),
+                new ProxyFactory(proxy), settings, reader, null, new CatalogProfiler());
+            var query = "{\"select\":[{\"data\":\"*\",\"type\":\"Entity\"}]}";
+
+            Assert.Empty(services.Query(query));
+            Assert.Empty(services.QueryjsonContent(query));
+        }
+
+        private class NoContent : IWebRequestUtil
+        {
+            public ResponseObject ExecuteRequest(RequestParameters requestParameters) => new ResponseObject { StatusCode = HttpStatusCode.OK };
+        }
+
+        // Deletes queued one after another in a change set go out as one delete of all their ids,
+        // also on the web catalog, whose delete names its first object by Id.
+        [Fact]
+        public void ConsecutiveDeletesOnTheWebCatalogSendEveryId()
+        {
+            var reader = new Settings(null);
+            var settings = new CatalogQLSettingsManager(reader, null, null) { CatalogUsageType = CatalogType.Catalog3WebCloud };
+            var services = new CatalogQLClientServices(new CatalogClientCache(), null, new JsonQueryResultDeserializer(),
+                new ProxyFactory(null), settings, reader, null, new CatalogProfiler());
+            var changeSet = new ChangeSet();
+            Guid first = Guid.NewGuid(), second = Guid.NewGuid();
+
+            services.Delete(first, changeSet);
+            services.Delete(second, changeSet);
+
+            Assert.Equal(new[] { first.ToString(), second.ToString() }, changeSet.Actions.Single().Ids);
         }
 
         // The system objects bundled with the client (Resources/SystemMetadata, the ones the

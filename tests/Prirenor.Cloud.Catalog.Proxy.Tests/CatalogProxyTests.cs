@@ -140,6 +140,35 @@ namespace Prirenor.Cloud.Catalog.Proxy.Tests
             }
         }
 
+        // The modeler gateway's changeset form sends the transaction its caller gives, so the
+        // server binds the changeset to that transaction's locks.
+        [Fact]
+        public void ModelerChangesetCarriesTheCallersTransaction()
+        {
+            Guid root = Guid.NewGuid(), tx = Guid.NewGuid();
+            using (var server = new FakeCatalogServer(r => Ok("OK")))
+            {
+#pragma warning disable 618
+                new CatalogProxy(Config(server)).ExecuteChangeset(root, 4, "{\"changeSet\":[]}", true, tx.ToString());
+#pragma warning restore 618
+
+                Assert.Equal(tx.ToString(), server.All().Single().TransactionGuid);
+            }
+        }
+
+        // The parents of an object asked for one type name are asked of the server for that type.
+        [Fact]
+        public void ParentsAsObjectsAreAskedForTheGivenType()
+        {
+            Guid root = Guid.NewGuid(), form = Guid.NewGuid();
+            using (var server = new FakeCatalogServer(r => Ok("{\"result\":[]}")))
+            {
+                new CatalogProxy(Config(server)).GetParentsListAsObjects(root, form, "Workspace");
+
+                Assert.Equal("/api/parentsList/" + form + "/" + root + "/Workspace", server.All().Single().PathAndQuery);
+            }
+        }
+
         // With processing on, a changeset is tagged and indexed before it is sent; an index's source comes
         // from the object's ancestors on the server, whose top must be a root object.
         [Theory]

@@ -28,6 +28,14 @@ namespace Prirenor.Crypto.Tests
         }
 
         [Fact]
+        public void EncryptBytes_ThenDecryptBytes_RoundTripsBinaryContent()
+        {
+            byte[] content = Enumerable.Range(0, 256).Select(i => (byte)i).ToArray();
+
+            Assert.Equal(content, Encryption.DecryptBytes(Encryption.EncryptBytes(content)));
+        }
+
+        [Fact]
         public void DecryptString_ReadsTheLongPrefixForm()
         {
             string encrypted = Encryption.EncryptString("secret");

@@ -93,5 +93,38 @@ namespace Prirenor.Expression.Tests
             parser.ParseExpression("a");
             Assert.Throws<UndeclaredVariableException>(() => parser.EvalExpression());
         }
+
+        // A null on the left of = or != gives the same IS NULL / IS NOT NULL test as one on the right.
+        [Theory]
+        [InlineData("null = a", "a IS NULL ")]
+        [InlineData("null != a", "a IS NOT NULL ")]
+        public void ComparisonWithNullOnTheLeftBecomesIsNull(string expression, string sql)
+        {
+            var parser = new ExpressionParser();
+            parser.ParseExpression(expression);
+            Assert.Equal(sql, parser.GetSQLExpression());
+        }
+
+        // An IN list of dates in the serialized format matches a date variable.
+        [Fact]
+        public void InListOfDatesMatchesADateVariable()
+        {
+            var parser = new ExpressionParser();
+            parser.ParseExpression("d in ('2020#01#15#00#00#00', '2020#02#15#00#00#00')");
+            parser.GetVariableLiteral("d").InternalValue = new DateTime(2020, 2, 15);
+
+            Assert.Equal(true, parser.EvalExpression());
+        }
+
+        // Names in a non-Latin script are operands, whichever side of the operator they stand on.
+        [Theory]
+        [InlineData("τιμή > 10", "( τιμή > 10 )")]
+        [InlineData("10 < τιμή", "( 10 < τιμή )")]
+        public void NonLatinNamesAreParsedAsOperands(string expression, string sql)
+        {
+            var parser = new ExpressionParser();
+            parser.ParseExpression(expression);
+            Assert.Equal(sql, parser.GetSQLExpression());
+        }
     }
 }

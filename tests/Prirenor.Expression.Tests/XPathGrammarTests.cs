@@ -57,6 +57,25 @@ namespace Prirenor.Expression.Tests
             Assert.Equal("Invoice.Page.Count  NOT IN  ( 1,2 )", root.CombineTokens(""));
         }
 
+        // Constants keep their value: a decimal number whatever the thread culture, and an escaped
+        // backslash as one backslash.
+        [Fact]
+        public void ConstantsKeepTheirValue()
+        {
+            var with = (XPathWithElement)Parse("with Customer { rate: 1.5, path: 'a\\\\b' }");
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                Assert.Equal(1.5, ((XPathConstantElement)with.WithElements[0].Value).Value);
+                Assert.Equal("a\\b", ((XPathConstantElement)with.WithElements[1].Value).Value);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void SyntaxErrorsAreReported()
         {

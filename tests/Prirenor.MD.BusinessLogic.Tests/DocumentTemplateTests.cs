@@ -1,9 +1,13 @@
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Text;
+using Aspose.Cells;
 using Prirenor.MD.BusinessLogic.DocumentTemplates;
 using Prirenor.MD.BusinessLogic.DocumentTemplates.Docx;
+using Prirenor.MD.BusinessLogic.DocumentTemplates.Xlsx;
+using Prirenor.Metadata.Interop.DocumentTemplates;
 using Xunit;
 
 namespace Prirenor.MD.BusinessLogic.Tests
@@ -47,6 +51,38 @@ namespace Prirenor.MD.BusinessLogic.Tests
             document.Load(Docx(new[] { "[Name]" }, new[] { "[End]" }));
 
             Assert.Throws<EndTagWithoutStartTagException>(() => document.FindTags());
+        }
+
+        [Fact]
+        public void XlsxFindTagsFindsTagsAmidTextAndTwoInOneCell()
+        {
+            var workbook = new Workbook();
+            workbook.Worksheets[0].Cells[0, 0].PutValue("Dear [Customer],");
+            workbook.Worksheets[0].Cells[1, 0].PutValue("[City] [Zip]");
+            var document = new XlsxDocumentTemplate();
+            document.Load(workbook);
+
+            ITag[] tags = document.FindTags();
+
+            Assert.Equal(new[] { "Customer", "City", "Zip" }, tags.Cast<NamedTag>().Select(t => t.TagName));
+        }
+
+        [Fact]
+        public void MappingXmlWithLinksButNoFunctionsWritesAnEmptyFunctionsElement()
+        {
+            var mapping = new TemplateMappingJson
+            {
+                Layout = "<Layout />",
+                Links = new List<TemplateMappingItemJson>
+                {
+                    new TemplateMappingItemJson { IdFunction = 5, ToField = new TemplateMappingToFieldJson { Xpath = "Name" } }
+                }
+            };
+
+            string xml = Util.ConvertToMappingInfoAndLayoutXml(mapping, "Case", "Letter");
+
+            Assert.Equal("<doc><Layout /><Mapping><Functions /><Links fromPrireNor=\"True\" toPrireNor=\"False\">"
+                + "<Map fromField=\"1RI: \" fromId=\"5\" toField=\"1RI:Letter.Name\" /></Links></Mapping></doc>", xml);
         }
     }
 }

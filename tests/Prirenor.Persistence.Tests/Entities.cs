@@ -63,6 +63,17 @@ namespace Prirenor.Persistence.Tests
         public string Name { get; set; }
     }
 
+    /// <summary>A class with no declared primary key: its "Id" property serves as the key.</summary>
+    [Table(Name = "tblx_Note")]
+    public class Note
+    {
+        [Column(Name = "Id")]
+        public int Id { get; set; }
+
+        [Column(Name = "noteText")]
+        public string Text { get; set; }
+    }
+
     public class NotMapped
     {
         public int Id { get; set; }

@@ -78,6 +78,15 @@ namespace Prirenor.Persistence.Tests
             Assert.Equal(9, Mapping.GetSurrogateKey(loaded));
         }
 
+        // Job: mapping. A class without a declared key uses its "Id" property as the key, and has no
+        // row guid column.
+        [Fact]
+        public void Mapping_ClassWithoutDeclaredKey_UsesTheIdProperty()
+        {
+            Assert.Null(Mapping.GetGuidColumn(typeof(Note)));
+            Assert.Equal(EDataType.Int, Mapping.GetKeyDataType(new Note()));
+        }
+
         // Job: query building. A filter over association paths becomes aliased columns, LEFT OUTER
         // JOINs and typed parameters named after the columns.
         [Fact]
