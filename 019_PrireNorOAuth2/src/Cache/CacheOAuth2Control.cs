@@ -443,12 +443,9 @@ namespace PrireNor.OAuth2.Cache
             // The only check is that hashedData is not null; an empty string is still stored.
             if(hashedData != null)
             {
-                TimeSpan utcTimeSpan;
-                var utcNow = DateTime.UtcNow;
                 // The time is twice the token lifetime from now; for example, 30 minutes gives now
                 // plus 60 minutes.
-                utcNow = utcNow.AddMinutes(expirationTimeInMinutes * 2);
-                utcTimeSpan = utcNow - DateTime.UtcNow;
+                TimeSpan utcTimeSpan = TimeSpan.FromMinutes(expirationTimeInMinutes * 2);
                 CCacheManager.DataCache.Put("OAuth2EncryptedDataAccessToken", accessToken, hashedData, utcTimeSpan);
             }
         }

@@ -51,9 +51,7 @@ namespace PrireNor.Authentication.Cache
 				return;
 			}
 
-			var ex1 = DateTime.UtcNow;
-			ex1 = ex1.AddMinutes(expirationTimeInMinutes * 2);
-			var ex2 = ex1 - DateTime.UtcNow;
+			var ex2 = TimeSpan.FromMinutes(expirationTimeInMinutes * 2);
 			CCacheManager.DataCache.Put("UAUTHUserPrincipalEncryptDataCookie", encryptedData, domainAdnUsername, ex2);
 
 		}
@@ -75,9 +73,7 @@ namespace PrireNor.Authentication.Cache
 				return;
 			}
 
-			var ex1 = DateTime.UtcNow;
-			ex1 = ex1.AddMinutes(expirationTimeInMinutes * 2);
-			var ex2 = ex1 - DateTime.UtcNow;
+			var ex2 = TimeSpan.FromMinutes(expirationTimeInMinutes * 2);
 			CCacheManager.DataCache.Put("UAUTHUserPrincipalEncryptDataCookie", CacheKeyGuidUser(userGuid), domainAndUsername, ex2);
 		}
 		public void RemoveUserPrincipalByUserGuid(string userGuid)
@@ -792,9 +788,7 @@ namespace PrireNor.Authentication.Cache
 				return;
 			}
 
-			var ex1 = DateTime.UtcNow;
-			ex1 = ex1.AddMinutes(expirationTimeInMinutes * 2);
-			var ex2 = ex1 - DateTime.UtcNow;
+			var ex2 = TimeSpan.FromMinutes(expirationTimeInMinutes * 2);
 			CCacheManager.DataCache.Put("UAUTHDecryptedDataCookie", encryptedData, decryptedData, ex2);
 		}
 		public void RemoveDecryptedDataByCookieEncryptedData(string encryptedData)
@@ -825,9 +819,7 @@ namespace PrireNor.Authentication.Cache
 				return;
 			}
 
-			var ex1 = DateTime.UtcNow;
-			ex1 = ex1.AddMinutes(expirationTimeInMinutes * 2);
-			var ex2 = ex1 - DateTime.UtcNow;
+			var ex2 = TimeSpan.FromMinutes(expirationTimeInMinutes * 2);
 			// A null domainAndUsername throws on ToLower, because only encryptedData is checked.
 			CCacheManager.DataCache.Put("UAUTHEncryptedDataDomainAndUsername", domainAndUsername.ToLower(), encryptedData, ex2);
 		}

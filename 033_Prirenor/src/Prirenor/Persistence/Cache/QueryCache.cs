@@ -98,30 +98,12 @@ namespace Prirenor.Persistence.Cache
         public void Add(int queryType, Type type, string sQuery)
 		{
 			QueryCacheKey key = new QueryCacheKey(queryType, type);
-			// Both replacing and inserting are done under the lock, and the check
-			// is repeated inside so a concurrent add of the same key does not throw on Add.
+			// Both replacing and inserting are done under the lock; the indexer adds a missing key
+			// and replaces an existing one.
 			lock (cache)
-			if (cache.ContainsKey(key))
 			{
 				cache[key] = sQuery;
 			}
-			else
-			{
-				lock (cache)
-				{
-					//To avoid problems when puting a query to the cache in a thread 
-					//another thread already has puted
-					if (cache.ContainsKey(key))
-					{
-						cache[key] = sQuery;
-					}
-					else
-					{
-						cache.Add(key, sQuery);
-					}
-				}
-			}
-			
 		}
 
         /// <summary>

@@ -344,34 +344,29 @@ namespace Prirenor.Persistence.Reflection
 
         public object GetSurrogateKey(object obj)
         {
-            Type type = obj.GetType();
-            PropertyDescriptor keyPropertyDescriptor = this.getTableInfo(type).KeyPropertyDescriptor;
+            return GetKeyPropertyDescriptor(obj.GetType()).GetValue(obj);
+        }
+
+        public void SetSurrogateKey(object obj, object idKey)
+        {
+            GetKeyPropertyDescriptor(obj.GetType()).SetValue(obj, idKey);
+        }
+
+        private PropertyDescriptor GetKeyPropertyDescriptor(Type type)
+        {
+            TableInfo tableInfo = this.getTableInfo(type);
+            PropertyDescriptor keyPropertyDescriptor = tableInfo.KeyPropertyDescriptor;
 
             // Without a primary key attribute, a property named "id" in any case is used as the
             // key.
             if (keyPropertyDescriptor == null)
             {
-                keyPropertyDescriptor = this.getTableInfo(type).Columns.ContainsKey("id") ? this.getTableInfo(type).Columns["id"].PropertyDescriptor : null;
+                keyPropertyDescriptor = tableInfo.Columns.ContainsKey("id") ? tableInfo.Columns["id"].PropertyDescriptor : null;
                 if (keyPropertyDescriptor == null)
                     throw new ReflectionOperationException("The class has no primary key column defined");
             }
 
-            return keyPropertyDescriptor.GetValue(obj);
-        }
-
-        public void SetSurrogateKey(object obj, object idKey)
-        {
-            Type type = obj.GetType();
-            PropertyDescriptor keyPropertyDescriptor = this.getTableInfo(type).KeyPropertyDescriptor;
-
-            if (keyPropertyDescriptor == null)
-            {
-                keyPropertyDescriptor = this.getTableInfo(type).Columns.ContainsKey("id") ? this.getTableInfo(type).Columns["id"].PropertyDescriptor : null;
-                if (keyPropertyDescriptor == null)
-                    throw new ReflectionOperationException("The class has no primary key column defined");
-            }
-
-            keyPropertyDescriptor.SetValue(obj, idKey);
+            return keyPropertyDescriptor;
         }
 
         /// <summary>
@@ -518,17 +513,7 @@ namespace Prirenor.Persistence.Reflection
 
         public EDataType GetKeyDataType(object obj)
         {
-            Type type = obj.GetType();
-            PropertyDescriptor keyPropertyDescriptor = getTableInfo(type).KeyPropertyDescriptor;
-
-            if (keyPropertyDescriptor == null)
-            {
-                keyPropertyDescriptor = this.getTableInfo(type).Columns.ContainsKey("id") ? this.getTableInfo(type).Columns["id"].PropertyDescriptor : null;
-                if (keyPropertyDescriptor == null)
-                    throw new ReflectionOperationException("The class has no primary key column defined");
-            }
-
-            return FormatUtil.SuggestDataType(keyPropertyDescriptor.PropertyType);
+            return FormatUtil.SuggestDataType(GetKeyPropertyDescriptor(obj.GetType()).PropertyType);
         }
 
         /// <summary>

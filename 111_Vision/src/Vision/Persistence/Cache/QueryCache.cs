@@ -100,40 +100,11 @@ namespace Vision.Persistence.Cache
         public void Add(int queryType, Type type, String sQuery)
         {
             QueryCacheKey key = new QueryCacheKey(queryType, type);
-            // Both replacing and inserting are done under the lock.
+            // Both replacing and inserting are done under the lock; the indexer adds a missing key
+            // and replaces an existing one.
             lock (cache)
-            if (cache.ContainsKey(key))
             {
                 cache[key] = sQuery;
-            }
-            else
-            {
-                // prevent concurrency issues while adding items to the dictionary
-                bool ok = false;
-                Dictionary<QueryCacheKey, string> lockedCache = null;
-                try
-                {
-                    // The lock is taken on the dictionary itself and the key is checked again,
-                    // because another thread may have added it after the first check.
-                    Monitor.Enter(lockedCache = cache, ref ok);
-                    if (cache.ContainsKey(key))
-                    {
-                        cache[key] = sQuery;
-                    }
-                    else
-                    {
-                        cache.Add(key, sQuery);
-                    }
-                }
-                finally
-                {
-                    // Exit only when Enter reported the lock was taken, so a failed Enter does not
-                    // throw again from the finally block.
-                    if (ok)
-                    {
-                        Monitor.Exit(lockedCache);
-                    }
-                }
             }
         }
 

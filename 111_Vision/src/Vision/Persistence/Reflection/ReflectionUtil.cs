@@ -371,34 +371,28 @@ namespace Vision.Persistence.Reflection
 
 		public object GetSurrogateKey( object obj )
 		{
-			Type instanceType = obj.GetType();
-			PropertyDescriptor propertyDescriptor = getTableInfo( instanceType ).KeyPropertyDescriptor;
-			if( propertyDescriptor == null )
-			{
-				// Without a marked key, a property named "id" is used as the key.
-				propertyDescriptor = getTableInfo( instanceType ).Columns.ContainsKey( "id" ) ? ( (ColumnInfo) getTableInfo( instanceType ).Columns[ "id" ] ).PropertyDescriptor : null;
-				if( propertyDescriptor == null )
-				{
-					throw new ReflectionOperationException( "The class has no primary key column defined" );
-				}
-			}
-			return propertyDescriptor.GetValue( obj );
+			return GetKeyPropertyDescriptor( obj.GetType() ).GetValue( obj );
 		}
 
 		public void SetSurrogateKey( object obj, object idKey )
 		{
-			Type instanceType = obj.GetType();
-			PropertyDescriptor propertyDescriptor = getTableInfo( instanceType ).KeyPropertyDescriptor;
+			GetKeyPropertyDescriptor( obj.GetType() ).SetValue( obj, idKey );
+		}
+
+		private PropertyDescriptor GetKeyPropertyDescriptor( Type type )
+		{
+			TableInfo tableInfo = getTableInfo( type );
+			PropertyDescriptor propertyDescriptor = tableInfo.KeyPropertyDescriptor;
 			if( propertyDescriptor == null )
 			{
-				propertyDescriptor = getTableInfo( instanceType ).Columns.ContainsKey( "id" ) ? ( (ColumnInfo) getTableInfo( instanceType ).Columns[ "id" ] ).PropertyDescriptor : null;
+				// Without a marked key, a property named "id" is used as the key.
+				propertyDescriptor = tableInfo.Columns.ContainsKey( "id" ) ? ( (ColumnInfo) tableInfo.Columns[ "id" ] ).PropertyDescriptor : null;
 				if( propertyDescriptor == null )
 				{
 					throw new ReflectionOperationException( "The class has no primary key column defined" );
 				}
 			}
-
-			propertyDescriptor.SetValue( obj, idKey );
+			return propertyDescriptor;
 		}
 
 		public void ParseWhereFilter( Type type, string filter, System.Globalization.CultureInfo culture, out string parsedFilter, out List<VisionJoinInfo> from, ref List<VisionParameter> parameters )
@@ -569,17 +563,7 @@ namespace Vision.Persistence.Reflection
 
 		public EDataType GetKeyDataType( object obj )
 		{
-			Type objectType = obj.GetType();
-			PropertyDescriptor propertyDescriptor = getTableInfo( objectType ).KeyPropertyDescriptor;
-			if( propertyDescriptor == null )
-			{
-				propertyDescriptor = getTableInfo( objectType ).Columns.ContainsKey( "id" ) ? ( (ColumnInfo) getTableInfo( objectType ).Columns[ "id" ] ).PropertyDescriptor : null;
-				if( propertyDescriptor == null )
-				{
-					throw new ReflectionOperationException( "The class has no primary key column defined" );
-				}
-			}
-			return FormatUtil.SuggestDataType( propertyDescriptor.PropertyType );
+			return FormatUtil.SuggestDataType( GetKeyPropertyDescriptor( obj.GetType() ).PropertyType );
 		}
 
 		public bool IsEmptykeyValue( object keyValue )
