@@ -265,11 +265,13 @@ namespace PrireNor.EntityManager
         /// <returns>True if add succeeds</returns>
         public bool Add(object oNewEntityKeyValue, int idUser)
         {
-            // The entity is disposed once Add returns, yet Add has already stored that same object
-            // in the cache.
+            // The entity is disposed only when it was not stored in the cache by Add.
             CEntity oNewEntity = CEntityManager.GetEntity(m_oFact.RightEntity.Id, oNewEntityKeyValue);
             bool bExists = Add(oNewEntity, idUser);
-            oNewEntity.Dispose();
+            if (!bExists)
+            {
+                oNewEntity.Dispose();
+            }
             return bExists;
         }
 
@@ -416,10 +418,14 @@ namespace PrireNor.EntityManager
                     // remove from datatable of entities (only if required, so we don't duplicate information)
                     if (this.m_dtEntities != null)
                     {
-                        m_dtEntities.Rows.Remove(m_dtEntities.Rows.Find(oTypedKey));
+                        DataRow oEntityRow = m_dtEntities.Rows.Find(oTypedKey);
+                        if (oEntityRow != null)
+                        {
+                            m_dtEntities.Rows.Remove(oEntityRow);
+                        }
                     }
                     // remove from hashtable of entities (only if required, so we don't duplicate information)
-                    if (Count > 0 && m_dtEntitiesIDs.Rows.Count > 0)
+                    if (_entitiesByIds.Count > 0)
                     {
                         if (_entitiesByIds.ContainsKey(oTypedKey))
                         {
@@ -578,7 +584,7 @@ namespace PrireNor.EntityManager
                         {
                             // An empty list still needs a non-empty IN list, so "-1" is used as a
                             // key that is not expected to match any row.
-                            keyArray = new[] { "-1" };
+                            keyArray = new[] { m_oFact.RightEntity.SurrogateKeyType == EntityKeyType.String ? "'-1'" : "-1" };
                         }
                         sAuxFilterValues = String.Join(",", keyArray);
 
