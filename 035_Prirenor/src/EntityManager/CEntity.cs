@@ -1554,7 +1554,7 @@ namespace PrireNor.EntityManager
             Dictionary<string, CAttribData> htDeleteCols = null;
             // Audit values are collected only when both a work item (at least 0) and a user (above
             // 0) are set. Otherwise htDeleteCols stays null and the delete log receives null.
-            if (m_idWorkitem >= 0 && m_idUser > 0) // Log auditory is enabled
+            if (IdWorkitem >= 0 && IdUser > 0) // Log auditory is enabled
             {
                 // The values are captured before DeleteEntity, because after the delete the
                 // attributes are reset to DBNull below.
@@ -1574,7 +1574,7 @@ namespace PrireNor.EntityManager
             #region Log feature
             if (Logged)
             {
-                CEntityDA.LogDeleteEntity(SurrogateKey, this.m_oSurrogateKeyValue, Id, this.m_idWorkitem, this.m_idUser, htDeleteCols);
+                CEntityDA.LogDeleteEntity(SurrogateKey, this.m_oSurrogateKeyValue, Id, this.IdWorkitem, this.IdUser, htDeleteCols);
             }
 
             #endregion
@@ -1582,11 +1582,6 @@ namespace PrireNor.EntityManager
             // The instance is removed from cache while m_oSurrogateKeyValue still holds the
             // deleted key, because the cache key is built from it.
             CEntityManager.RemoveEntityInstanceFromCache(this);
-
-            // After a delete the object reverts to a new, unsaved state. Update and Delete will
-            // then throw, and Add can insert it again.
-            this.m_oSurrogateKeyValue = null;
-            this.m_bNewEntity = true;
 
             foreach (CAttribute oAttrib in m_htAttributes.Values)
             {
@@ -1597,8 +1592,8 @@ namespace PrireNor.EntityManager
             // If the deleted instance is a Parameter/Catalog remove it from Global cache.
             if (Type == EntityType.Parameter || Type == EntityType.System || IsUserEntity())
             {
-                // SurrogateKeyValue is null at this point and the entity is marked new, so the EI,
-                // EIR and EIC keys below are built with a null key rather than the deleted one.
+                // SurrogateKeyValue still holds the deleted key at this point, so the EI, EIR and
+                // EIC keys below are built with the deleted key.
                 CCacheManager.GlobalCache.Remove("ET", Id.ToString(CultureInfo.InvariantCulture));
                 CCacheManager.GlobalCache.Remove("EI", CEMUtil.GetEntityInstanceCacheKey(Id, SurrogateKeyValue));
                 CCacheManager.GlobalCache.Remove("EIR", CEMUtil.GetEntityInstanceCacheKey(Id, SurrogateKeyValue));
@@ -1608,6 +1603,11 @@ namespace PrireNor.EntityManager
                 if (CEntityManager.USE_VOLATILE_CACHE)
                     CCacheManager.GlobalCache.Remove("EIC", String.Format("{0}@{1}", Id, SurrogateKeyValue));
             }
+
+            // After a delete the object reverts to a new, unsaved state. Update and Delete will
+            // then throw, and Add can insert it again.
+            this.m_oSurrogateKeyValue = null;
+            this.m_bNewEntity = true;
 
             return bRetorno;
         }
@@ -4199,7 +4199,7 @@ namespace PrireNor.EntityManager
                     if (attrib.Source != this.SurrogateKey && nullableAttribute == null)
                         nullableAttribute = attrib;
 
-                    if (UtilCommons.IsNull(attrib.DefaultValue))
+                    if (attrib.Source != this.SurrogateKey && UtilCommons.IsNull(attrib.DefaultValue))
                     {
                         nullableAttribute = attrib;
                         break;
@@ -5430,9 +5430,6 @@ namespace PrireNor.EntityManager
 
                 attributesTarget.InternalAdd(atributo1.Name, atribCopy);
                 attributesTargetID.InternalAdd(atributo1.Id, atribCopy);
-                // The source attribute is disposed after copying, so this instance's
-                // associated-user attributes are unusable on the source object.
-                atributo1.Dispose();
             }
         }
 
