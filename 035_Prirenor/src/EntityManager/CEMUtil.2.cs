@@ -220,13 +220,13 @@ namespace PrireNor.EntityManager
         }
 
         /// <summary>
-        /// True while the entity's global cache is valid: it was refreshed less than GlobalCacheTimeOut
-        /// ticks ago. Never refreshed counts as expired.
+        /// True once the entity's global cache has timed out: it was refreshed GlobalCacheTimeOut ticks
+        /// ago or more. Never refreshed counts as timed out.
         /// </summary>
         public static bool CheckGlobalCacheTimeout(CEntity entity)
         {
             object date = PrireNor.Cache.CCacheManager.GlobalCache.GetData(GlobalCacheDateRegion, entity.Id.ToString(CultureInfo.InvariantCulture));
-            return date is DateTime && DateTime.Now.Ticks - ((DateTime)date).Ticks < entity.GlobalCacheTimeOut;
+            return !(date is DateTime) || DateTime.Now.Ticks - ((DateTime)date).Ticks >= entity.GlobalCacheTimeOut;
         }
 
         /// <summary>
@@ -243,7 +243,7 @@ namespace PrireNor.EntityManager
 
             if (entity.GlobalCacheTimeOut >= entity.InstanceCacheTimeOut)
             {
-                return !CheckGlobalCacheTimeout(entity);
+                return CheckGlobalCacheTimeout(entity);
             }
 
             if (instances == null || instances.Rows.Count == 0)

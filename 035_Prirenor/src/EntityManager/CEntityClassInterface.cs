@@ -1285,11 +1285,11 @@ namespace PrireNor.EntityManager
                 if (!m_bNewClassInstanceCache)
                 {
                     // When the global timeout is at least the instance timeout, only the global
-                    // check counts. A failed global check always gives false here.
+                    // check counts: the instance cache is valid while the global cache is fresh.
                     if (GlobalCacheTimeOut >= InstanceCacheTimeOut)
                     {
                         bool success = CEMUtil.CheckGlobalCacheTimeout(this);
-                        if (!success && InstanceCacheTimeOut > 0)
+                        if (success && InstanceCacheTimeOut > 0)
                         {
                             return false;
                         }
