@@ -2179,6 +2179,9 @@ namespace PrireNor.EntityManager
                 m_sProviderName =m_sProviderName ,
                 m_sSource=m_sSource,
                 m_sSurrogateKey=m_sSurrogateKey,
+                m_sOldSurrogateKey=m_sOldSurrogateKey,
+                m_sEntityKeySource=m_sEntityKeySource,
+                _guid=_guid,
                 _isProcessEntity = _isProcessEntity,
                 PkName=PkName,
                 DplyEnt = DplyEnt,
@@ -2820,6 +2823,9 @@ namespace PrireNor.EntityManager
                 this.BusinessKeyMapping = originalBK;
             }
 
+            // Business key changes are handled even when the composite key did not change.
+            this.UpdateLocalBizKey();
+
             //Update advanced metadata
             this.UpdateAdvancedMetadata();
 
@@ -2952,6 +2958,9 @@ namespace PrireNor.EntityManager
             m_arrKeyAttribs = m_arrOldKeyAttribs = new CAttributeMD[0];
 
             VirtualEntityDA.DeleteTable(sEntityKeyTable);
+
+            // ConvertToVirtual kept the surrogate key column on the source table, so it is the key again.
+            this.m_eKeyType = EntityKeyType.Identity;
 
             // The old key index on the source table is dropped only when there was a key.
             if (arrsOldKeyAttribCols.Length != 0)
@@ -3533,7 +3542,7 @@ namespace PrireNor.EntityManager
                 CEntityDA.DeleteRelatedAttribData(oAttribute.Id);
 
                 //Drop previous index if any (which name was auto-generated, so this function suits nicely)
-                m_oFactDA.DeleteFactIndex(m_sSource, oAttribute.Name);
+                m_oFactDA.DeleteFactIndex(m_sSource, oAttribute.Source);
 
                 //Delete attributes from hashtable
                 if (!isUser)
@@ -3739,6 +3748,9 @@ namespace PrireNor.EntityManager
             // searches again.
             if (m_idParentEntity > 0)
             {
+                if (!m_bAttributesLoaded)
+                    GetAttributesMetaData();
+
                 IDictionaryEnumerator oAttributeEnum = m_htAttributes.GetEnumerator();
                 while (oAttributeEnum.MoveNext())
                 {

@@ -112,7 +112,7 @@ namespace PrireNor.EntityManager.EntityFacade
                 DA.CEntityDA.DeleteRelatedAttribData(_idAttrib);
 
                 //Delete quick search indexes
-                _entity.GetFactDA().DeleteFactIndex(_entity.m_sName, _attribName);
+                _entity.GetFactDA().DeleteFactIndex(_entity.m_sSource, _attributeMd.Source);
 
                 //Delete attribute column
                 DA.CEntityDA.DeleteColumnInEntityTable(_attributeMd.QuotedSource, _entity.m_sSource);
