@@ -1456,7 +1456,7 @@ namespace PrireNor.EntityManager
                 if (split.Length%2 == 0)
                     continue;
 
-                string attrib = match.Groups[5].Success ? match.Groups[5].Captures[0].Value : match.Groups[2].Captures[0].Value;
+                string attrib = match.Groups[5].Success ? match.Groups[5].Captures[0].Value : match.Groups[3].Captures[0].Value;
                 string op = match.Groups[6].Captures[0].Value.Trim();
                 string val = match.Groups[7].Captures[0].Value.Trim();
 
