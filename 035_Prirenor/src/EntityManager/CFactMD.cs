@@ -1077,11 +1077,11 @@ namespace PrireNor.EntityManager
                             aRight.Update();
                             
                             //Remover índice anterior
-                            m_oFactDA.DeleteFactIndex(rightEntity.QuotedSource, rightEntity.Attributes[m_sOldSource].QuotedSource);
+                            m_oFactDA.DeleteFactIndex(rightEntity.QuotedSource, LeftEntity.SurrogateKey);
 
                             //Actualizar índice
                             m_oFactDA.CreateFactIndex(RightEntity.QuotedSource,
-                                                      RightEntity.Attributes[m_sSource].QuotedSource,
+                                                      LeftEntity.SurrogateKey,
                                                       false);
                         }
                         break;
