@@ -549,7 +549,7 @@ namespace PrireNor.EntityManager
                     #region everyday execution
 
                     while (iCurrentDate + 1 > iScheduledDate)
-                        iScheduledDate = iScheduledDate + m_repInterval;
+                        iScheduledDate = AddDays(iScheduledDate, m_repInterval);
 
                     dtStartDate = this.SetDateTime(iScheduledDate, m_repStartTime);
                     #endregion
@@ -558,7 +558,7 @@ namespace PrireNor.EntityManager
                 {
                     while (iCurrentDate > iScheduledDate)
                     {
-                        iScheduledDate = iScheduledDate + m_repInterval;
+                        iScheduledDate = AddDays(iScheduledDate, m_repInterval);
                     }
 
                     if (iCurrentTime < m_repEndTime && iScheduledDate == iCurrentDate)
@@ -568,10 +568,10 @@ namespace PrireNor.EntityManager
                             switch (m_repSubDayType)
                             {
                                 case (int)DailyFrequency.hours:
-                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 100);
+                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 10000);
                                     break;
                                 case (int)DailyFrequency.minutes:
-                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 10000);
+                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 100);
                                     break;
                             }
                         }
@@ -584,7 +584,7 @@ namespace PrireNor.EntityManager
                         {
                             //Update the simulated date and proceed as for everyday execution
                             while (iCurrentDate + 1 > iScheduledDate)
-                                iScheduledDate = iScheduledDate + m_repInterval;
+                                iScheduledDate = AddDays(iScheduledDate, m_repInterval);
 
                             dtStartDate = this.SetDateTime(iScheduledDate, m_repStartTime);
                         }
@@ -593,7 +593,7 @@ namespace PrireNor.EntityManager
                     {
                         iScheduledDate = m_repStartDate;
                         while (iCurrentDate + 1 > iScheduledDate)
-                            iScheduledDate = iScheduledDate + m_repInterval;
+                            iScheduledDate = AddDays(iScheduledDate, m_repInterval);
 
                         dtStartDate = this.SetDateTime(iScheduledDate, m_repStartTime);
                     }
@@ -657,7 +657,10 @@ namespace PrireNor.EntityManager
                 //return start parameters
                 dtStartDate = this.SetDateTime(m_repStartDate, m_repStartTime);
 
-                int iDaySchedule = Convert.ToInt32(dtStartDate.DayOfWeek);
+                int iStartDayOfWeek = Convert.ToInt32(dtStartDate.DayOfWeek);
+                if (iStartDayOfWeek == 0)
+                    iStartDayOfWeek = 7;
+                int iDaySchedule = iStartDayOfWeek;
 
                 while (iDaySchedule <= 7)
                 {
@@ -679,7 +682,7 @@ namespace PrireNor.EntityManager
                     }
                 }
 
-                dtStartDate = dtStartDate.AddDays(iDaySchedule - Convert.ToInt32(dtStartDate.DayOfWeek) + iAddition);
+                dtStartDate = dtStartDate.AddDays(iDaySchedule - iStartDayOfWeek + iAddition);
             }
             else
             {
@@ -701,10 +704,10 @@ namespace PrireNor.EntityManager
                             switch (m_repSubDayType)
                             {
                                 case (int)DailyFrequency.hours:
-                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 100);
+                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 10000);
                                     break;
                                 case (int)DailyFrequency.minutes:
-                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 10000);
+                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 100);
                                     break;
                             }
                         }
@@ -767,10 +770,10 @@ namespace PrireNor.EntityManager
                             switch (m_repSubDayType)
                             {
                                 case (int)DailyFrequency.hours:
-                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 100);
+                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 10000);
                                     break;
                                 case (int)DailyFrequency.minutes:
-                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 10000);
+                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 100);
                                     break;
                             }
                         }
@@ -796,6 +799,15 @@ namespace PrireNor.EntityManager
         #endregion
 
         #region Helpers functions
+
+        /// <summary>
+        /// Adds days to a yyyymmdd date along the calendar. For example, 20240130 plus 2 gives 20240201.
+        /// </summary>
+        private static int AddDays(int iDate, int iDays)
+        {
+            DateTime dtDate = new DateTime(iDate / 10000, (iDate % 10000) / 100, iDate % 100).AddDays(iDays);
+            return dtDate.Year * 10000 + dtDate.Month * 100 + dtDate.Day;
+        }
 
         /// <summary>
         /// Sets a date and time for the current next run time.
