@@ -283,6 +283,9 @@ namespace PrireNor.EntityManager{
                     throw new CEntityManagerException(BaseApplicationException.ENumberError.VIRTUAL_PROVIDER_NO_CLASS,
                         Prirenor.UtilCommon.CResources.GetResourceString("CVirtualTest_NotClass", "Class not defined for Provider"));
 
+                if (m_providerVirtualDA != null)
+                    ((IDisposable)m_providerVirtualDA).Dispose();
+
                 // Gets Provider DataAccess Class
                 Provider provider = new Provider() { CatalogName = m_sProviderName };
                 Assembly providerAssembly = new Assembly() { CatalogName = m_sAssemblyProviderName };
@@ -296,14 +299,14 @@ namespace PrireNor.EntityManager{
             }
             catch (Exception)
             {
+                // On failure the data access object is disposed and the field is cleared.
+                if (m_providerVirtualDA != null)
+                    ((IDisposable)m_providerVirtualDA).Dispose();
+                m_providerVirtualDA = null;
                 throw;
             }
             finally
             {
-                // The data access object is disposed on success too, but the field keeps its
-                // reference.
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
 
                 // Unregisters operation cache at thread level
                 PrireNor.Cache.CCacheManager.UnregisterOperationCache();
@@ -326,12 +329,10 @@ namespace PrireNor.EntityManager{
             }
             catch (Exception)
             {
-                throw;
-            }
-            finally
-            {
                 if (m_providerVirtualDA != null)
                     ((IDisposable)m_providerVirtualDA).Dispose();
+                m_providerVirtualDA = null;
+                throw;
             }
         }
 
@@ -360,6 +361,7 @@ namespace PrireNor.EntityManager{
             {
                 if (m_providerVirtualDA != null)
                     ((IDisposable)m_providerVirtualDA).Dispose();
+                m_providerVirtualDA = null;
             }
         }
 
@@ -383,6 +385,7 @@ namespace PrireNor.EntityManager{
             {
                 if (m_providerVirtualDA != null)
                     ((IDisposable)m_providerVirtualDA).Dispose();
+                m_providerVirtualDA = null;
             }
         }
 
@@ -422,6 +425,9 @@ namespace PrireNor.EntityManager{
                     throw new CEntityManagerException(BaseApplicationException.ENumberError.VIRTUAL_ENTITY_NO_CLASS,
                         Prirenor.UtilCommon.CResources.GetResourceString("CVirtualEntityTest_NotClass", "Class not defined for Entity"));
 
+                if (m_providerVirtualDA != null)
+                    ((IDisposable)m_providerVirtualDA).Dispose();
+
                 // Gets Provider DataAccess Class
                 Provider provider = new Provider() { CatalogName = m_sProviderName };
                 Assembly providerAssembly = new Assembly() { CatalogName = m_sAssemblyProviderName };
@@ -444,13 +450,13 @@ namespace PrireNor.EntityManager{
             }
             catch (Exception)
             {
+                if (m_providerVirtualDA != null)
+                    ((IDisposable)m_providerVirtualDA).Dispose();
+                m_providerVirtualDA = null;
                 throw;
             }
             finally
             {
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
-
                 // Unregisters operation cache at thread level
                 PrireNor.Cache.CCacheManager.UnregisterOperationCache();
             }
@@ -493,6 +499,7 @@ namespace PrireNor.EntityManager{
             {
                 if (m_providerVirtualDA != null)
                     ((IDisposable)m_providerVirtualDA).Dispose();
+                m_providerVirtualDA = null;
             }
         }
 
@@ -521,6 +528,7 @@ namespace PrireNor.EntityManager{
             {
                 if (m_providerVirtualDA != null)
                     ((IDisposable)m_providerVirtualDA).Dispose();
+                m_providerVirtualDA = null;
             }
         }
 
@@ -549,6 +557,7 @@ namespace PrireNor.EntityManager{
             {
                 if (m_providerVirtualDA != null)
                     ((IDisposable)m_providerVirtualDA).Dispose();
+                m_providerVirtualDA = null;
             }
         }
 
@@ -577,6 +586,7 @@ namespace PrireNor.EntityManager{
             {
                 if (m_providerVirtualDA != null)
                     ((IDisposable)m_providerVirtualDA).Dispose();
+                m_providerVirtualDA = null;
             }
         }
 
@@ -605,6 +615,7 @@ namespace PrireNor.EntityManager{
             {
                 if (m_providerVirtualDA != null)
                     ((IDisposable)m_providerVirtualDA).Dispose();
+                m_providerVirtualDA = null;
             }
         }
 
@@ -830,7 +841,7 @@ namespace PrireNor.EntityManager{
 
                         // Zero and negative indexes, and keys below 1, count as "no position".
                         // Such a child is keyed by its name alone.
-                        if (iSurrogateObjectIndex < 0 && lSurrogateKeyValue < 1)
+                        if (iSurrogateObjectIndex < 1 && lSurrogateKeyValue < 1)
                             son = father.getChild(s);
                         else if (iSurrogateObjectIndex > 0)
                             son = father.getChild(s, iSurrogateObjectIndex);
@@ -847,7 +858,7 @@ namespace PrireNor.EntityManager{
                             else
                                 son.Index = iSurrogateObjectIndex;
 
-                            if (iSurrogateObjectIndex < 0 && lSurrogateKeyValue < 1)
+                            if (iSurrogateObjectIndex < 1 && lSurrogateKeyValue < 1)
                                 father.addChild(s, son);
                             else if (iSurrogateObjectIndex > 0)
                                 father.addChild(s, iSurrogateObjectIndex, son);
@@ -1068,7 +1079,7 @@ namespace PrireNor.EntityManager{
 
             // Create the value XML tag
             string sTempLE = string.Format("<{0} attribType=\"{3}\" displayValue=\"{5}\" OldValue=\"{2}\">{1}</{0}>",
-                sKey, sValue, sOldValue, sAttribType, sEntityName, sDisplayValue, sAttribDisplayType, FactValue);
+                sKey, System.Security.SecurityElement.Escape(sValue), System.Security.SecurityElement.Escape(sOldValue), sAttribType, sEntityName, System.Security.SecurityElement.Escape(sDisplayValue), sAttribDisplayType, FactValue);
 
             // Search for old assignations
             for (int i = 0; i < alValue.Count; i++)
