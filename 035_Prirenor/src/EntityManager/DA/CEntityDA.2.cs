@@ -346,7 +346,7 @@ namespace PrireNor.EntityManager.DA
                 // TOP - WHERE - ROWNUM (Only ORACLE)
                 if (iTopReturnRows > 0 && provider.ProviderType == EProviderType.Oracle)
                 {
-                    sbBuiltSql.Append(sFilterNew.Length > 0 || sIDsList.Length > 0 ? " AND " : " WHERE ");
+                    sbBuiltSql.Append(sFilterNew.Length > 0 || sIDsList.Length > 0 || keyType == EntityKeyType.ExternalFields ? " AND " : " WHERE ");
                     sbBuiltSql.Append("ROWNUM <= ");
                     sbBuiltSql.Append(iTopReturnRows.ToString());
                     sbBuiltSql.Append(" ");
@@ -823,9 +823,9 @@ namespace PrireNor.EntityManager.DA
            Hashtable htJoinEntities,
            Hashtable htParameters)
         {
-            ConvertHashTableToDict(htParameters);
+            var dictParameters = ConvertHashTableToDict(htParameters);
 
-            return GetRelatedDataTable(sEntSource, eType, sDisplayText, sFilterText, sOrderText, htJoinEntities, htParameters);
+            return GetRelatedDataTableInt(sEntSource, eType, sDisplayText, sFilterText, sOrderText, htJoinEntities, dictParameters);
         }
 
         #endregion
