@@ -495,7 +495,16 @@ namespace PrireNor.EntityManager.DA
             // Walks the extension chain: if an entity extends this one, recurse into it; the
             // entity at the end of the chain is returned. An unknown id has no rows and Rows[0]
             // throws.
-            var dr = getDataProvider().RunQuery(string.Format("SELECT m.ident, e.idEnt idEntExtended FROM ENTITY m LEFT JOIN ENTITY e ON m.idEnt = e.extend WHERE m.ident = '{0}'", idEnt), "ENTITY").Tables[0].Rows[0];
+            DataRow dr;
+            var dataProvider = getDataProvider();
+            try
+            {
+                dr = dataProvider.RunQuery(string.Format("SELECT m.ident, e.idEnt idEntExtended FROM ENTITY m LEFT JOIN ENTITY e ON m.idEnt = e.extend WHERE m.ident = '{0}'", idEnt), "ENTITY").Tables[0].Rows[0];
+            }
+            finally
+            {
+                DisposeDataProvider(dataProvider);
+            }
 
             if (!UtilCommons.IsNull(dr["idEntExtended"]))
             {
