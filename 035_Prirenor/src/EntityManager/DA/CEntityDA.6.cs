@@ -525,9 +525,8 @@ namespace PrireNor.EntityManager.DA
         {
             var sColumnName = FinalEntColumnName;
 
-            // The lookup here is by name, using the source string, unlike
-            // addParameterFinalEntConstraints, which looks up by source.
-            Prirenor.BusinessEntities.Entities.Entity entity = DataContext.Entities.GetEntityByName(sEntSource);
+            // The lookup here is by source, as in addParameterFinalEntConstraints.
+            Prirenor.BusinessEntities.Entities.Entity entity = DataContext.Entities.GetEntityBySource(sEntSource);
             if (entity != null)
             {
                 // Update null default values to the final ent column
