@@ -743,6 +743,8 @@ namespace PrireNor.EntityManager.DA
                 {
                     dataProvider.Rollback(true);
                 }
+
+                throw;
             }
             finally
             {
