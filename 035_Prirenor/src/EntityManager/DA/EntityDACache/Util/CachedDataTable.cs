@@ -132,7 +132,7 @@ namespace PrireNor.EntityManager.DA.EntityDACache.Util
         /// </summary>
         private void LoadRowsCache()
         {
-            _rowsCache = new Dictionary<int, List<DataRow>>();
+            var rowsCache = new Dictionary<int, List<DataRow>>();
             var entityIdColumn = DataTableCache.Columns[_entityIdColumnName];
             foreach (DataRow row in DataTableCache.Rows)
             {
@@ -141,16 +141,18 @@ namespace PrireNor.EntityManager.DA.EntityDACache.Util
                 var entityId = Convert.ToInt32(row[entityIdColumn]);
 
                 List<DataRow> entityRows;
-                if (!_rowsCache.TryGetValue(entityId, out entityRows))
+                if (!rowsCache.TryGetValue(entityId, out entityRows))
                 {
                     //If there's no information then empty array
                     entityRows = new List<DataRow>();
-                    _rowsCache.Add(entityId, entityRows);
+                    rowsCache.Add(entityId, entityRows);
                 }
 
                 // Rows are grouped by reference, in the order the query returned them.
                 entityRows.Add(row);
             }
+
+            _rowsCache = rowsCache;
         }
     }
 }
