@@ -40,7 +40,7 @@ namespace PrireNor.EntityManager.DA
 
                 // Selecting "*" returns all attributes; otherwise only the key column is read.
                 var keyColumns = (bLoadAllAttributes) ? "*" : rightEntity.KeyColumn;
-                sSql.AppendFormat("SELECT {1} FROM {0} ", rightEntity.EntityName, keyColumns);
+                sSql.AppendFormat("SELECT {1} FROM {0} ", rightEntity.EntitySource, keyColumns);
 
                 sSql.AppendFormat(" WHERE {0}.{1} = @FactParam", rightEntity.EntitySource, attribSource.Source);
 
