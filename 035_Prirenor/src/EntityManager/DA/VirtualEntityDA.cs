@@ -154,6 +154,16 @@ namespace PrireNor.EntityManager.DA
                         entityQuery.Append(entity.KeyColumn);
                         entityQuery.AppendFormat("= @KeyColumn");
 
+                        if (sbUpdateList.Length == 0)
+                        {
+                            dataProvider.AddParameter(
+                                "@KeyColumn",
+                                EDataType.BigInt,
+                                8,
+                                UtilCommons.IsNull(entity.KeyValue),
+                                entity.KeyValue);
+                        }
+
                         entityQuery.Append(" ; ");
                     }
 
@@ -825,7 +835,7 @@ namespace PrireNor.EntityManager.DA
 
                 if (iTopReturnRows > 0 && dataProvider.ProviderType == EProviderType.Oracle)
                 {
-                    sbSQL.Append(sFilter.Length > 0 || sIDsList.Length > 0 ? " AND " : " WHERE ");
+                    sbSQL.Append(sFilter.Length > 0 || sIDsList.Length > 0 || entity.SurrogateKeyType == EntityKeyType.KeyGenerator ? " AND " : " WHERE ");
                     sbSQL.Append("ROWNUM <= ");
                     sbSQL.Append(iTopReturnRows.ToString());
                     sbSQL.Append(" ");
