@@ -1296,7 +1296,7 @@ namespace PrireNor.EntityManager.Entities
             // looks for the attribute directed to the same entity then sets the value to null
             if (entity.Facts[factName].RelationType == FactRelationType.Multiple_Multiple)
             {
-                this.addRelation(factName, item.getId());
+                factOwner.addRelation(factName, item.getId());
                 return;
             }
 
@@ -1340,7 +1340,7 @@ namespace PrireNor.EntityManager.Entities
                     // the same for each element.
                     if (entity.Facts[factName].RelationType == FactRelationType.Multiple_Multiple)
                     {
-                        this.addRelation(factName, attachElement.getId());
+                        factOwner.addRelation(factName, attachElement.getId());
                         continue;
                     }
 
