@@ -99,7 +99,8 @@ namespace PrireNor.EntityManager.Entities.DA
                         return null;
                     }
 
-                    var contentFile = (sbyte[])result.Rows[0]["fcCONTENT"];
+                    var contentValue = result.Rows[0]["fcCONTENT"];
+                    var contentFile = Convert.IsDBNull(contentValue) ? new sbyte[0] : (sbyte[])contentValue;
                     data = new sbyte[contentFile.Length];
                     // The sbyte cast relies on the CLR allowing byte[] to be read as sbyte[]; the
                     // copy gives a true sbyte array.
