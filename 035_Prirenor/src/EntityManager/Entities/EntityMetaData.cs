@@ -13,12 +13,12 @@ public class EntityMetaData
     /// </summary>
     private ArrayList attributesMetaData;
     private string entName;
-    private Hashtable attributesNames; //attrib names to attribsID
-    private Hashtable attributesIds; // attrib ID to position in array
+    private Hashtable attributesNames = new Hashtable(); //attrib names to attribsID
+    private Hashtable attributesIds = new Hashtable(); // attrib ID to position in array
 
     /// <summary>
-    /// Neither constructor creates the two lookup tables, so lookups or adds made before they are
-    /// assigned throw a NullReferenceException.
+    /// Both lookup tables are created with the instance; the list-taking constructor fills them
+    /// from the given attributes metadata.
     /// </summary>
     public EntityMetaData()
     {
@@ -29,6 +29,15 @@ public class EntityMetaData
     {
         this.attributesMetaData = attributesMetaData;
         this.entName = entName;
+        if (attributesMetaData != null)
+        {
+            for (int i = 0; i < attributesMetaData.Count; i++)
+            {
+                var amd = (AttributeMetaData)attributesMetaData[i];
+                attributesNames[amd.getAttribName()] = i;
+                attributesIds[amd.getIdAttrib()] = i;
+            }
+        }
     }
 
     public ArrayList getAttributesMetaData() 
