@@ -333,6 +333,7 @@ public class FileUploadRecord : BaseEntity, ISerializable, IFileUploadRecord
     /// Streaming context
     /// </param>
     public FileUploadRecord(SerializationInfo info, StreamingContext context)
+        : this()
     {
         this.fileName = info.GetString("fileName");
         this.data = (sbyte[])info.GetValue("data", typeof(sbyte[]));
