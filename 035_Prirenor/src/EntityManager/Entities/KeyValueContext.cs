@@ -95,9 +95,9 @@ namespace PrireNor.EntityManager.Entities
                 Hashtable htKeyValue = new Hashtable();
                 foreach (KeyValueAction keyValue in listKeyValue)
                 {
-                    // Hashtable.Add throws on a duplicate key, so the same attribute appearing
-                    // twice in the log fails this call.
-                    htKeyValue.Add(((AttributeAction)keyValue).getAttributeName(), ((AttributeAction)keyValue).getNewValue());
+                    // A later action for the same attribute overwrites the earlier one, so the
+                    // latest value wins.
+                    htKeyValue[((AttributeAction)keyValue).getAttributeName()] = ((AttributeAction)keyValue).getNewValue();
                 }
                 valueToReturn = htKeyValue;
             }
