@@ -292,7 +292,7 @@ namespace PrireNor.EntityManager.Entity
             // SQL is built.
             join.Source = nestedJoin ? null : entity.Source;
 
-            join.Table = GetEntitySource(relatedEntity, true);
+            join.Table = GetEntitySource(relatedEntity, false);
             join.TableKey = relatedEntity.SurrogateKey;
             join.AttributeName = attrib.Source;
            
@@ -456,8 +456,10 @@ namespace PrireNor.EntityManager.Entity
             {
                 if (part.Join == null)
                 {
-                    // Simple case - set alias to root entity
-                    part.Variable.Alias = string.Format("{0}.{1}", GetQuotedName(entity.Source), part.Variable.GetName());
+                    // Simple case - set alias to root entity; the surrogate key column (an "id"
+                    // filter rewritten by the caller) is not an attribute and is kept as it is
+                    string name = part.Variable.GetName();
+                    part.Variable.Alias = string.Format("{0}.{1}", GetQuotedName(entity.Source), string.Equals(name, entity.SurrogateKey, StringComparison.OrdinalIgnoreCase) ? name : GetResultColumnFromQueryPart(name, entity));
                 }
                 else
                 {
