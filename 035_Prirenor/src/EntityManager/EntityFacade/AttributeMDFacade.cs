@@ -59,14 +59,13 @@ namespace PrireNor.EntityManager.EntityFacade
 
             //validate attribute existence
             CEntityMD _entity = CEntityManagerMD.GetEntityMD(entityName);
-            // This lookup runs before attributes are loaded, so with an empty name it depends on
-            // what the table returns for a missing key; the resolved lookup below is the one used
-            // later.
-            CAttributeMD _attributeMd = _entity.m_htAttributes[attribName];
             if (!_entity.IsAttributesLoaded())
             {
                 _entity.GetAttributesMetaData();
             }
+            // Looks up by name when one is given, otherwise by id; the resolved lookup below is
+            // the one used later.
+            CAttributeMD _attributeMd = attribName.Length > 0 ? _entity.m_htAttributes[attribName] : _entity.m_htAttributesID[idAttrib];
 
             int _idAttrib;
             string _attribName;
