@@ -334,9 +334,7 @@ namespace PrireNor.EntityManager.EntityFacade
 
             if (!string.IsNullOrEmpty(entity.Source))
             {
-                // This assigns the entity's Source to itself, so the metadata source never changes
-                // here.
-                entity.Source = entity.Source;
+                entityMD.Source = entity.Source;
             }
 
             // A null or non-positive parent id leaves the current parent as it is.
