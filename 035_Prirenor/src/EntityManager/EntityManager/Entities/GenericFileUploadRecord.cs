@@ -94,8 +94,8 @@ namespace PrireNor.EntityManager.EntityManager.Entities
 
            
             // The size check and malware scan run before persisting, so rejected content is never
-            // stored. This line throws if the "fileName" key is missing.
-            string fileName = (Data["fileName"].ToString() != null) ? Data["fileName"].ToString() : "";
+            // stored. A missing or null "fileName" value is treated as an empty name.
+            string fileName = (Data.ContainsKey("fileName") && Data["fileName"] != null) ? Data["fileName"].ToString() : "";
             FileUploadRecord.VerifyUploadMaxFileSize(data, fileName);
             FileSecurityScan.FileScan(data, fileName);
 
