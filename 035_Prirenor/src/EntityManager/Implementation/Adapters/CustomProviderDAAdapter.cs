@@ -514,12 +514,12 @@ namespace PrireNor.EntityManager.Implementation.Adapters
         }
 
         /// <summary>
-        /// The incoming provider and metadata are not used; the custom layer is always initialised
-        /// with a null provider.
+        /// The incoming metadata is not used; a provider that does not wrap a custom provider
+        /// initialises the custom layer with a null provider.
         /// </summary>
         public void Init(IProviderVirtualDA objProvider, HybridDictionary htMetadata)
         {
-            ICustomProviderDA customProviderDA = null;
+            ICustomProviderDA customProviderDA = objProvider is CustomProviderDAAdapter ? ((CustomProviderDAAdapter)objProvider).CustomProvider : null;
             _customVirtualizationDA.Init(customProviderDA);
         }
 
