@@ -75,8 +75,10 @@ namespace PrireNor.EntityManager.Implementation
         /// <returns>Dataset with objects</returns>
         public DataSet GetEntityInstancesTable(string sEntSource, string[] arrsKeyColumns, string[] arrsColList, string sFilterText, bool bFillSchema, int iTopReturnRows, Dictionary<string, object> htParameters)
         {
-            // The htParameters argument is not passed on. This overload gives the same result as
-            // the one without parameters.
+            // The htParameters argument is passed on when the wrapped entity supports parameters.
+            IEntityVirtualDA11 objEntity11 = m_Entity as IEntityVirtualDA11;
+            if (objEntity11 != null)
+                return objEntity11.GetEntityInstancesTable(sEntSource, arrsKeyColumns, arrsColList, sFilterText, bFillSchema, iTopReturnRows, htParameters);
             return m_Entity.GetEntityInstancesTable(sEntSource, arrsKeyColumns, arrsColList, sFilterText, bFillSchema, iTopReturnRows);
         }
 
