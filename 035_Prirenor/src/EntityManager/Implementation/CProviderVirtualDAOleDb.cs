@@ -23,6 +23,11 @@ namespace PrireNor.EntityManager.Implementation
         /// </summary>
         public void Dispose()
         {
+            if (m_oProvider != null)
+            {
+                m_oProvider.Dispose();
+                m_oProvider = null;
+            }
         }
 
         /// <summary>
