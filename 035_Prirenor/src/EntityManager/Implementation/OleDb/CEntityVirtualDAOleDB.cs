@@ -207,20 +207,20 @@ namespace PrireNor.EntityManager.Implementation.OleDb
                     // Add filter
                     sbSQL.Append(sFilterText);
                 }
-                if (iTopReturnRows > 0 && m_objProvider.GetOleDbProvider == "MSDAORA")
-                {
-                    // If filter
-                    sbSQL.Append(!string.IsNullOrEmpty(sFilterText) ? " AND " : " WHERE ");
-
-                    //rows limits
-                    sbSQL.Append("ROWNUM <= ");
-                    sbSQL.Append(iTopReturnRows.ToString());
-                    sbSQL.Append(" ");
-                }
-
                 //order by
                 sbSQL.Append(" ORDER BY ");
                 sbSQL.Append(string.Join(",", arrsKeyColumns));
+
+                if (iTopReturnRows > 0 && m_objProvider.GetOleDbProvider == "MSDAORA")
+                {
+                    // Wrap the ordered query so the rows limit applies after ordering
+                    sbSQL.Insert(0, "SELECT * FROM (");
+
+                    //rows limits
+                    sbSQL.Append(") WHERE ROWNUM <= ");
+                    sbSQL.Append(iTopReturnRows.ToString());
+                    sbSQL.Append(" ");
+                }
 
                 //Create command
                 oledbCmd = m_objProvider.GetCommand();
@@ -299,20 +299,20 @@ namespace PrireNor.EntityManager.Implementation.OleDb
                     // Add filter
                     sbSQL.Append(sFilterText);
                 }
-                if (iTopReturnRows > 0 && m_objProvider.GetOleDbProvider == "MSDAORA")
-                {
-                    // If filter
-                    sbSQL.Append(!string.IsNullOrEmpty(sFilterText) ? " AND " : " WHERE ");
-
-                    //rows limits
-                    sbSQL.Append("ROWNUM <= ");
-                    sbSQL.Append(iTopReturnRows.ToString());
-                    sbSQL.Append(" ");
-                }
-
                 //order by
                 sbSQL.Append(" ORDER BY ");
                 sbSQL.Append(String.Join(",", arrsKeyColumns));
+
+                if (iTopReturnRows > 0 && m_objProvider.GetOleDbProvider == "MSDAORA")
+                {
+                    // Wrap the ordered query so the rows limit applies after ordering
+                    sbSQL.Insert(0, "SELECT * FROM (");
+
+                    //rows limits
+                    sbSQL.Append(") WHERE ROWNUM <= ");
+                    sbSQL.Append(iTopReturnRows.ToString());
+                    sbSQL.Append(" ");
+                }
 
                 //Create command
                 oledbCmd = m_objProvider.GetCommand();
@@ -629,6 +629,9 @@ namespace PrireNor.EntityManager.Implementation.OleDb
                             if (identity != null && identity != DBNull.Value)
                                 autoIDValue = Convert.ToInt32(identity);
                             break;
+
+                        default:
+                            throw new CustomVirtualizationException("Auto key columns are not supported for provider " + m_objProvider.GetOleDbProvider + ".");
                     }
 
                 }

@@ -135,20 +135,21 @@ namespace PrireNor.EntityManager.Implementation.Ora
                     strSQL.Append(sFilterText);
                 }
 
-                // The ROWNUM limit is added only when the provider reports MSDAORA. With any other
-                // provider, iTopReturnRows has no effect here.
-                if (iTopReturnRows > 0 && m_objProvider.GetOleDbProvider == "MSDAORA")
-                {
-                    strSQL.Append((!String.IsNullOrEmpty(sFilterText)) ? " AND " : " WHERE ");
-                    strSQL.Append("ROWNUM <= ");
-                    strSQL.Append(iTopReturnRows.ToString());
-                    strSQL.Append(" ");
-                }
-
                 // Ordering is always by the key columns, in the order given.
                 strSQL.Append(" ORDER BY ");
 
                 strSQL.Append(String.Join(",", arrsKeyColumns));
+
+                // The ROWNUM limit is added only when the provider reports MSDAORA. With any other
+                // provider, iTopReturnRows has no effect here. The ordered query is wrapped so the
+                // limit applies after ordering.
+                if (iTopReturnRows > 0 && m_objProvider.GetOleDbProvider == "MSDAORA")
+                {
+                    strSQL.Insert(0, "SELECT * FROM (");
+                    strSQL.Append(") WHERE ROWNUM <= ");
+                    strSQL.Append(iTopReturnRows.ToString());
+                    strSQL.Append(" ");
+                }
 
                 objCommand = m_objProvider.GetCommand();
                 objCommand.CommandText = strSQL.ToString();
@@ -203,17 +204,17 @@ namespace PrireNor.EntityManager.Implementation.Ora
                     strSQL.Append(sFilterText);
                 }
 
-                if (iTopReturnRows > 0 && m_objProvider.GetOleDbProvider == "MSDAORA")
-                {
-                    strSQL.Append((!String.IsNullOrEmpty(sFilterText)) ? " AND " : " WHERE ");
-                    strSQL.Append("ROWNUM <= ");
-                    strSQL.Append(iTopReturnRows.ToString());
-                    strSQL.Append(" ");
-                }
-
                 strSQL.Append(" ORDER BY ");
 
                 strSQL.Append(String.Join(",", arrsKeyColumns));
+
+                if (iTopReturnRows > 0 && m_objProvider.GetOleDbProvider == "MSDAORA")
+                {
+                    strSQL.Insert(0, "SELECT * FROM (");
+                    strSQL.Append(") WHERE ROWNUM <= ");
+                    strSQL.Append(iTopReturnRows.ToString());
+                    strSQL.Append(" ");
+                }
 
                 objCommand = m_objProvider.GetCommand();
                 // Filter text uses @name placeholders. Every "@" in the finished statement becomes
