@@ -284,9 +284,8 @@ namespace PrireNor.EntityManager.Implementation.SqlServer
                                 command.Parameters[i].Value = columnMetaData.Value;
                             }
 
+                            i++;
                         }
-
-                        i++;
                     }
                 }
 
@@ -555,6 +554,7 @@ namespace PrireNor.EntityManager.Implementation.SqlServer
                     switch (m_objProvider.GetOleDbProvider)
                     {
                         case "SQLOLEDB":
+                        default:
                             SQL.Append(" SELECT SCOPE_IDENTITY() ");
                             dbCommandAdd.CommandText = SQL.ToString();
                             recId = dbCommandAdd.ExecuteScalar();
