@@ -2611,13 +2611,14 @@ namespace Prirenor.DA
         /// <param name="oP">IParameter to convert</param>
         private SqlParameter ConvertParameterToSqlParameter(CSqlParameter oP)
         {
-            // With Unicode support, VarChar is sent as NVarChar. Sizes above 4000 stay VarChar
-            // because nvarchar(n) allows at most 4000 characters. Size 100 gives NVarChar(100);
-            // size 5000 gives VarChar(5000).
+            // With Unicode support, VarChar is sent as NVarChar. Sizes above 4000 are sent as
+            // nvarchar(max) because nvarchar(n) allows at most 4000 characters. Size 100 gives
+            // NVarChar(100); size 5000 gives NVarChar(max).
             SqlDbType eDbType = (oP.DataType == SqlDbType.VarChar && UnicodeSupportEnabled) ? SqlDbType.NVarChar : oP.DataType;
+            var iSize = oP.Size;
             if (UnicodeSupportEnabled && eDbType == SqlDbType.NVarChar && oP.Size > 4000)
             {
-                eDbType = SqlDbType.VarChar;
+                iSize = -1;
             }
 
             // String to compare
@@ -2650,7 +2651,7 @@ namespace Prirenor.DA
                 }
             }
 
-            SqlParameter oParam = new SqlParameter(oP.ParameterName, eDbType, oP.Size);
+            SqlParameter oParam = new SqlParameter(oP.ParameterName, eDbType, iSize);
             oParam.Value = oP.Value;
             oParam.Direction = (ParameterDirection)oP.Direction;
             oParam.Precision = oP.Precision;

@@ -2092,19 +2092,20 @@ namespace Vision.DA
             SqlDbType eDbType = oP.DataType;
 
             // With Unicode on, VarChar parameters go out as NVarChar. An NVarChar larger than 4000
-            // characters, the largest sized nvarchar, falls back to VarChar. Example: VarChar size
-            // 200 goes out as NVarChar(200), while VarChar size 5000 becomes NVarChar and then
-            // VarChar again.
+            // characters, the largest sized nvarchar, goes out as nvarchar(max). Example: VarChar
+            // size 200 goes out as NVarChar(200), while VarChar size 5000 goes out as
+            // NVarChar(max).
             if (oP.DataType == SqlDbType.VarChar && this.UnicodeSupportEnabled)
                 eDbType = SqlDbType.NVarChar;
 
+            var iSize = oP.Size;
             if (this.UnicodeSupportEnabled && eDbType == SqlDbType.NVarChar && oP.Size > 4000)
-                eDbType = SqlDbType.VarChar;
+                iSize = -1;
 
             // Unless the parameter asks for the current value, SourceVersion is Original, so
             // row-bound parameters in update and delete commands match on the row's original
             // value.
-            return new SqlParameter(oP.ParameterName, eDbType, oP.Size)
+            return new SqlParameter(oP.ParameterName, eDbType, iSize)
             {
                 Value = oP.Value,
                 Direction = (ParameterDirection)oP.Direction,

@@ -337,9 +337,9 @@ namespace PrireNor.EntityManager.Implementation.Ora
 
 
         /// <summary>
-        /// Runs the query against the shared connection and always closes it in finally, which also
-        /// drops any transaction reference held by this object. The accumulated parameters are not
-        /// cleared here.
+        /// Runs the query against the shared connection and closes it in finally when no
+        /// transaction is pending; inside BeginTransaction it stays open for Commit or Rollback.
+        /// The accumulated parameters are not cleared here.
         /// </summary>
         public DataSet RunQuery (string sQuery, string sTableName)
         {
@@ -353,6 +353,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
                 OpenConnection ();
                 oConn = m_oledbConn;
                 oCmd.Connection = oConn;
+                oCmd.Transaction = m_oledbTrans;
 
                 // Replace the generic quoted name delimiters with Oracle's double quotes
                 sQuery = sQuery.Replace(CDAUtil.DatabaseProperties.QuotedNameOpenChar.FirstOrDefault(), '"');
@@ -378,7 +379,7 @@ namespace PrireNor.EntityManager.Implementation.Ora
             finally
             {
                 oCmd = null;
-                CloseConnection ();
+                if (m_oledbTrans == null) CloseConnection ();
                 oConn = null;
                 CChrono.Stop (CChrono.prefixDB);
             }

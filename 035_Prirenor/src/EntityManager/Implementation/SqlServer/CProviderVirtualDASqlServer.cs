@@ -389,6 +389,7 @@ namespace PrireNor.EntityManager.Implementation.SqlServer
                 m_oledbConn = this.m_oledbConn;
 
                 oCmd.Connection = m_oledbConn;
+                oCmd.Transaction = this.m_oledbTrans;
                 oCmd.CommandText = sQuery;
                 oCmd.CommandType = CommandType.Text;
                 // Copies every accumulated parameter onto the command. The list is not cleared
@@ -416,10 +417,10 @@ namespace PrireNor.EntityManager.Implementation.SqlServer
                 oCmd = null;
                 DisposeDataAdapter(oDataAdapter);
                 oDataAdapter = null;
-                // Closes and clears the shared connection and transaction after every call. A
-                // RunQuery made inside BeginTransaction therefore ends that transaction's
-                // connection without a commit, and the filled dataset stays usable without it.
-                CloseConnection();
+                // Closes and clears the shared connection after every call made outside a
+                // transaction. A RunQuery made inside BeginTransaction keeps the connection open
+                // for Commit or Rollback, and the filled dataset stays usable without it.
+                if (this.m_oledbTrans == null) CloseConnection();
                 m_oledbConn = null;
                 //Lee el cronometro y le envia a un objeto cChronoContainerCompodoc
                 // el tiempo.
@@ -582,14 +583,14 @@ namespace PrireNor.EntityManager.Implementation.SqlServer
                     : oP.DataType;
 
             // Unicode support, if the parameter is nvarchar and more than 4000 characters
-            // then the CParameter must be cast to varchar, because ODBC driver don't support
-            // nvarchar bigger than 4000 chars
+            // then the CParameter is sent as nvarchar(max), so Unicode characters are kept
+            var iSize = oP.Size;
             if (UnicodeSupportEnabled && p_oDataType == SqlDbType.NVarChar && oP.Size > 4000)
             {
-                p_oDataType = SqlDbType.VarChar;
+                iSize = -1;
             }
 
-            var oParam = new SqlParameter(oP.ParameterName, p_oDataType, oP.Size)
+            var oParam = new SqlParameter(oP.ParameterName, p_oDataType, iSize)
             {
                 Value = oP.Value,
                 Direction = (ParameterDirection)oP.Direction,
