@@ -67,7 +67,7 @@ namespace PrireNor.EntityManager.PAL.XPath
                 return metamanager.GetByParentId<Attrib>(_entityId)?
                                   .OrderBy(a => a.Order)?
                                   .FirstOrDefault()?
-                                  .DisplayName;
+                                  .CatalogName;
 
             var attribute             = metamanager.GetById<Attrib>(entity.DisplayAttribute.Value);
             return attribute.CatalogName;
