@@ -52,10 +52,10 @@ namespace PrireNor.EntityManager.PAL.XPath
         private DateTime ToNetTime(string value)
         {        
             // Any offset after a sign is discarded, so the value is read as plain UTC
-            // milliseconds; a leading minus leaves nothing to convert.
-            if (value.Contains("-"))
+            // milliseconds; a leading minus marks a date before the epoch and is kept.
+            if (value.LastIndexOf("-", StringComparison.Ordinal) > 0)
             {
-                value = value.Substring(0, value.IndexOf("-",StringComparison.Ordinal));
+                value = value.Substring(0, value.LastIndexOf("-", StringComparison.Ordinal));
             }
 
             if (value.Contains("+"))
