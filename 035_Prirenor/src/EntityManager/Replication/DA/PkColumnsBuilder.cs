@@ -30,7 +30,7 @@ namespace PrireNor.EntityManager.Replication.DA {
                     builder.AppendFormat(" AND ");
                 }
                 if (!string.IsNullOrWhiteSpace(rel.InnerSQLRelationClauses)) {
-                    builder.Insert(0, rel.InnerSQLRelationClauses);
+                    builder.Insert(0, rel.InnerSQLRelationClauses + " ");
                 }
                 builder.AppendFormat("{0}.{1} = {2}.{3}", rel.FKTableAlias, rel.FKColumn, rel.PKTableAlias, rel.PKColumn);
             }
@@ -110,7 +110,7 @@ namespace PrireNor.EntityManager.Replication.DA {
                     var attributes = new string[numRelAttrib];
                     System.Array.Copy(fkColumns, currentColumn, attributes, 0, numRelAttrib);
                     SqlRelationResult relation = BuildSqlRelation(pkEntity, attrib.RelatedEntity, attributes, pkAlias, ref aliasNum);
-                    pkFkClause.Insert(0, relation.SqlExpression);
+                    pkFkClause.Insert(0, relation.SqlExpression + " ");
                     pkFkClause.AppendFormat("{0}.{1} = {2}.{3}", entityTable, attrib.Source, relation.TableAlias, attrib.RelatedEntity.SurrogateKey);
 
                     currentColumn += numRelAttrib;
