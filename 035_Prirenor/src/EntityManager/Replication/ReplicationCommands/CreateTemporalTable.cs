@@ -30,7 +30,7 @@ namespace PrireNor.EntityManager.Replication.ReplicationCommands
             var tempTableName = "tmp" + TableNameGenerator.GetUniqueKey(23);
             string[] currentEntityColumns = CommandModel.Attributes.Select(attrib => attrib.QuotedSource).ToArray();
             // The name actually created is kept, and it may differ from tempTableName;
-            // AddColumnToEntityTable below still uses tempTableName.
+            // AddColumnToEntityTable below uses the kept name.
             CommandModel.TemporalTableName = CEntityDA.CreateSyncTempTable(CommandModel.Parameters.Configuration, selectedEntity.Source, tempTableName, currentEntityColumns);
 
             Dictionary<string, ColumnMapping> columnMapping = MapStandardAttributeColumns(CommandModel.Attributes);
@@ -85,7 +85,7 @@ namespace PrireNor.EntityManager.Replication.ReplicationCommands
             {
                 // Generated names such as tmpColumn0 and tmpColumn1 are unique within this table.
                 var columnName = "tmpColumn" + i++;
-                CEntityDA.AddColumnToEntityTable(columnName, subColumnInfo.AttributeMD.Type, subColumnInfo.AttributeMD.MaxLength, tempTableName, true);
+                CEntityDA.AddColumnToEntityTable(columnName, subColumnInfo.AttributeMD.Type, subColumnInfo.AttributeMD.MaxLength, CommandModel.TemporalTableName, true);
                 columnMapping.Add(
                     subColumnInfo.ColumnName,
                     new ColumnMapping()
