@@ -60,7 +60,7 @@ namespace PrireNor.EntityManager.Replication.ReplicationCommands
                     {
                         foreach (var relatedAttribute in mapping.RelatedAttributes)
                         {
-                            selectColumns.Add(new RelatedColumn() { Value = mapping.TempColumnName });
+                            selectColumns.Add(new RelatedColumn() { Value = relatedAttribute.DestColumnName });
                             insertColumns.Add(relatedAttribute.DestColumnName);
                         }
                     }
@@ -91,6 +91,11 @@ namespace PrireNor.EntityManager.Replication.ReplicationCommands
                 var rowsCopied = 0;
                 foreach (var script in scripts)
                 {
+                    if (string.IsNullOrWhiteSpace(script))
+                    {
+                        continue;
+                    }
+
                     var rows = dataProvider.ExecuteQuery(script);
                     // A negative count from the provider is taken as zero so it does not lower the
                     // total.
