@@ -209,6 +209,7 @@ namespace PrireNor.EntityManager
         /// </summary>
         private CEntityManager.EntityKeyInfo CheckAndCreateVirtualEntityKey(CEntity oEmptyEnt, LocalBusinessKeyValue localBusinessKey)
         {
+            ICustomProviderDA customProvider = null;
             try
             {
                 // The business key is built first so it can be passed to the external existence
@@ -223,7 +224,7 @@ namespace PrireNor.EntityManager
                     Id = oEmptyEnt.GuidAssemblyClass
                 };
 
-                ICustomProviderDA customProvider = CEntityAssemblyManager.GetCustomProviderDAClass(oProvider, oProviderAssembly, oProviderAssemblyClass, oEmptyEnt.ProviderMetadata);
+                customProvider = CEntityAssemblyManager.GetCustomProviderDAClass(oProvider, oProviderAssembly, oProviderAssemblyClass, oEmptyEnt.ProviderMetadata);
                 Assembly oEntityAssembly = new Assembly { CatalogName = oEmptyEnt.AssemblyEntityName };
                 ICustomVirtualizationDA virtualizationAssembly = CEntityAssemblyManager.GetCustomVirtualizationDAClass(customProvider, oEntityAssembly, oEmptyEnt.ClassEntityName, oEmptyEnt.FullClassEntityName, oEmptyEnt.EntityMetadata);
 
@@ -243,9 +244,16 @@ namespace PrireNor.EntityManager
                 //If we recieved this exception we want to pass to the caller and stop process
                 throw;
             }
-            catch
+            catch (Exception ex)
             {
-                throw new CustomVirtualizationException("", new ArgumentNullException());
+                throw new CustomVirtualizationException(ex.Message, ex);
+            }
+            finally
+            {
+                if (customProvider != null)
+                {
+                    customProvider.Dispose();
+                }
             }
         }
 
