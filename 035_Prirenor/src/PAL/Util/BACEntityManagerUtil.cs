@@ -248,7 +248,7 @@ namespace PrireNor.PAL.Util
                     else
                     {
                         // The fact branch parses filters like "[id=5]" (surrogate key "5") or
-                        // "[2]" (zero-based index 2 for GetRelatedEntity).
+                        // "[2]" (one-based index, passed as zero-based 1 to GetRelatedEntity).
                         try
                         {
                             //Se asume que es un fact
@@ -272,7 +272,7 @@ namespace PrireNor.PAL.Util
                                     // integer, which sends control to the catch below.
                                     index = int.Parse(arrayPaths[i].Substring(
                                                 arrayPaths[i].IndexOf("[") + 1,
-                                                arrayPaths[i].IndexOf("]") - (arrayPaths[i].IndexOf("[") + 1)));
+                                                arrayPaths[i].IndexOf("]") - (arrayPaths[i].IndexOf("[") + 1))) - 1;
                                 }
                                 factName = factName.Substring(0, factName.IndexOf("["));
                             }
@@ -354,8 +354,8 @@ namespace PrireNor.PAL.Util
             {
                 if (index >= 0)
                 {
-                    // The index is zero-based here, while SetEMValueXPath and
-                    // ConvertXPathToIndexes treat "[n]" as one-based.
+                    // The index is zero-based here; GetEMEntityXPath passes the one-based
+                    // "[n]" of the path as n - 1, as SetEMValueXPath reads it.
                     entity = oEnt.Facts[sFactName].ChildEntities.GetByIndex(index);
                 }
                 else
