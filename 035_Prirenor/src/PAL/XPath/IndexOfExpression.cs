@@ -38,7 +38,7 @@ namespace PrireNor.PAL.XPath
             this.itemToSearch = itemToSearch.Trim();
             if (this.itemToSearch.StartsWith("'"))
             {
-                this.itemToSearch = itemToSearch.Substring(1, itemToSearch.Length - 1);
+                this.itemToSearch = this.itemToSearch.Substring(1, this.itemToSearch.Length - 1);
             }
 
         }
@@ -76,8 +76,8 @@ namespace PrireNor.PAL.XPath
             object itemCheck = null;
             object base2 = expElements[0];
 
-            // The search text is typed from the first element only. Ints parse as int, and floats
-            // and doubles parse as double with invariant culture. Non-numeric text throws
+            // The search text is typed from the first element only. Ints parse as int, floats parse
+            // as float and doubles parse as double with invariant culture. Non-numeric text throws
             // FormatException.
             if (base2 is int)
             {
@@ -85,7 +85,7 @@ namespace PrireNor.PAL.XPath
             }
             else if (base2 is float)
             {
-                itemCheck = Convert.ToDouble(this.itemToSearch, CultureInfo.InvariantCulture);
+                itemCheck = Convert.ToSingle(this.itemToSearch, CultureInfo.InvariantCulture);
             }
             else if (base2 is double)
             {
