@@ -43,6 +43,10 @@ namespace PrireNor.PAL.XPath
 		private string GetParentXPath(string xPath)
 		{
 			int postion= xPath.LastIndexOf('.');
+			if (postion < 0)
+			{
+				return string.Empty;
+			}
 			return xPath.Substring(0, postion);
 		}
 
