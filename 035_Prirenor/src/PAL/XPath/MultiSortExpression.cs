@@ -72,9 +72,9 @@ namespace PrireNor.PAL.XPath
                     var items = (IBaseEntity[])data.ToArray(typeof(IBaseEntity));
                     var groupedColumns = new List<BaseEntityComparerUnit>();
 
-                    // Each grouped column has to be a string or the foreach cast throws; empty
+                    // Each grouped column is used by its text; empty
                     // entries are skipped.
-                    foreach (string unit in sortColumns)
+                    foreach (string unit in sortColumns.Select(c => c?.ToString()))
                     {
                         if (!string.IsNullOrEmpty(unit))
                         {
