@@ -31,7 +31,7 @@ namespace PrireNor.PAL.XPath
 			{
 				// Only the leading quote is cut here; a trailing quote would make Convert.ToInt32
 				// throw later.
-				this.indexToRemove = indexToRemove.Substring(1,indexToRemove.Length-1);
+				this.indexToRemove = this.indexToRemove.Substring(1,this.indexToRemove.Length-1);
 			}
 		}
 
