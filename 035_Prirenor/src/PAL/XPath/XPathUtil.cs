@@ -382,9 +382,9 @@ namespace PrireNor.PAL.XPath
 
             try
             {
-                // FileShare.Write lets other writers open the same temporary file while this
-                // stream is open.
-                fileToAttach = new FileStream(fileFullName, FileMode.Create, FileAccess.Write, FileShare.Write);
+                // FileShare.None keeps other writers from opening the same temporary file while
+                // this stream is open.
+                fileToAttach = new FileStream(fileFullName, FileMode.Create, FileAccess.Write, FileShare.None);
                 isPathValid = true;
             }
             catch (IOException)
@@ -411,7 +411,7 @@ namespace PrireNor.PAL.XPath
             
             if (!isPathValid)
             {
-                // The fallback stream opens with FileShare.None, unlike the first attempt.
+                // The fallback stream opens with FileShare.None, like the first attempt.
                 fileToAttach = new FileStream(fileFullName, FileMode.Create, FileAccess.Write, FileShare.None);
             }
             
