@@ -40,9 +40,8 @@ namespace PrireNor.PAL.XPath
 				if (_context is LocalizableBaseEntity)
 				{
 					string evalXpath = XPathUtil.ConcatXPath(m_xpathContext, m_xpath);
-					// Localizable contexts are read with m_xpath alone, and the joined evalXpath
-					// is not used.
-					result = InstanceLocalizationUtil.GetLocalizedValue((LocalizableBaseEntity)_context, m_xpath);
+					// Localizable contexts are read with the joined evalXpath.
+					result = InstanceLocalizationUtil.GetLocalizedValue((LocalizableBaseEntity)_context, evalXpath);
 					if (result is IBaseEntity)
 					{
 						// Referenced entities are wrapped again so further steps stay localized.
