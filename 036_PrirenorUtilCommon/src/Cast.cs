@@ -43,15 +43,15 @@ namespace Prirenor.UtilCommon
         /// </summary>
         /// <typeparam name="T">Base Type</typeparam>
         /// <param name="subClassObject">Target object</param>
-        /// <param name="throwErrorIfNull">Not used; a null object is returned as null.</param>
+        /// <param name="throwErrorIfNull">if set to <c>true</c> throws error if null.</param>
         /// <returns>T if subClassObject is instance of <see cref="T"/></returns>
         /// <exception cref="System.InvalidCastException">if (!(TBase is IAssignableFrom<subClassObject))</exception>
         public static T To<T>(object subClassObject, bool throwErrorIfNull) where T : class
         {
             T castedObject;
-            // throwErrorIfNull is never passed on, so null never throws here and is returned as
-            // null; only a non-null object of the wrong type throws.
-            if (!TryTo<T>(subClassObject, out castedObject, false)) throw new InvalidCastException();
+            // throwErrorIfNull is passed on, so null throws only when requested and is otherwise
+            // returned as null; a non-null object of the wrong type throws.
+            if (!TryTo<T>(subClassObject, out castedObject, throwErrorIfNull)) throw new InvalidCastException();
             return castedObject;
         }
 
