@@ -39,9 +39,9 @@ namespace Prirenor.UtilCommon
             // GetProperty returns null for an unknown name, and the next line then throws
             // NullReferenceException.
             var prop = typeof(T).GetProperty(lookForProperty);
-            // The early exit needs both a missing getter and a differing type; a readable property
-            // of another type still goes on to the loop.
-            if (!prop.CanRead && prop.PropertyType != lookForValue.GetType())
+            // The early exit covers a missing getter, a null value or a differing type; no item can
+            // match in any of those cases.
+            if (!prop.CanRead || lookForValue == null || prop.PropertyType != lookForValue.GetType())
                 return null;
 
             // Computed once, outside the loop, so the reflection check is not repeated per item.
