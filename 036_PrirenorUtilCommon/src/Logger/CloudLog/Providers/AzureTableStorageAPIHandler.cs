@@ -16,14 +16,16 @@ using Prirenor.UtilCommon.Logger.CloudLog.Util;
 namespace Prirenor.UtilCommon.Logger.CloudLog.Providers
 {
     /// <summary>
-    /// Account name, key and endpoint suffix are static, so each new instance replaces them for
-    /// every existing handler and for BatchCollector URLs.
+    /// Account name, key and endpoint suffix belong to each instance; BatchCollector URLs use the
+    /// account and suffix of the last handler created.
     /// </summary>
     public class AzureTableStorageAPIHandler : IAzureTableStorageApiHandler
     {
-        private static string _apiKey;
-        private static string _accountName;
-        private static string _suffix;
+        private string _apiKey;
+        private string _accountName;
+        private string _suffix;
+        private static string _lastAccountName;
+        private static string _lastSuffix;
 
         /// <summary>
         /// Collects insert and delete operations for PerformEntityGroupTransaction; URLs use
@@ -46,7 +48,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Providers
                 _batchElements.Add(new BatchElement()
                 {
                     Method = HttpMethod.Delete,
-                    Url = string.Format("https://{0}.table.{1}/{2}", AzureTableStorageAPIHandler._accountName, AzureTableStorageAPIHandler._suffix, tableStorageName),
+                    Url = string.Format("https://{0}.table.{1}/{2}", AzureTableStorageAPIHandler._lastAccountName, AzureTableStorageAPIHandler._lastSuffix, tableStorageName),
                     ContentType = "http"
                 });
             }
@@ -56,7 +58,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Providers
                 _batchElements.Add(new BatchElement()
                 {
                     Method = HttpMethod.Post,
-                    Url = string.Format("https://{0}.table.{1}/{2}", AzureTableStorageAPIHandler._accountName, AzureTableStorageAPIHandler._suffix, entityTable.GetTableStorageName()),
+                    Url = string.Format("https://{0}.table.{1}/{2}", AzureTableStorageAPIHandler._lastAccountName, AzureTableStorageAPIHandler._lastSuffix, entityTable.GetTableStorageName()),
                     Content = entityTable.GetJsonStruct().ToString(),
                     ContentType = "json",
                 });
@@ -76,6 +78,8 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Providers
             _accountName = accountName;
             _apiKey = apiKey;
             _suffix = suffix ?? "core.windows.net";
+            _lastAccountName = _accountName;
+            _lastSuffix = _suffix;
         }
 
         /// <param name="xMsDate">The x-ms-data.</param>
@@ -332,15 +336,16 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Providers
             List<BatchElement> batchElements = new List<BatchElement>(entities.Count);
 
             int numTransaction = 0;
-            string rowKeyGroupPrevious = "";
+            var rowKeyCounts = new Dictionary<string, int>();
             foreach (IEntityTable entity in entities)
             {
                 // Añadimos secuencia al row key (el numTransaction unicamente evita que se encuentren dos elementos en el mismo batch con el mismo row key)
                 var entityTable = entity as EntityTable;
-                // The sequence restarts at 1 on each change of RowKey and only goes up for
-                // consecutive equal keys, so equal keys must be adjacent to get distinct suffixes.
-                numTransaction = (rowKeyGroupPrevious == entityTable.RowKey ? numTransaction + 1 : 1);
-                rowKeyGroupPrevious = entityTable.RowKey;
+                // The sequence is counted per RowKey, so equal keys get distinct suffixes wherever
+                // they appear in the list.
+                rowKeyCounts.TryGetValue(entityTable.RowKey ?? "", out numTransaction);
+                numTransaction++;
+                rowKeyCounts[entityTable.RowKey ?? ""] = numTransaction;
                 // This changes the caller's entity. A RowKey "abc" becomes "abc00001", then
                 // "abc00002" for the next equal key. A non-EntityTable item makes entityTable null
                 // and throws.
