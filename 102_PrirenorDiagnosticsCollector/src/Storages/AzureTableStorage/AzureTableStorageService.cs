@@ -23,9 +23,9 @@ namespace Prirenor.Diagnostics.Collector.Storages.AzureTableStorage
 
         public const string DateFormat = "yyyy-MM-dd";
         /// <summary>
-        /// "hh" is the 12-hour clock, so times render without AM or PM.
+        /// "HH" is the 24-hour clock, so 01:00 and 13:00 format differently.
         /// </summary>
-        public const string TimeFormat = "hh:mm:ss";
+        public const string TimeFormat = "HH:mm:ss";
         public const string DateTimeFormat = DateFormat + " " + TimeFormat;
         public const string UrlBase = "https://{0}.table.{1}/{2}";
         public const string BatchPath = "$batch";

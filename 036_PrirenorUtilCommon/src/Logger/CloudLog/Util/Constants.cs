@@ -4,10 +4,10 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
     {
         public const string dateStorageFormat = "yyyy-MM-dd";
         /// <summary>
-        /// "hh" is the 12-hour clock with no AM/PM marker, so 01:00 and 13:00 format the same way.
+        /// "HH" is the 24-hour clock, so 01:00 and 13:00 format differently.
         /// </summary>
-        public const string timeStorageFormat = "hh:mm:ss";
-        public const string dateTimeStorageFormat = "yyyy-MM-dd hh:mm:ss";
+        public const string timeStorageFormat = "HH:mm:ss";
+        public const string dateTimeStorageFormat = "yyyy-MM-dd HH:mm:ss";
         /// <summary>
         /// The placeholders are the account, the endpoint suffix and the resource path, for example
         /// account.table.core.windows.net/Tables.
