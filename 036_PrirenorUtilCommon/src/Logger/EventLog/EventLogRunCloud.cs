@@ -175,8 +175,8 @@ namespace Prirenor.UtilCommon.Logger.EventLog
         /// </summary>
         private async Task CallServiceAsync(Event eventLog)
         {
-            // Always logged as Error locally, whatever eventLog.Type holds.
-            await _fallbackEventLogService.WriteErrorInEventLogAsync(eventLog.Name, eventLog.LogEntry);
+            // Logged locally with the same entry type as eventLog.Type.
+            await _fallbackEventLogService.WriteEntryServiceInEventLogAsync(eventLog.Name, eventLog.LogEntry, eventLog.Type);
 
             try
             {

@@ -149,8 +149,8 @@ namespace PrireNor.Commons.Logger.EventLog
         /// </summary>
         private async Task CallServiceAsync(Event eventLog)
         {
-            // The local copy is always written as Error, whatever type the event carries.
-            await _fallbackEventLogService.WriteErrorInEventLogAsync(eventLog.Name, eventLog.LogEntry);
+            // The local copy is written with the type the event carries.
+            await _fallbackEventLogService.WriteEntryServiceInEventLogAsync(eventLog.Name, eventLog.LogEntry, eventLog.Type);
 
             try
             {
