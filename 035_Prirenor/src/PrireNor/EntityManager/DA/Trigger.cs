@@ -60,5 +60,21 @@ namespace Prirenor.EntityManager.DA
                 && this.TriggerType == other.TriggerType
                 && this.Data == other.Data;
         }
+
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + EntityGuid.GetHashCode();
+                hash = hash * 31 + EntitySurrogateKey.GetHashCode();
+                hash = hash * 31 + EventType;
+                hash = hash * 31 + Readed.GetHashCode();
+                hash = hash * 31 + DataTriggerGUID.GetHashCode();
+                hash = hash * 31 + TriggerType;
+                hash = hash * 31 + (Data == null ? 0 : Data.GetHashCode());
+                return hash;
+            }
+        }
     }
 }

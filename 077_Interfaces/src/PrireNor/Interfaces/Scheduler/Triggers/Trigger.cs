@@ -93,12 +93,22 @@ namespace Prirenor.Interfaces.Scheduler.Triggers
         }
 
         /// <summary>
-        /// Uses reference identity while Equals uses values. Equal triggers can therefore hash
-        /// differently, and hash-based sets and dictionaries will not treat them as duplicates.
+        /// Hashes the same fields Equals compares, so equal triggers hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + EntityGuid.GetHashCode();
+                hash = hash * 31 + EntitySurrogateKey.GetHashCode();
+                hash = hash * 31 + EventType;
+                hash = hash * 31 + Readed.GetHashCode();
+                hash = hash * 31 + DataTriggerGUID.GetHashCode();
+                hash = hash * 31 + TriggerType;
+                hash = hash * 31 + (Data == null ? 0 : Data.GetHashCode());
+                return hash;
+            }
         }
     }
 }
