@@ -1201,7 +1201,7 @@ namespace Prirenor.UtilCommon
 
 
                 XmlNode errorMessageNode = xmlResult.SelectSingleNode("/processes/process/processError/errorMessage");
-                errorMessageNode.InnerXml = ex?.Message ?? "Unknown or Unspecified Error";
+                errorMessageNode.InnerText = ex?.Message ?? "Unknown or Unspecified Error";
 
                 return xmlResult;
             }

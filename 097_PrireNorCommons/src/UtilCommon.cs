@@ -1747,7 +1747,7 @@ namespace PrireNor.Commons
                 oProcesses.AppendChild(oProcess);
 
                 // fill the error message
-                xmldoc.SelectSingleNode("/processes/process/processError/errorMessage").InnerXml = ex.Message;
+                xmldoc.SelectSingleNode("/processes/process/processError/errorMessage").InnerText = ex.Message;
 
                 // return the generated xmldocument
                 return xmldoc;
