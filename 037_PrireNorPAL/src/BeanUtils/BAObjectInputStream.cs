@@ -118,6 +118,10 @@ namespace PrireNor.PAL.BeanUtils {
                 case 14:
                     result = new Guid(readBytes());
                     break;
+
+                case 15:
+                    result = unchecked((uint)readInt());
+                    break;
             }
 
             return result;
