@@ -92,9 +92,8 @@ namespace PrireNor.PAL.BeanUtils
 				return false;
 			}
 			// id is an int here, but addObject stores beans under long keys. A boxed int never
-			// equals a boxed long in a Hashtable, so this lookup does not find beans added through
-			// addObject(IBaseEntity).
-			InternalCachedObject res=(InternalCachedObject)sd[id];
+			// equals a boxed long in a Hashtable, so the id is widened to long before the lookup.
+			InternalCachedObject res=(InternalCachedObject)sd[(long)id];
 			return (res != null);
 		}
 
@@ -111,9 +110,9 @@ namespace PrireNor.PAL.BeanUtils
 			{
 				return null;
 			}
-			// Same int and long key mismatch as containsObject, so this returns null for beans
-			// stored by addObject(IBaseEntity).
-			InternalCachedObject cachedObject=(InternalCachedObject)classCache[id];
+			// As in containsObject, the id is widened to long to match the keys stored by
+			// addObject(IBaseEntity).
+			InternalCachedObject cachedObject=(InternalCachedObject)classCache[(long)id];
 			if(cachedObject == null) 
 			{
 				return null;
