@@ -16,7 +16,7 @@ namespace PrireNor.PAL.BeanUtils
     public static class PropertyUtils
     {
         /// <summary>
-        /// Shared by all threads. Reads take no lock, while writes add under a lock.
+        /// Shared by all threads. Reads and writes both take the lock.
         /// </summary>
         private static readonly Dictionary<Type, FieldInfo[]> typefieldscache = new Dictionary<Type, FieldInfo[]>();
 
@@ -63,9 +63,12 @@ namespace PrireNor.PAL.BeanUtils
         public static FieldInfo[] GetAllFieldsForType(Type type)
         {
             FieldInfo[] found;
-            // A read without the lock can race with Add on the Dictionary.
-            if (typefieldscache.TryGetValue(type, out found))
-                return found;
+            // Reads take the lock so they cannot race with Add on the Dictionary.
+            lock (typefieldscache)
+            {
+                if (typefieldscache.TryGetValue(type, out found))
+                    return found;
+            }
 
             List<FieldInfo> fields = new List<FieldInfo>();
             // Base fields come first, so in a name lookup a base-class field shadows a
@@ -74,9 +77,9 @@ namespace PrireNor.PAL.BeanUtils
                 fields.AddRange(PropertyUtils.GetAllFieldsForType(type.BaseType));
             fields.AddRange(type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance));
 
-            if (!typefieldscache.ContainsKey(type))
+            lock (typefieldscache)
             {
-                lock (typefieldscache)
+                if (!typefieldscache.ContainsKey(type))
                 {
                     if (!typefieldscache.ContainsKey(type))
                     {
