@@ -65,6 +65,7 @@ namespace PrireNor.PAL.ExpressionEvaluator
                     else
                     {
                         parseLiteral(currentChar);
+                        escaped = false;
                         continue;
                     }
                 }
@@ -90,7 +91,8 @@ namespace PrireNor.PAL.ExpressionEvaluator
                     }
                     if (currentChar == MINUS_TOKEN)
                     { // Parsing operator MINUS: It could mean a negation -3
-                        if ((charCounter == 0) || (opBufferCount > 0))
+                        int previousChar = previousNonSpace(chars, charCounter);
+                        if ((charCounter == 0) || (opBufferCount > 0) || (previousChar == -1) || (previousChar == OPEN_PARENTHESIS))
                         {
                             createOperator();
                             addOperatorStack(OperatorFactory.createNegationOperator());
@@ -137,6 +139,18 @@ namespace PrireNor.PAL.ExpressionEvaluator
 		private static bool isToken(char c)
 		{
 			return perfOpTokens.exists(c);
+		}
+
+		private static int previousNonSpace(char[] chars, int index)
+		{
+			for (int i = index - 1; i >= 0; i--)
+			{
+				if (chars[i] != SPACE)
+				{
+					return chars[i];
+				}
+			}
+			return -1;
 		}
 
 		private void parseLiteral(char currentChar)
