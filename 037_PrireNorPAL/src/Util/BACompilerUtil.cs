@@ -60,7 +60,7 @@ namespace PrireNor.PAL.Util
             parms.OutputAssembly = outputAssembly;
             var cr = csc.CompileAssemblyFromFileBatch(parms, fileNames);
             Assembly retAssembly = null;
-            if (cr.Errors.Count == 0)
+            if (!cr.Errors.HasErrors)
             {
                 retAssembly = Assembly.LoadFile(outputAssembly);
             }
