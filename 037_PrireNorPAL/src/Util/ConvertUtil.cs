@@ -30,9 +30,9 @@ namespace PrireNor.PAL.Util
             // ChangeType throw before the check.
             object conv = Convert.ChangeType(val, System.Enum.GetUnderlyingType(type));
 
-            // IsDefined is given an int, so it throws for enums whose underlying type is not int;
+            // IsDefined is given the converted value;
             // values that are not defined give null.
-            if (!System.Enum.IsDefined(type, val)) return null;
+            if (!System.Enum.IsDefined(type, conv)) return null;
 
             return Enum.ToObject(type, conv);
         }
