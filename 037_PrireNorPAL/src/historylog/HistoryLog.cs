@@ -27,6 +27,7 @@ namespace PrireNor.PAL.historylog
     {
         private ActionHash actions = new ActionHash();
         private int checkpoints;
+        private int nextOrder;
         private bool serialized = false;
         private List<ScopeAction> removedActions = new List<ScopeAction>();
 
@@ -61,9 +62,9 @@ namespace PrireNor.PAL.historylog
                 this.checkpoints++;
             }
 
-            // The order is the current number of actions, so orders run 0, 1, 2... in insertion
+            // The order comes from a counter that only grows, so orders run 0, 1, 2... in insertion
             // order. rollback and commit rely on that order when they pick the latest checkpoint.
-            int order = this.actions.size();
+            int order = this.nextOrder++;
             action.setIdScope(idScope);
             action.setOrder(order);
 
@@ -272,6 +273,7 @@ namespace PrireNor.PAL.historylog
             }
 
             this.checkpoints = 0;
+            this.nextOrder = 0;
 
             this.serialized = false;
         }
@@ -345,7 +347,7 @@ namespace PrireNor.PAL.historylog
                     entityAction == null || entityAction.getEntityClassName() != entity.getClassName() //Action must belong to the entity
                     || entityAction.getEntityPrimaryKey() != entity.getId()
                     || attributeAction == null //Action must be an AttributeAction   
-                    || (this is IFileUploadRecord && attributeAction.getAttributeName().Equals("data")) //Fileupload record must not apply the history log nor remove the last image
+                    || (entity is IFileUploadRecord && attributeAction.getAttributeName().Equals("data")) //Fileupload record must not apply the history log nor remove the last image
                     || action is AddRelationAction
                     || action is AttachCollectionItemAction
                     || isDeleteFileUploadAction
