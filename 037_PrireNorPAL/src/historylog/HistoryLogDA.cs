@@ -306,8 +306,9 @@ namespace PrireNor.PAL.historylog
         private static void doInsert(long idScope, int disabled, byte[] histLogValue)
         {
             bool insertSucceded = false;
-            // Retries until an insert succeeds, swallowing every exception; a lasting database
-            // error keeps this loop running forever.
+            int attempts = 0;
+            // A failed insert is tried again, up to three attempts in all; the exception of the
+            // last attempt is passed on to the caller.
             while (!insertSucceded)
             {
                 try
@@ -344,6 +345,10 @@ namespace PrireNor.PAL.historylog
                 }
                 catch (Exception)
                 {
+                    if (++attempts == 3)
+                    {
+                        throw;
+                    }
                 }
             }
         }
