@@ -59,7 +59,7 @@ namespace PrireNor.PAL.historylog.listeners
 		/// This method handles the event before the rollback.
 		/// </summary>
 		/// <param name="actionList">The action list, this parameter cannot be null.</param>
-		public void beforeRollback(List<ScopeActionTO> actionList)
+		public virtual void beforeRollback(List<ScopeActionTO> actionList)
 		{
 		}
 
