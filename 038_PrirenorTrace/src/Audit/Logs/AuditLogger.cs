@@ -20,13 +20,23 @@ namespace Prirenor.Trace.Audit.Logs
 
         public void Log<T>(ILogEvent<T> logEvent)
         {
-            // Fire-and-forget: the caller never waits. Exceptions are swallowed, and a failing
-            // service stops the services after it in the list for that event.
+            // Fire-and-forget: the caller never waits. A failing service is reported through
+            // System.Diagnostics.Trace and does not stop the services after it in the list.
             Task.Run(() =>
             {
                 try
                 {
-                    _loggers?.ForEach(l => l.Log(logEvent));
+                    _loggers?.ForEach(l =>
+                    {
+                        try
+                        {
+                            l.Log(logEvent);
+                        }
+                        catch (System.Exception ex)
+                        {
+                            System.Diagnostics.Trace.TraceError("Audit logger service {0} failed: {1}", l?.GetType().FullName, ex);
+                        }
+                    });
                 }
                 catch (System.Exception)
                 {
