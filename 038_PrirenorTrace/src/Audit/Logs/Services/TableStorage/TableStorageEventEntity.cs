@@ -19,12 +19,12 @@ namespace Prirenor.Trace.Audit.Logs.Services.TableStorage
 
         public static TableStorageEventEntity FromEvent<T>(ILogEvent<T> logEvent, string clientApp)
         {
-            // Partition by day (ticks at midnight) and row by exact ticks. Two events in the same
-            // tick share a key and collide when inserted.
+            // Partition by day (ticks at midnight) and row by exact ticks followed by the event id,
+            // so events in the same tick get distinct keys.
             return new TableStorageEventEntity
             {
                 PartitionKey = logEvent.Date.Date.Ticks.ToString(),
-                RowKey = logEvent.Date.Ticks.ToString(),
+                RowKey = logEvent.Date.Ticks.ToString() + "_" + logEvent.Id.ToString(),
                 Id = logEvent.Id,
                 Client = clientApp,
                 Domain = logEvent.Domain,
