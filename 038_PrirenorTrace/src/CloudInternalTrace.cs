@@ -15,6 +15,7 @@ namespace Prirenor.Trace
     {
         private bool autoFlush;
         private int indentSize;
+        private bool settingsInitialized;
         /// <summary>
         /// Lazy singleton using double-checked locking on singletonLock; there is only one instance
         /// per process.
@@ -51,11 +52,16 @@ namespace Prirenor.Trace
         }
 
         /// <summary>
-        /// Called from both AutoFlush accessors, so each read resets indent to 0 and autoFlush to
-        /// true.
+        /// Called from both AutoFlush accessors; on the first call only it sets indent to 0 and
+        /// autoFlush to true.
         /// </summary>
         private void InitializeSettings()
         {
+            if (settingsInitialized)
+            {
+                return;
+            }
+            settingsInitialized = true;
             SetIndentSize(0);
             autoFlush = true;
         }
@@ -137,8 +143,8 @@ namespace Prirenor.Trace
         {
             get
             {
-                // Because InitializeSettings runs first, this getter always returns true and a set
-                // value never survives to the next read.
+                // InitializeSettings applies the defaults only once, so a set value survives to
+                // the next read.
                 InitializeSettings();
                 return autoFlush;
             }
