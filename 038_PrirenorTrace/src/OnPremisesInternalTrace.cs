@@ -25,6 +25,8 @@ namespace Prirenor.Trace
 
         private bool useGlobalLock;
 
+        private bool settingsInitialized;
+
         /// <summary>
         /// Lazy singleton with double-checked locking; one instance per process.
         /// </summary>
@@ -62,11 +64,19 @@ namespace Prirenor.Trace
 
         private void InitializeSettings()
         {
-            // Run by every accessor of AutoFlush and UseGlobalLock, so each access resets both
+            // Run by every accessor of AutoFlush and UseGlobalLock; only the first access sets both
             // flags to true and the indent to 0.
-            SetIndentSize(0);
-            _autoFlush = true;
-            useGlobalLock = true;
+            lock (critSec)
+            {
+                if (settingsInitialized)
+                {
+                    return;
+                }
+                SetIndentSize(0);
+                _autoFlush = true;
+                useGlobalLock = true;
+                settingsInitialized = true;
+            }
         }
 
         /// <summary>
@@ -95,8 +105,8 @@ namespace Prirenor.Trace
         /// <param name="value">An msg to write.</param>
         public override void Write(object value)
         {
-            // Because reading UseGlobalLock resets it to true, the branch below without the global
-            // lock is never taken.
+            // The branch below without the global lock is taken when UseGlobalLock is set to
+            // false.
             if (UseGlobalLock)
             {
                 lock (critSec)
@@ -226,8 +236,7 @@ namespace Prirenor.Trace
         {
             get
             {
-                // Reading AutoFlush always yields true; a value set is overwritten on the next
-                // access.
+                // AutoFlush defaults to true on first access; a value set afterwards is kept.
                 InitializeSettings();
                 return _autoFlush;
             }
@@ -246,7 +255,7 @@ namespace Prirenor.Trace
         {
             get
             {
-                // Reading this always yields true; a value set is overwritten on the next access.
+                // This defaults to true on first access; a value set afterwards is kept.
                 InitializeSettings();
                 return useGlobalLock;
             }
