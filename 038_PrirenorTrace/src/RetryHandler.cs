@@ -11,7 +11,6 @@ namespace Prirenor.Trace
     public class RetryHandler : DelegatingHandler
     {
         private const int _maxRetries = 4;
-        HttpResponseMessage response;
 
         public RetryHandler(HttpMessageHandler innerHandler)
                 : base(innerHandler)
@@ -20,6 +19,7 @@ namespace Prirenor.Trace
 
         protected async override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
         {
+            HttpResponseMessage response = null;
             for (var i = 0; i < _maxRetries; i++)
             {
                 // The same request object is sent again on each try, and earlier failed responses
