@@ -534,7 +534,7 @@ namespace Prirenor.Trace
         private static void TraceTimer_OnTimedEvent(Object source, System.Timers.ElapsedEventArgs e)
         {
             // This runs on a timer thread without the lock.
-            Instance.Traces.Clear();
+            Instance.Traces = Instance.Traces.Clear();
         }
 
         /// <summary>
