@@ -195,9 +195,8 @@ namespace Prirenor.Trace
         /// <param name="condition">Assert condition</param>
         public void Assert(bool condition)
         {
-            // The condition is never checked, so the stack is logged even when the condition is
-            // true.
-            if (IsListening && this.IsLevelEnabled(TraceLevel.Warning))
+            // The stack is logged only when the condition is false.
+            if (!condition && IsListening && this.IsLevelEnabled(TraceLevel.Warning))
             {
                 // Passing true asks for file and line info, which needs the pdb files to be
                 // present.
@@ -216,7 +215,7 @@ namespace Prirenor.Trace
         /// <param name="message">Trace message</param>
         public void Assert(bool condition, string message)
         {
-            if (IsListening && this.IsLevelEnabled(TraceLevel.Warning))
+            if (!condition && IsListening && this.IsLevelEnabled(TraceLevel.Warning))
             {
                 StackTrace sstrack = new StackTrace(true);
 
@@ -234,7 +233,7 @@ namespace Prirenor.Trace
         /// <param name="detailMessage">Detail message to accompany primary msg</param>
         public void Assert(bool condition, string message, string detailMessage)
         {
-            if (IsListening && this.IsLevelEnabled(TraceLevel.Warning))
+            if (!condition && IsListening && this.IsLevelEnabled(TraceLevel.Warning))
             {
                 StackTrace sstrack = new StackTrace(true);
 
