@@ -77,9 +77,9 @@ namespace PrireNor.Interop.BusinessLogic
         /// <returns></returns>
         public object GetObjectInstance(string stringjson, string rootName, Type rootType, bool primitiveArraysContainsElementType, string typeSerializableItemName)
         {
-            // Always reset per call, so the element-wrapped primitive branch in SetPropertyToArray
-            // never runs from this entry point regardless of the argument.
-            _primitiveArraysContainsElementType = false;
+            // Set per call, so the element-wrapped primitive branch in SetPropertyToArray
+            // follows the argument of this call.
+            _primitiveArraysContainsElementType = primitiveArraysContainsElementType;
 
             ValidateInput(rootType);
 
@@ -296,11 +296,13 @@ namespace PrireNor.Interop.BusinessLogic
         /// <returns>The Object C# with the values</returns>
         private void SetProperties(JSONObject currentJsonObject, object netTargetObject)
         {
+            JSONObject parentJsonObject = currentJsonObject;
             foreach (string key in currentJsonObject.keys())
             {
                 
                 if (key == "@xmlns")
                     continue;
+                currentJsonObject = parentJsonObject;
 
                 // Choice wrappers hold a single chosen element: each property's XmlElement names
                 // are tried against the wrapper's keys and the first match builds the value.
@@ -384,6 +386,8 @@ namespace PrireNor.Interop.BusinessLogic
                         // No property matched: the value is treated as a wrapper object, its first
                         // key names the property, and it becomes the current object for the rest
                         // of this key.
+                        if (!(currentJsonObject.get(_propertyName) is JSONObject))
+                            continue;
                         currentJsonObject = currentJsonObject.get(_propertyName) as JSONObject;
                         foreach (string childKeyPropertyName in currentJsonObject.keys())
                         {
@@ -900,16 +904,14 @@ namespace PrireNor.Interop.BusinessLogic
                 }
 
                 var childJSONElementValue = childJSONArrayObject.get(i);
-                if (_primitiveArraysContainsElementType)
+                if (_primitiveArraysContainsElementType && childJSONElementValue is JSONObject)
                 {
-                    // Each element is an object like {"int":"5"}; only the first property's value
-                    // is kept.
+                    // An element wrapped as an object like {"int":"5"} keeps only the first
+                    // property's value, which is converted below like a plain element.
                     childJSONElementValue =
                         ((((JToken.Parse(childJSONElementValue.ToString())).ElementAt(0) as JProperty)).Value).ToString();
-                    if (isNullable && !string.IsNullOrEmpty(childJSONElementValue.ToString()))
-                        childValue = Convert.ChangeType(childJSONElementValue, PropertyType.GetGenericArguments()[0]);
                 }
-                else if (isNullable)
+                if (isNullable)
                 {
                     if (!string.IsNullOrEmpty(childJSONElementValue.ToString()))
                     {
