@@ -67,13 +67,13 @@ namespace PrireNor.Interop.EmailServices.BodyFormaters
                 buttonsToAdd.AppendFormat(
                     @"<td><a class='rplybutton' href='mailto:{0}?subject={1}&amp;X-Mailer=EEEE&amp;body=%0A%0A_________________________________________________________________%0A{2}%0A%0A{3}buttonGuid:{4}|%0A%0A{6}%0A' {5}>{7}</a></td>",
                     PrirenorProcessEmail,
-                    string.Format("[{0}] {1}", metaData.ButtonCaption, subject),
+                    string.Format("[{0}] {1}", metaData.ButtonCaption, subject).Replace("%", "%25").Replace("&", "%26").Replace("#", "%23").Replace("'", "%27"),
                     hrLine,
                     _passwordCryptographyService.Encrypt(crypt).Replace("+", "%2B"),
                     metaData.ButtonGuid,
                     styleForButtonTemplate,
                     warningBottom,
-                    metaData.ButtonCaption);
+                    System.Net.WebUtility.HtmlEncode(metaData.ButtonCaption));
             }
             buttonsToAdd.AppendLine("</tr>");
             buttonsToAdd.AppendLine("</table>");
