@@ -54,7 +54,7 @@ namespace PrireNor.Interop.EmailServices.EmailActions
             docResponse.AppendChild(nodeFormXml);
             xmlChildNode = nodeFormXml;
 
-            if (responseXPath.StartsWith("<"))
+            if (responseXPath != null && responseXPath.StartsWith("<"))
                 responseXPath = responseXPath.Substring(1, responseXPath.Length - 2);
 
             if (!(responseXPath == null) && responseXPath.Length > 0)
