@@ -53,10 +53,11 @@ namespace PrireNor.Interop.InterfaceConnectors
         private readonly IProxyUtil _proxyUtil;
 
         /// <summary>
-        /// Holds the action guid from the most recent ExecuteConnectorAction call. It is static, so
-        /// every instance shares it. ExecuteRestConnector reads it to fetch AllowErrorMapping,
-        /// since that flag is not passed down the call chain.
+        /// Holds the action guid from the most recent ExecuteConnectorAction call. It is thread
+        /// static, so each thread keeps its own value. ExecuteRestConnector reads it to fetch
+        /// AllowErrorMapping, since that flag is not passed down the call chain.
         /// </summary>
+        [ThreadStatic]
         private static Guid ConnectorGUI;
 
         /// <summary>
@@ -316,11 +317,6 @@ namespace PrireNor.Interop.InterfaceConnectors
             try
             {
 
-                foreach (PropertyKeyValue item in system.CurrentEnvironment.SystemProperties)
-                {
-                    currentAction.RestUrl = currentAction.RestUrl.Replace("@" + item.Key, item.Value);
-                }
-
                 return ExecuteInternalAction(currentAction, actionName, globalsData, data, currentAuthenticationType, continueOnError,
                     culture, transitionErrorGuid, system, idCase, idWorkItem, connector);
             }
@@ -356,7 +352,8 @@ namespace PrireNor.Interop.InterfaceConnectors
                     var authdata = globalsData["authdata"] as JObject;
                     foreach (JToken _newtoken in ProcessConnectorResponse(response, true, continueOnError, culture, transitionErrorGuid, idCase, idWorkItem).Children())
                     {
-                        authdata.Add(_newtoken);
+                        var newProperty = (JProperty)_newtoken;
+                        authdata[newProperty.Name] = newProperty.Value;
                     }
 
                 }
@@ -364,7 +361,7 @@ namespace PrireNor.Interop.InterfaceConnectors
                 else
                 {
                     response = _connectorEngine.ExecuteAuthentication(runtimeVersion, globalsData, currentAuthenticationType,
-                                    currentAction.RestUrl, currentAction.HttpOperation, culture);
+                                    ReplaceSystemProperties(currentAction.RestUrl, system), currentAction.HttpOperation, culture);
                     globalsData["authdata"] = ProcessConnectorResponse(response, true, continueOnError, culture, transitionErrorGuid, idCase, idWorkItem);
                 }
 
@@ -470,7 +467,7 @@ namespace PrireNor.Interop.InterfaceConnectors
 
         private string BuildRestUrl(Prirenor.Metadata.Connectors.Action currentAction, ConnectorSystem system, Connector connector)
         {
-            string url = currentAction.RestUrl;
+            string url = ReplaceSystemProperties(currentAction.RestUrl, system);
 
             if (!string.IsNullOrEmpty(connector.MetadataConnector.ApiSpecification))
             {
@@ -496,6 +493,16 @@ namespace PrireNor.Interop.InterfaceConnectors
                 }
 
                 url = baseUri + url;
+            }
+
+            return url;
+        }
+
+        private string ReplaceSystemProperties(string url, ConnectorSystem system)
+        {
+            foreach (PropertyKeyValue item in system.CurrentEnvironment.SystemProperties)
+            {
+                url = url.Replace("@" + item.Key, item.Value);
             }
 
             return url;
@@ -913,14 +920,16 @@ namespace PrireNor.Interop.InterfaceConnectors
 
 
                 // Get response  
-                var response = request.GetResponse();
-
-
-                Stream dataStream = response.GetResponseStream();
-
                 string responseFromServer;
-                StreamReader reader = new StreamReader(dataStream);
-                responseFromServer = reader.ReadToEnd();
+                using (var response = request.GetResponse())
+                {
+                    Stream dataStream = response.GetResponseStream();
+
+                    using (StreamReader reader = new StreamReader(dataStream))
+                    {
+                        responseFromServer = reader.ReadToEnd();
+                    }
+                }
 
                 JObject verifyIsServiceUp = JObject.Parse(responseFromServer);
 
@@ -965,14 +974,16 @@ namespace PrireNor.Interop.InterfaceConnectors
                 postStream.Write(postBytes, 0, postBytes.Length);
                 postStream.Close();
 
-                HttpWebResponse responseGood = (HttpWebResponse)request.GetResponse();
-
-
-                Stream dataStream = responseGood.GetResponseStream();
-
                 string responseFromServer;
-                StreamReader reader = new StreamReader(dataStream);
-                responseFromServer = reader.ReadToEnd();
+                using (HttpWebResponse responseGood = (HttpWebResponse)request.GetResponse())
+                {
+                    Stream dataStream = responseGood.GetResponseStream();
+
+                    using (StreamReader reader = new StreamReader(dataStream))
+                    {
+                        responseFromServer = reader.ReadToEnd();
+                    }
+                }
 
                 JObject connectorResponse = JObject.Parse(responseFromServer);
 
