@@ -208,9 +208,9 @@ namespace PrireNor.Interop.InterfaceConnectors.FormsRecognizer
         /// <param name="nameAction">The name action.</param>
         private void SetOutputError(IScopeable scope, Guid? appEntityGuid, FormsRecognizerInstance formsRecognizerInstance, string message, string nameAction)
         {
-            // The message is concatenated into JSON unescaped; a quote or backslash in the display
-            // name or message makes the Parse in BuildOutputErrorResponse throw.
-            var replyExe = "{ \"bzExternalError\": { \"errorMessage\":\"Error executing the Forms Recognizer connector " + formsRecognizerInstance.DisplayName + ":" + message + "\"}}";
+            // The message is written into JSON as an escaped string literal, so quotes or
+            // backslashes in the display name or message parse correctly.
+            var replyExe = "{ \"bzExternalError\": { \"errorMessage\":" + JsonConvert.ToString("Error executing the Forms Recognizer connector " + formsRecognizerInstance.DisplayName + ":" + message) + "}}";
             var dataReply = BuildOutputErrorResponse(replyExe, nameAction);
 
             MappingOutputResults(scope, appEntityGuid, formsRecognizerInstance, dataReply);
