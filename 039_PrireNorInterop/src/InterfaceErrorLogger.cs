@@ -205,9 +205,9 @@ namespace PrireNor.Interop
         /// <returns></returns>
         private static bool ReachedMaxSize(string fileName)
         {
-            // Opens with FileMode.Open and default sharing, which can fail while another writer
-            // holds the file.
-            FileStream fileStream = File.Open(fileName, FileMode.Open);
+            // Opens with FileMode.Open for reading and shares read/write access, so another
+            // writer holding the file does not block the size check.
+            FileStream fileStream = File.Open(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             try
             {
                 if (fileStream.Length >= MAXFILESIZE)
@@ -329,7 +329,7 @@ namespace PrireNor.Interop
 
                     //  init and end time difference is greater than threshold?..
 
-                    if (oDiffTime.Seconds >= thresholdTime)
+                    if (oDiffTime.TotalSeconds >= thresholdTime)
                     {
                         // build entry
                         var entry = GetTraceString(CResources.GetResourceString("CWebService_BeyondThresholdTime", "Beyond threshold time"), "");
@@ -444,11 +444,11 @@ namespace PrireNor.Interop
         private static DateTime GetEndTime(InterfaceErrorLogger logVO)
         {
             DateTime evalTime = DateTime.Now;
-            // Replaces the end time only when it exactly equals the current moment; otherwise the
-            // stored end time is kept, default if SetEndTime never ran.
-            if (logVO.EndTime == evalTime)
+            // Uses the current moment when SetEndTime has not run since the call started;
+            // otherwise the stored end time is kept.
+            if (logVO.EndTime < logVO.InitTime)
             {
-                logVO.EndTime = DateTime.Now;
+                logVO.EndTime = evalTime;
 
             }
             return logVO.EndTime;
