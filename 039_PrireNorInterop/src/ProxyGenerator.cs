@@ -468,9 +468,10 @@ namespace PrireNor.Interop
         }
 
         /// <summary>
-        /// Renames every "public string System..." member to "Sys_ba..." and adds
-        /// ElementName="System" to the closest preceding XmlElementAttribute so serialization still
-        /// uses the original element name.
+        /// Renames every "public string System..." member to "Sys_ba..." and adds its original name
+        /// as ElementName to the member's own XmlElementAttribute (AttributeName to its
+        /// XmlAttributeAttribute; a new XmlElementAttribute for a field or property without
+        /// either) so serialization still uses the original name.
         /// </summary>
         private string RenameSystemProps(string claseProxy)
         {
@@ -482,12 +483,29 @@ namespace PrireNor.Interop
                 int iProxyIndex = claseProxy.LastIndexOf(@"public string System");
                 string sLeft = claseProxy.Substring(0, iProxyIndex);
                 string sRight = claseProxy.Substring(iProxyIndex, claseProxy.Length - iProxyIndex);
-                // If no XmlElementAttribute precedes the member, LastIndexOf returns -1 and the
-                // insert lands at the attribute-name length from the start.
-                int iLow = sLeft.LastIndexOf(@"[System.Xml.Serialization.XmlElementAttribute(") +
-                           @"[System.Xml.Serialization.XmlElementAttribute(".Length;
+                int iNameEnd = @"public string ".Length;
+                while (iNameEnd < sRight.Length && (char.IsLetterOrDigit(sRight[iNameEnd]) || sRight[iNameEnd] == '_'))
+                    iNameEnd++;
+                string sMemberName = sRight.Substring(@"public string ".Length, iNameEnd - @"public string ".Length);
+                bool bIsMethod = sRight.Substring(iNameEnd).TrimStart().StartsWith("(");
+                // The member's own attributes are the text after the previous declaration's ';',
+                // '{' or '}'; its XmlElementAttribute, else its XmlAttributeAttribute, gets the name.
+                int iOwn = sLeft.LastIndexOfAny(new char[] { ';', '{', '}' }) + 1;
+                string sAttr = sLeft.IndexOf(@"[System.Xml.Serialization.XmlElementAttribute(", iOwn) >= 0
+                    ? @"[System.Xml.Serialization.XmlElementAttribute(" : @"[System.Xml.Serialization.XmlAttributeAttribute(";
+                int iAttr = sLeft.IndexOf(sAttr, iOwn);
+                string sName = (iAttr >= 0 && sAttr.Contains("XmlAttribute") ? "AttributeName" : "ElementName") + @"=""" + sMemberName + @"""";
 
-                string sLeftModify = sLeft.Insert(iLow, @"ElementName=""System"", ");
+                int iLow = iAttr + sAttr.Length;
+
+                // A method, or an attribute that already names the node, keeps its attributes.
+                string sLeftModify;
+                if (bIsMethod || (iAttr >= 0 && sLeft[iLow] == '"'))
+                    sLeftModify = sLeft;
+                else if (iAttr >= 0)
+                    sLeftModify = sLeft.Insert(iLow, sLeft[iLow] == ')' ? sName : sName + ", ");
+                else
+                    sLeftModify = sLeft + @"[System.Xml.Serialization.XmlElementAttribute(" + sName + @")] ";
                 sRight = sRight.Replace("public string System", "public string Sys_ba");
                 claseProxy = sLeftModify + sRight;
             }
