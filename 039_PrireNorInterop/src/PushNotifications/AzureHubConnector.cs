@@ -43,16 +43,16 @@ namespace PrireNor.Interop.PushNotifications
                         {
                             // A single tag takes precedence; the tag list is used only when tag is
                             // null.
-                            GetHub().SendTemplateNotificationAsync(notification.templatePorperties, notification.tag);
+                            GetHub().SendTemplateNotificationAsync(notification.templatePorperties, notification.tag).GetAwaiter().GetResult();
                         }
                         else
                         {
-                            GetHub().SendTemplateNotificationAsync(notification.templatePorperties, notification.tags);
+                            GetHub().SendTemplateNotificationAsync(notification.templatePorperties, notification.tags).GetAwaiter().GetResult();
                         }
                     }
                     catch (Exception ex)
                     {
-                        // Only exceptions thrown while starting a send are caught here, and one
+                        // Exceptions thrown by a send are caught here, and one
                         // failure is logged without stopping the remaining notifications.
                         _eventLogService.WriteErrorInEventLog(ex.Message);
                     }
