@@ -116,7 +116,11 @@ namespace PrireNor.Interop.Rpa.BluePrism
             // This blocks the calling thread until the server answers or the timeout above
             // elapses. EndGetResponse throws a WebException for non-success HTTP status codes.
             IAsyncResult asyncResult = webRequest.BeginGetResponse(null, null);
-            asyncResult.AsyncWaitHandle.WaitOne();
+            if (!asyncResult.AsyncWaitHandle.WaitOne(webRequest.Timeout))
+            {
+                webRequest.Abort();
+                throw new WebException("The operation has timed out", WebExceptionStatus.Timeout);
+            }
 
             using (WebResponse webResponse = webRequest.EndGetResponse(asyncResult))
             {
