@@ -92,10 +92,12 @@ namespace PrireNor.Interop.Rpa
                 case TraceLevel.Info:
                     trace.Information(string.Format("[{0}] : {1}", DateTime.Now, error));
                     break;
-                // Off, Error and Verbose messages are dropped without being written, while any
+                // Off and Verbose messages are dropped without being written, while any
                 // value outside the enum is logged as information.
-                case TraceLevel.Off:
                 case TraceLevel.Error:
+                    trace.Error(string.Format("[{0}] : {1}", DateTime.Now, error));
+                    break;
+                case TraceLevel.Off:
                 case TraceLevel.Verbose:
                     break;
                 default:

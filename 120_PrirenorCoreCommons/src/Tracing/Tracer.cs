@@ -27,6 +27,11 @@ namespace Prirenor.Core.Commons.Tracing._461
             Write("Warning", message);
         }
 
+        public void Error(string message)
+        {
+            Write("Error", message);
+        }
+
         private void Write(string level, string message)
         {
             if (string.IsNullOrEmpty(_filePath))
