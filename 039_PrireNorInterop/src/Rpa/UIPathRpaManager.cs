@@ -722,7 +722,7 @@ namespace PrireNor.Interop.Rpa
             if (!string.IsNullOrEmpty(queueItemId))
             {
                 var queueItemResponse = uiPathServiceInstance.UiPathService.GetQueueItemResponse(uiPathServiceInstance.Token, queueItemId);
-                outputResponse = BuildOutputResponse(queueItemResponse.Output);
+                outputResponse = BuildOutputResponse(queueItemResponse.Output ?? new Dictionary<string, object>());
                 outputResponse.Queueoutputs.Outputs.Output.Add("uiPathSystemParameters", new Dictionary<string, object>
                 {
                     { "reference", queueItemResponse.Reference },
@@ -1123,10 +1123,10 @@ namespace PrireNor.Interop.Rpa
         /// <param name="queueItemId">The queue Item Id</param>
         private void SetOutputError(IScopeable scope, Guid? appEntityGuid, RpaUiPathProcessInstance rpaUiPathProcessInstance, string message, string queueItemId)
         {
-            // The error text is spliced into a JSON literal without escaping. A message that
-            // contains quotes or backslashes makes the deserialization throw.
+            // The error text is written as an escaped JSON string inside the literal, so quotes
+            // or backslashes in the message are kept as text.
             UiPathOutput<Dictionary<string, object>> errorResponse = BuildOutputResponse(
-                                        JsonConvert.DeserializeObject<Dictionary<string, object>>("{ \"bzRpaExternalError\": { \"errorMessage\":\"Error executing the RPA Bot " + rpaUiPathProcessInstance.DisplayName + ":" + message + "\"}}"));
+                                        JsonConvert.DeserializeObject<Dictionary<string, object>>("{ \"bzRpaExternalError\": { \"errorMessage\":" + JsonConvert.SerializeObject("Error executing the RPA Bot " + rpaUiPathProcessInstance.DisplayName + ":" + message) + "}}"));
 
             errorResponse = SetErrorSystemParameters(rpaUiPathProcessInstance, errorResponse, queueItemId);
             MappingOutputResults(scope, appEntityGuid, rpaUiPathProcessInstance, errorResponse);

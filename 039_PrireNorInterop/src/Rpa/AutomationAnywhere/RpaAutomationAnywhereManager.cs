@@ -491,12 +491,12 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
             // configured; with neither set, nothing is done here.
             if (automationAnywhereBotInstance.AllowErrorMapping)
             {
-                // errorMessage must not contain an unescaped double quote, otherwise this
-                // hand-built JSON cannot be parsed; callers replace '"' with '\'' first.
+                // errorMessage is written as an escaped JSON string, so quotes or backslashes in
+                // it do not break this hand-built JSON.
                 var outputData = BuildBotOutputResponse(JsonConvert.DeserializeObject<Dictionary<string, object>>(
                     "{" +
                         "\"bzRpaExternalError\": {" +
-                            $"\"errorMessage\":\"{errorMessage}\"" +
+                            "\"errorMessage\":" + JsonConvert.ToString(errorMessage) +
                         "}" +
                     "}"));
 
@@ -582,7 +582,7 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
                 var outputData = BuildOutputResponse(JsonConvert.DeserializeObject<Dictionary<string, object>>(
                    "{" +
                        "\"bzRpaExternalError\": {" +
-                       "\"errorMessage\":\"" + $"Error executing the RPA Bot {automationAnywhereQueueInstance.DisplayName}:{errorMessage}" + "\"" +
+                       "\"errorMessage\":" + JsonConvert.ToString($"Error executing the RPA Bot {automationAnywhereQueueInstance.DisplayName}:{errorMessage}") +
                    "}" +
                    "}"));
 
@@ -651,7 +651,7 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
                 var outputData = BuildOutputResponse(JsonConvert.DeserializeObject<Dictionary<string, object>>(
                    "{" +
                        "\"bzRpaExternalError\": {" +
-                       "\"errorMessage\":\"" + $"Error executing the RPA Bot {queueInstance.DisplayName}:{errorMessage}" + "\"" +
+                       "\"errorMessage\":" + JsonConvert.ToString($"Error executing the RPA Bot {queueInstance.DisplayName}:{errorMessage}") +
                    "}" +
                    "}"));
 
@@ -792,7 +792,7 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
                 var outputData = BuildOutputResponse(JsonConvert.DeserializeObject<Dictionary<string, object>>(
                   "{" +
                       "\"bzRpaExternalError\": {" +
-                      "\"errorMessage\":\"" + errorMessage + "\"" +
+                      "\"errorMessage\":" + JsonConvert.ToString(errorMessage) +
                   "}" +
                   "}"));
 
@@ -1353,7 +1353,7 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
             var outputData = BuildOutputResponse(JsonConvert.DeserializeObject<Dictionary<string, object>>(
                 "{" +
                     "\"bzRpaExternalError\": {" +
-                    "\"errorMessage\":\"Error executing the RPA Bot " + rpaAaeProcessInstance.DisplayName + " - " + errorMessage + "\"" +
+                    "\"errorMessage\":" + JsonConvert.ToString("Error executing the RPA Bot " + rpaAaeProcessInstance.DisplayName + " - " + errorMessage) +
                 "}" +
                 "}"));
 
@@ -1421,7 +1421,7 @@ namespace PrireNor.Interop.Rpa.AutomationAnywhere
             var outputData = BuildOutputResponse(JsonConvert.DeserializeObject<Dictionary<string, object>>(
                 "{" +
                     "\"bzRpaExternalError\": {" +
-                    "\"errorMessage\":\"Error executing the RPA Bot " + rpaAaeProcessInstance.DisplayName + "-" + errorMessage + "\"" +
+                    "\"errorMessage\":" + JsonConvert.ToString("Error executing the RPA Bot " + rpaAaeProcessInstance.DisplayName + "-" + errorMessage) +
                 "}" +
                 "}"));
 
