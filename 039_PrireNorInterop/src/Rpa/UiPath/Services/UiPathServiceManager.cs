@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Dynamic;
 using System.Linq;
+using System.Threading;
 using PrireNor.Defs;
 using PrireNor.Defs.BAEnvironment;
 using Prirenor.Injection.Attributes;
@@ -19,8 +20,8 @@ using Prirenor.Commons.Clients.RPA.UiPath.Model;
 namespace PrireNor.Interop.Rpa.UiPath.Services
 {
     /// <summary>
-    /// This is a singleton, yet InitializeServiceInstance overwrites the shared instance.
-    /// Concurrent process instances can therefore swap tokens between a call to Initialize and the
+    /// This is a singleton, so InitializeServiceInstance stores the service instance per async flow.
+    /// Concurrent process instances therefore keep their own tokens between a call to Initialize and the
     /// calls that follow it.
     /// </summary>
     [DefaultInterfaceImplementation(LifetimeScope = LifetimeScopeType.Singleton)]
@@ -29,7 +30,12 @@ namespace PrireNor.Interop.Rpa.UiPath.Services
         private PrireNor.Defs.BAEnvironment.IBusinessEnvironmentService _businessEnvironmentService;
         private readonly IProxyUtil _proxyUtil;
         private RPACacheManager _rpaCacheManager;
-        private UiPathServiceInstance UiPathServiceInstance { get; set; }
+        private readonly AsyncLocal<UiPathServiceInstance> _uiPathServiceInstance = new AsyncLocal<UiPathServiceInstance>();
+        private UiPathServiceInstance UiPathServiceInstance
+        {
+            get { return _uiPathServiceInstance.Value; }
+            set { _uiPathServiceInstance.Value = value; }
+        }
 
         /// <summary>
         /// Initialize the UiPathServiceManager class
