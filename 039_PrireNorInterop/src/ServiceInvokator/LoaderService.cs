@@ -97,7 +97,7 @@ namespace PrireNor.Interop.ServiceInvokator
                          memberCustomAttributeArgument = customAttributes[0].NamedArguments.FirstOrDefault(a => a.MemberName == "Name");
                     }
                      
-                    object itemProp;
+                    object itemProp = null;
                     var propName = string.Empty;
 
                     Type t = LoaderService.GetMemberUnderlyingType(prop);
@@ -145,9 +145,10 @@ namespace PrireNor.Interop.ServiceInvokator
                     
                     // Loops while the member is a complex type with no JSON of its own, descending
                     // through wrapper objects until a typed instance is built.
+                    var nestedJson = json;
                     while (jsonPropVal.Equals("{}") && !IsPrimitive(t) && !t.IsArray)
                     {
-                        itemProp = BrowseProperties(json, t, methodName);
+                        itemProp = BrowseProperties(nestedJson, t, methodName);
 
                         if (itemProp.GetType().FullName.Equals("System.Object"))
                             itemProp = null;
@@ -157,9 +158,11 @@ namespace PrireNor.Interop.ServiceInvokator
                         // outermost wrapper is stripped (text up to the first colon and the last
                         // closing brace) and the lookup is retried one level deeper. If the JSON
                         // has no colon, IndexOf returns -1 and nothing is removed from the front.
-                        json = json.Remove(0, json.IndexOf(":") + 1);
-                        json = json.Remove(json.LastIndexOf("}"), 1);
-                        jsonPropVal = GetJSON(json, prop.Name);
+                        nestedJson = nestedJson.Remove(0, nestedJson.IndexOf(":") + 1);
+                        if (nestedJson.LastIndexOf("}") < 0)
+                            break;
+                        nestedJson = nestedJson.Remove(nestedJson.LastIndexOf("}"), 1);
+                        jsonPropVal = GetJSON(nestedJson, prop.Name);
                     }
 
                     // XML-converted values keep text under "#cdata-section"; that key is renamed
@@ -175,7 +178,8 @@ namespace PrireNor.Interop.ServiceInvokator
                     if (MemberAttributeArgumentHasValue(memberCustomAttributeArgument))
                         param = memberCustomAttributeArgument.Value.TypedValue.Value.ToString();
 
-                    itemProp = _objectBuilder.GetObjectInstance(jsonPropVal, param, t, _primitiveArraysContainsElementType, propName);
+                    if (itemProp == null)
+                        itemProp = _objectBuilder.GetObjectInstance(jsonPropVal, param, t, _primitiveArraysContainsElementType, propName);
 
                     if (itemProp != null)
                     {
