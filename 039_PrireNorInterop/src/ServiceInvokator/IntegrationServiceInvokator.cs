@@ -124,8 +124,19 @@ namespace PrireNor.Interop.ServiceInvokator
 
             // The request values must be loaded into the context before the call, because the same
             // array is passed to the method and later read back for out and ref values.
-            var retVal = InvokeWebService(context, clientChannel, method);
-            return ProcessReturnValues(context, retVal, method);
+            try
+            {
+                var retVal = InvokeWebService(context, clientChannel, method);
+                return ProcessReturnValues(context, retVal, method);
+            }
+            finally
+            {
+                // The channel, and with it its factory, is released after each call.
+                if (clientChannel.State == CommunicationState.Faulted)
+                    clientChannel.Abort();
+                else
+                    try { clientChannel.Close(); } catch { clientChannel.Abort(); }
+            }
         }
         }
 
@@ -856,6 +867,8 @@ namespace PrireNor.Interop.ServiceInvokator
             this.AddMessageInspectorBehavior(channelFactory);
 
             var client = channelFactory.CreateChannel();
+            ICommunicationObject factory = channelFactory;
+            client.Closed += delegate { factory.Abort(); };
             // TimeOut is in seconds and overrides the binding's send timeout for each operation.
             client.OperationTimeout = TimeSpan.FromSeconds(context.TimeOut);
 

@@ -33,6 +33,7 @@ namespace PrireNor.Interop.ServiceInvokator
         private Assembly _proxyAssembly;
         private MethodInfo _method;
         private object _clientChannel;
+        private ICommunicationObject _channelFactory;
         private string _proxyConfigPath = string.Empty;
 
         public ServiceInvokator(IProxyGeneratorFacade proxyGeneratorFacade, IProxyUtil proxyUtil)
@@ -50,11 +51,42 @@ namespace PrireNor.Interop.ServiceInvokator
                 // the method must be resolved before parameters are converted, and the converted
                 // RequestValues are what get invoked and then read back for out parameters.
                 this._context = context;
-                LoadProxyAssembly();
-                LoadClientInstance();
-                LoadParameters();
-                object returnValue = InvokeWebService();
-                return ProcessReturnValues(returnValue);
+                try
+                {
+                    LoadProxyAssembly();
+                    LoadClientInstance();
+                    LoadParameters();
+                    object returnValue = InvokeWebService();
+                    return ProcessReturnValues(returnValue);
+                }
+                finally
+                {
+                    CloseClient();
+                }
+            }
+        }
+
+        private void CloseClient()
+        {
+            var channel = this._clientChannel as ICommunicationObject;
+            var factory = this._channelFactory;
+            this._clientChannel = null;
+            this._channelFactory = null;
+            foreach (var item in new[] { channel, factory })
+            {
+                if (item == null)
+                    continue;
+                try
+                {
+                    if (item.State == CommunicationState.Faulted)
+                        item.Abort();
+                    else
+                        item.Close();
+                }
+                catch
+                {
+                    item.Abort();
+                }
             }
         }
 
@@ -191,6 +223,7 @@ namespace PrireNor.Interop.ServiceInvokator
             channelFactory.Credentials.UserName.Password = _context.Password;
             // The service certificate must chain to a trusted root.
             channelFactory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode = X509CertificateValidationMode.ChainTrust;
+            this._channelFactory = channelFactory;
             return channelFactory.CreateChannel();
         }
 
