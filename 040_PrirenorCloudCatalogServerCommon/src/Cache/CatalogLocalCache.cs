@@ -90,7 +90,16 @@ namespace Prirenor.Cloud.Catalog.Server.Common.Cache
             var result = val as Lazy<string>;
             // AddOrGetExisting returns null when our entry was added, so newVal.Value then runs
             // func. A failure in func propagates to the caller.
-            return result != null ? result.Value : (val as string ?? newVal.Value);
+            try
+            {
+                return result != null ? result.Value : (val as string ?? newVal.Value);
+            }
+            catch
+            {
+                var failed = result ?? newVal;
+                if (ReferenceEquals(_memoryCache.Get(key), failed)) _memoryCache.Remove(key);
+                throw;
+            }
         }
 
         public string Get(string key, bool ignorePolicy = false)
