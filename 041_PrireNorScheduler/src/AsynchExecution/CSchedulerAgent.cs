@@ -287,9 +287,20 @@ namespace PrireNor.Scheduler.AsynchExecution
             CCacheManager.CheckCacheSynchronization();
 
             string ConfigCulture = GetCultureBusinessConfiguration();
-            // Only null keeps the previous culture. An empty string yields CultureInfo(""), the
-            // invariant culture, and an unknown name throws here, outside the try.
-            defaultCulture = (ConfigCulture != null ? new CultureInfo(ConfigCulture) : this.defaultCulture);
+            // Null or empty keeps the previous culture, and an unknown name is logged and also
+            // keeps it.
+            if (!string.IsNullOrEmpty(ConfigCulture))
+            {
+                try
+                {
+                    defaultCulture = new CultureInfo(ConfigCulture);
+                }
+                catch (CultureNotFoundException e)
+                {
+                    ServiceLocator.GlobalLazyComponentForLegacyCode<ILoggerFacade>.Service
+                        .RegisterEventLogAndTrace(e);
+                }
+            }
 
             try
             {
