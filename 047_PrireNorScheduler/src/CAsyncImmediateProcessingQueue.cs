@@ -230,8 +230,8 @@ namespace PrireNor.Scheduler
                 CSystemJobsTimeRangesHelper cSystemJobsTimeRangesHelper = new CSystemJobsTimeRangesHelper();
 
                 // Only interval-type jobs are considered, and only their first schedule is
-                // checked.
-                foreach (Prirenor.Metadata.Scheduler.Job job in from x in jobs where x.Schedules[0].Frequency.Type == Prirenor.Metadata.Scheduler.ScheduleType.Interval select x)
+                // checked; a job without schedules is skipped.
+                foreach (Prirenor.Metadata.Scheduler.Job job in from x in jobs where x.Schedules.Any() && x.Schedules[0].Frequency.Type == Prirenor.Metadata.Scheduler.ScheduleType.Interval select x)
                 {
                     
                     PrireNor.Scheduler.AsynchExecutionJobs.EAsynchJobType jobtype;

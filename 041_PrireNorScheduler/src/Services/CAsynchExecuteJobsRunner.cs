@@ -27,16 +27,19 @@ namespace PrireNor.Scheduler.Services
             try
             {
                 // Only system jobs whose first schedule is Daily run; a job without schedules
-                // throws and ends the whole loop.
+                // is skipped.
                 foreach (var job in
                         from job in ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service.GetSystemJobs(
                             ServiceLocator.GlobalLazyComponentForLegacyCode<ICacheManager>.Service)
-                        where job.Schedules[0].Frequency.Type == ScheduleType.Daily
+                        where job.Schedules.Any() && job.Schedules[0].Frequency.Type == ScheduleType.Daily
                         select job)
                 {
-                    // Enum.Parse throws when CatalogName matches no EAsynchJobType, and that stops
-                    // the remaining jobs in this cycle.
-                    var jobTypeEnumValue = (EAsynchJobType)Enum.Parse(typeof(EAsynchJobType), job.CatalogName);
+                    // A job whose CatalogName matches no EAsynchJobType is skipped, and the
+                    // remaining jobs in this cycle still run.
+                    if (!Enum.TryParse(job.CatalogName, out EAsynchJobType jobTypeEnumValue))
+                    {
+                        continue;
+                    }
                     var startHour = job.Schedules[0].StartHour;
                     var endHour = job.Schedules[0].EndHour;
 

@@ -52,17 +52,16 @@ namespace PrireNor.Scheduler.RecurringJobs
         {
             try
             {
-                // Only job definitions whose first schedule is of type StartEnd are considered.
-                // Every definition is assumed to have at least one schedule.
+                // Only job definitions whose first schedule is of type StartEnd are considered;
+                // a definition without schedules is skipped.
                 var systemJobs = ServiceLocator.GlobalLazyComponentForLegacyCode<IMetadataManager>.Service
                     .GetSystemJobs(ServiceLocator.GlobalLazyComponentForLegacyCode<ICacheManager>.Service)
-                    .Where(data => data.Schedules[0].Frequency.Type == ScheduleType.StartEnd);
+                    .Where(data => data.Schedules.Any() && data.Schedules[0].Frequency.Type == ScheduleType.StartEnd);
                 foreach (var job in systemJobs)
                 {
-                    // Enum.Parse throws on a catalog name that is not an EAsynchJobType member.
-                    // The catch below then logs it, and no job runs in that pass.
-                    var jobType = (EAsynchJobType)Enum.Parse(typeof(EAsynchJobType), job.CatalogName);
-                    if (jobType == this._jobType)
+                    // A catalog name that is not an EAsynchJobType member is skipped, and the
+                    // later definitions are still checked.
+                    if (Enum.TryParse(job.CatalogName, out EAsynchJobType jobType) && jobType == this._jobType)
                     {
                         var startHour = job.Schedules[0].StartHour;
                         var endHour = job.Schedules[0].EndHour;
