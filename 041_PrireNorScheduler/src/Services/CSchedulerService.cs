@@ -163,6 +163,7 @@ namespace PrireNor.Scheduler.Services
             constructor();
             var self = this;
             ServiceInitializationAsWebApp(self);
+            self._schedulerRestartAgent.Start();
         }
 
         public SchedulerWebApp.SchedulerWebAppStatus GetSchWebAppStatus(DateTime stadisticsStartDate, DateTime stadisticsEndDate)
