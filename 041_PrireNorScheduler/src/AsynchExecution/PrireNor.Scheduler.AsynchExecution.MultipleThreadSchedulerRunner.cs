@@ -50,9 +50,11 @@ namespace PrireNor.Scheduler.AsynchExecution
 
         private void ProcessJobs(ISchedulableJobRunner oJob)
         {
-            // Skips a job whose earlier run still holds its lock, so the same job never runs twice
-            // at once.
-            if (!Monitor.TryEnter(oJob))
+            // Skips a non-exclusive job whose earlier run still holds its lock, so the same job
+            // never runs twice at once; an exclusive job waits for it.
+            if (oJob.MustHaveExclusiveAccess)
+                Monitor.Enter(oJob);
+            else if (!Monitor.TryEnter(oJob))
                 return;
 
             try

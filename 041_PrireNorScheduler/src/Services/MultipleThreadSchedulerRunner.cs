@@ -54,9 +54,13 @@ namespace PrireNor.Scheduler.Services
 
         private void ProcessJobs(ISchedulableJobRunner oJob)
         {
-            // The job object is its own lock, so a job still running from an earlier tick is
-            // skipped, not queued.
-            if (!Monitor.TryEnter(oJob))
+            // The job object is its own lock, so a non-exclusive job still running from an earlier
+            // tick is skipped, not queued; an exclusive job waits for it.
+            if (oJob.MustHaveExclusiveAccess)
+            {
+                Monitor.Enter(oJob);
+            }
+            else if (!Monitor.TryEnter(oJob))
             {
                 return;
             }
