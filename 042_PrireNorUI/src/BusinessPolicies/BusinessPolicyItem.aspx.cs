@@ -210,9 +210,11 @@ namespace PrireNor.UI.BusinessPolicies
 
         protected virtual String GetPolicyItemXML()
         {
-            // Single quotes are escaped so the XML can sit inside a single-quoted JavaScript
-            // string.
-            return this.policyItem.XmlCode.Replace("'", "\\'");
+            // Backslashes, single quotes and line breaks are escaped so the XML can sit inside a
+            // single-quoted JavaScript string.
+            return this.policyItem.XmlCode.Replace("\\", "\\\\").Replace("'", "\\'")
+                .Replace("\r", "\\r").Replace("\n", "\\n")
+                .Replace("\u2028", "\\u2028").Replace("\u2029", "\\u2029");
         }
 
         protected virtual Boolean IsEditable()
