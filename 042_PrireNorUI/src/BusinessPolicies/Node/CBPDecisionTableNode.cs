@@ -28,9 +28,9 @@ namespace PrireNor.UI.BusinessPolicies.Node
 			this._objectType = EOverridablePolicyObject.DecisionTable;
 			this._inOverride = decisionTable.InOverride;
 			this._guidObject = decisionTable.Guid;
-			// _idPolicy is set from the version Guid and _guidPolicyVersion from the policy Guid.
-			this._idPolicy = decisionTable.PolicyVersion.Guid;
-			this._guidPolicyVersion = decisionTable.PolicyVersion.GuidPolicy;
+			// _idPolicy is set from the policy Guid and _guidPolicyVersion from the version Guid.
+			this._idPolicy = decisionTable.PolicyVersion.GuidPolicy.Value;
+			this._guidPolicyVersion = decisionTable.PolicyVersion.Guid;
 			this._levelNode = levelNode;
 		}
 
