@@ -52,10 +52,10 @@ namespace PrireNor.UI.BusinessPolicies.Node
             _objectType = EOverridablePolicyObject.Policy;
             _guidObject = policy.Guid;
 
-            // This assumes at least one version is returned. An empty list makes the index access
-            // throw ArgumentOutOfRangeException.
+            // The first returned version is kept. An empty list leaves no version, and the click
+            // stays as inherited.
             ArrayList policyVersions = GetPolicyVersions(false);
-            ctorPoliciyVersion = policyVersions[0] as PolicyVersionVO;
+            ctorPoliciyVersion = policyVersions.Count > 0 ? policyVersions[0] as PolicyVersionVO : null;
             // With several versions, a click expands the version subtree. With exactly one, a
             // click opens its items directly. With one null entry, the click stays as inherited.
             if (policyVersions.Count > 1)
