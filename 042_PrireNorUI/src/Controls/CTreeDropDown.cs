@@ -85,6 +85,7 @@ namespace PrireNor.UI.Controls
 					{
 						tvTreeView.SelectedNodeIndex = oTN.GetNodeIndex();
 						DoSelectedIndexTreeChanged();
+						this.SetLabelText(oTN);
 					}
 
 				}
