@@ -48,7 +48,7 @@ namespace PrireNor.UI.Login
 			if (redirectPath != null)
 			{
 				redirectPath.Expires = DateTime.Now.AddMinutes(30);
-				redirectPath.Path = SecurityUtils.HTTPResponseSplitting(redirectPath.Path);
+				redirectPath.Value = SecurityUtils.HTTPResponseSplitting(redirectPath.Value);
 				Response.Cookies.Add(redirectPath);
 			}
 

@@ -148,7 +148,7 @@ namespace PrireNor.UI.WFBiz
             if (cookie != null)
             {
                 cookie.Expires = System.DateTime.Now.AddMinutes(30);
-                cookie.Path = PrireNor.UI.Util.SecurityUtils.HTTPResponseSplitting(cookie.Path);
+                cookie.Value = PrireNor.UI.Util.SecurityUtils.HTTPResponseSplitting(cookie.Value);
                 Response.Cookies.Add(cookie);
             }
 
