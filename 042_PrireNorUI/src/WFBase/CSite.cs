@@ -1111,7 +1111,7 @@ namespace PrireNor.UI.WFBase
             this.ValidateRefererSecurity();
             this.LogUserAccess();
             this.sDots = this.CalculateDots();
-            Thread.CurrentThread.CurrentUICulture = this.CurrencyCulture;
+            Thread.CurrentThread.CurrentUICulture = this.CurrentUICulture;
             base.OnInit(e);
             if (!Convert.ToBoolean(A.ReadQFString("x2xls", "false")))
             {
@@ -1146,6 +1146,10 @@ namespace PrireNor.UI.WFBase
         {
             // Cleaned up the instance elements
             this.m_oUser = null;
+            if (this.m_oItem != null)
+            {
+                this.m_oItem.Dispose();
+            }
             this.m_oItem = null;
             if (this.m_oBLWFES != null)
             {
@@ -1625,7 +1629,7 @@ namespace PrireNor.UI.WFBase
                 }
                 if (sReferer == null && !this.m_bIgnoreReferer)
                 {
-                    Response.Redirect(vpath + "index.html");
+                    Response.Redirect(vpath + "/index.html");
                 }
             }
         }
@@ -1937,7 +1941,7 @@ namespace PrireNor.UI.WFBase
             obj.idCase = Convert.ToInt32(idCase);
             obj.sHelpText = sHelpText;
             // Initiate the metadata of the case
-            obj.dsCase = this.m_oItem.GetCase(this.oUser, idWFClass.ToString(), idCase.ToString(), 0, false, 0);
+            obj.dsCase = this.oItem.GetCase(this.oUser, idWFClass.ToString(), idCase.ToString(), 0, false, 0);
 
             return obj;
         }
