@@ -87,7 +87,7 @@ namespace PrireNor.UI.WFBiz{
 			// Inits data
 			this.sTaskId = A.ReadQFString("pIdTask");
 			this.sAlarmId = A.ReadQFString("pIdAlarm");
-			this.sAction = A.ReadQFString("action")==string.Empty? HtmlInputHiddenAction.Value: A.ReadQFString("action");
+			this.sAction = (A.ReadQFString("action")==string.Empty || (Page.IsPostBack && HtmlInputHiddenAction.Value != string.Empty))? HtmlInputHiddenAction.Value: A.ReadQFString("action");
 
 			//Initialize controls text, depending upon de usage context, this page should show
 			//different elements on screen.
@@ -150,6 +150,7 @@ namespace PrireNor.UI.WFBiz{
 				else if (sAction.Equals("delete"))
 				{
 					DeleteAlarm();
+					this.HtmlInputHiddenAction.Value = "add";
 				}
 				else
 				{
@@ -216,7 +217,7 @@ namespace PrireNor.UI.WFBiz{
 				this.sTaskDisplayName = localAppDisplayName + " > " + localWfClsDisplayName + " > " + tableTasks.Rows[0]["wfVersion"] + " > " + localTskDisplayName;
                 
 				//Assign information to its container
-				SpanTaskDisplayName.InnerHtml = this.sTaskDisplayName;
+				SpanTaskDisplayName.InnerHtml = HttpUtility.HtmlEncode(this.sTaskDisplayName);
 			}
 			catch (Exception err)
 			{
@@ -538,7 +539,7 @@ namespace PrireNor.UI.WFBiz{
 							}
 							else
 							{
-								cell.InnerHtml = tableRow[i].ToString();
+								cell.InnerHtml = HttpUtility.HtmlEncode(tableRow[i].ToString());
 							}
 							// Add the cell
 							row.Cells.Add(cell);
