@@ -75,12 +75,12 @@ namespace PrireNor.UI.WFBiz
                 }
                 else
                 {
-                    // A null idApplication or idOrg on a row that has a workflow class makes
-                    // Convert.ToInt32 return 0, so such rows are kept only when 0 is in the
-                    // matching list.
-                    int iApp = Convert.ToInt32(dtAWI.Rows[i]["idApplication"]);
+                    // A null idApplication or idOrg on a row that has a workflow class is read
+                    // as 0, so such rows are kept only when 0 is in the matching list.
+                    int iApp = dtAWI.Rows[i]["idApplication"] == System.DBNull.Value ? 0 : Convert.ToInt32(dtAWI.Rows[i]["idApplication"]);
+                    int iOrg = dtAWI.Rows[i]["idOrg"] == System.DBNull.Value ? 0 : Convert.ToInt32(dtAWI.Rows[i]["idOrg"]);
                     //The WP workitem's organization are in his organizational forest
-                    if (authorizedApps.Contains(iApp) && alOrgaizations.Contains(Convert.ToInt32(dtAWI.Rows[i]["idOrg"])) && permissions.Contains(Convert.ToInt32(dtAWI.Rows[i]["idWfClass"])))
+                    if (authorizedApps.Contains(iApp) && alOrgaizations.Contains(iOrg) && permissions.Contains(Convert.ToInt32(dtAWI.Rows[i]["idWfClass"])))
                     {
                         dtNewAW.Rows.Add(dtAWI.Rows[i].ItemArray);
                     }
