@@ -109,8 +109,8 @@ public class CProfilesAdminSearch : CSite
 
             bIsAllowed = (grantedPermissionStatus == AuthorizationJsonPermissionStatus.Allow);
 
-            if (!bIsAllowed && grantedPermissionStatus != AuthorizationJsonPermissionStatus.ByOwnership)
-                bIsAllowed = false;
+            if (!bIsAllowed && grantedPermissionStatus == AuthorizationJsonPermissionStatus.ByOwnership)
+                bIsAllowed = true;
 
             if (bIsAllowed)
             {
