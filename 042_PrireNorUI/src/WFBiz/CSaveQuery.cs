@@ -184,9 +184,9 @@ namespace PrireNor.UI.WFBiz{
 	        else
 	        {
 	            this.m_guidQueryForm = this.A.ReadQFGuid("h_guidQueryForm", Guid.Empty);
-	            // The key read here is "h_queryDenition", which differs from the posted
+	            // The key read here is "h_queryDefinition", the same as the posted
 	            // "h_queryDefinition".
-	            this.m_queryDefinition = this.A.ReadQFString("h_queryDenition", "");
+	            this.m_queryDefinition = this.A.ReadQFString("h_queryDefinition", "");
 	            this.m_idStoredQuery = this.A.ReadQFInt("idStoredQuery", 0, "h_idStoredQuery");
 	            this.m_IsGraphicAnalysis = Convert.ToBoolean(this.A.ReadQFInt("h_GraphicAnalysis", 0));
 	            this.m_IsErrorSQV = Convert.ToBoolean(this.A.ReadQFInt("isErrorSQV", 0));
