@@ -35,7 +35,7 @@ namespace PrireNor.UI.WFBiz
 
 		/// <summary>
 		/// Builds the option elements for all user groups, using each group's metadata Id as the
-		/// value; the display name is written as given, without encoding.
+		/// value; the display name is HTML-encoded.
 		/// </summary>
 		public string GetGroups()
 		{
@@ -44,7 +44,7 @@ namespace PrireNor.UI.WFBiz
 
 			foreach (UserGroup group in userGroupList)
 			{
-				string displayText = group.DisplayName;
+				string displayText = HttpUtility.HtmlEncode(group.DisplayName);
 
 				sbOptions.AppendFormat("<option value=\"{0}\">", ((MetadataObjectAdapter)group).Id);
 				sbOptions.Append(displayText);
