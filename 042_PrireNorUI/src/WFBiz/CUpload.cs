@@ -308,11 +308,11 @@ namespace PrireNor.UI.WFBiz{
 				string result = oBLUpload.UploadFile( fileContent, oUser, idCase, idWorkitem, xPath, strFileOnly, intEntityId, intKey, isScopeEnabled);
 				string strIdScopeURL = "&isScopeEnabled=" + (isScopeEnabled? "1":"0");
 				if(isScopeEnabled)
-					strIdScopeURL += "&idScope=" + A.ReadQFString("idScope");
+					strIdScopeURL += "&idScope=" + HttpUtility.UrlEncode(A.ReadQFString("idScope"));
 
-				// The whole link is URL-encoded again after FileName was encoded on its own,
-				// because it is inserted unquoted into an href.
-				string downloadPath = HttpUtility.UrlEncode("../Upload/GetFile.aspx?idCase=" + (idCase != -1 ? idCase.ToString() : "") + "&idWorkitem=" + idWorkitem + "&xPath=" + xPath + "&FileName=" + HttpUtility.UrlEncode(result) + strIdScopeURL + "&idEnt=" + intEntityId + "&key=" + intKey);
+				// Each query value is URL-encoded on its own,
+				// because the link is inserted unquoted into an href.
+				string downloadPath = "../Upload/GetFile.aspx?idCase=" + (idCase != -1 ? idCase.ToString() : "") + "&idWorkitem=" + idWorkitem + "&xPath=" + HttpUtility.UrlEncode(xPath) + "&FileName=" + HttpUtility.UrlEncode(result) + strIdScopeURL + "&idEnt=" + intEntityId + "&key=" + intKey;
 				
 				field = HttpUtility.JavaScriptStringEncode(field);
 				// The script raises the opener's attachment count and hides the upload control
