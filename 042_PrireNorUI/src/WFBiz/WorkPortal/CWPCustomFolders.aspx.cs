@@ -19,7 +19,7 @@ namespace PrireNor.UI.WFBiz.WorkPortal
 
         protected override WPFolderTreeNode CreateNode(IWPFolder oWPQuery, string sFolderLocation)
         {
-            return new WPSmartFolderTreeNode(string.Format("{0} <span class =\"BAHlColor\">[</span><span id=\"CFCounter{1}\">{2}</span><span class =\"BAHlColor\">]</span>", oWPQuery.getName(), oWPQuery.getId(), ((WPFolderTO)oWPQuery).getCasesCounter()), 
+            return new WPSmartFolderTreeNode(string.Format("{0} <span class =\"BAHlColor\">[</span><span id=\"CFCounter{1}\">{2}</span><span class =\"BAHlColor\">]</span>", HttpUtility.HtmlEncode(oWPQuery.getName()), oWPQuery.getId(), ((WPFolderTO)oWPQuery).getCasesCounter()), 
                 this.GetWPHRef(oWPQuery), 
                 "../../img/WorkPortal/Tree/TreeCustomFolder.gif",
                 sFolderLocation);

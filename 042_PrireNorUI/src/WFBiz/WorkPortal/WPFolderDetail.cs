@@ -48,7 +48,7 @@ namespace PrireNor.UI.WFBiz.WorkPortal
                 int idFolder = this.FolderId;
                 if (idFolder != -1)
                 {
-                    strValue = ((PrireNor.WorkPortal.ValueObject.WPFolderTO)this.oBLWorkPortal.GetWPFolderInfo(idFolder)).getName();
+                    strValue = HttpUtility.HtmlEncode(((PrireNor.WorkPortal.ValueObject.WPFolderTO)this.oBLWorkPortal.GetWPFolderInfo(idFolder)).getName());
                 }
 
                 return strValue;
