@@ -47,7 +47,7 @@ namespace PrireNor.UI.WFBiz.WorkPortal
         {
             get
             {
-                if(m_dataEntry == null && this.AttributesControl.SelectedValue != "-1")
+                if(m_dataEntry == null && this.AttributesControl.SelectedValue != "-1" && this.AttributesControl.SelectedValue != string.Empty)
                 {
                     m_dataEntry = (WPQueryDataDictionary)this.oBLWorkPortal.GetWPDataDictionary(new Guid(this.AttributesControl.SelectedValue));
                 }
