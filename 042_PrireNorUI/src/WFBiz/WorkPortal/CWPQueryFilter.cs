@@ -169,11 +169,11 @@ namespace PrireNor.UI.WFBiz.WorkPortal
                     {
                         if (this.oValues[i].ToString() != string.Empty)
                         {
-                            bHasValues = true;
-                            if (i > 0)
+                            if (bHasValues)
                                 sReturnValues += ",";
                             else
                                 sReturnValues += ":";
+                            bHasValues = true;
                             string sValue = "";
                             string sDisplayValue = "";
                             if (this.oValues[i] is DateTime)
