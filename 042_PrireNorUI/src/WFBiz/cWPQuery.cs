@@ -190,7 +190,7 @@ namespace PrireNor.UI.WFBiz
             // are keyed per user and UI culture because display names are localized, for example
             // "42_es-CO".
             string cacheKey = unMigrated ? "QFU" : "QFUN";
-            string internalKey = string.Format("{0}_{1}", idUser, Thread.CurrentThread.CurrentUICulture.Name);
+            string internalKey = string.Format("{0}_{1}", oUser.idUser, Thread.CurrentThread.CurrentUICulture.Name);
             ArrayList queryNodes = (ArrayList)CCacheManager.GlobalCache.GetData(cacheKey, internalKey);
 
             if (queryNodes == null)
