@@ -865,6 +865,8 @@ namespace PrireNor.UI.WFBiz
 			iPos = sHTML.IndexOf("<", iPos);
 			if (iPos > 0)
 				sContents += Server.HtmlEncode(Server.HtmlDecode(sHTML.Substring(0, iPos)));
+			else if (iPos < 0)
+				sContents += Server.HtmlEncode(Server.HtmlDecode(sHTML));
 
 			while(iPos >= 0 && iEnd >= 0)
 			{			
@@ -878,6 +880,8 @@ namespace PrireNor.UI.WFBiz
 					iPos = sHTML.IndexOf("<", iEnd);
 					if (iPos >= 0)
 						sContents += Server.HtmlEncode(Server.HtmlDecode(sHTML.Substring(iEnd + 1, iPos - iEnd - 1)));
+					else
+						sContents += Server.HtmlEncode(Server.HtmlDecode(sHTML.Substring(iEnd + 1)));
 				}							
 			}
 			
