@@ -143,7 +143,7 @@ namespace Prirenor.Scheduler.Framework.Hangfire
             {
                 prirenorJob = context.BackgroundJob.Job.Args[0] as BaseJob;
             }
-            else
+            else if (context.BackgroundJob.Job.Args.Count > 1)
             {
                 prirenorJob = context.BackgroundJob.Job.Args[1] as BaseJob;
             }
