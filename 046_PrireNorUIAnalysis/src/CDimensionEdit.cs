@@ -272,7 +272,7 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
 		  // When the info has the stored query, it indicates that the cube is a graphic instance
 
 
-		  int idCube = qm.AddGraphicAnalysis( queryInformation.IdStoredQuery.Value, cubeInfo.CubeName, cubeInfo.CubeDescription, dimensions, measures, dimensionFilters,(queryInformation.IdStoredQuery!=null && queryInformation.IdStoredQuery>0)?true:false);
+		  int idCube = qm.AddGraphicAnalysis( queryInformation.IdStoredQuery.GetValueOrDefault(), cubeInfo.CubeName, cubeInfo.CubeDescription, dimensions, measures, dimensionFilters,(queryInformation.IdStoredQuery!=null && queryInformation.IdStoredQuery>0)?true:false);
 		  // Update the passed list 
 		  cubeInfo.IdCube = idCube;
 		  // The same queryInformation object is returned, now carrying the new cube id.
