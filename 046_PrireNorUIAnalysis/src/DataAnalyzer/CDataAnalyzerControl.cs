@@ -204,6 +204,8 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
                     m_dtGroupedData = new DataTable();
                 }
             }
+            else
+                m_dtGroupedData = new DataTable();
 
             return GetDataTableAsJSON();
         }
@@ -241,7 +243,8 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
             if (bToExcel)
             {
                 cacheKeyGraphicAnalysis = this.PageContext.Request.Form["h_CacheKey"];
-                cacheKeyGraphicAnalysis = cacheKeyGraphicAnalysis.Replace(',', '&');
+                if (null != cacheKeyGraphicAnalysis)
+                    cacheKeyGraphicAnalysis = cacheKeyGraphicAnalysis.Replace(',', '&');
             }
 
             this.ExtractAllData(cacheKeyGraphicAnalysis);
@@ -375,7 +378,7 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
                 m_table = dsGA.Tables["CASETABLE"].Copy();
 
                 int idCube = Convert.ToInt32(this.GetFromRequest("h_idCube", "0"));
-                if (idCube > 0)
+                if (idCube > 0 && Request.Form.Count == 0)
                 {
                      //Only when the page is not a post back
                     if (Request.Form.Count == 0)
@@ -560,12 +563,14 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
                 ((CHTML)this.H).W("<table border=\"0\" cellspacing=\"2\" cellpadding=\"2\" width=\"90%\">");
                 ((CHTML)this.H).W("<tr><td>" + CResourceManager.RM.GetString("SearchTooComplex") + "</td></tr>");
                 ((CHTML)this.H).W("</table>");
+                throw;
             }
             catch (PrireNor.WFES.Query.CNoApplicationException)
             {
                 ((CHTML)this.H).W("<table border=\"0\" cellspacing=\"2\" cellpadding=\"2\" width=\"90%\">");
                 ((CHTML)this.H).W("<tr><td>" + CResourceManager.RM.GetString("ApplicationNotDefined")+ "</td></tr>");
                 ((CHTML)this.H).W("</table>");
+                throw;
             }
             catch (System.Exception)
             {
