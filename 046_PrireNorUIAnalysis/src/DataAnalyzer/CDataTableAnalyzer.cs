@@ -310,10 +310,12 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
 				this.m_ColumnNamesByColumn = new Hashtable(StringComparer.InvariantCultureIgnoreCase);
 			}
 
+			this.m_ColumnNamesByAlias.Clear();
+			this.m_ColumnNamesByColumn.Clear();
+
 			foreach(DataColumn column in table.Columns)
 			{
-				// Hashtable.Add throws on a duplicate key, so a second call on the same analyzer
-				// with the same column names fails here.
+				// Both maps are emptied above, so each call starts from the current table only.
 				this.m_ColumnNamesByColumn.Add(column.ColumnName, "col" + ColIndex);
 				this.m_ColumnNamesByAlias.Add("col" + ColIndex, column.ColumnName);
 
@@ -350,6 +352,7 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
 			foreach(object column in tempList)
 			{
 				string temp = ((string)column).Trim();
+				replaced = false;
 				if(this.m_ColumnNamesByColumn.Contains(temp))
 				{
 					sText = sText.Replace(temp, this.m_ColumnNamesByColumn[temp].ToString());
@@ -508,9 +511,9 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
 				column = null;
 
 
-				// Avg and sum columns are double. So is any column whose field is not a source
-				// column, for example count.
-				if (info.Aggregate=="avg" || info.Aggregate=="sum" || SourceColumn == null)
+				// Avg, sum and count columns are double. So is any column whose field is not a
+				// source column.
+				if (info.Aggregate=="avg" || info.Aggregate=="sum" || info.Aggregate=="count" || SourceColumn == null)
 				{
 					column = new DataColumn(info.FieldAlias, typeof(double));
 				}
