@@ -36,8 +36,8 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
                     int closingBracketPos = queryString.LastIndexOf("}");
                     String queryDefinition = queryString.Substring(0, closingBracketPos + 1);
                     // This assumes one separator character follows the '}'; a key ending at the
-                    // '}' makes Substring throw.
-                    pairs = new ArrayList(queryString.Substring(closingBracketPos + 2).Split('&'));
+                    // '}' has no further pairs.
+                    pairs = new ArrayList(closingBracketPos + 2 <= queryString.Length ? queryString.Substring(closingBracketPos + 2).Split('&') : new string[0]);
                     pairs.Add(queryDefinition);
                 }
                 else
