@@ -413,8 +413,12 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
 
         public void Execute(IOperationalRange range)
         {
-            // This overload does not check UPDATE_FORMS_OFFLINE, unlike the TimeSpan overload
-            // below.
+            // Like the TimeSpan overload below, this overload runs only when UPDATE_FORMS_OFFLINE
+            // is set.
+            if (!UPDATE_FORMS_OFFLINE)
+            {
+                return;
+            }
             if (!AsyncExecutionJobUtil.IsRegisterExecutionDayJOB(EAsynchJobType.UploadOfflineForms.ToString()))
             {
                 // The day is registered before the update runs, so a failing update is not retried
