@@ -556,7 +556,6 @@ namespace PrireNor.Scheduler.Bots
                 {
                     job.UpdateRpaMessage($"Not RPA error -- {(ex.InnerException != null ? ex.InnerException.Message : ex.Message)}"); 
                     job.Update();
-                    job.Dispose();
                     job.addToExecutionLog();
                 }
 
