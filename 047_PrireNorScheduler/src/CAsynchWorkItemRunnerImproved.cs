@@ -91,14 +91,6 @@ namespace PrireNor.Scheduler
                 return;
             }
 
-            // Start consumer thread
-            CAsyncExecutionConsumer consumer = new CAsyncExecutionConsumer();
-            // The consumer runs as a background thread, so it will not keep the process alive at
-            // shutdown.
-            consumerThread = new Thread(new ThreadStart(consumer.run));
-            consumerThread.IsBackground = true;
-            consumerThread.Start();
-
             // The second check inside the lock handles a caller that passed the first check at the
             // same time.
             lock (gateway)
@@ -113,6 +105,14 @@ namespace PrireNor.Scheduler
                 // New model (interleaved queueing and threading)
                 if (iMaxThreadsForAsynchWorkitems > 0)
                 {
+                    // Start consumer thread
+                    CAsyncExecutionConsumer consumer = new CAsyncExecutionConsumer();
+                    // The consumer runs as a background thread, so it will not keep the process alive at
+                    // shutdown.
+                    consumerThread = new Thread(new ThreadStart(consumer.run));
+                    consumerThread.IsBackground = true;
+                    consumerThread.Start();
+
                     // Each iteration fetches pending items and then sleeps for the configured
                     // interval.
                     while (!WaitingForStop)
@@ -133,6 +133,7 @@ namespace PrireNor.Scheduler
                             break;
                         }
                     }
+                    consumer.stop();
                 }
                 // Old single-threaded model
                 else
@@ -228,7 +229,7 @@ namespace PrireNor.Scheduler
 
 
         static object gateway = new object();
-        private bool running = false;
+        private bool running = true;
 
         static PerformanceCounter asyncThreadCounter;
 
@@ -239,7 +240,6 @@ namespace PrireNor.Scheduler
 
         public void run()
         {
-            running = true;
             //Assign de cultureinfo to the current thread
             CAsyncImmediateProcessingQueue.AssignSchedulerCultureToCurrentThread();
 
