@@ -395,15 +395,13 @@ namespace PrireNor.Scheduler.DA
                 {
                     if (provider.ProviderType == EProviderType.Oracle)
                     {
-                        // The subquery picks any maxRecords ids from WORKITEMCL without checking
-                        // whether they still have assignee rows. Once those ids have none, the
-                        // delete returns 0 and the loop stops, even if other closed items still
-                        // have rows.
-                        sql = " DELETE FROM CURRENTASSIGNEE WHERE idWorkitem IN " + string.Format("(SELECT idWorkitem from WORKITEMCL WHERE rownum <= {0}) ", maxRecords);
+                        // The subquery picks up to maxRecords ids from WORKITEMCL that still have
+                        // assignee rows, so the delete returns 0 only once none remain.
+                        sql = " DELETE FROM CURRENTASSIGNEE WHERE idWorkitem IN " + string.Format("(SELECT idWorkitem from WORKITEMCL WHERE EXISTS (SELECT 1 FROM CURRENTASSIGNEE CA WHERE CA.idWorkitem = WORKITEMCL.idWorkitem) AND rownum <= {0}) ", maxRecords);
                     }
                     else
                     {
-                        sql = " DELETE FROM CURRENTASSIGNEE WHERE idWorkItem IN " + string.Format("(SELECT TOP ({0}) idWorkitem FROM WORKITEMCL) ", maxRecords);
+                        sql = " DELETE FROM CURRENTASSIGNEE WHERE idWorkItem IN " + string.Format("(SELECT TOP ({0}) idWorkitem FROM WORKITEMCL WHERE EXISTS (SELECT 1 FROM CURRENTASSIGNEE CA WHERE CA.idWorkitem = WORKITEMCL.idWorkitem)) ", maxRecords);
                     }
 
                     int deletedRecords = provider.ExecuteQuery(sql);
@@ -883,14 +881,13 @@ namespace PrireNor.Scheduler.DA
                         {
                             if (provider.ProviderType == EProviderType.Oracle)
                             {
-                                // The Oracle phase-two text uses a join form and the alias JB,
-                                // which are not declared in that statement. The SQL Server form
-                                // always targets JOB, whatever bIsInternalJob is.
-                                sql = string.Format(" DELETE FROM {0} INNER JOIN WFCASECL ON JB.IDCASE = WFCASECL.IDCASE WHERE rownum <= {1} ", (bIsInternalJob ? "JOB" : "CUSTOMJOB"), iMaxRecords);
+                                // Phase two removes rows of JOB or CUSTOMJOB, per bIsInternalJob,
+                                // whose case is closed.
+                                sql = string.Format(" DELETE FROM {0} WHERE IDCASE IN (SELECT IDCASE FROM WFCASECL) AND rownum <= {1} ", (bIsInternalJob ? "JOB" : "CUSTOMJOB"), iMaxRecords);
                             }
                             else
                             {
-                                sql = string.Format(" DELETE TOP({0}) FROM JB FROM JOB JB INNER JOIN WFCASECL ON JB.IDCASE = WFCASECL.IDCASE ", iMaxRecords);
+                                sql = string.Format(" DELETE TOP({0}) FROM JB FROM {1} JB INNER JOIN WFCASECL ON JB.IDCASE = WFCASECL.IDCASE ", iMaxRecords, (bIsInternalJob ? "JOB" : "CUSTOMJOB"));
                             }
 
                             deletedRecords = provider.ExecuteQuery(sql);
@@ -969,17 +966,22 @@ namespace PrireNor.Scheduler.DA
                 while (ranges.InActiveTimeRange())
                 {
                     string sqlBaseQuery;
+                    string sqlScopeQuery;
                     bool isOracle = provider.ProviderType == EProviderType.Oracle;
 
                     if (isOracle)
                     {                        
                         sqlBaseQuery = "(SELECT idScope FROM BASCOPE INNER JOIN VWBA_WFE_WFCASECL ON BASCOPE.idCase = VWBA_WFE_WFCASECL.idCase "
                                           + string.Format("WHERE rownum <= {0})", maxRecords);
+                        sqlScopeQuery = "(SELECT idScope FROM BASCOPE INNER JOIN VWBA_WFE_WFCASECL ON BASCOPE.idCase = VWBA_WFE_WFCASECL.idCase "
+                                          + string.Format("WHERE BASCOPE.speScopeType = 2 AND rownum <= {0})", maxRecords);
                     }
                     else
                     {
                         sqlBaseQuery = string.Format("(SELECT TOP ({0}) idScope FROM BASCOPE ", maxRecords)
                                           + "INNER JOIN VWBA_WFE_WFCASECL ON BASCOPE.idCase = VWBA_WFE_WFCASECL.idCase)";
+                        sqlScopeQuery = string.Format("(SELECT TOP ({0}) idScope FROM BASCOPE ", maxRecords)
+                                          + "INNER JOIN VWBA_WFE_WFCASECL ON BASCOPE.idCase = VWBA_WFE_WFCASECL.idCase WHERE BASCOPE.speScopeType = 2)";
                     }
 
                     //First delete the log
@@ -994,7 +996,7 @@ namespace PrireNor.Scheduler.DA
                     string rowLock = isOracle ? string.Empty : "WITH(ROWLOCK, READPAST)";
                     // Only scopes with speScopeType 2 are deleted; other scope types of closed
                     // cases are kept.
-                    sql = "DELETE FROM BASCOPE " + rowLock + " WHERE speScopeType = 2 AND idScope IN " + sqlBaseQuery;
+                    sql = "DELETE FROM BASCOPE " + rowLock + " WHERE speScopeType = 2 AND idScope IN " + sqlScopeQuery;
 
                     int sql2DeleteRecords = provider.ExecuteQuery(sql);
 
@@ -1185,14 +1187,14 @@ namespace PrireNor.Scheduler.DA
                     {
                         // AND binds tighter than OR, so on Oracle the rownum limit applies only to
                         // the awEnabled = 0 branch and the awEnabled = 1 rows are not limited by
-                        // it. The join compares idWorkitem with idCase.
-                        sql += "SELECT idAsynchWorkitem FROM ASYNCHWORKITEM AW INNER JOIN VWBA_WFE_WFCASECL WFCASECL ON AW.idWorkitem = WFCASECL.idCase "
+                        // it. The join compares the item's case with the closed case.
+                        sql += "SELECT idAsynchWorkitem FROM ASYNCHWORKITEM AW INNER JOIN VWBA_WFE_WFCASECL WFCASECL ON AW.idCase = WFCASECL.idCase "
                               + string.Format("WHERE awEnabled = 1 OR (awEnabled = 0 AND awState <> 0) AND rownum <= {0})", maxRecords);
                     }
                     else
                     {
                         sql += string.Format("SELECT TOP ({0}) idAsynchWorkitem FROM ASYNCHWORKITEM AW ", maxRecords)
-                              + "INNER JOIN VWBA_WFE_WFCASECL WFCASECL ON AW.idWorkitem = WFCASECL.idCase WHERE awEnabled = 1 OR (awEnabled = 0 AND awState <> 0))";
+                              + "INNER JOIN VWBA_WFE_WFCASECL WFCASECL ON AW.idCase = WFCASECL.idCase WHERE awEnabled = 1 OR (awEnabled = 0 AND awState <> 0))";
                     }
 
                     int UpdatedRecords = provider.ExecuteQuery(sql);
@@ -1770,7 +1772,7 @@ namespace PrireNor.Scheduler.DA
                                        guidPlan,
 				                       guidAdhocProcess
                                   FROM WFCASE
-                                 WHERE WFCASE.idWorkflow = :nIdWorkflow
+                                 WHERE (:nIdWorkflow IS NULL OR WFCASE.idWorkflow = :nIdWorkflow)
                                    AND WFCASE.idCase = :nIdCase;
       
                              DELETE SUBPROCMULTIINSTCOUNT
