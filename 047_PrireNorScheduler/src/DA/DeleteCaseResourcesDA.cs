@@ -88,8 +88,11 @@ namespace PrireNor.Scheduler.DA
                 {
                     // Deletes the directory that contains the attachment under
                     // UploadPath/Resources/idCaseAttach, including everything in it.
-                    var path = Path.GetDirectoryName(Path.Combine(uploadPath, "Resources", item["idCaseAttach"].ToString(), item["caseAttachPath"].ToString()));
-                    if (!String.IsNullOrWhiteSpace(path))
+                    var attachPath = item["caseAttachPath"].ToString();
+                    var path = String.IsNullOrWhiteSpace(attachPath)
+                        ? Path.Combine(uploadPath, "Resources", item["idCaseAttach"].ToString())
+                        : Path.GetDirectoryName(Path.Combine(uploadPath, "Resources", item["idCaseAttach"].ToString(), attachPath));
+                    if (!String.IsNullOrWhiteSpace(path) && Directory.Exists(path))
                         Directory.Delete(path, true);
                 }
         }
