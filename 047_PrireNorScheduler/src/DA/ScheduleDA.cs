@@ -435,7 +435,7 @@ namespace PrireNor.Scheduler.DA
 			//Scheduler internal info
 			if( dr["idSchedData"] == DBNull.Value)
 			{
-				// The value stored as the Id is what ExecuteQuery returns for the insert.
+				// The value stored as the Id is the id of the data row just inserted.
 				sched.ScheduleData.Id = this.addScheduleData(sched);
 			}
 			else
@@ -469,6 +469,10 @@ namespace PrireNor.Scheduler.DA
 					{
 						throw new CSchedulerException(BaseApplicationException.ENumberError.e506, "ScheduleDA - Schedule Row Inserted, but data did not.");
 					}
+
+					dp.AddParameter("@idSchedObjectId", EDataType.Int, 0, sched.ObjectId);
+					dp.AddParameter("@idSchedObjType", EDataType.Int, 0, sched.ScheduleObjectType);
+					iSchedIdData = Convert.ToInt32(dp.RunQueryScalar(@"SELECT MAX(idSchedData) FROM BASCHEDULEDATA WHERE idSchedObjectId = ? AND idSchedObjType = ?"));
 
 					return iSchedIdData;
 				}
