@@ -86,7 +86,7 @@ namespace PrireNor.Scheduler
         }
 
         /// <summary>
-        /// Always inserts a new row, whether or not a row for this scheduler id already exists.
+        /// Replaces any existing rows for this scheduler id with a single new row.
         /// </summary>
         private static void SaveConfigurationToDB(string schedulerId, SchedulerTasksConfiguration2 configuration)
         {
@@ -98,6 +98,9 @@ namespace PrireNor.Scheduler
                 {
                     NullValueHandling = NullValueHandling.Ignore
                 });
+
+                dataProvider.AddParameter("SchedulerId", EDataType.VarChar, schedulerId.Length, schedulerId);
+                dataProvider.ExecuteQuery("DELETE FROM SchedulerConfiguration WHERE sccSchedulerId = @SchedulerId");
 
                 dataProvider.AddParameter("SchedulerId", EDataType.VarChar, schedulerId.Length, schedulerId);
                 // The parameter size is the UTF-8 byte count, not the character count, so
@@ -241,9 +244,14 @@ namespace PrireNor.Scheduler
 
             try
             {
-                // Uses the TypeDescriptor converter for T; for int, a result that is already an
-                // int is converted by ConvertFrom.
-                return (T)TypeDescriptor.GetConverter(typeof(T)).ConvertFrom(result);
+                // Uses the TypeDescriptor converter for T when it accepts the result type;
+                // other values, such as numbers from the database, go through Convert.ChangeType.
+                var converter = TypeDescriptor.GetConverter(typeof(T));
+                if (converter.CanConvertFrom(result.GetType()))
+                {
+                    return (T)converter.ConvertFrom(result);
+                }
+                return (T)Convert.ChangeType(result, typeof(T));
             }
             catch
             {
