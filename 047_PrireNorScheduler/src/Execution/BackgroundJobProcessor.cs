@@ -225,7 +225,7 @@ namespace PrireNor.Scheduler.Execution
                     }
 
                     // Respose of RPA User Service
-                    returnValues["result"] = blResponseStep.Match(ex => true,
+                    returnValues["result"] = blResponseStep.Match(ex => false,
                                              resp => resp);
                 }
 
