@@ -191,7 +191,10 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                 ECloseProcessNextStep.MoveToPVCL,
                 new ScriptCloseProcessStep(new[]
                     {
-                        @"INSERT INTO PVCL{0} SELECT a.* FROM PV{0} a WHERE a.idCase = {1} ",
+                        @"BEGIN
+                INSERT INTO PVCL{0} SELECT a.* FROM PV{0} a WHERE a.idCase = {1};
+                DELETE PV{0} WHERE idCase = {1};
+                END;",
 
                         "DELETE PV{0} WHERE idCase = {1} ",
                     },
@@ -255,7 +258,7 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                 wiSubProcMICountToWaitFor, idDeferredByWorkItem, wiExtDuration, wiExtEstimatedSolutionDate, wiClosed, CASE WHEN wiSolutionDate is null Then SYSDATE ELSE wiSolutionDate END AS wiSolutionDate, idWorkItemScope,
                 wiMultiInstanceEnded, wiParentMIId, guidWorkitem, guidActivity, guidAdhocTask, isShared
                 FROM WORKITEM
-                WHERE rownum <=@maxRows AND wiclosed = 1 AND idCase = @idCase AND idWorkItem NOT IN (SELECT idWorkItem FROM WORKITEMCL WHERE idCase = @idCase) ",
+                WHERE rownum <=@maxRows AND idCase = @idCase AND idWorkItem NOT IN (SELECT idWorkItem FROM WORKITEMCL WHERE idCase = @idCase) ",
                         @"DELETE WORKITEM WHERE rownum <=@maxRows AND idCase = @idCase  "
                     })
             },
