@@ -24,19 +24,22 @@ namespace PrireNor.Scheduler.Execution
         protected override void RunActionsAndUpdatePostExecution(Trigger triggerInfo, IScopeable scope)
         {
             var dataTrigger = _triggerService.GetDataTrigger(triggerInfo.EntityGuid, triggerInfo.DataTriggerGUID);
+            var anyActionFailed = false;
 
             foreach (var action in dataTrigger.Actions)
             {
                 //Fetch instance for the ActionType
                 var actionInstance = _actionExecutionFactory.GetInstance(action.ActionType);
-                RunAction(action, scope, actionInstance, triggerInfo);
+                if (!RunAction(action, scope, actionInstance, triggerInfo))
+                    anyActionFailed = true;
             }
 
             //Mark the Trigger/Job as Executed...
-            _dataTriggerDataManager.UpdateDataTriggerStatusToExecuted(triggerInfo.IdJob, true);
+            if (!anyActionFailed)
+                _dataTriggerDataManager.UpdateDataTriggerStatusToExecuted(triggerInfo.IdJob, true);
         }
 
-        private void RunAction(Prirenor.Metadata.Scheduler.DataTrigger.Action action, IScopeable scope,
+        private bool RunAction(Prirenor.Metadata.Scheduler.DataTrigger.Action action, IScopeable scope,
             IActionExecution actionInstance, Trigger triggerInfo)
         {
             // An empty message is what RegisterInExecutionLog reads as success.
@@ -45,6 +48,7 @@ namespace PrireNor.Scheduler.Execution
             {
                 actionInstance.RunAction(action.ActionId, scope, triggerInfo.Data);
                 RegisterInExecutionLog(action, triggerInfo, executionMessage);
+                return true;
             }
             catch (System.Exception e)
             {
@@ -53,6 +57,7 @@ namespace PrireNor.Scheduler.Execution
                 RegisterInExecutionLog(action, triggerInfo, executionMessage);
 
                 _dataTriggerDataManager.UpdateDataTriggerStatusToExecuted(triggerInfo.IdJob, false);
+                return false;
             }
         }
     }
