@@ -530,8 +530,8 @@ namespace PrireNor.Scheduler.Job
 
         public CJobStep AddJobStep(string sName, string sDescription, string sCode, int idRunAsUser, int iOrder, OnEndStep iOnStepSuccess, OnEndStep iOnStepFailure)
         {
-            // The idRunAsUser argument is not passed on; -1 is always used.
-            return this.InternalAddJobStep(sName, sDescription, sCode, -1, iOrder, iOnStepSuccess, iOnStepFailure);
+            // The idRunAsUser argument is passed on as given.
+            return this.InternalAddJobStep(sName, sDescription, sCode, idRunAsUser, iOrder, iOnStepSuccess, iOnStepFailure);
         }
 
         public CJobStep AddJobStep(string sName, string sDescription, string sCode, int idRunAsUser, int iOrder, OnEndStep iOnStepSuccess, OnEndStep iOnStepFailure, Guid RuleGuid)
@@ -801,7 +801,7 @@ namespace PrireNor.Scheduler.Job
                     m_bEnabled = true;
                     schNextRunTime = GetCurrentTimeServer().AddMinutes(1);
                 }
-                else if (!oSchedule.Recurring || oSchedule.Recurring && NextRunTime == DateTime.MinValue)
+                else if (!oSchedule.Recurring || oSchedule.Recurring && NextRunTime == DateTime.MinValue && oSchedule.StartDate > currentTimeServer)
                 {
                     // Not recurring or no been fired yet first time
                     if (oSchedule.StartDate <= currentTimeServer)
