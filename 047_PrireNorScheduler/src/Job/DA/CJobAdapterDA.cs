@@ -1138,12 +1138,16 @@ namespace PrireNor.Scheduler.Job.DA
                 string sSQL = "UPDATE {0} SET";
 
                 if (!string.IsNullOrEmpty(cJobAdapter.Name))
+                {
                     sSQL += " jobName = ?, ";
-                dataProvider.AddParameter("@JobName", EDataType.Text, 50, cJobAdapter.Name);
+                    dataProvider.AddParameter("@JobName", EDataType.Text, 50, cJobAdapter.Name);
+                }
 
                 if (!string.IsNullOrEmpty(cJobAdapter.Description))
+                {
                     sSQL += " jobDescription = ?, ";
-                dataProvider.AddParameter("@JobDescription", EDataType.Text, 100, cJobAdapter.Description);
+                    dataProvider.AddParameter("@JobDescription", EDataType.Text, 100, cJobAdapter.Description);
+                }
 
                 sSQL += " jobCreationDate = ?, ";
                 dataProvider.AddParameter("@JobCreationDate", EDataType.DateTime, 0, cJobAdapter.CreationDate);
