@@ -46,19 +46,26 @@ namespace PrireNor.Scheduler.Job.JobAdapter
 
         private void Reschedule()
         {
-            // Read outside the lock and assumes at least one entry; an empty queue throws here.
-            var nextInterval = queue[0].Item1;
-            var dueTime = nextInterval.Subtract(DateTime.Now);
-            // Past-due or near-due entries wait one second, so the timer is never set to zero or a
-            // negative time.
-            if (dueTime.TotalMilliseconds < 1000)
+            lock (_lockObject)
             {
-                dueTime = new TimeSpan(0, 0, 1);
-            }
+                // Read under the lock; an empty queue or a disposed timer leaves the timer as it is.
+                if (_disposed || queue.Count == 0)
+                {
+                    return;
+                }
+                var nextInterval = queue[0].Item1;
+                var dueTime = nextInterval.Subtract(DateTime.Now);
+                // Past-due or near-due entries wait one second, so the timer is never set to zero or a
+                // negative time.
+                if (dueTime.TotalMilliseconds < 1000)
+                {
+                    dueTime = new TimeSpan(0, 0, 1);
+                }
 
-            // The period equals the due time, so the timer keeps firing even if no new schedule
-            // resets it.
-            _scheduleTimer.Change(dueTime, dueTime);
+                // The period equals the due time, so the timer keeps firing even if no new schedule
+                // resets it.
+                _scheduleTimer.Change(dueTime, dueTime);
+            }
         }
 
         public void ProcessJobs(object state)
@@ -66,10 +73,9 @@ namespace PrireNor.Scheduler.Job.JobAdapter
             Tuple<DateTime, T> job = null;
             lock (_lockObject)
             {
-                if (queue.Count > 0)
+                if (queue.Count > 0 && DateTime.Now >= queue[0].Item1)
                 {
-                    // Takes the earliest entry even when it is not yet due; it is then skipped and
-                    // runs only if rescheduled.
+                    // Takes the earliest entry only once it is due; otherwise it stays queued.
                     job = queue[0];
                     queue.RemoveAt(0);
                 }
@@ -83,8 +89,7 @@ namespace PrireNor.Scheduler.Job.JobAdapter
                 {
                     job.Item2.DoAction();
                 }
-                // Rescheduling is asked even when the action did not run, so an early firing does
-                // not lose the job.
+                // A job that is not rescheduled leaves the queue after its action.
                 if (job.Item2.DoReschedule())
                 {
                     this.Schedule(job.Item2);
@@ -94,10 +99,13 @@ namespace PrireNor.Scheduler.Job.JobAdapter
 
         public void Dispose()
         {
-            if (!_disposed)
+            lock (_lockObject)
             {
-                _scheduleTimer.Dispose();
-                _disposed = true;
+                if (!_disposed)
+                {
+                    _scheduleTimer.Dispose();
+                    _disposed = true;
+                }
             }
         }
     }
