@@ -56,7 +56,7 @@ namespace PrireNor.Scheduler.Job
                 {
                     if (dataProvider.ProviderType == EProviderType.Oracle)
                     {
-                        strQuery = string.Format(" SELECT  jbs.*, jbl.jobExecutionDate " +
+                        strQuery = string.Format(" SELECT * FROM ( SELECT  jbs.*, jbl.jobExecutionDate " +
                             " FROM {2} jbs " +
                             " LEFT OUTER JOIN {4} jbl " +
                             " ON  jbs.idJob = jbl.idJob" +
@@ -64,8 +64,8 @@ namespace PrireNor.Scheduler.Job
                             " AND (jobNextRunTime {1} {6} '{7}') " +
                             " AND (jbl.jobExecutionDate >= (SELECT MAX(JL.jobExecutionDate) FROM {4} JL WHERE JL.idJob = jbs.idJob)" +
                             " OR jbl.jobExecutionDate IS NULL) {3}" +
-                            " AND rownum <= 1000 " +
-                            " Order by {5}",
+                            " Order by {5} ) " +
+                            " WHERE rownum <= 1000 ",
                             (int)jobType,
                             bExecuted ? " IS NULL " : " IS NOT NULL ",
                             "JOB",
@@ -78,7 +78,7 @@ namespace PrireNor.Scheduler.Job
                     else
                     {
                         // The SQL Server form caps with TOP 1000, which applies after Order by,
-                        // unlike the Oracle rownum form.
+                        // like the Oracle rownum form on the ordered subquery.
                         strQuery = string.Format(" SELECT top 1000 jbs.*, jbl.jobExecutionDate " +
                             " FROM {2} jbs " +
                             " LEFT OUTER JOIN {4} jbl " +
@@ -137,7 +137,7 @@ namespace PrireNor.Scheduler.Job
                 {
                     if (dataProvider.ProviderType == EProviderType.Oracle)
                     {
-                        strQuery = string.Format(" SELECT  jbs.*, jbl.jobExecutionDate,wc.radNumber,ta.tskDisplayName,wfc.wfClsDisplayName " +
+                        strQuery = string.Format(" SELECT * FROM ( SELECT  jbs.*, jbl.jobExecutionDate,wc.radNumber,ta.tskDisplayName,wfc.wfClsDisplayName " +
                             " FROM {2} jbs " +
                             " LEFT OUTER JOIN {4} jbl " +
                             " ON  jbs.idJob = jbl.idJob\t" +
@@ -152,8 +152,8 @@ namespace PrireNor.Scheduler.Job
                             " AND (jobNextRunTime {1} {6} '{7}') " +
                             " AND (jbl.jobExecutionDate >= (SELECT MAX(JL.jobExecutionDate) FROM {4} JL WHERE JL.idJob = jbs.idJob)" +
                             " OR jbl.jobExecutionDate IS NULL) {3}" +
-                            " AND rownum <= 1000 " +
-                            " Order by {5}",
+                            " Order by {5} ) " +
+                            " WHERE rownum <= 1000 ",
                             (int)jobType,
                             bExecuted ? " IS NULL " : " IS NOT NULL ",
                             "JOB",
@@ -226,7 +226,7 @@ namespace PrireNor.Scheduler.Job
             {
                 if (dataProvider.ProviderType == EProviderType.Oracle)
                 {
-                    strQuery = string.Format(" SELECT  ta.tskDisplayName,wfc.wfClsDisplayName, wfc.idWfClass, ta.idTask, COUNT(*) as count " +
+                    strQuery = string.Format(" SELECT * FROM ( SELECT  ta.tskDisplayName,wfc.wfClsDisplayName, wfc.idWfClass, ta.idTask, COUNT(*) as count " +
                         " FROM JOB jbs " +
                         " LEFT OUTER JOIN JOBLOG jbl " +
                         " ON  jbs.idJob = jbl.idJob\t" +
@@ -241,8 +241,8 @@ namespace PrireNor.Scheduler.Job
                         " AND (jobNextRunTime IS NULL OR TO_CHAR(jobNextRunTime, 'YYYY') = '{1}') " +
                         " AND (jbl.jobExecutionDate >= (SELECT MAX(JL.jobExecutionDate) FROM JOBLOG JL WHERE JL.idJob = jbs.idJob)" +
                         " OR jbl.jobExecutionDate IS NULL) AND jbs.DELETED<>1 AND wi.idWorkItemState <> 4 " +
-                        " AND rownum <= 1000 " +
-                        "GROUP BY ta.tskDisplayName,wfc.wfClsDisplayName, wfc.idWfClass, ta.idTask",
+                        "GROUP BY ta.tskDisplayName,wfc.wfClsDisplayName, wfc.idWfClass, ta.idTask ) " +
+                        " WHERE rownum <= 1000 ",
                         (int)jobType,
                         year);
                 }
