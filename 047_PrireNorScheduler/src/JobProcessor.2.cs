@@ -92,6 +92,7 @@ namespace PrireNor.Scheduler
               // An entry is added only when the end rule reports the step as executed, so a
               // continuing step that is not last adds nothing.
               oJob.addToExecutionLog();
+              break;
             }
           }
 

@@ -110,6 +110,7 @@ namespace PrireNor.Scheduler.Execution
                     {
 
                         AddToExecutionLog(jobInfo, null);
+                        break;
                     }
                 }
 
@@ -218,15 +219,16 @@ namespace PrireNor.Scheduler.Execution
 
                     bool isLastStep = (stepsLeft == 0);
 
+                    // Respose of RPA User Service
+                    returnValues["result"] = blResponseStep.Match(ex => false,
+                                             resp => resp);
+
                     if (blResponseStep.Match(ex => ExecutePostStepRule(jobInfo, isLastStep, ex, step.OnStepFailure),
                                              resp => ExecutePostStepRule(jobInfo, isLastStep, null, resp ? step.OnStepSuccess : step.OnStepFailure)))
                     {
                         AddToExecutionLog(jobInfo, null);
+                        break;
                     }
-
-                    // Respose of RPA User Service
-                    returnValues["result"] = blResponseStep.Match(ex => false,
-                                             resp => resp);
                 }
 
                 this.PostJobProcessing(jobInfo);
