@@ -334,9 +334,10 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
                     dataProvider.AddParameter("@retryingCount", EDataType.BigInt, 0, 0);
 
                     StringBuilder query = new StringBuilder();
-                    // IF NOT EXISTS is T-SQL syntax and is sent to every provider type.
-                    query.Append(
-                        "IF NOT EXISTS(SELECT * FROM BADATATRIGGERJOBRUNNING WHERE idJob = @idJob) INSERT INTO BADATATRIGGERJOBRUNNING (idJob, runningState, startRunTime, retryingCount) VALUES (@idJob, @runningSate, @startRunTime, @retryingCount)");
+                    // IF NOT EXISTS is T-SQL syntax, so other providers get an INSERT ... SELECT from DUAL.
+                    query.Append(dataProvider.ProviderType == EProviderType.SqlServer
+                        ? "IF NOT EXISTS(SELECT * FROM BADATATRIGGERJOBRUNNING WHERE idJob = @idJob) INSERT INTO BADATATRIGGERJOBRUNNING (idJob, runningState, startRunTime, retryingCount) VALUES (@idJob, @runningSate, @startRunTime, @retryingCount)"
+                        : "INSERT INTO BADATATRIGGERJOBRUNNING (idJob, runningState, startRunTime, retryingCount) SELECT v.idJob, v.runningState, v.startRunTime, v.retryingCount FROM (SELECT @idJob idJob, @runningSate runningState, @startRunTime startRunTime, @retryingCount retryingCount FROM DUAL) v WHERE NOT EXISTS(SELECT * FROM BADATATRIGGERJOBRUNNING r WHERE r.idJob = v.idJob)");
 
                     dataProvider.RunQuery(query.ToString());
                 }
