@@ -36,13 +36,12 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
         }
 
         /// <summary>
-        /// Actions run in order and result holds only the last action's status, so a failure in an
-        /// earlier action is overwritten by a later success.
+        /// Actions run in order and result keeps the first failing action's status, so a failure in an
+        /// earlier action is not overwritten by a later success.
         /// </summary>
         protected override void RunActionsAndUpdatePostExecution(Trigger triggerInfo, IScopeable scope)
         {
-            // If the trigger has no actions, result stays null and the status update below
-            // dereferences it.
+            // If the trigger has no actions, result stays null and the trigger is finished as run.
             DataTriggerStatus result = null;
 
             var dataTrigger = (DataTriggerJobRunning)triggerInfo;
@@ -54,10 +53,14 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
 
                 // RunAction catches every exception, so one failing action does not stop the
                 // remaining actions.
-                result = RunAction(action, scope, actionInstance, dataTrigger);
+                var actionResult = RunAction(action, scope, actionInstance, dataTrigger);
+                if (result == null || result.ProcessStatus != RetriedStatus)
+                {
+                    result = actionResult;
+                }
             }
 
-            UpdateDataTriggerStatusPostExecution(dataTrigger, result);
+            UpdateDataTriggerStatusPostExecution(dataTrigger, result ?? BuildDataTriggerStatus(EndRunningStatus, Convert.ToInt32(dataTrigger.RetryingCount), true));
         }
 
         private DataTriggerStatus RunAction(
