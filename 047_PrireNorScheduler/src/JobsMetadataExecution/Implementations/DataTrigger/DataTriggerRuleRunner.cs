@@ -28,7 +28,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.DataTrigger
         }
 
         /// <summary>
-        /// Any exception rolls the scope back and is swallowed, so callers never see a failure from
+        /// Any exception rolls the scope back and is rethrown, so callers see a failure from
         /// the rule.
         /// </summary>
         public void RunAction(Guid objectId, IScopeable adminScope, string data)
