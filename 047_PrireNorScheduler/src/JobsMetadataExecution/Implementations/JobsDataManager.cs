@@ -49,7 +49,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations
         /// <summary>
         /// Oracle Querie for selecting job
         /// </summary>
-        private const string OracleQuerySelectTop = @"SELECT bd.guidJob AS guid, bd.jobNextRunTime AS nextRunTime FROM CUSTOMJOBRUNNING bd WHERE bd.jobNextRunTime <= {0} AND bd.runningState = 0 AND rownum <= @nNumJobsToRetrive ORDER BY bd.jobNextRunTime";
+        private const string OracleQuerySelectTop = @"SELECT * FROM (SELECT bd.guidJob AS guid, bd.jobNextRunTime AS nextRunTime FROM CUSTOMJOBRUNNING bd WHERE bd.jobNextRunTime <= {0} AND bd.runningState = 0 ORDER BY bd.jobNextRunTime) WHERE rownum <= @nNumJobsToRetrive";
         /// <summary>
         /// SQLServer Querie for deleting jobs who already run or are too old
         /// </summary>
