@@ -38,11 +38,12 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.Replication
                 if (queryResult.Tables["DATARESULT"].Rows.Count > 0)
                     replicationJobResponse = ConvertDataSetToReplicationJobList(queryResult);
 
+                dataProvider.Dispose();
                 return replicationJobResponse;
             }
             catch (ProviderException e)
             {
-                // The provider is disposed only on this failure path before a new exception
+                // On this failure path the provider is disposed before a new exception
                 // carrying the original message is thrown.
                 throw ProviderException(e.Message, dataProvider);
             }
@@ -65,6 +66,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.Replication
                 if (queryResult.Tables["DATARESULT"].Rows.Count > 0)
                     replicationJobResponse = ConvertDataSetToReplicationJobList(queryResult);
 
+                dataProvider.Dispose();
                 return replicationJobResponse;
             }
             catch (ProviderException e)

@@ -31,6 +31,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.StartTimer
                 var sbQuery = @"SELECT sd.schedNextRunTime, sd.guidSchedule AS guid FROM BASCHEDULEDATA sd WHERE sd.guidSchedule IS NOT NULL";
                 var queryResult = dataProvider.RunQuery(sbQuery, "DATARESULT");
 
+                dataProvider.Dispose();
                 return ConvertDataSetToStartTimerJobList(queryResult);
             }
             catch (ProviderException e)
@@ -52,6 +53,7 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.StartTimer
                 var sbQuery = @"SELECT sd.schedNextRunTime, sd.guidSchedule AS guid FROM BASCHEDULEDATA sd WHERE sd.guidSchedule IS NOT NULL AND sd.schedNextRunTime <= @schedNextRunTime";
                 var queryResult = dataProvider.RunQuery(sbQuery, "DATARESULT");
 
+                dataProvider.Dispose();
                 return ConvertDataSetToStartTimerJobList(queryResult);
             }
             catch (ProviderException e)
@@ -73,7 +75,9 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.StartTimer
                 dataProvider.AddParameter("@guidTask", EDataType.Guid, 0, guidTask);
                 var sbQuery = @"SELECT WORKFLOW.wfActive FROM WORKFLOW INNER JOIN TASK ON (TASK.idWorkflow = WORKFLOW.idWorkflow) WHERE TASK.guidTask = @guidTask";
 
-                return Convert.ToBoolean(dataProvider.RunQueryScalar(sbQuery));
+                var wfActive = Convert.ToBoolean(dataProvider.RunQueryScalar(sbQuery));
+                dataProvider.Dispose();
+                return wfActive;
             }
             catch (ProviderException e)
             {
