@@ -80,12 +80,13 @@ namespace PrireNor.Scheduler.JobsMetadataExecution.Implementations.StartTimer
         }
 
         /// <summary>
-        /// Pairs each stored run time with its job definition by id; the disabled flag is not
-        /// filtered here, unlike the replication variant.
+        /// Pairs each stored run time with its job definition by id; disabled definitions are
+        /// dropped, as in the replication variant.
         /// </summary>
         private List<StartTimerJob> BuildBusinessObject(List<StartTimerJob> startTimerJobs, List<Job> startTimers)
         {
             return startTimerJobs.Join(startTimers, job => job.IdJob, startTimer => startTimer.Id, (job, startTimer) => new { job, startTimer })
+                .Where(arg => arg.startTimer.Enabled)
                 .Select(arg =>
                     new StartTimerJob
                     {
