@@ -28,6 +28,7 @@ namespace PrireNor.Scheduler.Migrators
     {
         private readonly IBackgroundJobProcessorFactory _jobProcessorFactory;
         private readonly IRecurringJobHelper _recurringJobHelper;
+        private List<string> _batchExecutionsCreated;
         const string TaskName = "Job migration";
 
         /// <summary>
@@ -142,11 +143,24 @@ namespace PrireNor.Scheduler.Migrators
             var rowsRetrieved = 1;
             // Ends on the first batch that migrates no jobs; starts at 1 so at least one batch
             // runs.
-            while (rowsRetrieved > 0)
+            _batchExecutionsCreated = new List<string>();
+            try
             {
-                rowsRetrieved = InternalMigrateTasks(batchSize);
-                migratedJobs += rowsRetrieved;
-                UpdateMigrationStatus(TaskName, string.Format("Migrated {0} Jobs", migratedJobs), updateFunction);
+                while (rowsRetrieved > 0)
+                {
+                    rowsRetrieved = InternalMigrateTasks(batchSize);
+                    migratedJobs += rowsRetrieved;
+                    UpdateMigrationStatus(TaskName, string.Format("Migrated {0} Jobs", migratedJobs), updateFunction);
+                }
+            }
+            catch
+            {
+                if (_batchExecutionsCreated.Count > 0) OperationalRollback(_batchExecutionsCreated);
+                throw;
+            }
+            finally
+            {
+                _batchExecutionsCreated = null;
             }
         }
 
@@ -299,6 +313,7 @@ namespace PrireNor.Scheduler.Migrators
                 throw;
             }
 
+            _batchExecutionsCreated?.AddRange(executionsCreated);
             return tasksMigrated;
         }
     }
