@@ -19,6 +19,7 @@ namespace PrireNor.Scheduler.Migrators
     {
         private const string TaskName = "Asynchronous Workitem migration";
         private readonly IWFBackgroundExecution _backgroundExecutionFacade;        
+        private List<string> _batchExecutionsCreated;
 
         public AsynchWorkitemMigrator(ISchedulerExecution schedulerExecution, IWFBackgroundExecution backgroundExecutionFacade, IDataServiceFactory dataServiceFactory) : base(schedulerExecution, dataServiceFactory)
         {
@@ -115,6 +116,7 @@ namespace PrireNor.Scheduler.Migrators
             const int BatchSize = 50;
             // Starts at 1 so the loop body runs at least once.
             var rowsRetrieved = 1;
+            _batchExecutionsCreated = new List<string>();
             while (rowsRetrieved > 0)
             {
                 try
@@ -142,6 +144,7 @@ namespace PrireNor.Scheduler.Migrators
                     // Reports the error to the caller before rethrowing, so progress displays show
                     // the failure even though the transaction rolls back.
                     updateFunction(migrationUpdate);
+                    if (_batchExecutionsCreated.Count > 0) OperationalRollback(_batchExecutionsCreated);
                     throw;
                 }
             }
@@ -250,6 +253,7 @@ namespace PrireNor.Scheduler.Migrators
                 throw;
             }
 
+            _batchExecutionsCreated?.AddRange(executionsCreated);
             return tasksToMigrate;
         }
     }

@@ -20,6 +20,7 @@ namespace PrireNor.Scheduler.Migrators
 	{
 		private readonly IBackgroundTriggerExecution _backgroundTriggerExecution;
 		private const string TaskName = "Process Trigger migration";
+		private readonly List<string> _migratedJobs = new List<string>();
 
 		public TriggerMigrator(ISchedulerExecution schedulerExecution, IBackgroundTriggerExecution backgroundTriggerExecution, IDataServiceFactory dataServiceFactory)
 			: base(schedulerExecution, dataServiceFactory)
@@ -63,6 +64,7 @@ namespace PrireNor.Scheduler.Migrators
 			{
 				MigrationProgressUpdate update = new MigrationProgressUpdate() { CurrentTask = TaskName, CurrentTaskDetails = "Retrieving pending Process Triggers", ErrorEncountered = false };
 				updateFunction.Invoke(update);
+				_migratedJobs.Clear();
 				int totalMigrated = 0;
 				// Starts at 1 only so the loop runs at least once.
 				int currentMigrated = 1;
@@ -102,9 +104,8 @@ namespace PrireNor.Scheduler.Migrators
 						}
 						update = new MigrationProgressUpdate() { CurrentTask = TaskName, CurrentTaskDetails = "Commiting", ErrorEncountered = false };
 						updateFunction.Invoke(update);
-						// This path commits even though the transaction was already open when the
-						// method started.
-						transaction.Commit();
+						// The transaction was already open when the method started, so commit is
+						// left to the caller.
 					}
 				}
 				catch (Exception ex)
@@ -113,6 +114,8 @@ namespace PrireNor.Scheduler.Migrators
 					// it and rolls back.
 					update = new MigrationProgressUpdate() { CurrentTask = TaskName, CurrentTaskDetails = "Process Trigger migration failed:\t" + ex.Message, ErrorEncountered = true };
 					updateFunction.Invoke(update);
+					if (_migratedJobs.Count > 0)
+						OperationalRollback(_migratedJobs);
 					throw;
 				}
 			}
@@ -177,11 +180,12 @@ namespace PrireNor.Scheduler.Migrators
 					SchedulerMigratorDA.SetBackgroundJobIdToTrigger(triggerInfo.IdJob, backgroundJobId);
 					currentAmountOfTasksMigrated++;
 				}
+				_migratedJobs.AddRange(enqueuedJobs);
 			}
 			catch (Exception)
 			{
-				// Only jobs from this call are withdrawn. Earlier batches rely on the database
-				// rollback, while their queued jobs stay in the engine.
+				// Only jobs from this call are withdrawn. Jobs of earlier batches are withdrawn
+				// by the batch loop in MigrateTasks.
 				if (enqueuedJobs.Count > 0)
 					OperationalRollback(enqueuedJobs);
 				throw;
