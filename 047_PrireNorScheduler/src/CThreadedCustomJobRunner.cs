@@ -165,6 +165,11 @@ namespace PrireNor.Scheduler
 					ServiceLocator.GlobalLazyComponentForLegacyCode<IPrirenorJobProcessor>.Service.ProcessJob(job, new LogSettings {logging = _configuration.CurrentConfiguration.DoLogging, iJobProcessedCount = 0});
 				}
 			}
+			catch (Exception ex)
+			{
+				DiagnosticEvent.DiagnoseException(ex);
+				_loggerFacade.RegisterEventLog(ex);
+			}
 			finally
 			{
 				// This always runs, so the counter stays balanced even when the job throws or is

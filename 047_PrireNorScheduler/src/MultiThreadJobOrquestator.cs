@@ -117,13 +117,21 @@ namespace PrireNor.Scheduler
       var settings = jobState.LogSettings;
       // A default CJobManager uses the library data access to check whether the job type is
       // enabled.
-      var  customJobManager = new CJobManager();
-      if (!customJobManager.isJobTypeEnabled(job.Type))
+      try
       {
-        return;
-      }
+        var  customJobManager = new CJobManager();
+        if (!customJobManager.isJobTypeEnabled(job.Type))
+        {
+          return;
+        }
 
-      _jobProcessor.ProcessJob(job, settings);
+        _jobProcessor.ProcessJob(job, settings);
+      }
+      catch (Exception ex)
+      {
+        DiagnosticEvent.DiagnoseException(ex);
+        _loggerFacade.RegisterEventLog(ex);
+      }
     }
 
     string ISchedulableJobRunner.ShowLogInfo()
