@@ -170,6 +170,7 @@ namespace PrireNor.Scheduler
             {
                 //Queue is empty
                 root = null;
+                minnode = maxnode = null;
             }
 
             if (root != null)
