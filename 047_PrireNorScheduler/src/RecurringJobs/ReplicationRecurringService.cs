@@ -156,6 +156,12 @@ namespace PrireNor.Scheduler.RecurringJobs
                     backgroundJobId = _schedulerDA.GetBackgroundJobIdForReplication(metadata.Id.Value);
                 }
 
+                // Later schedules are checked against their own recurring id.
+                if (currentCronExecutionCount > 0)
+                {
+                    backgroundJobId = $"{Prirenor.UtilCommon.Scheduler.Enum.MaintenanceTaskType.Replication.ToString()}_{metadata.CatalogName}_Sch_{currentCronExecutionCount}";
+                }
+
                 // A disabled task removes its job on every pass and registers nothing.
                 // currentCronExecutionCount is not increased for it.
                 if (!metadata.Enabled)
@@ -174,6 +180,7 @@ namespace PrireNor.Scheduler.RecurringJobs
                     //EN EL caso de notificaciones recurrentes
                     if (!HasChanges(backgroundJobId, cronExpressionValue, schedule.StartDate))
                     {
+                        currentCronExecutionCount++;
                         continue;
                     }
 

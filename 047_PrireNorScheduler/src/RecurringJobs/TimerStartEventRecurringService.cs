@@ -144,11 +144,12 @@ namespace PrireNor.Scheduler.RecurringJobs
             int schIndex = 0;
             foreach (var schedule in metadata.Schedules)
             {                
-                // The stored id is looked up only while the value is empty; after the first
-                // schedule it holds the id registered for the previous one, so later schedules
-                // compare and delete against that.
+                // The stored id is looked up only while the value is empty; later schedules
+                // are checked against their own recurring id.
                 if (backgroundJobId == "")
                     backgroundJobId = _da.GetBackgroundJobIdForSystemJob(metadata.Id.Value);             
+                if (schIndex > 0)
+                    backgroundJobId = String.Format("{0}_{1}_Sch_{2}", MaintenanceTaskType.StartCases.ToString(), metadata.Id.Value.ToString("N"), schIndex);
 
 
                 if (!metadata.Enabled)
@@ -163,11 +164,11 @@ namespace PrireNor.Scheduler.RecurringJobs
 
                 if (cronExpressionBuilder.State == CronExpressionBuilder.ECronState.Valid)
                 {
-                    // An unchanged schedule is skipped without incrementing schIndex and without
-                    // adding its id to backgroundJobIds, so the next schedule reuses this index
-                    // and an all-unchanged job keeps its stored ids untouched.
+                    // An unchanged schedule is skipped without adding its id to backgroundJobIds,
+                    // so an all-unchanged job keeps its stored ids untouched.
                     if (HasChanges(backgroundJobId, newCronExpression, schedule.StartDate) == false)
                     {
+                        schIndex++;
                         continue;
                     }
 
