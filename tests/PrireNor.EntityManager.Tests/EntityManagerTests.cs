@@ -92,6 +92,18 @@ namespace PrireNor.EntityManager.Tests
             Assert.Equal("Constraint Name is being violated with value Ann", error.Message);
         }
 
+        [Fact]
+        public void AVirtualInstanceUpdateOfTheDisabledFlagAloneMatchesItsKey()
+        {
+            var entity = new PrireNor.EntityManager.DA.VirtualEntityMetadata { EntitySource = "Country", EntityKeySource = "Country_EK", KeyColumn = "idCountry", KeyValue = 5L };
+            var disabled = new PrireNor.EntityManager.DA.DisabledColumnInfo { ColumnName = "BADisabled", Value = true, UpdateValue = true };
+
+            Assert.True(PrireNor.EntityManager.DA.VirtualEntityDA.UpdateEntity(entity, new List<CAttribData>(), new List<CAttribData>(), disabled, new PrireNor.EntityManager.DA.InstanceCacheColumnInfo()));
+
+            var update = _db.Statements.Single(s => s.Sql.Contains("UPDATE Country_EK"));
+            Assert.Equal(5L, update.Parameters["@KeyColumn"]);
+        }
+
         /// <summary>
         /// The attribute types CAttribute asks the manager for: the stored data type numbers of
         /// 060's EAttributeType (and +100 for an encrypted attribute).

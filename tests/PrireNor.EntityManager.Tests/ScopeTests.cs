@@ -260,5 +260,26 @@ namespace PrireNor.EntityManager.Tests
             mapping.MapXPaths(new Fake<IBaseEntity>().On("getIdEnt", a => 1).On("getId", a => 7L).Object, Target, 2);
             Assert.Equal(new[] { "Customer=7" }, _written);
         }
+
+        /// <summary>
+        /// A scope's key values (@KeyValue.All) come from its log's key-value actions: a key set twice
+        /// gives its latest value.
+        /// </summary>
+        [Fact]
+        public void KeyValuesGiveTheLatestValueOfAKeySetTwice()
+        {
+            var values = InOperation(() =>
+            {
+                var log = PrireNor.PAL.historylog.HistoryLogManager.OverrideHistoryLog(new PrireNor.PAL.historylog.HistoryLog(5, EScopeType.CASE));
+                log.add(new PrireNor.PALII.PrireNor.PAL.historylog.KeyValueAction("Color", "red", null));
+                log.add(new PrireNor.PALII.PrireNor.PAL.historylog.KeyValueAction("Size", "L", null));
+                log.add(new PrireNor.PALII.PrireNor.PAL.historylog.KeyValueAction("Color", "blue", "red"));
+                return (System.Collections.Hashtable)new PrireNor.EntityManager.Entities.KeyValueContext(log)
+                    .GetPropertyValue(PrireNor.EntityManager.Entities.KeyValueContext.AllKeyValues);
+            });
+
+            Assert.Equal("blue", values["Color"]);
+            Assert.Equal("L", values["Size"]);
+        }
     }
 }

@@ -28,6 +28,8 @@ namespace PrireNor.EntityManager.Tests
 
             Assert.Equal(new ArrayList { 1, 3 }, new IndexOfExpression(list, " 5 ").eval());
             Assert.Equal(new ArrayList { 2 }, new IndexOfExpression(new ArrayList { "a", "b" }, "'b").eval());
+            Assert.Equal(new ArrayList { 2 }, new IndexOfExpression(new ArrayList { "a", "b" }, " 'b").eval());
+            Assert.Equal(new ArrayList { 2 }, new IndexOfExpression(new ArrayList { 1.5f, 2.5f }, "2.5").eval());
         }
     }
 }

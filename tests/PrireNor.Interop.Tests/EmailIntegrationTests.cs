@@ -113,7 +113,7 @@ namespace PrireNor.Interop.Tests
             Assert.False(Prirenor.UtilCommon.Licenses.LicenseManager.Instance.IsLicensed);
         }
 
-        private string Notification(string caseLink)
+        private string Notification(string caseLink, string subject = "Purchase 17")
         {
             var formater = new DoNextOnWfCaseFormater(_crypto, _resources, "es-CO", caseLink)
             {
@@ -125,7 +125,7 @@ namespace PrireNor.Interop.Tests
                 MessageGuid = MessageGuid
             };
             formater.ButtonsMetadata.Add(new EmailButtonMetadata { ButtonCaption = "Approve", ButtonGuid = ApproveGuid.ToString() });
-            return formater.Format("Purchase 17", "<html><body><header>Purchase 17</header><p>Please approve.</p></body></html>");
+            return formater.Format(subject, "<html><body><header>Purchase 17</header><p>Please approve.</p></body></html>");
         }
 
         private static JObject Button(Guid guid, string captionUri, params string[] actions) => new JObject
@@ -211,6 +211,16 @@ namespace PrireNor.Interop.Tests
             Assert.Equal("Request.Comment", email.ResponseXPath);
             Assert.True(email.SendSuccessMail);
             Assert.False(email.SendFailureMail);
+        }
+
+        // An ampersand or hash in the subject is escaped in the button's mailto link, so the
+        // link keeps its subject and the body that follows it.
+        [Fact]
+        public void NotificationButton_EscapesTheSubjectInItsLink()
+        {
+            var notification = Notification("https://portal.example.com/case/17", "Parts & Labour #3");
+
+            Assert.Contains("subject=[Approve] Parts %26 Labour %233&amp;X-Mailer=EEEE&amp;body=", notification);
         }
 
         // A mail without the reply block (no line) is not an answer: nothing is read from it.

@@ -98,6 +98,7 @@ namespace PrireNor.PALII.Tests
         [InlineData("2 - 3 + 4", 3)]
         [InlineData("-2 + 3 * (4 - 1)", 7)]
         [InlineData("2 * -3", -6)]
+        [InlineData("(-2 + 5) * 2", 6)]
         [InlineData("4.35 + 0", 4.35)]
         [InlineData("300000000.5 - 0.5", 300000000)]
         public void Arithmetic_keeps_order_and_decimals(string expression, double expected)
@@ -124,6 +125,7 @@ namespace PrireNor.PALII.Tests
         [InlineData("flag = 0", false)]
         [InlineData("flag != true", false)]
         [InlineData("'abc' = 'abc'", true)]
+        [InlineData("'it\\'' = 'it\\''", true)]
         public void Equality_handles_nulls_booleans_and_text(string expression, bool expected)
         {
             Assert.Equal(expected, Eval(expression, "flag", true));

@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using Castle.DynamicProxy;
 using PrireNor.Defs;
 using PrireNor.Scheduler.AsynchExecution;
@@ -110,6 +112,57 @@ namespace PrireNor.Scheduler.Services.Tests
             db.Services[typeof(IHangfireManager)] = hangfire;
 
             Assert.Same(hangfire, SchedulerAgentFactory.BuildAgent(SchedulerAgentVersion.HangfireImplementation, InstantiationMode.WindowsService));
+        }
+
+        [Fact]
+        public void A_tick_with_an_unknown_global_culture_still_runs_the_jobs()
+        {
+            var db = Env.Start();
+            db.Scalar = s => s.Sql.Contains("FROM BABIZAGICATALOG") ? "{\"globalCulture\":\"xx-Unknown\"}" : null;
+            var agent = (CSchedulerAgent)SchedulerAgentFactory.BuildAgent(SchedulerAgentVersion.SchedulerAgentAsTimedService, InstantiationMode.WindowsService);
+            string culture = null;
+            var job = new Fake<ISchedulableJobRunner>()
+                .On("get_IsEnabled", a => true)
+                .On("RunCurrentJobs", a => { culture = Thread.CurrentThread.CurrentCulture.Name; return null; })
+                .On("ShowLogInfo", a => "");
+            var tasks = Env.Field<List<ISchedulableJobRunner>>(agent, "_tasks");
+            tasks.Clear();
+            tasks.Add(job.Object);
+            Env.SetField(agent, "_runner", Activator.CreateInstance(typeof(CSchedulerAgent).Assembly.GetType("PrireNor.Scheduler.AsynchExecution.SingleThreadSchedulerRunner"), true));
+
+            typeof(CSchedulerAgent).GetMethod("RunEvent", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(agent, null);
+
+            Assert.Equal("en-US", culture);
+        }
+
+        [Fact]
+        public void A_tick_waits_for_the_exclusive_job_still_running_from_the_last_tick()
+        {
+            Env.Start();
+            var ran = new List<string>();
+            var mailed = new ManualResetEventSlim();
+            ISchedulableJobRunner Job(string name, bool exclusive) => new Fake<ISchedulableJobRunner>()
+                .On("get_MustHaveExclusiveAccess", a => exclusive)
+                .On("get_IsEnabled", a => true)
+                .On("RunCurrentJobs", a => { lock (ran) ran.Add(name); return null; })
+                .On("ShowLogInfo", a => { if (!exclusive) mailed.Set(); return ""; }).Object;
+            var merge = Job("merge", true);
+            var runner = new MultipleThreadSchedulerRunner();
+            MethodInfo runTasks = runner.GetType().GetInterfaces().Single(i => i.Name == "ISchedulerRunner").GetMethod("RunTasks");
+
+            Monitor.Enter(merge);
+            try
+            {
+                runTasks.Invoke(runner, new object[] { new[] { merge, Job("mail", false) } });
+                Assert.False(mailed.Wait(500));
+            }
+            finally
+            {
+                Monitor.Exit(merge);
+            }
+
+            Assert.True(mailed.Wait(10000));
+            Assert.Equal(new[] { "merge", "mail" }, ran);
         }
     }
 }

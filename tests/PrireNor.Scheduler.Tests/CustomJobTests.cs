@@ -67,5 +67,16 @@ namespace PrireNor.Scheduler.Tests
             Assert.Equal(stillEnabled, _job.Enabled);
             Assert.Equal(!stillEnabled, _env.CallsTo("Save").Any());
         }
+
+        [Fact]
+        public void StepThatQuitsWithSuccessEndsTheJob()
+        {
+            var job = Job(OnEndStep.QuitWithFailure);
+            job.Steps[0].OnStepSuccess = OnEndStep.QuitWithSuccess;
+
+            Run(job);
+
+            Assert.Equal(new object[] { _first }, _env.CallsTo("ProcessRule").Select(c => c.Args[0]));
+        }
     }
 }

@@ -64,5 +64,33 @@ namespace PrireNor.Scheduler.Tests
             Assert.Equal(newCount, Convert.ToInt32(running.Parameters["@retryingCount"]));
             Assert.Equal(finished, _env.Statements.Single(s => s.Sql.StartsWith("UPDATE BADATATRIGGERJOB SET status")).Parameters["@statusExecuted"]);
         }
+
+        [Fact]
+        public void EarlierFailingActionIsRetriedThoughALaterOneSucceeds()
+        {
+            var failing = Guid.NewGuid();
+            var trigger = Trigger(failing, 0);
+            trigger.DataTrigger.Actions.Add(new Prirenor.Metadata.Scheduler.DataTrigger.Action { ActionId = Guid.NewGuid(), ActionType = ActionType.Rule });
+            _env.Answers["IRuleManager.EvalRule"] = args => (Guid)args[0] == failing ? throw new InvalidOperationException("rule failed") : (object)null;
+
+            _env.Get<IBackgroundTriggerExecution>().ExecuteTrigger(trigger);
+
+            Assert.Equal(2, _env.CallsTo("EvalRule").Count());
+            var running = _env.Statements.Single(s => s.Sql.StartsWith("UPDATE BADATATRIGGERJOBRUNNING"));
+            Assert.Equal(3, running.Parameters["@status"]);
+            Assert.Equal(false, _env.Statements.Single(s => s.Sql.StartsWith("UPDATE BADATATRIGGERJOB SET status")).Parameters["@statusExecuted"]);
+        }
+
+        [Fact]
+        public void TriggerWithoutActionsEnds()
+        {
+            var trigger = Trigger(Guid.NewGuid(), 0);
+            trigger.DataTrigger.Actions.Clear();
+
+            _env.Get<IBackgroundTriggerExecution>().ExecuteTrigger(trigger);
+
+            Assert.Equal(2, _env.Statements.Single(s => s.Sql.StartsWith("UPDATE BADATATRIGGERJOBRUNNING")).Parameters["@status"]);
+            Assert.Equal(true, _env.Statements.Single(s => s.Sql.StartsWith("UPDATE BADATATRIGGERJOB SET status")).Parameters["@statusExecuted"]);
+        }
     }
 }

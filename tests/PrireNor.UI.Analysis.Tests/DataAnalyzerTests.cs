@@ -202,6 +202,15 @@ namespace PrireNor.UI.Analysis.Tests
         }
 
         [Fact]
+        public void Cache_key_of_only_a_query_definition_is_read()
+        {
+            NameValueCollection values = new DataAnalyzerUtil().GetNameValueCollectionFromKey("h_queryDefinition={a=1&b=2}");
+
+            Assert.Equal("{a=1&b=2}", values["h_queryDefinition"]);
+            Assert.Single(values);
+        }
+
+        [Fact]
         public void A_date_filter_of_a_quarter_is_refused_when_quarters_are_off()
         {
             var filters = new Hashtable { { "Opened", "2020_Q2" } };

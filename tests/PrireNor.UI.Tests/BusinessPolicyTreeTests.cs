@@ -1,7 +1,11 @@
+using System;
 using System.Collections;
 using Prirenor.BusinessEntities.Rules.Policies;
 using Prirenor.DA.Defs;
 using PrireNor.Defs;
+using PrireNor.Defs.WFES;
+using PrireNor.UI.Authorization;
+using PrireNor.UI.BusinessPolicies;
 using PrireNor.UI.BusinessPolicies.Tree;
 using Xunit;
 
@@ -39,6 +43,25 @@ namespace PrireNor.UI.Tests
             }
         }
 
+        [Fact]
+        public void AWorkflowsPoliciesAreListedAlsoWhenOneHasNoVersionYet()
+        {
+            Request("App/Admin/BusinessPolicies/BusinessPoliciesLoader.aspx");
+            Injector.RegisterInstance<IAuthorizationAjaxValidator>(new Fake<IAuthorizationAjaxValidator>().On("CheckUserAuthorization", a => null).Object);
+            var released = new PolicyVO(1, "released", "Released", string.Empty, 3, 17, 42, 0) { Guid = Guid.NewGuid() };
+            var draft = new PolicyVO(2, "draft", "Draft", string.Empty, 3, 17, 42, 0) { Guid = Guid.NewGuid() };
+            var policies = new Fake<IBLBusinessPolicy>()
+                .On("getApplicationById", a => new CApplicationVO { Id = (int)a[0] })
+                .On("getProcessDefinition", a => new ProcessVO((int)a[0], "claims", "Claims", Guid.NewGuid().ToString()))
+                .On("getPolicies", a => new ArrayList { released, draft })
+                .On("getPolicyVersions", a => (Guid)a[0] == released.Guid ? new ArrayList { new PolicyVersionVO(1, 1, 0) { Guid = Guid.NewGuid(), GuidPolicy = released.Guid } } : new ArrayList());
+
+            string html = new LoaderPage(policies.Object).GetElementTree("WorkflowPolicyNode", "3-17-42");
+
+            Assert.Contains("Released", html);
+            Assert.Contains("Draft", html);
+        }
+
         private static VocabularyDefinition Constant(string name)
         {
             return new VocabularyDefinition(1, 1, EDefinitionType.Constant, name, name, string.Empty, string.Empty, "1", EDataType.Int, EDestinationUse.Get, 0, 0, 0);
@@ -50,6 +73,21 @@ namespace PrireNor.UI.Tests
             private readonly IBLBusinessPolicy _policies;
 
             public PolicyPage(IBLBusinessPolicy policies)
+            {
+                _policies = policies;
+            }
+
+            public override IBLBusinessPolicy oBLBusinessPolicy => _policies;
+
+            public override PrireNor.BL.User.CUser oUser { get; } = new PrireNor.BL.User.CUser();
+        }
+
+        /// <summary>The loader the policy tree asks for a branch, for a signed-in user.</summary>
+        private sealed class LoaderPage : CBusinessPoliciesLoader
+        {
+            private readonly IBLBusinessPolicy _policies;
+
+            public LoaderPage(IBLBusinessPolicy policies)
             {
                 _policies = policies;
             }

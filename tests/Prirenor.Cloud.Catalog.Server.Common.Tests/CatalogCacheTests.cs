@@ -34,6 +34,18 @@ namespace Prirenor.Cloud.Catalog.Server.Common.Tests
             Assert.Null(cache.Get(key));
         }
 
+        // A factory that fails once is not kept: the next call computes the value again.
+        [Fact]
+        public void LocalCacheRetriesAFactoryThatFailed()
+        {
+            var cache = CacheFactory.GetCacheManager(new LocalCacheConfiguration());
+            var key = Guid.NewGuid().ToString();
+
+            Assert.Throws<InvalidOperationException>(() => cache.Get(key, () => throw new InvalidOperationException()));
+
+            Assert.Equal("v1", cache.Get(key, () => "v1"));
+        }
+
         [Fact]
         public void CleanAllCacheDropsEveryEntry()
         {

@@ -1,9 +1,12 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+using System.Security.Principal;
 using Castle.DynamicProxy;
 using Hangfire;
 using Hangfire.Common;
+using Hangfire.Dashboard;
 using Hangfire.FluentNHibernateStorage;
 using Hangfire.InMemory;
 using Hangfire.Server;
@@ -148,6 +151,46 @@ namespace Prirenor.SchedulerFramework.Tests
 
                 client.ChangeState(id, new FailedState(new InvalidOperationException("boom")));
                 Assert.Equal("Failed", scheduler.GetBackgroundJobState(id));
+            }
+        }
+
+        public interface ITextSink
+        {
+            void Run(string text);
+        }
+
+        [Fact]
+        public void CustomFilterEnqueuesAJobWithOnePlainArgument()
+        {
+            Configure(new Hashtable { { "PROVIDERTYPE", "MSSqlClient" }, { "DSNDB", SqlDsn }, { "UseSchedulerWithRedis", "true" } });
+            Initiator.Initialize();
+            using (var storage = new InMemoryStorage())
+            {
+                JobStorage.Current = storage;
+                var scheduler = GlobalLazyComponentForLegacyCode<IWrapperSchedulerExecution>.Service;
+
+                string id = scheduler.EnqueueJob<ITextSink>(s => s.Run("report"));
+
+                Assert.Equal("Enqueued", scheduler.GetBackgroundJobState(id));
+            }
+        }
+
+        [Fact]
+        public void DashboardThatCanChangeJobsNeedsAnAuthenticatedUser()
+        {
+            using (var storage = new InMemoryStorage())
+            {
+                DashboardContext Request(bool readOnly, IPrincipal user)
+                {
+                    var env = new Dictionary<string, object>();
+                    if (user != null) env["server.User"] = user;
+                    return new OwinDashboardContext(storage, new DashboardOptions { IsReadOnlyFunc = c => readOnly }, env);
+                }
+                var filter = new HangfireAuthFilter();
+
+                Assert.True(filter.Authorize(Request(true, null)));
+                Assert.False(filter.Authorize(Request(false, null)));
+                Assert.True(filter.Authorize(Request(false, new GenericPrincipal(new GenericIdentity("admin"), new string[0]))));
             }
         }
 

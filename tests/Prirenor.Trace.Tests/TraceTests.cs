@@ -156,6 +156,23 @@ namespace Prirenor.Trace.Tests
             Assert.Equal(error, log.Contains("e " + id));
         }
 
+        // Rule: Assert writes its warning only when the condition is false.
+        [Fact]
+        public void Assert_WritesOnlyWhenTheConditionIsFalse()
+        {
+            TraceManager.ChangeApplicationContext(ePrireNorApplication.Unknown, true);
+            SetLevel(PrireNorTraces.Rules_Custom, TraceLevel.Warning);
+            string id = Guid.NewGuid().ToString();
+
+            Tracer tracer = TraceManager.GetTrace(PrireNorTraces.Rules_Custom);
+            tracer.Assert(true, "holds " + id);
+            tracer.Assert(false, "fails " + id);
+
+            string log = ReadLog(TodayLog);
+            Assert.DoesNotContain("holds " + id, log);
+            Assert.Contains("fails " + id, log);
+        }
+
         // Rule: a listener opened on an earlier day is replaced on the next write by today's file.
         [Fact]
         public void ListenerFromAnEarlierDay_RollsOverToTodaysFile()
