@@ -430,18 +430,7 @@ namespace PrireNor.DocumentTemplates
                                            : specialFunctionValue;
             }
 
-            return ToXmlString(specialFunctionValue);
-        }
-
-        /// <summary>
-        /// Converts some special characters to their xml code representations
-        /// </summary>
-        /// <param name="value">The string to make conversions</param>
-        /// <returns>The converted string</returns>
-        private static string ToXmlString(string value)
-        {
-            // & is replaced before < and > are escaped, so "<" comes out as "&lt;".
-            return value.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;").Replace("\"", "&quot;");
+            return Prirenor.MD.BusinessLogic.DocumentTemplates.Util.ToXmlString(specialFunctionValue);
         }
         #endregion
     }

@@ -89,34 +89,22 @@ namespace Prirenor.LDAP
         /// </summary>
         public void Merge()
         {
-            // The worker starts before validation, so the early-return path must end it too.
-            var asyncCacheManager = new AsynchCacheManager();
-            asyncCacheManager.BeginProcess();
-
             // Load general and LDAP configuration
-            LdapEnvironment curConfiguration;
-            try
-            {
-                curConfiguration = Configuration;
-            }
-            catch
-            {
-                asyncCacheManager.EndProcess();
-                throw;
-            }
+            var curConfiguration = Configuration;
             
             // Validates ldap path
             var error = ValidateLdapPath(curConfiguration);
             if (error != null)
             {
                 LogLdapError(error);
-                // Only EndProcess is called here, without Join, so the worker is left to finish on
-                // its own.
-                asyncCacheManager.EndProcess();
                 return;
             }
 
             AdjustDefaultsFields(curConfiguration);
+
+            // The worker starts once the configuration is read and valid.
+            var asyncCacheManager = new AsynchCacheManager();
+            asyncCacheManager.BeginProcess();
 
             var licensingManager = new LDAPLicenseManager();
             try

@@ -201,11 +201,11 @@ namespace Prirenor.LDAP
         /// </summary>
         public void Merge()
         {
+            var ldapConfiguration = this.Configuration;
+
             //Start async cache manager
             var asynchCacheManager = new AsynchCacheManager();
             asynchCacheManager.BeginProcess();
-
-            var ldapConfiguration = this.Configuration;
 
             try
             {

@@ -203,9 +203,9 @@ namespace PrireNor.WFES
         }
 
         /// <param name="idWorkitem">workItemId</param>
-        protected int getAdhocAlarmJobEntry(int iProcId, long idWorkitem)
+        protected System.Collections.Generic.List<int> getAdhocAlarmJobEntries(int iProcId, long idWorkitem)
         {
-            return alarmBehaviorDA.getAdhocAlarmJobEntry(iProcId, idWorkitem);
+            return alarmBehaviorDA.getAdhocAlarmJobEntries(iProcId, idWorkitem);
         }
 
         protected void addToAlarmJobRecipientLog(int iAlarmJobLogId, int iJobId, int iAlarmId, string sRecipientIds)

@@ -178,8 +178,8 @@ namespace PrireNor.WFES
                 sText = sText.Replace("<Assignees>", assignees);
                 // Subject and text go into single-quoted literals of the job script, so
                 // backslashes, single quotes and line breaks are escaped.
-                sSubject = sSubject.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
-                sText = sText.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
+                sSubject = CMailer.ToScriptLiteral(sSubject);
+                sText = CMailer.ToScriptLiteral(sText);
 
                 sbCommand.Append("CMailer.sendMessageToDelegates([")
                         .Append(strRecipientIds.ToString()).Append("], [")

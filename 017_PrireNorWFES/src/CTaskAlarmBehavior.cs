@@ -258,17 +258,8 @@ namespace PrireNor.WFES
             subject = subject.Replace("<RecipientFullName>", recipientNamesStr);
             body = body.Replace("<Assignees>", assigneesStr);
 
-            // Backslashes are doubled before quotes are escaped; the reverse order would double
-            // the backslash added to each quote, leaving the quote unescaped inside the
-            // single-quoted JS string.
-            subject = subject.Replace("\\", "\\\\");
-            body = body.Replace("\\", "\\\\");
-
-            subject = subject.Replace("'", "\\'");
-            body = body.Replace("'", "\\'");
-
-            subject = subject.Replace("\r", "\\r").Replace("\n", "\\n");
-            body = body.Replace("\r", "\\r").Replace("\n", "\\n");
+            subject = CMailer.ToScriptLiteral(subject);
+            body = CMailer.ToScriptLiteral(body);
 
             // Subject and body go into single-quoted JS literals, which is why both were escaped
             // above.

@@ -46,7 +46,7 @@ namespace PrireNor.Render.JQuery
                 if (pageCacheMap == null)
                 {
                     pageCacheMap = new PageCacheMap();
-                    CCacheManager.GlobalCache.Add(PAGECACHE_PREFIX, globalCacheId, pageCacheMap, new TimeSpan(0, 15, 0), CacheItemPriority.Low);
+                    this.UpdatePageCacheMap(context, pageCacheMap);
                 }
                
             }

@@ -170,6 +170,7 @@ namespace PrireNor.Log.Tests
 
             Assert.Equal(expectedJob, logger.getAlarmJobEntry(alarm, 0, 0, idCase, workItem));
             Assert.Equal(0, logger.getAdhocAlarmJobEntry(3, 500));
+            Assert.Equal(new[] { 11 }, logger.getAdhocAlarmJobEntries(3, 500));
         }
 
         // Rule: authentication entries are checked before they are stored, and only failed logins

@@ -96,18 +96,23 @@ namespace PrireNor.MappingComponent.Tests
             Assert.Equal("<Invoice><Scan><File fileName=\"a.pdf\">QUJD</File></Scan></Invoice>", stored);
         }
 
+        private static JObject Link(string fromSource, string fromField, string toSource, string toField)
+        {
+            return new JObject
+            {
+                ["fromdatasource"] = fromSource,
+                ["fromfield"] = new JObject { ["fieldtype"] = "Value", ["literalxpath"] = new JObject { ["value"] = fromField } },
+                ["todatasource"] = toSource,
+                ["tofield"] = new JObject { ["fieldtype"] = "Value", ["literalxpath"] = new JObject { ["value"] = toField } },
+            };
+        }
+
         private static string VisualMapping(params string[] fromTo)
         {
             var links = new JArray();
             for (int i = 0; i < fromTo.Length; i += 2)
             {
-                links.Add(new JObject
-                {
-                    ["fromdatasource"] = "shop",
-                    ["fromfield"] = new JObject { ["fieldtype"] = "Value", ["literalxpath"] = new JObject { ["value"] = fromTo[i] } },
-                    ["todatasource"] = "billing",
-                    ["tofield"] = new JObject { ["fieldtype"] = "Value", ["literalxpath"] = new JObject { ["value"] = fromTo[i + 1] } },
-                });
+                links.Add(Link("shop", fromTo[i], "billing", fromTo[i + 1]));
             }
             return new JObject
             {
@@ -146,17 +151,6 @@ namespace PrireNor.MappingComponent.Tests
                 .Transform(mappingGuid, input, NoTrace());
 
             Assert.True(JToken.DeepEquals(JObject.Parse(expected), JObject.Parse(output)), output);
-        }
-
-        private static JObject Link(string fromSource, string fromField, string toSource, string toField)
-        {
-            return new JObject
-            {
-                ["fromdatasource"] = fromSource,
-                ["fromfield"] = new JObject { ["fieldtype"] = "Value", ["literalxpath"] = new JObject { ["value"] = fromField } },
-                ["todatasource"] = toSource,
-                ["tofield"] = new JObject { ["fieldtype"] = "Value", ["literalxpath"] = new JObject { ["value"] = toField } },
-            };
         }
 
         private static string FunctionMapping(string function, params JObject[] links)

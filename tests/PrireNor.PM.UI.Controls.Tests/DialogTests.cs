@@ -139,14 +139,14 @@ namespace PrireNor.PM.UI.Controls.Tests
                 var amount = new ExtendedAttribute<ElementType> { Id = Guid.NewGuid(), Name = "Amount" };
                 var due = new ExtendedAttribute<ElementType> { Id = Guid.NewGuid(), Name = "Due" };
                 editor.Columns = new List<ExtendedAttribute<ElementType>> { amount, due };
-                var list = (ColumnListEditor)typeof(ColumnsEditor).GetField("columnListEditor", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
-                var fields = (CustomPropertyEditor)typeof(ColumnsEditor).GetField("customPropertyEditor1", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(editor);
+                var list = PropertyTests.Find<ColumnListEditor>(editor, "columnListEditor");
+                var fields = PropertyTests.Find<CustomPropertyEditor>(editor, "customPropertyEditor1");
                 MethodInfo Raise(string name) => typeof(ColumnListEditor).GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic);
 
                 // The first column is activated, its name is typed anew in the editor, and then the
                 // list row is renamed in place.
                 Raise("OnUpdatePropertyControl").Invoke(list, new object[] { list, new ItemActivatedEventArgs(new UltraListViewItem("Amount")) });
-                ((Control)typeof(CustomPropertyEditor).GetField("uteName", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fields)).Text = "Total";
+                PropertyTests.Find<Control>(fields, "uteName").Text = "Total";
                 Raise("OnChangePropertyName").Invoke(list, new object[] { list, new ItemActivatedEventArgs(new UltraListViewItem("Total")) });
 
                 Assert.Equal("Total", amount.Name);

@@ -22,7 +22,7 @@ namespace PrireNor.PM.UI.Controls.Tests
     /// </summary>
     public class PropertyTests
     {
-        private static T Find<T>(Control parent, string name) where T : Control
+        internal static T Find<T>(Control parent, string name) where T : Control
         {
             return (T)parent.Controls.Find(name, true).Single();
         }

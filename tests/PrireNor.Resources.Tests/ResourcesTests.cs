@@ -30,10 +30,13 @@ namespace PrireNor.Resources.Tests
         }
 
         /// <summary>
-        /// Answers with the value stored for the language, or the default value; no culture data.
+        /// Answers with the value stored for the language, or the default value; culture data only
+        /// when Cultures gives it.
         /// </summary>
         private class Converter : IResourceConverterHelper
         {
+            public Func<string, Culture> Cultures;
+
             public string ConvertToValue(CatalogResource resource, string language, string defaultLanguage, Guid workspaceId)
             {
                 var value = resource.Languages.FirstOrDefault(l => l.Code == language);
@@ -47,7 +50,7 @@ namespace PrireNor.Resources.Tests
 
             public Culture GetCulture(string cultureName)
             {
-                return null;
+                return Cultures?.Invoke(cultureName);
             }
 
             public string ConvertToClientValue(CatalogResource resource, string language, string defaultLanguage, Guid workspaceId)
@@ -68,8 +71,13 @@ namespace PrireNor.Resources.Tests
 
         private static IResourcesMultilanguage CompileResources(IEnumerable<string> activeLanguages, string defaultLanguage, params CatalogResource[] resources)
         {
+            return CompileResources(new Converter(), activeLanguages, defaultLanguage, resources);
+        }
+
+        private static IResourcesMultilanguage CompileResources(IResourceConverterHelper converter, IEnumerable<string> activeLanguages, string defaultLanguage, params CatalogResource[] resources)
+        {
             var builder = new MultilanguageClassBuilder();
-            var source = builder.BuildClass(new Converter(), resources, activeLanguages, defaultLanguage, Guid.NewGuid());
+            var source = builder.BuildClass(converter, resources, activeLanguages, defaultLanguage, Guid.NewGuid());
             string path = builder.CompileMultilanguageAssembly(Path.Combine(Root, "Multilanguage" + Guid.NewGuid().ToString("N")), source);
             var type = Assembly.Load(File.ReadAllBytes(path)).GetType("PrireNor.Resources.Multilanguage.ResourceManager");
             return (IResourcesMultilanguage)Activator.CreateInstance(type);
@@ -117,39 +125,12 @@ namespace PrireNor.Resources.Tests
             Assert.Null(resources.GetResourceValue("GREETING", "en"));
         }
 
-        /// <summary>
-        /// A language whose regional formats give its date and time formats but no numeric or date
-        /// picker settings.
-        /// </summary>
-        private class DateOnlyCultureConverter : IResourceConverterHelper
-        {
-            private readonly Converter _texts = new Converter();
-
-            public string ConvertToValue(CatalogResource resource, string language, string defaultLanguage, Guid workspaceId)
-            {
-                return _texts.ConvertToValue(resource, language, defaultLanguage, workspaceId);
-            }
-
-            public string ConvertToDefaultValue(CatalogResource resource, string language, string defaultLanguage, Guid workspaceId)
-            {
-                return _texts.ConvertToDefaultValue(resource, language, defaultLanguage, workspaceId);
-            }
-
-            public Culture GetCulture(string cultureName)
-            {
-                return new Culture { LanguageName = cultureName, DateFormat = "dd/MM/yyyy", TimeFormat = "HH:mm" };
-            }
-
-            public string ConvertToClientValue(CatalogResource resource, string language, string defaultLanguage, Guid workspaceId)
-            {
-                return _texts.ConvertToClientValue(resource, language, defaultLanguage, workspaceId);
-            }
-        }
-
         [Fact]
         public void ClientResourcesAreBuiltForACultureWithoutNumericOrDatePickerFormats()
         {
-            var converter = new DateOnlyCultureConverter();
+            // A language whose regional formats give its date and time formats but no numeric or
+            // date picker settings.
+            var converter = new Converter { Cultures = name => new Culture { LanguageName = name, DateFormat = "dd/MM/yyyy", TimeFormat = "HH:mm" } };
             var greeting = Resource("greeting", "client.workportal", "Hi", "es", "Hola");
 
             // The prebuilt client bundle, as a rebuild of all resources stores it (here in files).
@@ -163,10 +144,7 @@ namespace PrireNor.Resources.Tests
             Assert.Null(bundle["numericFormat"]);
 
             // The compiled multilanguage assembly's client bundle.
-            var builder = new MultilanguageClassBuilder();
-            var source = builder.BuildClass(converter, new[] { greeting }, new[] { "es" }, "en", Guid.NewGuid());
-            string path = builder.CompileMultilanguageAssembly(Path.Combine(Root, "Multilanguage" + Guid.NewGuid().ToString("N")), source);
-            var compiled = (IResourcesMultilanguage)Activator.CreateInstance(Assembly.Load(File.ReadAllBytes(path)).GetType("PrireNor.Resources.Multilanguage.ResourceManager"));
+            var compiled = CompileResources(converter, new[] { "es" }, "en", greeting);
             bundle = JObject.Parse(compiled.GetClientResources("es"));
             Assert.Equal("Hola", (string)bundle["greeting"]);
             Assert.Equal("HH:mm", (string)bundle["timeFormat"]);

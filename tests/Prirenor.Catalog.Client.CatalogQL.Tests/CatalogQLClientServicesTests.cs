@@ -30,9 +30,14 @@ namespace Prirenor.Catalog.Client.CatalogQL.Tests
         // The services as the module wires them for a REST catalog: settings read from the settings reader.
         private static CatalogQLClientServices Services(FakeCatalogService server, out CatalogQLSettingsManager settings)
         {
-            var reader = new Settings(server.BaseUrl);
-            settings = new CatalogQLSettingsManager(reader, null, null) { CatalogUsageType = CatalogType.Catalog2Rest };
-            var proxy = new Catalog2RestQLProxy(new WebRequestUtil(settings), settings, new ResponseValidator());
+            return Services(server.BaseUrl, out settings);
+        }
+
+        private static CatalogQLClientServices Services(string url, out CatalogQLSettingsManager settings, CatalogType type = CatalogType.Catalog2Rest, IWebRequestUtil web = null)
+        {
+            var reader = new Settings(url);
+            settings = new CatalogQLSettingsManager(reader, null, null) { CatalogUsageType = type };
+            var proxy = new Catalog2RestQLProxy(web ?? new WebRequestUtil(settings), settings, new ResponseValidator());
             return new CatalogQLClientServices(new CatalogClientCache(), null, new JsonQueryResultDeserializer(),
                 new ProxyFactory(proxy), settings, reader, null, new CatalogProfiler());
         }
@@ -98,11 +103,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Tests
         [Fact]
         public void AReplyWithNoContentIsAnEmptyList()
         {
-            var reader = new Settings("http://127.0.0.1/");
-            var settings = new CatalogQLSettingsManager(reader, null, null) { CatalogUsageType = CatalogType.Catalog2Rest };
-            var proxy = new Catalog2RestQLProxy(new NoContent(), settings, new ResponseValidator());
-            var services = new CatalogQLClientServices(new CatalogClientCache(), null, new JsonQueryResultDeserializer(),
-                new ProxyFactory(proxy), settings, reader, null, new CatalogProfiler());
+            var services = Services("http://127.0.0.1/", out _, web: new NoContent());
             var query = "{\"select\":[{\"data\":\"*\",\"type\":\"Entity\"}]}";
 
             Assert.Empty(services.Query(query));
@@ -119,10 +120,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Tests
         [Fact]
         public void ConsecutiveDeletesOnTheWebCatalogSendEveryId()
         {
-            var reader = new Settings(null);
-            var settings = new CatalogQLSettingsManager(reader, null, null) { CatalogUsageType = CatalogType.Catalog3WebCloud };
-            var services = new CatalogQLClientServices(new CatalogClientCache(), null, new JsonQueryResultDeserializer(),
-                new ProxyFactory(null), settings, reader, null, new CatalogProfiler());
+            var services = Services(null, out _, CatalogType.Catalog3WebCloud);
             var changeSet = new ChangeSet();
             Guid first = Guid.NewGuid(), second = Guid.NewGuid();
 

@@ -28,14 +28,7 @@ namespace Prirenor.Cloud.Catalog.Client.Tests
             {
                 listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
                 listener.Start();
-                var serve = Task.Run(async () =>
-                {
-                    var ctx = await listener.GetContextAsync();
-                    ctx.Response.StatusCode = status;
-                    var bytes = Encoding.UTF8.GetBytes(body);
-                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    ctx.Response.Close();
-                });
+                var serve = ServeOnce(listener, status, body);
 
                 var config = new CatalogClientConfiguration("http://127.0.0.1:" + port + "/", null) { RegisterExceptionEndPoint = "exception", ServerTimeout = 10000 };
                 var server = new CatalogServer(config, new ObjectDefinitionManager("[]", DateTime.Now));
@@ -64,15 +57,7 @@ namespace Prirenor.Cloud.Catalog.Client.Tests
             {
                 listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
                 listener.Start();
-                string asked = null;
-                var serve = Task.Run(async () =>
-                {
-                    var ctx = await listener.GetContextAsync();
-                    asked = ctx.Request.RawUrl;
-                    var bytes = Encoding.UTF8.GetBytes("{}");
-                    ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
-                    ctx.Response.Close();
-                });
+                var serve = ServeOnce(listener, 200, "{}");
 
                 var config = new CatalogClientConfiguration("http://127.0.0.1:" + port + "/", null) { ServerTimeout = 10000 };
                 var server = new CatalogServer(config, new ObjectDefinitionManager("[]", DateTime.Now));
@@ -80,8 +65,23 @@ namespace Prirenor.Cloud.Catalog.Client.Tests
                 await server.GetPackage(root, 5, false, null, new List<int> { 8, 487 });
 
                 Assert.True(serve.Wait(10000));
-                Assert.Equal("/api/getPackage/" + root + "/5?includeDeletedObjects=False&includeObjectTypes=8,487", asked);
+                Assert.Equal("/api/getPackage/" + root + "/5?includeDeletedObjects=False&includeObjectTypes=8,487", serve.Result);
             }
+        }
+
+        // Answers the listener's one request with the status and body; the task gives the path and
+        // query asked for.
+        private static Task<string> ServeOnce(HttpListener listener, int status, string body)
+        {
+            return Task.Run(async () =>
+            {
+                var ctx = await listener.GetContextAsync();
+                ctx.Response.StatusCode = status;
+                var bytes = Encoding.UTF8.GetBytes(body);
+                ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                ctx.Response.Close();
+                return ctx.Request.RawUrl;
+            });
         }
 
         private static int FreePort()

@@ -37,9 +37,12 @@ namespace Prirenor.Expression.Tests
             Assert.Equal((decimal)expected, parser.EvalExpression());
         }
 
+        // A null on either side of = or != gives the IS NULL / IS NOT NULL test.
         [Theory]
         [InlineData("a = null", "a IS NULL ")]
         [InlineData("a != null", "a IS NOT NULL ")]
+        [InlineData("null = a", "a IS NULL ")]
+        [InlineData("null != a", "a IS NOT NULL ")]
         public void ComparisonWithNullBecomesIsNull(string expression, string sql)
         {
             var parser = new ExpressionParser();
@@ -92,17 +95,6 @@ namespace Prirenor.Expression.Tests
             var parser = new ExpressionParser();
             parser.ParseExpression("a");
             Assert.Throws<UndeclaredVariableException>(() => parser.EvalExpression());
-        }
-
-        // A null on the left of = or != gives the same IS NULL / IS NOT NULL test as one on the right.
-        [Theory]
-        [InlineData("null = a", "a IS NULL ")]
-        [InlineData("null != a", "a IS NOT NULL ")]
-        public void ComparisonWithNullOnTheLeftBecomesIsNull(string expression, string sql)
-        {
-            var parser = new ExpressionParser();
-            parser.ParseExpression(expression);
-            Assert.Equal(sql, parser.GetSQLExpression());
         }
 
         // An IN list of dates in the serialized format matches a date variable.

@@ -46,8 +46,6 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
                 if (value != null)
                 {
                     list = value;
-                    // fillList appends to the label's current text, so the label is emptied first.
-                    this.lblList.Text = string.Empty;
                     this.fillList(value);
                 }
             }
@@ -69,7 +67,6 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
                 // as the caller's instances.
                 if (value != null)
                 {
-                    this.lblList.Text = string.Empty;
                     columns = new List<ExtendedAttribute<ElementType>>();
                     List<string> nameColumns = new List<string>();
                     foreach (ExtendedAttribute<ElementType> column in value)
@@ -130,10 +127,6 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
                 // Only OK updates the field and the label. Cancel leaves the label as it was.
                 if (dialog.ShowDialog() == DialogResult.OK)
                 {
-					//Clear list
-					this.lblList.Text = string.Empty;
-					
-                    // The label was emptied just above because fillList appends.
                     this.list = listEditor.Value;
                     this.fillList(list);
                 }
@@ -184,8 +177,9 @@ namespace PrireNor.PM.UI.Controls.CustomProperties
         /// <param name="list">The list.</param>
         private void fillList(List<string> list)
         {
-            // Joins the items with "; " and appends them to the label. For example, "A", "B", "C"
-            // adds "A; B; C". A null or empty list adds nothing.
+            // Replaces the label text with the items joined by "; ". For example, "A", "B", "C"
+            // gives "A; B; C". A null or empty list leaves the label empty.
+            this.lblList.Text = string.Empty;
             if (list != null)
             {
                 string coma = "";

@@ -694,30 +694,12 @@ namespace PrireNor.PM.UI.Controls.Editing
         /// </summary>
         private void SendHomeLine()
         {
-            char lastC = (char)(0);
+            // The last character of the label text; the label text itself is left as it is.
+            char lastC = this.Text.Length > 0 ? this.Text[this.Text.Length - 1] : (char)(0);
 
             this.SelectionEnd = this.SelectionStart;
 
-            string text = this.Text;
-
-            int i = 0;
-
-            // A space is inserted after every line feed that is followed by a non-space character.
-            // Only the local copy changes, and the label text is left as it is: "ab\ncd" gives
-            // "ab\n cd". The index is bumped twice so it follows the longer string.
-            foreach (char c in this.Text)
-            {
-                if (c.CompareTo((char)(32)) != 0 && lastC.CompareTo((char)(10)) == 0)
-                {
-                    //Insert one character in the string for get one move
-                    text = text.Substring(0, i) + " " + text.Substring(i, text.Length - i);
-                    i++;
-                }
-                i++;
-                lastC = c;
-            }
-
-            text = ChangeText(this.Text.Substring(0, SelectionStart));
+            string text = ChangeText(this.Text.Substring(0, SelectionStart));
 
             // The reversed text before the caret is walked leftwards until a line feed. The caret
             // steps back right only when the character before the line feed was a space.

@@ -580,7 +580,7 @@ namespace PrireNor.PM.UI.Controls.Property
                 btnMessage.Visible = false;
                 btnSignal.Visible = false;
                 btnTimer.Visible = false;
-                btnLink.Visible = ulvEventDetail.Tag is IntermediateEvent && !ulvEventDetail.Items.Exists(EventDetailType.Link.ToString());
+                btnLink.Visible = false;
                 foreach (EventDetailType item in GetTypesEventDetail())
                 {
                     // A listed or allowed Terminate hides Cancel. Because this branch comes first,
@@ -642,7 +642,7 @@ namespace PrireNor.PM.UI.Controls.Property
         /// <summary>
         /// Lists the kinds each event type may carry. Message and Signal are allowed for all three.
         /// End adds Error, Cancel, Compensate and Terminate. Start adds Condicional and Timer.
-        /// Intermediate adds Compensate, Condicional and Timer.
+        /// Intermediate adds Compensate, Condicional, Timer and Link.
         /// </summary>
         private List<EventDetailType> GetTypesEventDetail()
         {
@@ -666,6 +666,7 @@ namespace PrireNor.PM.UI.Controls.Property
                 res.Add(EventDetailType.Compensate);
                 res.Add(EventDetailType.Condicional);
                 res.Add(EventDetailType.Timer);
+                res.Add(EventDetailType.Link);
             }
             return res;
         }

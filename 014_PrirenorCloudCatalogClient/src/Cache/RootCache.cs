@@ -167,6 +167,10 @@ namespace Prirenor.Cloud.Catalog.Client.Cache
                 DeployOnParent = catalogObject.DeployOnParent
             };
 
+            // The object this one replaces, if any, still holds its previous name.
+            RootCacheObject previous;
+            tree.TryGetValue(catalogObject.Id, out previous);
+
             //add to cache global tree
             if (!tree.ContainsKey(catalogObject.Id))
             {
@@ -206,10 +210,12 @@ namespace Prirenor.Cloud.Catalog.Client.Cache
 
             if (cacheObject.TypeId == ENTITY_TYPE_ID || cacheObject.TypeId == VIRTUAL_ENTITY_TYPE_ID)
             {
-                var previousName = entityCacheByName.FirstOrDefault(o => o.Value == cacheObject.Id && o.Key != catalogObject.Name).Key;
-                if (previousName != null)
+                // A renamed entity leaves the name it was indexed under.
+                Guid previousId;
+                if (previous != null && previous.Name != null && previous.Name != catalogObject.Name
+                    && entityCacheByName.TryGetValue(previous.Name, out previousId) && previousId == cacheObject.Id)
                 {
-                    entityCacheByName.Remove(previousName);
+                    entityCacheByName.Remove(previous.Name);
                 }
 
                 if (!entityCacheByName.ContainsKey(catalogObject.Name))

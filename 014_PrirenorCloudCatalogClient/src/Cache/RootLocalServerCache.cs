@@ -261,6 +261,8 @@ namespace Prirenor.Cloud.Catalog.Client.Cache
             // with the same id but different type. This could happen
             // if we delete a DQT (dummy id = 0) and then the server
             // sends us the real type and id = real id
+            RootCacheObject previous;
+            _tree.TryGetValue(catalogObject.Id, out previous);
             if (!_tree.ContainsKey(catalogObject.Id))
             {
                 _tree.Add(catalogObject.Id, rootCacheObject);
@@ -299,10 +301,12 @@ namespace Prirenor.Cloud.Catalog.Client.Cache
 
             if (rootCacheObject.TypeId == ENTITY_TYPE_ID || rootCacheObject.TypeId == VIRTUAL_ENTITY_TYPE_ID)
             {
-                var previousName = _entityCacheByName.FirstOrDefault(o => o.Value == rootCacheObject.Id && o.Key != catalogObject.Name).Key;
-                if (previousName != null)
+                // A renamed entity leaves the name it was indexed under.
+                Guid previousId;
+                if (previous != null && previous.Name != null && previous.Name != catalogObject.Name
+                    && _entityCacheByName.TryGetValue(previous.Name, out previousId) && previousId == rootCacheObject.Id)
                 {
-                    _entityCacheByName.Remove(previousName);
+                    _entityCacheByName.Remove(previous.Name);
                 }
 
                 if (!_entityCacheByName.ContainsKey(catalogObject.Name))

@@ -991,7 +991,6 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                     // Sync runs after the local update, so server-side objects merge into the
                     // seeded store.
                     Synchronize(root);
-                    _runningChangeset = false;
                 }
                 catch (CatalogClientException err)
                 {

@@ -140,8 +140,6 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
                 {
                     // A root the server does not return is reported as EMPTY, not as an error.
                     response.Add(root, "EMPTY");
-                    _configuration.InstancePerRootCreated += ValidateIndexesAndTags;
-                    _autoSaveTimer.Start();
                     return response;
                 }
                 rootObject.ChangeSetId = newChangesetId;
@@ -160,8 +158,11 @@ namespace Prirenor.Cloud.Catalog.Client.Provider
             {
                 response.Add(root, "ERROR: "+e.Message);
             }
-            _configuration.InstancePerRootCreated += ValidateIndexesAndTags;
-            _autoSaveTimer.Start();
+            finally
+            {
+                _configuration.InstancePerRootCreated += ValidateIndexesAndTags;
+                _autoSaveTimer.Start();
+            }
             return response;
         }
 

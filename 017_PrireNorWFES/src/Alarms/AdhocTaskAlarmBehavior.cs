@@ -94,9 +94,7 @@ namespace PrireNor.WFES.Alarms
 		public override void unregisterAlarms()
 		{
 			// Each enabled alarm logged its own job for this workitem, so every logged job is removed.
-			var adhocAlarmJobEntries = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Log.Loggers.Jobs.JobLogService>.Service.GetAlarmJobLogInfoQueryResult()
-				.Where(log => log.IdCase == workItem.Process.Id && log.IdWorkItem == workItem.Id && log.IdJob != 0)
-				.Select(log => log.IdJob).Distinct().ToList();
+			var adhocAlarmJobEntries = getAdhocAlarmJobEntries(workItem.Process.Id, workItem.Id);
 			foreach (int adhocAlarmJobEntry in adhocAlarmJobEntries)
 			{
 				removeJob(adhocAlarmJobEntry);

@@ -109,9 +109,7 @@ namespace PrireNor.WFES.Alerts
         {
             // Each enabled alarm logged its own job for this work item, and removing a job leaves
             // its log row, so every logged job is read from the log and removed.
-            var idJobs = ServiceLocator.GlobalLazyComponentForLegacyCode<PrireNor.Log.Loggers.Jobs.JobLogService>.Service.GetAlarmJobLogInfoQueryResult()
-                .Where(log => log.IdCase == workItem.Process.Id && log.IdWorkItem == workItem.Id && log.IdJob != 0)
-                .Select(log => log.IdJob).Distinct().ToList();
+            var idJobs = getAdhocAlarmJobEntries(workItem.Process.Id, workItem.Id);
             foreach (int idJob in idJobs)
             {
                 removeJob(idJob);

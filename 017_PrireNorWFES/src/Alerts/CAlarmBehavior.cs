@@ -253,14 +253,14 @@ namespace PrireNor.WFES.Alerts
 		}
 
 		/// <summary>
-		/// Gets the job for an adhoc root level alarm
+		/// Gets the jobs of a work item's adhoc alarms
 		/// </summary>
 		/// <param name="iProcId">Process id</param>
 		/// <param name="idWorkitem">Workitem id</param>
-		/// <returns>The job id</returns>
-		protected int getAdhocAlarmJobEntry(int iProcId, long idWorkitem)
+		/// <returns>The job ids</returns>
+		protected System.Collections.Generic.List<int> getAdhocAlarmJobEntries(int iProcId, long idWorkitem)
 		{
-			return alarmBehaviorDA.getAdhocAlarmJobEntry(iProcId, idWorkitem);
+			return alarmBehaviorDA.getAdhocAlarmJobEntries(iProcId, idWorkitem);
 		}
 
 		/// <summary>

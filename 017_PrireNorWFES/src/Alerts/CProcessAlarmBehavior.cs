@@ -201,8 +201,8 @@ namespace PrireNor.WFES.Alerts
                 title = title.Replace("<Assignees>", sAssignees);
                 // Subject and body go into single-quoted literals of the job script, so
                 // backslashes, single quotes and line breaks are escaped.
-                htmlTemplate = htmlTemplate.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
-                title = title.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
+                htmlTemplate = CMailer.ToScriptLiteral(htmlTemplate);
+                title = CMailer.ToScriptLiteral(title);
                 
                 psbQuery.Append("CMailer.sendMessageToDelegates([").Append(psbRecipientIds.ToString()).Append("], [").Append(psbRecipientDelIds.ToString()).Append("], ").Append("null, '").
                     Append(htmlTemplate).Append("', '").Append(title).Append("');");

@@ -252,8 +252,8 @@ namespace PrireNor.WFES.Alerts
 
             // Backslashes, single quotes and line breaks are escaped because subject and body are
             // embedded in single-quoted string literals in the generated script.
-            subject = subject.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\u2028", "\\u2028").Replace("\u2029", "\\u2029");
-            body = body.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n").Replace("\u2028", "\\u2028").Replace("\u2029", "\\u2029");
+            subject = CMailer.ToScriptLiteral(subject).Replace("\u2028", "\\u2028").Replace("\u2029", "\\u2029");
+            body = CMailer.ToScriptLiteral(body).Replace("\u2028", "\\u2028").Replace("\u2029", "\\u2029");
 
             string jsCodeFromAPIJS = "CMailer.sendMessageToDelegates(" + allRecipientsWithDelegatesList + "," + allRecipientsWithAssigneesAndDelegatesList + ", null, '" + subject + "', '" + body + "');";
             return new JobMessageData(jsCodeFromAPIJS, allRecipientsWithAssigneesList);

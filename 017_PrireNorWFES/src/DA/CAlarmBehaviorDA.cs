@@ -104,13 +104,13 @@ namespace PrireNor.WFES.DA {
         }
 
         /// <summary>
-        /// Gets the alarms log entry of an specific adhoc job
+        /// Gets the alarms log entries of an specific adhoc work item
         /// </summary>
         /// <param name="iProcId">Process Id</param>
         /// <param name="idWorkitem">Workitem Id</param>
-        /// <returns>Alarm Job Id</returns>
-        public int getAdhocAlarmJobEntry(int iProcId, long idWorkitem) {
-            return ServiceLocator.GlobalLazyComponentForLegacyCode<JobLogService>.Service.getAdhocAlarmJobEntry(iProcId, idWorkitem);
+        /// <returns>Alarm Job Ids</returns>
+        public System.Collections.Generic.List<int> getAdhocAlarmJobEntries(int iProcId, long idWorkitem) {
+            return ServiceLocator.GlobalLazyComponentForLegacyCode<JobLogService>.Service.getAdhocAlarmJobEntries(iProcId, idWorkitem);
         }
 
         /// <summary>

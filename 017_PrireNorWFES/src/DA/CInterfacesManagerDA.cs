@@ -548,10 +548,6 @@ namespace PrireNor.WFES.DA
                 databaseProvider.AddParameter("@iId", EDataType.Int, 4, iId);
                 databaseProvider.RunQuery(sql);
             }
-            catch (Exception)
-            {
-                throw;
-            }
             finally
             {
                 databaseProvider.Dispose();

@@ -494,6 +494,16 @@ namespace PrireNor.WFES.Messaging
             ((IMailService)new CMailer()).SendMessageMultipleRecipientsAndCopy(recipients, cc, bcc, sSubject, sBody);
         }
 
+        /// <summary>
+        /// Escapes a text for a single-quoted literal of an alarm job script that calls
+        /// sendMessageToDelegates. Backslashes are doubled before quotes are escaped; the reverse
+        /// order would double the backslash added to each quote, leaving the quote unescaped.
+        /// </summary>
+        internal static string ToScriptLiteral(string text)
+        {
+            return text.Replace("\\", "\\\\").Replace("'", "\\'").Replace("\r", "\\r").Replace("\n", "\\n");
+        }
+
 
 
         #endregion

@@ -527,13 +527,14 @@ namespace PrireNor.WFES.Util
 
 
                 //Write Header Font and align
-                sbRtf.Append(GetFontAttributes(this.m_htHeaderStyles));
+                string sHeaderFont = GetFontAttributes(this.m_htHeaderStyles);
+                sbRtf.Append(sHeaderFont);
 
                 //Write the cells
                 foreach (DataColumn dc in m_dtData.Columns)
                 {
                     // Header names and display names are escaped like body cell text.
-                    sbRtf.Append(@"\pard\intbl " + GetFontAttributes(this.m_htHeaderStyles));
+                    sbRtf.Append(@"\pard\intbl " + sHeaderFont);
                     string sHeader = dc.ColumnName;
                     if (dc.ExtendedProperties.ContainsKey("DisplayName"))
                     {

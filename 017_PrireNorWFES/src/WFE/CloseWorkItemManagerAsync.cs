@@ -149,15 +149,7 @@ namespace PrireNor.WFES.WFE
                         break;
                     }
                     Thread.Sleep(2000);
-                    try
-                    {
-                        ProcessWorkitemsRetry();
-                    }
-                    catch (Exception ex)
-                    {
-                        ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog(
-                            String.Format("Error retrying close of workitems.\n Exception: {0}.", Defs.UtilServer.ExtractException(ex)));
-                    }
+                    ProcessWorkitemsRetry();
                 }
             }
             catch (Exception ex)

@@ -56,11 +56,10 @@ namespace Prirenor.MD.BusinessLogic.DocumentTemplates
 					LAYOUT = mapping.Layout;
 				}
 
-				// The metadata caches are rebuilt on every call, so lookups are shared only within
-				// one conversion; the fields are per thread, so concurrent calls on other threads
-				// do not share or replace them.
-				factIndex = new Dictionary<System.Guid,List<Fact>>();
-				AttribIndex = new Dictionary<System.Guid,List<Attrib>>();
+				// The metadata caches are built for each call, so lookups are shared only within
+				// one conversion and concurrent calls share nothing.
+				var factIndex = new Dictionary<System.Guid,List<Fact>>();
+				var attribIndex = new Dictionary<System.Guid,List<Attrib>>();
 
 				foreach (var link in mapping.Links)
 				{
@@ -91,7 +90,7 @@ namespace Prirenor.MD.BusinessLogic.DocumentTemplates
 					{
 						// Each Map element is written in two halves: this call writes the source
 						// attributes and leaves the tag open, and the target half below closes it.
-						linksXml += string.Format("<Map fromField=\"{0}RI:{1}.{2}\" ",link.FromPosition == null ? "1" : link.FromPosition, requestLink, GenerateMappingString(link.FromField.Xpath.Xpath, contextEntityName));
+						linksXml += string.Format("<Map fromField=\"{0}RI:{1}.{2}\" ",link.FromPosition == null ? "1" : link.FromPosition, requestLink, GenerateMappingString(link.FromField.Xpath.Xpath, contextEntityName, factIndex, attribIndex));
 					}
 					if (link.IdFunctionTo != -1)
 					{
@@ -266,19 +265,12 @@ namespace Prirenor.MD.BusinessLogic.DocumentTemplates
 			return a;
 		}
 
-		[System.ThreadStatic]
-		private static Dictionary<System.Guid, List<Fact>> factIndex;
-
-		[System.ThreadStatic]
-		private static Dictionary<System.Guid, List<Attrib>> AttribIndex;
-
-
 		/// <summary>
 		/// Turns a dotted catalog path into the mapping path, walking entities: a fact moves to its
 		/// right entity and appends that entity's catalog name, and an attribute with a related
 		/// entity moves to that entity.
 		/// </summary>
-		private static string GenerateMappingString(string catalogXpath, string contextEntityName)
+		private static string GenerateMappingString(string catalogXpath, string contextEntityName, Dictionary<System.Guid, List<Fact>> factIndex, Dictionary<System.Guid, List<Attrib>> AttribIndex)
 		{
 			var toReturn = string.Empty;
 			var relationCatalogIdentifier = string.Empty;

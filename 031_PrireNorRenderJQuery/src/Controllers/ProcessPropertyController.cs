@@ -20,18 +20,6 @@ namespace PrireNor.Render.JQuery.Controllers
     {
         #region Attributes
         /// <summary>
-        /// List Contains Display Names of control
-        /// </summary>
-        [ThreadStatic]
-        private static List<string> listTotalDisplayNames;
-
-        /// <summary>
-        /// List Contains Data Types of control
-        /// </summary>
-        [ThreadStatic]
-        private static List<string> listTotalDataTypes;
-
-        /// <summary>
         /// Logger attribute
         /// </summary>
         private static RenderTrace log = new RenderTrace(typeof(ProcessPropertyController));
@@ -133,9 +121,11 @@ namespace PrireNor.Render.JQuery.Controllers
               return;
           }
 
-            // This call also refills the static listTotalDisplayNames and listTotalDataTypes, so
-            // it must run before they are read below.
-            var columnsToRemove = GetColumnsToRemove(control);
+            // This call also fills listTotalDisplayNames and listTotalDataTypes, the display names
+            // and data types of every column, read below.
+            var listTotalDisplayNames = new List<string>();
+            var listTotalDataTypes = new List<string>();
+            var columnsToRemove = GetColumnsToRemove(control, listTotalDisplayNames, listTotalDataTypes);
             if (columnsToRemove.Count > 0)
             {
                 // MetaValue holds quoted items joined by ',', for example 'A','B','C'; splitting
@@ -261,14 +251,12 @@ namespace PrireNor.Render.JQuery.Controllers
         /// Gets the columns to remove.
         /// </summary>
         /// <param name="control">The control.</param>
+        /// <param name="listTotalDisplayNames">Receives the display name of every column.</param>
+        /// <param name="listTotalDataTypes">Receives the data type of every column.</param>
         /// <returns></returns>
-        private static Dictionary<string, string> GetColumnsToRemove(RenderControl control)
+        private static Dictionary<string, string> GetColumnsToRemove(RenderControl control, List<string> listTotalDisplayNames, List<string> listTotalDataTypes)
         {
-            // The static total lists are reset on every call and shared by all instances on the
-            // same thread.
             var columsToRemove = new Dictionary<string, string>();
-            listTotalDisplayNames = new List<string>();
-            listTotalDataTypes = new List<string>();
 
             if (control is ContainerControl)
             {

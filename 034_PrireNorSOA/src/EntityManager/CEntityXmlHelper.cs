@@ -980,38 +980,28 @@ namespace PrireNor.SOA.EntityManager
 
                 // lock and check if an existing transform already exists in the cache
                 XslCompiledTransform xsltransform;
-                // Only the first request for a key pays for the stylesheet compile. The lookup
-                // here leaves xsltransform null on a miss, and that null is what sends the call
-                // into the locked block.
-                lock (compiledTransforms) { compiledTransforms.TryGetValue(cacheKey, out xsltransform); }
-
-                if (xsltransform == null)
+                // Only the first request for a key pays for the stylesheet compile. Lookup and
+                // compile share one lock, so two threads that miss together compile once and
+                // Dictionary.Add never sees the same key twice.
+                lock (compiledTransforms)
                 {
-                    // first double check, because after we perform lock we could have another thread already created this transform
-                    lock (compiledTransforms)
+                    compiledTransforms.TryGetValue(cacheKey, out xsltransform);
+                    if (xsltransform == null)
                     {
-                        // Look again inside the lock. Two threads can both miss above; only the
-                        // first to get here compiles. The second finds the stored transform, and
-                        // Dictionary.Add never sees the same key twice, which would throw
-                        // ArgumentException.
-                        compiledTransforms.TryGetValue(cacheKey, out xsltransform);
-                        if (xsltransform == null)
-                        {
-                            xslStream = new MemoryStream(Encoding.UTF8.GetBytes(sXsl));
+                        xslStream = new MemoryStream(Encoding.UTF8.GetBytes(sXsl));
 
-                            // Create the compiled transform
-                            XmlTextReader reader1 = new XmlTextReader(xslStream);
-                            reader1.XmlResolver = null;
+                        // Create the compiled transform
+                        XmlTextReader reader1 = new XmlTextReader(xslStream);
+                        reader1.XmlResolver = null;
 
-                            xsltransform = new XslCompiledTransform();
+                        xsltransform = new XslCompiledTransform();
 
-                            xsltransform.Load(reader1);
-                            // The entry stays for the life of the process and is found by cacheKey
-                            // alone. A later call with the same key reuses this transform and
-                            // ignores its own sXsl, so a key must always stand for one stylesheet
-                            // text.
-                            compiledTransforms.Add(cacheKey, xsltransform);
-                        }
+                        xsltransform.Load(reader1);
+                        // The entry stays for the life of the process and is found by cacheKey
+                        // alone. A later call with the same key reuses this transform and
+                        // ignores its own sXsl, so a key must always stand for one stylesheet
+                        // text.
+                        compiledTransforms.Add(cacheKey, xsltransform);
                     }
                 }
 

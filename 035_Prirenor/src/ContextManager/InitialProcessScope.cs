@@ -156,30 +156,26 @@ namespace PrireNor.ContextManager
 
                 PersistenceManager pm = PersistenceManagerFactory.getPersistenceManager(this);
                 IHistoryLog historyLog = HistoryLogManager.getCurrentLogHistory(Id, ScopeType);
-                if (cachedBase != null)
+                if (cachedBase == null)
                 {
-                    // The cached instance is never handed out directly; each caller gets a clone
-                    // wired to the current persistence manager and history log, so changes through
-                    // one copy do not touch the cached one.
-                    IBaseEntity processEntity = cachedBase.clone(new Hashtable());
-                    processEntity.setPersistenceManager(pm);
-                    processEntity.setHistoryLog(historyLog);
-                    return processEntity;
+                    // On a cache miss a fresh, unsaved instance is created and cached as is, so later
+                    // calls in the same operation return clones of it.
+                    cachedBase = _beClass.CreateBaseEntityInstance(_entity.Name);
+                    cachedBase.setPersistenceManager(pm);
+                    cachedBase.setHistoryLog(historyLog);
+                    PrireNor.Cache.CCacheManager.OperationCache.Add(
+                        "TTT2",
+                        "PrireNor.EntityManager.Entities." + this.Definition.getApplication() + this.Id,
+                        cachedBase);
                 }
 
-                // On a cache miss a fresh, unsaved instance is created and cached as is, so later
-                // calls in the same operation return clones of it.
-                cachedBase = _beClass.CreateBaseEntityInstance(_entity.Name);
-                cachedBase.setPersistenceManager(pm);
-                cachedBase.setHistoryLog(historyLog);
-                PrireNor.Cache.CCacheManager.OperationCache.Add(
-                    "TTT2",
-                    "PrireNor.EntityManager.Entities." + this.Definition.getApplication() + this.Id,
-                    cachedBase);
-                IBaseEntity newEntity = cachedBase.clone(new Hashtable());
-                newEntity.setPersistenceManager(pm);
-                newEntity.setHistoryLog(historyLog);
-                return newEntity;
+                // The cached instance is never handed out directly; each caller gets a clone
+                // wired to the current persistence manager and history log, so changes through
+                // one copy do not touch the cached one.
+                IBaseEntity processEntity = cachedBase.clone(new Hashtable());
+                processEntity.setPersistenceManager(pm);
+                processEntity.setHistoryLog(historyLog);
+                return processEntity;
             }
             catch (MissingMethodException ex)
             {

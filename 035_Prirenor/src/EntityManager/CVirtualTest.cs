@@ -102,10 +102,19 @@ namespace PrireNor.EntityManager{
             // Repeated calls dispose the provider only once.
             if (!m_bDisposed)
             {
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
+                ReleaseProviderVirtualDA();
                 m_bDisposed = true;
             }
+        }
+
+        /// <summary>
+        /// Disposes the provider data access object, if any, and clears the field.
+        /// </summary>
+        private void ReleaseProviderVirtualDA()
+        {
+            if (m_providerVirtualDA != null)
+                ((IDisposable)m_providerVirtualDA).Dispose();
+            m_providerVirtualDA = null;
         }
 
         #region Properties
@@ -283,8 +292,7 @@ namespace PrireNor.EntityManager{
                     throw new CEntityManagerException(BaseApplicationException.ENumberError.VIRTUAL_PROVIDER_NO_CLASS,
                         Prirenor.UtilCommon.CResources.GetResourceString("CVirtualTest_NotClass", "Class not defined for Provider"));
 
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
+                ReleaseProviderVirtualDA();
 
                 // Gets Provider DataAccess Class
                 Provider provider = new Provider() { CatalogName = m_sProviderName };
@@ -299,10 +307,7 @@ namespace PrireNor.EntityManager{
             }
             catch (Exception)
             {
-                // On failure the data access object is disposed and the field is cleared.
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
-                m_providerVirtualDA = null;
+                ReleaseProviderVirtualDA();
                 throw;
             }
             finally
@@ -329,9 +334,7 @@ namespace PrireNor.EntityManager{
             }
             catch (Exception)
             {
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
-                m_providerVirtualDA = null;
+                ReleaseProviderVirtualDA();
                 throw;
             }
         }
@@ -359,9 +362,7 @@ namespace PrireNor.EntityManager{
             }
             finally
             {
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
-                m_providerVirtualDA = null;
+                ReleaseProviderVirtualDA();
             }
         }
 
@@ -383,9 +384,7 @@ namespace PrireNor.EntityManager{
             }
             finally
             {
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
-                m_providerVirtualDA = null;
+                ReleaseProviderVirtualDA();
             }
         }
 
@@ -425,8 +424,7 @@ namespace PrireNor.EntityManager{
                     throw new CEntityManagerException(BaseApplicationException.ENumberError.VIRTUAL_ENTITY_NO_CLASS,
                         Prirenor.UtilCommon.CResources.GetResourceString("CVirtualEntityTest_NotClass", "Class not defined for Entity"));
 
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
+                ReleaseProviderVirtualDA();
 
                 // Gets Provider DataAccess Class
                 Provider provider = new Provider() { CatalogName = m_sProviderName };
@@ -450,9 +448,7 @@ namespace PrireNor.EntityManager{
             }
             catch (Exception)
             {
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
-                m_providerVirtualDA = null;
+                ReleaseProviderVirtualDA();
                 throw;
             }
             finally
@@ -497,9 +493,7 @@ namespace PrireNor.EntityManager{
             }
             finally
             {
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
-                m_providerVirtualDA = null;
+                ReleaseProviderVirtualDA();
             }
         }
 
@@ -526,9 +520,7 @@ namespace PrireNor.EntityManager{
             }
             finally
             {
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
-                m_providerVirtualDA = null;
+                ReleaseProviderVirtualDA();
             }
         }
 
@@ -555,9 +547,7 @@ namespace PrireNor.EntityManager{
             }
             finally
             {
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
-                m_providerVirtualDA = null;
+                ReleaseProviderVirtualDA();
             }
         }
 
@@ -584,9 +574,7 @@ namespace PrireNor.EntityManager{
             }
             finally
             {
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
-                m_providerVirtualDA = null;
+                ReleaseProviderVirtualDA();
             }
         }
 
@@ -613,9 +601,7 @@ namespace PrireNor.EntityManager{
             }
             finally
             {
-                if (m_providerVirtualDA != null)
-                    ((IDisposable)m_providerVirtualDA).Dispose();
-                m_providerVirtualDA = null;
+                ReleaseProviderVirtualDA();
             }
         }
 

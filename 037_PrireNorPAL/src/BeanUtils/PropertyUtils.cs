@@ -81,17 +81,14 @@ namespace PrireNor.PAL.BeanUtils
             {
                 if (!typefieldscache.ContainsKey(type))
                 {
-                    if (!typefieldscache.ContainsKey(type))
+                    var toBeCached = fields.ToArray();
+                    // Types with no fields are never cached and are scanned again on every
+                    // call.
+                    if (toBeCached != null && toBeCached.Length > 0)
                     {
-                        var toBeCached = fields.ToArray();
-                        // Types with no fields are never cached and are scanned again on every
-                        // call.
-                        if (toBeCached != null && toBeCached.Length > 0)
-                        {
-                            typefieldscache.Add(type, toBeCached);
-                        }
-
+                        typefieldscache.Add(type, toBeCached);
                     }
+
                 }
             }
 

@@ -132,10 +132,7 @@ namespace PrireNor.Interop.ServiceInvokator
             finally
             {
                 // The channel, and with it its factory, is released after each call.
-                if (clientChannel.State == CommunicationState.Faulted)
-                    clientChannel.Abort();
-                else
-                    try { clientChannel.Close(); } catch { clientChannel.Abort(); }
+                ServiceInvokator.CloseOrAbort(clientChannel);
             }
         }
         }

@@ -72,21 +72,27 @@ namespace PrireNor.Interop.ServiceInvokator
             var factory = this._channelFactory;
             this._clientChannel = null;
             this._channelFactory = null;
-            foreach (var item in new[] { channel, factory })
+            CloseOrAbort(channel);
+            CloseOrAbort(factory);
+        }
+
+        /// <summary>
+        /// Closes a channel or channel factory; a faulted one, or one whose close fails, is aborted.
+        /// </summary>
+        internal static void CloseOrAbort(ICommunicationObject item)
+        {
+            if (item == null)
+                return;
+            try
             {
-                if (item == null)
-                    continue;
-                try
-                {
-                    if (item.State == CommunicationState.Faulted)
-                        item.Abort();
-                    else
-                        item.Close();
-                }
-                catch
-                {
+                if (item.State == CommunicationState.Faulted)
                     item.Abort();
-                }
+                else
+                    item.Close();
+            }
+            catch
+            {
+                item.Abort();
             }
         }
 

@@ -36,7 +36,7 @@ namespace PrireNor.UI.WFBiz
 
 		private static string Enc(string s)
 		{
-			return HttpUtility.HtmlEncode(s).Replace("'", "&#39;");
+			return HttpUtility.HtmlEncode(s);
 		}
 	}
 }

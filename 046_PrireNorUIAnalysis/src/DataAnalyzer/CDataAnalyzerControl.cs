@@ -378,11 +378,10 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
                 m_table = dsGA.Tables["CASETABLE"].Copy();
 
                 int idCube = Convert.ToInt32(this.GetFromRequest("h_idCube", "0"));
+                //Only when the page is not a post back
                 if (idCube > 0 && Request.Form.Count == 0)
                 {
-                     //Only when the page is not a post back
-                    if (Request.Form.Count == 0)
-                        this.GetCubeData(idCube, dsGA.Tables["CASETABLE"]);
+                    this.GetCubeData(idCube, dsGA.Tables["CASETABLE"]);
                 }
                 else
                 {

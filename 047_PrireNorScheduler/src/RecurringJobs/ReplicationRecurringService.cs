@@ -159,7 +159,7 @@ namespace PrireNor.Scheduler.RecurringJobs
                 // Later schedules are checked against their own recurring id.
                 if (currentCronExecutionCount > 0)
                 {
-                    backgroundJobId = $"{Prirenor.UtilCommon.Scheduler.Enum.MaintenanceTaskType.Replication.ToString()}_{metadata.CatalogName}_Sch_{currentCronExecutionCount}";
+                    backgroundJobId = RecurringJobId(metadata, currentCronExecutionCount);
                 }
 
                 // A disabled task removes its job on every pass and registers nothing.
@@ -191,7 +191,7 @@ namespace PrireNor.Scheduler.RecurringJobs
                     // the first schedule of catalog "Sales" becomes "Replication_Sales_Sch_0". The
                     // index counts every enabled schedule, not only recurring ones, so ids are
                     // stable only while the schedule order stays the same.
-                    backgroundJobId = $"{Prirenor.UtilCommon.Scheduler.Enum.MaintenanceTaskType.Replication.ToString()}_{metadata.CatalogName}_Sch_{currentCronExecutionCount}";
+                    backgroundJobId = RecurringJobId(metadata, currentCronExecutionCount);
                     RegisterBackgroundJob(metadata.Id.Value, backgroundJobId, schedule.StartDate, cronExpressionValue);
                 }
                 else //en el caso de notificaciones que no necesitan recurrencia
@@ -217,6 +217,14 @@ namespace PrireNor.Scheduler.RecurringJobs
                 }
                 currentCronExecutionCount++;
             }
+        }
+
+        /// <summary>
+        /// The recurring job name of a replication schedule: Replication_{CatalogName}_Sch_{index}.
+        /// </summary>
+        private static string RecurringJobId(Job metadata, int index)
+        {
+            return $"{Prirenor.UtilCommon.Scheduler.Enum.MaintenanceTaskType.Replication.ToString()}_{metadata.CatalogName}_Sch_{index}";
         }
 
         private void RegisterBackgroundJob(Guid jobId, string backgroundJobId, DateTime startDate,

@@ -149,7 +149,7 @@ namespace PrireNor.Scheduler.RecurringJobs
                 if (backgroundJobId == "")
                     backgroundJobId = _da.GetBackgroundJobIdForSystemJob(metadata.Id.Value);             
                 if (schIndex > 0)
-                    backgroundJobId = String.Format("{0}_{1}_Sch_{2}", MaintenanceTaskType.StartCases.ToString(), metadata.Id.Value.ToString("N"), schIndex);
+                    backgroundJobId = RecurringJobId(metadata.Id.Value, schIndex);
 
 
                 if (!metadata.Enabled)
@@ -176,7 +176,7 @@ namespace PrireNor.Scheduler.RecurringJobs
                     // The recurring job name is built from the job Guid in "N" form and the
                     // schedule index, so re-registering the same schedule overwrites the same
                     // name; GetData builds the same pattern for display.
-                    backgroundJobId = String.Format("{0}_{1}_Sch_{2}", MaintenanceTaskType.StartCases.ToString(), metadata.Id.Value.ToString("N"), schIndex);
+                    backgroundJobId = RecurringJobId(metadata.Id.Value, schIndex);
                     RegisterBackgroundJob(metadata.Id.Value, backgroundJobId, schedule.StartDate, newCronExpression, backgroundJobIds);
 
                     schIndex++;
@@ -202,6 +202,15 @@ namespace PrireNor.Scheduler.RecurringJobs
             // background jobs but keeps the old stored ids.
             if (backgroundJobIds.Count > 0)
                 PersistIds(metadata.Id.Value, string.Join(",", backgroundJobIds));
+        }
+
+        /// <summary>
+        /// The recurring job name of a start timer's schedule: the job Guid in "N" form and the
+        /// schedule index.
+        /// </summary>
+        private static string RecurringJobId(Guid jobId, int schIndex)
+        {
+            return String.Format("{0}_{1}_Sch_{2}", MaintenanceTaskType.StartCases.ToString(), jobId.ToString("N"), schIndex);
         }
 
         private void RegisterBackgroundJob(Guid jobId, string backgroundJobId, DateTime startDate, string newCronExpression, List<string> backgroundJobIds)
@@ -303,7 +312,7 @@ namespace PrireNor.Scheduler.RecurringJobs
             int schIndex = 0;
             foreach (var job in jobs)
             {
-                var bgId = $"{MaintenanceTaskType.StartCases}_{job.Id.Value.ToString("N")}_Sch_{schIndex}";
+                var bgId = RecurringJobId(job.Id.Value, schIndex);
                 dynamic expando = new ExpandoObject();
                 expando.jobGuid = job.Id;
                 expando.name = bgId;

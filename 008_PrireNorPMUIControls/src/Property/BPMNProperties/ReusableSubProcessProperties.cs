@@ -113,8 +113,7 @@ namespace PrireNor.PM.UI.Controls.Property.BPMNProperties
             uceProcess.Items.Add("(none)");
             uceProcess.SelectedIndex = 0;
             
-            ValueListItem selectedItem = ((Infragistics.Win.UltraWinEditors.UltraComboEditor)sender).SelectedItem;
-            BusinessProcessDiagram diagram = selectedItem == null ? null : (BusinessProcessDiagram)selectedItem.Tag;
+            BusinessProcessDiagram diagram = DiagramRef;
 			
             if (diagram != null)
             {

@@ -166,9 +166,6 @@ namespace PrireNor.WFES.Messaging.Util
                     m_idEntityKey = (m_contextEntity.SurrogateKeyValue is long) ?
                                         (long)m_contextEntity.SurrogateKeyValue :
                                         (int)m_contextEntity.SurrogateKeyValue;
-
-                if (!m_process.ProcessDefinition.SupportsScopes && !UtilCommons.IsNull(m_contextEntity.SurrogateKeyValue))
-                    m_idEntityKey = Convert.ToInt64(m_contextEntity.SurrogateKeyValue);
             }
 
             //in rule the path is passed by simbol "."

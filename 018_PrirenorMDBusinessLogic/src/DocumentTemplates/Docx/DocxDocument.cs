@@ -143,14 +143,12 @@ namespace Prirenor.MD.BusinessLogic.DocumentTemplates.Docx
 			for (int i = 0; i < _document.PageCount; i++)
 			{
 				MemoryStream memoryImage = new MemoryStream();
-				{
-					options.PageCount = 1;
-					options.PageIndex = i;
-					_document.Save(memoryImage, options);
-					// The stream is left open after Image.FromStream; GDI+ images read lazily
-					// from their stream, so it must stay open for the image lifetime.
-					images.Add(Image.FromStream(memoryImage));
-				}
+				options.PageCount = 1;
+				options.PageIndex = i;
+				_document.Save(memoryImage, options);
+				// The stream is left open after Image.FromStream; GDI+ images read lazily
+				// from their stream, so it must stay open for the image lifetime.
+				images.Add(Image.FromStream(memoryImage));
 			}
 
 			return images.ToArray();

@@ -195,8 +195,6 @@ namespace PrireNor.Scheduler.Execution.CloseProcess
                 INSERT INTO PVCL{0} SELECT a.* FROM PV{0} a WHERE a.idCase = {1};
                 DELETE PV{0} WHERE idCase = {1};
                 END;",
-
-                        "DELETE PV{0} WHERE idCase = {1} ",
                     },
                     true)
             },

@@ -126,6 +126,14 @@ namespace PrireNor.Log.Loggers.Jobs
         int getAdhocAlarmJobEntry(int iProcId, long idWorkitem);
 
         /// <summary>
+        /// Gets every job logged for the alarms of a case's work item, each once; jobs logged as 0
+        /// are left out.
+        /// </summary>
+        /// <param name="iProcId">The case id.</param>
+        /// <param name="idWorkitem">The work item id.</param>
+        List<int> getAdhocAlarmJobEntries(int iProcId, long idWorkitem);
+
+        /// <summary>
         /// Gets the custom jobs log.
         /// </summary>
         /// <returns></returns>

@@ -196,7 +196,7 @@ namespace PrireNor.PM.UI.Controls.Simulation.CalendarsEditor.Presenter
 		{
 			// Basic ISO 8601 local time without zone, e.g. 5 March 2024 14:07:09 gives
 			// "20240305T140709".
-			return sourceDate.ToString("yyyyMMddTHHmmss");
+			return sourceDate.ToString("yyyyMMddTHHmmss", System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 }

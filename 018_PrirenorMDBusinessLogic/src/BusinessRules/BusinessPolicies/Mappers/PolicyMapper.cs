@@ -85,7 +85,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             ((MetadataObjectAdapter)policyBE).ParentId = guidParent;
 
             // The documentation is looked up under the policy's own Guid.
-            policyBE.Documentation = GetPolicyDocumentationIdByParent(((MetadataObjectAdapter)policyBE).Id.Value);
+            policyBE.Documentation = GetPolicyDocumentationIdByParent(legacyPolicy.Guid);
                                  
             return policyBE;
         }

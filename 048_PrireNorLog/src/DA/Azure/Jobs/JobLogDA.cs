@@ -715,6 +715,18 @@ namespace PrireNor.Log.DA.Azure.Jobs
             }
         }
 
+        /// <summary>
+        /// Unlike getAdhocAlarmJobEntry, every alarm partition is searched.
+        /// </summary>
+        public List<int> getAdhocAlarmJobEntries(int iProcId, long idWorkitem)
+        {
+            return alarmJobsLog.ExecuteQuery(AssembleQueryAlarmJob(ProcessNonIndexedParameters(iProcId, idWorkitem, 0, 0), "and"))
+                .Where(entry => entry.IdJob != 0)
+                .Select(entry => entry.IdJob)
+                .Distinct()
+                .ToList();
+        }
+
         #endregion
         #region Get tables data
         #region Alarm tables data specific methods

@@ -490,6 +490,28 @@ namespace PrireNor.Log.DA.LocalSQL.Jobs
                 return value == null || value == DBNull.Value ? 0 : Convert.ToInt32(value);
             }
         }
+
+        public List<int> getAdhocAlarmJobEntries(int iProcId, long idWorkitem)
+        {
+            using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
+            {
+                string sSQL = "SELECT DISTINCT idJob "
+                    + "FROM ALARMJOBLOG "
+                    + "WHERE idCase = @idCase "
+                    + "AND idWorkItem = @idWorkItem "
+                    + "AND idJob <> 0";
+
+                dataProvider.AddParameter("@idCase", EDataType.Int, 0, iProcId);
+                dataProvider.AddParameter("@idWorkItem", EDataType.BigInt, 0, idWorkitem);
+
+                var idJobs = new List<int>();
+                foreach (DataRow row in dataProvider.RunQuery(sSQL, "ALARMJOBLOG").Tables["ALARMJOBLOG"].Rows)
+                {
+                    idJobs.Add(Convert.ToInt32(row["idJob"]));
+                }
+                return idJobs;
+            }
+        }
         #endregion
 
         #region Job Log
