@@ -43,9 +43,11 @@ namespace PrireNor.Scheduler
             DateTime dateTime = DateTime.Now;
             TimeSpan theGivenTime = dateTime.TimeOfDay;
 
-            // Both bounds are exclusive, and a range that wraps past midnight (start after end)
-            // never matches.
-            return theGivenTime > startHour && theGivenTime < endHour;
+            // Both bounds are exclusive; a range that wraps past midnight (start after end)
+            // matches after its start or before its end.
+            return startHour <= endHour
+                ? theGivenTime > startHour && theGivenTime < endHour
+                : theGivenTime > startHour || theGivenTime < endHour;
         }
     }
 

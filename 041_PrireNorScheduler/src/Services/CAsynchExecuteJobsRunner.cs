@@ -62,9 +62,11 @@ namespace PrireNor.Scheduler.Services
         {
             var now = DateTime.Now.TimeOfDay;
 
-            // Both bounds are exclusive and the window cannot span midnight; with 22:00 to 02:00
-            // the job never runs.
-            return now > startHour && now < endHour;
+            // Both bounds are exclusive; with 22:00 to 02:00 the job runs after 22:00 or
+            // before 02:00.
+            return startHour <= endHour
+                ? now > startHour && now < endHour
+                : now > startHour || now < endHour;
         }
 
         private void RegisterEventLog(Exception ex)

@@ -88,14 +88,15 @@ namespace PrireNor.Scheduler.RecurringJobs
         /// <summary>
         /// Both bounds are exclusive and use local server time. With a 02:00 to 05:00 window, 02:00
         /// exactly does not run but 02:00:01 does. A window that crosses midnight, like 22:00 to
-        /// 03:00, never passes.
+        /// 03:00, passes after 22:00 or before 03:00.
         /// </summary>
         private bool ValidateSystemJobsExecutionHours(TimeSpan startHour, TimeSpan endHour)
         {
             var hourNow = DateTime.Now.TimeOfDay;
 
-            return (hourNow > startHour)
-                && (hourNow < endHour);
+            return startHour <= endHour
+                ? (hourNow > startHour) && (hourNow < endHour)
+                : (hourNow > startHour) || (hourNow < endHour);
         }
 
         private void RegisterEventLog(Exception ex)
