@@ -565,15 +565,20 @@ namespace PrireNor.EntityManager
                     {
                         while (iCurrentTime > iScheduledTime && iScheduledTime < m_repEndTime)
                         {
+                            int iNextTime = iScheduledTime;
                             switch (m_repSubDayType)
                             {
                                 case (int)DailyFrequency.hours:
-                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 10000);
+                                    iNextTime = AddSeconds(iScheduledTime, m_repSubDayInterval * 3600);
                                     break;
                                 case (int)DailyFrequency.minutes:
-                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 100);
+                                    iNextTime = AddSeconds(iScheduledTime, m_repSubDayInterval * 60);
                                     break;
                             }
+                            //a type or interval that does not move the time on stops the stepping
+                            if (iNextTime <= iScheduledTime)
+                                break;
+                            iScheduledTime = iNextTime;
                         }
 
                         if (iScheduledTime <= m_repEndTime)
@@ -701,15 +706,20 @@ namespace PrireNor.EntityManager
                     {
                         while (iCurrentTime > iScheduledTime && iScheduledTime < this.m_repEndTime)
                         {
+                            int iNextTime = iScheduledTime;
                             switch (m_repSubDayType)
                             {
                                 case (int)DailyFrequency.hours:
-                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 10000);
+                                    iNextTime = AddSeconds(iScheduledTime, m_repSubDayInterval * 3600);
                                     break;
                                 case (int)DailyFrequency.minutes:
-                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 100);
+                                    iNextTime = AddSeconds(iScheduledTime, m_repSubDayInterval * 60);
                                     break;
                             }
+                            //a type or interval that does not move the time on stops the stepping
+                            if (iNextTime <= iScheduledTime)
+                                break;
+                            iScheduledTime = iNextTime;
                         }
 
                         if (iScheduledTime <= m_repEndTime)
@@ -767,15 +777,20 @@ namespace PrireNor.EntityManager
                     {
                         while (iCurrentTime > iScheduledTime && iScheduledTime < this.m_repEndTime)
                         {
+                            int iNextTime = iScheduledTime;
                             switch (m_repSubDayType)
                             {
                                 case (int)DailyFrequency.hours:
-                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 10000);
+                                    iNextTime = AddSeconds(iScheduledTime, m_repSubDayInterval * 3600);
                                     break;
                                 case (int)DailyFrequency.minutes:
-                                    iScheduledTime = iScheduledTime + (m_repSubDayInterval * 100);
+                                    iNextTime = AddSeconds(iScheduledTime, m_repSubDayInterval * 60);
                                     break;
                             }
+                            //a type or interval that does not move the time on stops the stepping
+                            if (iNextTime <= iScheduledTime)
+                                break;
+                            iScheduledTime = iNextTime;
                         }
 
                         if (iScheduledTime <= m_repEndTime)
@@ -807,6 +822,15 @@ namespace PrireNor.EntityManager
         {
             DateTime dtDate = new DateTime(iDate / 10000, (iDate % 10000) / 100, iDate % 100).AddDays(iDays);
             return dtDate.Year * 10000 + dtDate.Month * 100 + dtDate.Day;
+        }
+
+        /// <summary>
+        /// Adds seconds to a hhmmss time along the clock. For example, 104500 plus 2700 gives 113000.
+        /// </summary>
+        private static int AddSeconds(int iTime, int iSeconds)
+        {
+            int iTotal = (iTime / 10000) * 3600 + ((iTime % 10000) / 100) * 60 + (iTime % 100) + iSeconds;
+            return (iTotal / 3600) * 10000 + ((iTotal % 3600) / 60) * 100 + (iTotal % 60);
         }
 
         /// <summary>
@@ -877,7 +901,7 @@ namespace PrireNor.EntityManager
 
                 if (firstWeek == true)
                 {
-                    iAddings = 7 * this.m_repRecurrenceFactor - (System.Convert.ToInt32(arrDays[arrDays.Count - 1]) - System.Convert.ToInt32(arrDays[0]));
+                    iAddings = 7 * this.m_repRecurrenceFactor - (iActualDay - System.Convert.ToInt32(arrDays[0]));
                 }
                 else
                 {
@@ -923,9 +947,13 @@ namespace PrireNor.EntityManager
             }
 
             iScheduledDate = dtDateStart.Year * 10000 + dtDateStart.Month * 100 + dtDateStart.Day;
+            //months are added to the first date each time, so a day clamped in a short month is not kept
+            DateTime dtFirstDate = dtDateStart;
+            int iMonths = 0;
             while ((iCurrentDate + iCheck > iScheduledDate) || (iScheduledDate < m_repStartDate))
             {
-                dtDateStart = dtDateStart.AddMonths(iMonthsFreq);
+                iMonths += iMonthsFreq;
+                dtDateStart = dtFirstDate.AddMonths(iMonths);
                 iScheduledDate = dtDateStart.Year * 10000 + dtDateStart.Month * 100 + dtDateStart.Day;
             }
 

@@ -142,8 +142,7 @@ namespace PrireNor.Scheduler.Replication
         {
             DateTime dNextRunTime;
 
-            // Adding an interval to this integer is not calendar-aware; it only compares as
-            // yyyymmdd.
+            // This integer only compares as yyyymmdd; intervals are added through AddDaysToDate.
             int date = DateTime.Now.Year * 10000 + DateTime.Now.Month * 100 + DateTime.Now.Day;
             int time = DateTime.Now.Hour * 10000 + DateTime.Now.Minute * 100 + DateTime.Now.Second;
 
@@ -162,7 +161,7 @@ namespace PrireNor.Scheduler.Replication
                 {
                     while (date + 1 > iDate)
                     {
-                        iDate += m_repInterval;
+                        iDate = AddDaysToDate(iDate, m_repInterval);
                     }
                     dNextRunTime = SetDateTime(iDate, m_repStartTime);
                 }
@@ -170,24 +169,30 @@ namespace PrireNor.Scheduler.Replication
                 {
                     while (date > iDate)
                     {
-                        iDate += m_repInterval;
+                        iDate = AddDaysToDate(iDate, m_repInterval);
                     }
-                    // Within today's window, step from the start time in minutes (4: interval*100)
-                    // or hours (8: interval*10000). Stop at the first slot not before now.
+                    // Within today's window, step from the start time by the interval in minutes (4)
+                    // or hours (8). Stop at the first slot not before now.
                     if (time < m_repEndTime && iDate == date)
                     {
                         while (time > iTime && iTime < m_repEndTime)
                         {
+                            int iNextTime = iTime;
                             //subdaytype = 4 - Minute, 8 - Hour
                             switch (m_repSubDayType)
                             {
                                 case 4:
-                                    iTime += (m_repSubDayInterval * 100);
+                                    iNextTime = AddSecondsToTime(iTime, m_repSubDayInterval * 60);
                                     break;
                                 case 8:
-                                    iTime += (m_repSubDayInterval * 10000);
+                                    iNextTime = AddSecondsToTime(iTime, m_repSubDayInterval * 3600);
                                     break;
                             }
+                            if (iNextTime <= iTime)
+                            {
+                                break;
+                            }
+                            iTime = iNextTime;
                         }
                         // A slot past the end time rolls over to the next eligible day at the
                         // start time.
@@ -199,7 +204,7 @@ namespace PrireNor.Scheduler.Replication
                         {
                             while (date + 1 > iDate)
                             {
-                                iDate += m_repInterval;
+                                iDate = AddDaysToDate(iDate, m_repInterval);
                             }
                             dNextRunTime = SetDateTime(iDate, m_repStartTime);
                         }
@@ -211,7 +216,7 @@ namespace PrireNor.Scheduler.Replication
                         iDate = m_repStartDate;
                         while (date + 1 > iDate)
                         {
-                            iDate += m_repInterval;
+                            iDate = AddDaysToDate(iDate, m_repInterval);
                         }
                         dNextRunTime = SetDateTime(iDate, m_repStartTime);
                     }
@@ -322,16 +327,22 @@ namespace PrireNor.Scheduler.Replication
                     {
                         while (time > iTime && iTime < m_repEndTime)
                         {
+                            int iNextTime = iTime;
                             //subdaytype = 4 - Minute, 8 - Hour
                             switch (m_repSubDayType)
                             {
                                 case 4:
-                                    iTime += (m_repSubDayInterval * 100);
+                                    iNextTime = AddSecondsToTime(iTime, m_repSubDayInterval * 60);
                                     break;
                                 case 8:
-                                    iTime += (m_repSubDayInterval * 10000);
+                                    iNextTime = AddSecondsToTime(iTime, m_repSubDayInterval * 3600);
                                     break;
                             }
+                            if (iNextTime <= iTime)
+                            {
+                                break;
+                            }
+                            iTime = iNextTime;
                         }
                         if (iTime <= m_repEndTime)
                         {
@@ -381,16 +392,22 @@ namespace PrireNor.Scheduler.Replication
                     {
                         while (time > iTime && iTime < m_repEndTime)
                         {
+                            int iNextTime = iTime;
                             //subdaytype = 4 - Minute, 8 - Hour
                             switch (m_repSubDayType)
                             {
                                 case 4:
-                                    iTime += (m_repSubDayInterval * 100);
+                                    iNextTime = AddSecondsToTime(iTime, m_repSubDayInterval * 60);
                                     break;
                                 case 8:
-                                    iTime += (m_repSubDayInterval * 10000);
+                                    iNextTime = AddSecondsToTime(iTime, m_repSubDayInterval * 3600);
                                     break;
                             }
+                            if (iNextTime <= iTime)
+                            {
+                                break;
+                            }
+                            iTime = iNextTime;
                         }
                         if (iTime <= m_repEndTime)
                         {
@@ -436,6 +453,18 @@ namespace PrireNor.Scheduler.Replication
             return dDate;
         }
 
+        private int AddDaysToDate(int iDate, int iDays)
+        {
+            DateTime d = new DateTime(iDate / 10000, (iDate % 10000) / 100, iDate % 100).AddDays(iDays);
+            return d.Year * 10000 + d.Month * 100 + d.Day;
+        }
+
+        private int AddSecondsToTime(int iTime, int iSeconds)
+        {
+            int iTotal = (iTime / 10000) * 3600 + ((iTime % 10000) / 100) * 60 + (iTime % 100) + iSeconds;
+            return (iTotal / 3600) * 10000 + ((iTotal % 3600) / 60) * 100 + (iTotal % 60);
+        }
+
         private DateTime SetDateForWeekly(ArrayList arrDays, int iCheck)
         {
             int iCurrentDay;
@@ -471,11 +500,11 @@ namespace PrireNor.Scheduler.Replication
                 }
 
                 // Past the last selected day, it jumps a whole recurrence of weeks minus the span
-                // between the first and last selected days.
+                // between the first selected day and the current day.
                 if (bRounds)
                 {
                     iFindDay = (7 * m_repRecurrenceFactor) -
-                               (Convert.ToInt32(arrDays[arrDays.Count - 1]) - Convert.ToInt32(arrDays[0]));
+                               (iCurrentDay - Convert.ToInt32(arrDays[0]));
                 }
                 else
                 {
@@ -515,11 +544,14 @@ namespace PrireNor.Scheduler.Replication
             }
 
             iDate = dNextRunTimeTemp.Year * 10000 + dNextRunTimeTemp.Month * 100 + dNextRunTimeTemp.Day;
+            DateTime dBaseRunTime = dNextRunTimeTemp;
+            int iMonths = 0;
             // Advances by iMonthsFreq months until the date is past today, plus iCheck, and not
             // before the start date.
             while (date + iCheck > iDate || iDate < m_repStartDate)
             {
-                dNextRunTimeTemp = dNextRunTimeTemp.AddMonths(iMonthsFreq);
+                iMonths += iMonthsFreq;
+                dNextRunTimeTemp = dBaseRunTime.AddMonths(iMonths);
                 iDate = dNextRunTimeTemp.Year * 10000 + dNextRunTimeTemp.Month * 100 + dNextRunTimeTemp.Day;
             }
             return dNextRunTimeTemp;
