@@ -60,7 +60,10 @@ namespace PrireNor.Scheduler.Replication
             // scheduling happens.
             var replication = GetReplication(replicationVO.Id);
             ((IReplication)replication).Job.Enabled = replicationVO.Enabled;
-            replication.Update();
+            if (!replication.Update())
+            {
+                return false;
+            }
             // With ScheduleNowTime set, a one-off run is queued at that time and then deleted, on
             // top of the recurring schedule. The one-off run is passed false as its last argument.
             if (replicationVO.ScheduleNowTime != null)
