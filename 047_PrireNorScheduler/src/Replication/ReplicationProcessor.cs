@@ -87,9 +87,9 @@ namespace PrireNor.Scheduler.Replication
                     catch (Exception e)
                     {
                         // Updates the next replication time
-                        helper.UpdateNextRunTime(oReplication);
+                        try { helper.UpdateNextRunTime(oReplication); } catch (Exception ex) { CHelperTrace.LogSchedulerError(ex.Message); }
                         // Insert execution log
-                        logService.AddToExecutionLog(replicationName, e);
+                        try { logService.AddToExecutionLog(replicationName, e); } catch (Exception ex) { CHelperTrace.LogSchedulerError(ex.Message); }
                         CHelperTrace.LogSchedulerError(e.Message);
 
                         // Put the exception on the Diagnostics
