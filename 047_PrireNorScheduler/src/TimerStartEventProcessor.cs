@@ -129,9 +129,10 @@ namespace PrireNor.Scheduler
             }
             catch (Exception ex)
             {
-                // Case creation errors are logged and not rethrown, so Process still records the
-                // run as successful.
+                // Case creation errors are logged and rethrown, so Process records the
+                // run as failed.
                 _logService.AddToExecutionLog(sched, "Failed new case instance via Start Timer Event, due to the following errors: \r\n" + ex.Message + "\r\n" + ex.Source + "\r\n" + ex.StackTrace);            
+                throw;
             }
             finally
             {
