@@ -331,6 +331,10 @@ namespace PrireNor.Log
 		/// <example>GetFullList("122,234", new ArrayList()) returns (122, 234)</example>
 		private ArrayList GetFullList(string sList,  ArrayList alList)
 		{
+			//Una lista vacia no agrega elementos
+			if (sList.Length == 0)
+				return alList;
+
 			//Recorro cada uno de los elementos
 			foreach (string sDay in sList.Split(','))
 			{
@@ -359,7 +363,7 @@ namespace PrireNor.Log
 				}
 				else
 				{					
-					// An empty part, as from an empty day list, makes Convert.ToInt32 throw.
+					// An empty part makes Convert.ToInt32 throw.
 					int iDay = Convert.ToInt32(sDay);
 					if (!alList.Contains(iDay))
 						alList.Add(iDay);
