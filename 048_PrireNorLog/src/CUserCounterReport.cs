@@ -52,7 +52,7 @@ namespace PrireNor.Log
 		{
 			StringBuilder sbXML = new StringBuilder();
 			sbXML.Append("<UsersActivity>\r\n");
-			sbXML.AppendFormat("<ProjectName>{0}</ProjectName>\r\n", this.sProjectName);
+			sbXML.AppendFormat("<ProjectName>{0}</ProjectName>\r\n", System.Security.SecurityElement.Escape(this.sProjectName));
 			// The date parts are written without zero padding, matching the key format used by
 			// CUserCounter.
 			sbXML.AppendFormat("<CreationDate>{0}-{1}-{2}</CreationDate>\r\n", dtReportCreationDate.Year, dtReportCreationDate.Month, dtReportCreationDate.Day);
@@ -72,8 +72,8 @@ namespace PrireNor.Log
 			sbXML.Append("\r\n</ValidationKey>\r\n");
 
 			
-			// Values are inserted without XML escaping, so a project name with '<' or '&' yields
-			// invalid XML.
+			// The project name is XML escaped, so a project name with '<' or '&' still yields
+			// valid XML.
 			sbXML.Append("</UsersActivity>\r\n");
 
 			return sbXML.ToString();
