@@ -386,9 +386,9 @@ namespace PrireNor.Log.DA.Azure.Assignation
         public void DeleteAssignationLogWorkItem(long iWorkItemId)
         {
             var query = new DA.Azure.Query.QueryAzure();
-            // IdWorkitem is not part of the key, so this match needs a scan of the table rather
+            // IdWorkItem is not part of the key, so this match needs a scan of the table rather
             // than a direct partition lookup.
-            query.AddCondition(new DA.Azure.Query.Condition("IdWorkitem", "eq", new DA.Azure.Query.Parameter("long", iWorkItemId)), "and");
+            query.AddCondition(new DA.Azure.Query.Condition("IdWorkItem", "eq", new DA.Azure.Query.Parameter("long", iWorkItemId)), "and");
 
             // The matched entries are removed through batches built by the helper.
             TableStorageUtil.batchExecuteOperations(TableStorageUtil.GetDeleteOperationByPartitionKeyAndParameters(assignationDes, query));
@@ -429,7 +429,7 @@ namespace PrireNor.Log.DA.Azure.Assignation
             query.AddCondition(new DA.Azure.Query.Condition("PartitionKey", "eq", new DA.Azure.Query.Parameter("string", $"{idCase}".PadLeft(10, '0'))), "and");
             query.AddCondition(new DA.Azure.Query.Condition("IdUser", "ne", new DA.Azure.Query.Parameter("int", idUser)), "and");
             query.AddCondition(new DA.Azure.Query.Condition("IdTask", "eq", new DA.Azure.Query.Parameter("int", idTask)), "and");
-            query.AddCondition(new DA.Azure.Query.Condition("IdWorkitem", "eq", new DA.Azure.Query.Parameter("long", idWorkitem)), "and");
+            query.AddCondition(new DA.Azure.Query.Condition("IdWorkItem", "eq", new DA.Azure.Query.Parameter("long", idWorkitem)), "and");
             // Only entries of the Activator type are matched, within one case, task and work item.
             query.AddCondition(new DA.Azure.Query.Condition("IdAssignationLogType", "eq", new DA.Azure.Query.Parameter("int", EAssignationLogType.Activator)), "and");
 
@@ -452,7 +452,7 @@ namespace PrireNor.Log.DA.Azure.Assignation
             // Entries of iUserId are kept.
             query.AddCondition(new DA.Azure.Query.Condition("IdUser", "ne", new DA.Azure.Query.Parameter("int", iUserId)), "and");
             query.AddCondition(new DA.Azure.Query.Condition("IdTask", "eq", new DA.Azure.Query.Parameter("int", iTaskId)), "and");
-            query.AddCondition(new DA.Azure.Query.Condition("IdWorkitem", "eq", new DA.Azure.Query.Parameter("long", iWorkItemId)), "and");
+            query.AddCondition(new DA.Azure.Query.Condition("IdWorkItem", "eq", new DA.Azure.Query.Parameter("long", iWorkItemId)), "and");
 
             TableStorageUtil.batchExecuteOperations(TableStorageUtil.GetDeleteOperationByPartitionKeyAndParameters(assignationDes, query));
         }

@@ -107,14 +107,13 @@ namespace PrireNor.Log.DA.Azure.Assignation
         }
 
         /// <summary>
-        /// Deletes only from the by-transition table, so the matching by-case copies remain. The
-        /// property name here is spelled "IdWorkitem", while the entry uses IdWorkItemFrom and
-        /// IdWorkItemTo.
+        /// Deletes only from the by-transition table, so the matching by-case copies remain. Like
+        /// the local store, it matches the entries that lead into the work item (IdWorkItemTo).
         /// </summary>
         public void DeleteTransitionLogWorkItem(long iWorkItemId)
         {
             var qStr = new QueryAzure();
-            qStr.AddCondition(new Condition("IdWorkitem", "eq", new Parameter("long", iWorkItemId)), "and");
+            qStr.AddCondition(new Condition("IdWorkItemTo", "eq", new Parameter("long", iWorkItemId)), "and");
             var operations = TableStorageUtil.GetDeleteOperationByPartitionKeyAndParameters(transitionIdTranstionDes, qStr);
             TableStorageUtil.batchExecuteOperations(operations);
         }
