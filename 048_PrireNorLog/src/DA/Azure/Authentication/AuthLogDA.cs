@@ -87,9 +87,9 @@ namespace PrireNor.Log.DA.Azure.Authentication
                 autlogEntries.AddRange(queryResult.Results);
             } while (continuationToken != null);
 
-            // Integer division: 2500 entries at page size 1000 give 2 pages. A page size of zero
-            // throws.
-            paginationInfo.TotalPages = autlogEntries.Count / paginationInfo.PageSize;
+            // Rounded up as in the local store: 2500 entries at page size 1000 give 3 pages, and 0
+            // entries give 1. A page size of zero throws.
+            paginationInfo.TotalPages = ((autlogEntries.Count - 1) / paginationInfo.PageSize) + 1;
 
             return FromAuthLogEntryToAuthLogInfo(autlogEntries, paginationInfo).ToList();
         }
@@ -176,8 +176,8 @@ namespace PrireNor.Log.DA.Azure.Authentication
 
         private static AuthLogEntry PartitionedByDomain_SortedByDateAscendently(AuthLogInfo logInfo)
         {
-            // Partition key is the domain exactly as given, while searches lower-case the domain,
-            // so a mixed-case domain is not found by search.
+            // Partition key is the domain exactly as given, and searches match it with the
+            // same casing.
             return FillEntryValues(logInfo.Domain, logInfo.Date.Ticks.ToString(), logInfo);
         }
 
@@ -188,7 +188,7 @@ namespace PrireNor.Log.DA.Azure.Authentication
                 ? new List<string>()
                 {
                     TableQuery.GenerateFilterCondition("PartitionKey", QueryComparisons.Equal,
-                        authLogParameters.Domain.ToLower())
+                        authLogParameters.Domain)
                 }
                 : new List<string>();
 
@@ -229,10 +229,10 @@ namespace PrireNor.Log.DA.Azure.Authentication
         private static TableQuery<AuthLogEntry> AssembleQuery(IEnumerable<string> filters,
             string oper)
         {
-            // Aggregate without a seed throws when there are no filters, so a search needs at
-            // least one criterion. Take sets the page size per request; the loop in
+            // With no filters the filter string is empty, so a search without criteria returns
+            // all entries. Take sets the page size per request; the loop in
             // GetAuthLogQueryResult still reads all pages.
-            return new TableQuery<AuthLogEntry>().Where(filters.Aggregate(
+            return new TableQuery<AuthLogEntry>().Where(filters.DefaultIfEmpty(string.Empty).Aggregate(
                     (filterA, filterB) => TableQuery.CombineFilters(filterA, oper, filterB)))
                 .Take(1000);
         }
