@@ -10,6 +10,7 @@ using PrireNor.Log.Loggers.Jobs;
 using LanguageExt;
 using static LanguageExt.Prelude;
 
+using Microsoft.WindowsAzure.Storage;
 using Microsoft.WindowsAzure.Storage.Table;
 
 namespace PrireNor.Log.DA.Azure.Jobs
@@ -469,7 +470,20 @@ namespace PrireNor.Log.DA.Azure.Jobs
         public void DeleteDataTriggerExecutionLog()
         {
             this.bADataTriggerExecutionLog.DeleteIfExists();
-            this.bADataTriggerExecutionLog.CreateIfNotExists();
+            // The service refuses the create with a conflict while the old table is still being
+            // removed, so the create is repeated, a second apart, until it goes through.
+            while (true)
+            {
+                try
+                {
+                    this.bADataTriggerExecutionLog.CreateIfNotExists();
+                    break;
+                }
+                catch (StorageException e) when (e.RequestInformation != null && e.RequestInformation.HttpStatusCode == 409)
+                {
+                    System.Threading.Thread.Sleep(1000);
+                }
+            }
         }
         #endregion
         #endregion
