@@ -933,9 +933,8 @@ WHERE
             attrib.IdAttrib = row["idAttrib"] is DBNull ? 0 : Convert.ToInt32(row["idAttrib"]);
             attrib.AlNewValue = row["alNewValue"] is DBNull ? "" : Convert.ToString(row["alNewValue"]);
             attrib.IdWorkItem = row["idWorkItem"] is DBNull ? 0 : Convert.ToInt32(row["idWorkItem"]);
-            // This assignment overwrites the IdEntityLog set from idEntityLog a few lines above
-            // with the idEnt value.
-            attrib.IdEntityLog = row["idEnt"] is DBNull ? 0 : Convert.ToInt32(row["idEnt"]);
+            // The entity id is taken from the idEnt value.
+            attrib.IdEnt = row["idEnt"] is DBNull ? 0 : Convert.ToInt32(row["idEnt"]);
             attrib.IdSurrogateKey = row["idSurrogateKey"] is DBNull ? 0 : Convert.ToInt32(row["idSurrogateKey"]);
             return attrib;
         }
@@ -1778,9 +1777,8 @@ WHERE
             dt.Columns.Add("idWorkflow", typeof(int));
             dt.Columns.Add("idCase", typeof(int));
             dt.Columns.Add("idTask", typeof(int));
-            // idWorkItem is declared as float, so long ids above 2^24 lose precision in this
-            // table.
-            dt.Columns.Add("idWorkItem", typeof(float));
+            // idWorkItem is declared as long, matching the work item id type.
+            dt.Columns.Add("idWorkItem", typeof(long));
             dt.Columns.Add("idUser", typeof(int));
             dt.Columns.Add("alEntryDate", typeof(DateTime));
             dt.Columns.Add("idAssignationLogType", typeof(int));

@@ -506,7 +506,7 @@ namespace PrireNor.Log.DA.LocalSQL
             attribLog.IdAttrib = HandleIntValue(row["idAttrib"]);
             attribLog.AlNewValue = HandleStringValue(row["alNewValue"]);
             attribLog.IdWorkItem = HandleIntValue(row["idWorkItem"]);
-            attribLog.IdEntityLog = HandleIntValue(row["idEnt"]);
+            attribLog.IdEnt = HandleIntValue(row["idEnt"]);
             attribLog.IdSurrogateKey = HandleIntValue(row["idSurrogateKey"]);
 
             return attribLog;
