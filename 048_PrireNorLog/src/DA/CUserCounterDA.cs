@@ -103,7 +103,7 @@ namespace PrireNor.Log.DA
 		/// <param name="dtStart">Dt start.</param>
 		/// <param name="dtEnd">Dt end.</param>
 		public DataTable GetPeriodUsersList(DateTime dtStart, DateTime dtEnd) {
-			IDataProvider provider = CDatabaseFactory.getDatabaseFactory ().createDataProvider (CConfiguration.DefaultConfiguration);
+			IDataProvider provider = null;
 			try {
 				// Create the cmd
 
