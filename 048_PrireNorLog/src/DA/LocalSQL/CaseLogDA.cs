@@ -19,7 +19,7 @@ namespace PrireNor.Log.DA.LocalSQL
         /// this order and with compatible types. UNION also drops rows that are identical across
         /// all six columns.
         /// </summary>
-        private readonly string caseLogQuerySQLServer = @"SELECT*
+        private readonly string caseLogQuerySQLServer = @"SELECT TOP 50 *
                                                   FROM(SELECT WFUSER.FullName,
                                                             1001 AS Operation,
                                                             NULL AS guidTask, 
@@ -45,7 +45,7 @@ namespace PrireNor.Log.DA.LocalSQL
                                                         INNER JOIN WFUSER USERTO ON REASSIGNLOG.IDNEWUSER = USERTO.IDUSER 
                                                         WHERE IDCASE = @idCase
                                                         UNION
-                                                        SELECT  TOP 50
+                                                        SELECT
                                                                 CASE WHEN ASSIGNATIONLOG.idAssignationLogType = 6 THEN WFUSERLOC.FULLNAME 
                                                                 WHEN ASSIGNATIONLOG.idAssignationLogType = 7 THEN WFUSERLOC.FULLNAME 
                                                                 ELSE 'admon' END AS FullName, 
@@ -58,7 +58,7 @@ namespace PrireNor.Log.DA.LocalSQL
                                                         INNER JOIN WFUSER WFUSERLOC ON ASSIGNATIONLOG.IDUSER = WFUSERLOC.IDUSER 
                                                         LEFT JOIN TASK ON ASSIGNATIONLOG.IDTASK = TASK.IDTASK 
                                                         WHERE ASSIGNATIONLOG.IDCASE = @idCase 
-                                                        AND ASSIGNATIONLOG.idAssignationLogType IN (1,3,4,6,7) order by PrirenorLogDate desc) QUERYLOG  ORDER BY PrirenorLogDate desc ";
+                                                        AND ASSIGNATIONLOG.idAssignationLogType IN (1,3,4,6,7)) QUERYLOG  ORDER BY PrirenorLogDate desc ";
 
         /// <summary>
         /// Here ROWNUM &lt;= 50 filters the whole union before the outer ORDER BY runs. At most 50
