@@ -92,14 +92,15 @@ namespace PrireNor.Log.DA.LocalSQL
                 catch
                 {
                     // The failing action is not added to the list, so its own rollback runs last,
-                    // after the rollbacks of all earlier successes. The exception is not rethrown
-                    // and the loop goes on with the next action.
+                    // after the rollbacks of all earlier successes. The exception is then rethrown,
+                    // so later actions and the tail do not run.
                     doRollback(action.rollback, successfulExecutions);
+                    throw;
                 }
             }
             try
             {
-                // The tail runs after the loop finishes, whatever happened to the earlier actions.
+                // The tail runs only after every earlier action has succeeded.
                 return tail.action.Invoke();
             }
             catch
@@ -107,9 +108,8 @@ namespace PrireNor.Log.DA.LocalSQL
                 // The tail's rollback is passed as the last rollback, after every recorded success
                 // is rolled back.
                 doRollback(tail.rollback, successfulExecutions);
-                // A failing tail yields default(T) to the caller, for example null for a reference
-                // type or 0 for int, so a normal result and a failure can look the same.
-                return default(T);
+                // A failing tail's exception flows upwards to the caller.
+                throw;
             }
         }
 
@@ -142,8 +142,9 @@ namespace PrireNor.Log.DA.LocalSQL
                 catch
                 {
                     // The failed action's rollback runs after those of the actions already
-                    // recorded; the exception is not rethrown.
+                    // recorded; the exception is then rethrown.
                     doRollback(action.rollback, successfulExecutions);
+                    throw;
                 }
             }
             try
@@ -152,9 +153,9 @@ namespace PrireNor.Log.DA.LocalSQL
             }
             catch
             {
-                // No value is returned, so a failing tail shows up to the caller only through its
-                // rollbacks.
+                // A failing tail is rolled back and its exception flows upwards to the caller.
                 doRollback(tail.rollback, successfulExecutions);
+                throw;
             }
         }
 
