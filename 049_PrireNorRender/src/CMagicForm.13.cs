@@ -550,7 +550,7 @@ namespace PrireNor.Render
                             int iNumberOfDecimals = sPF.RenderEx.Contains("Decimals") ? Convert.ToInt32(sPF.RenderEx["Decimals"]) : -1;
                             defaultValue = GetFormattedCurrencyValue(defaultValue, false, iNumberOfDecimals);
                         }
-                        else
+                        else if (!IsEmpty(defaultValue))
                         {
                             defaultValue = Convert.ToDecimal(defaultValue).ToString(this.m_PageContext.CurrentUICulture);
                         }
@@ -639,7 +639,7 @@ namespace PrireNor.Render
                 }
                 else
                 {
-                    html.Append(defaultValue);
+                    html.Append(HttpUtility.HtmlEncode(defaultValue));
                 }
             }
 
@@ -677,7 +677,7 @@ namespace PrireNor.Render
                 }
                 else
                 {
-                    html.Append(sValue);
+                    html.Append(HttpUtility.HtmlEncode(Convert.ToString(sValue)));
                 }
             }
 
