@@ -217,6 +217,8 @@ namespace PrireNor.Render {
 							CWorkItem workitem = m_pInfo.getWorkItem(m_idTask);
 							if (qpiParameters.sPath == "IDTASK")
 								return workitem.Task.DisplayName;
+							else if (qpiParameters.sPath == "TASKSTATE")
+								return GetTimeStateString(workitem.EstimatedSolutionDate, workitem.WorkItemState);
 							else
 								return workitem.EstimatedSolutionDate.ToShortDateString();
 						}
