@@ -203,11 +203,10 @@ namespace PrireNor.Render {
                         foreach(DataRow drActionTarget in arrdrActionTargets) {
                             bool doReset = Convert.ToByte(drRenderAction["rdrActResetAppearance"]) == 1;
                             var rdrActPath = drActionTarget["rdrActTgtPath"].ToString();
-                            // The && binds tighter than ||, so an associatedEntitySelector render
-                            // always gets its own name appended to the target path, whatever the
-                            // path ends with; only associatedEntityList also needs the path suffix
-                            // match.
-                            if(sPF.sXPath.EndsWith(rdrActPath) && sPF.iType == (int)BAControlsRender.RendersIDs.associatedEntityList || sPF.iType == (int)BAControlsRender.RendersIDs.associatedEntitySelector) {
+                            // An associatedEntityList or associatedEntitySelector render gets its
+                            // own name appended to the target path only when its path ends with
+                            // the target path.
+                            if(sPF.sXPath.EndsWith(rdrActPath) && (sPF.iType == (int)BAControlsRender.RendersIDs.associatedEntityList || sPF.iType == (int)BAControlsRender.RendersIDs.associatedEntitySelector)) {
                                 rdrActPath += "." + sPF.sName;
                             }
                             if(String.IsNullOrEmpty(rdrActPath)) {
@@ -353,7 +352,7 @@ namespace PrireNor.Render {
 
                     // if the value is null, return ""
                     if(val == null) return "\"\"";
-                    return "\"" + val.ToString() + "\"";
+                    return "\"" + System.Web.HttpUtility.JavaScriptStringEncode(val.ToString()) + "\"";
                 }
             } else if(matchValue.EndsWith(">")) {
                 matchValue = matchValue.Substring(0, matchValue.Length - 1);
