@@ -647,10 +647,10 @@ namespace PrireNor.Render
             }
             else
             {
-                JSDGridParam oGridParam = (JSDGridParam)e.GridColumn.UserData;
+                object oUserData = e.GridColumn != null ? e.GridColumn.UserData : null;
 
                 // A potential format attribute. In this case, draw a link to edit the pointed instance
-                if (!IsNull(e.dcData) && !IsNull(oGridParam) && oGridParam.oAttribute.IdRelatedEntity > 0)
+                if (!IsNull(e.dcData) && oUserData is JSDGridParam oGridParam && oGridParam.oAttribute.IdRelatedEntity > 0)
                 {
                     var idDisplayAttrib = oGridParam.oDataRow["idDisplayAttrib"];
                     if (!IsEmpty(e.drData[e.dcData.Ordinal]))

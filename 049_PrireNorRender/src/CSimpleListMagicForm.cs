@@ -277,8 +277,8 @@ namespace PrireNor.Render
 			// Other columns pointing at a related entity show that entity's display attribute,
 			// chosen by the column's idDisplayAttrib, else by the entity's DisplayAttrib. Empty
 			// cells are left to default rendering.
-			JSDGridParam oParams = (JSDGridParam)e.GridColumn.UserData;
-			if (!CMagicForm.IsNull(e.dcData) && !CMagicForm.IsNull(oParams))
+			object oUserData = (e.GridColumn != null) ? e.GridColumn.UserData : null;
+			if (!CMagicForm.IsNull(e.dcData) && oUserData is JSDGridParam oParams)
 				if (oParams.oAttribute.IdRelatedEntity > 0)
 				{
 					object vDisplayAttribID = oParams.oDataRow["idDisplayAttrib"];
