@@ -38,9 +38,9 @@ internal class CContentManagerTransactionObserver : ScopeTransactionEventListene
                     if (newStatus.Equals(ECMStatus.ToBeEdited) || newStatus.Equals(ECMStatus.ToBeCreated)) 
                     {
                         int idfileupload = System.Convert.ToInt32(action.getEntityPK());
-                        // Add throws if the same file has two qualifying status changes in one
-                        // rolled-back transaction.
-                        ECMFileUploadIds.Add(idfileupload, newStatus);
+                        // The actions come newest first, so a file with two qualifying status
+                        // changes keeps its earliest one.
+                        ECMFileUploadIds[idfileupload] = newStatus;
                     }
                 }
             }

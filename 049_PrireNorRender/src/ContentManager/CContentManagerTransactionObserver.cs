@@ -54,7 +54,7 @@ namespace PrireNor.Render.ContentManager
 					if (actionTaken.Equals(CECMStatus.ECMStatus.CHECKEDOUT) || actionTaken.Equals(CECMStatus.ECMStatus.Checkedin))
 					{
 						int idUploadedFile = Convert.ToInt32(actionTO.getEntityPK());
-						mapIdToAction.Add(idUploadedFile, actionTaken);
+						mapIdToAction[idUploadedFile] = actionTaken;
 					}
 				}
 			}
