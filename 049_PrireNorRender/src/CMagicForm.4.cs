@@ -840,6 +840,9 @@ namespace PrireNor.Render
                 throw new ApplicationException("Error parsing Extended Properties \"" + oXML.ToString() + "\"", oException);
             }
 
+            if (ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
+                return oReturn;
+
             foreach (System.Data.DataColumn dc in ds.Tables[0].Columns)
             {
                 oReturn.Add(dc.ColumnName, ds.Tables[0].Rows[0][dc]);

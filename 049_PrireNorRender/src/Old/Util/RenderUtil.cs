@@ -30,6 +30,9 @@ namespace PrireNor.Render.Old.Util
                 throw (new System.ApplicationException("Error parsing Extended Properties \"" + oXML.ToString() + "\""));
             }
 
+            if (ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
+                return ht;
+
             foreach (DataColumn dc in ds.Tables[0].Columns)
             {
                 ht.Add(dc.ColumnName, ds.Tables[0].Rows[0][dc]);
