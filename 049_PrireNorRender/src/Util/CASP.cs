@@ -228,7 +228,7 @@ namespace PrireNor.Render.Util
 		public object ReadCookie(string sName1, string sName2, object vDefault)
 		{
 			// If null set to empty
-			if (Convert.ToString(m_PageContext.Request.Cookies[sName1][sName2]).Trim() == "")
+			if (m_PageContext.Request.Cookies[sName1] == null || Convert.ToString(m_PageContext.Request.Cookies[sName1][sName2]).Trim() == "")
 				return vDefault;
 			else
 				return Convert.ToString(m_PageContext.Request.Cookies[sName1][sName2]).Trim();
@@ -372,11 +372,7 @@ namespace PrireNor.Render.Util
 						sQuery.Append( sQuery.Length == 0 ? "?" : "&");
 						sQuery.Append(nvCollection.Keys[i]);
 						sQuery.Append("=");
-						// CAPTION, in any case, is appended as received, without URL encoding.
-						if (nvCollection.Keys[i].ToUpper() != "CAPTION")
-							sQuery.Append(m_PageContext.Server.UrlEncode(nvCollection[i]));
-						else
-							sQuery.Append(nvCollection[i]);
+						sQuery.Append(m_PageContext.Server.UrlEncode(nvCollection[i]));
 					}
 				}
 			}
