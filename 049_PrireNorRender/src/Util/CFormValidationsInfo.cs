@@ -410,9 +410,10 @@ namespace PrireNor.Render.Util
 
 				foreach(string sNestedAttrib in sNestedAttribs)
 				{
-					// Each nested attribute must contain a dot here; the part before the first dot
-					// is matched against the back-link attribute.
-					szAttribParent = sNestedAttrib.Substring(0,sNestedAttrib.IndexOf("."));
+					// The part before the first dot is matched against the back-link attribute;
+					// a nested attribute without a dot has no parent part and never matches.
+					int iDotIndex = sNestedAttrib.IndexOf(".");
+					szAttribParent = iDotIndex < 0 ? "" : sNestedAttrib.Substring(0, iDotIndex);
 					if(szAttribName != "" && szAttribName == szAttribParent)
 					{
 					    bCreateFakeEntry = true;
