@@ -27,7 +27,7 @@ namespace PrireNor.Render.Util.DA {
             sSql = " SELECT RENDERVALIDATION.*,RENDER.idFact, RENDER.XPATH " +
                 " FROM RENDERVALIDATION " +
                 " INNER JOIN RENDER ON RENDERVALIDATION.idRender = RENDER.idRender " +
-                " WHERE RENDER.guidRdrVisible !=null " +
+                " WHERE RENDER.guidRdrVisible IS NOT NULL " +
                 " AND RENDER.guidRdrVisible != '" + SystemRule.FALSE_GUID + "' AND " +
                 " rdrIsServerValidation = 1 AND rdrValExpression <> ' ' AND RENDER.idForm = " + idForm +
                 " ORDER BY RENDERVALIDATION.idRenderValidation ";
@@ -38,7 +38,7 @@ namespace PrireNor.Render.Util.DA {
             /* Create a query to get all sub forms which live into the parent form */
             sSql = " SELECT idDisplayForm, idAttrib, RENDER.XPATH " +
                 " FROM RENDER WHERE rdrType = " + Convert.ToInt16(RenderType.Form) +
-                " AND idForm = " + idForm + " AND guidRdrVisible != null " +
+                " AND idForm = " + idForm + " AND guidRdrVisible IS NOT NULL " +
                 " AND RENDER.guidRdrVisible != '" + SystemRule.FALSE_GUID + "'";
             dataProvider.RunQuery(sSql, "CHILDFORMS", false, ds);
 
