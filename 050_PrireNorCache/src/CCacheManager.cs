@@ -148,9 +148,12 @@ namespace PrireNor.Cache
             {
                 object key = GetOperationCacheKey();
                 COperationCacheManager localOperationCache = null;
-                if (CacheManagerInstance.operationCaches.Contains(key))
+                lock (CacheManagerInstance.operationCaches)
                 {
-                    localOperationCache = (COperationCacheManager)CacheManagerInstance.operationCaches[key];
+                    if (CacheManagerInstance.operationCaches.Contains(key))
+                    {
+                        localOperationCache = (COperationCacheManager)CacheManagerInstance.operationCaches[key];
+                    }
                 }
 
                 return localOperationCache ?? CacheManagerInstance.disabledOperationCache;
@@ -169,6 +172,7 @@ namespace PrireNor.Cache
         {
             object key = GetOperationCacheKey();
 
+            lock (CacheManagerInstance.operationCaches)
             if (CacheManagerInstance.operationCaches.Contains(key))
             {
                 COperationCacheManager operationCache = (COperationCacheManager)CacheManagerInstance.operationCaches[key];
@@ -195,6 +199,7 @@ namespace PrireNor.Cache
         {
             object key = GetOperationCacheKey();
 
+            lock (CacheManagerInstance.operationCaches)
             if (CacheManagerInstance.operationCaches.Contains(key))
             {
                 COperationCacheManager operationCache = (COperationCacheManager)CacheManagerInstance.operationCaches[key];
@@ -232,6 +237,7 @@ namespace PrireNor.Cache
         {
             object key = GetOperationCacheKey();
 
+            lock (CacheManagerInstance.operationCaches)
             if (CacheManagerInstance.operationCaches.Contains(key))
             {
                 COperationCacheManager operationCache = (COperationCacheManager)CacheManagerInstance.operationCaches[key];
@@ -265,6 +271,7 @@ namespace PrireNor.Cache
 			CacheManagerInstance.globalCacheManager.Dispose();
 
             // Flush all operation caches
+			lock (CacheManagerInstance.operationCaches)
 			foreach (COperationCacheManager operationCache in CacheManagerInstance.operationCaches.Values)
 			{
 				operationCache.Flush();
