@@ -146,7 +146,10 @@ namespace PrireNor.Cache
             {
                 // Old entries for the key are cleared first, so re-adding a key never keeps a
                 // callback or expirations from its previous version when the new call passes null.
-                itemsExpiration.Remove(prefix, keyVal);
+                lock (itemsExpiration)
+                {
+                    itemsExpiration.Remove(prefix, keyVal);
+                }
                 cacheItemsPriority.Remove(prefix, keyVal);
                 cacheItemsCost.Remove(prefix, keyVal);
                 itemsOnRemoveCallbacks.Remove(prefix, keyVal);
@@ -163,7 +166,10 @@ namespace PrireNor.Cache
                         // Add an event handler for OnDependencyChange
                         expirations[i].Change += new ItemDependencyChangeEventHandler(ItemDependencyChanged);
                     }
-                    itemsExpiration[prefix, keyVal] = expirations;
+                    lock (itemsExpiration)
+                    {
+                        itemsExpiration[prefix, keyVal] = expirations;
+                    }
                 }
                 if (onRemoveCallback != null)
                 {
@@ -283,7 +289,10 @@ namespace PrireNor.Cache
         public void Flush()
         {
             // Remove all the items from the cache
-            itemsExpiration.Clear();
+            lock (itemsExpiration)
+            {
+                itemsExpiration.Clear();
+            }
             // Priority and cost dictionaries are not cleared here, so their entries outlive a
             // flush.
             itemsOnRemoveCallbacks.Clear();
@@ -393,15 +402,18 @@ namespace PrireNor.Cache
                 }
             }
 
-            itemsExpiration.Remove(prefix, key);
+            lock (itemsExpiration)
+            {
+                itemsExpiration.Remove(prefix, key);
+            }
 
             if (cacheMetadata != null)
             {
                 cacheMetadata.Remove(prefix, key);
             }
 
-            // Only these removals take a lock; the expiration dictionary removal above is not
-            // locked, although the monitor thread enumerates it under lock.
+            // The expiration dictionary removal above is locked because the monitor thread
+            // enumerates it under lock.
             lock (cacheItemsPriority)
             {
                 cacheItemsPriority.Remove(prefix, key);
@@ -535,9 +547,8 @@ namespace PrireNor.Cache
             }
 
             // Critical part! Removes item from storage, then from cache.
-            cacheStorage.Remove(key);
-            // Storage is removed by key alone here, unlike the prefix-aware removal in the
-            // expiration monitor.
+            cacheStorage.Remove(prefix, key);
+            // Storage is removed by prefix and key here, as in the expiration monitor.
             RemoveItem(prefix, key, CacheItemRemoveCause.Expired);
         }
 
