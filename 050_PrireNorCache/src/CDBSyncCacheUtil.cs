@@ -21,13 +21,24 @@ namespace PrireNor.Cache
         {
             try
             {
-                // Any exception other than an interrupt ends the loop for good after being logged;
-                // the thread does not restart itself.
+                // Any exception from a check other than an interrupt is logged and the loop carries
+                // on with the next check.
                 while (true)
                 {
                     // Sleeps first, so the first check is 30 seconds after start.
                     Thread.Sleep(SYNCCACHE_DEFAULT_TIME * 1000);
-                    CCacheManager.CheckCacheSynchronization();
+                    try
+                    {
+                        CCacheManager.CheckCacheSynchronization();
+                    }
+                    catch (ThreadInterruptedException)
+                    {
+                        throw;
+                    }
+                    catch (Exception ex)
+                    {
+                        SafeEventLog(ex);
+                    }
                 }
             }
             catch (ThreadInterruptedException)
