@@ -130,6 +130,7 @@ namespace PrireNor.Cache
 			if ( SynchronizationType == RemoteCacheSynchronization.UDP_SYNC )
 			{
 				__ListenerThread = new Thread(Listen);
+				__ListenerThread.IsBackground = true;
 				__running = true;
 
 				_buffer = new byte[STREAM_BUFFER_SIZE];
@@ -176,7 +177,15 @@ namespace PrireNor.Cache
 
 			while (__running)
 			{
-				ProcessMessage(udp.Client);
+				try
+				{
+					ProcessMessage(udp.Client);
+				}
+				catch (Exception ex)
+				{
+					_bufferPos = _bufferSize;
+					ServiceLocator.GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteErrorInEventLog("Error in CRemoteCache.Listen, Stack: " + UtilCommons.GetFullExceptionMessage(ex));
+				}
 			}
 		}
 
@@ -850,6 +859,8 @@ namespace PrireNor.Cache
 		protected static string GetProjectName()
 		{
 			var prj = System.Web.HttpContext.Current.Request.Url.AbsolutePath;
+			if (prj.Length < 3 || prj.IndexOf("/", 2) < 0)
+				return string.Empty;
 			prj = prj.Substring(0, prj.IndexOf("/", 2)+1);
 			prj = prj.Substring(1, prj.Length-2);
 			
