@@ -53,13 +53,13 @@ namespace PrireNor.Cache
         }
 
         /// <summary>
-        /// Every overload replaces the key with its hash code, written in invariant culture, before
+        /// Every overload replaces the key with its SHA-256 digest, written in hexadecimal, before
         /// reaching the policy. Keys therefore match across Put, Get and Remove, and the policy
         /// never sees the original key.
         /// </summary>
         public void Put<T>(string prefix, string key, T objectToPut)
         {
-            key = key.GetHashCode().ToString(System.Globalization.CultureInfo.InvariantCulture);
+            key = HashKey(key);
             // The policy is chosen from the prefix alone, so all keys under one prefix share one
             // storage and expiry behaviour.
             _policyManager.GetPolicyFromPrefix(prefix).Put(prefix, key, objectToPut, _dataCacheContext);
@@ -67,7 +67,7 @@ namespace PrireNor.Cache
 
         public void Put<T>(string prefix, string key, T objectToPut, System.TimeSpan expiration)
         {
-            key = key.GetHashCode().ToString(System.Globalization.CultureInfo.InvariantCulture);
+            key = HashKey(key);
             _policyManager.GetPolicyFromPrefix(prefix).Put(prefix, key, objectToPut, expiration, _dataCacheContext);
         }
 
@@ -77,25 +77,25 @@ namespace PrireNor.Cache
         /// </summary>
         public void Put(string prefix, string key, System.ValueType objectToPut)
         {
-            key = key.GetHashCode().ToString(System.Globalization.CultureInfo.InvariantCulture);
+            key = HashKey(key);
             _policyManager.GetPolicyFromPrefix(prefix).Put(prefix, key, objectToPut, _dataCacheContext);
         }
 
         public void Put(string prefix, string key, System.ValueType objectToPut, System.TimeSpan expiration)
         {
-            key = key.GetHashCode().ToString(System.Globalization.CultureInfo.InvariantCulture);
+            key = HashKey(key);
             _policyManager.GetPolicyFromPrefix(prefix).Put(prefix, key, objectToPut, expiration, _dataCacheContext);
         }
 
         public async Task PutAsync<T>(string prefix, string key, T objectToPut)
         {
-            key = key.GetHashCode().ToString(System.Globalization.CultureInfo.InvariantCulture);
+            key = HashKey(key);
             await _policyManager.GetPolicyFromPrefix(prefix).PutAsync(prefix, key, objectToPut, _dataCacheContext);
         }
 
         public async Task PutAsync<T>(string prefix, string key, T objectToPut, System.TimeSpan expiration)
         {
-            key = key.GetHashCode().ToString(System.Globalization.CultureInfo.InvariantCulture);
+            key = HashKey(key);
             await _policyManager.GetPolicyFromPrefix(prefix).PutAsync(prefix, key, objectToPut, expiration, _dataCacheContext);
         }
 
@@ -105,20 +105,29 @@ namespace PrireNor.Cache
         /// </summary>
         public T Get<T>(string prefix, string key)
         {
-            key = key.GetHashCode().ToString(System.Globalization.CultureInfo.InvariantCulture);
+            key = HashKey(key);
             return _policyManager.GetPolicyFromPrefix(prefix).Get<T>(prefix, key, _dataCacheContext);
         }
 
         public void Remove(string prefix, string key)
         {
-            key = key.GetHashCode().ToString(System.Globalization.CultureInfo.InvariantCulture);
+            key = HashKey(key);
             _policyManager.GetPolicyFromPrefix(prefix).Remove(prefix, key, _dataCacheContext);
         }
 
         public async Task RemoveAsync(string prefix, string key)
         {
-            key = key.GetHashCode().ToString(System.Globalization.CultureInfo.InvariantCulture);
+            key = HashKey(key);
             await _policyManager.GetPolicyFromPrefix(prefix).RemoveAsync(prefix, key, _dataCacheContext);
+        }
+
+        private static string HashKey(string key)
+        {
+            using (var sha = System.Security.Cryptography.SHA256.Create())
+            {
+                byte[] hash = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(key));
+                return System.BitConverter.ToString(hash).Replace("-", string.Empty);
+            }
         }
     }
 }
