@@ -97,12 +97,21 @@ namespace PrireNor.Cache.DataCachePolicies
 
         public override Boolean Equals(Object obj)
         {
-            // Only the type and the hash are compared, so two different policies whose hashes
-            // collide are treated as equal; a null argument throws here.
+            // The type and each of the six delegates are compared; a null argument is not equal.
+            if (obj == null)
+            {
+                return false;
+            }
+
             if (obj.GetType() == typeof(DataCachePolicy))
             {
                 var objAsPolicy = (DataCachePolicy)obj;
-                return GetHashCode() == objAsPolicy.GetHashCode();
+                return Object.Equals(_putAction, objAsPolicy._putAction) &&
+                       Object.Equals(_putAsyncAction, objAsPolicy._putAsyncAction) &&
+                       Object.Equals(_getFunction, objAsPolicy._getFunction) &&
+                       Object.Equals(_getAction, objAsPolicy._getAction) &&
+                       Object.Equals(_removeAction, objAsPolicy._removeAction) &&
+                       Object.Equals(_removeAsyncAction, objAsPolicy._removeAsyncAction);
             }
 
             return base.Equals(obj);
