@@ -83,69 +83,39 @@ namespace PrireNor.Cache
             // value; use TryGetValue to tell them apart.
             get 
             {
-                Dictionary<K, V> collection;
-                V value;
-                if (_collections.TryGetValue(pk, out collection) && collection.TryGetValue(key, out value))
+                lock (gateway)
                 {
-                    return value;
+                    Dictionary<K, V> collection;
+                    V value;
+                    if (_collections.TryGetValue(pk, out collection) && collection.TryGetValue(key, out value))
+                    {
+                        return value;
+                    }
+                    return default(V);
                 }
-                return default(V);
             }
-            // Checks run outside the lock and are repeated inside it before any change, so two
-            // writers cannot both add the same prefix or key.
+            // The checks and the change run under one lock, so two writers cannot both add the
+            // same prefix or key, and no reader sees a map while it changes.
             set 
             {
-                Dictionary<K, V> collection = null;
-                if (!_collections.ContainsKey(pk))
+                lock (gateway)
                 {
-                    lock (gateway)
+                    Dictionary<K, V> collection;
+                    if (!_collections.TryGetValue(pk, out collection))
                     {
-                        if (!_collections.ContainsKey(pk))
-                        {
-                            collection = new Dictionary<K, V>();
-                            _collections.Add(pk, collection);
-                        }
+                        collection = new Dictionary<K, V>();
+                        _collections.Add(pk, collection);
                     }
-                }
-                else
-                {
-                    collection = _collections[pk];
-                }
 
-                if (collection != null)
-                {
                     // Replacing an existing key leaves _size unchanged; only a new key increments
-                    // it.
-                    if (collection.ContainsKey(key))
+                    // it. _size moves only here and in the Remove and Clear methods, so Count
+                    // matches the number of stored keys without walking the inner maps.
+                    if (!collection.ContainsKey(key))
                     {
-                        lock (gateway)
-                        {
-                            if (collection.ContainsKey(key))
-                            {
-                                collection[key] = value;
-                            }
-                        }
+                        _size++;
                     }
-                    else if (!collection.ContainsKey(key))
-                    {
-                        lock (gateway)
-                        {
-                            if (!collection.ContainsKey(key))
-                            {
-                                collection.Add(key, value);
-                                // _size moves only here and in the Remove and Clear methods, so
-                                // Count matches the number of stored keys without walking the
-                                // inner maps.
-                                _size++;
-                            }
-                            else
-                            {
-                                collection[key] = value;
-                            }
-                        }
-                    }
+                    collection[key] = value;
                 }
-
             }
         }
 
@@ -157,12 +127,15 @@ namespace PrireNor.Cache
         /// <returns>True if the value exists</returns>
         public bool ContainsKey(PK prefix, K key)
         {
-            if (!_collections.ContainsKey(prefix))
+            lock (gateway)
             {
-                return false;
-            }
+                if (!_collections.ContainsKey(prefix))
+                {
+                    return false;
+                }
 
-            return _collections[prefix].ContainsKey(key);
+                return _collections[prefix].ContainsKey(key);
+            }
         }
 
         /// <summary>
@@ -174,13 +147,16 @@ namespace PrireNor.Cache
         /// <returns>True if the value exists</returns>
         public bool TryGetValue(PK prefix, K key, out V output)
         {
-            Dictionary<K, V> collection = null;
-            if (_collections.TryGetValue(prefix, out collection))
+            lock (gateway)
             {
-                return collection.TryGetValue(key, out output);
+                Dictionary<K, V> collection = null;
+                if (_collections.TryGetValue(prefix, out collection))
+                {
+                    return collection.TryGetValue(key, out output);
+                }
+                output = default(V);
+                return false;
             }
-            output = default(V);
-            return false;
         }
 
         /// <summary>
@@ -204,6 +180,7 @@ namespace PrireNor.Cache
         public void Remove(PK prefix, K key)
         {
             // Does nothing when the prefix or key is absent.
+            lock (gateway)
             if (_collections.ContainsKey(prefix))
             {
                 Dictionary<K, V> collection = _collections[prefix];
@@ -227,6 +204,7 @@ namespace PrireNor.Cache
         /// <param name="prefix">Prefix</param>
         public void Remove(PK prefix)
         {
+            lock (gateway)
             if (_collections.ContainsKey(prefix))
             {
                 Dictionary<K, V> collection = _collections[prefix];
@@ -251,11 +229,11 @@ namespace PrireNor.Cache
         {
             // Inner maps are emptied first, then the outer map and the counter are reset together
             // under the lock.
-            foreach (KeyValuePair<PK, Dictionary<K, V>> pair in _collections)
+            lock (gateway)
             {
-                Dictionary<K, V> collection = pair.Value;
-                lock (gateway)
+                foreach (KeyValuePair<PK, Dictionary<K, V>> pair in _collections)
                 {
+                    Dictionary<K, V> collection = pair.Value;
                     collection.Clear();
                 }
             }
@@ -284,12 +262,13 @@ namespace PrireNor.Cache
 
         #region Implementación de IEnumerable<DoubleKeyValuePair<PK,K,V>>
         /// <summary>
-        /// Copies all entries into a list, locking per prefix, and returns that list's enumerator;
+        /// Copies all entries into a list under the lock, and returns that list's enumerator;
         /// changes made during the loop do not show up in it.
         /// </summary>
         IEnumerator<DoubleKeyValuePair<PK, K, V>> IEnumerable<DoubleKeyValuePair<PK, K, V>>.GetEnumerator()
         {
             List<DoubleKeyValuePair<PK, K, V>> list = new List<DoubleKeyValuePair<PK, K, V>>();
+            lock (gateway)
             foreach (KeyValuePair<PK, Dictionary<K, V>> pair in _collections)
             {
                 PK prefix = pair.Key;
@@ -314,6 +293,7 @@ namespace PrireNor.Cache
         IEnumerator IEnumerable.GetEnumerator()
         {
             List<DoubleKeyValuePair<PK, K, V>> list = new List<DoubleKeyValuePair<PK, K, V>>();
+            lock (gateway)
             foreach (KeyValuePair<PK, Dictionary<K, V>> pair in _collections)
             {
                 PK prefix = pair.Key;
