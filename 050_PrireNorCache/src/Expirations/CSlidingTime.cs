@@ -33,6 +33,7 @@ namespace PrireNor.Cache.Expirations {
             }
 
             itemSlidingExpiration = slidingExpiration;
+            timeLastUsed = DateTime.Now;
             Change += new ItemDependencyChangeEventHandler(DependencyChange);
         }
 
@@ -60,8 +61,8 @@ namespace PrireNor.Cache.Expirations {
         }
 
         bool ICacheItemExpiration.HasExpired() {
-            // Before the first Notify, timeLastUsed holds DateTime.MinValue, so the first check
-            // reports the item as expired.
+            // Before the first Notify, timeLastUsed holds the creation time, so the first check
+            // measures from when the item was created.
             return CheckSlidingExpiration(DateTime.Now, timeLastUsed,
                 itemSlidingExpiration);
         }
