@@ -288,10 +288,13 @@ namespace PrireNor.Cache.Storages
         public Dictionary<string, object> GetDictionaryValues()
         {
             var listValues = new Dictionary<string, object>();
-            // This enumeration takes no lock.
-            foreach (DictionaryEntry item in cacheStorage)
+            // This enumeration runs under the lock.
+            lock (cacheStorage)
             {
-                listValues.Add(item.Key.ToString(), item.Value);
+                foreach (DictionaryEntry item in cacheStorage)
+                {
+                    listValues.Add(item.Key.ToString(), item.Value);
+                }
             }
 
             return listValues;
