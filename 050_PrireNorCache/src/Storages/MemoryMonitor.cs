@@ -64,13 +64,15 @@ namespace PrireNor.Cache.Storages
             byte availablePercentage = (byte)(((double)memStatus.availPageFile / (double)memStatus.totalPageFile) * 100);
             // Only the page file is compared, for example 150 of 1000 MB free is 15%, which is
             // below a limit of 20 and fires the event.
-            if (availablePercentage < memoryLimitPercentage)
+            bool limitReached = availablePercentage < memoryLimitPercentage;
+            if (limitReached || memoryLimitWasReached)
             {
+                memoryLimitWasReached = limitReached;
                 if (MemoryLimitReached != null)
                 {
-                    // The second argument is always true inside this branch, and no event is ever
-                    // raised when memory recovers.
-                    MemoryLimitReached(this, new MonitoringMemoryEventArgs(availablePercentage, (availablePercentage < memoryLimitPercentage)));
+                    // The second argument is false once, when memory recovers after the limit
+                    // was reached.
+                    MemoryLimitReached(this, new MonitoringMemoryEventArgs(availablePercentage, limitReached));
                 }
             }
         }
@@ -149,6 +151,7 @@ namespace PrireNor.Cache.Storages
         #region Instance Variables
 
         private readonly byte memoryLimitPercentage;
+        private bool memoryLimitWasReached;
         /// <summary>
         /// The timer is held in a field so it is not collected while the monitor lives.
         /// </summary>
