@@ -21,7 +21,7 @@ namespace PrireNor.Cache.Util
             foreach (string key in nvKeyValuesList.Keys)
             {
                 // Pagination does not change the rows returned, so "pag" is left out of the key.
-                if (key.ToLower().Equals("pag"))
+                if (key != null && key.ToLower().Equals("pag"))
                     continue; //pag filter is used only to pagination, it not implies more result (more rows), for this reason it is exluded of the cache key
 
                 if (nvKeyValuesList[key].Length > 0)
