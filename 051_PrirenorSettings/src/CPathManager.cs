@@ -709,11 +709,9 @@ namespace Prirenor.Settings
                     channelname = System.IO.File.ReadLines(System.IO.Path.Combine(appPath, "PrirenorVersion.ini"))
                         .Where(line => !String.IsNullOrWhiteSpace(line) && !line.StartsWith("#"))
                         .Select(line => line.Split(new[] { '=' }, 2))
-                          .ToDictionary(parts => parts[0].Trim(),
-                                        parts => parts.Length > 1 ? parts[1].Trim() : null
-                          )
-                          .Where(x => x.Key.ToLower().Equals("channel"))
-                          .ToArray()[0].Value;
+                          .Where(parts => parts[0].Trim().ToLower().Equals("channel"))
+                          .Select(parts => parts.Length > 1 ? parts[1].Trim() : null)
+                          .FirstOrDefault() ?? String.Empty;
 
                 }
 
