@@ -32,8 +32,9 @@ namespace Prirenor.Settings
             {
                 if (_settings == null || _settings.Count == 0)
                 {
-                    _settings = GetSettings();
-                    if (_htParameters != null)
+                    // With no source found, parameters given to Initialize are still served.
+                    _settings = GetSettings() ?? (_htParameters != null ? new CAppConfigFileSettings(EAppSettingsSource.AppConfigFile) : null);
+                    if (_settings != null && _htParameters != null)
                         _settings.AddHashTableParams(_htParameters);
                     if (OnSettingsInitialized != null)
                         OnSettingsInitialized(null, new ConfigurationEventArgs { Settings = _settings });

@@ -27,10 +27,11 @@ namespace Vision.Settings
                 if (settings == null || settings.Count == 0)
                 {
                     //Do Initialization
-                    settings = getSettings();
+                    // With no source found, parameters given to Initialize are still served.
+                    settings = getSettings() ?? (htParameters != null ? new CAppConfigFileSettings(EAppSettingsSource.AppConfigFile) : null);
                     // Extra parameters are merged after loading. Whether they apply depends on the
                     // source's AddHashTableParams.
-                    if (htParameters != null)
+                    if (settings != null && htParameters != null)
                         settings.AddHashTableParams(htParameters);
                 }
                 return settings;
