@@ -177,8 +177,8 @@ namespace Prirenor.Settings
 
                     CreateKeyAppSettings(comments, dr["key"].ToString(), dr["value"].ToString(), writer);
                 }
-                CreateKeyAppSettings(string.Empty, name, value, writer);
             }
+            CreateKeyAppSettings(string.Empty, name, value, writer);
         }
 
         /// <summary>
@@ -207,7 +207,8 @@ namespace Prirenor.Settings
         {
             lock (this)
             {
-
+                // Each call gets its own ten tries.
+                _retries = 0;
                 do
                 {
                     FileInfo file = new FileInfo(ConfigFile);
@@ -244,18 +245,20 @@ namespace Prirenor.Settings
                                 {
                                     // ignored
                                 }
+                                _retries++;
                             }
                         }
                         else
                         {
                             Add(sKey, sValue);
+                            _retries++;
                         }
                     }
                     else
                     {
                         System.Threading.Thread.Sleep(10);
                         _retries++;
-                        updateSetting(sKey, sValue);
+                        continue;
                     }
                 } while (_retries < 10);
             }

@@ -125,10 +125,10 @@ namespace Vision.Settings
                     }
                     CreateKeyAppSettings(comment, row["key"].ToString(), row["value"].ToString(), writer);
                 }
-
-                //Add new value
-                CreateKeyAppSettings(string.Empty, name, value, writer);
             }
+
+            //Add new value
+            CreateKeyAppSettings(string.Empty, name, value, writer);
         }
 
         
