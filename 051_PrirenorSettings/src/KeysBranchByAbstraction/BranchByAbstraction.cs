@@ -9,11 +9,17 @@ namespace Prirenor.Settings.KeysBranchByAbstraction
 
         public static bool IsCloud()
         {
-            // Convert.ToBoolean throws FormatException on values other than "True" or "False",
-            // such as "1"; a missing key counts as not cloud.
-            if (CSettingsFactory.Settings["EngineRunningInCloud"] != null && Convert.ToBoolean(CSettingsFactory.Settings["EngineRunningInCloud"]))
+            // The setting may hold the On value or "True"/"False";
+            // a missing key counts as not cloud.
+            var raw = CSettingsFactory.Settings["EngineRunningInCloud"];
+            if (raw != null)
             {
-                return true;
+                string value = Convert.ToString(raw);
+                bool parsed;
+                if (value == On || (bool.TryParse(value, out parsed) && parsed))
+                {
+                    return true;
+                }
             }
             return false;
         }
