@@ -67,7 +67,10 @@ namespace Prirenor.Settings.Project
         {
             String message;
             // Rereads the file on every lookup, so changes on disk are seen.
-            LoadFromFile(out message);
+            if (!LoadFromFile(out message))
+            {
+                throw new InvalidOperationException(message);
+            }
             return _prireNorProjects.Project.Find(delegate (Project project)
             {
                 // Ordinal, case-insensitive match; the first match wins, and null is returned when

@@ -51,7 +51,10 @@ namespace Vision.Settings.Project
 
         public Project Find(string nameToFind)
         {
-            LoadFromFile(out string message);
+            if (!LoadFromFile(out string message))
+            {
+                throw new InvalidOperationException(message);
+            }
             Project result = _prireNorProjects.Project.Find(project => 0 == string.Compare(project.Name, nameToFind, StringComparison.OrdinalIgnoreCase));
             return result;
         }
