@@ -48,10 +48,13 @@ namespace Prirenor.oData.Core.Metadata
         /// <exception cref="oDataMetadataBuilderUnknownException"></exception>
         public MetadataModel ProcessModel(string name, string metadata)
         {
-            // This check runs outside the insertion lock, so two callers may both build the same
+            // The model is built outside the insertion lock, so two callers may both build the same
             // model; the last write wins and both get a usable model.
-            if (_models.ContainsKey(name))
-                return _models[name];
+            lock (dictionaryInsertionLock)
+            {
+                if (_models.ContainsKey(name))
+                    return _models[name];
+            }
 
             MetadataModel model;
             try
@@ -70,7 +73,7 @@ namespace Prirenor.oData.Core.Metadata
                 throw new oDataMetadataBuilderUnknownException(metadata, ex);
             }
 
-            // Reads elsewhere are not locked, so this lock only orders concurrent writers.
+            // Reads take the same lock, so they never overlap a write.
             lock (dictionaryInsertionLock)
             {
                 _models[name] = model;
