@@ -69,8 +69,11 @@ namespace Prirenor.oData.Core.Metadata
                 return _metadata["root"];
 
             //Verify if the specified url is already resolved
-            if(this._targetsForUrls.ContainsKey(url))
-                return _metadata[this._targetsForUrls[url]];
+            string cachedType;
+            lock (this._targetsForUrls)
+                this._targetsForUrls.TryGetValue(url, out cachedType);
+            if (cachedType != null)
+                return _metadata[cachedType];
 
             // Each segment is resolved against the type found for the previous one, so the walk
             // starts at "root".
@@ -95,10 +98,11 @@ namespace Prirenor.oData.Core.Metadata
             }
             
             //Add the resolved url to the cache
-            this._targetsForUrls[url] = type;
+            lock (this._targetsForUrls)
+                this._targetsForUrls[url] = type;
 
             // Only fully resolved urls reach the cache; a url that throws is resolved again on
-            // every call. The cache is a plain Dictionary written without a lock.
+            // every call. The cache is a plain Dictionary read and written under a lock.
             return _metadata[type];
         }
 
