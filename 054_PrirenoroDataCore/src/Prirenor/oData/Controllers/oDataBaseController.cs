@@ -147,11 +147,11 @@ namespace Prirenor.oData.Controllers
         private JObject ExtractJsonFromQueryString(string queryString = null)
         {
             // An explicit query string takes precedence; otherwise the request URI's query is
-            // used, with its leading '?' removed when it has content.
+            // used, with a leading '?' removed.
             var raw = queryString ?? Request.RequestUri.Query;
 
-            if (raw.Length > 1)
-                raw = System.Net.WebUtility.UrlDecode(Request.RequestUri.Query.Substring(1, Request.RequestUri.Query.Length - 1));
+            if (raw.StartsWith("?"))
+                raw = raw.Substring(1);
 
             return TokenizeQueryString(raw);
         }
@@ -164,22 +164,25 @@ namespace Prirenor.oData.Controllers
             String value = null;
             String currentValue = "";
             bool inParenthesis = false;
+            int depth = 0;
 
             // '=' and '&' inside parentheses stay part of the current value. For example,
             // "$filter=(a=1&b=2)&x=1" yields two keys: $filter and x.
             foreach (var c in query)
             {
                 if (c == '(')
-                    inParenthesis = true;
+                    depth++;
 
-                if (c == ')')
-                    inParenthesis = false;
+                if (c == ')' && depth > 0)
+                    depth--;
+
+                inParenthesis = depth > 0;
 
                 if (!inParenthesis)
                 {
                     if (c == '=')
                     {
-                        key = currentValue;
+                        key = System.Net.WebUtility.UrlDecode(currentValue);
                         currentValue = "";
 
                     }
