@@ -23,7 +23,7 @@ namespace Prirenor.oData.Controllers
         {
             // The first path segment selects the model. For example, "Sales/Orders" uses the key
             // "Sales".
-            string key = url.Split('/')[0];
+            string key = string.IsNullOrEmpty(url) ? url : url.Split('/')[0];
             return _metadataManager.ProcessModel(GetPrefix(url), GetModelByKey(key));
         }
 
