@@ -36,7 +36,7 @@ namespace Prirenor.oData.Core.Query.Actions.Evaluators.FilterOperators
             {
                 // Non-date values match by string form, so 1 and "1" are equal, and the match is
                 // case-sensitive.
-                value = values.FirstOrDefault(v => v.ToString() == argument1_value.ToString());
+                value = argument1_value == null ? null : values.FirstOrDefault(v => v.ToString() == argument1_value.ToString());
             }
             return value != null;
         }
