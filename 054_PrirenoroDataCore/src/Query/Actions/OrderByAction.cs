@@ -26,14 +26,14 @@ namespace Prirenor.oData.Core.Query.Actions
             // than asc or desc leaves that field unsorted.
             for (int i = 0; i < Fields.Length; i++)
             {
-                var field = Fields[i].Split(' ');
+                var field = Fields[i].Trim().Split(' ');
                 var key = field[0].Trim();
                 if (field.Length == 1 || field[1].Equals("asc", StringComparison.InvariantCultureIgnoreCase))
                     source = (i == 0) ? source.OrderBy(j => GetOrderToken(j, key)) :
-                                        (source as IOrderedEnumerable<JToken>).ThenBy(j => j[key]);                    
+                                        (source as IOrderedEnumerable<JToken>).ThenBy(j => GetOrderToken(j, key));
                 else if (field.Length == 2 && field[1].Equals("desc", StringComparison.InvariantCultureIgnoreCase))
                     source = (i == 0) ? source.OrderByDescending(j => GetOrderToken(j, key)) :
-                                        (source as IOrderedEnumerable<JToken>).ThenByDescending(j => j[key]);                    
+                                        (source as IOrderedEnumerable<JToken>).ThenByDescending(j => GetOrderToken(j, key));
             }
 
             return source;
@@ -46,8 +46,9 @@ namespace Prirenor.oData.Core.Query.Actions
                 return null;
             }
 
-            // Path segments that are missing are skipped, so "a/x" on an object without x sorts by
-            // a itself.
+            // Path segments that are missing are skipped, so "x/a" on an object without x sorts by
+            // a. A path that ends on no value (the item itself, an object or an array) gives
+            // null, as direct indexing does for a missing key, so such items sort first.
             var keys = key.Split('/');
             foreach(string k in keys)
             {
@@ -57,7 +58,7 @@ namespace Prirenor.oData.Core.Query.Actions
                     j = j[k];
                 }                
             }
-            return j;
+            return j as JValue;
         }
     }
 }
