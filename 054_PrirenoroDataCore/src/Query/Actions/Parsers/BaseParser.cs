@@ -122,6 +122,26 @@ namespace Prirenor.oData.Core.Query.Actions.Parsers
                         {
                             break;
                         }
+                    case ParseMessage.GroupError:
+                        {
+                            ErrorMsg = "Group Error:\nPosition: "
+                                + parser.CurrentPosition().Line.ToString() + ", "
+                                + parser.CurrentPosition().Column.ToString();
+                            Done = true;
+                            break;
+                        }
+                    case ParseMessage.InternalError:
+                        {
+                            ErrorMsg = "Internal Error";
+                            Done = true;
+                            break;
+                        }
+                    case ParseMessage.NotLoadedError:
+                        {
+                            ErrorMsg = "Tables Not Loaded";
+                            Done = true;
+                            break;
+                        }
                 }
             }
             // An empty ErrorMsg means the loop ended on Accept.
