@@ -126,6 +126,8 @@ namespace Prirenor.oData.Core.Response
             // result entity path. Otherwise the entity is returned unchanged.
             if (target.Type == MetadataModelElementType.Function)
             {
+                if (target.FunctionResultEntityPath == null)
+                    return;
                 string keyField = target.FunctionKeyField();
                 if (keyField == null)
                     throw new oDataMetadataEntityWithoutKeyException(target.ReferenceType);
@@ -174,9 +176,9 @@ namespace Prirenor.oData.Core.Response
 
             foreach (JObject current in data)
             {
-                // Items without a key value get no @odata.id. Non-object items make the foreach
-                // cast throw.
-                if (current[keyField] != null)
+                // Items without a key value, and results of a function without a result entity
+                // path, get no @odata.id. Non-object items make the foreach cast throw.
+                if (current[keyField] != null && (target.Type != MetadataModelElementType.Function || target.FunctionResultEntityPath != null))
                 {
                     var id = current[keyField].ToString();
                     current.AddFirst(new JProperty("@odata.id", BuildODataId(target, url, id)));
@@ -230,10 +232,10 @@ namespace Prirenor.oData.Core.Response
 
             if (_controller is oDataDynamicController)
             {
-                // The first segment is the part before the first '/' or '('. Replace removes every
-                // occurrence of it, not only the leading one.
+                // The first segment is the part before the first '/' or '('. Only the leading
+                // occurrence is removed.
                 string firstSegment = url.Split(new char[] { '/', '(' })[0];
-                string target2 = url.Replace(firstSegment, "");
+                string target2 = url.Substring(firstSegment.Length);
                 if (target2.StartsWith("/"))
                 {
                     target2 = target2.Substring(1, target2.Length - 1);
@@ -317,6 +319,8 @@ namespace Prirenor.oData.Core.Response
         private string BuildUrlForFunctionResult(MetadataModelElement target, string url)
         {
             string partialFinalUrl = target.FunctionResultEntityPath;
+            if (partialFinalUrl == null)
+                return null;
             // "./X" replaces the last URL segment with "/X", so "a/b/f()" with "./X" gives
             // "a/b/X".
             if (partialFinalUrl.StartsWith(@"./"))
