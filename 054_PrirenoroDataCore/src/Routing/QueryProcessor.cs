@@ -144,6 +144,7 @@ namespace Prirenor.oData.Core.Routing
             var skip = queryOptions["$skip"];
             queryOptions.Remove("$top");
             queryOptions.Remove("$skip");
+            queryOptions.Remove("$totalcount");
             // $totalcount is always added after the other options but before paging, so the count
             // reflects filtering and not $skip or $top. Because of this, any non-null query string
             // produces at least one action.
