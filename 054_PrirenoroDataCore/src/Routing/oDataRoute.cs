@@ -86,8 +86,8 @@ namespace Prirenor.oData.Core.Routing
 
         /// <summary>
         /// Returns null when the full URL does not match this route's template, so the caller can
-        /// try other routes. The URL without the query string is what keys the cache and is checked
-        /// against the metadata.
+        /// try other routes. The URL without the query string is checked against the metadata;
+        /// together with the query string it keys the cache.
         /// </summary>
         internal oDataRouteResponse ExecuteIfValid(String url, String fullUrl, JObject body = null, JObject queryString = null)
         {
@@ -119,7 +119,8 @@ namespace Prirenor.oData.Core.Routing
 
                 // The argument sequence is lazy; ToArray runs only on a cache miss, so parameter
                 // validation is skipped when a cached value is returned.
-                return ExecuteAndCache(url, body, () => Execute(url, queryString, body, args.ToArray()));
+                var cacheKey = url + (queryString == null ? "" : "?" + queryString.ToString(Formatting.None));
+                return ExecuteAndCache(cacheKey, body, () => Execute(url, queryString, body, args.ToArray()));
             }
 
             return null;
@@ -215,7 +216,7 @@ namespace Prirenor.oData.Core.Routing
                 {
                     // Dequeue throws when there are more normal parameters than arguments.
                     // Execute's length check keeps the two counts equal.
-                    parameters[i] = CreateNormalParameter(url, argumentsQueue.Dequeue(), parameter, totalArguments, i);
+                    parameters[i] = CreateNormalParameter(url, argumentsQueue.Dequeue(), parameter, totalArguments, totalArguments - argumentsQueue.Count - 1);
                 }
             }
         }
@@ -387,7 +388,7 @@ namespace Prirenor.oData.Core.Routing
         {
 
             var target = Model.GetTarget(url);
-            if (!target.FunctionUnbounded){
+            if (target != null && !target.FunctionUnbounded){
               // For bound functions, the parameter index is counted from the end of the metadata
               // parameter list.
               i = totalArguments - i - 1;
