@@ -94,9 +94,9 @@ namespace Prirenor.oData.Core.Routing
 
         private string GenerateKey(string url, Newtonsoft.Json.Linq.JObject body)
         {
-            // The key is the URL plus a structural hash of the body, so equal JSON bodies map to
+            // The key is the URL plus the compact JSON text of the body, so identical JSON bodies map to
             // the same entry.
-            return url + "?" + _comparer.GetHashCode(body).ToString();
+            return url + "?" + body?.ToString(Newtonsoft.Json.Formatting.None);
         }
     }
 
