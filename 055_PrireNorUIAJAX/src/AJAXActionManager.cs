@@ -25,8 +25,8 @@ namespace PrireNor.UI.AJAX
 		}
 		public static AJAXActionManager GetInstance(CSite context)
 		{
-			instance = new AJAXActionManager(context);
-			return instance;
+			AJAXActionManager manager = new AJAXActionManager(context);
+			return manager;
 		}
 		#endregion
 		public AJAXAction GetAction( int iAction ){
