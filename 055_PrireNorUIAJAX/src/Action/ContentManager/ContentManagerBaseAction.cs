@@ -221,7 +221,10 @@ namespace PrireNor.UI.AJAX.Action.ContentManager
               actionResponse.setIdFileUpload((long?)getIdFile());
               actionResponse.setCurrentAction(getAction());
               actionResponse.setFileName(getFileName());
-              actionResponse.setIdRender((int)getIdRender());
+              if (getIdRender() != null)
+              {
+                  actionResponse.setIdRender((int)getIdRender());
+              }
               actionResponse.setIdScope((long)getIdScope());
               actionResponse.setIdWorkItem((long?)getIdWorkItem());
               actionResponse.setXpath(getFileXPath());
@@ -251,7 +254,17 @@ namespace PrireNor.UI.AJAX.Action.ContentManager
            }
            catch (Exception ex)
            {
-                return null;
+                JSONObject json = new JSONObject();
+                try
+                {
+                    json.put("ERROR", ex.Message);
+                }
+                catch (Exception)
+                {
+                    return null;
+                }
+
+                return json;
            }
         }
 
