@@ -97,10 +97,12 @@ namespace PrireNor.Authorization
         public List<int> GetWFClassAuthorizedItems(ICredential oCredential, AuthorizationPermissionType oAuthorizationPermission, AuthorizationObjectType oObjectType)
         {
             var iWfClassIds = new List<int>();
-            // The cache key is only the user ID, not the permission or the object type, so the
-            // first call for a user fixes the result returned for any later permission or type.
-            var oCache = (List<int>)CCacheManager.GlobalCache.GetData("WFCLSAUTH", oCredential.UserId.ToString());
-            if (oCache != null)
+            // Cached under the user ID (the key user changes clear) in a map keyed by the
+            // permission and the object type.
+            var sPermissionKey = string.Format("{0}-{1}", oAuthorizationPermission, oObjectType);
+            var oUserCache = CCacheManager.GlobalCache.GetData("WFCLSAUTH", oCredential.UserId.ToString()) as Dictionary<string, List<int>>;
+            List<int> oCache;
+            if (oUserCache != null && oUserCache.TryGetValue(sPermissionKey, out oCache))
             {
                 return oCache;
             }
@@ -127,7 +129,10 @@ namespace PrireNor.Authorization
                     }
                 }
             }
-            CCacheManager.GlobalCache.Add("WFCLSAUTH", oCredential.UserId.ToString(), iWfClassIds, CacheItemPriority.Normal);
+            // A new map is stored, so a map already handed to another thread is never changed.
+            var oNewUserCache = oUserCache == null ? new Dictionary<string, List<int>>() : new Dictionary<string, List<int>>(oUserCache);
+            oNewUserCache[sPermissionKey] = iWfClassIds;
+            CCacheManager.GlobalCache.Add("WFCLSAUTH", oCredential.UserId.ToString(), oNewUserCache, CacheItemPriority.Normal);
             return iWfClassIds;
         }
 
