@@ -141,8 +141,8 @@ namespace PrireNor.Authorization.Managers
 
         private bool ValidateOnlyOneUserAuthorization(ICredential credential)
         {
-            // Cached per user GUID, so each user triggers at most one user-count query until the
-            // entry leaves the cache.
+            // Only a "more than one user" answer is cached per user GUID; a single-user answer is
+            // requeried on every call.
             var dataValue = CCacheManager.GlobalCache.GetData("ONLY_ONE_USER", credential.GuidUser.ToString());
             if (dataValue != null)
             {
@@ -154,7 +154,10 @@ namespace PrireNor.Authorization.Managers
             var result = ExistsOnlyOneUser();
 
             // Stored without a priority, unlike the authorization list.
-            CCacheManager.GlobalCache.Add("ONLY_ONE_USER", credential.GuidUser.ToString(), result);
+            if (!result)
+            {
+                CCacheManager.GlobalCache.Add("ONLY_ONE_USER", credential.GuidUser.ToString(), result);
+            }
 
             return result;
         }
