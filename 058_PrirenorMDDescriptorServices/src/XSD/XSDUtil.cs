@@ -8,12 +8,14 @@ namespace Prirenor.MD.DescriptorServices.XSD
     using Prirenor.Catalog.Tags.Entities;
 
     /// <summary>
-    /// Both results are kept in static fields that Validate resets on entry and the schema event
-    /// handler then updates.
+    /// Both results are kept in per-thread static fields that Validate resets on entry and the
+    /// schema event handler, called on the same thread, then updates.
     /// </summary>
     internal static class XSDUtil
     {
+        [ThreadStatic]
         private static bool _isValid;
+        [ThreadStatic]
         private static string _message;
 
         public static bool Validate(List<SchemaItem> xsdList, string xml, out string message)
