@@ -129,7 +129,7 @@ namespace Prirenor.DependencyInjector
 
             // Open generic definitions are used so that one registration covers every closed form,
             // such as IRepo<> mapped to Repo<>.
-            var @interface = interfaceType.IsGenericType ? interfaceType.GetGenericTypeDefinition() : interfaceType;
+            var @interface = type.IsGenericType && interfaceType.IsGenericType ? interfaceType.GetGenericTypeDefinition() : interfaceType;
             var implementation = type.IsGenericType ? type.GetGenericTypeDefinition() : type;
             
             //Is type implementing some IFactory?

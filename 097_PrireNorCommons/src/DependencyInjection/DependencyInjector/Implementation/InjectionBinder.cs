@@ -406,8 +406,8 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.Implementation
             }
 
             // Generic types require special handling - they must be registered as an open generic type.
-            var from = fromType.IsGenericType ? fromType.GetGenericTypeDefinition() : fromType;
-            // When only one side is generic, only that side is opened.
+            // A non-generic type keeps the closed interface it implements.
+            var from = type.IsGenericType && fromType.IsGenericType ? fromType.GetGenericTypeDefinition() : fromType;
             var to = type.IsGenericType ? type.GetGenericTypeDefinition() : type;
             // The lifetime comes from the attribute, so each annotated class can choose its own
             // scope.
