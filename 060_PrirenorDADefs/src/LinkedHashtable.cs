@@ -64,11 +64,35 @@ namespace Prirenor.DA.Defs
         /// <summary>
         /// Gets an ICollection containing the keys of the IDictionary.
         /// </summary>
-        public ICollection<long> Keys { get { return m_KeyList; } }
+        public ICollection<long> Keys
+        {
+            get
+            {
+                List<long> keys = new List<long>();
+                for (int i = 0; i < m_KeyList.Count; i++)
+                    if (IsLiveSlot(i)) keys.Add(m_KeyList[i]);
+                return keys;
+            }
+        }
         /// <summary>
         /// Gets an ICollection containing the values in the IDictionary.
         /// </summary>
-        public ICollection<T> Values { get { return m_ValueList; } }
+        public ICollection<T> Values
+        {
+            get
+            {
+                List<T> values = new List<T>();
+                for (int i = 0; i < m_ValueList.Count; i++)
+                    if (IsLiveSlot(i)) values.Add(m_ValueList[i]);
+                return values;
+            }
+        }
+
+        private bool IsLiveSlot(int i)
+        {
+            long index;
+            return m_Hash.TryGetValue(m_KeyList[i], out index) && index == i;
+        }
 
         /// <summary>
         /// Adds an element with the provided key and value to the IDictionary.
@@ -76,7 +100,7 @@ namespace Prirenor.DA.Defs
         public void Add(long key, T value)
         {
             // Adding an existing key does not throw. The old entry is removed first, so the key
-            // moves to the end. For example, keys 1, 2, 1 give the order -1, 2, 1.
+            // moves to the end. For example, keys 1, 2, 1 leave the slots -1, 2, 1.
             Remove(key);
             // The new slot index is the current list length, taken before appending, so it equals
             // the position the key and value are about to occupy.
@@ -123,8 +147,8 @@ namespace Prirenor.DA.Defs
             long index = -1;
             if (m_Hash.TryGetValue(key, out index))
             {
-                // Because slots are never compacted, Count, Keys and Values still include removed
-                // entries. After adding 1 and 2 then removing 1, Count is 2 and Keys is -1, 2.
+                // Slots are never compacted; Count, Keys and Values skip removed entries by
+                // consulting m_Hash. After adding 1 and 2 then removing 1, Count is 1 and Keys is 2.
                 m_KeyList[(int)index] = -1;
                 m_ValueList[(int)index] = default(T);
                 m_Hash.Remove(key);
@@ -177,7 +201,7 @@ namespace Prirenor.DA.Defs
         /// <summary>
         /// Gets a value containing the number of elements in the collection.
         /// </summary>
-        public int Count { get { return m_KeyList.Count; } }
+        public int Count { get { return m_Hash.Count; } }
 
 
 

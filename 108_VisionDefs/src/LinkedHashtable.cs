@@ -46,9 +46,16 @@ namespace Vision.Defs
 
         public ICollection<T> Values
         {
-            // This includes default-filled slots left by Remove, so it can hold more items than
-            // Count.
-            get { return m_List; }
+            // Only the slots of keys still present, in insertion order; slots left by Remove are
+            // skipped.
+            get
+            {
+                var live = new HashSet<int>(m_Hash.Values);
+                var values = new List<T>();
+                for (int i = 0; i < m_List.Count; i++)
+                    if (live.Contains(i)) values.Add(m_List[i]);
+                return values;
+            }
         }
 
         public void Add(K key, T value)
