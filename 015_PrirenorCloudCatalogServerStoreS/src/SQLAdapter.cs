@@ -97,8 +97,8 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Sql
         }
 
         /// <summary>
-        /// Runs without a timeout, so a long batch is never cut off by the client. Parameters must
-        /// not be null here, since ToArray is called on them directly.
+        /// Runs without a timeout, so a long batch is never cut off by the client. As in the generic
+        /// overload, a command without a parameter list adds none.
         /// </summary>
         public void ExecuteBatch(SQLCommand command)
         {
@@ -109,7 +109,8 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Sql
                     {
                         cmd.CommandText = command.Text;
                         cmd.CommandType = command.Type;
-                        addParametersToCommand(cmd, command.Parameters.ToArray());
+                        if (command.Parameters != null)
+                            addParametersToCommand(cmd, command.Parameters.ToArray());
                         cmd.CommandTimeout = 0; // No timeout
                         connection.ExecuteCommand(cmd);
                     }

@@ -76,9 +76,9 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle
                 {
                     sqlCommand.CommandText = command.Text;
                     sqlCommand.CommandType = command.Type;
-                    // Unlike the generic overload, Parameters is not null-checked here, so a
-                    // command without a parameter list throws.
-                    addParametersToCommand(sqlCommand, command.Parameters.ToArray());
+                    // As in the generic overload, a command without a parameter list adds none.
+                    if (command.Parameters != null)
+                        addParametersToCommand(sqlCommand, command.Parameters.ToArray());
                     // A timeout of 0 means no limit; batch statements may run indefinitely, unlike
                     // the 60-second limit in the other entry points.
                     sqlCommand.CommandTimeout = 0;

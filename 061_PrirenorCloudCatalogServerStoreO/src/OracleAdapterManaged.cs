@@ -43,9 +43,9 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle
 					oracleCommand.CommandText = command.Text;
 					oracleCommand.CommandType = command.Type;
 					oracleCommand.BindByName = true;
-					// command.Parameters must not be null here. Unlike the generic overload, there
-					// is no null check.
-					addParametersToCommand(oracleCommand, command.Parameters.ToArray());
+					// As in the generic overload, a command without a parameter list adds none.
+					if (command.Parameters != null)
+						addParametersToCommand(oracleCommand, command.Parameters.ToArray());
 					// A CommandTimeout of 0 means the command waits without any time limit.
 					oracleCommand.CommandTimeout = 0;
 					oracleCommand.ExecuteNonQuery();
