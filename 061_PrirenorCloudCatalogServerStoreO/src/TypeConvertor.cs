@@ -58,7 +58,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle
             DbTypeList.Add(item);
             item = new DbTypeMapEntry(OracleDbType.Decimal, SqlDbType.Decimal);
             DbTypeList.Add(item);
-            item = new DbTypeMapEntry(OracleDbType.Single, SqlDbType.Float);
+            item = new DbTypeMapEntry(OracleDbType.Double, SqlDbType.Float);
             DbTypeList.Add(item);
             item = new DbTypeMapEntry(OracleDbType.Blob, SqlDbType.Image);
             DbTypeList.Add(item);
