@@ -66,8 +66,9 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle.UDTtypes
                 OracleUdt.SetValue(con, pUdt, "GUIDOBJECT", this.GuidObject);
             }
 
-            // RemoveExpandedContent is never written here, so the database attribute keeps its
-            // default whatever value the property holds.
+            // RemoveExpandedContent is always written, so the database attribute takes the
+            // value the property holds.
+            OracleUdt.SetValue(con, pUdt, "REMOVEEXPANDEDCONTENT", this.RemoveExpandedContent);
             OracleUdt.SetValue(con, pUdt, "OBJCONTENTEXPANDED", this.ObjContentExpanded);
             OracleUdt.SetValue(con, pUdt, "OBJCONTENTRESOLVED", this.ObjContentResolved);
         }
