@@ -61,10 +61,9 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle.UDTtypes
 
         public void ToCustomObject(OracleConnection con, IntPtr pUdt)
         {
-            // These casts assume both attributes come back as strings. A database NULL comes back
-            // as null.
-            this.GuidParent = (string)OracleUdt.GetValue(con, pUdt, "GUIDPARENT");
-            this.GuidChild = (string)OracleUdt.GetValue(con, pUdt, "GUIDCHILD");
+            // A database NULL comes back as null.
+            this.GuidParent = OracleUdt.GetValue(con, pUdt, "GUIDPARENT") as string;
+            this.GuidChild = OracleUdt.GetValue(con, pUdt, "GUIDCHILD") as string;
         }
         #endregion
     }

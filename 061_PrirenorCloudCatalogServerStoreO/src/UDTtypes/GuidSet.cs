@@ -51,7 +51,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle.UDTtypes
 
         public void ToCustomObject(OracleConnection con, IntPtr pUdt)
         {
-            this.GuidObject = (string)OracleUdt.GetValue(con, pUdt, "GUIDOBJECT");
+            this.GuidObject = OracleUdt.GetValue(con, pUdt, "GUIDOBJECT") as string;
         }
         #endregion
     }

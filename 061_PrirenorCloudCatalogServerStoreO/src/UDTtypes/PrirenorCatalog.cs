@@ -146,19 +146,19 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle.UDTtypes
         /// </summary>
         public void ToCustomObject(OracleConnection con, IntPtr pUdt)
         {
-            GuidObject = (string)OracleUdt.GetValue(con, pUdt, "GUIDOBJECT");
-            GuidObjectParent = (string)OracleUdt.GetValue(con, pUdt, "GUIDOBJECTPARENT");
-            ObjName = (string)OracleUdt.GetValue(con, pUdt, "OBJNAME");
-            ObjContent = (byte[])OracleUdt.GetValue(con, pUdt, "OBJCONTENT");
+            GuidObject = OracleUdt.GetValue(con, pUdt, "GUIDOBJECT") as string;
+            GuidObjectParent = OracleUdt.GetValue(con, pUdt, "GUIDOBJECTPARENT") as string;
+            ObjName = OracleUdt.GetValue(con, pUdt, "OBJNAME") as string;
+            ObjContent = OracleUdt.GetValue(con, pUdt, "OBJCONTENT") as byte[];
             ObjType = (int)OracleUdt.GetValue(con, pUdt, "OBJTYPE");
-            ObjTypeName = (string)OracleUdt.GetValue(con, pUdt, "OBJTYPENAME");
+            ObjTypeName = OracleUdt.GetValue(con, pUdt, "OBJTYPENAME") as string;
             DeployOnParent = (short)OracleUdt.GetValue(con, pUdt, "DEPLOYONPARENT");
             ModifiedDate = (DateTime)OracleUdt.GetValue(con, pUdt, "MODIFIEDDATE");
-            ModifiedByUser = (string)OracleUdt.GetValue(con, pUdt, "MODIFIEDBYUSER");
+            ModifiedByUser = OracleUdt.GetValue(con, pUdt, "MODIFIEDBYUSER") as string;
             MtdVersion = (int)OracleUdt.GetValue(con, pUdt, "MTDVERSION");
-            RootObject = (string)OracleUdt.GetValue(con, pUdt, "ROOTOBJECT");
+            RootObject = OracleUdt.GetValue(con, pUdt, "ROOTOBJECT") as string;
             ChangeSetId = (int)OracleUdt.GetValue(con, pUdt, "CHANGESETID");
-            ObjContentResolved = (byte[])OracleUdt.GetValue(con, pUdt, "OBJCONTENTRESOLVED");
+            ObjContentResolved = OracleUdt.GetValue(con, pUdt, "OBJCONTENTRESOLVED") as byte[];
             Deleted = (short)OracleUdt.GetValue(con, pUdt, "DELETED");
             ContentFormat = (short)OracleUdt.GetValue(con, pUdt, "CONTENTFORMAT");
             UpdateContent = (short)OracleUdt.GetValue(con, pUdt, "UPDATECONTENT");

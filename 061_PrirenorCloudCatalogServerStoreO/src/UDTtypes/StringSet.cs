@@ -50,7 +50,7 @@ namespace Prirenor.Cloud.Catalog.Server.Store.Oracle.UDTtypes
 
         public void ToCustomObject(OracleConnection con, IntPtr pUdt)
         {
-            this.StringObject = (string)OracleUdt.GetValue(con, pUdt, "STRINGOBJECT");
+            this.StringObject = OracleUdt.GetValue(con, pUdt, "STRINGOBJECT") as string;
         }
         #endregion
     }
