@@ -346,7 +346,7 @@ namespace PrireNor.Render.View.Xml
                 break;
                 
                 case DisplayAlign.Center :
-                    align = "left";
+                    align = "center";
                     break;
                 
                 case DisplayAlign.Right :
