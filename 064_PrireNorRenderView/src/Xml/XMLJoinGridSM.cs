@@ -86,9 +86,8 @@ namespace PrireNor.Render.View.Xml
 			xmlContext.WriteAttribute("EntityDisplayName", System.Convert.ToString(control.EntityDisplayName));
 			// The rule evaluation that follows fills the visibility, editability and requirement
 			// dictionaries. RenderDisplayForm and RenderValues read them, so it must run first.
-			// With no rows the dictionaries stay empty and every rule-driven column is left out. A
-			// second render of the same instance throws, because VisibleCellList.Add meets keys
-			// that already exist.
+			// With no rows the dictionaries stay empty and every rule-driven column is left out. Each
+			// evaluation starts from empty dictionaries, so the same instance can render again.
 			var groupByXPath = control.GetGroupByXPath();
 			xmlContext.WriteAttribute("GroupByXPath", groupByXPath);
 
@@ -589,9 +588,14 @@ namespace PrireNor.Render.View.Xml
 			IList rows = controlHandler.GetValuesTO();
 			string sXpath = control.Xpath;
 
+			VisibleColumnsList.Clear();
+			VisibleCellList.Clear();
+			EditableColumnsList.Clear();
+			RequiredColumnsList.Clear();
+
 			foreach (RowItemValueTO currentRow in rows)
 			{
-				// Row keys must be unique; a repeated key makes VisibleCellList.Add throw.
+				// A repeated row key overwrites the earlier cell entry in VisibleCellList.
 				string rowXpath = sXpath + "[id=" + currentRow.Key + "]";
 				var keyVisibleCell = rowXpath;
 				for (int i = 0; i < control.Columns.Count; i++)
@@ -609,7 +613,7 @@ namespace PrireNor.Render.View.Xml
 					var guidRule = ((PrireNor.Render.Controls.SimpleControl)(object)gedColumnControl).VisibleRule;
 					visible = Evaluate(renderContext, guidRule, rowXpath);
 					// Each cell keeps its own visibility, read by RenderValues.
-					VisibleCellList.Add(keyVisibleCell + "." + keyVisible, visible);
+					VisibleCellList[keyVisibleCell + "." + keyVisible] = visible;
 
 					// Add the evaluation to the dictionary list of visibility columns
 					if (VisibleColumnsList.ContainsKey(keyVisible))
