@@ -105,6 +105,8 @@ namespace Prirenor.MD.BusinessEntities.ActionEvents
                     this.rulesReferences = new List<CatalogReference>();
                 }
 
+                this.rulesReferences.Clear();
+
                 // The value is enumerated directly, so it must not be null.
                 foreach (var item in value)
                 {
@@ -151,6 +153,8 @@ namespace Prirenor.MD.BusinessEntities.ActionEvents
                     this.interfacesInstancesReferences = new List<CatalogReference>();
                 }
 
+                this.interfacesInstancesReferences.Clear();
+
                 foreach (var item in value)
                 {
                     var catalogReference = new CatalogReference();
@@ -194,6 +198,8 @@ namespace Prirenor.MD.BusinessEntities.ActionEvents
                 {
                     this.documentsTemplatesBindingReferences = new List<CatalogReference>();
                 }
+
+                this.documentsTemplatesBindingReferences.Clear();
 
                 foreach (var item in value)
                 {
@@ -239,6 +245,8 @@ namespace Prirenor.MD.BusinessEntities.ActionEvents
                 {
                     this.messagesTemplatesBindingReferences = new List<CatalogReference>();
                 }
+
+                this.messagesTemplatesBindingReferences.Clear();
 
                 foreach (var item in value)
                 {
