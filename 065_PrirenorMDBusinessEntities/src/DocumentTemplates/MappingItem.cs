@@ -150,9 +150,6 @@ namespace Prirenor.MD.BusinessEntities.DocumentTemplates
             this.SpecialFunctionValueTo = specialFunctionValueTo;
             this.SpecialFunctionTo = specialFunctionTo;
 
-            this.IdFunctionTo = -1;
-            this.SpecialFunctionValueTo = string.Empty;
-            this.SpecialFunctionTo = string.Empty;
             this.FromPosition = fromPosition;
             this.ToPosition = toPosition;
         }
