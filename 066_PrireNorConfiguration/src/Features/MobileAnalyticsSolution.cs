@@ -11,14 +11,15 @@ namespace PrireNor.Configuration.Features
         private const string SETTING_KEY = "FT_MOB_FireBaseAnalitics";
 
         /// <summary>
-        /// Convert.ToBoolean accepts "true" or "false" in any case and returns false for null; any
-        /// other text throws.
+        /// Enabled only when the setting reads "true" in any case; a missing, empty or other value
+        /// gives false.
         /// </summary>
         public MobileAnalyticsSolution(ISettingsFactory prirenorSettings)
         {
+            bool.TryParse(Convert.ToString(prirenorSettings.GetSetting(SETTING_KEY)), out bool enabled);
             Properties = new Dictionary<string, object>
             {
-                { "enabled", Convert.ToBoolean(prirenorSettings.GetSetting(SETTING_KEY)) }
+                { "enabled", enabled }
             };
         }
 
