@@ -117,10 +117,10 @@ namespace Prirenor.DA
                 try
                 {
                     int iThreadId = (int)System.Threading.Thread.CurrentThread.ManagedThreadId;
-                    if (!m_htIdentifier.ContainsKey(iThreadId) && m_htRefs.ContainsKey(iThreadId))
+                    if (m_htIdentifier.ContainsKey(iThreadId) && m_htRefs.ContainsKey(iThreadId))
                     {
                         m_htRefs[iThreadId] -= 1;
-                        if (m_htRefs[iThreadId] <= 0)
+                        if (m_htRefs[iThreadId] < 0)
                         {
                             m_htIdentifier.Remove(iThreadId);
                             m_htRefs.Remove(iThreadId);

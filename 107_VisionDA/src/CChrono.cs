@@ -96,11 +96,11 @@ namespace Vision.DA
 				{
 					int iCurrentThreadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
 
-					if (!m_htIdentifier.ContainsKey(iCurrentThreadId) && m_htRefs.ContainsKey(iCurrentThreadId))
+					if (m_htIdentifier.ContainsKey(iCurrentThreadId) && m_htRefs.ContainsKey(iCurrentThreadId))
 					{
 						m_htRefs[iCurrentThreadId] = m_htRefs[iCurrentThreadId] - 1;
 
-						if (m_htRefs[iCurrentThreadId] <= 0)
+						if (m_htRefs[iCurrentThreadId] < 0)
 						{
 							m_htIdentifier.Remove(iCurrentThreadId);
 							m_htRefs.Remove(iCurrentThreadId);
