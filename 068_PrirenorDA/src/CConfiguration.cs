@@ -256,10 +256,13 @@ namespace Prirenor.DA
 
                 if (m_eProviderType == EProviderType.SqlServer)
                 {
-                    // Any non-empty value for Integrated Security selects NT.
-                    if (GetDSNProperty(m_sConnectionString, "Integrated Security").Length == 0)
+                    // Any non-empty value for Integrated Security other than false or no selects NT.
+                    string sIntegratedSecurity = GetDSNProperty(m_sConnectionString, "Integrated Security").Trim();
+                    if (sIntegratedSecurity.Length == 0 ||
+                        sIntegratedSecurity.Equals("false", StringComparison.OrdinalIgnoreCase) ||
+                        sIntegratedSecurity.Equals("no", StringComparison.OrdinalIgnoreCase))
                     {
-                        //IntegratedSecurity property not set
+                        //IntegratedSecurity property not set or disabled
                         iAuthenticationType = EDBAuthenticationType.SQL;
                     }
                     else

@@ -248,10 +248,12 @@ namespace Vision.DA
                 }
                 else if (m_eProviderType == EProviderType.SqlServer) //SQL 
                 {
-                    // Any non-empty Integrated Security value selects NativeSqlProvider, whatever
-                    // that value is.
-                    string sIntegratedSecurityDsn = GetDSNProperty(m_sConnectionString, "Integrated Security");
-                    if (sIntegratedSecurityDsn.Length == 0)
+                    // Any non-empty Integrated Security value other than false or no selects
+                    // Windows authentication.
+                    string sIntegratedSecurityDsn = GetDSNProperty(m_sConnectionString, "Integrated Security").Trim();
+                    if (sIntegratedSecurityDsn.Length == 0 ||
+                        sIntegratedSecurityDsn.Equals("false", StringComparison.OrdinalIgnoreCase) ||
+                        sIntegratedSecurityDsn.Equals("no", StringComparison.OrdinalIgnoreCase))
                         eAuthenticationType = EDBAuthenticationType.SqlServer_DBAuth;
                     else
                         eAuthenticationType = EDBAuthenticationType.SqlServer_WinAuth;
