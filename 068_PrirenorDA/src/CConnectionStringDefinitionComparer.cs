@@ -36,7 +36,7 @@ namespace Prirenor.DA
             // is taken directly.
             if (obj == null) { throw new System.ArgumentNullException(); }
             const ushort magicPrime = 29;
-            return obj.ProviderType.GetHashCode() * magicPrime + obj.ConnectionString.GetHashCode();
+            return obj.ProviderType.GetHashCode() * magicPrime + StringComparer.OrdinalIgnoreCase.GetHashCode(obj.ConnectionString);
         }
 
         public int Compare(CConnectionStringDefinition obj1, CConnectionStringDefinition obj2) {
