@@ -377,7 +377,7 @@ namespace Prirenor.DA
         /// </summary>
         public static void EnsureNotInAppWeb()
         {
-            // Only the detected hosting process decides this check.
+            // The forced setting, when present, or else the detected hosting process decides this check.
             if (GetIsServerApplication())
             {
                 throw new ProviderException("PreserveConnection not Allowed - This operation is not intended to be used in Web Application");
@@ -398,8 +398,13 @@ namespace Prirenor.DA
         /// </summary>
         public static bool GetIsServerApplication()
         {
-            // The result is computed once and cached for the life of the process.
-            // IsServerApplicationForced is not read here.
+            // A value set through IsServerApplicationForced takes precedence over detection.
+            if (m_bIsServerApplicationForced.HasValue)
+            {
+                return m_bIsServerApplicationForced.Value;
+            }
+
+            // The detected result is computed once and cached for the life of the process.
             if (_isServerApplication.HasValue)
             {
                 return _isServerApplication.Value;
@@ -490,7 +495,8 @@ namespace Prirenor.DA
         {
             // A missing row or NULL value converts to 0 and reports no Unicode support. A
             // non-numeric value throws.
-            var value = Convert.ToInt32(dataProvider.RunQueryScalar("SELECT BAValue FROM BIZAGIINFO WHERE BAInfo='UnicodeSupport'"));
+            var result = dataProvider.RunQueryScalar("SELECT BAValue FROM BIZAGIINFO WHERE BAInfo='UnicodeSupport'");
+            var value = result == DBNull.Value ? 0 : Convert.ToInt32(result);
             return value == 1;
         }
 

@@ -371,8 +371,7 @@ namespace Vision.DA
         /// En la aplicación web esta operación debería de implementarse de manera distinta.
         /// </summary>
         public static void EnsureNotInAppWeb() {
-            // The same check as GetIsServerApplication is used here, so it also ignores
-            // IsServerApplicationForced.
+            // The same check as GetIsServerApplication is used here, so a forced setting counts.
             if (CDAUtil.GetIsServerApplication()) {
                 throw new ProviderException("PreserveConnection not Allowed - This operation is not intended to be used in Web Application");
             }
@@ -385,8 +384,12 @@ namespace Vision.DA
         /// </summary>
         /// <returns></returns>
         public static bool GetIsServerApplication() {
+            // A value set through IsServerApplicationForced takes precedence over detection.
+            if (m_bIsServerApplicationForced.HasValue) {
+                return m_bIsServerApplicationForced.Value;
+            }
             // The result is cached for the life of the process after the first call, since the
-            // process name cannot change. IsServerApplicationForced is not consulted here.
+            // process name cannot change.
             if (_isServerApplication != null) {
                 return _isServerApplication.Value;
             }
