@@ -86,16 +86,24 @@ namespace Prirenor.DA
       public static void Write( IDataProvider oProv, bool bAddThreadInfo, params string[] asLog )
       {
          TextWriter oWriter = null;
-         // Keeps retrying the open, pausing briefly each time, until it succeeds. This lets
-         // concurrent writers take turns on the file. The loop only ends once a writer has been
-         // obtained.
+         // Keeps retrying the open, pausing briefly each time, while the file is busy. This lets
+         // concurrent writers take turns on the file. Errors other than a busy file are passed
+         // to the caller.
          do
          {
             try
             {
                oWriter = File.AppendText( FileName );
             }
-            catch
+            catch( DirectoryNotFoundException )
+            {
+               throw;
+            }
+            catch( PathTooLongException )
+            {
+               throw;
+            }
+            catch( IOException )
             {
             }
             Thread.Sleep( 1 );

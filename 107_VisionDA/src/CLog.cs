@@ -113,13 +113,21 @@ namespace Vision.DA
 			// Try to open the file until it is not null 
 			do 
 			{
-				// This retries every millisecond, without limit, until the file opens. If the file
-				// can never be opened, the call never returns.
+				// This retries every millisecond while the file is busy. Errors other than a busy
+				// file are passed to the caller.
 				try 
 				{
 					oWriter = File.AppendText(FileName);
 				} 
-				catch 
+				catch (DirectoryNotFoundException)
+				{
+					throw;
+				}
+				catch (PathTooLongException)
+				{
+					throw;
+				}
+				catch (IOException)
 				{
 				}
 				Thread.Sleep(1);	// force waiting
