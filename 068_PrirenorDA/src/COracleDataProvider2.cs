@@ -11,8 +11,8 @@ namespace Prirenor.DA
     public class COracleDataProvider2 : COracleDataProviderBase
     {
         /// <summary>
-        /// Set only through the two-argument constructor; every other constructor,
-        /// CreateNewProvider included, leaves it false.
+        /// Set only through the two-argument constructor; every other constructor
+        /// leaves it false. CreateNewProvider carries it over.
         /// </summary>
         private readonly bool _forceOracleNumberFill;
         /// <summary>
@@ -57,9 +57,8 @@ namespace Prirenor.DA
 
         public override IDataProvider CreateNewProvider(CConfiguration oConfiguration)
         {
-            // The new provider is built without the force flag, so the value held by this instance
-            // does not carry over to it.
-            return new COracleDataProvider2(oConfiguration);
+            // The new provider is built with the force flag held by this instance.
+            return new COracleDataProvider2(oConfiguration, _forceOracleNumberFill);
         }
 
         /// <summary>

@@ -12,6 +12,7 @@ namespace Vision.DA
     {
 	    /// <summary>
 	    /// Only set by the two-argument constructor; every other constructor leaves it false.
+	    /// CreateNewProvider carries it over.
 	    /// </summary>
 	    private readonly bool _forceOracleNumberFill;
         /// <summary>
@@ -64,9 +65,8 @@ namespace Vision.DA
         /// <returns>A new provider that is desired to be used for accessing an Oracle server</returns>
         public override IDataProvider CreateNewProvider(CConfiguration oConfiguration)
         {
-            // The rebuilt provider does not keep _forceOracleNumberFill, so a provider created
-            // with true yields one with false.
-            return new COracleDataProvider2(oConfiguration);
+            // The rebuilt provider keeps _forceOracleNumberFill.
+            return new COracleDataProvider2(oConfiguration, _forceOracleNumberFill);
         }
 
         /// <summary>
