@@ -576,13 +576,16 @@ namespace Prirenor.DA
 
             // Rows must exist before the queued LOB values are written, so the insert script runs
             // first.
-            this.RunQuery(massiveInsertResponse.ExecutionScript);
+            if (massiveInsertResponse.ExecutionScript != string.Empty)
+            {
+                this.RunQuery(massiveInsertResponse.ExecutionScript);
+            }
             
             // One UPDATE runs per queued value. RunQuery clears the parameter list after each run,
             // so both parameters are added again for every container.
             foreach (var blobUpdateContainer in massiveInsertResponse.BlobUpdateContainers)
             {
-                string blobUpdateScript = "UPDATE {0} SET {1} = @param WHERE {2} = '@blobUpdateContainerId'";
+                string blobUpdateScript = "UPDATE {0} SET {1} = @param WHERE {2} = @blobUpdateContainerId";
                 this.AddParameter(@"@param",
                                 blobUpdateContainer.DataType,
                                 blobUpdateContainer.Length,
@@ -828,7 +831,7 @@ namespace Prirenor.DA
             }
             else
             {
-                values = row[dataColumn.ColumnName].ToString();
+                values = Convert.ToString(row[dataColumn.ColumnName], CultureInfo.InvariantCulture);
             }
 
             response.StringResponse = values;
@@ -893,7 +896,7 @@ namespace Prirenor.DA
             }
             else
             {
-                values = row[dataColumn.ColumnName].ToString();
+                values = Convert.ToString(row[dataColumn.ColumnName], CultureInfo.InvariantCulture);
             }
             return values;
         }
@@ -3930,11 +3933,14 @@ namespace Prirenor.DA
                     // Each Start adds one to the thread's count, and EndReusedConnection releases
                     // the connection only when the count is back at zero. Worked: Start, Start,
                     // End leaves the connection open (count 1), and the second End closes it.
-                    if (!reuseCounter.ContainsKey(System.Threading.Thread.CurrentThread.GetHashCode()))
+                    lock (reuseCounter)
                     {
-                        reuseCounter.Add(System.Threading.Thread.CurrentThread.GetHashCode(), 0);
+                        if (!reuseCounter.ContainsKey(System.Threading.Thread.CurrentThread.GetHashCode()))
+                        {
+                            reuseCounter.Add(System.Threading.Thread.CurrentThread.GetHashCode(), 0);
+                        }
+                        reuseCounter[System.Threading.Thread.CurrentThread.GetHashCode()]++; //Se incrementa el contador de conexiones re-utilizadas
                     }
-                    reuseCounter[System.Threading.Thread.CurrentThread.GetHashCode()]++; //Se incrementa el contador de conexiones re-utilizadas
                     oCachedConnection.IsConnReused = true;
                 }
                 CChrono.Stop(CChrono.prefixDB);
@@ -4040,20 +4046,23 @@ namespace Prirenor.DA
                 CChrono.Start(CChrono.prefixDB);
                 // An End with no matching Start takes the count from 0 to -1. Nothing is released,
                 // and the entry is removed just below.
-                if (!reuseCounter.ContainsKey(System.Threading.Thread.CurrentThread.GetHashCode()))
+                lock (reuseCounter)
                 {
-                    reuseCounter.Add(System.Threading.Thread.CurrentThread.GetHashCode(), 0);
-                }
-                reuseCounter[System.Threading.Thread.CurrentThread.GetHashCode()]--;
-                if (reuseCounter[System.Threading.Thread.CurrentThread.GetHashCode()] == 0)
-                {
-                    UnregisterConnectionFromCache(false, false, true, "EndReusedConnection", false);
-                }
-                // Entries at or below zero are removed, so the static dictionary does not keep
-                // finished threads.
-                if(reuseCounter[System.Threading.Thread.CurrentThread.GetHashCode()] <=0)
-                {
-                    reuseCounter.Remove(System.Threading.Thread.CurrentThread.GetHashCode());
+                    if (!reuseCounter.ContainsKey(System.Threading.Thread.CurrentThread.GetHashCode()))
+                    {
+                        reuseCounter.Add(System.Threading.Thread.CurrentThread.GetHashCode(), 0);
+                    }
+                    reuseCounter[System.Threading.Thread.CurrentThread.GetHashCode()]--;
+                    if (reuseCounter[System.Threading.Thread.CurrentThread.GetHashCode()] == 0)
+                    {
+                        UnregisterConnectionFromCache(false, false, true, "EndReusedConnection", false);
+                    }
+                    // Entries at or below zero are removed, so the static dictionary does not keep
+                    // finished threads.
+                    if(reuseCounter[System.Threading.Thread.CurrentThread.GetHashCode()] <=0)
+                    {
+                        reuseCounter.Remove(System.Threading.Thread.CurrentThread.GetHashCode());
+                    }
                 }
                 CChrono.Stop(CChrono.prefixDB);
             }
@@ -4149,6 +4158,7 @@ namespace Prirenor.DA
                 throw new ProviderException(string.Format("{0} not Allowed - There is no reused connection registered", sOperationName));
             }
             bool bIsClosed = oCachedConnection.DbConnection.Connection.State == ConnectionState.Closed;
+            Exception oCommitError = null;
             if (bEndTransaction)
             {
                 if (!bIsClosed)
@@ -4180,6 +4190,9 @@ namespace Prirenor.DA
                             CDALogUtil.LogCommitError(oQueryLog, oCachedConnection.DbConnection.TransactionQueriesLog, ex);
                         if (bRollback && m_bLogActive)
                             CDALogUtil.LogRollbackError(oQueryLog, oCachedConnection.DbConnection.TransactionQueriesLog, ex);
+                        // A failed commit is thrown once the connection is released below.
+                        if (bCommit)
+                            oCommitError = ex;
                     }
                 }
                 else
@@ -4214,6 +4227,11 @@ namespace Prirenor.DA
             if (bEndReuse)
             {
                 oCachedConnection.IsConnReused = false;
+            }
+
+            if (oCommitError != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(oCommitError).Throw();
             }
         }
         #endregion
@@ -4380,7 +4398,7 @@ namespace Prirenor.DA
                             // The chosen name is written back into the parameter object. Commands
                             // bind by name, and getParameters later adds the parameter under this
                             // name.
-                            string sParamName = getValidParamName(((COracleParameter)alParams[iParamInSQLIndex]).ParameterName, alParams, iParamInSQLIndex - 1);
+                            string sParamName = getValidParamName(((COracleParameter)alParams[iParamInSQLIndex]).ParameterName, alParams, iParamInSQLIndex);
                             ((COracleParameter)alParams[iParamInSQLIndex]).ParameterName = sParamName;
 
                             sbQuery.Append(sQuery.Substring(iPrevParamPos, iCharPos - iPrevParamPos));
@@ -4619,7 +4637,7 @@ namespace Prirenor.DA
                     case "Int64":
                     case "Float":
                     case "Double":
-                    case "Decimal": return oValue.ToString();
+                    case "Decimal": return Convert.ToString(oValue, CultureInfo.InvariantCulture);
 
                     case "DBNull":
                     case "Empty":

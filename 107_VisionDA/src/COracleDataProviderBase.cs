@@ -3543,12 +3543,15 @@ namespace Vision.DA
 
 					// Start and End calls nest per thread. After two starts, the first End only
 					// lowers the count, and the second one releases the connection.
-					if (!reuseCounter.ContainsKey(System.Threading.Thread.CurrentThread.GetHashCode()))
+					lock (reuseCounter)
 					{
-						reuseCounter.Add(System.Threading.Thread.CurrentThread.GetHashCode(), 0);
+						if (!reuseCounter.ContainsKey(System.Threading.Thread.CurrentThread.GetHashCode()))
+						{
+							reuseCounter.Add(System.Threading.Thread.CurrentThread.GetHashCode(), 0);
+						}
+						//Must be done anyway!
+						reuseCounter[System.Threading.Thread.CurrentThread.GetHashCode()]++;
 					}
-					//Must be done anyway!
-					reuseCounter[System.Threading.Thread.CurrentThread.GetHashCode()]++;
 					oCachedConnection.IsConnReused = true;
 
 				}
@@ -3663,6 +3666,8 @@ namespace Vision.DA
 				//Increment chrono counter
 				CChrono.Start(CChrono.prefixDB);
 
+				lock (reuseCounter)
+				{
 				if (!reuseCounter.ContainsKey(System.Threading.Thread.CurrentThread.GetHashCode()))
 				{
 					reuseCounter.Add(System.Threading.Thread.CurrentThread.GetHashCode(), 0);
@@ -3682,6 +3687,7 @@ namespace Vision.DA
 				if (reuseCounter[System.Threading.Thread.CurrentThread.GetHashCode()] <= 0)
 				{
 					reuseCounter.Remove(System.Threading.Thread.CurrentThread.GetHashCode());
+				}
 				}
 
 				//Decrement chrono counter
@@ -3789,6 +3795,7 @@ namespace Vision.DA
 			}
 
 			bool bIsConnClosed = oCachedCnTran.DbConnection.Connection.State == ConnectionState.Closed;
+			Exception oCommitError = null;
 
 			if (bHasTransaction)
 			{
@@ -3833,6 +3840,12 @@ namespace Vision.DA
 						{
 							CDALogUtil.LogRollbackError(oQueryLog, oCachedCnTran.DbConnection.TransactionQueriesLog, e);
 						}
+
+						// A failed commit is thrown once the connection is released below.
+						if (bCommit)
+						{
+							oCommitError = e;
+						}
 					}
 				}
 				else if (bEnsureNotClosedConn)
@@ -3869,6 +3882,11 @@ namespace Vision.DA
 			{
 				//Overrides all the values to a non-reused-connection state
 				oCachedCnTran.IsConnReused = false;
+			}
+
+			if (oCommitError != null)
+			{
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(oCommitError).Throw();
 			}
 		}//UnregisterConnectionFromCache
 
@@ -4243,7 +4261,7 @@ namespace Vision.DA
 					case "Float":
 					case "Double":
 					case "Decimal":
-						return oValue.ToString();
+						return System.Convert.ToString(oValue, System.Globalization.CultureInfo.InvariantCulture);
 
 					case "DBNull":
 					case "Empty":
