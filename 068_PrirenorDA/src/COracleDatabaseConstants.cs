@@ -375,29 +375,12 @@ namespace Prirenor.DA
             // Open the builder and replace top sentence
             StringBuilder sOutput = new StringBuilder();
 
-            // Try to find the WHERE clause
-            int iWhere = sql.ToLower().IndexOf("where");
-            // The match is case-insensitive on the lowered copy, but its index is applied to the
-            // original text, which works because lowering keeps the length unchanged for these
-            // characters.
-            if (iWhere > 0)
-            {
-                // Keeps everything before the keyword, then emits an upper-case WHERE with the row
-                // limit ahead of the original condition; for top 10, "SELECT * FROM T where A=1"
-                // becomes "SELECT * FROM T WHERE rownum <= 10 AND A=1".
-                sOutput.Append(sql.Substring(0, iWhere));
-                sOutput.AppendFormat("WHERE rownum <= {0} AND ", top);
-                // Skipping six characters drops the five letters of "where" plus the single
-                // character that follows them, which is assumed to be a separator.
-                sOutput.Append(sql.Substring(iWhere + 6));
-            }
-            else
-            {
-                sOutput.Append(sql);
-                // With no WHERE clause, the limit is appended at the very end, so any ORDER BY or
-                // GROUP BY already in the text would come before it.
-                sOutput.AppendFormat(" WHERE rownum <= {0}", top);
-            }
+            // The query is wrapped as an inline view, so the row limit applies after its own
+            // filtering, grouping and ordering; for top 10, "SELECT * FROM T where A=1" becomes
+            // "SELECT * FROM (SELECT * FROM T where A=1) WHERE rownum <= 10".
+            sOutput.Append("SELECT * FROM (");
+            sOutput.Append(sql);
+            sOutput.AppendFormat(") WHERE rownum <= {0}", top);
 
             return sOutput.ToString();
         }

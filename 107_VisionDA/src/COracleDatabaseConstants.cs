@@ -410,27 +410,13 @@ namespace Vision.DA
 		/// <returns></returns>
 		public string replaceTopSentence(string sql, int top)
 		{
-			// Only the first "where" in the lowercased text is found, which may be inside a column
-			// name, string literal or subquery. If it is at position 0, the else branch appends a
-			// second WHERE.
+			// The query is wrapped as an inline view, so the limit applies after its own filtering,
+			// grouping and ordering, e.g. "SELECT * FROM t WHERE a=1" becomes "SELECT * FROM
+			// (SELECT * FROM t WHERE a=1) WHERE rownum <= 10".
 			var sb = new System.Text.StringBuilder();
-			int whereindex = sql.ToLower().IndexOf("where");
-			if (whereindex > 0)
-			{
-				sb.Append(sql.Substring(0, whereindex));
-				sb.AppendFormat("WHERE rownum <= {0} AND ", top);
-				// Skips the 5 letters of "where" plus one following character; the appended "AND "
-				// supplies the spacing, e.g. "SELECT * FROM t WHERE a=1" becomes "SELECT * FROM t
-				// WHERE rownum <= 10 AND a=1".
-				sb.Append(sql.Substring(whereindex + 6));
-			}
-			else
-			{
-				sb.Append(sql);
-				// With no WHERE, the limit is appended at the end, after any ORDER BY or GROUP BY
-				// clause.
-				sb.AppendFormat(" WHERE rownum <= {0}", top);
-			}
+			sb.Append("SELECT * FROM (");
+			sb.Append(sql);
+			sb.AppendFormat(") WHERE rownum <= {0}", top);
 
 			return sb.ToString();
 		}
