@@ -64,32 +64,33 @@ namespace Prirenor.DA
         public COracleParameter(string sParameterName, EDataType eDataType, int iSize, byte iPrecision, byte iScale, object oValue, EParamDirection eDirection)
         {
 
-            // The precision and scale passed in are overwritten by the defaults for the type; for
-            // a Decimal they always become 18 and 4.
-            GetColumnParameters(eDataType, iSize, out iPrecision, out iScale, out iSize);
+            // The precision and scale passed in are kept; a precision of 0 (not given, as
+            // GlobalDataAdapter passes) takes both from the type defaults, as does the size.
+            byte iDefPrecision, iDefScale;
+            GetColumnParameters(eDataType, iSize, out iDefPrecision, out iDefScale, out iSize);
 
             paramName = GetCleanParameterName(sParameterName);
             dataType = eDataType;
             dbDataType = getOracleDataType(eDataType);
             size = iSize;
-            precision = iPrecision;
-            scale = iScale;
+            precision = iPrecision == 0 ? iDefPrecision : iPrecision;
+            scale = iPrecision == 0 ? iDefScale : iScale;
             paramValue = oValue;
             direction = (ParameterDirection)eDirection;
         }
 
         public COracleParameter(string sParameterName, EDataType eDataType, int iSize, byte iPrecision, byte iScale, object oValue, EParamDirection eDirection, string sSourceColumn, bool bUseCurrentSourceColumnValue)
         {
-            // As in the overload above, explicit precision and scale are replaced by the defaults
-            // for the type.
-            GetColumnParameters(eDataType, iSize, out iPrecision, out iScale, out iSize);
+            // As in the overload above, explicit precision and scale are kept.
+            byte iDefPrecision, iDefScale;
+            GetColumnParameters(eDataType, iSize, out iDefPrecision, out iDefScale, out iSize);
 
             paramName = GetCleanParameterName(sParameterName);
             dataType = eDataType;
             dbDataType = getOracleDataType(eDataType);
             size = iSize;
-            precision = iPrecision;
-            scale = iScale;
+            precision = iPrecision == 0 ? iDefPrecision : iPrecision;
+            scale = iPrecision == 0 ? iDefScale : iScale;
             paramValue = oValue;
             direction = (ParameterDirection)eDirection;
 
@@ -300,9 +301,8 @@ namespace Prirenor.DA
                     dbDataType = OracleDbType.Decimal;
                     break;
                 case EDataType.Money:
-                    // Currency is bound as Int32, although GetColumnParameters gives it a scale of
-                    // 4.
-                    dbDataType = OracleDbType.Int32;
+                    // Currency is bound as Decimal, matching the scale of 4 from GetColumnParameters.
+                    dbDataType = OracleDbType.Decimal;
                     break;
                 case EDataType.Numeric:
                     dbDataType = OracleDbType.Double;

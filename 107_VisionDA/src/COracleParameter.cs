@@ -83,16 +83,17 @@ namespace Vision.DA
         /// <param name="eDirection"></param>
         public COracleParameter(string sParameterName, EDataType eDataType, int iSize, byte iPrecision, byte iScale, object oValue, EParamDirection eDirection)
         {
-            // The caller's precision and scale are overwritten by the per-type defaults, so types
-            // without a case in the switch always end up with 0 and 0.
-            GetColumnParameters(eDataType, iSize, out iPrecision, out iScale, out iSize);
+            // The caller's precision and scale are kept; a precision of 0 (not given) takes both
+            // from the per-type defaults, as does the size.
+            byte iDefPrecision, iDefScale;
+            GetColumnParameters(eDataType, iSize, out iDefPrecision, out iDefScale, out iSize);
 
             paramName = GetCleanParameterName(sParameterName);
             dataType = eDataType;
             dbDataType = getOracleDataType(eDataType);
             size = iSize;
-            this.precision = iPrecision;
-            this.scale = iScale;
+            this.precision = iPrecision == 0 ? iDefPrecision : iPrecision;
+            this.scale = iPrecision == 0 ? iDefScale : iScale;
             paramValue = oValue;
             direction = (ParameterDirection)eDirection;
         }
@@ -100,14 +101,15 @@ namespace Vision.DA
         public COracleParameter(string sParameterName, EDataType eDataType, int iSize, byte iPrecision, byte iScale, object oValue,
                             EParamDirection eDirection, string sSourceColumn, bool bUseCurrentSourceColumnValue)
         {
-            GetColumnParameters(eDataType, iSize, out iPrecision, out iScale, out iSize);
+            byte iDefPrecision, iDefScale;
+            GetColumnParameters(eDataType, iSize, out iDefPrecision, out iDefScale, out iSize);
 
             paramName = GetCleanParameterName(sParameterName);
             dataType = eDataType;
             dbDataType = getOracleDataType(eDataType);
             size = iSize;
-            this.precision = iPrecision;
-            this.scale = iScale;
+            this.precision = iPrecision == 0 ? iDefPrecision : iPrecision;
+            this.scale = iPrecision == 0 ? iDefScale : iScale;
             paramValue = oValue;
             direction = (ParameterDirection)eDirection;
 
