@@ -3004,6 +3004,8 @@ namespace Prirenor.DA
                 {
                     _oCachedConnection = RegisterConnectionInCache();
 
+                    lock (reuseCounter)
+                    {
                     // Counts the reuses of the current thread
                     if (!reuseCounter.ContainsKey(System.Threading.Thread.CurrentThread.GetHashCode()))
                     {
@@ -3016,6 +3018,7 @@ namespace Prirenor.DA
                     }
 
                     reuseCounter[System.Threading.Thread.CurrentThread.GetHashCode()] += 1;
+                    }
                     // IsConnReused stops Commit and Rollback from closing the connection until
                     // EndReusedConnection runs.
                     _oCachedConnection.IsConnReused = true;
@@ -3140,6 +3143,8 @@ namespace Prirenor.DA
                 // Log Start Time
                 CChrono.Start(CChrono.prefixDB);
 
+                lock (reuseCounter)
+                {
                 // Counts the reuses of the current thread
                 if (!reuseCounter.ContainsKey(System.Threading.Thread.CurrentThread.GetHashCode()))
                 {
@@ -3158,6 +3163,7 @@ namespace Prirenor.DA
                 if (reuseCounter[System.Threading.Thread.CurrentThread.GetHashCode()] <= 0)
                 {
                     reuseCounter.Remove(System.Threading.Thread.CurrentThread.GetHashCode());
+                }
                 }
                 
                 // Log End Time
@@ -3239,6 +3245,7 @@ namespace Prirenor.DA
                 return;
 
             bool bClosed = _oCachedConnection.DbConnection.Connection.State == ConnectionState.Closed;
+            Exception oCommitError = null;
 
             if (bEndTransaction)
             {
@@ -3283,6 +3290,11 @@ namespace Prirenor.DA
                     }
                     catch (Exception ex)
                     {
+                        if (bCommit)
+                        {
+                            oCommitError = ex;
+                        }
+
                         if (bCommit && m_bLogActive)
                         {
                             CDALogUtil.LogCommitError(oQueryLog, _oCachedConnection.DbConnection.TransactionQueriesLog, ex);                            
@@ -3344,6 +3356,11 @@ namespace Prirenor.DA
             if (bEndReuse)
             {
                 _oCachedConnection.IsConnReused = false;
+            }
+
+            if (oCommitError != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(oCommitError).Throw();
             }
         }
 
@@ -3529,7 +3546,7 @@ namespace Prirenor.DA
                     case "Float":
                     case "Double":
                     case "Decimal":
-                        return oValue.ToString();
+                        return Convert.ToString(oValue, CultureInfo.InvariantCulture);
 
                     case "DBNull":
                     case "Empty":

@@ -2375,10 +2375,13 @@ namespace Vision.DA
                     // hash code. The connection is released only when EndReusedConnection brings
                     // the count back to 0. Example: Start, Start, End leaves 1 and keeps the
                     // connection; a further End reaches 0 and releases it.
-                    if (!reuseCounter.ContainsKey(Thread.CurrentThread.GetHashCode()))
-                        reuseCounter.Add(Thread.CurrentThread.GetHashCode(), 0);
+                    lock (reuseCounter)
+                    {
+                        if (!reuseCounter.ContainsKey(Thread.CurrentThread.GetHashCode()))
+                            reuseCounter.Add(Thread.CurrentThread.GetHashCode(), 0);
 
-                    reuseCounter[Thread.CurrentThread.GetHashCode()]++;
+                        reuseCounter[Thread.CurrentThread.GetHashCode()]++;
+                    }
                     oCachedConnection.IsConnReused = true;
                 }
                 finally
@@ -2471,16 +2474,19 @@ namespace Vision.DA
 
                 // An End without a matching Start goes from 0 to -1 and never hits 0, so nothing
                 // is unregistered and the entry is just removed.
-                if (!reuseCounter.ContainsKey(Thread.CurrentThread.GetHashCode()))
-                    reuseCounter.Add(Thread.CurrentThread.GetHashCode(), 0);
+                lock (reuseCounter)
+                {
+                    if (!reuseCounter.ContainsKey(Thread.CurrentThread.GetHashCode()))
+                        reuseCounter.Add(Thread.CurrentThread.GetHashCode(), 0);
 
-                reuseCounter[Thread.CurrentThread.GetHashCode()]--;
+                    reuseCounter[Thread.CurrentThread.GetHashCode()]--;
 
-                if (reuseCounter[Thread.CurrentThread.GetHashCode()] == 0)
-                    UnregisterConnectionFromCache(false, false, true, "EndReusedConnection", false);
+                    if (reuseCounter[Thread.CurrentThread.GetHashCode()] == 0)
+                        UnregisterConnectionFromCache(false, false, true, "EndReusedConnection", false);
 
-                if (reuseCounter[Thread.CurrentThread.GetHashCode()] <= 0)
-                    reuseCounter.Remove(Thread.CurrentThread.GetHashCode());
+                    if (reuseCounter[Thread.CurrentThread.GetHashCode()] <= 0)
+                        reuseCounter.Remove(Thread.CurrentThread.GetHashCode());
+                }
 
                 CChrono.Stop(CChrono.prefixDB);
             }
@@ -2571,6 +2577,7 @@ namespace Vision.DA
                 throw new ProviderException(string.Format("{0} not Allowed - There is no reused connection registered", sOperationName));
 
             bool bAlreadyClosed = (oCachedConn.DbConnection.Connection.State == ConnectionState.Closed);
+            Exception oCommitError = null;
             if (bTransactionEnd)
             {
                 if (!bAlreadyClosed)
@@ -2602,6 +2609,10 @@ namespace Vision.DA
 
                         if (bRollback && m_bLogActive)
                             CDALogUtil.LogRollbackError(oQueryLog, oCachedConn.DbConnection.TransactionQueriesLog, ex);
+
+                        // A failed commit is thrown once the connection is released below.
+                        if (bCommit)
+                            oCommitError = ex;
                     }
                 }
                 else if (bEnsureNotClosedConn)
@@ -2638,6 +2649,9 @@ namespace Vision.DA
             {
                 oCachedConn.IsConnReused = false;
             }
+
+            if (oCommitError != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(oCommitError).Throw();
         }
 
         #endregion Methods
@@ -2785,7 +2799,7 @@ namespace Vision.DA
                 case "Float":
                 case "Double":
                 case "Decimal":
-                    return oValue.ToString();
+                    return Convert.ToString(oValue, System.Globalization.CultureInfo.InvariantCulture);
                 case "DBNull":
                 case "Empty":
                     return "NULL";
