@@ -606,8 +606,8 @@ namespace Prirenor.DA
             {
                 sbr.Append(sql.Substring(0, iPos));
                 // The 6 characters of "select" are skipped and the text after them follows the new
-                // TOP clause. An existing TOP is not removed, so "SELECT TOP 5 a" would produce
-                // "SELECT TOP n  TOP 5 a".
+                // TOP clause. An existing TOP is removed below, so "SELECT TOP 5 a" produces
+                // "SELECT TOP n  a".
                 sPart = sql.Substring(6 + iPos);
             }
             else
@@ -619,6 +619,23 @@ namespace Prirenor.DA
             }
 
             //Replace the Top number
+            string sRest = sPart.TrimStart();
+            if (sRest.Length > 3 && sRest.StartsWith("top", System.StringComparison.OrdinalIgnoreCase)
+                && (char.IsWhiteSpace(sRest[3]) || sRest[3] == '('))
+            {
+                sRest = sRest.Substring(3).TrimStart();
+                int iEnd = 0;
+                if (sRest.StartsWith("("))
+                {
+                    iEnd = sRest.IndexOf(')') + 1;
+                }
+                else
+                {
+                    while (iEnd < sRest.Length && char.IsDigit(sRest[iEnd])) iEnd++;
+                }
+                sPart = " " + sRest.Substring(iEnd).TrimStart();
+            }
+
             sbr.AppendFormat("SELECT TOP {0} ", top);
             sbr.Append(sPart);
 

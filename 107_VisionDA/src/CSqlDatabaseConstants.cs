@@ -492,6 +492,20 @@ namespace Vision.DA
             else
                 sActualQuery = sql.Substring(6);
 
+            // An existing TOP is removed, so "SELECT TOP 5 a" becomes "SELECT TOP n  a".
+            string sRest = sActualQuery.TrimStart();
+            if (sRest.Length > 3 && sRest.StartsWith("top", System.StringComparison.OrdinalIgnoreCase)
+                && (char.IsWhiteSpace(sRest[3]) || sRest[3] == '('))
+            {
+                sRest = sRest.Substring(3).TrimStart();
+                int iEnd = 0;
+                if (sRest.StartsWith("("))
+                    iEnd = sRest.IndexOf(')') + 1;
+                else
+                    while (iEnd < sRest.Length && char.IsDigit(sRest[iEnd])) iEnd++;
+                sActualQuery = " " + sRest.Substring(iEnd).TrimStart();
+            }
+
             sbQueryTop.AppendFormat("SELECT TOP {0} ", top);
             sbQueryTop.Append(sActualQuery);
 
