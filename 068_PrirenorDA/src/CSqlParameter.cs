@@ -270,9 +270,8 @@ namespace Prirenor.DA
                     oSqlDbType = System.Data.SqlDbType.Money;
                     break;
                 case Defs.EDataType.Numeric:
-                    // Numeric is mapped to Float rather than Decimal, so values are sent as
-                    // approximate floating point.
-                    oSqlDbType = System.Data.SqlDbType.Float;
+                    // Numeric is mapped to Decimal, so values are sent as exact decimals.
+                    oSqlDbType = System.Data.SqlDbType.Decimal;
                     break;
                 case Defs.EDataType.Real:
                     oSqlDbType = System.Data.SqlDbType.Real;

@@ -314,9 +314,8 @@ namespace Vision.DA
                     returnValue = System.Data.SqlDbType.Money;
                     break;
                 case EDataType.Numeric:
-                    // Numeric maps to FLOAT rather than DECIMAL, so values go through approximate
-                    // floating-point semantics.
-                    returnValue = System.Data.SqlDbType.Float;
+                    // Numeric maps to DECIMAL, so values are sent as exact decimals.
+                    returnValue = System.Data.SqlDbType.Decimal;
                     break;
                 case EDataType.Float:
                     returnValue = System.Data.SqlDbType.Real;
