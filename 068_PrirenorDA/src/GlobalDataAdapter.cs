@@ -499,7 +499,7 @@ namespace Prirenor.DA
                 if (px.dtTable.Equals(py.dtTable) &&
                     px.sIdColumn.Equals(py.sIdColumn) &&
                     px.sGuidColumn.Equals(py.sGuidColumn) &&
-                    px.sRelationList.Equals(py.sRelationList))
+                    RelationListsEqual(px.sRelationList, py.sRelationList))
                 {
                     return true;
                 }
@@ -516,6 +516,35 @@ namespace Prirenor.DA
             public static bool operator !=(sConfigurationTable px, sConfigurationTable py)
             {
                 return !px.Equals(py);
+            }
+
+            /// <summary>
+            /// Compares two relation lists element by element.
+            /// </summary>
+            /// <param name="x">The first relation list.</param>
+            /// <param name="y">The second relation list.</param>
+            /// <returns>true if both lists hold equal relations in the same order</returns>
+            private static bool RelationListsEqual(sConfigurationRelation[] x, sConfigurationRelation[] y)
+            {
+                if (x == null || y == null)
+                {
+                    return x == y;
+                }
+
+                if (x.Length != y.Length)
+                {
+                    return false;
+                }
+
+                for (int i = 0; i < x.Length; i++)
+                {
+                    if (x[i] != y[i])
+                    {
+                        return false;
+                    }
+                }
+
+                return true;
             }
 
             /// <summary>

@@ -128,10 +128,10 @@ namespace Vision.DA
             /// to compare if the Configuration Table are Equals
             public static bool operator ==(sConfigurationTable px, sConfigurationTable py)
             {
-                // Compares the relation arrays by reference, so two tables with equal but separate
-                // relation arrays are not equal. A null dtTable, column name or relation list
+                // Compares the relation arrays element by element. A null dtTable or column name
                 // throws NullReferenceException.
-                if (px.dtTable.Equals(py.dtTable) && px.sIdColumn.Equals(py.sIdColumn) && px.sGuidColumn.Equals(py.sGuidColumn) && px.sRelationList.Equals(py.sRelationList)) return true;
+                if (px.dtTable.Equals(py.dtTable) && px.sIdColumn.Equals(py.sIdColumn) && px.sGuidColumn.Equals(py.sGuidColumn) &&
+                    (px.sRelationList == null || py.sRelationList == null ? px.sRelationList == py.sRelationList : System.Linq.Enumerable.SequenceEqual(px.sRelationList, py.sRelationList))) return true;
 
                 return false;
             }
