@@ -53,15 +53,18 @@ namespace Prirenor.DA
         public static bool ReturnConnectionToPool(OracleConnection newConnection)
         {
             int hashconn = newConnection.GetHashCode();
-            if (outcon.Contains(hashconn))
+            lock (queuedconnections)
             {
-                lock (queuedconnections)
+                lock (outcon)
                 {
-                    queuedconnections.Enqueue(newConnection);
-                }
-                outcon.Remove(hashconn);
+                    if (outcon.Contains(hashconn))
+                    {
+                        queuedconnections.Enqueue(newConnection);
+                        outcon.Remove(hashconn);
 
-                return true;
+                        return true;
+                    }
+                }
             }
 
             return false;

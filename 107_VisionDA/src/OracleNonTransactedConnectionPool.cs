@@ -48,26 +48,24 @@ namespace Vision.DA
 
 
         /// <summary>
-        /// Returns false when the connection was not handed out by this pool. Reading outcon here
-        /// takes no lock, while it is locked in GetOpenAndNonTransactedConnectionFromPool.
+        /// Returns false when the connection was not handed out by this pool. Both lists are read
+        /// and changed under the same locks, in the same order, as in
+        /// GetOpenAndNonTransactedConnectionFromPool.
         /// </summary>
         public static bool ReturnConnectionToPool(OracleConnection newConnection)
         {
             int hashcon = newConnection.GetHashCode();
-            if (outcon.Contains(hashcon))
+            lock (queuedconnections)
             {
-                lock (queuedconnections)
+                lock (outcon)
                 {
-                    queuedconnections.Enqueue(newConnection);
+                    if (outcon.Contains(hashcon))
+                    {
+                        queuedconnections.Enqueue(newConnection);
+                        outcon.Remove(hashcon);
+                        return true;
+                    }
                 }
-                try
-                {
-                    outcon.Remove(hashcon);
-                }
-                catch
-                {
-                }
-                return true;
             }
             return false;
         }
