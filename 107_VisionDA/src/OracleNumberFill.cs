@@ -37,8 +37,8 @@ namespace Vision.DA
         /// <param name="forceFillWithOracleNumber">Fill the dataset using an OracleDataReader, instead of using an OracleDataAdapter.</param>
         public void Fill(DataSet oDs, OracleCommand oCmd, string sTableName, bool forceFillWithOracleNumber)
         {
-            // The forced path skips the adapter entirely, so the target table must already exist
-            // in the DataSet, because the fallback removes it by name.
+            // The forced path skips the adapter entirely; a table of that name already in the
+            // DataSet is replaced.
             if (forceFillWithOracleNumber)
             {
                 FillUsingOracleNumber(oCmd, oDs, sTableName);
@@ -75,9 +75,10 @@ namespace Vision.DA
 
         private static void FillUsingOracleNumber(OracleCommand command, DataSet dataSet, string tableName)
         {
-            // CloseConnection ties the connection's lifetime to the reader, and KeyInfo is needed
-            // so the schema table reports IsKey and BaseTableName for each column.
-            OracleDataReader reader = command.ExecuteReader(CommandBehavior.KeyInfo | CommandBehavior.CloseConnection);
+            // KeyInfo is needed so the schema table reports IsKey and BaseTableName for each
+            // column. The reader is closed here; the connection stays with the provider.
+            using (OracleDataReader reader = command.ExecuteReader(CommandBehavior.KeyInfo))
+            {
             DataTable schemaTable = reader.GetSchemaTable();
             int columnCount = reader.FieldCount;
             // One flag per result column; a non-zero entry marks a column that is read as
@@ -108,12 +109,12 @@ namespace Vision.DA
             dataTable.AcceptChanges();
 
             // The adapter-filled table, possibly partial after a failed fill, is replaced; its
-            // extended properties are copied so callers keep their annotations. If the table is
-            // absent, the Remove and property read below fail.
+            // extended properties are copied so callers keep their annotations.
             DataTable originalDataTable = dataSet.Tables[tableName];
-            dataSet.Tables.Remove(originalDataTable);
+            if (originalDataTable != null)
+                dataSet.Tables.Remove(originalDataTable);
 
-            if (originalDataTable.ExtendedProperties.Count > 0)
+            if (originalDataTable != null && originalDataTable.ExtendedProperties.Count > 0)
             {
                 foreach (System.Collections.DictionaryEntry element in originalDataTable.ExtendedProperties)
                 {
@@ -122,6 +123,7 @@ namespace Vision.DA
             }
 
             dataSet.Tables.Add(dataTable);
+            }
         }
 
 	    /// <summary>

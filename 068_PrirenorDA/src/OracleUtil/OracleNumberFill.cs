@@ -73,7 +73,10 @@ namespace Prirenor.DA.OracleUtil
         private static void FillUsingOracleNumber(OracleCommand command, DataSet dataSet, string tableName)
 		{
 			// Fill table with specific DataTable content
-			OracleDataReader rdr = command.ExecuteReader(CommandBehavior.KeyInfo | CommandBehavior.CloseConnection);
+			// The reader is closed here; the connection stays with the provider, which may hold it
+			// for a transaction or a reused connection.
+			using (OracleDataReader rdr = command.ExecuteReader(CommandBehavior.KeyInfo))
+			{
 
 			// Building DataTable
 			DataTable schemaTable = rdr.GetSchemaTable();
@@ -110,10 +113,11 @@ namespace Prirenor.DA.OracleUtil
 
 			// Store table extended properties && replace datatable in dataset
 			DataTable tableInDataset = dataSet.Tables[tableName];
-			// Expects a table with this name already in the DataSet; if none exists the
-			// ExtendedProperties access throws.
-			dataSet.Tables.Remove(tableInDataset);
-			if (tableInDataset.ExtendedProperties.Count > 0)
+			// A table with this name already in the DataSet is replaced and its extended
+			// properties are carried over.
+			if (tableInDataset != null)
+				dataSet.Tables.Remove(tableInDataset);
+			if (tableInDataset != null && tableInDataset.ExtendedProperties.Count > 0)
 			{
 				foreach(DictionaryEntry prop in tableInDataset.ExtendedProperties)
 				{
@@ -122,6 +126,7 @@ namespace Prirenor.DA.OracleUtil
 			}
 
 			dataSet.Tables.Add(ret);
+			}
 		}
 
 		/// <summary>
