@@ -146,7 +146,17 @@ namespace Prirenor.WarmUp.Loaders
             // does not keep the process alive.
             if (PRIRENOR_LOADER_ASYNC)
             {
-                ThreadStart thStart = () => execution(Server, loaders);
+                ThreadStart thStart = () =>
+                {
+                    try
+                    {
+                        execution(Server, loaders);
+                    }
+                    catch (Exception ex)
+                    {
+                        GlobalLazyComponentForLegacyCode<IEventLogService>.Service.WriteEntryServiceInEventLog(DEFAULT_EVENT_LOG_SERVICE_NAME, ERROR_EVENT_LOG_MESSAGE + ex.Message, EventLogEntryType.Error);
+                    }
+                };
 
                 Thread th = new Thread(thStart)
                 {
