@@ -18,8 +18,8 @@ namespace PrireNor.Defs.Authentication
         }
         public static string GenerateAuthenticationUriError(AuthErrorResponse error, HttpContext httpContext, string hrefer, string assertionId)
         {
-            // A null error falls back to state "500". The overloads below it read error.Name, so a
-            // null error throws there.
+            // A null error falls back to state "500". The overloads below it also accept a null
+            // error.
             return GenerateAuthenticationUriError(error != null ? error.State : "500", error, httpContext, hrefer, assertionId);
         }
         public static string GenerateAuthenticationUriError(string state, AuthErrorResponse error, HttpContext httpContext, string hrefer)
@@ -36,7 +36,7 @@ namespace PrireNor.Defs.Authentication
         }
         public static string GenerateAuthenticationUriError(string state, string domain, string username, AuthErrorResponse error, HttpContext httpContext, string hrefer, string assertionId)
         {
-            return GenerateAuthenticationUriError(state, domain, username, error.Name, (int)error.HttpStatusCode, error.ErrorDescription, httpContext, hrefer, assertionId);
+            return GenerateAuthenticationUriError(state, domain, username, error?.Name, error != null ? (int)error.HttpStatusCode : 500, error?.ErrorDescription, httpContext, hrefer, assertionId);
         }
         public static string GenerateAuthenticationUriError(string state, string domain, string username, string errorName, int errorHttpStatusCode, string errorErrorDescription, HttpContext httpContext, string hrefer, string assertionId)
         {
