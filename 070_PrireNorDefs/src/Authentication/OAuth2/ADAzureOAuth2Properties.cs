@@ -77,10 +77,7 @@ namespace PrireNor.Defs.Authentication.OAuth2
             {
                 json.Add("logoutUrl", LogoutUrl);
             }
-            if (!String.IsNullOrEmpty(LogoutUrl))
-            {
-                json.Add("showDetailedAuthenticationErrorMessages", ShowDetailedAuthenticationErrorMessages.ToString().ToLower());
-            }
+            json.Add("showDetailedAuthenticationErrorMessages", ShowDetailedAuthenticationErrorMessages.ToString().ToLower());
             if (!String.IsNullOrEmpty(PrirenorServerUrl))
             {
                 json.Add("prirenorServerUrl", PrirenorServerUrl);
