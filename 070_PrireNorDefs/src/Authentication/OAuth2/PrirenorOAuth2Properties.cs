@@ -95,10 +95,7 @@ namespace PrireNor.Defs.Authentication.OAuth2
             {
                 json.Add("prirenorIdentityProviderServerUrl", PrirenorIdentityProviderServerUrl);
             }
-            if (!String.IsNullOrEmpty(LogoutUrl))
-            {
-                json.Add("showDetailedAuthenticationErrorMessages", ShowDetailedAuthenticationErrorMessages.ToString().ToLower());
-            }
+            json.Add("showDetailedAuthenticationErrorMessages", ShowDetailedAuthenticationErrorMessages.ToString().ToLower());
             if (!String.IsNullOrEmpty(ResponseType))
             {
                 json.Add("responseType", ResponseType);

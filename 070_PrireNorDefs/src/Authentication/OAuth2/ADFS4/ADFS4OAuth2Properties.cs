@@ -173,12 +173,7 @@ namespace PrireNor.Defs.Authentication.OAuth2.ADFS4
                 options.Add("prirenorIdentityProviderServerUrl", this.PrirenorIdentityProviderServerUrl);
             }
 
-            // This flag is emitted only when LogoutUrl is set. Without a logout URL the key is
-            // absent, whatever the flag's value.
-            if (!string.IsNullOrEmpty(this.LogoutUrl))
-            {
-                options.Add("showDetailedAuthenticationErrorMessages", this.ShowDetailedAuthenticationErrorMessages.ToString().ToLower());
-            }
+            options.Add("showDetailedAuthenticationErrorMessages", this.ShowDetailedAuthenticationErrorMessages.ToString().ToLower());
 
             if (!string.IsNullOrEmpty(this.Resource))
             {
