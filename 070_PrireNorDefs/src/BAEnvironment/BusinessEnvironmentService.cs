@@ -44,7 +44,7 @@ namespace PrireNor.Defs.BAEnvironment
             var theEnvironmentOption = environmentsById.Find(id);
             // An unknown id yields null here and becomes the e126 exception below, so callers
             // never receive null.
-            var theEnvironment = theEnvironmentOption.IfNone((BusinessEnvironment)null);
+            var theEnvironment = theEnvironmentOption.IfNoneUnsafe((BusinessEnvironment)null);
             if (theEnvironment == null)
             {
                 throw new BusinessEnvironmentException(BaseApplicationException.ENumberError.e126, 
