@@ -156,9 +156,9 @@ namespace PrireNor.Defs.BL.Organization.UserProperty
         {
             get
             {
-                // Reading this property throws when the property is not of a simple type, rather
-                // than returning null as the summary says.
-                if (!m_bIsSimpleType) throw new InvalidOperationException();
+                // Reading this property returns null when the property is not of a simple type,
+                // as the summary says.
+                if (!m_bIsSimpleType) return null;
                 return m_oSimpleTypeMetadata;
             }
         }
@@ -171,8 +171,8 @@ namespace PrireNor.Defs.BL.Organization.UserProperty
         {
             get
             {
-                // Reading this throws unless the single multiple flag is set.
-                if (!m_bIsSingleMultipleRelation) throw new InvalidOperationException();
+                // Reading this returns null unless the single multiple flag is set.
+                if (!m_bIsSingleMultipleRelation) return null;
                 return m_oSingMultMetadata;
             }
         }
@@ -185,8 +185,8 @@ namespace PrireNor.Defs.BL.Organization.UserProperty
         {
             get
             {
-                // Reading this throws unless the multiple multiple flag is set.
-                if (!m_bIsMultipleMultipleRelation) throw new InvalidOperationException();
+                // Reading this returns null unless the multiple multiple flag is set.
+                if (!m_bIsMultipleMultipleRelation) return null;
                 return m_oMultMultMetadata;
             }
         }
