@@ -17,13 +17,12 @@ namespace PrireNor.Defs
 			}
 			CAuthenticationInfo oAuthenticationInfo = (CAuthenticationInfo)obj;
 
-			// Every field below is compared except UserPendingRequest. String comparisons call
-			// Equals on this instance's fields, so a field set to null through its property throws
-			// NullReferenceException here; a null on the other side just gives false.
+			// Every field below is compared except UserPendingRequest. String comparisons use the
+			// static String.Equals, so a null field on either side compares without throwing.
 			if (this.iIdUser.Equals(oAuthenticationInfo.IdUser) &&
-				this.sPassword.Equals(oAuthenticationInfo.Password) &&
-				this.sSecretQuestion.Equals(oAuthenticationInfo.SecretQuestion) &&
-				this.sSecretAnswer.Equals(oAuthenticationInfo.SecretAnswer) &&
+				String.Equals(this.sPassword, oAuthenticationInfo.Password) &&
+				String.Equals(this.sSecretQuestion, oAuthenticationInfo.SecretQuestion) &&
+				String.Equals(this.sSecretAnswer, oAuthenticationInfo.SecretAnswer) &&
 				this.bLocked.Equals(oAuthenticationInfo.Locked) &&
 				this.bExpired.Equals(oAuthenticationInfo.Expired) &&
 				this.dtLastLogonDate.Equals(oAuthenticationInfo.LastLogonDate) &&
@@ -61,8 +60,7 @@ namespace PrireNor.Defs
 		}
 	
 		/// <summary>
-		/// Starts as an empty string so Equals works on a new instance; assigning null through the
-		/// setter removes that guarantee.
+		/// Starts as an empty string; Equals also accepts null assigned through the setter.
 		/// </summary>
 		private string sPassword = String.Empty;
 		/// <summary>
