@@ -29,7 +29,7 @@ namespace PrireNor.Defs
         /// ShowMessagesAsAlert stays false on this path.
         /// </summary>
         public CValidationException(BaseApplicationException.ENumberError idError, List<string> messages)
-            : base(idError, messages.ToString())
+            : base(idError, string.Join(Environment.NewLine, messages))
         {
             this.HelpLink = "ValidationException";
             validationMessages.AddRange(messages);
