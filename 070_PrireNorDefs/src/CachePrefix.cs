@@ -290,7 +290,7 @@ namespace PrireNor.Defs
         public const string Methods = "RFMETH";
         public const string SCOPE = "SPE";
         public const string SCOPEDEF = "SPEDEF";
-        public const string SCOPEITEMDEF = "SPEDEF";
+        public const string SCOPEITEMDEF = "SPEITMDEF";
         public const string CASESCOPEDEF = "CSPEDEF";
         public const string AUTOSCOPEDEF = "ASPEDEF";
         public const string SCOPEVERSION = "SPEVER";

@@ -314,11 +314,7 @@ namespace Prirenor.Interfaces.Cache
         //Scope
         public const string SCOPE = "SPE";
         public const string SCOPEDEF = "SPEDEF";
-        /// <summary>
-        /// This holds the same value as SCOPEDEF, so both names build identical keys and their
-        /// cached entries overlap.
-        /// </summary>
-        public const string SCOPEITEMDEF = "SPEDEF";
+        public const string SCOPEITEMDEF = "SPEITMDEF";
         public const string CASESCOPEDEF = "CSPEDEF";
         public const string AUTOSCOPEDEF = "ASPEDEF";
         public const string SCOPEVERSION = "SPEVER";
