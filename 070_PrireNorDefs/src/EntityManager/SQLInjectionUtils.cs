@@ -143,9 +143,9 @@ namespace PrireNor.Defs.EntityManager
         /// <param name="plainText">Plain text.</param>
         public static string DecodeTermParameterValue(this string plainText)
         {
-            // The greedy group spans from the first marker to the last marker on a line and is
+            // The lazy group spans from each opening marker to the next marker and is
             // decoded as one value. Text without markers is returned unchanged.
-            return Regex.Replace(plainText, "(" + TERM_PARAMETER_BASE64 + ")(.*)(" + TERM_PARAMETER_BASE64 + ")", m => {
+            return Regex.Replace(plainText, "(" + TERM_PARAMETER_BASE64 + ")(.*?)(" + TERM_PARAMETER_BASE64 + ")", m => {
                 return Base64Decode(m.Groups[2].Value);
             }
             );
