@@ -54,10 +54,8 @@ namespace PrireNor.Defs.Extensions
                 return rowsFiltered.CopyToDataTable();
             }
 
-            // When nothing matches, the rows of the passed table are removed and that same
-            // instance is returned.
-            dataTable.Clear();
-            return dataTable;
+            // When nothing matches, an empty table with the passed table's schema is returned.
+            return dataTable.Clone();
         }
 
         /// <summary>
