@@ -50,7 +50,7 @@ namespace PrireNor.Defs.Metadata
 
                 // The value is inserted as it is; a value that contains "]]>" ends the section
                 // early.
-                return string.Format("<![CData[{0}]]>", this._metaValue);
+                return string.Format("<![CDATA[{0}]]>", this._metaValue);
             }
             set { _metaValue = value; }
         }
