@@ -61,11 +61,20 @@ namespace PrireNor.Defs.Metadata
             set
             {
                 _key = value;
-                // The first segment must be "guidObject,guid"; without a comma or with malformed
-                // guids, the setter throws.
+                // The first segment is either "guidObject,guid" or, as the getter writes it, the
+                // guidObject alone; with malformed guids, the setter throws.
                 string[] arrayStr = _key.Split(':');
 
                 string firstPart = arrayStr[0];
+
+                if (firstPart.IndexOf(',') < 0)
+                {
+                    string[] parts = _key.Split(new[] { ':' }, 3);
+                    _guidObject = new Guid(parts[0]);
+                    _guid = new Guid(parts[1]);
+                    _propertyName = parts[2];
+                    return;
+                }
 
                 _guidObject = new Guid(firstPart.Split(',')[0]);
                 _guid = new Guid(firstPart.Split(',')[1]);
