@@ -18,8 +18,7 @@ namespace PrireNor.Defs.Metadata
         }
 
         /// <summary>
-        /// Only the dictionary is filled, so the list, its indexer and its contents stay empty;
-        /// duplicate or null names throw.
+        /// Both the dictionary and the list are filled; duplicate or null names throw.
         /// </summary>
         public PropertyCollection(List<T> properties)
         {
@@ -27,6 +26,7 @@ namespace PrireNor.Defs.Metadata
             foreach (T property in properties)
             {
                 _properties.Add(property.Name, property);
+                base.Add(property);
             }
         }
 
@@ -53,11 +53,16 @@ namespace PrireNor.Defs.Metadata
         }
 
         /// <summary>
-        /// An unknown key throws KeyNotFoundException before anything is removed.
+        /// An unknown key returns false and nothing is removed.
         /// </summary>
         public bool Remove(string key)
         {
-            base.Remove(_properties[key]);
+            T existing;
+            if (!_properties.TryGetValue(key, out existing))
+            {
+                return false;
+            }
+            base.Remove(existing);
             return _properties.Remove(key);
         }
 
@@ -86,8 +91,20 @@ namespace PrireNor.Defs.Metadata
                     throw new System.Exception(string.Format("Key: {0}. {1}", key, ex.Message));
                 }
             }
-            // Writes only the dictionary; the list still holds the earlier item.
-            set { _properties[key] = value; }
+            // Writes the dictionary and replaces or adds the item in the list.
+            set
+            {
+                T existing;
+                if (_properties.TryGetValue(key, out existing))
+                {
+                    ReplaceInList(existing, value);
+                }
+                else
+                {
+                    base.Add(value);
+                }
+                _properties[key] = value;
+            }
         }
 
         #endregion IDictionary<string,T> Members
@@ -123,8 +140,7 @@ namespace PrireNor.Defs.Metadata
         }
 
         /// <summary>
-        /// Hides the list count and reports the dictionary count, so the two can differ after a
-        /// keyed set or the list-based constructor.
+        /// Hides the list count and reports the dictionary count.
         /// </summary>
         public new int Count
         {
@@ -137,11 +153,16 @@ namespace PrireNor.Defs.Metadata
         }
 
         /// <summary>
-        /// Removes the pair from the dictionary only; the item stays in the list.
+        /// Removes the pair from the dictionary and its item from the list.
         /// </summary>
         public bool Remove(KeyValuePair<string, T> item)
         {
-            return ((ICollection<KeyValuePair<string, T>>)this._properties).Remove(item);
+            if (!((ICollection<KeyValuePair<string, T>>)this._properties).Remove(item))
+            {
+                return false;
+            }
+            base.Remove(item.Value);
+            return true;
         }
 
         /// <summary>
@@ -192,7 +213,21 @@ namespace PrireNor.Defs.Metadata
             }
             else
             {
+                ReplaceInList(_properties[item.Name], item);
                 _properties[item.Name] = item;
+            }
+        }
+
+        private void ReplaceInList(T oldItem, T newItem)
+        {
+            int index = base.IndexOf(oldItem);
+            if (index >= 0)
+            {
+                base[index] = newItem;
+            }
+            else
+            {
+                base.Add(newItem);
             }
         }
 
