@@ -46,7 +46,7 @@ namespace PrireNor.Defs.Metadata
                 }
 
                 // The value is inserted as it is; a "]]>" inside it ends the section early.
-                return string.Format("<![CData[{0}]]>", this._metaValue);
+                return string.Format("<![CDATA[{0}]]>", this._metaValue);
             }
             set { _metaValue = value; }
         }
