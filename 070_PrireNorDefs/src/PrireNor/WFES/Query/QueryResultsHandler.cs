@@ -146,7 +146,7 @@ namespace PrireNor.WFES.Query
 			#pragma warning restore 612,618
 
 			SetCountRows();
-			QueryColumns = columns;
+			QueryColumns = lstColumnsOutput(columns);
 			// With no page size the whole result is one page (or 20 when empty); zero or negative
 			// sizes become 1 so CalculateMaxPages never divides by zero. Example: Count 45, no
 			// size gives a page size of 45 and one page.
@@ -295,7 +295,7 @@ namespace PrireNor.WFES.Query
 		/// </returns>
 		public virtual List<ResultColumnMetadata> GetAllOutputColumns()
 		{
-			// When no columns were given, they are built from the table's column properties on
+			// When QueryColumns is not set, they are built from the table's column properties on
 			// every call.
 			return new List<ResultColumnMetadata>(QueryColumns ?? ResolveQueryColumnsResultMetadata());
 		}
@@ -399,9 +399,8 @@ namespace PrireNor.WFES.Query
 			var dtNew = _dataTable.Clone();
 			var indexRow = 0;
 #pragma warning disable 612,618
-			// Rows come from the first table of the set, which can differ from _dataTable when the
-			// set has three tables.
-			foreach (DataRow dr in Data.Tables[0].Rows)
+			// Rows come from the table being paged, the same one the schema was cloned from.
+			foreach (DataRow dr in _dataTable.Rows)
 #pragma warning restore 612,618
 			{
 				if (dr["GuidTask"] != null && !string.IsNullOrEmpty(dr["GuidTask"].ToString()))
@@ -422,6 +421,7 @@ namespace PrireNor.WFES.Query
 			}
 
 			_dataTable = dtNew;
+			_loadedRows.Clear();
 			// Count is recomputed after filtering, but MaxPages keeps the value worked out at
 			// construction.
 			SetCountRows();
