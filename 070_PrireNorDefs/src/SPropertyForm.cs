@@ -274,6 +274,8 @@ namespace PrireNor.Defs
                 idScopeItemDef = this.idScopeItemDef,
                 m_isFixedValue = this.m_isFixedValue,
                 m_oValue = this.m_oValue,
+                bReadOnlyGridEdition = this.bReadOnlyGridEdition,
+                bHasActionBehavioursOrValidations = this.bHasActionBehavioursOrValidations,
                 sXPath = this.sXPath,
                 oRenderEx = this.oRenderEx,
                 oarrSysValScript = CloneCollection((StringCollection)this.oarrSysValScript),
