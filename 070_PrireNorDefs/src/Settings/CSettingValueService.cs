@@ -46,7 +46,7 @@ namespace PrireNor.Defs.Settings
         public T GetValidValue<T>(string key, T defaultValue = default)
         {
             var value = GetSettingValue(key, defaultValue);
-            if (!IsValidConfiguration(key, value.ToString()))
+            if (value == null || !IsValidConfiguration(key, value.ToString()))
             {
                 return defaultValue;
             }
