@@ -81,8 +81,8 @@ namespace PrireNor.Defs.Settings
             // Gets the value
             var result = GetSettingValue<T>(key, defaultValue);
             // The check is made on the string form of the typed value, so a bool must render as
-            // "True"/"False" to match. A null result throws here.
-            if (!IsValidConfiguration(key, result.ToString()))
+            // "True"/"False" to match. A null result falls back to the default.
+            if (result == null || !IsValidConfiguration(key, result.ToString()))
             {
                 // An invalid or unknown value falls back to the caller's default, not to the
                 // stored setting.
