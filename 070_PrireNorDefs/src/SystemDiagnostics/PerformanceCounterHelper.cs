@@ -96,9 +96,13 @@ namespace PrireNor.Defs.SystemDiagnostics
                 }
                 else
                 {
-                    // This branch always deletes and recreates the category, even when no names
-                    // are missing.
+                    // This branch deletes and recreates the category only when some names are
+                    // missing.
                     var counters = new PerformanceCounterCategory(categoryName).GetCounters(instanceName).ToList();
+                    if (counterNames.All(cn => counters.Any(c => string.Compare(c.CounterName, cn) == 0)))
+                    {
+                        return;
+                    }
 
                     var result = new CounterCreationDataCollection();
                     // The existing definitions come first, to keep their types and help text.
