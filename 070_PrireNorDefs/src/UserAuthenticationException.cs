@@ -47,7 +47,7 @@ namespace PrireNor.Defs {
         /// <param name="sDomain">Domain</param>
         /// <param name="sUsername">User name</param>
         public UserAuthenticationException(ENumberError idError, string sDomain, string sUsername)
-            : base(ENumberError.e121, "The user could not be authenticated.") {
+            : base(idError, "The user could not be authenticated.") {
             sSource = @"Authentication Manager";
             sUser = sUsername;
             this.sDomain = sDomain;
