@@ -53,7 +53,7 @@ namespace PrireNor.Defs.Validations.Host
                 {
                     // The true argument ends the response; the caller should stop processing once
                     // this returns true.
-                    response.Redirect("/" + appPath + "/index.html", true);
+                    response.Redirect(string.IsNullOrEmpty(appPath) ? "/index.html" : "/" + appPath + "/index.html", true);
                     return true;
                 }
             }
