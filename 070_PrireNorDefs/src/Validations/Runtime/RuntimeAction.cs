@@ -192,9 +192,11 @@ namespace PrireNor.Defs.Validations.Runtime
 			int result = 1;
 			if(this.Commands != null)
 			{
-				// Uses the list's reference hash, so two Equals-equal actions with distinct lists
-				// usually hash differently.
-				result *= this.Commands.GetHashCode();
+				// Combines the hashes of the commands in order, as Equals compares them.
+				foreach(RuntimeActionCommand command in this.Commands)
+				{
+					result = result * 31 + (command != null ? command.GetHashCode() : 0);
+				}
 			}
 			if(this.Condition != null)
 			{
