@@ -208,9 +208,9 @@ namespace PrireNor.Defs.Validations.Runtime
 		public override int GetHashCode ()
 		{
 			int result;
-			// Throws NullReferenceException when Xpath is null; multiplying hashes means any zero
+			// A null Xpath gives zero; multiplying hashes means any zero
 			// factor makes the whole hash zero.
-			result = this.m_xpath.GetHashCode();
+			result = this.m_xpath != null ? this.m_xpath.GetHashCode() : 0;
 			if(this.m_container != null)
 			{
 				result *= this.m_container.GetHashCode();
