@@ -100,9 +100,11 @@ namespace PrireNor.Defs.Validations.Runtime
 			}
 			if(this.Expressions != null)
 			{
-				// Uses the list's reference hash, so equal conditions with distinct lists usually
-				// hash differently.
-				result *= this.Expressions.GetHashCode();
+				// Combines the element hashes in order, consistent with Equals.
+				foreach(RuntimeAbstractExpression expression in this.Expressions)
+				{
+					result = result * 31 + (expression != null ? expression.GetHashCode() : 0);
+				}
 			}
 			return result;
 		}
