@@ -169,7 +169,7 @@ namespace PrireNor.Defs.Validations.Url
                 string appName = _settingValueService.GetValidValue("APP_NAME", string.Empty);
                 string serverName = _settingValueService.GetValidValue("SERVER_NAME", string.Empty);
                 port = string.IsNullOrEmpty(port) ? string.Empty : ":" + port;
-                result = protocol + "://" + serverName + appName + port + "/" + STATIC_ERROR_PAGE;
+                result = protocol + "://" + serverName + port + appName + "/" + STATIC_ERROR_PAGE;
             }
             return result;
         }
