@@ -257,9 +257,8 @@ namespace Prirenor.Commons.Clients.RPA.AAE
         {
 
             var resultInputs = new Dictionary<string, object>();
-            // Returns null when the file has no variables, and the foreach below then throws
-            // NullReferenceException.
-            var inputsInfo = GetFileInputsForDeployAA(token, file);
+            // Returns null when the file has no variables, which is treated as no declared inputs.
+            var inputsInfo = GetFileInputsForDeployAA(token, file) ?? new Dictionary<string, Variable>();
             Dictionary<string, object > inputsForBot = new Dictionary<string, object>();
             foreach (var item in inputsInfo)
             {
