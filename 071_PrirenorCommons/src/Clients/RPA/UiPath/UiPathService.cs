@@ -420,7 +420,7 @@ namespace Prirenor.Commons.Clients.RPA.UiPath
             if (!response.Ok)
             {
                 var error = JsonConvert.DeserializeObject<Error>(response.Content);
-                throw new UiPathServiceException(error.Message, HttpStatusCode.OK);
+                throw new UiPathServiceException(error.Message, response.StatusCode);
             }
 
             var job = JsonConvert.DeserializeObject<ODataResponse<Job[]>>(response.Content);
@@ -438,7 +438,7 @@ namespace Prirenor.Commons.Clients.RPA.UiPath
             if (!response.Ok)
             {
                 var error = JsonConvert.DeserializeObject<Error>(response.Content);
-                throw new UiPathServiceException(error.Message, HttpStatusCode.OK);
+                throw new UiPathServiceException(error.Message, response.StatusCode);
             }
 
             var job = JsonConvert.DeserializeObject<ODataResponse<Job[]>>(response.Content);
@@ -476,7 +476,7 @@ namespace Prirenor.Commons.Clients.RPA.UiPath
             if (!response.Ok)
             {
                 var error = JsonConvert.DeserializeObject<Error>(response.Content);
-                throw new UiPathServiceException(error.Message, HttpStatusCode.OK);
+                throw new UiPathServiceException(error.Message, response.StatusCode);
             }
 
             // The history request asks for at most 10 entries.
@@ -497,7 +497,7 @@ namespace Prirenor.Commons.Clients.RPA.UiPath
             if (!response.Ok)
             {
                 var error = JsonConvert.DeserializeObject<Error>(response.Content);
-                throw new UiPathServiceException(error.Message, HttpStatusCode.OK);
+                throw new UiPathServiceException(error.Message, response.StatusCode);
             }
 
             var processes = JsonConvert.DeserializeObject<ODataResponse<Robot[]>>(response.Content);
