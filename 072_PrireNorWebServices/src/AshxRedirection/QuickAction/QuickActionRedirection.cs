@@ -34,7 +34,9 @@ namespace PrireNor.Web.Services.AshxRedirection.QuickAction
             // The order matters: the second-action fields are saved and removed before the render,
             // the render gives the page cache id, and the form is rewritten before the batch runs.
             ModificatedRequestForRender(context);
-            guidPageCache = ExecuteRenderAndGetPageCache(context);
+            guidPageCache = ExecuteRenderAndGetPageCache(context, out bool renderFailed);
+            if (renderFailed)
+                return;
             ModificatedRequestForMultiAction(context, guidPageCache);
             ExecuteMultiAction(context);
         }
@@ -113,10 +115,11 @@ namespace PrireNor.Web.Services.AshxRedirection.QuickAction
             secondActions = context.Request.Form["h_secondactions"];
         }
 
-        private static string ExecuteRenderAndGetPageCache(HttpContext context)
+        private static string ExecuteRenderAndGetPageCache(HttpContext context, out bool renderFailed)
         {
             RenderAshxHandler pageRender = new RenderAshxHandler();
             pageRender.ProcessRequest(context);
+            renderFailed = pageRender.Failed;
             return pageRender.GuidPageCache;
         }
     }

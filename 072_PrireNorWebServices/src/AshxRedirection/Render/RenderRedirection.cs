@@ -35,6 +35,9 @@ namespace PrireNor.Web.Services.AshxRedirection.Render
 
         public string GuidPageCache { get; set; }
 
+        /// <summary>Set when the request ended with an error response.</summary>
+        public bool Failed { get; private set; }
+
         #endregion
 
         /// <summary>
@@ -69,6 +72,7 @@ namespace PrireNor.Web.Services.AshxRedirection.Render
 
                 if (!isIntegratedOrCredentialsNT)
                 {
+                    Failed = true;
                     RenderAuthenticationError(context);
                     return;
                 }
@@ -78,6 +82,7 @@ namespace PrireNor.Web.Services.AshxRedirection.Render
                 // and is reported by the catch block.
                 if (idCase != null && !ValidateAccess(idCase.Value, credential))
                 {
+                    Failed = true;
                     RenderAuthorizationError(context);
                     return;
 
@@ -94,6 +99,7 @@ namespace PrireNor.Web.Services.AshxRedirection.Render
                 // only POST requests is supported
                 if (!isPOSTMethod(context))
                 {
+                    Failed = true;
                     PrireNor.UI.WFBase.CSite.writeStatusCodeError(context, (int)HttpStatusCode.MethodNotAllowed);
                     return;
                 }
@@ -129,6 +135,7 @@ namespace PrireNor.Web.Services.AshxRedirection.Render
             }
             catch (Exception ex)
             {
+                Failed = true;
                 log.LogError(ex.Message);
                 RenderException(context, ex);
             }
