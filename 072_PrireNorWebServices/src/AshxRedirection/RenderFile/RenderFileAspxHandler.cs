@@ -46,8 +46,9 @@ namespace PrireNor.Web.Services.AshxRedirection.RenderFile
 			
 			CultureInfo currencyCulture = ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service.GetCurrencyCulture(credential, context);
 
-			// The UI culture is set on the thread before any controller runs, so every formatted
-			// value in the file follows it.
+			// The culture and UI culture are set on the thread before any controller runs, so every
+			// formatted value in the file follows them.
+			Thread.CurrentThread.CurrentCulture = currencyCulture;
 			Thread.CurrentThread.CurrentUICulture = currencyCulture;
 			
 			CBLClassGenerator.GetAssembly();
