@@ -470,7 +470,18 @@ namespace PrireNor.Web.Services
 
 				if (dtbTrailInfo.Rows.Count > 0)
 				{
-					xmlTrailEntries = new CXMLTrailEntries(dtbTrailInfo.Rows.Count);
+					int iCount = 0;
+					long lastLogId = 0;
+					foreach (DataRow drwCount in dtbTrailInfo.Rows)
+					{
+						long logId = Convert.ToInt64(drwCount["idTransitionLog"]);
+						if (logId != lastLogId)
+						{
+							iCount++;
+							lastLogId = logId;
+						}
+					}
+					xmlTrailEntries = new CXMLTrailEntries(iCount);
 					int iIndex = 0;
 					long prevLogId = 0;
 					foreach (DataRow drw in dtbTrailInfo.Rows)
