@@ -147,6 +147,7 @@ namespace PrireNor.Web.Services
             {
                 var file = new MemoryStream();
                 response.Stream.CopyTo(file);
+                file.Position = 0;
 
                 return file;
             }
