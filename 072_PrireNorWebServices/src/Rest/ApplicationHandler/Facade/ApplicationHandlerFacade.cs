@@ -204,7 +204,7 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
 
                     // A category is kept only if it has at least one child the user may see;
                     // processes are always kept.
-                    if (item.IsWFClass || (!item.IsWFClass && categoriesChild.Count > 0))
+                    if (item.IsWFClass || item.IsAdhocProcess || categoriesChild.Count > 0)
                         res.Add(categoryInfo);
                 }
             }
