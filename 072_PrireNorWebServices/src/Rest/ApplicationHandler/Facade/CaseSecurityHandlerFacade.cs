@@ -182,7 +182,7 @@ namespace PrireNor.Web.Services.Rest.ApplicationHandler.Facade
                 return processesTarget;
             }
             var processesOriginal = getUserProcesses(credentialCurrentUser);
-            return processesOriginal;
+            return processesOriginal.Where(p => processesTarget.Any(t => t.Id == p.Id)).ToList();
         }
 
         /// <summary>
