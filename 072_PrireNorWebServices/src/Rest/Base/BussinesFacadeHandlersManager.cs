@@ -32,7 +32,7 @@ namespace PrireNor.Web.Services.Rest.Base
     {
         internal IProcessesHandlerFacade ProcessesHandlerFacade { get; private set; }
         /// <summary>
-        /// Never assigned by the constructor, so it stays null unless set from inside this class.
+        /// Resolved by the constructor through the global service locator.
         /// </summary>
         internal ICaseHandlerFacade CaseHandlerFacade { get; private set; }
         internal IQueryHandlerFacade QueryHandlerFacade { get; private set; }
@@ -46,6 +46,7 @@ namespace PrireNor.Web.Services.Rest.Base
         public BussinesFacadeHandlersCreator(IProcessesHandlerFacade processesHandlerFacade, IQueryHandlerFacade queryHandlerFacade, SmartFoldersHandler.Facade.ISmartFoldersHandlerFacade smartFoldersHandlerFacade, QueryHandler.Util.ICasesAssembler casesAssembler)
         {
             ProcessesHandlerFacade = processesHandlerFacade;
+            CaseHandlerFacade = ServiceLocator.GlobalLazyComponentForLegacyCode<ICaseHandlerFacade>.Service;
             QueryHandlerFacade = queryHandlerFacade;
             SmartFoldersHandlerFacade = smartFoldersHandlerFacade;
             CasesAssembler = casesAssembler;
