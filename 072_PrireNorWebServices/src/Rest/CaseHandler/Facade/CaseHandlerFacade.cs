@@ -2195,7 +2195,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                 percentage = CalculatePercentage(totalInitialCases, ref totalCasesProcessed);
                 this._operationFacade.UpdateOperationStatus(status, Interfaces.Operations.Model.OperationStatus.InProgress, percentage, string.Format(this.CANCEL_CASE_PROGRESS, totalCasesProcessed, totalInitialCases));
             }
-            while (failedCases.Count == 0 && totalCasesProcessed < totalInitialCases);
+            while (failedCases.Count == 0 && idCaseList.Count > 0 && totalCasesProcessed < totalInitialCases);
 
             if (failedCases.Any())
             {
@@ -3736,7 +3736,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                     };
 
                     int idTask = caseProcess.ParentTaskId;
-                    parentCaseToReturn.task = caseProcess.ProcessDefinition.getTask(idTask).TaskVO.DisplayName;
+                    parentCaseToReturn.task = parentProcess.ProcessDefinition.getTask(idTask).TaskVO.DisplayName;
                 }
             }
 
@@ -3867,7 +3867,7 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Facade
                 };
 
                     int idTask = caseProcess.ParentTaskId;
-                    parentCaseToReturn.task = caseProcess.ProcessDefinition.getTask(idTask).TaskVO.DisplayName;
+                    parentCaseToReturn.task = parentProcess.ProcessDefinition.getTask(idTask).TaskVO.DisplayName;
                 }
             }
 
