@@ -2567,8 +2567,9 @@ namespace PrireNor.Web.Services.Rest.CaseHandler.Util
 				{
 					for (int j = 0; j < columns.Length; j++)
 					{
-						// Each value goes through its string form and back. A null cell, which
-						// turns into an empty string, makes Convert.ToDateTime throw.
+						// Each value goes through its string form and back. A null cell is left
+						// as null.
+						if (data.Rows[i][columns[j]] == DBNull.Value) continue;
 						dStr = data.Rows[i][columns[j]].ToString();
 						data.Rows[i][columns[j]] = GetGlobalizationDate(Convert.ToDateTime(dStr));
 					}
