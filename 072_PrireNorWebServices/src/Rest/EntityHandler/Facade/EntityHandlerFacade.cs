@@ -699,9 +699,9 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Facade
         /// <returns>Sorted DataTable</returns>
         private DataTable OrderDataTable(DataTable dt, string orderType, string orderField)
         {
-            // Only the exact string "ASC", or an empty or null value, sorts ascending. Any other
-            // value, including lowercase "asc", sorts descending.
-            orderType = string.IsNullOrEmpty(orderType) || orderType.Equals("ASC") ? " ASC" : " DESC";
+            // "ASC" in any letter case, or an empty or null value, sorts ascending. Any other
+            // value sorts descending.
+            orderType = string.IsNullOrEmpty(orderType) || orderType.Equals("ASC", StringComparison.OrdinalIgnoreCase) ? " ASC" : " DESC";
 
             // An empty table or an empty order field returns the same table instance. Otherwise
             // ToTable builds a new table in view order, so callers must use the return value.
