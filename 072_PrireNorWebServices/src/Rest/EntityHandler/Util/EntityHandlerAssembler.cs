@@ -392,7 +392,7 @@ namespace PrireNor.Web.Services.Rest.EntityHandler.Util
                         {
                             //Control Type
                             if (ent.DisplayType == (int)AttributeDisplayType.DoubleCheckBox || ent.DisplayType == (int)AttributeDisplayType.CheckBox)
-                                value = (value != DBNull.Value && !Convert.ToBoolean(value));
+                                value = (value != DBNull.Value && Convert.ToBoolean(value));
                             else
                                 value = (value != DBNull.Value && Convert.ToBoolean(value));
                         }
