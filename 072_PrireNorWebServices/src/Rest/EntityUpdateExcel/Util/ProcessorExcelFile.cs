@@ -633,7 +633,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
             //Metadata attibutes. Gets from column Header until the last value.
             for (int rowSheet = 1;
                 rowSheet <= cells.MaxRow &&
-                !string.IsNullOrEmpty(cells[rowSheet, 3].Value.ToString()); rowSheet++) //MAGIC NUMBER COLUMNS START METADATA
+                !string.IsNullOrEmpty(cells[rowSheet, 3].Value?.ToString()); rowSheet++) //MAGIC NUMBER COLUMNS START METADATA
             {
                 entityData.EntitiesMetadata.Add(new PrireNor.Web.Interfaces.Entities.Model.Excel.EntityMetadataColumn()
                 {
@@ -659,8 +659,14 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
             if (context.Request.Files.Count > 0)
             {
                 var bytes = new byte[context.Request.Files[0].ContentLength];
-                // A single Read is issued for the whole declared length.
-                context.Request.Files[0].InputStream.Read(bytes, 0, context.Request.Files[0].ContentLength);
+                // Read is repeated until the buffer is full or the stream ends.
+                int offset = 0;
+                int read;
+                while (offset < bytes.Length &&
+                    (read = context.Request.Files[0].InputStream.Read(bytes, offset, bytes.Length - offset)) > 0)
+                {
+                    offset += read;
+                }
                 return bytes;
             }
 
