@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using System.Text;
 using PrireNor.Defs;
 
@@ -27,7 +28,7 @@ namespace PrireNor.Web.Services.Rest.FavoritesHandler.Util
             {
                 xml.Append("<case>");
                     xml.Append("<idCase>");
-                    xml.Append(idObject.ToString());
+                    xml.Append(SecurityElement.Escape(idObject.ToString()));
                     xml.Append("</idCase>");
                 xml.Append("</case>");
             }
@@ -35,7 +36,7 @@ namespace PrireNor.Web.Services.Rest.FavoritesHandler.Util
             {
                 xml.Append("<Workflow>");
                     xml.Append("<guidWorkflowClass>");
-                    xml.Append(idObject.ToString());
+                    xml.Append(SecurityElement.Escape(idObject.ToString()));
                     xml.Append("</guidWorkflowClass>");
                 xml.Append("</Workflow>");
             }
