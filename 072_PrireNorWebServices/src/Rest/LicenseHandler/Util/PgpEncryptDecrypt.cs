@@ -146,7 +146,6 @@ namespace PrireNor.Web.Services.Rest.LicenseHandler.Util
                 using (Stream clear = encryptedData.GetDataStream(privateKey))
                 {
                     plainFact = new PgpObjectFactory(clear);
-                }
 
                 PgpObject message = plainFact.NextPgpObject();
 
@@ -158,7 +157,6 @@ namespace PrireNor.Web.Services.Rest.LicenseHandler.Util
                     using (Stream compDataIn = cData.GetDataStream())
                     {
                         pgpFact = new PgpObjectFactory(compDataIn);
-                    }
 
                     message = pgpFact.NextPgpObject();
 
@@ -185,6 +183,7 @@ namespace PrireNor.Web.Services.Rest.LicenseHandler.Util
                             Org.BouncyCastle.Utilities.IO.Streams.PipeAll(ld.GetInputStream(), fOut);
                         }
                     }
+                    }
                 }
                 else if (message is PgpLiteralData)
                 {
@@ -204,6 +203,12 @@ namespace PrireNor.Web.Services.Rest.LicenseHandler.Util
                 else
                 {
                     throw new PgpException("Message is not a simple encrypted file - type unknown.");
+                }
+
+                if (encryptedData.IsIntegrityProtected() && !encryptedData.Verify())
+                {
+                    throw new PgpException("Message failed integrity check.");
+                }
                 }
             }
             catch (PgpException pgpException)
