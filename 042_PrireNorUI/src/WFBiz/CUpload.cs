@@ -299,8 +299,13 @@ namespace PrireNor.UI.WFBiz{
 				strFileOnly = strOrigFileOnly.Replace("[", "").Replace("]", "");
 
 				byte[] fileContent = new byte[fileUpload.PostedFile.ContentLength]; 
-				// A single Read is used, so the buffer holds only what that call returned.
-				fileUpload.PostedFile.InputStream.Read(fileContent, 0, fileUpload.PostedFile.ContentLength);
+				// Read is repeated until the buffer is full or the stream ends.
+				int offset = 0;
+				int read;
+				while (offset < fileContent.Length && (read = fileUpload.PostedFile.InputStream.Read(fileContent, offset, fileContent.Length - offset)) > 0)
+				{
+					offset += read;
+				}
 				
 
 				bool isScopeEnabled =  (A.ReadQFInt("isScopeEnabled", 0, "m_isScopeEnabled") == 1) ? true : false;

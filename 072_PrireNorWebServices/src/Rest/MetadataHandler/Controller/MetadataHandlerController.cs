@@ -397,9 +397,14 @@ namespace PrireNor.Web.Services.Rest.MetadataHandler.Controller
 			if (context.Request.Files.Count > 0)
 			{
 				fileBytes = new byte[context.Request.Files[0].ContentLength];
-				// A single Read call may return fewer bytes than requested, and its return value
-				// is not checked.
-				context.Request.Files[0].InputStream.Read(fileBytes, 0, context.Request.Files[0].ContentLength);
+				// Read is repeated until the buffer is full or the stream ends.
+				int offset = 0;
+				int read;
+				while (offset < fileBytes.Length &&
+					(read = context.Request.Files[0].InputStream.Read(fileBytes, offset, fileBytes.Length - offset)) > 0)
+				{
+					offset += read;
+				}
 			}
 			requestInfo.FileBytes = fileBytes;
 		}

@@ -501,7 +501,12 @@ namespace PrireNor.Web.Services.Rest.MultilanguageHandler.Util
             {
                 file = context.Request.Files[0];
                 byte[] fileData = new byte[file.ContentLength];
-                file.InputStream.Read(fileData, 0, file.ContentLength);
+                int offset = 0;
+                int read;
+                while (offset < fileData.Length && (read = file.InputStream.Read(fileData, offset, fileData.Length - offset)) > 0)
+                {
+                    offset += read;
+                }
                 return fileData;
             }
             else

@@ -287,8 +287,15 @@ namespace PrireNor.Web.Services.Rest.MetadataHandler.Ashx.Controller
             if (context.Request.Files.Count > 0)
             {
                 fileBytes = new byte[context.Request.Files[0].ContentLength];
-                // Only the first uploaded file is read, in a single Read call.
-                context.Request.Files[0].InputStream.Read(fileBytes, 0, context.Request.Files[0].ContentLength);
+                // Only the first uploaded file is read; Read is repeated until the buffer is full
+                // or the stream ends.
+                int offset = 0;
+                int read;
+                while (offset < fileBytes.Length &&
+                    (read = context.Request.Files[0].InputStream.Read(fileBytes, offset, fileBytes.Length - offset)) > 0)
+                {
+                    offset += read;
+                }
             }
             requestInfo.FileBytes = fileBytes;
         }
