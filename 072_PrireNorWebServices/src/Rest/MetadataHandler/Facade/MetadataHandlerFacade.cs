@@ -198,6 +198,11 @@ namespace PrireNor.Web.Services.Rest.MetadataHandler.Facade
             string fullXpath = PrireNor.PAL.XPath.XPathUtil.ConcatXPath(metadataRequestInfo.XpathContext, metadataRequestInfo.XPath);
             ECMFileUploadRecord fileRecord = this.GetFileUploadRecord(metadataRequestInfo, fullXpath);
 
+            if (fileRecord == null)
+            {
+                throw new Exception("File Not Found.");
+            }
+
             ECMStatus ecmStatus = fileRecord.getEcmStatus();
 
             long? IdWorkItem = fileRecord.getIdCheckoutWorkitem();
