@@ -525,10 +525,10 @@ namespace PrireNor.Web.Services.Rest.MultilanguageHandler.Facade
 
             try
             {
-                // The key is used as both Uri and Key.
+                // The resource is stored under the given uri and key.
                 var resources = new Dictionary<string, List<Resource>>()
                 {
-                    { "prirenorObjects.form", new List<Resource>(new Resource[] { new Resource { Uri = key, Key = key, Value = value } })}
+                    { "prirenorObjects.form", new List<Resource>(new Resource[] { new Resource { Uri = uri, Key = key, Value = value } })}
                 };
                 var saveResults = _iResourceCatalog.SaveExcelResources(resources, languageCode);
 
