@@ -44,13 +44,14 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Facade
             ICredential credential = _authentication.LoadCredential(context);
             List<ActivityMap> activityMaps = _torleLinager.GetDataActivityMap(radNumber);
             ActivityMapVO activityMap = new ActivityMapVO();
-            // Access is checked once, against the case of the first entry only, and a denial
-            // returns an empty map. With a null or empty list the check is skipped, and a null
-            // list then throws in the loop.
+            // Access is checked against the case of the first entry, and a denial returns an
+            // empty map; entries of other cases the user may not see are then dropped. With a
+            // null or empty list the check is skipped, and a null list then throws in the loop.
             if (activityMaps?.Count > 0 && !_processUtil.HasAccesToInfoProccessDiagrams(activityMaps[0].IdCase, credential))
             {
                 return activityMap;
             }
+            activityMaps = activityMaps?.FindAll(a => _processUtil.HasAccesToInfoProccessDiagrams(a.IdCase, credential));
             foreach (ActivityMap activity in activityMaps)
             {
                 // The display name is preferred and the plain activity name is used when it is
