@@ -196,7 +196,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
         {
             // This is a plain string comparison, so it is case-sensitive. The guid in the row must
             // be written the way Guid.ToString writes it, in lower case with hyphens.
-            var fav = favorites.FirstOrDefault(f => f.GuidFavorite.ToString() == guidWFClass);
+            var fav = favorites.FirstOrDefault(f => f.GuidFavorite.ToString() == guidWFClass && f.IdUser == idUser);
             if (fav!= null && fav.IdUser == idUser)
             {
                 return new IsFavoriteInfo
@@ -1190,7 +1190,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 // When there is no CASSOLUTIONDATE column, the due date is DateTime.MinValue.
                 var dueDate = (DateTime?)new DateTime();
                 var processName = string.Empty;
-                if (dr.Table.Columns.Contains("CASSOLUTIONDATE"))
+                if (dr.Table.Columns.Contains("CASSOLUTIONDATE") && dr["CASSOLUTIONDATE"] != DBNull.Value)
                 {
                     dueDate = Convert.ToDateTime(dr["CASSOLUTIONDATE"]);
                 }
@@ -1435,7 +1435,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                                     // An open case with tasks in the task table, but no matching
                                     // task row and not a favorite, takes its values only from
                                     // CASETABLE (see the else branch below).
-                                    if (drTask != null || !isOpen || ds.Tables["TASKTABLE"].Rows.Count == 0 || favoriteInfo.IsFavorite)
+                                    if (drTask != null || !isOpen || !ds.Tables.Contains("TASKTABLE") || ds.Tables["TASKTABLE"].Rows.Count == 0 || favoriteInfo.IsFavorite)
                                     {
                                         if (dr.Table.Columns.Contains(lData2Data.Key))
                                         {
@@ -1480,7 +1480,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                         var fieldValue = NewFieldValue(lData2Data.Value.Item2, lstSubData);
                         if (lstMd.ContainsKey(fieldValue) || lstMd.Count == 0 || existsInMetadata(lData2Data.Key, metadata))
                         {
-                            if (ds.Tables["TASKTABLE"].Columns.Contains(lData2Data.Key))
+                            if (ds.Tables.Contains("TASKTABLE") && ds.Tables["TASKTABLE"].Columns.Contains(lData2Data.Key))
                             {
                                 if (!lstSubData.ContainsKey(fieldValue))
                                 {
@@ -1617,7 +1617,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                 {
                     if (!lstFieldKey.ContainsKey(fieldValue))
                     {
-                        if (drTask != null || !isOpen || ds.Tables["TASKTABLE"].Rows.Count == 0 || favInfo.IsFavorite)
+                        if (drTask != null || !isOpen || !ds.Tables.Contains("TASKTABLE") || ds.Tables["TASKTABLE"].Rows.Count == 0 || favInfo.IsFavorite)
                         {
                             if (dr.Table.Columns.Contains(lData2Data.Key))
                             {
@@ -1678,7 +1678,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
                         haveMetadata = existsInMetadata(fieldValue, metadata);
                 }
 
-                if (haveMetadata && ds.Tables["TASKTABLE"].Columns.Contains(lData2Data.Key))
+                if (haveMetadata && ds.Tables.Contains("TASKTABLE") && ds.Tables["TASKTABLE"].Columns.Contains(lData2Data.Key))
                 {
                     if (!lstFieldKey.ContainsKey(fieldValue))
                     {
@@ -1872,6 +1872,8 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
 
                 string description = proccessStatistic.WFClass.Description;
                 CProcessDefinition proccessDefinition = CProcessDefinitionManager.getProcessDefinition(_credential, idWFClass);
+                if (proccessDefinition == null)
+                    continue;
 
                 var hasOfflineForm = HasOffLineForm(idWFClass);
                 var isOfflineForcedForm = _wfManager.GetForceOffline(hasOfflineForm);
