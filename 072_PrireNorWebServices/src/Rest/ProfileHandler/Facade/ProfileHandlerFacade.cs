@@ -137,7 +137,7 @@ namespace PrireNor.Web.Services.Rest.ProfileHandler.Facade
         /// Reads the credential of the current HTTP request, so this must run inside a request.
         /// </summary>
         Option<ICredential> GetCredential()
-            => Some(_authenticationService?.GetCurrentCredential(httpContext: HttpContext.Current));
+            => Optional(_authenticationService?.GetCurrentCredential(httpContext: HttpContext.Current));
 
         /// <summary>
         /// For example, type "X", profile "p1" and user 5 give
