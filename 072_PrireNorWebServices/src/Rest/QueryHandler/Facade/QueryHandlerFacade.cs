@@ -557,7 +557,7 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Facade
 
         private void VerifyIfParameterIsMultipleSearch(ParameterVo parameter)
         {
-            if (parameter.Value != null && parameter.Value.ToString().Contains("value"))
+            if (parameter.Value != null && parameter.Value.ToString().Contains("value") && _queryFormUtils.IsJson(parameter.Value.ToString()) && JToken.Parse(parameter.Value.ToString()) is JObject)
             {
                 var id = JObject.Parse(parameter.Value.ToString())["value"].Select(t => (long)t["id"]);
                 parameter.Value = id.ToArray();
