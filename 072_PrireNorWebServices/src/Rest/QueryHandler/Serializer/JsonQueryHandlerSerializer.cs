@@ -688,8 +688,8 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Serializer
 
                     for (int col = 0; col < rows.GetLength(1); col++)
                     {
-                        // Null cells are skipped rather than written as null, so a row can hold
-                        // fewer entries than there are header columns and later values shift left.
+                        // Null cells are written as null, so a row holds one entry per header
+                        // column and later values stay aligned.
                         if (rows[row, col] != null)
                         {
                             value = rows[row, col].CustomValue;
@@ -705,6 +705,10 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Serializer
                                 value = value.ToString();
                             }
                             jsonRow.put(value);
+                        }
+                        else
+                        {
+                            jsonRow.put((object)null);
                         }
                     } 
 
