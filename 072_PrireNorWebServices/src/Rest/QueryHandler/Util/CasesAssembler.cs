@@ -716,7 +716,10 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
 
             if (drCase.Table.Columns.Contains("CASSOLUTIONDATE"))
             {
-                caseReturn.SolutionDate = Convert.ToDateTime(drCase["CASSOLUTIONDATE"]);
+                if (drCase["CASSOLUTIONDATE"] != DBNull.Value)
+                {
+                    caseReturn.SolutionDate = Convert.ToDateTime(drCase["CASSOLUTIONDATE"]);
+                }
             }
             else
             {
@@ -724,7 +727,10 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
                 {
                     drArrCaseInfo = caseUtil.GetCaseInfoView(idCase);
                 }
-                caseReturn.SolutionDate = Convert.ToDateTime(drArrCaseInfo["CASSOLUTIONDATE"]); 
+                if (drArrCaseInfo["CASSOLUTIONDATE"] != DBNull.Value)
+                {
+                    caseReturn.SolutionDate = Convert.ToDateTime(drArrCaseInfo["CASSOLUTIONDATE"]);
+                }
             }
             if (drTask != null)
             {
