@@ -775,7 +775,8 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
         }
 
         /// <summary>
-        /// Mutates the given rows in place; rows at or under the limit are left untouched.
+        /// Over the limit, rows is replaced by a copy that ends at the notice row; rows at or under
+        /// the limit are left untouched.
         /// </summary>
         private void AddLastRowToBigDocument(ref CellVo[,] rows)
         {
@@ -795,6 +796,10 @@ namespace PrireNor.Web.Services.Rest.QueryHandler.Util
                 {
                     rows[rowMessageIndex, restIndex].CustomValue = string.Empty;
                 }
+
+                CellVo[,] truncatedRows = new CellVo[rowMessageIndex + 1, columns];
+                Array.Copy(rows, truncatedRows, (rowMessageIndex + 1) * columns);
+                rows = truncatedRows;
             }
         }
 
