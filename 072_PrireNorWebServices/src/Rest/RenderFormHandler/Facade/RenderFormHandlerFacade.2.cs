@@ -278,7 +278,7 @@ namespace PrireNor.Web.Services.Rest.RenderFormHandler.Facade
                         }
                     }
                     //Only check if a form is not present for not active it
-                    foreach (KeyValuePair<int, BARenderData> dataCach in currentOfflineUserData)
+                    foreach (KeyValuePair<int, BARenderData> dataCach in currentOfflineUserData ?? Enumerable.Empty<KeyValuePair<int, BARenderData>>())
                     {
                         if (processIdList.Contains(dataCach.Value.IdWFClass)) continue;
                         //A new access was pass, deprecate access for this user
