@@ -231,7 +231,7 @@ namespace PrireNor.Web.Services.Rest.UserAuthorizationReportHandler.Util
         /// </summary>
         private static List<string> GetDataFromColumns(Column data)
         {
-            return data.Rows.Select(s => s.Value.ToString()).ToList();
+            return data.Rows.Select(s => s.Value?.ToString() ?? "").ToList();
         }
 
         /// <summary>
