@@ -84,6 +84,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Controller
                 case UserHandlerActions.getEventSubTypes:
                 case UserHandlerActions.getDefaultAssignationUserToAllProcess:
                 case UserHandlerActions.getProfilesTypes:
+                case UserHandlerActions.getCurrentUserSettings:
                     {
                         // Do Nothing
                         break;
@@ -456,10 +457,10 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Controller
                     output = serializer.Serialize(currentInfo.LstUsers).ToString();
                     break;
                 case UserHandlerActions.GetAllGroups:
-                    output = serializer.Serialize("groups", currentInfo.KvVO).ToString();
+                    output = serializer.Serialize("groups", currentInfo.KvGuid).ToString();
                     break;
                 case UserHandlerActions.searchProfiles:
-                    output = serializer.Serialize("profiles", currentInfo.KvVO).ToString();
+                    output = serializer.Serialize("profiles", currentInfo.KvGuid).ToString();
                     break;
                 case UserHandlerActions.getEventTypes:
                 case UserHandlerActions.getEventSubTypes:

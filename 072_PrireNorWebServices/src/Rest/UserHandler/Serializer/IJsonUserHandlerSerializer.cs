@@ -25,6 +25,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Serializer
         JSONObject Serialize(string title, bool disableDelegateUser);
         JSONObject Serialize(CAuthenticationInfo authInfo);
         JSONObject Serialize(string title, List<KeyValueVO> lstGroups);
+        JSONObject Serialize(string title, List<KeyValueGuid> lstGroups);
         JSONObject Serialize(List<UserVO> lstUsers);
         /// <summary>
         /// withGuid adds user Guids to the output; it is off by default.

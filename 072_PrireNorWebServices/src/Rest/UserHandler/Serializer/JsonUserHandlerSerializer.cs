@@ -475,6 +475,16 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Serializer
             return response;
         }
 
+        public JSONObject Serialize(string title, List<KeyValueGuid> lstGroups)
+        {
+            var groups = new JSONArray();
+            foreach (KeyValueGuid group in lstGroups)
+            {
+                groups.put(new JSONObject().put("id", group.Id).put("displayName", group.DisplayName));
+            }
+            return new JSONObject().put(title, groups);
+        }
+
         private bool IsExpirePassEnable(string domain)
         {
             IAuthenticationService authenticationService = Prirenor.Injection.ServiceLocator.GlobalLazyComponentForLegacyCode<IAuthenticationService>.Service;
