@@ -679,6 +679,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
                     {
                         // roll transaction back
                         transaction.Rollback();
+                        throw;
                     }
                 }
 
@@ -1561,6 +1562,14 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
                 userScope.commitData();
 
                 CleanUserCache(user);
+
+                if (!string.IsNullOrEmpty(user.Language))
+                {
+                    var key = string.Concat(user.Domain, @"\", user.UserName).ToUpper();
+                    var culture = CultureInfo.CreateSpecificCulture(user.Language);
+                    CCacheManager.GlobalCache.Add("UAUTHCurrentUICulture", key, culture);
+                    CCacheManager.GlobalCache.Add("UAUTHCurrencyCulture", key, culture);
+                }
             }
             catch (Exception ex)
             {
@@ -1571,9 +1580,6 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
             finally
             {
                 var key = string.Concat(user.Domain, @"\", user.UserName).ToUpper();
-                var culture = CultureInfo.CreateSpecificCulture(user.Language);
-                CCacheManager.GlobalCache.Add("UAUTHCurrentUICulture", key, culture);
-                CCacheManager.GlobalCache.Add("UAUTHCurrencyCulture", key, culture);
                 CCacheManager.GlobalCache.Remove("UAUTHUserCredential", key);
             }
         }
