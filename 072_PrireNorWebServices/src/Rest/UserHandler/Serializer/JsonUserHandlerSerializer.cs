@@ -218,8 +218,8 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Serializer
             json.put("lastChangePasswordDate", util.FormatDateTime(authInfo.LastChangePassword));
             json.put("lastLogonDate", util.FormatDateTime(authInfo.LastLogonDate));
             json.put("isLocked", authInfo.Locked.ToString().ToLower());
-            json.put("password", authInfo.Password);
-            json.put("secretAnswer", authInfo.SecretAnswer);
+            json.put("password", string.Empty);
+            json.put("secretAnswer", string.Empty);
             json.put("secretQuestion", authInfo.SecretQuestion);
 
             if (authInfo.UserPendingRequest != null)
