@@ -387,9 +387,9 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Util
                         }
 
 
-                        // Dates are turned into invariant-culture text, so the output does not
-                        // follow the server culture.
-                        if (item.DataType == typeof(DateTime).Name)
+                        // Dates are turned into invariant-culture text when the column does not
+                        // hold DateTime values, so the output does not follow the server culture.
+                        if (item.DataType == typeof(DateTime).Name && dt.Columns[item.FieldValue].DataType != typeof(DateTime))
                         {
                             obj = Convert.ToString(obj, CultureInfo.InvariantCulture);
                         }
@@ -465,9 +465,9 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Util
 
         public DataTable OrderDataTable(DataTable dt, string orderType, string orderField)
         {
-            // Null or empty sorts ascending. Any other value except exactly "ASC" sorts
-            // descending, so "asc" gives descending.
-            orderType = ((string.IsNullOrEmpty(orderType)) || (orderType.Equals("ASC"))) ? " ASC" : " DESC";
+            // Null or empty, or "ASC" in any letter case, sorts ascending. Any other value sorts
+            // descending.
+            orderType = ((string.IsNullOrEmpty(orderType)) || (orderType.Equals("ASC", StringComparison.OrdinalIgnoreCase))) ? " ASC" : " DESC";
             // An empty table or an empty field returns the same instance unsorted. Otherwise a new
             // table is built from the sorted view.
             if ((dt.Rows.Count > 0) && (!string.IsNullOrEmpty(orderField)))
