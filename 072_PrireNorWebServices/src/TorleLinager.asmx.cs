@@ -1782,7 +1782,7 @@ namespace PrireNor.Web.Services
                                         XmlElement errorMessageXmlElement = rspXmlDoc.CreateElement("ErrorMessage");
                                         errorMessageXmlElement.InnerText = string.Format("Invalid Username or Domain {0}. {1}", userName.InnerText, ex.Message);
                                         caseAccessXmlElement.AppendChild(errorMessageXmlElement);
-                                        break;
+                                        continue;
                                     }
                                 }
 
@@ -1884,7 +1884,7 @@ namespace PrireNor.Web.Services
                                         XmlElement errorMessageXmlElement = rspXmlDoc.CreateElement("ErrorMessage");
                                         errorMessageXmlElement.InnerText = string.Format("Invalid Username or Domain {0}. {1}", userName.InnerText, ex.Message);
                                         caseAccessXmlElement.AppendChild(errorMessageXmlElement);
-                                        break;
+                                        continue;
                                     }
                                 }
                             }
