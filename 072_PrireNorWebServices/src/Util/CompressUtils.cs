@@ -116,7 +116,12 @@ namespace PrireNor.Web.Services.Util
                 ms.Position = 0;
                 using (var zip = new GZipStream(ms, CompressionMode.Decompress))
                 {
-                    zip.Read(buffer, 0, buffer.Length);
+                    int offset = 0;
+                    int read;
+                    while (offset < buffer.Length && (read = zip.Read(buffer, offset, buffer.Length - offset)) > 0)
+                    {
+                        offset += read;
+                    }
                 }
 
                 return Encoding.UTF8.GetString(buffer);
