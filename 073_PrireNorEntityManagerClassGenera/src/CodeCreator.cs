@@ -158,7 +158,7 @@ namespace PrireNor.EntityManager.ClassGenerator
             // Facts follow the attributes, separated by a comma and a "FACTS" marker line.
             if (facts.Count > 0)
             {
-                buffer.AppendLine(", \r\n    // FACTS \r\n");
+                buffer.AppendLine((buffer.ToString().TrimEnd().EndsWith(",") ? "" : ",") + " \r\n    // FACTS \r\n");
             }
             for (int i = 0; i < facts.Count; i++)
             {
@@ -309,7 +309,7 @@ namespace PrireNor.EntityManager.ClassGenerator
             List<FactTO> facts = entity.getChildLeftFacts();
             if (facts.Count > 0)
             {
-                buffer.AppendLine(", \r\n    // FACTS \r\n");
+                buffer.AppendLine((buffer.ToString().TrimEnd().EndsWith(",") ? "" : ",") + " \r\n    // FACTS \r\n");
             }
             for (int i = 0; i < facts.Count; i++)
             {
@@ -849,7 +849,7 @@ namespace PrireNor.EntityManager.ClassGenerator
                         }
                         else
                         {
-                            defaultValue = " = new DateTime(\"" + defaultValue + "\");";
+                            defaultValue = " = DateTime.Parse(\"" + defaultValue + "\");";
                         }
                     }
                     else
