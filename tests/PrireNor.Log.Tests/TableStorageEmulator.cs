@@ -132,14 +132,27 @@ namespace PrireNor.Log.Tests
             response.Append("--").Append(batch).Append("\r\nContent-Type: multipart/mixed; boundary=").Append(changeset).Append("\r\n\r\n");
             foreach (Match request in requests)
             {
+                string target = Uri.UnescapeDataString(new Uri(request.Groups[2].Value).AbsolutePath.Split('/').Last());
                 if (request.Groups[1].Value != "DELETE")
-                    Insert(Uri.UnescapeDataString(new Uri(request.Groups[2].Value).AbsolutePath.Split('/').Last()), JObject.Parse(request.Groups[3].Value));
+                    Insert(target, JObject.Parse(request.Groups[3].Value));
+                else
+                    Delete(target);
                 response.Append("--").Append(changeset).Append("\r\nContent-Type: application/http\r\nContent-Transfer-Encoding: binary\r\n\r\n")
                         .Append("HTTP/1.1 204 No Content\r\nX-Content-Type-Options: nosniff\r\nCache-Control: no-cache\r\nDataServiceVersion: 1.0;\r\n")
                         .Append("ETag: W/\"datetime'").Append(DateTime.UtcNow.ToString("o")).Append("'\"\r\n\r\n");
             }
             response.Append("--").Append(changeset).Append("--\r\n--").Append(batch).Append("--\r\n");
             Reply(ctx.Response, 202, "multipart/mixed; boundary=" + batch, response.ToString());
+        }
+
+        /// <summary>Removes the entity a target names, Table(PartitionKey='p',RowKey='r').</summary>
+        private void Delete(string target)
+        {
+            var keys = Regex.Match(target, @"PartitionKey='((?:[^']|'')*)',RowKey='((?:[^']|'')*)'");
+            string partition = keys.Groups[1].Value.Replace("''", "'"), row = keys.Groups[2].Value.Replace("''", "'");
+            lock (tables)
+                if (tables.TryGetValue(TableName(target), out var rows))
+                    rows.RemoveAll(r => (string)r["PartitionKey"] == partition && (string)r["RowKey"] == row);
         }
 
         private static string TableName(string target) => Regex.Replace(target, @"\(.*\)$", "");

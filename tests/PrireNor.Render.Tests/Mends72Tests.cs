@@ -1,0 +1,58 @@
+using System;
+using System.Data;
+using PrireNor.Defs;
+using PrireNor.Defs.AppDomains.Interfaces;
+using PrireNor.Defs.Organization;
+using PrireNor.Organization.UserDelegate;
+using PrireNor.PAL;
+using Prirenor.DependencyInjector;
+using Prirenor.Injection.ServiceLocator;
+using Xunit;
+
+namespace PrireNor.Render.Tests
+{
+    /// <summary>
+    /// Issue 72: extended properties and grid cells of the legacy forms.
+    /// </summary>
+    [Collection("ServiceLocator")]
+    public class Mends72Tests : IDisposable
+    {
+        private readonly SimpleInjectorImplementation _injector = new SimpleInjectorImplementation();
+
+        public Mends72Tests()
+        {
+            _injector.RegisterInstance<IResourceCatalog>(new Fake<IResourceCatalog>().On("GetResource", args => (string)args[0]).Object);
+            _injector.RegisterInstance<IScopeManager>(new Fake<IScopeManager>().Object);
+            _injector.RegisterInstance<IUserDelegationManager>(new Fake<IUserDelegationManager>().Object);
+            ServiceLocatorInstance.Instance.Injector = _injector;
+        }
+
+        public void Dispose()
+        {
+            ServiceLocatorInstance.Instance.Injector = null;
+            _injector.Dispose();
+        }
+
+        private static ISite Site() => Fake<ISite>.Create((method, args) => null, out _);
+
+        // A render whose extended properties hold only the root element has no properties.
+        [Fact]
+        public void ExtendedPropertiesWithOnlyTheRootAreEmpty()
+        {
+            Assert.Empty(new Old.Util.RenderUtil().ReadExtendedProp("<RenderEx />"));
+            Assert.Empty(new CMagicForm(Site()).ReadExtendedProp("<RenderEx />"));
+        }
+
+        // A search grid cell drawn without a grid column is left to the grid's own rendering.
+        [Fact]
+        public void SearchGridCellWithoutAColumnIsLeftToTheGrid()
+        {
+            var cell = new CFieldRenderHookArgs { dcData = new DataColumn("name") };
+
+            new CSimpleListMagicForm(Site()).FieldRenderGrid(null, cell);
+            new CJSDialogMagicForm(Site()).FieldRenderGrid(null, cell);
+
+            Assert.False(cell.bFieldRendered);
+        }
+    }
+}
