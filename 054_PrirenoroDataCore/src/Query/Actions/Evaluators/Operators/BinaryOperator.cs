@@ -41,8 +41,8 @@ namespace Prirenor.oData.Core.Query.Actions.Evaluators.Operators
                     : (Argument2 is JArray ? (JArray) Argument2 : null);
                 if (argumentAsArray != null)
                 {
-                    // Argument order is kept, so for an array on the right the scalar stays
-                    // Argument1.
+                    // The array always goes first, because eq, ne and in fan out over an array
+                    // in Argument1 only; the other operators reject arrays whatever their side.
                     var argumentNotArray = Argument1 is JArray ? Argument2 : Argument1;
                     return Eval(argumentAsArray, argumentNotArray);
                 }
