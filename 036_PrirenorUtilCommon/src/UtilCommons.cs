@@ -1696,6 +1696,20 @@ namespace Prirenor.UtilCommon
         }
 
         /// <summary>
+        /// Reads until the buffer is full or the stream ends, as one Read may return fewer bytes
+        /// than asked for.
+        /// </summary>
+        public static void FillBuffer(Stream input, byte[] buffer)
+        {
+            int offset = 0;
+            int read;
+            while (offset < buffer.Length && (read = input.Read(buffer, offset, buffer.Length - offset)) > 0)
+            {
+                offset += read;
+            }
+        }
+
+        /// <summary>
         /// Convierte el buffer de un MemoryStream a string usando el Encoding recibido.
         /// De esta forma se puede evitar el error en la transformación causado por .NET al 
         /// no remover el preámbulo, caso que SÓLO ocurre en .NET.

@@ -123,11 +123,7 @@ namespace PrireNor.Cache
 
         private static string HashKey(string key)
         {
-            using (var sha = System.Security.Cryptography.SHA256.Create())
-            {
-                byte[] hash = sha.ComputeHash(System.Text.Encoding.UTF8.GetBytes(key));
-                return System.BitConverter.ToString(hash).Replace("-", string.Empty);
-            }
+            return Prirenor.UtilCommon.Security.Cryptography.ChecksumUtils.SHA256Sum(System.Text.Encoding.UTF8.GetBytes(key));
         }
     }
 }

@@ -16,8 +16,6 @@ namespace PrireNor.UI.AJAX
 
 		#region Singleton
 
-		private static AJAXActionManager instance;
-
 		private AJAXActionManager(CSite context)
 		{
 			factory = new AJAXActionFactory();
@@ -25,8 +23,7 @@ namespace PrireNor.UI.AJAX
 		}
 		public static AJAXActionManager GetInstance(CSite context)
 		{
-			AJAXActionManager manager = new AJAXActionManager(context);
-			return manager;
+			return new AJAXActionManager(context);
 		}
 		#endregion
 		public AJAXAction GetAction( int iAction ){

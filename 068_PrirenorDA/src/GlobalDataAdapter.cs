@@ -526,25 +526,7 @@ namespace Prirenor.DA
             /// <returns>true if both lists hold equal relations in the same order</returns>
             private static bool RelationListsEqual(sConfigurationRelation[] x, sConfigurationRelation[] y)
             {
-                if (x == null || y == null)
-                {
-                    return x == y;
-                }
-
-                if (x.Length != y.Length)
-                {
-                    return false;
-                }
-
-                for (int i = 0; i < x.Length; i++)
-                {
-                    if (x[i] != y[i])
-                    {
-                        return false;
-                    }
-                }
-
-                return true;
+                return x == null || y == null ? x == y : System.Linq.Enumerable.SequenceEqual(x, y);
             }
 
             /// <summary>

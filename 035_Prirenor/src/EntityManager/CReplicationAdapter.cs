@@ -565,16 +565,7 @@ namespace PrireNor.EntityManager
                     {
                         while (iCurrentTime > iScheduledTime && iScheduledTime < m_repEndTime)
                         {
-                            int iNextTime = iScheduledTime;
-                            switch (m_repSubDayType)
-                            {
-                                case (int)DailyFrequency.hours:
-                                    iNextTime = AddSeconds(iScheduledTime, m_repSubDayInterval * 3600);
-                                    break;
-                                case (int)DailyFrequency.minutes:
-                                    iNextTime = AddSeconds(iScheduledTime, m_repSubDayInterval * 60);
-                                    break;
-                            }
+                            int iNextTime = NextSubDayTime(iScheduledTime);
                             //a type or interval that does not move the time on stops the stepping
                             if (iNextTime <= iScheduledTime)
                                 break;
@@ -706,16 +697,7 @@ namespace PrireNor.EntityManager
                     {
                         while (iCurrentTime > iScheduledTime && iScheduledTime < this.m_repEndTime)
                         {
-                            int iNextTime = iScheduledTime;
-                            switch (m_repSubDayType)
-                            {
-                                case (int)DailyFrequency.hours:
-                                    iNextTime = AddSeconds(iScheduledTime, m_repSubDayInterval * 3600);
-                                    break;
-                                case (int)DailyFrequency.minutes:
-                                    iNextTime = AddSeconds(iScheduledTime, m_repSubDayInterval * 60);
-                                    break;
-                            }
+                            int iNextTime = NextSubDayTime(iScheduledTime);
                             //a type or interval that does not move the time on stops the stepping
                             if (iNextTime <= iScheduledTime)
                                 break;
@@ -777,16 +759,7 @@ namespace PrireNor.EntityManager
                     {
                         while (iCurrentTime > iScheduledTime && iScheduledTime < this.m_repEndTime)
                         {
-                            int iNextTime = iScheduledTime;
-                            switch (m_repSubDayType)
-                            {
-                                case (int)DailyFrequency.hours:
-                                    iNextTime = AddSeconds(iScheduledTime, m_repSubDayInterval * 3600);
-                                    break;
-                                case (int)DailyFrequency.minutes:
-                                    iNextTime = AddSeconds(iScheduledTime, m_repSubDayInterval * 60);
-                                    break;
-                            }
+                            int iNextTime = NextSubDayTime(iScheduledTime);
                             //a type or interval that does not move the time on stops the stepping
                             if (iNextTime <= iScheduledTime)
                                 break;
@@ -822,6 +795,23 @@ namespace PrireNor.EntityManager
         {
             DateTime dtDate = new DateTime(iDate / 10000, (iDate % 10000) / 100, iDate % 100).AddDays(iDays);
             return dtDate.Year * 10000 + dtDate.Month * 100 + dtDate.Day;
+        }
+
+        /// <summary>
+        /// The next slot after a hhmmss time, one sub-day interval of hours or minutes on; any other
+        /// sub-day type leaves the time where it is.
+        /// </summary>
+        private int NextSubDayTime(int iTime)
+        {
+            switch (m_repSubDayType)
+            {
+                case (int)DailyFrequency.hours:
+                    return AddSeconds(iTime, m_repSubDayInterval * 3600);
+                case (int)DailyFrequency.minutes:
+                    return AddSeconds(iTime, m_repSubDayInterval * 60);
+                default:
+                    return iTime;
+            }
         }
 
         /// <summary>

@@ -300,12 +300,7 @@ namespace PrireNor.UI.WFBiz{
 
 				byte[] fileContent = new byte[fileUpload.PostedFile.ContentLength]; 
 				// Read is repeated until the buffer is full or the stream ends.
-				int offset = 0;
-				int read;
-				while (offset < fileContent.Length && (read = fileUpload.PostedFile.InputStream.Read(fileContent, offset, fileContent.Length - offset)) > 0)
-				{
-					offset += read;
-				}
+				UtilCommons.FillBuffer(fileUpload.PostedFile.InputStream, fileContent);
 				
 
 				bool isScopeEnabled =  (A.ReadQFInt("isScopeEnabled", 0, "m_isScopeEnabled") == 1) ? true : false;

@@ -53,7 +53,6 @@ namespace Prirenor.oData.Core.Routing
         /// methods.
         /// </summary>
         System.Runtime.Caching.MemoryCache _cache = new System.Runtime.Caching.MemoryCache("ODATA", null);
-        Newtonsoft.Json.Linq.JTokenEqualityComparer _comparer = new Newtonsoft.Json.Linq.JTokenEqualityComparer();
 
         
 

@@ -116,12 +116,7 @@ namespace PrireNor.Web.Services.Util
                 ms.Position = 0;
                 using (var zip = new GZipStream(ms, CompressionMode.Decompress))
                 {
-                    int offset = 0;
-                    int read;
-                    while (offset < buffer.Length && (read = zip.Read(buffer, offset, buffer.Length - offset)) > 0)
-                    {
-                        offset += read;
-                    }
+                    Prirenor.UtilCommon.UtilCommons.FillBuffer(zip, buffer);
                 }
 
                 return Encoding.UTF8.GetString(buffer);

@@ -233,13 +233,7 @@ namespace PrireNor.Web.Services.Rest.DocumentTemplatesHandler.Facade
                 if (context.Request.Files.Count > 0)
                 {
                     binary = new byte[context.Request.Files[0].ContentLength];
-                    int offset = 0;
-                    int read;
-                    while (offset < binary.Length &&
-                        (read = context.Request.Files[0].InputStream.Read(binary, offset, binary.Length - offset)) > 0)
-                    {
-                        offset += read;
-                    }
+                    Prirenor.UtilCommon.UtilCommons.FillBuffer(context.Request.Files[0].InputStream, binary);
 
                     _documentTemplatesFacade.ImportDocumentTemplatesBdtData(binary);
                     result = true;

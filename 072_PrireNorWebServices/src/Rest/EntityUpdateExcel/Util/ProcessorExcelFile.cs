@@ -660,13 +660,7 @@ namespace PrireNor.Web.Services.Rest.EntityUpdateExcel.Util
             {
                 var bytes = new byte[context.Request.Files[0].ContentLength];
                 // Read is repeated until the buffer is full or the stream ends.
-                int offset = 0;
-                int read;
-                while (offset < bytes.Length &&
-                    (read = context.Request.Files[0].InputStream.Read(bytes, offset, bytes.Length - offset)) > 0)
-                {
-                    offset += read;
-                }
+                Prirenor.UtilCommon.UtilCommons.FillBuffer(context.Request.Files[0].InputStream, bytes);
                 return bytes;
             }
 

@@ -398,13 +398,7 @@ namespace PrireNor.Web.Services.Rest.MetadataHandler.Controller
 			{
 				fileBytes = new byte[context.Request.Files[0].ContentLength];
 				// Read is repeated until the buffer is full or the stream ends.
-				int offset = 0;
-				int read;
-				while (offset < fileBytes.Length &&
-					(read = context.Request.Files[0].InputStream.Read(fileBytes, offset, fileBytes.Length - offset)) > 0)
-				{
-					offset += read;
-				}
+				Prirenor.UtilCommon.UtilCommons.FillBuffer(context.Request.Files[0].InputStream, fileBytes);
 			}
 			requestInfo.FileBytes = fileBytes;
 		}

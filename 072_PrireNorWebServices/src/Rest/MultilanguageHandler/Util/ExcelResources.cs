@@ -501,12 +501,7 @@ namespace PrireNor.Web.Services.Rest.MultilanguageHandler.Util
             {
                 file = context.Request.Files[0];
                 byte[] fileData = new byte[file.ContentLength];
-                int offset = 0;
-                int read;
-                while (offset < fileData.Length && (read = file.InputStream.Read(fileData, offset, fileData.Length - offset)) > 0)
-                {
-                    offset += read;
-                }
+                Prirenor.UtilCommon.UtilCommons.FillBuffer(file.InputStream, fileData);
                 return fileData;
             }
             else

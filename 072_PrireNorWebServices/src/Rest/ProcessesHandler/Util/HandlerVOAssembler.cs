@@ -197,7 +197,7 @@ namespace PrireNor.Web.Services.Rest.ProcessesHandler.Util
             // This is a plain string comparison, so it is case-sensitive. The guid in the row must
             // be written the way Guid.ToString writes it, in lower case with hyphens.
             var fav = favorites.FirstOrDefault(f => f.GuidFavorite.ToString() == guidWFClass && f.IdUser == idUser);
-            if (fav!= null && fav.IdUser == idUser)
+            if (fav!= null)
             {
                 return new IsFavoriteInfo
                 {

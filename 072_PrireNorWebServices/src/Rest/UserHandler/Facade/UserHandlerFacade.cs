@@ -1516,6 +1516,7 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
 
             // Checkpoint the data scope for the current user
             userScope.checkPoint();
+            var key = string.Concat(user.Domain, @"\", user.UserName).ToUpper();
 
             try
             {
@@ -1565,7 +1566,6 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
 
                 if (!string.IsNullOrEmpty(user.Language))
                 {
-                    var key = string.Concat(user.Domain, @"\", user.UserName).ToUpper();
                     var culture = CultureInfo.CreateSpecificCulture(user.Language);
                     CCacheManager.GlobalCache.Add("UAUTHCurrentUICulture", key, culture);
                     CCacheManager.GlobalCache.Add("UAUTHCurrencyCulture", key, culture);
@@ -1579,7 +1579,6 @@ namespace PrireNor.Web.Services.Rest.UserHandler.Facade
             }
             finally
             {
-                var key = string.Concat(user.Domain, @"\", user.UserName).ToUpper();
                 CCacheManager.GlobalCache.Remove("UAUTHUserCredential", key);
             }
         }

@@ -289,13 +289,7 @@ namespace PrireNor.Web.Services.Rest.MetadataHandler.Ashx.Controller
                 fileBytes = new byte[context.Request.Files[0].ContentLength];
                 // Only the first uploaded file is read; Read is repeated until the buffer is full
                 // or the stream ends.
-                int offset = 0;
-                int read;
-                while (offset < fileBytes.Length &&
-                    (read = context.Request.Files[0].InputStream.Read(fileBytes, offset, fileBytes.Length - offset)) > 0)
-                {
-                    offset += read;
-                }
+                Prirenor.UtilCommon.UtilCommons.FillBuffer(context.Request.Files[0].InputStream, fileBytes);
             }
             requestInfo.FileBytes = fileBytes;
         }
