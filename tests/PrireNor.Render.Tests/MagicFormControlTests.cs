@@ -18,7 +18,7 @@ namespace PrireNor.Render.Tests
     /// into the page the site hands it (ISite.RespWrite), as far as the DB seam (no item, user or entity needed).
     /// </summary>
     [Collection("ServiceLocator")]
-    public class MagicFormControlTests : IDisposable
+    public partial class MagicFormControlTests : IDisposable
     {
         private readonly SimpleInjectorImplementation _injector = new SimpleInjectorImplementation();
 

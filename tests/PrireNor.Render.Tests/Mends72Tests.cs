@@ -3,10 +3,7 @@ using System.Data;
 using PrireNor.Defs;
 using PrireNor.Defs.AppDomains.Interfaces;
 using PrireNor.Defs.Organization;
-using PrireNor.Organization.UserDelegate;
 using PrireNor.PAL;
-using Prirenor.DependencyInjector;
-using Prirenor.Injection.ServiceLocator;
 using Xunit;
 
 namespace PrireNor.Render.Tests
@@ -14,25 +11,8 @@ namespace PrireNor.Render.Tests
     /// <summary>
     /// Issue 72: extended properties and grid cells of the legacy forms.
     /// </summary>
-    [Collection("ServiceLocator")]
-    public class Mends72Tests : IDisposable
+    public partial class MagicFormControlTests
     {
-        private readonly SimpleInjectorImplementation _injector = new SimpleInjectorImplementation();
-
-        public Mends72Tests()
-        {
-            _injector.RegisterInstance<IResourceCatalog>(new Fake<IResourceCatalog>().On("GetResource", args => (string)args[0]).Object);
-            _injector.RegisterInstance<IScopeManager>(new Fake<IScopeManager>().Object);
-            _injector.RegisterInstance<IUserDelegationManager>(new Fake<IUserDelegationManager>().Object);
-            ServiceLocatorInstance.Instance.Injector = _injector;
-        }
-
-        public void Dispose()
-        {
-            ServiceLocatorInstance.Instance.Injector = null;
-            _injector.Dispose();
-        }
-
         private static ISite Site() => Fake<ISite>.Create((method, args) => null, out _);
 
         // A render whose extended properties hold only the root element has no properties.

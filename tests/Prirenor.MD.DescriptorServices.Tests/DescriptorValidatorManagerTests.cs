@@ -14,7 +14,7 @@ namespace Prirenor.MD.DescriptorServices.Tests
     /// object, Attribute and Participant pass unchecked, every other kind is checked against the
     /// XSD schemas the repository holds for it.
     /// </summary>
-    public class DescriptorValidatorManagerTests : IDisposable
+    public partial class DescriptorValidatorManagerTests : IDisposable
     {
         private const string PolicyXsd = @"<xs:schema xmlns:xs=""http://www.w3.org/2001/XMLSchema"">
   <xs:element name=""Policy""><xs:complexType><xs:sequence><xs:element name=""Name"" type=""xs:string""/></xs:sequence></xs:complexType></xs:element>

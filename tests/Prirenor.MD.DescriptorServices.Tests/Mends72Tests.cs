@@ -1,11 +1,5 @@
-using System;
-using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using Prirenor.Catalog;
-using Prirenor.Catalog.Tags;
-using Prirenor.Catalog.Tags.Entities;
-using Prirenor.Settings;
 using Xunit;
 
 namespace Prirenor.MD.DescriptorServices.Tests
@@ -13,33 +7,12 @@ namespace Prirenor.MD.DescriptorServices.Tests
     /// <summary>
     /// Issue 72: the catalog service validates descriptors of parallel requests at the same time.
     /// </summary>
-    public class Mends72Tests : IDisposable
+    public partial class DescriptorValidatorManagerTests
     {
-        private const string PolicyXsd = @"<xs:schema xmlns:xs=""http://www.w3.org/2001/XMLSchema"">
-  <xs:element name=""Policy""><xs:complexType><xs:sequence><xs:element name=""Name"" type=""xs:string""/></xs:sequence></xs:complexType></xs:element>
-</xs:schema>";
-
-        private readonly string _file = Path.Combine(Path.GetTempPath(), "DescriptorRepository-" + Guid.NewGuid() + ".json");
-
-        private class Settings : ISettingsReader
-        {
-            private readonly string _file;
-            public Settings(string file) { _file = file; }
-            public string GetSetting(string key) { return key == FileDefinitionRepository.RepositoryFileNameKey ? _file : null; }
-        }
-
-        public void Dispose()
-        {
-            File.Delete(_file);
-        }
-
         [Fact]
         public void XsdValidation_InParallel_GivesEachDocumentItsOwnResult()
         {
-            File.WriteAllText(_file, "[]");
-            var repository = new FileDefinitionRepository(new Settings(_file));
-            repository.RegisterSchema(Objects.Policy, new Schema(PolicyXsd));
-            var manager = new DescriptorValidatorManager(repository);
+            var manager = Manager();
 
             var wrong = Enumerable.Range(0, 400).AsParallel().WithDegreeOfParallelism(8).Count(i =>
             {
