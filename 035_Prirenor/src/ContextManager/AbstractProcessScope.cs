@@ -1194,7 +1194,6 @@ namespace PrireNor.ContextManager
                     // The loop works on a copy, so the list held by the attribute is not modified
                     // while it is read.
                     ArrayList items = new ArrayList((ArrayList)scopeAttribute.getOValue());
-                    var newList = new ArrayList(items.Count);
                     for (int i = 0; i < items.Count; i++)
                     {
                         var item = items[i];
@@ -1205,10 +1204,8 @@ namespace PrireNor.ContextManager
                             //Then I need to refresh the other entities in the list
                             items[i] = RefreshEntity(entity, histories);
                         }
-
-                        newList.Add(items[i]);
                     }
-                    scopeAttribute.setOValue(newList);
+                    scopeAttribute.setOValue(items);
                 }
 
                 // Cached under the attribute name. Later calls return this cached copy directly

@@ -425,18 +425,15 @@ namespace PrireNor.EntityManager
                         }
                     }
                     // remove from hashtable of entities (only if required, so we don't duplicate information)
-                    if (_entitiesByIds.Count > 0)
+                    if (_entitiesByIds.ContainsKey(oTypedKey))
                     {
-                        if (_entitiesByIds.ContainsKey(oTypedKey))
+                        try
                         {
-                            try
-                            {
-                                // HashMap.Remove returns a new map, so it must be assigned back.
-                                _entitiesByIds = _entitiesByIds.Remove(oTypedKey);
-                            }
-                            catch (ArgumentOutOfRangeException)
-                            {
-                            }
+                            // HashMap.Remove returns a new map, so it must be assigned back.
+                            _entitiesByIds = _entitiesByIds.Remove(oTypedKey);
+                        }
+                        catch (ArgumentOutOfRangeException)
+                        {
                         }
                     }
                     return true;

@@ -4196,10 +4196,13 @@ namespace PrireNor.EntityManager
                     // The first attribute other than the surrogate key becomes the fallback. An
                     // attribute with no default replaces it and ends the search, so a column that
                     // accepts NULL is preferred.
-                    if (attrib.Source != this.SurrogateKey && nullableAttribute == null)
+                    if (attrib.Source == this.SurrogateKey)
+                        continue;
+
+                    if (nullableAttribute == null)
                         nullableAttribute = attrib;
 
-                    if (attrib.Source != this.SurrogateKey && UtilCommons.IsNull(attrib.DefaultValue))
+                    if (UtilCommons.IsNull(attrib.DefaultValue))
                     {
                         nullableAttribute = attrib;
                         break;

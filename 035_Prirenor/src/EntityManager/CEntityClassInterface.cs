@@ -1288,12 +1288,7 @@ namespace PrireNor.EntityManager
                     // check counts: the instance cache is valid while the global cache is fresh.
                     if (GlobalCacheTimeOut >= InstanceCacheTimeOut)
                     {
-                        bool success = CEMUtil.CheckGlobalCacheTimeout(this);
-                        if (success && InstanceCacheTimeOut > 0)
-                        {
-                            return false;
-                        }
-                        return !success;
+                        return !CEMUtil.CheckGlobalCacheTimeout(this);
                     }
                     // Both sides are in ticks, so the timeout is in ticks too; for example
                     // 600,000,000 ticks is 60 seconds.

@@ -3748,10 +3748,7 @@ namespace PrireNor.EntityManager
             // searches again.
             if (m_idParentEntity > 0)
             {
-                if (!m_bAttributesLoaded)
-                    GetAttributesMetaData();
-
-                IDictionaryEnumerator oAttributeEnum = m_htAttributes.GetEnumerator();
+                IDictionaryEnumerator oAttributeEnum = Attributes.GetEnumerator();
                 while (oAttributeEnum.MoveNext())
                 {
                     CAttributeMD oAttribute = (CAttributeMD)oAttributeEnum.Value;

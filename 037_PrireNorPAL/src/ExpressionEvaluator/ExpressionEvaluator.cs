@@ -92,7 +92,7 @@ namespace PrireNor.PAL.ExpressionEvaluator
                     if (currentChar == MINUS_TOKEN)
                     { // Parsing operator MINUS: It could mean a negation -3
                         int previousChar = previousNonSpace(chars, charCounter);
-                        if ((charCounter == 0) || (opBufferCount > 0) || (previousChar == -1) || (previousChar == OPEN_PARENTHESIS))
+                        if ((opBufferCount > 0) || (previousChar == -1) || (previousChar == OPEN_PARENTHESIS))
                         {
                             createOperator();
                             addOperatorStack(OperatorFactory.createNegationOperator());

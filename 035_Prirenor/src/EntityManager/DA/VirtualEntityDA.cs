@@ -120,6 +120,8 @@ namespace PrireNor.EntityManager.DA
                 if (sbUpdateList.Length > 0 || sbUpdateKeyList.Length > 0)
                 {
                     var entityQuery = new StringBuilder();
+                    // Both UPDATE statements below use @KeyColumn.
+                    dataProvider.AddParameter("@KeyColumn", EDataType.BigInt, 8, UtilCommons.IsNull(entity.KeyValue), entity.KeyValue);
                     entityQuery.Append(dataProvider.DatabaseProperties.BeginStatementBlock);
 
                     if (sbUpdateList.Length > 0)
@@ -133,13 +135,6 @@ namespace PrireNor.EntityManager.DA
                         entityQuery.Append(" WHERE ");
                         entityQuery.Append(entity.KeyColumn);
                         entityQuery.AppendFormat("= @KeyColumn");
-
-                        dataProvider.AddParameter(
-                            "@KeyColumn",
-                            EDataType.BigInt,
-                            8,
-                            UtilCommons.IsNull(entity.KeyValue),
-                            entity.KeyValue);
                         entityQuery.Append(" ; ");
                     }
 
@@ -153,17 +148,6 @@ namespace PrireNor.EntityManager.DA
                         entityQuery.Append(" WHERE ");
                         entityQuery.Append(entity.KeyColumn);
                         entityQuery.AppendFormat("= @KeyColumn");
-
-                        if (sbUpdateList.Length == 0)
-                        {
-                            dataProvider.AddParameter(
-                                "@KeyColumn",
-                                EDataType.BigInt,
-                                8,
-                                UtilCommons.IsNull(entity.KeyValue),
-                                entity.KeyValue);
-                        }
-
                         entityQuery.Append(" ; ");
                     }
 

@@ -114,9 +114,6 @@ namespace Prirenor.EntityManager.Services.Triggers
             // Result holds the outcome of the last insert only, so an earlier success is lost if a
             // later insert returns false.
             var result = false;
-            // Declared outside the loop and reset for each trigger, so on an update a trigger
-            // without a condition does not fire.
-            var conditionWasMet = false;
             var changedAttributes = GetChangedAttributes(arguments.Columns);
             var dataTriggers = _triggerService.GetEnabledDataTriggersByType(arguments.GuidEnt, type);
             // The surrogate key value arrives as object and must convert to a long, or this throws
@@ -125,7 +122,7 @@ namespace Prirenor.EntityManager.Services.Triggers
 
             foreach (var dataTrigger in dataTriggers)
             {
-                conditionWasMet = false;
+                var conditionWasMet = false;
                 // Rule defined for this trigger and is not a create event
                 if (dataTrigger.Condition.HasValue && type != EventType.Create)
                 {
