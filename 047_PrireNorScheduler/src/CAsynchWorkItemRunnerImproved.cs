@@ -129,7 +129,6 @@ namespace PrireNor.Scheduler
                             UtilServer.WriteExceptionInEventLog(UtilServer.GetSchedulerServiceName(), ex);
                             // Any failure stops both the consumer and the producer loop, and the
                             // loop does not restart by itself.
-                            consumer.stop();
                             break;
                         }
                     }

@@ -239,14 +239,12 @@ namespace PrireNor.WFES.Util
             JSONObject childJson,
             List<BaseEntity> baseEntities,
             List<JSONObject> jsonArrayElements,
-            ref List<BaseEntity> newBaseEntityList,
-            ref List<JSONObject> newJSONArrayElementList,
             int baseEntitiesIndex,
             ref bool resolvingArrayElement)
         {
             var isFact = false;
-            newBaseEntityList = baseEntities;
-            newJSONArrayElementList = jsonArrayElements;
+            var newBaseEntityList = baseEntities;
+            var newJSONArrayElementList = jsonArrayElements;
 
             object value = null;
             // Create node
@@ -340,8 +338,6 @@ namespace PrireNor.WFES.Util
         private void BrowseResponseTree(ClassTree rootTree, JSONObject rootJSON, List<MapInfoData> maps, List<BaseEntity> baseEntities, List<JSONObject> jsonArrayElements)
         {
             var childJson = new JSONObject();
-            var newBaseEntityList = baseEntities;
-            var newJSONArrayElementList = jsonArrayElements;
             var baseEntitiesIndex = 0;
             var resolvingArrayElement = false;
 
@@ -360,8 +356,6 @@ namespace PrireNor.WFES.Util
                         childJson,
                         baseEntities,
                         jsonArrayElements,
-                        ref newBaseEntityList,
-                        ref newJSONArrayElementList,
                         baseEntitiesIndex,
                         ref resolvingArrayElement);
                 }

@@ -413,31 +413,25 @@ namespace PrireNor.Scheduler.AsynchExecutionJobs
 
         public void Execute(IOperationalRange range)
         {
-            // Like the TimeSpan overload below, this overload runs only when UPDATE_FORMS_OFFLINE
-            // is set.
-            if (!UPDATE_FORMS_OFFLINE)
-            {
-                return;
-            }
-            if (!AsyncExecutionJobUtil.IsRegisterExecutionDayJOB(EAsynchJobType.UploadOfflineForms.ToString()))
-            {
-                // The day is registered before the update runs, so a failing update is not retried
-                // until the next day it is allowed.
-                AsyncExecutionJobUtil.RegisterExecutionDayJOB(EAsynchJobType.UploadOfflineForms.ToString());
-                _offlineFormsManager.UpdateOfflineFormsMetadataCache();
-            }
+            UpdateOfflineForms();
+        }
 
+        public void Execute(TimeSpan startHour, TimeSpan endHour)
+        {
+            UpdateOfflineForms();
         }
 
         /// <summary>
         /// Updates the metadata cache of the offline capable forms once a day, when enabled.
         /// </summary>
-        public void Execute(TimeSpan startHour, TimeSpan endHour)
+        private void UpdateOfflineForms()
         {
             if (UPDATE_FORMS_OFFLINE)
             {
                 if (!AsyncExecutionJobUtil.IsRegisterExecutionDayJOB(EAsynchJobType.UploadOfflineForms.ToString()))
                 {
+                    // The day is registered before the update runs, so a failing update is not retried
+                    // until the next day it is allowed.
                     AsyncExecutionJobUtil.RegisterExecutionDayJOB(EAsynchJobType.UploadOfflineForms.ToString());
                     _offlineFormsManager.UpdateOfflineFormsMetadataCache();
                 }

@@ -965,7 +965,7 @@ namespace PrireNor.Scheduler.DA
 
                 while (ranges.InActiveTimeRange())
                 {
-                    string sqlBaseQuery;
+                    string sqlBaseQuery = null; // only the Oracle log delete uses it
                     string sqlScopeQuery;
                     bool isOracle = provider.ProviderType == EProviderType.Oracle;
 
@@ -978,8 +978,6 @@ namespace PrireNor.Scheduler.DA
                     }
                     else
                     {
-                        sqlBaseQuery = string.Format("(SELECT TOP ({0}) idScope FROM BASCOPE ", maxRecords)
-                                          + "INNER JOIN VWBA_WFE_WFCASECL ON BASCOPE.idCase = VWBA_WFE_WFCASECL.idCase)";
                         sqlScopeQuery = string.Format("(SELECT TOP ({0}) idScope FROM BASCOPE ", maxRecords)
                                           + "INNER JOIN VWBA_WFE_WFCASECL ON BASCOPE.idCase = VWBA_WFE_WFCASECL.idCase WHERE BASCOPE.speScopeType = 2)";
                     }

@@ -464,15 +464,11 @@ namespace PrireNor.Scheduler.DA
 					dp.AddParameter("@idSchedObjectId", EDataType.Int, 0, sched.ObjectId);
 					dp.AddParameter("@idSchedObjType", EDataType.Int, 0, sched.ScheduleObjectType);
 
-					int iSchedIdData = dp.ExecuteQuery(sSQL);
+					int iSchedIdData = dp.RunInsertIdentity(sSQL, new Prirenor.DA.AppTablesSchema.AppTableIdentity("BASCHEDULEDATA", "idSchedData"));
 					if (iSchedIdData <= 0) 
 					{
 						throw new CSchedulerException(BaseApplicationException.ENumberError.e506, "ScheduleDA - Schedule Row Inserted, but data did not.");
 					}
-
-					dp.AddParameter("@idSchedObjectId", EDataType.Int, 0, sched.ObjectId);
-					dp.AddParameter("@idSchedObjType", EDataType.Int, 0, sched.ScheduleObjectType);
-					iSchedIdData = Convert.ToInt32(dp.RunQueryScalar(@"SELECT MAX(idSchedData) FROM BASCHEDULEDATA WHERE idSchedObjectId = ? AND idSchedObjType = ?"));
 
 					return iSchedIdData;
 				}

@@ -19,7 +19,6 @@ namespace PrireNor.Scheduler.Migrators
     {
         private const string TaskName = "Asynchronous Workitem migration";
         private readonly IWFBackgroundExecution _backgroundExecutionFacade;        
-        private List<string> _batchExecutionsCreated;
 
         public AsynchWorkitemMigrator(ISchedulerExecution schedulerExecution, IWFBackgroundExecution backgroundExecutionFacade, IDataServiceFactory dataServiceFactory) : base(schedulerExecution, dataServiceFactory)
         {
@@ -116,14 +115,14 @@ namespace PrireNor.Scheduler.Migrators
             const int BatchSize = 50;
             // Starts at 1 so the loop body runs at least once.
             var rowsRetrieved = 1;
-            _batchExecutionsCreated = new List<string>();
+            var batchExecutionsCreated = new List<string>();
             while (rowsRetrieved > 0)
             {
                 try
                 {
                     // The loop stops on zero migrated rows, not zero rows read, so a batch whose
                     // rows all have unknown tasks ends the loop early.
-                    rowsRetrieved = InternalMigrateTasks(BatchSize);
+                    rowsRetrieved = InternalMigrateTasks(BatchSize, batchExecutionsCreated);
                     migratedWorkitems += rowsRetrieved;
                     migrationUpdate = new MigrationProgressUpdate
                     {
@@ -144,7 +143,7 @@ namespace PrireNor.Scheduler.Migrators
                     // Reports the error to the caller before rethrowing, so progress displays show
                     // the failure even though the transaction rolls back.
                     updateFunction(migrationUpdate);
-                    if (_batchExecutionsCreated.Count > 0) OperationalRollback(_batchExecutionsCreated);
+                    if (batchExecutionsCreated.Count > 0) OperationalRollback(batchExecutionsCreated);
                     throw;
                 }
             }
@@ -201,7 +200,7 @@ namespace PrireNor.Scheduler.Migrators
         /// <summary>
         /// Migrates assynchronous executions of workitems in pending state
         /// </summary>
-        private int InternalMigrateTasks(int? batchSize = null)
+        private int InternalMigrateTasks(int? batchSize = null, List<string> batchExecutionsCreated = null)
         {
             // Counts only rows whose task exists; rows with an unknown task are skipped silently.
             int tasksToMigrate = 0;
@@ -253,7 +252,7 @@ namespace PrireNor.Scheduler.Migrators
                 throw;
             }
 
-            _batchExecutionsCreated?.AddRange(executionsCreated);
+            batchExecutionsCreated?.AddRange(executionsCreated);
             return tasksToMigrate;
         }
     }

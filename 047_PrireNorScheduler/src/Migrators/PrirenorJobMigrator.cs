@@ -28,7 +28,6 @@ namespace PrireNor.Scheduler.Migrators
     {
         private readonly IBackgroundJobProcessorFactory _jobProcessorFactory;
         private readonly IRecurringJobHelper _recurringJobHelper;
-        private List<string> _batchExecutionsCreated;
         const string TaskName = "Job migration";
 
         /// <summary>
@@ -143,24 +142,20 @@ namespace PrireNor.Scheduler.Migrators
             var rowsRetrieved = 1;
             // Ends on the first batch that migrates no jobs; starts at 1 so at least one batch
             // runs.
-            _batchExecutionsCreated = new List<string>();
+            var batchExecutionsCreated = new List<string>();
             try
             {
                 while (rowsRetrieved > 0)
                 {
-                    rowsRetrieved = InternalMigrateTasks(batchSize);
+                    rowsRetrieved = InternalMigrateTasks(batchSize, batchExecutionsCreated);
                     migratedJobs += rowsRetrieved;
                     UpdateMigrationStatus(TaskName, string.Format("Migrated {0} Jobs", migratedJobs), updateFunction);
                 }
             }
             catch
             {
-                if (_batchExecutionsCreated.Count > 0) OperationalRollback(_batchExecutionsCreated);
+                if (batchExecutionsCreated.Count > 0) OperationalRollback(batchExecutionsCreated);
                 throw;
-            }
-            finally
-            {
-                _batchExecutionsCreated = null;
             }
         }
 
@@ -202,7 +197,7 @@ namespace PrireNor.Scheduler.Migrators
         /// <summary>
         /// Migrates the tasks.
         /// </summary>
-        private int InternalMigrateTasks(int? batchSize = null)
+        private int InternalMigrateTasks(int? batchSize = null, List<string> batchExecutionsCreated = null)
         {
             var tasksMigrated = 0;
 
@@ -313,7 +308,7 @@ namespace PrireNor.Scheduler.Migrators
                 throw;
             }
 
-            _batchExecutionsCreated?.AddRange(executionsCreated);
+            batchExecutionsCreated?.AddRange(executionsCreated);
             return tasksMigrated;
         }
     }

@@ -20,7 +20,6 @@ namespace PrireNor.Scheduler.Migrators
 	{
 		private readonly IBackgroundTriggerExecution _backgroundTriggerExecution;
 		private const string TaskName = "Process Trigger migration";
-		private readonly List<string> _migratedJobs = new List<string>();
 
 		public TriggerMigrator(ISchedulerExecution schedulerExecution, IBackgroundTriggerExecution backgroundTriggerExecution, IDataServiceFactory dataServiceFactory)
 			: base(schedulerExecution, dataServiceFactory)
@@ -64,7 +63,7 @@ namespace PrireNor.Scheduler.Migrators
 			{
 				MigrationProgressUpdate update = new MigrationProgressUpdate() { CurrentTask = TaskName, CurrentTaskDetails = "Retrieving pending Process Triggers", ErrorEncountered = false };
 				updateFunction.Invoke(update);
-				_migratedJobs.Clear();
+				var migratedJobs = new List<string>();
 				int totalMigrated = 0;
 				// Starts at 1 only so the loop runs at least once.
 				int currentMigrated = 1;
@@ -77,7 +76,7 @@ namespace PrireNor.Scheduler.Migrators
 							transaction.BeginTransaction();
 							while (currentMigrated > 0)
 							{
-								currentMigrated = InternalMigrateTasks(batchSize: 200);
+								currentMigrated = InternalMigrateTasks(batchSize: 200, migratedJobs: migratedJobs);
 								totalMigrated += currentMigrated;
 								update = new MigrationProgressUpdate() { CurrentTask = TaskName, CurrentTaskDetails = string.Format("Processed {0} processTriggers", totalMigrated), ErrorEncountered = false };
 								updateFunction.Invoke(update);
@@ -97,7 +96,7 @@ namespace PrireNor.Scheduler.Migrators
 					{
 						while (currentMigrated > 0)
 						{
-							currentMigrated = InternalMigrateTasks(batchSize: 200);
+							currentMigrated = InternalMigrateTasks(batchSize: 200, migratedJobs: migratedJobs);
 							totalMigrated += currentMigrated;
 							update = new MigrationProgressUpdate() { CurrentTask = TaskName, CurrentTaskDetails = string.Format("Processed {0} processTriggers", totalMigrated), ErrorEncountered = false };
 							updateFunction.Invoke(update);
@@ -114,8 +113,8 @@ namespace PrireNor.Scheduler.Migrators
 					// it and rolls back.
 					update = new MigrationProgressUpdate() { CurrentTask = TaskName, CurrentTaskDetails = "Process Trigger migration failed:\t" + ex.Message, ErrorEncountered = true };
 					updateFunction.Invoke(update);
-					if (_migratedJobs.Count > 0)
-						OperationalRollback(_migratedJobs);
+					if (migratedJobs.Count > 0)
+						OperationalRollback(migratedJobs);
 					throw;
 				}
 			}
@@ -151,7 +150,7 @@ namespace PrireNor.Scheduler.Migrators
 		/// A null batchSize passes no limit to GetPendingTriggers. Returns how many rows were
 		/// queued; 0 ends the batch loop.
 		/// </summary>
-		private int InternalMigrateTasks(int? batchSize = null)
+		private int InternalMigrateTasks(int? batchSize = null, List<string> migratedJobs = null)
 		{
 			int currentAmountOfTasksMigrated = 0;
 			var enqueuedJobs = new List<string>();
@@ -180,7 +179,7 @@ namespace PrireNor.Scheduler.Migrators
 					SchedulerMigratorDA.SetBackgroundJobIdToTrigger(triggerInfo.IdJob, backgroundJobId);
 					currentAmountOfTasksMigrated++;
 				}
-				_migratedJobs.AddRange(enqueuedJobs);
+				migratedJobs?.AddRange(enqueuedJobs);
 			}
 			catch (Exception)
 			{

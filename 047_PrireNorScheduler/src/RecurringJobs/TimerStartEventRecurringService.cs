@@ -141,9 +141,9 @@ namespace PrireNor.Scheduler.RecurringJobs
         private void InternalUpdate(Job metadata, String backgroundJobId = "")
         {
             var backgroundJobIds = new List<string>();
-            int schIndex = 0;
-            foreach (var schedule in metadata.Schedules)
-            {                
+            for (int schIndex = 0; schIndex < metadata.Schedules.Count; schIndex++)
+            {
+                var schedule = metadata.Schedules[schIndex];
                 // The stored id is looked up only while the value is empty; later schedules
                 // are checked against their own recurring id.
                 if (backgroundJobId == "")
@@ -155,7 +155,6 @@ namespace PrireNor.Scheduler.RecurringJobs
                 if (!metadata.Enabled)
                 {
                     DeleteBackgroundJob(backgroundJobId);
-                    schIndex++;
                     continue;
                 }
 
@@ -168,7 +167,6 @@ namespace PrireNor.Scheduler.RecurringJobs
                     // so an all-unchanged job keeps its stored ids untouched.
                     if (HasChanges(backgroundJobId, newCronExpression, schedule.StartDate) == false)
                     {
-                        schIndex++;
                         continue;
                     }
 
@@ -179,7 +177,6 @@ namespace PrireNor.Scheduler.RecurringJobs
                     backgroundJobId = RecurringJobId(metadata.Id.Value, schIndex);
                     RegisterBackgroundJob(metadata.Id.Value, backgroundJobId, schedule.StartDate, newCronExpression, backgroundJobIds);
 
-                    schIndex++;
                     continue;
                 }
 
@@ -195,7 +192,6 @@ namespace PrireNor.Scheduler.RecurringJobs
                obj => obj.ExecuteRecurrentJob(metadata.Id.Value, MaintenanceTaskType.StartCases, true),
                timer.ScheduleData.NextRunTime);
                 backgroundJobIds.Add(nextOccurrence);
-                schIndex++;
             }
 
             // Ids are persisted only when something was registered; a disabled job deletes its
