@@ -52,7 +52,7 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
 
         public string QueryJsonContent(string jsonQuery)
         {
-            return ExecuteRequestJsonContent("/query", jsonQuery);
+            return ExecuteRequest("/query", jsonQuery);
         }
         #region Not supported methods
         public void SendPendingChanges()
@@ -187,57 +187,6 @@ namespace Prirenor.Catalog.Client.CatalogQL.Proxy
         }
 
         private string ExecuteRequest(string requestPath, string requestData)
-        {
-            var parameters = new RequestParameters
-            {
-                URL = _catalogQLSettingsManager.ServiceUrl + requestPath,
-                RequestData = requestData,
-                RequestMethod = RequestMethod.POST
-            };
-
-            //Catalog Cloud
-            if (_catalogQLSettingsManager.TokenInformation != null)
-            {
-                parameters.Headers.Add("Authorization", string.Format("{0} {1}", _catalogQLSettingsManager.TokenInformation.TokenType, _catalogQLSettingsManager.TokenInformation.AccessToken));
-            }
-
-            if (!string.IsNullOrWhiteSpace(_catalogQLSettingsManager.Notification))
-            {
-                parameters.Headers.Add("Notify", _catalogQLSettingsManager.Notification);
-            }
-
-            var response = _webRequestUtil.ExecuteRequest(parameters);
-
-            if (response.StatusCode == HttpStatusCode.OK)
-            {
-                return response.Response;
-            }
-            else if (response.StatusCode == HttpStatusCode.InternalServerError)
-            {
-                Exception ex = null;
-
-                try
-                {
-                    ex = JsonConvert.DeserializeObject<Exception>((JsonConvert.DeserializeObject<JObject>(response.Response).Property("message").Value).ToString(), new JsonSerializerSettings
-                    {
-                        TypeNameHandling = TypeNameHandling.All,
-                        SerializationBinder = new ExceptionTypesBinder()
-                    });
-                }
-                catch (Exception)
-                {
-                }
-
-                if (ex != null)
-                {
-                    throw ex;
-                }
-            }
-
-            throw new Exception("Unknown error " + response.ErrorDescription);
-        }
-
-        private string ExecuteRequestJsonContent(string requestPath, string requestData)
         {
             var parameters = new RequestParameters
             {

@@ -64,5 +64,22 @@ namespace PrireNor.MappingComponent.Model
             // New sources default to the Mapping_4_3 version, the same as Mapping.
             this.MappingVersion = MappingVersion.Version03;
         }
+
+        /// <summary>
+        /// Returns the element whose literal value equals fieldName, or null if none does.
+        /// </summary>
+        internal DataSourceElement GetElementByLiteral(string fieldName)
+        {
+            foreach (DataSourceElement child in this.Elements)
+            {
+                var literal = child.Field as DataSourceElementFieldLiteralXpath;
+                if (literal != null && literal.Value.Equals(fieldName))
+                {
+                    return child;
+                }
+            }
+
+            return null;
+        }
     }
 }

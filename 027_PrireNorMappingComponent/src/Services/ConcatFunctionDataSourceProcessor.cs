@@ -53,8 +53,8 @@ namespace PrireNor.MappingComponent.Services
 
             // Each child is resolved through the factory, so nested functions recurse to any
             // depth.
-            DataSourceElement child1 = GetDataSourceElement(element.Parent, "param1");
-            DataSourceElement child2 = GetDataSourceElement(element.Parent, "param2");
+            DataSourceElement child1 = element.Parent.GetElementByLiteral("param1");
+            DataSourceElement child2 = element.Parent.GetElementByLiteral("param2");
             
             // An input with no link gives null, and then the concat yields null.
             if (child1 != null && child2 != null)
@@ -85,31 +85,6 @@ namespace PrireNor.MappingComponent.Services
             // The result is text, so any negative flag set by a nested number constant is cleared.
             context.IsNumberNegative = false;
             return dsProccesResult;
-        }
-
-        /// <summary>
-        /// Returns the element whose literal value equals fieldName, or null if none does.
-        /// </summary>
-        private DataSourceElement GetDataSourceElement(DataSource source, string fieldName)
-        {
-            DataSourceElement dSourceElement = null;
-
-            foreach (DataSourceElement child in source.Elements)
-            {
-
-                if (child.Field is DataSourceElementFieldLiteralXpath)
-                {
-                    var dsFileldElement = (child.Field as DataSourceElementFieldLiteralXpath);
-                    if (dsFileldElement.Value.Equals(fieldName))
-                    {
-                        dSourceElement = child;
-                        break;
-                    }
-                }
-
-            }
-
-            return dSourceElement;
         }
     }
 }

@@ -726,21 +726,7 @@ namespace PrireNor.MappingComponent.Services
             }
             else if (grammarResult.StartsWith("constant(\""))
             {
-                // The ")constant" suffix written by GenerateConstantValueExpression marks where a
-                // string constant ends. Stripping it together with the prefix leaves the text. The
-                // backslashes it doubled in a resolved value are halved again; the text of a
-                // Constant function (grammarXpath) was not doubled and is kept as typed.
-                result = DecodeMappingValueText(grammarResult)
-                    .Replace("constant(\"", "")
-                    .Replace("\")constant", "")
-                    .Replace(@"\\", grammarXpath.StartsWith("constant(\"") ? @"\\" : @"\").ToString();
-
-                // Values from ".data" paths skip quote unescaping, so binary or base64 content is
-                // passed through unchanged.
-                if (!grammarResult.EndsWith(".data") && result is string)
-                {
-                    result = ReplaceEscapeCharacter(result);
-                }
+                result = UnwrapStringConstant(grammarXpath, grammarResult);
             }
             else
             {
@@ -995,16 +981,7 @@ namespace PrireNor.MappingComponent.Services
             }
             else if (grammarResult.StartsWith("constant(\""))
             {
-                // As above: backslashes doubled in a resolved value are halved again.
-                result = DecodeMappingValueText(grammarResult)
-                    .Replace("constant(\"", "")
-                    .Replace("\")constant", "")
-                    .Replace(@"\\", grammarXpath.StartsWith("constant(\"") ? @"\\" : @"\").ToString();
-
-                if (!grammarResult.EndsWith(".data") && result is string)
-                {
-                    result = ReplaceEscapeCharacter(result);
-                }
+                result = UnwrapStringConstant(grammarXpath, grammarResult);
             }
             else
             {
@@ -1027,6 +1004,29 @@ namespace PrireNor.MappingComponent.Services
 
             result = TransformSpecialCases(isNumberAndNegative, result);
 
+            return result;
+        }
+
+        /// <summary>
+        /// Returns the text of a string constant grammar result.
+        /// </summary>
+        private object UnwrapStringConstant(string grammarXpath, string grammarResult)
+        {
+            // The ")constant" suffix written by GenerateConstantValueExpression marks where a
+            // string constant ends. Stripping it together with the prefix leaves the text. The
+            // backslashes it doubled in a resolved value are halved again; the text of a
+            // Constant function (grammarXpath) was not doubled and is kept as typed.
+            object result = DecodeMappingValueText(grammarResult)
+                .Replace("constant(\"", "")
+                .Replace("\")constant", "")
+                .Replace(@"\\", grammarXpath.StartsWith("constant(\"") ? @"\\" : @"\").ToString();
+
+            // Values from ".data" paths skip quote unescaping, so binary or base64 content is
+            // passed through unchanged.
+            if (!grammarResult.EndsWith(".data") && result is string)
+            {
+                result = ReplaceEscapeCharacter(result);
+            }
             return result;
         }
 

@@ -52,9 +52,9 @@ namespace PrireNor.MappingComponent.Services
             }
 
             // An input with no link gives null; for the length that means constant(0) below.
-            DataSourceElement firstChild = GetDataSourceElement(element.Parent, "string");
-            DataSourceElement secondChild = GetDataSourceElement(element.Parent, "start");
-            DataSourceElement thirdChild = GetDataSourceElement(element.Parent, "length");
+            DataSourceElement firstChild = element.Parent.GetElementByLiteral("string");
+            DataSourceElement secondChild = element.Parent.GetElementByLiteral("start");
+            DataSourceElement thirdChild = element.Parent.GetElementByLiteral("length");
 	        
             if (firstChild != null && secondChild != null)
 			{
@@ -96,30 +96,6 @@ namespace PrireNor.MappingComponent.Services
             // length is cleared.
             context.IsNumberNegative = false;
             return dsProccesResult;
-        }
-
-
-        /// <summary>
-        /// Same lookup as in Concat: an exact match, else null.
-        /// </summary>
-        private DataSourceElement GetDataSourceElement(DataSource source, string fieldName)
-        {
-            DataSourceElement dSourceElement = null;
-
-            foreach (DataSourceElement child in source.Elements)
-            {
-                if (child.Field is DataSourceElementFieldLiteralXpath)
-                {
-                    var dsFileldElement = (child.Field as DataSourceElementFieldLiteralXpath);
-                    if (dsFileldElement.Value.Equals(fieldName))
-                    {
-                        dSourceElement = child;
-                        break;
-                    }
-                }
-            }
-
-            return dSourceElement;
         }
     }
 }

@@ -12,9 +12,10 @@ namespace PrireNor.Render.JQuery.RuntimeGenerator
     public class ControlDefinitionsCache
     {
         /// <summary>
-        /// Keys are lower-cased names, so lookups ignore case.
+        /// Keys are lower-cased names, so lookups ignore case. A reload builds a new dictionary
+        /// and swaps it in whole, so readers never see one that is being filled.
         /// </summary>
-        private Dictionary<string, ControlDefinition> definitions = new Dictionary<string, ControlDefinition>();
+        private volatile Dictionary<string, ControlDefinition> definitions;
 
         private readonly object syncRoot = new object();
 
@@ -48,15 +49,16 @@ namespace PrireNor.Render.JQuery.RuntimeGenerator
         private void LoadControlDefinitions()
         {
             var listRenderDefinition = ServiceLocator.GlobalLazyComponentForLegacyCode<IRenderingFacade>.Service.GetAllRenderDefinition();
+            var defs = new Dictionary<string, ControlDefinition>();
 
             foreach (RenderDefinition renderDefinition in listRenderDefinition)
             {
                 // Definitions without a name are skipped, and for names that differ only in case
                 // the first one wins.
-                if (renderDefinition.Name != null && !definitions.ContainsKey(renderDefinition.Name.ToLower()))
+                if (renderDefinition.Name != null && !defs.ContainsKey(renderDefinition.Name.ToLower()))
                 {
                     ControlDefinition cdef = new ControlDefinition(renderDefinition.Definition);
-                    definitions.Add(renderDefinition.Name.ToLower(), cdef);
+                    defs.Add(renderDefinition.Name.ToLower(), cdef);
                 }
             }
 
@@ -64,7 +66,18 @@ namespace PrireNor.Render.JQuery.RuntimeGenerator
             CCacheManager.GlobalCache.Add(
                                         "CONTROLDEF",
                                         "ControlDefs",
-                                        definitions);
+                                        defs);
+            definitions = defs;
+        }
+
+        /// <summary>
+        /// Whether the cache has erased the control definitions, so they must be loaded again.
+        /// </summary>
+        private static bool DefinitionsEvicted()
+        {
+            return CCacheManager.GlobalCache.GetData(
+                                        "CONTROLDEF",
+                                        "ControlDefs") == null;
         }
 
         public ControlDefinition this[string controlDefinitionName]
@@ -79,25 +92,22 @@ namespace PrireNor.Render.JQuery.RuntimeGenerator
         {
             string defName = controlDefinition.ToLower();
 
-            lock (syncRoot)
+            // Only the reload takes the lock; the check is repeated inside so that one thread
+            // reloads.
+            if (DefinitionsEvicted())
             {
-                // Check if cache has erased some items of Control definitions
-                if (CCacheManager.GlobalCache.GetData(
-                                            "CONTROLDEF",
-                                            "ControlDefs") == null)
+                lock (syncRoot)
                 {
-                    definitions.Clear();
-                    LoadControlDefinitions();
-                }
-
-                if (definitions.ContainsKey(defName))
-                {
-                    return definitions[defName];
+                    if (DefinitionsEvicted())
+                    {
+                        LoadControlDefinitions();
+                    }
                 }
             }
 
             // An unknown name gives null rather than an error.
-            return null;
+            ControlDefinition definition;
+            return definitions.TryGetValue(defName, out definition) ? definition : null;
         }
 
         /// <summary>

@@ -187,7 +187,7 @@ namespace PrireNor.UI.WFBase
 			m_PageContext.RespWrite("<tr><td width=\"40%\"><b>"+HtmlText(sDisplay)+":</b></td><td width=\"60%\"><a href=\""+HtmlAttr(sValue)+"\" target=\"_blank\">Ver documento</a></td></tr>");
 		}
 
-		private static string HtmlText(object value)
+		protected static string HtmlText(object value)
 		{
 			return HttpUtility.HtmlEncode(Convert.ToString(value));
 		}

@@ -2,7 +2,6 @@ namespace PrireNor.UI.WFBiz
 {
 	using System;
 	using System.Data;
-	using System.Web;
 	using PrireNor.UI.WFBase;
 	using PrireNor.UI.WFBiz.WorkPortal;
 	using PrireNor.Defs;
@@ -42,8 +41,9 @@ namespace PrireNor.UI.WFBiz
 
 			if (e.GridColumn.ID > 2 && e.GridColumn.ID%2 ==0)
 			{
-				H.W("<input type=\"hidden\" name=\"sIdInputs\" value=\"" + HttpUtility.HtmlEncode(e.drData[0] + "|" + e.dcData.Table.Columns[e.dcData.Ordinal - 1].ColumnName +"|" + e.drData[e.GridColumn.ID -1])+"\">");
-				H.W("<input name='" + HttpUtility.HtmlEncode(e.drData[0] + "|" + e.dcData.Table.Columns[e.dcData.Ordinal - 1].ColumnName+"|" + e.drData[e.GridColumn.ID - 1]) + "' id='"+ HttpUtility.HtmlEncode(e.drData[0] +"|" + e.dcData.Table.Columns[e.dcData.Ordinal - 1].ColumnName+"|" + e.drData[e.GridColumn.ID - 1]) +"' type='text' maxlength='254' value='" + HttpUtility.HtmlEncode(e.drData[e.GridColumn.ID].ToString()) + "' width='100%'>");
+				string key = HtmlText(e.drData[0] + "|" + e.dcData.Table.Columns[e.dcData.Ordinal - 1].ColumnName + "|" + e.drData[e.GridColumn.ID - 1]);
+				H.W("<input type=\"hidden\" name=\"sIdInputs\" value=\"" + key + "\">");
+				H.W("<input name='" + key + "' id='" + key + "' type='text' maxlength='254' value='" + HtmlText(e.drData[e.GridColumn.ID]) + "' width='100%'>");
 				e.bFieldRendered = true;
 			}
 		}

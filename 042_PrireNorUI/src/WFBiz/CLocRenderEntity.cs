@@ -1,6 +1,5 @@
 using System.Data;
 using System.Text;
-using System.Web;
 
 using PrireNor.Defs;
 using PrireNor.Render;
@@ -28,15 +27,11 @@ namespace PrireNor.UI.WFBiz
 			}
 			else if (!e.GridColumn.ShowCheckBox && e.GridColumn.ID > 2 && e.GridColumn.ID % 2 == 0)
 			{
-				H.W("<input type=\"hidden\" name=\"sIdInputs\" value=\"" + Enc(e.drData[0] + "|" + e.dcData.Table.Columns[e.dcData.Ordinal-1].ColumnName + "|" + e.drData[1] + "|"+ e.drData[e.GridColumn.ID-1])+"\">");	
-				H.W("<input name='" + Enc(e.drData[0] + "|" + e.dcData.Table.Columns[e.dcData.Ordinal-1].ColumnName + "|" + e.drData[1] + "|"+ e.drData[e.GridColumn.ID-1]) + "' id='" + Enc(e.drData[0] + "|"+ e.dcData.Table.Columns[e.dcData.Ordinal-1].ColumnName + "|" + e.drData[1] + "|" + e.drData[e.GridColumn.ID-1]) + "' type='text' maxlength='254' value='" + Enc("" + e.drData[e.GridColumn.ID]) + "' width='100%'>");	
+				string key = HtmlText(e.drData[0] + "|" + e.dcData.Table.Columns[e.dcData.Ordinal-1].ColumnName + "|" + e.drData[1] + "|" + e.drData[e.GridColumn.ID-1]);
+				H.W("<input type=\"hidden\" name=\"sIdInputs\" value=\"" + key + "\">");
+				H.W("<input name='" + key + "' id='" + key + "' type='text' maxlength='254' value='" + HtmlText(e.drData[e.GridColumn.ID]) + "' width='100%'>");
 				e.bFieldRendered = true;
 			}
-		}
-
-		private static string Enc(string s)
-		{
-			return HttpUtility.HtmlEncode(s);
 		}
 	}
 }

@@ -1,5 +1,3 @@
-using System;
-using System.Net;
 using PrireNor.Defs;
 using PrireNor.Render;
 
@@ -15,19 +13,15 @@ namespace PrireNor.UI.WFBiz
 		}
 		
 		//Hooks
-		private static string Enc(object o)
-		{
-			return WebUtility.HtmlEncode(Convert.ToString(o));
-		}
-
 		public virtual void  FieldRenderExtended(object sender, CFieldRenderHookArgs e)
 		{
 			if (e.GridColumn == null)
 				return;
 			if (e.GridColumn.ID > 1 && e.GridColumn.ID % 2 > 0)
 			{
-				H.W("<input type=\"hidden\" name=\"sIdInputs\" value=\"" + Enc(e.drData[0] + "|" + e.dcData.Table.Columns[e.dcData.Ordinal-1].ColumnName + "|" + e.drData[e.GridColumn.ID-1]) + "\">");	
-				H.W("<input name='" + Enc(e.drData[0] + "|" + e.dcData.Table.Columns[e.dcData.Ordinal-1].ColumnName + "|" + e.drData[e.GridColumn.ID-1]) + "' id='" + Enc(e.drData[0] + "|"+ e.dcData.Table.Columns[e.dcData.Ordinal-1].ColumnName + "|" + e.drData[e.GridColumn.ID-1]) + "' type='text' maxlength='254' value='" + Enc(e.drData[e.GridColumn.ID]) + "' width='100%'>");	
+				string key = HtmlText(e.drData[0] + "|" + e.dcData.Table.Columns[e.dcData.Ordinal-1].ColumnName + "|" + e.drData[e.GridColumn.ID-1]);
+				H.W("<input type=\"hidden\" name=\"sIdInputs\" value=\"" + key + "\">");
+				H.W("<input name='" + key + "' id='" + key + "' type='text' maxlength='254' value='" + HtmlText(e.drData[e.GridColumn.ID]) + "' width='100%'>");
 				e.bFieldRendered = true;
 			}
 

@@ -300,22 +300,12 @@ namespace PrireNor.UI.Analysis.DataAnalyzer
 
 			int ColIndex = 0;
 
-			if(this.m_ColumnNamesByAlias == null)
-			{
-				this.m_ColumnNamesByAlias = new Hashtable();
-			}
-
-			if(this.m_ColumnNamesByColumn == null)
-			{
-				this.m_ColumnNamesByColumn = new Hashtable(StringComparer.InvariantCultureIgnoreCase);
-			}
-
-			this.m_ColumnNamesByAlias.Clear();
-			this.m_ColumnNamesByColumn.Clear();
+			this.m_ColumnNamesByAlias = new Hashtable();
+			this.m_ColumnNamesByColumn = new Hashtable(StringComparer.InvariantCultureIgnoreCase);
 
 			foreach(DataColumn column in table.Columns)
 			{
-				// Both maps are emptied above, so each call starts from the current table only.
+				// Both maps are created empty above, so each call starts from the current table only.
 				this.m_ColumnNamesByColumn.Add(column.ColumnName, "col" + ColIndex);
 				this.m_ColumnNamesByAlias.Add("col" + ColIndex, column.ColumnName);
 

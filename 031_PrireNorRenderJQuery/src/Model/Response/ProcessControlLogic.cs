@@ -41,21 +41,16 @@ namespace PrireNor.Render.JQuery.Model.Response
             _removeNonContainerControls = removeNonContainerControls;
         }
 
-        public bool ProcessControl(AbstractProcessor processor, BasicControl control, string baseXPathContext, string innerFormXPath)
+        /// <summary>
+        /// Builds the parameters one control receives from the request context values. A
+        /// control-specific parameter wins over an all_ parameter with the same stripped name.
+        /// </summary>
+        internal static Dictionary<string, object> BuildControlParameters(IDictionary<string, object> contextValues, string controlId)
         {
-            RenderControl renderControl = control as RenderControl;
-            string controlId = renderControl != null ? renderControl.GuidRender : control.ToString();
-
-            _performanceLogger.StartTime("ProcessControl:" + controlId);
-
-            _performanceLogger.StartTime("processor.Process:" + controlId);
-
             Dictionary<string, object> parameters = new Dictionary<string, object>();
-            // A control-specific parameter wins over an all_ parameter with the same
-            // stripped name.
-            foreach (KeyValuePair<string, object> param in _requestInfo.RequestContext.ContextValues)
+            string paramKey = string.Format(PARAMETER_KEY_FORMAT, controlId);
+            foreach (KeyValuePair<string, object> param in contextValues)
             {
-                string paramKey = string.Format(PARAMETER_KEY_FORMAT, controlId);
                 // Both prefixes are removed with Replace, which also strips any later occurrence
                 // of the prefix inside the name.
                 if (param.Key.StartsWith(paramKey))
@@ -71,6 +66,19 @@ namespace PrireNor.Render.JQuery.Model.Response
                     }
                 }
             }
+            return parameters;
+        }
+
+        public bool ProcessControl(AbstractProcessor processor, BasicControl control, string baseXPathContext, string innerFormXPath)
+        {
+            RenderControl renderControl = control as RenderControl;
+            string controlId = renderControl != null ? renderControl.GuidRender : control.ToString();
+
+            _performanceLogger.StartTime("ProcessControl:" + controlId);
+
+            _performanceLogger.StartTime("processor.Process:" + controlId);
+
+            var parameters = BuildControlParameters(_requestInfo.RequestContext.ContextValues, controlId);
 
             bool visibleControl = processor.Process(control, baseXPathContext, innerFormXPath, parameters);
 

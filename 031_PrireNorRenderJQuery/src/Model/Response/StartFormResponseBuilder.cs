@@ -33,17 +33,6 @@ namespace PrireNor.Render.JQuery.Model.Response
         private IScopeable _scope;
 
         /// <summary>
-        /// Context keys "p_&lt;control id&gt;_&lt;name&gt;" target one control; e.g. "p_abc_mode"
-        /// reaches control abc as parameter "mode".
-        /// </summary>
-        private const string PARAMETER_KEY_FORMAT = "p_{0}_";
-        /// <summary>
-        /// Keys containing "all_" apply to every control, e.g. "all_mode" becomes "mode" unless a
-        /// control-specific value already set it.
-        /// </summary>
-        private const string ALL_TYPE_PARAMETER_PREFIX = "all_";
-
-        /// <summary>
         /// Gets the entity.
         /// </summary>
         /// <value>The entity.</value>
@@ -236,28 +225,7 @@ namespace PrireNor.Render.JQuery.Model.Response
             // Parameters are rebuilt for each control because the "p_" prefix depends on the
             // control id.
             string controlId = (control is RenderControl) ? ((RenderControl)control).GuidRender : control.ToString();
-            Dictionary<string, object> parameters = new Dictionary<string, object>();
-
-            foreach (KeyValuePair<string, object> contextValue in RequestInfo.RequestContext.ContextValues)
-            {
-                // Replace removes every occurrence of the prefix, not only the leading one, so a
-                // key repeating it loses more than the prefix.
-                string key = string.Format(PARAMETER_KEY_FORMAT, controlId);
-                if (contextValue.Key.StartsWith(key))
-                {
-                    // A control-specific value replaces any shared value already set under the same name.
-                    parameters[contextValue.Key.Replace(key, string.Empty)] = contextValue.Value;
-                }
-
-                if (contextValue.Key.Contains(ALL_TYPE_PARAMETER_PREFIX))
-                {
-                    string parameter_key = contextValue.Key.Replace(ALL_TYPE_PARAMETER_PREFIX, string.Empty);
-                    if (!parameters.ContainsKey(parameter_key))
-                    {
-                        parameters.Add(parameter_key, contextValue.Value);
-                    }
-                }
-            }
+            var parameters = ProcessControlLogic.BuildControlParameters(RequestInfo.RequestContext.ContextValues, controlId);
 
             //Process the control
             bool continueProcessing = processor.Process(control, baseXPathContext, innerFormXPath, parameters);

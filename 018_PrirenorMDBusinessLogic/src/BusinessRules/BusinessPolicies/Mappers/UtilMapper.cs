@@ -21,11 +21,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
         /// <returns>System.Int32.</returns>
         public static int GetIdEntity(Guid guid)
         {
-            using (IDataProvider dp = CDatabaseFactory.getDatabaseFactory().createDataProvider())
-            {
-                var result = dp.RunQueryScalar(string.Format("SELECT idEnt from ENTITY where guidEnt = '{0}'", guid));
-                return Convert.ToInt32(result);
-            }
+            return Convert.ToInt32(RunScalar(string.Format("SELECT idEnt from ENTITY where guidEnt = '{0}'", guid)));
         }
 
         /// <summary>
@@ -38,11 +34,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
             if (id == 0 || id == -1)
                 return Guid.Empty;
 
-            using (IDataProvider dp = CDatabaseFactory.getDatabaseFactory().createDataProvider())
-            {
-                var result = Convert.ToString(dp.RunQueryScalar("SELECT guidEnt from ENTITY where idEnt = " + id));
-                return new Guid(result);
-            }
+            return new Guid(Convert.ToString(RunScalar("SELECT guidEnt from ENTITY where idEnt = " + id)));
         }
 
         /// <summary>
@@ -136,11 +128,7 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
         /// <returns>System.Int32.</returns>
         public static int GetIdApplication(Guid guid)
         {
-            using (IDataProvider dp = CDatabaseFactory.getDatabaseFactory().createDataProvider())
-            {
-                var result = dp.RunQueryScalar(string.Format("SELECT idApplication from APPLICATION where guidApplication = '{0}'", guid));
-                return Convert.ToInt32(result);
-            }
+            return Convert.ToInt32(RunScalar(string.Format("SELECT idApplication from APPLICATION where guidApplication = '{0}'", guid)));
         }
 
         /// <summary>
@@ -150,10 +138,17 @@ namespace Prirenor.MD.BusinessLogic.BusinessRules.BusinessPolicies.Mappers
         /// <returns>System.Int32.</returns>
         public static int GetIdWfClass(Guid guid)
         {
+            return Convert.ToInt32(RunScalar(string.Format("SELECT idWfClass from WFCLASS where guidWFClass = '{0}'", guid)));
+        }
+
+        /// <summary>
+        /// Runs a scalar query on a new data provider, which is disposed before returning.
+        /// </summary>
+        private static object RunScalar(string sql)
+        {
             using (IDataProvider dp = CDatabaseFactory.getDatabaseFactory().createDataProvider())
             {
-                var result = dp.RunQueryScalar(string.Format("SELECT idWfClass from WFCLASS where guidWFClass = '{0}'", guid));
-                return Convert.ToInt32(result);
+                return dp.RunQueryScalar(sql);
             }
         }
     }

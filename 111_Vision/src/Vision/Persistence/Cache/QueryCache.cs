@@ -1,6 +1,6 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Threading;
 
 namespace Vision.Persistence.Cache
 {
@@ -89,7 +89,7 @@ namespace Vision.Persistence.Cache
         /// <summary>
         /// The cache
         /// </summary>
-        private Dictionary<QueryCacheKey, string> cache = new Dictionary<QueryCacheKey, string>(new QueryCacheKeyEqualityComparer());
+        private ConcurrentDictionary<QueryCacheKey, string> cache = new ConcurrentDictionary<QueryCacheKey, string>(new QueryCacheKeyEqualityComparer());
 
         /// <summary>
         /// Adds a new query to the cache
@@ -100,12 +100,8 @@ namespace Vision.Persistence.Cache
         public void Add(int queryType, Type type, String sQuery)
         {
             QueryCacheKey key = new QueryCacheKey(queryType, type);
-            // Both replacing and inserting are done under the lock; the indexer adds a missing key
-            // and replaces an existing one.
-            lock (cache)
-            {
-                cache[key] = sQuery;
-            }
+            // The indexer adds a missing key and replaces an existing one.
+            cache[key] = sQuery;
         }
 
         /// <summary>
@@ -120,10 +116,7 @@ namespace Vision.Persistence.Cache
             
             QueryCacheKey key = new QueryCacheKey(queryType, type);
             // TryGetValue leaves value null on a miss, which is what Get returns.
-            lock (cache)
-            {
-                cache.TryGetValue(key, out value);
-            }
+            cache.TryGetValue(key, out value);
 
             return value;
         }

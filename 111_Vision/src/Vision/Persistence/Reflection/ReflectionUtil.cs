@@ -63,7 +63,7 @@ namespace Vision.Persistence.Reflection
 		#endregion
 
 		private Dictionary<Type, Dictionary<string, ColumnInfo>> columnsinfo = new Dictionary<Type, Dictionary<string, ColumnInfo>>();
-		private Dictionary<Type, TableInfo> tablesCache = new Dictionary<Type, TableInfo>();
+		private ConcurrentDictionary<Type, TableInfo> tablesCache = new ConcurrentDictionary<Type, TableInfo>();
 
 		#region Constructor
 
@@ -108,18 +108,19 @@ namespace Vision.Persistence.Reflection
 
 		public string GetGuidColumn( Type type )
 		{
-			string guidColumn = getTableInfo( type ).Guid;
+			TableInfo tableInfo = getTableInfo( type );
+			string guidColumn = tableInfo.Guid;
 
 			if( guidColumn == null )
 			{
 				// If Guid Column was not found, the Key Column will be checked
-				string SurrogString = GetKeyColumn( type );
+				string SurrogString = tableInfo.Key;
 				// Column lookups use lower-cased property names; when the key name is the "id" +
 				// table fallback and no such property exists, the result is null.
 				ColumnInfo SurrogColumn;
 
 				// The Guid will be the Surrogate Key if it's a string
-                if (getTableInfo( type ).Columns.TryGetValue( SurrogString.ToLower(), out SurrogColumn ) && SurrogColumn.DataType == EDataType.Guid)
+                if (tableInfo.Columns.TryGetValue( SurrogString.ToLower(), out SurrogColumn ) && SurrogColumn.DataType == EDataType.Guid)
                 {
 					guidColumn = SurrogString;
 				}
@@ -608,12 +609,8 @@ namespace Vision.Persistence.Reflection
 		public TableInfo getTableInfo( Type type )
 		{
 			TableInfo tableInfo;
-			// The lookup takes only a short lock on the cache; only a miss takes the mutex to build
-			// the entry.
-			lock( tablesCache )
-			{
-				tablesCache.TryGetValue( type, out tableInfo );
-			}
+			// The lookup takes no lock; only a miss takes the mutex to build the entry.
+			tablesCache.TryGetValue( type, out tableInfo );
 			if( tableInfo != null )
 			{
 				return tableInfo;
@@ -623,8 +620,7 @@ namespace Vision.Persistence.Reflection
 			{
 				mutex.WaitOne();
 				// Re-check under the mutex: another thread may have built and cached this type
-				// between the unlocked lookup and WaitOne, and calling createTableInfo again would
-				// make tablesCache.Add throw on the duplicate key.
+				// between the unlocked lookup and WaitOne, so each type is built and cached once.
 				tablesCache.TryGetValue( type, out tableInfo );
 				if( tableInfo != null )
 				{
@@ -694,10 +690,7 @@ namespace Vision.Persistence.Reflection
 
 			// The entry is cached only after every column, association and key field is filled, so
 			// a thread that finds it here reads it complete.
-			lock( tablesCache )
-			{
-				tablesCache.Add( type, tableInfo );
-			}
+			tablesCache[ type ] = tableInfo;
 			return tableInfo;
 		}
 
