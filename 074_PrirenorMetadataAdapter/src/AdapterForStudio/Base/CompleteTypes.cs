@@ -41,11 +41,12 @@ namespace Prirenor.Metadata.Adapter.AdapterForStudio.Base
 
             if (actions.Any())
             {
-                // Once any action was expanded, every delete action is dropped from the list,
-                // typed ones included, and only then are the new actions appended.
+                // Once any action was expanded, every untyped delete action is dropped from the list,
+                // typed ones are kept, and only then are the new actions appended.
                 changeSet.Actions =
                     changeSet.Actions.Where(
                         action =>
+                            !string.IsNullOrEmpty(action.Type) ||
                             string.Compare(action.Action, "delete", StringComparison.InvariantCultureIgnoreCase) != 0)
                         .ToList();
                 changeSet.Actions.AddRange(actions);
