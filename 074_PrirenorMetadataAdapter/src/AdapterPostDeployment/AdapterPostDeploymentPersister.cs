@@ -102,15 +102,17 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment
 
             var dataToAdapt = ConvertRelationalObjectsToDataset(createdObject, configuration);
 
-            // This provider is not disposed here, unlike the one in SaveDeletedObjects.
-            var provider = _dataProviderFactory.CreateDataProvider(configuration);
-            provider.CommandTimeout = 600;
-            var dataDuplicatedPk = _dataShaper.GetDataWithforeignKeysToAdapt(dataToAdapt);
+            // This provider is disposed at the end, like the one in SaveDeletedObjects.
+            using (var provider = _dataProviderFactory.CreateDataProvider(configuration))
+            {
+                provider.CommandTimeout = 600;
+                var dataDuplicatedPk = _dataShaper.GetDataWithforeignKeysToAdapt(dataToAdapt);
 
-            // Order matters: the main tables are merged before the rows the shaper returned for
-            // foreign keys.
-            AdaptTables(dataToAdapt, provider);
-            AdaptTables(dataDuplicatedPk, provider);
+                // Order matters: the main tables are merged before the rows the shaper returned for
+                // foreign keys.
+                AdaptTables(dataToAdapt, provider);
+                AdaptTables(dataDuplicatedPk, provider);
+            }
         }
 
         private void AdaptTables(DataSet dataToAdapt, IDataProvider provider)
