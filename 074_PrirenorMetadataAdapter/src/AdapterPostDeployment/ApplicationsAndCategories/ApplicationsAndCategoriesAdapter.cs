@@ -41,7 +41,15 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategor
 		public IEnumerable<IRelationalObject> GetRelationalObjects(CatalogObjectsSet catalogObjectsSet, IRelationalObjectUtil relationalObjectUtil, CConfiguration cConfiguration)
 		{
 			var relationalObjects = new List<IRelationalObject>();
-			relationalObjects.AddRange(AdaptApplications(relationalObjectUtil, _dataProviderFactory.CreateDataProvider(cConfiguration), catalogObjectsSet.ApplicationsCatalog));
+			var dataProvider = _dataProviderFactory.CreateDataProvider(cConfiguration);
+			try
+			{
+				relationalObjects.AddRange(AdaptApplications(relationalObjectUtil, dataProvider, catalogObjectsSet.ApplicationsCatalog));
+			}
+			finally
+			{
+				(dataProvider as IDisposable)?.Dispose();
+			}
 			relationalObjects.AddRange(AdaptCategories(relationalObjectUtil, catalogObjectsSet.CategoriesCatalog));
 			return relationalObjects;
 
@@ -157,7 +165,15 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategor
 			// the scripts are built from.
 			var relationalObjects = new List<IRelationalObject>();
 
-			relationalObjects.AddRange(AdaptApplications(relationGuidId, _dataProviderFactory.CreateDataProvider(configuration), catalogApplications));
+			var dataProvider = _dataProviderFactory.CreateDataProvider(configuration);
+			try
+			{
+				relationalObjects.AddRange(AdaptApplications(relationGuidId, dataProvider, catalogApplications));
+			}
+			finally
+			{
+				(dataProvider as IDisposable)?.Dispose();
+			}
 			relationalObjects.AddRange(AdaptCategories(relationGuidId, catalogCategories));
 
 			return relationalObjects;
