@@ -210,7 +210,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment
         private static bool IsNecesaryStringButValueIsNull(DataRow row, string columnName, object value)
         {
             // True for a non-nullable string column whose value is null or empty. Note that the
-            // lookup uses the property name as the column name.
+            // lookup uses the mapped column name.
             return row.Table.Columns[columnName].DataType == typeof (string) 
                 && !row.Table.Columns[columnName].AllowDBNull
                 && (value == null || (value.GetType().IsAssignableFrom(typeof(string)) 
@@ -227,7 +227,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment
                 
                 // A single space is stored instead of null or empty, so the row meets the NOT NULL
                 // constraint.
-                if(IsNecesaryStringButValueIsNull(row, propName, value))
+                if(IsNecesaryStringButValueIsNull(row, mapping[propName], value))
                 {
                     value = " ";
                 }
@@ -246,10 +246,13 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment
                 throw new ArgumentException("Invalid table name", "tableName");
             }
 
-            var dataProvider = _dataProviderFactory.CreateDataProvider(configuration);
-            // The "where 1<>1" clause returns no rows, only the schema. The result is copied, so
-            // the DataSet owns a table separate from the provider's result.
-            var tableOriginal = dataProvider.RunQuery(String.Format("select * from {0} where 1<>1", tableName), tableName, true).Tables[0];
+            DataTable tableOriginal;
+            using (var dataProvider = _dataProviderFactory.CreateDataProvider(configuration))
+            {
+                // The "where 1<>1" clause returns no rows, only the schema. The result is copied,
+                // so the DataSet owns a table separate from the provider's result.
+                tableOriginal = dataProvider.RunQuery(String.Format("select * from {0} where 1<>1", tableName), tableName, true).Tables[0];
+            }
             var tableToFill = tableOriginal.Copy();
             dataToAdapt.Tables.Add(tableToFill);
             return tableToFill;
