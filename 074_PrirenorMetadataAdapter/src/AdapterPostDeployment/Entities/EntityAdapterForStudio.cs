@@ -370,11 +370,13 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities
 
         private void FillGuidList(CatalogObjectsSet catalogObjectsSet, List<Entity> entities, List<Guid> guids, List<Attrib> attribs)
         {
-            // Attribute parents are added without a duplicate check, so two attributes of one
-            // entity load that entity twice.
+            // Attribute parents are added once each, skipping GUIDs already queued.
             foreach (Attrib attrib in catalogObjectsSet.Attribs)
             {
-                guids.Add(attrib.ParentId.Value);
+                if (!guids.Contains(attrib.ParentId.Value))
+                {
+                    guids.Add(attrib.ParentId.Value);
+                }
             }
 
             foreach (Fact fact in catalogObjectsSet.Facts)
