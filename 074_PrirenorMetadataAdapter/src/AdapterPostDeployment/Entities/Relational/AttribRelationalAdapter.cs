@@ -119,7 +119,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
                 // Inside column, size is required. A null defaultValue sets HasDefaultValue to
                 // false.
                 AttribSize = columnJToken["size"].ToObject<int>();
-                DefaultValue = columnJToken["defaultValue"]?.ToString();
+                DefaultValue = columnJToken["defaultValue"]?.Type == JTokenType.Null ? null : columnJToken["defaultValue"]?.ToString();
                 NumericPrecision = columnJToken["numericPrecision"]?.ToObject<int>();
                 NumericScale = columnJToken["numericScale"]?.ToObject<int>();
                 HasDefaultValue = DefaultValue != null;
