@@ -44,9 +44,10 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
             if (entityCatalog.External != null)
             {
                 var entExmlSource = entityCatalog.External.SourceFilter;
-                // Single quotes are doubled, so the XML carries SQL-style escaping, e.g. O'Brien
-                // becomes O''Brien. No XML escaping is applied.
-                entXml = entExmlSource.Replace("'", "''");
+                // XML special characters are escaped, then single quotes are doubled, so the XML
+                // also carries SQL-style escaping, e.g. O'Brien becomes O''Brien.
+                entXml = entExmlSource.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
+                entXml = entXml.Replace("'", "''");
                 entXml = string.Format("<ENTITYEX><ExternalSourceFilter>{0}</ExternalSourceFilter></ENTITYEX>", entXml);
             }
 

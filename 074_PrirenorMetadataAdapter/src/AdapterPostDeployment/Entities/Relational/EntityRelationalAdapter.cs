@@ -157,8 +157,8 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
                 string guidEditForm = content["forms"]?["editForm"]?["baref"]?["ref"]?.ToString();
                 string guidDisplayForm = content["forms"]?["displayForm"]?["baref"]?["ref"]?.ToString();
                 IdAddForm = !string.IsNullOrEmpty(guidAddForm) ? (Guid?)new Guid(guidAddForm) : null;
-                IdDisplayForm = !string.IsNullOrEmpty(guidEditForm) ? (Guid?)new Guid(guidEditForm) : null;
-                IdEditForm = !string.IsNullOrEmpty(guidDisplayForm) ? (Guid?)new Guid(guidDisplayForm) : null;
+                IdDisplayForm = !string.IsNullOrEmpty(guidDisplayForm) ? (Guid?)new Guid(guidDisplayForm) : null;
+                IdEditForm = !string.IsNullOrEmpty(guidEditForm) ? (Guid?)new Guid(guidEditForm) : null;
 
                 // The key is spelled "bussinessKey", so it must match the stored JSON exactly. If
                 // it is absent or not an array, no keys are read.
@@ -219,6 +219,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
                     if (sourceFilter != null)
                     {
                         // Prepare the xml
+                        sourceFilter = sourceFilter.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
                         sourceFilter = sourceFilter.Replace("'", "''");
                         sourceFilter = string.Format("<ENTITYEX><ExternalSourceFilter>{0}</ExternalSourceFilter></ENTITYEX>", sourceFilter);
                         // Each entity has at most one EntityEx row, so its stored GUID is keyed by
