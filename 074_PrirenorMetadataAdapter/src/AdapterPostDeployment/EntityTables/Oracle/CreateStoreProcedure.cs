@@ -19,7 +19,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.Oracle
                    l_cnt PLS_INTEGER;
                    BEGIN 
                        SELECT COUNT(*) INTO l_cnt
-                       FROM VWBA_SYNC_ALLINDEXCOLUMNS WHERE TABLE_NAME = UPPER(table_name) AND COLUMN_NAME = UPPER(indexColumn) AND INDEX_NAME LIKE UPPER(table_name) || '_F%';
+                       FROM VWBA_SYNC_ALLINDEXCOLUMNS WHERE TABLE_NAME = UPPER(tableName) AND COLUMN_NAME = UPPER(indexColumn) AND INDEX_NAME LIKE UPPER(tableName) || '_F%';
                        IF ( l_cnt = 0 ) THEN 
                                SPBA_EM_CREATEFACTINDEX (tableName, indexColumn, 0);
                         END IF;
