@@ -56,7 +56,7 @@ namespace PrireNor.EntityManager.DA
         /// The Oracle form counts whole days since 1970 in milliseconds and then adds today's UTC
         /// seconds with three fraction digits.
         /// </summary>
-        private const string ADD_BACREATEDTIME_ORACLE = " ALTER TABLE {0} ADD {1} {2} DEFAULT extract(day from(systimestamp - to_timestamp('1970-01-01', 'YYYY-MM-DD'))) * 86400000 + to_number(to_char(sys_extract_utc(systimestamp), 'SSSSSFF3')) NOT NULL ENABLE ";
+        private const string ADD_BACREATEDTIME_ORACLE = " ALTER TABLE {0} ADD {1} {2} DEFAULT extract(day from(sys_extract_utc(systimestamp) - to_timestamp('1970-01-01', 'YYYY-MM-DD'))) * 86400000 + to_number(to_char(sys_extract_utc(systimestamp), 'SSSSSFF3')) NOT NULL ENABLE ";
         private const string SET_BAGUID_NOTNULL_MS_SQL = "ALTER TABLE {0} ALTER COLUMN {1} {2} NOT NULL ";
         private const string SET_BAGUID_NOTNULL_ORACLE = "ALTER TABLE {0} MODIFY {1} {2}  NOT NULL ";
         internal const int MaximumClobSize = 1000000000;

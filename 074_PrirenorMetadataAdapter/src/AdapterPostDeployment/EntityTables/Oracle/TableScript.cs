@@ -15,7 +15,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.Oracle
         /// 86400000, plus seconds of the day and milliseconds read from the SSSSSFF3 format. Quotes
         /// are doubled because the text goes into a quoted argument.
         /// </summary>
-        private const string CREATEBACREATEDTIMECOLUMN = " , BACREATEDTIME NUMBER(19,0) DEFAULT extract(day from(systimestamp - to_timestamp(''1970-01-01'', ''YYYY-MM-DD''))) * 86400000 + to_number(to_char(sys_extract_utc(systimestamp), ''SSSSSFF3'')) NOT NULL ENABLE ";
+        private const string CREATEBACREATEDTIMECOLUMN = " , BACREATEDTIME NUMBER(19,0) DEFAULT extract(day from(sys_extract_utc(systimestamp) - to_timestamp(''1970-01-01'', ''YYYY-MM-DD''))) * 86400000 + to_number(to_char(sys_extract_utc(systimestamp), ''SSSSSFF3'')) NOT NULL ENABLE ";
         private const string CREATEGUIDENTCOLUMNS = " ,  BAGUID char(36)   DEFAULT (sys_guid()) NOT NULL ENABLE  ";
 
         public List<string> GetScripts(Entity entity, int idEnt, string tablename)
