@@ -37,7 +37,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityTables.SqlServer
                         DEALLOCATE @cursorIndexes
                     
 					    --Set column as null, to avoid future problems
-						select @dataType = t.name + CASE WHEN t.name IN ('char', 'varchar','nchar','nvarchar') THEN '('+
+						select @dataType = t.name + CASE WHEN t.name IN ('char', 'varchar','nchar','nvarchar','binary','varbinary') THEN '('+
                                                     CASE WHEN c.max_length=-1 THEN 'MAX'
                                                          ELSE CONVERT(VARCHAR(4),
                                                                       CASE WHEN t.name IN ('nchar','nvarchar')
