@@ -187,6 +187,10 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.EntityValues.Mappers
 
         private static object CalculateValueOfFieldWithNoRelatedEntity(KeyValuePair<Guid, object> keyValuePair, TableType type)
         {
+            if (keyValuePair.Value == null)
+            {
+                return null;
+            }
             ValueOfFieldEntityTypeAdapter valueOfFieldEntityTypeAdapter = new ValueOfFieldEntityTypeAdapter
             {
                 Value = _relationGuidId.GetId(new Guid((string)keyValuePair.Value), type)
