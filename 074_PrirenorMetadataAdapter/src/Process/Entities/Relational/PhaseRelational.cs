@@ -111,7 +111,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                     phaseDescription = objContent["description"]?.ToString();
                     // A content without a "runtime" object fails here, unlike the top-level text
                     // fields, which stay null when absent.
-                    phaseHelpText = objRuntimeContent["helpext"]?.ToString();
+                    phaseHelpText = objRuntimeContent["helpText"]?.ToString();
                     idPhaseType = ResolveType(objRuntimeContent["milestoneType"]?.ToString());
                 }
             }
