@@ -587,7 +587,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                             {
                                 tskHelpText = runtime["helpText"]?.ToString();
                                 tskURLHelp = runtime["urlHelp"]?.ToString();
-                                tskCost = runtime["cost"]?.ToObject<long>() ?? 0;
+                                tskCost = runtime["cost"]?.ToObject<decimal>() ?? 0;
                                 tskDuration = runtime["duration"]?.ToObject<int>() ?? 0;
                                 tskPriority = runtime["priority"]?.ToObject<int>() ?? 0;
                                 tskSingleton = runtime["isSingleton"]?.ToObject<bool>() ?? false;

@@ -35,8 +35,8 @@ namespace Prirenor.Metadata.Adapter.Process.FlowElement.Activity
             taskRelational.idTaskType = GetTaskTypeFromJSonObject(taskRelational.idTaskType, taskType, runtimeProperties);
             taskRelational.tskHelpText = runtimeProperties.GetPropertyValue<string>("helpText");
             taskRelational.tskURLHelp = runtimeProperties.GetPropertyValue<string>("urlHelp");
-            // Cost is read as a long here, while the event mappers read it as a nullable decimal.
-            taskRelational.tskCost = runtimeProperties.GetPropertyValue<long>("cost");
+            // Cost is read as a decimal, like the event mappers, so fractional costs are kept.
+            taskRelational.tskCost = runtimeProperties.GetPropertyValue<decimal>("cost");
             taskRelational.tskDuration = runtimeProperties.GetPropertyValue<int>("duration");
             taskRelational.tskPriority = runtimeProperties.GetPropertyValue<int>("priority");
             taskRelational.tskSingleton = runtimeProperties.GetPropertyValue<bool>("isSingleton");
