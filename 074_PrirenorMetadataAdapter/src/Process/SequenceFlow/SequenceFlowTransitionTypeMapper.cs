@@ -32,12 +32,9 @@ namespace Prirenor.Metadata.Adapter.Process.SequenceFlow
             var sourceReference = _referenceMapper.GetReferenceGuid(jsonObject, sourceRef);
 
             const byte defaultTransitionType = 1;
-            // Zero counts as unset. A nonzero value that is already there is kept for ordinary
-            // sources that have a reference.
-            if (transitionRelational.idTransitionType == 0)
-            {
-                transitionRelational.idTransitionType = defaultTransitionType;
-            }
+            // Every ordinary source gets the default, so a type stored while the source was a
+            // boundary event does not stay once the source is an ordinary task.
+            transitionRelational.idTransitionType = defaultTransitionType;
 
             // With no source reference, the type is forced to 1 even if a nonzero value was set
             // before.

@@ -155,7 +155,7 @@ namespace Prirenor.Metadata.Adapter.Process.Entities.Relational
                 }
 
                 // Default value for conditional transition
-                if (this.idTransitionType == 0 || string.IsNullOrEmpty(sourceRefId))
+                if ((!isEvent && obj.Type != Prirenor.Catalog.Objects.Artifact) || this.idTransitionType == 0 || string.IsNullOrEmpty(sourceRefId))
                 {
                     this.idTransitionType = (byte)TransitionType.Normal;
                 }
