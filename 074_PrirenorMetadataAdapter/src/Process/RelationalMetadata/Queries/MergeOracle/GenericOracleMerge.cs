@@ -91,7 +91,7 @@ namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Queries.MergeOrac
                     }
                     else
                     {
-                        sb.AppendFormat("{0} as {1},", values[i], mapValue);
+                        sb.AppendFormat(CultureInfo.InvariantCulture, "{0} as {1},", values[i], mapValue);
                     }                    
                 }
                 else
