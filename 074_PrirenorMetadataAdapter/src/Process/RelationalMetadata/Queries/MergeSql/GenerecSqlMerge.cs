@@ -110,9 +110,9 @@ namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Queries.MergeSql
                         }
                         else
                         {
-                            // Other types use their current-culture ToString, so a double under a
-                            // comma-decimal culture would print a comma.
-                            stringBuilder.AppendFormat("{0} = {1},", value, obj);
+                            // Other types use invariant-culture formatting, so a double always
+                            // prints a dot separator.
+                            stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "{0} = {1},", value, obj);
                         }
                     }
                     else
@@ -177,7 +177,7 @@ namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Queries.MergeSql
                     }
                     else
                     {
-                        stringBuilder.AppendFormat("{0},", value);
+                        stringBuilder.AppendFormat(CultureInfo.InvariantCulture, "{0},", value);
                     }
                 }
                 else
