@@ -93,7 +93,7 @@ namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Queries.MergeSql
             stringBuilder.AppendFormat("IF(@{0} = 'Workitem') ", arg2);
             stringBuilder.Append("BEGIN ");
             stringBuilder.AppendFormat("DELETE FROM CurrentAssignee WHERE idWorkItem = @{0} ", arg4);
-            stringBuilder.AppendFormat("DELETE FROM asynchwiretry WHERE idAsynchWIRetry = @{0} ", arg4);
+            stringBuilder.AppendFormat("DELETE FROM asynchwiretry WHERE idAsynchWorkitem IN (SELECT idAsynchWorkitem FROM AsynchWorkitem WHERE idWorkitem = @{0}) ", arg4);
             stringBuilder.AppendFormat("DELETE FROM AsynchWorkitem WHERE idWorkitem = @{0} ", arg4);
             stringBuilder.Append("END ");
             stringBuilder.AppendFormat("ELSE IF(@{0} = 'Alarm') ", arg2);
@@ -138,6 +138,7 @@ namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Queries.MergeSql
         {
             StringBuilder stringBuilder = new StringBuilder();
             string arg = $"tasks_{guid.ToString().Substring(0, 8)}";
+            string arg2 = $"areas_{guid.ToString().Substring(0, 8)}";
             stringBuilder.Append("BEGIN ");
             // Task guids are captured first because later deletes remove the join rows needed to
             // find them.
@@ -149,13 +150,15 @@ namespace Prirenor.Metadata.Adapter.Process.RelationalMetadata.Queries.MergeSql
             stringBuilder.Append("UPDATE Task ");
             stringBuilder.Append("SET idFunctionalArea = null ");
             stringBuilder.AppendFormat("FROM Task t Inner Join @{0} t1 on t.guidTask = t1.guidTask ", arg);
+            stringBuilder.AppendFormat("DECLARE @{0} TABLE (idFunctionalArea INT) ", arg2);
+            stringBuilder.AppendFormat("INSERT INTO @{0} ", arg2);
+            stringBuilder.Append("SELECT idFunctionalArea FROM FUNCTIONALAREAPOSITION ");
+            stringBuilder.AppendFormat("WHERE guidFunctionalAreaPosition = '{0}' ", guid);
             stringBuilder.Append("DELETE FUNCTIONALAREAPOSITION ");
             stringBuilder.AppendFormat("where guidFunctionalAreaPosition = '{0}' ", guid);
-            // This join needs the position row, which is already deleted, so this statement finds
-            // no area to remove.
+            // This join uses the area ids captured before the position row was deleted.
             stringBuilder.Append("DELETE FUNCTIONALAREA FROM FUNCTIONALAREA fa ");
-            stringBuilder.Append("INNER JOIN FUNCTIONALAREAPOSITION fap on fa.idFunctionalArea = fap.idFunctionalArea ");
-            stringBuilder.AppendFormat("where fap.guidFunctionalAreaPosition = '{0}' ", guid);
+            stringBuilder.AppendFormat("INNER JOIN @{0} a on fa.idFunctionalArea = a.idFunctionalArea ", arg2);
             stringBuilder.Append("END ");
             return stringBuilder.ToString();
         }
