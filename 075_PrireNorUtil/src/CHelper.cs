@@ -2543,7 +2543,7 @@ namespace PrireNor.Util
             {
                 files.Add(firstBytes);
             }
-            else
+            else if (firstList != null)
             {
                 files.AddRange(firstList);
             }
@@ -2555,7 +2555,7 @@ namespace PrireNor.Util
             {
                 files.Add(secondBytes);
             }
-            else
+            else if (secondList != null)
             {
                 files.AddRange(secondList);
             }
