@@ -29,8 +29,8 @@ namespace PrireNor.Util.FeatureManager
                 while ((line = reader.ReadLine()) != null)
                 {
                     // Only a line that is exactly "GO" splits commands; lowercase or padded forms
-                    // are kept as SQL. Text after the last GO is never added. For example
-                    // "A\nGO\nB" yields only "A\r\n".
+                    // are kept as SQL. Non-blank text after the last GO is added as a final
+                    // command. For example "A\nGO\nB" yields "A\r\n" and "B\r\n".
                     if (line == "GO")
                     {
                         list.Add(buffer.ToString());
@@ -39,6 +39,9 @@ namespace PrireNor.Util.FeatureManager
                     else
                         buffer.AppendLine(line);
                 }
+
+                if (buffer.ToString().Trim().Length > 0)
+                    list.Add(buffer.ToString());
             }
             return list;
         }
