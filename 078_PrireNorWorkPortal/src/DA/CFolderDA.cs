@@ -130,9 +130,10 @@ namespace PrireNor.WorkPortal.DA
                 dataProvider.AddParameter("@guidWorkflow", idParent.ToString());
 
                 //Queries the workflow.
-                int idWorkflow = Convert.ToInt32((dataProvider.RunQueryScalar("SELECT idWorkflow FROM WORKFLOW WHERE guidWorkflow = @guidWorkflow")));
+                var workflowResult = dataProvider.RunQueryScalar("SELECT idWorkflow FROM WORKFLOW WHERE guidWorkflow = @guidWorkflow");
+                int idWorkflow = (workflowResult == null || workflowResult == DBNull.Value) ? -1 : Convert.ToInt32(workflowResult);
                 // The workflow path only runs when the scalar converts to something other than -1.
-                // Convert.ToInt32 turns a null (no row) into 0, so a missing workflow still enters
+                // A null (no row) is read as -1, so a missing workflow skips
                 // this branch.
                 if (idWorkflow != -1)
                 {
