@@ -18,6 +18,11 @@ namespace Prirenor.Cloud.Catalog.Common
         private JsonObject deserializedContentCache;
 
         /// <summary>
+        /// The Content text from which deserializedContentCache was parsed.
+        /// </summary>
+        private string deserializedContentCacheSource;
+
+        /// <summary>
         /// Id of the catalog object. This is a required field
         /// </summary>
         [DataMember(Name = "id")]
@@ -234,13 +239,14 @@ namespace Prirenor.Cloud.Catalog.Common
                 return ContentAsJson;
             }
             // When only text content is set, it is parsed once and the result kept, so repeated
-            // calls return the same JsonObject instance. The cache is not cleared when Content is
-            // later changed, so a new Content value is not reparsed after the first call.
+            // calls return the same JsonObject instance. When Content is later changed, the new
+            // Content value is parsed again on the next call.
             if (Content != null)
             {
-                if (deserializedContentCache == null)
+                if (deserializedContentCache == null || deserializedContentCacheSource != Content)
                 {
                     deserializedContentCache = ServiceStack.Text.JsonSerializer.DeserializeFromString<JsonObject>(Content);
+                    deserializedContentCacheSource = Content;
                 }
                 return deserializedContentCache;
             }
