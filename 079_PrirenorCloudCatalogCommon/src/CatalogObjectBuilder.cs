@@ -390,8 +390,8 @@ namespace Prirenor.Cloud.Catalog.Common
 
         /// <summary>
         /// Reads consecutive result sets: the first holds objects, the second holds tags, and every
-        /// later one holds indexes. Tags and indexes are attached by ObjectId, so each must refer
-        /// to an object already added from the first set.
+        /// later one holds indexes. Tags and indexes are attached by ObjectId, and those whose
+        /// object was not added from the first set are skipped.
         /// </summary>
         internal Dictionary<Guid, CatalogObject> BuildObjectTreeFromDataReader(IDataReader reader, bool isInProduction)
         {
@@ -470,9 +470,12 @@ namespace Prirenor.Cloud.Catalog.Common
 
                         var tag = this.BuildTagFromDataReader(reader, taggedObjectColumn.Value, tagNameColumn.Value, tagValueColumn.Value);
 
-                        // The indexer throws KeyNotFoundException when the tagged object is not in
-                        // the dictionary.
-                        result[tag.ObjectId].AddTag(tag);
+                        // Tags whose object is not in the dictionary are skipped.
+                        CatalogObject taggedObject;
+                        if (result.TryGetValue(tag.ObjectId, out taggedObject))
+                        {
+                            taggedObject.AddTag(tag);
+                        }
                     }
                     else
                     {
@@ -485,9 +488,13 @@ namespace Prirenor.Cloud.Catalog.Common
 
                         var index = this.BuilIndexFromDataReader(reader, indexNameColumn.Value, indexSourceColumn.Value, indexTargetColumn.Value);
 
-                        // Indexes are keyed by target guid, so the target must be among the loaded
-                        // objects.
-                        result[index.ObjectId].AddIndex(index);
+                        // Indexes are keyed by target guid. Indexes whose target is not among the
+                        // loaded objects are skipped.
+                        CatalogObject indexedObject;
+                        if (result.TryGetValue(index.ObjectId, out indexedObject))
+                        {
+                            indexedObject.AddIndex(index);
+                        }
                     }
                 }
                 
@@ -1059,9 +1066,9 @@ namespace Prirenor.Cloud.Catalog.Common
         }
 
         /// <summary>
-        /// On the server, decoding uses the currently configured persistence format, not the row's
-        /// contentFormat value. Rows stored under other settings, or left uncompressed because they
-        /// were under Threshold, depend on the configured format matching.
+        /// On the server, decoding uses the row's contentFormat value, so rows stored under other
+        /// settings, or left uncompressed because they were under Threshold, are read in the
+        /// format they were stored in.
         /// </summary>
         private string GetContentFromDataRow(DataRow r, string column)
         {
@@ -1075,13 +1082,17 @@ namespace Prirenor.Cloud.Catalog.Common
                 return r.Field<string>(column);
             }
 
-            var format = this.GetCurrentPersistenceFormat();
+            var format = (ContentPersistenceFormat)Convert.ToInt32(r[CONTENT_FORMAT_COLUMN]);
             
+            if (r[column] == DBNull.Value)
+            {
+                return null;
+            }
+
             var bytes = (byte[])r[column];
 
-            // In Base64 mode the raw stored bytes are returned, whether they are compressed or
-            // not.
-            if (this.options.UseBase64ForDecoding)
+            // In Base64 mode compressed bytes are returned as stored.
+            if (this.options.UseBase64ForDecoding && !this.IsTextPersistenceFormat(format))
             {
                 return Convert.ToBase64String(bytes);
             }
@@ -1095,8 +1106,9 @@ namespace Prirenor.Cloud.Catalog.Common
         }
 
         /// <summary>
-        /// Json always wins. Otherwise, text formats give Text, and any LZ4 format gives the Base64
-        /// LZ4 label for its encoding.
+        /// Json always wins. Otherwise, text formats, and LZ4 formats with Base64 decoding off, give
+        /// Text, and an LZ4 format with Base64 decoding on gives the Base64 LZ4 label for its
+        /// encoding.
         /// </summary>
         private CatalogObject.ContentFormat GetContentFormat(ContentPersistenceFormat format, ContentTypeSerializer serializerType)
         {
@@ -1105,7 +1117,7 @@ namespace Prirenor.Cloud.Catalog.Common
                 return CatalogObject.ContentFormat.Json;
             }
             
-            if (serializerType == ContentTypeSerializer.Text && this.IsTextPersistenceFormat(format))
+            if (serializerType == ContentTypeSerializer.Text && (this.IsTextPersistenceFormat(format) || !this.options.UseBase64ForDecoding))
             {
                 return CatalogObject.ContentFormat.Text;
             }
