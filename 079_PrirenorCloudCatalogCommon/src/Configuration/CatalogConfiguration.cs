@@ -364,14 +364,15 @@ namespace Prirenor.Cloud.Catalog.Common.Configuration
                 return _userDefinedConnectionString;
             }
 
-            // A missing DB_UserName, DB_Password, DB_ServerName or DB_Catalog leaves a null here,
-            // which SqlConnectionStringBuilder rejects with ArgumentNullException. When
+            // A missing DB_ServerName or DB_Catalog, or a missing DB_UserName or DB_Password
+            // without IntegratedSecurity, leaves a null here, which SqlConnectionStringBuilder
+            // rejects with ArgumentNullException. When
             // IntegratedSecurity is true, SqlClient logs in with the Windows identity and does not
             // use the user and password.
             var builder = new SqlConnectionStringBuilder
             {
-                UserID = User,
-                Password = Password,
+                UserID = User ?? (IntegratedSecurity ? string.Empty : null),
+                Password = Password ?? (IntegratedSecurity ? string.Empty : null),
                 IntegratedSecurity = IntegratedSecurity,
                 ConnectTimeout = ConnectTimeout,
                 DataSource = Server,
@@ -399,8 +400,8 @@ namespace Prirenor.Cloud.Catalog.Common.Configuration
         {
             SqlConnectionStringBuilder builder = new SqlConnectionStringBuilder
             {
-                UserID = User,
-                Password = Password,
+                UserID = User ?? (IntegratedSecurity ? string.Empty : null),
+                Password = Password ?? (IntegratedSecurity ? string.Empty : null),
                 IntegratedSecurity = IntegratedSecurity,
                 ConnectTimeout = ConnectTimeout,
                 DataSource = serverName,
