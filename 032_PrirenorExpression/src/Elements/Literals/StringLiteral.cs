@@ -206,7 +206,7 @@ namespace Prirenor.Expression.Elements.Literals
         }
 
         /// <summary>
-        /// Tries to parse a date from a value using different culture (CurrentCulture, InvariantCulture, context culture)
+        /// Tries to parse a date from a value using different culture (InvariantCulture, context culture, CurrentCulture)
         /// </summary>
         /// <param name="sValue">Value to parse</param>
         /// <param name="date">Out parameter with the date time value parsed</param>
@@ -219,8 +219,8 @@ namespace Prirenor.Expression.Elements.Literals
             //First we check if the string contains a serialized DateTime in our format
             DateTime dateOut;
 
-            // Order of attempts: the '#' format, then invariant MM/dd/yyyy, then the current
-            // culture, then the context culture. The first success wins.
+            // Order of attempts: the '#' format, then invariant MM/dd/yyyy, then the context
+            // culture, then the current culture. The first success wins.
             if (sValue.Contains("#"))
             {
                 success = DateTime.TryParseExact(sValue, DATETIME_FORMAT, context.Culture,
@@ -243,14 +243,14 @@ namespace Prirenor.Expression.Elements.Literals
                 {
 
                     //Otherwise we try to parse normally taking into account the present interpreter context
-                    success = DateTime.TryParse(sValue, out dateOut); // Use current culture
+                    success = DateTime.TryParse(sValue, context.Culture, DateTimeStyles.None, out dateOut); // Use context culture
                     if (!success)
                     {
                         try
                         {
                             // Convert.ToDateTime throws instead of returning false, so any failure
                             // is caught and reported as no date.
-                            date = Convert.ToDateTime(sValue, context.Culture);
+                            date = Convert.ToDateTime(sValue);
                             success = true;
                         }
                         catch

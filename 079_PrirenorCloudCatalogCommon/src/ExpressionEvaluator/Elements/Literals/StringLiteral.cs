@@ -91,7 +91,7 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Elements.Literals
 
         /// <summary>
         /// Text containing '#' must match "yyyy#MM#dd#HH#mm#ss" exactly, e.g.
-        /// "2021#03#04#05#06#07"; otherwise the current-culture parse runs before the context
+        /// "2021#03#04#05#06#07"; otherwise the context-culture parse runs before the current
         /// culture.
         /// </summary>
         private DateTime deserializeDateTimeValue( string sValue, CultureInfo culture )
@@ -103,11 +103,11 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Elements.Literals
 
             DateTime innerDateTimeValue = DateTime.MinValue;
 
-            if (!DateTime.TryParse(sValue, out innerDateTimeValue))
+            if (!DateTime.TryParse(sValue, culture, DateTimeStyles.None, out innerDateTimeValue))
             {
-                // Throws FormatException when the text is not a date in this culture either;
+                // Throws FormatException when the text is not a date in the current culture either;
                 // ResolveDate wraps it.
-                return Convert.ToDateTime(sValue, culture);              
+                return Convert.ToDateTime(sValue);              
             }
             return innerDateTimeValue;
         }
