@@ -56,7 +56,7 @@ namespace Prirenor.Cloud.Catalog.Common.ExpressionEvaluator.Elements.Literals
             #endregion
             Type type = value.GetType();
             // decimal is not a primitive type, so it needs its own check.
-            return type.IsPrimitive && ((type != typeof(Boolean)) && (type != typeof(Char)) && (type != typeof(IntPtr)) && (type != typeof(UIntPtr)) || (type == typeof(decimal))); 
+            return (type.IsPrimitive && (type != typeof(Boolean)) && (type != typeof(Char)) && (type != typeof(IntPtr)) && (type != typeof(UIntPtr))) || (type == typeof(decimal)); 
         }
 
         public VariableLiteral(Token token) : base(token)
