@@ -59,7 +59,7 @@ namespace Prirenor.Cloud.Catalog.Common.Processor
             // A source with no dot never enters the loop, so value stays null.
             for (int i = 1; i < jsonSource.Length; ++i)
             {
-                if (tagContent.ContainsKey(jsonSource[i]))
+                if (tagContent != null && tagContent.ContainsKey(jsonSource[i]))
                 {
                     if (i == jsonSource.Length - 1)
                     {
