@@ -7,6 +7,7 @@ namespace Prirenor.Cloud.Catalog.Common.Response
     /// <summary>
     /// Error details sent with a failed response.
     /// </summary>
+    [DataContract]
     public class CatalogExceptionResponse
     {
         [DataMember(Name = "code")] public string Code { get; set; }
