@@ -28,7 +28,7 @@ namespace Prirenor.Cloud.Catalog.Common.Response
         [DataMember(EmitDefaultValue = false, Name = "numOfChangesetsToSplitSync", Order = 5)]
         public int NumOfChangesetsToSplitSync { get; set; }
 
-        [DataMember(EmitDefaultValue = false, Name = "numOfChangesetsToSplitSync", Order = 5)]
+        [DataMember(EmitDefaultValue = false, Name = "currentServerChangeSetId", Order = 5)]
         public int CurrentServerChangeSetId { get; set; }
     }
 }
