@@ -69,8 +69,10 @@ namespace Prirenor.Cloud.Catalog.Common.XPath {
             var errorMessage = "";
             var done = false;
 
-            // Open resets the shared static parser to this input. Parse calls running at the same
-            // time would interleave on that one parser.
+            // Open resets the shared static parser to this input. The lock keeps Parse calls
+            // running at the same time from interleaving on that one parser.
+            lock (parser)
+            {
             parser.Open(stringReader);
             // TrimReductions drops reductions that hold a single nonterminal, which keeps the tree
             // built below shallow.
@@ -116,6 +118,7 @@ namespace Prirenor.Cloud.Catalog.Common.XPath {
                     case GOLD.ParseMessage.TokenRead:
                         break;
                 }
+            }
             }
             if (!string.IsNullOrEmpty(errorMessage))
             {
