@@ -78,17 +78,18 @@ namespace PrireNor.Rules.BusinessPolicies
             // Policies are cached in region "POL" under the Guid string. GetPolicyByName caches
             // into the same region under the policy name, so a policy can be held there under two
             // keys.
-            CPolicy policy = (CPolicy)CCacheManager.GlobalCache.GetData("POL", idPolicy.ToString());
+            CPolicy policy = isNeccesaryLoadAllPolicies ? (CPolicy)CCacheManager.GlobalCache.GetData("POL", idPolicy.ToString()) : null;
 
             // On a miss the policy is loaded and wrapped in a CPolicy, which receives the manager
-            // and the load-all-versions flag. The flag is applied only when the entry is built; a
-            // cache hit returns the stored object whatever flag the caller passes.
+            // and the load-all-versions flag. Only objects built with the flag set are cached; a
+            // caller passing false always gets an object built with that flag.
             if (policy == null)
             {
                 policy = new CPolicy(_policyManager.LoadPolicy(idPolicy), _policyManager, isNeccesaryLoadAllPolicies);
 
                 //Save to cache
-                CCacheManager.GlobalCache.Add("POL", idPolicy.ToString(), policy);
+                if (isNeccesaryLoadAllPolicies)
+                    CCacheManager.GlobalCache.Add("POL", idPolicy.ToString(), policy);
             }
 
             return policy;
@@ -450,15 +451,15 @@ namespace PrireNor.Rules.BusinessPolicies
                 return constantDefinitions;
             }
 
-            // Any exception from the load becomes an empty list. That empty list is cached below,
-            // and callers keep getting it until the "CTDEF" region is cleared.
+            // Any exception from the load gives an empty list. That empty list is not cached,
+            // so the next call tries the load again.
             try
             {
                 constantDefinitions = _policyManager.GetConstantDefinitions(idApplication, idProcess, idWorkflow);
             }
             catch (Exception)
             {
-                constantDefinitions = new ArrayList();
+                return new ArrayList();
             }
 
             //-- Add to the cache
@@ -682,7 +683,8 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.PreconditionCreation, idUser, "", precondition.XmlCode, precondition.Guid, null, idPolicy, idPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", idPolicy.ToString());
+            CCacheManager.GlobalCache.Remove("POL", "*");
+            CCacheManager.GlobalCache.Remove("PLS", "*");
             // Clearing the whole item region drops both single preconditions and per-parent lists,
             // because a new item changes the lists under its parent.
             CCacheManager.GlobalCache.Remove("PRECDTNS", "*");
@@ -711,7 +713,8 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.PolicyRuleCreation, idUser, "", policyRule.XmlCode, policyRule.Guid, null, idPolicy, idPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", idPolicy.ToString());
+            CCacheManager.GlobalCache.Remove("POL", "*");
+            CCacheManager.GlobalCache.Remove("PLS", "*");
             // The rule regions use the prefix "_INT_" with a leading underscore, unlike the other
             // item types. Every place that clears rules uses this spelling.
             CCacheManager.GlobalCache.Remove("POL_RULE", "*");
@@ -738,7 +741,8 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.DecisionTableCreation, idUser, "", decisionTable.XmlCode, null, decisionTable.Guid, idPolicy, idPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", idPolicy.ToString());
+            CCacheManager.GlobalCache.Remove("POL", "*");
+            CCacheManager.GlobalCache.Remove("PLS", "*");
             CCacheManager.GlobalCache.Remove("DCSNTBL", "*");
             CCacheManager.GlobalCache.Remove("INT_DCSNTBL", "*");
 
@@ -763,7 +767,8 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.PolicyRuleTableCreation, idUser, "", policyRuleTable.XmlCode, policyRuleTable.Guid, null, idPolicy, idPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", idPolicy.ToString());
+            CCacheManager.GlobalCache.Remove("POL", "*");
+            CCacheManager.GlobalCache.Remove("PLS", "*");
             // The region name with its space must match GetPolicyRuleTable and GetPolicyRuleTables
             // exactly, or stale entries survive the change.
             CCacheManager.GlobalCache.Remove("POL_ RULETBL", "*");
@@ -794,7 +799,8 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.PolicyRuleUpdate, idUser, oldCode, policyRule.XmlCode, policyRule.Guid, null, guidPolicy, guidNewPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", guidPolicy.ToString());
+            CCacheManager.GlobalCache.Remove("POL", "*");
+            CCacheManager.GlobalCache.Remove("PLS", "*");
             CCacheManager.GlobalCache.Remove("POL_RULE", "*");
             CCacheManager.GlobalCache.Remove("_INT_POL_RULE", "*");
         }
@@ -818,7 +824,8 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.DecisionTableUpdate, idUser, oldCode, decisionTable.XmlCode, null, decisionTable.Guid, guidPolicy, guidNewPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", guidPolicy.ToString());
+            CCacheManager.GlobalCache.Remove("POL", "*");
+            CCacheManager.GlobalCache.Remove("PLS", "*");
             CCacheManager.GlobalCache.Remove("DCSNTBL", "*");
             CCacheManager.GlobalCache.Remove("INT_DCSNTBL", "*");
         }
@@ -841,7 +848,8 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.PreconditionUpdate, idUser, oldCode, precondition.XmlCode, precondition.Guid, null, guidPolicy, guidNewPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", guidPolicy.ToString());
+            CCacheManager.GlobalCache.Remove("POL", "*");
+            CCacheManager.GlobalCache.Remove("PLS", "*");
             CCacheManager.GlobalCache.Remove("PRECDTNS", "*");
             CCacheManager.GlobalCache.Remove("INT_PRECDTNS", "*");
         }
@@ -879,7 +887,8 @@ namespace PrireNor.Rules.BusinessPolicies
             _policyManager.AddPolicyChangeLog(EPolicyChangeType.PolicyRuleTableUpdate, idUser, oldCode, policyRuleTable.XmlCode, policyRuleTable.Guid, null, guidPolicy, guidNewPolicyVersion, null);
 
             //Remove from the cache
-            CCacheManager.GlobalCache.Remove("POL", guidPolicy.ToString());
+            CCacheManager.GlobalCache.Remove("POL", "*");
+            CCacheManager.GlobalCache.Remove("PLS", "*");
             CCacheManager.GlobalCache.Remove("POL_ RULETBL", "*");
             CCacheManager.GlobalCache.Remove("INT_POL_ RULETBL", "*");
         }
@@ -998,15 +1007,14 @@ namespace PrireNor.Rules.BusinessPolicies
             Guid guidPolicy = Guid.Empty;
             // Ids needed for cache removal are resolved before the reset, while the object can
             // still be loaded as it was.
-            string constantValue = string.Empty;
+            string definitionName = string.Empty;
 
             //Switch policy object type
             switch (objectType)
             {
                 case EOverridablePolicyObject.Variable:
-                    // ConstantValue.ToString throws NullReferenceException when the definition has
-                    // no constant value.
-                    constantValue = _policyManager.LoadVocabularyDefinition(guidObject).ConstantValue.ToString();
+                    // The definition is cached under its name as well as its Guid.
+                    definitionName = _policyManager.LoadVocabularyDefinition(guidObject).Name;
                     break;
                 case EOverridablePolicyObject.Policy:
                     guidPolicy = guidObject;
@@ -1045,7 +1053,7 @@ namespace PrireNor.Rules.BusinessPolicies
 
                     case EOverridablePolicyObject.Variable:
                         CCacheManager.GlobalCache.Remove("DEF", guidObject.ToString());
-                        CCacheManager.GlobalCache.Remove("DEF", constantValue);
+                        CCacheManager.GlobalCache.Remove("DEF", definitionName);
                         // A reset definition may be a constant, so every constant-definitions
                         // scope is cleared.
                         CCacheManager.GlobalCache.Remove("CTDEF", "*");
