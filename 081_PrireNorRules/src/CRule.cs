@@ -239,9 +239,8 @@ namespace PrireNor.Rules
             if (this.RuleGuid == InterruptionManager.IdRule)
             {
                 InterruptionManager.APIWorkItem = parameters[0];
-                // When this rule is the interruption rule but the case differs, nothing is
-                // assigned and sRuleContent keeps the caller's "true", so the rule evaluates as
-                // true instead of its own content.
+                // When this rule is the interruption rule but the case differs, the rule's own
+                // content is used without injected code.
                 if (InterruptionManager.IdCase == InterruptionManager.IdCaseToInject)
                 {
                     InterruptionManager.GuidInstance = Guid.NewGuid();
@@ -250,6 +249,10 @@ namespace PrireNor.Rules
                     // added by the injected code are also rewritten into m_attributes lookups.
                     sRuleContent = rule.Item2;
                     sRuleContent = replaceFormula(sRuleContent, htValues);
+                }
+                else
+                {
+                    sRuleContent = replaceFormula(this.sRuleContent, htValues);
                 }
             }
             else
@@ -365,9 +368,8 @@ namespace PrireNor.Rules
                 }
                 else
                 {
-                    // The length check does not protect the index: a one-element array passes
-                    // Length != 0 and then parameters[1] throws IndexOutOfRangeException.
-                    if (parameters.Length != 0 && parameters[1] != null)
+                    // The second element is read only when the array holds at least two elements.
+                    if (parameters.Length > 1 && parameters[1] != null)
                     {
                         // Eval the rule when it has 2 parameters (Second for transaction context)
                         htValues = (Hashtable)parameters[1];
@@ -777,9 +779,9 @@ namespace PrireNor.Rules
                 // Parse functions, first replace the function brackets for a correct xpath
                 // e.g. sum(x( Will become sum(x'path/to/your/xpath'(
                 string _xpathBase = xpathBase;
-                // A null xpathBase throws here. Paths that already start with the base are not
+                // Paths that already start with the base are not
                 // prefixed a second time.
-                if (xpathBase.Length > 0 && strxpath.StartsWith(xpathBase))
+                if (!string.IsNullOrEmpty(xpathBase) && strxpath.StartsWith(xpathBase))
                 {
                     _xpathBase = string.Empty;
                 }
