@@ -797,9 +797,13 @@ namespace PrireNor.Rules
 
                 return PrireNor.ComponentLibrary.CRuleContext.evalLibraryRule(sFamily, sRule, arrParameters.ToArray());
             }
+            catch (CValidationException)
+            {
+                throw;
+            }
             catch (Exception exc)
             {
-                // Every failure, including validation exceptions, is wrapped in a plain Exception
+                // Every other failure is wrapped in a plain Exception
                 // whose message holds the rule text.
                 throw new Exception("Error processing Rule =" + rule + "; Error: " + exc.Message, exc);
             }
@@ -921,7 +925,7 @@ namespace PrireNor.Rules
                 // fallback format, so which text appears depends on whether the resource exists.
                 string messageFormat = Prirenor.UtilCommon.CResources.GetResourceString("CRuleEngine_ErrEvaluating2", "{0} - {1} {2}");
                 throw new RuleException(PrireNor.Defs.BaseApplicationException.ENumberError.eRuleFailedEvaluation,
-                    string.Format(messageFormat, rule.Name, ex.Message, ((ex.InnerException != null) ? ex.InnerException.Message : string.Empty)),
+                    string.Format(messageFormat, rule.Name, ex.Message, string.Empty),
                     ex, rule.Name);
             }
         }
