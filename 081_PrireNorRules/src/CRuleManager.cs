@@ -329,7 +329,7 @@ namespace PrireNor.Rules
                 rule.Content,
                 rule.Entity,
                 rule.Entity.IsNullOrEmpty() ? rule.ParentId : null,
-                rule.IsReusable.HasValue);
+                rule.IsReusable == true);
             booleanExpression.GUID = rule.Id.ToString();
             booleanExpression.Guid = rule.Id.Value;
             booleanExpression.IdRuleFamily = null;
