@@ -56,8 +56,17 @@ namespace PrireNor.Rules.Templates.DA
                 {
                     int idLetterCondition = Convert.ToInt32(conditionRow["idBizLetterCondition"]);
                     // A condition row that vanishes between the two queries would add a null entry
-                    // here. Task events are not loaded by this method.
+                    // here.
                     letterBinding.Conditions.Add(LoadLetterCondition(idLetterCondition));
+                }
+
+                query = "SELECT * FROM TASKEVENT WHERE idBizLetterBinding = @idBizLetterBinding";
+                dataProvider.AddParameter("@idBizLetterBinding", EDataType.Binary, 0, idLetterBinding);
+                foreach (DataRow taskEventRow in dataProvider.RunQuery(query, "TASKEVENTS").Tables[0].Rows)
+                {
+                    TemplateTaskEventVO taskEvent = LoadLetterTaskEvent(Convert.ToInt32(taskEventRow["idTaskEvent"]));
+                    if (taskEvent != null)
+                        letterBinding.TaskEvents.Add(taskEvent);
                 }
 
                 return letterBinding;
@@ -245,13 +254,14 @@ namespace PrireNor.Rules.Templates.DA
         {
             IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
 
-            // For Id 0 only parameters are added and no query runs, so a new task event is not
-            // stored and its Id stays 0.
+            // For Id 0 a new task event is inserted and its Id is filled in.
             if (letterTaskEvent.Id == 0)
             {
+                string insertQuery = "INSERT INTO TASKEVENT (idTask, idTaskEventType, idBizLetterBinding) VALUES(@idTask, @idTaskEventType, @idBizLetterBinding)";
                 dataProvider.AddParameter("@idTask", EDataType.Binary, 0, letterTaskEvent.IdTask);
                 dataProvider.AddParameter("@idTaskEventType", EDataType.Binary, 0, letterTaskEvent.IdTaskEventType);
                 dataProvider.AddParameter("@idBizLetterBinding", EDataType.Binary, 0, idLetterBinding);
+                letterTaskEvent.Id = dataProvider.RunInsertIdentity(insertQuery, new AppTableIdentity("TaskEvent", "idTaskEvent"));
             }
             else
             {
