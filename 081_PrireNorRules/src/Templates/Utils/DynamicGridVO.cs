@@ -114,10 +114,11 @@ namespace PrireNor.Rules.Templates.Utils
             GridIndex = -1;
             // Get Grid Index
             int index;
-            // Reads the text from just after "Grid:" up to the first space in the whole content.
+            // Reads the text from just after "Grid:" up to the next space after it.
             // If that text is not a number, the index stays -1.
             int pos = content.IndexOf("Grid:") + 5;
-            if (Int32.TryParse(content.Substring(pos, content.IndexOf(" ") - pos), out index))
+            int end = pos < 5 ? -1 : content.IndexOf(" ", pos);
+            if (end >= 0 && Int32.TryParse(content.Substring(pos, end - pos), out index))
             {
                 GridIndex = index;
             }
@@ -255,9 +256,8 @@ namespace PrireNor.Rules.Templates.Utils
             MatchCollection matches = Regex.Matches(content, @"\s+(((:\s|\w)+)=""([^""]*)"")");
             foreach (Match match in matches)
             {
-                // The match begins with whitespace. The "=" index is taken from the untrimmed
-                // text, so the "- 1" offsets the single leading space that Trim removed.
-                string key = match.Value.Trim().Substring(0, match.Value.IndexOf("=") - 1);
+                // The match begins with whitespace. The key is the name captured before "=".
+                string key = match.Groups[2].Value;
                 string value = match.Value.Trim().Replace("\"", "").Replace(key + "=", "");
                 // A key that appears twice throws on Add.
                 parameters.Add(key, value);
