@@ -47,7 +47,7 @@ namespace PrireNor.Rules.Templates.Utils
         private const string GRID_PATTERN = "<Grid";
         private const string RULE_PATTERN = "<Rule:";
         private const string UNICODE_PATTERN = @"\\\\u+[\d\w]{4}";
-        private const string FUNCTION_PATTERN = "<(.+?)\\)>";
+        private const string FUNCTION_PATTERN = "<([\\w-]+\\(.*?)\\)>";
         private const string FUNCTION_NAME_PATTERN = "<(.+?)\\(";
         private const string FUNCTION_VARIABLES_PATTERN = @"\(([^,]+)(?:\s*,\s*((?:[^"",]|""[^""]*"")))+\)";
         private CultureInfo cultureSpecific;
