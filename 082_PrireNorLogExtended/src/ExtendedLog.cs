@@ -159,8 +159,12 @@ namespace PrireNor.Log.Extended
                 int tagStart =
                     data.IndexOf("<createProcessInstance processId=\"" + idCase + "\"");
 
-                // IndexOf returns -1 when the tag is missing, and Substring then throws, so the
-                // createProcessInstance tag for this id must already be in the text.
+                // IndexOf returns -1 when the tag is missing, and then nothing is written for the
+                // case.
+                if (tagStart < 0)
+                {
+                    return;
+                }
                 data =
                     data.Substring(
                         tagStart);
@@ -204,8 +208,11 @@ namespace PrireNor.Log.Extended
                 int tagStart =
                     data.IndexOf("<parentProcess processId=\"" + idCase + "\"");
 
-                // Same as logSub: a parentProcess tag with this id must be present or Substring
-                // throws.
+                // Same as logSub: without a parentProcess tag with this id nothing is written.
+                if (tagStart < 0)
+                {
+                    return;
+                }
                 data =
                     data.Substring(
                         tagStart);
