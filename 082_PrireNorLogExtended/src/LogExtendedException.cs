@@ -12,10 +12,10 @@ namespace PrireNor.Log.Extended
         }
 
         /// <summary>
-        /// The message is not passed to the base, so Message keeps the default text and not this
-        /// argument.
+        /// The message is passed to the base, so Message returns this argument.
         /// </summary>
         public LogExtendedException(String message)
+            : base(message)
         {
         }
 
