@@ -68,6 +68,11 @@ namespace Prirenor.Catalog
         static Dictionary<int, CatalogProfilerEventArgs> EventsByThread = new Dictionary<int, CatalogProfilerEventArgs>();
 
         /// <summary>
+        /// Guards access to Events and EventsByThread
+        /// </summary>
+        static readonly object SyncRoot = new object();
+
+        /// <summary>
         /// Instance flag on a singleton, while the event tables are static and shared by every
         /// instance.
         /// </summary>
@@ -98,8 +103,11 @@ namespace Prirenor.Catalog
                 CatalogProfilerEventArgs profilerEvent = new CatalogProfilerEventArgs() { Id = guid, Query = query, StartTime = DateTime.Now };
                 // A fresh Guid per event keeps this key unique, so Add does not throw for
                 // duplicates.
-                Events.Add(guid, profilerEvent);
-                RegisterEventByThread(profilerEvent);
+                lock (SyncRoot)
+                {
+                    Events.Add(guid, profilerEvent);
+                    RegisterEventByThread(profilerEvent);
+                }
 
                 return profilerEvent;
             }
@@ -130,10 +138,13 @@ namespace Prirenor.Catalog
                 profilerEvent.Milliseconds = (DateTime.Now - profilerEvent.StartTime).TotalMilliseconds;
 
                 // remove from events
-                Events.Remove(profilerEvent.Id);
+                lock (SyncRoot)
+                {
+                    Events.Remove(profilerEvent.Id);
 
-                // remove event from thread
-                UnregisterEventInThread();
+                    // remove event from thread
+                    UnregisterEventInThread();
+                }
 
                 return profilerEvent;
             }
@@ -153,17 +164,20 @@ namespace Prirenor.Catalog
             {
                 // Makes this event the current one for the calling thread, replacing any earlier
                 // event there.
-                RegisterEventByThread(profilerEvent);
+                lock (SyncRoot)
+                {
+                    RegisterEventByThread(profilerEvent);
 
-                // Adds or replaces by Id, so an event that was ended or never recorded can be put
-                // back into the table.
-                if (!Events.ContainsKey(profilerEvent.Id))
-                {
-                    Events.Add(profilerEvent.Id, profilerEvent);
-                }
-                else
-                {
-                    Events[profilerEvent.Id] = profilerEvent;
+                    // Adds or replaces by Id, so an event that was ended or never recorded can be put
+                    // back into the table.
+                    if (!Events.ContainsKey(profilerEvent.Id))
+                    {
+                        Events.Add(profilerEvent.Id, profilerEvent);
+                    }
+                    else
+                    {
+                        Events[profilerEvent.Id] = profilerEvent;
+                    }
                 }
             }
         }
@@ -177,8 +191,11 @@ namespace Prirenor.Catalog
             // Events are looked up per managed thread id, so a query continued on another thread
             // does not see this event.
             int threadId = Thread.CurrentThread.ManagedThreadId;
-            if (EventsByThread.ContainsKey(threadId))
-                return EventsByThread[threadId];
+            lock (SyncRoot)
+            {
+                if (EventsByThread.ContainsKey(threadId))
+                    return EventsByThread[threadId];
+            }
 
             // Null means no event is registered for the calling thread.
             return null;
