@@ -26,7 +26,7 @@ namespace Prirenor.Catalog.Entities
 
         /// <summary>
         /// Setting Actions directly, as JSON deserialization does, bypasses the dictionary and its
-        /// duplicate check; that check runs on the first GetAction.
+        /// duplicate check; that check runs on the first GetAction or AddAction.
         /// </summary>
         [JsonProperty("changeSet")]
         public List<ChangeSetAction> Actions { get; set; }
@@ -35,6 +35,7 @@ namespace Prirenor.Catalog.Entities
         {
             // The dictionary is updated first, so a duplicate id throws before the action reaches
             // the list.
+            LoadActionsDictionary();
             AddActionToDictionary(action);
             Actions.Add(action);
         }
