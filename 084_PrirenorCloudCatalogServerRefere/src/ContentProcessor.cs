@@ -77,7 +77,11 @@ namespace Prirenor.Cloud.Catalog.Server.References
                         {
                             var pointer = match.Groups[0].Value;
 
-                            var c = objReferences.FirstOrDefault(x => x.Pointer == Guid.Parse(pointer));
+                            Guid parsedPointer;
+                            if (!Guid.TryParse(pointer, out parsedPointer))
+                                return match.Value;
+
+                            var c = objReferences.FirstOrDefault(x => x.Pointer == parsedPointer);
                             if (c == null)
                                 return match.Value;
 
@@ -89,10 +93,9 @@ namespace Prirenor.Cloud.Catalog.Server.References
                             return match.Value.Replace(pointer, reference);
 
                         });
-
-
-                        obj.ContentAsJson = serializer == CatalogObjectBuilder.ContentTypeSerializer.Json ? JsonSerializer.DeserializeFromString<JsonObject>(obj.Content) : null;
                     }
+
+                    obj.ContentAsJson = serializer == CatalogObjectBuilder.ContentTypeSerializer.Json ? JsonSerializer.DeserializeFromString<JsonObject>(obj.Content) : null;
                 }
             }
 
