@@ -65,9 +65,10 @@ namespace Prirenor.Cloud.Catalog.Server.References
         private static RetryPolicy _sqlRetryPolicy;
 
         /// <summary>
-        /// Static and rebuilt by each GetContentReferences call, so concurrent calls share one
-        /// dictionary.
+        /// Static per thread and rebuilt by each GetContentReferences call, so concurrent calls on
+        /// different threads do not share one dictionary.
         /// </summary>
+        [ThreadStatic]
         private static Dictionary<Guid, List<Guid>> ReferencesStructure;
 
 
@@ -335,8 +336,8 @@ namespace Prirenor.Cloud.Catalog.Server.References
                 if (output != null)
                 {
                     // The resolved length is taken from Content, not from the rewritten output; a
-                    // null Content here would throw.
-                    RegisterContent(_currentobjectguid, output, cObj.Content.Length);
+                    // null Content falls back to the original content.
+                    RegisterContent(_currentobjectguid, output, (cObj.Content ?? originalContent).Length);
                 }
 
                 if (cObj.Deleted)
@@ -362,9 +363,9 @@ namespace Prirenor.Cloud.Catalog.Server.References
 
                 if (originalContent != null)
                 {
-                    // A cheap text check that skips the regex scans for content with no ref or
-                    // xpath markers.
-                    if (originalContent.Contains("baref") || originalContent.Contains("xpath"))
+                    // A cheap text check that skips the regex scans for content with no ref,
+                    // xpath or filter markers.
+                    if (originalContent.Contains("baref") || originalContent.Contains("xpath") || originalContent.Contains("bafilter"))
                     {
                         foreach (Match match in Regex.Matches(originalContent))
                         {
