@@ -146,9 +146,12 @@ namespace Prirenor.Catalog.XPath
                 CatalogEntryContent newContent = CatalogManager.GetObjectContent(objectToCopy.GuidObject);
                 // Uses the source content record itself with its guid swapped, so the copy carries
                 // the same text.
-                newContent.GuidObject = newEntry.GuidObject;
+                if (newContent != null)
+                {
+                    newContent.GuidObject = newEntry.GuidObject;
 
-                CatalogManager.UpdateObjectContent(newContent);
+                    CatalogManager.UpdateObjectContent(newContent);
+                }
             }
 
             return newEntry;
