@@ -282,7 +282,7 @@ namespace Prirenor.Catalog.XPath.Parsing.Evaluator
 				}
 				else
 				{
-					object elementResult = ExpressionEval(element, resultingContext, context);
+					object elementResult = ExpressionEval(element, context, context);
 					if (elementResult != null)
 					{
 						resultingContext = elementResult;
