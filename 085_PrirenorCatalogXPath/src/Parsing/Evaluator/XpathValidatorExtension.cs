@@ -590,7 +590,6 @@ namespace Prirenor.Catalog.XPath.Parsing.Evaluator
 								// then against all entities by name, so absolute entity names
 								// resolve.
 								partialResult = MetadataEval(innerXpathElements, context, originalContext, stackElement) ?? MetadataEval(innerXpathElements, allEntitiesDictionary, allEntitiesDictionary, stackElement);
-								context = partialResult;
                             }
                         }
                     }
