@@ -97,9 +97,9 @@ namespace Prirenor.Catalog.XPath.Parsing
                 };
 
                 string result = XpathEvaluatorExtension.ParseAndEval(parser, this.basecontext, runtimeExpression, extraParameters);
-                // This replaces the list instance, so a list passed to the constructor no longer
-                // receives references found from here on.
-                this._allDetectedReferences = extraParameters.DetectedReferences;
+                // References found here are appended to the same list instance, so a list passed
+                // to the constructor keeps receiving them.
+                this._allDetectedReferences.AddRange(extraParameters.DetectedReferences);
 
                 refenceType = extraParameters.ReferenceType;
 
