@@ -32,9 +32,8 @@ namespace Prirenor.Catalog.XPath.Parsing.XPath
         /// <returns>resultado</returns>
         public override object eval()
         {
-            // There is no comma between the first argument and the index: "x", 2, 10 renders
-            // "page(x2,10)", so the first argument has to carry its own separator.
-            return "page(" + obj1.ToString() + pageindex + "," + pagesize + ")";
+            // The arguments are joined by commas: "x", 2, 10 renders "page(x,2,10)".
+            return "page(" + obj1.ToString() + "," + pageindex + "," + pagesize + ")";
         }
     }
 }
