@@ -117,8 +117,8 @@ namespace Prirenor.Catalog.XPath.Parsing.XPath
 		{
 			if (string.Compare(name, "id", true) == 0)
 				return name;
-			// Stays true unless an entity context exists, so only scope items are looked up when
-			// there is no entity.
+			// Stays true unless an attribute or fact of the entity matches, so scope items are
+			// looked up otherwise.
 			bool exceptionOnName = true;
 			//search for attribute or fact.
 
@@ -132,21 +132,20 @@ namespace Prirenor.Catalog.XPath.Parsing.XPath
 
 				try
 				{
-					// Cleared before the lookup, so an entity name that is neither an attribute
-					// nor a fact adds nothing and returns the previous placeholder, or empty if
-					// none was added.
-					exceptionOnName = false;
+					// Cleared only when the name is an attribute or a fact of the entity.
 					CAttributeMD attribute = CEMUtil.GetAttributeByKey(entity, name);
 					if (attribute != null)
 					{
 						Guid referencedAttribute = DataServices.DataContext.Entities.GetAttribute(attribute.Id).Guid;
 						AddReference(referencedAttribute);
+						exceptionOnName = false;
 					}
 					else if ((entity.Facts).ContainsKey(name))
 					{
 						CFactMD fact = (entity.Facts)[name];
 						Guid referencedFact = DataServices.DataContext.Entities.GetFact(fact.Id).GuidFact;
 						AddReference(referencedFact);
+						exceptionOnName = false;
 					}
 				}
 				catch (Exception ex)
