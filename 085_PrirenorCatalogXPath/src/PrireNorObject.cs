@@ -340,7 +340,9 @@ namespace Prirenor.Catalog.XPath
             List<PrireNorObject> result = new List<PrireNorObject>();
             foreach (CatalogEntry entry in CatalogManager.GetChildObjects(this.Identifier))
             {
-                result.Add(new PrireNorObject(entry));
+                PrireNorObject child = new PrireNorObject(entry);
+                child.created = true;
+                result.Add(child);
             }
             return result;
         }
@@ -352,7 +354,9 @@ namespace Prirenor.Catalog.XPath
         {
             if (this.catalogentry.GuidParentObject != Guid.Empty)
             {
-                return new PrireNorObject(CatalogManager.GetObject(this.catalogentry.GuidParentObject));
+                PrireNorObject parent = new PrireNorObject(CatalogManager.GetObject(this.catalogentry.GuidParentObject));
+                parent.created = true;
+                return parent;
             }
             return null;
         }
@@ -367,7 +371,9 @@ namespace Prirenor.Catalog.XPath
             List<PrireNorObject> result = new List<PrireNorObject>();
             foreach (CatalogEntry entry in referers)
             {
-                result.Add( new PrireNorObject(entry));
+                PrireNorObject referer = new PrireNorObject(entry);
+                referer.created = true;
+                result.Add(referer);
             }
             return result;
         }
