@@ -147,28 +147,34 @@ namespace Prirenor.DataServices.Catalog
 
 		public CatalogEntry GetObject(Guid objectGuid)
 		{
-			if (cachedobjects.ContainsKey(objectGuid))
+			lock (cachedobjects)
 			{
-				cachedobjects[objectGuid].LastAccessTime = DateTime.Now;
-				// Math.Min cannot stop overflow because the addition happens first; the count
-				// wraps at Int64.MaxValue.
-				cachedobjects[objectGuid].UsedTimes = Math.Min(cachedobjects[objectGuid].UsedTimes + 1, Int64.MaxValue);
+				if (cachedobjects.ContainsKey(objectGuid))
+				{
+					cachedobjects[objectGuid].LastAccessTime = DateTime.Now;
+					// Math.Min cannot stop overflow because the addition happens first; the count
+					// wraps at Int64.MaxValue.
+					cachedobjects[objectGuid].UsedTimes = Math.Min(cachedobjects[objectGuid].UsedTimes + 1, Int64.MaxValue);
 
-				return cachedobjects[objectGuid].TargetObject;
-			}
+					return cachedobjects[objectGuid].TargetObject;
+				}
 
-			// This eviction runs outside the lock that AddObject takes, and AddObject checks
-			// capacity again.
-			if (cachedobjects.Count + 1 > capacity)
-			{
-				RemoveOlderObject();
+				// This eviction runs under the same lock that AddObject takes, and AddObject checks
+				// capacity again.
+				if (cachedobjects.Count + 1 > capacity)
+				{
+					RemoveOlderObject();
+				}
 			}
 
 			CatalogEntry newObject = DataContext.Catalog.GetObject(objectGuid);
 			AddObject(newObject);
 
-			// Reads back through the dictionary, so this throws if the entry was not added.
-			return cachedobjects[objectGuid].TargetObject;
+			lock (cachedobjects)
+			{
+				// Reads back through the dictionary, so this throws if the entry was not added.
+				return cachedobjects[objectGuid].TargetObject;
+			}
 		}
 
 		public CatalogReference GetReference(Guid referer, Guid referenced)
