@@ -260,6 +260,17 @@ namespace PrireNor.DataServices.Forms
 		/// <returns>a collection of forms that match the specified requirements</returns>
 		public List<Form> GetParentForms(int idForm)
 		{
+			return this.GetParentForms(idForm, new HashSet<int>());
+		}
+
+		/// <summary>
+		/// Gets the parent forms, skipping forms already collected.
+		/// </summary>
+		/// <param name="idForm">the id of the form.</param>
+		/// <param name="visited">ids of the forms already collected.</param>
+		/// <returns>a collection of forms that match the specified requirements</returns>
+		private List<Form> GetParentForms(int idForm, HashSet<int> visited)
+		{
 			List<Form> formList = new List<Form>();
 
 			List<Render> renders = this._persistenceManager.Query<Render>(string.Format(
@@ -267,10 +278,14 @@ namespace PrireNor.DataServices.Forms
 
 			foreach (Render render in renders)
 			{
-				// Recursion walks up through every form that shows this one in a render. A form
-				// shown by two renders appears twice, and a cycle of display forms never ends.
+				// Recursion walks up through every form that shows this one in a render. Each
+				// form is collected once, so shared parents and cycles are visited only once.
+				if (!visited.Add(render.IdForm))
+				{
+					continue;
+				}
 				formList.Add(this.GetForm(render.IdForm, false));
-				formList.AddRange(this.GetParentForms(render.IdForm));
+				formList.AddRange(this.GetParentForms(render.IdForm, visited));
 			}
 
 			return formList;
