@@ -178,23 +178,32 @@ namespace Prirenor.DataServices.Forms
 		}
 
 		/// <summary>
-		/// This walks upward recursively through every render that displays this form. A form shown
-		/// by several renders, or reached along several paths, appears more than once. A cycle of
-		/// display forms would recurse without end.
+		/// This walks upward recursively through every render that displays this form. Each form
+		/// is collected once, even when several renders or paths reach it or display forms form a
+		/// cycle.
 		/// </summary>
 		public List<Form> GetParentForms(int idForm)
+		{
+			return GetParentForms(idForm, new HashSet<int>());
+		}
+
+		private List<Form> GetParentForms(int idForm, HashSet<int> visited)
 		{
 			List<Form> parentforms = new List<Form>();
 			//consultar si el formulario corresponde a algun displayForm de renders que sea grid o fieldset
 			List<Render> renderswithparentform = _persistenceManager.Query<Render>(string.Format("IdDisplayForm = {0}", idForm));
 			foreach (Render render in renderswithparentform)
 			{
+				if (!visited.Add(render.IdForm))
+				{
+					continue;
+				}
 				// GetForm returns null when the parent form is missing, so the list can contain
 				// null entries.
 				parentforms.Add(GetForm(render.IdForm, false));
 
 				//comprobamos si este form tambien tiene parent forms
-				List<Form> parentformsOfParents = GetParentForms(render.IdForm);
+				List<Form> parentformsOfParents = GetParentForms(render.IdForm, visited);
 				parentforms.AddRange(parentformsOfParents);
 			}
 			return parentforms;
@@ -506,7 +515,9 @@ namespace Prirenor.DataServices.Forms
         /// <returns></returns>
         public List<Render> GetButtonRuleRenders(Guid idButtonRule)
 		{
-			return _persistenceManager.Query<Render>(String.Format("guidButtonRule = {0}", idButtonRule));
+			List<VisionParameter> parameters = new List<VisionParameter>();
+			parameters.Add(new VisionParameter("@guidButtonRule", EDataType.Guid, 0, idButtonRule));
+			return _persistenceManager.Query<Render>("IdButtonRule = @guidButtonRule", parameters);
 		}
 		
 		/// <summary>
