@@ -354,6 +354,16 @@ namespace PrireNor.DataServices.Forms
             DeleteStoredQueryFormsUser(migratedFromGuid);
             using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider())
             {
+                // Cubes and group and user sharing rows of every clone go before the clone rows.
+                var duplicatedFrom = string.Format("%\"duplicatedFrom\":\"{0}\"%", migratedFromGuid);
+                dataProvider.AddParameter("@duplicatedFrom", EDataType.VarChar, duplicatedFrom.Length, duplicatedFrom);
+                var querySelect = "SELECT idstoredqueryform FROM STOREDQUERYFORM WHERE definitionQueryForm LIKE @duplicatedFrom";
+                DataTable clonedForms = dataProvider.RunQuery(querySelect, "STOREDQUERYFORM").Tables[0];
+                foreach (DataRow clonedFormRow in clonedForms.Rows)
+                {
+                    DeleteStoredQueryFormDependences(Convert.ToInt32(clonedFormRow["idstoredqueryform"]));
+                }
+
                 // The LIKE pattern matches the definition text literally, as
                 // "duplicatedFrom":"<guid>" with no whitespace around the colon. The guid is
                 // formatted by string.Format in the default lowercase, hyphenated form. A
