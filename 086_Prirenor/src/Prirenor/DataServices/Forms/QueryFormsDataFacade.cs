@@ -360,6 +360,13 @@ namespace Prirenor.DataServices.Forms
 				// The definition is matched as JSON text, so this depends on the exact form
 				// "duplicatedFrom":"guid" with no spaces. The guid is written in the default Guid
 				// format with hyphens and lowercase letters.
+				string duplicatedFrom = string.Format("%\"duplicatedFrom\":\"{0}\"%", migratedFromGuid);
+				databaseProvider.AddParameter("@duplicatedFrom", EDataType.VarChar, duplicatedFrom.Length, duplicatedFrom);
+				string sqlSelect = "SELECT idstoredqueryform FROM STOREDQUERYFORM WHERE definitionQueryForm LIKE @duplicatedFrom";
+				foreach (DataRow row in databaseProvider.RunQuery(sqlSelect, "STOREDQUERYFORM").Tables[0].Rows)
+				{
+					this.DeleteStoredQueryFormDependences(Convert.ToInt32(row["idstoredqueryform"]));
+				}
 				string sqlSentece = string.Format("DELETE STOREDQUERYFORM WHERE definitionQueryForm LIKE '%\"duplicatedFrom\":\"{0}\"%'", migratedFromGuid);
 				databaseProvider.ExecuteQuery(sqlSentece);
 			}
