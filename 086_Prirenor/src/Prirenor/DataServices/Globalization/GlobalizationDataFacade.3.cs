@@ -780,14 +780,14 @@ namespace PrireNor.DataServices.Globalization
             _persistenceManager.BeginTransaction();
             try
             {
-                // Failures are rolled back and swallowed. The caller gets no sign that the
-                // language was not saved.
+                // Failures are rolled back and the exception is passed on to the caller.
                 _persistenceManager.CreateOrUpdateEntity(relationalLanguage);
                 _persistenceManager.Commit();
             }
             catch (Exception)
             {
                 _persistenceManager.Rollback();
+                throw;
             }
         }
 
