@@ -237,21 +237,9 @@ namespace PrireNor.DataServices.Integration
                 }
             }
 
-            // Dependents go before their parents: errors reference parameters, so they are deleted
-            // first, and the instance itself is deleted last.
-            _persistenceManager.Delete<InterfaceError>(
-                String.Format("InterfaceParameter.IdInterfaceInstance = {0}", idInterfaceInstance));
-            _persistenceManager.Delete<InterfaceParameter>(
-                String.Format("IdInterfaceInstance = {0}", idInterfaceInstance));
-            // The XSL rows are reached through the input and output parameter relations, and the
-            // schema rows through the parameter relation. Each such query runs after the parameter
-            // rows it navigates have already been deleted.
-            _persistenceManager.Delete<EntitySchemaXSL>(
-                String.Format("RelatedOutputParameters.IdInterfaceInstance = {0}", idInterfaceInstance));
-            _persistenceManager.Delete<EntitySchemaXSL>(
-                String.Format("RelatedInputParameters.IdInterfaceInstance = {0}", idInterfaceInstance));
-            _persistenceManager.Delete<EntitySchema>(
-                String.Format("RelatedInterfaceParameters.IdInterfaceInstance = {0}", idInterfaceInstance));
+            // Dependents go before their parents: each parameter goes after its errors and before
+            // the XSL and schema rows it names, and the instance itself is deleted last.
+            DeleteInterfaceRelated(new InterfaceInstance { Id = idInterfaceInstance });
             _persistenceManager.Delete<InterfaceInstance>(idInterfaceInstance);
         }
 
