@@ -2545,7 +2545,7 @@ namespace Prirenor.DataServices.Processes
         public List<long> GetListIdCaseFromInstance(Guid guidEntity, long surrogateKeyValue)
         {
             // Stays null when the entity has no mapping rows. Otherwise it becomes the list from
-            // the first pair, which may be empty.
+            // the first pair that finds cases, or an empty list when no pair finds any.
             List<long> result = null;
 
             string query = @"SELECT ent.entSrc, att.attribSrc      FROM ENTITY ent INNER JOIN APPLICATION app         ON ent.idEnt = app.idEntityPV INNER JOIN CATEGORY cat            ON app.idApplication = cat.idApplication INNER JOIN WFCLASS wfc             ON cat.idCategory = wfc.idCategory INNER JOIN BAWFCLASS_ENTITY bawfce ON wfc.idWfClass = bawfce.idWfClass INNER JOIN ENTITY ent2             ON bawfce.idEnt = ent2.idEnt INNER JOIN ATTRIB att              ON ent.idEnt = att.idEnt      WHERE ent2.guidEnt = @guidEntity AND att.idEntRelated = ent2.idEnt   GROUP BY ent.entSrc, att.attribSrc";
@@ -2556,12 +2556,12 @@ namespace Prirenor.DataServices.Processes
 
                 foreach (DataRow pv in dataprovider.RunQuery(query, "QUERYFORM").Tables[0].Rows)
                 {
-                    // QueryPV never returns null, so the loop always stops after the first pair
-                    // even if that pair found nothing. The result is null only when the mapping
-                    // query returned no rows.
+                    // QueryPV never returns null, so the loop stops at the first pair that
+                    // found cases. The result is null only when the mapping query returned no
+                    // rows.
                     result = QueryPV(pv["entSrc"].ToString(), pv["attribSrc"].ToString(), surrogateKeyValue);
 
-                    if (result != null)
+                    if (result.Count > 0)
                     {
                         break;
                     }
