@@ -64,7 +64,6 @@ namespace Prirenor.DataServices.Processes
                         // 0, so low weights fade to zero. Values above 100 make weights grow
                         // instead of fade.
                         registry.Weight = Convert.ToInt32(registry.Weight * Convert.ToDecimal(Convert.ToDouble(decreasePercent) / 100));
-                        registry.lastCreationDate = DateTime.Now;
                         this._persistenceManager.Update(registry);
                     }
                     uscase.LastDate = DateTime.Now;
@@ -81,15 +80,15 @@ namespace Prirenor.DataServices.Processes
             // becomes a comma separated id list, and the ArrayList holds the same ids.
             GeProcessAuthorized(AuthorizedWFClass, out query, out authorizedCreation);
 
-            // If no authorized class qualifies, the list is empty and this produces "in ()". The
-            // persistence layer receives that text unchanged.
-            query = string.Format(" and IdWFClass in ({0})", query);
+            // If no authorized class qualifies, the list is empty and a condition that matches
+            // no row is used instead.
+            query = query.Length > 0 ? string.Format(" and IdWFClass in ({0})", query) : " and 1 = 0";
             List<UserStatisticsCreatedCase> caseResult = this._persistenceManager.Query<UserStatisticsCreatedCase>(String.Format("idUSCase = {0} {1}", uscase.IdUSCase, query));
 
             //if empty, check processes not initialized, create, and finally get again
             if (caseResult.Count == 0 && authorizedCreation.Count > 0)
             {
-                this.InitializeCreatedCase(idUser, 0, authorizedCreation, 0, true);
+                InitializeNewProcesses(idUser, caseResult, authorizedCreation, uscase);
                 caseResult = this._persistenceManager.Query<UserStatisticsCreatedCase>(String.Format("idUSCase = {0} {1}", uscase.IdUSCase, query));
             }
 
