@@ -20,7 +20,7 @@ namespace PrireNor.DataServices
         {
             var @params = new List<VisionParameter>();
             // The key is sent as its enum name, in a text parameter of length 20.
-            @params.Add(new VisionParameter("@key", EDataType.Text, 20, key.ToString()));
+            @params.Add(new VisionParameter("@key", EDataType.VarChar, 20, key.ToString()));
 
             return base._persistenceManager.LoadFirst<PrireNorInfo>("Info = @key", @params);
         }
@@ -28,7 +28,7 @@ namespace PrireNor.DataServices
         public string GetPrireNorInfo(string key)
         {
             var @params = new List<VisionParameter>();
-            @params.Add(new VisionParameter("@key", EDataType.Text, 20, key));
+            @params.Add(new VisionParameter("@key", EDataType.VarChar, 20, key));
 
             PrireNorInfo info = base._persistenceManager.LoadFirst<PrireNorInfo>("Info = @key", @params);
 
