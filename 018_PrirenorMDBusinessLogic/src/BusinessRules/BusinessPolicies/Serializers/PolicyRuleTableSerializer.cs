@@ -70,7 +70,7 @@ namespace Prirenor.Metadata.BusinessRules.Policies
 				{
 					// Each rule needs four columns plus one per then and else statement; two then
 					// and one else statements need 7.
-					int currentLength = 4 + ruleCode.ExecutionStatements.Count + ruleCode.ElseExecutionStatements.Count;
+					int currentLength = 4 + ruleCode.ExecutionStatements.Count + ((ruleCode.ElseExecutionStatements != null) ? ruleCode.ElseExecutionStatements.Count : 0);
 
 					maxLength = (currentLength > maxLength)?currentLength:maxLength;
 				}
