@@ -52,9 +52,8 @@ namespace Prirenor.Metadata.BusinessRules.Policies
 		public ArrayList loadConditions(XmlNode conditionsNode)
 		{
 			ArrayList conditions = new ArrayList();
-			// Every child node is tried. BusinessPolicyCantLoadException, such as a missing
-			// library function, is rethrown, but any other failure silently drops that node, so
-			// the list can be shorter than the XML.
+			// Every child node is loaded. Any failure, such as a missing library function
+			// (BusinessPolicyCantLoadException), is rethrown, so no condition is dropped.
 			foreach(XmlNode node in conditionsNode.ChildNodes)
 			{
 				try
@@ -65,9 +64,6 @@ namespace Prirenor.Metadata.BusinessRules.Policies
 				catch(BusinessPolicyCantLoadException)
 				{
 					throw;
-				}
-				catch
-				{
 				}
 			}
 			return conditions;

@@ -26,8 +26,7 @@ namespace PrireNor.DataServices.Rules.Policies
         }
 
         /// <summary>
-        /// Only BusinessPolicyCantLoadException is rethrown. Any other failure drops that one
-        /// condition silently and continues with the rest.
+        /// Any failure to load a condition is rethrown, so no condition is dropped silently.
         /// </summary>
         public static ArrayList loadConditions(XmlNode conditionsNode)
         {
@@ -44,17 +43,14 @@ namespace PrireNor.DataServices.Rules.Policies
                     // Rethrowing with throw bpce resets the exception's stack trace.
                     throw bpce;
                 }
-                catch
-                {
-                }
             }
 
             return conditions;
         }
 
         /// <summary>
-        /// Same rule as for conditions: load failures drop the statement, except
-        /// BusinessPolicyCantLoadException, which is rethrown.
+        /// Load failures drop the statement, except BusinessPolicyCantLoadException, which is
+        /// rethrown.
         /// </summary>
         public static ArrayList loadExecutionStatements(XmlNode executionsNode)
         {
