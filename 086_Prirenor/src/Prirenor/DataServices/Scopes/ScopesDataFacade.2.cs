@@ -74,23 +74,25 @@ namespace PrireNor.DataServices.Scopes
 		/// </summary>
 		public int GetNewIdScopeDefinition()
 		{
-			IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);   
-			// The filter matches no row; it only loads the table schema so a new row can be added.
-			DataSet resultSet = dataProvider.RunQueryForUpdate("SELECT * FROM BASCOPEDEF WHERE idScopeDef = -1",
-																AppTables.Instance.Metadata.BAScopeDef);
-			DataView view = resultSet.Tables["BASCOPEDEF"].DefaultView;
-			DataRowView newRow = view.AddNew();
+			using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
+			{
+				// The filter matches no row; it only loads the table schema so a new row can be added.
+				DataSet resultSet = dataProvider.RunQueryForUpdate("SELECT * FROM BASCOPEDEF WHERE idScopeDef = -1",
+																	AppTables.Instance.Metadata.BAScopeDef);
+				DataView view = resultSet.Tables["BASCOPEDEF"].DefaultView;
+				DataRowView newRow = view.AddNew();
 
-			// The new GUID is the only way to find the inserted row again, since the generated id
-			// is not read back from the update.
-			newRow["guidScopeDef"] = Guid.NewGuid();
-			newRow.EndEdit();
+				// The new GUID is the only way to find the inserted row again, since the generated id
+				// is not read back from the update.
+				newRow["guidScopeDef"] = Guid.NewGuid();
+				newRow.EndEdit();
 
-			dataProvider.Update(AppTables.Instance.Metadata.BAScopeDef, false);
+				dataProvider.Update(AppTables.Instance.Metadata.BAScopeDef, false);
 
-			// Reads back the id the database assigned to the row carrying that GUID.
-			return Convert.ToInt32(dataProvider.RunQueryScalar("SELECT idScopeDef FROM BASCOPEDEF WHERE guidScopeDef = '" +
-											  newRow["guidScopeDef"] + "'"));
+				// Reads back the id the database assigned to the row carrying that GUID.
+				return Convert.ToInt32(dataProvider.RunQueryScalar("SELECT idScopeDef FROM BASCOPEDEF WHERE guidScopeDef = '" +
+												  newRow["guidScopeDef"] + "'"));
+			}
 		}
 
 		public ScopeItemDefinition GetScopeItemDefinition(int idScopeDefinition, string itemname)

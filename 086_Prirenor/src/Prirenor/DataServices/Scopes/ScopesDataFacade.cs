@@ -81,18 +81,20 @@ namespace Prirenor.DataServices.Scopes
         public int GetNewIdScopeDefinition()
         {
             //Create temp guid
-            IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration);
-            // The id -1 is used so the query returns no rows, only the table schema, ready for
-            // AddNew.
-            DataSet dataSet = dataProvider.RunQueryForUpdate("SELECT * FROM BASCOPEDEF WHERE idScopeDef = -1", "BASCOPEDEF");
-            DataRowView dataRow = dataSet.Tables["BASCOPEDEF"].DefaultView.AddNew();
-            dataRow["guidScopeDef"] = Guid.NewGuid();
-            dataRow.EndEdit();
-            dataProvider.Update("BASCOPEDEF", false);
+            using (IDataProvider dataProvider = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
+            {
+                // The id -1 is used so the query returns no rows, only the table schema, ready for
+                // AddNew.
+                DataSet dataSet = dataProvider.RunQueryForUpdate("SELECT * FROM BASCOPEDEF WHERE idScopeDef = -1", "BASCOPEDEF");
+                DataRowView dataRow = dataSet.Tables["BASCOPEDEF"].DefaultView.AddNew();
+                dataRow["guidScopeDef"] = Guid.NewGuid();
+                dataRow.EndEdit();
+                dataProvider.Update("BASCOPEDEF", false);
 
-            // The GUID is unique to this call, so the lookup finds the row just inserted even when
-            // other inserts run at the same time.
-            return Convert.ToInt32(dataProvider.RunQueryScalar($"SELECT idScopeDef FROM BASCOPEDEF WHERE guidScopeDef = '{dataRow["guidScopeDef"]}'"));
+                // The GUID is unique to this call, so the lookup finds the row just inserted even when
+                // other inserts run at the same time.
+                return Convert.ToInt32(dataProvider.RunQueryScalar($"SELECT idScopeDef FROM BASCOPEDEF WHERE guidScopeDef = '{dataRow["guidScopeDef"]}'"));
+            }
         }
 
         /// <summary>
