@@ -158,12 +158,12 @@ namespace PrireNor.DataServices.SmartFolder
                     folderfilterids += folderfilter.IdSimpleSmartFolderFilter + ",";
                 }
             }
-            // If no filter was created or kept, the string is empty here and Substring throws on a
-            // length of -1.
-            folderfilterids = folderfilterids.Substring(0, folderfilterids.Length - 1);
+            // If no filter was created or kept, the string is empty here and every filter of the
+            // folder is deleted.
+            folderfilterids = folderfilterids.TrimEnd(',');
             // Deletes this folder's filters whose ids were not collected, which includes the ones
             // marked for deletion.
-            query = string.Format("delete from BASIMPLESMARTFOLDERFILTERS where IDSIMPLEFOLDER = {1} AND IDSIMPLEFOLDERFILTER NOT IN ({0})", folderfilterids, smartFolderDefinition.SimpleSmartFolder.IdSimpleSmartFolder);
+            query = string.Format("delete from BASIMPLESMARTFOLDERFILTERS where IDSIMPLEFOLDER = {1}" + (folderfilterids.Length > 0 ? " AND IDSIMPLEFOLDERFILTER NOT IN ({0})" : ""), folderfilterids, smartFolderDefinition.SimpleSmartFolder.IdSimpleSmartFolder);
             provider.ExecuteQuery(query);
             //
             query = string.Empty;
@@ -185,10 +185,10 @@ namespace PrireNor.DataServices.SmartFolder
                     folderfilterids += allowed.IdSimpleSmartFolderUsers + ",";
                 }
             }
-            // As with the filters, at least one allowed user must be kept or created for this trim
-            // to succeed.
-            folderfilterids = folderfilterids.Substring(0, folderfilterids.Length - 1);
-            query = string.Format("delete from BASIMPLESMARTFOLDERUSERSALLOW where IDSIMPLEFOLDER = {1} AND IDSIMPLEFOLDERUSERS NOT IN ({0})", folderfilterids, smartFolderDefinition.SimpleSmartFolder.IdSimpleSmartFolder);
+            // As with the filters, if no allowed user is kept or created, every allowed user of
+            // the folder is deleted.
+            folderfilterids = folderfilterids.TrimEnd(',');
+            query = string.Format("delete from BASIMPLESMARTFOLDERUSERSALLOW where IDSIMPLEFOLDER = {1}" + (folderfilterids.Length > 0 ? " AND IDSIMPLEFOLDERUSERS NOT IN ({0})" : ""), folderfilterids, smartFolderDefinition.SimpleSmartFolder.IdSimpleSmartFolder);
             provider.ExecuteQuery(query);
         }
 
