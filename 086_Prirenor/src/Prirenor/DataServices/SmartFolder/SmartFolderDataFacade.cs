@@ -143,11 +143,11 @@ namespace Prirenor.DataServices.SmartFolder
                 }
             }
             // Drops the trailing comma, for example "4,7," becomes "4,7". If no id was collected,
-            // Substring gets -1 and throws before any delete runs.
-            idsFilter = idsFilter.Substring(0, idsFilter.Length - 1);
-            // The NOT IN clause is not limited to this folder's id, so it removes every filter row
-            // in the table whose id is not in the list.
-            sqlQuery = string.Format("delete from BASIMPLESMARTFOLDERFILTERS where IDSIMPLEFOLDERFILTER NOT IN ({0})", idsFilter);
+            // the string stays empty.
+            idsFilter = idsFilter.TrimEnd(',');
+            // The delete is limited to this folder's id. It removes this folder's filter rows whose
+            // id is not in the list, or all of them when the list is empty.
+            sqlQuery = string.Format("delete from BASIMPLESMARTFOLDERFILTERS where IDSIMPLEFOLDER = {1}" + (idsFilter.Length > 0 ? " and IDSIMPLEFOLDERFILTER NOT IN ({0})" : string.Empty), idsFilter, smartFolderDefinition.SimpleSmartFolder.IdSimpleSmartFolder);
             dataProvider.ExecuteQuery(sqlQuery);
             sqlQuery = string.Empty;
             idsFilter = string.Empty;
@@ -164,12 +164,11 @@ namespace Prirenor.DataServices.SmartFolder
                     idsFilter += simpleSmartFolderUser.IdSimpleSmartFolderUsers + ",";
                 }
             }
-            // Same trimming rule as for filters. An empty allowed-user list throws here, after the
-            // filters have already been pruned.
-            idsFilter = idsFilter.Substring(0, idsFilter.Length - 1);
-            // As with filters, the delete covers every allowed-user row in the table except the
+            // Same trimming rule as for filters.
+            idsFilter = idsFilter.TrimEnd(',');
+            // As with filters, the delete covers this folder's allowed-user rows except the
             // listed ids.
-            sqlQuery = string.Format("delete from BASIMPLESMARTFOLDERUSERSALLOW where IDSIMPLEFOLDERUSERS NOT IN ({0})", idsFilter);
+            sqlQuery = string.Format("delete from BASIMPLESMARTFOLDERUSERSALLOW where IDSIMPLEFOLDER = {1}" + (idsFilter.Length > 0 ? " and IDSIMPLEFOLDERUSERS NOT IN ({0})" : string.Empty), idsFilter, smartFolderDefinition.SimpleSmartFolder.IdSimpleSmartFolder);
             dataProvider.ExecuteQuery(sqlQuery);
         }
     }
