@@ -87,12 +87,12 @@ namespace PrireNor.Analysis.ClientFacade
                         {
                             hasDuplicate = true;
                             indexesToRemove.Add(currentIndex);
+                            break;
                         }
 
                     }
-                    // Once any duplicate is found the flag stays set, so no later blocks are added
-                    // to the list.
-                    if (hasDuplicate == false) 
+                    // A block that matched no earlier block is added to the list.
+                    if (!indexesToRemove.Contains(currentIndex)) 
                         joinList.Add(joinClause);
                 }
             }
@@ -179,13 +179,13 @@ namespace PrireNor.Analysis.ClientFacade
                 if (sortedDictionary[key].Equals("open-bracket"))
                 {
                     stackOfBrackets.Push(key);
-                    break;
+                    continue;
 
                 }
                 if (sortedDictionary[key].Equals("closed-bracket"))
                 {
                     stackOfBrackets.Pop();
-                    break;
+                    continue;
 
                 }
                 if (stackOfBrackets.Count == 0)
@@ -193,7 +193,7 @@ namespace PrireNor.Analysis.ClientFacade
                     return key;
                 }
             }
-            return stackOfBrackets.Pop();
+            return stackOfBrackets.Count == 0 ? -1 : stackOfBrackets.Pop();
 
 
         }
