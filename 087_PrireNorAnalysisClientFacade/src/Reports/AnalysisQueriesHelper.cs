@@ -317,7 +317,7 @@ AND idQuery <> @queryId ";
                     break;
 
                 case EDateOffsetType.StartOfLastYear:
-                    dateTime = new DateTime(DateTime.Today.AddYears(-1).Year, DateTime.Today.AddYears(-1).Month, DateTime.Today.AddYears(-1).Day);
+                    dateTime = new DateTime(DateTime.Today.AddYears(-1).Year, 1, 1);
                     break;
 
                 default:
