@@ -41,7 +41,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             }
 
             return template.Replace("{DIMENSION_CONDITION}", "{DIMENSION_CONDITION}" + strCondition)
-                .Replace("{DIMENSION_JOIN}", join);
+                .Replace("{DIMENSION_JOIN}", "{DIMENSION_JOIN}" + join);
         }
     }
 }
