@@ -64,8 +64,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         }
 
         /// <summary>
-        /// Looks up the parent of a single embedded process by its id. No authorization clause is
-        /// applied here, unlike GetEmbeddedProcesses.
+        /// Looks up the parent of a single embedded process by its id. The caller's workflow
+        /// authorization clause is applied, as in GetEmbeddedProcesses.
         /// </summary>
         public EmbeddedProcessesItem GetEmbeddedProcess(ICredential credential, ProcessParameter parameter)
         {
@@ -74,7 +74,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 // The id is sent as a 4-byte integer parameter rather than spliced into the SQL
                 // text.
                 connection.AddParameter("@processId", EDataType.Int, 4, parameter.Id);
-                var query = $@"SELECT t.idTask, t.guidTask, t.idSubWorkflow, ew.guidWorkflow guidEmbeddedWorkflow, ew.idWorkflow idEmbeddedWorkflow, pw.guidWorkflow guidParentWorkflow, pw.idWorkflow idParentWorkflow, wfc.idwfAccessType FROM TASK t INNER JOIN WORKFLOW pw ON pw.idWorkflow = t.idWorkflow INNER JOIN WORKFLOW ew ON ew.idWorkflow = t.idSubWorkflow  INNER JOIN WFCLASS wfc ON wfc.idWfClass = ew.idWFClass WHERE 1=1 AND wfc.idwfAccessType = 2 AND t.idSubworkflow = @processId";
+                var query = $@"SELECT t.idTask, t.guidTask, t.idSubWorkflow, ew.guidWorkflow guidEmbeddedWorkflow, ew.idWorkflow idEmbeddedWorkflow, pw.guidWorkflow guidParentWorkflow, pw.idWorkflow idParentWorkflow, wfc.idwfAccessType FROM TASK t INNER JOIN WORKFLOW pw ON pw.idWorkflow = t.idWorkflow INNER JOIN WORKFLOW ew ON ew.idWorkflow = t.idSubWorkflow  INNER JOIN WFCLASS wfc ON wfc.idWfClass = ew.idWFClass WHERE 1=1 AND wfc.idwfAccessType = 2 AND t.idSubworkflow = @processId{{WFC_AUTHORIZATION_CLAUSE}} "
+                        .Replace("{WFC_AUTHORIZATION_CLAUSE}", _metadataHelper.GetWorkflowsClause(credential));
                 var dataSet = connection.RunQuery(query, "DATA");
 
                 // If the subprocess is used by several tasks, only the first row returned is kept.
