@@ -786,14 +786,14 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         }
         private bool WorkflowHasCustomResult(int idWorkflow)
         {
-            MetadataCustomColumn customResult = this._customizedColumnsProcess.GetWorkflowCustomizedResult(idWorkflow);
+            MetadataCustomColumn customResult = GetWorkflowCustomizedResult(idWorkflow);
 
             return ValidateCustomResult(customResult);
         }
 
         private bool WorkflowHasCustomResult(Guid guidWorkflow)
         {
-            MetadataCustomColumn customResult = this._customizedColumnsProcess.GetWorkflowCustomizedResult(guidWorkflow);
+            MetadataCustomColumn customResult = GetWorkflowCustomizedResult(guidWorkflow);
 
             return ValidateCustomResult(customResult);
         }
