@@ -110,8 +110,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
         {
             FilterParameter param = (FilterParameter)parameters;
 
-            // Lists the cases counted for one process. The open-case branch keeps the case-number
-            // and state filters, and the closed-cases branch applies neither.
+            // Lists the cases counted for one process. Both branches apply the case-number
+            // and state filters used by the ranking count.
             string sentenceTemplate = @"
   SELECT {CUSTOMIZED_COLUMNS} 
   FROM VWBA_WFE_WFCASE c 
@@ -122,7 +122,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
   AND c.casCreationDate <= @dateTo 
   {DIMENSION_CONDITION}
   AND c.hasCaseNumber = 1 
-  AND c.idCaseState NOT IN (4,5)
+  AND c.idCaseState NOT IN (3,4,5)
 UNION ALL
   SELECT {CUSTOMIZED_COLUMNS} 
   FROM BADSCLOSEDCASES c 
@@ -131,7 +131,9 @@ UNION ALL
   WHERE c.guidWorkflow = @processGuid 
   AND c.casCreationDate >= @dateFrom 
   AND c.casCreationDate <= @dateTo 
-  {DIMENSION_CONDITION}";
+  {DIMENSION_CONDITION}
+  AND c.hasCaseNumber = 1 
+  AND c.idCaseState <> 3";
 
             Guid wfClassGuid = new Guid(param.ReportFilters.Process.Guid);
             sentenceTemplate = this.ApplyFilters(param, sentenceTemplate, "process", true);
