@@ -32,10 +32,13 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
 
         /// <summary>
         /// {0} is the date-part expression and {1} is the alias; BuildModel reads the column back
-        /// under the same unit name.
+        /// under the same unit name. {2} and {3} are the year and month parts (the year again for
+        /// YEAR, so a year is not split by month).
         /// </summary>
         internal const string query = @"
   SELECT       {0} AS {1},
+       {2} AS periodYear,
+       {3} AS periodMonth,
        COUNT(*) AS activations
   FROM
   (
@@ -56,7 +59,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
         AND cascreationDate >= @dateFrom
        AND cascreationDate <= @dateTo
    ) c
-  GROUP BY {0} ";
+  GROUP BY {0}, {2}, {3} ";
 
         #endregion
         #region Constructor
@@ -125,7 +128,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
             string sentenceTemplate = ApplyFilters(param, query, "process", true);
             // string.Format runs after ApplyFilters, so any other literal braces left in the
             // template would make Format throw.
-            sentenceTemplate = string.Format(CultureInfo.InvariantCulture, sentenceTemplate, helper.GetDatePartClause("casCreationDate", this._typeOfMeasure), this._typeOfMeasure);
+            sentenceTemplate = string.Format(CultureInfo.InvariantCulture, sentenceTemplate, helper.GetDatePartClause("casCreationDate", this._typeOfMeasure), this._typeOfMeasure,
+                helper.GetDatePartClause("casCreationDate", "YEAR"), helper.GetDatePartClause("casCreationDate", this._typeOfMeasure.Equals("YEAR", StringComparison.InvariantCultureIgnoreCase) ? "YEAR" : "MONTH"));
 
             QuerySentence sentence = new QuerySentence(sentenceTemplate)
               {
@@ -153,8 +157,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
                     Date = new DateModel
                     {
                         Day = this._typeOfMeasure.Equals("DAY", StringComparison.InvariantCultureIgnoreCase) ? Convert.ToInt32(row[this._typeOfMeasure], CultureInfo.InvariantCulture) : this._baseDay,
-                        Month = this._typeOfMeasure.Equals("MONTH", StringComparison.InvariantCultureIgnoreCase) ? Convert.ToInt32(row[this._typeOfMeasure], CultureInfo.InvariantCulture) : this._baseMonth,
-                        Year = this._typeOfMeasure.Equals("YEAR", StringComparison.InvariantCultureIgnoreCase) ? Convert.ToInt32(row[this._typeOfMeasure], CultureInfo.InvariantCulture) : this._baseYear
+                        Month = this._typeOfMeasure.Equals("YEAR", StringComparison.InvariantCultureIgnoreCase) ? this._baseMonth : Convert.ToInt32(row["periodMonth"], CultureInfo.InvariantCulture),
+                        Year = Convert.ToInt32(row["periodYear"], CultureInfo.InvariantCulture)
                     }
                 }).ToList()
             };
