@@ -25,8 +25,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
     internal class AnalyticsTask : QueryResolverBase, IQueryResolver
     {
         /// <summary>
-        /// Captured in GetQuery for the detail-list helpers. GetDetailsQuery does not set it, so
-        /// those helpers use the credential from the last GetQuery call on this instance.
+        /// Captured in GetQuery and GetDetailsQuery for the detail-list helpers, which use the
+        /// credential from the current detail request.
         /// </summary>
         private IQueryParams _parameters;
         private ICredential _credential;
@@ -181,11 +181,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
             ON  wflow.idWorkflow = t.idWorkflow ";
 
         /// <summary>
-        /// This is an instance field, not a constant. The replacements in GetQuery and
-        /// GetCaseStateDetailList overwrite it, so once a placeholder is replaced, later calls on
-        /// the same instance keep that first value. It relies on GetQuery having replaced
-        /// {WORKFLOW_TASK_CASE_JOIN}, which supplies the t and wflow aliases used in the WHERE
-        /// clause.
+        /// This is an instance field, not a constant. GetCaseStateDetailList fills a copy of it on
+        /// each call, so every call applies its own filters. The work-item columns join
+        /// ({CUSTOMIZED_COLUMNS_JOIN}) supplies the TASK t alias used in the WHERE clause.
         /// </summary>
         internal string detailQuery = @"  SELECT {CUSTOMIZED_COLUMNS} 
                                            FROM (
@@ -209,8 +207,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
        {COLUMN_TYPE_CONDITION} ";
 
         /// <summary>
-        /// This is rewritten in place the same way as detailQuery, so the first call's filters and
-        /// customized columns stick for later calls on this instance. The EXISTS keeps only closed
+        /// This is filled through a per-call copy the same way as detailQuery, so each call applies
+        /// its own filters and customized columns. The EXISTS keeps only closed
         /// cases that have at least one work item of the task in state 4.
         /// </summary>
         internal string countDetailQuery = @"   SELECT {CUSTOMIZED_COLUMNS} 
@@ -303,15 +301,15 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
 
             // ApplyFilters must run before the remaining Replace calls, which fill the
             // placeholders it leaves behind.
-            detailQuery = ApplyFilters(filters, detailQuery, "taskClosed");
+            string detailSql = ApplyFilters(filters, detailQuery, "taskClosed");
 
-            detailQuery = detailQuery.Replace("{SOLUTION_DATE_CLAUSE}", _solutionDateClause);
-            detailQuery = detailQuery.Replace("{WORKFLOW_CASE_STATE_CLAUSE}", _workflowCaseStateClause);
-            detailQuery = detailQuery.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetWorkItemListSelectFields(true, guidProcess, filters.ReportFilters.DetailList.ReportName));
-            detailQuery = detailQuery.Replace("{CUSTOMIZED_COLUMNS_JOIN}", CustomizedColumnService.GetWorkItemListInnerJoinPart(guidProcess, CasesType.ClosedOnly, true, true));
-            detailQuery = detailQuery.Replace("{COLUMN_TYPE_CONDITION}", colTypeClause);
+            detailSql = detailSql.Replace("{SOLUTION_DATE_CLAUSE}", _solutionDateClause);
+            detailSql = detailSql.Replace("{WORKFLOW_CASE_STATE_CLAUSE}", _workflowCaseStateClause);
+            detailSql = detailSql.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetWorkItemListSelectFields(true, guidProcess, filters.ReportFilters.DetailList.ReportName));
+            detailSql = detailSql.Replace("{CUSTOMIZED_COLUMNS_JOIN}", CustomizedColumnService.GetWorkItemListInnerJoinPart(guidProcess, CasesType.ClosedOnly, true, true));
+            detailSql = detailSql.Replace("{COLUMN_TYPE_CONDITION}", colTypeClause);
 
-            var querySentence = new QuerySentence(detailQuery);
+            var querySentence = new QuerySentence(detailSql);
             querySentence.Params.Add(new QueryParam("@taskGuid", EDataType.Guid, 36, guidTask));
             DateTime dateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
             querySentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
@@ -357,12 +355,12 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
         {
             Guid guidProcess = new Guid(filters.ReportFilters.Process.Guid);
 
-            countDetailQuery = ApplyFilters(filters, countDetailQuery, "taskClosed");
-            countDetailQuery = countDetailQuery.Replace("{SOLUTION_DATE_CLAUSE}", _solutionDateClause);
-            countDetailQuery = countDetailQuery.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetCaseListSelectFields(true, guidProcess, filters.ReportFilters.DetailList.ReportName));
-            countDetailQuery = countDetailQuery.Replace("{CUSTOMIZED_COLUMNS_JOIN}", CustomizedColumnService.GetCaseListCustomizedColumnJoins(guidProcess, CasesType.ClosedOnly, true, true));
+            string countSql = ApplyFilters(filters, countDetailQuery, "taskClosed");
+            countSql = countSql.Replace("{SOLUTION_DATE_CLAUSE}", _solutionDateClause);
+            countSql = countSql.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetCaseListSelectFields(true, guidProcess, filters.ReportFilters.DetailList.ReportName));
+            countSql = countSql.Replace("{CUSTOMIZED_COLUMNS_JOIN}", CustomizedColumnService.GetCaseListCustomizedColumnJoins(guidProcess, CasesType.ClosedOnly, true, true));
 
-            var querySentence = new QuerySentence(countDetailQuery);
+            var querySentence = new QuerySentence(countSql);
             querySentence.Params.Add(new QueryParam("@taskGuid", EDataType.Guid, 36, guidTask));
             DateTime dateFrom = Convert.ToDateTime(filters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
             querySentence.Params.Add(new QueryParam("@dateFrom", EDataType.DateTime, 8, dateFrom));
@@ -477,6 +475,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
         /// <returns></returns>
         protected override DataSet GetDetailsQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
         {
+            _parameters = parameters;
+            _credential = credential;
+
             var filters = (FilterParameter)parameters;
             var taskGuid = filters.ReportFilters.DetailList.Task;
             var columnType = filters.ReportFilters.DetailList.ColumnName;
