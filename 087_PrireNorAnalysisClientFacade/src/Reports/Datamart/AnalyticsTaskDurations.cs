@@ -20,10 +20,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
             wiSolutionDate,
             0 widuration
     FROM (
-            SELECT idWorkItem, idCase, guidCase, idTask, guidTask, idState as idWorkItemState, wiEstimatedSolutionDate, wiSolutionDate
+            SELECT idWorkItem, idCase, guidCase, idTask, guidTask, idState as idWorkItemState, wiEntryDate, wiEstimatedSolutionDate, wiSolutionDate
             FROM BADSCLOSEDCASEACTIVITIES
             UNION ALL
-            SELECT idWorkItem, idCase, guidCase, idTask, guidTask, idWorkItemState, wiEstimatedSolutionDate, wiSolutionDate
+            SELECT idWorkItem, idCase, guidCase, idTask, guidTask, idWorkItemState, wiEntryDate, wiEstimatedSolutionDate, wiSolutionDate
             FROM VWBA_DS_WORKITEMCL
             WHERE VWBA_DS_WORKITEMCL.guidCase IN ( SELECT caseGUID FROM VWBA_WFE_WFCASE )) wi
     INNER JOIN BADSCLOSEDCASES c ON c.guidCase = wi.guidCase
