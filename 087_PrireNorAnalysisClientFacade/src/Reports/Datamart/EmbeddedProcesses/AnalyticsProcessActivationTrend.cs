@@ -64,15 +64,32 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 		}
 
 		/// <summary>
-		/// Bucketed rows carry only one date part, so the other parts come from the range start.
-		/// For example, with MONTH buckets and a start of 15 March 2023, every row gets day 15 and
-		/// year 2023.
+		/// Bucketed rows carry no date part finer than the bucket, so the finer parts come from the
+		/// range start. For example, with MONTH buckets and a start of 15 March 2023, every row gets
+		/// day 15.
 		/// </summary>
 		private void SetBaseDate(DateTime dateFrom)
 		{
 			_baseDay = dateFrom.Day;
 			_baseMonth = dateFrom.Month;
 			_baseYear = dateFrom.Year;
+		}
+
+		private string GetBucketClause(IDatabaseHelper helper)
+		{
+			var clause = helper.GetDatePartClause("casCreationDate", "YEAR");
+			if (_typeOfMeasure.Equals("YEAR", StringComparison.InvariantCultureIgnoreCase))
+			{
+				return clause;
+			}
+
+			clause = string.Format(CultureInfo.InvariantCulture, "({0} * 100 + {1})", clause, helper.GetDatePartClause("casCreationDate", "MONTH"));
+			if (_typeOfMeasure.Equals("MONTH", StringComparison.InvariantCultureIgnoreCase))
+			{
+				return clause;
+			}
+
+			return string.Format(CultureInfo.InvariantCulture, "({0} * 100 + {1})", clause, helper.GetDatePartClause("casCreationDate", "DAY"));
 		}
 
 		public IModel GetEmbeddedProcessesInfo(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
@@ -94,7 +111,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 			namedQuery = string.Format(
                 CultureInfo.InvariantCulture,
                 namedQuery, 
-                helper.GetDatePartClause("casCreationDate", _typeOfMeasure),
+                GetBucketClause(helper),
                 _typeOfMeasure);
 			// The query compares with <= @dateTo, so one day is added to include cases created at
 			// any time on the last selected day.
@@ -119,13 +136,19 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 							Date = new DateModel
 							{
 								Day = _typeOfMeasure.Equals("DAY", StringComparison.InvariantCultureIgnoreCase) ?
-									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) :
+									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) % 100 :
 									_baseDay,
 								Month = _typeOfMeasure.Equals("MONTH", StringComparison.InvariantCultureIgnoreCase) ?
-									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) :
+									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) % 100 :
+									_typeOfMeasure.Equals("DAY", StringComparison.InvariantCultureIgnoreCase) ?
+									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) / 100 % 100 :
 									_baseMonth,
 								Year = _typeOfMeasure.Equals("YEAR", StringComparison.InvariantCultureIgnoreCase) ?
 									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) :
+									_typeOfMeasure.Equals("MONTH", StringComparison.InvariantCultureIgnoreCase) ?
+									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) / 100 :
+									_typeOfMeasure.Equals("DAY", StringComparison.InvariantCultureIgnoreCase) ?
+									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) / 10000 :
 									_baseYear
 							}
 						}).ToList();
