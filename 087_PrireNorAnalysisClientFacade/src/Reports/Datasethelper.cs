@@ -40,7 +40,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 columnCaption = GetColumnCaption(column.ColumnName);
             }
 
-            column.ExtendedProperties.Add(QueryConsts.ColumnHeaderProperty, columnCaption);
+            column.ExtendedProperties[QueryConsts.ColumnHeaderProperty] = columnCaption;
 
         }
 
