@@ -198,20 +198,29 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
                     if (lastPlacedRow.CaseId == row.CaseId)
                     {
-                        string dataValue = dr.ItemArray[ic].ToString();
-                        if (Convert.ToBoolean(caseTable.Columns[ic].ExtendedProperties["VISIBLE"]))
+                        for (int jc = 0; jc < dr.ItemArray.Length; jc++)
                         {
-                            var cellsValues = tableRows[tableRows.Count - 1].Cells[posCol].ToList();
-
-                            if (caseTable.Columns[ic].DataType == typeof(DateTime) && !Convert.IsDBNull(dr.ItemArray[ic]))
+                            if (ic <= headers.Count - 1 && caseTable.Columns[jc].ColumnName.Equals(headers[ic].Name, StringComparison.InvariantCultureIgnoreCase))
                             {
-                                dataValue = Convert.ToDateTime(dr.ItemArray[ic]).ToString(CultureInfo.InvariantCulture);
+                                if (!Convert.ToBoolean(caseTable.Columns[jc].ExtendedProperties["VISIBLE"]))
+                                {
+                                    break;
+                                }
+
+                                string dataValue = dr.ItemArray[jc].ToString();
+                                var cellsValues = tableRows[tableRows.Count - 1].Cells[posCol].ToList();
+
+                                if (caseTable.Columns[jc].DataType == typeof(DateTime) && !Convert.IsDBNull(dr.ItemArray[jc]))
+                                {
+                                    dataValue = Convert.ToDateTime(dr.ItemArray[jc]).ToString(CultureInfo.InvariantCulture);
+                                }
+
+                                cellsValues.Add(dataValue);
+
+                                tableRows[tableRows.Count - 1].Cells[posCol] = cellsValues.ToArray();
+                                posCol++;
+                                break;
                             }
-
-                            cellsValues.Add(dataValue);
-
-                            tableRows[tableRows.Count - 1].Cells[posCol] = cellsValues.ToArray();
-                            posCol++;
                         }
                     }
                     else
