@@ -14,9 +14,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         [JsonProperty(PropertyName = "processes")]
 		public List<ProcessRankModel> Rows
 		{
-            // A null list reads as a new empty list that is not stored, so items added to it are
-            // lost.
-            get { return _rows ?? new List<ProcessRankModel>(); }
+            // A null list is replaced by a new empty list that is stored, so items added to it are
+            // kept.
+            get { return _rows ?? (_rows = new List<ProcessRankModel>()); }
             set { _rows = value; }
         }
 	}

@@ -74,8 +74,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
         public List<AnalyticsTaskDurationItem> Items
         {
-            // A null list reads as a new empty list that is not stored back.
-            get { return _items ?? new List<AnalyticsTaskDurationItem>(); }
+            // A null list is replaced by a new empty list that is stored back.
+            get { return _items ?? (_items = new List<AnalyticsTaskDurationItem>()); }
             set { _items = value; }
         }
     }

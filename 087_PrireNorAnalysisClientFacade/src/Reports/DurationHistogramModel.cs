@@ -17,8 +17,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         [JsonProperty(PropertyName = "rows")]
         public List<DurationUnit> Rows
 		{
-            // A null list reads as a fresh empty list that is not stored.
-            get { return _rows ?? new List<DurationUnit>(); }
+            // A null list is replaced by a fresh empty list that is stored.
+            get { return _rows ?? (_rows = new List<DurationUnit>()); }
             set { _rows = value; }
 		}
 	}
