@@ -35,9 +35,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             _path = path.Split('.');
             object pathObject = getPathObjects();
 
-            // A path ending in an attribute that points to another entity counts as an entity
-            // path. Otherwise it is an attribute path.
-            string modelType = pathObjectIsAttributeWithRelatedEntity(pathObject) ? "entity" : "attribute";
+            // A path made only of an entity, or ending in an attribute that points to another
+            // entity, counts as an entity path. Otherwise it is an attribute path.
+            string modelType = pathObject is CEntity || pathObjectIsAttributeWithRelatedEntity(pathObject) ? "entity" : "attribute";
             Model = EntityPathModelFactory.GetEntityPathModel(modelType);
         }
 
