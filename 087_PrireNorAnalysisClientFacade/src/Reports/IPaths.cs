@@ -190,6 +190,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             var visited = new List<Node>();
             var queue = new Stack<Node>();
 
+            var earlierPaths = new List<List<Node>>(_pathList);
+            _pathList.Clear();
             _pathList.Add(new List<Node> { end });
             queue.Push(end);
 
@@ -200,6 +202,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
                 foreach (var previous in GetPrevious(actual))
                 {
+                    if (previous.ActualTask == null)
+                    {
+                        continue;
+                    }
                     // The visited check is keyed on task id plus transition id. Each edge is
                     // therefore expanded once, which stops loops from cycling forever.
                     if (ExistInVisited(visited, previous) == false)
@@ -212,6 +218,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                     AddPath(previous);
                 }
             }
+
+            _pathList.InsertRange(0, earlierPaths);
         }
 
         /// <summary>
@@ -392,7 +400,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 var posiblyMissingNodes = new List<Node>();
                 posiblyMissingNodes.AddRange(graph);
 
-                posiblyMissingNodes.RemoveAll(node => path.Contains(node));
+                posiblyMissingNodes.RemoveAll(node => path.Exists(pathNode => pathNode.ActualTask == node.ActualTask && pathNode.NextTransition == node.NextTransition));
 
                 foreach (var posibbleNodeMissing in posiblyMissingNodes)
                 {
