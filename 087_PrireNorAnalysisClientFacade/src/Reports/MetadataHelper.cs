@@ -38,9 +38,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         public string GetWorkflowsClause(ICredential credential)
 		{
 			List<int> allowedProcs = _authorizationManager.GetAllowedProcess(credential);
-            // An empty list returns an empty string and no IN clause is added, since "IN ()" is
-            // not valid SQL.
-            if (allowedProcs.Count == 0) return string.Empty;
+            // An empty list yields a clause that matches no row and no IN clause is added, since
+            // "IN ()" is not valid SQL.
+            if (allowedProcs.Count == 0) return " AND 1 = 0 ";
 
             return string.Format(" AND wfc.idWfClass in ({0}) ", string.Join(", ", allowedProcs));
 		}
@@ -379,6 +379,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 			using (IDataProvider provider = CDataServiceFactory.getDatabaseFactory().createDataProvider(_dbConfig))
 			{
 				List<string> processGuids = new List<string>();
+
+				if (wfclassIds.Count == 0)
+					return processGuids;
 
 				string sql = "SELECT guidWFClass FROM WFCLASS WHERE idWFClass IN ({LIST_WFCLASS})";
 				// The ids are integers joined with commas straight into the query text.

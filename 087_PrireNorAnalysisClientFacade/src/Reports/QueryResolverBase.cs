@@ -242,14 +242,15 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
         /// <summary>
         /// Limits results to the processes the credential may see. With allowed ids [3, 7] this
-        /// gives " AND wfc.idWfClass in (3, 7) ". An empty list adds no condition at all.
+        /// gives " AND wfc.idWfClass in (3, 7) ". An empty list gives a condition that matches no
+        /// row.
         /// </summary>
         protected string GetWorkflowsClause(ICredential credential)
         {
             var allowedProcess = AuthManager.GetAllowedProcess(credential);
             if (allowedProcess.Count == 0)
             {
-                return string.Empty;
+                return " AND 1 = 0 ";
             }
 
             return string.Format(" AND wfc.idWfClass in ({0}) ", string.Join(", ", allowedProcess));
@@ -270,7 +271,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             var allowedProcess = AuthManager.GetAllowedProcess(credential);
             if (allowedProcess.Count == 0)
             {
-                return string.Empty;
+                return " AND 1 = 0 ";
             }
 
             return string.Format(" AND {0}.idWfClass in ({1}) ", tableAlias, string.Join(", ", allowedProcess));

@@ -26,11 +26,11 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         /// <returns></returns>
         public string GetWorkflowsClause(List<int> allowedProcess)
         {
-            // An empty list gives no filter at all, which leaves the query unrestricted rather
-            // than producing an empty IN list. A null list throws here.
+            // An empty list gives a condition that matches no row rather than an empty IN list.
+            // A null list throws here.
             if (allowedProcess.Count == 0)
             {
-                return string.Empty;
+                return " AND 1 = 0 ";
             }
 
             // For ids 3 and 7 this gives " AND wfc.idWfClass in (3, 7) ", so the caller's query
@@ -42,7 +42,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         {
             if (allowedProcess.Count == 0)
             {
-                return string.Empty;
+                return " AND 1 = 0 ";
             }
 
             return string.Format(" AND {0}.idWfClass in ({1}) ", tableAlias, string.Join(", ", allowedProcess));
@@ -54,7 +54,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             var guids = _metadataHelper.GetGuidsFromAuthorizedWorkflows(allowedProcess);
             if (allowedProcess.Count == 0)
             {
-                return string.Empty;
+                return " AND 1 = 0 ";
             }
 
             // GUIDs are joined exactly as the helper returns them; no quoting is added here.
@@ -66,7 +66,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             var guids = _metadataHelper.GetGuidsFromAuthorizedWorkflows(allowedProcess);
             if (allowedProcess.Count == 0)
             {
-                return string.Empty;
+                return " AND 1 = 0 ";
             }
 
             return string.Format(" AND {0}.guidWfClass in ({1}) ", tableAlias, string.Join(", ", guids));
