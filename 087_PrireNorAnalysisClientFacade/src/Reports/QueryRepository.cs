@@ -15,6 +15,6 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         public const string CaseStateCondition = " AND c.idcasestate IN (1, 2, 6) ";
         public const string WorkflowActiveCondition = " AND w.wfActive = 1 ";
         public const string HasCaseNumberCondition = " AND c.hasCaseNumber = 1 ";
-        public const string CaseSolutionCondition = " AND c.casSolutionDate >= CASE WHEN w.atRiskTime IS NULL THEN @riskTime WHEN w.atRiskTime = 0 THEN @riskTime ELSE {AT_RISK_TIME_CLAUSE} END s";
+        public const string CaseSolutionCondition = " AND c.casSolutionDate >= CASE WHEN w.atRiskTime IS NULL THEN @riskTime WHEN w.atRiskTime = 0 THEN @riskTime ELSE {AT_RISK_TIME_CLAUSE} END ";
     }
 }
