@@ -24,7 +24,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
         /// </summary>
         public string GetQuery(string dimensionGuid, int userId, string query)
         {
-            // The key is lowercased before lookup here, but GetModel passes it through unchanged.
+            // The key is lowercased before lookup here, as it is in GetModel.
             IFixedDimensionDefinition fixedDefinition = _factory.GetInstance(dimensionGuid.ToLowerInvariant());
             var d = (DimensionDefinitionBase)fixedDefinition;
             query = query.Replace("{0}", String.Join(", ", d.Columns));
@@ -36,7 +36,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
         public List<DimensionItemValue> GetModel(string dimensionGuid, DataTable data)
         {
-            return _factory.GetInstance(dimensionGuid).GetModel(data);
+            return _factory.GetInstance(dimensionGuid.ToLowerInvariant()).GetModel(data);
         }
 
         private string condition(IFixedDimensionDefinition fixedDefinition, int userId)
