@@ -85,7 +85,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             foreach (DetailListRow row in rows)
             {
                 string filter = string.Format("idCase = {0}", row.CaseId);
-                DataRow[] results = taskTable.Select(filter);
+                DataRow[] results = taskTable != null ? taskTable.Select(filter) : new DataRow[0];
                 var taskIndexes = modelHeaders.Where(listHeaders => listHeaders.TaskColumn).Select(listHeaders => listHeaders.Order).ToList();
                 var taskColumns = modelHeaders.Where(listHeaders => listHeaders.TaskColumn).Select(listHeaders => listHeaders.Name).ToList();
 
