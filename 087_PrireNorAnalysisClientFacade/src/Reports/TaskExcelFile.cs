@@ -85,7 +85,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 var row = caseTable.Rows[index];
                 // Starts with one empty-string cell per header, so that RemoveAt and Insert at a
                 // header position never run past the list.
-                var detailRow = new DetailListRow(headers.Length());
+                var detailRow = new DetailListRow(headers.Count);
 
                 for (int colCounter = 0; colCounter < row.ItemArray.Length; colCounter++)
                 {
