@@ -68,6 +68,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                                            "  {CREATION_DATE_CLAUSE} " +
                                            "  {DIMENSION_CONDITION} " +
                                            "  AND c.hasCaseNumber = 1 " +
+                                           "  AND c.idCaseState <> 3 " +
                                            "  UNION ALL" +
                                            "  SELECT {CUSTOMIZED_COLUMNS} " +
                                            "  FROM WFCASECL c " +
@@ -76,6 +77,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                                            "  WHERE c.idWorkflow = @processId " +
                                            "  {CREATION_DATE_CLAUSE} " +
                                            "  {DIMENSION_CONDITION} " +
+                                           "  AND c.hasCaseNumber = 1 " +
+                                           "  AND c.idCaseState <> 3 " +
                                            " ) s order by radNumber";
 
         public ActivationRanking(IDatabaseFacadeHelperFactory factory,
@@ -142,17 +145,16 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
         {
             FilterParameter fParameters = (FilterParameter) parameters;
 
-            // This reassigns the detailQuery field, so after the first call its placeholders are
-            // already gone and later calls on the same instance reuse the text built by the first
-            // call.
-            detailQuery = ApplyFilters(fParameters, detailQuery, "process", true);
-            detailQuery = detailQuery.Replace("{CREATION_DATE_CLAUSE}", _creationDateClause);
-            detailQuery = detailQuery.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetCaseListSelectFields(true, fParameters.ReportFilters.Process.Id, fParameters.ReportFilters.DetailList.ReportName));
+            // The detailQuery field is left untouched so every call starts from the template with
+            // its placeholders intact.
+            var detailSql = ApplyFilters(fParameters, detailQuery, "process", true);
+            detailSql = detailSql.Replace("{CREATION_DATE_CLAUSE}", _creationDateClause);
+            detailSql = detailSql.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetCaseListSelectFields(true, fParameters.ReportFilters.Process.Id, fParameters.ReportFilters.DetailList.ReportName));
             // The customized join text passes through RemoveDuplicatedTableAliasWorkflow before it
             // is substituted into the detail query.
-            detailQuery = detailQuery.Replace("{CUSTOMIZED_COLUMNS_JOIN}", RemoveDuplicatedTableAliasWorkflow(CustomizedColumnService.GetCaseListCustomizedColumnJoins(fParameters.ReportFilters.Process.Id, CasesType.Both, true, true)));
+            detailSql = detailSql.Replace("{CUSTOMIZED_COLUMNS_JOIN}", RemoveDuplicatedTableAliasWorkflow(CustomizedColumnService.GetCaseListCustomizedColumnJoins(fParameters.ReportFilters.Process.Id, CasesType.Both, true, true)));
 
-            var query = new QuerySentence(detailQuery);
+            var query = new QuerySentence(detailSql);
 
             query.Params.Add(new QueryParam("@processId", EDataType.Int, 4, fParameters.ReportFilters.Process.Id));
             var dateFrom = Convert.ToDateTime(fParameters.ReportFilters.Time.DateFrom, CultureInfo.InvariantCulture);
