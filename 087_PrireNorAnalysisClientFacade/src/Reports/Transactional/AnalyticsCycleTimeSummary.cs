@@ -258,20 +258,19 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             //BoolColumn condition
             var columnCondition = this.GetColumnCondition(filter.ReportFilters.DetailList.ColumnName);
 
-            // detailQuery is an instance field that is overwritten with the placeholders filled
-            // in. A second call on the same instance finds no placeholders left and reuses the
-            // first call's filters and columns.
-            this.detailQuery = ApplyFilters(filter, this.detailQuery, "process", true);
-            this.detailQuery = this.detailQuery.Replace("{SOLUTION_DATE_CLAUSE}", _solutionDateClause);
+            // detailQuery is an instance field used as a template; the placeholders are filled
+            // in on a local copy so each call starts from the unmodified template.
+            var detailSql = ApplyFilters(filter, this.detailQuery, "process", true);
+            detailSql = detailSql.Replace("{SOLUTION_DATE_CLAUSE}", _solutionDateClause);
 
-            this.detailQuery = this.detailQuery.Replace("{CUSTOMIZED_COLUMNS}", this.CustomizedColumnService.GetCaseListSelectFields(true, filter.ReportFilters.Process.Id, filter.ReportFilters.DetailList.ReportName));
-            this.detailQuery = this.detailQuery.Replace("{CUSTOMIZED_COLUMNS_JOIN}", this.CustomizedColumnService.GetCaseListCustomizedColumnJoins(filter.ReportFilters.Process.Id, CasesType.Both, true, true));
+            detailSql = detailSql.Replace("{CUSTOMIZED_COLUMNS}", this.CustomizedColumnService.GetCaseListSelectFields(true, filter.ReportFilters.Process.Id, filter.ReportFilters.DetailList.ReportName));
+            detailSql = detailSql.Replace("{CUSTOMIZED_COLUMNS_JOIN}", this.CustomizedColumnService.GetCaseListCustomizedColumnJoins(filter.ReportFilters.Process.Id, CasesType.Both, true, true));
             // Replace columtType condition
-            this.detailQuery = this.detailQuery.Replace("{COLUMN_TYPE_CONDITION}", columnCondition);
+            detailSql = detailSql.Replace("{COLUMN_TYPE_CONDITION}", columnCondition);
 
             //Replace joins for duplicated table alias
-            this.detailQuery = RemoveDuplicatedTableAliasWorkflow(this.detailQuery);
-            var sentence = new QuerySentence(this.detailQuery);
+            detailSql = RemoveDuplicatedTableAliasWorkflow(detailSql);
+            var sentence = new QuerySentence(detailSql);
 
             //Populate parameters
             sentence.Params.Add(new QueryParam("@processId", EDataType.Int, 4, filter.ReportFilters.Process.Id));
