@@ -46,7 +46,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
         /// </summary>
         private const string _solutionDateClause = " AND casSolutionDate >= @dateFrom " +
                                               " AND casSolutionDate <= @dateTo ";
-        private const string _workflowCaseStateClause = " AND wi.idworkitemstate = 4 " +
+        private const string _workflowCaseStateClause = " AND (wi.idworkitemstate = 4 OR (wi.idworkitemstate = 1 AND EXISTS (SELECT 1 FROM TASK WHERE TASK.idTask = wi.idTask AND TASK.idTaskType = 17))) " +
                                                         " AND c.idcasestate = 5 ";
         internal string detailQuery = "  SELECT {CUSTOMIZED_COLUMNS} " +
                                       "  FROM VWBA_WFE_WORKITEMCL wi " +
@@ -158,9 +158,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
         {
             var columnTypeCondition = GetColumnConditionClause(filters.ReportFilters.DetailList.ColumnName);
 
-            // This reassigns the detailQuery field, so after the first call its placeholders are
-            // already gone.
-            detailQuery = ApplyFilters(filters, detailQuery, "taskClosed", true);
+            // The detailQuery field stays a template; each call fills its own local copy.
+            var detailQuery = ApplyFilters(filters, this.detailQuery, "taskClosed", true);
             detailQuery = detailQuery.Replace("{SOLUTION_DATE_CLAUSE}", _solutionDateClause);
             detailQuery = detailQuery.Replace("{WORKFLOW_CASE_STATE_CLAUSE}", _workflowCaseStateClause);
             detailQuery = detailQuery.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetWorkItemListSelectFields(true, filters.ReportFilters.Process.Id, filters.ReportFilters.DetailList.ReportName));
@@ -191,8 +190,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             data.Tables.Add(caseDataTable.Copy());
             data.Tables.Add(taskDataTable.Copy());
 
-            // This uses the credential stored by GetQuery, so it depends on GetQuery having run
-            // earlier on the same instance.
+            // This uses the stored credential, which GetDetailsQuery sets before calling here.
             CustomizedColumnService.ConfigureResultList(data, true, filters.ReportFilters.Process.Id, EInstanceType.Workitem, filters.ReportFilters.DetailList.ReportName, _credential);
 
             return data;
@@ -200,7 +198,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
         DataSet GetCaseCountDetailList(FilterParameter filters, int idTask)
         {
-            countDetailQuery = ApplyFilters(filters, countDetailQuery, "taskClosed", true);
+            var countDetailQuery = ApplyFilters(filters, this.countDetailQuery, "taskClosed", true);
             countDetailQuery = countDetailQuery.Replace("{SOLUTION_DATE_CLAUSE}", _solutionDateClause);
             countDetailQuery = countDetailQuery.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetCaseListSelectFields(true, filters.ReportFilters.Process.Id, filters.ReportFilters.DetailList.ReportName));
             countDetailQuery = countDetailQuery.Replace("{CUSTOMIZED_COLUMNS_JOIN}", CustomizedColumnService.GetCaseListCustomizedColumnJoins(filters.ReportFilters.Process.Id, CasesType.ClosedOnly, true, true));
@@ -300,6 +298,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
         /// </summary>
         protected override DataSet GetDetailsQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
         {
+            _credential = credential;
             var fParameters = (FilterParameter)parameters;
             var guidTask = fParameters.ReportFilters.DetailList.Task;
 
