@@ -23,7 +23,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                                       "   AND casCreationDate >= @dateFrom " +
                                       "   AND casCreationDate <= @dateTo";
 
-        internal const string QueryEmbedded = "  SELECT COUNT(*) closedCases " +
+        internal const string QueryEmbedded = "  SELECT COUNT(DISTINCT c.idCase) closedCases " +
                                                  "   FROM (" +
                                                  "           SELECT wfc.* " +
                                                  "           FROM VWBA_WFE_WORKITEMCL wi " +
