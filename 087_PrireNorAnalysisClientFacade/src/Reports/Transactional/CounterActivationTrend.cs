@@ -166,6 +166,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                 }
             }
 
+            dateFrom = dateFrom.Date;
+            dateTo = dateTo.Date;
+
             _typeOfMeasure = GetTimeUnits(dateFrom.ToString(CultureInfo.InvariantCulture), dateTo.ToString(CultureInfo.InvariantCulture));
 
             DateTime currentDate;
