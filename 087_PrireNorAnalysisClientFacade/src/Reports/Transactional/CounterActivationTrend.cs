@@ -284,6 +284,12 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                     truncateType = "taskClosed";
                 }
             }
+            else
+            {
+                sqlTemplate = sqlTemplate.Replace("{COUNTER_CONDITION}", string.Empty)
+                                         .Replace("{CASE_DEPENDANT_CONDITION}", " AND wi.wiEntryDate >= @dateFrom " +
+                                                                                " AND wi.wiEntryDate <= @dateTo ");
+            }
 
             sqlTemplate = this.ApplyFilters(_filters, sqlTemplate, truncateType);
 

@@ -133,6 +133,13 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                     sensor = "taskClosed";
                 }
             }
+            else
+            {
+                _isCaseBased = false;
+                paramQuery = paramQuery.Replace("{COUNTER_CONDITION}", string.Empty)
+                                       .Replace("{CASE_DEPENDANT_CONDITION}", " AND wi.wiEntryDate >= @dateFrom " +
+                                                                              " AND wi.wiEntryDate <= @dateTo ");
+            }
 
             paramQuery = filters.ReportFilters.Process == null
                                  ? paramQuery.Replace("{WORKFLOW_CONDITION}", string.Empty)
