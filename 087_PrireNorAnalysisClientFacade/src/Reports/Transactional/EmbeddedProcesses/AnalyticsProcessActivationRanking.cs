@@ -70,7 +70,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
                                             "    WHERE wi.idTask = @idTask" +
                                             "    ) c" +
                                             "  {DIMENSION_JOIN} {CUSTOMIZED_COLUMNS_JOIN} " +
-                                            "   WHERE 1=1 {CREATION_DATE_CLAUSE} {DIMENSION_CONDITION} ";
+                                            "   WHERE 1=1 {CREATION_DATE_CLAUSE} {DIMENSION_CONDITION} " +
+                                            " AND c.hasCaseNumber = 1 ";
 
         /// <summary>
         /// Supplies the w and wfc aliases that the Query's SELECT and GROUP BY use, so it must be
