@@ -25,12 +25,14 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
 
         /// <summary>
         /// Activations are gathered from the open case and work-item tables and from their CL
-        /// counterparts in three UNION ALL branches. {0} and {1} are later filled by string.Format,
+        /// counterparts in three UNION ALL branches. {0} to {3} are later filled by string.Format,
         /// so literal braces cannot be added to this text.
         /// </summary>
         internal const string Query =
             "  SELECT" +
             "       {0} AS {1}," +
+            "       {2} AS activationYear," +
+            "       {3} AS activationMonth," +
             "       COUNT(*) AS activations" +
             "  FROM" +
             "   (" +
@@ -73,7 +75,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             "        AND cascreationDate >= @dateFrom" +
             "       AND cascreationDate <= @dateTo" +
             "   ) c" +
-            "  GROUP BY {0} ";
+            "  GROUP BY {0}, {2}, {3} ";
         #endregion
 
         public AnalyticsProcessActivationTrend(IFilterDimensionManager dimensionSolver,
@@ -129,7 +131,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
                         CultureInfo.InvariantCulture, 
                         query, 
                         helper.GetDatePartClause("casCreationDate", _typeOfMeasure), 
-                        _typeOfMeasure);
+                        _typeOfMeasure,
+                        helper.GetDatePartClause("casCreationDate", "YEAR"),
+                        helper.GetDatePartClause("casCreationDate",
+                            _typeOfMeasure.Equals("YEAR", StringComparison.InvariantCultureIgnoreCase) ? "YEAR" : "MONTH"));
 
             // One day is added because @dateTo is compared with <=, so cases created during the
             // last selected day are included. This also includes cases created exactly at midnight
@@ -156,13 +161,11 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
                             ? Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture)
                             : _baseDay,
 
-                            Month = _typeOfMeasure.Equals("MONTH", StringComparison.InvariantCultureIgnoreCase)
-                            ? Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture)
+                            Month = !_typeOfMeasure.Equals("YEAR", StringComparison.InvariantCultureIgnoreCase)
+                            ? Convert.ToInt32(row["activationMonth"], CultureInfo.InvariantCulture)
                             : _baseMonth,
 
-                            Year = _typeOfMeasure.Equals("YEAR", StringComparison.InvariantCultureIgnoreCase)
-                            ? Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture)
-                            : _baseYear
+                            Year = Convert.ToInt32(row["activationYear"], CultureInfo.InvariantCulture)
                         }
                     }).ToList();
             }
