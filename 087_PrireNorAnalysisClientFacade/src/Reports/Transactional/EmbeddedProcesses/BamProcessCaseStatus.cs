@@ -66,6 +66,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             "       {DIMENSION_JOIN}         " +
             " WHERE 1=1" +
             "       {CASE_STATE_COMMON_CLAUSE}" +
+            "       AND w.wfActive = 1" +
             "       AND c.casSolutionDate >= {CURRENT_DATE}" +
             "       AND c.casSolutionDate < @atRiskDate" +
             "       {DIMENSION_CONDITION}       " +
@@ -87,6 +88,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             "       {DIMENSION_JOIN}         " +
             " WHERE 1=1" +
             "       {CASE_STATE_COMMON_CLAUSE}" +
+            "       AND w.wfActive = 1" +
             "       AND c.casSolutionDate < {CURRENT_DATE}" +
             "       {DIMENSION_CONDITION}       " +
             "   GROUP  BY wfc.wfclsDisplayName, wfc.idwfclass, w.idWorkflow, wfc.guidWfClass)" +
