@@ -108,9 +108,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
         protected override DataSet GetDetailsQuery(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
         {
             FilterParameter p = (FilterParameter)parameters;
-            // Without an embedded task, the detail list comes from the plain ranking. With one, it
+            // Without an embedded task id, the detail list comes from the plain ranking. With one, it
             // comes from the embedded-process solver.
-            if (p.ReportFilters.DetailList.Embedded.Task == null)
+            if (p.ReportFilters.DetailList.Embedded.Task?.Id == null)
             {
                 return _reportFactory.GetInstance("Analytics.Process.ActivationRanking").GetDetails(parameters, credential);
             }

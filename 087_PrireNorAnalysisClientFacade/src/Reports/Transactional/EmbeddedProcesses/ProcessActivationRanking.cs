@@ -130,9 +130,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
         /// <returns></returns>
         protected override DataSet GetDetailsQuery(IQueryParams parameters, IDatabaseHelper helper, PrireNor.Defs.ICredential credential)
         {
-            // This checks Task itself, not Task.Id: a non-null Task with a null Id still goes to
-            // the embedded solver.
-            return ((FilterParameter)parameters).ReportFilters.DetailList.Embedded.Task == null
+            // A missing Task or a Task without an Id goes to the regular details.
+            return ((FilterParameter)parameters).ReportFilters.DetailList.Embedded.Task?.Id == null
                 ? _reportFactory.GetInstance("Analytics.Process.ActivationRanking").GetDetails(parameters, credential)
                 : _embeddedProcessSolverFacade.GetInstance("Analytics.Process.ActivationRanking").GetEmbeddedDetailList(parameters, helper, credential);
         }

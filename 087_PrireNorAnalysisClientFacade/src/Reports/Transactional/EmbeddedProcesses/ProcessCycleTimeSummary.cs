@@ -109,8 +109,9 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
         /// <returns></returns>
         protected override DataSet GetDetailsQuery(IQueryParams parameters, IDatabaseHelper helper, PrireNor.Defs.ICredential credential)
         {
-            // The branch depends on whether Task is null, not on Task.Id.
-            return   ((FilterParameter)parameters).ReportFilters.DetailList.Embedded.Task == null
+            // The branch depends on whether Task or its Id is null.
+            var task = ((FilterParameter)parameters).ReportFilters.DetailList.Embedded.Task;
+            return   task == null || task.Id == null
                 ? _reportFactory.GetInstance("Analytics.Process.CycleTimeSummary").GetDetails(parameters, credential)
                 : _embeddedProcessSolverFacade.GetInstance("Analytics.Process.CycleTimeSummary").GetEmbeddedDetailList(parameters, helper, credential);
         }

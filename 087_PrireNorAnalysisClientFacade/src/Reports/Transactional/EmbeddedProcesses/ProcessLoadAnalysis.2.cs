@@ -83,7 +83,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             var filterParameter = (FilterParameter)parameters;
             // Without an embedded task the normal detail list is used. With one, the cases are
             // fetched through the task of the parent process.
-            if (filterParameter.ReportFilters.DetailList.Embedded.Task == null)
+            if (filterParameter.ReportFilters.DetailList.Embedded.Task?.Id == null)
             {
                 var processReportQuery = _reportFactory.GetInstance("BAM.Process.LoadAnalysis");
                 return processReportQuery.GetDetails(parameters, credential);
