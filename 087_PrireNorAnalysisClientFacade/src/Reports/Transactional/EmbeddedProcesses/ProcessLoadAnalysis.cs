@@ -40,6 +40,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
 		 WHERE 1=1
 		{CASE_STATE_CLAUSE}
 		 {WORKFLOW_ACTIVE_CLAUSE}
+		 {WFCLASS_CLAUSE}
 		 AND c.casSolutionDate >= CASE WHEN w.atRiskTime IS NULL THEN @riskTime WHEN w.atRiskTime = 0 THEN @riskTime ELSE {AT_RISK_TIME_CLAUSE} END
 		 GROUP BY wfc.wfclsDisplayName, wfc.idwfclass, w.idWorkflow, wfc.guidWfClass
 		 )
@@ -53,6 +54,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
 		 WHERE 1=1
 		{CASE_STATE_CLAUSE}
 		 {WORKFLOW_ACTIVE_CLAUSE}
+		 {WFCLASS_CLAUSE}
 		 AND c.casSolutionDate >= {CURRENT_DATE}
 		 and c.casSolutionDate < CASE WHEN w.atRiskTime IS NULL THEN @riskTime WHEN w.atRiskTime = 0 THEN @riskTime ELSE {AT_RISK_TIME_CLAUSE} END
 		 GROUP BY wfc.wfclsDisplayName, wfc.idwfclass, w.idWorkflow, wfc.guidWfClass
@@ -131,7 +133,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
             query = query.Replace("{WORKFLOW_JOIN}", _workflowJoin);
             query = query.Replace("{AT_RISK_TIME_CLAUSE}", helper.GetAtRiskDateWithColumn("w", "atRisktime"));
             query = query.Replace("{CURRENT_DATE}", helper.GetCurrentDateClause());
-            query = query.Replace("{WFC_AUTHORIZATION_CLAUSE}", _metadataHelper.GetWorkflowsClause(credential));
+            query = query.Replace("{WFCLASS_CLAUSE}", _metadataHelper.GetWorkflowsClause(credential));
             query = query.Replace("{WF_ORDER_CLAUSE}", helper.GetOrderByClause());
             var model = new BamEmbeddedProcessesModel();
 
