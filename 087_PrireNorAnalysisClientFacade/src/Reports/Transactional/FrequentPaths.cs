@@ -119,7 +119,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                 FilterParameter parameter = (FilterParameter)reportParameters;
                 // The random suffix keeps concurrent requests from sharing one temporary table
                 // name.
-                var temporalTableID = new Random().Next(0, int.MaxValue-2);
+                var temporalTableID = Guid.NewGuid().ToString("N");
                 string nameTable = String.Format("TEMP_TRAN_{0}", temporalTableID);
                 List<TransitionLogInfo> transitionLogEntries = new List<TransitionLogInfo>();
 
@@ -212,10 +212,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
               statement.Append("SELECT ");
 
-              // Values are written as literal text; the entry date is quoted and formatted with
-              // the current culture.
+              // Values are written as literal text; the entry date is quoted and formatted in
+              // invariant ISO 8601 form.
               statement.Append(transitionLog[itemIndex].IdCase + "," + transitionLog[itemIndex].IdTransition + "," + transitionLog[itemIndex].IdUser + ", '" +
-                                   transitionLog[itemIndex].TlEntryDate + "'," + transitionLog[itemIndex].IdWorkItemFrom + "," + transitionLog[itemIndex].IdWorkItemTo + "," +
+                                   String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy-MM-ddTHH:mm:ss.fff}", transitionLog[itemIndex].TlEntryDate) + "'," + transitionLog[itemIndex].IdWorkItemFrom + "," + transitionLog[itemIndex].IdWorkItemTo + "," +
                                    transitionLog[itemIndex].IdTransitionType);
 
                 // The last row of a page, or of the whole list, closes its INSERT with a semicolon
@@ -319,7 +319,27 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
             var pathHelper = new ProcessPathHelper();
             var sentence = GetQuery(parameters, helper, credential);
-            DataTable data = GetData(sentence, "data"); // Execute query
+            DataTable data;
+            var cloudLogStorageConnectionString = System.Configuration.ConfigurationManager.AppSettings["Cloud_LS_StorageConnectionString"];
+            if (cloudLogStorageConnectionString == null)
+            {
+                data = GetData(sentence, "data"); // Execute query
+            }
+            else
+            {
+                string nameTable = String.Format("TEMP_TRAN_{0}", Guid.NewGuid().ToString("N"));
+                var transitionLogEntries = new List<TransitionLogInfo>(ServiceLocator.GlobalLazyComponentForLegacyCode<TransitionLogService>.Service.GetTransitionLog(GetIdTransitions(reportParameters.ReportFilters.Process.Id)));
+                var cloudSentence = new QuerySentence(sentence.Query.Replace("    FROM TRANSITIONLOG tl  ", "    FROM " + nameTable + " tl  "));
+                foreach (var param in sentence.Params)
+                {
+                    cloudSentence.Params.Add(param);
+                }
+                data = LocalSQLUtils.ChainedAction(
+                   () => CreateAndPopulateTemporalTableTransitionLog(nameTable, transitionLogEntries),
+                   () => GetData(cloudSentence, "data"),
+                   () => DropTemporalTableTransitionLog(nameTable)
+                   );
+            }
 
             // Calling the ProcessPathHelper
             Hashtable hashtable = pathHelper.GetAllPaths(data);

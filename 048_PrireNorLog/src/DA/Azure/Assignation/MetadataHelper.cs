@@ -268,7 +268,7 @@ namespace PrireNor.Log.DA.Azure.Assignation
                     // The first column is filled with the list index i, not an id carried by the
                     // entry. Ordering by idTransitionLog therefore follows the order of the list
                     // passed in. The column order must match the create statement above.
-                    strQuery.Append(i + "," + transitionLog[i].IdCase + "," + transitionLog[i].IdTransition + "," + transitionLog[i].IdUser + ", '" + transitionLog[i].TlEntryDate + "'," + transitionLog[i].IdWorkItemFrom + "," + transitionLog[i].IdWorkItemTo + "," + transitionLog[i].IdTransitionType);
+                    strQuery.Append(i + "," + transitionLog[i].IdCase + "," + transitionLog[i].IdTransition + "," + transitionLog[i].IdUser + ", '" + String.Format(System.Globalization.CultureInfo.InvariantCulture, "{0:yyyy-MM-ddTHH:mm:ss.fff}", transitionLog[i].TlEntryDate) + "'," + transitionLog[i].IdWorkItemFrom + "," + transitionLog[i].IdWorkItemTo + "," + transitionLog[i].IdTransitionType);
 
                     // Rows are chained while the batch has room and more entries remain. The last
                     // entry always closes its statement with a semicolon.
