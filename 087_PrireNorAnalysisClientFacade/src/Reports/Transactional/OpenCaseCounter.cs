@@ -26,8 +26,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                                          AND c.hasCaseNumber = 1 
                                          AND c.idCaseState <> 3 ";
 
-        internal const string QueryEmbedded = @"SELECT SUM(opencases) as openCases FROM (
-                                                     SELECT COUNT(*) as openCases
+        internal const string QueryEmbedded = @"SELECT COUNT(*) as openCases FROM (
+                                                     SELECT c.idCase
                                                              FROM (
                                                                     SELECT wfc.*
                                                                     FROM VWBA_WFE_WORKITEMCL wi
@@ -41,8 +41,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                                                              AND casCreationDate <= @dateTo 
                                                              AND c.hasCaseNumber = 1 
                                                              AND c.idCaseState <> 3
-                                                           UNION ALL
-                                                           SELECT COUNT(*) as openCases
+                                                           UNION
+                                                           SELECT c.idCase
                                                              FROM (
                                                                     SELECT wfc.*
                                                                     FROM VWBA_WFE_WORKITEM wi
