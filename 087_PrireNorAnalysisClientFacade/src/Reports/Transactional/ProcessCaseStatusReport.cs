@@ -56,6 +56,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             "       {DIMENSION_JOIN}" +
             "          WHERE 1=1" +
             "       {CASE_STATE_COMMON_CLAUSE}" +
+            "       AND w.wfActive = 1" +
             "       AND c.casSolutionDate >= {0}" +
             "       AND c.casSolutionDate < @atRiskDate" +
             "       AND w.idWorkflow = @processId" +
@@ -77,6 +78,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             "       {DIMENSION_JOIN}" +
             "          WHERE 1=1" +
             "       {CASE_STATE_COMMON_CLAUSE}" +
+            "       AND w.wfActive = 1" +
             "      AND c.casSolutionDate < {0}" +
             "       AND w.idWorkflow = @processId" +
             "       {DIMENSION_CONDITION}" +
@@ -185,17 +187,17 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             // clause and its parameters.
             var detailListItemInfo = detailListItem.GetDetailListTypeClause("c.cassolutiondate", filter.ReportFilters.Process.Id);
 
-            // The placeholders are replaced on the instance field, so they are only present the
-            // first time this method runs on an instance.
-            detailQuery = ApplyFilters(filter, detailQuery);
-            detailQuery = detailQuery.Replace("{CASE_STATE_COMMON_CLAUSE}", _caseStateNumberCommonClause);
-            detailQuery = detailQuery.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetCaseListSelectFields(true, filter.ReportFilters.Process.Id, filter.ReportFilters.DetailList.ReportName));
-            detailQuery = detailQuery.Replace("{CUSTOMIZED_COLUMNS_JOIN}", CustomizedColumnService.GetCaseListCustomizedColumnJoins(filter.ReportFilters.Process.Id, CasesType.Both, true, false));
-            detailQuery = detailQuery.Replace("{DATE_CONDITION}", detailListItemInfo.Clause);
+            // The placeholders are replaced on a local copy, so the instance field keeps them
+            // for every call.
+            var detailSentence = ApplyFilters(filter, detailQuery);
+            detailSentence = detailSentence.Replace("{CASE_STATE_COMMON_CLAUSE}", _caseStateNumberCommonClause);
+            detailSentence = detailSentence.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetCaseListSelectFields(true, filter.ReportFilters.Process.Id, filter.ReportFilters.DetailList.ReportName));
+            detailSentence = detailSentence.Replace("{CUSTOMIZED_COLUMNS_JOIN}", CustomizedColumnService.GetCaseListCustomizedColumnJoins(filter.ReportFilters.Process.Id, CasesType.Both, true, false));
+            detailSentence = detailSentence.Replace("{DATE_CONDITION}", detailListItemInfo.Clause);
             // The duplicated alias is removed after all parts are inserted, because the customized
             // joins can repeat the workflow alias.
-            detailQuery = RemoveDuplicatedTableAliasWorkflow(detailQuery);
-            var querySentence = new QuerySentence(detailQuery);
+            detailSentence = RemoveDuplicatedTableAliasWorkflow(detailSentence);
+            var querySentence = new QuerySentence(detailSentence);
             querySentence.Params.Add(new QueryParam("@processId", EDataType.Int, 4, filter.ReportFilters.Process.Id));
             querySentence.Params.AddRange(detailListItemInfo.Params);
 
