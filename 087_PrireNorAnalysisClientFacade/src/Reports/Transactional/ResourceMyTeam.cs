@@ -15,8 +15,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
     internal class ResourceMyTeam : QueryResolverBase
     {
         /// <summary>
-        /// This field is overwritten with the filled query on each detail call, so a second call on
-        /// the same instance finds no placeholders left to replace.
+        /// Template for the detail list; each detail call fills a local copy of it, so every call
+        /// finds its placeholders.
         /// </summary>
         internal string detailQuery =
             "  SELECT {CUSTOMIZED_COLUMNS} " +
@@ -117,7 +117,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             var detailList = DetailListFactory.GetInstance(reportParameters.ReportFilters.DetailList.ColumnName).GetDetailListTypeClause("wi.wiEstimatedSolutionDate", -1);
             var taskId = _metadataHelper.GetTaskIdFromGuid(reportParameters.ReportFilters.DetailList.Task);
 
-            detailQuery = ApplyFilters(reportParameters, detailQuery, "taskOpen", true);
+            var detailQuery = ApplyFilters(reportParameters, this.detailQuery, "taskOpen", true);
             detailQuery = detailQuery.Replace("{WORKITEM_STATE_CLAUSE}", _workitemStateClause);
             detailQuery = detailQuery.Replace("{CASE_STATE_COMMON_CLAUSE}", _caseStateNumberCommonClause);
 

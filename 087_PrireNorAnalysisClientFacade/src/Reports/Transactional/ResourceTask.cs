@@ -203,20 +203,20 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             // The summary keys tasks by GUID, but the detail query filters wi.idTask, so the GUID
             // is turned into an integer id here.
             int taskId = this._metadataHelper.GetTaskIdFromGuid(filters.ReportFilters.DetailList.Task);
-            // This assigns back into the field, so the placeholders are consumed on the first call
-            // and a second call on the same instance reuses the already filled-in text.
-            this.detailQuery = this.ApplyFilters(filters, this.detailQuery, "taskOpen", true);
-            this.detailQuery = this.detailQuery.Replace("{WORKITEM_STATE_CLAUSE}", _workitemStateClause);
-            this.detailQuery = this.detailQuery.Replace("{CASE_STATE_COMMON_CLAUSE}", _caseStateNumberCommonClause);
-            this.detailQuery = this.detailQuery.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetWorkItemListSelectFields(true, filters.ReportFilters.Process.Id, filters.ReportFilters.DetailList.ReportName));
-            this.detailQuery = this.detailQuery.Replace("{CUSTOMIZED_COLUMNS_JOIN}", CustomizedColumnService.GetWorkItemListInnerJoinPart(filters.ReportFilters.Process.Id, CasesType.OpenOnly, true, false));
-            this.detailQuery = this.detailQuery.Replace("{DATE_CONDITION}", timeClause.Clause);
+            // The filled-in text is kept in a local, so the field keeps its placeholders for every
+            // call on the same instance.
+            var detailSql = this.ApplyFilters(filters, this.detailQuery, "taskOpen", true);
+            detailSql = detailSql.Replace("{WORKITEM_STATE_CLAUSE}", _workitemStateClause);
+            detailSql = detailSql.Replace("{CASE_STATE_COMMON_CLAUSE}", _caseStateNumberCommonClause);
+            detailSql = detailSql.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetWorkItemListSelectFields(true, filters.ReportFilters.Process.Id, filters.ReportFilters.DetailList.ReportName));
+            detailSql = detailSql.Replace("{CUSTOMIZED_COLUMNS_JOIN}", CustomizedColumnService.GetWorkItemListInnerJoinPart(filters.ReportFilters.Process.Id, CasesType.OpenOnly, true, false));
+            detailSql = detailSql.Replace("{DATE_CONDITION}", timeClause.Clause);
             // The customized column join can bring in aliases that the query already has, and they
             // are removed so the SQL does not declare the same alias twice.
-            this.detailQuery = this.RemoveDuplicatedTableAlias(this.detailQuery);
-            this.detailQuery = this.RemoveDuplicatedTableAliasWorkflow(this.detailQuery);
+            detailSql = this.RemoveDuplicatedTableAlias(detailSql);
+            detailSql = this.RemoveDuplicatedTableAliasWorkflow(detailSql);
             
-            var dataQuery = new QuerySentence(this.detailQuery);
+            var dataQuery = new QuerySentence(detailSql);
             dataQuery.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, taskId));
             dataQuery.Params.Add(new QueryParam("@userId", EDataType.Int, 4, filters.ReportFilters.DetailList.User));
             dataQuery.Params.AddRange(timeClause.Params);

@@ -206,19 +206,19 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             var timeClause = DetailListFactory.GetInstance(filters.ReportFilters.DetailList.ColumnName).GetDetailListTypeClause("wi.wiEstimatedSolutionDate");
 
             int taskId = _metadataHelper.GetTaskIdFromGuid(filters.ReportFilters.DetailList.Task);
-            this.detailQuery = this.ApplyFilters(filters, this.detailQuery, "taskOpen", true);
-            this.detailQuery = this.detailQuery.Replace("{WORKITEM_STATE_CLAUSE}", _workitemStateClause);
-            this.detailQuery = this.detailQuery.Replace("{CASE_STATE_COMMON_CLAUSE}", _caseStateNumberCommonClause);
-            this.detailQuery = this.detailQuery.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetWorkItemListSelectFields(true, filters.ReportFilters.Process.Id, filters.ReportFilters.DetailList.ReportName));
-            this.detailQuery = this.detailQuery.Replace("{CUSTOMIZED_COLUMNS_JOIN}", CustomizedColumnService.GetWorkItemListInnerJoinPart(filters.ReportFilters.Process.Id, CasesType.OpenOnly, true, false));
-            this.detailQuery = this.detailQuery.Replace("{DATE_CONDITION}", timeClause.Clause);
+            var detailQuery = this.ApplyFilters(filters, this.detailQuery, "taskOpen", true);
+            detailQuery = detailQuery.Replace("{WORKITEM_STATE_CLAUSE}", _workitemStateClause);
+            detailQuery = detailQuery.Replace("{CASE_STATE_COMMON_CLAUSE}", _caseStateNumberCommonClause);
+            detailQuery = detailQuery.Replace("{CUSTOMIZED_COLUMNS}", CustomizedColumnService.GetWorkItemListSelectFields(true, filters.ReportFilters.Process.Id, filters.ReportFilters.DetailList.ReportName));
+            detailQuery = detailQuery.Replace("{CUSTOMIZED_COLUMNS_JOIN}", CustomizedColumnService.GetWorkItemListInnerJoinPart(filters.ReportFilters.Process.Id, CasesType.OpenOnly, true, false));
+            detailQuery = detailQuery.Replace("{DATE_CONDITION}", timeClause.Clause);
             // The single-assignee restriction is repeated here so the detail list contains the
             // same work items that were counted.
-            this.detailQuery = this.detailQuery.Replace("{CURRENT_ASSIGNEE_CLAUSE}", _currentAssigneeClause);
-            this.detailQuery = this.RemoveDuplicatedTableAlias(this.detailQuery);
-            this.detailQuery = this.RemoveDuplicatedTableAliasWorkflow(this.detailQuery);
+            detailQuery = detailQuery.Replace("{CURRENT_ASSIGNEE_CLAUSE}", _currentAssigneeClause);
+            detailQuery = this.RemoveDuplicatedTableAlias(detailQuery);
+            detailQuery = this.RemoveDuplicatedTableAliasWorkflow(detailQuery);
 
-            var dataQuery = new QuerySentence(this.detailQuery);
+            var dataQuery = new QuerySentence(detailQuery);
             dataQuery.Params.Add(new QueryParam("@taskId", EDataType.Int, 4, taskId));
             dataQuery.Params.Add(new QueryParam("@userId", EDataType.Int, 4, filters.ReportFilters.DetailList.User));
             dataQuery.Params.AddRange(timeClause.Params);

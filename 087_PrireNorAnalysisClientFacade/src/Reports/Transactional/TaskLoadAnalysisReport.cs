@@ -86,8 +86,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             " INNER JOIN WFCLASS wfc on wfc.idWfClass = w.idWfClass ";
 
         /// <summary>
-        /// Reassigned in GetDetailsQuery, so token replacement happens only on the first call per
-        /// instance.
+        /// Template for GetDetailsQuery; its tokens are replaced on a local copy on each call.
         /// </summary>
         internal string detailQuery =
                    @"   SELECT DISTINCT {CUSTOMIZED_COLUMNS}
@@ -252,7 +251,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                 .GetInstance(filterParameter.ReportFilters.DetailList.ColumnName)
                 .GetDetailListTypeClause("wi.wiEstimatedSolutionDate", filterParameter.ReportFilters.Process.Id);
             
-            detailQuery = ApplyFilters(filterParameter, detailQuery, "taskOpen");
+            var detailQuery = ApplyFilters(filterParameter, this.detailQuery, "taskOpen");
 
             detailQuery = detailQuery.Replace("{WORKITEM_STATE_CLAUSE}", _workitemStateClause);
             detailQuery = detailQuery.Replace("{WORKFLOW_JOIN}", _workflowJoin);
