@@ -80,6 +80,12 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
         protected override IModel BuildModel(DataTable data)
         {
+            // Without a sensor id no stopwatch was loaded, so there is no histogram to build.
+            if (_stopwatch == null)
+            {
+                return new StopWatchDurationHistogramModel();
+            }
+
             var stopwatchLevelHelper = new StopwatchLevelHelper();
             var table = stopwatchLevelHelper.GetLevelOfServicesTable(data, new List<Prirenor.BusinessEntities.Analysis.Stopwatch> {_stopwatch}, true);
 
