@@ -152,7 +152,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                              + "    INNER JOIN WORKFLOW w ON t1.idWorkflow = w.idWorkflow "
                              + "    INNER JOIN WFCLASS wfc ON wfc.idWfClass = w.idWfClass "
                              + "    WHERE sw.idUser = @idUser "
-                             + "    ORDER BY wfclsDisplayName, cphName ";
+                             + "    ORDER BY wfclsDisplayName, w.idWorkflow, cphName ";
 
                 DataTable dt = provider.RunQuery(query, "DATA").Tables["DATA"];
 
