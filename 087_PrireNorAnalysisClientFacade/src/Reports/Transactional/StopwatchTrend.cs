@@ -254,7 +254,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             if (filters.ReportFilters.Sensor != null)
             {
                 // The id is put straight into the SQL text. When Sensor is null, the placeholder
-                // is not replaced.
+                // is cleared below.
                 paramQuery = filters.ReportFilters.Sensor.Id == null
                     ? paramQuery.Replace("{STOPWATCH_CONDITION}", string.Empty)
                     : paramQuery.Replace("{STOPWATCH_CONDITION}", " AND cph.idCustomPhase = " + filters.ReportFilters.Sensor.Id);
@@ -270,6 +270,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                     _stopwatches.AddRange(Prirenor.DataServices.DataContext.Analysis.GetWorkflowStopwatchesByUser((int) filters.ReportFilters.Process.Id, credential.UserId));                    
                 }
             }
+            paramQuery = paramQuery.Replace("{STOPWATCH_CONDITION}", string.Empty);
             paramQuery = filters.ReportFilters.Process == null
                                  ? paramQuery.Replace("{WORKFLOW_CONDITION}", string.Empty)
                                  : paramQuery.Replace("{WORKFLOW_CONDITION}", " AND t.idWorkflow = " + filters.ReportFilters.Process.Id);
