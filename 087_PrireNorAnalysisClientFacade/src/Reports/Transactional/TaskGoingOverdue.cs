@@ -120,9 +120,8 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
         }
 
         /// <summary>
-        /// Not readonly and reassigned in GetDetailsQuery, so once its tokens are replaced a second
-        /// call on the same instance finds none left and reuses the first call's filters and date
-        /// condition.
+        /// Template for the detail list; GetDetailsQuery replaces its tokens in a local copy, so
+        /// every call starts from the unreplaced tokens.
         /// </summary>
         internal string detailQuery = 
                    @"   SELECT {CUSTOMIZED_COLUMNS}
@@ -157,7 +156,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
 
             // Filters go first so that the dimension tokens are gone before the customized columns
             // join adds its own tables.
-            detailQuery = ApplyFilters(filterParameter, detailQuery, "taskOpen");
+            var detailQuery = ApplyFilters(filterParameter, this.detailQuery, "taskOpen");
 
 
             detailQuery = detailQuery.Replace("{TASK_TYPE_CLAUSE}", _taskTypeClause);
