@@ -86,8 +86,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             " INNER JOIN WFCLASS wfc on wfc.idWfClass = w.idWfClass "; 
 
         /// <summary>
-        /// Reassigned in GetDetailsQuery, so tokens are replaced only on the first call per
-        /// instance.
+        /// Template for GetDetailsQuery; its tokens are replaced on a local copy on each call.
         /// </summary>
         internal string detailQuery =
                    @"   SELECT DISTINCT {CUSTOMIZED_COLUMNS}
@@ -188,7 +187,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                 GetInstance(filterParameter.ReportFilters.DetailList.ColumnName)
                 .GetDetailListTypeClause("wi.wiEstimatedSolutionDate", filterParameter.ReportFilters.Process.Id);
 
-            detailQuery = ApplyFilters(filterParameter, detailQuery, "taskOpen");
+            var detailQuery = ApplyFilters(filterParameter, this.detailQuery, "taskOpen");
 
             detailQuery = detailQuery.Replace("{TASK_TYPE_CLAUSE}", _taskTypeClause);
             detailQuery = detailQuery.Replace("{WORKFLOW_JOIN}", _workflowJoin);
