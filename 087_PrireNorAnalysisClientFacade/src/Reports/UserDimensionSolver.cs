@@ -61,6 +61,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                         _tableAlias[pathModel.SourceTable],
                         pathModel.SourceForeignColumn
                     ));
+                    _tableAlias[pathModel.TargetTable] = alias;
                 }
             }
         }
