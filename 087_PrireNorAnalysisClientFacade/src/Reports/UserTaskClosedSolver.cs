@@ -27,7 +27,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 condition = String.Format(" AND EXISTS ( " +
                         "SELECT idWorkItem " +
                         "FROM WISTATELOG wisl " +
-                        "INNER JOIN WFUSER Usr ON usr.idUser = wisl.idUser " +
+                        "LEFT JOIN WFUSER Usr ON usr.idUser = wisl.idUser " +
                         "WHERE wisl.idState IN (4,7) " +
                         "AND wisl.idWorkItem = wi.idWorkItem " +
                         "AND ({0}) ) ", "wisl.idUser IS NULL");
@@ -39,7 +39,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
                 condition = String.Format(" AND EXISTS ( " +
                         "SELECT idWorkItem " +
                         "FROM WISTATELOG wisl " +
-                        "INNER JOIN WFUSER Usr ON usr.idUser = wisl.idUser " +
+                        "LEFT JOIN WFUSER Usr ON usr.idUser = wisl.idUser " +
                         "WHERE wisl.idState IN (4,7) " +
                         "AND wisl.idWorkItem = wi.idWorkItem " +
                         "AND ({0}) ) ", filterParams);
