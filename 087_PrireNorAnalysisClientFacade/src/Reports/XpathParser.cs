@@ -47,7 +47,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             {
                 initialEntity = GetProcessEntity(idWfClass);
             }
-            else if (initialEntity == null)
+            if (initialEntity == null)
             {
                 xpathParserValue.IsValidXpath = false;
             }
@@ -55,6 +55,12 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             if (xpathParserValue.IsValidXpath && initialEntity != null)
             {
                 var linkAttribute = this.GetLinkAttribute(processEntity.Id, initialEntity.Id);
+                if (linkAttribute == null)
+                {
+                    xpathParserValue.IsValidXpath = false;
+                    xpathParserValue.AnalysisPath = string.Empty;
+                    return xpathParserValue;
+                }
 
                 // The path starts from the process table, then the link attribute, then the
                 // surrogate key and source of the first entity. Each step after that appends one
