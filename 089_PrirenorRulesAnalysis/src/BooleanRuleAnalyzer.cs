@@ -201,11 +201,12 @@ namespace Prirenor.RulesAnalysis
                 // The navigator is still on the "entity" attribute, so that attribute receives the
                 // placeholder.
                 navReference.SetValue(string.Format(RefFormat, "ref", counter++));
+                navReference.MoveToParent();
 
 
-                // "//column" is an absolute path, so it selects every column in the document, not
-                // just those under this business key, and runs again for each business key.
-                foreach (XPathNavigator xPathElement in navReference.Select("//column"))
+                // ".//column" is relative to this business key, so only its own columns are
+                // selected.
+                foreach (XPathNavigator xPathElement in navReference.Select(".//column"))
                 {
                     xPathElement.MoveToAttribute("name", string.Empty);
                     var xPathValue = xPathElement.Value;
