@@ -149,9 +149,9 @@ namespace Prirenor.RulesAnalysis.Cache
         }
         internal SolverResponse SolveXPath(RuleContext context, string xpath, bool worksWithParentEntity)
         {
-            // worksWithParentEntity is not part of the key, so a cached response is returned
-            // whatever flag is passed later.
-            string key = $"xpath[c:{context};x:{xpath}]";
+            // worksWithParentEntity is part of the key, so each flag value has its own cached
+            // response.
+            string key = $"xpath[c:{context};x:{xpath};wp:{worksWithParentEntity}]";
 
             return GetResponse(key, () => rs.XPathSolver.Solve(context, xpath, worksWithParentEntity, xPathCache));
         }
@@ -189,9 +189,8 @@ namespace Prirenor.RulesAnalysis.Cache
             string key = $"library[ln:{libraryName};lm:{libraryMethodName};pc:{parameterCount}]";
             if (cacheStrategy == ReferenceCacheStrategy.None)
             {
-                // With strategy None, a null method name is passed to the three-argument overload
-                // rather than the class-only one.
-                return rs.ComponentLibraryValidator.Validate(libraryName, libraryMethodName, parameterCount);
+                // A null method name checks the class with the parameter count alone.
+                return libraryMethodName == null ? rs.ComponentLibraryValidator.Validate(libraryName, parameterCount) : rs.ComponentLibraryValidator.Validate(libraryName, libraryMethodName, parameterCount);
             }
             else
             {
