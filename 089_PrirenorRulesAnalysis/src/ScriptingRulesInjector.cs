@@ -21,10 +21,9 @@ namespace Prirenor.RulesAnalysis
         private ExpressionInjectionLoader expInjectionLoader;
         private ExpressionInjection expReplacer;          
         /// <summary>
-        /// This field is static, so every constructor call replaces the parser that all instances
-        /// share, and concurrent injectors interfere with each other.
+        /// Each injector instance owns its own parser, created in the constructor.
         /// </summary>
-        private static JSParser parser;
+        private JSParser parser;
 
         internal ScriptingRulesInjector()
         {

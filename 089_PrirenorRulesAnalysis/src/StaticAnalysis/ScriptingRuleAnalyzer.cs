@@ -23,15 +23,10 @@ namespace Prirenor.RulesAnalysis.StaticAnalysis
 		private ExpressionReplacementSolver replacementSolver;
 
 		/// <summary>
-		/// One parser is shared by every instance. Root, FailLine, FailColumn and FailMessage are
-		/// read after Parse, so they only reflect the latest Parse call.
+		/// Each analyzer instance owns its own parser. Root, FailLine, FailColumn and FailMessage are
+		/// read after Parse, so they only reflect this instance's latest Parse call.
 		/// </summary>
-		static JSParser parser;
-
-		static ScriptingRuleAnalyzer()
-		{
-			parser = new JSParser();
-		}
+		JSParser parser = new JSParser();
 
 		internal ScriptingRuleAnalyzer(ReferenceCache referenceCache)
 		{
