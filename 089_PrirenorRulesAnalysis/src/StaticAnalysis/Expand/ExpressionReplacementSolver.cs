@@ -548,7 +548,7 @@ namespace Prirenor.RulesAnalysis.StaticAnalysis.Expand
 
                var response = this.rc.ValidateComponentLibrary(varType, callExp.MethodName, callExp.Arguments.Count);
 
-               if (!response.Success)
+               if (response == null || !response.Success)
                {
                   this.AddWarningMethodCallExpression(callExp);
                }
@@ -560,7 +560,7 @@ namespace Prirenor.RulesAnalysis.StaticAnalysis.Expand
       {
          var responseWithParentCall = this.rc.ValidateComponentLibrary(this.GetMethodType(callExp.ParentCall.VarName), callExp.ParentCall.MethodName, callExp.ParentCall.Arguments.Count);
 
-         if (responseWithParentCall.Success)
+         if (responseWithParentCall != null && responseWithParentCall.Success)
          {
             if (responseWithParentCall.ValidatedMethodInfo != null)
             {
@@ -569,7 +569,7 @@ namespace Prirenor.RulesAnalysis.StaticAnalysis.Expand
                var response = this.rc.ValidateComponentLibrary(responseWithParentCall.ValidatedMethodInfo.ReturnType.Name, callExp.MethodName, callExp.Arguments.Count);
                var response2 = this.rc.ValidateComponentLibrary(responseWithParentCall.ValidatedMethodInfo.DeclaringType.Name, callExp.MethodName, callExp.Arguments.Count);
 
-               if (response.Success || response2.Success)
+               if ((response != null && response.Success) || (response2 != null && response2.Success))
                {
                   return;
                }
@@ -580,7 +580,7 @@ namespace Prirenor.RulesAnalysis.StaticAnalysis.Expand
             }
             else if (responseWithParentCall.ValidatedMethodInfoComponentLibrary != null)
             {
-               if (this.rc.ValidateComponentLibrary(responseWithParentCall.ValidatedMethodInfoComponentLibrary.ReturnType, callExp.MethodName, callExp.Arguments.Count).Success)
+               if (this.rc.ValidateComponentLibrary(responseWithParentCall.ValidatedMethodInfoComponentLibrary.ReturnType, callExp.MethodName, callExp.Arguments.Count)?.Success == true)
                {
                   return;
                }
