@@ -50,9 +50,9 @@ namespace Prirenor.RulesAnalysis.StaticAnalysis.Injection
         {
             IEnumerable<string> variablesNames = GetVariableNames(variables, line);
 
-            // This tests the whole variable list, not the filtered names, so when no variable is
-            // in scope it still takes this branch and emits an empty key string and argument list.
-            if (variables.Count > 0)
+            // This tests the filtered names, so when no variable is in scope it takes the
+            // wait-only branch below.
+            if (variablesNames.Any())
             {
                 string tempName = string.Join(",", variablesNames);
                 string tempKeys = "\"" + string.Join(",", variablesNames) + "\"";
