@@ -928,7 +928,11 @@ namespace PrireNor.ContentManager.CMIS
                         }
                     }
                 }
-                catch { }
+                catch (Exception ex)
+                {
+                    RegisterErrorInEventLog(ex);
+                    throw;
+                }
 
                 return storeFolderId;
             }
@@ -995,8 +999,8 @@ namespace PrireNor.ContentManager.CMIS
             }
             catch (Exception)
             {
-                // Query errors are passed to the caller; in GetStoreFolderId they are swallowed by
-                // its outer catch.
+                // Query errors are passed to the caller; in GetStoreFolderId they are logged and
+                // passed on by its outer catch.
                 throw;
             }
         }
