@@ -76,9 +76,9 @@ namespace Prirenor.DataStore.DataMartServices
             double meanDuration = data.Rows.Cast<DataRow>().Average(row => Convert.ToInt32(row["wiDuration"]));
 
             DateTime dateFrom = Convert.ToDateTime(filter.TimeLapse.From, CultureInfo.InvariantCulture);
-            // Unlike the query and the case class, this end date is not moved one day later, so
-            // occurrences are counted over one day less.
-            DateTime dateTo = Convert.ToDateTime(filter.TimeLapse.To, CultureInfo.InvariantCulture);
+            // As in the query and the case class, this end date is moved one day later, so
+            // occurrences are counted over the same range as the data.
+            DateTime dateTo = Convert.ToDateTime(filter.TimeLapse.To, CultureInfo.InvariantCulture).AddDays(1);
 
             TimeRange parsedEnum;
             // If Range cannot be parsed, the TryParse result is ignored and parsedEnum keeps the
