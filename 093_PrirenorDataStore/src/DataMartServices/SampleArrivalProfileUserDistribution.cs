@@ -55,7 +55,7 @@ internal class SampleArrivalProfileUserDistribution : ParameterBase, IParameterS
         Enum.TryParse(userDistributionParameter.TimeLapse.Range, true, out TimeRange timeRange);
         var timeRangeSolver = _timeRangeFactory.GetInstance(timeRange);
         var groupResults = timeRangeSolver.GetGroupedDataCount(data, dateFrom, dateTo, "casCreationDate");
-        // With no rows, totalCases is zero and the Max call below throws on an empty sequence.
+        // With no rows, totalCases is zero and no probability bands are produced.
         var totalCases = groupResults.Sum(groupModel => groupModel.Count);
         // Probability is a percentage: 30 cases out of 120 gives 25.
         var dataPoints = groupResults.Select(groupModel => new DataPointArrival
@@ -64,7 +64,7 @@ internal class SampleArrivalProfileUserDistribution : ParameterBase, IParameterS
                 RangeOcurrence = groupModel.Label, Probability = (double) groupModel.Count / totalCases * 100
             }).Cast<IDataPoint>()
             .ToList();
-        var maxProbability = dataPoints.Max(point => ((DataPointArrival)point).Probability);
+        var maxProbability = dataPoints.Select(point => ((DataPointArrival)point).Probability).DefaultIfEmpty(0).Max();
         var sampleDataPoints = new List<IDataPoint>();
         // Bands run 0-5, 5-10 and so on up to the band holding the largest probability; a max of
         // 12 yields bands starting at 0, 5 and 10.
