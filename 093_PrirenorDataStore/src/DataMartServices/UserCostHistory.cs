@@ -83,10 +83,10 @@ namespace Prirenor.DataStore.DataMartServices
             var count = data.Rows.Count;
 
             // Normal cost average for the period
-            var normalAverage = data.Rows.Cast<DataRow>().Average(row => Convert.ToDouble(row["normalCost"]));
+            var normalAverage = data.Rows.Cast<DataRow>().Average(row => (UtilCommons.IsNull(row["normalCost"])) ? 0 : Convert.ToDouble(row["normalCost"]));
 
             // Overtime cost average for the period
-            var overtimeAverage = data.Rows.Cast<DataRow>().Average(row => Convert.ToDouble(row["overtimeCost"]));
+            var overtimeAverage = data.Rows.Cast<DataRow>().Average(row => (UtilCommons.IsNull(row["overtimeCost"])) ? 0 : Convert.ToDouble(row["overtimeCost"]));
 
             // Collect all salary changes
             var listSalaries = data.Rows.Cast<DataRow>().Select(row => new SalariesModel
