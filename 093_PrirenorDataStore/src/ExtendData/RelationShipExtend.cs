@@ -54,8 +54,8 @@ namespace Prirenor.DataStore.ExtendData
                                             ? " "
                                             : $"({actualPath.ColumnRelation.Length}) ")
                                             + "NULL ";
+                            columns.Add(column);
                         }
-                        columns.Add(column);
                         createQuery = createQuery.Replace("{COLUMNS}", string.Join(", ", columns));
                         configuration.RunQuery(createQuery);
                         
@@ -131,7 +131,7 @@ namespace Prirenor.DataStore.ExtendData
                     else
                     {
                         columns.Add(actualPath.Column.Name);
-                        columns.Add(actualPath.ColumnRelation.Name);
+                        if (actualPath.ColumnRelation != null) columns.Add(actualPath.ColumnRelation.Name);
                     }
                     string valueColumns = string.Join(", ", columns);
                     currentQuery = currentQuery.Replace("{COLUMNS}", valueColumns);
@@ -160,7 +160,7 @@ namespace Prirenor.DataStore.ExtendData
                             .Replace("{TABLE}",actualPath.Table);
             var columns = new List<string>();
             columns.Add(actualPath.Column.Name);
-            columns.Add(actualPath.ColumnRelation.Name);
+            if (actualPath.ColumnRelation != null) columns.Add(actualPath.ColumnRelation.Name);
             return query.Replace("{COLUMNS}",string.Join(", ",columns));
         }
     }
