@@ -51,7 +51,7 @@ namespace Prirenor.DataStore.Extract
 
 		/// <summary>
 		/// The database is put in single-user mode with open transactions rolled back, restored,
-		/// then reopened to all users. If the restore throws, the multi-user step is not reached.
+		/// then reopened to all users. The multi-user step runs even if the restore throws.
 		/// </summary>
 		public void DoRestore(CConfiguration configuration, string pathFile)
 		{
@@ -62,14 +62,19 @@ namespace Prirenor.DataStore.Extract
 			var script = string.Format("ALTER DATABASE [{0}] SET SINGLE_USER WITH ROLLBACK IMMEDIATE", database);
 			provider.ExecuteQuery(script);
 
-			var backupName = pathFile;
-			// The path is substituted into the script without escaping quotes.
-			script = Resources.RestoreDatabaseFromBackupFileSQL2008.Replace("%Database%", database);
-			script = script.Replace("%BackupDatabasePath%", backupName);
-			provider.ExecuteQuery(script);
-
-			script = string.Format("ALTER DATABASE [{0}] SET MULTI_USER WITH NO_WAIT", database);
-			provider.ExecuteQuery(script);
+			try
+			{
+				var backupName = (pathFile ?? string.Empty).Replace("'", "''");
+				// The path is substituted into the script with quotes escaped.
+				script = Resources.RestoreDatabaseFromBackupFileSQL2008.Replace("%Database%", database);
+				script = script.Replace("%BackupDatabasePath%", backupName);
+				provider.ExecuteQuery(script);
+			}
+			finally
+			{
+				script = string.Format("ALTER DATABASE [{0}] SET MULTI_USER WITH NO_WAIT", database);
+				provider.ExecuteQuery(script);
+			}
 		}
 	}
 }
