@@ -83,12 +83,13 @@ namespace Prirenor.DataStore.Extract.Full.Facts
         }
 
         /// <summary>
-        /// Unlike OpenCases, this fill does not truncate the table first, so a second run inserts
-        /// the rows again.
+        /// Like OpenCases, this fill truncates the table first, so a second run replaces
+        /// the rows.
         /// </summary>
         public void FillFact(CConfiguration source, CConfiguration target)
         {
             PrepareFunctions(source, target);
+            ExecuteSingleQuery(target, "TRUNCATE TABLE " + FactName);
             ExecuteSingleQuery(target, GetFactClosedCases(source));
         }
 
