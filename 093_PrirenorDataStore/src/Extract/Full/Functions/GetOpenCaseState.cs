@@ -38,11 +38,11 @@ namespace Prirenor.DataStore.Extract.Full.Functions
         /// <returns></returns>
         private string CreateFunctionScript()
         {
-            // A solution date before the base date is Overdue. Otherwise the day of the month is
+            // A solution date before the base date is Overdue. Otherwise the calendar day is
             // compared with the day after the base date: a solution on the 20th against a base of
-            // the 10th (day 11) is On Time, and one on the 10th is At Risk. Only the day number is
-            // compared, so a solution early in a later month, such as the 2nd, also counts as At
-            // Risk. A NULL solution date matches neither branch and the result is NULL.
+            // the 10th (day 11) is On Time, and one on the 10th is At Risk. Whole days are
+            // counted, so a solution early in a later month, such as the 2nd, is On Time.
+            // A NULL solution date matches neither branch and the result is NULL.
             return "CREATE FUNCTION GetOpenCaseState ( @Idcase     INT,                                           " +
                     "                                  @Basedate   DATETIME)                                   " +
                     "  RETURNS INT                                                                                 " +
@@ -66,8 +66,8 @@ namespace Prirenor.DataStore.Extract.Full.Functions
                     "     ELSE                                                                                     " +
                     "     IF @Solutiondate >= @Basedate                                                            " +
                     "     BEGIN                                                                                    " +
-                    "          IF Datepart(DAY, @Solutiondate) > =                                                 " +
-                    "             Datepart(DAY, Dateadd(DAY, 1, @Basedate))                                        " +
+                    "          IF Datediff(DAY, @Basedate, @Solutiondate) >=                                       " +
+                    "             1                                                                                " +
                     "          BEGIN                                                                               " +
                     "              SELECT                                                                          " +
                     "                     @State = st.Id                                                           " +
