@@ -37,8 +37,8 @@ namespace Prirenor.DataStore.Reports.Reports
 
             if (dictionary.ContainsKey("dateTo") || dictionary.ContainsKey("dateFrom"))
             {
-                var dateTo = dictionary["dateTo"];
-                var dateFrom = dictionary["dateFrom"];
+                var dateTo = dictionary.ContainsKey("dateTo") ? dictionary["dateTo"] : "2039123123";
+                var dateFrom = dictionary.ContainsKey("dateFrom") ? dictionary["dateFrom"] : "2000010100";
 
                 Filters.IFilter DateFilter = new FilterSolutionDate(dateFrom, dateTo);
 
@@ -105,8 +105,8 @@ namespace Prirenor.DataStore.Reports.Reports
 
             if (dictionary.ContainsKey("dateTo") || dictionary.ContainsKey("dateFrom"))
             {
-                var dateTo = dictionary["dateTo"];
-                var dateFrom = dictionary["dateFrom"];
+                var dateTo = dictionary.ContainsKey("dateTo") ? dictionary["dateTo"] : "2039123123";
+                var dateFrom = dictionary.ContainsKey("dateFrom") ? dictionary["dateFrom"] : "2000010100";
 
                 Filters.IFilter DateFilter = new FilterConditionOpenActivities(dateTo);
                 DateFilter.SetJoinTableAlias("fa");
