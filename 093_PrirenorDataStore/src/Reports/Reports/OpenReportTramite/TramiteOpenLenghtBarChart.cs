@@ -17,13 +17,13 @@ namespace Prirenor.DataStore.Reports.Reports.OpenReportTramite
 			return @"SELECT 
    CASE WHEN act.elapsedLenghtHoursOpenOnTime = 0 AND act.elapsedLenghtHoursOpenOverdue > 0 THEN act.elapsedLenghtHoursOpenOverdue
        WHEN act.elapsedLenghtHoursOpenOnTime > 0 AND act.elapsedLenghtHoursOpenOverdue = 0 THEN act.elapsedLenghtHoursOpenOnTime
-       ELSE (act.elapsedLenghtHoursOpenOnTime + act.elapsedLenghtHoursOpenOverdue ) / 2
+       ELSE ISNULL((act.elapsedLenghtHoursOpenOnTime * act.countOpenOnTime + act.elapsedLenghtHoursOpenOverdue * act.countOpenOverdue ) / NULLIF(act.countOpenOnTime + act.countOpenOverdue, 0), 0)
     END AS averageDuration,
    act.elapsedLenghtHoursOpenOnTime AS averageOnTime,
    act.elapsedLenghtHoursOpenOverdue AS averageOverdue,
    CASE WHEN  act.estimatedLenghtHoursOpenOnTime = 0 AND  act.estimatedLenghtHoursOpenOverdue > 0 THEN act.estimatedLenghtHoursOpenOverdue
        WHEN  act.estimatedLenghtHoursOpenOnTime > 0 AND  act.estimatedLenghtHoursOpenOverdue = 0 THEN act.estimatedLenghtHoursOpenOnTime
-       ELSE ( act.estimatedLenghtHoursOpenOnTime + act.estimatedLenghtHoursOpenOverdue ) / 2
+       ELSE ISNULL(( act.estimatedLenghtHoursOpenOnTime * act.countOpenOnTime + act.estimatedLenghtHoursOpenOverdue * act.countOpenOverdue ) / NULLIF(act.countOpenOnTime + act.countOpenOverdue, 0), 0)
    END AS averageEstimated
 FROM
    (
@@ -31,14 +31,18 @@ FROM
            SUM(act.estimatedLenghtHoursOpenOnTime)  AS estimatedLenghtHoursOpenOnTime,
            SUM(act.estimatedLenghtHoursOpenOverdue) AS estimatedLenghtHoursOpenOverdue,
            SUM(act.elapsedLenghtHoursOpenOnTime)    AS elapsedLenghtHoursOpenOnTime,
-           SUM(act.elapsedLenghtHoursOpenOverdue)   AS elapsedLenghtHoursOpenOverdue
+           SUM(act.elapsedLenghtHoursOpenOverdue)   AS elapsedLenghtHoursOpenOverdue,
+           SUM(act.countOpenOnTime)                 AS countOpenOnTime,
+           SUM(act.countOpenOverdue)                AS countOpenOverdue
        FROM 
           (
           SELECT	     
               ISNULL(AVG(DATEDIFF(hour, dc.FullDate, de.FullDate)),0) AS estimatedLenghtHoursOpenOnTime,
               ISNULL(AVG(DATEDIFF(hour, dc.FullDate, dbo.GetDateFromDateId({6}))),0 ) AS elapsedLenghtHoursOpenOnTime,
               0	AS estimatedLenghtHoursOpenOverdue,
-              0	AS elapsedLenghtHoursOpenOverdue
+              0	AS elapsedLenghtHoursOpenOverdue,
+              COUNT(*) AS countOpenOnTime,
+              0 AS countOpenOverdue
           FROM   facttramite ft
           INNER JOIN dimtramite dt ON ft.id = dt.id
           LEFT OUTER JOIN DimDate dc ON dc.Id = ft.idFechaCreacion
@@ -53,7 +57,9 @@ FROM
               0 AS estimatedLenghtHoursOpenOnTime,
               0 AS elapsedLenghtHoursOpenOnTime,
               ISNULL(AVG(DATEDIFF(hour, dc.FullDate, de.FullDate)),0) AS estimatedLenghtHoursOpenOverdue,
-              ISNULL(AVG(DATEDIFF(hour, dc.FullDate, dbo.GetDateFromDateId({6}))),0) AS elapsedLenghtHoursOpenOverdue
+              ISNULL(AVG(DATEDIFF(hour, dc.FullDate, dbo.GetDateFromDateId({6}))),0) AS elapsedLenghtHoursOpenOverdue,
+              0 AS countOpenOnTime,
+              COUNT(*) AS countOpenOverdue
           FROM   facttramite ft
           INNER JOIN dimtramite dt ON ft.id = dt.id
           LEFT OUTER JOIN DimDate dc ON dc.Id = ft.idFechaCreacion
