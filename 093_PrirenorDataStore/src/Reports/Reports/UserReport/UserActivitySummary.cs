@@ -111,7 +111,7 @@ from
           group by DimUser.Fullname, DimUser.Id
       ) as at
       group by at.FullName, at.Id
-      union
+      union all
       select
           at.Fullname,
           at.Id,
