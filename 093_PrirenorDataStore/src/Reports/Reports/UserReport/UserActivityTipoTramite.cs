@@ -141,7 +141,7 @@ from
            group by DimUser.Fullname, DimUser.Id, dt.SubTramiteNombre, dt.SubTramiteCodigo
       ) as at
       group by at.FullName, at.Id, at.tipotramitenombre, at.tipotramitecodigo
-      UNION
+      UNION ALL
       select 
            SUM(at.closedontime) as closedontime, 
             SUM(at.closedonoverdue) as closedonoverdue,
