@@ -147,7 +147,7 @@ from
   	group by DimUser.Fullname, DimUser.Id, dt.TramiteNombre, dt.TramiteCodigo
   	) as at	
   	group by at.Fullname, at.Id, at.tramitenombre, at.tramitecodigo
-  	UNION
+  	UNION ALL
   	select  
   		SUM(at.closedontime) as closedontime,
   		SUM(at.closedonoverdue) as closedonoverdue,
@@ -201,6 +201,8 @@ from
   		group by DimUser.Fullname, DimUser.Id, dt.TramiteNombre, dt.TramiteCodigo
   	) as at
   	group by at.Fullname, at.Id, at.tramitenombre, at.tramitecodigo
+	) as at
+	group by at.Fullname, at.Id, at.tramitenombre, at.tramitecodigo
 	) as at
 
 	group by at.Fullname, at.Id, at.tramitenombre, at.tramitecodigo";
