@@ -72,8 +72,8 @@ namespace PrireNor.Web.Interfaces.CaseResources.Model
         public static Discussion Parse(DiscussionGuid discussionGuid, Func<System.Guid, int> TransformIdToGuid)
         {
             var discussion = (Discussion)discussionGuid;
-            // Unlike DiscussionGuid.Parse, a missing User throws InvalidOperationException here.
-            discussion.User = TransformIdToGuid(discussionGuid.User.Value);
+            // As in DiscussionGuid.Parse, a missing User stays null here.
+            discussion.User = discussionGuid.User.HasValue ? TransformIdToGuid(discussionGuid.User.Value) : (int?)null;
             return discussion;
         }
     }
