@@ -65,25 +65,25 @@ namespace PrireNor.Web.Interfaces.Rest.Util
 
         public static long ToJavaScript(DateTime dateTime)
         {
-            // The epoch is moved to local time before subtracting, and Subtract ignores Kind, so
-            // dateTime must already be server-local. This mirrors ToServerDate.
-            var epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc).ToLocalTime();
+            // dateTime is treated as server-local whatever its Kind and moved to UTC before
+            // subtracting, so it must already be server-local. This mirrors ToServerDate.
+            var epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             // Convert.ToInt64 rounds to the nearest value, with ties to even, unlike the
             // truncating cast in DateTimeHelper.
-            return Convert.ToInt64(dateTime.Subtract(epoch).TotalMilliseconds);
+            return Convert.ToInt64(DateTime.SpecifyKind(dateTime, DateTimeKind.Local).ToUniversalTime().Subtract(epoch).TotalMilliseconds);
         }
 
         public static string ToInvariantDate(DateTime date)
         {
             // Writes in the invariant "MM/dd/yyyy HH:mm" form, so seconds and milliseconds are
             // dropped.
-            return date.ToString(DateTimeFormat());
+            return date.ToString(DateTimeFormat(), CultureInfo.InvariantCulture);
         }
 
         private static DateTime ToServerDate(string date, string format)
         {
             // ParseExact throws FormatException when the text does not match the pattern exactly.
-            return DateTime.ParseExact(date, format, null);
+            return DateTime.ParseExact(date, format, CultureInfo.InvariantCulture);
         }
         
         private static string DateTimeFormat()
