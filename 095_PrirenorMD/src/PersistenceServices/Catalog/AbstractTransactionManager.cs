@@ -56,7 +56,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 }
                 catch (Exception)
                 {
-
+                    throw;
                 }
                 finally
                 {
