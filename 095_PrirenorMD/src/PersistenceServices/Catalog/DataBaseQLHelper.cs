@@ -137,7 +137,11 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 
             // The filtered list only decides whether the reference query runs. The update below
             // still applies to the whole catalogObjectList.
-            if (!catalogObjectsWithoutReferences.Any()) return;
+            if (!catalogObjectsWithoutReferences.Any())
+            {
+                dataProvider.Dispose();
+                return;
+            }
 
             var referencesList = new List<Reference>();
 
