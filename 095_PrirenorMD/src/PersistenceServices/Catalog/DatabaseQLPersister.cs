@@ -594,9 +594,9 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 bool isInCatalogTree = false;
                 foreach (Guid itemGuid in allDeleteObjects)
                 {
-                    // A reference is allowed when either end lies within the deleted trees;
+                    // A reference is allowed when its referrer lies within the deleted trees;
                     // otherwise its target is reported.
-                    if (item.Referrer == itemGuid || item.Target == itemGuid)
+                    if (item.Referrer == itemGuid)
                     {
                         isInCatalogTree = true;
                         break;
