@@ -147,7 +147,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.FileCatalog
 
         /// <summary>
         /// Each child is looked up across all types; a child with no parent-child entry (for
-        /// example one added only through a .parent file) gives null here and throws.
+        /// example one added only through a .parent file) gives null here and is skipped.
         /// </summary>
         private Guid[] FilterByType(List<Guid> objectIds, Objects filterType)
         {
@@ -155,7 +155,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.FileCatalog
             foreach (var id in objectIds)
             {
                 CatalogParentChild child = this.Get(id);
-                if ((Objects)Enum.Parse(typeof(Objects), child.ObjectType) == filterType)
+                if (child != null && (Objects)Enum.Parse(typeof(Objects), child.ObjectType) == filterType)
                 {
                     result.Add(id);
                 }
@@ -256,9 +256,9 @@ namespace Prirenor.MD.PersistenceServices.Catalog.FileCatalog
                 {
                     // exits .cont file
                     catParentChild.AddOrUpdate(fileGuid, objectType, parentGuid, parentType);
-                    // The recursion passes parentType on unchanged rather than objectType, so
-                    // nested items record the outer type as their parent type.
-                    this.LoadParentChildInformation(fileGuidFolder, fileGuid, parentType);
+                    // The recursion passes objectType, so nested items record this item's type
+                    // as their parent type.
+                    this.LoadParentChildInformation(fileGuidFolder, fileGuid, objectType);
                     // add this to its father list of sons
                     this.AddChild(parentGuid, fileGuid);
                 }
