@@ -27,12 +27,18 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
         /// </summary>
         public void SaveOrUpdate(LocalizableProperty localization, IDataProvider dataProviderAux)
         {
+            this.SaveOrUpdate(localization, dataProviderAux, true);
+        }
+
+        private void SaveOrUpdate(LocalizableProperty localization, IDataProvider dataProviderAux, bool disposeProvider)
+        {
             if (localization == null)
             {
                 throw new ArgumentNullException("localizableObject");
             }
 
-            using (IDataProvider dataProvider = dataProviderAux)
+            IDataProvider dataProvider = dataProviderAux;
+            using (disposeProvider ? dataProviderAux : null)
             {
                 try
                 {
@@ -84,9 +90,11 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
 
                     // A provider already in a transaction is left to its caller to commit; only a
                     // transaction begun here is wrapped by this method.
+                    bool ownsTransaction = false;
                     if (!dataProvider.InTransaction)
                     {
                         dataProvider.BeginTransaction();
+                        ownsTransaction = true;
                     }
 
                     dataProvider.RunQueryScalar(query);
@@ -121,9 +129,9 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
 
                         dataProvider.RunQueryScalar(query);
                     }
-                    // Runs after BeginTransaction, so InTransaction is true here and this branch
-                    // only commits when the provider reports no open transaction.
-                    if (!dataProvider.InTransaction)
+                    // Commits only a transaction begun by this method; a caller's transaction
+                    // is left open.
+                    if (ownsTransaction)
                     {
                         dataProvider.Commit();
                     }
@@ -137,14 +145,16 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Localization
         }
 
         /// <summary>
-        /// Each item reuses the same provider, which the single-item overload disposes after the
-        /// first item.
+        /// Each item reuses the same provider, which is disposed after the last item.
         /// </summary>
         public void SaveOrUpdate(List<Prirenor.Catalog.Entities.LocalizableProperty> localizations, IDataProvider dataProviderAux)
         {
-            foreach (Prirenor.Catalog.Entities.LocalizableProperty localization in localizations)
+            using (dataProviderAux)
             {
-                this.SaveOrUpdate(localization, dataProviderAux);
+                foreach (Prirenor.Catalog.Entities.LocalizableProperty localization in localizations)
+                {
+                    this.SaveOrUpdate(localization, dataProviderAux, false);
+                }
             }
         }
 
