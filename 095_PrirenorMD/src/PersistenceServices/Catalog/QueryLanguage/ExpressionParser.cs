@@ -2,6 +2,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
 {
     using System;
     using System.Collections.Generic;
+    using System.Text.RegularExpressions;
 
     using Prirenor.Catalog.Exceptions;
     using Prirenor.MD.Catalog.QueryLanguage;
@@ -33,12 +34,12 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
             }
             else
             {
-                // Steps run in order: parenthesised groups become #EXPn placeholders first, then
-                // quoted constants, so the final string holds only operators and placeholders.
-                this.ValidateParentheses(expression);
+                // Steps run in order: quoted constants become #EXPn placeholders first, then
+                // parenthesised groups, so the final string holds only operators and placeholders.
                 Dictionary<string, string> subExpressions = new Dictionary<string, string>();
-                string surrogateExpression = this.ParseParentheses(expression, subExpressions);
-                surrogateExpression = this.ParseStringConstants(surrogateExpression, subExpressions);
+                string surrogateExpression = this.ParseStringConstants(expression, subExpressions);
+                this.ValidateParentheses(surrogateExpression);
+                surrogateExpression = this.ParseParentheses(surrogateExpression, subExpressions);
                 return this.ParseExpression(surrogateExpression, subExpressions);
             }
         }
@@ -218,10 +219,12 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
             ExpressionOperator comparisonOperator = this.GetComparisonOperator(expression);
             if (comparisonOperator == ExpressionOperator.None)
             {
+                // Quoted constants left in a plain value, such as those of an IN list, get their
+                // text back.
                 return new ExpressionNode
                     {
                         Operator = ExpressionOperator.None,
-                        Value = expression
+                        Value = Regex.Replace(expression, "#EXP[0-9]+", match => subExpressions.ContainsKey(match.Value) && this.IsStringConstant(subExpressions[match.Value]) ? subExpressions[match.Value] : match.Value)
                     };
             }
             else
@@ -239,13 +242,24 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                                             expression.Substring(indexOfInWord + 4, expression.Length - indexOfInWord - 4)
                                         };
                 }
+                else if (comparisonOperator == ExpressionOperator.Like)
+                {
+                    // " LIKE" is five characters, hence the +5 offset to the right operand.
+                    int indexOfLikeWord = expression.ToUpper().IndexOf(" LIKE");
+
+                    expValues = new string[]
+                                        {
+                                            expression.Substring(0, indexOfLikeWord),
+                                            expression.Substring(indexOfLikeWord + 5, expression.Length - indexOfLikeWord - 5)
+                                        };
+                }
                 else
                 {
                     // Splitting must give exactly two parts; "a = b = c" yields three and is
                     // rejected.
                     expValues =
                         expression.Split(
-                            new[] { "<=", ">=", "<>", "<", ">", "=", "like" }, StringSplitOptions.None);
+                            new[] { "<=", ">=", "<>", "<", ">", "=" }, StringSplitOptions.None);
                 }
 
                 if (expValues.Length != 2)
