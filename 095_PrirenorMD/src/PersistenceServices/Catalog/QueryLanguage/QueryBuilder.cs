@@ -552,6 +552,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                         itemWhere.Append(" AND ");
                     }
                     AddWhereId(selItem, itemWhere, dataProvider, ref numParams);
+                    cond = true;
                 }
 
                 // Object name
@@ -562,6 +563,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                         itemWhere.Append(" AND ");
                     }
                     AddWhereName(selItem, itemWhere, dataProvider, ref numParams);
+                    cond = true;
                 }
 
                 // Object's parent id
@@ -572,12 +574,14 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                         itemWhere.Append(" AND ");
                     }
                     AddWhereParentId(selItem, itemWhere, dataProvider, ref numParams);
+                    cond = true;
                 }
 
                 // Object tags
                 if (!string.IsNullOrEmpty(selItem.Where.Tags))
                 {
                     AddWhereTags(selItem, itemWhere, dataProvider, ref numParams, repository);
+                    cond = true;
                 }
             }
 
