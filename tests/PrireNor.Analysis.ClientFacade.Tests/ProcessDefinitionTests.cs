@@ -46,7 +46,7 @@ namespace PrireNor.Analysis.ClientFacade.Tests
         }
 
         /// <summary>Rows of a mapped definition table: a column for each mapped property, the given values by name.</summary>
-        private static System.Data.DataTable Rows<T>(params object[][] rows)
+        internal static System.Data.DataTable Rows<T>(params object[][] rows)
         {
             var table = new System.Data.DataTable("T");
             foreach (var property in typeof(T).GetMembers())

@@ -34,7 +34,7 @@ namespace PrireNor.Analysis.ClientFacade.Tests
 
         private IReportsService Service => (IReportsService)_db.Injector.Resolve(typeof(IReportsService));
 
-        private static Dictionary<string, object> Row(params object[] pairs)
+        internal static Dictionary<string, object> Row(params object[] pairs)
         {
             var row = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
             for (int i = 0; i < pairs.Length; i += 2)
