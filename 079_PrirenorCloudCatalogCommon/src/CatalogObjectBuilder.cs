@@ -1106,9 +1106,9 @@ namespace Prirenor.Cloud.Catalog.Common
         }
 
         /// <summary>
-        /// Json always wins. Otherwise, text formats, and LZ4 formats with Base64 decoding off, give
-        /// Text, and an LZ4 format with Base64 decoding on gives the Base64 LZ4 label for its
-        /// encoding.
+        /// Json always wins. Otherwise, text content is labelled as ResolveContentformat labels it
+        /// (Text, or the Base64 LZ4 label when LZ4 content is kept as Base64), and any other
+        /// serializer gets the Base64 LZ4 label for its encoding.
         /// </summary>
         private CatalogObject.ContentFormat GetContentFormat(ContentPersistenceFormat format, ContentTypeSerializer serializerType)
         {
@@ -1117,9 +1117,9 @@ namespace Prirenor.Cloud.Catalog.Common
                 return CatalogObject.ContentFormat.Json;
             }
             
-            if (serializerType == ContentTypeSerializer.Text && (this.IsTextPersistenceFormat(format) || !this.options.UseBase64ForDecoding))
+            if (serializerType == ContentTypeSerializer.Text)
             {
-                return CatalogObject.ContentFormat.Text;
+                return this.ResolveContentformat(format);
             }
 
             if (format == ContentPersistenceFormat.UTF8Lz4)

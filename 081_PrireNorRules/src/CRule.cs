@@ -236,6 +236,7 @@ namespace PrireNor.Rules
             // Only the rule whose guid equals InterruptionManager.IdRule goes through the debugger
             // path; code is injected only when the current case is also the case chosen for
             // injection.
+            string ruleContent = this.sRuleContent;
             if (this.RuleGuid == InterruptionManager.IdRule)
             {
                 InterruptionManager.APIWorkItem = parameters[0];
@@ -247,18 +248,10 @@ namespace PrireNor.Rules
                     var rule = RulesDebuggerManager.InjectCode(this.sRuleContent);
                     // Code injection happens before formula replacement, so attribute references
                     // added by the injected code are also rewritten into m_attributes lookups.
-                    sRuleContent = rule.Item2;
-                    sRuleContent = replaceFormula(sRuleContent, htValues);
-                }
-                else
-                {
-                    sRuleContent = replaceFormula(this.sRuleContent, htValues);
+                    ruleContent = rule.Item2;
                 }
             }
-            else
-            {
-                sRuleContent = replaceFormula(this.sRuleContent, htValues);
-            }
+            sRuleContent = replaceFormula(ruleContent, htValues);
 
             // replaceFormula always prepends the m_attributes header, so this branch only fires if
             // that output is empty; it keeps the engine from receiving an empty script.

@@ -65,11 +65,10 @@ namespace Prirenor.Cloud.Catalog.Server.References
         private static RetryPolicy _sqlRetryPolicy;
 
         /// <summary>
-        /// Static per thread and rebuilt by each GetContentReferences call, so concurrent calls on
-        /// different threads do not share one dictionary.
+        /// Each processor has its own, and GetContentReferences makes a new processor for every
+        /// call, so concurrent calls do not share one dictionary.
         /// </summary>
-        [ThreadStatic]
-        private static Dictionary<Guid, List<Guid>> ReferencesStructure;
+        private readonly Dictionary<Guid, List<Guid>> ReferencesStructure = new Dictionary<Guid, List<Guid>>();
 
 
         private ReferencesProcessor(Guid rootObject)
@@ -402,8 +401,6 @@ namespace Prirenor.Cloud.Catalog.Server.References
         public static Dictionary<Guid, List<Guid>> GetContentReferences(Guid rootObject, List<CatalogObject> objects, ICatalogConfiguration catalogConfiguration)
         {
             CatalogConfiguration = catalogConfiguration;
-            // Reset on every call, so the result covers only the objects passed in.
-            ReferencesStructure = new Dictionary<Guid, List<Guid>>();
             var processor = new ReferencesProcessor(rootObject);
            var result = processor.GetContentReferences(objects);
            return result;

@@ -354,9 +354,7 @@ namespace Prirenor.Catalog.XPath
         {
             if (this.catalogentry.GuidParentObject != Guid.Empty)
             {
-                PrireNorObject parent = new PrireNorObject(CatalogManager.GetObject(this.catalogentry.GuidParentObject));
-                parent.created = true;
-                return parent;
+                return GetExistingInstance(this.catalogentry.GuidParentObject);
             }
             return null;
         }

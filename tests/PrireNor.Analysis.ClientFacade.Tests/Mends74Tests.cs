@@ -174,17 +174,7 @@ namespace PrireNor.Analysis.ClientFacade.Tests
             }
         }
 
-        private static readonly PrireNor.Defs.ICredential Tokyo = new ProxyGenerator().CreateInterfaceProxyWithoutTarget<PrireNor.Defs.ICredential>(new TokyoUser());
-
-        private sealed class TokyoUser : IInterceptor
-        {
-            public void Intercept(IInvocation invocation)
-            {
-                var type = invocation.Method.ReturnType;
-                invocation.ReturnValue = invocation.Method.Name == "get_UserId" ? 7 : invocation.Method.Name == "get_TimeZone" ? "Asia/Tokyo"
-                    : type == typeof(string) ? "user" : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
-            }
-        }
+        private static readonly PrireNor.Defs.ICredential Tokyo = ReportsTests.User(7, "Asia/Tokyo");
 
         private static System.Data.DataTable Rows<T>(params object[][] rows) => ProcessDefinitionTests.Rows<T>(rows);
     }

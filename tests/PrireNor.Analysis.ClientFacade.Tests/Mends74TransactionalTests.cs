@@ -19,13 +19,7 @@ namespace PrireNor.Analysis.ClientFacade.Tests
 
         private IReportsService Service => (IReportsService)_db.Injector.Resolve(typeof(IReportsService));
 
-        private static Dictionary<string, object> Row(params object[] pairs)
-        {
-            var row = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-            for (int i = 0; i < pairs.Length; i += 2)
-                row[(string)pairs[i]] = pairs[i + 1];
-            return row;
-        }
+        private static Dictionary<string, object> Row(params object[] pairs) => ReportsTests.Row(pairs);
 
         /// <summary>The user may see no process; the embedded process 40 runs as task 7 of the parent process 12.</summary>
         private void EmbedProcess40()

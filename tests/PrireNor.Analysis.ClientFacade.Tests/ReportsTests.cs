@@ -17,17 +17,20 @@ namespace PrireNor.Analysis.ClientFacade.Tests
 
         public ReportsTests() { _db.Reset(); }
 
-        internal static ICredential User(int id = 7) =>
-            new ProxyGenerator().CreateInterfaceProxyWithoutTarget<ICredential>(new CredentialOf(id));
+        /// <summary>A user by id; a given time zone is the user's, otherwise every text of the user is "user".</summary>
+        internal static ICredential User(int id = 7, string timeZone = null) =>
+            new ProxyGenerator().CreateInterfaceProxyWithoutTarget<ICredential>(new CredentialOf(id, timeZone));
 
         private sealed class CredentialOf : IInterceptor
         {
             private readonly int _id;
-            public CredentialOf(int id) { _id = id; }
+            private readonly string _timeZone;
+            public CredentialOf(int id, string timeZone) { _id = id; _timeZone = timeZone; }
             public void Intercept(IInvocation invocation)
             {
                 var type = invocation.Method.ReturnType;
                 invocation.ReturnValue = invocation.Method.Name == "get_UserId" ? _id
+                    : invocation.Method.Name == "get_TimeZone" && _timeZone != null ? _timeZone
                     : type == typeof(string) ? "user" : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
             }
         }

@@ -198,59 +198,38 @@ namespace PrireNor.Analysis.ClientFacade.Reports
 
                     if (lastPlacedRow.CaseId == row.CaseId)
                     {
-                        for (int jc = 0; jc < dr.ItemArray.Length; jc++)
+                        int jc = GetVisibleHeaderColumn(caseTable, headers, ic);
+                        if (jc >= 0)
                         {
-                            if (ic <= headers.Count - 1 && caseTable.Columns[jc].ColumnName.Equals(headers[ic].Name, StringComparison.InvariantCultureIgnoreCase))
+                            string dataValue = dr.ItemArray[jc].ToString();
+                            var cellsValues = tableRows[tableRows.Count - 1].Cells[posCol].ToList();
+
+                            if (caseTable.Columns[jc].DataType == typeof(DateTime) && !Convert.IsDBNull(dr.ItemArray[jc]))
                             {
-                                if (!Convert.ToBoolean(caseTable.Columns[jc].ExtendedProperties["VISIBLE"]))
-                                {
-                                    break;
-                                }
-
-                                string dataValue = dr.ItemArray[jc].ToString();
-                                var cellsValues = tableRows[tableRows.Count - 1].Cells[posCol].ToList();
-
-                                if (caseTable.Columns[jc].DataType == typeof(DateTime) && !Convert.IsDBNull(dr.ItemArray[jc]))
-                                {
-                                    dataValue = Convert.ToDateTime(dr.ItemArray[jc]).ToString(CultureInfo.InvariantCulture);
-                                }
-
-                                cellsValues.Add(dataValue);
-
-                                tableRows[tableRows.Count - 1].Cells[posCol] = cellsValues.ToArray();
-                                posCol++;
-                                break;
+                                dataValue = Convert.ToDateTime(dr.ItemArray[jc]).ToString(CultureInfo.InvariantCulture);
                             }
+
+                            cellsValues.Add(dataValue);
+
+                            tableRows[tableRows.Count - 1].Cells[posCol] = cellsValues.ToArray();
+                            posCol++;
                         }
                     }
                     else
                     {
                         posCol++;
 
-                        for (int jc = 0; jc < dr.ItemArray.Length; jc++)
+                        int jc = GetVisibleHeaderColumn(caseTable, headers, ic);
+                        if (jc >= 0)
                         {
-                            // Each header position is matched to the case column with the same
-                            // name, ignoring case. Headers with no case column, such as task
-                            // headers, produce no cell and leave that position for the caller to
-                            // fill.
-                            if (ic <= headers.Count - 1 && caseTable.Columns[jc].ColumnName.Equals(headers[ic].Name, StringComparison.InvariantCultureIgnoreCase))
+                            string dataValue = dr.ItemArray[jc].ToString();
+
+                            if (caseTable.Columns[jc].DataType == typeof(DateTime) && !Convert.IsDBNull(dr.ItemArray[jc]))
                             {
-                                string dataValue = dr.ItemArray[jc].ToString();
-
-                                // A hidden matching column ends the search without adding a cell.
-                                if (!Convert.ToBoolean(caseTable.Columns[jc].ExtendedProperties["VISIBLE"]))
-                                {
-                                    break;
-                                }
-
-                                if (caseTable.Columns[jc].DataType == typeof(DateTime) && !Convert.IsDBNull(dr.ItemArray[jc]))
-                                {
-                                    dataValue = Convert.ToDateTime(dr.ItemArray[jc]).ToString(CultureInfo.InvariantCulture);
-                                }
-
-                                row.Cells.Add(new object[] { dataValue });
-                                break;
+                                dataValue = Convert.ToDateTime(dr.ItemArray[jc]).ToString(CultureInfo.InvariantCulture);
                             }
+
+                            row.Cells.Add(new object[] { dataValue });
                         }
                     }
                 }
@@ -265,6 +244,30 @@ namespace PrireNor.Analysis.ClientFacade.Reports
             }
 
             return tableRows;
+        }
+
+        /// <summary>
+        /// Each header position is matched to the case column with the same name, ignoring case.
+        /// Headers with no case column, such as task headers, produce no cell and leave that
+        /// position for the caller to fill: they give -1, and so does a hidden matching column.
+        /// </summary>
+        private static int GetVisibleHeaderColumn(DataTable caseTable, List<DetailListHeaders> headers, int headerIndex)
+        {
+            if (headerIndex > headers.Count - 1)
+            {
+                return -1;
+            }
+
+            for (int jc = 0; jc < caseTable.Columns.Count; jc++)
+            {
+                if (caseTable.Columns[jc].ColumnName.Equals(headers[headerIndex].Name, StringComparison.InvariantCultureIgnoreCase))
+                {
+                    // A hidden matching column ends the search without adding a cell.
+                    return Convert.ToBoolean(caseTable.Columns[jc].ExtendedProperties["VISIBLE"]) ? jc : -1;
+                }
+            }
+
+            return -1;
         }
 
         #endregion

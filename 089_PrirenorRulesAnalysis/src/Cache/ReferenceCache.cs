@@ -189,8 +189,7 @@ namespace Prirenor.RulesAnalysis.Cache
             string key = $"library[ln:{libraryName};lm:{libraryMethodName};pc:{parameterCount}]";
             if (cacheStrategy == ReferenceCacheStrategy.None)
             {
-                // A null method name checks the class with the parameter count alone.
-                return libraryMethodName == null ? rs.ComponentLibraryValidator.Validate(libraryName, parameterCount) : rs.ComponentLibraryValidator.Validate(libraryName, libraryMethodName, parameterCount);
+                return GetValidatorResponse(libraryName, libraryMethodName, parameterCount);
             }
             else
             {
@@ -200,12 +199,18 @@ namespace Prirenor.RulesAnalysis.Cache
                 }
                 else
                 {
-                    // A null method name checks the class with the parameter count alone.
-                    ValidatorResponse result = libraryMethodName == null ? rs.ComponentLibraryValidator.Validate(libraryName, parameterCount) : rs.ComponentLibraryValidator.Validate(libraryName, libraryMethodName, parameterCount);
+                    ValidatorResponse result = GetValidatorResponse(libraryName, libraryMethodName, parameterCount);
                     validatorCache[key] = result;
                     return result;
                 }
             }
+        }
+        /// <summary>
+        /// A null method name checks the class with the parameter count alone.
+        /// </summary>
+        ValidatorResponse GetValidatorResponse(string libraryName, string libraryMethodName, int parameterCount)
+        {
+            return libraryMethodName == null ? rs.ComponentLibraryValidator.Validate(libraryName, parameterCount) : rs.ComponentLibraryValidator.Validate(libraryName, libraryMethodName, parameterCount);
         }
         #endregion
     }

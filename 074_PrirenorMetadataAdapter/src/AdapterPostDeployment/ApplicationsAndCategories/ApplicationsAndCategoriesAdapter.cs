@@ -41,14 +41,9 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategor
 		public IEnumerable<IRelationalObject> GetRelationalObjects(CatalogObjectsSet catalogObjectsSet, IRelationalObjectUtil relationalObjectUtil, CConfiguration cConfiguration)
 		{
 			var relationalObjects = new List<IRelationalObject>();
-			var dataProvider = _dataProviderFactory.CreateDataProvider(cConfiguration);
-			try
+			using (var dataProvider = _dataProviderFactory.CreateDataProvider(cConfiguration))
 			{
 				relationalObjects.AddRange(AdaptApplications(relationalObjectUtil, dataProvider, catalogObjectsSet.ApplicationsCatalog));
-			}
-			finally
-			{
-				(dataProvider as IDisposable)?.Dispose();
 			}
 			relationalObjects.AddRange(AdaptCategories(relationalObjectUtil, catalogObjectsSet.CategoriesCatalog));
 			return relationalObjects;
@@ -165,14 +160,9 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.ApplicationsAndCategor
 			// the scripts are built from.
 			var relationalObjects = new List<IRelationalObject>();
 
-			var dataProvider = _dataProviderFactory.CreateDataProvider(configuration);
-			try
+			using (var dataProvider = _dataProviderFactory.CreateDataProvider(configuration))
 			{
 				relationalObjects.AddRange(AdaptApplications(relationGuidId, dataProvider, catalogApplications));
-			}
-			finally
-			{
-				(dataProvider as IDisposable)?.Dispose();
 			}
 			relationalObjects.AddRange(AdaptCategories(relationGuidId, catalogCategories));
 

@@ -36,11 +36,9 @@ namespace Prirenor.Metadata.Adapter.Process.SequenceFlow
             // boundary event does not stay once the source is an ordinary task.
             transitionRelational.idTransitionType = defaultTransitionType;
 
-            // With no source reference, the type is forced to 1 even if a nonzero value was set
-            // before.
+            // With no source reference, the default stays.
             if (sourceReference == null)
             {
-                transitionRelational.idTransitionType = defaultTransitionType;
                 return;
             }
 

@@ -22,7 +22,6 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
         /// These fields are set in GetQuery and read in BuildModel, so one instance holds state
         /// between the two calls and must not serve concurrent requests.
         /// </summary>
-        private int _baseYear = 0;
         private int _baseMonth = 0;
         private int _baseDay = 0;
 
@@ -107,7 +106,6 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart
         {
             this._baseDay = dateFrom.Day;
             this._baseMonth = dateFrom.Month;
-            this._baseYear = dateFrom.Year;
         }
 
         #endregion

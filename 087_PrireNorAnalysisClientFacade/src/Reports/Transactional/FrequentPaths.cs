@@ -117,20 +117,7 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             else
             {
                 FilterParameter parameter = (FilterParameter)reportParameters;
-                // The random suffix keeps concurrent requests from sharing one temporary table
-                // name.
-                var temporalTableID = Guid.NewGuid().ToString("N");
-                string nameTable = String.Format("TEMP_TRAN_{0}", temporalTableID);
-                List<TransitionLogInfo> transitionLogEntries = new List<TransitionLogInfo>();
-
-                List<int> idTransitionList = GetIdTransitions(parameter.ReportFilters.Process.Id);
-                transitionLogEntries.AddRange(ServiceLocator.GlobalLazyComponentForLegacyCode<TransitionLogService>.Service.GetTransitionLog(idTransitionList));
-
-                // ChainedAction runs the create, query and drop steps in that order, so the table
-                // exists before the query and is dropped afterwards.
-                data = LocalSQLUtils.ChainedAction(
-                   () => CreateAndPopulateTemporalTableTransitionLog(nameTable, transitionLogEntries),
-                   () =>
+                data = RunOnTemporalTransitionLog(parameter.ReportFilters.Process.Id, nameTable =>
                    {
                        QuerySentence sentence = GetQuery(reportParameters, dbHelper, credential);
 
@@ -141,16 +128,44 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
                                dataProvider.AddParameter(param.Name, param.DataType, param.Size, param.Value);
                            }
                        }
-                       // This replace has to match the FROM text in the query field character for
-                       // character, spaces included; if that text changes, the query silently
-                       // reads the real TRANSITIONLOG again.
-                       var sqlTransaction = sentence.Query.Replace("    FROM TRANSITIONLOG tl  ", "    FROM " + nameTable + " tl  ");
-                       return dataProvider.RunQuery(sqlTransaction, "Report").Tables["Report"];
-                   },
-                   () => DropTemporalTableTransitionLog(nameTable)
-                   );
+                       return dataProvider.RunQuery(ReadTemporalTable(sentence.Query, nameTable), "Report").Tables["Report"];
+                   });
             }
             return BuildModel(data);
+        }
+
+        /// <summary>
+        /// Copies the workflow's transition log entries from the log service into a new temporary
+        /// table, runs the query given its name, and drops the table again.
+        /// </summary>
+        private DataTable RunOnTemporalTransitionLog(int idWorkflow, Func<string, DataTable> runQuery)
+        {
+            // The random suffix keeps concurrent requests from sharing one temporary table
+            // name.
+            var temporalTableID = Guid.NewGuid().ToString("N");
+            string nameTable = String.Format("TEMP_TRAN_{0}", temporalTableID);
+            List<TransitionLogInfo> transitionLogEntries = new List<TransitionLogInfo>();
+
+            List<int> idTransitionList = GetIdTransitions(idWorkflow);
+            transitionLogEntries.AddRange(ServiceLocator.GlobalLazyComponentForLegacyCode<TransitionLogService>.Service.GetTransitionLog(idTransitionList));
+
+            // ChainedAction runs the create, query and drop steps in that order, so the table
+            // exists before the query and is dropped afterwards.
+            return LocalSQLUtils.ChainedAction(
+               () => CreateAndPopulateTemporalTableTransitionLog(nameTable, transitionLogEntries),
+               () => runQuery(nameTable),
+               () => DropTemporalTableTransitionLog(nameTable)
+               );
+        }
+
+        /// <summary>
+        /// This replace has to match the FROM text in the query field character for character,
+        /// spaces included; if that text changes, the query silently reads the real TRANSITIONLOG
+        /// again.
+        /// </summary>
+        private static string ReadTemporalTable(string query, string nameTable)
+        {
+            return query.Replace("    FROM TRANSITIONLOG tl  ", "    FROM " + nameTable + " tl  ");
         }
 
         /// <summary>
@@ -327,18 +342,12 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional
             }
             else
             {
-                string nameTable = String.Format("TEMP_TRAN_{0}", Guid.NewGuid().ToString("N"));
-                var transitionLogEntries = new List<TransitionLogInfo>(ServiceLocator.GlobalLazyComponentForLegacyCode<TransitionLogService>.Service.GetTransitionLog(GetIdTransitions(reportParameters.ReportFilters.Process.Id)));
-                var cloudSentence = new QuerySentence(sentence.Query.Replace("    FROM TRANSITIONLOG tl  ", "    FROM " + nameTable + " tl  "));
-                foreach (var param in sentence.Params)
-                {
-                    cloudSentence.Params.Add(param);
-                }
-                data = LocalSQLUtils.ChainedAction(
-                   () => CreateAndPopulateTemporalTableTransitionLog(nameTable, transitionLogEntries),
-                   () => GetData(cloudSentence, "data"),
-                   () => DropTemporalTableTransitionLog(nameTable)
-                   );
+                data = RunOnTemporalTransitionLog(reportParameters.ReportFilters.Process.Id, nameTable =>
+                   {
+                       var cloudSentence = new QuerySentence(ReadTemporalTable(sentence.Query, nameTable));
+                       cloudSentence.Params.AddRange(sentence.Params);
+                       return GetData(cloudSentence, "data");
+                   });
             }
 
             // Calling the ProcessPathHelper

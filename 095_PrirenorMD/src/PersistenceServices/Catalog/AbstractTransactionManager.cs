@@ -54,10 +54,6 @@ namespace Prirenor.MD.PersistenceServices.Catalog
                 {
                     DoRollback();
                 }
-                catch (Exception)
-                {
-                    throw;
-                }
                 finally
                 {
                     // Cleared whatever DoRollback does, so a new transaction can always begin

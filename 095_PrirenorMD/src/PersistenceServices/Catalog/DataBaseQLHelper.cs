@@ -119,8 +119,6 @@ namespace Prirenor.MD.PersistenceServices.Catalog
         /// </summary>
         public void LoadReferences(List<CatalogObject> catalogObjectList, IQueryBuilder queryBuilder, Select select, IFileRepository repository)
         {
-            var dataProvider = _dataProviderFactory.GetDataProvider();
-
             List<CatalogObject> catalogObjectsWithoutReferences;
 
             // The setting must be exactly "false" (case-sensitive). Any other value, including a
@@ -137,11 +135,9 @@ namespace Prirenor.MD.PersistenceServices.Catalog
 
             // The filtered list only decides whether the reference query runs. The update below
             // still applies to the whole catalogObjectList.
-            if (!catalogObjectsWithoutReferences.Any())
-            {
-                dataProvider.Dispose();
-                return;
-            }
+            if (!catalogObjectsWithoutReferences.Any()) return;
+
+            var dataProvider = _dataProviderFactory.GetDataProvider();
 
             var referencesList = new List<Reference>();
 

@@ -53,18 +53,11 @@ namespace Prirenor.Metadata.BusinessRules.Policies
 		{
 			ArrayList conditions = new ArrayList();
 			// Every child node is loaded. Any failure, such as a missing library function
-			// (BusinessPolicyCantLoadException), is rethrown, so no condition is dropped.
+			// (BusinessPolicyCantLoadException), reaches the caller, so no condition is dropped.
 			foreach(XmlNode node in conditionsNode.ChildNodes)
 			{
-				try
-				{
-					IConditionVO condition = loadCondition(node);
-					conditions.Add(condition);
-				}
-				catch(BusinessPolicyCantLoadException)
-				{
-					throw;
-				}
+				IConditionVO condition = loadCondition(node);
+				conditions.Add(condition);
 			}
 			return conditions;
 		}

@@ -43,15 +43,22 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Mapper
 
             if (entityCatalog.External != null)
             {
-                var entExmlSource = entityCatalog.External.SourceFilter;
-                // XML special characters are escaped, then single quotes are doubled, so the XML
-                // also carries SQL-style escaping, e.g. O'Brien becomes O''Brien.
-                entXml = entExmlSource.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
-                entXml = entXml.Replace("'", "''");
-                entXml = string.Format("<ENTITYEX><ExternalSourceFilter>{0}</ExternalSourceFilter></ENTITYEX>", entXml);
+                entXml = BuildEntXml(entityCatalog.External.SourceFilter);
             }
 
             return entXml;
+        }
+
+        /// <summary>
+        /// The EntityEx xml of an external source filter, from the metadata and from the catalog.
+        /// </summary>
+        internal static string BuildEntXml(string sourceFilter)
+        {
+            // XML special characters are escaped, then single quotes are doubled, so the XML
+            // also carries SQL-style escaping, e.g. O'Brien becomes O''Brien.
+            var entXml = sourceFilter.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
+            entXml = entXml.Replace("'", "''");
+            return string.Format("<ENTITYEX><ExternalSourceFilter>{0}</ExternalSourceFilter></ENTITYEX>", entXml);
         }
     }
 }

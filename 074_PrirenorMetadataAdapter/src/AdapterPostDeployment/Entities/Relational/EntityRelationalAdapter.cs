@@ -219,9 +219,7 @@ namespace Prirenor.Metadata.Adapter.AdapterPostDeployment.Entities.Relational
                     if (sourceFilter != null)
                     {
                         // Prepare the xml
-                        sourceFilter = sourceFilter.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;");
-                        sourceFilter = sourceFilter.Replace("'", "''");
-                        sourceFilter = string.Format("<ENTITYEX><ExternalSourceFilter>{0}</ExternalSourceFilter></ENTITYEX>", sourceFilter);
+                        sourceFilter = Mapper.EntityExMapper.BuildEntXml(sourceFilter);
                         // Each entity has at most one EntityEx row, so its stored GUID is keyed by
                         // entity id alone.
                         var guidEx = dictionaryEntityEx.ContainsKey(IdEnt) ? dictionaryEntityEx[IdEnt] : Guid.NewGuid();

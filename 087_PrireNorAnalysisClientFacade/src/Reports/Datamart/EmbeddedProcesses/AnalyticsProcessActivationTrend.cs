@@ -19,7 +19,6 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 		, IEmbeddedProcessSolver
 	{
 		private string _typeOfMeasure;
-		private int _baseYear;
 		private int _baseMonth;
 		private int _baseDay;
 
@@ -28,9 +27,10 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 		/// <summary>
 		/// Three UNION ALL branches read the same task's cases from open work items, closed work
 		/// items and the closed-case store; {0} is the date-part expression and {1} the unit name,
-		/// which becomes the result column read back by that name.
+		/// which becomes the result column read back by that name. {2} and {3} are the year and
+		/// month parts (the year again for YEAR, so a year is not split by month).
 		/// </summary>
-		internal const string Query = @"  SELECT       {0} AS {1},       COUNT(*) AS activations  FROM   (      SELECT cascreationdate       FROM (        SELECT wfc.*        FROM VWBA_WFE_WFCASE wfc        INNER JOIN WORKITEM wi on wfc.idcase = wi.idCase        WHERE wi.idTask = @taskId         ) c       {DIMENSION_JOIN}        WHERE 1=1       {DIMENSION_CONDITION}       AND cascreationDate >= @dateFrom       AND cascreationDate <= @dateTo       UNION ALL       SELECT cascreationdate       FROM (       SELECT wfc.*        FROM WFCASE wfc        INNER JOIN WORKITEMCL wi on wfc.idcase = wi.idCase        WHERE wi.idTask = @taskId         ) c       {DIMENSION_JOIN}        WHERE  1=1       {DIMENSION_CONDITION}       AND cascreationDate >= @dateFrom       AND cascreationDate <= @dateTo       UNION ALL       SELECT cascreationdate       FROM (       SELECT wfc.*        FROM BADSCLOSEDCASES wfc        INNER JOIN BADSCLOSEDCASEACTIVITIES wi on wfc.idcase = wi.idCase        WHERE wi.idTask = @taskId        ) c       {DIMENSION_JOIN}        WHERE  1=1       {DIMENSION_CONDITION}        AND cascreationDate >= @dateFrom       AND cascreationDate <= @dateTo   ) c  GROUP BY {0} ";
+		internal const string Query = @"  SELECT       {0} AS {1},       {2} AS activationYear,       {3} AS activationMonth,       COUNT(*) AS activations  FROM   (      SELECT cascreationdate       FROM (        SELECT wfc.*        FROM VWBA_WFE_WFCASE wfc        INNER JOIN WORKITEM wi on wfc.idcase = wi.idCase        WHERE wi.idTask = @taskId         ) c       {DIMENSION_JOIN}        WHERE 1=1       {DIMENSION_CONDITION}       AND cascreationDate >= @dateFrom       AND cascreationDate <= @dateTo       UNION ALL       SELECT cascreationdate       FROM (       SELECT wfc.*        FROM WFCASE wfc        INNER JOIN WORKITEMCL wi on wfc.idcase = wi.idCase        WHERE wi.idTask = @taskId         ) c       {DIMENSION_JOIN}        WHERE  1=1       {DIMENSION_CONDITION}       AND cascreationDate >= @dateFrom       AND cascreationDate <= @dateTo       UNION ALL       SELECT cascreationdate       FROM (       SELECT wfc.*        FROM BADSCLOSEDCASES wfc        INNER JOIN BADSCLOSEDCASEACTIVITIES wi on wfc.idcase = wi.idCase        WHERE wi.idTask = @taskId        ) c       {DIMENSION_JOIN}        WHERE  1=1       {DIMENSION_CONDITION}        AND cascreationDate >= @dateFrom       AND cascreationDate <= @dateTo   ) c  GROUP BY {0}, {2}, {3} ";
 
 		public AnalyticsProcessActivationTrend(
             IFilterDimensionManager dimensionSolver,
@@ -72,24 +72,6 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 		{
 			_baseDay = dateFrom.Day;
 			_baseMonth = dateFrom.Month;
-			_baseYear = dateFrom.Year;
-		}
-
-		private string GetBucketClause(IDatabaseHelper helper)
-		{
-			var clause = helper.GetDatePartClause("casCreationDate", "YEAR");
-			if (_typeOfMeasure.Equals("YEAR", StringComparison.InvariantCultureIgnoreCase))
-			{
-				return clause;
-			}
-
-			clause = string.Format(CultureInfo.InvariantCulture, "({0} * 100 + {1})", clause, helper.GetDatePartClause("casCreationDate", "MONTH"));
-			if (_typeOfMeasure.Equals("MONTH", StringComparison.InvariantCultureIgnoreCase))
-			{
-				return clause;
-			}
-
-			return string.Format(CultureInfo.InvariantCulture, "({0} * 100 + {1})", clause, helper.GetDatePartClause("casCreationDate", "DAY"));
 		}
 
 		public IModel GetEmbeddedProcessesInfo(IQueryParams parameters, IDatabaseHelper helper, ICredential credential)
@@ -111,8 +93,11 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 			namedQuery = string.Format(
                 CultureInfo.InvariantCulture,
                 namedQuery, 
-                GetBucketClause(helper),
-                _typeOfMeasure);
+                helper.GetDatePartClause("casCreationDate", _typeOfMeasure),
+                _typeOfMeasure,
+                helper.GetDatePartClause("casCreationDate", "YEAR"),
+                helper.GetDatePartClause("casCreationDate",
+                    _typeOfMeasure.Equals("YEAR", StringComparison.InvariantCultureIgnoreCase) ? "YEAR" : "MONTH"));
 			// The query compares with <= @dateTo, so one day is added to include cases created at
 			// any time on the last selected day.
 			var dateToNextDay = dateTo.AddDays(1);
@@ -136,20 +121,12 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Datamart.EmbeddedProcesses
 							Date = new DateModel
 							{
 								Day = _typeOfMeasure.Equals("DAY", StringComparison.InvariantCultureIgnoreCase) ?
-									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) % 100 :
-									_baseDay,
-								Month = _typeOfMeasure.Equals("MONTH", StringComparison.InvariantCultureIgnoreCase) ?
-									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) % 100 :
-									_typeOfMeasure.Equals("DAY", StringComparison.InvariantCultureIgnoreCase) ?
-									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) / 100 % 100 :
-									_baseMonth,
-								Year = _typeOfMeasure.Equals("YEAR", StringComparison.InvariantCultureIgnoreCase) ?
 									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) :
-									_typeOfMeasure.Equals("MONTH", StringComparison.InvariantCultureIgnoreCase) ?
-									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) / 100 :
-									_typeOfMeasure.Equals("DAY", StringComparison.InvariantCultureIgnoreCase) ?
-									Convert.ToInt32(row[_typeOfMeasure], CultureInfo.InvariantCulture) / 10000 :
-									_baseYear
+									_baseDay,
+								Month = !_typeOfMeasure.Equals("YEAR", StringComparison.InvariantCultureIgnoreCase) ?
+									Convert.ToInt32(row["activationMonth"], CultureInfo.InvariantCulture) :
+									_baseMonth,
+								Year = Convert.ToInt32(row["activationYear"], CultureInfo.InvariantCulture)
 							}
 						}).ToList();
 

@@ -17,7 +17,6 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
         /// These fields are set per call, so one instance must not serve concurrent requests.
         /// </summary>
         private string _typeOfMeasure;
-        private int _baseYear;
         private int _baseMonth;
         private int _baseDay;
         private readonly ICaseIdentifierService _caseIdentifierService;
@@ -105,7 +104,6 @@ namespace PrireNor.Analysis.ClientFacade.Reports.Transactional.EmbeddedProcesses
         {
             _baseDay = dateFrom.Day;
             _baseMonth = dateFrom.Month;
-            _baseYear = dateFrom.Year;
         }
 
         public IModel GetEmbeddedProcessesInfo(IQueryParams parameters, IDatabaseHelper helper, PrireNor.Defs.ICredential credential)

@@ -89,7 +89,7 @@ namespace Prirenor.DataStore.Extract.Full.Facts
         public void FillFact(CConfiguration source, CConfiguration target)
         {
             PrepareFunctions(source, target);
-            ExecuteSingleQuery(target, "TRUNCATE TABLE " + FactName);
+            TruncateTable(target);
             ExecuteSingleQuery(target, GetFactClosedCases(source));
         }
 

@@ -231,26 +231,17 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
             {
                 string[] expValues = null;
 
-                if (comparisonOperator == ExpressionOperator.In)
+                if (comparisonOperator == ExpressionOperator.In || comparisonOperator == ExpressionOperator.Like)
                 {
-                    // " IN " is four characters, hence the +4 offset to the right operand.
-                    int indexOfInWord = expression.ToUpper().IndexOf(" IN ");
+                    // The word is found in any case, and the right operand starts after it: " IN "
+                    // is four characters and " LIKE" five.
+                    string operatorWord = comparisonOperator == ExpressionOperator.In ? " IN " : " LIKE";
+                    int indexOfWord = expression.ToUpper().IndexOf(operatorWord);
 
                     expValues = new string[]
                                         {
-                                            expression.Substring(0, indexOfInWord),
-                                            expression.Substring(indexOfInWord + 4, expression.Length - indexOfInWord - 4)
-                                        };
-                }
-                else if (comparisonOperator == ExpressionOperator.Like)
-                {
-                    // " LIKE" is five characters, hence the +5 offset to the right operand.
-                    int indexOfLikeWord = expression.ToUpper().IndexOf(" LIKE");
-
-                    expValues = new string[]
-                                        {
-                                            expression.Substring(0, indexOfLikeWord),
-                                            expression.Substring(indexOfLikeWord + 5, expression.Length - indexOfLikeWord - 5)
+                                            expression.Substring(0, indexOfWord),
+                                            expression.Substring(indexOfWord + operatorWord.Length, expression.Length - indexOfWord - operatorWord.Length)
                                         };
                 }
                 else
