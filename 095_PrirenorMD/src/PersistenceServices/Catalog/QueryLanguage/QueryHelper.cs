@@ -164,8 +164,12 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
         {
             if (expNode.Operator == ExpressionOperator.Or || expNode.Operator == ExpressionOperator.And)
             {
-                // The non-short-circuit | evaluates both sides and returns true if either holds,
-                // so And nodes combine with the same rule as Or.
+                // The non-short-circuit operators evaluate both sides; And requires both to hold,
+                // Or requires either.
+                if (expNode.Operator == ExpressionOperator.And)
+                {
+                    return EvalWhereTags(catalogObject, expNode.LeftNode, repository) & EvalWhereTags(catalogObject, expNode.RightNode, repository);
+                }
                 return EvalWhereTags(catalogObject, expNode.LeftNode, repository) | EvalWhereTags(catalogObject, expNode.RightNode, repository);
             }
             else if (expNode.Operator != ExpressionOperator.None)
@@ -175,7 +179,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                 // compareValue; it throws if neither or both sides name a tag.
                 Guid tagId = _queryUtil.GetTagId(catalogObject.Type, expNode, repository, ref compareValue);
                 // Yields null when the object has no value for this tag; the In branch then
-                // dereferences it.
+                // treats it as no match.
                 IndexValue tag = catalogObject.Tags.Find(index => index.TagType.CompareTo(tagId) == 0);
 
                 if (expNode.Operator == ExpressionOperator.In)
@@ -186,7 +190,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
                     {
                         // Membership is an exact, case-sensitive string match against the tag's
                         // stored value, after quotes are stripped from each list entry.
-                        return valuesOperatorIn.Contains(tag.Value);
+                        return tag != null && valuesOperatorIn.Contains(tag.Value);
                     }
                 }
                 else if (expNode.Operator == ExpressionOperator.Like)
