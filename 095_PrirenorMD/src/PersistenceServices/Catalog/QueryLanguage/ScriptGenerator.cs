@@ -2,6 +2,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
 {
     using System;
     using System.Collections.Generic;
+    using System.Runtime.CompilerServices;
     using System.Text;
     using Prirenor.Catalog;
     using Prirenor.Catalog.Entities;
@@ -301,6 +302,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
         /// the generated script information
         /// </returns>
         /// <exception cref="System.ArgumentException">The changeSet is empty or null.</exception>
+        [MethodImpl(MethodImplOptions.Synchronized)]
         public List<QLScript> CreateScript(ChangeSet changeSet, Guid workSpace)
         {
             // A null or empty action list is rejected before any state is reset, so an earlier
@@ -346,8 +348,8 @@ namespace Prirenor.MD.PersistenceServices.Catalog.QueryLanguage
         /// </summary>
         public void CleanBlobUpdates()
         {
-            // Uses the field directly, so it throws if nothing has touched BlobUpdates before.
-            _blobUpdates.Clear();
+            // Goes through BlobUpdates, so the list is created if nothing has touched it before.
+            BlobUpdates.Clear();
         }
 
         #endregion
