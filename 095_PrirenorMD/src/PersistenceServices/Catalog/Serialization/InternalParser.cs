@@ -42,9 +42,8 @@ internal class InternalParser : ParserBase, IParser
         }
 
         node = doc.CreateNode(XmlNodeType.Element, "Name", string.Empty);
-        // Setting InnerXml parses the name as markup, so a name holding '<' or '&' will throw or
-        // add elements instead of text.
-        node.InnerXml = obj.Name;
+        // Setting InnerText stores the name as literal text, so '<' or '&' are escaped.
+        node.InnerText = obj.Name;
         doc.DocumentElement.AppendChild(node);
 
         node = doc.CreateNode(XmlNodeType.Element, "DeployOnParent", string.Empty);
