@@ -119,7 +119,7 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Serialization.Json
 
                 contextToReplace.Replace(value);
             }
-            else if (scopedToReplace != null)
+            if (scopedToReplace != null)
             {
                 Guid pointerId = new Guid(scopedToReplace.ToString());
                 JValue value = new JValue(obj.References.Find(p => p.Pointer == pointerId).Target);
