@@ -72,9 +72,9 @@ namespace Prirenor.MD.PersistenceServices.Catalog.Serialization
                     {
                         Guid reference = Guid.NewGuid();
                         Reference r = new Reference(reference, obj.Id, new Guid(node.InnerText));
-                        // Replaces all of the parent's contents with a single element named after
-                        // the node, so any sibling nodes under that parent are lost.
-                        node.ParentNode.InnerXml = string.Format("<{0}>{1}</{0}>", node.Name, reference);
+                        // Replaces the node's contents with the reference id, leaving any
+                        // sibling nodes under the same parent in place.
+                        node.InnerXml = string.Format("{0}", reference);
                         obj.References.Add(r);
                     }
                 }
