@@ -517,7 +517,7 @@ namespace PrireNor.WFES.Query
             oClone.m_sAttributeId = m_sAttributeId;
 
             // output related members
-            if (m_iSortOrder > 0)
+            if (m_iOutputOrder > 0 || m_iSortOrder > 0)
             {
                 oClone.m_sDisplayAttrib = m_sDisplayAttrib;
                 oClone.m_sColumnHeader = m_sColumnHeader;
