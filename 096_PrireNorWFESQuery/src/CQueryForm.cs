@@ -33,12 +33,12 @@ namespace PrireNor.WFES.Query
 		#region Constructors & Destructor
 
 		/// <summary>
-		/// Loads with -1 as the form id, which reaches the database lookup and throws not-found
-		/// unless a form with that id exists.
+		/// Uses -1 as the form id and loads nothing from the database.
 		/// </summary>
 		internal CQueryForm()
 		{
-            this.InternalGetQueryForm(-1, -1);   
+            this.InitializeMembers();
+            this.Id = -1;
         }
 
         /// <summary>

@@ -92,8 +92,9 @@ namespace PrireNor.WFES.Query
         /// </summary>
         internal CStoredQuery()
         {
-            // Uses -1 as the id, which throws not-found unless a stored query with that id exists.
-            this.InternalGetStoredQuery(-1);
+            // Uses -1 as the id and loads nothing from the database.
+            this.InitializeMembers();
+            this.m_idStoredQuery = -1;
         }
 
         /// <summary>

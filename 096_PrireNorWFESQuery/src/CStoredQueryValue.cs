@@ -71,8 +71,9 @@ namespace PrireNor.WFES.Query
         /// </summary>
         internal CStoredQueryValue()
         {
-            // Passes -1 as the id, which throws not-found unless a value row with that id exists.
-            this.InternalGetStoredQueryValue(-1);
+            // Uses -1 as the id and loads nothing from the database.
+            this.InitializeMembers();
+            this.m_idStoredQueryValue = -1;
         }
 
         /// <summary>
