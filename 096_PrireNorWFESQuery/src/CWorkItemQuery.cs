@@ -2030,7 +2030,7 @@ namespace PrireNor.WFES.Query
             }
 
             var taskColumn = dtTasks?.Columns["idApplication"];
-            if (taskColumn != null)
+            if (taskColumn != null && taskColumn != caseColumn)
             {
                 taskColumn.ExtendedProperties.Add(QueryConsts.OutputOrderProperty, (short)0);
                 taskColumn.ExtendedProperties.Add(QueryConsts.ColumnHeaderProperty, string.Empty);
