@@ -80,14 +80,19 @@ namespace PrireNor.WFES.Query.DA
         internal string CreateStringAliasColumn(string tableAlias, string stringColumn, HashSet<string> htAliases)
         {
             // With QuerySOA_RemoveColumnsPrefix true the bare column name is used with no length
-            // trimming or duplicate check, and HashSet.Add silently ignores a repeated name, so
-            // two such columns can share an alias.
+            // trimming; a name already taken gets a numeric suffix so each alias stays unique.
             var alias = string.Empty;
 
             // If QuerySOA_RemoveColumnsPrefix setting is setted to true, not add alias prefix
             if (CSettingsFactory.Settings["QuerySOA_RemoveColumnsPrefix"] != null && System.Convert.ToBoolean(CSettingsFactory.Settings["QuerySOA_RemoveColumnsPrefix"]))
             {
                 alias = stringColumn;
+                int iConsecutiveAlias = 1;
+                while (htAliases.Contains(alias))
+                {
+                    alias = stringColumn + iConsecutiveAlias;
+                    iConsecutiveAlias++;
+                }
             }
             else
             {
