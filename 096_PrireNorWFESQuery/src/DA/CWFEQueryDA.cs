@@ -622,6 +622,7 @@ namespace PrireNor.WFES.Query.DA
             // Creates data table
             DataTable dtTRAILINFO = new DataTable("TRAILINFO");
             // Define columns
+            dtTRAILINFO.Columns.Add("idTransition", typeof(int));
             dtTRAILINFO.Columns.Add("trName", typeof(string));
             dtTRAILINFO.Columns.Add("trDisplayName", typeof(string));
             dtTRAILINFO.Columns.Add("trDescription", typeof(string));
@@ -661,7 +662,7 @@ namespace PrireNor.WFES.Query.DA
             dtTRAILINFO.Columns.Add("IdTaskFromTask", typeof(int));
             dtTRAILINFO.Columns.Add("guidTaskFrom", typeof(Guid));
             dtTRAILINFO.Columns.Add("guidTaskTo", typeof(Guid));
-            dtTRAILINFO.Columns.Add("idTaskTo", typeof(int));
+            dtTRAILINFO.Columns.Add("IdTaskToTask", typeof(int));
             dtTRAILINFO.Columns.Add("tskNameTo", typeof(string));
 
             // Positional insert. Every value must line up with its column, and DataTable.Rows.Add
@@ -671,7 +672,7 @@ namespace PrireNor.WFES.Query.DA
             {
                 //Add new rows
                 dtTRAILINFO.Rows.Add(
-                        info.IdTransition,
+                        info.IdTransitionTr,
                         info.TrName,
                         info.TrDisplayname,
                         info.TrDescription,
@@ -684,7 +685,7 @@ namespace PrireNor.WFES.Query.DA
                         info.DiagramWidth,
                         info.DiagramHeight,
                         info.TrDefaultOption,
-                        info.IdTransitionType,
+                        info.IdTransitionTypeTrans,
                         info.DplyTransition,
                         info.TrStartPort,
                         info.TrendPort,
@@ -694,7 +695,7 @@ namespace PrireNor.WFES.Query.DA
                         info.IdWorkItemTo,
                         info.IdCase,
                         info.TlEntryDate,
-                        info.IdUser,
+                        info.IdUserTo,
                         info.FullName,
                         info.UserName,
                         info.Domain,
@@ -708,6 +709,8 @@ namespace PrireNor.WFES.Query.DA
                         info.IdParentPosition,
                         info.GuidPosition,
                         info.TskNameFrom,
+                        info.IdTaskFrom,
+                        info.GuidTaskFrom,
                         info.GuidTaskTo,
                         info.IdTaskTo,
                         info.TskNameTo
