@@ -336,7 +336,7 @@ namespace PrireNor.WFES.Query.DA
 			{
 				if (!htPVJoined.Contains(idApp))
 				{
-					bAddTableJoin = false;
+					bAddTableJoin = true;
 					sJoinName = PVTableAlias;
 					sJoinClauseOpen = string.Format("{0} ", sTable.Replace(PVPrefixToken, AppOpenTablePrefix), sTable.Replace(PVPrefixToken, AppClosedTablePrefix));
 					// For the closed clauses, the PV source is the union of the open and closed
