@@ -277,7 +277,7 @@ namespace PrireNor.WFES.Query.DA
 			string sTableCol = string.Format("{0}.{1}", sTableName, oParam.AttributePath);
 
 			// Only the Favorites branch writes the ref argument.
-			_sCondType = BuildConditionForQueryParam(oParam, _queryParams, sTableCol, ref sTableCol, temporalTableManager);
+			_sCondType = BuildConditionForQueryParam(oParam, _queryParams, sTableCol, ref _sCondClosed, temporalTableManager);
 
 			if ((oParam.AdditionalFilterQueryParam != null) && oParam.AdditionalFilterQueryParam.Any())
 			{
@@ -380,8 +380,8 @@ namespace PrireNor.WFES.Query.DA
 								{
 									// Drops an "AS alias" part so only the column expression is
 									// tested for NULL.
-									string displayAttribAux = oParam.DisplayAttrib.Contains("AS") ?
-										oParam.DisplayAttrib.Split(new[] { "AS" }, StringSplitOptions.None)[0].TrimEnd() : oParam.DisplayAttrib;
+									string displayAttribAux = oParam.DisplayAttrib.Contains(" AS ") ?
+										oParam.DisplayAttrib.Split(new[] { " AS " }, StringSplitOptions.None)[0].TrimEnd() : oParam.DisplayAttrib;
 									sTableColAux = sTableCol.Split('.')[0] + "." + displayAttribAux;
 								}
 
