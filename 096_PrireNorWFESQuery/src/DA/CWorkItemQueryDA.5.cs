@@ -337,9 +337,9 @@ internal partial class CWorkItemQueryDA : IDisposable
                     }
 
 
-                    // Each value becomes its own "column LIKE param" term joined by OR, and the
-                    // whole group is parenthesised so the trailing AND binds correctly.
-                    sWhere = string.Join($" OR {checkField}", GetSQLParameterArray(m_arrSQLParam, loParam, eDataType, oAttrib.MaxLength, useUpperCase));
+                    // Each value becomes its own "column LIKE param" term joined by OR (AND when
+                    // excluding), and the whole group is parenthesised so the trailing AND binds correctly.
+                    sWhere = string.Join($" {(oParam.Include ? "OR" : "AND")} {checkField}", GetSQLParameterArray(m_arrSQLParam, loParam, eDataType, oAttrib.MaxLength, useUpperCase));
                     sWhere = $"({checkField} {sWhere}) AND ";
                 }
                 break;
@@ -409,15 +409,15 @@ internal partial class CWorkItemQueryDA : IDisposable
                             // with" (a trailing %), and any other value means "contains".
                             if (param.WildcardPosition == 0)
                             {
-                                sMWConditions.AppendFormat("{0} {1}LIKE {2}{3}", alias, param.Include ? "" : "NOT ", GetSQLParameter(m_arrSQLParam, "%" + param.Values[i], eDataType), (i < param.Values.Count - 1) ? " OR " : "");
+                                sMWConditions.AppendFormat("{0} {1}LIKE {2}{3}", alias, param.Include ? "" : "NOT ", GetSQLParameter(m_arrSQLParam, "%" + param.Values[i], eDataType), (i < param.Values.Count - 1) ? (param.Include ? " OR " : " AND ") : "");
                             }
                             else if (param.WildcardPosition == 1)
                             {
-                                sMWConditions.AppendFormat("{0} {1}LIKE {2}{3}", alias, param.Include ? "" : "NOT ", GetSQLParameter(m_arrSQLParam, param.Values[i] + "%", eDataType), (i < param.Values.Count - 1) ? " OR " : "");
+                                sMWConditions.AppendFormat("{0} {1}LIKE {2}{3}", alias, param.Include ? "" : "NOT ", GetSQLParameter(m_arrSQLParam, param.Values[i] + "%", eDataType), (i < param.Values.Count - 1) ? (param.Include ? " OR " : " AND ") : "");
                             }
                             else
                             {
-                                sMWConditions.AppendFormat("{0} {1}LIKE {2}{3}", alias, param.Include ? "" : "NOT ", GetSQLParameter(m_arrSQLParam, "%" + param.Values[i] + "%", eDataType), (i < param.Values.Count - 1) ? " OR " : "");
+                                sMWConditions.AppendFormat("{0} {1}LIKE {2}{3}", alias, param.Include ? "" : "NOT ", GetSQLParameter(m_arrSQLParam, "%" + param.Values[i] + "%", eDataType), (i < param.Values.Count - 1) ? (param.Include ? " OR " : " AND ") : "");
                             }
                         }
                         if (param.Values.Count > 1)
@@ -708,9 +708,9 @@ internal partial class CWorkItemQueryDA : IDisposable
             else
             {
 
-                // The expression before the first "AS" is taken as the display column. The match
-                // is case-sensitive and can also hit "AS" inside a name.
-                string displayAttribName = oParam.DisplayAttrib.Contains("AS") ? oParam.DisplayAttrib.Split(new[] { "AS" }, StringSplitOptions.None)[0].TrimEnd() : oParam.DisplayAttrib;
+                // The expression before the first " AS " is taken as the display column. The match
+                // is case-sensitive.
+                string displayAttribName = oParam.DisplayAttrib.Contains(" AS ") ? oParam.DisplayAttrib.Split(new[] { " AS " }, StringSplitOptions.None)[0].TrimEnd() : oParam.DisplayAttrib;
                 string[] aux = sColName.Split('.');
                 // The table alias is kept and only the column part is swapped for the display
                 // column.
