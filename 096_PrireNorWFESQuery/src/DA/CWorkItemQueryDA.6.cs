@@ -78,12 +78,11 @@ namespace PrireNor.WFES.Query.DA
 			}
 			else
 			{
-				// The Include flag adds a second NOT here, so an excluding parameter turns into
-				// "NOT NOT IN".
+				// The Include flag decides whether the values are excluded (NOT IN) or matched (IN).
 				return string.Format(
-					"{0} {1} NOT IN({2}) AND "
+					"{0} {1} IN({2}) AND "
 				   ,sColName
-				   ,oParam.Include ? string.Empty : "NOT"
+				   ,oParam.Include ? "NOT" : string.Empty
 				   ,string.Join(",", GetSQLParameterArray(
 							queryParams
 						  , oParam.Values
@@ -241,11 +240,13 @@ namespace PrireNor.WFES.Query.DA
 				sColName = "UPPER(" + sColName + ")";
 			}
 
+			// Excluding values must match none of them, so the terms are joined by AND.
+			string sJoin = oParam.Include ? " OR " : " AND ";
 			foreach (string sValue in oParam)
 			{
 				sbClause.Append("(");
 				sbClause.Append(sColName);
-				sbClause.Append((oParam.Include ? string.Empty : "NOT") + " LIKE ");
+				sbClause.Append((oParam.Include ? string.Empty : " NOT") + " LIKE ");
 				if (useUpperCase)
 				{
 					sbClause.Append("UPPER(");
@@ -258,12 +259,12 @@ namespace PrireNor.WFES.Query.DA
 					sbClause.Append(GetSQLParameter(sqlParams, sValue + "%", oParam.DataType, oParam.MaxLength));
 				}
 
-				sbClause.Append(") OR ");
+				sbClause.Append(")" + sJoin);
 			}
 
-			// Removing the last four characters drops the trailing " OR ", which assumes at least
+			// Removing the trailing join drops the last " OR " (or " AND "), which assumes at least
 			// one value; with none the "( " prefix would be cut away.
-			return sbClause.Remove(sbClause.Length - 4, 4).Append(" ) AND ").ToString();
+			return sbClause.Remove(sbClause.Length - sJoin.Length, sJoin.Length).Append(" ) AND ").ToString();
 		}
 
         /// <summary>
@@ -291,9 +292,9 @@ namespace PrireNor.WFES.Query.DA
              */
             if (oParam.UseDisplayAttribAsFilter)
             {
-                // A display attribute such as "X AS Y" is cut at the first "AS" so that the source
+                // A display attribute such as "X AS Y" is cut at the first " AS " so that the source
                 // expression is kept and the alias dropped.
-                var AttributeAlias = oParam.DisplayAttrib.Contains("AS") ? oParam.DisplayAttrib.Split(new string[] { "AS" }, StringSplitOptions.None)[0].TrimEnd() : oParam.DisplayAttrib;
+                var AttributeAlias = oParam.DisplayAttrib.Contains(" AS ") ? oParam.DisplayAttrib.Split(new string[] { " AS " }, StringSplitOptions.None)[0].TrimEnd() : oParam.DisplayAttrib;
                 sColName = sColName.Split('.')[0] + "." + AttributeAlias;
 
                 // Display filters swap in their own values and always compare as strings with no
@@ -303,6 +304,8 @@ namespace PrireNor.WFES.Query.DA
                 maxlength = 0;
             }
 
+            // As in the like clause, excluded values are joined by AND.
+            string sJoin = oParam.Include ? " OR " : " AND ";
             foreach (string sValue in values)
             {
                 // Position 1 gives "value%", position 2 gives "%value%", and any other position
@@ -330,11 +333,11 @@ namespace PrireNor.WFES.Query.DA
 				{
 					sbClause.Append(GetSQLParameter(sqlParams, filter, type, maxlength));
 				}
-				sbClause.Append(") OR ");
+				sbClause.Append(")" + sJoin);
             }
 
-            // As in the like clause, this drops the last " OR " and relies on at least one value.
-            return sbClause.Remove(sbClause.Length - 4, 4).Append(" ) AND ").ToString();
+            // As in the like clause, this drops the last join and relies on at least one value.
+            return sbClause.Remove(sbClause.Length - sJoin.Length, sJoin.Length).Append(" ) AND ").ToString();
         }
 
 		/// <summary>
@@ -428,7 +431,7 @@ namespace PrireNor.WFES.Query.DA
 					sbClause.Append(sColName);
 					// With Include false, "NOT" lands right before " BETWEEN ", giving "col NOT
 					// BETWEEN a AND b".
-					sbClause.Append(oParam.Include ? string.Empty : "NOT");
+					sbClause.Append(oParam.Include ? string.Empty : " NOT");
 					sbClause.Append(" BETWEEN ");
 
 					if (oFilterRange.From is DateTime)
@@ -618,14 +621,14 @@ namespace PrireNor.WFES.Query.DA
 				sbSortStatement.Insert(0, "( ").Remove(sbSortStatement.Length - 4, 4).Append(" ) AND ");
 				if (eAddTo == EAddToClauses.Open || eAddTo == EAddToClauses.Both)
 				{
-					m_sbOpenWhere.Append(sbSortStatement.Replace(PVTableToken, "WFCASE").ToString());
+					m_sbOpenWhere.Append(sbSortStatement.ToString().Replace(PVTableToken, "WFCASE"));
 				}
 				if (eAddTo == EAddToClauses.Closed || eAddTo == EAddToClauses.Both)
 				{
-					// Replace changes the builder itself, so once the first call has swapped the
-					// token the second call finds nothing left to replace.
-					m_sbClosedWhere.Append(sbSortStatement.Replace(PVTableToken, "WFCASECL").ToString());
-					m_sbClosedCasesWhere.Append(sbSortStatement.Replace(PVTableToken, "WFCASECL").ToString());
+					// The token is replaced on a copy of the text, so the builder keeps it for each
+					// clause.
+					m_sbClosedWhere.Append(sbSortStatement.ToString().Replace(PVTableToken, "WFCASECL"));
+					m_sbClosedCasesWhere.Append(sbSortStatement.ToString().Replace(PVTableToken, "WFCASECL"));
 				}
 			}
 		}
