@@ -337,6 +337,10 @@ namespace PrireNor.WFES.Query.DA
                         {
                             foreach (var addClause in additionalClauses.Values)
                             {
+                                if (addClause.Length <= 1)
+                                {
+                                    continue;
+                                }
                                 // Each additional group is closed the same way as the main clause
                                 // and written right after it. These groups are cleared only while
                                 // more items remain, so a later alias group reuses the same keys.
@@ -486,6 +490,7 @@ namespace PrireNor.WFES.Query.DA
             Hashtable htApps,
             string sPart)
         {
+            string sFormerAlias = sAlias;
             CFact oFact = oFormerEntity.Facts[sPart];
             switch (oFact.RelationType)
             {
@@ -501,15 +506,14 @@ namespace PrireNor.WFES.Query.DA
                         oEntity = oFact.RightEntity;
                         foreach (int idApp in htApps.Keys)
                         {
-                            // Each application's join starts from the current sAlias, so the alias
-                            // returned by one application feeds the left source of the next.
+                            // Each application's join starts from the same former alias.
                             sAlias = AddJoinClause(
                                 oEntity.Source,
                                 oEntity.EntityKeySource,
                                 oFormerEntity.Facts[sPart].Source,
                                 EntityKeyType.SurrogateKey,
                                 null,
-                                GetFactLeftEntitySource(oFormerEntity, sAlias),
+                                GetFactLeftEntitySource(oFormerEntity, sFormerAlias),
                                 oFormerEntity.SurrogateKey,
                                 oParam.Values.Count > 0,
                                 idApp);
@@ -527,7 +531,7 @@ namespace PrireNor.WFES.Query.DA
                                     oFormerEntity.SurrogateKey,
                                     EntityKeyType.SurrogateKey,
                                     null,
-                                    GetFactLeftEntitySource(oFormerEntity, sAlias),
+                                    GetFactLeftEntitySource(oFormerEntity, sFormerAlias),
                                     oFormerEntity.SurrogateKey,
                                     oParam.Values.Count > 0,
                                     idApp);
