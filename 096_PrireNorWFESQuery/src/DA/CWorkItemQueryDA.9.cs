@@ -379,7 +379,7 @@ namespace PrireNor.WFES.Query.DA
                 // For example, "ORDER BY x" becomes "ORDER BY CASE WHEN x IS NULL THEN 1 ELSE 0
                 // END, x" on SQL Server.
                 if (!sSql.Contains("ORDER BY " + orderByValue + " DESC"))
-                    sSql = sSql.Replace("ORDER BY " + orderByValue, "ORDER BY " + orderByValue + " DESC NULLS LAST, " + orderByValue);
+                    sSql = sSql.Replace("ORDER BY " + orderByValue, "ORDER BY " + orderByValue + " NULLS LAST, " + orderByValue);
             }
             else
             {
