@@ -47,7 +47,7 @@ namespace PrireNor.WFES.Query.DA.Ods
                 var connectionString = dataProviderBase.ConnectionString;
 
                 // Validate if configuration is right, otherwise uses the default configuration
-                if (providerType == default(EProviderType) || string.IsNullOrEmpty(connectionString.Trim()))
+                if (providerType == default(EProviderType) || string.IsNullOrEmpty(connectionString?.Trim()))
                 {
                     providerType = dataProviderBase.DefaultConfiguration.ProviderType;
                     connectionString = dataProviderBase.DefaultConfiguration.ConnectionString;
