@@ -10,9 +10,10 @@ namespace PrireNor.WFES.Query.DA.Ods
     internal class OdsDataProviderFactory : IOdsDataProviderFactory
     {
         /// <summary>
-        /// Static field shared by all factories. Concurrent calls can overwrite it before the
-        /// mapped lambda reads it.
+        /// Per-thread static field; each call sets it and the mapped lambda reads it
+        /// on the same thread.
         /// </summary>
+        [ThreadStatic]
         private static Prirenor.DA.CConfiguration _configuration;
 
         /// <summary>
