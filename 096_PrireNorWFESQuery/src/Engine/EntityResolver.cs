@@ -600,8 +600,8 @@ namespace PrireNor.WFES.Query.Engine
         }
 
         /// <summary>
-        /// This only applies to plain entities when disabled instances are hidden. Replicated
-        /// entities get an " AND ..." fragment appended to their join, and others get a full
+        /// This only applies to plain entities when disabled instances are hidden. Replicated or
+        /// virtual entities get an " AND ..." fragment appended to their join, and others get a full
         /// subquery.
         /// </summary>
         private string ShowDisableInstances(CEntity curEntity, string tableName)
@@ -611,7 +611,7 @@ namespace PrireNor.WFES.Query.Engine
             {
                 string stringDisabledFilter = _entityDestinationResolver.GetDisabledFilter(curEntity);
 
-                if (curEntity.Replicated == true)
+                if (curEntity.Replicated == true || curEntity.IsVirtual)
                 {
                     queryDisable = stringDisabledFilter != string.Empty
                         ? String.Format(" AND {0}", stringDisabledFilter)
