@@ -159,9 +159,9 @@ namespace PrireNor.WFES.Query.Engine
 
         private List<string> GetSelectStatements(IDatabaseConstants dbProperties, TableNode rootNode)
         {
-            // Columns appear in descending OutputOrder, so a column with OutputOrder 5 is selected
-            // before one with 2.
-            return this.GetSelectStatementsByNode(dbProperties, rootNode).OrderByDescending(col => col.OutputOrder).
+            // Columns appear in ascending OutputOrder, so a column with OutputOrder 2 is selected
+            // before one with 5.
+            return this.GetSelectStatementsByNode(dbProperties, rootNode).OrderBy(col => col.OutputOrder).
                 Select(col => col.Expression).ToList();
         }
 
