@@ -100,9 +100,9 @@ namespace PrireNor.WFES.Query.Engine
             var result = _queryBuilder.BuildQuery(entityResolver.DatabaseProperties, metadata, parameters, selectFilter, queryParameters);
             var queryRunner = entityResolver.GetQueryRunner();
             var queryResult = queryRunner.RunQuery(queryParameters, result);
-            // Paging is applied after the run to the in-memory table, using the constructor's
-            // query parameters rather than the argument.
-            queryResult.Data = queryResult.PaginateResult(queryResult.Data, (int)_queryParameters.CurrentPage, _queryParameters.PageSize, _queryParameters.AllowAllResults);
+            // Paging is applied after the run to the in-memory table, using the query parameters
+            // passed as the argument.
+            queryResult.Data = queryResult.PaginateResult(queryResult.Data, (int)queryParameters.CurrentPage, queryParameters.PageSize, queryParameters.AllowAllResults);
             return queryResult;
         }
 
