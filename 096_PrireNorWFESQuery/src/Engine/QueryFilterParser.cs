@@ -367,7 +367,7 @@ namespace PrireNor.WFES.Query.Engine
                     parametersFilter.Add(new SearchQueryParam
                     {
                         ParamName = newParamKey,
-                        Type = metadata.Column.ColumnType.DataType,
+                        Type = metadata != null ? metadata.Column.ColumnType.DataType : default(EDataType),
                         Value = parameterValue
                     });
 
@@ -403,13 +403,6 @@ namespace PrireNor.WFES.Query.Engine
             bool networkResult = true;
             foreach (Match oMatch in RegExpWhere.Matches(sWhereFilter))
             {
-                // After a condition was excluded, the builder is cut from its start up to where
-                // the current match's text first appears.
-                if (!networkResult)
-                {
-                    sbWhere.Remove(0, sbWhere.ToString().IndexOf(oMatch.ToString()));
-                }
-
                 if (sWhereFilter.Substring(0, oMatch.Index).Split('\'').Length % 2 == 1)
                 {
                     string whereParameter = oMatch.Groups[2].Captures[0].Value;
@@ -517,9 +510,8 @@ namespace PrireNor.WFES.Query.Engine
 
             if (!UtilCommons.IsNull(value))
             {
-                // Only a plain LIKE is checked here. NOT LIKE falls through to the type
-                // conversions.
-                if (exprOperator != null && exprOperator.Trim().Equals("LIKE", StringComparison.OrdinalIgnoreCase))
+                // Both LIKE and NOT LIKE keep the value as a string.
+                if (ContainsLikeOperator(exprOperator))
                 {
                     value = value.ToString();
                 }
