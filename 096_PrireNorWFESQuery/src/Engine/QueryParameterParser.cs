@@ -161,9 +161,9 @@ internal class QueryParameterParser : IQueryParameterParser
             if (metadata.DataType == EDataType.DateTime || metadata.DataType == EDataType.Time)
             {
                 // A midnight value is read as a whole day: 2024-05-10 00:00:00 becomes the range
-                // 00:00:00 to 23:59:59 of that day. The operator is not passed on, so a not-equal
-                // filter on a midnight date also ends up as an inclusive range.
-                if (((DateTime)objectsValues[0]).TimeOfDay.TotalSeconds == 0.0)
+                // 00:00:00 to 23:59:59 of that day. Only an equality filter is widened this way;
+                // not-equal filters compare the value as given.
+                if (eOperator == EOperatorType.Equals && ((DateTime)objectsValues[0]).TimeOfDay.TotalSeconds == 0.0)
                 {
                     var retF = new BetweenParameter
                     {
@@ -183,7 +183,7 @@ internal class QueryParameterParser : IQueryParameterParser
                     // zone manager.
                     var cTimeZoneManager = new CTimeZoneManager(credential?.TimeZone ?? string.Empty, string.Empty);
                     // Only values with a time of day are shifted from user to server time;
-                    // midnight values were already turned into a range above.
+                    // midnight equality values were already turned into a range above.
                     ApplyTimeZoneToDateTime(cTimeZoneManager, ref objectsValues[0]);
                 }
             }
