@@ -38,7 +38,8 @@ namespace PrireNor.WFES.Query.Engine
         public QueryResult RunQuery(EntityQueryParameters queryParameters, QueryBuilderServiceResult result)
         {
             string caseTable = QueryConsts.CaseTable;
-            using (var dataProviderVirtual = GetProviderDAClass(queryParameters)) 
+            var customQueryDAClass = _customQueryDAFacade.GetProviderClass(CEntityManager.GetEntity(queryParameters.RootEntity));
+            using (IProviderVirtualDA2 dataProviderVirtual = new CustomQueryDAAdapter(customQueryDAClass)) 
             {
                 try
                 {
@@ -69,7 +70,7 @@ namespace PrireNor.WFES.Query.Engine
                     // Oracle providers and error code -2147217871 rethrow the provider error as it
                     // is. Every other provider error becomes a "query too complex" exception that
                     // carries the query text.
-                    if (dataProviderVirtual is CProviderVirtualDAOracle || errorCode == -2147217871)
+                    if (customQueryDAClass is CProviderVirtualDAOracle || errorCode == -2147217871)
                     {
                         throw;
                     }
