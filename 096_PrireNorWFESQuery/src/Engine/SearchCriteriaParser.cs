@@ -119,11 +119,20 @@ namespace PrireNor.WFES.Query.Engine
                 {
                     current = expression;
                 }
-                else
+                else if (oParam.Include)
                 {
                     current = new OrExpression
                     {
                         Operator = new Operator { Type = EOperatorType.Or },
+                        LeftArgument = expression,
+                        RightArgument = current
+                    };
+                }
+                else
+                {
+                    current = new BinaryExpression
+                    {
+                        Operator = new Operator { Type = EOperatorType.And },
                         LeftArgument = expression,
                         RightArgument = current
                     };
