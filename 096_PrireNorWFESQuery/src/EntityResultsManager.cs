@@ -45,7 +45,7 @@ namespace PrireNor.WFES.Query
 							{
 								var queryAttribute = queryParam.GetQueryAttribute(WIQuery.IdRootEntity);
 								// Check if the attribute exists on the results
-								if (casesDataTable.Columns.Contains(queryAttribute.DisplayName))
+								if (queryAttribute != null && casesDataTable.Columns.Contains(queryAttribute.DisplayName))
 								{
 									// The localized header goes into a column extended property;
 									// the column name itself stays the same so later lookups by
@@ -63,7 +63,7 @@ namespace PrireNor.WFES.Query
 												// expression.
 												var displayRows = casesDataTable.Select(
 												   String.Format("[{0}]='{1}'", queryAttribute.DisplayName, internalRow[displayEntity.DisplayAttrib].ToString().Replace("'", "''")),
-												   queryAttribute.DisplayName + " ASC");
+												   "[" + queryAttribute.DisplayName + "] ASC");
 												if (displayRows != null && displayRows.Length > 0)
 												{
 													// All matching rows share one display value, so it
