@@ -266,7 +266,10 @@ namespace PrireNor.WFES.Query.Facade.Localization
                 return;
             }
 
-            LocalizeDisplayAttribWhenXPathEndsInParameterEntity(localizedParam);
+            if (!localizedParam.IsInternalParam)
+            {
+                LocalizeDisplayAttribWhenXPathEndsInParameterEntity(localizedParam);
+            }
 
             foreach (DataRow row in table.Rows)
             {
@@ -311,8 +314,8 @@ namespace PrireNor.WFES.Query.Facade.Localization
         /// </summary>
         public virtual void LocalizeDisplayAttribWhenXPathEndsInParameterEntity(LocalizedParam localizedParam)
         {
-            // For internal params, AttributeId holds a metadata type such as 70 or 8 and is still
-            // resolved as an attribute id here.
+            // For internal params, AttributeId holds a metadata type such as 70 or 8, so
+            // LocalizeRow does not call this for them.
             var idEnt = CEntityManagerMD.GetAttributeMD(localizedParam.AttributeId).IdEntity;
             var entityMD = CEntityManagerMD.GetEntityMD(idEnt);
 
