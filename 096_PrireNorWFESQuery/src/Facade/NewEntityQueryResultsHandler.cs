@@ -32,9 +32,9 @@ namespace PrireNor.WFES.Query.Facade
 
             if (_metadata.PrimaryKeyColumn != null)
             {
-                // Appends the key column so it matches the key that GetRowData adds as the first
+                // Inserts the key column first so it matches the key that GetRowData adds as the first
                 // value of each row.
-                resp.Add(BuildResultColumnMetadata(_dataTable.Columns[_metadata.PrimaryKeyColumn]));
+                resp.Insert(0, BuildResultColumnMetadata(_dataTable.Columns[_metadata.PrimaryKeyColumn]));
             }
 
             return resp;
@@ -42,11 +42,15 @@ namespace PrireNor.WFES.Query.Facade
 
         protected object GetRowKey(DataRow tableRow)
         {
+            if (_metadata.PrimaryKeyColumn == null)
+            {
+                return null;
+            }
             return tableRow[_metadata.PrimaryKeyColumn];
         }
 
         /// <summary>
-        /// Each row starts with its entity key, followed by one value per query column; late-bound
+        /// Each row starts with its entity key when a key column is named, followed by one value per query column; late-bound
         /// columns are looked up through the entity manager, one call per cell.
         /// </summary>
         protected override List<object> GetRowData(int row)
@@ -55,7 +59,10 @@ namespace PrireNor.WFES.Query.Facade
             DataRow tableRow = _dataTable.Rows[row];
 
             object entityKey = GetRowKey(tableRow);
-            resp.Add(entityKey);
+            if (_metadata.PrimaryKeyColumn != null)
+            {
+                resp.Add(entityKey);
+            }
 
             foreach (QueryColumnResultMetadata columnMetadata in base.QueryColumns)
             {
