@@ -85,9 +85,8 @@ namespace PrireNor.WFES.Query.Facade
                         }
                         else
                         {
-                            // A null value throws here, because the JSON branch is skipped and
-                            // ToString is called on null.
-                            paramValueString = value.ToString();
+                            // A null value becomes an empty string, so no filter is added for it.
+                            paramValueString = value == null ? "" : value.ToString();
                         }
 
                         if (param is ApproxQueryParam)
@@ -155,9 +154,8 @@ namespace PrireNor.WFES.Query.Facade
                     if (param is SimpleQueryParam)
                     {
                         SimpleQueryParam paramValue = (SimpleQueryParam)param;
-                        // Any null value throws here; unlike the entity path, there is no null
-                        // check.
-                        string valStr = paramValue.Value.ToString();
+                        // A null value becomes an empty string, so no filter is added for it.
+                        string valStr = paramValue.Value == null ? "" : paramValue.Value.ToString();
                         string xpath = paramValue.XPath;
 
                         if (param is ApproxQueryParam)
