@@ -214,14 +214,14 @@ namespace PrireNor.WFES.Query.Facade.Services
 				// Make like type parametes start with '%'
 				var val = RetrieveValue((SimpleQueryParam)param);
 
-				if (param is FullLikeQueryParam && val.Length > 0)
+				if (param is FullLikeQueryParam && !string.IsNullOrEmpty(val))
 					val = string.Concat("%", val);
 
 				// Fix xpath
 				param.XPath = param.XPath.Replace("__", ".");
 
 				// check if we need to convert to null parameter
-				if (param is ExactQueryParam && val.Length > 0)
+				if (param is ExactQueryParam && !string.IsNullOrEmpty(val))
 					{
 					QueryParameter nullParam = null;
 					if (val.ToUpper() == "NULL")
