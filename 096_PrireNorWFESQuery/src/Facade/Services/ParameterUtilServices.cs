@@ -71,6 +71,10 @@ namespace PrireNor.WFES.Query.Facade.Services
                     stQueryParamInfo.sSearchType = sUpperElement;
                     stQueryParamInfo.sPath = stQueryParamInfo.sPath.Substring(sElement.Length + 1);
                 }
+                else
+                {
+                    break;
+                }
                 i++;
             }
             return stQueryParamInfo;
