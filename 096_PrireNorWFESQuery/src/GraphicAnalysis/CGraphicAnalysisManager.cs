@@ -77,8 +77,9 @@ namespace PrireNor.WFES.Query.GraphicAnalysis
                 measure.ColumnName = measureKey;
                 measures.Add(measure);
 
-                //Get the aggregates
-                foreach (string sFunction in nvSelectedMeasures.GetValues(measureKey))
+                //Get the aggregates (a measure selected with no aggregate has none)
+                string[] asFunctions = nvSelectedMeasures.GetValues(measureKey);
+                foreach (string sFunction in (asFunctions != null ? asFunctions : new string[0]))
                 {
                     CMeasureAggregate aggregate = new CMeasureAggregate();
                     // Any value that is not sum, avg, count, min or max throws here, before
@@ -349,9 +350,9 @@ namespace PrireNor.WFES.Query.GraphicAnalysis
             {
                 if (item.Equals("h_Dimensions"))
                 {
-                    // Only the first value of the key is read, and every ",," is removed before
-                    // the leading and trailing commas are trimmed.
-                    string sDimensions = keyValuesList.GetValues(item)[0].Replace(",,", string.Empty);
+                    // Only the first value of the key is read, and every ",," is collapsed to a
+                    // single comma before the leading and trailing commas are trimmed.
+                    string sDimensions = keyValuesList.GetValues(item)[0].Replace(",,", ",");
 
                     //If this request has somethNames to work
                     if (sDimensions.Length > 0)
@@ -424,9 +425,13 @@ namespace PrireNor.WFES.Query.GraphicAnalysis
                             //e.g. avg(vr_proyecto)__55 is exploded in: avg(vr_proyecto) and 55
                             if (sExtractedMeasure.Length == 2)
                             {
-                                // With a factor, for example "avg(vr_proyecto)__55", the key is
-                                // "avg(vr_proyecto)" and the value is "55".
-                                nvSelectedMeasures.Add(sExtractedMeasure[0], sExtractedMeasure[1]);
+                                // With a factor, for example "avg(vr_proyecto)__55", the factor is
+                                // left out and the aggregate and column are read from "avg(vr_proyecto)".
+                                string[] sMeasureParts = sExtractedMeasure[0].TrimEnd(')').Split('(');
+                                if (sMeasureParts.Length == 2)
+                                    nvSelectedMeasures.Add(sMeasureParts[1], sMeasureParts[0]);
+                                else
+                                    nvSelectedMeasures.Add(sMeasureParts[0], null);
                             }
                             //It's a measure with no aggregate, e.g. sueldo
                             else if (sExtractedMeasure.Length == 1)
@@ -444,15 +449,8 @@ namespace PrireNor.WFES.Query.GraphicAnalysis
                                 //No aggregate
                                 else
                                 {
-                                    //Search the position of ')' but it must be swapped
-                                    //e.g.  avg(sueldo__12)
-                                    //		0123456789012345
-                                    //The Length and the position have a difference of 1
-                                    string sColumn = sMeasure.Substring(sMeasure.IndexOf("("));
-                                    // Strips the parentheses from the text that starts at '('; for
-                                    // "avg(sueldo__12)" this gives "sueldo__12".
-                                    sColumn = sColumn.Remove(sColumn.Length - 1, 1).Remove(0, 1);
-                                    nvSelectedMeasures.Add(sColumn, sExtractedMeasure[0]);
+                                    //The whole item is the column name, e.g. sueldo
+                                    nvSelectedMeasures.Add(sMeasure, null);
                                 }
                             }
                         }
