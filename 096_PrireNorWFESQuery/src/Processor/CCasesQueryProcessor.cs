@@ -358,11 +358,11 @@ namespace PrireNor.WFES.Query.Processor
                                         dTodayDate = (Convert.ToInt32(queryValues[0]) < 10000) ?
                                             dTodayDate.AddDays(-Convert.ToInt32(queryValues[0])) : dFromDate;
 
-                                        // Both bounds are formatted with the UI culture's short
-                                        // date pattern, so the parameter builder must parse them
-                                        // with the same culture.
-                                        string[] fromDate = { Convert.ToDateTime(dFromDate).ToString(m_ciCurrentUICulture.DateTimeFormat.ShortDatePattern) };
-                                        string[] toDate = { Convert.ToDateTime(dTodayDate).ToString(m_ciCurrentUICulture.DateTimeFormat.ShortDatePattern) };
+                                        // Both bounds are formatted with the short date pattern of
+                                        // the culture the parameter builder parses them with.
+                                        CultureInfo dateCulture = _useInvariantCulture ? CultureInfo.InvariantCulture : m_ciCurrentUICulture;
+                                        string[] fromDate = { Convert.ToDateTime(dFromDate).ToString(dateCulture.DateTimeFormat.ShortDatePattern, dateCulture) };
+                                        string[] toDate = { Convert.ToDateTime(dTodayDate).ToString(dateCulture.DateTimeFormat.ShortDatePattern, dateCulture) };
 
                                         AddParamValues(caseQuerySettings.ExpiryDate, fromDate, paramDateFrom, paramOutputOrder, paramSort);
                                         AddParamValues(caseQuerySettings.ExpiryDate, toDate, paramDateTo, paramOutputOrder, paramSort);
