@@ -208,10 +208,10 @@ namespace PrireNor.WFES.Query.Processor
 
                         case E.EDataType.Float:
                             {
-                                // A comma is turned into a dot before parsing, but double.Parse
-                                // still uses the current thread culture.
+                                // A comma is turned into a dot before parsing, and double.Parse
+                                // uses the invariant culture.
                                 sValue = sValue.Replace(",", ".");
-                                var dblAux = double.Parse(sValue);
+                                var dblAux = double.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);
 
                                 switch (sRangeType)
                                 {
@@ -567,7 +567,7 @@ namespace PrireNor.WFES.Query.Processor
 
                         case E.EDataType.Float:
                             sValue = sValue.Replace(",", ".");
-                            return double.Parse(sValue);
+                            return double.Parse(sValue, System.Globalization.CultureInfo.InvariantCulture);
 
                         case E.EDataType.Boolean:
                             switch (sValue)
