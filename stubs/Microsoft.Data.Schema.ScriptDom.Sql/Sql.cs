@@ -95,6 +95,8 @@ namespace Microsoft.Data.Schema.ScriptDom.Sql
                 case N.InPredicate i: return new InPredicate(i);
                 case N.ExistsPredicate e: return new ExistsPredicate(e);
                 case N.LikePredicate l: return new LikePredicate(l);
+                case N.BooleanParenthesisExpression p: return new ParenthesisExpression(p, p.Expression);
+                case N.ParenthesisExpression p: return new ParenthesisExpression(p, p.Expression);
                 case N.ScalarExpression _:
                 case N.BooleanExpression _: return new Expression(fragment);
                 default: return new TSqlFragment(fragment);
@@ -241,6 +243,19 @@ namespace Microsoft.Data.Schema.ScriptDom.Sql
         private readonly N.TSqlFragment _expression;
 
         internal UnaryExpression(N.TSqlFragment unary, N.TSqlFragment expression) : base(unary)
+        {
+            _expression = expression;
+        }
+
+        public Expression Expression => (Expression)Wrap(_expression);
+    }
+
+    /// <summary>An expression in parentheses, boolean or scalar.</summary>
+    public class ParenthesisExpression : Expression
+    {
+        private readonly N.TSqlFragment _expression;
+
+        internal ParenthesisExpression(N.TSqlFragment parenthesis, N.TSqlFragment expression) : base(parenthesis)
         {
             _expression = expression;
         }

@@ -124,6 +124,12 @@ namespace PrireNor.WFES.Query.SqlParser
                 return;
             }
 
+            if (expression is ParenthesisExpression)
+            {
+                ReplaceAlias(((ParenthesisExpression)expression).Expression, tableBaseAlias, aliasDictionary);
+                return;
+            }
+
             // Any expression type not listed here is passed over without change, so columns inside
             // it keep their original qualifiers.
             if (expression is ExistsPredicate)
