@@ -159,7 +159,10 @@ namespace PrireNor.Commons.Collections
 
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			int iHash = 17;
+			foreach ( T oItem in this )
+				iHash = unchecked(iHash * 31 + (oItem == null ? 0 : EqualityComparer<T>.Default.GetHashCode(oItem)));
+			return iHash;
 		}
 
 		public bool Equals(CList<T> obj)
