@@ -275,10 +275,14 @@ namespace PrireNor.Commons.Collections
             // Compare each value
             if (bEquals)
             {
-                // Counts already match, so values are compared position by position. Keys are
-                // never compared: {1:"a"} equals {2:"a"}.
+                // Counts already match, so keys and values are compared position by position.
                 for (int iPos = 0; iPos < this.Count; iPos++)
                 {
+                    if (!this.Keys[iPos].Equals(obj.Keys[iPos]))
+                    {
+                        bEquals = false;
+                        break;
+                    }
                     // Two nulls at the same position count as equal, and the loop moves on.
                     if (this.Values[iPos] != null || obj.Values[iPos] != null)
                     {
