@@ -41,8 +41,7 @@ namespace PrireNor.Commons.Collections
 
         public void Add(KeyValuePair<K, V> keyValuePair)
         {
-            _forward[keyValuePair.Key] = keyValuePair.Value;
-            _reverse[keyValuePair.Value] = keyValuePair.Key;
+            Add(keyValuePair.Key, keyValuePair.Value);
         }
 
         /// <summary>
@@ -52,6 +51,12 @@ namespace PrireNor.Commons.Collections
         /// <param name="value">El valor del elemento a añadir</param>
         public void Add(K key, V value)
         {
+            V oldValue;
+            if (_forward.TryGetValue(key, out oldValue))
+                _reverse.Remove(oldValue);
+            K oldKey;
+            if (_reverse.TryGetValue(value, out oldKey))
+                _forward.Remove(oldKey);
             _forward[key] = value;
             _reverse[value] = key;
         }
