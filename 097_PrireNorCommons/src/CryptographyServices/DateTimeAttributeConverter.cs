@@ -16,7 +16,7 @@ namespace PrireNor.Commons.CryptographyServices
 
         public byte[] SerializeData(DateTime value)
         {
-            string sValue = value.ToString(DATETIME_ISO8601_FORMAT);
+            string sValue = value.ToString(DATETIME_ISO8601_FORMAT, CultureInfo.InvariantCulture);
             return _converter.SerializeData(sValue);
         }
 
