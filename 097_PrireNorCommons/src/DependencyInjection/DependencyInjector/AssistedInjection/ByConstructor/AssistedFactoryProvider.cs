@@ -292,9 +292,9 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInject
                 {
                     var methodInterceptor = interceptor as InterfaceMethodInterceptor;
 
-                    // The first equivalent interceptor wins; since equivalence ignores names, two
-                    // interface methods with the same return and parameter types both go to
-                    // whichever interceptor comes first.
+                    // The first equivalent interceptor wins; equivalence compares the method name
+                    // too, so two interface methods with the same return and parameter types each
+                    // go to their own interceptor.
                     if (methodInterceptor != null && IsEquivalent(methodInterceptor.FactoryInterfaceMethod, method))
                         return new IInterceptor[] { interceptor };
                 }
@@ -305,8 +305,9 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInject
 
             static bool IsEquivalent(MethodInfo interfaceMethod, MethodInfo callingMethod)
             {
-                // Compares return type and parameter types only, not names, because the proxy
-                // method is a different MethodInfo from the interface method.
+                // Compares name, return type and parameter types, not the MethodInfo itself,
+                // because the proxy method is a different MethodInfo from the interface method.
+                if (callingMethod.Name != interfaceMethod.Name) return false;
                 if (callingMethod.ReturnType != interfaceMethod.ReturnType) return false;
 
                 ParameterInfo[] callingMethodParameters = callingMethod.GetParameters();

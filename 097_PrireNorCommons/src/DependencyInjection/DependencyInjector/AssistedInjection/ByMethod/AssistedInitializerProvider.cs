@@ -346,8 +346,8 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInject
                                                      MethodInfo method,
                                                      IInterceptor[] interceptors)
             {
-                // Returns only the interceptor whose interface method has the same return type and
-                // the same parameter types in order. Names are ignored.
+                // Returns only the interceptor whose interface method has the same name, return type
+                // and parameter types in order. Parameter names are ignored.
                 foreach (IInterceptor interceptor in interceptors)
                 {
                     InterfaceMethodInterceptor interfaceMethodInterceptor =
@@ -367,6 +367,11 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.AssistedInject
             static bool IsEquivalent(MethodInfo interfaceMethod, MethodInfo callingMethod)
             {
                 if (callingMethod.ReturnType != interfaceMethod.ReturnType)
+                {
+                    return false;
+                }
+
+                if (callingMethod.Name != interfaceMethod.Name)
                 {
                     return false;
                 }
