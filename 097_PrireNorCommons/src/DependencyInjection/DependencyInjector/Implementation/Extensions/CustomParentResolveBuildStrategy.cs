@@ -135,9 +135,9 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.Implementation
                 {
                     // A non-transient registration found in an ancestor is resolved through this
                     // strategy's container, so the child receives the instance managed by that
-                    // container. Only the type is passed, so the registration name is not used
-                    // here.
-                    instance = _inyector.Resolve(keyType);
+                    // container. The registration name is passed along, with the empty string
+                    // mapped back to the default registration.
+                    instance = _inyector.Resolve(keyType, name.Length == 0 ? null : name);
                     result = true;
                 }
             }
