@@ -293,7 +293,7 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.MapAssistedFac
             [DebuggerStepThrough]
             public IInterceptor[] SelectInterceptors(Type type, MethodInfo method, IInterceptor[] interceptors)
             {
-                // Returns the first interceptor whose interface method has the same return and
+                // Returns the first interceptor whose interface method has the same name, return and
                 // parameter types as the called method; parameter names are ignored here.
                 foreach (IInterceptor interceptor in interceptors)
                 {
@@ -309,6 +309,11 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.MapAssistedFac
 
             private static bool IsEquivalent(MethodInfo interfaceMethod, MethodInfo callingMethod)
             {
+                if (callingMethod.Name != interfaceMethod.Name)
+                {
+                    return false;
+                }
+
                 if (callingMethod.ReturnType != interfaceMethod.ReturnType)
                 {
                     return false;

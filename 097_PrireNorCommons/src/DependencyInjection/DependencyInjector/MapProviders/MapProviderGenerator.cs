@@ -308,9 +308,13 @@ namespace PrireNor.Commons.DependencyInjection.DependencyInjector.MapProviders
             ///<exception cref="ArgumentNullException">If <see cref="interfaceMethod"/> or <see cref="callingMethod"/> are null.</exception>
             private static bool IsEquivalent(MethodInfo interfaceMethod, MethodInfo callingMethod)
             {
-                // Only return and parameter types are compared, not names or declaring type. Two
-                // interface methods with the same signature both map to the first matching
-                // interceptor.
+                // Name, return and parameter types are compared, not the declaring type, so two
+                // interface methods with the same signature each map to their own interceptor.
+                if (callingMethod.Name != interfaceMethod.Name)
+                {
+                    return false;
+                }
+
                 if (callingMethod.ReturnType != interfaceMethod.ReturnType)
                 {
                     return false;
