@@ -56,12 +56,12 @@ namespace PrireNor.Commons.DependencyInjection
         /// <returns>True if the wrapper cannot be null and the underlying object is equals.</returns>
         public static bool operator ==(T value, ObjectWrapper<T> objectWrapper)
         {
-            // A null wrapper is never equal to anything, not even null. The value must not be
-            // null, or calling Equals on it throws NullReferenceException.
+            // A null wrapper is never equal to anything, not even null. The value may be null,
+            // since Equals is called on the wrapped instance, which is never null.
             if (ReferenceEquals(objectWrapper, null)) return false;
             // Equality is whatever T.Equals defines. For example, two equal strings compare equal
             // through the wrapper even when they are different instances.
-            return value.Equals(objectWrapper.Instance);
+            return objectWrapper.Instance.Equals(value);
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace PrireNor.Commons.DependencyInjection
         public static bool operator ==(ObjectWrapper<T> objectWrapper, T instance)
         {
             if (ReferenceEquals(objectWrapper, null)) return false;
-            return instance.Equals(objectWrapper.Instance);
+            return objectWrapper.Instance.Equals(instance);
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace PrireNor.Commons.DependencyInjection
             // This is the exact inverse of the matching == operator, including the null-wrapper
             // case.
             if (ReferenceEquals(objectWrapper, null)) return true;
-            return !value.Equals(objectWrapper.Instance);
+            return !objectWrapper.Instance.Equals(value);
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace PrireNor.Commons.DependencyInjection
         public static bool operator !=(ObjectWrapper<T> objectWrapper, T instance)
         {
             if (ReferenceEquals(objectWrapper, null)) return true;
-            return !instance.Equals(objectWrapper.Instance);
+            return !objectWrapper.Instance.Equals(instance);
         }
 
         /// <summary>
