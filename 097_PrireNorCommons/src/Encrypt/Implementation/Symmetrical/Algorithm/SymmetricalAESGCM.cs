@@ -83,7 +83,7 @@ namespace PrireNor.Commons.Encrypt.Implementation.Symmetrical.Algorithm
         public override byte[] DecryptData(byte[] data)
         {
             string value = Encoding.UTF8.GetString(data);
-            return Encoding.UTF8.GetBytes(InternalDecrypt(value));
+            return InternalDecryptBytes(value);
         }
         /// <summary>
         /// Encripta datos con algoritmo especifico
@@ -148,13 +148,17 @@ namespace PrireNor.Commons.Encrypt.Implementation.Symmetrical.Algorithm
         }
         private string InternalDecrypt(string data)
         {
+            return Encoding.UTF8.GetString(InternalDecryptBytes(data));
+        }
+        private byte[] InternalDecryptBytes(string data)
+        {
             var cipherData = UnpackCipherData(data);
             byte[] key = _lazyKey.Value;
-            ICipherParameters parameters = CreateKeyParameters(key, cipherData.Item2, cipherData.Item3 * 8);
+            ICipherParameters parameters = CreateKeyParameters(key, cipherData.Item2, GCM_TAG_SIZE * 8);
             IBufferedCipher cipher = CipherUtilities.GetCipher(_algorithm);
             cipher.Init(false, parameters);
             byte[] sourceBytes = cipher.DoFinal(cipherData.Item1);
-            return Encoding.UTF8.GetString(sourceBytes);
+            return sourceBytes;
         }
         private byte[] GetKey()
         {
