@@ -81,7 +81,7 @@ namespace PrireNor.Commons.Logger
 
         /// <summary>
         /// Any failure from EventLog.WriteEntry, such as an unregistered source or missing rights,
-        /// is caught here and not passed on.
+        /// is passed on to the caller.
         /// </summary>
         private static void WriteEventLogEntry(string source, string message, EventLogEntryType entryType)
         {
@@ -93,6 +93,7 @@ namespace PrireNor.Commons.Logger
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
