@@ -48,7 +48,7 @@ namespace PrivaTo.Cloud
                 return null;
             }
 
-            var decryptionKey = _keyVaultUtil.GetKey("KeyV_Url", "SecretDbUrl").Result;
+            var decryptionKey = Task.Run(() => _keyVaultUtil.GetKey("KeyV_Url", "SecretDbUrl")).GetAwaiter().GetResult();
 
             if (decryptionKey == null)
             {
