@@ -79,14 +79,18 @@ namespace Prirenor.Archiving.DA.Json
             JContainer container = null;
             if (tokensFound != null && tokensFound.Length > 0)
             {
-                foreach (object token in tokensFound)
+                foreach (object token in tokensFound.Select(x => x.Value))
                 {
                     var ja = token as JArray;
                     if (ja != null)
                     {
                         foreach (JObject item in ja.Children())
                         {
-                            container = SearchProperty(propertyName, item);
+                            var found = SearchProperty(propertyName, item);
+                            if (found != null)
+                            {
+                                container = found;
+                            }
                         }
                     }
                     else
