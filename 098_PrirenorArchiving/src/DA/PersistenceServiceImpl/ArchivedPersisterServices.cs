@@ -58,24 +58,24 @@ namespace Prirenor.Archiving.DA.PersistenceServiceImpl
                 {
                     // Each index opens its own provider from GetArchivingProvider rather than
                     // sharing one with the transaction object.
-                    item.SaveReferences(GetArchivingProvider(), idCase, json);
+                    using (var indexProvider = GetArchivingProvider())
+                    {
+                        item.SaveReferences(indexProvider, idCase, json);
+                    }
                 }
 
                 var data = BuildCatalogEntry(json);
                 // Runs after the index inserts; a failure here still leaves those inserts to the
                 // rollback in the catch.
                 SaveCaseInfo(idCase, data);
+
+                // Committed only when every step above succeeded; failures roll back in the catch.
+                transaction.CommitTransaction();
             }
             catch (Exception ex)
             {
                 transaction.Rollback();
                 throw ex;
-            }
-            finally
-            {
-                // This finally block runs after the catch as well, so CommitTransaction is also
-                // called after Rollback.
-                transaction.CommitTransaction();
             }
         }
 
