@@ -47,9 +47,6 @@ namespace Prirenor.Archiving.DA.PersistenceServiceImpl
 			var path = Path.Combine(_configuration.ArchivingFolderPath, GetSubFolderName(json));                        
             Directory.CreateDirectory(path);
             var idCase = GetCaseId(json);
-            // Index files are updated before the case file is written, so a failed write leaves
-            // index entries that point to a missing case.
-            _fileIndexService.SaveReferences(idCase, json, _configuration);
             var filename = GetFilename(json);
             var fullPath = Path.Combine(path, filename + _extension);
 			if (_configuration.CompressData)
@@ -61,6 +58,9 @@ namespace Prirenor.Archiving.DA.PersistenceServiceImpl
 			{
 				FileUtil.SaveTextFile(fullPath, json, _configuration.TextEncoding);
 			}
+            // Index files are updated after the case file is written, so a failed write leaves
+            // no index entry that points to a missing case.
+            _fileIndexService.SaveReferences(idCase, json, _configuration);
 		}
 
 		public bool Load(Guid idcase, out string json)
