@@ -13,12 +13,12 @@ namespace Prirenor.Archiving.DateService
 		{
 			// Quotes are stripped first, so JSON-quoted values parse; the value is then normalised
 			// through the archive format.
-			return DateTime.ParseExact(DateTime.Parse(stringDate.Replace("\"", "")).ToString(DATETIME_ISO8601_FORMAT, System.Globalization.CultureInfo.InvariantCulture) , DATETIME_ISO8601_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
+			return DateTime.ParseExact(DateTime.Parse(stringDate.Replace("\"", ""), System.Globalization.CultureInfo.CurrentCulture, System.Globalization.DateTimeStyles.RoundtripKind).ToString(DATETIME_ISO8601_FORMAT, System.Globalization.CultureInfo.InvariantCulture) , DATETIME_ISO8601_FORMAT, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.RoundtripKind);
 		}
 
 		public string ToArchivedDate(DateTime date)
 		{
-			return date.ToString(DATETIME_ISO8601_FORMAT);
+			return date.ToString(DATETIME_ISO8601_FORMAT, System.Globalization.CultureInfo.InvariantCulture);
 		}
 	}
 }
