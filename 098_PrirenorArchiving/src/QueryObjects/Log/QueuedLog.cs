@@ -104,15 +104,18 @@ namespace Prirenor.Archiving.QueryObjects.Log
             _thread = new System.Threading.Thread(() =>
                                                     {
                                                         LogData data = null;
+                                                        bool running = true;
                                                         // The loop keeps going after the stop flag clears
                                                         // for as long as items are still dequeued, so a stop
                                                         // request still flushes the queue.
-                                                        while (_continueProcess || data != null)
+                                                        while (running || data != null)
                                                         {
                                                             // On the first pass, and whenever the queue was
                                                             // empty, data is null and nothing is replayed.
                                                             if (data != null)
                                                             {
+                                                                try
+                                                                {
                                                                 if (data.CaseId.HasValue)
                                                                 {
                                                                     if (data.Success)
@@ -136,6 +139,11 @@ namespace Prirenor.Archiving.QueryObjects.Log
                                                                         _log.LogPackageError(data.PackageId, data.Message);
                                                                     }
                                                                 }
+                                                                }
+                                                                catch (Exception)
+                                                                {
+                                                                    // A failed replay drops only this entry.
+                                                                }
                                                             }
                                                             // Dequeue changes the queue but is done under a read
                                                             // lock; the exclusion it gets depends on how
@@ -144,6 +152,7 @@ namespace Prirenor.Archiving.QueryObjects.Log
                                                             using (new CReadLock(lockMgr))
                                                             {
                                                                 data = null;
+                                                                running = _continueProcess;
                                                                 // While the flag is set and the queue is empty, this
                                                                 // loop spins without waiting.
                                                                 if (_queue.Count > 0)
