@@ -1,4 +1,5 @@
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Threading.Tasks;
 
 namespace Prirenor.Archiving.Threading
@@ -62,7 +63,7 @@ namespace Prirenor.Archiving.Threading
             IsProcessAlive = true;
             // MaxDegreeOfParallelism must be -1 or positive; a zero maxThreads throws
             // ArgumentOutOfRangeException here.
-            var parallelResult = Parallel.ForEach(ProcessUnitQueue, new ParallelOptions { MaxDegreeOfParallelism = _maxThreads }, (unit, state) =>
+            var parallelResult = Parallel.ForEach(Partitioner.Create(TakeUnits(), EnumerablePartitionerOptions.NoBuffering), new ParallelOptions { MaxDegreeOfParallelism = _maxThreads }, (unit, state) =>
             {
                 unit?.DoProcess();
                 // After StopProcess, units already started still finish, but no new ones begin.
@@ -72,6 +73,12 @@ namespace Prirenor.Archiving.Threading
 
             InProcess = false;
             IsProcessAlive = false;
+        }
+
+        private IEnumerable<TProcessService> TakeUnits()
+        {
+            while (ProcessUnitQueue.TryTake(out var unit))
+                yield return unit;
         }
     }
 }
