@@ -63,9 +63,9 @@ namespace Prirenor.Catalog.Server.SystemMetadata.Converter
             // The deserializer is given text that starts at the first '[', so anything before the
             // JSON array is dropped.
             var firstPositioningBracket = content.IndexOf('[');
-            if (firstPositioningBracket != 0)
+            if (firstPositioningBracket > 0)
             {
-                content = content.Substring(firstPositioningBracket, content.Length-2);
+                content = content.Substring(firstPositioningBracket);
             }
             return content;
         }
