@@ -329,7 +329,7 @@ namespace PrireNor.Authentication.Authenticator
                 }
                 else
                 {
-                    isChanged = true;
+                    isChanged = false;
                     _authenticationLogger.TraceInfo("CustomAuthenticator->changePassword: Class:" + type.FullName + ", MethodInfo:is null, Parameters:" +
                                                     domain + "\\" + username + ", Location:" + type.Assembly.Location + ", IP:" + hostIp);
                 }
