@@ -268,7 +268,7 @@ namespace PrireNor.Authentication.Authenticator
 
             var result = string.Empty;
 
-            if (httpContext.User != null && httpContext.User.Identity != null && httpContext.User.Identity.IsAuthenticated)
+            if (httpContext != null && httpContext.User != null && httpContext.User.Identity != null && httpContext.User.Identity.IsAuthenticated)
             {
                 result = AuthenticationTools.GetDomainAndUsernameFromPrincipal(httpContext.User);
             }
