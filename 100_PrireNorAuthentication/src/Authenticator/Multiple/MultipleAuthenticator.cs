@@ -703,8 +703,11 @@ namespace PrireNor.Authentication.Authenticator.Multiple
                 if(relayState.Contains("__domain__"))
                 {
                     var iDomainBegin = relayState.IndexOf("__domain__") + "__domain__".Length;
-                    var iDomainEnd = relayState.IndexOf("__ed__");
-                    SSOdomain = relayState.Substring(iDomainBegin, iDomainEnd - iDomainBegin);
+                    var iDomainEnd = relayState.IndexOf("__ed__", iDomainBegin);
+                    if(iDomainEnd >= iDomainBegin)
+                    {
+                        SSOdomain = relayState.Substring(iDomainBegin, iDomainEnd - iDomainBegin);
+                    }
                 }
 
                 // Without the marker, SSOdomain stays empty, the lookup finds nothing, and
@@ -811,7 +814,8 @@ namespace PrireNor.Authentication.Authenticator.Multiple
         public bool TryGetAuthenticationOptionsByDomain(string domain, out IAuthenticationOptions options)
         {
             // Lookups here use the domain as given, but keys were stored lowered, so callers must
-            // pass a lowered domain. A null map throws.
+            // pass a lowered domain. A missing map is built from the settings first.
+            EnsureOptionsByDomain();
             return AuthenticationOptionsByDomain.TryGetValue(domain, out options);
         }
 
@@ -823,7 +827,38 @@ namespace PrireNor.Authentication.Authenticator.Multiple
         /// <returns></returns>
         public bool TryGetOAuth2OptionsByDomain(string domain, out IOAuth2Options options)
         {
+            EnsureOptionsByDomain();
             return OAuth2OptionsByDomain.TryGetValue(domain, out options);
+        }
+
+        private void EnsureOptionsByDomain()
+        {
+            if(AuthenticationOptionsByDomain != null && OAuth2OptionsByDomain != null)
+            {
+                return;
+            }
+            var authOptions = new Dictionary<string, IAuthenticationOptions>();
+            var oauth2Options = new Dictionary<string, IOAuth2Options>();
+            var settings = MultipleSettings;
+            if(settings != null && settings.Authenticators != null)
+            {
+                foreach(var item in settings.Authenticators)
+                {
+                    foreach(var domain in item.Domains)
+                    {
+                        if(item.Options != null && !authOptions.ContainsKey(domain.Name.ToLower()))
+                        {
+                            authOptions.Add(domain.Name.ToLower(), item.Options);
+                        }
+                        if(item.OAuth2Options != null && !oauth2Options.ContainsKey(domain.Name.ToLower()))
+                        {
+                            oauth2Options.Add(domain.Name.ToLower(), item.OAuth2Options);
+                        }
+                    }
+                }
+            }
+            AuthenticationOptionsByDomain = authOptions;
+            OAuth2OptionsByDomain = oauth2Options;
         }
 
         public string GetNameIDFromSamlAssertionRequest(HttpContext httpContext)
