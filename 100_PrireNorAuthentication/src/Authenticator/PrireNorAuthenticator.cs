@@ -371,7 +371,7 @@ namespace PrireNor.Authentication.Authenticator
 
         public bool changePassword(string domain, string username, string hostIp, string sOldPassword, string sNewPassword, ref string errorMessage)
         {
-            return changePassword(domain, username, hostIp, sOldPassword, sNewPassword, string.Empty, string.Empty, ref errorMessage);
+            return changePassword(domain, username, hostIp, sOldPassword, sNewPassword, null, null, ref errorMessage);
         }
 
         public bool changePassword(string domain, string username, string hostIp, string oldPassword, string newPassword, string secretQuestion, string secretAnswer, ref string errorMessage)
@@ -438,8 +438,8 @@ namespace PrireNor.Authentication.Authenticator
 
             authInfo.Password = newPassword;
             authInfo.Expired = false;
-            authInfo.SecretQuestion = secretQuestion;
-            authInfo.SecretAnswer = secretAnswer;
+            authInfo.SecretQuestion = secretQuestion ?? authInfo.SecretQuestion;
+            authInfo.SecretAnswer = secretAnswer ?? authInfo.SecretAnswer;
 
             PersistAuthenticationInfo(authInfo);
             _relationalMetadata.AuthenticationServices.AddPasswordToHistory(newPassword, username, user.Id, PrirenorSettings.EnforcePasswordHistory);
