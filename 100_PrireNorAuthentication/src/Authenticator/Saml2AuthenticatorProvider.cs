@@ -610,7 +610,7 @@ namespace PrireNor.Authentication.Authenticator
             _authenticationLogger.TraceInfo("BEGIN: Saml2AuthenticatorProvider->GetFederationLogoutBindingProtocol.");
             FederationBindingProtocol defaultBinding = (FederationBindingProtocol)Saml2Settings.BindingSLO;
             IdPEndPoint idpEndpoint = GetIdpEndpoint();
-            IDPEndPointElement config = DetermineEndpointConfiguration(defaultBinding, idpEndpoint.SSOEndpoint, idpEndpoint.metadata.SSOEndpoints());
+            IDPEndPointElement config = DetermineEndpointConfiguration(defaultBinding, idpEndpoint.SLOEndpoint, idpEndpoint.metadata.SLOEndpoints());
 
             string bindingProtocol = Enum.GetName(typeof(FederationBindingProtocol), config.Binding);
             _authenticationLogger.TraceInfo("END: Saml2AuthenticatorProvider->GetFederationLogoutBindingProtocol, Binding: " + bindingProtocol + ".");
@@ -1106,7 +1106,7 @@ namespace PrireNor.Authentication.Authenticator
 
             List<string> audiences = new List<string>();
             audiences.Add(Saml2Settings.ServiceProviderURL);
-            bool verifyAudience = false;
+            bool verifyAudience = true;
             Saml2Assertion assertion = new Saml2Assertion(element, null, verifyAudience, audiences);
 
             if (endpoint == null || endpoint.metadata == null)
@@ -1214,7 +1214,7 @@ namespace PrireNor.Authentication.Authenticator
             String message = GetLogOutRequestMessage(httpContext, config, out logoutRequest, out endpoint, response);
             var samlAssertionIssuer = logoutRequest.Issuer.Value;
 
-            if (logoutRequest.SessionIndex != null)
+            if (logoutRequest.SessionIndex != null && response.StatusCode == "urn:oasis:names:tc:SAML:2.0:status:Success")
             {
                 foreach (string sessionIndex in logoutRequest.SessionIndex)
                 {
@@ -1508,9 +1508,12 @@ namespace PrireNor.Authentication.Authenticator
                 if (relayState.Contains("__domain__"))
                 {
                     int indexDomainBegin = logOutResponse.RedirectUrl.IndexOf("__domain__");
-                    int indexDomainEnd = logOutResponse.RedirectUrl.IndexOf("__ed__") + "__ed__".Length - indexDomainBegin;
-                    var strReplace = logOutResponse.RedirectUrl.Substring(indexDomainBegin, indexDomainEnd);
-                    logOutResponse.RedirectUrl = logOutResponse.RedirectUrl.Replace(strReplace, "");
+                    int indexDomainEnd = logOutResponse.RedirectUrl.IndexOf("__ed__", indexDomainBegin) + "__ed__".Length - indexDomainBegin;
+                    if (indexDomainEnd >= "__ed__".Length)
+                    {
+                        var strReplace = logOutResponse.RedirectUrl.Substring(indexDomainBegin, indexDomainEnd);
+                        logOutResponse.RedirectUrl = logOutResponse.RedirectUrl.Replace(strReplace, "");
+                    }
                 }
             }
             else
