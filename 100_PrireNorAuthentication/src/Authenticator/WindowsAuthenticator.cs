@@ -223,6 +223,12 @@ namespace PrireNor.Authentication.Authenticator
                     }
                     else
                     {
+                        if (!dbUser.Enabled)
+                        {
+                            _authenticationLogger.TraceError("WindowsAuthenticator->UserNotEnabledException: " + dbUser.Domain + "\\" + dbUser.UserName + ", IP:" + parameters.HostIp);
+                            throw new PrireNor.Defs.UserNotEnabledException(dbUser.Domain, dbUser.UserName, ref errorMessage);
+                        }
+
                         parameters.Domain = dbUser.Domain;
                         parameters.UserName = dbUser.UserName;
                         response.Authenticate = true;
@@ -462,8 +468,8 @@ namespace PrireNor.Authentication.Authenticator
                     response.Domain = dbUser.Domain;
                     response.UserName = dbUser.UserName;
 
-                    // The enabled flag is checked only on this path; the single-step path in
-                    // authenticate does not check it.
+                    // The enabled flag is checked here for the second factor; the single-step path
+                    // in authenticate checks it separately.
                     if (!dbUser.Enabled)
                     {
                         _authenticationLogger.TraceError("WindowsAuthenticator->UserNotEnabledException: " + parameters.Domain + "\\" + parameters.UserName + ", IP:" + parameters.HostIp);
@@ -541,6 +547,10 @@ namespace PrireNor.Authentication.Authenticator
             // network logon validates the password without loading a profile.
             if (WindowsApi.LogonUser(parameters.UserName, parameters.Domain, parameters.Password, 3, 0, ref phToken))
             {
+                if (phToken != IntPtr.Zero)
+                {
+                    CloseHandle(phToken);
+                }
                 _authenticationLogger.TraceInfo("END: WindowsAuthenticator->AuthenticateWithWindowsApi. " + parameters.Domain + "\\" + parameters.UserName + ", IP:" + parameters.HostIp + ".");
                 return true;
             }
@@ -564,6 +574,9 @@ namespace PrireNor.Authentication.Authenticator
             return (httpContext.User?.Identity != null && 
                 httpContext.User.Identity.IsAuthenticated);
         }
+
+        [System.Runtime.InteropServices.DllImport("kernel32.dll", SetLastError = true)]
+        private static extern bool CloseHandle(IntPtr handle);
 
 
         #endregion
