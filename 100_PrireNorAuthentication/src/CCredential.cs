@@ -225,7 +225,7 @@ namespace PrireNor.Authentication
                     // Stays empty when no source applies, so the culture built below is the
                     // invariant culture rather than "en".
                     var language = "";
-                    if (this.UserProperties.ContainsKey("language") && !string.IsNullOrEmpty(this.UserProperties["language"].ToString()))
+                    if (this._user != null && this.UserProperties.ContainsKey("language") && !string.IsNullOrEmpty(this.UserProperties["language"].ToString()))
                     {
                         // The stored property is a language id, not a culture name, so it must
                         // parse as an integer; a non-numeric value throws and ends in the "en"
@@ -433,6 +433,7 @@ namespace PrireNor.Authentication
             this.userGuid = userGuid;
             this.FullName = sFullName;
             this.iPositionId = idPosition;
+            this.PosName = sPosName;
             this.PosDisplayName = sPosDisplayName;
             this.alPositions = alPositions;
 
@@ -464,7 +465,7 @@ namespace PrireNor.Authentication
 			this.FullName = oUser.FullName;
 			this.iPositionId = oUser.Positions.Count > 0?((CPosition)oUser.Positions[0]).Id:0;
 			this.PosName = oUser.Positions.Count > 0?((CPosition)oUser.Positions[0]).Name:string.Empty;
-			this.sPosDisplayName = oUser.Positions.Count > 0?((CPosition)oUser.Positions[0]).DisplayName:string.Empty;
+			this.PosDisplayName = this.sPosDisplayName = oUser.Positions.Count > 0?((CPosition)oUser.Positions[0]).DisplayName:string.Empty;
 			this.alPositions = oUser.Positions;
 
 			this.alRoles = oUser.Roles;
