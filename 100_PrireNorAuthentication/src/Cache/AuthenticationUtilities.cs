@@ -290,9 +290,9 @@ namespace PrireNor.Authentication.Cache
 
         public bool UserExist(string domain, string username)
         {
-            // This throws UserNotFoundException rather than returning false when no user is found,
-            // because GetUserForAuthentication never returns null.
-            return this.GetUserForAuthentication(domain, username) != null;
+            // The manager is queried directly, so a missing user gives false instead of a
+            // UserNotFoundException.
+            return this.UserManager.GetUserForAuthentication(domain, username) != null;
         }
 
         /// <summary>
