@@ -111,7 +111,7 @@ namespace PrireNor.Authentication.Options.Build
                         // logging on, Prirenor cookie type, detailed errors off, logoff redirect
                         // off.
                         properties.SessionTimeoutInMinutes = _util.GetPropertyValue<int>(flow.Properties, SessionTimeoutInMinutes, 20);
-                        properties.LogAuthenticationEvents = _util.GetPropertyValue<bool>(flow.Properties, LogAuthenticationEvents, true);
+                        properties.LogAuthenticationEvents = flow.Properties.Exists(i => i.Name == LogAuthenticationEvents) ? _util.GetPropertyValue<bool>(flow.Properties, LogAuthenticationEvents) : true;
                         // Unknown cookie-type numbers fall back to CookieType.Session.
                         properties.CookieType = AuthenticationTools.ParseEnum<CookieType>(_util.GetPropertyValue<int>(flow.Properties, CookieTypeLiteral, (int)CookieType.Session), CookieType.Session);
                         properties.ShowDetailedAuthenticationErrorMessages = _util.GetPropertyValue<bool>(flow.Properties, ShowDetailedAuthenticationErrorMessages, false);
@@ -121,10 +121,10 @@ namespace PrireNor.Authentication.Options.Build
                         properties.PrirenorServerUrl = _util.GetPropertyValue<string>(flow.Properties, PrirenorServerUrl, GetDefaultUrl(properties));
                         properties.ResponseType = OAuth2ResponseType.CODE;
 
-                        // LogoutUrl can be null if it is not configured, and Contains would then
-                        // throw. The redirect value replaces only the first query value; for
+                        // LogoutUrl can be null if it is not configured; it is then left as is.
+                        // The redirect value replaces only the first query value; for
                         // example post_logout_redirect_uri=x&a=1 keeps &a=1.
-                        if (properties.RedirectToLogoffPageAfterLogoffProcess && properties.LogoutUrl.Contains("post_logout_redirect_uri"))
+                        if (properties.RedirectToLogoffPageAfterLogoffProcess && properties.LogoutUrl != null && properties.LogoutUrl.Contains("post_logout_redirect_uri"))
                         {
                             var pattern = @"post_logout_redirect_uri=[^&]*";
                             var replacement = "post_logout_redirect_uri=" + _authenticationUtilities.GetOAuth2AzureRedirectUrl(properties);
