@@ -50,9 +50,10 @@ namespace PrireNor.Authentication.Options.Build
 				// The factory decides which federated builder serves this subtype.
 				var federatedOptions = _federateOptionsBuilderFactory.GetInstance(subtype);
 
-				// The built options come straight from the subtype builder and are not stored, so
-				// Options stays as it was.
-				return federatedOptions.BuildOptions(methodObject);
+				// The built options come straight from the subtype builder and are stored, so
+				// Options reflects the latest build.
+				_options = federatedOptions.BuildOptions(methodObject);
+				return _options;
 			}
 
 			// Only reached for null or non-object input.
