@@ -124,7 +124,7 @@ namespace PrireNor.Authentication.Options.Build.Federated
 				TrustedIssuersName = _authenticationUtilities.GetOptionValue<string>(catalogMethod.Options, Trustedissuersname),
 				TrustedIssuersThumbprint = _authenticationUtilities.GetOptionValue<string>(catalogMethod.Options, Trustedissuersthumbprint),
 				WSFederationrequireHttps = _authenticationUtilities.GetOptionValue<bool>(catalogMethod.Options, Wsfederationrequirehttps),
-				LorbeRiaAppURL = _authenticationUtilities.GetOptionValue<string>(catalogMethod.Options, Realm),
+				LorbeRiaAppURL = _authenticationUtilities.GetOptionValue<string>(catalogMethod.Options, Lorberiaappurl),
 				SessionTimeoutInMinutes = _authenticationUtilities.GetOptionValue<int>(catalogMethod.Options, SessionTimeoutInMinutes, 20),
 				LogAuthenticationEvents = _authenticationUtilities.GetOptionValue<bool>(catalogMethod.Options, LogAuthenticationEvents, true),
 				CookieType = AuthenticationTools.ParseEnum<CookieType>(_authenticationUtilities.GetOptionValue<int>(catalogMethod.Options, CookieTypeLiteral, (int)CookieType.Session), CookieType.Session),
