@@ -184,7 +184,7 @@ namespace PrireNor.Authentication.Options.Build
                         // Defaults apply when the property is absent: 20 minutes, event logging
                         // on, detailed errors off, no logoff redirect.
                         prirenorOAuth2Properties.SessionTimeoutInMinutes = _util.GetPropertyValue(flow.Properties, SessionTimeoutInMinutes, 20);
-                        prirenorOAuth2Properties.LogAuthenticationEvents = _util.GetPropertyValue(flow.Properties, LogAuthenticationEvents, true);
+                        prirenorOAuth2Properties.LogAuthenticationEvents = flow.Properties.Exists(i => i.Name == LogAuthenticationEvents) ? _util.GetPropertyValue<bool>(flow.Properties, LogAuthenticationEvents) : true;
                         // The stored value is an integer, defaulting to 1. ParseEnum falls back to
                         // CookieType.Session when the value does not map to the enum.
                         prirenorOAuth2Properties.CookieType = AuthenticationTools.ParseEnum(_util.GetPropertyValue(flow.Properties, CookieTypeLiteral, 1), CookieType.Session);

@@ -110,7 +110,9 @@ namespace PrireNor.Authentication.Options.Build.OAuth2
 
             // Additional authentication options 
             flowProperties.SessionTimeoutInMinutes = _util.GetPropertyValue<int>(flow.Properties, SessionTimeoutInMinutes, 20);
-            flowProperties.LogAuthenticationEvents = _util.GetPropertyValue<bool>(flow.Properties, LogAuthenticationEvents, true);
+            flowProperties.LogAuthenticationEvents = flow.Properties.Exists(i => i.Name == LogAuthenticationEvents)
+              ? _util.GetPropertyValue<bool>(flow.Properties, LogAuthenticationEvents)
+              : true;
             flowProperties.CookieType = AuthenticationTools.ParseEnum(_util.GetPropertyValue<int>(flow.Properties, CookieTypeLiteral, 1), CookieType.Session);
             flowProperties.ShowDetailedAuthenticationErrorMessages = _util.GetPropertyValue<bool>(flow.Properties, ShowDetailedAuthenticationErrorMessages, false);
             flowProperties.RedirectToLogoffPageAfterLogoffProcess = _util.GetPropertyValue<bool>(flow.Properties, RedirectToLogoffPageAfterLogoffProcess, false);
