@@ -149,12 +149,12 @@ namespace PrireNor.Authentication.Options
         public IAuthenticationOptions GetOptions(EAuthenticationType authenticationType, EAuthenticationSubType authenticationSubtype)
         {
             // Subtype is checked after the options are projected, so a matching method with null
-            // options throws NullReferenceException instead of being skipped.
+            // options is skipped.
             return Options.Methods
                 .Cast<AuthenticationMethod>()
                 .Where(method => _authenticationUtilities.MethodNameComparator(method, authenticationType))
                 .Select(method => method.Options)
-                .Where(x => x.AuthenticationSubType == authenticationSubtype)
+                .Where(x => x != null && x.AuthenticationSubType == authenticationSubtype)
                 .First();
         }
 
