@@ -402,6 +402,11 @@ namespace PrireNor.Authentication.SessionValidationMethod.Basic
         {
             string token = GetAuthTokenFromBasicHeader(httpContext.Request);
 
+            if (token == null)
+            {
+                return string.Empty;
+            }
+
             return System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(token));
         }
 
