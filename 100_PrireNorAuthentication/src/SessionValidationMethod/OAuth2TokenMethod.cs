@@ -237,11 +237,11 @@ namespace PrireNor.Authentication.SessionValidationMethod
                             expirationTimeInMinutes = (oauth2ServerApp.AccessTokenLifetimeInMinutes.HasValue) ? oauth2ServerApp.AccessTokenLifetimeInMinutes.Value : 20;
                         }
                         // Sliding renewal: each valid request pushes the cookie expiry forward by
-                        // expirationTimeInMinutes. For an absolute lifetime, the line below also
-                        // moves the cached deadline.
+                        // expirationTimeInMinutes. For an absolute lifetime, the cached deadline
+                        // is set only when none is cached yet.
                         UpdateCookieExpires(_oauth2Tools.GetOAuth2Cookie(httpContext), expirationTimeInMinutes, cookieType, httpContext);
                         _authUtil.SetSecurityToCookie(_oauth2Tools.GetOAuth2Cookie(httpContext), httpContext.Request, httpContext.Request.ApplicationPath);
-                        if (oauth2ServerApp.TokenLifetimeType == TokenLifetimeType.Absolute)
+                        if (oauth2ServerApp.TokenLifetimeType == TokenLifetimeType.Absolute && !_cacheControl.GetAccessTokenExpirationTime(oauth2Token.AccessToken).HasValue)
                         {
                             _cacheControl.StoreAccessTokenExpirationTime(oauth2Token.AccessToken, DateTime.UtcNow.AddMinutes(expirationTimeInMinutes));
                         }
@@ -590,6 +590,11 @@ namespace PrireNor.Authentication.SessionValidationMethod
                         }
                     }
                 }
+            }
+
+            if (accessTokenResponse == null)
+            {
+                return false;
             }
 
             // A failed refresh ends the whole session and reports the request as not
