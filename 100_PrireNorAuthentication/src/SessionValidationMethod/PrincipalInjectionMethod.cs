@@ -288,7 +288,7 @@ namespace PrireNor.Authentication.SessionValidationMethod
         /// <returns>The user domain and username.</returns>
         private string ReplaceArrobaByBackslash(string domainAndUsername)
         {
-            string response = string.Empty;
+            string response = domainAndUsername;
             if (domainAndUsername.Contains("@"))
             {
                 string[] usernameSplit = domainAndUsername.Split('@');
