@@ -118,7 +118,7 @@ namespace PrireNor.Authentication.Util
             }
             else
             {
-                uriError = $"{uriError}?code={oauth2Response.Code}&state={oauth2Response.State}";
+                uriError = $"{uriError}?code={oauth2Response.Code}&state={HttpUtility.UrlEncode(oauth2Response.State)}";
             }
 
             // Unlike GetErrorResponse, this keeps the caller's response object and its status
