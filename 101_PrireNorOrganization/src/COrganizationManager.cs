@@ -282,9 +282,11 @@ namespace PrireNor.Organization
         public bool SaveUserWorkingTimeData(int idUser, Guid guidDefaultBaseSchema, WorkingTimeSchemaData data)
         {
             COrganizationDA organizationDA = new COrganizationDA();
-            // The WTSUD cache entry for this user is not cleared here, so
-            // getWorkingTimeUserDataCollection can return the old hours after saving.
-            return organizationDA.SaveWorkingTimeUserData(idUser, guidDefaultBaseSchema, data);
+            bool saved = organizationDA.SaveWorkingTimeUserData(idUser, guidDefaultBaseSchema, data);
+            // The WTSUD cache entry for this user is removed, so
+            // getWorkingTimeUserDataCollection reloads the hours on the next read.
+            CCacheManager.GlobalCache.Remove("WTSUD", idUser.ToString());
+            return saved;
         }
 
         /// <summary>
