@@ -402,7 +402,7 @@ namespace PrireNor.Organization
                     hash.Add(column.ColumnName.ToLower(), properties.Rows[0][column]);
                 }
             }
-            else
+            else if (properties != null)
             {
                 foreach (DataColumn column in properties.Columns)
                 {
