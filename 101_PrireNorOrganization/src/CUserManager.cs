@@ -718,9 +718,9 @@ namespace PrireNor.Organization
         /// <param name="bEnable">if set to <c>true</c> [b enable].</param>
         private CUser enableDisableUser(int iUserId, bool bEnable)
         {
-            // The "USR" cache entry is not cleared, so getUser may return the cached state from
-            // before the change.
+            // The "USR" cache entry is cleared, so getUser reloads the state after the change.
             _userManagerDa.enableDisableUser(iUserId, bEnable);
+            CCacheManager.GlobalCache.Remove("USR", iUserId.ToString());
             return getUser(iUserId);
         }
 
@@ -1280,8 +1280,8 @@ namespace PrireNor.Organization
         /// <returns>ArrayList of CUser</returns>
         public ArrayList getUsersByUserName(string sDomain, string sUserName, string sUserFullName, string sOrganizationName)
         {
-            // sOrganizationName is not passed on. The final overload always receives null for it.
-            return getUsersByUserName(sDomain, sUserName, sUserFullName, null, null);
+            // sOrganizationName is passed on. The final overload receives null for the ids.
+            return getUsersByUserName(sDomain, sUserName, sUserFullName, sOrganizationName, null);
         }
 
         /// <summary>
@@ -1971,9 +1971,12 @@ namespace PrireNor.Organization
             catch (EmailDuplicateException ede)
             {
                 // An ambiguous match must stop authentication instead of falling through. Other
-                // failures only mean "not found". This helper does not rethrow
-                // UserNameDuplicateException.
+                // failures only mean "not found".
                 throw ede;
+            }
+            catch (UserNameDuplicateException unde)
+            {
+                throw unde;
             }
             catch (Exception)
             {
@@ -2590,9 +2593,8 @@ namespace PrireNor.Organization
         public Hashtable getDelegators(int userId)
         {
             var delegatorsIDs = UserDelegationManager.GetUsersWhoDelegateToUser(userId);
-            // Every entry uses userId as its key, so ToDictionary throws as soon as there are two
-            // or more delegators.
-            return new Hashtable(delegatorsIDs.ToDictionary(delegatorId => userId, delegatorId => delegatorId));
+            // Every entry uses the delegator id as its key.
+            return new Hashtable(delegatorsIDs.ToDictionary(delegatorId => delegatorId, delegatorId => delegatorId));
         }
 
         public DataTable OrderDataTable(DataTable dt, string orderType, string orderField)
