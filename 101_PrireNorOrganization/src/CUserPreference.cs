@@ -309,7 +309,7 @@ namespace PrireNor.Organization
             try
             {
                 // A value that cannot be converted to an int throws and falls back to 15 minutes.
-                return Convert.ToInt32(CSettingsFactory.Settings["EXPCACHE_USERS"]);
+                return int.Parse(CSettingsFactory.Settings["EXPCACHE_USERS"]);
             }
             catch
             {
