@@ -59,12 +59,15 @@ namespace PrireNor.Organization
                             break;
                     }
 
-                    // If no row matches, workCalendar is left as the last row in the list.
+                    // If no row matches, workCalendar is left null.
+                    workCalendar = null;
                     for (int i = 0; i < this.Count; i++)
                     {
-                        workCalendar = this[i];
-                        if (workCalendar.WeekDay == (diaSemana + 1))
+                        if (this[i].WeekDay == (diaSemana + 1) && UtilCommons.IsBetweenDates(this[i].FromDate, this[i].ToDate, dt))
+                        {
+                            workCalendar = this[i];
                             break;
+                        }
                     }
                 }
 

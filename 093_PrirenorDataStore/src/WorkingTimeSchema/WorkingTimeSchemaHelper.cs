@@ -512,11 +512,12 @@ namespace Prirenor.DataStore.WorkingTimeSchema
                 }
 
                 //Validation
+                item = new WorkingTimeSchemaItem(); // With no row for the weekday, the day has no working time
                 foreach (WorkingTimeSchemaItem schemaItem in list.Items)
                 {
-                    item = schemaItem;
-                    if (item.WeekDay == (day + 1)) // I have to add 1 because sunday in DataBase = 1
+                    if (schemaItem.WeekDay == (day + 1)) // I have to add 1 because sunday in DataBase = 1
                     {
+                        item = schemaItem;
                         break;
                     }
                 }
