@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Data;
+using System.Globalization;
 using Prirenor.DA.Defs;
 using Prirenor.DA;
 using PrireNor.Defs;
@@ -224,7 +225,7 @@ namespace PrireNor.Organization.DA
 
 		/// <summary>
 		/// Returns the SQL literal for a date: unquoted NULL for null or DateTime.MinValue,
-		/// otherwise the value quoted in the current culture's default date format.
+		/// otherwise the value quoted in the culture-independent ISO 8601 date format.
 		/// </summary>
 		private object GetDafaultTimeValue(DateTime? date)
 		{
@@ -239,7 +240,7 @@ namespace PrireNor.Organization.DA
 				{
 					return "NULL";
 				}
-				return string.Format("'{0}'", date.Value);
+				return string.Format("'{0}'", date.Value.ToString("yyyy-MM-ddTHH:mm:ss", CultureInfo.InvariantCulture));
 			}
 		}
 
