@@ -247,8 +247,9 @@ namespace PrireNor.Organization.DA
                 dataProvider.AddParameter("@date1", EDataType.DateTime, 8, new DateTime(1900, 1, 1, 23, 0, 0));
                 dataProvider.AddParameter("@date2", EDataType.DateTime, 8, new DateTime(1900, 1, 2, 0, 0, 0));
                 dataProvider.RunQuery(sql);
-                // The parameters are added to the same provider as the previous statement's
-                // parameters, so each statement's parameters are appended to those already there.
+                // The next statement runs on a new provider, so its parameters are not appended
+                // to those of the previous statement.
+                dataProvider = UtilServer.CreateDataProvider();
                 sql = string.Format(@"UPDATE WORKINGTIMEDATA 
 					SET 
 					isWorking = 1,
