@@ -269,9 +269,9 @@ namespace PrireNor.Organization.DA
             using (IDataProvider idp = CDataServiceFactory.getDatabaseFactory().createDataProvider(CConfiguration.DefaultConfiguration))
             {
                 // Pairs every delegation with its siblings of the same user and process and looks
-                // for a row whose range conflicts with the new end date. The other filter excludes
-                // the delegation being edited only on the B side.
-                var sql = new StringBuilder(@"SELECT B.* FROM BADELEGATE B JOIN BADELEGATE A ON B.idUser = A.idUser AND B.idWfClass = A.idWfClass AND B.idBaDelegate <> A.idBaDelegate  WHERE B.idBaDelegate <> @idBaDelegate AND(@endDate between B.startDate and B.endDate OR B.endDate between A.startDate and @endDate)");
+                // for a row whose range conflicts with the new end date. A is the delegation being
+                // edited and B is never that delegation.
+                var sql = new StringBuilder(@"SELECT B.* FROM BADELEGATE B JOIN BADELEGATE A ON B.idUser = A.idUser AND B.idWfClass = A.idWfClass AND B.idBaDelegate <> A.idBaDelegate  WHERE A.idBaDelegate = @idBaDelegate AND B.idBaDelegate <> @idBaDelegate AND(@endDate between B.startDate and B.endDate OR B.endDate between A.startDate and @endDate)");
 
                 idp.AddParameter("@idBaDelegate", EDataType.Int, 4, idDelegation);
                 idp.AddParameter("@endDate", EDataType.DateTime, 4, endDate);
