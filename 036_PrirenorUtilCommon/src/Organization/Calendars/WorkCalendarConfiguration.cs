@@ -80,8 +80,8 @@ namespace Prirenor.UtilCommon.Organization.Calendars
             bool? isWorking = null;
             int dateTime = UtilCommon.Organization.Calendars.Helper.WorkCalendarDateHelper.ConvertDateToInt(date);
 
-            // Same precedence as DayWorkTimes. Here the last matching range wins, whereas
-            // FindWorkTimes takes the first match, so overlapping ranges can answer differently.
+            // Same precedence as DayWorkTimes. Here, as in FindWorkTimes, the first matching
+            // range wins, so overlapping ranges answer alike.
             isWorking = IsWorkkingDateByRange(_userConfiguration, dateTime);
             if (!isWorking.HasValue)
                 isWorking = IsWorkkingDateByRange(_workCalendar.Ranges, dateTime);
@@ -129,6 +129,7 @@ namespace Prirenor.UtilCommon.Organization.Calendars
                 if (rVO.ContainsDate(date))
                 {
                     isWorking = rVO.Calendar.IsWorking;
+                    break;
                 }
             }
 

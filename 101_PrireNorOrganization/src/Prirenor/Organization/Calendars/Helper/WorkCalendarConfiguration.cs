@@ -111,8 +111,8 @@ namespace Prirenor.Organization.Calendars.Helper
         }
 
         /// <summary>
-        /// Unlike FindWorkTimes this keeps the last matching range, so with overlapping ranges the
-        /// two methods can disagree.
+        /// Like FindWorkTimes this takes the first matching range, so with overlapping ranges the
+        /// two methods agree.
         /// </summary>
         private bool? IsWorkkingDateByRange(ReadOnlyCollection<CalendarRangeVO> ranges, int date)
         {
@@ -121,7 +121,10 @@ namespace Prirenor.Organization.Calendars.Helper
             foreach (CalendarRangeVO currentRange in ranges)
             {
                 if (currentRange.ContainsDate(date))
+                {
                     isWorkkingDate = currentRange.Calendar.IsWorking;
+                    break;
+                }
             }
 
             return isWorkkingDate;
