@@ -18,7 +18,7 @@ namespace PrireNor.Organization.SCIM.Comparer
                 return false;
             }
 
-            return x.Domain.Equals(y.Domain, StringComparison.InvariantCultureIgnoreCase) && x.UserName.Equals(y.UserName, StringComparison.InvariantCultureIgnoreCase);
+            return string.Equals(x.Domain, y.Domain, StringComparison.InvariantCultureIgnoreCase) && string.Equals(x.UserName, y.UserName, StringComparison.InvariantCultureIgnoreCase);
         }
 
         public int GetHashCode(UserSyncRecord obj)
