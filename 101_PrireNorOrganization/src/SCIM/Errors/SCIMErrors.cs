@@ -33,7 +33,7 @@ namespace PrireNor.Organization.SCIM.Errors
                 {
                     Schemas = new List<string>() { "urn:ietf:params:scim:api:messages:2.0:Error" },
                     Detail = "The client is directed to repeat the same HTTP request at the location identified.  The client SHOULD use the location provided in the response as the permanent reference to the resource",
-                    HttpStatus = HttpStatusCode.MovedPermanently,
+                    HttpStatus = (HttpStatusCode)308,
                     ScimType = "none"
                 };
             }
