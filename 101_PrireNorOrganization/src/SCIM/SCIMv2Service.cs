@@ -618,7 +618,7 @@ namespace PrireNor.Organization.SCIM
                     filter = MappingScimAttributesToPrirenorAttributes(filter);
 
                     //Looking for text inside of '' and encode anything between them
-                    filter = Regex.Replace(filter, @"'([^\s].*)'+(.*[^\s])'", match =>
+                    filter = Regex.Replace(filter, @"'((?:[^']|'+(?=\w))*)'(?!\w)", match =>
                     {
                         string temporary = match.ToString();
                         string internalstr = temporary.Substring(1, temporary.Length - 2);
