@@ -177,28 +177,32 @@ namespace PrireNor.Organization.Stakeholders
 
         /// <summary>
         /// When a configuration is given, the whole run happens against that database and the local
-        /// one is restored afterwards; an exception in between leaves the other configuration
-        /// active.
+        /// one is restored afterwards, also when an exception occurs in between.
         /// </summary>
         public void LinkAllUsersToStakeholder(CConfiguration configuration = null)
         {
-            if (configuration != null)
+            try
             {
-                switchDatabaseConfiguration(configuration);
-            }
-            if (StakeholdersMetadata != null && StakeholdersMetadata.Any())
-            {
-                var userList = _userManager.GetActiveUsers(null);
-
-                foreach (var item in userList)
+                if (configuration != null)
                 {
-                    LinkUserToStakeholder(item);
+                    switchDatabaseConfiguration(configuration);
+                }
+                if (StakeholdersMetadata != null && StakeholdersMetadata.Any())
+                {
+                    var userList = _userManager.GetActiveUsers(null);
+
+                    foreach (var item in userList)
+                    {
+                        LinkUserToStakeholder(item);
+                    }
                 }
             }
-
-            if (configuration != null)
+            finally
             {
-                restoreLocalConfiguration();
+                if (configuration != null)
+                {
+                    restoreLocalConfiguration();
+                }
             }
         }
 
@@ -208,41 +212,51 @@ namespace PrireNor.Organization.Stakeholders
         /// </summary>
         public bool CompareMappingMetadata(string metadata, CConfiguration configuration = null)
         {
-
-            if (configuration != null)
+            try
             {
-                ResetMetadata();
-                _dataBaseConfigurationProvider.SetDatabaseConfiguration(configuration);
-            }
-
-
-            if (StakeholdersMetadata != null && StakeholdersMetadata.Any())
-            {
-                var filteDefinition = JObject.Parse(metadata);
-                var timestamp = filteDefinition["timestamp"].Value<long>();
-
-                foreach (var item in StakeholdersMetadata)
+                if (configuration != null)
                 {
-                    var currentMetadata = JObject.Parse(item.Json);
-                    var currentMetadataTimestamp = currentMetadata["timestamp"].Value<long>();
-
-                    // The local configuration is restored inside the loop, so only the first rule
-                    // is read from the other database; rules after it come from the local one.
-                    if (configuration != null)
-                    {
-                        ResetMetadata();
-                        _dataBaseConfigurationProvider.SetDatabaseConfiguration(_localConfiguration);
-                    }
-
-                    if (currentMetadataTimestamp == timestamp)
-                    {
-                        return true;
-                    }
+                    ResetMetadata();
+                    _dataBaseConfigurationProvider.SetDatabaseConfiguration(configuration);
                 }
 
-            }
 
-            return false;
+                if (StakeholdersMetadata != null && StakeholdersMetadata.Any())
+                {
+                    var filteDefinition = JObject.Parse(metadata);
+                    var timestamp = filteDefinition["timestamp"].Value<long>();
+
+                    foreach (var item in StakeholdersMetadata)
+                    {
+                        var currentMetadata = JObject.Parse(item.Json);
+                        var currentMetadataTimestamp = currentMetadata["timestamp"].Value<long>();
+
+                        // The local configuration is restored inside the loop, so only the first rule
+                        // is read from the other database; rules after it come from the local one.
+                        if (configuration != null)
+                        {
+                            ResetMetadata();
+                            _dataBaseConfigurationProvider.SetDatabaseConfiguration(_localConfiguration);
+                        }
+
+                        if (currentMetadataTimestamp == timestamp)
+                        {
+                            return true;
+                        }
+                    }
+
+                }
+
+                return false;
+            }
+            finally
+            {
+                if (configuration != null)
+                {
+                    ResetMetadata();
+                    _dataBaseConfigurationProvider.SetDatabaseConfiguration(_localConfiguration);
+                }
+            }
         }
 
         public void ResetMetadata()
