@@ -568,7 +568,7 @@ public class UserDelegationManager : IUserDelegationManager {
 
 		/// <summary>
 		/// Without dates, only delegations active at DateTime.Now are read. With dates, a row
-		/// qualifies when either end of the requested range falls inside its period.
+		/// qualifies when its period overlaps the requested range.
 		/// </summary>
 		private Dictionary<int, UserDelegation> GetDelegationsByProcess(int idUser, DateTime? startDateDelegation = null, DateTime? endDateDelegation = null) {
 			var userDelegates = new Dictionary<int, UserDelegation>();
@@ -588,10 +588,9 @@ public class UserDelegationManager : IUserDelegationManager {
 				}
 				else
 				{
-					// This checks only the two endpoints. A stored period that lies wholly inside
-					// the requested range matches neither condition.
-					oQuery.Append(" (@startDateDelegation BETWEEN startDate AND endDate " +
-					              "OR @endDateDelegation BETWEEN startDate AND endDate) ");
+					// A stored period matches when it overlaps any part of the requested range.
+					oQuery.Append(" (startDate <= @endDateDelegation " +
+					              "AND endDate >= @startDateDelegation) ");
 					database.AddParameter("@startDateDelegation", EDataType.DateTime, 8, startDateDelegation);
 					database.AddParameter("@endDateDelegation", EDataType.DateTime, 8, endDateDelegation);
 				}
@@ -613,14 +612,16 @@ public class UserDelegationManager : IUserDelegationManager {
 					var delegates = new SortedSet<int> { idDelegateUser };
 					if (enableSubDelegate)
 						GetProcessDelegates(idDelegateUser, wfClassId, delegates, startDateDelegation, endDateDelegation);
+					if (userDelegates.ContainsKey(wfClassId))
+						delegates.UnionWith(userDelegates[wfClassId].DelegatedUsersIds);
 
 					//Child or parent delegation
 					var userDelegation = new UserDelegation(wfClassId, new SortedDictionary<int, int>(), delegates,
 						startDate, endDate, enableSubDelegate);
 
-					// Dictionary.Add throws if the user has two matching rows for the same class,
-					// for example two overlapping periods for one process.
-					userDelegates.Add(wfClassId, userDelegation);
+					// Two matching rows for the same class, for example two overlapping periods
+					// for one process, share one entry that holds the delegates of both.
+					userDelegates[wfClassId] = userDelegation;
 				}
 
 				//Delegates to User Ids
@@ -634,8 +635,8 @@ public class UserDelegationManager : IUserDelegationManager {
 				}
 				else
 				{
-					oQuery.Append(" (@startDateDelegation BETWEEN startDate AND endDate " +
-					              "OR @endDateDelegation BETWEEN startDate AND endDate)");
+					oQuery.Append(" (startDate <= @endDateDelegation " +
+					              "AND endDate >= @startDateDelegation)");
 					database.AddParameter("@startDateDelegation", EDataType.DateTime, 8, startDateDelegation);
 					database.AddParameter("@endDateDelegation", EDataType.DateTime, 8, endDateDelegation);
 				}
@@ -691,7 +692,8 @@ public class UserDelegationManager : IUserDelegationManager {
 			int idWfClass, int parentDelegatingUser,
 			UserDelegation userDelegation) {
 			// add the user of the parent delegation
-			userDelegation.ParentDelegatingUsersIds.Add(parentDelegatingUser, idUser);
+			if (!userDelegation.ParentDelegatingUsersIds.ContainsKey(parentDelegatingUser))
+				userDelegation.ParentDelegatingUsersIds.Add(parentDelegatingUser, idUser);
 			// false is passed, so the upward walk does not require enableSubDelegate on the rows
 			// above. Every active delegation into the parent counts.
 			GetParentDelegatingUsersForProcess(parentDelegatingUser, idWfClass, userDelegation.ParentDelegatingUsersIds,
@@ -737,8 +739,8 @@ public class UserDelegationManager : IUserDelegationManager {
 					database.AddParameter("@dateNow", EDataType.DateTime, 8, DateTime.Now);
 				}
 				else {
-					oQuery.Append(" (@startDateDelegation BETWEEN startDate AND endDate " +
-					              "OR @endDateDelegation BETWEEN startDate AND endDate) ");
+					oQuery.Append(" (startDate <= @endDateDelegation " +
+					              "AND endDate >= @startDateDelegation) ");
 					database.AddParameter("@startDateDelegation", EDataType.DateTime, 8, startDateDelegation);
 					database.AddParameter("@endDateDelegation", EDataType.DateTime, 8, endDateDelegation);
 				}
@@ -782,8 +784,8 @@ public class UserDelegationManager : IUserDelegationManager {
 				}
 				else
 				{
-					oQuery.Append(" (@startDateDelegation BETWEEN startDate AND endDate " +
-					              "OR @endDateDelegation BETWEEN startDate AND endDate) ");
+					oQuery.Append(" (startDate <= @endDateDelegation " +
+					              "AND endDate >= @startDateDelegation) ");
 					database.AddParameter("@startDateDelegation", EDataType.DateTime, 8, startDateDelegation);
 					database.AddParameter("@endDateDelegation", EDataType.DateTime, 8, endDateDelegation);
 				}
@@ -799,10 +801,9 @@ public class UserDelegationManager : IUserDelegationManager {
 						userDelegates.Add(delegateId);
 
 						if (enableSubDelegate) {
-							// The recursive call passes no dates, so delegates below the first
-							// level are filtered by the current date even when a range was
-							// requested.
-							GetProcessDelegates(delegateId, idWFClass, userDelegates);
+							// The recursive call passes the same dates, so every level is
+							// filtered by the requested range or by the current date alike.
+							GetProcessDelegates(delegateId, idWFClass, userDelegates, startDateDelegation, endDateDelegation);
 						}
 					}
 				}
