@@ -173,8 +173,8 @@ namespace Prirenor.Organization
         }
 
         /// <summary>
-        /// Mutates and returns the list it is given. Each id is removed once per id in the excluded
-        /// list.
+        /// Mutates and returns the list it is given. Every occurrence of each excluded id is
+        /// removed.
         /// </summary>
         private List<int> ExcludedInvalidUsersFromList(Guid groupId, List<int> includedUsers)
         {
@@ -183,7 +183,7 @@ namespace Prirenor.Organization
             {
                 if (includedUsers.Contains(userId))
                 {
-                    includedUsers.Remove(userId);
+                    includedUsers.RemoveAll(id => id == userId);
                 }
             }
             return includedUsers;
