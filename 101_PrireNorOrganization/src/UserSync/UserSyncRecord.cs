@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace PrireNor.Organization.UserSync
@@ -135,11 +136,11 @@ namespace PrireNor.Organization.UserSync
 		public string NormalCostAsString { get; set; }
 
 		/// <summary>
-		/// Parsed with int.TryParse, so only whole numbers are accepted: "12" gives 12, while
-		/// "12.5" gives null.
+		/// Parsed with float.TryParse using the invariant culture: "12" gives 12, and "12.5" gives
+		/// 12.5.
 		/// </summary>
 		[JsonIgnore]
-		public float? NormalCost => _normalCost ?? (int.TryParse(NormalCostAsString, out var intValue) ? _normalCost = intValue : default(float?));
+		public float? NormalCost => _normalCost ?? (float.TryParse(NormalCostAsString, NumberStyles.Float, CultureInfo.InvariantCulture, out var floatValue) ? _normalCost = floatValue : default(float?));
 
 		/// <summary>
 		/// The JSON name must match the source field exactly as spelled, or the value will not
@@ -149,10 +150,10 @@ namespace PrireNor.Organization.UserSync
 		public string OvertiemCostAsString { get; set; }
 
 		/// <summary>
-		/// Same whole-number parsing and caching as NormalCost. "7" gives 7, and "7.25" gives null.
+		/// Same parsing and caching as NormalCost. "7" gives 7, and "7.25" gives 7.25.
 		/// </summary>
 		[JsonIgnore]
-		public float? OvertimeCost => _overtimeCost ?? (int.TryParse(OvertiemCostAsString, out var intValue) ? _overtimeCost = intValue : default(float?));
+		public float? OvertimeCost => _overtimeCost ?? (float.TryParse(OvertiemCostAsString, NumberStyles.Float, CultureInfo.InvariantCulture, out var floatValue) ? _overtimeCost = floatValue : default(float?));
 
 		[JsonProperty("isMultiOrganization")]
 		public string IsMultiOrganizationAsString { get; set; }
