@@ -1,4 +1,5 @@
 using Prirenor.Diagnostics.Collector.Serializers.Objects;
+using System;
 using System.Diagnostics;
 
 namespace Prirenor.Diagnostics.Collector
@@ -18,7 +19,7 @@ namespace Prirenor.Diagnostics.Collector
 
         internal override void Write(SerializedEvent evt)
         {
-            Trace.Write(evt.GetValue<byte[]>());
+            Trace.Write(Convert.ToBase64String(evt.GetValue<byte[]>()));
         }
     }
 }
