@@ -35,6 +35,8 @@ namespace Prirenor.Diagnostics.Collector.Counters
         {
             Process currentProcess = Process.GetCurrentProcess();
             PerformanceCounter currentProcessPidCounter = GetCounterUsingEnglishName("Process", "ID Process", String.Empty);
+            if (currentProcessPidCounter == null)
+                return null;
             PerformanceCounterCategory category = new PerformanceCounterCategory((currentProcessPidCounter.CategoryName));
 
             // Several instances can share the process name (e.g. "w3wp", "w3wp#1"), so each
