@@ -85,7 +85,7 @@ namespace Prirenor.Diagnostics.Collector
             }
             // Besides tagging the event, the exception is stored on the root so DiagnoseException
             // can later recover these tags.
-            if (Current != null && !ContainsValidationException(e.Exception))
+            if (TrackingContextProvider.GetCurrentContext() != null && Current != null && !ContainsValidationException(e.Exception))
             {
                 Current.Define("@FirstChanceException",e.Exception.ToString());
                 TrackingContextProvider.GetCurrentContext().TrackException(e.Exception, Current.Tags);
@@ -266,7 +266,10 @@ namespace Prirenor.Diagnostics.Collector
             }
             ThreadID = Thread.CurrentThread.ManagedThreadId.ToString();
             Context = TrackingContextProvider.GetCurrentContext();
-            this.SourceType=Context.SourceType;
+            if (Context != null)
+            {
+                this.SourceType=Context.SourceType;
+            }
             StartTime = DateTime.Now;
             Machine = DiagnosticsSettings.MachineName;
             ProjectName = DiagnosticsSettings.ProjectName;
@@ -376,7 +379,12 @@ namespace Prirenor.Diagnostics.Collector
         /// </summary>
         private static TrackedException GetTrackedException(Exception e)
         {
-            foreach(var exception in Prirenor.Diagnostics.Collector.TrackingContextProvider.GetCurrentContext().GetTrackedExceptions())
+            var context = Prirenor.Diagnostics.Collector.TrackingContextProvider.GetCurrentContext();
+            if (context == null)
+            {
+                return null;
+            }
+            foreach(var exception in context.GetTrackedExceptions())
             {
                 if (exception.Exception == e)
                     return exception;
