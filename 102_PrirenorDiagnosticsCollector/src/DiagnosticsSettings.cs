@@ -435,10 +435,10 @@ namespace Prirenor.Diagnostics.Collector
                 }
 
                 // Apply global setting combined with userwise settings for diagnostics
-                DiagnosticsEnabled = CSettingsFactory.GetBoolean("DiagnosticsEnabled", true) & UserSettings.DiagnosticsEnabled;
-                ErrorLogsEnabled = CSettingsFactory.GetBoolean("DiagnosticsErrorLogsEnabled", true) & UserSettings.ErrorLogsEnabled;
-                PerformanceWarningsEnabled = CSettingsFactory.GetBoolean("DiagnosticsPerfWarningsEnabled", true) & UserSettings.PerformanceWarningsEnabled;
-                PerformanceCountersEnabled = CSettingsFactory.GetBoolean("DiagnosticsPerfCountersEnabled", true) & UserSettings.PerformanceCountersEnabled;
+                DiagnosticsEnabled = CSettingsFactory.GetBoolean("DiagnosticsEnabled", true) & (UserSettings != null && UserSettings.DiagnosticsEnabled);
+                ErrorLogsEnabled = CSettingsFactory.GetBoolean("DiagnosticsErrorLogsEnabled", true) & (UserSettings != null && UserSettings.ErrorLogsEnabled);
+                PerformanceWarningsEnabled = CSettingsFactory.GetBoolean("DiagnosticsPerfWarningsEnabled", true) & (UserSettings != null && UserSettings.PerformanceWarningsEnabled);
+                PerformanceCountersEnabled = CSettingsFactory.GetBoolean("DiagnosticsPerfCountersEnabled", true) & (UserSettings != null && UserSettings.PerformanceCountersEnabled);
 
                 // Start needed background tasks
                 PrirenorDiagnostics.StartBackgroundServices();
@@ -643,7 +643,7 @@ namespace Prirenor.Diagnostics.Collector
             RedisPassword = CSettingsFactory.GetValue("RedisPassword", string.Empty);
             RedisHost = CSettingsFactory.GetValue("RedisHost", string.Empty);
             RedisPort = CSettingsFactory.GetValue("RedisPort", 6380);
-            RedisUseSSL = CSettingsFactory.GetBoolean("AvoidTrackingExceptions", true);
+            RedisUseSSL = CSettingsFactory.GetBoolean("RedisUseSSL", true);
             AvoidTrackingExceptions = CSettingsFactory.GetBoolean("AvoidTrackingExceptions", false);
         }
 

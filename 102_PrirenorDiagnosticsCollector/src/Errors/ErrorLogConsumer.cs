@@ -37,7 +37,7 @@ namespace Prirenor.Diagnostics.Collector.Errors
         internal static void Start()
         {
             //Prevents executing if error logs are not enabled
-            if (!DiagnosticsSettings.UserSettings.ErrorLogsEnabled)
+            if (DiagnosticsSettings.UserSettings == null || !DiagnosticsSettings.UserSettings.ErrorLogsEnabled)
                 return;
 
             if (_running)
