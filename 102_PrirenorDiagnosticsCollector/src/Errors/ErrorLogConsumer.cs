@@ -92,7 +92,8 @@ namespace Prirenor.Diagnostics.Collector.Errors
                             // this prevent block the whole thread with transient errors
                             iErrorCount++;
                         }
-                        error = ErrorLogQueue.Dequeue();
+                        if (iErrorCount < 3)
+                            error = ErrorLogQueue.Dequeue();
                     }
 
                     //In case that the node has been closed by the user and all errors have been processed we must end the consumer before client dispose
