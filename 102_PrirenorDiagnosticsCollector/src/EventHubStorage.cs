@@ -28,7 +28,7 @@ namespace Prirenor.Diagnostics.Collector
             laststreamtime = DateTime.Now;
             sendUrl = string.Format("https://{0}.servicebus.windows.net/{1}/publishers/{2}/messages", DiagnosticsSettings.EventHubNamespace, Name, DiagnosticsSettings.MachineName);
             _httpClient = new HttpClient();
-            // The SAS token is created once per instance and expires after EventHubTtl minutes.
+            // The SAS token expires after EventHubTtl minutes and is renewed before each post.
             _httpClient.DefaultRequestHeaders.Add("Authorization", GenerateSignatureToken());
         }
 
@@ -39,6 +39,8 @@ namespace Prirenor.Diagnostics.Collector
 
         private void FlushStream()
         {
+            _httpClient.DefaultRequestHeaders.Remove("Authorization");
+            _httpClient.DefaultRequestHeaders.Add("Authorization", GenerateSignatureToken());
             // Blocks the writing thread until the post completes.
             _httpClient.PostAsync(sendUrl, new ByteArrayContent(currentstream.ToArray())).Wait();
             currentstream = new MemoryStream();
@@ -48,8 +50,9 @@ namespace Prirenor.Diagnostics.Collector
         internal override void Write(SerializedEvent evt)
         {
             // Flushes before appending when the new event would push the buffer past 16384 bytes,
-            // or when more than 3 s have passed since the last flush. Flushes happen only on
-            // writes. Example: 16000 buffered plus a 500-byte event sends the 16000 first.
+            // or when more than 3 s have passed since the last flush. Besides Close, flushes
+            // happen only on writes. Example: 16000 buffered plus a 500-byte event sends the
+            // 16000 first.
             if (currentstream.Length + evt.GetValue<byte[]>().Length > 16384 || DateTime.Now.Subtract(laststreamtime).TotalSeconds > 3)//be carefull with this values!
             {
                 FlushStream();
@@ -60,6 +63,10 @@ namespace Prirenor.Diagnostics.Collector
 
         internal override void Close()
         {
+            if (currentstream.Length > 0)
+            {
+                FlushStream();
+            }
             _httpClient.Dispose();
         }
     }

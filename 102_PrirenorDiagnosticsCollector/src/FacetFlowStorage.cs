@@ -59,6 +59,8 @@ namespace Prirenor.Diagnostics.Collector
 
 		internal override void Close()
 		{
+			if (this.stream.Length > 0)
+				this.FlushStream();
 		}
 		#endregion
 	}
