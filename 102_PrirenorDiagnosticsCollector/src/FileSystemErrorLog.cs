@@ -266,10 +266,9 @@ namespace Prirenor.Diagnostics.Collector
                                 // current time, so stored times are local and not UTC.
                                 command.Parameters.AddWithValue("ErrorTime", (dateTime == null || dateTime.Equals(DateTime.MinValue)) ? DateTime.Now : dateTime);
                                 command.Parameters.AddWithValue("ErrorUser", string.IsNullOrEmpty(user) ? GetUserName() : user);
-                                // GetCaseNumber parses errorContent as JSON. Content that is not
-                                // JSON throws a JsonReaderException, which the SQLite handlers
-                                // below do not catch.
-                                command.Parameters.AddWithValue("ErrorCase", GetCaseNumber(errorContent));
+                                // errorContent is parsed as JSON. Content that is not JSON, or
+                                // is null, is stored with the case "N/A".
+                                command.Parameters.AddWithValue("ErrorCase", GetCaseNumberOrDefault(errorContent));
                                 // If no source is given, the machine name is used as the node.
                                 command.Parameters.AddWithValue("ErrorNode", string.IsNullOrEmpty(source) ? Environment.MachineName : source);
                                 command.Parameters.AddWithValue("ErrorMessage", errorTitle);
@@ -425,6 +424,23 @@ namespace Prirenor.Diagnostics.Collector
                 // name is recorded as the user.
                 return CAppSettings.PrireNorApplicationContext.ToString();
             }           
+        }
+
+        private static string GetCaseNumberOrDefault(string content)
+        {
+            if (string.IsNullOrEmpty(content))
+            {
+                return "N/A";
+            }
+
+            try
+            {
+                return GetCaseNumber(content);
+            }
+            catch (Newtonsoft.Json.JsonReaderException)
+            {
+                return "N/A";
+            }
         }
 
         /// <summary>
