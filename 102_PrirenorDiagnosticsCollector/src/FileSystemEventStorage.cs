@@ -13,6 +13,7 @@ namespace Prirenor.Diagnostics.Collector
         long currentSize;
         FileStream writer;
         System.DateTime lasttime = System.DateTime.Now;
+        readonly object sync = new object();
 
         internal FileSystemEventStorage(string storageName) : base(storageName)
         {
@@ -28,6 +29,7 @@ namespace Prirenor.Diagnostics.Collector
             
             // Rotation is checked before writing, so a file can exceed the size limit by one
             // event; the age check uses minutes from LoggingTime.
+            lock (sync)
             if (currentSize >= DiagnosticsSettings.LoggingSizeLimit || System.DateTime.Now.Subtract(lasttime).TotalMinutes > DiagnosticsSettings.LoggingTime)
             {
                 var filename = writer.Name;
@@ -41,13 +43,15 @@ namespace Prirenor.Diagnostics.Collector
                 }
                 catch { }
                 currentSize = 0;
-                lasttime = System.DateTime.Now;
+                // A rotation within the second of the previous open takes the next second, so the
+                // new file never gets the name just renamed to ".log".
+                lasttime = System.DateTime.Now < lasttime.AddSeconds(1) ? lasttime.AddSeconds(1) : System.DateTime.Now;
                 writer = new FileStream(DiagnosticsSettings.FileSystemPath + "-" + DiagnosticsSettings.SourceTypePrefix + "-SID" + DiagnosticsSettings.SourceID + "-" +
                     lasttime.ToString("yyyy-MM-dd-HH-mm-ss") + ".writing", System.IO.FileMode.Create, System.IO.FileAccess.Write);
             }
-            // Rotation above runs outside this lock, so concurrent writers may race on swapping
-            // the stream.
-            lock (writer)
+            // Rotation above runs under the same lock, so the stream is swapped by one writer at
+            // a time.
+            lock (sync)
             {
                 try
                 {
