@@ -32,17 +32,17 @@ namespace Prirenor.Diagnostics.Collector.Health
 
         public bool IsAvailable()
         {
-            // Request stream access happens outside the try, so failures there propagate to the
-            // caller instead of returning false.
+            // Request stream access happens inside the try, so connection failures there return
+            // false.
             WebRequest webrequest = WebRequest.Create(restserviceurl);
             webrequest.Method = "TRACE";
             webrequest.ContentType = "plain/text";
-            webrequest.GetRequestStream().Close();
             try
             {
+                webrequest.GetRequestStream().Close();
                 // Only a WebException counts as unavailable; any response without one counts as
                 // available.
-                webrequest.GetResponse();
+                webrequest.GetResponse().Close();
                 return true;
             }
             catch (WebException)
