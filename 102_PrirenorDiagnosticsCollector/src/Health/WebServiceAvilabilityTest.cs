@@ -40,23 +40,25 @@ namespace Prirenor.Diagnostics.Collector.Health
             webrequest.Method = "POST";
             webrequest.ContentType = "application/soap+xml";
             webrequest.Headers.Add("SOAPAction", "\"http://tempuri.org/" + methodname + "\"");
-            // Creating or opening the request stream is outside the try; errors there are thrown
-            // to the caller.
-            webrequest.GetRequestStream().Close();
-
             try
             {
+                // Opening the request stream is inside the try, so connection failures there
+                // return false.
+                webrequest.GetRequestStream().Close();
                 WebResponse response = webrequest.GetResponse();
+                response.Close();
                 return true;
             }
             catch (WebException ex)
             {
                 WebResponse response = ex.Response;
+                if (response == null)
+                    return false;
                 Stream steam = response.GetResponseStream();
-                // Relies on ContentLength; a single Read may return fewer bytes than the buffer
-                // holds.
-                Byte[] buffer = new Byte[response.ContentLength];
-                steam.Read(buffer, 0, buffer.Length);
+                // Reads the whole body, whatever ContentLength reports.
+                MemoryStream body = new MemoryStream();
+                steam.CopyTo(body);
+                Byte[] buffer = body.ToArray();
                 steam.Close();
                 String ServiceResult = System.Text.Encoding.UTF8.GetString(buffer);
                 try
