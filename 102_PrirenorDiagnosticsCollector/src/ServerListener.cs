@@ -123,7 +123,7 @@ namespace Prirenor.Diagnostics.Collector
 								//5) send response
 								if (this.RequestArrive != null)
 								{
-									byte[] responseBytes = this.RequestArrive(requestBytes);
+									byte[] responseBytes = this.RequestArrive(requestBytes.Take(readbytes).ToArray());
 									Trace("RESPONSE DATA:");
 									Trace(Encoding.ASCII.GetString(responseBytes));
 
