@@ -6,23 +6,24 @@ namespace Prirenor.Diagnostics.Collector.Storages.AzureTableStorage
 	public class RequestHandler
 	{
 		private readonly string _url;
+		private static readonly HttpClient SharedClient = new HttpClient();
 		private readonly HttpClient _client;
 		private readonly HttpRequestMessage _request;
 		private readonly Dictionary<string, string> _headers;
 
         /// <summary>
-        /// Headers go on the client defaults, so they apply to every request this client sends.
+        /// Headers go on this handler's request message only.
         /// </summary>
         public RequestHandler(string url, HttpMethod method, Dictionary<string, string> headers = null)
         {
             _url = url;
-            _client = new HttpClient();
+            _client = SharedClient;
             _request = new HttpRequestMessage(method, _url);
             _headers = headers ?? new Dictionary<string, string>();
 
             foreach (var header in _headers)
             {
-                _client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                _request.Headers.Add(header.Key, header.Value);
             }
         }
 
@@ -36,7 +37,7 @@ namespace Prirenor.Diagnostics.Collector.Storages.AzureTableStorage
 
 		public void SetAcceptHeader(string value)
 		{
-			_client.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue(value));
+			_request.Headers.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue(value));
 		}
 
 		public void SetRequestContent(string content, string contentType)

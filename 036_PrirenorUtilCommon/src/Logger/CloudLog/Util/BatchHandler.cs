@@ -20,6 +20,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
     public class BatchHandler
     {
         private string batchUrl;
+        private static readonly HttpClient SharedClient = new HttpClient();
         private HttpClient client;
         private HttpRequestMessage batchRequest;
         private MultipartContent batchContent;
@@ -28,7 +29,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
 
         public BatchHandler(string batchUrl, Dictionary<string, string> headers = null)
         {
-            client = new HttpClient();
+            client = SharedClient;
             this.batchUrl = batchUrl;
             this.headers = headers;
             this.contents = new Dictionary<string, MultipartContent>();
@@ -45,9 +46,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
             {
                 foreach (var header in this.headers)
                 {
-                    // The headers go on the client's default headers rather than on the request,
-                    // so they apply to every send made with this client.
-                    this.client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                    this.batchRequest.Headers.Add(header.Key, header.Value);
                 }
             }
             else

@@ -20,12 +20,13 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
     }
 
     /// <summary>
-    /// One instance per request. Each one makes its own HttpClient, and headers passed in go on
-    /// that client's defaults.
+    /// One instance per request. All instances share one HttpClient, and headers passed in go on
+    /// this instance's request only.
     /// </summary>
     class RequestHandler
     {
         private string url;
+        private static readonly HttpClient SharedClient = new HttpClient();
         private HttpClient client;
         private HttpRequestMessage request;
         private Dictionary<string, string> headers;
@@ -33,7 +34,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
         public RequestHandler(string url, HttpMethod method, Dictionary<string, string> headers = null)
         {
             this.url = url;
-            client = new HttpClient();
+            client = SharedClient;
             this.headers = headers;
             this.PrepareBuildRequest(method);
         }
@@ -46,7 +47,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
             {
                 foreach (var header in this.headers)
                 {
-                    this.client.DefaultRequestHeaders.Add(header.Key, header.Value);
+                    this.request.Headers.Add(header.Key, header.Value);
                 }
             }
             else
@@ -62,7 +63,7 @@ namespace Prirenor.UtilCommon.Logger.CloudLog.Util
 
         public void SetAcceptHeader(string value)
         {
-            this.client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue(value));
+            this.request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue(value));
         }
 
         public void SetRequestContent(string content, string contentType)
