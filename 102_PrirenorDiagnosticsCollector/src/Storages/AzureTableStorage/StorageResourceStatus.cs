@@ -28,6 +28,6 @@ namespace Prirenor.Diagnostics.Collector.Storages.AzureTableStorage
         /// <summary>
         /// Precondition failed
         /// </summary>
-        PreconditionFailed = 405
+        PreconditionFailed = 412
     }
 }
