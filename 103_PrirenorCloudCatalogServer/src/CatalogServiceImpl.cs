@@ -478,9 +478,9 @@ namespace Prirenor.Cloud.Catalog.Server
             //The persister makes a special filter when the database is Local and Catalog version is OnPremises. So we need this flag.
             //Because we cannot create views in local database for querying.        
             var queryWithParams = this._cqlParser.ParseCql(Guid.Parse(rootObject), select, guidObjects);
-            // Only an on-premises server without a local database uses the local query path; a
-            // local database takes the normal path.
-            var queryResults = !this._configuration.UseLocalDataBase && this._configuration.IsOnPremises ?
+            // Only an on-premises server with a local database uses the local query path; any
+            // other server takes the normal path.
+            var queryResults = this._configuration.UseLocalDataBase && this._configuration.IsOnPremises ?
                 this._persister.QueryAsLocal(rootObject, queryWithParams, serializationStrategy) :
                 this._persister.Query(rootObject, queryWithParams, serializationStrategy);
 
