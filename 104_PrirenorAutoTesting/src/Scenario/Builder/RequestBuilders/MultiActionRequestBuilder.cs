@@ -82,7 +82,7 @@ namespace Prirenor.AutoTesting.Scenario.Builder.RequestBuilders
 
                     scenarioSection.RequestCount = ++requestCounter;
 
-                    var responseModel = new ResponseModel(actionData.Response.ToString());
+                    var responseModel = new ResponseModel(actionData.Response?.ToString() ?? string.Empty);
 
                     _mapping.AddMappingParams(scenarioSection, responseModel);
 
