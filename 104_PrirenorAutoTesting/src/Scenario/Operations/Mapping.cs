@@ -27,11 +27,12 @@ namespace Prirenor.AutoTesting.Scenario.Operations
         private readonly IMetadataProcessor _metadataProcessor;
         private readonly IDataExtractionFactoryWrapper _dataExtractionFactory;
         /// <summary>
-        /// Instance state on a singleton: concurrent Execute calls overwrite each other's
-        /// extraction and action metadata.
+        /// Instance state on a singleton: Execute holds _executeLock while it uses the
+        /// extraction and action metadata, so concurrent calls run one at a time.
         /// </summary>
         private IDataExtraction _dataExtraction;
         private ActionModel _actionMetadata;
+        private readonly object _executeLock = new object();
 
         /// <summary>
         /// Initializes a new instance of the <see cref="Mapping"/> class.
@@ -398,36 +399,39 @@ namespace Prirenor.AutoTesting.Scenario.Operations
         /// <param name="varContainer">The variable container</param>
         public void Execute(RequestModel request, ResponseModel response, IVarContainer varContainer)
         {
-            // Stored in a field because the helper methods read it; each call replaces it.
-            _actionMetadata = _metadataProcessor.GetAction(request.ScenarioRequest.Action);
-            // Actions with no mapping params make no extraction call.
-            if (_actionMetadata.MappingParams == null)
+            lock (_executeLock)
             {
-                return;
-            }
+                // Stored in a field because the helper methods read it; each call replaces it.
+                _actionMetadata = _metadataProcessor.GetAction(request.ScenarioRequest.Action);
+                // Actions with no mapping params make no extraction call.
+                if (_actionMetadata.MappingParams == null)
+                {
+                    return;
+                }
 
-            // Extracted once and shared by every mapping of this action.
-            Dictionary<string, RenderDataModel> controlDefinitionData = GetControlDefinitionData(request, response, varContainer);
+                // Extracted once and shared by every mapping of this action.
+                Dictionary<string, RenderDataModel> controlDefinitionData = GetControlDefinitionData(request, response, varContainer);
 
-            // Mappings run in declared order and share one container, so later ones can merge into
-            // entries written by earlier ones. Unknown mapping types are skipped.
-            foreach (MappingParamModel mapParam in _actionMetadata.MappingParams)
-            {
-                if (mapParam.MappingType == MappingType.Simple)
+                // Mappings run in declared order and share one container, so later ones can merge into
+                // entries written by earlier ones. Unknown mapping types are skipped.
+                foreach (MappingParamModel mapParam in _actionMetadata.MappingParams)
                 {
-                    MapSimple(request, response, varContainer, mapParam, controlDefinitionData);
-                }
-                else if (mapParam.MappingType == MappingType.ObjectArray)
-                {
-                    MapObjectArray(request, response, varContainer, mapParam, controlDefinitionData);
-                }
-                else if (mapParam.MappingType == MappingType.ValueArray)
-                {
-                    MapValueArray(request, response, varContainer, mapParam, controlDefinitionData);
-                }
-                else if (mapParam.MappingType == MappingType.PropertyArray)
-                {
-                    MapPropertyArray(request, response, varContainer, mapParam, controlDefinitionData);
+                    if (mapParam.MappingType == MappingType.Simple)
+                    {
+                        MapSimple(request, response, varContainer, mapParam, controlDefinitionData);
+                    }
+                    else if (mapParam.MappingType == MappingType.ObjectArray)
+                    {
+                        MapObjectArray(request, response, varContainer, mapParam, controlDefinitionData);
+                    }
+                    else if (mapParam.MappingType == MappingType.ValueArray)
+                    {
+                        MapValueArray(request, response, varContainer, mapParam, controlDefinitionData);
+                    }
+                    else if (mapParam.MappingType == MappingType.PropertyArray)
+                    {
+                        MapPropertyArray(request, response, varContainer, mapParam, controlDefinitionData);
+                    }
                 }
             }
         }
