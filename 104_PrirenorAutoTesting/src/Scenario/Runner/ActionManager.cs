@@ -145,9 +145,10 @@ namespace Prirenor.AutoTesting.Scenario.Runner
         {
             // ReSharper disable AssignNullToNotNullAttribute
             recordingRequest.Response = responseText;
-            // Success is always reset to false here, including on the completed path, overriding
-            // the true set during initialization.
-            recordingRequest.Success = false;
+            // Success is reset to false only when an error is passed, otherwise the true set
+            // during initialization is kept.
+            if (ex != null)
+                recordingRequest.Success = false;
 
             _args.Response = responseText;
             _args.Exception = ex;
