@@ -11,16 +11,10 @@ namespace Prirenor.AutoTesting.Scenario.Runner
     internal class RequestWrapper : IRequestWrapper
     {
         /// <summary>
-        /// Initialize the Service Point, avoiding certificate errors
+        /// Initialize the request wrapper; requests it creates avoid certificate errors
         /// </summary>
         public RequestWrapper()
         {
-            ServicePointManager.ServerCertificateValidationCallback =
-                        (sender, certificate, chain, errors) =>
-                        {
-                            return true;
-                        };
-
         }
         /// <summary>
         /// Execute a request to the given request uri
@@ -39,6 +33,11 @@ namespace Prirenor.AutoTesting.Scenario.Runner
                 return string.Empty;
             }
 
+            request.ServerCertificateValidationCallback =
+                        (sender, certificate, chain, errors) =>
+                        {
+                            return true;
+                        };
             request.KeepAlive = false;
             request.Method = method.ToUpper();
             request.Headers.Add(headers);
