@@ -11,7 +11,7 @@ namespace Prirenor.AutoTesting.Scenario.Runner.VarContainer
     {
         /// <summary>
         /// Keys are stored with the thread id appended, so each thread sees only its own values;
-        /// the dictionary itself is not locked.
+        /// access to the dictionary itself is locked.
         /// </summary>
         readonly Dictionary<string, Var> _vars = new Dictionary<string, Var>();
 
@@ -32,9 +32,12 @@ namespace Prirenor.AutoTesting.Scenario.Runner.VarContainer
         public void Add<T>(string key, T obj, VarType life)
         {
             key = key + Thread.CurrentThread.ManagedThreadId.ToString();
-            if (_vars.ContainsKey(key))
-                _vars.Remove(key);
-            _vars.Add(key, new Var(obj, life));
+            lock (_vars)
+            {
+                if (_vars.ContainsKey(key))
+                    _vars.Remove(key);
+                _vars.Add(key, new Var(obj, life));
+            }
         }
 
         public bool TryGet<T>(string key, out T t)
@@ -42,7 +45,9 @@ namespace Prirenor.AutoTesting.Scenario.Runner.VarContainer
             t = default(T);
             // Checks the suffixed key, then Get appends the suffix again on its own, so callers
             // pass the plain key.
-            var result = _vars.ContainsKey(key + Thread.CurrentThread.ManagedThreadId.ToString());
+            bool result;
+            lock (_vars)
+                result = _vars.ContainsKey(key + Thread.CurrentThread.ManagedThreadId.ToString());
 
             if (result)
                 t = Get<T>(key);
@@ -59,15 +64,19 @@ namespace Prirenor.AutoTesting.Scenario.Runner.VarContainer
         {
             key = key + Thread.CurrentThread.ManagedThreadId.ToString();
 
-            if (!_vars.ContainsKey(key))
-                throw new ArgumentException();
-            Var r = _vars[key];
+            object result;
+            lock (_vars)
+            {
+                if (!_vars.ContainsKey(key))
+                    throw new ArgumentException();
+                Var r = _vars[key];
 
-            var result = r.Obj;
-            // Step values are removed on their first read; other lives stay until read with
-            // dispose set.
-            if (r.Life == VarType.Step || dispose)
-                _vars.Remove(key);
+                result = r.Obj;
+                // Step values are removed on their first read; other lives stay until read with
+                // dispose set.
+                if (r.Life == VarType.Step || dispose)
+                    _vars.Remove(key);
+            }
 
             // Throws InvalidCastException when the stored value is not a T.
             return (T)result;
