@@ -70,9 +70,9 @@ namespace Prirenor.AutoTesting.Scenario.Runner.VarContainer
             }
 
             var row = mappings[rowId];
-            // Replace acts on every occurrence of "id=<old>", including ones in other segments
+            // Replace acts on every occurrence of "id=<old>]", including ones in other segments
             // that share the same id.
-            parameter = parameter.Replace("id=" + rowId, "id=" + row);
+            parameter = parameter.Replace("id=" + rowId + "]", "id=" + row + "]");
           }
         }
       }
