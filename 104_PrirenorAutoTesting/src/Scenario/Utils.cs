@@ -96,9 +96,9 @@ namespace Prirenor.AutoTesting.Scenario
                            ? defaultValue
                            : res;
             }
-            // For other types a missing value returns default(T), not defaultValue; a bad value
+            // For other types a missing value returns defaultValue; a bad value
             // throws from ChangeType.
-            return !string.IsNullOrEmpty(value) ? (T)Convert.ChangeType(value, t) : default(T);
+            return !string.IsNullOrEmpty(value) ? (T)Convert.ChangeType(value, t) : defaultValue;
         }
 
         /// <summary>
