@@ -107,6 +107,7 @@ namespace Prirenor.AutoTesting.UI.ConsoleTestRunner
             var iterationModel = new SequentialOptionsModel
             {
                 Loops = Convert.ToInt32(options.Iterations),
+                RequestTimeout = Convert.ToInt32(options.TimeOut),
                 Threads = Convert.ToInt32(options.Threads),
                 ContinueOnError = options.ContinueOnError
             };
@@ -122,7 +123,8 @@ namespace Prirenor.AutoTesting.UI.ConsoleTestRunner
         {
             var iterationModel = new TimeBasedOptionsModel
             {
-                RunningTime = Convert.ToInt32(options.RunTime),
+                RunningTime = Convert.ToInt32(options.RunTime.TotalMinutes),
+                RequestTimeout = Convert.ToInt32(options.TimeOut),
                 Threads = Convert.ToInt32(options.Threads),
                 ContinueOnError = options.ContinueOnError
             };
