@@ -132,6 +132,8 @@ namespace Prirenor.AutoTesting.UI.RecorderService
                 Host = urlBase
             };
             var valueResponse = string.Empty;
+            _error = null;
+            _executedRequests.Clear();
             
             try
             {
