@@ -114,7 +114,8 @@ namespace Prirenor.AutoTesting.UI.RecorderService
             var serviceMetadataBehavior = _recorderHost.Description.Behaviors.Find<ServiceMetadataBehavior>();
             if (serviceMetadataBehavior == null)
             {
-                serviceMetadataBehavior = new ServiceMetadataBehavior {HttpGetEnabled = true, HttpsGetEnabled = true};
+                var useSecureConnection = Options.HostUrl.StartsWith("https://");
+                serviceMetadataBehavior = new ServiceMetadataBehavior {HttpGetEnabled = !useSecureConnection, HttpsGetEnabled = useSecureConnection};
                 _recorderHost.Description.Behaviors.Add(serviceMetadataBehavior);
             }
         }
