@@ -135,8 +135,11 @@ namespace Prirenor.AutoTesting.UI.Tool.Presenter
             int newRequestCount = 1;
             Queue<ITaskModel> remainingTasks = GetConfiguredTasks();
             bool firstLogin = true;
-            // Dequeue throws when the view lists no tasks; tasks are consumed in view order, and
-            // each one is matched by its Id against the original requestCount.
+            // When the view lists no tasks there is no login to change, so the requests are kept as
+            // recorded; tasks are consumed in view order, and each one is matched by its Id against
+            // the original requestCount.
+            if (remainingTasks.Count == 0)
+                return (JArray)scenario.SelectToken(RequestsToken);
             ITaskModel taskInfo = remainingTasks.Dequeue();
             foreach (JToken request in scenarioRequests)
             {
@@ -180,8 +183,8 @@ namespace Prirenor.AutoTesting.UI.Tool.Presenter
                         //Remove the request added to the array previously
                         requests.RemoveAt(addAtRequestCount + 1);
 
-                        //Since an insertion was made, it's necessary to reenumerate all requests between added login change and workitems
-                        ReenumerateLastRequests(5, requests);
+                        //Since an insertion was made, it's necessary to reenumerate all requests from the added login change to the end
+                        ReenumerateLastRequests(requests.Count - addAtRequestCount + 1, requests);
 
                         //Update the value because a new login change request has been added
                         newRequestCount = requests.Count;
