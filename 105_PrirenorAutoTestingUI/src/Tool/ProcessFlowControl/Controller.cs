@@ -236,7 +236,22 @@ namespace Prirenor.AutoTesting.UI.Tool.ProcessFlowControl
 
             var task = new Task(() =>
                                       {
-                                          _autoTestingFacade.RunScenario(scenarios, _advancedOptions);
+                                          try
+                                          {
+                                              _autoTestingFacade.RunScenario(scenarios, _advancedOptions);
+                                          }
+                                          catch (Exception ex)
+                                          {
+                                              _messagesPresenter.AddMessage(ex.Message);
+                                              if (OnError != null)
+                                              {
+                                                  OnError(this, new ControllerErrorEventArgs(ex.Message));
+                                              }
+                                              if (TestCompleted != null)
+                                              {
+                                                  TestCompleted(this, EventArgs.Empty);
+                                              }
+                                          }
                                       });
 
             // Console runs block until the scenarios finish; the Windows UI starts the task and
