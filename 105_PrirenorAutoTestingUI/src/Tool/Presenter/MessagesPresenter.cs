@@ -37,8 +37,9 @@ namespace Prirenor.AutoTesting.UI.Tool.Presenter
             }
 
             // Remove and Replace also land here; only their new items are copied, and a Remove has
-            // null NewItems.
-            UpdateMessagesViewWithModel(e.NewItems);
+            // null NewItems, so it copies nothing.
+            if (e.NewItems != null)
+                UpdateMessagesViewWithModel(e.NewItems);
         }
 
         private void UpdateMessagesViewWithModel(IList newItems)

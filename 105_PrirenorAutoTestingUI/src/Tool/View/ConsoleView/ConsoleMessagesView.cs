@@ -27,7 +27,7 @@ namespace Prirenor.AutoTesting.UI.Tool.View.ConsoleView
         /// </summary>
         private void MessagesOnCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (e.Action != NotifyCollectionChangedAction.Reset)
+            if (e.Action != NotifyCollectionChangedAction.Reset && e.NewItems != null)
             {
                 // Every item of a multi-item add is printed, in order.
                 foreach (string message in e.NewItems)
