@@ -249,8 +249,23 @@ namespace Prirenor.AutoTesting.UI.WinTestRunner
             {
                 // RunScenario runs on a pool thread so the form stays responsive. Only exceptions
                 // thrown while creating or starting the task reach this catch. Results of the run
-                // come back only through the facade events.
-                var task = new Task(() => { _autoTestingFacade.RunScenario(scenarios, options); });
+                // come back through the facade events; exceptions from the run are reported from
+                // inside the task.
+                var task = new Task(() =>
+                {
+                    try
+                    {
+                        _autoTestingFacade.RunScenario(scenarios, options);
+                    }
+                    catch (Exception ex)
+                    {
+                        BeginInvoke(new Action(() =>
+                        {
+                            CreateErrorMessage(ex);
+                            EnableControls(true);
+                        }));
+                    }
+                });
                 task.Start();
             }
             catch (Exception ex)
