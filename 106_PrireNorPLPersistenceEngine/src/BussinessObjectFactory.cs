@@ -17,6 +17,7 @@ namespace PrireNor.PL.PersistenceEngine
 		private static Dictionary<Type, Type> _abstractToConcreteType = null;
 		private static Dictionary<string, Type> _tableNameToAbstractType = null;
 		private static string _assemblyName = "PrireNor.PL.Entities.Implementations.dll";
+		private static readonly object _syncRoot = new object();
 
 		/// <summary>
 		/// Returns the concrete type associated to an abstract type
@@ -45,13 +46,15 @@ namespace PrireNor.PL.PersistenceEngine
 		/// </summary>
 		private static void InstanciateDictionaries()
 		{
+			lock (_syncRoot)
+			{
 			// Rebuilds when either lookup is null or empty, so an assembly that yields no entries
 			// is scanned again on every call.
 			if (_abstractToConcreteType == null || _abstractToConcreteType.Count==0 
 				|| (_tableNameToAbstractType == null || _tableNameToAbstractType.Count == 0))
 			{
-				_abstractToConcreteType = new Dictionary<Type, Type>();
-				_tableNameToAbstractType = new Dictionary<string, Type>();
+				Dictionary<Type, Type> abstractToConcreteType = new Dictionary<Type, Type>();
+				Dictionary<string, Type> tableNameToAbstractType = new Dictionary<string, Type>();
 
 				// The companion assembly must sit in the same directory as this assembly.
 				string currentPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
@@ -73,11 +76,11 @@ namespace PrireNor.PL.PersistenceEngine
 					// key.
 					if (baseType != null && baseType.IsAbstract)
 					{
-						_abstractToConcreteType.Add(baseType, eachType);
+						abstractToConcreteType.Add(baseType, eachType);
 					}
 
 					//Dictionary tableName-type, checks the base type only
-                    Object[] attributes = baseType.GetCustomAttributes(typeof(TableAttribute),false);
+                    Object[] attributes = baseType != null ? baseType.GetCustomAttributes(typeof(TableAttribute),false) : null;
 					if (attributes != null && attributes.Length > 0)
 					{
 						// AllowMultiple is false on TableAttribute, so the first entry is the only
@@ -88,10 +91,13 @@ namespace PrireNor.PL.PersistenceEngine
 						// found by table name.
 						if (name != null)
 						{
-							_tableNameToAbstractType.Add(name, baseType);
+							tableNameToAbstractType.Add(name, baseType);
 						}
 					}
 				}
+				_abstractToConcreteType = abstractToConcreteType;
+				_tableNameToAbstractType = tableNameToAbstractType;
+			}
 			}
 			
 		}
