@@ -63,9 +63,9 @@ namespace PrireNor.PL.PersistenceEngine.Cache
 
             try
             {
-                // BinarySearch assumes the list is sorted by CompareTo, but Add appends in arrival
-                // order, so an existing entry can be missed and Get returns null.
-                int index = _queryList.BinarySearch(new Query(type, reflection, null));
+                // Linear search with Equals, since Add keeps entries in arrival order rather than
+                // sorted by CompareTo.
+                int index = _queryList.IndexOf(new Query(type, reflection, null));
 
                 return (index > -1) ? _queryList[index].SQL : null;
             }
