@@ -47,8 +47,8 @@ namespace PrireNor.PL.PersistenceEngine.Cache
 
 		public bool Equals(QueryCacheKey x, QueryCacheKey y)
 		{
-			// Equality means equal hash only, so colliding keys overwrite each other's query.
-			return (x.GetHashCode() == y.GetHashCode());
+			// Equality means same query kind and same type, so colliding hashes keep separate queries.
+			return (x.QueryType == y.QueryType && x.Type == y.Type);
 		}
 
 		public int GetHashCode(QueryCacheKey obj)
@@ -73,12 +73,14 @@ namespace PrireNor.PL.PersistenceEngine.Cache
 		{
 			//If key is already in cache then return
 			QueryCacheKey key= new QueryCacheKey(queryType, type);
-			// Fast path outside the lock: it replaces an existing query without taking the
-			// monitor.
-			if (cache.ContainsKey(key))
+			// Fast path: it replaces an existing query while holding the monitor.
+			lock (cache)
 			{
-				cache[key] = sQuery;
-				return;
+				if (cache.ContainsKey(key))
+				{
+					cache[key] = sQuery;
+					return;
+				}
 			}
 
 			bool mlock= false;
@@ -108,7 +110,10 @@ namespace PrireNor.PL.PersistenceEngine.Cache
 			string sQuery;
 			QueryCacheKey key= new QueryCacheKey(queryType, type);
 			// A miss leaves sQuery null, so callers get null for a query that was never cached.
-			cache.TryGetValue(key, out sQuery);
+			lock (cache)
+			{
+				cache.TryGetValue(key, out sQuery);
+			}
 			return sQuery;
 		}
 	}
