@@ -95,8 +95,9 @@ namespace PrireNor.PL.PersistenceEngine.Reflection
             try
             {
                 _basicTableLock.GetUpgradedWriteLock(ref cookie);
-                // Dictionary.Add throws if the type is already present.
-                _basicTablesCache.Add(type, info);
+                // Another thread may have cached this type while the lock was upgraded, so the
+                // entry is set rather than added.
+                _basicTablesCache[type] = info;
             }
             finally
             {
