@@ -119,7 +119,7 @@ namespace PrireNor.PL.PersistenceEngine.Reflection
                 try
                 {
                     _listLock.GetReadLock();
-                    return new List<ColumnInfo>(_columnList);
+                    return _columnList == null ? new List<ColumnInfo>() : new List<ColumnInfo>(_columnList);
                 }
                 finally
                 {
