@@ -315,13 +315,17 @@ namespace Prirenor.DA
         public static NameValueCollection GetAllDSNProperties(string sDSN)
         {
             var oCollection = new NameValueCollection();
-            // The string is split on both ';' and '=' and read in pairs. Example: "A=1;B=2;" gives
-            // A,1,B,2,"", where the trailing empty item is skipped by i < k. A value that itself
-            // contains '=' or ';' shifts every following pair.
-            var lstProperties = sDSN.Split(';', '=');
-            for (int i = 0, k = lstProperties.Length - 1; i < k; i += 2)
+            // The string is split on ';' and each item on its first '='. Example: "A=1;B=2;" gives
+            // A:1 and B:2, where the trailing empty item has no '=' and is skipped. A value that
+            // itself contains ';' is still cut there.
+            var lstProperties = sDSN.Split(';');
+            foreach (var sProperty in lstProperties)
             {
-                oCollection.Add(lstProperties[i], lstProperties[i + 1]);
+                var iEq = sProperty.IndexOf('=');
+                if (iEq >= 0)
+                {
+                    oCollection.Add(sProperty.Substring(0, iEq), sProperty.Substring(iEq + 1));
+                }
             }
 
             return oCollection;

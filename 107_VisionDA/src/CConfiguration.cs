@@ -293,12 +293,16 @@ namespace Vision.DA
         {
             NameValueCollection nvAccum = new NameValueCollection();
 
-            // Splits on both ';' and '=' and pairs the tokens in order. For example, "A=1;B=2"
+            // Splits on ';' and then each pair on its first '='. For example, "A=1;B=2"
             // gives A:1 and B:2.
-            string[] sDSNProperties = sDSN.Split(';', '=');
+            string[] sDSNProperties = sDSN.Split(';');
 
-            for (int i = 0, l = sDSNProperties.Length - 1; i < l; i += 2)
-                nvAccum.Add(sDSNProperties[i], sDSNProperties[i + 1]);
+            foreach (string sDSNProperty in sDSNProperties)
+            {
+                int iEq = sDSNProperty.IndexOf('=');
+                if (iEq >= 0)
+                    nvAccum.Add(sDSNProperty.Substring(0, iEq), sDSNProperty.Substring(iEq + 1));
+            }
 
             return nvAccum;
         }
